@@ -1,0 +1,7 @@
+internal enum AlignmentKind
+{
+    Value0 = 0,
+    Value1,
+    Value2,
+    Value3
+}

@@ -1,0 +1,36 @@
+using Spire.Presentation.Charts;
+using Spire.Presentation.Collections;
+
+internal class AxisPositionSerializer
+{
+    internal AxisPositionType Position;
+    internal static string ElementName;
+    internal static readonly AttributeNameSet PositionNames;
+
+    internal void ReadAxisPosition(XmlElementNode A_0)
+    {
+        A_0 = A_0.Read(ElementName, A_0.NamespaceURI);
+        Position = (AxisPositionType)A_0.Read(PositionNames, TextLineFormatCollection.GetString("", 8), "", 0);
+    }
+
+    internal void WriteAxisPosition(XmlElementNode A_0)
+    {
+        A_0 = A_0.Write(ElementName, A_0.NamespaceURI);
+        A_0.Write(PositionNames, TextLineFormatCollection.GetString("", 6), "", (int)Position);
+    }
+
+    public AxisPositionSerializer()
+    {
+    }
+
+    static AxisPositionSerializer()
+    {
+        ElementName = TextLineFormatCollection.GetString("", 8);
+        var names = new string[4];
+        names[0] = TextLineFormatCollection.GetString("", 8);
+        names[1] = TextLineFormatCollection.GetString("", 8);
+        names[2] = TextLineFormatCollection.GetString("", 8);
+        names[3] = TextLineFormatCollection.GetString("", 8);
+        PositionNames = new AttributeNameSet(names);
+    }
+}

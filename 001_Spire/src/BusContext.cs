@@ -1,0 +1,27 @@
+/// <summary>
+/// Owns a bus and a terminal list, both created empty so they are never null.
+/// </summary>
+internal sealed class BusContext
+{
+	private Bus bus;
+
+	private NodeData terminal;
+
+	[System.Runtime.CompilerServices.SpecialName]
+	public Bus PrimaryBus()
+	{
+		return bus;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	public NodeData PrimaryTerminal()
+	{
+		return terminal;
+	}
+
+	internal BusContext()
+	{
+		bus = new Bus();
+		terminal = new NodeData();
+	}
+}

@@ -1,0 +1,11 @@
+internal enum CapKind : sbyte
+{
+    Value0,
+    Value1,
+    Value2,
+    Value3,
+    Value4,
+    Value5,
+    Value6,
+    Value7
+}

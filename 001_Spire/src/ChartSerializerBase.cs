@@ -1,0 +1,6 @@
+internal class ChartSerializerBase : PropertyTracker
+{
+    internal ChartSerializerBase()
+    {
+    }
+}

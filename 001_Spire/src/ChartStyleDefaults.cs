@@ -1,0 +1,6 @@
+internal enum ChartStyleDefaults
+{
+    Value0,
+    Value1,
+    Value2
+}

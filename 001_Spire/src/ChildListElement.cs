@@ -1,0 +1,66 @@
+using Spire.Presentation.Collections;
+using System.Collections;
+using System.Xml;
+
+internal class ChildListElement : PresentationXmlElement2
+{
+    internal static readonly string LabelAttributeName = AnimationEffectCollection.b("", 0x13);
+    internal static readonly string TitleAttributeName = AnimationEffectCollection.b("", 0x13);
+    private ArrayList children = new ArrayList();
+
+    public ChildListElement(string A_0, string A_1, string A_2, XmlDocument A_3) : base(A_0, A_1, A_2, A_3)
+    {
+    }
+
+    internal override void ProcessDescendants()
+    {
+        base.ProcessDescendants();
+        string[] strArray = new string[] { AnimationEffectCollection.b("", 9), AnimationEffectCollection.b("", 9) };
+        foreach (PresentationXmlElement2 spr in this.GetChildElementsByNames(strArray, this.NamespaceURI))
+        {
+            this.children.Add(spr);
+        }
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public string GetLabel()
+    {
+        return this.GetAttribute(AnimationEffectCollection.b("", 13), LabelAttributeName);
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public void SetTitle(string A_0)
+    {
+        this.SetAttribute(AnimationEffectCollection.b("", 15), LabelAttributeName, A_0);
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public string GetTitle()
+    {
+        return this.GetAttribute(AnimationEffectCollection.b("", 11), LabelAttributeName);
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public void SetLabel(string A_0)
+    {
+        this.SetAttribute(AnimationEffectCollection.b("", 7), LabelAttributeName, A_0);
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public bool GetIsVisible()
+    {
+        return this.GetBoolAttribute(AnimationEffectCollection.b("", 0x10), this.NamespaceURI, false);
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public void SetIsVisible(bool A_0)
+    {
+        this.SetBoolAttribute(AnimationEffectCollection.b("", 8), this.NamespaceURI, A_0);
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public ArrayList GetChildren()
+    {
+        return this.children;
+    }
+}

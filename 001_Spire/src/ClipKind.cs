@@ -1,0 +1,5 @@
+internal enum ClipKind : sbyte
+{
+    Value0,
+    Value1
+}

@@ -1,0 +1,15 @@
+using System;
+
+internal abstract class CloneableBase : ICloneable
+{
+    public abstract CloneableBase CloneCore();
+
+    public object Clone()
+    {
+        return CloneCore();
+    }
+
+    protected CloneableBase()
+    {
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+
+internal abstract class CloneableBase : ICloneable
+{
+	/// <summary>
+	/// Subclasses return their own copy; Clone only forwards to this.
+	/// </summary>
+	public abstract CloneableBase CloneObject();
+
+	/// <summary>Clones the object.</summary>
+	/// <returns>Object cloned.</returns>
+	public object Clone()
+	{
+		return CloneObject();
+	}
+}

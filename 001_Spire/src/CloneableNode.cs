@@ -1,0 +1,11 @@
+internal sealed class CloneableNode : ChartObjectBase
+{
+    public CloneableNode()
+    {
+    }
+
+    internal CloneableNode Clone()
+    {
+        return (CloneableNode)MemberwiseClone();
+    }
+}

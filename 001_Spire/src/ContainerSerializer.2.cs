@@ -1,0 +1,39 @@
+using Spire.Presentation.Collections;
+
+class ContainerSerializer
+{
+    internal ElementNode Element;
+    internal ContainerItem Container;
+    internal static string ContainerName;
+
+    internal void ReadContainer(ElementNode node)
+    {
+        int nameIndex = 2;
+
+        node = node.GetChildElement(ContainerName, node.NamespaceURI);
+        Element = node.GetChildElement(AnimationEffectCollection.DecryptString("", nameIndex), node.NamespaceURI);
+
+        if (node.GetChildElement(ContainerItem.ElementName, node.NamespaceURI) != null)
+        {
+            Container = new ContainerItem();
+            Container.ReadXml(node);
+        }
+    }
+    internal void WriteContainer(ElementNode node)
+    {
+        node = node.AppendChildElement(ContainerName, node.NamespaceURI);
+
+        if (Container != null)
+                Container.WriteXml(node);
+
+        if (Element != null)
+                node.AppendChild(Element);
+
+
+    }
+    static ContainerSerializer()
+    {
+        int nameIndex = 8;
+        ContainerName = AnimationEffectCollection.DecryptString("", nameIndex);
+    }
+}

@@ -1,0 +1,6 @@
+internal enum DashKind
+{
+    Value0,
+    Value1,
+    Value2
+}

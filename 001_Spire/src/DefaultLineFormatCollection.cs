@@ -1,0 +1,6 @@
+internal class DefaultLineFormatCollection : LineFormatCollectionBase
+{
+    internal DefaultLineFormatCollection()
+    {
+    }
+}

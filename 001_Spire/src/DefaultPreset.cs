@@ -1,0 +1,6 @@
+internal class DefaultPreset : ComponentContainer {
+	internal DefaultPreset()
+		: base(61445)
+	{
+	}
+}

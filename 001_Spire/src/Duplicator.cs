@@ -1,0 +1,7 @@
+internal sealed class Duplicator : CloneableBase2
+{
+    public override CloneableBase2 CreateInstance()
+    {
+        return new Duplicator();
+    }
+}

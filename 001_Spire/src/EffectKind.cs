@@ -1,0 +1,6 @@
+internal enum EffectKind : sbyte
+{
+    Value0,
+    Value1,
+    Value2
+}

@@ -1,0 +1,6 @@
+internal sealed class EmptyNode : sprὪ
+{
+	public EmptyNode()
+	{
+	}
+}

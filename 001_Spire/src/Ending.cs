@@ -1,0 +1,12 @@
+using System.Web;
+using System.Xml.Serialization;
+
+/// <summary>
+/// Three int values numbered 0, 1 and 2.
+/// </summary>
+internal enum Ending
+{
+	Option0,
+	Option1,
+	Option2
+}

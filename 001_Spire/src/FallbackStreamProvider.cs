@@ -1,0 +1,11 @@
+internal class FallbackStreamProvider : ParseOptions
+{
+    internal static readonly FallbackStreamProvider Instance;
+    public FallbackStreamProvider()
+    {
+    }
+    static FallbackStreamProvider()
+    {
+        Instance = new FallbackStreamProvider();
+    }
+}

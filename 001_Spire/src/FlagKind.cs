@@ -1,0 +1,5 @@
+internal enum FlagKind : sbyte
+{
+    Value0,
+    Value1
+}

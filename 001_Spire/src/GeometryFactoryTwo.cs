@@ -1,0 +1,56 @@
+using System.Drawing.Text;
+using Spire.Presentation.Drawing;
+using Spire.Presentation;
+using Spire.Presentation.Collections;
+
+    internal class GeometryFactoryTwo
+    {
+        public static GeometryXmlWriter CreateAlternateGeometry() 
+		{
+			return new GeometryXmlWriter(
+				new ShapeAdjust[0],
+				new PackedField[]
+				{
+					new PackedField(TextLineFormatCollection.b("", 11), ByteCode.Cosine, -27273042329618L, 2700000L, 0L, false),
+					new PackedField(TextLineFormatCollection.b("", 11), ByteCode.Sine, -27273042329619L, 2700000L, 0L, false),
+					new PackedField(TextLineFormatCollection.b("", 11), ByteCode.AddSubtract, -27273042329606L, 0L, -27273042329612L, false),
+					new PackedField(TextLineFormatCollection.b("", 11), ByteCode.AddSubtract, -27273042329606L, -27273042329612L, 0L, false),
+					new PackedField(TextLineFormatCollection.b("", 11), ByteCode.AddSubtract, -27273042329607L, 0L, -27273042329613L, false),
+					new PackedField(TextLineFormatCollection.b("", 11), ByteCode.AddSubtract, -27273042329607L, -27273042329613L, 0L, false),
+					new PackedField(TextLineFormatCollection.b("", 11), ByteCode.MultiplyDivide, -27273042329602L, 1L, 2L, true),
+					new PackedField(TextLineFormatCollection.b("", 11), ByteCode.MultiplyDivide, -27273042329603L, 1L, 2L, true),
+					new PackedField(TextLineFormatCollection.b("", 11), ByteCode.MultiplyDivide, -27273042329601L, 3L, 4L, true),
+					new PackedField(TextLineFormatCollection.b("", 11), ByteCode.MultiplyDivide, -27273042329601L, 1L, 2L, true),
+					new PackedField(TextLineFormatCollection.b("", 11), ByteCode.MultiplyDivide, -27273042329601L, 1L, 4L, true)
+				},
+				new GeometryXmlWriter.AdjustItem[]
+				{
+					new GeometryXmlWriter.AdjustItem(-27273042329606L, -27273042329609L, -27273042329620L),
+					new GeometryXmlWriter.AdjustItem(-27273042329614L, -27273042329616L, -27273042329620L),
+					new GeometryXmlWriter.AdjustItem(-27273042329608L, -27273042329607L, -27273042329621L),
+					new GeometryXmlWriter.AdjustItem(-27273042329614L, -27273042329617L, -27273042329622L),
+					new GeometryXmlWriter.AdjustItem(-27273042329606L, -27273042329611L, -27273042329622L),
+					new GeometryXmlWriter.AdjustItem(-27273042329615L, -27273042329617L, -27273042329622L),
+					new GeometryXmlWriter.AdjustItem(-27273042329610L, -27273042329607L, 0L),
+					new GeometryXmlWriter.AdjustItem(-27273042329615L, -27273042329616L, -27273042329620L)
+				},
+				null,
+				new GeometryPath[]
+				{
+					new GeometryPath(
+						new ByteKind[] { ByteKind.MoveTo, ByteKind.ArcTo, ByteKind.ArcTo, ByteKind.ArcTo, ByteKind.ArcTo, ByteKind.Close },
+						new long[] { -27273042329608L, -27273042329607L, -27273042329618L, -27273042329619L, -27273042329621L, -27273042329622L, -27273042329618L, -27273042329619L, -27273042329620L, -27273042329622L, -27273042329618L, -27273042329619L, 0L, -27273042329622L, -27273042329618L, -27273042329619L, -27273042329622L, -27273042329622L },
+						0L, 0L, ByteFlag.Normal, false, false),
+					new GeometryPath(
+						new ByteKind[] { ByteKind.MoveTo, ByteKind.LineTo, ByteKind.MoveTo, ByteKind.LineTo },
+						new long[] { -27273042329614L, -27273042329616L, -27273042329615L, -27273042329617L, -27273042329615L, -27273042329616L, -27273042329614L, -27273042329617L },
+						0L, 0L, ByteFlag.None, true, false),
+					new GeometryPath(
+						new ByteKind[] { ByteKind.MoveTo, ByteKind.ArcTo, ByteKind.ArcTo, ByteKind.ArcTo, ByteKind.ArcTo, ByteKind.Close },
+						new long[] { -27273042329608L, -27273042329607L, -27273042329618L, -27273042329619L, -27273042329621L, -27273042329622L, -27273042329618L, -27273042329619L, -27273042329620L, -27273042329622L, -27273042329618L, -27273042329619L, 0L, -27273042329622L, -27273042329618L, -27273042329619L, -27273042329622L, -27273042329622L },
+						0L, 0L, ByteFlag.None, true, true)
+				},
+				new GeometryXmlWriter.LinkItem(-27273042329614L, -27273042329616L),
+				new GeometryXmlWriter.LinkItem(-27273042329615L, -27273042329617L));
+		}
+    }

@@ -1,0 +1,9 @@
+internal enum GlowKind
+{
+    Value0,
+    Value1,
+    Value2,
+    Value3,
+    Value4,
+    Value5
+}

@@ -1,0 +1,4 @@
+internal interface IBinaryHolder
+{
+    xb GetValue();
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Implementers return their contents as a byte array.
+/// </summary>
+internal interface IByteSource
+{
+	byte[] GetBytes();
+}

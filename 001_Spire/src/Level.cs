@@ -1,0 +1,24 @@
+using System.Web;
+using System.Xml.Serialization;
+
+/// <summary>
+/// Fifteen sbyte values numbered 0 through 14.
+/// </summary>
+internal enum Level : sbyte
+{
+	Option0,
+	Option1,
+	Option2,
+	Option3,
+	Option4,
+	Option5,
+	Option6,
+	Option7,
+	Option8,
+	Option9,
+	Option10,
+	Option11,
+	Option12,
+	Option13,
+	Option14
+}

@@ -1,0 +1,6 @@
+internal enum LevelKind
+{
+    Value0,
+    Value1,
+    Value2
+}

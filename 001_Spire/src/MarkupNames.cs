@@ -1,0 +1,8 @@
+using Spire.Presentation.Collections;
+
+internal partial class MarkupNames
+{
+    public MarkupNames()
+    {
+    }
+}

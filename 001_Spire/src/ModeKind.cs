@@ -1,0 +1,5 @@
+internal enum ModeKind
+{
+    Value0 = 0,
+    Value1
+}

@@ -1,0 +1,38 @@
+using System.Xml;
+using Spire.Presentation.Collections;
+
+internal class NamedShapeElement : PresentationXmlElement2
+{
+	public NamedShapeElement(string A_0, string A_1, string A_2, XmlDocument A_3) : base(A_0, A_1, A_2, A_3)
+	{
+	}
+	[System.Runtime.CompilerServices.SpecialName]
+	public string PrimaryValue()
+	{
+		return this.GetStringAttribute(Spire.Presentation.Collections.AnimationEffectCollection.b("", 2), NamedShapeElement.TargetAttribute, "");
+	}
+	[System.Runtime.CompilerServices.SpecialName]
+	public void SecondaryValue(string A_0)
+	{
+		this.SetAttribute(Spire.Presentation.Collections.AnimationEffectCollection.b("", 2), NamedShapeElement.TargetAttribute, A_0);
+	}
+	[System.Runtime.CompilerServices.SpecialName]
+	public string SecondaryValue()
+	{
+		return this.GetStringAttribute(Spire.Presentation.Collections.AnimationEffectCollection.b("", 11), NamedShapeElement.TargetAttribute, "");
+	}
+	[System.Runtime.CompilerServices.SpecialName]
+	public void PrimaryValue(string A_0)
+	{
+		this.SetAttribute(Spire.Presentation.Collections.AnimationEffectCollection.b("", 4), NamedShapeElement.TargetAttribute, A_0);
+	}
+	static NamedShapeElement()
+	{
+		NamedShapeElement.KeyAttribute = Spire.Presentation.Collections.AnimationEffectCollection.b("", 18);
+		NamedShapeElement.ValueAttribute = Spire.Presentation.Collections.AnimationEffectCollection.b("", 18);
+		NamedShapeElement.TargetAttribute = Spire.Presentation.Collections.AnimationEffectCollection.b("", 18);
+	}
+	internal static readonly string KeyAttribute;
+	internal static readonly string ValueAttribute;
+	internal static readonly string TargetAttribute;
+}

@@ -1,0 +1,5 @@
+internal enum OptionState
+{
+    Value0 = 0,
+    Value1
+}

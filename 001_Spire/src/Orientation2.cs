@@ -1,0 +1,5 @@
+internal enum Orientation2 : sbyte
+{
+    Value0,
+    Value1
+}

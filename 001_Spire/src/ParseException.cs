@@ -1,0 +1,13 @@
+using System;
+internal class ParseException : Exception
+{
+	public ParseException(string msg)
+		: base(msg)
+	{
+	}
+
+	public ParseException(string msg, Exception throwable)
+		: base(msg, throwable)
+	{
+	}
+}

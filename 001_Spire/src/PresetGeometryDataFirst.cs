@@ -1,0 +1,156 @@
+using Spire.Presentation;
+
+internal class PresetGeometryDataFirst
+{
+	public static GeometryXmlWriter CreateFirstGeometry()
+	{
+		return new GeometryXmlWriter(new ShapeAdjust[3]
+		{
+			new ShapeAdjust("", 23520L),
+			new ShapeAdjust("", 6600000L),
+			new ShapeAdjust("", 11760L)
+		}, new PackedField[59]
+		{
+			new PackedField("", (ByteCode)11, 0L, 27273042316901L, 50000L, false),
+			new PackedField("", (ByteCode)11, 4200000L, 27273042316902L, 6600000L, false),
+			new PackedField("", (ByteCode)0, -27273042329612L, 2L, 1L, false),
+			new PackedField("", (ByteCode)1, 100000L, 0L, -27273042329614L, false),
+			new PackedField("", (ByteCode)11, 0L, 27273042316903L, -27273042329615L, false),
+			new PackedField("", (ByteCode)0, -27273042329603L, -27273042329612L, 100000L, false),
+			new PackedField("", (ByteCode)0, -27273042329603L, -27273042329616L, 200000L, false),
+			new PackedField("", (ByteCode)0, -27273042329602L, 73490L, 200000L, false),
+			new PackedField("", (ByteCode)1, -27273042329606L, 0L, -27273042329619L, false),
+			new PackedField("", (ByteCode)1, -27273042329606L, -27273042329619L, 0L, false),
+			new PackedField("", (ByteCode)1, -27273042329607L, 0L, -27273042329618L, false),
+			new PackedField("", (ByteCode)1, -27273042329607L, -27273042329618L, 0L, false),
+			new PackedField("", (ByteCode)1, -27273042329622L, 0L, -27273042329617L, false),
+			new PackedField("", (ByteCode)1, -27273042329623L, -27273042329617L, 0L, false),
+			new PackedField("", (ByteCode)1, -27273042329613L, 0L, -27273042329667L, false),
+			new PackedField("", (ByteCode)15, -27273042329668L, -27273042329626L, 0L, false),
+			new PackedField("", (ByteCode)10, -27273042329627L, -27273042329668L, 0L, false),
+			new PackedField("", (ByteCode)0, -27273042329628L, -27273042329617L, -27273042329668L, false),
+			new PackedField("", (ByteCode)0, -27273042329629L, 1L, 2L, false),
+			new PackedField("", (ByteCode)1, -27273042329606L, -27273042329627L, -27273042329630L, false),
+			new PackedField("", (ByteCode)0, -27273042329627L, -27273042329624L, -27273042329668L, false),
+			new PackedField("", (ByteCode)1, -27273042329631L, 0L, -27273042329632L, false),
+			new PackedField("", (ByteCode)0, -27273042329627L, -27273042329622L, -27273042329668L, false),
+			new PackedField("", (ByteCode)1, -27273042329631L, 0L, -27273042329634L, false),
+			new PackedField("", (ByteCode)0, -27273042329627L, -27273042329623L, -27273042329668L, false),
+			new PackedField("", (ByteCode)1, -27273042329631L, 0L, -27273042329636L, false),
+			new PackedField("", (ByteCode)0, -27273042329627L, -27273042329625L, -27273042329668L, false),
+			new PackedField("", (ByteCode)1, -27273042329631L, 0L, -27273042329638L, false),
+			new PackedField("", (ByteCode)0, -27273042329627L, 2L, 1L, false),
+			new PackedField("", (ByteCode)1, -27273042329631L, 0L, -27273042329640L, false),
+			new PackedField("", (ByteCode)1, -27273042329631L, -27273042329629L, 0L, false),
+			new PackedField("", (ByteCode)1, -27273042329633L, -27273042329629L, 0L, false),
+			new PackedField("", (ByteCode)1, -27273042329635L, -27273042329629L, 0L, false),
+			new PackedField("", (ByteCode)1, -27273042329637L, -27273042329629L, 0L, false),
+			new PackedField("", (ByteCode)1, -27273042329639L, -27273042329629L, 0L, false),
+			new PackedField("", (ByteCode)1, -27273042329641L, -27273042329629L, 0L, false),
+			new PackedField("", (ByteCode)0, -27273042329617L, -27273042329668L, -27273042329628L, false),
+			new PackedField("", (ByteCode)1, -27273042329631L, -27273042329648L, 0L, false),
+			new PackedField("", (ByteCode)1, -27273042329642L, 0L, -27273042329648L, false),
+			new PackedField("", (ByteCode)3, -27273042329626L, -27273042329649L, -27273042329642L, false),
+			new PackedField("", (ByteCode)3, -27273042329626L, -27273042329631L, -27273042329650L, false),
+			new PackedField("", (ByteCode)0, -27273042329617L, -27273042329627L, -27273042329628L, false),
+			new PackedField("", (ByteCode)1, 0L, 0L, -27273042329653L, false),
+			new PackedField("", (ByteCode)3, -27273042329626L, -27273042329653L, -27273042329609L, false),
+			new PackedField("", (ByteCode)3, -27273042329626L, -27273042329609L, -27273042329654L, false),
+			new PackedField("", (ByteCode)1, -27273042329602L, 0L, -27273042329651L, false),
+			new PackedField("", (ByteCode)1, -27273042329602L, 0L, -27273042329652L, false),
+			new PackedField("", (ByteCode)1, -27273042329603L, 0L, -27273042329655L, false),
+			new PackedField("", (ByteCode)1, -27273042329603L, 0L, -27273042329656L, false),
+			new PackedField("", (ByteCode)2, -27273042329651L, -27273042329652L, 2L, false),
+			new PackedField("", (ByteCode)2, -27273042329658L, -27273042329657L, 2L, false),
+			new PackedField("", (ByteCode)2, -27273042329655L, -27273042329656L, 2L, false),
+			new PackedField("", (ByteCode)2, -27273042329624L, -27273042329622L, 2L, false),
+			new PackedField("", (ByteCode)2, -27273042329623L, -27273042329625L, 2L, false),
+			new PackedField("", (ByteCode)2, -27273042329660L, -27273042329659L, 2L, false),
+			new PackedField("", (ByteCode)0, -27273042329601L, 1L, 4L, true),
+			new PackedField("", (ByteCode)0, -27273042329603L, 1L, 2L, true),
+			new PackedField("", (ByteCode)0, -27273042329601L, 1L, 2L, true),
+			new PackedField("", (ByteCode)0, -27273042329601L, 3L, 4L, true)
+		}, new GeometryXmlWriter.AdjustItem[6]
+		{
+			new GeometryXmlWriter.AdjustItem(-27273042329621L, -27273042329664L, 0L),
+			new GeometryXmlWriter.AdjustItem(-27273042329621L, -27273042329665L, 0L),
+			new GeometryXmlWriter.AdjustItem(-27273042329662L, -27273042329666L, -27273042329667L),
+			new GeometryXmlWriter.AdjustItem(-27273042329620L, -27273042329664L, -27273042329669L),
+			new GeometryXmlWriter.AdjustItem(-27273042329620L, -27273042329665L, -27273042329669L),
+			new GeometryXmlWriter.AdjustItem(-27273042329661L, -27273042329663L, -27273042329670L)
+		}, new GeometryXmlWriter.CellItem[3]
+		{
+			new GeometryXmlWriter.CellItem(false, long.MaxValue, long.MaxValue, long.MaxValue, 27273042316901L, 0L, 50000L, -27273042329608L, -27273042329624L),
+			new GeometryXmlWriter.CellItem(true, long.MaxValue, long.MaxValue, long.MaxValue, 27273042316902L, 4200000L, 6600000L, -27273042329652L, -27273042329609L),
+			new GeometryXmlWriter.CellItem(false, long.MaxValue, long.MaxValue, long.MaxValue, 27273042316903L, 0L, -27273042329615L, -27273042329610L, -27273042329622L)
+		}, new GeometryPath[1]
+		{
+			new GeometryPath(new ByteKind[21]
+			{
+				(ByteKind)1,
+				(ByteKind)2,
+				(ByteKind)2,
+				(ByteKind)2,
+				(ByteKind)2,
+				(ByteKind)2,
+				(ByteKind)2,
+				(ByteKind)2,
+				(ByteKind)2,
+				(ByteKind)2,
+				(ByteKind)2,
+				(ByteKind)2,
+				(ByteKind)2,
+				(ByteKind)2,
+				(ByteKind)2,
+				(ByteKind)2,
+				(ByteKind)2,
+				(ByteKind)2,
+				(ByteKind)2,
+				(ByteKind)2,
+				(ByteKind)0
+			}, new long[40]
+			{
+				-27273042329620L,
+				-27273042329624L,
+				-27273042329633L,
+				-27273042329624L,
+				-27273042329652L,
+				-27273042329656L,
+				-27273042329651L,
+				-27273042329655L,
+				-27273042329643L,
+				-27273042329624L,
+				-27273042329621L,
+				-27273042329624L,
+				-27273042329621L,
+				-27273042329622L,
+				-27273042329644L,
+				-27273042329622L,
+				-27273042329645L,
+				-27273042329623L,
+				-27273042329621L,
+				-27273042329623L,
+				-27273042329621L,
+				-27273042329625L,
+				-27273042329646L,
+				-27273042329625L,
+				-27273042329658L,
+				-27273042329660L,
+				-27273042329657L,
+				-27273042329659L,
+				-27273042329639L,
+				-27273042329625L,
+				-27273042329620L,
+				-27273042329625L,
+				-27273042329620L,
+				-27273042329623L,
+				-27273042329637L,
+				-27273042329623L,
+				-27273042329635L,
+				-27273042329622L,
+				-27273042329620L,
+				-27273042329622L
+			}, 0L, 0L, (ByteFlag)1, true, true)
+		}, new GeometryXmlWriter.LinkItem(-27273042329620L, -27273042329624L), new GeometryXmlWriter.LinkItem(-27273042329621L, -27273042329625L));
+	}
+}

@@ -1,0 +1,146 @@
+internal class PresetShapeFactoryC
+{
+    public static GeometryXmlWriter CreateThirdShapeGeometry()
+    {
+        return new GeometryXmlWriter(new Spire.Presentation.ShapeAdjust[]
+        {
+            new Spire.Presentation.ShapeAdjust("", 37500L)
+        }, new PackedField[]
+        {
+            new PackedField("", ByteCode.Pin, 0L, 27273042316901L, 50000L, false),
+            new PackedField("", ByteCode.Cos, -27273042329642L, 1800000L, 0L, false),
+            new PackedField("", ByteCode.Sin, -27273042329643L, 3600000L, 0L, false),
+            new PackedField("", ByteCode.AddSubtract, -27273042329606L, 0L, -27273042329613L, false),
+            new PackedField("", ByteCode.MultiplyDivide, -27273042329602L, 3L, 4L, false),
+            new PackedField("", ByteCode.AddSubtract, -27273042329606L, -27273042329613L, 0L, false),
+            new PackedField("", ByteCode.AddSubtract, -27273042329607L, 0L, -27273042329614L, false),
+            new PackedField("", ByteCode.MultiplyDivide, -27273042329603L, 3L, 4L, false),
+            new PackedField("", ByteCode.AddSubtract, -27273042329607L, -27273042329614L, 0L, false),
+            new PackedField("", ByteCode.MultiplyDivide, -27273042329642L, -27273042329612L, 50000L, false),
+            new PackedField("", ByteCode.MultiplyDivide, -27273042329643L, -27273042329612L, 50000L, false),
+            new PackedField("", ByteCode.Cos, -27273042329621L, 900000L, 0L, false),
+            new PackedField("", ByteCode.Cos, -27273042329621L, 2700000L, 0L, false),
+            new PackedField("", ByteCode.Cos, -27273042329621L, 4500000L, 0L, false),
+            new PackedField("", ByteCode.Sin, -27273042329622L, 4500000L, 0L, false),
+            new PackedField("", ByteCode.Sin, -27273042329622L, 2700000L, 0L, false),
+            new PackedField("", ByteCode.Sin, -27273042329622L, 900000L, 0L, false),
+            new PackedField("", ByteCode.AddSubtract, -27273042329606L, 0L, -27273042329623L, false),
+            new PackedField("", ByteCode.AddSubtract, -27273042329606L, 0L, -27273042329624L, false),
+            new PackedField("", ByteCode.AddSubtract, -27273042329606L, 0L, -27273042329625L, false),
+            new PackedField("", ByteCode.AddSubtract, -27273042329606L, -27273042329625L, 0L, false),
+            new PackedField("", ByteCode.AddSubtract, -27273042329606L, -27273042329624L, 0L, false),
+            new PackedField("", ByteCode.AddSubtract, -27273042329606L, -27273042329623L, 0L, false),
+            new PackedField("", ByteCode.AddSubtract, -27273042329607L, 0L, -27273042329626L, false),
+            new PackedField("", ByteCode.AddSubtract, -27273042329607L, 0L, -27273042329627L, false),
+            new PackedField("", ByteCode.AddSubtract, -27273042329607L, 0L, -27273042329628L, false),
+            new PackedField("", ByteCode.AddSubtract, -27273042329607L, -27273042329628L, 0L, false),
+            new PackedField("", ByteCode.AddSubtract, -27273042329607L, -27273042329627L, 0L, false),
+            new PackedField("", ByteCode.AddSubtract, -27273042329607L, -27273042329626L, 0L, false),
+            new PackedField("", ByteCode.AddSubtract, -27273042329607L, 0L, -27273042329622L, false),
+            new PackedField("", ByteCode.MultiplyDivide, -27273042329602L, 1L, 2L, true),
+            new PackedField("", ByteCode.MultiplyDivide, -27273042329603L, 1L, 2L, true),
+            new PackedField("", ByteCode.MultiplyDivide, -27273042329603L, 1L, 4L, true),
+            new PackedField("", ByteCode.MultiplyDivide, -27273042329601L, 1L, 4L, true),
+            new PackedField("", ByteCode.MultiplyDivide, -27273042329602L, 1L, 4L, true),
+            new PackedField("", ByteCode.MultiplyDivide, -27273042329601L, 1L, 2L, true),
+            new PackedField("", ByteCode.MultiplyDivide, -27273042329601L, 3L, 4L, true)
+        }, new GeometryXmlWriter.AdjustItem[]
+        {
+            new GeometryXmlWriter.AdjustItem(-27273042329617L, -27273042329644L, 0L),
+            new GeometryXmlWriter.AdjustItem(-27273042329610L, -27273042329607L, 0L),
+            new GeometryXmlWriter.AdjustItem(-27273042329617L, -27273042329619L, 0L),
+            new GeometryXmlWriter.AdjustItem(-27273042329616L, -27273042329620L, -27273042329645L),
+            new GeometryXmlWriter.AdjustItem(-27273042329606L, -27273042329611L, -27273042329645L),
+            new GeometryXmlWriter.AdjustItem(-27273042329646L, -27273042329620L, -27273042329645L),
+            new GeometryXmlWriter.AdjustItem(-27273042329615L, -27273042329619L, -27273042329647L),
+            new GeometryXmlWriter.AdjustItem(-27273042329608L, -27273042329607L, -27273042329647L),
+            new GeometryXmlWriter.AdjustItem(-27273042329615L, -27273042329644L, -27273042329647L),
+            new GeometryXmlWriter.AdjustItem(-27273042329646L, -27273042329618L, -27273042329648L),
+            new GeometryXmlWriter.AdjustItem(-27273042329606L, -27273042329609L, -27273042329648L),
+            new GeometryXmlWriter.AdjustItem(-27273042329616L, -27273042329618L, -27273042329648L)
+        }, new GeometryXmlWriter.CellItem[]
+        {
+            new GeometryXmlWriter.CellItem(false, 9223372036854775807L, 9223372036854775807L, 9223372036854775807L, 27273042316901L, 0L, 50000L, -27273042329606L, -27273042329641L)
+        }, new GeometryPath[]
+        {
+            new GeometryPath(new ByteKind[]
+            {
+                ByteKind.MoveTo,
+                ByteKind.LineTo,
+                ByteKind.LineTo,
+                ByteKind.LineTo,
+                ByteKind.LineTo,
+                ByteKind.LineTo,
+                ByteKind.LineTo,
+                ByteKind.LineTo,
+                ByteKind.LineTo,
+                ByteKind.LineTo,
+                ByteKind.LineTo,
+                ByteKind.LineTo,
+                ByteKind.LineTo,
+                ByteKind.LineTo,
+                ByteKind.LineTo,
+                ByteKind.LineTo,
+                ByteKind.LineTo,
+                ByteKind.LineTo,
+                ByteKind.LineTo,
+                ByteKind.LineTo,
+                ByteKind.LineTo,
+                ByteKind.LineTo,
+                ByteKind.LineTo,
+                ByteKind.LineTo,
+                ByteKind.Close
+            }, new long[]
+            {
+                -27273042329608L,
+                -27273042329607L,
+                -27273042329629L,
+                -27273042329637L,
+                -27273042329615L,
+                -27273042329644L,
+                -27273042329630L,
+                -27273042329636L,
+                -27273042329646L,
+                -27273042329618L,
+                -27273042329631L,
+                -27273042329635L,
+                -27273042329606L,
+                -27273042329609L,
+                -27273042329632L,
+                -27273042329635L,
+                -27273042329616L,
+                -27273042329618L,
+                -27273042329633L,
+                -27273042329636L,
+                -27273042329617L,
+                -27273042329644L,
+                -27273042329634L,
+                -27273042329637L,
+                -27273042329610L,
+                -27273042329607L,
+                -27273042329634L,
+                -27273042329638L,
+                -27273042329617L,
+                -27273042329619L,
+                -27273042329633L,
+                -27273042329639L,
+                -27273042329616L,
+                -27273042329620L,
+                -27273042329632L,
+                -27273042329640L,
+                -27273042329606L,
+                -27273042329611L,
+                -27273042329631L,
+                -27273042329640L,
+                -27273042329646L,
+                -27273042329620L,
+                -27273042329630L,
+                -27273042329639L,
+                -27273042329615L,
+                -27273042329619L,
+                -27273042329629L,
+                -27273042329638L
+            }, 0L, 0L, ByteFlag.Normal, true, true)
+        }, new GeometryXmlWriter.LinkItem(-27273042329630L, -27273042329636L), new GeometryXmlWriter.LinkItem(-27273042329633L, -27273042329639L));
+    }
+}

@@ -1,0 +1,75 @@
+internal class PrimaryTimelineFactory
+{
+	public static AnimationEffectTables CreatePrimaryTimeline()
+	{
+		return new AnimationEffectTables(new Spire.Presentation.ShapeAdjust[6]
+		{
+			new Spire.Presentation.ShapeAdjust(__(8), 18750L),
+			new Spire.Presentation.ShapeAdjust(__(8), -8333L),
+			new Spire.Presentation.ShapeAdjust(__(8), 18750L),
+			new Spire.Presentation.ShapeAdjust(__(8), -16667L),
+			new Spire.Presentation.ShapeAdjust(__(8), 112500L),
+			new Spire.Presentation.ShapeAdjust(__(8), -46667L)
+		}, new FormulaTerm[9]
+		{
+			new FormulaTerm(__(8), EffectKind.MultiplyDivide, -27273042329603L, 27273042316901L, 100000L, false),
+			new FormulaTerm(__(8), EffectKind.MultiplyDivide, -27273042329602L, 27273042316902L, 100000L, false),
+			new FormulaTerm(__(8), EffectKind.MultiplyDivide, -27273042329603L, 27273042316903L, 100000L, false),
+			new FormulaTerm(__(8), EffectKind.MultiplyDivide, -27273042329602L, 27273042316904L, 100000L, false),
+			new FormulaTerm(__(8), EffectKind.MultiplyDivide, -27273042329603L, 27273042316905L, 100000L, false),
+			new FormulaTerm(__(8), EffectKind.MultiplyDivide, -27273042329602L, 27273042316906L, 100000L, false),
+			new FormulaTerm(__(8), EffectKind.MultiplyDivide, -27273042329601L, 1L, 4L, true),
+			new FormulaTerm(__(8), EffectKind.MultiplyDivide, -27273042329601L, 1L, 2L, true),
+			new FormulaTerm(__(8), EffectKind.MultiplyDivide, -27273042329601L, 3L, 4L, true)
+		}, new AnimationEffectTables.AdjustRecord[4]
+		{
+			new AnimationEffectTables.AdjustRecord(-27273042329610L, -27273042329607L, 0L),
+			new AnimationEffectTables.AdjustRecord(-27273042329606L, -27273042329611L, -27273042329618L),
+			new AnimationEffectTables.AdjustRecord(-27273042329608L, -27273042329607L, -27273042329619L),
+			new AnimationEffectTables.AdjustRecord(-27273042329606L, -27273042329609L, -27273042329620L)
+		}, new AnimationEffectTables.BlockEntry[3]
+		{
+			new AnimationEffectTables.BlockEntry(false, 27273042316902L, -2147483647L, 2147483647L, 27273042316901L, -2147483647L, 2147483647L, -27273042329613L, -27273042329612L),
+			new AnimationEffectTables.BlockEntry(false, 27273042316904L, -2147483647L, 2147483647L, 27273042316903L, -2147483647L, 2147483647L, -27273042329615L, -27273042329614L),
+			new AnimationEffectTables.BlockEntry(false, 27273042316906L, -2147483647L, 2147483647L, 27273042316905L, -2147483647L, 2147483647L, -27273042329617L, -27273042329616L)
+		}, new AnimationTrack[2]
+		{
+			new AnimationTrack(new ConnectorType[5]
+			{
+				ConnectorType.MoveTo,
+				ConnectorType.LineTo,
+				ConnectorType.LineTo,
+				ConnectorType.LineTo,
+				default(ConnectorType)
+			}, new long[8]
+			{
+				-27273042329608L,
+				-27273042329609L,
+				-27273042329610L,
+				-27273042329609L,
+				-27273042329610L,
+				-27273042329611L,
+				-27273042329608L,
+				-27273042329611L
+			}, 0L, 0L, CodeKind.Normal, false, false),
+			new AnimationTrack(new ConnectorType[3]
+			{
+				ConnectorType.MoveTo,
+				ConnectorType.LineTo,
+				ConnectorType.LineTo
+			}, new long[6]
+			{
+				-27273042329613L,
+				-27273042329612L,
+				-27273042329615L,
+				-27273042329614L,
+				-27273042329617L,
+				-27273042329616L
+			}, 0L, 0L, CodeKind.None, true, false)
+		}, new AnimationEffectTables.AdjustGuide(-27273042329608L, -27273042329609L), new AnimationEffectTables.AdjustGuide(-27273042329610L, -27273042329611L));
+	}
+
+	public PrimaryTimelineFactory()
+	{
+	}
+}

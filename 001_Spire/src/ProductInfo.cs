@@ -1,0 +1,30 @@
+using System;
+using System.Reflection;
+using System.Resources;
+
+using Spire.License;
+
+internal class ProductInfo
+{
+    internal const string Version = "2.1.0.0";
+
+    private const string ProductSuffix = "";
+
+    internal const string ProductPrefix = "Spire.Presentation for .NET ";
+
+    internal const string ProductName = "Spire.Presentation for .NET";
+
+    internal const string BuildId = "c86106cc";
+
+    internal const string ProductTitle = "Spire.Presentation for .NET";
+
+    internal const string BuildDate = "2013.12.17";
+
+    internal const string AssemblyVersion = "2.1.0.0";
+
+    internal const string FileVersion = "2.1.0.0";
+
+    internal const int MajorRelease = 2;
+
+    internal const int MinorRelease = 1;
+}

@@ -1,0 +1,8 @@
+using System.Drawing;
+internal class Quadrilateral
+{
+    internal Point TopLeft;
+    internal Point TopRight;
+    internal Point BottomRight;
+    internal Point BottomLeft;
+}

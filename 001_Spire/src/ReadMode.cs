@@ -1,0 +1,20 @@
+using System;
+using System.Drawing.Imaging;
+using System.Web;
+using System.Windows.Forms;
+using Spire.License;
+using LanvoDex;
+using LanvoDex.Graphics;
+using LanvoDex.Security;
+
+/// <summary>
+/// Sequential is 0, so a default value of this enum selects it.
+/// </summary>
+internal enum ReadMode
+{
+    Sequential,
+
+    Random,
+
+    Streaming
+}

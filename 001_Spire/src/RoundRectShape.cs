@@ -1,0 +1,44 @@
+using System;
+internal class RoundRectShape : PresetGeometry
+{
+    public override PathBuilder BuildPath()
+    {
+        double adjust, corner, right, bottom, inset, insetRight, insetBottom;
+        PathBuilder path;
+        adjust = GeometryFormulas.Pin(0d, this.Adjustments().Value(Spire.Presentation.Collections.TextLineFormatCollection.Decode("", 8)), 50000d);
+        corner = GeometryFormulas.MulDiv(System.Math.Min(Context().Bounds().Height(), Context().Bounds().Width()), adjust, 100000d);
+        right = GeometryFormulas.AddSub(Context().Bounds().Width(), 0d, corner);
+        bottom = GeometryFormulas.AddSub(Context().Bounds().Height(), 0d, corner);
+        inset = GeometryFormulas.MulDiv(corner, 1d, 2d);
+        insetRight = GeometryFormulas.AddSub(Context().Bounds().Width(), 0d, inset);
+        insetBottom = GeometryFormulas.AddSub(Context().Bounds().Height(), 0d, inset);
+        path = new PathBuilder(Context());
+        path.Add(Context().Bounds().Width(), Context().Bounds().Height(), LineStyle2.Normal, false, true);
+        path.MoveTo(0d, corner);
+        path.Add(corner, 0d);
+        path.Add(right, 0d);
+        path.Add(Context().Bounds().Width(), corner);
+        path.Add(Context().Bounds().Width(), bottom);
+        path.Add(right, Context().Bounds().Height());
+        path.Add(corner, Context().Bounds().Height());
+        path.Add(0d, bottom);
+        path.Close();
+        path.Add(new ArcSegment3(inset, inset, insetRight, insetBottom));
+        return path;
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public override PresetKind Kind()
+    {
+        return PresetKind.Octagon;
+    }
+
+    protected override void InitAdjustments(GeometryFormulas.GuideBuilder A_0)
+    {
+        A_0.Add(Spire.Presentation.Collections.TextLineFormatCollection.Decode("", 19), 29289d);
+    }
+
+    public RoundRectShape(ShapeContext A_0) : base(A_0)
+    {
+    }
+}

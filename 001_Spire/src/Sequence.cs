@@ -1,0 +1,10 @@
+using System.Web;
+using System.Xml.Serialization;
+
+/// <summary>
+/// Six int values numbered 0 through 5.
+/// </summary>
+internal enum Sequence
+{
+	Option0, Option1, Option2, Option3, Option4, Option5
+}

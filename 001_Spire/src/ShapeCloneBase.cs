@@ -1,0 +1,11 @@
+using System;
+
+internal abstract class ShapeCloneBase : ICloneable
+{
+    public abstract ShapeCloneBase CreateCopy();
+
+    public object Clone()
+    {
+        return this.CreateCopy();
+    }
+}

@@ -1,0 +1,57 @@
+internal class ShapePresetOutline
+{
+    public static GeometryXmlWriter BuildOutlineGeometry()
+    {
+        GeometryXmlWriter result = new GeometryXmlWriter
+            (
+            #region AdjustValues
+            new Spire.Presentation.ShapeAdjust[]
+            {
+                new Spire.Presentation.ShapeAdjust(Spire.Presentation.Collections.TextLineFormatCollection.b("", 2), 16667L),
+                new Spire.Presentation.ShapeAdjust(Spire.Presentation.Collections.TextLineFormatCollection.b("", 2), 16667L),
+            }
+            #endregion
+            ,
+            new PackedField[]
+            {
+                new PackedField(Spire.Presentation.Collections.TextLineFormatCollection.b("", 2),ByteCode.Pin, 0L, 27273042316901L, 50000L, false),
+                new PackedField(Spire.Presentation.Collections.TextLineFormatCollection.b("", 2),ByteCode.Pin, 0L, 27273042316902L, 50000L, false),
+                new PackedField(Spire.Presentation.Collections.TextLineFormatCollection.b("", 2),ByteCode.MultiplyDivide, -27273042329604L, -27273042329612L, 100000L, false),
+                new PackedField(Spire.Presentation.Collections.TextLineFormatCollection.b("", 2),ByteCode.MultiplyDivide, -27273042329604L, -27273042329613L, 100000L, false),
+                new PackedField(Spire.Presentation.Collections.TextLineFormatCollection.b("", 2),ByteCode.AddSubtract, -27273042329610L, 0L, -27273042329615L, false),
+                new PackedField(Spire.Presentation.Collections.TextLineFormatCollection.b("", 2),ByteCode.MultiplyDivide, -27273042329614L, 29289L, 100000L, false),
+                new PackedField(Spire.Presentation.Collections.TextLineFormatCollection.b("", 2),ByteCode.AddDivide, -27273042329616L, -27273042329610L, 2L, false),
+                new PackedField(Spire.Presentation.Collections.TextLineFormatCollection.b("", 2),ByteCode.MultiplyDivide, -27273042329601L, 1L, 4L, true),
+                new PackedField(Spire.Presentation.Collections.TextLineFormatCollection.b("", 2),ByteCode.MultiplyDivide, -27273042329601L, 1L, 2L, true),
+                new PackedField(Spire.Presentation.Collections.TextLineFormatCollection.b("", 2),ByteCode.MultiplyDivide, -27273042329601L, 3L, 4L, true),
+            }
+            ,
+            new GeometryXmlWriter.AdjustItem[]
+            {
+                new GeometryXmlWriter.AdjustItem(-27273042329610L, -27273042329607L, 0L),
+                new GeometryXmlWriter.AdjustItem(-27273042329606L, -27273042329611L, -27273042329619L),
+                new GeometryXmlWriter.AdjustItem(-27273042329608L, -27273042329607L, -27273042329620L),
+                new GeometryXmlWriter.AdjustItem(-27273042329606L, -27273042329609L, -27273042329621L),
+            }
+            ,
+            new GeometryXmlWriter.CellItem[]
+            {
+                new GeometryXmlWriter.CellItem(false, 27273042316901L, 0L, 50000L, long.MaxValue, long.MaxValue, long.MaxValue, -27273042329614L, -27273042329609L),
+                new GeometryXmlWriter.CellItem(false, 27273042316902L, 0L, 50000L, long.MaxValue, long.MaxValue, long.MaxValue, -27273042329616L, -27273042329609L),
+            }
+            ,
+            new GeometryPath[]
+            {
+                new GeometryPath(new ByteKind[] { ByteKind.MoveTo, ByteKind.LineTo, ByteKind.LineTo, ByteKind.LineTo, ByteKind.LineTo, ByteKind.LineTo, ByteKind.ArcTo, ByteKind.Close },
+                                new long[] { -27273042329614L, -27273042329609L, -27273042329616L, -27273042329609L,
+                                -27273042329610L, -27273042329615L, -27273042329610L, -27273042329611L,
+                                -27273042329608L, -27273042329611L, -27273042329608L, -27273042329614L,
+                                -27273042329614L, -27273042329614L, -27273042329620L, -27273042329619L },
+                                0L, 0L, ByteFlag.Normal, true, true ),
+            },
+            new GeometryXmlWriter.LinkItem(-27273042329617L, -27273042329617L),
+            new GeometryXmlWriter.LinkItem(-27273042329618L, -27273042329611L)
+            );
+        return result;
+    }
+}

@@ -1,0 +1,5 @@
+internal enum SizeMode2
+{
+    Value0,
+    Value1
+}

@@ -1,0 +1,8 @@
+internal enum SpacingKind
+{
+    Value0,
+    Value1,
+    Value2,
+    Value3,
+    Value4
+}

@@ -1,0 +1,18 @@
+using Spire.Presentation.Drawing;
+using Spire.Presentation.Drawing.Messages;
+
+namespace Spire.Presentation
+{
+    /// <summary>
+    /// Represents the different types of fill can be applied to a PPT shape.
+    /// </summary>
+    public enum ShapeElementFillSource
+    {
+        NoFill,
+        Shape,
+        Lighten,
+        LightenLess,
+        Darken,
+        DarkenLess
+    }
+}

@@ -1,0 +1,6 @@
+namespace Spire.Presentation {
+    internal partial class SharedHelpers {
+        private SharedHelpers() {
+        }
+    }
+}

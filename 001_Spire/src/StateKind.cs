@@ -1,0 +1,6 @@
+internal enum StateKind
+{
+    Value0,
+    Value1,
+    Value2
+}

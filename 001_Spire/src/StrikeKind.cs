@@ -1,0 +1,6 @@
+internal enum StrikeKind
+{
+    Value0,
+    Value1,
+    Value2
+}

@@ -1,0 +1,37 @@
+using Spire.Presentation.Collections;
+using System.Xml;
+
+internal class StyleAttributeElement : PresentationXmlElement2
+{
+    internal static readonly string FirstAttributeName = AnimationEffectCollection.b("", 11);
+    internal static readonly string SecondAttributeName = AnimationEffectCollection.b("", 11);
+    internal static readonly string SharedAttributeName = AnimationEffectCollection.b("", 11);
+
+    public StyleAttributeElement(string A_0, string A_1, string A_2, XmlDocument A_3) : base(A_0, A_1, A_2, A_3)
+    {
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public string GetFirstValue()
+    {
+        return this.GetStringAttribute(AnimationEffectCollection.b("", 8), SharedAttributeName, "");
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public void SetSecondValue(string A_0)
+    {
+        this.SetAttribute(AnimationEffectCollection.b("", 0x13), SharedAttributeName, A_0);
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public string GetSecondValue()
+    {
+        return this.GetStringAttribute(AnimationEffectCollection.b("", 2), SharedAttributeName, "");
+    }
+
+    [System.Runtime.CompilerServices.SpecialName]
+    public void SetFirstValue(string A_0)
+    {
+        this.SetAttribute(AnimationEffectCollection.b("", 0x12), SharedAttributeName, A_0);
+    }
+}

@@ -1,0 +1,5 @@
+internal enum SwitchKind
+{
+    Value0 = 0,
+    Value1
+}

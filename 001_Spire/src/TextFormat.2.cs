@@ -1,0 +1,7 @@
+internal enum TextFormat
+{
+    Value0,
+    Value1,
+    Value2,
+    Value3
+}

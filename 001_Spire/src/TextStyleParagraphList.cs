@@ -1,0 +1,27 @@
+using System.Reflection;
+using Spire.Presentation;
+using Spire.Presentation.Collections;
+
+[DefaultMember("Item")]
+internal class TextStyleParagraphList
+{
+	private TextStyle textStyle;
+
+	internal TextStyleParagraphList(TextStyle style)
+	{
+		textStyle = style;
+	}
+
+	public ParagraphProperties GetParagraphProperties(int index)
+	{
+		if (index >= 0)
+		{
+			if (index <= 8)
+			{
+				return textStyle.acnl[index + 1];
+			}
+			throw new System.IndexOutOfRangeException(AnimationEffectCollection.b("", 16));
+		}
+		throw new System.IndexOutOfRangeException(AnimationEffectCollection.b("", 16));
+	}
+}

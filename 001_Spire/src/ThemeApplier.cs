@@ -1,0 +1,8 @@
+internal sealed class ThemeApplier
+{
+	public static void ApplyTheme(sprᤰ target)
+	{
+		new HeaderLayout(target).ᜀ();
+		new sprᩕ(target).ᜁ();
+	}
+}

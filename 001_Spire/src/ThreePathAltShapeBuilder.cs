@@ -1,0 +1,41 @@
+internal class ThreePathAltShapeBuilder
+{
+    public static GeometryXmlWriter BuildThreePathAltGeometry()
+    {
+            return new GeometryXmlWriter(new Spire.Presentation.ShapeAdjust[0], new PackedField[5]
+            {
+            new PackedField(Spire.Presentation.Collections.TextLineFormatCollection.b("", 11), (ByteCode)(byte)0, -27273042329602L, 3L, 4L, flag: false),
+            new PackedField(Spire.Presentation.Collections.TextLineFormatCollection.b("", 11), (ByteCode)(byte)0, -27273042329601L, 1L, 4L, flag: true),
+            new PackedField(Spire.Presentation.Collections.TextLineFormatCollection.b("", 11), (ByteCode)(byte)0, -27273042329602L, 1L, 4L, flag: true),
+            new PackedField(Spire.Presentation.Collections.TextLineFormatCollection.b("", 11), (ByteCode)(byte)0, -27273042329601L, 1L, 2L, flag: true),
+            new PackedField(Spire.Presentation.Collections.TextLineFormatCollection.b("", 11), (ByteCode)(byte)0, -27273042329601L, 3L, 4L, flag: true)
+            }, new GeometryXmlWriter.AdjustItem[4]
+            {
+            new GeometryXmlWriter.AdjustItem(-27273042329612L, -27273042329607L, 0L),
+            new GeometryXmlWriter.AdjustItem(-27273042329606L, -27273042329611L, -27273042329613L),
+            new GeometryXmlWriter.AdjustItem(-27273042329614L, -27273042329607L, -27273042329615L),
+            new GeometryXmlWriter.AdjustItem(-27273042329606L, -27273042329609L, -27273042329616L)
+            }, (GeometryXmlWriter.CellItem[])null, new GeometryPath[3]
+            {
+            new GeometryPath(new ByteKind[4]
+            {
+            (ByteKind)1,
+            (ByteKind)2,
+            (ByteKind)2,
+            default(ByteKind)
+            }, new long[6] { 0L, 0L, 2L, 0L, 1L, 2L }, 2L, 2L, (ByteFlag)(byte)1, flag: false, flag2: false),
+            new GeometryPath(new ByteKind[2]
+            {
+            (ByteKind)1,
+            (ByteKind)2
+            }, new long[4] { 2L, 4L, 3L, 4L }, 5L, 5L, (ByteFlag)(byte)0, flag: true, flag2: false),
+            new GeometryPath(new ByteKind[4]
+            {
+            (ByteKind)1,
+            (ByteKind)2,
+            (ByteKind)2,
+            default(ByteKind)
+            }, new long[6] { 0L, 0L, 2L, 0L, 1L, 2L }, 2L, 2L, (ByteFlag)(byte)0, flag: true, flag2: true)
+            }, new GeometryXmlWriter.LinkItem(-27273042329614L, -27273042329609L), new GeometryXmlWriter.LinkItem(-27273042329612L, -27273042329607L));
+    }
+}

@@ -1,0 +1,105 @@
+using System.Xml;
+using Spire.Presentation.Collections;
+
+internal class TwoValueElement : ElementBase
+{
+	private string firstValue;
+	private string secondValue;
+
+	protected override void ReadXml(XmlReader reader)
+	{
+		string name = reader.LocalName;
+		ReadAttributes(reader);
+		if (reader.IsEmptyElement)
+		{
+			return;
+		}
+		bool skipped = false;
+		while (true)
+		{
+			if (!skipped || reader.EOF)
+			{
+				if (!reader.Read())
+				{
+					return;
+				}
+			}
+			if (reader.NodeType == XmlNodeType.EndElement && reader.LocalName == name)
+			{
+				return;
+			}
+			skipped = false;
+			if (reader.NodeType == XmlNodeType.Element)
+			{
+				reader.Skip();
+				skipped = true;
+			}
+		}
+	}
+
+	private void ReadAttributes(XmlReader reader)
+	{
+		while (reader.MoveToNextAttribute())
+		{
+			if (reader.Prefix == TextLineFormatCollection.b("", 9))
+			{
+				continue;
+			}
+			string attributeName = __nc2356069e9d1e79ca9243781(reader);
+			if (attributeName == null)
+			{
+				continue;
+			}
+			if (attributeName == TextLineFormatCollection.b("", 9))
+			{
+				firstValue = reader.Value;
+			}
+			else if (attributeName == TextLineFormatCollection.b("", 9))
+			{
+				secondValue = reader.Value;
+			}
+		}
+		reader.MoveToElement();
+	}
+
+	public TwoValueElement(XmlReader reader)
+			: base(reader)
+	{
+	}
+
+	public TwoValueElement()
+	{
+	}
+
+	protected override void ResetDefaults()
+	{
+	}
+
+	protected override void ResetState()
+	{
+	}
+
+	protected override void InitializeState()
+	{
+	}
+
+	public override void WriteXml(string localName, XmlWriter writer, string ns)
+	{
+		writer.WriteStartElement(localName, ns, (string)null);
+		writer.WriteAttributeString(TextLineFormatCollection.b("", 6), firstValue);
+		writer.WriteAttributeString(TextLineFormatCollection.b("", 6), secondValue);
+		writer.WriteEndElement();
+	}
+
+	public string FirstValue
+	{
+		get { return firstValue; }
+		set { firstValue = value; }
+	}
+
+	public string SecondValue
+	{
+		get { return secondValue; }
+		set { secondValue = value; }
+	}
+}

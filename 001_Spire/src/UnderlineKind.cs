@@ -1,0 +1,6 @@
+internal enum UnderlineKind : sbyte
+{
+    Value0,
+    Value1,
+    Value2
+}

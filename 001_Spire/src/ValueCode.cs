@@ -1,0 +1,56 @@
+/// <summary>
+/// Values are explicit and not contiguous. 15, 32 to 63 and 73 onward are absent.
+/// </summary>
+internal enum ValueCode
+{
+	Value0 = 0,
+	Value1 = 1,
+	Value2 = 2,
+	Value3 = 3,
+	Value4 = 4,
+	Value5 = 5,
+	Value6 = 6,
+	Value7 = 7,
+	Value8 = 8,
+	Value9 = 9,
+	Value10 = 10,
+	Value11 = 11,
+	Value12 = 12,
+	Value13 = 13,
+	Value14 = 14,
+	Value16 = 16,
+	Value17 = 17,
+	Value18 = 18,
+	Value19 = 19,
+	Value20 = 20,
+	Value21 = 0x15,
+	Value22 = 0x16,
+	Value23 = 0x17,
+	Value24 = 0x18,
+	Value25 = 0x19,
+	Value26 = 0x1a,
+	Value27 = 0x1b,
+	Value28 = 0x1c,
+	Value29 = 0x1d,
+	Value30 = 30,
+	Value31 = 0x1f,
+	Value64 = 0x40,
+	Value65 = 0x41,
+	Value66 = 0x42,
+	Value67 = 0x43,
+	Value68 = 0x44,
+	Value69 = 0x45,
+	Value70 = 70,
+	Value71 = 0x47,
+	Value72 = 0x48,
+	Value4096 = 0x1000,
+	Value8192 = 0x2000,
+	Value16384 = 0x4000,
+	Value32768 = 0x8000,
+	Value65535 = 0xffff,
+	/// <summary>
+	/// Both of these names share 0xfff. Converting that number back to a name may give either one.
+	/// </summary>
+	Value4095 = 0xfff,
+	Value4095Alt = 0xfff
+}

@@ -1,0 +1,3 @@
+using System.Collections;
+
+internal delegate object ArgumentListHandler(ArrayList arguments, bool flag);

@@ -1,0 +1,6 @@
+internal class BindingContext
+{
+    public BindingContext(Worksheet2 worksheet)
+    {
+    }
+}

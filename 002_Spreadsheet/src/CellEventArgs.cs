@@ -1,0 +1,46 @@
+using System;
+
+/// <summary>
+/// Event data for a cell edit; handlers can set Cancel to stop the edit from going through.
+/// </summary>
+class CellEventArgs : EventArgs
+{
+    private CellLocation cell;
+    private object value;
+    
+    private bool cancel;
+
+    internal CellEventArgs(object value, CellLocation cell)
+    {
+        this.value = value;
+        this.cell = cell;
+    }
+
+    public CellLocation Cell
+    {
+        get
+        {
+            return cell;
+        }
+    }
+
+    public object Value
+    {
+        get
+        {
+            return value;
+        }
+    }
+
+    public bool Cancel
+    {
+        get
+        {
+            return cancel;
+        }
+        set
+        {
+            cancel = value;
+        }
+    }
+}

@@ -1,0 +1,1 @@
+internal delegate void CellEventHandler(object sender, spr᷊ e);

@@ -1,0 +1,3 @@
+using Spire.Spreadsheet.Forms;
+
+internal delegate void CellEventHandler(object sender, CellEventArgs e);

@@ -1,0 +1,1 @@
+internal delegate object CellListHandler(System.Collections.ArrayList items, bool flag);

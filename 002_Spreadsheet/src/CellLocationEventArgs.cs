@@ -1,0 +1,40 @@
+using System;
+
+/// <summary>
+/// Carries a cell location and value to handlers; a handler may set Cancel to true, and it starts
+/// false.
+/// </summary>
+internal class CellLocationEventArgs : EventArgs
+{
+	private CellLocation location;
+
+	private object value;
+
+	private bool cancel;
+
+	internal CellLocationEventArgs(object value, CellLocation location)
+	{
+		this.value = value;
+		this.location = location;
+	}
+
+	public CellLocation Location()
+	{
+		return location;
+	}
+
+	public object Value()
+	{
+		return value;
+	}
+
+	public bool Cancel()
+	{
+		return cancel;
+	}
+
+	public void Cancel(bool value)
+	{
+		cancel = value;
+	}
+}

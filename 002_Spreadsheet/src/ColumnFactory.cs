@@ -1,0 +1,8 @@
+using Spire.Spreadsheet;
+
+internal class ColumnFactory
+{
+	public ColumnFactory(Worksheet2 worksheet)
+	{
+	}
+}

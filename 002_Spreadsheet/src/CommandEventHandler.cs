@@ -1,0 +1,3 @@
+using Spire.Spreadsheet.Forms;
+
+internal delegate void CommandEventHandler(object sender, CommandEventArgs e);

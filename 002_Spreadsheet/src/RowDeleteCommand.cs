@@ -1,0 +1,89 @@
+using System.Collections;
+
+#pragma warning disable
+/// <summary>
+/// Undo step for a deleted row. Besides the cells it records each cell's name, a style copy and its
+/// format, in the same order as the cells list, so index i in all four lists refers to one cell.
+/// </summary>
+internal class RowDeleteCommand : SheetActionBase
+{
+	#region Fields
+
+	private Worksheet2 worksheet;
+	private int rowIndex;
+	private ArrayList cells;
+	private ArrayList names;
+	private ArrayList values;
+	private ArrayList formulas;
+	private SpreadColumn selection;
+	private object selectionRow;
+	private object selectionColumn;
+
+	#endregion Fields
+
+	#region Constructors
+
+	private RowDeleteCommand(Worksheet2 sheet, int rowIndex, ArrayList cells, SpreadColumn selection)
+	{
+		this.worksheet = sheet;
+		this.rowIndex = rowIndex;
+		this.cells = cells;
+		this.names = new ArrayList();
+		this.values = new ArrayList();
+		this.formulas = new ArrayList();
+		// A null cells list is allowed; the three parallel lists then stay empty.
+		if (this.cells != null)
+		{
+			foreach (SheetCell cell in this.cells)
+			{
+				this.names.Add(cell.GetName());
+				this.values.Add(cell.GetStyleCopy());
+				this.formulas.Add(cell.GetFormat());
+			}
+		}
+		this.selection = selection;
+		// The selection snapshot is taken only when a selection is given; otherwise both snapshot
+		// fields stay null.
+		if (selection != null)
+		{
+			this.selectionRow = selection.CloneStyle();
+			this.selectionColumn = selection.GetFormat();
+		}
+		Initialize(sheet.GetSpreadsheet(), sheet);
+	}
+
+	internal static RowDeleteCommand Create(Worksheet2 sheet, int rowIndex, ArrayList cells, SpreadColumn selection)
+	{
+		// Returns null instead of a step for a missing sheet or negative row, so callers must
+		// check before recording.
+		if (sheet == null || rowIndex < 0)
+		{
+			return null;
+		}
+		return new RowDeleteCommand(sheet, rowIndex, cells, selection);
+	}
+
+	#endregion Constructors
+
+	#region Undo Members
+
+	internal override void Undo()
+	{
+		SyncActiveSheet();
+		worksheet.RemoveColumnCore(rowIndex, false);
+		RefreshSheet();
+	}
+
+	internal override bool IsAffectedBy(Worksheet2 sheet, int row, int column)
+	{
+		if (!object.ReferenceEquals(worksheet, sheet))
+		{
+			return false;
+		}
+		// Only a sheet-wide change (row and column both -1) on this same sheet invalidates this
+		// step.
+		return row == -1 && column == -1;
+	}
+
+	#endregion Undo Members
+}

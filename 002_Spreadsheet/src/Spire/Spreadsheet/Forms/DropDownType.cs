@@ -1,0 +1,8 @@
+namespace Spire.Spreadsheet.Forms
+{
+    public enum DropDownType
+    {
+        DropDown,
+        DropDownList
+    }
+}

@@ -1,0 +1,4 @@
+namespace Spire.Spreadsheet.Forms
+{
+    public enum SortOrder { Ascending = 1, Descending = 2 };
+}

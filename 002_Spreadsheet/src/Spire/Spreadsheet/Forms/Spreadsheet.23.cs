@@ -1,0 +1,489 @@
+using System;
+using System.Drawing;
+using System.ComponentModel;
+using System.Windows.Forms;
+using Spire.Spreadsheet.Forms.Utility;
+
+namespace Spire.Spreadsheet.Forms
+{
+    public partial class Spreadsheet
+    {
+        protected override void Dispose(bool disposing)
+        {
+            if (backgroundThread != null)
+            {
+                if (backgroundThread.ThreadState != System.Threading.ThreadState.Stopped)
+                {
+                    backgroundThread.Abort();
+                }
+            }
+
+            if (disposing)
+            {
+                if (components != null)
+                {
+                    components.Dispose();
+                }
+            }
+            base.Dispose(disposing);
+        }
+
+        private void InitializeComponent()
+        {
+            this.components = new System.ComponentModel.Container();
+            this.mainPanel = new System.Windows.Forms.Panel();
+            this.horizontalScroll = new System.Windows.Forms.HScrollBar();
+            this.splitter = new System.Windows.Forms.Splitter();
+            this.verticalScroll = new System.Windows.Forms.VScrollBar();
+            this.CopyMenuItem = new System.Windows.Forms.MenuItem();
+            this.PasteMenuItem = new System.Windows.Forms.MenuItem();
+            this.CutMenuItem = new System.Windows.Forms.MenuItem();
+            this.InsertRowMenuItem = new System.Windows.Forms.MenuItem();
+            this.autoFillMenuItem = new System.Windows.Forms.MenuItem();
+            this.InsertColumnMenuItem = new System.Windows.Forms.MenuItem();
+            this.UnmergeMenuItem = new System.Windows.Forms.MenuItem();
+            this.FreezePanesMenuItem = new System.Windows.Forms.MenuItem();
+            this.HideRowMenuItem = new System.Windows.Forms.MenuItem();
+            this.ClearMenuItem = new System.Windows.Forms.MenuItem();
+            this.SelectAllMenuItem = new System.Windows.Forms.MenuItem();
+            this.HideColumnMenuItem = new System.Windows.Forms.MenuItem();
+            this.FormatCellsMenuItem = new System.Windows.Forms.MenuItem();
+            this.SortMenuItem = new System.Windows.Forms.MenuItem();
+            this.FilterMenuItem = new System.Windows.Forms.MenuItem();
+            this.MergeMenuItem = new System.Windows.Forms.MenuItem();
+            this.DeleteMenuItem = new System.Windows.Forms.MenuItem();
+            this.ExtraMenuItemOne = new System.Windows.Forms.MenuItem();
+            this.ExtraMenuItemTwo = new System.Windows.Forms.MenuItem();
+            this.cellContextMenu = new System.Windows.Forms.ContextMenuStrip(this.components);
+            this.CopyStripItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.PasteStripItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.StripSeparatorOne = new System.Windows.Forms.ToolStripSeparator();
+            this.DeleteStripItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.ClearStripItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.CutStripItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.StripSeparatorTwo = new System.Windows.Forms.ToolStripSeparator();
+            this.FormatStripItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.SelectAllStripItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.mainPanel.SuspendLayout();
+            this.cellContextMenu.SuspendLayout();
+            this.SuspendLayout();
+            // 
+            // mainPanel
+            // 
+            this.mainPanel.Controls.Add(this.horizontalScroll);
+            this.mainPanel.Controls.Add(this.splitter);
+            this.mainPanel.Dock = System.Windows.Forms.DockStyle.Bottom;
+            this.mainPanel.Location = new System.Drawing.Point(0, 320);
+            this.mainPanel.Name = "panel2";
+            this.mainPanel.Padding = new System.Windows.Forms.Padding(0, 0, 20, 0);
+            this.mainPanel.Size = new System.Drawing.Size(528, 16);
+            this.mainPanel.TabIndex = 4;
+            // 
+            // horizontalScroll
+            // 
+            this.horizontalScroll.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.horizontalScroll.Location = new System.Drawing.Point(3, 0);
+            this.horizontalScroll.Name = "hScrollBar1";
+            this.horizontalScroll.Size = new System.Drawing.Size(505, 16);
+            this.horizontalScroll.TabIndex = 1;
+            this.horizontalScroll.Scroll += new System.Windows.Forms.ScrollEventHandler(this.HandleScroll);
+            this.horizontalScroll.ValueChanged += new System.EventHandler(this.HandleIdleEvent);
+            // 
+            // splitter
+            // 
+            this.splitter.BackColor = System.Drawing.SystemColors.ControlDark;
+            this.splitter.Location = new System.Drawing.Point(0, 0);
+            this.splitter.Name = "splitter1";
+            this.splitter.Size = new System.Drawing.Size(3, 16);
+            this.splitter.TabIndex = 0;
+            this.splitter.TabStop = false;
+            //
+            // verticalScroll
+            //
+            this.verticalScroll.Dock = System.Windows.Forms.DockStyle.Right;
+            this.verticalScroll.Location = new System.Drawing.Point(512, 0);
+            this.verticalScroll.Name = "vScrollBar1";
+            this.verticalScroll.Size = new System.Drawing.Size(16, 320);
+            this.verticalScroll.TabIndex = 5;
+            this.verticalScroll.Scroll += new System.Windows.Forms.ScrollEventHandler(this.HandleVerticalScroll);
+            this.verticalScroll.ValueChanged += new System.EventHandler(this.HandleResizeNoop);
+            // 
+            // CopyMenuItem
+            // 
+            this.CopyMenuItem.Index = 0;
+            this.CopyMenuItem.Shortcut = System.Windows.Forms.Shortcut.CtrlX;
+            this.CopyMenuItem.Text = "Cut";
+            this.CopyMenuItem.Click += new System.EventHandler(this.HandleCutClick);
+            // 
+            // PasteMenuItem
+            // 
+            this.PasteMenuItem.Index = 1;
+            this.PasteMenuItem.Shortcut = System.Windows.Forms.Shortcut.CtrlC;
+            this.PasteMenuItem.Text = "Copy";
+            this.PasteMenuItem.Click += new System.EventHandler(this.HandleCopyClick);
+            // 
+            // CutMenuItem
+            // 
+            this.CutMenuItem.Index = 2;
+            this.CutMenuItem.Shortcut = System.Windows.Forms.Shortcut.CtrlV;
+            this.CutMenuItem.Text = "Paste";
+            this.CutMenuItem.Click += new System.EventHandler(this.HandlePasteClick);
+            // 
+            // InsertRowMenuItem
+            // 
+            this.InsertRowMenuItem.Index = 3;
+            this.InsertRowMenuItem.Text = "-";
+            // 
+            // autoFillMenuItem
+            // 
+            this.autoFillMenuItem.Index = 4;
+            this.autoFillMenuItem.Text = "Insert Row";
+            this.autoFillMenuItem.Click += new System.EventHandler(this.AppendRow);
+            // 
+            // InsertColumnMenuItem
+            // 
+            this.InsertColumnMenuItem.Index = 5;
+            this.InsertColumnMenuItem.Text = "Insert Column";
+            this.InsertColumnMenuItem.Click += new System.EventHandler(this.HandleSelectRangeClick);
+            // 
+            // UnmergeMenuItem
+            // 
+            this.UnmergeMenuItem.Index = 6;
+            this.UnmergeMenuItem.Text = "Delete Row";
+            this.UnmergeMenuItem.Click += new System.EventHandler(this.HideSelectedRow);
+            // 
+            // FreezePanesMenuItem
+            // 
+            this.FreezePanesMenuItem.Index = 7;
+            this.FreezePanesMenuItem.Text = "Delete Column";
+            this.FreezePanesMenuItem.Click += new System.EventHandler(this.HideSelectedColumn);
+            // 
+            // HideRowMenuItem
+            // 
+            this.HideRowMenuItem.Index = 8;
+            this.HideRowMenuItem.Text = "AutoFit Row Height";
+            this.HideRowMenuItem.Click += new System.EventHandler(this.HandleHeaderSelect);
+            // 
+            // ClearMenuItem
+            // 
+            this.ClearMenuItem.Index = 9;
+            this.ClearMenuItem.Text = "AutoFit Column Width";
+            this.ClearMenuItem.Click += new System.EventHandler(this.ShowSelectedRow);
+            // 
+            // SelectAllMenuItem
+            // 
+            this.SelectAllMenuItem.Index = 10;
+            this.SelectAllMenuItem.Text = "Change Row Height";
+            this.SelectAllMenuItem.Click += new System.EventHandler(this.ShowSelectedColumn);
+            // 
+            // HideColumnMenuItem
+            // 
+            this.HideColumnMenuItem.Index = 11;
+            this.HideColumnMenuItem.Text = "Change Column Width";
+            this.HideColumnMenuItem.Click += new System.EventHandler(this.ReselectCollectedCells);
+            // 
+            // FormatCellsMenuItem
+            // 
+            this.FormatCellsMenuItem.Index = 12;
+            this.FormatCellsMenuItem.Text = "Merge Cells";
+            // 
+            // SortMenuItem
+            // 
+            this.SortMenuItem.Index = 13;
+            this.SortMenuItem.Text = "Unmerge Cells";
+            this.SortMenuItem.Click += new System.EventHandler(this.ClearCellText);
+            // 
+            // FilterMenuItem
+            // 
+            this.FilterMenuItem.Index = 14;
+            this.FilterMenuItem.Text = "Format Border";
+            this.FilterMenuItem.Click += new System.EventHandler(this.SetCellFlag);
+            // 
+            // MergeMenuItem
+            // 
+            this.MergeMenuItem.Index = 15;
+            this.MergeMenuItem.Text = "Format Cells";
+            // 
+            // DeleteMenuItem
+            // 
+            this.DeleteMenuItem.Index = 16;
+            this.DeleteMenuItem.Text = "Clear";
+            this.DeleteMenuItem.Click += new System.EventHandler(this.HandleFormatClick);
+            // 
+            // ExtraMenuItemOne
+            // 
+            this.ExtraMenuItemOne.Index = 17;
+            this.ExtraMenuItemOne.Text = "Clear Format";
+            this.ExtraMenuItemOne.Click += new System.EventHandler(this.ApplyRangeChange);
+            // 
+            // ExtraMenuItemTwo
+            // 
+            this.ExtraMenuItemTwo.Index = 18;
+            this.ExtraMenuItemTwo.Text = "Cut";
+            this.ExtraMenuItemTwo.Click += new System.EventHandler(this.HandleSelectionChanged);
+            // 
+            // cellContextMenu
+            // 
+            this.cellContextMenu.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.CutStripItem,
+            this.CopyStripItem,
+            this.PasteStripItem,
+            this.StripSeparatorOne,
+            this.DeleteStripItem,
+            this.ClearStripItem,
+            this.StripSeparatorTwo,
+            this.SelectAllStripItem,
+            this.FormatStripItem});
+            this.cellContextMenu.Name = "";
+            this.cellContextMenu.Size = new System.Drawing.Size(174, 120);
+            // 
+            // CopyStripItem
+            // 
+            this.CopyStripItem.Image = ImageResources.BitmapResource6();
+            this.CopyStripItem.Name = "copyToolStripMenuItem";
+            this.CopyStripItem.ShortcutKeys = System.Windows.Forms.Keys.C | System.Windows.Forms.Keys.Control;
+            this.CopyStripItem.Size = new System.Drawing.Size(173, 22);
+            this.CopyStripItem.Text = "&Copy";
+            this.CopyStripItem.Click += new System.EventHandler(this.HandleCopyClick);
+            // 
+            // PasteStripItem
+            // 
+            this.PasteStripItem.Image = ImageResources.BitmapResource5();
+            this.PasteStripItem.Name = "pasteToolStripMenuItem";
+            this.PasteStripItem.ShortcutKeys = System.Windows.Forms.Keys.P | System.Windows.Forms.Keys.Control;
+            this.PasteStripItem.Size = new System.Drawing.Size(173, 22);
+            this.PasteStripItem.Text = "&Paste";
+            this.PasteStripItem.Click += new System.EventHandler(this.HandlePasteClick);
+            // 
+            // StripSeparatorOne
+            // 
+            this.StripSeparatorOne.Name = "toolStripMenuItem2";
+            this.StripSeparatorOne.Size = new System.Drawing.Size(170, 6);
+            // 
+            // DeleteStripItem
+            // 
+            this.DeleteStripItem.Name = "clearToolStripMenuItem";
+            this.DeleteStripItem.Size = new System.Drawing.Size(173, 22);
+            this.DeleteStripItem.Text = "Clea&r";
+            this.DeleteStripItem.Click += new System.EventHandler(this.SetCellFlag);
+            // 
+            // ClearStripItem
+            // 
+            this.ClearStripItem.Image = ImageResources.BitmapResource15Alt();
+            this.ClearStripItem.Name = "clearFormatsToolStripMenuItem";
+            this.ClearStripItem.Size = new System.Drawing.Size(173, 22);
+            this.ClearStripItem.Text = "Formats Cle&ar";
+            this.ClearStripItem.Click += new System.EventHandler(this.HandleFormatClick);
+            // 
+            // CutStripItem
+            // 
+            this.CutStripItem.Image = ImageResources.BitmapResource15();
+            this.CutStripItem.Name = "cutToolStripMenuItem";
+            this.CutStripItem.ShortcutKeys = System.Windows.Forms.Keys.X | System.Windows.Forms.Keys.Control;
+            this.CutStripItem.Size = new System.Drawing.Size(173, 22);
+            this.CutStripItem.Text = "Cu&t";
+            this.CutStripItem.Click += new System.EventHandler(this.HandleCutClick);
+            // 
+            // StripSeparatorTwo
+            // 
+            this.StripSeparatorTwo.Name = "toolStripMenuItem1";
+            this.StripSeparatorTwo.Size = new System.Drawing.Size(170, 6);
+            // 
+            // SelectAllStripItem
+            // 
+            this.SelectAllStripItem.Name = "menuItem7";
+            this.SelectAllStripItem.Size = new System.Drawing.Size(173, 22);
+            this.SelectAllStripItem.Text = "A&utoFit Row Height…";
+            this.SelectAllStripItem.Click += new System.EventHandler(this.ApplyRangeChange);
+            // 
+            // FormatStripItem
+            // 
+            this.FormatStripItem.Name = "menuItem1";
+            this.FormatStripItem.Size = new System.Drawing.Size(173, 22);
+            this.FormatStripItem.Text = "Format Cel&ls...";
+            this.FormatStripItem.Click += new System.EventHandler(this.HandleSelectionChanged);
+
+            this.ContextMenuStrip = this.cellContextMenu;
+            this.Controls.Add(this.verticalScroll);
+            this.Controls.Add(this.mainPanel);
+            this.Name = "";
+            this.Size = new System.Drawing.Size(528, 336);
+            this.Leave += new System.EventHandler(this.HideEditorsOnFocus);
+            this.MouseWheel += new System.Windows.Forms.MouseEventHandler(this.HandleMouseWheel);
+            this.mainPanel.ResumeLayout(false);
+            this.cellContextMenu.ResumeLayout(false);
+            this.ResumeLayout(false);
+        }
+
+        private bool CanEditCell(Worksheet2 worksheet, int row, int column)
+        {
+            return CanEditCell(worksheet, row, column, true);
+        }
+
+        private bool CanEditCell(Worksheet2 worksheet, int row, int column, bool scrollIntoView)
+        {
+            if (worksheet.GetSheetView().IsCellReadOnly(row, column))
+                return false;
+
+            CellStyle style = worksheet.GetCellStyle(row, column);
+            if (worksheet.IsProtected() && style.Readonly)
+                return false;
+
+            EmbeddedControlBase control = worksheet.GetCellControls()[row, column] as EmbeddedControlBase;
+            if (control != null && !(control is ButtonCell))
+            {
+                ComboBoxCell comboBox = control as ComboBoxCell;
+                if (comboBox == null || !comboBox.GetDropDown())
+                    return false;
+            }
+
+            if (scrollIntoView)
+            {
+                if (sheet.GetRowHeight(row) < 1 || sheet.GetColumnWidth(column) < 1)
+                    return false;
+
+                ScrollToCell(row, column);
+            }
+            return true;
+        }
+
+        private bool IsCellLocked(Worksheet2 worksheet, int row, int column)
+        {
+            if (worksheet.GetSheetView().IsCellReadOnly(row, column))
+                return true;
+
+            CellStyle style = worksheet.GetCellStyle(row, column);
+            if (worksheet.IsProtected())
+                return style.Readonly;
+
+            return false;
+        }
+
+        private void OnSheetKeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
+        {
+            hasPendingInput = false;
+
+            if (cellKeyHandler != null)
+            {
+                bool handled = false;
+                Spire.Spreadsheet.Forms.Utility.CellAdressInfo activeCell =
+                   sheet.GetActiveCellAddress();
+
+                cellKeyHandler(this, new CellAdressInfo(activeCell.Row, activeCell.Column), e.KeyData, out handled);
+
+                if (handled)
+                {
+                    e.Handled = true;
+                    hasPendingInput = true;
+                    return;
+                }
+            }
+
+            isEditing = true;
+
+            if (e.KeyCode == Keys.Return && !e.Control)
+            {
+                isResizing = true;
+                if (!TryEndCellEdit())
+                    return;
+            }
+
+            if (e.KeyCode == Keys.Escape)
+            {
+                isEditing = false;
+                cellEditor.Visible = false;
+                cellEditor.Text = "";
+            }
+
+            if (!isEditingFormula || e.KeyCode == Keys.Tab)
+            {
+                switch (e.KeyCode)
+                {
+                    case Keys.Tab:
+                    case Keys.Right:
+                        MoveSelection(e, true);
+                        break;
+                    case Keys.Return:
+                    case Keys.Down:
+                        HandleDownNavigation(e, true);
+                        break;
+                    case Keys.Left:
+                        HandleHorizontalNavigation(e, true);
+                        break;
+                    case Keys.Up:
+                        HandleUpNavigation(e, true);
+                        break;
+                }
+            }
+
+            if (!e.Handled)
+            {
+                changePending = true;
+            }
+        }
+
+        private void MoveSelection(System.Windows.Forms.KeyEventArgs e, bool docancel)
+        {
+            bool editEnded = false;
+            if (docancel)
+            {
+                editEnded = TryEndCellEdit();
+            }
+
+            if (e.Shift)
+            {
+                CellRangeInfo extended = sheet.ExtendRight();
+                if (extended != null)
+                {
+                    CellAdressInfo activeCell = sheet.GetActiveCellAddress();
+                    if (extended.Right != activeCell.Column)
+                        ScrollToColumn(extended.Right);
+                    else
+                        ScrollToColumn(extended.Left);
+                }
+            }
+            else
+            {
+                sheet.ClearSelection();
+                CellAdressInfo custTopLeft = sheet.GetActiveCellAddress();
+
+                if (IsMergedCell(custTopLeft))
+                {
+                    CellRangeInfo merged = GetMergedRange(custTopLeft);
+                    sheet.SetActiveCell(merged.Top, sheet.GetNextColumn(SelectionType.Right, merged.Right));
+                }
+                else
+                {
+                    if (!docancel || editEnded)
+                    {
+                        sheet.MoveActiveCellRight();
+                    }
+
+                    custTopLeft = sheet.GetActiveCellAddress();
+                    if (IsMergedCell(custTopLeft))
+                    {
+                        CellRangeInfo merged = GetMergedRange(custTopLeft);
+                        sheet.SetActiveCell(merged.Top, merged.Left);
+                    }
+                    else if (CanEditCell(sheet, custTopLeft.Row, custTopLeft.Column) && cellEditor != null)
+                    {
+                        formulaBar.Focus();
+                    }
+                }
+
+                selectionRange = new CellRangeInfo(
+                    custTopLeft.Row, custTopLeft.Column,
+                    custTopLeft.Row, custTopLeft.Column);
+
+                sheet.SelectRange(selectionRange);
+                ScrollToCell(sheet.GetActiveCellAddress());
+            }
+
+            if (docancel)
+            {
+                e.Handled = true;
+            }
+            this.Invalidate();
+        }
+    }
+}

@@ -1,0 +1,274 @@
+using System;
+using System.Collections;
+using System.ComponentModel;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+using Spire.Spreadsheet.Forms.Utility;
+
+#nullable disable
+namespace Spire.Spreadsheet.Forms
+{
+  public partial class Spreadsheet : UserControl
+  {
+    /// <summary>
+    /// Acts on the primary selected range only, unlike HideSelection, which walks every selected
+    /// range. A model other than a ROW or COLUMN kind changes nothing and raises no event.
+    /// </summary>
+    private void UnhideSelection(object sender, EventArgs e)
+    {
+      // Order is selected indexes ascending, then neighbours above descending, then neighbours
+      // below ascending. Example: rows 5–6 selected, 5 passing the check and 6 not, 4 and 3
+      // passing, 2 failing, 7 passing, gives [5, 4, 3, 7].
+      ArrayList indexes = new ArrayList();
+      bool isRow = true;
+      CellRangeInfo range = this.gl.GetSelectedRange();
+      SelectModel model = this.GetSelectModel(range);
+      if (model == SelectModel.ROW || model == SelectModel.ROWFLOW)
+      {
+        for (int row = range.Top; row <= range.Bottom; ++row)
+        {
+          // aik runs for an index that aii rejects, before that row is read. HideSelection's loops
+          // read rows without this step.
+          if (!this.gl.GetRowIndex().aii(row))
+            this.gl.GetRowIndex().aik(row);
+          WorksheetRow worksheetRow = this.gl.__nd029fa3a95e174a19934857f()[row] as WorksheetRow;
+          if (worksheetRow.__nef2d127de37b942baad06145())
+            indexes.Add((object) row);
+          // Called for every selected row, whether or not the row was collected.
+          worksheetRow.__n5feceb66ffc86f38d952786c(false);
+        }
+        // Walks up from the row above the selection. It stops at row 0 or at the first row failing
+        // the check, so only a contiguous run next to the selection is affected.
+        for (int row = range.Top - 1; row >= 0; --row)
+        {
+          if (!this.gl.GetRowIndex().aii(row))
+            this.gl.GetRowIndex().aik(row);
+          WorksheetRow worksheetRow = this.gl.__nd029fa3a95e174a19934857f()[row] as WorksheetRow;
+          if (!worksheetRow.__nef2d127de37b942baad06145())
+            break;
+          indexes.Add((object) row);
+          worksheetRow.__n5feceb66ffc86f38d952786c(false);
+        }
+        // Same walk downward. The __n76a50887d8f1c2e930175542() result is an exclusive upper
+        // bound.
+        for (int row = range.Bottom + 1; row < this.gl.__n76a50887d8f1c2e930175542(); ++row)
+        {
+          if (!this.gl.GetRowIndex().aii(row))
+            this.gl.GetRowIndex().aik(row);
+          WorksheetRow worksheetRow = this.gl.__nd029fa3a95e174a19934857f()[row] as WorksheetRow;
+          if (!worksheetRow.__nef2d127de37b942baad06145())
+            break;
+          indexes.Add((object) row);
+          worksheetRow.__n5feceb66ffc86f38d952786c(false);
+        }
+      }
+      else if (model == SelectModel.COLUMN || model == SelectModel.COLUMNFLOW)
+      {
+        isRow = false;
+        // Mirrors the row branch, using the column index and column collection.
+        for (int column = range.Left; column <= range.Right; ++column)
+        {
+          if (!this.gl.GetColumnIndex().aii(column))
+            this.gl.GetColumnIndex().aik(column);
+          SpreadColumn spreadColumn = this.gl.__n3fdba35f04dc8c462986c992()[column] as SpreadColumn;
+          if (spreadColumn.__n4fc82b26aecb47d2868c4efb())
+            indexes.Add((object) column);
+          spreadColumn.__n5feceb66ffc86f38d952786c(false);
+        }
+        for (int column = range.Left - 1; column >= 0; --column)
+        {
+          if (!this.gl.GetColumnIndex().aii(column))
+            this.gl.GetColumnIndex().aik(column);
+          SpreadColumn spreadColumn = this.gl.__n3fdba35f04dc8c462986c992()[column] as SpreadColumn;
+          if (!spreadColumn.__n4fc82b26aecb47d2868c4efb())
+            break;
+          indexes.Add((object) column);
+          spreadColumn.__n5feceb66ffc86f38d952786c(false);
+        }
+        for (int column = range.Right + 1; column < this.gl.__n4ec9599fc203d176a301536c(); ++column)
+        {
+          if (!this.gl.GetColumnIndex().aii(column))
+            this.gl.GetColumnIndex().aik(column);
+          SpreadColumn spreadColumn = this.gl.__n3fdba35f04dc8c462986c992()[column] as SpreadColumn;
+          if (!spreadColumn.__n4fc82b26aecb47d2868c4efb())
+            break;
+          indexes.Add((object) column);
+          spreadColumn.__n5feceb66ffc86f38d952786c(false);
+        }
+      }
+      // One event covers the whole run. It is skipped when nothing was collected.
+      if (indexes.Count > 0)
+        this.RaiseWorksheetVisibilityChanged(isRow, false, indexes);
+    }
+
+    private void HideSelection(object sender, EventArgs e)
+    {
+      CellRangeCollection ranges = new CellRangeCollection(this.gl, false);
+      foreach (CellRangeInfo cellRangeInfo in this.gl.GetSelectionList())
+        ranges.AddRange(cellRangeInfo);
+      // Each range is handled and reported on its own. A multi-range selection can raise one event
+      // per range that collected indexes.
+      foreach (CellRangeInfo range in ranges)
+      {
+        ArrayList indexes = new ArrayList();
+        bool isRow = true;
+        SelectModel model = this.GetSelectModel(range);
+        if (model == SelectModel.ROW || model == SelectModel.ROWFLOW)
+        {
+          for (int row = range.Top; row <= range.Bottom; ++row)
+          {
+            WorksheetRow worksheetRow = this.gl.__nd029fa3a95e174a19934857f()[row] as WorksheetRow;
+            // Only indexes failing the check are reported, though every index in the range is
+            // passed true.
+            if (!worksheetRow.__nef2d127de37b942baad06145())
+              indexes.Add((object) row);
+            worksheetRow.__n5feceb66ffc86f38d952786c(true);
+          }
+        }
+        else if (model == SelectModel.COLUMN || model == SelectModel.COLUMNFLOW)
+        {
+          isRow = false;
+          for (int column = range.Left; column <= range.Right; ++column)
+          {
+            SpreadColumn spreadColumn = this.gl.__n3fdba35f04dc8c462986c992()[column] as SpreadColumn;
+            if (!spreadColumn.__n4fc82b26aecb47d2868c4efb())
+              indexes.Add((object) column);
+            spreadColumn.__n5feceb66ffc86f38d952786c(true);
+          }
+        }
+        if (indexes.Count > 0)
+          this.RaiseWorksheetVisibilityChanged(isRow, true, indexes);
+      }
+    }
+
+    [DefaultValue(true)]
+    [Description("Indicates whether calculate all the formula when value changed.")]
+    [Category("Behavior")]
+    public bool EnableAutoCalculate
+    {
+      get => this.ir;
+      set => this.ir = value;
+    }
+
+    internal UndoHistory UndoManager => this.iv;
+
+    [DefaultValue(false)]
+    [Category("Behavior")]
+    [Description("Indicates whether the undo is enabled.")]
+    public bool EnableUndo
+    {
+      get => this.iv.IsLocked();
+      set => this.iv.IsLocked(value);
+    }
+
+    public bool ScrollBarsVisibility
+    {
+      // True only when both bars are enabled. The setter applies one value to both.
+      get => this.HorizontalScrollBarVisibility && this.VerticalScrollBarVisibility;
+      set
+      {
+        this.HorizontalScrollBarVisibility = value;
+        this.VerticalScrollBarVisibility = value;
+      }
+    }
+
+    public void Undo() => this.UndoManager.Redo();
+
+    public void Redo() => this.UndoManager.Undo();
+
+    public bool VerticalScrollBarVisibility
+    {
+      get => this.ha.Enabled;
+      set => this.ha.Enabled = value;
+    }
+
+    public bool HorizontalScrollBarVisibility
+    {
+      get => this.gz.Enabled;
+      set => this.gz.Enabled = value;
+    }
+
+    private delegate void FillListCallback();
+
+    private class CellFunctionHost : IFunctionEvaluator
+    {
+      private ReferenceFormulaEvaluator evaluator;
+      private Spreadsheet owner;
+
+      public CellFunctionHost(Spreadsheet spreadsheet)
+      {
+        this.owner = spreadsheet;
+        this.evaluator = new ReferenceFormulaEvaluator(this.owner);
+      }
+
+      public object __n5feceb66ffc86f38d952786c(
+        string name,
+        ArrayList arguments,
+        bool flag,
+        object context)
+      {
+        return (object) null;
+      }
+
+      public object[,] ReadRange(string reference, object context) => (object[,]) null;
+    }
+
+    internal struct NativeMessage
+    {
+      public IntPtr Handle;
+      public int Flags;
+      public IntPtr Owner;
+      public IntPtr Tag;
+      public int Width;
+      public int Height;
+      public int Style;
+    }
+
+    /// <summary>
+    /// Sequential layout keeps X before Y in memory, so reordering the fields changes the native
+    /// layout.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential)]
+    internal class NativePoint
+    {
+      public int X;
+      public int Y;
+
+      public NativePoint()
+      {
+      }
+
+      public NativePoint(int x, int y)
+      {
+        this.X = x;
+        this.Y = y;
+      }
+    }
+
+    private struct CellRecord
+    {
+      public int ValueA;
+      public int ValueB;
+      public int ValueC;
+    }
+
+    private struct ColumnGroupRange
+    {
+      public int ValueD;
+      public int ValueE;
+      public int ValueF;
+    }
+
+    private struct CellLocation
+    {
+      public int Row;
+      public int Column;
+    }
+
+    internal class CellDisplayInfo
+    {
+      public CellStyle cellStyle;
+      public TextStyle styleRecord;
+    }
+  }
+}

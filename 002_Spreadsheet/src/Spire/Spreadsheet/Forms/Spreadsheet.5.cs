@@ -1,0 +1,8 @@
+using System.Windows.Forms;
+
+namespace Spire.Spreadsheet.Forms
+{
+    public partial class Spreadsheet : UserControl
+    {
+    }
+}

@@ -1,0 +1,4 @@
+namespace Spire.Spreadsheet.Forms
+{
+    public delegate void CellActionEventHandler(object sender, ISpreadCell cell);
+}

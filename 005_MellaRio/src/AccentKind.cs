@@ -1,0 +1,7 @@
+internal enum AccentKind
+{
+    Zero,
+    One,
+    Two,
+    Three
+}

@@ -1,0 +1,7 @@
+internal enum AlignmentMode
+{
+    Zero,
+    One,
+    Two,
+    Three
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Two values, 0 and 1.
+/// </summary>
+internal enum AnchorMode
+{
+    Option0 = 0,
+
+    Option1 = 1
+}

@@ -1,0 +1,8 @@
+internal enum ArrowKind
+{
+    Zero,
+    One,
+    Two,
+    Three,
+    Four
+}

@@ -1,0 +1,6 @@
+internal class BiffRecordWrapper : CellFormatCollection
+{
+    internal BiffRecordWrapper(ApplicationImpl application, object parent) : base(application, parent)
+    {
+    }
+}

@@ -1,0 +1,7 @@
+internal class BiffRecordWrapper : ExtendedFormatCollection
+{
+    internal BiffRecordWrapper(SheetContext context, object parent)
+        : base(context, parent)
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using MellaRio.Core;
+
+internal class BoundExporter : StyleCollection
+{
+	internal BoundExporter(ContextSource context, object owner) : base(context, owner)
+	{
+	}
+}

@@ -1,0 +1,7 @@
+internal enum BoundaryKind
+{
+    Zero,
+    One,
+    Two,
+    Three
+}

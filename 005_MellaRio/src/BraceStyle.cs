@@ -1,0 +1,5 @@
+internal enum BraceStyle
+{
+    Zero,
+    One
+}

@@ -1,0 +1,7 @@
+internal class CellRecordWrapper : CellFormatCollection
+{
+    internal CellRecordWrapper(ExcelObjectFactory factory, object parent)
+        : base(factory, parent)
+    {
+    }
+}

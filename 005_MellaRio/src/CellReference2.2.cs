@@ -1,0 +1,12 @@
+internal class CellReference2
+{
+    internal string Start;
+    internal string End;
+
+    internal string SheetName;
+
+    internal string Target;
+
+    internal string Name;
+    internal string Text;
+}

@@ -1,0 +1,5 @@
+internal class CellStyle
+{
+  internal int Index;
+  internal TextAlignment3 Kind = TextAlignment3.Justify;
+}

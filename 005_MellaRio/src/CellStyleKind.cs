@@ -1,0 +1,8 @@
+internal enum CellStyleKind
+{
+	Normal,
+	Bold,
+	Italic,
+	Underline,
+	Strikeout
+}

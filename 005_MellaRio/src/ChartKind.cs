@@ -1,0 +1,9 @@
+internal enum ChartKind
+{
+	Area,
+	Bar,
+	Column,
+	Line,
+	Pie,
+	Scatter
+}

@@ -1,0 +1,440 @@
+using MellaRio.Core.Spreadsheet.Collections;
+
+internal class ChartTemplateFactory
+{
+	
+	internal static ChartGroup CreateTemplateSeven(WorkbookContext4 A_0)
+	{
+		ChartSeries val = null;
+		ChartSeries[] array = new ChartSeries[7];
+		int num = 0;
+		val = new ChartSeries(A_0);
+		array[num++] = val;
+		val.ᜀ(CellAlignment.ᜊ);
+		val.ᜀ(1, ColorChannel.ᜄ, 6, 0.79998168889431442);
+		val.ᜀ(2, ColorChannel.ᜄ, 6, 0.79998168889431442);
+		val = new ChartSeries(A_0);
+		array[num++] = val;
+		val.ᜀ(CellAlignment.ᜊ);
+		val.ᜀ(1, ColorChannel.ᜄ, 6, 0.79998168889431442);
+		val.ᜀ(2, ColorChannel.ᜄ, 6, 0.79998168889431442);
+		val = new ChartSeries(A_0);
+		array[num++] = val;
+		val.sqa().ᜄ(true);
+		val.ᜀ(0, ColorChannel.ᜄ, 1, 0.0);
+		val = new ChartSeries(A_0);
+		array[num++] = val;
+		val.sqa().ᜄ(true);
+		val.ᜀ(0, ColorChannel.ᜄ, 1, 0.0);
+		val = new ChartSeries(A_0);
+		array[num++] = val;
+		val.sqa().ᜄ(true);
+		val.ᜀ(0, ColorChannel.ᜄ, 1, 0.0);
+		val.ᜀ(5, RecordTableEnumerator.b("", 7), ColorChannel.ᜄ, 6, 0.0);
+		val = new ChartSeries(A_0);
+		array[num++] = val;
+		val.sqa().ᜄ(true);
+		val.ᜀ(0, ColorChannel.ᜄ, 1, 0.0);
+		val.ᜀ(0, RecordTableEnumerator.b("", 7), ColorChannel.ᜄ, 6, 0.0);
+		val = new ChartSeries(A_0);
+		array[num++] = val;
+		val.ᜀ(0, ColorChannel.ᜄ, 1, 0.0);
+		val.ᜀ(3, RecordTableEnumerator.b("", 7), ColorChannel.ᜄ, 6, 0.0);
+		val.ᜀ(4, RecordTableEnumerator.b("", 7), ColorChannel.ᜄ, 6, 0.0);
+		val.ᜀ(5, RecordTableEnumerator.b("", 7), ColorChannel.ᜄ, 6, 0.0);
+		val.ᜀ(0, RecordTableEnumerator.b("", 7), ColorChannel.ᜄ, 6, 0.0);
+		val.ᜀ(8, RecordTableEnumerator.b("", 7), ColorChannel.ᜄ, 6, 0.0);
+		val.ᜀ(7, RecordTableEnumerator.b("", 7), ColorChannel.ᜄ, 6, 0.0);
+		ChartGroup val2 = new ChartGroup(A_0.jvs(), RecordTableEnumerator.b("", 7));
+		val2.ᜀ((ShuffledCode)0, 1, array[6]);
+		val2.ᜀ(ShuffledCode.ᜌ, 1, array[5]);
+		val2.ᜀ((ShuffledCode)10, 1, array[4]);
+		val2.ᜀ(ShuffledCode.ᜁ, 1, array[3]);
+		val2.ᜀ(ShuffledCode.ᜍ, 1, array[2]);
+		val2.ᜀ(ShuffledCode.ᜅ, 1, array[1]);
+		val2.ᜀ(ShuffledCode.ᜂ, 1, array[0]);
+		return val2;
+	}
+
+	
+	internal static ChartGroup CreateTemplateTwo(WorkbookContext4 A_0)
+	{
+		ChartSeries val = null;
+		ChartSeries[] array = new ChartSeries[7];
+		int num = 0;
+		val = new ChartSeries(A_0);
+		array[num++] = val;
+		val.ᜀ(CellAlignment.ᜊ);
+		val.ᜀ(1, ColorChannel.ᜄ, 7, 0.79998168889431442);
+		val.ᜀ(2, ColorChannel.ᜄ, 7, 0.79998168889431442);
+		val = new ChartSeries(A_0);
+		array[num++] = val;
+		val.ᜀ(CellAlignment.ᜊ);
+		val.ᜀ(1, ColorChannel.ᜄ, 7, 0.79998168889431442);
+		val.ᜀ(2, ColorChannel.ᜄ, 7, 0.79998168889431442);
+		val = new ChartSeries(A_0);
+		array[num++] = val;
+		val.sqa().ᜄ(true);
+		val.ᜀ(0, ColorChannel.ᜄ, 1, 0.0);
+		val = new ChartSeries(A_0);
+		array[num++] = val;
+		val.sqa().ᜄ(true);
+		val.ᜀ(0, ColorChannel.ᜄ, 1, 0.0);
+		val = new ChartSeries(A_0);
+		array[num++] = val;
+		val.sqa().ᜄ(true);
+		val.ᜀ(0, ColorChannel.ᜄ, 1, 0.0);
+		val.ᜀ(5, RecordTableEnumerator.b("", 2), ColorChannel.ᜄ, 7, 0.0);
+		val = new ChartSeries(A_0);
+		array[num++] = val;
+		val.sqa().ᜄ(true);
+		val.ᜀ(0, ColorChannel.ᜄ, 1, 0.0);
+		val.ᜀ(0, RecordTableEnumerator.b("", 2), ColorChannel.ᜄ, 7, 0.0);
+		val = new ChartSeries(A_0);
+		array[num++] = val;
+		val.ᜀ(0, ColorChannel.ᜄ, 1, 0.0);
+		val.ᜀ(3, RecordTableEnumerator.b("", 2), ColorChannel.ᜄ, 7, 0.0);
+		val.ᜀ(4, RecordTableEnumerator.b("", 2), ColorChannel.ᜄ, 7, 0.0);
+		val.ᜀ(5, RecordTableEnumerator.b("", 2), ColorChannel.ᜄ, 7, 0.0);
+		val.ᜀ(0, RecordTableEnumerator.b("", 2), ColorChannel.ᜄ, 7, 0.0);
+		val.ᜀ(8, RecordTableEnumerator.b("", 2), ColorChannel.ᜄ, 7, 0.0);
+		val.ᜀ(7, RecordTableEnumerator.b("", 2), ColorChannel.ᜄ, 7, 0.0);
+		ChartGroup val2 = new ChartGroup(A_0.jvs(), RecordTableEnumerator.b("", 2));
+		val2.ᜀ((ShuffledCode)0, 1, array[6]);
+		val2.ᜀ(ShuffledCode.ᜌ, 1, array[5]);
+		val2.ᜀ((ShuffledCode)10, 1, array[4]);
+		val2.ᜀ(ShuffledCode.ᜁ, 1, array[3]);
+		val2.ᜀ(ShuffledCode.ᜍ, 1, array[2]);
+		val2.ᜀ(ShuffledCode.ᜅ, 1, array[1]);
+		val2.ᜀ(ShuffledCode.ᜂ, 1, array[0]);
+		return val2;
+	}
+
+	
+	internal static ChartGroup CreateTemplateZero(WorkbookContext4 A_0)
+	{
+		ChartSeries val = null;
+		ChartSeries[] array = new ChartSeries[7];
+		int num = 0;
+		val = new ChartSeries(A_0);
+		array[num++] = val;
+		val.ᜀ(CellAlignment.ᜊ);
+		val.ᜀ(1, ColorChannel.ᜄ, 8, 0.79998168889431442);
+		val.ᜀ(2, ColorChannel.ᜄ, 8, 0.79998168889431442);
+		val = new ChartSeries(A_0);
+		array[num++] = val;
+		val.ᜀ(CellAlignment.ᜊ);
+		val.ᜀ(1, ColorChannel.ᜄ, 8, 0.79998168889431442);
+		val.ᜀ(2, ColorChannel.ᜄ, 8, 0.79998168889431442);
+		val = new ChartSeries(A_0);
+		array[num++] = val;
+		val.sqa().ᜄ(true);
+		val.ᜀ(0, ColorChannel.ᜄ, 1, 0.0);
+		val = new ChartSeries(A_0);
+		array[num++] = val;
+		val.sqa().ᜄ(true);
+		val.ᜀ(0, ColorChannel.ᜄ, 1, 0.0);
+		val = new ChartSeries(A_0);
+		array[num++] = val;
+		val.sqa().ᜄ(true);
+		val.ᜀ(0, ColorChannel.ᜄ, 1, 0.0);
+		val.ᜀ(5, RecordTableEnumerator.b("", 0), ColorChannel.ᜄ, 8, 0.0);
+		val = new ChartSeries(A_0);
+		array[num++] = val;
+		val.sqa().ᜄ(true);
+		val.ᜀ(0, ColorChannel.ᜄ, 1, 0.0);
+		val.ᜀ(0, RecordTableEnumerator.b("", 0), ColorChannel.ᜄ, 8, 0.0);
+		val = new ChartSeries(A_0);
+		array[num++] = val;
+		val.ᜀ(0, ColorChannel.ᜄ, 1, 0.0);
+		val.ᜀ(3, RecordTableEnumerator.b("", 0), ColorChannel.ᜄ, 8, 0.0);
+		val.ᜀ(4, RecordTableEnumerator.b("", 0), ColorChannel.ᜄ, 8, 0.0);
+		val.ᜀ(5, RecordTableEnumerator.b("", 0), ColorChannel.ᜄ, 8, 0.0);
+		val.ᜀ(0, RecordTableEnumerator.b("", 0), ColorChannel.ᜄ, 8, 0.0);
+		val.ᜀ(8, RecordTableEnumerator.b("", 0), ColorChannel.ᜄ, 8, 0.0);
+		val.ᜀ(7, RecordTableEnumerator.b("", 0), ColorChannel.ᜄ, 8, 0.0);
+		ChartGroup val2 = new ChartGroup(A_0.jvs(), RecordTableEnumerator.b("", 0));
+		val2.ᜀ((ShuffledCode)0, 1, array[6]);
+		val2.ᜀ(ShuffledCode.ᜌ, 1, array[5]);
+		val2.ᜀ((ShuffledCode)10, 1, array[4]);
+		val2.ᜀ(ShuffledCode.ᜁ, 1, array[3]);
+		val2.ᜀ(ShuffledCode.ᜍ, 1, array[2]);
+		val2.ᜀ(ShuffledCode.ᜅ, 1, array[1]);
+		val2.ᜀ(ShuffledCode.ᜂ, 1, array[0]);
+		return val2;
+	}
+
+	
+	internal static ChartGroup CreateTemplateFourteen(WorkbookContext4 A_0)
+	{
+		ChartSeries val = null;
+		ChartSeries[] array = new ChartSeries[7];
+		int num = 0;
+		val = new ChartSeries(A_0);
+		array[num++] = val;
+		val.ᜀ(CellAlignment.ᜊ);
+		val.ᜀ(1, ColorChannel.ᜄ, 9, 0.79998168889431442);
+		val.ᜀ(2, ColorChannel.ᜄ, 9, 0.79998168889431442);
+		val = new ChartSeries(A_0);
+		array[num++] = val;
+		val.ᜀ(CellAlignment.ᜊ);
+		val.ᜀ(1, ColorChannel.ᜄ, 9, 0.79998168889431442);
+		val.ᜀ(2, ColorChannel.ᜄ, 9, 0.79998168889431442);
+		val = new ChartSeries(A_0);
+		array[num++] = val;
+		val.sqa().ᜄ(true);
+		val.ᜀ(0, ColorChannel.ᜄ, 1, 0.0);
+		val = new ChartSeries(A_0);
+		array[num++] = val;
+		val.sqa().ᜄ(true);
+		val.ᜀ(0, ColorChannel.ᜄ, 1, 0.0);
+		val = new ChartSeries(A_0);
+		array[num++] = val;
+		val.sqa().ᜄ(true);
+		val.ᜀ(0, ColorChannel.ᜄ, 1, 0.0);
+		val.ᜀ(5, RecordTableEnumerator.b("", 14), ColorChannel.ᜄ, 9, 0.0);
+		val = new ChartSeries(A_0);
+		array[num++] = val;
+		val.sqa().ᜄ(true);
+		val.ᜀ(0, ColorChannel.ᜄ, 1, 0.0);
+		val.ᜀ(0, RecordTableEnumerator.b("", 14), ColorChannel.ᜄ, 9, 0.0);
+		val = new ChartSeries(A_0);
+		array[num++] = val;
+		val.ᜀ(0, ColorChannel.ᜄ, 1, 0.0);
+		val.ᜀ(3, RecordTableEnumerator.b("", 14), ColorChannel.ᜄ, 9, 0.0);
+		val.ᜀ(4, RecordTableEnumerator.b("", 14), ColorChannel.ᜄ, 9, 0.0);
+		val.ᜀ(5, RecordTableEnumerator.b("", 14), ColorChannel.ᜄ, 9, 0.0);
+		val.ᜀ(0, RecordTableEnumerator.b("", 14), ColorChannel.ᜄ, 9, 0.0);
+		val.ᜀ(8, RecordTableEnumerator.b("", 14), ColorChannel.ᜄ, 9, 0.0);
+		val.ᜀ(7, RecordTableEnumerator.b("", 14), ColorChannel.ᜄ, 9, 0.0);
+		ChartGroup val2 = new ChartGroup(A_0.jvs(), RecordTableEnumerator.b("", 14));
+		val2.ᜀ((ShuffledCode)0, 1, array[6]);
+		val2.ᜀ(ShuffledCode.ᜌ, 1, array[5]);
+		val2.ᜀ((ShuffledCode)10, 1, array[4]);
+		val2.ᜀ(ShuffledCode.ᜁ, 1, array[3]);
+		val2.ᜀ(ShuffledCode.ᜍ, 1, array[2]);
+		val2.ᜀ(ShuffledCode.ᜅ, 1, array[1]);
+		val2.ᜀ(ShuffledCode.ᜂ, 1, array[0]);
+		return val2;
+	}
+
+	
+	internal static ChartGroup CreateTemplateFifteen(WorkbookContext4 A_0)
+	{
+		ChartSeries val = null;
+		ChartSeries[] array = new ChartSeries[7];
+		int num = 0;
+		val = new ChartSeries(A_0);
+		array[num++] = val;
+		val.ᜀ(CellAlignment.ᜊ);
+		val.ᜀ(1, ColorChannel.ᜄ, 0, -0.14999847407452621);
+		val.ᜀ(2, ColorChannel.ᜄ, 0, -0.14999847407452621);
+		val = new ChartSeries(A_0);
+		array[num++] = val;
+		val.ᜀ(CellAlignment.ᜊ);
+		val.ᜀ(1, ColorChannel.ᜄ, 0, -0.14999847407452621);
+		val.ᜀ(2, ColorChannel.ᜄ, 0, -0.14999847407452621);
+		val = new ChartSeries(A_0);
+		array[num++] = val;
+		val.sqa().ᜄ(true);
+		val.ᜀ(0, ColorChannel.ᜄ, 1, 0.0);
+		val = new ChartSeries(A_0);
+		array[num++] = val;
+		val.sqa().ᜄ(true);
+		val.ᜀ(0, ColorChannel.ᜄ, 1, 0.0);
+		val = new ChartSeries(A_0);
+		array[num++] = val;
+		val.sqa().ᜄ(true);
+		val.ᜀ(0, ColorChannel.ᜄ, 1, 0.0);
+		val.ᜀ(5, RecordTableEnumerator.b("", 15), ColorChannel.ᜄ, 1, 0.0);
+		val = new ChartSeries(A_0);
+		array[num++] = val;
+		val.sqa().ᜄ(true);
+		val.ᜀ(0, ColorChannel.ᜄ, 0, 0.0);
+		val.ᜀ(CellAlignment.ᜊ);
+		val.ᜀ(1, ColorChannel.ᜄ, 1, 0.0);
+		val.ᜀ(2, ColorChannel.ᜄ, 1, 0.0);
+		val = new ChartSeries(A_0);
+		array[num++] = val;
+		val.ᜀ(0, ColorChannel.ᜄ, 1, 0.0);
+		val.ᜀ(3, RecordTableEnumerator.b("", 15), ColorChannel.ᜄ, 1, 0.0);
+		val.ᜀ(4, RecordTableEnumerator.b("", 15), ColorChannel.ᜄ, 1, 0.0);
+		val.ᜀ(5, RecordTableEnumerator.b("", 15), ColorChannel.ᜄ, 1, 0.0);
+		val.ᜀ(0, RecordTableEnumerator.b("", 15), ColorChannel.ᜄ, 1, 0.0);
+		val.ᜀ(7, RecordTableEnumerator.b("", 15), ColorChannel.ᜄ, 1, 0.0);
+		ChartGroup result = new ChartGroup(A_0.jvs(), RecordTableEnumerator.b("", 15));
+		result.ᜀ((ShuffledCode)0, 1, array[6]);
+		result.ᜀ(ShuffledCode.ᜌ, 1, array[5]);
+		result.ᜀ((ShuffledCode)10, 1, array[4]);
+		result.ᜀ(ShuffledCode.ᜁ, 1, array[3]);
+		result.ᜀ(ShuffledCode.ᜍ, 1, array[2]);
+		result.ᜀ(ShuffledCode.ᜅ, 1, array[1]);
+		result.ᜀ(ShuffledCode.ᜂ, 1, array[0]);
+		return result;
+	}
+
+	
+	internal static ChartGroup CreateTemplateThirteen(WorkbookContext4 A_0)
+	{
+		ChartSeries val = null;
+		ChartSeries[] array = new ChartSeries[7];
+		int num = 0;
+		val = new ChartSeries(A_0);
+		array[num++] = val;
+		val.ᜀ(CellAlignment.ᜊ);
+		val.ᜀ(1, ColorChannel.ᜄ, 4, 0.79998168889431442);
+		val.ᜀ(2, ColorChannel.ᜄ, 4, 0.79998168889431442);
+		val = new ChartSeries(A_0);
+		array[num++] = val;
+		val.ᜀ(CellAlignment.ᜊ);
+		val.ᜀ(1, ColorChannel.ᜄ, 4, 0.79998168889431442);
+		val.ᜀ(2, ColorChannel.ᜄ, 4, 0.79998168889431442);
+		val = new ChartSeries(A_0);
+		array[num++] = val;
+		val.sqa().ᜄ(true);
+		val.ᜀ(0, ColorChannel.ᜄ, 1, 0.0);
+		val = new ChartSeries(A_0);
+		array[num++] = val;
+		val.sqa().ᜄ(true);
+		val.ᜀ(0, ColorChannel.ᜄ, 1, 0.0);
+		val = new ChartSeries(A_0);
+		array[num++] = val;
+		val.sqa().ᜄ(true);
+		val.ᜀ(0, ColorChannel.ᜄ, 1, 0.0);
+		val.ᜀ(5, RecordTableEnumerator.b("", 13), ColorChannel.ᜄ, 4, 0.0);
+		val = new ChartSeries(A_0);
+		array[num++] = val;
+		val.sqa().ᜄ(true);
+		val.ᜀ(0, ColorChannel.ᜄ, 0, 0.0);
+		val.ᜀ(CellAlignment.ᜊ);
+		val.ᜀ(1, ColorChannel.ᜄ, 4, 0.0);
+		val.ᜀ(2, ColorChannel.ᜄ, 4, 0.0);
+		val = new ChartSeries(A_0);
+		array[num++] = val;
+		val.ᜀ(0, ColorChannel.ᜄ, 1, 0.0);
+		val.ᜀ(3, RecordTableEnumerator.b("", 13), ColorChannel.ᜄ, 4, 0.39997558519241921);
+		val.ᜀ(4, RecordTableEnumerator.b("", 13), ColorChannel.ᜄ, 4, 0.39997558519241921);
+		val.ᜀ(5, RecordTableEnumerator.b("", 13), ColorChannel.ᜄ, 4, 0.39997558519241921);
+		val.ᜀ(0, RecordTableEnumerator.b("", 13), ColorChannel.ᜄ, 4, 0.39997558519241921);
+		val.ᜀ(7, RecordTableEnumerator.b("", 13), ColorChannel.ᜄ, 4, 0.39997558519241921);
+		ChartGroup result = new ChartGroup(A_0.jvs(), RecordTableEnumerator.b("", 13));
+		result.ᜀ((ShuffledCode)0, 1, array[6]);
+		result.ᜀ(ShuffledCode.ᜌ, 1, array[5]);
+		result.ᜀ((ShuffledCode)10, 1, array[4]);
+		result.ᜀ(ShuffledCode.ᜁ, 1, array[3]);
+		result.ᜀ(ShuffledCode.ᜍ, 1, array[2]);
+		result.ᜀ(ShuffledCode.ᜅ, 1, array[1]);
+		result.ᜀ(ShuffledCode.ᜂ, 1, array[0]);
+		return result;
+	}
+
+	
+	internal static ChartGroup CreateTemplateSix(WorkbookContext4 A_0)
+	{
+		ChartSeries val = null;
+		ChartSeries[] array = new ChartSeries[7];
+		int num = 0;
+		val = new ChartSeries(A_0);
+		array[num++] = val;
+		val.ᜀ(CellAlignment.ᜊ);
+		val.ᜀ(1, ColorChannel.ᜄ, 5, 0.79998168889431442);
+		val.ᜀ(2, ColorChannel.ᜄ, 5, 0.79998168889431442);
+		val = new ChartSeries(A_0);
+		array[num++] = val;
+		val.ᜀ(CellAlignment.ᜊ);
+		val.ᜀ(1, ColorChannel.ᜄ, 5, 0.79998168889431442);
+		val.ᜀ(2, ColorChannel.ᜄ, 5, 0.79998168889431442);
+		val = new ChartSeries(A_0);
+		array[num++] = val;
+		val.sqa().ᜄ(true);
+		val.ᜀ(0, ColorChannel.ᜄ, 1, 0.0);
+		val = new ChartSeries(A_0);
+		array[num++] = val;
+		val.sqa().ᜄ(true);
+		val.ᜀ(0, ColorChannel.ᜄ, 1, 0.0);
+		val = new ChartSeries(A_0);
+		array[num++] = val;
+		val.sqa().ᜄ(true);
+		val.ᜀ(0, ColorChannel.ᜄ, 1, 0.0);
+		val.ᜀ(5, RecordTableEnumerator.b("", 6), ColorChannel.ᜄ, 5, 0.0);
+		val = new ChartSeries(A_0);
+		array[num++] = val;
+		val.sqa().ᜄ(true);
+		val.ᜀ(0, ColorChannel.ᜄ, 0, 0.0);
+		val.ᜀ(CellAlignment.ᜊ);
+		val.ᜀ(1, ColorChannel.ᜄ, 5, 0.0);
+		val.ᜀ(2, ColorChannel.ᜄ, 5, 0.0);
+		val = new ChartSeries(A_0);
+		array[num++] = val;
+		val.ᜀ(0, ColorChannel.ᜄ, 1, 0.0);
+		val.ᜀ(3, RecordTableEnumerator.b("", 6), ColorChannel.ᜄ, 5, 0.39997558519241921);
+		val.ᜀ(4, RecordTableEnumerator.b("", 6), ColorChannel.ᜄ, 5, 0.39997558519241921);
+		val.ᜀ(5, RecordTableEnumerator.b("", 6), ColorChannel.ᜄ, 5, 0.39997558519241921);
+		val.ᜀ(0, RecordTableEnumerator.b("", 6), ColorChannel.ᜄ, 5, 0.39997558519241921);
+		val.ᜀ(7, RecordTableEnumerator.b("", 6), ColorChannel.ᜄ, 5, 0.39997558519241921);
+		ChartGroup result = new ChartGroup(A_0.jvs(), RecordTableEnumerator.b("", 6));
+		result.ᜀ((ShuffledCode)0, 1, array[6]);
+		result.ᜀ(ShuffledCode.ᜌ, 1, array[5]);
+		result.ᜀ((ShuffledCode)10, 1, array[4]);
+		result.ᜀ(ShuffledCode.ᜁ, 1, array[3]);
+		result.ᜀ(ShuffledCode.ᜍ, 1, array[2]);
+		result.ᜀ(ShuffledCode.ᜅ, 1, array[1]);
+		result.ᜀ(ShuffledCode.ᜂ, 1, array[0]);
+		return result;
+	}
+
+	
+	internal static ChartGroup CreateTemplateSixteen(WorkbookContext4 A_0)
+	{
+		ChartSeries val = null;
+		ChartSeries[] array = new ChartSeries[7];
+		int num = 0;
+		val = new ChartSeries(A_0);
+		array[num++] = val;
+		val.ᜀ(CellAlignment.ᜊ);
+		val.ᜀ(1, ColorChannel.ᜄ, 6, 0.79998168889431442);
+		val.ᜀ(2, ColorChannel.ᜄ, 6, 0.79998168889431442);
+		val = new ChartSeries(A_0);
+		array[num++] = val;
+		val.ᜀ(CellAlignment.ᜊ);
+		val.ᜀ(1, ColorChannel.ᜄ, 6, 0.79998168889431442);
+		val.ᜀ(2, ColorChannel.ᜄ, 6, 0.79998168889431442);
+		val = new ChartSeries(A_0);
+		array[num++] = val;
+		val.sqa().ᜄ(true);
+		val.ᜀ(0, ColorChannel.ᜄ, 1, 0.0);
+		val = new ChartSeries(A_0);
+		array[num++] = val;
+		val.sqa().ᜄ(true);
+		val.ᜀ(0, ColorChannel.ᜄ, 1, 0.0);
+		val = new ChartSeries(A_0);
+		array[num++] = val;
+		val.sqa().ᜄ(true);
+		val.ᜀ(0, ColorChannel.ᜄ, 1, 0.0);
+		val.ᜀ(5, RecordTableEnumerator.b("", 16), ColorChannel.ᜄ, 6, 0.0);
+		val = new ChartSeries(A_0);
+		array[num++] = val;
+		val.sqa().ᜄ(true);
+		val.ᜀ(0, ColorChannel.ᜄ, 0, 0.0);
+		val.ᜀ(CellAlignment.ᜊ);
+		val.ᜀ(1, ColorChannel.ᜄ, 6, 0.0);
+		val.ᜀ(2, ColorChannel.ᜄ, 6, 0.0);
+		val = new ChartSeries(A_0);
+		array[num++] = val;
+		val.ᜀ(0, ColorChannel.ᜄ, 1, 0.0);
+		val.ᜀ(3, RecordTableEnumerator.b("", 16), ColorChannel.ᜄ, 6, 0.39997558519241921);
+		val.ᜀ(4, RecordTableEnumerator.b("", 16), ColorChannel.ᜄ, 6, 0.39997558519241921);
+		val.ᜀ(5, RecordTableEnumerator.b("", 16), ColorChannel.ᜄ, 6, 0.39997558519241921);
+		val.ᜀ(0, RecordTableEnumerator.b("", 16), ColorChannel.ᜄ, 6, 0.39997558519241921);
+		val.ᜀ(7, RecordTableEnumerator.b("", 16), ColorChannel.ᜄ, 6, 0.39997558519241921);
+		ChartGroup result = new ChartGroup(A_0.jvs(), RecordTableEnumerator.b("", 16));
+		result.ᜀ((ShuffledCode)0, 1, array[6]);
+		result.ᜀ(ShuffledCode.ᜌ, 1, array[5]);
+		result.ᜀ((ShuffledCode)10, 1, array[4]);
+		result.ᜀ(ShuffledCode.ᜁ, 1, array[3]);
+		result.ᜀ(ShuffledCode.ᜍ, 1, array[2]);
+		result.ᜀ(ShuffledCode.ᜅ, 1, array[1]);
+		result.ᜀ(ShuffledCode.ᜂ, 1, array[0]);
+		return result;
+	}
+}

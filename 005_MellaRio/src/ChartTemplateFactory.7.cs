@@ -1,0 +1,163 @@
+using MellaRio.Core.Spreadsheet.Collections;
+
+internal class ChartTemplateFactory
+{
+    internal static ChartGroup BuildColumnChartTemplate(WorkbookContext4 context)
+    {
+        ChartSeries series;
+        ChartSeries[] elements;
+        int count;
+        int styleIndex = 13;
+        elements = new ChartSeries[7];
+        count = 0;
+        series = new ChartSeries(context);
+        elements[count++] = series;
+        series.ᜀ(CellAlignment.ᜊ);
+        series.ᜀ(1, ColorChannel.ᜄ, 6, 0.5999938962981048);
+        series.ᜀ(2, ColorChannel.ᜄ, 6, 0.5999938962981048);
+        series = new ChartSeries(context);
+        elements[count++] = series;
+        series.ᜀ(CellAlignment.ᜊ);
+        series.ᜀ(1, ColorChannel.ᜄ, 6, 0.5999938962981048);
+        series.ᜀ(2, ColorChannel.ᜄ, 6, 0.5999938962981048);
+        series = new ChartSeries(context);
+        elements[count++] = series;
+        series.sqa().ᜄ(true);
+        series.ᜀ(0, ColorChannel.ᜄ, 1, 0.0);
+        series = new ChartSeries(context);
+        elements[count++] = series;
+        series.sqa().ᜄ(true);
+        series.ᜀ(0, ColorChannel.ᜄ, 1, 0.0);
+        series = new ChartSeries(context);
+        elements[count++] = series;
+        series.sqa().ᜄ(true);
+        series.ᜀ(0, ColorChannel.ᜄ, 1, 0.0);
+        series.ᜀ(5, RecordTableEnumerator.b(RecordTableEnumerator.ᜇ, styleIndex), ColorChannel.ᜄ, 1, 0.0);
+        series = new ChartSeries(context);
+        elements[count++] = series;
+        series.ᜀ(0, ColorChannel.ᜄ, 0, 0.0);
+        series.ᜀ(CellAlignment.ᜊ);
+        series.ᜀ(1, ColorChannel.ᜄ, 7, 0.0);
+        series.ᜀ(2, ColorChannel.ᜄ, 7, 0.0);
+        series = new ChartSeries(context);
+        elements[count++] = series;
+        series.ᜀ(CellAlignment.ᜊ);
+        series.ᜀ(1, ColorChannel.ᜄ, 6, 0.7999816888943144);
+        series.ᜀ(2, ColorChannel.ᜄ, 6, 0.7999816888943144);
+        ChartGroup group = new ChartGroup(context.jvs(), RecordTableEnumerator.b(RecordTableEnumerator.ᜉ, styleIndex));
+        group.ᜀ(ShuffledCode.ᜀ, 1, elements[6]);
+        group.ᜀ(ShuffledCode.ᜌ, 1, elements[5]);
+        group.ᜀ(ShuffledCode.ᜊ, 1, elements[4]);
+        group.ᜀ(ShuffledCode.ᜁ, 1, elements[3]);
+        group.ᜀ(ShuffledCode.ᜍ, 1, elements[2]);
+        group.ᜀ(ShuffledCode.ᜅ, 1, elements[1]);
+        group.ᜀ(ShuffledCode.ᜂ, 1, elements[0]);
+        return group;
+    }
+
+    internal static ChartGroup BuildLineChartTemplate(WorkbookContext4 context)
+    {
+        ChartSeries series;
+        ChartSeries[] elements;
+        int count;
+        int styleIndex = 4;
+        elements = new ChartSeries[7];
+        count = 0;
+        series = new ChartSeries(context);
+        elements[count++] = series;
+        series.ᜀ(CellAlignment.ᜊ);
+        series.ᜀ(1, ColorChannel.ᜄ, 4, 0.5999938962981048);
+        series.ᜀ(2, ColorChannel.ᜄ, 4, 0.5999938962981048);
+        series = new ChartSeries(context);
+        elements[count++] = series;
+        series.ᜀ(CellAlignment.ᜊ);
+        series.ᜀ(1, ColorChannel.ᜄ, 4, 0.5999938962981048);
+        series.ᜀ(2, ColorChannel.ᜄ, 4, 0.5999938962981048);
+        series = new ChartSeries(context);
+        elements[count++] = series;
+        series.sqa().ᜄ(true);
+        series.ᜀ(0, ColorChannel.ᜄ, 1, 0.0);
+        series = new ChartSeries(context);
+        elements[count++] = series;
+        series.sqa().ᜄ(true);
+        series.ᜀ(0, ColorChannel.ᜄ, 1, 0.0);
+        series = new ChartSeries(context);
+        elements[count++] = series;
+        series.sqa().ᜄ(true);
+        series.ᜀ(0, ColorChannel.ᜄ, 1, 0.0);
+        series.ᜀ(5, RecordTableEnumerator.b(RecordTableEnumerator.ᜇ, styleIndex), ColorChannel.ᜄ, 1, 0.0);
+        series = new ChartSeries(context);
+        elements[count++] = series;
+        series.ᜀ(0, ColorChannel.ᜄ, 0, 0.0);
+        series.ᜀ(CellAlignment.ᜊ);
+        series.ᜀ(1, ColorChannel.ᜄ, 5, 0.0);
+        series.ᜀ(2, ColorChannel.ᜄ, 5, 0.0);
+        series = new ChartSeries(context);
+        elements[count++] = series;
+        series.ᜀ(CellAlignment.ᜊ);
+        series.ᜀ(1, ColorChannel.ᜄ, 4, 0.7999816888943144);
+        series.ᜀ(2, ColorChannel.ᜄ, 4, 0.7999816888943144);
+        ChartGroup group = new ChartGroup(context.jvs(), RecordTableEnumerator.b(RecordTableEnumerator.ᜉ, styleIndex));
+        group.ᜀ(ShuffledCode.ᜀ, 1, elements[6]);
+        group.ᜀ(ShuffledCode.ᜌ, 1, elements[5]);
+        group.ᜀ(ShuffledCode.ᜊ, 1, elements[4]);
+        group.ᜀ(ShuffledCode.ᜁ, 1, elements[3]);
+        group.ᜀ(ShuffledCode.ᜍ, 1, elements[2]);
+        group.ᜀ(ShuffledCode.ᜅ, 1, elements[1]);
+        group.ᜀ(ShuffledCode.ᜂ, 1, elements[0]);
+        return group;
+    }
+
+    internal static ChartGroup BuildPieChartTemplate(WorkbookContext4 context)
+    {
+        ChartSeries series;
+        ChartSeries[] elements;
+        int count;
+        int styleIndex = 8;
+        elements = new ChartSeries[7];
+        count = 0;
+        series = new ChartSeries(context);
+        elements[count++] = series;
+        series.ᜀ(CellAlignment.ᜊ);
+        series.ᜀ(1, ColorChannel.ᜄ, 8, 0.5999938962981048);
+        series.ᜀ(2, ColorChannel.ᜄ, 8, 0.5999938962981048);
+        series = new ChartSeries(context);
+        elements[count++] = series;
+        series.ᜀ(CellAlignment.ᜊ);
+        series.ᜀ(1, ColorChannel.ᜄ, 8, 0.5999938962981048);
+        series.ᜀ(2, ColorChannel.ᜄ, 8, 0.5999938962981048);
+        series = new ChartSeries(context);
+        elements[count++] = series;
+        series.sqa().ᜄ(true);
+        series.ᜀ(0, ColorChannel.ᜄ, 1, 0.0);
+        series = new ChartSeries(context);
+        elements[count++] = series;
+        series.sqa().ᜄ(true);
+        series.ᜀ(0, ColorChannel.ᜄ, 1, 0.0);
+        series = new ChartSeries(context);
+        elements[count++] = series;
+        series.sqa().ᜄ(true);
+        series.ᜀ(0, ColorChannel.ᜄ, 1, 0.0);
+        series.ᜀ(5, RecordTableEnumerator.b(RecordTableEnumerator.ᜇ, styleIndex), ColorChannel.ᜄ, 1, 0.0);
+        series = new ChartSeries(context);
+        elements[count++] = series;
+        series.ᜀ(0, ColorChannel.ᜄ, 0, 0.0);
+        series.ᜀ(CellAlignment.ᜊ);
+        series.ᜀ(1, ColorChannel.ᜄ, 9, 0.0);
+        series.ᜀ(2, ColorChannel.ᜄ, 9, 0.0);
+        series = new ChartSeries(context);
+        elements[count++] = series;
+        series.ᜀ(CellAlignment.ᜊ);
+        series.ᜀ(1, ColorChannel.ᜄ, 8, 0.7999816888943144);
+        series.ᜀ(2, ColorChannel.ᜄ, 8, 0.7999816888943144);
+        ChartGroup group = new ChartGroup(context.jvs(), RecordTableEnumerator.b(RecordTableEnumerator.ᜉ, styleIndex));
+        group.ᜀ(ShuffledCode.ᜀ, 1, elements[6]);
+        group.ᜀ(ShuffledCode.ᜌ, 1, elements[5]);
+        group.ᜀ(ShuffledCode.ᜊ, 1, elements[4]);
+        group.ᜀ(ShuffledCode.ᜁ, 1, elements[3]);
+        group.ᜀ(ShuffledCode.ᜍ, 1, elements[2]);
+        group.ᜀ(ShuffledCode.ᜅ, 1, elements[1]);
+        group.ᜀ(ShuffledCode.ᜂ, 1, elements[0]);
+        return group;
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+
+
+[AttributeUsage(AttributeTargets.Class)]
+internal sealed class ClassOnlyAttribute : Attribute
+{
+	public ClassOnlyAttribute()
+	{
+	}
+}

@@ -1,0 +1,5 @@
+internal enum ColumnAlign
+{
+    Zero,
+    One
+}

@@ -1,0 +1,11 @@
+/// <summary>
+/// Three consecutive values from 0 to 2.
+/// </summary>
+internal enum ConnectionState2
+{
+    Option0 = 0,
+
+    Option1 = 1,
+
+    Option2 = 2
+}

@@ -1,0 +1,7 @@
+internal class ContextHolder
+	{
+		#region Vars
+        internal ArrowType Arrow;
+		internal ThemeColor Options = new ThemeColor ( false );
+		#endregion Vars
+    }

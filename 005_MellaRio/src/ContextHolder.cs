@@ -1,0 +1,5 @@
+internal class ContextHolder
+{
+	private BitFormat format;
+	private object value;
+}

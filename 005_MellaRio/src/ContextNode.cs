@@ -1,0 +1,10 @@
+internal class ContextNode : NodeBase
+{
+    internal ArgumentEvaluator Context;
+
+    internal ContextNode(Bounds2 bounds, ArgumentEvaluator context)
+        : base(bounds)
+    {
+        Context = context;
+    }
+}

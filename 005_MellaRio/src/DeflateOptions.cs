@@ -1,0 +1,5 @@
+internal class DeflateOptions
+{
+ internal int BlockSize;
+ internal AlignmentKind Format = AlignmentKind.Default;
+}

@@ -1,0 +1,10 @@
+internal enum DelimiterSize
+{
+    Zero,
+    One,
+    Two,
+    Three,
+    Four,
+    Five,
+    Six
+}

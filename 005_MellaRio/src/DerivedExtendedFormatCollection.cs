@@ -1,0 +1,6 @@
+    internal class DerivedExtendedFormatCollection : ExtendedFormatCollection
+    {
+        internal DerivedExtendedFormatCollection(object parent) : base(parent)
+        {
+        }
+    }

@@ -1,0 +1,6 @@
+internal class DescriptorEntry
+{
+    internal string Name;
+    internal string Description;
+    internal string Category;
+}

@@ -1,0 +1,10 @@
+internal class DocumentProperties
+{
+	internal string Title;
+
+	internal string Author;
+
+	internal string Subject;
+
+	internal string Keywords;
+}

@@ -1,0 +1,40 @@
+using System.Xml;
+
+internal class EmptyElementSix : ChartElement
+{
+	internal EmptyElementSix()
+	{
+	}
+
+	internal EmptyElementSix(string prefix, string elementName)
+	{
+		Prefix = prefix;
+		ElementName = elementName;
+	}
+
+	internal override void ReadBinary(PacketBuffer reader)
+	{
+	}
+
+	internal void WriteXml(ref XmlWriter writer)
+	{
+	}
+
+	internal override byte[] Serialize()
+	{
+		buffer.BeginTaggedBlock(6);
+		buffer.EndTaggedBlock();
+		return buffer.GetTrimmedBuffer();
+	}
+
+	internal void EncodeElement(ref PacketBuffer packet, XmlElement element)
+	{
+		packet.BeginTaggedBlock(6);
+		packet.EndTaggedBlock();
+	}
+
+	internal override string ToXmlString(string tagName)
+	{
+		return "<" + tagName + "/>";
+	}
+}

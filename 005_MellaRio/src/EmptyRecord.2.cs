@@ -1,0 +1,6 @@
+internal class EmptyRecord : RecordBase2 {
+    internal EmptyRecord() {
+        RecordType((short)10);
+        DataSize(0);
+    }
+}

@@ -1,0 +1,9 @@
+internal class EnableFlag
+{
+  internal bool IsEnabled;
+
+    public void Enable()
+  {
+    this.IsEnabled = true;
+  }
+}

@@ -1,0 +1,8 @@
+internal class EndOfFileRecord : GzipWriterBase
+{
+	internal EndOfFileRecord()
+	{
+		fww(10);
+		fws(0);
+	}
+}

@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+
+internal class EntryList3 : List<FormatEntry>
+{
+	public EntryList3()
+	{
+	}
+	
+	public void AddItem(FormatEntry item)
+	{
+		Add(item);
+	}
+}

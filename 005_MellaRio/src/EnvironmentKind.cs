@@ -1,0 +1,9 @@
+internal enum EnvironmentKind
+{
+    Zero,
+    One,
+    Two,
+    Three,
+    Four,
+    Five
+}

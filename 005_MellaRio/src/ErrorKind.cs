@@ -1,0 +1,8 @@
+internal enum ErrorKind
+{
+    Zero,
+    One,
+    Two,
+    Three,
+    Four
+}

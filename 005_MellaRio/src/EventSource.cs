@@ -1,0 +1,12 @@
+/// <summary>
+/// Values 0 to 5 in order; default(EventSource) is Value0.
+/// </summary>
+internal enum EventSource
+{
+    Value0,
+    Value1,
+    Value2,
+    Value3,
+    Value4,
+    Value5
+}

@@ -1,0 +1,6 @@
+internal class ExportContext
+{
+	internal CellStyleInfo Options;
+
+	internal NodeInfo Context;
+}

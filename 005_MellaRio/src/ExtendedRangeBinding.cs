@@ -1,0 +1,6 @@
+internal class ExtendedRangeBinding : RangeBinding
+{
+    public ExtendedRangeBinding()
+    {
+    }
+}

@@ -1,0 +1,6 @@
+internal class ExtendedRecord : ExtendedFormat
+{
+    internal ExtendedRecord(ObjectHandle handle, object owner) : base(handle, owner)
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using MellaRio.Core.Spreadsheet.Collections;
+
+internal class ExternBookList : XlsExternBookCollection
+{
+  /// <summary>
+  /// Both arguments go straight to the base collection.
+  /// </summary>
+  internal ExternBookList(ApplicationImpl application, object parent)
+    : base(application, parent)
+  {
+  }
+}

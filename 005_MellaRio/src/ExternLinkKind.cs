@@ -1,0 +1,6 @@
+internal enum ExternLinkKind
+{
+	Unknown,
+	Internal,
+	External
+}

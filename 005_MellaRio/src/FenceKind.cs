@@ -1,0 +1,7 @@
+internal enum FenceKind
+{
+    Zero,
+    One,
+    Two,
+    Three
+}

@@ -1,0 +1,10 @@
+internal enum FontVariant
+{
+    Zero,
+    One,
+    Two,
+    Three,
+    Four,
+    Five,
+    Six
+}

@@ -1,0 +1,359 @@
+using System;
+using System.Collections;
+using MellaRio.Core.Spreadsheet.Collections;
+
+internal partial class FormulaDecoder
+{
+    private void DecodeTokens(byte[] data, int offset, ArrayList positions)
+    {
+        int stringKey = 15;
+        ushort key = BitConverter.ToUInt16(data, offset);
+        int a = 0;
+        int index;
+        sprᷘ function;
+
+        switch (key)
+        {
+            case 2:
+            case 3:
+            case 15:
+            case 16:
+            case 17:
+            case 18:
+            case 20:
+            case 21:
+            case 22:
+            case 23:
+            case 24:
+            case 25:
+            case 26:
+            case 32:
+            case 33:
+            case 38:
+            case 67:
+            case 68:
+            case 69:
+            case 71:
+            case 72:
+            case 73:
+            case 75:
+            case 76:
+            case 77:
+            case 83:
+            case 98:
+            case 99:
+            case 105:
+            case 111:
+            case 112:
+            case 113:
+            case 114:
+            case 118:
+            case 121:
+            case 126:
+            case 127:
+            case 128:
+            case 129:
+            case 130:
+            case 131:
+            case 140:
+            case 141:
+            case 163:
+            case 164:
+            case 184:
+            case 190:
+            case 198:
+            case 214:
+            case 215:
+            case 229:
+            case 230:
+            case 231:
+            case 232:
+            case 233:
+            case 234:
+            case 279:
+            case 283:
+            case 284:
+            case 294:
+            case 296:
+            case 298:
+            case 342:
+            case 343:
+            case 347:
+                a = (int)positions[positions.Count - 1];
+                formulaText.Insert(a, RecordTableEnumerator.b("", stringKey));
+                break;
+
+            case 10:
+            case 19:
+            case 34:
+            case 35:
+            case 63:
+            case 74:
+                positions.Add(formulaText.Length);
+                formulaText.Append(RecordTableEnumerator.b("", stringKey));
+                break;
+
+            case 221:
+                a = formulaText.Length;
+                formulaText.Append(RecordTableEnumerator.b("", stringKey));
+                positions.Add(a);
+                break;
+
+            case 27:
+            case 30:
+            case 48:
+            case 97:
+            case 117:
+            case 165:
+            case 196:
+            case 212:
+            case 213:
+            case 274:
+            case 275:
+            case 276:
+            case 299:
+            case 303:
+            case 304:
+            case 305:
+            case 306:
+            case 307:
+            case 308:
+            case 312:
+            case 313:
+            case 314:
+            case 315:
+            case 326:
+            case 327:
+            case 328:
+            case 331:
+            case 332:
+            case 346:
+                if (positions.Count < 2)
+                {
+                    return;
+                }
+                a = (int)positions[positions.Count - 1];
+                formulaText.Insert(a, ',');
+                a = (int)positions[positions.Count - 2];
+                formulaText.Insert(a, RecordTableEnumerator.b("", stringKey));
+                positions.RemoveAt(positions.Count - 1);
+                if (positions.Count > 0)
+                {
+                    positions[positions.Count - 1] = a;
+                }
+                break;
+
+            case 39:
+                if (positions.Count < 2)
+                {
+                    return;
+                }
+                a = (int)positions[positions.Count - 1];
+                formulaText.Insert(a, ',');
+                a = (int)positions[positions.Count - 2];
+                formulaText.Insert(a, RecordTableEnumerator.b("", stringKey));
+                positions.RemoveRange(positions.Count - 2, 1);
+                if (positions.Count > 0)
+                {
+                    positions[positions.Count - 1] = a;
+                }
+                break;
+
+            case 252:
+            case 285:
+            case 288:
+            case 310:
+            case 311:
+            case 325:
+            case 337:
+                if (positions.Count < 2)
+                {
+                    return;
+                }
+                a = (int)positions[positions.Count - 1];
+                formulaText.Insert(a, ',');
+                a = (int)positions[positions.Count - 2];
+                formulaText.Insert(a, RecordTableEnumerator.b("", stringKey));
+                positions.RemoveAt(positions.Count - 1);
+                break;
+
+            case 31:
+            case 43:
+            case 280:
+            case 281:
+            case 282:
+            case 287:
+            case 290:
+            case 291:
+            case 292:
+                if (positions.Count < 3)
+                {
+                    return;
+                }
+                for (index = 1; index < 3; index++)
+                {
+                    a = (int)positions[positions.Count - index];
+                    formulaText.Insert(a, ',');
+                }
+                a = (int)positions[positions.Count - 3];
+                formulaText.Insert(a, RecordTableEnumerator.b("", stringKey));
+                positions.RemoveRange(positions.Count - 2, 2);
+                break;
+
+            case 40:
+            case 41:
+            case 42:
+            case 45:
+            case 47:
+            case 66:
+            case 189:
+            case 195:
+            case 199:
+            case 235:
+                if (positions.Count < 3)
+                {
+                    return;
+                }
+                for (index = 1; index < 3; index++)
+                {
+                    a = (int)positions[positions.Count - index];
+                    formulaText.Insert(a, ',');
+                }
+                a = (int)positions[positions.Count - 3];
+                formulaText.Insert(a, RecordTableEnumerator.b("", stringKey));
+                positions.RemoveRange(positions.Count - 3, 2);
+                if (positions.Count > 0)
+                {
+                    positions[positions.Count - 1] = a;
+                }
+                break;
+
+            case 44:
+            case 65:
+                if (positions.Count < 3)
+                {
+                    return;
+                }
+                for (index = 1; index < 3; index++)
+                {
+                    a = (int)positions[positions.Count - index];
+                    formulaText.Insert(a, ',');
+                }
+                a = (int)positions[positions.Count - 3];
+                formulaText.Insert(a, RecordTableEnumerator.b("", stringKey));
+                positions.RemoveRange(positions.Count - 2, 2);
+                if (positions.Count <= 0)
+                {
+                    positions.Add(a);
+                }
+                else
+                {
+                    positions[positions.Count - 1] = a;
+                }
+                break;
+
+            case 142:
+            case 277:
+            case 278:
+            case 295:
+            case 297:
+            case 300:
+            case 301:
+            case 309:
+                if (positions.Count < 3)
+                {
+                    return;
+                }
+                for (index = 1; index < 3; index++)
+                {
+                    a = (int)positions[positions.Count - index];
+                    formulaText.Insert(a, ',');
+                }
+                a = (int)positions[positions.Count - 3];
+                formulaText.Insert(a, RecordTableEnumerator.b("", stringKey));
+                positions.RemoveRange(positions.Count - 2, 2);
+                if (positions.Count > 0)
+                {
+                    positions[positions.Count - 1] = a;
+                }
+                break;
+
+            case 119:
+            case 143:
+            case 273:
+            case 302:
+            case 316:
+                if (positions.Count < 4)
+                {
+                    return;
+                }
+                for (index = 1; index < 4; index++)
+                {
+                    a = (int)positions[positions.Count - index];
+                    formulaText.Insert(a, ',');
+                }
+                a = (int)positions[positions.Count - 4];
+                formulaText.Insert(a, RecordTableEnumerator.b("", stringKey));
+                positions.RemoveRange(positions.Count - 3, 3);
+                if (positions.Count > 0)
+                {
+                    positions[positions.Count - 1] = a;
+                }
+                break;
+
+            case 286:
+            case 289:
+            case 293:
+                if (positions.Count < 4)
+                {
+                    return;
+                }
+                for (index = 1; index < 4; index++)
+                {
+                    a = (int)positions[positions.Count - index];
+                    formulaText.Insert(a, ',');
+                }
+                a = (int)positions[positions.Count - 4];
+                formulaText.Insert(a, RecordTableEnumerator.b("", stringKey));
+                positions.RemoveRange(positions.Count - 3, 3);
+                break;
+
+            case 351:
+                AppendListSeparators(RecordTableEnumerator.b("", stringKey), 3, positions);
+                break;
+
+            case 352:
+                AppendListSeparators(RecordTableEnumerator.b("", stringKey), 1, positions);
+                break;
+
+            default:
+                function = sprᷘ.ᜁ((int)key);
+                if (function == null)
+                {
+                    return;
+                }
+                if (positions.Count < function.ᜄ)
+                {
+                    return;
+                }
+                for (index = 1; index < function.ᜄ; index++)
+                {
+                    a = (int)positions[positions.Count - index];
+                    formulaText.Insert(a, ',');
+                }
+                a = (int)positions[positions.Count - function.ᜄ];
+                formulaText.Insert(a, function.qvt + RecordTableEnumerator.b("", stringKey));
+                if (function.ᜄ > 1)
+                {
+                    positions.RemoveRange(positions.Count - function.ᜄ + 1, function.ᜄ - 1);
+                }
+                if (positions.Count > 0)
+                {
+                    positions[positions.Count - 1] = a;
+                }
+                break;
+        }
+
+        formulaText.Append(RecordTableEnumerator.b("", stringKey));
+    }
+}

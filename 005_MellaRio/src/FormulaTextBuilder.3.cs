@@ -1,0 +1,209 @@
+using System;
+using System.Collections;
+using MellaRio.Core.Spreadsheet.Collections;
+
+internal partial class FormulaTextBuilder {
+    private void ConvertTokens(byte[] data, int offset, ArrayList positions) {
+        int key = 3;
+        ushort code = BitConverter.ToUInt16(data, offset);
+        switch (code) {
+            case 2:
+            case 3:
+            case 15:
+            case 16:
+            case 17:
+            case 18:
+            case 20:
+            case 21:
+            case 22:
+            case 23:
+            case 24:
+            case 25:
+            case 26:
+            case 32:
+            case 33:
+            case 38:
+            case 67:
+            case 68:
+            case 69:
+            case 71:
+            case 72:
+            case 73:
+            case 75:
+            case 76:
+            case 77:
+            case 83:
+            case 98:
+            case 99:
+            case 105:
+            case 111:
+            case 112:
+            case 113:
+            case 114:
+            case 118:
+            case 121:
+            case 127:
+            case 128:
+            case 129:
+            case 130:
+            case 131:
+            case 140:
+            case 141:
+            case 163:
+            case 164:
+            case 184:
+            case 190:
+            case 198:
+            case 214:
+            case 215:
+            case 229:
+            case 230:
+            case 231:
+            case 232:
+            case 233:
+            case 234:
+            case 279:
+            case 283:
+            case 284:
+            case 294:
+            case 296:
+            case 298:
+            case 342:
+            case 343:
+            case 347:
+                InsertPrefix(positions, RecordTableEnumerator.b("", key));
+                break;
+            case 10:
+            case 19:
+            case 34:
+            case 35:
+            case 63:
+            case 74:
+            case 221:
+                AppendOperand(positions, RecordTableEnumerator.b("", key));
+                break;
+            case 27:
+            case 30:
+            case 39:
+            case 48:
+            case 97:
+            case 117:
+            case 165:
+            case 212:
+            case 213:
+            case 252:
+            case 274:
+            case 275:
+            case 276:
+            case 285:
+            case 288:
+            case 299:
+            case 303:
+            case 304:
+            case 305:
+            case 306:
+            case 307:
+            case 308:
+            case 310:
+            case 311:
+            case 312:
+            case 313:
+            case 314:
+            case 315:
+            case 325:
+            case 326:
+            case 327:
+            case 328:
+            case 331:
+            case 332:
+            case 337:
+            case 346:
+                if (!InsertFunction(positions, 2, RecordTableEnumerator.b("", key))) {
+                    return;
+                }
+                break;
+            case 31:
+            case 40:
+            case 41:
+            case 42:
+            case 43:
+            case 44:
+            case 45:
+            case 47:
+            case 65:
+            case 66:
+            case 142:
+            case 189:
+            case 195:
+            case 196:
+            case 199:
+            case 235:
+            case 277:
+            case 278:
+            case 280:
+            case 281:
+            case 282:
+            case 287:
+            case 290:
+            case 291:
+            case 292:
+            case 295:
+            case 297:
+            case 300:
+            case 301:
+            case 309:
+                if (!InsertFunction(positions, 3, RecordTableEnumerator.b("", key))) {
+                    return;
+                }
+                break;
+            case 119:
+            case 143:
+            case 273:
+            case 286:
+            case 289:
+            case 293:
+            case 302:
+            case 316:
+                if (!InsertFunction(positions, 4, RecordTableEnumerator.b("", key))) {
+                    return;
+                }
+                break;
+            default:
+                FormulaToken2 token = FormulaToken2.akpm((int)code);
+                if (token == null) {
+                    return;
+                }
+                if (!InsertFunction(positions, token.akot, token.akor + RecordTableEnumerator.b("", key))) {
+                    return;
+                }
+                break;
+        }
+        formulaText.Append(RecordTableEnumerator.b("", key));
+    }
+
+    private void InsertPrefix(ArrayList positions, string name) {
+        int start = (int)positions[positions.Count - 1];
+        formulaText.Insert(start, name);
+    }
+
+    private void AppendOperand(ArrayList positions, string text) {
+        positions.Add(formulaText.Length);
+        formulaText.Append(text);
+    }
+
+    private bool InsertFunction(ArrayList positions, int argumentCount, string name) {
+        if (positions.Count < argumentCount) {
+            return false;
+        }
+        for (int i = 1; i < argumentCount; i++) {
+            int separator = (int)positions[positions.Count - i];
+            formulaText.Insert(separator, ';');
+        }
+        int start = (int)positions[positions.Count - argumentCount];
+        formulaText.Insert(start, name);
+        if (argumentCount > 1) {
+            positions.RemoveRange(positions.Count - argumentCount + 1, argumentCount - 1);
+        }
+        return true;
+    }
+}

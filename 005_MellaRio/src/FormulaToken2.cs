@@ -1,0 +1,5 @@
+internal class FormulaToken2
+{
+  internal Formula3 reference;
+  internal object value;
+}

@@ -1,0 +1,7 @@
+internal enum GlyphKind
+{
+    Zero,
+    One,
+    Two,
+    Three
+}

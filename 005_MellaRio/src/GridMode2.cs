@@ -1,0 +1,13 @@
+/// <summary>
+/// Four consecutive values from 0 to 3.
+/// </summary>
+internal enum GridMode2
+{
+    Option0 = 0,
+
+    Option1 = 1,
+
+    Option2 = 2,
+
+    Option3 = 3
+}

@@ -1,0 +1,16 @@
+internal class HashtableListReader
+{
+    private const int ItemsKey = 1230;
+    private readonly System.Collections.Hashtable table = new System.Collections.Hashtable();
+
+    internal HashtableListReader(System.Collections.Hashtable A_0)
+    {
+        table = A_0;
+    }
+
+    internal System.Collections.ArrayList GetItems()
+    {
+        // Missing key yields null; a non-ArrayList value throws InvalidCastException.
+        return (System.Collections.ArrayList)table[ItemsKey];
+    }
+}

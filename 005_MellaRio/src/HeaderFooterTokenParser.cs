@@ -1,0 +1,13 @@
+using MellaRio.Core.Converter.Exporting.EMF;
+using MellaRio.Core.Spreadsheet.Collections;
+using MellaRio.Core;
+using MellaRio.Core.Spreadsheet.Shapes;
+using MellaRio.Core.Drawing;
+using MellaRio.Core.Spreadsheet.Chart;
+using MellaRio.Core.Spreadsheet.Drawings;
+
+internal abstract class HeaderFooterTokenParser
+{
+    public HeaderFooterState Resolver;
+    public abstract ParseResult Resolve(ref string text);
+}

@@ -1,0 +1,34 @@
+internal class HeaderStrings
+{
+	internal string Text1;
+
+	internal string Text2;
+
+	internal string Text3;
+
+	internal string Text4;
+
+	internal string Text5;
+
+	internal string Text6;
+
+	internal string Text7;
+
+	internal string Text8;
+
+	internal string Text9;
+
+	internal string Text10;
+
+	internal string Text11;
+
+	internal string Text12;
+
+	internal string Text13;
+
+	internal string Text14;
+
+	internal string Text15;
+
+	internal string Text16;
+}

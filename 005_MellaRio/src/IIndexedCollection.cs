@@ -1,0 +1,12 @@
+using System.Reflection;
+
+/// <summary>
+/// An item that also holds child items reachable by index.
+/// </summary>
+[DefaultMember("Item")]
+internal interface IIndexedCollection : IItemBase
+{
+    // Methods
+    int GetLabel();
+    IItemBase GetItem(int index);
+}

@@ -1,0 +1,4 @@
+internal interface INameLookup
+{
+    int IndexOf(string A_0, bool A_1);
+}

@@ -1,0 +1,9 @@
+using System.IO;
+
+/// <summary>
+/// Each call opens a stream that the caller then owns and must dispose.
+/// </summary>
+internal interface IStreamSource
+{
+	Stream OpenStream();
+}

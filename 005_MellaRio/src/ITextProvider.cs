@@ -1,0 +1,8 @@
+/// <summary>
+/// Supplies the item's text.
+/// </summary>
+internal interface ITextProvider
+{
+    // Methods
+    string GetText();
+}

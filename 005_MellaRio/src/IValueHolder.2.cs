@@ -1,0 +1,8 @@
+/// <summary>
+/// Contract for getting and setting one stored value; the object type lets any value kind pass
+/// through.
+/// </summary>
+internal interface IValueHolder
+{
+    object Value { get; set; }
+}

@@ -1,0 +1,11 @@
+/// <summary>
+/// Holds one untyped value, so readers must cast what they get back.
+/// </summary>
+internal interface IValueHolder
+{
+	object Value
+	{
+		get;
+		set;
+	}
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Gives access to the owning workbook.
+/// </summary>
+internal interface IWorkbookHolder
+{
+    Workbook4 GetWorkbook();
+}

@@ -1,0 +1,799 @@
+internal
+partial
+ class
+ ImageItemRenderer
+ :
+ ItemRendererBase
+{
+ public
+ ImageItemRenderer
+ (
+ DataSource
+ source
+ ,
+ LayoutInfo
+ layout
+ ,
+ Cell
+ axis
+ ,
+ CellBounds
+ cellBounds
+)
+{
+ if
+ (
+ imageStore
+ ==
+ null
+)
+{
+ imageStore
+ =
+ spr2094.
+gli
+(
+spr5786.
+azow
+(
+""
+)
+)
+;
+ imageCache
+ =
+ new
+ System.
+Collections
+.
+Hashtable
+(
+)
+;
+}
+ dataSource
+ =
+ source
+;
+ layoutInfo
+ =
+ layout
+;
+ valueAxis
+ =
+ axis
+;
+ formatter
+ =
+ cellBounds
+;
+}
+ private
+ CachedImage
+ GetImage
+ (
+ ItemKind
+ kind
+ ,
+ int
+ index
+)
+{
+ string
+ key
+;
+ CachedImage
+ image
+;
+ key
+ =
+ spr2848.
+hnb
+(
+kind
+)
++
+""
++
+index
++
+""
+;
+ image
+ =
+(
+CachedImage
+)
+imageCache
+[
+key
+]
+;
+lock
+ (
+imageCache
+)
+{
+ if
+ (
+image
+ ==
+ null
+)
+{
+ ImageEntry
+ entry
+ =
+imageStore
+.
+gni
+(
+key
+)
+;
+ System.
+IO
+.
+BinaryReader
+ reader
+ =
+ new
+ System.
+IO
+.
+BinaryReader
+(
+imageStore
+.
+gmp
+(
+entry
+)
+)
+;
+ byte
+[]
+ data
+ =
+ new
+ byte
+[
+(
+int
+)
+ entry
+.
+gqz
+(
+)
+]
+;
+ reader.
+Read
+(
+data
+,
+ 0
+,
+ data.
+Length
+)
+;
+ System.
+IO
+.
+MemoryStream
+ stream
+ =
+ new
+ System.
+IO
+.
+MemoryStream
+(
+data
+)
+;
+ image
+ =
+ CachedImage.
+ __n454f63ac30c8322997ef025e
+(
+ new
+ System.Drawing
+.
+PointF
+(
+0f
+,
+ 0f
+)
+,
+ new
+ System.Drawing
+.
+SizeF
+(
+12f
+,
+ 12f
+)
+,
+ stream
+)
+;
+ imageCache
+[
+ key
+]
+ =
+ image
+;
+}
+}
+ return
+ image
+;
+}
+ private
+ int
+ FindItemIndex
+ (
+)
+{
+ System.
+Collections
+.
+ArrayList
+ values
+ =
+ new
+ System.
+Collections
+.
+ArrayList
+(
+)
+;
+ try
+{
+ foreach
+ (
+DataItem
+ item
+ in
+ dataSource
+.
+ohl
+(
+)
+)
+{
+ if
+ (
+item
+.
+jxx
+(
+)
+ !=
+ null
+)
+{
+ object
+ value
+ =
+ ItemRendererBase.
+__n5feceb66ffc86f38d952786c
+(
+valueAxis
+,
+ item
+,
+ formatter
+,
+ layoutInfo
+)
+;
+ values.
+Add
+(
+value
+)
+;
+}
+}
+ int
+ index
+ =
+ dataSource
+.
+ohl
+(
+)
+.
+Count
+ -
+1
+;
+ while
+ (
+index
+ >=
+ 0
+)
+{
+ DataItem
+ current
+ =
+ dataSource
+.
+ohl
+(
+)
+.
+asxw
+(
+index
+)
+;
+ double
+ threshold
+ =
+(
+double
+)
+values
+[
+index
+]
+;
+ if
+ (
+valueAxis.
+tqn
+(
+)
+ ==
+ DataKind
+.
+tbx
+||
+valueAxis.
+tqn
+(
+)
+ ==
+ DataKind
+.
+tbw
+)
+ return
+ -
+1
+;
+ if
+ (
+current
+.
+jxz
+(
+)
+)
+{
+ if
+ (
+valueAxis.
+tqy
+(
+)
+ >=
+ threshold
+)
+ return
+ index
+;
+}
+ else
+ if
+ (
+valueAxis.
+tqy
+(
+)
+ >
+ threshold
+)
+ return
+ index
+;
+ index--
+;
+}
+}
+ catch
+{
+ return
+ -
+1
+;
+}
+ return
+ 0
+;
+}
+ public
+ override
+ GraphicsState
+ ArrangeItems
+ (
+ System.Drawing
+.
+RectangleF
+ bounds
+,
+ double
+[]
+ scales
+,
+ ElementKind
+ kind
+)
+{
+ int
+ count
+ =
+ dataSource
+.
+ohl
+(
+)
+.
+Count
+;
+ int
+ index
+ =
+ FindItemIndex
+(
+)
+;
+ if
+ (
+index
+ ==
+ -
+1
+)
+return
+ null
+;
+ if
+ (
+dataSource
+.
+ohp
+(
+)
+)
+ index
+ =
+ count
+ -
+ 1
+ -
+ index
+;
+ CachedImage
+ image
+;
+ if
+ (
+dataSource
+.
+ohm
+(
+)
+ !=
+ ItemKind
+.
+sdj
+)
+ image
+ =
+ GetImage
+(
+dataSource
+.
+ohm
+(
+)
+,
+ index
+)
+;
+ else
+ if
+ (
+dataSource
+.
+ohk
+(
+)
+.
+azts
+(
+index
+)
+.
+jxj
+(
+)
+ ==
+ ItemKind
+.
+sdi
+)
+ image
+ =
+ null
+;
+ else
+{
+ image
+ =
+ GetImage
+(
+dataSource
+.
+ohk
+(
+)
+.
+azts
+(
+index
+)
+.
+jxj
+(
+)
+,
+ dataSource
+.
+ohk
+(
+)
+.
+azts
+(
+index
+)
+.
+jxi
+(
+)
+)
+;
+}
+ GraphicsState
+ result
+ =
+ new
+ GraphicsState
+(
+)
+;
+ GraphicsState
+ content
+ =
+ new
+ GraphicsState
+(
+)
+;
+ if
+(
+image
+==
+null
+)
+ return
+ result
+;
+((
+CommandSink
+)
+content
+)
+.
+__n5ef6fdf32513aa7cd11f72be
+(
+(
+DrawingElement2
+)
+image
+)
+;
+ float
+ scale
+ =
+(
+float
+)
+System.
+Math
+.
+Min
+(
+scales
+[
+0
+]
+,
+scales
+[
+1
+]
+)
+;
+ float
+ top
+ =
+0f
+;
+ float
+ left
+ =
+bounds.
+Left
+;
+ ElementKind
+ position
+ =
+kind
+;
+ if
+ (
+position
+ ==
+ ElementKind
+.
+szj
+)
+{
+ top
+ =
+ (
+bounds.
+Top
+ +
+ bounds.
+Bottom
+)
+/
+2f
+ -
+6f
+ *
+ scale
+;
+}
+ else if
+ (
+position
+ ==
+ ElementKind
+.
+szr
+)
+{
+ top
+ =
+ bounds.
+Top
+;
+}
+ else
+{
+ top
+ =
+ bounds.
+Bottom
+ -
+12f
+ *
+ scale
+ -
+1f
+;
+}
+ if
+ (
+!
+dataSource
+.
+oho
+(
+)
+)
+{
+ left
+ =
+ bounds.
+Left
+ +
+ bounds.
+Width
+/
+2f
+ -
+6f
+ *
+ scale
+;
+}
+ content.
+__n454f63ac30c8322997ef025e
+(
+ new
+ Transform
+(
+scale
+,
+ 0f
+,
+ 0f
+,
+ scale
+,
+ left
+,
+ top
+)
+)
+;
+ result.
+__n454f63ac30c8322997ef025e
+(
+RectangleHelper.
+__n1253e9373e781b7500266caa
+(
+bounds
+)
+)
+;
+ ((
+CommandSink
+)
+result
+)
+.
+__n5ef6fdf32513aa7cd11f72be
+(
+(
+DrawingElement2
+)
+content
+)
+;
+ return
+ result
+;
+}
+ public
+ override
+ bool
+ IsInteractive
+ (
+)
+{
+ return
+ dataSource
+.
+oho
+(
+)
+;
+}
+}

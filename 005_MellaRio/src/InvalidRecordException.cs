@@ -1,0 +1,11 @@
+using System;
+
+[Serializable]
+internal partial class InvalidRecordException : ApplicationException
+{
+    public InvalidRecordException()
+        : this("") { }
+
+    public InvalidRecordException(string message, Exception ex)
+        : base(message, ex) { }
+}

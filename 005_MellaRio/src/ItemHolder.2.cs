@@ -1,0 +1,11 @@
+using System.Runtime;
+
+internal class ItemHolder
+{
+    internal LinkTarget Link;
+
+    /// <summary>
+    /// Nothing validates Count; it starts at zero and may go negative.
+    /// </summary>
+    internal int Count;
+}

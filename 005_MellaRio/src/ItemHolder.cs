@@ -1,0 +1,12 @@
+using System.Collections;
+
+internal class ItemHolder
+{
+    public ArrayList Items;
+
+    internal ItemHolder()
+    {
+        // Created empty, not null, so callers can add straight away.
+        Items = new ArrayList();
+    }
+}

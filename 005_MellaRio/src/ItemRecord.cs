@@ -1,0 +1,9 @@
+/// <summary>
+/// Plain fields with no checks; unset strings stay null, Index zero.
+/// </summary>
+internal class ItemRecord
+{
+    internal int Index;
+    internal string Title;
+    internal string Description;
+}

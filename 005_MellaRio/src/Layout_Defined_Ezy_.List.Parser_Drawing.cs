@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+
+internal class RecordList3 : List<RecordItem>
+{
+
+    public void AddRecord(RecordItem record)
+    {
+        Add(record);
+    }
+}

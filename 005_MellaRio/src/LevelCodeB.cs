@@ -1,0 +1,12 @@
+/// <summary>
+/// Same values as LevelCode but a distinct type, so the two never convert implicitly.
+/// </summary>
+internal enum LevelCodeB
+{
+    Level0 = 0,
+    Level1 = 1,
+    Level2 = 2,
+    Level3 = 3,
+    Level4 = 4,
+    Level5 = 5
+}

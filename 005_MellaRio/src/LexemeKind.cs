@@ -1,0 +1,9 @@
+internal enum LexemeKind
+{
+    Zero,
+    One,
+    Two,
+    Three,
+    Four,
+    Five
+}

@@ -1,0 +1,8 @@
+internal enum LimitPlacement
+{
+    Zero,
+    One,
+    Two,
+    Three,
+    Four
+}

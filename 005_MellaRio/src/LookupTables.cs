@@ -1,0 +1,11 @@
+using System.Collections;
+class LookupTables
+{
+    internal Hashtable entriesById;
+    internal Hashtable entriesByName;
+    internal LookupTables()
+    {
+        this.entriesById = new Hashtable();
+        this.entriesByName = new Hashtable();
+    }
+}

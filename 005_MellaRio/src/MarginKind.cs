@@ -1,0 +1,11 @@
+/// <summary>
+/// Values start at 1, so the default 0 is not a member.
+/// </summary>
+internal enum MarginKind
+{
+    Option0 = 1,
+
+    Option1 = 2,
+
+    Option2 = 3
+}

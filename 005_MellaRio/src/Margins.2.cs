@@ -1,0 +1,10 @@
+/// <summary>
+/// Holds one inset value per side of a rectangle.
+/// </summary>
+internal class Margins
+{
+    internal int Left;
+    internal int Top;
+    internal int Right;
+    internal int Bottom;
+}

@@ -1,0 +1,7 @@
+internal class MarkerRecord : PacketBase
+{
+	internal MarkerRecord()
+	{
+		base.SetCode(161);
+	}
+}

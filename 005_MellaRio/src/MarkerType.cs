@@ -1,0 +1,8 @@
+internal enum MarkerType
+{
+	/// <summary>
+	/// Only two values; None is 0.
+	/// </summary>
+	None,
+	Auto
+}

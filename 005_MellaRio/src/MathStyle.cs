@@ -1,0 +1,7 @@
+internal enum MathStyle
+{
+    Zero,
+    One,
+    Two,
+    Three
+}

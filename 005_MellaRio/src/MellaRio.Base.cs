@@ -1,0 +1,32 @@
+/// <summary>
+/// Members take implicit values 0 through 25 in declaration order, so inserting or reordering
+/// entries shifts every later value.
+/// </summary>
+internal enum CodeRange26 {
+	Value0,
+	Value1,
+	Value2,
+	Value3,
+	Value4,
+	Value5,
+	Value6,
+	Value7,
+	Value8,
+	Value9,
+	Value10,
+	Value11,
+	Value12,
+	Value13,
+	Value14,
+	Value15,
+	Value16,
+	Value17,
+	Value18,
+	Value19,
+	Value20,
+	Value21,
+	Value22,
+	Value23,
+	Value24,
+	Value25
+}

@@ -1,0 +1,11 @@
+namespace MellaRio;
+
+/// <summary>
+/// Context is 0 and is the default.
+/// </summary>
+public enum AxisTextDirectionType
+{
+	Context,
+	LeftToRight,
+	RightToLeft
+}

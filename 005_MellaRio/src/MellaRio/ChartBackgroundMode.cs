@@ -1,0 +1,11 @@
+namespace MellaRio;
+
+/// <summary>
+/// Automatic is 0 and is the default.
+/// </summary>
+public enum ChartBackgroundMode
+{
+	Automatic,
+	Transparent,
+	Opaque
+}

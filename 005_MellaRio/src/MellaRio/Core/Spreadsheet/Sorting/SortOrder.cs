@@ -1,0 +1,8 @@
+namespace MellaRio.Core.Spreadsheet.Sorting
+{
+    internal enum SortOrder
+    {
+        Ascending,
+        Descending
+    }
+}

@@ -1,0 +1,9 @@
+namespace MellaRio.Core
+{
+    public enum TokenKind6
+    {
+        Reference,
+        Value,
+        Array
+    }
+}

@@ -1,0 +1,11 @@
+namespace MellaRio;
+
+/// <summary>
+/// Drop is 0 and is the default.
+/// </summary>
+public enum DropLineStyleType
+{
+	Drop,
+	HiLow,
+	Series
+}

@@ -1,0 +1,11 @@
+namespace MellaRio;
+
+/// <summary>
+/// None is 0 and is the default.
+/// </summary>
+public enum ExcelTreeMapLabelOption
+{
+	None,
+	Banner,
+	Overlapping
+}

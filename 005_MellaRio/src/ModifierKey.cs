@@ -1,0 +1,20 @@
+/// <summary>
+/// Covers 0–13 without gaps, declared out of order. Only the values are compared.
+/// </summary>
+internal enum ModifierKey
+{
+	Code9 = 9,
+	Code11 = 11,
+	Code3 = 3,
+	Code4 = 4,
+	Code6 = 6,
+	Code7 = 7,
+	Code10 = 10,
+	Code12 = 12,
+	Code8 = 8,
+	Code0 = 0,
+	Code2 = 2,
+	Code13 = 13,
+	Code5 = 5,
+	Code1 = 1
+}

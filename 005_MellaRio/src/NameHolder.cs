@@ -1,0 +1,4 @@
+internal class NameHolder
+{
+	internal string Name;
+}

@@ -1,0 +1,6 @@
+class NamedTextEntry
+{
+    internal int Index;
+    internal string Name;
+    internal string Text;
+}

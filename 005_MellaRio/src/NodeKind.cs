@@ -1,0 +1,8 @@
+internal enum NodeKind
+{
+    Zero,
+    One,
+    Two,
+    Three,
+    Four
+}

@@ -1,0 +1,26 @@
+using System.Text;
+using MellaRio.Core.Spreadsheet.Collections;
+
+internal class NonPositiveCondition : FormatTokenBase
+{
+	public override byte GetTokenCode()
+	{
+		return 10;
+	}
+
+	public override void __n5feceb66ffc86f38d952786c(StringBuilder builder, EvalContext3 context)
+	{
+		int stringIndex = 6;
+		builder.Append(RecordTableEnumerator.b(string.Empty, stringIndex));
+	}
+
+	public override int __n5feceb66ffc86f38d952786c()
+	{
+		return 5;
+	}
+
+	protected override bool __n5feceb66ffc86f38d952786c(int value)
+	{
+		return value <= 0;
+	}
+}

@@ -1,0 +1,7 @@
+internal class ObjectHolder : ErrorBase
+{
+	internal ObjectHolder(ContextSource source, object value)
+		: base(source, value)
+	{
+	}
+}

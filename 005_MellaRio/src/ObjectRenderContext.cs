@@ -1,0 +1,7 @@
+internal class ObjectRenderContext : ExtendedFormatCollection
+{
+    internal ObjectRenderContext(HandleSource source, object parent)
+        : base(source, parent)
+    {
+    }
+}

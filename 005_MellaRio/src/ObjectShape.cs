@@ -1,0 +1,7 @@
+internal class ObjectShape : ShapeBase
+	{
+		internal ObjectShape(ContainerRecord book, object parent, ShapeOptions rtype, int iGrow)
+			: base(book, parent, rtype, iGrow)
+		{
+		}
+	}

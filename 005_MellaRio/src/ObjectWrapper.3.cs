@@ -1,0 +1,7 @@
+internal class ObjectWrapper : ComponentBase
+{
+    internal ObjectWrapper(ExceptionContext context, object value)
+        : base(context, value)
+    {
+    }
+}

@@ -1,0 +1,7 @@
+internal enum OperatorForm
+{
+    Zero,
+    One,
+    Two,
+    Three
+}

@@ -1,0 +1,5 @@
+internal enum Orientation
+{
+    Zero,
+    One
+}

@@ -1,0 +1,8 @@
+internal enum OutputKind
+{
+    Zero,
+    One,
+    Two,
+    Three,
+    Four
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Values start at 1, so the default 0 is not a member.
+/// </summary>
+internal enum PageOrientation
+{
+    Option0 = 1,
+
+    Option1 = 2
+}

@@ -1,0 +1,4 @@
+internal class PendingWriteState {
+    internal object Value;
+    internal bool IsPending;
+}

@@ -1,0 +1,228 @@
+using
+ System
+;
+using
+ System.
+IO
+;
+using
+ System.Drawing
+;
+using
+ System.Security.Cryptography
+;
+using
+ System.Globalization
+;
+using
+ System.Collections.Generic
+;
+using
+ System.Collections
+;
+using
+ MellaRio
+.
+Core
+.
+Parser
+.
+Biff_Records
+;
+using
+ MellaRio
+.
+Core
+;
+using
+ MellaRio.Core.
+Spreadsheet
+.
+Collections
+;
+	[
+BiffRecordAttribute
+(
+TBIFFRecord
+.
+PivotIndexList
+)
+]
+ [
+CLSCompliant
+(
+ false
+)
+]
+ internal
+ partial
+ class
+ PivotIndexListRecord
+ :
+ BiffRecord2
+ {
+ public
+ PivotIndexListRecord
+(
+)
+ :
+ base
+(
+)
+{
+}
+ public
+ PivotIndexListRecord
+ (
+Stream
+ stream
+ ,
+out
+ int
+ itemSize
+)
+ :
+ base
+(
+stream
+,
+ out
+ itemSize
+)
+{
+}
+ public
+ PivotIndexListRecord
+(
+int
+ length
+)
+ :
+ base
+(
+length
+)
+{
+}
+ public
+ byte
+[]
+ Buffer
+ {
+ get
+ {
+ return
+ this
+.
+bufferData
+;
+}
+ set
+ {
+ if
+ (
+ value
+ ==
+ null
+)
+ throw
+ new
+ ArgumentNullException
+(
+"value"
+)
+;
+ this
+.
+bufferData
+ =
+ value
+;
+}
+}
+ public
+ override
+ void
+ CopyBuffer
+ (
+)
+{
+ bufferData
+ =
+ new
+ byte
+[
+this
+.
+m_iLength
+]
+;
+ Array
+.
+ Copy
+(
+this
+.
+fcb
+,
+ 0
+,
+bufferData
+,
+ 0
+,
+ this
+.
+m_iLength
+)
+;
+}
+ public
+ override
+ void
+ WriteBuffer
+ (
+MellaRio.ExcelVersion
+ version
+)
+{
+ bool
+ autoGrow
+ =
+ this
+.
+AutoGrowData
+;
+ this
+.
+AutoGrowData
+ =
+ true
+;
+ m_iLength
+ =
+ bufferData
+.
+Length
+;
+ this
+.
+__n5feceb66ffc86f38d952786c
+(
+0
+,
+ bufferData
+,
+ 0
+,
+ m_iLength
+)
+;
+ this
+.
+AutoGrowData
+ =
+ autoGrow
+;
+}
+}

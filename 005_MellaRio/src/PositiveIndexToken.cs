@@ -1,0 +1,28 @@
+using System.Text;
+
+internal class PositiveIndexToken : TokenBase
+{
+    public override byte GetTokenId()
+    {
+        return 13;
+    }
+
+    public override void AppendText(StringBuilder builder, EvalContext context)
+    {
+        builder.Append(MellaRio.Core.Spreadsheet.Collections.BordersCollectionArrayWrapper.b("", 10));
+    }
+
+    public override int GetLength()
+    {
+        return 5;
+    }
+
+    protected override bool IsValidIndex(int index)
+    {
+        return index > 0;
+    }
+
+    public PositiveIndexToken()
+    {
+    }
+}

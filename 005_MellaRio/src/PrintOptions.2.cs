@@ -1,0 +1,12 @@
+using MellaRio.Core.Spreadsheet;
+
+internal class PrintOptions
+{
+    internal OptionValue Header;
+    internal OptionValue Footer;
+    internal OptionValue Margins;
+    internal OptionValue Scaling;
+    internal OptionValue Layout;
+    internal bool IsLandscape;
+    internal bool IsCentered;
+}

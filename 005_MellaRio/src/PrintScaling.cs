@@ -1,0 +1,6 @@
+internal enum PrintScaling
+{
+	None,
+	FitToPage,
+	Custom
+}

@@ -1,0 +1,15 @@
+/// <summary>
+/// Five consecutive values from 0 to 4.
+/// </summary>
+internal enum ProgressStage
+{
+    Option0 = 0,
+
+    Option1 = 1,
+
+    Option2 = 2,
+
+    Option3 = 3,
+
+    Option4 = 4
+}

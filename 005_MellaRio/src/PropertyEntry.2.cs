@@ -1,0 +1,6 @@
+internal class PropertyEntry
+{
+    internal string Key;
+    internal string Value;
+    internal string Title;
+}

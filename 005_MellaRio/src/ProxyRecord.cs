@@ -1,0 +1,6 @@
+internal class ProxyRecord : XfRecord
+{
+	internal ProxyRecord(ExcelObjectFactory factory, object parent) : base((CollectionOwner)factory, parent)
+	{
+	}
+}

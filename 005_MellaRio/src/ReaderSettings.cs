@@ -1,0 +1,10 @@
+public class ReaderSettings 
+{
+	internal int Count;
+
+	internal FillKind2 Mode = FillKind2.Default;
+
+	public ReaderSettings()
+	{
+	}
+}

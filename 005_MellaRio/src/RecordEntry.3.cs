@@ -1,0 +1,6 @@
+internal class RecordEntry : RecordBase2
+{
+	internal RecordEntry(AppHost host, object row, ExternNameRecord record, int column) : base(host, row, record, column)
+	{
+	}
+}

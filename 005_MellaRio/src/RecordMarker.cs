@@ -1,0 +1,7 @@
+internal class RecordMarker
+{
+    public RecordMarker()
+        : base()
+    {
+    }
+}

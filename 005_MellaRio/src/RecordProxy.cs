@@ -1,0 +1,7 @@
+internal class RecordProxy : ExtendedFormatCollection
+{
+	internal RecordProxy(ObjectHandle handle, object parent)
+		: base(handle, parent)
+	{
+	}
+}

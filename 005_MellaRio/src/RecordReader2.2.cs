@@ -1,0 +1,14 @@
+using System;
+
+
+internal class RecordReader2 : ExtendedFormat
+{
+	#region Constructors
+
+	internal RecordReader2(ObjectHandle colBuild, Object sheet)
+		: base(colBuild, sheet)
+	{
+	}
+
+	#endregion
+}

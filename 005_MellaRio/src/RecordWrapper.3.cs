@@ -1,0 +1,6 @@
+internal class RecordWrapper : ExtendedFormat
+{
+    internal RecordWrapper(SheetContext context, object parent) : base(context, parent)
+    {
+    }
+}

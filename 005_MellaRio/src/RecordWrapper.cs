@@ -1,0 +1,7 @@
+internal class RecordWrapper : RecordWrapperBase
+{
+	// Constructors
+	internal RecordWrapper(ApplicationHost host, object parent) : base((AppImplementation2)host, parent)
+	{
+	}
+}

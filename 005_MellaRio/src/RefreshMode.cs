@@ -1,0 +1,13 @@
+/// <summary>
+/// Option0 and Option1 are both 0, so they are aliases.
+/// </summary>
+internal enum RefreshMode
+{
+    Option0 = 0,
+
+    Option1 = 0,
+
+    Option2 = 1,
+
+    Option3 = 2
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Values are compared as numbers; default is Code0. Keep them fixed.
+/// </summary>
+internal enum RetryPolicy4
+{
+	Code0 = 0,
+	Code1 = 1,
+	Code2 = 2
+}

@@ -1,0 +1,6 @@
+internal enum RowKind
+{
+    Zero,
+    One,
+    Two
+}

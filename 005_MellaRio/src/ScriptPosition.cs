@@ -1,0 +1,8 @@
+internal enum ScriptPosition
+{
+    Zero,
+    One,
+    Two,
+    Three,
+    Four
+}

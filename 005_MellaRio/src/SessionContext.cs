@@ -1,0 +1,13 @@
+using MellaRio.Core;
+using MellaRio.Core.Spreadsheet.Collections;
+using System.Windows.Forms;
+
+
+internal class SessionContext
+{
+    internal CellKind5 Source;
+    internal LogSink Sink;
+
+    internal ColorSpec IsLocked = new ColorSpec(false);
+    internal ColorSpec IsDirty = new ColorSpec(false);
+}

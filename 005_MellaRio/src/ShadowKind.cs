@@ -1,0 +1,7 @@
+internal enum ShadowKind
+{
+	None,
+	Outer,
+	Inner,
+	Perspective
+}

@@ -1,0 +1,6 @@
+internal class ShapeSerializationContext
+{
+    public ShapeSerializationContext(CfbStorage storage)
+    {
+    }
+}

@@ -1,0 +1,176 @@
+using System;
+using System.Collections;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using static System.Convert;
+
+/// <summary>
+/// Renders an eight-handle preset shape with two extra vertices pinned to the top and bottom edges.
+/// </summary>
+internal class ShapeWithEightAdjustmentsAndSideSites : ShapeBase2
+{
+	internal ShapeWithEightAdjustmentsAndSideSites(IGraphicsCanvas canvas, float offsetX, float offsetY, DiagramElement element) : base(canvas, offsetX, offsetY, element)
+	{
+	}
+
+	internal override void DrawShape()
+	{
+		// The int casts drop fractions, for example 7.3 becomes 7, and the bounds use the
+		// truncated values.
+		int x = (int)this.class1240_0.X();
+		int y = (int)this.class1240_0.Y();
+		int width = (int)this.class1240_0.Width();
+		int height = (int)this.class1240_0.Height();
+		RectangleF bounds = new RectangleF((float)x, (float)y, (float)width, (float)height);
+		this.interface83_0.GetSmoothingMode();
+		this.interface83_0.SetSmoothingMode(SmoothingMode.AntiAlias);
+		ArrayList parameters = this.class1240_0.Controller.arrayList_0;
+		// These defaults must stay identical to the adjustValues initializer, the fallback when no
+		// parameters are stored.
+		int adjust1 = 23400;
+		int adjust2 = 24400;
+		int adjust3 = 25200;
+		int adjust4 = 21600;
+		int adjust5 = 25200;
+		int adjust6 = 4050;
+		int adjust7 = 23400;
+		int adjust8 = 4050;
+		if (this.class1240_0.Controller.arrayList_0.Count > 0)
+		{
+			foreach (ShapeParameter parameter in parameters)
+			{
+				// Ids 327 to 334 fill the eight handles. The last of any duplicate ids wins, and
+				// unconvertible values make Convert.ToInt32 throw.
+				if (parameter.method_2() == 327)
+				{
+					adjust1 = ToInt32(parameter.method_0());
+				}
+				if (parameter.method_2() == 328)
+				{
+					adjust2 = ToInt32(parameter.method_0());
+				}
+				if (parameter.method_2() == 329)
+				{
+					adjust3 = ToInt32(parameter.method_0());
+				}
+				if (parameter.method_2() == 330)
+				{
+					adjust4 = ToInt32(parameter.method_0());
+				}
+				if (parameter.method_2() == 331)
+				{
+					adjust5 = ToInt32(parameter.method_0());
+				}
+				if (parameter.method_2() == 332)
+				{
+					adjust6 = ToInt32(parameter.method_0());
+				}
+				if (parameter.method_2() == 333)
+				{
+					adjust7 = ToInt32(parameter.method_0());
+				}
+				if (parameter.method_2() == 334)
+				{
+					adjust8 = ToInt32(parameter.method_0());
+				}
+			}
+			// This is rebuilt only for a non-empty parameter list.
+			this.adjustValues = new int[]
+			{
+				adjust1,
+				adjust2,
+				adjust3,
+				adjust4,
+				adjust5,
+				adjust6,
+				adjust7,
+				adjust8
+			};
+		}
+		CustomGeometry geometry = new CustomGeometry(ShapeWithEightAdjustmentsAndSideSites.vertices, ShapeWithEightAdjustmentsAndSideSites.segmentInfo, ShapeWithEightAdjustmentsAndSideSites.pathCommands, this.adjustValues, ShapeWithEightAdjustmentsAndSideSites.pathGuides, 21600, 21600, ShapeWithEightAdjustmentsAndSideSites.UnsetValue, ShapeWithEightAdjustmentsAndSideSites.UnsetValue, ShapeWithEightAdjustmentsAndSideSites.connectionSites);
+		if (this.class1240_0.Sizer().method_6())
+		{
+			// Must happen before the renderer constructor reads Sizer().method_2().
+			this.class1240_0.Sizer().method_3(Color.White);
+		}
+		ShapeRenderer2 renderer = new ShapeRenderer2(TokenKind2.Value114, x, y, width, height, this.class1240_0.Spacer().method_4(), this.class1240_0.Spacer().method_12(), this.class1240_0.Sizer().method_2(), geometry);
+		// Rotation is set before method_10 renders.
+		renderer.method_23(this.class1240_0.Rotation());
+		renderer.method_10(this.interface83_0, this.class1240_0, bounds);
+		base.vmethod_4();
+	}
+
+	internal const int UnsetValue = -2147483648;
+
+	private int[] adjustValues = new int[]
+	{
+		23400,
+		24400,
+		25200,
+		21600,
+		25200,
+		4050,
+		23400,
+		4050
+	};
+
+	/// <summary>
+	/// The final two vertices share the ninth vertex's x, placed at y 0 and y 21600.
+	/// </summary>
+	private static readonly Point[] vertices = new Point[]
+	{
+		new Point(0, 0),
+		new Point(21600, 0),
+		new Point(21600, 21600),
+		new Point(0, 21600),
+		new Point(0, 0),
+		new Point(-2147483648, -2147483647),
+		new Point(-2147483646, -2147483645),
+		new Point(-2147483644, -2147483643),
+		new Point(-2147483642, -2147483641),
+		new Point(-2147483642, 0),
+		new Point(-2147483642, 21600)
+	};
+
+	/// <summary>
+	/// The appended triple goes with the two edge-pinned vertices.
+	/// </summary>
+	private static readonly ushort[] segmentInfo = new ushort[]
+	{
+		4,
+		24576,
+		32784,
+		3,
+		43520,
+		32768,
+		1,
+		43520,
+		32803
+	};
+
+	private static readonly Point[] connectionSites = new Point[]
+	{
+		new Point(10800, 0),
+		new Point(0, 10800),
+		new Point(10800, 21600),
+		new Point(21600, 10800),
+		new Point(-2147483648, -2147483647)
+	};
+
+	private static readonly PathCommand2[] pathCommands = new PathCommand2[]
+	{
+		new PathCommand2(8192, 327, 0, 0),
+		new PathCommand2(8192, 328, 0, 0),
+		new PathCommand2(8192, 329, 0, 0),
+		new PathCommand2(8192, 330, 0, 0),
+		new PathCommand2(8192, 331, 0, 0),
+		new PathCommand2(8192, 332, 0, 0),
+		new PathCommand2(8192, 333, 0, 0),
+		new PathCommand2(8192, 334, 0, 0)
+	};
+
+	private static readonly PathGuide[] pathGuides = new PathGuide[]
+	{
+		new PathGuide(0, 0, 21600, 21600)
+	};
+}

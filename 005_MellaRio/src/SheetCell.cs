@@ -1,0 +1,5 @@
+internal class SheetCell
+{
+    internal SheetRef Sheet;
+    internal object Value;
+}

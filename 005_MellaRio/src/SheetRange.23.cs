@@ -1,0 +1,21 @@
+using System;
+using MellaRio.Core;
+using MellaRio.Core.Spreadsheet;
+using MellaRio.Core.Spreadsheet.CFConditions;
+
+using MellaRio.Core.Spreadsheet.Collections;
+
+// Summary:
+//     Represents a set of cells on the worksheet.
+internal partial class SheetRange : XlsObject, IXLSRange
+{
+    #region Properties
+    IHyperLinks IXLSRange.Hyperlinks
+    {
+        get
+        {
+            throw new NotImplementedException();
+        }
+    }
+    #endregion
+}

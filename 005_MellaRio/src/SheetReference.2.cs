@@ -1,0 +1,5 @@
+internal class SheetReference
+{
+    internal BorderFormat Owner;
+    internal string Name;
+}

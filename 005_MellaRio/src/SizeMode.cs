@@ -1,0 +1,5 @@
+internal enum SizeMode
+{
+    Zero,
+    One
+}

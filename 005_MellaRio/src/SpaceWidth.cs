@@ -1,0 +1,10 @@
+internal enum SpaceWidth
+{
+    Zero,
+    One,
+    Two,
+    Three,
+    Four,
+    Five,
+    Six
+}

@@ -1,0 +1,6 @@
+internal enum SpacingMode
+{
+    Zero,
+    One,
+    Two
+}

@@ -1,0 +1,7 @@
+internal enum SpanKind
+{
+    Zero,
+    One,
+    Two,
+    Three
+}

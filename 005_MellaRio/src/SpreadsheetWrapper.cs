@@ -1,0 +1,6 @@
+internal class SpreadsheetWrapper : BorderWriter
+{
+	internal SpreadsheetWrapper(AppHost host, object state) : base(host, state)
+	{
+	}
+}

@@ -1,0 +1,6 @@
+internal enum StateKind
+{
+    Zero,
+    One,
+    Two
+}

@@ -1,0 +1,7 @@
+internal class StreamWrapper : CellRecord
+{
+	internal StreamWrapper(ObjectHandle parser, object o)
+		: base((CollectionOwner)parser, o)
+	{
+	}
+}

@@ -1,0 +1,10 @@
+internal enum StyleKind
+{
+    Zero,
+    One,
+    Two,
+    Three,
+    Four,
+    Five,
+    Six
+}

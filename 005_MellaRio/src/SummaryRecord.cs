@@ -1,0 +1,12 @@
+internal class SummaryRecord
+{
+    internal string Title;
+    internal string Author;
+    internal string Subject;
+    internal string Keywords;
+    internal string Comments;
+
+    public SummaryRecord()
+    {
+    }
+}

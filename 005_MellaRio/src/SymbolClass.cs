@@ -1,0 +1,10 @@
+internal enum SymbolClass
+{
+    Zero,
+    One,
+    Two,
+    Three,
+    Four,
+    Five,
+    Six
+}

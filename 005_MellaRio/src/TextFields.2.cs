@@ -1,0 +1,11 @@
+internal class TextFields
+{
+    internal string FirstPart;
+    internal string SecondPart;
+    internal string ThirdPart;
+    internal string FourthPart;
+
+    public TextFields()
+    {
+    }
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Two independent strings; either may be null.
+/// </summary>
+internal class TextPair
+{
+	internal string First;
+
+	internal string Second;
+}

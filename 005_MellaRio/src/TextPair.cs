@@ -1,0 +1,5 @@
+class TextPair
+  {
+    internal string FirstValue;
+    internal string SecondValue;
+     }

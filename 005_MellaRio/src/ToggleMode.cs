@@ -1,0 +1,5 @@
+internal enum ToggleMode
+{
+    Zero,
+    One
+}

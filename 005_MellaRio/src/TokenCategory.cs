@@ -1,0 +1,9 @@
+internal enum TokenCategory
+{
+    Zero,
+    One,
+    Two,
+    Three,
+    Four,
+    Five
+}

@@ -1,0 +1,8 @@
+using System;
+
+internal class ValidationException : Exception
+{
+    public ValidationException()
+    {
+    }
+}

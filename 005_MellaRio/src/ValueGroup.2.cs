@@ -1,0 +1,11 @@
+using System.Collections;
+
+/// <summary>
+/// One key and every row index added under it, in arrival order.
+/// </summary>
+internal class ValueGroup
+{
+	internal object Key;
+
+	internal ArrayList Values = new ArrayList();
+}

@@ -1,0 +1,11 @@
+using System.Collections;
+
+/// <summary>
+/// One distinct value and every id that was added with it.
+/// </summary>
+internal class ValueGroup
+{
+	internal object Value;
+
+	internal ArrayList Ids = new ArrayList();
+}

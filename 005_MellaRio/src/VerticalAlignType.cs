@@ -1,0 +1,41 @@
+internal enum VerticalAlignType
+{
+	/// <summary>
+	/// Aliases share values: Center, Middle and Centered are 5, and Inside equals RightInside at
+	/// 16.
+	/// </summary>
+	Top = 1,
+	Center = 5,
+	Bottom = 2,
+	Justify,
+	Distributed,
+	Middle = 5,
+	Fill = 6,
+	Stretch = 6,
+	Baseline = 7,
+	TextBaseline = 7,
+	SuperScript = 8,
+	Raised = 8,
+	SubScript = 9,
+	Lowered = 9,
+	TopCentered = 10,
+	BottomCentered,
+	Auto = 17,
+	Left = 13,
+	Right = 14,
+	Centered = 5,
+	LeftInside = 15,
+	RightInside = 16,
+	Inside = 16,
+	Unknown = 255,
+	Outside = 20,
+	OutsideEnd = 21,
+	InsideEnd = 22,
+	InsideBase = 23,
+	BestFit = 24,
+	Above = 25,
+	Below = 26,
+	TopLeft = 27,
+	TopRight = 28,
+	Custom = 30,
+}

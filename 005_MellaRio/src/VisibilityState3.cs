@@ -1,0 +1,8 @@
+/// <summary>
+/// Two codes, 0 and 1; default is Code0.
+/// </summary>
+internal enum VisibilityState3
+{
+	Code0 = 0,
+	Code1 = 1
+}

@@ -1,0 +1,7 @@
+internal class WorksheetRecord : CellFormat
+{
+    internal WorksheetRecord(Workbook workbook, object parent)
+        : base((WorkbookOwner)workbook, parent)
+    {
+    }
+}

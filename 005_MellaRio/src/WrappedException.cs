@@ -1,0 +1,6 @@
+internal class WrappedException : ExternNameCollection
+{
+    internal WrappedException(ErrorContext context, object value) : base(context, value)
+    {
+    }
+}

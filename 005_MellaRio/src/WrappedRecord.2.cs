@@ -1,0 +1,11 @@
+using System.Drawing.Imaging;
+
+internal class WrappedRecord : RecordBase
+{
+	#region .ctor
+	internal WrappedRecord(RecordSource records, object parent)
+		: base((RecordContainer)records, parent)
+	{
+	}
+	#endregion
+}

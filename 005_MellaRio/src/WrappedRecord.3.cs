@@ -1,0 +1,7 @@
+internal class WrappedRecord: BaseRecord
+{
+    internal WrappedRecord(ParentContainer obj, object container):
+        base((RecordContainer)obj, container)
+    {
+    }
+}

@@ -1,0 +1,6 @@
+internal class WrappedRecord : BaseRecord
+{
+	internal WrappedRecord( ContainerRecord owner, object value ) : base( owner, value )
+	{
+	}
+}

@@ -1,0 +1,10 @@
+internal enum ZOrder
+{
+	/// <summary>
+	/// BringToFront is 0 and so is the default value.
+	/// </summary>
+	BringToFront,
+	SendToBack,
+	BringForward,
+	SendBackward
+}

@@ -1,0 +1,21 @@
+using System;
+
+
+namespace belsarel51
+{
+    [Serializable]
+    internal partial class ReferenceParseException : ApplicationException
+    {
+        public ReferenceParseException()
+            : this("")
+        {
+
+        }
+
+        public ReferenceParseException(string tips, Exception inner)
+            : base(tips, inner)
+        {
+
+        }
+    }
+}
