@@ -1,4 +1,5 @@
 using System;
+using Spire.VBParser;
 using System.Windows.Forms;
 public partial class CSharpCodeWriter : ICodeVisitor
 {

@@ -1,4 +1,5 @@
 using System;
+using Spire.VBParser;
 using System.Collections;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -88,7 +89,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
         // the outer type is current again afterwards.
         TypeDeclaration previousType = currentType;
         currentType = node;
-        node.a(this, data);
+        node.AcceptChildren(this, data);
         // The entry point is written inside the type whose name ends the main form name, before
         // the closing brace, so it becomes a member of that type.
         if (mainFormName.EndsWith(node.a()))
@@ -103,7 +104,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
         return null;
     }
 
-    object ICodeVisitor.ba(TypeDeclaration node, object data)
+    object ICodeVisitor.Visit(TypeDeclaration node, object data)
     {
         return VisitTypeDeclaration(node, data);
     }
@@ -125,7 +126,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
         return null;
     }
 
-    object ICodeVisitor.ba(DelegateDeclaration node, object data)
+    object ICodeVisitor.Visit(DelegateDeclaration node, object data)
     {
         return VisitDelegateDeclaration(node, data);
     }
@@ -155,7 +156,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
         return null;
     }
 
-    object ICodeVisitor.ba(EventDeclaration node, object data)
+    object ICodeVisitor.Visit(EventDeclaration node, object data)
     {
         return VisitEventDeclaration(node, data);
     }
@@ -167,13 +168,13 @@ public partial class CSharpCodeWriter : ICodeVisitor
         if (node.d() != null)
         {
             Append(" = ");
-            Append(node.d().c9(this, data));
+            Append(node.d().Accept(this, data));
         }
         EndLine();
         return null;
     }
 
-    object ICodeVisitor.ba(ArrayAssignment node, object data)
+    object ICodeVisitor.Visit(ArrayAssignment node, object data)
     {
         return VisitFieldDeclaration(node, data);
     }
@@ -204,7 +205,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
                 if (item.d() != null)
                 {
                     Append(" = ");
-                    Append(item.d().c9(this, data).ToString());
+                    Append(item.d().Accept(this, data).ToString());
                 }
                 else if (item.c() != null && item.c().f() != null)
                 {
@@ -225,7 +226,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
                 if (item.d() != null)
                 {
                     Append(" = ");
-                    Append(item.d().c9(this, data).ToString());
+                    Append(item.d().Accept(this, data).ToString());
                 }
             }
         }
@@ -251,7 +252,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
         return null;
     }
 
-    object ICodeVisitor.ba(MemberList node, object data)
+    object ICodeVisitor.Visit(MemberList node, object data)
     {
         return VisitMemberList(node, data);
     }
@@ -300,7 +301,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
                     // Statements inside InitializeComponent get special handling in
                     // VisitCodeStatement.
                     inInitializeComponent = node.b().Equals("InitializeComponent");
-                    node.h().c9(this, data);
+                    node.h().Accept(this, data);
                 }
                 finally
                 {
@@ -316,7 +317,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
         return null;
     }
 
-    object ICodeVisitor.ba(MethodDeclaration node, object data)
+    object ICodeVisitor.Visit(MethodDeclaration node, object data)
     {
         return VisitMethodDeclaration(node, data);
     }
@@ -345,7 +346,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
         {
             indentLevel++;
             inConstructor = true;
-            node.e().c9(this, data);
+            node.e().Accept(this, data);
             inConstructor = false;
             FlushPendingLabels();
             indentLevel--;
@@ -362,7 +363,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
         return null;
     }
 
-    object ICodeVisitor.ba(ConstructorDeclaration node, object data)
+    object ICodeVisitor.Visit(ConstructorDeclaration node, object data)
     {
         return VisitConstructorDeclaration(node, data);
     }
@@ -402,7 +403,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
         return null;
     }
 
-    object ICodeVisitor.ba(ExternMethodDeclaration node, object data)
+    object ICodeVisitor.Visit(ExternMethodDeclaration node, object data)
     {
         return VisitExternMethodDeclaration(node, data);
     }
@@ -429,7 +430,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
             {
                 contextFlags = string.Concat("get_", node.m());
                 indentLevel++;
-                node.e().c9(this, data);
+                node.e().Accept(this, data);
                 indentLevel--;
             }
             else if (node.k() != null)
@@ -443,7 +444,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
                     // text is replaced by "value", the C# setter keyword; this also changes any
                     // other occurrence of "Value" in that text.
                     altBuilder = new StringBuilder();
-                    node.k().c9(this, data);
+                    node.k().Accept(this, data);
                     bodyBuffer.Append(altBuilder.ToString().Replace("Value", "value"));
                 }
                 finally
@@ -472,7 +473,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
         return null;
     }
 
-    object ICodeVisitor.ba(ExitFunctionStatement node, object data)
+    object ICodeVisitor.Visit(ExitFunctionStatement node, object data)
     {
         return VisitPropertyDeclaration(node, data);
     }
@@ -489,7 +490,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
         if (node.a() != null)
         {
             indentLevel++;
-            node.a().c9(this, data);
+            node.a().Accept(this, data);
             indentLevel--;
         }
         WriteIndent();
@@ -499,7 +500,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
         return null;
     }
 
-    object ICodeVisitor.ba(PropertyGetter node, object data)
+    object ICodeVisitor.Visit(PropertyGetter node, object data)
     {
         return VisitPropertyGetter(node, data);
     }
@@ -515,7 +516,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
         if (node.a() != null)
         {
             indentLevel++;
-            node.a().c9(this, data);
+            node.a().Accept(this, data);
             indentLevel--;
         }
         WriteIndent();
@@ -525,7 +526,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
         return null;
     }
 
-    object ICodeVisitor.ba(PropertySetter node, object data)
+    object ICodeVisitor.Visit(PropertySetter node, object data)
     {
         return VisitPropertySetter(node, data);
     }
@@ -535,7 +536,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
         return ToKeywordType(node.e());
     }
 
-    object ICodeVisitor.ba(ArraySpecifier node, object data)
+    object ICodeVisitor.Visit(ArraySpecifier node, object data)
     {
         return VisitValueExpression(node, data);
     }
@@ -549,7 +550,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
         return string.Empty;
     }
 
-    object ICodeVisitor.ba(Statement node, object data)
+    object ICodeVisitor.Visit(Statement node, object data)
     {
         return VisitUnknownStatement(node, data);
     }
@@ -557,11 +558,11 @@ public partial class CSharpCodeWriter : ICodeVisitor
     public object VisitCodeElement(BlockStatement node, object data)
     {
         EmitNodeLines(node);
-        node.a(this, data);
+        node.AcceptChildren(this, data);
         return null;
     }
 
-    object ICodeVisitor.ba(BlockStatement node, object data)
+    object ICodeVisitor.Visit(BlockStatement node, object data)
     {
         return VisitCodeElement(node, data);
     }
@@ -580,13 +581,13 @@ public partial class CSharpCodeWriter : ICodeVisitor
                 {
                     ArrayList lines = null;
                     EvaluationContext context = default(EvaluationContext);
-                    context.a = currentNamespace;
-                    context.c = currentModifiers;
-                    context.g = string.Empty;
-                    context.d = contextName;
-                    context.e = contextKind;
-                    context.f = contextFlags;
-                    context.i = emittedUsings;
+                    context.Namespace = currentNamespace;
+                    context.IsQualified = currentModifiers;
+                    context.Expression = string.Empty;
+                    context.ContextName = contextName;
+                    context.ContextKind = contextKind;
+                    context.ContextFlags = contextFlags;
+                    context.Imports = emittedUsings;
                     if (Annotations.Invoke(context, out lines))
                     {
                         foreach (string line in lines)
@@ -607,7 +608,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
         WriteIndent();
         if (node.a() != null)
         {
-            text = node.a().c9(this, data).ToString();
+            text = node.a().Accept(this, data).ToString();
             // An expression that renders as empty text writes nothing, not even a semicolon.
             if (text.Length > 0)
             {
@@ -627,7 +628,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
         return null;
     }
 
-    object ICodeVisitor.ba(CodeStatement node, object data)
+    object ICodeVisitor.Visit(CodeStatement node, object data)
     {
         return VisitCodeStatement(node, data);
     }

@@ -1,4 +1,5 @@
 using System;
+using Spire.VBParser;
 using System.Collections;
 using System.Text.RegularExpressions;
 
@@ -107,7 +108,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
                 if (decl.Initializer() != null)
                 {
                     this.Write(" = ");
-                    this.Write(decl.Initializer().Generate(this, data).ToString());
+                    this.Write(decl.Initializer().Accept(this, data).ToString());
                 }
                 else if (decl.TypeRef() != null && decl.TypeRef().Dimensions() != null)
                 {
@@ -135,14 +136,14 @@ public partial class CSharpCodeWriter : ICodeVisitor
     {
         this.WriteIndent();
         this.Write("if (");
-        this.Write(stmnt.Condition().Generate(this, data).ToString());
+        this.Write(stmnt.Condition().Accept(this, data).ToString());
         this.Write(") {");
         this.EndLine();
 
         indentLevel += 1;
         foreach (Statement elem in stmnt.Statements())
         {
-            elem.Generate(this, data);
+            elem.Accept(this, data);
         }
         indentLevel -= 1;
 
@@ -157,7 +158,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
             indentLevel += 1;
             foreach (Statement elem in stmnt.Else())
             {
-                elem.Generate(this, data);
+                elem.Accept(this, data);
             }
             indentLevel -= 1;
 
@@ -180,12 +181,12 @@ public partial class CSharpCodeWriter : ICodeVisitor
         this.EmitNodeLines(stmnt);
         this.WriteIndent();
         this.Write("if (");
-        this.Write(stmnt.Condition().Generate(this, data).ToString());
+        this.Write(stmnt.Condition().Accept(this, data).ToString());
         this.Write(") {");
         this.EndLine();
 
         indentLevel += 1;
-        stmnt.Statements().Generate(this, data);
+        stmnt.Statements().Accept(this, data);
         indentLevel -= 1;
 
         this.WriteIndent();
@@ -197,12 +198,12 @@ public partial class CSharpCodeWriter : ICodeVisitor
             foreach (ElseIfClause clause in stmnt.ElseIfs())
             {
                 this.Write(" else if (");
-                this.Write(clause.Condition().Generate(this, data).ToString());
+                this.Write(clause.Condition().Accept(this, data).ToString());
                 this.Write(") {");
                 this.EndLine();
 
                 indentLevel += 1;
-                clause.Statements().Generate(this, data);
+                clause.Statements().Accept(this, data);
                 indentLevel -= 1;
 
                 this.WriteIndent();
@@ -216,7 +217,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
             this.EndLine();
 
             indentLevel += 1;
-            stmnt.Else().Generate(this, data);
+            stmnt.Else().Accept(this, data);
             indentLevel -= 1;
 
             this.WriteIndent();
@@ -244,7 +245,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
 
         if (stmnt.Body() != null)
         {
-            stmnt.Body().Generate(this, data);
+            stmnt.Body().Accept(this, data);
         }
 
         return null;
@@ -283,7 +284,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
         {
             // The select expression is generated once and its text is repeated in every
             // comparison. An expression with side effects therefore runs once per test.
-            string basename = stmnt.Expression().Generate(this, data).ToString();
+            string basename = stmnt.Expression().Accept(this, data).ToString();
             this.WriteIndent();
 
             for (int count = 0; count < stmnt.Cases().Count; count++)
@@ -306,20 +307,20 @@ public partial class CSharpCodeWriter : ICodeVisitor
                         if (cond.Right() != null)
                         {
                             // Case A To B
-                            this.Write(cond.Left().Generate(this, data));
+                            this.Write(cond.Left().Accept(this, data));
                             this.Write(" <= ");
                             this.Write(basename);
                             this.Write(" && ");
                             this.Write(basename);
                             this.Write(" <= ");
-                            this.Write(cond.Right().Generate(this, data));
+                            this.Write(cond.Right().Accept(this, data));
                         }
                         else if (cond.Left() != null)
                         {
                             // Case expr
                             this.Write(basename);
                             this.Write(" == ");
-                            this.Write(cond.Left().Generate(this, data));
+                            this.Write(cond.Left().Accept(this, data));
                         }
                         else
                         {
@@ -340,7 +341,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
                 this.EndLine();
 
                 indentLevel += 1;
-                cs.Statements().Generate(this, data);
+                cs.Statements().Accept(this, data);
                 indentLevel -= 1;
 
                 this.WriteIndent();
@@ -491,9 +492,9 @@ public partial class CSharpCodeWriter : ICodeVisitor
         this.EmitNodeLines(stmnt);
         this.WriteIndent();
 
-        this.Write(stmnt.Target().Generate(this, data));
+        this.Write(stmnt.Target().Accept(this, data));
         this.Write(" += ");
-        this.Write(stmnt.NumberExpr().Generate(this, data));
+        this.Write(stmnt.NumberExpr().Accept(this, data));
         this.Write(";");
         this.EndLine();
 
@@ -510,9 +511,9 @@ public partial class CSharpCodeWriter : ICodeVisitor
         this.EmitNodeLines(stmnt);
         this.WriteIndent();
 
-        this.Write(stmnt.Target().Generate(this, data));
+        this.Write(stmnt.Target().Accept(this, data));
         this.Write(" -= ");
-        this.Write(stmnt.NumberExpr().Generate(this, data));
+        this.Write(stmnt.NumberExpr().Accept(this, data));
         this.Write(";");
         this.EndLine();
 
@@ -544,7 +545,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
             {
                 this.Write("!(");
             }
-            this.Write(stmnt.Condition().Generate(this, data).ToString());
+            this.Write(stmnt.Condition().Accept(this, data).ToString());
             if (stmnt.Kind() == LoopConditionKind.Until)
             {
                 this.Write(")");
@@ -553,7 +554,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
             this.EndLine();
 
             indentLevel += 1;
-            stmnt.Statements().Generate(this, data);
+            stmnt.Statements().Accept(this, data);
             indentLevel -= 1;
 
             // Print indent space
@@ -568,7 +569,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
             this.EndLine();
 
             indentLevel += 1;
-            stmnt.Statements().Generate(this, data);
+            stmnt.Statements().Accept(this, data);
             indentLevel -= 1;
 
             this.WriteIndent();
@@ -585,7 +586,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
                 {
                     this.Write("!(");
                 }
-                this.Write(stmnt.Condition().Generate(this, data).ToString());
+                this.Write(stmnt.Condition().Accept(this, data).ToString());
                 if (stmnt.Kind() == LoopConditionKind.Until)
                 {
                     this.Write(")");

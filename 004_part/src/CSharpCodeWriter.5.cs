@@ -1,4 +1,5 @@
 using System;
+using Spire.VBParser;
 using System.Collections;
 using System.Text;
 using System.Reflection;
@@ -36,7 +37,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
 			savedStaticFlags.Push(oldModifiers);
 			savedTypeFlags.Push(isNameQualified);
 			savedMethods.Push(currentMethod);
-			retVal = (string)target.AcceptVisitor(this,data);
+			retVal = (string)target.Accept(this,data);
 
 			if(savedStaticFlags.Count > 0)
 				oldModifiers = (bool)savedStaticFlags.Pop();
@@ -246,17 +247,17 @@ public partial class CSharpCodeWriter : ICodeVisitor
 			WriteStatements(pNode.GetAttributes());
 			if((pNode.GetModifier().GetFlags() & ParameterModifiers.Ref) == ParameterModifiers.Ref)
 			{
-				Generate("ref ");
+				Write("ref ");
 			}
 			else if((pNode.GetModifier().GetFlags() & ParameterModifiers.Params) == ParameterModifiers.Params)
 			{
-				Generate("params ");
+				Write("params ");
 			}
-			Generate(FormatArraySpecifier(pNode.GetTypeReference()));
-			Generate(" ");
-			Generate(pNode.GetName());
+			Write(FormatArraySpecifier(pNode.GetTypeReference()));
+			Write(" ");
+			Write(pNode.GetName());
 			if(i +1 <PTN.Count)
-				Generate(", ");
+				Write(", ");
 		}
 	}
 	
@@ -372,7 +373,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
 						b.Append("[");
 						if (o2 is MethodInvocation)
 						{
-							b.Append(((MethodInvocation)o2).AcceptVisitor(this, "").ToString());
+							b.Append(((MethodInvocation)o2).Accept(this, "").ToString());
 						}
 						else
 						{

@@ -1,4 +1,5 @@
 using System;
+using Spire.VBParser;
 using System.Collections;
 using System.IO;
 using System.Text;
@@ -351,7 +352,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
         // Comments and directives that come before the type are written first, then the type body,
         // then anything left over. The order keeps them in source line order.
         this.EmitNodeLines(node);
-        ((LayoutNode)node).a(this, data);
+        ((LayoutNode)node).AcceptChildren(this, data);
         this.EmitPendingLines();
         // The closing brace is written only when no explicit namespace block was opened
         // (forceNewLine) and output is neither detached nor compact. This matches a namespace
@@ -363,7 +364,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
         return null;
     }
 
-    object ICodeVisitor.ba(TypeNode node, object data)
+    object ICodeVisitor.Visit(TypeNode node, object data)
     {
         return this.VisitType(node, data);
     }
@@ -403,7 +404,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
         this.a("{");
         this.EndLine();
         this.indentLevel = checked((this.indentLevel + 1));
-        node.a(this, data);
+        node.AcceptChildren(this, data);
         this.indentLevel = checked((this.indentLevel - 1));
         this.WriteIndent();
         this.a("}");
@@ -411,7 +412,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
         return null;
     }
 
-    object ICodeVisitor.ba(LabelLiteral node, object data)
+    object ICodeVisitor.Visit(LabelLiteral node, object data)
     {
         return this.VisitNamespace(node, data);
     }
@@ -420,7 +421,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
     {
         foreach (MethodInvocation statement in node.a())
         {
-            statement.b(this, data);
+            statement.Accept(this, data);
         }
         // After the statements, any base names still pending become using directives. Names
         // already written by VisitUsing were removed from the list, so they are not written twice.
@@ -432,7 +433,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
         return null;
     }
 
-    object ICodeVisitor.ba(StatementList node, object data)
+    object ICodeVisitor.Visit(StatementList node, object data)
     {
         return this.VisitStatementList(node, data);
     }
@@ -455,7 +456,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
         return null;
     }
 
-    object ICodeVisitor.ba(TextLiteral node, object data)
+    object ICodeVisitor.Visit(TextLiteral node, object data)
     {
         return this.VisitUsing(node, data);
     }
@@ -478,7 +479,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
         return null;
     }
 
-    object ICodeVisitor.ba(UsingAliasDirective node, object data)
+    object ICodeVisitor.Visit(UsingAliasDirective node, object data)
     {
         return this.VisitUsingAlias(node, data);
     }

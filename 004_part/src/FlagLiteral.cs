@@ -1,3 +1,5 @@
+namespace Spire.VBParser
+{
 public class FlagLiteral : LayoutNode {
 	private bool flag;
 	
@@ -20,4 +22,6 @@ public class FlagLiteral : LayoutNode {
 	public override object Accept(ICodeVisitor visitor, object data) {
 		return visitor.Visit(this, data);
 	}
+}
+
 }

@@ -1,3 +1,5 @@
+namespace Spire.VBParser
+{
 /// <summary>
 /// Holds a label for the tree; the constructor and setter accept any string, including null.
 /// </summary>
@@ -20,4 +22,6 @@ public class LabelLiteral : LayoutNode {
 	public override object Accept(ICodeVisitor visitor, object data) {
 		return visitor.Visit(this, data);
 	}
+}
+
 }

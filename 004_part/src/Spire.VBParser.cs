@@ -1,4 +1,5 @@
 using System;
+using Spire.VBParser;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Collections;

@@ -1,3 +1,5 @@
+namespace Spire.VBParser
+{
 /// <summary>
 /// Holds a text value for the tree; the setter and constructor store it as given, with no check for
 /// null.
@@ -21,4 +23,6 @@ public class TextLiteral : LayoutNode {
 	public TextLiteral(string text) {
 		this.text = text;
 	}
+}
+
 }
