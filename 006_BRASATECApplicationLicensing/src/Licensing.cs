@@ -369,7 +369,11 @@ namespace BRASATEC.Application.Licensing
                 usersigningout(null, cancelargs);
                 // A handler that sets Cancel stops the sign out before any state or storage
                 // changes.
-                if (cancelargs.Cancel) return;
+                if (cancelargs.Cancel)
+                {
+                    usersignoutevent = false;
+                    return;
+                }
             }
 
             userprincipal = new ClaimsPrincipal(genericprincipal);
