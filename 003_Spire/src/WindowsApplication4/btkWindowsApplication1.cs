@@ -16,7 +16,6 @@ namespace WindowsApplication4
 	/// <summary>
 	/// Summary description for frmMain.
 	/// </summary>
-	[LicenseProvider(typeof(Spire.TransKing.License.FormDesignerLicenseProvider))]
 	public partial class frmMain : System.Windows.Forms.Form	{
 
 		private void btnReport_Click(System.Object sender, System.EventArgs e) {
@@ -97,15 +96,28 @@ namespace WindowsApplication4
 		
 		private void CreatRoundRect()
 		{
-			int region = CreateRoundRectRgn(0, 0, this.Width + 1, this.Height + 8, 8, 8);
-			SetWindowRgn(this.Handle.ToInt32(), region, true);
+			// The region CreateRoundRectRgn(0, 0, Width + 1, Height + 8, 8, 8) gave, built in managed code:
+			// Mono has no user32 and its gdi32 lacks CreateRoundRectRgn.
+			System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath();
+			path.AddArc(0, 0, 8, 8, 180, 90);
+			path.AddArc(this.Width + 1 - 8, 0, 8, 8, 270, 90);
+			path.AddLine(this.Width + 1, this.Height + 8, 0, this.Height + 8);
+			path.CloseFigure();
+			this.Region = new Region(path);
 		}
 		
 		
 		private void pnlCaption_MouseDown(System.Object eventSender, System.Windows.Forms.MouseEventArgs eventArgs)
 		{
-			ReleaseCapture(); 
-			SendMessage(this.Handle, WM_SYSCOMMAND, 0xF012, 0);
+			try
+			{
+				ReleaseCapture(); 
+				SendMessage(this.Handle, WM_SYSCOMMAND, 0xF012, 0);
+			}
+			catch (DllNotFoundException)
+			{
+				// Mono has no user32: the window is not dragged by its caption there.
+			}
 		}
 		
 		private void picMin_Click(System.Object eventSender, System.EventArgs eventArgs)

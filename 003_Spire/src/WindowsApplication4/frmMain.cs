@@ -3,6 +3,8 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
+using TaskPane = Spire.TransKing.Utils.TaskPaneEx.TaskPane;
+using Expando = Spire.TransKing.Utils.TaskPaneEx.ExpandoView;
 namespace WindowsApplication4
 {
 [LicenseProvider(typeof(global::Spire.TransKing.License.FormDesignerLicenseProvider))]

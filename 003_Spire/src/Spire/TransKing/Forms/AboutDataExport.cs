@@ -223,7 +223,7 @@ namespace Spire.TransKing.Forms
 				else
 				{
 					lbVersion.ForeColor = System.Drawing.Color.Red;
-					lbVersion.Text = string.Format("This evaluation version trial period is {0} days. ", new object[0]);
+					lbVersion.Text = string.Format("This evaluation version trial period is {0} days. ", 0);
 					btnRegister.Visible = m_DesignMode;
 				}
 		}
@@ -237,8 +237,12 @@ namespace Spire.TransKing.Forms
 
 	
 
-		[System.Runtime.InteropServices.DllImport("shell32", EntryPoint = "ShellExecute")]
-		private static extern int ShellExecute(System.IntPtr hwnd, string lpOperation, string lpFile, string lpParameters, string lpDirectory, int nShowCmd);
+		// Opens lpFile as the shell would; Process.Start does the same on Windows and also runs on Mono, which has no shell32.
+		private static int ShellExecute(System.IntPtr hwnd, string lpOperation, string lpFile, string lpParameters, string lpDirectory, int nShowCmd)
+		{
+			System.Diagnostics.Process.Start(lpFile);
+			return 0;
+		}
 
 		#endregion
 

@@ -125,7 +125,7 @@ namespace Spire.TransKing.License
 				try
 				{	 
 					str1 = str.Substring(0,i);
-					str2 = str.Substring(i+3);
+					str2 = str.Substring(i+"HRKRTO".Length);
 					return FormDesignerProtect.Register(str1,str2);
 				}
 				catch(Exception ex)
@@ -142,7 +142,7 @@ namespace Spire.TransKing.License
 		/// <param name="UserName"></param>
 		/// <param name="SN"></param>
 		/// <remarks></remarks>
-		public static void IsRegistrationValid(string UserName, string SN) 
+		public static bool IsRegistrationValid(string UserName, string SN) 
 		{
 			RegistryKey RegKey = default(RegistryKey);
 
@@ -150,18 +150,20 @@ namespace Spire.TransKing.License
 			{
 				if(FormDesignerProtect.Register(UserName,SN))
 				{			
-					RegKey = Registry.CurrentUser.CreateSubKey("Software\\E-norsavex\\Spire\\2.0\\");
+					RegKey = Registry.CurrentUser.CreateSubKey(DesignerCommon.S_LICENSE_REGPATH);
 					if((object)RegKey!=null && SN.Length>0 && UserName.Length>0)
 					{
 						RegKey.SetValue("RegKey",SN);
 						RegKey.SetValue("RegName",UserName);
 					}				
+					return true;
 				}
 			}
 			catch(Exception ex)
 			{
 				System.Windows.Forms.MessageBox.Show(ex.Message);
 			}
+			return false;
 		}
 
         public static string GetUserName(string Pattern)
@@ -210,8 +212,15 @@ namespace Spire.TransKing.License
           			
 			if(UserName.Trim().Length>0) 
 			{
-                strTmp = Decrypt(Password, passPhrase, saltValue, hashAlgorithm,
+                try
+                {
+                    strTmp = Decrypt(Password, passPhrase, saltValue, hashAlgorithm,
 							 passwordIterations, initVector, keySize);
+                }
+                catch (Exception)
+                {
+                    return false; // a serial that does not decrypt is refused
+                }
 				
 				if(strTmp == UserName)				
 				{					

@@ -1,7 +1,6 @@
 using System;
 using System.Reflection;
 
-using Spire.TransKing.Assist.Environment;
 
 using System.Collections;
 
