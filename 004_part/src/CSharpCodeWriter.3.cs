@@ -425,7 +425,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
 
         if (currentType.g() != TypeKind.Interface)
         {
-            // Only one accessor is visited: when a getter exists the setter branch is skipped.
+            // Each accessor present is visited, the getter first.
             if (node.e() != null)
             {
                 contextFlags = string.Concat("get_", node.m());
@@ -433,7 +433,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
                 node.e().Accept(this, data);
                 indentLevel--;
             }
-            else if (node.k() != null)
+            if (node.k() != null)
             {
                 contextFlags = string.Concat("set_", node.m());
                 indentLevel++;

@@ -62,13 +62,13 @@ public partial class CSharpCodeWriter : ICodeVisitor
 
             ArrayCreation creation = decl.Initializer() as ArrayCreation;
             // When the array creation has no element list, the output is a typed declaration such
-            // as "int a[n]", using the creation's dimensions.
+            // as "int[] a = new int[n]", using the creation's dimensions.
             if (creation != null && (creation.Initializer() == null || creation.Initializer().Elements() == null))
             {
                 this.Write(this.ToKeywordType(creation.TypeRef().TypeName()));
-                this.Write(" ");
+                this.Write("[] ");
                 this.Write(decl.Name());
-                this.Write("[");
+                this.Write(" = new " + this.ToKeywordType(creation.TypeRef().TypeName()) + "[");
                 this.Write(this.ToKeywordType(creation.Dimensions()));
                 this.Write("]");
             }
@@ -492,7 +492,9 @@ public partial class CSharpCodeWriter : ICodeVisitor
         this.EmitNodeLines(stmnt);
         this.WriteIndent();
 
-        this.Write(stmnt.Target().Accept(this, data));
+        // The event text is what NameFormatter is asked to name a delegate type for.
+        this.formatSuffix = stmnt.Target().Accept(this, data).ToString();
+        this.Write(this.formatSuffix);
         this.Write(" += ");
         this.Write(stmnt.NumberExpr().Accept(this, data));
         this.Write(";");
@@ -511,7 +513,9 @@ public partial class CSharpCodeWriter : ICodeVisitor
         this.EmitNodeLines(stmnt);
         this.WriteIndent();
 
-        this.Write(stmnt.Target().Accept(this, data));
+        // The event text is what NameFormatter is asked to name a delegate type for.
+        this.formatSuffix = stmnt.Target().Accept(this, data).ToString();
+        this.Write(this.formatSuffix);
         this.Write(" -= ");
         this.Write(stmnt.NumberExpr().Accept(this, data));
         this.Write(";");

@@ -81,16 +81,16 @@ public partial class CSharpCodeWriter : ICodeVisitor
             this.Write(A_0.GetEnd().Accept(this, A_1));
             this.Write("; ");
             this.Write(A_0.GetVariable().GetName());
-            // "-1" is matched as exact text to give "--". Any other negative step drops its
-            // leading minus and uses "-=". For example, Step -3 becomes "i -= 3", and Step 2
-            // becomes "i += 2".
+            // "-1" is matched as exact text to give "--". Any other negative number drops its
+            // leading minus and uses "-=": Step -3 becomes "i -= 3". Other steps are added as
+            // written: Step 2 becomes "i += 2", and Step -n + 1 becomes "i += -n + 1".
             if (A_0.GetStep() == null)
             {
                 this.Write("++");
             }
             else if (str == "-1")
                 this.Write("--");
-            else if (flag)
+            else if (flag && CSharpCodeWriter.IsIntegerLiteral(str.Substring(1)))
             {
                 this.Write(" -= ");
                 this.Write(str.Substring(1));
