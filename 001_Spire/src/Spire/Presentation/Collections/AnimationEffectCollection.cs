@@ -12,7 +12,7 @@ namespace Spire.Presentation.Collections
     /// <summary>
     /// Represents a colletion of Animation effect in a slide
     /// </summary>
-    public class AnimationEffectCollection : IEnumerable
+    public partial class AnimationEffectCollection : IEnumerable
     {
         internal TimeLine OwnerTimeLine;
         internal MainSequence RootSequence;
