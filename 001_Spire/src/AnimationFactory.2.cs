@@ -1,7 +1,7 @@
 using Spire.Presentation;
 using Spire.Presentation.Collections;
 
-internal class AnimationFactory
+internal partial class AnimationFactory
 {
     public static AnimationEffectTables BuildAnimationSequence()
     {

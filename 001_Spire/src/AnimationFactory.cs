@@ -5,7 +5,7 @@ using Spire.Presentation.Collections;
 /// Creates empty animation behaviour objects, one method per behaviour type; each call returns a
 /// new instance.
 /// </summary>
-internal sealed class AnimationFactory
+internal sealed partial class AnimationFactory
 {
 
     public AnimationFactory()

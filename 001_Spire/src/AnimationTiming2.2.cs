@@ -1,6 +1,6 @@
 using Spire.Presentation.Collections;
 
-internal class AnimationTiming2
+internal partial class AnimationTiming2
 {
     // Fields
     internal float Weight;

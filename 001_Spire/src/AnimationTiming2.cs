@@ -1,6 +1,6 @@
 using System;
 
-internal sealed class AnimationTiming2 : ICloneable
+internal sealed partial class AnimationTiming2 : ICloneable
 {
 	public AnimationTiming2() { }
 

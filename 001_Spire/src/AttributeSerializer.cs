@@ -1,6 +1,6 @@
 using Spire.Presentation.Collections;
 
-internal class AttributeSerializer
+internal partial class AttributeSerializer
 {
 	internal static string AttributeName;
 

@@ -1,4 +1,4 @@
-internal struct AxisLabelLayout
+internal partial struct AxisLabelLayout
 {
     /// <summary>
     /// Static and uninitialized, so zero until assigned; shared process-wide.

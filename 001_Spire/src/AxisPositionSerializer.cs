@@ -1,7 +1,7 @@
 using Spire.Presentation.Charts;
 using Spire.Presentation.Collections;
 
-internal class AxisPositionSerializer
+internal partial class AxisPositionSerializer
 {
     internal AxisPositionType Position;
     internal static string ElementName;

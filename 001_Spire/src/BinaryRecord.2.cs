@@ -1,4 +1,4 @@
-internal abstract class BinaryRecord
+internal abstract partial class BinaryRecord
 {
 	protected int RecordType;
 	protected int DataLength;

@@ -1,4 +1,4 @@
-class BooleanFlagSerializer
+partial class BooleanFlagSerializer
 {
     internal static string ValueName = Spire.Presentation.Collections.AnimationEffectCollection.b("", 9);
 

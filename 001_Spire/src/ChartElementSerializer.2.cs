@@ -2,7 +2,7 @@ using System.Collections;
 using Spire.Presentation;
 using Spire.Presentation.Collections;
 
-internal class ChartElementSerializer : AnimationTimingNode
+internal partial class ChartElementSerializer : AnimationTimingNode
 {
     internal static readonly NamedIndexList ElementNames;
     internal static readonly NamedIndexList AttributeNames;

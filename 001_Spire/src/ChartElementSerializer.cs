@@ -1,4 +1,4 @@
-internal abstract class ChartElementSerializer {
+internal abstract partial class ChartElementSerializer {
     internal void ReadCommon(ElementNode element) {
         if(element.dcg(FrameRef.asbe, element.NamespaceURI) != null) {FrameRefPart = new FrameRef();FrameRefPart.asbf(element);}
         if(element.dcg(AxisPositionSerializer.ayeg, element.NamespaceURI) != null) {AxisPosition = new AxisPositionSerializer();AxisPosition.ReadAxisPosition(element);}

@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using Spire.Presentation.Converter.Cells.Charts.Interface.Enums;
 
-internal struct ChartLabelLayout
+internal partial struct ChartLabelLayout
 {
     /// <summary>
     /// Draws each visible bubble of the series, clipped to the plot, and places its horizontal and

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Drawing;
 using System.Drawing.Text;
 
-internal struct ChartLayout
+internal partial struct ChartLayout
 {
 	private static int OuterMargin;
 	private static int ElementSpacing;

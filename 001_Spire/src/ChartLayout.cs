@@ -5,7 +5,7 @@ using System.Drawing.Drawing2D;
 using Spire.Presentation.Collections;
 using Spire.Presentation.Converter.Cells.Charts.Interface.Enums;
 
-internal struct ChartLayout
+internal partial struct ChartLayout
 {
     // Fields
     internal static int Padding;

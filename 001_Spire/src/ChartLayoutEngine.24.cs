@@ -5,7 +5,7 @@ using System.Drawing.Text;
 
 using Spire.Presentation.Converter.Cells.Charts.Interface.Enums;
 
-internal struct ChartLayoutEngine
+internal partial struct ChartLayoutEngine
 {
     private static int Margin = ChartLayoutHelper2.FirstTotal;
     private static int Spacing = 3;

@@ -1,6 +1,6 @@
 using System.Drawing;
 
-internal struct ChartLayoutEngine
+internal partial struct ChartLayoutEngine
 {
     /// <summary>
     /// Places the data label of one series point around the anchor and draws it there. The computed

@@ -1,6 +1,6 @@
 using Spire.Presentation.Collections;
 
-internal class ChartPartSerializer
+internal partial class ChartPartSerializer
 {
 	internal XmlElementNode ShapeElement;
 

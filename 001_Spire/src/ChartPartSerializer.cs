@@ -1,4 +1,4 @@
-internal class ChartPartSerializer
+internal partial class ChartPartSerializer
 {
     internal SectionPartSerializer FormatPart;
     internal SectionPartSerializer PrimaryPart;

@@ -7,7 +7,7 @@ using System.Drawing.Drawing2D;
 /// Lays out and draws bubble-series points and fits primary-axis limits and ticks so bubbles stay
 /// inside the plot; holds no state, so every member is static.
 /// </summary>
-internal struct ChartRenderer
+internal partial struct ChartRenderer
 {
     /// <summary>
     /// Draws one series' bubbles and error bars within a clip set to bounds. Returns an entry for

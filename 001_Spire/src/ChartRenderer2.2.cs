@@ -6,7 +6,7 @@ using System.Drawing.Drawing2D;
 using System.Drawing.Text;
 using Spire.Presentation;
 
-internal struct ChartRenderer2
+internal partial struct ChartRenderer2
 {
     internal static void DrawChartLabels(RenderContext2 context, ChartContext chartContext, bool itemFlag)
     {

@@ -1,6 +1,6 @@
 using Spire.Presentation.Collections;
 
-internal class ChartSpaceSerializer
+internal partial class ChartSpaceSerializer
 {
     internal static string RootElementName = AnimationEffectCollection.b("", 0);
 

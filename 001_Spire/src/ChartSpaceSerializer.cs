@@ -8,7 +8,7 @@ using Spire.Presentation.Collections;
 using Spire.OpenXml.Collections;
 using Spire.Presentation;
 
-internal class ChartSpaceSerializer : ChartElementSerializerBase
+internal partial class ChartSpaceSerializer : ChartElementSerializerBase
 {
     internal AxisSerializer Axis;
     internal XmlElementNode ElementNode;

@@ -1,7 +1,7 @@
 using Spire.Presentation.Drawing.Animation;
 using Spire.Presentation.Collections;
 
-internal class ChevronGeometry
+internal partial class ChevronGeometry
 {
 	public static AnimationEffectTables CreateFadeTiming()
 	{

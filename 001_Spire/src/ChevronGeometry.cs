@@ -1,7 +1,7 @@
 using Spire.Presentation;
 using Spire.Presentation.Collections;
 
-internal class ChevronGeometry
+internal partial class ChevronGeometry
 {
     public static GeometryXmlWriter BuildSingleAdjustGeometry()
     {

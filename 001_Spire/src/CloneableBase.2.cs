@@ -1,6 +1,6 @@
 using System;
 
-internal abstract class CloneableBase : ICloneable
+internal abstract partial class CloneableBase : ICloneable
 {
     public abstract CloneableBase CloneCore();
 

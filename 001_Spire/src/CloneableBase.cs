@@ -1,6 +1,6 @@
 using System;
 
-internal abstract class CloneableBase : ICloneable
+internal abstract partial class CloneableBase : ICloneable
 {
 	/// <summary>
 	/// Subclasses return their own copy; Clone only forwards to this.

@@ -2,7 +2,7 @@ using System;
 
 using Spire.Presentation.Drawing;
 
-internal class ColorScheme2
+internal partial class ColorScheme2
 {
     #region Readonly & Static Fields
 

@@ -1,7 +1,7 @@
 using System.Xml;
 using Spire.Presentation.Collections;
 
-internal class ContainerElement : XmlElementBase2
+internal partial class ContainerElement : XmlElementBase2
 {
     private PrimaryChildElement primaryChild;
     private SecondaryChildElement secondaryChild;

@@ -6,7 +6,7 @@ using System.Xml.Schema;
 using System.Xml.Serialization;
 using Spire.Presentation.Collections;
 
-internal class ContainerElement : XmlElementBase2
+internal partial class ContainerElement : XmlElementBase2
 {
     
     private Node primaryNode;

@@ -1,4 +1,4 @@
-internal class ContainerElement
+internal partial class ContainerElement
 {
     internal ElementNode Title;
     internal TextLineFormatSerializer Style;

@@ -1,6 +1,6 @@
 using Spire.Presentation.Collections;
 
-class ContainerSerializer
+partial class ContainerSerializer
 {
     internal ElementNode Element;
     internal ContainerItem Container;

@@ -4,7 +4,7 @@ using System.Collections;
 /// <summary>
 /// Reads and writes a chart container element with its shapes, trend lines, error bars and value references.
 /// </summary>
-internal class ContainerSerializer : ChartSeries3 {
+internal partial class ContainerSerializer : ChartSeries3 {
 
     internal ArrayList ListItems = new ArrayList();
     internal ArrayList Runs2 = new ArrayList();

@@ -1,7 +1,7 @@
 using Spire.Presentation.Charts;
 using Spire.Presentation.Collections;
 
-internal class DataLabelPositionSerializer {
+internal partial class DataLabelPositionSerializer {
 internal ChartDataLabelPosition labelPosition;
 internal static string ElementName;
 internal static readonly NamedIndexList ChildNames;

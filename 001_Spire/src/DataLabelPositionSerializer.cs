@@ -1,7 +1,7 @@
 using Spire.Presentation.Charts;
 using Spire.Presentation.Collections;
 
-internal class DataLabelPositionSerializer
+internal partial class DataLabelPositionSerializer
 {
   internal ChartDataLabelPosition DataLabelPosition;
   internal static string ElementName;

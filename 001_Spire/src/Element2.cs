@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 
-internal abstract class Element2
+internal abstract partial class Element2
 {
 	internal double Scale;
 

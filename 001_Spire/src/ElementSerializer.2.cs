@@ -1,6 +1,6 @@
 using Spire.Presentation.Collections;
 
-internal class ElementSerializer
+internal partial class ElementSerializer
 {
     internal NamespaceBinder namespaceBinder;
     internal EffectElement effect;

@@ -1,6 +1,6 @@
 using System;
 
-internal class ElementSerializer
+internal partial class ElementSerializer
 {
 	public static void WriteElement(EmbeddedShape shape, GroupShape3 group, sprᲂ context)
 	{

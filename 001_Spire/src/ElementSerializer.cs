@@ -1,4 +1,4 @@
-internal class ElementSerializer {
+internal partial class ElementSerializer {
     internal ElementNode PrimaryNode;
     internal ElementNode SecondaryNode;
     internal TextRunList TextRuns;

@@ -1,6 +1,6 @@
 using System.Xml;
 
-internal class ElementSerializer2
+internal partial class ElementSerializer2
 {
     internal static string ElementName = Spire.Presentation.Collections.TextLineFormatCollection.b("", 2);
 

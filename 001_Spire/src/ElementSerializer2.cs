@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// Reads and writes a chart element holding a table context, a value reference and its content nodes.
 /// </summary>
-internal class ElementSerializer2 : ChartSeries3 {
+internal partial class ElementSerializer2 : ChartSeries3 {
 
 
     #region Interface implementations

@@ -187,7 +187,7 @@ internal partial class ChildElementList : System.Collections.ICollection {
 /// <summary>
 /// Represents a collection of picture entries.
 /// </summary>
-internal class NodeCollection2
+internal partial class NodeCollection2
 {
     internal ArrayList entries;
 

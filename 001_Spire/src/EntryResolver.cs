@@ -4,7 +4,7 @@ using System.Resources;
 using System.Windows.Forms;
 using System.Drawing.Imaging;
 
-internal sealed class EntryResolver
+internal sealed partial class EntryResolver
 {
 	private DocumentContext renderState;
 

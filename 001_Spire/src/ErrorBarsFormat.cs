@@ -424,7 +424,7 @@ internal class ErrorBarsFormat : PptObject, IErrorBarsFormat
     }
 }
 
-internal class FlagSerializer2
+internal partial class FlagSerializer2
 {
     internal static string ElementName;
 
@@ -478,7 +478,7 @@ internal class ToggleSerializer
     }
 }
 
-internal class AxisPositionSerializer
+internal partial class AxisPositionSerializer
 {
     internal AxisPositionType Position;
     internal static string ElementName;

@@ -1,4 +1,4 @@
-internal class FixedMath
+internal partial class FixedMath
 {
     internal static int MultiplyFixed(int left, int right)
     {

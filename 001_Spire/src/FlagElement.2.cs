@@ -1,4 +1,4 @@
-internal class FlagElement
+internal partial class FlagElement
 {
 	internal void Read(XmlElementNode node)
 	{

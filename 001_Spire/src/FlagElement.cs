@@ -1,4 +1,4 @@
-internal class FlagElement {
+internal partial class FlagElement {
 
     #region Fields
 

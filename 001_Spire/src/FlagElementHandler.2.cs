@@ -1,6 +1,6 @@
 using Spire.Presentation.Collections;
 
-internal class FlagElementHandler
+internal partial class FlagElementHandler
 {
     internal static string ElementName;
 

@@ -1,4 +1,4 @@
-internal class FlagElementHandler
+internal partial class FlagElementHandler
 {
 	internal bool flag = true;
 

@@ -1,6 +1,6 @@
 using Spire.Presentation.Collections;
 
-internal class FlagElementSerializer : ElementStyle
+internal partial class FlagElementSerializer : ElementStyle
 {
 	private bool flag;
 

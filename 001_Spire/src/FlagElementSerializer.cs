@@ -9,7 +9,7 @@ using Spire.Presentation.Collections;
 using Spire.OpenXml.Collections;
 using Spire.Presentation;
 
-internal class FlagElementSerializer
+internal partial class FlagElementSerializer
 {
 
         internal Boolean ShowFlag = true;

@@ -1,4 +1,4 @@
-internal class FlagSerializer
+internal partial class FlagSerializer
 {
 	internal bool Enabled = true;
 	internal static string ContainerName = "sldSz";

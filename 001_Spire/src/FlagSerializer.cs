@@ -1,4 +1,4 @@
-internal class FlagSerializer
+internal partial class FlagSerializer
 {
     internal static string FlagElementName;
     internal bool IsEnabled = true;

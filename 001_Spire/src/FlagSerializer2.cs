@@ -1,4 +1,4 @@
-internal class FlagSerializer2 {
+internal partial class FlagSerializer2 {
 	internal static string FlagName;
 
 internal void ReadFlag(ElementNode xmlNode)

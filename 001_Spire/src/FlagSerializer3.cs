@@ -1,4 +1,4 @@
-internal class FlagSerializer3 {
+internal partial class FlagSerializer3 {
     internal static string ElementName;
     internal bool ShowValue = true;
     internal void ReadFlag(ElementNode node) {

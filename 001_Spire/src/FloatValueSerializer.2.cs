@@ -1,4 +1,4 @@
-class FloatValueSerializer
+partial class FloatValueSerializer
 {
     internal static string ElementName = Spire.Presentation.Collections.AnimationEffectCollection.b("", 2);
 

@@ -1,6 +1,6 @@
 using Spire.Presentation.Collections;
 
-internal class FloatValueSerializer
+internal partial class FloatValueSerializer
 {
   internal float FloatValue;
   internal static string FloatElementName;

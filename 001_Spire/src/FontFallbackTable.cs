@@ -1,6 +1,6 @@
 using System.Drawing;
 
-internal class FontFallbackTable
+internal partial class FontFallbackTable
 {
 	private static string[] defaultFallbacks;
 

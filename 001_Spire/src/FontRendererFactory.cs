@@ -3,7 +3,7 @@ using System.Drawing;
 /// <summary>
 /// Creates the renderer that matches the requested render mode.
 /// </summary>
-internal class FontRendererFactory
+internal partial class FontRendererFactory
 {
 	public static ISlideElement CreateRenderer(RenderMode mode, Font font)
 	{

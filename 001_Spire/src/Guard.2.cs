@@ -2,7 +2,7 @@ using System.Diagnostics;
 
 using literal = Spire.Presentation.Collections.TextLineFormatCollection;
 
-static class Guard
+static partial class Guard
 {
     public static bool IsValidAngle(double value)
     {

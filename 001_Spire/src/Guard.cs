@@ -1,7 +1,7 @@
 using System.Diagnostics;
 using Spire.Presentation.Collections;
 
-internal sealed class Guard
+internal sealed partial class Guard
 {
     private Guard()
     {

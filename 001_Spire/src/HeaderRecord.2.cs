@@ -1,7 +1,7 @@
 using System.Windows.Forms;
 using System.Windows;
 
-internal class HeaderRecord : RecordBase
+internal partial class HeaderRecord : RecordBase
 {
     internal const int HeaderSize = 11008;
     private uint headerValue;

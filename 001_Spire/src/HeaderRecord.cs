@@ -1,6 +1,6 @@
 using LanvoDex;
 
-internal class HeaderRecord : RecordBase
+internal partial class HeaderRecord : RecordBase
 {
 	internal const int HeaderRecordType = 4068;
 

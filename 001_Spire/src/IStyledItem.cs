@@ -12,7 +12,7 @@ using LanvoDex.Security;
 /// <summary>
 /// Paired getters and setters for a styled item's kind, caption, font and color.
 /// </summary>
-internal interface IStyledItem
+internal partial interface IStyledItem
 {
     [SpecialName]
     SegmentKind Kind();

@@ -5,7 +5,7 @@ using System.Drawing;
 /// <summary>
 /// Contract for a text style; Width and Height are whole numbers.
 /// </summary>
-internal interface ITextStyle
+internal partial interface ITextStyle
 {
 	Font Font
 	{

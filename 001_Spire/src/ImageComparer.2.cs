@@ -5,7 +5,7 @@ using System.Drawing.Imaging;
 using System.IO;
 using Spire.Presentation.Collections;
 
-internal class ImageComparer
+internal partial class ImageComparer
 {
 	private int tolerance;
 

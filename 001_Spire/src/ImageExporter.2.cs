@@ -2,7 +2,7 @@ using System;
 using System.Drawing.Imaging;
 using System.IO;
 
-internal class ImageExporter
+internal partial class ImageExporter
 {
 	public static readonly int UnsetValue = 1;
 

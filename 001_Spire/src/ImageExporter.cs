@@ -4,7 +4,7 @@ using System.IO;
 using System.Drawing.Imaging;
 using System.Runtime.InteropServices;
 
-internal class ImageExporter : GraphicsPainter
+internal partial class ImageExporter : GraphicsPainter
 {
 	internal ImageExporter(Graphics target, System.Drawing.Bitmap image, ImageFormat format, ExportOptions options, Stream stream, IRowSource thumbnailProvider)
 		: base(target)

@@ -1,6 +1,6 @@
 using System.IO;
 using System.Drawing;
-internal class ImagePart
+internal partial class ImagePart
 {
     internal ImageContainer Source;
     private Image image;

@@ -3,7 +3,7 @@ using Spire.Presentation.Collections;
 /// <summary>
 /// Represents an image stored in a document.
 /// </summary>
-internal sealed class ImagePart : Descriptor
+internal sealed partial class ImagePart : Descriptor
 {
 	#region Construct
 	/// <summary>

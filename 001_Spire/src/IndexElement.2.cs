@@ -1,7 +1,7 @@
 using System;
 using S = Spire.Presentation.Collections.AnimationEffectCollection;
 
-internal class IndexElement
+internal partial class IndexElement
 {
   internal Int32 Index;
   internal static String IndexElementName;

@@ -1,4 +1,4 @@
-internal class IndexElement
+internal partial class IndexElement
 {
     internal int Priority;
     internal static string PriorityElementName = "";

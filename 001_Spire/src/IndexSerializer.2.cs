@@ -1,6 +1,6 @@
 using System;
 
-internal class IndexSerializer
+internal partial class IndexSerializer
 {
     #region constants
     // internal constants

@@ -1,7 +1,7 @@
 using System;
 using Spire.Presentation.Collections;
 
-internal class IndexSerializer {
+internal partial class IndexSerializer {
 
     static IndexSerializer() {
         ElementName = AnimationEffectCollection.GetString("", 4);

@@ -1,7 +1,7 @@
 using System;
 using Spire.Presentation.Collections;
 
-internal class IndexSerializer
+internal partial class IndexSerializer
 {
 	internal int Index;
 	internal static string IndexName = TextLineFormatCollection.b(string.Empty, 11);

@@ -1,4 +1,4 @@
-internal class IntValueElement
+internal partial class IntValueElement
 {
     internal int PageIndex;
     internal static string ElementName = "";

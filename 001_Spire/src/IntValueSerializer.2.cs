@@ -1,4 +1,4 @@
-internal class IntValueSerializer
+internal partial class IntValueSerializer
 {
 	internal int Spacing = 150;
 

@@ -1,4 +1,4 @@
-internal class IntValueSerializer {
+internal partial class IntValueSerializer {
     internal int Value;
     internal static string NodeName;
     internal void ReadValue(ElementNode element) {

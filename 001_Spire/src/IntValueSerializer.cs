@@ -1,6 +1,6 @@
 using Spire.Presentation.Collections;
 
-internal class IntValueSerializer
+internal partial class IntValueSerializer
 {
   internal int IntValue;
   internal static string IntElementName;

@@ -922,7 +922,7 @@ internal enum SmallMark
 /// forms, including the out counts of characters fitted and lines filled. Results depend on the
 /// page unit and transform, so set those before measuring.
 /// </summary>
-internal interface ITextMeasure
+internal partial interface ITextMeasure
 {
     GraphicsUnit GetPageUnit();
     void SetPageUnit(GraphicsUnit value);

@@ -5,7 +5,7 @@ using System.Xml.Schema;
 using System.Xml.Serialization;
 using Spire.Presentation.Collections;
 
-internal class ItemList2 : XmlElementBase2
+internal partial class ItemList2 : XmlElementBase2
 {
     
     private System.Collections.Generic.List<ItemElement> items;

@@ -1,6 +1,6 @@
 using System.Collections;
 
-internal class ItemList2
+internal partial class ItemList2
 {
 	internal ArrayList Items;
 

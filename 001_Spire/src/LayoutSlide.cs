@@ -3,7 +3,7 @@ using Spire.Presentation;
 using Spire.Presentation.Collections;
 using Spire.Presentation.Drawing;
 
-internal sealed class LayoutSlide : Spire.Presentation.ActiveSlide, Spire.Presentation.ILayout 
+internal sealed partial class LayoutSlide : Spire.Presentation.ActiveSlide, Spire.Presentation.ILayout 
 {
     private static readonly StringTable layoutTypeNames;
     private static readonly ChildCollection nameIndex;

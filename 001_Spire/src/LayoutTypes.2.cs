@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 
-internal class LayoutTypes
+internal partial class LayoutTypes
 {
     public struct CellSet
     {

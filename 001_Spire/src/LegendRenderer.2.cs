@@ -4,7 +4,7 @@ using System.Collections;
 using System.Drawing;
 using System.Drawing.Text;
 
-internal struct LegendRenderer
+internal partial struct LegendRenderer
 {
 	internal static void DrawLegend(LayoutContext context, ChartModel chart, int left, int top, int width, bool includeTotals)
 	{

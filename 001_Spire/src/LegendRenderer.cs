@@ -8,7 +8,7 @@ using Spire.Presentation.Charts;
 using Spire.Presentation.Collections;
 using Spire.Presentation.Converter.Cells.Charts.Interface.Enums;
 
-internal struct LegendRenderer
+internal partial struct LegendRenderer
 {
     internal static void DrawLegend(RenderContext3 A_0, ChartOptions A_1, bool A_2)
 	{

@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 using Spire.Presentation;
 using Spire.Presentation.Drawing;
 
-internal sealed class LineFormat2 : ICloneable
+internal sealed partial class LineFormat2 : ICloneable
 {
     /// <summary>
     /// Cap outlines in cap space. The tip is at the origin and the body extends toward negative y,

@@ -8,7 +8,7 @@ using System.Drawing.Drawing2D;
 /// then falls back to the theme and, with no theme, to a fixed default. That way a later format
 /// overrides only the values it actually sets.
 /// </summary>
-internal sealed class LineFormat2 : ICloneable
+internal sealed partial class LineFormat2 : ICloneable
 {
     private static PointF[] triangleHead;
 

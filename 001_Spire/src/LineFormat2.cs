@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// Stores the alignment, spacing and direction styles of text lines.
 /// </summary>
-internal sealed class LineFormat2 : ICloneable
+internal sealed partial class LineFormat2 : ICloneable
 {
 	private Alignment textLineAlignment;
 	private Rotation2 lineSpaceStyle;

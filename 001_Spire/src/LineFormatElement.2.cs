@@ -1,4 +1,4 @@
-internal class LineFormatElement : XmlElementBase2 {
+internal partial class LineFormatElement : XmlElementBase2 {
 	
 	public delegate LineFormatElement FormatFactory();
 	public delegate void FormatHandler( LineFormatElement element );

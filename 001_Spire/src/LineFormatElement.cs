@@ -1,6 +1,6 @@
 using Spire.Presentation.Collections;
 
-internal class LineFormatElement
+internal partial class LineFormatElement
 {
     internal ElementNode ContainerNode;
     internal ModuleFlag AttributeNode1;

@@ -1,5 +1,5 @@
 using Spire.Presentation.Collections;
-internal class ModeSerializer
+internal partial class ModeSerializer
 {
 internal static string RootElementName;
 internal ModeKind Mode = ModeKind.Default;

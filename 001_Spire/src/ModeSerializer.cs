@@ -1,4 +1,4 @@
-internal class ModeSerializer {
+internal partial class ModeSerializer {
     internal static string ContainerName;
     internal static readonly NamedIndexList AttributeNames;
     internal void ReadMode(ElementNode element) {

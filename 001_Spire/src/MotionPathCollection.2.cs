@@ -5,7 +5,7 @@ using Spire.Presentation;
 using Spire.Presentation.Collections;
 using Spire.Presentation.Drawing.Animation;
 
-internal class MotionPathCollection : IEnumerable
+internal partial class MotionPathCollection : IEnumerable
 {
     public int Add(PathSegmentType type, PointF[] points, MotionPathPointsType pointsType, bool isRelative)
     {

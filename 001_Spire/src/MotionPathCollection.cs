@@ -7,7 +7,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Globalization;
 
-internal class MotionPathCollection : IEnumerable
+internal partial class MotionPathCollection : IEnumerable
 {
 	internal ArrayList Paths = new ArrayList();
 

@@ -1,4 +1,4 @@
-internal class OctagonGeometry : ShapeBase3
+internal partial class OctagonGeometry : ShapeBase3
 {
     private const string AdjustName = "adj";
 

@@ -1,4 +1,4 @@
-internal sealed class OutlineBuilder
+internal sealed partial class OutlineBuilder
 {
 	private bvl contours;
 

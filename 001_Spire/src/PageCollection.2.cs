@@ -1,6 +1,6 @@
 using System.Collections;
 
-internal class PageCollection
+internal partial class PageCollection
 {
     internal PageCollection()
     {

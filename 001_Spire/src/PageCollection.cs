@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class PageCollection : ICollection
+internal partial class PageCollection : ICollection
 {
     internal void Add(PageItem item)
     {

@@ -166,7 +166,7 @@ internal class PageContentReader : ChartElementSerializerBase
     }
   }
 }
-internal class ParseException : System.Exception
+internal partial class ParseException : System.Exception
 {
   internal ErrorInfo Details;
   internal ParseException(ErrorInfo details)

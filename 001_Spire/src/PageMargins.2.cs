@@ -5,7 +5,7 @@ using Spire.Presentation.Collections;
 /// <summary>
 /// Holds four margin values that are stored together in one attribute.
 /// </summary>
-internal class PageMargins
+internal partial class PageMargins
 {
 	#region Fields
 	protected int Left;

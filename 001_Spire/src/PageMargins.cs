@@ -2,7 +2,7 @@ using System;
 using System.Xml;
 using Spire.Presentation.Collections;
 
-internal class PageMargins : ElementBase
+internal partial class PageMargins : ElementBase
 {
 	private float left;
 	private float top;

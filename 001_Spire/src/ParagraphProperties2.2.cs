@@ -4,7 +4,7 @@ using Spire.Presentation;
 using Spire.Presentation.Drawing;
 using Spire.Presentation.Collections;
 
-internal class ParagraphProperties2
+internal partial class ParagraphProperties2
 {
 	#region 变量
 	/// <summary>

@@ -4,7 +4,7 @@ using Spire.Presentation.Drawing;
 using Spire.Presentation.Collections;
 using Spire.Presentation;
 
-internal class ParagraphProperties2
+internal partial class ParagraphProperties2
 {
 	internal TextFont LatinFont;
 	internal NumberedBulletStyle NumberedStyle;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Xml;
-internal class ParagraphProperties2 : ElementBase2
+internal partial class ParagraphProperties2 : ElementBase2
 {
     internal Level2 SecondaryAlignment;
     internal ShapeProperty PrimaryUnit;

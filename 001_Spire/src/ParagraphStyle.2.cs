@@ -1,6 +1,6 @@
 using System;
 
-internal class ParagraphStyle : ShapeStyleBase {
+internal partial class ParagraphStyle : ShapeStyleBase {
     private AnchorType anchorType;
     private int level;
     private bool isBold;

@@ -5,7 +5,7 @@ using Spire.Presentation;
 using Spire.Presentation.Collections;
 using Spire.Presentation.Drawing;
 
-internal class ParagraphStyle
+internal partial class ParagraphStyle
 {
     internal TextFont BulletFont;
     internal NumberedBulletStyle BulletNumberStyle;

@@ -1,5 +1,5 @@
 using System;
-internal class ParseException : Exception
+internal partial class ParseException : Exception
 {
 	public ParseException(string msg)
 		: base(msg)

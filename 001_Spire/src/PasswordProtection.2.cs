@@ -3,7 +3,7 @@ using System.Security.Cryptography;
 using System.Text;
 using Spire.Presentation.Collections;
 
-internal class PasswordProtection
+internal partial class PasswordProtection
 {
 	private string cryptProviderType;
 	private string cryptAlgorithmClass;

@@ -3,7 +3,7 @@ using System.Text;
 using System.Security.Cryptography;
 using Spire.Presentation.Collections;
 
-internal class PasswordProtection
+internal partial class PasswordProtection
 {
     private string providerType;
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 
 [System.Reflection.DefaultMember("Item")]
-internal class PathBuilder2
+internal partial class PathBuilder2
 {
 	private int currentX;
 

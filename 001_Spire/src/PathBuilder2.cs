@@ -1,6 +1,6 @@
 using System.Collections;
 
-internal class PathBuilder2
+internal partial class PathBuilder2
 {
     private int currentX;
     private int currentY;

@@ -23,7 +23,7 @@ using Spire.Presentation.Drawing.Texts;
 using Spire.Presentation.Drawing.Animation;
 using Spire.Presentation.Spreadsheet;
 using Spire.Presentation.Spreadsheet.Vml;
-internal class PercentageSerializer
+internal partial class PercentageSerializer
 {
 internal int Percentage = 100;
 internal static string PercentageElementName;

@@ -1,7 +1,7 @@
 using System.Xml;
 using Spire.Presentation.Collections;
 
-internal class SpacingSerializer
+internal partial class SpacingSerializer
 {
     internal int Spacing;
     internal static string SpacingTagName = TextLineFormatCollection.b("", 19);

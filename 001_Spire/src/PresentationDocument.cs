@@ -1,6 +1,6 @@
 using Spire.Presentation.Collections;
 
-internal class VisibilitySerializer
+internal partial class VisibilitySerializer
 {
     internal bool IsVisible = true;
     internal static string VisibilityTagName = TextLineFormatCollection.b("", 18);
@@ -18,7 +18,7 @@ internal class VisibilitySerializer
     }
 }
 
-internal class AlignmentSerializer
+internal partial class AlignmentSerializer
 {
     internal int Alignment;
     internal static string AlignmentTagName = TextLineFormatCollection.b("", 13);

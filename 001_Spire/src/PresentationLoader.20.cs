@@ -4,7 +4,7 @@ using System.IO;
 using System.Text;
 using System.Xml;
 
-internal class PresentationLoader
+internal partial class PresentationLoader
 {
     internal const string ResourcePrefix = "Spire.Presentation.resources.";
     internal ZipPackage Package;

@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Xml;
-class PresentationWriter
+partial class PresentationWriter
 {
 	internal SlideWriter SlideSerializer;
 	internal ChartWriter2 ChartSerializer;

@@ -1,4 +1,4 @@
-internal class PresetGeometryA
+internal partial class PresetGeometryA
 {
     public static AnimationEffectTables Create()
     {

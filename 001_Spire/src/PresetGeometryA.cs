@@ -1,4 +1,4 @@
-class PresetGeometryA
+partial class PresetGeometryA
 {
     public static GeometryXmlWriter CreatePresetA()
     {

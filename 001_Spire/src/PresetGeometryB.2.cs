@@ -1,4 +1,4 @@
-internal class PresetGeometryB
+internal partial class PresetGeometryB
 {
     public static AnimationEffectTables Create()
     {

@@ -1,4 +1,4 @@
-class PresetGeometryB
+partial class PresetGeometryB
 {
     public static GeometryXmlWriter CreatePresetB()
     {

@@ -1,4 +1,4 @@
-internal class PresetGeometryC
+internal partial class PresetGeometryC
 {
     public static AnimationEffectTables Create()
     {

@@ -1,4 +1,4 @@
-class PresetGeometryC
+partial class PresetGeometryC
 {
     public static GeometryXmlWriter CreatePresetC()
     {

@@ -1,7 +1,7 @@
 using Spire.Presentation;
 using Spire.Presentation.Collections;
 
-internal class PresetGeometryFactory2
+internal partial class PresetGeometryFactory2
 {
 	public static ShapeGeometry3 CreateGeometry()
 	{

@@ -8,7 +8,7 @@ using System.Xml.Schema;
 using System.CodeDom.Compiler;
 using System.Web;
 using Microsoft.Win32;
-internal class PresetGeometryFactory2
+internal partial class PresetGeometryFactory2
 {
     public static AnimationEffectTables CreatePresetGeometry()
     {

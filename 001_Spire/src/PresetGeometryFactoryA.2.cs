@@ -1,4 +1,4 @@
-class PresetGeometryFactoryA
+partial class PresetGeometryFactoryA
 {
     public static AnimationEffectTables CreateGeometryVariantA()
     {

@@ -1,7 +1,7 @@
 /// <summary>
 /// three adj values; three adj handles; four connection sites
 /// </summary>
-internal class PresetGeometryFactoryA
+internal partial class PresetGeometryFactoryA
 {
     /// <summary>
     /// Builds and returns the preset geometry definition.

@@ -1,4 +1,4 @@
-class PresetGeometryFactoryB
+partial class PresetGeometryFactoryB
 {
     public static AnimationEffectTables CreateGeometryVariantB()
     {

@@ -1,7 +1,7 @@
 /// <summary>
 /// two adj values; two adj handles; six connection sites
 /// </summary>
-internal class PresetGeometryFactoryB
+internal partial class PresetGeometryFactoryB
 {
     /// <summary>
     /// Builds and returns the preset geometry definition.

@@ -1,4 +1,4 @@
-class PresetGeometryFactoryC
+partial class PresetGeometryFactoryC
 {
     public static AnimationEffectTables CreateGeometryVariantC()
     {

@@ -1,7 +1,7 @@
 /// <summary>
 /// two adj values; two adj handles; four connection sites
 /// </summary>
-internal class PresetGeometryFactoryC
+internal partial class PresetGeometryFactoryC
 {
     /// <summary>
     /// Builds and returns the preset geometry definition.

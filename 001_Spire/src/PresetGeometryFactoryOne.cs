@@ -1,4 +1,4 @@
-internal class PresetGeometryFactoryOne
+internal partial class PresetGeometryFactoryOne
 {
     public static GeometryXmlWriter Create()
     {

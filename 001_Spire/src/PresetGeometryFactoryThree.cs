@@ -1,4 +1,4 @@
-internal class PresetGeometryFactoryThree
+internal partial class PresetGeometryFactoryThree
 {
     public static GeometryXmlWriter Create()
     {

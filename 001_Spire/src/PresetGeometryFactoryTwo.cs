@@ -1,4 +1,4 @@
-internal class PresetGeometryFactoryTwo
+internal partial class PresetGeometryFactoryTwo
 {
     public static GeometryXmlWriter Create()
     {

@@ -1,7 +1,7 @@
 using Spire.Presentation;
 using Spire.Presentation.Collections;
 
-internal class PresetShapeDataA
+internal partial class PresetShapeDataA
 {
     public static ShapeGeometry3 BuildDefinition()
     {

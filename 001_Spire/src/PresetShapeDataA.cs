@@ -1,6 +1,6 @@
 using Spire.Presentation;
 using Spire.Presentation.Collections;
-internal class PresetShapeDataA
+internal partial class PresetShapeDataA
 {
     public static ShapeGeometry3 CreatePreset()
     {

@@ -1,7 +1,7 @@
 using Spire.Presentation;
 using Spire.Presentation.Collections;
 
-internal class PresetShapeDataB
+internal partial class PresetShapeDataB
 {
     public static ShapeGeometry3 BuildDefinition()
     {

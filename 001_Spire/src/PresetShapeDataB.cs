@@ -1,6 +1,6 @@
 using Spire.Presentation;
 using Spire.Presentation.Collections;
-internal class PresetShapeDataB
+internal partial class PresetShapeDataB
 {
     public static ShapeGeometry3 CreatePreset()
     {

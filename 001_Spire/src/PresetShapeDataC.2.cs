@@ -1,7 +1,7 @@
 using Spire.Presentation;
 using Spire.Presentation.Collections;
 
-internal class PresetShapeDataC
+internal partial class PresetShapeDataC
 {
     public static ShapeGeometry3 BuildDefinition()
     {

@@ -1,6 +1,6 @@
 using Spire.Presentation;
 using Spire.Presentation.Collections;
-internal class PresetShapeDataC
+internal partial class PresetShapeDataC
 {
     public static ShapeGeometry3 CreatePreset()
     {

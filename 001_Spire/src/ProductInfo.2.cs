@@ -1,6 +1,6 @@
 using System;
 
-internal class ProductInfo
+internal partial class ProductInfo
 {
     internal const string Version = "2.1.0.0";
 

@@ -4,7 +4,7 @@ using System.Resources;
 
 using Spire.License;
 
-internal class ProductInfo
+internal partial class ProductInfo
 {
     internal const string Version = "2.1.0.0";
 

@@ -1,6 +1,6 @@
 using System;
 
-internal class RankedName : IComparable
+internal partial class RankedName : IComparable
 {
     private string name;
     private int priority;

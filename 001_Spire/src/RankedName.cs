@@ -1,4 +1,4 @@
-internal class RankedName : System.IComparable
+internal partial class RankedName : System.IComparable
 {
     private string name;
     private int rank;

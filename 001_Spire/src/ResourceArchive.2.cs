@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 
-internal class ResourceArchive
+internal partial class ResourceArchive
 {
  public uint TotalSize;
  public uint PayloadSize;

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 
-internal class ResourceArchive
+internal partial class ResourceArchive
 {
     public uint TotalLength = 0;
     public uint TableLength = 0;//data-length

@@ -4,7 +4,7 @@ using System.Xml;
 
 using Spire.Presentation.Collections;
 
-internal class RunCollection : XmlElementBase2
+internal partial class RunCollection : XmlElementBase2
 {
 	private List<ChildElement> items;
 	private ChildElement.ElementHandler handler;

@@ -1,7 +1,7 @@
 using System.Collections;
 
 #pragma warning disable 109
-internal class RunCollection
+internal partial class RunCollection
 {
     internal ArrayList Items = new ArrayList();
 

@@ -2,7 +2,7 @@ using System;
 using System.Xml;
 using Spire.Presentation.Collections;
 
-internal class RunProperties : XmlElementBase2
+internal partial class RunProperties : XmlElementBase2
 {
 	private string refId;
 	private string imageId;

@@ -2,7 +2,7 @@ using Spire.Presentation.Collections;
 using Spire.Presentation.Drawing;
 using Spire.Presentation.Drawing.Effects;
 
-internal class SectionSerializer
+internal partial class SectionSerializer
 {
     internal static string SectionName = TextLineFormatCollection.b("A\uc3789*?abcUHIdSATRMQcORLKefURpRbghijklmnopqrmmucvrmorikwhutKsdKRxepdltbISpMJsoshLz{fl|&y9:nQKomtkhLRxTckmpkrc" +
         "q}q~q&ttq~urq&ttq~ucnÁM:6q uvq:£;1q¦¢¢%vr:·r¼×:q£;1·5q£;1§ËÖÊËÊ£ÖÎ§ͦÒËÉ;r·Ó3£×Í:;q¿5q·Ó" +

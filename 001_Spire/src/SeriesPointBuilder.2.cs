@@ -5,7 +5,7 @@ using Spire.Presentation;
 using System.Collections;
 using System.Drawing;
 using Spire.Presentation.Charts;
-internal struct SeriesPointBuilder
+internal partial struct SeriesPointBuilder
 {
 	internal static ArrayList BuildSeriesPoints(RenderContext context, ChartSeries2 series, Rectangle bounds, float baseY, double baseValue, int count)
 	{

@@ -1,4 +1,4 @@
-internal struct SeriesPointBuilder
+internal partial struct SeriesPointBuilder
 {
     /// <summary>
     /// Returns one object[] per visible point whose label flag is set, holding the series key,

@@ -1,6 +1,6 @@
 using Hy;
 
-internal class ShapeDataFactory
+internal partial class ShapeDataFactory
 {
     public static ShapeGeometry3 BuildShapeData()
     {

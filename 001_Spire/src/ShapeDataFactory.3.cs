@@ -1,6 +1,6 @@
 using Spire.Presentation;
 
-internal class ShapeDataFactory
+internal partial class ShapeDataFactory
 {
   public static ShapeGeometry2 CreateModel()
   {

@@ -1,4 +1,4 @@
-internal class ShapeDataFactory
+internal partial class ShapeDataFactory
 {
 	public static AnimationEffectTables BuildShapeData()
 	{

@@ -1,6 +1,6 @@
 using System;
 
-class ShapeDrawing
+partial class ShapeDrawing
 {
     public static void Render(DrawingScope scope, ItemNode node, RenderOptions options)
     {

@@ -2,7 +2,7 @@ using Spire.Presentation;
 using Spire.Presentation.Collections;
 using Spire.Presentation.Drawing;
 
-internal class ShapeDrawing : LayoutHolder
+internal partial class ShapeDrawing : LayoutHolder
 {
     internal bool HasFill = false;
     internal EffectKind7 Outline;

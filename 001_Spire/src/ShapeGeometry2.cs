@@ -1,6 +1,6 @@
 using System;
 
-internal abstract class ShapeGeometry2
+internal abstract partial class ShapeGeometry2
 {
     private Vector2D anchor;
 

@@ -4,7 +4,7 @@ using System.Collections;
 using System.Globalization;
 using Spire.Presentation.Collections;
 
-internal struct ShapeLayoutHelper
+internal partial struct ShapeLayoutHelper
 {
 	internal static int BaseSize = 2 * 40;
 

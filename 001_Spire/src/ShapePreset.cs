@@ -1,7 +1,7 @@
 using Spire.Presentation;
 using Spire.Presentation.Collections;
 
-internal class PresetGeometryFactoryOne
+internal partial class PresetGeometryFactoryOne
 {
     public static ShapeGeometry3 CreateGeometry()
     {
@@ -95,7 +95,7 @@ internal class PresetGeometryFactoryOne
     }
 }
 
-internal class PresetGeometryFactoryTwo
+internal partial class PresetGeometryFactoryTwo
 {
     public static ShapeGeometry3 CreateGeometry()
     {
@@ -192,7 +192,7 @@ internal class PresetGeometryFactoryTwo
     }
 }
 
-internal class PresetGeometryFactoryThree
+internal partial class PresetGeometryFactoryThree
 {
     public static ShapeGeometry3 CreateGeometry()
     {

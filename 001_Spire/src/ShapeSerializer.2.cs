@@ -1,4 +1,4 @@
-internal class ShapeSerializer
+internal partial class ShapeSerializer
 {
 	internal ParagraphPropertiesSerializer CharacterProperties;
 

@@ -1,5 +1,5 @@
 using System.Xml;
-internal class ShapeSerializer {
+internal partial class ShapeSerializer {
     internal ItemListHolder Shape;
     internal ValueSerializer Outline;
     internal BulletList Bullets;

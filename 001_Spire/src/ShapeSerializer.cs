@@ -1,7 +1,7 @@
 using Spire.Presentation;
 using Spire.Presentation.Collections;
 
-internal class ShapeSerializer
+internal partial class ShapeSerializer
 {
 	internal ElementNode Element;
 	internal ContainerElement Container;

@@ -1,4 +1,4 @@
-internal class ShapeStyleSerializer
+internal partial class ShapeStyleSerializer
 {
 	internal XmlElementNode RunNode;
 

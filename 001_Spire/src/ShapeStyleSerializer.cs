@@ -4,7 +4,7 @@ using System.Xml;
 using Spire.Presentation.Collections;
 using Spire.Presentation.Drawing;
 
-internal class ShapeStyleSerializer : ElementBase
+internal partial class ShapeStyleSerializer : ElementBase
 {
     private BlackWhiteMode blackWhiteMode;
     private GroupProperties group;

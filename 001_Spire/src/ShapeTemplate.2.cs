@@ -1,4 +1,4 @@
-internal class ShapeTemplate : ShapeBase
+internal partial class ShapeTemplate : ShapeBase
 {
 	private const string AdjustKey = "adj";
 

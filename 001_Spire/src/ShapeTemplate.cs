@@ -1,4 +1,4 @@
-internal sealed class ShapeTemplate
+internal sealed partial class ShapeTemplate
 {
     internal ShapeKind2
     Kind;

@@ -1,7 +1,7 @@
 using System;
 using Spire.Presentation.Collections;
 
-internal class ShapeTreeWriter
+internal partial class ShapeTreeWriter
 {
     public delegate void ElementAction(ItemContainer items);
 

@@ -1,4 +1,4 @@
-internal class ShapeTreeWriter {
+internal partial class ShapeTreeWriter {
     internal static string ElementName;
     internal void Read(ElementNode element) {
         element = element.dcg(ElementName,element.NamespaceURI);

@@ -7,7 +7,7 @@ using System.Globalization;
 using System.Security;
 using Spire.Presentation.Collections;
 
-internal sealed class ShapeXmlWriter : ShapeWriterBase
+internal sealed partial class ShapeXmlWriter : ShapeWriterBase
 {
     public override void DrawString(string s, RectangleF bounds, TextStyle2 state)
     {

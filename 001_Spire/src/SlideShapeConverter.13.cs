@@ -20,7 +20,7 @@ using hashTable = System.Collections.Hashtable;
 /// Builds drawing records for slide shapes, each with scaled geometry, alternative text,
 /// visibility, rotation and fill.
 /// </summary>
-internal sealed class SlideShapeConverter
+internal sealed partial class SlideShapeConverter
 {
     private void WriteSlideShape(AudioShape2 shape, PathSegmentFactory factory)
     {

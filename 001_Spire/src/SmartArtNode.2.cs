@@ -4,7 +4,7 @@ using System.Collections;
 using Spire.Presentation.Drawing;
 using Spire.Presentation.Collections;
 
-class SmartArtNode : ShapeNode, Spire.Presentation.Diagrams.ISmartArtNode
+partial class SmartArtNode : ShapeNode, Spire.Presentation.Diagrams.ISmartArtNode
 {
 
     private ISmartArtNodeCollection2 childNodes; 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-internal class SmartArtNode
+internal partial class SmartArtNode
 {
 	private SmartArtNode m_parent;
 	private NodeList m_children;

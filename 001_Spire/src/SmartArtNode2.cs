@@ -1,7 +1,7 @@
 using System;
 using Spire.Presentation.Collections;
 
-internal class SmartArtNode2
+internal partial class SmartArtNode2
 {
 	internal string StyleId;
 	internal int Rank;

@@ -60,7 +60,7 @@ internal partial class SmartArtNodeCollection : IEnumerable
 	}
 }
 
-internal class ColorScheme2
+internal partial class ColorScheme2
 {
 	internal string Key;
 

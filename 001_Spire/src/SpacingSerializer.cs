@@ -1,4 +1,4 @@
-internal class SpacingSerializer
+internal partial class SpacingSerializer
 {
     internal static string SpacingElementName = string.Empty;
     internal int Spacing = 100;

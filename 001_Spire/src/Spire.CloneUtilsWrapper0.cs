@@ -240,7 +240,7 @@ internal override void __n5feceb66ffc86f38d952786c(ChartElementNode value)
 TargetStore = value;
 }
 }
-internal class AttributeSerializer
+internal partial class AttributeSerializer
 {
 internal string AttributeText;
 

@@ -153,7 +153,7 @@ internal enum ToggleState : sbyte
     ToggleState1 = 1,
 }
 
-internal interface ITextStyle
+internal partial interface ITextStyle
 {
     [System.Runtime.CompilerServices.SpecialName]
     void SetFont(System.Drawing.Font font);
@@ -280,7 +280,7 @@ internal enum CellKind
 /// implementation can pass each call straight through. Changing PageUnit or Transform changes the
 /// units and coordinates of every measurement after it.
 /// </summary>
-internal interface ITextMeasure
+internal partial interface ITextMeasure
 {
     [System.Runtime.CompilerServices.SpecialName]
     GraphicsUnit PageUnit();
@@ -402,7 +402,7 @@ internal interface IValueSink
 /// Options, Text, Font and ForeColor each have their own setter, and the order of the setter calls
 /// is not fixed by this contract.
 /// </summary>
-internal interface IStyledItem
+internal partial interface IStyledItem
 {
     [System.Runtime.CompilerServices.SpecialName]
     RunOptions Options();

@@ -1,4 +1,4 @@
-internal sealed class SlideShapeConverter
+internal sealed partial class SlideShapeConverter
 {
 	internal static bool ContainsPlaceholderIndex(uint index, MasterSlide slide)
 	{

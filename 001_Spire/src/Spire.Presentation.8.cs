@@ -1,6 +1,6 @@
 using System;
 
-internal sealed class OutlineBuilder
+internal sealed partial class OutlineBuilder
 {
 	private IGeometrySource source;
 	private Bus bus;

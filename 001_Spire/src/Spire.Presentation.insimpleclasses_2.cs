@@ -24,7 +24,7 @@ internal abstract class Geometry : ICloneable
 	{
 	}
 }
-internal abstract class Element2 : ICloneable
+internal abstract partial class Element2 : ICloneable
 {
 	private ElementParent parent;
 
@@ -84,7 +84,7 @@ internal sealed class ShapeOptionsElement : ShapeOptionsElementBase
 	{
 	}
 }
-internal sealed class RecordList
+internal sealed partial class RecordList
 {
 	private List<CoordinatePair> items;
 

@@ -1,7 +1,7 @@
 using Spire.Presentation;
 using Spire.Presentation.Collections;
 
-internal class OctagonGeometry
+internal partial class OctagonGeometry
 {
 	public static AnimationEffectTables CreatePreset()
 	{

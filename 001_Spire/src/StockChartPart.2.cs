@@ -1,5 +1,5 @@
 using System;
-internal class StockChartPart : ChartPartBase
+internal partial class StockChartPart : ChartPartBase
 {
     internal const string StockChartName = "stockChart";
     internal DataNodeSerializer TitlePart;

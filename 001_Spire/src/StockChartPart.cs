@@ -1,7 +1,7 @@
 using Spire.Presentation.Charts;
 using System;
 
-class StockChartPart : ChartPartBase
+partial class StockChartPart : ChartPartBase
 {
     internal const string StockChartName = "stockChart";
     internal DataPointPart DataPointSettings = null;

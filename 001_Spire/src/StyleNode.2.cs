@@ -1,7 +1,7 @@
 using System.Xml;
 using Collections = Spire.Presentation.Collections;
 
-internal class StyleNode
+internal partial class StyleNode
 {
     internal static string ElementName = Collections.TextLineFormatCollection.b("㙣㽥⹧Ⱪ㙫䭭㵯♱敳Ἷ摹晻愽爿", 6);
     internal BlipFillData Style;

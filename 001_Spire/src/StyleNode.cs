@@ -1,4 +1,4 @@
-internal class StyleNode : ElementBase2 {
+internal partial class StyleNode : ElementBase2 {
     internal override void Load(ElementNode A_0) {
         this.effectDag.bezd(A_0);
         this.textFormat.chj(A_0.dcg("", ""));

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Drawing.Text;
 using Spire.Presentation.Collections;
 
-internal struct TableRenderer
+internal partial struct TableRenderer
 {
 	internal static void DrawRows ( RenderContext2 context , TableModel2 table , int left , int top , int width , bool reverseSeries )
 	{

@@ -2,7 +2,7 @@ using System.Collections;
 using System.Drawing;
 using System.Drawing.Text;
 
-internal struct TableRenderer
+internal partial struct TableRenderer
 {
     internal static void DrawRow(RenderContext3 context, RenderContext5 table, int left, int top, int width, bool seriesOption)
     {

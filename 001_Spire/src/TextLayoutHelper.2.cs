@@ -1,4 +1,4 @@
-internal struct TextLayoutHelper
+internal partial struct TextLayoutHelper
 {
     internal static int Padding;
 

@@ -5,7 +5,7 @@ using System.Drawing.Text;
 using Spire.Presentation.Collections;
 using Spire.Presentation.Converter.Cells.Charts.Interface.Enums;
 
-internal struct TextLayoutHelper
+internal partial struct TextLayoutHelper
 {
 	internal static int FormatVersion;
 

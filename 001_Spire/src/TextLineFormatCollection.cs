@@ -262,7 +262,7 @@ internal class SlidePartElement
     }
 }
 
-internal class TextValueElement
+internal partial class TextValueElement
 {
     internal string Value = TextLineFormatCollection.b("", 8);
     internal static string ElementName;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Xml;
 using Spire.Presentation.Collections;
 
-internal class TextLineFormatSerializer : ElementReaderBase
+internal partial class TextLineFormatSerializer : ElementReaderBase
 {
     private double lineSpacing;
     private double spaceBefore;

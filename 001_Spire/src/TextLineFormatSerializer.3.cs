@@ -1,6 +1,6 @@
 using Spire.Presentation.Collections;
 
-class TextLineFormatSerializer
+partial class TextLineFormatSerializer
     {
         internal bool IsEnabled = true;
         internal static string ElementName;

@@ -1,4 +1,4 @@
-internal class TextLineFormatSerializer
+internal partial class TextLineFormatSerializer
 {
 	internal ElementNode RootElement;
 	internal LayoutValueModel RightInset;

@@ -19,7 +19,7 @@ internal struct WeightedPosition
 
 }
 
-internal sealed class TextSegment
+internal sealed partial class TextSegment
 {
 	internal Paragraph Body;
 	internal LayoutParagraph Paragraph;

@@ -8,7 +8,7 @@ using System.Drawing.Drawing2D;
 /// <summary>
 /// A text label.
 /// </summary>
-internal class TextSegment : IStyledItem
+internal partial class TextSegment : IStyledItem
 {
     /// <summary>
     /// Bounds of text

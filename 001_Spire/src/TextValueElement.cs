@@ -1,7 +1,7 @@
 using System.Xml;
 using Spire.Presentation.Collections;
 
-internal class TextValueElement : ElementBase
+internal partial class TextValueElement : ElementBase
 {
 	private string value;
 

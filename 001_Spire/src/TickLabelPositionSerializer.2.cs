@@ -23,7 +23,7 @@ using Spire.Presentation.Drawing.Texts;
 using Spire.Presentation.Drawing.Animation;
 using Spire.Presentation.Spreadsheet;
 using Spire.Presentation.Spreadsheet.Vml;
-internal class TickLabelPositionSerializer
+internal partial class TickLabelPositionSerializer
 {
 internal static string TickLabelPositionElementName;
 internal static readonly NamedIndexList ValidPositions;

@@ -8,7 +8,7 @@ using Spire.Presentation.Collections;
 using Spire.OpenXml.Collections;
 using Spire.Presentation;
 
-internal class TickLabelPositionSerializer
+internal partial class TickLabelPositionSerializer
 {
 
         internal TickLabelPositionType TickLabelPosition = TickLabelPositionType.TickLabelPositionNextToAxis;

@@ -5,7 +5,7 @@ using System ;
 /// Applies only once per member, and subclasses of an annotated member inherit it.
 /// </summary>
 [AttributeUsage ( AttributeTargets . Constructor | AttributeTargets . Method | AttributeTargets . Property , AllowMultiple = false , Inherited = true )]
-internal class ToggleAttribute : Attribute
+internal partial class ToggleAttribute : Attribute
 {
 public readonly bool Enabled ;
 public ToggleAttribute ( bool enabled )

@@ -4,7 +4,7 @@ using System;
 /// One per member, inherited by overrides; Enabled switches the member on or off.
 /// </summary>
 [AttributeUsage(AttributeTargets.Constructor | AttributeTargets.Method | AttributeTargets.Property, AllowMultiple = false, Inherited = true)]
-internal class ToggleAttribute : Attribute {
+internal partial class ToggleAttribute : Attribute {
 	public readonly bool Enabled;
 	public ToggleAttribute(bool enabled) {
 		Enabled = enabled;

@@ -6,7 +6,7 @@ using System.IO.Compression;
 using LanvoDex;
 
 [AttributeUsage(System.AttributeTargets.Constructor | System.AttributeTargets.Method | System.AttributeTargets.Property, AllowMultiple = false, Inherited = true)]
-internal class ToggleAttribute : System.Attribute
+internal partial class ToggleAttribute : System.Attribute
 {
     readonly public bool Enabled;
     public ToggleAttribute(bool enabled)

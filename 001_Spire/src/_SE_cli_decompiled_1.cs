@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using Spire.Presentation.Collections;
 
-internal class SectionSerializer
+internal partial class SectionSerializer
 {
 	internal SectionHandler ThirdSection;
 

@@ -50,7 +50,7 @@ internal class EnumAttributeSerializer
 	}
 }
 
-internal class VisibilitySerializer
+internal partial class VisibilitySerializer
 {
 	internal bool IsVisible = true;
 	internal static string VisibilityName = TextLineFormatCollection.b(string.Empty, 14);

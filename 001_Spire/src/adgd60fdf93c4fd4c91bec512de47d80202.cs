@@ -1,7 +1,7 @@
 using Spire.Presentation.Charts;
 using Spire.Presentation.Collections;
 
-internal class PercentageSerializer
+internal partial class PercentageSerializer
 {
 	internal int Percentage = 100;
 	internal static string PercentageName = TextLineFormatCollection.b(string.Empty, 6);
@@ -112,7 +112,7 @@ internal class PictureSerializer
 	}
 }
 
-internal class FlagSerializer3
+internal partial class FlagSerializer3
 {
 	internal bool Flag = true;
 	internal static string FlagName = TextLineFormatCollection.b(string.Empty, 9);

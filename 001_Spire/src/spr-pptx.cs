@@ -19,7 +19,7 @@ internal class TextSpacingSerializer {
     }
 }
 
-internal class AlignmentSerializer {
+internal partial class AlignmentSerializer {
 
     internal static string ElementName;
 
@@ -46,7 +46,7 @@ internal class AlignmentSerializer {
     }
 }
 
-internal class BooleanFlagSerializer {
+internal partial class BooleanFlagSerializer {
 
     internal static string ElementName;
 

@@ -119,7 +119,7 @@ internal class FlagElementSerializer4 : ArchivableObject
     }
 }
 
-internal class SmartArtNode2
+internal partial class SmartArtNode2
 {
     internal string Label;
 

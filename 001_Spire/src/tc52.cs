@@ -1,7 +1,7 @@
 /// <summary>
 /// Reads and writes an on/off flag stored as an attribute of its own element.
 /// </summary>
-internal class FlagSerializer {
+internal partial class FlagSerializer {
 
     internal static string ElementName = Spire.Presentation.Collections.TextLineFormatCollection.b("", 18);
 
