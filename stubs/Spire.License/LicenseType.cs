@@ -7,6 +7,11 @@ namespace Spire.License
     {
         None = 0,
         Trial = 1,
-        Licensed = 2
+        Licensed = 2,
+        // The names 005 gives the same two kinds: no licence yet, and a valid licence.
+        Unknown = None,
+        Standard = Licensed,
+        Registered = Licensed,
+        OEM = Licensed
     }
 }
