@@ -2,37 +2,31 @@ using System;
 using System.Windows.Forms;
 using Spire.Spreadsheet.Forms;
 using Spire.Spreadsheet;
-using Spire.Spreadsheet.Data;
-using Spire.Spreadsheet.DataFormat;
-using Spire.Spreadsheet.Exceptions;
-using Spire.Spreadsheet.Math;
-using Spire.Spreadsheet.Core.Specification;
-using Spire.Spreadsheet.CalculationEngine.FormulaParsing;
 
 internal abstract class AssertionBase
 {
-    private Engine engine;
+    private TokenBuffer engine;
 
     protected FormulaNode session;
 
-    public AssertionBase(DataSource source)
+    public AssertionBase(TextParser source)
     {
-        this.engine = new Engine(source);
+        this.engine = new TokenBuffer(source);
     }
 
     public void Finish()
     {
-        this.engine.ᜃ();
+        this.engine.Advance();
     }
 
     public int Lookup(int offset)
     {
-        return this.engine.ᜀ(offset);
+        return this.engine.PeekType(offset);
     }
 
-    public Result Fetch(int offset)
+    public LabeledValue Fetch(int offset)
     {
-        return this.engine.ᜁ(offset);
+        return this.engine.PeekToken(offset);
     }
 
     public void ExpectEqual(int expected)
@@ -44,9 +38,9 @@ internal abstract class AssertionBase
         this.Finish();
     }
 
-    public void ExpectMatch(Validator validator)
+    public void ExpectMatch(BitSet128 validator)
     {
-        if (!validator.ᜀ(this.Lookup(1)))
+        if (!validator.ContainsBit(this.Lookup(1)))
         {
             throw new Exception(HeaderClickEventHandler.b("", 11) + (object)this.Fetch(1));
         }

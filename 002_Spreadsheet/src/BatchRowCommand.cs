@@ -46,7 +46,7 @@ internal sealed class BatchRowCommand : SheetActionBase
 			rowStyle = worksheetRow.CloneCurrentStyle();
 			rowFont = worksheetRow.GetFontFormat();
 		}
-		Initialize(worksheet.GetSpreadsheet(), worksheet);
+		Attach(worksheet.GetSpreadsheet(), worksheet);
 	}
 	internal static BatchRowCommand Create(Worksheet2 worksheet, int row, ArrayList rowCells, WorksheetRow worksheetRow)
 	{
@@ -68,9 +68,33 @@ internal sealed class BatchRowCommand : SheetActionBase
 	}
 
 	/// <summary>
+	/// Puts the deleted row back: inserts it again, then restores each cell's value, style and
+	/// format and the row's own style and font from the snapshot.
+	/// </summary>
+	internal override void Redo()
+	{
+		SyncActiveSheet();
+		sheet.InsertRowCore(rowIndex, false);
+		for (int i = 0; i < values.Count; i++)
+		{
+			SheetCell cell = sheet.GetCells()[rowIndex, ((SheetCell)cells[i]).GetColumn()];
+			cell.ApplyValue(values[i], false);
+			cell.ReplaceStyle((CellStyle)styles[i]);
+			cell.ReplaceFormat((TextStyle)formats[i]);
+		}
+		if (sheetRow != null)
+		{
+			WorksheetRow row = sheet.RowAt(rowIndex);
+			row.ApplyStyle((CellStyle)rowStyle);
+			row.SetFontFormat((TextStyle)rowFont);
+		}
+		RefreshSheet();
+	}
+
+	/// <summary>
 	/// Matches only whole-sheet queries on the same sheet.
 	/// </summary>
-	internal override bool Affects(Worksheet2 worksheet, int row, int column)
+	internal override bool AffectsCell(Worksheet2 worksheet, int row, int column)
 	{
 		if (row != -1 || column != -1)
 		{

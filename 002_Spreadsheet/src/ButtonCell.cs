@@ -114,7 +114,7 @@ internal class ButtonCell:EmbeddedControlBase,IButtonControl
 
 
 
-	protected internal override void Paint(Graphics g, Rectangle rect)
+	protected internal override void Draw(Graphics g, Rectangle rect)
 	{
 		ButtonState state = System.Windows.Forms.ButtonState.Normal;
 		// Example: a 100x30 cell with an 80x20 button gives r at x+20, y+5; Intersect clips it

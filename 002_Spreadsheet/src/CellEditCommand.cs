@@ -19,7 +19,7 @@ internal class CellEditCommand : SheetActionBase
 		this.cell = cell;
 		this.oldValue = oldValue;
 		this.newValue = newValue;
-		Initialize(cell.GetWorksheet().Spreadsheet, cell.GetWorksheet() as Worksheet2);
+		Attach(cell.GetWorksheet().Spreadsheet, cell.GetWorksheet() as Worksheet2);
 	}
 
 	internal static CellEditCommand Create(object newValue, object oldValue, SheetCell cell)
@@ -51,7 +51,7 @@ internal class CellEditCommand : SheetActionBase
 		RefreshSheet();
 	}
 
-	internal override void Undo5()
+	internal override void Redo()
 	{
 		SyncActiveSheet();
 		cell.ApplyValue(newValue, false);
@@ -64,7 +64,7 @@ internal class CellEditCommand : SheetActionBase
 	/// A sheet-wide change (-1, -1) always affects this step; a whole row (column -1) or whole
 	/// column (row -1) affects it only when it contains the cell; a single cell never does.
 	/// </summary>
-	internal override bool IsAffectedBy(Worksheet2 sheet, int row, int column)
+	internal override bool AffectsCell(Worksheet2 sheet, int row, int column)
 	{
 		if (!object.ReferenceEquals(cell.GetWorksheet(), sheet))
 		{

@@ -8,7 +8,7 @@ internal sealed class CellEntryAddCommand : SheetActionBase
 	private CellEntryAddCommand(CellComment cellComment)
 	{
 		comment = cellComment;
-		Initialize(cellComment.sheet.GetSpreadsheet(), cellComment.sheet);
+		Attach(cellComment.sheet.GetSpreadsheet(), cellComment.sheet);
 	}
 	/// <summary>
 	/// No null check here; a null comment fails in the constructor when reading its sheet.
@@ -30,7 +30,7 @@ internal sealed class CellEntryAddCommand : SheetActionBase
 		RefreshSheet();
 	}
 
-	internal override void RemoveCellEntry()
+	internal override void Redo()
 	{
 		SyncActiveSheet();
 		uint key = CellKey.Pack(comment.Row, comment.Column);
@@ -43,7 +43,7 @@ internal sealed class CellEntryAddCommand : SheetActionBase
 	/// Matches a row-only or column-only query against the comment's cell; a query giving both row
 	/// and column returns false.
 	/// </summary>
-	internal override bool Affects(Worksheet2 worksheet, int row, int column)
+	internal override bool AffectsCell(Worksheet2 worksheet, int row, int column)
 	{
 		if (comment.sheet != worksheet)
 		{

@@ -8,7 +8,7 @@ internal sealed class CellEntryRemoveCommand : SheetActionBase
 	private CellEntryRemoveCommand(CellComment cellComment)
 	{
 		comment = cellComment;
-		Initialize(cellComment.sheet.GetSpreadsheet(), cellComment.sheet);
+		Attach(cellComment.sheet.GetSpreadsheet(), cellComment.sheet);
 	}
 	internal static CellEntryRemoveCommand Create(CellComment cellComment)
 	{
@@ -30,7 +30,7 @@ internal sealed class CellEntryRemoveCommand : SheetActionBase
 	/// Re-adds the comment under its packed cell key; an existing entry at that key may cause Add
 	/// to throw.
 	/// </summary>
-	internal override void InsertCellEntry()
+	internal override void Redo()
 	{
 		SyncActiveSheet();
 		uint key = CellKey.Pack(comment.Row, comment.Column);
@@ -42,7 +42,7 @@ internal sealed class CellEntryRemoveCommand : SheetActionBase
 	/// <summary>
 	/// Row-only or column-only queries match the comment's cell; both given returns false.
 	/// </summary>
-	internal override bool Affects(Worksheet2 worksheet, int row, int column)
+	internal override bool AffectsCell(Worksheet2 worksheet, int row, int column)
 	{
 		if (comment.sheet != worksheet)
 		{

@@ -5,18 +5,18 @@ using System;
 /// </summary>
 class CellEventArgs : EventArgs
 {
-    private CellLocation cell;
+    private SheetCell cell;
     private object value;
     
     private bool cancel;
 
-    internal CellEventArgs(object value, CellLocation cell)
+    internal CellEventArgs(object value, SheetCell cell)
     {
         this.value = value;
         this.cell = cell;
     }
 
-    public CellLocation Cell
+    public SheetCell Cell
     {
         get
         {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Drawing;
+using Font = System.Drawing.Font;
 using System.Drawing.Drawing2D;
 using System.Globalization;
 using System.Text.RegularExpressions;

@@ -6,19 +6,19 @@ using System;
 /// </summary>
 internal class CellLocationEventArgs : EventArgs
 {
-	private CellLocation location;
+	private SheetCell location;
 
 	private object value;
 
 	private bool cancel;
 
-	internal CellLocationEventArgs(object value, CellLocation location)
+	internal CellLocationEventArgs(object value, SheetCell location)
 	{
 		this.value = value;
 		this.location = location;
 	}
 
-	public CellLocation Location()
+	public SheetCell Location()
 	{
 		return location;
 	}

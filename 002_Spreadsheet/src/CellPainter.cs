@@ -1,6 +1,7 @@
 using Spire.Spreadsheet.Forms;
 using Spire.Spreadsheet.Forms.Utility;
 using System.Drawing;
+using Font = System.Drawing.Font;
 using System.Drawing.Drawing2D;
 
 /// <summary>

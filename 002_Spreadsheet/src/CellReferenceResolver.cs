@@ -1,13 +1,9 @@
 using System;
-using Spire.Spreadsheet.Core.Common;
 using Spire.License;
 using Spire.Spreadsheet.Forms;
 using MellaRio.Core;
 using Spire.Spreadsheet.Forms.Formula;
-using Spire.Spreadsheet.Forms.Formula.Functions;
 using Spire.Spreadsheet.Forms.Formula.Operations;
-using Spire.Spreadsheet.Forms.Utils;
-using Spire.Spreadsheet.Forms.Models.Records.SubRecords;
 
 
 

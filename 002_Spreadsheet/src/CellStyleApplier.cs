@@ -3,13 +3,13 @@ using Spire.Spreadsheet.Forms.Utility;
 
 internal class CellStyleApplier
 {
-	private CellLocation location;
+	private SheetCell location;
 
 	private CellStyle style;
 
 	private CellFormat format;
 
-	internal CellStyleApplier(CellLocation location, CellStyle style, CellFormat format)
+	internal CellStyleApplier(SheetCell location, CellStyle style, CellFormat format)
 	{
 		this.location = location;
 		this.style = style;

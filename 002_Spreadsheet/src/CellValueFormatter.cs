@@ -8,6 +8,14 @@ using Spire.Spreadsheet.Forms;
 
 internal class CellValueFormatter
 {
+    /// <summary>The locales whose format letters differ (the country calling code, as in the other copy's FormatRegion).</summary>
+    internal enum FormatToken
+    {
+        UnitedStates = 1,
+        Italy = 39,
+        Germany = 49
+    }
+
 
     #region FormatString
 

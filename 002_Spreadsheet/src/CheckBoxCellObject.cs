@@ -38,6 +38,10 @@ internal class CheckBoxCellObject : TextCellObject, ICheckBoxControl
         {
             return checkedValue;
         }
+        set
+        {
+            checkedValue = value;
+        }
     }
 
     /// <summary>

@@ -37,6 +37,10 @@ internal class CheckBoxObject : EmbeddedControlBase, ICheckBoxControl
         {
             return isChecked;
         }
+        set
+        {
+            isChecked = value;
+        }
     }
 
     /// <summary>

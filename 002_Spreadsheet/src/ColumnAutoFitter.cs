@@ -1,6 +1,7 @@
 using System;
 using Spire.Spreadsheet.Forms.Utility;
 using System.Drawing;
+using Font = System.Drawing.Font;
 using Spire.Spreadsheet.Forms;
 using System.Collections;
 
@@ -50,7 +51,7 @@ class ColumnAutoFitter
             return false;
         return endCol < sheet.__n01485efd6a05ab365aec7ee8();
     }
-    private bool IsMergedCell(CellLocation cellInfo)
+    private bool IsMergedCell(SheetCell cellInfo)
     {
         Spire.Spreadsheet.Forms.CellAdressInfo cai = new Spire.Spreadsheet.Forms.CellAdressInfo(cellInfo.ᜎ(), cellInfo.ᜉ());
         return sheet.ᜃ(cai);
@@ -87,7 +88,7 @@ class ColumnAutoFitter
 
             for (col = startCol; col <= endCol; col++)
             {
-                CellLocation cellInfo = sheet.ᜐ(r, col);
+                SheetCell cellInfo = sheet.ᜐ(r, col);
                 if (cellInfo == null)
                     continue;
                 // When the row has merges, cells inside a merged region are skipped and do not

@@ -21,7 +21,7 @@ internal class ColumnWidthCommand : SheetActionBase
 		this.columnIndex = columnIndex;
 		this.oldWidth = oldWidth;
 		this.newWidth = newWidth;
-		Initialize(sheet.GetSpreadsheet(), sheet);
+		Attach(sheet.GetSpreadsheet(), sheet);
 	}
 
 	internal static ColumnWidthCommand Create(Worksheet2 sheet, int columnIndex, int oldWidth, int newWidth)
@@ -45,14 +45,14 @@ internal class ColumnWidthCommand : SheetActionBase
 		RefreshSheet();
 	}
 
-	internal override void Undo4()
+	internal override void Redo()
 	{
 		SyncActiveSheet();
 		worksheet.GetColumns()[columnIndex].Width = oldWidth;
 		RefreshSheet();
 	}
 
-	internal override bool IsAffectedBy(Worksheet2 sheet, int row, int column)
+	internal override bool AffectsCell(Worksheet2 sheet, int row, int column)
 	{
 		if (!object.ReferenceEquals(worksheet, sheet))
 		{

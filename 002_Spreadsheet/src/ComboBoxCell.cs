@@ -198,7 +198,7 @@ internal partial class ComboBoxCell:EmbeddedControlBase,IComboBoxControl
 		return items[index];
 	}
 	
-	protected internal override void Paint(Graphics g, Rectangle rectBounds)
+	protected internal override void Draw(Graphics g, Rectangle rectBounds)
 	{
 		System.Windows.Forms.ButtonState state = System.Windows.Forms.ButtonState.Normal;
 		// Button sits at the right edge, vertically centred; Intersect clips it when the cell is

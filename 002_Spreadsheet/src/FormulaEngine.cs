@@ -21,8 +21,8 @@ internal class FormulaEngine
         {
             FormulaTokenizer lStringReader = new FormulaTokenizer(formula);
             FormulaParser lXlsGrammar = new FormulaParser(lStringReader);
-            lXlsGrammar.ParseFormula();
-            FormulaNode lRootToken = lXlsGrammar.GetRootNode();
+            lXlsGrammar.Parse();
+            FormulaNode lRootToken = lXlsGrammar.GetSession();
             FormulaEvaluator lNameResolvingFormulaCalculator = new FormulaEvaluator();
             lNameResolvingFormulaCalculator.SetResolver(this.context);
             lNameResolvingFormulaCalculator.SetResolverContext(state);
@@ -43,8 +43,8 @@ internal class FormulaEngine
         {
             FormulaTokenizer lStringReader = new FormulaTokenizer(formula);
             FormulaParser lXlsGrammar = new FormulaParser(lStringReader);
-            lXlsGrammar.ParseFormula();
-            FormulaNode lRootToken = lXlsGrammar.GetRootNode();
+            lXlsGrammar.Parse();
+            FormulaNode lRootToken = lXlsGrammar.GetSession();
             object resultFormulaTokens = lRootToken;
             return resultFormulaTokens;
         }
@@ -82,8 +82,8 @@ internal class FormulaEngine
         {
             FormulaTokenizer lStringReader = new FormulaTokenizer(formula);
             FormulaParser lXlsGrammar = new FormulaParser(lStringReader);
-            lXlsGrammar.ParseFormula();
-            FormulaNode lRootToken = lXlsGrammar.GetRootNode();
+            lXlsGrammar.Parse();
+            FormulaNode lRootToken = lXlsGrammar.GetSession();
             object resultPostfixList = lRootToken.ToIndentedString();
             object result = resultPostfixList;
             return result;
@@ -101,8 +101,8 @@ internal class FormulaEngine
         {
             FormulaTokenizer lStringReader = new FormulaTokenizer(formula);
             FormulaParser lXlsGrammar = new FormulaParser(lStringReader);
-            lXlsGrammar.ParseFormula();
-            FormulaNode lRootToken = lXlsGrammar.GetRootNode();
+            lXlsGrammar.Parse();
+            FormulaNode lRootToken = lXlsGrammar.GetSession();
             object resultExpression = FormulaEvaluator.FormatFormula(lRootToken);
             object result = resultExpression;
             return result;
@@ -139,8 +139,8 @@ internal class FormulaEngine
         {
             FormulaTokenizer lStringReader = new FormulaTokenizer(formula);
             FormulaParser lXlsGrammar = new FormulaParser(lStringReader);
-            lXlsGrammar.ParseFormula();
-            FormulaNode lRootToken = lXlsGrammar.GetRootNode();
+            lXlsGrammar.Parse();
+            FormulaNode lRootToken = lXlsGrammar.GetSession();
             object lResult = this.EvaluateParsedWithResolver(lRootToken, resolver, state);
             if (lResult == null)
                 result = FormulaEvaluator.FormatFormula(lRootToken);

@@ -619,7 +619,7 @@ internal class FormulaEvaluator
         }
         if (m_Applier == null)
             return new FormulaException(FormulaErrorType.Name, "");
-        result = m_Applier.Resolve(strFunction, callerList, notTopNode, m_Tag);
+        result = m_Applier.Evaluate(strFunction, callerList, notTopNode, m_Tag);
         if (result is FormulaException
             && ((FormulaException)result).ErrorType() == FormulaErrorType.Name)
             return new FormulaException(FormulaErrorType.Name, "");

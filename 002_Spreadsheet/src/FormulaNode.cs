@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Text;
-using Spire.Spreadsheet.Utilities;
 using Spire.Spreadsheet.Forms;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using Spire.Spreadsheet.Utilities;
 using Spire.Spreadsheet.Forms;
 
 /// <summary>

@@ -19,7 +19,7 @@ internal class FormulaTokenizer : TextParser {
         Keywords.Add(Spire.Spreadsheet.Forms.HeaderClickEventHandler.b("", key), 4);
         Keywords.Add(Spire.Spreadsheet.Forms.HeaderClickEventHandler.b("", key), 5);
     }
-    public override LabeledValue __n5feceb66ffc86f38d952786c() {
+    public override LabeledValue ReadToken() {
         int errorKey = 4;
         while (true) {
             ClearBuffer();

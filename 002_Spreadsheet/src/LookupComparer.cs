@@ -211,7 +211,7 @@ internal class LookupComparer : IComparer, IFunctionEvaluator
         return values;
     }
 
-    object IFunctionEvaluator.__n5feceb66ffc86f38d952786c(string name, object context)
+    object IFunctionEvaluator.Resolve(string name, object context)
     {
         name = name.ToUpper();
         if (name.StartsWith("OT"))
@@ -267,9 +267,9 @@ internal class LookupComparer : IComparer, IFunctionEvaluator
         }
     }
 
-    object[,] IFunctionEvaluator.__n6b86b273ff34fce19d6b804e(string name, object context) => null;
+    object[,] IFunctionEvaluator.ResolveArray(string name, object context) => null;
 
-    object IFunctionEvaluator.__n5feceb66ffc86f38d952786c(string name, ArrayList args, bool flag, object context)
+    object IFunctionEvaluator.Evaluate(string name, ArrayList args, bool flag, object context)
     {
         if (name.ToUpper() == "contains")
         {

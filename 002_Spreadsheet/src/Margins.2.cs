@@ -1,12 +1,6 @@
 using System.Windows.Forms;
 using Spire.Spreadsheet.Forms;
 using Spire.Spreadsheet;
-using Spire.Spreadsheet.Data;
-using Spire.Spreadsheet.DataFormat;
-using Spire.Spreadsheet.Exceptions;
-using Spire.Spreadsheet.Math;
-using Spire.Spreadsheet.Core.Specification;
-using Spire.Spreadsheet.CalculationEngine.FormulaParsing;
 
 internal class Margins
 {

@@ -1,4 +1,4 @@
-internal class MathFunctions
+internal partial class MathFunctions
 {
 	// Year(serial_number)
 	// Returns the year corresponding to a date.

@@ -2,7 +2,7 @@ using System;
 using Spire.Spreadsheet.Forms;
 using Spire.Spreadsheet.Forms.Formula.Operations;
 
-internal class MathFunctions
+internal partial class MathFunctions
 {
         private object Sum(System.Collections.ArrayList args, bool flag)
 {

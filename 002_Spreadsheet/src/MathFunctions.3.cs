@@ -1,4 +1,4 @@
-internal class MathFunctions
+internal partial class MathFunctions
 {
 	private object Asinh(System.Collections.ArrayList arguments, bool arrayContext)
 	{

@@ -12,7 +12,7 @@ internal sealed class NameChangeCommand : SheetActionBase
 		comment = cellComment;
 		oldText = previousText;
 		newText = text;
-		Initialize(cellComment.sheet.GetSpreadsheet(), cellComment.sheet);
+		Attach(cellComment.sheet.GetSpreadsheet(), cellComment.sheet);
 	}
 	/// <summary>
 	/// Returns null when the text is unchanged, including both null; no null check on the comment.
@@ -35,7 +35,7 @@ internal sealed class NameChangeCommand : SheetActionBase
 		RefreshSheet();
 	}
 
-	internal override void RevertName()
+	internal override void Redo()
 	{
 		SyncActiveSheet();
 		comment.ApplyText(newText, false);
@@ -46,7 +46,7 @@ internal sealed class NameChangeCommand : SheetActionBase
 	/// <summary>
 	/// Row-only or column-only queries match the comment's own cell; both set returns false.
 	/// </summary>
-	internal override bool Affects(Worksheet2 worksheet, int row, int column)
+	internal override bool AffectsCell(Worksheet2 worksheet, int row, int column)
 	{
 		if (comment.sheet != worksheet)
 		{

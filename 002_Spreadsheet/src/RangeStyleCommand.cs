@@ -16,7 +16,7 @@ internal sealed class RangeStyleCommand : SheetActionBase
 		style = cellStyle;
 		textStyle = cellTextStyle;
 		appliers = styleAppliers;
-		Initialize(cellRange.Worksheet.Spreadsheet, cellRange.Worksheet as Worksheet2);
+		Attach(cellRange.Worksheet.Spreadsheet, cellRange.Worksheet as Worksheet2);
 	}
 
 	/// <summary>
@@ -51,7 +51,7 @@ internal sealed class RangeStyleCommand : SheetActionBase
 		RefreshSheet();
 	}
 
-	internal override void RevertStyles()
+	internal override void Redo()
 	{
 		SyncActiveSheet();
 		foreach (StyleApplier item in appliers)
@@ -67,7 +67,7 @@ internal sealed class RangeStyleCommand : SheetActionBase
 	/// <summary>
 	/// Sheet identity is compared by reference; row or column queries test the range bounds.
 	/// </summary>
-	internal override bool Affects(Worksheet2 worksheet, int row, int column)
+	internal override bool AffectsCell(Worksheet2 worksheet, int row, int column)
 	{
 		if (!object.ReferenceEquals(range.Worksheet, worksheet))
 		{

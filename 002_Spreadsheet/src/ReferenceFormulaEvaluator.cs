@@ -22,6 +22,12 @@ internal partial class ReferenceFormulaEvaluator : IFunctionEvaluator
         this.spreadsheet = spreadsheet;
     }
 
+    object IFunctionEvaluator.Resolve(string name, object context) => InvokeFunction(name, context);
+
+    object[,] IFunctionEvaluator.ResolveArray(string name, object context) => EvaluateRange(name, context);
+
+    object IFunctionEvaluator.Evaluate(string name, ArrayList args, bool flag, object context) => EvaluateFunction(name, args, flag, context);
+
     public object InvokeFunction(string reference, object context)
     {
         Worksheet2 worksheet = (Worksheet2)context;

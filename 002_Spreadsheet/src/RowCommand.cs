@@ -10,7 +10,7 @@ internal sealed class RowCommand : SheetActionBase
 	{
 		sheet = worksheet;
 		rowIndex = row;
-		Initialize(worksheet.GetSpreadsheet(), worksheet);
+		Attach(worksheet.GetSpreadsheet(), worksheet);
 	}
 	internal static RowCommand Create(Worksheet2 worksheet, int row)
 	{
@@ -31,7 +31,7 @@ internal sealed class RowCommand : SheetActionBase
 		RefreshSheet();
 	}
 
-	internal override void RevertRow()
+	internal override void Redo()
 	{
 		SyncActiveSheet();
 		sheet.RemoveRowCore(rowIndex, false);
@@ -41,7 +41,7 @@ internal sealed class RowCommand : SheetActionBase
 	/// <summary>
 	/// Only a whole-sheet query (both -1) on the same sheet matches.
 	/// </summary>
-	internal override bool Affects(Worksheet2 worksheet, int row, int column)
+	internal override bool AffectsCell(Worksheet2 worksheet, int row, int column)
 	{
 		if (row != -1 || column != -1)
 		{

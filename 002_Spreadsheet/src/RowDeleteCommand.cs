@@ -49,7 +49,7 @@ internal class RowDeleteCommand : SheetActionBase
 			this.selectionRow = selection.CloneStyle();
 			this.selectionColumn = selection.GetFormat();
 		}
-		Initialize(sheet.GetSpreadsheet(), sheet);
+		Attach(sheet.GetSpreadsheet(), sheet);
 	}
 
 	internal static RowDeleteCommand Create(Worksheet2 sheet, int rowIndex, ArrayList cells, SpreadColumn selection)
@@ -74,7 +74,32 @@ internal class RowDeleteCommand : SheetActionBase
 		RefreshSheet();
 	}
 
-	internal override bool IsAffectedBy(Worksheet2 sheet, int row, int column)
+	/// <summary>
+	/// Puts the deleted column back: inserts it again, then restores each cell's style and format
+	/// by its name and the column's own style and format.
+	/// </summary>
+	internal override void Redo()
+	{
+		SyncActiveSheet();
+		worksheet.InsertColumnCore(rowIndex, false);
+		for (int i = 0; i < cells.Count; i++)
+		{
+			SheetCell source = (SheetCell)cells[i];
+			SheetCell cell = worksheet.GetCells()[source.GetRow(), rowIndex];
+			cell.ApplyValue(source.GetValue(), false);
+			cell.ReplaceStyle((Spire.Spreadsheet.Forms.Utility.CellStyle)values[i]);
+			cell.ReplaceFormat((TextStyle)formulas[i]);
+		}
+		if (selection != null)
+		{
+			SpreadColumn column = worksheet.ColumnAt(rowIndex);
+			column.ApplyStyle((Spire.Spreadsheet.Forms.Utility.CellStyle)selectionRow);
+			column.SetFormat((TextStyle)selectionColumn);
+		}
+		RefreshSheet();
+	}
+
+	internal override bool AffectsCell(Worksheet2 sheet, int row, int column)
 	{
 		if (!object.ReferenceEquals(worksheet, sheet))
 		{

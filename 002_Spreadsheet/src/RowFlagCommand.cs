@@ -10,7 +10,7 @@ internal sealed class RowFlagCommand : SheetActionBase
 	{
 		sheet = worksheet;
 		index = position;
-		Initialize(worksheet.GetSpreadsheet(), worksheet);
+		Attach(worksheet.GetSpreadsheet(), worksheet);
 	}
 	/// <summary>
 	/// Rejects a null sheet or negative position.
@@ -36,7 +36,7 @@ internal sealed class RowFlagCommand : SheetActionBase
 		RefreshSheet();
 	}
 
-	internal override void RevertRowFlag()
+	internal override void Redo()
 	{
 		SyncActiveSheet();
 		sheet.RemoveColumnCore(index, false);
@@ -46,7 +46,7 @@ internal sealed class RowFlagCommand : SheetActionBase
 	/// <summary>
 	/// Only whole-sheet queries (both -1) on the same sheet match.
 	/// </summary>
-	internal override bool Affects(Worksheet2 worksheet, int row, int column)
+	internal override bool AffectsCell(Worksheet2 worksheet, int row, int column)
 	{
 		if (row != -1 || column != -1)
 		{

@@ -14,7 +14,7 @@ internal sealed class RowHeightCommand : SheetActionBase
 		rowIndex = row;
 		newHeight = height;
 		oldHeight = previousHeight;
-		Initialize(worksheet.GetSpreadsheet(), worksheet);
+		Attach(worksheet.GetSpreadsheet(), worksheet);
 	}
 	/// <summary>
 	/// Returns null for a null sheet, a negative row, or an unchanged height, so no-op changes are
@@ -38,7 +38,7 @@ internal sealed class RowHeightCommand : SheetActionBase
 		RefreshSheet();
 	}
 
-	internal override void RevertRowHeight()
+	internal override void Redo()
 	{
 		SyncActiveSheet();
 		sheet.GetRows()[rowIndex].Height = newHeight;
@@ -48,7 +48,7 @@ internal sealed class RowHeightCommand : SheetActionBase
 	/// <summary>
 	/// Only answers for a whole-sheet query (both -1); any row or column query returns false.
 	/// </summary>
-	internal override bool Affects(Worksheet2 worksheet, int row, int column)
+	internal override bool AffectsCell(Worksheet2 worksheet, int row, int column)
 	{
 		if (row != -1 || column != -1)
 		{

@@ -22,7 +22,7 @@ internal class RowHideCommand : SheetActionBase
 		this.hide = hide;
 		this.previousIndex = previousIndex;
 		this.index = index;
-		Initialize(sheet.GetSpreadsheet(), sheet);
+		Attach(sheet.GetSpreadsheet(), sheet);
 	}
 
 	internal static RowHideCommand Create(Worksheet2 sheet, bool hide, int previousIndex, int index)
@@ -57,7 +57,7 @@ internal class RowHideCommand : SheetActionBase
 	/// <summary>
 	/// Reapplies previousIndex, the counterpart of the index applied in Undo.
 	/// </summary>
-	internal override void Undo3()
+	internal override void Redo()
 	{
 		if (hide)
 		{
@@ -70,7 +70,7 @@ internal class RowHideCommand : SheetActionBase
 		RefreshSheet();
 	}
 
-	internal override bool IsAffectedBy(Worksheet2 sheet, int row, int column)
+	internal override bool AffectsCell(Worksheet2 sheet, int row, int column)
 	{
 		if (!object.ReferenceEquals(worksheet, sheet))
 		{

@@ -29,7 +29,7 @@ internal class ShiftRangeCommand : SheetActionBase
 		this.startIndex = startIndex;
 		this.count = count;
 		this.shiftDown = shiftDown;
-		Initialize(sheet.GetSpreadsheet(), sheet);
+		Attach(sheet.GetSpreadsheet(), sheet);
 	}
 
 	internal static ShiftRangeCommand Create(Worksheet2 sheet, bool insertCells, bool insertRows, int startIndex, int count, bool shiftDown)
@@ -78,7 +78,7 @@ internal class ShiftRangeCommand : SheetActionBase
 		RefreshSheet();
 	}
 
-	internal override void Undo2()
+	internal override void Redo()
 	{
 		SyncActiveSheet();
 		if (insertCells)
@@ -106,7 +106,7 @@ internal class ShiftRangeCommand : SheetActionBase
 		RefreshSheet();
 	}
 
-	internal override bool IsAffectedBy(Worksheet2 sheet, int row, int column)
+	internal override bool AffectsCell(Worksheet2 sheet, int row, int column)
 	{
 		if (!object.ReferenceEquals(worksheet, sheet))
 		{

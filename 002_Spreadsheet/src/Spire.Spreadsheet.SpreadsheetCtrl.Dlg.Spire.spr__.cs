@@ -1,8 +1,6 @@
 using System.Windows.Forms;
 using System.Drawing;
 using Spire.Spreadsheet.Forms;
-using Spire.Spreadsheet.Core.Drawing;
-using Spire.Spreadsheet.Core;
 
 internal class CheckBoxCellObject : TextCellObject, Spire.Spreadsheet.Forms.ICheckBoxControl
 {

@@ -179,7 +179,7 @@ internal partial class SpreadColumn : ISpreadColumn
 				hidden = true;
 			}
 			worksheet.__n031b4af5197ec30a926f48cf().MarkRecalcPending();
-			worksheet.__n031b4af5197ec30a926f48cf().Invalidate();
+			worksheet.GetControl().Invalidate();
 		}
 	}
 
@@ -213,7 +213,7 @@ internal partial class SpreadColumn : ISpreadColumn
 				}
 			}
 			worksheet.__n031b4af5197ec30a926f48cf().MarkRecalcPending();
-			worksheet.__n031b4af5197ec30a926f48cf().Invalidate();
+			worksheet.GetControl().Invalidate();
 		}
 	}
 
@@ -419,11 +419,11 @@ internal partial class SpreadColumn : ISpreadColumn
 		}
 		else
 		{
-			comment.aqr(visible);
-			comment.aqt(commentText);
-			comment.aqr((ICellFilter)null);
+			comment.SetOption(visible);
+			comment.SetText(commentText);
+			comment.SetFilter((ICellFilter)null);
 		}
-		worksheet.__n031b4af5197ec30a926f48cf().Invalidate();
+		worksheet.GetControl().Invalidate();
 	}
 
 	internal void SetFilter(ICellFilter filter)
@@ -434,15 +434,15 @@ internal partial class SpreadColumn : ISpreadColumn
 		}
 		else
 		{
-			comment.aqr(filter);
+			comment.SetFilter(filter);
 		}
-		worksheet.__n031b4af5197ec30a926f48cf().Invalidate();
+		worksheet.GetControl().Invalidate();
 	}
 
 	internal void ClearComment()
 	{
 		comment = null;
-		worksheet.__n031b4af5197ec30a926f48cf().Invalidate();
+		worksheet.GetControl().Invalidate();
 	}
 
 	IOleControl ISpreadColumn.OleControl
@@ -472,7 +472,7 @@ internal partial class SpreadColumn : ISpreadColumn
 			control.IsActive(true);
 			control.Column = __ne629fa6598d732768f7c726b();
 			oleControl = control;
-			worksheet.__n031b4af5197ec30a926f48cf().Invalidate();
+			worksheet.GetControl().Invalidate();
 		}
 	}
 
@@ -519,7 +519,7 @@ internal partial class SpreadColumn : ISpreadColumn
 	public void RemoveOleControl()
 	{
 		oleControl = null;
-		worksheet.__n031b4af5197ec30a926f48cf().Invalidate();
+		worksheet.GetControl().Invalidate();
 	}
 
 	internal void TrackCellIndex(int cellIndex)

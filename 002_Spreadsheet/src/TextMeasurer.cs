@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Drawing;
+using Font = System.Drawing.Font;
 using System.Windows.Forms;
 using Spire.Spreadsheet.Forms;
 using Spire.Spreadsheet.Forms.Utility;

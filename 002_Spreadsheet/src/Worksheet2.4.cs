@@ -3,8 +3,6 @@ using System.Collections.Generic;
 
 using System.Collections;
 using System.Windows.Forms;
-using Spire.Spreadsheet.Shapes;
-using Spire.Spreadsheet.CommentsSection;
 using System.Runtime.CompilerServices;
 using Spire.Spreadsheet.Forms;
 

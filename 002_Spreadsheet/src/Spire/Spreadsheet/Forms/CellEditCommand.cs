@@ -5,10 +5,10 @@ namespace Spire.Spreadsheet.Forms
 {
 	internal class CellEditCommand : CommandBase
 	{
-		private CellLocation _parent;
+		private SheetCell _parent;
 		private object _normalValue;
 		private object _formulaValue;
-		private CellEditCommand(CellLocation parent, object formulaValue, object normalValue)
+		private CellEditCommand(SheetCell parent, object formulaValue, object normalValue)
 		{
 			_parent = parent;
 			_normalValue = normalValue;
@@ -17,7 +17,7 @@ namespace Spire.Spreadsheet.Forms
 			ExportValue(parent.Workbook.Spreadsheet, parent.Workbook as Worksheet2);
 		}
 
-		internal static CellEditCommand Create(object formulaValue, object normalValue, CellLocation parent)
+		internal static CellEditCommand Create(object formulaValue, object normalValue, SheetCell parent)
 		{
 			if(formulaValue == null && normalValue == null) return null;
 			if(formulaValue != null && normalValue != null && formulaValue.Equals(normalValue)) return null;

@@ -71,9 +71,9 @@ namespace Spire.Spreadsheet.Forms
 		/// <summary>
 		/// internal worksheet
 		/// </summary>
-		internal SpreadsheetWorksheet worksheet
+		internal Worksheet2 worksheet
 		{
-			get { return _worksheet as SpreadsheetWorksheet; }
+			get { return _worksheet as Worksheet2; }
 		}
 
 		#region Methods

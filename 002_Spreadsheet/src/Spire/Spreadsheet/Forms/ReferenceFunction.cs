@@ -4,11 +4,7 @@ using System.Collections.Generic;
 using System.Text;
 using System.Data;
 using System.Text.RegularExpressions;
-using Spire.Spreadsheet.Forms.Formula.Functions;
 using Spire.Spreadsheet.Forms.Formula.Operations;
-using Spire.Spreadsheet.Forms.Formula.StructView;
-using Spire.Spreadsheet.Forms.Formula.Utility;
-using Spire.Spreadsheet.Forms.Update;
 
 namespace Spire.Spreadsheet.Forms
 {

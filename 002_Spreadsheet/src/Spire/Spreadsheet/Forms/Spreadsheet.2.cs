@@ -410,28 +410,28 @@ namespace Spire.Spreadsheet.Forms
 		/// </summary>
 		[Description("The event of row header clicked.")]
 		[Category("Spreadsheet")]
-		public event HeaderClickEventHandler RowHeaderClick
+		public event HeaderClickHandler RowHeaderClick
 		{
 		    add
 		    {
-		        HeaderClickEventHandler headerClickEventHandler = columnHeaderClickHandler;
-		        HeaderClickEventHandler headerClickEventHandler2;
+		        HeaderClickHandler headerClickEventHandler = columnHeaderClickHandler;
+		        HeaderClickHandler headerClickEventHandler2;
 		        do
 		        {
 		            headerClickEventHandler2 = headerClickEventHandler;
-		            HeaderClickEventHandler value2 = (HeaderClickEventHandler)Delegate.Combine(headerClickEventHandler2, value);
+		            HeaderClickHandler value2 = (HeaderClickHandler)Delegate.Combine(headerClickEventHandler2, value);
 		            headerClickEventHandler = Interlocked.CompareExchange(ref columnHeaderClickHandler, value2, headerClickEventHandler2);
 		        }
 		        while (headerClickEventHandler != headerClickEventHandler2);
 		    }
 		    remove
 		    {
-		        HeaderClickEventHandler headerClickEventHandler = columnHeaderClickHandler;
-		        HeaderClickEventHandler headerClickEventHandler2;
+		        HeaderClickHandler headerClickEventHandler = columnHeaderClickHandler;
+		        HeaderClickHandler headerClickEventHandler2;
 		        do
 		        {
 		            headerClickEventHandler2 = headerClickEventHandler;
-		            HeaderClickEventHandler value2 = (HeaderClickEventHandler)Delegate.Remove(headerClickEventHandler2, value);
+		            HeaderClickHandler value2 = (HeaderClickHandler)Delegate.Remove(headerClickEventHandler2, value);
 		            headerClickEventHandler = Interlocked.CompareExchange(ref columnHeaderClickHandler, value2, headerClickEventHandler2);
 		        }
 		        while (headerClickEventHandler != headerClickEventHandler2);
@@ -443,28 +443,28 @@ namespace Spire.Spreadsheet.Forms
 		/// </summary>
 		[Description("The event of row header double clicked.")]
 		[Category("Spreadsheet")]
-		public event HeaderClickEventHandler RowHeaderDoubleClick
+		public event HeaderClickHandler RowHeaderDoubleClick
 		{
 		    add
 		    {
-		        HeaderClickEventHandler headerClickEventHandler = rowHeaderClickHandler;
-		        HeaderClickEventHandler headerClickEventHandler2;
+		        HeaderClickHandler headerClickEventHandler = rowHeaderClickHandler;
+		        HeaderClickHandler headerClickEventHandler2;
 		        do
 		        {
 		            headerClickEventHandler2 = headerClickEventHandler;
-		            HeaderClickEventHandler value2 = (HeaderClickEventHandler)Delegate.Combine(headerClickEventHandler2, value);
+		            HeaderClickHandler value2 = (HeaderClickHandler)Delegate.Combine(headerClickEventHandler2, value);
 		            headerClickEventHandler = Interlocked.CompareExchange(ref rowHeaderClickHandler, value2, headerClickEventHandler2);
 		        }
 		        while (headerClickEventHandler != headerClickEventHandler2);
 		    }
 		    remove
 		    {
-		        HeaderClickEventHandler headerClickEventHandler = rowHeaderClickHandler;
-		        HeaderClickEventHandler headerClickEventHandler2;
+		        HeaderClickHandler headerClickEventHandler = rowHeaderClickHandler;
+		        HeaderClickHandler headerClickEventHandler2;
 		        do
 		        {
 		            headerClickEventHandler2 = headerClickEventHandler;
-		            HeaderClickEventHandler value2 = (HeaderClickEventHandler)Delegate.Remove(headerClickEventHandler2, value);
+		            HeaderClickHandler value2 = (HeaderClickHandler)Delegate.Remove(headerClickEventHandler2, value);
 		            headerClickEventHandler = Interlocked.CompareExchange(ref rowHeaderClickHandler, value2, headerClickEventHandler2);
 		        }
 		        while (headerClickEventHandler != headerClickEventHandler2);
@@ -475,28 +475,28 @@ namespace Spire.Spreadsheet.Forms
 		/// </summary>
 		[Category("Spreadsheet")]
 		[Description("The event of column header clicked.")]
-		public event HeaderClickEventHandler ColumnHeaderClick
+		public event HeaderClickHandler ColumnHeaderClick
 		{
 		    add
 		    {
-		        HeaderClickEventHandler headerClickEventHandler = columnHeaderClick;
-		        HeaderClickEventHandler headerClickEventHandler2;
+		        HeaderClickHandler headerClickEventHandler = columnHeaderClick;
+		        HeaderClickHandler headerClickEventHandler2;
 		        do
 		        {
 		            headerClickEventHandler2 = headerClickEventHandler;
-		            HeaderClickEventHandler value2 = (HeaderClickEventHandler)Delegate.Combine(headerClickEventHandler2, value);
+		            HeaderClickHandler value2 = (HeaderClickHandler)Delegate.Combine(headerClickEventHandler2, value);
 		            headerClickEventHandler = Interlocked.CompareExchange(ref columnHeaderClick, value2, headerClickEventHandler2);
 		        }
 		        while (headerClickEventHandler != headerClickEventHandler2);
 		    }
 		    remove
 		    {
-		        HeaderClickEventHandler headerClickEventHandler = columnHeaderClick;
-		        HeaderClickEventHandler headerClickEventHandler2;
+		        HeaderClickHandler headerClickEventHandler = columnHeaderClick;
+		        HeaderClickHandler headerClickEventHandler2;
 		        do
 		        {
 		            headerClickEventHandler2 = headerClickEventHandler;
-		            HeaderClickEventHandler value2 = (HeaderClickEventHandler)Delegate.Remove(headerClickEventHandler2, value);
+		            HeaderClickHandler value2 = (HeaderClickHandler)Delegate.Remove(headerClickEventHandler2, value);
 		            headerClickEventHandler = Interlocked.CompareExchange(ref columnHeaderClick, value2, headerClickEventHandler2);
 		        }
 		        while (headerClickEventHandler != headerClickEventHandler2);
@@ -507,28 +507,28 @@ namespace Spire.Spreadsheet.Forms
 		/// </summary>
 		[Category("Spreadsheet")]
 		[Description("The event of column header double clicked.")]
-		public event HeaderClickEventHandler ColumnHeaderDoubleClick
+		public event HeaderClickHandler ColumnHeaderDoubleClick
 		{
 		    add
 		    {
-		        HeaderClickEventHandler headerClickEventHandler = columnAutoFitRequested;
-		        HeaderClickEventHandler headerClickEventHandler2;
+		        HeaderClickHandler headerClickEventHandler = columnAutoFitRequested;
+		        HeaderClickHandler headerClickEventHandler2;
 		        do
 		        {
 		            headerClickEventHandler2 = headerClickEventHandler;
-		            HeaderClickEventHandler value2 = (HeaderClickEventHandler)Delegate.Combine(headerClickEventHandler2, value);
+		            HeaderClickHandler value2 = (HeaderClickHandler)Delegate.Combine(headerClickEventHandler2, value);
 		            headerClickEventHandler = Interlocked.CompareExchange(ref columnAutoFitRequested, value2, headerClickEventHandler2);
 		        }
 		        while (headerClickEventHandler != headerClickEventHandler2);
 		    }
 		    remove
 		    {
-		        HeaderClickEventHandler headerClickEventHandler = columnAutoFitRequested;
-		        HeaderClickEventHandler headerClickEventHandler2;
+		        HeaderClickHandler headerClickEventHandler = columnAutoFitRequested;
+		        HeaderClickHandler headerClickEventHandler2;
 		        do
 		        {
 		            headerClickEventHandler2 = headerClickEventHandler;
-		            HeaderClickEventHandler value2 = (HeaderClickEventHandler)Delegate.Remove(headerClickEventHandler2, value);
+		            HeaderClickHandler value2 = (HeaderClickHandler)Delegate.Remove(headerClickEventHandler2, value);
 		            headerClickEventHandler = Interlocked.CompareExchange(ref columnAutoFitRequested, value2, headerClickEventHandler2);
 		        }
 		        while (headerClickEventHandler != headerClickEventHandler2);

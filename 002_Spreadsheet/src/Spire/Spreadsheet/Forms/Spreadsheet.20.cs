@@ -5,7 +5,6 @@ using Spire.Spreadsheet.Forms;
 using Spire.Spreadsheet.Forms.Formula;
 using Spire.Spreadsheet.Forms.Collections;
 using Spire.Spreadsheet.Forms.Formula.Operations;
-using Spire.Spreadsheet.Forms.Formula.Parsing;
 
 namespace Spire.Spreadsheet.Forms
 {

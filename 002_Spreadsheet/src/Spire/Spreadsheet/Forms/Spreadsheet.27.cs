@@ -201,7 +201,9 @@ namespace Spire.Spreadsheet.Forms
         this.evaluator = new ReferenceFormulaEvaluator(this.owner);
       }
 
-      public object __n5feceb66ffc86f38d952786c(
+      public object Resolve(string name, object context) => (object) null;
+
+      public object Evaluate(
         string name,
         ArrayList arguments,
         bool flag,
@@ -210,7 +212,7 @@ namespace Spire.Spreadsheet.Forms
         return (object) null;
       }
 
-      public object[,] ReadRange(string reference, object context) => (object[,]) null;
+      public object[,] ResolveArray(string reference, object context) => (object[,]) null;
     }
 
     internal struct NativeMessage

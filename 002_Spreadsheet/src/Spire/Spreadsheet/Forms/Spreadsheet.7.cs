@@ -200,46 +200,6 @@ namespace Spire.Spreadsheet.Forms
             return SelectModel.BOX;
         }
 
-        private BorderLineStyle ToBorderLineStyle(DashStyle dashStyle, float width)
-        {
-            int weight = (int)width;
-            switch (dashStyle)
-            {
-                case DashStyle.Solid:
-                    if (weight == 0 || weight == 1)
-                        return BorderLineStyle.Thin;
-                    if (weight == 2)
-                        return BorderLineStyle.Medium;
-                    if (weight == 3)
-                        return BorderLineStyle.Thick;
-                    break;
-                case DashStyle.Dash:
-                    if (weight == 0 || weight == 1)
-                        return BorderLineStyle.Dashed;
-                    if (weight == 2)
-                        return BorderLineStyle.MediumDashed;
-                    break;
-                case DashStyle.Dot:
-                    if (weight == 0 || weight == 1)
-                        return BorderLineStyle.Dotted;
-                    if (weight == 2)
-                        return BorderLineStyle.MediumDashed;
-                    break;
-                case DashStyle.DashDot:
-                    if (weight == 0 || weight == 1)
-                        return BorderLineStyle.DashDot;
-                    if (weight == 2)
-                        return BorderLineStyle.MediumDashDot;
-                    break;
-                case DashStyle.DashDotDot:
-                    if (weight == 0 || weight == 1)
-                        return BorderLineStyle.DashDotDot;
-                    if (weight == 2)
-                        return BorderLineStyle.MediumDashDotDot;
-                    break;
-            }
-            return BorderLineStyle.None;
-        }
         #endregion
     }
 }

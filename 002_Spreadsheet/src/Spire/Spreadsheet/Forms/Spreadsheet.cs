@@ -4,6 +4,7 @@ namespace Spire.Spreadsheet.Forms
 
     using System;
     using System.Drawing;
+    using Font = System.Drawing.Font;
     using System.Collections;
     using System.ComponentModel;
     using System.Data;
@@ -19,9 +20,6 @@ namespace Spire.Spreadsheet.Forms
     /// <summary>
     /// The spreadsheet control.
     /// </summary>
-    [System.ComponentModel.LicenseProvider(typeof(Spire.License.LicenseProvider))]
-    [System.Drawing.ToolboxBitmap("Spreadsheet.bmp")]
-    [DefaultEvent("ActiveSheetChanged")]
     public partial class Spreadsheet : UserControl
     {
         #region Constants
@@ -329,13 +327,13 @@ namespace Spire.Spreadsheet.Forms
 
         private CellKeyEventHandler cellKeyHandler;
 
-        private HeaderClickEventHandler columnHeaderClickHandler;
+        private HeaderClickHandler columnHeaderClickHandler;
 
-        private HeaderClickEventHandler rowHeaderClickHandler;
+        private HeaderClickHandler rowHeaderClickHandler;
 
-        private HeaderClickEventHandler columnHeaderClick;
+        private HeaderClickHandler columnHeaderClick;
 
-        private HeaderClickEventHandler columnAutoFitRequested;
+        private HeaderClickHandler columnAutoFitRequested;
 
         private ColumnChangedHandler afterInsertRowsHandler;
 

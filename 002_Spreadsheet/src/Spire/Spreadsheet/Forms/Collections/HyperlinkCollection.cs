@@ -1,4 +1,3 @@
-using Spire.Spreadsheet.Forms.Interface;
 using Spire.Spreadsheet.Forms;
 using System.Windows.Forms;
 

@@ -4,7 +4,6 @@ using System.Drawing.Drawing2D;
 using System.Collections.Specialized;
 using Spire.Spreadsheet;
 using System.Text;
-using Spire.Spreadsheet.Interface;
 
 namespace Spire.Spreadsheet.Forms.Utility
 {
