@@ -100,9 +100,9 @@ internal partial class ElementNode : XmlElement
     internal ElementNode[] bbi(string[] names, string ns) { return FindAllOf(names, ns); }
     internal ElementNode[] FindNode(string[] names, string ns) { return FindAllOf(names, ns); }
     internal ElementNode[] GetChildren(string[] names, string ns) { return FindAllOf(names, ns); }
-    internal bool bbg(string name, string ns, bool defaultValue) { return ReadValue(name, ns, defaultValue); }
+    internal void bbg(string name, string ns, bool value) { WriteRaw(name, ns, FormatValue(value)); }
     internal void bbg(string name, string ns, bool value, bool defaultValue) { WriteValue(name, ns, value, defaultValue); }
-    internal int bbg(string name, string ns, int defaultValue) { return ReadValue(name, ns, defaultValue); }
+    internal void bbg(string name, string ns, int value) { WriteRaw(name, ns, FormatValue(value)); }
     internal void bbg(string name, string ns, int value, int defaultValue) { WriteValue(name, ns, value, defaultValue); }
     internal long bbg(string name, string ns, long defaultValue) { return ReadValue(name, ns, defaultValue); }
     internal void bbg(string name, string ns, long value, long defaultValue) { WriteValue(name, ns, value, defaultValue); }
@@ -130,7 +130,7 @@ internal partial class ElementNode : XmlElement
     internal void dcg(string name, string ns, Guid value, Guid defaultValue) { WriteValue(name, ns, value, defaultValue); }
     internal bool dch(string name, string ns, bool defaultValue) { return ReadValue(name, ns, defaultValue); }
     internal void dch(string name, string ns, bool value, bool defaultValue) { WriteValue(name, ns, value, defaultValue); }
-    internal int dch(string name, string ns, int defaultValue) { return ReadValue(name, ns, defaultValue); }
+    internal void dch(string name, string ns, int value) { WriteRaw(name, ns, FormatValue(value)); }
     internal void dch(string name, string ns, int value, int defaultValue) { WriteValue(name, ns, value, defaultValue); }
     internal long dch(string name, string ns, long defaultValue) { return ReadValue(name, ns, defaultValue); }
     internal void dch(string name, string ns, long value, long defaultValue) { WriteValue(name, ns, value, defaultValue); }
@@ -138,7 +138,7 @@ internal partial class ElementNode : XmlElement
     internal void dch(string name, string ns, float value, float defaultValue) { WriteValue(name, ns, value, defaultValue); }
     internal double dch(string name, string ns, double defaultValue) { return ReadValue(name, ns, defaultValue); }
     internal void dch(string name, string ns, double value, double defaultValue) { WriteValue(name, ns, value, defaultValue); }
-    internal string dch(string name, string ns, string defaultValue) { return ReadValue(name, ns, defaultValue); }
+    internal void dch(string name, string ns, string value) { WriteRaw(name, ns, FormatValue(value)); }
     internal void dch(string name, string ns, string value, string defaultValue) { WriteValue(name, ns, value, defaultValue); }
     internal Guid dch(string name, string ns, Guid defaultValue) { return ReadValue(name, ns, defaultValue); }
     internal void dch(string name, string ns, Guid value, Guid defaultValue) { WriteValue(name, ns, value, defaultValue); }
@@ -146,15 +146,15 @@ internal partial class ElementNode : XmlElement
     internal void bbi(string name, string ns, bool value, bool defaultValue) { WriteValue(name, ns, value, defaultValue); }
     internal int bbi(string name, string ns, int defaultValue) { return ReadValue(name, ns, defaultValue); }
     internal void bbi(string name, string ns, int value, int defaultValue) { WriteValue(name, ns, value, defaultValue); }
-    internal long bbi(string name, string ns, long defaultValue) { return ReadValue(name, ns, defaultValue); }
+    internal void bbi(string name, string ns, long value) { WriteRaw(name, ns, FormatValue(value)); }
     internal void bbi(string name, string ns, long value, long defaultValue) { WriteValue(name, ns, value, defaultValue); }
-    internal float bbi(string name, string ns, float defaultValue) { return ReadValue(name, ns, defaultValue); }
+    internal void bbi(string name, string ns, float value) { WriteRaw(name, ns, FormatValue(value)); }
     internal void bbi(string name, string ns, float value, float defaultValue) { WriteValue(name, ns, value, defaultValue); }
     internal double bbi(string name, string ns, double defaultValue) { return ReadValue(name, ns, defaultValue); }
     internal void bbi(string name, string ns, double value, double defaultValue) { WriteValue(name, ns, value, defaultValue); }
-    internal string bbi(string name, string ns, string defaultValue) { return ReadValue(name, ns, defaultValue); }
+    internal void bbi(string name, string ns, string value) { WriteRaw(name, ns, FormatValue(value)); }
     internal void bbi(string name, string ns, string value, string defaultValue) { WriteValue(name, ns, value, defaultValue); }
-    internal Guid bbi(string name, string ns, Guid defaultValue) { return ReadValue(name, ns, defaultValue); }
+    internal void bbi(string name, string ns, Guid value) { WriteRaw(name, ns, FormatValue(value)); }
     internal void bbi(string name, string ns, Guid value, Guid defaultValue) { WriteValue(name, ns, value, defaultValue); }
     internal bool bbj(string name, string ns, bool defaultValue) { return ReadValue(name, ns, defaultValue); }
     internal void bbj(string name, string ns, bool value, bool defaultValue) { WriteValue(name, ns, value, defaultValue); }
@@ -190,7 +190,7 @@ internal partial class ElementNode : XmlElement
     internal void __nd4735e3a265e16eee03f5971(string name, string ns, int value, int defaultValue) { WriteValue(name, ns, value, defaultValue); }
     internal long __nd4735e3a265e16eee03f5971(string name, string ns, long defaultValue) { return ReadValue(name, ns, defaultValue); }
     internal void __nd4735e3a265e16eee03f5971(string name, string ns, long value, long defaultValue) { WriteValue(name, ns, value, defaultValue); }
-    internal float __nd4735e3a265e16eee03f5971(string name, string ns, float defaultValue) { return ReadValue(name, ns, defaultValue); }
+    internal void __nd4735e3a265e16eee03f5971(string name, string ns, float value) { WriteRaw(name, ns, FormatValue(value)); }
     internal void __nd4735e3a265e16eee03f5971(string name, string ns, float value, float defaultValue) { WriteValue(name, ns, value, defaultValue); }
     internal double __nd4735e3a265e16eee03f5971(string name, string ns, double defaultValue) { return ReadValue(name, ns, defaultValue); }
     internal void __nd4735e3a265e16eee03f5971(string name, string ns, double value, double defaultValue) { WriteValue(name, ns, value, defaultValue); }
@@ -290,6 +290,8 @@ internal partial class ElementNode : XmlElement
     internal void SetLongAttribute(string name, string ns, long value) { WriteRaw(name, ns, FormatValue(value)); }
     internal void WriteAttribute(string name, string ns, int value) { WriteRaw(name, ns, FormatValue(value)); }
     internal void WriteBool(string name, string ns, bool value) { WriteRaw(name, ns, FormatValue(value)); }
+    internal void Write(string name, string ns, int value) { WriteRaw(name, ns, FormatValue(value)); }
+    internal void append(string name, string ns, int value) { WriteRaw(name, ns, FormatValue(value)); }
     internal void WriteFloatAttribute(string name, string ns, float value) { WriteRaw(name, ns, FormatValue(value)); }
     internal void WriteInt(string name, string ns, int value) { WriteRaw(name, ns, FormatValue(value)); }
     internal void WriteIntAttribute(string name, string ns, int value) { WriteRaw(name, ns, FormatValue(value)); }

@@ -972,4 +972,12 @@ internal enum ByteFlag : byte
 	Flag3 = 3,
 	Flag4 = 4,
 	Flag5 = 5,
+    // the names the code gives the path fill modes (none norm lighten lightenLess darken darkenLess), in the schema's order
+    None = 0,
+    Normal = 1,
+    Norm = 1,
+    Lighten = 2,
+    LightenLess = 3,
+    Darken = 4,
+    DarkenLess = 5
 }

@@ -732,7 +732,17 @@ internal enum ByteKind : byte
     Kind2 = 2,
     Kind3 = 3,
     Kind4 = 4,
-    Kind5 = 5
+    Kind5 = 5,
+    // the names the code gives the path commands (close moveTo lnTo arcTo quadBezTo cubicBezTo), in the schema's order
+    Close = 0,
+    End = 0,
+    MoveTo = 1,
+    Line = 1,
+    LineTo = 2,
+    ArcTo = 3,
+    QuadBezierTo = 4,
+    QuadTo = 4,
+    CubicBezierTo = 5
 }
 
 /// <summary>
@@ -1045,5 +1055,40 @@ internal enum ByteCode : byte
     Code13 = 13,
     Code14 = 14,
     Code15 = 15,
-    Code16 = 16
+    Code16 = 16,
+    // the names the code gives the 17 guide formula operators (*/ +- +/ ?: abs at2 cat2 cos max min mod pin sat2 sin sqrt tan val), in the schema's order
+    MultiplyDivide = 0,
+    AddSubtract = 1,
+    AddDivide = 2,
+    IfElse = 3,
+    Conditional = 3,
+    Abs = 4,
+    Absolute = 4,
+    ArcTan = 5,
+    ArcTan2 = 5,
+    ArcTangent = 5,
+    CosArcTan = 6,
+    Cat2 = 6,
+    CosineArcTangent = 6,
+    Cos = 7,
+    Cosine = 7,
+    Max = 8,
+    Maximum = 8,
+    Min = 9,
+    Minimum = 9,
+    Mod = 10,
+    Modulus = 10,
+    Modulo = 10,
+    Pin = 11,
+    SinArcTan = 12,
+    Sat2 = 12,
+    SineArcTangent = 12,
+    Sin = 13,
+    Sine = 13,
+    Sqrt = 14,
+    SquareRoot = 14,
+    Tan = 15,
+    Tangent = 15,
+    Value = 16,
+    Val = 16
 }

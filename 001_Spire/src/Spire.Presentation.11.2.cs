@@ -562,6 +562,14 @@ internal enum CodeKind : byte
     CodeKind3 = 3,
     CodeKind4 = 4,
     CodeKind5 = 5,
+    // the names the code gives the path fill modes (none norm lighten lightenLess darken darkenLess), in the schema's order
+    None = 0,
+    Normal = 1,
+    Norm = 1,
+    Lighten = 2,
+    LightenLess = 3,
+    Darken = 4,
+    DarkenLess = 5
 }
 
 internal enum Quadrant
