@@ -350,12 +350,12 @@ public class frmProgress : Form
 	this.Controls.Add(this.lblTotal);
 	this.Controls.Add(this.lnkOpenFolder);
 	this.Controls.Add(this.lnkReport);
-	this.FormBorderStyle = Forms.FormBorderStyle.FixedDialog;
+	this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
 	this.MaximizeBox = false;
 	this.MinimizeBox = false;
 	this.Name = "frmProgress";
 	this.ShowInTaskbar = false;
-	this.StartPosition = Forms.FormStartPosition.CenterParent;
+	this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
 	this.Text = "TransKing progress";
 	this.Closing += new System.ComponentModel.CancelEventHandler(this.frmProgress_Closing);
 	this.Load += new System.EventHandler(this.frmProgress_Load);

@@ -123,11 +123,11 @@ namespace Spire.TransKing.VBCS
 			remove { VBLinesCountEvent = (FileCountHandler)System.Delegate.Remove(VBLinesCountEvent, value); }
 		}
 
-		private db.c OnVBCSMessageEvent;
-		public event db.c OnVBCSMessage
+		private Project.Converter.LanguageConverter.VBCSMessageHandler OnVBCSMessageEvent;
+		public event Project.Converter.LanguageConverter.VBCSMessageHandler OnVBCSMessage
 		{
-			add { OnVBCSMessageEvent = (db.c)System.Delegate.Combine(OnVBCSMessageEvent, value); }
-			remove { OnVBCSMessageEvent = (db.c)System.Delegate.Remove(OnVBCSMessageEvent, value); }
+			add { OnVBCSMessageEvent = (Project.Converter.LanguageConverter.VBCSMessageHandler)System.Delegate.Combine(OnVBCSMessageEvent, value); }
+			remove { OnVBCSMessageEvent = (Project.Converter.LanguageConverter.VBCSMessageHandler)System.Delegate.Remove(OnVBCSMessageEvent, value); }
 		}
 		private bool m_CompilingFile = false;
 

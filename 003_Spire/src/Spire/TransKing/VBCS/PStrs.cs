@@ -1,6 +1,6 @@
 using System;
 using System.Text.RegularExpressions;
-using Spire.TransKing.Assist;
+
 
 namespace Spire.TransKing.VBCS
 {

@@ -81,7 +81,7 @@ namespace Spire.TransKing.VBCS
         public event FileEndedHandler FileEnded;
         public event FileCountHandler FileCount;
         public event FileCountHandler VBLinesCount;
-        public event OnVBCSMessageEventHandler OnVBCSMessage;
+        public event Project.Converter.LanguageConverter.VBCSMessageHandler OnVBCSMessage;
         public ConversionReport.VBProjectRow ProjectRow
         {
             get { return m_ProjectRow; }
@@ -120,7 +120,7 @@ namespace Spire.TransKing.VBCS
             vbProjCompiler.FileEnded += new VBProjFileCompiler.FileEndedHandler(myFileEndedHandler);
             vbProjCompiler.FileCount += new VBProjFileCompiler.FileCountHandler(myFileCountHandler);
             vbProjCompiler.VBLineCount += new VBProjFileCompiler.FileCountHandler(myVBLinesCount);
-            vbProjCompiler.OnVBCSMessage += new OnVBCSMessageEventHandler(vBProjFileCompiler_OnVBCSMessage);
+            vbProjCompiler.OnVBCSMessage += new Project.Converter.LanguageConverter.VBCSMessageHandler(vBProjFileCompiler_OnVBCSMessage);
             vbProjCompiler.Compile();
             VirtualCompiler.CleanFileSymbols();
         }
@@ -157,7 +157,7 @@ namespace Spire.TransKing.VBCS
         public event FileEndedHandler FileEnded;
         public event FileCountHandler FileCount;
         public event FileCountHandler VBLinesCount;
-        public event OnVBCSMessageEventHandler OnVBCSMessage;
+        public event Project.Converter.LanguageConverter.VBCSMessageHandler OnVBCSMessage;
         public event UpdateOverallProgressHandler UpdateSolutionProcess;
         public ConversionReport.VBProjectRow ProjectRow
         {
@@ -214,7 +214,7 @@ namespace Spire.TransKing.VBCS
             vb7ToCs.FileEnded += new VB7ToCSCompiler.FileEndedHandler(myFileEndedHandler);
             vb7ToCs.FileCount += new VB7ToCSCompiler.FileCountHandler(myFileCountHandler);
             vb7ToCs.VBLinesCount += new VB7ToCSCompiler.FileCountHandler(myVBLinesCount);
-            vb7ToCs.OnVBCSMessage += new OnVBCSMessageEventHandler(vB7ToCSCompiler_OnVBCSMessage);
+            vb7ToCs.OnVBCSMessage += new Project.Converter.LanguageConverter.VBCSMessageHandler(vB7ToCSCompiler_OnVBCSMessage);
             vb7ToCs.Compile();
             OnProgressEvent(90);
         }

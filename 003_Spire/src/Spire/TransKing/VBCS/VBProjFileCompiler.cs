@@ -22,7 +22,7 @@ namespace Spire.TransKing.VBCS
         private FileEndedHandler fileEndedHandlers;
         private FileCountHandler fileCountHandlers;
         private FileCountHandler vbLineCountHandlers;
-        private LogWriterWithLineNo.MessageHandler vbcsMessageHandlers;
+        private Project.Converter.LanguageConverter.VBCSMessageHandler vbcsMessageHandlers;
 
         public event FileBegunHandler FileBegun
         {
@@ -80,17 +80,17 @@ namespace Spire.TransKing.VBCS
             }
         }
 
-        public event LogWriterWithLineNo.MessageHandler OnVBCSMessage
+        public event Project.Converter.LanguageConverter.VBCSMessageHandler OnVBCSMessage
         {
             [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             add
             {
-                vbcsMessageHandlers = (LogWriterWithLineNo.MessageHandler) System.Delegate.Combine(vbcsMessageHandlers, value);
+                vbcsMessageHandlers = (Project.Converter.LanguageConverter.VBCSMessageHandler) System.Delegate.Combine(vbcsMessageHandlers, value);
             }
             [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             remove
             {
-                vbcsMessageHandlers = (LogWriterWithLineNo.MessageHandler) System.Delegate.Remove(vbcsMessageHandlers, value);
+                vbcsMessageHandlers = (Project.Converter.LanguageConverter.VBCSMessageHandler) System.Delegate.Remove(vbcsMessageHandlers, value);
             }
         }
 
@@ -222,7 +222,7 @@ namespace Spire.TransKing.VBCS
                     string projectPath = null;
                     string extension;
 
-                    if (CurrentInputLanguage == VBSettings.Language.VisualBasic6)
+                    if (CurrentInputLanguage == VirtualCompiler.InputLanguage.VB6)
                     {
                         referenceRoot = InputPath;
                     }
@@ -494,7 +494,7 @@ namespace Spire.TransKing.VBCS
                         convtr.VBLineCount +=
                             new VBSourceFileCompiler.FileCountHandler(vbLineCountHandlers.Invoke);
                         convtr.OnVBCSMessage +=
-                            new LogWriterWithLineNo.MessageHandler(
+                            new Project.Converter.LanguageConverter.VBCSMessageHandler(
                                 vBSourceFileCompiler_OnVBCSMessage);
 
                         convtr.Compile();

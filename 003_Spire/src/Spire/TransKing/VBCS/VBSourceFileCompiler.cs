@@ -86,7 +86,7 @@ namespace Spire.TransKing.VBCS
 			parser.StartupFormName = StartupFormName;
 			parser.CurrentFileName = Path.GetFileNameWithoutExtension(fileName) + ".cs";
 			parser.CurrentVBFileName = VBFileName;
-			parser.OnVBCSMessage += new SharpCParser.VBCSMessageHandler(OnVBCSMessage.Invoke);
+			parser.OnVBCSMessage += new LanguageConverter.VBCSMessageHandler(OnVBCSMessage.Invoke);
 			parser.myCheckIdenfierIsMethod += new SharpCParser.CheckIdenfierIsMethodHandler(LanguageConverter.myCheckFieldIsMethod);
 			parser.GetEventDelegateFuncName += new SharpCParser.GetEventDelegateFuncNameHandler(LanguageConverter.GetEventHandlerByAddress);
 			parser.GetArrayObjectMethodMap += new SharpCParser.GetArrayObjectMethodMapHandler(LanguageConverter.myGetInitializationEventHandler);
@@ -125,7 +125,7 @@ namespace Spire.TransKing.VBCS
 		public event FileEndedHandler FileEnded;
 		public delegate void FileEndedHandler();
 
-		public event SharpCParser.VBCSMessageHandler OnVBCSMessage;
+		public event LanguageConverter.VBCSMessageHandler OnVBCSMessage;
 
 		public event FileCountHandler VBLineCount;
 		public delegate void FileCountHandler(int NumFiles);
