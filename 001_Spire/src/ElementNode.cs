@@ -325,12 +325,12 @@ internal partial class ElementNode : XmlElement
     internal void RemoveTags(string name, string ns) { foreach (ElementNode child in FindElements(name, ns)) RemoveChild(child); }
 
 
-    private bool Matches(XmlNode node, string name, string ns)
+    protected bool Matches(XmlNode node, string name, string ns)
     {
         return node is ElementNode && node.LocalName == name && (string.IsNullOrEmpty(ns) || node.NamespaceURI == ns);
     }
 
-    private ElementNode FindElement(string name, string ns)
+    protected ElementNode FindElement(string name, string ns)
     {
         for (XmlNode node = FirstChild; node != null; node = node.NextSibling)
         {
@@ -339,7 +339,7 @@ internal partial class ElementNode : XmlElement
         return null;
     }
 
-    private ElementNode[] FindElements(string name, string ns)
+    protected ElementNode[] FindElements(string name, string ns)
     {
         List<ElementNode> found = new List<ElementNode>();
         for (XmlNode node = FirstChild; node != null; node = node.NextSibling)
@@ -349,7 +349,7 @@ internal partial class ElementNode : XmlElement
         return found.ToArray();
     }
 
-    private ElementNode FindFirstOf(string[] names, string ns)
+    protected ElementNode FindFirstOf(string[] names, string ns)
     {
         for (XmlNode node = FirstChild; node != null; node = node.NextSibling)
         {
@@ -361,7 +361,7 @@ internal partial class ElementNode : XmlElement
         return null;
     }
 
-    private ElementNode[] FindAllOf(string[] names, string ns)
+    protected ElementNode[] FindAllOf(string[] names, string ns)
     {
         List<ElementNode> found = new List<ElementNode>();
         for (XmlNode node = FirstChild; node != null; node = node.NextSibling)
@@ -371,7 +371,7 @@ internal partial class ElementNode : XmlElement
         return found.ToArray();
     }
 
-    private ElementNode AddElementNode(string name, string ns)
+    protected ElementNode AddElementNode(string name, string ns)
     {
         string prefix = ns == NamespaceURI ? Prefix : GetPrefixOfNamespace(ns);
         ElementNode child = (ElementNode)OwnerDocument.CreateElement(prefix, name, ns);
@@ -379,67 +379,67 @@ internal partial class ElementNode : XmlElement
         return child;
     }
 
-    private string RawValue(string name, string ns)
+    protected string RawValue(string name, string ns)
     {
         XmlAttribute attribute = GetAttributeNode(name, ns ?? "");
         return attribute == null ? null : attribute.Value;
     }
 
-    private void WriteRaw(string name, string ns, string text)
+    protected void WriteRaw(string name, string ns, string text)
     {
         SetAttribute(name, ns ?? "", text);
     }
 
-    private static string FormatValue(object value)
+    protected static string FormatValue(object value)
     {
         if (value is bool) return (bool)value ? "1" : "0";
         return Convert.ToString(value, CultureInfo.InvariantCulture);
     }
 
-    private string ReadValue(string name, string ns, string defaultValue)
+    protected string ReadValue(string name, string ns, string defaultValue)
     {
         return RawValue(name, ns) ?? defaultValue;
     }
 
-    private bool ReadValue(string name, string ns, bool defaultValue)
+    protected bool ReadValue(string name, string ns, bool defaultValue)
     {
         string text = RawValue(name, ns);
         if (text == null) return defaultValue;
         return text == "1" || text.Equals("true", StringComparison.OrdinalIgnoreCase) || text == "on";
     }
 
-    private int ReadValue(string name, string ns, int defaultValue)
+    protected int ReadValue(string name, string ns, int defaultValue)
     {
         int value;
         return int.TryParse(RawValue(name, ns), NumberStyles.Integer, CultureInfo.InvariantCulture, out value) ? value : defaultValue;
     }
 
-    private long ReadValue(string name, string ns, long defaultValue)
+    protected long ReadValue(string name, string ns, long defaultValue)
     {
         long value;
         return long.TryParse(RawValue(name, ns), NumberStyles.Integer, CultureInfo.InvariantCulture, out value) ? value : defaultValue;
     }
 
-    private float ReadValue(string name, string ns, float defaultValue)
+    protected float ReadValue(string name, string ns, float defaultValue)
     {
         float value;
         return float.TryParse(RawValue(name, ns), NumberStyles.Float, CultureInfo.InvariantCulture, out value) ? value : defaultValue;
     }
 
-    private double ReadValue(string name, string ns, double defaultValue)
+    protected double ReadValue(string name, string ns, double defaultValue)
     {
         double value;
         return double.TryParse(RawValue(name, ns), NumberStyles.Float, CultureInfo.InvariantCulture, out value) ? value : defaultValue;
     }
 
-    private Guid ReadValue(string name, string ns, Guid defaultValue)
+    protected Guid ReadValue(string name, string ns, Guid defaultValue)
     {
         string text = RawValue(name, ns);
         Guid value;
         return text != null && Guid.TryParse(text, out value) ? value : defaultValue;
     }
 
-    private void WriteValue<T>(string name, string ns, T value, T defaultValue)
+    protected void WriteValue<T>(string name, string ns, T value, T defaultValue)
     {
         if (EqualityComparer<T>.Default.Equals(value, defaultValue))
         {
@@ -451,13 +451,13 @@ internal partial class ElementNode : XmlElement
     }
 
     /// <summary>An attribute whose value is one of the list's names, read as that name's index.</summary>
-    private int ReadNamedIndex(NamedIndexList names, string name, string ns, int defaultValue)
+    protected int ReadNamedIndex(NamedIndexList names, string name, string ns, int defaultValue)
     {
         string text = RawValue(name, ns);
         return text != null && names.HasName(text) ? names.IndexOf(text) : defaultValue;
     }
 
-    private void WriteNamedIndex(NamedIndexList names, string name, string ns, int value, int defaultValue)
+    protected void WriteNamedIndex(NamedIndexList names, string name, string ns, int value, int defaultValue)
     {
         if (value == defaultValue)
         {

@@ -3,7 +3,7 @@ using System.Collections;
 using System.IO;
 using Spire.Presentation.Collections;
 
-internal class StringTable
+internal partial class StringTable
 {
 	internal ushort CodePage
 	{
