@@ -2,7 +2,7 @@ using System;
 using MellaRio.Core.Parser.Biff_Records;
 
 [AttributeUsage(AttributeTargets.Field)]
-internal sealed class RecordFieldAttribute : Attribute, IComparable
+internal class RecordFieldAttribute : Attribute, IComparable
 {
     private int fieldIndex;
 
