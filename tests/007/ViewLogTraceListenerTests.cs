@@ -5,6 +5,7 @@ using Xunit;
 
 namespace Enterprise.Tests.Part007
 {
+    [Collection("007 and 008")]
     public class ViewLogTraceListenerTests
     {
         [Fact]
