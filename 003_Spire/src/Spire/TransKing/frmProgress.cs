@@ -614,7 +614,7 @@ public class frmProgress : Form
 
 	private void linkLabel1_LinkClicked(object sender, System.Windows.Forms.LinkLabelLinkClickedEventArgs e)
 	{
-		string htmlFile = System.IO.Path.Combine(m_CurrentSharpProjectDir, "Report\\report.html");
+		string htmlFile = System.IO.Path.Combine(m_CurrentSharpProjectDir, "Report.html");
 		Utils.FilobvoVia.ExcuteHtmlFileView(htmlFile);
 	}
 

@@ -74,12 +74,12 @@ namespace Spire.TransKing.VBCS
 
 		/// <summary>
 		/// Writes one HTML page: the fragment of the other reports, then this report's sections. A FileName
-		/// without extension is a folder, and the page is report.html in it.
+		/// without extension gets ".html" (frmProgress hands it &lt;project&gt;\Report, frmMain opens &lt;project&gt;\Report.html).
 		/// </summary>
 		public void SaveCombineReport(string FileName, string OtherSections)
 		{
 			if (Path.GetExtension(FileName).Length == 0)
-				FileName = Path.Combine(FileName, "report.html");
+				FileName = FileName + ".html";
 			string folder = Path.GetDirectoryName(FileName);
 			if (folder.Length > 0 && !Directory.Exists(folder))
 				Directory.CreateDirectory(folder);
