@@ -48,6 +48,11 @@ internal partial class ElementNode : XmlElement
     internal virtual void InitializeWrappers() { }
     internal virtual void RemoveMatchingChildren() { }
     internal virtual void __nef2d127de37b942baad06145() { }
+    internal virtual void __nd4735e3a265e16eee03f5971() { }
+
+    internal void SetAttribute(string name, string ns, string value, string defaultValue) { WriteValue(name, ns, value, defaultValue); }
+    internal void SetAttribute(string name, string ns, bool value, bool defaultValue) { WriteValue(name, ns, value, defaultValue); }
+    internal void SetAttribute(string name, string ns, int value) { WriteRaw(name, ns, FormatValue(value)); }
 
     internal ElementNode bbg(string name, string ns) { return FindElement(name, ns); }
     internal ElementNode dcg(string name, string ns) { return FindElement(name, ns); }

@@ -11,7 +11,11 @@ internal class XmlNodeBase : ElementNode
     {
     }
 
-    internal virtual void __nd4735e3a265e16eee03f5971() { }
+    internal new XmlElementNode[] SelectChildren(string name, string ns) { return Array.ConvertAll(FindElements(name, ns), e => e as XmlElementNode); }
+    internal new XmlElementNode[] SelectNodes(string name, string ns) { return Array.ConvertAll(FindElements(name, ns), e => e as XmlElementNode); }
+    internal new XmlElementNode __nd4735e3a265e16eee03f5971(string[] names, string ns) { return FindFirstOf(names, ns) as XmlElementNode; }
+    internal new XmlElementNode Write(string name, string ns) { return AddNode(name, ns); }
+    internal new XmlElementNode __nef2d127de37b942baad06145(string name, string ns) { return AddNode(name, ns); }
 
     internal XmlDocument dcj() { return OwnerDocument; }
 
