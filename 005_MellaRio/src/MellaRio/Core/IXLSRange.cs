@@ -1,0 +1,193 @@
+using MellaRio;
+using MellaRio.Core.Spreadsheet;
+using MellaRio.Core.Spreadsheet.Collections;
+using System;
+using System.Collections;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+
+namespace MellaRio.Core
+{
+	/// <summary>Written from the members its implementations declare.</summary>
+	internal interface IXLSRange
+	{
+		string ErrorValue { get; set; }
+
+		int LastColumn { get; set; }
+
+		int LastRow { get; set; }
+
+		void BorderInside(LineStyleType lineStyle, ExcelColors color);
+
+		IBorders Borders { get; }
+
+		string RangeAddress { get; }
+
+		string RangeAddressLocal { get; }
+
+		string RangeGlobalAddress { get; }
+
+		string RangeR1C1Address { get; }
+
+		string RangeR1C1AddressLocal { get; }
+
+		bool BooleanValue { get; set; }
+
+		MellaRio.CellRange[] Cells { get; }
+
+		int Column { get; }
+
+		int ColumnGroupLevel { get; }
+
+		double ColumnWidth { get; set; }
+
+		int Count { get; }
+
+		System.DateTime DateTimeValue { get; set; }
+
+		string NumberText { get; }
+
+		MellaRio.Core.IXLSRange EndCell { get; }
+
+		MellaRio.Core.IXLSRange EntireColumn { get; }
+
+		MellaRio.Core.IXLSRange EntireRow { get; }
+
+		string Formula { get; set; }
+
+		string FormulaR1C1 { get; set; }
+
+		string FormulaArray { get; set; }
+
+		string FormulaArrayR1C1 { get; set; }
+
+		bool IsFormulaHidden { get; set; }
+
+		System.DateTime FormulaDateTime { get; set; }
+
+		bool HasDataValidation { get; }
+
+		bool HasBoolean { get; }
+
+		bool HasDateTime { get; }
+
+		bool HasFormulaBoolValue { get; }
+
+		bool HasFormulaErrorValue { get; }
+
+		bool HasFormulaDateTime { get; }
+
+		bool HasFormulaNumberValue { get; }
+
+		bool HasFormulaStringValue { get; }
+
+		bool HasFormula { get; }
+
+		bool HasFormulaArray { get; }
+
+		bool HasNumber { get; }
+
+		bool HasRichText { get; }
+
+		bool HasString { get; }
+
+		bool HasStyle { get; }
+
+		MellaRio.Core.IHyperLinks Hyperlinks { get; }
+
+		MellaRio.HorizontalAlignType HorizontalAlignment { get; set; }
+
+		int IndentLevel { get; set; }
+
+		bool IsBlank { get; }
+
+		bool HasError { get; }
+
+		bool IsGroupedByColumn { get; }
+
+		bool IsGroupedByRow { get; }
+
+		bool IsInitialized { get; }
+
+		double NumberValue { get; set; }
+
+		string NumberFormat { get; set; }
+
+		int Row { get; }
+
+		int RowGroupLevel { get; }
+
+		double RowHeight { get; set; }
+
+		MellaRio.Core.IXLSRange[] Rows { get; }
+
+		MellaRio.Core.IXLSRange[] Columns { get; }
+
+		MellaRio.Core.IStyle Style { get; set; }
+
+		string CellStyleName { get; set; }
+
+		string Text { get; set; }
+
+		System.TimeSpan TimeSpanValue { get; set; }
+
+		string Value { get; set; }
+
+		string EnvalutedValue { get; }
+
+		object Value2 { get; set; }
+
+		MellaRio.VerticalAlignType VerticalAlignment { get; set; }
+
+		MellaRio.Core.IWorksheet Worksheet { get; }
+
+		MellaRio.Core.IXLSRange this[int row, int column] { get; set; }
+
+		MellaRio.Core.IXLSRange this[int row, int column, int lastRow, int lastColumn] { get; }
+
+		MellaRio.Core.IXLSRange this[string address] { get; }
+
+		MellaRio.Core.IXLSRange this[string address, bool option] { get; }
+
+		MellaRio.ConditionalFormats ConditionalFormats { get; }
+
+		MellaRio.Validation DataValidation { get; }
+
+		string FormulaStringValue { get; set; }
+
+		double FormulaNumberValue { get; set; }
+
+		bool FormulaBoolValue { get; set; }
+
+		string FormulaErrorValue { get; set; }
+
+		MellaRio.Core.ICommentShape Comment { get; }
+
+		MellaRio.Core.IRichTextString RichText { get; }
+
+		bool HasMerged { get; }
+
+		MellaRio.Core.IXLSRange MergeArea { get; }
+
+		bool IsWrapText { get; set; }
+
+		bool HasExternalFormula { get; }
+
+		MellaRio.IgnoreErrorType IgnoreErrorOptions { get; set; }
+
+		bool? IsStringsPreserved { get; set; }
+
+		MellaRio.BuiltInStyles? BuiltInStyle { get; set; }
+
+		MellaRio.Core.IXLSRange Merge(MellaRio.Core.IXLSRange range);
+
+		void BorderAround(MellaRio.LineStyleType lineStyle, MellaRio.ExcelColors excelColor);
+
+		void BorderInside(MellaRio.LineStyleType lineStyle, MellaRio.ExcelColors excelColor);
+
+		IXLSRange Merge(IXLSRange other);
+
+		void BorderAround(LineStyleType lineStyle, ExcelColors color);
+
+	}
+}
