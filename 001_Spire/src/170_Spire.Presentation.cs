@@ -72,61 +72,61 @@ internal partial class ShapeGeometry2
                     switch (flags & 255)
                     {
                         case 0:
-                            guides[guideIndex] = new sprៃ(name, (ShapeKind)1, first, second, third);
+                            guides[guideIndex] = new FormulaTerm(name, (ShapeKind)1, first, second, third);
                             break;
                         case 1:
                             if (third == 0L)
                             {
                                 third = 1L;
                             }
-                            guides[guideIndex] = new sprៃ(name, (ShapeKind)0, first, second, third);
+                            guides[guideIndex] = new FormulaTerm(name, (ShapeKind)0, first, second, third);
                             break;
                         case 2:
-                            guides[guideIndex] = new sprៃ(name, (ShapeKind)2, first, second, 2L);
+                            guides[guideIndex] = new FormulaTerm(name, (ShapeKind)2, first, second, 2L);
                             break;
                         case 3:
-                            guides[guideIndex] = new sprៃ(name, (ShapeKind)4, first, 0L, 0L);
+                            guides[guideIndex] = new FormulaTerm(name, (ShapeKind)4, first, 0L, 0L);
                             break;
                         case 4:
-                            guides[guideIndex] = new sprៃ(name, (ShapeKind)9, first, second, 0L);
+                            guides[guideIndex] = new FormulaTerm(name, (ShapeKind)9, first, second, 0L);
                             break;
                         case 5:
-                            guides[guideIndex] = new sprៃ(name, (ShapeKind)8, first, second, 0L);
+                            guides[guideIndex] = new FormulaTerm(name, (ShapeKind)8, first, second, 0L);
                             break;
                         case 6:
-                            guides[guideIndex] = new sprៃ(name, (ShapeKind)3, first, second, third);
+                            guides[guideIndex] = new FormulaTerm(name, (ShapeKind)3, first, second, third);
                             break;
                         case 7:
-                            guides[guideIndex] = new sprៃ(name, (ShapeKind)10, first, second, third);
+                            guides[guideIndex] = new FormulaTerm(name, (ShapeKind)10, first, second, third);
                             break;
                         case 8:
-                            guides[guideIndex] = new sprៃ(name, (ShapeKind)0, ComputeValue(guides, (ShapeKind)5, first, second, 0L), 65536L, 60000L);
+                            guides[guideIndex] = new FormulaTerm(name, (ShapeKind)0, ComputeValue(guides, (ShapeKind)5, first, second, 0L), 65536L, 60000L);
                             break;
                         case 9:
-                            guides[guideIndex] = new sprៃ(name, (ShapeKind)13, first, ComputeValue(guides, (ShapeKind)0, second, 60000L, 65536L), 0L);
+                            guides[guideIndex] = new FormulaTerm(name, (ShapeKind)13, first, ComputeValue(guides, (ShapeKind)0, second, 60000L, 65536L), 0L);
                             break;
                         case 10:
-                            guides[guideIndex] = new sprៃ(name, (ShapeKind)7, first, ComputeValue(guides, (ShapeKind)0, second, 60000L, 65536L), 0L);
+                            guides[guideIndex] = new FormulaTerm(name, (ShapeKind)7, first, ComputeValue(guides, (ShapeKind)0, second, 60000L, 65536L), 0L);
                             break;
                         case 11:
-                            guides[guideIndex] = new sprៃ(name, (ShapeKind)6, first, second, third);
+                            guides[guideIndex] = new FormulaTerm(name, (ShapeKind)6, first, second, third);
                             break;
                         case 12:
-                            guides[guideIndex] = new sprៃ(name, (ShapeKind)12, first, second, third);
+                            guides[guideIndex] = new FormulaTerm(name, (ShapeKind)12, first, second, third);
                             break;
                         case 13:
-                            guides[guideIndex] = new sprៃ(name, (ShapeKind)14, first, 0L, 0L);
+                            guides[guideIndex] = new FormulaTerm(name, (ShapeKind)14, first, 0L, 0L);
                             break;
                         case 14:
-                            guides[guideIndex] = new sprៃ(name, (ShapeKind)1, first, ComputeValue(guides, (ShapeKind)0, 65536L, ComputeValue(guides, (ShapeKind)1, second, 0L, third), 1L), 0L);
+                            guides[guideIndex] = new FormulaTerm(name, (ShapeKind)1, first, ComputeValue(guides, (ShapeKind)0, 65536L, ComputeValue(guides, (ShapeKind)1, second, 0L, third), 1L), 0L);
                             break;
                         case 15:
                             long sum = ComputeValue(guides, (ShapeKind)0, first, 0L, second);
                             long root = ComputeValue(guides, (ShapeKind)1, 1L, 0L, ComputeValue(guides, (ShapeKind)0, sum, sum, 0L));
-                            guides[guideIndex] = new sprៃ(name, (ShapeKind)0, third, ComputeValue(guides, (ShapeKind)14, root, 0L, 0L), 0L);
+                            guides[guideIndex] = new FormulaTerm(name, (ShapeKind)0, third, ComputeValue(guides, (ShapeKind)14, root, 0L, 0L), 0L);
                             break;
                         case 16:
-                            guides[guideIndex] = new sprៃ(name, (ShapeKind)15, first, ComputeValue(guides, (ShapeKind)0, second, 60000L, 65536L), 0L);
+                            guides[guideIndex] = new FormulaTerm(name, (ShapeKind)15, first, ComputeValue(guides, (ShapeKind)0, second, 60000L, 65536L), 0L);
                             break;
                     }
                 }
@@ -139,7 +139,7 @@ internal partial class ShapeGeometry2
 
         BuildSegments(pathData, guides, vertices, scaledWidth, scaledHeight);
         AdjustmentValue[] guideKinds = BuildSegments(Dimensions, guides, scaledWidth, scaledHeight);
-        Attributes = (sprៃ[])guides.ToArray(typeof(sprៃ));
+        Attributes = (FormulaTerm[])guides.ToArray(typeof(FormulaTerm));
 
         if (rectangleData != null && rectangleData.ᜄ() > 6)
         {
@@ -166,7 +166,7 @@ internal partial class ShapeGeometry2
                         long right = evaluator.ᜀ(attributes, DecodeLowBits(BinaryDecoder.ᜅ(rectBytes, rectOffset + 8)), guideKinds);
                         long bottom = evaluator.ᜁ(attributes, DecodeLowBits(BinaryDecoder.ᜅ(rectBytes, rectOffset + 12)), guideKinds);
                         EndHandles[rectIndex] = new ConnectorInfo(right, bottom);
-                        Attributes = (sprៃ[])attributes.ToArray(typeof(sprៃ));
+                        Attributes = (FormulaTerm[])attributes.ToArray(typeof(FormulaTerm));
                         rectOffset += 16;
                     }
                 }
@@ -288,7 +288,7 @@ internal partial class ShapeGeometry2
             }
             Dimensions = (ChildShape[])children.ToArray(typeof(ChildShape));
         }
-        Attributes = (sprៃ[])items.ToArray(typeof(sprៃ));
+        Attributes = (FormulaTerm[])items.ToArray(typeof(FormulaTerm));
     }
 
     internal void Serialize(MarkupElement parent)

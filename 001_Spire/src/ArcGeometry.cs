@@ -40,19 +40,19 @@ internal class ArcGeometry : PresetGeometry {
         double offsetY;
         double startX;
         double startY;
-        startAngle = GuideFormula.Pin(0, this.Adjustments.GetValue(Spire.Presentation.Collections.TextLineFormatCollection.DecodeText("\u202eצۢޞࣚजڞ஢Ⴎ᎖", 1)), 2.1599999E7);
-        overHalf = GuideFormula.AddSubtract(startAngle, 0, 1.08E7);
-        underHalf = GuideFormula.AddSubtract(1.08E7, 0, startAngle);
-        remainder = GuideFormula.AddSubtract(2.16E7, 0, startAngle);
-        lowerSweep = GuideFormula.IfElse(underHalf, underHalf, 1.0799999E7);
-        halfSweep = GuideFormula.IfElse(overHalf, remainder, lowerSweep);
-        sweepAngle = GuideFormula.MultiplyDivide(halfSweep, 2, 1);
-        widthSine = GuideFormula.Sin(this.Frame.Size.Width / 2, this.Adjustments.GetValue(Spire.Presentation.Collections.TextLineFormatCollection.DecodeText("\u202eצۢޞࣚजڞ஢Ⴎ᎖", 1)));
-        heightCosine = GuideFormula.Cos(this.Frame.Size.Height / 2, this.Adjustments.GetValue(Spire.Presentation.Collections.TextLineFormatCollection.DecodeText("\u202eצۢޞࣚजڞ஢Ⴎ᎖", 1)));
-        offsetX = GuideFormula.Cat2(this.Frame.Size.Width / 2, heightCosine, widthSine);
-        offsetY = GuideFormula.Sat2(this.Frame.Size.Height / 2, heightCosine, widthSine);
-        startX = GuideFormula.AddSubtract(this.Frame.Size.Width / 2, offsetX, 0);
-        startY = GuideFormula.AddSubtract(this.Frame.Size.Height / 2, offsetY, 0);
+        startAngle = FormulaTerm.Pin(0, this.Adjustments.GetValue(Spire.Presentation.Collections.TextLineFormatCollection.DecodeText("\u202eצۢޞࣚजڞ஢Ⴎ᎖", 1)), 2.1599999E7);
+        overHalf = FormulaTerm.AddSubtract(startAngle, 0, 1.08E7);
+        underHalf = FormulaTerm.AddSubtract(1.08E7, 0, startAngle);
+        remainder = FormulaTerm.AddSubtract(2.16E7, 0, startAngle);
+        lowerSweep = FormulaTerm.IfElse(underHalf, underHalf, 1.0799999E7);
+        halfSweep = FormulaTerm.IfElse(overHalf, remainder, lowerSweep);
+        sweepAngle = FormulaTerm.MultiplyDivide(halfSweep, 2, 1);
+        widthSine = FormulaTerm.Sin(this.Frame.Size.Width / 2, this.Adjustments.GetValue(Spire.Presentation.Collections.TextLineFormatCollection.DecodeText("\u202eצۢޞࣚजڞ஢Ⴎ᎖", 1)));
+        heightCosine = FormulaTerm.Cos(this.Frame.Size.Height / 2, this.Adjustments.GetValue(Spire.Presentation.Collections.TextLineFormatCollection.DecodeText("\u202eצۢޞࣚजڞ஢Ⴎ᎖", 1)));
+        offsetX = FormulaTerm.Cat2(this.Frame.Size.Width / 2, heightCosine, widthSine);
+        offsetY = FormulaTerm.Sat2(this.Frame.Size.Height / 2, heightCosine, widthSine);
+        startX = FormulaTerm.AddSubtract(this.Frame.Size.Width / 2, offsetX, 0);
+        startY = FormulaTerm.AddSubtract(this.Frame.Size.Height / 2, offsetY, 0);
         GeometryPath path;
         path = new GeometryPath(this.Frame.Size.Width, this.Frame.Size.Height, PathFillMode.Normal, false, true);
         path.BeginFigure();
@@ -62,7 +62,7 @@ internal class ArcGeometry : PresetGeometry {
         return path;
     }
 
-    protected override void InitializeAdjustments(GuideFormula.AdjustValues values)
+    protected override void InitializeAdjustments(FormulaTerm.AdjustValues values)
     {
         values.SetValue(Spire.Presentation.Collections.TextLineFormatCollection.DecodeText("\u202eצۢޞࣚजڞ஢Ⴎ᎖", 7), 1.08E7);
     }

@@ -4,7 +4,7 @@ using System.Text;
 using Spire.Presentation;
 using Spire.Presentation.Collections;
 
-internal sealed class FormulaTerm
+internal sealed partial class FormulaTerm
 {
 	internal enum Operator : long
 	{

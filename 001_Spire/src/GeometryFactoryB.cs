@@ -9,18 +9,18 @@ internal class GeometryFactoryB
         return new ShapeGeometry3(new ShapeAdjust[]
         {
             new ShapeAdjust(Collections.TextLineFormatCollection.b("薴蔶蘸蔺蠼菾苀苂蓄", 0), 25000)
-        }, new sprៃ[] {
-            new sprៃ(Collections.TextLineFormatCollection.b("が㇜㙞捠㭢榤㯦桨漪測氮洰渲渴", 0), GuideKind.ᜋ, 0, 27273042316901, 100000, false),
-            new sprៃ(Collections.TextLineFormatCollection.b("が㇜㙜洞⽠洢⁤桦∨", 0), GuideKind.ᜆ, -27273042329604, -27273042329612, 100000, false),
-            new sprៃ(Collections.TextLineFormatCollection.b("が㇜㙜㹞㹠㹢Ɽⱦⱨ⍪㽬㽮㽰猲瘴漶游户", 0), GuideKind.ᜌ, -27273042329611, 0, -27273042329613, false),
-            new sprៃ(Collections.TextLineFormatCollection.b("が㇜㙜㹞㹠㹢Ɽⱦⱨ", 0), GuideKind.ᜆ, -27273042329614, 1, 2, false),
-            new sprៃ(Collections.TextLineFormatCollection.b("が㇜㙜㹞㹠㹢Ɽⱦⱨ⍪㩬㩮㩰猲瘴漶游乚", 0), GuideKind.ᜇ, -27273042329613, -27273042329611, 2, false),
-            new sprៃ(Collections.TextLineFormatCollection.b("が㇜㙜㹞㹠㹢Ɽⱦⱨ⍪㽬㽮㽰猲瘴漶游户", 0), GuideKind.ᜌ, -27273042329610, 0, -27273042329613, false),
-            new sprៃ(Collections.TextLineFormatCollection.b("が㇜㙜㹞㹠㹢Ɽⱦⱨ", 0), GuideKind.ᜆ, -27273042329617, 1, 2, false),
-            new sprៃ(Collections.TextLineFormatCollection.b("が㇜㙜㹞㹠㹢Ɽⱦⱨ⍪㩬㩮㩰猲瘴漶游乚", 0), GuideKind.ᜇ, -27273042329613, -27273042329610, 2, false),
-            new sprៃ(Collections.TextLineFormatCollection.b("が㇜㙜㹞㹠㹢Ɽⱦⱨ⍪㽬㽮㽰猲瘴漶游户", 0), GuideKind.ᜆ, -27273042329601, 3, 4, true),
-            new sprៃ(Collections.TextLineFormatCollection.b("が㇜㙜㹞㹠㹢Ɽⱦⱨ⍪㩬㩮㩰猲瘴漶游乚", 0), GuideKind.ᜆ, -27273042329601, 1, 2, true),
-            new sprៃ(Collections.TextLineFormatCollection.b("が㇜㙜㹞㹠㹢Ɽⱦⱨ⍪㽬㽮㽰猲瘴漶游户", 0), GuideKind.ᜆ, -27273042329601, 1, 4, true)
+        }, new FormulaTerm[] {
+            new FormulaTerm(Collections.TextLineFormatCollection.b("が㇜㙞捠㭢榤㯦桨漪測氮洰渲渴", 0), EffectKind.ᜋ, 0, 27273042316901, 100000, false),
+            new FormulaTerm(Collections.TextLineFormatCollection.b("が㇜㙜洞⽠洢⁤桦∨", 0), EffectKind.ᜆ, -27273042329604, -27273042329612, 100000, false),
+            new FormulaTerm(Collections.TextLineFormatCollection.b("が㇜㙜㹞㹠㹢Ɽⱦⱨ⍪㽬㽮㽰猲瘴漶游户", 0), EffectKind.ᜌ, -27273042329611, 0, -27273042329613, false),
+            new FormulaTerm(Collections.TextLineFormatCollection.b("が㇜㙜㹞㹠㹢Ɽⱦⱨ", 0), EffectKind.ᜆ, -27273042329614, 1, 2, false),
+            new FormulaTerm(Collections.TextLineFormatCollection.b("が㇜㙜㹞㹠㹢Ɽⱦⱨ⍪㩬㩮㩰猲瘴漶游乚", 0), EffectKind.ᜇ, -27273042329613, -27273042329611, 2, false),
+            new FormulaTerm(Collections.TextLineFormatCollection.b("が㇜㙜㹞㹠㹢Ɽⱦⱨ⍪㽬㽮㽰猲瘴漶游户", 0), EffectKind.ᜌ, -27273042329610, 0, -27273042329613, false),
+            new FormulaTerm(Collections.TextLineFormatCollection.b("が㇜㙜㹞㹠㹢Ɽⱦⱨ", 0), EffectKind.ᜆ, -27273042329617, 1, 2, false),
+            new FormulaTerm(Collections.TextLineFormatCollection.b("が㇜㙜㹞㹠㹢Ɽⱦⱨ⍪㩬㩮㩰猲瘴漶游乚", 0), EffectKind.ᜇ, -27273042329613, -27273042329610, 2, false),
+            new FormulaTerm(Collections.TextLineFormatCollection.b("が㇜㙜㹞㹠㹢Ɽⱦⱨ⍪㽬㽮㽰猲瘴漶游户", 0), EffectKind.ᜆ, -27273042329601, 3, 4, true),
+            new FormulaTerm(Collections.TextLineFormatCollection.b("が㇜㙜㹞㹠㹢Ɽⱦⱨ⍪㩬㩮㩰猲瘴漶游乚", 0), EffectKind.ᜆ, -27273042329601, 1, 2, true),
+            new FormulaTerm(Collections.TextLineFormatCollection.b("が㇜㙜㹞㹠㹢Ɽⱦⱨ⍪㽬㽮㽰猲瘴漶游户", 0), EffectKind.ᜆ, -27273042329601, 1, 4, true)
         }, new ShapeGeometry3.GuideDefinition[] {
             new ShapeGeometry3.GuideDefinition(-27273042329619, -27273042329609, -27273042329620),
             new ShapeGeometry3.GuideDefinition(-27273042329618, -27273042329613, -27273042329620),

@@ -14,23 +14,23 @@ internal class GeometryPresetB
 
 		},
 
-		new sprៃ[]
+		new FormulaTerm[]
 
 		{
 
-			new sprៃ("", (GuideKind)(byte)11 , 0, 27273042316901, 50000, false ),
+			new FormulaTerm("", (EffectKind)(byte)11 , 0, 27273042316901, 50000, false ),
 
-			new sprៃ("", (GuideKind)(byte)0 , -27273042329604, -27273042329612, 100000, false ),
+			new FormulaTerm("", (EffectKind)(byte)0 , -27273042329604, -27273042329612, 100000, false ),
 
-			new sprៃ("", (GuideKind)(byte)1 , -27273042329610, 0, -27273042329613, false ),
+			new FormulaTerm("", (EffectKind)(byte)1 , -27273042329610, 0, -27273042329613, false ),
 
-			new sprៃ("", (GuideKind)(byte)1 , -27273042329611, 0, -27273042329613, false ),
+			new FormulaTerm("", (EffectKind)(byte)1 , -27273042329611, 0, -27273042329613, false ),
 
-			new sprៃ("", (GuideKind)(byte)0 , -27273042329601, 1, 4, true ),
+			new FormulaTerm("", (EffectKind)(byte)0 , -27273042329601, 1, 4, true ),
 
-			new sprៃ("", (GuideKind)(byte)0 , -27273042329601, 1, 2, true ),
+			new FormulaTerm("", (EffectKind)(byte)0 , -27273042329601, 1, 2, true ),
 
-			new sprៃ("", (GuideKind)(byte)0 , -27273042329601, 3, 4, true )
+			new FormulaTerm("", (EffectKind)(byte)0 , -27273042329601, 3, 4, true )
 
 		},
 

@@ -10,23 +10,23 @@ internal class LeftRightArrowGeometry
             {
                 new ShapeAdjust(TextLineFormatCollection.b("", num), 50000L),
                 new ShapeAdjust(TextLineFormatCollection.b("", num), 50000L)
-            }, new sprៃ[]
+            }, new FormulaTerm[]
             {
-                new sprៃ(TextLineFormatCollection.b("", num), GuideKind.MultiplyDivide, 50000L, -27273042329602L, -27273042329604L, false),
-                new sprៃ(TextLineFormatCollection.b("", num), GuideKind.Pin, 0L, 27273042316901L, 100000L, false),
-                new sprៃ(TextLineFormatCollection.b("", num), GuideKind.Pin, 0L, 27273042316902L, -27273042329612L, false),
-                new sprៃ(TextLineFormatCollection.b("", num), GuideKind.MultiplyDivide, -27273042329604L, -27273042329614L, 100000L, false),
-                new sprៃ(TextLineFormatCollection.b("", num), GuideKind.AddSubtract, -27273042329610L, 0L, -27273042329615L, false),
-                new sprៃ(TextLineFormatCollection.b("", num), GuideKind.MultiplyDivide, -27273042329603L, -27273042329613L, 200000L, false),
-                new sprៃ(TextLineFormatCollection.b("", num), GuideKind.AddSubtract, -27273042329607L, 0L, -27273042329617L, false),
-                new sprៃ(TextLineFormatCollection.b("", num), GuideKind.AddSubtract, -27273042329607L, -27273042329617L, 0L, false),
-                new sprៃ(TextLineFormatCollection.b("", num), GuideKind.MultiplyDivide, -27273042329618L, -27273042329615L, -27273042329623L, false),
-                new sprៃ(TextLineFormatCollection.b("", num), GuideKind.AddSubtract, -27273042329615L, 0L, -27273042329620L, false),
-                new sprៃ(TextLineFormatCollection.b("", num), GuideKind.AddSubtract, -27273042329616L, -27273042329620L, 0L, false),
-                new sprៃ(TextLineFormatCollection.b("", num), GuideKind.MultiplyDivide, -27273042329603L, 1L, 2L, true),
-                new sprៃ(TextLineFormatCollection.b("", num), GuideKind.MultiplyDivide, -27273042329601L, 1L, 4L, true),
-                new sprៃ(TextLineFormatCollection.b("", num), GuideKind.MultiplyDivide, -27273042329601L, 1L, 2L, true),
-                new sprៃ(TextLineFormatCollection.b("", num), GuideKind.MultiplyDivide, -27273042329601L, 3L, 4L, true),
+                new FormulaTerm(TextLineFormatCollection.b("", num), EffectKind.MultiplyDivide, 50000L, -27273042329602L, -27273042329604L, false),
+                new FormulaTerm(TextLineFormatCollection.b("", num), EffectKind.Pin, 0L, 27273042316901L, 100000L, false),
+                new FormulaTerm(TextLineFormatCollection.b("", num), EffectKind.Pin, 0L, 27273042316902L, -27273042329612L, false),
+                new FormulaTerm(TextLineFormatCollection.b("", num), EffectKind.MultiplyDivide, -27273042329604L, -27273042329614L, 100000L, false),
+                new FormulaTerm(TextLineFormatCollection.b("", num), EffectKind.AddSubtract, -27273042329610L, 0L, -27273042329615L, false),
+                new FormulaTerm(TextLineFormatCollection.b("", num), EffectKind.MultiplyDivide, -27273042329603L, -27273042329613L, 200000L, false),
+                new FormulaTerm(TextLineFormatCollection.b("", num), EffectKind.AddSubtract, -27273042329607L, 0L, -27273042329617L, false),
+                new FormulaTerm(TextLineFormatCollection.b("", num), EffectKind.AddSubtract, -27273042329607L, -27273042329617L, 0L, false),
+                new FormulaTerm(TextLineFormatCollection.b("", num), EffectKind.MultiplyDivide, -27273042329618L, -27273042329615L, -27273042329623L, false),
+                new FormulaTerm(TextLineFormatCollection.b("", num), EffectKind.AddSubtract, -27273042329615L, 0L, -27273042329620L, false),
+                new FormulaTerm(TextLineFormatCollection.b("", num), EffectKind.AddSubtract, -27273042329616L, -27273042329620L, 0L, false),
+                new FormulaTerm(TextLineFormatCollection.b("", num), EffectKind.MultiplyDivide, -27273042329603L, 1L, 2L, true),
+                new FormulaTerm(TextLineFormatCollection.b("", num), EffectKind.MultiplyDivide, -27273042329601L, 1L, 4L, true),
+                new FormulaTerm(TextLineFormatCollection.b("", num), EffectKind.MultiplyDivide, -27273042329601L, 1L, 2L, true),
+                new FormulaTerm(TextLineFormatCollection.b("", num), EffectKind.MultiplyDivide, -27273042329601L, 3L, 4L, true),
             }, new ShapeGeometry3.GuideDefinition[]
             {
                 new ShapeGeometry3.GuideDefinition(-27273042329610L, -27273042329607L, 0L),

@@ -11,31 +11,31 @@ internal class PresetGeometryVariantFactory
 			new ShapeAdjust(TextLineFormatCollection.DecodeString("ᘈ\u03a6ᙟ", 6), 25000L),
 			new ShapeAdjust(TextLineFormatCollection.DecodeString("ᘈ\u03a6ᙟ", 6), 25000L)
 		};
-		ShapeGuide[] array2 = new ShapeGuide[23]
+		FormulaTerm[] array2 = new FormulaTerm[23]
 		{
-			new ShapeGuide(TextLineFormatCollection.DecodeString("ᘈ\u03a6ᙟ", 6), GuideKind.Pin, 0L, 27273042316902L, 50000L, false),
-			new ShapeGuide(TextLineFormatCollection.DecodeString("ᘈ\u03a6ᙟ", 6), GuideKind.MultiplyDivide, -27273042329612L, 2L, 1L, false),
-			new ShapeGuide(TextLineFormatCollection.DecodeString("ᘈ\u03a6ᙟ", 6), GuideKind.Pin, 0L, 27273042316901L, -27273042329613L, false),
-			new ShapeGuide(TextLineFormatCollection.DecodeString("ᘈ\u03a6ᙟ", 6), GuideKind.AddSubtract, 100000L, 0L, -27273042329613L, false),
-			new ShapeGuide(TextLineFormatCollection.DecodeString("ᘈ\u03a6ᙟ", 6), GuideKind.Pin, 0L, 27273042316903L, -27273042329615L, false),
-			new ShapeGuide(TextLineFormatCollection.DecodeString("ᘈ\u03a6ᙟ", 6), GuideKind.MultiplyDivide, -27273042329604L, -27273042329616L, 100000L, false),
-			new ShapeGuide(TextLineFormatCollection.DecodeString("ᘈ\u03a6ᙟ", 6), GuideKind.MultiplyDivide, -27273042329604L, -27273042329612L, 50000L, false),
-			new ShapeGuide(TextLineFormatCollection.DecodeString("ᘈ\u03a6ᙟ", 6), GuideKind.AddSubtract, -27273042329610L, 0L, -27273042329618L, false),
-			new ShapeGuide(TextLineFormatCollection.DecodeString("ᘈ\u03a6ᙟ", 6), GuideKind.AddSubtract, -27273042329611L, 0L, -27273042329618L, false),
-			new ShapeGuide(TextLineFormatCollection.DecodeString("ᘈ\u03a6ᙟ", 6), GuideKind.MultiplyDivide, -27273042329604L, -27273042329612L, 100000L, false),
-			new ShapeGuide(TextLineFormatCollection.DecodeString("ᘈ\u03a6ᙟ", 6), GuideKind.AddSubtract, -27273042329610L, 0L, -27273042329621L, false),
-			new ShapeGuide(TextLineFormatCollection.DecodeString("ᘈ\u03a6ᙟ", 6), GuideKind.AddSubtract, -27273042329611L, 0L, -27273042329621L, false),
-			new ShapeGuide(TextLineFormatCollection.DecodeString("ᘈ\u03a6ᙟ", 6), GuideKind.MultiplyDivide, -27273042329604L, -27273042329614L, 200000L, false),
-			new ShapeGuide(TextLineFormatCollection.DecodeString("ᘈ\u03a6ᙟ", 6), GuideKind.AddSubtract, -27273042329622L, 0L, -27273042329624L, false),
-			new ShapeGuide(TextLineFormatCollection.DecodeString("ᘈ\u03a6ᙟ", 6), GuideKind.AddSubtract, -27273042329622L, -27273042329624L, 0L, false),
-			new ShapeGuide(TextLineFormatCollection.DecodeString("ᘈ\u03a6ᙟ", 6), GuideKind.AddSubtract, -27273042329623L, 0L, -27273042329624L, false),
-			new ShapeGuide(TextLineFormatCollection.DecodeString("ᘈ\u03a6ᙟ", 6), GuideKind.AddSubtract, -27273042329623L, -27273042329624L, 0L, false),
-			new ShapeGuide(TextLineFormatCollection.DecodeString("ᘈ\u03a6ᙟ", 6), GuideKind.MultiplyDivide, -27273042329624L, -27273042329617L, -27273042329621L, false),
-			new ShapeGuide(TextLineFormatCollection.DecodeString("ᘈ\u03a6ᙟ", 6), GuideKind.AddDivide, -27273042329617L, -27273042329626L, 2L, false),
-			new ShapeGuide(TextLineFormatCollection.DecodeString("ᘈ\u03a6ᙟ", 6), GuideKind.AddDivide, -27273042329617L, -27273042329628L, 2L, false),
-			new ShapeGuide(TextLineFormatCollection.DecodeString("ᘈ\u03a6ᙟ", 6), GuideKind.MultiplyDivide, -27273042329601L, 3L, 4L, true),
-			new ShapeGuide(TextLineFormatCollection.DecodeString("ᘈ\u03a6ᙟ", 6), GuideKind.MultiplyDivide, -27273042329601L, 1L, 2L, true),
-			new ShapeGuide(TextLineFormatCollection.DecodeString("ᘈ\u03a6ᙟ", 6), GuideKind.MultiplyDivide, -27273042329601L, 1L, 4L, true)
+			new FormulaTerm(TextLineFormatCollection.DecodeString("ᘈ\u03a6ᙟ", 6), EffectKind.Pin, 0L, 27273042316902L, 50000L, false),
+			new FormulaTerm(TextLineFormatCollection.DecodeString("ᘈ\u03a6ᙟ", 6), EffectKind.MultiplyDivide, -27273042329612L, 2L, 1L, false),
+			new FormulaTerm(TextLineFormatCollection.DecodeString("ᘈ\u03a6ᙟ", 6), EffectKind.Pin, 0L, 27273042316901L, -27273042329613L, false),
+			new FormulaTerm(TextLineFormatCollection.DecodeString("ᘈ\u03a6ᙟ", 6), EffectKind.AddSubtract, 100000L, 0L, -27273042329613L, false),
+			new FormulaTerm(TextLineFormatCollection.DecodeString("ᘈ\u03a6ᙟ", 6), EffectKind.Pin, 0L, 27273042316903L, -27273042329615L, false),
+			new FormulaTerm(TextLineFormatCollection.DecodeString("ᘈ\u03a6ᙟ", 6), EffectKind.MultiplyDivide, -27273042329604L, -27273042329616L, 100000L, false),
+			new FormulaTerm(TextLineFormatCollection.DecodeString("ᘈ\u03a6ᙟ", 6), EffectKind.MultiplyDivide, -27273042329604L, -27273042329612L, 50000L, false),
+			new FormulaTerm(TextLineFormatCollection.DecodeString("ᘈ\u03a6ᙟ", 6), EffectKind.AddSubtract, -27273042329610L, 0L, -27273042329618L, false),
+			new FormulaTerm(TextLineFormatCollection.DecodeString("ᘈ\u03a6ᙟ", 6), EffectKind.AddSubtract, -27273042329611L, 0L, -27273042329618L, false),
+			new FormulaTerm(TextLineFormatCollection.DecodeString("ᘈ\u03a6ᙟ", 6), EffectKind.MultiplyDivide, -27273042329604L, -27273042329612L, 100000L, false),
+			new FormulaTerm(TextLineFormatCollection.DecodeString("ᘈ\u03a6ᙟ", 6), EffectKind.AddSubtract, -27273042329610L, 0L, -27273042329621L, false),
+			new FormulaTerm(TextLineFormatCollection.DecodeString("ᘈ\u03a6ᙟ", 6), EffectKind.AddSubtract, -27273042329611L, 0L, -27273042329621L, false),
+			new FormulaTerm(TextLineFormatCollection.DecodeString("ᘈ\u03a6ᙟ", 6), EffectKind.MultiplyDivide, -27273042329604L, -27273042329614L, 200000L, false),
+			new FormulaTerm(TextLineFormatCollection.DecodeString("ᘈ\u03a6ᙟ", 6), EffectKind.AddSubtract, -27273042329622L, 0L, -27273042329624L, false),
+			new FormulaTerm(TextLineFormatCollection.DecodeString("ᘈ\u03a6ᙟ", 6), EffectKind.AddSubtract, -27273042329622L, -27273042329624L, 0L, false),
+			new FormulaTerm(TextLineFormatCollection.DecodeString("ᘈ\u03a6ᙟ", 6), EffectKind.AddSubtract, -27273042329623L, 0L, -27273042329624L, false),
+			new FormulaTerm(TextLineFormatCollection.DecodeString("ᘈ\u03a6ᙟ", 6), EffectKind.AddSubtract, -27273042329623L, -27273042329624L, 0L, false),
+			new FormulaTerm(TextLineFormatCollection.DecodeString("ᘈ\u03a6ᙟ", 6), EffectKind.MultiplyDivide, -27273042329624L, -27273042329617L, -27273042329621L, false),
+			new FormulaTerm(TextLineFormatCollection.DecodeString("ᘈ\u03a6ᙟ", 6), EffectKind.AddDivide, -27273042329617L, -27273042329626L, 2L, false),
+			new FormulaTerm(TextLineFormatCollection.DecodeString("ᘈ\u03a6ᙟ", 6), EffectKind.AddDivide, -27273042329617L, -27273042329628L, 2L, false),
+			new FormulaTerm(TextLineFormatCollection.DecodeString("ᘈ\u03a6ᙟ", 6), EffectKind.MultiplyDivide, -27273042329601L, 3L, 4L, true),
+			new FormulaTerm(TextLineFormatCollection.DecodeString("ᘈ\u03a6ᙟ", 6), EffectKind.MultiplyDivide, -27273042329601L, 1L, 2L, true),
+			new FormulaTerm(TextLineFormatCollection.DecodeString("ᘈ\u03a6ᙟ", 6), EffectKind.MultiplyDivide, -27273042329601L, 1L, 4L, true)
 		};
 		ShapeGeometry3.GuideDefinition[] array3 = new ShapeGeometry3.GuideDefinition[8]
 		{

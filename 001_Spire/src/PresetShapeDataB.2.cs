@@ -6,13 +6,13 @@ internal partial class PresetShapeDataB
     public static ShapeGeometry3 BuildDefinition()
     {
         ShapeAdjust[] array = new ShapeAdjust[0];
-        GuideFormula[] array2 = new GuideFormula[5]
+        FormulaTerm[] array2 = new FormulaTerm[5]
         {
-            new GuideFormula(TextLineFormatCollection.GetText("", 15), GuideKind.MultiplyDivide, -27273042329602L, 2L, 3L, false),
-            new GuideFormula(TextLineFormatCollection.GetText("", 15), GuideKind.MultiplyDivide, -27273042329601L, 3L, 4L, true),
-            new GuideFormula(TextLineFormatCollection.GetText("", 15), GuideKind.MultiplyDivide, -27273042329601L, 1L, 2L, true),
-            new GuideFormula(TextLineFormatCollection.GetText("", 15), GuideKind.MultiplyDivide, -27273042329601L, 1L, 4L, true),
-            new GuideFormula(TextLineFormatCollection.GetText("", 15), GuideKind.MultiplyDivide, -27273042329602L, 1L, 6L, true)
+            new FormulaTerm(TextLineFormatCollection.GetText("", 15), EffectKind.MultiplyDivide, -27273042329602L, 2L, 3L, false),
+            new FormulaTerm(TextLineFormatCollection.GetText("", 15), EffectKind.MultiplyDivide, -27273042329601L, 3L, 4L, true),
+            new FormulaTerm(TextLineFormatCollection.GetText("", 15), EffectKind.MultiplyDivide, -27273042329601L, 1L, 2L, true),
+            new FormulaTerm(TextLineFormatCollection.GetText("", 15), EffectKind.MultiplyDivide, -27273042329601L, 1L, 4L, true),
+            new FormulaTerm(TextLineFormatCollection.GetText("", 15), EffectKind.MultiplyDivide, -27273042329602L, 1L, 6L, true)
         };
         ShapeGeometry3.GuideDefinition[] array3 = new ShapeGeometry3.GuideDefinition[5]
         {

@@ -12,15 +12,15 @@ internal partial class PresetShapeDataC
             new ShapeAdjust(TextLineFormatCollection.GetText("", 0), 112500L),
             new ShapeAdjust(TextLineFormatCollection.GetText("", 0), -38333L)
         };
-        GuideFormula[] array2 = new GuideFormula[7]
+        FormulaTerm[] array2 = new FormulaTerm[7]
         {
-            new GuideFormula(TextLineFormatCollection.GetText("", 0), GuideKind.MultiplyDivide, -27273042329603L, 27273042316901L, 100000L, false),
-            new GuideFormula(TextLineFormatCollection.GetText("", 0), GuideKind.MultiplyDivide, -27273042329602L, 27273042316902L, 100000L, false),
-            new GuideFormula(TextLineFormatCollection.GetText("", 0), GuideKind.MultiplyDivide, -27273042329603L, 27273042316903L, 100000L, false),
-            new GuideFormula(TextLineFormatCollection.GetText("", 0), GuideKind.MultiplyDivide, -27273042329602L, 27273042316904L, 100000L, false),
-            new GuideFormula(TextLineFormatCollection.GetText("", 0), GuideKind.MultiplyDivide, -27273042329601L, 1L, 4L, true),
-            new GuideFormula(TextLineFormatCollection.GetText("", 0), GuideKind.MultiplyDivide, -27273042329601L, 1L, 2L, true),
-            new GuideFormula(TextLineFormatCollection.GetText("", 0), GuideKind.MultiplyDivide, -27273042329601L, 3L, 4L, true)
+            new FormulaTerm(TextLineFormatCollection.GetText("", 0), EffectKind.MultiplyDivide, -27273042329603L, 27273042316901L, 100000L, false),
+            new FormulaTerm(TextLineFormatCollection.GetText("", 0), EffectKind.MultiplyDivide, -27273042329602L, 27273042316902L, 100000L, false),
+            new FormulaTerm(TextLineFormatCollection.GetText("", 0), EffectKind.MultiplyDivide, -27273042329603L, 27273042316903L, 100000L, false),
+            new FormulaTerm(TextLineFormatCollection.GetText("", 0), EffectKind.MultiplyDivide, -27273042329602L, 27273042316904L, 100000L, false),
+            new FormulaTerm(TextLineFormatCollection.GetText("", 0), EffectKind.MultiplyDivide, -27273042329601L, 1L, 4L, true),
+            new FormulaTerm(TextLineFormatCollection.GetText("", 0), EffectKind.MultiplyDivide, -27273042329601L, 1L, 2L, true),
+            new FormulaTerm(TextLineFormatCollection.GetText("", 0), EffectKind.MultiplyDivide, -27273042329601L, 3L, 4L, true)
         };
         ShapeGeometry3.GuideDefinition[] array3 = new ShapeGeometry3.GuideDefinition[4]
         {

@@ -79,7 +79,7 @@ internal sealed class PresetShapeTable : SpriteLayout
     private static readonly ushort[] LightningBoltSegments;
     private static readonly ClipRegion[] LightningBoltInscribeRects;
     private static readonly Point[] LightningBoltConnectionSites;
-    private static readonly ShapeGuide[] LightningBoltGuides;
+    private static readonly FormulaTerm[] LightningBoltGuides;
     private static readonly PresetShapeTable LightningBoltShape;
     private static readonly Point[] SunVertices;
     private static readonly ushort[] SunSegments;
@@ -91,7 +91,7 @@ internal sealed class PresetShapeTable : SpriteLayout
     private static readonly FrameInfo[] MoonFormulas;
     private static readonly ClipRegion[] MoonInscribeRects;
     private static readonly Point[] MoonConnectionSites;
-    private static readonly ShapeGuide[] MoonGuides;
+    private static readonly FormulaTerm[] MoonGuides;
     private static readonly PresetShapeTable MoonShape;
     private static readonly Point[] BracketPairVertices;
     private static readonly ushort[] BracketPairSegments;
@@ -714,7 +714,7 @@ internal sealed class PresetShapeTable : SpriteLayout
         int limitX,
         int limitY,
         Point[] connectionSites,
-        ShapeGuide[] guides)
+        FormulaTerm[] guides)
     {
         this.Vertices = vertices;
         this.Segments = segments;

@@ -3,14 +3,14 @@ internal class QuadPathShapeLayout
 	public static ShapeGeometry3 Create()
 	{
 		Spire.Presentation.ShapeAdjust[] adjusts = new Spire.Presentation.ShapeAdjust[0];
-		GuideFormula[] formulas = new GuideFormula[7];
-		formulas[0] = new GuideFormula(Spire.Presentation.Collections.TextLineFormatCollection.DecodeString("", 15), GuideKind.Modulus, -27273042329602L, -27273042329603L, 0L, false);
-		formulas[1] = new GuideFormula(Spire.Presentation.Collections.TextLineFormatCollection.DecodeString("", 15), GuideKind.MultiplyDivide, 1L, -27273042329612L, 20L, false);
-		formulas[2] = new GuideFormula(Spire.Presentation.Collections.TextLineFormatCollection.DecodeString("", 15), GuideKind.AddSubtract, 0L, -27273042329611L, -27273042329613L, false);
-		formulas[3] = new GuideFormula(Spire.Presentation.Collections.TextLineFormatCollection.DecodeString("", 15), GuideKind.AddSubtract, 0L, -27273042329610L, -27273042329613L, false);
-		formulas[4] = new GuideFormula(Spire.Presentation.Collections.TextLineFormatCollection.DecodeString("", 15), GuideKind.MultiplyDivide, -27273042329601L, 1L, 2L, true);
-		formulas[5] = new GuideFormula(Spire.Presentation.Collections.TextLineFormatCollection.DecodeString("", 15), GuideKind.MultiplyDivide, -27273042329601L, 3L, 4L, true);
-		formulas[6] = new GuideFormula(Spire.Presentation.Collections.TextLineFormatCollection.DecodeString("", 15), GuideKind.MultiplyDivide, -27273042329601L, 1L, 4L, true);
+		FormulaTerm[] formulas = new FormulaTerm[7];
+		formulas[0] = new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.DecodeString("", 15), EffectKind.Modulus, -27273042329602L, -27273042329603L, 0L, false);
+		formulas[1] = new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.DecodeString("", 15), EffectKind.MultiplyDivide, 1L, -27273042329612L, 20L, false);
+		formulas[2] = new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.DecodeString("", 15), EffectKind.AddSubtract, 0L, -27273042329611L, -27273042329613L, false);
+		formulas[3] = new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.DecodeString("", 15), EffectKind.AddSubtract, 0L, -27273042329610L, -27273042329613L, false);
+		formulas[4] = new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.DecodeString("", 15), EffectKind.MultiplyDivide, -27273042329601L, 1L, 2L, true);
+		formulas[5] = new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.DecodeString("", 15), EffectKind.MultiplyDivide, -27273042329601L, 3L, 4L, true);
+		formulas[6] = new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.DecodeString("", 15), EffectKind.MultiplyDivide, -27273042329601L, 1L, 4L, true);
 		ShapeGeometry3.GuideDefinition[] sites = new ShapeGeometry3.GuideDefinition[12];
 		sites[0] = new ShapeGeometry3.GuideDefinition(-27273042329608L, -27273042329609L, -27273042329616L);
 		sites[1] = new ShapeGeometry3.GuideDefinition(-27273042329608L, -27273042329613L, -27273042329616L);

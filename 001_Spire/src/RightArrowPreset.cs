@@ -9,21 +9,21 @@ internal class RightArrowPreset
 		adjusts[0] = new ShapeAdjust(TextLineFormatCollection.LookupString("", 16), 50000L);
 		adjusts[1] = new ShapeAdjust(TextLineFormatCollection.LookupString("", 16), 50000L);
 
-		ShapeGuide[] guides = new ShapeGuide[14];
-		guides[0] = new ShapeGuide(TextLineFormatCollection.LookupString("", 16), GuideOperator.MultiplyDivide, 100000L, -27273042329602L, -27273042329604L, false);
-		guides[1] = new ShapeGuide(TextLineFormatCollection.LookupString("", 16), GuideOperator.Pin, 0L, 27273042316901L, 100000L, false);
-		guides[2] = new ShapeGuide(TextLineFormatCollection.LookupString("", 16), GuideOperator.Pin, 0L, 27273042316902L, -27273042329612L, false);
-		guides[3] = new ShapeGuide(TextLineFormatCollection.LookupString("", 16), GuideOperator.MultiplyDivide, -27273042329604L, -27273042329614L, 100000L, false);
-		guides[4] = new ShapeGuide(TextLineFormatCollection.LookupString("", 16), GuideOperator.AddSubtract, -27273042329610L, 0L, -27273042329615L, false);
-		guides[5] = new ShapeGuide(TextLineFormatCollection.LookupString("", 16), GuideOperator.MultiplyDivide, -27273042329603L, -27273042329613L, 200000L, false);
-		guides[6] = new ShapeGuide(TextLineFormatCollection.LookupString("", 16), GuideOperator.AddSubtract, -27273042329607L, 0L, -27273042329617L, false);
-		guides[7] = new ShapeGuide(TextLineFormatCollection.LookupString("", 16), GuideOperator.AddSubtract, -27273042329607L, -27273042329617L, 0L, false);
-		guides[8] = new ShapeGuide(TextLineFormatCollection.LookupString("", 16), GuideOperator.MultiplyDivide, -27273042329618L, -27273042329615L, -27273042329622L, false);
-		guides[9] = new ShapeGuide(TextLineFormatCollection.LookupString("", 16), GuideOperator.AddSubtract, -27273042329616L, -27273042329620L, 0L, false);
-		guides[10] = new ShapeGuide(TextLineFormatCollection.LookupString("", 16), GuideOperator.MultiplyDivide, -27273042329603L, 1L, 2L, true);
-		guides[11] = new ShapeGuide(TextLineFormatCollection.LookupString("", 16), GuideOperator.MultiplyDivide, -27273042329601L, 3L, 4L, true);
-		guides[12] = new ShapeGuide(TextLineFormatCollection.LookupString("", 16), GuideOperator.MultiplyDivide, -27273042329601L, 1L, 2L, true);
-		guides[13] = new ShapeGuide(TextLineFormatCollection.LookupString("", 16), GuideOperator.MultiplyDivide, -27273042329601L, 1L, 4L, true);
+		FormulaTerm[] guides = new FormulaTerm[14];
+		guides[0] = new FormulaTerm(TextLineFormatCollection.LookupString("", 16), GuideOperator.MultiplyDivide, 100000L, -27273042329602L, -27273042329604L, false);
+		guides[1] = new FormulaTerm(TextLineFormatCollection.LookupString("", 16), GuideOperator.Pin, 0L, 27273042316901L, 100000L, false);
+		guides[2] = new FormulaTerm(TextLineFormatCollection.LookupString("", 16), GuideOperator.Pin, 0L, 27273042316902L, -27273042329612L, false);
+		guides[3] = new FormulaTerm(TextLineFormatCollection.LookupString("", 16), GuideOperator.MultiplyDivide, -27273042329604L, -27273042329614L, 100000L, false);
+		guides[4] = new FormulaTerm(TextLineFormatCollection.LookupString("", 16), GuideOperator.AddSubtract, -27273042329610L, 0L, -27273042329615L, false);
+		guides[5] = new FormulaTerm(TextLineFormatCollection.LookupString("", 16), GuideOperator.MultiplyDivide, -27273042329603L, -27273042329613L, 200000L, false);
+		guides[6] = new FormulaTerm(TextLineFormatCollection.LookupString("", 16), GuideOperator.AddSubtract, -27273042329607L, 0L, -27273042329617L, false);
+		guides[7] = new FormulaTerm(TextLineFormatCollection.LookupString("", 16), GuideOperator.AddSubtract, -27273042329607L, -27273042329617L, 0L, false);
+		guides[8] = new FormulaTerm(TextLineFormatCollection.LookupString("", 16), GuideOperator.MultiplyDivide, -27273042329618L, -27273042329615L, -27273042329622L, false);
+		guides[9] = new FormulaTerm(TextLineFormatCollection.LookupString("", 16), GuideOperator.AddSubtract, -27273042329616L, -27273042329620L, 0L, false);
+		guides[10] = new FormulaTerm(TextLineFormatCollection.LookupString("", 16), GuideOperator.MultiplyDivide, -27273042329603L, 1L, 2L, true);
+		guides[11] = new FormulaTerm(TextLineFormatCollection.LookupString("", 16), GuideOperator.MultiplyDivide, -27273042329601L, 3L, 4L, true);
+		guides[12] = new FormulaTerm(TextLineFormatCollection.LookupString("", 16), GuideOperator.MultiplyDivide, -27273042329601L, 1L, 2L, true);
+		guides[13] = new FormulaTerm(TextLineFormatCollection.LookupString("", 16), GuideOperator.MultiplyDivide, -27273042329601L, 1L, 4L, true);
 
 		PresetGeometry.ConnectionSite[] connectionSites = new PresetGeometry.ConnectionSite[4];
 		connectionSites[0] = new PresetGeometry.ConnectionSite(-27273042329616L, -27273042329609L, -27273042329623L);

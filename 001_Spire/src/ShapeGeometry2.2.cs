@@ -83,7 +83,7 @@ internal partial class ShapeGeometry2
 		{
 			sprBase = this.BaseGeometry;
 		}
-		GuideFormula[] list = sprBase.Attributes;
+		FormulaTerm[] list = sprBase.Attributes;
 		A_3 = new double[list.Length + 11];
 		A_2 = new AdjustmentValue[list.Length + 11];
 		A_2[7] = AdjustmentValue.Left;
@@ -118,7 +118,7 @@ internal partial class ShapeGeometry2
 				{
 					continue;
 				}
-				GuideFormula formula = list[i - 11];
+				FormulaTerm formula = list[i - 11];
 				AdjustmentValue flags1;
 				AdjustmentValue flags2;
 				AdjustmentValue flags3;

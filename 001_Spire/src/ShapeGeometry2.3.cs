@@ -116,7 +116,7 @@ internal partial class ShapeGeometry2 {
         ArrayList guides;
         Hashtable seen;
         string name;
-        ShapeGuide guide;
+        FormulaTerm guide;
         int suffix;
         string ns = Res.GradientStopDataCollection_GradientStop.ToString();
         MarkupElement list = parent.FindElement(Res.GradientStopDataCollection_GradientStop.ToString(), ns);
@@ -144,7 +144,7 @@ internal partial class ShapeGeometry2 {
         for (index = 0; index < elements.Length; index++) {
             MarkupElement element = elements[index];
             name = element.GetAttribute(Res.GradientStopDataCollection_GradientStop.ToString(), "");
-            guide = new ShapeGuide(name, element.ReadAttribute(Res.GradientStopDataCollection_GradientStop.ToString(), "", Res.GradientStopDataCollection_GradientStop.ToString()), names, guides);
+            guide = new FormulaTerm(name, element.ReadAttribute(Res.GradientStopDataCollection_GradientStop.ToString(), "", Res.GradientStopDataCollection_GradientStop.ToString()), names, guides);
             guides[count++] = guide;
             names[name] = -(count + 11);
             if (seen.Contains(name)) {
@@ -159,10 +159,10 @@ internal partial class ShapeGeometry2 {
         }
         return guides;
     }
-    internal static void WriteShapes(MarkupElement parent, ShapeGuide[] guides, ShapeAdjust[] adjustments) {
+    internal static void WriteShapes(MarkupElement parent, FormulaTerm[] guides, ShapeAdjust[] adjustments) {
         int index;
         MarkupElement list;
-        ShapeGuide guide;
+        FormulaTerm guide;
         string ns = Res.GradientStopDataCollection_GradientStop.ToString();
         int count = 0;
         MarkupElement item;
@@ -259,7 +259,7 @@ internal partial class ShapeGeometry2 {
             }
             guides.Add(null);
             index = names[text] = -guides.Count - 11;
-            guides[guides.Count - 1] = new ShapeGuide(text, ShapeKind.None, ParseOffset(reference, names, guides), sign * multiplier, divisor, true);
+            guides[guides.Count - 1] = new FormulaTerm(text, ShapeKind.None, ParseOffset(reference, names, guides), sign * multiplier, divisor, true);
         }
         slot = (int)index;
         if (slot >= 0) {
@@ -267,7 +267,7 @@ internal partial class ShapeGeometry2 {
         }
         return -27273042329600L + slot;
     }
-    internal static string FormatValue(long value, ShapeGuide[] guides, ShapeAdjust[] adjustments) {
+    internal static string FormatValue(long value, FormulaTerm[] guides, ShapeAdjust[] adjustments) {
         if (value < -27273042329600L) {
             if (value > -27273042329612L) {
                 return ResourceKeys[-27273042329601L - value];

@@ -46,10 +46,10 @@ internal partial class ShapeGeometry2
 		Attributes = null;
 		if (BaseGeometry.Attributes != null)
 		{
-			Attributes = new sprៃ[BaseGeometry.Attributes.Length];
+			Attributes = new FormulaTerm[BaseGeometry.Attributes.Length];
 			for (int l = 0; l < BaseGeometry.Attributes.Length; l++)
 			{
-				Attributes[l] = new sprៃ(BaseGeometry.Attributes[l].ᜀ(), BaseGeometry.Attributes[l].ᜂ, BaseGeometry.Attributes[l].ᜃ, BaseGeometry.Attributes[l].ᜄ, BaseGeometry.Attributes[l].ᜅ, BaseGeometry.Attributes[l].ᜇ);
+				Attributes[l] = new FormulaTerm(BaseGeometry.Attributes[l].ᜀ(), BaseGeometry.Attributes[l].ᜂ, BaseGeometry.Attributes[l].ᜃ, BaseGeometry.Attributes[l].ᜄ, BaseGeometry.Attributes[l].ᜅ, BaseGeometry.Attributes[l].ᜇ);
 			}
 		}
 		Dimensions = null;
@@ -94,7 +94,7 @@ internal partial class ShapeGeometry2
 		Adjustments = new ShapeAdjust[0];
 		Entries = null;
 		Commands = DefaultCommands;
-		Attributes = new sprៃ[0];
+		Attributes = new FormulaTerm[0];
 		Dimensions = null;
 		Connectors = null;
 		EndHandles = null;
@@ -109,7 +109,7 @@ internal partial class ShapeGeometry2
 		Adjustments = new ShapeAdjust[0];
 		Entries = null;
 		Commands = DefaultCommands;
-		Attributes = new sprៃ[0];
+		Attributes = new FormulaTerm[0];
 		Dimensions = null;
 		Connectors = null;
 		EndHandles = null;
@@ -147,9 +147,9 @@ internal partial class ShapeGeometry2
 		for (index = 0; index < data.ᜁ().ᜠ().Count; index++)
 		{
 			arrayList.Add(null);
-			arrayList[index] = new sprៃ((string)data.ᜁ().ᜠ()[index], (string)data.ᜁ().ᜊ()[data.ᜁ().ᜠ()[index]], (IDictionary)data.ᜁ().addu, arrayList);
+			arrayList[index] = new FormulaTerm((string)data.ᜁ().ᜠ()[index], (string)data.ᜁ().ᜊ()[data.ᜁ().ᜠ()[index]], (IDictionary)data.ᜁ().addu, arrayList);
 		}
-		Attributes = (sprៃ[])arrayList.ToArray(typeof(sprៃ));
+		Attributes = (FormulaTerm[])arrayList.ToArray(typeof(FormulaTerm));
 		string text = data.ᜁ().ᜭ().Trim();
 		string[] array = text.Split('N');
 		ArrayList arrayList2 = new ArrayList();
@@ -204,7 +204,7 @@ internal partial class ShapeGeometry2
 		}
 		for (int k = 0; k < Attributes.Length; k++)
 		{
-			sprៃ item = Attributes[k];
+			FormulaTerm item = Attributes[k];
 			if (!item.ᜇ)
 			{
 				XmlElementWriter element = (XmlElementWriter)((sprḒ)writer).ᜂ(Spire.Presentation.Collections.GradientStopDataCollection.b("", 17), sprṤ.ᜋ);
@@ -214,7 +214,7 @@ internal partial class ShapeGeometry2
 		}
 	}
 
-	internal static string EncodeAdjustValue(long value, sprៃ[] shapes, ShapeAdjust[] adjusts, string[] names)
+	internal static string EncodeAdjustValue(long value, FormulaTerm[] shapes, ShapeAdjust[] adjusts, string[] names)
 	{
 		if (value >= -27273042329600L)
 		{

@@ -92,11 +92,11 @@ internal partial class ShapeGeometry2
 
         for (int index = 0; index < list.Count; index++)
         {
-            sprៃ entry = (sprៃ)list[index];
+            FormulaTerm entry = (FormulaTerm)list[index];
             if (entry != null && entry.ᜂ == kind && entry.ᜃ == first && entry.ᜄ == second && entry.ᜅ == third)
                 return EncodeNegative(index);
         }
-        return EncodeNegative(list.Add(new sprៃ(13.ToString() + list.Count, kind, first, second, third)));
+        return EncodeNegative(list.Add(new FormulaTerm(13.ToString() + list.Count, kind, first, second, third)));
     }
 
     private static AdjustmentValue[] BuildSegments(ChildShape[] shapes, System.Collections.ArrayList list, long width, long height)
@@ -122,7 +122,7 @@ internal partial class ShapeGeometry2
             {
                 if (((byte)flags[index] & 16) == 16)
                     continue;
-                sprៃ entry = (sprៃ)list[index - 11];
+                FormulaTerm entry = (FormulaTerm)list[index - 11];
                 AdjustmentValue firstFlag = LookupSegment(flags, entry.ᜃ);
                 AdjustmentValue secondFlag = LookupSegment(flags, entry.ᜄ);
                 AdjustmentValue thirdFlag = LookupSegment(flags, entry.ᜅ);
@@ -170,7 +170,7 @@ internal partial class ShapeGeometry2
     {
         AdjustmentValue[] flags = new AdjustmentValue[Attributes.Length + 11];
         int[] map = new int[Attributes.Length + 11];
-        sprៃ[] ordered = new sprៃ[Attributes.Length];
+        FormulaTerm[] ordered = new FormulaTerm[Attributes.Length];
         int count = 0;
         int firstPending = 0;
 
@@ -192,7 +192,7 @@ internal partial class ShapeGeometry2
             {
                 if (((byte)flags[index] & 16) == 16)
                     continue;
-                sprៃ entry = Attributes[index - 11];
+                FormulaTerm entry = Attributes[index - 11];
                 AdjustmentValue firstFlag = LookupSegment(flags, entry.ᜃ);
                 AdjustmentValue secondFlag = LookupSegment(flags, entry.ᜄ);
                 AdjustmentValue thirdFlag = LookupSegment(flags, entry.ᜅ);
@@ -227,7 +227,7 @@ internal partial class ShapeGeometry2
         Attributes = ordered;
         for (int n = 0; n < Attributes.Length; n++)
         {
-            sprៃ entry = Attributes[n];
+            FormulaTerm entry = Attributes[n];
             entry.ᜃ = RemapIndex(map, entry.ᜃ);
             entry.ᜄ = RemapIndex(map, entry.ᜄ);
             entry.ᜅ = RemapIndex(map, entry.ᜅ);

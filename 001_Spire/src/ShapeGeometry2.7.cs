@@ -14,7 +14,7 @@ internal partial class ShapeGeometry2
     {
     }
 
-    public ShapeGeometry2(Spire.Presentation.ShapeAdjust[] gathers, sprៃ[] formulas,
+    public ShapeGeometry2(Spire.Presentation.ShapeAdjust[] gathers, FormulaTerm[] formulas,
         ShapeGeometry2.GuideDefinition[] verticles, ShapeGeometry2.FillStyle[] segments, ChildShape[] paths,
         ShapeGeometry2.ConnectorInfo max, ShapeGeometry2.ConnectorInfo min)
     {
@@ -436,7 +436,7 @@ internal partial class ShapeGeometry2
 
     internal ShapeGeometry2.FillStyle[] Commands;
 
-    private sprៃ[] Attributes;
+    private FormulaTerm[] Attributes;
 
     private ChildShape[] Dimensions;
 

@@ -49,69 +49,69 @@ internal partial class ShapeGeometry3
                     switch (flags & 255)
                     {
                         case 0:
-                            formulas[index] = new FormulaRecord(name, GuideKind.AddSubtract, arg1, arg2, arg3);
+                            formulas[index] = new FormulaRecord(name, EffectKind.AddSubtract, arg1, arg2, arg3);
                             break;
                         case 1:
                             if (arg3 == 0L)
                             {
                                 arg3 = 1L;
                             }
-                            formulas[index] = new FormulaRecord(name, GuideKind.MultiplyDivide, arg1, arg2, arg3);
+                            formulas[index] = new FormulaRecord(name, EffectKind.MultiplyDivide, arg1, arg2, arg3);
                             break;
                         case 2:
-                            formulas[index] = new FormulaRecord(name, GuideKind.AddDivide, arg1, arg2, 2L);
+                            formulas[index] = new FormulaRecord(name, EffectKind.AddDivide, arg1, arg2, 2L);
                             break;
                         case 3:
-                            formulas[index] = new FormulaRecord(name, GuideKind.Absolute, arg1, 0L, 0L);
+                            formulas[index] = new FormulaRecord(name, EffectKind.Absolute, arg1, 0L, 0L);
                             break;
                         case 4:
-                            formulas[index] = new FormulaRecord(name, GuideKind.Minimum, arg1, arg2, 0L);
+                            formulas[index] = new FormulaRecord(name, EffectKind.Minimum, arg1, arg2, 0L);
                             break;
                         case 5:
-                            formulas[index] = new FormulaRecord(name, GuideKind.Maximum, arg1, arg2, 0L);
+                            formulas[index] = new FormulaRecord(name, EffectKind.Maximum, arg1, arg2, 0L);
                             break;
                         case 6:
-                            formulas[index] = new FormulaRecord(name, GuideKind.IfElse, arg1, arg2, arg3);
+                            formulas[index] = new FormulaRecord(name, EffectKind.IfElse, arg1, arg2, arg3);
                             break;
                         case 7:
-                            formulas[index] = new FormulaRecord(name, GuideKind.Modulo, arg1, arg2, arg3);
+                            formulas[index] = new FormulaRecord(name, EffectKind.Modulo, arg1, arg2, arg3);
                             break;
                         case 8:
-                            formulas[index] = new FormulaRecord(name, GuideKind.MultiplyDivide,
-                                EvaluateFormula(formulas, GuideKind.ArcTangent, arg1, arg2, 0L), 65536L, 60000L);
+                            formulas[index] = new FormulaRecord(name, EffectKind.MultiplyDivide,
+                                EvaluateFormula(formulas, EffectKind.ArcTangent, arg1, arg2, 0L), 65536L, 60000L);
                             break;
                         case 9:
-                            formulas[index] = new FormulaRecord(name, GuideKind.Sine, arg1,
-                                EvaluateFormula(formulas, GuideKind.MultiplyDivide, arg2, 60000L, 65536L), 0L);
+                            formulas[index] = new FormulaRecord(name, EffectKind.Sine, arg1,
+                                EvaluateFormula(formulas, EffectKind.MultiplyDivide, arg2, 60000L, 65536L), 0L);
                             break;
                         case 10:
-                            formulas[index] = new FormulaRecord(name, GuideKind.Cosine, arg1,
-                                EvaluateFormula(formulas, GuideKind.MultiplyDivide, arg2, 60000L, 65536L), 0L);
+                            formulas[index] = new FormulaRecord(name, EffectKind.Cosine, arg1,
+                                EvaluateFormula(formulas, EffectKind.MultiplyDivide, arg2, 60000L, 65536L), 0L);
                             break;
                         case 11:
-                            formulas[index] = new FormulaRecord(name, GuideKind.CosineArcTangent, arg1, arg2, arg3);
+                            formulas[index] = new FormulaRecord(name, EffectKind.CosineArcTangent, arg1, arg2, arg3);
                             break;
                         case 12:
-                            formulas[index] = new FormulaRecord(name, GuideKind.SineArcTangent, arg1, arg2, arg3);
+                            formulas[index] = new FormulaRecord(name, EffectKind.SineArcTangent, arg1, arg2, arg3);
                             break;
                         case 13:
-                            formulas[index] = new FormulaRecord(name, GuideKind.SquareRoot, arg1, 0L, 0L);
+                            formulas[index] = new FormulaRecord(name, EffectKind.SquareRoot, arg1, 0L, 0L);
                             break;
                         case 14:
-                            formulas[index] = new FormulaRecord(name, GuideKind.AddSubtract, arg1,
-                                EvaluateFormula(formulas, GuideKind.MultiplyDivide, 65536L,
-                                    EvaluateFormula(formulas, GuideKind.AddSubtract, arg2, 0L, arg3), 1L), 0L);
+                            formulas[index] = new FormulaRecord(name, EffectKind.AddSubtract, arg1,
+                                EvaluateFormula(formulas, EffectKind.MultiplyDivide, 65536L,
+                                    EvaluateFormula(formulas, EffectKind.AddSubtract, arg2, 0L, arg3), 1L), 0L);
                             break;
                         case 15:
-                            long ratio = EvaluateFormula(formulas, GuideKind.MultiplyDivide, arg1, 0L, arg2);
-                            formulas[index] = new FormulaRecord(name, GuideKind.MultiplyDivide, arg3,
-                                EvaluateFormula(formulas, GuideKind.SquareRoot,
-                                    EvaluateFormula(formulas, GuideKind.AddSubtract, 1L, 0L,
-                                        EvaluateFormula(formulas, GuideKind.MultiplyDivide, ratio, ratio, 0L)), 0L, 0L), 0L);
+                            long ratio = EvaluateFormula(formulas, EffectKind.MultiplyDivide, arg1, 0L, arg2);
+                            formulas[index] = new FormulaRecord(name, EffectKind.MultiplyDivide, arg3,
+                                EvaluateFormula(formulas, EffectKind.SquareRoot,
+                                    EvaluateFormula(formulas, EffectKind.AddSubtract, 1L, 0L,
+                                        EvaluateFormula(formulas, EffectKind.MultiplyDivide, ratio, ratio, 0L)), 0L, 0L), 0L);
                             break;
                         case 16:
-                            formulas[index] = new FormulaRecord(name, GuideKind.Tangent, arg1,
-                                EvaluateFormula(formulas, GuideKind.MultiplyDivide, arg2, 60000L, 65536L), 0L);
+                            formulas[index] = new FormulaRecord(name, EffectKind.Tangent, arg1,
+                                EvaluateFormula(formulas, EffectKind.MultiplyDivide, arg2, 60000L, 65536L), 0L);
                             break;
                     }
                 }

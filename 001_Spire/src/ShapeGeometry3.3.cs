@@ -86,7 +86,7 @@ internal partial class ShapeGeometry3
 		{
 			geometry = Parent;
 		}
-		GuideFormula[] array = geometry.Attributes;
+		FormulaTerm[] array = geometry.Attributes;
 		values = new double[array.Length + 11];
 		kinds = new GuideValue[array.Length + 11];
 		kinds[7] = GuideValue.Option1;
@@ -121,7 +121,7 @@ internal partial class ShapeGeometry3
 				{
 					continue;
 				}
-				GuideFormula formula = array[index - 11];
+				FormulaTerm formula = array[index - 11];
 				GuideValue kind1;
 				GuideValue kind2;
 				GuideValue kind3;
@@ -138,55 +138,55 @@ internal partial class ShapeGeometry3
 				}
 				switch (formula.Kind)
 				{
-				case GuideKind.MultiplyDivide:
+				case EffectKind.MultiplyDivide:
 					values[index] = num6 * num7 / num8;
 					break;
-				case GuideKind.AddSubtract:
+				case EffectKind.AddSubtract:
 					values[index] = num6 + num7 - num8;
 					break;
-				case GuideKind.AddDivide:
+				case EffectKind.AddDivide:
 					values[index] = (num6 + num7) / num8;
 					break;
-				case GuideKind.IfElse:
+				case EffectKind.IfElse:
 					values[index] = ((num6 > 0.0) ? num7 : num8);
 					break;
-				case GuideKind.Absolute:
+				case EffectKind.Absolute:
 					values[index] = Math.Abs(num6);
 					break;
-				case GuideKind.ArcTangent:
+				case EffectKind.ArcTangent:
 					values[index] = Math.Atan2(num7, num6) / 2.9088820866572157e-07;
 					break;
-				case GuideKind.CosineArcTangent:
+				case EffectKind.CosineArcTangent:
 					values[index] = num6 * Math.Cos(Math.Atan2(num8, num7));
 					break;
-				case GuideKind.Cosine:
+				case EffectKind.Cosine:
 					values[index] = num6 * Math.Cos(num7 * 2.9088820866572157e-07);
 					break;
-				case GuideKind.Maximum:
+				case EffectKind.Maximum:
 					values[index] = Math.Max(num6, num7);
 					break;
-				case GuideKind.Minimum:
+				case EffectKind.Minimum:
 					values[index] = Math.Min(num6, num7);
 					break;
-				case GuideKind.Modulus:
+				case EffectKind.Modulus:
 					values[index] = Math.Sqrt(num6 * num6 + num7 * num7 + num8 * num8);
 					break;
-				case GuideKind.Pin:
+				case EffectKind.Pin:
 					values[index] = ((num6 > num7) ? num6 : ((num7 > num8) ? num8 : num7));
 					break;
-				case GuideKind.SineArcTangent:
+				case EffectKind.SineArcTangent:
 					values[index] = num6 * Math.Sin(Math.Atan2(num8, num7));
 					break;
-				case GuideKind.Sine:
+				case EffectKind.Sine:
 					values[index] = num6 * Math.Sin(num7 * 2.9088820866572157e-07);
 					break;
-				case GuideKind.SquareRoot:
+				case EffectKind.SquareRoot:
 					values[index] = Math.Sqrt(num6);
 					break;
-				case GuideKind.Tangent:
+				case EffectKind.Tangent:
 					values[index] = num6 * Math.Tan(num7 * 2.9088820866572157e-07);
 					break;
-				case GuideKind.Value:
+				case EffectKind.Value:
 					values[index] = num6;
 					break;
 				}

@@ -219,7 +219,7 @@ internal partial class ShapeGeometry3
 			object newPosition = -ppFillList.Count - 11;
 			GuidPosList[ text ] = newPosition;
 			position = newPosition;
-			ppFillList[ ppFillList.Count - 1 ] = new GeometryGuide( text, GuideKind.MultiplyDivide, ParseNumericValue( name, GuidPosList, ppFillList ), sign * number, divisor, true );
+			ppFillList[ ppFillList.Count - 1 ] = new GeometryGuide( text, EffectKind.MultiplyDivide, ParseNumericValue( name, GuidPosList, ppFillList ), sign * number, divisor, true );
 		}
 		int index = (int)position;
 		if( index >= 0 )

@@ -44,9 +44,9 @@ internal partial class ShapeGeometry3
 		Attributes = null;
 		if (parent.Attributes != null)
 		{
-			Attributes = new sprៃ[parent.Attributes.Length];
+			Attributes = new FormulaTerm[parent.Attributes.Length];
 			for (int i = 0; i < parent.Attributes.Length; i++)
-				Attributes[i] = new sprៃ(parent.Attributes[i].ᜀ(), parent.Attributes[i].ᜂ, parent.Attributes[i].ᜃ, parent.Attributes[i].ᜄ, parent.Attributes[i].ᜅ, parent.Attributes[i].ᜇ);
+				Attributes[i] = new FormulaTerm(parent.Attributes[i].ᜀ(), parent.Attributes[i].ᜂ, parent.Attributes[i].ᜃ, parent.Attributes[i].ᜄ, parent.Attributes[i].ᜅ, parent.Attributes[i].ᜇ);
 		}
 
 		paths = null;
@@ -86,7 +86,7 @@ internal partial class ShapeGeometry3
 		Adjustments = new Spire.Presentation.ShapeAdjust[0];
 		Guides = null;
 		Edges = DefaultCommands;
-		Attributes = new sprៃ[0];
+		Attributes = new FormulaTerm[0];
 		paths = null;
 		HorizontalPairs = null;
 		Columns = null;
@@ -100,7 +100,7 @@ internal partial class ShapeGeometry3
 		Adjustments = new Spire.Presentation.ShapeAdjust[0];
 		Guides = null;
 		Edges = DefaultCommands;
-		Attributes = new sprៃ[0];
+		Attributes = new FormulaTerm[0];
 		paths = null;
 		HorizontalPairs = null;
 		Columns = null;
@@ -142,13 +142,13 @@ internal partial class ShapeGeometry3
 		for (var i = 0; i < data.ᜠ().Count; i++)
 		{
 			attributes.Add(null);
-			attributes[i] = new sprៃ(
+			attributes[i] = new FormulaTerm(
 				(string)data.ᜠ()[i],
 				(string)data.ᜊ()[data.ᜠ()[i]],
 				data.aato,
 				attributes);
 		}
-		Attributes = (sprៃ[])attributes.ToArray(typeof(sprៃ));
+		Attributes = (FormulaTerm[])attributes.ToArray(typeof(FormulaTerm));
 
 		const char separator = 'N';
 		var parts = data.ᜭ().Trim().Split(new[] {separator});
@@ -221,7 +221,7 @@ internal partial class ShapeGeometry3
 			}
 		}
 	}
-	internal static string FormatValue(long value, sprៃ[] attributes, Spire.Presentation.ShapeAdjust[] adjusts, string[] names)
+	internal static string FormatValue(long value, FormulaTerm[] attributes, Spire.Presentation.ShapeAdjust[] adjusts, string[] names)
 	{
 		var c = 14;
 		if (value < -27273042329600L)

@@ -1,6 +1,6 @@
 internal partial class ShapeGeometry3
 {
-    internal static long EvaluateFormula(System.Collections.ArrayList formulas, GuideKind kind, long first, long second, long third)
+    internal static long EvaluateFormula(System.Collections.ArrayList formulas, EffectKind kind, long first, long second, long third)
     {
         if (first >= -27273042329600L && first <= 27273042316900L &&
             second >= -27273042329600L && second <= 27273042316900L &&
@@ -13,49 +13,49 @@ internal partial class ShapeGeometry3
 
             switch (kind)
             {
-                case GuideKind.MultiplyDivide:
+                case EffectKind.MultiplyDivide:
                     result = a * b / c;
                 break;
 
-                case GuideKind.AddSubtract:
+                case EffectKind.AddSubtract:
                     result = a + b - c;
                 break;
 
-                case GuideKind.AddDivide:
+                case EffectKind.AddDivide:
                     result = (a + b) / c;
                 break;
 
-                case GuideKind.IfElse:
+                case EffectKind.IfElse:
                     if (first > 0L)
                         return second;
                     return third;
 
-                case GuideKind.Absolute:
+                case EffectKind.Absolute:
                     return System.Math.Abs(first);
 
-                case GuideKind.ArcTan:
+                case EffectKind.ArcTan:
                     result = System.Math.Atan2(b, a) / 2.9088820866572157E-07;
                 break;
 
-                case GuideKind.CosArcTan:
+                case EffectKind.CosArcTan:
                     result = a * System.Math.Cos(System.Math.Atan2(c, b));
                 break;
 
-                case GuideKind.Cosine:
+                case EffectKind.Cosine:
                     result = a * System.Math.Cos(b * 2.9088820866572157E-07);
                 break;
 
-                case GuideKind.Maximum:
+                case EffectKind.Maximum:
                     return System.Math.Max(first, second);
 
-                case GuideKind.Minimum:
+                case EffectKind.Minimum:
                     return System.Math.Min(first, second);
 
-                case GuideKind.Modulus:
+                case EffectKind.Modulus:
                     result = System.Math.Sqrt(a * a + b * b + c * c);
                 break;
 
-                case GuideKind.Pin:
+                case EffectKind.Pin:
                     if (a > b)
                         result = a;
                     else if (b > c)
@@ -64,23 +64,23 @@ internal partial class ShapeGeometry3
                         result = b;
                 break;
 
-                case GuideKind.SinArcTan:
+                case EffectKind.SinArcTan:
                     result = a * System.Math.Sin(System.Math.Atan2(c, b));
                 break;
 
-                case GuideKind.Sine:
+                case EffectKind.Sine:
                     result = a * System.Math.Sin(b * 2.9088820866572157E-07);
                 break;
 
-                case GuideKind.SquareRoot:
+                case EffectKind.SquareRoot:
                     result = System.Math.Sqrt(a);
                 break;
 
-                case GuideKind.Tangent:
+                case EffectKind.Tangent:
                     result = a * System.Math.Tan(b * 2.9088820866572157E-07);
                 break;
 
-                case GuideKind.Value:
+                case EffectKind.Value:
                     result = a;
                 break;
             }
@@ -90,23 +90,23 @@ internal partial class ShapeGeometry3
                 return (long)rounded;
         }
 
-        if (kind == GuideKind.AddSubtract || kind == GuideKind.MultiplyDivide)
+        if (kind == EffectKind.AddSubtract || kind == EffectKind.MultiplyDivide)
         {
             if (first == third)
                 return second;
             if (second == third)
                 return first;
-            if (kind == GuideKind.MultiplyDivide && (first == 0L || second == 0L))
+            if (kind == EffectKind.MultiplyDivide && (first == 0L || second == 0L))
                 return 0L;
         }
-        else if (kind == GuideKind.AddDivide && third == 1L)
+        else if (kind == EffectKind.AddDivide && third == 1L)
         {
             if (first == 0L)
                 return second;
             if (second == 0L)
                 return first;
         }
-        else if (kind == GuideKind.IfElse && first >= -27273042329600L && first <= 27273042316900L)
+        else if (kind == EffectKind.IfElse && first >= -27273042329600L && first <= 27273042316900L)
         {
             if (first > 0L)
                 return second;
@@ -115,7 +115,7 @@ internal partial class ShapeGeometry3
 
         for (int index = 0; index < formulas.Count; index++)
         {
-            GuideFormula formula = (GuideFormula)formulas[index];
+            FormulaTerm formula = (FormulaTerm)formulas[index];
             if (formula != null)
             {
                 if (
@@ -128,7 +128,7 @@ internal partial class ShapeGeometry3
             }
         }
 
-        return FormulaReference(formulas.Add(new GuideFormula(Spire.Presentation.Collections.TextLineFormatCollection.b("", 16) + formulas.Count, kind, first, second, third)));
+        return FormulaReference(formulas.Add(new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.b("", 16) + formulas.Count, kind, first, second, third)));
     }
 
     private static GuideValue[] BuildSegmentFlags(GeometryPath[] paths, System.Collections.ArrayList formulas, long width, long height)
@@ -157,7 +157,7 @@ internal partial class ShapeGeometry3
                 if ((flags[index] & GuideValue.Option5) == GuideValue.Option5)
                     continue;
 
-                GuideFormula formula = (GuideFormula)formulas[index - 11];
+                FormulaTerm formula = (FormulaTerm)formulas[index - 11];
                 GuideValue firstFlags = FindSegment(flags, formula.Argument1);
                 GuideValue secondFlags = FindSegment(flags, formula.Argument2);
                 GuideValue thirdFlags = FindSegment(flags, formula.Argument3);
@@ -210,7 +210,7 @@ internal partial class ShapeGeometry3
     {
         GuideValue[] flags = new GuideValue[Attributes.Length + 11];
         int[] indexMap = new int[Attributes.Length + 11];
-        GuideFormula[] ordered = new GuideFormula[Attributes.Length];
+        FormulaTerm[] ordered = new FormulaTerm[Attributes.Length];
         int count = 0;
 
         for (int index = 0; index < 11; index++)
@@ -235,7 +235,7 @@ internal partial class ShapeGeometry3
                 if ((flags[index] & GuideValue.Option5) == GuideValue.Option5)
                     continue;
 
-                GuideFormula formula = Attributes[index - 11];
+                FormulaTerm formula = Attributes[index - 11];
                 GuideValue firstFlags = FindSegment(flags, formula.Argument1);
                 GuideValue secondFlags = FindSegment(flags, formula.Argument2);
                 GuideValue thirdFlags = FindSegment(flags, formula.Argument3);
@@ -274,7 +274,7 @@ internal partial class ShapeGeometry3
 
         for (int index = 0; index < Attributes.Length; index++)
         {
-            GuideFormula formula = Attributes[index];
+            FormulaTerm formula = Attributes[index];
             formula.Argument1 = ResolveIndex(indexMap, formula.Argument1);
             formula.Argument2 = ResolveIndex(indexMap, formula.Argument2);
             formula.Argument3 = ResolveIndex(indexMap, formula.Argument3);
@@ -365,6 +365,6 @@ internal partial class ShapeGeometry3
         }
 
         if (value > 27273042316900L)
-            value = EvaluateFormula(formulas, GuideKind.MultiplyDivide, value, 21600L, 100000L);
+            value = EvaluateFormula(formulas, EffectKind.MultiplyDivide, value, 21600L, 100000L);
     }
 }

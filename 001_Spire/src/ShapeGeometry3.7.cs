@@ -245,21 +245,21 @@ internal partial class ShapeGeometry3
 			6,
 			3,
 			7,
-			GuideKind.Conditional,
+			EffectKind.Conditional,
 			8,
-			GuideKind.Modulus,
+			EffectKind.Modulus,
 			9,
-			GuideKind.ArcTangent,
+			EffectKind.ArcTangent,
 			10,
-			GuideKind.Sine,
+			EffectKind.Sine,
 			11,
-			GuideKind.Cosine,
+			EffectKind.Cosine,
 			12,
-			GuideKind.CosineArcTangent,
+			EffectKind.CosineArcTangent,
 			13,
-			GuideKind.SineArcTangent,
+			EffectKind.SineArcTangent,
 			16,
-			GuideKind.Ellipse
+			EffectKind.Ellipse
 		};
 		KeyNames = new string[11]
 		{

@@ -272,12 +272,12 @@ internal partial class ShapeGeometry3
                                         long bottom = vertices[vertexIndex++];
                                         commands.Add(PathCommand.MoveTo);
                                         values.Add(right);
-                                        values.Add(EvaluateFormula(guides, GuideKind.AddDivide, top, bottom, 2L));
+                                        values.Add(EvaluateFormula(guides, EffectKind.AddDivide, top, bottom, 2L));
                                         commands.Add(PathCommand.ArcTo);
-                                        long ellipseWidth = EvaluateFormula(guides, GuideKind.AddSubtract, right, 0L, left);
-                                        long ellipseHeight = EvaluateFormula(guides, GuideKind.AddSubtract, bottom, 0L, top);
-                                        values.Add(EvaluateFormula(guides, GuideKind.MultiplyDivide, ellipseWidth, 1L, 2L));
-                                        values.Add(EvaluateFormula(guides, GuideKind.MultiplyDivide, ellipseHeight, 1L, 2L));
+                                        long ellipseWidth = EvaluateFormula(guides, EffectKind.AddSubtract, right, 0L, left);
+                                        long ellipseHeight = EvaluateFormula(guides, EffectKind.AddSubtract, bottom, 0L, top);
+                                        values.Add(EvaluateFormula(guides, EffectKind.MultiplyDivide, ellipseWidth, 1L, 2L));
+                                        values.Add(EvaluateFormula(guides, EffectKind.MultiplyDivide, ellipseHeight, 1L, 2L));
                                         values.Add(0L);
                                         values.Add(21600000L);
                                         break;
@@ -308,27 +308,27 @@ internal partial class ShapeGeometry3
                                         values.Add(startX);
                                         values.Add(startY);
                                         commands.Add(PathCommand.ArcTo);
-                                        long boxWidth = EvaluateFormula(guides, GuideKind.AddSubtract, boxRight, 0L, boxLeft);
-                                        long boxHeight = EvaluateFormula(guides, GuideKind.AddSubtract, boxBottom, 0L, boxTop);
-                                        values.Add(EvaluateFormula(guides, GuideKind.MultiplyDivide, boxWidth, 1L, 2L));
-                                        values.Add(EvaluateFormula(guides, GuideKind.MultiplyDivide, boxHeight, 1L, 2L));
-                                        long centerX = EvaluateFormula(guides, GuideKind.AddDivide, boxLeft, boxRight, 2L);
-                                        long centerY = EvaluateFormula(guides, GuideKind.AddDivide, boxTop, boxBottom, 2L);
-                                        long startDeltaX = EvaluateFormula(guides, GuideKind.AddSubtract, startX, 0L, centerX);
-                                        long startDeltaY = EvaluateFormula(guides, GuideKind.AddSubtract, startY, 0L, centerY);
-                                        long endDeltaX = EvaluateFormula(guides, GuideKind.AddSubtract, endX, 0L, centerX);
-                                        long endDeltaY = EvaluateFormula(guides, GuideKind.AddSubtract, endY, 0L, centerY);
-                                        long startAngle = EvaluateFormula(guides, GuideKind.ArcTan, startDeltaX, startDeltaY, 0L);
-                                        long endAngle = EvaluateFormula(guides, GuideKind.ArcTan, endDeltaX, endDeltaY, 0L);
+                                        long boxWidth = EvaluateFormula(guides, EffectKind.AddSubtract, boxRight, 0L, boxLeft);
+                                        long boxHeight = EvaluateFormula(guides, EffectKind.AddSubtract, boxBottom, 0L, boxTop);
+                                        values.Add(EvaluateFormula(guides, EffectKind.MultiplyDivide, boxWidth, 1L, 2L));
+                                        values.Add(EvaluateFormula(guides, EffectKind.MultiplyDivide, boxHeight, 1L, 2L));
+                                        long centerX = EvaluateFormula(guides, EffectKind.AddDivide, boxLeft, boxRight, 2L);
+                                        long centerY = EvaluateFormula(guides, EffectKind.AddDivide, boxTop, boxBottom, 2L);
+                                        long startDeltaX = EvaluateFormula(guides, EffectKind.AddSubtract, startX, 0L, centerX);
+                                        long startDeltaY = EvaluateFormula(guides, EffectKind.AddSubtract, startY, 0L, centerY);
+                                        long endDeltaX = EvaluateFormula(guides, EffectKind.AddSubtract, endX, 0L, centerX);
+                                        long endDeltaY = EvaluateFormula(guides, EffectKind.AddSubtract, endY, 0L, centerY);
+                                        long startAngle = EvaluateFormula(guides, EffectKind.ArcTan, startDeltaX, startDeltaY, 0L);
+                                        long endAngle = EvaluateFormula(guides, EffectKind.ArcTan, endDeltaX, endDeltaY, 0L);
                                         values.Add(startAngle);
-                                        long sweep = EvaluateFormula(guides, GuideKind.AddSubtract, endAngle, 0L, startAngle);
+                                        long sweep = EvaluateFormula(guides, EffectKind.AddSubtract, endAngle, 0L, startAngle);
                                         if (escape == 5)
                                         {
-                                            values.Add(EvaluateFormula(guides, GuideKind.IfElse, sweep, sweep, EvaluateFormula(guides, GuideKind.AddSubtract, sweep, 21600000L, 0L)));
+                                            values.Add(EvaluateFormula(guides, EffectKind.IfElse, sweep, sweep, EvaluateFormula(guides, EffectKind.AddSubtract, sweep, 21600000L, 0L)));
                                         }
                                         else
                                         {
-                                            values.Add(EvaluateFormula(guides, GuideKind.IfElse, sweep, EvaluateFormula(guides, GuideKind.AddSubtract, sweep, 0L, 21600000L), sweep));
+                                            values.Add(EvaluateFormula(guides, EffectKind.IfElse, sweep, EvaluateFormula(guides, EffectKind.AddSubtract, sweep, 0L, 21600000L), sweep));
                                         }
                                     }
                                     break;
@@ -361,24 +361,24 @@ internal partial class ShapeGeometry3
                                     long fromY = vertices[vertexIndex - 1];
                                     long toX = vertices[vertexIndex];
                                     long toY = vertices[vertexIndex + 1];
-                                    long deltaX = EvaluateFormula(guides, GuideKind.AddSubtract, toX, 0L, fromX);
-                                    long deltaY = EvaluateFormula(guides, GuideKind.AddSubtract, toY, 0L, fromY);
+                                    long deltaX = EvaluateFormula(guides, EffectKind.AddSubtract, toX, 0L, fromX);
+                                    long deltaY = EvaluateFormula(guides, EffectKind.AddSubtract, toY, 0L, fromY);
                                     long direction = (escape == 7) ? -1L : 1L;
-                                    long sign = EvaluateFormula(guides, GuideKind.IfElse, EvaluateFormula(guides, GuideKind.MultiplyDivide, deltaX, deltaY, 1L), direction, -direction);
+                                    long sign = EvaluateFormula(guides, EffectKind.IfElse, EvaluateFormula(guides, EffectKind.MultiplyDivide, deltaX, deltaY, 1L), direction, -direction);
                                     while (count-- > 0)
                                     {
                                         toX = vertices[vertexIndex++];
                                         toY = vertices[vertexIndex++];
-                                        deltaX = EvaluateFormula(guides, GuideKind.AddSubtract, toX, 0L, fromX);
-                                        deltaY = EvaluateFormula(guides, GuideKind.AddSubtract, toY, 0L, fromY);
-                                        long test = EvaluateFormula(guides, GuideKind.MultiplyDivide, deltaX, deltaY, sign);
-                                        long halfX = EvaluateFormula(guides, GuideKind.MultiplyDivide, deltaX, 1L, 2L);
-                                        long halfY = EvaluateFormula(guides, GuideKind.MultiplyDivide, deltaY, 1L, 2L);
+                                        deltaX = EvaluateFormula(guides, EffectKind.AddSubtract, toX, 0L, fromX);
+                                        deltaY = EvaluateFormula(guides, EffectKind.AddSubtract, toY, 0L, fromY);
+                                        long test = EvaluateFormula(guides, EffectKind.MultiplyDivide, deltaX, deltaY, sign);
+                                        long halfX = EvaluateFormula(guides, EffectKind.MultiplyDivide, deltaX, 1L, 2L);
+                                        long halfY = EvaluateFormula(guides, EffectKind.MultiplyDivide, deltaY, 1L, 2L);
                                         commands.Add(PathCommand.CubicBezierTo);
-                                        values.Add(EvaluateFormula(guides, GuideKind.IfElse, test, fromX, EvaluateFormula(guides, GuideKind.AddSubtract, fromX, halfX, 0L)));
-                                        values.Add(EvaluateFormula(guides, GuideKind.IfElse, test, EvaluateFormula(guides, GuideKind.AddSubtract, fromY, halfY, 0L), fromY));
-                                        values.Add(EvaluateFormula(guides, GuideKind.IfElse, test, EvaluateFormula(guides, GuideKind.AddSubtract, toX, 0L, halfX), toX));
-                                        values.Add(EvaluateFormula(guides, GuideKind.IfElse, test, toY, EvaluateFormula(guides, GuideKind.AddSubtract, toY, 0L, halfY)));
+                                        values.Add(EvaluateFormula(guides, EffectKind.IfElse, test, fromX, EvaluateFormula(guides, EffectKind.AddSubtract, fromX, halfX, 0L)));
+                                        values.Add(EvaluateFormula(guides, EffectKind.IfElse, test, EvaluateFormula(guides, EffectKind.AddSubtract, fromY, halfY, 0L), fromY));
+                                        values.Add(EvaluateFormula(guides, EffectKind.IfElse, test, EvaluateFormula(guides, EffectKind.AddSubtract, toX, 0L, halfX), toX));
+                                        values.Add(EvaluateFormula(guides, EffectKind.IfElse, test, toY, EvaluateFormula(guides, EffectKind.AddSubtract, toY, 0L, halfY)));
                                         values.Add(toX);
                                         values.Add(toY);
                                     }

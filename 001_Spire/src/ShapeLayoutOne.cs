@@ -4,21 +4,21 @@ using System.Windows;
 internal class ShapeLayoutOne {
     public static ShapeGeometry3 BuildDefaultLayout()
     {
-      ShapeGuide[] array;
+      FormulaTerm[] array;
       ShapeGeometry3.GuideDefinition[] array2;
       ShapePath[] array3;
       Spire.Presentation.ShapeAdjust[] shapeAdjustArray = new Spire.Presentation.ShapeAdjust[0];
-      array = new ShapeGuide[7]
+      array = new FormulaTerm[7]
       {
-        new ShapeGuide(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 3), GuideKind.MultiplyDivide, -27273042329602L, 1018L, 21600L, false),
-        new ShapeGuide(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 3), GuideKind.MultiplyDivide, -27273042329602L, 20582L, 21600L, false),
-        new ShapeGuide(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 3), GuideKind.MultiplyDivide, -27273042329603L, 3163L, 21600L, false),
-        new ShapeGuide(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 3), GuideKind.MultiplyDivide, -27273042329603L, 18437L, 21600L, false),
-        new ShapeGuide(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 3), GuideKind.MultiplyDivide, -27273042329601L, 3L, 4L, true),
-        new ShapeGuide(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 3), GuideKind.MultiplyDivide, -27273042329601L, 1L, 2L, true),
-        new ShapeGuide(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 3), GuideKind.MultiplyDivide, -27273042329601L, 1L, 4L, true)
+        new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 3), EffectKind.MultiplyDivide, -27273042329602L, 1018L, 21600L, false),
+        new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 3), EffectKind.MultiplyDivide, -27273042329602L, 20582L, 21600L, false),
+        new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 3), EffectKind.MultiplyDivide, -27273042329603L, 3163L, 21600L, false),
+        new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 3), EffectKind.MultiplyDivide, -27273042329603L, 18437L, 21600L, false),
+        new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 3), EffectKind.MultiplyDivide, -27273042329601L, 3L, 4L, true),
+        new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 3), EffectKind.MultiplyDivide, -27273042329601L, 1L, 2L, true),
+        new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 3), EffectKind.MultiplyDivide, -27273042329601L, 1L, 4L, true)
       };
-      ShapeGuide[] guideList = array;
+      FormulaTerm[] guideList = array;
       array2 = new ShapeGeometry3.GuideDefinition[4]
       {
         new ShapeGeometry3.GuideDefinition(-27273042329606L, -27273042329609L, -27273042329616L),

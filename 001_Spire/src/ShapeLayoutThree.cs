@@ -4,36 +4,36 @@ using System.Windows;
 internal class ShapeLayoutThree {
     public static ShapeGeometry3 BuildWideLayout()
     {
-      ShapeGuide[] array;
+      FormulaTerm[] array;
       Spire.Presentation.ShapeAdjust[] shapeAdjustArray = new Spire.Presentation.ShapeAdjust[0];
-      array = new ShapeGuide[24]
+      array = new FormulaTerm[24]
       {
-        new ShapeGuide(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 14), GuideKind.MultiplyDivide, -27273042329604L, 3L, 8L, false),
-        new ShapeGuide(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 14), GuideKind.AddSubtract, -27273042329607L, 0L, -27273042329612L, false),
-        new ShapeGuide(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 14), GuideKind.AddSubtract, -27273042329606L, 0L, -27273042329612L, false),
-        new ShapeGuide(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 14), GuideKind.MultiplyDivide, -27273042329604L, 3L, 4L, false),
-        new ShapeGuide(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 14), GuideKind.MultiplyDivide, -27273042329615L, 1L, 7L, false),
-        new ShapeGuide(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 14), GuideKind.MultiplyDivide, -27273042329615L, 3L, 14L, false),
-        new ShapeGuide(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 14), GuideKind.MultiplyDivide, -27273042329615L, 2L, 7L, false),
-        new ShapeGuide(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 14), GuideKind.MultiplyDivide, -27273042329615L, 3L, 7L, false),
-        new ShapeGuide(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 14), GuideKind.MultiplyDivide, -27273042329615L, 4L, 7L, false),
-        new ShapeGuide(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 14), GuideKind.MultiplyDivide, -27273042329615L, 17L, 28L, false),
-        new ShapeGuide(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 14), GuideKind.MultiplyDivide, -27273042329615L, 21L, 28L, false),
-        new ShapeGuide(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 14), GuideKind.MultiplyDivide, -27273042329615L, 11L, 14L, false),
-        new ShapeGuide(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 14), GuideKind.AddSubtract, -27273042329613L, -27273042329618L, 0L, false),
-        new ShapeGuide(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 14), GuideKind.AddSubtract, -27273042329613L, -27273042329621L, 0L, false),
-        new ShapeGuide(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 14), GuideKind.AddSubtract, -27273042329613L, -27273042329622L, 0L, false),
-        new ShapeGuide(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 14), GuideKind.AddSubtract, -27273042329613L, -27273042329623L, 0L, false),
-        new ShapeGuide(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 14), GuideKind.AddSubtract, -27273042329614L, -27273042329617L, 0L, false),
-        new ShapeGuide(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 14), GuideKind.AddSubtract, -27273042329614L, -27273042329619L, 0L, false),
-        new ShapeGuide(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 14), GuideKind.AddSubtract, -27273042329614L, -27273042329620L, 0L, false),
-        new ShapeGuide(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 14), GuideKind.MultiplyDivide, -27273042329615L, 1L, 14L, false),
-        new ShapeGuide(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 14), GuideKind.MultiplyDivide, -27273042329615L, 3L, 28L, false),
-        new ShapeGuide(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 14), GuideKind.MultiplyDivide, -27273042329601L, 1L, 4L, true),
-        new ShapeGuide(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 14), GuideKind.MultiplyDivide, -27273042329601L, 1L, 2L, true),
-        new ShapeGuide(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 14), GuideKind.MultiplyDivide, -27273042329601L, 3L, 4L, true)
+        new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 14), EffectKind.MultiplyDivide, -27273042329604L, 3L, 8L, false),
+        new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 14), EffectKind.AddSubtract, -27273042329607L, 0L, -27273042329612L, false),
+        new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 14), EffectKind.AddSubtract, -27273042329606L, 0L, -27273042329612L, false),
+        new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 14), EffectKind.MultiplyDivide, -27273042329604L, 3L, 4L, false),
+        new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 14), EffectKind.MultiplyDivide, -27273042329615L, 1L, 7L, false),
+        new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 14), EffectKind.MultiplyDivide, -27273042329615L, 3L, 14L, false),
+        new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 14), EffectKind.MultiplyDivide, -27273042329615L, 2L, 7L, false),
+        new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 14), EffectKind.MultiplyDivide, -27273042329615L, 3L, 7L, false),
+        new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 14), EffectKind.MultiplyDivide, -27273042329615L, 4L, 7L, false),
+        new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 14), EffectKind.MultiplyDivide, -27273042329615L, 17L, 28L, false),
+        new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 14), EffectKind.MultiplyDivide, -27273042329615L, 21L, 28L, false),
+        new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 14), EffectKind.MultiplyDivide, -27273042329615L, 11L, 14L, false),
+        new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 14), EffectKind.AddSubtract, -27273042329613L, -27273042329618L, 0L, false),
+        new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 14), EffectKind.AddSubtract, -27273042329613L, -27273042329621L, 0L, false),
+        new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 14), EffectKind.AddSubtract, -27273042329613L, -27273042329622L, 0L, false),
+        new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 14), EffectKind.AddSubtract, -27273042329613L, -27273042329623L, 0L, false),
+        new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 14), EffectKind.AddSubtract, -27273042329614L, -27273042329617L, 0L, false),
+        new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 14), EffectKind.AddSubtract, -27273042329614L, -27273042329619L, 0L, false),
+        new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 14), EffectKind.AddSubtract, -27273042329614L, -27273042329620L, 0L, false),
+        new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 14), EffectKind.MultiplyDivide, -27273042329615L, 1L, 14L, false),
+        new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 14), EffectKind.MultiplyDivide, -27273042329615L, 3L, 28L, false),
+        new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 14), EffectKind.MultiplyDivide, -27273042329601L, 1L, 4L, true),
+        new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 14), EffectKind.MultiplyDivide, -27273042329601L, 1L, 2L, true),
+        new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 14), EffectKind.MultiplyDivide, -27273042329601L, 3L, 4L, true)
       };
-      ShapeGuide[] guideList = array;
+      FormulaTerm[] guideList = array;
       ShapeGeometry3.GuideDefinition[] array2 = new ShapeGeometry3.GuideDefinition[4]
       {
         new ShapeGeometry3.GuideDefinition(-27273042329610L, -27273042329607L, 0L),

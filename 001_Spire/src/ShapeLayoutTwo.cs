@@ -5,33 +5,33 @@ internal class ShapeLayoutTwo {
     public static ShapeGeometry3 BuildStarLayout()
     {
       Spire.Presentation.ShapeAdjust[] shapeAdjustArray;
-      ShapeGuide[] array;
+      FormulaTerm[] array;
       ShapeGeometry3.GuideDefinition[] array2;
       ShapePath[] array3;
       PathCommand[] objArray;
       shapeAdjustArray = new Spire.Presentation.ShapeAdjust[1];
       shapeAdjustArray[0] = new Spire.Presentation.ShapeAdjust(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 19), 105146L);
       Spire.Presentation.ShapeAdjust[] shapeAdjustArray1 = shapeAdjustArray;
-      array = new ShapeGuide[18];
-      array[0] = new ShapeGuide(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 19), GuideKind.MultiplyDivide, -27273042329625L, 27273042316901L, 100000L, false);
-      array[1] = new ShapeGuide(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 19), GuideKind.Cosine, -27273042329626L, 2160000L, 0L, false);
-      array[2] = new ShapeGuide(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 19), GuideKind.Cosine, -27273042329626L, 4320000L, 0L, false);
-      array[3] = new ShapeGuide(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 19), GuideKind.AddSubtract, -27273042329606L, 0L, -27273042329613L, false);
-      array[4] = new ShapeGuide(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 19), GuideKind.AddSubtract, -27273042329606L, 0L, -27273042329614L, false);
-      array[5] = new ShapeGuide(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 19), GuideKind.AddSubtract, -27273042329606L, -27273042329614L, 0L, false);
-      array[6] = new ShapeGuide(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 19), GuideKind.AddSubtract, -27273042329606L, -27273042329613L, 0L, false);
-      array[7] = new ShapeGuide(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 19), GuideKind.Sine, -27273042329612L, 4320000L, 0L, false);
-      array[8] = new ShapeGuide(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 19), GuideKind.Sine, -27273042329612L, 2160000L, 0L, false);
-      array[9] = new ShapeGuide(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 19), GuideKind.AddSubtract, -27273042329607L, 0L, -27273042329619L, false);
-      array[10] = new ShapeGuide(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 19), GuideKind.AddSubtract, -27273042329607L, 0L, -27273042329620L, false);
-      array[11] = new ShapeGuide(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 19), GuideKind.AddSubtract, -27273042329607L, -27273042329620L, 0L, false);
-      array[12] = new ShapeGuide(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 19), GuideKind.AddSubtract, -27273042329607L, -27273042329619L, 0L, false);
-      array[13] = new ShapeGuide(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 19), GuideKind.MultiplyDivide, -27273042329603L, 1L, 2L, true);
-      array[14] = new ShapeGuide(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 19), GuideKind.MultiplyDivide, -27273042329602L, 1L, 2L, true);
-      array[15] = new ShapeGuide(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 19), GuideKind.MultiplyDivide, -27273042329601L, 1L, 4L, true);
-      array[16] = new ShapeGuide(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 19), GuideKind.MultiplyDivide, -27273042329601L, 1L, 2L, true);
-      array[17] = new ShapeGuide(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 19), GuideKind.MultiplyDivide, -27273042329601L, 3L, 4L, true);
-      ShapeGuide[] guideList = array;
+      array = new FormulaTerm[18];
+      array[0] = new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 19), EffectKind.MultiplyDivide, -27273042329625L, 27273042316901L, 100000L, false);
+      array[1] = new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 19), EffectKind.Cosine, -27273042329626L, 2160000L, 0L, false);
+      array[2] = new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 19), EffectKind.Cosine, -27273042329626L, 4320000L, 0L, false);
+      array[3] = new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 19), EffectKind.AddSubtract, -27273042329606L, 0L, -27273042329613L, false);
+      array[4] = new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 19), EffectKind.AddSubtract, -27273042329606L, 0L, -27273042329614L, false);
+      array[5] = new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 19), EffectKind.AddSubtract, -27273042329606L, -27273042329614L, 0L, false);
+      array[6] = new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 19), EffectKind.AddSubtract, -27273042329606L, -27273042329613L, 0L, false);
+      array[7] = new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 19), EffectKind.Sine, -27273042329612L, 4320000L, 0L, false);
+      array[8] = new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 19), EffectKind.Sine, -27273042329612L, 2160000L, 0L, false);
+      array[9] = new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 19), EffectKind.AddSubtract, -27273042329607L, 0L, -27273042329619L, false);
+      array[10] = new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 19), EffectKind.AddSubtract, -27273042329607L, 0L, -27273042329620L, false);
+      array[11] = new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 19), EffectKind.AddSubtract, -27273042329607L, -27273042329620L, 0L, false);
+      array[12] = new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 19), EffectKind.AddSubtract, -27273042329607L, -27273042329619L, 0L, false);
+      array[13] = new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 19), EffectKind.MultiplyDivide, -27273042329603L, 1L, 2L, true);
+      array[14] = new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 19), EffectKind.MultiplyDivide, -27273042329602L, 1L, 2L, true);
+      array[15] = new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 19), EffectKind.MultiplyDivide, -27273042329601L, 1L, 4L, true);
+      array[16] = new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 19), EffectKind.MultiplyDivide, -27273042329601L, 1L, 2L, true);
+      array[17] = new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.GetString("", 19), EffectKind.MultiplyDivide, -27273042329601L, 3L, 4L, true);
+      FormulaTerm[] guideList = array;
       array2 = new ShapeGeometry3.GuideDefinition[10]
       {
         new ShapeGeometry3.GuideDefinition(-27273042329618L, -27273042329622L, 0L),

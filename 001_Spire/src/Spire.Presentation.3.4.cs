@@ -40,7 +40,7 @@ internal class FullLayoutPreset
 	{
 		int keyIndex = 4;
 		ShapeAdjust[] adjusts;
-		sprៃ[] formulas;
+		FormulaTerm[] formulas;
 		ShapeGeometry3.GuideDefinition[] guideDefinitions;
 		ShapeGeometry3.AdjustEntry[] adjustEntries;
 		spr᳒[] paths;
@@ -51,93 +51,93 @@ internal class FullLayoutPreset
 		adjusts[1] = new ShapeAdjust(TextLineFormatCollection.b("", keyIndex), 25000L);
 		adjusts[2] = new ShapeAdjust(TextLineFormatCollection.b("", keyIndex), 25000L);
 		adjusts[3] = new ShapeAdjust(TextLineFormatCollection.b("", keyIndex), 64977L);
-		formulas = new sprៃ[22];
-		formulas[0] = new sprៃ
-		(TextLineFormatCollection.b("", keyIndex), (GuideKind)0, 
+		formulas = new FormulaTerm[22];
+		formulas[0] = new FormulaTerm
+		(TextLineFormatCollection.b("", keyIndex), (EffectKind)0, 
 		50000L, -27273042329602L, 
 		-27273042329604L, false);
-		formulas[1] = new sprៃ
-		(TextLineFormatCollection.b("", keyIndex), (GuideKind)11, 
+		formulas[1] = new FormulaTerm
+		(TextLineFormatCollection.b("", keyIndex), (EffectKind)11, 
 		0L, 27273042316902L, 
 		-27273042329612L, false);
-		formulas[2] = new sprៃ
-		(TextLineFormatCollection.b("", keyIndex), (GuideKind)0, 
+		formulas[2] = new FormulaTerm
+		(TextLineFormatCollection.b("", keyIndex), (EffectKind)0, 
 		-27273042329613L, 2L, 
 		1L, false);
-		formulas[3] = new sprៃ
-		(TextLineFormatCollection.b("", keyIndex), (GuideKind)11, 
+		formulas[3] = new FormulaTerm
+		(TextLineFormatCollection.b("", keyIndex), (EffectKind)11, 
 		0L, 27273042316901L, 
 		-27273042329614L, false);
-		formulas[4] = new sprៃ
-		(TextLineFormatCollection.b("", keyIndex), (GuideKind)0, 
+		formulas[4] = new FormulaTerm
+		(TextLineFormatCollection.b("", keyIndex), (EffectKind)0, 
 		100000L, -27273042329603L, 
 		-27273042329604L, false);
-		formulas[5] = new sprៃ
-		(TextLineFormatCollection.b("", keyIndex), (GuideKind)11, 
+		formulas[5] = new FormulaTerm
+		(TextLineFormatCollection.b("", keyIndex), (EffectKind)11, 
 		0L, 27273042316903L, 
 		-27273042329616L, false);
-		formulas[6] = new sprៃ
-		(TextLineFormatCollection.b("", keyIndex), (GuideKind)0, 
+		formulas[6] = new FormulaTerm
+		(TextLineFormatCollection.b("", keyIndex), (EffectKind)0, 
 		-27273042329617L, -27273042329604L, 
 		-27273042329603L, false);
-		formulas[7] = new sprៃ
-		(TextLineFormatCollection.b("", keyIndex), (GuideKind)1, 
+		formulas[7] = new FormulaTerm
+		(TextLineFormatCollection.b("", keyIndex), (EffectKind)1, 
 		100000L, 0L, 
 		-27273042329618L, false);
-		formulas[8] = new sprៃ
-		(TextLineFormatCollection.b("", keyIndex), (GuideKind)11, 
+		formulas[8] = new FormulaTerm
+		(TextLineFormatCollection.b("", keyIndex), (EffectKind)11, 
 		0L, 27273042316904L, 
 		-27273042329619L, false);
-		formulas[9] = new sprៃ
-		(TextLineFormatCollection.b("", keyIndex), (GuideKind)0, 
+		formulas[9] = new FormulaTerm
+		(TextLineFormatCollection.b("", keyIndex), (EffectKind)0, 
 		-27273042329604L, -27273042329613L, 
 		100000L, false);
-		formulas[10] = new sprៃ
-		(TextLineFormatCollection.b("", keyIndex), (GuideKind)0, 
+		formulas[10] = new FormulaTerm
+		(TextLineFormatCollection.b("", keyIndex), (EffectKind)0, 
 		-27273042329604L, -27273042329615L, 
 		200000L, false);
-		formulas[11] = new sprៃ
-		(TextLineFormatCollection.b("", keyIndex), (GuideKind)1, 
+		formulas[11] = new FormulaTerm
+		(TextLineFormatCollection.b("", keyIndex), (EffectKind)1, 
 		-27273042329606L, 0L, 
 		-27273042329621L, false);
-		formulas[12] = new sprៃ
-		(TextLineFormatCollection.b("", keyIndex), (GuideKind)1, 
+		formulas[12] = new FormulaTerm
+		(TextLineFormatCollection.b("", keyIndex), (EffectKind)1, 
 		-27273042329606L, 0L, 
 		-27273042329622L, false);
-		formulas[13] = new sprៃ
-		(TextLineFormatCollection.b("", keyIndex), (GuideKind)1, 
+		formulas[13] = new FormulaTerm
+		(TextLineFormatCollection.b("", keyIndex), (EffectKind)1, 
 		-27273042329606L, -27273042329622L, 
 		0L, false);
-		formulas[14] = new sprៃ
-		(TextLineFormatCollection.b("", keyIndex), (GuideKind)1, 
+		formulas[14] = new FormulaTerm
+		(TextLineFormatCollection.b("", keyIndex), (EffectKind)1, 
 		-27273042329606L, -27273042329621L, 
 		0L, false);
-		formulas[15] = new sprៃ
-		(TextLineFormatCollection.b("", keyIndex), (GuideKind)0, 
+		formulas[15] = new FormulaTerm
+		(TextLineFormatCollection.b("", keyIndex), (EffectKind)0, 
 		-27273042329604L, -27273042329617L, 
 		100000L, false);
-		formulas[16] = new sprៃ
-		(TextLineFormatCollection.b("", keyIndex), (GuideKind)0, 
+		formulas[16] = new FormulaTerm
+		(TextLineFormatCollection.b("", keyIndex), (EffectKind)0, 
 		-27273042329603L, -27273042329620L, 
 		100000L, false);
-		formulas[17] = new sprៃ
-		(TextLineFormatCollection.b("", keyIndex), (GuideKind)1, 
+		formulas[17] = new FormulaTerm
+		(TextLineFormatCollection.b("", keyIndex), (EffectKind)1, 
 		-27273042329611L, 0L, 
 		-27273042329628L, false);
-		formulas[18] = new sprៃ
-		(TextLineFormatCollection.b("", keyIndex), (GuideKind)2, 
+		formulas[18] = new FormulaTerm
+		(TextLineFormatCollection.b("", keyIndex), (EffectKind)2, 
 		-27273042329629L, -27273042329611L, 
 		2L, false);
-		formulas[19] = new sprៃ
-		(TextLineFormatCollection.b("", keyIndex), (GuideKind)0, 
+		formulas[19] = new FormulaTerm
+		(TextLineFormatCollection.b("", keyIndex), (EffectKind)0, 
 		-27273042329601L, 3L, 
 		4L, true);
-		formulas[20] = new sprៃ
-		(TextLineFormatCollection.b("", keyIndex), (GuideKind)0, 
+		formulas[20] = new FormulaTerm
+		(TextLineFormatCollection.b("", keyIndex), (EffectKind)0, 
 		-27273042329601L, 1L, 
 		2L, true);
-		formulas[21] = new sprៃ
-		(TextLineFormatCollection.b("", keyIndex), (GuideKind)0, 
+		formulas[21] = new FormulaTerm
+		(TextLineFormatCollection.b("", keyIndex), (EffectKind)0, 
 		-27273042329601L, 1L, 
 		4L, true);
 		guideDefinitions = new ShapeGeometry3.GuideDefinition[4];
@@ -182,61 +182,61 @@ internal class CompactLayoutPreset
 		int keyIndex = 2;
 
 		ShapeAdjust[] adjusts = new ShapeAdjust[0];
-		sprៃ[] formulas = new sprៃ[14];
-		formulas[0] = new sprៃ
-		(TextLineFormatCollection.b("", keyIndex), (GuideKind)0, 
+		FormulaTerm[] formulas = new FormulaTerm[14];
+		formulas[0] = new FormulaTerm
+		(TextLineFormatCollection.b("", keyIndex), (EffectKind)0, 
 		-27273042329602L, 9722L, 
 		21600L, false);
-		formulas[1] = new sprៃ
-		(TextLineFormatCollection.b("", keyIndex), (GuideKind)0, 
+		formulas[1] = new FormulaTerm
+		(TextLineFormatCollection.b("", keyIndex), (EffectKind)0, 
 		-27273042329602L, 5372L, 
 		21600L, false);
-		formulas[2] = new sprៃ
-		(TextLineFormatCollection.b("", keyIndex), (GuideKind)0, 
+		formulas[2] = new FormulaTerm
+		(TextLineFormatCollection.b("", keyIndex), (EffectKind)0, 
 		-27273042329602L, 11612L, 
 		21600L, false);
-		formulas[3] = new sprៃ
-		(TextLineFormatCollection.b("", keyIndex), (GuideKind)0, 
+		formulas[3] = new FormulaTerm
+		(TextLineFormatCollection.b("", keyIndex), (EffectKind)0, 
 		-27273042329602L, 14640L, 
 		21600L, false);
-		formulas[4] = new sprៃ
-		(TextLineFormatCollection.b("", keyIndex), (GuideKind)0, 
+		formulas[4] = new FormulaTerm
+		(TextLineFormatCollection.b("", keyIndex), (EffectKind)0, 
 		-27273042329603L, 1887L, 
 		21600L, false);
-		formulas[5] = new sprៃ
-		(TextLineFormatCollection.b("", keyIndex), (GuideKind)0, 
+		formulas[5] = new FormulaTerm
+		(TextLineFormatCollection.b("", keyIndex), (EffectKind)0, 
 		-27273042329603L, 6382L, 
 		21600L, false);
-		formulas[6] = new sprៃ
-		(TextLineFormatCollection.b("", keyIndex), (GuideKind)0, 
+		formulas[6] = new FormulaTerm
+		(TextLineFormatCollection.b("", keyIndex), (EffectKind)0, 
 		-27273042329603L, 12877L, 
 		21600L, false);
-		formulas[7] = new sprៃ
-		(TextLineFormatCollection.b("", keyIndex), (GuideKind)0, 
+		formulas[7] = new FormulaTerm
+		(TextLineFormatCollection.b("", keyIndex), (EffectKind)0, 
 		-27273042329603L, 19712L, 
 		21600L, false);
-		formulas[8] = new sprៃ
-		(TextLineFormatCollection.b("", keyIndex), (GuideKind)0, 
+		formulas[8] = new FormulaTerm
+		(TextLineFormatCollection.b("", keyIndex), (EffectKind)0, 
 		-27273042329603L, 18842L, 
 		21600L, false);
-		formulas[9] = new sprៃ
-		(TextLineFormatCollection.b("", keyIndex), (GuideKind)0, 
+		formulas[9] = new FormulaTerm
+		(TextLineFormatCollection.b("", keyIndex), (EffectKind)0, 
 		-27273042329603L, 15935L, 
 		21600L, false);
-		formulas[10] = new sprៃ
-		(TextLineFormatCollection.b("", keyIndex), (GuideKind)0, 
+		formulas[10] = new FormulaTerm
+		(TextLineFormatCollection.b("", keyIndex), (EffectKind)0, 
 		-27273042329603L, 6645L, 
 		21600L, false);
-		formulas[11] = new sprៃ
-		(TextLineFormatCollection.b("", keyIndex), (GuideKind)0, 
+		formulas[11] = new FormulaTerm
+		(TextLineFormatCollection.b("", keyIndex), (EffectKind)0, 
 		-27273042329601L, 3L, 
 		4L, true);
-		formulas[12] = new sprៃ
-		(TextLineFormatCollection.b("", keyIndex), (GuideKind)0, 
+		formulas[12] = new FormulaTerm
+		(TextLineFormatCollection.b("", keyIndex), (EffectKind)0, 
 		-27273042329601L, 1L, 
 		2L, true);
-		formulas[13] = new sprៃ
-		(TextLineFormatCollection.b("", keyIndex), (GuideKind)0, 
+		formulas[13] = new FormulaTerm
+		(TextLineFormatCollection.b("", keyIndex), (EffectKind)0, 
 		-27273042329601L, 1L, 
 		4L, true);
 		ShapeGeometry3.GuideDefinition[] guideDefinitions = new ShapeGeometry3.GuideDefinition[4];
@@ -294,49 +294,49 @@ internal class ShortLayoutPreset
 		int keyIndex = 15;
 
 		ShapeAdjust[] adjusts = new ShapeAdjust[0];
-		sprៃ[] formulas = new sprៃ[11];
-		formulas[0] = new sprៃ
-		(TextLineFormatCollection.b("", keyIndex), (GuideKind)0, 
+		FormulaTerm[] formulas = new FormulaTerm[11];
+		formulas[0] = new FormulaTerm
+		(TextLineFormatCollection.b("", keyIndex), (EffectKind)0, 
 		-27273042329602L, 2894L, 
 		21600L, false);
-		formulas[1] = new sprៃ
-		(TextLineFormatCollection.b("", keyIndex), (GuideKind)0, 
+		formulas[1] = new FormulaTerm
+		(TextLineFormatCollection.b("", keyIndex), (EffectKind)0, 
 		-27273042329602L, 7906L, 
 		21600L, false);
-		formulas[2] = new sprៃ
-		(TextLineFormatCollection.b("", keyIndex), (GuideKind)0, 
+		formulas[2] = new FormulaTerm
+		(TextLineFormatCollection.b("", keyIndex), (EffectKind)0, 
 		-27273042329602L, 13694L, 
 		21600L, false);
-		formulas[3] = new sprៃ
-		(TextLineFormatCollection.b("", keyIndex), (GuideKind)0, 
+		formulas[3] = new FormulaTerm
+		(TextLineFormatCollection.b("", keyIndex), (EffectKind)0, 
 		-27273042329602L, 18706L, 
 		21600L, false);
-		formulas[4] = new sprៃ
-		(TextLineFormatCollection.b("", keyIndex), (GuideKind)0, 
+		formulas[4] = new FormulaTerm
+		(TextLineFormatCollection.b("", keyIndex), (EffectKind)0, 
 		-27273042329603L, 2894L, 
 		21600L, false);
-		formulas[5] = new sprៃ
-		(TextLineFormatCollection.b("", keyIndex), (GuideKind)0, 
+		formulas[5] = new FormulaTerm
+		(TextLineFormatCollection.b("", keyIndex), (EffectKind)0, 
 		-27273042329603L, 7906L, 
 		21600L, false);
-		formulas[6] = new sprៃ
-		(TextLineFormatCollection.b("", keyIndex), (GuideKind)0, 
+		formulas[6] = new FormulaTerm
+		(TextLineFormatCollection.b("", keyIndex), (EffectKind)0, 
 		-27273042329603L, 13694L, 
 		21600L, false);
-		formulas[7] = new sprៃ
-		(TextLineFormatCollection.b("", keyIndex), (GuideKind)0, 
+		formulas[7] = new FormulaTerm
+		(TextLineFormatCollection.b("", keyIndex), (EffectKind)0, 
 		-27273042329603L, 18706L, 
 		21600L, false);
-		formulas[8] = new sprៃ
-		(TextLineFormatCollection.b("", keyIndex), (GuideKind)0, 
+		formulas[8] = new FormulaTerm
+		(TextLineFormatCollection.b("", keyIndex), (EffectKind)0, 
 		-27273042329601L, 1L, 
 		4L, true);
-		formulas[9] = new sprៃ
-		(TextLineFormatCollection.b("", keyIndex), (GuideKind)0, 
+		formulas[9] = new FormulaTerm
+		(TextLineFormatCollection.b("", keyIndex), (EffectKind)0, 
 		-27273042329601L, 1L, 
 		2L, true);
-		formulas[10] = new sprៃ
-		(TextLineFormatCollection.b("", keyIndex), (GuideKind)0, 
+		formulas[10] = new FormulaTerm
+		(TextLineFormatCollection.b("", keyIndex), (EffectKind)0, 
 		-27273042329601L, 3L, 
 		4L, true);
 		ShapeGeometry3.GuideDefinition[] guideDefinitions = new ShapeGeometry3.GuideDefinition[12];
@@ -384,7 +384,7 @@ internal class MinimalLayoutPreset
 	{
 		int keyIndex = 14;
 		ShapeAdjust[] adjusts;
-		sprៃ[] formulas;
+		FormulaTerm[] formulas;
 		ShapeGeometry3.AdjustEntry[] adjustEntries;
 		spr᳒[] paths;
 		PathCommand[] commands;
@@ -392,45 +392,45 @@ internal class MinimalLayoutPreset
 		adjusts = new ShapeAdjust[2];
 		adjusts[0] = new ShapeAdjust(TextLineFormatCollection.b("", keyIndex), 50000L);
 		adjusts[1] = new ShapeAdjust(TextLineFormatCollection.b("", keyIndex), 50000L);
-		formulas = new sprៃ[10];
-		formulas[0] = new sprៃ
-		(TextLineFormatCollection.b("", keyIndex), (GuideKind)0, 
+		formulas = new FormulaTerm[10];
+		formulas[0] = new FormulaTerm
+		(TextLineFormatCollection.b("", keyIndex), (EffectKind)0, 
 		-27273042329602L, 27273042316901L, 
 		100000L, false);
-		formulas[1] = new sprៃ
-		(TextLineFormatCollection.b("", keyIndex), (GuideKind)2, 
+		formulas[1] = new FormulaTerm
+		(TextLineFormatCollection.b("", keyIndex), (EffectKind)2, 
 		-27273042329608L, -27273042329612L, 
 		2L, false);
-		formulas[2] = new sprៃ
-		(TextLineFormatCollection.b("", keyIndex), (GuideKind)2, 
+		formulas[2] = new FormulaTerm
+		(TextLineFormatCollection.b("", keyIndex), (EffectKind)2, 
 		-27273042329610L, -27273042329612L, 
 		2L, false);
-		formulas[3] = new sprៃ
-		(TextLineFormatCollection.b("", keyIndex), (GuideKind)2, 
+		formulas[3] = new FormulaTerm
+		(TextLineFormatCollection.b("", keyIndex), (EffectKind)2, 
 		-27273042329612L, -27273042329614L, 
 		2L, false);
-		formulas[4] = new sprៃ
-		(TextLineFormatCollection.b("", keyIndex), (GuideKind)2, 
+		formulas[4] = new FormulaTerm
+		(TextLineFormatCollection.b("", keyIndex), (EffectKind)2, 
 		-27273042329614L, -27273042329610L, 
 		2L, false);
-		formulas[5] = new sprៃ
-		(TextLineFormatCollection.b("", keyIndex), (GuideKind)0, 
+		formulas[5] = new FormulaTerm
+		(TextLineFormatCollection.b("", keyIndex), (EffectKind)0, 
 		-27273042329603L, 27273042316902L, 
 		100000L, false);
-		formulas[6] = new sprៃ
-		(TextLineFormatCollection.b("", keyIndex), (GuideKind)2, 
+		formulas[6] = new FormulaTerm
+		(TextLineFormatCollection.b("", keyIndex), (EffectKind)2, 
 		-27273042329609L, -27273042329617L, 
 		2L, false);
-		formulas[7] = new sprៃ
-		(TextLineFormatCollection.b("", keyIndex), (GuideKind)2, 
+		formulas[7] = new FormulaTerm
+		(TextLineFormatCollection.b("", keyIndex), (EffectKind)2, 
 		-27273042329609L, -27273042329618L, 
 		2L, false);
-		formulas[8] = new sprៃ
-		(TextLineFormatCollection.b("", keyIndex), (GuideKind)2, 
+		formulas[8] = new FormulaTerm
+		(TextLineFormatCollection.b("", keyIndex), (EffectKind)2, 
 		-27273042329618L, -27273042329617L, 
 		2L, false);
-		formulas[9] = new sprៃ
-		(TextLineFormatCollection.b("", keyIndex), (GuideKind)2, 
+		formulas[9] = new FormulaTerm
+		(TextLineFormatCollection.b("", keyIndex), (EffectKind)2, 
 		-27273042329611L, -27273042329617L, 
 		2L, false);
 		adjustEntries = new ShapeGeometry3.AdjustEntry[2];

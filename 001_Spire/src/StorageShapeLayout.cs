@@ -3,12 +3,12 @@ internal class StorageShapeLayout
 	public static ShapeGeometry3 Create()
 	{
 		Spire.Presentation.ShapeAdjust[] adjusts = new Spire.Presentation.ShapeAdjust[0];
-		GuideFormula[] formulas = new GuideFormula[5];
-		formulas[0] = new GuideFormula(Spire.Presentation.Collections.TextLineFormatCollection.DecodeString("", 18), GuideKind.MultiplyDivide, -27273042329601L, 3L, 4L, true);
-		formulas[1] = new GuideFormula(Spire.Presentation.Collections.TextLineFormatCollection.DecodeString("", 18), GuideKind.MultiplyDivide, -27273042329601L, 1L, 2L, true);
-		formulas[2] = new GuideFormula(Spire.Presentation.Collections.TextLineFormatCollection.DecodeString("", 18), GuideKind.MultiplyDivide, -27273042329601L, 1L, 4L, true);
-		formulas[3] = new GuideFormula(Spire.Presentation.Collections.TextLineFormatCollection.DecodeString("", 18), GuideKind.MultiplyDivide, -27273042329602L, 1L, 8L, true);
-		formulas[4] = new GuideFormula(Spire.Presentation.Collections.TextLineFormatCollection.DecodeString("", 18), GuideKind.MultiplyDivide, -27273042329603L, 1L, 8L, true);
+		FormulaTerm[] formulas = new FormulaTerm[5];
+		formulas[0] = new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.DecodeString("", 18), EffectKind.MultiplyDivide, -27273042329601L, 3L, 4L, true);
+		formulas[1] = new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.DecodeString("", 18), EffectKind.MultiplyDivide, -27273042329601L, 1L, 2L, true);
+		formulas[2] = new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.DecodeString("", 18), EffectKind.MultiplyDivide, -27273042329601L, 1L, 4L, true);
+		formulas[3] = new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.DecodeString("", 18), EffectKind.MultiplyDivide, -27273042329602L, 1L, 8L, true);
+		formulas[4] = new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.DecodeString("", 18), EffectKind.MultiplyDivide, -27273042329603L, 1L, 8L, true);
 		ShapeGeometry3.GuideDefinition[] sites = new ShapeGeometry3.GuideDefinition[4];
 		sites[0] = new ShapeGeometry3.GuideDefinition(-27273042329606L, -27273042329609L, -27273042329612L);
 		sites[1] = new ShapeGeometry3.GuideDefinition(-27273042329608L, -27273042329607L, -27273042329613L);

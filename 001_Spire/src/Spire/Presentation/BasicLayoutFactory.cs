@@ -10,24 +10,24 @@ namespace Spire.Presentation
                 new Spire.Presentation.ShapeAdjust(Spire.Presentation.Collections.TextLineFormatCollection.b("", stringKey), 16667L),
                 new Spire.Presentation.ShapeAdjust(Spire.Presentation.Collections.TextLineFormatCollection.b("", stringKey), 0L)
             };
-            GuideFormula[] formulas = new GuideFormula[]
+            FormulaTerm[] formulas = new FormulaTerm[]
             {
-                new GuideFormula(Spire.Presentation.Collections.TextLineFormatCollection.b("", stringKey), GuideKind.Pin, 0L, 27273042316901L, 50000L, false),
-                new GuideFormula(Spire.Presentation.Collections.TextLineFormatCollection.b("", stringKey), GuideKind.Pin, 0L, 27273042316902L, 50000L, false),
-                new GuideFormula(Spire.Presentation.Collections.TextLineFormatCollection.b("", stringKey), GuideKind.MultiplyDivide, -27273042329604L, -27273042329612L, 100000L, false),
-                new GuideFormula(Spire.Presentation.Collections.TextLineFormatCollection.b("", stringKey), GuideKind.AddSubtract, -27273042329611L, 0L, -27273042329614L, false),
-                new GuideFormula(Spire.Presentation.Collections.TextLineFormatCollection.b("", stringKey), GuideKind.MultiplyDivide, -27273042329604L, -27273042329613L, 100000L, false),
-                new GuideFormula(Spire.Presentation.Collections.TextLineFormatCollection.b("", stringKey), GuideKind.AddSubtract, -27273042329610L, 0L, -27273042329616L, false),
-                new GuideFormula(Spire.Presentation.Collections.TextLineFormatCollection.b("", stringKey), GuideKind.AddSubtract, -27273042329611L, 0L, -27273042329616L, false),
-                new GuideFormula(Spire.Presentation.Collections.TextLineFormatCollection.b("", stringKey), GuideKind.MultiplyDivide, -27273042329614L, 29289L, 100000L, false),
-                new GuideFormula(Spire.Presentation.Collections.TextLineFormatCollection.b("", stringKey), GuideKind.MultiplyDivide, -27273042329616L, 29289L, 100000L, false),
-                new GuideFormula(Spire.Presentation.Collections.TextLineFormatCollection.b("", stringKey), GuideKind.AddSubtract, -27273042329619L, 0L, -27273042329620L, false),
-                new GuideFormula(Spire.Presentation.Collections.TextLineFormatCollection.b("", stringKey), GuideKind.IfElse, -27273042329621L, -27273042329619L, -27273042329620L, false),
-                new GuideFormula(Spire.Presentation.Collections.TextLineFormatCollection.b("", stringKey), GuideKind.AddSubtract, -27273042329610L, 0L, -27273042329622L, false),
-                new GuideFormula(Spire.Presentation.Collections.TextLineFormatCollection.b("", stringKey), GuideKind.AddSubtract, -27273042329611L, 0L, -27273042329622L, false),
-                new GuideFormula(Spire.Presentation.Collections.TextLineFormatCollection.b("", stringKey), GuideKind.MultiplyDivide, -27273042329601L, 1L, 4L, true),
-                new GuideFormula(Spire.Presentation.Collections.TextLineFormatCollection.b("", stringKey), GuideKind.MultiplyDivide, -27273042329601L, 1L, 2L, true),
-                new GuideFormula(Spire.Presentation.Collections.TextLineFormatCollection.b("", stringKey), GuideKind.MultiplyDivide, -27273042329601L, 3L, 4L, true)
+                new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.b("", stringKey), EffectKind.Pin, 0L, 27273042316901L, 50000L, false),
+                new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.b("", stringKey), EffectKind.Pin, 0L, 27273042316902L, 50000L, false),
+                new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.b("", stringKey), EffectKind.MultiplyDivide, -27273042329604L, -27273042329612L, 100000L, false),
+                new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.b("", stringKey), EffectKind.AddSubtract, -27273042329611L, 0L, -27273042329614L, false),
+                new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.b("", stringKey), EffectKind.MultiplyDivide, -27273042329604L, -27273042329613L, 100000L, false),
+                new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.b("", stringKey), EffectKind.AddSubtract, -27273042329610L, 0L, -27273042329616L, false),
+                new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.b("", stringKey), EffectKind.AddSubtract, -27273042329611L, 0L, -27273042329616L, false),
+                new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.b("", stringKey), EffectKind.MultiplyDivide, -27273042329614L, 29289L, 100000L, false),
+                new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.b("", stringKey), EffectKind.MultiplyDivide, -27273042329616L, 29289L, 100000L, false),
+                new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.b("", stringKey), EffectKind.AddSubtract, -27273042329619L, 0L, -27273042329620L, false),
+                new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.b("", stringKey), EffectKind.IfElse, -27273042329621L, -27273042329619L, -27273042329620L, false),
+                new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.b("", stringKey), EffectKind.AddSubtract, -27273042329610L, 0L, -27273042329622L, false),
+                new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.b("", stringKey), EffectKind.AddSubtract, -27273042329611L, 0L, -27273042329622L, false),
+                new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.b("", stringKey), EffectKind.MultiplyDivide, -27273042329601L, 1L, 4L, true),
+                new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.b("", stringKey), EffectKind.MultiplyDivide, -27273042329601L, 1L, 2L, true),
+                new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.b("", stringKey), EffectKind.MultiplyDivide, -27273042329601L, 3L, 4L, true)
             };
             ShapeGeometry3.GuideDefinition[] guides = new ShapeGeometry3.GuideDefinition[]
             {

@@ -12,15 +12,15 @@ namespace Spire.Presentation
                 new Spire.Presentation.ShapeAdjust(Spire.Presentation.Collections.TextLineFormatCollection.b("", stringKey), 112500L),
                 new Spire.Presentation.ShapeAdjust(Spire.Presentation.Collections.TextLineFormatCollection.b("", stringKey), -38333L)
             };
-            GuideFormula[] formulas = new GuideFormula[]
+            FormulaTerm[] formulas = new FormulaTerm[]
             {
-                new GuideFormula(Spire.Presentation.Collections.TextLineFormatCollection.b("", stringKey), GuideKind.MultiplyDivide, -27273042329603L, 27273042316901L, 100000L, false),
-                new GuideFormula(Spire.Presentation.Collections.TextLineFormatCollection.b("", stringKey), GuideKind.MultiplyDivide, -27273042329602L, 27273042316902L, 100000L, false),
-                new GuideFormula(Spire.Presentation.Collections.TextLineFormatCollection.b("", stringKey), GuideKind.MultiplyDivide, -27273042329603L, 27273042316903L, 100000L, false),
-                new GuideFormula(Spire.Presentation.Collections.TextLineFormatCollection.b("", stringKey), GuideKind.MultiplyDivide, -27273042329602L, 27273042316904L, 100000L, false),
-                new GuideFormula(Spire.Presentation.Collections.TextLineFormatCollection.b("", stringKey), GuideKind.MultiplyDivide, -27273042329601L, 1L, 4L, true),
-                new GuideFormula(Spire.Presentation.Collections.TextLineFormatCollection.b("", stringKey), GuideKind.MultiplyDivide, -27273042329601L, 1L, 2L, true),
-                new GuideFormula(Spire.Presentation.Collections.TextLineFormatCollection.b("", stringKey), GuideKind.MultiplyDivide, -27273042329601L, 3L, 4L, true)
+                new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.b("", stringKey), EffectKind.MultiplyDivide, -27273042329603L, 27273042316901L, 100000L, false),
+                new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.b("", stringKey), EffectKind.MultiplyDivide, -27273042329602L, 27273042316902L, 100000L, false),
+                new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.b("", stringKey), EffectKind.MultiplyDivide, -27273042329603L, 27273042316903L, 100000L, false),
+                new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.b("", stringKey), EffectKind.MultiplyDivide, -27273042329602L, 27273042316904L, 100000L, false),
+                new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.b("", stringKey), EffectKind.MultiplyDivide, -27273042329601L, 1L, 4L, true),
+                new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.b("", stringKey), EffectKind.MultiplyDivide, -27273042329601L, 1L, 2L, true),
+                new FormulaTerm(Spire.Presentation.Collections.TextLineFormatCollection.b("", stringKey), EffectKind.MultiplyDivide, -27273042329601L, 3L, 4L, true)
             };
             ShapeGeometry3.GuideDefinition[] guides = new ShapeGeometry3.GuideDefinition[]
             {

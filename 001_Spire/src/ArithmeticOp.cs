@@ -1,0 +1,32 @@
+// ArithmeticOp: written from its callers (this fragment holds no definition of it): the members the code names.
+internal enum ArithmeticOp
+{
+    Abs = 0,
+    Absolute = 1,
+    AddDivide = 2,
+    AddSubtract = 3,
+    ArcTan = 4,
+    ArcTan2 = 5,
+    Cos = 6,
+    CosArcTan = 7,
+    CosArcTan2 = 8,
+    Cosine = 9,
+    IfElse = 10,
+    Max = 11,
+    Maximum = 12,
+    Min = 13,
+    Minimum = 14,
+    Mod = 15,
+    Modulus = 16,
+    MultiplyDivide = 17,
+    Pin = 18,
+    Sin = 19,
+    SinArcTan = 20,
+    SinArcTan2 = 21,
+    Sine = 22,
+    Sqrt = 23,
+    SquareRoot = 24,
+    Tan = 25,
+    Tangent = 26,
+    Value = 27
+}

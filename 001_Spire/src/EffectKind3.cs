@@ -1,0 +1,33 @@
+// EffectKind3: written from its callers (this fragment holds no definition of it): the members the code names.
+internal enum EffectKind3
+{
+    Axis = 0,
+    AxisTitle = 1,
+    Border = 2,
+    ChartArea = 3,
+    DataLabel = 4,
+    DataPoint = 5,
+    DisplayUnitLabel = 6,
+    DownBars = 7,
+    DropLines = 8,
+    ErrorBars = 9,
+    Floor = 10,
+    HighLowLines = 11,
+    LeaderLines = 12,
+    LegendEntry = 13,
+    Line = 14,
+    MajorGridlines = 15,
+    Marker = 16,
+    MinorGridlines = 17,
+    Outline = 18,
+    Page = 19,
+    PlotArea = 20,
+    Series = 21,
+    SeriesLines = 22,
+    SideWall = 23,
+    Subtitle = 24,
+    Title = 25,
+    TrendLine = 26,
+    UpBars = 27,
+    Zoom = 28
+}

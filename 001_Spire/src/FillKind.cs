@@ -1,0 +1,33 @@
+// FillKind: written from its callers (this fragment holds no definition of it): the members the code names.
+internal enum FillKind
+{
+    None = 0,
+    Body = 1,
+    BottomLeftDiagonal = 2,
+    BottomRightDiagonal = 3,
+    Circular = 4,
+    Default = 5,
+    Drawing = 6,
+    FromCenter = 7,
+    FromCorner1 = 8,
+    FromCorner2 = 9,
+    FromCorner3 = 10,
+    FromCorner4 = 11,
+    Hold = 12,
+    Inline = 13,
+    Linear = 14,
+    Other = 15,
+    Path = 16,
+    Picture = 17,
+    Radial = 18,
+    Rectangle = 19,
+    Rectangular = 20,
+    ShadeToTitle = 21,
+    Shape = 22,
+    TileInBottomLeftCorner = 23,
+    TileInBottomRightCorner = 24,
+    TileInTopLeftcorner = 25,
+    TileInTopRightCorner = 26,
+    TopLeftDiagonal = 27,
+    TopRightDiagonal = 28
+}

@@ -1,0 +1,33 @@
+// LayoutPhase: written from its callers (this fragment holds no definition of it): the members the code names.
+internal enum LayoutPhase
+{
+    None = 0,
+    Basic = 1,
+    Basic3D = 2,
+    BottomToTop = 3,
+    Box = 4,
+    Clustered = 5,
+    Clustered3D = 6,
+    Cone = 7,
+    ConeToMax = 8,
+    Cylinder = 9,
+    FromBottom = 10,
+    FromLeft = 11,
+    FromRight = 12,
+    FromTop = 13,
+    LeftToRight = 14,
+    PercentStacked = 15,
+    PercentStacked3D = 16,
+    Plain = 17,
+    Pyramid = 18,
+    PyramidToMaximum = 19,
+    Ranged = 20,
+    Ranged3D = 21,
+    RightToLeft = 22,
+    Ring = 23,
+    Stacked = 24,
+    Stacked3D = 25,
+    StackedRing = 26,
+    Traced = 27,
+    TracedRing = 28
+}
