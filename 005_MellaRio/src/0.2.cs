@@ -1,6 +1,6 @@
 using System;
 using System.Drawing;
-internal class PageWriter : PacketBase
+internal partial class PageWriter : PacketBase
 {
     private PaletteMapper palette;
     internal PageWriter(SheetContext2 context, PaletteMapper palette)

@@ -10,7 +10,7 @@ using MellaRio.Base.Writers.Drawing;
 /// Record with row and column counts, first and last row indexes and a 16-bit flags value; the
 /// accessors only read and write the inherited fields.
 /// </summary>
-internal class SpreadsheetRecord : RecordBase3
+internal partial class SpreadsheetRecord : RecordBase3
 {
     #region Methods
 

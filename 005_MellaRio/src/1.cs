@@ -453,7 +453,7 @@ internal class Md5State
 	public uint[] Block = new uint[16u];
 }
 
-class ColorStyle
+partial class ColorStyle
 {
 
 	private ColorValue color;

@@ -1,4 +1,4 @@
-internal class CellRecordWriter {
+internal partial class CellRecordWriter {
     private int _maxRow;
     private int _maxColumn;
     private WorkbookContext _sheet;

@@ -7,7 +7,7 @@ using System.Drawing.Drawing2D;
 /// crossing line. It holds no state, so every method reads and writes only through the model it is
 /// given.
 /// </summary>
-internal struct LayoutHelper
+internal partial struct LayoutHelper
 {
     /// <summary>
     /// Works out the plot width, height and per-category depth for the given bounds, then centres

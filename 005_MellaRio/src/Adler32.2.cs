@@ -1,6 +1,6 @@
 using System;
 
-class Adler32
+partial class Adler32
 {
     private const int Shift = 16;
     private const int Base = 65521;

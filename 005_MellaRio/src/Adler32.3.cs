@@ -1,6 +1,6 @@
 using System;
 
-internal class Adler32
+internal partial class Adler32
 {
     private const int Shift = 16;
 

@@ -1,4 +1,4 @@
-internal class ChartXmlWriter
+internal partial class ChartXmlWriter
 {
 	private Workbook3 book;
 

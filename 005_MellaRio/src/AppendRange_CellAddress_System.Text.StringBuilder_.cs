@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 
-internal class FormulaWriter
+internal partial class FormulaWriter
 {
     public static void AppendRange(CellAddress address, StringBuilder builder)
     {

@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Collections.Generic;
 
-internal struct ArcFaceRenderer
+internal partial struct ArcFaceRenderer
 {
     private static void CollectConnectorShapes(RenderContext context, IList seriesList, IList pointLists, float baseY, bool drawDropLines, PlotArea plotArea, ArrayList labels, AxisRange axis, Rectangle bounds)
     {

@@ -3,7 +3,7 @@ using System.IO;
 /// Writes the header, entries and string flags into one in-memory stream, then hands it to
 /// Archive2.kem on save.
 /// </summary>
-internal class ArchiveWriter {
+internal partial class ArchiveWriter {
     private BlockGroup blockGroup;
 
     private MemoryStream stream;

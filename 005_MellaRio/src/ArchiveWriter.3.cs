@@ -1,6 +1,6 @@
 using System;
 using System.IO;
-internal class ArchiveWriter {
+internal partial class ArchiveWriter {
     private readonly ArchiveHeader header;
     private readonly ArchiveStream archive;
     internal ArchiveWriter(System.IO.Stream output) {

@@ -5,7 +5,7 @@ using System.Text;
 using System.Xml;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class ArchiveWriter
+internal partial class ArchiveWriter
 {
     // Fields
     private WorkbookContext3 context;

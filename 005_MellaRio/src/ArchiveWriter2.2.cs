@@ -1,7 +1,7 @@
 #pragma warning disable
 using System.IO;
 
-internal class ArchiveWriter2
+internal partial class ArchiveWriter2
 {
     private PackageDocument _workbook;
     private Workbook3 _workbookData;

@@ -6,7 +6,7 @@ using System.Security.Cryptography;
 /// <summary>
 /// Buffers the sheet-index records in memory until SaveToFile passes them to ArchiveWriter.
 /// </summary>
-internal class ArchiveWriter2
+internal partial class ArchiveWriter2
 {
     private PackageWriter2 package;
 

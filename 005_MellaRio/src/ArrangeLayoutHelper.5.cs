@@ -2,7 +2,7 @@
 /// Assigns palette-based line, fill and marker colours to every series in the layout context and
 /// then to each of its data points.
 /// </summary>
-internal class ArrangeLayoutHelper
+internal partial class ArrangeLayoutHelper
 {
     /// <summary>
     /// Works through the series in order. Each series' palette index comes from the series itself,

@@ -1,4 +1,4 @@
-internal class ArrangeLayoutHelper {
+internal partial class ArrangeLayoutHelper {
     /// <summary>
     /// Shared mutable statics start at zero; any change affects every reader.
     /// </summary>

@@ -9,7 +9,7 @@ using MellaRio.Core.Spreadsheet.Charts;
 using MellaRio.Core.Spreadsheet.Shapes;
 using MellaRio.Core.Spreadsheet.Drawings;
 
-class ArrayHelper
+partial class ArrayHelper
 		{
 			internal static bool  IsArray(object  value)
 			{

@@ -1,4 +1,4 @@
-internal class ArrayHelper
+internal partial class ArrayHelper
 {
     internal const byte TextFormulaFlag = 1;
     internal const byte ArrayFormulaFlag = 2;

@@ -1,4 +1,4 @@
-internal class ArrayHelper2
+internal partial class ArrayHelper2
 {
   private ArrayHelper2()
   {

@@ -1,5 +1,5 @@
 using System;
-internal class ArrayHelper2
+internal partial class ArrayHelper2
 {
 	internal static object[][] CopyJaggedArray(object[][] A_0)
 	{

@@ -7,7 +7,7 @@ using System.Data;
 
 #endregion
 
-internal class ArrayOperations
+internal partial class ArrayOperations
 {
     #region 辅助方法
 

@@ -10,7 +10,7 @@ using MellaRio.Core.Spreadsheet;
 [FormulaTokenAttribute(FormulaToken.tArray2)]
 [FormulaTokenAttribute(FormulaToken.tArray3)]
 [FormulaTokenAttribute(FormulaToken.tArray1)]
-internal class ArrayPtg : Ptg, SizeableFormulaToken, ICloneable
+internal partial class ArrayPtg : Ptg, SizeableFormulaToken, ICloneable
 {
     public const byte DoubleTag = 0x01;
     public const byte StringTag = 0x02;

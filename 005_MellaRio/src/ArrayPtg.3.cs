@@ -11,7 +11,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 [FormulaTokenAttribute(FormulaToken.tArray1)]
 [FormulaTokenAttribute(FormulaToken.tArray3)]
 [FormulaTokenAttribute(FormulaToken.tArray2)]
-internal class ArrayPtg : Ptg, FormulaExtraData, ICloneable
+internal partial class ArrayPtg : Ptg, FormulaExtraData, ICloneable
 {
     #region Constants
 

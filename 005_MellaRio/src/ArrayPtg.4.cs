@@ -16,7 +16,7 @@ using MellaRio.Core.Parser.Biff_Records.Formula;
 [FormulaTokenAttribute(FormulaToken.tArray1)]
 [FormulaTokenAttribute(FormulaToken.tArray2)]
 [FormulaTokenAttribute(FormulaToken.tArray3)]
-internal class ArrayPtg : Ptg, ExtraDataPtg, ICloneable
+internal partial class ArrayPtg : Ptg, ExtraDataPtg, ICloneable
 {
     #region Consts
     /// <summary>

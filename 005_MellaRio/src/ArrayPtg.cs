@@ -14,7 +14,7 @@ using MellaRio.Core.Spreadsheet;
 [FormulaTokenAttribute(FormulaToken.tArray2)]
 [FormulaTokenAttribute(FormulaToken.tArray1)]
 [FormulaTokenAttribute(FormulaToken.tArray3)]
-internal class ArrayPtg : Ptg, IPtgValue, ICloneable
+internal partial class ArrayPtg : Ptg, IPtgValue, ICloneable
 {
 	public const byte TypeEmpty		= 0x00;
 	public const byte TypeDouble		= 0x01;

@@ -6,7 +6,7 @@ using System.Drawing.Drawing2D;
 /// <summary>
 /// Measures, places and draws chart legends.
 /// </summary>
-internal struct AxisLabelLayout
+internal partial struct AxisLabelLayout
 {
 	internal static int Padding = 4;
 	internal static float ScaleFactor = 0.4f;

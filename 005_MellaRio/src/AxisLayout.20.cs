@@ -1,5 +1,5 @@
 using System.Collections;
-internal struct AxisLayout
+internal partial struct AxisLayout
 {
     public static int LabelPadding = 10;
     public static int DockSpacing = 8;

@@ -1,6 +1,6 @@
 using System.Drawing;
 
-internal struct AxisPainter
+internal partial struct AxisPainter
 {
     internal static Size ArrangeRegion(Size area, Size current, Size step, int minWidth, int angle)
     {

@@ -1,6 +1,6 @@
 using System.Drawing;
 
-internal class AxisScaleCalculator
+internal partial class AxisScaleCalculator
 {
 	internal static void Colorize(ChartSeries series)
 	{

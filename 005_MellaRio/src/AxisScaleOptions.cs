@@ -1,4 +1,4 @@
-internal class AxisScaleOptions
+internal partial class AxisScaleOptions
 {
 	public bool? IsReversed;
 

@@ -1,4 +1,4 @@
-internal class AxisTickCalculator {
+internal partial class AxisTickCalculator {
     /// <summary>
     /// Colours every series of the model and then each of its data points. Both the series pass and
     /// the point pass write fill, line colour and marker settings, and they overwrite what was set

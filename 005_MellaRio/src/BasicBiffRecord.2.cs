@@ -4,7 +4,7 @@ using MellaRio;
 using MellaRio.Core.Parser.Biff_Records;
 
 [RecordAttribute(TBIFFRecord.HasBasic), CLSCompliant(false)]
-internal class BasicBiffRecord : BiffRecordRaw
+internal partial class BasicBiffRecord : BiffRecordRaw
 {
 
 	public override int DataLength

@@ -6,7 +6,7 @@ using System.IO;
 
 [RecordType(TBIFFRecord.HasBasic)]
 [CLSCompliant(false)]
-internal class BasicBiffRecord : BiffRecordRaw
+internal partial class BasicBiffRecord : BiffRecordRaw
 {
    [System.Runtime.CompilerServices.SpecialName]
    public override int __n5feceb66ffc86f38d952786c ()

@@ -6,7 +6,7 @@ using System.Drawing.Drawing2D;
 /// Draws a bevelled frame as five separately filled and stroked paths: the outer rim, two side
 /// pieces, and two corner pieces that take a 0.8 shading factor.
 /// </summary>
-internal class BevelFrame : ShapeBase
+internal partial class BevelFrame : ShapeBase
 {
     private float _maxWidthReal;
     private float _maxHeightReal;

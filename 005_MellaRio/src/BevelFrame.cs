@@ -2,7 +2,7 @@ using System;
 using System.Drawing.Drawing2D;
 using System.Drawing;
 
-class BevelFrame : ShapeBase
+partial class BevelFrame : ShapeBase
 {
     internal BevelFrame(IGraphicsCanvas canvas, float x, float y, DrawingShape shape)
         : base(canvas, x, y, shape)

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-internal class BezierFrameShape : ShapeBase
+internal partial class BezierFrameShape : ShapeBase
 {
 	internal BezierFrameShape(RenderContext context, float width, float height, ShapeStyle2 style)
 		: base(context, width, height, style)

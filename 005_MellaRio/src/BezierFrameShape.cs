@@ -1,4 +1,4 @@
-internal class BezierFrameShape : ShapeBase {
+internal partial class BezierFrameShape : ShapeBase {
     internal BezierFrameShape(RenderContext context, float left, float top, ShapeStyle style) : base(context, left, top, style) {
     }
 

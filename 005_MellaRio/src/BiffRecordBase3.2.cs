@@ -1,5 +1,5 @@
 [System.CLSCompliant(false)]
-internal abstract class BiffRecordBase3 : MellaRio.Core.Parser.Biff_Records.BiffRecordRaw, System.IDisposable, MellaRio.Core.Parser.Biff_Records.IRecordStorage {
+internal abstract partial class BiffRecordBase3 : MellaRio.Core.Parser.Biff_Records.BiffRecordRaw, System.IDisposable, MellaRio.Core.Parser.Biff_Records.IRecordStorage {
     protected internal byte[] m_buffer;
     private bool m_needInfill;
     public abstract void InfillInternalData(MellaRio.ExcelVersion version);

@@ -10,7 +10,7 @@ using MellaRio.Core.Parser.Biff_Records;
 using MellaRio.Core.Spreadsheet.Security;
 
 [CLSCompliant(false)]
-internal abstract class BiffRecordBase3 : BiffRecordRaw, IDisposable, IRecordStorage
+internal abstract partial class BiffRecordBase3 : BiffRecordRaw, IDisposable, IRecordStorage
 {
     #region Fields
 

@@ -7,7 +7,7 @@ using System.Collections.Generic;
 using System.IO;
 
 [global::System.CLSCompliant(false)]
-internal class BiffRecordFactory
+internal partial class BiffRecordFactory
 	{
 		private const int DefaultCapacity = 200;
 

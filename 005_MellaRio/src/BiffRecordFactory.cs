@@ -6,7 +6,7 @@ using MellaRio.Core.Parser.Biff_Records;
 using MellaRio.Core.Spreadsheet.Security;
 
 [CLSCompliant(false)]
-internal class BiffRecordFactory
+internal partial class BiffRecordFactory
 {
 	private const int DefaultCapacity = 200;
 	private static Dictionary<int, BiffRecordRaw> s_records;

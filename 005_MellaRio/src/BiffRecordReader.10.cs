@@ -2,7 +2,7 @@ using System;
 using System.Text;
 using MellaRio.Core.Parser.Biff_Records;
 
-internal class BiffRecordReader
+internal partial class BiffRecordReader
 {
     internal static bool IsValidRecordHeader(byte[] data, int offset)
     {

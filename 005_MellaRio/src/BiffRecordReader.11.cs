@@ -12,7 +12,7 @@ using MellaRio.Core.Parser.Biff_Records;
 /// </summary>
 [BiffRecordBeginAttribute(TBIFFRecord.Begin)]
 [CLSCompliant(false)]
-internal class BiffRecordReader : BiffRecordBase
+internal partial class BiffRecordReader : BiffRecordBase
 {
     /// <overload>
     /// 		<summary>

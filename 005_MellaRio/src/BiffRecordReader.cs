@@ -6,7 +6,7 @@ using System.Text;
 /// <summary>
 /// Reads the records of a binary workbook stream into the workbook model.
 /// </summary>
-internal class BiffRecordReader
+internal partial class BiffRecordReader
 {
 	private const ushort FormulaRecord = 6;
 	private const ushort EofRecord = 10;

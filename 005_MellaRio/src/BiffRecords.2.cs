@@ -13,7 +13,7 @@ using MellaRio.Core.Parser.Biff_Records;
 /// </summary>
 [CLSCompliant(false)]
 [BiffRecord(TBIFFRecord.ChartDropBar)]
-class ChartDropBarRecord : BiffRecordRaw, IRecordStorage
+partial class ChartDropBarRecord : BiffRecordRaw, IRecordStorage
 {
     #region Const
     private const int DEF_RECORD_SIZE = 2;
@@ -124,7 +124,7 @@ class ChartDropBarRecord : BiffRecordRaw, IRecordStorage
 
 [CLSCompliant(false)]
 [BiffRecord(TBIFFRecord.BookBool)]
-class BookBoolRecord : BiffRecordRaw
+partial class BookBoolRecord : BiffRecordRaw
 {
     [BiffField(0, 2)]
     private UInt16 m_save_link_values;

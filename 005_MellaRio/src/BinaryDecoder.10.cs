@@ -1,7 +1,7 @@
 using System.Collections;
 using System;
 
-internal class BinaryDecoder
+internal partial class BinaryDecoder
 {
 	/// <summary>
 	/// Returns true when the token stream refers to cell (row, column): directly, through a range

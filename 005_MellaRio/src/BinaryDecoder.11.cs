@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class BinaryDecoder {
+internal partial class BinaryDecoder {
 
     /// <summary>
     /// Walks a token stream from start up to end and returns true as soon as a token refers to a

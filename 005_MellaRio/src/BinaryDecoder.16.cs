@@ -4,7 +4,7 @@ using System;
 /// Walks compiled formula token bytes and moves column references after columns are inserted or
 /// deleted, and clips rectangular ranges against a removed block.
 /// </summary>
-class BinaryDecoder
+partial class BinaryDecoder
 {
     private const int MaxColumnIndex = 16383;
 

@@ -1,6 +1,6 @@
 using System;
 
-internal class BinaryDecoder
+internal partial class BinaryDecoder
 {
 	/// <summary>
 	/// Rewrites cell references in a token stream in place, walking it token by token; each case

@@ -1,6 +1,6 @@
 using System;
 
-internal class BinaryDecoder
+internal partial class BinaryDecoder
 {
 	/// <summary>
 	/// Counts table-column references (token 24 followed by 25). Each one is 14 bytes in and 15

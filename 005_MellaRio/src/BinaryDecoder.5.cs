@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class BinaryDecoder
+internal partial class BinaryDecoder
 {
     /// <summary>
     /// Rewrites in place the sheet index of each 3D reference token between position and end.

@@ -1,6 +1,6 @@
 using System;
 
-internal class BinaryDecoder
+internal partial class BinaryDecoder
 {
     internal static bool DecodeInstructions(byte[] data, int offset, int end, int baseRow, int baseColumn, RowCollection collection, Workbook2 workbook, EntrySink sink, bool isExternal, string bookName, string sheetName)
     {

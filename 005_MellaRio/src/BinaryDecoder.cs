@@ -1,6 +1,6 @@
 using System;
 using System.Text;
-internal class BinaryDecoder
+internal partial class BinaryDecoder
 {
   //Methods
   internal static byte[] Serialize(object value)

@@ -1,6 +1,6 @@
 using System;
 
-internal class BinaryRecord : BiffRecord2
+internal partial class BinaryRecord : BiffRecord2
 {
     internal BinaryRecord(SourceRecord record)
     {

@@ -1,4 +1,4 @@
-internal class BinaryRecord
+internal partial class BinaryRecord
 {
     protected byte[] Payload;
     protected int RecordId;

@@ -5,7 +5,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 /// <summary>
 /// CFB header block.
 /// </summary>
-internal class BinaryRecord
+internal partial class BinaryRecord
 {
     #region Consts
 

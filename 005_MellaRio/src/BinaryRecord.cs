@@ -4,7 +4,7 @@ using MellaRio.Core.Parser.Biff_Records;
 using MellaRio.Core.Spreadsheet.Collections;
 [CLSCompliant(false)]
 [RecordType(TBIFFRecord.PivotIndexList)]
-internal class BinaryRecord : BiffRecord2
+internal partial class BinaryRecord : BiffRecord2
 {
 	private byte[] data;
 	public BinaryRecord()

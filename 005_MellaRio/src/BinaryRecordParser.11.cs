@@ -1,6 +1,6 @@
 using System;
 
-internal class BinaryRecordParser
+internal partial class BinaryRecordParser
 {
 	/// <summary>
 	/// Returns true as soon as a token refers to a sheet index that is a key in referencedIndices,

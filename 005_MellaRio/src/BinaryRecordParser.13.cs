@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class BinaryRecordParser
+internal partial class BinaryRecordParser
 {
     /// <summary>
     /// Collects the cell and area references in a compiled formula token stream, on this sheet's

@@ -3,7 +3,7 @@ using System.Collections;
 using System.IO;
 using System.Xml;
 
-internal class BinaryRecordParser
+internal partial class BinaryRecordParser
 {
 	private WorkbookContext3 workbookContext;
 	private Workbook2 workbook;

@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 
-internal class BinaryRecordReader : ByteReader
+internal partial class BinaryRecordReader : ByteReader
 {
 	public override void __n5feceb66ffc86f38d952786c(byte[] data, int start, int end)
 	{

@@ -5,7 +5,7 @@ using System.Collections;
 /// Scans a formula token stream by opcode, advancing a position by each token's fixed or encoded
 /// size; any opcode not listed stops the scan with false.
 /// </summary>
-internal class BinaryRecordScanner {
+internal partial class BinaryRecordScanner {
     internal static bool WalkRecords(int baseRow, int baseColumn, byte[] tokens, int start, int end, int row, int column, int sheetRef, BlockTable table, bool checkLocal, Hashtable names) {
         return WalkRecords(baseRow, baseColumn, tokens, start, end, row, column, sheetRef, table, checkLocal, names, null);
     }

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class BinaryRecordScanner
+internal partial class BinaryRecordScanner
 {
     /// <summary>
     /// Walks the formula tokens from offset up to end and sets used[i] for each defined name whose

@@ -5,7 +5,7 @@ using System.Collections;
 /// Walks a formula token stream in place; each case advances offset by the token's fixed or encoded
 /// size, so a wrong size desynchronises every later token.
 /// </summary>
-class BinaryRecordScanner
+partial class BinaryRecordScanner
 {
 	internal static void RelinkBranches(byte[] data, int offset, int end, Hashtable sheetMap, Hashtable nameMap)
 	{

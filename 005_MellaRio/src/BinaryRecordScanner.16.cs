@@ -7,7 +7,7 @@ using MellaRio.Core;
 /// Walks a byte array of formula tokens in place, moving stored row numbers by a signed delta for
 /// references that fall inside the given column range at or below a starting row.
 /// </summary>
-internal class BinaryRecordScanner
+internal partial class BinaryRecordScanner
 {
     /// <summary>
     /// When offset is -1, data starts with a two-byte length and the tokens follow it; otherwise

@@ -4,7 +4,7 @@ using System;
 /// CountChunks and RewriteBuffer must step over the same token sizes. If a size is changed in one
 /// but not the other, the count and the length of the new buffer no longer match.
 /// </summary>
-internal class BinaryRecordScanner{
+internal partial class BinaryRecordScanner{
 /// <summary>
 /// Counts the table reference tokens, which are code 24 followed by 25. A start of -1 means the
 /// stream length is read from the first two bytes and the scan starts at offset 2.

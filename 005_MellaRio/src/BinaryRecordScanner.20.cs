@@ -1,6 +1,6 @@
 using System;
 
-internal class BinaryRecordScanner
+internal partial class BinaryRecordScanner
 {
     /// <summary>
     /// Walks a compiled formula token stream from pos up to endpos and rewrites cell references in

@@ -5,7 +5,7 @@ using System.Collections;
 /// Walks compiled formula token streams. Each method advances by a fixed or length-derived size per
 /// token byte and stops at the first byte it has no case for.
 /// </summary>
-internal class BinaryRecordScanner
+internal partial class BinaryRecordScanner
 {
     /// <summary>
     /// Returns true only when a token 44, 76 or 108 with bit 0x80 set in its fifth byte gives a row

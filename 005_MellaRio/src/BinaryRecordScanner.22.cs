@@ -4,7 +4,7 @@ using System;
 /// Scans formula token bytes in place and moves row or column references that match the given index
 /// by delta; unknown tokens end the scan.
 /// </summary>
-internal class BinaryRecordScanner
+internal partial class BinaryRecordScanner
 {
 	internal static void DecodeBlock(SheetModel sheet, bool adjustAreas, int rowIndex, int columnIndex, bool byRow, int delta, int position, int end, byte[] data)
 	{

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-class BinaryRecordScanner
+partial class BinaryRecordScanner
 {
 	/// <summary>
 	/// Remaps the name, external name and 3-D reference indices of a formula token buffer

@@ -5,7 +5,7 @@ using System.Drawing.Drawing2D;
 using MellaRio;
 using MellaRio.Core.Converter.Exporting.EMF;
 
-internal class BitmapExporter : ImageExporterBase
+internal partial class BitmapExporter : ImageExporterBase
 {
     public BitmapExporter(int width, int height, System.Drawing.Imaging.ImageFormat format, MellaRio.Core.Converter.Exporting.EMF.ConverterSetting setting, System.IO.Stream stream, ExportContext context) : base(width, height, format, setting, stream, context)
     {

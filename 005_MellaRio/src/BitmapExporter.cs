@@ -6,7 +6,7 @@ using MellaRio.Core.Converter.Exporting.EMF;
 /// <summary>
 /// Export Emf to Bitmap.
 /// </summary>
-internal class BitmapExporter : ImageExporterBase
+internal partial class BitmapExporter : ImageExporterBase
 {
     private Bitmap m_image;
     private ImageFormat m_format;

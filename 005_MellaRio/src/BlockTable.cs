@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class BlockTable
+internal partial class BlockTable
 {
 	private BlockHeader header;
 

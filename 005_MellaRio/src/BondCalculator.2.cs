@@ -1,4 +1,4 @@
-internal class BondCalculator
+internal partial class BondCalculator
 {
 	private static double RoundAwayFromZero(double value)
 	{

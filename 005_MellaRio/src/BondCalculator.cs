@@ -1,6 +1,6 @@
 using System;
 
-internal class BondCalculator
+internal partial class BondCalculator
 {
 	private static double RoundHalfAwayFromZero(double value)
 	{

@@ -13,7 +13,7 @@ using MellaRio.Core.Parser.Biff_Records;
 /// </summary>
 [RecordType(TBIFFRecord.BookBool)]
 [CLSCompliant(false)]
-internal class BookBoolRecord : BiffRecordRaw
+internal partial class BookBoolRecord : BiffRecordRaw
 {
     #region Fields
     [RecordField(0, 2)]

@@ -3,7 +3,7 @@ using System.Drawing;
 using MellaRio;
 using MellaRio.Core;
 
-internal class Border2 : IBorder, ICloneable
+internal partial class Border2 : IBorder, ICloneable
 {
   private LineStyleType lineStyle;
   private bool showDiagonalLine;

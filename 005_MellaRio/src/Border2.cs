@@ -1,4 +1,4 @@
-internal class Border2 : MellaRio.Core.IBorder, System.ICloneable {
+internal partial class Border2 : MellaRio.Core.IBorder, System.ICloneable {
     private MellaRio.LineStyleType lineStyle;
     private MellaRio.OColor color;
     MellaRio.ExcelColors MellaRio.Core.IBorder.KnownColor {

@@ -7,7 +7,7 @@ using System.Drawing.Drawing2D;
 /// Bordered callout: a rectangle on a 21600 by 21600 coordinate grid plus a pointer line set by
 /// four adjustments.
 /// </summary>
-internal class BorderCalloutShape : ShapeRenderer6
+internal partial class BorderCalloutShape : ShapeRenderer6
 {
 	internal const int MinInt = int.MinValue;
 

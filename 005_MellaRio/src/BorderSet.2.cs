@@ -2,7 +2,7 @@ using MellaRio.Core;
 using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class BorderSet
+internal partial class BorderSet
 	{
     internal BorderLine Line1;
     internal BorderLine Line2;

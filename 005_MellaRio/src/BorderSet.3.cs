@@ -6,7 +6,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 /// Fill, font, borders and number-format settings that a conditional format applies, kept together
 /// so they can be copied onto an entry or cloned for another workbook.
 /// </summary>
-internal class BorderSet
+internal partial class BorderSet
 {
     private XlsBordersCollection borders;
     private XlsFill fill;

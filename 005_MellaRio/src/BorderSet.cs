@@ -5,7 +5,7 @@ using System.Drawing;
 /// Class that contains the border lines of a cell style.
 /// </summary>
 [Serializable]
-internal class BorderSet
+internal partial class BorderSet
 {
     internal bool m_blnAllowAutoFiltersArray;
     private CellStyle2 m_owner;

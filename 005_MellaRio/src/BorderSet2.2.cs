@@ -1,4 +1,4 @@
-internal class BorderSet2 {
+internal partial class BorderSet2 {
     internal int flags = 0;
 
     internal BorderLine TopBorder;

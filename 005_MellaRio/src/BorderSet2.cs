@@ -1,6 +1,6 @@
 using System.Drawing;
 
-internal class BorderSet2
+internal partial class BorderSet2
 {
 
 	internal BorderLine Top;

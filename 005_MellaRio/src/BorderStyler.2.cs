@@ -1,6 +1,6 @@
 using System;
 
-internal class BorderStyler
+internal partial class BorderStyler
 {
     internal static BorderPreset ClassifyBorderPreset(BorderedRange range)
     {

@@ -2,7 +2,7 @@ using System;
 using MellaRio.Core.Converter.Spreadsheet.ExcelStyle;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class BorderStyler
+internal partial class BorderStyler
 {
 	internal static BorderPattern ClassifyBorder(CellRange range)
 	{

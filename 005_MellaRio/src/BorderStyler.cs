@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 
-internal class BorderStyler
+internal partial class BorderStyler
 {
     internal static BorderStyleId ResolveBorderStyle(CellFormat8 format)
     {

@@ -2,7 +2,7 @@
 /// Draws a rectangular shape: fill, then outline, then text laid out inside the outline, indent and
 /// margins.
 /// </summary>
-internal class BorderedShape: ShapeBase
+internal partial class BorderedShape: ShapeBase
 {
 internal BorderedShape(RenderContext context, float x, float y, ShapeStyle style) : base(context, x, y, style)
 {

@@ -1,7 +1,7 @@
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-internal class BorderedShape : ShapeBase
+internal partial class BorderedShape : ShapeBase
 {
 	internal BorderedShape(RenderContext context, float left, float top, ShapeStyle style) : base(context, left, top, style)
 	{

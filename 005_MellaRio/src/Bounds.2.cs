@@ -2,7 +2,7 @@
 /// Immutable after construction: every field is readonly and only the constructor assigns them. The
 /// constructor does not check that minimum is at most maximum or that length is non-negative.
 /// </summary>
-internal class Bounds
+internal partial class Bounds
 {
     private readonly int offset;
     private readonly int length;

@@ -1,4 +1,4 @@
-internal class Bounds
+internal partial class Bounds
 {
   internal int Left;
   internal int Top;

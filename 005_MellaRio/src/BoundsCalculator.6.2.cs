@@ -1,4 +1,4 @@
-internal struct BoundsCalculator
+internal partial struct BoundsCalculator
 {
     /// <summary>
     /// This returns the box at aqej(), aqek() with size aqef() by aqeh(). The box is grown so that

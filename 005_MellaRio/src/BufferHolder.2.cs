@@ -1,6 +1,6 @@
 using System.IO;
 
-class BufferHolder
+partial class BufferHolder
 {
 	private System.IO.MemoryStream buffer;
 	/// <summary>

@@ -1,4 +1,4 @@
-internal class BufferHolder
+internal partial class BufferHolder
 {
     private byte[] buffer;
 

@@ -1,7 +1,7 @@
 using System;
 using MellaRio.Core.Parser.Biff_Records;
 
-internal class ByteArrayKey
+internal partial class ByteArrayKey
 {
     private byte[] data;
     private int hash;

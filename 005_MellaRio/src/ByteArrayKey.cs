@@ -1,7 +1,7 @@
 using System;
 using MellaRio.Core.Parser.Biff_Records.Formula;
 
-class ByteArrayKey
+partial class ByteArrayKey
 {
 	private byte[] array;
 	private int m_hashCode;

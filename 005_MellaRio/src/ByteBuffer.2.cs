@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class ByteBuffer
+internal partial class ByteBuffer
 {
     private const int DEFAULT_CAPACITY = 512;
 

@@ -1,4 +1,4 @@
-internal class ByteBuffer
+internal partial class ByteBuffer
 {
 	private byte[] buffer;
 

@@ -1,6 +1,6 @@
 using System;
 
-internal class ByteBufferReader
+internal partial class ByteBufferReader
 {
 	private uint length;
 	private uint position;

@@ -2,7 +2,7 @@ using System;
 using MellaRio.Core;
 
 
-internal class ByteBufferReader
+internal partial class ByteBufferReader
 {
 	private uint length;
 

@@ -8,7 +8,7 @@ using MellaRio.Core.Spreadsheet;
 /// The fields are static and not readonly, so any reassignment or element write is seen by every
 /// user.
 /// </summary>
-internal class ByteConstants
+internal partial class ByteConstants
 {
     /// <summary>
     /// Values 18 through 22 sit ahead of 3 through 17; field order here affects nothing but static

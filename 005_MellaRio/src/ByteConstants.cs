@@ -2,7 +2,7 @@
 /// Holds one-element byte arrays whose single element equals the number in the field name, e.g.
 /// ByteValue18 holds { 18 }. Values 3 through 22 are covered, with no gaps.
 /// </summary>
-class ByteConstants
+partial class ByteConstants
 {
     /// <summary>
     /// The fields are static, not readonly, and arrays stay writable, so any caller that reassigns

@@ -1,4 +1,4 @@
-internal class ByteValuePacket : PacketBase
+internal partial class ByteValuePacket : PacketBase
 {
     /// <summary>
     /// The second byte of the two-byte body always stays zero.

@@ -1,4 +1,4 @@
-internal class ByteValuePacket : PacketBase
+internal partial class ByteValuePacket : PacketBase
 {
 internal ByteValuePacket()
 {

@@ -6,7 +6,7 @@ using System.Drawing.Imaging;
 using System.IO;
 using MellaRio.Core.Converter.Exporting.EMF;
 
-internal class CacheHelper
+internal partial class CacheHelper
 {
     /// <summary>
     /// Charts report their bounds from the chart renderer's view state; every other kind builds a

@@ -1,6 +1,6 @@
 using System;
 
-internal class CacheHelper
+internal partial class CacheHelper
 {
     /// <summary>
     /// Looks the key up in the first cache, then the second; a hit in the second counts only while

@@ -1,5 +1,5 @@
 using System;
-class CacheLookup
+partial class CacheLookup
 {
     public static CachedValue FindCachedValue(string key, FormatVisitor visitor)
     {

@@ -2,7 +2,7 @@ using System;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 
-internal class CacheLookup
+internal partial class CacheLookup
 {
 	/// <summary>
 	/// A cache hit returns the store's current result rather than the looked-up value; otherwise

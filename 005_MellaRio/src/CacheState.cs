@@ -1,4 +1,4 @@
-internal class CacheState
+internal partial class CacheState
 {
     public int[] Offsets;
     public string[] Names;

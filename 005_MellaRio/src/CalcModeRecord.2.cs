@@ -4,7 +4,7 @@ using MellaRio;
 using MellaRio.Core.Parser.Biff_Records;
 
 [RecordType(TBIFFRecord.CalcMode), CLSCompliant(false)]
-internal class CalcModeRecord : BiffRecordRaw
+internal partial class CalcModeRecord : BiffRecordRaw
 {
     [Field(0, 2)]
     private ushort calcMode = 1;

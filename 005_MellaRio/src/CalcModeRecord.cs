@@ -6,7 +6,7 @@ using System;
 /// Calculation mode record: a single ushort holding the mode.
 /// </summary>
 [RecordType(TBIFFRecord.CalcMode), CLSCompliant(false)]
-internal class CalcModeRecord : BiffRecordRaw
+internal partial class CalcModeRecord : BiffRecordRaw
 {
 	public ExcelCalculationMode CalculationMode
 	{

@@ -1,4 +1,4 @@
-class Callout1Shape : ShapeBase2
+partial class Callout1Shape : ShapeBase2
 {
 	internal Callout1Shape(RenderContext2 A_0, float A_1, float A_2, ShapeStyle A_3)
 		: base(A_0, A_1, A_2, A_3)

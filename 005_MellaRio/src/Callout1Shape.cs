@@ -5,7 +5,7 @@ using System.Collections;
 /// <summary>
 /// Draws a callout preset on a 21600 by 21600 geometry space, scaled to the host's bounds.
 /// </summary>
-internal class Callout1Shape : ShapeBase2
+internal partial class Callout1Shape : ShapeBase2
 {
 	internal const int IntMinimum = -2147483648;
 

@@ -439,7 +439,7 @@ internal partial class Cell4
     }
 }
 
-internal class CellState
+internal partial class CellState
 {
     internal int Version;
 

@@ -1,6 +1,6 @@
 using System.Collections;
 
-internal class Cell4 : CellObject
+internal partial class Cell4 : CellObject
 {
     private bool modified;
     private bool readOnly;

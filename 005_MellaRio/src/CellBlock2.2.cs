@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class CellBlock2 : CollectionBase
+internal partial class CellBlock2 : CollectionBase
 {
 	internal Workbook2 workbook;
 	internal int cellTotal;

@@ -10,7 +10,7 @@ using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Spreadsheet.Collections;
 using MellaRio.Core.Spreadsheet.Security;
 
-internal class CellBlock2 : ICloneable, IDisposable
+internal partial class CellBlock2 : ICloneable, IDisposable
 {
 	private int m_rowCount;
 	private bool m_disposed;

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Text;
 
-internal class CellBlock3
+internal partial class CellBlock3
 {
     private BlockKind kind;
     private ArrayList entries;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class CellBlock3
+internal partial class CellBlock3
 {
 	internal byte[] Data;
 	internal string Name;

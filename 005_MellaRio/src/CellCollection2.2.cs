@@ -2,7 +2,7 @@ using System.Collections;
 using MellaRio.Core.Spreadsheet.Collections;
 
 [System.Reflection.DefaultMemberAttribute("Item")]
-internal class CellCollection2
+internal partial class CellCollection2
 {
 	internal ArrayList m_lstRecords;
 	internal CellState m_cellState;

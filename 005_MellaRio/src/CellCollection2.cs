@@ -1,6 +1,6 @@
 using System.Collections;
 
-internal class CellCollection2 : CollectionBase
+internal partial class CellCollection2 : CollectionBase
 {
     private RangeEditor owner;
     internal RangeEditor Owner

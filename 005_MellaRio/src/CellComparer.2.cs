@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class CellComparer : IComparer
+internal partial class CellComparer : IComparer
 {
     private bool isAscending;
     private bool isNumeric;

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Runtime;
 
-internal class CellComparer : System.Collections.IComparer
+internal partial class CellComparer : System.Collections.IComparer
 {
     #region IComparer Members
     int System.Collections.IComparer.Compare(object x, object y)

@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 
-internal class CellEditor : BaseCommand
+internal partial class CellEditor : BaseCommand
 {
 	private Segment host;
 	private CellValue6 owner;

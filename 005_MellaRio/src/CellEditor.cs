@@ -5,7 +5,7 @@ using System.Text;
 /// <summary>
 /// WorkSheet range global replace.
 /// </summary>
-class CellEditor
+partial class CellEditor
 {
     /// <summary>
     /// Every public operation walks each sheet of this workbook in order, so edits are made in

@@ -1,7 +1,7 @@
 /// <summary>
 /// Holds a data block, which may be compressed, with its owner and kind byte.
 /// </summary>
-internal class CellFormat4
+internal partial class CellFormat4
 {
 	internal object Owner;
 	internal byte Kind;

@@ -1,4 +1,4 @@
-internal class CellFormatInfo
+internal partial class CellFormatInfo
 {
   internal CellRecord2 owner;
   internal short limit;

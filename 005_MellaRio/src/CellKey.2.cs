@@ -1,6 +1,6 @@
 using System;
 
-internal class CellKey
+internal partial class CellKey
 {
 	internal static CellKey CreateFromRecord(CellData2 cell)
 	{

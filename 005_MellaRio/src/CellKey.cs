@@ -1,6 +1,6 @@
 using System;
 
-internal class CellKey
+internal partial class CellKey
 {
 	#region Fields
 	private RenderState m_owner;

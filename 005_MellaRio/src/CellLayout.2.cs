@@ -1,7 +1,7 @@
 /// <summary>
 /// Holds a cell's layout values; CopyFrom copies them all from another cell.
 /// </summary>
-internal class CellLayout
+internal partial class CellLayout
 {
 	internal CellLayout(LayoutContext row)
 	{

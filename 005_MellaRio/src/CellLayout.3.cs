@@ -2,7 +2,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 using System;
 using System.Collections;
 
-internal class CellLayout
+internal partial class CellLayout
 {
     private int left;
     private int top;

@@ -1,6 +1,6 @@
 using System.Drawing;
 
-internal class CellLayout : IGridCell {
+internal partial class CellLayout : IGridCell {
 	private ChartModel4 owner;
 
 	private BrushModel sizer;

@@ -1,5 +1,5 @@
 using System.Collections;
-internal class CellList
+internal partial class CellList
 {
 	internal System.Collections.ArrayList items;
 	internal CellData workbook;

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.IO;
 
-internal class CellList : CollectionBase
+internal partial class CellList : CollectionBase
 {
 	private RowCollection book;
 

@@ -211,7 +211,7 @@ internal class CellPart93 : ShapeBase
 /// Items go straight into InnerList, so the OnInsert and OnValidate hooks of CollectionBase never
 /// run.
 /// </summary>
-internal class ItemList : CollectionBase, IItemList
+internal partial class ItemList : CollectionBase, IItemList
 {
 	public IOutputSink this[int index]
 	{

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Drawing;
 using System.Text;
 
-internal class CellRange3
+internal partial class CellRange3
 {
     private CellGrid grid;
     private string rangeName;

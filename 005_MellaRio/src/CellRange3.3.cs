@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class CellRange3
+internal partial class CellRange3
 {
     private string title;
     private float scale;

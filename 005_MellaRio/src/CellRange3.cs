@@ -6,7 +6,7 @@ using System.Text;
 /// <summary>
 /// Represents set of cells and their attributes.
 /// </summary>
-internal class CellRange3
+internal partial class CellRange3
 {
 	#region Fields
 

@@ -3,7 +3,7 @@ using System.Text;
 using MellaRio.Core.Spreadsheet.Collections;
 
 #pragma warning disable
-internal struct CellRange4 : IComparable
+internal partial struct CellRange4 : IComparable
 {
     public int FirstRow;
 

@@ -4,7 +4,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 using System;
 using System.Collections.Generic;
 using System.Collections;
-internal class CellRangeCollection : System.Collections.CollectionBase {
+internal partial class CellRangeCollection : System.Collections.CollectionBase {
 	public CellRange4 this[int index] {
 		get {
 			return (CellRange4)base.InnerList[index];

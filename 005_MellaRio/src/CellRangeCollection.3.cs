@@ -1,6 +1,6 @@
 using System;
 
-internal class CellRangeCollection : System.Collections.CollectionBase
+internal partial class CellRangeCollection : System.Collections.CollectionBase
 {
 	private object owner;
 

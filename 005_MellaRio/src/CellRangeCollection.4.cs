@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Text;
 
-internal class CellRangeCollection : CollectionBase
+internal partial class CellRangeCollection : CollectionBase
 {
 	private object owner;
 

@@ -8,7 +8,7 @@ using System.Text;
 /// <remarks>
 /// The CellRangeCollection class is derived from .NET System.Collections.CollectionBase.
 /// </remarks>
-internal class CellRangeCollection : System.Collections.CollectionBase
+internal partial class CellRangeCollection : System.Collections.CollectionBase
 {
 	/// <summary>
 	/// Gets a range of cells by its index in this list.

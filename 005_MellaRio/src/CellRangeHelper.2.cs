@@ -2,7 +2,7 @@ using System.Collections;
 using System.Text;
 using System.Text.RegularExpressions;
 
-internal class CellRangeHelper
+internal partial class CellRangeHelper
 {
     internal static void MergeIntoList(ArrayList ranges, CellRange range)
     {

@@ -4,7 +4,7 @@ using MellaRio.Core;
 using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal sealed class CellRangeHelper
+internal sealed partial class CellRangeHelper
 {
     public static bool HasRecordAt(IInternalWorksheet A_0, int A_1, int A_2)
     {

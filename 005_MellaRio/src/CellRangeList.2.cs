@@ -3,7 +3,7 @@ using System.Collections;
 using System.Text;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class CellRangeList : CollectionBase
+internal partial class CellRangeList : CollectionBase
 {
 	private const int MaxXlsRow = 65535;
 	private const int MaxXlsColumn = 255;

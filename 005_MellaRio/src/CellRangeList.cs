@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Text;
 
-internal class CellRangeList : CollectionBase
+internal partial class CellRangeList : CollectionBase
 {
 	public CellRange4 this[int index]
 	{

@@ -1,4 +1,4 @@
-internal class CellRangeView : RangeViewBase
+internal partial class CellRangeView : RangeViewBase
 {
 	public CellRangeView(EvalContext A_0, CellRange3 A_1)
 	{

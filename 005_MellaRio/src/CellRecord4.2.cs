@@ -1,7 +1,7 @@
 using System;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class CellRecord4
+internal partial class CellRecord4
     {
         private ColumnCollection _container;
         internal byte[] rawData;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class CellRecord4 : PacketBase
+internal partial class CellRecord4 : PacketBase
 {
   internal CellRecord4(byte[] A_0)
   {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class CellRecord5
+internal partial class CellRecord5
 {
     internal int Offset;
     internal int Length;

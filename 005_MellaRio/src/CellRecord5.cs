@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class CellRecord5
+internal partial class CellRecord5
 {
 	private Worksheet2 worksheet;
 	private short index;
@@ -376,7 +376,7 @@ internal class CellRecord5
 	}
 }
 
-internal class RecordComparer : IComparer
+internal partial class RecordComparer : IComparer
 {
 	int IComparer.Compare( Object paramX, Object paramY )
 	{

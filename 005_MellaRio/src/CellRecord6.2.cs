@@ -8,7 +8,7 @@ using System.Collections;
 using System.Data.Common;
 using System.Xml.XPath;
 
-internal class CellRecord6:PacketBase{
+internal partial class CellRecord6:PacketBase{
 // Constructors
 internal CellRecord6():base(){
 }

@@ -1,6 +1,6 @@
 using System.Collections;
 
-internal class CellRecord6
+internal partial class CellRecord6
 {
     #region Fields
 

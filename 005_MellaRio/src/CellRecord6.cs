@@ -1,7 +1,7 @@
 using System;
 using System.Globalization;
 
-internal class CellRecord6
+internal partial class CellRecord6
 {
 	private RecordCollection7 collection;
 

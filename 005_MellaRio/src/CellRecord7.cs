@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Text;
 
-internal class CellRecord7
+internal partial class CellRecord7
 {
     internal CellRangeContext Context;
 

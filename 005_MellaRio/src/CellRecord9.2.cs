@@ -1,4 +1,4 @@
-internal class CellRecord9
+internal partial class CellRecord9
 {
 	internal int Id;
 	internal bool IsDirty;

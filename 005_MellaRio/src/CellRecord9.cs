@@ -1,6 +1,6 @@
 using System;
 
-internal class CellRecord9
+internal partial class CellRecord9
 {
     internal int Index;
     internal ushort Flags;

@@ -14,7 +14,7 @@ using MellaRio.Core.Spreadsheet.Security;
 
 #endregion
 
-internal class CellRecordTable : ICloneable, IDisposable
+internal partial class CellRecordTable : ICloneable, IDisposable
 {
     #region Construction
 

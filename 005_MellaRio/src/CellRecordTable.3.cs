@@ -11,7 +11,7 @@ using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Spreadsheet.Collections;
 
 [DefaultMember("Item")]
-internal class CellRecordTable : ICloneable, IDisposable
+internal partial class CellRecordTable : ICloneable, IDisposable
 {
 	private int rowCount;
 

@@ -27,7 +27,7 @@ internal class RowComparer : IComparer
 /// <summary>
 /// Column index comparer.
 /// </summary>
-internal class ColumnComparer : IComparer
+internal partial class ColumnComparer : IComparer
 {
     #region IComparer Members
 

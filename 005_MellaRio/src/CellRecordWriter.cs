@@ -3,7 +3,7 @@ using System.Globalization;
 using System.Text;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class CellRecordWriter
+internal partial class CellRecordWriter
 	{
 
         #region Fields

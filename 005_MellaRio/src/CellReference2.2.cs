@@ -1,4 +1,4 @@
-internal class CellReference2
+internal partial class CellReference2
 {
     internal string Start;
     internal string End;

@@ -1,7 +1,7 @@
 using System;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class CellReference2
+internal partial class CellReference2
 {
 	internal ElementList Sheet;
 

@@ -4,7 +4,7 @@ using System;
 /// Turns the characters in [position, end) into a single-cell range, or into a whole row or column
 /// when one half is missing. Null means the text is not a valid reference.
 /// </summary>
-internal class CellReferenceParser {
+internal partial class CellReferenceParser {
 		public static CellRange12 ParseReference(CellContext2 book, char[] chars, int position, int end, ReferenceKind anchor)
 		{
 			// When enabled, text is read as letter-number notation; otherwise as row-column

@@ -1,7 +1,7 @@
 using System;
 using MellaRio.Core.Spreadsheet.Formula;
 
-internal class CellReferenceParser
+internal partial class CellReferenceParser
 {
 	private static char[] operatorChars = new char[11]
 	{

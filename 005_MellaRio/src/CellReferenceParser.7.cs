@@ -3,7 +3,7 @@ using System.Collections;
 using System.Text.RegularExpressions;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class CellReferenceParser
+internal partial class CellReferenceParser
 {
 	internal static bool ValidateSizedRecord(byte[] arr, int start)
 	{

@@ -1,6 +1,6 @@
 using System;
 
-internal class CellReferenceParser
+internal partial class CellReferenceParser
 {
 	/// <summary>
 	/// The context flag chooses between the two notations. Despite the names, the R1C1 path parses

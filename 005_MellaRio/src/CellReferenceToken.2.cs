@@ -2,7 +2,7 @@ using System;
 using System.Text;
 using MellaRio.Core.Parser.Biff_Records;
 
-internal class CellReferenceToken : FormulaToken3
+internal partial class CellReferenceToken : FormulaToken3
 {
 	public CellReferenceToken(byte[] data, int offset) : base(data, offset, 14)
 	{

@@ -2,7 +2,7 @@ using System;
 using System.Text;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class CellReferenceToken : FormulaToken3
+internal partial class CellReferenceToken : FormulaToken3
 {
     private CellArea2 area;
     private EvalContext state;

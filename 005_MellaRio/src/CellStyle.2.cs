@@ -1,4 +1,4 @@
-internal class CellStyle
+internal partial class CellStyle
 {
   internal int Index;
   internal TextAlignment3 Kind = TextAlignment3.Justify;

@@ -7,7 +7,7 @@ using System.Drawing;
 using MellaRio.Core.Spreadsheet.Collections;
 
 [Serializable]
-internal class CellStyle
+internal partial class CellStyle
 {
 	private byte revision;
 

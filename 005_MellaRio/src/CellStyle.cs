@@ -3,7 +3,7 @@ using System.Drawing;
 /// Drawing settings for one shape: border, fill, dash and line style, line-end type, style and
 /// weight at each end, padding and effects.
 /// </summary>
-class CellStyle
+partial class CellStyle
 {
     private DrawingShape owner;
     private bool noBorder;

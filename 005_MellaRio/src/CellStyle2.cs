@@ -1,7 +1,7 @@
 using MellaRio.Core.Converter.Spreadsheet.ExcelStyle;
 using System;
 
-internal class CellStyle2
+internal partial class CellStyle2
 {
 	private Workbook4 m_book;
 

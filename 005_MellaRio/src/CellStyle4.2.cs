@@ -1,4 +1,4 @@
-internal class CellStyle4
+internal partial class CellStyle4
 {
     internal int Index;
     internal bool IsLocked;

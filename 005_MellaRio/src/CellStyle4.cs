@@ -5,7 +5,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 using MellaRio.Core.Spreadsheet;
 using MellaRio.Core;
 
-internal class CellStyle4
+internal partial class CellStyle4
 {
     #region Fields
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Drawing;
 
-internal class CellStyleWriter : CellContent {
+internal partial class CellStyleWriter : CellContent {
 
 	#region "declarations"
 	private Hyperlink link;

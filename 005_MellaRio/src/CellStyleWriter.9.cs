@@ -1,5 +1,5 @@
 using System;
-class CellStyleWriter
+partial class CellStyleWriter
 {
  internal static CellStyle4 CreateStyleFromGrid(Worksheet2 sheet, System.Web.UI.WebControls.GridView grid,
 int dpi)

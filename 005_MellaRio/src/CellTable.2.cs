@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// Growable array of cell entries.
 /// </summary>
-internal class CellTable
+internal partial class CellTable
 {
     // in this array we'll keep links to data
     private CellEntry[] items;

@@ -4,7 +4,7 @@ using System.Collections;
 /// <summary>
 /// Holds a set of cells and the ranges they apply to.
 /// </summary>
-internal class CellTable
+internal partial class CellTable
 {
     #region Fields
 

@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Text.RegularExpressions;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class CellTextLayout
+internal partial class CellTextLayout
 {
 	private RenderContext2 context;
 	private RectangleF bounds;

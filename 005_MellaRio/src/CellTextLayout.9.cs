@@ -6,7 +6,7 @@ using System.Text.RegularExpressions;
 /// <summary>
 /// Lays out and draws text runs inside a rectangle.
 /// </summary>
-internal class CellTextLayout
+internal partial class CellTextLayout
 {
     #region Fields
     private RenderContext context;

@@ -1,4 +1,4 @@
-internal struct CellTextRenderer
+internal partial struct CellTextRenderer
 {
     internal static System.Drawing.Size LayoutBlocks(System.Drawing.Size area, System.Drawing.Size total, System.Drawing.Size block, int minWidth, int angle)
     {

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Text;
 
-internal struct CellTextRenderer
+internal partial struct CellTextRenderer
 {
     public static void DrawCellContent(ChartModel chart, TextCell cell)
     {

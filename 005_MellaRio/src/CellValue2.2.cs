@@ -1,4 +1,4 @@
-internal class CellValue2
+internal partial class CellValue2
 {
 
 	private int index;

@@ -2,7 +2,7 @@ using MellaRio;
 using MellaRio.Core.Spreadsheet.Collections;
 using System;
 
-internal class CellValue2
+internal partial class CellValue2
 {
 	internal object value;
 

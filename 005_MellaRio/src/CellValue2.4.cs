@@ -1,7 +1,7 @@
 using System;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class CellValue2
+internal partial class CellValue2
 {
     // Fields
     private byte[] data;

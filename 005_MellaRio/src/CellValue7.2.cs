@@ -1,6 +1,6 @@
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class CellValue7
+internal partial class CellValue7
 {
     private double number;
     private string text;

@@ -5,7 +5,7 @@ using System.Drawing;
 /// Reads test the active fill kind in bbfa, and kind changes are written to bbfb. A getter returns
 /// a default when the active kind holds no such value.
 /// </summary>
-internal class CellValue7
+internal partial class CellValue7
 {
 	private ArrayDecoder fill;
 

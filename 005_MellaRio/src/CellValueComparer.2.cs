@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class CellValueComparer
+internal partial class CellValueComparer
 {
 	internal const int MaxSignificantDigits = 15;
 

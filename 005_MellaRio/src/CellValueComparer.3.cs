@@ -1,4 +1,4 @@
-internal class CellValueComparer : System.Collections.IComparer {
+internal partial class CellValueComparer : System.Collections.IComparer {
 	private bool ascending;
 
 	private bool numeric;

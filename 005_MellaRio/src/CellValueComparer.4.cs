@@ -1,6 +1,6 @@
 using System;
 
-internal class CellValueComparer
+internal partial class CellValueComparer
 {
     internal static int EvaluateNumericCriterion(double value, double criterion, string op)
     {

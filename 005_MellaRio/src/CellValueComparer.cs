@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using MellaRio.Core.Spreadsheet.Collections;
 
-class CellValueComparer
+partial class CellValueComparer
 {
     internal static int CompareNumbersByOperator(double left, double right, string op)
     {

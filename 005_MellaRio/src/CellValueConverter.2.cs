@@ -6,7 +6,7 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class CellValueConverter
+internal partial class CellValueConverter
 {
 	internal static int GetEncodedLengthCode(string text)
 	{

@@ -3,7 +3,7 @@ using System.Collections;
 
 #region Class CellValueConverter
 
-internal abstract class CellValueConverter
+internal abstract partial class CellValueConverter
 {
     private const byte EqualsCode = 11;
     private const byte NotEqualsCode = 14;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 using System.Globalization;
 
-class CellValueConverter
+partial class CellValueConverter
 {
 	internal static int GetEncodedLength(string text)
 	{

@@ -3,7 +3,7 @@ using System.Text;
 using System.Globalization;
 using System.Collections;
 
-internal class CellValueHelper
+internal partial class CellValueHelper
 {
     internal static bool ValidateRows(IRecordList A_0, WorkbookContext4 A_1)
     {

@@ -5,7 +5,7 @@ using System.Globalization;
 
 #pragma warning disable 1591 // avoid warnings about no XML comments
 
-internal class CellValueHelper
+internal partial class CellValueHelper
 {
     internal static bool IsDateOnOrAfter(DateTime left, DateTime right)
     {

@@ -6,7 +6,7 @@ using MellaRio.Core.Spreadsheet.Formula;
 using System.Globalization;
 using System.Threading;
 
-class CellValueParser
+partial class CellValueParser
 {
     internal static int GetValueLength(string value)
     {

@@ -1,7 +1,7 @@
 using System.Text;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class CellValueParser : ExpressionNode2
+internal partial class CellValueParser : ExpressionNode2
 {
     [System.Runtime.CompilerServices.SpecialName]
     public override byte Width() => 8;

@@ -7,7 +7,7 @@ using System.Threading;
 
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class CellValueParser
+internal partial class CellValueParser
 {
     internal static int CalculateLengthCode(string text)
     {

@@ -5,7 +5,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 /// <summary>
 /// Reads a reference to the columns of a sheet table stored in a formula.
 /// </summary>
-internal class CellValueReader : spr3125
+internal partial class CellValueReader : spr3125
 {
     public CellValueReader(byte[] data, int offset) : base(data, offset, 14)
     {

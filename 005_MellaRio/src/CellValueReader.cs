@@ -1,4 +1,4 @@
-internal class CellValueReader
+internal partial class CellValueReader
 {
 	internal int RowNumber;
 	internal EntryKind2 CurrentRecord;

@@ -2,7 +2,7 @@ using System;
 using System.Text;
 using System.Collections;
 
-internal class CellWriter4
+internal partial class CellWriter4
 {
 	internal bool m_bIsHide;
 	internal FormatRecord2 pendingStyle;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class CellWriter4
+internal partial class CellWriter4
 {
 	public static RecordResult FindOrCreateRecord(WorkbookContext context, CellValue8 cell, CellStyle5 baseStyle, bool copyBase)
 	{

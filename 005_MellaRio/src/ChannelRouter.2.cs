@@ -2,7 +2,7 @@
 /// Each method sends the call to the newer-format codec when the context's workbook is in the newer
 /// format, and otherwise to the older one; the arguments pass through unchanged.
 /// </summary>
-internal class ChannelRouter
+internal partial class ChannelRouter
 {
   internal static bool RouteCheck(SheetContext3 context, byte[] data, int offset)
   {

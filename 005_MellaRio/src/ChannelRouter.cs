@@ -3,7 +3,7 @@
 /// when it is true, or to CellRangeRecordCodec otherwise, so both codecs must keep the same
 /// argument meaning.
 /// </summary>
-internal class ChannelRouter {
+internal partial class ChannelRouter {
 	internal static bool IsFastPath(Workbook2 workbook, byte[] data, int offset) {
 		// A null buffer is rejected here for both codecs, so neither header check has to handle
 		// null.

@@ -8,7 +8,7 @@ using MellaRio.Core.Parser.Biff_Records;
 /// </summary>
 [RecordType(TBIFFRecord.ChartAreaFormat)]
 [System.CLSCompliant(false)]
-internal class ChartAreaFormatRecord : BiffRecordRaw, IRecordStorage
+internal partial class ChartAreaFormatRecord : BiffRecordRaw, IRecordStorage
 {
 	#region Consts
 

@@ -9,7 +9,7 @@ using System;
 using System.Collections.Generic;
 using System.Xml;
 
-internal class ChartAxisReader
+internal partial class ChartAxisReader
 { private delegate void AxisElementHandler(XmlReader reader, XlsChartAxis axis, RelationsCollection relations);
   private XlsWorkbook parentWorkbook;
   public const string DefaultFontName = "Calibri";

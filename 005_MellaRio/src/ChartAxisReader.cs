@@ -10,7 +10,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Xml;
 
-internal class ChartAxisReader
+internal partial class ChartAxisReader
 {
 	static ChartAxisReader()
 	{

@@ -6,7 +6,7 @@ using MellaRio.Core;
 using MellaRio.Core.Spreadsheet.Collections;
 using MellaRio.Core.Spreadsheet.HashFunction;
 using MellaRio.Core.Spreadsheet.Shapes;
-internal class ChartBorderReader
+internal partial class ChartBorderReader
 {
     private static GradientVariantsType ResolveShadingVariant(GradientStops stops, GradientStyleType style, GradientColorType colorType, bool inverted)
     {

@@ -14,7 +14,7 @@ using MellaRio.Core.Parser.Biff_Records;
 /// </summary>
 [CLSCompliant(false)]
 [RecordType(TBIFFRecord.ChartDropBar)]
-internal class ChartDropBarRecord : BiffRecordRaw, IRecordStorage
+internal partial class ChartDropBarRecord : BiffRecordRaw, IRecordStorage
 {
     #region Constants
     private const int DEF_RECORD_SIZE = 2;

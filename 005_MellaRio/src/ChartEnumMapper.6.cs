@@ -3,7 +3,7 @@
 /// with no case keeps the default set before the switch, so no method throws on an unknown or
 /// out-of-range value.
 /// </summary>
-internal class ChartEnumMapper
+internal partial class ChartEnumMapper
 {
 	/// <summary>
 	/// Internal codes are not in the same order as the public names: const_0 is Both, const_1

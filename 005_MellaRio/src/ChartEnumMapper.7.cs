@@ -4,7 +4,7 @@
 /// callers always get a usable value. Pairs are not all exact inverses: check the reverse method
 /// before relying on a round trip.
 /// </summary>
-internal class ChartEnumMapper
+internal partial class ChartEnumMapper
 {
 	internal static MellaRio.ExcelPatternType ToExcelPatternType(PatternKind pattern)
 	{

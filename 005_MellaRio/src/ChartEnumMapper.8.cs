@@ -1,6 +1,6 @@
 using MellaRio;
 
-internal class ChartEnumMapper
+internal partial class ChartEnumMapper
 {
 	/// <summary>
 	/// Turns a stored built-in style code into the public style. Codes 12 to 14 have no case, so

@@ -5,7 +5,7 @@ using MellaRio.Core.Parser.Biff_Records;
 
 [CLSCompliant(false)]
 [BiffRecord(TBIFFRecord.ChartIfmt)]
-internal class ChartFormatRecord : BiffRecordRaw, IRecordStorage
+internal partial class ChartFormatRecord : BiffRecordRaw, IRecordStorage
 {
 	private const int RecordSize = 2;
 

@@ -5,7 +5,7 @@ using System.IO;
 
 [RecordType(TBIFFRecord.Chart3DDataFormat)]
 [CLSCompliant(false)]
-internal class ChartFormatRecord : BiffRecordRaw, IRecordStorage
+internal partial class ChartFormatRecord : BiffRecordRaw, IRecordStorage
 {
 	private const int DefaultRecordSize = 2;
 

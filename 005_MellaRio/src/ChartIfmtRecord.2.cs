@@ -8,7 +8,7 @@ using MellaRio.Core.Spreadsheet;
 
     [RecordType(TBIFFRecord.ChartIfmt)]
     [CLSCompliant(false)]
-    internal class ChartIfmtRecord : BiffRecordRaw,
+    internal partial class ChartIfmtRecord : BiffRecordRaw,
         IRecordStorage
     {
         #region Constants

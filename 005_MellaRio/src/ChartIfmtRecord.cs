@@ -5,7 +5,7 @@ using MellaRio.Core.Parser.Biff_Records;
 
 [CLSCompliant(false)]
 [RecordType(TBIFFRecord.ChartIfmt)]
-internal class ChartIfmtRecord : BiffRecordRaw, IRecordStorage
+internal partial class ChartIfmtRecord : BiffRecordRaw, IRecordStorage
 {
     private const int DEF_RECORD_SIZE = 2;
 

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Collections;
 
-internal struct ChartLabelLayout
+internal partial struct ChartLabelLayout
 {
     internal static void RenderSeriesLabels(RenderContext2 context, ChartModel chartModel)
     {

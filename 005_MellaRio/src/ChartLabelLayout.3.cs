@@ -8,7 +8,7 @@ using System.Drawing.Text;
 /// repeatedly shrinking one shared rectangle, so each element's placement depends on everything
 /// that was placed before it.
 /// </summary>
-internal struct ChartLabelLayout
+internal partial struct ChartLabelLayout
 {
     private static int margin;
     private static int spacing;

@@ -2,7 +2,7 @@ using System.Collections;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-internal struct ChartLabelLayout
+internal partial struct ChartLabelLayout
 {
     /// <summary>
     /// 绘制柱面图。

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-internal struct ChartLayout
+internal partial struct ChartLayout
 {
     /// <summary>
     /// Clips drawing to the plot area and returns one entry per drawn bubble: series index, point

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-internal struct ChartLayout
+internal partial struct ChartLayout
 {
     ///<summary>
     /// 构建柱子形状列表

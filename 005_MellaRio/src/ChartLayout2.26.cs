@@ -6,7 +6,7 @@ using System.Drawing.Drawing2D;
 /// <summary>
 /// Lays out and draws bubble chart series and adjusts their axes.
 /// </summary>
-internal struct ChartLayout2
+internal partial struct ChartLayout2
 {
     #region Methods
 

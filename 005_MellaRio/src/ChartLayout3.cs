@@ -3,7 +3,7 @@ using System.Collections;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-internal struct ChartLayout3
+internal partial struct ChartLayout3
 {
     internal static ArrayList BuildPlotRows(RenderContext2 context, ChartModel3 series, Rectangle plotArea, float originY, double originValue, int pointCount)
     {

@@ -7,7 +7,7 @@ using System.IO;
 //{
 	[RecordType(MellaRio.Core.Parser.Biff_Records.TBIFFRecord.ChartLineFormat)]
 	[CLSCompliant(false)]
-	class ChartLineFormatRecord : BiffRecordRaw, IRecordStorage
+	partial class ChartLineFormatRecord : BiffRecordRaw, IRecordStorage
 	{
 		#region Record Constants
 		public const int RecordSize = 12;

@@ -6,7 +6,7 @@ using MellaRio.Core.Parser.Biff_Records;
 
 [CLSCompliant(false)]
 [BiffRecordPos(TBIFFRecord.ChartLine)]
-internal class ChartLineFormatRecord
+internal partial class ChartLineFormatRecord
 :	BiffRecordRaw, ILineFormat, IRecordStorage
 {
     private const Int32 iconst = 2;

@@ -8,7 +8,7 @@ using MellaRio;
 /// </summary>
 [RecordType(TBIFFRecord.ChartLineFormat)]
 [CLSCompliant(false)]
-internal class ChartLineFormatRecord : BiffRecordRaw, IRecordStorage
+internal partial class ChartLineFormatRecord : BiffRecordRaw, IRecordStorage
 {
 	#region Private Members
 

@@ -1,6 +1,6 @@
 [BiffRecord(MellaRio.Core.Parser.Biff_Records.TBIFFRecord.ChartPlotArea)]
 [System.CLSCompliant(false)]
-internal class ChartPlotAreaRecord : MellaRio.Core.Parser.Biff_Records.BiffRecordRaw, MellaRio.Core.Parser.Biff_Records.IRecordStorage
+internal partial class ChartPlotAreaRecord : MellaRio.Core.Parser.Biff_Records.BiffRecordRaw, MellaRio.Core.Parser.Biff_Records.IRecordStorage
 {
     public const int DefaultSize = 0;
     public override int GetMaximumLength()

@@ -13,7 +13,7 @@ using MellaRio.Core.Parser.Biff_Records;
 ///</summary>
 [RecordType(TBIFFRecord.ChartPlotArea)]
 [CLSCompliant(false )]
-internal class ChartPlotAreaRecord : BiffRecordRaw, IRecordStorage
+internal partial class ChartPlotAreaRecord : BiffRecordRaw, IRecordStorage
 {
 	#region Constants
 	public const int DefaultFlags = 0;

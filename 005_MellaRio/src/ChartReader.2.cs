@@ -3,7 +3,7 @@ using System.Collections;
 using System.IO;
 using System.Text;
 
-internal class ChartReader {
+internal partial class ChartReader {
     ChunkReader chunkReader;
     byte[] lengthBuffer;
     RecordStream2 stream;

@@ -8,7 +8,7 @@ using System.Text.RegularExpressions;
 using System.Web;
 using System.Xml.XPath;
 
-internal class ChartReader
+internal partial class ChartReader
 {
 	private WorkbookContext4 workbook;
 	private Hashtable styles;

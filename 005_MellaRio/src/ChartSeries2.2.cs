@@ -4,7 +4,7 @@ using LanvoDex;
 using System.Drawing;
 using System.Web;
 
-internal class ChartSeries2 : TextFormatTarget
+internal partial class ChartSeries2 : TextFormatTarget
 {
 	private ChartSeries parent;
 

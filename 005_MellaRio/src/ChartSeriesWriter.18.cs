@@ -6,7 +6,7 @@ using System.Collections;
 /// text labels as nested record blocks. Every 4147 written here opens a block and every 4148 closes
 /// one, so each method must leave the two balanced.
 /// </summary>
-internal class ChartSeriesWriter
+internal partial class ChartSeriesWriter
 {
 	private PacketWriter writer;
 

@@ -7,7 +7,7 @@ using System.Collections;
 /// WriteMarker(4148); adding or removing either one shifts every record after it into the wrong
 /// block.
 /// </summary>
-internal class ChartSeriesWriter
+internal partial class ChartSeriesWriter
 {
 	private ContinueRecordWriter writer;
 	private EmitContext context;

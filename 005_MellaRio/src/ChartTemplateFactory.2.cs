@@ -1,4 +1,4 @@
-internal class ChartTemplateFactory
+internal partial class ChartTemplateFactory
 {
 	internal static ChartGroup CreateBarChartStyleOne(WorkbookContext4 context)
 	{

@@ -1,6 +1,6 @@
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class ChartTemplateFactory
+internal partial class ChartTemplateFactory
 {
 	
 	internal static ChartGroup CreateTemplateSeven(WorkbookContext4 A_0)

@@ -1,6 +1,6 @@
 using System.Data.SqlTypes;
 
-internal class CodeConverter {
+internal partial class CodeConverter {
     internal static ConvertResult ParseResult(string value) {
         string text = default;
 

@@ -2,7 +2,7 @@ using System;
 using System.Text;
 using System.Data;
 using MellaRio.Core.Spreadsheet.Collections;
-internal class CodeConverter
+internal partial class CodeConverter
 {
     internal static FlagValue ParseFlagValue(string name)
     {

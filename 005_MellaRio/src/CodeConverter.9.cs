@@ -7,7 +7,7 @@ using Spire.License;
 using LanvoDex;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class CodeConverter {
+internal partial class CodeConverter {
 internal static string GetKindName(ResultKind kind) {
 
 switch (kind) {case (ResultKind)0:  return RecordTableEnumerator.b(@"", 6);case (ResultKind)1:  return RecordTableEnumerator.b(@"", 6);case (ResultKind)2:  return RecordTableEnumerator.b(@"", 6);}

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-internal class CodeConverter
+internal partial class CodeConverter
 {
     private static Dictionary<string, int> errorCodeIndex;
     private static Dictionary<string, int> errorKindIndex;

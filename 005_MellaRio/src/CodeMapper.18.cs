@@ -1,4 +1,4 @@
-internal class CodeMapper
+internal partial class CodeMapper
 {
 	internal static string ToFunctionName(FontStyle3 A_0)
 	{

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class CodeMapper
+internal partial class CodeMapper
 {
     internal static string GetRecordTypeName(FunctionIndex A_0)
     {

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Text;
 
-internal class CodeMapper
+internal partial class CodeMapper
 {
     internal static int ReadUInt16(byte[] buffer, int offset)
     {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 
-internal class CodeMapper
+internal partial class CodeMapper
 {
 	internal static string GetKindName(ColorSpaceKind A_0)
 	{

@@ -1,6 +1,6 @@
 using System;
 
-class CodeMapper
+partial class CodeMapper
 {
     internal static CellDataKind ResolveKindOrDefault(int code, CellDataKind defaultKind)
     {

@@ -4,7 +4,7 @@ using System.Drawing.Imaging;
 using System.Globalization;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class CodeMapper
+internal partial class CodeMapper
 {
 	internal static string GetImageExtension(ImageFormat format)
 	{

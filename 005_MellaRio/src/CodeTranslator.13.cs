@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-internal class CodeTranslator
+internal partial class CodeTranslator
 {
 	internal static ImageFormat4 ParseFunction2(string value)
 	{

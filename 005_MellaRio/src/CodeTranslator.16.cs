@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-internal class CodeTranslator
+internal partial class CodeTranslator
 {
     private static readonly int[] functionIds = new int[]
     {

@@ -1,6 +1,6 @@
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class CodeTranslator
+internal partial class CodeTranslator
 {
 	internal static string ResolveState(int argb)
 	{

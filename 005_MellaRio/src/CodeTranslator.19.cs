@@ -1,4 +1,4 @@
-internal class CodeTranslator
+internal partial class CodeTranslator
 {
 	internal static TextDirection ParseText(string text)
 	{

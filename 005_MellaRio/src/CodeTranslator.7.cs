@@ -7,7 +7,7 @@ using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Spreadsheet.Collections;
 using MellaRio.Core.Spreadsheet.DataValidation;
 
-internal class CodeTranslator
+internal partial class CodeTranslator
 {
   internal static CellFormatKind ResolveKind(string A_0)
   {

@@ -2,7 +2,7 @@
 /// All members branch on the same context check, so validating and converting for one context use
 /// the same routine family.
 /// </summary>
-internal class CodecSelector
+internal partial class CodecSelector
 {
 	internal static bool ValidateBytes(SheetContext3 context, byte[] bytes, int count)
 	{

@@ -1,4 +1,4 @@
-internal class CodecSelector {
+internal partial class CodecSelector {
 
     internal static byte[] SelectCodec(bool useBinaryCodec, byte[] data, int offset, int length, int option, bool flag)
     {

@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Drawing;
 
-internal class ColorCollector
+internal partial class ColorCollector
 {
     /// <summary>
     /// Scans fonts, named styles, cell styles and each sheet's conditional rules in that order;

@@ -6,7 +6,7 @@ using System.Collections;
 /// Gathers each distinct color the workbook uses into one list, keeping first-seen order, so an
 /// export can build a color table from it.
 /// </summary>
-internal class ColorCollector
+internal partial class ColorCollector
 {
     /// <summary>
     /// Order of the result follows the scan: fonts, then cell formats, then conditional formats,

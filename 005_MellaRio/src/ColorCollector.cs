@@ -5,7 +5,7 @@ using System.Drawing;
 /// Builds a palette of distinct colours from fonts, formatting entries, cell styles and every
 /// sheet's shapes, in first-seen order.
 /// </summary>
-internal class ColorCollector
+internal partial class ColorCollector
 {
     /// <summary>
     /// The order of the passes fixes the palette order: fonts first, then entries, styles and

@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 
-internal class ColorPalette2
+internal partial class ColorPalette2
 {
     internal string Name;
 

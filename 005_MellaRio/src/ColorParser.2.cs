@@ -2,7 +2,7 @@ using System.Drawing;
 
 #pragma warning disable 1591
 
-internal class ColorParser {
+internal partial class ColorParser {
 	private string name;
 	private Palette palette;
 	private short code;

@@ -1,4 +1,4 @@
-internal class ColorParser {
+internal partial class ColorParser {
     private string label;
     private FormatVisitor source;
     private short hexCode;

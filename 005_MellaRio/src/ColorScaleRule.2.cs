@@ -7,7 +7,7 @@ using System.Drawing;
 /// <summary>
 /// Defines a two or three colored color scale
 /// </summary>
-internal class ColorScaleRule : IColorScale
+internal partial class ColorScaleRule : IColorScale
 {
 	private static readonly Color[]
 		s_IceColors = new Color[] {

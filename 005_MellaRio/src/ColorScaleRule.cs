@@ -9,7 +9,7 @@ using MellaRio.Core.Spreadsheet;
 /// This wraps a gradient fill. Start stands for the minimum point and End for the maximum point,
 /// with an optional middle stop.
 /// </summary>
-internal class ColorScaleRule : MellaRio.Core.IColorScale
+internal partial class ColorScaleRule : MellaRio.Core.IColorScale
 {
     private static readonly Color[] threeColorDefaults = new Color[]
     {

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Drawing;
 
-internal class ColorStopCollection : CollectionBase
+internal partial class ColorStopCollection : CollectionBase
 {
 	public ColorStop this[int index]
 	{

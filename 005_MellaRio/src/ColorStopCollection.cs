@@ -6,7 +6,7 @@ using System.Drawing.Drawing2D;
 /// <summary>
 /// Stops keep the order they were added in, and comparisons depend on that order.
 /// </summary>
-internal class ColorStopCollection : CollectionBase
+internal partial class ColorStopCollection : CollectionBase
 {
     public ColorStop this[int index]
     {

@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 
-internal class ColorStyle : BorderWriter
+internal partial class ColorStyle : BorderWriter
 {
 	private BoundsSource axbm;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 
-internal class ColorValue {
+internal partial class ColorValue {
     private uint rawValue;
     private byte flags;
     private bool pinned;

@@ -6,7 +6,7 @@ using System.Drawing;
 /// the low nibble of flags holds the kind, and bit 16 of flags selects luminance-style adjustments
 /// instead of tint.
 /// </summary>
-internal class ColorValue {
+internal partial class ColorValue {
 	// Fields
 	private uint rawValue;
 	private byte flags;

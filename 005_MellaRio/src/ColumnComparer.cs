@@ -1,7 +1,7 @@
 using System.Collections;
 using MellaRio.Core.Spreadsheet;
 
-internal class ColumnComparer : IComparer {
+internal partial class ColumnComparer : IComparer {
 
     public int Compare(object A_0, object A_1) {
         XlsRange b, b1;

@@ -8,7 +8,7 @@ using MellaRio.Core;
 using MellaRio.Core.Spreadsheet.Shapes;
 using MellaRio.Core.Spreadsheet.XmlReaders.Shapes;
 
-internal class ComboBoxShapeParser : MellaRio.Core.Spreadsheet.XmlReaders.Shapes.ShapeParser
+internal partial class ComboBoxShapeParser : MellaRio.Core.Spreadsheet.XmlReaders.Shapes.ShapeParser
 {
 
 	private const string RefErrorValue = "#REF!";

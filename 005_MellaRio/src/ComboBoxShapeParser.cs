@@ -10,7 +10,7 @@ using MellaRio.Core.Spreadsheet.XmlSerialization;
 using MellaRio.Core.Spreadsheet.Collections;
 using MellaRio.Core.Spreadsheet.XmlReaders.Shapes;
 
-internal class ComboBoxShapeParser : ShapeParser
+internal partial class ComboBoxShapeParser : ShapeParser
 {
 	private const string InvalidReference = "#REF!";
 

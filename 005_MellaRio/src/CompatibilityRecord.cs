@@ -3,7 +3,7 @@ using MellaRio.Core.Parser.Biff_Records;
 
 
 [BiffRecord (TBIFFRecord.Compatibility)]
-internal class CompatibilityRecord : BiffRecordRaw, IRecordStorage
+internal partial class CompatibilityRecord : BiffRecordRaw, IRecordStorage
 {
     private FutureRecordHeader m_header;
     private uint m_objectIdentifier;

@@ -1,6 +1,6 @@
 using System;
 
-internal class Complex
+internal partial class Complex
 {
     private double real;
     private double imaginary;

@@ -1,6 +1,6 @@
 using System;
 
-class Complex
+partial class Complex
 {
     private double real;
 

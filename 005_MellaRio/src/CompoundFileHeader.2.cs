@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 
-internal class CompoundFileHeader
+internal partial class CompoundFileHeader
 {
 	/// <summary>
 	/// Size of the Compound File Document Header

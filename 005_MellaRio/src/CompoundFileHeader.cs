@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 
-internal class CompoundFileHeader
+internal partial class CompoundFileHeader
 {
     internal const int FormatCodeA = 109;
     internal const int FormatCodeB = 76;

@@ -6,7 +6,7 @@ using System.Runtime.InteropServices;
 using MellaRio.Core.Spreadsheet.Collections;
 using Spire.CompoundFile.XLS.Native;
 
-internal class CompoundFileStream : Stream, IDisposable
+internal partial class CompoundFileStream : Stream, IDisposable
 {
     public const STGM ShareDenyWriteMode = STGM.STGM_SHARE_DENY_WRITE;
     public const STGM ShareExclusiveMode = STGM.STGM_SHARE_EXCLUSIVE;

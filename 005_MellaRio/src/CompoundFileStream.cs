@@ -1,6 +1,6 @@
 using Spire.CompoundFile.XLS.Native;
 
-internal class CompoundFileStream : System.IO.Stream, System.IDisposable
+internal partial class CompoundFileStream : System.IO.Stream, System.IDisposable
 {
 	public const Spire.CompoundFile.XLS.Native.STGM ShareDenyWriteMode = Spire.CompoundFile.XLS.Native.STGM.STGM_SHARE_DENY_WRITE;
 	public const Spire.CompoundFile.XLS.Native.STGM ShareExclusiveMode = Spire.CompoundFile.XLS.Native.STGM.STGM_SHARE_EXCLUSIVE;

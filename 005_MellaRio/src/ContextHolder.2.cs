@@ -1,4 +1,4 @@
-internal class ContextHolder
+internal partial class ContextHolder
 	{
 		#region Vars
         internal ArrowType Arrow;

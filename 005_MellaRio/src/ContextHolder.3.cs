@@ -1,6 +1,6 @@
 // ReSharper disable InconsistentNaming
 
-internal class ContextHolder
+internal partial class ContextHolder
 {
 	internal CellAlignment Book;
 

@@ -1,4 +1,4 @@
-internal class ContextHolder
+internal partial class ContextHolder
 {
 	private BitFormat format;
 	private object value;

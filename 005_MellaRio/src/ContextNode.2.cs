@@ -1,4 +1,4 @@
-internal class ContextNode : NodeBase
+internal partial class ContextNode : NodeBase
 {
 	internal NodeScope parent;
 

@@ -1,4 +1,4 @@
-internal class CountPacket : PacketBase {
+internal partial class CountPacket : PacketBase {
     internal CountPacket(WorksheetRecord worksheet) {
         hqq = 394;
         hqp = new byte[8];

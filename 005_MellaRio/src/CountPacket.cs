@@ -1,6 +1,6 @@
 using System;
 
-internal class CountPacket : PacketBase {
+internal partial class CountPacket : PacketBase {
 	public CountPacket(int count) {
 		fyz(4157);
 		fyv(2);

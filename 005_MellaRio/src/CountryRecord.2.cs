@@ -8,7 +8,7 @@ using System.IO;
 /// </summary>
 [CLSCompliant(false), 
 RecordType(TBIFFRecord.Country)]
-internal class CountryRecord : BiffRecordRaw, IRecordStorage
+internal partial class CountryRecord : BiffRecordRaw, IRecordStorage
 {
 	#region Constants
 

@@ -1,6 +1,6 @@
 [System.CLSCompliant(false)]
 [RecordTypeAttribute(MellaRio.Core.Parser.Biff_Records.TBIFFRecord.Country)]
-internal class CountryRecord : MellaRio.Core.Parser.Biff_Records.BiffRecordRaw, MellaRio.Core.Parser.Biff_Records.IRecordStorage
+internal partial class CountryRecord : MellaRio.Core.Parser.Biff_Records.BiffRecordRaw, MellaRio.Core.Parser.Biff_Records.IRecordStorage
 {
     private const int RecordSize = 4;
 

@@ -9,7 +9,7 @@ using System.IO;
 [System.Runtime.InteropServices.ComVisibleAttribute(true)]
 [System.Runtime.InteropServices.GuidAttribute("ebc25cf6-9120-4283-b972-0e5520d0000C")]
 [System.Runtime.InteropServices.ClassInterface(System.Runtime.InteropServices.ClassInterfaceType.AutoDispatch)]
-internal class Crc32 {
+internal partial class Crc32 {
 	const int WRITEBUFFSIZE = 8192;		// Default block size for buffered stream processing
 
 	uint _dwPolynomial;

@@ -3,7 +3,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 [global::System.Runtime.InteropServices.ComVisible(true)]
 [global::System.Runtime.InteropServices.Guid("ebc25cf6-9120-4283-b972-0e5520d0000C")]
 [global::System.Runtime.InteropServices.ClassInterface(global::System.Runtime.InteropServices.ClassInterfaceType.AutoDispatch)]
-internal class Crc32
+internal partial class Crc32
 {
     private const int BufferSize   = 8192;
     private uint      polynomial;

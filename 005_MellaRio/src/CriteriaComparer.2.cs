@@ -1,6 +1,6 @@
 using System;
 
-internal class CriteriaComparer
+internal partial class CriteriaComparer
 {
     internal const int MaxDigits = 15;
 

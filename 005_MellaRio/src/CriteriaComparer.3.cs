@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-internal class CriteriaComparer
+internal partial class CriteriaComparer
 {
     /// <summary>
     /// Applies a criterion operator to two numbers and returns 1 on a match, 0 otherwise. A null or

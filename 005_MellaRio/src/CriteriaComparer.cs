@@ -1,6 +1,6 @@
 using System;
 
-internal class CriteriaComparer
+internal partial class CriteriaComparer
 {
 	/// <summary>
 	/// Returns 1 when the operator holds and 0 otherwise, including for an unknown operator.

@@ -3,7 +3,7 @@ using System.IO;
 using System.Security.Cryptography;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal sealed class CryptoHelper
+internal sealed partial class CryptoHelper
 {
     internal static byte[] EncryptBlocks(byte[] data, byte[] key, byte[] iv, int blockSize)
     {

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Security.Cryptography;
 
-internal sealed class CryptoHelper
+internal sealed partial class CryptoHelper
 {
     internal static byte[] ProcessBlocks(byte[] bytesToBeEncrypted, byte[] aesKey, byte[] aivVector, int keySize)
     {

@@ -4,7 +4,7 @@ using System.Threading;
 /// <summary>
 /// Gives the current thread's culture settings to code that reads and writes spreadsheet records.
 /// </summary>
-internal class CultureHelper
+internal partial class CultureHelper
 {
     internal static CultureInfo GetCurrentCulture()
     {

@@ -2,7 +2,7 @@ using System.Globalization;
 using System.Threading;
 using MellaRio.Core.Parser.Biff_Records;
 
-internal class CultureHelper
+internal partial class CultureHelper
 {
     #region Constant
     internal static CultureInfo GetCurrentCulture()

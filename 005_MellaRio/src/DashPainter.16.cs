@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 
-internal struct DashPainter {
+internal partial struct DashPainter {
 	/// <summary>
 	/// Draws major and minor ticks along the axis line; with a positive offset the whole pass runs
 	/// a second time with both corners moved up by that offset.

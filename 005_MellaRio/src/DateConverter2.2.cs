@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class DateConverter2
+internal partial class DateConverter2
 {
     private static HashSet<string> errorValues;
 

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
-class DateConverter2 {
+partial class DateConverter2 {
 	private static string lastMarker;
 	private static string defaultName;
 	private static string pendingTag;

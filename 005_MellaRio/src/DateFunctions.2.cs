@@ -1,6 +1,6 @@
 using System;
 
-class DateFunctions
+partial class DateFunctions
 {
     internal static object GetWeekdayOffset(int returnType, DateTime date)
     {

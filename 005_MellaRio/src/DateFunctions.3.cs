@@ -4,7 +4,7 @@ using System;
 /// Date and time helpers for spreadsheet formulas. Results are boxed doubles or an ErrorValue, so
 /// callers must check the type before they unbox.
 /// </summary>
-internal class DateFunctions
+internal partial class DateFunctions
 {
     /// <summary>
     /// DayOfWeek counts Sunday as 0. Type 2 maps Monday..Sunday to 1..7, type 3 maps Monday..Sunday

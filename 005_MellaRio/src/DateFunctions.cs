@@ -1,6 +1,6 @@
 using System;
 
-internal class DateFunctions
+internal partial class DateFunctions
 {
 	/// <summary>
 	/// The week numbering depends on returnType. Type 2 gives Monday=1 through Sunday=7. Type 3

@@ -7,7 +7,7 @@ using MellaRio.Core.Parser.Biff_Records;
 /// </summary>
 [RecordType(TBIFFRecord.DefaultColWidth)]
 [CLSCompliant(false)]
-internal class DefaultColWidthRecord : BiffRecordRaw, IRecordStorage
+internal partial class DefaultColWidthRecord : BiffRecordRaw, IRecordStorage
 {
 	/// <summary>
 	/// The record body is a single two-byte width field, so every size query returns this constant

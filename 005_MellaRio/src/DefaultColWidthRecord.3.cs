@@ -11,7 +11,7 @@ using MellaRio;
 /// </summary>
 [RecordTypeAttribute(TBIFFRecord.DefaultColWidth)]
 [CLSCompliant(false)]
-internal class DefaultColWidthRecord : BiffRecordRaw, IRecordStorage
+internal partial class DefaultColWidthRecord : BiffRecordRaw, IRecordStorage
 {
 	/// <summary>
 	/// Payload is exactly one ushort; every size query returns this regardless of Excel version.

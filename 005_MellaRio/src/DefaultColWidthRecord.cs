@@ -6,7 +6,7 @@ using MellaRio.Core.Parser.Biff_Records;
 /// </summary>
 [RecordType(TBIFFRecord.DefaultColWidth)]
 [CLSCompliant(false)]
-internal class DefaultColWidthRecord : BiffRecordRaw, IRecordStorage
+internal partial class DefaultColWidthRecord : BiffRecordRaw, IRecordStorage
 {
 	private const int RecordSize = 2;
 	[RecordField(0, 2)]

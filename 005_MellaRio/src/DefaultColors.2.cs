@@ -1,6 +1,6 @@
 using System.Drawing;
 
-internal static class DefaultColors
+internal static partial class DefaultColors
 {
 	public static Color Black;
 

@@ -4,7 +4,7 @@ using System.Drawing;
 /// Shared static fields, not readonly, so an assignment anywhere changes the colour for every later
 /// reader.
 /// </summary>
-internal static class DefaultColors
+internal static partial class DefaultColors
 {
 	public static Color ColorFromArgb(int argb)
 	{

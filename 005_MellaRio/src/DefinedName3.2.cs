@@ -1,4 +1,4 @@
-internal class DefinedName3 {
+internal partial class DefinedName3 {
     private Anchor owner;
     internal string name;
     internal ushort flags;

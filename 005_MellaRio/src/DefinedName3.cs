@@ -5,7 +5,7 @@ using System.Text;
 using MellaRio.Core;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class DefinedName3
+internal partial class DefinedName3
 {
 	internal string Text;
 	

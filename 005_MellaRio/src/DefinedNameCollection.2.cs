@@ -4,7 +4,7 @@ using System.Collections;
 /// <summary>
 /// Holds the workbook's external and add-in link entries.
 /// </summary>
-internal class DefinedNameCollection : CollectionBase
+internal partial class DefinedNameCollection : CollectionBase
 {
 	public DefinedNameCollection()
 	{

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class DefinedNameCollection : CollectionBase {
+internal partial class DefinedNameCollection : CollectionBase {
 	private Workbook2 _workbook;
 	private Hashtable _nameIndex;
 	internal DefinedNameCollection(Workbook2 wb) {

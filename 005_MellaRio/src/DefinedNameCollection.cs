@@ -3,7 +3,7 @@ using System.Collections;
 // ReSharper disable CheckNamespace
 
 [System.Reflection.DefaultMember("Item")]
-internal class DefinedNameCollection : CollectionBase
+internal partial class DefinedNameCollection : CollectionBase
 {
     public CellColor this[int index]
     {

@@ -5,7 +5,7 @@ using Spire.Compression;
 using System;
 using System.IO;
 
-internal class ZipEntry : IDisposable
+internal partial class ZipEntry : IDisposable
 {
     #region name and property
 

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-internal class DialPathShape : ShapeBase
+internal partial class DialPathShape : ShapeBase
 {
     internal DialPathShape(RenderContext context, float width, float height, ShapeStyle style) : base(context, width, height, style)
     {

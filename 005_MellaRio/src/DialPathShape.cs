@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-internal class DialPathShape : ShapeBase
+internal partial class DialPathShape : ShapeBase
 {
 	internal DialPathShape(RenderContext A_0, float A_1, float A_2, ShapeStyle A_3) : base(A_0, A_1, A_2, A_3) { }
 	

@@ -5,7 +5,7 @@ using System.IO;
 using MellaRio.Core.Spreadsheet.Collections;
 
 
-internal class DocumentInfo
+internal partial class DocumentInfo
 	: BinaryRecord
 {
 	#region Nested Classes

@@ -1,4 +1,4 @@
-internal class DocumentInfo
+internal partial class DocumentInfo
 {
 	internal string Caption;
 

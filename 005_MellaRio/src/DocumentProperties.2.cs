@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class DocumentProperties
+internal partial class DocumentProperties
 {
 	internal void SetAttribute(bool value, int mask)
 	{

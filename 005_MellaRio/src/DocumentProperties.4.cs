@@ -1,4 +1,4 @@
-internal class DocumentProperties
+internal partial class DocumentProperties
 {
 	internal string Title;
 

@@ -1,7 +1,7 @@
 using System;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class DocumentProperties2
+internal partial class DocumentProperties2
 {
 	internal String m_strChartSheet;
 

@@ -1,4 +1,4 @@
-internal class DocumentProperties2
+internal partial class DocumentProperties2
 {
     private string      title;
     public  string      Title() { return this.title; }

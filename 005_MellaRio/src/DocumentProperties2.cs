@@ -1,4 +1,4 @@
-internal class DocumentProperties2
+internal partial class DocumentProperties2
 {
 	internal CacheItem Item;
 	internal string Title;

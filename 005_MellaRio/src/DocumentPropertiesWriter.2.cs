@@ -1,4 +1,4 @@
-internal class DocumentPropertiesWriter {
+internal partial class DocumentPropertiesWriter {
     private WorkbookContext2 workbook;
 
     private BookContext book;

@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using System.Xml;
 
-internal class DocumentPropertiesWriter
+internal partial class DocumentPropertiesWriter
 {
     private Workbook2 workbook;
 

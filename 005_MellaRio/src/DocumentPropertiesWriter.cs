@@ -1,6 +1,6 @@
 using System.Xml;
 
-internal class DocumentPropertiesWriter
+internal partial class DocumentPropertiesWriter
 {
 	private WorkbookContext workbook;
 	private SpreadsheetPackageWriter packageWriter;

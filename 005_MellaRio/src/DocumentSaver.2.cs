@@ -1,4 +1,4 @@
-internal class DocumentSaver {
+internal partial class DocumentSaver {
     internal static void SaveDocument(WorkbookContext3 context, System.IO.Stream stream, BlockKind3 kind, BaseField options) {
         if (options == null) {
             options = new WrappedSaveOptions();

@@ -1,6 +1,6 @@
 using System.IO;
 
-internal class DocumentSaver
+internal partial class DocumentSaver
 {
 	internal static void Write(Workbook2 workbook, Stream stream, AccessMode2 accessMode, SaveOptions options)
 	{

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.IO;
 
-internal class DocumentWriter2
+internal partial class DocumentWriter2
 {
 #region Private Member
 	private BookContext bookContext;

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.IO;
 
-internal class SpreadsheetRecordReader
+internal partial class SpreadsheetRecordReader
 {
     private FilePath filePath;
 

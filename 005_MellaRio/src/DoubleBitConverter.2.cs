@@ -1,4 +1,4 @@
-internal class DoubleBitConverter
+internal partial class DoubleBitConverter
 {
     /// <summary>
     /// Raw IEEE 754 bit pattern, so NaN payloads and negative zero survive the round trip.

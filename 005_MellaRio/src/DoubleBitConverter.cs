@@ -2,7 +2,7 @@ using System;
 /// <summary>
 /// Round-trips keep every bit, including NaN payloads and negative zero.
 /// </summary>
-internal class DoubleBitConverter
+internal partial class DoubleBitConverter
 {
     public static long DoubleToBits(double value)
     {

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 /// List of double values.
 /// </summary>
 /// <exclude/>
-internal class DoubleList {
+internal partial class DoubleList {
 	double[] _data;
 	int _autoIncreaseSize;
 	int _count;

@@ -1,5 +1,5 @@
 [global::System.Reflection.DefaultMember("Item")]
-internal class DoubleList
+internal partial class DoubleList
 {
     private double[]    items;
     private int         growth;

@@ -5,7 +5,7 @@ using System.Globalization;
 using System.Text.RegularExpressions;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal struct DrawingHelper
+internal partial struct DrawingHelper
 {
     internal static int MaxLength = 80;
 

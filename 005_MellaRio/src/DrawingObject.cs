@@ -1,6 +1,6 @@
 using System;
 
-internal class DrawingObject
+internal partial class DrawingObject
 {
     private CellRecordList owner;
     internal byte[] rawData;

@@ -4,7 +4,7 @@ using System.IO;
 using System.Text;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class DrawingRecordReader
+internal partial class DrawingRecordReader
 {
 	private const FormatKind2 DropDownKind = (FormatKind2)20;
 	private const FormatKind2 NoteKind = (FormatKind2)25;

@@ -4,7 +4,7 @@ using System.IO;
 using System.Text;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class DrawingRecordReader
+internal partial class DrawingRecordReader
 {
     private RecordSource m_source;
     private byte[] m_buffer;

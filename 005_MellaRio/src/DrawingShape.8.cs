@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 
 
 
-internal class DrawingShape : ShapeBase
+internal partial class DrawingShape : ShapeBase
 {
 	internal const int UnsetValue = int.MinValue;
 

@@ -4,7 +4,7 @@ using System;
 /// Holds a raw cell value in Payload; Category and Scalar classify it and the As methods cast it
 /// without checking its kind.
 /// </summary>
-internal class DynamicValue
+internal partial class DynamicValue
 {
     internal int Tag;
     internal object Payload;

@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// Wraps a cell value with its position and classifies it by the runtime type of the payload.
 /// </summary>
-internal class DynamicValue
+internal partial class DynamicValue
 {
     internal int Position;
     internal object Payload;

@@ -5,7 +5,7 @@ using System.Collections;
 /// Holds a column's filter criteria: plain strings for exact text matches and Element2 entries for
 /// date groupings; IsModified marks that blank cells also pass.
 /// </summary>
-internal class ElementCollection : CollectionBase
+internal partial class ElementCollection : CollectionBase
 {
     private bool isModified;
     internal string sourceName;

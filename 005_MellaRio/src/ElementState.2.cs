@@ -1,4 +1,4 @@
-internal class ElementState
+internal partial class ElementState
 {
     internal ShapeLayoutWriter Root;
     private byte flags;

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 
 
-internal class ElementState : LayoutNode
+internal partial class ElementState : LayoutNode
 {
     internal string Label;
 

@@ -1,5 +1,5 @@
 using System;
-internal class EncryptionInfo : spr1065
+internal partial class EncryptionInfo : spr1065
 {
     const int VersionSignature = 0x2000001;
     const int NoFlags = 0;

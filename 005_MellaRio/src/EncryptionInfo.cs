@@ -8,7 +8,7 @@ using MellaRio.Core.Spreadsheet.Security;
 /// The encryption info stream: a version code and a reserved field, then either an XML description
 /// or a binary header followed by a verifier.
 /// </summary>
-internal class EncryptionInfo
+internal partial class EncryptionInfo
 {
 	private int versionCode;
 

@@ -2,7 +2,7 @@ using System.Collections;
 
 #region EXPORTED CLASS EntryCollection2
 
-internal class EntryCollection2 : CollectionBase
+internal partial class EntryCollection2 : CollectionBase
 {
 	/// <summary>
 	/// Stable partition: entries whose first value equals key move to the front in their existing

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class EntryCollection2
+internal partial class EntryCollection2
 {
     internal ArrayList entries;
     internal AuxStorage auxStorage;

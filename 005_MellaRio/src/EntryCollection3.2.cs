@@ -1,6 +1,6 @@
 using System.Collections;
 
-internal class EntryCollection3 : CollectionBase
+internal partial class EntryCollection3 : CollectionBase
 {
     internal WorkbookContext Source;
 

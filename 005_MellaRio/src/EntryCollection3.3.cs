@@ -4,7 +4,7 @@ using System.Collections;
 /// A list of keyed Entry values, filled from a CellFormat7 by BuildEntries and written back onto a
 /// format by LoadEntries.
 /// </summary>
-internal class EntryCollection3 : CollectionBase {
+internal partial class EntryCollection3 : CollectionBase {
     public void AddRange(EntryCollection3 actions) {
         InnerList.AddRange(actions.InnerList);
     }

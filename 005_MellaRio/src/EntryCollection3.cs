@@ -1,4 +1,4 @@
-internal class EntryCollection3 :
+internal partial class EntryCollection3 :
     System.Collections.CollectionBase
 {
     private const ushort UnspecifiedSheet = 65534;

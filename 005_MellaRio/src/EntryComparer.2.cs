@@ -1,7 +1,7 @@
 using System.Collections;
 
 #nullable disable
-internal class EntryComparer : IComparer
+internal partial class EntryComparer : IComparer
 {
 	/// <summary>
 	/// The untyped overload treats every pair as equal.

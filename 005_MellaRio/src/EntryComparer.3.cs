@@ -1,6 +1,6 @@
 using System.Collections;
 
-internal class EntryComparer : IComparer
+internal partial class EntryComparer : IComparer
 {
 	/// <summary>
 	/// This never returns 0, even for equal keys. The result orders by the first key and then by

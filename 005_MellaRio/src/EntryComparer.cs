@@ -1,4 +1,4 @@
-internal class EntryComparer : System.Collections.IComparer
+internal partial class EntryComparer : System.Collections.IComparer
 {
     /// <summary>
     /// Orders cells by descending value, so larger values sort first; equal values compare as 0.

@@ -1,6 +1,6 @@
 using System.Collections;
 
-internal class EntryList2 : CollectionBase
+internal partial class EntryList2 : CollectionBase
 {
     internal RecordContext Workbook;
     internal CellRecord7 Record;

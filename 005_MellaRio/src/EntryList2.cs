@@ -6,7 +6,7 @@ using System.Collections;
 /// Ordered list of colour adjustment entries; each entry pairs an adjustment kind with an integer
 /// value, and list order is the order adjustments are applied.
 /// </summary>
-internal class EntryList2 : CollectionBase
+internal partial class EntryList2 : CollectionBase
 {
     #region 实施操作
     public int Add(SourceIndexPair entry)

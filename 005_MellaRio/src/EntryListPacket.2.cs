@@ -4,7 +4,7 @@ using System;
 
 #endregion
 
-internal class EntryListPacket : PacketBase
+internal partial class EntryListPacket : PacketBase
 {
     internal EntryListPacket()
     {

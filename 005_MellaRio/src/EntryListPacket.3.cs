@@ -1,6 +1,6 @@
 using System;
 
-internal class EntryListPacket : PacketBase
+internal partial class EntryListPacket : PacketBase
 {
 	private short entrySize;
 

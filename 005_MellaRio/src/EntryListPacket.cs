@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Text;
 
-internal class EntryListPacket : PacketBase
+internal partial class EntryListPacket : PacketBase
 {
     internal EntryListPacket()
     {

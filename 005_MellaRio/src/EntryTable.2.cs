@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 
-internal class EntryTable
+internal partial class EntryTable
 {
 	private const int ByteOrder = 65534;
 

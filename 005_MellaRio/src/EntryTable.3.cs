@@ -5,7 +5,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 /// <summary>
 ///     A table of shared, reference-counted entries addressed by key and by slot.
 /// </summary>
-internal class EntryTable
+internal partial class EntryTable
 {
 	private Hashtable m_tableNames;
 	internal CacheEntry2[] Slots;

@@ -1,6 +1,6 @@
 using System;
 
-internal class EntryTable
+internal partial class EntryTable
 {
         internal ushort Version;
         internal short Count;

@@ -5,7 +5,7 @@ using Spire.License;
 /// Reads a table that starts right after the file header: version, entry count and entry size, then
 /// one fixed-size record per entry.
 /// </summary>
-internal class EntryTable
+internal partial class EntryTable
 {
     internal ushort Version;
     internal short EntryCount;

@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Reflection;
 using Spire.License;
 using Spire.License.Exceptions;
-internal sealed class EnumHelper
+internal sealed partial class EnumHelper
 {
     private EnumHelper()
     {

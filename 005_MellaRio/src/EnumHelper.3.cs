@@ -3,7 +3,7 @@ using System.Collections;
 using System.ComponentModel;
 using System.Reflection;
 
-internal sealed class EnumHelper
+internal sealed partial class EnumHelper
 {
 	private EnumHelper()
 	{

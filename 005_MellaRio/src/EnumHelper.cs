@@ -1,7 +1,7 @@
 using MellaRio.Core.Spreadsheet.Shapes;
 using System;
 
-internal sealed class EnumHelper
+internal sealed partial class EnumHelper
 {
     private EnumHelper()
     {

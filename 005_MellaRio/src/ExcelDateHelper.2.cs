@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class ExcelDateHelper
+internal partial class ExcelDateHelper
 {
    internal static bool IsErrorText (string str)
    {

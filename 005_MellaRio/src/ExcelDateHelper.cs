@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class ExcelDateHelper {
+internal partial class ExcelDateHelper {
     public static DateTime SerialToDateTime(double serial, bool date1904) {
         if (serial > 2958465.99) {
             return DateTime.MaxValue;

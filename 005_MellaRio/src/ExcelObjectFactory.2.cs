@@ -11,7 +11,7 @@ using MellaRio.Core.Spreadsheet.Charts;
 using MellaRio.Core.Spreadsheet.Security;
 using MellaRio.Core.Parser.Biff_Records;
 
-internal class ExcelObjectFactory : UnitConverter
+internal partial class ExcelObjectFactory : UnitConverter
 {
     public override XlsChart CreateChart(object owner)
     {

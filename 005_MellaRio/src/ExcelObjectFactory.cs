@@ -11,7 +11,7 @@ using System.IO;
 using System.Text;
 using System;
 
-internal class ExcelObjectFactory : UnitConverter {
+internal partial class ExcelObjectFactory : UnitConverter {
     public ExcelObjectFactory() { }
 
     public override XlsChart CreateChart(object Parent) {

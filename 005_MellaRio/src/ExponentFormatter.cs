@@ -3,7 +3,7 @@ using System.Text;
 using MellaRio.Core;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class ExponentFormatter : FormatNode
+internal partial class ExponentFormatter : FormatNode
 {
 
 	#region Fields

@@ -1,4 +1,4 @@
-internal class ExpressionNode
+internal partial class ExpressionNode
 {
     internal string Text;
     internal System.Collections.ArrayList Children;

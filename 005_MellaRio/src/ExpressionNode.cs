@@ -2,7 +2,7 @@
 /// Base node for formula expressions: resolution, comparison and rendering built on the abstract
 /// Precedence, Descriptor, Value and AppendTo.
 /// </summary>
-internal abstract class ExpressionNode : Expression
+internal abstract partial class ExpressionNode : Expression
 {
    private Expression parent;
    public abstract void AppendTo(System.Text.StringBuilder builder, CellContext2 context);

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class ExtendedFormat
+internal partial class ExtendedFormat
 {
     internal byte FormatType;
     internal byte ParentIndex;

@@ -1,6 +1,6 @@
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class ExternBookList : XlsExternBookCollection
+internal partial class ExternBookList : XlsExternBookCollection
 {
   /// <summary>
   /// Both arguments go straight to the base collection.

@@ -1,6 +1,6 @@
 /// <summary>
 /// Adds only a constructor; all behavior comes from the base collection.
 /// </summary>
-internal class ExternBookList : MellaRio.Core.Spreadsheet.Collections.XlsExternBookCollection {
+internal partial class ExternBookList : MellaRio.Core.Spreadsheet.Collections.XlsExternBookCollection {
     internal ExternBookList(ExcelObjectFactory application, object parent) : base(application, parent) { }
 }

@@ -5,7 +5,7 @@ using MellaRio;
 
 [CLSCompliant(false)]
 [BiffRecord(TBIFFRecord.ExternCount)]
-internal class ExternCountRecord : BiffRecordRaw, IRecordStorage
+internal partial class ExternCountRecord : BiffRecordRaw, IRecordStorage
 {
 	#region Constants
 

@@ -4,7 +4,7 @@ using MellaRio.Core;
 using MellaRio.Core.Parser.Biff_Records;
 
 [ CLSCompliant( false ), RecordType( TBIFFRecord.ExternCount ) ]
-internal class ExternCountRecord : BiffRecordRaw, IRecordStorage
+internal partial class ExternCountRecord : BiffRecordRaw, IRecordStorage
 {
     #region Constants
     private const int SIZE = 2;

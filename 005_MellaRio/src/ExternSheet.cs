@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 
-class SheetInfoRecord : PacketBase
+partial class SheetInfoRecord : PacketBase
 {
     internal SheetInfoRecord()
     {

@@ -3,7 +3,7 @@ using System.Linq;
 using System.Text;
 using System.Collections;
 
-class ExternalReference
+partial class ExternalReference
 {
 	private ValueKind2 kind;
 

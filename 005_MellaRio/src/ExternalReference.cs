@@ -4,7 +4,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Runtime.CompilerServices;
 using System.Text;
 
-internal class ExternalReference : ExpressionBase
+internal partial class ExternalReference : ExpressionBase
 {
 	private object target;
 

@@ -5,7 +5,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 using MellaRio.Core;
 using System.Collections;
 
-internal class ExternalReferenceFormatter
+internal partial class ExternalReferenceFormatter
 {
     /// <summary>
     /// Get sheet part of a reference

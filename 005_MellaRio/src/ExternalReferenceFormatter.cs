@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 
-internal class ExternalReferenceFormatter
+internal partial class ExternalReferenceFormatter
 {
 	#region ExpressionEncodings
 

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class FileFormatMapper
+internal partial class FileFormatMapper
 {
 	internal static ExportKind ToExportKind(FileFormat format, ExportKind fallback)
 	{

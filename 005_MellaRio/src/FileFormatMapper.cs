@@ -1,4 +1,4 @@
-internal class FileFormatMapper
+internal partial class FileFormatMapper
 {
   internal static FileFormat ToFormatOrDefault(ContextMode mode, FileFormat defaultFormat)
   {

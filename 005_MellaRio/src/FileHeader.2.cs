@@ -1,6 +1,6 @@
 using System;
 
-internal class FileHeader
+internal partial class FileHeader
 {
     internal const int BlockLength = 16;
 

@@ -1,6 +1,6 @@
 using System;
 
-class FileHeader
+partial class FileHeader
 	{
 	internal const int HeaderSize =16;
 

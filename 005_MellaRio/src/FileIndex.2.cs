@@ -1,4 +1,4 @@
-internal class FileIndex
+internal partial class FileIndex
 {
     internal EvaluationContext Host;
 

@@ -1,6 +1,6 @@
 using System.Collections;
 
-internal class FileIndex
+internal partial class FileIndex
 {
     internal int Index;
     internal string FirstPart;

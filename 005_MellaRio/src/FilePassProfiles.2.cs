@@ -1,4 +1,4 @@
-internal class FilePassProfiles
+internal partial class FilePassProfiles
 {
     internal static AnimationTimeline CreateNineItemSetA(WorkbookContext context)
     {

@@ -1,6 +1,6 @@
 using MellaRio.Core.Parser.Biff_Records;
 
-internal class FilePassProfiles
+internal partial class FilePassProfiles
 {
 	internal static AnimationTimeline BuildPresetOne(WorkbookContext A_0)
 	{

@@ -3,7 +3,7 @@ using System.Security;
 using System.Collections;
 using System.Drawing;
 
-internal class FillFormat2
+internal partial class FillFormat2
 {
     private object handler;
     internal EvaluationContext Context;

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Runtime.CompilerServices;
 
-internal class FillFormat2
+internal partial class FillFormat2
 {
 	protected object Payload;
 

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-internal class FillRecord
+internal partial class FillRecord
 {
 	internal long[] PointIndices;
 	internal LineStyle5[] Verbs;

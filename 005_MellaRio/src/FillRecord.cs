@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 
-internal class FillRecord : RecordBase
+internal partial class FillRecord : RecordBase
 {
     /// <summary>
     /// 调色板存储管理器。

@@ -6,7 +6,7 @@ using System.Drawing.Drawing2D;
 /// <summary>
 /// 渐变填充格式
 /// </summary>
-internal class FillStyle2
+internal partial class FillStyle2
 {
 
     private SizeKind fillKind;

@@ -1,7 +1,7 @@
 using System;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class FillStyle2
+internal partial class FillStyle2
 {
 	private ConverterContext2 context;
 

@@ -3,7 +3,7 @@ using MellaRio.Core.Spreadsheet.AutoFilter;
 using MellaRio.Core.Spreadsheet.Collections;
 
 [System.Reflection.DefaultMember("Item")]
-internal class FilterColumnCollection : CollectionBase
+internal partial class FilterColumnCollection : CollectionBase
 {
     private XlsAutoFiltersCollection m_owner;
 

@@ -5,7 +5,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 using MellaRio.Core.Spreadsheet.AutoFilter;
 
 [DefaultMember("Item")]
-internal class FilterColumnCollection : CollectionBase
+internal partial class FilterColumnCollection : CollectionBase
 {
 	internal ChildList InnerList;
 

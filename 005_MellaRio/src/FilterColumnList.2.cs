@@ -5,7 +5,7 @@ using MellaRio.Core.Spreadsheet.AutoFilter;
 using MellaRio.Core.Spreadsheet.Collections;
 
 [System.Reflection.DefaultMember("Item")]
-internal class FilterColumnList : System.Collections.CollectionBase
+internal partial class FilterColumnList : System.Collections.CollectionBase
 {
     #region Varibales
     private XlsAutoFiltersCollection m_owner;

@@ -4,7 +4,7 @@ using System.Collections;
 using System.Reflection;
 
 [DefaultMember("Item")]
-internal class FilterColumnList : CollectionBase
+internal partial class FilterColumnList : CollectionBase
 {
   private XlsAutoFiltersCollection owner;
 

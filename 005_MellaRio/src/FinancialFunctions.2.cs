@@ -1,4 +1,4 @@
-internal class FinancialFunctions
+internal partial class FinancialFunctions
 {
     private static double RoundHalfAwayFromZero(double value)
     {

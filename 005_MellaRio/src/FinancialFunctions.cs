@@ -1,6 +1,6 @@
 using System;
 
-internal class FinancialFunctions
+internal partial class FinancialFunctions
 {
 	/// <summary>
 	/// Halves round away from zero: 2.5 → 3, -2.5 → -3.

@@ -1,4 +1,4 @@
-internal class FixedPointMath
+internal partial class FixedPointMath
 {
 	internal static int FixedMultiply(int left, int right)
 	{

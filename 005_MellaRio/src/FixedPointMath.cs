@@ -1,4 +1,4 @@
-internal class FixedPointMath
+internal partial class FixedPointMath
 {
   internal static int MultiplyFixed(int left, int right)
   {

@@ -1,6 +1,6 @@
 using System.Collections;
 
-internal class FlaggedItemList
+internal partial class FlaggedItemList
 {
 	internal int flagBits;
 

@@ -1,4 +1,4 @@
-internal class FlaggedItemList
+internal partial class FlaggedItemList
 {
     internal int flags;
 

@@ -1,4 +1,4 @@
-internal class FlagsRecord2
+internal partial class FlagsRecord2
 {
 	internal ushort flags;
 

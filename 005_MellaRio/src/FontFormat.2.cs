@@ -1,7 +1,7 @@
 using System;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class FontFormat
+internal partial class FontFormat
 {
     #region Field
     private const StyleFlags FlagTitle = (StyleFlags)1u;

@@ -1,7 +1,7 @@
 using System;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class FontFormat
+internal partial class FontFormat
 {
   private bool active;
   private string title;

@@ -1,4 +1,4 @@
-internal class FontKey {
+internal partial class FontKey {
 
     private readonly bool cachesMeasurer;
     private readonly string name;

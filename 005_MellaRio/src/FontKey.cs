@@ -2,7 +2,7 @@
 /// Key for a font family, size and style used in text measuring. It may carry a font handle that is
 /// created on first use.
 /// </summary>
-internal class FontKey
+internal partial class FontKey
 {
 	private readonly bool useFontHandle;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 
-internal class FontRecord3 : BiffRecordBase
+internal partial class FontRecord3 : BiffRecordBase
 {
 
     internal FontRecord3()

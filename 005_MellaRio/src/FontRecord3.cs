@@ -2,7 +2,7 @@ using MellaRio.Core;
 using MellaRio.Core.Spreadsheet.Charts;
 using System;
 
-internal class FontRecord3
+internal partial class FontRecord3
 {
 	internal int Index;
 

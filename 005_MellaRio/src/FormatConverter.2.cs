@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 
-internal class FormatConverter
+internal partial class FormatConverter
 {
 	internal static ExcelVersion2 ResolveVersion(FileFormat format, ExcelVersion2 defaultVersion)
 	{

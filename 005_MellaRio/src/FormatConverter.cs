@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class FormatConverter
+internal partial class FormatConverter
 {
     #region Methods
 

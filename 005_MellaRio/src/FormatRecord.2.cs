@@ -1,4 +1,4 @@
-internal class FormatRecord : PacketBase
+internal partial class FormatRecord : PacketBase
 {
     internal FormatRecord()
     {

@@ -4,7 +4,7 @@ using System;
 /// Date filter entry; only the fields at or above the chosen granularity take part in matching, and
 /// the rest are ignored.
 /// </summary>
-internal class FormatRecord
+internal partial class FormatRecord
 {
     #region Member variables
 

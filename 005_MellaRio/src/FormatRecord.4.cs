@@ -2,7 +2,7 @@
 using System;
 using System.Collections;
 
-internal class FormatRecord
+internal partial class FormatRecord
 {
   internal short Kind;
   internal string Title;

@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 
-internal class FormatSettings
+internal partial class FormatSettings
 {
     private Document document;
     private Style2 baseStyle;

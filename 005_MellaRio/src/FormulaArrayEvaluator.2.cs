@@ -1,4 +1,4 @@
-internal class FormulaArrayEvaluator
+internal partial class FormulaArrayEvaluator
 {
 	internal static object EvaluateArrayElement(CellValueResolver resolver, WorkbookContext context, Cell2 cell, object operand, int row, int column)
 	{

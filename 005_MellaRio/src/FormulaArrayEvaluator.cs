@@ -4,7 +4,7 @@ using System.Data;
 using Spire.License;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class FormulaArrayEvaluator
+internal partial class FormulaArrayEvaluator
 {
 	internal static object ResolveValue(FormulaEvaluator3 evaluator, Workbook2 workbook, Cell4 cell, object source, int row, int column)
 	{

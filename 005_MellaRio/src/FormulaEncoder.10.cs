@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 
-internal class FormulaEncoder
+internal partial class FormulaEncoder
 {
     private ArrayToken token;
     internal SheetModel sheetSource;

@@ -1,7 +1,7 @@
 using System;
 using System.Text.RegularExpressions;
 
-internal class FormulaEncoder
+internal partial class FormulaEncoder
 {
     internal static bool IsValidRecordLength(byte[] data, int offset)
     {

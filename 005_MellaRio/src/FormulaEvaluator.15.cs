@@ -1,6 +1,6 @@
 using System;
 
-internal class FormulaEvaluator
+internal partial class FormulaEvaluator
 {
 	private FormulaEvaluator4 aara;
 

@@ -3,7 +3,7 @@ using MellaRio.Core.Parser.Biff_Records.Formula;
 using MellaRio.Core.Parser;
 using MellaRio.Core;
 
-internal class FormulaEvaluator
+internal partial class FormulaEvaluator
 {
     /// <summary>
     /// Evaluates a token array that consists of a single constant token

@@ -1,6 +1,6 @@
 using System;
 
-internal class FormulaEvaluator
+internal partial class FormulaEvaluator
 {
 	internal FormulaEvaluator(ValueReader valueReader, Workbook3 workbook)
 	{

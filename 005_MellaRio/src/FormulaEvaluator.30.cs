@@ -7,7 +7,7 @@
 /// <summary>
 /// 按条件计算区域中的求和、平均值和计数。
 /// </summary>
-internal class FormulaEvaluator
+internal partial class FormulaEvaluator
 {
 	/// <summary>
 	/// 从矩阵或区域中取得指定位置的数值。

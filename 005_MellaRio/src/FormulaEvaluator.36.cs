@@ -1,6 +1,6 @@
 using System;
 
-internal class FormulaEvaluator
+internal partial class FormulaEvaluator
 {
     /// <summary>
     /// Evaluates a vertical lookup: finds the lookup value in the first column of the table

@@ -6,7 +6,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 /// <summary>
 /// Resolves references of defined names and evaluates the values of the ranges they point to.
 /// </summary>
-internal class FormulaEvaluator
+internal partial class FormulaEvaluator
 {
 	#region Fields
 

@@ -1,7 +1,7 @@
 using MellaRio.Core;
 using MellaRio.Core.Parser.Biff_Records.Formula;
 
-internal class FormulaEvaluator
+internal partial class FormulaEvaluator
 {
     /// <summary>
     /// Only a formula of exactly one token is evaluated; a null, empty or longer token list yields

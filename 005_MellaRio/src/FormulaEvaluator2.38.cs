@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal abstract class FormulaEvaluator2
+internal abstract partial class FormulaEvaluator2
 {
     public static Cell GetArrayItem(Expression array, FormulaContext context, BindingOptions options, int row, int column)
     {

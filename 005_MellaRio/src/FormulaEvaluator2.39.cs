@@ -5,7 +5,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 /// <summary>
 /// Represents the functionality of VLOOKUP worksheet function.
 /// </summary>
-internal class FormulaEvaluator2
+internal partial class FormulaEvaluator2
 {
 	internal static object EvaluateConditional(EvaluationContext context, BiffRecord2 record, Cell2 cell)
 	{

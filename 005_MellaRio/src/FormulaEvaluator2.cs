@@ -1,7 +1,7 @@
 using System;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class FormulaEvaluator2
+internal partial class FormulaEvaluator2
 {
     internal static object EvaluateOperand(FormulaEvaluator4 evaluator, RecordNode node, Cell4 cell)
     {

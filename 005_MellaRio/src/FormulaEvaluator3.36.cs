@@ -3,7 +3,7 @@
 /// fast-mode setting on each call rather than caching it, so the codec used follows the setting's
 /// value at that moment.
 /// </summary>
-internal class FormulaEvaluator3
+internal partial class FormulaEvaluator3
 {
     internal static bool ValidateBlock(SheetContext3 context, byte[] data, int offset)
     {

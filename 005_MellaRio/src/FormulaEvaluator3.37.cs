@@ -12,7 +12,7 @@ using MellaRio.Core.Interface;
 using MellaRio.Core.Spreadsheet.PivotTables;
 using MellaRio.Core.Spreadsheet.Slicer;
 
-internal class FormulaEvaluator3
+internal partial class FormulaEvaluator3
 {
     internal static object EvaluateOperand(EvaluationContext context, ByteWriter3 operand, Cell3 cell)
     {

@@ -1,6 +1,6 @@
 using System;
 
-internal class FormulaEvaluator3
+internal partial class FormulaEvaluator3
 {
     internal static object EvaluateArgument(CalcContext context, FormulaToken3 token, Cell2 cell)
     {

@@ -6,7 +6,7 @@ using System.Threading;
 using MellaRio.Calculation;
 
 [DefaultMember("Item")]
-internal class FormulaEvaluator3 : IFormulaEngine, IDisposable
+internal partial class FormulaEvaluator3 : IFormulaEngine, IDisposable
 {
 	private const string ArrayKeyPrefix = "{";
 

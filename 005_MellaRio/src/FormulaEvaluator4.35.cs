@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// Summary description for FormulaEvaluator4.
 /// </summary>
-internal class FormulaEvaluator4
+internal partial class FormulaEvaluator4
 {
 	/// <summary>
 	/// 评估HLOOKUP函数：在首行中查找值，并返回指定行中对应列的值

@@ -1,6 +1,6 @@
 using System;
 
-internal class FormulaEvaluator4
+internal partial class FormulaEvaluator4
 {
 	private FormulaCalculator calculator;
 	private Workbook2 workbook;

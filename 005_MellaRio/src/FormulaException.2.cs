@@ -4,7 +4,7 @@ using System.Runtime.Serialization;
 using MellaRio.Core.Spreadsheet.Collections;
 
 [Serializable]
-internal class FormulaException : ApplicationException
+internal partial class FormulaException : ApplicationException
 {
   private ErrorCode3 reason;
 

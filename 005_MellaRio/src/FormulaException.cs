@@ -2,7 +2,7 @@ using System;
 using System.Runtime.Serialization;
 
 [Serializable]
-internal class FormulaException : ApplicationException
+internal partial class FormulaException : ApplicationException
 {
 	private ErrorCode2 errorCode;
 

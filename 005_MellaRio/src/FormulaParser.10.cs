@@ -9,7 +9,7 @@ using MellaRio.Core.Parser.Biff_Records.Formula;
 using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class FormulaParser
+internal partial class FormulaParser
 {
     private const int SpaceAttributeOptions = 64;
     private const int SpaceAttributeData = 256;

@@ -7,7 +7,7 @@ using MellaRio.Core.Parser;
 using MellaRio.Core.Parser.Biff_Records;
 
 
-internal class FormulaParser
+internal partial class FormulaParser
 {
 	private WorkbookContext workbookContext;
 

@@ -9,7 +9,7 @@ using System.Globalization;
 using System.Reflection;
 using System.Threading;
 
-internal class FormulaParser
+internal partial class FormulaParser
 {
     private const string IfFunctionName = "IF";
 

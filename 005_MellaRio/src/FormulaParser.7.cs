@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Text;
 
-internal class FormulaParser
+internal partial class FormulaParser
 {
     private const short SystemTimeLocale = -3072;
     private const short SystemLongDateLocale = -2048;

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Drawing;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class FormulaParser
+internal partial class FormulaParser
 {
 	internal string ErrorMessage;
 

@@ -5,7 +5,7 @@ using System.Text;
 /// <summary>
 /// Parser for the numerical formats.
 /// </summary>
-internal class FormulaParser
+internal partial class FormulaParser
 {
     /// <summary>
     /// Format settings used for parsing.

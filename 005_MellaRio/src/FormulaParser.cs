@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Drawing;
 
-internal class FormulaParser
+internal partial class FormulaParser
 {
     internal string Label;
     internal bool IsFlagged;

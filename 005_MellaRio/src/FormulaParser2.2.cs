@@ -3,7 +3,7 @@ using System.Collections;
 using System.Text;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class FormulaParser2 {
+internal partial class FormulaParser2 {
     private SheetContext3 context;
     private static string errorMessage;
 

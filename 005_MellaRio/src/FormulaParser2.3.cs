@@ -4,7 +4,7 @@ using System;
 using System.Collections;
 using System.Text;
 
-internal class FormulaParser2
+internal partial class FormulaParser2
 {
 	private RowCollection rowCollection;
 

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using System.Collections.Generic;
-internal class FormulaParser2
+internal partial class FormulaParser2
 {
     internal static BlockKind3 ConvertKind(ArgumentKind2 A_0, BlockKind3 A_1)
     {

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Text;
 
-	internal class FormulaParser3
+	internal partial class FormulaParser3
 	{
 
 		EvalContext context;

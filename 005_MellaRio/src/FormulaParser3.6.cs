@@ -5,7 +5,7 @@ using System.Text;
 /// <summary>
 /// Provides static methods that describe a cell, its number format and the type of a formula token.
 /// </summary>
-internal class FormulaParser3
+internal partial class FormulaParser3
 {
     internal static object[][] CopyWithResolvedTokens(object[][] A_0)
     {

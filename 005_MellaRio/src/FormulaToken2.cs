@@ -1,4 +1,4 @@
-internal class FormulaToken2
+internal partial class FormulaToken2
 {
   internal Formula3 reference;
   internal object value;

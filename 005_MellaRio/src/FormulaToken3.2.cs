@@ -2,7 +2,7 @@ using System;
 using System.Text;
 using MellaRio.Core.Parser.Biff_Records;
 
-internal class FormulaToken3 : ArrayValueBase
+internal partial class FormulaToken3 : ArrayValueBase
 {
 	private readonly byte[] data;
 	private readonly int offset;

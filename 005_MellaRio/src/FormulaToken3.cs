@@ -5,7 +5,7 @@ using System.Text;
 /// <summary>
 /// Defines a name.
 /// </summary>
-internal sealed class FormulaToken3
+internal sealed partial class FormulaToken3
 {
 
     internal FormulaToken3(string name, string formula,

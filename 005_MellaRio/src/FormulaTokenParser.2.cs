@@ -5,7 +5,7 @@ using System.Text;
 /// <summary>
 /// Разбирает двоичную запись формулы в дерево узлов.
 /// </summary>
-internal class FormulaTokenParser
+internal partial class FormulaTokenParser
 {
 	#region Fields declaring
 

@@ -4,7 +4,7 @@ using System.Text;
 using MellaRio.Core.Parser.Biff_Records;
 #pragma warning disable 1591
 
-internal class FormulaTokenParser
+internal partial class FormulaTokenParser
 {
     #region Fields
     private WorkbookContext context;

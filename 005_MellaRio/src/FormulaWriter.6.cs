@@ -6,7 +6,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 
 // ReSharper disable InconsistentNaming
 
-internal class FormulaWriter
+internal partial class FormulaWriter
 {
 	internal spr᳧ Owner;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-internal class Fraction
+internal partial class Fraction
 {
     private const int MaxDenominatorDigits = 9;
     private const double Epsilon = 1e-09;

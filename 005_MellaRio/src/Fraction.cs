@@ -6,7 +6,7 @@ using Spire . Xls . Core . Spreadsheet . Collections ;
 /// Class to represent double values as fractions
 /// x = a / b
 /// </summary>
-internal class Fraction
+internal partial class Fraction
 {
     #region fields
     private const int MaxDigits = 9 ;

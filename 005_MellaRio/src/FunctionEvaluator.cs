@@ -1,6 +1,6 @@
 using System;
 
-internal class FunctionEvaluator
+internal partial class FunctionEvaluator
 {
 	public FunctionEvaluator()
 	{

@@ -1,7 +1,7 @@
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-internal class GradientBrushBuilder
+internal partial class GradientBrushBuilder
 {
 	private Color startColor;
 

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-internal class GradientBrushBuilder : IShapeStyle
+internal partial class GradientBrushBuilder : IShapeStyle
 {
 	private ShadowKind shadowKind;
 

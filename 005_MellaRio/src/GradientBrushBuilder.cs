@@ -6,7 +6,7 @@ using System.Windows;
 /// <summary>
 /// Builds gradient brushes either from a shading style plus variant or from an explicit angle.
 /// </summary>
-internal class GradientBrushBuilder {
+internal partial class GradientBrushBuilder {
 	private System.Drawing.Color startColor;
 
 	private System.Drawing.Color endColor;

@@ -2,7 +2,7 @@ using System;
 using System.Drawing.Drawing2D;
 using System.Drawing;
 using System.Collections;
-internal class GradientBrushFactory
+internal partial class GradientBrushFactory
 {
 	private spr4968 gradientType;
 	private float angle;

@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Collections;
 
-internal class GradientBrushFactory
+internal partial class GradientBrushFactory
 {
 	private ColorStopList colorStops;
 

@@ -1,7 +1,7 @@
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-internal class GradientBrushFactory
+internal partial class GradientBrushFactory
 {
     private Color startColor;
     private Color endColor;

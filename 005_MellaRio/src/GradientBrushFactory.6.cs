@@ -5,7 +5,7 @@ using System.Drawing.Drawing2D;
 /// Makes gradient brushes either from a style and direction or from a free angle with a sigma bell
 /// shape. Callers own and dispose the returned brush.
 /// </summary>
-internal class GradientBrushFactory
+internal partial class GradientBrushFactory
 {
     private Color firstColor;
     private Color secondColor;

@@ -5,7 +5,7 @@ using System.Drawing.Drawing2D;
 /// Builds brushes for a fixed fill description; one instance can serve many rectangles because
 /// CreateBrush only reads its fields, except for the temporary swap in the darkening overload.
 /// </summary>
-internal class GradientBrushFactory
+internal partial class GradientBrushFactory
 {
     private Color startColor;
 

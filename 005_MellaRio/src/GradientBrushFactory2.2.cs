@@ -8,7 +8,7 @@ using System.Collections.Generic;
 /// Builds a fill brush from the gradient fields of a HyperlinkInfo, resolving stop colors against a
 /// workbook.
 /// </summary>
-internal class GradientBrushFactory2
+internal partial class GradientBrushFactory2
 {
 	private HyperlinkInfo info;
 

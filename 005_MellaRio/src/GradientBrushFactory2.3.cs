@@ -1,6 +1,6 @@
 using System.Drawing;
 
-internal class GradientBrushFactory2 : RendererBase
+internal partial class GradientBrushFactory2 : RendererBase
 {
   internal GradientDefinition gradient;
   internal ColorMap colorMap;

@@ -6,7 +6,7 @@ using System.Drawing.Imaging;
 /// Creates a brush per call from fixed colours and settings. The caller owns each returned brush
 /// and must dispose it.
 /// </summary>
-class GradientBrushFactory2 {
+partial class GradientBrushFactory2 {
     private Color startColor;
     private Color endColor;
     private GradientStyle2 style;

@@ -1,6 +1,6 @@
 using System;
 using System.Drawing;
-internal class GradientFill
+internal partial class GradientFill
 {
 
 

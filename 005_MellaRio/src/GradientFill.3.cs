@@ -1,7 +1,7 @@
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-internal class GradientFill
+internal partial class GradientFill
 {
     private Color startColor;
 

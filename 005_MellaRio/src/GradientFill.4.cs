@@ -6,7 +6,7 @@ using System.Runtime.CompilerServices;
 /// Fill description for a shape. Holds either a preset style/variant pair or an explicit angle with
 /// bell-curve focus and scale; useAngle picks which one CreateBrush uses.
 /// </summary>
-internal class GradientFill
+internal partial class GradientFill
 {
 	private Color startColor;
 

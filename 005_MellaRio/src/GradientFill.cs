@@ -2,7 +2,7 @@ using System.Drawing;
 using System.Resources;
 using System.Runtime.CompilerServices;
 
-internal class GradientFill
+internal partial class GradientFill
 {
 	internal ArgumentValue Start;
 

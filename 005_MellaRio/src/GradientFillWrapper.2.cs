@@ -7,7 +7,7 @@ using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Spreadsheet.Collections;
 using MellaRio.Core.Spreadsheet.Shapes;
 
-internal class GradientFillWrapper : CommonWrapper, IGradient, IOptimizedUpdate
+internal partial class GradientFillWrapper : CommonWrapper, IGradient, IOptimizedUpdate
 {
     #region Fields
 

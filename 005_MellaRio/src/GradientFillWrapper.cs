@@ -9,7 +9,7 @@ using System.Drawing;
 /// <summary>
 /// Wraps the gradient settings of a shape fill and reports their changes.
 /// </summary>
-internal class GradientFillWrapper : CommonWrapper, IGradient, IOptimizedUpdate
+internal partial class GradientFillWrapper : CommonWrapper, IGradient, IOptimizedUpdate
 {
 	private EventHandler m_changed;
 

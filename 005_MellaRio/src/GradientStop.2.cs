@@ -2,7 +2,7 @@ using System.Drawing.Imaging;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-internal class GradientStop
+internal partial class GradientStop
 {
     private System.Drawing.Color color;
     private float position;

@@ -1,7 +1,7 @@
 using System;
 using System.Xml;
 
-internal class GradientStop : ChartElement
+internal partial class GradientStop : ChartElement
 {
 	internal ColorChoice2 Color;
 

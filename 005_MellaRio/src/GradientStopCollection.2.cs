@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Drawing;
 
-internal class GradientStopCollection : CollectionBase
+internal partial class GradientStopCollection : CollectionBase
 {
 	public GradientStop this[int index]
 	{

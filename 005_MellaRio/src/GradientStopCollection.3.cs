@@ -5,7 +5,7 @@ using System.Collections;
 /// <summary>
 /// 一个渐变颜色停点的集合。
 /// </summary>
-internal class GradientStopCollection : CollectionBase, IStopList
+internal partial class GradientStopCollection : CollectionBase, IStopList
 {
     /// <summary>
     /// 获取此集合中指定索引处的颜色停点。

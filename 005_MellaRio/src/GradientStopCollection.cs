@@ -5,7 +5,7 @@ using System.Drawing;
 /// Indexer name for the list of colour stops, kept in the order they are added.
 /// </summary>
 [System.Reflection.DefaultMember("Item")]
-internal class GradientStopCollection : System.Collections.CollectionBase {
+internal partial class GradientStopCollection : System.Collections.CollectionBase {
     [System.Runtime.CompilerServices.SpecialName]
     public FillStyle StopAt(int index) { return (FillStyle)InnerList[index]; }
 

@@ -1,4 +1,4 @@
-internal class GridCell
+internal partial class GridCell
 {
     private int rowIndex;
     private int columnIndex;

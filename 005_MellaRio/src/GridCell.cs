@@ -3,7 +3,7 @@
 /// other values. Unlike the base setters, they leave the fixed flags, the layout-valid flag and the
 /// dirty flags untouched.
 /// </summary>
-internal class GridCell : LayoutNode
+internal partial class GridCell : LayoutNode
 {
 	private int pendingIndex = -1;
 

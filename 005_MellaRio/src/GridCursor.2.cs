@@ -1,6 +1,6 @@
 using System;
 
-internal class GridCursor : BindResult
+internal partial class GridCursor : BindResult
 {
 	public GridCursor(CellContext2 context, CellGrid grid, int firstRow, int firstColumn, int lastRow, int lastColumn)
 	{

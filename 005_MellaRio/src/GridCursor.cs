@@ -4,7 +4,7 @@ using System;
 /// Cursor over a jagged grid of cells; rows may be null or shorter than others, and each row may be
 /// shifted by its own column offset.
 /// </summary>
-internal class GridCursor : IRangeSet
+internal partial class GridCursor : IRangeSet
 {
 	private readonly CellKind3 kind;
 

@@ -2,7 +2,7 @@ using System.Collections;
 using System.Drawing;
 using System.Drawing.Text;
 
-internal struct GridRenderer
+internal partial struct GridRenderer
 {
 	internal static void DrawSheet(RenderContext2 graphics, RenderContext context, bool reverseOrder)
 	{

@@ -6,7 +6,7 @@ using MellaRio.Core.Parser.Biff_Records.MsoDrawing;
 /// </summary>
 [CLSCompliant(false)]
 [MsoRecordAttribute(MsoRecords.msofbtSpgrContainer)]
-internal class GroupShapeContainer : ContainerRecord
+internal partial class GroupShapeContainer : ContainerRecord
 {
 	public GroupShapeContainer(MsoRecord shapecontainer)
 		: base(shapecontainer)

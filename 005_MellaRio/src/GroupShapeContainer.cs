@@ -3,7 +3,7 @@ using MellaRio.Core.Parser.Biff_Records.MsoDrawing;
 
 [CLSCompliant(false)]
 [MsoRecordAttribute(MsoRecords.msofbtSpgrContainer)]
-internal class GroupShapeContainer : ContainerRecord
+internal partial class GroupShapeContainer : ContainerRecord
 {
     public GroupShapeContainer(MsoRecord parentRecord) : 
             base(parentRecord)

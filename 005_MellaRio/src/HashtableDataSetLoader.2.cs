@@ -7,7 +7,7 @@ using System.Text;
 /// <summary>
 /// <para>This class helps to get a filled DataSet object from a map of tables and their columns</para>
 /// </summary>    
-internal class HashtableDataSetLoader
+internal partial class HashtableDataSetLoader
 {
     private static DataSet FillFromOleDb(Hashtable tables, object connection)
     {

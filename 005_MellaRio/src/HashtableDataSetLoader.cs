@@ -4,7 +4,7 @@ using System.Data.SqlClient;
 using System.Collections;
 using System.Text;
 
-internal class HashtableDataSetLoader
+internal partial class HashtableDataSetLoader
 {
     public HashtableDataSetLoader()
     {

@@ -6,7 +6,7 @@ using System.IO;
 using System.Threading;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class HatchPatternCache
+internal partial class HatchPatternCache
 {
 		internal const int PatternSize = 8;
 		private static readonly byte[] patternData;

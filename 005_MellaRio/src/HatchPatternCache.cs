@@ -7,7 +7,7 @@ using System.Drawing.Drawing2D;
 /// <summary>
 /// Provides cached bitmap content for <see cref="HatchBrush"/> patterns.
 /// </summary>
-internal class HatchPatternCache
+internal partial class HatchPatternCache
 {
     #region Constants
 

@@ -10,7 +10,7 @@ using MellaRio.Core.Parser.Biff_Records;
 /// </summary>
 [RecordType(TBIFFRecord.HeaderFooter)]
 [CLSCompliant(false)]
-internal class HeaderFooterRecord : BiffRecordRaw, IRecordStorage
+internal partial class HeaderFooterRecord : BiffRecordRaw, IRecordStorage
 {
     private byte m_options = 0x00;
 

@@ -7,7 +7,7 @@ using MellaRio.Core.Parser.Biff_Records;
 
 [CLSCompliant(false)]
 [RecordType(TBIFFRecord.HeaderFooter)]
-internal class HeaderFooterRecord : BiffRecordRaw, IRecordStorage
+internal partial class HeaderFooterRecord : BiffRecordRaw, IRecordStorage
 {
 	#region Variables
     private byte m_bFlags;

@@ -8,7 +8,7 @@ using MellaRio.Core.Parser.Biff_Records;
 [RecordType(TBIFFRecord.Footer)]
 [CLSCompliant(false)]
 [RecordType(TBIFFRecord.Header)]
-internal class HeaderFooterRecord : BiffRecordRaw, IRecordStorage
+internal partial class HeaderFooterRecord : BiffRecordRaw, IRecordStorage
 {
     #region Fields
 

@@ -6,7 +6,7 @@ using MellaRio.Core.Drawing;
 using MellaRio.Core.Spreadsheet.Chart;
 using MellaRio.Core.Spreadsheet.Drawings;
 
-internal abstract class HeaderFooterTokenParser
+internal abstract partial class HeaderFooterTokenParser
 {
     public HeaderFooterState Resolver;
     public abstract ParseResult Resolve(ref string text);

@@ -1,6 +1,6 @@
 [RecordAttribute(MellaRio.Core.Parser.Biff_Records.TBIFFRecord.HideObj)]
 [System.CLSCompliant(false)]
-internal class HideObjRecord : MellaRio.Core.Parser.Biff_Records.BiffRecordRaw, MellaRio.Core.Parser.Biff_Records.IRecordStorage {
+internal partial class HideObjRecord : MellaRio.Core.Parser.Biff_Records.BiffRecordRaw, MellaRio.Core.Parser.Biff_Records.IRecordStorage {
     private const int DefaultRecordSize = 2;
     [FieldAttribute(0, 2)]
     private ushort optionValue;

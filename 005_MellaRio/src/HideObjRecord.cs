@@ -9,7 +9,7 @@ using MellaRio.Core.Parser.Biff_Records;
 /// </summary>
 [CLSCompliant(false)]
 [BiffRecord(TBIFFRecord.HideObj)]
-internal class HideObjRecord : BiffRecordRaw, IRecordStorage
+internal partial class HideObjRecord : BiffRecordRaw, IRecordStorage
 {
 	#region Consts
 	private const int recordDataSize = 2;

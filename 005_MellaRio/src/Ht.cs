@@ -3,7 +3,7 @@ using System.Collections;
 using System.Drawing;
 using System.Text.RegularExpressions;
 
-internal class RangeFormatter
+internal partial class RangeFormatter
 {
 	private IBookContext context;
 

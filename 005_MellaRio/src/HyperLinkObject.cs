@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// Holds a byte array.
 /// </summary>
-internal class ByteBuffer
+internal partial class ByteBuffer
 {
 	private byte[] m_data;
 

@@ -1,4 +1,4 @@
-internal interface IAxisScale
+internal partial interface IAxisScale
 {
 	/// <summary>
 	/// Four independent settable properties, and the interface ties no rule between MinValue and

@@ -1,7 +1,7 @@
 /// <summary>
 /// Axis scale with a reverse flag, minimum, maximum and major unit.
 /// </summary>
-internal interface IAxisScale
+internal partial interface IAxisScale
 {
     // Methods
     bool GetIsReversed();

@@ -1,6 +1,6 @@
 using System.Drawing;
 
-internal interface IBoundsProvider
+internal partial interface IBoundsProvider
 {
 	/// <summary>
 	/// Returns a System.Drawing.Rectangle, so the bounds are integers.

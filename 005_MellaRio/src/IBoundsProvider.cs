@@ -1,7 +1,7 @@
 /// <summary>
 /// Returns a System.Drawing rectangle in integer coordinates.
 /// </summary>
-internal interface IBoundsProvider
+internal partial interface IBoundsProvider
 {
     System.Drawing.Rectangle GetBounds();
 }

@@ -1,4 +1,4 @@
-internal interface IColorProvider
+internal partial interface IColorProvider
 {
 	/// <summary>
 	/// Maps an int index to a ColorList, and the interface states no valid range.

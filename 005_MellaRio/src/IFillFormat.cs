@@ -4,7 +4,7 @@ using System.Drawing;
 /// Fill settings with a foreground colour and a back colour, each set by RGB or by palette entry,
 /// plus a pattern.
 /// </summary>
-internal interface IFillFormat
+internal partial interface IFillFormat
 {
     // Methods
     MellaRio.OColor GetOColor();

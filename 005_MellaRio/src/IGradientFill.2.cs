@@ -2,7 +2,7 @@ using MellaRio;
 using MellaRio.Core;
 using MellaRio.Core.Spreadsheet.Shapes;
 
-internal interface IGradientFill : IShapeFill
+internal partial interface IGradientFill : IShapeFill
 {
 	/// <summary>
 	/// GradientFrom and GradientTo cannot be set through this interface.

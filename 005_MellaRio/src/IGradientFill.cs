@@ -5,7 +5,7 @@ using MellaRio.Core.Spreadsheet.Shapes;
 /// <summary>
 /// A shape fill with fore and back colours, gradient stops, tiling and rotation.
 /// </summary>
-internal interface IGradientFill : IShapeFill
+internal partial interface IGradientFill : IShapeFill
 {
     // Methods
     OColor GetForeColor();

@@ -1,7 +1,7 @@
 /// <summary>
 /// Items can be looked up either by position or by name.
 /// </summary>
-internal interface IIndexedCollection
+internal partial interface IIndexedCollection
 {
     string[] Names { get; }
     int Count { get; }

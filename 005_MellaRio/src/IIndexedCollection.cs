@@ -4,7 +4,7 @@ using System.Reflection;
 /// An item that also holds child items reachable by index.
 /// </summary>
 [DefaultMember("Item")]
-internal interface IIndexedCollection : IItemBase
+internal partial interface IIndexedCollection : IItemBase
 {
     // Methods
     int GetLabel();

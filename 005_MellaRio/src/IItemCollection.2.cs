@@ -1,7 +1,7 @@
 /// <summary>
 /// Indexed, add-only collection; it defines no remove method.
 /// </summary>
-internal interface IItemCollection
+internal partial interface IItemCollection
 {
   int Count { get; }
   ChartWriter2 this[int index] { get; }

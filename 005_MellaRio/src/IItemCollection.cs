@@ -1,4 +1,4 @@
-internal interface IItemCollection
+internal partial interface IItemCollection
 {
     CellRecord3 this[int A_0] { get; }
     int Count { get; }

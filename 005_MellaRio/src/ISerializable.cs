@@ -89,7 +89,7 @@ internal class CloneableList<T0> : System.Collections.Generic.List<T0>, MellaRio
 /// again, so it reflects later changes to it. Setters are ignored except the two R1C1 formula
 /// setters; Priority lives only in this view.
 /// </summary>
-internal class ConditionalFormatView : MellaRio.Core.Spreadsheet.XlsObject, MellaRio.Core.IConditionalFormat
+internal partial class ConditionalFormatView : MellaRio.Core.Spreadsheet.XlsObject, MellaRio.Core.IConditionalFormat
 {
     private int m_index;
     private FormatCollection2 m_formats;

@@ -1,4 +1,4 @@
-internal interface IShapeStyle
+internal partial interface IShapeStyle
 {
 	ShadowKind LineStyle
 	{

@@ -3,7 +3,7 @@ using System.IO;
 /// <summary>
 /// Each call opens a stream that the caller then owns and must dispose.
 /// </summary>
-internal interface IStreamSource
+internal partial interface IStreamSource
 {
 	Stream OpenStream();
 }

@@ -6,7 +6,7 @@ using System.Drawing.Drawing2D;
 /// Measures text against the graphics state set through PageUnit and Transform, so results depend
 /// on both at call time.
 /// </summary>
-internal interface ITextMeasurer
+internal partial interface ITextMeasurer
 {
     /// <summary>
     /// Written as get_/set_ accessor pairs marked SpecialName instead of C# property syntax.

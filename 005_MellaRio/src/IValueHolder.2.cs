@@ -2,7 +2,7 @@
 /// Contract for getting and setting one stored value; the object type lets any value kind pass
 /// through.
 /// </summary>
-internal interface IValueHolder
+internal partial interface IValueHolder
 {
     object Value { get; set; }
 }

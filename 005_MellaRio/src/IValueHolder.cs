@@ -1,7 +1,7 @@
 /// <summary>
 /// Holds one untyped value, so readers must cast what they get back.
 /// </summary>
-internal interface IValueHolder
+internal partial interface IValueHolder
 {
 	object Value
 	{

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using MellaRio;
 using MellaRio.Core;
 
-internal class IconSetModel : IIconSet, ICloneable
+internal partial class IconSetModel : IIconSet, ICloneable
 {
     private IConditionValue[] iconCriteria;
     private IconSetType iconSetType;

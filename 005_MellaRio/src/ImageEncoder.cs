@@ -5,7 +5,7 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Runtime.InteropServices;
 
-internal class ImageEncoder
+internal partial class ImageEncoder
 {
     private static readonly Hashtable CompressionValues = new Hashtable();
 

@@ -2,7 +2,7 @@ using MellaRio.Core.Converter.Exporting.EMF;
 using System.Drawing.Imaging;
 using System.IO;
 
-internal class ImageExporter
+internal partial class ImageExporter
 {
 	/// <summary>
 	/// Always renders as a 1x1 BMP with no converter settings or output stream; only the drawing

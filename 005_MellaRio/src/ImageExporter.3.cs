@@ -3,7 +3,7 @@ using System.Drawing.Imaging;
 using System.IO;
 using MellaRio.Core.Converter.Exporting.EMF;
 
-internal class ImageExporter
+internal partial class ImageExporter
 {
     public ImageExporter()
     {

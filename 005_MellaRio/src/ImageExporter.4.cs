@@ -2,7 +2,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 
-internal class ImageExporter {
+internal partial class ImageExporter {
     /// <summary>
     /// Picks the format from the file extension, with Bmp used when qze falls back to its default.
     /// </summary>

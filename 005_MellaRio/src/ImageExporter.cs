@@ -7,7 +7,7 @@ using System.IO;
 using MellaRio.Core.Converter.Exporting.EMF;
 using System.Drawing.Drawing2D;
 
-internal class ImageExporter
+internal partial class ImageExporter
 {
     public static void ExportToFile(string A_0, CellFormat8 A_1, CellEntry2 A_2, int A_3, int A_4)
     {

@@ -2,7 +2,7 @@
     using System.Drawing.Imaging;
     
     
-    		internal class ImageHelper
+    		internal partial class ImageHelper
     		{
     			public static ImageFormat GetImageFormat(string extension, ImageFormat defaultFormat)
     			{

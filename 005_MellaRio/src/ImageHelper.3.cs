@@ -1,4 +1,4 @@
-internal class ImageHelper {
+internal partial class ImageHelper {
     public static System.Drawing.Imaging.ImageFormat GetFormatFromExtension(string extension, System.Drawing.Imaging.ImageFormat defaultFormat) {
         extension = extension.ToLower();
         if (extension == MellaRio.Core.Parser.Biff_Records.FilePassRecord.b("", 12))

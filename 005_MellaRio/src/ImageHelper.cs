@@ -4,7 +4,7 @@ using System.Text;
 using System.IO;
 using System.Drawing;
 using System.Drawing.Imaging;
-internal class ImageHelper {
+internal partial class ImageHelper {
     private const double InchesPerMeter = 39.37007874015748;
 
     public static float DefaultDpi;

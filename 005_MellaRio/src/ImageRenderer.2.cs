@@ -6,7 +6,7 @@ using System.Drawing.Text;
 using System.Drawing.Printing;
 using System.Windows.Forms;
 
-internal class ImageRenderer : RenderBase
+internal partial class ImageRenderer : RenderBase
 {
     public ImageRenderer(int width, int height, System.Drawing.Imaging.ImageFormat format, MellaRio.Core.Converter.Exporting.EMF.ConverterSetting setting, System.IO.Stream stream, ExportContext context) : base(width, height, format, setting, stream, context)
     {

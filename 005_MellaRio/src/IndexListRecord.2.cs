@@ -1,4 +1,4 @@
-internal class IndexListRecord : PacketBase
+internal partial class IndexListRecord : PacketBase
 {
     internal IndexListRecord()
     {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class IndexListRecord : PacketBase
+internal partial class IndexListRecord : PacketBase
 {
     internal IndexListRecord()
     {

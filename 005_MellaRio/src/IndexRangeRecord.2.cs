@@ -1,7 +1,7 @@
 using MellaRio;
 using MellaRio.Core.Parser.Biff_Records;
 
-internal class IndexRangeRecord
+internal partial class IndexRangeRecord
 {
     [Field(0, 2)]
     private ushort m_firstIndex;

@@ -6,7 +6,7 @@ using MellaRio;
 /// <summary>
 /// Base record holding a first index, a last index and a count.
 /// </summary>
-internal abstract class IndexRangeRecord
+internal abstract partial class IndexRangeRecord
 	: BiffRecordRaw, ICellRecord, IRecordStorage
 {
 	protected int firstIndex;

@@ -3,7 +3,7 @@
 /// </summary>
 [System.CLSCompliant(false)]
 [RecordType(MellaRio.Core.Parser.Biff_Records.TBIFFRecord.ChartSeries)]
-internal class ChartSeriesRecord : MellaRio.Core.Parser.Biff_Records.BiffRecordRaw, MellaRio.Core.Parser.Biff_Records.IRecordStorage {
+internal partial class ChartSeriesRecord : MellaRio.Core.Parser.Biff_Records.BiffRecordRaw, MellaRio.Core.Parser.Biff_Records.IRecordStorage {
     /// <summary>
     /// Fixed fields length
     /// </summary>

@@ -4,7 +4,7 @@ using System;
 /// <summary>
 /// This class is reponsible to extract references referenced to a cell.
 /// </summary>
-internal class InstructionPatcher
+internal partial class InstructionPatcher
 {
     #region Internal Methods
     internal static bool ParseRecords(byte[] record, int offset, int length, int startRow, int startCol, RowCollection rom, Workbook2 fm, EntrySink referenceList, bool bdeleted, string formName, string Prptydvality)

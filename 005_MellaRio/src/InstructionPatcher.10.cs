@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class InstructionPatcher
+internal partial class InstructionPatcher
 {
     /// <summary>
     /// Walks a formula token stream from offset up to end and returns true as soon as a name token

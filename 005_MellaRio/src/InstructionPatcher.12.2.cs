@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class InstructionPatcher
+internal partial class InstructionPatcher
 {
     /// <summary>
     /// Returns true as soon as a listed sheet or a name flagged true is referenced. Any token

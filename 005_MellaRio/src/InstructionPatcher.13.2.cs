@@ -5,7 +5,7 @@ using System.Collections;
 /// Both walkers step through the same token layout; a token size changed in one must be changed in
 /// the other, or later tokens are read from the wrong offset.
 /// </summary>
-internal class InstructionPatcher
+internal partial class InstructionPatcher
 {
 	internal static ArrayList ReadCells(byte[] data, int offset, int end, RowCollection sheets, Workbook2 workbook)
 	{

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class InstructionPatcher
+internal partial class InstructionPatcher
 {
     internal static void RewriteReferences(byte[] data, int pos, int end, Hashtable sheetMap, Hashtable nameMap)
     {

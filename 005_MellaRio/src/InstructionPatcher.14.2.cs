@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class InstructionPatcher
+internal partial class InstructionPatcher
 {
     /// <summary>
     /// Rewrites the token stream in place, skipping each token by its fixed or encoded length. The

@@ -1,6 +1,6 @@
 using System;
 
-internal class InstructionPatcher
+internal partial class InstructionPatcher
 {
     /// <summary>
     /// Walks a compiled formula token stream from position to end, shifting the column byte of

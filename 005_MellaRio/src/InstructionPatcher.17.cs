@@ -1,6 +1,6 @@
 using System;
 
-internal class InstructionPatcher
+internal partial class InstructionPatcher
 {
 	internal static void RelocateInstructions(CellBounds bounds, int targetRow, int targetColumn, Worksheet2 sheet, bool relocateReferences, byte[] data, int offset, int end)
 	{

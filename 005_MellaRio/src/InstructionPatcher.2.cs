@@ -1,6 +1,6 @@
 using System;
 
-internal class InstructionPatcher
+internal partial class InstructionPatcher
 {
 	internal static void WalkBytecode(byte[] data, int start, int end, Cell4 cell)
 	{

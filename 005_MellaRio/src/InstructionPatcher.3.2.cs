@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-internal class InstructionPatcher
+internal partial class InstructionPatcher
 {
     internal static void WalkRecords(byte[] data, int position, int end, Cell3 cell)
     {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class InstructionPatcher
+internal partial class InstructionPatcher
 {
     internal static void InterpretGlyphProgram(byte[] data, bool hasLength, int start, int end,
             int rowOffset, int columnOffset, RowCollection rows, Workbook2 cells, ArrayList dirtyCells,

@@ -1,6 +1,6 @@
 using System;
 
-internal class InstructionPatcher
+internal partial class InstructionPatcher
 {
 	internal static bool TryScanRecords(int baseRow, int baseColumn, byte[] formula, int start, int end, int row, int column, int sheetIndex, RecordTable3 table, bool includeCells, System.Collections.Hashtable names)
 	{

@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 
-internal class InstructionPatcher
+internal partial class InstructionPatcher
 {
     internal static byte[] Serialize(object value)
     {

@@ -14,19 +14,19 @@ internal interface FormulaResolver
     void Apply(FormatSettings settings);
 }
 
-internal interface IColorProvider
+internal partial interface IColorProvider
 {
     Color GetColor(int index);
 }
 
-internal interface ILineFormat
+internal partial interface ILineFormat
 {
     Color Color { get; set; }
 
     float Weight { get; set; }
 }
 
-internal interface IValueHolder
+internal partial interface IValueHolder
 {
     object Value { get; set; }
 }

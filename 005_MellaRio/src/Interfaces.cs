@@ -12,7 +12,7 @@ internal interface IPartSource
     TextAlignment2 GetAlignment();
 }
 
-internal interface IStreamSource
+internal partial interface IStreamSource
 {
     Stream GetStream();
 }
@@ -166,7 +166,7 @@ internal interface IWorkbookNode
 /// Transform and SetTransform use System.Drawing.Drawing2D.Matrix, which is IDisposable;
 /// ReleaseResources frees resources the measurer holds.
 /// </summary>
-internal interface ITextMeasurer
+internal partial interface ITextMeasurer
 {
     GraphicsUnit GetPageUnit();
     void SetPageUnit(GraphicsUnit unit);
@@ -191,7 +191,7 @@ internal interface ITextMeasurer
 /// Each color exists both as a Color and as an ExcelColors known color, and the color-object
 /// properties are read-only.
 /// </summary>
-internal interface IFillFormat
+internal partial interface IFillFormat
 {
     OColor ForeGroundColorObject
     {
@@ -245,7 +245,7 @@ internal interface IFillFormat
 /// <summary>
 /// The indexer and RemoveAt use zero-based positions below Count.
 /// </summary>
-internal interface IIndexedCollection
+internal partial interface IIndexedCollection
 {
     ItemList4 GetItems();
     ItemList4 GetPendingItems();

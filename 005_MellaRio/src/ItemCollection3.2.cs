@@ -1,6 +1,6 @@
 using System.Collections;
 
-internal class ItemCollection3
+internal partial class ItemCollection3
 {
 	internal DocumentProperties2 Record;
 

@@ -1,7 +1,7 @@
 /// <summary>
 /// Typed list of defined names backed by the base inner list.
 /// </summary>
-internal class ItemCollection3 : System.Collections.CollectionBase
+internal partial class ItemCollection3 : System.Collections.CollectionBase
 {
 	internal ItemCollection3()
 	{

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class ItemComparer : IComparer
+internal partial class ItemComparer : IComparer
 {
     #region IComparer Members
     int IComparer.Compare(Object x, Object y)

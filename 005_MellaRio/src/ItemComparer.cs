@@ -1,4 +1,4 @@
-internal class ItemComparer : System.Collections.IComparer {
+internal partial class ItemComparer : System.Collections.IComparer {
     public int Compare(object x, object y) {
         // Null or wrong-type arguments throw.
         RankedItem a = (RankedItem)x;

@@ -1,6 +1,6 @@
 using System.Runtime;
 
-internal class ItemHolder
+internal partial class ItemHolder
 {
     internal LinkTarget Link;
 

@@ -1,6 +1,6 @@
 using System.Collections;
 
-internal class ItemHolder
+internal partial class ItemHolder
 {
     public ArrayList Items;
 

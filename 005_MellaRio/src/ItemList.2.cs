@@ -1,6 +1,6 @@
 using System.Collections;
 
-class ItemList
+partial class ItemList
 {
     private SheetContext3 context;
 

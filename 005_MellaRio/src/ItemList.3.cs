@@ -3,7 +3,7 @@ using System.Collections;
 /// <summary>
 /// Holds adjustment values as an untyped list. Readers convert the entries with Convert.ToSingle.
 /// </summary>
-internal class ItemList
+internal partial class ItemList
 {
 	public ArrayList Items;
 

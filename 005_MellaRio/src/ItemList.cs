@@ -2,7 +2,7 @@ using System.Collections;
 /// <summary>
 /// A list of items tagged with a kind; the list itself is untyped.
 /// </summary>
-class ItemList
+partial class ItemList
 {
     private ConnectionState3 kind;
     private ArrayList items;

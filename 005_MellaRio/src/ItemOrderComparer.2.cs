@@ -4,7 +4,7 @@ using MellaRio;
 using Spire.License;
 
 // Orders break entries by capacity, then by count.
-internal class ItemOrderComparer : System.Collections.IComparer
+internal partial class ItemOrderComparer : System.Collections.IComparer
 {
     // first: first entry
     // second: second entry

@@ -1,6 +1,6 @@
 using System.Collections;
 
-internal class ItemOrderComparer : IComparer
+internal partial class ItemOrderComparer : IComparer
 {
 	public int Compare (object x, object y)
 	{

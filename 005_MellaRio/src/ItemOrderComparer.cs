@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// Non-generic comparer for ArrayList-style sorts: orders DataSeries by GetOrder ascending, then
 /// GetIndex ascending.
 /// </summary>
-internal class ItemOrderComparer : System.Collections.IComparer
+internal partial class ItemOrderComparer : System.Collections.IComparer
 {
 	public int Compare(object x, object y)
 	{

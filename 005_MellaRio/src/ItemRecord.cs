@@ -1,7 +1,7 @@
 /// <summary>
 /// Plain fields with no checks; unset strings stay null, Index zero.
 /// </summary>
-internal class ItemRecord
+internal partial class ItemRecord
 {
     internal int Index;
     internal string Title;

@@ -1,6 +1,6 @@
 using System;
 
-internal class ItemState
+internal partial class ItemState
 {
 	internal ushort Flags;
 

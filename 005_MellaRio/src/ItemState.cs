@@ -1,7 +1,7 @@
 /// <summary>
 /// A new item is visible and active until told otherwise, and its name stays null until assigned.
 /// </summary>
-internal class ItemState
+internal partial class ItemState
 {
 	internal bool visible = true;
 

@@ -1,4 +1,4 @@
-internal class LabelBox
+internal partial class LabelBox
 {
     private RenderContext2 context;
 

@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Drawing.Text;
 using System.Collections;
 
-internal struct LabelLayout
+internal partial struct LabelLayout
 {
     private static int outerMargin;
     private static int innerMargin;

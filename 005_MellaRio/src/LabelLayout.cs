@@ -5,7 +5,7 @@ using System.Drawing.Imaging;
 using System.Drawing.Drawing2D;
 using System.Collections;
 using System.Windows.Forms;
-internal struct LabelLayout {
+internal partial struct LabelLayout {
    /// <summary>
    /// Computes screen positions for each data point, draws error bars, the connecting path and
    /// markers, and returns one entry per point whose label is enabled.

@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 
-internal struct LabelLayout2
+internal partial struct LabelLayout2
 {
     private static void RenderStroke(RenderContext2 context, AxisScale axis, int offset, int divisions)
     {

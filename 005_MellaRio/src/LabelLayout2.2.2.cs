@@ -1,4 +1,4 @@
-internal struct LabelLayout2
+internal partial struct LabelLayout2
 {
     /// <summary>
     /// Draws one horizontal major tick at (x, y), placed to the right (after) or left (before) of

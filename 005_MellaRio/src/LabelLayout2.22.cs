@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Drawing;
 
-internal struct LabelLayout2
+internal partial struct LabelLayout2
 {
     /// <summary>
     /// 按字号缩小选区，再按倾斜角度调整饼图区域

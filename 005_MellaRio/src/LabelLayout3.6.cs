@@ -5,7 +5,7 @@ using System.Drawing;
 /// Each method computes an outer box that covers both the shape's own box and any adjustment points
 /// lying outside it.
 /// </summary>
-internal struct LabelLayout3
+internal partial struct LabelLayout3
 {
 	internal static RectangleF CalculateSixPointBounds(ShapeStyle5 shape)
 	{

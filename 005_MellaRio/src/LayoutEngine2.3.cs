@@ -3,7 +3,7 @@ using System.Linq;
 using System.Windows.Forms;
 using LanvoDex;
 
-internal class LayoutEngine2
+internal partial class LayoutEngine2
 {
     internal static string ExportTableRecords(ChartModel chart)
     {

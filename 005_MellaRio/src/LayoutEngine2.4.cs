@@ -1,6 +1,6 @@
 using System.Drawing;
 
-internal class LayoutEngine2
+internal partial class LayoutEngine2
 {
     /// <summary>
     /// This sets line, fill and marker colours on every series and its points from the chart

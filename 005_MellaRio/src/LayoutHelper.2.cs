@@ -3,7 +3,7 @@ using System.Collections;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-internal struct LayoutHelper
+internal partial struct LayoutHelper
 {
     #region Constant
 

@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Runtime.CompilerServices;
 
-internal struct LayoutHelper
+internal partial struct LayoutHelper
 {
     internal static int Margin;
 

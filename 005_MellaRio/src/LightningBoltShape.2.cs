@@ -1,6 +1,6 @@
 using System.Drawing;
 
-internal class LightningBoltShape : ShapeBase2
+internal partial class LightningBoltShape : ShapeBase2
 {
   internal LightningBoltShape(RenderContext2 context, float x, float y, spr័ shape)
     : base(context, x, y, shape)

@@ -2,7 +2,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using MellaRio.Core;
 
-internal class LightningBoltShape : ShapeBase2
+internal partial class LightningBoltShape : ShapeBase2
 {
 	internal LightningBoltShape(IGraphicsCanvas canvas, float left, float top, DiagramElement element)
 		: base(canvas, left, top, element)

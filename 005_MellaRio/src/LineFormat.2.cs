@@ -1,6 +1,6 @@
 using System.Drawing;
 
-internal class LineFormat
+internal partial class LineFormat
 {
     private ShapeStyle m_style;
 

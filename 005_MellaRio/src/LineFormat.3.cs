@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class LineFormat : ICloneable, IFill
+internal partial class LineFormat : ICloneable, IFill
 {
 	private const int StringKey = 16;
 

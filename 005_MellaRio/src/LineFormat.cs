@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class LineFormat : ICloneable, BorderWriter
+internal partial class LineFormat : ICloneable, BorderWriter
 {
 	private PlotArea2 owner;
 	private ContentKind kind;

@@ -1,6 +1,6 @@
 using System.Drawing;
 
-internal class LineShape : ShapeBase
+internal partial class LineShape : ShapeBase
 {
 	internal LineShape(RenderContext context, float left, float top, ShapeStyle gra)
 		: base(context, left, top, gra)

@@ -1,4 +1,4 @@
-internal class LineShape : ShapeBase
+internal partial class LineShape : ShapeBase
 {
 	internal LineShape(IGraphicsCanvas canvas, float x, float y, DrawingShape drawingShape)
 		: base(canvas, x, y, drawingShape)

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 /// Holds 255 shared string-to-int tables, numbered LookupTable001 through LookupTable255. This
 /// class only declares the fields; filling them happens elsewhere.
 /// </summary>
-internal class LookupTables
+internal partial class LookupTables
 {
 	/// <summary>
 	/// Every table here is a static field with no initializer, so each one stays null until code

@@ -1,5 +1,5 @@
 using System.Collections;
-class LookupTables
+partial class LookupTables
 {
     internal Hashtable entriesById;
     internal Hashtable entriesByName;

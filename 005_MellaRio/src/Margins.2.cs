@@ -1,7 +1,7 @@
 /// <summary>
 /// Holds one inset value per side of a rectangle.
 /// </summary>
-internal class Margins
+internal partial class Margins
 {
     internal int Left;
     internal int Top;

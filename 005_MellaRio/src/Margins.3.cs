@@ -2,7 +2,7 @@
 /// Holds the left, top, right and bottom margin values of a box; each is stored and returned as
 /// given, with no range check.
 /// </summary>
-internal class Margins
+internal partial class Margins
 {
 	private double left;
 

@@ -1,4 +1,4 @@
-internal class Margins
+internal partial class Margins
 {
 	private double left;
 

@@ -1,7 +1,7 @@
 /// <summary>
 /// Plain holder of four side values. The setters accept any double without range checks.
 /// </summary>
-internal class Margins
+internal partial class Margins
 {
 	private double left;
 

@@ -1,7 +1,7 @@
 /// <summary>
 /// Four edge distances for a box, in whatever unit the caller uses.
 /// </summary>
-class Margins
+partial class Margins
 {
     private double top;
     private double right;

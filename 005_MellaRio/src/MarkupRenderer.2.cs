@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Text;
 
-internal class MarkupRenderer : ConditionNode {
+internal partial class MarkupRenderer : ConditionNode {
 	private const short TwelveHourFlag = 128;
 
 	internal MarkupRenderer( FormatContext A_0, string A_1 ) : base( A_0, A_1 ) {

@@ -7,7 +7,7 @@ using System.Text;
 /// text segments, and fragments for fractional seconds, AM/PM pairs, day names, elapsed units and
 /// five-letter month codes.
 /// </summary>
-internal class MarkupRenderer : INumericCheck
+internal partial class MarkupRenderer : INumericCheck
 {
     private const System.Int16 TwelveHourFlag = 128;
 

@@ -1,4 +1,4 @@
-internal class Md5Hasher
+internal partial class Md5Hasher
 {
 
 	private Md5Hasher()

@@ -5,7 +5,7 @@ using System.Security.Cryptography;
 /// Wraps one MD5 instance, so it keeps state between block calls and must not be shared across
 /// threads.
 /// </summary>
-internal class Md5Hasher
+internal partial class Md5Hasher
 {
     private MD5 md5;
     public Md5Hasher()

@@ -12,7 +12,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 /// </summary>
 [CLSCompliant(false)]
 [BiffRecord(TBIFFRecord.ChartAreaFormat)]
-internal class ChartAreaFormatRecord : BiffRecordRaw, IRecordStorage
+internal partial class ChartAreaFormatRecord : BiffRecordRaw, IRecordStorage
 {
 	public const int RecordSize = 0x10;
 

@@ -177,7 +177,7 @@ Entry7 = 7,
 Entry8 = 8,
 }
 
-internal interface ITextStyle : IDisposable
+internal partial interface ITextStyle : IDisposable
 {
 Font Font { set; }
 Color Color { get; set; }

@@ -66,7 +66,7 @@ using MellaRio.Core.Spreadsheet.Collections;
     [CLSCompliant(false)]
     [FormulaTokenAttribute(FormulaToken.tNameX1)]
     [FormulaTokenAttribute(FormulaToken.tNameX3)]
-    internal class NameXPtg : Ptg, IFormulaToken, IRecordSized
+    internal partial class NameXPtg : Ptg, IFormulaToken, IRecordSized
     {
         private ushort m_externSheetIndex;
         private ushort m_nameIndex;
@@ -233,7 +233,7 @@ using MellaRio.Core.Spreadsheet.Collections;
         }
     }
     [RecordTypeAttribute2(TBIFFRecord.Compatibility)]
-    internal class CompatibilityRecord : BiffRecordRaw, IRecordStorage
+    internal partial class CompatibilityRecord : BiffRecordRaw, IRecordStorage
     {
         private FutureRecordHeader m_header;
         private uint m_offset;

@@ -68,7 +68,7 @@ internal class TextLabel : ShapeRenderer6
 /// <summary>
 /// Ordered list of gradient stops; equality depends on both the stops and their order.
 /// </summary>
-internal class GradientStopCollection : System.Collections.CollectionBase
+internal partial class GradientStopCollection : System.Collections.CollectionBase
 {
     public GradientStop this[int index]
     {

@@ -23,7 +23,7 @@ internal class RangeRecord : GzipWriterBase
     }
 }
 
-internal class RecordTableState
+internal partial class RecordTableState
 {
     internal string LabelText;
 

@@ -143,7 +143,7 @@ internal class ContentEntry : TokenBase
     }
 
 }
-internal class StreamHelper
+internal partial class StreamHelper
 
 {
 

@@ -67,7 +67,7 @@ internal class ComboBoxShapeWriter : ShapeSerializer {
         A_0.WriteEndElement();
     }
 }
-internal class AxisScaleOptions {
+internal partial class AxisScaleOptions {
     public void ApplyTo(ChartAxisRecord axis) {
         if (this.IsLogScale != null) {
             axis.IsLogScale = this.IsLogScale.Value;
@@ -92,7 +92,7 @@ internal class AxisScaleOptions {
     public System.Nullable<bool> IsReversed = null;
 }
 [System.Serializable]
-internal class UnexpectedRecordException : System.ApplicationException {
+internal partial class UnexpectedRecordException : System.ApplicationException {
     public UnexpectedRecordException(string A_0, System.Exception A_1) : base(A_0, A_1) {
     }
 

@@ -9,7 +9,7 @@ using Spire.License;
 using System.Collections.Generic;
 using System.Drawing.Drawing2D;
 using LanvoDex.Security;
-internal class FontSpec
+internal partial class FontSpec
 {
 	internal string Name;
 	internal int Size;

@@ -6,7 +6,7 @@ using System.Drawing.Drawing2D;
 /// <summary>
 /// Represents a collection of shape records.
 /// </summary>
-internal class ShapeCollection3 : CollectionBase
+internal partial class ShapeCollection3 : CollectionBase
 {
 	/// <summary>
 	/// Owning record.
@@ -125,7 +125,7 @@ internal class ShapeCollection3 : CollectionBase
 /// <summary>
 /// Holds a set of rendering flags.
 /// </summary>
-internal class RenderState
+internal partial class RenderState
 {
 	private bool isBorderVisible;
 	private bool isShadow;

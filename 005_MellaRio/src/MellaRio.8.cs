@@ -85,7 +85,7 @@ internal class RangeLocation
     }
 }
 
-internal class RectangleCollection
+internal partial class RectangleCollection
 {
     private List<Rectangle> m_rectangles = new List<Rectangle>();
 
@@ -284,7 +284,7 @@ internal sealed class RecordTypeAttribute : Attribute
 
 [CLSCompliant(false)]
 [RecordTypeAttribute2(TBIFFRecord.SheetLayout)]
-internal class SheetLayoutRecord : BiffRecordRaw, IRecordStorage
+internal partial class SheetLayoutRecord : BiffRecordRaw, IRecordStorage
 {
     public const int RecordSize = 20;
 

@@ -4,7 +4,7 @@ using System;
 /// Disposable axis options. The scale, offset, precision and step settings have no ranges enforced
 /// by this contract.
 /// </summary>
-internal interface IAxisOptions : IDisposable
+internal partial interface IAxisOptions : IDisposable
 {
 	[System.Runtime.CompilerServices.SpecialName]
 	IShapeStyle Format();

@@ -10,7 +10,7 @@ using System.Runtime.InteropServices;
 [Guid("00000103-0000-0000-c000-000000000046")]
 [CLSCompliant(false)]
 [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
-internal interface IComEnumerator
+internal partial interface IComEnumerator
 {
 	/// <summary>
 	/// PreserveSig returns the raw HRESULT as uint instead of throwing, so callers must check the

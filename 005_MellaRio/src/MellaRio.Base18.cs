@@ -1,7 +1,7 @@
 /// <summary>
 /// Line formatting for a shape, which exposes both its style and the shape that owns it.
 /// </summary>
-internal interface ILineFormat
+internal partial interface ILineFormat
 {
 	[System.Runtime.CompilerServices.SpecialName]
 	IShapeStyle Format();

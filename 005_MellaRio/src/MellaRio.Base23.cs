@@ -2,7 +2,7 @@
 /// Fill style of a shape. The gradient and 3-D format are reached from here as sub-objects, each
 /// with no setter.
 /// </summary>
-internal interface IShapeStyle
+internal partial interface IShapeStyle
 {
 	[System.Runtime.CompilerServices.SpecialName]
 	System.Drawing.Color ForeColor();

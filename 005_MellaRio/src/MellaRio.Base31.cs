@@ -4,7 +4,7 @@ using System;
 /// Text style with both a current and a default font, each a System.Drawing.Font that needs
 /// disposing.
 /// </summary>
-internal interface ITextStyle : IDisposable
+internal partial interface ITextStyle : IDisposable
 {
 	/// <summary>
 	/// Any font passed to a setter is a GDI+ object, so its owner must stay clear to avoid a double

@@ -5,7 +5,7 @@ using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Spreadsheet.Collections;
 using MellaRio.Core.Spreadsheet.Security;
 
-internal class EncryptionInfo
+internal partial class EncryptionInfo
 {
 	private int majorVersion, minorVersion;
 	private EncryptedKeyInfo keyInfo;

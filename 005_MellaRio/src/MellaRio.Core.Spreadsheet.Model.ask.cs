@@ -4,7 +4,7 @@ using System.IO;
 using System.Text;
 using System.Xml;
 
-internal class SpreadsheetWriter : PacketBase
+internal partial class SpreadsheetWriter : PacketBase
 {
 	internal SpreadsheetWriter()
 	{

@@ -7,7 +7,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 using MellaRio.Core.Spreadsheet.Shapes;
 using MellaRio;
 
-internal class GradientInterior : MellaRio.Core.Spreadsheet.CommonWrapper, MellaRio.Core.IInterior, MellaRio.Core.Interfaces.IOptimizedUpdate
+internal partial class GradientInterior : MellaRio.Core.Spreadsheet.CommonWrapper, MellaRio.Core.IInterior, MellaRio.Core.Interfaces.IOptimizedUpdate
 {
     private GradientFillAdapter m_gradient;
 

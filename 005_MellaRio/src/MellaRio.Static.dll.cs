@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Runtime.CompilerServices;
 
-internal class RenderState2
+internal partial class RenderState2
 {
   private int threshold = 10;
   private bool active;

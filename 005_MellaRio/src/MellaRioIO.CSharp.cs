@@ -314,7 +314,7 @@ internal class TemplateRecord : BiffRecordRaw
 
 }
 
-internal class RadioButtonSubRecord : ObjSubRecord
+internal partial class RadioButtonSubRecord : ObjSubRecord
 {
     #region Constructors
 

@@ -5,7 +5,7 @@ using System.Drawing.Drawing2D;
 using System.Text;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal struct CellRange4 : IComparable
+internal partial struct CellRange4 : IComparable
 {
 	public int FirstColumn;
 
@@ -92,7 +92,7 @@ internal struct CellRange4 : IComparable
 		return result;
 	}
 }
-internal class FontSpec
+internal partial class FontSpec
 {
 	internal string FontName;
 

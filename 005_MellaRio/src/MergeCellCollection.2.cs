@@ -26,7 +26,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 
 /// </summary>
 
-internal class MergeCellCollection : XlsObject, ICloneParent
+internal partial class MergeCellCollection : XlsObject, ICloneParent
 {
     #region Variables
 

@@ -11,7 +11,7 @@ using MellaRio.Core.Parser.Biff_Records;
 
 using MergeArea = MergeCellRecord.MergeArea;
 
-internal class MergeCellCollection : XlsObject, ICloneParent
+internal partial class MergeCellCollection : XlsObject, ICloneParent
 {
 	private const int MaxAreasPerRecord = 1027;
 

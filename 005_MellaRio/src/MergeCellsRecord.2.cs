@@ -10,7 +10,7 @@ using MellaRio.Core;
 /// </summary>
 [CLSCompliant (false)]
 [RecordType(TBIFFRecord.MergeCells)]
-internal class MergeCellsRecord : BiffRecordRaw, IRecordStorage
+internal partial class MergeCellsRecord : BiffRecordRaw, IRecordStorage
 {
     #region Constants
     /// <summary>

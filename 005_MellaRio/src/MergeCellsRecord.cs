@@ -4,7 +4,7 @@ using MellaRio.Core.Parser.Biff_Records;
 using MellaRio.Core.Spreadsheet.Collections;
 [RecordTypeAttribute(TBIFFRecord.MergeCells)]
 [CLSCompliant(false)]
-internal class MergeCellsRecord : BiffRecordRaw, IRecordStorage
+internal partial class MergeCellsRecord : BiffRecordRaw, IRecordStorage
 {
     public const int RecordId = 1027;
     const int CountSize = 2;

@@ -3,7 +3,7 @@ using MellaRio.Core;
 using MellaRio.Core.Spreadsheet;
 
 
-internal class MigrantRange : XlsRange, Core.IMigrantRange
+internal partial class MigrantRange : XlsRange, Core.IMigrantRange
 {
     internal MigrantRange( IWorkbookApplication application, IWorksheet worksheet )
         : base( application, worksheet )

@@ -1,4 +1,4 @@
-internal class MigrantRange : MellaRio.Core.Spreadsheet.XlsRange, MellaRio.Core.IMigrantRange {
+internal partial class MigrantRange : MellaRio.Core.Spreadsheet.XlsRange, MellaRio.Core.IMigrantRange {
     internal MigrantRange(CollectionOwner application, MellaRio.Core.IWorksheet worksheet) : base(application, worksheet) { }
     public void ResetRowColumn(int row, int column) {
         // Cached validation and rich text belong to the previous cell and must not carry over.

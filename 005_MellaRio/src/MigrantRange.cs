@@ -12,7 +12,7 @@ using System.Collections;
 /// <summary>
 /// A single-cell range that can be moved to another cell without creating a new object.
 /// </summary>
-internal class MigrantRange : XlsRange, IEnumerable, IExcelApplication, IMigrantRange, IXLSRange
+internal partial class MigrantRange : XlsRange, IEnumerable, IExcelApplication, IMigrantRange, IXLSRange
 {
 	void IMigrantRange.ResetRowColumn(int iRow, int iColumn)
 	{

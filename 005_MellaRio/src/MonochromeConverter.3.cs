@@ -5,7 +5,7 @@ using System.Drawing.Imaging;
 /// <summary>
 /// Converts images to monochrome.
 /// </summary>
-internal class MonochromeConverter
+internal partial class MonochromeConverter
 {
     /// <summary>
     /// Converts an image to a 1 bpp bitmap. Each pixel is compared with the average

@@ -2,7 +2,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Runtime.InteropServices;
 
-internal class MonochromeConverter
+internal partial class MonochromeConverter
 {
     static internal Bitmap ConvertToDitheredMonochrome(Bitmap source)
     {

@@ -1,4 +1,4 @@
-internal class MonthToken : FormatToken {
+internal partial class MonthToken : FormatToken {
     private static readonly System.Text.RegularExpressions.Regex monthRegex;
 
     public override int ParseMatch(string format, int index)

@@ -5,7 +5,7 @@ using System.Globalization;
 /// <summary>
 /// Represents Character token.
 /// </summary>
-internal class MonthToken : FormatToken
+internal partial class MonthToken : FormatToken
 {
 	#region Constants
 

@@ -7,7 +7,7 @@ using MellaRio.Core.Parser.Biff_Records.MsoDrawing;
 
 [CLSCompliant(false)]
 [MsoRecord(MsoRecords.msofbtOPT)]
-internal class MsoOptionCollection : BiffRecord, ICloneable, IOptionCollection
+internal partial class MsoOptionCollection : BiffRecord, ICloneable, IOptionCollection
 {
     #region MsoOption
 

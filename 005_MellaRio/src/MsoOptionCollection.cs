@@ -12,7 +12,7 @@ using MellaRio.Core.Parser.Biff_Records.MsoDrawing;
 
 [MsoRecord(MsoRecords.msofbtOPT)]
 [CLSCompliant(false)]
-internal class MsoOptionCollection : BiffRecord, ICloneable, IRecordCollection
+internal partial class MsoOptionCollection : BiffRecord, ICloneable, IRecordCollection
 {
     internal class OptionEntry : ICloneable
     {

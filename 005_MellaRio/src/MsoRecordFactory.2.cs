@@ -4,7 +4,7 @@ using System.IO;
 using MellaRio.Core.Parser.Biff_Records.MsoDrawing;
 
 [CLSCompliant(false)]
-internal class MsoRecordFactory
+internal partial class MsoRecordFactory
 {
 	// Fields
 	private static Dictionary<int, MsoRecord> s_records;

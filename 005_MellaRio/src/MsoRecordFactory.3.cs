@@ -1,5 +1,5 @@
 [System.CLSCompliant(false)]
-internal class MsoRecordFactory {
+internal partial class MsoRecordFactory {
     // Dictionary, that keeps all instances of Excel MSODrawing records. Used by "CreateInstance" to select a requested Excel record class.
     private static System.Collections.Generic.Dictionary<int, MsoRecord> records = new System.Collections.Generic.Dictionary<int, MsoRecord>();
 

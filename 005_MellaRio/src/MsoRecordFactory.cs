@@ -1,4 +1,4 @@
-internal class MsoRecordFactory
+internal partial class MsoRecordFactory
 {
     static MsoRecordFactory()
     {

@@ -7,7 +7,7 @@ using MellaRio.Core;
 using MellaRio.Core.Spreadsheet;
 
 [DefaultMember("Item")]
-internal class MultiSheetRange : XlsObject
+internal partial class MultiSheetRange : XlsObject
     , IXLSRange
 {
     /// <summary>

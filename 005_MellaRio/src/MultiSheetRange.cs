@@ -9,7 +9,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 
 
 [DefaultMember("Item")]
-internal class MultiSheetRange : XlsObject, IXLSRange
+internal partial class MultiSheetRange : XlsObject, IXLSRange
 {
     protected int TopRow;
 

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-internal class NameComparer : IComparer<BlobInfo>
+internal partial class NameComparer : IComparer<BlobInfo>
 {
 	private bool caseSensitive;
 

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Runtime;
 
-internal class NameComparer : System.Collections.Generic.IComparer<PackagePart>
+internal partial class NameComparer : System.Collections.Generic.IComparer<PackagePart>
 {
     // Publics.
     int System.Collections.Generic.IComparer<PackagePart>.Compare(PackagePart cellRecord1, PackagePart cellRecord2) 

@@ -1,4 +1,4 @@
-class NamePacket : PacketBase
+partial class NamePacket : PacketBase
 {
     internal NamePacket()
     {

@@ -1,4 +1,4 @@
-class NamePair
+partial class NamePair
   {
     internal string Source;
     internal string Target;

@@ -4,7 +4,7 @@ using System.Collections;
 /// <summary>
 /// Maps names to consecutive indexes starting at a base index.
 /// </summary>
-internal class NameTable
+internal partial class NameTable
 {
 	private int baseIndex;
 

@@ -5,7 +5,7 @@ using MellaRio;
 using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Parser.Biff_Records;
 
-internal class NameTable : XlsObject
+internal partial class NameTable : XlsObject
 {
     #region Constants
     public const string DecimalSeparator = ".";

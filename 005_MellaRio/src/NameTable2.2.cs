@@ -1,6 +1,6 @@
 using System.Linq;
 
-class NameTable2
+partial class NameTable2
 {
     internal int Position;
     internal System.Collections.ArrayList PendingKeys = new System.Collections.ArrayList();

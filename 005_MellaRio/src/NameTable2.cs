@@ -2,7 +2,7 @@ using System.Collections;
 using MellaRio.Core.Spreadsheet.Collections;
 
 [System.Reflection.DefaultMember("Item")]
-internal class NameTable2 : CollectionBase
+internal partial class NameTable2 : CollectionBase
 {
     private SheetContext3 book;
     private Hashtable keyTable;

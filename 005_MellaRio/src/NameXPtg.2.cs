@@ -11,7 +11,7 @@ using MellaRio.Core.Spreadsheet;
 [FormulaToken(FormulaToken.tNameX1)]
 [FormulaToken(FormulaToken.tNameX2)]
 [FormulaToken(FormulaToken.tNameX3)]
-internal class NameXPtg : Ptg, IFormulaOperand, IByteSerializable
+internal partial class NameXPtg : Ptg, IFormulaOperand, IByteSerializable
 {
     #region Fields
     private UInt16 m_extSheetRefIndex;

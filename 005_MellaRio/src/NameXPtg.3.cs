@@ -15,7 +15,7 @@ using MellaRio.Core.Parser.Biff_Records.Formula;
 [FormulaTokenAttribute(FormulaToken.tNameX1)]
 [FormulaTokenAttribute(FormulaToken.tNameX2)]
 [FormulaTokenAttribute(FormulaToken.tNameX3)]
-internal class NameXPtg : Ptg, ExternSheetPtg, IRangeResolver
+internal partial class NameXPtg : Ptg, ExternSheetPtg, IRangeResolver
 {
     #region Fields
 

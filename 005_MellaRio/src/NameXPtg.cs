@@ -8,7 +8,7 @@ using System.Drawing;
 using System.Globalization;
 
 [FormulaTokenAttribute(FormulaToken.tNameX2), FormulaTokenAttribute(FormulaToken.tNameX3), CLSCompliant(false), FormulaTokenAttribute(FormulaToken.tNameX1)]
-internal class NameXPtg : Ptg, ExternSheetPtg, IRangeResolver
+internal partial class NameXPtg : Ptg, ExternSheetPtg, IRangeResolver
 {
     // Fields
     private ushort sheetIndex;

@@ -1,7 +1,7 @@
 /// <summary>
 /// Holds a name, a caption, a visibility flag and a parent container, with no checks on set.
 /// </summary>
-internal class NamedItem
+internal partial class NamedItem
 {
 	private string name;
 

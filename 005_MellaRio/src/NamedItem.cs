@@ -2,7 +2,7 @@
 /// Abstract base; constructors only forward their text to ChartElement and leave every field at its
 /// default.
 /// </summary>
-internal abstract class NamedItem : ChartElement
+internal abstract partial class NamedItem : ChartElement
 {
     #region Internal class fields
     internal CdrPoint FirstSlot;

@@ -1,6 +1,6 @@
 using System;
 
-internal class NamedPacket : PacketBase
+internal partial class NamedPacket : PacketBase
 {
     internal NamedPacket()
     {

@@ -3,7 +3,7 @@ using System.Text;
 
 #nullable disable
 
-internal class NamedPacket : PacketBase
+internal partial class NamedPacket : PacketBase
 {
   internal NamedPacket() => this.fye((short) 2048);
 

@@ -13,7 +13,7 @@ using MellaRio.Core.Spreadsheet;
 /// <summary>
 /// Represents worksheet's name range collection.
 /// </summary>
-internal class NamedRangeCollection : CollectionExtended<INamedRange>, INameRanges
+internal partial class NamedRangeCollection : CollectionExtended<INamedRange>, INameRanges
 {
     #region Fields
     private XlsWorkbook m_book;

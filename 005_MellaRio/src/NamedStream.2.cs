@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 
-internal abstract class NamedStream : Stream {
+internal abstract partial class NamedStream : Stream {
     private string name;
 
     public NamedStream(string A_0) {

@@ -4,7 +4,7 @@ using System.IO;
 using MellaRio.Core.Subdocument;
 using MellaRio.Core.Spreadsheet;
 
-abstract class NamedStream : Stream
+abstract partial class NamedStream : Stream
 {
     string name;
 

@@ -1,6 +1,6 @@
 using System.Collections;
 
-internal class NamedValueCollection : CollectionBase
+internal partial class NamedValueCollection : CollectionBase
 {
   internal ArrayList Entries;
 

@@ -5,7 +5,7 @@ using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Spreadsheet.Collections;
 #endregion
 
-internal class NativeBuffer : IDisposable
+internal partial class NativeBuffer : IDisposable
 { // Unmanaged memory buffer
   #region Fields
   private int length;

@@ -6,7 +6,7 @@ using System.Runtime.InteropServices;
 
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class NativeBuffer : IDisposable
+internal partial class NativeBuffer : IDisposable
 {
 	private int size;
 	private IntPtr handle = IntPtr.Zero;

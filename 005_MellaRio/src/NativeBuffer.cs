@@ -2,7 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using MellaRio.Core.Spreadsheet;
 
-internal class NativeBuffer : IDisposable
+internal partial class NativeBuffer : IDisposable
 {
     public NativeBuffer()
     {

@@ -5,7 +5,7 @@ using System.Collections;
 
 #endregion
 
-internal class NodeCollection : CollectionBase
+internal partial class NodeCollection : CollectionBase
 {
     #region Constructor
 

@@ -7,7 +7,7 @@ using System.Reflection;
 /// lookup below relies on that order.
 /// </summary>
 [DefaultMember("Item")]
-internal class NodeCollection
+internal partial class NodeCollection
 {
     internal ArrayList Entries = new ArrayList();
 

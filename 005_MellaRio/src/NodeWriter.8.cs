@@ -1,6 +1,6 @@
 using System;
 
-internal class NodeWriter : BaseRecord
+internal partial class NodeWriter : BaseRecord
 {
     internal NodeWriter()
     {

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-internal class NotchedFrameShape2 : ShapeBase2
+internal partial class NotchedFrameShape2 : ShapeBase2
 {
     internal NotchedFrameShape2(RenderContext M__0, float M__1, float M__2, ShapeStyle M__3)
     : base(M__0, M__1, M__2, M__3)

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-internal class NotchedFrameShape2 : ShapeBase2
+internal partial class NotchedFrameShape2 : ShapeBase2
 {
     internal NotchedFrameShape2(RenderContext context, float left, float top, ShapeStyle2 style) : base(context, left, top, style) { }
 

@@ -1,4 +1,4 @@
-internal class NumberFormatSelector {
+internal partial class NumberFormatSelector {
   internal static System.Text.RegularExpressions.Regex ConditionCheckRegex;
 
   internal static System.Text.RegularExpressions.Regex ConditionMatchRegex;

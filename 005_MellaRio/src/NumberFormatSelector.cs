@@ -1,4 +1,4 @@
-internal class NumberFormatSelector {
+internal partial class NumberFormatSelector {
     internal static System.Text.RegularExpressions.Regex ConditionPattern;
     internal static System.Text.RegularExpressions.Regex SectionPattern;
     public static string FormatNumberSection(ref double value, string format) {

@@ -1,6 +1,6 @@
 using System;
 
-class NumericFunctions
+partial class NumericFunctions
 {
     internal static double WeightedPowerSum(double x, double power, double step, double[] coefficients)
     {

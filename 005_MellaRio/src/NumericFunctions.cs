@@ -1,6 +1,6 @@
 using System;
 
-internal class NumericFunctions
+internal partial class NumericFunctions
 {
 	internal static double WeightedPowerSum(double x, double power, double step, double[] coefficients)
 	{

@@ -1,6 +1,6 @@
 using System;
 
-internal abstract class NumericalIntegrator
+internal abstract partial class NumericalIntegrator
 {
     public abstract double Evaluate(double x);
 

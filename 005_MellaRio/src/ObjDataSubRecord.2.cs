@@ -7,7 +7,7 @@ using MellaRio.Core.Parser.Biff_Records.ObjRecords;
 /// OBJ sub record that keeps its data as raw bytes.
 /// </summary>
 [CLSCompliant(false)]
-internal class ObjDataSubRecord : ObjSubRecord, ICloneable
+internal partial class ObjDataSubRecord : ObjSubRecord, ICloneable
 {
     #region Fields
     private byte[] payload;

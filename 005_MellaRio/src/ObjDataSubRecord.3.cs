@@ -4,7 +4,7 @@ using MellaRio.Core.Parser.Biff_Records;
 using MellaRio.Core.Parser.Biff_Records.ObjRecords;
 
 [CLSCompliant(false)]
-internal class ObjDataSubRecord : ObjSubRecord, ICloneable
+internal partial class ObjDataSubRecord : ObjSubRecord, ICloneable
 {
 
     // Fields

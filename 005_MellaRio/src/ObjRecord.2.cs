@@ -10,7 +10,7 @@ using MellaRio.Core.Parser.Biff_Records.ObjRecords;
 /// </summary>
 [RecordTypeAttribute(TBIFFRecord.OBJ)]
 [CLSCompliant(false)]
-internal class ObjRecord : BiffRecordRaw, ICloneable, IRecordStorage
+internal partial class ObjRecord : BiffRecordRaw, ICloneable, IRecordStorage
 {
 	private List<ComboBoxItem> m_records = new List<ComboBoxItem>();
 

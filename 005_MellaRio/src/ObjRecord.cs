@@ -7,7 +7,7 @@ using MellaRio.Core.Parser.Biff_Records.ObjRecords;
 
 [CLSCompliant(false)]
 [RecordType(TBIFFRecord.OBJ)]
-internal class ObjRecord : BiffRecordRaw, ICloneable, IRecordStorage
+internal partial class ObjRecord : BiffRecordRaw, ICloneable, IRecordStorage
 {
     private List<ObjSubRecord> m_records = new List<ObjSubRecord>();
 

@@ -3,7 +3,7 @@ using System.IO;
 /// Serializes one embedded object into an in-memory record stream and hands it to the archive under
 /// a given name.
 /// </summary>
-internal class ObjectWriter {
+internal partial class ObjectWriter {
   private Workbook5 owner;
   private Workbook3 workbook;
   private MemoryStream stream;

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Runtime;
 using System.Xml;
 
-internal class ObjectWriter
+internal partial class ObjectWriter
 {
     private PackageWriter2 packageWriter;
     private WorkbookContext2 workbookContext;

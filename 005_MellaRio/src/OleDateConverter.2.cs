@@ -1,6 +1,6 @@
 using System;
 
-internal class OleDateConverter
+internal partial class OleDateConverter
 {
 	private static readonly string[] BuiltinNames = new string[] { "", "", "", "", "", "", "" };
 

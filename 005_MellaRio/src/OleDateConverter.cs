@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-internal class OleDateConverter
+internal partial class OleDateConverter
 {
 	public static DateTime ToDateTime(double serial, bool use1904)
 	{

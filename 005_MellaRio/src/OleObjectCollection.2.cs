@@ -8,7 +8,7 @@ using MellaRio.Core;
 using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class OleObjectCollection:
+internal partial class OleObjectCollection:
 	List<IOleObject>, IOleObjects
 {
 	private XlsWorksheet worksheet;

@@ -6,7 +6,7 @@ using System.Drawing;
 using System.IO;
 using MellaRio.Core;
 
-internal class OleObjectCollection : List<IOleObject>, IOleObjects
+internal partial class OleObjectCollection : List<IOleObject>, IOleObjects
 {
     #region Fields
 

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-internal class OrientedRenderer : ShapeBase
+internal partial class OrientedRenderer : ShapeBase
 {
     internal OrientedRenderer(RenderContext context, float x, float y, ShapeStyle style)
         : base(context, x, y, style)

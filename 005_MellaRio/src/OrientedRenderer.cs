@@ -1,6 +1,6 @@
 using System;
 
-internal class OrientedRenderer : ShapeBase {
+internal partial class OrientedRenderer : ShapeBase {
 	internal OrientedRenderer(RenderContext context, float offsetX, float offsetY, ShapeStyle style) : base(context, offsetX, offsetY, style) {
 
 		switch (DrawingState.FlipMode) {

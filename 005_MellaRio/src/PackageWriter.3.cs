@@ -5,7 +5,7 @@ using System.Xml;
 
 using MellaRio.Core.Parser.Biff_Records;
 
-internal class PackageWriter
+internal partial class PackageWriter
 {
 	private WorkbookContext2 appBase;
 

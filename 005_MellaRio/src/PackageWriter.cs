@@ -3,7 +3,7 @@ using System.Collections;
 using System.IO;
 using System.Xml;
 
-internal class PackageWriter
+internal partial class PackageWriter
 {
 	private EvaluationContext context;
 

@@ -6,7 +6,7 @@ using System;
 /// 100. With bit 1 clear, the four bytes are the high half of a double whose last two mantissa bits
 /// are zero.
 /// </summary>
-internal class PackedNumberCodec
+internal partial class PackedNumberCodec
 {
     internal static bool IsWithinSafeIntRange(int value)
     {

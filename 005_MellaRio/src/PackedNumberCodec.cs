@@ -4,7 +4,7 @@ using System;
 /// Packed layout: four little-endian bytes; bit 1 of byte 0 marks a 30-bit integer, otherwise the
 /// bytes are the high half of a double; bit 0 marks a value scaled by 100.
 /// </summary>
-internal class PackedNumberCodec
+internal partial class PackedNumberCodec
 {
     /// <summary>
     /// A 30-bit signed integer fits after the two-bit shift; this range is symmetric and leaves out

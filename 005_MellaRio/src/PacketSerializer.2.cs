@@ -1,6 +1,6 @@
 using System.Collections;
 
-internal class PacketSerializer : PacketBase {
+internal partial class PacketSerializer : PacketBase {
     internal PacketSerializer() {
     }
     internal void Serialize(bool withColumn, Cell3 cell, Hashtable indexes) {

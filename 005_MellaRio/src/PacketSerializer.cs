@@ -3,7 +3,7 @@ using System.Collections;
 using System.Text;
 using System.IO;
 
-class PacketSerializer
+partial class PacketSerializer
 {
     #region public functions
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Text;
 
-internal class PacketWriter : PacketBase
+internal partial class PacketWriter : PacketBase
 {
   private ArrayList continueBlocks;
 

@@ -6,7 +6,7 @@ using System;
 /// Represents the drawing stored inside the OBJ record.
 /// </summary>
 
-internal class PacketWriter
+internal partial class PacketWriter
 {
     // The OBJ record.
     private BlockWriter2 objectRecord;

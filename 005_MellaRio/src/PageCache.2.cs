@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-internal class PageCache
+internal partial class PageCache
 {
     public const int PageSize = 1024;
 

@@ -1,4 +1,4 @@
-internal class PageCache
+internal partial class PageCache
 {
     private bool isBusy;
 

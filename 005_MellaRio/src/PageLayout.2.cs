@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Drawing;
 
-internal class PageLayout
+internal partial class PageLayout
 {
 	public int PageNumber;
 	public CellRange2 Options;

@@ -6,7 +6,7 @@ using MellaRio.Core.Converter.Exporting.EMF;
 using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class PageLayout
+internal partial class PageLayout
 {
     internal const int MaxColumnIndex = 16383;
 

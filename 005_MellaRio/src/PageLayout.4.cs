@@ -1,4 +1,4 @@
-internal class PageLayout
+internal partial class PageLayout
 {
 	public double LeftMargin
 	{

@@ -4,7 +4,7 @@ using System.Xml;
 /// Groups the header/footer, margin and page setup parts of a chart's page layout. Each part is
 /// null when it was absent.
 /// </summary>
-class PageLayout : ChartElement
+partial class PageLayout : ChartElement
 {
     internal HeaderFooter HeaderFooter = null;
     internal PageMargins PageMargins = null;

@@ -1,4 +1,4 @@
-internal class PageRenderer
+internal partial class PageRenderer
 {
 
 internal void RenderPage(WorkbookContext2 context, bool refresh)

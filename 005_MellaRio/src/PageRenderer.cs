@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 
-internal class PageRenderer
+internal partial class PageRenderer
 {
 	internal void Render(SheetRenderer2 sheet, bool update)
 	{

@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 
-class PageRenderer2
+partial class PageRenderer2
 {
 	internal void RenderPage(RenderContext2 document, bool content)
 	{

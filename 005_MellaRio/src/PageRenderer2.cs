@@ -1,4 +1,4 @@
-internal class PageRenderer2
+internal partial class PageRenderer2
 {
 	internal void Apply(SheetContext2 context, bool flag)
 	{

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class PageSetup2
+internal partial class PageSetup2
 {
     private static Dictionary<string, int> allowedSourceTexts;
 

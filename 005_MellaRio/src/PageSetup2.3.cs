@@ -4,7 +4,7 @@ using System;
 /// Holds a sheet's split layout: two split indices (column, columnSpan), two pane sizes (rowOffset,
 /// lineSize) and the active pane number in style.
 /// </summary>
-internal class PageSetup2
+internal partial class PageSetup2
 {
 	private RecordContext context;
 

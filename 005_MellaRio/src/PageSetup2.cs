@@ -5,7 +5,7 @@ using System.IO;
 using System.Text;
 using System.Text.RegularExpressions;
 
-internal class PageSetup2
+internal partial class PageSetup2
 {
     private string printTitleRows;
     private string printTitleColumns;

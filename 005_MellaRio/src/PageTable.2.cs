@@ -1,4 +1,4 @@
-internal class PageTable {
+internal partial class PageTable {
     public const int PageSize = 1024;
 
     private System.Collections.Generic.Dictionary<int, int> pages = new System.Collections.Generic.Dictionary<int, int>();

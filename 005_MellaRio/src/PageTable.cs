@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-internal class PageTable
+internal partial class PageTable
 {
 	public const int PageSize = 1024;
 

@@ -1,7 +1,7 @@
 using System;
 
 #nullable disable
-internal class PageTableWriter : PacketBase
+internal partial class PageTableWriter : PacketBase
 {
 	private PageData pageData;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal  class PageTableWriter : PacketBase
+internal  partial class PageTableWriter : PacketBase
 {
 	internal  PageTableWriter(BlockKind3 A_0)
 	{

@@ -5,7 +5,7 @@ using System.Collections;
 /// Serializes one drawing source as a record whose body may spill into continuation records; each
 /// chunk is a separately sized byte array.
 /// </summary>
-internal class PageWriter
+internal partial class PageWriter
 	:RecordBase
 {
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class PageWriter {
+internal partial class PageWriter {
 	private WorkbookContext workbook;
 	private CellGrid grid;
 	private EvaluationContext evaluation;

@@ -1,6 +1,6 @@
 using System.IO;
 
-internal class PartReader {
+internal partial class PartReader {
   internal void ReadPartStream(IPropertyBag A_0) {
     MemoryStream memoryStream = A_0.lpv().vnv(Class557.ImmutantCollection.Ryzom(2048540821));
     if (memoryStream == null)

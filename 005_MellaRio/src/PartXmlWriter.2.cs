@@ -1,6 +1,6 @@
 using System.Xml;
 
-internal class PartXmlWriter
+internal partial class PartXmlWriter
 {
     private sprᾗ package;
     private Workbook workbook;

@@ -1,6 +1,6 @@
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class PartXmlWriter
+internal partial class PartXmlWriter
 {
     private WorkbookWriter2 writer;
 

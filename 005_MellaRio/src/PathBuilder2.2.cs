@@ -2,7 +2,7 @@
 /// Turns a preset shape's command list into a GraphicsPath. Operands are guide references consumed
 /// in order, and each command takes a fixed count.
 /// </summary>
-internal class PathBuilder2
+internal partial class PathBuilder2
 	{
 		internal long[] Operands;
 

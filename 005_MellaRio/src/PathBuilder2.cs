@@ -1,6 +1,6 @@
 using System;
 
-internal class PathBuilder2
+internal partial class PathBuilder2
 {
 	internal SourceReader reader;
 

@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 
 
-internal class PathConverter
+internal partial class PathConverter
 {
     internal static GradientBrush ConvertPath(GraphicsPath path, ImageConverterBase converter)
     {

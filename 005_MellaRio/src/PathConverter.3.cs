@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
-internal class PathConverter
+internal partial class PathConverter
 {
     internal static CompositeShape ConvertPath(GraphicsPath value, IScaleMapper mapper)
     {

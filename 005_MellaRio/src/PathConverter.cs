@@ -9,7 +9,7 @@ using System.Drawing.Text;
 /// Static helpers for image sizing, drawing-struct copies and conversions, matrix values, and font
 /// loading and text measuring.
 /// </summary>
-internal class PathConverter
+internal partial class PathConverter
 {
     /// <summary>
     /// Measures the size of an image as it would appear if encoded using the passed value for DPI.

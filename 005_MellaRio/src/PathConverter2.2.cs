@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class PathConverter2
+internal partial class PathConverter2
 {
     internal static CompositeShape ConvertPath(GraphicsPath path, GraphicsRendererBase renderer)
     {

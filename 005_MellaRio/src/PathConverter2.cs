@@ -1,5 +1,5 @@
 using System;
-internal class PathConverter2
+internal partial class PathConverter2
 {
   internal static BitmapSurface ConvertPath(
     System.Drawing.Drawing2D.GraphicsPath path,

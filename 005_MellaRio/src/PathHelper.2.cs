@@ -1,4 +1,4 @@
-internal class PathHelper
+internal partial class PathHelper
 {
     /// <summary>
     /// Backslash on Windows; follows the running platform.

@@ -1,6 +1,6 @@
 using System.IO;
 
-internal class PathHelper
+internal partial class PathHelper
 {
 	internal static char GetDirectorySeparator()
 	{

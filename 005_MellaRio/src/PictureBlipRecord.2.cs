@@ -11,7 +11,7 @@ using MellaRio.Core.Parser.Biff_Records.MsoDrawing;
 using MellaRio.Core.Spreadsheet;
 
 [CLSCompliant(false)]
-internal class PictureBlipRecord : RecordBase, IDisposable, IBinaryRecord
+internal partial class PictureBlipRecord : RecordBase, IDisposable, IBinaryRecord
 {
     private const int DataBlockSize = 32768;
 

@@ -1,7 +1,7 @@
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-internal class PictureFill
+internal partial class PictureFill
 {
     private Image picture;
     private int layer;

@@ -1,4 +1,4 @@
-internal class PictureShapeParser : MellaRio.Core.Spreadsheet.XmlReaders.Shapes.ShapeParser
+internal partial class PictureShapeParser : MellaRio.Core.Spreadsheet.XmlReaders.Shapes.ShapeParser
 {
     public override MellaRio.Core.Spreadsheet.Shapes.XlsShape ParseShapeType(System.Xml.XmlReader reader, MellaRio.Core.Spreadsheet.Collections.ShapeCollectionBase shapes)
     {

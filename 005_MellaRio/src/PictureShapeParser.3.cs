@@ -10,7 +10,7 @@ using MellaRio.Core.Spreadsheet.XmlReaders.Shapes;
 using MellaRio.Core.Spreadsheet.XmlSerialization;
 using MellaRio.Core.Spreadsheet.XmlReaders;
 
-internal class PictureShapeParser : ShapeParser {
+internal partial class PictureShapeParser : ShapeParser {
     public override XlsShape ParseShapeType(XmlReader reader, ShapeCollectionBase shapes) { if (reader == null) throw new ArgumentNullException(RecordTableEnumerator.b("", 2));
         if (shapes == null) throw new ArgumentNullException(RecordTableEnumerator.b("", 2));
         reader.Skip();

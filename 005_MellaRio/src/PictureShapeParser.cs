@@ -11,7 +11,7 @@ using MellaRio.Core.Spreadsheet.XmlSerialization;
 /// <summary>
 /// Represents a class for a parsing picture shape node to XlsShape.
 /// </summary>
-internal class PictureShapeParser : ShapeParser
+internal partial class PictureShapeParser : ShapeParser
 {
 	#region ShapeParser
 

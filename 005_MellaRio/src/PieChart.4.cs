@@ -3,7 +3,7 @@ using System.Collections;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-internal class PieChart : IDisposable
+internal partial class PieChart : IDisposable
 {
 	protected float originX;
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 /// <summary>
 /// A pie chart group: the doughnut layout without a hole size.
 /// </summary>
-internal class PieChart : ChartElement
+internal partial class PieChart : ChartElement
   {
     internal BooleanValue VaryColorsFlag;
     internal List<PieSeries> Series;

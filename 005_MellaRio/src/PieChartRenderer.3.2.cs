@@ -7,7 +7,7 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 
-internal struct PieChartRenderer
+internal partial struct PieChartRenderer
 {
     private static int FindArcIndex(double[] startAngles, double[] sweepAngles, double angle)
     {

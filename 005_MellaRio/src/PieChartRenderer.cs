@@ -5,7 +5,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Text;
 
-internal struct PieChartRenderer
+internal partial struct PieChartRenderer
 {
 	/// <summary>
 	/// Does nothing unless method_23 returns 0 for this series. The doughnut and sunburst kinds

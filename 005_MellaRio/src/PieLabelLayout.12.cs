@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Drawing;
 
-internal struct PieLabelLayout
+internal partial struct PieLabelLayout
 {
     internal static void InsetByMargin(PlotArea2 plotArea, ref Rectangle rect, Series2 series)
     {

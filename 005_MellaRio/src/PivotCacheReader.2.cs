@@ -5,7 +5,7 @@ using System.IO;
 using System.Xml;
 using MellaRio.Core.Converter.Spreadsheet.PivotTable;
 
-internal class PivotCacheReader
+internal partial class PivotCacheReader
 {
 	#region Fields
 

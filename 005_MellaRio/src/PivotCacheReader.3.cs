@@ -6,7 +6,7 @@ using System.Xml;
 using MellaRio.Core.Converter.Spreadsheet.PivotTable;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class PivotCacheReader
+internal partial class PivotCacheReader
 {
 	#region Поля.
 	private string m_strPartName;

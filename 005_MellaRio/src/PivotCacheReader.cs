@@ -17,7 +17,7 @@ using System.Xml;
 using MellaRio.Core.Parser.Biff_Records.Formula;
 using MellaRio.Core.Spreadsheet.Charts.Formatting;
 
-internal class PivotCacheReader
+internal partial class PivotCacheReader
 {
     public static void ReadPivotCacheDefinition(XmlReader reader, XlsPivotCache cache, IWorkbook iwb, string sheetName, RelationsCollection releationsCollection, out string relationId)
     {

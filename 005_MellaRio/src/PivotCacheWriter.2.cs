@@ -11,7 +11,7 @@ using MellaRio.Core.Spreadsheet;
 using MellaRio;
 using System.IO;
 
-class PivotCacheWriter
+partial class PivotCacheWriter
 {
 	private const int CacheVersion = 3;
 

@@ -6,7 +6,7 @@ using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Spreadsheet.Charts;
 using MellaRio.Core;
 
-internal class PivotCacheWriter
+internal partial class PivotCacheWriter
 {
     RecordCatalog catalog;
     ValueCollection2 values;

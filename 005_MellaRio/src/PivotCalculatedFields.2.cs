@@ -4,7 +4,7 @@ using MellaRio;
 using MellaRio.Core;
 using MellaRio.Core.Spreadsheet.PivotTables;
 
-internal class PivotCalculatedFields : List<XlsPivotField>, IPivotCalculatedFields
+internal partial class PivotCalculatedFields : List<XlsPivotField>, IPivotCalculatedFields
 {
 	private XlsPivotTable m_pt;
 

@@ -6,7 +6,7 @@ using MellaRio.Core.Spreadsheet.PivotTables;
 using MellaRio.Core.Spreadsheet.Collections;
 
 [System.Reflection.DefaultMember("Item")]
-internal class PivotCalculatedFields : List<XlsPivotField>, IPivotCalculatedFields
+internal partial class PivotCalculatedFields : List<XlsPivotField>, IPivotCalculatedFields
 {
     private XlsPivotTable _table;
 

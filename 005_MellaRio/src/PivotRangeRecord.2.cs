@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// Record describing the grouping range of a pivot field.
 /// </summary>
-internal class PivotRangeRecord
+internal partial class PivotRangeRecord
     : PacketBase
 {
     internal PivotRangeRecord( MellaRio.Core.Converter.Spreadsheet.PivotTable.SxRng source )

@@ -1,7 +1,7 @@
 using System;
 
 #pragma warning disable
-internal class PivotRangeRecord : BiffRecord3
+internal partial class PivotRangeRecord : BiffRecord3
 {
 	internal PivotRangeRecord(MellaRio.Core.Converter.Spreadsheet.PivotTable.SxRng range)
 	{

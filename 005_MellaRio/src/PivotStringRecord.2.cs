@@ -6,7 +6,7 @@ using MellaRio.Core.Parser.Biff_Records;
 
 [RecordType(TBIFFRecord.PivotString)]
 [CLSCompliant(false)]
-internal class PivotStringRecord : BiffRecordRaw, IRecordValue, IRecordStorage
+internal partial class PivotStringRecord : BiffRecordRaw, IRecordValue, IRecordStorage
 {
     [FieldLayout(0, TFieldType.String16Bit)]
     private string text;

@@ -9,7 +9,7 @@ using System.IO;
 
 [RecordType(TBIFFRecord.PivotString)]
 [CLSCompliant(false)]
-internal class PivotStringRecord : BiffRecordRaw, IValueContainer, IRecordStorage
+internal partial class PivotStringRecord : BiffRecordRaw, IValueContainer, IRecordStorage
 {
     #region Fields
     [FieldLayout(0, TFieldType.String16Bit)]

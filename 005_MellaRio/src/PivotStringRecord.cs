@@ -5,7 +5,7 @@ using MellaRio.Core.Parser.Biff_Records;
 
 [CLSCompliant(false)]
 [RecordType(TBIFFRecord.PivotString)]
-internal class PivotStringRecord : BiffRecordRaw, INumericValue, IRecordStorage
+internal partial class PivotStringRecord : BiffRecordRaw, INumericValue, IRecordStorage
 {
     #region Fields
     [RecordField(0, TFieldType.String16Bit)]

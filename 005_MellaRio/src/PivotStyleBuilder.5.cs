@@ -3,7 +3,7 @@
 /// fresh CellFormat5 objects bound to the given workbook and a new PivotTableStyle, so no format
 /// object is shared between two calls.
 /// </summary>
-internal class PivotStyleBuilder
+internal partial class PivotStyleBuilder
 {
     /// <summary>
     /// Builds PivotStyleLight10 from twelve area formats. Light11 to Light14 are the same code with

@@ -1,4 +1,4 @@
-internal class PivotStyleBuilder
+internal partial class PivotStyleBuilder
 {
 	/// <summary>
 	/// Builds the PivotStyleLight7 style from eleven freshly created formats. Each call returns a

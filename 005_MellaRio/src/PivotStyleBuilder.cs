@@ -5,7 +5,7 @@ using System.Drawing;
 /// for the given workbook, so no format object is shared between two returned styles. Within a
 /// single style, though, one object can back several regions.
 /// </summary>
-internal class PivotStyleBuilder {
+internal partial class PivotStyleBuilder {
     /// <summary>
     /// The None style builds only two formats and shares them. formats[0] backs fifteen region keys
     /// and formats[1] backs Option16 and Option17. Because these are shared references, changing

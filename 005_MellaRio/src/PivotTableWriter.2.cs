@@ -10,7 +10,7 @@ using MellaRio.Core.Spreadsheet.XmlReaders.Shapes;
 using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class PivotTableWriter
+internal partial class PivotTableWriter
 {
     private const int DataFieldPlaceholder = -2;
 

@@ -9,7 +9,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 using MellaRio.Core.Spreadsheet.PivotTables;
 using MellaRio.Core.Spreadsheet.XmlReaders.Shapes;
 
-internal class PivotTableWriter
+internal partial class PivotTableWriter
 {
     private const int ValuesFieldIndex = -2;
 

@@ -1,4 +1,4 @@
-internal class PivotTableWriter
+internal partial class PivotTableWriter
 {
     private const int DataFieldsIndex = -2;
 

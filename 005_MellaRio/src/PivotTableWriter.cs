@@ -13,7 +13,7 @@ using MellaRio.Core.CodeHelper;
 using MellaRio.Core.Spreadsheet.PivotTables;
 using MellaRio.Core.Spreadsheet;
 
-internal class PivotTableWriter
+internal partial class PivotTableWriter
 {
     private const int TabularValue = -2;
 

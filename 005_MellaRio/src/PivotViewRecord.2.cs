@@ -1,6 +1,6 @@
 using System;
 
-internal class PivotViewRecord
+internal partial class PivotViewRecord
 {
     #region Fields
 

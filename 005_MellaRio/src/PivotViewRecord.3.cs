@@ -1,6 +1,6 @@
 using System;
 
-internal class PivotViewRecord {
+internal partial class PivotViewRecord {
   internal PivotTable Context;
   internal RecordList2 Cells;
   internal RecordList2 Formulas;

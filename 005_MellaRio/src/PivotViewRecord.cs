@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 
-internal class PivotViewRecord {
+internal partial class PivotViewRecord {
     internal CellRecord14 Context;
     internal EntryList AllFields;
     internal EntryList DataFields;

@@ -6,7 +6,7 @@ using MellaRio.Core.Parser.Biff_Records;
 
 [RecordTypeAttribute(TBIFFRecord.FilterMode)]
 [CLSCompliant(false)]
-internal class PlaceholderRecord : BiffDataRecord
+internal partial class PlaceholderRecord : BiffDataRecord
 {
     public override int DataSize
     {

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-internal struct PlotLayout
+internal partial struct PlotLayout
 {
 	internal static ArrayList LayoutSeries(RenderContext2 context, ChartData data, Rectangle bounds, float baseY, double baseValue, int count)
 	{

@@ -1,4 +1,4 @@
-internal struct PlotLayout
+internal partial struct PlotLayout
 {
     internal static System.Collections.ArrayList CalculatePoints(RenderContext renderContext, ChartData chartData, System.Drawing.Rectangle plotArea, float baseY, double originValue, int pointCount)
     {

@@ -6,7 +6,7 @@ using System.Drawing;
 /// Data series for a chart. It holds raw values and categories, its stroke style, its settings and
 /// the markers added while drawing.
 /// </summary>
-internal class PlotSeries : ISeries
+internal partial class PlotSeries : ISeries
 {
 	private StrokeFormat stroke;
 

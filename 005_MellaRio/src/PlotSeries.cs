@@ -7,7 +7,7 @@ using System.Drawing;
 /// Chart series state: data area, labels, values, points, marker shape, opacity and visibility
 /// flags.
 /// </summary>
-internal class PlotSeries : SeriesBase
+internal partial class PlotSeries : SeriesBase
 {
 	private DataSeries2 series;
 	private double opacity;

@@ -1,7 +1,7 @@
 /// <summary>
 /// Start and end points of a segment.
 /// </summary>
-internal struct PointPair
+internal partial struct PointPair
 	{
 		public System.Drawing.Point Start;
 

@@ -1,6 +1,6 @@
 using System.Drawing;
 
-internal struct PointPair
+internal partial struct PointPair
 {
 	public System.Drawing.Point Start;
 	public System.Drawing.Point End;

@@ -3,7 +3,7 @@ using System.Drawing;
 /// <summary>
 /// Two corner points; Extent is an absolute point, not a size.
 /// </summary>
-internal struct PointPair
+internal partial struct PointPair
 {
 	public Point Origin;
 

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-internal class PointerShape : ShapeBase
+internal partial class PointerShape : ShapeBase
 {
     internal PointerShape(RenderContext context, float x, float y, ShapeStyle style)
         : base(context, x, y, style)

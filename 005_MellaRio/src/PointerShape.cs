@@ -6,7 +6,7 @@ using System.Drawing.Drawing2D;
 /// Draws a bevelled box: a front face plus two shaded faces whose thickness is the depth, with the
 /// bevelled corner set by DrawingState.Direction (1 to 4).
 /// </summary>
-internal class PointerShape : ShapeBase
+internal partial class PointerShape : ShapeBase
 {
     internal PointerShape(RenderContext context, float x, float y, ShapeStyle style)
         : base(context, x, y, style)

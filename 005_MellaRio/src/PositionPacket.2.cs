@@ -1,6 +1,6 @@
 using System;
 
-internal class PositionPacket : RecordBase
+internal partial class PositionPacket : RecordBase
 {
 	internal PositionPacket():base()
 	{

@@ -1,6 +1,6 @@
 using MellaRio.Core.Spreadsheet;
 
-internal class PrintOptions
+internal partial class PrintOptions
 {
     internal OptionValue Header;
     internal OptionValue Footer;

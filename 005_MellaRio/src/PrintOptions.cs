@@ -1,4 +1,4 @@
-internal class PrintOptions
+internal partial class PrintOptions
 {
     private System.String reference;
     private System.String summary;

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Collections;
 
-internal class ProjectWriter
+internal partial class ProjectWriter
 {
 	#region Variables
 	

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Drawing;
 using System.IO;
 
-internal class ProjectWriter
+internal partial class ProjectWriter
 {
     private WorkbookWriter2 writer;
     private WorkbookContext3 context;

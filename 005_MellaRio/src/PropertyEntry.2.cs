@@ -1,4 +1,4 @@
-internal class PropertyEntry
+internal partial class PropertyEntry
 {
     internal string Key;
     internal string Value;

@@ -1,6 +1,6 @@
 using ClipboardData = Spire.CompoundFile.XLS.Net.ClipboardData;
 
-internal class PropertyEntry : Spire.CompoundFile.XLS.Net.IPropertyData,System.IComparable
+internal partial class PropertyEntry : Spire.CompoundFile.XLS.Net.IPropertyData,System.IComparable
 {
     private const int VectorFlag=0x1000000;
     private const int NoFlags=0;

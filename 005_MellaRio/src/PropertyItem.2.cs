@@ -7,7 +7,7 @@ using System.Runtime.InteropServices;
 using Spire.CompoundFile.XLS;
 using Spire.CompoundFile.XLS.Net;
 
-internal class PropertyItem : IPropertyData, IComparable
+internal partial class PropertyItem : IPropertyData, IComparable
 {
     /// <summary>
     /// Bit 24 marks an extended id. BaseId strips it, so 0x01000005 gives 5.

@@ -1,4 +1,4 @@
-internal class PropertyReader
+internal partial class PropertyReader
 {
     BinaryDocument _workbook;
 

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 /// Data reader for collection of objects.
 /// </summary>
 /// <exclude/>
-internal class PropertyReader : SourceReader {
+internal partial class PropertyReader : SourceReader {
 	internal string[] Names;
 	internal System.Collections.ICollection Source;
 	System.Collections.Hashtable _propertiesByName;

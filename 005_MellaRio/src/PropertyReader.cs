@@ -1,4 +1,4 @@
-internal class PropertyReader
+internal partial class PropertyReader
 {
     private WorkbookContext3 workbookContext;
     private ParseContext3 context;

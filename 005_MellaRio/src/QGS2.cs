@@ -4,7 +4,7 @@ using System.Drawing.Imaging;
 using System.Drawing;
 using System.IO;
 
-class ImageEncoder
+partial class ImageEncoder
 {
     private ImageEncoder()
     {

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Drawing;
 
-internal struct RadialLayout
+internal partial struct RadialLayout
 {
 	/// <summary>
 	/// Returns one label entry per drawn point, to be passed later to DrawSegments once all series

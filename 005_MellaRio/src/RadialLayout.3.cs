@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Drawing;
 
-internal struct RadialLayout
+internal partial struct RadialLayout
 {
 	/// <summary>
 	/// Returns one entry per drawn point: series index, point index, location, axis node and

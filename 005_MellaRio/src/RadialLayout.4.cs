@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Drawing;
 
-internal struct RadialLayout
+internal partial struct RadialLayout
 {
     internal static ArrayList ComputeRadialPoints(RenderContext3 context, ChartSeries2 series, Rectangle bounds, int count)
     {

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Drawing;
 
-internal struct RadialLayout
+internal partial struct RadialLayout
 {
 	/// <summary>
 	/// Lays out one series as points around a circle, draws markers, fills or outlines the shape,

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-internal struct RadialLayout
+internal partial struct RadialLayout
 {
 	internal static ArrayList BuildRadialPoints(RenderContext2 context, DataSeries series, Rectangle bounds, int pointCount)
 	{

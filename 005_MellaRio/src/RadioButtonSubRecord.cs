@@ -6,7 +6,7 @@ using MellaRio.Core.Parser.Biff_Records.ObjRecords;
 /// <summary>
 /// Radio button data sub record.
 /// </summary>
-internal class RadioButtonSubRecord : ObjSubRecord
+internal partial class RadioButtonSubRecord : ObjSubRecord
 {
     #region Fields
     private byte selectedState;

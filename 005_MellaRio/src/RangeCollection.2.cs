@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using System.Drawing.Drawing2D;
 using LanvoDex;
 
-internal class RangeCollection : CollectionBase
+internal partial class RangeCollection : CollectionBase
 {
 	internal void MoveKeyToFront(int bookIndex)
 	{

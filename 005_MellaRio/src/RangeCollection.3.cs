@@ -3,7 +3,7 @@ using System.Collections;
 using System.Text;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class RangeCollection : CollectionBase
+internal partial class RangeCollection : CollectionBase
 {
     private object parent;
 

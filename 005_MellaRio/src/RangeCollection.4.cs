@@ -2,7 +2,7 @@ using System.Collections;
 using System.Text;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class RangeCollection : CollectionBase
+internal partial class RangeCollection : CollectionBase
 {
 	private CellFormat2 owner;
 	internal RangeCollection(CellFormat2 owner, string reference, bool byColumns, CellBounds bounds)

@@ -4,7 +4,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 
 #pragma warning disable 1591 // no xmlcomments required for 'missing' comments in public methods
 
-internal class RangeCollection : CollectionBase
+internal partial class RangeCollection : CollectionBase
 {
 	private Object owner;
 

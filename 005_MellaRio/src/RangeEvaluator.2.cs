@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class RangeEvaluator
+internal partial class RangeEvaluator
 {
 	private static Dictionary<string, int> functionIndexes;
 

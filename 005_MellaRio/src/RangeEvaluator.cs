@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-    internal class RangeEvaluator {
+    internal partial class RangeEvaluator {
 		internal static int LookupReference(int referenceIndex, SheetContext3 source, SheetContext3 target, Hashtable referenceMap, Hashtable bookMap) { 
 			PathValue book = null;
 			string bookName = null;

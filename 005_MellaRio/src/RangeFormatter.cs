@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-class RangeFormatter
+partial class RangeFormatter
 {
     private CellFormat11 format;
     private WorkbookContext3 workbook;

@@ -1,5 +1,5 @@
 using System;
-internal class RangeInfo
+internal partial class RangeInfo
 {
 	internal CellValue3 Parent;
 	internal short Flags;

@@ -1,4 +1,4 @@
-internal class RangeInfo
+internal partial class RangeInfo
 {
 	internal byte Kind;
 	internal ushort FirstIndex;

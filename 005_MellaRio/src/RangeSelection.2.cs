@@ -4,7 +4,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 using System;
 using System.Collections;
 
-internal class RangeSelection
+internal partial class RangeSelection
 {
 	private Worksheet3 worksheet;
 

@@ -1,6 +1,6 @@
 using System.Collections;
 
-internal class RankComparer : IComparer
+internal partial class RankComparer : IComparer
 {
 	int IComparer.Compare(object x, object y)
 	{

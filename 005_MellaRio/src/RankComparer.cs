@@ -1,4 +1,4 @@
-internal class RankComparer : System.Collections.IComparer
+internal partial class RankComparer : System.Collections.IComparer
 {
 	int System.Collections.IComparer.Compare(object A_0, object A_1)
 	{

@@ -1,4 +1,4 @@
-internal abstract class RecordBase2 {
+internal abstract partial class RecordBase2 {
     internal const short OptionBitsA = 8224;
 
     internal const short OptionBitsB = 2080;

@@ -7,7 +7,7 @@ using MellaRio.Core.Parser.Biff_Records;
 using MellaRio.Core.Spreadsheet.Security;
 
 [CLSCompliant(false)]
-internal abstract class RecordBase2 : SpreadsheetRecordBase, ICloneable
+internal abstract partial class RecordBase2 : SpreadsheetRecordBase, ICloneable
 {
     protected RecordReader RecordReader;
 

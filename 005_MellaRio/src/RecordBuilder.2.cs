@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class RecordBuilder
+internal partial class RecordBuilder
 {
 	internal Workbook2 Workbook;
 

@@ -1,4 +1,4 @@
-internal class RecordBuilder
+internal partial class RecordBuilder
 {
 	internal Cell input;
 

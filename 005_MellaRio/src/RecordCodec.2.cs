@@ -5,7 +5,7 @@ using System.Security;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 
-class RecordCodec
+partial class RecordCodec
 {
     internal static void NormalizeHeader(IRecordStream stream)
     {

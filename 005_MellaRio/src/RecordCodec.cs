@@ -2,7 +2,7 @@ using System;
 using System.Text;
 using MellaRio.Core.Spreadsheet.Collections;
 
-class RecordCodec
+partial class RecordCodec
 {
 	internal static bool IsRecordHeaderValid(byte[] data, int offset)
 	{

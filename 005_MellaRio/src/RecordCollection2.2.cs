@@ -6,7 +6,7 @@ using System.IO;
 
 [MsoRecordAttribute(MsoRecords.msofbtClientTextbox)]
 [CLSCompliant(false)]
-internal class RecordCollection2 : BiffRecordBase
+internal partial class RecordCollection2 : BiffRecordBase
 {
 	public TxORecord FirstRecord
 	{

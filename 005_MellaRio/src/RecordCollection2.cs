@@ -3,7 +3,7 @@ using System.Collections;
 using System.IO;
 using System.Text;
 
-class RecordCollection2
+partial class RecordCollection2
 {
 	private ArrayList list = new ArrayList();
 	internal Record2 this[uint index]

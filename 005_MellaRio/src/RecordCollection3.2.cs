@@ -2,7 +2,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 using System;
 using System.Collections;
 
-internal class RecordCollection3 : CollectionBase
+internal partial class RecordCollection3 : CollectionBase
 {
 	public SheetEntry this[int index]
 	{

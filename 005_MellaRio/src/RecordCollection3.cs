@@ -1,6 +1,6 @@
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class RecordCollection3 : System.Collections.CollectionBase
+internal partial class RecordCollection3 : System.Collections.CollectionBase
 {
     internal CellRecord11 owner;
     internal bool isLocked;

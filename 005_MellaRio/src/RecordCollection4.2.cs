@@ -2,7 +2,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 using System;
 using System.Collections;
 
-internal class RecordCollection4 : CollectionBase
+internal partial class RecordCollection4 : CollectionBase
 {
 	private WorksheetCell cell;
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-internal class RecordComparer : IComparer, IComparer<FieldLayoutAttribute>
+internal partial class RecordComparer : IComparer, IComparer<FieldLayoutAttribute>
 {
    public int Compare(object x, object y)
    {

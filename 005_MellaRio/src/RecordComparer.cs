@@ -3,7 +3,7 @@ using System.Collections;
 /// <summary>
 /// Orders Series2 items by the first key, then the second key, both ascending.
 /// </summary>
-class RecordComparer : IComparer
+partial class RecordComparer : IComparer
 {
 
 	public int Compare(object A_0, object A_1)

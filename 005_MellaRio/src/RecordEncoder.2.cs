@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Text;
 
-internal class RecordEncoder : BiffRecord3
+internal partial class RecordEncoder : BiffRecord3
 {
 	private ArrayList properties;
 

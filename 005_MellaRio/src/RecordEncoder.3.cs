@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Text.RegularExpressions;
 
-internal class RecordEncoder
+internal partial class RecordEncoder
 {
     internal static bool ValidateRecord(byte[] data, int offset)
     {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class RecordEncoder
+internal partial class RecordEncoder
 {
     internal static void StripLeadingBlock(ExternalName name)
     {

@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class RecordEntry
+internal partial class RecordEntry
 {
 	private RecordCollection collection;
 

@@ -1,4 +1,4 @@
-internal class RecordEntry
+internal partial class RecordEntry
 {
 	internal byte kind;
 

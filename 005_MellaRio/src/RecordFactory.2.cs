@@ -1,7 +1,7 @@
 /// <summary>
 /// The storage argument is accepted but not kept.
 /// </summary>
-internal class RecordFactory
+internal partial class RecordFactory
 {
     public RecordFactory(CompoundStorage storage)
     {

@@ -6,7 +6,7 @@ using MellaRio.Core.Parser.Biff_Records;
 using MellaRio.Core.Spreadsheet.Security;
 
 [CLSCompliant(false)]
-internal class RecordFactory
+internal partial class RecordFactory
 {
     #region Constants
 

@@ -6,7 +6,7 @@ using MellaRio.Core.Parser.Biff_Records;
 
 [MsoRecordAttribute(MellaRio.Core.Parser.Biff_Records.MsoDrawing.MsoRecords.msofbtClientTextbox)]
 [CLSCompliant(false)]
-internal class RecordGroup : BiffRecord
+internal partial class RecordGroup : BiffRecord
 {
 
     private const int DEF_DG_CONTAINER_RECS = 3;

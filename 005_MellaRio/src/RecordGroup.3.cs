@@ -6,7 +6,7 @@ using MellaRio.Core.Parser;
 /// <summary>
 /// Represents a group of table records.
 /// </summary>
-internal class RecordGroup
+internal partial class RecordGroup
 {
 	#region Fields
 

@@ -5,7 +5,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 
 [CLSCompliant(false)]
 [MsoRecord(MellaRio.Core.Parser.Biff_Records.MsoDrawing.MsoRecords.msofbtClientTextbox)]
-internal class RecordGroup : BiffRecord
+internal partial class RecordGroup : BiffRecord
 {
     #region Fields
     private List<BiffRecordRaw> ChildRecords;

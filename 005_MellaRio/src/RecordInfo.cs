@@ -1,4 +1,4 @@
-internal class RecordInfo {
+internal partial class RecordInfo {
     internal string Name;
     internal string Caption;
     internal int Order;

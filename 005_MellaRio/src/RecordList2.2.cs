@@ -5,7 +5,7 @@ using System.Collections;
  /// Typed list of CacheField objects; the indexer only reads and items are added only through
  /// AddRecord.
  /// </summary>
- internal class RecordList2 : CollectionBase
+ internal partial class RecordList2 : CollectionBase
 {
 	internal RecordList2()
 	{

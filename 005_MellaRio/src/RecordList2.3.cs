@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class RecordList2
+internal partial class RecordList2
 {
     internal ArrayList Items;
     internal WorkbookContext Context;

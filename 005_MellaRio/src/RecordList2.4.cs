@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class RecordList2 : CollectionBase
+internal partial class RecordList2 : CollectionBase
 {
     private WorkbookContext4 context;
 

@@ -1,6 +1,6 @@
 using System;
 using System.Collections;
-internal class RecordList2 : System.Collections.CollectionBase
+internal partial class RecordList2 : System.Collections.CollectionBase
 {
     internal void AddRecord(byte[] record)
     {

@@ -6,7 +6,7 @@ using MellaRio;
 using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Parser.Biff_Records;
 
-internal class RecordNameTable : XlsObject
+internal partial class RecordNameTable : XlsObject
 {
 	#region Consts
 

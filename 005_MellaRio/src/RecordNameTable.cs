@@ -1,7 +1,7 @@
 using System.Runtime.CompilerServices;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class RecordNameTable : IPageSetupOptions
+internal partial class RecordNameTable : IPageSetupOptions
 {
     [SpecialName]
     public string RecordName13()

@@ -1,6 +1,6 @@
 using System;
 
-internal class RecordPacket : PacketBase {
+internal partial class RecordPacket : PacketBase {
     internal RecordPacket() {
         fwl((short)0x0204);
     }

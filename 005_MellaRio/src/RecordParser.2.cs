@@ -2,7 +2,7 @@
 /// Reads records until tag 130. Any tag it does not recognise is skipped by its length prefix, so
 /// unknown records are not an error.
 /// </summary>
-internal class RecordParser
+internal partial class RecordParser
 {
 	private EvaluationContext context;
 

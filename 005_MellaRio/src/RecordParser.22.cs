@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 
-internal class RecordParser
+internal partial class RecordParser
 {
     /// <summary>
     /// Writes one cell value as a length-prefixed record: a two-byte little-endian length counting

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Text;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class RecordParser
+internal partial class RecordParser
 {
 	private RowCollection rowCollection;
 

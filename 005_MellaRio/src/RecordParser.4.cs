@@ -3,7 +3,7 @@ using System.Collections;
 using System.IO;
 using System.Text;
 
-internal class RecordParser
+internal partial class RecordParser
 {
     private BookContext book;
     private SheetData workbook;

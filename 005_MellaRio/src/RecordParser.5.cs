@@ -2,7 +2,7 @@ using System;
 using System.Text;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class RecordParser
+internal partial class RecordParser
 {
 	internal static bool HasValidRecordTag(byte[] data, int offset)
 	{

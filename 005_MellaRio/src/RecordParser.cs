@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Drawing;
 
-internal class RecordParser
+internal partial class RecordParser
 {
     internal string Source;
 

@@ -3,7 +3,7 @@ using System.Collections;
 using System.IO;
 using System.Text;
 
-internal class RecordParser2
+internal partial class RecordParser2
 {
     private ushort recordType;
     private ushort recordLength;

@@ -110,7 +110,7 @@ internal class PropertyRecordParser: RecordParserBase
 	}
 }
 
-internal class RecordParser2: RecordParserBase
+internal partial class RecordParser2: RecordParserBase
 {
 	internal int ParseRecord(long length, ValueProcessor processor)
 	{

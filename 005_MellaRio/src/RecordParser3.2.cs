@@ -3,7 +3,7 @@ using System.Collections;
 using System.Text;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class RecordParser3
+internal partial class RecordParser3
 {
     private RowCollection rows;
     internal bool isSharedFormulaPending;

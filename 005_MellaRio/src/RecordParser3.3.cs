@@ -7,7 +7,7 @@ using MellaRio.Core.Converter.Spreadsheet.PivotTable;
 /// <summary>
 /// Parses the records of a pivot cache definition part.
 /// </summary>
-internal class RecordParser3
+internal partial class RecordParser3
 {
     #region field
     private BinaryPartReader m_reader;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class RecordParser3
+internal partial class RecordParser3
 {
 	private EvaluationContext context;
 	private PackageLoader loader;

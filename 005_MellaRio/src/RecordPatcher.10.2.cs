@@ -1,4 +1,4 @@
-internal class RecordPatcher
+internal partial class RecordPatcher
 {
     /// <summary>
     /// Walks formula tokens from offset up to end and returns true on the first token that refers

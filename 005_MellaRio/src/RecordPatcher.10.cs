@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class RecordPatcher {
+internal partial class RecordPatcher {
     /// <summary>
     /// Scans formula tokens from start to end and returns true on the first token that refers to
     /// the cell at row and column, to a range containing it, or to a name present in names. Returns

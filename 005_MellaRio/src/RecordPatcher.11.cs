@@ -6,7 +6,7 @@ using System.Collections;
 /// token id; a token id outside the known set ends the walk with false, so nothing past it is
 /// examined.
 /// </summary>
-internal class RecordPatcher
+internal partial class RecordPatcher
 {
     /// <summary>
     /// Returns true as soon as a sheet-qualified token's sheet index has an entry in sheets, or a

@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// Patches cell references inside binary formula token streams when a block of cells is moved.
 /// </summary>
-internal class RecordPatcher
+internal partial class RecordPatcher
 {
     // input: data = 4-byte length + tokens when offset is -1
     internal static void RelocateRecords(CellBounds source, int firstRow, int firstColumn, Worksheet2 sheet, bool relocateLocal, byte[] data, int offset, int end)

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Text;
 
-internal class RecordReader
+internal partial class RecordReader
 {
 	internal static void ReadRecordStrings(ArrayList A_0, WorkbookContext2 A_1)
 	{

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class RecordReader {
+internal partial class RecordReader {
     private Workbook3 workbook;
     private ReadSource source;
     private IRecordCursor cursor;

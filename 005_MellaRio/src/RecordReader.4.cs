@@ -1,4 +1,4 @@
-internal class RecordReader
+internal partial class RecordReader
 {
 	private readonly int[] offsets;
 

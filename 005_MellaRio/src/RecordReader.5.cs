@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.IO;
 
-internal class RecordReader
+internal partial class RecordReader
 {
     private ExternalBook workbook;
     private RecordStream stream;

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 
 
-internal class RecordReader
+internal partial class RecordReader
 {
 	private Workbook2 workbook;
 

@@ -1,7 +1,7 @@
 using System;
 
 
-internal class RecordReader2 : ExtendedFormat
+internal partial class RecordReader2 : ExtendedFormat
 {
 	#region Constructors
 

@@ -6,7 +6,7 @@ using System.Collections;
 /// <summary>
 /// Summary description for RecordReader2.
 /// </summary>
-internal class RecordReader2
+internal partial class RecordReader2
 {
 	private RecordSource source;
 	private byte[] idBuffer;

@@ -2,7 +2,7 @@ using System;
 using System.Xml;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class RecordReader2
+internal partial class RecordReader2
 {
   private RecordTable2 table;
   private string namespaceUri;

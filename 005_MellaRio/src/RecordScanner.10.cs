@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class RecordScanner
+internal partial class RecordScanner
 {
 	/// <summary>
 	/// Returns true as soon as one token refers to (row, column) or to a name present in names. It

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class RecordScanner
+internal partial class RecordScanner
 {
 	/// <summary>
 	/// Walks a token stream from offset up to end and returns true as soon as a token refers to a

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class RecordScanner
+internal partial class RecordScanner
 {
     /// <summary>
     /// Scans formula tokens from byteOffset up to size and returns CellRange2 entries for

@@ -2,7 +2,7 @@ using System;
 using System.Text;
 using System.Collections;
 
-internal class RecordScanner
+internal partial class RecordScanner
 {
     internal static void RemapReferences(byte[] data, int offset, int end, Hashtable sheetMap, Hashtable nameMap)
     {

@@ -5,7 +5,7 @@ using System.Collections;
 /// Walks a formula token stream by token byte, advancing past each token by its fixed or encoded
 /// size; an unrecognised byte stops the walk, since its length cannot be known.
 /// </summary>
-internal class RecordScanner
+internal partial class RecordScanner
 {
 	/// <summary>
 	/// Returns true only when a token 44, 76 or 108 with bit 0x80 set in its fifth byte has a

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 /// Walks a compiled formula token stream and registers the target cell as a dependent of every cell
 /// it references, directly or through defined names.
 /// </summary>
-internal class RecordScanner
+internal partial class RecordScanner
 {
 	internal static void Walk(byte[] data, int start, int end, Cell2 target)
 	{

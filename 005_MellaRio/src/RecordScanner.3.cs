@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-internal class RecordScanner {
+internal partial class RecordScanner {
     /// <summary>
     /// Each thread keeps its own set of names being expanded, so parallel scans never see each
     /// other's entries.

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class RecordScanner
+internal partial class RecordScanner
 {
     /// <summary>
     /// Walks a length-prefixed formula token stream in place, rewriting sheet and defined-name

@@ -1,4 +1,4 @@
-internal class RecordScanner
+internal partial class RecordScanner
 {
   /// <summary>
   /// Walks a length-prefixed token stream in place and rewrites the 2-byte little-endian index

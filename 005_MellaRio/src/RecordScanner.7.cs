@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 
-internal class RecordScanner {
+internal partial class RecordScanner {
     /// <summary>
     /// Walks tokens from position up to end and rewrites row fields in place; when position is -1
     /// the stream is read as a 4-byte length prefix followed by that many token bytes. Any token

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-internal class RecordScanner
+internal partial class RecordScanner
 {
     /// <summary>
     /// Walks a compiled formula token stream from start to end and reports each cell or range

@@ -1,6 +1,6 @@
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class RecordSerializer
+internal partial class RecordSerializer
 {
 	internal string Title;
 

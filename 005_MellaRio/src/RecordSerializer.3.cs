@@ -1,6 +1,6 @@
 using System;
 
-internal class RecordSerializer : BiffRecord
+internal partial class RecordSerializer : BiffRecord
 {
 
 	public RecordSerializer()

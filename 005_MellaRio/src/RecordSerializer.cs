@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 
-internal class RecordSerializer
+internal partial class RecordSerializer
 {
     internal static void WriteRecord(RecordContainer container, RecordTable3 table, RecordReader3 reader)
     {

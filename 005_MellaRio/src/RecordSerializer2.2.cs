@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.IO;
 
-class RecordSerializer2
+partial class RecordSerializer2
 {
     ByteSource source;
     bool shortOffsets;
@@ -421,7 +421,7 @@ class RecordSerializer2
     }
 }
 
-internal class PathConverter
+internal partial class PathConverter
 {
     public PathConverter()
     {

@@ -1,6 +1,6 @@
 using System.Xml;
 
-internal class RecordSerializer2
+internal partial class RecordSerializer2
 {
   internal RecordSerializer2(sprᾗ owner)
   {

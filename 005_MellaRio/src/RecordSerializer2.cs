@@ -1,6 +1,6 @@
 using System;
 
-internal class RecordSerializer2 : TaggedPayload
+internal partial class RecordSerializer2 : TaggedPayload
 {
 	internal RecordSerializer2()
 	{

@@ -4,7 +4,7 @@ using System.Collections;
 using System.Text;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class RecordStreamReader
+internal partial class RecordStreamReader
 {
     private ByteOffsetCalculator recordSource;
     private byte[] buffer;

@@ -1,4 +1,4 @@
-internal abstract class RecordStreamReader
+internal abstract partial class RecordStreamReader
 {
 	protected int position;
 

@@ -5,7 +5,7 @@ using System;
 using System.IO;
 
 [CLSCompliant(false)]
-internal class RecordStreamReader : IDisposable
+internal partial class RecordStreamReader : IDisposable
 {
     private const int DefaultRecordLimit = 1536;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class RecordTable2
+internal partial class RecordTable2
 {
 	internal EvaluationContext Context;
 	private Hashtable lookupTable = null;

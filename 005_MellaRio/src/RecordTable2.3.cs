@@ -1,7 +1,7 @@
 using System;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class RecordTable2 : RecordCollection
+internal partial class RecordTable2 : RecordCollection
 {
 	private RowCollection rows;
 

@@ -1,4 +1,4 @@
-internal class RecordTable2 {
+internal partial class RecordTable2 {
     internal ushort Flags;
     internal short EntryCount;
     private int entrySize;

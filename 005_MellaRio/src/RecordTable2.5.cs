@@ -2,7 +2,7 @@ using System;
 using System.Reflection;
 using System.Threading;
 
-internal class RecordTable2
+internal partial class RecordTable2
 {
    private FieldLayoutAttribute[] records;
    private FieldInfo[] fields;

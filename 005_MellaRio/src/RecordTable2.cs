@@ -5,7 +5,7 @@ using System.Collections;
 /// Holds one object[] per row; a column whose ValueFlags entry is set holds int indexes into a
 /// shared value list instead of values.
 /// </summary>
-internal class RecordTable2
+internal partial class RecordTable2
 {
 
 	internal ArrayList Rows;

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Specialized;
 
-internal class RecordTable3 : EntryCollection
+internal partial class RecordTable3 : EntryCollection
 {
     private static Hashtable nameAliases;
 

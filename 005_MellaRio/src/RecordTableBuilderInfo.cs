@@ -4,7 +4,7 @@ using System.Collections;
 /// <summary>
 /// Row values of the data fields and their serialization.
 /// </summary>
-internal class CellTable
+internal partial class CellTable
 {
 	#region Fields
 

@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Globalization;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class ColorPalette2 {
+internal partial class ColorPalette2 {
     private Color[] colors = new Color[12];
 
     public ColorPalette2() {

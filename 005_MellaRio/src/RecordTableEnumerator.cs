@@ -272,7 +272,7 @@ internal class FillPattern2 : PacketBase {
         }
     }
 }
-internal class TextHeaderRecord : TaggedPayload {
+internal partial class TextHeaderRecord : TaggedPayload {
     internal TextHeaderRecord(string text) {
         typeCode = 661;
         int length = text.Length;

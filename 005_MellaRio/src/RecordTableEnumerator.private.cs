@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using MellaRio.Core.Spreadsheet;
 
-internal class FormulaParser : XlsObject
+internal partial class FormulaParser : XlsObject
 {
     private List<FormatterBase> records = new List<FormatterBase>();
 

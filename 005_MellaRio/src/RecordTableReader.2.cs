@@ -1,6 +1,6 @@
 using System.Xml;
 
-internal class RecordTableReader
+internal partial class RecordTableReader
 {
 	private RecordTable2 table;
 	private string namespaceName;

@@ -2,7 +2,7 @@ using System.Collections;
 using System.Xml;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class RecordTableReader
+internal partial class RecordTableReader
 {
 	private RecordTable6 table;
 

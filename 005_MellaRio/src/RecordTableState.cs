@@ -1,6 +1,6 @@
 using System;
 using System.Collections;
-internal class RecordTableState
+internal partial class RecordTableState
 {
  internal RecordContext Context;
  internal string Title;

@@ -1,4 +1,4 @@
-internal class RecordTableWriter : RecordWriterBase {
+internal partial class RecordTableWriter : RecordWriterBase {
     [System.Runtime.CompilerServices.SpecialName]
     public override byte DefaultByteCode() {
         return 0x0c;

@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Xml;
 
-internal class RecordTableWriter
+internal partial class RecordTableWriter
 {
 	internal static void SaveRecordTable( SpreadsheetPackageWriter packageWriter, XmlTextWriter writer )
 	{

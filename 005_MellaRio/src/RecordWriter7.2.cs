@@ -1,4 +1,4 @@
-internal class RecordWriter7
+internal partial class RecordWriter7
 {
     internal Cell3 Definition;
     internal ByteList Data;

@@ -5,7 +5,7 @@ using System.Text;
 /// Builds a conditional-format style entry: a 4-byte options mask and 2-byte format flags, then
 /// optional font, border and pattern blocks in that fixed order.
 /// </summary>
-internal class RecordWriter7 : PacketBase
+internal partial class RecordWriter7 : PacketBase
 {
     private CellStyle2 style;
     private uint options;

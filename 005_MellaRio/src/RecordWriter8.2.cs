@@ -4,7 +4,7 @@ using System.IO;
 using MellaRio.Core.Spreadsheet.Collections;
 using MellaRio.Core.Parser.Biff_Records.Formula;
 
-internal class RecordWriter8
+internal partial class RecordWriter8
 {
    private BinaryWriter writer;
 

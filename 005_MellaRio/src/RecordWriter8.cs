@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Collections;
 
-internal class RecordWriter8
+internal partial class RecordWriter8
 {
   ByteReader reader;
   bool shortOffsets;

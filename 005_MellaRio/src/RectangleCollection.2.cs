@@ -8,7 +8,7 @@ using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Spreadsheet.Collections;
 
 [DefaultMember("Item")]
-internal class RectangleCollection
+internal partial class RectangleCollection
 {
     private List<Rectangle> rectangles = new List<Rectangle>();
 

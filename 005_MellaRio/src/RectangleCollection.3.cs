@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using MellaRio.Core; using MellaRio.Core.Spreadsheet.Collections; using MellaRio.Core.Spreadsheet;
 
-internal class RectangleCollection
+internal partial class RectangleCollection
 {
 	private List<Rectangle> jlf = new List<Rectangle>();
 

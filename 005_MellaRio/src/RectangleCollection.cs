@@ -7,7 +7,7 @@ using System.Drawing;
 /// Groups cells added in order into single-row or single-column runs, to be turned into one range
 /// or a range list.
 /// </summary>
-internal class RectangleCollection
+internal partial class RectangleCollection
 {
   private List<Rectangle> rectangles = new List<Rectangle>();
 

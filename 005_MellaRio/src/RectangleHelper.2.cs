@@ -1,6 +1,6 @@
 using System.Drawing;
 
-struct RectangleHelper
+partial struct RectangleHelper
 {
     public static void IncludePoint(ref RectangleF rect, PointF point)
     {

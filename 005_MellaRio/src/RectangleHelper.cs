@@ -4,7 +4,7 @@ using MellaRio.Core;
 using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal struct RectangleHelper
+internal partial struct RectangleHelper
 {
     public static void IncludePoint(ref RectangleF rect, PointF point)
     {

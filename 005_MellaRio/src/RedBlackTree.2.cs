@@ -7,7 +7,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 /// <summary>
 /// Implements a sorted collection using a Red-Black BST.
 /// </summary>
-internal class RedBlackTree : IEnumerable
+internal partial class RedBlackTree : IEnumerable
 {
 	#region Private Fields
 	// Our header node. Its parent is the root of the tree, its left child the

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-internal class RedBlackTree : System.Collections.IEnumerable
+internal partial class RedBlackTree : System.Collections.IEnumerable
 {
     private TreeNode header;
     private int count;

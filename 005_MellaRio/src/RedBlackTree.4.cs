@@ -5,7 +5,7 @@ using System.Collections.Generic;
 /// <summary>
 /// Represents a sorted collection of key/value pairs kept in a red-black tree.
 /// </summary>
-internal class RedBlackTree : IEnumerable
+internal partial class RedBlackTree : IEnumerable
 {
     //fields
 

@@ -4,7 +4,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-internal class RedBlackTree : IEnumerable
+internal partial class RedBlackTree : IEnumerable
 {
 	private IComparer mComparer = Comparer<object>.Default;
 	private TreeNode mHead;

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class RedBlackTree : IEnumerable
+internal partial class RedBlackTree : IEnumerable
 {
 	private TreeNode2 m_sentinel;
 

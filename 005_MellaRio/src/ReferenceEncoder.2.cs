@@ -3,7 +3,7 @@ using System;
 using System.Collections;
 using System.Text.RegularExpressions;
 
-internal class ReferenceEncoder
+internal partial class ReferenceEncoder
 {
     internal static bool VerifyChecksum( byte[] A_0, int A_1 )
     {

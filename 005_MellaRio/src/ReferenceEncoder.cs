@@ -3,7 +3,7 @@ using System.Collections;
 using System.Text.RegularExpressions;
 // ReSharper disable CheckNamespace
 
-internal class ReferenceEncoder
+internal partial class ReferenceEncoder
 {
     private const string SeparatorPattern = @"(?<!\`)\:(?!\`)";
 

@@ -1,4 +1,4 @@
- internal class ReferenceFormatter
+ internal partial class ReferenceFormatter
 	{
 		public static void AppendIndexRange(AddressInfo info, System.Text.StringBuilder builder)
 		{

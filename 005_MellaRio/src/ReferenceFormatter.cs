@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 using System.Collections;
-internal class ReferenceFormatter
+internal partial class ReferenceFormatter
 {
     /// <summary>
     /// Returns "#REF" when the reference or its sheet index cannot be resolved.

@@ -7,7 +7,7 @@ using System.Text.RegularExpressions;
 /// <summary>
 /// Parses a formula into a tree of nodes and validates that tree.
 /// </summary>
-internal class ReferenceParser
+internal partial class ReferenceParser
 {
     #region Fields
     /// <summary>

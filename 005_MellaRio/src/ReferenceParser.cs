@@ -1,4 +1,4 @@
-internal class ReferenceParser : TextFilter {
+internal partial class ReferenceParser : TextFilter {
     public ReferenceParser(ParseContext context) {
         this.kvf = context;
     }

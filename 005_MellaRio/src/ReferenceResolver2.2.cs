@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 
-internal class ReferenceResolver2 : ExpressionNode
+internal partial class ReferenceResolver2 : ExpressionNode
 {
 	#region Constructors
 

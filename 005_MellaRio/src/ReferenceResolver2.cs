@@ -1,6 +1,6 @@
 using System;
 
-internal class ReferenceResolver2
+internal partial class ReferenceResolver2
 {
 	public static EvaluationResult LookupCached(string name, FormatSettings2 settings)
 	{

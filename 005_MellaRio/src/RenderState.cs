@@ -4,7 +4,7 @@ using System.Collections;
 /// Holds rendering flags and lookup tables. Only entries and tableStyle are set by the
 /// constructors; the other tables stay null here.
 /// </summary>
-internal class RenderState
+internal partial class RenderState
 {
     internal bool isReadOnly;
     internal Hashtable entries;

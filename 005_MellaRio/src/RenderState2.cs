@@ -4,7 +4,7 @@ using System;
 /// Holds a chart element's area layout, caption, start/end alignments and series list, and owns the
 /// layout for disposal.
 /// </summary>
-internal class RenderState2 : IPaletteEntry
+internal partial class RenderState2 : IPaletteEntry
 {
 	private CellLayout layout;
 

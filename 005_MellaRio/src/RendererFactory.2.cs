@@ -1,5 +1,5 @@
 using System.Drawing;
-internal class RendererFactory
+internal partial class RendererFactory
 {
 	/// <summary>
 	/// Only WorkbookText gets a LayoutContext; every other kind falls back to Worksheet3.

@@ -1,6 +1,6 @@
 using System.Drawing;
 
-internal class RendererFactory
+internal partial class RendererFactory
 {
 	/// <summary>
 	/// Only just_shape yields a ChartModel; every other mode gets a ChartArea.

@@ -3,7 +3,7 @@ using System.Net;
 using System.Reflection;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class ResourceLoader
+internal partial class ResourceLoader
 {
     internal static byte[] LoadPackedResource18()
     {

@@ -1,6 +1,6 @@
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class ResourceLoader
+internal partial class ResourceLoader
 {
 	internal static byte[] ReadPackedResourceTen()
 	{

@@ -5,7 +5,7 @@ using System.Net;
 using MellaRio.Core.Spreadsheet.Collections;
 using MellaRio;
 
-internal class ResourceLoader
+internal partial class ResourceLoader
 {
     // Methods
     internal static byte[] LoadEmbeddedBytesFirst()

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Globalization;
 
-internal class RichTextParser : DelimiterScannerBase
+internal partial class RichTextParser : DelimiterScannerBase
 {
     public RichTextParser(FormulaContext context)
     {

@@ -4,7 +4,7 @@ using System.Text;
 using System.Xml;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class RichTextParser
+internal partial class RichTextParser
 {
   private System.Xml.XmlTextReader reader;
   private WorkbookContext4 context;

@@ -8,7 +8,7 @@ using MellaRio.Core.Parser.Biff_Records;
 /// </summary>
 [RecordType(TBIFFRecord.RK)]
 [CLSCompliant(false)]
-internal class RkValueRecord : BiffRecordBase, IRkValue, INumericValue
+internal partial class RkValueRecord : BiffRecordBase, IRkValue, INumericValue
 {
 	private int m_iRKValue;
 	private bool bNum100;

@@ -7,7 +7,7 @@ using MellaRio.Core.Parser.Biff_Records;
 /// </summary>
 [RecordType(TBIFFRecord.RK)]
 [CLSCompliant(false)]
-internal class RkValueRecord : BiffRecordBase, IValueRecord, INumericValue
+internal partial class RkValueRecord : BiffRecordBase, IValueRecord, INumericValue
 {
 	#region Constructors
 

@@ -3,7 +3,7 @@ using System;
 using System.Drawing;
 using System.Text.RegularExpressions;
 
-internal struct RotatedTextRenderer
+internal partial struct RotatedTextRenderer
 {
 	public static void DrawRotatedText(ShapeContext context, Rectangle bounds, string text, int angle, Font font, Color color, ItemAlignment horizontal, ItemAlignment vertical)
 	{

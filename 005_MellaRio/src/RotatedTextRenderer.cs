@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Text;
 
-internal struct RotatedTextRenderer
+internal partial struct RotatedTextRenderer
 {
     public static void PaintNode(ChartModel2 chart, PathLayer node)
     {

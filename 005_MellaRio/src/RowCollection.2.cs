@@ -6,7 +6,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 using MellaRio.Core.Spreadsheet.Formatting;
 using MellaRio.Core.Spreadsheet.Shapes;
 
-internal class RowCollection : CollectionBase
+internal partial class RowCollection : CollectionBase
 {
 	internal CellRange2 Sheet;
 

@@ -8,7 +8,7 @@ using System.Collections;
 /// in that row. -1 in all three means no cursor.
 /// </summary>
 [System.Reflection.DefaultMember("Item")]
-internal class RowCollection : CollectionBase
+internal partial class RowCollection : CollectionBase
 {
 	internal Worksheet3 Worksheet;
 

@@ -283,7 +283,7 @@ internal class HalfRoundShape : ShapeElement
     }
 }
 
-internal class TextLayoutSettings
+internal partial class TextLayoutSettings
 {
     private StringAlignment alignment;
     private StringAlignment lineAlignment;

@@ -4,7 +4,7 @@ using MellaRio.Core;
 using MellaRio.Core.FormatParser.FormatTokens;
 using MellaRio.Core.Parser;
 
-internal class ScientificToken : FormatToken
+internal partial class ScientificToken : FormatToken
 {
     private const string cstrToken = "E";
     private static readonly string[] arrStrPatterns =

@@ -1,6 +1,6 @@
 using System;
 using MellaRio.Core.FormatParser.FormatTokens;
-class ScientificToken : FormatToken
+partial class ScientificToken : FormatToken
 {
     int formatIndex = -1;
     const string ExponentString = "E";

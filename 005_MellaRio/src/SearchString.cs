@@ -40,7 +40,7 @@ internal class RecordWriter : TaggedPayload
 	}
 }
 
-internal class FlagsRecord2 : TaggedPayload
+internal partial class FlagsRecord2 : TaggedPayload
 {
 	internal FlagsRecord2(CellIterator iterator)
 	{
@@ -77,7 +77,7 @@ internal class FlagsRecord2 : TaggedPayload
 	}
 }
 
-internal class PlaceholderRecord
+internal partial class PlaceholderRecord
 {
 	public PlaceholderRecord()
 	{
@@ -432,7 +432,7 @@ internal class RecordBinder
 	}
 }
 
-internal class TextHolder
+internal partial class TextHolder
 {
 	internal string Text;
 

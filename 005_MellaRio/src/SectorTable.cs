@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 
-internal class SectorTable
+internal partial class SectorTable
 {
 	private SectorTable()
 	{

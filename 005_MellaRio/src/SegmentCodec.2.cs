@@ -1,6 +1,6 @@
 using System;
 
-internal class SegmentCodec {
+internal partial class SegmentCodec {
     /// <summary>
     /// Removes bytes 2 and 3 from the stored data. Null data or data shorter than 4 bytes is left
     /// unchanged.

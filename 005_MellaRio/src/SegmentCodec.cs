@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 
-internal class SegmentCodec
+internal partial class SegmentCodec
 {
     internal static void PadHeader(DefinedName name)
     {

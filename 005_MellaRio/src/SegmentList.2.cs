@@ -1,6 +1,6 @@
 using System.Collections;
 
-internal class SegmentList : CollectionBase, ISegmentList
+internal partial class SegmentList : CollectionBase, ISegmentList
 {
 	private ChartSeries series;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class SegmentList : CollectionBase
+internal partial class SegmentList : CollectionBase
 {
     #region Fields
     private ArrayCursor owner;

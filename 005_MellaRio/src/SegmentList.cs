@@ -3,7 +3,7 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 
 [DefaultMember("Item")]
-internal class SegmentList : CollectionBase
+internal partial class SegmentList : CollectionBase
 {
 	internal Worksheet4 Document;
 

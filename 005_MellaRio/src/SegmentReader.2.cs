@@ -1,6 +1,6 @@
 using System;
 
-internal class SegmentReader
+internal partial class SegmentReader
 {
     uint bufferOffset;      // 缓存起始处的绝对位置
     uint position;          // 缓存中当前读取的位置

@@ -3,7 +3,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class SegmentReader : RecordBase
+internal partial class SegmentReader : RecordBase
 {
 
 private int platformId;

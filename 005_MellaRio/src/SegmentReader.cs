@@ -1,6 +1,6 @@
 using System;
 
-internal class SegmentReader {
+internal partial class SegmentReader {
         private uint length;
         private uint position;
         private byte[] buffer;

@@ -1,6 +1,6 @@
 using System.Diagnostics;
 
-internal abstract class SelectorBase
+internal abstract partial class SelectorBase
 {
     private bool enabled;
 

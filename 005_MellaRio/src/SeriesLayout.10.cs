@@ -3,7 +3,7 @@ using System.Collections;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-internal struct SeriesLayout
+internal partial struct SeriesLayout
 {
 	private static void DrawRing(RenderContext context, DataPoint2 point, ChartArea area, float originY, float height, float width, float value, float depth, float innerScale, float outerScale)
 	{

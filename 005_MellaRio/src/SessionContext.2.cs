@@ -1,4 +1,4 @@
-internal class SessionContext
+internal partial class SessionContext
 {
 	internal SessionData context;
 

@@ -3,7 +3,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 using System.Windows.Forms;
 
 
-internal class SessionContext
+internal partial class SessionContext
 {
     internal CellKind5 Source;
     internal LogSink Sink;

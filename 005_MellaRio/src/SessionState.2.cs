@@ -1,4 +1,4 @@
-internal class SessionState
+internal partial class SessionState
 {
     private string key = null;
     private string value = null;

@@ -1,4 +1,4 @@
-internal class SessionState {
+internal partial class SessionState {
     internal ValueRegistry Registry;
     internal string Label;
     internal SessionState() {

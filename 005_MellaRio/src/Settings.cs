@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Xml;
 
-internal class SheetXmlWriter
+internal partial class SheetXmlWriter
 {
     private sprᴛ m_reference;
     private sprᾙ m_owner;

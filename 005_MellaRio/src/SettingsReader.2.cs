@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Xml;
 
-internal class SettingsReader
+internal partial class SettingsReader
 {
     private WorkbookContext3 context;
 

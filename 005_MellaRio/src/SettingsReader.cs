@@ -2,7 +2,7 @@
 /// Reads layout values from the shape's property bag, one getter per key, and falls back to the
 /// default given in each call when the key is unset.
 /// </summary>
-internal class SettingsReader
+internal partial class SettingsReader
 {
 	private ChartShape shape;
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Xml;
 
-internal class SettingsXmlWriter
+internal partial class SettingsXmlWriter
 {
     private CellBlock block;
     private BookContext context;

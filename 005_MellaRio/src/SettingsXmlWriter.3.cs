@@ -1,7 +1,7 @@
 using System;
 using System.Xml;
 
-internal class SettingsXmlWriter
+internal partial class SettingsXmlWriter
 {
 	private DocumentContext context;
 

@@ -1,7 +1,7 @@
 using System.Xml;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class SettingsXmlWriter
+internal partial class SettingsXmlWriter
 {
 	#region Fields
 	private WorkbookContext3 workbook;

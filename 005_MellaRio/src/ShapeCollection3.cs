@@ -4,7 +4,7 @@ using System.Reflection;
 
 //base collection
 [DefaultMember("Item")]
-internal class ShapeCollection3 :CollectionBase
+internal partial class ShapeCollection3 :CollectionBase
 {
     #region 内部变量
 

@@ -7,7 +7,7 @@ using System.Text;
 /// Holds the drawing records of one shape: a shape record buffer, a header and trailer property
 /// bag, a lazily made table and raw pre-encoded entries appended as they are.
 /// </summary>
-internal class ShapeContainer
+internal partial class ShapeContainer
 {
 	private ShapeObject shape;
 

@@ -7,7 +7,7 @@ using MellaRio.Core.Parser.Biff_Records;
 /// </summary>
 [DrawingRecordTypeAttribute(MsoRecords.msofbtSpContainer)]
 [CLSCompliant(false)]
-internal class ShapeContainer : TokenGroup
+internal partial class ShapeContainer : TokenGroup
 {
     #region Ctors
     /// <summary>

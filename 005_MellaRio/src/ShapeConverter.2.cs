@@ -2,7 +2,7 @@ using System.Drawing.Imaging;
 using System.IO;
 using MellaRio.Core.Converter.Exporting.EMF;
 
-internal class ShapeConverter
+internal partial class ShapeConverter
 {
 	internal static ContentLayer ExportBitmap(ShapeData shape)
 	{

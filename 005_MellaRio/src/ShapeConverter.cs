@@ -11,7 +11,7 @@ using MellaRio.Core.Converter.Exporting.EMF;
 /// Builds render descriptions (ShapeStyle) from sheet drawing objects and exports them as images.
 /// Charts skip this path and render through their bound context.
 /// </summary>
-internal class ShapeConverter
+internal partial class ShapeConverter
 {
 	/// <summary>
 	/// Measures the bounds of a shape.

@@ -6,7 +6,7 @@ using System.Drawing.Imaging;
 /// Draws a curly brace whose arms run along the vertical line at left + width/2, with the point at
 /// height "middle" and curled ends of height "radius".
 /// </summary>
-internal class ShapeFrame : ShapeBase2
+internal partial class ShapeFrame : ShapeBase2
 {
 	internal ShapeFrame(RenderContext context, float x, float y, ShapeStyle style) : base(context, x, y, style)
 	{

@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 
-internal struct ShapeGeometry2
+internal partial struct ShapeGeometry2
 {
   internal static RectangleF ComputeBoundsFromSixOffsets(ShapeStyle3 shape)
   {

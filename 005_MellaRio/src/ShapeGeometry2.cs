@@ -1,4 +1,4 @@
-internal struct ShapeGeometry2
+internal partial struct ShapeGeometry2
 {
     internal static int DefaultColumnWidth;
 

@@ -6,7 +6,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 using MellaRio.Core.Spreadsheet.Extends;
 using MellaRio.Core.Spreadsheet.Shape;
 
-internal class ShapeLayout : IBorderWriter
+internal partial class ShapeLayout : IBorderWriter
 {
 	private BoundsSource source;
 

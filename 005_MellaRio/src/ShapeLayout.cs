@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 
-internal class ShapeLayout : ElementBase
+internal partial class ShapeLayout : ElementBase
 {
 	private LayoutContext context;
 

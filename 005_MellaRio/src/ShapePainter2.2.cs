@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-internal class ShapePainter2 : IDisposable
+internal partial class ShapePainter2 : IDisposable
 {
     protected const float FullTurnUnits = 21600f;
 

@@ -4,7 +4,7 @@ using System;
 /// Base painter for drawing shapes: the constructor sets the transform on the render context, and
 /// Render fills, strokes and then draws text.
 /// </summary>
-internal class ShapePainter2 : System.IDisposable
+internal partial class ShapePainter2 : System.IDisposable
 {
 	/// <summary>
 	/// Adjustment values are stored as fractions scaled by this factor, so 12500 means 0.125 of the

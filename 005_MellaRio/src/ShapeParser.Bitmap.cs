@@ -9,7 +9,7 @@ using MellaRio.Core.Spreadsheet.XmlSerialization;
 using MellaRio.Core.Spreadsheet.Collections;
 using MellaRio.Core.Spreadsheet.XmlReaders.Shapes;
 
-internal class PictureShapeParser : ShapeParser
+internal partial class PictureShapeParser : ShapeParser
 {
     private static readonly string StrokedAttribute = RecordTableEnumerator.b("", 16);
     private static readonly string StrokedOnValue = RecordTableEnumerator.b("", 16);

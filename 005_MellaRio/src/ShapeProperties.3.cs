@@ -2,7 +2,7 @@ using MellaRio;
 using System;
 using System.Drawing;
 
-internal class ShapeProperties
+internal partial class ShapeProperties
 {
   private DrawingShape shape;
   private GradientFill gradientFill;

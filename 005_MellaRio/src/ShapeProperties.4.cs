@@ -1,7 +1,7 @@
 using System.Runtime.CompilerServices;
 using System.Collections;
 using System;
-internal class ShapeProperties {
+internal partial class ShapeProperties {
     internal string Name="";
     internal ArrayList Items;
     private SheetRenderer2 owner;

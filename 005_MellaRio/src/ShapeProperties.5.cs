@@ -8,7 +8,7 @@ using System.Windows.Forms;
 /// This class holds one shape's style and layout settings as plain getter and setter pairs. Nothing
 /// is validated or clamped, so callers supply values in whatever range the renderer expects.
 /// </summary>
-internal class ShapeProperties
+internal partial class ShapeProperties
 {
 
     /// <summary>

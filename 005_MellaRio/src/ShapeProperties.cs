@@ -5,7 +5,7 @@ using System.Xml;
 /// The spPr group of a shape: bwMode plus optional transform, geometry, fill, line, effects, scene
 /// and 3D children.
 /// </summary>
-internal class ShapeProperties : ChartElement
+internal partial class ShapeProperties : ChartElement
 {
     internal ShapeTransform Transform;
 

@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Security;
 
-internal class ShapeRenderer6 : IDisposable
+internal partial class ShapeRenderer6 : IDisposable
 {
 	protected const float FullCircleUnits = 21600f;
 

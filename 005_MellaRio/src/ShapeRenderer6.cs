@@ -8,7 +8,7 @@ using System.Drawing;
 /// Draws a block arc preset from fixed vertices, segments, handles and guide formulas in a 21600
 /// square, driven by two adjustment values.
 /// </summary>
-internal class ShapeRenderer6 : ShapeRenderer3 {
+internal partial class ShapeRenderer6 : ShapeRenderer3 {
 	/// <summary>
 	/// Equals int.MinValue; values near it in the tables below are references rather than
 	/// coordinates.

@@ -9,7 +9,7 @@ using System.IO;
 /// worked out lazily from the kind, or from Mode() for the Control kind, and are then kept in a
 /// cache.
 /// </summary>
-internal class ShapeStyle : DrawingSource
+internal partial class ShapeStyle : DrawingSource
 {
     private Document owner;
 

@@ -9,7 +9,7 @@ using System.IO;
 /// it paints, and routes drawing to a ShapeDrawVisitor painter. Group shapes keep their members in
 /// Children, and embedded workbooks among them are drawn as EMF pictures.
 /// </summary>
-internal class ShapeStyle : IPartHolder
+internal partial class ShapeStyle : IPartHolder
 {
     private ShapeCollection container;
 

@@ -1,6 +1,6 @@
 using System.Drawing;
 
-internal class ShapeStyle2
+internal partial class ShapeStyle2
 {
 	private ShapeStyle owner;
 

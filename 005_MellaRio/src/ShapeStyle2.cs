@@ -12,7 +12,7 @@ using System.Xml.Serialization;
 /// Holds one shape's fill colour, active flag and style options; the owning ShapeStyle is kept but
 /// not read here.
 /// </summary>
-internal class ShapeStyle2
+internal partial class ShapeStyle2
 {
     private ShapeStyle shapeStyle;
 

@@ -134,7 +134,7 @@ internal class RoundedButtonShape : ShapeBase
     }
 
 }
-internal class BezierFrameShape : ShapeBase
+internal partial class BezierFrameShape : ShapeBase
 {
 
     internal BezierFrameShape(RenderContext context, float x, float y, ShapeStyle style)

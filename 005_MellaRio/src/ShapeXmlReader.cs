@@ -9,7 +9,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 using MellaRio.Core.Spreadsheet.Shapes;
 using MellaRio.Core.Spreadsheet.XmlSerialization;
 
-internal class ShapeXmlReader
+internal partial class ShapeXmlReader
 {
     private class ArrowValueParser
     {

@@ -9,7 +9,7 @@ using MellaRio.Core;
 using MellaRio.Core.Spreadsheet.XmlSerialization;
 using System.IO;
 
-internal abstract class ShapeXmlWriterBase
+internal abstract partial class ShapeXmlWriterBase
 {
     #region Wrapped
     public abstract void Serialize(XmlWriter A_0, XlsShape A_1, ChartDataHolder A_2, RelationsCollection A_3);

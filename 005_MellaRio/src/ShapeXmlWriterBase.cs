@@ -1,4 +1,4 @@
-internal abstract class ShapeXmlWriterBase
+internal abstract partial class ShapeXmlWriterBase
 {
     public const string FalseValue = "f";
 

@@ -2,7 +2,7 @@ using System;
 using System.Text;
 using System.Xml;
 
-internal class SharedStringReader
+internal partial class SharedStringReader
 {
     // Fields
     private WorkbookContext context;

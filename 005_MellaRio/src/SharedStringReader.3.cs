@@ -1,4 +1,4 @@
-internal class SharedStringReader
+internal partial class SharedStringReader
 {
 	private LinkTable linkTable;
 

@@ -6,7 +6,7 @@ using System.Text;
 /// Reads the shared strings from the first block and the continuation blocks after it, storing each
 /// one at its index in class1577_0.
 /// </summary>
-internal class SharedStringReader
+internal partial class SharedStringReader
 {
 	internal SharedStringReader()
 	{

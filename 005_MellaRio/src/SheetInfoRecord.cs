@@ -1,6 +1,6 @@
 using System;
 
-internal class SheetInfoRecord : PacketBase
+internal partial class SheetInfoRecord : PacketBase
 {
     internal SheetInfoRecord(CellInfo cell)
     {

@@ -6,7 +6,7 @@ using MellaRio.Core.Parser.Biff_Records;
 
 [CLSCompliant(false)]
 [RecordType(TBIFFRecord.SheetLayout)]
-internal class SheetLayoutRecord : BiffRecordRaw, IRecordStorage
+internal partial class SheetLayoutRecord : BiffRecordRaw, IRecordStorage
 {
     #region Fields
 

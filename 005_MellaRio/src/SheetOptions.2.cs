@@ -1,4 +1,4 @@
-internal class SheetOptions : BaseOptions
+internal partial class SheetOptions : BaseOptions
 {
   public SheetOptions() => this.kul = ConnectionMode.Default;
 

@@ -1,4 +1,4 @@
-internal class SheetOptions
+internal partial class SheetOptions
 {
     private bool isVisible;
 

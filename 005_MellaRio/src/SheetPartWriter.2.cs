@@ -6,7 +6,7 @@ using System.Drawing.Imaging;
 using System.IO;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class SheetPartWriter
+internal partial class SheetPartWriter
 {
 	internal ArrayList Relationships = new ArrayList();
 

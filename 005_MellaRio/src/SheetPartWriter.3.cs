@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.IO;
 
-class SheetPartWriter
+partial class SheetPartWriter
 {
        internal RecordContext Workbook;
        internal StyleSheet Styles;

@@ -5,7 +5,7 @@ using System.IO;
 using System.Text;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class SheetPartWriter
+internal partial class SheetPartWriter
 {
 	internal SheetContext3 Workbook;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Xml;
 using MellaRio.Core.Spreadsheet.Collections;
-internal class SheetPartWriter
+internal partial class SheetPartWriter
 {
 	private WorkbookContext workbookContext;
 	private WorksheetRecord worksheet;

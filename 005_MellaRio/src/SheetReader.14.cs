@@ -1,7 +1,7 @@
 using System;
 using System.Xml;
 
-internal class SheetReader
+internal partial class SheetReader
 {
     #region Fields
     private RecordTable2 table;

@@ -5,7 +5,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 /// <summary>
 /// A workbook parser.
 /// </summary>
-internal class SheetReader
+internal partial class SheetReader
 {
 	private Workbook2 workbook;
 	private string namespaceUri;

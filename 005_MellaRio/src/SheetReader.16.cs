@@ -2,7 +2,7 @@ using System.Globalization;
 using System.Xml;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class SheetReader
+internal partial class SheetReader
 {
     private LinkedSheet linkedSheet;
 

@@ -4,7 +4,7 @@ using System;
 /// Reads one sheet's table definition stream record by record; fields hold the current record type,
 /// payload and table between calls, so an instance is not meant for concurrent reads.
 /// </summary>
-internal class SheetReader
+internal partial class SheetReader
 {
     private Workbook2 workbook;
 

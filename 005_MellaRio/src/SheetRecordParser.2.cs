@@ -7,7 +7,7 @@ using MellaRio.Core;
 using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class SheetRecordParser
+internal partial class SheetRecordParser
 {
     private XmlTextReader reader;
     private WorkbookContext3 context;

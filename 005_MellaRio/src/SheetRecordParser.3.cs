@@ -5,7 +5,7 @@ using System.Text;
 using MellaRio.Core.Converter.Spreadsheet.PivotTable;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class SheetRecordParser
+internal partial class SheetRecordParser
 {
     private ushort recordType;
     private ushort recordLength;

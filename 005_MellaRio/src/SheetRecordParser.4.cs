@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Drawing;
 
-internal class SheetRecordParser
+internal partial class SheetRecordParser
 {
 	private Workbook2 m_workbook;
 	private WorkbookContext2 m_context;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class SheetRecordParser
+internal partial class SheetRecordParser
 {
     private Workbook2 workbook_;
     private BinaryPartReader part_reader_;

@@ -10,7 +10,7 @@ using System.Xml;
 /// and defined names. Each handler returns StatusCodes.Success when it consumed the record and
 /// StatusCodes.Continue for a type it does not handle, so the caller can skip that record.
 /// </summary>
-internal class SheetRecordParser : RecordParserBase
+internal partial class SheetRecordParser : RecordParserBase
 {
     /// <summary>
     /// Holds the defined name being built while its child records are read. ParseDefinedName

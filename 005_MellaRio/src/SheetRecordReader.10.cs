@@ -3,7 +3,7 @@ using System.Collections;
 using System.IO;
 using System.Text;
 
-internal class SheetRecordReader
+internal partial class SheetRecordReader
 {
     private BlockReader reader;
 

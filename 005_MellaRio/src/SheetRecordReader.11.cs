@@ -2,7 +2,7 @@ using System.Collections;
 using System.Xml;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class SheetRecordReader
+internal partial class SheetRecordReader
 {
 	private LinkTable linkTable;
 	private string namespaceUri;

@@ -1,4 +1,4 @@
-internal class SheetRecordReader
+internal partial class SheetRecordReader
 {
 	internal int DepthLevel;
 

@@ -3,7 +3,7 @@ using System.Collections;
 using MellaRio;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class SheetRecordReader
+internal partial class SheetRecordReader
 {
     private EvaluationContext2 context;
     private sprᶄ source;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class SheetRecordReader2
+internal partial class SheetRecordReader2
 {
 	#region Fields
 

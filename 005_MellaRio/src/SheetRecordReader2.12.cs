@@ -3,7 +3,7 @@ using System.Collections;
 using System.IO;
 using System.Xml;
 
-internal class SheetRecordReader2
+internal partial class SheetRecordReader2
 {
     private Workbook3 workbook;
     private SheetContext3 context;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class SheetRecordWriter2
+internal partial class SheetRecordWriter2
   {
     private WorkbookContext context;
     

@@ -1,7 +1,7 @@
 using System.Collections;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class SheetRecordWriter2
+internal partial class SheetRecordWriter2
 {
 	private WorkbookContext context;
 	private LayoutMode layoutMode;

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class SheetRecordWriter2
+internal partial class SheetRecordWriter2
 {
 	#region 方法
 	/// <summary>

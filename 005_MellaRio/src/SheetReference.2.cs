@@ -1,4 +1,4 @@
-internal class SheetReference
+internal partial class SheetReference
 {
     internal BorderFormat Owner;
     internal string Name;

@@ -6,7 +6,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 using MellaRio.Core.Spreadsheet.Formula;
 using MellaRio.Core.Spreadsheet.Format;
 using MellaRio.Core.Spreadsheet.Shapes;
-internal class SheetReference : FormulaNode
+internal partial class SheetReference : FormulaNode
 {
     private object source;
     private int sheetIndex;

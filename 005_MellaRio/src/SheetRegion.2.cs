@@ -1,6 +1,6 @@
 using System.Drawing;
 
-class SheetRegion
+partial class SheetRegion
 {
 	private int startRow;
 

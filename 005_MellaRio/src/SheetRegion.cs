@@ -1,4 +1,4 @@
-internal class SheetRegion
+internal partial class SheetRegion
 {
     public WorkbookContext Workbook;
 

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Xml;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class SheetWriter
+internal partial class SheetWriter
 {
 	private Workbook3 book;
 

@@ -1,4 +1,4 @@
-internal class SheetWriter
+internal partial class SheetWriter
 {
     private BookContext book;
     private WorkbookContext2 workbook;

@@ -4,7 +4,7 @@ using System.IO;
 /// Writes one table's records in the order the sheet reader walks them: header, optional cached
 /// filter, columns, method record, then the 344 end marker.
 /// </summary>
-internal class SheetWriter
+internal partial class SheetWriter
 {
     private ListObject2 listObject;
 

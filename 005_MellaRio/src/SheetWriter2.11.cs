@@ -4,7 +4,7 @@ using System.Text;
 using System.Xml;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class SheetWriter2
+internal partial class SheetWriter2
 {
     #region Fields
     private XmlTextWriter writer;

@@ -2,7 +2,7 @@ using System;
 using System.Xml;
 using System.Globalization;
 
-internal class SheetWriter2
+internal partial class SheetWriter2
 {
 
 	#region Fields				

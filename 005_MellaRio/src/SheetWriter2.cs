@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-internal class SheetWriter2 : BinaryWriterBase
+internal partial class SheetWriter2 : BinaryWriterBase
 {
     internal SheetWriter2(ExportContext context, ref Workbook2 workbook, byte flags = 3)
         : base(ref context, ref workbook, flags)

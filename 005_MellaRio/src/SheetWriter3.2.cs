@@ -4,7 +4,7 @@ using System.Xml;
 using MellaRio.Core.Converter.Spreadsheet.ExcelStyle;
 using MellaRio.Core.Spreadsheet.Collections;
 
-class SheetWriter3 {
+partial class SheetWriter3 {
     EvaluationContext evaluationContext;
 
     WorkbookContext workbook;

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class SheetWriter3
+internal partial class SheetWriter3
 {
 	private Workbook3 workbook;
 

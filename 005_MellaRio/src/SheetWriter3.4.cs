@@ -5,7 +5,7 @@ using System.Drawing;
 using MellaRio.Core.Spreadsheet.Collections;
 using MellaRio.Core.Converter.Spreadsheet.ExcelStyle;
 
-internal class SheetWriter3
+internal partial class SheetWriter3
 {
     private Workbook2 _workbook;
     private SheetContext3 _sheetContext;

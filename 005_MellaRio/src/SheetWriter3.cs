@@ -4,7 +4,7 @@ using System.Collections;
 /// Writes one sheet's drawing and object records. Group shapes are written depth first, and
 /// groupStack is handed to method_17 for every cell.
 /// </summary>
-internal class SheetWriter3
+internal partial class SheetWriter3
 {
 	private Workbook3 workbook;
 

@@ -5,7 +5,7 @@ using MellaRio.Core;
 using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class SheetXmlReader
+internal partial class SheetXmlReader
 {
     private ParseContext parseContext;
     private string sheetNamespace;

@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using System.Xml;
 using MellaRio.Core.Spreadsheet.Collections;
-internal class SheetXmlReader {
+internal partial class SheetXmlReader {
     private const int ReadKey = 6;
     private const int RootKey = 7;
     private LinkTable linkTable;

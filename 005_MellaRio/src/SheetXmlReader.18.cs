@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Xml;
 
-internal class SheetXmlReader
+internal partial class SheetXmlReader
 {
     private WorkbookContext3 context;
     private Hashtable sharedNames;

@@ -2,7 +2,7 @@ using System.Collections;
 using System.Xml;
 using MellaRio.Core.Spreadsheet.Collections;
 
-class SheetXmlReader
+partial class SheetXmlReader
 {
 	private AuxStore auxStore;
 

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Text;
 using System.Xml;
 
-internal class SheetXmlReader
+internal partial class SheetXmlReader
 {
     private XmlTextReader reader;
     private WorkbookContext3 context;

@@ -1,4 +1,4 @@
-internal class SheetXmlReader2
+internal partial class SheetXmlReader2
 {
     private LinkTable linkTable;
     private System.Collections.Hashtable records;

@@ -1,7 +1,7 @@
 using System;
 using System.Xml;
 using System.Globalization;
-internal class SheetXmlReader2
+internal partial class SheetXmlReader2
 {
  private AuxStore store;
  private string cpNamespace;

@@ -4,7 +4,7 @@ using System.Drawing;
 
 using MellaRio.Core.Spreadsheet.Collections;
 
-class SheetXmlReader2
+partial class SheetXmlReader2
 {
     #region Fields
 

@@ -2,7 +2,7 @@ using System.IO;
 using System.Xml;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class SheetXmlReader3
+internal partial class SheetXmlReader3
 {
     private EvaluationContext context;
     private WorkbookContext3 workbook;

@@ -3,7 +3,7 @@ using System.Linq;
 using System.Xml;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class SheetXmlReader3
+internal partial class SheetXmlReader3
 {
     private LinkTable linkTable;
     private string namespaceUri;

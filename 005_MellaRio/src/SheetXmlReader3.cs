@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Xml;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class SheetXmlReader3
+internal partial class SheetXmlReader3
 {
     #region Defs
     private static Dictionary<string, int> _pageSetupAttributes;

@@ -1,7 +1,7 @@
 using System;
 using System.Xml;
 
-internal class SheetXmlWriter {
+internal partial class SheetXmlWriter {
     private SheetEntry sheetEntry;
 
     private WorkbookContext2 workbook;

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Xml;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class SheetXmlWriter
+internal partial class SheetXmlWriter
 {
     public SheetXmlWriter(ChartModel model)
     {

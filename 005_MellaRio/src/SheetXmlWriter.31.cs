@@ -3,7 +3,7 @@ using System.Collections;
 using System.Drawing;
 using System.Xml;
 
-internal class SheetXmlWriter
+internal partial class SheetXmlWriter
 {
 	private Workbook2 workbook;
 	private StyleTable styleTable;

@@ -1,4 +1,4 @@
-internal class SheetXmlWriter {
+internal partial class SheetXmlWriter {
     private WorkbookContext context;
     private Workbook2 workbook;
     private System.Xml.XmlTextWriter writer;

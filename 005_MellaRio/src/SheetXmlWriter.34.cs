@@ -1,6 +1,6 @@
 using System.Collections;
 
-internal class SheetXmlWriter
+internal partial class SheetXmlWriter
 {
 	private ExternalLinkRecord link;
 	private PackageWriter packageWriter;

@@ -1,7 +1,7 @@
 using System;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class SheetXmlWriter
+internal partial class SheetXmlWriter
 {
     #region Fields
 

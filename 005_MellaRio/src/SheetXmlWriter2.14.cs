@@ -5,7 +5,7 @@ using System.Drawing;
 using MellaRio.Core.Converter.Spreadsheet.ExcelStyle;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class SheetXmlWriter2
+internal partial class SheetXmlWriter2
 {
 	private PageEntry pageEntry;
 

@@ -2,7 +2,7 @@ using System.Xml;
 using MellaRio.Core.Converter.Spreadsheet.ExcelStyle;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class SheetXmlWriter2
+internal partial class SheetXmlWriter2
 {
     private SharedStringTable sharedStrings;
     private ElementContext context;

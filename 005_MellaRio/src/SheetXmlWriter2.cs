@@ -7,7 +7,7 @@ using MellaRio.Core;
 using MellaRio.Core.Spreadsheet.Collections;
 using MellaRio.Core.Spreadsheet.Charts;
 
-internal class SheetXmlWriter2
+internal partial class SheetXmlWriter2
 {
 	private WorkbookContext2 workbookContext;
 

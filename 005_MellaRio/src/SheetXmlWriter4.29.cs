@@ -3,7 +3,7 @@ using System.Collections;
 using System.Xml;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class SheetXmlWriter4
+internal partial class SheetXmlWriter4
 {
 
 	private FormatOptions sheet;

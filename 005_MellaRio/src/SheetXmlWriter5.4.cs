@@ -1,6 +1,6 @@
 using System;
 using System.Xml;
-internal class SheetXmlWriter5
+internal partial class SheetXmlWriter5
 {
     private Worksheet2 worksheet;
 	private PackageWriter2 hyperlinks;

@@ -1,4 +1,4 @@
-internal class SingleBytePacket : PacketBase
+internal partial class SingleBytePacket : PacketBase
 {
     internal SingleBytePacket(byte value)
     {

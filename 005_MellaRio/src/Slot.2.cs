@@ -1,4 +1,4 @@
-internal class Slot {
+internal partial class Slot {
     private CellLayout3 layout;
 
     private int primaryIndex = -1;

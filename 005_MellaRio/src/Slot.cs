@@ -1,6 +1,6 @@
 using System;
 
-internal class Slot
+internal partial class Slot
 {
     private object extra;
 

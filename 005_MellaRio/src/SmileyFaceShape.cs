@@ -5,7 +5,7 @@ using System.Drawing;
 /// <summary>
 /// Smiley face with a mouth that bends up or down according to the first adjustment value.
 /// </summary>
-internal class SmileyFaceShape : ShapeBase2
+internal partial class SmileyFaceShape : ShapeBase2
 {
 	internal SmileyFaceShape(IGraphicsCanvas canvas, float x, float y, DiagramElement element)
 	    : base(canvas, x, y, element)

@@ -1,4 +1,4 @@
-internal class Snapshot
+internal partial class Snapshot
 {
 	/// <summary>
 	/// Holds the cell's computed slot, fixed when the snapshot is built.

@@ -1,4 +1,4 @@
-internal class Snapshot
+internal partial class Snapshot
 {
 	internal string name;
 

@@ -4,7 +4,7 @@ using System.Drawing;
 using System.IO;
 
 #pragma warning disable
-internal class SnapshotWriter
+internal partial class SnapshotWriter
 {
   private SpreadsheetPackageWriter packageWriter;
   private WorkbookContext context;

@@ -2,7 +2,7 @@
 /// Builds the whole snapshot in memory, then hands it to the archive in one call. One writer per
 /// document, because the stream is closed and dropped after the write.
 /// </summary>
-internal class SnapshotWriter
+internal partial class SnapshotWriter
 {
 	private ExportContext2 exportContext;
 

@@ -1,6 +1,6 @@
 using System.Collections;
 
-internal class SortItemComparer : IComparer
+internal partial class SortItemComparer : IComparer
 {
 	// Methods
 	public int Compare(object argument0, object argument1)

@@ -3,7 +3,7 @@ using System.Collections;
 /// <summary>
 /// Orders colour stops by their position along the gradient.
 /// </summary>
-internal class SortItemComparer : IComparer
+internal partial class SortItemComparer : IComparer
 {
     public int Compare(object x, object y)
     {

@@ -1,5 +1,5 @@
 using System.Collections;
-internal class SortKeyComparer : IComparer {
+internal partial class SortKeyComparer : IComparer {
 	int IComparer.Compare(object left, object right) {
 		FormatEntry first = (FormatEntry)left;
 		FormatEntry second = (FormatEntry)right;

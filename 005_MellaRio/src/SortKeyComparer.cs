@@ -1,6 +1,6 @@
 using System;
 using System.Collections;
-internal class SortKeyComparer : IComparer
+internal partial class SortKeyComparer : IComparer
 {
     int IComparer.Compare(object A_0, object A_1)
     {

@@ -4,7 +4,7 @@ using MellaRio;
 using MellaRio.Core;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class SortableTable : SortableTableBase {
+internal partial class SortableTable : SortableTableBase {
     public SortableTable(object[][] data, Type[] types, OrderBy[] orders, Color[] colors) : base(data, types, orders, colors) {
     }
 

@@ -4,7 +4,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 using System;
 using System.Drawing;
 
-internal class SortableTable : SortableTableBase
+internal partial class SortableTable : SortableTableBase
 {
 	public SortableTable(object[][] rows, Type[] columnTypes, OrderBy[] orders, Color[] colors)
 		: base(rows, columnTypes, orders, colors)

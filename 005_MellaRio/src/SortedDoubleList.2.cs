@@ -4,7 +4,7 @@ using System;
 /// Fixed-capacity list kept sorted on every Add; once full, a value worse than the last entry is
 /// dropped and a better one pushes the last entry out.
 /// </summary>
-internal class SortedDoubleList
+internal partial class SortedDoubleList
 {
 	internal int Capacity;
 

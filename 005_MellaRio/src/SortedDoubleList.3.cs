@@ -1,6 +1,6 @@
 using System;
 
-class SortedDoubleList
+partial class SortedDoubleList
 {
     internal int Capacity;
     internal double[] Values;

@@ -1,7 +1,7 @@
 using System;
 
 [System.Reflection.DefaultMember("Item")]
-internal class SortedDoubleList
+internal partial class SortedDoubleList
 {
 	internal int Capacity;
 

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Collections;
 
-internal class SparklineRenderer : IDisposable
+internal partial class SparklineRenderer : IDisposable
 {
 	private CellFormat8 m_format;
 

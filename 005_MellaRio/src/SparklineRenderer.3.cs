@@ -3,7 +3,7 @@ using System.Collections;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-internal class SparklineRenderer : IDisposable
+internal partial class SparklineRenderer : IDisposable
 {
   private CellRangeFormat format;
   private Bitmap bitmap;

@@ -1,4 +1,4 @@
-internal class SparklineRenderer : System.IDisposable
+internal partial class SparklineRenderer : System.IDisposable
 {
     private CellFormat8 format;
     

@@ -1,4 +1,4 @@
-internal class SpreadsheetXmlWriter
+internal partial class SpreadsheetXmlWriter
 {
     private WorkbookContext4 context;
     private WorkbookContext2 alternateContext;
@@ -232,7 +232,7 @@ internal class SpreadsheetXmlWriter
     }
 }
 
-internal class ItemComparer : System.Collections.IComparer
+internal partial class ItemComparer : System.Collections.IComparer
 {
     int System.Collections.IComparer.Compare(object A_0, object A_1)
     {
@@ -318,7 +318,7 @@ internal class ContentDescriptor
     }
 }
 
-internal class LookupTables
+internal partial class LookupTables
 {
     internal System.Collections.Hashtable PrimaryTable;
     internal System.Collections.Hashtable SecondaryTable;

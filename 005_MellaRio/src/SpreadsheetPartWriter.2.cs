@@ -14,7 +14,7 @@ using MellaRio.Core.Spreadsheet.XmlSerialization;
 using MellaRio.Core.Spreadsheet.Charts;
 using MellaRio;
 
-internal class SpreadsheetPartWriter : IDisposable
+internal partial class SpreadsheetPartWriter : IDisposable
 {
     #region Constants
     private const string vmlDrawingPath = @"xl/drawings/vmlDrawing{0}.vml";

@@ -1,6 +1,6 @@
 using System.Xml;
 
-internal class SpreadsheetPartWriter
+internal partial class SpreadsheetPartWriter
 {
 	private PackageWriter2 package;
 

@@ -1,6 +1,6 @@
 using System;
 
-internal class SpreadsheetRecord
+internal partial class SpreadsheetRecord
 {
     internal ushort Options;
     internal int RecordId;

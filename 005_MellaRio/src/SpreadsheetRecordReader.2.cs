@@ -5,7 +5,7 @@ using System.Text;
 using MellaRio.Core.Converter.Spreadsheet.PivotTable;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class SpreadsheetRecordReader
+internal partial class SpreadsheetRecordReader
 {
     private ushort recordType;
 

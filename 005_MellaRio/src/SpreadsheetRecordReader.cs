@@ -1,7 +1,7 @@
 using System;
 
 
-internal class SpreadsheetRecordReader
+internal partial class SpreadsheetRecordReader
 {
 	internal static bool CheckRecordKind(byte[] data, int offset)
 	{

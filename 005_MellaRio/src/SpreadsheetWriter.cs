@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class SpreadsheetWriter
+internal partial class SpreadsheetWriter
 {
     public static bool TryWriteStringTable(ITableSource source, int firstColumn, DataBuffer buffer)
     {

@@ -4,7 +4,7 @@ using System.IO;
 using System.Text;
 using System.Xml;
 
-internal class SpreadsheetXmlLoader
+internal partial class SpreadsheetXmlLoader
 {
 	private XmlTextReader reader;
 	private WorkbookContext3 context;

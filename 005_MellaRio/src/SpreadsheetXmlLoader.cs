@@ -3,7 +3,7 @@ using System.Collections;
 
 using System.Xml;
 
-internal class SpreadsheetXmlLoader
+internal partial class SpreadsheetXmlLoader
 {
  internal static int MaxNodeLevel = 0;
  internal static int PendingCount = 0;

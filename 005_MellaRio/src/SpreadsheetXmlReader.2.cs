@@ -6,7 +6,7 @@ using System.Text.RegularExpressions;
 using System.Xml;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class SpreadsheetXmlReader
+internal partial class SpreadsheetXmlReader
 {
     private XmlTextReader reader;
     private LoadContext context;

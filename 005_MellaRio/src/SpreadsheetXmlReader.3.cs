@@ -1,6 +1,6 @@
 using System;
 using System.Xml;
-internal class SpreadsheetXmlReader {
+internal partial class SpreadsheetXmlReader {
 	private AuxStore store;
 	private string namespaceUri;
 	internal SpreadsheetXmlReader(AuxStore store) {

@@ -5,7 +5,7 @@ using System.IO;
 using System.Text;
 using System.Xml;
 
-internal class SpreadsheetXmlReader
+internal partial class SpreadsheetXmlReader
 {
     private XmlTextReader xmlReader;
     private WorkbookContext4 context;

@@ -5,7 +5,7 @@ using MellaRio.Core.Parser.Biff_Records;
 /// <summary>
 /// Writes the workbook's formats as an XML document part
 /// </summary>
-internal class SpreadsheetXmlWriter
+internal partial class SpreadsheetXmlWriter
 {
 	Workbook2 _workbook;
 	WorkbookContext2 _context;

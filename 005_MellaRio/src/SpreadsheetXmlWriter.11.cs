@@ -2,7 +2,7 @@ using System.Drawing;
 using System.Xml;
 using MellaRio.Core.Converter.Spreadsheet.ExcelStyle;
 
-internal class SpreadsheetXmlWriter
+internal partial class SpreadsheetXmlWriter
 {
     private FormatTable _table;
 

@@ -9,7 +9,7 @@ using MellaRio.Core.Parser.Biff_Records;
 /// </summary>
 [RecordType(TBIFFRecord.SQLDataTypeId)]
 [CLSCompliant(false)]
-internal class SqlDataTypeRecord : BiffRecordRaw, IRecordStorage
+internal partial class SqlDataTypeRecord : BiffRecordRaw, IRecordStorage
 {
     public enum SqlDataType
     {

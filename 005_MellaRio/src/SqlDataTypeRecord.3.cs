@@ -5,7 +5,7 @@ using MellaRio.Core.Parser.Biff_Records;
 
 [CLSCompliant(false)]
 [RecordType(TBIFFRecord.SQLDataTypeId)]
-internal class SqlDataTypeRecord : BiffRecordRaw, IRecordStorage
+internal partial class SqlDataTypeRecord : BiffRecordRaw, IRecordStorage
 {
     public SqlDataTypeRecord()
     {

@@ -5,7 +5,7 @@ using System.IO;
 
 [CLSCompliant(false)]
 [RecordType(TBIFFRecord.SQLDataTypeId)]
-internal class SqlDataTypeRecord : BiffRecordRaw, IRecordStorage
+internal partial class SqlDataTypeRecord : BiffRecordRaw, IRecordStorage
 {
   private const int DefaultRecordSize = 2;
   [RecordField(0, 2)]

@@ -1,6 +1,6 @@
 using System.Collections;
 
-internal class StateFlags
+internal partial class StateFlags
 {
     internal ushort Packed;
     internal ushort Bits = (ushort)0x0400;

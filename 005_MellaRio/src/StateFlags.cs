@@ -1,4 +1,4 @@
-internal class StateFlags
+internal partial class StateFlags
 {
     public bool Primary
     {

@@ -1,4 +1,4 @@
-internal class StateHolder
+internal partial class StateHolder
 {
     /// <summary>
     /// Stores the session as given, including null.

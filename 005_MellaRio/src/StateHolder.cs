@@ -2,7 +2,7 @@
 /// Holds a loaded value together with a flag; IsLoaded tells a loaded null Payload apart from
 /// nothing loaded yet.
 /// </summary>
-internal class StateHolder
+internal partial class StateHolder
 {
     // Fields
     internal object Payload;

@@ -1,4 +1,4 @@
-internal class StatisticalFunctions {
+internal partial class StatisticalFunctions {
     public static double InverseNormalCdf(double probability) {
         double q = probability - 0.5;
         double r;

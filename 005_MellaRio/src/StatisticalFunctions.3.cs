@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class StatisticalFunctions
+internal partial class StatisticalFunctions
 {
     public static object BinomDist(int successes, int trials, double probability, bool cumulative)
     {

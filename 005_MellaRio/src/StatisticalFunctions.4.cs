@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class StatisticalFunctions
+internal partial class StatisticalFunctions
 {
     public StatisticalFunctions()
     {

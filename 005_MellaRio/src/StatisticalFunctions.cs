@@ -5,7 +5,7 @@ using System.Collections;
 
 #endregion
 
-class StatisticalFunctions
+partial class StatisticalFunctions
 {
 	public static object EvaluateIntWithFlag(int first, int second, double value, bool flag)
 	{

@@ -1,6 +1,6 @@
 using System;
 
-internal class StatusFlagsPacket : PacketBase
+internal partial class StatusFlagsPacket : PacketBase
 {
     internal StatusFlagsPacket(PieFormat format)
     {

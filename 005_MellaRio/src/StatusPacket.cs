@@ -154,7 +154,7 @@ internal class SimplePacket :PacketBase{
     }
 }
 
-internal class NamePacket : PacketBase {
+internal partial class NamePacket : PacketBase {
 
     internal NamePacket( ) {
         this.fyz( (short)2136 );

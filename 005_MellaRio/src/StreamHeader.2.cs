@@ -1,6 +1,6 @@
 using System;
 
-internal class StreamHeader {
+internal partial class StreamHeader {
     private string name;
     private string tag;
     private int version = 1;

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class StreamHeader 
+internal partial class StreamHeader 
 {
     private string title;
 

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 
-internal class StreamHelper
+internal partial class StreamHelper
 {
 	public static void CopyStream(Stream source, Stream destination)
 	{

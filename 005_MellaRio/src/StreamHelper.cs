@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class StreamHelper
+internal partial class StreamHelper
 {
 	public static void CopyTo(Stream source, Stream destination)
 	{

@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 
-internal class StringCodec
+internal partial class StringCodec
 {
 	/// <summary>
 	/// When compressed, each byte is one character whose high byte is zero; otherwise length counts

@@ -1,6 +1,6 @@
 using System;
 using System.Text;
-internal class StringCodec {
+internal partial class StringCodec {
  
     /// <summary>
     /// The length is in characters. In compressed form each byte becomes the low byte of a UTF-16

@@ -1,6 +1,6 @@
 // ReSharper disable InconsistentNaming
 
-internal class StringPair
+internal partial class StringPair
 {
 	internal string Key;
 

@@ -1,4 +1,4 @@
-internal class StringPair
+internal partial class StringPair
 {
     private string _key;
 

@@ -1,4 +1,4 @@
-internal class StringRecord5 : PacketBase
+internal partial class StringRecord5 : PacketBase
 {
     internal StringRecord5(string text)
     {

@@ -1,6 +1,6 @@
 using System;
 
-internal class StringRecord5 : PacketBase
+internal partial class StringRecord5 : PacketBase
 {
 	internal StringRecord5(BlockKind3 kind, string text)
 	{

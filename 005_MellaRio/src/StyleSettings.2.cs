@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using MellaRio.Core.Spreadsheet;
 
-internal class StyleSettings
+internal partial class StyleSettings
 {
 	private Workbook4 workbook;
 

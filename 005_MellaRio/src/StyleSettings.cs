@@ -4,7 +4,7 @@ using System.Runtime.CompilerServices;
 /// <summary>
 /// Record of 3-D and effect settings that can be copied and compared setting by setting.
 /// </summary>
-internal class StyleSettings : ICloneable, IThreeDFormat
+internal partial class StyleSettings : ICloneable, IThreeDFormat
 {
     private double depth;
 

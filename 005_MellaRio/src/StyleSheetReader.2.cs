@@ -8,7 +8,7 @@ using System.Text.RegularExpressions;
 using System.Xml;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class StyleSheetReader
+internal partial class StyleSheetReader
 {
    private WorkbookContext3 owner;
    private Hashtable styles;

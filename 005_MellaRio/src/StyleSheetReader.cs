@@ -4,7 +4,7 @@ using System.Xml;
 using MellaRio.Core.Spreadsheet.Collections;
 using MellaRio.Core.Converter.Spreadsheet.ExcelStyle;
 
-internal class StyleSheetReader
+internal partial class StyleSheetReader
 {
 	private RecordTable6 m_table;
 	private Worksheet2 m_worksheet;

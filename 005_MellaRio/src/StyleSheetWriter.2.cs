@@ -2,7 +2,7 @@ using System.Collections;
 using System.Drawing;
 using System.Xml;
 
-internal class StyleSheetWriter
+internal partial class StyleSheetWriter
 {
     private Workbook3 workbook;
     private WriterContext context;

@@ -1,7 +1,7 @@
 using System.Drawing;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class StyleSheetWriter
+internal partial class StyleSheetWriter
 {
 	private sprḕ owner;
 

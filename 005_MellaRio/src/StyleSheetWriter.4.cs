@@ -6,7 +6,7 @@ using System.Drawing;
 using MellaRio.Core;
 using MellaRio.Core.Converter;
 using MellaRio.Core.Converter.Spreadsheet.ExcelStyle;
-internal class StyleSheetWriter
+internal partial class StyleSheetWriter
 {
     private EvaluationContext2 evaluationContext;
     private Workbook4 workbook;

@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Text;
 using System.Xml;
 
-internal class StyleSheetWriter
+internal partial class StyleSheetWriter
 {
     private XmlTextWriter writer;
     private WorkbookData workbook;

@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Drawing;
 
-internal class StylesXmlWriter
+internal partial class StylesXmlWriter
 {
 	private SheetData m_sheetData;
 

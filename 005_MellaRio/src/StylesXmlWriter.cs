@@ -3,7 +3,7 @@ using System.Collections;
 using System.Drawing;
 using System.Xml;
 
-internal class StylesXmlWriter
+internal partial class StylesXmlWriter
 {
     private WorkbookContext _context;
 

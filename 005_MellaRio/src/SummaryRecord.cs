@@ -1,4 +1,4 @@
-internal class SummaryRecord
+internal partial class SummaryRecord
 {
     internal string Title;
     internal string Author;

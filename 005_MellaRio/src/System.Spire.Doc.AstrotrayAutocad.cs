@@ -59,7 +59,7 @@ internal class PrimitiveWriter
     }
 }
 
-internal class DoubleList
+internal partial class DoubleList
 {
     private double[] items;
     private int growthStep;

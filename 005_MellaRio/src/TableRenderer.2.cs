@@ -3,7 +3,7 @@ using System.Collections;
 using System.Drawing;
 using System.Drawing.Text;
 
-internal struct TableRenderer
+internal partial struct TableRenderer
 {
 
 	internal static void DrawRecordCells(RenderContext context, RenderContext2 table, int left, int top, int width, bool includeHidden)

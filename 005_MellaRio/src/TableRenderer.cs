@@ -5,7 +5,7 @@ using System.Drawing.Text;
 using MellaRio.Core.Spreadsheet.Collections;
 
 #pragma warning disable 1591
-internal struct TableRenderer
+internal partial struct TableRenderer
 {
 	#region Methods
 

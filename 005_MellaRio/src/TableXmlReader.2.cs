@@ -7,7 +7,7 @@ using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Spreadsheet.XmlReaders.Shapes;
 using SR = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator;
 
-internal class TableXmlReader {
+internal partial class TableXmlReader {
 	public void ReadWorksheetTable(XmlReader reader, IWorksheet sheet) {
 		if(reader == null)
 			throw new ArgumentNullException(SR.GetString("", 16));

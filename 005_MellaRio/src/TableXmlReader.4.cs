@@ -8,7 +8,7 @@ using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Spreadsheet.Collections;
 using MellaRio.Core.Spreadsheet.XmlReaders.Shapes;
 
-internal class TableXmlReader
+internal partial class TableXmlReader
 {
     public void ReadTable(XmlReader reader, IWorksheet sheet)
     {

@@ -10,7 +10,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 
 using Spire.License;
 
-internal class TableXmlReader
+internal partial class TableXmlReader
 {
     private RecordTable6 recordTable;
 

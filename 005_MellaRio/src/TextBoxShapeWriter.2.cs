@@ -11,7 +11,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 using MellaRio.Core.Spreadsheet.Shapes;
 using MellaRio.Core.Spreadsheet.XmlSerialization;
 
-internal class TextBoxShapeWriter : DrawingShapeWriter
+internal partial class TextBoxShapeWriter : DrawingShapeWriter
 {
     #region Methods
 

@@ -1,4 +1,4 @@
-internal class TextFields
+internal partial class TextFields
 {
     internal string FirstPart;
     internal string SecondPart;

@@ -1,5 +1,5 @@
 using System;
-internal class TextFields : System.ICloneable
+internal partial class TextFields : System.ICloneable
 {
     internal string TextPart1;
     internal string TextPart2;

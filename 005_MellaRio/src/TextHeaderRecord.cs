@@ -1,6 +1,6 @@
 using MellaRio.Core.Parser.Biff_Records;
 
-internal class TextHeaderRecord
+internal partial class TextHeaderRecord
 {
     #region ==========  Fields
     private short firstShort;

@@ -1,7 +1,7 @@
 using System;
 using MellaRio.Core;
 
-internal class TextHolder : ICloneable
+internal partial class TextHolder : ICloneable
 {
     #region ICloneable Members
     public virtual object Clone()

@@ -1,6 +1,6 @@
 using System;
 
-class TextHolder
+partial class TextHolder
 {
     internal string Title;
     internal string Subtitle;

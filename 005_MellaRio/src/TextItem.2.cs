@@ -1,4 +1,4 @@
-internal class TextItem
+internal partial class TextItem
 {
     internal string Label;
     internal FontInfo2 Details;

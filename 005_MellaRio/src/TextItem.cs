@@ -3,7 +3,7 @@ using System.Drawing;
 /// One run of text with its own font, colour and style, plus the layout data filled in when it is
 /// measured.
 /// </summary>
-class TextItem
+partial class TextItem
 {
     internal RectangleF bounds = new RectangleF(0f, 0f, 0f, 0f);
     private string text = "";

@@ -1,4 +1,4 @@
-internal class TextLayout {
+internal partial class TextLayout {
     private RenderContext context;
     private System.Drawing.RectangleF bounds;
     private LabelLayout layout;

@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Text.RegularExpressions;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class TextLayout
+internal partial class TextLayout
 {
     private ShapeContext context;
     private RectangleF bounds;

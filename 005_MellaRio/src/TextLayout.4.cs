@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class TextLayout
+internal partial class TextLayout
 {
 	private string text;
 

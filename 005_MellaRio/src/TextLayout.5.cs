@@ -3,7 +3,7 @@ using System.Collections;
 using System.Drawing;
 using System.Text.RegularExpressions;
 
-internal class TextLayout
+internal partial class TextLayout
 {
     private GraphicsTarget m_renderer;
     private RectangleF m_rect;

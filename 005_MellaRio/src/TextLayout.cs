@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Collections;
 
-	internal class TextLayout
+	internal partial class TextLayout
 	{
 		internal ArrayList Items;
 

@@ -4,7 +4,7 @@ using LanvoDex;
 using System.Text.RegularExpressions;
 using MellaRio.Core.Spreadsheet.Collections;
 
-class TextLayout2 {
+partial class TextLayout2 {
     private RenderContext context;
     private RectangleF bounds;
     private CellFormat format;

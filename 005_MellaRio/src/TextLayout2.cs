@@ -1,4 +1,4 @@
-internal class TextLayout2
+internal partial class TextLayout2
 {
 	internal System.Collections.ArrayList Fragments;
 

@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Text;
 using System.Text.RegularExpressions;
 
-internal class TextLayoutEngine
+internal partial class TextLayoutEngine
 {
 	internal float BoxWidth;
 

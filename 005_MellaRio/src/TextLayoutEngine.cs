@@ -3,7 +3,7 @@ using System.Collections;
 using System.Drawing;
 using System.Text.RegularExpressions;
 
-internal class TextLayoutEngine
+internal partial class TextLayoutEngine
 {
   internal float PrimaryExtent;
   internal float SecondaryExtent;

@@ -5,7 +5,7 @@ using System.Drawing.Drawing2D;
 using System.Drawing.Text;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal struct TextLayoutHelper
+internal partial struct TextLayoutHelper
 {
   public static void DrawText(RenderContext3 graphics, Rectangle clipRectangle, string text, int degrees, Font font, Color brushColor, TextAlignment HAlignment, TextAlignment VAlignment)
   {

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Text.RegularExpressions;
 
-internal struct TextLayoutHelper
+internal partial struct TextLayoutHelper
 {
     #region Draw
 

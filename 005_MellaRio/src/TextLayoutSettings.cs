@@ -3,7 +3,7 @@ using System.Drawing;
 /// <summary>
 /// Setters store values unchecked.
 /// </summary>
-internal class TextLayoutSettings
+internal partial class TextLayoutSettings
 {
     /// <summary>
     /// Until a setter runs, both alignments stay StringAlignment.Near, the enum's zero value.

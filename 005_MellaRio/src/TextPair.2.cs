@@ -1,7 +1,7 @@
 /// <summary>
 /// Two independent strings; either may be null.
 /// </summary>
-internal class TextPair
+internal partial class TextPair
 {
 	internal string First;
 

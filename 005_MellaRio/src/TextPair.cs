@@ -1,4 +1,4 @@
-class TextPair
+partial class TextPair
   {
     internal string FirstValue;
     internal string SecondValue;

@@ -9,7 +9,7 @@ using System.Drawing.Imaging;
 using MellaRio.Core;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class TextUtilities
+internal partial class TextUtilities
 {
 	/// <summary>
 	/// Splits a line at the separator. Lines that hold quotes are scanned but yield null.

@@ -8,7 +8,7 @@ using System.Text.RegularExpressions;
 using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class TextUtilities
+internal partial class TextUtilities
 {
 	internal static string[] SplitQuoted(string text, char separator)
 	{

@@ -10,7 +10,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 /// <summary>
 /// Utility functions.
 /// </summary>
-internal class TextUtilities {
+internal partial class TextUtilities {
     internal static string[] SplitQuotedLine(string line, char separator) {
         if (line.IndexOf('"') == -1) {
             return line.Split(new char[] { separator });

@@ -5,7 +5,7 @@ using System.IO;
 using System.Text;
 using System.Text.RegularExpressions;
 
-internal class TextUtilities
+internal partial class TextUtilities
 {
 	internal static string[] SplitRespectingQuotes(string text, char separator)
 	{

@@ -1,4 +1,4 @@
-internal class TreeNode
+internal partial class TreeNode
 {
     // Fields
     private NodeOwner owner;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-internal class TreeNode
+internal partial class TreeNode
 {
 	private TreeNode parent;
 

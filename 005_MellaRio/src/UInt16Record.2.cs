@@ -11,7 +11,7 @@ using MellaRio.Core.Parser.Biff_Records;
 [CLSCompliant(false)]
 [RecordType(TBIFFRecord.VCenter)]
 [RecordType(TBIFFRecord.HCenter)]
-internal class UInt16Record : BiffRecordRaw
+internal partial class UInt16Record : BiffRecordRaw
 {
     [FieldLayout(0, 2)]
     private ushort m_value;

@@ -5,7 +5,7 @@ using MellaRio.Core.Parser.Biff_Records;
 
 [RecordType(TBIFFRecord.StreamId)]
 [CLSCompliant(false)]
-internal class UInt16Record : BiffRecordRaw, IRecordStorage
+internal partial class UInt16Record : BiffRecordRaw, IRecordStorage
 {
     private const int DefaultRecordSize = 2;
 

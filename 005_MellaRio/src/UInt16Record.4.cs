@@ -5,7 +5,7 @@ using MellaRio.Core.Parser.Biff_Records;
 
 [CLSCompliant(false)]
 [BiffRecord(TBIFFRecord.RefMode)]
-internal class UInt16Record : BiffRecordRaw
+internal partial class UInt16Record : BiffRecordRaw
 {
 	private const int DefaultRecordSize = 2;
 

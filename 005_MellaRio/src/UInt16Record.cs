@@ -5,7 +5,7 @@ using MellaRio.Core.Parser.Biff_Records;
 
 [CLSCompliant(false)]
 [RecordType(TBIFFRecord.StreamId)]
-internal class UInt16Record : BiffRecordRaw, IRecordStorage
+internal partial class UInt16Record : BiffRecordRaw, IRecordStorage
 {
     #region Consts
     private const int DEF_HEADER_SIZE = 2;

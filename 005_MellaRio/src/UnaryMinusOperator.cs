@@ -1,4 +1,4 @@
-internal class UnaryMinusOperator : UnaryOperatorBase
+internal partial class UnaryMinusOperator : UnaryOperatorBase
 {
       [System.Runtime.CompilerServices.SpecialName]
       public override byte GetTokenId()

@@ -75,7 +75,7 @@ internal class UnaryPlusOperator : UnaryOperatorBase
 		return value;
 	}
 }
-internal class UnaryMinusOperator : UnaryOperatorBase
+internal partial class UnaryMinusOperator : UnaryOperatorBase
 {
 	public override byte TypeCode()
 	{

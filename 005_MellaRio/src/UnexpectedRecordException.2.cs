@@ -1,7 +1,7 @@
 using System;
 
 [Serializable]
-internal class UnexpectedRecordException : ApplicationException
+internal partial class UnexpectedRecordException : ApplicationException
 {
     #region Fields
 

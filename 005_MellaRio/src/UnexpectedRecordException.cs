@@ -1,7 +1,7 @@
 using System;
 
 [Serializable]
-internal class UnexpectedRecordException : ApplicationException {
+internal partial class UnexpectedRecordException : ApplicationException {
     private const string DefaultMessage = "Unexpected record.";
 
     private const string MessageFormat = "Unexpected record {0}.";

@@ -160,7 +160,7 @@ internal class CryptoEngine
 
 
 
-internal class EntryCollection2 : System.Collections.CollectionBase
+internal partial class EntryCollection2 : System.Collections.CollectionBase
 {
 
     internal EntryCollection2()

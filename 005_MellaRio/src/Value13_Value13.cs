@@ -42,14 +42,14 @@ internal class SearchableList
 	}
 }
 
-internal class NamePair
+internal partial class NamePair
 {
 	internal string key;
 
 	internal string label;
 }
 
-internal class StringPair
+internal partial class StringPair
 {
 	internal string key;
 

@@ -7,7 +7,7 @@ using System.Threading;
 
 using Record = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator;
 
-internal class ValueConverter2
+internal partial class ValueConverter2
 {
     internal static int GetTextLength(string text)
     {

@@ -4,7 +4,7 @@ using LanvoDex;
 using LanvoDex.Tables;
 using LanvoDex.Widget;
 using LanvoDex.Exporting.XPS.Schema;
-internal class ValueConverter2
+internal partial class ValueConverter2
 {
 	/// <summary>
 	/// Returns a boxed double for double, int or DateTime values and null for any other type,

@@ -5,7 +5,7 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class ValueConverter3
+internal partial class ValueConverter3
 {
   private static readonly string[] formatPatterns;
 

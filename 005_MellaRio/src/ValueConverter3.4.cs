@@ -7,7 +7,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 /// <summary>
 /// Helper methods for conversions, streams and argument checks.
 /// </summary>
-internal class ValueConverter3
+internal partial class ValueConverter3
 {
     #region Consts
 

@@ -1,4 +1,4 @@
-internal class ValueConverter3
+internal partial class ValueConverter3
 {
 	internal static long ToInt64(object value)
 	{

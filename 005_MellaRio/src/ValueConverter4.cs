@@ -1,4 +1,4 @@
-internal class ValueConverter4
+internal partial class ValueConverter4
 {
 	/// <summary>
 	/// Accepts only boxed long, int or short; any other boxed type fails the cast.

@@ -1,5 +1,5 @@
 using System.Text;
-internal class ValueGrid : AreaTokenBase
+internal partial class ValueGrid : AreaTokenBase
 {
 	private Cell[][] cells;
 	public ValueGrid(Cell[][] values)

@@ -3,7 +3,7 @@ using System.Collections;
 /// <summary>
 /// One key and every row index added under it, in arrival order.
 /// </summary>
-internal class ValueGroup
+internal partial class ValueGroup
 {
 	internal object Key;
 

@@ -3,7 +3,7 @@ using System.Collections;
 /// <summary>
 /// One distinct value and every id that was added with it.
 /// </summary>
-internal class ValueGroup
+internal partial class ValueGroup
 {
 	internal object Value;
 

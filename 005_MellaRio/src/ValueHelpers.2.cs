@@ -3,7 +3,7 @@ using System.Collections;
 using System.Globalization;
 using System.Text;
 
-class ValueHelpers
+partial class ValueHelpers
 {
   internal static bool IsRangeMatch(RowSource A_0, WorkbookContext A_1)
   {

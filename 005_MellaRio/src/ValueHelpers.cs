@@ -1,6 +1,6 @@
 using System;
 
-internal class ValueHelpers
+internal partial class ValueHelpers
 {
     internal static CodeKind MapParseResult(int code, CodeKind defaultKind)
     {

@@ -1,6 +1,6 @@
 using System;
 
-internal class ValuePacket : PacketBase
+internal partial class ValuePacket : PacketBase
 {
 	/// <summary>
 	/// Builds the 22-byte split settings of a pie-of-pie or bar-of-pie chart.

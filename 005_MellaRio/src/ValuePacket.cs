@@ -1,5 +1,5 @@
 using System;
-internal class ValuePacket : PacketBase
+internal partial class ValuePacket : PacketBase
 {
     /// <summary>
     /// The value is truncated to 16 bits, stored little-endian.

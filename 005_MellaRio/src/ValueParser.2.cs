@@ -3,7 +3,7 @@ using System.Collections;
 
 using StringTable = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator;
 
-internal abstract class ValueParser
+internal abstract partial class ValueParser
 {
 	public const int SmallArrayLimit = 7;
 

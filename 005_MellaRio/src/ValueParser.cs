@@ -4,7 +4,7 @@ using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
 using System.Xml;
 
-internal class ValueParser
+internal partial class ValueParser
 {
 	/// <summary>
 	/// Unlike the signed parsers, byte, ushort and uint accept only surrounding whitespace, not a

@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 
-internal abstract class ValueWriterBase : IRecordWriter
+internal abstract partial class ValueWriterBase : IRecordWriter
 {
     protected ColorValueParser Source;
 

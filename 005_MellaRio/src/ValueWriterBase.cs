@@ -1,5 +1,5 @@
 using System;
-internal abstract class ValueWriterBase : Branch
+internal abstract partial class ValueWriterBase : Branch
 {
     public abstract CellDataType2 Kind();
     public abstract void Accept(LocaleFormatter formatter);

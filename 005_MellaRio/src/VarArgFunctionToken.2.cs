@@ -17,7 +17,7 @@ using MellaRio.Core.Parser.Biff_Records;
 [Token(FormulaToken.tFunctionVar1)]
 [CLSCompliant(false)]
 [Token(FormulaToken.tFunctionVar3)]
-internal class VarArgFunctionToken : FunctionToken
+internal partial class VarArgFunctionToken : FunctionToken
 {
     #region Constructors
 

@@ -11,7 +11,7 @@ using MellaRio.Core.Parser.Biff_Records.Formula;
 [FormulaTokenAttribute(FormulaToken.tFunctionVar1)]
 [FormulaTokenAttribute(FormulaToken.tFunctionVar2)]
 [FormulaTokenAttribute(FormulaToken.tFunctionVar3)]
-internal class VarArgFunctionToken : FunctionToken
+internal partial class VarArgFunctionToken : FunctionToken
 {
     #region .ctor
 

@@ -11,7 +11,7 @@ using MellaRio.Core.Spreadsheet;
 [FormulaSubToken(FormulaToken.tFunctionVar1)]
 [FormulaSubToken(FormulaToken.tFunctionVar2)]
 [FormulaSubToken(FormulaToken.tFunctionVar3)]
-class VariableFunctionToken : FunctionToken
+partial class VariableFunctionToken : FunctionToken
 {
     public VariableFunctionToken(DataProvider defStream, int length, ExcelVersion version)
         : base(defStream, length, version)

@@ -11,7 +11,7 @@ using MellaRio.Core.Spreadsheet;
 [FormulaToken(FormulaToken.tFunctionVar2)]
 [FormulaToken(FormulaToken.tFunctionVar3)]
 [FormulaToken(FormulaToken.tFunctionVar1)]
-internal class VariableFunctionToken : FunctionToken
+internal partial class VariableFunctionToken : FunctionToken
 {
     #region Constructors
     public VariableFunctionToken(DataProvider arrData, int iOffset, ExcelVersion version)

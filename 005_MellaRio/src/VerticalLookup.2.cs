@@ -1,6 +1,6 @@
 using System;
 
-internal class VerticalLookup
+internal partial class VerticalLookup
 {
     internal static object EvaluateNode(WorkbookContext context, FormulaToken node, CellRecord2 cell)
     {

@@ -1,6 +1,6 @@
 using System;
 
-internal class VerticalLookup
+internal partial class VerticalLookup
 {
 	internal static object EvaluateLookup(EvalContext context, DecodeState token, Cell5 cell)
 	{

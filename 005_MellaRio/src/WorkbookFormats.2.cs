@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 
-internal class WorkbookFormats
+internal partial class WorkbookFormats
 {
     private static Dictionary<string, int> extensionKinds;
 

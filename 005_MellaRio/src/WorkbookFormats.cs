@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 
-internal class WorkbookFormats
+internal partial class WorkbookFormats
 {
     private static Dictionary<string, int> extensionVersions;
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-internal class WorkbookGlobalsWriter
+internal partial class WorkbookGlobalsWriter
 {
     private const int StyleKeySeed = 9;
 

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using MellaRio.Core.Spreadsheet.Collections;
 
-class WorkbookGlobalsWriter
+partial class WorkbookGlobalsWriter
 {
     private WorkbookContext3 context;
     private Workbook2 workbook;

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-internal class WorkbookPackageWriter
+internal partial class WorkbookPackageWriter
 {
 	internal Workbook2 workbook;
 

@@ -3,7 +3,7 @@ using System.IO;
 using System.Xml;
 using System.Collections;
 
-internal class WorkbookPackageWriter
+internal partial class WorkbookPackageWriter
 {
 	private Workbook3 workbook;
 	private Stream stream;

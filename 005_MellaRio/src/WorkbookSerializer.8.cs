@@ -1,4 +1,4 @@
-internal class WorkbookSerializer
+internal partial class WorkbookSerializer
 {
     private FormulaRecord record;
     private System.IO.MemoryStream stream;

@@ -3,7 +3,7 @@ using System.Collections;
 using System.IO;
 using System.Xml;
 
-internal class WorkbookWriter
+internal partial class WorkbookWriter
 {
 	private WorkbookContext3				context;
 	private Stream			stream;

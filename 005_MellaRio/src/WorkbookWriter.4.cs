@@ -3,7 +3,7 @@ using System.IO;
 using MellaRio.Core.Spreadsheet.Collections;
 
 //***********************
-internal class WorkbookWriter {
+internal partial class WorkbookWriter {
 
     private CellBuilder builtInProperties;
     private CellFactory customProperties;

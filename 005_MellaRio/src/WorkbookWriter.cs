@@ -6,7 +6,7 @@ using System.IO;
 /// Builds one workbook-level record stream in memory, then hands it to the package writer under a
 /// given part name; each instance is single-use because Save drops the buffer.
 /// </summary>
-internal class WorkbookWriter
+internal partial class WorkbookWriter
 {
     private WorkbookContext context;
 

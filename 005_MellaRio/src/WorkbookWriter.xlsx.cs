@@ -7,7 +7,7 @@ using System.Xml;
 
 #endregion
 
-internal class WorkbookWriter
+internal partial class WorkbookWriter
 {
     private System.Xml.XmlTextWriter writer;
     private WorkbookModel workbook;

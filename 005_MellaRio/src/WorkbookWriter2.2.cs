@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Xml;
 
-internal class WorkbookWriter2 {
+internal partial class WorkbookWriter2 {
     internal WorkbookContext3 context;
 
     internal CodeLengthTable codeLengths;

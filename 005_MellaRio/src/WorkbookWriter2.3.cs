@@ -3,7 +3,7 @@ using System.Collections;
 using System.Xml;
 using System.IO;
 
-internal class WorkbookWriter2
+internal partial class WorkbookWriter2
 {
 	private EvaluationContext context;
 

@@ -1,6 +1,6 @@
 using System.IO;
 
-internal class WorkbookWriter2
+internal partial class WorkbookWriter2
 {
     private CellEntry2 entry;
     private MemoryStream stream;

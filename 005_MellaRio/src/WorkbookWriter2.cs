@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Globalization;
 
-internal class WorkbookWriter2 : BinaryWriterBase
+internal partial class WorkbookWriter2 : BinaryWriterBase
 {
 	private ArrayList sharedFormulaCells;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Xml;
 
-internal class WorkbookXmlReader
+internal partial class WorkbookXmlReader
 {
 	private Workbook2 workbook;
 	private sprᩞ context;

@@ -14,7 +14,7 @@ using MellaRio.Core.Spreadsheet;
 /// The caller's Skip then moves past that whole element. A handler that reads past its own start
 /// tag must stop on a node that Skip can safely step over.
 /// </summary>
-internal class WorkbookXmlReader : XlsObject
+internal partial class WorkbookXmlReader : XlsObject
 {
     private const string XmlDeclarationName = "xml";
 

@@ -5,7 +5,7 @@ using System.Xml;
 using MellaRio.Core.Converter.Spreadsheet.PivotTable;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class WorkbookXmlWriter
+internal partial class WorkbookXmlWriter
 {
     private CellBlock2 cellBlock;
 

@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Xml;
 
-class WorkbookXmlWriter
+partial class WorkbookXmlWriter
 {
     private XmlTextWriter writer;
     private ChartModel2 model;

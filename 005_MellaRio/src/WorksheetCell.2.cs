@@ -10,7 +10,7 @@ using MellaRio.Core.Spreadsheet.Charts.Frames;
 using MellaRio.Core.SpreadsheetML.Chart;
 using System.Linq;
 
-internal class WorksheetCell
+internal partial class WorksheetCell
 {
   private int index;
   private CellRange3 richText;

@@ -31,7 +31,7 @@ using MellaRio.Core.Spreadsheet.Charts;
 /// A note attached to one cell; it owns the CellComment shape that draws it, and row and column are
 /// stored as the cell position.
 /// </summary>
-internal class WorksheetCell
+internal partial class WorksheetCell
 {
 	private CellComment comment;
 	private WorksheetCellList owner;

@@ -13,7 +13,7 @@ using MellaRio.Core.Spreadsheet.PivotTables;
 using MellaRio.Core.Spreadsheet.Shapes;
 using MellaRio.Core.Spreadsheet.XmlSerialization;
 
-internal class WorksheetDataHolder : IDisposable
+internal partial class WorksheetDataHolder : IDisposable
 {
     #region Fields
 

@@ -1,7 +1,7 @@
 using System.Globalization;
 using System.Xml;
 
-internal class WorksheetPartReader {
+internal partial class WorksheetPartReader {
     private AuxStore auxStore;
     private string mainNamespace;
     private string relationshipNamespace;

@@ -3,7 +3,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 using MellaRio.Core.Spreadsheet.Charts;
 
 
-internal class WorksheetPartReader
+internal partial class WorksheetPartReader
 {
     // Fields
     private WorksheetModel owner;

@@ -3,7 +3,7 @@ using System.IO;
 using System.Xml;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class WorksheetPartReader
+internal partial class WorksheetPartReader
 {
     private Workbook3 workbook;
     private ReferenceTables tables;

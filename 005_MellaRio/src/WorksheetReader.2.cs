@@ -1,4 +1,4 @@
-internal class WorksheetReader
+internal partial class WorksheetReader
 {
     private RecordTable2 recordTable;
     private string worksheetNamespace;

@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Xml;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class WorksheetReader
+internal partial class WorksheetReader
 {
   private LoadContext context;
   private WorkbookContext workbook;

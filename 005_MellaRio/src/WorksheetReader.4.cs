@@ -5,7 +5,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 /// <summary>
 /// Reads the worksheet part
 /// </summary>
-internal class WorksheetReader
+internal partial class WorksheetReader
 {
     #region Fields
 

@@ -5,7 +5,7 @@ using System.Linq;
 using System.Text;
 using System.Xml;
 
-class WorksheetReader
+partial class WorksheetReader
 {
 	XmlTextReader reader;
 	WorkbookContext4 context;

@@ -1,4 +1,4 @@
-internal class WorksheetRecord : CellFormat
+internal partial class WorksheetRecord : CellFormat
 {
     internal WorksheetRecord(Workbook workbook, object parent)
         : base((WorkbookOwner)workbook, parent)

@@ -1,4 +1,4 @@
-internal class WorksheetRecord
+internal partial class WorksheetRecord
 {
     private string name = "";
     private Workbook2 cellTable;

@@ -6,7 +6,7 @@ using System.Text.RegularExpressions;
 using System.Xml;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class WorksheetXmlParser
+internal partial class WorksheetXmlParser
 {
     #region Fields
 

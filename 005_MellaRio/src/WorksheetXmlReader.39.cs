@@ -5,7 +5,7 @@ using System.Text;
 using System.Xml;
 using MellaRio.Core.Parser.Biff_Records;
 
-internal class WorksheetXmlReader
+internal partial class WorksheetXmlReader
 {
 	private WorkbookContext3 context;
 

@@ -6,7 +6,7 @@ using System.Xml;
 using MellaRio.Core.Spreadsheet.Collections;
 
 #nullable disable
-internal class WorksheetXmlReader
+internal partial class WorksheetXmlReader
 {
     private RecordTable6 table;
     private string mainNamespace;

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Xml;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class WorksheetXmlReader2
+internal partial class WorksheetXmlReader2
 {
     private XmlTextReader reader;
     private WorkbookContext context;

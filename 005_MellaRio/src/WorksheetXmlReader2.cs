@@ -8,7 +8,7 @@ using System.Xml;
 /// <summary>
 /// Reads style and number format definitions from an XML document.
 /// </summary>
-internal class WorksheetXmlReader2
+internal partial class WorksheetXmlReader2
 {
 
 		#region #Fields

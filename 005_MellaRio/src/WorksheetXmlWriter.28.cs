@@ -13,7 +13,7 @@ using MellaRio.Core.Spreadsheet.Shapes;
 using MellaRio.Core.Spreadsheet.Shapes.Freeform;
 using MellaRio.Core.Spreadsheet.Collections.Generic;
 
-internal class WorksheetXmlWriter
+internal partial class WorksheetXmlWriter
 {
 	public enum CellType
 	{

@@ -7,7 +7,7 @@ using MellaRio.Core;
 using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class WorksheetXmlWriter
+internal partial class WorksheetXmlWriter
 {
 	internal WorksheetXmlWriter(ExportContext exportContext)
 	{

@@ -1,4 +1,4 @@
-internal class WorksheetXmlWriter
+internal partial class WorksheetXmlWriter
 {
 	private sprḓ owner;
 

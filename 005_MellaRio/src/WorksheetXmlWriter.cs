@@ -2,7 +2,7 @@ using System.Collections;
 using System.Xml;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class WorksheetXmlWriter
+internal partial class WorksheetXmlWriter
 {
 	private FilePath filePath;
 

@@ -1,6 +1,6 @@
 using System.Drawing;
 
-internal class WorksheetXmlWriter2
+internal partial class WorksheetXmlWriter2
 {
     private System.Xml.XmlTextWriter writer;
 

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Globalization;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class WorksheetXmlWriter2 {
+internal partial class WorksheetXmlWriter2 {
     private WorkbookContext3 context;
     private WorkbookWriter2 workbookWriter;
 

@@ -1,6 +1,6 @@
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class WorksheetXmlWriter3
+internal partial class WorksheetXmlWriter3
 {
 	private Workbook2 workbook;
 

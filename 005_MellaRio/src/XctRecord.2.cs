@@ -4,7 +4,7 @@ using MellaRio.Core.Parser.Biff_Records;
 using TBIFFRecord = MellaRio.Core.Parser.Biff_Records.TBIFFRecord;
 
 [CLSCompliant(false),RecordTypeAttribute2(TBIFFRecord.XCT)]
-internal class XctRecord : BiffRecordRaw
+internal partial class XctRecord : BiffRecordRaw
 {
 	private const int RecordSize = 4;
 

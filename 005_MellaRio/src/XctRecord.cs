@@ -4,7 +4,7 @@ using MellaRio.Core.Parser.Biff_Records;
 
 [CLSCompliant(false)]
 [RecordType(TBIFFRecord.XCT)]
-internal class XctRecord : BiffRecordRaw
+internal partial class XctRecord : BiffRecordRaw
 {
 	#region Constants
 

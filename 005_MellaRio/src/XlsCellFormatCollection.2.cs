@@ -5,7 +5,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 using MellaRio.Core;
 using MellaRio;
 
-internal class XlsCellFormatCollection : CollectionExtended<CellFormat>, ICloneParent
+internal partial class XlsCellFormatCollection : CollectionExtended<CellFormat>, ICloneParent
 {
 	private Dictionary<CellFormat, CellFormat> m_dicAllXF;
 

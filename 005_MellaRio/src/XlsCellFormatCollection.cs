@@ -7,7 +7,7 @@ using MellaRio.Core;
 using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class XlsCellFormatCollection : CollectionExtended<CellFormat>, ICloneParent
+internal partial class XlsCellFormatCollection : CollectionExtended<CellFormat>, ICloneParent
 {
     private Dictionary<CellFormat, CellFormat> hashedFormats;
 

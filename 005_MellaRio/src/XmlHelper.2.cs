@@ -4,7 +4,7 @@ using System.IO;
 using System.Text;
 using System.Xml;
 
-internal class XmlHelper
+internal partial class XmlHelper
 {
 	private XmlHelper()
 	{

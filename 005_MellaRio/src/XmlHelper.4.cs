@@ -6,7 +6,7 @@ using System.IO;
 using System.Xml;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal abstract class XmlHelper
+internal abstract partial class XmlHelper
 {
     protected XmlHelper()
     {

@@ -1,6 +1,6 @@
 using System.Xml;
 
-internal class XmlHelper
+internal partial class XmlHelper
 {
 	internal static XmlDocument LoadDocumentFromPath(string path)
 	{

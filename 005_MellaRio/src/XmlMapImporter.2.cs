@@ -3,7 +3,7 @@ using System.Collections;
 using System.Xml;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class XmlMapImporter
+internal partial class XmlMapImporter
 {
 	internal static int MaxLevel = 0;
 

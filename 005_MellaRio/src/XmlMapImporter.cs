@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Xml;
 
-internal class XmlMapImporter
+internal partial class XmlMapImporter
 {
 	internal static int MaxLevel = 0;
 

@@ -3,7 +3,7 @@ using System.Collections;
 using System;
 using MellaRio.Core.Spreadsheet.Collections;
 
-class XmlRecordReader
+partial class XmlRecordReader
 {
     RecordTable2	table;
 

@@ -2,7 +2,7 @@ using System.Collections;
 using System.Xml;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class XmlRecordReader
+internal partial class XmlRecordReader
 {
 	private static string namespaceUri;
 

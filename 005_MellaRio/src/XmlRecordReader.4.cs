@@ -1,4 +1,4 @@
-internal class XmlRecordReader {
+internal partial class XmlRecordReader {
     private AuxStore auxStore;
     private string namespaceUri;
     private RecordStore recordStore;

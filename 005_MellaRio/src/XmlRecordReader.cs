@@ -2,7 +2,7 @@ using System;
 using System.Xml;
 using System.Globalization;
 
-internal class XmlRecordReader {
+internal partial class XmlRecordReader {
     RecordTable6 table;
     string firstNamespace;
     string secondNamespace;

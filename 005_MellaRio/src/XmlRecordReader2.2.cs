@@ -2,7 +2,7 @@ using System.Collections;
 using System.Text;
 using System.Xml;
 
-internal class XmlRecordReader2
+internal partial class XmlRecordReader2
 {
     private XmlTextReader reader;
     private ReferenceTables tables;

@@ -1,7 +1,7 @@
 using System;
 using System.Xml;
 
-internal class XmlRecordReader2
+internal partial class XmlRecordReader2
 {
 	private RecordTable2 table;
 	private string namespaceURI;

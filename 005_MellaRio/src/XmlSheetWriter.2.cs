@@ -2,7 +2,7 @@ using System.Collections;
 using System.Xml;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class XmlSheetWriter
+internal partial class XmlSheetWriter
 {
 	private Workbook2 m_book;
 

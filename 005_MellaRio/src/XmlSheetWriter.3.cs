@@ -2,7 +2,7 @@ using System.Xml.XPath;
 using System.Xml;
 using System.Linq;
 using System;
-class XmlSheetWriter
+partial class XmlSheetWriter
 {
     EvaluationContext2 ihc;
     WorkbookPackageWriter package;

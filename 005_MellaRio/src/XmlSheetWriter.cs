@@ -1,7 +1,7 @@
 using System;
 using System.Xml;
 
-internal class XmlSheetWriter
+internal partial class XmlSheetWriter
 {
     private EvaluationContext context;
     private ExportContext2 exportContext;

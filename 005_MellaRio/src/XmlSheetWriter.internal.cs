@@ -3,7 +3,7 @@ using System.Xml;
 using System.Collections;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class XmlSheetWriter
+internal partial class XmlSheetWriter
 {
     private XmlTextWriter writer;
 

@@ -6,7 +6,7 @@ using Spire.Compression;
 /// <summary>
 /// Zip archive holding a list of entries.
 /// </summary>
-internal class ZipArchive : IDisposable
+internal partial class ZipArchive : IDisposable
 {
 	// an entries list
     private List<ZipEntry> _packageList = new List<ZipEntry>();

@@ -7,7 +7,7 @@ using Sys = System;
 /// This class represents a zip archive.
 /// You can use this class to create, read, or update zip files.
 /// </summary>
-internal class ZipArchive : IDisposable
+internal partial class ZipArchive : IDisposable
 {
     #region private members
     /// <summary>

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text.RegularExpressions;
 
-internal class ZipArchive : IDisposable
+internal partial class ZipArchive : IDisposable
 {
     private const uint HEADER_EOCD = 0x06054B50;
     private const int HEADER_CD = 0x02014B50;

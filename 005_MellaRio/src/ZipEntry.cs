@@ -8,7 +8,7 @@ using GeneralPurposeBitFlags = Spire.Compression.Zip.GeneralPurposeBitFlags;
 using CompressionMode = System.IO.Compression.CompressionMode;
 using DeflateStream = System.IO.Compression.DeflateStream;
 
-internal class ZipEntry : IDisposable
+internal partial class ZipEntry : IDisposable
     {
         string fileName;
         uint crc32;

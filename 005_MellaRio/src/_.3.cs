@@ -1,4 +1,4 @@
-internal class SmileyFaceShape : ShapeBase2
+internal partial class SmileyFaceShape : ShapeBase2
 {
     internal SmileyFaceShape(RenderContext2 context, float left, float top, spr័ shapeData) : base(context, left, top, shapeData)
     {

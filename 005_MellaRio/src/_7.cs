@@ -112,7 +112,7 @@ internal class BezierArcShape : ShapeRenderer6
 /// Accent border callout with one pointer line, described on a 21600 x 21600 grid and drawn by a
 /// generic geometry renderer.
 /// </summary>
-internal class BorderCalloutShape : ShapeRenderer6
+internal partial class BorderCalloutShape : ShapeRenderer6
 {
 	/// <summary>
 	/// Coordinates at int.MinValue and just above it do not address the grid; they refer to

@@ -2,7 +2,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 using System;
 using System.IO;
 
-internal class BinaryRecordReader
+internal partial class BinaryRecordReader
 {
 	internal MemoryStream baseStream;
 

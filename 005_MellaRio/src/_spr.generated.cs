@@ -2,7 +2,7 @@
 /// Cell-by-cell helpers over two-level tables (an array of row arrays). Most methods read the width
 /// from row 0, so callers must pass tables whose first row is present and non-empty.
 /// </summary>
-internal class ArrayOperations {
+internal partial class ArrayOperations {
     /// <summary>
     /// Both arrays must be non-null. Arrays of different length are unequal without reading any
     /// bytes.

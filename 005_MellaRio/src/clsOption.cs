@@ -4,7 +4,7 @@ using System;
 /// Property bag. The getter and setter names do not match the field names, so go by the field each
 /// one reads.
 /// </summary>
-class CellStyle2
+partial class CellStyle2
 {
     private bool regex;
     private TextAlignment3 matchType;

@@ -1,6 +1,6 @@
 using System;
 
-internal class FormatSettings
+internal partial class FormatSettings
 {
 	internal FormatSettings()
 	{

@@ -62,7 +62,7 @@ Mode3 = 3,
 Mode4 = 4,
 Mode5 = 5
 }
-internal interface ITextStyle : IDisposable
+internal partial interface ITextStyle : IDisposable
 {
 [SpecialName]
 AnchorKind Anchor();
@@ -235,7 +235,7 @@ double ConvertToPoints(double value);
 void OpenFile(string path);
 double ConvertUnits(double value, MellaRio.MeasureUnits fromUnit, MellaRio.MeasureUnits toUnit);
 }
-internal interface IGradientFill : MellaRio.Core.IShapeFill
+internal partial interface IGradientFill : MellaRio.Core.IShapeFill
 {
 bool Tile
 {

@@ -7,7 +7,7 @@ using MellaRio.Core.Spreadsheet;
 using System.Text;
 using System.Globalization;
 
-internal class CellWriter
+internal partial class CellWriter
 {
 	private int maxRowIndex = 1048575;
 

@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using System.IO;
 
-class HeaderFooterTokenParser : HeaderFooterTokenBase {
+partial class HeaderFooterTokenParser : HeaderFooterTokenBase {
 	public HeaderFooterTokenParser(HeaderFooterContext context) { Context = context; }
 
 	public override ParseResult ConsumeToken(ref string token) {

@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 
-internal class StringCodec
+internal partial class StringCodec
 {
     /// <summary>
     /// When compressed, each stored byte is the low byte of a UTF-16 unit and the high byte is

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-internal class PictureFill : IFillSettings
+internal partial class PictureFill : IFillSettings
 {
     private Image image;
     private int layer;
@@ -294,7 +294,7 @@ internal class PictureFill : IFillSettings
     }
 }
 
-internal class ValueConverter4
+internal partial class ValueConverter4
 {
     /// <summary>
     /// Ints are widened to double and dates are turned into serial numbers for the chosen date

@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Text;
 
-internal class ElementCollection : CollectionBase
+internal partial class ElementCollection : CollectionBase
 {
 	private object m_clsParent;
 
@@ -42,7 +42,7 @@ internal class ElementCollection : CollectionBase
 	}
 }
 
-internal class CacheState
+internal partial class CacheState
 {
 	private ArrayList m_arrChildren;
 

@@ -456,7 +456,7 @@ internal struct NativeHandlePair
     public IntPtr Upper;
 }
 
-internal interface IAxisOptions
+internal partial interface IAxisOptions
 {
     double Scale { get; set; }
 
@@ -465,7 +465,7 @@ internal interface IAxisOptions
 
 [Guid("0000013b-0000-0000-c000-000000000046")]
 [CLSCompliant(false)]
-internal interface IComEnumerator
+internal partial interface IComEnumerator
 {
     void Next(uint count, out IComItem item, out uint fetched);
 

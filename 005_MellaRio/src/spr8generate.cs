@@ -1,5 +1,5 @@
 [System.Serializable]
-internal class ValueGrid : MellaRio.Calculation.IFormulaEngine, System.Runtime.Serialization.ISerializable
+internal partial class ValueGrid : MellaRio.Calculation.IFormulaEngine, System.Runtime.Serialization.ISerializable
 {
     internal object[,] Values = null;
     [System.ThreadStatic]

@@ -457,7 +457,7 @@ internal class GlyphTableSubsetter
     }
 }
 
-internal class PathConverter
+internal partial class PathConverter
 {
     internal static sprᶂ ConvertPath(
         System.Drawing.Drawing2D.GraphicsPath path, CoordinateMapper mapper)

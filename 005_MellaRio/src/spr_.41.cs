@@ -4,7 +4,7 @@ using MellaRio.Core;
 using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class spr᩻ : __nb467d377b5dd617bdccac8a2
+internal partial class spr᩻ : __nb467d377b5dd617bdccac8a2
 {
     /// <summary>
     /// Builds the print information of a cell

@@ -7,7 +7,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 
 [CLSCompliant(false)]
 [RecordType(TBIFFRecord.MergeCells)]
-internal class MergeCellsRecord : BiffRecordRaw, IRecordStorage
+internal partial class MergeCellsRecord : BiffRecordRaw, IRecordStorage
 {
     public const int MaxRangeCount = 1027;
 
@@ -378,7 +378,7 @@ internal class FnGroupCountRecord : BiffRecordRaw, IRecordStorage
 
 [CLSCompliant(false)]
 [RecordType(TBIFFRecord.ChartSeries)]
-internal class ChartSeriesRecord : BiffRecordRaw, IRecordStorage
+internal partial class ChartSeriesRecord : BiffRecordRaw, IRecordStorage
 {
     #region Enums
     public enum SeriesKind : int

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Drawing;
 using System.Collections;
-class spr᩺ : __n208eb1d30645b263f7582b5b
+partial class spr᩺ : __n208eb1d30645b263f7582b5b
 {
     private sprḩ LayoutDrawingsInRange(sprḩ range, bool renderAll)
     {

@@ -2,7 +2,7 @@ using System;
 using System.Text;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class FormulaParser2 : RecordSlice
+internal partial class FormulaParser2 : RecordSlice
 {
 	public FormulaParser2(byte[] data, int offset)
 		: base(data, offset, 14)

@@ -5,7 +5,7 @@ using MellaRio;
 using MellaRio.Core.Parser.Biff_Records;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class XmlRecordReader
+internal partial class XmlRecordReader
 {
 	#region Private Fields
 

@@ -4,7 +4,7 @@ using System.IO;
 using System.Reflection;
 using System.Text;
 
-internal class ValueHelpers
+internal partial class ValueHelpers
 {
     // Constants
     private const long FileTimeOffsetTicks = 504911232000000000L;
