@@ -8,7 +8,6 @@ using Spire.VBParser;
 using System.Reflection;
 using System.Text;
 using Spire.TransKing.Project.Converter;
-using Spire.TransKing.Assist;
 namespace Spire.TransKing.Project.Converter
 {
 	public class CSharpLanguageConverter : LanguageConverter
@@ -29,7 +28,7 @@ namespace Spire.TransKing.Project.Converter
 		/// <param name="searchData">查找表达式数据</param>
 		/// <param name="Express">要查找的表达式</param>
 		/// <returns>返回委托类型全名</returns>
-		public string GetEventHandlerByAddress(TypeSearchData searchData, string Express)
+		public string GetEventHandlerByAddress(EvaluationContext searchData, string Express)
 		{
 			string methodName = string.Empty;
 			string exchangeExpress = string.Empty;
@@ -49,18 +48,18 @@ namespace Spire.TransKing.Project.Converter
 				}
 				FixExpressIfMethod(Express, ref searchData, new string[]{Express, Express}, ref exchangeExpress);
 			}
-			else if(searchData.FileName.ToLower().StartsWith("me."))
+			else if(searchData.Expression.ToLower().StartsWith("me."))
 			{
-				string namespaceName = GetNamespaceFromString(searchData.FileName);
-				string systemTypeName = GetSystemTypeFromString(searchData.FileName);
+				string namespaceName = GetNamespaceFromString(searchData.Expression);
+				string systemTypeName = GetSystemTypeFromString(searchData.Expression);
 				FixExpressIfMethod(namespaceName, ref searchData, new string[]{namespaceName, systemTypeName}, ref exchangeExpress);
 			}
 			else
 			{
 				string objectTypeName = string.Empty;
-				if(bestCompileUnit.Contains(searchData.FindFileName))
+				if(bestCompileUnit.Contains(searchData.Namespace))
 				{
-					CodeCompileUnit ccu = bestCompileUnit[searchData.FindFileName] as CodeCompileUnit;
+					CodeCompileUnit ccu = bestCompileUnit[searchData.Namespace] as CodeCompileUnit;
 					objectTypeName = GetTypeFromCodeUnit(searchData,ccu,expressArray[0].ToString());
 				}
 				if(objectTypeName == null)
@@ -69,11 +68,11 @@ namespace Spire.TransKing.Project.Converter
 				}
 				FixExpressIfMethod(objectTypeName, ref searchData, expressArray, ref exchangeExpress);
 			}
-			if(searchData.FoundMethodInfo == null)
+			if(searchData.Method == null)
 			{
 				return string.Empty;
 			}
-			foreach(ParameterInfo p in searchData.FoundMethodInfo.GetParameters())
+			foreach(ParameterInfo p in searchData.Method.GetParameters())
 			{
 				if(p.ParameterType.IsSubclassOf(typeof(System.Delegate)))
 				{
@@ -90,7 +89,7 @@ namespace Spire.TransKing.Project.Converter
 		/// <param name="searchData">查找表达式数据</param>
 		/// <param name="Express">要查找的表达式</param>
 		/// <returns>返回事件处理类型名</returns>
-		private string GetEventHandlerByExpress(TypeSearchData searchData, string Express)
+		private string GetEventHandlerByExpress(EvaluationContext searchData, string Express)
 		{
 			string methodName = string.Empty;
 			string exchangeExpress = string.Empty;
@@ -101,7 +100,7 @@ namespace Spire.TransKing.Project.Converter
 			if(Express.StartsWith ("ThisComponent"))
 			{
 				expressArray = exchangeExpress.Split(new char[]{'.'});
-				return GetEventHandlerByExpressArray(searchData.m_mainFormName,expressArray);
+				return GetEventHandlerByExpressArray(searchData.ContextKind,expressArray);
 			}
 			bool isSubFixed = false;
 			expressArray = FixArrayExpressBydot(searchData,exchangeExpress,out isSubFixed);
@@ -109,9 +108,9 @@ namespace Spire.TransKing.Project.Converter
 			{
 				return string.Empty;
 			}
-			if(bestCompileUnit.Contains(searchData.FindFileName))
+			if(bestCompileUnit.Contains(searchData.Namespace))
 			{
-				ccu = (bestCompileUnit[searchData.FindFileName] as CodeCompileUnit);
+				ccu = (bestCompileUnit[searchData.Namespace] as CodeCompileUnit);
 			}
 			objectTypeName = GetTypeFromCodeUnit(searchData,ccu,expressArray[0].ToString());
 			if(objectTypeName == null)
@@ -168,10 +167,10 @@ namespace Spire.TransKing.Project.Converter
 		/// </summary>
 		/// <param name="searchData">查找表达式数据</param>
 		/// <param name="statements">初始化代码</param>
-		public bool myGetInitializationEventHandler(TypeSearchData searchData, out ArrayList statements)
+		public bool myGetInitializationEventHandler(EvaluationContext searchData, out ArrayList statements)
 		{
-			string eventAddress = searchData.m_lowerProjectName;
-			string formName = searchData.m_mainFormName;
+			string eventAddress = searchData.ContextName;
+			string formName = searchData.ContextKind;
 			string methodName = string.Empty;
 			string eventHandlerName = string.Empty;
 			statements = new ArrayList();
@@ -232,7 +231,7 @@ namespace Spire.TransKing.Project.Converter
 		/// </summary>
 		/// <param name="isSubFixed">
 		/// 指出是否对表达式运哪额了转替后的表达式</param>
-		private string[] FixArrayExpressBydot(TypeSearchData typeSearchData, string Express,out bool isSubFixed)
+		private string[] FixArrayExpressBydot(EvaluationContext typeSearchData, string Express,out bool isSubFixed)
 		{
 			bool isSubFixedArray = false;
 			bool isSubFixedPram = false;
@@ -241,8 +240,8 @@ namespace Spire.TransKing.Project.Converter
 			StringBuilder idx = new StringBuilder();
 			ArrayList returnMethodArray = new ArrayList();
 			StringBuilder retMethod = new StringBuilder();
-			TypeSearchData outTypeSerachData;
-			TypeSearchData outIdxTypeSerachData;
+			EvaluationContext outTypeSerachData;
+			EvaluationContext outIdxTypeSerachData;
 			string outIdxName = string.Empty;
 			char chArray;
 			isSubFixed = false;
@@ -273,15 +272,15 @@ namespace Spire.TransKing.Project.Converter
 					isSubFixedArray = false;
 					if(outMethodName.ToString().IndexOf(".item") >= 0)
 					{
-						outTypeSerachData = new TypeSearchData();
+						outTypeSerachData = new EvaluationContext();
 						string outMethName = string.Empty;
-						outTypeSerachData.FileName = outMethodName.ToString().Remove(0,1);
-						outTypeSerachData.FindFileName = typeSearchData.FindFileName;
-						outTypeSerachData.IsTypeConvert = typeSearchData.IsTypeConvert;
-						outTypeSerachData.m_projectName = typeSearchData.m_projectName;
-						outTypeSerachData.m_lowerProjectName = typeSearchData.m_lowerProjectName;
-						outTypeSerachData.m_mainFormName = typeSearchData.m_mainFormName;
-						outTypeSerachData.ImportList = typeSearchData.ImportList;
+						outTypeSerachData.Expression = outMethodName.ToString().Remove(0,1);
+						outTypeSerachData.Namespace = typeSearchData.Namespace;
+						outTypeSerachData.IsQualified = typeSearchData.IsQualified;
+						outTypeSerachData.ContextFlags = typeSearchData.ContextFlags;
+						outTypeSerachData.ContextName = typeSearchData.ContextName;
+						outTypeSerachData.ContextKind = typeSearchData.ContextKind;
+						outTypeSerachData.Imports = typeSearchData.Imports;
 						if(myCheckFieldIsMethod(ref outTypeSerachData, out outMethName))
 						{
 							retMethod = retMethod.Replace(outMethodName.ToString(), "this" + outMethName);
@@ -299,15 +298,15 @@ namespace Spire.TransKing.Project.Converter
 					isSubFixedPram = false;
 					if(idx.ToString().IndexOf(".item") >= 0)
 					{
-						outIdxTypeSerachData = new TypeSearchData();
+						outIdxTypeSerachData = new EvaluationContext();
 						outIdxName = string.Empty;
-						outIdxTypeSerachData.FileName = idx.ToString().Remove(0,1);
-						outIdxTypeSerachData.FindFileName = typeSearchData.FindFileName;
-						outIdxTypeSerachData.IsTypeConvert = false;
-						outIdxTypeSerachData.m_projectName = typeSearchData.m_projectName;
-						outIdxTypeSerachData.m_lowerProjectName = typeSearchData.m_lowerProjectName;
-						outIdxTypeSerachData.m_mainFormName = typeSearchData.m_mainFormName;
-						outIdxTypeSerachData.ImportList = typeSearchData.ImportList;
+						outIdxTypeSerachData.Expression = idx.ToString().Remove(0,1);
+						outIdxTypeSerachData.Namespace = typeSearchData.Namespace;
+						outIdxTypeSerachData.IsQualified = false;
+						outIdxTypeSerachData.ContextFlags = typeSearchData.ContextFlags;
+						outIdxTypeSerachData.ContextName = typeSearchData.ContextName;
+						outIdxTypeSerachData.ContextKind = typeSearchData.ContextKind;
+						outIdxTypeSerachData.Imports = typeSearchData.Imports;
 						if(myCheckFieldIsMethod(ref outIdxTypeSerachData, out outIdxName))
 						{
 							retMethod = retMethod.Replace(idx.ToString(),"this"+ outIdxName);
@@ -335,24 +334,24 @@ namespace Spire.TransKing.Project.Converter
 		/// <summary>
 		/// 检查该字域是否是函数
 		/// </summary>
-		public bool myCheckFieldIsMethod(ref TypeSearchData searchData, out string fixExpress)
+		public bool myCheckFieldIsMethod(ref EvaluationContext searchData, out string fixExpress)
 		{
 			bool isMethod = false;
 			bool isSubFixed = false;
 			string tmpFileName = string.Empty;
 			string[] expressArray = null;
-			string inExpress = searchData.FileName;
+			string inExpress = searchData.Expression;
 			fixExpress = string.Empty;
-			typeNameSearch.ImportList = searchData.ImportList ;
-			if(searchData.FileName.ToLower().StartsWith("me."))
+			typeNameSearch.ImportList = searchData.Imports ;
+			if(searchData.Expression.ToLower().StartsWith("me."))
 			{
-				string namespaceName = GetNamespaceFromString(searchData.FileName);
-				string expressInNameSpace = GetSystemTypeFromString(searchData.FileName);
+				string namespaceName = GetNamespaceFromString(searchData.Expression);
+				string expressInNameSpace = GetSystemTypeFromString(searchData.Expression);
 				return FixExpressIfMethod(namespaceName, ref searchData, new string[]{namespaceName, expressInNameSpace}, ref fixExpress);
 			}
-			if(searchData.FileName.StartsWith("this."))
+			if(searchData.Expression.StartsWith("this."))
 			{
-				inExpress = searchData.FileName.Remove(0,5);
+				inExpress = searchData.Expression.Remove(0,5);
 				fixExpress = fixExpress+"this.";
 			}
 			expressArray = FixArrayExpressBydot(searchData,inExpress,out isSubFixed);
@@ -365,10 +364,10 @@ namespace Spire.TransKing.Project.Converter
 			{
 				return false;
 			}
-			if(bestCompileUnit.Contains(searchData.FindFileName))
+			if(bestCompileUnit.Contains(searchData.Namespace))
 			{
 				CodeCompileUnit bestCompileUnit_tmp = null;
-				bestCompileUnit_tmp = bestCompileUnit[searchData.FindFileName] as CodeCompileUnit;
+				bestCompileUnit_tmp = bestCompileUnit[searchData.Namespace] as CodeCompileUnit;
 				tmpFileName  = GetTypeFromCodeUnit(searchData,bestCompileUnit_tmp, expressArray[0].ToString());
 			}
 			if(tmpFileName != null)
@@ -376,15 +375,15 @@ namespace Spire.TransKing.Project.Converter
 				isMethod = FixExpressIfMethod(tmpFileName, ref searchData, expressArray, ref fixExpress) || isSubFixed;
 				if(!isMethod)
 				{
-					fixExpress = searchData.FileName;
+					fixExpress = searchData.Expression;
 				}
 				return isMethod;
 			}
-			if(searchData.ImportList == null)
+			if(searchData.Imports == null)
 			{
 				return isMethod;
 			}
-			foreach (string s in searchData.ImportList)
+			foreach (string s in searchData.Imports)
 			{
 				typeNameSearch.SearchType = s + "." + expressArray[0].ToString();
 				typeNameSearch.PerformTask();
@@ -397,7 +396,7 @@ namespace Spire.TransKing.Project.Converter
 										   expressArray, ref fixExpress) || isSubFixed;
 						if(!isMethod)
 						{
-							fixExpress = searchData.FileName;
+							fixExpress = searchData.Expression;
 						}
 						return isMethod;
 					}
@@ -406,12 +405,12 @@ namespace Spire.TransKing.Project.Converter
 			return isMethod;
 		}
 
-		protected bool FixExpressIfMethod(string tyeName, ref TypeSearchData SearchData, string[] expressList, ref string fixedExpress)
+		protected bool FixExpressIfMethod(string tyeName, ref EvaluationContext SearchData, string[] expressList, ref string fixedExpress)
 		{
 			bool isFound = false;
 			LanguageConverter.ReturnDataType returnTypeAddress;
 			LanguageConverter.ReturnDataType tmpReturnTypeAddress;
-			bool isVariable = SearchData.IsTypeConvert;
+			bool isVariable = SearchData.IsQualified;
 			returnTypeAddress = SearchTypeByName(tyeName);
 			if(returnTypeAddress.sysType == null && returnTypeAddress.sysTypeName.Equals(string.Empty))
 			{
@@ -427,8 +426,8 @@ namespace Spire.TransKing.Project.Converter
 			}
 			if(expressList.Length == 1 && isVariable)
 			{
-				SearchData.IsSuspendSearch = true;
-				SearchData.IsTypeConvert = false;
+				SearchData.Resolved = true;
+				SearchData.IsQualified = false;
 				return true;
 			}
 			for(int i = 1; i < expressList.Length; i++)
@@ -467,7 +466,7 @@ namespace Spire.TransKing.Project.Converter
 					{
 						if(i == expressList.Length-1 && isVariable)
 						{
-							SearchData.FoundMethodInfo = tmpReturnTypeAddress.FoundMethodInfo;
+							SearchData.Method = tmpReturnTypeAddress.FoundMethodInfo;
 							return isFound;
 						}
 						isFound = true;
@@ -483,8 +482,8 @@ namespace Spire.TransKing.Project.Converter
 						if(i == expressList.Length-1 && isVariable &&
 						   (tmpReturnTypeAddress.sysType != null || !tmpReturnTypeAddress.sysTypeName.Equals(string.Empty)))
 						{
-							SearchData.IsSuspendSearch = true;
-							SearchData.IsTypeConvert = false;
+							SearchData.Resolved = true;
+							SearchData.IsQualified = false;
 						}
 					}
 				}

@@ -4,9 +4,6 @@ using System.IO;
 using System.Text;
 using System.CodeDom.Compiler;
 using System.Collections;
-using Spire.TransKing.Assist.ErrorWarningMessage;
-using Spire.TransKing.Assist.SupportFunction;
-using Spire.TransKing.ExternalCodeAnalysis;
 using System.Windows.Forms;
 using Spire.TransKing.SearchType;
 using System.Reflection;
@@ -58,12 +55,12 @@ namespace Spire.TransKing.Project.Converter
 
         public delegate void VBCSMessageHandler(int msgType, string FileName, int LineNo, string Message);
 
-		protected string GetDelegateFromCodeUnit(HandleRequestCompleteResponseData searchData, CodeCompileUnit codeCompileUnit, string findName)
+		protected string GetDelegateFromCodeUnit(Spire.VBParser.EvaluationContext searchData, CodeCompileUnit codeCompileUnit, string findName)
 		{
-            CodeNamespace codeNamespace = GetCodeNampespaceFromCodeUnit(searchData.Namespace, codeCompileUnit);
+            CodeNamespace codeNamespace = GetCodeNampespaceFromCodeUnit(searchData.ContextName, codeCompileUnit);
             if (codeNamespace != null)
             {
-                CodeTypeDeclaration codeType = GetCodeTypeFromCodeUnit( codeNamespace, searchData.Typename, codeCompileUnit );
+                CodeTypeDeclaration codeType = GetCodeTypeFromCodeUnit( codeNamespace, searchData.ContextKind, codeCompileUnit );
                 if (codeType != null)
                 {
                     foreach(CodeTypeMember curMember in codeType.Members )
@@ -86,24 +83,24 @@ namespace Spire.TransKing.Project.Converter
 		}
 
 		// search the code for method and return the return type
-        protected string GetTypeFromCodeUnit(HandleRequestCompleteResponseData searchData, CodeCompileUnit codeCompileUnit, string findName)
+        protected string GetTypeFromCodeUnit(Spire.VBParser.EvaluationContext searchData, CodeCompileUnit codeCompileUnit, string findName)
         {
-            CodeNamespace codeNamespace = GetCodeNampespaceFromCodeUnit(searchData.Namespace, codeCompileUnit);
+            CodeNamespace codeNamespace = GetCodeNampespaceFromCodeUnit(searchData.ContextName, codeCompileUnit);
             if (codeNamespace == null)
                 return null;
-            CodeTypeDeclaration codeType = GetCodeTypeFromCodeUnit(codeNamespace, searchData.Typename, codeCompileUnit);
+            CodeTypeDeclaration codeType = GetCodeTypeFromCodeUnit(codeNamespace, searchData.ContextKind, codeCompileUnit);
             if (codeType == null)
                 return null;
 
             // search the method
-            if (!searchData.MethodName.Equals(string.Empty))
+            if (!searchData.ContextFlags.Equals(string.Empty))
             {
                 foreach (CodeTypeMember curMember in codeType.Members)
                 {
                     CodeMemberMethod curMethod = curMember as CodeMemberMethod;
                     if (curMethod != null)
                     {
-                        if (searchData.MethodName.Equals(curMethod.Name))
+                        if (searchData.ContextFlags.Equals(curMethod.Name))
                         {
                             foreach (string str in curMethod.UserData.Keys)
                             {
