@@ -1,0 +1,8 @@
+// SmartArtLayoutType: written from its callers (this fragment holds no definition of it): the members the code names.
+namespace Spire.Presentation.Diagrams
+{
+    public enum SmartArtLayoutType
+    {
+        OrganizationChart = 0
+    }
+}
