@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.Text;
 
 namespace MellaRio.Core.Parser.Biff_Records
@@ -122,6 +123,30 @@ namespace MellaRio.Core.Parser.Biff_Records
 		public double ReadDouble(int offset)
 		{
 			return BitConverter.ToDouble(buffer, offset);
+		}
+
+		/// <summary>A cell range: first row, last row, first column, last column (16 bits each).</summary>
+		public TAddr ReadAddr(int offset)
+		{
+			return new TAddr(ReadUInt16(offset), ReadUInt16(offset + 4), ReadUInt16(offset + 2), ReadUInt16(offset + 6));
+		}
+
+		public Rectangle ReadAddrAsRectangle(int offset)
+		{
+			return ReadAddr(offset).GetRectangle();
+		}
+
+		public void WriteAddr(int offset, TAddr address)
+		{
+			WriteUInt16(offset, (ushort)address.FirstRow);
+			WriteUInt16(offset + 2, (ushort)address.LastRow);
+			WriteUInt16(offset + 4, (ushort)address.FirstCol);
+			WriteUInt16(offset + 6, (ushort)address.LastCol);
+		}
+
+		public void WriteAddr(int offset, Rectangle range)
+		{
+			WriteAddr(offset, new TAddr(range.Top, range.Left, range.Bottom, range.Right));
 		}
 
 		public void ReadArray(int offset, byte[] data)
