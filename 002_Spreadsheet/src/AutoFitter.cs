@@ -46,11 +46,11 @@ internal class AutoFitter
 		{
 			return false;
 		}
-		if (lastRow >= worksheet.__n76a50887d8f1c2e930175542())
+		if (lastRow >= worksheet.GetRowCount())
 		{
 			return false;
 		}
-		if (lastColumn >= worksheet.__n4ec9599fc203d176a301536c())
+		if (lastColumn >= worksheet.GetColumnCount())
 		{
 			return false;
 		}
@@ -58,7 +58,7 @@ internal class AutoFitter
 	}
 	private bool IsMergedCell(SheetCell cell)
 	{
-		Spire.Spreadsheet.Forms.CellAdressInfo address = new Spire.Spreadsheet.Forms.CellAdressInfo(cell.__n8527a891e224136950ff32ca(), cell.__n19581e27de7ced00ff1ce50b());
+		Spire.Spreadsheet.Forms.CellAdressInfo address = new Spire.Spreadsheet.Forms.CellAdressInfo(cell.GetRow(), cell.GetColumn());
 		return worksheet.__n4e07408562bedb8b60ce05c1(address);
 	}
 	internal void AutoFit(bool fitRows, int firstRow, int firstColumn, int lastRow, int lastColumn)
@@ -78,7 +78,7 @@ internal class AutoFitter
 			{
 				// When fitting columns, the measuring box takes the row's current height, since
 				// only the width is being changed.
-				layoutSize = new System.Drawing.SizeF(1700f, worksheet.__nd029fa3a95e174a19934857f()[row].Height);
+				layoutSize = new System.Drawing.SizeF(1700f, worksheet.GetRows()[row].Height);
 			}
 			bool rowMerged = false;
 			if (checkMerges)
@@ -97,7 +97,7 @@ internal class AutoFitter
 				{
 					continue;
 				}
-				if (cell.__n4523540f1504cd17100c4835() == null)
+				if (cell.GetValue() == null)
 				{
 					continue;
 				}
@@ -105,14 +105,14 @@ internal class AutoFitter
 				CellStyle style = cell.GetStyleCopy();
 				string numberFormat = style.ResolveNumberFormat();
 				System.Drawing.Color color = System.Drawing.Color.Empty;
-				string text = CellValueFormatter.FormatValue(cell.__n4523540f1504cd17100c4835(), numberFormat, ref color);
-				EmbeddedControlBase control = worksheet.__n7a61b53701befdae0eeeffae()[row, column] as EmbeddedControlBase;
+				string text = CellValueFormatter.FormatValue(cell.GetValue(), numberFormat, ref color);
+				EmbeddedControlBase control = worksheet.GetEmbeddedControls()[row, column] as EmbeddedControlBase;
 				if (control is ComboBoxCell)
 				{
 					ComboBoxCell comboBox = (ComboBoxCell)control;
 					// Drop-down cells are measured by the item shown for the value, not by the
 					// formatted value.
-					text = (string)comboBox.GetItemByValue(cell.__n4523540f1504cd17100c4835());
+					text = (string)comboBox.GetItemByValue(cell.GetValue());
 				}
 				// Empty text would add only padding, so it does not take part in the fit.
 				if (text.Length == 0)
@@ -123,7 +123,7 @@ internal class AutoFitter
 				{
 					// When fitting rows, the box takes the column's current width, so wrapped text
 					// breaks where it would on screen.
-					layoutSize = new System.Drawing.SizeF(worksheet.__n3fdba35f04dc8c462986c992()[column].Width, 400f);
+					layoutSize = new System.Drawing.SizeF(worksheet.GetColumns()[column].Width, 400f);
 				}
 				System.Drawing.Size size = MeasureText(text, font, style, layoutSize);
 				if (fitRows)
@@ -157,7 +157,7 @@ internal class AutoFitter
 			// A row with no measurable text keeps its height; -1 marks that nothing was measured.
 			if (fitRows && rowHeight != -1)
 			{
-				worksheet.__nd029fa3a95e174a19934857f()[row].Height = Math.Min(rowHeight, 400);
+				worksheet.GetRows()[row].Height = Math.Min(rowHeight, 400);
 			}
 		}
 		if (fitRows)
@@ -172,7 +172,7 @@ internal class AutoFitter
 			{
 				continue;
 			}
-			worksheet.__n3fdba35f04dc8c462986c992()[(int)item.Key].Width = Math.Min(width, 1700);
+			worksheet.GetColumns()[(int)item.Key].Width = Math.Min(width, 1700);
 		}
 	}
 	private System.Drawing.Size MeasureText(string text, System.Drawing.Font font, CellStyle style, System.Drawing.SizeF layoutSize)

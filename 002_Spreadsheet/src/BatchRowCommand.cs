@@ -15,6 +15,8 @@ internal sealed class BatchRowCommand : SheetActionBase
 	private WorksheetRow sheetRow;
 	private object rowStyle;
 	private object rowFont;
+	/// <summary>The merged areas the delete removed, handed over by the worksheet.</summary>
+	internal ArrayList RemovedItems;
 
 	/// <summary>
 	/// Snapshots each cell's value, a style copy and format at creation, index-aligned across the

@@ -87,7 +87,7 @@ internal class ButtonCell:EmbeddedControlBase,IButtonControl
 			// Reports hidden while the cell is active.
 			if (visible)
 			{
-				return !this.IsActive();
+				return !this.IsActive;
 			}
 			return false;
 		}
@@ -154,4 +154,7 @@ internal class ButtonCell:EmbeddedControlBase,IButtonControl
 		ButtonCell buttonCell = new ButtonCell(_worksheet as Worksheet2,Row,Column,width,height,Text);
 		return buttonCell;
 	}
+
+	internal bool IsAlwaysShown() { return visible; }
+	internal int GetButtonWidth() { return width; }
 }

@@ -152,7 +152,7 @@ internal class CappedStack
 		for (int i = 0; i < _usCount; i++)
 		{
 			lActionBase = (SheetActionBase)(this._list[i]);
-			if (lActionBase.__n5feceb66ffc86f38d952786c(worksheet, startRow, endRow))
+			if (lActionBase.AffectsCell(worksheet, startRow, endRow))
 			{
 				_listToRemove.Add(lActionBase);
 			}

@@ -48,14 +48,14 @@ internal class CellComment: Spire.Spreadsheet.Forms.CellObjectBase, Spire.Spread
 		string oldValue = this.text;
 		this.text  = value;
 
-		if ( sheet.__n031b4af5197ec30a926f48cf().EnableUndo )
+		if ( sheet.GetSpreadsheet().EnableUndo )
 		{
 			if (isUndoRedo)
 			{
 				if (oldValue != value)
 				{
 					NameChangeCommand command = NameChangeCommand.Create(this, value, oldValue);
-					sheet.__n031b4af5197ec30a926f48cf().UndoManager.ne(command);
+					sheet.GetSpreadsheet().UndoManager.RecordAction(command);
 				}
 			}
 		}
@@ -64,7 +64,7 @@ internal class CellComment: Spire.Spreadsheet.Forms.CellObjectBase, Spire.Spread
 		// enabled.
 		if (oldValue != value)
 		{
-			_worksheet.Spreadsheet.ky(Row, Column, oldValue, value);
+			_worksheet.Spreadsheet.RaiseCellFormat(Row, Column, oldValue, value);
 		}
 	}
 	#region IComment Members
@@ -90,7 +90,7 @@ internal class CellComment: Spire.Spreadsheet.Forms.CellObjectBase, Spire.Spread
 		set
 		{
 			// Whether an undo command is recorded depends on the undo manager's current state.
-			this.ApplyText(value, sheet.__n031b4af5197ec30a926f48cf().UndoManager.nb);
+			this.ApplyText(value, sheet.GetSpreadsheet().UndoManager.IsRecording);
 		}
 		get
 		{
@@ -208,4 +208,12 @@ internal class CellComment: Spire.Spreadsheet.Forms.CellObjectBase, Spire.Spread
 	}
 
 	#endregion
+
+	internal string Text { get { return text; } }
+	internal int Width { get { return _width; } }
+	internal int Height { get { return _height; } }
+	internal void SetWidth(int value) { ((Spire.Spreadsheet.Forms.IComment)this).Width = value; }
+	internal void SetHeight(int value) { ((Spire.Spreadsheet.Forms.IComment)this).Height = value; }
+
+	internal bool HasContent() { return text != null && text.Length > 0; }
 }

@@ -1093,7 +1093,7 @@ internal class CellFormatDialog : Form
 		// 
 		// btn_horLine
 		// 
-		this.btn_horLine.Image = ImageResources.BitmapResource4();
+		this.btn_horLine.Image = ImageResources.BitmapResource4;
 		this.btn_horLine.Location = new System.Drawing.Point(244, 147);
 		this.btn_horLine.Name = "";
 		this.btn_horLine.Size = new System.Drawing.Size(26, 24);
@@ -1103,7 +1103,7 @@ internal class CellFormatDialog : Form
 		// 
 		// btn_top
 		// 
-		this.btn_top.Image = ImageResources.BitmapResource19();
+		this.btn_top.Image = ImageResources.BitmapResource19;
 		this.btn_top.Location = new System.Drawing.Point(208, 147);
 		this.btn_top.Name = "";
 		this.btn_top.Size = new System.Drawing.Size(26, 24);
@@ -1113,7 +1113,7 @@ internal class CellFormatDialog : Form
 		// 
 		// btn_bottom
 		// 
-		this.btn_bottom.Image = ImageResources.BitmapResource14();
+		this.btn_bottom.Image = ImageResources.BitmapResource14;
 		this.btn_bottom.Location = new System.Drawing.Point(53, 147);
 		this.btn_bottom.Name = "";
 		this.btn_bottom.Size = new System.Drawing.Size(26, 24);
@@ -1123,7 +1123,7 @@ internal class CellFormatDialog : Form
 		// 
 		// btn_verLine
 		// 
-		this.btn_verLine.Image = ImageResources.BitmapResource12();
+		this.btn_verLine.Image = ImageResources.BitmapResource12;
 		this.btn_verLine.Location = new System.Drawing.Point(15, 147);
 		this.btn_verLine.Name = "";
 		this.btn_verLine.Size = new System.Drawing.Size(26, 24);
@@ -1133,7 +1133,7 @@ internal class CellFormatDialog : Form
 		// 
 		// btn_right
 		// 
-		this.btn_right.Image = ImageResources.BitmapResource0();
+		this.btn_right.Image = ImageResources.BitmapResource0;
 		this.btn_right.Location = new System.Drawing.Point(16, 114);
 		this.btn_right.Name = "";
 		this.btn_right.Size = new System.Drawing.Size(26, 24);
@@ -1143,7 +1143,7 @@ internal class CellFormatDialog : Form
 		// 
 		// btn_left
 		// 
-		this.btn_left.Image = ImageResources.BitmapResource18();
+		this.btn_left.Image = ImageResources.BitmapResource18;
 		this.btn_left.Location = new System.Drawing.Point(16, 19);
 		this.btn_left.Name = "";
 		this.btn_left.Size = new System.Drawing.Size(26, 24);
@@ -1184,7 +1184,7 @@ internal class CellFormatDialog : Form
 		// 
 		// btn_outline
 		// 
-		this.btn_outline.Image = ImageResources.BitmapResource17();
+		this.btn_outline.Image = ImageResources.BitmapResource17;
 		this.btn_outline.Location = new System.Drawing.Point(85, 24);
 		this.btn_outline.Name = "";
 		this.btn_outline.Size = new System.Drawing.Size(45, 40);
@@ -1194,7 +1194,7 @@ internal class CellFormatDialog : Form
 		// 
 		// btn_none
 		// 
-		this.btn_none.Image = ImageResources.BitmapResource3();
+		this.btn_none.Image = ImageResources.BitmapResource3;
 		this.btn_none.Location = new System.Drawing.Point(16, 24);
 		this.btn_none.Name = "";
 		this.btn_none.Size = new System.Drawing.Size(45, 40);

@@ -36,6 +36,11 @@ internal class ReferenceTable
 			}
 		}
 	}
+	public int AddFormat(TextStyle style) { return Acquire(style); }
+	public void ReleaseFormat(int id) { Release(id); }
+	public TextStyle GetFormat(int id) { return GetValue(id); }
+	public TextStyle GetTextStyle(int id) { return GetValue(id); }
+	public void ReleaseFont(int id) { Release(id); }
 	Hashtable m_hashTable = new Hashtable(); 
 }
 

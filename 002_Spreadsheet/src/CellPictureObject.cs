@@ -5,7 +5,7 @@ using System.IO;
 using System.Windows.Forms;
 using Spire.Spreadsheet.Forms;
 
-internal class CellPictureObject : CellObjectBase, ICellPicture
+internal partial class CellPictureObject : CellObjectBase, ICellPicture
 {
     private Worksheet2 sheet;
     private int rowIndex;

@@ -14,6 +14,42 @@ internal class CellRangeCollection : CollectionBase
 		return worksheet;
 	}
 
+	internal Spire.Spreadsheet.Forms.CellRangeInfo GetRange(int index)
+	{
+		return this[index];
+	}
+
+	internal Spire.Spreadsheet.Forms.CellRangeInfo GetRangeAt(int index)
+	{
+		return this[index];
+	}
+
+	/// <summary>
+	/// The merged areas a delete of count rows or columns at index takes away whole, handed to the
+	/// undo step; an insert takes none away. The areas themselves are moved by ShiftForInsert and
+	/// ShiftForDelete.
+	/// </summary>
+	internal ArrayList ModifyMergedCells(int sheetIndex, SheetEdit.ActionType action, SheetEdit.DirectionType direction, int index, int count)
+	{
+		ArrayList removed = new ArrayList();
+		if (action != SheetEdit.ActionType.Delete)
+		{
+			return removed;
+		}
+		int last = index + count - 1;
+		foreach (Spire.Spreadsheet.Forms.CellRangeInfo range in base.List)
+		{
+			bool inside = direction == SheetEdit.DirectionType.Row
+				? range.Top >= index && range.Bottom <= last
+				: range.Left >= index && range.Right <= last;
+			if (inside)
+			{
+				removed.Add(range);
+			}
+		}
+		return removed;
+	}
+
 	internal CellRangeCollection(Worksheet2 worksheet, bool updatePreviousSelection)
 	{
 		this.worksheet = worksheet;

@@ -9,7 +9,7 @@ using Spire.Spreadsheet.Forms;
 /// <summary>
 /// Cell address utility.
 /// </summary>
-internal class CellReferenceConverter
+internal partial class CellReferenceConverter
 {
     /// <summary>
     /// Returns cell address string based on row and column. If cell location is not valid, an exception is thrown.
@@ -43,7 +43,7 @@ internal class CellReferenceConverter
         int indexC = -1;
         if (address == null)
         {
-            throw new Exception(CustomLanguageResource.CellAddressInvalid);
+            throw new Exception(ResourceServer.GetString("CellAddressInvalid"));
         }
         if (char.IsLetter(address, 0))
         {
@@ -53,7 +53,7 @@ internal class CellReferenceConverter
         }
         else
         {
-            throw new Exception(CustomLanguageResource.CellAddressInvalid);
+            throw new Exception(ResourceServer.GetString("CellAddressInvalid"));
         }
         if (indexR >= 0 && indexC >= 0 && indexC - indexR > 1)
         {
@@ -73,15 +73,15 @@ internal class CellReferenceConverter
     {
         if (address == null)
         {
-            throw new Exception(CustomLanguageResource.CellAddressInvalid);
+            throw new Exception(ResourceServer.GetString("CellAddressInvalid"));
         }
         if (!char.IsLetter(address, 0))
         {
-            throw new Exception(CustomLanguageResource.CellAddressInvalid);
+            throw new Exception(ResourceServer.GetString("CellAddressInvalid"));
         }
         if (!char.IsDigit(address, address.Length - 1))
         {
-            throw new Exception(CustomLanguageResource.CellAddressInvalid);
+            throw new Exception(ResourceServer.GetString("CellAddressInvalid"));
         }
         address = address.ToUpper();
         colNumber = 0;
@@ -111,15 +111,15 @@ internal class CellReferenceConverter
         }
         catch (Exception)
         {
-            throw new Exception(CustomLanguageResource.CellAddressInvalid);
+            throw new Exception(ResourceServer.GetString("CellAddressInvalid"));
         }
         if (rowNumber > 1048575)
         {
-            throw new Exception(CustomLanguageResource.CellAddressInvalid);
+            throw new Exception(ResourceServer.GetString("CellAddressInvalid"));
         }
         if (colNumber > 1023)
         {
-            throw new Exception(CustomLanguageResource.CellAddressInvalid);
+            throw new Exception(ResourceServer.GetString("CellAddressInvalid"));
         }
     }
 
@@ -139,7 +139,7 @@ internal class CellReferenceConverter
             }
             else
             {
-                throw new Exception(CustomLanguageResource.CellAddressInvalid);
+                throw new Exception(ResourceServer.GetString("CellAddressInvalid"));
             }
         }
         if (colNumber > 0)
@@ -148,7 +148,7 @@ internal class CellReferenceConverter
         }
         if (colNumber > 1023)
         {
-            throw new Exception(CustomLanguageResource.CellAddressInvalid);
+            throw new Exception(ResourceServer.GetString("CellAddressInvalid"));
         }
         return colNumber;
     }
@@ -197,7 +197,7 @@ internal class CellReferenceConverter
         Match match = re.Match(address);
         if (!match.Success)
         {
-            throw new Exception(CustomLanguageResource.CellAddressInvalid);
+            throw new Exception(ResourceServer.GetString("CellAddressInvalid"));
         }
         re = new Regex(@"\d+");
         MatchCollection matches = re.Matches(address);
@@ -209,11 +209,11 @@ internal class CellReferenceConverter
         colNumber = colNumber - 1;
         if (rowNumber > 1048575)
         {
-            throw new Exception(CustomLanguageResource.CellAddressInvalid);
+            throw new Exception(ResourceServer.GetString("CellAddressInvalid"));
         }
         if (colNumber > 1023)
         {
-            throw new Exception(CustomLanguageResource.CellAddressInvalid);
+            throw new Exception(ResourceServer.GetString("CellAddressInvalid"));
         }
     }
 

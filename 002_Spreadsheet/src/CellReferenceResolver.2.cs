@@ -198,7 +198,7 @@ internal class CellReferenceResolver : INameResolver
             num4 = swap;
         }
         bool deleted = false;
-        if (operation.Direction == CellShiftDirection.Rows)
+        if (operation.Direction == CellShiftOperation.DirectionType.Row)
         {
             if (num2 < 0)
             {
@@ -208,7 +208,7 @@ internal class CellReferenceResolver : INameResolver
             {
                 return null;
             }
-            if (operation.Action == CellShiftAction.Insert)
+            if (operation.Action == CellShiftOperation.ActionType.Insert)
             {
                 if (num2 >= operation.Count)
                 {
@@ -243,7 +243,7 @@ internal class CellReferenceResolver : INameResolver
             {
                 return null;
             }
-            if (operation.Action == CellShiftAction.Insert)
+            if (operation.Action == CellShiftOperation.ActionType.Insert)
             {
                 if (num1 >= operation.Count)
                 {
@@ -382,13 +382,13 @@ internal class CellReferenceResolver : INameResolver
         {
             return null;
         }
-        if (operation.Direction == CellShiftDirection.Rows)
+        if (operation.Direction == CellShiftOperation.DirectionType.Row)
         {
             if (row < operation.Count)
             {
                 return null;
             }
-            if (operation.Action == CellShiftAction.Insert)
+            if (operation.Action == CellShiftOperation.ActionType.Insert)
             {
                 row += operation.Amount;
             }
@@ -407,7 +407,7 @@ internal class CellReferenceResolver : INameResolver
             {
                 return null;
             }
-            if (operation.Action == CellShiftAction.Insert)
+            if (operation.Action == CellShiftOperation.ActionType.Insert)
             {
                 col += operation.Amount;
             }

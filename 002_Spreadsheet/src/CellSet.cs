@@ -33,4 +33,10 @@ internal class CellSet
 		uint v = CellKey.Pack(A_0, A_1);
 		return keys.Contains(v);
 	}
+
+	internal bool IsCellLocked(int row, int column) { return Contains(row, column); }
+	internal bool IsCellReadOnly(int row, int column) { return Contains(row, column); }
+	internal bool ago(int row, int column) { return Contains(row, column); }
+	internal void LockCell(int row, int column) { Add(row, column); }
+	internal void UnlockCell(int row, int column) { Remove(row, column); }
 }

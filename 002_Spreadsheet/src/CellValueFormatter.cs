@@ -5,6 +5,7 @@ using System.Text.RegularExpressions;
 using System.Drawing;
 using System.Threading;
 using Spire.Spreadsheet.Forms;
+using Utility = Spire.Spreadsheet.Forms.Utility;
 
 internal class CellValueFormatter
 {
@@ -43,7 +44,7 @@ internal class CellValueFormatter
         else if (value is bool)
             return ((bool)value).ToString().ToUpper();
         else if (value is FormulaException)
-            return "[Error:" + FormulaException.GetMessage(((FormulaException)value).ErrorType()) + "]";
+            return "[Error:" + FormulaException.GetMessage(((FormulaException)value).ErrorType) + "]";
         else if (value == null)
             return FormatDouble(0d, format, ref textColor);
         else

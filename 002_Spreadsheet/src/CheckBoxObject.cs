@@ -10,6 +10,11 @@ internal class CheckBoxObject : EmbeddedControlBase, ICheckBoxControl
     internal static int DefaultHeight;
     private bool isChecked;
 
+    internal CheckBoxObject(Worksheet2 sheet, int row, int column, bool isChecked) : this(sheet, row, column)
+    {
+        this.isChecked = isChecked;
+    }
+
     internal CheckBoxObject(Worksheet2 sheet, int row, int column)
         : base(sheet, row, column, "")
     {
@@ -90,4 +95,6 @@ internal class CheckBoxObject : EmbeddedControlBase, ICheckBoxControl
         DefaultWidth = 20;
         DefaultHeight = 20;
     }
+
+    internal bool GetChecked() { return isChecked; }
 }

@@ -49,7 +49,7 @@ class ColumnAutoFitter
             return false;
         if (endRow >= sheet.ᜤ())
             return false;
-        return endCol < sheet.__n01485efd6a05ab365aec7ee8();
+        return endCol < sheet.GetColumnCount();
     }
     private bool IsMergedCell(SheetCell cellInfo)
     {
@@ -81,7 +81,7 @@ class ColumnAutoFitter
         {
             maxHeight = -1;
             if (!fitRows)
-                measureRect = new SizeF(1700, sheet.__nc88af6188d74664f0fe4e959()[r].Height);
+                measureRect = new SizeF(1700, sheet.GetRows()[r].Height);
             isMerged = false;
             if (hasMergedCells)
                 isMerged = sheet.ᜉ(r);
@@ -139,7 +139,7 @@ class ColumnAutoFitter
             // maxHeight stays -1 when every cell in the row was skipped, so that row keeps its
             // height.
             if (fitRows && maxHeight != -1)
-                sheet.__nc88af6188d74664f0fe4e959()[r].Height = Math.Min(maxHeight, 400);
+                sheet.GetRows()[r].Height = Math.Min(maxHeight, 400);
             r++;
         }
         if (!fitRows)

@@ -231,4 +231,21 @@ internal partial class ComboBoxCell:EmbeddedControlBase,IComboBoxControl
 		comboCell.selectedIndex = this.selectedIndex;
 		return comboCell;
 	}
+
+	/// <summary>
+	/// Selects the item at the index; notify repaints the sheet so the cell shows it.
+	/// </summary>
+	internal void SetSelectedIndex(int index, bool notify)
+	{
+		selectedIndex = index;
+		if (notify && _worksheet != null)
+		{
+			_worksheet.Spreadsheet.Invalidate();
+		}
+	}
+
+	internal int GetSelectedIndex()
+	{
+		return selectedIndex;
+	}
 }

@@ -29,4 +29,7 @@ internal class CustomPropertyEntry : Spire.Spreadsheet.Forms.IWorksheetCustomPro
             this.value = value;
         }
     }
+
+    internal void SetName(string value) { name = value; }
+    internal void SetValue(object value) { this.value = value; }
 }

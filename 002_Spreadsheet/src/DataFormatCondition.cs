@@ -137,4 +137,16 @@ internal class DataFormatCondition : IDataFormatCondition
 		}
 		return textStyle;
 	}
+
+	internal string Attribute1 { get { return formula1; } set { formula1 = value; } }
+	internal string Attribute2 { get { return formula2; } set { formula2 = value; } }
+	internal ConditionType Condition { get { return conditionType; } set { conditionType = value; } }
+	internal ComparisonOperationType Operation { get { return comparisonOperation; } set { comparisonOperation = value; } }
+	internal string GetFirstFormula() { return formula1; }
+	internal string GetSecondFormula() { return formula2; }
+	internal CellStyle GetStyle() { return ((IDataFormatCondition)this).Style; }
+	internal Font GetFont() { return ((IDataFormatCondition)this).Font; }
+	internal int GetPriority() { return priority; }
+	internal ConditionType GetConditionType() { return conditionType; }
+	internal ComparisonOperationType GetOperator() { return comparisonOperation; }
 }

@@ -164,19 +164,19 @@ internal class FormulaEngine
         int instruction = formulaToken.GetOrdinal();
         if (instruction == 6)
         {
-            name = resolver.ResolveName(formulaToken.GetName(), NameType.Array, state);
+            name = resolver.Resolve(formulaToken.GetName(), NameType.Array, state);
             if (name != null)
                 formulaToken.SetName(name);
         }
         else if (instruction == 37)
         {
-            name = resolver.ResolveName(formulaToken.GetName(), NameType.Function, state);
+            name = resolver.Resolve(formulaToken.GetName(), NameType.Function, state);
             if (name != null)
                 formulaToken.SetName(name);
         }
         else if (instruction == 38)
         {
-            name = resolver.ResolveName(formulaToken.GetName(), NameType.Variable, state);
+            name = resolver.Resolve(formulaToken.GetName(), NameType.Variable, state);
             if (name != null)
                 formulaToken.SetName(name);
         }

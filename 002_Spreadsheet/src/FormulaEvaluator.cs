@@ -545,7 +545,7 @@ internal class FormulaEvaluator
         result = m_Applier.Resolve(name, m_Tag);
         if (!(result is FormulaException))
             return result;
-        if (((FormulaException)result).ErrorType() == FormulaErrorType.Name)
+        if (((FormulaException)result).ErrorType == FormulaErrorType.Name)
             return new FormulaException(FormulaErrorType.Name, "");
         return result;
     }
@@ -561,7 +561,7 @@ internal class FormulaEvaluator
             {
                 firstItem = result[0, 0];
                 if (!(firstItem is FormulaException)
-                    || ((FormulaException)firstItem).ErrorType() != FormulaErrorType.Name)
+                    || ((FormulaException)firstItem).ErrorType != FormulaErrorType.Name)
                     return result;
             }
         }
@@ -614,14 +614,14 @@ internal class FormulaEvaluator
         {
             result = m_Functions.InvokeByName(strFunction, callerList, notTopNode, m_Tag);
             if (!(result is FormulaException)
-                || ((FormulaException)result).ErrorType() != FormulaErrorType.Name)
+                || ((FormulaException)result).ErrorType != FormulaErrorType.Name)
                 return result;
         }
         if (m_Applier == null)
             return new FormulaException(FormulaErrorType.Name, "");
         result = m_Applier.Evaluate(strFunction, callerList, notTopNode, m_Tag);
         if (result is FormulaException
-            && ((FormulaException)result).ErrorType() == FormulaErrorType.Name)
+            && ((FormulaException)result).ErrorType == FormulaErrorType.Name)
             return new FormulaException(FormulaErrorType.Name, "");
         return result;
     }

@@ -47,15 +47,15 @@ internal class FormulaParser : AssertionBase
       session = null;
       FormulaNode node = null;
       ParseConcatenation();
-      node = FormulaBuilder.Append(node, session);
+      node = FormulaNodeFactory.JoinAsChild(node, session);
       int type = Lookup(1);
       while (type >= 7 && type <= 12)
       {
-        FormulaNode operatorNode = FormulaBuilder.CreateNode(Fetch(1));
-        node = FormulaBuilder.Combine(node, operatorNode);
+        FormulaNode operatorNode = FormulaNodeFactory.CreateNode(Fetch(1));
+        node = FormulaNodeFactory.AttachNode(node, operatorNode);
         ExpectEqual(type);
         ParseConcatenation();
-        node = FormulaBuilder.Append(node, session);
+        node = FormulaNodeFactory.JoinAsChild(node, session);
         type = Lookup(1);
       }
       session = node;
@@ -66,15 +66,15 @@ internal class FormulaParser : AssertionBase
       session = null;
       FormulaNode node = null;
       ParseAdditive();
-      node = FormulaBuilder.Append(node, session);
+      node = FormulaNodeFactory.JoinAsChild(node, session);
       int type = Lookup(1);
       while (type == 13)
       {
-        FormulaNode operatorNode = FormulaBuilder.CreateNode(Fetch(1));
-        node = FormulaBuilder.Combine(node, operatorNode);
+        FormulaNode operatorNode = FormulaNodeFactory.CreateNode(Fetch(1));
+        node = FormulaNodeFactory.AttachNode(node, operatorNode);
         ExpectEqual(type);
         ParseAdditive();
-        node = FormulaBuilder.Append(node, session);
+        node = FormulaNodeFactory.JoinAsChild(node, session);
         type = Lookup(1);
       }
       session = node;
@@ -85,15 +85,15 @@ internal class FormulaParser : AssertionBase
       session = null;
       FormulaNode node = null;
       ParseMultiplicative();
-      node = FormulaBuilder.Append(node, session);
+      node = FormulaNodeFactory.JoinAsChild(node, session);
       int type = Lookup(1);
       while (type == 14 || type == 15)
       {
-        FormulaNode operatorNode = FormulaBuilder.CreateNode(Fetch(1));
-        node = FormulaBuilder.Combine(node, operatorNode);
+        FormulaNode operatorNode = FormulaNodeFactory.CreateNode(Fetch(1));
+        node = FormulaNodeFactory.AttachNode(node, operatorNode);
         ExpectEqual(type);
         ParseMultiplicative();
-        node = FormulaBuilder.Append(node, session);
+        node = FormulaNodeFactory.JoinAsChild(node, session);
         type = Lookup(1);
       }
       session = node;
@@ -104,15 +104,15 @@ internal class FormulaParser : AssertionBase
       session = null;
       FormulaNode node = null;
       ParsePower();
-      node = FormulaBuilder.Append(node, session);
+      node = FormulaNodeFactory.JoinAsChild(node, session);
       int type = Lookup(1);
       while (type == 16 || type == 17)
       {
-        FormulaNode operatorNode = FormulaBuilder.CreateNode(Fetch(1));
-        node = FormulaBuilder.Combine(node, operatorNode);
+        FormulaNode operatorNode = FormulaNodeFactory.CreateNode(Fetch(1));
+        node = FormulaNodeFactory.AttachNode(node, operatorNode);
         ExpectEqual(type);
         ParsePower();
-        node = FormulaBuilder.Append(node, session);
+        node = FormulaNodeFactory.JoinAsChild(node, session);
         type = Lookup(1);
       }
       session = node;
@@ -123,15 +123,15 @@ internal class FormulaParser : AssertionBase
       session = null;
       FormulaNode node = null;
       ParsePercent();
-      node = FormulaBuilder.Append(node, session);
+      node = FormulaNodeFactory.JoinAsChild(node, session);
       int type = Lookup(1);
       while (type == 18)
       {
-        FormulaNode operatorNode = FormulaBuilder.CreateNode(Fetch(1));
-        node = FormulaBuilder.Combine(node, operatorNode);
+        FormulaNode operatorNode = FormulaNodeFactory.CreateNode(Fetch(1));
+        node = FormulaNodeFactory.AttachNode(node, operatorNode);
         ExpectEqual(type);
         ParsePercent();
-        node = FormulaBuilder.Append(node, session);
+        node = FormulaNodeFactory.JoinAsChild(node, session);
         type = Lookup(1);
       }
       session = node;
@@ -142,13 +142,13 @@ internal class FormulaParser : AssertionBase
       session = null;
       FormulaNode node = null;
       ParseUnary();
-      node = FormulaBuilder.Append(node, session);
+      node = FormulaNodeFactory.JoinAsChild(node, session);
       int type = Lookup(1);
       switch (type)
       {
         case 19:
-          FormulaNode operatorNode = FormulaBuilder.CreateNode(Fetch(1));
-          node = FormulaBuilder.Combine(node, operatorNode);
+          FormulaNode operatorNode = FormulaNodeFactory.CreateNode(Fetch(1));
+          node = FormulaNodeFactory.AttachNode(node, operatorNode);
           ExpectEqual(19);
           break;
         case 1:
@@ -182,14 +182,14 @@ internal class FormulaParser : AssertionBase
       {
         case 14:
         case 15:
-          Result token = Fetch(1);
+          LabeledValue token = Fetch(1);
           int kind = 36;
           if (type == 14)
             kind = 35;
-          node = FormulaBuilder.CreateNode(kind, token.GetText());
+          node = FormulaNodeFactory.CreateNamedNode(kind, token.GetLabel());
           ExpectEqual(type);
           ParsePrimary();
-          node = FormulaBuilder.Combine(new FormulaNode[] { node, session });
+          node = FormulaNodeFactory.CreateChain(new FormulaNode[] { node, session });
           break;
         case 4:
         case 5:
@@ -216,7 +216,7 @@ internal class FormulaParser : AssertionBase
       FormulaNode node = null;
       FormulaNode item;
       FormulaNode arguments;
-      Result token;
+      LabeledValue token;
       string first;
       string second;
       string third;
@@ -226,8 +226,8 @@ internal class FormulaParser : AssertionBase
         case 4:
         case 5:
           token = Fetch(1);
-          item = FormulaBuilder.CreateNode(token);
-          node = FormulaBuilder.Append(node, item);
+          item = FormulaNodeFactory.CreateNode(token);
+          node = FormulaNodeFactory.JoinAsChild(node, item);
           ExpectEqual(type);
           switch (Lookup(1))
           {
@@ -236,8 +236,8 @@ internal class FormulaParser : AssertionBase
               ParseArguments();
               arguments = session;
               ExpectEqual(23);
-              item = FormulaBuilder.CreateNode(37, token.GetText());
-              node = FormulaBuilder.Combine(new FormulaNode[] { item, arguments });
+              item = FormulaNodeFactory.CreateNamedNode(37, token.GetLabel());
+              node = FormulaNodeFactory.CreateChain(new FormulaNode[] { item, arguments });
               break;
             case 1:
             case 7:
@@ -262,20 +262,20 @@ internal class FormulaParser : AssertionBase
           break;
         case 20:
         case 21:
-          item = FormulaBuilder.CreateNode(Fetch(1));
-          node = FormulaBuilder.Append(node, item);
+          item = FormulaNodeFactory.CreateNode(Fetch(1));
+          node = FormulaNodeFactory.JoinAsChild(node, item);
           ExpectEqual(type);
           break;
         case 22:
           ExpectEqual(type);
           ParseExpression();
-          node = FormulaBuilder.Append(node, session);
+          node = FormulaNodeFactory.JoinAsChild(node, session);
           ExpectEqual(23);
           break;
         case 24:
           token = Fetch(1);
-          node = FormulaBuilder.CreateNode(token);
-          first = token.GetText();
+          node = FormulaNodeFactory.CreateNode(token);
+          first = token.GetLabel();
           ExpectEqual(type);
           switch (Lookup(1))
           {
@@ -284,17 +284,17 @@ internal class FormulaParser : AssertionBase
               switch (Lookup(1))
               {
                 case 24:
-                  second = Fetch(1).GetText();
+                  second = Fetch(1).GetLabel();
                   ExpectEqual(24);
                   break;
                 case 26:
-                  second = Fetch(1).GetText();
+                  second = Fetch(1).GetLabel();
                   ExpectEqual(26);
                   break;
                 default:
                   throw CreateError(12);
               }
-              node = FormulaBuilder.CreateNode(6, first + HeaderClickEventHandler.GetString("", 12) + second);
+              node = FormulaNodeFactory.CreateNamedNode(6, first + HeaderClickEventHandler.GetString("", 12) + second);
               break;
             case 1:
             case 7:
@@ -319,7 +319,7 @@ internal class FormulaParser : AssertionBase
           break;
         case 26:
           token = Fetch(1);
-          first = token.GetText();
+          first = token.GetLabel();
           ExpectEqual(type);
           switch (Lookup(1))
           {
@@ -328,26 +328,26 @@ internal class FormulaParser : AssertionBase
               ParseArguments();
               arguments = session;
               ExpectEqual(23);
-              item = FormulaBuilder.CreateNode(37, token.GetText());
-              node = FormulaBuilder.Combine(new FormulaNode[] { item, arguments });
+              item = FormulaNodeFactory.CreateNamedNode(37, token.GetLabel());
+              node = FormulaNodeFactory.CreateChain(new FormulaNode[] { item, arguments });
               break;
             case 25:
               ExpectEqual(25);
               switch (Lookup(1))
               {
                 case 24:
-                  second = Fetch(1).GetText();
+                  second = Fetch(1).GetLabel();
                   ExpectEqual(24);
                   break;
                 case 26:
-                  second = Fetch(1).GetText();
+                  second = Fetch(1).GetLabel();
                   ExpectEqual(26);
                   break;
                 default:
                   throw CreateError(12);
               }
-              item = FormulaBuilder.CreateNode(6, first + HeaderClickEventHandler.GetString("", 12) + second);
-              node = FormulaBuilder.Append(node, item);
+              item = FormulaNodeFactory.CreateNamedNode(6, first + HeaderClickEventHandler.GetString("", 12) + second);
+              node = FormulaNodeFactory.JoinAsChild(node, item);
               break;
             case 1:
             case 7:
@@ -365,40 +365,40 @@ internal class FormulaParser : AssertionBase
             case 19:
             case 23:
             case 29:
-              item = FormulaBuilder.CreateNode(38, first);
-              node = FormulaBuilder.Append(node, item);
+              item = FormulaNodeFactory.CreateNamedNode(38, first);
+              node = FormulaNodeFactory.JoinAsChild(node, item);
               break;
             default:
               throw CreateError(12);
           }
           break;
         case 27:
-          first = Fetch(1).GetText();
+          first = Fetch(1).GetLabel();
           ExpectEqual(type);
           switch (Lookup(1))
           {
             case 24:
-              second = Fetch(1).GetText();
+              second = Fetch(1).GetLabel();
               ExpectEqual(24);
               ExpectEqual(25);
               switch (Lookup(1))
               {
                 case 24:
-                  third = Fetch(1).GetText();
+                  third = Fetch(1).GetLabel();
                   ExpectEqual(24);
                   break;
                 case 26:
-                  third = Fetch(1).GetText();
+                  third = Fetch(1).GetLabel();
                   ExpectEqual(26);
                   break;
                 default:
                   throw CreateError(12);
               }
-              item = FormulaBuilder.CreateNode(6, first + HeaderClickEventHandler.GetString("", 12) + second + HeaderClickEventHandler.GetString("", 12) + third);
-              node = FormulaBuilder.Append(node, item);
+              item = FormulaNodeFactory.CreateNamedNode(6, first + HeaderClickEventHandler.GetString("", 12) + second + HeaderClickEventHandler.GetString("", 12) + third);
+              node = FormulaNodeFactory.JoinAsChild(node, item);
               break;
             case 26:
-              second = Fetch(1).GetText();
+              second = Fetch(1).GetLabel();
               ExpectEqual(26);
               switch (Lookup(1))
               {
@@ -407,18 +407,18 @@ internal class FormulaParser : AssertionBase
                   switch (Lookup(1))
                   {
                     case 24:
-                      third = Fetch(1).GetText();
+                      third = Fetch(1).GetLabel();
                       ExpectEqual(24);
                       break;
                     case 26:
-                      third = Fetch(1).GetText();
+                      third = Fetch(1).GetLabel();
                       ExpectEqual(26);
                       break;
                     default:
                       throw CreateError(12);
                   }
-                  item = FormulaBuilder.CreateNode(6, first + HeaderClickEventHandler.GetString("", 12) + second + HeaderClickEventHandler.GetString("", 12) + third);
-                  node = FormulaBuilder.Append(node, item);
+                  item = FormulaNodeFactory.CreateNamedNode(6, first + HeaderClickEventHandler.GetString("", 12) + second + HeaderClickEventHandler.GetString("", 12) + third);
+                  node = FormulaNodeFactory.JoinAsChild(node, item);
                   break;
                 case 1:
                 case 7:
@@ -436,50 +436,50 @@ internal class FormulaParser : AssertionBase
                 case 19:
                 case 23:
                 case 29:
-                  item = FormulaBuilder.CreateNode(38, first + HeaderClickEventHandler.GetString("", 12) + second);
-                  node = FormulaBuilder.Append(node, item);
+                  item = FormulaNodeFactory.CreateNamedNode(38, first + HeaderClickEventHandler.GetString("", 12) + second);
+                  node = FormulaNodeFactory.JoinAsChild(node, item);
                   break;
                 default:
                   throw CreateError(12);
               }
               break;
             case 28:
-              second = Fetch(1).GetText();
+              second = Fetch(1).GetLabel();
               ExpectEqual(28);
-              item = FormulaBuilder.CreateNode(6, first + HeaderClickEventHandler.GetString("", 12) + second);
-              node = FormulaBuilder.Append(node, item);
+              item = FormulaNodeFactory.CreateNamedNode(6, first + HeaderClickEventHandler.GetString("", 12) + second);
+              node = FormulaNodeFactory.JoinAsChild(node, item);
               break;
             default:
               throw CreateError(12);
           }
           break;
         case 28:
-          first = Fetch(1).GetText();
+          first = Fetch(1).GetLabel();
           ExpectEqual(type);
           switch (Lookup(1))
           {
             case 24:
-              second = Fetch(1).GetText();
+              second = Fetch(1).GetLabel();
               ExpectEqual(24);
               ExpectEqual(25);
               switch (Lookup(1))
               {
                 case 24:
-                  third = Fetch(1).GetText();
+                  third = Fetch(1).GetLabel();
                   ExpectEqual(24);
                   break;
                 case 26:
-                  third = Fetch(1).GetText();
+                  third = Fetch(1).GetLabel();
                   ExpectEqual(26);
                   break;
                 default:
                   throw CreateError(12);
               }
-              item = FormulaBuilder.CreateNode(6, first + second + HeaderClickEventHandler.GetString("", 12) + third);
-              node = FormulaBuilder.Append(node, item);
+              item = FormulaNodeFactory.CreateNamedNode(6, first + second + HeaderClickEventHandler.GetString("", 12) + third);
+              node = FormulaNodeFactory.JoinAsChild(node, item);
               break;
             case 26:
-              second = Fetch(1).GetText();
+              second = Fetch(1).GetLabel();
               ExpectEqual(26);
               switch (Lookup(1))
               {
@@ -488,18 +488,18 @@ internal class FormulaParser : AssertionBase
                   switch (Lookup(1))
                   {
                     case 24:
-                      third = Fetch(1).GetText();
+                      third = Fetch(1).GetLabel();
                       ExpectEqual(24);
                       break;
                     case 26:
-                      third = Fetch(1).GetText();
+                      third = Fetch(1).GetLabel();
                       ExpectEqual(26);
                       break;
                     default:
                       throw CreateError(12);
                   }
-                  item = FormulaBuilder.CreateNode(6, first + second + HeaderClickEventHandler.GetString("", 12) + third);
-                  node = FormulaBuilder.Append(node, item);
+                  item = FormulaNodeFactory.CreateNamedNode(6, first + second + HeaderClickEventHandler.GetString("", 12) + third);
+                  node = FormulaNodeFactory.JoinAsChild(node, item);
                   break;
                 case 1:
                 case 7:
@@ -517,20 +517,20 @@ internal class FormulaParser : AssertionBase
                 case 19:
                 case 23:
                 case 29:
-                  item = FormulaBuilder.CreateNode(38, first + second);
-                  node = FormulaBuilder.Append(node, item);
+                  item = FormulaNodeFactory.CreateNamedNode(38, first + second);
+                  node = FormulaNodeFactory.JoinAsChild(node, item);
                   break;
                 default:
                   throw CreateError(12);
               }
-              item = FormulaBuilder.CreateNode(38, first);
-              node = FormulaBuilder.Append(node, item);
+              item = FormulaNodeFactory.CreateNamedNode(38, first);
+              node = FormulaNodeFactory.JoinAsChild(node, item);
               break;
             case 28:
-              second = Fetch(1).GetText();
+              second = Fetch(1).GetLabel();
               ExpectEqual(28);
-              item = FormulaBuilder.CreateNode(38, first + second);
-              node = FormulaBuilder.Append(node, item);
+              item = FormulaNodeFactory.CreateNamedNode(38, first + second);
+              node = FormulaNodeFactory.JoinAsChild(node, item);
               break;
             case 1:
             case 7:
@@ -548,8 +548,8 @@ internal class FormulaParser : AssertionBase
             case 19:
             case 23:
             case 29:
-              item = FormulaBuilder.CreateNode(38, first);
-              node = FormulaBuilder.Append(node, item);
+              item = FormulaNodeFactory.CreateNamedNode(38, first);
+              node = FormulaNodeFactory.JoinAsChild(node, item);
               break;
             default:
               throw CreateError(12);
@@ -558,7 +558,7 @@ internal class FormulaParser : AssertionBase
         case 39:
           ExpectEqual(39);
           ParseArray();
-          node = FormulaBuilder.Append(node, session);
+          node = FormulaNodeFactory.JoinAsChild(node, session);
           ExpectEqual(40);
           break;
         default:
@@ -588,12 +588,12 @@ internal class FormulaParser : AssertionBase
         case 28:
         case 39:
           ParseExpression();
-          node = FormulaBuilder.Append(node, session);
+          node = FormulaNodeFactory.JoinAsChild(node, session);
           while (Lookup(1) == 29)
           {
             ExpectEqual(29);
             ParseExpression();
-            node = FormulaBuilder.AppendSeparated(node, session);
+            node = FormulaNodeFactory.JoinAsSibling(node, session);
           }
           break;
         default:
@@ -604,10 +604,10 @@ internal class FormulaParser : AssertionBase
 
     private void ParseArray()
     {
-      FormulaNode row = FormulaBuilder.CreateNode(42, "");
-      session = FormulaBuilder.Combine((FormulaNode) null, row);
+      FormulaNode row = FormulaNodeFactory.CreateNamedNode(42, "");
+      session = FormulaNodeFactory.AttachNode((FormulaNode) null, row);
       FormulaNode item = null;
-      Result token = null;
+      LabeledValue token = null;
       bool finished = false;
       while (!finished)
       {
@@ -620,8 +620,8 @@ internal class FormulaParser : AssertionBase
           case 21:
           case 24:
             token = Fetch(1);
-            item = FormulaBuilder.CreateNode(type, token.GetText());
-            row = FormulaBuilder.Append(row, item);
+            item = FormulaNodeFactory.CreateNamedNode(type, token.GetLabel());
+            row = FormulaNodeFactory.JoinAsChild(row, item);
             ExpectEqual(type);
             break;
           case 14:
@@ -630,15 +630,15 @@ internal class FormulaParser : AssertionBase
             int kind = 36;
             if (type == 14)
               kind = 35;
-            item = FormulaBuilder.CreateNode(kind, token.GetText());
+            item = FormulaNodeFactory.CreateNamedNode(kind, token.GetLabel());
             ExpectEqual(type);
             int valueType = Lookup(1);
             if (valueType != 20 && valueType != 24)
               throw CreateError(11);
             token = Fetch(1);
-            FormulaNode value = FormulaBuilder.CreateNode(valueType, token.GetText());
-            item = FormulaBuilder.Combine(new FormulaNode[] { item, value });
-            row = FormulaBuilder.Append(row, item);
+            FormulaNode value = FormulaNodeFactory.CreateNamedNode(valueType, token.GetLabel());
+            item = FormulaNodeFactory.CreateChain(new FormulaNode[] { item, value });
+            row = FormulaNodeFactory.JoinAsChild(row, item);
             ExpectEqual(valueType);
             break;
           default:
@@ -655,14 +655,14 @@ internal class FormulaParser : AssertionBase
             break;
           case 41:
             ExpectEqual(separator);
-            row = FormulaBuilder.CreateNode(42, "");
-            session = FormulaBuilder.AppendSeparated(session, row);
+            row = FormulaNodeFactory.CreateNamedNode(42, "");
+            session = FormulaNodeFactory.JoinAsSibling(session, row);
             break;
           default:
             throw CreateError(11);
         }
       }
-      row = FormulaBuilder.CreateNode(42, "");
-      session = FormulaBuilder.Combine(new FormulaNode[] { row, session });
+      row = FormulaNodeFactory.CreateNamedNode(42, "");
+      session = FormulaNodeFactory.CreateChain(new FormulaNode[] { row, session });
     }
 }

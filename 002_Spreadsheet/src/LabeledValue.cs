@@ -46,7 +46,7 @@ internal class LabeledValue
     }
     public override string ToString()
     {
-        return GetLabel() + HeaderRightMenuUtility.SPACE + _type;
+        return GetLabel() + " " + _type;
     }
 
   

@@ -51,11 +51,22 @@ internal class LookupComparer : IComparer, IFunctionEvaluator
         set => expression = value;
     }
 
+    /// <summary>
+    /// The names the control calls the filter by: enabled is the Descending flag, the header row
+    /// sits above the first filtered row, Apply builds the criteria and Refresh hides the rows.
+    /// </summary>
+    internal bool IsEnabled() { return descending; }
+    internal bool IsActive() { return descending; }
+    internal int GetHeaderRow() { return first - 1; }
+    internal IDictionary GetFilterValues(int columnIndex) { return CollectMatches(columnIndex); }
+    internal void Apply() { BuildExpression(); }
+    internal void Refresh() { ApplySelection(); }
+
     internal void BuildExpression()
     {
         StringBuilder text = new StringBuilder();
         int count = 0;
-        foreach (SpreadColumn item in worksheet.__n3fdba35f04dc8c462986c992())
+        foreach (SpreadColumn item in worksheet.GetColumns())
         {
             if (item.GetDrawingOrder() < 0)
             {
@@ -63,7 +74,7 @@ internal class LookupComparer : IComparer, IFunctionEvaluator
                 {
                     if (count > 0)
                         text.Append("COLUMN");
-                    int columnIndex = item.__ne629fa6598d732768f7c726b();
+                    int columnIndex = item.GetIndex();
                     text.Append("COLUMN");
                     text.Append(columnIndex);
                     text.Append(" ");
@@ -75,7 +86,7 @@ internal class LookupComparer : IComparer, IFunctionEvaluator
                 {
                     if (count > 0)
                         text.Append("VALUE");
-                    int columnIndex = item.__ne629fa6598d732768f7c726b();
+                    int columnIndex = item.GetIndex();
                     text.Append("OT");
                     text.Append(columnIndex);
                     text.Append("");
@@ -88,8 +99,8 @@ internal class LookupComparer : IComparer, IFunctionEvaluator
             {
                 if (count > 0)
                     text.Append("");
-                int columnIndex = item.__ne629fa6598d732768f7c726b();
-                if (item.__ne7f6c011776e8db7cd330b54().Criteria)
+                int columnIndex = item.GetIndex();
+                if (item.GetFilterOptions().Criteria)
                 {
                     text.Append("");
                     text.Append("");
@@ -98,7 +109,7 @@ internal class LookupComparer : IComparer, IFunctionEvaluator
                     text.Append("TODATE");
                     text.Append(columnIndex);
                     text.Append("");
-                    text.Append(item.__ne7f6c011776e8db7cd330b54().IgnoreCase);
+                    text.Append(item.GetFilterOptions().IgnoreCase);
                     text.Append("NORMALIZE");
                 }
                 else
@@ -110,7 +121,7 @@ internal class LookupComparer : IComparer, IFunctionEvaluator
                     text.Append("");
                     text.Append(columnIndex);
                     text.Append("");
-                    text.Append(item.__ne7f6c011776e8db7cd330b54().IgnoreCase);
+                    text.Append(item.GetFilterOptions().IgnoreCase);
                     text.Append("NORMALIZE");
                 }
                 count++;
@@ -135,7 +146,7 @@ internal class LookupComparer : IComparer, IFunctionEvaluator
             if (last >= 0)
                 lastRow = last;
             else
-                lastRow = worksheet.__n76a50887d8f1c2e930175542() - 1;
+                lastRow = worksheet.GetRowCount() - 1;
             currentRow = first;
             while (currentRow <= lastRow)
             {
@@ -146,13 +157,13 @@ internal class LookupComparer : IComparer, IFunctionEvaluator
                 {
                     WorksheetRow row = worksheet.RowAt(currentRow);
                     if (row != null)
-                        row.__n5feceb66ffc86f38d952786c(false);
+                        row.SetHidden(false);
                 }
                 else
                 {
-                    WorksheetRow row = worksheet.__nd029fa3a95e174a19934857f()[currentRow] as WorksheetRow;
+                    WorksheetRow row = worksheet.GetRows()[currentRow] as WorksheetRow;
                     if (row != null)
-                        row.__n5feceb66ffc86f38d952786c(true);
+                        row.SetHidden(true);
                 }
                 currentRow++;
             }
@@ -161,20 +172,20 @@ internal class LookupComparer : IComparer, IFunctionEvaluator
         {
             throw new Exception("Error in applying sort. Row: " + currentRow.ToString(), ex);
         }
-        worksheet.__n031b4af5197ec30a926f48cf().Invalidate();
+        worksheet.GetSpreadsheet().Invalidate();
     }
 
     public void Reset()
     {
-        foreach (SpreadColumn column in worksheet.__n3fdba35f04dc8c462986c992())
+        foreach (SpreadColumn column in worksheet.GetColumns())
             column.SetDrawingOrder(-1);
-        IEnumerator enumerator = worksheet.__nd029fa3a95e174a19934857f().GetEnumerator();
+        IEnumerator enumerator = worksheet.GetRows().GetEnumerator();
         try
         {
             while (enumerator.MoveNext())
             {
                 WorksheetRow current = (WorksheetRow)enumerator.Current;
-                current.__n5feceb66ffc86f38d952786c(false);
+                current.SetHidden(false);
             }
         }
         finally
@@ -184,7 +195,7 @@ internal class LookupComparer : IComparer, IFunctionEvaluator
         }
         currentRow = -1;
         expression = null;
-        worksheet.__n031b4af5197ec30a926f48cf().Invalidate();
+        worksheet.GetSpreadsheet().Invalidate();
     }
 
     internal IDictionary CollectMatches(int columnIndex)
@@ -194,14 +205,14 @@ internal class LookupComparer : IComparer, IFunctionEvaluator
         if (last >= 0)
             lastRow = last;
         else
-            lastRow = worksheet.__n76a50887d8f1c2e930175542() - 1;
+            lastRow = worksheet.GetRowCount() - 1;
         int row = first;
         while (row <= lastRow)
         {
             object key;
             SheetCell cell = worksheet.CellAt(row, columnIndex);
-            if (cell != null && cell.__n4523540f1504cd17100c4835() != null)
-                key = cell.__n4523540f1504cd17100c4835();
+            if (cell != null && cell.GetValue() != null)
+                key = cell.GetValue();
             else
                 key = string.Empty;
             if (!values.Contains(key))
@@ -229,7 +240,7 @@ internal class LookupComparer : IComparer, IFunctionEvaluator
             SheetCell cell = worksheet.CellAt(currentRow, index);
             if (cell == null)
                 return null;
-            return cell.__n4523540f1504cd17100c4835();
+            return cell.GetValue();
         }
         if (name.StartsWith("COLUMN"))
         {
@@ -252,14 +263,14 @@ internal class LookupComparer : IComparer, IFunctionEvaluator
             SheetCell cell = worksheet.CellAt(order, index);
             if (cell == null)
                 return null;
-            return cell.__n4523540f1504cd17100c4835();
+            return cell.GetValue();
         }
         try
         {
             SheetCell cell = worksheet.CellAtReference(name);
             if (cell == null)
                 return null;
-            return cell.__n4523540f1504cd17100c4835();
+            return cell.GetValue();
         }
         catch
         {

@@ -73,7 +73,7 @@ internal partial class MathFunctions
                 object value = arr_parameters[0];
                 if (value is FormulaException)
                 {
-                    FormulaErrorType errorType = ((FormulaException)value).ErrorType();
+                    FormulaErrorType errorType = ((FormulaException)value).ErrorType;
                     switch (errorType)
                     {
                         case FormulaErrorType.ErrRef:
@@ -110,7 +110,7 @@ internal partial class MathFunctions
             if (arr_parameters.Count == 1)//参数个数确定
             {
                 object obj_value = arr_parameters[0];
-                if (obj_value is FormulaException && ((FormulaException)obj_value).ErrorType() == FormulaErrorType.Unknown)
+                if (obj_value is FormulaException && ((FormulaException)obj_value).ErrorType == FormulaErrorType.Unknown)
                 {
                     return true;
                 }
@@ -235,7 +235,7 @@ internal partial class MathFunctions
             row--;
             column--;
             CellReferenceResolver resolver = new CellReferenceResolver();
-            string text = resolver.__n5feceb66ffc86f38d952786c(column, row, absoluteColumn, absoluteRow);
+            string text = resolver.FormatCellName(column, row, absoluteColumn, absoluteRow);
             if (arr_parameters.Count == 5)
             {
                 text = (string)arr_parameters[4] + Spire.Spreadsheet.Forms.HeaderClickEventHandler.b("", 5) + text;
@@ -258,7 +258,7 @@ internal partial class MathFunctions
             CellReferenceResolver resolver = new CellReferenceResolver();
             int firstValue, secondValue, column, row;
             string prefix;
-            if (!resolver.__n5feceb66ffc86f38d952786c(text, out firstValue, out secondValue, out column, out row, out prefix))
+            if (!resolver.TryParseReference(text, out firstValue, out secondValue, out column, out row, out prefix))
             {
                 return new FormulaException(FormulaErrorType.Name, "#错误#");
             }

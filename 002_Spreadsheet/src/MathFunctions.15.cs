@@ -117,7 +117,7 @@ internal partial class MathFunctions
             if (args[0] is FormulaException)
             {
                 FormulaException formulaError = (FormulaException)args[0];
-                FormulaErrorType errorType = formulaError.ErrorType();
+                FormulaErrorType errorType = formulaError.ErrorType;
                 switch (errorType)
                 {
                     case Spire.Spreadsheet.Forms.Formula.Operations.FormulaErrorType.Zero:

@@ -25,15 +25,15 @@ internal partial class MathFunctions
 
         if (A_0.Count != 2 && A_0.Count != 3)
         {
-            return new FormulaException(FormulaErrorType.CellValue, ErrorMessage.Instance.GetErrorMessage("1002"));
+            return new FormulaException(FormulaErrorType.CellValue, ResourceServer.GetString("1002"));
         }
         if (!(A_0[0] is int) && !(A_0[0] is double))
         {
             if (A_0[0] != null)
             {
-                return new FormulaException(FormulaErrorType.CellValue, ErrorMessage.Instance.GetErrorMessage("1002"));
+                return new FormulaException(FormulaErrorType.CellValue, ResourceServer.GetString("1002"));
             }
-            return new FormulaException(FormulaErrorType.Unknown, ErrorMessage.Instance.GetErrorMessage("1002"));
+            return new FormulaException(FormulaErrorType.Unknown, ResourceServer.GetString("1002"));
         }
         dbl = Convert.ToDouble(A_0[0], CultureInfo.InvariantCulture);
 
@@ -41,7 +41,7 @@ internal partial class MathFunctions
         {
             if (!(A_0[2] is int) && !(A_0[2] is double))
             {
-                return new FormulaException(FormulaErrorType.CellValue, ErrorMessage.Instance.GetErrorMessage("1002"));
+                return new FormulaException(FormulaErrorType.CellValue, ResourceServer.GetString("1002"));
             }
             if (!object.Equals(A_0[2], 0))
             {
@@ -93,7 +93,7 @@ internal partial class MathFunctions
                 }
             }
         }
-        return new FormulaException(FormulaErrorType.Unknown, ErrorMessage.Instance.GetErrorMessage("1002"));
+        return new FormulaException(FormulaErrorType.Unknown, ResourceServer.GetString("1002"));
     }
 
     //CHOOSE()
@@ -122,15 +122,15 @@ internal partial class MathFunctions
             }
             else
             {
-                return new FormulaException(FormulaErrorType.CellValue, ErrorMessage.Instance.GetErrorMessage("1002"));
+                return new FormulaException(FormulaErrorType.CellValue, ResourceServer.GetString("1002"));
             }
             if (index >= 1 && index < A_0.Count)
             {
                 return A_0[index];
             }
-            else return new FormulaException(FormulaErrorType.CellValue, ErrorMessage.Instance.GetErrorMessage("1002"));
+            else return new FormulaException(FormulaErrorType.CellValue, ResourceServer.GetString("1002"));
         }
-        return new FormulaException(FormulaErrorType.CellValue, ErrorMessage.Instance.GetErrorMessage("1002"));
+        return new FormulaException(FormulaErrorType.CellValue, ResourceServer.GetString("1002"));
 
     }
 
@@ -152,7 +152,7 @@ internal partial class MathFunctions
             int argcol1 = ary1.GetUpperBound(1) + 1;
             if (idx < 1)
             {
-                return new FormulaException(FormulaErrorType.CellValue, ErrorMessage.Instance.GetErrorMessage("1002"));
+                return new FormulaException(FormulaErrorType.CellValue, ResourceServer.GetString("1002"));
             }
             if (argrow1 == 1 && idx - 1 < argcol1)
             {
@@ -162,7 +162,7 @@ internal partial class MathFunctions
             {
                 return ary1[idx - 1, 0];
             }
-            return new FormulaException(FormulaErrorType.ErrRef, ErrorMessage.Instance.GetErrorMessage("1002"));
+            return new FormulaException(FormulaErrorType.ErrRef, ResourceServer.GetString("1002"));
         }
         else if (A_0.Count == 3)
         {
@@ -173,18 +173,18 @@ internal partial class MathFunctions
             int arg2 = Int32.Parse(A_0[2].ToString());
             if (arg3 < 1 || arg2 < 1)
             {
-                return new FormulaException(FormulaErrorType.CellValue, ErrorMessage.Instance.GetErrorMessage("1002"));
+                return new FormulaException(FormulaErrorType.CellValue, ResourceServer.GetString("1002"));
             }
 
             if (arg3 > argcol || arg2 > argrow)
             {
-                return new FormulaException(FormulaErrorType.ErrRef, ErrorMessage.Instance.GetErrorMessage("1002"));
+                return new FormulaException(FormulaErrorType.ErrRef, ResourceServer.GetString("1002"));
             }
             return ary[arg3 - 1, (arg2 - 1)];
         }
         else
         {
-            return new FormulaException(FormulaErrorType.ErrRef, ErrorMessage.Instance.GetErrorMessage("1002"));
+            return new FormulaException(FormulaErrorType.ErrRef, ResourceServer.GetString("1002"));
         }
 
     }
@@ -215,7 +215,7 @@ internal partial class MathFunctions
 
         if (A_0.Count != 3)
         {
-            return new FormulaException(FormulaErrorType.ErrRef, ErrorMessage.Instance.GetErrorMessage("1002"));
+            return new FormulaException(FormulaErrorType.ErrRef, ResourceServer.GetString("1002"));
         }
 
         obj1 = A_0[0];     //需要查找的值
@@ -228,7 +228,7 @@ internal partial class MathFunctions
 
         if (brow != 1 && bcol != 1)
         {
-            return new FormulaException(FormulaErrorType.Unknown, ErrorMessage.Instance.GetErrorMessage("1002"));
+            return new FormulaException(FormulaErrorType.Unknown, ResourceServer.GetString("1002"));
         }
         isRow = brow == 1;
 
@@ -274,7 +274,7 @@ internal partial class MathFunctions
         idx = found != -1 ? found : less;
         if (idx == -1)
         {
-            return new FormulaException(FormulaErrorType.Unknown, ErrorMessage.Instance.GetErrorMessage("1002"));
+            return new FormulaException(FormulaErrorType.Unknown, ResourceServer.GetString("1002"));
         }
         //返回结果向量中对应位置的值
         if (isRow)
@@ -288,6 +288,6 @@ internal partial class MathFunctions
         {
             return result[idx, 0];
         }
-        return new FormulaException(FormulaErrorType.Unknown, ErrorMessage.Instance.GetErrorMessage("1002"));
+        return new FormulaException(FormulaErrorType.Unknown, ResourceServer.GetString("1002"));
     }
 }

@@ -15,7 +15,7 @@ internal partial class MathFunctions
 	{
 		if (operands.Count != 2 && operands.Count != 3)
 		{
-			return new FormulaException(FormulaErrorType.ErrRef, ResourceManager.GetString("Formula_ArgumentOutOfRange"));
+			return new FormulaException(FormulaErrorType.ErrRef, ResourceServer.GetString("Formula_ArgumentOutOfRange"));
 		}
 
 		int matchType = 1;
@@ -35,7 +35,7 @@ internal partial class MathFunctions
 			}
 			else
 			{
-				return new FormulaException(FormulaErrorType.CellValue, ResourceManager.GetString("Formula_ArgumentOutOfRange"));
+				return new FormulaException(FormulaErrorType.CellValue, ResourceServer.GetString("Formula_ArgumentOutOfRange"));
 			}
 
 			if (type == 0)
@@ -50,7 +50,7 @@ internal partial class MathFunctions
 		int colCount = lookupRange.GetUpperBound(1) + 1;
 		if (rowCount != 1 && colCount != 1)
 		{
-			return new FormulaException(FormulaErrorType.Unknown, ResourceManager.GetString("Formula_ArgumentOutOfRange"));
+			return new FormulaException(FormulaErrorType.Unknown, ResourceServer.GetString("Formula_ArgumentOutOfRange"));
 		}
 
 		bool searchRow = rowCount == 1;
@@ -90,7 +90,7 @@ internal partial class MathFunctions
 				return nearestIndex + 1;
 		}
 
-		return new FormulaException(FormulaErrorType.Unknown, ResourceManager.GetString("Formula_ArgumentOutOfRange"));
+		return new FormulaException(FormulaErrorType.Unknown, ResourceServer.GetString("Formula_ArgumentOutOfRange"));
 	}
 	#endregion
 
@@ -124,9 +124,9 @@ internal partial class MathFunctions
 				ax = FlattenToDoubles((object[,])xValues);
 				ay = FlattenToDoubles((object[,])yValues);
 				if (ax.Length == 0 || ay.Length == 0)
-					return new FormulaException(FormulaErrorType.Zero, ResourceManager.GetString("Formula_Value0"));
+					return new FormulaException(FormulaErrorType.Zero, ResourceServer.GetString("Formula_Value0"));
 				if (ax.Length != ay.Length)
-					return new FormulaException(FormulaErrorType.Unknown, ResourceManager.GetString("Formula_Value0"));
+					return new FormulaException(FormulaErrorType.Unknown, ResourceServer.GetString("Formula_Value0"));
 
 				double meanX = Mean(ax, 1, ax.Length);
 				double meanY = Mean(ay, 1, ay.Length);
@@ -146,7 +146,7 @@ internal partial class MathFunctions
 			if (IsNumeric(xValues) && yValues is object[,] && ((object[,])yValues).Length == 1)
 				return 0;
 		}
-		return new FormulaException(FormulaErrorType.Zero, ResourceManager.GetString("Formula_Value0"));
+		return new FormulaException(FormulaErrorType.Zero, ResourceServer.GetString("Formula_Value0"));
 	}
 	#endregion
 
@@ -178,7 +178,7 @@ internal partial class MathFunctions
 		}
 		if (relist.Count <= 0)
 		{
-			return new FormulaException(FormulaErrorType.ErrNum, ResourceManager.GetString("Formula_ArgumentOutOfRange"));
+			return new FormulaException(FormulaErrorType.ErrNum, ResourceServer.GetString("Formula_ArgumentOutOfRange"));
 		}
 
 		double resultCalc = 1d;
@@ -189,7 +189,7 @@ internal partial class MathFunctions
 			double num2 = Convert.ToDouble(result);
 			if (num2 <= 0)
 				return new FormulaException(FormulaErrorType.ErrNum,
-					ResourceManager.GetString("Formula_ArgumentOutOfRange"));
+					ResourceServer.GetString("Formula_ArgumentOutOfRange"));
 			resultCalc *= num2;
 		}
 		return Math.Pow(resultCalc, 1d / (double)arr.Length);
@@ -224,7 +224,7 @@ internal partial class MathFunctions
 		int count = relist.Count;
 		if (count <= 0)
 		{
-			return new FormulaException(FormulaErrorType.ErrNum, ResourceManager.GetString("Formula_ArgumentOutOfRange"));
+			return new FormulaException(FormulaErrorType.ErrNum, ResourceServer.GetString("Formula_ArgumentOutOfRange"));
 		}
 
 		double total = 0;
@@ -232,7 +232,7 @@ internal partial class MathFunctions
 		{
 			if (Convert.ToDouble(item) <= 0)
 			{
-				return new FormulaException(FormulaErrorType.ErrNum, ResourceManager.GetString("Formula_ArgumentOutOfRange"));
+				return new FormulaException(FormulaErrorType.ErrNum, ResourceServer.GetString("Formula_ArgumentOutOfRange"));
 			}
 
 			total += 1.0 / Convert.ToDouble(item);

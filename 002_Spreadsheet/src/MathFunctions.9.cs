@@ -21,7 +21,7 @@ internal partial class MathFunctions
 		}
 		else
 		{
-			return new FormulaException(FormulaErrorType.CellValue, spr437.a55(FormulaException.ius));
+			return new FormulaException(FormulaErrorType.CellValue, ResourceServer.GetString("ius"));
 		}
 		if (value == null)
 		{
@@ -31,7 +31,7 @@ internal partial class MathFunctions
 		string text = value as string;
 		if (text == null)
 		{
-			return new FormulaException(FormulaErrorType.CellValue, spr437.a55(FormulaException.ius));
+			return new FormulaException(FormulaErrorType.CellValue, ResourceServer.GetString("ius"));
 		}
 		StringBuilder builder = new StringBuilder();
 		int index = 0;
@@ -54,11 +54,11 @@ internal partial class MathFunctions
 		}
 		else
 		{
-			return new FormulaException(FormulaErrorType.CellValue, spr437.a55(FormulaException.ius));
+			return new FormulaException(FormulaErrorType.CellValue, ResourceServer.GetString("ius"));
 		}
 		if (text == null)
 		{
-			return new FormulaException(FormulaErrorType.CellValue, spr437.a55(FormulaException.ius));
+			return new FormulaException(FormulaErrorType.CellValue, ResourceServer.GetString("ius"));
 		}
 		if (text.Length != 0)
 		{
@@ -66,7 +66,7 @@ internal partial class MathFunctions
 		}
 		else
 		{
-			return new FormulaException(FormulaErrorType.CellValue, spr437.a55(FormulaException.ius));
+			return new FormulaException(FormulaErrorType.CellValue, ResourceServer.GetString("ius"));
 		}
 	}
 
@@ -75,7 +75,7 @@ internal partial class MathFunctions
 	{
 		if (args.Count == 0)
 		{
-			return new FormulaException(FormulaErrorType.CellValue, spr437.a55(FormulaException.ius));
+			return new FormulaException(FormulaErrorType.CellValue, ResourceServer.GetString("ius"));
 		}
 
 		StringBuilder builder = new StringBuilder();
@@ -90,7 +90,7 @@ internal partial class MathFunctions
 			}
 			else if (item is System.Array)//ARRAY
 			{
-				return new FormulaException(FormulaErrorType.CellValue, spr437.a55(FormulaException.ius));
+				return new FormulaException(FormulaErrorType.CellValue, ResourceServer.GetString("ius"));
 			}
 			else
 			{
@@ -106,7 +106,7 @@ internal partial class MathFunctions
 	{
 		if (args.Count == 0 || args.Count > 2)
 		{
-			return new FormulaException(FormulaErrorType.CellValue, spr437.a55(FormulaException.uiw));
+			return new FormulaException(FormulaErrorType.CellValue, ResourceServer.GetString("uiw"));
 		}
 
 		object value = FormulaValueConverter.ConvertToNumberOrError(args[0]);
@@ -129,7 +129,7 @@ internal partial class MathFunctions
 			decimals = Convert.ToInt32(decimalsValue);
 			if (decimals > 127 || decimals < -127)
 			{
-				return new FormulaException(FormulaErrorType.CellValue, spr437.a55(FormulaException.uiw));
+				return new FormulaException(FormulaErrorType.CellValue, ResourceServer.GetString("uiw"));
 			}
 		}
 
@@ -145,16 +145,16 @@ internal partial class MathFunctions
 
 		if (double.IsNaN(number))
 		{
-			return new FormulaException(FormulaErrorType.ErrNum, spr437.a55(FormulaException.cyj));
+			return new FormulaException(FormulaErrorType.ErrNum, ResourceServer.GetString("cyj"));
 		}
 		if (double.IsInfinity(number))
 		{
-			return new FormulaException(FormulaErrorType.ErrNum, spr437.a55(FormulaException.cyj));
+			return new FormulaException(FormulaErrorType.ErrNum, ResourceServer.GetString("cyj"));
 		}
 
 		StringBuilder format = new StringBuilder();
-		format.Append(spr437.a55(FormulaException.cys));
-		format.Append(spr437.a55(FormulaException.cyt));
+		format.Append(ResourceServer.GetString("cys"));
+		format.Append(ResourceServer.GetString("cyt"));
 		format.Append('0', decimals);
 		if (isPositive)
 		{
@@ -162,7 +162,7 @@ internal partial class MathFunctions
 		}
 		else
 		{
-			return spr437.a55(FormulaException.cys) + System.Globalization.CultureInfo.CurrentUICulture.NumberFormat.CurrencySymbol + number.ToString(format.ToString()) + spr437.a55(FormulaException.cys);
+			return ResourceServer.GetString("cys") + System.Globalization.CultureInfo.CurrentUICulture.NumberFormat.CurrencySymbol + number.ToString(format.ToString()) + ResourceServer.GetString("cys");
 		}
 	}
 
@@ -178,7 +178,7 @@ internal partial class MathFunctions
 		}
 		else
 		{
-			return new FormulaException(FormulaErrorType.CellValue, spr437.a55(FormulaException.cyu));
+			return new FormulaException(FormulaErrorType.CellValue, ResourceServer.GetString("cyu"));
 		}
 
 		if (first == null)
@@ -190,7 +190,7 @@ internal partial class MathFunctions
 			left = first as string;
 			if (left == null)
 			{
-				return new FormulaException(FormulaErrorType.CellValue, spr437.a55(FormulaException.cyu));
+				return new FormulaException(FormulaErrorType.CellValue, ResourceServer.GetString("cyu"));
 			}
 		}
 
@@ -203,7 +203,7 @@ internal partial class MathFunctions
 			right = second as string;
 			if (right == null)
 			{
-				return new FormulaException(FormulaErrorType.CellValue, spr437.a55(FormulaException.cyu));
+				return new FormulaException(FormulaErrorType.CellValue, ResourceServer.GetString("cyu"));
 			}
 		}
 
@@ -218,7 +218,7 @@ internal partial class MathFunctions
 
 		if (args.Count != 2 && args.Count != 3)
 		{
-			return new FormulaException(FormulaErrorType.CellValue, spr437.a55(FormulaException.cyw));
+			return new FormulaException(FormulaErrorType.CellValue, ResourceServer.GetString("cyw"));
 		}
 
 		object findValue = args[0];
@@ -231,7 +231,7 @@ internal partial class MathFunctions
 			findText = findValue as string;
 			if (findText == null)
 			{
-				return new FormulaException(FormulaErrorType.CellValue, spr437.a55(FormulaException.cyw));
+				return new FormulaException(FormulaErrorType.CellValue, ResourceServer.GetString("cyw"));
 			}
 		}
 
@@ -245,7 +245,7 @@ internal partial class MathFunctions
 			withinText = withinValue as string;
 			if (withinText == null)
 			{
-				return new FormulaException(FormulaErrorType.CellValue, spr437.a55(FormulaException.cyw));
+				return new FormulaException(FormulaErrorType.CellValue, ResourceServer.GetString("cyw"));
 			}
 		}
 
@@ -265,17 +265,17 @@ internal partial class MathFunctions
 
 		if (start < 0)
 		{
-			return new FormulaException(FormulaErrorType.CellValue, spr437.a55(FormulaException.cyv));
+			return new FormulaException(FormulaErrorType.CellValue, ResourceServer.GetString("cyv"));
 		}
 		if (start > withinText.Length - 1)
 		{
-			return new FormulaException(FormulaErrorType.CellValue, spr437.a55(FormulaException.cyw));
+			return new FormulaException(FormulaErrorType.CellValue, ResourceServer.GetString("cyw"));
 		}
 
 		int position = withinText.IndexOf(findText, start);
 		if (position < 0)
 		{
-			return new FormulaException(FormulaErrorType.CellValue, spr437.a55(FormulaException.cyw));
+			return new FormulaException(FormulaErrorType.CellValue, ResourceServer.GetString("cyw"));
 		}
 		return position + 1;
 	}
@@ -288,7 +288,7 @@ internal partial class MathFunctions
 
 		if (args.Count == 0 || args.Count > 3)
 		{
-			return new FormulaException(FormulaErrorType.CellValue, spr437.a55(FormulaException.vti));
+			return new FormulaException(FormulaErrorType.CellValue, ResourceServer.GetString("vti"));
 		}
 
 		object value = FormulaValueConverter.ConvertToNumberOrError(args[0]);
@@ -309,7 +309,7 @@ internal partial class MathFunctions
 			decimals = Convert.ToInt32(decimalsValue);
 			if (decimals > 127 || decimals < -127)
 			{
-				return new FormulaException(FormulaErrorType.CellValue, spr437.a55(FormulaException.uiw));
+				return new FormulaException(FormulaErrorType.CellValue, ResourceServer.GetString("uiw"));
 			}
 		}
 
@@ -326,7 +326,7 @@ internal partial class MathFunctions
 		}
 		catch
 		{
-			return new FormulaException(FormulaErrorType.CellValue, spr437.a55(FormulaException.vti));
+			return new FormulaException(FormulaErrorType.CellValue, ResourceServer.GetString("vti"));
 		}
 
 		if (decimals < 0)
@@ -338,19 +338,19 @@ internal partial class MathFunctions
 
 		if (double.IsNaN(number))
 		{
-			return new FormulaException(FormulaErrorType.ErrNum, spr437.a55(FormulaException.cyh));
+			return new FormulaException(FormulaErrorType.ErrNum, ResourceServer.GetString("cyh"));
 		}
 		if (double.IsInfinity(number))
 		{
-			return new FormulaException(FormulaErrorType.ErrNum, spr437.a55(FormulaException.cyh));
+			return new FormulaException(FormulaErrorType.ErrNum, ResourceServer.GetString("cyh"));
 		}
 
 		StringBuilder format = new StringBuilder();
 		if (!noCommas)
 		{
-			format.Append(spr437.a55(FormulaException.cyi));
+			format.Append(ResourceServer.GetString("cyi"));
 		}
-		format.Append(spr437.a55(FormulaException.cyi));
+		format.Append(ResourceServer.GetString("cyi"));
 		format.Append('0', decimals);
 		return number.ToString(format.ToString());
 	}
@@ -363,7 +363,7 @@ internal partial class MathFunctions
 
 		if (args.Count == 0 || args.Count > 2)
 		{
-			return new FormulaException(FormulaErrorType.CellValue, spr437.a55(FormulaException.cyj));
+			return new FormulaException(FormulaErrorType.CellValue, ResourceServer.GetString("cyj"));
 		}
 
 		if (args.Count == 2)
@@ -382,7 +382,7 @@ internal partial class MathFunctions
 
 		if (length < 0)
 		{
-			return new FormulaException(FormulaErrorType.CellValue, spr437.a55(FormulaException.uiw));
+			return new FormulaException(FormulaErrorType.CellValue, ResourceServer.GetString("uiw"));
 		}
 
 		object value = args[0];
@@ -394,7 +394,7 @@ internal partial class MathFunctions
 		text = value as string;
 		if (text == null)
 		{
-			return new FormulaException(FormulaErrorType.CellValue, spr437.a55(FormulaException.cyj));
+			return new FormulaException(FormulaErrorType.CellValue, ResourceServer.GetString("cyj"));
 		}
 		if (length > text.Length)
 		{

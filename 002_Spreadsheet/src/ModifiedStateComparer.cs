@@ -16,6 +16,6 @@ internal class ModifiedStateComparer:IComparer
 		{
 			throw new Exception();
 		}
-		return (((DataFormatCondition)left).__n6b86b273ff34fce19d6b804e() - ((DataFormatCondition)right).__n6b86b273ff34fce19d6b804e());
+		return (((DataFormatCondition)left).GetPriority() - ((DataFormatCondition)right).GetPriority());
 	}
 }

@@ -185,4 +185,6 @@ internal class NamedRange : INamedRange
 	private static Regex   m_cellAdrRegex;
 	private			String m_name;
 	private			String m_refersTo;
+
+	internal string GetName() { return m_name; }
 }

@@ -59,10 +59,10 @@ internal class NoteBubble : System.Windows.Forms.Panel
 			{
 				return;
 			}
-			Width = _currentCell.Width() + 20;
-			Height = _currentCell.Height();
-			shadowLayer.Width = _currentCell.Width();
-			shadowLayer.Height = _currentCell.Height();
+			Width = _currentCell.Width + 20;
+			Height = _currentCell.Height;
+			shadowLayer.Width = _currentCell.Width;
+			shadowLayer.Height = _currentCell.Height;
 		}
 	}
 
@@ -80,7 +80,7 @@ internal class NoteBubble : System.Windows.Forms.Panel
 
 	public void ShowNote()
 	{
-		editBox.Text = _currentCell.Text();
+		editBox.Text = _currentCell.Text;
 		editBox.Visible = true;
 		editBox.Focus();
 	}
@@ -116,7 +116,7 @@ internal class NoteBubble : System.Windows.Forms.Panel
 		pen.Dispose();
 		graphics = shadowLayer.CreateGraphics();
 		System.Drawing.Brush brush = new System.Drawing.SolidBrush(System.Drawing.Color.Black);
-		graphics.DrawString(_currentCell.Text(), editBox.Font, brush, shadowLayer.ClientRectangle);
+		graphics.DrawString(_currentCell.Text, editBox.Font, brush, shadowLayer.ClientRectangle);
 		brush.Dispose();
 		graphics.Dispose();
 	}
@@ -174,7 +174,7 @@ internal class NoteBubble : System.Windows.Forms.Panel
 
 	private void shadowLayer_Click(object sender, System.EventArgs e)
 	{
-		editBox.Text = _currentCell.Text();
+		editBox.Text = _currentCell.Text;
 		editBox.Visible = true;
 		editBox.Focus();
 	}

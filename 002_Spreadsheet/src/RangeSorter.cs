@@ -155,16 +155,16 @@ internal class RangeSorter
 					CellSortKey cellDisp;
 					cellDisp=(CellSortKey)arlSort[i];
 					int copyToIndex=FirstRow+i;
-					int insertToIndex=cellDisp.Row();
+					int insertToIndex=cellDisp.Row;
 					CellSortKey target=new CellSortKey(a_Sheet,copyToIndex,Column,Verticle);
 					if (copyToIndex==insertToIndex) continue;
 
 					SwapRows(copyToIndex,insertToIndex,FirstColumn,ColumnCount);
-					cellDisp.Row(copyToIndex);
+					cellDisp.Row = copyToIndex;
 					for(int j=i+1;j<arlSort.Count;j++)
 					{
 						CellSortKey other=(CellSortKey)arlSort[j];
-						if (target.Equals(other)) other.Row(insertToIndex);
+						if (target.Equals(other)) other.Row = insertToIndex;
 					}
 				}
 			}
@@ -175,16 +175,16 @@ internal class RangeSorter
 					CellSortKey cellDisp;
 					cellDisp=(CellSortKey)arlSort[i];
 					int copyToIndex=FirstColumn+i;
-					int insertToIndex=cellDisp.Column();
+					int insertToIndex=cellDisp.Column;
 					CellSortKey target=new CellSortKey(a_Sheet,Column,copyToIndex,Verticle);
 					if (copyToIndex==insertToIndex) continue;
 
 					SwapColumns(copyToIndex,insertToIndex,FirstRow,RowCount);
-					cellDisp.Column(copyToIndex);
+					cellDisp.Column = copyToIndex;
 					for(int j=i+1;j<arlSort.Count;j++)
 					{
 						CellSortKey other=(CellSortKey)arlSort[j];
-						if (target.Equals(other)) other.Column(insertToIndex);
+						if (target.Equals(other)) other.Column = insertToIndex;
 					}
 				}
 			}
@@ -213,7 +213,7 @@ internal class RangeSorter
 					if (arlSort.Count>1)
 					{
 						first=(CellSortKey)arlSort[0];
-						int newOrgRow=first.Row();
+						int newOrgRow=first.Row;
 						int intNewCount=arlSort.Count;
 						ArrayList arlNewSort;
 						arlNewSort=new ArrayList();
@@ -253,7 +253,7 @@ internal class RangeSorter
 					if (arlSort.Count>1)
 					{
 						first=(CellSortKey)arlSort[0];
-						int newOrgcol=first.Column();
+						int newOrgcol=first.Column;
 						int intNewCount=arlSort.Count;
 						ArrayList arlNewSort;
 						arlNewSort=new ArrayList();
@@ -302,7 +302,7 @@ internal class RangeSorter
 			a_Sheet.GetHyperlinks().SwapCells(row1,col1,row2,col2);
 			a_Sheet.GetComments().SwapCells(row1,col1,row2,col2);
 			a_Sheet.GetValidations().SwapCells(row1,col1,row2,col2);
-			a_Sheet.GetConditionalFormats().SwapCells(row1,col1,row2,col2);
+			a_Sheet.GetPictures().SwapCells(row1,col1,row2,col2);
 			a_Sheet.GetMergedCells().SwapCells(row1,col1,row2,col2);
 
 		}

@@ -33,6 +33,10 @@ internal class RefCountRegistry
 	}
 
 
+	public CountedText AddText(string text) { return Acquire(text); }
+
+	public void ReleaseText(CountedText text) { Release(text); }
+
 	// Fields
 	private Hashtable amb = new Hashtable();
 }

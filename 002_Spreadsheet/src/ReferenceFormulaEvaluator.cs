@@ -975,4 +975,12 @@ internal partial class ReferenceFormulaEvaluator : IFunctionEvaluator
     {
         return new FormulaException(errorType, HeaderClickEventHandler.DecodeString("", stringKey));
     }
+
+    /// <summary>
+    /// The cell a reference names on the sheet given as context, or null when it holds none.
+    /// </summary>
+    private SheetCell FindCell(string reference, object context)
+    {
+        return ((Worksheet2)context).CellAtReference(reference);
+    }
 }

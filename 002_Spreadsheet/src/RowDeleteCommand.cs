@@ -18,6 +18,8 @@ internal class RowDeleteCommand : SheetActionBase
 	private SpreadColumn selection;
 	private object selectionRow;
 	private object selectionColumn;
+	/// <summary>The merged areas the delete removed, handed over by the worksheet.</summary>
+	internal ArrayList RemovedItems;
 
 	#endregion Fields
 

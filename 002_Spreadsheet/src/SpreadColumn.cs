@@ -64,7 +64,7 @@ internal partial class SpreadColumn : ISpreadColumn
 	{
 		worksheet = sheet;
 		index = columnIndex;
-		width = sheet.__n7902699be42c8a8e46fbbb45();
+		width = sheet.DefaultColumnWidth();
 		hidden = false;
 		text = "";
 		styleIndex = 0;
@@ -178,7 +178,7 @@ internal partial class SpreadColumn : ISpreadColumn
 				width = 1;
 				hidden = true;
 			}
-			worksheet.__n031b4af5197ec30a926f48cf().MarkRecalcPending();
+			worksheet.GetSpreadsheet().MarkRecalcPending();
 			worksheet.GetControl().Invalidate();
 		}
 	}
@@ -196,7 +196,7 @@ internal partial class SpreadColumn : ISpreadColumn
 			{
 				if (width == 1)
 				{
-					width = worksheet.__n7902699be42c8a8e46fbbb45();
+					width = worksheet.DefaultColumnWidth();
 				}
 			}
 			else
@@ -204,15 +204,15 @@ internal partial class SpreadColumn : ISpreadColumn
 				CellAdressInfo cellAdressInfo = worksheet.GetActiveCellAddress();
 				if (cellAdressInfo.Column == index)
 				{
-					int num = worksheet.__n5feceb66ffc86f38d952786c(SelectionType.Left, index);
+					int num = worksheet.GetAdjacentIndex(SelectionType.Left, index);
 					if (num == index)
 					{
-						num = worksheet.__n5feceb66ffc86f38d952786c(SelectionType.Right, index);
+						num = worksheet.GetAdjacentIndex(SelectionType.Right, index);
 					}
 					worksheet.SetActiveCell(cellAdressInfo.Row, num);
 				}
 			}
-			worksheet.__n031b4af5197ec30a926f48cf().MarkRecalcPending();
+			worksheet.GetSpreadsheet().MarkRecalcPending();
 			worksheet.GetControl().Invalidate();
 		}
 	}
@@ -237,12 +237,12 @@ internal partial class SpreadColumn : ISpreadColumn
 
 	internal CellStyle ResolveStyle()
 	{
-		Spire.Spreadsheet.Forms.Spreadsheet spreadsheet = worksheet.__n031b4af5197ec30a926f48cf();
+		Spire.Spreadsheet.Forms.Spreadsheet spreadsheet = worksheet.GetSpreadsheet();
 		if (styleIndex == 0)
 		{
 			return spreadsheet.DefaultCellStyle;
 		}
-		return spreadsheet.RangeSelectionState.bds(styleIndex);
+		return spreadsheet.RangeSelectionState.GetStyle(styleIndex);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -253,9 +253,9 @@ internal partial class SpreadColumn : ISpreadColumn
 
 	internal void ApplyStyle(CellStyle cellStyle)
 	{
-		Spire.Spreadsheet.Forms.Spreadsheet spreadsheet = worksheet.__n031b4af5197ec30a926f48cf();
-		spreadsheet.RangeSelectionState.bdt(styleIndex);
-		styleIndex = spreadsheet.RangeSelectionState.bds(cellStyle);
+		Spire.Spreadsheet.Forms.Spreadsheet spreadsheet = worksheet.GetSpreadsheet();
+		spreadsheet.RangeSelectionState.Release(styleIndex);
+		styleIndex = spreadsheet.RangeSelectionState.Intern(cellStyle);
 		spreadsheet.Invalidate();
 	}
 
@@ -264,9 +264,9 @@ internal partial class SpreadColumn : ISpreadColumn
 		CellStyle cellStyle = default(CellStyle);
 		if (flags != 0)
 		{
-			Spire.Spreadsheet.Forms.Spreadsheet spreadsheet = worksheet.__n031b4af5197ec30a926f48cf();
+			Spire.Spreadsheet.Forms.Spreadsheet spreadsheet = worksheet.GetSpreadsheet();
 			cellStyle = CloneStyle();
-			spreadsheet.RangeSelectionState.bdt(styleIndex);
+			spreadsheet.RangeSelectionState.Release(styleIndex);
 			if ((flags & StyleSet.Color) == StyleSet.Color)
 			{
 				cellStyle.ForegroundColor = source.ForegroundColor;
@@ -322,7 +322,7 @@ internal partial class SpreadColumn : ISpreadColumn
 			{
 				cellStyle.Trimming = source.Trimming;
 			}
-			styleIndex = spreadsheet.RangeSelectionState.bds(cellStyle);
+			styleIndex = spreadsheet.RangeSelectionState.Intern(cellStyle);
 			spreadsheet.Invalidate();
 		}
 		else
@@ -333,24 +333,24 @@ internal partial class SpreadColumn : ISpreadColumn
 
 	internal void ApplyFormat(TextStyle format)
 	{
-		Spire.Spreadsheet.Forms.Spreadsheet spreadsheet = worksheet.__n031b4af5197ec30a926f48cf();
-		spreadsheet.CellSelectionState.beq(fontIndex);
-		fontIndex = spreadsheet.CellSelectionState.bep(format);
+		Spire.Spreadsheet.Forms.Spreadsheet spreadsheet = worksheet.GetSpreadsheet();
+		spreadsheet.CellSelectionState.Release(fontIndex);
+		fontIndex = spreadsheet.CellSelectionState.Acquire(format);
 		spreadsheet.Invalidate();
 	}
 
 	internal void SetStyle(CellStyle cellStyle)
 	{
-		Spire.Spreadsheet.Forms.Spreadsheet spreadsheet = worksheet.__n031b4af5197ec30a926f48cf();
-		spreadsheet.RangeSelectionState.bdt(styleIndex);
-		styleIndex = spreadsheet.RangeSelectionState.bds(cellStyle);
+		Spire.Spreadsheet.Forms.Spreadsheet spreadsheet = worksheet.GetSpreadsheet();
+		spreadsheet.RangeSelectionState.Release(styleIndex);
+		styleIndex = spreadsheet.RangeSelectionState.Intern(cellStyle);
 	}
 
 	internal void SetFormat(TextStyle format)
 	{
-		Spire.Spreadsheet.Forms.Spreadsheet spreadsheet = worksheet.__n031b4af5197ec30a926f48cf();
-		spreadsheet.CellSelectionState.beq(fontIndex);
-		fontIndex = spreadsheet.CellSelectionState.bep(format);
+		Spire.Spreadsheet.Forms.Spreadsheet spreadsheet = worksheet.GetSpreadsheet();
+		spreadsheet.CellSelectionState.Release(fontIndex);
+		fontIndex = spreadsheet.CellSelectionState.Acquire(format);
 	}
 
 	internal System.Drawing.Font GetFont()
@@ -394,13 +394,13 @@ internal partial class SpreadColumn : ISpreadColumn
 		TextStyle result;
 		if (fontIndex == 0)
 		{
-			Spire.Spreadsheet.Forms.Spreadsheet spreadsheet = worksheet.__n031b4af5197ec30a926f48cf();
+			Spire.Spreadsheet.Forms.Spreadsheet spreadsheet = worksheet.GetSpreadsheet();
 			result = new TextStyle(spreadsheet.DefaultFont, spreadsheet.DefaultForeColor);
 		}
 		else
 		{
-			Spire.Spreadsheet.Forms.Spreadsheet spreadsheet = worksheet.__n031b4af5197ec30a926f48cf();
-			result = spreadsheet.CellSelectionState.bep(fontIndex);
+			Spire.Spreadsheet.Forms.Spreadsheet spreadsheet = worksheet.GetSpreadsheet();
+			result = spreadsheet.CellSelectionState.GetValue(fontIndex);
 		}
 		return result;
 	}
@@ -451,7 +451,7 @@ internal partial class SpreadColumn : ISpreadColumn
 		{
 			if (oleControl != null)
 			{
-				oleControl.Column = __ne629fa6598d732768f7c726b();
+				oleControl.Column = GetIndex();
 			}
 			return oleControl;
 		}
@@ -469,8 +469,8 @@ internal partial class SpreadColumn : ISpreadColumn
 	{
 		if (control != null)
 		{
-			control.IsActive(true);
-			control.Column = __ne629fa6598d732768f7c726b();
+			control.IsActive = true;
+			control.Column = GetIndex();
 			oleControl = control;
 			worksheet.GetControl().Invalidate();
 		}

@@ -20,7 +20,7 @@ internal class CellSortKey : IComparable
     var cell = sheet.CellAt(row, column);
     if (cell != null)
     {
-      value = cell.__n4523540f1504cd17100c4835();
+      value = cell.GetValue();
     }
     else
     {

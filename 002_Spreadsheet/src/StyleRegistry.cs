@@ -58,4 +58,7 @@ internal class StyleRegistry
             }
         }
     }
+    public int AddStyle(CellStyle style) { return Intern(style); }
+
+    public void ReleaseStyle(int key) { Release(key); }
 }

@@ -39,6 +39,17 @@ internal class UndoHistory
         redoStack.Push(action);
     }
 
+    internal void Push(SheetActionBase action) { RecordAction(action); }
+    internal void AddAction(SheetActionBase action) { RecordAction(action); }
+    internal void Record(SheetActionBase action) { RecordAction(action); }
+    internal void ClearSheetHistory(Worksheet2 sheet, int row, int column) { RecordCellChange(sheet, row, column); }
+
+    /// <summary>
+    /// Edits are recorded unless recording is paused.
+    /// </summary>
+    internal bool CanRecord { get { return !isPaused; } }
+    internal bool IsRecording { get { return !isPaused; } }
+
     public void Undo()
     {
         SheetActionBase action = null;
@@ -46,7 +57,7 @@ internal class UndoHistory
         // not moved to the other stack.
         try
         {
-            if (undoStack.Count > 0)
+            if (undoStack.Count() > 0)
             {
                 action = undoStack.Pop();
                 if (action != null)
@@ -67,7 +78,7 @@ internal class UndoHistory
         SheetActionBase action = null;
         try
         {
-            if (redoStack.Count > 0)
+            if (redoStack.Count() > 0)
             {
                 action = redoStack.Pop();
                 if (action != null)
@@ -95,7 +106,7 @@ internal class UndoHistory
             uint revision = 0u;
             do
             {
-                if (undoStack.Count <= 0)
+                if (undoStack.Count() <= 0)
                 {
                     revision = 0u;
                 }
@@ -145,7 +156,7 @@ internal class UndoHistory
             uint revision = 0u;
             do
             {
-                if (redoStack.Count <= 0)
+                if (redoStack.Count() <= 0)
                 {
                     revision = 0u;
                 }
@@ -199,7 +210,7 @@ internal class UndoHistory
     {
         get
         {
-            return undoStack.Count;
+            return undoStack.Count();
         }
     }
 
@@ -207,7 +218,7 @@ internal class UndoHistory
     {
         get
         {
-            return redoStack.Count;
+            return redoStack.Count();
         }
     }
 
@@ -215,7 +226,7 @@ internal class UndoHistory
     {
         get
         {
-            return redoStack.Capacity;
+            return redoStack.Capacity();
         }
     }
 

@@ -338,7 +338,7 @@ internal partial class Worksheet2 : IWorksheet
 	internal CellAdressInfo GetCellAtPoint(Point A_0)
 	{
 		Point pt = Point.Empty;
-		return this.any.HitTest(A_0.X, A_0.Y, ref pt);
+		return this.spreadsheet.HitTest(A_0.X, A_0.Y, ref pt);
 	}
 
 	internal SheetCell GetActiveCell2()

@@ -109,7 +109,7 @@ internal partial class Worksheet2 : IWorksheet
         }
         this.columnRangeBinding.AddRange(destRange);
         // Redraws the view after the stored merges change.
-        this.any.Invalidate();
+        this.spreadsheet.Invalidate();
     }
 
     public void Merge(int fromRow, int fromCol, int toRow, int toCol)
@@ -140,7 +140,7 @@ internal partial class Worksheet2 : IWorksheet
         {
             this.columnRangeBinding.RemoveAt(loc);
         }
-        this.any.Invalidate();
+        this.spreadsheet.Invalidate();
     }
 
     internal void RemoveMergesAt(CellAdressInfo A_0)
@@ -155,7 +155,7 @@ internal partial class Worksheet2 : IWorksheet
                 this.Unmerge(info);
             }
         }
-        this.any.Invalidate();
+        this.spreadsheet.Invalidate();
     }
 
     internal void RemoveMergesAt(int A_0, int A_1)
@@ -170,7 +170,7 @@ internal partial class Worksheet2 : IWorksheet
         if (this.columnRangeBinding.Count > 0)
         {
             this.columnRangeBinding.Clear();
-            this.any.Invalidate();
+            this.spreadsheet.Invalidate();
         }
     }
 
@@ -337,7 +337,7 @@ internal partial class Worksheet2 : IWorksheet
         int num = begin + count;
         // Passing false here is the same flag that GroupRows(begin, count, true) would pass.
         // Recording follows the undo manager's CanRecord.
-        this.GroupRowsRecorded(begin, num, false, this.any.UndoManager.CanRecord);
+        this.GroupRowsRecorded(begin, num, false, this.spreadsheet.UndoManager.CanRecord);
     }
 
     public void GroupRows(int begin, int count, int level, bool collapsed)
@@ -361,33 +361,33 @@ internal partial class Worksheet2 : IWorksheet
         this.rowIndex.InsertSpan(A_0, A_1, A_2);
         // The outline margin is reserved as 20 pixels per level plus one, so a depth of 2 gives (2
         // + 1) * 20 = 60.
-        this.firstVisibleRow2 = (this.rowIndex.Depth() + 1) * 20;
+        this.firstVisibleRow2 = (this.rowIndex.Depth + 1) * 20;
         // Recording needs both the caller's request and EnableUndo. The command stores the same
         // end bound and flag that were applied here.
-        if (A_3 && (this.any.EnableUndo))
+        if (A_3 && (this.spreadsheet.EnableUndo))
         {
             ShiftRangeCommand cav = ShiftRangeCommand.Create(this, true, true, A_0, A_1, A_2);
-            this.any.UndoManager.Record(cav);
+            this.spreadsheet.UndoManager.Record(cav);
         }
-        this.any.Invalidate();
+        this.spreadsheet.Invalidate();
     }
 
     internal void GroupRowsLevel(int A_0, int A_1, int A_2, bool A_3, bool A_4)
     {
         this.rowIndex.AddSpan(A_0, A_1, A_2, A_3);
-        this.firstVisibleRow2 = (this.rowIndex.Depth() + 1) * 20;
-        if (A_4 && (this.any.EnableUndo))
+        this.firstVisibleRow2 = (this.rowIndex.Depth + 1) * 20;
+        if (A_4 && (this.spreadsheet.EnableUndo))
         {
             ShiftRangeCommand cav = ShiftRangeCommand.Create(this, true, true, A_0, A_1, A_3);
-            this.any.UndoManager.Record(cav);
+            this.spreadsheet.UndoManager.Record(cav);
         }
-        this.any.Invalidate();
+        this.spreadsheet.Invalidate();
     }
 
     public void UngroupRows(int begin, int count)
     {
         int num = begin + count;
-        this.UngroupRowsRecorded(begin, num, this.any.UndoManager.CanRecord);
+        this.UngroupRowsRecorded(begin, num, this.spreadsheet.UndoManager.CanRecord);
     }
 
     internal void UngroupRowsRecorded(int A_0, int A_1, bool A_2)
@@ -395,27 +395,27 @@ internal partial class Worksheet2 : IWorksheet
         this.rowIndex.ReplaceRange(A_0, A_1);
         // When no spans remain, the outline margin drops to zero instead of keeping one empty
         // level.
-        if (this.rowIndex.Spans().Count > 0)
+        if (this.rowIndex.Spans.Count > 0)
         {
-            this.firstVisibleRow2 = (this.rowIndex.Depth() + 1) * 20;
+            this.firstVisibleRow2 = (this.rowIndex.Depth + 1) * 20;
         }
         else
         {
             this.firstVisibleRow2 = 0;
         }
-        if (A_2 && (this.any.EnableUndo))
+        if (A_2 && (this.spreadsheet.EnableUndo))
         {
             // The command is created with the grouping flag false and the state argument false.
             ShiftRangeCommand cav = ShiftRangeCommand.Create(this, true, false, A_0, A_1, false);
-            this.any.UndoManager.Record(cav);
+            this.spreadsheet.UndoManager.Record(cav);
         }
-        this.any.Invalidate();
+        this.spreadsheet.Invalidate();
     }
 
     public void GroupColumns(int begin, int count)
     {
         int num = begin + count;
-        this.GroupColumnsRecorded(begin, num, false, this.any.UndoManager.CanRecord);
+        this.GroupColumnsRecorded(begin, num, false, this.spreadsheet.UndoManager.CanRecord);
     }
 
     public void GroupColumns(int begin, int count, bool collapsed)
@@ -423,20 +423,20 @@ internal partial class Worksheet2 : IWorksheet
         int num = begin + count;
         // Unlike the row overload, this one records only when the undo manager's CanRecord allows
         // it.
-        this.GroupColumnsRecorded(begin, num, !collapsed, this.any.UndoManager.CanRecord);
+        this.GroupColumnsRecorded(begin, num, !collapsed, this.spreadsheet.UndoManager.CanRecord);
     }
 
     internal void GroupColumnsRecorded(int A_0, int A_1, bool A_2, bool A_3)
     {
         this.columnSizes.InsertSpan(A_0, A_1, A_2);
         // Column outline depth sets HeaderWidth at 20 pixels per level plus one.
-        this.HeaderWidth = (this.columnSizes.Depth() + 1) * 20;
-        if (A_3 && (this.any.EnableUndo))
+        this.HeaderWidth = (this.columnSizes.Depth + 1) * 20;
+        if (A_3 && (this.spreadsheet.EnableUndo))
         {
             ShiftRangeCommand cav = ShiftRangeCommand.Create(this, false, true, A_0, A_1, A_2);
-            this.any.UndoManager.Record(cav);
+            this.spreadsheet.UndoManager.Record(cav);
         }
-        this.any.Invalidate();
+        this.spreadsheet.Invalidate();
     }
 
     public void GroupColumns(int begin, int count, int level, bool collapsed)
@@ -445,31 +445,31 @@ internal partial class Worksheet2 : IWorksheet
         // Applies the span directly rather than through GroupColumnsLevel. It still records when
         // both CanRecord and EnableUndo are set.
         this.columnSizes.AddSpan(begin, num, level, !collapsed);
-        this.HeaderWidth = (this.columnSizes.Depth() + 1) * 20;
-        if (this.any.UndoManager.CanRecord && (this.any.EnableUndo))
+        this.HeaderWidth = (this.columnSizes.Depth + 1) * 20;
+        if (this.spreadsheet.UndoManager.CanRecord && (this.spreadsheet.EnableUndo))
         {
             ShiftRangeCommand cav = ShiftRangeCommand.Create(this, false, true, begin, num, !collapsed);
-            this.any.UndoManager.Record(cav);
+            this.spreadsheet.UndoManager.Record(cav);
         }
-        this.any.Invalidate();
+        this.spreadsheet.Invalidate();
     }
 
     internal void GroupColumnsLevel(int A_0, int A_1, int A_2, bool A_3, bool A_4)
     {
         this.columnSizes.AddSpan(A_0, A_1, A_2, A_3);
-        this.HeaderWidth = (this.columnSizes.Depth() + 1) * 20;
-        if (A_4 && (this.any.EnableUndo))
+        this.HeaderWidth = (this.columnSizes.Depth + 1) * 20;
+        if (A_4 && (this.spreadsheet.EnableUndo))
         {
             ShiftRangeCommand cav = ShiftRangeCommand.Create(this, false, true, A_0, A_1, A_3);
-            this.any.UndoManager.Record(cav);
+            this.spreadsheet.UndoManager.Record(cav);
         }
-        this.any.Invalidate();
+        this.spreadsheet.Invalidate();
     }
 
     public void UngroupColumns(int begin, int count)
     {
         int num = begin + count;
         // Ungrouping columns goes through ResizeColumns with the end bound begin + count.
-        this.ResizeColumns(begin, num, this.any.UndoManager.CanRecord);
+        this.ResizeColumns(begin, num, this.spreadsheet.UndoManager.CanRecord);
     }
 }

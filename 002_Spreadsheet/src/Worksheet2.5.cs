@@ -21,11 +21,11 @@ internal partial class Worksheet2 : IWorksheet
     {
         columnSizes.ReplaceRange(firstIndex, lastIndex);
 
-        if (columnSizes.Spans().Count > 0)
+        if (columnSizes.Spans.Count > 0)
         {
             // Each outline level adds 20 to the header width, with one extra slot: a depth of 2
             // gives 60. With no spans left the header is removed.
-            HeaderWidth = (columnSizes.Depth() + 1) * 20;
+            HeaderWidth = (columnSizes.Depth + 1) * 20;
         }
         else
         {
@@ -36,15 +36,15 @@ internal partial class Worksheet2 : IWorksheet
         // control.
         if (addUndoAction)
         {
-            if (any.EnableUndo)
+            if (spreadsheet.EnableUndo)
             {
                 var action = ShiftRangeCommand.Create(this, false, false, firstIndex, lastIndex, false);
-                any.UndoManager.AddAction(action);
+                spreadsheet.UndoManager.AddAction(action);
             }
         }
 
         // Repaints even when no undo step was added, so the new header width is shown.
-        any.Invalidate();
+        spreadsheet.Invalidate();
     }
 
     /// <summary>

@@ -64,12 +64,12 @@ internal partial class Worksheet2 : IWorksheet
 
 				if (searchInFormula && foundCell.IsFormula())
 				{
-					if (r.Match(foundCell.zh()).Success)
-						return Replace(r, foundCell, foundCell.zh(), newText, true);
+					if (r.Match(foundCell.GetFormulaText()).Success)
+						return Replace(r, foundCell, foundCell.GetFormulaText(), newText, true);
 					continue;
 				}
 
-				cellValue = foundCell.__n4523540f1504cd17100c4835();
+				cellValue = foundCell.GetValue();
 				if (cellValue == null || foundCell.IsFormula() || cellValue is FormulaException)
 					continue;
 				if (r.Match(cellValue.ToString()).Success)
@@ -84,18 +84,18 @@ internal partial class Worksheet2 : IWorksheet
 				if (foundCell == null)
 					return false;
 
-				cellRow = foundCell.__n8527a891e224136950ff32ca();
-				if (cellRow < row || (cellRow == row && foundCell.__n19581e27de7ced00ff1ce50b() < col))
+				cellRow = foundCell.GetRow();
+				if (cellRow < row || (cellRow == row && foundCell.GetColumn() < col))
 					return false;
 
 				if (searchInFormula && foundCell.IsFormula())
 				{
-					if (r.Match(foundCell.zh()).Success)
-						return Replace(r, foundCell, foundCell.zh(), newText, true);
+					if (r.Match(foundCell.GetFormulaText()).Success)
+						return Replace(r, foundCell, foundCell.GetFormulaText(), newText, true);
 					continue;
 				}
 
-				cellValue = foundCell.__n4523540f1504cd17100c4835();
+				cellValue = foundCell.GetValue();
 				if (cellValue == null || foundCell.IsFormula() || cellValue is FormulaException)
 					continue;
 				if (r.Match(cellValue.ToString()).Success)
@@ -115,12 +115,12 @@ internal partial class Worksheet2 : IWorksheet
 
 			if (searchInFormula && foundCell.IsFormula())
 			{
-				if (r.Match(foundCell.zh()).Success)
-					return Replace(r, foundCell, foundCell.zh(), newText, true);
+				if (r.Match(foundCell.GetFormulaText()).Success)
+					return Replace(r, foundCell, foundCell.GetFormulaText(), newText, true);
 				continue;
 			}
 
-			cellValue = foundCell.__n4523540f1504cd17100c4835();
+			cellValue = foundCell.GetValue();
 			if (cellValue == null || foundCell.IsFormula() || cellValue is FormulaException)
 				continue;
 			if (r.Match(cellValue.ToString()).Success)
@@ -135,18 +135,18 @@ internal partial class Worksheet2 : IWorksheet
 			if (foundCell == null)
 				return false;
 
-			cellRow = foundCell.__n8527a891e224136950ff32ca();
-			if (cellRow > row || (cellRow == row && foundCell.__n19581e27de7ced00ff1ce50b() >= col))
+			cellRow = foundCell.GetRow();
+			if (cellRow > row || (cellRow == row && foundCell.GetColumn() >= col))
 				return false;
 
 			if (searchInFormula && foundCell.IsFormula())
 			{
-				if (r.Match(foundCell.zh()).Success)
-					return Replace(r, foundCell, foundCell.zh(), newText, true);
+				if (r.Match(foundCell.GetFormulaText()).Success)
+					return Replace(r, foundCell, foundCell.GetFormulaText(), newText, true);
 				continue;
 			}
 
-			cellValue = foundCell.__n4523540f1504cd17100c4835();
+			cellValue = foundCell.GetValue();
 			if (cellValue == null || foundCell.IsFormula() || cellValue is FormulaException)
 				continue;
 			if (r.Match(cellValue.ToString()).Success)
@@ -160,16 +160,16 @@ internal partial class Worksheet2 : IWorksheet
 	{
 		ArrayList list;
 		string replaced = oldValue.Replace(sourceText, newText);
-		string format = cell != null ? cell.GetStyleCopy().bl() : "";
+		string format = cell != null ? cell.GetStyleCopy().GetNumberFormat() : "";
 		object val = CellValueFormatter.ResolveInput(replaced, format);
-		if (!any.ky(val, cell.__n8527a891e224136950ff32ca(), cell.__n19581e27de7ced00ff1ce50b(), false))
+		if (!spreadsheet.SetCellValue(val, cell.GetRow(), cell.GetColumn(), false))
 			return false;
 
-		if (recalculate && any.EnableAutoCalculate)
+		if (recalculate && spreadsheet.EnableAutoCalculate)
 		{
 			list = new ArrayList();
 			list.Add(cell);
-			any.CalculateFormulaList(list);
+			spreadsheet.CalculateFormulaList(list);
 		}
 
 		return true;
@@ -219,8 +219,8 @@ internal partial class Worksheet2 : IWorksheet
 		}
 
 		bool success = true;
-		bool oldEnableAutoCalculate = any.EnableAutoCalculate;
-		any.EnableAutoCalculate = false;
+		bool oldEnableAutoCalculate = spreadsheet.EnableAutoCalculate;
+		spreadsheet.EnableAutoCalculate = false;
 		cells.Reset();
 
 		while (cells.MoveNext())
@@ -231,9 +231,9 @@ internal partial class Worksheet2 : IWorksheet
 
 			if (searchInFormula && cell.IsFormula())
 			{
-				if (r.Match(cell.zh()).Success)
+				if (r.Match(cell.GetFormulaText()).Success)
 				{
-					if (Replace(r, cell, cell.zh(), newText, false))
+					if (Replace(r, cell, cell.GetFormulaText(), newText, false))
 						replacedCells.Add(cell);
 					else
 						success = false;
@@ -241,7 +241,7 @@ internal partial class Worksheet2 : IWorksheet
 				continue;
 			}
 
-			object value = cell.__n4523540f1504cd17100c4835();
+			object value = cell.GetValue();
 			if (value == null || cell.IsFormula() || value is FormulaException)
 				continue;
 
@@ -254,9 +254,9 @@ internal partial class Worksheet2 : IWorksheet
 			}
 		}
 
-		any.EnableAutoCalculate = oldEnableAutoCalculate;
-		if (any.EnableAutoCalculate)
-			any.CalculateFormulaList(replacedCells);
+		spreadsheet.EnableAutoCalculate = oldEnableAutoCalculate;
+		if (spreadsheet.EnableAutoCalculate)
+			spreadsheet.CalculateFormulaList(replacedCells);
 
 		return success;
 	}
@@ -275,11 +275,11 @@ internal partial class Worksheet2 : IWorksheet
 		else
 			frozenRows = rowCount;
 
-		if (recordUndo && any.EnableUndo)
-			any.UndoManager.ne(RowHideCommand.Create(this, true, oldRows, rows));
+		if (recordUndo && spreadsheet.EnableUndo)
+			spreadsheet.UndoManager.RecordAction(RowHideCommand.Create(this, true, oldRows, rows));
 
-		any.MarkRecalcPending();
-		any.Invalidate();
+		spreadsheet.MarkRecalcPending();
+		spreadsheet.Invalidate();
 	}
 
 	/// <summary>
@@ -296,11 +296,11 @@ internal partial class Worksheet2 : IWorksheet
 		else
 			frozenColumns = columnCount;
 
-		if (recordUndo && any.EnableUndo)
-			any.UndoManager.ne(RowHideCommand.Create(this, false, oldColumns, columns));
+		if (recordUndo && spreadsheet.EnableUndo)
+			spreadsheet.UndoManager.RecordAction(RowHideCommand.Create(this, false, oldColumns, columns));
 
-		any.MarkRecalcPending();
-		any.Invalidate();
+		spreadsheet.MarkRecalcPending();
+		spreadsheet.Invalidate();
 	}
 
 	/// <summary>
@@ -311,12 +311,12 @@ internal partial class Worksheet2 : IWorksheet
 		if (bypassSheetLookup)
 			return name;
 
-		Worksheet2 sheet = any.Worksheets[name] as Worksheet2;
+		Worksheet2 sheet = spreadsheet.Worksheets[name] as Worksheet2;
 		if (sheet != null && sheet != this)
-			name = any.Worksheets.blf();
+			name = spreadsheet.Worksheets.GenerateFallbackSheetName();
 
 		sheetName = name;
-		any.SheetTabs.Invalidate();
+		spreadsheet.SheetTabs.Invalidate();
 		return name;
 	}
 
@@ -390,17 +390,17 @@ internal partial class Worksheet2 : IWorksheet
 
 	public bool IsColumnVisible(int col)
 	{
-		return (!ColumnAt(col).__n4fc82b26aecb47d2868c4efb());
+		return (!ColumnAt(col).IsHidden());
 	}
 
 	public bool IsRowVisible(int row)
 	{
-		return (!RowAt(row).__nef2d127de37b942baad06145());
+		return (!RowAt(row).IsHidden());
 	}
 
 	public void SetColumnWidthInPixels(int col, int pixelWidth)
 	{
-		ColumnAt(col).__nef2d127de37b942baad06145(pixelWidth);
+		ColumnAt(col).SetColumnWidth(pixelWidth);
 
 	}
 }

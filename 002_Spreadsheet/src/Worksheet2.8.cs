@@ -26,7 +26,7 @@ internal partial class Worksheet2 : Spire.Spreadsheet.Forms.IWorksheet
 	public void SetRowHeightPixels(int row, double height)
 	{
 		// The height is truncated to whole pixels, so 20.9 becomes 20.
-		RowAt(row).ApplyStyle((int)height);
+		GetRows()[row].Height = (int)height;
 	}
 
 	public void Resize(int rows, int columns)
@@ -37,7 +37,7 @@ internal partial class Worksheet2 : Spire.Spreadsheet.Forms.IWorksheet
 		GetSpreadsheet().MarkRecalcPending();
 		// Scrolls to the new last row and makes its first cell active, so a resize always moves
 		// the view; a row count of zero gives row -1.
-		this.any.ScrollToRow(this.rowCount - 1);
+		this.spreadsheet.ScrollToRow(this.rowCount - 1);
 		SetActiveCell(this.rowCount - 1, 0);
 		GetSpreadsheet().Invalidate();
 	}
@@ -46,7 +46,7 @@ internal partial class Worksheet2 : Spire.Spreadsheet.Forms.IWorksheet
 	{
 		this.rowCount = rows;
 		GetSpreadsheet().MarkRecalcPending();
-		this.any.ScrollToRow(this.rowCount - 1);
+		this.spreadsheet.ScrollToRow(this.rowCount - 1);
 		SetActiveCell(this.rowCount - 1, 0);
 		GetSpreadsheet().Invalidate();
 	}

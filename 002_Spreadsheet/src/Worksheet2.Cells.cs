@@ -29,6 +29,16 @@ internal partial class Worksheet2
 		activeCell = new CellAdressInfo(address.Row, address.Column);
 	}
 
+	internal void MoveActiveCell(CellAdressInfo address)
+	{
+		SetActiveCell(address);
+	}
+
+	internal void ApplyActiveCell(CellAdressInfo address)
+	{
+		SetActiveCell(address);
+	}
+
 	public void AddSelectedRange(CellRangeInfo range)
 	{
 		AddSelectedRange2(range);
@@ -120,5 +130,78 @@ internal partial class Worksheet2
 			row++;
 		}
 		return row - firstRow;
+	}
+
+	/// <summary>
+	/// Writes the view into the sheet from the given cell on: its column names in the first row,
+	/// then one row per record.
+	/// </summary>
+	internal void BindDataView(DataView view, int firstRow, int firstColumn)
+	{
+		for (int i = 0; i < view.Table.Columns.Count; i++)
+		{
+			SetValue(firstRow, firstColumn + i, view.Table.Columns[i].ColumnName);
+		}
+		for (int r = 0; r < view.Count; r++)
+		{
+			for (int i = 0; i < view.Table.Columns.Count; i++)
+			{
+				object value = view[r][i];
+				SetValue(firstRow + 1 + r, firstColumn + i, value == DBNull.Value ? null : value);
+			}
+		}
+	}
+
+	/// <summary>
+	/// Writes the values from the given cell on: a two-dimensional array by its rows and columns,
+	/// a list across a row or, when vertical, down a column, a data column down a column, and a
+	/// table or view by its rows.
+	/// </summary>
+	internal void InsertArrayObject(int topRow, int leftColumn, object values, bool recalculate, bool vertical)
+	{
+		if (values is object[,])
+		{
+			object[,] grid = (object[,])values;
+			for (int r = 0; r <= grid.GetUpperBound(0); r++)
+			{
+				for (int c = 0; c <= grid.GetUpperBound(1); c++)
+				{
+					SetValue(topRow + r, leftColumn + c, grid[r, c]);
+				}
+			}
+		}
+		else if (values is Array)
+		{
+			Array list = (Array)values;
+			for (int i = 0; i < list.Length; i++)
+			{
+				SetValue(vertical ? topRow + i : topRow, vertical ? leftColumn : leftColumn + i, list.GetValue(i));
+			}
+		}
+		else if (values is DataColumn)
+		{
+			DataColumn column = (DataColumn)values;
+			for (int r = 0; r < column.Table.Rows.Count; r++)
+			{
+				object value = column.Table.Rows[r][column];
+				SetValue(topRow + r, leftColumn, value == DBNull.Value ? null : value);
+			}
+		}
+		else if (values is DataTable)
+		{
+			InsertArrayObject(topRow, leftColumn, ((DataTable)values).DefaultView, recalculate, vertical);
+		}
+		else if (values is DataView)
+		{
+			DataView view = (DataView)values;
+			for (int r = 0; r < view.Count; r++)
+			{
+				for (int c = 0; c < view.Table.Columns.Count; c++)
+				{
+					object value = view[r][c];
+					SetValue(topRow + r, leftColumn + c, value == DBNull.Value ? null : value);
+				}
+			}
+		}
 	}
 }

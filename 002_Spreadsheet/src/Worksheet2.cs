@@ -262,9 +262,9 @@ internal partial class Worksheet2 : IWorksheet
 	/// <param name="criteriaText">The text criteria for filtering.</param>
 	public void CreateRowFilter(int columnIndex, int filterType, string criteriaText)
 	{
-		rowFilter.First(columnIndex);
-		rowFilter.Last(filterType);
-		rowFilter.Expression(criteriaText);
+		rowFilter.First = columnIndex;
+		rowFilter.Last = filterType;
+		rowFilter.Expression = criteriaText;
 		rowFilter.ApplySelection();
 	}
 
@@ -275,21 +275,21 @@ internal partial class Worksheet2 : IWorksheet
 	/// <param name="filterType">The filter type to filter.</param>
 	public void CreateRowFilter(int columnIndex, int filterType, int level, string criteriaText)
 	{
-		rowFilter.First(columnIndex);
-		rowFilter.Last(filterType);
-		rowFilter.Level(level);
-		rowFilter.Expression(criteriaText);
+		rowFilter.First = columnIndex;
+		rowFilter.Last = filterType;
+		rowFilter.Level = level;
+		rowFilter.Expression = criteriaText;
 		rowFilter.ApplySelection();
 	}
 
 	public void EnableRowFilter()
 	{
-		rowFilter.Descending(true);
+		rowFilter.Descending = true;
 	}
 
 	public void DisableRowFilter()
 	{
-		rowFilter.Descending(false);
+		rowFilter.Descending = false;
 	}
 
 	public void RemoveRowFilter()

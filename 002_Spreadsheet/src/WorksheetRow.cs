@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using Spire.Spreadsheet.Forms;
 using Spire.Spreadsheet.Forms.Utility;
 
-internal class WorksheetRow : ISpreadRow
+internal partial class WorksheetRow : ISpreadRow
 {    
     #region Fields
     byte _OutLevel;
@@ -35,7 +35,7 @@ internal class WorksheetRow : ISpreadRow
     {
         _workSheet = ws;
         _index = index;
-        _height = ws.__neb1e33e8a81b697b75855af6();
+        _height = ws.DefaultRowHeight();
         _hidden = false;
         _text = "";
         _styleId = 0;
@@ -82,8 +82,8 @@ internal class WorksheetRow : ISpreadRow
             {
                 _height = value;
             }
-            _workSheet.__n031b4af5197ec30a926f48cf().MarkRecalcPending();
-            _workSheet.__n031b4af5197ec30a926f48cf().Invalidate();
+            _workSheet.GetSpreadsheet().MarkRecalcPending();
+            _workSheet.GetSpreadsheet().Invalidate();
         }
     }
     bool ISpreadRow.IsHidden
@@ -99,7 +99,7 @@ internal class WorksheetRow : ISpreadRow
 			{
 				if(_height == 1)
 				{
-					_height = _workSheet.__neb1e33e8a81b697b75855af6();
+					_height = _workSheet.DefaultRowHeight();
 				}
 			}
 			else
@@ -107,17 +107,17 @@ internal class WorksheetRow : ISpreadRow
 	            CellAdressInfo pos = _workSheet.GetActiveCellAddress();
 				if (_index == pos.Row)
 				{
-					int active_y = _workSheet.__n5feceb66ffc86f38d952786c(SelectionType.Up, _index);
+					int active_y = _workSheet.GetAdjacentIndex(SelectionType.Up, _index);
 					if (active_y == _index)
 					{
-						active_y = _workSheet.__n5feceb66ffc86f38d952786c(SelectionType.Down, _index);
+						active_y = _workSheet.GetAdjacentIndex(SelectionType.Down, _index);
 					}
 					_workSheet.SetActiveCell(active_y, pos.Column);
 				}
 			}
             
-            _workSheet.__n031b4af5197ec30a926f48cf().MarkRecalcPending();
-            _workSheet.__n031b4af5197ec30a926f48cf().Invalidate();
+            _workSheet.GetSpreadsheet().MarkRecalcPending();
+            _workSheet.GetSpreadsheet().Invalidate();
         }
     }
     string ISpreadRow.Text
@@ -161,11 +161,11 @@ internal class WorksheetRow : ISpreadRow
     {
         if (_styleId == 0)
         {
-            return _workSheet.__n031b4af5197ec30a926f48cf().DefaultCellStyle;
+            return _workSheet.GetSpreadsheet().DefaultCellStyle;
         }
         else
         {
-            return _workSheet.__n031b4af5197ec30a926f48cf().RangeSelectionState.bds(_styleId);
+            return _workSheet.GetSpreadsheet().RangeSelectionState.GetStyle(_styleId);
         }
     }
 
@@ -177,9 +177,9 @@ internal class WorksheetRow : ISpreadRow
 
     internal void SetStyle(CellStyle style)
     {
-        Spire.Spreadsheet.Forms.Spreadsheet view = _workSheet.__n031b4af5197ec30a926f48cf();
-        view.RangeSelectionState.bdt(_styleId);
-        _styleId = view.RangeSelectionState.bds(style);
+        Spire.Spreadsheet.Forms.Spreadsheet view = _workSheet.GetSpreadsheet();
+        view.RangeSelectionState.Release(_styleId);
+        _styleId = view.RangeSelectionState.Intern(style);
         view.Invalidate();
     }
 
@@ -247,23 +247,23 @@ internal class WorksheetRow : ISpreadRow
 
     internal void SetFontFormat(TextStyle font)
     {
-        Spire.Spreadsheet.Forms.Spreadsheet view = _workSheet.__n031b4af5197ec30a926f48cf();
-        view.CellSelectionState.beq(_fontId);
-        _fontId = view.CellSelectionState.bep(font);
+        Spire.Spreadsheet.Forms.Spreadsheet view = _workSheet.GetSpreadsheet();
+        view.CellSelectionState.Release(_fontId);
+        _fontId = view.CellSelectionState.Acquire(font);
         view.Invalidate();
     }
     #region
     internal void ApplyStyle(CellStyle style)
     {
-        Spire.Spreadsheet.Forms.Spreadsheet view = _workSheet.__n031b4af5197ec30a926f48cf();
-        view.RangeSelectionState.bdt(_styleId);
-        _styleId = view.RangeSelectionState.bds(style);
+        Spire.Spreadsheet.Forms.Spreadsheet view = _workSheet.GetSpreadsheet();
+        view.RangeSelectionState.Release(_styleId);
+        _styleId = view.RangeSelectionState.Intern(style);
     }
     internal void ApplyFontFormat(TextStyle font)
     {
-        Spire.Spreadsheet.Forms.Spreadsheet view = _workSheet.__n031b4af5197ec30a926f48cf();
-        view.CellSelectionState.beq(_fontId);
-        _fontId = view.CellSelectionState.bep(font);
+        Spire.Spreadsheet.Forms.Spreadsheet view = _workSheet.GetSpreadsheet();
+        view.CellSelectionState.Release(_fontId);
+        _fontId = view.CellSelectionState.Acquire(font);
     }
     internal Font GetFont()
     {
@@ -298,8 +298,8 @@ internal class WorksheetRow : ISpreadRow
     }
     internal TextStyle ResolveFontFormat()
     {
-        Spire.Spreadsheet.Forms.Spreadsheet view = _workSheet.__n031b4af5197ec30a926f48cf();
-        return _fontId != 0 ? view.CellSelectionState.bep(_fontId) : new TextStyle(view.DefaultFont, view.DefaultForeColor);
+        Spire.Spreadsheet.Forms.Spreadsheet view = _workSheet.GetSpreadsheet();
+        return _fontId != 0 ? view.CellSelectionState.GetValue(_fontId) : new TextStyle(view.DefaultFont, view.DefaultForeColor);
     }
     #endregion
     #endregion

@@ -72,7 +72,7 @@ public class CellRangeInfo
 		int firstColumn;
 		int lastRow;
 		int lastColumn;
-		CellAddressParser.ParseRangeBounds(rangeName, out firstRow, out firstColumn, out lastRow, out lastColumn);
+		CellReferenceConverter.ParseRangeBounds(rangeName, out firstRow, out firstColumn, out lastRow, out lastColumn);
 		top = firstRow;
 		left = firstColumn;
 		bottom = lastRow;

@@ -15,6 +15,21 @@ namespace Spire.Spreadsheet.Forms
         {
             return value;
         }
+
+        internal static string DecryptString(string value, int key)
+        {
+            return value;
+        }
+
+        internal static string Decode(string value, int key)
+        {
+            return value;
+        }
+
+        internal static string GetString(string value, int key)
+        {
+            return value;
+        }
     }
 
     /// <summary>

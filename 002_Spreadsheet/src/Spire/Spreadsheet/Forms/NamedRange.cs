@@ -238,5 +238,12 @@ namespace Spire.Spreadsheet.Forms
 		}
 
 		#endregion
-	}
+	
+		internal string GetName() { return _Name; }
+
+		internal void GetRangReferenceRang(out string table, out int r1, out int c1, out int r2, out int c2)
+		{
+			GetReferencing(out table, out r1, out c1, out r2, out c2);
+		}
+}
 }

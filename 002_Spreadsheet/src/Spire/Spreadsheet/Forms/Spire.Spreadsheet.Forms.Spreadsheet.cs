@@ -376,7 +376,7 @@ namespace Spire.Spreadsheet.Forms
 							{
 								for (int m = item.Left; m <= item.Right; m++)
 								{
-									SheetCell cell = sheet.GetCell(l, m);
+									SheetCell cell = sheet.CellAt(l, m);
 									// Cells that were never created have nothing to clear and are
 									// skipped.
 									if (cell == null)
@@ -407,7 +407,7 @@ namespace Spire.Spreadsheet.Forms
 					}
 					else
 					{
-						SheetCell cell = sheet.GetActiveCell();
+						SheetCell cell = sheet.GetActiveCell2();
 						if (cell != null)
 						{
 							object value = cell.GetValue();

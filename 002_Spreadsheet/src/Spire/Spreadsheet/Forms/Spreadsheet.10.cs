@@ -194,7 +194,7 @@ namespace Spire.Spreadsheet.Forms
 				}
 				int alignment;
 				alignment = style.HAlignInt;
-				if (style.HorizontalAlignment == CellHorizontalAlignment.General)
+				if (style.HorizontalAlignment == HorizontalAlignmentType.General)
 				{
 					object value;
 					value = cell.GetValue();

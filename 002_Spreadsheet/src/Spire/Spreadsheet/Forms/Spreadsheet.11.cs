@@ -13,8 +13,8 @@ namespace Spire.Spreadsheet.Forms
             string formula = string.Empty;
             object firstValue = string.Empty;
             object secondValue = string.Empty;
-            Spire.Spreadsheet.ComparedResult firstResult = Spire.Spreadsheet.ComparedResult.Default;
-            Spire.Spreadsheet.ComparedResult secondResult = Spire.Spreadsheet.ComparedResult.Default;
+            Spire.Spreadsheet.Forms.ComparedResult firstResult = Spire.Spreadsheet.Forms.ComparedResult.Default;
+            Spire.Spreadsheet.Forms.ComparedResult secondResult = Spire.Spreadsheet.Forms.ComparedResult.Default;
             FormulaEngine engine = new FormulaEngine();
             engine.SetContext(new CellFunctionHost(this));
             if (!TextHelper.IsBlank(condition.GetFirstFormula()))
@@ -26,7 +26,7 @@ namespace Spire.Spreadsheet.Forms
                 firstValue = engine.EvaluateFormula(formula, sheet);
                 if (firstValue is FormulaException)
                     firstValue = formula.Substring(1);
-                firstResult = ValueComparer.Compare(value, firstValue);
+                firstResult = ValueComparer.CompareValues(value, firstValue);
             }
             if (!TextHelper.IsBlank(condition.GetSecondFormula()))
             {
@@ -37,10 +37,10 @@ namespace Spire.Spreadsheet.Forms
                 secondValue = engine.EvaluateFormula(formula, sheet);
                 if (secondValue is FormulaException)
                     secondValue = formula.Substring(1);
-                secondResult = ValueComparer.Compare(value, secondValue);
+                secondResult = ValueComparer.CompareValues(value, secondValue);
             }
             ConditionType type = condition.GetConditionType();
-            if (type == Spire.Spreadsheet.ConditionType.CellValue)
+            if (type == Spire.Spreadsheet.Forms.ConditionType.CellValue)
             {
                 switch (condition.GetOperator())
                 {
@@ -67,10 +67,10 @@ namespace Spire.Spreadsheet.Forms
                     case ComparisonOperationType.NotEqual:
                         return firstResult != ComparedResult.Equal;
                     default:
-                        throw new Exception(Strings.NotYetInplemented);
+                        throw new Exception(ResourceServer.GetString("NotYetInplemented"));
                 }
             }
-            else if (type == Spire.Spreadsheet.ConditionType.Expression)
+            else if (type == Spire.Spreadsheet.Forms.ConditionType.Expression)
             {
                 bool formulaResult;
                 try

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Drawing;
+using Font = System.Drawing.Font;
 using System.Windows.Forms;
 using Spire.Spreadsheet.Forms.Utility;
 

@@ -53,9 +53,9 @@ namespace Spire.Spreadsheet.Forms
 					bool isChecked = checkBox.GetChecked();
 					// An active check box takes its state from the cell value instead of its
 					// stored flag.
-					if (checkBox.IsActive())
+					if (checkBox.IsActive)
 					{
-						isChecked = checkBox.IsValueChecked(this.sheet.GetCellValue(row, column));
+						isChecked = checkBox.IsTrueValue(this.sheet.GetCellValue(row, column));
 					}
 					CheckBoxObject.DrawCheckBox(this.graphics, bounds, isChecked);
 				}

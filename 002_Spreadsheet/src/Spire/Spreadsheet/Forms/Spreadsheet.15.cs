@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using System.Drawing;
+using Font = System.Drawing.Font;
 using Spire.Spreadsheet.Forms.Utility;
 
 namespace Spire.Spreadsheet.Forms
@@ -51,7 +52,7 @@ namespace Spire.Spreadsheet.Forms
                 return;
 
             int alignment = cellStyle.HAlignInt;
-            if (cellStyle.HorizontalAlignment == SpreadsheetHorizontalAlignment.General)
+            if (cellStyle.HorizontalAlignment == HorizontalAlignmentType.General)
             {
                 object value = cp.GetValue();
                 if (value is string || value is char || value is FormulaException || cellValue == HeaderClickEventHandler.b("", 18))

@@ -38,7 +38,7 @@ namespace Spire.Spreadsheet.Forms {
 			}
 			ProcessingStack.Push(cell);
 			cell.SetFormulaStatus(Spire.Spreadsheet.Forms.Formula.FormulaProcessStatus.Processing);
-			value = EvaluateExpression(cell.zh(), cell.__n4fc82b26aecb47d2868c4efb() as Worksheet2);
+			value = EvaluateExpression(cell.GetFormulaText(), cell.GetWorksheet() as Worksheet2);
 			cell.SetFormulaValue(value);
 			cell.SetFormulaStatus(Spire.Spreadsheet.Forms.Formula.FormulaProcessStatus.Passed);
 			ProcessingStack.Pop();
@@ -95,7 +95,7 @@ namespace Spire.Spreadsheet.Forms {
 			CalculationQueue = new System.Collections.ArrayList();
 			unresolved = new System.Collections.ArrayList();
 			foreach (Worksheet2 worksheet in Worksheets.sheets) {
-				foreach (SheetCell item in worksheet.__nc6f3ac57944a531490cd3990()) {
+				foreach (SheetCell item in worksheet.GetCells()) {
 					if (item.IsFormula()) {
 						item.SetFormulaStatus(Spire.Spreadsheet.Forms.Formula.FormulaProcessStatus.Not);
 						CellComments.Add(item, new System.Collections.ArrayList());
@@ -122,7 +122,7 @@ namespace Spire.Spreadsheet.Forms {
 			ProcessingStack.Clear();
 			CalculationQueue = new System.Collections.ArrayList();
 			foreach (Worksheet2 worksheet in Worksheets.sheets) {
-				foreach (SheetCell item in worksheet.__nc6f3ac57944a531490cd3990()) {
+				foreach (SheetCell item in worksheet.GetCells()) {
 					if (item.IsFormula()) {
 						item.SetFormulaStatus(Spire.Spreadsheet.Forms.Formula.FormulaProcessStatus.Not);
 					}

@@ -70,8 +70,8 @@ namespace Spire.Spreadsheet.Forms
             startRange = new QuadValues();
             endRange = new QuadValues();
 
-            referenceParser.ParseRowColumnReference(refStr1, out sCol, out sRow);
-            referenceParser.ParseRowColumnReference(refStr2, out eCol, out eRow);
+            CellReferenceConverter.ParseCellReference(refStr1, out sRow, out sCol);
+            CellReferenceConverter.ParseCellReference(refStr2, out eRow, out eCol);
 
             startRange.SetFirstValue(sRow);
             startRange.SetThirdValue(sRow);
@@ -304,10 +304,10 @@ namespace Spire.Spreadsheet.Forms
 
                 switch (frameBorderStyle)
                 {
-                    case BorderStyle.FixedSingle:
+                    case System.Windows.Forms.BorderStyle.FixedSingle:
                         cp.Style |= 0x800000;
                         break;
-                    case BorderStyle.Fixed3D:
+                    case System.Windows.Forms.BorderStyle.Fixed3D:
                         cp.ExStyle |= 0x200;
                         break;
                 }

@@ -239,7 +239,7 @@ namespace Spire.Spreadsheet.Forms
             // 
             // CopyStripItem
             // 
-            this.CopyStripItem.Image = ImageResources.BitmapResource6();
+            this.CopyStripItem.Image = ImageResources.BitmapResource6;
             this.CopyStripItem.Name = "copyToolStripMenuItem";
             this.CopyStripItem.ShortcutKeys = System.Windows.Forms.Keys.C | System.Windows.Forms.Keys.Control;
             this.CopyStripItem.Size = new System.Drawing.Size(173, 22);
@@ -248,7 +248,7 @@ namespace Spire.Spreadsheet.Forms
             // 
             // PasteStripItem
             // 
-            this.PasteStripItem.Image = ImageResources.BitmapResource5();
+            this.PasteStripItem.Image = ImageResources.BitmapResource5;
             this.PasteStripItem.Name = "pasteToolStripMenuItem";
             this.PasteStripItem.ShortcutKeys = System.Windows.Forms.Keys.P | System.Windows.Forms.Keys.Control;
             this.PasteStripItem.Size = new System.Drawing.Size(173, 22);
@@ -269,7 +269,7 @@ namespace Spire.Spreadsheet.Forms
             // 
             // ClearStripItem
             // 
-            this.ClearStripItem.Image = ImageResources.BitmapResource15Alt();
+            this.ClearStripItem.Image = ImageResources.BitmapResource15Alt;
             this.ClearStripItem.Name = "clearFormatsToolStripMenuItem";
             this.ClearStripItem.Size = new System.Drawing.Size(173, 22);
             this.ClearStripItem.Text = "Formats Cle&ar";
@@ -277,7 +277,7 @@ namespace Spire.Spreadsheet.Forms
             // 
             // CutStripItem
             // 
-            this.CutStripItem.Image = ImageResources.BitmapResource15();
+            this.CutStripItem.Image = ImageResources.BitmapResource15;
             this.CutStripItem.Name = "cutToolStripMenuItem";
             this.CutStripItem.ShortcutKeys = System.Windows.Forms.Keys.X | System.Windows.Forms.Keys.Control;
             this.CutStripItem.Size = new System.Drawing.Size(173, 22);
@@ -366,7 +366,7 @@ namespace Spire.Spreadsheet.Forms
             if (cellKeyHandler != null)
             {
                 bool handled = false;
-                Spire.Spreadsheet.Forms.Utility.CellAdressInfo activeCell =
+                Spire.Spreadsheet.Forms.CellAdressInfo activeCell =
                    sheet.GetActiveCellAddress();
 
                 cellKeyHandler(this, new CellAdressInfo(activeCell.Row, activeCell.Column), e.KeyData, out handled);

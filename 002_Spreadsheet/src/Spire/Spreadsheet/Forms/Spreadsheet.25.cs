@@ -187,7 +187,7 @@ using System.Windows.Forms;
 			System.IAsyncResult result;
 			loadMutex.WaitOne();
 			clickCount = -1;
-			if (!itemSource.IsActive())
+			if (!itemSource.IsActive)
 			{
 				clickCount = itemSource.GetSelectedIndex();
 			}
@@ -281,7 +281,7 @@ using System.Windows.Forms;
 				return;
 			}
 			comboBox = (ComboBoxCell)(sheet.GetEmbeddedControls()[address.Row, address.Column]);
-			if (comboBox.IsActive())
+			if (comboBox.IsActive)
 			{
 				value = sheet.GetCellValue(address.Row, address.Column);
 				index = comboBox.IndexOf(value);

@@ -40,7 +40,7 @@ namespace Spire.Spreadsheet.Forms
 								tmpArr.Add(i);
 							break;
 						default:
-							MessageBox.Show(this,resManager.GetString("SelectionModelConflict"),resManager.GetString("Attention"),MessageBoxButtons.OK,MessageBoxIcon.Warning );
+							MessageBox.Show(this,ResourceServer.GetString("SelectionModelConflict"),ResourceServer.GetString("Attention"),MessageBoxButtons.OK,MessageBoxIcon.Warning );
 							return;
 					}
 				}
@@ -54,7 +54,7 @@ namespace Spire.Spreadsheet.Forms
 								tmpArr.Add(i);
 							break;
 						default:
-							MessageBox.Show(this,resManager.GetString("SelectionModelConflict"),resManager.GetString("Attention"),MessageBoxButtons.OK,MessageBoxIcon.Warning );
+							MessageBox.Show(this,ResourceServer.GetString("SelectionModelConflict"),ResourceServer.GetString("Attention"),MessageBoxButtons.OK,MessageBoxIcon.Warning );
 							return;
 					}
 				}
@@ -79,7 +79,7 @@ namespace Spire.Spreadsheet.Forms
 	                    SheetCell cell = this.sheet.CellAt(i, j);
 	                    if (cell != null)
 	                    {
-	                        if (!this.CanRemoveCell(sheet, null, i, j))
+	                        if (!this.CanClearCell(sheet, null, i, j))
 	                        {
 	                            sheet.SetActiveCell(i, j);
 	                            this.Invalidate();
@@ -99,8 +99,8 @@ namespace Spire.Spreadsheet.Forms
 			CellAdressInfo cai = this.sheet.GetActiveCellAddress();
 			if(cai != null)
 			{
-				if(sheet.GetCellDictionary()[cai.Row,cai.Column] != null)
-					sheet.GetCellDictionary().SetFormula(cai.Row,cai.Column,true);
+				if(sheet.GetCommentCollection()[cai.Row,cai.Column] != null)
+					sheet.GetCommentCollection().RemoveComment(cai.Row,cai.Column,true);
 				this.Invalidate();
 			}
 		}
@@ -108,8 +108,8 @@ namespace Spire.Spreadsheet.Forms
 		private void ClearCellText(object sender, System.EventArgs e){
 			CellAdressInfo cai = this.sheet.GetActiveCellAddress();
 			if(cai != null){
-				if(sheet.GetCellDictionary()[cai.Row,cai.Column]==null){
-					sheet.GetCellDictionary().SetFormula(cai.Row,cai.Column,"",true);
+				if(sheet.GetCommentCollection()[cai.Row,cai.Column]==null){
+					sheet.GetCommentCollection().GetOrCreateComment(cai.Row,cai.Column,"",true);
 				}
 				this.Invalidate();
 			}
@@ -120,9 +120,9 @@ namespace Spire.Spreadsheet.Forms
 			CellAdressInfo cai = this.sheet.GetActiveCellAddress();
 			if(cai != null)
             {
-                if (sheet.GetCellEntries()[cai.Row, cai.Column] != null)
+                if (sheet.GetCommentCollection()[cai.Row, cai.Column] != null)
                 {
-                    sheet.GetCellEntries().RemoveAt(cai.Row, cai.Column);
+                    sheet.GetCommentCollection().RemoveAt(cai.Row, cai.Column);
                     this.Invalidate();
                 }
 			}
@@ -145,7 +145,7 @@ namespace Spire.Spreadsheet.Forms
 		private void HideSelectedColumn(object sender, System.EventArgs e){
 			CellAdressInfo cai = this.sheet.GetActiveCellAddress();
 			if(cai != null){
-				sheet.InsertColumn(cai.Column,true);
+				sheet.InsertColumnCore(cai.Column,true);
 			}
 		}
 

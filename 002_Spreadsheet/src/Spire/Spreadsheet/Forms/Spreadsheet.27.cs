@@ -21,7 +21,7 @@ namespace Spire.Spreadsheet.Forms
       // passing, 2 failing, 7 passing, gives [5, 4, 3, 7].
       ArrayList indexes = new ArrayList();
       bool isRow = true;
-      CellRangeInfo range = this.gl.GetSelectedRange();
+      CellRangeInfo range = this.sheet.GetSelectedRange();
       SelectModel model = this.GetSelectModel(range);
       if (model == SelectModel.ROW || model == SelectModel.ROWFLOW)
       {
@@ -29,37 +29,37 @@ namespace Spire.Spreadsheet.Forms
         {
           // aik runs for an index that aii rejects, before that row is read. HideSelection's loops
           // read rows without this step.
-          if (!this.gl.GetRowIndex().aii(row))
-            this.gl.GetRowIndex().aik(row);
-          WorksheetRow worksheetRow = this.gl.__nd029fa3a95e174a19934857f()[row] as WorksheetRow;
-          if (worksheetRow.__nef2d127de37b942baad06145())
+          if (!this.sheet.GetRowIndex().Covers(row))
+            this.sheet.GetRowIndex().Unmark(row);
+          WorksheetRow worksheetRow = this.sheet.GetRows()[row] as WorksheetRow;
+          if (worksheetRow.IsHidden())
             indexes.Add((object) row);
           // Called for every selected row, whether or not the row was collected.
-          worksheetRow.__n5feceb66ffc86f38d952786c(false);
+          worksheetRow.SetHidden(false);
         }
         // Walks up from the row above the selection. It stops at row 0 or at the first row failing
         // the check, so only a contiguous run next to the selection is affected.
         for (int row = range.Top - 1; row >= 0; --row)
         {
-          if (!this.gl.GetRowIndex().aii(row))
-            this.gl.GetRowIndex().aik(row);
-          WorksheetRow worksheetRow = this.gl.__nd029fa3a95e174a19934857f()[row] as WorksheetRow;
-          if (!worksheetRow.__nef2d127de37b942baad06145())
+          if (!this.sheet.GetRowIndex().Covers(row))
+            this.sheet.GetRowIndex().Unmark(row);
+          WorksheetRow worksheetRow = this.sheet.GetRows()[row] as WorksheetRow;
+          if (!worksheetRow.IsHidden())
             break;
           indexes.Add((object) row);
-          worksheetRow.__n5feceb66ffc86f38d952786c(false);
+          worksheetRow.SetHidden(false);
         }
         // Same walk downward. The __n76a50887d8f1c2e930175542() result is an exclusive upper
         // bound.
-        for (int row = range.Bottom + 1; row < this.gl.__n76a50887d8f1c2e930175542(); ++row)
+        for (int row = range.Bottom + 1; row < this.sheet.GetRowCount(); ++row)
         {
-          if (!this.gl.GetRowIndex().aii(row))
-            this.gl.GetRowIndex().aik(row);
-          WorksheetRow worksheetRow = this.gl.__nd029fa3a95e174a19934857f()[row] as WorksheetRow;
-          if (!worksheetRow.__nef2d127de37b942baad06145())
+          if (!this.sheet.GetRowIndex().Covers(row))
+            this.sheet.GetRowIndex().Unmark(row);
+          WorksheetRow worksheetRow = this.sheet.GetRows()[row] as WorksheetRow;
+          if (!worksheetRow.IsHidden())
             break;
           indexes.Add((object) row);
-          worksheetRow.__n5feceb66ffc86f38d952786c(false);
+          worksheetRow.SetHidden(false);
         }
       }
       else if (model == SelectModel.COLUMN || model == SelectModel.COLUMNFLOW)
@@ -68,32 +68,32 @@ namespace Spire.Spreadsheet.Forms
         // Mirrors the row branch, using the column index and column collection.
         for (int column = range.Left; column <= range.Right; ++column)
         {
-          if (!this.gl.GetColumnIndex().aii(column))
-            this.gl.GetColumnIndex().aik(column);
-          SpreadColumn spreadColumn = this.gl.__n3fdba35f04dc8c462986c992()[column] as SpreadColumn;
-          if (spreadColumn.__n4fc82b26aecb47d2868c4efb())
+          if (!this.sheet.GetColumnIndex().Covers(column))
+            this.sheet.GetColumnIndex().Unmark(column);
+          SpreadColumn spreadColumn = this.sheet.GetColumns()[column] as SpreadColumn;
+          if (spreadColumn.IsHidden())
             indexes.Add((object) column);
-          spreadColumn.__n5feceb66ffc86f38d952786c(false);
+          spreadColumn.SetHidden(false);
         }
         for (int column = range.Left - 1; column >= 0; --column)
         {
-          if (!this.gl.GetColumnIndex().aii(column))
-            this.gl.GetColumnIndex().aik(column);
-          SpreadColumn spreadColumn = this.gl.__n3fdba35f04dc8c462986c992()[column] as SpreadColumn;
-          if (!spreadColumn.__n4fc82b26aecb47d2868c4efb())
+          if (!this.sheet.GetColumnIndex().Covers(column))
+            this.sheet.GetColumnIndex().Unmark(column);
+          SpreadColumn spreadColumn = this.sheet.GetColumns()[column] as SpreadColumn;
+          if (!spreadColumn.IsHidden())
             break;
           indexes.Add((object) column);
-          spreadColumn.__n5feceb66ffc86f38d952786c(false);
+          spreadColumn.SetHidden(false);
         }
-        for (int column = range.Right + 1; column < this.gl.__n4ec9599fc203d176a301536c(); ++column)
+        for (int column = range.Right + 1; column < this.sheet.GetColumnCount(); ++column)
         {
-          if (!this.gl.GetColumnIndex().aii(column))
-            this.gl.GetColumnIndex().aik(column);
-          SpreadColumn spreadColumn = this.gl.__n3fdba35f04dc8c462986c992()[column] as SpreadColumn;
-          if (!spreadColumn.__n4fc82b26aecb47d2868c4efb())
+          if (!this.sheet.GetColumnIndex().Covers(column))
+            this.sheet.GetColumnIndex().Unmark(column);
+          SpreadColumn spreadColumn = this.sheet.GetColumns()[column] as SpreadColumn;
+          if (!spreadColumn.IsHidden())
             break;
           indexes.Add((object) column);
-          spreadColumn.__n5feceb66ffc86f38d952786c(false);
+          spreadColumn.SetHidden(false);
         }
       }
       // One event covers the whole run. It is skipped when nothing was collected.
@@ -103,8 +103,8 @@ namespace Spire.Spreadsheet.Forms
 
     private void HideSelection(object sender, EventArgs e)
     {
-      CellRangeCollection ranges = new CellRangeCollection(this.gl, false);
-      foreach (CellRangeInfo cellRangeInfo in this.gl.GetSelectionList())
+      CellRangeCollection ranges = new CellRangeCollection(this.sheet, false);
+      foreach (CellRangeInfo cellRangeInfo in this.sheet.GetSelectionList())
         ranges.AddRange(cellRangeInfo);
       // Each range is handled and reported on its own. A multi-range selection can raise one event
       // per range that collected indexes.
@@ -117,12 +117,12 @@ namespace Spire.Spreadsheet.Forms
         {
           for (int row = range.Top; row <= range.Bottom; ++row)
           {
-            WorksheetRow worksheetRow = this.gl.__nd029fa3a95e174a19934857f()[row] as WorksheetRow;
+            WorksheetRow worksheetRow = this.sheet.GetRows()[row] as WorksheetRow;
             // Only indexes failing the check are reported, though every index in the range is
             // passed true.
-            if (!worksheetRow.__nef2d127de37b942baad06145())
+            if (!worksheetRow.IsHidden())
               indexes.Add((object) row);
-            worksheetRow.__n5feceb66ffc86f38d952786c(true);
+            worksheetRow.SetHidden(true);
           }
         }
         else if (model == SelectModel.COLUMN || model == SelectModel.COLUMNFLOW)
@@ -130,10 +130,10 @@ namespace Spire.Spreadsheet.Forms
           isRow = false;
           for (int column = range.Left; column <= range.Right; ++column)
           {
-            SpreadColumn spreadColumn = this.gl.__n3fdba35f04dc8c462986c992()[column] as SpreadColumn;
-            if (!spreadColumn.__n4fc82b26aecb47d2868c4efb())
+            SpreadColumn spreadColumn = this.sheet.GetColumns()[column] as SpreadColumn;
+            if (!spreadColumn.IsHidden())
               indexes.Add((object) column);
-            spreadColumn.__n5feceb66ffc86f38d952786c(true);
+            spreadColumn.SetHidden(true);
           }
         }
         if (indexes.Count > 0)
@@ -146,19 +146,19 @@ namespace Spire.Spreadsheet.Forms
     [Category("Behavior")]
     public bool EnableAutoCalculate
     {
-      get => this.ir;
-      set => this.ir = value;
+      get => this.enableAutoCalculate;
+      set => this.enableAutoCalculate = value;
     }
 
-    internal UndoHistory UndoManager => this.iv;
+    internal UndoHistory UndoManager => this.stateStore;
 
     [DefaultValue(false)]
     [Category("Behavior")]
     [Description("Indicates whether the undo is enabled.")]
     public bool EnableUndo
     {
-      get => this.iv.IsLocked();
-      set => this.iv.IsLocked(value);
+      get => this.stateStore.IsLocked;
+      set => this.stateStore.IsLocked = value;
     }
 
     public bool ScrollBarsVisibility
@@ -178,14 +178,14 @@ namespace Spire.Spreadsheet.Forms
 
     public bool VerticalScrollBarVisibility
     {
-      get => this.ha.Enabled;
-      set => this.ha.Enabled = value;
+      get => this.verticalScroll.Enabled;
+      set => this.verticalScroll.Enabled = value;
     }
 
     public bool HorizontalScrollBarVisibility
     {
-      get => this.gz.Enabled;
-      set => this.gz.Enabled = value;
+      get => this.horizontalScroll.Enabled;
+      set => this.horizontalScroll.Enabled = value;
     }
 
     private delegate void FillListCallback();

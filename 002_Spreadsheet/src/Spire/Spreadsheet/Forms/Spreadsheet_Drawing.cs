@@ -82,7 +82,7 @@ namespace Spire.Spreadsheet.Forms
             {
                 headerRect.X = x;
                 int width = sheet.GetColumnWidth(col);
-                sheet.GetColumnLayout().SetPosition(col, x, width);
+                sheet.GetColumnLayout().SetBounds(col, x, width);
                 headerRect.Width = width;
                 if (ClipRect.IntersectsWith(headerRect))
                 {
@@ -108,7 +108,7 @@ namespace Spire.Spreadsheet.Forms
             {
                 headerRect.X = x;
                 int width = sheet.GetColumnWidth(col);
-                sheet.GetColumnLayout().SetPosition(col, x, width);
+                sheet.GetColumnLayout().SetBounds(col, x, width);
                 headerRect.Width = width;
                 if (ClipRect.IntersectsWith(headerRect))
                 {
@@ -127,7 +127,7 @@ namespace Spire.Spreadsheet.Forms
             }
 
             hasFrozen = sheet.GetFrozenColumnCount() > 0;
-            sheet.GetColumnLayout().SetVisibleRange(hasFrozen, frozenFirst, frozenLast, frozenStart, frozenEnd, first, last, start, end);
+            sheet.GetColumnLayout().ApplyEdit(hasFrozen, frozenFirst, frozenLast, frozenStart, frozenEnd, first, last, start, end);
 
             //enumerate visible rows along the side of the control
             top += HeaderHeight2;
@@ -149,7 +149,7 @@ namespace Spire.Spreadsheet.Forms
             {
                 headerRect.Y = y;
                 int height = sheet.GetRowHeight(row);
-                sheet.GetRowLayout().SetPosition(row, y, height);
+                sheet.GetRowLayout().SetBounds(row, y, height);
                 headerRect.Height = height;
                 if (ClipRect.IntersectsWith(headerRect))
                 {
@@ -176,7 +176,7 @@ namespace Spire.Spreadsheet.Forms
             {
                 headerRect.Y = y;
                 int height = sheet.GetRowHeight(row);
-                sheet.GetRowLayout().SetPosition(row, y, height);
+                sheet.GetRowLayout().SetBounds(row, y, height);
                 headerRect.Height = height;
                 if (ClipRect.IntersectsWith(headerRect))
                 {
@@ -196,7 +196,7 @@ namespace Spire.Spreadsheet.Forms
             }
 
             hasFrozen = sheet.GetFrozenRowCount() > 0;
-            sheet.GetRowLayout().SetVisibleRange(hasFrozen, frozenFirst, frozenLast, frozenStart, frozenEnd, first, last, start, end);
+            sheet.GetRowLayout().ApplyEdit(hasFrozen, frozenFirst, frozenLast, frozenStart, frozenEnd, first, last, start, end);
 
             left += leftOffset;
             left--;
@@ -338,23 +338,23 @@ namespace Spire.Spreadsheet.Forms
             DrawSelectionHandles();
 
             //active cell
-            LookupComparer activeCell = sheet.GetActiveCell();
-            if (activeCell != null && activeCell.Descending() && activeCell.Level() >= 0
+            LookupComparer activeCell = sheet.GetRowFilter();
+            if (activeCell != null && activeCell.Descending && activeCell.Level >= 0
                 && clipTop >= 0 && clipTop < Height && clipHeight > 0)
             {
                 if (sheet.GetFrozenRowCount() > 0 && sheet.GetFrozenColumnCount() > 0
-                    && activeCell.Level() < sheet.GetFrozenRowCount())
+                    && activeCell.Level < sheet.GetFrozenRowCount())
                 {
                     int cornerWidth = 0;
-                    PaintColumnHeaders(activeCell.Level(), 0, sheet.GetFrozenColumnCount() - 1, sheet.GetFrozenColumnCount() - 1, clipTop, clipHeight, zoomLevel, ref cornerWidth);
+                    PaintColumnHeaders(activeCell.Level, 0, sheet.GetFrozenColumnCount() - 1, sheet.GetFrozenColumnCount() - 1, clipTop, clipHeight, zoomLevel, ref cornerWidth);
                 }
 
                 if (sheet.GetFrozenColumnCount() > 0)
                 {
                     int frozenWidth = 0;
-                    if (activeCell.Level() >= sheet.GetFirstRow() && activeCell.Level() < sheet.GetRowCount())
+                    if (activeCell.Level >= sheet.GetFirstRow() && activeCell.Level < sheet.GetRowCount())
                     {
-                        PaintColumnHeaders(activeCell.Level(), 0, sheet.GetFrozenColumnCount() - 1, sheet.GetFrozenColumnCount() - 1, clipTop, clipHeight, zoomLevel, ref frozenWidth);
+                        PaintColumnHeaders(activeCell.Level, 0, sheet.GetFrozenColumnCount() - 1, sheet.GetFrozenColumnCount() - 1, clipTop, clipHeight, zoomLevel, ref frozenWidth);
                     }
                     zoomLevel += frozenWidth;
                 }
@@ -362,16 +362,16 @@ namespace Spire.Spreadsheet.Forms
                 if (sheet.GetFrozenRowCount() > 0)
                 {
                     int frozenRowsWidth = 0;
-                    if (activeCell.Level() < sheet.GetFrozenRowCount())
+                    if (activeCell.Level < sheet.GetFrozenRowCount())
                     {
-                        PaintColumnHeaders(activeCell.Level(), sheet.GetFirstColumn(), sheet.GetColumnCount() - 1, sheet.GetColumnCount() - 1, clipTop, clipHeight, zoomLevel, ref frozenRowsWidth);
+                        PaintColumnHeaders(activeCell.Level, sheet.GetFirstColumn(), sheet.GetColumnCount() - 1, sheet.GetColumnCount() - 1, clipTop, clipHeight, zoomLevel, ref frozenRowsWidth);
                     }
                 }
 
-                if (activeCell.Level() >= sheet.GetFirstRow() && activeCell.Level() < sheet.GetRowCount())
+                if (activeCell.Level >= sheet.GetFirstRow() && activeCell.Level < sheet.GetRowCount())
                 {
                     int rowWidth = 0;
-                    PaintColumnHeaders(activeCell.Level(), sheet.GetFirstColumn(), sheet.GetColumnCount() - 1, sheet.GetColumnCount() - 1, clipTop, clipHeight, zoomLevel, ref rowWidth);
+                    PaintColumnHeaders(activeCell.Level, sheet.GetFirstColumn(), sheet.GetColumnCount() - 1, sheet.GetColumnCount() - 1, clipTop, clipHeight, zoomLevel, ref rowWidth);
                 }
             }
 
@@ -412,9 +412,9 @@ namespace Spire.Spreadsheet.Forms
             Brush brush = new SolidBrush(Color.Black);
             StringFormat format = new StringFormat();
 
-            for (int i = 0; i < sheet.GetRowLayout().GetGroups().Count; i++)
+            for (int i = 0; i < sheet.GetRowLayout().Spans.Count; i++)
             {
-                ViewState group = sheet.GetRowLayout().GetGroup(i);
+                ViewState group = sheet.GetRowLayout()[i];
                 int lineX = 10 + 20 * group.Size;
                 if (group.Extent > 0)
                 {
@@ -452,9 +452,9 @@ namespace Spire.Spreadsheet.Forms
                 }
             }
 
-            for (int i = 0; i < sheet.GetColumnLayout().GetGroups().Count; i++)
+            for (int i = 0; i < sheet.GetColumnLayout().Spans.Count; i++)
             {
-                ViewState group = sheet.GetColumnLayout().GetGroup(i);
+                ViewState group = sheet.GetColumnLayout()[i];
                 int lineY = 10 + 20 * group.Size;
                 if (group.Extent > 0)
                 {

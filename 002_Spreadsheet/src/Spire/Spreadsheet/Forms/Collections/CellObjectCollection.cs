@@ -14,6 +14,8 @@ namespace Spire.Spreadsheet.Forms.Collections
 
 		internal Worksheet2 owner;
 
+		internal Hashtable Entries { get { return cells; } }
+
 		#endregion
 
 		#region Instance indexer
@@ -329,5 +331,7 @@ namespace Spire.Spreadsheet.Forms.Collections
 		}
 
 		#endregion
-	}
+	
+		internal Hashtable Items { get { return cells; } }
+}
 }

@@ -47,7 +47,7 @@ namespace Spire.Spreadsheet.Forms.Collections
             int rowFrom;
             int colTo;
             int rowTo;
-            CellAddressParser.ParseRangeBounds(rangeName, out rowFrom, out colFrom, out rowTo, out colTo);
+            CellReferenceConverter.ParseRangeBounds(rangeName, out rowFrom, out colFrom, out rowTo, out colTo);
             TopRow = rowFrom;
             LeftColumn = colFrom;
             BottomRow = rowTo;
@@ -337,7 +337,7 @@ namespace Spire.Spreadsheet.Forms.Collections
             get
             {
                 int row, col;
-                CellAddressParser.ParseRowColumnPair(cellName, out row, out col);
+                CellReferenceConverter.ParseCellReference(cellName, out row, out col);
                 return this[row, col];
             }
         }

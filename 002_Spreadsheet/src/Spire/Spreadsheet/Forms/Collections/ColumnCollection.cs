@@ -175,5 +175,9 @@ namespace Spire.Spreadsheet.Forms.Collections
                 return this.columns.SyncRoot;
             }
         }
-    }
+    
+        internal SpreadColumn Find(int index) { return GetCachedColumn(index); }
+        internal SpreadColumn FindColumn(int index) { return GetCachedColumn(index); }
+        internal SpreadColumn GetColumn(int index) { return GetCachedColumn(index); }
+}
 }

@@ -39,5 +39,16 @@ namespace Spire.Spreadsheet.Forms.Collections
             // Delegates to the row and column Add overload.
             Add(n_row, n_col, TargetUrl);
         }
-    }
+    
+        internal void Add(int row, int col, string targetUrl)
+        {
+            uint key = CellKey.Pack(row, col);
+            if (cells.Contains(key))
+            {
+                RemoveAt(row, col);
+            }
+            cells.Add(key, new HyperlinkCellObject(owner, row, col, targetUrl));
+            owner.GetSpreadsheet().Invalidate();
+        }
+}
 }

@@ -61,7 +61,7 @@ namespace Spire.Spreadsheet.Forms.Collections
         {
             if(control != null)
             {
-                control.IsActive(false);
+                control.IsActive = false;
                 uint key = CellKey.Pack(row, col);
                 cells[key] = control;
                 owner.RefreshFormulaCalculationSync().Invalidate();

@@ -40,6 +40,11 @@ namespace Spire.Spreadsheet.Forms.Utility
         /// Get the number format
         /// <para/>获取单元格数值格式
         /// </summary>
+        internal string GetNumberFormat()
+        {
+            return NumberFormat;
+        }
+
         public string NumberFormat
         {
             get
