@@ -13,6 +13,10 @@ internal enum ViewMode : sbyte {
     Mode1 = 1,
     Mode2 = 2,
     Mode3 = 3,
+    View0 = 0,
+    View1 = 1,
+    View2 = 2,
+    View3 = 3
 }
 
 internal enum SortOrder2 : sbyte {
@@ -311,6 +315,7 @@ internal enum ExportFormat : int {
     Format12 = 12,
     Format13 = 13,
     Format14 = 14,
+    Format8 = 8
 }
 
 /// <summary>
@@ -359,6 +364,13 @@ internal enum ZoomLevel2 : int {
     Level0 = 0,
     Level1 = 1,
     Level2 = 2,
+    Zoom0 = 0,
+    Zoom1 = 1,
+    Zoom2 = 2,
+    Zoom3 = 3,
+    Zoom4 = 4,
+    Zoom5 = 5,
+    Zoom6 = 6
 }
 
 internal enum LabelPosition : int {
@@ -469,6 +481,10 @@ internal enum AlignmentKind : int {
     Kind7 = 7,
     Kind8 = 8,
     Kind9 = 9,
+    Value0 = 0,
+    Value1 = 1,
+    Value2 = 2,
+    Value3 = 3
 }
 
 internal enum FillMode : sbyte {
@@ -875,6 +891,8 @@ internal enum ShapeKind : int {
     Kind1 = 1,
     Kind2 = 2,
     Kind3 = 3,
+    ShapeKind0 = 0,
+    ShapeKind1 = 1
 }
 
 internal enum RowState : sbyte {
@@ -895,6 +913,34 @@ internal enum ItemKind : int {
     Kind7 = 7,
     Kind8 = 8,
     Kind9 = 9,
+    Value0 = 0,
+    Value1 = 1,
+    Value2 = 2,
+    Value3 = 3,
+    Value4 = 4,
+    Value5 = 5,
+    Value6 = 6,
+    Value7 = 7,
+    Value8 = 8,
+    Value9 = 9,
+    Value10 = 10,
+    Value11 = 11,
+    Value12 = 12,
+    Value13 = 13,
+    Value14 = 14,
+    Value15 = 15,
+    Value16 = 16,
+    Value17 = 17,
+    Value18 = 18,
+    Value19 = 19,
+    Value20 = 20,
+    Value21 = 21,
+    Value22 = 22,
+    Value23 = 23,
+    Value24 = 24,
+    Value25 = 25,
+    Value26 = 26,
+    Value27 = 27
 }
 
 /// <summary>
@@ -988,6 +1034,14 @@ internal enum CapKind : int {
     Cap1 = 1,
     Cap2 = 2,
     Cap3 = 3,
+    Value0 = 0,
+    Value1 = 1,
+    Value2 = 2,
+    Value3 = 3,
+    Value4 = 4,
+    Value5 = 5,
+    Value6 = 6,
+    Value7 = 7
 }
 
 /// <summary>

@@ -116,14 +116,7 @@ internal enum ColorMode2
     Mode3 = 3
 }
 
-internal enum SmallKind : sbyte
-{
-    Kind0 = 0,
-    Kind1 = 1,
-    Kind2 = 2,
-    Kind3 = 3,
-    Kind4 = 4
-}
+
 
 internal enum SmallChoice : sbyte
 {
@@ -672,11 +665,7 @@ internal enum SmallToggle : sbyte
     On = 1
 }
 
-internal enum BinaryChoice
-{
-    Choice0 = 0,
-    Choice1 = 1
-}
+
 
 internal enum QuadLevel
 {
@@ -777,12 +766,7 @@ internal enum SmallTrio2 : sbyte
     Item2 = 2
 }
 
-internal enum TripleKind
-{
-    Kind0 = 0,
-    Kind1 = 1,
-    Kind2 = 2
-}
+
 
 internal enum BinaryKind
 {

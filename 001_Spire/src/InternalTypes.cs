@@ -124,6 +124,26 @@ internal enum SizeCode : int
     Size1760 = 1760,
     Size1130 = 1130,
     Size1960 = 1960,
+    SizeCode0 = 0,
+    SizeCode1 = 1,
+    SizeCode2 = 2,
+    SizeCode77 = 77,
+    SizeCode128 = 128,
+    SizeCode129a = 129,
+    SizeCode129b = 129,
+    SizeCode130 = 130,
+    SizeCode134 = 134,
+    SizeCode136 = 136,
+    SizeCode161 = 161,
+    SizeCode162 = 162,
+    SizeCode163 = 163,
+    SizeCode177 = 177,
+    SizeCode178 = 178,
+    SizeCode186 = 186,
+    SizeCode204 = 204,
+    SizeCode222 = 222,
+    SizeCode238 = 238,
+    SizeCode255 = 255
 }
 
 internal enum EndWidthKind : int
@@ -167,6 +187,11 @@ internal enum LevelKind : sbyte
     Level0 = 0,
     Level1 = 1,
     Level2 = 2,
+    Value0 = 0,
+    Value1 = 1,
+    Value2 = 2,
+    Value3 = 3,
+    Value4 = 4
 }
 
 internal enum PointKind : int
@@ -287,6 +312,11 @@ internal enum StepKind : int
     Step7 = 7,
     Step8 = 8,
     Step9 = 9,
+    StepKind0 = 0,
+    StepKind1 = 1,
+    StepKind2 = 2,
+    StepKind3 = 3,
+    StepKind4 = 4
 }
 
 internal enum LineKind : int
@@ -342,6 +372,10 @@ internal enum BinaryChoice : int
 {
     No = 0,
     Yes = 1,
+    Choice0 = 0,
+    Choice1 = 1,
+    Value0 = 0,
+    Value1 = 1
 }
 
 /// <summary>
@@ -363,6 +397,8 @@ internal enum ToggleKind : int
 {
     Disabled = 0,
     Enabled = 1,
+    Value0 = 0,
+    Value1 = 1
 }
 
 /// <summary>
@@ -409,6 +445,9 @@ internal enum StateKind : sbyte
     State2 = 2,
     State3 = 3,
     State4 = 4,
+    Value0 = 0,
+    Value1 = 1,
+    Value2 = 2
 }
 
 internal enum PhaseKind : sbyte
@@ -419,6 +458,9 @@ internal enum PhaseKind : sbyte
     Phase3 = 3,
     Phase4 = 4,
     Phase5 = 5,
+    PhaseKind0 = 0,
+    PhaseKind1 = 1,
+    PhaseKind2 = 2
 }
 
 internal enum FormatIndex : int
@@ -531,6 +573,8 @@ internal enum SmallKind : sbyte
     Kind0 = 0,
     Kind1 = 1,
     Kind2 = 2,
+    Kind3 = 3,
+    Kind4 = 4
 }
 
 internal enum CompressionKind : int
@@ -608,6 +652,9 @@ internal enum PairKind : int
 {
     First = 0,
     Second = 1,
+    Value0 = 0,
+    Value1 = 1,
+    Value2 = 2
 }
 
 internal enum ThreeWay : sbyte
@@ -684,6 +731,23 @@ internal enum ShapeKind3 : int
     Kind4 = 4,
     Kind5 = 5,
     Kind11 = 11,
+    Value0 = 0,
+    Value1 = 1,
+    Value2 = 2,
+    Value3 = 3,
+    Value4 = 4,
+    Value5 = 5,
+    Value6 = 6,
+    Value7 = 7,
+    Value8 = 8,
+    Value9 = 9,
+    Value10 = 10,
+    Value11 = 11,
+    Value12 = 12,
+    Value13 = 13,
+    Value14 = 14,
+    Value15 = 15,
+    Value16 = 16
 }
 
 internal enum GradeKind : int
@@ -726,6 +790,16 @@ internal enum StyleKind : sbyte
     Style5 = 5,
     Style6 = 6,
     Style7 = 7,
+    Value0 = 0,
+    Value1 = 1,
+    Value2 = 2,
+    Value3 = 3,
+    Value4 = 4,
+    Value5 = 5,
+    Value6 = 6,
+    Value7 = 7,
+    Value8 = 8,
+    Value9 = 9
 }
 
 internal enum DayIndex : int

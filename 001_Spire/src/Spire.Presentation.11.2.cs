@@ -23,38 +23,7 @@ internal enum ChannelKind : sbyte
     ChannelKind1 = 1,
 }
 
-/// <summary>
-/// The values run up to 255 on an int base. Casting any other int to SizeCode compiles and yields a
-/// value with no name, so check with Enum.IsDefined before trusting one that was read in.
-/// </summary>
-internal enum SizeCode
-{
-    SizeCode0 = 0,
-    SizeCode1 = 1,
-    SizeCode2 = 2,
-    SizeCode77 = 77,
-    SizeCode128 = 128,
-    /// <summary>
-    /// SizeCode129a and SizeCode129b share the value 129. A switch cannot have a case label for
-    /// each, Enum.GetName and ToString return only one of the two names for 129, and parsing either
-    /// name gives the same value.
-    /// </summary>
-    SizeCode129a = 129,
-    SizeCode129b = 129,
-    SizeCode130 = 130,
-    SizeCode134 = 134,
-    SizeCode136 = 136,
-    SizeCode161 = 161,
-    SizeCode162 = 162,
-    SizeCode163 = 163,
-    SizeCode177 = 177,
-    SizeCode178 = 178,
-    SizeCode186 = 186,
-    SizeCode204 = 204,
-    SizeCode222 = 222,
-    SizeCode238 = 238,
-    SizeCode255 = 255,
-}
+
 
 internal enum RenderStage
 {
@@ -462,14 +431,7 @@ internal enum SlotKind
     SlotKind3 = 3,
 }
 
-internal enum StepKind
-{
-    StepKind0 = 0,
-    StepKind1 = 1,
-    StepKind2 = 2,
-    StepKind3 = 3,
-    StepKind4 = 4,
-}
+
 
 /// <summary>
 /// There is no member for 0, so default(TierLevel), an unset field or a zeroed array element holds
@@ -530,12 +492,7 @@ internal enum LevelKind2
     LevelKind3 = 3,
 }
 
-internal enum PhaseKind : sbyte
-{
-    PhaseKind0 = 0,
-    PhaseKind1 = 1,
-    PhaseKind2 = 2,
-}
+
 
 internal enum ErrorCode
 {
@@ -597,11 +554,7 @@ internal enum GroupKind : sbyte
     GroupKind2 = 2,
 }
 
-internal enum ShapeKind : sbyte
-{
-    ShapeKind0 = 0,
-    ShapeKind1 = 1,
-}
+
 
 internal enum EdgeKind
 {

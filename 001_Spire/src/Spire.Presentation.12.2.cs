@@ -171,7 +171,7 @@ internal interface IAnimationOptions {
 [System.Runtime.CompilerServices.SpecialName] void IsPending(bool value); 
  
 }
-internal enum ViewMode : int { View0, View1, View2, View3 }
+
 
 internal enum NumberingKind : sbyte { Kind0, Kind1, Kind2, Kind3, Kind4 }
 
@@ -197,12 +197,12 @@ internal struct ByteBlock {
 
 internal enum CropMode : int { Mode1 = 1, Mode2, Mode3 }
 
-internal enum ExportFormat : int { Format0, Format1, Format2, Format3, Format4, Format5, Format6, Format7, Format8, Format9 }
+
 
 internal enum SaveOption : int { Option0, Option1, Option2, Option3 }
 internal enum LockState : int { State0, State1, State2 }
 internal enum OutlineLevel : int { Level0, Level1, Level2 }
-internal enum ZoomLevel2 : sbyte { Zoom0, Zoom1, Zoom2, Zoom3, Zoom4, Zoom5, Zoom6 }
+
 
 internal enum PrintRange : sbyte { Range0, Range1, Range2 }
 

@@ -8,7 +8,7 @@ using System.Diagnostics;
 
 namespace Spire.Presentation
 {
-    internal class GraphicsUtils
+    internal partial class GraphicsUtils
     {
         private static readonly Boolean[] escapedChars;
 

@@ -1,6 +1,0 @@
-internal enum LevelKind
-{
-    Value0,
-    Value1,
-    Value2
-}

@@ -1,6 +1,0 @@
-internal enum StateKind
-{
-    Value0,
-    Value1,
-    Value2
-}

@@ -1,5 +1,0 @@
-internal enum ToggleKind
-{
-    Value0 = 0,
-    Value1 = 1
-}
