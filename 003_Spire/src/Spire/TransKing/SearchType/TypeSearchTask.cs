@@ -45,17 +45,21 @@ namespace Spire.TransKing.SearchType
 			get { return _resultList; }
 		}
 
-		/// <summary>The assemblies searched: those loaded in this domain, and the one of the project's type.</summary>
-		protected ArrayList assemblyList
+		/// <summary>The assemblies searched: those loaded in this domain, the one of the project's type, and those a caller adds.</summary>
+		public ArrayList assemblyList
 		{
 			get
 			{
-				ArrayList list = new ArrayList(AppDomain.CurrentDomain.GetAssemblies());
-				if (_projectData != null && !list.Contains(_projectData.Assembly))
-					list.Add(_projectData.Assembly);
-				return list;
+				if (_assemblyList == null)
+				{
+					_assemblyList = new ArrayList(AppDomain.CurrentDomain.GetAssemblies());
+					if (_projectData != null && !_assemblyList.Contains(_projectData.Assembly))
+						_assemblyList.Add(_projectData.Assembly);
+				}
+				return _assemblyList;
 			}
 		}
+		private ArrayList _assemblyList;
 
 		public void PerformTask()
 		{

@@ -1,4 +1,3 @@
-using Spire.TransKing.Assist.Utils;
 using System;
 using System.Collections.Generic;
 

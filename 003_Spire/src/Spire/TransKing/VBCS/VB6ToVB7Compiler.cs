@@ -276,7 +276,7 @@ namespace Spire.TransKing.VBCS
             finally
             {
                 // Clean up the UpgradeEngine reference
-                Marshal.ReleaseComObject(UpgradeEngine);
+                if (Marshal.IsComObject(UpgradeEngine)) Marshal.ReleaseComObject(UpgradeEngine);
                 ReportMessage.IsInVB6toVB7 = false; 
             }
 		}

@@ -2,7 +2,6 @@ using System;
 using System.CodeDom.Compiler;
 using System.Data;
 using System.Windows.Forms;
-using Spire.TransKing.VBHSP;
 namespace Spire.TransKing.VBCS
 {
     public abstract class VBFileCompiler : VirtualCompiler
