@@ -308,6 +308,30 @@ namespace MellaRio.Core.Parser.Biff_Records
 			return size + 4;
 		}
 
+		/// <summary>
+		/// Reads the record at the reader's position (number, length, data) into the provider (data from
+		/// byte 4 on), decrypts the data when a decryptor is given, parses it, and returns the bytes read.
+		/// </summary>
+		public virtual int FillRecord(BinaryReader reader, DataProvider provider, IDecryptor decryptor, byte[] buffer)
+		{
+			long position = reader.BaseStream.Position;
+			m_iCode = reader.ReadUInt16();
+			m_iLength = reader.ReadUInt16();
+			byte[] data = buffer != null && buffer.Length >= m_iLength ? buffer : new byte[m_iLength];
+			int read = reader.Read(data, 0, m_iLength);
+			provider.EnsureCapacity(4 + m_iLength);
+			provider.WriteUInt16(0, (ushort)m_iCode);
+			provider.WriteUInt16(2, (ushort)m_iLength);
+			provider.WriteBytes(4, data, 0, read);
+			if (decryptor != null && m_iLength > 0)
+			{
+				decryptor.Decrypt(provider, 4, m_iLength, position + 4);
+			}
+			ParseStructure(provider, 4, m_iLength, ExcelVersion.Version97to2003);
+			needInfill = false;
+			return 4 + read;
+		}
+
 		public virtual int Write(BinaryWriter writer, DataProvider provider, IEncryptor encryptor, int streamPosition)
 		{
 			return FillStream(writer, provider, encryptor, streamPosition);
