@@ -130,7 +130,7 @@ internal class CellSortKey : IComparable
     return result;
   }
 
-  public bool Equals2(object obj)
+  public override bool Equals(object obj)
   {
     if (obj == null)
     {
@@ -148,7 +148,7 @@ internal class CellSortKey : IComparable
     return false;
   }
 
-  public int GetHashCode2()
+  public override int GetHashCode()
   {
     return CellKey.Pack(row, column).GetHashCode();
   }

@@ -81,7 +81,7 @@ internal partial class Worksheet2 : Spire.Spreadsheet.Forms.IWorksheet
 	{
 		// The sorted range always spans every row and column, so whole rows move together; only
 		// the listed columns act as keys.
-		RangeSorter sorter = new RangeSorter(this, 0, 0, this.rowCount, Columns.Count, SortOrientation.Vertical, hasHeader);
+		RangeSorter sorter = new RangeSorter(this, 0, 0, this.rowCount, columnCount, SortOrientation.Vertical, hasHeader);
 		int[] columns = new int[count];
 		Spire.Spreadsheet.Forms.SortOrder[] orders = new Spire.Spreadsheet.Forms.SortOrder[count];
 		int index = 0;
@@ -89,7 +89,7 @@ internal partial class Worksheet2 : Spire.Spreadsheet.Forms.IWorksheet
 		{
 			// Columns past the last existing one end the list, so the arrays are trimmed to the
 			// count actually filled; a first column beyond the sheet sorts on no keys.
-			if (firstColumn + index > Columns.Count - 1)
+			if (firstColumn + index > columnCount - 1)
 			{
 				break;
 			}
@@ -104,7 +104,7 @@ internal partial class Worksheet2 : Spire.Spreadsheet.Forms.IWorksheet
 
 	public void SortColumns(int[] columns, Spire.Spreadsheet.Forms.SortOrder[] orders, bool hasHeader)
 	{
-		RangeSorter sorter = new RangeSorter(this, 0, 0, this.rowCount, Columns.Count, SortOrientation.Vertical, hasHeader);
+		RangeSorter sorter = new RangeSorter(this, 0, 0, this.rowCount, columnCount, SortOrientation.Vertical, hasHeader);
 		sorter.ApplySortOrders(columns, orders);
 	}
 }

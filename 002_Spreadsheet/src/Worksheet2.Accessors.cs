@@ -49,7 +49,6 @@ internal partial class Worksheet2
 	internal CellRange GetCellEntries() { return cells; }
 	internal CellRange GetCellValues() { return cells; }
 	internal ColumnCollection GetColumns() { return columns; }
-	internal ColumnCollection Columns { get { return columns; } }
 	internal RowCollection GetRows() { return rows; }
 	internal OleControlCollection GetEmbeddedControls() { return controls; }
 	internal OleControlCollection GetCellControls() { return controls; }

@@ -60,9 +60,23 @@ namespace Spire.Spreadsheet.Forms
             return true;
         }
 
-        internal object EvaluateFormula(string expression, Worksheet2 worksheet)
+        /// <summary>
+        /// A name a formula uses, read as a cell reference: the value of that cell of the sheet, or
+        /// a name error when it is no reference.
+        /// </summary>
+        internal object EvaluateFormula(string reference, Worksheet2 worksheet)
         {
-            return EvaluateExpression(expression, worksheet);
+            int row;
+            int column;
+            try
+            {
+                CellReferenceConverter.ParseCellReference(reference, out row, out column);
+            }
+            catch (Exception)
+            {
+                return new FormulaException(Spire.Spreadsheet.Forms.Formula.Operations.FormulaErrorType.Name, reference);
+            }
+            return worksheet.GetCellValue(row, column);
         }
 
         internal void CalculateCells(ArrayList cells)
