@@ -1,4 +1,7 @@
 // Files outside the Spire.Presentation namespace name its GraphicsUtils without importing that namespace, and
-// name it ErrorLogger too: both names point at that one class.
+// name it ErrorLogger too: both names point at that one class. GeometryMath2 and its other name GeometryFormulas
+// are named in the same way.
 global using GraphicsUtils = Spire.Presentation.GraphicsUtils;
 global using ErrorLogger = Spire.Presentation.GraphicsUtils;
+global using GeometryMath2 = Spire.Presentation.GeometryMath2;
+global using GeometryFormulas = Spire.Presentation.GeometryMath2;
