@@ -390,12 +390,12 @@ internal partial class Worksheet2 : IWorksheet
 
 	public bool IsColumnVisible(int col)
 	{
-		return (!ColumnAt(col).IsHidden());
+		return (!(GetColumns()[col] as SpreadColumn).IsHidden());
 	}
 
 	public bool IsRowVisible(int row)
 	{
-		return (!RowAt(row).IsHidden());
+		return (!(GetRows()[row] as WorksheetRow).IsHidden());
 	}
 
 	public void SetColumnWidthInPixels(int col, int pixelWidth)

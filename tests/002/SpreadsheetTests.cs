@@ -82,6 +82,29 @@ namespace Enterprise.Tests.Part2
         }
 
         [Fact]
+        public void RowFilterHidesOnlyTheRowsOfItsRangeThatFailAndRemovingItShowsThemAgain()
+        {
+            IWorksheet sheet = NewControl().GetActiveWorksheet();
+            for (int row = 0; row < 5; row++)
+            {
+                sheet.SetNumber(row, 0, row);
+            }
+
+            sheet.CreateRowFilter(1, 3, "");
+            Assert.True(sheet.IsRowVisible(2));
+
+            sheet.CreateRowFilter(1, 3, "1>2");
+            Assert.True(sheet.IsRowVisible(0));
+            Assert.False(sheet.IsRowVisible(1));
+            Assert.False(sheet.IsRowVisible(3));
+            Assert.True(sheet.IsRowVisible(4));
+
+            sheet.RemoveRowFilter();
+            Assert.True(sheet.IsRowVisible(1));
+            Assert.True(sheet.IsRowVisible(3));
+        }
+
+        [Fact]
         public void InsertAndRemoveRowMoveTheCellsBelow()
         {
             IWorksheet sheet = NewControl().GetActiveWorksheet();
