@@ -1,0 +1,28 @@
+// ChildElement: one child of a reader-built element, kept with the name it was read under (a choice among several
+// element kinds). Written from its callers: made by Create (or its other name ᜀ), read back by name and as the
+// kind the caller expects. ElementHandler is what an element hands its reader to make the child for a name.
+internal class ChildElement
+{
+    internal delegate ChildElement ElementHandler(string name);
+
+    private readonly string name;
+    private readonly object element;
+
+    private ChildElement(string name, object element)
+    {
+        this.name = name;
+        this.element = element;
+    }
+
+    internal static ChildElement Create<T>(string name, T element) { return new ChildElement(name, element); }
+    internal static ChildElement ᜀ<T>(string name, T element) { return new ChildElement(name, element); }
+
+    internal string GetName() { return name; }
+    internal string ᜂ() { return name; }
+    internal string GetId() { return name; }
+
+    internal T ᜁ<T>() { return (T)element; }
+    internal T GetValue<T>() { return (T)element; }
+    internal T GetElement<T>() { return (T)element; }
+    internal T GetItem<T>() { return (T)element; }
+}

@@ -1,0 +1,173 @@
+// XmlElementBase2: the base of the elements that are read straight from an XmlReader and written to an XmlWriter.
+// Written from its subclasses. Each subclass overrides three steps: setting its values to their defaults, making its
+// child handlers, and finishing once it has read its content. It also overrides reading its element and writing it.
+// The subclasses give these steps many names. This base calls every name of a step, in the order given below; a name
+// that a subclass does not override does nothing. An element whose class reads nothing is skipped.
+using System.Xml;
+
+internal abstract class XmlElementBase2
+{
+    private static readonly string[] ReadNames = { "ReadXml", "ReadElement", "ReadXmlContent", "ReadContent", "ReadFromXml", "ReadElements", "ReadElementContent", "ReadListContent" };
+
+    protected XmlElementBase2()
+    {
+        SetDefaults();
+        MakeHandlers();
+    }
+
+    protected XmlElementBase2(XmlReader reader)
+        : this()
+    {
+        bool read = false;
+        foreach (string name in ReadNames)
+        {
+            System.Reflection.MethodInfo method = GetType().GetMethod(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null, new[] { typeof(XmlReader) }, null);
+            if (method != null && method.DeclaringType != typeof(XmlElementBase2))
+            {
+                method.Invoke(this, new object[] { reader });
+                read = true;
+                break;
+            }
+        }
+        if (!read)
+        {
+            reader.Skip();
+        }
+        FinishRead();
+    }
+
+    private void SetDefaults()
+    {
+        ClearValue();
+        CreateCollections();
+        CreateItems();
+        InitializeDefaults();
+        InitializeEmpty();
+        OnReset();
+        Reset();
+        ResetCornerDirection();
+        ResetDefaults();
+        ResetFields();
+        ResetFlags();
+        ResetFormat();
+        ResetItems();
+        ResetList();
+        ResetState();
+        ResetText();
+        ResetToDefaults();
+        ResetValues();
+        ClearChildren();
+    }
+
+    private void MakeHandlers()
+    {
+        BindCallbacks();
+        BindHandlers();
+        CreateHandler();
+        CreateHandlers();
+        Initialize();
+        InitializeDelegates();
+        InitializeFactory();
+        InitializeHandler();
+        InitializeHandlers();
+        InitializeListHandlers();
+        InitializeState();
+        OnLoading();
+        OnReadStarting();
+        Prepare();
+        PrepareState();
+        RegisterHandler();
+        RegisterHandlers();
+        WireHandlers();
+        RegisterDelegates();
+    }
+
+    private void FinishRead()
+    {
+        Cleanup();
+        ClearState();
+        Complete();
+        CreateChildren();
+        CreateDefaults();
+        CreateNodes();
+        Finish();
+        FinishLoad();
+        FinishState();
+        InitializeChildren();
+        OnListReset();
+        OnLoaded();
+        OnReadCompleted();
+        PrepareDefaults();
+        ReleaseState();
+    }
+
+    protected virtual void ClearValue() { }
+    protected virtual void CreateCollections() { }
+    protected virtual void CreateItems() { }
+    protected virtual void InitializeDefaults() { }
+    protected virtual void InitializeEmpty() { }
+    protected virtual void OnReset() { }
+    protected virtual void Reset() { }
+    protected virtual void ResetCornerDirection() { }
+    protected virtual void ResetDefaults() { }
+    protected virtual void ResetFields() { }
+    protected virtual void ResetFlags() { }
+    protected virtual void ResetFormat() { }
+    protected virtual void ResetItems() { }
+    protected virtual void ResetList() { }
+    protected virtual void ResetState() { }
+    protected virtual void ResetText() { }
+    protected virtual void ResetToDefaults() { }
+    protected virtual void ResetValues() { }
+    protected virtual void ClearChildren() { }
+    protected virtual void BindCallbacks() { }
+    protected virtual void BindHandlers() { }
+    protected virtual void CreateHandler() { }
+    protected virtual void CreateHandlers() { }
+    protected virtual void Initialize() { }
+    protected virtual void InitializeDelegates() { }
+    protected virtual void InitializeFactory() { }
+    protected virtual void InitializeHandler() { }
+    protected virtual void InitializeHandlers() { }
+    protected virtual void InitializeListHandlers() { }
+    protected virtual void InitializeState() { }
+    protected virtual void OnLoading() { }
+    protected virtual void OnReadStarting() { }
+    protected virtual void Prepare() { }
+    protected virtual void PrepareState() { }
+    protected virtual void RegisterHandler() { }
+    protected virtual void RegisterHandlers() { }
+    protected virtual void WireHandlers() { }
+    protected virtual void RegisterDelegates() { }
+    protected virtual void Cleanup() { }
+    protected virtual void ClearState() { }
+    protected virtual void Complete() { }
+    protected virtual void CreateChildren() { }
+    protected virtual void CreateDefaults() { }
+    protected virtual void CreateNodes() { }
+    protected virtual void Finish() { }
+    protected virtual void FinishLoad() { }
+    protected virtual void FinishState() { }
+    protected virtual void InitializeChildren() { }
+    protected virtual void OnListReset() { }
+    protected virtual void OnLoaded() { }
+    protected virtual void OnReadCompleted() { }
+    protected virtual void PrepareDefaults() { }
+    protected virtual void ReleaseState() { }
+
+    protected virtual void ReadXml(XmlReader reader) { }
+    protected virtual void ReadElement(XmlReader reader) { }
+    protected virtual void ReadXmlContent(XmlReader reader) { }
+    protected virtual void ReadContent(XmlReader reader) { }
+    protected virtual void ReadFromXml(XmlReader reader) { }
+    protected virtual void ReadElements(XmlReader reader) { }
+    protected virtual void ReadElementContent(XmlReader reader) { }
+    protected virtual void ReadListContent(XmlReader reader) { }
+
+    public virtual void WriteXml(string prefix, XmlWriter writer, string localName) { WriteElement(prefix, writer, localName); }
+    public virtual void WriteElement(string prefix, XmlWriter writer, string localName) { WriteContent(prefix, writer, localName); }
+    public virtual void WriteContent(string prefix, XmlWriter writer, string localName) { WriteElements(prefix, writer, localName); }
+    public virtual void WriteElements(string prefix, XmlWriter writer, string localName) { WriteXmlContent(prefix, writer, localName); }
+    public virtual void WriteXmlContent(string prefix, XmlWriter writer, string localName) { WriteListContent(prefix, writer, localName); }
+    public virtual void WriteListContent(string prefix, XmlWriter writer, string localName) {  }
+}
