@@ -20,6 +20,8 @@ internal class ChildElement
     internal string GetName() { return name; }
     internal string ᜂ() { return name; }
     internal string GetId() { return name; }
+    internal string Name() { return name; }
+    internal object Value() { return element; }
 
     internal T ᜁ<T>() { return (T)element; }
     internal T GetValue<T>() { return (T)element; }
