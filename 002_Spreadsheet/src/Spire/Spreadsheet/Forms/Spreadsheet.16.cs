@@ -20,6 +20,9 @@ namespace Spire.Spreadsheet.Forms
         /// </summary>
         private void TrackSelectionDrag(int endMessage, Rectangle bounds)
         {
+            // The loop pumps Win32 messages; where user32 is missing (Mono on Linux) the drag does not scroll.
+            if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+                return;
             IsReadOnly = true;
             SetCapture(Handle);
             NativeMessage msg = new NativeMessage();

@@ -47,7 +47,7 @@ namespace Spire.Spreadsheet.Forms
             char result = (char)keyArgs.KeyValue;
             bool shift = (keyArgs.Shift);
             bool alt = (keyArgs.Alt);
-            short capsState = GetKeyState(0x14);
+            short capsState = KeyState(0x14);
             bool capsLock = (capsState == 1);
             
 

@@ -25,9 +25,9 @@ namespace Spire.Spreadsheet.Forms
                 cellEditor2.Visible = false;
             }
 
-            short shiftKey = GetKeyState(0x10);
+            short shiftKey = KeyState(0x10);
             bool shiftState = shiftKey == -127 || shiftKey == -128;
-            short ctrlKey = GetKeyState(0x11);
+            short ctrlKey = KeyState(0x11);
             bool ctrlState = ctrlKey == -127 || ctrlKey == -128;
 
             Point pointOfValidArea = Point.Empty;

@@ -17,7 +17,7 @@ namespace Spire.Spreadsheet.Forms
             if (this.showSheetTabs)
                 return true;
 
-            IDataObject dataObject = Clipboard.GetDataObject();
+            IDataObject dataObject = Clipboard.GetDataObject() ?? new DataObject(); // Mono answers null for an empty clipboard, Windows an empty data object
             if (dataObject.GetDataPresent(this.clipboardFormat.Name))
             {
                 ArrayList ranges = dataObject.GetData(this.clipboardFormat.Name) as ArrayList;
@@ -115,7 +115,7 @@ namespace Spire.Spreadsheet.Forms
 
         public bool CanPaste()
         {
-            IDataObject dataObject = Clipboard.GetDataObject();
+            IDataObject dataObject = Clipboard.GetDataObject() ?? new DataObject(); // Mono answers null for an empty clipboard, Windows an empty data object
             if (dataObject.GetDataPresent(this.clipboardFormat.Name))
             {
                 ArrayList ranges = dataObject.GetData(this.clipboardFormat.Name) as ArrayList;

@@ -193,6 +193,34 @@ namespace Spire.Spreadsheet.Forms
         }
 
         /// <summary>
+        /// The Win32 key state (high bit: pressed; low bit: toggled) where user32 is there; where it
+        /// is missing (Mono on Linux) the same bits are read from WinForms.
+        /// </summary>
+        private static short KeyState(int virtualKey)
+        {
+            try
+            {
+                return GetKeyState(virtualKey);
+            }
+            catch (EntryPointNotFoundException)
+            {
+            }
+            catch (DllNotFoundException)
+            {
+            }
+            switch (virtualKey)
+            {
+                case 0x10:
+                    return (short)((Control.ModifierKeys & Keys.Shift) != 0 ? -128 : 0);
+                case 0x11:
+                    return (short)((Control.ModifierKeys & Keys.Control) != 0 ? -128 : 0);
+                case 0x14:
+                    return (short)(Control.IsKeyLocked(Keys.CapsLock) ? 1 : 0);
+            }
+            return 0;
+        }
+
+        /// <summary>
         /// The value a reference to one cell of a sheet reads.
         /// </summary>
         private object ParseCellReferenceString(int row, int column, Worksheet2 worksheet)
