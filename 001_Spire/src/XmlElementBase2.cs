@@ -1,8 +1,9 @@
 // XmlElementBase2: the base of the elements that are read straight from an XmlReader and written to an XmlWriter.
-// Written from its subclasses. Each subclass overrides three steps: setting its values to their defaults, making its
-// child handlers, and finishing once it has read its content. It also overrides reading its element and writing it.
-// The subclasses give these steps many names. This base calls every name of a step, in the order given below; a name
-// that a subclass does not override does nothing. An element whose class reads nothing is skipped.
+// Written from its subclasses. Each subclass overrides three steps that prepare it before it reads: setting its
+// values to their defaults, making its child handlers, and making its child objects. It also overrides reading its
+// element and writing it. The subclasses give these steps many names. This base calls every name of a step, in the
+// order given below, before reading; a name that a subclass does not override does nothing. An element whose class
+// reads nothing is skipped.
 using System.Xml;
 
 internal abstract class XmlElementBase2
@@ -13,27 +14,37 @@ internal abstract class XmlElementBase2
     {
         SetDefaults();
         MakeHandlers();
+        MakeChildren();
     }
 
     protected XmlElementBase2(XmlReader reader)
         : this()
     {
-        bool read = false;
         foreach (string name in ReadNames)
         {
             System.Reflection.MethodInfo method = GetType().GetMethod(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null, new[] { typeof(XmlReader) }, null);
             if (method != null && method.DeclaringType != typeof(XmlElementBase2))
             {
-                method.Invoke(this, new object[] { reader });
-                read = true;
-                break;
+                Read(name, reader);
+                return;
             }
         }
-        if (!read)
+        reader.Skip();
+    }
+
+    private void Read(string name, XmlReader reader)
+    {
+        switch (name)
         {
-            reader.Skip();
+            case "ReadXml": ReadXml(reader); return;
+            case "ReadElement": ReadElement(reader); return;
+            case "ReadXmlContent": ReadXmlContent(reader); return;
+            case "ReadContent": ReadContent(reader); return;
+            case "ReadFromXml": ReadFromXml(reader); return;
+            case "ReadElements": ReadElements(reader); return;
+            case "ReadElementContent": ReadElementContent(reader); return;
+            case "ReadListContent": ReadListContent(reader); return;
         }
-        FinishRead();
     }
 
     private void SetDefaults()
@@ -82,7 +93,7 @@ internal abstract class XmlElementBase2
         RegisterDelegates();
     }
 
-    private void FinishRead()
+    private void MakeChildren()
     {
         Cleanup();
         ClearState();
