@@ -1,3 +1,4 @@
+[System.Serializable]
 internal class UnsetIndices
 {
 	public int StartRow = -1;

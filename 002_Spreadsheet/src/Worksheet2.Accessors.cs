@@ -101,7 +101,14 @@ internal partial class Worksheet2
 
 	internal void SetSelectedRange(CellRangeInfo range) { SelectRange(range); }
 	internal void SetSelection(CellRangeInfo range) { SelectRange(range); }
-	internal void SelectCell(CellAdressInfo address) { SelectRange(new CellRangeInfo(address.Row, address.Column, address.Row, address.Column)); }
+	/// <summary>
+	/// Makes the cell the active one and the only selected range.
+	/// </summary>
+	internal void SelectCell(CellAdressInfo address)
+	{
+		SetActiveCell(address);
+		SelectRange(new CellRangeInfo(address.Row, address.Column, address.Row, address.Column));
+	}
 	internal bool IsShown() { return isSelectable; }
 	internal int SheetIndex { get { return spreadsheet.Worksheets.IndexOf(this); } }
 	internal void SetUsedRangeMaxRowIndex(int value) { rowCount = value; }
