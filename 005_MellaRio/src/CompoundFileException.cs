@@ -8,6 +8,11 @@ internal class CompoundFileException : Exception
 {
     private const string message = "Unable to parse compound file. Wrong file format.";
 
+	public CompoundFileException()
+		: base(message)
+	{
+	}
+
 	public CompoundFileException(string data)
 		: base(data)
 	{

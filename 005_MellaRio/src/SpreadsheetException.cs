@@ -9,6 +9,10 @@ internal partial class SpreadsheetException : System.ApplicationException
 	/// <summary>
 	/// Keeps the causing exception as InnerException.
 	/// </summary>
+	public SpreadsheetException(string message)
+		: base(message)
+	{
+	}
 	public SpreadsheetException(string message, System.Exception innerException)
 		: base(message, innerException)
 	{

@@ -15,6 +15,10 @@ namespace MellaRio
 		{
 		}
 
+		public AppFailureException(string message) : base(message)
+		{
+		}
+
 		public AppFailureException(string message, Exception inner_exception) : base(message, inner_exception)
 		{
 		}

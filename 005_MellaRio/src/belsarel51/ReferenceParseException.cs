@@ -12,6 +12,11 @@ namespace belsarel51
 
         }
 
+        public ReferenceParseException(string tips)
+            : base(tips)
+        {
+        }
+
         public ReferenceParseException(string tips, Exception inner)
             : base(tips, inner)
         {
