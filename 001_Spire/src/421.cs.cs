@@ -16,16 +16,13 @@ internal class GridRecord : BinaryBlob
 		EndianBinaryCodec.WriteInt16At(this.bxq(), 4, (short)elementSize);
 	}
 
-	internal int RowCount
+	internal int RowCount()
 	{
-		get
+		if (this.bxr() == 0)
 		{
-			if (this.bxr() == 0)
-			{
-				return 0;
-			}
-			return EndianBinaryCodec.ReadUInt16At(this.bxq(), 0);
+			return 0;
 		}
+		return EndianBinaryCodec.ReadUInt16At(this.bxq(), 0);
 	}
 
 	internal int ColumnCount
@@ -40,33 +37,61 @@ internal class GridRecord : BinaryBlob
 		}
 	}
 
-	internal short Style
+	internal short Style()
 	{
-		get
+		if (this.bxr() == 0)
 		{
-			if (this.bxr() == 0)
-			{
-				return 0;
-			}
-			short style = EndianBinaryCodec.ReadInt16At(this.bxq(), 4);
-			if (style < 0)
-			{
-				return (short)(-style >> 2);
-			}
-			return style;
+			return 0;
 		}
+		short style = EndianBinaryCodec.ReadInt16At(this.bxq(), 4);
+		if (style < 0)
+		{
+			return (short)(-style >> 2);
+		}
+		return style;
+	}
+
+	// The element accessors under the names the callers give them.
+	internal uint nxl(int index)
+	{
+		return this[index];
+	}
+
+	internal uint GetUInt32(int index)
+	{
+		return this[index];
+	}
+
+	internal uint GetElement(int index)
+	{
+		return this[index];
+	}
+
+	internal void SetUInt32(int index, uint value)
+	{
+		this[index] = value;
+	}
+
+	internal void SetElement(int index, uint value)
+	{
+		this[index] = value;
+	}
+
+	internal byte[] GetBytes()
+	{
+		return this.bxq();
 	}
 
 	internal uint this[int index]
 	{
 		get
 		{
-			if (index < 0 || index >= this.RowCount)
+			if (index < 0 || index >= this.RowCount())
 			{
 				throw new ArgumentOutOfRangeException();
 			}
 			uint result;
-			switch (this.Style)
+			switch (this.Style())
 			{
 			case 1:
 				result = this.bxq()[6 + index];
@@ -82,11 +107,11 @@ internal class GridRecord : BinaryBlob
 		}
 		set
 		{
-			if (index < 0 || index >= this.RowCount)
+			if (index < 0 || index >= this.RowCount())
 			{
 				throw new ArgumentOutOfRangeException();
 			}
-			switch (this.Style)
+			switch (this.Style())
 			{
 			case 1:
 				this.bxq()[6 + index] = (byte)value;
@@ -103,12 +128,12 @@ internal class GridRecord : BinaryBlob
 
 	internal long GetInt64(int index)
 	{
-		if (index < 0 || index >= this.RowCount)
+		if (index < 0 || index >= this.RowCount())
 		{
 			throw new ArgumentOutOfRangeException();
 		}
 		long result;
-		switch (this.Style)
+		switch (this.Style())
 		{
 		case 1:
 			result = this.bxq()[6 + index];
@@ -128,12 +153,12 @@ internal class GridRecord : BinaryBlob
 
 	internal ulong GetUInt64(int index)
 	{
-		if (index < 0 || index >= this.RowCount)
+		if (index < 0 || index >= this.RowCount())
 		{
 			throw new ArgumentOutOfRangeException();
 		}
 		ulong result;
-		switch (this.Style)
+		switch (this.Style())
 		{
 		case 1:
 			result = this.bxq()[6 + index];

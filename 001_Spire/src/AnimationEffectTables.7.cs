@@ -20,7 +20,6 @@ using System.Linq.Expressions;
 
 internal partial class AnimationEffectTables
 {
-    internal Spire.Presentation.ShapeAdjust[] Adjusts;
     internal void LoadAdjustments(ShapePresets presets)
     {
         this.BuildGeometry(presets.eph, presets.epi, presets.ToUshortBlock(), presets.ToPointBlock(), presets.PackAnimationSteps(), presets.PackKeyFrames(), presets.ToSecondPointBlock());

@@ -29,7 +29,13 @@ internal partial class AnimationEffectTables
 		Option2 = 2,
 		Option4 = 4,
 		Option8 = 8,
-		Option16 = 0x10
+		Option16 = 0x10,
+		// the names BuildCellMap gives the same flags: a resolved value, and what it depends on
+		fixedPos = Option1,
+		width = Option2,
+		height = Option4,
+		xRange = Option8,
+		yRange = Option16
 	}
 
 	internal class AdjustGuide

@@ -37,5 +37,8 @@ internal enum EffectKind : sbyte
     Tan = 15,
     Tangent = 15,
     Value = 16,
-    Val = 16
+    Val = 16,
+    // the lower-case names that AnimationEffectTables gives the same operators
+    prod = 0, sumangle = 1, adddiv = 2, ifelse = 3, abs = 4, atan = 5, cat = 6, cos = 7, max = 8,
+    min = 9, mod = 10, pin = 11, sat = 12, sin = 13, sqrt = 14, tan = 15, val = 16
 }

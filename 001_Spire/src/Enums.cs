@@ -1288,3 +1288,26 @@ internal enum ErrorCategory : int {
     Category8 = 8,
     Category9 = 9,
 }
+
+internal enum ConnectorType : byte { Connector0, Connector1, Connector2, Connector3, Connector4, Connector5, /* the names the code gives the path commands (close moveTo lnTo arcTo quadBezTo cubicBezTo), in the schema's order */ Close = 0, End = 0, MoveTo = 1, Line = 1, LineTo = 2, ArcTo = 3, QuadBezierTo = 4, QuadTo = 4, CubicBezierTo = 5 }
+
+/// <summary>
+/// The base is byte, so each value fits in one unsigned byte of 0 to 255.
+/// </summary>
+internal enum CodeKind : byte
+{
+    CodeKind0 = 0,
+    CodeKind1 = 1,
+    CodeKind2 = 2,
+    CodeKind3 = 3,
+    CodeKind4 = 4,
+    CodeKind5 = 5,
+    // the names the code gives the path fill modes (none norm lighten lightenLess darken darkenLess), in the schema's order
+    None = 0,
+    Normal = 1,
+    Norm = 1,
+    Lighten = 2,
+    LightenLess = 3,
+    Darken = 4,
+    DarkenLess = 5
+}

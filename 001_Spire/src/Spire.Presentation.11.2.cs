@@ -508,27 +508,6 @@ internal enum ErrorCode
     ErrorCode9 = 9,
 }
 
-/// <summary>
-/// The base is byte, so each value fits in one unsigned byte of 0 to 255.
-/// </summary>
-internal enum CodeKind : byte
-{
-    CodeKind0 = 0,
-    CodeKind1 = 1,
-    CodeKind2 = 2,
-    CodeKind3 = 3,
-    CodeKind4 = 4,
-    CodeKind5 = 5,
-    // the names the code gives the path fill modes (none norm lighten lightenLess darken darkenLess), in the schema's order
-    None = 0,
-    Normal = 1,
-    Norm = 1,
-    Lighten = 2,
-    LightenLess = 3,
-    Darken = 4,
-    DarkenLess = 5
-}
-
 internal enum Quadrant
 {
     Quadrant0 = 0,

@@ -116,7 +116,6 @@ internal interface IItemList2 {
 
 internal enum ParagraphLevel : int { Level0, Level1, Level2, Level3, Level4, Level5, Level6, Level7, Level8, Level9, Level10, Level11, Level12, Level13, Level14, Level15, Level16, Level17, Level18 }
 
-internal enum ConnectorType : byte { Connector0, Connector1, Connector2, Connector3, Connector4, Connector5, /* the names the code gives the path commands (close moveTo lnTo arcTo quadBezTo cubicBezTo), in the schema's order */ Close = 0, End = 0, MoveTo = 1, Line = 1, LineTo = 2, ArcTo = 3, QuadBezierTo = 4, QuadTo = 4, CubicBezierTo = 5 }
 internal enum TextDirection : sbyte { Direction0, Direction1, Direction2, Direction3, Direction4, Direction5, Direction6, Direction7, Direction8, Direction9, Direction10, Direction11, Direction12, Direction13, Direction14 }
 
 internal enum PageOrientation : byte { Orientation0, Orientation1, Orientation2 }
