@@ -30,12 +30,13 @@ internal partial class AnimationEffectTables
 		Option4 = 4,
 		Option8 = 8,
 		Option16 = 0x10,
-		// the names BuildCellMap gives the same flags: a resolved value, and what it depends on
-		fixedPos = Option1,
-		width = Option2,
+		// the names BuildCellMap gives the same flags, as ComputeAdjustValues sets them: a resolved value (16),
+		// and the frame values 7 to 10 it depends on (1, 4, 2, 8)
+		fixedPos = Option16,
+		width = Option1,
 		height = Option4,
-		xRange = Option8,
-		yRange = Option16
+		xRange = Option2,
+		yRange = Option8
 	}
 
 	internal class AdjustGuide
