@@ -361,4 +361,85 @@ internal partial class AnimationEffectTables
 		}
 		return index;
 	}
+
+	private static CellFlags[] BuildCellMap(AnimationTrack[] parameters, System.Collections.ArrayList formulas, long width, long height)
+	{
+		CellFlags flags1;
+		CellFlags flags2;
+		CellFlags flags3;
+		CellFlags dependencies;
+		FormulaTerm formula;
+		CellFlags[] vtype = new CellFlags[formulas.Count + 11];
+		int first = 0, temp, resolved;
+		int j, i, z;
+		long[] references;
+		bool t;
+
+		for (i = 0; i < 11; i++)
+		{
+			vtype[i] = CellFlags.fixedPos;
+		}
+
+		vtype[7] |= CellFlags.width;
+		vtype[8] |= CellFlags.height;
+		vtype[9] |= CellFlags.xRange;
+		vtype[10] |= CellFlags.yRange;
+
+		resolved = 10;
+		while (resolved > 0 && first < vtype.Length)
+		{
+			temp = first;
+			first = vtype.Length;
+			resolved = 0;
+			for (z = System.Math.Max(temp, 11); z < vtype.Length; z++)
+			{
+				if ((vtype[z] & CellFlags.fixedPos) == CellFlags.fixedPos) continue;
+
+				formula = (FormulaTerm)formulas[z - 11];
+				flags1 = GetCell(vtype, formula.Origin);
+				flags2 = GetCell(vtype, formula.Extent);
+				flags3 = GetCell(vtype, formula.Stride);
+				if ((flags1 & CellFlags.fixedPos) == CellFlags.fixedPos &&
+					(flags2 & CellFlags.fixedPos) == CellFlags.fixedPos &&
+					(flags3 & CellFlags.fixedPos) == CellFlags.fixedPos)
+				{
+					vtype[z] = flags1 | flags2 | flags3;
+					resolved++;
+					ClampValue(formulas, ref formula.Origin, width, height);
+					ClampValue(formulas, ref formula.Extent, width, height);
+					ClampValue(formulas, ref formula.Stride, width, height);
+				}
+				else if (z < first)
+				{
+					first = z;
+				}
+			}
+		}
+
+		dependencies = CellFlags.width | CellFlags.height | CellFlags.xRange | CellFlags.yRange;
+		for (j = 0; j < parameters.Length; j++)
+		{
+			references = parameters[j].fre;
+			t = parameters[j].frg < -27273042329600L || parameters[j].frh < -27273042329600L;
+			if (!t)
+			{
+				for (z = 0; z < references.Length; z++)
+				{
+					if (references[z] >= -27273042329600L) continue;
+					if ((vtype[(int)(-27273042329600L - references[z] - 1)] & dependencies) != 0)
+					{
+						t = true;
+						break;
+					}
+				}
+			}
+
+			if (t)
+			{
+				parameters[j].frn(formulas, vtype);
+			}
+		}
+
+		return vtype;
+	}
 }

@@ -272,32 +272,4 @@ internal partial class AnimationEffectTables
             }
         }
     }
-
-    #region Serialize method
-    internal static string EncodeKey(long key, FormulaTerm[] terms, Spire.Presentation.ShapeAdjust[] adjusts, string[] names)
-    {
-        int index;
-        if (key < -27273042329600L)
-        {
-            if (key > -27273042329612L)
-            {
-                return AnimationEffectTables.Headers[-27273042329601L - key];
-            }
-            index = Array.IndexOf< string >(names, terms[-27273042329612L - key].Label());
-            return Spire.Presentation.Collections.AnimationEffectCollection.b("", 9) + index.ToString();
-        }
-        else if (key <= 27273042316900L)
-        {
-            return XmlConvert.ToString(key);
-        }
-        else if (key != long.MaxValue)
-        {
-            return Spire.Presentation.Collections.AnimationEffectCollection.b("", 9) + adjusts[key - 27273042316900L - 1L].Name;
-        }
-        else
-        {
-            return "";
-        }
-    }
-    #endregion
 }
