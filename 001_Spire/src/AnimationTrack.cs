@@ -3,7 +3,7 @@ using System.Collections;
 // AnimationTrack: one path of a preset or custom geometry (AnimationEffectTables.Subpaths), written from its
 // callers (this fragment holds no definition of it): the path commands, the point references they read (a guide
 // reference when below -27273042329600, else a plain value), the path's own width and height, its fill mode and
-// its two flags (the stroke flag, and the flag that the shape elements take negated).
+// its two flags (stroke and fill, as its callers name them; the shape elements take the fill flag negated).
 internal class AnimationTrack
 {
 	internal ConnectorType[] Commands;
@@ -14,7 +14,7 @@ internal class AnimationTrack
 	internal bool frj;
 	internal bool frk;
 
-	public AnimationTrack(ConnectorType[] commands, long[] points, long width, long height, CodeKind fillMode, bool stroke, bool flag)
+	public AnimationTrack(ConnectorType[] commands, long[] points, long width, long height, CodeKind fillMode, bool stroke, bool fill)
 	{
 		Commands = commands;
 		fre = points;
@@ -22,11 +22,11 @@ internal class AnimationTrack
 		frh = height;
 		fri = fillMode;
 		frj = stroke;
-		frk = flag;
+		frk = fill;
 	}
 
-	public AnimationTrack(ConnectorType[] commands, ArrayList points, int start, int count, long width, long height, CodeKind fillMode, bool stroke, bool flag)
-		: this(commands, ToArray(points, start, count), width, height, fillMode, stroke, flag)
+	public AnimationTrack(ConnectorType[] commands, ArrayList points, int start, int count, long width, long height, CodeKind fillMode, bool stroke, bool fill)
+		: this(commands, ToArray(points, start, count), width, height, fillMode, stroke, fill)
 	{
 	}
 
