@@ -1,6 +1,6 @@
 using System;
 
-internal class DateConverter
+internal partial class DateConverter
 {
 	public static DateTime ToDateTime(double value, bool use1904)
 	{

@@ -1,6 +1,6 @@
 using System.Collections;
 
-internal class LookupTables2
+internal partial class LookupTables2
 {
     internal Hashtable PrimaryTable;
     internal Hashtable SecondaryTable;
