@@ -5,3 +5,5 @@ global using GraphicsUtils = Spire.Presentation.GraphicsUtils;
 global using ErrorLogger = Spire.Presentation.GraphicsUtils;
 global using GeometryMath2 = Spire.Presentation.GeometryMath2;
 global using GeometryFormulas = Spire.Presentation.GeometryMath2;
+// ElementReaderBase is XmlElementBase2 under another name: its subclasses override the same steps.
+global using ElementReaderBase = XmlElementBase2;

@@ -3,16 +3,16 @@
 // values to their defaults, making its child handlers, and making its child objects. It also overrides reading its
 // element and writing it. The subclasses give these steps many names. This base calls every name of a step, in the
 // order given below, before reading; a name that a subclass does not override does nothing. An element whose class
-// reads nothing is skipped.
+// reads nothing is skipped. ElementReaderBase is this class under another name (src/GlobalUsings.cs).
 using System.Xml;
 
 internal abstract class XmlElementBase2
 {
-    private static readonly string[] ReadNames = { "ReadXml", "ReadElement", "ReadXmlContent", "ReadContent", "ReadFromXml", "ReadElements", "ReadElementContent", "ReadListContent" };
+    private static readonly string[] ReadNames = { "ReadXml", "ReadElement", "ReadXmlContent", "ReadContent", "ReadFromXml", "ReadElements", "ReadElementContent", "ReadListContent", "ReadXmlCore", "ReadFrom" };
 
     protected XmlElementBase2()
     {
-        SetDefaults();
+        DefaultSteps();
         MakeHandlers();
         MakeChildren();
     }
@@ -44,11 +44,19 @@ internal abstract class XmlElementBase2
             case "ReadElements": ReadElements(reader); return;
             case "ReadElementContent": ReadElementContent(reader); return;
             case "ReadListContent": ReadListContent(reader); return;
+            case "ReadXmlCore": ReadXmlCore(reader); return;
+            case "ReadFrom": ReadFrom(reader); return;
         }
     }
 
-    private void SetDefaults()
+    private void DefaultSteps()
     {
+        SetDefaults();
+        ResetValue();
+        ResetDimensions();
+        ResetChildren();
+        ResetAttributes();
+        ApplyDefaults();
         ClearValue();
         CreateCollections();
         CreateItems();
@@ -91,6 +99,9 @@ internal abstract class XmlElementBase2
         RegisterHandlers();
         WireHandlers();
         RegisterDelegates();
+        ConnectHandlers();
+        Init();
+        EnsureInitialized();
     }
 
     private void MakeChildren()
@@ -110,8 +121,29 @@ internal abstract class XmlElementBase2
         OnReadCompleted();
         PrepareDefaults();
         ReleaseState();
+        InitializeChild();
+        CreateChild();
+        CreateOuterFormat();
+        CreateChildFormat();
+        OnAfterLoad();
+        ValidateState();
     }
 
+    protected virtual void SetDefaults() { }
+    protected virtual void ResetValue() { }
+    protected virtual void ResetDimensions() { }
+    protected virtual void ResetChildren() { }
+    protected virtual void ResetAttributes() { }
+    protected virtual void ApplyDefaults() { }
+    protected virtual void ConnectHandlers() { }
+    protected virtual void Init() { }
+    protected virtual void EnsureInitialized() { }
+    protected virtual void InitializeChild() { }
+    protected virtual void CreateChild() { }
+    protected virtual void CreateOuterFormat() { }
+    protected virtual void CreateChildFormat() { }
+    protected virtual void OnAfterLoad() { }
+    protected virtual void ValidateState() { }
     protected virtual void ClearValue() { }
     protected virtual void CreateCollections() { }
     protected virtual void CreateItems() { }
@@ -174,11 +206,15 @@ internal abstract class XmlElementBase2
     protected virtual void ReadElements(XmlReader reader) { }
     protected virtual void ReadElementContent(XmlReader reader) { }
     protected virtual void ReadListContent(XmlReader reader) { }
+    protected virtual void ReadXmlCore(XmlReader reader) { }
+    protected virtual void ReadFrom(XmlReader reader) { }
 
     public virtual void WriteXml(string prefix, XmlWriter writer, string localName) { WriteElement(prefix, writer, localName); }
     public virtual void WriteElement(string prefix, XmlWriter writer, string localName) { WriteContent(prefix, writer, localName); }
     public virtual void WriteContent(string prefix, XmlWriter writer, string localName) { WriteElements(prefix, writer, localName); }
     public virtual void WriteElements(string prefix, XmlWriter writer, string localName) { WriteXmlContent(prefix, writer, localName); }
     public virtual void WriteXmlContent(string prefix, XmlWriter writer, string localName) { WriteListContent(prefix, writer, localName); }
-    public virtual void WriteListContent(string prefix, XmlWriter writer, string localName) {  }
+    public virtual void WriteListContent(string prefix, XmlWriter writer, string localName) { WriteXmlCore(prefix, writer, localName); }
+    public virtual void WriteXmlCore(string prefix, XmlWriter writer, string localName) { WriteStrippedContent(prefix, writer, localName); }
+    public virtual void WriteStrippedContent(string prefix, XmlWriter writer, string localName) {  }
 }
