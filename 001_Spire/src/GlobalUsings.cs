@@ -7,3 +7,5 @@ global using GeometryMath2 = Spire.Presentation.GeometryMath2;
 global using GeometryFormulas = Spire.Presentation.GeometryMath2;
 // ElementReaderBase is XmlElementBase2 under another name: its subclasses override the same steps.
 global using ElementReaderBase = XmlElementBase2;
+// HtmlTextParser names ConverterBase, the base of the HTML parse handlers, ElementHandler.
+global using ElementHandler = ConverterBase;
