@@ -9,3 +9,5 @@ global using GeometryFormulas = Spire.Presentation.GeometryMath2;
 global using ElementReaderBase = XmlElementBase2;
 // HtmlTextParser names ConverterBase, the base of the HTML parse handlers, ElementHandler.
 global using ElementHandler = ConverterBase;
+// MarkupElement is XmlNodeBase under another name: its users call the same child and attribute helpers.
+global using MarkupElement = XmlNodeBase;

@@ -1,6 +1,7 @@
 // XmlNodeBase: the base of XmlElementNode, the XML element class of the parts that build their elements as
 // XmlElementNode. It is ElementNode under another name: the same child and typed-attribute helpers, here under
-// the names these callers use, giving XmlElementNode where they expect one.
+// the names these callers use, giving XmlElementNode where they expect one. MarkupElement is this class under
+// another name (src/GlobalUsings.cs).
 using System;
 using System.Xml;
 
@@ -20,6 +21,12 @@ internal class XmlNodeBase : ElementNode
     internal XmlDocument dcj() { return OwnerDocument; }
 
     internal XmlDocument GetOwnerDocument() { return OwnerDocument; }
+
+    internal XmlDocument GetDocument() { return OwnerDocument; }
+
+    internal void RemoveElement(string name, string ns) { RemoveChildren(name, ns); }
+
+    internal XmlElementNode EnsureElement(string name, string ns) { return GetOrAddChild(name, ns); }
 
     internal void ClearContent() { RemoveAll(); }
 
