@@ -7,7 +7,8 @@ namespace Spire.TransKing.VBCS
 		public const string GUID_BRACKET = @"B";
 		public const string VB_SUB_DIR = "\\VB7";
 		public const string CSHARP_SUB_DIR = "\\CSharp";
-		public const string FOLDER_SEPARATOR_CHAR = "\\";
+		// the separator of the system it runs on ("\\" on Windows), so that joined paths open under Mono too
+		public static readonly string FOLDER_SEPARATOR_CHAR = System.IO.Path.DirectorySeparatorChar.ToString();
 		public const string COMMA = ",";
 		public const char DOUBLE_QUOTE = '"';
 		public const string LPAREN = "(";

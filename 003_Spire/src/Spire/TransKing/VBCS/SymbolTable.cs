@@ -80,7 +80,9 @@ namespace Spire.TransKing.VBCS{
 			}
 			
 			private void InitClass() {
-				this.DataSetName = Module.a((""), (2));
+				string dataSetName = Module.a((""), (2));
+				if (dataSetName.Length > 0) // a DataSet refuses an empty name: it then keeps its default one
+					this.DataSetName = dataSetName;
 				this.Prefix = "";
 				this.Namespace = Module.a((""), (2));
 				this.Locale = ((global::System.Globalization.CultureInfo)(new global::System.Globalization.CultureInfo(Module.a((""), (2)))));
