@@ -195,14 +195,14 @@ internal partial class ChartDataWriter : ShapeBase, IChart
                 if (!hasValueAxisSlot && ValueAxis != null)
                 {
                     int slotIndex = slots.Add(new DateAxisData());
-                    (slots[slotIndex] as ElementDispatcher).BackgroundFill = new DataPoint2();
+                    (slots[slotIndex] as ElementDispatcher).BackgroundFill = new AxisIdElement();
                     (slots[slotIndex] as ElementDispatcher).BackgroundFill.AxisId = ValueAxis.GetId();
                 }
 
                 if (!hasSecondaryAxisSlot && SecondaryAxis != null)
                 {
                     int slotIndex = slots.Add(new AxisSlot());
-                    (slots[slotIndex] as ElementDispatcher).BackgroundFill = new DataPoint2();
+                    (slots[slotIndex] as ElementDispatcher).BackgroundFill = new AxisIdElement();
                     (slots[slotIndex] as ElementDispatcher).BackgroundFill.AxisId = SecondaryAxis.GetId();
                 }
             }

@@ -164,7 +164,7 @@ internal partial class ChartDataWriter : ShapeBase, Spire.Presentation.Charts.IC
             for (int i_1 = ChartData.ChildTimelineWriter.AxisParts.Count - 1; (i_1 >= 0); i_1 = (i_1 - 1)) {
                 int useCount = 0;
                 foreach (ChartPartBase temp in ChartData.ChildTimelineWriter.SeriesParts) {
-                    foreach (DataPoint2 temprange in temp.AxisIds) {
+                    foreach (AxisIdElement temprange in temp.AxisIds) {
                         if (((object)temprange == (object)(ChartData.ChildTimelineWriter.AxisParts[i_1] as ElementDispatcher).BackgroundFill)) {
                             useCount = (useCount + 1);
                         }

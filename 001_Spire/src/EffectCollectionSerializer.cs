@@ -150,7 +150,7 @@ internal class EffectCollectionSerializer {
         foreach (ChartPartBase part in Groups) {
             int entryId = 0;
             if (part.csk.Count > 0) {
-                entryId = (part.csk[0] as DataPoint2).hcc;
+                entryId = (part.csk[0] as AxisIdElement).hcc;
             }
             foreach (ElementDispatcher entry in Records) {
                 if (entry.BackgroundFill.hcc == entryId && entry.HasChanged) {
@@ -196,7 +196,7 @@ internal class EffectCollectionSerializer {
             Groups.Add((object)value);
         }
     }
-    internal DataPoint2 FindEntry(int entryId) {
+    internal AxisIdElement FindEntry(int entryId) {
         foreach (ElementDispatcher entry in Records) {
             if (entryId == entry.BackgroundFill.hcc) {
                 return entry.BackgroundFill;

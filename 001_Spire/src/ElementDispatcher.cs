@@ -1,14 +1,14 @@
 using Spire.Presentation.Collections;
 
 
-internal abstract class ElementDispatcher{internal DataPoint2 BackgroundFill;internal spr1183 EffectList;internal
+internal abstract class ElementDispatcher{internal AxisIdElement BackgroundFill;internal spr1183 EffectList;internal
 PriorityHolder TextBody;internal FlagSerializer ListStyle;internal NodeSerializer ColorMap;internal TickMarkSerializer2 Transform;internal
 SubElementSerializer Geometry;internal TickMarkSerializer Tags;internal DelayNode Hyperlink;internal spr4015 Picture;internal
 TickLabelPositionSerializer Outline;internal CommandSerializer Extension;internal ExtensionElement Timing;internal TextFrame2 Sequence;internal
 spr4273 Paragraph;internal spr6631 Animation;internal bool HasChanged;internal abstract void ReadElement
 (ElementNode node);internal abstract void WriteElement(ElementNode node);internal
 void ReadChildren(ElementNode node){int key=9;
-if(node.bbg(DataPoint2.hcd,node.NamespaceURI)!=null){BackgroundFill=new DataPoint2();BackgroundFill.hce(node);}
+if(node.bbg(AxisIdElement.hcd,node.NamespaceURI)!=null){BackgroundFill=new AxisIdElement();BackgroundFill.hce(node);}
 if(node.bbg(spr1183.qoa,node.NamespaceURI)!=null){EffectList=new spr1183();EffectList.qoc(node);}
 if(node.bbg(PriorityHolder.ElementName,node.NamespaceURI)!=null){TextBody=new PriorityHolder();TextBody.ReadPriority(node);}
 if(node.bbg(FlagSerializer.FlagElementName,node.NamespaceURI)!=null){ListStyle=new FlagSerializer();ListStyle.ReadFlag(node);}

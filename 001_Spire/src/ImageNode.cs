@@ -134,7 +134,7 @@ internal class ImageNode : ChartPartBase
         return group;
     }
 
-    internal override Spire.Presentation.Charts.ChartType ChartType()
+    internal override Spire.Presentation.Charts.ChartType ResolveChartType()
     {
         if (PieChartType.Mode != ModeKind2.Pie)
         {

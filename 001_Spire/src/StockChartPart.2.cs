@@ -61,7 +61,7 @@ internal partial class StockChartPart : ChartPartBase
         {
             FramePart.SaveChildren(element);
         }
-        foreach (DataPoint2 point in csk)
+        foreach (AxisIdElement point in csk)
         {
             point.hcf(element);
         }

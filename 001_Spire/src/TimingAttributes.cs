@@ -2,6 +2,8 @@ internal class TimingAttributes
 {
 	internal static string AttributeName;
 
+	internal static string OptionElementName { get { return AttributeName; } }
+
 	internal bool Enabled = true;
 
 	internal void LoadEnabled(ElementNode element)
