@@ -12,6 +12,8 @@ namespace Enterprise.Tests.Part3
 
 		public ConversionTests()
 		{
+			// The licence provider's first refusal shows the modal About box (the user answers it at start): skip the reminder, not the check.
+			typeof(Spire.TransKing.License.FormDesignerLicenseProvider).GetField("IsAboutShowed", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, true);
 			Directory.CreateDirectory(dir);
 		}
 
@@ -34,7 +36,7 @@ namespace Enterprise.Tests.Part3
 			return compiler.ConvertFile(file).Replace("\r\n", "\n");
 		}
 
-		[Fact(Skip = "Hangs the Mono test host when run on its own (seen 3 of 3 runs); to be found before it runs in CI")]
+		[Fact]
 		public void A_VB_module_is_written_as_a_CSharp_class()
 		{
 			string cs = ConvertSource(
@@ -65,7 +67,7 @@ namespace Enterprise.Tests.Part3
 			Assert.Contains("Console.WriteLine(\"odd \" + i);", cs);
 		}
 
-		[Fact(Skip = "Hangs the Mono test host when run on its own (seen 3 of 3 runs); to be found before it runs in CI")]
+		[Fact]
 		public void An_unregistered_user_cannot_convert_a_project_of_more_than_four_forms()
 		{
 			string project = Path.Combine(dir, "Big.vbproj");
