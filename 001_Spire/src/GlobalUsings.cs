@@ -11,3 +11,8 @@ global using ElementReaderBase = XmlElementBase2;
 global using ElementHandler = ConverterBase;
 // MarkupElement is XmlNodeBase under another name: its users call the same child and attribute helpers.
 global using MarkupElement = XmlNodeBase;
+// RenderContext2, RenderContext3 and RenderContext5 are the drawing context RenderContext under other names: their
+// callers call the same steps under the same overload-group names.
+global using RenderContext2 = RenderContext;
+global using RenderContext3 = RenderContext;
+global using RenderContext5 = RenderContext;

@@ -9,7 +9,7 @@ using System.Drawing.Text;
 /// constructor needs Surface assigned, for example in Initialize, before any forwarding call.
 /// Otherwise the call throws NullReferenceException.
 /// </summary>
-internal abstract class GraphicsCanvas : RenderContext
+internal abstract partial class GraphicsCanvas : RenderContext
 {
     /// <summary>
     /// Set by the Graphics constructor or by a subclass. Clip, Transform, page and quality settings
