@@ -46,7 +46,7 @@ internal partial class ChartDataWriter : ShapeBase, IChart
             {
                 if (docStrRef.Break == null)
                 {
-                    docStrRef.Break = new BreakElement();
+                    docStrRef.Break = new NumberReference();
                     docStrRef.Break.FormulaElement = (ElementNode)dataRef.CreateElement(prefix, XmlNamespaces.b(ns), ns);
                     docStrRef.Break.FormulaElement.AddNewLineElement();
                     docStrRef.Break.FormulaElement.InnerText = dataRange.GetReference();
@@ -91,7 +91,7 @@ internal partial class ChartDataWriter : ShapeBase, IChart
             {
                 if (docNumRef.Break == null)
                 {
-                    docNumRef.Break = new BreakElement();
+                    docNumRef.Break = new NumberReference();
                     docNumRef.Break.FormulaElement = (ElementNode)dataRef.CreateElement(prefix, XmlNamespaces.b(ns), ns);
                     docNumRef.Break.FormulaElement.AddNewLineElement();
                     docNumRef.Break.FormulaElement.InnerText = dataRange.GetReference();

@@ -3,7 +3,7 @@ using Spire.Presentation.Collections;
 internal class DataLabelSerializer {
 internal ChartTextSerializer Paragraph;
 internal RunElement Run;
-internal BreakElement Break;
+internal NumberReference Break;
 internal RangeElement Range;
 internal ThreeDXmlNode Parameter;
 internal static string ElementName;
@@ -20,8 +20,8 @@ if (A_0.bbg(RunElement.vbm, A_0.NamespaceURI) != null) {
 Run = new RunElement();
 Run.vbn(A_0);
 }
-if (A_0.bbg(BreakElement.koa, A_0.NamespaceURI) != null) {
-Break = new BreakElement();
+if (A_0.bbg(NumberReference.koa, A_0.NamespaceURI) != null) {
+Break = new NumberReference();
 Break.kob(A_0);
 }
 if (A_0.bbg(RangeElement.han, A_0.NamespaceURI) != null) {
