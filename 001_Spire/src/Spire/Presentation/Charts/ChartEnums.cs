@@ -89,3 +89,13 @@ namespace Spire.Presentation.Charts
     {
     }
 }
+
+namespace Spire.Presentation.Charts
+{
+    // Where a value axis crosses the category axis (OOXML crossBetween: between, midCat).
+    public enum CrossBetweenType
+    {
+        Between = 0,
+        MidpointOfCategory = 1
+    }
+}
