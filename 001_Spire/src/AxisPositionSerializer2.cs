@@ -3,7 +3,7 @@ internal class AxisPositionSerializer2 {
 
     internal static string UnitName = Spire.Presentation.Collections.TextLineFormatCollection.b("", 5);
 
-    internal static readonly StringTable UnitNames = new StringTable(new string[] {
+    internal static readonly NamedIndexList UnitNames = new NamedIndexList(new string[] {
         Spire.Presentation.Collections.TextLineFormatCollection.b("", 5),
         Spire.Presentation.Collections.TextLineFormatCollection.b("", 5),
         Spire.Presentation.Collections.TextLineFormatCollection.b("", 5)

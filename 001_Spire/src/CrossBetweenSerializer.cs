@@ -4,7 +4,7 @@ internal class CrossBetweenSerializer
 
 	internal static string CrossBetweenName;
 
-	internal static readonly StringTable CrossBetweenOptions;
+	internal static readonly NamedIndexList CrossBetweenOptions;
 
 	public CrossBetweenSerializer()
 	{
@@ -25,6 +25,6 @@ internal class CrossBetweenSerializer
 	static CrossBetweenSerializer()
 	{
 		CrossBetweenName = "";
-		CrossBetweenOptions = new StringTable(new string[] { "", "" });
+		CrossBetweenOptions = new NamedIndexList(new string[] { "", "" });
 	}
 }

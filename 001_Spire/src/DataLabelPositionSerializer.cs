@@ -5,12 +5,12 @@ internal partial class DataLabelPositionSerializer
 {
   internal ChartDataLabelPosition DataLabelPosition;
   internal static string ElementName;
-  internal static readonly StringTable AttributeNames;
+  internal static readonly NamedIndexList AttributeNames;
 
   static DataLabelPositionSerializer()
   {
     ElementName = TextLineFormatCollection.b("", 15);
-    AttributeNames = new StringTable(new string[]
+    AttributeNames = new NamedIndexList(new string[]
     {
       TextLineFormatCollection.b("", 15),
       TextLineFormatCollection.b("", 15),

@@ -257,6 +257,7 @@ internal partial class ElementNode : XmlElement
     internal int Read(string name, string ns, int defaultValue) { return ReadValue(name, ns, defaultValue); }
     internal bool ReadBool(string name, string ns, bool defaultValue) { return ReadValue(name, ns, defaultValue); }
     internal bool ReadBoolAttribute(string name, string ns, bool defaultValue) { return ReadValue(name, ns, defaultValue); }
+    internal void WriteBoolAttribute(string name, string ns, bool value, bool defaultValue) { WriteValue(name, ns, value, defaultValue); }
     internal double DoubleAttribute(string name, string ns, double defaultValue) { return ReadValue(name, ns, defaultValue); }
     internal float GetAsSgl(string name, string ns, float defaultValue) { return ReadValue(name, ns, defaultValue); }
     internal float GetAttr(string name, string ns, float defaultValue) { return ReadValue(name, ns, defaultValue); }
@@ -281,8 +282,10 @@ internal partial class ElementNode : XmlElement
     internal int dcg(NamedIndexList names, string name, string ns, int defaultValue) { return ReadNamedIndex(names, name, ns, defaultValue); }
     internal int GetAttrEnum(NamedIndexList names, string name, string ns, int defaultValue) { return ReadNamedIndex(names, name, ns, defaultValue); }
     internal int GetEnumAttribute(NamedIndexList names, string name, string ns, int defaultValue) { return ReadNamedIndex(names, name, ns, defaultValue); }
+    internal void SetEnumAttribute(NamedIndexList names, string name, string ns, int value, int defaultValue) { WriteNamedIndex(names, name, ns, value, defaultValue); }
     internal int GetIndexAttribute(NamedIndexList names, string name, string ns, int defaultValue) { return ReadNamedIndex(names, name, ns, defaultValue); }
     internal int ReadEnumAttribute(NamedIndexList names, string name, string ns, int defaultValue) { return ReadNamedIndex(names, name, ns, defaultValue); }
+    internal int ReadEnum(NamedIndexList names, string name, string ns, int defaultValue) { return ReadNamedIndex(names, name, ns, defaultValue); }
     internal int ReadIndex(NamedIndexList names, string name, string ns, int defaultValue) { return ReadNamedIndex(names, name, ns, defaultValue); }
     internal int ReadIndexAttribute(NamedIndexList names, string name, string ns, int defaultValue) { return ReadNamedIndex(names, name, ns, defaultValue); }
     internal void bbg(NamedIndexList names, string name, string ns, int value, int defaultValue) { WriteNamedIndex(names, name, ns, value, defaultValue); }
@@ -327,6 +330,7 @@ internal partial class ElementNode : XmlElement
     internal void WriteIndex(NamedIndexList names, string name, string ns, int value) { WriteRaw(name, ns, names.NameAt(value)); }
     internal void WriteIndexAttribute(NamedIndexList names, string name, string ns, int value) { WriteRaw(name, ns, names.NameAt(value)); }
     internal void bbi(NamedIndexList names, string name, string ns, int value) { WriteRaw(name, ns, names.NameAt(value)); }
+    internal void WriteEnum(NamedIndexList names, string name, string ns, int value) { WriteRaw(name, ns, names.NameAt(value)); }
     internal void RemoveChildren(string name, string ns) { foreach (ElementNode child in FindElements(name, ns)) RemoveChild(child); }
     internal void RemoveTags(string name, string ns) { foreach (ElementNode child in FindElements(name, ns)) RemoveChild(child); }
 

@@ -482,7 +482,7 @@ internal partial class AxisPositionSerializer
 {
     internal AxisPositionType Position;
     internal static string ElementName;
-    internal static readonly StringTable AxisPositionValues;
+    internal static readonly NamedIndexList AxisPositionValues;
 
     internal void ReadAxisPosition(ElementNode node)
     {
@@ -502,7 +502,7 @@ internal partial class AxisPositionSerializer
     static AxisPositionSerializer()
     {
         ElementName = Collections.b("", 19);
-        AxisPositionValues = new StringTable(new string[]
+        AxisPositionValues = new NamedIndexList(new string[]
         {
             Collections.b("", 19),
             Collections.b("", 19),

@@ -3,7 +3,7 @@ internal class TrendlineTypeSerializer {
 
     static internal string ElementName = Spire.Presentation.Collections.TextLineFormatCollection.b("", 19);
 
-    static internal readonly StringTable TrendlineTypeNames = new StringTable(new string[] {
+    static internal readonly NamedIndexList TrendlineTypeNames = new NamedIndexList(new string[] {
             Spire.Presentation.Collections.TextLineFormatCollection.b("", 19),
             Spire.Presentation.Collections.TextLineFormatCollection.b("", 19),
             Spire.Presentation.Collections.TextLineFormatCollection.b("", 19),

@@ -23,7 +23,7 @@ internal class ErrorBarSerializer
 {
 	internal ErrorValueType ErrorValue;
 	internal static string ErrorBarName = TextLineFormatCollection.b(string.Empty, 4);
-	internal static readonly StringTable ErrorValueNames = new StringTable(new string[]
+	internal static readonly NamedIndexList ErrorValueNames = new NamedIndexList(new string[]
 	{
 		TextLineFormatCollection.b(string.Empty, 4),
 		TextLineFormatCollection.b(string.Empty, 4),
