@@ -127,4 +127,5 @@ internal class XmlNodeBase : ElementNode
     internal new void ᜁ(NamedIndexList names, string name, string ns, int value) { WriteRaw(name, ns, names.NameAt(value)); }
     internal new void dcl(NamedIndexList names, string name, string ns, int value) { WriteRaw(name, ns, names.NameAt(value)); }
     internal new void WriteEnum(NamedIndexList names, string name, string ns, int value) { WriteRaw(name, ns, names.NameAt(value)); }
+    internal new void Write(NamedIndexList names, string name, string ns, int value) { WriteRaw(name, ns, names.NameAt(value)); }
 }
