@@ -6,6 +6,11 @@ internal ChartDataLabelPosition labelPosition;
 internal static string ElementName;
 internal static readonly NamedIndexList ChildNames;
 
+// The names that DataLabelPositionSerializer.cs, another copy of this class, gives the same members; its callers use them.
+internal ChartDataLabelPosition DataLabelPosition { get { return labelPosition; } set { labelPosition = value; } }
+internal void ReadDataLabelPosition(ElementNode node) { ReadPosition(node); }
+internal void WriteDataLabelPosition(ElementNode node) { WritePosition(node); }
+
 internal void ReadPosition(
 ElementNode A_0)
 {

@@ -331,6 +331,7 @@ internal partial class ElementNode : XmlElement
     internal void WriteIndexAttribute(NamedIndexList names, string name, string ns, int value) { WriteRaw(name, ns, names.NameAt(value)); }
     internal void bbi(NamedIndexList names, string name, string ns, int value) { WriteRaw(name, ns, names.NameAt(value)); }
     internal void WriteEnum(NamedIndexList names, string name, string ns, int value) { WriteRaw(name, ns, names.NameAt(value)); }
+    internal void dch(NamedIndexList names, string name, string ns, int value) { WriteRaw(name, ns, names.NameAt(value)); }
     internal void RemoveChildren(string name, string ns) { foreach (ElementNode child in FindElements(name, ns)) RemoveChild(child); }
     internal void RemoveTags(string name, string ns) { foreach (ElementNode child in FindElements(name, ns)) RemoveChild(child); }
 
