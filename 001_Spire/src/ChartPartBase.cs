@@ -63,7 +63,7 @@ internal abstract class ChartPartBase
     internal virtual Spire.Presentation.Charts.ChartType ChartKind() { return ResolveChartType(); }
     internal virtual Spire.Presentation.Charts.ChartType ResolveChartType() { return default(Spire.Presentation.Charts.ChartType); }
 
-    internal void Initialize(Spire.Presentation.Charts.ChartType chartType, EffectCollectionSerializer plotArea) { __n5feceb66ffc86f38d952786c(chartType, plotArea); }
+    internal virtual void Initialize(Spire.Presentation.Charts.ChartType chartType, EffectCollectionSerializer plotArea) { __n5feceb66ffc86f38d952786c(chartType, plotArea); }
     internal virtual void __n5feceb66ffc86f38d952786c(Spire.Presentation.Charts.ChartType chartType, EffectCollectionSerializer plotArea) { SetChartType(chartType, plotArea); }
     internal virtual void SetChartType(Spire.Presentation.Charts.ChartType chartType, EffectCollectionSerializer plotArea) { ApplyChartType(chartType, plotArea); }
     internal virtual void ApplyChartType(Spire.Presentation.Charts.ChartType chartType, EffectCollectionSerializer plotArea) { }
