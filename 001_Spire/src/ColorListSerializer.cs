@@ -5,6 +5,9 @@ class ColorListSerializer
     internal ElementNode ColorsElement;
     internal SurfaceChartAttributes SurfaceAttributes;
     internal System.Collections.ArrayList Colors = new System.Collections.ArrayList();
+
+    // The levels under the name DataLabelSerializer reads them by.
+    internal System.Collections.ArrayList icp { get { return Colors; } }
     internal void ReadColors(ElementNode node)
     {
         node = node.bbg(ContainerName, node.NamespaceURI);

@@ -2,7 +2,7 @@ using Spire.Presentation.Collections;
 
 internal class DataLabelSerializer {
 internal ChartTextSerializer Paragraph;
-internal RunElement Run;
+internal NumberLiteral Run;
 internal NumberReference Break;
 internal RangeElement Range;
 internal ThreeDXmlNode Parameter;
@@ -16,8 +16,8 @@ if (A_0.bbg(ChartTextSerializer.RootElementName, A_0.NamespaceURI) != null) {
 Paragraph = new ChartTextSerializer();
 Paragraph.ReadText(A_0);
 }
-if (A_0.bbg(RunElement.vbm, A_0.NamespaceURI) != null) {
-Run = new RunElement();
+if (A_0.bbg(NumberLiteral.vbm, A_0.NamespaceURI) != null) {
+Run = new NumberLiteral();
 Run.vbn(A_0);
 }
 if (A_0.bbg(NumberReference.koa, A_0.NamespaceURI) != null) {
