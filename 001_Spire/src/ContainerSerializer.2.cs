@@ -3,7 +3,7 @@ using Spire.Presentation.Collections;
 partial class ContainerSerializer
 {
     internal ElementNode Element;
-    internal ContainerItem Container;
+    internal ManualLayoutElement Container;
     internal static string ContainerName;
 
     internal void ReadContainer(ElementNode node)
@@ -13,9 +13,9 @@ partial class ContainerSerializer
         node = node.GetChildElement(ContainerName, node.NamespaceURI);
         Element = node.GetChildElement(AnimationEffectCollection.DecryptString("", nameIndex), node.NamespaceURI);
 
-        if (node.GetChildElement(ContainerItem.ElementName, node.NamespaceURI) != null)
+        if (node.GetChildElement(ManualLayoutElement.ElementName, node.NamespaceURI) != null)
         {
-            Container = new ContainerItem();
+            Container = new ManualLayoutElement();
             Container.ReadXml(node);
         }
     }
