@@ -1,6 +1,6 @@
 internal class ColorModeSettings : ElementNode
 {
-    internal static readonly StringTable LookupTable;
+    internal static readonly NamedIndexList LookupTable;
     internal static readonly string DefaultKey;
     public ColorModeSettings(string prefix, string localName, string namespaceURI, System.Xml.XmlDocument document) : base(prefix, localName, namespaceURI, document)
     {
@@ -20,7 +20,7 @@ internal class ColorModeSettings : ElementNode
 
     static ColorModeSettings()
     {
-        LookupTable = new StringTable(new string[]{"WhiteAndBlack", "Automatic", "ZapHnd", "Luminance", "Hidden", "Colour", 
+        LookupTable = new NamedIndexList(new string[]{"WhiteAndBlack", "Automatic", "ZapHnd", "Luminance", "Hidden", "Colour", 
             "Black", "GrayScale", "BlackTextAndLines", "GrayOutline", "Undrawn"});
         DefaultKey = default(string);
     }

@@ -14,4 +14,10 @@ internal class DisplayEquationTrendline {
     }
 
     internal bool Visible = true;
+
+    // The names TrendlinesPart calls the same members by.
+    internal static string akrc { get { return VisibilityName; } }
+    internal bool akrb { get { return Visible; } set { Visible = value; } }
+    internal void akrd(ElementNode node) { ReadVisible(node); }
+    internal void akre(ElementNode node) { WriteVisible(node); }
 }

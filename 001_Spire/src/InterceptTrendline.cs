@@ -14,4 +14,10 @@ internal class InterceptTrendline {
         node = node.dch(ScaleName, node.NamespaceURI);
         node.dcg(Spire.Presentation.Collections.TextLineFormatCollection.b("", 19), "", Scale, 0f);
     }
+
+    // The names TrendlinesPart calls the same members by.
+    internal static string akqu { get { return ScaleName; } }
+    internal float akqt { get { return Scale; } set { Scale = value; } }
+    internal void akqv(ElementNode node) { ReadScale(node); }
+    internal void akqw(ElementNode node) { WriteScale(node); }
 }

@@ -3,6 +3,9 @@ internal class TrendlineTypeSerializer {
 
     static internal string ElementName = Spire.Presentation.Collections.TextLineFormatCollection.b("", 19);
 
+    // The element name under the name TrendlinesPart reads it by.
+    static internal string avun { get { return ElementName; } }
+
     static internal readonly NamedIndexList TrendlineTypeNames = new NamedIndexList(new string[] {
             Spire.Presentation.Collections.TextLineFormatCollection.b("", 19),
             Spire.Presentation.Collections.TextLineFormatCollection.b("", 19),
