@@ -8,6 +8,9 @@ internal class BarSerializer
     internal System.Int32 AxisId;
     internal static System.String AxisElementName;
 
+    // The element name under the name ChartPartSerializer reads it by.
+    internal static string BarElementName { get { return AxisElementName; } }
+
     internal void ReadAxis(ElementNode node)
     {
         node = node.GetChildElement(AxisElementName, node.NamespaceURI);
