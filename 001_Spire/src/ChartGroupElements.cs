@@ -175,3 +175,21 @@ internal class FormatSerializer
 
     static FormatSerializer() { dpr = TextLineFormatCollection.b("", 18); }
 }
+
+// A child of the chart part's options that no caller reads (kept as read).
+internal class TypeElement
+{
+    internal static string TypeElementName;
+    internal ElementNode Content;
+
+    internal void ReadKind(ElementNode parent) { Content = parent.bbg(TypeElementName, parent.NamespaceURI); }
+    internal void WriteKind(ElementNode parent)
+    {
+        if (Content != null)
+        {
+            parent.AppendChild(Content);
+        }
+    }
+
+    static TypeElement() { TypeElementName = AnimationEffectCollection.b("", 18); }
+}
