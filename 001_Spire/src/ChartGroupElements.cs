@@ -193,3 +193,25 @@ internal class TypeElement
 
     static TypeElement() { TypeElementName = AnimationEffectCollection.b("", 18); }
 }
+
+// One data label of a series (dLbl), read from its own element by the label list (ElementCollection) or from its
+// parent; nothing reads its content, so it keeps the element as it was read and writes it back.
+internal class ChartXmlSerializer
+{
+    internal static string cuy;
+    internal ElementNode Content;
+
+    internal ChartXmlSerializer() { }
+    internal ChartXmlSerializer(ElementNode element) { Content = element; }
+
+    internal void cva(ElementNode parent) { Content = parent.bbg(cuy, parent.NamespaceURI); }
+    internal void cvb(ElementNode parent)
+    {
+        if (Content != null)
+        {
+            parent.AppendChild(Content);
+        }
+    }
+
+    static ChartXmlSerializer() { cuy = AnimationEffectCollection.b("", 19); }
+}
