@@ -594,49 +594,6 @@ internal enum QuintCode
     Code4 = 4
 }
 
-internal interface IChartSeries2
-{
-    int GetIndex();
-    int GetOrder();
-    IPresentationState GetItems();
-    ErrorBarWriter GetXValues();
-    ErrorBarWriter GetYValues();
-    ShapeBase2 GetDataRange();
-    string GetName();
-    bool IsVisible();
-    void SetVisible(bool value);
-    IIndexedCollection GetAxes();
-    bool IsAutomatic();
-    ChartAxis2 GetChartType();
-    Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart GetChartKind();
-    BarType GetLegend();
-    bool IsLabelled();
-    void SetLabelled(bool value);
-    int GetGapWidth();
-    int GetOverlap();
-    bool IsExploded();
-    bool IsInverted();
-    bool IsSecondary();
-    IFormatSettings GetMarker();
-    IFormatSettings GetBorder();
-    bool IsSmoothed();
-    void SetSmoothed(bool value);
-    IFormatSettings GetFill();
-    IColorBox GetColorBox();
-    int GetFirstIndex();
-    int GetLastIndex();
-    bool IsEmpty();
-    void SetEmpty(bool value);
-    IFormatSettings GetLine();
-    int GetPointCount();
-    bool IsCurved();
-    void SetCurved(bool value);
-    MarkerStyle2 GetLabelFormat();
-    int GetSeriesCount();
-    bool IsStacked();
-    void SetStacked(bool value);
-}
-
 internal enum SmallStyle : sbyte
 {
     Style0 = 0,

@@ -3,7 +3,7 @@ using System.IO;
 
 #pragma warning disable 1591
 
-internal class PackedHeader
+internal partial class PackedHeader
 	{
 		internal object Source;
 

@@ -79,7 +79,7 @@ internal class SerializedArrayList : ArrayList
                 }
             }
 
-            record.Write(writer);
+            record.WriteRecord(writer);
         }
 
         return (int)(writer.BaseStream.Position - start);
