@@ -262,26 +262,6 @@ internal class CloneableList<T> : List<T>, ICloneParent where T : class
     }
 }
 
-[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-internal sealed class RecordTypeAttribute : Attribute
-{
-    private TBIFFRecord m_recordType;
-
-    public TBIFFRecord RecordType
-    {
-        get { return m_recordType; }
-    }
-
-    private RecordTypeAttribute()
-    {
-    }
-
-    public RecordTypeAttribute(TBIFFRecord recordType)
-    {
-        m_recordType = recordType;
-    }
-}
-
 [CLSCompliant(false)]
 [RecordTypeAttribute2(TBIFFRecord.SheetLayout)]
 internal partial class SheetLayoutRecord : BiffRecordRaw, IRecordStorage

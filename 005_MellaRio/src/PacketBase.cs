@@ -99,7 +99,7 @@ internal partial class PacketBase
     internal void fvo(int length) { recordLength = length; }
     internal void fwh(int length) { recordLength = length; }
     internal void ᜂ(int length) { recordLength = length; }
-    internal int GetLength() { return recordLength; }
+    internal short GetLength() { return (short)recordLength; }
     internal int GetDataLength() { return recordLength; }
     internal int GetSize() { return recordLength; }
     internal int GetStoreSize() { return recordLength; }
@@ -107,7 +107,7 @@ internal partial class PacketBase
     internal int Length() { return recordLength; }
     internal int eon() { return recordLength; }
     internal int fxz() { return recordLength; }
-    internal int fyu() { return recordLength; }
+    internal short fyu() { return (short)recordLength; }
     internal int fol() { return recordLength; }
     internal int fwg() { return recordLength; }
     internal int ᜋ() { return recordLength; }
