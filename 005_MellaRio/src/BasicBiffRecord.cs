@@ -5,7 +5,6 @@ using System;
 using System.IO;
 
 [RecordType(TBIFFRecord.HasBasic)]
-[CLSCompliant(false)]
 internal partial class BasicBiffRecord : BiffRecordRaw
 {
    [System.Runtime.CompilerServices.SpecialName]

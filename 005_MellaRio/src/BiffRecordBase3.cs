@@ -9,7 +9,6 @@ using MellaRio;
 using MellaRio.Core.Parser.Biff_Records;
 using MellaRio.Core.Spreadsheet.Security;
 
-[CLSCompliant(false)]
 internal abstract partial class BiffRecordBase3 : BiffRecordRaw, IDisposable, IRecordStorage
 {
     #region Fields

@@ -12,7 +12,6 @@ using MellaRio.Core.Parser.Biff_Records;
 /// Workbook boolean options record
 /// </summary>
 [RecordType(TBIFFRecord.BookBool)]
-[CLSCompliant(false)]
 internal partial class BookBoolRecord : BiffRecordRaw
 {
     #region Fields

@@ -5,7 +5,7 @@ using System;
 /// <summary>
 /// Calculation mode record: a single ushort holding the mode.
 /// </summary>
-[RecordType(TBIFFRecord.CalcMode), CLSCompliant(false)]
+[RecordType(TBIFFRecord.CalcMode)]
 internal partial class CalcModeRecord : BiffRecordRaw
 {
 	public ExcelCalculationMode CalculationMode

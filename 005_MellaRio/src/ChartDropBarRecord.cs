@@ -12,7 +12,6 @@ using MellaRio.Core.Parser.Biff_Records;
 /// <summary>
 /// Chart dropbar record
 /// </summary>
-[CLSCompliant(false)]
 [RecordType(TBIFFRecord.ChartDropBar)]
 internal partial class ChartDropBarRecord : BiffRecordRaw, IRecordStorage
 {

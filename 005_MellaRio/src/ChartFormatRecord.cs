@@ -4,7 +4,6 @@ using System;
 using System.IO;
 
 [RecordType(TBIFFRecord.Chart3DDataFormat)]
-[CLSCompliant(false)]
 internal partial class ChartFormatRecord : BiffRecordRaw, IRecordStorage
 {
 	private const int DefaultRecordSize = 2;

@@ -3,7 +3,6 @@ using System.IO;
 
 using MellaRio.Core.Parser.Biff_Records;
 
-[CLSCompliant(false)]
 [RecordType(TBIFFRecord.ChartIfmt)]
 internal partial class ChartIfmtRecord : BiffRecordRaw, IRecordStorage
 {

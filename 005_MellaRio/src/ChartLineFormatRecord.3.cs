@@ -4,7 +4,6 @@ using MellaRio.Core;
 using MellaRio.Core.Spreadsheet.Collections;
 using MellaRio.Core.Parser.Biff_Records;
 
-[CLSCompliant(false)]
 [BiffRecordPos(TBIFFRecord.ChartLine)]
 internal partial class ChartLineFormatRecord
 :	BiffRecordRaw, ILineFormat, IRecordStorage

@@ -7,7 +7,6 @@ using MellaRio;
 /// Fixed 12-byte record for chart line color, pattern, weight, flags and transparency.
 /// </summary>
 [RecordType(TBIFFRecord.ChartLineFormat)]
-[CLSCompliant(false)]
 internal partial class ChartLineFormatRecord : BiffRecordRaw, IRecordStorage
 {
 	#region Private Members

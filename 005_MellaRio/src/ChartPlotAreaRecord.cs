@@ -12,7 +12,6 @@ using MellaRio.Core.Parser.Biff_Records;
 ///Chart plot area record
 ///</summary>
 [RecordType(TBIFFRecord.ChartPlotArea)]
-[CLSCompliant(false )]
 internal partial class ChartPlotAreaRecord : BiffRecordRaw, IRecordStorage
 {
 	#region Constants

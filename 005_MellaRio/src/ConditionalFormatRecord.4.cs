@@ -5,7 +5,6 @@ using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Parser.Biff_Records;
 using MellaRio.Core.Parser.Biff_Records.Formula;
 
-[CLSCompliant(false)]
 [RecordType(TBIFFRecord.CF)]
 internal class ConditionalFormatRecord : BiffRecordRaw, ICloneable, IRecordStorage
 {

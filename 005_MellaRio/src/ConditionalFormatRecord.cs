@@ -1,7 +1,6 @@
 using System;
 
 [RecordType(MellaRio.Core.Parser.Biff_Records.TBIFFRecord.CF)]
-[System.CLSCompliant(false)]
 internal class ConditionalFormatRecord : MellaRio.Core.Parser.Biff_Records.BiffRecordRaw, System.ICloneable, MellaRio.Core.Parser.Biff_Records.IRecordStorage
 {
 	private const ushort MinRecordSize = 12;

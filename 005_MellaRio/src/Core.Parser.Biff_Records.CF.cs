@@ -6,7 +6,6 @@ using MellaRio.Core.Parser.Biff_Records.Formula;
 using MellaRio.Core.Spreadsheet;
 
 [BiffRecord(TBIFFRecord.CF)]
-[CLSCompliant(false)]
 internal class ConditionalFormatRecord : BiffRecordRaw, ICloneable, IRecordStorage
 {
 	public const uint NoneValue = 0xFFFFFFFF;

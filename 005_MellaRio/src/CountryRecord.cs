@@ -1,4 +1,3 @@
-[System.CLSCompliant(false)]
 [RecordTypeAttribute(MellaRio.Core.Parser.Biff_Records.TBIFFRecord.Country)]
 internal partial class CountryRecord : MellaRio.Core.Parser.Biff_Records.BiffRecordRaw, MellaRio.Core.Parser.Biff_Records.IRecordStorage
 {

@@ -10,7 +10,6 @@ using MellaRio;
 /// Class for parsing DEFCOLWIDTH record.
 /// </summary>
 [RecordTypeAttribute(TBIFFRecord.DefaultColWidth)]
-[CLSCompliant(false)]
 internal partial class DefaultColWidthRecord : BiffRecordRaw, IRecordStorage
 {
 	/// <summary>

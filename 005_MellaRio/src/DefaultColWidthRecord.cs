@@ -5,7 +5,6 @@ using MellaRio.Core.Parser.Biff_Records;
 /// Fixed 2-byte record holding only the default column width.
 /// </summary>
 [RecordType(TBIFFRecord.DefaultColWidth)]
-[CLSCompliant(false)]
 internal partial class DefaultColWidthRecord : BiffRecordRaw, IRecordStorage
 {
 	private const int RecordSize = 2;

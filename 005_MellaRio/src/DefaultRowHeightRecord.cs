@@ -5,7 +5,6 @@ using MellaRio.Core.Parser.Biff_Records;
 /// Fixed 4-byte record: a two-byte options field followed by a two-byte height.
 /// </summary>
 [RecordType(TBIFFRecord.DefaultRowHeight)]
-[CLSCompliant(false)]
 internal class DefaultRowHeightRecord : BiffRecordRaw
 {
 	private const int RecordSize = 4;

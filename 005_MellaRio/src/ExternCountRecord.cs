@@ -3,7 +3,7 @@ using MellaRio;
 using MellaRio.Core;
 using MellaRio.Core.Parser.Biff_Records;
 
-[ CLSCompliant( false ), RecordType( TBIFFRecord.ExternCount ) ]
+[ RecordType( TBIFFRecord.ExternCount ) ]
 internal partial class ExternCountRecord : BiffRecordRaw, IRecordStorage
 {
     #region Constants

@@ -9,7 +9,6 @@ using MellaRio.Core.Interface;
 /// Font. This record occurs 1 to * times.
 /// </summary>
 [RecordType(TBIFFRecord.Font)]
-[CLSCompliant(false)]
 class FontRecord : BiffRecordRaw, IRecordStorage
 {
     #region Const

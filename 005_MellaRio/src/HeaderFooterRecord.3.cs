@@ -5,7 +5,6 @@ using System.Data;
 using MellaRio;
 using MellaRio.Core.Parser.Biff_Records;
 
-[CLSCompliant(false)]
 [RecordType(TBIFFRecord.HeaderFooter)]
 internal partial class HeaderFooterRecord : BiffRecordRaw, IRecordStorage
 {

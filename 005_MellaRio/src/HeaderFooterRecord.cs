@@ -6,7 +6,6 @@ using MellaRio;
 using MellaRio.Core.Parser.Biff_Records;
 
 [RecordType(TBIFFRecord.Footer)]
-[CLSCompliant(false)]
 [RecordType(TBIFFRecord.Header)]
 internal partial class HeaderFooterRecord : BiffRecordRaw, IRecordStorage
 {

@@ -7,7 +7,6 @@ using MellaRio.Core.Parser.Biff_Records;
 /// HideObj 8Dh (141) (since 5.0) 
 /// HideObj record Hides objects and removes the user’s ability to select objects
 /// </summary>
-[CLSCompliant(false)]
 [BiffRecord(TBIFFRecord.HideObj)]
 internal partial class HideObjRecord : BiffRecordRaw, IRecordStorage
 {

@@ -9,7 +9,6 @@ using MellaRio.Core.Spreadsheet.Collections;
 /// <summary>
 /// This record stores the stream positions of the records that belong to a sheet.
 /// </summary>
-[CLSCompliant(false)]
 [BiffRecord(TBIFFRecord.Index)]
 internal class IndexRecord : BiffRecordRaw, IRecordStorage
 {

@@ -10,7 +10,6 @@ using MellaRio.Core.Spreadsheet.Collections;
 /// <summary>
 /// Specifies the fill pattern and the colors of a chart area.
 /// </summary>
-[CLSCompliant(false)]
 [BiffRecord(TBIFFRecord.ChartAreaFormat)]
 internal partial class ChartAreaFormatRecord : BiffRecordRaw, IRecordStorage
 {

@@ -3,7 +3,6 @@ using System.Drawing;
 using MellaRio.Core.Parser.Biff_Records;
 using MellaRio.Core.Spreadsheet.Collections;
 [RecordTypeAttribute(TBIFFRecord.MergeCells)]
-[CLSCompliant(false)]
 internal partial class MergeCellsRecord : BiffRecordRaw, IRecordStorage
 {
     public const int RecordId = 1027;
@@ -76,7 +75,6 @@ internal partial class MergeCellsRecord : BiffRecordRaw, IRecordStorage
         Array.Copy(ranges, sourceIndex, m_ranges, 0, count);
     }
 
-    [CLSCompliant(false)]
     internal class CellRange2 : ICloneable
     {
         int m_firstRow;

@@ -5,7 +5,6 @@ using MellaRio;
 using MellaRio.Core.Parser.Biff_Records;
 using MellaRio.Core.Parser.Biff_Records.ObjRecords;
 
-[CLSCompliant(false)]
 [RecordType(TBIFFRecord.OBJ)]
 internal partial class ObjRecord : BiffRecordRaw, ICloneable, IRecordStorage
 {

@@ -8,7 +8,6 @@ using System.Security.Cryptography;
 using MellaRio.Core.Parser.Biff_Records;
 using MellaRio.Core.Parser.Biff_Records.MsoDrawing;
 
-[CLSCompliant(false)]
 internal partial class PictureBlipRecord :
     RecordBase,
 	IDisposable,

@@ -8,7 +8,6 @@ using System.IO;
 #pragma warning disable 1591
 
 [RecordType(TBIFFRecord.PivotString)]
-[CLSCompliant(false)]
 internal partial class PivotStringRecord : BiffRecordRaw, IValueContainer, IRecordStorage
 {
     #region Fields

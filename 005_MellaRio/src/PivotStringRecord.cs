@@ -3,7 +3,6 @@ using System.IO;
 using MellaRio;
 using MellaRio.Core.Parser.Biff_Records;
 
-[CLSCompliant(false)]
 [RecordType(TBIFFRecord.PivotString)]
 internal partial class PivotStringRecord : BiffRecordRaw, INumericValue, IRecordStorage
 {

@@ -10,7 +10,6 @@ using MellaRio.Core.Parser.Biff_Records;
 using MellaRio.Core.Spreadsheet.Collections;
 using MellaRio.Core.Spreadsheet.Security;
 
-[CLSCompliant(false)]
 internal abstract class RawDataRecord : BiffRecordRaw, IDisposable, IRecordStorage
 {
 	protected internal byte[] RecordBytes;

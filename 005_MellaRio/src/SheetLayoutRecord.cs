@@ -4,7 +4,6 @@ using System.CodeDom;
 using MellaRio;
 using MellaRio.Core.Parser.Biff_Records;
 
-[CLSCompliant(false)]
 [RecordType(TBIFFRecord.SheetLayout)]
 internal partial class SheetLayoutRecord : BiffRecordRaw, IRecordStorage
 {

@@ -3,7 +3,6 @@ using MellaRio.Core.Parser.Biff_Records;
 using System;
 using System.IO;
 
-[CLSCompliant(false)]
 [RecordType(TBIFFRecord.SQLDataTypeId)]
 internal partial class SqlDataTypeRecord : BiffRecordRaw, IRecordStorage
 {

@@ -4,7 +4,6 @@ using MellaRio;
 using MellaRio.Core.Parser.Biff_Records;
 
 [RecordType(TBIFFRecord.StreamId)]
-[CLSCompliant(false)]
 internal partial class UInt16Record : BiffRecordRaw, IRecordStorage
 {
     private const int DefaultRecordSize = 2;

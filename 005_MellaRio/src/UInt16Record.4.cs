@@ -3,7 +3,6 @@ using System.IO;
 using MellaRio;
 using MellaRio.Core.Parser.Biff_Records;
 
-[CLSCompliant(false)]
 [BiffRecord(TBIFFRecord.RefMode)]
 internal partial class UInt16Record : BiffRecordRaw
 {

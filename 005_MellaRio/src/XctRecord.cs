@@ -2,7 +2,6 @@ using System;
 using MellaRio;
 using MellaRio.Core.Parser.Biff_Records;
 
-[CLSCompliant(false)]
 [RecordType(TBIFFRecord.XCT)]
 internal partial class XctRecord : BiffRecordRaw
 {

@@ -5,7 +5,6 @@ using MellaRio;
 using MellaRio.Core.Parser.Biff_Records;
 using MellaRio.Core.Spreadsheet.Collections;
 
-[CLSCompliant(false)]
 [RecordType(TBIFFRecord.MergeCells)]
 internal partial class MergeCellsRecord : BiffRecordRaw, IRecordStorage
 {
@@ -153,7 +152,6 @@ internal partial class MergeCellsRecord : BiffRecordRaw, IRecordStorage
     }
     #endregion Methods
 
-    [CLSCompliant(false)]
     internal class CellRange2 : ICloneable
     {
         private int m_firstRow;
@@ -376,7 +374,6 @@ internal class FnGroupCountRecord : BiffRecordRaw, IRecordStorage
     #endregion Methods
 }
 
-[CLSCompliant(false)]
 [RecordType(TBIFFRecord.ChartSeries)]
 internal partial class ChartSeriesRecord : BiffRecordRaw, IRecordStorage
 {

@@ -27,7 +27,10 @@ namespace MellaRio.Core.Parser.Biff_Records
 			"GetRecordSize", "GetDataSize", "GetFixedSize", "GetRecordLength", "GetDataLength", "GetLength",
 			"GetFixedLength", "ComputeStoreSize", "GetSize", "GetStoreSize2", "GetStoreSize3", "GetStoreSize4",
 			"GetStoreSize6", "GetStoreSize7", "StoredSize", "RecordSize", "DataSize", "StoreSize", "DataLength",
-			"RecordLength", "FixedDataSize", "FixedLength"
+			"RecordLength", "FixedDataSize", "FixedLength", "GetSize", "GetFixedDataSize", "GetStoreSize5",
+			"GetStoreSize8", "GetStoreSize10", "GetStoreSize11", "GetStoreLength", "GetStoredLength",
+			"GetSizeForVersion", "GetRecordSizeForVersion", "GetStorageSize", "GetDefaultSize", "RecordDataSize",
+			"StructureSize", "DefaultLength", "atiq", "__n4e07408562bedb8b60ce05c1", "__n5feceb66ffc86f38d952786c"
 		};
 
 		protected int m_iCode;
@@ -285,6 +288,57 @@ namespace MellaRio.Core.Parser.Biff_Records
 		{
 			return DefaultSize();
 		}
+
+		// More of the size names the record classes override (see SizeAliasNames).
+		public virtual int GetSize() { return DefaultSize(); }
+		public virtual int GetFixedDataSize() { return DefaultSize(); }
+		public virtual int GetStoreSize5(ExcelVersion version) { return DefaultSize(); }
+		public virtual int GetStoreSize8(ExcelVersion version) { return DefaultSize(); }
+		public virtual int GetStoreSize10(ExcelVersion version) { return DefaultSize(); }
+		public virtual int GetStoreSize11(ExcelVersion version) { return DefaultSize(); }
+		public virtual int GetStoreLength() { return DefaultSize(); }
+		public virtual int GetStoredLength() { return DefaultSize(); }
+		public virtual int GetSizeForVersion(ExcelVersion version) { return DefaultSize(); }
+		public virtual int GetRecordSizeForVersion(ExcelVersion version) { return DefaultSize(); }
+		public virtual int GetStorageSize() { return DefaultSize(); }
+		public virtual int GetDefaultSize() { return DefaultSize(); }
+		public virtual int atiq(ExcelVersion version) { return DefaultSize(); }
+		public virtual int __n4e07408562bedb8b60ce05c1() { return DefaultSize(); }
+		public virtual int __n5feceb66ffc86f38d952786c() { return DefaultSize(); }
+		public virtual int RecordDataSize { get { return DefaultSize(); } }
+		public virtual int StructureSize { get { return DefaultSize(); } }
+		public virtual int DefaultLength { get { return DefaultSize(); } }
+
+		// The bounds of the data size, under the other names of MinimumRecordSize and MaximumRecordSize.
+		public virtual int MinimumSize { get { return MinimumRecordSize; } }
+		public virtual int MinLength { get { return MinimumRecordSize; } }
+		public virtual int MinimumDataLength { get { return MinimumRecordSize; } }
+		public virtual int GetMinimumLength() { return MinimumRecordSize; }
+		public virtual int MaximumSize { get { return MaximumRecordSize; } }
+		public virtual int MaxLength { get { return MaximumRecordSize; } }
+		public virtual int MaxRecordSize { get { return MaximumRecordSize; } }
+		public virtual int GetMaximumLength() { return MaximumRecordSize; }
+
+		/// <summary>The size of the record header (number and length).</summary>
+		public virtual int GetHeaderSize() { return 4; }
+
+		// The position the record was read from or written at, under another name.
+		public virtual long StreamOffset { get { return streamPos; } set { streamPos = value; } }
+
+		// The data buffer, under another name.
+		public virtual byte[] Buffer { get { return m_data; } set { m_data = value; } }
+
+		// Flags that record classes set for the readers: false unless a class says otherwise.
+		private bool handled;
+		public virtual bool IsHandled { get { return handled; } set { handled = value; } }
+		public virtual bool IsValueRecord() { return false; }
+		public virtual bool IsStreamed() { return false; }
+
+		// Writing the record, under the other names of FillStream.
+		public virtual int WriteRecord(BinaryWriter writer, DataProvider provider, IEncryptor encryptor, int streamPosition) { return FillStream(writer, provider, encryptor, streamPosition); }
+		public virtual int SaveData(BinaryWriter writer, DataProvider provider, IEncryptor encryptor, int streamPosition) { return FillStream(writer, provider, encryptor, streamPosition); }
+		public virtual int Serialize(BinaryWriter writer, DataProvider provider, IEncryptor encryptor, int streamPosition) { return FillStream(writer, provider, encryptor, streamPosition); }
+		public virtual int FlushData(BinaryWriter writer, DataProvider provider, IEncryptor encryptor, int streamPosition) { return FillStream(writer, provider, encryptor, streamPosition); }
 
 		/// <summary>
 		/// Writes the record (number, length, data) at the writer's position and returns the bytes
