@@ -48,9 +48,9 @@ public partial class CSharpCodeWriter : ICodeVisitor
     private bool detached = true;
     private bool forceNewLine;
 
-    private string contextName;
+    private string contextName = string.Empty;
     private string contextKind;
-    private string contextFlags;
+    private string contextFlags = string.Empty;
     private TypeDeclaration currentType;
     private Stack contextStack = new Stack();
     private int lineCount;

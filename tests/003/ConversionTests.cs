@@ -68,6 +68,34 @@ namespace Enterprise.Tests.Part3
 		}
 
 		[Fact]
+		public void A_VB_NET_project_is_converted_to_CSharp_files_as_the_progress_window_asks()
+		{
+			string project = Path.Combine(dir, "Small.vbproj"), output = Path.Combine(dir, "out", "Small");
+			File.WriteAllText(project, "<VisualStudioProject><Project Name=\"Small\" Type=\"Local\" /><Setting OutputType=\"WinExe\" RootNamespace=\"Small\" />" +
+				"<Import RelPath=\"System\" Name=\"System\" HintPath=\"\" /><File RelPath=\"Module1.vb\" /></VisualStudioProject>");
+			File.WriteAllText(Path.Combine(dir, "Module1.vb"), "Module Module1\n    Private count As Integer\n    Sub Add()\n        count = count + 1\n    End Sub\nEnd Module\n");
+			Exception failure = new Exception("not run");
+			using (ConverterComponent converter = new ConverterComponent())
+			{
+				converter.TranslationComplete += e => failure = e;
+				converter.FileBegun += f => { };
+				converter.FileEnded += () => { };
+				converter.FileCount += n => { };
+				converter.VBLinesCount += n => { };
+				converter.UpdateSolutionProcess += n => { };
+				converter.OnVBCSMessage += (kind, name, line, message) => { };
+				// frmProgress: a .vbproj is VB7, straight to VBProjFileCompiler (no upgrade engine)
+				converter.CompileFile(VirtualCompiler.InputLanguage.VB7, project, "Small", output);
+			}
+
+			Assert.Null(failure);
+			Assert.True(File.Exists(Path.Combine(output, "Small.csproj")));
+			string cs = File.ReadAllText(Path.Combine(output, "Module1.cs"));
+			Assert.Contains("private static int count;", cs);
+			Assert.Contains("count = count + 1;", cs);
+		}
+
+		[Fact]
 		public void An_unregistered_user_cannot_convert_a_project_of_more_than_four_forms()
 		{
 			string project = Path.Combine(dir, "Big.vbproj");

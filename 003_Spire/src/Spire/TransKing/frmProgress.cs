@@ -487,7 +487,7 @@ public class frmProgress : Form
 		{
 			DateTime endTime = DateTime.Now;
 			TimeSpan time = endTime.Subtract(this.m_LastDateTime);
-			m_ConversionReports.AddProjectRow(this.m_VBShortName, this.m_CurrentFile, this.m_ProjectVBLines, this.m_ProjectWarningLines.ToString(), "Sucess", time.ToString());
+			m_ConversionReports.AddProjectRow(this.m_VBShortName, this.m_CurrentFile, this.m_ProjectVBLines, this.m_ProjectWarningLines.ToString(), this.m_ProjectErrorLines.ToString(), time.ToString());
 		}
 
 		this.UpdateStateMsg("Completed:" + this.m_CurrentFile);

@@ -56,7 +56,7 @@ namespace Spire.TransKing.VBCS
         {
             string NewName;
             NewName = PStrs.RemoveSuffix(fileName, ".vb");
-            return NewName + ".vb";
+            return NewName + ".cs";
         }
         private string replaceVBInName()
         {
@@ -104,7 +104,7 @@ namespace Spire.TransKing.VBCS
         protected override void CodeGenerator()
         {
             string vbProjFileName;
-            if (InputPath.EndsWith("test"))
+            if (CurrentInputLanguage == VirtualCompiler.InputLanguage.VB7 || InputPath.EndsWith("test"))
                 vbProjFileName = InputPath;
             else 
                 vbProjFileName = StringGlobals.ConcatenateFolderAndFile(InputPath,

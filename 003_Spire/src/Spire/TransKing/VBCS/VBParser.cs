@@ -273,6 +273,7 @@ namespace Spire.TransKing.VBCS
 		/// <summary>Members of a file, a namespace or a type, up to "End &lt;endKeyword&gt;".</summary>
 		private void ParseMembers(LayoutNode parent, string endKeyword)
 		{
+			MemberAttributes shared = "Module".Equals(endKeyword, StringComparison.OrdinalIgnoreCase) ? MemberAttributes.Shared : 0; // a Module's members are Shared
 			while (!AtEnd())
 			{
 				if (Peek().Kind == VBTokenKind.EndOfLine) { Next(); continue; }
@@ -328,17 +329,17 @@ namespace Spire.TransKing.VBCS
 				}
 				if (At("Sub") || At("Function"))
 				{
-					parent.AddChild(ParseMethod(modifiers, line));
+					parent.AddChild(ParseMethod(modifiers | shared, line));
 					continue;
 				}
 				if (At("Property"))
 				{
-					parent.AddChild(ParseProperty(modifiers, line));
+					parent.AddChild(ParseProperty(modifiers | shared, line));
 					continue;
 				}
 				if (Accept("Dim") || Accept("Const") || modifiers != 0)
 				{
-					MemberList fields = At(new MemberList(modifiers == 0 ? MemberAttributes.Private : modifiers), line);
+					MemberList fields = At(new MemberList((modifiers == 0 ? MemberAttributes.Private : modifiers) | ((modifiers & MemberAttributes.Const) == 0 ? shared : 0)), line);
 					fields.e().AddRange(Declarators());
 					parent.AddChild(fields);
 					SkipLine();
@@ -626,7 +627,7 @@ namespace Spire.TransKing.VBCS
 				return unknown;
 			}
 			Accept("Call");
-			ArgumentExpression target = Expression();
+			ArgumentExpression target = Unary();
 			Statement statementResult;
 			if (Accept("=")) statementResult = new Spire.VBParser.CodeStatement(new AssignmentExpression2(target, Expression()));
 			else if (Accept("+=")) statementResult = new AddAssignmentStatement(target, Expression());

@@ -127,6 +127,7 @@ namespace Spire.TransKing.VBCS
 
         public VBProjFileCompiler(string InputVBProjFile, string OutputCSharpFolder, ConversionReport InputReport, ConversionReport.VBProjectRow InputProjectRow) : base(InputVBProjFile, OutputCSharpFolder)
         {
+            OutFile = PStrs.RemoveSuffix(OutFile, ".cs");
             OutFile = PStrs.RemoveSuffix(OutFile, ".vbproj");
             OutFile = PStrs.RemoveSuffix(OutFile, ".vbp");
             OutFile = PStrs.RemoveSuffix(OutFile, ".VBP");
