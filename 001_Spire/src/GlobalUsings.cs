@@ -16,3 +16,5 @@ global using MarkupElement = XmlNodeBase;
 global using RenderContext2 = RenderContext;
 global using RenderContext3 = RenderContext;
 global using RenderContext5 = RenderContext;
+// GraphicsLock is LockProvider under another name: its users take the same shared lock object.
+global using GraphicsLock = LockProvider;

@@ -86,11 +86,11 @@ internal abstract partial class GraphicsCanvas : RenderContext
 	{
         Surface.DrawClosedCurve(pen, points);
 	}
-	public void DrawClosedCurve(Pen pen, Point[] points, float tension, FillMode fillMode)
+	public void DrawClosedCurve(Pen pen, Point[] points, float tension, System.Drawing.Drawing2D.FillMode fillMode)
 	{
         Surface.DrawClosedCurve(pen, points, tension, fillMode);
 	}
-	public void DrawClosedCurve(Pen pen, PointF[] points, float tension, FillMode fillMode)
+	public void DrawClosedCurve(Pen pen, PointF[] points, float tension, System.Drawing.Drawing2D.FillMode fillMode)
 	{
         Surface.DrawClosedCurve(pen, points, tension, fillMode);
 	}
@@ -317,19 +317,19 @@ internal abstract partial class GraphicsCanvas : RenderContext
 	{
         Surface.FillClosedCurve(brush, points);
 	}
-	public void FillClosedCurve(Brush brush, Point[] points, FillMode fillMode)
+	public void FillClosedCurve(Brush brush, Point[] points, System.Drawing.Drawing2D.FillMode fillMode)
 	{
         Surface.FillClosedCurve(brush, points, fillMode);
 	}
-	public void FillClosedCurve(Brush brush, PointF[] points, FillMode fillMode)
+	public void FillClosedCurve(Brush brush, PointF[] points, System.Drawing.Drawing2D.FillMode fillMode)
 	{
         Surface.FillClosedCurve(brush, points, fillMode);
 	}
-	public void FillClosedCurve(Brush brush, Point[] points, FillMode fillMode, float tension)
+	public void FillClosedCurve(Brush brush, Point[] points, System.Drawing.Drawing2D.FillMode fillMode, float tension)
 	{
         Surface.FillClosedCurve(brush, points, fillMode, tension);
 	}
-	public void FillClosedCurve(Brush brush, PointF[] points, FillMode fillMode, float tension)
+	public void FillClosedCurve(Brush brush, PointF[] points, System.Drawing.Drawing2D.FillMode fillMode, float tension)
 	{
         Surface.FillClosedCurve(brush, points, fillMode, tension);
 	}
@@ -373,11 +373,11 @@ internal abstract partial class GraphicsCanvas : RenderContext
 	{
         Surface.FillPolygon(brush, points);
 	}
-    public void FillPolygon(Brush brush, Point[] points, FillMode fillMode)
+    public void FillPolygon(Brush brush, Point[] points, System.Drawing.Drawing2D.FillMode fillMode)
     {
         Surface.FillPolygon(brush, points, fillMode);
     }
-    public void FillPolygon(Brush brush, PointF[] points, FillMode fillMode)
+    public void FillPolygon(Brush brush, PointF[] points, System.Drawing.Drawing2D.FillMode fillMode)
     {
         Surface.FillPolygon(brush, points, fillMode);
     }

@@ -160,6 +160,29 @@ internal class TextMeasurer2 : ITextMeasure {
 		return 0f;
 	}
 
+	public GraphicsUnit GetPageUnit() {
+		return PageUnit;
+	}
+
+	public void SetPageUnit(GraphicsUnit value) {
+		PageUnit = value;
+	}
+
+	public Matrix GetTransform() {
+		return Transform;
+	}
+
+	public void SetTransform(Matrix value) {
+		Transform = value;
+	}
+
+	/// <summary>
+	/// The font's line spacing on this surface, in its page units (GDI+ Font.GetHeight).
+	/// </summary>
+	public float GetLineSpacing(Font font) {
+		return font.GetHeight(graphics);
+	}
+
 	/// <summary>
 	/// After this call graphics is null, and any further measurement throws.
 	/// </summary>
