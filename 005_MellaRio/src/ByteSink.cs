@@ -76,6 +76,8 @@ internal class ByteSink
     internal void WriteUInt16(int value) { WriteTwo(value); }
     internal void WriteShort(int value) { WriteTwo(value); }
     internal void WriteWord(int value) { WriteTwo(value); }
+    internal void WriteRecordType(int value) { WriteTwo(value); }
+    internal void WriteRecordLength(int value) { WriteTwo(value); }
 
     private void WriteTwo(int value)
     {

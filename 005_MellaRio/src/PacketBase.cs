@@ -77,6 +77,7 @@ internal partial class PacketBase
     internal void eos(int code) { recordCode = code; }
     internal void fye(int code) { recordCode = code; }
     internal void fyz(int code) { recordCode = code; }
+    internal void fxp(int code) { recordCode = code; }
     internal void foq(int code) { recordCode = code; }
     internal void fvs(int code) { recordCode = code; }
     internal void fwl(int code) { recordCode = code; }
@@ -95,6 +96,7 @@ internal partial class PacketBase
     internal void eoo(int length) { recordLength = length; }
     internal void fya(int length) { recordLength = length; }
     internal void fyv(int length) { recordLength = length; }
+    internal void fxl(int length) { recordLength = length; }
     internal void fom(int length) { recordLength = length; }
     internal void fvo(int length) { recordLength = length; }
     internal void fwh(int length) { recordLength = length; }
@@ -107,6 +109,8 @@ internal partial class PacketBase
     internal int Length() { return recordLength; }
     internal int eon() { return recordLength; }
     internal int fxz() { return recordLength; }
+    internal int fxk() { return recordLength; }
+    internal int GetRecordLength() { return recordLength; }
     internal short fyu() { return (short)recordLength; }
     internal int fol() { return recordLength; }
     internal int fwg() { return recordLength; }
@@ -125,6 +129,8 @@ internal partial class PacketBase
     internal byte[] epv { get { return recordData; } set { recordData = value; } }
     internal byte[] fxw { get { return recordData; } set { recordData = value; } }
     internal byte[] fyr { get { return recordData; } set { recordData = value; } }
+    internal byte[] fxh { get { return recordData; } set { recordData = value; } }
+    internal byte[] RecordData { get { return recordData; } set { recordData = value; } }
     internal byte[] foi { get { return recordData; } set { recordData = value; } }
     internal byte[] fwd { get { return recordData; } set { recordData = value; } }
     internal byte[] fvk { get { return recordData; } set { recordData = value; } }

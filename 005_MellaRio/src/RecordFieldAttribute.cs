@@ -32,6 +32,18 @@ internal class RecordFieldAttribute : Attribute, IComparable
         return fieldSize;
     }
 
+    // The field's offset, and for a bit field the bit's position (held as its size), under the names
+    // the field comparers call.
+    public int GetPosition()
+    {
+        return fieldIndex;
+    }
+
+    public int GetBitPosition()
+    {
+        return fieldSize;
+    }
+
     public bool IsBit()
     {
         return isBit;

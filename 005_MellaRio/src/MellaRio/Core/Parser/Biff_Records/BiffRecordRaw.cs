@@ -67,6 +67,12 @@ namespace MellaRio.Core.Parser.Biff_Records
 			needInfill = false;
 		}
 
+		/// <summary>Reads one record from the reader's stream, as the stream constructor does.</summary>
+		protected BiffRecordRaw(BinaryReader reader, out int itemSize)
+			: this(reader.BaseStream, out itemSize)
+		{
+		}
+
 		public virtual TBIFFRecord TypeCode
 		{
 			get { return (TBIFFRecord)m_iCode; }
