@@ -18,3 +18,5 @@ global using RenderContext3 = RenderContext;
 global using RenderContext5 = RenderContext;
 // GraphicsLock is LockProvider under another name: its users take the same shared lock object.
 global using GraphicsLock = LockProvider;
+// ChildHolder is ChildElement under another name: its users read the same named child by the same steps.
+global using ChildHolder = ChildElement;
