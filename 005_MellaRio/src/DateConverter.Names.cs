@@ -29,6 +29,57 @@ internal partial class DateConverter
 
 	internal static string atxu(int column) { return GetColumnName(column); }
 
+	internal static string smethod_6(int row, int column) { return atxt(row, column); }
+
+	internal static string smethod_7(int column) { return GetColumnName(column); }
+
+	/// <summary>The zero-based row and column of a cell name such as B3 or $B$3 (-1 and -1 when it is none).</summary>
+	internal static void smethod_3(string name, out int row, out int column)
+	{
+		int[] cell = name == null ? null : smethod_5(name.ToCharArray(), 0, name.Length - 1, false, int.MaxValue, int.MaxValue);
+		row = cell == null ? -1 : cell[0];
+		column = cell == null ? -1 : cell[1];
+	}
+
+	/// <summary>
+	/// Parses the cell name in chars[start..end] (letters, then digits, each part may follow a $) into
+	/// { zero-based row, zero-based column }. With allowPartial a name of letters alone or digits alone
+	/// gives -1 for the part left out (as in A:C or 3:5). Null when it is no cell name or a part is past
+	/// maxRow / maxColumn.
+	/// </summary>
+	internal static int[] smethod_5(char[] chars, int start, int end, bool allowPartial, int maxRow, int maxColumn)
+	{
+		int i = start;
+		if (i <= end && chars[i] == '$') i++;
+		long column = 0;
+		int letters = 0;
+		while (i <= end && char.IsLetter(chars[i]) && chars[i] < 128)
+		{
+			column = column * 26 + (char.ToUpperInvariant(chars[i]) - 'A' + 1);
+			if (column - 1 > maxColumn) return null;
+			letters++;
+			i++;
+		}
+		if (i <= end && chars[i] == '$')
+		{
+			if (letters == 0) return null;
+			i++;
+		}
+		long row = 0;
+		int digits = 0;
+		while (i <= end && chars[i] >= '0' && chars[i] <= '9')
+		{
+			row = row * 10 + (chars[i] - '0');
+			if (row - 1 > maxRow) return null;
+			digits++;
+			i++;
+		}
+		if (i <= end || (letters == 0 && digits == 0)) return null;
+		if ((letters == 0 || digits == 0) && !allowPartial) return null;
+		if (digits > 0 && row == 0) return null;
+		return new int[] { digits == 0 ? -1 : (int)(row - 1), letters == 0 ? -1 : (int)(column - 1) };
+	}
+
 	/// <summary>The letters of a zero-based column index: 0 is A, 25 Z, 26 AA.</summary>
 	internal static string GetColumnName(int column)
 	{

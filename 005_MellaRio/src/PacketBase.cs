@@ -78,6 +78,7 @@ internal partial class PacketBase
     internal void fye(int code) { recordCode = code; }
     internal void fyz(int code) { recordCode = code; }
     internal void fxp(int code) { recordCode = code; }
+    internal void method_5(int code) { recordCode = code; }
     internal void foq(int code) { recordCode = code; }
     internal void fvs(int code) { recordCode = code; }
     internal void fwl(int code) { recordCode = code; }
@@ -97,6 +98,7 @@ internal partial class PacketBase
     internal void fya(int length) { recordLength = length; }
     internal void fyv(int length) { recordLength = length; }
     internal void fxl(int length) { recordLength = length; }
+    internal void method_1(int length) { recordLength = length; }
     internal void fom(int length) { recordLength = length; }
     internal void fvo(int length) { recordLength = length; }
     internal void fwh(int length) { recordLength = length; }
@@ -110,6 +112,7 @@ internal partial class PacketBase
     internal int eon() { return recordLength; }
     internal int fxz() { return recordLength; }
     internal int fxk() { return recordLength; }
+    internal int method_0() { return recordLength; }
     internal int GetRecordLength() { return recordLength; }
     internal short fyu() { return (short)recordLength; }
     internal int fol() { return recordLength; }
@@ -130,6 +133,7 @@ internal partial class PacketBase
     internal byte[] fxw { get { return recordData; } set { recordData = value; } }
     internal byte[] fyr { get { return recordData; } set { recordData = value; } }
     internal byte[] fxh { get { return recordData; } set { recordData = value; } }
+    internal byte[] byte_0 { get { return recordData; } set { recordData = value; } }
     internal byte[] RecordData { get { return recordData; } set { recordData = value; } }
     internal byte[] foi { get { return recordData; } set { recordData = value; } }
     internal byte[] fwd { get { return recordData; } set { recordData = value; } }
