@@ -77,6 +77,8 @@ internal partial class PacketBase
     internal void eos(int code) { recordCode = code; }
     internal void fye(int code) { recordCode = code; }
     internal void fyz(int code) { recordCode = code; }
+    internal void fxp(int code) { recordCode = code; }
+    internal void method_5(int code) { recordCode = code; }
     internal void foq(int code) { recordCode = code; }
     internal void fvs(int code) { recordCode = code; }
     internal void fwl(int code) { recordCode = code; }
@@ -95,11 +97,13 @@ internal partial class PacketBase
     internal void eoo(int length) { recordLength = length; }
     internal void fya(int length) { recordLength = length; }
     internal void fyv(int length) { recordLength = length; }
+    internal void fxl(int length) { recordLength = length; }
+    internal void method_1(int length) { recordLength = length; }
     internal void fom(int length) { recordLength = length; }
     internal void fvo(int length) { recordLength = length; }
     internal void fwh(int length) { recordLength = length; }
     internal void ᜂ(int length) { recordLength = length; }
-    internal int GetLength() { return recordLength; }
+    internal short GetLength() { return (short)recordLength; }
     internal int GetDataLength() { return recordLength; }
     internal int GetSize() { return recordLength; }
     internal int GetStoreSize() { return recordLength; }
@@ -107,7 +111,10 @@ internal partial class PacketBase
     internal int Length() { return recordLength; }
     internal int eon() { return recordLength; }
     internal int fxz() { return recordLength; }
-    internal int fyu() { return recordLength; }
+    internal int fxk() { return recordLength; }
+    internal int method_0() { return recordLength; }
+    internal int GetRecordLength() { return recordLength; }
+    internal short fyu() { return (short)recordLength; }
     internal int fol() { return recordLength; }
     internal int fwg() { return recordLength; }
     internal int ᜋ() { return recordLength; }
@@ -125,6 +132,9 @@ internal partial class PacketBase
     internal byte[] epv { get { return recordData; } set { recordData = value; } }
     internal byte[] fxw { get { return recordData; } set { recordData = value; } }
     internal byte[] fyr { get { return recordData; } set { recordData = value; } }
+    internal byte[] fxh { get { return recordData; } set { recordData = value; } }
+    internal byte[] byte_0 { get { return recordData; } set { recordData = value; } }
+    internal byte[] RecordData { get { return recordData; } set { recordData = value; } }
     internal byte[] foi { get { return recordData; } set { recordData = value; } }
     internal byte[] fwd { get { return recordData; } set { recordData = value; } }
     internal byte[] fvk { get { return recordData; } set { recordData = value; } }
