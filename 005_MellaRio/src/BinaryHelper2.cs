@@ -1,5 +1,6 @@
 global using ByteWriter = BinaryHelper2;
 global using BinaryIo = BinaryHelper2;
+global using BinaryHelper = BinaryHelper2;
 using System;
 using System.IO;
 using System.Text;
@@ -7,7 +8,7 @@ using System.Text;
 /// <summary>
 /// Reads and writes the little-endian numbers and strings of the binary workbook records and of the
 /// encryption streams. The files call it also ByteWriter and BinaryIo (other versions of the same
-/// helper, with other member names): both are this class.
+/// helper, with other member names), and BinaryHelper (the encryption header's): all are this class.
 /// Record strings are wide strings (a 4-byte character count, then UTF-16 characters); stream strings
 /// are length-prefixed (a 4-byte byte count, then UTF-16, padded to a multiple of 4 bytes), or, for
 /// the provider name of an encryption header, UTF-16 ended by a zero character.
@@ -26,6 +27,7 @@ internal static class BinaryHelper2
 
     internal static int ReadInt32(Stream stream, byte[] buffer) { return smethod_0(stream, buffer); }
     internal static int awmm(Stream stream, byte[] buffer) { return smethod_0(stream, buffer); }
+    internal static int axkm(Stream stream, byte[] buffer) { return smethod_0(stream, buffer); }
 
     internal static void smethod_3(Stream stream, int value)
     {
@@ -34,6 +36,7 @@ internal static class BinaryHelper2
 
     internal static void WriteInt32(Stream stream, int value) { smethod_3(stream, value); }
     internal static void awmm(Stream stream, int value) { smethod_3(stream, value); }
+    internal static void axkm(Stream stream, int value) { smethod_3(stream, value); }
 
     // Length-prefixed strings on a stream.
     internal static string smethod_1(Stream stream)

@@ -139,4 +139,27 @@ internal partial class PacketBase
     internal byte[] fwd { get { return recordData; } set { recordData = value; } }
     internal byte[] fvk { get { return recordData; } set { recordData = value; } }
     internal byte[] hqp { get { return recordData; } set { recordData = value; } }
+
+    // Writing into the data at an offset (as the Continue record writer does), the data growing first
+    // when AutoGrowData is set.
+    internal bool AutoGrowData { get; set; }
+
+    internal void ᜀ(int offset, ushort value)
+    {
+        ᜀ(offset, BitConverter.GetBytes(value), 0, 2);
+    }
+
+    internal void ᜀ(int offset, byte[] source, int start, int count)
+    {
+        if (AutoGrowData && (recordData == null || recordData.Length < offset + count))
+        {
+            byte[] grown = new byte[offset + count];
+            if (recordData != null)
+            {
+                Array.Copy(recordData, grown, recordData.Length);
+            }
+            recordData = grown;
+        }
+        Array.Copy(source, start, recordData, offset, count);
+    }
 }
