@@ -20,3 +20,5 @@ global using RenderContext5 = RenderContext;
 global using GraphicsLock = LockProvider;
 // ChildHolder is ChildElement under another name: its users read the same named child by the same steps.
 global using ChildHolder = ChildElement;
+// ChoiceContainer is ChildElement under another name too: a named child read as one of several element kinds.
+global using ChoiceContainer = ChildElement;
