@@ -29,6 +29,31 @@ internal partial class DateConverter
 
 	internal static string atxu(int column) { return GetColumnName(column); }
 
+	/// <summary>The name of a cell from its zero-based column and row: (0, 0) is A1.</summary>
+	internal static string ConvertCellReference(int column, int row) { return atxt(row, column); }
+
+	/// <summary>The zero-based column and row of a cell name such as B3 (column 1, row 2); '$' signs are skipped.</summary>
+	internal static void ConvertCellReference(string name, out int column, out int row)
+	{
+		column = 0;
+		row = 0;
+		int i = 0;
+		while (i < name.Length && (name[i] == '$' || char.IsLetter(name[i])))
+		{
+			if (name[i] != '$')
+				column = column * 26 + (char.ToUpperInvariant(name[i]) - 'A' + 1);
+			i++;
+		}
+		while (i < name.Length)
+		{
+			if (char.IsDigit(name[i]))
+				row = row * 10 + (name[i] - '0');
+			i++;
+		}
+		column--;
+		row--;
+	}
+
 	/// <summary>The letters of a zero-based column index: 0 is A, 25 Z, 26 AA.</summary>
 	internal static string GetColumnName(int column)
 	{

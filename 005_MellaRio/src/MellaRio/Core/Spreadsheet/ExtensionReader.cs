@@ -1,3 +1,4 @@
+global using ExtensionReader = MellaRio.Core.Spreadsheet.ExtensionReader;
 using System.Linq;
 using System.Text;
 using System.Xml;

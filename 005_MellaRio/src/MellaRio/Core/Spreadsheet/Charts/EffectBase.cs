@@ -1,3 +1,4 @@
+global using EffectBase = MellaRio.Core.Spreadsheet.Charts.EffectBase;
 using System.Xml;
 
 namespace MellaRio.Core.Spreadsheet.Charts

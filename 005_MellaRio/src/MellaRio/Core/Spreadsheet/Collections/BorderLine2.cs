@@ -1,3 +1,4 @@
+global using BorderLine2 = MellaRio.Core.Spreadsheet.Collections.BorderLine2;
 #region Used Namespaces
 
 using System;

@@ -1,10 +1,10 @@
+global using CellBounds = MellaRio.Core.Spreadsheet.Collections.CellBounds;
 #pragma warning disable
 using System;
 using System.Text;
 #pragma warning restore
 namespace MellaRio.Core.Spreadsheet.Collections
 {
-    using MellaRio.Core.Spreadsheet.Shape;
 	/// <summary>
 	/// Rectangle given by integer bounds.
 	/// </summary>
@@ -98,10 +98,10 @@ namespace MellaRio.Core.Spreadsheet.Collections
 			MellaRio.Core.Spreadsheet.Collections.CellBounds bounds = default(MellaRio.Core.Spreadsheet.Collections.CellBounds);
 			int column;
 			int row;
-			MellaRio.Core.Spreadsheet.Shape.DateConverter.ConvertCellReference(first, out column, out row);
+			DateConverter.ConvertCellReference(first, out column, out row);
 			bounds.Left = column;
 			bounds.Top = row;
-			MellaRio.Core.Spreadsheet.Shape.DateConverter.ConvertCellReference(last, out column, out row);
+			DateConverter.ConvertCellReference(last, out column, out row);
 			bounds.Right = column;
 			bounds.Bottom = row;
 			return bounds;

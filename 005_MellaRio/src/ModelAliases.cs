@@ -1,0 +1,7 @@
+// Types of the model that files outside their namespace name without a using line: each name is the
+// one class of that name, joined here as a global alias.
+global using TextDirection = MellaRio.TextDirection;
+global using DisplayMode = MellaRio.DisplayMode;
+global using FileFormat = MellaRio.FileFormat;
+global using ExcelVersion = MellaRio.ExcelVersion;
+global using DataCompressor = MellaRio.Core.Spreadsheet.Collections.DataCompressor;
