@@ -1,6 +1,6 @@
 using System.Drawing;
 
-internal class ColorStop
+internal partial class ColorStop
 {
     private System.Drawing.Color tint;
     private float opacity;

@@ -32,6 +32,9 @@ internal partial class DateConverter
 	/// <summary>The name of a cell from its zero-based column and row: (0, 0) is A1.</summary>
 	internal static string ConvertCellReference(int column, int row) { return atxt(row, column); }
 
+	/// <summary>The zero-based row and column of a cell name (the reverse of atxt(row, column)).</summary>
+	internal static void atxt(string name, out int row, out int column) { ConvertCellReference(name, out column, out row); }
+
 	/// <summary>The zero-based column and row of a cell name such as B3 (column 1, row 2); '$' signs are skipped.</summary>
 	internal static void ConvertCellReference(string name, out int column, out int row)
 	{
