@@ -11,3 +11,14 @@ global using ElementReaderBase = XmlElementBase2;
 global using ElementHandler = ConverterBase;
 // MarkupElement is XmlNodeBase under another name: its users call the same child and attribute helpers.
 global using MarkupElement = XmlNodeBase;
+// RenderContext2, RenderContext3 and RenderContext5 are the drawing context RenderContext under other names: their
+// callers call the same steps under the same overload-group names.
+global using RenderContext2 = RenderContext;
+global using RenderContext3 = RenderContext;
+global using RenderContext5 = RenderContext;
+// GraphicsLock is LockProvider under another name: its users take the same shared lock object.
+global using GraphicsLock = LockProvider;
+// ChildHolder is ChildElement under another name: its users read the same named child by the same steps.
+global using ChildHolder = ChildElement;
+// ChoiceContainer is ChildElement under another name too: a named child read as one of several element kinds.
+global using ChoiceContainer = ChildElement;
