@@ -29,6 +29,15 @@ internal partial class DateConverter
 
 	internal static string atxu(int column) { return GetColumnName(column); }
 
+	/// <summary>The name of a cell from its zero-based column and row: (0, 0) is A1.</summary>
+	internal static string ConvertCellReference(int column, int row) { return atxt(row, column); }
+
+	/// <summary>The zero-based row and column of a cell name (the reverse of atxt(row, column)).</summary>
+	internal static void atxt(string name, out int row, out int column) { smethod_3(name, out row, out column); }
+
+	/// <summary>The zero-based column and row of a cell name such as B3 (column 1, row 2).</summary>
+	internal static void ConvertCellReference(string name, out int column, out int row) { smethod_3(name, out row, out column); }
+
 	internal static string smethod_6(int row, int column) { return atxt(row, column); }
 
 	internal static string smethod_7(int column) { return GetColumnName(column); }
