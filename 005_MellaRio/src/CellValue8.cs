@@ -363,7 +363,7 @@ internal partial class CellValue8
         }
         try
         {
-            RenderContext2 renderer = new RenderContext2(Workbook.GetWorksheet().GetWorkbook());
+            CalcEngine2 renderer = new CalcEngine2(Workbook.GetWorksheet().GetWorkbook());
             renderer.Persist(forced, tag);
             renderer.Session(PageData.Cell);
             object value = renderer.Load(this);

@@ -850,7 +850,7 @@ internal partial class CellWriter4
 			return null;
 		}
 		RowList rows = context.GetRowList();
-		RenderContext2 renderContext = context.GetBook().CreateRenderContext();
+		CalcEngine2 renderContext = context.GetBook().CreateRenderContext();
 		renderContext.SetAutoCommit(true);
 		CellStyle5 style = null;
 		ArrayList rules = new ArrayList();
@@ -1020,7 +1020,7 @@ internal partial class CellWriter4
 		return (bool)result;
 	}
 
-	private static object EvaluateRule(WorkbookContext context, CellValue8 cell, Cell3 rule, RenderContext2 renderContext, CellRange4 range)
+	private static object EvaluateRule(WorkbookContext context, CellValue8 cell, Cell3 rule, CalcEngine2 renderContext, CellRange4 range)
 	{
 		rule.Prepare();
 		RecordKind2 kind = rule.Kind;

@@ -14,12 +14,12 @@ internal class ChartSeriesRenderer : BasePainter
     private static Hashtable iconCache;        // icons already loaded, by key
 
     private PageCache pageCache;
-    private RenderContext2 context;
+    private CalcEngine2 context;
     private CellValue8 cellValue;
     private CellRange4 range;
     #endregion
 
-    public ChartSeriesRenderer(PageCache pageCache, RenderContext2 context, CellValue8 cellValue, CellRange4 range)
+    public ChartSeriesRenderer(PageCache pageCache, CalcEngine2 context, CellValue8 cellValue, CellRange4 range)
     {
         if (iconArchive == null)
         {

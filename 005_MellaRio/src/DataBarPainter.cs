@@ -5,13 +5,13 @@ internal class DataBarPainter : BasePainter
 {
     internal BorderInfo Format;
 
-    internal RenderContext2 Context;
+    internal CalcEngine2 Context;
 
     internal CellValue8 Axis;
 
     internal CellRange4 Transform;
 
-    public DataBarPainter(BorderInfo format, RenderContext2 context, CellValue8 axis, CellRange4 transform)
+    public DataBarPainter(BorderInfo format, CalcEngine2 context, CellValue8 axis, CellRange4 transform)
     {
         Format = format;
         Context = context;

@@ -879,7 +879,7 @@ internal class EvaluationContext
 		this.RebuildIndex();
 		if (this.isDirty)
 		{
-			RenderContext2 renderer = new RenderContext2(this);
+			CalcEngine2 renderer = new CalcEngine2(this);
 			renderer.Persist(ignoreErrors, context);
 			this.recalcEngine.Propagate();
 			while (this.recalcEngine.Remaining() > 0)
@@ -943,7 +943,7 @@ internal class EvaluationContext
 				}
 			}
 		}
-		RenderContext2 spr = new RenderContext2(this);
+		CalcEngine2 spr = new CalcEngine2(this);
 		spr.Persist(ignoreErrors, context);
 		for (int i = 0; i < this.sheets.Count; i++)
 		{

@@ -959,7 +959,7 @@ internal class Formula3
         {
             return array;
         }
-        RenderContext2 renderer = new RenderContext2(context.tcn());
+        CalcEngine2 renderer = new CalcEngine2(context.tcn());
         FormulaNode node = context.tds().ResolveReference(this, null);
         if (node == null)
         {
@@ -1095,7 +1095,7 @@ internal class Formula3
             {
                 if (text.StartsWith(RecordTableEnumerator.b("=\0\0", 19)))
                 {
-                    RenderContext2 renderer = new RenderContext2(context.tcn());
+                    CalcEngine2 renderer = new CalcEngine2(context.tcn());
                     FormulaNode node = context.tds().ResolveReference(this, null);
                     object obj = renderer.Materialize(node, null);
                     if (obj is RangeReference)

@@ -3,11 +3,11 @@ using System.Drawing;
 internal class GradientRenderer : BasePainter
 {
 	internal ArrayNode gradientStops;
-	internal RenderContext2 valueMapper;
+	internal CalcEngine2 valueMapper;
 	internal CellValue8 node;
 	internal CellRange4 renderContext;
 
-	public GradientRenderer(ArrayNode gradientStops, RenderContext2 valueMapper, CellValue8 node, CellRange4 renderContext)
+	public GradientRenderer(ArrayNode gradientStops, CalcEngine2 valueMapper, CellValue8 node, CellRange4 renderContext)
 	{
 		this.gradientStops = gradientStops;
 		this.valueMapper = valueMapper;

@@ -1,3 +1,6 @@
+// The painters of shapes and charts name this drawing surface RenderContext2 (the formula-side class of
+// that name is CalcEngine2, another version of CalcEngine).
+global using RenderContext2 = RenderContext;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
@@ -39,6 +42,26 @@ internal partial class RenderContext
     // The horizontal and vertical resolution.
     internal float __n7902699be42c8a8e46fbbb45() { return graphics.DpiX; }
     internal float __n2c624232cdd221771294dfbb() { return graphics.DpiY; }
+    // The other numbered names stand for several Graphics members each; the arguments tell which one
+    // (a smoothing mode is set, an angle rotates, a matrix multiplies the transform ...).
+    internal void __n5feceb66ffc86f38d952786c(SmoothingMode mode) { graphics.SmoothingMode = mode; }
+    internal void __n5feceb66ffc86f38d952786c(float angle) { graphics.RotateTransform(angle); }
+    internal void __n5feceb66ffc86f38d952786c(GraphicsState state) { graphics.Restore(state); }
+    internal void __n5feceb66ffc86f38d952786c(Brush brush, GraphicsPath path) { graphics.FillPath(brush, path); }
+    internal void __n5feceb66ffc86f38d952786c(Pen pen, PointF pt1, PointF pt2) { graphics.DrawLine(pen, pt1, pt2); }
+    internal void __n5feceb66ffc86f38d952786c(string text, Font font, Brush brush, RectangleF rect, StringFormat format) { graphics.DrawString(text, font, brush, rect, format); }
+    internal SizeF __n5feceb66ffc86f38d952786c(string text, Font font, int width, StringFormat format) { return graphics.MeasureString(text, font, width, format); }
+    internal void __n6b86b273ff34fce19d6b804e(Matrix matrix) { graphics.MultiplyTransform(matrix); }
+    internal void __n6b86b273ff34fce19d6b804e(float sx, float sy) { graphics.ScaleTransform(sx, sy); }
+    internal void __n6b86b273ff34fce19d6b804e(Pen pen, float x1, float y1, float x2, float y2) { graphics.DrawLine(pen, x1, y1, x2, y2); }
+    internal void __n6b86b273ff34fce19d6b804e(Brush brush, PointF[] points) { graphics.FillPolygon(brush, points); }
+    internal void __nd4735e3a265e16eee03f5971(Pen pen, float x, float y, float width, float height) { graphics.DrawRectangle(pen, x, y, width, height); }
+    internal void __nd4735e3a265e16eee03f5971(Pen pen, int x, int y, int width, int height) { graphics.DrawRectangle(pen, x, y, width, height); }
+    internal void __n4e07408562bedb8b60ce05c1(float dx, float dy) { graphics.TranslateTransform(dx, dy); }
+    internal void __n4e07408562bedb8b60ce05c1(Rectangle clip) { graphics.SetClip(clip); }
+    internal GraphicsState __n4b227777d4dd1fc61c6f884f() { return graphics.Save(); }
+    internal void __n4b227777d4dd1fc61c6f884f(Pen pen, PointF[] points) { graphics.DrawPolygon(pen, points); }
+    internal SmoothingMode __n8527a891e224136950ff32ca() { return graphics.SmoothingMode; }
 
     internal void DrawLine(Pen pen, PointF pt1, PointF pt2) { graphics.DrawLine(pen, pt1, pt2); }
     internal void DrawLine(Pen pen, Point pt1, Point pt2) { graphics.DrawLine(pen, pt1, pt2); }
@@ -144,6 +167,14 @@ internal partial class RenderContext
     internal void SetClip(GraphicsPath path, CombineMode combineMode) { graphics.SetClip(path, combineMode); }
     internal void ResetClip() { graphics.ResetClip(); }
     internal GraphicsState Save() { return graphics.Save(); }
+    // Saved states also stack here, for the painters that restore the last one without naming it.
+    private readonly System.Collections.Generic.Stack<GraphicsState> savedStates = new System.Collections.Generic.Stack<GraphicsState>();
+    internal GraphicsState SaveState() { GraphicsState state = graphics.Save(); savedStates.Push(state); return state; }
+    internal void RestoreState() { if (savedStates.Count > 0) graphics.Restore(savedStates.Pop()); }
+    internal void RestoreState(GraphicsState state) { if (savedStates.Count > 0 && savedStates.Peek() == state) savedStates.Pop(); graphics.Restore(state); }
+    internal float GetDpi() { return graphics.DpiX; }
+    internal RectangleF GetClipBounds() { return graphics.ClipBounds; }
+    internal Graphics GetGraphics() { return graphics; }
     internal void Restore(GraphicsState gstate) { graphics.Restore(gstate); }
     internal void Dispose() { graphics.Dispose(); }
 }

@@ -165,7 +165,7 @@ internal partial class SheetExporter
 	internal object Deserialize(byte[] data)
 	{
         FormulaNode node;
-        RenderContext2 context;
+        CalcEngine2 context;
         if (data == null)
         {
             return null;
@@ -175,7 +175,7 @@ internal partial class SheetExporter
         {
             return null;
         }
-        context = new RenderContext2(grid.Engine().Context());
+        context = new CalcEngine2(grid.Engine().Context());
         return context.Materialize(node, null);
     }
 

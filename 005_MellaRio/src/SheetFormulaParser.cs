@@ -663,7 +663,7 @@ internal class SheetFormulaParser : BinaryStream
 					CellRange3 range = name.GetRange();
 					if (range == null)
 					{
-						RenderContext2 renderer = new RenderContext2(m_context.GetWorkbook());
+						CalcEngine2 renderer = new CalcEngine2(m_context.GetWorkbook());
 						FormulaNode node = m_context.GetFormulaParser().Parse(name, null);
 						object result = renderer.Materialize(node, null);
 						Array rows = result as Array;

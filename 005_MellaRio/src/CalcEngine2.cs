@@ -1,4 +1,4 @@
-internal class RenderContext2
+internal class CalcEngine2
 {
     private EvaluationContext context;
     private FormulaEvaluator2 formulaEvaluator;
@@ -7,7 +7,7 @@ internal class RenderContext2
     /// The engine is chosen once here, so only one of the two evaluator fields is ever set; every
     /// member must test afow() the same way.
     /// </summary>
-    internal RenderContext2(EvaluationContext A_0)
+    internal CalcEngine2(EvaluationContext A_0)
     {
         context = A_0;
         if (context.afow())
