@@ -183,11 +183,5 @@ namespace MellaRio.Core
 
 		void BorderAround(MellaRio.LineStyleType lineStyle, MellaRio.ExcelColors excelColor);
 
-		void BorderInside(MellaRio.LineStyleType lineStyle, MellaRio.ExcelColors excelColor);
-
-		IXLSRange Merge(IXLSRange other);
-
-		void BorderAround(LineStyleType lineStyle, ExcelColors color);
-
 	}
 }
