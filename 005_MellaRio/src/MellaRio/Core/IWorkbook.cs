@@ -19,5 +19,8 @@ namespace MellaRio.Core
 		bool Loading { get; }
 
 		bool ThrowOnUnknownNames { get; set; }
+
+		/// <summary>The colour of a palette entry of this workbook.</summary>
+		System.Drawing.Color GetPaletteColor(ExcelColors color);
 	}
 }
