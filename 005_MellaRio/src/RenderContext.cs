@@ -48,6 +48,7 @@ internal partial class RenderContext
     internal void __n5feceb66ffc86f38d952786c(float angle) { graphics.RotateTransform(angle); }
     internal void __n5feceb66ffc86f38d952786c(GraphicsState state) { graphics.Restore(state); }
     internal void __n5feceb66ffc86f38d952786c(Brush brush, GraphicsPath path) { graphics.FillPath(brush, path); }
+    internal void __n5feceb66ffc86f38d952786c(Pen pen, GraphicsPath path) { graphics.DrawPath(pen, path); }
     internal void __n5feceb66ffc86f38d952786c(Pen pen, PointF pt1, PointF pt2) { graphics.DrawLine(pen, pt1, pt2); }
     internal void __n5feceb66ffc86f38d952786c(string text, Font font, Brush brush, RectangleF rect, StringFormat format) { graphics.DrawString(text, font, brush, rect, format); }
     internal SizeF __n5feceb66ffc86f38d952786c(string text, Font font, int width, StringFormat format) { return graphics.MeasureString(text, font, width, format); }
