@@ -1,4 +1,4 @@
-internal class ChartLayoutHelper {
+internal partial class ChartLayoutHelper {
     private static void LayoutLines(ValueAxis axis) {
         if (!axis.IsAutoMinimum()) {
             if (axis.GetMinimum() < 0d) {

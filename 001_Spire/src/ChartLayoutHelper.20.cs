@@ -3,7 +3,7 @@ using System.Collections;
 using System.Drawing;
 using Spire.Presentation.Converter.Cells.Charts.Interface.Enums;
 
-internal struct ChartLayoutHelper
+internal partial class ChartLayoutHelper
 {
     internal static void AdjustPieChartBounds(ChartModel2 model, ref Rectangle bounds, ChartSeries3 series)
     {

@@ -4,7 +4,7 @@ using Spire.Presentation.Converter.Cells.Charts.Interface.Enums;
 /// <summary>
 /// Applies default colors and marker styles to the series and data points of a chart.
 /// </summary>
-internal class ChartLayoutHelper
+internal partial class ChartLayoutHelper
 {
     internal static void ApplyChartStyle(ChartModel2 model)
     {

@@ -5,8 +5,6 @@ using System.Drawing.Drawing2D;
 
 internal partial class ChartLayoutHelper
 {
-    public static int ElementMargin;
-    public static int ElementSpacing;
 
     /// <summary>
     /// Only the bar-family types listed here count as horizontal. Column-like 3D types, and any

@@ -7,7 +7,6 @@ using Spire.Presentation.Converter.Cells.Charts.Interface.Enums;
 
 internal partial class ChartLayoutHelper
 {
-	public static int ElementSpacing;
 
 	/// <summary>
 	/// Chooses the side A_0 is drawn on, from its chart kind and from where and how A_1 crosses it.

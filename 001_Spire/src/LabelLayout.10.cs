@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Drawing;
 
-internal partial struct LabelLayout
+internal partial class LabelLayout
 {
     /// <summary>
     /// Draws one line series and returns label anchors, one object[] { seriesId, pointIndex,

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Drawing;
 
-internal partial struct LabelLayout
+internal partial class LabelLayout
 {
   /// <summary>
   /// Lays out one series of a 100% stacked column chart and returns one five-element entry per

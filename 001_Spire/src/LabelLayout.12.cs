@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Drawing;
 
-internal partial struct LabelLayout
+internal partial class LabelLayout
 {
 	private static ArrayList ArrangeLabels(RenderContext5 context, DataSeries series, Rectangle bounds)
 	{

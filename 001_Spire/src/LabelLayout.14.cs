@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Collections;
 
-internal partial struct LabelLayout
+internal partial class LabelLayout
 {
 	/// <summary>
 	/// Lays out labels for side-by-side 3D columns. Date category axes go to

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Drawing;
 
-internal partial struct LabelLayout
+internal partial class LabelLayout
 {
 	internal static void LayoutRows(RenderContext5 context, ChartData chart, double total, int columnCount)
 	{

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Drawing;
 
-internal partial struct LabelLayout
+internal partial class LabelLayout
 {
     private static void LayoutNodes(RenderContext5 context, ChartData chart, float depth, double crossValue)
     {

@@ -4,7 +4,7 @@ using System.Drawing;
 /// <summary>
 /// Positions chart data labels and their callouts.
 /// </summary>
-internal partial struct LabelLayout
+internal partial class LabelLayout
 {
     /// <summary>
     /// Computes the label scale from the series totals and draws the outline for the point.

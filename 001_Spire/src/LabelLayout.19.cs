@@ -3,7 +3,7 @@ using System.Collections;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-internal partial struct LabelLayout
+internal partial class LabelLayout
 {
 	private static void LayoutLeftLabels(RenderContext5 context, DataPoint2 point, ChartData chart, float originX, float offsetY, float start, float thickness, float size, int index, int count, float factor)
 	{

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-internal partial struct LabelLayout
+internal partial class LabelLayout
 {
     /// <summary>
     /// 计算绘制图表时所需的参数，如单位数值对应的高度、绘制数据的开始点坐标、每组绘制数据间的间距

@@ -1,6 +1,6 @@
 using System.Drawing;
 
-internal partial struct LabelLayout
+internal partial class LabelLayout
 {
     /// <summary>
     /// Returns a label anchor for bar "index" of "count" (1-based); the corner selector passed to

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-internal partial struct LabelLayout {
+internal partial class LabelLayout {
     private static void DrawShadedCube(RenderContext5 context, ChartData chart, DataPoint2 point, PointF[] corners, float height) {
         Angles fill = point.GetFill();
         Pen pen = Painter.CreatePen(point.GetLine());

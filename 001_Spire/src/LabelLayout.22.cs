@@ -4,7 +4,7 @@ using System.Web;
 using System.Drawing;
 using System.Drawing.Text;
 using System.Drawing.Drawing2D;
-internal partial struct LabelLayout
+internal partial class LabelLayout
 {
     /// <summary>
     /// Fills the array back to front when reverse is set, so index 0 holds the last list item; an

@@ -1,4 +1,4 @@
-internal partial struct LabelLayout
+internal partial class LabelLayout
 {
     /// <summary>
     /// Lays out one column per data point of a series and returns, per drawn column, an object[5]

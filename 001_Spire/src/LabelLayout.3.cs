@@ -3,7 +3,7 @@ using System.Collections;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-internal partial struct LabelLayout
+internal partial class LabelLayout
 {
 	/// <summary>
 	/// Draws one line series inside bounds, with the graphics state saved first and restored at the

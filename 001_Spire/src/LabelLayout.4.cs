@@ -3,7 +3,7 @@ using System.Collections;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-internal partial struct LabelLayout {
+internal partial class LabelLayout {
     private static void DrawSegmentsByAngle(RenderContext5 context, PointF[] points, DataPoint2 dataPoint) {
         // Fewer than three points are drawn as one line, so at least two points are expected here.
         if (points.Length < 3) {

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Drawing;
 
-internal partial struct LabelLayout
+internal partial class LabelLayout
 {
 	/// <summary>
 	/// Lays out one stacked bar series and returns one label entry per visible, wide-enough bar as

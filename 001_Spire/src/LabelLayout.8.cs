@@ -1,6 +1,6 @@
 using System;
 
-internal partial struct LabelLayout
+internal partial class LabelLayout
 {
     /// <summary>
     /// Computes a clipped bar rectangle for each category of one stacked bar series and returns one

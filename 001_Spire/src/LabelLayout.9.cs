@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Drawing;
 
-internal partial struct LabelLayout
+internal partial class LabelLayout
 {
     /// <summary>
     /// Lays out one line series among all line and line-with-marker series on the same axis group.

@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Drawing;
 
-internal class LabelLayout : IDisplayUnit {
+internal partial class LabelLayout : IDisplayUnit {
     internal System.Collections.ArrayList Children = new System.Collections.ArrayList();
     private TextAutoFit measurer;
     private Alignment2 alignment;

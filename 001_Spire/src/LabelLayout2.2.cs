@@ -5,7 +5,7 @@ using System.Drawing;
 /// <summary>
 /// Computes the placement of bars and their labels on a bar chart.
 /// </summary>
-internal partial struct LabelLayout2
+internal partial class LabelLayout2
 {
     /// <summary>
     /// Builds the bar rectangles of a series.

@@ -1,6 +1,6 @@
 using System;
 
-internal partial struct LabelLayout2
+internal partial class LabelLayout2
 {
 	/// <summary>
 	/// Lays out one bar per category as object[4] entries {series order, category index, clipped

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Drawing;
 
-internal partial struct LabelLayout2
+internal partial class LabelLayout2
 {
     /// <summary>
     /// Returns one object[4] per drawn bar: series index, point index, clipped RectangleF and

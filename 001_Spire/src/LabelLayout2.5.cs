@@ -1,4 +1,4 @@
-internal partial struct LabelLayout2
+internal partial class LabelLayout2
 {
     /// <summary>
     /// Lays out one percent-stacked bar series per category and returns entries of {series index,

@@ -1,6 +1,6 @@
 using System;
 
-internal partial struct LabelLayout2 {
+internal partial class LabelLayout2 {
     /// <summary>
     /// Lays out one bar per series in each date slot. Slots cover every period from the axis start
     /// to its end, so periods with no data leave empty slots instead of closing up.

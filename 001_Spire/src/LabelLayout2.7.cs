@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Drawing;
 
-internal partial struct LabelLayout2
+internal partial class LabelLayout2
 {
     /// <summary>
     /// Draws every segment of every period, then all labels at the end, so no segment drawn later

@@ -1,7 +1,7 @@
 using System;
 
  
-   internal partial struct LabelLayout2
+   internal partial class LabelLayout2
     {
         /// <summary>
         /// Draws the slice as eight corner points: indices 0-3 are the base quad, 4-7 the same

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Drawing;
 
-internal class LabelLayout2
+internal partial class LabelLayout2
 {
 	private enum Side
 	{

@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using Spire.Presentation.Collections;
 
-internal struct ParagraphBulletLayout
+internal partial class ParagraphBulletLayout
 {
     internal static int BulletIndent = 4;
 

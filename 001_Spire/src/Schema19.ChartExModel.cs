@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Drawing;
 
-internal partial struct LabelLayout2
+internal partial class LabelLayout2
 {
     /// <summary>
     /// Lays out one bar series on a date category axis and returns one object[4] per drawn point:

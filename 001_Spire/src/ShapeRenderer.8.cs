@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-internal struct ShapeRenderer
+internal partial class ShapeRenderer
 {
 	/// <summary>
 	/// Sizes the plot box for a 3D chart so its front face plus the projected depth fits inside

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Drawing;
 
-internal partial struct LabelLayout
+internal partial class LabelLayout
 {
     /// <summary>
     /// Returns entries of {series index, point index, location, category axis}, one per non-empty
