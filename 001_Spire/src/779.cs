@@ -8,9 +8,9 @@ internal class ParagraphSpacing2 : ElementBase2
 	internal Level2 Unit;
 	internal AlignmentKind Alignment;
 	internal ShapeProperty Property;
-	private static readonly StringTable AlignmentNames;
-	private static readonly StringTable PropertyNames;
-	private static readonly StringTable UnitNames;
+	private static readonly NamedIndexList AlignmentNames;
+	private static readonly NamedIndexList PropertyNames;
+	private static readonly NamedIndexList UnitNames;
 
 	internal float MinSpacing = float.NaN;
 	internal float MaxSpacing = float.NaN;
@@ -88,9 +88,9 @@ internal class ParagraphSpacing2 : ElementBase2
 	}
 	static ParagraphSpacing2()
 	{
-		AlignmentNames = new StringTable(new string[] { "spr287", "spr391", "spr303", "spr383", "spr403", "spr352", "spr299", "spr398", "spr323", "spr291" });
-		PropertyNames = new StringTable(new string[] { "spr287", "spr391", "spr303", "spr383", "spr403", "spr352", "spr299", "spr398", "spr323", "spr349", "spr240", "spr408", "spr300", "spr397", "spr242", "spr400", "spr315", "spr321", "spr395", "spr329", "spr256", "spr302", "spr358", "spr392", "spr277", "spr357", "spr283", "spr401", "spr380", "spr319", "spr366", "spr257", "spr341", "spr245", "spr295", "spr384", "spr288", "spr241", "spr331", "spr281", "spr374", "spr274", "spr254", "spr361", "spr310", "spr339", "spr246", "spr285", "spr237", "spr250", "spr364", "spr342", "spr260", "spr307", "spr244", "spr337", "spr252", "spr248", "spr238", "spr255", "spr297", "", "", "" });
-		UnitNames = new StringTable(new string[] { "spr287", "spr391", "spr303" });
+		AlignmentNames = new NamedIndexList(new string[] { "spr287", "spr391", "spr303", "spr383", "spr403", "spr352", "spr299", "spr398", "spr323", "spr291" });
+		PropertyNames = new NamedIndexList(new string[] { "spr287", "spr391", "spr303", "spr383", "spr403", "spr352", "spr299", "spr398", "spr323", "spr349", "spr240", "spr408", "spr300", "spr397", "spr242", "spr400", "spr315", "spr321", "spr395", "spr329", "spr256", "spr302", "spr358", "spr392", "spr277", "spr357", "spr283", "spr401", "spr380", "spr319", "spr366", "spr257", "spr341", "spr245", "spr295", "spr384", "spr288", "spr241", "spr331", "spr281", "spr374", "spr274", "spr254", "spr361", "spr310", "spr339", "spr246", "spr285", "spr237", "spr250", "spr364", "spr342", "spr260", "spr307", "spr244", "spr337", "spr252", "spr248", "spr238", "spr255", "spr297", "", "", "" });
+		UnitNames = new NamedIndexList(new string[] { "spr287", "spr391", "spr303" });
 	}
 }
 internal class ElementCollection : ElementBase2, IEnumerable

@@ -4,7 +4,7 @@ internal class AnchorSerializer
 
 	internal static string AnchorName;
 
-	internal static readonly StringTable AnchorOptions;
+	internal static readonly NamedIndexList AnchorOptions;
 
 	public AnchorSerializer()
 	{
@@ -25,6 +25,6 @@ internal class AnchorSerializer
 	static AnchorSerializer()
 	{
 		AnchorName = "";
-		AnchorOptions = new StringTable(new string[] { "", "" });
+		AnchorOptions = new NamedIndexList(new string[] { "", "" });
 	}
 }

@@ -3,8 +3,8 @@ using System.Collections;
 
 internal class LayoutSerializer : SerializerBase
 {
-	private static readonly StringTable AlignmentNames;
-	private static readonly StringTable MarginNames;
+	private static readonly NamedIndexList AlignmentNames;
+	private static readonly NamedIndexList MarginNames;
 
 	internal ArrayList Types = new ArrayList();
 	internal ArrayList Widths = new ArrayList();
@@ -15,7 +15,7 @@ internal class LayoutSerializer : SerializerBase
 
 	static LayoutSerializer()
 	{
-		AlignmentNames = new StringTable(new string[] {
+		AlignmentNames = new NamedIndexList(new string[] {
 			"",
 			"",
 			"",
@@ -27,7 +27,7 @@ internal class LayoutSerializer : SerializerBase
 			"",
 			""
 		});
-		MarginNames = new StringTable(new string[] {
+		MarginNames = new NamedIndexList(new string[] {
 			"",
 			"",
 			"",

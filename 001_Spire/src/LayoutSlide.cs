@@ -5,7 +5,7 @@ using Spire.Presentation.Drawing;
 
 internal sealed partial class LayoutSlide : Spire.Presentation.ActiveSlide, Spire.Presentation.ILayout 
 {
-    private static readonly StringTable layoutTypeNames;
+    private static readonly NamedIndexList layoutTypeNames;
     private static readonly ChildCollection nameIndex;
 
     private MasterSlide currentSlide;
@@ -24,7 +24,7 @@ internal sealed partial class LayoutSlide : Spire.Presentation.ActiveSlide, Spir
 
     static LayoutSlide()
     {
-        layoutTypeNames = new StringTable(-1, new string[]
+        layoutTypeNames = new NamedIndexList(-1, new string[]
         {
             TextLineFormatCollection.b("", 3), TextLineFormatCollection.b("", 3), TextLineFormatCollection.b("", 3),
             TextLineFormatCollection.b("", 3), TextLineFormatCollection.b("", 3), TextLineFormatCollection.b("", 3),

@@ -16,7 +16,7 @@ internal partial class LineFormatElement
     internal ModuleFlag AttributeNode11;
     internal ModuleFlag AttributeNode12;
     internal static string RootName;
-    internal static readonly StringTable AttributeNames;
+    internal static readonly NamedIndexList AttributeNames;
 
     internal void ReadAttributes(ElementNode element)
     {
@@ -87,6 +87,6 @@ internal partial class LineFormatElement
             TextLineFormatCollection.b("", key),
             TextLineFormatCollection.b("", key)
         };
-        AttributeNames = new StringTable(names);
+        AttributeNames = new NamedIndexList(names);
     }
 }

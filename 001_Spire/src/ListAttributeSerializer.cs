@@ -26,20 +26,20 @@ internal class ListAttributeSerializer : SerializerBase
 
 	internal string AttributeValue = "";
 
-	private static readonly StringTable KindTable;
+	private static readonly NamedIndexList KindTable;
 
-	private static readonly StringTable CodeTable;
+	private static readonly NamedIndexList CodeTable;
 
-	private static readonly StringTable ModeTable;
+	private static readonly NamedIndexList ModeTable;
 
-	private static readonly StringTable LevelTable;
+	private static readonly NamedIndexList LevelTable;
 
-	private static readonly StringTable NameTable;
+	private static readonly NamedIndexList NameTable;
 
 	static ListAttributeSerializer()
 	{
 		int key = 2;
-		KindTable = new StringTable(new string[]
+		KindTable = new NamedIndexList(new string[]
 		{
 			TextLineFormatCollection.b("", key),
 			TextLineFormatCollection.b("", key),
@@ -52,7 +52,7 @@ internal class ListAttributeSerializer : SerializerBase
 			TextLineFormatCollection.b("", key),
 			TextLineFormatCollection.b("", key)
 		});
-		CodeTable = new StringTable(new string[]
+		CodeTable = new NamedIndexList(new string[]
 		{
 			TextLineFormatCollection.b("", key),
 			TextLineFormatCollection.b("", key),
@@ -65,7 +65,7 @@ internal class ListAttributeSerializer : SerializerBase
 			TextLineFormatCollection.b("", key),
 			TextLineFormatCollection.b("", key)
 		});
-		ModeTable = new StringTable(new string[]
+		ModeTable = new NamedIndexList(new string[]
 		{
 			TextLineFormatCollection.b("", key),
 			TextLineFormatCollection.b("", key),
@@ -76,7 +76,7 @@ internal class ListAttributeSerializer : SerializerBase
 			TextLineFormatCollection.b("", key),
 			TextLineFormatCollection.b("", key)
 		});
-		LevelTable = new StringTable(new string[]
+		LevelTable = new NamedIndexList(new string[]
 		{
 			TextLineFormatCollection.b("", key),
 			TextLineFormatCollection.b("", key),
@@ -85,7 +85,7 @@ internal class ListAttributeSerializer : SerializerBase
 			TextLineFormatCollection.b("", key),
 			TextLineFormatCollection.b("", key)
 		});
-		NameTable = new StringTable(new string[]
+		NameTable = new NamedIndexList(new string[]
 		{
 			TextLineFormatCollection.b("", key),
 			TextLineFormatCollection.b("", key),

@@ -9,7 +9,7 @@ using Spire.Presentation;
 using LanvoDex;
 using System.Windows.Forms;
 
-internal class NamedIndexList {
+internal partial class NamedIndexList {
     private int baseIndex;
     internal string[] names;
     private Hashtable lookup;

@@ -3,7 +3,7 @@ using Spire.Presentation.Collections;
 internal class OptionElement
 {
     internal static string NodeName;
-    internal static readonly StringTable NodeNames;
+    internal static readonly NamedIndexList NodeNames;
 
     internal BinaryStep Choice = BinaryStep.Second;
 
@@ -37,6 +37,6 @@ internal class OptionElement
             TextLineFormatCollection.b("", key),
             TextLineFormatCollection.b("", key)
         };
-        NodeNames = new StringTable(names);
+        NodeNames = new NamedIndexList(names);
     }
 }

@@ -30,8 +30,8 @@ internal sealed class PackedField
     internal long ExtraOffset;
     internal string label;
     internal bool Flagged = false;
-    private static readonly StringTable
-    OperatorNames = new StringTable(new string[] {TextLineFormatCollection.b("Etr",11),TextLineFormatCollection.b("E`",11),TextLineFormatCollection.b("Ur~y{v",11),TextLineFormatCollection.b("Ux|v}{",11),TextLineFormatCollection.b("Ux|}u|tU{tS",11),TextLineFormatCollection.b("Ux|vrtU{tS",11),TextLineFormatCollection.b("Ur~ytuvty",11),TextLineFormatCollection.b("M~rq}q",11),TextLineFormatCollection.b("GXa",11),TextLineFormatCollection.b("Oyr|m~r|",11),TextLineFormatCollection.b("G{bruOsr",11),TextLineFormatCollection.b("M^Iq}bQIt",11),TextLineFormatCollection.b("Dtqs}SqyruG~Q",11),TextLineFormatCollection.b("G{bruUtrMruur",11),TextLineFormatCollection.b("Et`ruUtrGt`~ym",11),TextLineFormatCollection.b("UtrmrsIm}rtr|Fv{", 11),TextLineFormatCollection.b("UtrmrsIm}rtr|GZ", 11),});
+    private static readonly NamedIndexList
+    OperatorNames = new NamedIndexList(new string[] {TextLineFormatCollection.b("Etr",11),TextLineFormatCollection.b("E`",11),TextLineFormatCollection.b("Ur~y{v",11),TextLineFormatCollection.b("Ux|v}{",11),TextLineFormatCollection.b("Ux|}u|tU{tS",11),TextLineFormatCollection.b("Ux|vrtU{tS",11),TextLineFormatCollection.b("Ur~ytuvty",11),TextLineFormatCollection.b("M~rq}q",11),TextLineFormatCollection.b("GXa",11),TextLineFormatCollection.b("Oyr|m~r|",11),TextLineFormatCollection.b("G{bruOsr",11),TextLineFormatCollection.b("M^Iq}bQIt",11),TextLineFormatCollection.b("Dtqs}SqyruG~Q",11),TextLineFormatCollection.b("G{bruUtrMruur",11),TextLineFormatCollection.b("Et`ruUtrGt`~ym",11),TextLineFormatCollection.b("UtrmrsIm}rtr|Fv{", 11),TextLineFormatCollection.b("UtrmrsIm}rtr|GZ", 11),});
     private static readonly int[] OperandCounts = new int[]
 
     {3,3,3,3,1,2,3,2,2,2,3,3,3,2,1,2,1};

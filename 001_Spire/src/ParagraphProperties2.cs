@@ -7,10 +7,10 @@ internal partial class ParagraphProperties2 : ElementBase2
     internal ShapeProperty PrimaryUnit;
     internal ShapeProperty SecondaryUnit;
     internal float LineHeight;
-    private static readonly StringTable LevelTable;
-    private static readonly StringTable RouteKindTable;
-    private static readonly StringTable AlignmentKindTable;
-    private static readonly StringTable ShapePropertyTable;
+    private static readonly NamedIndexList LevelTable;
+    private static readonly NamedIndexList RouteKindTable;
+    private static readonly NamedIndexList AlignmentKindTable;
+    private static readonly NamedIndexList ShapePropertyTable;
     internal float ScaleFactor = 1f;
     internal Level2 HorizontalAlignment = Level2.None;
     internal string FontName = "";
@@ -222,20 +222,20 @@ internal partial class ParagraphProperties2 : ElementBase2
     static ParagraphProperties2()
     {
         int key = 19;
-        LevelTable = new StringTable(new string[]
+        LevelTable = new NamedIndexList(new string[]
         {
             Spire.Presentation.Collections.TextLineFormatCollection.b("", key),
             Spire.Presentation.Collections.TextLineFormatCollection.b("", key),
             Spire.Presentation.Collections.TextLineFormatCollection.b("", key)
         });
-        RouteKindTable = new StringTable(new string[]
+        RouteKindTable = new NamedIndexList(new string[]
         {
             Spire.Presentation.Collections.TextLineFormatCollection.b("", key),
             Spire.Presentation.Collections.TextLineFormatCollection.b("", key),
             Spire.Presentation.Collections.TextLineFormatCollection.b("", key),
             Spire.Presentation.Collections.TextLineFormatCollection.b("", key)
         });
-        AlignmentKindTable = new StringTable(new string[]
+        AlignmentKindTable = new NamedIndexList(new string[]
         {
             Spire.Presentation.Collections.TextLineFormatCollection.b("", key),
             Spire.Presentation.Collections.TextLineFormatCollection.b("", key),
@@ -248,7 +248,7 @@ internal partial class ParagraphProperties2 : ElementBase2
             Spire.Presentation.Collections.TextLineFormatCollection.b("", key),
             Spire.Presentation.Collections.TextLineFormatCollection.b("", key)
         });
-        ShapePropertyTable = new StringTable(new string[]
+        ShapePropertyTable = new NamedIndexList(new string[]
         {
             Spire.Presentation.Collections.TextLineFormatCollection.b("", key),
             Spire.Presentation.Collections.TextLineFormatCollection.b("", key),

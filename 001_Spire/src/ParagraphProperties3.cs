@@ -16,9 +16,9 @@ internal class ParagraphProperties3
     internal static readonly string[] BulletFontNames;
     internal static readonly string[] SpacingNames;
     internal static readonly string[] SpacingValueNames;
-    internal static readonly StringTable NumberingSchemes;
-    internal static readonly StringTable FontAlignmentNames;
-    internal static readonly StringTable TabAlignmentNames;
+    internal static readonly NamedIndexList NumberingSchemes;
+    internal static readonly NamedIndexList FontAlignmentNames;
+    internal static readonly NamedIndexList TabAlignmentNames;
     internal static readonly string[] LevelElementNames;
     internal short LevelIndex = -1;
     internal short Level = -1;
@@ -424,20 +424,20 @@ internal class ParagraphProperties3
         textArray1[0x26] = "textStyles";
         textArray1[0x27] = "type";
         textArray1[40] = "useLocalDpi";
-        ParagraphProperties3.NumberingSchemes = new StringTable(textArray1);
+        ParagraphProperties3.NumberingSchemes = new NamedIndexList(textArray1);
         textArray2 = new string[5];
         textArray2[0] = XmlNamespaces.Presentation;
         textArray2[1] = "code";
         textArray2[2] = "custGeom";
         textArray2[3] = "disp";
         textArray2[4] = "pst";
-        ParagraphProperties3.FontAlignmentNames = new StringTable(textArray2);
+        ParagraphProperties3.FontAlignmentNames = new NamedIndexList(textArray2);
         textArray3 = new string[4];
         textArray3[0] = XmlNamespaces.Presentation;
         textArray3[1] = "bool";
         textArray3[2] = "enum";
         textArray3[3] = "expression";
-        ParagraphProperties3.TabAlignmentNames = new StringTable(textArray3);
+        ParagraphProperties3.TabAlignmentNames = new NamedIndexList(textArray3);
         ParagraphProperties3.LevelElementNames = new string[11] { XmlNamespaces.A, XmlNamespaces.PresentationML, XmlNamespaces.R, XmlNamespaces.Relationships, XmlNamespaces.A, XmlNamespaces.A, XmlNamespaces.A, XmlNamespaces.A, XmlNamespaces.A, XmlNamespaces.A, XmlNamespaces.A };
     }
 }

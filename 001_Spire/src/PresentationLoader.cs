@@ -129,8 +129,8 @@ internal sealed partial class PresentationLoader
     private static readonly System.Collections.Hashtable RelTypeMap;
     private static readonly System.Collections.IDictionary ContentTypeLookup;
     private static readonly System.Type[] ConstructorArgTypes;
-    private static readonly StringTable DefaultStyles;
-    private static readonly StringTable FallbackStyles;
+    private static readonly NamedIndexList DefaultStyles;
+    private static readonly NamedIndexList FallbackStyles;
     private static readonly System.Collections.Hashtable ElementCache;
 
     [System.Runtime.CompilerServices.SpecialName]

@@ -3,7 +3,7 @@ using Spire.Presentation.Collections;
 internal class SimpleValueElement
 {
     internal static string ElementName;
-    internal static readonly StringTable ChildNames;
+    internal static readonly NamedIndexList ChildNames;
 
     internal BinaryFlag Mode = BinaryFlag.On;
 
@@ -37,6 +37,6 @@ internal class SimpleValueElement
             TextLineFormatCollection.b("", key),
             TextLineFormatCollection.b("", key)
         };
-        ChildNames = new StringTable(names);
+        ChildNames = new NamedIndexList(names);
     }
 }

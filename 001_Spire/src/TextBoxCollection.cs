@@ -24,9 +24,9 @@ class PageSettings2 : SerializerBase
 
     internal string Title = "";
 
-    private static readonly StringTable alignmentTable;
+    private static readonly NamedIndexList alignmentTable;
 
-    private static readonly StringTable marginTable;
+    private static readonly NamedIndexList marginTable;
     #endregion
 
     #region 构造函数
@@ -34,13 +34,13 @@ class PageSettings2 : SerializerBase
     static PageSettings2()
     {
         int i = 1;
-        alignmentTable = new StringTable(new string[]{
+        alignmentTable = new NamedIndexList(new string[]{
             TextLineFormatCollection.b("", i), TextLineFormatCollection.b("", i), TextLineFormatCollection.b("", i),
             TextLineFormatCollection.b("", i), TextLineFormatCollection.b("", i), TextLineFormatCollection.b("", i),
             TextLineFormatCollection.b("", i), TextLineFormatCollection.b("", i), TextLineFormatCollection.b("", i),
             TextLineFormatCollection.b("", i)
         });
-        marginTable = new StringTable(new string[]{
+        marginTable = new NamedIndexList(new string[]{
             TextLineFormatCollection.b("", i), TextLineFormatCollection.b("", i), TextLineFormatCollection.b("", i),
             TextLineFormatCollection.b("", i), TextLineFormatCollection.b("", i), TextLineFormatCollection.b("", i),
             TextLineFormatCollection.b("", i), TextLineFormatCollection.b("", i), TextLineFormatCollection.b("", i),

@@ -2,7 +2,7 @@ internal class TimeNodeWithValue : TimeNodeBase
 {
     internal RotationAngle Filter = (RotationAngle)(-1);
     internal string Value;
-    private static readonly StringTable RotationAngleNames = new StringTable(new string[] { "cSiE", "prevCond", "nexCond" });
+    private static readonly NamedIndexList RotationAngleNames = new NamedIndexList(new string[] { "cSiE", "prevCond", "nexCond" });
 
     internal TimeNodeWithValue()
     {
@@ -29,7 +29,7 @@ internal class TimeNodeWithChild : TimeNodeBase
     internal SignedLevel Kind = (SignedLevel)(-1);
     internal string Key;
     internal string Name;
-    private static readonly StringTable SignedLevelNames = new StringTable(new string[] { "calcmode", "rer", "tm" });
+    private static readonly NamedIndexList SignedLevelNames = new NamedIndexList(new string[] { "calcmode", "rer", "tm" });
 
     internal TimeNodeWithChild()
     {
@@ -64,8 +64,8 @@ internal class TimeNodeWithChildAndValues : TimeNodeBase
     internal string Target;
     internal MotionOrigin Origin = (MotionOrigin)(-1);
     internal SignedMode Direction = (SignedMode)(-1);
-    private static readonly StringTable SignedModeNames = new StringTable(new string[] { "to", "from", "by" });
-    private static readonly StringTable MotionOriginNames = new StringTable(new string[] { "calcmode", "origin", "clrSpc" });
+    private static readonly NamedIndexList SignedModeNames = new NamedIndexList(new string[] { "to", "from", "by" });
+    private static readonly NamedIndexList MotionOriginNames = new NamedIndexList(new string[] { "calcmode", "origin", "clrSpc" });
 
     internal TimeNodeWithChildAndValues()
     {

@@ -78,8 +78,8 @@ internal abstract class TimeNodeBase : TimeNode
         return false;
     }
 
-    private static readonly StringTable AdditiveModeNames = new StringTable(new string[] { "revTxt", "iterate", "tO", "indefinite", "prevCondTrigger" });
-    private static readonly StringTable SignedKindNames = new StringTable(new string[] { "clickPar", "tm" });
-    private static readonly StringTable ShapeOrientationNames = new StringTable(new string[] { "tAn", "calcmode" });
-    private static readonly StringTable TextAlignmentNames = new StringTable(new string[] { "remove", "freeze" });
+    private static readonly NamedIndexList AdditiveModeNames = new NamedIndexList(new string[] { "revTxt", "iterate", "tO", "indefinite", "prevCondTrigger" });
+    private static readonly NamedIndexList SignedKindNames = new NamedIndexList(new string[] { "clickPar", "tm" });
+    private static readonly NamedIndexList ShapeOrientationNames = new NamedIndexList(new string[] { "tAn", "calcmode" });
+    private static readonly NamedIndexList TextAlignmentNames = new NamedIndexList(new string[] { "remove", "freeze" });
 }

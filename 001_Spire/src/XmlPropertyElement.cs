@@ -6,7 +6,7 @@ using System.Globalization;
 internal class XmlPropertyElement : ElementNode
 {
     internal static readonly string DefaultName = TextLineFormatCollection.b("", 4);
-    internal static readonly StringTable FillNames = new StringTable(new string[]
+    internal static readonly NamedIndexList FillNames = new NamedIndexList(new string[]
     {
         TextLineFormatCollection.b("", 4),
         TextLineFormatCollection.b("", 4),

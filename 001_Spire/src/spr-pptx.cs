@@ -23,7 +23,7 @@ internal partial class AlignmentSerializer {
 
     internal static string ElementName;
 
-    internal static readonly StringTable ValueNames;
+    internal static readonly NamedIndexList ValueNames;
 
     internal AlignmentKind2 alignment = AlignmentKind2.Default;
 
@@ -42,7 +42,7 @@ internal partial class AlignmentSerializer {
         string[] array = new string[2];
         array[0] = "";
         array[1] = "";
-        AlignmentSerializer.ValueNames = new StringTable(array);
+        AlignmentSerializer.ValueNames = new NamedIndexList(array);
     }
 }
 

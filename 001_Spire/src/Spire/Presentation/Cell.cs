@@ -53,7 +53,7 @@ namespace Spire.Presentation
 
 		private bool hasPlainProperties = true;
 
-		private static readonly StringTable horizontalOverflowNames;
+		private static readonly NamedIndexList horizontalOverflowNames;
 
 		internal Cell(TableRow row, TableColumn column)
 		{
@@ -666,7 +666,7 @@ namespace Spire.Presentation
 				"clip",
 				"overflow"
 			};
-			Cell.horizontalOverflowNames = new StringTable(names);
+			Cell.horizontalOverflowNames = new NamedIndexList(names);
 		}
 	}
 }
