@@ -8,12 +8,7 @@ internal int Index;
 
 internal ElementNode ChildElement;
 
-internal static string ElementTag;
-
-static AttributeSerializer()
-{
-ElementTag = AnimationEffectCollection.b("", 5);
-}
+internal static string ElementTag = AnimationEffectCollection.b("", 5);
 
 internal void ReadAttributes(ElementNode node)
 {

@@ -35,15 +35,6 @@ static partial class Guard
     }
 
     [Conditional("DEBUG")]
-    public static void Assert(bool condition)
-    {
-        if (!condition)
-        {
-            throw new PresentationException2(literal.GetString("", 8));
-        }
-    }
-
-    [Conditional("DEBUG")]
     public static void Assert(bool condition, string message)
     {
         if (!condition)
