@@ -1,6 +1,6 @@
 using Spire.Presentation;
 using Spire.Presentation.Drawing;
-using Spire.Presentation.Drawing.ColorFormat;
+using static Spire.Presentation.Drawing.ColorFormat;
 
 internal class AlphaTransform : ImageTransformBase, IEffectNodeFactory
 {

@@ -5,20 +5,20 @@ internal struct ColorAdjustment
 {
     private const double GammaExponent = 2.2;
     private const double InverseGammaExponent = 0.45454545454545453;
-    private ItemKind ColorModification;
+    private ColorTransformKind ColorModification;
     private float amount;
     private static readonly float[,] ColorModificationList;
 
-    public ColorAdjustment(ItemKind type) : this(type, 0f)
+    public ColorAdjustment(ColorTransformKind type) : this(type, 0f)
     {
     }
 
-    public ColorAdjustment(ItemKind type, float factor)
+    public ColorAdjustment(ColorTransformKind type, float factor)
     {
         this.ColorModification = type;
         float num = 0f;
         float num2 = 0f;
-        if ((this.ColorModification >= ItemKind.Tint) && (((int)this.ColorModification) < ColorModificationList.GetLength(0)))
+        if ((this.ColorModification >= ColorTransformKind.Tint) && (((int)this.ColorModification) < ColorModificationList.GetLength(0)))
         {
             num = ColorModificationList[(int)this.ColorModification, 0];
             num2 = ColorModificationList[(int)this.ColorModification, 1];
@@ -34,7 +34,7 @@ internal struct ColorAdjustment
         this.amount = factor;
     }
 
-    public ItemKind Operation
+    public ColorTransformKind Operation
     {
         get { return this.ColorModification; }
     }
@@ -51,7 +51,7 @@ internal struct ColorAdjustment
         float luminance;
         switch (this.ColorModification)
         {
-            case ItemKind.Tint:
+            case ColorTransformKind.Tint:
                 {
                     float offset = 1f - this.amount;
                     color.Red = LinearToSrgb(SrgbToLinear(color.Red) * this.amount + offset);
@@ -59,21 +59,21 @@ internal struct ColorAdjustment
                     color.Blue = LinearToSrgb(SrgbToLinear(color.Blue) * this.amount + offset);
                     return;
                 }
-            case ItemKind.Shade:
+            case ColorTransformKind.Shade:
                 color.Red = LinearToSrgb(SrgbToLinear(color.Red) * this.amount);
                 color.Green = LinearToSrgb(SrgbToLinear(color.Green) * this.amount);
                 color.Blue = LinearToSrgb(SrgbToLinear(color.Blue) * this.amount);
                 return;
 
-            case ItemKind.Complement:
+            case ColorTransformKind.Complement:
                 InvertFromMax(ref color.Red, ref color.Green, ref color.Blue);
                 return;
 
-            case ItemKind.Inverse:
+            case ColorTransformKind.Inverse:
                 InvertChannels(ref color.Red, ref color.Green, ref color.Blue);
                 return;
 
-            case ItemKind.Gray:
+            case ColorTransformKind.Gray:
                 {
                     float gray = (color.Red * 163f + color.Green * 547f + color.Blue * 54f) / 765f;
                     color.Red = gray;
@@ -81,25 +81,25 @@ internal struct ColorAdjustment
                     color.Blue = gray;
                     return;
                 }
-            case ItemKind.Alpha:
+            case ColorTransformKind.Alpha:
                 color.Alpha = this.amount;
                 return;
 
-            case ItemKind.AlphaOffset:
+            case ColorTransformKind.AlphaOffset:
                 color.Alpha = ColorFormat.Clamp(color.Alpha + this.amount, 0f, 1f);
                 return;
 
-            case ItemKind.AlphaModulation:
+            case ColorTransformKind.AlphaModulation:
                 color.Alpha = ColorFormat.Clamp(color.Alpha * this.amount, 0f, 1f);
                 return;
 
-            case ItemKind.Hue:
+            case ColorTransformKind.Hue:
                 ColorFormat.GetHsl(color.Red, color.Green, color.Blue, out hue, out saturation, out luminance);
                 hue = this.amount;
                 color.SetHsl(hue, saturation, luminance);
                 return;
 
-            case ItemKind.HueOffset:
+            case ColorTransformKind.HueOffset:
                 ColorFormat.GetHsl(color.Red, color.Green, color.Blue, out hue, out saturation, out luminance);
                 hue += this.amount;
                 hue %= 360f;
@@ -110,7 +110,7 @@ internal struct ColorAdjustment
                 color.SetHsl(hue, saturation, luminance);
                 return;
 
-            case ItemKind.HueModulation:
+            case ColorTransformKind.HueModulation:
                 ColorFormat.GetHsl(color.Red, color.Green, color.Blue, out hue, out saturation, out luminance);
                 hue *= this.amount;
                 hue %= 360f;
@@ -121,83 +121,83 @@ internal struct ColorAdjustment
                 color.SetHsl(hue, saturation, luminance);
                 return;
 
-            case ItemKind.Saturation:
+            case ColorTransformKind.Saturation:
                 ColorFormat.GetHsl(color.Red, color.Green, color.Blue, out hue, out saturation, out luminance);
                 saturation = this.amount;
                 color.SetHsl(hue, saturation, luminance);
                 return;
 
-            case ItemKind.SaturationOffset:
+            case ColorTransformKind.SaturationOffset:
                 ColorFormat.GetHsl(color.Red, color.Green, color.Blue, out hue, out saturation, out luminance);
                 saturation += this.amount;
                 color.SetHsl(hue, saturation, luminance);
                 return;
 
-            case ItemKind.SaturationModulation:
+            case ColorTransformKind.SaturationModulation:
                 ColorFormat.GetHsl(color.Red, color.Green, color.Blue, out hue, out saturation, out luminance);
                 saturation *= this.amount;
                 color.SetHsl(hue, saturation, luminance);
                 return;
 
-            case ItemKind.Luminance:
+            case ColorTransformKind.Luminance:
                 ColorFormat.GetHsl(color.Red, color.Green, color.Blue, out hue, out saturation, out luminance);
                 luminance = this.amount;
                 color.SetHsl(hue, saturation, luminance);
                 return;
 
-            case ItemKind.LuminanceOffset:
+            case ColorTransformKind.LuminanceOffset:
                 ColorFormat.GetHsl(color.Red, color.Green, color.Blue, out hue, out saturation, out luminance);
                 luminance += this.amount;
                 color.SetHsl(hue, saturation, luminance);
                 return;
 
-            case ItemKind.LuminanceModulation:
+            case ColorTransformKind.LuminanceModulation:
                 ColorFormat.GetHsl(color.Red, color.Green, color.Blue, out hue, out saturation, out luminance);
                 luminance *= this.amount;
                 color.SetHsl(hue, saturation, luminance);
                 return;
 
-            case ItemKind.Red:
+            case ColorTransformKind.Red:
                 color.Red = this.amount;
                 return;
 
-            case ItemKind.RedOffset:
+            case ColorTransformKind.RedOffset:
                 color.Red = ColorFormat.Clamp(color.Red + this.amount, 0f, 1f);
                 return;
 
-            case ItemKind.RedModulation:
+            case ColorTransformKind.RedModulation:
                 color.Red = ColorFormat.Clamp(color.Red * this.amount, 0f, 1f);
                 return;
 
-            case ItemKind.Green:
+            case ColorTransformKind.Green:
                 color.Green = this.amount;
                 return;
 
-            case ItemKind.GreenOffset:
+            case ColorTransformKind.GreenOffset:
                 color.Green = ColorFormat.Clamp(color.Green + this.amount, 0f, 1f);
                 return;
 
-            case ItemKind.GreenModulation:
+            case ColorTransformKind.GreenModulation:
                 color.Green = ColorFormat.Clamp(color.Green * this.amount, 0f, 1f);
                 return;
 
-            case ItemKind.Blue:
+            case ColorTransformKind.Blue:
                 color.Blue = this.amount;
                 return;
 
-            case ItemKind.BlueOffset:
+            case ColorTransformKind.BlueOffset:
                 color.Blue = ColorFormat.Clamp(color.Blue + this.amount, 0f, 1f);
                 return;
 
-            case ItemKind.BlueModulation:
+            case ColorTransformKind.BlueModulation:
                 color.Blue = ColorFormat.Clamp(color.Blue * this.amount, 0f, 1f);
                 return;
 
-            case ItemKind.Gamma:
+            case ColorTransformKind.Gamma:
                 GammaEncode(ref color.Red, ref color.Green, ref color.Blue);
                 return;
 
-            case ItemKind.InverseGamma:
+            case ColorTransformKind.InverseGamma:
                 GammaDecode(ref color.Red, ref color.Green, ref color.Blue);
                 return;
 
@@ -259,7 +259,7 @@ internal struct ColorAdjustment
         {
             float min = 0f;
             float max = 0f;
-            if ((this.ColorModification >= ItemKind.Tint) && (((int)this.ColorModification) < ColorModificationList.GetLength(0)))
+            if ((this.ColorModification >= ColorTransformKind.Tint) && (((int)this.ColorModification) < ColorModificationList.GetLength(0)))
             {
                 min = ColorModificationList[(int)this.ColorModification, 0];
                 max = ColorModificationList[(int)this.ColorModification, 1];
@@ -272,7 +272,7 @@ internal struct ColorAdjustment
     {
         get
         {
-            return ((this.ColorModification >= ItemKind.Alpha) && (this.ColorModification <= ItemKind.AlphaModulation));
+            return ((this.ColorModification >= ColorTransformKind.Alpha) && (this.ColorModification <= ColorTransformKind.AlphaModulation));
         }
     }
 

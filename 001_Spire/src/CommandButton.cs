@@ -105,22 +105,22 @@ internal abstract class ElementCollectionBase : System.Collections.IEnumerable
         }
     }
 
-    public int Add(ItemKind kind, float amount)
+    public int Add(ColorTransformKind kind, float amount)
     {
         return Items.Add(new ColorAdjustment(kind, amount));
     }
 
-    public int Add(ItemKind kind)
+    public int Add(ColorTransformKind kind)
     {
         return Add(kind, 0f);
     }
 
-    public void Insert(int index, ItemKind kind, float amount)
+    public void Insert(int index, ColorTransformKind kind, float amount)
     {
         Items.Insert(index, new ColorAdjustment(kind, amount));
     }
 
-    public void Insert(int index, ItemKind kind)
+    public void Insert(int index, ColorTransformKind kind)
     {
         Insert(index, kind, 0f);
     }

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Text;
 using Spire.Presentation;
 using Spire.Presentation.Drawing;
-using Spire.Presentation.Drawing.ColorFormat;
+using static Spire.Presentation.Drawing.ColorFormat;
 using Spire.Presentation.Collections;
 
 

@@ -1,6 +1,6 @@
 using Spire.Presentation;
 using Spire.Presentation.Drawing;
-using Spire.Presentation.Drawing.ColorFormat;
+using static Spire.Presentation.Drawing.ColorFormat;
 
 internal class IdentityImageTransform : Spire.Presentation.Drawing.ImageTransformBase, IEffectNodeFactory
 {

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using Spire.Presentation;
 using Spire.Presentation.Drawing;
-using Spire.Presentation.Drawing.ColorFormat;
+using static Spire.Presentation.Drawing.ColorFormat;
 
 /// <summary>
 /// 线条格式类

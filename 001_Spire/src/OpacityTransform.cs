@@ -1,6 +1,6 @@
 using System;
 using System.Runtime.CompilerServices;
-using Spire.Presentation.Drawing.ColorFormat;
+using static Spire.Presentation.Drawing.ColorFormat;
 using Spire.Presentation.Collections;
 using Spire.Presentation.Drawing;
 using Spire.Presentation;

@@ -4,7 +4,7 @@ using Spire.Presentation;
 using Spire.Presentation.Collections;
 using Spire.Presentation.Drawing;
 
-using Spire.Presentation.Drawing.ColorFormat;
+using static Spire.Presentation.Drawing.ColorFormat;
 
 /// <summary>
 /// Represents an effect that scales the alpha channel of an image by a percentage.

@@ -1,7 +1,7 @@
 using System;
 using Spire.Presentation;
 using Spire.Presentation.Drawing;
-using Spire.Presentation.Drawing.ColorFormat;
+using static Spire.Presentation.Drawing.ColorFormat;
 
 internal sealed partial class ParagraphRenderer
 {

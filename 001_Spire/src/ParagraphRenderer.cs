@@ -3,7 +3,7 @@ using System.Drawing;
 using Spire.Presentation;
 using Spire.Presentation.Collections;
 using Spire.Presentation.Drawing;
-using Spire.Presentation.Drawing.ColorFormat;
+using static Spire.Presentation.Drawing.ColorFormat;
 
 internal sealed partial class ParagraphRenderer
 {

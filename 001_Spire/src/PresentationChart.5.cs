@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using Spire.Presentation;
 using Spire.Presentation.Charts;
 using Spire.Presentation.Drawing;
-using Spire.Presentation.Drawing.ColorFormat;
+using static Spire.Presentation.Drawing.ColorFormat;
 
 internal partial class PresentationChart : ChartElementBase, IChart
 {
