@@ -89,7 +89,7 @@ internal class LzwRecord : StreamSerializer
         throw new System.InvalidOperationException("Unsupported record kind.");
     }
 
-    internal override void __n5feceb66ffc86f38d952786c(RecordWriter writer)
+    internal override void WriteTo(RecordWriter writer)
     {
         writer.__n4e07408562bedb8b60ce05c1(Kind);
         writer.__n4e07408562bedb8b60ce05c1(Size);

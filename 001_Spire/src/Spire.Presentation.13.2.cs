@@ -380,7 +380,7 @@ internal partial class SlideLoader : StreamSerializer
 		reader.pui();
 	}
 
-	internal override void ApplyUnsupported(RecordWriter writer)
+	internal override void WriteTo(RecordWriter writer)
 	{
 		int key = 15;
 		throw new System.NotImplementedException(Spire.Presentation.Collections.AnimationEffectCollection.b("", key));

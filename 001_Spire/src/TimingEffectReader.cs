@@ -152,7 +152,7 @@ internal partial class TimingEffectReader : StreamSerializer
         }
     }
 
-    internal override void WriteAnimationHeader(RecordWriter writer)
+    internal override void WriteTo(RecordWriter writer)
     {
         writer.WriteUInt16(0);
         writer.WriteUInt16(1);
