@@ -345,6 +345,36 @@ namespace MellaRio.Core.Parser.Biff_Records
 		public virtual int SaveData(BinaryWriter writer, DataProvider provider, IEncryptor encryptor, int streamPosition) { return FillStream(writer, provider, encryptor, streamPosition); }
 		public virtual int Serialize(BinaryWriter writer, DataProvider provider, IEncryptor encryptor, int streamPosition) { return FillStream(writer, provider, encryptor, streamPosition); }
 		public virtual int FlushData(BinaryWriter writer, DataProvider provider, IEncryptor encryptor, int streamPosition) { return FillStream(writer, provider, encryptor, streamPosition); }
+		public virtual int __n5feceb66ffc86f38d952786c(BinaryWriter writer, DataProvider provider, IEncryptor encryptor, int streamPosition) { return FillStream(writer, provider, encryptor, streamPosition); }
+
+		/// <summary>
+		/// Prepares the record's data and length before it is written. The record classes name this step
+		/// __n5feceb66ffc86f38d952786c, InitializeLength or WriteBody: FillStream calls each name first,
+		/// and a class overrides one of them.
+		/// </summary>
+		public virtual void __n5feceb66ffc86f38d952786c(ExcelVersion version)
+		{
+		}
+
+		public virtual void InitializeLength(ExcelVersion version)
+		{
+		}
+
+		public virtual void WriteBody(ExcelVersion version)
+		{
+		}
+
+		/// <summary>Drops the state a record class keeps between uses; the base keeps none.</summary>
+		public virtual void Reset()
+		{
+		}
+
+		public virtual void ResetRecord()
+		{
+			Reset();
+		}
+
+		public virtual int GetMinimumRecordSize() { return MinimumRecordSize; }
 
 		/// <summary>
 		/// Writes the record (number, length, data) at the writer's position and returns the bytes
@@ -352,6 +382,9 @@ namespace MellaRio.Core.Parser.Biff_Records
 		/// </summary>
 		public virtual int FillStream(BinaryWriter writer, DataProvider provider, IEncryptor encryptor, int streamPosition)
 		{
+			__n5feceb66ffc86f38d952786c(ExcelVersion.Version97to2003);
+			InitializeLength(ExcelVersion.Version97to2003);
+			WriteBody(ExcelVersion.Version97to2003);
 			int size = GetStoreSize(ExcelVersion.Version97to2003);
 			provider.EnsureCapacity(size + 4);
 			m_iLength = size;
