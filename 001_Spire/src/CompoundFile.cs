@@ -1,4 +1,5 @@
 using System;
+using Spire.Presentation;
 using System.Collections;
 using System.Drawing;
 using System.IO;

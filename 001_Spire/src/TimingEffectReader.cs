@@ -1,4 +1,5 @@
 using System;
+using Spire.Presentation;
 using Spire.Presentation.Collections;
 
 internal partial class TimingEffectReader : StreamSerializer
