@@ -30,7 +30,8 @@ namespace MellaRio.Core.Parser.Biff_Records
 			"RecordLength", "FixedDataSize", "FixedLength", "GetSize", "GetFixedDataSize", "GetStoreSize5",
 			"GetStoreSize8", "GetStoreSize10", "GetStoreSize11", "GetStoreLength", "GetStoredLength",
 			"GetSizeForVersion", "GetRecordSizeForVersion", "GetStorageSize", "GetDefaultSize", "RecordDataSize",
-			"StructureSize", "DefaultLength", "atiq", "__n4e07408562bedb8b60ce05c1", "__n5feceb66ffc86f38d952786c"
+			"StructureSize", "DefaultLength", "atiq", "__n4e07408562bedb8b60ce05c1", "__n5feceb66ffc86f38d952786c",
+			"CalculateSize", "GetStoreSize9"
 		};
 
 		protected int m_iCode;
@@ -302,6 +303,8 @@ namespace MellaRio.Core.Parser.Biff_Records
 		public virtual int GetStoreSize8(ExcelVersion version) { return DefaultSize(); }
 		public virtual int GetStoreSize10(ExcelVersion version) { return DefaultSize(); }
 		public virtual int GetStoreSize11(ExcelVersion version) { return DefaultSize(); }
+		public virtual int GetStoreSize9(ExcelVersion version) { return DefaultSize(); }
+		public virtual int CalculateSize(ExcelVersion version) { return DefaultSize(); }
 		public virtual int GetStoreLength() { return DefaultSize(); }
 		public virtual int GetStoredLength() { return DefaultSize(); }
 		public virtual int GetSizeForVersion(ExcelVersion version) { return DefaultSize(); }
@@ -320,6 +323,8 @@ namespace MellaRio.Core.Parser.Biff_Records
 		public virtual int MinLength { get { return MinimumRecordSize; } }
 		public virtual int MinimumDataLength { get { return MinimumRecordSize; } }
 		public virtual int GetMinimumLength() { return MinimumRecordSize; }
+		public virtual int RecordId { get { return MinimumRecordSize; } }
+		public virtual int GetRecordId { get { return MinimumRecordSize; } }
 		public virtual int MaximumSize { get { return MaximumRecordSize; } }
 		public virtual int MaxLength { get { return MaximumRecordSize; } }
 		public virtual int MaxRecordSize { get { return MaximumRecordSize; } }
