@@ -1,0 +1,31 @@
+using System.IO;
+using MellaRio;
+using MellaRio.Core.Parser.Biff_Records;
+using MellaRio.Core.Parser.Biff_Records.Formula;
+using Xunit;
+
+namespace Enterprise.Tests.Part5
+{
+	// The BIFF record layer as the first commit's record and token classes use it (see README, 005).
+	public class RecordLayerTests
+	{
+		[Fact]
+		public void A_begin_record_is_written_as_its_number_and_a_zero_length()
+		{
+			MemoryStream stream = new MemoryStream();
+			int written = new ZeroLengthRecord().FillStream(new BinaryWriter(stream), new DataProvider(), null, 0);
+			Assert.Equal(4, written);
+			Assert.Equal(new byte[] { 0x33, 0x10, 0, 0 }, stream.ToArray());
+		}
+
+		[Fact]
+		public void A_boolean_token_is_written_as_its_code_and_value_and_read_back()
+		{
+			byte[] bytes = new BoolPtg(true).ToByteArray(ExcelVersion.Version97to2003);
+			Assert.Equal(new byte[] { 0x1D, 1 }, bytes);
+			BoolPtg read = new BoolPtg(new DataProvider(new byte[] { 0, 0x1D, 0 }), 1, ExcelVersion.Version97to2003);
+			Assert.Equal(FormulaToken.tBoolean, read.TokenCode);
+			Assert.False(read.Value);
+		}
+	}
+}
