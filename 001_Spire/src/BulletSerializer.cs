@@ -1,3 +1,4 @@
+using Spire.Presentation;
 internal class BulletSerializer
 {
     internal FillSerializer Fill;

@@ -1,3 +1,4 @@
+using static Spire.Presentation.Drawing.ColorFormat;
 using System.Drawing;
 using Spire.Presentation.Drawing;
 

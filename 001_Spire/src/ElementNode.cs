@@ -334,6 +334,7 @@ internal partial class ElementNode : XmlElement
     internal void dch(NamedIndexList names, string name, string ns, int value) { WriteRaw(name, ns, names.NameAt(value)); }
     internal void RemoveChildren(string name, string ns) { foreach (ElementNode child in FindElements(name, ns)) RemoveChild(child); }
     internal void RemoveTags(string name, string ns) { foreach (ElementNode child in FindElements(name, ns)) RemoveChild(child); }
+    internal void __nd4735e3a265e16eee03f5971(string name, string ns) { RemoveChildren(name, ns); }
 
 
     protected bool Matches(XmlNode node, string name, string ns)

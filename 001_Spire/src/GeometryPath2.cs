@@ -1,3 +1,4 @@
+using Spire.Presentation;
 using System.Collections;
 using System.Collections.Generic;
 

@@ -1,3 +1,4 @@
+using Spire.Presentation;
 using System.Runtime.CompilerServices;
 using Spire.Presentation.Collections;
 

@@ -213,24 +213,4 @@ internal partial class GeometryXmlWriter {
 			}
 		}
 	}
-	internal static string FormatReference(long reference, PackedField[] formulas, Spire.Presentation.ShapeAdjust[] adjusts, string[] names)
-	{
-		if (reference >= -27273042329600L)
-		{
-			if (reference > 27273042316900L)
-			{
-				if (reference == long.MaxValue)
-				{
-					return "";
-				}
-				return $"{TextLineFormatCollection.b("", 7)}{adjusts[reference - 27273042316900L - 1].bzr}";
-			}
-			return XmlConvert.ToString(reference);
-		}
-		if (reference > -27273042329612L)
-		{
-			return LabelNames[-27273042329601L - reference];
-		}
-		return $"{TextLineFormatCollection.b("", 7)}{Array.IndexOf(names, formulas[-27273042329612L - reference].Name())}";
-	}
 }

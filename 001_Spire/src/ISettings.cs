@@ -1,3 +1,4 @@
+using Spire.Presentation.Charts;
 using System.Web;
 using System.Xml.Serialization;
 

@@ -1,3 +1,4 @@
+using static Spire.Presentation.Drawing.ColorFormat;
 using Spire.Presentation;
 using System;
 using System.Drawing;

@@ -52,10 +52,10 @@ internal sealed class PackedField
         ExtraOffset = extra;
     }
 
-    internal PackedField(string name, ByteCode kind, long start, long end, long extra, bool flagged) :
+    internal PackedField(string name, ByteCode kind, long start, long end, long extra, bool flag) :
     this(name, kind, start, end, extra)
     {
-        Flagged = flagged;
+        Flagged = flag;
     }
 
 

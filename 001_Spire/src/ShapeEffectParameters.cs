@@ -1,3 +1,4 @@
+using Spire.Presentation;
 using System.Runtime.CompilerServices;
 
 internal class ShapeEffectParameters : RecordBase

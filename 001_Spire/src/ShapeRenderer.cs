@@ -1,3 +1,4 @@
+using Spire.Presentation;
 using System;
 using System.Collections;
 using System.Drawing;

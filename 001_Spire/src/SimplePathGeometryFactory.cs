@@ -18,7 +18,7 @@ internal class SimplePathGeometryFactory
 		{
 			0L, 0L, 10L, 10L, 0L, 10L, 10L, 0L, 5L, 0L,
 			5L, 10L
-		}, 10L, 10L, (ByteFlag)0, stroke: true, fill: false);
+		}, 10L, 10L, (ByteFlag)0, flag: true, flag2: false);
 		array3[1] = new GeometryPath(new ByteKind[5]
 		{
 			(ByteKind)1,
@@ -26,7 +26,7 @@ internal class SimplePathGeometryFactory
 			(ByteKind)2,
 			(ByteKind)2,
 			(ByteKind)0
-		}, new long[8] { 0L, 0L, 0L, 10L, 10L, 10L, 10L, 0L }, 10L, 10L, (ByteFlag)1, stroke: false, fill: true);
+		}, new long[8] { 0L, 0L, 0L, 10L, 10L, 10L, 10L, 0L }, 10L, 10L, (ByteFlag)1, flag: false, flag2: true);
 		return new GeometryXmlWriter(array, array2, null, null, array3, null, null);
 	}
 }

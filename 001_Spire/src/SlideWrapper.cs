@@ -1,3 +1,4 @@
+using Spire.Presentation;
 internal class SlideWrapper : Spire.Presentation.IActiveSlide
 {
     private Spire.Presentation.IActiveSlide ownerSlide;

@@ -1,3 +1,4 @@
+using Spire.Presentation;
 using System.Drawing;
 
 internal class CellRow : ISegmentInfo

@@ -1,3 +1,4 @@
+using Spire.Presentation;
 #region Using Directives
 
 using System;

@@ -1,7 +1,8 @@
-namespace Spire.Presentation
-{
+// (The static tables of GeometryXmlWriter, the class its other pieces declare in the global namespace.)
 	using Spire.Presentation.Collections;
 	using System;
+	using System.Xml;
+	using Spire.Presentation;
 
 	internal partial class GeometryXmlWriter
 	{
@@ -46,5 +47,24 @@ namespace Spire.Presentation
 		internal static readonly string[] LabelNames = new string[11] {TextLineFormatCollection.b("四", 0), TextLineFormatCollection.b("｜", 0), TextLineFormatCollection.b("°", 0), TextLineFormatCollection.b("１", 0), TextLineFormatCollection.b("}", 0), TextLineFormatCollection.b("万", 0), TextLineFormatCollection.b("十",
 			 0), TextLineFormatCollection.b("싸", 0), TextLineFormatCollection.b("갴", 0), TextLineFormatCollection.b("쁀", 0), TextLineFormatCollection.b("씸", 0)};
 		private static readonly EnumConverter FillSourceMap = new EnumConverter(new Enum[12] {(ByteFlag)0, ShapeElementFillSource.NoFill, (ByteFlag)1, ShapeElementFillSource.Shape, (ByteFlag)2, ShapeElementFillSource.Lighten, (ByteFlag)3, ShapeElementFillSource.LightenLess, (ByteFlag)4, ShapeElementFillSource.Darken, (ByteFlag)5, ShapeElementFillSource.DarkenLess});
+		internal static string FormatReference(long reference, PackedField[] formulas, Spire.Presentation.ShapeAdjust[] adjusts, string[] names)
+	{
+		if (reference >= -27273042329600L)
+		{
+			if (reference > 27273042316900L)
+			{
+				if (reference == long.MaxValue)
+				{
+					return "";
+				}
+				return $"{TextLineFormatCollection.b("", 7)}{adjusts[reference - 27273042316900L - 1].bzr}";
+			}
+			return XmlConvert.ToString(reference);
+		}
+		if (reference > -27273042329612L)
+		{
+			return LabelNames[-27273042329601L - reference];
+		}
+		return $"{TextLineFormatCollection.b("", 7)}{Array.IndexOf(names, formulas[-27273042329612L - reference].Name())}";
 	}
-}
+	}

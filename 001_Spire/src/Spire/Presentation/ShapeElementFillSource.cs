@@ -1,5 +1,4 @@
 using Spire.Presentation.Drawing;
-using Spire.Presentation.Drawing.Messages;
 
 namespace Spire.Presentation
 {
