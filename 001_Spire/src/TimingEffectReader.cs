@@ -1,4 +1,5 @@
 using System;
+using Spire.Presentation;
 using Spire.Presentation.Collections;
 
 internal partial class TimingEffectReader : StreamSerializer
@@ -152,7 +153,7 @@ internal partial class TimingEffectReader : StreamSerializer
         }
     }
 
-    internal override void WriteAnimationHeader(RecordWriter writer)
+    internal override void WriteTo(RecordWriter writer)
     {
         writer.WriteUInt16(0);
         writer.WriteUInt16(1);

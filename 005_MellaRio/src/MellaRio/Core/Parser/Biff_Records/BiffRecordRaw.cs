@@ -30,7 +30,8 @@ namespace MellaRio.Core.Parser.Biff_Records
 			"RecordLength", "FixedDataSize", "FixedLength", "GetSize", "GetFixedDataSize", "GetStoreSize5",
 			"GetStoreSize8", "GetStoreSize10", "GetStoreSize11", "GetStoreLength", "GetStoredLength",
 			"GetSizeForVersion", "GetRecordSizeForVersion", "GetStorageSize", "GetDefaultSize", "RecordDataSize",
-			"StructureSize", "DefaultLength", "atiq", "__n4e07408562bedb8b60ce05c1", "__n5feceb66ffc86f38d952786c"
+			"StructureSize", "DefaultLength", "atiq", "__n4e07408562bedb8b60ce05c1", "__n5feceb66ffc86f38d952786c",
+			"CalculateSize", "GetStoreSize9"
 		};
 
 		protected int m_iCode;
@@ -302,6 +303,8 @@ namespace MellaRio.Core.Parser.Biff_Records
 		public virtual int GetStoreSize8(ExcelVersion version) { return DefaultSize(); }
 		public virtual int GetStoreSize10(ExcelVersion version) { return DefaultSize(); }
 		public virtual int GetStoreSize11(ExcelVersion version) { return DefaultSize(); }
+		public virtual int GetStoreSize9(ExcelVersion version) { return DefaultSize(); }
+		public virtual int CalculateSize(ExcelVersion version) { return DefaultSize(); }
 		public virtual int GetStoreLength() { return DefaultSize(); }
 		public virtual int GetStoredLength() { return DefaultSize(); }
 		public virtual int GetSizeForVersion(ExcelVersion version) { return DefaultSize(); }
@@ -320,6 +323,8 @@ namespace MellaRio.Core.Parser.Biff_Records
 		public virtual int MinLength { get { return MinimumRecordSize; } }
 		public virtual int MinimumDataLength { get { return MinimumRecordSize; } }
 		public virtual int GetMinimumLength() { return MinimumRecordSize; }
+		public virtual int RecordId { get { return MinimumRecordSize; } }
+		public virtual int GetRecordId { get { return MinimumRecordSize; } }
 		public virtual int MaximumSize { get { return MaximumRecordSize; } }
 		public virtual int MaxLength { get { return MaximumRecordSize; } }
 		public virtual int MaxRecordSize { get { return MaximumRecordSize; } }
@@ -345,6 +350,36 @@ namespace MellaRio.Core.Parser.Biff_Records
 		public virtual int SaveData(BinaryWriter writer, DataProvider provider, IEncryptor encryptor, int streamPosition) { return FillStream(writer, provider, encryptor, streamPosition); }
 		public virtual int Serialize(BinaryWriter writer, DataProvider provider, IEncryptor encryptor, int streamPosition) { return FillStream(writer, provider, encryptor, streamPosition); }
 		public virtual int FlushData(BinaryWriter writer, DataProvider provider, IEncryptor encryptor, int streamPosition) { return FillStream(writer, provider, encryptor, streamPosition); }
+		public virtual int __n5feceb66ffc86f38d952786c(BinaryWriter writer, DataProvider provider, IEncryptor encryptor, int streamPosition) { return FillStream(writer, provider, encryptor, streamPosition); }
+
+		/// <summary>
+		/// Prepares the record's data and length before it is written. The record classes name this step
+		/// __n5feceb66ffc86f38d952786c, InitializeLength or WriteBody: FillStream calls each name first,
+		/// and a class overrides one of them.
+		/// </summary>
+		public virtual void __n5feceb66ffc86f38d952786c(ExcelVersion version)
+		{
+		}
+
+		public virtual void InitializeLength(ExcelVersion version)
+		{
+		}
+
+		public virtual void WriteBody(ExcelVersion version)
+		{
+		}
+
+		/// <summary>Drops the state a record class keeps between uses; the base keeps none.</summary>
+		public virtual void Reset()
+		{
+		}
+
+		public virtual void ResetRecord()
+		{
+			Reset();
+		}
+
+		public virtual int GetMinimumRecordSize() { return MinimumRecordSize; }
 
 		/// <summary>
 		/// Writes the record (number, length, data) at the writer's position and returns the bytes
@@ -352,6 +387,9 @@ namespace MellaRio.Core.Parser.Biff_Records
 		/// </summary>
 		public virtual int FillStream(BinaryWriter writer, DataProvider provider, IEncryptor encryptor, int streamPosition)
 		{
+			__n5feceb66ffc86f38d952786c(ExcelVersion.Version97to2003);
+			InitializeLength(ExcelVersion.Version97to2003);
+			WriteBody(ExcelVersion.Version97to2003);
 			int size = GetStoreSize(ExcelVersion.Version97to2003);
 			provider.EnsureCapacity(size + 4);
 			m_iLength = size;
