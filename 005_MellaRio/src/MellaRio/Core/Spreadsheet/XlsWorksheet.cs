@@ -7,7 +7,7 @@ namespace MellaRio.Core.Spreadsheet
 	/// Written from its callers (no file of the fragment holds it under any name): a worksheet of the
 	/// model. It keeps the cached results of its formula cells, the rows and columns they span
 	/// (one-based; -1 while the sheet is empty), its column widths, and its view
-	/// settings. Only the members whose types the part holds are written.
+	/// settings (as the readers set them). Only the members whose types the part holds are written.
 	/// </summary>
 	internal class XlsWorksheet : XlsWorksheetBase
 	{
@@ -41,6 +41,23 @@ namespace MellaRio.Core.Spreadsheet
 		public int BaseColumnWidth { get; set; }
 
 		public int Zoom { get; set; }
+
+		// The sheet view and sheet format settings the readers set and the writers read back.
+		public int ZoomScaleNormal { get; set; }
+		public int ZoomScalePageBreakView { get; set; }
+		public bool DisplayPageBreaks { get; set; }
+		public bool IsRightToLeft { get; set; }
+		public ExcelColors TabKnownColor { get; set; }
+		public int FirstVisibleRow { get; set; }
+		public int FirstVisibleColumn { get; set; }
+		public int VerticalSplit { get; set; }
+		public int HorizontalSplit { get; set; }
+		public int ActivePane { get; set; }
+		public int OutlineLevelRow { get; set; }
+		public int OutlineLevelColumn { get; set; }
+		public bool IsThickTop { get; set; }
+		public bool IsThickBottom { get; set; }
+		public bool CustomHeight { get; set; }
 
 		public void SetFormulaStringValue(int row, int column, string value) { SetFormulaValue(row, column, value); }
 		public void SetFormulaNumberValue(int row, int column, double value) { SetFormulaValue(row, column, value); }

@@ -28,6 +28,9 @@ namespace MellaRio.Core.Spreadsheet
 
 		public bool IsSaved { get; set; }
 
+		/// <summary>Whether the sheet's contents are protected.</summary>
+		public bool ProtectContents { get; set; }
+
 		public XlsWorkbook ParentWorkbook
 		{
 			get { return book; }
