@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 internal abstract class ColorListBase : ElementBase2
 {
-	internal ColorMode Mode;
+	internal ColorSource Mode;
 
 	internal TrioKind Trio;
 
@@ -34,8 +34,8 @@ internal abstract class ColorListBase : ElementBase2
 
 	internal override void Load(ElementNode A_0)
 	{
-		string mode = A_0.dcg(TextLineFormatCollection.b("剙匚劜勜匚劜", 17), TextLineFormatCollection.b("劙奍剘叝剘剘", 17), ColorMode.Clockwise.ToString());
-		Mode = (mode == ColorMode.Clockwise.ToString()) ? ColorMode.Clockwise : ColorMode.CounterClockwise;
+		string mode = A_0.dcg(TextLineFormatCollection.b("剙匚劜勜匚劜", 17), TextLineFormatCollection.b("劙奍剘叝剘剘", 17), ColorSource.Clockwise.ToString());
+		Mode = (mode == ColorSource.Clockwise.ToString()) ? ColorSource.Clockwise : ColorSource.CounterClockwise;
 		string text = A_0.dcg(TextLineFormatCollection.b("剙匚劜勜匚劜", 17), TextLineFormatCollection.b("劙奍剘叝剘剘", 17), null);
 		if (text == TextLineFormatCollection.b("剙匚剛双卙匛唚", 17))
 		{
@@ -63,7 +63,7 @@ internal abstract class ColorListBase : ElementBase2
 		string text = TextLineFormatCollection.b("剙匚劜勜匚劜", 10);
 		string text2 = TextLineFormatCollection.b("劙奍剘叝剘剘", 10);
 		string text3;
-		if (Mode == ColorMode.Clockwise)
+		if (Mode == ColorSource.Clockwise)
 		{
 			text3 = TextLineFormatCollection.b("剙匚剛双卙匛唚", 10);
 		}
