@@ -1,21 +1,7 @@
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-internal enum ImageFormat2
-{
-    ImageFormat0 = 0,
-    ImageFormat1 = 1,
-    ImageFormat22 = 2,
-    ImageFormat3 = 3,
-}
 
-internal enum FillMode2
-{
-    FillMode0 = 0,
-    FillMode1 = 1,
-    FillMode22 = 2,
-    FillMode3 = 3,
-}
 
 internal enum ChannelKind : sbyte
 {
@@ -72,39 +58,7 @@ internal enum PaintLayer
     PaintLayer15 = 15,
 }
 
-/// <summary>
-/// The base is uint, so a member can never be negative. Subtracting two members wraps around
-/// instead of going below zero.
-/// </summary>
-internal enum SortOrder : uint
-{
-    SortOrder0 = 0,
-    SortOrder1 = 1,
-    SortOrder2 = 2,
-    SortOrder3 = 3,
-    SortOrder4 = 4,
-    SortOrder5 = 5,
-    SortOrder6 = 6,
-    SortOrder7 = 7,
-    SortOrder8 = 8,
-    SortOrder9 = 9,
-    SortOrder10 = 10,
-    SortOrder11 = 11,
-    SortOrder12 = 12,
-    SortOrder13 = 13,
-    SortOrder14 = 14,
-    SortOrder15 = 15,
-    SortOrder16 = 16,
-}
 
-internal enum ZoomLevel : sbyte
-{
-    ZoomLevel0 = 0,
-    ZoomLevel1 = 1,
-    ZoomLevel2 = 2,
-    ZoomLevel3 = 3,
-    ZoomLevel4 = 4,
-}
 
 internal enum ScrollAxis : sbyte
 {
@@ -116,11 +70,6 @@ internal enum ScrollAxis : sbyte
     ScrollAxis5 = 5,
 }
 
-internal enum ToggleState : sbyte
-{
-    ToggleState0 = 0,
-    ToggleState1 = 1,
-}
 
 internal partial interface ITextStyle
 {
@@ -144,17 +93,6 @@ internal partial interface ITextStyle
     bool IsReadOnly();
 }
 
-/// <summary>
-/// The two handles are separate members of different types, so a caller that needs both must
-/// request each one.
-/// </summary>
-internal interface IPageSource
-{
-    [System.Runtime.CompilerServices.SpecialName]
-    ChartElement PrimaryHandle();
-    [System.Runtime.CompilerServices.SpecialName]
-    BrushOwner SecondaryHandle();
-}
 
 internal enum CellKind
 {
@@ -244,45 +182,6 @@ internal enum CellKind
     CellKind83 = 83,
 }
 
-/// <summary>
-/// These members follow the System.Drawing.Graphics members of the same names, so a Graphics-backed
-/// implementation can pass each call straight through. Changing PageUnit or Transform changes the
-/// units and coordinates of every measurement after it.
-/// </summary>
-internal partial interface ITextMeasure
-{
-    [System.Runtime.CompilerServices.SpecialName]
-    GraphicsUnit PageUnit();
-    [System.Runtime.CompilerServices.SpecialName]
-    void SetPageUnit(GraphicsUnit unit);
-    [System.Runtime.CompilerServices.SpecialName]
-    Matrix Transform();
-    [System.Runtime.CompilerServices.SpecialName]
-    void SetTransform(Matrix matrix);
-    RectangleF GetRegionBounds(Region region);
-    bool IsVisibleRegion(Region region);
-    /// <summary>
-    /// The result holds one Region per range set on the StringFormat, in the same order as those
-    /// ranges.
-    /// </summary>
-    Region[] MeasureCharacterRanges(string text, Font font, RectangleF layoutRect, StringFormat format);
-    SizeF MeasureString(string text, Font font);
-    SizeF MeasureString(string text, Font font, SizeF layoutArea);
-    SizeF MeasureString(string text, Font font, int width);
-    SizeF MeasureString(string text, Font font, PointF origin, StringFormat format);
-    SizeF MeasureString(string text, Font font, SizeF layoutArea, StringFormat format);
-    SizeF MeasureString(string text, Font font, int width, StringFormat format);
-    /// <summary>
-    /// charactersFitted and linesFilled report how much of the text fits in layoutArea. They are
-    /// out parameters, so every implementation must assign both before it returns.
-    /// </summary>
-    SizeF MeasureString(string text, Font font, SizeF layoutArea, StringFormat format, out int charactersFitted, out int linesFilled);
-    /// <summary>
-    /// After Reset, any PageUnit or Transform set earlier should not be assumed to remain in
-    /// effect.
-    /// </summary>
-    void Reset();
-}
 
 internal enum FillStyle3
 {
@@ -350,46 +249,12 @@ internal enum SnapMode
     SnapMode1 = 1,
 }
 
-/// <summary>
-/// The base is sbyte, so the values must stay within -128 to 127. DirectionNeg1 makes
-/// default(Direction2), which is 0, fall between the named values and not at the bottom.
-/// </summary>
-internal enum Direction2 : sbyte
-{
-    DirectionNeg1 = -1,
-    Direction0 = 0,
-    Direction1 = 1,
-    Direction22 = 2,
-}
 
 internal interface IValueSink
 {
     void SetValue(object value);
 }
 
-/// <summary>
-/// Options, Text, Font and ForeColor each have their own setter, and the order of the setter calls
-/// is not fixed by this contract.
-/// </summary>
-internal partial interface IStyledItem
-{
-    [System.Runtime.CompilerServices.SpecialName]
-    RunOptions Options();
-    [System.Runtime.CompilerServices.SpecialName]
-    void SetOptions(RunOptions options);
-    [System.Runtime.CompilerServices.SpecialName]
-    string Text();
-    [System.Runtime.CompilerServices.SpecialName]
-    void SetText(string text);
-    [System.Runtime.CompilerServices.SpecialName]
-    Font Font();
-    [System.Runtime.CompilerServices.SpecialName]
-    void SetFont(Font font);
-    [System.Runtime.CompilerServices.SpecialName]
-    Color ForeColor();
-    [System.Runtime.CompilerServices.SpecialName]
-    void SetForeColor(Color color);
-}
 
 /// <summary>
 /// Values 2 to 6 have no name. A cast from an int in that range succeeds silently, so checks must
@@ -465,24 +330,7 @@ internal enum TierLevel
     TierLevel24 = 24,
 }
 
-internal interface IPatternBrush
-{
-    [System.Runtime.CompilerServices.SpecialName]
-    BrushFactoryBase Factory();
-    [System.Runtime.CompilerServices.SpecialName]
-    IPictureFormat Background();
-    /// <summary>
-    /// Both colours and the hatch style are passed in one call, so the pattern never holds a new
-    /// foreground colour with an old background colour.
-    /// </summary>
-    void SetPattern(Color foreColor, Color backColor, HatchStyle hatchStyle);
-}
 
-internal enum ModeKind
-{
-    ModeKind0 = 0,
-    ModeKind1 = 1,
-}
 
 internal enum LevelKind2
 {
@@ -494,19 +342,6 @@ internal enum LevelKind2
 
 
 
-internal enum ErrorCode
-{
-    ErrorCode0 = 0,
-    ErrorCode1 = 1,
-    ErrorCode2 = 2,
-    ErrorCode3 = 3,
-    ErrorCode4 = 4,
-    ErrorCode5 = 5,
-    ErrorCode6 = 6,
-    ErrorCode7 = 7,
-    ErrorCode8 = 8,
-    ErrorCode9 = 9,
-}
 
 internal enum Quadrant
 {
@@ -535,12 +370,6 @@ internal enum GroupKind : sbyte
 
 
 
-internal enum EdgeKind
-{
-    EdgeKind0 = 0,
-    EdgeKind1 = 1,
-    EdgeKind2 = 2,
-}
 
 /// <summary>
 /// The base is sbyte, and default(Balance) is Balance0, the middle value, not BalanceNeg1.
