@@ -173,7 +173,6 @@ internal partial interface ITextMeasurer
     Matrix Transform();
     void SetTransform(Matrix matrix);
     Region[] MeasureCharacterRanges(string text, Font font, RectangleF layoutRect, StringFormat format);
-    SizeF MeasureString(string text, Font font);
     SizeF MeasureString(string text, Font font, SizeF layoutArea);
     SizeF MeasureString(string text, Font font, int width);
     SizeF MeasureString(string text, Font font, PointF origin, StringFormat format);
@@ -184,7 +183,6 @@ internal partial interface ITextMeasurer
     /// </summary>
     SizeF MeasureString(string text, Font font, SizeF layoutArea, StringFormat format, out int charactersFitted, out int linesFilled);
     void ReleaseResources();
-    float GetFontDescent(Font font);
 }
 
 /// <summary>
