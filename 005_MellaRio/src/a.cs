@@ -10,22 +10,6 @@ internal enum PrefixKind
     PrefixSecond
 }
 
-internal enum TextAlignment
-{
-    AlignLeft,
-    AlignCenter,
-    AlignRight,
-    AlignJustify
-}
-
-internal enum BorderStyle
-{
-    BorderNone,
-    BorderSolid,
-    BorderDashed,
-    BorderDotted
-}
-
 internal interface IItemSource
 {
     [System.Runtime.CompilerServices.SpecialName]
@@ -51,35 +35,6 @@ internal enum FillMode
     FillImage
 }
 
-internal enum ChartType
-{
-    ChartLine,
-    ChartBar,
-    ChartColumn,
-    ChartPie,
-    ChartArea,
-    ChartScatter,
-    ChartBubble,
-    ChartRadar,
-    ChartStock
-}
-
-internal enum SortDirection
-{
-    /// <summary>
-    /// Values are signed: ascending and descending are +1 and -1, so a sign can pick the order;
-    /// none is 0, the default of an unset field.
-    /// </summary>
-    SortDescending = -1,
-    SortAscending = 1,
-    SortNone = 0,
-    /// <summary>
-    /// Custom is 2, outside the -1..1 sign range, so code that multiplies by this value must treat
-    /// it on its own.
-    /// </summary>
-    SortCustom = 2
-}
-
 internal enum ShapeKind5
 {
     ShapeRectangle,
@@ -102,13 +57,6 @@ internal struct ShapeAnchor2
     public CellRange2 Range;
 }
 
-internal enum ExportFormat
-{
-    ExportPdf,
-    ExportImage,
-    ExportText
-}
-
 internal enum ZoomLevel
 {
     Zoom50,
@@ -124,36 +72,6 @@ internal enum ValidationMode
     ValidateNone,
     ValidateWarn,
     ValidateStrict
-}
-
-internal enum LegendPosition
-{
-    LegendTop,
-    LegendBottom,
-    LegendLeft,
-    LegendRight,
-    LegendOverlay,
-    LegendHidden
-}
-
-internal enum PageOrientation
-{
-    OrientationPortrait,
-    OrientationLandscape,
-    OrientationAuto,
-    OrientationMirror,
-    OrientationCustom
-}
-
-internal enum ErrorCode2
-{
-    /// <summary>
-    /// These three values are consecutive and sit just below the 16-bit signed maximum of 32767;
-    /// keep them distinct from ordinary small counts.
-    /// </summary>
-    ErrorLow = 32763,
-    ErrorMid = 32764,
-    ErrorHigh = 32765
 }
 
 /// <summary>
@@ -276,13 +194,6 @@ internal enum ImageQuality
     QualityHigh
 }
 
-internal enum SelectionMode
-{
-    SelectNone,
-    SelectSingle,
-    SelectMultiple
-}
-
 internal enum ReportLevel
 {
     LevelDebug,
@@ -290,16 +201,6 @@ internal enum ReportLevel
     LevelWarning,
     LevelError,
     LevelFatal
-}
-
-internal enum Direction
-{
-    /// <summary>
-    /// Forward and backward are +1 and -1 so the value can be added to an index as a step;
-    /// default(Direction) is 0, which names neither.
-    /// </summary>
-    DirectionForward = 1,
-    DirectionBackward = -1
 }
 
 internal enum ShapeLayer
@@ -317,47 +218,6 @@ internal enum BreakType
     BreakLine,
     BreakSection,
     BreakWord
-}
-
-internal enum ArrowStyle
-{
-    ArrowNone,
-    ArrowOpen,
-    ArrowClosed
-}
-
-internal enum ColorIndex
-{
-    Color0,
-    Color1,
-    Color2,
-    Color3,
-    Color4,
-    Color5,
-    Color6,
-    Color7,
-    Color8,
-    Color9,
-    Color10,
-    Color11,
-    Color12,
-    Color13,
-    Color14,
-    Color15,
-    Color16,
-    Color17,
-    Color18,
-    Color19,
-    Color20,
-    Color21,
-    Color22,
-    Color23,
-    Color24,
-    Color25,
-    Color26,
-    Color27,
-    Color28,
-    Color29
 }
 
 internal enum FontWeightKind
@@ -384,13 +244,6 @@ internal enum ByteUnit : byte
     UnitCentimeter,
     UnitMillimeter,
     UnitTwip
-}
-
-internal enum PrintScope
-{
-    PrintAll,
-    PrintSelection,
-    PrintRange
 }
 
 internal enum MergeMode
@@ -431,12 +284,4 @@ internal struct CellFlags
     public bool IsMerged;
 
     public bool IsSelected;
-}
-
-/// <summary>
-/// Implementers receive the whole list at once; the contract sets no rule for empty or null lists.
-/// </summary>
-internal interface IRecordWriter
-{
-    void WriteRecords(IList<IRecordStorage> records);
 }
