@@ -15,6 +15,8 @@ internal class DevanagariNumerals : FieldFormatter
 		/// <param name="A_0">The format string; its leading digits give the minimum width.</param>
 		/// <param name="A_1">The int value.</param>
 		/// <returns>The formatted string.</returns>
+		string FieldFormatter.__n5feceb66ffc86f38d952786c(string format, int value) { return Format(format, value); }
+
 		public string Format(string A_0, int A_1)
 		{
 			var result = new StringBuilder();

@@ -38,6 +38,8 @@ internal class HebrewNumberFormatter : INumberingFormatter
         }
     }
 
+    string FieldFormatter.__n5feceb66ffc86f38d952786c(string format, int value) { return ToHebrewNumeral(format, value); }
+
     public string ToHebrewNumeral(string format, int number)
     {
         StringBuilder stringBuilder = new StringBuilder();

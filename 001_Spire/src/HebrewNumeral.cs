@@ -45,6 +45,8 @@ internal class HebrewNumeral : IFieldFormatter
 		}
 	}
 
+	string FieldFormatter.__n5feceb66ffc86f38d952786c(string format, int value) { return FormatNumber(format, value); }
+
 	public string FormatNumber(string exitingStr, int num)
 	{
 		StringBuilder stringBuilder = new StringBuilder();

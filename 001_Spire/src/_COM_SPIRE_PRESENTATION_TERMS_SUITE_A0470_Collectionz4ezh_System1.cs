@@ -9,6 +9,8 @@ internal class ChineseNumberFormatter : FieldFormatter
 
 	private static char[] Units = new char[] { '十', '百', '千' };
 
+	string FieldFormatter.__n5feceb66ffc86f38d952786c(string format, int value) { return Format(format, value); }
+
 	public string Format(string format, int value)
 	{
 		StringBuilder builder = new StringBuilder();
