@@ -24,13 +24,6 @@ internal enum ViewMode3
     Item4
 }
 
-internal enum SortOrder
-{
-    Item0,
-    Item1,
-    Item2
-}
-
 internal enum ZoomLevel2
 {
     Item0,
@@ -262,15 +255,6 @@ internal enum TransferMode
     Item0,
     Item1,
     Item2
-}
-
-/// <summary>
-/// Item0 is 1 and Item1 is 2. 0 is unnamed.
-/// </summary>
-internal enum DirectionKind
-{
-    Item0 = 1,
-    Item1
 }
 
 internal enum LayoutStyle

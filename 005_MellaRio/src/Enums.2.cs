@@ -105,19 +105,6 @@ internal enum CodeKind : int
     Value1014 = 1014,
 }
 
-internal enum StateKind : int
-{
-    Value0 = 0,
-    Value1 = 1,
-    Value2 = 2,
-    Value3 = 3,
-    Value4 = 4,
-    Value5 = 5,
-    Value6 = 6,
-    Value7 = 7,
-    Value8 = 8,
-}
-
 internal enum PropertyKind : int
 {
     Value0 = 0,
@@ -152,16 +139,6 @@ internal enum PropertyKind : int
     Value29 = 29,
 }
 
-internal enum CellAlignment : int
-{
-    Value0 = 0,
-    Value1 = 1,
-    Value2 = 2,
-    Value3 = 3,
-    Value4 = 4,
-    Value5 = 5,
-}
-
 internal enum ModeKind : int
 {
     Value0 = 0,
@@ -179,22 +156,6 @@ internal enum ScalarKind : int
     Value2 = 2,
     Value3 = 3,
     Value4 = 4,
-}
-
-[System.Flags]
-internal enum OptionFlags : int
-{
-    Value0 = 0,
-    Value3 = 3,
-    Value7 = 7,
-    Value8 = 8,
-    Value11 = 11,
-    Value12 = 12,
-    Value22 = 22,
-    Value30 = 30,
-    Value31 = 31,
-    Value64 = 64,
-    Value4096 = 4096,
 }
 
 internal enum CharsetCode : int
@@ -276,41 +237,11 @@ internal enum ValueKind7 : int
     Value8 = 8,
 }
 
-internal enum FormatKind : int
-{
-    Value2 = 2,
-    Value3 = 3,
-    Value4 = 4,
-    Value5 = 5,
-    Value6 = 6,
-    Value7 = 7,
-    Value8 = 8,
-    Value9 = 9,
-    Value10 = 10,
-    Value11 = 11,
-    Value12 = 12,
-    Value13 = 13,
-    Value14 = 14,
-    Value15 = 15,
-    Value16 = 16,
-    Value17 = 17,
-    Value18 = 18,
-    Value19 = 19,
-}
-
 internal enum ValueKind8 : int
 {
     Value0 = 0,
     Value1 = 1,
     Value2 = 2,
-}
-
-internal enum DirectionKind : int
-{
-    Value0 = 0,
-    Value1 = 1,
-    Value2 = 2,
-    Value3 = 3,
 }
 
 internal enum LabelPosition4 : int
@@ -329,36 +260,12 @@ internal enum LineStyle4 : int
     Value3 = 3,
 }
 
-internal enum LevelKind : int
-{
-    Value1 = 1,
-    Value2 = 2,
-    Value3 = 3,
-    Value4 = 4,
-}
-
 internal enum LayoutMode2 : int
 {
     Value0 = 0,
     Value1 = 1,
     Value2 = 2,
     Value3 = 3,
-}
-
-internal enum PaletteIndex : int
-{
-    Value0 = 0,
-    Value1 = 1,
-    Value2 = 2,
-    Value3 = 3,
-    Value4 = 4,
-    Value5 = 5,
-    Value6 = 6,
-    Value7 = 7,
-    Value8 = 8,
-    Value9 = 9,
-    Value10 = 10,
-    Value11 = 11,
 }
 
 internal enum CellFlags4 : int

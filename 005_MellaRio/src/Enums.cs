@@ -397,13 +397,6 @@ internal enum ExportFlags : int
     Default = 1073741835,
 }
 
-internal enum ColorMode : int
-{
-    Color = 0,
-    Grayscale = 1,
-    BlackAndWhite = 2,
-}
-
 /// <summary>
 /// Members are declared out of numeric order; the numeric value is what counts, and 0 through 13
 /// are all present.
