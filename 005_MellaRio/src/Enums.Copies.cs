@@ -1,6 +1,6 @@
-// Other versions of enums that Enums.2.cs, Enums.cs and 01-159.cs repeated, whose value names no caller
-// uses: the versions their callers name stand in their own files or in Enums.cs. Moved here unchanged;
-// listed in Copies.props.
+// Other versions of enums that Enums.2.cs, Enums.cs, 01-159.cs and index.cs repeated, whose value names no caller
+// uses (index.cs's PaperSize2: 4 uses, against 44 of PaperSize2.cs): the versions their callers name stand in
+// their own files or in Enums.cs. Moved here unchanged; listed in Copies.props.
 using System;
 
 // from Enums.2.cs
@@ -120,4 +120,15 @@ internal enum DirectionKind
 {
     Item0 = 1,
     Item1
+}
+
+// from index.cs
+internal enum PaperSize2
+{
+Default = 0,
+Letter = 1,
+Legal = 2,
+A3 = 3,
+A4 = 4,
+A5 = 5
 }

@@ -385,15 +385,6 @@ void SetAlignment(TextAlignment alignment);
 void EndStyle(TextAlignment alignment);
 }
 internal delegate MellaRio.Core.Parser.Biff_Records.BiffRecordRaw[] BiffRecordGetter();
-internal enum PaperSize2
-{
-Default = 0,
-Letter = 1,
-Legal = 2,
-A3 = 3,
-A4 = 4,
-A5 = 5
-}
 /// <summary>
 /// The members up to Flag49 are plain codes, not single bits. For example, Flag1 | Flag2 equals
 /// Flag3, and HasFlag(Flag0) is always true. Compare these members for equality.
