@@ -1,12 +1,3 @@
-internal enum ValueKind6 : int
-{
-    Kind0 = 0,
-    Kind1 = 1,
-    Kind2 = 2,
-    Kind3 = 3,
-    MaxValue = 2147483647,
-}
-
 internal enum BarVariant : int
 {
     Plain = 0,
@@ -79,18 +70,6 @@ internal enum StepKind : int
     Step4 = 4,
     Step5 = 5,
     Step6 = 6,
-}
-
-internal enum ColorIndex : int
-{
-    Color0 = 0,
-    Color1 = 1,
-    Color2 = 2,
-    Color3 = 3,
-    Color4 = 4,
-    Color5 = 5,
-    Color6 = 6,
-    Color7 = 7,
 }
 
 internal enum PatternKind2 : int

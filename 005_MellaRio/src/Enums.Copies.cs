@@ -1,4 +1,4 @@
-// Other versions of enums that Enums.2.cs, Enums.cs, 01-159.cs and index.cs repeated, whose value names no caller
+// Other versions of enums that Enums.2.cs, Enums.cs, Enums.3.cs, 01-159.cs and index.cs repeated, whose value names no caller
 // uses (index.cs's PaperSize2: 4 uses, against 44 of PaperSize2.cs): the versions their callers name stand in
 // their own files or in Enums.cs. Moved here unchanged; listed in Copies.props.
 using System;
@@ -131,4 +131,26 @@ Legal = 2,
 A3 = 3,
 A4 = 4,
 A5 = 5
+}
+
+// from Enums.3.cs
+internal enum ValueKind6 : int
+{
+    Kind0 = 0,
+    Kind1 = 1,
+    Kind2 = 2,
+    Kind3 = 3,
+    MaxValue = 2147483647,
+}
+
+internal enum ColorIndex : int
+{
+    Color0 = 0,
+    Color1 = 1,
+    Color2 = 2,
+    Color3 = 3,
+    Color4 = 4,
+    Color5 = 5,
+    Color6 = 6,
+    Color7 = 7,
 }
