@@ -1,0 +1,11 @@
+// The renderer's chart model stands under several names in its users' files: one class each.
+// AxisScale, AxisScale2 and AxisRange are ValueAxis (an axis: its range, scale, labels and format);
+// ChartModel is ChartModel2 (a chart: its series, axes and layout); ChartSeries3 is ChartSeries2 (a series:
+// its points and format); DataPoint2 and DataPoint3 are DataPoint (a point's value and its placed box).
+global using AxisScale = ValueAxis;
+global using AxisScale2 = ValueAxis;
+global using AxisRange = ValueAxis;
+global using ChartModel = ChartModel2;
+global using ChartSeries3 = ChartSeries2;
+global using DataPoint2 = DataPoint;
+global using DataPoint3 = DataPoint;

@@ -1,0 +1,593 @@
+// An axis of the renderer's chart model (also named AxisScale, AxisScale2 and AxisRange by its users, see
+// GlobalUsings.Chart.cs): it holds its range (minimum, maximum, units), its scale and its label and line settings.
+// Written from its callers: each value is kept in a field, read by its getter and written by its setter under the
+// names the callers use; a value that nothing sets keeps its default.
+internal partial class ValueAxis
+{
+    private System.Collections.ArrayList _categories = new System.Collections.ArrayList();
+    private bool _crossesAtMax;
+    private bool _crossesAtMaximum;
+    private bool _forcesBetweenTicks;
+    private int _axisGroup;
+    private AxisKind _axisKind;
+    private int _axisType;
+    private PairedIndex _baseUnit;
+    private double _baseValue;
+    private PairedIndex _categoryIndex;
+    private SeriesRange _categoryRange;
+    private int _categoryType;
+    private ChartModel2 _chart;
+    private ChartKind _chartKind;
+    private ChartModel2 _chartModel;
+    private Weekday _chartType;
+    private double _computedMajorUnit;
+    private double _computedMax;
+    private double _computedMin;
+    private double _computedMinorUnit;
+    private ValueKind _crossKind;
+    private double _crossValue;
+    private double _crossesAt;
+    private SeriesRange _dateRange;
+    private ValueKind _defaultCrossKind;
+    private AxisDirection _direction;
+    private double _displayUnit;
+    private int _firstIndex;
+    private float _height;
+    private PairedIndex _indexMap;
+    private System.Collections.ArrayList _items = new System.Collections.ArrayList();
+    private ChartKind _kind;
+    private int _labelInterval;
+    private ChartKind _labelKind;
+    private int _labelSkip;
+    private int _lastIndex;
+    private int _majorInterval;
+    private LayoutMode _majorTickMark;
+    private LayoutMode _majorTickMode;
+    private int _majorUnit;
+    private SeriesRange _majorUnitScale;
+    private float _max;
+    private double _maxValue;
+    private int _maximum;
+    private double _maximumValue;
+    private int _min;
+    private double _minValue;
+    private int _minimum;
+    private int _minorInterval;
+    private LayoutMode _minorTickMark;
+    private LayoutMode _minorTickMode;
+    private int _minorUnit;
+    private SeriesRange _minorUnitScale;
+    private float _origin;
+    private PairedIndex _pairedIndex;
+    private Weekday _placement;
+    private int _primaryLevel;
+    private SeriesRange _range;
+    private double _scale;
+    private int _secondaryLevel;
+    private SeriesRange _seriesRange;
+    private double _stepFactor;
+    private TextFormat _textFormat;
+    private double _tickInterval;
+    private ChartKind _tickLabelKind;
+    private int _tickLabelSkip;
+    private PairedIndex _tickMark;
+    private double _tickMarkInterval;
+    private LayoutMode _tickMarkMode;
+    private float _tickMarkSkip;
+    private float _tickSpacing;
+    private int _tickUnit;
+    private double _unitScale;
+    private float _unitStep;
+    private bool _crossBetween;
+    private bool _offsetCategories;
+    private bool _title;
+    private bool _ignoresItemLabels;
+    private bool _autoMajor;
+    private bool _autoMajorUnit;
+    private bool _autoMax;
+    private bool _autoMaximum;
+    private bool _autoMin;
+    private bool _autoMinimum;
+    private bool _autoMinor;
+    private bool _autoMinorUnit;
+    private bool _autoScale;
+    private bool _autoScaled;
+    private bool _betweenCategories;
+    private bool _betweenTickMarks;
+    private bool _betweenTicks;
+    private bool _centered;
+    private bool _deleted;
+    private bool _empty;
+    private bool _hidden;
+    private bool _inverted;
+    private bool _logScale;
+    private bool _logarithmic;
+    private bool _majorUnitAuto;
+    private bool _maxAuto;
+    private bool _maximumAuto;
+    private bool _minAuto;
+    private bool _minimumAuto;
+    private bool _minorUnitAuto;
+    private bool _mirrored;
+    private bool _opposite;
+    private bool _reverseOrder;
+    private bool _reversed;
+    private bool _reversedOrder;
+    private bool _shown;
+    private bool _timeScale;
+    private bool _visible;
+    private float _labelAreaHeight;
+    private float _labelAreaWidth;
+    private float _labelHeight;
+    private System.Collections.ArrayList _labelIndices = new System.Collections.ArrayList();
+    private float _labelOffset;
+    private int _labelPosition;
+    private int _labelSide;
+    private float _labelWidth;
+    private System.Collections.ArrayList _labels = new System.Collections.ArrayList();
+    private float _levelGap;
+    private float _levelSpacing;
+    private int _position;
+    private int _tickLabelPosition;
+    private System.Collections.ArrayList _tickValues = new System.Collections.ArrayList();
+    private System.Collections.ArrayList _values = new System.Collections.ArrayList();
+    private float _verticalLabelHeight;
+    private float _verticalLabelWidth;
+    private bool ___n19581e27de7ced00ff1ce50b;
+    private bool ___n2c624232cdd221771294dfbb;
+    private bool ___n35135aaa6cc23891b40cb3f3;
+    private LayoutMode ___n3fdba35f04dc8c462986c992;
+    private LayoutMode ___n4523540f1504cd17100c4835;
+    private double ___n4a44dc15364204a80fe80e90;
+    private double ___n4b227777d4dd1fc61c6f884f;
+    private AxisKind ___n4e07408562bedb8b60ce05c1;
+    private int ___n4ec9599fc203d176a301536c;
+    private bool ___n4fc82b26aecb47d2868c4efb;
+    private float ___n535fa30d7e25dd8a49f15367;
+    private bool ___n59e19706d51d39f66711c265;
+    private bool ___n5feceb66ffc86f38d952786c;
+    private bool ___n624b60c58c9d8bfb6ff1886c;
+    private bool ___n670671cd97404156226e5079;
+    private ChartKind ___n6f4b6612125fb3a0daecd279;
+    private int ___n785f3ec7eb32f30b90cd0fcf;
+    private int ___n8527a891e224136950ff32ca;
+    private int ___n9400f1b21cb527d7fa3d3eab;
+    private int ___nb17ef6d19c7a5b1ee83b907c;
+    private double ___nb7a56873cd771f2c446d369b;
+    private bool ___nc2356069e9d1e79ca9243781;
+    private double ___nd4735e3a265e16eee03f5971;
+    private double ___ne629fa6598d732768f7c726b;
+    private bool ___ne7f6c011776e8db7cd330b54;
+    private int ___nf5ca38f748a1d6eaf726b8a4;
+    private float _ahwv;
+    private float _ahww;
+    private float _ahwx;
+    private float _ahwy;
+    private float _ahwz;
+    private int _ahxa;
+    private float _ahxb;
+    private float _ahxc;
+    private float _ahxd;
+    private float _ahxe;
+    private float _ahxf;
+    private int _ahxg;
+    private System.Collections.ArrayList _ahxh = new System.Collections.ArrayList();
+    private int _ahxi;
+    private LineJoin _ahxk;
+    private double _ahxl;
+    private ChartModel2 _ahxq;
+    private Weekday _ahxr;
+    private ChartModel2 _ahxw;
+    private AxisKind _ahxx;
+    private double _ahxy;
+    private double _ahye;
+    private double _ahyf;
+    private double _ahyg;
+    private System.Drawing.Rectangle _athi;
+    private System.Drawing.Rectangle _athj;
+    private int _atia;
+    private int _atib;
+    private int _atic;
+    private int _atid;
+    private bool _atii;
+    private float _pcc;
+    private float _pcd;
+    private float _pce;
+    private float _pcf;
+    private float _pcg;
+    private float _pch;
+    private System.Collections.ArrayList _pci = new System.Collections.ArrayList();
+    private int _pcj;
+    private bool _pck;
+    private bool _pcl;
+    private int _pcm;
+    private bool _pco;
+    private ChartModel2 _pcx;
+    private int _pcy;
+    private int _pdb;
+    private double _pdf;
+    private double _pdg;
+    private double _pdh;
+    private double _pdi;
+    private double _pdj;
+    private double _pdk;
+    private float _twg;
+    private float _twh;
+    private float _twi;
+    private float _twj;
+    private System.Collections.ArrayList _twm = new System.Collections.ArrayList();
+    private int _txc;
+    private double _txg;
+    private double _txh;
+
+    internal SeriesRange BaseUnit() => default;
+    internal System.Collections.ArrayList Categories { get => _categories; set => _categories = value; }
+    internal double ConvertValue(double a0) => default;
+    internal bool CrossesAtMax { get => _crossesAtMax; set => _crossesAtMax = value; }
+    internal bool CrossesAtMaximum { get => _crossesAtMaximum; set => _crossesAtMaximum = value; }
+    internal bool ForcesBetweenTicks() => _forcesBetweenTicks;
+    internal double FromLogScale(double a0) => default;
+    internal double FromScale(double a0) => default;
+    internal object GetAxis() => default;
+    internal int GetAxisGroup() => _axisGroup;
+    internal AxisKind GetAxisKind() => _axisKind;
+    internal object GetAxisLine() => default;
+    internal object GetAxisPosition() => default;
+    internal int GetAxisType() => _axisType;
+    internal object GetBaseTimeUnit() => default;
+    internal PairedIndex GetBaseUnit() => _baseUnit;
+    internal double GetBaseValue() => _baseValue;
+    internal object GetCalendar() => default;
+    internal object GetCanvas() => default;
+    internal PairedIndex GetCategoryIndex() => _categoryIndex;
+    internal SeriesRange GetCategoryRange() => _categoryRange;
+    internal int GetCategoryType() => _categoryType;
+    internal ChartModel2 GetChart() => _chart;
+    internal object GetChartData() => default;
+    internal object GetChartGroup() => default;
+    internal ChartKind GetChartKind() => _chartKind;
+    internal ChartModel2 GetChartModel() => _chartModel;
+    internal Weekday GetChartType() => _chartType;
+    internal double GetComputedMajorUnit() => _computedMajorUnit;
+    internal double GetComputedMax() => _computedMax;
+    internal double GetComputedMin() => _computedMin;
+    internal double GetComputedMinorUnit() => _computedMinorUnit;
+    internal ValueKind GetCrossKind() => _crossKind;
+    internal object GetCrossMode() => default;
+    internal object GetCrossPosition() => default;
+    internal double GetCrossValue() => _crossValue;
+    internal object GetCrosses() => default;
+    internal double GetCrossesAt() => _crossesAt;
+    internal object GetData() => default;
+    internal object GetDataSource() => default;
+    internal SeriesRange GetDateRange() => _dateRange;
+    internal ValueKind GetDefaultCrossKind() => _defaultCrossKind;
+    internal AxisDirection GetDirection() => _direction;
+    internal double GetDisplayUnit() => _displayUnit;
+    internal object GetDisplayUnitLabel() => default;
+    internal object GetDisplayUnits() => default;
+    internal int GetFirstIndex() => _firstIndex;
+    internal float GetHeight() => _height;
+    internal PairedIndex GetIndexMap() => _indexMap;
+    internal System.Collections.ArrayList GetItems() => _items;
+    internal ChartKind GetKind() => _kind;
+    internal object GetLabelAnchor() => default;
+    internal object GetLabelFormat() => default;
+    internal int GetLabelInterval() => _labelInterval;
+    internal ChartKind GetLabelKind() => _labelKind;
+    internal object GetLabelOrientation() => default;
+    internal object GetLabelPosition() => default;
+    internal object GetLabelShape() => default;
+    internal int GetLabelSkip() => _labelSkip;
+    internal object GetLabelStyle() => default;
+    internal int GetLastIndex() => _lastIndex;
+    internal object GetLineFormat() => default;
+    internal object GetLinePath() => default;
+    internal object GetLinePen() => default;
+    internal object GetLineStroke() => default;
+    internal object GetLineStyle() => default;
+    internal object GetMajorGridLines() => default;
+    internal object GetMajorGridlines() => default;
+    internal int GetMajorInterval() => _majorInterval;
+    internal LayoutMode GetMajorTickMark() => _majorTickMark;
+    internal LayoutMode GetMajorTickMode() => _majorTickMode;
+    internal object GetMajorTimeUnit() => default;
+    internal int GetMajorUnit() => _majorUnit;
+    internal SeriesRange GetMajorUnitScale() => _majorUnitScale;
+    internal object GetMajorUnitType() => default;
+    internal float GetMax() => _max;
+    internal double GetMaxValue() => _maxValue;
+    internal int GetMaximum() => _maximum;
+    internal object GetMaximumCrossMode() => default;
+    internal double GetMaximumValue() => _maximumValue;
+    internal int GetMin() => _min;
+    internal double GetMinValue() => _minValue;
+    internal int GetMinimum() => _minimum;
+    internal object GetMinorGridLines() => default;
+    internal object GetMinorGridlines() => default;
+    internal int GetMinorInterval() => _minorInterval;
+    internal LayoutMode GetMinorTickMark() => _minorTickMark;
+    internal LayoutMode GetMinorTickMode() => _minorTickMode;
+    internal object GetMinorTimeUnit() => default;
+    internal int GetMinorUnit() => _minorUnit;
+    internal SeriesRange GetMinorUnitScale() => _minorUnitScale;
+    internal object GetMinorUnitType() => default;
+    internal object GetOrientation() => default;
+    internal float GetOrigin() => _origin;
+    internal object GetOverflowMode() => default;
+    internal object GetOwner() => default;
+    internal PairedIndex GetPairedIndex() => _pairedIndex;
+    internal object GetParent() => default;
+    internal object GetPath() => default;
+    internal Weekday GetPlacement() => _placement;
+    internal object GetPlotArea() => default;
+    internal object GetPosition() => default;
+    internal object GetPrimaryIndex() => default;
+    internal int GetPrimaryLevel() => _primaryLevel;
+    internal SeriesRange GetRange() => _range;
+    internal object GetRenderer() => default;
+    internal double GetScale() => _scale;
+    internal object GetSecondaryIndex() => default;
+    internal int GetSecondaryLevel() => _secondaryLevel;
+    internal SeriesRange GetSeriesRange() => _seriesRange;
+    internal double GetStepFactor() => _stepFactor;
+    internal object GetTextBody() => default;
+    internal TextFormat GetTextFormat() => _textFormat;
+    internal object GetTextOverflow() => default;
+    internal object GetTextProperties() => default;
+    internal object GetTextStyle() => default;
+    internal double GetTickInterval() => _tickInterval;
+    internal object GetTickLabelFormat() => default;
+    internal ChartKind GetTickLabelKind() => _tickLabelKind;
+    internal object GetTickLabelPosition() => default;
+    internal int GetTickLabelSkip() => _tickLabelSkip;
+    internal object GetTickLine() => default;
+    internal PairedIndex GetTickMark() => _tickMark;
+    internal double GetTickMarkInterval() => _tickMarkInterval;
+    internal LayoutMode GetTickMarkMode() => _tickMarkMode;
+    internal float GetTickMarkSkip() => _tickMarkSkip;
+    internal float GetTickSpacing() => _tickSpacing;
+    internal int GetTickUnit() => _tickUnit;
+    internal object GetTitle() => default;
+    internal object GetTitleInfo() => default;
+    internal double GetUnitScale() => _unitScale;
+    internal float GetUnitStep() => _unitStep;
+    internal object GetWidth() => default;
+    internal bool HasCrossBetween() => _crossBetween;
+    internal bool HasMaximum() => default;
+    internal bool HasMinimum() => default;
+    internal bool HasOffsetCategories() => _offsetCategories;
+    internal bool HasTitle() => _title;
+    internal bool IgnoresItemLabels() => _ignoresItemLabels;
+    internal bool IsAutoMajor() => _autoMajor;
+    internal bool IsAutoMajorUnit() => _autoMajorUnit;
+    internal bool IsAutoMax() => _autoMax;
+    internal bool IsAutoMaximum() => _autoMaximum;
+    internal bool IsAutoMin() => _autoMin;
+    internal bool IsAutoMinimum() => _autoMinimum;
+    internal bool IsAutoMinor() => _autoMinor;
+    internal bool IsAutoMinorUnit() => _autoMinorUnit;
+    internal bool IsAutoScale() => _autoScale;
+    internal bool IsAutoScaled() => _autoScaled;
+    internal bool IsBetweenCategories() => _betweenCategories;
+    internal bool IsBetweenTickMarks() => _betweenTickMarks;
+    internal bool IsBetweenTicks() => _betweenTicks;
+    internal bool IsCentered() => _centered;
+    internal bool IsCrossBetween() => _crossBetween;
+    internal bool IsDeleted() => _deleted;
+    internal bool IsEmpty() => _empty;
+    internal bool IsHidden() => _hidden;
+    internal bool IsInverted { get => _inverted; set => _inverted = value; }
+    internal bool IsLogScale() => _logScale;
+    internal bool IsLogarithmic() => _logarithmic;
+    internal bool IsMajorUnitAuto() => _majorUnitAuto;
+    internal bool IsMaxAuto() => _maxAuto;
+    internal bool IsMaximumAuto() => _maximumAuto;
+    internal bool IsMinAuto() => _minAuto;
+    internal bool IsMinimumAuto() => _minimumAuto;
+    internal bool IsMinorUnitAuto() => _minorUnitAuto;
+    internal bool IsMirrored { get => _mirrored; set => _mirrored = value; }
+    internal bool IsOpposite { get => _opposite; set => _opposite = value; }
+    internal bool IsReverseOrder() => _reverseOrder;
+    internal bool IsReversed() => _reversed;
+    internal bool IsReversedOrder() => _reversedOrder;
+    internal bool IsShown() => _shown;
+    internal bool IsTimeScale() => _timeScale;
+    internal object IsValueAxis() => default;
+    internal bool IsVisible() => _visible;
+    internal float LabelAreaHeight { get => _labelAreaHeight; set => _labelAreaHeight = value; }
+    internal float LabelAreaWidth { get => _labelAreaWidth; set => _labelAreaWidth = value; }
+    internal float LabelHeight { get => _labelHeight; set => _labelHeight = value; }
+    internal System.Collections.ArrayList LabelIndices { get => _labelIndices; set => _labelIndices = value; }
+    internal float LabelOffset { get => _labelOffset; set => _labelOffset = value; }
+    internal int LabelPosition { get => _labelPosition; set => _labelPosition = value; }
+    internal int LabelSide { get => _labelSide; set => _labelSide = value; }
+    internal object LabelValues { get; set; }
+    internal float LabelWidth { get => _labelWidth; set => _labelWidth = value; }
+    internal System.Collections.ArrayList Labels { get => _labels; set => _labels = value; }
+    internal float LevelGap { get => _levelGap; set => _levelGap = value; }
+    internal float LevelSpacing { get => _levelSpacing; set => _levelSpacing = value; }
+    internal bool LogScale() => _logScale;
+    internal bool LogScale(double a0) => default;
+    internal object MajorTimeUnit() => default;
+    internal int MajorUnit() => _majorUnit;
+    internal float Max() => _max;
+    internal float MaxValue { get; set; }
+    internal int Maximum() => _maximum;
+    internal int Min() => _min;
+    internal double MinValue { get => _minValue; set => _minValue = value; }
+    internal int Minimum() => _minimum;
+    internal double MinorUnit { get; set; }
+    internal int Position { get => _position; set => _position = value; }
+    internal object ScaleMajorUnit { get; set; }
+    internal object ScaleMaximum { get; set; }
+    internal object ScaleMinimum { get; set; }
+    internal object ScaleMinorUnit { get; set; }
+    internal double ScaleValue(double a0) => default;
+    internal void SetAutoMajor(bool a0) => _autoMajor = a0;
+    internal void SetAutoMajorUnit(bool a0) => _autoMajorUnit = a0;
+    internal void SetAutoMax(bool a0) => _autoMax = a0;
+    internal void SetAutoMin(bool a0) => _autoMin = a0;
+    internal void SetAutoMinor(bool a0) => _autoMinor = a0;
+    internal void SetAutoMinorUnit(bool a0) => _autoMinorUnit = a0;
+    internal object SetAutoUnit(bool a0) => default;
+    internal void SetBaseValue(double a0) => _baseValue = a0;
+    internal void SetBoundValue(double a0) { }
+    internal void SetCrossValue(double a0) => _crossValue = a0;
+    internal void SetCrossesAt(double a0) => _crossesAt = a0;
+    internal object SetHasTitle(bool a0) => default;
+    internal object SetMajorTickKind(FillKind3 a0) => default;
+    internal void SetMajorTickMark(LayoutMode a0) => _majorTickMark = a0;
+    internal void SetMajorUnit(double a0) => _majorUnit = (int)a0;
+    internal void SetMajorUnitFlag(bool a0) { }
+    internal void SetMaxValue(double a0) => _maxValue = a0;
+    internal void SetMaximum(double a0) => _maximum = (int)a0;
+    internal void SetMinValue(double a0) => _minValue = a0;
+    internal void SetMinimum(double a0) => _minimum = (int)a0;
+    internal object SetMinorTickKind(FillKind3 a0) => default;
+    internal void SetMinorTickMark(LayoutMode a0) => _minorTickMark = a0;
+    internal void SetMinorUnit(double a0) => _minorUnit = (int)a0;
+    internal void SetMinorUnitFlag(bool a0) { }
+    internal void SetOrientation(object a0) { }
+    internal object SetTickLabelKind(ChartKind a0) => default;
+    internal void SetVisible(bool a0) => _visible = a0;
+    internal object ShowTickMarks() => default;
+    internal int TickLabelPosition { get => _tickLabelPosition; set => _tickLabelPosition = value; }
+    internal object TickLabels { get; set; }
+    internal System.Collections.ArrayList TickValues { get => _tickValues; set => _tickValues = value; }
+    internal object Ticks { get; set; }
+    internal double ToAxisValue(double a0) => default;
+    internal double ToLogScale(double a0) => default;
+    internal double ToLogValue(double a0) => default;
+    internal double ToScale(int a0) => default;
+    internal double ToScaleBound(int a0) => default;
+    internal double ToScaleValue(double a0) => default;
+    internal double TransformValue(double a0) => default;
+    internal void UpdateScale() { }
+    internal System.Collections.ArrayList Values { get => _values; set => _values = value; }
+    internal float VerticalLabelHeight { get => _verticalLabelHeight; set => _verticalLabelHeight = value; }
+    internal float VerticalLabelWidth { get => _verticalLabelWidth; set => _verticalLabelWidth = value; }
+    internal bool __n19581e27de7ced00ff1ce50b() => ___n19581e27de7ced00ff1ce50b;
+    internal bool __n19581e27de7ced00ff1ce50b(double a0) => default;
+    internal bool __n2c624232cdd221771294dfbb() => ___n2c624232cdd221771294dfbb;
+    internal bool __n35135aaa6cc23891b40cb3f3() => ___n35135aaa6cc23891b40cb3f3;
+    internal LayoutMode __n3fdba35f04dc8c462986c992() => ___n3fdba35f04dc8c462986c992;
+    internal LayoutMode __n4523540f1504cd17100c4835() => ___n4523540f1504cd17100c4835;
+    internal double __n4a44dc15364204a80fe80e90() => ___n4a44dc15364204a80fe80e90;
+    internal double __n4b227777d4dd1fc61c6f884f() => ___n4b227777d4dd1fc61c6f884f;
+    internal AxisKind __n4e07408562bedb8b60ce05c1() => ___n4e07408562bedb8b60ce05c1;
+    internal int __n4ec9599fc203d176a301536c() => ___n4ec9599fc203d176a301536c;
+    internal bool __n4fc82b26aecb47d2868c4efb() => ___n4fc82b26aecb47d2868c4efb;
+    internal float __n535fa30d7e25dd8a49f15367() => ___n535fa30d7e25dd8a49f15367;
+    internal bool __n59e19706d51d39f66711c265() => ___n59e19706d51d39f66711c265;
+    internal bool __n5feceb66ffc86f38d952786c() => ___n5feceb66ffc86f38d952786c;
+    internal bool __n624b60c58c9d8bfb6ff1886c() => ___n624b60c58c9d8bfb6ff1886c;
+    internal bool __n670671cd97404156226e5079() => ___n670671cd97404156226e5079;
+    internal object __n6b86b273ff34fce19d6b804e(System.Drawing.PointF a0) => default;
+    internal ChartKind __n6f4b6612125fb3a0daecd279() => ___n6f4b6612125fb3a0daecd279;
+    internal int __n785f3ec7eb32f30b90cd0fcf() => ___n785f3ec7eb32f30b90cd0fcf;
+    internal void __n7902699be42c8a8e46fbbb45(int a0) { }
+    internal int __n8527a891e224136950ff32ca() => ___n8527a891e224136950ff32ca;
+    internal int __n9400f1b21cb527d7fa3d3eab() => ___n9400f1b21cb527d7fa3d3eab;
+    internal int __nb17ef6d19c7a5b1ee83b907c() => ___nb17ef6d19c7a5b1ee83b907c;
+    internal double __nb7a56873cd771f2c446d369b() => ___nb7a56873cd771f2c446d369b;
+    internal bool __nc2356069e9d1e79ca9243781() => ___nc2356069e9d1e79ca9243781;
+    internal double __nd4735e3a265e16eee03f5971() => ___nd4735e3a265e16eee03f5971;
+    internal double __nd4735e3a265e16eee03f5971(double a0) => default;
+    internal double __ne629fa6598d732768f7c726b() => ___ne629fa6598d732768f7c726b;
+    internal bool __ne7f6c011776e8db7cd330b54() => ___ne7f6c011776e8db7cd330b54;
+    internal bool __ne7f6c011776e8db7cd330b54(bool a0) => default;
+    internal void __nef2d127de37b942baad06145(double a0) { }
+    internal int __nf5ca38f748a1d6eaf726b8a4() => ___nf5ca38f748a1d6eaf726b8a4;
+    internal object agef() => default;
+    internal object ageg() => default;
+    internal float ahwv { get => _ahwv; set => _ahwv = value; }
+    internal float ahww { get => _ahww; set => _ahww = value; }
+    internal float ahwx { get => _ahwx; set => _ahwx = value; }
+    internal float ahwy { get => _ahwy; set => _ahwy = value; }
+    internal float ahwz { get => _ahwz; set => _ahwz = value; }
+    internal int ahxa { get => _ahxa; set => _ahxa = value; }
+    internal float ahxb { get => _ahxb; set => _ahxb = value; }
+    internal float ahxc { get => _ahxc; set => _ahxc = value; }
+    internal float ahxd { get => _ahxd; set => _ahxd = value; }
+    internal float ahxe { get => _ahxe; set => _ahxe = value; }
+    internal float ahxf { get => _ahxf; set => _ahxf = value; }
+    internal int ahxg { get => _ahxg; set => _ahxg = value; }
+    internal System.Collections.ArrayList ahxh { get => _ahxh; set => _ahxh = value; }
+    internal int ahxi { get => _ahxi; set => _ahxi = value; }
+    internal LineJoin ahxk() => _ahxk;
+    internal double ahxl() => _ahxl;
+    internal double ahxl(double a0) => default;
+    internal double ahxp(double a0) => default;
+    internal ChartModel2 ahxq() => _ahxq;
+    internal Weekday ahxr() => _ahxr;
+    internal Weekday ahxr(double a0) => default;
+    internal object ahxs() => default;
+    internal object ahxt() => default;
+    internal object ahxu() => default;
+    internal double ahxv(double a0) => default;
+    internal ChartModel2 ahxw() => _ahxw;
+    internal AxisKind ahxx() => _ahxx;
+    internal double ahxy() => _ahxy;
+    internal object ahxz() => default;
+    internal object ahya() => default;
+    internal void ahyb(bool a0) { }
+    internal object ahyc() => default;
+    internal double ahye() => _ahye;
+    internal double ahyf() => _ahyf;
+    internal double ahyg() => _ahyg;
+    internal System.Drawing.Rectangle athi { get => _athi; set => _athi = value; }
+    internal System.Drawing.Rectangle athj { get => _athj; set => _athj = value; }
+    internal object athx() => default;
+    internal int atia() => _atia;
+    internal int atib() => _atib;
+    internal int atic() => _atic;
+    internal int atid() => _atid;
+    internal object atie() => default;
+    internal bool atii() => _atii;
+    internal object atij() => default;
+    internal object pby { get; set; }
+    internal object pbz { get; set; }
+    internal object pca { get; set; }
+    internal object pcb { get; set; }
+    internal float pcc { get => _pcc; set => _pcc = value; }
+    internal float pcd { get => _pcd; set => _pcd = value; }
+    internal float pce { get => _pce; set => _pce = value; }
+    internal float pcf { get => _pcf; set => _pcf = value; }
+    internal float pcg { get => _pcg; set => _pcg = value; }
+    internal float pch { get => _pch; set => _pch = value; }
+    internal System.Collections.ArrayList pci { get => _pci; set => _pci = value; }
+    internal int pcj { get => _pcj; set => _pcj = value; }
+    internal bool pck { get => _pck; set => _pck = value; }
+    internal bool pcl { get => _pcl; set => _pcl = value; }
+    internal int pcm { get => _pcm; set => _pcm = value; }
+    internal bool pco { get => _pco; set => _pco = value; }
+    internal object pcr() => default;
+    internal object pcs() => default;
+    internal object pcs(double a0) => default;
+    internal void pcw(double a0) { }
+    internal ChartModel2 pcx() => _pcx;
+    internal int pcy() => _pcy;
+    internal object pcz() => default;
+    internal object pda() => default;
+    internal int pdb() => _pdb;
+    internal object pdc() => default;
+    internal object pdd() => default;
+    internal object pde() => default;
+    internal double pdf() => _pdf;
+    internal double pdg() => _pdg;
+    internal double pdh() => _pdh;
+    internal double pdi() => _pdi;
+    internal double pdj() => _pdj;
+    internal double pdk() => _pdk;
+    internal float twg { get => _twg; set => _twg = value; }
+    internal float twh { get => _twh; set => _twh = value; }
+    internal float twi { get => _twi; set => _twi = value; }
+    internal float twj { get => _twj; set => _twj = value; }
+    internal System.Collections.ArrayList twm { get => _twm; set => _twm = value; }
+    internal object txb() => default;
+    internal int txc() => _txc;
+    internal object txd() => default;
+    internal double txg() => _txg;
+    internal double txh() => _txh;
+}
