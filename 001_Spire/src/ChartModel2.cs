@@ -3,19 +3,23 @@
 // getter and written by its setter under the names the callers use; a value that nothing sets keeps its default.
 internal partial class ChartModel2
 {
+    private ChartBuilder series;
     private int _chartStyle;
     private ValueAxis _commonAxis;
     private bool _crossesBetweenCategories;
     private int _axisCrossing;
     private int _axisLineMode;
     private int _axisLineWidth;
+    private ValueAxis _axisScale;
     private int _barShape;
     private int _barWidth;
     private System.Drawing.Rectangle _bounds;
     private ValueAxis _categoryAxis;
     private ValueAxis _categoryScale;
+    private double _chartHeight;
     private Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart _chartType;
     private float _chartWidth;
+    private bool _date1904;
     private float _depthPercent;
     private int _direction;
     private int _elevation;
@@ -34,6 +38,8 @@ internal partial class ChartModel2
     private int _primaryRadius;
     private ValueAxis _primaryScale;
     private ValueAxis _primaryValueAxis;
+    private ValueAxis _primaryXAxis;
+    private ValueAxis _primaryYAxis;
     private RenderContext _renderContext;
     private int _rotation;
     private int _rotationX;
@@ -44,6 +50,8 @@ internal partial class ChartModel2
     private int _secondaryRadius;
     private ValueAxis _secondaryScale;
     private ValueAxis _secondaryValueAxis;
+    private ValueAxis _secondaryXAxis;
+    private ValueAxis _secondaryYAxis;
     private ValueAxis _seriesAxis;
     private float _textScale;
     private float _unitHeight;
@@ -52,28 +60,38 @@ internal partial class ChartModel2
     private int _viewMode;
     private float _width;
     private bool _axisBetweenCategories;
+    private bool _barChart;
     private bool _barSeries;
     private bool _betweenCategories;
+    private bool _categoryOffset;
+    private bool _centeredCategories;
     private bool _columnSeries;
     private bool _dataTable;
+    private bool _fixedPlotArea;
     private bool _legend;
     private bool _radarStyle;
     private bool _is3D;
     private bool _betweenTickMarks;
     private bool _betweenTicks;
     private bool _categoryCentered;
-    private bool _categoryOffset;
     private bool _crossBetween;
     private bool _innerLayoutTarget;
     private bool _laidOut;
     private bool _plotBetweenCategories;
+    private double _plotHeight;
+    private double _plotLeft;
+    private double _plotTop;
+    private double _plotWidth;
     private bool _plotsBetweenCategories;
+    private ChartBuilder _seriesBuilder;
     private bool _useCommonAxis;
+    private bool _usesCategoryLevels;
     private bool _usesRadarAxes;
     private bool _usesReferenceAxis;
     private RenderContext ___n0b918943df0962bc7a1824c0;
     private Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart ___n4a44dc15364204a80fe80e90;
     private int ___n4b227777d4dd1fc61c6f884f;
+    private bool ___n4e07408562bedb8b60ce05c1;
     private double ___n535fa30d7e25dd8a49f15367;
     private bool ___n59e19706d51d39f66711c265;
     private double ___n5f9c4ab08cac7457e9111a30;
@@ -100,6 +118,7 @@ internal partial class ChartModel2
     private int _aggq;
     private bool _aggr;
     private ValueAxis _aggt;
+    private float _aggw;
     private ValueAxis _aggz;
     private ValueAxis _agha;
     private ValueAxis _aghb;
@@ -132,20 +151,23 @@ internal partial class ChartModel2
     internal int GetAxisLineMode() => _axisLineMode;
     internal int GetAxisLineWidth() => _axisLineWidth;
     internal object GetAxisOptions() => default;
+    internal ValueAxis GetAxisScale() => _axisScale;
     internal int GetBarShape() => _barShape;
     internal int GetBarWidth() => _barWidth;
     internal object GetBaseTimeUnit() => default;
     internal object GetBlockStyle() => default;
     internal object GetBottom() => default;
     internal System.Drawing.Rectangle GetBounds() => _bounds;
-    internal object GetBuilder() => default;
+    internal ChartBuilder GetBuilder() => series ??= new ChartBuilder(this);
     internal ValueAxis GetCategoryAxis() => _categoryAxis;
     internal object GetCategoryData() => default;
     internal ValueAxis GetCategoryScale() => _categoryScale;
     internal object GetChartArea() => default;
-    internal object GetChartBuilder() => default;
+    internal ChartBuilder GetChartBuilder() => series ??= new ChartBuilder(this);
     internal object GetChartData() => default;
     internal object GetChartFormat() => default;
+    internal double GetChartHeight() => _chartHeight;
+    internal object GetChartLayout() => default;
     internal object GetChartSize() => default;
     internal object GetChartTitle() => default;
     internal Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart GetChartType() => _chartType;
@@ -155,6 +177,8 @@ internal partial class ChartModel2
     internal object GetData() => default;
     internal object GetDataSource() => default;
     internal object GetDataTable() => default;
+    internal bool GetDate1904() => _date1904;
+    internal object GetDateBaseUnit() => default;
     internal object GetDateOptions() => default;
     internal object GetDateOrigin() => default;
     internal object GetDateSystem() => default;
@@ -195,6 +219,8 @@ internal partial class ChartModel2
     internal int GetPrimaryRadius() => _primaryRadius;
     internal ValueAxis GetPrimaryScale() => _primaryScale;
     internal ValueAxis GetPrimaryValueAxis() => _primaryValueAxis;
+    internal ValueAxis GetPrimaryXAxis() => _primaryXAxis;
+    internal ValueAxis GetPrimaryYAxis() => _primaryYAxis;
     internal RenderContext GetRenderContext() => _renderContext;
     internal object GetRenderTarget() => default;
     internal object GetRight() => default;
@@ -208,22 +234,24 @@ internal partial class ChartModel2
     internal int GetSecondaryRadius() => _secondaryRadius;
     internal ValueAxis GetSecondaryScale() => _secondaryScale;
     internal ValueAxis GetSecondaryValueAxis() => _secondaryValueAxis;
-    internal object GetSeries() => default;
+    internal ValueAxis GetSecondaryXAxis() => _secondaryXAxis;
+    internal ValueAxis GetSecondaryYAxis() => _secondaryYAxis;
+    internal ChartBuilder GetSeries() => series ??= new ChartBuilder(this);
     internal ValueAxis GetSeriesAxis() => _seriesAxis;
-    internal object GetSeriesBuilder() => default;
-    internal object GetSeriesCollection() => default;
+    internal ChartBuilder GetSeriesBuilder() => series ??= new ChartBuilder(this);
+    internal ChartBuilder GetSeriesCollection() => series ??= new ChartBuilder(this);
     internal object GetSeriesData() => default;
-    internal object GetSeriesList() => default;
-    internal object GetSeriesSet() => default;
+    internal ChartBuilder GetSeriesList() => series ??= new ChartBuilder(this);
+    internal ChartBuilder GetSeriesSet() => series ??= new ChartBuilder(this);
     internal object GetSettings() => default;
     internal object GetShape() => default;
     internal object GetSize() => default;
     internal object GetStyle() => default;
     internal object GetStyleIndex() => default;
-    internal object GetTextFormat() => default;
-    internal object GetTextProperties() => default;
+    internal ChartBuilder GetTextFormat() => series ??= new ChartBuilder(this);
+    internal ChartBuilder GetTextProperties() => series ??= new ChartBuilder(this);
     internal float GetTextScale() => _textScale;
-    internal object GetTextSource() => default;
+    internal ChartBuilder GetTextSource() => series ??= new ChartBuilder(this);
     internal object GetTheme() => default;
     internal object GetTitle() => default;
     internal float GetUnitHeight() => _unitHeight;
@@ -234,17 +262,22 @@ internal partial class ChartModel2
     internal int GetViewMode() => _viewMode;
     internal float GetWidth() => _width;
     internal bool HasAxisBetweenCategories() => _axisBetweenCategories;
+    internal bool HasBarChart() => _barChart;
     internal bool HasBarSeries() => _barSeries;
     internal bool HasBetweenCategories() => _betweenCategories;
     internal object HasCategoryLevels() => default;
+    internal bool HasCategoryOffset() => _categoryOffset;
+    internal bool HasCenteredCategories() => _centeredCategories;
     internal bool HasColumnSeries() => _columnSeries;
     internal bool HasDataTable() => _dataTable;
+    internal bool HasFixedPlotArea() => _fixedPlotArea;
     internal bool HasLegend() => _legend;
     internal bool HasRadarStyle() => _radarStyle;
     internal object Height { get; set; }
     internal object Is1904DateSystem() => default;
     internal bool Is3D() => _is3D;
     internal bool IsAxisBetweenCategories() => _axisBetweenCategories;
+    internal bool IsBarChart() => _barChart;
     internal bool IsBetweenCategories() => _betweenCategories;
     internal bool IsBetweenTickMarks() => _betweenTickMarks;
     internal bool IsBetweenTicks() => _betweenTicks;
@@ -252,7 +285,7 @@ internal partial class ChartModel2
     internal object IsCategoryDateAxis() => default;
     internal bool IsCategoryOffset() => _categoryOffset;
     internal bool IsCrossBetween() => _crossBetween;
-    internal object IsDate1904() => default;
+    internal bool IsDate1904() => _date1904;
     internal object IsDateAxis() => default;
     internal object IsDateCategory() => default;
     internal bool IsInnerLayoutTarget() => _innerLayoutTarget;
@@ -260,6 +293,10 @@ internal partial class ChartModel2
     internal bool IsPlotBetweenCategories() => _plotBetweenCategories;
     internal bool IsRadarStyle() => _radarStyle;
     internal object Left { get; set; }
+    internal double PlotHeight { get => _plotHeight; set => _plotHeight = value; }
+    internal double PlotLeft { get => _plotLeft; set => _plotLeft = value; }
+    internal double PlotTop { get => _plotTop; set => _plotTop = value; }
+    internal double PlotWidth { get => _plotWidth; set => _plotWidth = value; }
     internal bool PlotsBetweenCategories() => _plotsBetweenCategories;
     internal void Prepare() { }
     internal ValueAxis PrimaryCategoryAxis() => _primaryCategoryAxis;
@@ -267,8 +304,8 @@ internal partial class ChartModel2
     internal object ReferenceAxis { get; set; }
     internal ValueAxis SecondaryCategoryAxis() => _secondaryCategoryAxis;
     internal ValueAxis SecondaryValueAxis() => _secondaryValueAxis;
-    internal object Series() => default;
-    internal object SeriesBuilder { get; set; }
+    internal ChartBuilder Series() => series ??= new ChartBuilder(this);
+    internal ChartBuilder SeriesBuilder { get => _seriesBuilder; set => _seriesBuilder = value; }
     internal void SetAxesVisible(bool a0) { }
     internal void SetElevation(int a0) => _elevation = a0;
     internal void SetGapDepth(int a0) => _gapDepth = (float)a0;
@@ -283,7 +320,7 @@ internal partial class ChartModel2
     internal bool UseCommonAxis { get => _useCommonAxis; set => _useCommonAxis = value; }
     internal object UseDate1904() => default;
     internal object Uses1904Dates() => default;
-    internal object UsesCategoryLevels() => default;
+    internal bool UsesCategoryLevels() => _usesCategoryLevels;
     internal object UsesDateAxis() => default;
     internal object UsesDateCategories() => default;
     internal bool UsesRadarAxes() => _usesRadarAxes;
@@ -295,6 +332,7 @@ internal partial class ChartModel2
     internal Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart __n4a44dc15364204a80fe80e90() => ___n4a44dc15364204a80fe80e90;
     internal Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart __n4a44dc15364204a80fe80e90(int a0) => default;
     internal int __n4b227777d4dd1fc61c6f884f() => ___n4b227777d4dd1fc61c6f884f;
+    internal bool __n4e07408562bedb8b60ce05c1() => ___n4e07408562bedb8b60ce05c1;
     internal double __n535fa30d7e25dd8a49f15367() => ___n535fa30d7e25dd8a49f15367;
     internal bool __n59e19706d51d39f66711c265() => ___n59e19706d51d39f66711c265;
     internal double __n5f9c4ab08cac7457e9111a30() => ___n5f9c4ab08cac7457e9111a30;
@@ -303,14 +341,17 @@ internal partial class ChartModel2
     internal double __n670671cd97404156226e5079() => ___n670671cd97404156226e5079;
     internal ValueAxis __n6b51d431df5d7f141cbececc() => ___n6b51d431df5d7f141cbececc;
     internal object __n6b86b273ff34fce19d6b804e() => default;
+    internal object __n6f4b6612125fb3a0daecd279() => default;
     internal int __n785f3ec7eb32f30b90cd0fcf() => ___n785f3ec7eb32f30b90cd0fcf;
     internal bool __n7902699be42c8a8e46fbbb45() => ___n7902699be42c8a8e46fbbb45;
     internal object __n7a61b53701befdae0eeeffae() => default;
     internal bool __n9f14025af0065b30e47e23eb() => ___n9f14025af0065b30e47e23eb;
     internal object __na21855da08cb102d1d217c53() => default;
+    internal object __nb17ef6d19c7a5b1ee83b907c() => default;
     internal double __nb7a56873cd771f2c446d369b() => ___nb7a56873cd771f2c446d369b;
     internal double __nc2356069e9d1e79ca9243781() => ___nc2356069e9d1e79ca9243781;
     internal float __nc6f3ac57944a531490cd3990() => ___nc6f3ac57944a531490cd3990;
+    internal object __nd4735e3a265e16eee03f5971() => default;
     internal object __nda4ea2a5506f2693eae190d9() => default;
     internal object __ne629fa6598d732768f7c726b() => default;
     internal object __ne7f6c011776e8db7cd330b54() => default;
@@ -331,14 +372,15 @@ internal partial class ChartModel2
     internal ValueAxis aggt() => _aggt;
     internal object aggu() => default;
     internal object aggv() => default;
-    internal object aggy() => default;
+    internal float aggw { get => _aggw; set => _aggw = value; }
+    internal ChartBuilder aggy() => series ??= new ChartBuilder(this);
     internal ValueAxis aggz() => _aggz;
     internal ValueAxis agha() => _agha;
     internal ValueAxis aghb() => _aghb;
     internal ValueAxis aghb(int a0) => default;
     internal ValueAxis aghc() => _aghc;
     internal object aghd() => default;
-    internal object aghe() => default;
+    internal ChartBuilder aghe() => series ??= new ChartBuilder(this);
     internal object aghf() => default;
     internal ValueAxis aghg() => _aghg;
     internal ValueAxis aghh() => _aghh;

@@ -4,10 +4,13 @@
 internal partial class ChartSeries2
 {
     private object _source;
+    private PointCollection points;
     private ChartModel2 _chart;
     private Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart _chartType;
     private AxisGroup _axisGroup;
     private Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart _baseChartType;
+    private float _bubbleScale;
+    private ChartBuilder _builder;
     private ChartModel2 _chartModel;
     private DataPoint _defaultPoint;
     private int _firstSliceAngle;
@@ -22,12 +25,14 @@ internal partial class ChartSeries2
     private float _overlap;
     private int _secondPlotSize;
     private int _seriesIndex;
+    private MarkerStyle2 _sizeRepresents;
     private bool _dataLabels;
     private bool _dropLines;
     private bool _highLowLines;
     private bool _labels;
     private bool _leaderLines;
     private bool _seriesLines;
+    private bool _textXValues;
     private bool _upDownBars;
     private bool _cumulative;
     private bool _lineType;
@@ -41,9 +46,12 @@ internal partial class ChartSeries2
     private bool _xyChart;
     private bool _showLeaderLines;
     private bool _showDataLabels;
+    private bool _showNegativeBubbles;
     private bool _showsDataLabels;
+    private bool _showsLeaderLines;
     private bool _usesNetPercent;
     private bool _varyColors;
+    private string ___n19581e27de7ced00ff1ce50b;
     private bool ___n25fc0e7096fc653718202dc3;
     private int ___n4523540f1504cd17100c4835;
     private float ___n4ec9599fc203d176a301536c;
@@ -59,10 +67,12 @@ internal partial class ChartSeries2
     private BarType ___ne629fa6598d732768f7c726b;
     private bool ___neb1e33e8a81b697b75855af6;
     private bool ___nf5ca38f748a1d6eaf726b8a4;
+    private DataPoint _avjz;
     private ChartModel2 _avkb;
     private DataPoint _avke;
     private ChartModel2 _avkg;
     private AxisGroup _avkr;
+    private ChartBuilder _avks;
     private int _avkt;
     private bool _avku;
     private ChartGrouping _avkw;
@@ -100,13 +110,14 @@ internal partial class ChartSeries2
     internal object GetBarType() => default;
     internal Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart GetBaseChartType() => _baseChartType;
     internal object GetBranchKind() => default;
-    internal object GetBuilder() => default;
+    internal float GetBubbleScale() => _bubbleScale;
+    internal ChartBuilder GetBuilder() => _builder;
     internal ChartModel2 GetChart() => _chart;
     internal ChartModel2 GetChartModel() => _chartModel;
     internal Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart GetChartType() => _chartType;
     internal object GetDataLabel() => default;
     internal object GetDataLabels() => default;
-    internal object GetDataPoints() => default;
+    internal PointCollection GetDataPoints() => points ??= new PointCollection();
     internal DataPoint GetDefaultPoint() => _defaultPoint;
     internal object GetDirection() => default;
     internal object GetDownBars() => default;
@@ -135,17 +146,20 @@ internal partial class ChartSeries2
     internal float GetOverlap() => _overlap;
     internal object GetPlotArea() => default;
     internal object GetPointFormats() => default;
-    internal object GetPoints() => default;
+    internal PointCollection GetPoints() => points ??= new PointCollection();
     internal object GetReferences() => default;
     internal int GetSecondPlotSize() => _secondPlotSize;
     internal object GetSeriesFormat() => default;
     internal int GetSeriesIndex() => _seriesIndex;
     internal object GetSeriesLines() => default;
     internal object GetShapeKind() => default;
+    internal MarkerStyle2 GetSizeRepresents() => _sizeRepresents;
     internal object GetUpBars() => default;
     internal object GetUpperNode() => default;
     internal object GetUpperOverlay() => default;
     internal object GetValues() => default;
+    internal object GetXErrorBars() => default;
+    internal object GetYErrorBars() => default;
     internal ChartGrouping Grouping { get => _grouping; set => _grouping = value; }
     internal bool HasDataLabels() => _dataLabels;
     internal bool HasDropLines() => _dropLines;
@@ -153,6 +167,7 @@ internal partial class ChartSeries2
     internal bool HasLabels() => _labels;
     internal bool HasLeaderLines() => _leaderLines;
     internal bool HasSeriesLines() => _seriesLines;
+    internal bool HasTextXValues { get => _textXValues; set => _textXValues = value; }
     internal bool HasUpDownBars() => _upDownBars;
     internal object HighLowLines() => default;
     internal int Index() => _index;
@@ -173,10 +188,13 @@ internal partial class ChartSeries2
     internal void SetShowLeaderLines(bool a0) => _showLeaderLines = a0;
     internal bool ShowDataLabels() => _showDataLabels;
     internal bool ShowLeaderLines() => _showLeaderLines;
+    internal bool ShowNegativeBubbles() => _showNegativeBubbles;
     internal bool ShowsDataLabels() => _showsDataLabels;
+    internal bool ShowsLeaderLines() => _showsLeaderLines;
     internal object UpBars() => default;
     internal bool UsesNetPercent() => _usesNetPercent;
     internal bool VaryColors { get => _varyColors; set => _varyColors = value; }
+    internal string __n19581e27de7ced00ff1ce50b() => ___n19581e27de7ced00ff1ce50b;
     internal bool __n25fc0e7096fc653718202dc3() => ___n25fc0e7096fc653718202dc3;
     internal object __n2c624232cdd221771294dfbb() => default;
     internal int __n4523540f1504cd17100c4835() => ___n4523540f1504cd17100c4835;
@@ -198,6 +216,7 @@ internal partial class ChartSeries2
     internal BarType __ne629fa6598d732768f7c726b() => ___ne629fa6598d732768f7c726b;
     internal bool __neb1e33e8a81b697b75855af6() => ___neb1e33e8a81b697b75855af6;
     internal bool __nf5ca38f748a1d6eaf726b8a4() => ___nf5ca38f748a1d6eaf726b8a4;
+    internal DataPoint avjz() => _avjz;
     internal bool avka(Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a0) => default;
     internal ChartModel2 avkb() => _avkb;
     internal object avkd() => default;
@@ -206,14 +225,14 @@ internal partial class ChartSeries2
     internal ChartModel2 avkg() => _avkg;
     internal object avkh() => default;
     internal object avki() => default;
-    internal object avkj() => default;
+    internal PointCollection avkj() => points ??= new PointCollection();
     internal object avkk() => default;
     internal object avkm() => default;
     internal object avkn() => default;
-    internal object avko() => default;
+    internal PointCollection avko() => points ??= new PointCollection();
     internal object avkp() => default;
     internal AxisGroup avkr() => _avkr;
-    internal object avks() => default;
+    internal ChartBuilder avks() => _avks;
     internal int avkt() => _avkt;
     internal bool avku() => _avku;
     internal object avkv() => default;

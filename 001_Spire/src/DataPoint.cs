@@ -4,11 +4,15 @@
 // keeps its default.
 internal partial class DataPoint
 {
+    private double _bubbleSize;
     private float _explosion;
     private string _formatCode;
     private bool _formatOption;
+    private int _index;
     private string _numberFormat;
     private double _value;
+    private double _x;
+    private double _y;
     private bool _blank;
     private bool _empty;
     private bool _excluded;
@@ -18,9 +22,12 @@ internal partial class DataPoint
     private bool _linkedToSource;
     private bool _missing;
     private bool _sourceLinked;
+    private bool _xEmpty;
+    private bool _yEmpty;
     private bool _usesSourceFormat;
     private double ___n3fdba35f04dc8c462986c992;
     private bool ___n4b227777d4dd1fc61c6f884f;
+    private int ___n4e07408562bedb8b60ce05c1;
     private bool ___n5feceb66ffc86f38d952786c;
     private bool ___n6b86b273ff34fce19d6b804e;
     private bool ___n6f4b6612125fb3a0daecd279;
@@ -36,6 +43,8 @@ internal partial class DataPoint
     internal object Format { get; set; }
     internal object GetAxisOwner() => default;
     internal object GetBorder() => default;
+    internal double GetBubbleSize() => _bubbleSize;
+    internal object GetChart() => default;
     internal object GetCollection() => default;
     internal object GetDataLabel() => default;
     internal float GetExplosion() => _explosion;
@@ -47,7 +56,7 @@ internal partial class DataPoint
     internal string GetFormatCode() => _formatCode;
     internal bool GetFormatOption() => _formatOption;
     internal object GetHitPath() => default;
-    internal object GetIndex() => default;
+    internal int GetIndex() => _index;
     internal object GetLabel() => default;
     internal object GetLayout() => default;
     internal object GetLine() => default;
@@ -61,11 +70,14 @@ internal partial class DataPoint
     internal object GetParent() => default;
     internal object GetPathStyle() => default;
     internal object GetPieShape() => default;
+    internal object GetPoints() => default;
     internal object GetRenderer() => default;
     internal object GetSeries() => default;
     internal object GetShadeFill() => default;
     internal object GetStyle() => default;
     internal double GetValue() => _value;
+    internal double GetX() => _x;
+    internal double GetY() => _y;
     internal bool IsBlank() => _blank;
     internal bool IsEmpty() => _empty;
     internal bool IsExcluded() => _excluded;
@@ -75,13 +87,16 @@ internal partial class DataPoint
     internal bool IsLinkedToSource() => _linkedToSource;
     internal bool IsMissing() => _missing;
     internal bool IsSourceLinked() => _sourceLinked;
+    internal bool IsXEmpty() => _xEmpty;
+    internal bool IsYEmpty() => _yEmpty;
     internal object Marker() => default;
+    internal object SetXValue(double a0) => default;
     internal bool UsesSourceFormat() => _usesSourceFormat;
     internal double Value() => _value;
     internal object __n2c624232cdd221771294dfbb() => default;
     internal double __n3fdba35f04dc8c462986c992() => ___n3fdba35f04dc8c462986c992;
     internal bool __n4b227777d4dd1fc61c6f884f() => ___n4b227777d4dd1fc61c6f884f;
-    internal object __n4e07408562bedb8b60ce05c1() => default;
+    internal int __n4e07408562bedb8b60ce05c1() => ___n4e07408562bedb8b60ce05c1;
     internal bool __n5feceb66ffc86f38d952786c() => ___n5feceb66ffc86f38d952786c;
     internal bool __n6b86b273ff34fce19d6b804e() => ___n6b86b273ff34fce19d6b804e;
     internal bool __n6f4b6612125fb3a0daecd279() => ___n6f4b6612125fb3a0daecd279;
@@ -89,6 +104,7 @@ internal partial class DataPoint
     internal bool __nb17ef6d19c7a5b1ee83b907c() => ___nb17ef6d19c7a5b1ee83b907c;
     internal bool __nd4735e3a265e16eee03f5971() => ___nd4735e3a265e16eee03f5971;
     internal string __ne629fa6598d732768f7c726b() => ___ne629fa6598d732768f7c726b;
+    internal object __ne7f6c011776e8db7cd330b54() => default;
     internal double __neb1e33e8a81b697b75855af6() => ___neb1e33e8a81b697b75855af6;
     internal float __nf5ca38f748a1d6eaf726b8a4() => ___nf5ca38f748a1d6eaf726b8a4;
     internal object ajua() => default;

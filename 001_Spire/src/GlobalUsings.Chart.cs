@@ -9,3 +9,5 @@ global using ChartModel = ChartModel2;
 global using ChartSeries3 = ChartSeries2;
 global using DataPoint2 = DataPoint;
 global using DataPoint3 = DataPoint;
+// DataPointCollection2 is PointCollection (a series' points) under another name.
+global using DataPointCollection2 = PointCollection;

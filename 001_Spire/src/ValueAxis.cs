@@ -8,6 +8,9 @@ internal partial class ValueAxis
     private bool _crossesAtMax;
     private bool _crossesAtMaximum;
     private bool _forcesBetweenTicks;
+    private bool _autoBaseUnit;
+    private bool _autoMaximum;
+    private bool _autoMinimum;
     private int _axisGroup;
     private AxisKind _axisKind;
     private int _axisType;
@@ -27,7 +30,9 @@ internal partial class ValueAxis
     private ValueKind _crossKind;
     private double _crossValue;
     private double _crossesAt;
+    private PairedIndex _dateIndex;
     private SeriesRange _dateRange;
+    private SeriesRange _dateUnit;
     private ValueKind _defaultCrossKind;
     private AxisDirection _direction;
     private double _displayUnit;
@@ -57,6 +62,7 @@ internal partial class ValueAxis
     private LayoutMode _minorTickMode;
     private int _minorUnit;
     private SeriesRange _minorUnitScale;
+    private ChartModel2 _model;
     private float _origin;
     private PairedIndex _pairedIndex;
     private Weekday _placement;
@@ -85,9 +91,7 @@ internal partial class ValueAxis
     private bool _autoMajor;
     private bool _autoMajorUnit;
     private bool _autoMax;
-    private bool _autoMaximum;
     private bool _autoMin;
-    private bool _autoMinimum;
     private bool _autoMinor;
     private bool _autoMinorUnit;
     private bool _autoScale;
@@ -129,6 +133,7 @@ internal partial class ValueAxis
     private float _levelSpacing;
     private int _position;
     private int _tickLabelPosition;
+    private System.Collections.ArrayList _tickPositions = new System.Collections.ArrayList();
     private System.Collections.ArrayList _tickValues = new System.Collections.ArrayList();
     private System.Collections.ArrayList _values = new System.Collections.ArrayList();
     private float _verticalLabelHeight;
@@ -190,6 +195,7 @@ internal partial class ValueAxis
     private int _atic;
     private int _atid;
     private bool _atii;
+    private System.Drawing.Size _bavi;
     private float _pcc;
     private float _pcd;
     private float _pce;
@@ -222,12 +228,18 @@ internal partial class ValueAxis
 
     internal SeriesRange BaseUnit() => default;
     internal System.Collections.ArrayList Categories { get => _categories; set => _categories = value; }
+    internal object ClearMaximum() => default;
+    internal object ClearMinimum() => default;
     internal double ConvertValue(double a0) => default;
     internal bool CrossesAtMax { get => _crossesAtMax; set => _crossesAtMax = value; }
     internal bool CrossesAtMaximum { get => _crossesAtMaximum; set => _crossesAtMaximum = value; }
+    internal object ExtendRange(double a0) => default;
     internal bool ForcesBetweenTicks() => _forcesBetweenTicks;
     internal double FromLogScale(double a0) => default;
     internal double FromScale(double a0) => default;
+    internal bool GetAutoBaseUnit() => _autoBaseUnit;
+    internal bool GetAutoMaximum() => _autoMaximum;
+    internal bool GetAutoMinimum() => _autoMinimum;
     internal object GetAxis() => default;
     internal int GetAxisGroup() => _axisGroup;
     internal AxisKind GetAxisKind() => _axisKind;
@@ -260,7 +272,9 @@ internal partial class ValueAxis
     internal double GetCrossesAt() => _crossesAt;
     internal object GetData() => default;
     internal object GetDataSource() => default;
+    internal PairedIndex GetDateIndex() => _dateIndex;
     internal SeriesRange GetDateRange() => _dateRange;
+    internal SeriesRange GetDateUnit() => _dateUnit;
     internal ValueKind GetDefaultCrossKind() => _defaultCrossKind;
     internal AxisDirection GetDirection() => _direction;
     internal double GetDisplayUnit() => _displayUnit;
@@ -312,6 +326,7 @@ internal partial class ValueAxis
     internal int GetMinorUnit() => _minorUnit;
     internal SeriesRange GetMinorUnitScale() => _minorUnitScale;
     internal object GetMinorUnitType() => default;
+    internal ChartModel2 GetModel() => _model;
     internal object GetOrientation() => default;
     internal float GetOrigin() => _origin;
     internal object GetOverflowMode() => default;
@@ -359,6 +374,7 @@ internal partial class ValueAxis
     internal bool HasOffsetCategories() => _offsetCategories;
     internal bool HasTitle() => _title;
     internal bool IgnoresItemLabels() => _ignoresItemLabels;
+    internal bool IsAutoBaseUnit() => _autoBaseUnit;
     internal bool IsAutoMajor() => _autoMajor;
     internal bool IsAutoMajorUnit() => _autoMajorUnit;
     internal bool IsAutoMax() => _autoMax;
@@ -424,6 +440,7 @@ internal partial class ValueAxis
     internal object ScaleMinimum { get; set; }
     internal object ScaleMinorUnit { get; set; }
     internal double ScaleValue(double a0) => default;
+    internal object SetActualCross(double a0) => default;
     internal void SetAutoMajor(bool a0) => _autoMajor = a0;
     internal void SetAutoMajorUnit(bool a0) => _autoMajorUnit = a0;
     internal void SetAutoMax(bool a0) => _autoMax = a0;
@@ -431,11 +448,15 @@ internal partial class ValueAxis
     internal void SetAutoMinor(bool a0) => _autoMinor = a0;
     internal void SetAutoMinorUnit(bool a0) => _autoMinorUnit = a0;
     internal object SetAutoUnit(bool a0) => default;
+    internal object SetBaseUnit(PairedIndex a0) => default;
     internal void SetBaseValue(double a0) => _baseValue = a0;
+    internal object SetBound(double a0) => default;
     internal void SetBoundValue(double a0) { }
     internal void SetCrossValue(double a0) => _crossValue = a0;
     internal void SetCrossesAt(double a0) => _crossesAt = a0;
+    internal object SetDateUnit(SeriesRange a0) => default;
     internal object SetHasTitle(bool a0) => default;
+    internal object SetLabelPosition(object a0) => default;
     internal object SetMajorTickKind(FillKind3 a0) => default;
     internal void SetMajorTickMark(LayoutMode a0) => _majorTickMark = a0;
     internal void SetMajorUnit(double a0) => _majorUnit = (int)a0;
@@ -449,11 +470,14 @@ internal partial class ValueAxis
     internal void SetMinorUnit(double a0) => _minorUnit = (int)a0;
     internal void SetMinorUnitFlag(bool a0) { }
     internal void SetOrientation(object a0) { }
+    internal object SetPosition(object a0) => default;
+    internal object SetScaleValue(object a0) => default;
     internal object SetTickLabelKind(ChartKind a0) => default;
     internal void SetVisible(bool a0) => _visible = a0;
     internal object ShowTickMarks() => default;
     internal int TickLabelPosition { get => _tickLabelPosition; set => _tickLabelPosition = value; }
     internal object TickLabels { get; set; }
+    internal System.Collections.ArrayList TickPositions { get => _tickPositions; set => _tickPositions = value; }
     internal System.Collections.ArrayList TickValues { get => _tickValues; set => _tickValues = value; }
     internal object Ticks { get; set; }
     internal double ToAxisValue(double a0) => default;
@@ -546,6 +570,7 @@ internal partial class ValueAxis
     internal object atie() => default;
     internal bool atii() => _atii;
     internal object atij() => default;
+    internal System.Drawing.Size bavi() => _bavi;
     internal object pby { get; set; }
     internal object pbz { get; set; }
     internal object pca { get; set; }

@@ -1,0 +1,21 @@
+// The points of a series of the renderer's chart model, in order (also named DataPointCollection2 by its users,
+// see GlobalUsings.Chart.cs). Written from its callers: it holds the points in a list; its other values are kept in
+// fields under the names the callers use.
+internal partial class PointCollection
+{
+    private readonly System.Collections.ArrayList items = new System.Collections.ArrayList();
+
+    internal int Count => items.Count;
+    internal DataPoint Get(int a0) => (DataPoint)items[a0];
+    internal DataPoint GetAt(int a0) => (DataPoint)items[a0];
+    internal DataPoint GetDataPoint(int a0) => (DataPoint)items[a0];
+    internal object GetEntry(int a0) => default;
+    internal DataPoint GetItem(int a0) => (DataPoint)items[a0];
+    internal DataPoint GetPoint(int a0) => (DataPoint)items[a0];
+    internal object GetValueCell(int a0) => default;
+    internal object ItemAt(int a0) => default;
+    internal object PointAt(int a0) => default;
+    internal object __n5feceb66ffc86f38d952786c(int a0) => default;
+    internal DataPoint aeoa(int a0) => (DataPoint)items[a0];
+    internal DataPoint aeog(int a0) => (DataPoint)items[a0];
+}
