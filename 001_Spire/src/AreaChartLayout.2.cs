@@ -5,7 +5,7 @@ using Spire.Presentation.Converter.Cells.Charts.Interface.Enums;
 
 internal partial struct AreaChartLayout
 {
-	internal static ArrayList LayoutDataPoints(RenderContext2 context, ChartDataSource dataSource, ChartSeries series, Rectangle bounds, float baseline, int pointCount)
+	internal static ArrayList LayoutDataPoints(RenderContext2 context, ChartDataSource dataSource, ChartSeries2 series, Rectangle bounds, float baseline, int pointCount)
 	{
 		ArrayList result = new ArrayList();
 		// With fewer than two points there is no area to draw, so an empty list is returned.
@@ -67,7 +67,7 @@ internal partial struct AreaChartLayout
 		IList groupSeries = seriesCollection.GetSeriesByAxisAndTypes(axisGroup, new ChartType_Chart[] { chartType });
 		ArrayList bandSeries = new ArrayList();
 		int seriesIndex = seriesCollection.IndexOfSeries(series, axisGroup, new ChartType_Chart[] { chartType });
-		ChartSeries previousSeries = null;
+		ChartSeries2 previousSeries = null;
 		if (seriesIndex > 0)
 		{
 			previousSeries = seriesCollection.FindSeriesAtIndex(seriesIndex - 1, axisGroup, new ChartType_Chart[] { chartType });
@@ -79,7 +79,7 @@ internal partial struct AreaChartLayout
 		bandSeries.Add(series);
 		for (int i = 0; i < bandSeries.Count; i++)
 		{
-			ChartSeries current = (ChartSeries)bandSeries[i];
+			ChartSeries2 current = (ChartSeries2)bandSeries[i];
 			int currentIndex = seriesCollection.IndexOfSeries(current, axisGroup, new ChartType_Chart[] { chartType });
 			int dataIndex = current.axvk();
 			ArrayList points = new ArrayList();
@@ -143,7 +143,7 @@ internal partial struct AreaChartLayout
 				// below contributes nothing.
 				for (int k = 0; k < currentIndex; k++)
 				{
-					DataPoint2 belowPoint = ((ChartSeries)groupSeries[k]).axva().ahyq(j);
+					DataPoint2 belowPoint = ((ChartSeries2)groupSeries[k]).axva().ahyq(j);
 					if (belowPoint != null)
 					{
 						total += belowPoint.__n3fdba35f04dc8c462986c992();

@@ -8,12 +8,12 @@ using Spire.Presentation.Converter.Cells.Charts.Interface.Enums;
 internal partial struct AreaChartLayout {
 	//-Methods-------------------------------------------
 	private static ArrayList BuildStackedAreaPoints(RenderContext2 context, ChartDataSource source
-		, ChartSeries targetSeries, Rectangle bounds, float axisY
+		, ChartSeries2 targetSeries, Rectangle bounds, float axisY
 		, ChartGrouping grouping) {
 		ArrayList result = new ArrayList();
 		ChartType_Chart areaType = ChartType_Chart.AreaStacked;
 		ChartSeriesCollection collection = source.cxp();
-		ChartSeries firstStacked = source.cxp().FindSeriesByAxisAndType(grouping, areaType);
+		ChartSeries2 firstStacked = source.cxp().FindSeriesByAxisAndType(grouping, areaType);
 		if (firstStacked == null)
 			return result;
 
@@ -73,7 +73,7 @@ internal partial struct AreaChartLayout {
 		ArrayList bandSeries = new ArrayList();
 		int seriesPosition = collection.IndexOfSeries(targetSeries, grouping
 			, new ChartType_Chart[] { areaType });
-		ChartSeries previousSeries = null;
+		ChartSeries2 previousSeries = null;
 		if (seriesPosition > 0)
 			previousSeries = collection.FindSeriesAtIndex(seriesPosition - 1, grouping
 				, new ChartType_Chart[] { areaType });
@@ -85,7 +85,7 @@ internal partial struct AreaChartLayout {
 		// target, so seriesPoints[0] holds the lower edge of the band and seriesPoints[1] the
 		// upper.
 		for (int bandIndex = 0; bandIndex < bandSeries.Count; bandIndex++) {
-			ChartSeries current = (ChartSeries)bandSeries[bandIndex];
+			ChartSeries2 current = (ChartSeries2)bandSeries[bandIndex];
 			int stackIndex = collection.IndexOfSeries(current, grouping
 				, new ChartType_Chart[] { areaType });
 			int dataIndex = current.axvk();
@@ -147,7 +147,7 @@ internal partial struct AreaChartLayout {
 				// order, so the third series at a category with values 2, 3 and 4 plots at 9.
 				// Missing lower points add nothing.
 				for (int j = 0; j < stackIndex; j++) {
-					DataPoint2 lowerPoint = ((ChartSeries)stackedSeries[j]).axva().ahyq(pointIndex);
+					DataPoint2 lowerPoint = ((ChartSeries2)stackedSeries[j]).axva().ahyq(pointIndex);
 					if (lowerPoint != null)
 						value += lowerPoint.__n3fdba35f04dc8c462986c992();
 				}

@@ -11,7 +11,7 @@ internal partial struct AreaChartLayout
     /// DrawStackedBands. Returns an empty list when fewer than two points exist, since an area
     /// needs at least two.
     /// </summary>
-    internal static ArrayList BuildPercentStackedPoints(RenderContext2 context, ChartDataSource dataSource, ChartSeries series, Rectangle bounds, float baseline, int pointCount)
+    internal static ArrayList BuildPercentStackedPoints(RenderContext2 context, ChartDataSource dataSource, ChartSeries2 series, Rectangle bounds, float baseline, int pointCount)
     {
         ArrayList result = new ArrayList();
         if (pointCount < 2)
@@ -81,7 +81,7 @@ internal partial struct AreaChartLayout
         IList stackedSeries = seriesCollection.GetSeriesByAxisAndTypes(axisGroup, new ChartType_Chart[] { chartType });
         ArrayList drawnSeries = new ArrayList();
         int seriesIndex = seriesCollection.IndexOfSeries(series, axisGroup, new ChartType_Chart[] { chartType });
-        ChartSeries previousSeries = null;
+        ChartSeries2 previousSeries = null;
         if (seriesIndex > 0)
         {
             previousSeries = seriesCollection.FindSeriesAtIndex(seriesIndex - 1, axisGroup, new ChartType_Chart[] { chartType });
@@ -96,7 +96,7 @@ internal partial struct AreaChartLayout
 
         for (int s = 0; s < drawnSeries.Count; s++)
         {
-            ChartSeries current = (ChartSeries)drawnSeries[s];
+            ChartSeries2 current = (ChartSeries2)drawnSeries[s];
             int stackIndex = seriesCollection.IndexOfSeries(current, axisGroup, new ChartType_Chart[] { chartType });
             int index = current.GetIndex();
             ArrayList points = new ArrayList();
@@ -164,7 +164,7 @@ internal partial struct AreaChartLayout
                 // category. Missing points below count as zero.
                 for (int r = 0; r < stackIndex; r++)
                 {
-                    DataPoint2 below = ((ChartSeries)stackedSeries[r]).GetDataPoints().GetPoint(p);
+                    DataPoint2 below = ((ChartSeries2)stackedSeries[r]).GetDataPoints().GetPoint(p);
                     if (below != null)
                     {
                         stackedValue += below.GetValue();
@@ -172,7 +172,7 @@ internal partial struct AreaChartLayout
                 }
                 for (int r = 0; r < stackedSeries.Count; r++)
                 {
-                    DataPoint2 other = ((ChartSeries)stackedSeries[r]).GetDataPoints().GetPoint(p);
+                    DataPoint2 other = ((ChartSeries2)stackedSeries[r]).GetDataPoints().GetPoint(p);
                     if (other != null)
                     {
                         // Absolute values, so a negative entry widens the total instead of

@@ -10,12 +10,12 @@ internal partial struct AreaChartLayout
 	/// then draws both bands. Returns label placement records, or an empty list when no
 	/// 100%-stacked area series exists on this axis group.
 	/// </summary>
-	private static ArrayList BuildSeriesPoints(RenderContext2 context, ChartDataSource dataSource, ChartSeries series, Rectangle bounds, float baseline, ChartGrouping grouping)
+	private static ArrayList BuildSeriesPoints(RenderContext2 context, ChartDataSource dataSource, ChartSeries2 series, Rectangle bounds, float baseline, ChartGrouping grouping)
 	{
 		ArrayList labelInfos = new ArrayList();
 		ChartType_Chart chartType = ChartType_Chart.Area100PercentStacked;
 		ChartSeriesCollection seriesCollection = dataSource.GetSeriesCollection();
-		ChartSeries firstSeries = dataSource.GetSeriesCollection().FindSeriesByAxisAndType(grouping, chartType);
+		ChartSeries2 firstSeries = dataSource.GetSeriesCollection().FindSeriesByAxisAndType(grouping, chartType);
 		if (firstSeries == null)
 		{
 			return labelInfos;
@@ -78,7 +78,7 @@ internal partial struct AreaChartLayout
 		int seriesPosition = seriesCollection.IndexOfSeries(series, grouping, new ChartType_Chart[] { chartType });
 		// Only the series directly below is stacked with this one, so its top edge is known when
 		// this band is filled.
-		ChartSeries previousSeries = null;
+		ChartSeries2 previousSeries = null;
 		if (seriesPosition > 0)
 		{
 			previousSeries = seriesCollection.FindSeriesAtIndex(seriesPosition - 1, grouping, new ChartType_Chart[] { chartType });
@@ -90,7 +90,7 @@ internal partial struct AreaChartLayout
 		drawnSeries.Add(series);
 		for (int seriesIndex = 0; seriesIndex < drawnSeries.Count; seriesIndex++)
 		{
-			ChartSeries currentSeries = (ChartSeries)drawnSeries[seriesIndex];
+			ChartSeries2 currentSeries = (ChartSeries2)drawnSeries[seriesIndex];
 			int stackPosition = seriesCollection.IndexOfSeries(currentSeries, grouping, new ChartType_Chart[] { chartType });
 			int dataIndex = currentSeries.GetIndex();
 			ArrayList points = new ArrayList();
@@ -156,7 +156,7 @@ internal partial struct AreaChartLayout
 				// Adds every series below this one in stack order to give the cumulative height.
 				for (int lowerIndex = 0; lowerIndex < stackPosition; lowerIndex++)
 				{
-					DataPoint2 lowerPoint = ((ChartSeries)orderedSeries[lowerIndex]).GetDataPoints().PointAt(categoryIndex);
+					DataPoint2 lowerPoint = ((ChartSeries2)orderedSeries[lowerIndex]).GetDataPoints().PointAt(categoryIndex);
 					if (lowerPoint != null)
 					{
 						stackedValue += lowerPoint.GetValue();
@@ -166,7 +166,7 @@ internal partial struct AreaChartLayout
 				// zero, the division in the next step yields a non-finite Y.
 				for (int stackIndex = 0; stackIndex < orderedSeries.Count; stackIndex++)
 				{
-					DataPoint2 stackPoint = ((ChartSeries)orderedSeries[stackIndex]).GetDataPoints().PointAt(categoryIndex);
+					DataPoint2 stackPoint = ((ChartSeries2)orderedSeries[stackIndex]).GetDataPoints().PointAt(categoryIndex);
 					if (stackPoint != null)
 					{
 						stackTotal += Math.Abs(stackPoint.GetValue());
@@ -336,7 +336,7 @@ internal partial struct AreaChartLayout
 		return new RectangleF(left, top, right - left, bottom - top);
 	}
 
-	private static void DrawAreaSeries(RenderContext2 context, ChartSeries series, IList pointLists, float baseline, bool hasDropLines, ChartDataLabels dropLines, ArrayList labelInfos, ValueAxis categoryAxis)
+	private static void DrawAreaSeries(RenderContext2 context, ChartSeries2 series, IList pointLists, float baseline, bool hasDropLines, ChartDataLabels dropLines, ArrayList labelInfos, ValueAxis categoryAxis)
 	{
 		for (int listIndex = 0; listIndex < pointLists.Count; listIndex++)
 		{

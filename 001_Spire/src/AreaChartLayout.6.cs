@@ -14,7 +14,7 @@ internal partial struct AreaChartLayout {
     /// of bands is an ArrayList of PointF; a band with fewer than two points is skipped because it
     /// encloses no area.
     /// </summary>
-    private static void DrawFilledBand(RenderContext2 context, ChartSeries series, IList bands, float baseY, bool drawDropLines, ChartDataLabels dropLineFormat) {
+    private static void DrawFilledBand(RenderContext2 context, ChartSeries2 series, IList bands, float baseY, bool drawDropLines, ChartDataLabels dropLineFormat) {
         for (int bandIndex = 0; bandIndex < bands.Count; bandIndex++) {
             ArrayList band = (ArrayList)bands[bandIndex];
             if (band.Count < 2) {
@@ -69,7 +69,7 @@ internal partial struct AreaChartLayout {
     private static void DrawStackedBands(RenderContext2 context, IList seriesList, IList bands, float baseY, bool drawDropLines, ChartDataLabels dropLineFormat, ArrayList labels, ValueAxis valueAxis) {
         for (int bandIndex = bands.Count - 1; bandIndex >= 0; bandIndex--) {
             ArrayList band = (ArrayList)bands[bandIndex];
-            ChartSeries series = (ChartSeries)seriesList[bandIndex];
+            ChartSeries2 series = (ChartSeries2)seriesList[bandIndex];
             ArrayList lowerBand = null;
             if (bandIndex > 0) {
                 lowerBand = (ArrayList)bands[bandIndex - 1];
@@ -161,7 +161,7 @@ internal partial struct AreaChartLayout {
                 if (source.GetSeriesAxis().IsReversed()) {
                     seriesIndex = sortedSeries.Count - 1 - seriesIndex;
                 }
-                ChartSeries series = (ChartSeries)sortedSeries[seriesIndex];
+                ChartSeries2 series = (ChartSeries2)sortedSeries[seriesIndex];
                 int order = series.GetIndex();
                 DataPointList points = series.GetDataPoints();
                 DataPoint2 lastPoint = null;
@@ -233,7 +233,7 @@ internal partial struct AreaChartLayout {
                 if (source.GetSeriesAxis().IsReversed()) {
                     seriesIndex = sortedSeries.Count - 1 - seriesIndex;
                 }
-                ChartSeries series = (ChartSeries)sortedSeries[seriesIndex];
+                ChartSeries2 series = (ChartSeries2)sortedSeries[seriesIndex];
                 int order = series.GetIndex();
                 DataPointList points = series.GetDataPoints();
                 DataPoint2 lastPoint = null;

@@ -66,7 +66,7 @@ internal partial struct AreaChartLayout
                 seriesPosition = series.Count - 1 - seriesPosition;
             }
 
-            ChartSeries current = (ChartSeries)series[seriesPosition];
+            ChartSeries2 current = (ChartSeries2)series[seriesPosition];
             int seriesIndex = current.GetIndex();
             DataPointList points = current.GetDataPoints();
             DataPoint2 lastPoint = null;

@@ -72,7 +72,7 @@ internal partial struct AreaChartLayout
         ArrayList previous = null;
         for (int seriesIndex = 0; seriesIndex < sortedSeries.Count; seriesIndex++)
         {
-            ChartSeries series = (ChartSeries)sortedSeries[seriesIndex];
+            ChartSeries2 series = (ChartSeries2)sortedSeries[seriesIndex];
             int seriesId = series.axvk();
             DataPointList dataPoints = series.axva();
             ArrayList current = new ArrayList();
@@ -102,7 +102,7 @@ internal partial struct AreaChartLayout
                     stacked = Math.Abs(point.__n3fdba35f04dc8c462986c992());
                     for (int belowIndex = 0; belowIndex < seriesIndex; belowIndex++)
                     {
-                        DataPoint2 lower = ((ChartSeries)sortedSeries[belowIndex]).axva().ahyq(dataIndex);
+                        DataPoint2 lower = ((ChartSeries2)sortedSeries[belowIndex]).axva().ahyq(dataIndex);
                         if (lower != null)
                             stacked += Math.Abs(lower.__n3fdba35f04dc8c462986c992());
                     }
@@ -111,7 +111,7 @@ internal partial struct AreaChartLayout
                 // percent stacking.
                 for (int otherIndex = 0; otherIndex < sortedSeries.Count; otherIndex++)
                 {
-                    DataPoint2 other = ((ChartSeries)sortedSeries[otherIndex]).axva().ahyq(dataIndex);
+                    DataPoint2 other = ((ChartSeries2)sortedSeries[otherIndex]).axva().ahyq(dataIndex);
                     if (other != null)
                         total += Math.Abs(other.__n3fdba35f04dc8c462986c992());
                 }
@@ -235,7 +235,7 @@ internal partial struct AreaChartLayout
         ArrayList previous = null;
         for (int seriesIndex = 0; seriesIndex < sortedSeries.Count; seriesIndex++)
         {
-            ChartSeries series = (ChartSeries)sortedSeries[seriesIndex];
+            ChartSeries2 series = (ChartSeries2)sortedSeries[seriesIndex];
             int seriesId = series.axvk();
             DataPointList dataPoints = series.axva();
             ArrayList current = new ArrayList();
@@ -263,14 +263,14 @@ internal partial struct AreaChartLayout
                     stacked = Math.Abs(point.__n3fdba35f04dc8c462986c992());
                     for (int belowIndex = 0; belowIndex < seriesIndex; belowIndex++)
                     {
-                        DataPoint2 lower = ((ChartSeries)sortedSeries[belowIndex]).axva().ahyq(dataIndex);
+                        DataPoint2 lower = ((ChartSeries2)sortedSeries[belowIndex]).axva().ahyq(dataIndex);
                         if (lower != null)
                             stacked += Math.Abs(lower.__n3fdba35f04dc8c462986c992());
                     }
                 }
                 for (int otherIndex = 0; otherIndex < sortedSeries.Count; otherIndex++)
                 {
-                    DataPoint2 other = ((ChartSeries)sortedSeries[otherIndex]).axva().ahyq(dataIndex);
+                    DataPoint2 other = ((ChartSeries2)sortedSeries[otherIndex]).axva().ahyq(dataIndex);
                     if (other != null && !point.__n5feceb66ffc86f38d952786c())
                         total += Math.Abs(other.__n3fdba35f04dc8c462986c992());
                 }

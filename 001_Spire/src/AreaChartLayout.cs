@@ -10,7 +10,7 @@ internal partial struct AreaChartLayout
     internal static ArrayList BuildPoints(
         RenderContext2 categoryAxisData,
         ChartDataSource chart,
-        ChartSeries lineSeriesItem,
+        ChartSeries2 lineSeriesItem,
         Rectangle rectangle,
         float FirstScalePosition,
         double MaximumOfValues,
@@ -207,7 +207,7 @@ internal partial struct AreaChartLayout
     private static ArrayList BuildPoints(
         RenderContext2 categoryAxisData,
         ChartDataSource chart,
-        ChartSeries lineSeriesItem,
+        ChartSeries2 lineSeriesItem,
         Rectangle rectangle,
         float FirstScalePosition,
         float FirstAxisCustomized)

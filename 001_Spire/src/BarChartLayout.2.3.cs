@@ -44,7 +44,7 @@ internal partial struct BarChartLayout
 			IList visibleSeries = series.GetVisibleSeries();
 			for (int s = 0; s < visibleSeries.Count; s++)
 			{
-				ChartSeries current = (ChartSeries)visibleSeries[s];
+				ChartSeries2 current = (ChartSeries2)visibleSeries[s];
 				int seriesIndex = current.GetIndex();
 				// This runs before the empty-point check, so skipped points still reserve their
 				// band.
@@ -115,7 +115,7 @@ internal partial struct BarChartLayout
 			IList visibleSeries = series.GetVisibleSeries();
 			for (int s = 0; s < visibleSeries.Count; s++)
 			{
-				ChartSeries current = (ChartSeries)visibleSeries[s];
+				ChartSeries2 current = (ChartSeries2)visibleSeries[s];
 				int seriesIndex = current.GetIndex();
 				float top = categorySpan * category + gap / 2f;
 				top = plotArea.GetBottom() - top;
@@ -203,7 +203,7 @@ internal partial struct BarChartLayout
 			IList visibleSeries = series.GetVisibleSeries();
 			for (int s = 0; s < visibleSeries.Count; s++)
 			{
-				ChartSeries current = (ChartSeries)visibleSeries[s];
+				ChartSeries2 current = (ChartSeries2)visibleSeries[s];
 				int seriesIndex = current.GetIndex();
 				CellRow values = current.GetValues();
 				int pointIndex = column;
@@ -286,7 +286,7 @@ internal partial struct BarChartLayout
 			IList visibleSeries = series.GetVisibleSeries();
 			for (int s = 0; s < visibleSeries.Count; s++)
 			{
-				ChartSeries current = (ChartSeries)visibleSeries[s];
+				ChartSeries2 current = (ChartSeries2)visibleSeries[s];
 				int seriesIndex = current.GetIndex();
 				float top = categorySpan * category + gap / 2f;
 				top = plotArea.GetBottom() - top;

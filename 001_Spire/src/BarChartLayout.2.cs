@@ -80,7 +80,7 @@ internal partial struct BarChartLayout
                 }
                 break;
         }
-        ChartSeries series = seriesCollection.GetSeries(seriesIndex);
+        ChartSeries2 series = seriesCollection.GetSeries(seriesIndex);
         // The clamping below applies only to plain bar series, so other chart types keep the raw
         // position.
         if (series.IsChartType(new ChartType_Chart[] { ChartType_Chart.Bar }))
@@ -127,7 +127,7 @@ internal partial struct BarChartLayout
     /// <param name="baseX">条形起始x坐标</param>
     /// <param name="crossValue">数值轴交叉值</param>
     /// <returns>每项为 {系列索引, 数据点索引, 矩形, 是否正向}</returns>
-    private static ArrayList BuildPointList(RenderContext3 context, ChartModel2 chart, ChartSeries series, Rectangle plotArea, float baseX, double crossValue)
+    private static ArrayList BuildPointList(RenderContext3 context, ChartModel2 chart, ChartSeries2 series, Rectangle plotArea, float baseX, double crossValue)
     {
         ValueAxis categoryAxis;
         ValueAxis valueAxis;

@@ -46,7 +46,7 @@ internal partial struct BarChartLayout
 			IList visibleSeries = series.GetVisibleSeries();
 			for (int s = 0; s < visibleSeries.Count; s++)
 			{
-				ChartSeries current = (ChartSeries)visibleSeries[s];
+				ChartSeries2 current = (ChartSeries2)visibleSeries[s];
 				int seriesIndex = current.GetIndex();
 				// The decrement comes before the empty-point check, so a skipped point still
 				// reserves its band and later series keep their positions.
@@ -121,7 +121,7 @@ internal partial struct BarChartLayout
 			IList visibleSeries = series.GetVisibleSeries();
 			for (int s = 0; s < visibleSeries.Count; s++)
 			{
-				ChartSeries current = (ChartSeries)visibleSeries[s];
+				ChartSeries2 current = (ChartSeries2)visibleSeries[s];
 				int seriesIndex = current.GetIndex();
 				// All series in a category share the same top, so their segments sit side by side
 				// along the value axis.
@@ -215,7 +215,7 @@ internal partial struct BarChartLayout
 			IList visibleSeries = series.GetVisibleSeries();
 			for (int s = 0; s < visibleSeries.Count; s++)
 			{
-				ChartSeries current = (ChartSeries)visibleSeries[s];
+				ChartSeries2 current = (ChartSeries2)visibleSeries[s];
 				int seriesIndex = current.GetIndex();
 				CellRow values = current.GetValues();
 				int pointIndex = column;
@@ -299,7 +299,7 @@ internal partial struct BarChartLayout
 			IList visibleSeries = series.GetVisibleSeries();
 			for (int s = 0; s < visibleSeries.Count; s++)
 			{
-				ChartSeries current = (ChartSeries)visibleSeries[s];
+				ChartSeries2 current = (ChartSeries2)visibleSeries[s];
 				int seriesIndex = current.GetIndex();
 				float top = categorySpan * category + gap / 2f;
 				top = plotArea.GetBottom() - top;

@@ -12,7 +12,7 @@ internal partial struct BarChartLayout
     /// right. Returns an empty list when the series is not found among the stacked bar series of
     /// its axis group.
     /// </summary>
-    internal static ArrayList CollectBarRects(RenderContext3 context, ChartModel2 chart, ChartSeries series, Rectangle plotArea, int categoryCount)
+    internal static ArrayList CollectBarRects(RenderContext3 context, ChartModel2 chart, ChartSeries2 series, Rectangle plotArea, int categoryCount)
     {
         AxisGroup axisGroup = series.GetAxisGroup();
         ChartType_Chart chartType = ChartType_Chart.BarStacked;
@@ -138,7 +138,7 @@ internal partial struct BarChartLayout
                 {
                     for (int k = 0; k < seriesIndex; k++)
                     {
-                        DataPoint2 below = ((ChartSeries)sameTypeSeries[k]).GetPoints().GetItem(index);
+                        DataPoint2 below = ((ChartSeries2)sameTypeSeries[k]).GetPoints().GetItem(index);
                         if (below != null)
                         {
                             double belowValue = below.GetValue();
@@ -153,7 +153,7 @@ internal partial struct BarChartLayout
                 {
                     for (int k = 0; k < seriesIndex; k++)
                     {
-                        DataPoint2 below = ((ChartSeries)sameTypeSeries[k]).GetPoints().GetItem(index);
+                        DataPoint2 below = ((ChartSeries2)sameTypeSeries[k]).GetPoints().GetItem(index);
                         if (below != null)
                         {
                             double belowValue = below.GetValue();
@@ -419,7 +419,7 @@ internal partial struct BarChartLayout
     /// Joins the previous drawn bar to the current one: the facing horizontal edges, at the end
     /// given by each bar's extendsRight flag. Each list holds [RectangleF, bool] or is empty.
     /// </summary>
-    private static void DrawSeriesLine(RenderContext3 context, ChartSeries series, ref ArrayList previousBar, ArrayList currentBar)
+    private static void DrawSeriesLine(RenderContext3 context, ChartSeries2 series, ref ArrayList previousBar, ArrayList currentBar)
     {
         if (previousBar.Count > 0 && currentBar.Count > 0 && series.HasSeriesLines())
         {

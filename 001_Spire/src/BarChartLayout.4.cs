@@ -11,7 +11,7 @@ internal partial struct BarChartLayout
     /// and returns one label record per drawn non-hidden point as {point index, category index,
     /// RectangleF, isRight}.
     /// </summary>
-    private static ArrayList LayoutBarLabels(RenderContext3 graph, ChartModel2 grp, ChartSeries chartData, Rectangle axisPlaceArea, float x)
+    private static ArrayList LayoutBarLabels(RenderContext3 graph, ChartModel2 grp, ChartSeries2 chartData, Rectangle axisPlaceArea, float x)
     {
         AxisGroup axisGroup = chartData.axvd();
         ChartType_Chart chartType = ChartType_Chart.BarStacked;
@@ -145,7 +145,7 @@ internal partial struct BarChartLayout
                 {
                     for (int s = 0; s < seriesIndex; s++)
                     {
-                        DataPoint2 other = ((ChartSeries)seriesList[s]).axuv().ahyk(index);
+                        DataPoint2 other = ((ChartSeries2)seriesList[s]).axuv().ahyk(index);
                         if (other != null)
                         {
                             double otherValue = other.__n3fdba35f04dc8c462986c992();
@@ -160,7 +160,7 @@ internal partial struct BarChartLayout
                 {
                     for (int s = 0; s < seriesIndex; s++)
                     {
-                        DataPoint2 other = ((ChartSeries)seriesList[s]).axuv().ahyk(index);
+                        DataPoint2 other = ((ChartSeries2)seriesList[s]).axuv().ahyk(index);
                         if (other != null)
                         {
                             double otherValue = other.__n3fdba35f04dc8c462986c992();

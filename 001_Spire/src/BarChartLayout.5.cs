@@ -5,7 +5,7 @@ using Spire.Presentation.Converter.Cells.Charts.Interface.Enums;
 
 internal partial struct BarChartLayout
 {
-    internal static ArrayList LayoutSeries(RenderContext3 context, ChartModel2 chart, ChartSeries series, Rectangle bounds, int categoryCount)
+    internal static ArrayList LayoutSeries(RenderContext3 context, ChartModel2 chart, ChartSeries2 series, Rectangle bounds, int categoryCount)
     {
         AxisGroup axisGroup = series.axvd();
         ChartType_Chart chartType = ChartType_Chart.Bar100PercentStacked;
@@ -138,7 +138,7 @@ internal partial struct BarChartLayout
                 {
                     for (int row = 0; row < seriesIndex; row++)
                     {
-                        DataPoint2 previous = ((ChartSeries)seriesList[row]).axuv().ahyk(pointIndex);
+                        DataPoint2 previous = ((ChartSeries2)seriesList[row]).axuv().ahyk(pointIndex);
                         if (previous != null)
                         {
                             double previousValue = previous.__n3fdba35f04dc8c462986c992();
@@ -153,7 +153,7 @@ internal partial struct BarChartLayout
                 {
                     for (int row = 0; row < seriesIndex; row++)
                     {
-                        DataPoint2 previous = ((ChartSeries)seriesList[row]).axuv().ahyk(pointIndex);
+                        DataPoint2 previous = ((ChartSeries2)seriesList[row]).axuv().ahyk(pointIndex);
                         if (previous != null)
                         {
                             double previousValue = previous.__n3fdba35f04dc8c462986c992();
@@ -169,7 +169,7 @@ internal partial struct BarChartLayout
                 // fill 100% of the category.
                 for (int index = 0; index < seriesList.Count; index++)
                 {
-                    DataPoint2 other = ((ChartSeries)seriesList[index]).axuv().ahyk(pointIndex);
+                    DataPoint2 other = ((ChartSeries2)seriesList[index]).axuv().ahyk(pointIndex);
                     if (other != null)
                     {
                         double otherValue = other.__n3fdba35f04dc8c462986c992();

@@ -5,7 +5,7 @@ using Spire.Presentation.Converter.Cells.Charts.Interface.Enums;
 
 internal partial struct BarChartLayout
 {
-  private static ArrayList LayoutBarSeries(RenderContext3 context, ChartModel2 chart, ChartSeries series, Rectangle plotArea, float originX)
+  private static ArrayList LayoutBarSeries(RenderContext3 context, ChartModel2 chart, ChartSeries2 series, Rectangle plotArea, float originX)
   {
     AxisGroup axisGroup = series.GetAxisGroup();
     ChartType_Chart chartType = ChartType_Chart.Bar100PercentStacked;
@@ -111,7 +111,7 @@ internal partial struct BarChartLayout
         // earlier non-positive ones, so each sign grows away from the origin independently.
         if (value >= 0d) {
           for (int j = 0; j < position; j++) {
-            DataPoint2 previous = ((ChartSeries)seriesOnAxis[j]).DataPoints().GetPoint(index);
+            DataPoint2 previous = ((ChartSeries2)seriesOnAxis[j]).DataPoints().GetPoint(index);
             if (previous != null) {
               double previousValue = previous.Value();
               if (previousValue > 0d) {
@@ -121,7 +121,7 @@ internal partial struct BarChartLayout
           }
         } else {
           for (int j = 0; j < position; j++) {
-            DataPoint2 previous = ((ChartSeries)seriesOnAxis[j]).DataPoints().GetPoint(index);
+            DataPoint2 previous = ((ChartSeries2)seriesOnAxis[j]).DataPoints().GetPoint(index);
             if (previous != null) {
               double previousValue = previous.Value();
               if (previousValue <= 0d) {
@@ -134,7 +134,7 @@ internal partial struct BarChartLayout
         // The total adds magnitudes of every series on this axis and chart type at this category,
         // including later ones, so the segments of one category fill 100 percent of the span.
         for (int j = 0; j < seriesOnAxis.Count; j++) {
-          DataPoint2 other = ((ChartSeries)seriesOnAxis[j]).DataPoints().GetPoint(index);
+          DataPoint2 other = ((ChartSeries2)seriesOnAxis[j]).DataPoints().GetPoint(index);
           if (other != null) {
             double otherValue = other.Value();
             total += Math.Abs(otherValue);

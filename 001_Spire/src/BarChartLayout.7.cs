@@ -27,7 +27,7 @@ internal partial struct BarChartLayout
 			ArrayList seriesList = seriesCollection.atjl();
 			for (int seriesIndex = 0; seriesIndex < seriesList.Count; seriesIndex++)
 			{
-				ChartSeries series = (ChartSeries)seriesList[seriesIndex];
+				ChartSeries2 series = (ChartSeries2)seriesList[seriesIndex];
 				int seriesNumber = series.axvf();
 				float seriesOffset = seriesIndex * barWidth;
 				float position = categoryWidth * categoryIndex + gapWidth / 2f + seriesOffset;
@@ -105,7 +105,7 @@ internal partial struct BarChartLayout
 			IList seriesList = seriesCollection.atjl();
 			for (int seriesIndex = 0; seriesIndex < seriesList.Count; seriesIndex++)
 			{
-				ChartSeries series = (ChartSeries)seriesList[seriesIndex];
+				ChartSeries2 series = (ChartSeries2)seriesList[seriesIndex];
 				int seriesNumber = series.axvf();
 				// The decrement happens before the skip check, so a missing or hidden point still
 				// consumes its lane and the remaining bars stay aligned with their drawn bars.
@@ -173,7 +173,7 @@ internal partial struct BarChartLayout
 			IList seriesList = seriesCollection.atjl();
 			for (int seriesIndex = 0; seriesIndex < seriesList.Count; seriesIndex++)
 			{
-				ChartSeries series = (ChartSeries)seriesList[seriesIndex];
+				ChartSeries2 series = (ChartSeries2)seriesList[seriesIndex];
 				int seriesNumber = series.axvf();
 				float position = categoryWidth * categoryIndex + gapWidth / 2f;
 				position = model.cxr().axso() - position;
@@ -257,7 +257,7 @@ internal partial struct BarChartLayout
 			IList seriesList = seriesCollection.atjl();
 			for (int seriesIndex = 0; seriesIndex < seriesList.Count; seriesIndex++)
 			{
-				ChartSeries series = (ChartSeries)seriesList[seriesIndex];
+				ChartSeries2 series = (ChartSeries2)seriesList[seriesIndex];
 				int seriesNumber = series.axvf();
 				DataPointCollection points = series.axuv();
 				int pointIndex = categoryIndex;
@@ -338,7 +338,7 @@ internal partial struct BarChartLayout
 			IList seriesList = seriesCollection.atjl();
 			for (int seriesIndex = 0; seriesIndex < seriesList.Count; seriesIndex++)
 			{
-				ChartSeries series = (ChartSeries)seriesList[seriesIndex];
+				ChartSeries2 series = (ChartSeries2)seriesList[seriesIndex];
 				int seriesNumber = series.axvf();
 				float position = categoryWidth * categoryIndex + gapWidth / 2f;
 				position = model.cxr().axso() - position;

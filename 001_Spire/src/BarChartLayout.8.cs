@@ -42,7 +42,7 @@ internal partial struct BarChartLayout
 			IList seriesList = seriesCollection.GetItems();
 			for (int seriesIndex = 0; seriesIndex < seriesList.Count; seriesIndex++)
 			{
-				ChartSeries series = seriesList[seriesIndex] as ChartSeries;
+				ChartSeries2 series = seriesList[seriesIndex] as ChartSeries2;
 				int seriesNumber = series.GetIndex();
 				DataPointCollection points = series.GetPoints();
 				int pointIndex = categoryIndex;
@@ -257,7 +257,7 @@ internal partial struct BarChartLayout
 	/// </summary>
 	private static void LayoutSliceLabel(RenderContext3 context, DataPoint2 point, ChartModel2 model, float position, float barWidth, float barDepth, float valueStart, float valueLength, double cumulative)
 	{
-		ChartSeries series = point.GetOwner().GetSeries();
+		ChartSeries2 series = point.GetOwner().GetSeries();
 		double startRatio = 1.0;
 		double endRatio = 1.0;
 		double positiveSum;

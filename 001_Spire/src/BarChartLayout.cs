@@ -6,7 +6,7 @@ using Spire.Presentation.Converter.Cells.Charts.Interface.Enums;
 
 internal partial struct BarChartLayout
 {
-    internal static ArrayList ComputeBarLayout(RenderContext3 context, ChartModel2 chart, ChartSeries series,
+    internal static ArrayList ComputeBarLayout(RenderContext3 context, ChartModel2 chart, ChartSeries2 series,
         Rectangle plotArea, float origin, double crossValue, int pointCount)
     {
         AxisGroup axisGroup = series.GetAxisGroup();
@@ -410,7 +410,7 @@ internal partial struct BarChartLayout
             int pointIndex = (int)bar[1];
             RectangleF bounds = (RectangleF)bar[2];
             bool isPositive = (bool)bar[3];
-            ChartSeries series = seriesCollection.GetSeries(seriesIndex);
+            ChartSeries2 series = seriesCollection.GetSeries(seriesIndex);
             ValueAxis axis;
             // Labels use the category axis of the series' own axis group, the same group the bar
             // was laid out against.

@@ -110,7 +110,7 @@ internal partial struct BarChartLayout2
     /// clipped too thin get no entry. Error-bar markers are positioned along the way.
     /// </summary>
     private static System.Collections.ArrayList CollectLabelItems(RenderContext2 parentChart, ChartDataSource displayInfo,
-        ChartSeries chartSeries, Rectangle areaBounds, float areaXPos, double valueRange)
+        ChartSeries2 chartSeries, Rectangle areaBounds, float areaXPos, double valueRange)
     {
         ValueAxis chartDisplayInfo;
         ValueAxis displayView;

@@ -5,7 +5,7 @@ using Spire.Presentation.Converter.Cells.Charts.Interface.Enums;
 
 internal partial struct BarChartLayout2
 {
-    internal static ArrayList BuildBarRows(RenderContext2 context, ChartDataSource dataSource, ChartSeries series, Rectangle bounds, int categoryCount)
+    internal static ArrayList BuildBarRows(RenderContext2 context, ChartDataSource dataSource, ChartSeries2 series, Rectangle bounds, int categoryCount)
     {
         ChartGrouping _axisGroup = series.GetAxisGroup();
         //图表类型
@@ -141,7 +141,7 @@ internal partial struct BarChartLayout2
                 {
                     for (int k = 0; k < _seriesPosition; k++)
                     {
-                        DataPoint2 _stackedPoint = ((ChartSeries)_stackedSeries[k]).GetDataPoints().GetItem(i);
+                        DataPoint2 _stackedPoint = ((ChartSeries2)_stackedSeries[k]).GetDataPoints().GetItem(i);
                         if (_stackedPoint != null)
                         {
                             double _stackedValue = _stackedPoint.GetValue();
@@ -156,7 +156,7 @@ internal partial struct BarChartLayout2
                 {
                     for (int k = 0; k < _seriesPosition; k++)
                     {
-                        DataPoint2 _stackedPoint = ((ChartSeries)_stackedSeries[k]).GetDataPoints().GetItem(i);
+                        DataPoint2 _stackedPoint = ((ChartSeries2)_stackedSeries[k]).GetDataPoints().GetItem(i);
                         if (_stackedPoint != null)
                         {
                             double _stackedValue = _stackedPoint.GetValue();
@@ -391,7 +391,7 @@ internal partial struct BarChartLayout2
     /// Draws a series line between the previous and current bars, joining the facing edges on the
     /// label side of each; previousBar then moves on only if a current bar exists.
     /// </summary>
-    private static void DrawConnector(RenderContext2 context, ChartSeries series, ref ArrayList previousBar, ArrayList currentBar)
+    private static void DrawConnector(RenderContext2 context, ChartSeries2 series, ref ArrayList previousBar, ArrayList currentBar)
     {
         RectangleF _filledRect;
         bool _isRightSide;

@@ -21,7 +21,7 @@ internal partial struct BarChartLayout2
 	/// list is {row, category index, clipped bar RectangleF, label-on-right flag}. Points that are
 	/// null, clipped away or too thin add no entry.
 	/// </summary>
-	private static ArrayList LayoutChartSeries(RenderContext2 context, ChartDataSource source, ChartSeries series, Rectangle bounds, float baseX)
+	private static ArrayList LayoutChartSeries(RenderContext2 context, ChartDataSource source, ChartSeries2 series, Rectangle bounds, float baseX)
 	{
 		ValueAxis objcategoryD;
 		ValueAxis objvalueD;
@@ -138,7 +138,7 @@ internal partial struct BarChartLayout2
 					// separate stacks.
 					for (int j = 0; j < collectionIndex; j++)
 					{
-						DataPoint2 previous = ((ChartSeries)serieSGroup[j]).axva().ahyq(index);
+						DataPoint2 previous = ((ChartSeries2)serieSGroup[j]).axva().ahyq(index);
 						if (previous != null)
 						{
 							double previousValue = previous.__n3fdba35f04dc8c462986c992();
@@ -153,7 +153,7 @@ internal partial struct BarChartLayout2
 				{
 					for (int j = 0; j < collectionIndex; j++)
 					{
-						DataPoint2 previous = ((ChartSeries)serieSGroup[j]).axva().ahyq(index);
+						DataPoint2 previous = ((ChartSeries2)serieSGroup[j]).axva().ahyq(index);
 						if (previous != null)
 						{
 							double previousValue = previous.__n3fdba35f04dc8c462986c992();

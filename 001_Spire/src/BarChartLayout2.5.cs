@@ -11,7 +11,7 @@ internal partial struct BarChartLayout2
     /// object[4] per visible, unhidden point: series index, point index, bar rectangle, and whether
     /// the bar sits right of zero.
     /// </summary>
-    internal static ArrayList LayoutStackedBars(RenderContext2 context_, ChartDataSource source_, ChartSeries series_, Rectangle rectangle_, int categoryCount)
+    internal static ArrayList LayoutStackedBars(RenderContext2 context_, ChartDataSource source_, ChartSeries2 series_, Rectangle rectangle_, int categoryCount)
     {
         ChartGrouping group_ = series_.AxisGroup();
         ChartType_Chart charttype_ = ChartType_Chart.Bar100PercentStacked;
@@ -143,7 +143,7 @@ internal partial struct BarChartLayout2
                 {
                     for (int row = 0; row < pos_Ser; row++)
                     {
-                        DataPoint2 other = ((ChartSeries)stacked_[row]).Points().PointAt(ic);
+                        DataPoint2 other = ((ChartSeries2)stacked_[row]).Points().PointAt(ic);
                         if (other != null)
                         {
                             double otherValue = other.Value();
@@ -158,7 +158,7 @@ internal partial struct BarChartLayout2
                 {
                     for (int row = 0; row < pos_Ser; row++)
                     {
-                        DataPoint2 other = ((ChartSeries)stacked_[row]).Points().PointAt(ic);
+                        DataPoint2 other = ((ChartSeries2)stacked_[row]).Points().PointAt(ic);
                         if (other != null)
                         {
                             double otherValue = other.Value();
@@ -174,7 +174,7 @@ internal partial struct BarChartLayout2
                 // category, so positive and negative parts together fill 100%.
                 for (int s = 0; s < stacked_.Count; s++)
                 {
-                    DataPoint2 other = ((ChartSeries)stacked_[s]).Points().PointAt(ic);
+                    DataPoint2 other = ((ChartSeries2)stacked_[s]).Points().PointAt(ic);
                     if (other != null)
                     {
                         double otherValue = other.Value();

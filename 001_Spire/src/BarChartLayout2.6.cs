@@ -10,7 +10,7 @@ internal partial struct BarChartLayout2
     /// index, clipped RectangleF, label-on-right flag }. Returns the bars built so far if the
     /// series is not found among its group.
     /// </summary>
-    private static ArrayList LayoutPercentStackedBars(RenderContext2 context, ChartDataSource source, ChartSeries series, Rectangle bounds, float baseX)
+    private static ArrayList LayoutPercentStackedBars(RenderContext2 context, ChartDataSource source, ChartSeries2 series, Rectangle bounds, float baseX)
     {
         ChartGrouping grouping = series.axvi();
         ChartType_Chart chartType = ChartType_Chart.Bar100PercentStacked;
@@ -126,7 +126,7 @@ internal partial struct BarChartLayout2
                 {
                     for (int i = 0; i < seriesIndex; i++)
                     {
-                        DataPoint2 other = ((ChartSeries) sameSeries[i]).axva().ahyq(index);
+                        DataPoint2 other = ((ChartSeries2) sameSeries[i]).axva().ahyq(index);
                         if (other != null)
                         {
                             double otherValue = other.__n3fdba35f04dc8c462986c992();
@@ -139,7 +139,7 @@ internal partial struct BarChartLayout2
                 {
                     for (int i = 0; i < seriesIndex; i++)
                     {
-                        DataPoint2 other = ((ChartSeries) sameSeries[i]).axva().ahyq(index);
+                        DataPoint2 other = ((ChartSeries2) sameSeries[i]).axva().ahyq(index);
                         if (other != null)
                         {
                             double otherValue = other.__n3fdba35f04dc8c462986c992();
@@ -152,7 +152,7 @@ internal partial struct BarChartLayout2
                 // share of the whole stack whatever its sign.
                 for (int i = 0; i < sameSeries.Count; i++)
                 {
-                    DataPoint2 other = ((ChartSeries) sameSeries[i]).axva().ahyq(index);
+                    DataPoint2 other = ((ChartSeries2) sameSeries[i]).axva().ahyq(index);
                     if (other != null)
                         total += Math.Abs(other.__n3fdba35f04dc8c462986c992());
                 }

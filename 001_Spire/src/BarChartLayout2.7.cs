@@ -30,7 +30,7 @@ internal partial struct BarChartLayout2
             IList sortedSeries = seriesCollection.GetSortedCopy();
             for (int index = 0; index < sortedSeries.Count; index++)
             {
-                ChartSeries series = (ChartSeries)sortedSeries[index];
+                ChartSeries2 series = (ChartSeries2)sortedSeries[index];
                 int seriesId = series.axvk();
                 // Clustered bars stack side by side inside the band in sorted-series order, so the
                 // third series (index 2) starts two bar widths below the band's first bar.
@@ -116,7 +116,7 @@ internal partial struct BarChartLayout2
             IList sortedSeries = seriesCollection.GetSortedCopy();
             for (int index = 0; index < sortedSeries.Count; index++)
             {
-                ChartSeries series = (ChartSeries)sortedSeries[index];
+                ChartSeries2 series = (ChartSeries2)sortedSeries[index];
                 int seriesId = series.axvk();
                 top -= barWidth;
                 DataPointList points = series.axva();
@@ -181,7 +181,7 @@ internal partial struct BarChartLayout2
             IList sortedSeries = seriesCollection.GetSortedCopy();
             for (int index = 0; index < sortedSeries.Count; index++)
             {
-                ChartSeries series = (ChartSeries)sortedSeries[index];
+                ChartSeries2 series = (ChartSeries2)sortedSeries[index];
                 int seriesId = series.axvk();
                 float top = categoryHeight * category + gap / 2f;
                 top = source.cxv().axst() - top;
@@ -269,7 +269,7 @@ internal partial struct BarChartLayout2
             IList sortedSeries = seriesCollection.GetSortedCopy();
             for (int index = 0; index < sortedSeries.Count; index++)
             {
-                ChartSeries series = (ChartSeries)sortedSeries[index];
+                ChartSeries2 series = (ChartSeries2)sortedSeries[index];
                 int seriesId = series.axvk();
                 DataPointList points = series.axva();
                 int pointIndex = category;
@@ -345,7 +345,7 @@ internal partial struct BarChartLayout2
             IList sortedSeries = seriesCollection.GetSortedCopy();
             for (int index = 0; index < sortedSeries.Count; index++)
             {
-                ChartSeries series = (ChartSeries)sortedSeries[index];
+                ChartSeries2 series = (ChartSeries2)sortedSeries[index];
                 int seriesId = series.axvk();
                 float top = categoryHeight * category + gap / 2f;
                 top = source.cxv().axst() - top;

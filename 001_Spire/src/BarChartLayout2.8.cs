@@ -38,7 +38,7 @@ internal partial struct BarChartLayout2
             int seriesIndex = 0;
             while (seriesIndex < sortedSeries.Count)
             {
-                ChartSeries series = (ChartSeries)sortedSeries[seriesIndex];
+                ChartSeries2 series = (ChartSeries2)sortedSeries[seriesIndex];
                 int seriesId = series.axvk();
                 DataPointList points = series.axva();
                 int pointIndex = category;
@@ -230,7 +230,7 @@ internal partial struct BarChartLayout2
     /// </summary>
     private static void LayoutItem(RenderContext2 context, DataPoint2 point, ChartDataSource source, float position, float width, float depth, float start, float length, double value)
     {
-        ChartSeries series = point.ajug().ahyp();
+        ChartSeries2 series = point.ajug().ahyp();
         double startRatio = 1.0;
         double endRatio = 1.0;
         double first;

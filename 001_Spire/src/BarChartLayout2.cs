@@ -10,7 +10,7 @@ internal partial struct BarChartLayout2
 	/// Returns one object[] per drawn bar: series index, point index, clipped rectangle and whether
 	/// the bar points right. RenderSavedBars reads that same layout back.
 	/// </summary>
-	internal static ArrayList ComputeBarLayouts(RenderContext2 context, ChartDataSource dataSource, ChartSeries series, Rectangle plotArea, float crossPosition, double crossValue, int categoryCount)
+	internal static ArrayList ComputeBarLayouts(RenderContext2 context, ChartDataSource dataSource, ChartSeries2 series, Rectangle plotArea, float crossPosition, double crossValue, int categoryCount)
 	{
 		var axisGroup = series.AxisGroup();
 		var barType = ChartType_Chart.Bar;

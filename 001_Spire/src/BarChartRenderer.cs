@@ -36,7 +36,7 @@ internal partial struct BarChartRenderer
             IList seriesList = seriesCollection.GetList();
             for (int index = 0; index < seriesList.Count; index++)
             {
-                ChartSeries series = (ChartSeries)seriesList[index];
+                ChartSeries2 series = (ChartSeries2)seriesList[index];
                 int seriesIndex = series.GetIndex();
                 CellRow row = series.GetRow();
                 int pointIndex = column;
@@ -220,7 +220,7 @@ internal partial struct BarChartRenderer
 
     private static void ProcessSegment(LayoutContext context, DataPoint point, DataSource source, float x, float width, float height, float top, float length, double end)
     {
-        ChartSeries series = point.GetOwner().GetSeries();
+        ChartSeries2 series = point.GetOwner().GetSeries();
         double startRatio = 1d;
         double endRatio = 1d;
         double upper;

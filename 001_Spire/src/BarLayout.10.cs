@@ -9,7 +9,7 @@ internal partial struct BarLayout
     /// index, point index, clipped rectangle, label-toward-end flag]. Returns an empty list when
     /// the series is not found among the bar series on its axis.
     /// </summary>
-    private static ArrayList BuildRowSlots(LayoutContext context, DataSource source, ChartSeries series, Rectangle bounds, float origin)
+    private static ArrayList BuildRowSlots(LayoutContext context, DataSource source, ChartSeries2 series, Rectangle bounds, float origin)
     {
         Orientation orientation = series.GetOrientation();
         Cell2 kind = Cell2.Bar;
@@ -128,7 +128,7 @@ internal partial struct BarLayout
                 {
                     for (int previousIndex = 0; previousIndex < position; previousIndex++)
                     {
-                        DataPoint previous = ((ChartSeries)matching[previousIndex]).GetPoints().GetPoint(pointIndex);
+                        DataPoint previous = ((ChartSeries2)matching[previousIndex]).GetPoints().GetPoint(pointIndex);
                         if (previous != null)
                         {
                             double previousValue = previous.GetValue();
@@ -143,7 +143,7 @@ internal partial struct BarLayout
                 {
                     for (int previousIndex = 0; previousIndex < position; previousIndex++)
                     {
-                        DataPoint previous = ((ChartSeries)matching[previousIndex]).GetPoints().GetPoint(pointIndex);
+                        DataPoint previous = ((ChartSeries2)matching[previousIndex]).GetPoints().GetPoint(pointIndex);
                         if (previous != null)
                         {
                             double previousValue = previous.GetValue();
@@ -160,7 +160,7 @@ internal partial struct BarLayout
                 // point.
                 for (int otherIndex = 0; otherIndex < matching.Count; otherIndex++)
                 {
-                    DataPoint other = ((ChartSeries)matching[otherIndex]).GetPoints().GetPoint(pointIndex);
+                    DataPoint other = ((ChartSeries2)matching[otherIndex]).GetPoints().GetPoint(pointIndex);
                     if (other != null)
                     {
                         double otherValue = other.GetValue();
@@ -390,7 +390,7 @@ internal partial struct BarLayout
 
             for (int seriesPosition = 0; seriesPosition < seriesList.Count; seriesPosition++)
             {
-                ChartSeries current = (ChartSeries)seriesList[seriesPosition];
+                ChartSeries2 current = (ChartSeries2)seriesList[seriesPosition];
                 int seriesIndex = current.GetIndex();
                 float offset = seriesPosition * barThickness;
                 float top = categoryHeight * category + gap / 2f + offset;

@@ -8,7 +8,7 @@ internal partial struct BarLayout
     /// Lays out one bar series on date-based categories and returns one entry per drawn bar; points
     /// that are null, empty, off the plot or squeezed too thin produce no entry.
     /// </summary>
-    private static ArrayList LayoutBars(RenderContext context, ChartData2 chart, ChartSeries series, Rectangle plotArea, float origin, double crossValue)
+    private static ArrayList LayoutBars(RenderContext context, ChartModel2 chart, ChartSeries2 series, Rectangle plotArea, float origin, double crossValue)
     {
         ArrowType2 kind = series.Mode();
         SymbolSet template = SymbolSet.Bar;

@@ -4,7 +4,7 @@ using System.Drawing;
 
 internal partial struct BarLayout
 {
-	internal static System.Collections.ArrayList ComputeLayout(RenderContext charttypesetting, ChartData2 serieslabel, ChartSeries chartseries, System.Drawing.Rectangle chartrect, int id)
+	internal static System.Collections.ArrayList ComputeLayout(RenderContext charttypesetting, ChartModel2 serieslabel, ChartSeries2 chartseries, System.Drawing.Rectangle chartrect, int id)
 	{
 		ArrowType2 mode = chartseries.Mode();
 		SymbolSet grouping = SymbolSet.Stacked;
@@ -93,7 +93,7 @@ internal partial struct BarLayout
 				{
 					for (int j = 0; j < seriesIndex; j++)
 					{
-						DataPoint below = ((ChartSeries)stackedSeries[j]).Values2().PointAt(i);
+						DataPoint below = ((ChartSeries2)stackedSeries[j]).Values2().PointAt(i);
 						if (below != null)
 						{
 							double belowValue = below.Value();
@@ -108,7 +108,7 @@ internal partial struct BarLayout
 				{
 					for (int j = 0; j < seriesIndex; j++)
 					{
-						DataPoint below = ((ChartSeries)stackedSeries[j]).Values2().PointAt(i);
+						DataPoint below = ((ChartSeries2)stackedSeries[j]).Values2().PointAt(i);
 						if (below != null)
 						{
 							double belowValue = below.Value();
@@ -266,7 +266,7 @@ internal partial struct BarLayout
 		return result;
 	}
 
-	private static void DrawConnectors(RenderContext charttypesetting, ChartSeries chartseries, ref ArrayList previous, ArrayList current)
+	private static void DrawConnectors(RenderContext charttypesetting, ChartSeries2 chartseries, ref ArrayList previous, ArrayList current)
 	{
 		PointF point;
 		PointF pt;

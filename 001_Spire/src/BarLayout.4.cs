@@ -9,7 +9,7 @@ internal partial struct BarLayout
     /// labelled point, each holding series position, point index, clipped bar rectangle and
     /// alignment flag.
     /// </summary>
-    private static ArrayList LayoutSeries(RenderContext context, ChartData2 chart, ChartSeries series, Rectangle bounds, float origin)
+    private static ArrayList LayoutSeries(RenderContext context, ChartModel2 chart, ChartSeries2 series, Rectangle bounds, float origin)
     {
         ArrowType2 kind = series.Mode();
         SymbolSet template = SymbolSet.StackedBar;
@@ -129,7 +129,7 @@ internal partial struct BarLayout
                 {
                     for (int i = 0; i < seriesIndex; i++)
                     {
-                        DataPoint below = ((ChartSeries)seriesList[i]).Values2().hvu(index);
+                        DataPoint below = ((ChartSeries2)seriesList[i]).Values2().hvu(index);
                         if (below != null)
                         {
                             double belowValue = below.__n3fdba35f04dc8c462986c992();
@@ -144,7 +144,7 @@ internal partial struct BarLayout
                 {
                     for (int i = 0; i < seriesIndex; i++)
                     {
-                        DataPoint below = ((ChartSeries)seriesList[i]).Values2().hvu(index);
+                        DataPoint below = ((ChartSeries2)seriesList[i]).Values2().hvu(index);
                         if (below != null)
                         {
                             double belowValue = below.__n3fdba35f04dc8c462986c992();

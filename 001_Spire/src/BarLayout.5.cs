@@ -9,7 +9,7 @@ internal partial struct BarLayout
 	/// rectangle, and whether the bar lies after the origin. An empty list comes back when the
 	/// series is not among its kind's bar series.
 	/// </summary>
-	internal static ArrayList BuildLayout(RenderContext context, ChartData2 chart, ChartSeries series, Rectangle bounds, int categoryCount)
+	internal static ArrayList BuildLayout(RenderContext context, ChartModel2 chart, ChartSeries2 series, Rectangle bounds, int categoryCount)
 	{
 		ArrowType2 kind = series.Mode();
 		SymbolSet template = SymbolSet.Bar;
@@ -119,7 +119,7 @@ internal partial struct BarLayout
 				{
 					for (int i = 0; i < seriesIndex; i++)
 					{
-						DataPoint previous = ((ChartSeries)siblings[i]).Values2().GetPoint(pointIndex);
+						DataPoint previous = ((ChartSeries2)siblings[i]).Values2().GetPoint(pointIndex);
 						if (previous != null)
 						{
 							double previousValue = previous.Value();
@@ -134,7 +134,7 @@ internal partial struct BarLayout
 				{
 					for (int i = 0; i < seriesIndex; i++)
 					{
-						DataPoint previous = ((ChartSeries)siblings[i]).Values2().GetPoint(pointIndex);
+						DataPoint previous = ((ChartSeries2)siblings[i]).Values2().GetPoint(pointIndex);
 						if (previous != null)
 						{
 							double previousValue = previous.Value();
@@ -148,7 +148,7 @@ internal partial struct BarLayout
 
 				for (int i = 0; i < siblings.Count; i++)
 				{
-					DataPoint sibling = ((ChartSeries)siblings[i]).Values2().GetPoint(pointIndex);
+					DataPoint sibling = ((ChartSeries2)siblings[i]).Values2().GetPoint(pointIndex);
 					if (sibling != null)
 					{
 						total += Math.Abs(sibling.Value());

@@ -8,7 +8,7 @@ internal partial struct BarLayout
     /// Lays out the bars of one series as rows, draws them with their error bars
     /// and returns the label anchors of the drawn bars.
     /// </summary>
-    private static ArrayList LayoutRows(RenderContext context, ChartData2 chart, ChartSeries series, Rectangle bounds, float baseline)
+    private static ArrayList LayoutRows(RenderContext context, ChartModel2 chart, ChartSeries2 series, Rectangle bounds, float baseline)
     {
         ArrowType2 group = series.Mode();
         SymbolSet template = SymbolSet.Bar;
@@ -110,7 +110,7 @@ internal partial struct BarLayout
                 {
                     for (int k = 0; k < seriesIndex; k++)
                     {
-                        DataPoint other = ((ChartSeries)sameGroup[k]).Values2().GetPoint(pointIndex);
+                        DataPoint other = ((ChartSeries2)sameGroup[k]).Values2().GetPoint(pointIndex);
                         if (other == null)
                             continue;
                         double otherValue = other.Value();
@@ -122,7 +122,7 @@ internal partial struct BarLayout
                 {
                     for (int k = 0; k < seriesIndex; k++)
                     {
-                        DataPoint other = ((ChartSeries)sameGroup[k]).Values2().GetPoint(pointIndex);
+                        DataPoint other = ((ChartSeries2)sameGroup[k]).Values2().GetPoint(pointIndex);
                         if (other == null)
                             continue;
                         double otherValue = other.Value();
@@ -135,7 +135,7 @@ internal partial struct BarLayout
                 // bar a share of the whole category.
                 for (int k = 0; k < sameGroup.Count; k++)
                 {
-                    DataPoint other = ((ChartSeries)sameGroup[k]).Values2().GetPoint(pointIndex);
+                    DataPoint other = ((ChartSeries2)sameGroup[k]).Values2().GetPoint(pointIndex);
                     if (other != null)
                         total += Math.Abs(other.Value());
                 }
@@ -314,7 +314,7 @@ internal partial struct BarLayout
     /// <summary>
     /// Lays out the bars of all series category by category and places their labels.
     /// </summary>
-    internal static void LayoutBars(RenderContext context, ChartData2 chart, float depth, double crossValue, int categoryCount)
+    internal static void LayoutBars(RenderContext context, ChartModel2 chart, float depth, double crossValue, int categoryCount)
     {
         NodeList seriesList = chart.SeriesNodes();
         int seriesCount = seriesList.Count;
@@ -339,7 +339,7 @@ internal partial struct BarLayout
             ArrayList sorted = seriesList.GetSortedNodes();
             for (int k = 0; k < sorted.Count; k++)
             {
-                ChartSeries current = (ChartSeries)sorted[k];
+                ChartSeries2 current = (ChartSeries2)sorted[k];
                 int seriesId = current.IndexInParent();
                 float shift = k * barHeight;
                 float top = categoryHeight * category + gap / 2f + shift;

@@ -8,7 +8,7 @@ internal partial struct BarLayout
     /// Lays out clustered bars on a date category axis: each collected date is snapped to the start
     /// of its base-unit period and every visible series gets its own bar inside that period's slot.
     /// </summary>
-    private static void BuildLayout(RenderContext context, ChartData2 data, float origin, double baseValue)
+    private static void BuildLayout(RenderContext context, ChartModel2 data, float origin, double baseValue)
     {
         NodeList seriesList = data.GetSeries();
         AxisInfo axisInfo = data.GetAxisInfo();
@@ -49,7 +49,7 @@ internal partial struct BarLayout
             IList sortedSeries = seriesList.GetSortedNodes();
             for (int i = 0; i < sortedSeries.Count; i++)
             {
-                ChartSeries series = (ChartSeries)sortedSeries[i];
+                ChartSeries2 series = (ChartSeries2)sortedSeries[i];
                 int seriesIndex = series.IndexInParent();
                 // The position is stepped before the skip test, so a hidden or empty point still
                 // keeps its place in the cluster.
@@ -91,7 +91,7 @@ internal partial struct BarLayout
     /// Lays out stacked bars on a text category axis, with one bar per category that every series
     /// stacks into. Date axes go to BuildColumnLayout.
     /// </summary>
-    internal static void BuildRowLayout(RenderContext context, ChartData2 data, double baseValue, int categoryCount)
+    internal static void BuildRowLayout(RenderContext context, ChartModel2 data, double baseValue, int categoryCount)
     {
         NodeList seriesList = data.GetSeries();
         AxisRange valueAxis = data.GetValueAxis();
@@ -126,7 +126,7 @@ internal partial struct BarLayout
             IList sortedSeries = seriesList.GetSortedNodes();
             for (int i = 0; i < sortedSeries.Count; i++)
             {
-                ChartSeries series = (ChartSeries)sortedSeries[i];
+                ChartSeries2 series = (ChartSeries2)sortedSeries[i];
                 int seriesIndex = series.IndexInParent();
                 // Every series in a category gets the same position, so the segments stack along
                 // the value direction.
@@ -190,7 +190,7 @@ internal partial struct BarLayout
     /// Lays out stacked bars on a date axis, snapping each date to its period slot the same way
     /// BuildLayout does, with no per-series offset.
     /// </summary>
-    private static void BuildColumnLayout(RenderContext context, ChartData2 data, float origin, double baseValue)
+    private static void BuildColumnLayout(RenderContext context, ChartModel2 data, float origin, double baseValue)
     {
         NodeList seriesList = data.GetSeries();
         AxisRange valueAxis = data.GetValueAxis();
@@ -219,7 +219,7 @@ internal partial struct BarLayout
             IList sortedSeries = seriesList.GetSortedNodes();
             for (int i = 0; i < sortedSeries.Count; i++)
             {
-                ChartSeries series = (ChartSeries)sortedSeries[i];
+                ChartSeries2 series = (ChartSeries2)sortedSeries[i];
                 int seriesIndex = series.IndexInParent();
                 DataSeries points = series.Values2();
                 int pointIndex = dateIndex;
@@ -269,7 +269,7 @@ internal partial struct BarLayout
     /// Lays out percent-stacked bars: each segment is scaled by the sum of absolute values at its
     /// point, so the full bar spans 100 value units.
     /// </summary>
-    internal static void BuildSegmentLayout(RenderContext context, ChartData2 data, double baseValue, int categoryCount)
+    internal static void BuildSegmentLayout(RenderContext context, ChartModel2 data, double baseValue, int categoryCount)
     {
         NodeList seriesList = data.GetSeries();
         AxisRange valueAxis = data.GetValueAxis();
@@ -300,7 +300,7 @@ internal partial struct BarLayout
             IList sortedSeries = seriesList.GetSortedNodes();
             for (int i = 0; i < sortedSeries.Count; i++)
             {
-                ChartSeries series = (ChartSeries)sortedSeries[i];
+                ChartSeries2 series = (ChartSeries2)sortedSeries[i];
                 int seriesIndex = series.IndexInParent();
                 float position = categoryStep * category + gap / 2f;
                 position = data.GetAxisInfo().GetBottom() - position;

@@ -4,7 +4,7 @@ using System.Drawing;
 
 internal partial struct BarLayout
 {
-    private static void ArrangeSlices(RenderContext context, ChartData2 chart, float origin, double scale)
+    private static void ArrangeSlices(RenderContext context, ChartModel2 chart, float origin, double scale)
     {
         NodeList nodes = chart.msc();
         AxisRange valueAxis = chart.mse();
@@ -34,7 +34,7 @@ internal partial struct BarLayout
             IList seriesList = nodes.GetSortedNodes();
             for (int seriesIndex = 0; seriesIndex < seriesList.Count; seriesIndex++)
             {
-                ChartSeries series = (ChartSeries)seriesList[seriesIndex];
+                ChartSeries2 series = (ChartSeries2)seriesList[seriesIndex];
                 int seriesPosition = series.IndexInParent();
                 DataSeries values = series.Values2();
                 // A reversed category axis reads points from the opposite end, so the drawn
@@ -166,7 +166,7 @@ internal partial struct BarLayout
     /// The radius is twice the distance from the centre, and the Y value is lifted by half of the
     /// bar height plus the depth's vertical projection for the chart's angle.
     /// </summary>
-    private static PointF ComputeLabelPoint(ChartData2 chart, float x, float height, float depth, float start, float size)
+    private static PointF ComputeLabelPoint(ChartModel2 chart, float x, float height, float depth, float start, float size)
     {
         float end = start + size;
         float center = chart.msh().fly();
@@ -192,7 +192,7 @@ internal partial struct BarLayout
     /// Anchors the label at the bar's midpoint, using quadrant 0 left of the centre and 1 right of
     /// it, and placing it vertically at the middle of the bar's thickness.
     /// </summary>
-    private static PointF ComputeSliceAnchor(ChartData2 chart, float top, float width, float depth, float left, float size)
+    private static PointF ComputeSliceAnchor(ChartModel2 chart, float top, float width, float depth, float left, float size)
     {
         left += size / 2f;
         float radius;
@@ -206,7 +206,7 @@ internal partial struct BarLayout
         return LabelLayout3.ComputeArcVertex(chart, top - width / 2f, radius, depth, 1);
     }
 
-    private static void PlaceLabels(RenderContext context, ChartData2 chart, ArrayList labels)
+    private static void PlaceLabels(RenderContext context, ChartModel2 chart, ArrayList labels)
     {
         NodeList nodes = chart.msc();
         for (int index = 0; index < labels.Count; index++)
@@ -227,9 +227,9 @@ internal partial struct BarLayout
     /// Two-dimensional phases draw flat segments and 3D phases draw through DrawTree. Unknown
     /// phases draw nothing.
     /// </summary>
-    private static void LayoutSlice(RenderContext context, DataPoint point, ChartData2 chart, float top, float width, float depth, float left, float size, double end)
+    private static void LayoutSlice(RenderContext context, DataPoint point, ChartModel2 chart, float top, float width, float depth, float left, float size, double end)
     {
-        ChartSeries series = point.cls().hvu();
+        ChartSeries2 series = point.cls().hvu();
         double startRatio = 1d;
         double endRatio = 1d;
         double firstTotal;

@@ -10,7 +10,7 @@ internal partial struct BarLayout
     /// raised by the scaled depth. Indices 0 and 3 come from the start level, 1 and 2 from the end
     /// level.
     /// </summary>
-    private static void DrawSegment(RenderContext context, DataPoint point, ChartData2 chart, float position, float depth, float width, float offset, float length, float endScale, float startScale)
+    private static void DrawSegment(RenderContext context, DataPoint point, ChartModel2 chart, float position, float depth, float width, float offset, float length, float endScale, float startScale)
     {
         Bounds2 bounds = point.clt();
         var vertices = new PointF[8];
@@ -105,7 +105,7 @@ internal partial struct BarLayout
     /// Draws one round segment. Outline points are keyed by whole degrees from 0 to 360, for both
     /// the start level and the end level.
     /// </summary>
-    private static void DrawTree(RenderContext context, DataPoint point, ChartData2 chart, float position, float depth, float width, float offset, float length, float endScale, float startScale)
+    private static void DrawTree(RenderContext context, DataPoint point, ChartModel2 chart, float position, float depth, float width, float offset, float length, float endScale, float startScale)
     {
         Bounds2 bounds = point.clt();
         float start = offset;

@@ -5,7 +5,7 @@ using System.Drawing.Drawing2D;
 
 internal partial struct BarLayout
 {
-	internal static ArrayList LayoutRows(RenderContext graph, ChartData2 chart, ChartSeries plot, Rectangle rcDraw, float fBarSpace, double minY, int productCount)
+	internal static ArrayList LayoutRows(RenderContext graph, ChartModel2 chart, ChartSeries2 plot, Rectangle rcDraw, float fBarSpace, double minY, int productCount)
 	{
 		ArrowType2 xDir = plot.Mode();
 		SymbolSet barType = SymbolSet.Bar;
@@ -264,7 +264,7 @@ internal partial struct BarLayout
 		graph.DrawPath(pen, path);
 	}
 
-	internal static void DrawRows(RenderContext graph, ChartData2 chart, Rectangle rcDraw, ArrayList rows)
+	internal static void DrawRows(RenderContext graph, ChartModel2 chart, Rectangle rcDraw, ArrayList rows)
 	{
 		// Nothing is drawn when the plot rectangle fails the size check.
 		if (GeometryHelper.CheckRectangleSize(rcDraw))
@@ -279,7 +279,7 @@ internal partial struct BarLayout
 			RectangleF rc = (RectangleF)row[2];
 			bool positive = (bool)row[3];
 
-			ChartSeries series = graphs.GetItem(seriesIndex);
+			ChartSeries2 series = graphs.GetItem(seriesIndex);
 			AxisRange xAxis;
 			if (series.Mode() == ArrowType2.Left_to_Right)
 				xAxis = chart.GetSecondaryCategoryAxis();
@@ -322,7 +322,7 @@ internal partial struct BarLayout
 				break;
 		}
 
-		ChartSeries series = graphs.GetItem(seriesIndex);
+		ChartSeries2 series = graphs.GetItem(seriesIndex);
 		if (series.HasAnyType(new SymbolSet[] { SymbolSet.Bar }))
 		{
 			if (!positive)

@@ -12,7 +12,7 @@ internal partial struct ChartAreaLayout
     /// </summary>
     internal static ArrayList ComputeSeriesPoints(RenderContext3 context,
         ChartModel2 model,
-        ChartSeries series,
+        ChartSeries2 series,
         Rectangle bounds,
         float baseY,
         int pointCount)
@@ -84,7 +84,7 @@ internal partial struct ChartAreaLayout
         // back to earlier lists in pointLists, so this order matters.
         ArrayList seriesList = new ArrayList();
         int seriesIndex = seriesCollection.IndexOf(series, b, new ChartType_Chart[] { c });
-        ChartSeries previous = null;
+        ChartSeries2 previous = null;
         if (seriesIndex > 0)
         {
             previous = seriesCollection.GetSeries(seriesIndex - 1, b, new ChartType_Chart[] { c });
@@ -97,7 +97,7 @@ internal partial struct ChartAreaLayout
 
         for (int num4 = 0; num4 < seriesList.Count; num4++)
         {
-            ChartSeries item = (ChartSeries)seriesList[num4];
+            ChartSeries2 item = (ChartSeries2)seriesList[num4];
             int stackIndex = seriesCollection.IndexOf(item, b, new ChartType_Chart[] { c });
             ArrayList iCmdLst = new ArrayList();
             DataPointCollection points = seriesCollection.GetSeries(item.GetIndex()).GetPoints();
@@ -159,7 +159,7 @@ internal partial struct ChartAreaLayout
                 double num14 = current.GetValue();
                 for (int int3 = 0; int3 < stackIndex; int3++)
                 {
-                    DataPoint2 row = ((ChartSeries)iLstParent[int3]).GetPoints().GetPoint(num13);
+                    DataPoint2 row = ((ChartSeries2)iLstParent[int3]).GetPoints().GetPoint(num13);
                     if (row != null)
                     {
                         num14 += row.GetValue();

@@ -10,13 +10,13 @@ internal partial struct ChartAreaLayout
     /// needed for filling gaps. The label positions go into the returned list through
     /// StackSeriesLabels.
     /// </summary>
-    private static ArrayList BuildSeriesLayout(RenderContext3 context, ChartModel2 model, ChartSeries serie, Rectangle area, float realZero, AxisGroup axisGroup)
+    private static ArrayList BuildSeriesLayout(RenderContext3 context, ChartModel2 model, ChartSeries2 serie, Rectangle area, float realZero, AxisGroup axisGroup)
     {
         ArrayList result = new ArrayList();
         ChartType_Chart chartType = ChartType_Chart.AreaStacked;
         SeriesCollection allSeries = model.GetSeriesCollection();
 
-        ChartSeries firstSeries = model.GetSeriesCollection().FindFirst(axisGroup, chartType);
+        ChartSeries2 firstSeries = model.GetSeriesCollection().FindFirst(axisGroup, chartType);
         if (firstSeries == null)
             return result;
 
@@ -74,7 +74,7 @@ internal partial struct ChartAreaLayout
         // Only the previous series and this one are laid out. The previous one goes first, so its
         // points are already in levels when this series looks for blank fallbacks.
         int seriesPosition = allSeries.IndexOf(serie, axisGroup, new ChartType_Chart[] { chartType });
-        ChartSeries previousSeries = null;
+        ChartSeries2 previousSeries = null;
         if (seriesPosition > 0)
             previousSeries = allSeries.GetSeries(seriesPosition - 1, axisGroup, new ChartType_Chart[] { chartType });
         if (previousSeries != null)
@@ -83,7 +83,7 @@ internal partial struct ChartAreaLayout
 
         for (int s = 0; s < seriesToLayout.Count; s++)
         {
-            ChartSeries current = (ChartSeries)seriesToLayout[s];
+            ChartSeries2 current = (ChartSeries2)seriesToLayout[s];
             int stackDepth = allSeries.IndexOf(current, axisGroup, new ChartType_Chart[] { chartType });
             int currentIndex = current.GetIndex();
             ArrayList points = new ArrayList();
@@ -144,7 +144,7 @@ internal partial struct ChartAreaLayout
                 // series before it in stack order.
                 for (int v = 0; v < stackDepth; v++)
                 {
-                    DataPoint2 below = ((ChartSeries)stackedSeries[v]).GetPoints().GetPoint(k);
+                    DataPoint2 below = ((ChartSeries2)stackedSeries[v]).GetPoints().GetPoint(k);
                     if (below != null)
                         value += below.GetValue();
                 }

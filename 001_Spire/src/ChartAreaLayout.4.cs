@@ -10,7 +10,7 @@ internal partial struct ChartAreaLayout
     /// one directly below it in the same axis group and records error-bar marks for that series
     /// only.
     /// </summary>
-    internal static ArrayList LayoutChartPoints(RenderContext3 context, ChartModel2 chart, ChartSeries series, Rectangle bounds, float baseline, int pointCount)
+    internal static ArrayList LayoutChartPoints(RenderContext3 context, ChartModel2 chart, ChartSeries2 series, Rectangle bounds, float baseline, int pointCount)
     {
         ArrayList result = new ArrayList();
         // A stacked area needs at least two categories to form a segment, so fewer points give an
@@ -82,7 +82,7 @@ internal partial struct ChartAreaLayout
         IList groupSeries = allSeries.GetSeriesList(group, new ChartType_Chart[] { chartType });
         ArrayList stackSeries = new ArrayList();
         int seriesIndex = allSeries.IndexOf(series, group, new ChartType_Chart[] { chartType });
-        ChartSeries previousSeries = null;
+        ChartSeries2 previousSeries = null;
         // Only the series directly below is stacked, so an empty value can fall back onto its
         // point.
         if (seriesIndex > 0)
@@ -97,7 +97,7 @@ internal partial struct ChartAreaLayout
 
         for (int stackIndex = 0; stackIndex < stackSeries.Count; stackIndex++)
         {
-            ChartSeries current = (ChartSeries)stackSeries[stackIndex];
+            ChartSeries2 current = (ChartSeries2)stackSeries[stackIndex];
             int currentIndex = allSeries.IndexOf(current, group, new ChartType_Chart[] { chartType });
             ArrayList points = new ArrayList();
             DataPointCollection currentPoints = allSeries.GetSeries(current.GetIndex()).GetPoints();
@@ -159,7 +159,7 @@ internal partial struct ChartAreaLayout
                 // marks the top of the stack.
                 for (int row = 0; row < currentIndex; row++)
                 {
-                    DataPoint2 lower = ((ChartSeries)groupSeries[row]).GetPoints().GetPoint(pointIndex);
+                    DataPoint2 lower = ((ChartSeries2)groupSeries[row]).GetPoints().GetPoint(pointIndex);
                     if (lower != null)
                     {
                         value += lower.GetValue();
@@ -169,7 +169,7 @@ internal partial struct ChartAreaLayout
                 // A zero total leaves the division without a finite result.
                 for (int column = 0; column < groupSeries.Count; column++)
                 {
-                    DataPoint2 other = ((ChartSeries)groupSeries[column]).GetPoints().GetPoint(pointIndex);
+                    DataPoint2 other = ((ChartSeries2)groupSeries[column]).GetPoints().GetPoint(pointIndex);
                     if (other != null)
                     {
                         total += Math.Abs(other.GetValue());

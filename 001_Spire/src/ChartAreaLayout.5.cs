@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 
 internal partial struct ChartAreaLayout
 {
-	private static void FillSeriesArea(RenderContext3 context, ChartSeries series, IList lines, float baseY, bool drawDropLines, LabelFormat dropLineFormat)
+	private static void FillSeriesArea(RenderContext3 context, ChartSeries2 series, IList lines, float baseY, bool drawDropLines, LabelFormat dropLineFormat)
 	{
 		ArrayList arrayList = null;
 		var path = new GraphicsPath();
@@ -65,7 +65,7 @@ internal partial struct ChartAreaLayout
 		for (var index1 = lines.Count - 1; index1 >= 0; --index1)
 		{
 			var arrayList1 = (ArrayList) lines[index1];
-			var series = (ChartSeries) seriesList[index1];
+			var series = (ChartSeries2) seriesList[index1];
 			ArrayList arrayList2 = null;
 			if (index1 > 0)
 				arrayList2 = (ArrayList) lines[index1 - 1];
@@ -159,7 +159,7 @@ internal partial struct ChartAreaLayout
 			var seriesIndex = descendingSeries ? pointSeriesCollection.Count - 1 - index1 : index1;
 			if (model.GetSeriesAxis().IsReversed())
 				seriesIndex = pointSeriesCollection.Count - 1 - seriesIndex;
-			var pointSeries = (ChartSeries) pointSeriesCollection[seriesIndex];
+			var pointSeries = (ChartSeries2) pointSeriesCollection[seriesIndex];
 			var seriesNumber = pointSeries.GetIndex();
 			var points = pointSeries.GetPoints();
 			DataPoint2 lastPoint = null;

@@ -72,7 +72,7 @@ internal partial struct ChartAreaLayout
                 {
                     seriesIndex = seriesList.Count - 1 - seriesIndex;
                 }
-                ChartSeries series = (ChartSeries)seriesList[seriesIndex];
+                ChartSeries2 series = (ChartSeries2)seriesList[seriesIndex];
                 int seriesOrder = series.axvf();
                 DataPointCollection dataPoints = series.axuv();
                 DataPoint2 lastPoint = null;
@@ -183,7 +183,7 @@ internal partial struct ChartAreaLayout
                 {
                     seriesIndex = seriesList.Count - 1 - seriesIndex;
                 }
-                ChartSeries series = (ChartSeries)seriesList[seriesIndex];
+                ChartSeries2 series = (ChartSeries2)seriesList[seriesIndex];
                 int seriesOrder = series.axvf();
                 DataPointCollection dataPoints = series.axuv();
                 DataPoint2 lastPoint = null;

@@ -11,7 +11,7 @@ internal partial struct ChartAreaLayout
 	/// <summary>
 	/// 计算系列各数据点的位置及误差线.
 	/// </summary>
-	internal static ArrayList LayoutSeries(RenderContext3 presentation, ChartModel2 chart, ChartSeries series, Rectangle rect, float offset, double baseValue, int pointCount)
+	internal static ArrayList LayoutSeries(RenderContext3 presentation, ChartModel2 chart, ChartSeries2 series, Rectangle rect, float offset, double baseValue, int pointCount)
 	{
 		ArrayList result = new ArrayList();
 		// Fewer than two points produce no layout at all, so step never divides by a zero or
@@ -219,7 +219,7 @@ internal partial struct ChartAreaLayout
 	/// <summary>
 	/// 日期坐标轴下计算系列各数据点的位置及误差线.
 	/// </summary>
-	private static ArrayList LayoutSeries(RenderContext3 presentation, ChartModel2 chart, ChartSeries series, Rectangle rect, float offset, float baseValue)
+	private static ArrayList LayoutSeries(RenderContext3 presentation, ChartModel2 chart, ChartSeries2 series, Rectangle rect, float offset, float baseValue)
 	{
 		ArrayList result = new ArrayList();
 		AxisGroup axisGroup = series.axvd();

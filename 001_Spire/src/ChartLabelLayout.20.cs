@@ -12,7 +12,7 @@ internal partial struct ChartLabelLayout
     /// index, centre PointF, horizontal axis}. The clip is saved first and restored at the end, so
     /// the caller's clip is left unchanged.
     /// </summary>
-    internal static ArrayList CollectDataLabels(RenderContext2 context, ChartSeries series, Rectangle plotRect, float baseY, double baseValue, int pointCount)
+    internal static ArrayList CollectDataLabels(RenderContext2 context, ChartSeries2 series, Rectangle plotRect, float baseY, double baseValue, int pointCount)
     {
         GraphicsState state = context.Save();
         context.ResetClip();
@@ -298,7 +298,7 @@ internal partial struct ChartLabelLayout
         return result;
     }
 
-    private static bool DrawBubble(RenderContext2 context, PointF center, ChartSeries series, DataPoint2 point, double maxBubbleSize, int unit)
+    private static bool DrawBubble(RenderContext2 context, PointF center, ChartSeries2 series, DataPoint2 point, double maxBubbleSize, int unit)
     {
         double size = point.GetBubbleSize();
         float scale = series.GetBubbleScale() / 100f;
@@ -377,7 +377,7 @@ internal partial struct ChartLabelLayout
         double maxSize = 0d;
         for (int s = 0; s < seriesCollection.Count; s++)
         {
-            ChartSeries series = seriesCollection.SeriesAt(s);
+            ChartSeries2 series = seriesCollection.SeriesAt(s);
             bool showNegative = series.ShowNegativeBubbles();
             if (series.GetChartType() == ChartType_Chart.Bubble || series.GetChartType() == ChartType_Chart.Bubble3D)
             {

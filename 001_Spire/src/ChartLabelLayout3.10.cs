@@ -90,7 +90,7 @@ internal partial struct ChartLabelLayout3
         }
         return minSpacing;
     }
-    internal static bool IsLabelSuppressed(ValueAxis axis, ChartSeries series)
+    internal static bool IsLabelSuppressed(ValueAxis axis, ChartSeries2 series)
     {
         if (!axis.IsVisible())
         {
@@ -134,7 +134,7 @@ internal partial struct ChartLabelLayout3
         }
         return true;
     }
-    internal static bool IsDataLabelVisible(ValueAxis axis, ChartSeries series)
+    internal static bool IsDataLabelVisible(ValueAxis axis, ChartSeries2 series)
     {
         if (!axis.IsVisible())
         {
@@ -200,7 +200,7 @@ internal partial struct ChartLabelLayout3
         }
         return new Size(num, num2);
     }
-    internal static void LayoutChartElements(RenderContext3 context, ValueAxis axis, ChartSeries series, bool isVertical)
+    internal static void LayoutChartElements(RenderContext3 context, ValueAxis axis, ChartSeries2 series, bool isVertical)
     {
         int defaultFontSize = 15;
         if (axis.GetKind() == ChartKind.SeriesAxis)

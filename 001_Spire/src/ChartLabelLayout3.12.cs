@@ -4,7 +4,7 @@ using System.Drawing;
 
 internal partial struct ChartLabelLayout3
 {
-	internal static Size MeasureContentSize(RenderContext3 context, ValueAxis axis, Rectangle bounds, int categoryCount, bool vertical, ChartSeries series)
+	internal static Size MeasureContentSize(RenderContext3 context, ValueAxis axis, Rectangle bounds, int categoryCount, bool vertical, ChartSeries2 series)
 	{
 		ArrayList labels = (ArrayList)axis.Labels.Clone();
 		TextStyle2 textStyle = axis.GetTextStyle();

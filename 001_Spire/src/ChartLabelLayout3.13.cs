@@ -7,7 +7,7 @@ internal partial struct ChartLabelLayout3
 	/// <summary>
 	/// Returns the widest measured label width for the axis values, or 0 when there are no values.
 	/// </summary>
-	private static float MeasureChildSpan(RenderContext3 context, ValueAxis axis, ChartSeries series)
+	private static float MeasureChildSpan(RenderContext3 context, ValueAxis axis, ChartSeries2 series)
 	{
 		float y=0;
 		int index;

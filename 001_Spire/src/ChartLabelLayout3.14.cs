@@ -20,7 +20,7 @@ internal partial struct ChartLabelLayout3
         PenFactory.DrawLine(context, origin.X, origin.Y, origin.X, origin.Y - plotArea.GetHeight(), axis.GetLineFormat());
 
         TextStyle2 textStyle = axis.GetTextStyle();
-        ChartSeries series = chart.GetSeries().GetAt(0);
+        ChartSeries2 series = chart.GetSeries().GetAt(0);
         DataPoint2 point = series.GetPoints().GetAt(0);
         string numberFormat = point.GetNumberFormat();
         bool formatLinked = point.IsFormatLinked();

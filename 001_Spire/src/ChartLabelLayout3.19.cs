@@ -19,7 +19,7 @@ internal partial struct ChartLabelLayout3
         PointF[] outline = ChartLayout3.GetPieSliceOutline(chart);
         PenFactory.amig(context, outline[0], outline[1], axis.pcz());
         TextStyle2 style = axis.pdc();
-        ChartSeries series = chart.cxl().atjd(0);
+        ChartSeries2 series = chart.cxl().atjd(0);
         DataPoint2 firstPoint = series.axuv().ahyk(0);
         string numberFormat = firstPoint.__ne629fa6598d732768f7c726b();
         bool sourceLinked = firstPoint.__nb17ef6d19c7a5b1ee83b907c();

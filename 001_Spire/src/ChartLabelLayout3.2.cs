@@ -6,7 +6,7 @@ using System.Drawing;
 
 internal partial struct ChartLabelLayout3
 {
-    internal static void DrawDataLabels(RenderContext3 context, ValueAxis axis, bool isRightSide, float axisX, Rectangle plotArea, ChartSeries series)
+    internal static void DrawDataLabels(RenderContext3 context, ValueAxis axis, bool isRightSide, float axisX, Rectangle plotArea, ChartSeries2 series)
     {
         if (MathUtil.avmu(plotArea))
         {

@@ -185,7 +185,7 @@ internal partial struct ChartLabelLayout3
         while (minorPosition >= bounds.X && minorPosition <= bounds.X + bounds.Width);
     }
 
-    internal static void LayoutSeriesLabels(RenderContext3 context, ValueAxis axis, bool opposite, float axisPosition, Rectangle bounds, ChartSeries series)
+    internal static void LayoutSeriesLabels(RenderContext3 context, ValueAxis axis, bool opposite, float axisPosition, Rectangle bounds, ChartSeries2 series)
     {
         if (MathUtil.avmu(bounds))
         {

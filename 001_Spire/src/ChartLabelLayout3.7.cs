@@ -4,7 +4,7 @@ using System.Drawing;
 
 internal partial struct ChartLabelLayout3
 {
-    internal static void PlaceAxisLabels(RenderContext3 context, ValueAxis axis, bool crossesAtMax, float axisY, Rectangle plotArea, ChartSeries series)
+    internal static void PlaceAxisLabels(RenderContext3 context, ValueAxis axis, bool crossesAtMax, float axisY, Rectangle plotArea, ChartSeries2 series)
     {
         if (MathUtil.avmu(plotArea))
         {

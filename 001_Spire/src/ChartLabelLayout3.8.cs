@@ -14,7 +14,7 @@ internal partial struct ChartLabelLayout3
             return;
         }
 
-        ChartSeries series = seriesCollection.atjd(0);
+        ChartSeries2 series = seriesCollection.atjd(0);
         TextStyle2 style = axis.pdc();
         DataPoint2 point = series.axuv().ahyk(0);
         bool usePointFormat = false;
@@ -101,7 +101,7 @@ internal partial struct ChartLabelLayout3
         }
     }
 
-    internal static System.Drawing.Size MeasureLabelArea(RenderContext3 context, ValueAxis axis, ChartSeries series, bool vertical)
+    internal static System.Drawing.Size MeasureLabelArea(RenderContext3 context, ValueAxis axis, ChartSeries2 series, bool vertical)
     {
         int percentFormatKey = 11;
 

@@ -6,7 +6,7 @@ using Spire.Presentation.Converter.Cells.Charts.Interface.Enums;
 
 internal partial struct ChartLabelLayout3
 {
-	internal static Size ComputeLayoutSize(RenderContext3 context, ValueAxis axis, Rectangle bounds, int pointCount, bool isVertical, ChartSeries series)
+	internal static Size ComputeLayoutSize(RenderContext3 context, ValueAxis axis, Rectangle bounds, int pointCount, bool isVertical, ChartSeries2 series)
 	{
 		if (!axis.IsVisible())
 		{

@@ -7,7 +7,7 @@ internal partial struct ChartLabelLayout3
 	/// Draws major then minor gridlines across bounds; major lines come first so the minor pass can
 	/// skip positions they already cover.
 	/// </summary>
-	internal static void RenderBorders(RenderContext3 context, ValueAxis axis, Rectangle bounds, bool rotated, ChartSeries series)
+	internal static void RenderBorders(RenderContext3 context, ValueAxis axis, Rectangle bounds, bool rotated, ChartSeries2 series)
 	{
 		if (MathUtil.avmu(bounds))
 			return;

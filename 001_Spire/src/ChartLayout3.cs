@@ -114,7 +114,7 @@ internal struct ChartLayout3
 			if (chart.GetChartType() == ChartType_Chart.Pie3DExploded || chart.GetChartType() == ChartType_Chart.Pie3D || pieLayout)
 			{
 				// Pie shapes are laid out from the first series only.
-				ChartSeries firstSeries = (ChartSeries)chart.GetSeriesCollection().GetSeriesList()[0];
+				ChartSeries2 firstSeries = (ChartSeries2)chart.GetSeriesCollection().GetSeriesList()[0];
 				ShapeDrawer2.LayoutPie(context, chart.GetShape(), firstSeries, ref bounds);
 			}
 			else
@@ -537,7 +537,7 @@ internal struct ChartLayout3
 		float verticalScale = ChartLayoutHelper.ScaleAxis(chart.GetValueAxis(), (int)(chart.GetGeometry().GetBottom() - chart.GetGeometry().GetHeight()), (int)chart.GetGeometry().GetHeight(), horizontal);
 		ChartLayoutHelper.ScaleAxis(chart.GetCategoryAxis(), (int)(chart.GetGeometry().GetBottom() - chart.GetGeometry().GetHeight()), (int)chart.GetGeometry().GetHeight(), horizontal, chart.GetSeriesCollection());
 		ChartLayoutHelper.ScaleAxis(chart.GetCategoryAxis(), (int)chart.GetGeometry().GetLeft(), (int)chart.GetGeometry().GetWidth(), horizontal, chart.GetSeriesCollection());
-		ChartSeries firstSeries = (ChartSeries)chart.GetSeriesCollection().GetSeriesList()[0];
+		ChartSeries2 firstSeries = (ChartSeries2)chart.GetSeriesCollection().GetSeriesList()[0];
 		if (!firstSeries.HasManualLayout())
 		{
 			ChartBoundsHelper.ComputeBounds(context, chart.GetPlotArea());
@@ -732,7 +732,7 @@ internal struct ChartLayout3
 		{
 			return;
 		}
-		foreach (ChartSeries item in chart.GetSeriesCollection())
+		foreach (ChartSeries2 item in chart.GetSeriesCollection())
 		{
 			if (item.HasPointOverrides())
 			{
@@ -1326,7 +1326,7 @@ internal struct ChartLayout3
 		IList seriesList = chart.GetSeriesCollection().GetSeriesList();
 		for (int index = 0; index < seriesList.Count; index++)
 		{
-			ChartSeries item = (ChartSeries)seriesList[index];
+			ChartSeries2 item = (ChartSeries2)seriesList[index];
 			labels.Add(item.GetName());
 		}
 		axis.SetMinimum(0d);

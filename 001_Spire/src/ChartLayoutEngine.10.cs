@@ -11,7 +11,7 @@ internal partial struct ChartLayoutEngine
     /// depends on the series below it. Returns an entry {series order, point index, point, category
     /// axis} for each non-flagged point of this series, so labels can be drawn later.
     /// </summary>
-    internal static ArrayList LayoutChartSeries(RenderContext3 context, ChartSeries series, System.Drawing.Rectangle bounds, float dropLineEnd, int pointCount)
+    internal static ArrayList LayoutChartSeries(RenderContext3 context, ChartSeries2 series, System.Drawing.Rectangle bounds, float dropLineEnd, int pointCount)
     {
         ArrayList labelEntries = new ArrayList();
         ChartModel2 chart = series.axun();
@@ -88,7 +88,7 @@ internal partial struct ChartLayoutEngine
 
         for (int seriesIndex = 0; seriesIndex < stackedSeries.Count; seriesIndex++)
         {
-            ChartSeries current = (ChartSeries)stackedSeries[seriesIndex];
+            ChartSeries2 current = (ChartSeries2)stackedSeries[seriesIndex];
             int stackIndex = seriesCollection.atjd(current, axisGroup, stackedTypes);
             int seriesOrder = current.axvf();
             Pen pen = PenFactory.amig(current.axur());
@@ -149,7 +149,7 @@ internal partial struct ChartLayoutEngine
                 {
                     for (int lowerIndex = 0; lowerIndex < stackIndex; lowerIndex++)
                     {
-                        DataPoint2 lowerPoint = ((ChartSeries)stackedSeries[lowerIndex]).axuv().ahyk(pointIndex);
+                        DataPoint2 lowerPoint = ((ChartSeries2)stackedSeries[lowerIndex]).axuv().ahyk(pointIndex);
                         if (lowerPoint != null)
                         {
                             double lowerValue = lowerPoint.__n3fdba35f04dc8c462986c992();
@@ -164,7 +164,7 @@ internal partial struct ChartLayoutEngine
                 {
                     for (int lowerIndex = 0; lowerIndex < stackIndex; lowerIndex++)
                     {
-                        DataPoint2 lowerPoint = ((ChartSeries)stackedSeries[lowerIndex]).axuv().ahyk(pointIndex);
+                        DataPoint2 lowerPoint = ((ChartSeries2)stackedSeries[lowerIndex]).axuv().ahyk(pointIndex);
                         if (lowerPoint != null)
                         {
                             double lowerValue = lowerPoint.__n3fdba35f04dc8c462986c992();

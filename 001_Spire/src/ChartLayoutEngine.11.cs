@@ -19,7 +19,7 @@ internal partial struct ChartLayoutEngine
     /// for the given series. Returns one entry per non-blank point of that series as {series index,
     /// point index, PointF, category axis} for data-label placement.
     /// </summary>
-    private static System.Collections.ArrayList BuildLineSeries(RenderContext3 context, ChartSeries series, 
+    private static System.Collections.ArrayList BuildLineSeries(RenderContext3 context, ChartSeries2 series, 
         System.Drawing.Rectangle bounds, float dropLineEndY)
     {
         System.Collections.ArrayList result = new System.Collections.ArrayList();
@@ -105,7 +105,7 @@ internal partial struct ChartLayoutEngine
         System.Collections.IList stackedSeries = allSeries.GetSeriesOfTypes(axisGroup, stackedTypes);
         for (int seriesIndex = 0; seriesIndex < stackedSeries.Count; seriesIndex++)
         {
-            ChartSeries current = (ChartSeries)stackedSeries[seriesIndex];
+            ChartSeries2 current = (ChartSeries2)stackedSeries[seriesIndex];
             int stackIndex = allSeries.IndexOfSeries(current, axisGroup, stackedTypes);
             int currentIndex = current.GetIndex();
             System.Drawing.Pen pen = PenFactory.CreatePen(current.GetLineFormat());
@@ -177,7 +177,7 @@ internal partial struct ChartLayoutEngine
                 {
                     for (int lowerIndex = 0; lowerIndex < stackIndex; lowerIndex++)
                     {
-                        DataPoint2 lowerPoint = ((ChartSeries)stackedSeries[lowerIndex]).GetPoints().GetPoint(pointIndex);
+                        DataPoint2 lowerPoint = ((ChartSeries2)stackedSeries[lowerIndex]).GetPoints().GetPoint(pointIndex);
                         if (lowerPoint == null)
                         {
                             continue;
@@ -193,7 +193,7 @@ internal partial struct ChartLayoutEngine
                 {
                     for (int lowerIndex = 0; lowerIndex < stackIndex; lowerIndex++)
                     {
-                        DataPoint2 lowerPoint = ((ChartSeries)stackedSeries[lowerIndex]).GetPoints().GetPoint(pointIndex);
+                        DataPoint2 lowerPoint = ((ChartSeries2)stackedSeries[lowerIndex]).GetPoints().GetPoint(pointIndex);
                         if (lowerPoint == null)
                         {
                             continue;

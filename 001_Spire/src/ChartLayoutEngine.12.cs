@@ -4,7 +4,7 @@ using Spire.Presentation.Converter.Cells.Charts.Interface.Enums;
 
 internal partial struct ChartLayoutEngine
 {
-    internal static ArrayList ArrangeBars(RenderContext3 context, ChartSeries series, Rectangle bounds, int pointCount)
+    internal static ArrayList ArrangeBars(RenderContext3 context, ChartSeries2 series, Rectangle bounds, int pointCount)
     {
         ChartModel2 chart = series.axun();
         AxisGroup axisGroup = series.axvd();
@@ -111,7 +111,7 @@ internal partial struct ChartLayoutEngine
             {
                 for (int j = 0; j < seriesIndex; j++)
                 {
-                    DataPoint2 other = ((ChartSeries)groupSeries[j]).axuv().ahyk(pointIndex);
+                    DataPoint2 other = ((ChartSeries2)groupSeries[j]).axuv().ahyk(pointIndex);
                     if (other == null)
                         continue;
                     double otherValue = other.__n3fdba35f04dc8c462986c992();
@@ -123,7 +123,7 @@ internal partial struct ChartLayoutEngine
             {
                 for (int j = 0; j < seriesIndex; j++)
                 {
-                    DataPoint2 other = ((ChartSeries)groupSeries[j]).axuv().ahyk(pointIndex);
+                    DataPoint2 other = ((ChartSeries2)groupSeries[j]).axuv().ahyk(pointIndex);
                     if (other == null)
                         continue;
                     double otherValue = other.__n3fdba35f04dc8c462986c992();
@@ -136,7 +136,7 @@ internal partial struct ChartLayoutEngine
             // negative parts together make up 100%.
             for (int j = 0; j < groupSeries.Count; j++)
             {
-                DataPoint2 other = ((ChartSeries)groupSeries[j]).axuv().ahyk(pointIndex);
+                DataPoint2 other = ((ChartSeries2)groupSeries[j]).axuv().ahyk(pointIndex);
                 if (other == null)
                     continue;
                 total += System.Math.Abs(other.__n3fdba35f04dc8c462986c992());

@@ -20,7 +20,7 @@
 		/// per drawn, non-blank bar: color index, category index, clipped rectangle, x axis and
 		/// whether the bar lies above the baseline.
 		/// </summary>
-		private static ArrayList LayoutChartSeries(RenderContext3 context, ChartSeries series, Rectangle bounds)
+		private static ArrayList LayoutChartSeries(RenderContext3 context, ChartSeries2 series, Rectangle bounds)
 		{
 			ValueAxis xAxis, yAxis;
 			int split;
@@ -166,7 +166,7 @@
 					{
 						for (int j = 0; j < seriesIndex; j++)
 						{
-							DataPoint2 rowon = ((ChartSeries)rowlist[j]).axuv().ahyk(index);
+							DataPoint2 rowon = ((ChartSeries2)rowlist[j]).axuv().ahyk(index);
 							if (rowon != null)
 							{
 								double rowValue = rowon.__n3fdba35f04dc8c462986c992();
@@ -181,7 +181,7 @@
 					{
 						for (int j = 0; j < seriesIndex; j++)
 						{
-							DataPoint2 rowon = ((ChartSeries)rowlist[j]).axuv().ahyk(index);
+							DataPoint2 rowon = ((ChartSeries2)rowlist[j]).axuv().ahyk(index);
 							if (rowon != null)
 							{
 								double rowValue = rowon.__n3fdba35f04dc8c462986c992();
@@ -197,7 +197,7 @@
 					// negative shares together fill 100% of the span.
 					for (int j = 0; j < rowlist.Count; j++)
 					{
-						DataPoint2 rowon = ((ChartSeries)rowlist[j]).axuv().ahyk(index);
+						DataPoint2 rowon = ((ChartSeries2)rowlist[j]).axuv().ahyk(index);
 						if (rowon != null)
 						{
 							cellValue += Math.Abs(rowon.__n3fdba35f04dc8c462986c992());

@@ -11,7 +11,7 @@ internal partial struct ChartLayoutEngine
 	/// span the whole group. Returns label anchors as {seriesIndex, pointIndex, position,
 	/// categoryAxis} arrays.
 	/// </summary>
-	internal static ArrayList BuildLabelPositions(RenderContext3 context, ChartSeries series, Rectangle bounds, float dropLineEnd, int pointCount)
+	internal static ArrayList BuildLabelPositions(RenderContext3 context, ChartSeries2 series, Rectangle bounds, float dropLineEnd, int pointCount)
 	{
 		ChartModel2 model = series.axun();
 		ChartType_Chart[] stackedTypes = new ChartType_Chart[2];
@@ -86,7 +86,7 @@ internal partial struct ChartLayoutEngine
 
 		for (int seriesPosition = 0; seriesPosition < groupSeries.Count; seriesPosition++)
 		{
-			ChartSeries current = (ChartSeries)groupSeries[seriesPosition];
+			ChartSeries2 current = (ChartSeries2)groupSeries[seriesPosition];
 			// Only earlier members of the stack contribute to this series' cumulative height.
 			int stackIndex = allSeries.atjd(current, axisGroup, stackedTypes);
 			int seriesIndex = current.axvf();
@@ -144,7 +144,7 @@ internal partial struct ChartLayoutEngine
 				{
 					for (int other = 0; other < stackIndex; other++)
 					{
-						DataPoint2 otherPoint = ((ChartSeries)groupSeries[other]).axuv().ahyk(pointIndex);
+						DataPoint2 otherPoint = ((ChartSeries2)groupSeries[other]).axuv().ahyk(pointIndex);
 						if (otherPoint != null)
 						{
 							double otherValue = otherPoint.__n3fdba35f04dc8c462986c992();
@@ -159,7 +159,7 @@ internal partial struct ChartLayoutEngine
 				{
 					for (int other = 0; other < stackIndex; other++)
 					{
-						DataPoint2 otherPoint = ((ChartSeries)groupSeries[other]).axuv().ahyk(pointIndex);
+						DataPoint2 otherPoint = ((ChartSeries2)groupSeries[other]).axuv().ahyk(pointIndex);
 						if (otherPoint != null)
 						{
 							double otherValue = otherPoint.__n3fdba35f04dc8c462986c992();
@@ -172,7 +172,7 @@ internal partial struct ChartLayoutEngine
 				}
 				for (int other = 0; other < groupSeries.Count; other++)
 				{
-					DataPoint2 otherPoint = ((ChartSeries)groupSeries[other]).axuv().ahyk(pointIndex);
+					DataPoint2 otherPoint = ((ChartSeries2)groupSeries[other]).axuv().ahyk(pointIndex);
 					if (otherPoint != null)
 					{
 						// Uses absolute values so the percentage of a mixed-sign stack stays

@@ -5,7 +5,7 @@ internal partial struct ChartLayoutEngine
     /// <summary>
     /// 绘制折线类图表
     /// </summary>
-    private static System.Collections.ArrayList BuildSeriesPoints(RenderContext3 graph, ChartSeries chart, System.Drawing.Rectangle clientBounds, float factor)
+    private static System.Collections.ArrayList BuildSeriesPoints(RenderContext3 graph, ChartSeries2 chart, System.Drawing.Rectangle clientBounds, float factor)
     {
         ChartModel2 model = chart.axun();
         // Only the two percent-stacked line types are gathered for stacking and drawing.
@@ -77,7 +77,7 @@ internal partial struct ChartLayoutEngine
 
         for (int si = 0; si < ilstSer.Count; si++)
         {
-            ChartSeries ser = (ChartSeries)ilstSer[si];
+            ChartSeries2 ser = (ChartSeries2)ilstSer[si];
             int iSerIndex = plotAres.atjd(ser, seType, arrType);
             int iSerNo = ser.axvf();
             System.Drawing.Pen penSerFormat = PenFactory.amig(ser.axur());
@@ -135,7 +135,7 @@ internal partial struct ChartLayoutEngine
                 {
                     for (int bi = 0; bi < iSerIndex; bi++)
                     {
-                        DataPoint2 prev = ((ChartSeries)ilstSer[bi]).axuv().ahyk(ci);
+                        DataPoint2 prev = ((ChartSeries2)ilstSer[bi]).axuv().ahyk(ci);
                         if (prev == null)
                             continue;
                         double dPrev = prev.__n3fdba35f04dc8c462986c992();
@@ -147,7 +147,7 @@ internal partial struct ChartLayoutEngine
                 {
                     for (int bi = 0; bi < iSerIndex; bi++)
                     {
-                        DataPoint2 prev = ((ChartSeries)ilstSer[bi]).axuv().ahyk(ci);
+                        DataPoint2 prev = ((ChartSeries2)ilstSer[bi]).axuv().ahyk(ci);
                         if (prev == null)
                             continue;
                         double dPrev = prev.__n3fdba35f04dc8c462986c992();
@@ -160,7 +160,7 @@ internal partial struct ChartLayoutEngine
                 // toward 100% too.
                 for (int bi = 0; bi < ilstSer.Count; bi++)
                 {
-                    DataPoint2 other = ((ChartSeries)ilstSer[bi]).axuv().ahyk(ci);
+                    DataPoint2 other = ((ChartSeries2)ilstSer[bi]).axuv().ahyk(ci);
                     if (other != null)
                         dTotal += Math.Abs(other.__n3fdba35f04dc8c462986c992());
                 }

@@ -39,7 +39,7 @@ internal partial struct ChartLayoutEngine
 				// Series order flips with rotation as well. The slot offset below follows
 				// seriesPosition, so each series keeps its slot.
 				int seriesPosition = chart.GetRotation() <= 180 ? s : seriesList.Count - 1 - s;
-				ChartSeries series = (ChartSeries)seriesList[seriesPosition];
+				ChartSeries2 series = (ChartSeries2)seriesList[seriesPosition];
 				int seriesIndex = series.GetIndex();
 				// The offset comes from the position in the visible-series list, not from
 				// series.GetIndex(). Hidden series therefore leave no empty slot.
@@ -114,7 +114,7 @@ internal partial struct ChartLayoutEngine
 			for (int s = 0; s < seriesList.Count; s++)
 			{
 				int seriesPosition = chart.GetRotation() <= 180 ? s : seriesList.Count - 1 - s;
-				ChartSeries series = (ChartSeries)seriesList[seriesPosition];
+				ChartSeries2 series = (ChartSeries2)seriesList[seriesPosition];
 				int seriesIndex = series.GetIndex();
 				float offset = seriesPosition * barWidth;
 				float left = categoryLeft + offset;
@@ -180,7 +180,7 @@ internal partial struct ChartLayoutEngine
 			IList seriesList = seriesCollection.GetVisibleSeries();
 			for (int s = 0; s < seriesList.Count; s++)
 			{
-				ChartSeries series = (ChartSeries)seriesList[s];
+				ChartSeries2 series = (ChartSeries2)seriesList[s];
 				int seriesIndex = series.GetIndex();
 				DataPointCollection points = series.GetDataPoints();
 				int pointIndex = position;
@@ -272,7 +272,7 @@ internal partial struct ChartLayoutEngine
 			IList seriesList = seriesCollection.GetVisibleSeries();
 			for (int s = 0; s < seriesList.Count; s++)
 			{
-				ChartSeries series = (ChartSeries)seriesList[s];
+				ChartSeries2 series = (ChartSeries2)seriesList[s];
 				int seriesIndex = series.GetIndex();
 				DataPointCollection points = series.GetDataPoints();
 				int pointIndex = position;

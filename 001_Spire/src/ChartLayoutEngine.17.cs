@@ -48,7 +48,7 @@ internal partial struct ChartLayoutEngine
                     seriesIndex = seriesList.Count - 1 - seriesIndex;
                 if (seriesAxis.IsReversed())
                     seriesIndex = seriesList.Count - 1 - seriesIndex;
-                ChartSeries series = (ChartSeries)seriesList[seriesIndex];
+                ChartSeries2 series = (ChartSeries2)seriesList[seriesIndex];
                 int order = series.GetIndex();
                 DataPointCollection points = series.GetDataPoints();
                 for (int categoryStep = 0; categoryStep < categoryCount; categoryStep++)
@@ -109,7 +109,7 @@ internal partial struct ChartLayoutEngine
                         seriesIndex = seriesList.Count - 1 - seriesIndex;
                     if (seriesAxis.IsReversed())
                         seriesIndex = seriesList.Count - 1 - seriesIndex;
-                    ChartSeries series = (ChartSeries)seriesList[seriesIndex];
+                    ChartSeries2 series = (ChartSeries2)seriesList[seriesIndex];
                     int order = series.GetIndex();
                     DataPointCollection points = series.GetDataPoints();
                     int pointIndex = categoryIndex;

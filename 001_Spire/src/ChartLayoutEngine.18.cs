@@ -83,7 +83,7 @@ internal partial struct ChartLayoutEngine
                 {
                     listIndex = seriesList.Count - 1 - listIndex;
                 }
-                ChartSeries series = (ChartSeries)seriesList[listIndex];
+                ChartSeries2 series = (ChartSeries2)seriesList[listIndex];
                 int seriesOrder = series.GetIndex();
                 DataPointCollection points = series.GetDataPoints();
                 for (int slot = 0; slot < pointCount; slot += 1)
@@ -163,7 +163,7 @@ internal partial struct ChartLayoutEngine
                 {
                     listIndex = seriesList.Count - 1 - listIndex;
                 }
-                ChartSeries series = (ChartSeries)seriesList[listIndex];
+                ChartSeries2 series = (ChartSeries2)seriesList[listIndex];
                 int seriesOrder = series.GetIndex();
                 DataPointCollection points = series.GetDataPoints();
                 for (int slot = 0; slot < pointCount; slot += 1)

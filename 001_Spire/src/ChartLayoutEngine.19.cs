@@ -10,7 +10,7 @@ internal partial struct ChartLayoutEngine
 	/// </summary>
 	private static void DrawBranch(RenderContext3 context, DataPoint2 point, ChartModel2 model, float left, float top, float width, float height, float depth, double baseValue, ref double lastScale)
 	{
-		ChartSeries series = point.ajua().ahyj();
+		ChartSeries2 series = point.ajua().ahyj();
 		double startScale = 1d;
 		double endScale = 1d;
 		double positive = 0d;
@@ -287,7 +287,7 @@ internal partial struct ChartLayoutEngine
 
 	private static void DrawCorners(RenderContext3 context, DataPoint2 point, ChartModel2 model, float left, float top, float width, float height, float depth, int index, int count)
 	{
-		ChartSeries series = point.ajua().ahyj();
+		ChartSeries2 series = point.ajua().ahyj();
 		switch (series.__ne629fa6598d732768f7c726b())
 		{
 		case BarType.Cylinder:

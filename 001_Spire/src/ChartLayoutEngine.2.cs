@@ -11,7 +11,7 @@ internal partial struct ChartLayoutEngine
 	/// category axis and whether the bar counts as above the cross line. The list is returned early
 	/// and incomplete if the series is not a Column member of its axis group.
 	/// </summary>
-	private static ArrayList ComputeBarLayouts(RenderContext3 context, ChartSeries series, Rectangle plotRect, float crossY, double crossValue)
+	private static ArrayList ComputeBarLayouts(RenderContext3 context, ChartSeries2 series, Rectangle plotRect, float crossY, double crossValue)
 	{
 		ChartModel2 chart = series.GetChart();
 		SeriesCollection seriesCollection = chart.GetSeriesCollection();
@@ -20,7 +20,7 @@ internal partial struct ChartLayoutEngine
 		// widths. Otherwise every series in the group uses the first series' percentages.
 		float overlap = 0f;
 		float gapWidth = 1.5f;
-		ChartSeries firstSeries = chart.GetSeriesCollection().GetFirstSeries(axisGroup);
+		ChartSeries2 firstSeries = chart.GetSeriesCollection().GetFirstSeries(axisGroup);
 		if (firstSeries != null)
 		{
 			overlap = firstSeries.GetOverlap() / 100f;

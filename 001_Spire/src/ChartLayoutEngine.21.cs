@@ -150,7 +150,7 @@ out double negativeSum)
         negativeSum = 0.0;
         for (int index = 0; index < series.Count; index++)
         {
-            ChartSeries item = series.atjd(index);
+            ChartSeries2 item = series.atjd(index);
             double value = item.axuv().__n5feceb66ffc86f38d952786c(pointIndex).__n3fdba35f04dc8c462986c992();
             if (value > 0.0)
             {

@@ -98,7 +98,7 @@ internal partial struct ChartLayoutEngine
         TableCellPainter.RenderCell(context, axis, seriesCollection, seriesIndex, pointIndex, label.GetLayout().BoundsF);
     }
 
-    internal static void DrawSeriesLines(RenderContext3 context, ChartSeries series, IList points, Pen pen, Rectangle plotBounds)
+    internal static void DrawSeriesLines(RenderContext3 context, ChartSeries2 series, IList points, Pen pen, Rectangle plotBounds)
     {
         // The graphics state is restored on every return path, so the plot clip never leaks to the
         // caller.
@@ -240,7 +240,7 @@ internal partial struct ChartLayoutEngine
         context.RestoreState(state);
     }
 
-    private static void DrawLineSegments(RenderContext3 context, Pen pen, IList points, Rectangle bounds, int startIndex, int endIndex, ArrayList skipped, ChartSeries series)
+    private static void DrawLineSegments(RenderContext3 context, Pen pen, IList points, Rectangle bounds, int startIndex, int endIndex, ArrayList skipped, ChartSeries2 series)
     {
         // The outline tension applies to the parts that leave the bounds; the normal curve uses
         // the looser tension.

@@ -11,7 +11,7 @@ internal partial struct ChartLayoutEngine
     /// Computes the bounding box of all points to scale the tension, then draws either per-point
     /// segments or one curve with the given pen.
     /// </summary>
-    private static void DrawScaledOutline(RenderContext3 context, Pen pen, PointF[] points, float tension, int startIndex, int endIndex, ArrayList skippedIndices, ChartSeries series)
+    private static void DrawScaledOutline(RenderContext3 context, Pen pen, PointF[] points, float tension, int startIndex, int endIndex, ArrayList skippedIndices, ChartSeries2 series)
     {
         float minX = 0f;
         float maxX = 0f;
@@ -291,7 +291,7 @@ internal partial struct ChartLayoutEngine
         }
     }
 
-    internal static void DrawPointsInBounds(RenderContext3 context, ChartSeries series, IList points, Rectangle bounds)
+    internal static void DrawPointsInBounds(RenderContext3 context, ChartSeries2 series, IList points, Rectangle bounds)
     {
         // Works on a local copy, so inflating it leaves the caller's rectangle unchanged.
         bounds = new Rectangle(bounds.X, bounds.Y, bounds.Width, bounds.Height);

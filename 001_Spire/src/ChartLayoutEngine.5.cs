@@ -4,7 +4,7 @@ using System.Drawing;
 
 internal partial struct ChartLayoutEngine
 {
-    internal static ArrayList RenderSeries(RenderContext3 context, ChartSeries series,
+    internal static ArrayList RenderSeries(RenderContext3 context, ChartSeries2 series,
         Rectangle bounds, float baseline, double crossValue, int pointCount)
     {
         ArrayList labelEntries = new ArrayList();
@@ -89,7 +89,7 @@ internal partial struct ChartLayoutEngine
         // bars can compare them. Only the series passed in is drawn and labelled.
         for (int seriesIndex = 0; seriesIndex < lineSeries.Count; seriesIndex++)
         {
-            ChartSeries current = (ChartSeries)lineSeries[seriesIndex];
+            ChartSeries2 current = (ChartSeries2)lineSeries[seriesIndex];
             int currentIndex = current.axvf();
             Pen pen = PenFactory.amig(current.axur());
             ArrayList points = new ArrayList();

@@ -10,7 +10,7 @@ internal partial struct ChartLayoutEngine
     internal static void LayoutCallout(RenderContext3 context, ValueAxis axis, int seriesIndex, int pointIndex, System.Drawing.PointF anchor, int flags)
     {
         SeriesCollection slide = axis.GetChart().GetSeriesCollection();
-        ChartSeries series = slide.GetItem(seriesIndex);
+        ChartSeries2 series = slide.GetItem(seriesIndex);
         DataPoint2 point = series.GetPoints().GetItem(pointIndex);
         BoundsHolder textFrame = point.GetLabel();
         System.Drawing.SizeF size = TableCellPainter.MeasureCell(context, axis, slide, seriesIndex, pointIndex, flags);

@@ -12,7 +12,7 @@ internal partial struct ChartLayoutEngine
     /// bars can span them. It draws and returns only the points of the given series, as [series
     /// index, point index, location, category axis].
     /// </summary>
-    private static ArrayList BuildDataPoints(RenderContext3 context, ChartSeries series, Rectangle bounds, float baseY, double originValue)
+    private static ArrayList BuildDataPoints(RenderContext3 context, ChartSeries2 series, Rectangle bounds, float baseY, double originValue)
     {
         ArrayList ptsArr = new ArrayList();
         ChartModel2 pChart = series.GetChart();
@@ -91,7 +91,7 @@ internal partial struct ChartLayoutEngine
 
         for (int serial = 0; serial < ilsPoints.Count; serial++)
         {
-            ChartSeries current = (ChartSeries)ilsPoints[serial];
+            ChartSeries2 current = (ChartSeries2)ilsPoints[serial];
             int seriesIndex = current.GetIndex();
             Pen l = PenFactory.CreatePen(current.GetLineFormat()); // line pen
             ArrayList ptsList = new ArrayList();

@@ -5,7 +5,7 @@ using Spire.Presentation.Converter.Cells.Charts.Interface.Enums;
 
 internal partial struct ChartLayoutEngine
 {
-    internal static ArrayList BuildLabelPositions(RenderContext3 svgHelper, ChartSeries serie, Rectangle rect, int iRow)
+    internal static ArrayList BuildLabelPositions(RenderContext3 svgHelper, ChartSeries2 serie, Rectangle rect, int iRow)
     {
         ChartModel2 lt = serie.GetChartModel();
         ChartType_Chart drawType = ChartType_Chart.ColumnStacked;
@@ -130,7 +130,7 @@ internal partial struct ChartLayoutEngine
             {
                 for (int row = 0; row < length; row++)
                 {
-                    DataPoint2 other = ((ChartSeries)sameTypeSeries[row]).GetPoints().GetItem(i);
+                    DataPoint2 other = ((ChartSeries2)sameTypeSeries[row]).GetPoints().GetItem(i);
                     if (other != null)
                     {
                         double otherValue = other.GetValue();
@@ -145,7 +145,7 @@ internal partial struct ChartLayoutEngine
             {
                 for (int row = 0; row < length; row++)
                 {
-                    DataPoint2 other = ((ChartSeries)sameTypeSeries[row]).GetPoints().GetItem(i);
+                    DataPoint2 other = ((ChartSeries2)sameTypeSeries[row]).GetPoints().GetItem(i);
                     if (other != null)
                     {
                         double otherValue = other.GetValue();
@@ -360,7 +360,7 @@ internal partial struct ChartLayoutEngine
     /// style holds the previous bar's rectangle and its top flag. It is replaced only when ro holds
     /// a new anchor.
     /// </summary>
-    private static void DrawLeaderLines(RenderContext3 svgHelper, ChartSeries serie, ref ArrayList style, ArrayList ro)
+    private static void DrawLeaderLines(RenderContext3 svgHelper, ChartSeries2 serie, ref ArrayList style, ArrayList ro)
     {
         if (style.Count > 0 && ro.Count > 0 && serie.HasSeriesLines())
         {

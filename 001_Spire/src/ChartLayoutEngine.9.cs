@@ -5,7 +5,7 @@ internal partial struct ChartLayoutEngine
     /// visible bar, each holding series index, point index, clipped bounds, category axis and
     /// whether the bar sits above the baseline.
     /// </summary>
-    private static System.Collections.ArrayList BuildSeriesShapes(RenderContext3 context, ChartSeries series, System.Drawing.Rectangle bounds)
+    private static System.Collections.ArrayList BuildSeriesShapes(RenderContext3 context, ChartSeries2 series, System.Drawing.Rectangle bounds)
 	{
 		ChartModel2 model = series.axun();
 		AxisGroup axisGroup = series.axvd();
@@ -138,7 +138,7 @@ internal partial struct ChartLayoutEngine
 					// stacks above and below the baseline.
 					for (int below = 0; below < seriesPosition; below++)
 					{
-						DataPoint2 belowPoint = ((ChartSeries)stackedSeries[below]).axuv().ahyk(pointIndex);
+						DataPoint2 belowPoint = ((ChartSeries2)stackedSeries[below]).axuv().ahyk(pointIndex);
 						if (belowPoint != null)
 						{
 							double belowValue = belowPoint.__n3fdba35f04dc8c462986c992();
@@ -153,7 +153,7 @@ internal partial struct ChartLayoutEngine
 				{
 					for (int below = 0; below < seriesPosition; below++)
 					{
-						DataPoint2 belowPoint = ((ChartSeries)stackedSeries[below]).axuv().ahyk(pointIndex);
+						DataPoint2 belowPoint = ((ChartSeries2)stackedSeries[below]).axuv().ahyk(pointIndex);
 						if (belowPoint != null)
 						{
 							double belowValue = belowPoint.__n3fdba35f04dc8c462986c992();

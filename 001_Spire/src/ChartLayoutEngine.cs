@@ -9,7 +9,7 @@ internal partial struct ChartLayoutEngine
     /// index, clipped RectangleF, category axis and whether the bar sits above the baseline. Only
     /// bars with positive width inside the plot area are drawn and returned.
     /// </summary>
-    internal static ArrayList CollectLabelLayouts(RenderContext3 context, ChartSeries series, Rectangle bounds, float baseline, double origin, int categoryCount)
+    internal static ArrayList CollectLabelLayouts(RenderContext3 context, ChartSeries2 series, Rectangle bounds, float baseline, double origin, int categoryCount)
     {
         ArrayList arrayList = new ArrayList();
         ChartModel2 chart = series.GetChart();
@@ -43,7 +43,7 @@ internal partial struct ChartLayoutEngine
         origin = valueAxis.IsLogScale() ? MathUtil.ToLogScale(origin) : origin;
         float overlap = 0f;
         float gapWidth = 1.5f;
-        ChartSeries groupSeries = chart.GetSeries().GetFirstSeries(axisGroup);
+        ChartSeries2 groupSeries = chart.GetSeries().GetFirstSeries(axisGroup);
         if (groupSeries != null)
         {
             overlap = groupSeries.GetOverlap() / 100f;

@@ -17,7 +17,7 @@ internal partial class ChartLayoutHelper
         series.Sort(comparer);
         min = 0;
         max = 0;
-        ChartSeries first = ((ChartSeries)series[0]);
+        ChartSeries2 first = ((ChartSeries2)series[0]);
         if (first.axvk())
         {
             found = true;
@@ -29,7 +29,7 @@ internal partial class ChartLayoutHelper
                     double sum = 0;
                     for (int index = 0; index < series.Count; index++)
                     {
-                        ChartSeries current = ((ChartSeries)series[index]);
+                        ChartSeries2 current = ((ChartSeries2)series[index]);
                         // Series are sorted, so the first series that fails this test ends the
                         // stacked group; later series are never summed into it.
                         if (!current.axvk())
@@ -78,7 +78,7 @@ internal partial class ChartLayoutHelper
                     bool hasNegative = false;
                     for (int index = 0; index < series.Count; index++)
                     {
-                        ChartSeries current = ((ChartSeries)series[index]);
+                        ChartSeries2 current = ((ChartSeries2)series[index]);
                         if (!current.axvk())
                             break;
                         DataPoint2 point = current.axuv().ahyk(category);
@@ -151,7 +151,7 @@ internal partial class ChartLayoutHelper
                     double highest = 0;
                     for (int index = 0; index < series.Count; index++)
                     {
-                        ChartSeries current = ((ChartSeries)series[index]);
+                        ChartSeries2 current = ((ChartSeries2)series[index]);
                         if (!current.axvm())
                             break;
                         DataPoint2 point = current.axuv().ahyk(category);
@@ -195,7 +195,7 @@ internal partial class ChartLayoutHelper
                     double negative = 0;
                     for (int index = 0; index < series.Count; index++)
                     {
-                        ChartSeries current = (ChartSeries)series[index];
+                        ChartSeries2 current = (ChartSeries2)series[index];
                         if (!current.axvm())
                             break;
                         DataPoint2 point = current.axuv().ahyk(category);
@@ -229,7 +229,7 @@ internal partial class ChartLayoutHelper
             bool firstValue = true;
             for (int index = 0; index < series.Count; index++)
             {
-                DataPointCollection points = ((ChartSeries)series[index]).axuv();
+                DataPointCollection points = ((ChartSeries2)series[index]).axuv();
                 for (int pointIndex = 0; pointIndex < points.Count; pointIndex++)
                 {
                     // Points flagged by this test are left out entirely; a missing point, by
@@ -274,7 +274,7 @@ internal partial class ChartLayoutHelper
         hasNegative = false;
         for (index = 0; index < series.Count; index++)
         {
-            points = ((ChartSeries)series[index]).axuv();
+            points = ((ChartSeries2)series[index]).axuv();
             for (pointIndex = 0; pointIndex < points.Count; pointIndex++)
             {
                 point = points.ahyk(pointIndex);
@@ -312,7 +312,7 @@ internal partial class ChartLayoutHelper
         // they stay at these sentinels unless a fixed bound overrides them.
         min = 2147483647;
         max = -2147483648;
-        ChartSeries current;
+        ChartSeries2 current;
         DataPointCollection points;
         double seriesMin;
         double seriesMax;
@@ -325,7 +325,7 @@ internal partial class ChartLayoutHelper
         ChartElement element;
         for (int index = 0; index < series.Count; index++)
         {
-            current = ((ChartSeries)series[index]);
+            current = ((ChartSeries2)series[index]);
             points = current.axuv();
             seriesMin = 2147483647;
             seriesMax = -2147483648;

@@ -186,7 +186,7 @@ internal partial class ChartLayoutHelper
         }
     }
 
-    internal static int MeasureLabelSize(RenderContext3 context, ValueAxis axis, bool horizontal, ChartSeries series, Rectangle bounds)
+    internal static int MeasureLabelSize(RenderContext3 context, ValueAxis axis, bool horizontal, ChartSeries2 series, Rectangle bounds)
     {
         if (axis.GetChartKind() == ChartKind.Pie)
         {

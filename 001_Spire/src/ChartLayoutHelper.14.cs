@@ -154,7 +154,7 @@ internal partial class ChartLayoutHelper
         }
     }
 
-    internal static void LayoutTicks(ValueAxis axis, double dataMax, double dataMin, ChartType_Chart chartType, float axisLength, bool recalculate, ChartSeries series, bool autoMax, bool autoMin, bool autoMajorUnit)
+    internal static void LayoutTicks(ValueAxis axis, double dataMax, double dataMin, ChartType_Chart chartType, float axisLength, bool recalculate, ChartSeries2 series, bool autoMax, bool autoMin, bool autoMajorUnit)
     {
         axis.pcx();
         ArrayList ticks = axis.pci;
@@ -237,7 +237,7 @@ internal partial class ChartLayoutHelper
         }
     }
 
-    private static void AdjustTickStep(ref double majorUnit, ValueAxis axis, ChartSeries series, float axisLength, int anchorMode, double minTick, double maxTick, double dataMax, double dataMin, bool autoMax, bool autoMin, bool isPercentStacked)
+    private static void AdjustTickStep(ref double majorUnit, ValueAxis axis, ChartSeries2 series, float axisLength, int anchorMode, double minTick, double maxTick, double dataMax, double dataMin, bool autoMax, bool autoMin, bool isPercentStacked)
     {
         ChartModel2 model = axis.pcx();
         ArrayList ticks = axis.pci;
@@ -273,7 +273,7 @@ internal partial class ChartLayoutHelper
         }
     }
 
-    private static float MeasureLabelSpacing(ValueAxis axis, ChartSeries series, float axisLength)
+    private static float MeasureLabelSpacing(ValueAxis axis, ChartSeries2 series, float axisLength)
     {
         ChartType_Chart chartType = series.__n7902699be42c8a8e46fbbb45();
         TextStyle2 style = axis.pdc();

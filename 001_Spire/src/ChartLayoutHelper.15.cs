@@ -265,7 +265,7 @@ internal partial class ChartLayoutHelper {
         {
             for (int s = 0; s < seriesCollection.Count; s++)
             {
-                ChartSeries series = seriesCollection.GetSeries(s);
+                ChartSeries2 series = seriesCollection.GetSeries(s);
                 for (int p = 0; p < series.GetXValues().Count; p++)
                 {
                     // X values become 1-based point numbers, matching the axis range 1..itemCount

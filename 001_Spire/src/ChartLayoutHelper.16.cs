@@ -181,7 +181,7 @@ internal partial class ChartLayoutHelper
 		}
 		for (int seriesIndex = 0; seriesIndex < seriesCollection.Count; seriesIndex++)
 		{
-			ChartSeries series = seriesCollection.atjd(seriesIndex);
+			ChartSeries2 series = seriesCollection.atjd(seriesIndex);
 			for (int pointIndex = 0; pointIndex < categories.Count; pointIndex++)
 			{
 				DataPoint2 dataPoint = series.axuv().ahyk(pointIndex);

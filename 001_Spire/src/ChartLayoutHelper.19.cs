@@ -31,7 +31,7 @@ internal partial class ChartLayoutHelper
         ChartType_Chart chartType,
         Rectangle Bounds,
         bool isHorizontal,
-        ChartSeries series)
+        ChartSeries2 series)
     {
         // The original data limits are kept here because ResolveAxisRange may overwrite minLimit
         // and maxLimit through ref.
@@ -260,7 +260,7 @@ internal partial class ChartLayoutHelper
     /// <summary>
     /// Measures the room the tick labels of the axis take up.
     /// </summary>
-    private static int ComputeLabelOffset(RenderContext3 context, ValueAxis axis, bool isHorizontal, ChartSeries series, Rectangle bounds)
+    private static int ComputeLabelOffset(RenderContext3 context, ValueAxis axis, bool isHorizontal, ChartSeries2 series, Rectangle bounds)
     {
         if (axis.GetLabelKind() == ChartKind.None)
         {

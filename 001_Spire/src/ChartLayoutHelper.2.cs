@@ -33,7 +33,7 @@ internal partial class ChartLayoutHelper
         SeriesCollection secondary = new SeriesCollection(chart);
         // Every series whose group is not Primary goes to the secondary collection, so a series
         // sits in exactly one of the two.
-        foreach (ChartSeries series in allSeries)
+        foreach (ChartSeries2 series in allSeries)
         {
             if (series.axvd() == AxisGroup.Primary)
                 primary.atjd(series);
@@ -58,10 +58,10 @@ internal partial class ChartLayoutHelper
 
         MathUtil.avmp(chart.cxf(), chart.cxl().atjc(), primary);
         MathUtil.avmp(chart.cxg(), chart.cxl().atje(), secondary);
-        ChartSeries primaryFirst = primary.atjd(0);
-        ChartSeries secondaryFirst = new ChartSeries(chart, null, ChartType_Chart.Column);
+        ChartSeries2 primaryFirst = primary.atjd(0);
+        ChartSeries2 secondaryFirst = new ChartSeries2(chart, null, ChartType_Chart.Column);
         if (secondary.Count > 0)
-            secondaryFirst = (ChartSeries)secondary.__n5feceb66ffc86f38d952786c(0);
+            secondaryFirst = (ChartSeries2)secondary.__n5feceb66ffc86f38d952786c(0);
 
         MathUtil.avmp(chart.cxf(), chart.cxn(), primary, primaryFirst);
         MathUtil.avmp(chart.cxg(), chart.cxo(), secondary, secondaryFirst);
@@ -97,7 +97,7 @@ internal partial class ChartLayoutHelper
                  primaryFirst.__n7902699be42c8a8e46fbbb45() == ChartType_Chart.Doughnut ||
                  drawsPie))
             {
-                ChartSeries pieSeries = primaryFirst;
+                ChartSeries2 pieSeries = primaryFirst;
                 if (primaryFirst.__n8527a891e224136950ff32ca() == ChartType_Chart.Doughnut ||
                     primaryFirst.__n8527a891e224136950ff32ca() == ChartType_Chart.DoughnutExploded)
                 {

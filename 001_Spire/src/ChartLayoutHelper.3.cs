@@ -34,7 +34,7 @@ internal partial class ChartLayoutHelper
 
 		SeriesCollection primarySeries = new SeriesCollection(model);
 		SeriesCollection secondarySeries = new SeriesCollection(model);
-		foreach (ChartSeries series in allSeries)
+		foreach (ChartSeries2 series in allSeries)
 		{
 			if (series.GetAxisGroup() != AxisGroup.Primary)
 			{
@@ -45,14 +45,14 @@ internal partial class ChartLayoutHelper
 				primarySeries.Add(series);
 			}
 		}
-		ChartSeries primary = primarySeries.Get(0);
+		ChartSeries2 primary = primarySeries.Get(0);
 		// When no series is on the secondary axis group, this column series stands in, so the
 		// secondary checks below can run without null tests. Its type decides only secondary
 		// layout and never adds a series to draw.
-		ChartSeries secondary = new ChartSeries(model, null, ChartType_Chart.Column);
+		ChartSeries2 secondary = new ChartSeries2(model, null, ChartType_Chart.Column);
 		if (secondarySeries.Count > 0)
 		{
-			secondary = (ChartSeries)secondarySeries.GetItem(0);
+			secondary = (ChartSeries2)secondarySeries.GetItem(0);
 		}
 
 		bool primaryHorizontal = IsBarType(primary.GetChartType());
@@ -156,7 +156,7 @@ internal partial class ChartLayoutHelper
 		// and table steps still run.
 		for (int index = 0; index < orderedSeries.Count && !plotEmpty; index++)
 		{
-			ChartSeries series = (ChartSeries)orderedSeries[index];
+			ChartSeries2 series = (ChartSeries2)orderedSeries[index];
 			// Offsets and minimum follow the axis group of the series. The item count is the
 			// longest value list in that group, so shorter series leave trailing slots empty.
 			if (series.GetAxisGroup() != AxisGroup.Primary)
@@ -265,7 +265,7 @@ internal partial class ChartLayoutHelper
 		// before the layers are painted, so the layers end up on top of them.
 		for (int index = 0; index < orderedSeries.Count; index++)
 		{
-			ChartSeries series = (ChartSeries)orderedSeries[index];
+			ChartSeries2 series = (ChartSeries2)orderedSeries[index];
 			MathUtil.DrawLines(context, series.GetUpperLines(), series.GetChartType(), plotBounds);
 			MathUtil.DrawLines(context, series.GetLowerLines(), series.GetChartType(), plotBounds);
 		}
@@ -274,7 +274,7 @@ internal partial class ChartLayoutHelper
 		// not applied here.
 		for (int index = 0; index < orderedSeries.Count; index++)
 		{
-			ChartSeries series = (ChartSeries)orderedSeries[index];
+			ChartSeries2 series = (ChartSeries2)orderedSeries[index];
 			if (series.GetAxisGroup() != AxisGroup.Primary)
 			{
 				xOffset = secondaryValueX;
@@ -403,7 +403,7 @@ internal partial class ChartLayoutHelper
 		// Per-series labels are drawn after the axis text, with the hint already put back.
 		for (int index = 0; index < orderedSeries.Count; index++)
 		{
-			ChartSeries series = (ChartSeries)orderedSeries[index];
+			ChartSeries2 series = (ChartSeries2)orderedSeries[index];
 			ChartRenderer.RenderChartLabels(context, series);
 		}
 
@@ -469,7 +469,7 @@ internal partial class ChartLayoutHelper
 			// that is set to list by category. Any other chart gets the series table.
 			if (secondarySeries.Count == 0 && (primary.GetChartType() == ChartType_Chart.Pie || primary.GetChartType() == ChartType_Chart.Doughnut || byCategory))
 			{
-				ChartSeries widestSeries = primary;
+				ChartSeries2 widestSeries = primary;
 				// For doughnuts, the series with the most points drives the table, so every
 				// category gets a column. A tie keeps the earlier series, and a series with null
 				// points is never chosen.

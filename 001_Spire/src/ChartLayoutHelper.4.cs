@@ -25,7 +25,7 @@ internal partial class ChartLayoutHelper
         SeriesCollection allSeries = chartModel.cxl();
         SeriesCollection secondarySeries = new SeriesCollection(chartModel);
         SeriesCollection primarySeries = new SeriesCollection(chartModel);
-        foreach (ChartSeries series in allSeries)
+        foreach (ChartSeries2 series in allSeries)
         {
             if (series.axvd() == AxisGroup.Secondary)
             {
@@ -41,7 +41,7 @@ internal partial class ChartLayoutHelper
             return Spire.Presentation.Collections.TextLineFormatCollection.b("", 4);
         }
         NormalizeChartTypes(allSeries);
-        new ChartSeries(chartModel, null, ChartType_Chart.Column);
+        new ChartSeries2(chartModel, null, ChartType_Chart.Column);
         if (primarySeries.Count > 0)
         {
             primarySeries.atjd(0);
@@ -55,9 +55,9 @@ internal partial class ChartLayoutHelper
     }
     private static void NormalizeChartTypes(SeriesCollection seriesList)
     {
-        ChartSeries series = null;
+        ChartSeries2 series = null;
         ChartType_Chart chartType = ChartType_Chart.Column;
-        foreach (ChartSeries item in seriesList)
+        foreach (ChartSeries2 item in seriesList)
         {
             series = item;
             series.axum(series.__n8527a891e224136950ff32ca());
@@ -167,10 +167,10 @@ internal partial class ChartLayoutHelper
     }
     private static void ApplyChartTypeFormatting(ChartModel2 chartModel)
     {
-        ChartSeries series = null;
+        ChartSeries2 series = null;
         ChartType_Chart chartType = new ChartType_Chart();
         SeriesCollection chartSeriesList = chartModel.cxl();
-        foreach (ChartSeries item in chartSeriesList)
+        foreach (ChartSeries2 item in chartSeriesList)
         {
             series = item;
             if (series.__n7902699be42c8a8e46fbbb45() != ChartType_Chart.Scatter && series.__n7902699be42c8a8e46fbbb45() != ChartType_Chart.Bubble)

@@ -21,7 +21,7 @@ internal class ChartLayoutHelper
         SeriesCollection seriesCollection = model.GetSeries();
         for (int seriesIndex = 0; seriesIndex < seriesCollection.Count; seriesIndex++)
         {
-            ChartSeries series = seriesCollection.GetItem(seriesIndex);
+            ChartSeries2 series = seriesCollection.GetItem(seriesIndex);
             int colorIndex = series.GetColorIndex();
             ChartType_Chart type = series.GetChartType();
             // hasMarkers is read once per series, so the point loop below decides marker handling

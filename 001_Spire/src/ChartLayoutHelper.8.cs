@@ -1,5 +1,5 @@
 internal partial class ChartLayoutHelper {
-    private static void LayoutPiePlotArea(RenderContext3 context, ChartModel2 model, ChartSeries first, ChartSeries second, ref System.Drawing.Rectangle bounds) {
+    private static void LayoutPiePlotArea(RenderContext3 context, ChartModel2 model, ChartSeries2 first, ChartSeries2 second, ref System.Drawing.Rectangle bounds) {
         var firstType = first.GetChartType();
         var secondType = second.GetChartType();
         if ((first.IsCompositePie() || second.IsCompositePie()))

@@ -15,7 +15,7 @@ internal partial class ChartLayoutHelper
 
         for (int i = 0; i < seriesList.Count; i++)
         {
-            ChartSeries series = (ChartSeries)seriesList[i];
+            ChartSeries2 series = (ChartSeries2)seriesList[i];
             // Only the first series decides which element list is used later. Later series never
             // change this choice.
             if (i == 0 && series.__n4a44dc15364204a80fe80e90())
@@ -121,7 +121,7 @@ internal partial class ChartLayoutHelper
         ArrayList counts = new ArrayList();
         for (int i = 0; i < seriesList.Count; i++)
         {
-            counts.Add(((ChartSeries)seriesList[i]).axuv().Count);
+            counts.Add(((ChartSeries2)seriesList[i]).axuv().Count);
         }
         counts.Sort();
         if (counts.Count != 0)
@@ -196,12 +196,12 @@ internal partial class ChartLayoutHelper
     /// </summary>
     private static ArrayList SplitIntoGroups(IList seriesList)
     {
-        ChartSeries reference = (ChartSeries)seriesList[0];
+        ChartSeries2 reference = (ChartSeries2)seriesList[0];
         ArrayList groups = new ArrayList();
         ArrayList rest = new ArrayList();
         ArrayList firstGroup = new ArrayList();
 
-        foreach (ChartSeries series in seriesList)
+        foreach (ChartSeries2 series in seriesList)
         {
             if (series.axum(new Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] { reference.__n8527a891e224136950ff32ca() }))
             {
@@ -223,12 +223,12 @@ internal partial class ChartLayoutHelper
         {
             // The reference switches to the first leftover series, and the leftovers are split
             // again against its type.
-            reference = (ChartSeries)rest[0];
+            reference = (ChartSeries2)rest[0];
             ArrayList remaining = new ArrayList();
             remaining.AddRange(rest);
             rest.Clear();
 
-            foreach (ChartSeries series in remaining)
+            foreach (ChartSeries2 series in remaining)
             {
                 if (series.axum(new Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] { reference.__n8527a891e224136950ff32ca() }))
                 {

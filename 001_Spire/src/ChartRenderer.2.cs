@@ -14,13 +14,13 @@ internal partial struct ChartRenderer
     /// each drawn bubble: {series index, point index, centre, x axis}. Values on log axes are
     /// compared in log10 space.
     /// </summary>
-    internal static ArrayList LayoutLabels(RenderContext context, ChartSeries series, Rectangle bounds, float baseY, double crossValue, int pointCount)
+    internal static ArrayList LayoutLabels(RenderContext context, ChartSeries2 series, Rectangle bounds, float baseY, double crossValue, int pointCount)
     {
         // The graphics state is saved so the clip change can be undone at the end of the method.
         GraphicsState state = context.SaveState();
         context.ResetClip();
         context.SetClip(bounds);
-        ChartData2 chartData = series.Presentation();
+        ChartModel2 chartData = series.Presentation();
         ArrowType2 axisGroup = series.Mode();
         AxisRange xAxis;
         AxisRange yAxis;
@@ -225,7 +225,7 @@ internal partial struct ChartRenderer
     /// max 10, size 2.5 gives a radius of 25 in area mode. The result is then scaled by the series
     /// percentage.
     /// </summary>
-    private static bool DrawBubble(RenderContext context, PointF center, ChartSeries series, DataPoint point, double maxBubbleSize, int cellSize)
+    private static bool DrawBubble(RenderContext context, PointF center, ChartSeries2 series, DataPoint point, double maxBubbleSize, int cellSize)
     {
         double size = point.GetBubbleSize();
         float scale = series.Speed() / 100f;
@@ -286,7 +286,7 @@ internal partial struct ChartRenderer
         double maxSize = 0d;
         for (int seriesIndex = 0; seriesIndex < seriesList.Count; seriesIndex++)
         {
-            ChartSeries series = seriesList.GetSeries(seriesIndex);
+            ChartSeries2 series = seriesList.GetSeries(seriesIndex);
             bool includeNegative = series.Selected();
             if (series.CurrentKind() != SymbolSet.Bubble && series.CurrentKind() != SymbolSet.Bubble3D)
             {
@@ -344,7 +344,7 @@ internal partial struct ChartRenderer
     /// </summary>
     internal static void RenderSeries(RenderContext context, NodeList seriesList, Rectangle bounds, int pointCount, bool autoXMajor, bool autoXMinor, bool autoXMax, bool autoXMin, bool autoYMajor, bool autoYMinor, bool autoYMax, bool autoYMin)
     {
-        ChartData2 chartData = seriesList.GetSeries(0).Presentation();
+        ChartModel2 chartData = seriesList.GetSeries(0).Presentation();
         AxisRange xAxis = chartData.GetPrimaryXAxis();
         AxisRange yAxis = chartData.GetPrimaryYAxis();
         double yMin = yAxis.IsLogarithmic() ? GeometryHelper.ComputeLog10(yAxis.GetMinimum()) : yAxis.GetMinimum();

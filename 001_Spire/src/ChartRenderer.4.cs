@@ -10,7 +10,7 @@ internal partial struct ChartRenderer
 	/// number, point index, clipped bounds and whether the bar points in the positive direction.
 	/// Points that are empty, fully outside the plot area or clipped too thin are skipped.
 	/// </summary>
-	private static ArrayList LayoutRows(LayoutContext context, DataSource dataSource, ChartSeries series, Rectangle plotArea, float originX, double crossValue)
+	private static ArrayList LayoutRows(LayoutContext context, DataSource dataSource, ChartSeries2 series, Rectangle plotArea, float originX, double crossValue)
 	{
 		Orientation orientation = series.GetOrientation();
 		SeriesCollection seriesCollection = dataSource.GetSeries();

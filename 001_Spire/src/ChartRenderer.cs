@@ -15,7 +15,7 @@ internal partial struct ChartRenderer
         {
             while (enumerator.MoveNext())
             {
-                ChartSeries series = (ChartSeries)enumerator.Current;
+                ChartSeries2 series = (ChartSeries2)enumerator.Current;
                 if (series.axuw().Count == 0)
                 {
                     continue;
@@ -66,7 +66,7 @@ internal partial struct ChartRenderer
         }
     }
 
-    internal static void RenderPointLayout(RenderContext3 context, ChartSeries series, Rectangle bounds, float baseline, double minValue)
+    internal static void RenderPointLayout(RenderContext3 context, ChartSeries2 series, Rectangle bounds, float baseline, double minValue)
     {
         if (MathUtil.avmu(bounds))
         {
@@ -97,7 +97,7 @@ internal partial struct ChartRenderer
         }
     }
 
-    private static void DrawLinearTrend(RenderContext3 context, ChartSeries series, Rectangle bounds, float baseline, double minValue, ChartElement trend)
+    private static void DrawLinearTrend(RenderContext3 context, ChartSeries2 series, Rectangle bounds, float baseline, double minValue, ChartElement trend)
     {
         if (!trend.amjc().avpg())
         {
@@ -176,7 +176,7 @@ internal partial struct ChartRenderer
         trend.amja = new PointF((float)x2, (float)y2);
     }
 
-    private static void DrawCurveTrend(RenderContext3 context, ChartSeries series, Rectangle bounds, float baseline, double minValue, ChartElement trend)
+    private static void DrawCurveTrend(RenderContext3 context, ChartSeries2 series, Rectangle bounds, float baseline, double minValue, ChartElement trend)
     {
         if (!trend.amjc().avpg())
         {
@@ -247,7 +247,7 @@ internal partial struct ChartRenderer
         }
     }
 
-    private static void DrawMovingAverageTrend(RenderContext3 context, ChartSeries series, Rectangle bounds, float baseline, double minValue, ChartElement trend)
+    private static void DrawMovingAverageTrend(RenderContext3 context, ChartSeries2 series, Rectangle bounds, float baseline, double minValue, ChartElement trend)
     {
         if (!trend.amjc().avpg())
         {
@@ -316,7 +316,7 @@ internal partial struct ChartRenderer
         DrawPolyline(context, linePoints, trend, false);
     }
 
-    internal static void RenderPoints(RenderContext3 context, ChartSeries series, Rectangle bounds, float baseline, double minValue)
+    internal static void RenderPoints(RenderContext3 context, ChartSeries2 series, Rectangle bounds, float baseline, double minValue)
     {
         if (MathUtil.avmu(bounds))
         {
@@ -347,7 +347,7 @@ internal partial struct ChartRenderer
         }
     }
 
-    private static void DrawLinearTrendHorizontal(RenderContext3 context, ChartSeries series, Rectangle bounds, float baseline, double minValue, ChartElement trend)
+    private static void DrawLinearTrendHorizontal(RenderContext3 context, ChartSeries2 series, Rectangle bounds, float baseline, double minValue, ChartElement trend)
     {
         if (!trend.amjc().avpg())
         {
@@ -426,7 +426,7 @@ internal partial struct ChartRenderer
         trend.amja = new PointF((float)x2, (float)y2);
     }
 
-    private static void DrawCurveTrendHorizontal(RenderContext3 context, ChartSeries series, Rectangle bounds, float baseline, double minValue, ChartElement trend)
+    private static void DrawCurveTrendHorizontal(RenderContext3 context, ChartSeries2 series, Rectangle bounds, float baseline, double minValue, ChartElement trend)
     {
         if (!trend.amjc().avpg())
         {
@@ -495,7 +495,7 @@ internal partial struct ChartRenderer
         }
     }
 
-    private static void DrawMovingAverageTrendHorizontal(RenderContext3 context, ChartSeries series, Rectangle bounds, float baseline, double minValue, ChartElement trend)
+    private static void DrawMovingAverageTrendHorizontal(RenderContext3 context, ChartSeries2 series, Rectangle bounds, float baseline, double minValue, ChartElement trend)
     {
         if (!trend.amjc().avpg())
         {
@@ -634,7 +634,7 @@ internal partial struct ChartRenderer
         }
     }
 
-    private static void CollectPointValues(ChartSeries series, ValueAxis axis, out double[] yValues, out double[] xValues)
+    private static void CollectPointValues(ChartSeries2 series, ValueAxis axis, out double[] yValues, out double[] xValues)
     {
         double minX = int.MaxValue;
         for (int i = 0; i < series.axuv().Count; i++)
@@ -681,7 +681,7 @@ internal partial struct ChartRenderer
         }
     }
 
-    private static void GetSeriesRange(ChartSeries series, ChartElement trend, out double min, out double max)
+    private static void GetSeriesRange(ChartSeries2 series, ChartElement trend, out double min, out double max)
     {
         min = int.MaxValue;
         max = int.MinValue;
@@ -853,7 +853,7 @@ internal partial struct ChartRenderer
         return coefficients;
     }
 
-    internal static void RenderChartLabels(RenderContext3 context, ChartSeries series)
+    internal static void RenderChartLabels(RenderContext3 context, ChartSeries2 series)
     {
         int key = 15;
         bool isBarChart = false;

@@ -46,7 +46,7 @@ internal partial struct ChartRenderer2
             for (int i = 0; i < items.Count - 1; i++)
             {
                 ChartItem2 item = (ChartItem2) items[i];
-                ChartSeries series = item.cvm();
+                ChartSeries2 series = item.cvm();
                 lineY += series.axup.Height;
                 LineDrawer.amil(context, (float) legendRect.Left, lineY, (float) legendRect.Right, lineY, chartContext.aeps());
             }
@@ -97,7 +97,7 @@ internal partial struct ChartRenderer2
         for (int i = 0; i < items.Count; i++)
         {
             ChartItem2 item = (ChartItem2) items[i];
-            ChartSeries series = item.cvm();
+            ChartSeries2 series = item.cvm();
             PointF textOrigin = new PointF((float) (legendRect.Left + chartContext.aepu()), rowY + chartContext.aept());
             float labelWidth = series.axup.Width;
             float labelHeight = series.axup.Height;
@@ -142,7 +142,7 @@ internal partial struct ChartRenderer2
         }
     }
 
-    internal static void DrawLabelElement(RenderContext2 context, ChartContext chartContext, RectangleF bounds, ChartSeries series)
+    internal static void DrawLabelElement(RenderContext2 context, ChartContext chartContext, RectangleF bounds, ChartSeries2 series)
     {
         if ((series.__n8527a891e224136950ff32ca() == Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart.Bubble) || (series.__n8527a891e224136950ff32ca() == Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart.Bubble3D))
         {
@@ -319,7 +319,7 @@ internal partial struct ChartRenderer2
         for (int i = 0; i < items.Count; i++)
         {
             ChartItem2 item = items.apwl(i);
-            ChartSeries series = item.cvm();
+            ChartSeries2 series = item.cvm();
             string toDrawString = series.__n19581e27de7ced00ff1ce50b();
             SizeF textSize = TextMeasurer.vdd(context, toDrawString, chartContext.__n5feceb66ffc86f38d952786c(), maxSize);
             textSize.Width += 2 * chartContext.aepu();

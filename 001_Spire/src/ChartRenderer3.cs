@@ -16,7 +16,7 @@ internal struct ChartRenderer3
     /// per drawn bubble: {series index, point index, center, x axis}. baseY is the pixel row that
     /// origin maps to, and the graphics state is restored before returning.
     /// </summary>
-    internal static ArrayList LayoutLabels(RenderContext3 context, ChartSeries series, Rectangle rect, float baseY, double origin, int pointCount)
+    internal static ArrayList LayoutLabels(RenderContext3 context, ChartSeries2 series, Rectangle rect, float baseY, double origin, int pointCount)
     {
         GraphicsState state = context.SaveState();
         context.ResetClip();
@@ -361,7 +361,7 @@ internal struct ChartRenderer3
     /// Fills and outlines one bubble. It returns false, drawing nothing, for size zero, or for a
     /// negative size when negative bubbles are hidden.
     /// </summary>
-    private static bool DrawBubble(RenderContext3 context, PointF center, ChartSeries series, DataPoint2 point, double maxBubbleSize, int unit)
+    private static bool DrawBubble(RenderContext3 context, PointF center, ChartSeries2 series, DataPoint2 point, double maxBubbleSize, int unit)
     {
         double size = point.GetBubbleSize();
         float scale = series.GetBubbleScale() / 100f;
@@ -425,7 +425,7 @@ internal struct ChartRenderer3
         double maxSize = 0d;
         for (int s = 0; s < seriesList.Count; s++)
         {
-            ChartSeries series = seriesList.GetSeries(s);
+            ChartSeries2 series = seriesList.GetSeries(s);
             bool showNegative = series.ShowNegativeBubbles();
             if (series.GetChartType() != ChartType_Chart.Bubble && series.GetChartType() != ChartType_Chart.Bubble3D)
             {

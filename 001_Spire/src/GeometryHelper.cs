@@ -242,7 +242,7 @@ internal struct GeometryHelper
     private static void RemoveValueAt(NodeList nodes, int index)
     {
         int position;
-        ChartSeries series;
+        ChartSeries2 series;
         DataSeries values;
         for (position = 0; position < nodes.Count; position++)
         {
@@ -255,10 +255,10 @@ internal struct GeometryHelper
         }
     }
 
-    internal static void ApplyToChartItems(ChartData2 chartData)
+    internal static void ApplyToChartItems(ChartModel2 chartData)
     {
         NodeList nodes;
-        ChartSeries series;
+        ChartSeries2 series;
         DataSeries values;
         int seriesIndex;
         int pointIndex;
@@ -394,7 +394,7 @@ internal struct GeometryHelper
         context.FillEllipse(new SolidBrush(color), centerX - diameter / 2, centerY - diameter / 2, diameter, diameter);
     }
 
-    internal static void ApplyLogTransform(AxisRange axisX, AxisRange axisY, NodeList nodes, ChartSeries series)
+    internal static void ApplyLogTransform(AxisRange axisX, AxisRange axisY, NodeList nodes, ChartSeries2 series)
     {
         int logBase;
         int seriesIndex;
@@ -693,7 +693,7 @@ internal struct GeometryHelper
 
             for (index = 0; index < seriesCount; index++)
             {
-                point = ((ChartSeries)seriesList[index]).Values2().GetPoint(pointIndex);
+                point = ((ChartSeries2)seriesList[index]).Values2().GetPoint(pointIndex);
                 if (point == null)
                 {
                     continue;
@@ -737,7 +737,7 @@ internal struct GeometryHelper
 
         for (index = 0; index < seriesCount; index++)
         {
-            point = ((ChartSeries)seriesList[index]).Values2().GetPoint(pointIndex);
+            point = ((ChartSeries2)seriesList[index]).Values2().GetPoint(pointIndex);
             if (point == null)
             {
                 continue;
@@ -781,7 +781,7 @@ internal struct GeometryHelper
         total = 0;
         for (index = 0; index < seriesList.Count; index++)
         {
-            point = ((ChartSeries)seriesList[index]).Values2().GetPoint(pointIndex);
+            point = ((ChartSeries2)seriesList[index]).Values2().GetPoint(pointIndex);
             if (point != null)
             {
                 pointValue = point.GetY();
@@ -801,7 +801,7 @@ internal struct GeometryHelper
         return TryAdjustSpacing(ref value, out start, seriesList, seriesCount, pointIndex, maximum, minimum);
     }
 
-    internal static float ComputeScalePercent(ChartData2 chartData, bool byWidth)
+    internal static float ComputeScalePercent(ChartModel2 chartData, bool byWidth)
     {
         SizeF baseSize;
         baseSize = new SizeF(480, 288);

@@ -4,9 +4,9 @@ using System.Drawing;
 
 internal partial struct LabelLayout3
 {
-	private static ArrayList LayoutCells(RenderContext A_0, ChartSeries A_1, Rectangle A_2)
+	private static ArrayList LayoutCells(RenderContext A_0, ChartSeries2 A_1, Rectangle A_2)
 	{
-		ChartData2 chart = A_1.Presentation();
+		ChartModel2 chart = A_1.Presentation();
 		ArrowType2 axisGroup = A_1.Mode();
 		SymbolSet chartType = SymbolSet.PercentStackedColumn;
 		NodeList nodes = chart.msc();
@@ -126,7 +126,7 @@ internal partial struct LabelLayout3
 				{
 					for (int j = 0; j < seriesIndex; j++)
 					{
-						DataPoint previous = ((ChartSeries)sameTypeSeries[j]).Values2().hvu(index);
+						DataPoint previous = ((ChartSeries2)sameTypeSeries[j]).Values2().hvu(index);
 						if (previous != null)
 						{
 							double previousValue = previous.__n3fdba35f04dc8c462986c992();
@@ -141,7 +141,7 @@ internal partial struct LabelLayout3
 				{
 					for (int j = 0; j < seriesIndex; j++)
 					{
-						DataPoint previous = ((ChartSeries)sameTypeSeries[j]).Values2().hvu(index);
+						DataPoint previous = ((ChartSeries2)sameTypeSeries[j]).Values2().hvu(index);
 						if (previous != null)
 						{
 							double previousValue = previous.__n3fdba35f04dc8c462986c992();
@@ -157,7 +157,7 @@ internal partial struct LabelLayout3
 				// still share one 100% scale.
 				for (int j = 0; j < sameTypeSeries.Count; j++)
 				{
-					DataPoint other = ((ChartSeries)sameTypeSeries[j]).Values2().hvu(index);
+					DataPoint other = ((ChartSeries2)sameTypeSeries[j]).Values2().hvu(index);
 					if (other != null)
 					{
 						total += Math.Abs(other.__n3fdba35f04dc8c462986c992());

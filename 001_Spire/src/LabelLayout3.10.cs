@@ -4,7 +4,7 @@ using System.Drawing;
 using Spire.Presentation.Converter.Cells.Charts.Interface.Enums;
 
 internal partial struct LabelLayout3 {
-    internal static Size MeasureLayout(RenderContext2 context, ValueAxis axis, Rectangle bounds, int tickCount, bool vertical, ChartSeries series) {
+    internal static Size MeasureLayout(RenderContext2 context, ValueAxis axis, Rectangle bounds, int tickCount, bool vertical, ChartSeries2 series) {
         if (!axis.IsVisible()) {
             return new Size(0, 0);
         }

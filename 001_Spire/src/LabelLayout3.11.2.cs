@@ -4,9 +4,9 @@ using System.Drawing;
 
 internal partial struct LabelLayout3
 {
-    internal static ArrayList LayoutPercentStackedLines(RenderContext context, ChartSeries series, Rectangle bounds, float dropLineBottom, int pointCount)
+    internal static ArrayList LayoutPercentStackedLines(RenderContext context, ChartSeries2 series, Rectangle bounds, float dropLineBottom, int pointCount)
     {
-        ChartData2 chart = series.Presentation();
+        ChartModel2 chart = series.Presentation();
         SymbolSet[] templates = new SymbolSet[2];
         templates[0] = SymbolSet.PercentStackedLine;
         templates[1] = SymbolSet.PercentStackedLineWithMarkers;
@@ -79,7 +79,7 @@ internal partial struct LabelLayout3
         // earlier ones for stacking. Only the series passed in is actually drawn.
         for (int s = 0; s < stacked.Count; s++)
         {
-            ChartSeries current = (ChartSeries)stacked[s];
+            ChartSeries2 current = (ChartSeries2)stacked[s];
             int stackIndex = allSeries.IndexOfNodeByKindAndTemplates(current, mode, templates);
             int seriesIndex = current.IndexInParent();
             Pen pen = StrokeDrawing.CreatePen(current.Trigger());
@@ -125,7 +125,7 @@ internal partial struct LabelLayout3
                 {
                     for (int k = 0; k < stackIndex; k++)
                     {
-                        DataPoint below = ((ChartSeries)stacked[k]).Values2().PointAt(p);
+                        DataPoint below = ((ChartSeries2)stacked[k]).Values2().PointAt(p);
                         if (below == null)
                         {
                             continue;
@@ -141,7 +141,7 @@ internal partial struct LabelLayout3
                 {
                     for (int k = 0; k < stackIndex; k++)
                     {
-                        DataPoint below = ((ChartSeries)stacked[k]).Values2().PointAt(p);
+                        DataPoint below = ((ChartSeries2)stacked[k]).Values2().PointAt(p);
                         if (below == null)
                         {
                             continue;
@@ -158,7 +158,7 @@ internal partial struct LabelLayout3
                 // toward 100%. Null points are skipped.
                 for (int k = 0; k < stacked.Count; k++)
                 {
-                    DataPoint other = ((ChartSeries)stacked[k]).Values2().PointAt(p);
+                    DataPoint other = ((ChartSeries2)stacked[k]).Values2().PointAt(p);
                     if (other != null)
                     {
                         total += Math.Abs(other.Value());

@@ -12,9 +12,9 @@ using System.Collections.Generic;
 
 internal partial struct LabelLayout3
 {
-	private static ArrayList LayoutRows(RenderContext context, ChartSeries group, Rectangle bounds, float baseline)
+	private static ArrayList LayoutRows(RenderContext context, ChartSeries2 group, Rectangle bounds, float baseline)
 	{
-		ChartData2 chartData = group.Presentation();
+		ChartModel2 chartData = group.Presentation();
 		SymbolSet[] templates = new SymbolSet[]
 		{
 			SymbolSet.PercentStackedLine,
@@ -89,7 +89,7 @@ internal partial struct LabelLayout3
 
 		for (int seriesPosition = 0; seriesPosition < series.Count; seriesPosition++)
 		{
-			ChartSeries current = (ChartSeries)series[seriesPosition];
+			ChartSeries2 current = (ChartSeries2)series[seriesPosition];
 			int stackIndex = nodes.IndexOfNodeByKindAndTemplates(current, axisGroup, templates);
 			int seriesIndex = current.IndexInParent();
 			Pen pen = StrokeDrawing.CreatePen(current.Trigger());
@@ -141,7 +141,7 @@ internal partial struct LabelLayout3
 				{
 					for (int k = 0; k < stackIndex; k++)
 					{
-						DataPoint other = ((ChartSeries)series[k]).Values2().GetPoint(index);
+						DataPoint other = ((ChartSeries2)series[k]).Values2().GetPoint(index);
 						if (other != null)
 						{
 							double otherValue = other.Value();
@@ -156,7 +156,7 @@ internal partial struct LabelLayout3
 				{
 					for (int k = 0; k < stackIndex; k++)
 					{
-						DataPoint other = ((ChartSeries)series[k]).Values2().GetPoint(index);
+						DataPoint other = ((ChartSeries2)series[k]).Values2().GetPoint(index);
 						if (other != null)
 						{
 							double otherValue = other.Value();
@@ -172,7 +172,7 @@ internal partial struct LabelLayout3
 				// that shares from both signs add up to 100 percent.
 				for (int k = 0; k < series.Count; k++)
 				{
-					DataPoint other = ((ChartSeries)series[k]).Values2().GetPoint(index);
+					DataPoint other = ((ChartSeries2)series[k]).Values2().GetPoint(index);
 					if (other != null)
 					{
 						total += Math.Abs(other.Value());

@@ -8,7 +8,7 @@ internal partial struct LabelLayout3
     /// Returns the widest measured label width, or 0 when pcl is empty, so the caller can size
     /// every label slot the same.
     /// </summary>
-    private static float MeasureLabelSpan(RenderContext2 A_0, ValueAxis A_1, ChartSeries A_2)
+    private static float MeasureLabelSpan(RenderContext2 A_0, ValueAxis A_1, ChartSeries2 A_2)
     {
         ChartDataSource source = A_1.pda();
         ArrayList pcl = A_1.pcl;

@@ -4,7 +4,7 @@ using System.Drawing;
 
 internal partial struct LabelLayout3
 {
-	internal static void LayoutRowsAscending(RenderContext context, ChartData2 chart, float baseline, double crossValue, int categoryCount)
+	internal static void LayoutRowsAscending(RenderContext context, ChartModel2 chart, float baseline, double crossValue, int categoryCount)
 	{
 		NodeList seriesList = chart.GetSeriesList();
 		int seriesCount = seriesList.Count;
@@ -43,7 +43,7 @@ internal partial struct LabelLayout3
 				{
 					seriesIndex = series.Count - 1 - j;
 				}
-				ChartSeries item = (ChartSeries)series[seriesIndex];
+				ChartSeries2 item = (ChartSeries2)series[seriesIndex];
 				int index = item.IndexInParent();
 				// The series slot inside a category comes from the possibly flipped seriesIndex,
 				// so the bar order flips along with the category order when the view is rotated
@@ -85,7 +85,7 @@ internal partial struct LabelLayout3
 	/// This is the side-by-side layout for date category axes. Bars sit at their period offset from
 	/// the axis minimum, and there is one slot per series.
 	/// </summary>
-	private static void LayoutRowsDescending(RenderContext context, ChartData2 chart, float baseline, double crossValue)
+	private static void LayoutRowsDescending(RenderContext context, ChartModel2 chart, float baseline, double crossValue)
 	{
 		NodeList seriesList = chart.GetSeriesList();
 		int seriesCount = seriesList.Count;
@@ -128,7 +128,7 @@ internal partial struct LabelLayout3
 				{
 					seriesIndex = series.Count - 1 - j;
 				}
-				ChartSeries item = (ChartSeries)series[seriesIndex];
+				ChartSeries2 item = (ChartSeries2)series[seriesIndex];
 				int index = item.IndexInParent();
 				float offset = seriesIndex * barWidth;
 				float left = start + offset;
@@ -162,7 +162,7 @@ internal partial struct LabelLayout3
 	/// Stacked layout: every series in a category shares one bar slot, hence the series count of 1
 	/// passed to GetBarWidth. The baseline is the pixel row of the value axis zero.
 	/// </summary>
-	internal static void LayoutStackedGroups(RenderContext context, ChartData2 chart, double crossValue, int categoryCount)
+	internal static void LayoutStackedGroups(RenderContext context, ChartModel2 chart, double crossValue, int categoryCount)
 	{
 		NodeList seriesList = chart.GetSeriesList();
 		AxisRange valueAxis = chart.GetValueAxis();
@@ -200,7 +200,7 @@ internal partial struct LabelLayout3
 			IList series = seriesList.GetSortedNodes();
 			for (int j = 0; j < series.Count; j++)
 			{
-				ChartSeries item = (ChartSeries)series[j];
+				ChartSeries2 item = (ChartSeries2)series[j];
 				int index = item.IndexInParent();
 				DataSeries values = item.Values2();
 				int pointIndex = category;
@@ -265,7 +265,7 @@ internal partial struct LabelLayout3
 	/// This is the stacked layout for date category axes, using the same period-slot positioning as
 	/// LayoutRowsDescending.
 	/// </summary>
-	private static void LayoutStackedBars(RenderContext context, ChartData2 chart, float baseline, double crossValue)
+	private static void LayoutStackedBars(RenderContext context, ChartModel2 chart, float baseline, double crossValue)
 	{
 		NodeList seriesList = chart.GetSeriesList();
 		AxisRange valueAxis = chart.GetValueAxis();
@@ -297,7 +297,7 @@ internal partial struct LabelLayout3
 			IList series = seriesList.GetSortedNodes();
 			for (int j = 0; j < series.Count; j++)
 			{
-				ChartSeries item = (ChartSeries)series[j];
+				ChartSeries2 item = (ChartSeries2)series[j];
 				int index = item.IndexInParent();
 				DataSeries values = item.Values2();
 				int pointIndex = dateIndex;

@@ -15,7 +15,7 @@ internal partial struct LabelLayout3
         System.Drawing.PointF origin = GeometryHelper2.GetAxisOrigin(dataSource);
         LineDrawer.DrawLine(context, origin.X, origin.Y, origin.X, origin.Y - scale.GetHeight(), axis.GetLineFormat());
         TextFormat textFormat = axis.GetTextFormat();
-        ChartSeries series = dataSource.GetSeries().GetItem(0);
+        ChartSeries2 series = dataSource.GetSeries().GetItem(0);
         DataPoint2 point = series.GetDataPoints().GetItem(0);
         string pointFormat = point.GetNumberFormat();
         bool pointFormatLinked = point.IsFormatLinked();

@@ -1,5 +1,5 @@
 internal partial struct LabelLayout3 {
-    internal static void PlaceNodes(RenderContext context, ChartData2 chart, double baseValue, int groupCount) {
+    internal static void PlaceNodes(RenderContext context, ChartModel2 chart, double baseValue, int groupCount) {
         NodeList nodes = chart.msc();
         AxisRange valueAxis = chart.mse();
         AxisRange categoryAxis = chart.mrw();
@@ -36,7 +36,7 @@ internal partial struct LabelLayout3 {
             System.Collections.ArrayList pending = new System.Collections.ArrayList();
             System.Collections.IList seriesList = nodes.GetSortedNodes();
             for (int seriesIndex = 0; seriesIndex < seriesList.Count; seriesIndex++) {
-                ChartSeries chartSeries = (ChartSeries)seriesList[seriesIndex];
+                ChartSeries2 chartSeries = (ChartSeries2)seriesList[seriesIndex];
                 int order = chartSeries.IndexInParent();
                 DataSeries series = chartSeries.Values2();
                 int pointIndex = slot;
@@ -110,7 +110,7 @@ internal partial struct LabelLayout3 {
             labelQueue.Clear();
         }
     }
-    private static void PlaceColumns(RenderContext context, ChartData2 chart, float baseline, double baseValue) {
+    private static void PlaceColumns(RenderContext context, ChartModel2 chart, float baseline, double baseValue) {
         NodeList nodes = chart.msc();
         AxisRange valueAxis = chart.mse();
         AxisRange categoryAxis = chart.mrw();
@@ -146,7 +146,7 @@ internal partial struct LabelLayout3 {
             System.Collections.ArrayList pending = new System.Collections.ArrayList();
             System.Collections.IList seriesList = nodes.GetSortedNodes();
             for (int seriesIndex = 0; seriesIndex < seriesList.Count; seriesIndex++) {
-                ChartSeries chartSeries = (ChartSeries)seriesList[seriesIndex];
+                ChartSeries2 chartSeries = (ChartSeries2)seriesList[seriesIndex];
                 int order = chartSeries.IndexInParent();
                 DataSeries series = chartSeries.Values2();
                 int pointIndex = dateIndex;
@@ -202,7 +202,7 @@ internal partial struct LabelLayout3 {
             labelQueue.Clear();
         }
     }
-    internal static void PlaceGroups(RenderContext context, ChartData2 chart, float baseline, double baseValue, int groupCount) {
+    internal static void PlaceGroups(RenderContext context, ChartModel2 chart, float baseline, double baseValue, int groupCount) {
         NodeList nodes = chart.msc();
         _ = nodes.Count;
         AxisRange valueAxis = chart.mse();
@@ -238,7 +238,7 @@ internal partial struct LabelLayout3 {
                 if (chart.msf().__n2c624232cdd221771294dfbb()) {
                     seriesIndex = seriesList.Count - 1 - seriesIndex;
                 }
-                ChartSeries chartSeries = (ChartSeries)seriesList[seriesIndex];
+                ChartSeries2 chartSeries = (ChartSeries2)seriesList[seriesIndex];
                 int order = chartSeries.IndexInParent();
                 DataSeries series = chartSeries.Values2();
                 for (int group = 0; group < groupCount; group++) {
@@ -297,7 +297,7 @@ internal partial struct LabelLayout3 {
                     if (chart.msf().__n2c624232cdd221771294dfbb()) {
                         seriesIndex = seriesList.Count - 1 - seriesIndex;
                     }
-                    ChartSeries chartSeries = (ChartSeries)seriesList[seriesIndex];
+                    ChartSeries2 chartSeries = (ChartSeries2)seriesList[seriesIndex];
                     int order = chartSeries.IndexInParent();
                     float center = slotWidth * slot + gap / 2f;
                     center = chart.msh().flt() + center;

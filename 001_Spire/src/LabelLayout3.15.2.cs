@@ -7,7 +7,7 @@ internal partial struct LabelLayout3 {
     /// farther ones. Rotation is expected in [0, 360); any other value matches neither branch and
     /// nothing is drawn.
     /// </summary>
-    private static void ArrangeItems(RenderContext context, ChartData2 data, float offset, double baseValue) {
+    private static void ArrangeItems(RenderContext context, ChartModel2 data, float offset, double baseValue) {
         NodeList nodes = data.msc();
 
         AxisRange valueAxis = data.mse(); // value axis
@@ -55,7 +55,7 @@ internal partial struct LabelLayout3 {
                     seriesIndex = series.Count - 1 - seriesIndex;
                 }
 
-                ChartSeries item = (ChartSeries)series[seriesIndex];
+                ChartSeries2 item = (ChartSeries2)series[seriesIndex];
                 int index = item.IndexInParent();
                 DataSeries values = item.Values2();
 
@@ -140,7 +140,7 @@ internal partial struct LabelLayout3 {
                         seriesIndex = series.Count - 1 - seriesIndex;
                     }
 
-                    ChartSeries item = (ChartSeries)series[seriesIndex];
+                    ChartSeries2 item = (ChartSeries2)series[seriesIndex];
                     int index = item.IndexInParent();
                     DataSeries values = item.Values2();
 

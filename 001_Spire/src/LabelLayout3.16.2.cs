@@ -9,7 +9,7 @@ internal partial struct LabelLayout3
 	/// for the view rotation so nearer bars are painted over farther ones. Each series is drawn,
 	/// with its labels, before the next one is laid out.
 	/// </summary>
-	internal static void LayoutBranch(RenderContext context, ChartData2 chart, float origin, double crossValue, int categoryCount)
+	internal static void LayoutBranch(RenderContext context, ChartModel2 chart, float origin, double crossValue, int categoryCount)
 	{
 		NodeList seriesList = chart.GetSeriesList();
 		AxisRange valueAxis = chart.GetValueAxis();
@@ -68,7 +68,7 @@ internal partial struct LabelLayout3
 					// cancel out.
 					seriesIndex = sortedSeries.Count - 1 - seriesIndex;
 				}
-				ChartSeries series = (ChartSeries)sortedSeries[seriesIndex];
+				ChartSeries2 series = (ChartSeries2)sortedSeries[seriesIndex];
 				int nodeIndex = series.IndexInParent();
 				DataSeries values = series.Values2();
 				for (int j = 0; j < categoryCount; j++)
@@ -146,7 +146,7 @@ internal partial struct LabelLayout3
 				{
 					seriesIndex = sortedSeries.Count - 1 - seriesIndex;
 				}
-				ChartSeries series = (ChartSeries)sortedSeries[seriesIndex];
+				ChartSeries2 series = (ChartSeries2)sortedSeries[seriesIndex];
 				int nodeIndex = series.IndexInParent();
 				DataSeries values = series.Values2();
 				for (int j = 0; j < categoryCount; j++)

@@ -8,9 +8,9 @@ internal partial struct LabelLayout3
     /// routine for the series' layout phase; lastRatio carries the previous band's top ratio into
     /// the next call.
     /// </summary>
-    private static void BuildArcSegments(RenderContext context, DataPoint point, ChartData2 data, float baseY, float offsetY, float x, float thickness, float extent, double value, ref double lastRatio)
+    private static void BuildArcSegments(RenderContext context, DataPoint point, ChartModel2 data, float baseY, float offsetY, float x, float thickness, float extent, double value, ref double lastRatio)
     {
-        ChartSeries series = point.Owner().Series();
+        ChartSeries2 series = point.Owner().Series();
         double top = 1d;
         double bottom = 1d;
         LayoutPhase phase = series.GetLayoutPhase();
@@ -104,7 +104,7 @@ internal partial struct LabelLayout3
     /// The octant of RotationX picks which edge gets width or depth and the winding of corners 0 to
     /// 3.
     /// </summary>
-    internal static PointF ComputeArcVertex(ChartData2 data, float y, float width, float depth, int corner)
+    internal static PointF ComputeArcVertex(ChartModel2 data, float y, float width, float depth, int corner)
     {
         PointF center = new PointF(data.PlotBounds().Left() + data.PlotBounds().Width() / 2f, y);
         // Folds the rotation into 0..45 degrees so the skew grows toward 45 and shrinks again
@@ -235,7 +235,7 @@ internal partial struct LabelLayout3
     /// Returns the outer and inner anchor points of band index out of count, measured from the
     /// plot's vertical centre; count must be non-zero.
     /// </summary>
-    internal static PointF[] ComputeArcAnchors(RenderContext context, ChartData2 data, float baseY, float offsetY, float x, float thickness, int index, int count)
+    internal static PointF[] ComputeArcAnchors(RenderContext context, ChartModel2 data, float baseY, float offsetY, float x, float thickness, int index, int count)
     {
         float gap = thickness * data.GapWidth() / 100f;
         PointF[] anchors = new PointF[2];
@@ -302,9 +302,9 @@ internal partial struct LabelLayout3
     /// Unstacked phases pass 1 and stacked phases pass 0 as the last argument; ranged phases draw
     /// no labels here.
     /// </summary>
-    private static void RenderArcSegments(RenderContext context, DataPoint point, ChartData2 data, float baseY, float offsetY, float x, float thickness, float extent, int index, int count)
+    private static void RenderArcSegments(RenderContext context, DataPoint point, ChartModel2 data, float baseY, float offsetY, float x, float thickness, float extent, int index, int count)
     {
-        ChartSeries series = point.Owner().Series();
+        ChartSeries2 series = point.Owner().Series();
         switch (series.GetLayoutPhase())
         {
             case LayoutPhase.Basic:

@@ -10,7 +10,7 @@ internal partial struct LabelLayout3
 	/// arc, 2 and 5 to 7 on the back arc, shifted down by offsetY. Corners 2 and 4 are never set,
 	/// so they stay at (0,0) when handed to DrawCubeFaces.
 	/// </summary>
-	private static void PlaceOuterLabels(RenderContext context, DataPoint point, ChartData2 chart, float originX, float offsetY, float start, float span, float depth, int index, int count, float ratio)
+	private static void PlaceOuterLabels(RenderContext context, DataPoint point, ChartModel2 chart, float originX, float offsetY, float start, float span, float depth, int index, int count, float ratio)
 	{
 		float gap = depth * chart.__nc2356069e9d1e79ca9243781() / 100f;
 		PointF[] corners = new PointF[8];
@@ -139,7 +139,7 @@ internal partial struct LabelLayout3
 		DrawCubeFaces(context, chart, point, corners, offsetY);
 	}
 
-	private static void PlaceLabelsByAngle(RenderContext context, DataPoint point, ChartData2 chart, float originX, float offsetY, float start, float span, float depth, int index, int count, float ratio)
+	private static void PlaceLabelsByAngle(RenderContext context, DataPoint point, ChartModel2 chart, float originX, float offsetY, float start, float span, float depth, int index, int count, float ratio)
 	{
 		float axis = chart.msh().fly();
 		Hashtable frontPoints = new Hashtable();
@@ -281,7 +281,7 @@ internal partial struct LabelLayout3
 	/// Each entry is either null or an object[] of {DataPoint, PointF[] of two points}. A null
 	/// entry breaks the band, so no quad joins the segments on either side of it.
 	/// </summary>
-	private static void DrawSegmentList(RenderContext context, ChartData2 chart, IList segments)
+	private static void DrawSegmentList(RenderContext context, ChartModel2 chart, IList segments)
 	{
 		// A single segment has no neighbour to join to, so nothing is drawn.
 		if (segments.Count <= 1)
@@ -317,7 +317,7 @@ internal partial struct LabelLayout3
 	/// Fills the quad joining from[0], from[1] to to[0], to[1]. Faces turned away from the viewer
 	/// use a brush with the 0.6666667 factor.
 	/// </summary>
-	private static void DrawBandQuad(RenderContext context, ChartData2 chart, DataPoint point, PointF[] from, PointF[] to)
+	private static void DrawBandQuad(RenderContext context, ChartModel2 chart, DataPoint point, PointF[] from, PointF[] to)
 	{
 		if (from == null || to == null || point == null)
 			return;

@@ -26,7 +26,7 @@ internal partial struct LabelLayout3
         PointF[] points = GeometryHelper2.ffp(presentationChart);
         LineDrawer.amim(g, points[0], points[1], axis.pdc());
         TextFormat textFormat = axis.pdf();
-        ChartSeries datasource = presentationChart.cxp().atji(0);
+        ChartSeries2 datasource = presentationChart.cxp().atji(0);
         DataPoint2 series = datasource.axva().ahyq(0);
         string serios_category = series.__ne629fa6598d732768f7c726b();
         bool same = series.__nb17ef6d19c7a5b1ee83b907c();

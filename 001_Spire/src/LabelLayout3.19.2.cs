@@ -106,7 +106,7 @@ internal partial struct LabelLayout3
         }
     }
 
-    private static void DrawSeriesLabels(RenderContext context, DataPoint point, ChartData2 chart, float start, float length, float size, float left, float offsetY, float frontRatio, float backRatio)
+    private static void DrawSeriesLabels(RenderContext context, DataPoint point, ChartModel2 chart, float start, float length, float size, float left, float offsetY, float frontRatio, float backRatio)
     {
         var corners = new PointF[8];
         var center = chart.GetPlotArea().GetCenterY();
@@ -161,7 +161,7 @@ internal partial struct LabelLayout3
         DrawCubeFaces(context, chart, point, corners, offsetY);
     }
 
-    private static PointF ComputePoint(ChartData2 chart, float left, float span, float top, float width, float depth, int index, int count)
+    private static PointF ComputePoint(ChartModel2 chart, float left, float span, float top, float width, float depth, int index, int count)
     {
         // Integer division splits the rotation into 45-degree octants; an octant outside 0 to 8
         // leaves both shifts at zero.

@@ -5,14 +5,14 @@ using System.Drawing.Drawing2D;
 
 internal partial struct LabelLayout3
 {
-	private static ArrayList LayoutRows(RenderContext context, ChartSeries series, Rectangle bounds, float baseline, double crossValue)
+	private static ArrayList LayoutRows(RenderContext context, ChartSeries2 series, Rectangle bounds, float baseline, double crossValue)
 	{
-		ChartData2 chartData = series.Presentation();
+		ChartModel2 chartData = series.Presentation();
 		NodeList seriesList = chartData.SeriesList();
 		ArrowType2 axisGroup = series.Mode();
 		float overlap = 0f;
 		float gapWidth = 1.5f;
-		ChartSeries groupSeries = chartData.SeriesList().FindFirstByKind(axisGroup);
+		ChartSeries2 groupSeries = chartData.SeriesList().FindFirstByKind(axisGroup);
 		if (groupSeries != null)
 		{
 			overlap = groupSeries.Rotation() / 100f;
@@ -341,7 +341,7 @@ internal partial struct LabelLayout3
 		}
 	}
 
-	internal static void DrawRows(RenderContext context, ChartData2 chartData, ArrayList entries)
+	internal static void DrawRows(RenderContext context, ChartModel2 chartData, ArrayList entries)
 	{
 		if (entries.Count > 0)
 		{

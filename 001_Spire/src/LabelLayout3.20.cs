@@ -10,7 +10,7 @@ internal partial struct LabelLayout3
 	/// by depth, with corner i+4 above corner i. With zero depth only the flat base is filled and
 	/// outlined.
 	/// </summary>
-	private static void DrawCubeFaces(RenderContext context, ChartData2 chartData, DataPoint dataPoint, PointF[] corners, float depth)
+	private static void DrawCubeFaces(RenderContext context, ChartModel2 chartData, DataPoint dataPoint, PointF[] corners, float depth)
 	{
 		Bounds2 fill = dataPoint.clt();
 		Pen pen = StrokeDrawing.CreatePen(dataPoint.clu());
@@ -164,7 +164,7 @@ internal partial struct LabelLayout3
 	/// sample is mirrored to key 360-angle, so both tables cover 0..360 and are keyed by int
 	/// degree.
 	/// </summary>
-	private static void DrawArcBand(RenderContext context, DataPoint dataPoint, ChartData2 chartData, float left, float width, float radiusY, float centerY, float depth, float bottomScale, float topScale)
+	private static void DrawArcBand(RenderContext context, DataPoint dataPoint, ChartModel2 chartData, float left, float width, float radiusY, float centerY, float depth, float bottomScale, float topScale)
 	{
 		float centerX = chartData.msh().fly();
 		dataPoint.cls().hvu();
@@ -252,7 +252,7 @@ internal partial struct LabelLayout3
 	/// ignored and recomputed from width, so the vertical radius always equals half the width.
 	/// Angles from 180 to 360 inclusive fall on the half that DrawArcBand stores under 360-angle.
 	/// </summary>
-	private static PointF ComputeArcPoint(RenderContext context, DataPoint dataPoint, ChartData2 chartData, float left, float width, float halfHeight, float centerY, float depth, float bottomScale, float topScale, double angle)
+	private static PointF ComputeArcPoint(RenderContext context, DataPoint dataPoint, ChartModel2 chartData, float left, float width, float halfHeight, float centerY, float depth, float bottomScale, float topScale, double angle)
 	{
 		float centerX = chartData.msh().fly();
 		float middle = left + width / 2f;

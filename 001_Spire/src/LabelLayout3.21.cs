@@ -13,7 +13,7 @@ internal partial struct LabelLayout3
 		PointF innerCenter, outerCenter, innerEnd, outerEnd;
 
 		point.cls().hvu();
-		ChartData2 chartData=point.__n2c624232cdd221771294dfbb();
+		ChartModel2 chartData=point.__n2c624232cdd221771294dfbb();
 		Bounds2 bounds=point.clt();
 		int angle=chartData.__n785f3ec7eb32f30b90cd0fcf();
 		GetElementsSetting(grCenter, out innerCenter, out outerCenter, out start, out end);

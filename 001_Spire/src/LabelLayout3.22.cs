@@ -9,10 +9,10 @@ internal partial struct LabelLayout3
 	/// clipped rectangle, category axis, label-above flag}. Bars that are empty, fall outside the
 	/// plot or end up too narrow are skipped.
 	/// </summary>
-	internal static ArrayList BuildRowLayouts(RenderContext context, ChartSeries series, Rectangle bounds, float baseline, double crossValue, int categoryCount)
+	internal static ArrayList BuildRowLayouts(RenderContext context, ChartSeries2 series, Rectangle bounds, float baseline, double crossValue, int categoryCount)
 	{
 		ArrayList result = new ArrayList();
-		ChartData2 chart = series.Presentation();
+		ChartModel2 chart = series.Presentation();
 		NodeList seriesList = chart.SeriesList();
 		ArrowType2 kind = series.Mode();
 		AxisRange categoryAxis;
@@ -43,7 +43,7 @@ internal partial struct LabelLayout3
 
 		float overlap = 0f;
 		float gap = 1.5f;
-		ChartSeries first = chart.SeriesList().FindFirstByKind(kind);
+		ChartSeries2 first = chart.SeriesList().FindFirstByKind(kind);
 		if (first != null)
 		{
 			overlap = first.Rotation() / 100f;

@@ -73,7 +73,7 @@ internal partial struct LabelLayout3
 
         // For bars the label is kept within the bar's box: an inside label is moved up so that it
         // and its padding end at the bottom, and an outside label is moved down to the top edge.
-        ChartSeries series = nodes.SeriesAt(seriesIndex);
+        ChartSeries2 series = nodes.SeriesAt(seriesIndex);
         if (series.IsAnyKind(new SymbolSet[] { SymbolSet.Bar }))
         {
             if (inside)
@@ -96,7 +96,7 @@ internal partial struct LabelLayout3
         TextLayoutHelper.DrawTextInRectangle(context, range, nodes, seriesIndex, pointIndex, label.Frame().TextBounds);
     }
 
-    internal static void RenderPathSegments(RenderContext context, ChartSeries series, IList points, Pen pen, Rectangle clip)
+    internal static void RenderPathSegments(RenderContext context, ChartSeries2 series, IList points, Pen pen, Rectangle clip)
     {
         // The graphics state is saved first so that the SetClip below and anything changed while
         // drawing are undone by RestoreState at the end; every path through this method reaches
@@ -264,7 +264,7 @@ internal partial struct LabelLayout3
     /// endIndex track the data indexes of the run's ends; they advance once per point and step over
     /// skipped indexes.
     /// </summary>
-    private static void DrawSegmentRuns(RenderContext context, Pen pen, IList points, Rectangle clip, int startIndex, int endIndex, ArrayList skipped, ChartSeries series)
+    private static void DrawSegmentRuns(RenderContext context, Pen pen, IList points, Rectangle clip, int startIndex, int endIndex, ArrayList skipped, ChartSeries2 series)
     {
         float tension = 0.3f;
         float curveTension = 0.5f;
@@ -423,7 +423,7 @@ internal partial struct LabelLayout3
     /// scales 0.3 down to 0.003, which keeps wide curves from overshooting. The spans are taken
     /// from the bounds of the points.
     /// </summary>
-    private static void StrokeSmoothPoints(RenderContext context, Pen pen, PointF[] points, float tension, int startIndex, int endIndex, ArrayList skipped, ChartSeries series)
+    private static void StrokeSmoothPoints(RenderContext context, Pen pen, PointF[] points, float tension, int startIndex, int endIndex, ArrayList skipped, ChartSeries2 series)
     {
         float minX = 0f;
         float maxX = 0f;

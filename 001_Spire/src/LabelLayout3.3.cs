@@ -8,7 +8,7 @@ internal partial struct LabelLayout3
     /// <summary>
     /// Draws the axis line, the tick marks and the tick labels of a value axis.
     /// </summary>
-    internal static void RenderLabels(RenderContext2 context, ValueAxis axis, bool mirrored, float axisX, Rectangle plotArea, ChartSeries series)
+    internal static void RenderLabels(RenderContext2 context, ValueAxis axis, bool mirrored, float axisX, Rectangle plotArea, ChartSeries2 series)
     {
         if (MathUtil.IsEmpty(plotArea))
         {

@@ -205,7 +205,7 @@ internal partial struct LabelLayout3
         }
     }
 
-    internal static void DrawVisiblePoints(RenderContext graph, ChartSeries series, IList pts, Rectangle bounds)
+    internal static void DrawVisiblePoints(RenderContext graph, ChartSeries2 series, IList pts, Rectangle bounds)
     {
         bounds = new Rectangle(bounds.X, bounds.Y, bounds.Width, bounds.Height);
         // Widened by one pixel on each side so markers exactly on the plot edge still draw despite

@@ -7,7 +7,7 @@ internal partial struct LabelLayout3
     /// and up/down bars use all stock series.
     /// </summary>
     private static System.Collections.ArrayList LayoutStockSeries(RenderContext context,
-                                                                  ChartSeries series,
+                                                                  ChartSeries2 series,
                                                                   System.Drawing.Rectangle plotArea,
                                                                   float baseline,
                                                                   double baseValue)
@@ -105,7 +105,7 @@ internal partial struct LabelLayout3
         var stockSeries = nodeList.GetNodesByKindAndTemplates(group, chartTypes);
         for (var seriesIndex = 0; seriesIndex < stockSeries.Count; seriesIndex++)
         {
-            var current = (ChartSeries) stockSeries[seriesIndex];
+            var current = (ChartSeries2) stockSeries[seriesIndex];
             var seriesPosition = current.IndexInParent();
             System.Drawing.Pen pen = StrokeDrawing.CreatePen(current.Trigger());
             var row = new System.Collections.ArrayList();

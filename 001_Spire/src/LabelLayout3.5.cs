@@ -208,7 +208,7 @@ internal partial struct LabelLayout3
 		while (minorX >= bounds.X && minorX <= bounds.X + bounds.Width);
 	}
 
-	internal static void ArrangeChartLabels(RenderContext2 context, ValueAxis axis, bool placeAbove, float position, Rectangle bounds, ChartSeries series)
+	internal static void ArrangeChartLabels(RenderContext2 context, ValueAxis axis, bool placeAbove, float position, Rectangle bounds, ChartSeries2 series)
 	{
 		if (MathUtil.IsEmpty(bounds))
 		{

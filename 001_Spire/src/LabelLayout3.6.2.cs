@@ -4,9 +4,9 @@ using System.Drawing;
 
 internal partial struct LabelLayout3
 {
-	private static ArrayList BuildBarLayout(RenderContext context, ChartSeries series, Rectangle area)
+	private static ArrayList BuildBarLayout(RenderContext context, ChartSeries2 series, Rectangle area)
 	{
-		ChartData2 chartData = series.Presentation();
+		ChartModel2 chartData = series.Presentation();
 		ArrowType2 axisGroup = series.Mode();
 		SymbolSet symbols = SymbolSet.All;
 		NodeList seriesList = chartData.GetSeries();
@@ -128,7 +128,7 @@ internal partial struct LabelLayout3
 				{
 					for (int i = 0; i < position; i++)
 					{
-						DataPoint other = ((ChartSeries)groupSeries[i]).Values2().GetPoint(index);
+						DataPoint other = ((ChartSeries2)groupSeries[i]).Values2().GetPoint(index);
 						if (other != null)
 						{
 							double otherValue = other.Value();
@@ -143,7 +143,7 @@ internal partial struct LabelLayout3
 				{
 					for (int i = 0; i < position; i++)
 					{
-						DataPoint other = ((ChartSeries)groupSeries[i]).Values2().GetPoint(index);
+						DataPoint other = ((ChartSeries2)groupSeries[i]).Values2().GetPoint(index);
 						if (other != null)
 						{
 							double otherValue = other.Value();

@@ -4,10 +4,10 @@ using System.Drawing;
 
 internal partial struct LabelLayout3
 {
-	internal static ArrayList BuildSeriesItems(RenderContext context, ChartSeries series, Rectangle bounds, float baseLine, int pointCount)
+	internal static ArrayList BuildSeriesItems(RenderContext context, ChartSeries2 series, Rectangle bounds, float baseLine, int pointCount)
 	{
 		ArrayList arrayList = new ArrayList();
-		ChartData2 chartData = series.Presentation();
+		ChartModel2 chartData = series.Presentation();
 		SymbolSet[] templates = new SymbolSet[2]
 		{
 			SymbolSet.LineStacked,
@@ -74,7 +74,7 @@ internal partial struct LabelLayout3
 		IList stackedSeries = nodes.GetNodesByKindAndTemplates(kind, templates);
 		for (int seriesIndex = 0; seriesIndex < stackedSeries.Count; seriesIndex++)
 		{
-			ChartSeries current = (ChartSeries)stackedSeries[seriesIndex];
+			ChartSeries2 current = (ChartSeries2)stackedSeries[seriesIndex];
 			int stackIndex = nodes.IndexOfNodeByKindAndTemplates(current, kind, templates);
 			int parentIndex = current.IndexInParent();
 			Pen pen = StrokeDrawing.CreatePen(current.Trigger());
@@ -114,7 +114,7 @@ internal partial struct LabelLayout3
 					// Only series ordered before this one in the stack contribute to its offset.
 					for (int belowIndex = 0; belowIndex < stackIndex; belowIndex++)
 					{
-						DataPoint below = ((ChartSeries)stackedSeries[belowIndex]).Values2().GetPoint(pointIndex);
+						DataPoint below = ((ChartSeries2)stackedSeries[belowIndex]).Values2().GetPoint(pointIndex);
 						if (below != null)
 						{
 							double belowValue = below.Value();
@@ -129,7 +129,7 @@ internal partial struct LabelLayout3
 				{
 					for (int belowIndex = 0; belowIndex < stackIndex; belowIndex++)
 					{
-						DataPoint below = ((ChartSeries)stackedSeries[belowIndex]).Values2().GetPoint(pointIndex);
+						DataPoint below = ((ChartSeries2)stackedSeries[belowIndex]).Values2().GetPoint(pointIndex);
 						if (below != null)
 						{
 							double belowValue = below.Value();

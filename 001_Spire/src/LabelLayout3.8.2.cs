@@ -7,11 +7,11 @@ internal partial struct LabelLayout3
 /// Lays out one line series stacked with the other line series on the same axis group, draws only
 /// this series' pieces, and returns one label entry per non-empty point of this series.
 /// </summary>
-private static ArrayList BuildLayout(RenderContext context, ChartSeries series,Rectangle bounds,
+private static ArrayList BuildLayout(RenderContext context, ChartSeries2 series,Rectangle bounds,
                       float bottomY)
   {
     ArrayList labels=new ArrayList();
-    ChartData2 chartData=series.Presentation();
+    ChartModel2 chartData=series.Presentation();
     SymbolSet[] chartTypes=new SymbolSet[2];
     chartTypes[0]=SymbolSet.Line;
     chartTypes[1]=SymbolSet.LineMarkers;
@@ -82,7 +82,7 @@ private static ArrayList BuildLayout(RenderContext context, ChartSeries series,R
     IList seriesList=nodes.GetNodesByKindAndTemplates(axisGroup,chartTypes);
     for(int seriesIndex=0;seriesIndex<seriesList.Count;seriesIndex++)
     {
-      ChartSeries current=(ChartSeries)seriesList[seriesIndex];
+      ChartSeries2 current=(ChartSeries2)seriesList[seriesIndex];
       int stackIndex=nodes.IndexOfNodeByKindAndTemplates(current,axisGroup,chartTypes);
       int parentIndex=current.IndexInParent();
       Pen pen=StrokeDrawing.CreatePen(current.Trigger());
@@ -130,7 +130,7 @@ private static ArrayList BuildLayout(RenderContext context, ChartSeries series,R
           // separately.
           for(int k=0;k<stackIndex;k++)
           {
-            DataPoint other=((ChartSeries)seriesList[k]).Values2().GetItem(pointIndex);
+            DataPoint other=((ChartSeries2)seriesList[k]).Values2().GetItem(pointIndex);
             if(other!=null)
             {
               double otherValue=other.Value();
@@ -145,7 +145,7 @@ private static ArrayList BuildLayout(RenderContext context, ChartSeries series,R
         {
           for(int k=0;k<stackIndex;k++)
           {
-            DataPoint other=((ChartSeries)seriesList[k]).Values2().GetItem(pointIndex);
+            DataPoint other=((ChartSeries2)seriesList[k]).Values2().GetItem(pointIndex);
             if(other!=null)
             {
               double otherValue=other.Value();

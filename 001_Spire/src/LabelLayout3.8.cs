@@ -1,6 +1,6 @@
 internal partial struct LabelLayout3 {
     // Methods
-    internal static void DrawValueAxisLabels(RenderContext2 context, ValueAxis axis, bool labelsAbove, float axisY, System.Drawing.Rectangle plotArea, ChartSeries series) {
+    internal static void DrawValueAxisLabels(RenderContext2 context, ValueAxis axis, bool labelsAbove, float axisY, System.Drawing.Rectangle plotArea, ChartSeries2 series) {
         if (MathUtil.avmz(plotArea)) {
             return;
         }

@@ -4,9 +4,9 @@ using System.Drawing;
 
 internal partial struct LabelLayout3
 {
-	internal static ArrayList LayoutBars(RenderContext context, ChartSeries series, Rectangle bounds, int categoryCount)
+	internal static ArrayList LayoutBars(RenderContext context, ChartSeries2 series, Rectangle bounds, int categoryCount)
 	{
-		ChartData2 chart = series.Presentation();
+		ChartModel2 chart = series.Presentation();
 		ArrowType2 group = series.Mode();
 		SymbolSet template = SymbolSet.PercentStacked;
 		NodeList nodes = chart.GetNodes();
@@ -102,7 +102,7 @@ internal partial struct LabelLayout3
 			{
 				for (int i = 0; i < seriesIndex; i++)
 				{
-					DataPoint other = ((ChartSeries)groupSeries[i]).Values2().GetPoint(index);
+					DataPoint other = ((ChartSeries2)groupSeries[i]).Values2().GetPoint(index);
 					if (other != null)
 					{
 						double otherValue = other.GetValue();
@@ -117,7 +117,7 @@ internal partial struct LabelLayout3
 			{
 				for (int i = 0; i < seriesIndex; i++)
 				{
-					DataPoint other = ((ChartSeries)groupSeries[i]).Values2().GetPoint(index);
+					DataPoint other = ((ChartSeries2)groupSeries[i]).Values2().GetPoint(index);
 					if (other != null)
 					{
 						double otherValue = other.GetValue();
@@ -132,7 +132,7 @@ internal partial struct LabelLayout3
 			// whole category and positive and negative shares together fill 100 percent.
 			for (int i = 0; i < groupSeries.Count; i++)
 			{
-				DataPoint other = ((ChartSeries)groupSeries[i]).Values2().GetPoint(index);
+				DataPoint other = ((ChartSeries2)groupSeries[i]).Values2().GetPoint(index);
 				if (other != null)
 				{
 					double otherValue = other.GetValue();

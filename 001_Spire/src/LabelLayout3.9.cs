@@ -16,7 +16,7 @@ internal partial struct LabelLayout3
             return;
         }
 
-        ChartSeries spr3 = A_1.SeriesAt(0);
+        ChartSeries2 spr3 = A_1.SeriesAt(0);
         TextFormat spr = A_2.pdf();
         DataPoint2 spr2 = spr3.axva().ahyq(0);
         bool flag = false;
@@ -118,7 +118,7 @@ internal partial struct LabelLayout3
     }
 
     internal static Size LayoutLabels(RenderContext2 A_0, ValueAxis A_1,
-        ChartSeries A_2, bool A_3)
+        ChartSeries2 A_2, bool A_3)
     {
         if (!A_1.__n19581e27de7ced00ff1ce50b())
         {

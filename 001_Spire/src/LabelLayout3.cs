@@ -19,7 +19,7 @@ internal partial struct LabelLayout3
     /// Draws major then minor gridlines across the plot rectangle; offsets are measured in pixels
     /// from the axis start along whichever side the axis runs.
     /// </summary>
-    internal static void DrawCellBorders(RenderContext2 context, ValueAxis axis, Rectangle bounds, bool transposed, ChartSeries series)
+    internal static void DrawCellBorders(RenderContext2 context, ValueAxis axis, Rectangle bounds, bool transposed, ChartSeries2 series)
     {
         if (MathUtil.IsEmpty(bounds))
         {

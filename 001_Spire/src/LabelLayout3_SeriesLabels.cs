@@ -9,10 +9,10 @@ internal partial struct LabelLayout3
 	/// bars; every series in the same axis group is also walked so high-low lines and up/down bars
 	/// can span them. Returns one label entry per drawn point.
 	/// </summary>
-	internal static ArrayList LayoutSeriesLabels(RenderContext context, ChartSeries series, Rectangle bounds, float baseline, double crossValue, int pointCount)
+	internal static ArrayList LayoutSeriesLabels(RenderContext context, ChartSeries2 series, Rectangle bounds, float baseline, double crossValue, int pointCount)
 	{
 		ArrayList labels = new ArrayList();
-		ChartData2 chart = series.Presentation();
+		ChartModel2 chart = series.Presentation();
 		SymbolSet[] templates = new SymbolSet[2]
 		{
 			SymbolSet.Line,
@@ -72,7 +72,7 @@ internal partial struct LabelLayout3
 		IList group = allSeries.GetNodesByKindAndTemplates(mode, templates);
 		for (int seriesIndex = 0; seriesIndex < group.Count; seriesIndex++)
 		{
-			ChartSeries current = (ChartSeries)group[seriesIndex];
+			ChartSeries2 current = (ChartSeries2)group[seriesIndex];
 			int currentIndex = current.IndexInParent();
 			Pen pen = StrokeDrawing.CreatePen(current.Trigger());
 			ArrayList points = new ArrayList();
@@ -356,7 +356,7 @@ internal partial struct LabelLayout3
 		return true;
 	}
 
-	internal static void DrawLabelQueue(RenderContext context, ChartData2 chart, ArrayList labels)
+	internal static void DrawLabelQueue(RenderContext context, ChartModel2 chart, ArrayList labels)
 	{
 		for (int index = 0; index < labels.Count; index++)
 		{
@@ -374,7 +374,7 @@ internal partial struct LabelLayout3
 	internal static void PlaceLabel(RenderContext context, AxisRange axis, int seriesIndex, int pointIndex, PointF anchor, int scale)
 	{
 		NodeList allSeries = axis.Chart().Series();
-		ChartSeries series = allSeries.GetAt(seriesIndex);
+		ChartSeries2 series = allSeries.GetAt(seriesIndex);
 		DataPoint point = series.Values2().GetPoint(pointIndex);
 		SliceLabel label = point.Label();
 		SizeF size = TextLayoutHelper.MeasureText(context, axis, allSeries, seriesIndex, pointIndex, scale);

@@ -4,7 +4,7 @@ internal partial struct LayoutEngine
 {
     private static int ComputeMaxFontSize(AxisRange range)
     {
-        ChartData2 data = range.GetChartData();
+        ChartModel2 data = range.GetChartData();
         System.Collections.ArrayList labels;
         bool enabled;
         if (range.GetDirection() != AxisDirection.Auto)
@@ -75,7 +75,7 @@ internal partial struct LayoutEngine
         return best;
     }
 
-    internal static bool IsShapeSupported(AxisRange range, ChartSeries series)
+    internal static bool IsShapeSupported(AxisRange range, ChartSeries2 series)
     {
         if (!range.HasLabels() || range.GetQuadKind() == QuadKind.None)
         {
@@ -100,7 +100,7 @@ internal partial struct LayoutEngine
         return true;
     }
 
-    internal static bool IsShapeRotatable(AxisRange range, ChartSeries series)
+    internal static bool IsShapeRotatable(AxisRange range, ChartSeries2 series)
     {
         if (!range.HasLabels() || range.GetQuadKind() == QuadKind.None)
         {
@@ -151,7 +151,7 @@ internal partial struct LayoutEngine
         return new System.Drawing.Size(width, height);
     }
 
-    internal static void ApplyTextLayout(RenderContext context, AxisRange range, ChartSeries series, bool horizontal)
+    internal static void ApplyTextLayout(RenderContext context, AxisRange range, ChartSeries2 series, bool horizontal)
     {
         if (range.GetQuadKind() == QuadKind.None)
         {

@@ -302,7 +302,7 @@ internal partial struct LayoutEngine
         context.ResetTransform();
     }
 
-    internal static void ResetPageState(ChartData2 data)
+    internal static void ResetPageState(ChartModel2 data)
     {
         // Manually laid out charts keep their axis settings.
         if (data.GetLayout().IsManual())

@@ -4,7 +4,7 @@ using System.Drawing;
 
 internal partial struct LayoutEngine
 {
-	internal static Size MeasureNodeSize(RenderContext context, AxisRange range, Rectangle bounds, int count, bool vertical, ChartSeries series)
+	internal static Size MeasureNodeSize(RenderContext context, AxisRange range, Rectangle bounds, int count, bool vertical, ChartSeries2 series)
 	{
 		ArrayList items = (ArrayList)range.Items.Clone();
 		TextFormat format = range.GetTextFormat();
@@ -13,7 +13,7 @@ internal partial struct LayoutEngine
 			return new Size(0, 0);
 		}
 
-		ChartData2 chart = range.GetChartData();
+		ChartModel2 chart = range.GetChartData();
 		AxisRange valueRange = chart.GetValueRange();
 		bool sameRange = valueRange.GetMaximum() == valueRange.GetMinimum();
 		if (chart.GetCrossValue() < 0 && (sameRange || range.GetLabelPosition() != QuadKind.NextTo))
@@ -403,7 +403,7 @@ internal partial struct LayoutEngine
 		return new Size(maxWidth, maxHeight);
 	}
 
-	private static string FormatNodeLabel(AxisRange range, ArrayList items, int index, ArrayList entries, ChartData2 chart, bool useEntryFormats, bool matchByDate)
+	private static string FormatNodeLabel(AxisRange range, ArrayList items, int index, ArrayList entries, ChartModel2 chart, bool useEntryFormats, bool matchByDate)
 	{
 		string text = FormatCellValue(range, items[index]);
 		if (!useEntryFormats)

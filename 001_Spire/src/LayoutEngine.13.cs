@@ -7,14 +7,14 @@ internal partial struct LayoutEngine
     /// <summary>
     /// Returns the largest value measured across all items, or 0 when there are none.
     /// </summary>
-    private static float MeasureItems(RenderContext SlidesDoc, AxisRange PPTFormat, ChartSeries hf)
+    private static float MeasureItems(RenderContext SlidesDoc, AxisRange PPTFormat, ChartSeries2 hf)
     {
         float singleRowTextHight = 0;
         int i = 0;
 
         String text = "";
         float measureRowsHeight = 0;
-        ChartData2 cts = PPTFormat.GetData();
+        ChartModel2 cts = PPTFormat.GetData();
         ArrayList att = PPTFormat.Items;
         TextFormat pgf = PPTFormat.GetTextFormat();
 
@@ -89,7 +89,7 @@ internal partial struct LayoutEngine
     {
         // A shallow copy, so the loop below is not affected by changes made to Items.
         ArrayList list = (ArrayList)PPTFormat.Items.Clone();
-        ChartData2 Rf = PPTFormat.GetData();
+        ChartModel2 Rf = PPTFormat.GetData();
         Rf.GetPlotArea();
         bool isCategory = true;
 

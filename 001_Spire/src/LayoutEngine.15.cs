@@ -21,7 +21,7 @@ internal partial struct LayoutEngine
             return;
         }
 
-        ChartData2 chartData = axis.txb();
+        ChartModel2 chartData = axis.txb();
         chartData.msh();
         PointF[] points = PathBuilder2.pyq(chartData);
         AxisRange range = chartData.mse();

@@ -6,7 +6,7 @@ internal partial struct LayoutEngine
 {
     private static void DrawLabelsAlongPath(RenderContext context, AxisRange axis)
     {
-        ChartData2 chartData = axis.txb();
+        ChartModel2 chartData = axis.txb();
         chartData.msh();
         PointF[] points = PathBuilder2.pyq(chartData);
         bool isFlat = false;

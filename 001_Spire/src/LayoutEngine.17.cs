@@ -10,7 +10,7 @@ internal partial struct LayoutEngine
     /// </summary>
     private static void DrawDashedPath(RenderContext context, AxisRange axis, int offset, int count)
     {
-        ChartData2 chartData = axis.GetChartData();
+        ChartModel2 chartData = axis.GetChartData();
         chartData.Prepare();
         // With both tick kinds set to none, or the axis line hidden, nothing is drawn.
         if (axis.GetMajorTickMark() == Alignment6.None && axis.GetMinorTickMark() == Alignment6.None)

@@ -11,13 +11,13 @@ internal partial struct LayoutEngine
             return;
         }
 
-        ChartData2 chartData = axis.GetChartData();
+        ChartModel2 chartData = axis.GetChartData();
         SymbolSet symbols = chartData.GetSymbols();
         chartData.GetPlotArea();
         PointF[] axisPoints = PathBuilder2.GetAxisPoints(chartData);
         StrokeDrawing.DrawLine(context, axisPoints[0], axisPoints[1], axis.GetLineFormat());
         TextFormat textFormat = axis.GetTextFormat();
-        ChartSeries series = chartData.GetSeriesCollection().GetSeries(0);
+        ChartSeries2 series = chartData.GetSeriesCollection().GetSeries(0);
         DataPoint firstPoint = series.Values2().GetAt(0);
         string sourceFormat = firstPoint.GetNumberFormat();
         bool sourceLinked = firstPoint.IsLinkedToSource();
@@ -102,7 +102,7 @@ internal partial struct LayoutEngine
 
     private static void DrawTickMarks(RenderContext context, AxisRange axis)
     {
-        ChartData2 chartData = axis.GetChartData();
+        ChartModel2 chartData = axis.GetChartData();
         chartData.GetPlotArea();
 
         if (axis.GetMajorTickMark() == Alignment6.None && axis.GetMinorTickMark() == Alignment6.None)
@@ -221,7 +221,7 @@ internal partial struct LayoutEngine
             return;
         }
 
-        ChartData2 chartData = axis.GetChartData();
+        ChartModel2 chartData = axis.GetChartData();
         chartData.GetPlotArea();
         PointF[] axisPoints = PathBuilder2.GetAxisPoints(chartData);
         PathBuilder2.PrepareAxis(chartData);

@@ -9,7 +9,7 @@ internal partial struct LayoutEngine
 	/// </summary>
 	private static void RenderTree(RenderContext context, AxisRange axis)
 	{
-		ChartData2 chartData = axis.txb();
+		ChartModel2 chartData = axis.txb();
 		AxisInfo axisInfo = chartData.msh();
 		PointF[] array = PathBuilder2.pyq(chartData);
 		PathBuilder2.pys(chartData);
@@ -106,7 +106,7 @@ internal partial struct LayoutEngine
 
 	private static void RenderLevel(RenderContext context, AxisRange axis, int offset, int divisions)
 	{
-		ChartData2 chartData = axis.txb();
+		ChartModel2 chartData = axis.txb();
 		AxisInfo axisInfo = chartData.msh();
 		// const_2 on both major and minor means no ticks, so nothing is drawn.
 		if (axis.__n3fdba35f04dc8c462986c992() == Alignment6.const_2 && axis.__n4523540f1504cd17100c4835() == Alignment6.const_2)
@@ -224,7 +224,7 @@ internal partial struct LayoutEngine
 
 	private static void RenderLevelReversed(RenderContext context, int offset, AxisRange axis)
 	{
-		ChartData2 chartData = axis.txb();
+		ChartModel2 chartData = axis.txb();
 		AxisInfo axisInfo = chartData.msh();
 		if (axis.__n3fdba35f04dc8c462986c992() == Alignment6.const_2 && axis.__n4523540f1504cd17100c4835() == Alignment6.const_2)
 		{

@@ -17,7 +17,7 @@ internal partial struct LayoutEngine
 				return;
 			}
 
-		ChartData2 chart = axis.GetData();
+		ChartModel2 chart = axis.GetData();
 		chart.GetPlotArea();
 		PointF[] points = PathBuilder2.GetAxisPoints( chart );
 		AxisRange valueAxis = chart.GetValueAxis();

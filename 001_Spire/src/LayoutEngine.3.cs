@@ -4,7 +4,7 @@ using System.Drawing;
 
 internal partial struct LayoutEngine
 {
-	internal static void DrawParagraph(RenderContext context, AxisRange axis, bool opposite, float position, Rectangle bounds, ChartSeries series)
+	internal static void DrawParagraph(RenderContext context, AxisRange axis, bool opposite, float position, Rectangle bounds, ChartSeries2 series)
 	{
 		if (GeometryHelper.CheckRectangleSize(bounds))
 		{

@@ -7,7 +7,7 @@ internal partial struct LayoutEngine
     private static void LayoutColumn(RenderContext context, AxisRange axis, bool reverseSide, float axisY, Rectangle plotArea)
     {
         ArrayList values = axis.Values;
-        ChartData2 chartData = axis.GetChartData();
+        ChartModel2 chartData = axis.GetChartData();
         StrokeDrawing.DrawSegment(context, plotArea.X, axisY, plotArea.Right, axisY, axis.GetLineFormat());
         float labelTop = 0f;
         float offset = axis.GetTextFormat().GetAlphaLevel();
@@ -219,7 +219,7 @@ internal partial struct LayoutEngine
         while (minorPosition >= plotArea.X && minorPosition <= plotArea.X + plotArea.Width);
     }
 
-    internal static void LayoutGroup(RenderContext context, AxisRange axis, bool reverseSide, float axisY, Rectangle plotArea, ChartSeries series)
+    internal static void LayoutGroup(RenderContext context, AxisRange axis, bool reverseSide, float axisY, Rectangle plotArea, ChartSeries2 series)
     {
         if (GeometryHelper.CheckRectangleSize(plotArea))
             return;

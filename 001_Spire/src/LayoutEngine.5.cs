@@ -117,7 +117,7 @@ internal partial struct LayoutEngine
             return;
         }
         StrokeDrawing.DrawSegment(context, position, bounds.Y, position, bounds.Bottom, axis.GetLineFormat());
-        ChartData2 chartData = axis.GetChartData();
+        ChartModel2 chartData = axis.GetChartData();
         float labelLeft = 0f;
         float textLeft = 0f;
         float fontSize = axis.GetTextFormat().GetDefaultSpacing().Size;

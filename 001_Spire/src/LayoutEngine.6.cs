@@ -101,7 +101,7 @@ internal partial struct LayoutEngine
     private static void LayoutRows(RenderContext context, AxisRange axis, bool mirrored, float xPos, Rectangle bounds)
     {
         ArrayList values = axis.Values;
-        ChartData2 chartData = axis.GetChartData();
+        ChartModel2 chartData = axis.GetChartData();
         StrokeDrawing.DrawSegment(context, xPos, bounds.Y, xPos, bounds.Bottom, axis.GetLineStyle());
         float labelX = 0f;
         float gap = axis.GetTextFormat().GetAlphaLevel();

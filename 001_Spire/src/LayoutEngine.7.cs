@@ -8,7 +8,7 @@ internal partial struct LayoutEngine
     /// A bounds that fails the size check draws nothing: no axis line, ticks, labels or unit
     /// caption.
     /// </summary>
-    internal static void PlaceLabels(RenderContext context, AxisRange axis, bool alongEdge, float baseline, Rectangle bounds, ChartSeries series)
+    internal static void PlaceLabels(RenderContext context, AxisRange axis, bool alongEdge, float baseline, Rectangle bounds, ChartSeries2 series)
     {
         if (GeometryHelper.CheckRectangleSize(bounds))
         {
@@ -193,7 +193,7 @@ internal partial struct LayoutEngine
             return;
         }
 
-        ChartData2 chartData = axis.GetChartData();
+        ChartModel2 chartData = axis.GetChartData();
         TextFormat format = axis.GetTextFormat();
         nodeList.FindFirstByKind(0);
 

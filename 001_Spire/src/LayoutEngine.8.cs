@@ -16,7 +16,7 @@ internal partial struct LayoutEngine
 			return;
 		}
 
-		ChartSeries series = nodes.GetSeries(0);
+		ChartSeries2 series = nodes.GetSeries(0);
 		TextFormat format = axis.GetTextFormat();
 		DataPoint point = series.Values2().GetItem(0);
 		bool usePointFormat = format.IsSourceLinked() && point != null;
@@ -102,7 +102,7 @@ internal partial struct LayoutEngine
 		}
 	}
 
-	internal static Size MeasureLabels(RenderContext context, AxisRange axis, ChartSeries series, bool vertical)
+	internal static Size MeasureLabels(RenderContext context, AxisRange axis, ChartSeries2 series, bool vertical)
 	{
 		if (!axis.IsVisible())
 		{

@@ -4,7 +4,7 @@ using System.Drawing;
 
 internal partial struct LayoutEngine
 {
-    internal static Size MeasureCellSize(RenderContext context, AxisRange axis, Rectangle bounds, int count, bool vertical, ChartSeries series)
+    internal static Size MeasureCellSize(RenderContext context, AxisRange axis, Rectangle bounds, int count, bool vertical, ChartSeries2 series)
     {
         if (!axis.__nc6f3ac57944a531490cd3990())
         {
@@ -33,7 +33,7 @@ internal partial struct LayoutEngine
                 values[index] = GeometryHelper.PowerOfTen(Convert.ToDouble(values[index]));
             }
         }
-        ChartData2 data = axis.txb();
+        ChartModel2 data = axis.txb();
         ArrayList labelEntries;
         ArrayList[] itemGroups;
         bool matchLabels;

@@ -8,7 +8,7 @@ internal partial struct LayoutEngine {
     /// </summary>
     internal static void DrawGridLines(RenderContext context, AxisRange axis,
         System.Drawing.Rectangle bounds,
-        bool swapOrientation, ChartSeries series) {
+        bool swapOrientation, ChartSeries2 series) {
         if (GeometryHelper.CheckRectangleSize(bounds)) {
             return;
         }

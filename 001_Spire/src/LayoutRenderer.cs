@@ -13,7 +13,7 @@ internal struct LayoutRenderer
         if (state.iuc().msd().gra())
             return;
 
-        ChartData2 txb = state.iuc();
+        ChartModel2 txb = state.iuc();
         TextRenderingHint trh = txb.__n0b918943df0962bc7a1824c0().__n9400f1b21cb527d7fa3d3eab();
         if (txb.mry().gqp().__n6b86b273ff34fce19d6b804e())
             txb.__n0b918943df0962bc7a1824c0().__n5feceb66ffc86f38d952786c(TextRenderingHint.AntiAlias);
@@ -39,7 +39,7 @@ internal struct LayoutRenderer
             float lineY = logQuaviVo.Top;
             for (int r = 0; r < rows.Count - 1; r++)
             {
-                ChartSeries rowSeries = ((CellRow)rows[r]).__n5feceb66ffc86f38d952786c();
+                ChartSeries2 rowSeries = ((CellRow)rows[r]).__n5feceb66ffc86f38d952786c();
                 lineY += rowSeries.qao.Height;
                 StrokeDrawing.DrawSegment(painter, logQuaviVo.Left, lineY, logQuaviVo.Right, lineY, state.iud());
             }
@@ -89,7 +89,7 @@ internal struct LayoutRenderer
         float rowTop = logQuaviVo.Top;
         for (int r = 0; r < rows.Count; r++)
         {
-            ChartSeries series = ((CellRow)rows[r]).__n5feceb66ffc86f38d952786c();
+            ChartSeries2 series = ((CellRow)rows[r]).__n5feceb66ffc86f38d952786c();
             PointF titlePos = new PointF((float)(logQuaviVo.Left + state.iuf()), rowTop + state.iue());
             float titleWidth = series.qao.Width;
             float titleHeight = series.qao.Height;
@@ -137,7 +137,7 @@ internal struct LayoutRenderer
             txb.__n0b918943df0962bc7a1824c0().__n5feceb66ffc86f38d952786c(trh);
     }
 
-    internal static void DrawCellContent(RenderContext painter, RenderState state, RectangleF textbox_bounds, ChartSeries series)
+    internal static void DrawCellContent(RenderContext painter, RenderState state, RectangleF textbox_bounds, ChartSeries2 series)
     {
         if (series.CurrentKind() == SymbolSet.Bar || series.CurrentKind() == SymbolSet.Area)
         {
@@ -302,7 +302,7 @@ internal struct LayoutRenderer
         for (int r = 0; r < rows.Count; r++)
         {
             CellRow row = rows.FindFirst(r);
-            ChartSeries series = row.__n5feceb66ffc86f38d952786c();
+            ChartSeries2 series = row.__n5feceb66ffc86f38d952786c();
             string title = series.__n19581e27de7ced00ff1ce50b();
             SizeF titleSize = TextMeasurer.MeasureWrappedText(painter, title, state.__n5feceb66ffc86f38d952786c(), layout);
             titleSize.Width += 2 * state.iuf();
@@ -323,7 +323,7 @@ internal struct LayoutRenderer
         Size minSize = TextMeasurer.MeasureTextSize(painter, Spire.Presentation.Collections.AnimationEffectCollection.b("", 13), state.__n5feceb66ffc86f38d952786c());
         int height = 0;
         Font font = state.__n5feceb66ffc86f38d952786c();
-        ChartData2 txb = state.iuc();
+        ChartModel2 txb = state.iuc();
         ArrayList headers = txb.msc().rdr();
         ArrayList[] lines = txb.msc().rdv();
         float columnWidth = (float)bounds.Width / (float)headers.Count;

@@ -49,7 +49,7 @@ internal partial struct LegendRenderer
 			float lineY = rec2.Top;
 			for (int k = 0; k < list.Count - 1; k++)
 			{
-				ChartSeries originTextDescribe = ((ChartNode)list[k]).GetSeries();
+				ChartSeries2 originTextDescribe = ((ChartNode)list[k]).GetSeries();
 				lineY += originTextDescribe.EntrySize.Height;
 				PenFactory.DrawLine(A_0, rec2.Left, lineY, rec2.Right, lineY, A_1.GetBorderLine());
 			}
@@ -105,7 +105,7 @@ internal partial struct LegendRenderer
 		float rowTop = rec2.Top;
 		for (int j = 0; j < list.Count; j++)
 		{
-			ChartSeries series = ((ChartNode)list[j]).GetSeries();
+			ChartSeries2 series = ((ChartNode)list[j]).GetSeries();
 			PointF textOrigin = new PointF((float)(rec2.Left + A_1.GetHorizontalPadding()), rowTop + A_1.GetVerticalPadding());
 			float textWidth = series.EntrySize.Width;
 			float textHeight = series.EntrySize.Height;
@@ -153,7 +153,7 @@ internal partial struct LegendRenderer
 			toolkitExt.GetRenderContext().SetTextRenderingHint(textRenderingHint);
 		}
 	}
-    internal static void DrawLegendItem(RenderContext3 A_0, ChartOptions A_1, RectangleF rect, ChartSeries origin)
+    internal static void DrawLegendItem(RenderContext3 A_0, ChartOptions A_1, RectangleF rect, ChartSeries2 origin)
 	{
 		if (origin.GetChartType() == ChartType_Chart.Bubble || origin.GetChartType() == ChartType_Chart.Bubble3D)
 		{
@@ -325,7 +325,7 @@ internal partial struct LegendRenderer
 		for (int i = 0; i < entries.Count; i++)
 		{
 			ChartNode node = entries.FindSegmentById(i);
-			ChartSeries series = node.GetSeries();
+			ChartSeries2 series = node.GetSeries();
 			string text = series.GetName();
 			SizeF sizeExt = TextMeasurer.MeasureTextF(A_0, text, A_1.GetFont(), sizeF);
 			sizeExt.Width += 2 * A_1.GetHorizontalPadding();

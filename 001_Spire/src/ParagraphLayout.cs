@@ -15,7 +15,7 @@ internal struct ParagraphLayout
         SizeF result = new SizeF(0f, 0f);
         for (int index = 0; index < entries.Count; index++)
         {
-            ChartSeries series = entries.rdu(index);
+            ChartSeries2 series = entries.rdu(index);
             SizeF size = context.__n5feceb66ffc86f38d952786c(series.__n19581e27de7ced00ff1ce50b(), shape.isz().__ne7f6c011776e8db7cd330b54());
             if (result.Width < size.Width)
             {
@@ -37,7 +37,7 @@ internal struct ParagraphLayout
         }
         for (int index = 0; index < entries.Count; index++)
         {
-            ChartSeries series = entries.rdu(index);
+            ChartSeries2 series = entries.rdu(index);
             if (series.Trigger().mpz() && !IsFilledKind(series.CurrentKind()) && !series.IsSmartArtKind())
             {
                 return true;
@@ -134,7 +134,7 @@ internal struct ParagraphLayout
         }
     }
 
-    internal static void DrawParagraph(RenderContext context, RectangleF bounds, ChartSeries series)
+    internal static void DrawParagraph(RenderContext context, RectangleF bounds, ChartSeries2 series)
     {
         SymbolSet kind = series.CurrentKind();
         if (IsFilledKind(kind))
@@ -182,7 +182,7 @@ internal struct ParagraphLayout
         DrawBulletGlyph(context, centerX, centerY, series.Sound(), (float)series.Sound().__nd4735e3a265e16eee03f5971());
     }
 
-    internal static ActionKind GetBulletShape(ChartSeries series, int index)
+    internal static ActionKind GetBulletShape(ChartSeries2 series, int index)
     {
         if (index == -1)
         {
@@ -335,13 +335,13 @@ internal struct ParagraphLayout
         }
     }
 
-    internal static bool ContainsSymbolChars(ChartData2 data)
+    internal static bool ContainsSymbolChars(ChartModel2 data)
     {
         if (data.msc().Count != 1)
         {
             return false;
         }
-        ChartSeries series = data.msc().rdu(0);
+        ChartSeries2 series = data.msc().rdu(0);
         SymbolSet[] kinds = new SymbolSet[]
         {
             SymbolSet.ColumnClustered,
@@ -431,7 +431,7 @@ internal struct ParagraphLayout
         return true;
     }
 
-    internal static void DrawTextBody(RenderContext context, TextShape shape, ChartSeries series)
+    internal static void DrawTextBody(RenderContext context, TextShape shape, ChartSeries2 series)
     {
         if (!shape.isz().__n4fc82b26aecb47d2868c4efb())
         {
@@ -440,7 +440,7 @@ internal struct ParagraphLayout
         }
         shape.isz().gqw();
         int itemCount = shape.__n5feceb66ffc86f38d952786c(series);
-        ChartData2 data = shape.isz().gqn();
+        ChartModel2 data = shape.isz().gqn();
         data.__nd029fa3a95e174a19934857f();
         DataSeries points = series.Values2();
         data.mse().__n2c624232cdd221771294dfbb();
@@ -552,11 +552,11 @@ internal struct ParagraphLayout
         context.__n5feceb66ffc86f38d952786c(state);
     }
 
-    internal static void DrawTextLines(RenderContext context, TextShape shape, ChartSeries series)
+    internal static void DrawTextLines(RenderContext context, TextShape shape, ChartSeries2 series)
     {
         shape.isz().gqw();
         int itemCount = shape.__n5feceb66ffc86f38d952786c(series);
-        ChartData2 data = shape.isz().gqn();
+        ChartModel2 data = shape.isz().gqn();
         data.__nd029fa3a95e174a19934857f();
         DataSeries points = series.Values2();
         data.mse().__n2c624232cdd221771294dfbb();
@@ -688,7 +688,7 @@ internal struct ParagraphLayout
         context.__n5feceb66ffc86f38d952786c(state);
     }
 
-    internal static void DrawListItem(RenderContext context, RectangleF bounds, ChartSeries series, int index)
+    internal static void DrawListItem(RenderContext context, RectangleF bounds, ChartSeries2 series, int index)
     {
         SymbolSet kind = series.CurrentKind();
         series.Presentation().__nef2d127de37b942baad06145(series.Marked()).utb(series.IndexInParent());
@@ -751,11 +751,11 @@ internal struct ParagraphLayout
         DrawBulletGlyph(context, centerX, centerY, point.clv(), markerSize);
     }
 
-    internal static SizeF MeasureListItems(RenderContext context, TextShape shape, ChartSeries series, SizeF area)
+    internal static SizeF MeasureListItems(RenderContext context, TextShape shape, ChartSeries2 series, SizeF area)
     {
         DataSeries points = series.Values2();
         SizeF result = new SizeF(0f, 0f);
-        ChartData2 data = shape.isz().gqn();
+        ChartModel2 data = shape.isz().gqn();
         ArrayList labels;
         if (series.Mode() != ArrowType2.Categories)
         {
@@ -818,9 +818,9 @@ internal struct ParagraphLayout
         return NumberDateFormatter.FormatValue(entry.__n5feceb66ffc86f38d952786c(), format, false);
     }
 
-    internal static SizeF MeasureNumbering(RenderContext context, TextShape shape, ChartSeries series)
+    internal static SizeF MeasureNumbering(RenderContext context, TextShape shape, ChartSeries2 series)
     {
-        ChartData2 data = shape.isz().gqn();
+        ChartModel2 data = shape.isz().gqn();
         DataSeries points = series.Values2();
         SizeF result = new SizeF(0f, 0f);
         ArrayList labels;
@@ -867,7 +867,7 @@ internal struct ParagraphLayout
         return result;
     }
 
-    internal static SizeF MeasureBulletSize(RenderContext context, TextShape shape, ChartSeries series)
+    internal static SizeF MeasureBulletSize(RenderContext context, TextShape shape, ChartSeries2 series)
     {
         SizeF size = MeasureListItems(context, shape, series, new SizeF((float)shape.isy().__n5feceb66ffc86f38d952786c(), shape.isy().__n6b86b273ff34fce19d6b804e() / 3f));
         float width = size.Height * ScaleRatio;
@@ -875,7 +875,7 @@ internal struct ParagraphLayout
         return new SizeF(width, height);
     }
 
-    internal static Size ComputeLayoutSize(RenderContext context, TextShape shape, ChartSeries series)
+    internal static Size ComputeLayoutSize(RenderContext context, TextShape shape, ChartSeries2 series)
     {
         if (!shape.isz().__n4fc82b26aecb47d2868c4efb())
         {
@@ -955,7 +955,7 @@ internal struct ParagraphLayout
         return new Size(width, height);
     }
 
-    internal static Point PlaceBulletArea(RenderContext context, TextShape shape, ChartSeries series, ref Rectangle area)
+    internal static Point PlaceBulletArea(RenderContext context, TextShape shape, ChartSeries2 series, ref Rectangle area)
     {
         float left = 0f;
         float top = 0f;
@@ -1016,11 +1016,11 @@ internal struct ParagraphLayout
         return new Point(shape.isz().gqd.X, shape.isz().gqd.Y);
     }
 
-    internal static SizeF MeasureNumberedLine(RenderContext context, TextShape shape, ChartSeries series, SizeF area)
+    internal static SizeF MeasureNumberedLine(RenderContext context, TextShape shape, ChartSeries2 series, SizeF area)
     {
         DataSeries points = series.Values2();
         SizeF result = new SizeF(0f, 0f);
-        ChartData2 data = shape.isz().gqn();
+        ChartModel2 data = shape.isz().gqn();
         ArrayList labels;
         if (series.Mode() != ArrowType2.Categories)
         {
@@ -1073,10 +1073,10 @@ internal struct ParagraphLayout
         return result;
     }
 
-    internal static SizeF MeasureLevelItems(RenderContext context, TextShape shape, ChartSeries series)
+    internal static SizeF MeasureLevelItems(RenderContext context, TextShape shape, ChartSeries2 series)
     {
         int spacing = shape.itg();
-        ChartData2 data = shape.isz().gqn();
+        ChartModel2 data = shape.isz().gqn();
         DataSeries points = series.Values2();
         SizeF result = new SizeF(0f, 0f);
         ArrayList labels;
@@ -1347,12 +1347,12 @@ internal struct ParagraphLayout
         return result;
     }
 
-    internal static void DrawItemsWrapped(RenderContext context, TextShape shape, bool grouped, ChartSeries series)
+    internal static void DrawItemsWrapped(RenderContext context, TextShape shape, bool grouped, ChartSeries2 series)
     {
         shape.isz().gqw();
         ArrayList segments = shape.ita().GroupSegments(shape.itd(), grouped);
         int itemCount = segments.Count;
-        ChartData2 data = shape.isy();
+        ChartModel2 data = shape.isy();
         GraphicsStateHelper.mpl(context, shape.isz());
         float lineHeight = data.__n6b86b273ff34fce19d6b804e() / 3f;
         SizeF bulletSize = MeasureOuterSize(context, shape);
@@ -1476,7 +1476,7 @@ internal struct ParagraphLayout
         {
             return;
         }
-        ChartSeries series = row.__n5feceb66ffc86f38d952786c();
+        ChartSeries2 series = row.__n5feceb66ffc86f38d952786c();
         if (series.IsSmartArtKind())
         {
             float side = shape.ith();

@@ -91,8 +91,8 @@ using System.Drawing;
             alPrevious=alBase;
             for(int i=0;i<liDat.Count;i++)
             {
-                ChartSeries vTmp;
-                vTmp=(ChartSeries)liDat[i];
+                ChartSeries2 vTmp;
+                vTmp=(ChartSeries2)liDat[i];
                 int iSeries;
                 iSeries=vTmp.axvf();
                 DataPointCollection vItems;
@@ -134,7 +134,7 @@ using System.Drawing;
                         for(int j=0;j<i;j++)
                         {
                             DataPoint2 vBelow;
-                            vBelow=((ChartSeries)liDat[j]).axuv().ahyk(iRow);
+                            vBelow=((ChartSeries2)liDat[j]).axuv().ahyk(iRow);
                             if(vBelow!=null)
                             {
                                 nDividend+=Math.Abs(vBelow.__n3fdba35f04dc8c462986c992());
@@ -147,7 +147,7 @@ using System.Drawing;
                     for(int j=0;j<liDat.Count;j++)
                     {
                         DataPoint2 vDenominator;
-                        vDenominator=((ChartSeries)liDat[j]).axuv().ahyk(iRow);
+                        vDenominator=((ChartSeries2)liDat[j]).axuv().ahyk(iRow);
                         if(vDenominator!=null)
                         {
                             nDivisor+=Math.Abs(vDenominator.__n3fdba35f04dc8c462986c992());
@@ -306,8 +306,8 @@ using System.Drawing;
             alPrevious=alBase;
             for(int i=0;i<liDat.Count;i++)
             {
-                ChartSeries vTmp;
-                vTmp=(ChartSeries)liDat[i];
+                ChartSeries2 vTmp;
+                vTmp=(ChartSeries2)liDat[i];
                 int iSeries;
                 iSeries=vTmp.axvf();
                 DataPointCollection vItems;
@@ -347,7 +347,7 @@ using System.Drawing;
                         for(int j=0;j<i;j++)
                         {
                             DataPoint2 vBelow;
-                            vBelow=((ChartSeries)liDat[j]).axuv().ahyk(iRow);
+                            vBelow=((ChartSeries2)liDat[j]).axuv().ahyk(iRow);
                             if(vBelow!=null)
                             {
                                 nDividend+=Math.Abs(vBelow.__n3fdba35f04dc8c462986c992());
@@ -359,7 +359,7 @@ using System.Drawing;
                     for(int j=0;j<liDat.Count;j++)
                     {
                         DataPoint2 vDenominator;
-                        vDenominator=((ChartSeries)liDat[j]).axuv().ahyk(iRow);
+                        vDenominator=((ChartSeries2)liDat[j]).axuv().ahyk(iRow);
                         if(vDenominator==null||vDenominator.__n5feceb66ffc86f38d952786c())
                         {
                             continue;

@@ -61,7 +61,7 @@ internal struct PieChartLabelLayout
 
     internal static void LayoutChartLabels(RenderContext3 context, ChartModel2 chart)
     {
-        ChartSeries series = (ChartSeries)chart.cxl().atjl()[0];
+        ChartSeries2 series = (ChartSeries2)chart.cxl().atjl()[0];
         DataPointCollection points = series.axuv();
         Color[] colors = new Color[points.Count];
         for (int index = 0; index < points.Count; index++)
@@ -114,7 +114,7 @@ internal struct PieChartLabelLayout
         labelLayout.avoj(context);
     }
 
-    private static string BuildLabelText(ChartSeries series, int index, double percent)
+    private static string BuildLabelText(ChartSeries2 series, int index, double percent)
     {
         ChartModel2 chart = series.axun();
         DataPoint2 point = series.axuv().ahyk(index);
@@ -187,7 +187,7 @@ internal struct PieChartLabelLayout
         return text;
     }
 
-    internal static Rectangle ArrangeLabelsWithinBounds(RenderContext3 context, ChartSeries series, Rectangle bounds, double[] values, Color[] colors, string[] labels)
+    internal static Rectangle ArrangeLabelsWithinBounds(RenderContext3 context, ChartSeries2 series, Rectangle bounds, double[] values, Color[] colors, string[] labels)
     {
         ChartModel2 chart = series.axun();
         DataPointCollection points = series.axuv();
@@ -237,7 +237,7 @@ internal struct PieChartLabelLayout
                 continue;
             }
             DataPoint2 point = line.teq();
-            ChartSeries series = point.ajua().ahyj();
+            ChartSeries2 series = point.ajua().ahyj();
             BoundsHolder label = point.ajuf();
             double share;
             if (total != 0d)
@@ -321,7 +321,7 @@ internal struct PieChartLabelLayout
         return labelBounds;
     }
 
-    private static SizeF MeasureLabelOverflow(RectangleF area, ChartSeries series)
+    private static SizeF MeasureLabelOverflow(RectangleF area, ChartSeries2 series)
     {
         SizeF overflow = new SizeF(0f, 0f);
         for (int index = 0; index < series.axuv().Count; index++)
@@ -340,7 +340,7 @@ internal struct PieChartLabelLayout
         return overflow;
     }
 
-    private static SizeF MeasureLabelOverflow(Rectangle area, ChartSeries series)
+    private static SizeF MeasureLabelOverflow(Rectangle area, ChartSeries2 series)
     {
         RectangleF rect = new RectangleF((float)area.X, (float)area.Y, (float)area.Width, (float)area.Height);
         return MeasureLabelOverflow(rect, series);

@@ -71,7 +71,7 @@ internal struct PieChartLayout
 
     internal static void RenderPieSeries(RenderContext2 context, ChartDataSource dataSource)
     {
-        ChartSeries series = ((ChartSeries)dataSource.GetChart().GetSeries()[0]);
+        ChartSeries2 series = ((ChartSeries2)dataSource.GetChart().GetSeries()[0]);
         DataPointList points = series.GetDataPoints();
         Color[] colors = new Color[points.Count];
         for (int i = 0; i < points.Count; i++)
@@ -121,7 +121,7 @@ internal struct PieChartLayout
         renderer.DrawLabels(context);
     }
 
-    private static string BuildLabelText(ChartSeries series, int index, double percentage)
+    private static string BuildLabelText(ChartSeries2 series, int index, double percentage)
     {
         ChartDataSource dataSource = series.GetDataSource();
         DataPoint2 point = series.GetDataPoints().GetPoint(index);
@@ -214,7 +214,7 @@ internal struct PieChartLayout
         return text;
     }
 
-    internal static Rectangle LayoutLabelBounds(RenderContext2 context, ChartSeries series, Rectangle bounds, double[] values, Color[] colors, string[] labels)
+    internal static Rectangle LayoutLabelBounds(RenderContext2 context, ChartSeries2 series, Rectangle bounds, double[] values, Color[] colors, string[] labels)
     {
         ChartDataSource dataSource = series.GetDataSource();
         DataPointList points = series.GetDataPoints();
@@ -271,7 +271,7 @@ internal struct PieChartLayout
                 continue;
             }
             DataPoint2 point = segment.GetDataPoint();
-            ChartSeries series = point.GetOwner().GetSeries();
+            ChartSeries2 series = point.GetOwner().GetSeries();
             DataLabel label = point.GetDataLabel();
             double ratio;
             if (total != 0d)
@@ -346,7 +346,7 @@ internal struct PieChartLayout
         return result;
     }
 
-    private static SizeF GetLabelOverflow(RectangleF area, ChartSeries series)
+    private static SizeF GetLabelOverflow(RectangleF area, ChartSeries2 series)
     {
         SizeF overflow = new SizeF(0, 0);
         for (int i = 0; i < series.GetDataPoints().Count; i++)
@@ -364,7 +364,7 @@ internal struct PieChartLayout
         return overflow;
     }
 
-    private static SizeF GetLabelOverflow(Rectangle area, ChartSeries series)
+    private static SizeF GetLabelOverflow(Rectangle area, ChartSeries2 series)
     {
         RectangleF areaF = new RectangleF(area.X, area.Y, area.Width, area.Height);
         return GetLabelOverflow(areaF, series);

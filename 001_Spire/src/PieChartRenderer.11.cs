@@ -10,9 +10,9 @@ internal partial struct PieChartRenderer
     private static float LayoutGap;
     #endregion
 
-    internal static void DrawChart(RenderContext context, Rectangle bounds, ChartSeries series)
+    internal static void DrawChart(RenderContext context, Rectangle bounds, ChartSeries2 series)
     {
-        ChartData2 data = series.Presentation();
+        ChartModel2 data = series.Presentation();
         IList nodes = data.GetNodeList().GetNodesByKindAndTemplates(series.Mode(), new SymbolSet[1] { series.CurrentKind() });
         int index = data.GetNodeList().IndexOfNodeByKindAndTemplates(series, series.Mode(), new SymbolSet[1] { series.CurrentKind() });
         // Only the first matching series draws the chart, so a chart with several such series is
@@ -51,7 +51,7 @@ internal partial struct PieChartRenderer
         return;
     }
 
-    internal static void InsetRectangle(ChartData2 data, ref Rectangle bounds, ChartSeries series)
+    internal static void InsetRectangle(ChartModel2 data, ref Rectangle bounds, ChartSeries2 series)
     {
         // An empty or negative rectangle is left untouched.
         if (bounds.Width <= 0 || bounds.Height <= 0)
@@ -103,8 +103,8 @@ internal partial struct PieChartRenderer
             bounds.Height = minSize;
     }
 
-    private static void DrawPieSlices(RenderContext context, ChartData2 data, 
-        Rectangle bounds, ChartSeries series)
+    private static void DrawPieSlices(RenderContext context, ChartModel2 data, 
+        Rectangle bounds, ChartSeries2 series)
     {
         int seriesIndex = series.IndexInParent();
         // The total uses absolute values, so negative values still take a slice sized by their

@@ -348,7 +348,7 @@ internal partial struct PieChartRenderer
     /// </summary>
     private static void PlaceLabel(DataPoint point, Rectangle bounds, double startAngle, double sweepAngle, double baseAngle)
     {
-        ChartData2 shape = point.__n2c624232cdd221771294dfbb();
+        ChartModel2 shape = point.__n2c624232cdd221771294dfbb();
         RenderContext g = shape.__n0b918943df0962bc7a1824c0();
         Rectangle destRect = new Rectangle(0, 0, shape.__n5feceb66ffc86f38d952786c(), shape.__n6b86b273ff34fce19d6b804e());
         int num = point.__nf5ca38f748a1d6eaf726b8a4();
@@ -391,7 +391,7 @@ internal partial struct PieChartRenderer
         g.__n6b86b273ff34fce19d6b804e(matrix2);
     }
 
-    private static void DrawPieSlices2(RenderContext context, ChartData2 chart, Rectangle bounds, ChartSeries series)
+    private static void DrawPieSlices2(RenderContext context, ChartModel2 chart, Rectangle bounds, ChartSeries2 series)
     {
         chart.msc();
         int seriesIndex = series.IndexInParent();

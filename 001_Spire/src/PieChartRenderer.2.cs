@@ -391,7 +391,7 @@ internal partial struct PieChartRenderer
     /// Fills and outlines every slice first, then places labels and leader lines. Labels therefore
     /// draw over all fills, and the leader test sees the complete pie in path.
     /// </summary>
-    private static void DrawPieSlices2(RenderContext3 context, ChartModel2 chart, Rectangle plotArea, ChartSeries series)
+    private static void DrawPieSlices2(RenderContext3 context, ChartModel2 chart, Rectangle plotArea, ChartSeries2 series)
     {
         chart.ResetLayout();
         int labelPosition = series.GetLabelPosition();

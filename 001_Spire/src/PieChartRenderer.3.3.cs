@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 
 internal partial struct PieChartRenderer
 {
-	private static void DrawPieOfPie(RenderContext context, ChartData2 data, Rectangle bounds, ChartSeries series)
+	private static void DrawPieOfPie(RenderContext context, ChartModel2 data, Rectangle bounds, ChartSeries2 series)
 	{
 		int leftRadius = data.__n4b227777d4dd1fc61c6f884f();
 		int rightRadius = data.msl();

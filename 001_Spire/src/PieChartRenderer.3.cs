@@ -8,7 +8,7 @@ internal partial struct PieChartRenderer {
 	/// index 0, and the second pie breaks out the trailing points. Fills are painted before
 	/// outlines so that outlines stay on top.
 	/// </summary>
-	private static void DrawPieSlices3(RenderContext3 context, ChartModel2 chart, Rectangle bounds, ChartSeries series) {
+	private static void DrawPieSlices3(RenderContext3 context, ChartModel2 chart, Rectangle bounds, ChartSeries2 series) {
 		int primaryRadius = chart.GetPrimaryRadius();
 		int secondaryRadius = chart.GetSecondaryRadius();
 		chart.Prepare();

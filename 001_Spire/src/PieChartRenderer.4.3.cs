@@ -10,7 +10,7 @@ internal partial struct PieChartRenderer
 	/// as a stacked bar at the right edge of rectSrc, spanning 2 * barWidth vertically and centered
 	/// on the pie's middle.
 	/// </summary>
-	private static void renderPercent(RenderContext target, ChartData2 info, Rectangle rectSrc, ChartSeries layout)
+	private static void renderPercent(RenderContext target, ChartModel2 info, Rectangle rectSrc, ChartSeries2 layout)
 	{
 		int pieRadius = info.GetPieRadius();
 		int barWidth = info.GetBarWidth();

@@ -9,7 +9,7 @@ internal partial struct PieChartRenderer
     /// shift a neighbouring label from another group. Resetting earlier could be undone by a later
     /// group.
     /// </summary>
-    private static void ResetGroups(ChartSeries series, ArrayList groups, Rectangle plotArea, Rectangle chartArea, ArrayList overflow)
+    private static void ResetGroups(ChartSeries2 series, ArrayList groups, Rectangle plotArea, Rectangle chartArea, ArrayList overflow)
     {
         for (int i = 0; i < groups.Count; i++)
         {
@@ -32,7 +32,7 @@ internal partial struct PieChartRenderer
     /// that row out, then recurses on what is left. The recursion ends when the list is empty, so
     /// this method empties indexes.
     /// </summary>
-    private static void ArrangeGroup(ChartSeries series, ArrayList indexes, Rectangle plotArea, Rectangle chartArea, ArrayList overflow)
+    private static void ArrangeGroup(ChartSeries2 series, ArrayList indexes, Rectangle plotArea, Rectangle chartArea, ArrayList overflow)
     {
         ChartModel2 model = series.axun();
         if (indexes.Count < 1)
@@ -251,7 +251,7 @@ internal partial struct PieChartRenderer
         ArrangeGroup(series, indexes, plotArea, chartArea, overflow);
     }
 
-    private static object[] PartitionByRow(ChartSeries series, ArrayList indexes)
+    private static object[] PartitionByRow(ChartSeries2 series, ArrayList indexes)
     {
         object[] objArray = new object[] { new ArrayList(), new ArrayList(), new ArrayList(), new ArrayList() };
         for (int i = 0; i < indexes.Count; i++)
@@ -284,7 +284,7 @@ internal partial struct PieChartRenderer
     /// Both lists are changed in place. Matches are appended to rowMates and taken out of
     /// remaining, and rowMates is also returned.
     /// </summary>
-    private static ArrayList CollectRowMates(ChartSeries series, ArrayList rowMates, ArrayList remaining, BoundsHolder first)
+    private static ArrayList CollectRowMates(ChartSeries2 series, ArrayList rowMates, ArrayList remaining, BoundsHolder first)
     {
         for (int i = 0; i < remaining.Count; i++)
         {

@@ -10,9 +10,9 @@ internal partial struct PieChartRenderer
     /// centred on each slice. Rotation and hole size come only from the first series, so seriesList
     /// must hold at least one entry.
     /// </summary>
-    private static void DrawSegments(RenderContext context, ChartData2 chartData, Rectangle bounds, IList seriesList)
+    private static void DrawSegments(RenderContext context, ChartModel2 chartData, Rectangle bounds, IList seriesList)
     {
-        ChartSeries firstSeries = (ChartSeries)seriesList[0];
+        ChartSeries2 firstSeries = (ChartSeries2)seriesList[0];
         int startAngle = firstSeries.Rotation2();
         int holeSize = firstSeries.MinDelay();
         double outerRadius = bounds.Width / 2d;
@@ -36,7 +36,7 @@ internal partial struct PieChartRenderer
 
         for (int seriesIndex = 0; seriesIndex < seriesList.Count; seriesIndex++)
         {
-            ChartSeries series = (ChartSeries)seriesList[seriesIndex];
+            ChartSeries2 series = (ChartSeries2)seriesList[seriesIndex];
             series.IndexInParent();
             // Totals use absolute values, so negative points still take a positive share of the
             // circle.
@@ -136,7 +136,7 @@ internal partial struct PieChartRenderer
 
         for (int seriesIndex = 0; seriesIndex < seriesList.Count; seriesIndex++)
         {
-            ChartSeries series = (ChartSeries)seriesList[seriesIndex];
+            ChartSeries2 series = (ChartSeries2)seriesList[seriesIndex];
             int seriesNumber = series.IndexInParent();
             DataSeries values = series.Values2();
             // Angles and totals are computed again so labels line up with the slices drawn above;
@@ -190,12 +190,12 @@ internal partial struct PieChartRenderer
     /// Same layout as DrawSegments, except each slice of the outermost ring is pushed out from the
     /// centre along its mid-angle.
     /// </summary>
-    private static void DrawRings(RenderContext context, ChartData2 chartData, Rectangle bounds, IList seriesList)
+    private static void DrawRings(RenderContext context, ChartModel2 chartData, Rectangle bounds, IList seriesList)
     {
         // Takes 15% off the radius for the explode offset, e.g. width 200 gives offset 15 and
         // outer radius 85, so exploded slices stay inside the bounds.
         double explodeRatio = 0.15f;
-        ChartSeries firstSeries = (ChartSeries)seriesList[0];
+        ChartSeries2 firstSeries = (ChartSeries2)seriesList[0];
         int startAngle = firstSeries.Rotation2();
         int holeSize = firstSeries.MinDelay();
         double outerRadius = bounds.Width / 2d;
@@ -215,7 +215,7 @@ internal partial struct PieChartRenderer
 
         for (int seriesIndex = 0; seriesIndex < seriesList.Count; seriesIndex++)
         {
-            ChartSeries series = (ChartSeries)seriesList[seriesIndex];
+            ChartSeries2 series = (ChartSeries2)seriesList[seriesIndex];
             series.IndexInParent();
             double total = 0d;
             DataSeries values = series.Values2();
@@ -317,7 +317,7 @@ internal partial struct PieChartRenderer
 
         for (int seriesIndex = 0; seriesIndex < seriesList.Count; seriesIndex++)
         {
-            ChartSeries series = (ChartSeries)seriesList[seriesIndex];
+            ChartSeries2 series = (ChartSeries2)seriesList[seriesIndex];
             int seriesNumber = series.IndexInParent();
             DataSeries values = series.Values2();
             double angle = startAngle - 90f;
@@ -376,7 +376,7 @@ internal partial struct PieChartRenderer
     /// keeps clustering and relayouting crowded labels with leader lines. bounds is by reference
     /// and leaves reduced by the inset.
     /// </summary>
-    internal static void DrawBands(RenderContext context, ChartData2 chartData, ref Rectangle bounds, ChartSeries series)
+    internal static void DrawBands(RenderContext context, ChartModel2 chartData, ref Rectangle bounds, ChartSeries2 series)
     {
         PlaceLabelsInRectangle(context, chartData, bounds, series);
         if (series.Presentation().msd().__n19581e27de7ced00ff1ce50b())
@@ -499,7 +499,7 @@ internal partial struct PieChartRenderer
         }
     }
 
-    internal static float MeasureRadius(Rectangle bounds, ChartSeries series)
+    internal static float MeasureRadius(Rectangle bounds, ChartSeries2 series)
     {
         RectangleF area = new RectangleF((float)bounds.X, (float)bounds.Y, (float)bounds.Width, (float)bounds.Height);
         return ComputeRadialExtent(area, series);

@@ -5,7 +5,7 @@ internal partial struct PieChartRenderer
 {
 	internal static SizeF MeasureText(RenderContext3 context, SeriesCollection seriesCollection, int seriesIndex, int pointIndex, double percent, float maxWidth, float maxHeight, double value)
 	{
-		ChartSeries series = seriesCollection.GetSeries(seriesIndex);
+		ChartSeries2 series = seriesCollection.GetSeries(seriesIndex);
 		ChartModel2 chart = series.GetChart();
 		DataPoint2 point = series.GetPoints().GetPoint(pointIndex);
 		if (point == null)
@@ -159,7 +159,7 @@ internal partial struct PieChartRenderer
 
 	internal static void DrawText(RenderContext3 context, ChartModel2 chart, int seriesIndex, int pointIndex, double percent, RectangleF bounds, double value)
 	{
-		ChartSeries series = chart.GetSeriesCollection().GetSeries(seriesIndex);
+		ChartSeries2 series = chart.GetSeriesCollection().GetSeries(seriesIndex);
 		DataPoint2 point = series.GetPoints().GetPoint(pointIndex);
 		if (point == null)
 		{

@@ -5,7 +5,7 @@ using System.Drawing;
 internal partial struct PieChartRenderer
 {
 	// Methods
-	internal static float ComputeRadialExtent(RectangleF bounds, ChartSeries series)
+	internal static float ComputeRadialExtent(RectangleF bounds, ChartSeries2 series)
 	{
 		// Labels in a cluster are placed by column stacking, so they are left out of this extent.
 		ArrayList clusters = CollectClusters(series, bounds);
@@ -46,13 +46,13 @@ internal partial struct PieChartRenderer
 		return extent;
 	}
 
-	internal static void PlaceLabelsInRectangle(RenderContext context, ChartData2 chart, Rectangle bounds, ChartSeries series)
+	internal static void PlaceLabelsInRectangle(RenderContext context, ChartModel2 chart, Rectangle bounds, ChartSeries2 series)
 	{
 		RectangleF area = new RectangleF((float)bounds.X, (float)bounds.Y, (float)bounds.Width, (float)bounds.Height);
 		PlaceLabels(context, chart, area, series);
 	}
 
-	internal static void PlaceLabels(RenderContext context, ChartData2 chart, RectangleF bounds, ChartSeries series)
+	internal static void PlaceLabels(RenderContext context, ChartModel2 chart, RectangleF bounds, ChartSeries2 series)
 	{
 		int seriesIndex = series.IndexInParent();
 		double total = 0d;
@@ -269,7 +269,7 @@ internal partial struct PieChartRenderer
 	/// Leader lines for labels moved by hand; labels that already have a leader end are left as
 	/// they are.
 	/// </summary>
-	private static void BuildLeaderLines(ChartSeries series, double scale)
+	private static void BuildLeaderLines(ChartSeries2 series, double scale)
 	{
 		DataSeries values = series.Values2();
 		double gap = scale * url;
@@ -310,7 +310,7 @@ internal partial struct PieChartRenderer
 	/// Moves each clustered label outward along its slice direction by a fixed offset and sets a
 	/// horizontal leader from the label edge facing the pie.
 	/// </summary>
-	private static void StackLabelColumns(ChartSeries series, double scale, ArrayList clusters)
+	private static void StackLabelColumns(ChartSeries2 series, double scale, ArrayList clusters)
 	{
 		double gap = scale * url;
 		double offset = gap;
@@ -362,7 +362,7 @@ internal partial struct PieChartRenderer
 	/// Rebuilds leaders for clustered labels from their current bounds, skipping indexes listed in
 	/// excluded.
 	/// </summary>
-	private static void AttachLeaderLines(ChartSeries series, double scale, ArrayList clusters, ArrayList excluded)
+	private static void AttachLeaderLines(ChartSeries2 series, double scale, ArrayList clusters, ArrayList excluded)
 	{
 		double gap = scale * url;
 		for (int b = 0; b < clusters.Count; b++)

@@ -15,8 +15,8 @@ internal partial struct PieChartRenderer
 
     internal static SizeF MeasureTextBlock(RenderContext context, NodeList nodes, int seriesIndex, int pointIndex, double percentage, float maxWidth, float maxHeight, double value)
     {
-        ChartSeries series = nodes.GetSeries(seriesIndex);
-        ChartData2 data = series.Presentation();
+        ChartSeries2 series = nodes.GetSeries(seriesIndex);
+        ChartModel2 data = series.Presentation();
         DataPoint point = series.Values2().GetPoint(pointIndex);
         if (point == null)
         {
@@ -149,9 +149,9 @@ internal partial struct PieChartRenderer
         return result;
     }
 
-    internal static void DrawTextBlock(RenderContext context, ChartData2 data, int seriesIndex, int pointIndex, double percentage, RectangleF bounds, double value)
+    internal static void DrawTextBlock(RenderContext context, ChartModel2 data, int seriesIndex, int pointIndex, double percentage, RectangleF bounds, double value)
     {
-        ChartSeries series = data.GetNodeList().GetSeries(seriesIndex);
+        ChartSeries2 series = data.GetNodeList().GetSeries(seriesIndex);
         DataPoint point = series.Values2().GetPoint(pointIndex);
         if (point == null)
         {

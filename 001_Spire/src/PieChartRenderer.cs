@@ -15,7 +15,7 @@ internal partial struct PieChartRenderer
 	private static float Gap;
 
 	// Methods
-	internal static void DrawPieChart(RenderContext3 context, Rectangle bounds, ChartSeries series)
+	internal static void DrawPieChart(RenderContext3 context, Rectangle bounds, ChartSeries2 series)
 	{
 		ChartModel2 data = series.GetChartModel();
 		IList c = data.GetSeriesCollection().GetSeries(series.GetAxisGroup(), new ChartType_Chart[] { series.GetChartType() });
@@ -64,7 +64,7 @@ internal partial struct PieChartRenderer
 	/// Shrinks an auto-laid-out plot area to leave room for data labels; does nothing for empty
 	/// bounds, no labels, or a manual layout.
 	/// </summary>
-	internal static void AdjustPlotArea(ChartModel2 model, ref Rectangle bounds, ChartSeries series)
+	internal static void AdjustPlotArea(ChartModel2 model, ref Rectangle bounds, ChartSeries2 series)
 	{
 		if (bounds.Width <= 0)
 		{
@@ -129,7 +129,7 @@ internal partial struct PieChartRenderer
 		}
 	}
 
-	private static void DrawPieSlices(RenderContext3 context, ChartModel2 model, Rectangle bounds, ChartSeries series)
+	private static void DrawPieSlices(RenderContext3 context, ChartModel2 model, Rectangle bounds, ChartSeries2 series)
 	{
 		int seriesIndex = series.GetIndex();
 		double num = 0.0;

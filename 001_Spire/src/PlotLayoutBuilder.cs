@@ -9,7 +9,7 @@ using System.Drawing;
 /// </summary>
 internal struct PlotLayoutBuilder
 {
-	internal static ArrayList BuildSeriesPoints(RenderContext3 context, ChartSeries series, Rectangle bounds, float baseY, double axisOrigin, int pointCount)
+	internal static ArrayList BuildSeriesPoints(RenderContext3 context, ChartSeries2 series, Rectangle bounds, float baseY, double axisOrigin, int pointCount)
 	{
 		ChartModel2 chartModel = series.axun();
 		AxisGroup axisGroup = series.axvd();

@@ -7,9 +7,9 @@ internal struct RadialLayout2
     /// <summary>
     /// Returns the recorded label entries for drawing after all series are rendered.
     /// </summary>
-    internal static ArrayList BuildRadialSegments(RenderContext context, ChartSeries series, Rectangle bounds, int count)
+    internal static ArrayList BuildRadialSegments(RenderContext context, ChartSeries2 series, Rectangle bounds, int count)
     {
-        ChartData2 data = series.Presentation();
+        ChartModel2 data = series.Presentation();
         ArrowType2 mode = series.Mode();
 
         AxisRange labelAxis;
@@ -117,7 +117,7 @@ internal struct RadialLayout2
         return labels;
     }
 
-    internal static void DrawStoredItems(RenderContext context, ChartData2 data, ArrayList items)
+    internal static void DrawStoredItems(RenderContext context, ChartModel2 data, ArrayList items)
     {
         for (int index = 0; index < items.Count; index++)
         {
@@ -132,7 +132,7 @@ internal struct RadialLayout2
         }
     }
 
-    private static void FillArea(RenderContext context, IList points, ChartSeries series)
+    private static void FillArea(RenderContext context, IList points, ChartSeries2 series)
     {
         PointF[] array = new PointF[points.Count];
         for (int index = 0; index < points.Count; index++)

@@ -5,7 +5,7 @@ using Spire.Presentation.Collections;
 
 internal struct RectangleFitter
 {
-    internal static void ApplyTextMargins(ChartData2 data, ref Rectangle bounds)
+    internal static void ApplyTextMargins(ChartModel2 data, ref Rectangle bounds)
     {
         if (bounds.Width <= 0 || bounds.Height <= 0)
         {
@@ -35,7 +35,7 @@ internal struct RectangleFitter
         FitRotatedBounds(ref bounds, data, margin);
     }
 
-    internal static void FitRotatedBounds(ref Rectangle bounds, ChartData2 data, int margin)
+    internal static void FitRotatedBounds(ref Rectangle bounds, ChartModel2 data, int margin)
     {
         double depthFactor = 0.14285714285714285 / Math.Cos(0.17453292519943295);
         double elevation = data.Elevation() * Math.PI / 180d;
@@ -64,9 +64,9 @@ internal struct RectangleFitter
         data.SetDepthRatio((float)ratio);
     }
 
-    internal static void LayoutSlideShapes(RenderContext context, ChartData2 data)
+    internal static void LayoutSlideShapes(RenderContext context, ChartModel2 data)
     {
-        ChartSeries series = (ChartSeries)data.Chart().SeriesList()[0];
+        ChartSeries2 series = (ChartSeries2)data.Chart().SeriesList()[0];
         DataSeries points = series.Values2();
 
         Color[] colors = new Color[points.Count];
@@ -122,9 +122,9 @@ internal struct RectangleFitter
         layout.DrawLabels(context);
     }
 
-    private static string BuildLabelText(ChartSeries series, int index, double percent)
+    private static string BuildLabelText(ChartSeries2 series, int index, double percent)
     {
-        ChartData2 data = series.Presentation();
+        ChartModel2 data = series.Presentation();
         DataPoint point = series.Values2().GetPoint(index);
         ArrayList entries = data.Chart().LabelEntries();
         AxisRange categories = data.CategoryAxis();
@@ -197,9 +197,9 @@ internal struct RectangleFitter
         return text;
     }
 
-    internal static Rectangle ComputeChartBounds(RenderContext context, ChartSeries series, Rectangle area, double[] values, Color[] colors, string[] labels)
+    internal static Rectangle ComputeChartBounds(RenderContext context, ChartSeries2 series, Rectangle area, double[] values, Color[] colors, string[] labels)
     {
-        ChartData2 data = series.Presentation();
+        ChartModel2 data = series.Presentation();
         DataSeries points = series.Values2();
         ChartLayout layout = new ChartLayout((float)area.X, (float)area.Y, (float)area.Width, (float)area.Height, values, colors, data.Settings(), labels, points);
         layout.SetSeries(series);
@@ -229,7 +229,7 @@ internal struct RectangleFitter
 
     private static ArrayList LayoutLabels(RenderContext context, ChartLayout layout)
     {
-        ChartData2 data = layout.Source().Data();
+        ChartModel2 data = layout.Source().Data();
 
         double total = 0d;
         double[] values = layout.Values();
@@ -250,7 +250,7 @@ internal struct RectangleFitter
             }
 
             DataPoint point = item.Point();
-            ChartSeries series = point.Parent().Series();
+            ChartSeries2 series = point.Parent().Series();
             SliceLabel label = point.Label();
 
             double share;
@@ -341,7 +341,7 @@ internal struct RectangleFitter
         return result;
     }
 
-    private static SizeF MeasureLabelOverflow(RectangleF area, ChartSeries series)
+    private static SizeF MeasureLabelOverflow(RectangleF area, ChartSeries2 series)
     {
         SizeF overflow = new SizeF(0f, 0f);
         for (int index = 0; index < series.Values2().Count; index++)
@@ -360,7 +360,7 @@ internal struct RectangleFitter
         return overflow;
     }
 
-    private static SizeF MeasureLabelOverflow(Rectangle area, ChartSeries series)
+    private static SizeF MeasureLabelOverflow(Rectangle area, ChartSeries2 series)
     {
         RectangleF bounds = new RectangleF((float)area.X, (float)area.Y, (float)area.Width, (float)area.Height);
         return MeasureLabelOverflow(bounds, series);

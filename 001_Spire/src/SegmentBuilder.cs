@@ -9,9 +9,9 @@ internal struct SegmentBuilder
     /// visible label: series index, point index, plotted location and horizontal axis. count sets
     /// how many points are read.
     /// </summary>
-    internal static ArrayList BuildPlotRows(RenderContext context, ChartSeries series, Rectangle bounds, float baseline, double origin, int count)
+    internal static ArrayList BuildPlotRows(RenderContext context, ChartSeries2 series, Rectangle bounds, float baseline, double origin, int count)
     {
-        ChartData2 chartData = series.Presentation();
+        ChartModel2 chartData = series.Presentation();
         AxisRange horizontalAxis;
         AxisRange verticalAxis;
         if (series.Mode() != ArrowType2.Secondary)

@@ -5,7 +5,7 @@ internal partial struct SeriesPointBuilder
     /// point index, screen position and x axis. Points that are null, flagged or skipped never
     /// produce an entry.
     /// </summary>
-    internal static System.Collections.ArrayList CollectSeriesPoints(RenderContext2 context, ChartSeries series, System.Drawing.Rectangle bounds, float baseY, double minValue, int pointCount)
+    internal static System.Collections.ArrayList CollectSeriesPoints(RenderContext2 context, ChartSeries2 series, System.Drawing.Rectangle bounds, float baseY, double minValue, int pointCount)
     {
         // The grouping picks which pair of axes is used; Standard uses one pair and every other
         // grouping uses the other.

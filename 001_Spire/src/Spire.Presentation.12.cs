@@ -17,13 +17,13 @@ internal partial struct ChartAreaLayout
 	/// <param name="plotBounds">The plot area</param>
 	/// <param name="baseline">The y coordinate the areas are closed on</param>
 	/// <param name="axisGroup">The axis group of the series</param>
-	private static ArrayList CollectSeriesPoints(RenderContext3 context, ChartModel2 chart, ChartSeries series, Rectangle plotBounds, float baseline, AxisGroup axisGroup)
+	private static ArrayList CollectSeriesPoints(RenderContext3 context, ChartModel2 chart, ChartSeries2 series, Rectangle plotBounds, float baseline, AxisGroup axisGroup)
 	{
 		ArrayList labels = new ArrayList();
 		ChartType_Chart chartType = ChartType_Chart.Area100PercentStacked;
 		SeriesCollection seriesCollection = chart.GetSeriesCollection();
 
-		ChartSeries firstSeries = seriesCollection.GetFirstSeries(axisGroup, chartType);
+		ChartSeries2 firstSeries = seriesCollection.GetFirstSeries(axisGroup, chartType);
 		if (firstSeries == null)
 		{
 			return labels;
@@ -92,7 +92,7 @@ internal partial struct ChartAreaLayout
 		//The series below the current one is drawn as well
 		ArrayList seriesToDraw = new ArrayList();
 		int seriesPosition = seriesCollection.IndexOfSeries(series, axisGroup, new ChartType_Chart[] { chartType });
-		ChartSeries previousSeries = null;
+		ChartSeries2 previousSeries = null;
 		if (seriesPosition > 0)
 		{
 			previousSeries = seriesCollection.GetSeriesAt(seriesPosition - 1, axisGroup, new ChartType_Chart[] { chartType });
@@ -105,7 +105,7 @@ internal partial struct ChartAreaLayout
 
 		for (int seriesIndex = 0; seriesIndex < seriesToDraw.Count; seriesIndex++)
 		{
-			ChartSeries currentSeries = (ChartSeries)seriesToDraw[seriesIndex];
+			ChartSeries2 currentSeries = (ChartSeries2)seriesToDraw[seriesIndex];
 			int stackPosition = seriesCollection.IndexOfSeries(currentSeries, axisGroup, new ChartType_Chart[] { chartType });
 			int dataIndex = currentSeries.GetIndex();
 			ArrayList points = new ArrayList();
@@ -169,7 +169,7 @@ internal partial struct ChartAreaLayout
 				// running sum up to and including this series.
 				for (int below = 0; below < stackPosition; below++)
 				{
-					DataPoint2 belowPoint = ((ChartSeries)stackedSeries[below]).GetDataPoints().GetPoint(categoryIndex);
+					DataPoint2 belowPoint = ((ChartSeries2)stackedSeries[below]).GetDataPoints().GetPoint(categoryIndex);
 					if (belowPoint != null)
 					{
 						stackedValue += belowPoint.GetValue();
@@ -179,7 +179,7 @@ internal partial struct ChartAreaLayout
 				double total = 0d;
 				for (int other = 0; other < stackedSeries.Count; other++)
 				{
-					DataPoint2 otherPoint = ((ChartSeries)stackedSeries[other]).GetDataPoints().GetPoint(categoryIndex);
+					DataPoint2 otherPoint = ((ChartSeries2)stackedSeries[other]).GetDataPoints().GetPoint(categoryIndex);
 					if (otherPoint != null)
 					{
 						total += Math.Abs(otherPoint.GetValue());
@@ -396,7 +396,7 @@ internal partial struct ChartAreaLayout
 	/// <param name="dropLineFormat">The format of the drop lines</param>
 	/// <param name="labels">Receives the label anchors of the points</param>
 	/// <param name="axis">The axis stored with each label anchor</param>
-	private static void DrawSeriesArea(RenderContext3 context, ChartSeries series, IList pointLists, float baseline, bool drawDropLines, LabelFormat dropLineFormat, ArrayList labels, ValueAxis axis)
+	private static void DrawSeriesArea(RenderContext3 context, ChartSeries2 series, IList pointLists, float baseline, bool drawDropLines, LabelFormat dropLineFormat, ArrayList labels, ValueAxis axis)
 	{
 		for (int listIndex = 0; listIndex < pointLists.Count; listIndex++)
 		{

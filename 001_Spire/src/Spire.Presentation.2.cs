@@ -63,7 +63,7 @@ internal partial struct ChartLayoutEngine
 			{
 				seriesPosition = seriesList.Count - 1 - seriesPosition;
 			}
-			ChartSeries series = (ChartSeries)seriesList[seriesPosition];
+			ChartSeries2 series = (ChartSeries2)seriesList[seriesPosition];
 			int seriesIndex = series.GetIndex();
 			DataPointCollection points = series.GetPoints();
 			for (int step = 0; step < categoryTotal; step++)

@@ -3,8 +3,8 @@ using System.Collections;
 using System.Drawing;
 
 internal partial struct LabelLayout3 {
-    internal static ArrayList BuildCellLayout(RenderContext context, ChartSeries series, Rectangle bounds, int categoryCount) {
-        ChartData2 chart = series.Presentation();
+    internal static ArrayList BuildCellLayout(RenderContext context, ChartSeries2 series, Rectangle bounds, int categoryCount) {
+        ChartModel2 chart = series.Presentation();
         SymbolSet template = SymbolSet.StackedColumn;
         NodeList nodes = chart.SeriesNodes();
         ArrowType2 kind = series.Mode();
@@ -97,7 +97,7 @@ internal partial struct LabelLayout3 {
             // independently. stackTotal includes this point's own value.
             if (value >= 0d) {
                 for (int row = 0; row < seriesIndex; row++) {
-                    DataPoint below = ((ChartSeries)stackedSeries[row]).Values2().GetPoint(pointIndex);
+                    DataPoint below = ((ChartSeries2)stackedSeries[row]).Values2().GetPoint(pointIndex);
                     if (below != null) {
                         double belowValue = below.Value();
                         if (belowValue > 0d) {
@@ -107,7 +107,7 @@ internal partial struct LabelLayout3 {
                 }
             } else {
                 for (int row = 0; row < seriesIndex; row++) {
-                    DataPoint below = ((ChartSeries)stackedSeries[row]).Values2().GetPoint(pointIndex);
+                    DataPoint below = ((ChartSeries2)stackedSeries[row]).Values2().GetPoint(pointIndex);
                     if (below != null) {
                         double belowValue = below.Value();
                         if (belowValue <= 0d) {
@@ -248,7 +248,7 @@ internal partial struct LabelLayout3 {
         return labels;
     }
 
-    private static void DrawClippedEdges(RenderContext context, ChartSeries series, ref ArrayList previous, ArrayList current) {
+    private static void DrawClippedEdges(RenderContext context, ChartSeries2 series, ref ArrayList previous, ArrayList current) {
         if (previous.Count > 0 && current.Count > 0 && series.AutoPlay()) {
             RectangleF previousRect = (RectangleF)previous[0];
             bool previousAbove = (bool)previous[1];

@@ -3,7 +3,7 @@ using System.Drawing;
 
 internal partial struct LabelLayout3
 {
-    private static void LayoutNode(RenderContext context, ChartData2 chart, float depthOffset, double baseValue)
+    private static void LayoutNode(RenderContext context, ChartModel2 chart, float depthOffset, double baseValue)
     {
         NodeList seriesList = chart.GetSeriesCollection();
         AxisRange valueAxis = chart.GetValueAxis();
@@ -76,7 +76,7 @@ internal partial struct LabelLayout3
                 seriesIndex = series.Count - 1 - seriesIndex;
             }
 
-            ChartSeries current = (ChartSeries)series[seriesIndex];
+            ChartSeries2 current = (ChartSeries2)series[seriesIndex];
             int seriesNumber = current.IndexInParent();
             DataSeries values = current.Values2();
 
@@ -141,7 +141,7 @@ internal partial struct LabelLayout3
 
     private static void CollectNodes(double direction, object[] node, ArrayList nodes, AxisRange axis)
     {
-        ChartData2 chart = axis.GetChartData();
+        ChartModel2 chart = axis.GetChartData();
         // The key is fields 2 and 3 summed and rounded half up, so 3.2 + 4.1 = 7.3 gives 7 and 3.3
         // + 4.2 = 7.5 gives 8. Nodes whose sums round alike tie.
         int key = (int)((float)node[2] + (float)node[3] + 0.5);
@@ -185,7 +185,7 @@ internal partial struct LabelLayout3
         }
     }
 
-    private static PointF ArcPoint(ChartData2 chart, float x, float width, float offset, float depth)
+    private static PointF ArcPoint(ChartModel2 chart, float x, float width, float offset, float depth)
     {
         float shift = 0f;
         // Rotation / 45 gives an octant from 0 to 8. Octants 1, 2, 5 and 6 halve the depth and
@@ -237,7 +237,7 @@ internal partial struct LabelLayout3
         return ComputeArcVertex(chart, offset + depth, 2f * (x - center), 0f, 1);
     }
 
-    internal static PointF ArcPointWithSpan(ChartData2 chart, float x, float width, float tilt, float offset, float span)
+    internal static PointF ArcPointWithSpan(ChartModel2 chart, float x, float width, float tilt, float offset, float span)
     {
         float shift = 0f;
         bool raised = false;
@@ -297,7 +297,7 @@ internal partial struct LabelLayout3
         return ComputeArcVertex(chart, offset + span / 2f, distance, tilt, side);
     }
 
-    internal static void DrawLabels(RenderContext context, ChartData2 chart, ArrayList labels)
+    internal static void DrawLabels(RenderContext context, ChartModel2 chart, ArrayList labels)
     {
         NodeList seriesList = chart.GetSeriesCollection();
         for (int index = 0; index < labels.Count; index++)

@@ -22,7 +22,7 @@ internal partial class ChartLayoutHelper {
 
         for (int column = 0; column < list.Count; column++)
         {
-            ChartSeries series = (ChartSeries)list[column];
+            ChartSeries2 series = (ChartSeries2)list[column];
             ChartType_Chart chartType = series.__n7902699be42c8a8e46fbbb45();
             // Stacked axes read their error bar from a different accessor than the others. The
             // point value read below is switched on the same flag, so the two stay paired.
@@ -93,7 +93,7 @@ internal partial class ChartLayoutHelper {
                         // stack top is 5 + 3 + 4 = 12.
                         for (int previous = 0; previous < column; previous++)
                         {
-                            DataPoint2 previousPoint = ((ChartSeries)list[previous]).axuv().ahyk(i);
+                            DataPoint2 previousPoint = ((ChartSeries2)list[previous]).axuv().ahyk(i);
                             if (previousPoint == null)
                             {
                                 continue;
@@ -116,7 +116,7 @@ internal partial class ChartLayoutHelper {
                         double total = 0d;
                         for (int previous = 0; previous < column; previous++)
                         {
-                            DataPoint2 previousPoint = ((ChartSeries)list[previous]).axuv().ahyk(i);
+                            DataPoint2 previousPoint = ((ChartSeries2)list[previous]).axuv().ahyk(i);
                             if (previousPoint == null)
                             {
                                 continue;
@@ -137,7 +137,7 @@ internal partial class ChartLayoutHelper {
                         // infinity.
                         for (int k = 0; k < list.Count; k++)
                         {
-                            DataPoint2 totalPoint = ((ChartSeries)list[k]).axuv().ahyk(i);
+                            DataPoint2 totalPoint = ((ChartSeries2)list[k]).axuv().ahyk(i);
                             if (totalPoint != null)
                             {
                                 total += Math.Abs(totalPoint.__n3fdba35f04dc8c462986c992());
@@ -236,7 +236,7 @@ internal partial class ChartLayoutHelper {
         EntryCollection2 entries = model.cxi().aeps();
 		for (int i = 0; i < chartObjList.Count;i++)
 		{
-			ChartSeries chtObj = (ChartSeries)chartObjList[i];
+			ChartSeries2 chtObj = (ChartSeries2)chartObjList[i];
 			// Each node takes the series index as its constructor argument, so legend entries are
 			// created in series order.
 			ChartNode node = new ChartNode(i);

@@ -12,7 +12,7 @@ internal partial struct LayoutEngine {
         float labelTop;
         TextAlignment levelAlignment;
         float labelOffset, labelY;
-        ChartData2 chartData;
+        ChartModel2 chartData;
         TextFormat format;
         ArrayList entries;
         ArrayList[] levels;

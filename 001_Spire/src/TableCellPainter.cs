@@ -12,7 +12,7 @@ internal struct TableCellPainter
 
     internal static SizeF MeasureCell(RenderContext3 context, ValueAxis axis, SeriesCollection seriesCollection, int seriesIndex, int pointIndex, int maxWidth)
     {
-        ChartSeries series = seriesCollection.atjd(seriesIndex);
+        ChartSeries2 series = seriesCollection.atjd(seriesIndex);
         ChartModel2 chart = series.axun();
         DataPoint2 point = series.axuv().ahyk(pointIndex);
         BoundsHolder label = point.ajuf();
@@ -150,7 +150,7 @@ internal struct TableCellPainter
 
     internal static void RenderCell(RenderContext3 context, ValueAxis axis, SeriesCollection seriesCollection, int seriesIndex, int pointIndex, RectangleF bounds)
     {
-        ChartSeries series = seriesCollection.atjd(seriesIndex);
+        ChartSeries2 series = seriesCollection.atjd(seriesIndex);
         ChartModel2 chart = series.axun();
         DataPoint2 point = series.axuv().ahyk(pointIndex);
         BoundsHolder label = point.ajuf();

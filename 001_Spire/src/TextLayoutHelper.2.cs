@@ -5,8 +5,8 @@ internal partial struct TextLayoutHelper
     internal static System.Drawing.SizeF MeasureText(RenderContext context, AxisRange axis,
         NodeList nodes, int seriesIndex, int pointIndex, int maxWidth)
     {
-        ChartSeries series = nodes.rdu(seriesIndex);
-        ChartData2 data = series.Presentation();
+        ChartSeries2 series = nodes.rdu(seriesIndex);
+        ChartModel2 data = series.Presentation();
         DataPoint point = series.Values2().hvu(pointIndex);
         SliceLabel label = point.clw();
         if (!label.ckf())
@@ -207,8 +207,8 @@ internal partial struct TextLayoutHelper
     internal static void DrawTextBlock(RenderContext context, AxisRange axis, NodeList nodes, int seriesIndex,
         int pointIndex, System.Drawing.RectangleF bounds)
     {
-        ChartSeries series = nodes.rdu(seriesIndex);
-        ChartData2 data = series.Presentation();
+        ChartSeries2 series = nodes.rdu(seriesIndex);
+        ChartModel2 data = series.Presentation();
         DataPoint point = series.Values2().hvu(pointIndex);
         SliceLabel label = point.clw();
         ClampToBounds(ref bounds, data);
@@ -425,7 +425,7 @@ internal partial struct TextLayoutHelper
         RenderRotatedText(context, label, textBounds, text, rotation, font, color, horizontal, vertical);
     }
 
-    public static void ClampToBounds(ref System.Drawing.RectangleF bounds, ChartData2 data)
+    public static void ClampToBounds(ref System.Drawing.RectangleF bounds, ChartModel2 data)
     {
         if (bounds.X < ListHelper.urz)
         {

@@ -5,8 +5,12 @@
 internal partial class ValueAxis
 {
     private System.Collections.ArrayList _categories = new System.Collections.ArrayList();
+    private bool _centersLabels;
     private bool _crossesAtMax;
     private bool _crossesAtMaximum;
+    private bool _crossesBetween;
+    private int _endOverhang;
+    private float _firstLabelOverhang;
     private bool _forcesBetweenTicks;
     private bool _autoBaseUnit;
     private bool _autoMaximum;
@@ -14,12 +18,14 @@ internal partial class ValueAxis
     private int _axisGroup;
     private AxisKind _axisKind;
     private int _axisType;
+    private PairedIndex _baseTimeUnit;
     private PairedIndex _baseUnit;
     private double _baseValue;
     private PairedIndex _categoryIndex;
     private SeriesRange _categoryRange;
     private int _categoryType;
     private ChartModel2 _chart;
+    private ChartModel2 _chartData;
     private ChartKind _chartKind;
     private ChartModel2 _chartModel;
     private Weekday _chartType;
@@ -30,47 +36,57 @@ internal partial class ValueAxis
     private ValueKind _crossKind;
     private double _crossValue;
     private double _crossesAt;
+    private ChartModel2 _data;
     private PairedIndex _dateIndex;
     private SeriesRange _dateRange;
     private SeriesRange _dateUnit;
     private ValueKind _defaultCrossKind;
     private AxisDirection _direction;
-    private double _displayUnit;
     private int _firstIndex;
     private float _height;
     private PairedIndex _indexMap;
     private System.Collections.ArrayList _items = new System.Collections.ArrayList();
     private ChartKind _kind;
+    private LineJoin _labelAlignment;
     private int _labelInterval;
     private ChartKind _labelKind;
     private int _labelSkip;
+    private int _labelSource;
     private int _lastIndex;
     private int _majorInterval;
     private LayoutMode _majorTickMark;
     private LayoutMode _majorTickMode;
+    private PairedIndex _majorTimeUnit;
     private int _majorUnit;
     private SeriesRange _majorUnitScale;
     private float _max;
     private double _maxValue;
     private int _maximum;
+    private double _maximumBound;
     private double _maximumValue;
     private int _min;
     private double _minValue;
     private int _minimum;
+    private double _minimumBound;
     private int _minorInterval;
     private LayoutMode _minorTickMark;
     private LayoutMode _minorTickMode;
+    private PairedIndex _minorTimeUnit;
     private int _minorUnit;
     private SeriesRange _minorUnitScale;
     private ChartModel2 _model;
+    private int _orientation;
     private float _origin;
     private PairedIndex _pairedIndex;
     private Weekday _placement;
     private int _primaryLevel;
     private SeriesRange _range;
-    private double _scale;
+    private bool _roundValues;
+    private double _scaleMaximum;
+    private double _scaleMinimum;
     private int _secondaryLevel;
     private SeriesRange _seriesRange;
+    private int _sourceType;
     private double _stepFactor;
     private TextFormat _textFormat;
     private double _tickInterval;
@@ -84,10 +100,13 @@ internal partial class ValueAxis
     private int _tickUnit;
     private double _unitScale;
     private float _unitStep;
+    private int _valueKind;
+    private int _viewMode;
     private bool _crossBetween;
     private bool _offsetCategories;
     private bool _title;
     private bool _ignoresItemLabels;
+    private bool _includesZero;
     private bool _autoMajor;
     private bool _autoMajorUnit;
     private bool _autoMax;
@@ -96,6 +115,7 @@ internal partial class ValueAxis
     private bool _autoMinorUnit;
     private bool _autoScale;
     private bool _autoScaled;
+    private bool _between;
     private bool _betweenCategories;
     private bool _betweenTickMarks;
     private bool _betweenTicks;
@@ -103,7 +123,9 @@ internal partial class ValueAxis
     private bool _deleted;
     private bool _empty;
     private bool _hidden;
+    private bool _intervalAuto;
     private bool _inverted;
+    private bool _labelIntervalAuto;
     private bool _logScale;
     private bool _logarithmic;
     private bool _majorUnitAuto;
@@ -119,22 +141,37 @@ internal partial class ValueAxis
     private bool _reversedOrder;
     private bool _shown;
     private bool _timeScale;
+    private bool _valueAxis;
     private bool _visible;
     private float _labelAreaHeight;
     private float _labelAreaWidth;
+    private float _labelBandHeight;
     private float _labelHeight;
     private System.Collections.ArrayList _labelIndices = new System.Collections.ArrayList();
     private float _labelOffset;
+    private int _labelOverhangEnd;
+    private float _labelOverhangStart;
     private int _labelPosition;
     private int _labelSide;
     private float _labelWidth;
     private System.Collections.ArrayList _labels = new System.Collections.ArrayList();
+    private int _lastLabelOverhang;
+    private int _layoutHeight;
+    private int _layoutWidth;
     private float _levelGap;
     private float _levelSpacing;
+    private int _maxLabelHeight;
+    private int _maxLabelWidth;
+    private int _measuredHeight;
+    private int _measuredWidth;
+    private int _multiLevelMode;
     private int _position;
+    private float _startOverhang;
     private int _tickLabelPosition;
     private System.Collections.ArrayList _tickPositions = new System.Collections.ArrayList();
     private System.Collections.ArrayList _tickValues = new System.Collections.ArrayList();
+    private int _totalLabelHeight;
+    private int _totalLabelWidth;
     private System.Collections.ArrayList _values = new System.Collections.ArrayList();
     private float _verticalLabelHeight;
     private float _verticalLabelWidth;
@@ -144,7 +181,6 @@ internal partial class ValueAxis
     private LayoutMode ___n3fdba35f04dc8c462986c992;
     private LayoutMode ___n4523540f1504cd17100c4835;
     private double ___n4a44dc15364204a80fe80e90;
-    private double ___n4b227777d4dd1fc61c6f884f;
     private AxisKind ___n4e07408562bedb8b60ce05c1;
     private int ___n4ec9599fc203d176a301536c;
     private bool ___n4fc82b26aecb47d2868c4efb;
@@ -160,9 +196,9 @@ internal partial class ValueAxis
     private int ___nb17ef6d19c7a5b1ee83b907c;
     private double ___nb7a56873cd771f2c446d369b;
     private bool ___nc2356069e9d1e79ca9243781;
+    private bool ___nc6f3ac57944a531490cd3990;
     private double ___nd4735e3a265e16eee03f5971;
     private double ___ne629fa6598d732768f7c726b;
-    private bool ___ne7f6c011776e8db7cd330b54;
     private int ___nf5ca38f748a1d6eaf726b8a4;
     private float _ahwv;
     private float _ahww;
@@ -170,7 +206,6 @@ internal partial class ValueAxis
     private float _ahwy;
     private float _ahwz;
     private int _ahxa;
-    private float _ahxb;
     private float _ahxc;
     private float _ahxd;
     private float _ahxe;
@@ -179,12 +214,10 @@ internal partial class ValueAxis
     private System.Collections.ArrayList _ahxh = new System.Collections.ArrayList();
     private int _ahxi;
     private LineJoin _ahxk;
-    private double _ahxl;
     private ChartModel2 _ahxq;
     private Weekday _ahxr;
     private ChartModel2 _ahxw;
     private AxisKind _ahxx;
-    private double _ahxy;
     private double _ahye;
     private double _ahyf;
     private double _ahyg;
@@ -205,13 +238,12 @@ internal partial class ValueAxis
     private System.Collections.ArrayList _pci = new System.Collections.ArrayList();
     private int _pcj;
     private bool _pck;
-    private bool _pcl;
     private int _pcm;
     private bool _pco;
+    private bool _pct;
     private ChartModel2 _pcx;
     private int _pcy;
-    private int _pdb;
-    private double _pdf;
+    private AxisKind _pdb;
     private double _pdg;
     private double _pdh;
     private double _pdi;
@@ -221,23 +253,37 @@ internal partial class ValueAxis
     private float _twh;
     private float _twi;
     private float _twj;
+    private float _twk;
+    private int _twl;
     private System.Collections.ArrayList _twm = new System.Collections.ArrayList();
+    private int _twn;
+    private bool _twp;
+    private ChartModel2 _txb;
     private int _txc;
     private double _txg;
     private double _txh;
+    private double _txi;
 
+    internal object BaseTimeUnit() => default;
     internal SeriesRange BaseUnit() => default;
     internal System.Collections.ArrayList Categories { get => _categories; set => _categories = value; }
+    internal bool CentersLabels() => _centersLabels;
+    internal object Chart() => default;
     internal object ClearMaximum() => default;
     internal object ClearMinimum() => default;
     internal double ConvertValue(double a0) => default;
     internal bool CrossesAtMax { get => _crossesAtMax; set => _crossesAtMax = value; }
     internal bool CrossesAtMaximum { get => _crossesAtMaximum; set => _crossesAtMaximum = value; }
+    internal bool CrossesBetween() => _crossesBetween;
+    internal object DateOrigin() => default;
+    internal int EndOverhang { get => _endOverhang; set => _endOverhang = value; }
     internal object ExtendRange(double a0) => default;
+    internal float FirstLabelOverhang { get => _firstLabelOverhang; set => _firstLabelOverhang = value; }
     internal bool ForcesBetweenTicks() => _forcesBetweenTicks;
     internal double FromLogScale(double a0) => default;
     internal double FromScale(double a0) => default;
     internal bool GetAutoBaseUnit() => _autoBaseUnit;
+    internal object GetAutoCrossType() => default;
     internal bool GetAutoMaximum() => _autoMaximum;
     internal bool GetAutoMinimum() => _autoMinimum;
     internal object GetAxis() => default;
@@ -246,7 +292,7 @@ internal partial class ValueAxis
     internal object GetAxisLine() => default;
     internal object GetAxisPosition() => default;
     internal int GetAxisType() => _axisType;
-    internal object GetBaseTimeUnit() => default;
+    internal PairedIndex GetBaseTimeUnit() => _baseTimeUnit;
     internal PairedIndex GetBaseUnit() => _baseUnit;
     internal double GetBaseValue() => _baseValue;
     internal object GetCalendar() => default;
@@ -255,7 +301,8 @@ internal partial class ValueAxis
     internal SeriesRange GetCategoryRange() => _categoryRange;
     internal int GetCategoryType() => _categoryType;
     internal ChartModel2 GetChart() => _chart;
-    internal object GetChartData() => default;
+    internal object GetChartArea() => default;
+    internal ChartModel2 GetChartData() => _chartData;
     internal object GetChartGroup() => default;
     internal ChartKind GetChartKind() => _chartKind;
     internal ChartModel2 GetChartModel() => _chartModel;
@@ -267,25 +314,31 @@ internal partial class ValueAxis
     internal ValueKind GetCrossKind() => _crossKind;
     internal object GetCrossMode() => default;
     internal object GetCrossPosition() => default;
+    internal object GetCrossType() => default;
     internal double GetCrossValue() => _crossValue;
     internal object GetCrosses() => default;
     internal double GetCrossesAt() => _crossesAt;
-    internal object GetData() => default;
+    internal ChartModel2 GetData() => _data;
     internal object GetDataSource() => default;
     internal PairedIndex GetDateIndex() => _dateIndex;
     internal SeriesRange GetDateRange() => _dateRange;
     internal SeriesRange GetDateUnit() => _dateUnit;
     internal ValueKind GetDefaultCrossKind() => _defaultCrossKind;
+    internal object GetDefaultCrosses() => default;
     internal AxisDirection GetDirection() => _direction;
-    internal double GetDisplayUnit() => _displayUnit;
+    internal object GetDisplayUnit() => default;
     internal object GetDisplayUnitLabel() => default;
     internal object GetDisplayUnits() => default;
     internal int GetFirstIndex() => _firstIndex;
+    internal object GetFont() => default;
     internal float GetHeight() => _height;
     internal PairedIndex GetIndexMap() => _indexMap;
     internal System.Collections.ArrayList GetItems() => _items;
     internal ChartKind GetKind() => _kind;
+    internal LineJoin GetLabelAlignment() => _labelAlignment;
     internal object GetLabelAnchor() => default;
+    internal object GetLabelBox() => default;
+    internal object GetLabelContainer() => default;
     internal object GetLabelFormat() => default;
     internal int GetLabelInterval() => _labelInterval;
     internal ChartKind GetLabelKind() => _labelKind;
@@ -293,6 +346,7 @@ internal partial class ValueAxis
     internal object GetLabelPosition() => default;
     internal object GetLabelShape() => default;
     internal int GetLabelSkip() => _labelSkip;
+    internal int GetLabelSource() => _labelSource;
     internal object GetLabelStyle() => default;
     internal int GetLastIndex() => _lastIndex;
     internal object GetLineFormat() => default;
@@ -305,29 +359,32 @@ internal partial class ValueAxis
     internal int GetMajorInterval() => _majorInterval;
     internal LayoutMode GetMajorTickMark() => _majorTickMark;
     internal LayoutMode GetMajorTickMode() => _majorTickMode;
-    internal object GetMajorTimeUnit() => default;
+    internal PairedIndex GetMajorTimeUnit() => _majorTimeUnit;
     internal int GetMajorUnit() => _majorUnit;
     internal SeriesRange GetMajorUnitScale() => _majorUnitScale;
     internal object GetMajorUnitType() => default;
     internal float GetMax() => _max;
     internal double GetMaxValue() => _maxValue;
     internal int GetMaximum() => _maximum;
+    internal double GetMaximumBound() => _maximumBound;
     internal object GetMaximumCrossMode() => default;
     internal double GetMaximumValue() => _maximumValue;
     internal int GetMin() => _min;
     internal double GetMinValue() => _minValue;
     internal int GetMinimum() => _minimum;
+    internal double GetMinimumBound() => _minimumBound;
     internal object GetMinorGridLines() => default;
     internal object GetMinorGridlines() => default;
     internal int GetMinorInterval() => _minorInterval;
     internal LayoutMode GetMinorTickMark() => _minorTickMark;
     internal LayoutMode GetMinorTickMode() => _minorTickMode;
-    internal object GetMinorTimeUnit() => default;
+    internal PairedIndex GetMinorTimeUnit() => _minorTimeUnit;
     internal int GetMinorUnit() => _minorUnit;
     internal SeriesRange GetMinorUnitScale() => _minorUnitScale;
     internal object GetMinorUnitType() => default;
     internal ChartModel2 GetModel() => _model;
-    internal object GetOrientation() => default;
+    internal object GetNumberFormat() => default;
+    internal int GetOrientation() => _orientation;
     internal float GetOrigin() => _origin;
     internal object GetOverflowMode() => default;
     internal object GetOwner() => default;
@@ -336,15 +393,19 @@ internal partial class ValueAxis
     internal object GetPath() => default;
     internal Weekday GetPlacement() => _placement;
     internal object GetPlotArea() => default;
-    internal object GetPosition() => default;
+    internal LineJoin GetPosition() => default;
     internal object GetPrimaryIndex() => default;
     internal int GetPrimaryLevel() => _primaryLevel;
     internal SeriesRange GetRange() => _range;
     internal object GetRenderer() => default;
-    internal double GetScale() => _scale;
+    internal bool GetRoundValues() => _roundValues;
+    internal object GetScale() => default;
+    internal double GetScaleMaximum() => _scaleMaximum;
+    internal double GetScaleMinimum() => _scaleMinimum;
     internal object GetSecondaryIndex() => default;
     internal int GetSecondaryLevel() => _secondaryLevel;
     internal SeriesRange GetSeriesRange() => _seriesRange;
+    internal int GetSourceType() => _sourceType;
     internal double GetStepFactor() => _stepFactor;
     internal object GetTextBody() => default;
     internal TextFormat GetTextFormat() => _textFormat;
@@ -367,6 +428,8 @@ internal partial class ValueAxis
     internal object GetTitleInfo() => default;
     internal double GetUnitScale() => _unitScale;
     internal float GetUnitStep() => _unitStep;
+    internal int GetValueKind() => _valueKind;
+    internal int GetViewMode() => _viewMode;
     internal object GetWidth() => default;
     internal bool HasCrossBetween() => _crossBetween;
     internal bool HasMaximum() => default;
@@ -374,6 +437,7 @@ internal partial class ValueAxis
     internal bool HasOffsetCategories() => _offsetCategories;
     internal bool HasTitle() => _title;
     internal bool IgnoresItemLabels() => _ignoresItemLabels;
+    internal bool IncludesZero() => _includesZero;
     internal bool IsAutoBaseUnit() => _autoBaseUnit;
     internal bool IsAutoMajor() => _autoMajor;
     internal bool IsAutoMajorUnit() => _autoMajorUnit;
@@ -385,6 +449,7 @@ internal partial class ValueAxis
     internal bool IsAutoMinorUnit() => _autoMinorUnit;
     internal bool IsAutoScale() => _autoScale;
     internal bool IsAutoScaled() => _autoScaled;
+    internal bool IsBetween() => _between;
     internal bool IsBetweenCategories() => _betweenCategories;
     internal bool IsBetweenTickMarks() => _betweenTickMarks;
     internal bool IsBetweenTicks() => _betweenTicks;
@@ -393,7 +458,9 @@ internal partial class ValueAxis
     internal bool IsDeleted() => _deleted;
     internal bool IsEmpty() => _empty;
     internal bool IsHidden() => _hidden;
+    internal bool IsIntervalAuto() => _intervalAuto;
     internal bool IsInverted { get => _inverted; set => _inverted = value; }
+    internal bool IsLabelIntervalAuto() => _labelIntervalAuto;
     internal bool IsLogScale() => _logScale;
     internal bool IsLogarithmic() => _logarithmic;
     internal bool IsMajorUnitAuto() => _majorUnitAuto;
@@ -409,31 +476,51 @@ internal partial class ValueAxis
     internal bool IsReversedOrder() => _reversedOrder;
     internal bool IsShown() => _shown;
     internal bool IsTimeScale() => _timeScale;
-    internal object IsValueAxis() => default;
+    internal bool IsValueAxis() => _valueAxis;
     internal bool IsVisible() => _visible;
+    internal System.Collections.ArrayList Items { get => _items; set => _items = value; }
+    internal AxisKind Kind() => default;
     internal float LabelAreaHeight { get => _labelAreaHeight; set => _labelAreaHeight = value; }
     internal float LabelAreaWidth { get => _labelAreaWidth; set => _labelAreaWidth = value; }
+    internal float LabelBandHeight { get => _labelBandHeight; set => _labelBandHeight = value; }
     internal float LabelHeight { get => _labelHeight; set => _labelHeight = value; }
     internal System.Collections.ArrayList LabelIndices { get => _labelIndices; set => _labelIndices = value; }
     internal float LabelOffset { get => _labelOffset; set => _labelOffset = value; }
+    internal int LabelOverhangEnd { get => _labelOverhangEnd; set => _labelOverhangEnd = value; }
+    internal float LabelOverhangStart { get => _labelOverhangStart; set => _labelOverhangStart = value; }
     internal int LabelPosition { get => _labelPosition; set => _labelPosition = value; }
     internal int LabelSide { get => _labelSide; set => _labelSide = value; }
     internal object LabelValues { get; set; }
     internal float LabelWidth { get => _labelWidth; set => _labelWidth = value; }
     internal System.Collections.ArrayList Labels { get => _labels; set => _labels = value; }
+    internal int LastLabelOverhang { get => _lastLabelOverhang; set => _lastLabelOverhang = value; }
+    internal int LayoutHeight { get => _layoutHeight; set => _layoutHeight = value; }
+    internal int LayoutWidth { get => _layoutWidth; set => _layoutWidth = value; }
     internal float LevelGap { get => _levelGap; set => _levelGap = value; }
     internal float LevelSpacing { get => _levelSpacing; set => _levelSpacing = value; }
     internal bool LogScale() => _logScale;
     internal bool LogScale(double a0) => default;
+    internal object MajorGridLines() => default;
     internal object MajorTimeUnit() => default;
     internal int MajorUnit() => _majorUnit;
+    internal object MajorUnitScale() => default;
+    internal object MajorUnitType() => default;
     internal float Max() => _max;
+    internal int MaxLabelHeight { get => _maxLabelHeight; set => _maxLabelHeight = value; }
+    internal int MaxLabelWidth { get => _maxLabelWidth; set => _maxLabelWidth = value; }
     internal float MaxValue { get; set; }
     internal int Maximum() => _maximum;
+    internal int MeasuredHeight { get => _measuredHeight; set => _measuredHeight = value; }
+    internal int MeasuredWidth { get => _measuredWidth; set => _measuredWidth = value; }
     internal int Min() => _min;
     internal double MinValue { get => _minValue; set => _minValue = value; }
     internal int Minimum() => _minimum;
+    internal object MinorGridLines() => default;
     internal double MinorUnit { get; set; }
+    internal object MinorUnitScale() => default;
+    internal object MinorUnitType() => default;
+    internal int MultiLevelMode { get => _multiLevelMode; set => _multiLevelMode = value; }
+    internal object Owner() => default;
     internal int Position { get => _position; set => _position = value; }
     internal object ScaleMajorUnit { get; set; }
     internal object ScaleMaximum { get; set; }
@@ -441,6 +528,8 @@ internal partial class ValueAxis
     internal object ScaleMinorUnit { get; set; }
     internal double ScaleValue(double a0) => default;
     internal object SetActualCross(double a0) => default;
+    internal object SetAutoBaseUnit(bool a0) => default;
+    internal object SetAutoInterval(bool a0) => default;
     internal void SetAutoMajor(bool a0) => _autoMajor = a0;
     internal void SetAutoMajorUnit(bool a0) => _autoMajorUnit = a0;
     internal void SetAutoMax(bool a0) => _autoMax = a0;
@@ -456,6 +545,8 @@ internal partial class ValueAxis
     internal void SetCrossesAt(double a0) => _crossesAt = a0;
     internal object SetDateUnit(SeriesRange a0) => default;
     internal object SetHasTitle(bool a0) => default;
+    internal object SetLabelInterval(int a0) => default;
+    internal object SetLabelIntervalAuto(bool a0) => default;
     internal object SetLabelPosition(object a0) => default;
     internal object SetMajorTickKind(FillKind3 a0) => default;
     internal void SetMajorTickMark(LayoutMode a0) => _majorTickMark = a0;
@@ -471,10 +562,14 @@ internal partial class ValueAxis
     internal void SetMinorUnitFlag(bool a0) { }
     internal void SetOrientation(object a0) { }
     internal object SetPosition(object a0) => default;
+    internal object SetRoundValues(bool a0) => default;
     internal object SetScaleValue(object a0) => default;
     internal object SetTickLabelKind(ChartKind a0) => default;
     internal void SetVisible(bool a0) => _visible = a0;
     internal object ShowTickMarks() => default;
+    internal float StartOverhang { get => _startOverhang; set => _startOverhang = value; }
+    internal double StepFactor() => _stepFactor;
+    internal double TickInterval() => _tickInterval;
     internal int TickLabelPosition { get => _tickLabelPosition; set => _tickLabelPosition = value; }
     internal object TickLabels { get; set; }
     internal System.Collections.ArrayList TickPositions { get => _tickPositions; set => _tickPositions = value; }
@@ -486,6 +581,8 @@ internal partial class ValueAxis
     internal double ToScale(int a0) => default;
     internal double ToScaleBound(int a0) => default;
     internal double ToScaleValue(double a0) => default;
+    internal int TotalLabelHeight { get => _totalLabelHeight; set => _totalLabelHeight = value; }
+    internal int TotalLabelWidth { get => _totalLabelWidth; set => _totalLabelWidth = value; }
     internal double TransformValue(double a0) => default;
     internal void UpdateScale() { }
     internal System.Collections.ArrayList Values { get => _values; set => _values = value; }
@@ -498,7 +595,7 @@ internal partial class ValueAxis
     internal LayoutMode __n3fdba35f04dc8c462986c992() => ___n3fdba35f04dc8c462986c992;
     internal LayoutMode __n4523540f1504cd17100c4835() => ___n4523540f1504cd17100c4835;
     internal double __n4a44dc15364204a80fe80e90() => ___n4a44dc15364204a80fe80e90;
-    internal double __n4b227777d4dd1fc61c6f884f() => ___n4b227777d4dd1fc61c6f884f;
+    internal object __n4b227777d4dd1fc61c6f884f() => default;
     internal AxisKind __n4e07408562bedb8b60ce05c1() => ___n4e07408562bedb8b60ce05c1;
     internal int __n4ec9599fc203d176a301536c() => ___n4ec9599fc203d176a301536c;
     internal bool __n4fc82b26aecb47d2868c4efb() => ___n4fc82b26aecb47d2868c4efb;
@@ -516,11 +613,12 @@ internal partial class ValueAxis
     internal int __nb17ef6d19c7a5b1ee83b907c() => ___nb17ef6d19c7a5b1ee83b907c;
     internal double __nb7a56873cd771f2c446d369b() => ___nb7a56873cd771f2c446d369b;
     internal bool __nc2356069e9d1e79ca9243781() => ___nc2356069e9d1e79ca9243781;
+    internal bool __nc6f3ac57944a531490cd3990() => ___nc6f3ac57944a531490cd3990;
     internal double __nd4735e3a265e16eee03f5971() => ___nd4735e3a265e16eee03f5971;
     internal double __nd4735e3a265e16eee03f5971(double a0) => default;
     internal double __ne629fa6598d732768f7c726b() => ___ne629fa6598d732768f7c726b;
-    internal bool __ne7f6c011776e8db7cd330b54() => ___ne7f6c011776e8db7cd330b54;
-    internal bool __ne7f6c011776e8db7cd330b54(bool a0) => default;
+    internal object __ne7f6c011776e8db7cd330b54() => default;
+    internal object __ne7f6c011776e8db7cd330b54(bool a0) => default;
     internal void __nef2d127de37b942baad06145(double a0) { }
     internal int __nf5ca38f748a1d6eaf726b8a4() => ___nf5ca38f748a1d6eaf726b8a4;
     internal object agef() => default;
@@ -531,7 +629,7 @@ internal partial class ValueAxis
     internal float ahwy { get => _ahwy; set => _ahwy = value; }
     internal float ahwz { get => _ahwz; set => _ahwz = value; }
     internal int ahxa { get => _ahxa; set => _ahxa = value; }
-    internal float ahxb { get => _ahxb; set => _ahxb = value; }
+    internal object ahxb { get; set; }
     internal float ahxc { get => _ahxc; set => _ahxc = value; }
     internal float ahxd { get => _ahxd; set => _ahxd = value; }
     internal float ahxe { get => _ahxe; set => _ahxe = value; }
@@ -540,8 +638,8 @@ internal partial class ValueAxis
     internal System.Collections.ArrayList ahxh { get => _ahxh; set => _ahxh = value; }
     internal int ahxi { get => _ahxi; set => _ahxi = value; }
     internal LineJoin ahxk() => _ahxk;
-    internal double ahxl() => _ahxl;
-    internal double ahxl(double a0) => default;
+    internal object ahxl() => default;
+    internal object ahxl(double a0) => default;
     internal double ahxp(double a0) => default;
     internal ChartModel2 ahxq() => _ahxq;
     internal Weekday ahxr() => _ahxr;
@@ -552,7 +650,7 @@ internal partial class ValueAxis
     internal double ahxv(double a0) => default;
     internal ChartModel2 ahxw() => _ahxw;
     internal AxisKind ahxx() => _ahxx;
-    internal double ahxy() => _ahxy;
+    internal object ahxy() => default;
     internal object ahxz() => default;
     internal object ahya() => default;
     internal void ahyb(bool a0) { }
@@ -584,22 +682,24 @@ internal partial class ValueAxis
     internal System.Collections.ArrayList pci { get => _pci; set => _pci = value; }
     internal int pcj { get => _pcj; set => _pcj = value; }
     internal bool pck { get => _pck; set => _pck = value; }
-    internal bool pcl { get => _pcl; set => _pcl = value; }
+    internal object pcl { get; set; }
     internal int pcm { get => _pcm; set => _pcm = value; }
     internal bool pco { get => _pco; set => _pco = value; }
     internal object pcr() => default;
     internal object pcs() => default;
     internal object pcs(double a0) => default;
+    internal bool pct() => _pct;
+    internal object pcv(int a0) => default;
     internal void pcw(double a0) { }
     internal ChartModel2 pcx() => _pcx;
     internal int pcy() => _pcy;
     internal object pcz() => default;
     internal object pda() => default;
-    internal int pdb() => _pdb;
+    internal AxisKind pdb() => _pdb;
     internal object pdc() => default;
     internal object pdd() => default;
     internal object pde() => default;
-    internal double pdf() => _pdf;
+    internal object pdf() => default;
     internal double pdg() => _pdg;
     internal double pdh() => _pdh;
     internal double pdi() => _pdi;
@@ -609,10 +709,17 @@ internal partial class ValueAxis
     internal float twh { get => _twh; set => _twh = value; }
     internal float twi { get => _twi; set => _twi = value; }
     internal float twj { get => _twj; set => _twj = value; }
+    internal float twk { get => _twk; set => _twk = value; }
+    internal int twl { get => _twl; set => _twl = value; }
     internal System.Collections.ArrayList twm { get => _twm; set => _twm = value; }
-    internal object txb() => default;
+    internal int twn { get => _twn; set => _twn = value; }
+    internal bool twp { get => _twp; set => _twp = value; }
+    internal object twv() => default;
+    internal ChartModel2 txb() => _txb;
     internal int txc() => _txc;
     internal object txd() => default;
     internal double txg() => _txg;
     internal double txh() => _txh;
+    internal double txi() => _txi;
+    internal object txj() => default;
 }

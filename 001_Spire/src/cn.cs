@@ -89,14 +89,14 @@ internal class EntryCollection2 : CollectionBase, ISearchable
         bool verticalReversed = model.GetVerticalAxis().IsReversed();
         bool mainGroupFirst = true;
         ArrayList seriesList = model.GetSeriesSource().GetSeriesList();
-        if (seriesList.Count > 0 && ((ChartSeries) seriesList[0]).IsSecondary())
+        if (seriesList.Count > 0 && ((ChartSeries2) seriesList[0]).IsSecondary())
         {
             mainGroupFirst = false;
         }
         bool stacked = false;
         if (firstMain.Count > 0)
         {
-            ChartSeries series = ((ChartNode) firstMain[0]).GetSeries();
+            ChartSeries2 series = ((ChartNode) firstMain[0]).GetSeries();
             if (series.IsStacked() || series.IsStackedPercent())
             {
                 stacked = true;
@@ -104,7 +104,7 @@ internal class EntryCollection2 : CollectionBase, ISearchable
         }
         if (firstSecondary.Count > 0)
         {
-            ChartSeries series = ((ChartNode) firstSecondary[0]).GetSeries();
+            ChartSeries2 series = ((ChartNode) firstSecondary[0]).GetSeries();
             if (series.IsStacked() || series.IsStackedPercent())
             {
                 stacked = true;
@@ -154,7 +154,7 @@ internal class EntryCollection2 : CollectionBase, ISearchable
         }
         return null;
     }
-    internal ArrayList GetOrderedNodes(bool reverse, bool byStacking, ChartSeries series) 
+    internal ArrayList GetOrderedNodes(bool reverse, bool byStacking, ChartSeries2 series) 
     {
         ArrayList firstMain = SelectNodes(TwoWay.First, false);
         ArrayList firstSecondary = SelectNodes(TwoWay.First, true);
@@ -197,7 +197,7 @@ internal class EntryCollection2 : CollectionBase, ISearchable
             return nodes;
         }
         ArrayList groups = new ArrayList();
-        ChartSeries current = ((ChartNode) nodes[0]).GetSeries();
+        ChartSeries2 current = ((ChartNode) nodes[0]).GetSeries();
         ArrayList firstGroup = new ArrayList();
         firstGroup.Add(nodes[0]);
         groups.Add(firstGroup);
