@@ -168,7 +168,7 @@ internal partial struct AxisLabelLayout
           drawRight = false;
           drawLeft = true;
         }
-        if (textBody.ahxk)
+        if (textBody.ahxk())
         {
           if (mirrored)
           {
@@ -189,7 +189,7 @@ internal partial struct AxisLabelLayout
           drawLeft = false;
           drawRight = true;
         }
-        if (textBody.ahxk)
+        if (textBody.ahxk())
         {
           if (mirrored)
           {
@@ -232,7 +232,7 @@ internal partial struct AxisLabelLayout
           drawRight = false;
           drawLeft = true;
         }
-        if (textBody.ahxk)
+        if (textBody.ahxk())
         {
           if (mirrored)
           {
@@ -253,7 +253,7 @@ internal partial struct AxisLabelLayout
           drawLeft = false;
           drawRight = true;
         }
-        if (textBody.ahxk)
+        if (textBody.ahxk())
         {
           if (mirrored)
           {

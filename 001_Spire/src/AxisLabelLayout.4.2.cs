@@ -362,7 +362,7 @@ internal partial struct AxisLabelLayout
                     drawUp = false;
                     drawDown = true;
                 }
-                if (textBody.ahxk)
+                if (textBody.ahxk())
                 {
                     if (flipped)
                     {
@@ -383,7 +383,7 @@ internal partial struct AxisLabelLayout
                     drawDown = false;
                     drawUp = true;
                 }
-                if (textBody.ahxk)
+                if (textBody.ahxk())
                 {
                     if (flipped)
                     {

@@ -230,7 +230,7 @@ internal partial struct AxisLabelLayout
                     drawAbove = false;
                     drawBelow = true;
                 }
-                if (textBody.IsVisible)
+                if (textBody.IsVisible())
                 {
                     if (!flipSide)
                     {
@@ -251,7 +251,7 @@ internal partial struct AxisLabelLayout
                     drawBelow = false;
                     drawAbove = true;
                 }
-                if (textBody.IsVisible)
+                if (textBody.IsVisible())
                 {
                     if (flipSide)
                     {

@@ -39,13 +39,13 @@ internal partial struct AxisLabelLayout
       {
         categoryItems = model.aghe().avlv();
         groupLevels = model.aghe().avlz();
-        wrapLabels = model.aghe().avlq;
+        wrapLabels = model.aghe().avlq();
       }
       else
       {
         categoryItems = model.aghe().avlx();
         groupLevels = model.aghe().avma();
-        wrapLabels = model.aghe().avlr;
+        wrapLabels = model.aghe().avlr();
       }
       bool hasGroups = groupLevels != null && groupLevels.Length > 0;
 

@@ -38,11 +38,11 @@ internal partial struct BarChartLayout
         {
             // zeroX is the pixel where the value axis crosses zero. Example: min -10, max 30, X 0,
             // width 400 gives 400 - 30/40*400 = 100, or 300 when reversed.
-            zeroX = plotArea.X + (float)valueAxis.MaxValue() / (float)(valueAxis.MaxValue() - valueAxis.MinValue()) * plotArea.Width;
+            zeroX = plotArea.X + (float)valueAxis.MaxValue / (float)(valueAxis.MaxValue - valueAxis.MinValue) * plotArea.Width;
         }
         else
         {
-            zeroX = plotArea.Right - (float)valueAxis.MaxValue() / (float)(valueAxis.MaxValue() - valueAxis.MinValue()) * plotArea.Width;
+            zeroX = plotArea.Right - (float)valueAxis.MaxValue / (float)(valueAxis.MaxValue - valueAxis.MinValue) * plotArea.Width;
         }
 
         // Low label position takes a separate layout and skips everything below.
@@ -51,8 +51,8 @@ internal partial struct BarChartLayout
             return LayoutBarLabels(context, chart, series, plotArea, zeroX);
         }
 
-        double minValue = valueAxis.MinValue();
-        double maxValue = valueAxis.MaxValue();
+        double minValue = valueAxis.MinValue;
+        double maxValue = valueAxis.MaxValue;
         float overlap = series.Overlap() / 100f;
         float gapWidth = series.GapWidth() / 100f;
         ArrayList result = new ArrayList();
@@ -82,7 +82,7 @@ internal partial struct BarChartLayout
         }
 
         int colorIndex = series.GetIndex();
-        DataPointCollection points = series.GetPoints();
+        PointCollection points = series.GetPoints();
         ArrayList previousBar = new ArrayList();
 
         // The average counts empty or null points in the divisor but adds nothing for them. Only
@@ -168,8 +168,8 @@ internal partial struct BarChartLayout
                 // barWidth is this point's own length and left is the whole stack's length up to
                 // this point, both in pixels. Example: value 10 on top of 20 at 10 px per unit
                 // gives 100 and 300.
-                float barWidth = (float)Math.Abs(value) / (float)(valueAxis.MaxValue() - valueAxis.MinValue()) * plotArea.Width;
-                float left = (float)Math.Abs(stackedValue) / (float)(valueAxis.MaxValue() - valueAxis.MinValue()) * plotArea.Width;
+                float barWidth = (float)Math.Abs(value) / (float)(valueAxis.MaxValue - valueAxis.MinValue) * plotArea.Width;
+                float left = (float)Math.Abs(stackedValue) / (float)(valueAxis.MaxValue - valueAxis.MinValue) * plotArea.Width;
                 bool isZero = false;
                 if (barWidth == 0f)
                 {

@@ -80,7 +80,7 @@ internal partial struct BarChartLayout
 
         int seriesOrder = series.axvf();
         ArrayList connectorPoints = new ArrayList();
-        DataPointCollection points = series.axuv();
+        PointCollection points = series.axuv();
         double average = 0d;
         for (int index = 0; index < points.Count; index++)
         {

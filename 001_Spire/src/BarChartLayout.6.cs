@@ -26,15 +26,15 @@ internal partial struct BarChartLayout
       categories = ChartLayoutHelper.BuildNestedList((IList)chart.GetSeriesCollection().PrimaryCategories(), chart.Is1904DateSystem());
     }
 
-    double valueMin = valueAxis.MinValue();
-    double valueMax = valueAxis.MaxValue();
+    double valueMin = valueAxis.MinValue;
+    double valueMax = valueAxis.MaxValue;
     float overlap = series.Overlap() / 100f;
     float gapWidth = series.GapWidth() / 100f;
     ArrayList result = new ArrayList();
     int categoryCount = categories.Count;
     PairedIndex baseUnit = categoryAxis.BaseUnit();
-    int categoryMin = (int)categoryAxis.MinValue();
-    int categoryMax = (int)categoryAxis.MaxValue();
+    int categoryMin = (int)categoryAxis.MinValue;
+    int categoryMax = (int)categoryAxis.MaxValue;
     int slotCount = 0;
     // Between tick marks each category owns a whole slot, so the span needs one extra slot. On
     // tick marks the difference is used directly, and it is raised to 1 so the slot height below
@@ -148,8 +148,8 @@ internal partial struct BarChartLayout
           // span. Example: value 30, total 120, axis 0..100, width 400 gives 30 * 100 / 120 / 100
           // * 400 = 100. barLeft uses the running stack, so it marks the far end of this segment
           // from the origin.
-          barWidth = (float)Math.Abs(value) * 100f / (float)total / (float)(valueAxis.MaxValue() - valueAxis.MinValue()) * plotArea.Width;
-          barLeft = (float)Math.Abs(stacked) * 100f / (float)total / (float)(valueAxis.MaxValue() - valueAxis.MinValue()) * plotArea.Width;
+          barWidth = (float)Math.Abs(value) * 100f / (float)total / (float)(valueAxis.MaxValue - valueAxis.MinValue) * plotArea.Width;
+          barLeft = (float)Math.Abs(stacked) * 100f / (float)total / (float)(valueAxis.MaxValue - valueAxis.MinValue) * plotArea.Width;
         }
         bool isEmptyBar = barWidth == 0f;
 

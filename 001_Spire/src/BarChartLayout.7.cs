@@ -35,7 +35,7 @@ internal partial struct BarChartLayout
 				// far end of the category axis. Example: end 400, category width 100, gap 10, bar
 				// width 20, category 1, series 2 gives 400 - (100 + 5 + 40) = 255.
 				position = model.cxr().axso() - position;
-				DataPointCollection points = series.axuv();
+				PointCollection points = series.axuv();
 				int pointIndex = categoryIndex;
 				// On a reversed category axis the slot order stays the same but the data is read
 				// from the opposite end, so slot 0 shows the last point.
@@ -110,7 +110,7 @@ internal partial struct BarChartLayout
 				// The decrement happens before the skip check, so a missing or hidden point still
 				// consumes its lane and the remaining bars stay aligned with their drawn bars.
 				position -= barWidth;
-				DataPointCollection points = series.axuv();
+				PointCollection points = series.axuv();
 				int pointIndex = categoryIndex;
 				if (categoryAxis.__n2c624232cdd221771294dfbb())
 					pointIndex = categoryCount - 1 - pointIndex;
@@ -177,7 +177,7 @@ internal partial struct BarChartLayout
 				int seriesNumber = series.axvf();
 				float position = categoryWidth * categoryIndex + gapWidth / 2f;
 				position = model.cxr().axso() - position;
-				DataPointCollection points = series.axuv();
+				PointCollection points = series.axuv();
 				int pointIndex = categoryIndex;
 				if (categoryAxis.__n2c624232cdd221771294dfbb())
 					pointIndex = categoryCount - 1 - pointIndex;
@@ -259,7 +259,7 @@ internal partial struct BarChartLayout
 			{
 				ChartSeries2 series = (ChartSeries2)seriesList[seriesIndex];
 				int seriesNumber = series.axvf();
-				DataPointCollection points = series.axuv();
+				PointCollection points = series.axuv();
 				int pointIndex = categoryIndex;
 				if (categoryAxis.__n2c624232cdd221771294dfbb())
 					pointIndex = categoryCount - 1 - pointIndex;
@@ -342,7 +342,7 @@ internal partial struct BarChartLayout
 				int seriesNumber = series.axvf();
 				float position = categoryWidth * categoryIndex + gapWidth / 2f;
 				position = model.cxr().axso() - position;
-				DataPointCollection points = series.axuv();
+				PointCollection points = series.axuv();
 				int pointIndex = categoryIndex;
 				if (categoryAxis.__n2c624232cdd221771294dfbb())
 					pointIndex = categoryCount - 1 - pointIndex;

@@ -44,7 +44,7 @@ internal partial struct BarChartLayout
 			{
 				ChartSeries2 series = seriesList[seriesIndex] as ChartSeries2;
 				int seriesNumber = series.GetIndex();
-				DataPointCollection points = series.GetPoints();
+				PointCollection points = series.GetPoints();
 				int pointIndex = categoryIndex;
 				if (categoryAxis.IsReversed())
 				{

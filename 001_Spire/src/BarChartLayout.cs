@@ -64,7 +64,7 @@ internal partial struct BarChartLayout
         double categoryHeight = (double)plotArea.Height / (double)categorySlots;
         int seriesPosition = seriesCollection.IndexOf(series, axisGroup, new ChartType_Chart[] { chartType });
         int seriesIndex = series.GetIndex();
-        DataPointCollection points = series.GetDataPoints();
+        PointCollection points = series.GetDataPoints();
 
         double average = 0d;
         for (int index = 0; index < pointCount; index++)

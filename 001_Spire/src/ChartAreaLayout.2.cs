@@ -100,7 +100,7 @@ internal partial struct ChartAreaLayout
             ChartSeries2 item = (ChartSeries2)seriesList[num4];
             int stackIndex = seriesCollection.IndexOf(item, b, new ChartType_Chart[] { c });
             ArrayList iCmdLst = new ArrayList();
-            DataPointCollection points = seriesCollection.GetSeries(item.GetIndex()).GetPoints();
+            PointCollection points = seriesCollection.GetSeries(item.GetIndex()).GetPoints();
 
             // Empty points add nothing, but the divisor is still pointCount. Example: values 2,
             // empty, 4 average to 2.

@@ -100,7 +100,7 @@ internal partial struct ChartAreaLayout
             ChartSeries2 current = (ChartSeries2)stackSeries[stackIndex];
             int currentIndex = allSeries.IndexOf(current, group, new ChartType_Chart[] { chartType });
             ArrayList points = new ArrayList();
-            DataPointCollection currentPoints = allSeries.GetSeries(current.GetIndex()).GetPoints();
+            PointCollection currentPoints = allSeries.GetSeries(current.GetIndex()).GetPoints();
 
             // This is the mean of the non-empty values over all categories. Only the
             // standard-deviation error bar reads it.

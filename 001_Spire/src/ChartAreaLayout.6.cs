@@ -74,7 +74,7 @@ internal partial struct ChartAreaLayout
                 }
                 ChartSeries2 series = (ChartSeries2)seriesList[seriesIndex];
                 int seriesOrder = series.axvf();
-                DataPointCollection dataPoints = series.axuv();
+                PointCollection dataPoints = series.axuv();
                 DataPoint2 lastPoint = null;
                 for (int categoryStep = 0; categoryStep < categoryCount; categoryStep++)
                 {
@@ -185,7 +185,7 @@ internal partial struct ChartAreaLayout
                 }
                 ChartSeries2 series = (ChartSeries2)seriesList[seriesIndex];
                 int seriesOrder = series.axvf();
-                DataPointCollection dataPoints = series.axuv();
+                PointCollection dataPoints = series.axuv();
                 DataPoint2 lastPoint = null;
                 for (int categoryStep = 0; categoryStep < categoryCount; categoryStep++)
                 {

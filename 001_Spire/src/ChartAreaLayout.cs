@@ -68,7 +68,7 @@ internal partial struct ChartAreaLayout
 		ArrayList groups = new ArrayList();
 		series.axvf();
 		ArrayList points = new ArrayList();
-		DataPointCollection dataPoints = series.axuv();
+		PointCollection dataPoints = series.axuv();
 
 		// 计算平均值
 		double average = 0d;

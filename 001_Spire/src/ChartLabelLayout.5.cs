@@ -21,7 +21,7 @@ internal partial struct ChartLabelLayout
 		case FillKind3.Inside:
 			drawBefore = !A_2;
 			drawAfter = A_2;
-			if (owner.IsReversed)
+			if (owner.IsReversed())
 			{
 				drawBefore = A_2;
 				drawAfter = !A_2;
@@ -30,7 +30,7 @@ internal partial struct ChartLabelLayout
 		case FillKind3.Outside:
 			drawBefore = A_2;
 			drawAfter = !A_2;
-			if (owner.IsReversed)
+			if (owner.IsReversed())
 			{
 				drawBefore = !A_2;
 				drawAfter = A_2;

@@ -25,13 +25,13 @@ internal partial struct ChartLayoutBuilder
         AxisScale valueAxis;
         if (chartGrouping == ChartGrouping.Secondary)
         {
-            categoryAxis = chart.SecondaryCategoryAxis;
-            valueAxis = chart.SecondaryValueAxis;
+            categoryAxis = chart.SecondaryCategoryAxis();
+            valueAxis = chart.SecondaryValueAxis();
         }
         else
         {
-            categoryAxis = chart.PrimaryCategoryAxis;
-            valueAxis = chart.PrimaryValueAxis;
+            categoryAxis = chart.PrimaryCategoryAxis();
+            valueAxis = chart.PrimaryValueAxis();
         }
 
         // A category axis on the left means the chart runs sideways, so the layout is handed off
@@ -45,7 +45,7 @@ internal partial struct ChartLayoutBuilder
         // bottom when the axis is reversed. For example, with min -20, max 80 and height 200, it
         // sits 160 below Y.
         float zeroLine;
-        if (valueAxis.IsReversed)
+        if (valueAxis.IsReversed())
         {
             zeroLine = groupRectangle.Bottom - (float)valueAxis.MaxValue / (float)(valueAxis.MaxValue - valueAxis.MinValue) * groupRectangle.Height;
         }
@@ -57,7 +57,7 @@ internal partial struct ChartLayoutBuilder
         ChartBuilder builder = chart.SeriesBuilder;
         double axisMin = valueAxis.MinValue;
         double axisMax = valueAxis.MaxValue;
-        bool isSmooth = series.IsSmooth;
+        bool isSmooth = series.IsSmooth();
         OutlineFormat outline = series.Outline;
 
         int divisions;
@@ -99,7 +99,7 @@ internal partial struct ChartLayoutBuilder
         {
             ChartSeries3 currentSeries = (ChartSeries3)drawnSeries[i];
             int stackIndex = builder.IndexOf(currentSeries, chartGrouping, new ChartType_Chart[] { chartType });
-            int index = currentSeries.Index;
+            int index = currentSeries.Index();
             ArrayList points = new ArrayList();
             PointCollection dataPoints = builder.GetSeries(index).Points;
 
@@ -127,7 +127,7 @@ internal partial struct ChartLayoutBuilder
                     position += (float)(step / 2d);
                 }
 
-                if (categoryAxis.IsReversed)
+                if (categoryAxis.IsReversed())
                 {
                     position = groupRectangle.X + groupRectangle.Width - position;
                 }
@@ -146,7 +146,7 @@ internal partial struct ChartLayoutBuilder
 
                 // Stacking adds the values of every series before this one in the group at the
                 // same index. Missing points add nothing, but blank points still add their Value.
-                double total = dataPoint.Value;
+                double total = dataPoint.Value();
                 for (int k = 0; k < stackIndex; k++)
                 {
                     DataPoint3 stackedPoint = ((ChartSeries3)groupSeries[k]).Points.GetPoint(j);
@@ -159,7 +159,7 @@ internal partial struct ChartLayoutBuilder
                 // The magnitude is scaled to pixels, then placed above or below the zero line
                 // depending on the sign and on whether the axis is reversed.
                 float height = (float)Math.Abs(total) / (float)(valueAxis.MaxValue - valueAxis.MinValue) * groupRectangle.Height;
-                if (valueAxis.IsReversed)
+                if (valueAxis.IsReversed())
                 {
                     height = total <= 0d ? zeroLine - height : zeroLine + height;
                 }

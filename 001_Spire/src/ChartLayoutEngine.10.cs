@@ -93,7 +93,7 @@ internal partial struct ChartLayoutEngine
             int seriesOrder = current.axvf();
             Pen pen = PenFactory.amig(current.axur());
             ArrayList points = new ArrayList();
-            DataPointCollection dataPoints = current.axuv();
+            PointCollection dataPoints = current.axuv();
 
             // The average comes from the series being laid out, not from the current one, and it
             // is divided by pointCount even when points are missing or flagged. For example,

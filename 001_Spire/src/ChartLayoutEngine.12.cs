@@ -65,7 +65,7 @@ internal partial struct ChartLayoutEngine
             return result;
 
         int seriesOrder = series.axvf();
-        DataPointCollection points = series.axuv();
+        PointCollection points = series.axuv();
         ArrayList leaderLines = new ArrayList();
 
         double average = 0d;

@@ -92,7 +92,7 @@ internal partial struct ChartLayoutEngine
 			int seriesIndex = current.axvf();
 			Pen pen = PenFactory.amig(current.axur());
 			ArrayList points = new ArrayList();
-			DataPointCollection dataPoints = current.axuv();
+			PointCollection dataPoints = current.axuv();
 
 			double average = 0d;
 			for (int pointIndex = 0; pointIndex < pointCount; pointIndex++)

@@ -46,7 +46,7 @@ internal partial struct ChartLayoutEngine
 				float offset = seriesPosition * barWidth;
 				float left = categoryWidth * position + gap / 2f + offset;
 				left = chart.GetPlotArea().GetLeft() + left;
-				DataPointCollection points = series.GetDataPoints();
+				PointCollection points = series.GetDataPoints();
 				int pointIndex = position;
 				// A reversed category axis keeps the slot but takes the mirrored data point.
 				if (categoryAxis.IsReversed())
@@ -118,7 +118,7 @@ internal partial struct ChartLayoutEngine
 				int seriesIndex = series.GetIndex();
 				float offset = seriesPosition * barWidth;
 				float left = categoryLeft + offset;
-				DataPointCollection points = series.GetDataPoints();
+				PointCollection points = series.GetDataPoints();
 				int pointIndex = position;
 				if (categoryAxis.IsReversed())
 				{
@@ -182,7 +182,7 @@ internal partial struct ChartLayoutEngine
 			{
 				ChartSeries2 series = (ChartSeries2)seriesList[s];
 				int seriesIndex = series.GetIndex();
-				DataPointCollection points = series.GetDataPoints();
+				PointCollection points = series.GetDataPoints();
 				int pointIndex = position;
 				if (categoryAxis.IsReversed())
 				{
@@ -274,7 +274,7 @@ internal partial struct ChartLayoutEngine
 			{
 				ChartSeries2 series = (ChartSeries2)seriesList[s];
 				int seriesIndex = series.GetIndex();
-				DataPointCollection points = series.GetDataPoints();
+				PointCollection points = series.GetDataPoints();
 				int pointIndex = position;
 				if (categoryAxis.IsReversed())
 				{

@@ -50,7 +50,7 @@ internal partial struct ChartLayoutEngine
                     seriesIndex = seriesList.Count - 1 - seriesIndex;
                 ChartSeries2 series = (ChartSeries2)seriesList[seriesIndex];
                 int order = series.GetIndex();
-                DataPointCollection points = series.GetDataPoints();
+                PointCollection points = series.GetDataPoints();
                 for (int categoryStep = 0; categoryStep < categoryCount; categoryStep++)
                 {
                     int categoryIndex = categoryStep;
@@ -111,7 +111,7 @@ internal partial struct ChartLayoutEngine
                         seriesIndex = seriesList.Count - 1 - seriesIndex;
                     ChartSeries2 series = (ChartSeries2)seriesList[seriesIndex];
                     int order = series.GetIndex();
-                    DataPointCollection points = series.GetDataPoints();
+                    PointCollection points = series.GetDataPoints();
                     int pointIndex = categoryIndex;
                     if (categoryAxis.IsReversed())
                         pointIndex = categoryCount - 1 - categoryIndex;

@@ -85,7 +85,7 @@ internal partial struct ChartLayoutEngine
                 }
                 ChartSeries2 series = (ChartSeries2)seriesList[listIndex];
                 int seriesOrder = series.GetIndex();
-                DataPointCollection points = series.GetDataPoints();
+                PointCollection points = series.GetDataPoints();
                 for (int slot = 0; slot < pointCount; slot += 1)
                 {
                     int position = slot;
@@ -165,7 +165,7 @@ internal partial struct ChartLayoutEngine
                 }
                 ChartSeries2 series = (ChartSeries2)seriesList[listIndex];
                 int seriesOrder = series.GetIndex();
-                DataPointCollection points = series.GetDataPoints();
+                PointCollection points = series.GetDataPoints();
                 for (int slot = 0; slot < pointCount; slot += 1)
                 {
                     int position = slot;

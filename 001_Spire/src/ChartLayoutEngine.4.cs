@@ -74,7 +74,7 @@ internal partial struct ChartLayoutEngine
     /// The segment counter advances only for points that are neither skipped nor null, so segment k
     /// pairs with the k-th drawn data point, not with index i.
     /// </summary>
-    private static void DrawSegments(RenderContext3 context, DataPointCollection dataPoints, PointF[] points, float tension, int startIndex, int endIndex, ArrayList skippedIndices)
+    private static void DrawSegments(RenderContext3 context, PointCollection dataPoints, PointF[] points, float tension, int startIndex, int endIndex, ArrayList skippedIndices)
     {
         int segment = 0;
         int i = startIndex + 1;

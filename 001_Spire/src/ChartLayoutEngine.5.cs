@@ -93,7 +93,7 @@ internal partial struct ChartLayoutEngine
             int currentIndex = current.axvf();
             Pen pen = PenFactory.amig(current.axur());
             ArrayList points = new ArrayList();
-            DataPointCollection dataPoints = current.axuv();
+            PointCollection dataPoints = current.axuv();
             double average = 0d;
 
             // Missing or flagged points are left out of the sum. Only the standard deviation error

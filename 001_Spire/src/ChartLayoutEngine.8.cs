@@ -78,7 +78,7 @@ internal partial struct ChartLayoutEngine
             return new ArrayList();
         }
         int seriesIndex = serie.GetIndex();
-        DataPointCollection points = serie.GetPoints();
+        PointCollection points = serie.GetPoints();
         ArrayList previous = new ArrayList();
         double average = 0.0;
         for (int i = 0; i < points.Count; i++)

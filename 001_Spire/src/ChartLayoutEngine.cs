@@ -74,7 +74,7 @@ internal partial struct ChartLayoutEngine
             return arrayList;
         }
         int seriesIndex = series.GetIndex();
-        DataPointCollection points = series.GetDataPoints();
+        PointCollection points = series.GetDataPoints();
         double average = 0.0;
         int index = 0;
         while (index < points.Count)

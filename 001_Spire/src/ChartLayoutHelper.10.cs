@@ -229,7 +229,7 @@ internal partial class ChartLayoutHelper
             bool firstValue = true;
             for (int index = 0; index < series.Count; index++)
             {
-                DataPointCollection points = ((ChartSeries2)series[index]).axuv();
+                PointCollection points = ((ChartSeries2)series[index]).axuv();
                 for (int pointIndex = 0; pointIndex < points.Count; pointIndex++)
                 {
                     // Points flagged by this test are left out entirely; a missing point, by
@@ -263,7 +263,7 @@ internal partial class ChartLayoutHelper
 
     internal static int ResolveLayoutMode(System.Collections.ArrayList series, ValueAxis axis)
     {
-        DataPointCollection points;
+        PointCollection points;
         int pointIndex;
         DataPoint2 point;
         double value;
@@ -313,7 +313,7 @@ internal partial class ChartLayoutHelper
         min = 2147483647;
         max = -2147483648;
         ChartSeries2 current;
-        DataPointCollection points;
+        PointCollection points;
         double seriesMin;
         double seriesMax;
         bool firstValue;

@@ -108,7 +108,7 @@ internal class ChartLayoutHelper
             bool isPie = IsPieType(series.GetChartType());
 
             // Data points
-            DataPointCollection points = series.GetDataPoints();
+            PointCollection points = series.GetDataPoints();
             for (int pointIndex = 0; pointIndex < points.Count; pointIndex++)
             {
                 DataPoint2 point = points.GetItem(pointIndex);

@@ -25,7 +25,7 @@ internal partial struct ChartLayoutHelper2
         for (int i = 0; i < seriesList.Count; i++)
         {
             ChartSeries3 series = seriesList.GetSeries(i);
-            int key = series.Index;
+            int key = series.Index();
 
             Color color = pieColorMap[key];
 

@@ -281,7 +281,7 @@ internal partial struct ChartRenderer
         double span = centered ? categoryMax - categoryMin + majorUnit : categoryMax - categoryMin;
         double scale = bounds.Width / span;
         ArrayList linePoints = new ArrayList();
-        DataPointCollection dataPoints = series.axuv();
+        PointCollection dataPoints = series.axuv();
         ArrayList points = dataPoints.ahyl();
         for (int index = trend.__n4a44dc15364204a80fe80e90() - 1; index < points.Count; index++)
         {
@@ -529,7 +529,7 @@ internal partial struct ChartRenderer
         double span = centered ? categoryMax - categoryMin + majorUnit : categoryMax - categoryMin;
         double scale = bounds.Height / span;
         ArrayList linePoints = new ArrayList();
-        DataPointCollection dataPoints = series.axuv();
+        PointCollection dataPoints = series.axuv();
         ArrayList points = dataPoints.ahyl();
         for (int index = trend.__n4a44dc15364204a80fe80e90() - 1; index < points.Count; index++)
         {
@@ -685,7 +685,7 @@ internal partial struct ChartRenderer
     {
         min = int.MaxValue;
         max = int.MinValue;
-        DataPointCollection points = series.axuv();
+        PointCollection points = series.axuv();
         bool first = true;
         for (int i = 0; i < points.Count; i++)
         {

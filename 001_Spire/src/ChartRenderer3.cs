@@ -53,7 +53,7 @@ internal struct ChartRenderer3
         // series are sized on a common scale.
         double maxBubbleSize = GetMaxBubbleSize(allSeries);
         int seriesIndex = series.GetIndex();
-        DataPointCollection points = series.GetDataPoints();
+        PointCollection points = series.GetDataPoints();
         // The sums skip empty points but are still divided by the full pointCount, so the averages
         // count empty slots as zero. A pointCount of zero gives NaN here.
         double averageX = 0d;
@@ -431,7 +431,7 @@ internal struct ChartRenderer3
             {
                 continue;
             }
-            DataPointCollection points = series.GetDataPoints();
+            PointCollection points = series.GetDataPoints();
             for (int p = 0; p < points.Count; p++)
             {
                 DataPoint2 point = points.GetPoint(p);
@@ -766,7 +766,7 @@ internal struct ChartRenderer3
         bool hasY = false;
         for (int s = 0; s < seriesList.Count; s++)
         {
-            DataPointCollection points = seriesList.GetSeries(s).GetDataPoints();
+            PointCollection points = seriesList.GetSeries(s).GetDataPoints();
             for (int p = 0; p < pointCount; p++)
             {
                 DataPoint2 point = points.GetPoint(p);

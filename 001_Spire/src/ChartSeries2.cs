@@ -357,7 +357,7 @@ internal partial class ChartSeries2
     internal object axur() => default;
     internal object axus() => default;
     internal object axuu() => default;
-    internal object axuv() => default;
+    internal PointCollection axuv() => points ??= new PointCollection();
     internal object axuw() => default;
     internal object axuy() => default;
     internal object axuz() => default;
@@ -376,7 +376,7 @@ internal partial class ChartSeries2
     internal bool axvs() => _axvs;
     internal object oei() => default;
     internal object oek() => default;
-    internal object oeq() => default;
+    internal PointCollection oeq() => points ??= new PointCollection();
     internal object oes() => default;
     internal object oet() => default;
     internal object oev() => default;

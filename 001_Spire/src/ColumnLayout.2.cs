@@ -131,7 +131,7 @@ internal partial struct ColumnLayout
         layout.GetPageList();
         int seriesIndex = series.GetIndex();
         double total = 0d;
-        DataPointCollection points = series.GetDataPoints();
+        PointCollection points = series.GetDataPoints();
         for (int i = 0; i < points.Count; i++)
         {
             // Magnitudes are summed, so negative values still take a share of the circle.

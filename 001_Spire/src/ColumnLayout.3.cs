@@ -23,7 +23,7 @@ internal partial struct ColumnLayout
         int secondY = mainY;
         layout.GetPageList();
         int seriesIndex = series.GetSeriesIndex();
-        DataPointCollection points = series.GetDataPoints();
+        PointCollection points = series.GetDataPoints();
         int count = points.Count;
 
         int mainCount;

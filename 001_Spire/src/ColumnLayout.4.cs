@@ -19,7 +19,7 @@ internal partial struct ColumnLayout {
         int columnCenterY = centerY;
         layout.GetPageList();
         int seriesIndex = series.SeriesIndex();
-        DataPointCollection points = series.Points();
+        PointCollection points = series.Points();
         int count = points.Count;
         int pieCount;
         int columnCount;

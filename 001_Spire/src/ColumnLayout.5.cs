@@ -43,7 +43,7 @@ internal partial struct ColumnLayout {
 			ChartSeries2 series = (ChartSeries2)seriesList[seriesIndex];
 			series.GetIndex();
 			double total = 0.0;
-			DataPointCollection points = series.GetPoints();
+			PointCollection points = series.GetPoints();
 			for (int valueIndex = 0; valueIndex < points.Count; valueIndex++) {
 				total += Math.Abs(points.GetValueItem(valueIndex).GetValue());
 			}
@@ -119,7 +119,7 @@ internal partial struct ColumnLayout {
 		for (int seriesIndex = 0; seriesIndex < seriesList.Count; seriesIndex++) {
 			ChartSeries2 series = (ChartSeries2)seriesList[seriesIndex];
 			int index = series.GetIndex();
-			DataPointCollection points = series.GetPoints();
+			PointCollection points = series.GetPoints();
 			double angle = startAngle - 90f;
 			double sweep = 0.0;
 			double total = 0.0;
@@ -217,7 +217,7 @@ internal partial struct ColumnLayout {
 			ChartSeries2 series = (ChartSeries2)seriesList[seriesIndex];
 			series.GetIndex();
 			double total = 0.0;
-			DataPointCollection points = series.GetPoints();
+			PointCollection points = series.GetPoints();
 			for (int valueIndex = 0; valueIndex < points.Count; valueIndex++) {
 				total += Math.Abs(points.GetValueItem(valueIndex).GetValue());
 			}
@@ -300,7 +300,7 @@ internal partial struct ColumnLayout {
 		for (int seriesIndex = 0; seriesIndex < seriesList.Count; seriesIndex++) {
 			ChartSeries2 series = (ChartSeries2)seriesList[seriesIndex];
 			int index = series.GetIndex();
-			DataPointCollection points = series.GetPoints();
+			PointCollection points = series.GetPoints();
 			double angle = startAngle - 90f;
 			double sweep = 0.0;
 			double total = 0.0;

@@ -179,7 +179,7 @@ internal partial struct ColumnLayout
 
     private static void ArrangeLabels(ChartSeries2 series, double shift)
     {
-        DataPointCollection points = series.GetDataPoints();
+        PointCollection points = series.GetDataPoints();
         double s = shift * OffsetRatio;
         if (!series.HasDataLabels())
             return;

@@ -19,7 +19,7 @@ internal partial struct ColumnLayout
             return;
         }
         float gap = OffsetScale;
-        DataPointCollection points = series.GetDataPoints();
+        PointCollection points = series.GetDataPoints();
         // Pending holds boxed ints that index into the series' data points, so every element must
         // unbox to int.
         int firstIndex = (int) pending[0];
@@ -314,7 +314,7 @@ internal partial struct ColumnLayout
             return;
         }
         float gap = OffsetScale;
-        DataPointCollection points = series.GetDataPoints();
+        PointCollection points = series.GetDataPoints();
         int firstIndex = (int) pending[0];
         SliceLabel2 firstLabel = points.GetEntry(firstIndex).GetLabel();
         // The first index is removed before CollectChain runs, so it cannot join its own chain

@@ -70,7 +70,7 @@ internal partial struct ColumnLayout
 	private static ArrayList GetRectangleClusters(ChartSeries2 series, RectangleF bounds)
 	{
 		float tolerance = OffsetScale;
-		DataPointCollection points = series.oeq();
+		PointCollection points = series.oeq();
 		ArrayList clusters = new ArrayList();
 		for (int index = 0; index < points.Count; index++)
 		{

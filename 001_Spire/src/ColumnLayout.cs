@@ -53,7 +53,7 @@ internal partial struct ColumnLayout
     {
         int labelMode = A_3.ofb();
         double total = 0.0;
-        DataPointCollection points = A_3.oeq();
+        PointCollection points = A_3.oeq();
         for (int i = 0; i < points.Count; i++)
         {
             total += Math.Abs(points.__n5feceb66ffc86f38d952786c(i).__n3fdba35f04dc8c462986c992());

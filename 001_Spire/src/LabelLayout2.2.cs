@@ -77,7 +77,7 @@ internal partial struct LabelLayout2
             return new ArrayList();
 
         int seriesIndex = series.GetIndex();
-        DataPointCollection points = series.GetPoints();
+        PointCollection points = series.GetPoints();
         ArrayList previousConnector = new ArrayList();
 
         for (int pointIndex = 0; pointIndex < points.Count; pointIndex++)

@@ -80,7 +80,7 @@ internal partial struct LabelLayout2
         }
 
         int seriesIndex = series.GetIndex();
-        DataPointCollection points = series.GetDataPoints();
+        PointCollection points = series.GetDataPoints();
         ArrayList connectors = new ArrayList();
 
         for (int pointIndex = 0; pointIndex < points.Count; pointIndex++)

@@ -44,7 +44,7 @@ internal partial struct LabelLayout2 {
                 // This is subtracted before the empty-point check, so a missing point keeps its
                 // place and later series do not shift.
                 position -= barSize;
-                DataPointCollection points = series.GetPoints();
+                PointCollection points = series.GetPoints();
                 int pointIndex = category;
                 if (categoryAxis.IsLooping()) {
                     // With IsLooping set on the category axis, points are read from the far end:
@@ -112,7 +112,7 @@ internal partial struct LabelLayout2 {
                 // axis and not across the category axis.
                 float position = slotSize * category + gap / 2f;
                 position = layout.GetPageOneHost().GetBottom() - position;
-                DataPointCollection points = series.GetPoints();
+                PointCollection points = series.GetPoints();
                 int pointIndex = category;
                 if (categoryAxis.IsLooping()) {
                     pointIndex = categoryCount - 1 - pointIndex;
@@ -192,7 +192,7 @@ internal partial struct LabelLayout2 {
             for (int seriesPosition = 0; seriesPosition < seriesList.Count; seriesPosition++) {
                 ChartSeries2 series = (ChartSeries2)seriesList[seriesPosition];
                 int seriesIndex = series.GetIndex();
-                DataPointCollection points = series.GetPoints();
+                PointCollection points = series.GetPoints();
                 int pointIndex = category;
                 if (categoryAxis.IsLooping()) {
                     pointIndex = categoryCount - 1 - pointIndex;
@@ -264,7 +264,7 @@ internal partial struct LabelLayout2 {
                 int seriesIndex = series.GetIndex();
                 float position = slotSize * category + gap / 2f;
                 position = layout.GetPageOneHost().GetBottom() - position;
-                DataPointCollection points = series.GetPoints();
+                PointCollection points = series.GetPoints();
                 int pointIndex = category;
                 if (categoryAxis.IsLooping()) {
                     pointIndex = categoryCount - 1 - pointIndex;

@@ -42,7 +42,7 @@ internal partial struct LabelLayout2
             {
                 ChartSeries2 series = (ChartSeries2)seriesList[seriesIndex];
                 int seriesKey = series.ofb();
-                DataPointCollection points = series.oeq();
+                PointCollection points = series.oeq();
                 int pointIndex = period;
                 // When the period axis loops, periods are read from the last data point backwards:
                 // with five periods, period 1 reads point 3.

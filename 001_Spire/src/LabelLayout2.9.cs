@@ -75,7 +75,7 @@ internal partial struct LabelLayout2
         }
 
         int seriesIndex = series.GetIndex();
-        DataPointCollection points = series.GetDataPoints();
+        PointCollection points = series.GetDataPoints();
         for (int pointIndex = 0; pointIndex < points.Count; pointIndex++)
         {
             AnimationSequence2 point = points.GetEntry(pointIndex);

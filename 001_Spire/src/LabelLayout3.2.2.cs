@@ -36,14 +36,14 @@ internal partial struct LabelLayout3
 			seriesCount = seriesList.CountByKind(ArrowType2.Secondary);
 			categories = ListHelper.ToCategoryList((IList)chartData.SeriesList().GetLinks(), series.Presentation().UseDate1904());
 		}
-		double max = valueAxis.IsLogarithmic() ? GeometryHelper.ComputeLog10(valueAxis.MaxValue()) : valueAxis.MaxValue();
-		double min = valueAxis.IsLogarithmic() ? GeometryHelper.ComputeLog10(valueAxis.MinValue()) : valueAxis.MinValue();
+		double max = valueAxis.IsLogarithmic() ? GeometryHelper.ComputeLog10(valueAxis.MaxValue) : valueAxis.MaxValue;
+		double min = valueAxis.IsLogarithmic() ? GeometryHelper.ComputeLog10(valueAxis.MinValue) : valueAxis.MinValue;
 		crossValue = valueAxis.IsLogarithmic() ? GeometryHelper.ComputeLog10(crossValue) : crossValue;
 		ArrayList result = new ArrayList();
 		int categoryCount = categories.Count;
 		CropMode baseUnit = categoryAxis.BaseUnit();
-		int minDate = (int)categoryAxis.MinValue();
-		int maxDate = (int)categoryAxis.MaxValue();
+		int minDate = (int)categoryAxis.MinValue;
+		int maxDate = (int)categoryAxis.MaxValue;
 		int slotCount = 0;
 		// Between-tick or bar layouts give each date its own slot, so the span counts both ends;
 		// otherwise columns sit on tick marks and the span alone sets the slot count.

@@ -205,7 +205,7 @@ internal partial struct LabelLayout3
             case LayoutMode.Inside:
                 drawRight = !mirrored;
                 drawLeft = mirrored;
-                if (crossAxis.IsVisible)
+                if (crossAxis.IsVisible())
                 {
                     drawRight = mirrored;
                     drawLeft = !mirrored;
@@ -218,7 +218,7 @@ internal partial struct LabelLayout3
             case LayoutMode.Outside:
                 drawLeft = !mirrored;
                 drawRight = mirrored;
-                if (crossAxis.IsVisible)
+                if (crossAxis.IsVisible())
                 {
                     drawRight = !mirrored;
                     drawLeft = mirrored;
@@ -263,7 +263,7 @@ internal partial struct LabelLayout3
             case LayoutMode.Inside:
                 drawRight = !mirrored;
                 drawLeft = mirrored;
-                if (crossAxis.IsVisible)
+                if (crossAxis.IsVisible())
                 {
                     drawRight = mirrored;
                     drawLeft = !mirrored;
@@ -276,7 +276,7 @@ internal partial struct LabelLayout3
             case LayoutMode.Outside:
                 drawLeft = !mirrored;
                 drawRight = mirrored;
-                if (crossAxis.IsVisible)
+                if (crossAxis.IsVisible())
                 {
                     drawRight = !mirrored;
                     drawLeft = mirrored;

@@ -41,13 +41,13 @@ private static ArrayList BuildLayout(RenderContext context, ChartSeries2 series,
     {
       // Y of the zero line: the axis maximum's share of the span, measured from the bottom when
       // reversed and from the top otherwise.
-      baseY=bounds.Bottom-(float)valueAxis.MaxValue()/(float)(valueAxis.MaxValue()-
-       valueAxis.MinValue())*bounds.Height;
+      baseY=bounds.Bottom-(float)valueAxis.MaxValue/(float)(valueAxis.MaxValue-
+       valueAxis.MinValue)*bounds.Height;
     }
     else
     {
-      baseY=bounds.Y+(float)valueAxis.MaxValue()/(float)(valueAxis.MaxValue()-
-       valueAxis.MinValue())*bounds.Height;
+      baseY=bounds.Y+(float)valueAxis.MaxValue/(float)(valueAxis.MaxValue-
+       valueAxis.MinValue)*bounds.Height;
     }
     bool showDropLines=series.Loop();
     ShapeFormat2 dropLineFormat=series.Start();
@@ -56,8 +56,8 @@ private static ArrayList BuildLayout(RenderContext context, ChartSeries2 series,
     BorderStyle3 downBarFormat=series.Background();
     int categoryCount=categories.Count;
     CropMode baseUnit=categoryAxis.BaseUnit();
-    int minCategory=(int)categoryAxis.MinValue(),maxCategory=(int)
-     categoryAxis.MaxValue();
+    int minCategory=(int)categoryAxis.MinValue,maxCategory=(int)
+     categoryAxis.MaxValue;
     int slotCount;
     // When the axis crosses between categories each category gets its own slot, so the count
     // includes both ends; otherwise points sit on slot edges and the count is the span, kept at
@@ -159,7 +159,7 @@ private static ArrayList BuildLayout(RenderContext context, ChartSeries2 series,
         // Pixel height of the stacked value as a fraction of the axis span, e.g. a value of 30 on
         // an axis from 0 to 120 in a 240-pixel plot gives 60 pixels.
         float pointY=(float)Math.Abs(stackedValue)/
-         (float)(valueAxis.MaxValue()-valueAxis.MinValue())*bounds.Height;
+         (float)(valueAxis.MaxValue-valueAxis.MinValue)*bounds.Height;
         ValueSeries errorBars=series.Path();
         PointF errorPoint=new PointF(pointX,baseY);
         double plusValue=0d;
@@ -217,8 +217,8 @@ private static ArrayList BuildLayout(RenderContext context, ChartSeries2 series,
             plusValue=errorBars.Value()*Math.Abs(pointValue)/100d;
             minusValue=plusValue;
           }
-          plusLength=(float)plusValue/(float)(valueAxis.MaxValue()-valueAxis.MinValue())*bounds.Height;
-          minusLength=(float)minusValue/(float)(valueAxis.MaxValue()-valueAxis.MinValue())*bounds.Height;
+          plusLength=(float)plusValue/(float)(valueAxis.MaxValue-valueAxis.MinValue)*bounds.Height;
+          minusLength=(float)minusValue/(float)(valueAxis.MaxValue-valueAxis.MinValue)*bounds.Height;
           // The error bar is anchored at the stacked height on the same side of the zero line as
           // the point's sign.
           if(valueAxis.IsReversed())

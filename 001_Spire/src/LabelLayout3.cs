@@ -42,9 +42,9 @@ internal partial struct LabelLayout3
         }
 
         double scale = 0d;
-        bool isDateAxis = axis.Position() == AxisPosition.Date && categoryLike;
+        bool isDateAxis = axis.Position == AxisPosition.Date && categoryLike;
         bool logarithmic = axis.IsLogarithmic();
-        double max = logarithmic ? MathUtil.Log10(axis.MaxValue()) : axis.MaxValue();
+        double max = logarithmic ? MathUtil.Log10(axis.MaxValue) : axis.MaxValue;
         double majorUnit = logarithmic ? MathUtil.Log10(axis.MajorUnit()) : axis.MajorUnit();
         // Only non-scatter category or date axes step by whole category positions; scatter and
         // value axes map the numeric range linearly onto the length.
@@ -54,8 +54,8 @@ internal partial struct LabelLayout3
         double upper;
         if (steppedByCount)
         {
-            upper = (int)axis.MaxValue();
-            lower = (int)axis.MinValue();
+            upper = (int)axis.MaxValue;
+            lower = (int)axis.MinValue;
             int count;
             // When categories sit between tick marks, or bars are drawn, one extra slot is added
             // and max moves one unit further so a line also closes the last slot.
@@ -95,8 +95,8 @@ internal partial struct LabelLayout3
         }
         else
         {
-            upper = logarithmic ? MathUtil.Log10(axis.MaxValue()) : axis.MaxValue();
-            lower = logarithmic ? MathUtil.Log10(axis.MinValue()) : axis.MinValue();
+            upper = logarithmic ? MathUtil.Log10(axis.MaxValue) : axis.MaxValue;
+            lower = logarithmic ? MathUtil.Log10(axis.MinValue) : axis.MinValue;
             // Pixels per axis unit; on a logarithmic axis the unit is one power of ten because
             // both ends are already in log form.
             scale = length / (upper - lower);
@@ -149,7 +149,7 @@ internal partial struct LabelLayout3
 
         if (!logarithmic)
         {
-            double minorUnit = axis.MinorUnit();
+            double minorUnit = axis.MinorUnit;
             if (!axis.MinorGridLines().IsVisible() || !(minorUnit > 0d))
             {
                 return;
@@ -213,7 +213,7 @@ internal partial struct LabelLayout3
         }
         else
         {
-            double logBase = axis.MinorUnit();
+            double logBase = axis.MinorUnit;
             int exponent = MathUtil.Normalize(logBase);
             double decadeStep = MathUtil.Log10(logBase);
             if (!axis.MinorGridLines().IsVisible() || !(logBase > 0d))

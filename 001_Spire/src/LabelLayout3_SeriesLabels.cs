@@ -41,8 +41,8 @@ internal partial struct LabelLayout3
 		float gapRatio = series.Duration() / 100f;
 		// On a logarithmic axis max, min and the crossing value are all moved into log10 space so
 		// the offset ratio stays linear; point values are not converted.
-		double max = valueAxis.IsLogarithmic() ? GeometryHelper.ComputeLog10(valueAxis.MaxValue()) : valueAxis.MaxValue();
-		double min = valueAxis.IsLogarithmic() ? GeometryHelper.ComputeLog10(valueAxis.MinValue()) : valueAxis.MinValue();
+		double max = valueAxis.IsLogarithmic() ? GeometryHelper.ComputeLog10(valueAxis.MaxValue) : valueAxis.MaxValue;
+		double min = valueAxis.IsLogarithmic() ? GeometryHelper.ComputeLog10(valueAxis.MinValue) : valueAxis.MinValue;
 		crossValue = valueAxis.IsLogarithmic() ? GeometryHelper.ComputeLog10(crossValue) : crossValue;
 		bool showDropLines = series.Loop();
 		ShapeFormat2 dropLineFormat = series.Start();

@@ -16,7 +16,7 @@ internal partial struct LayoutEngine {
             return;
         }
 
-        bool horizontalAxis = axis.Position() == AxisDirection.Bottom || axis.Position() == AxisDirection.Top;
+        bool horizontalAxis = axis.Position == AxisDirection.Bottom || axis.Position == AxisDirection.Top;
         // Lines run parallel to the opposite axis: a horizontal axis gets vertical lines unless
         // orientation is swapped, and a vertical axis gets horizontal ones unless swapped.
         bool horizontalLines = swapOrientation == horizontalAxis;
@@ -107,7 +107,7 @@ internal partial struct LayoutEngine {
 
         // minor gridlines
         if (logScale) {
-            double minorUnit = axis.MinorUnit();
+            double minorUnit = axis.MinorUnit;
             int magnitude = GeometryHelper.GetMagnitude(minorUnit);
             double minorStep = GeometryHelper.ComputeLog10(minorUnit);
             if (axis.MinorGridLines().IsVisible() && minorUnit > 0d) {
@@ -131,7 +131,7 @@ internal partial struct LayoutEngine {
                 }
             }
         } else {
-            double minorUnit = axis.MinorUnit();
+            double minorUnit = axis.MinorUnit;
             if (axis.MinorGridLines().IsVisible() && minorUnit > 0d) {
                 int majorSpan = 0;
                 if (dateAxis) {

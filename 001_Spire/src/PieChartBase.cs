@@ -13,7 +13,7 @@ internal class PieChartBase : IDisposable
     protected float Spacing;
     protected float StartAngle;
     protected Slice[] Slices;
-    protected DataPointCollection Series;
+    protected PointCollection Series;
     protected string[] Labels;
     protected Font Font;
     protected ShadowStyle Shadow;
@@ -80,7 +80,7 @@ internal class PieChartBase : IDisposable
     
     public PieChartBase(float x, float y, float width, float height, 
                    double[] values, Color[] palette, float spacing, string[] labels, 
-                   DataPointCollection series) : 
+                   PointCollection series) : 
             this(x, y, width, height, values, palette, spacing, labels)
     {
         this.Series = series;
@@ -136,12 +136,12 @@ internal class PieChartBase : IDisposable
         this.Values = values;
     }
     
-    public DataPointCollection GetSeries()
+    public PointCollection GetSeries()
     {
         return this.Series;
     }
     
-    public void SetSeries(DataPointCollection series)
+    public void SetSeries(PointCollection series)
     {
         this.Series = series;
     }
@@ -295,7 +295,7 @@ internal class PieChartBase : IDisposable
     
     internal void LoadFromModel(ChartSeries2 model)
     {
-        DataPointCollection points = model.oeq();
+        PointCollection points = model.oeq();
         int angle = model.oei().__n785f3ec7eb32f30b90cd0fcf();
         // 90 is subtracted from the model's angle. A model angle of 0 therefore starts the pie at
         // 270° in GDI+ terms, where angles run clockwise from the x axis.

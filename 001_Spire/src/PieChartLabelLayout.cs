@@ -62,7 +62,7 @@ internal struct PieChartLabelLayout
     internal static void LayoutChartLabels(RenderContext3 context, ChartModel2 chart)
     {
         ChartSeries2 series = (ChartSeries2)chart.cxl().atjl()[0];
-        DataPointCollection points = series.axuv();
+        PointCollection points = series.axuv();
         Color[] colors = new Color[points.Count];
         for (int index = 0; index < points.Count; index++)
         {
@@ -190,7 +190,7 @@ internal struct PieChartLabelLayout
     internal static Rectangle ArrangeLabelsWithinBounds(RenderContext3 context, ChartSeries2 series, Rectangle bounds, double[] values, Color[] colors, string[] labels)
     {
         ChartModel2 chart = series.axun();
-        DataPointCollection points = series.axuv();
+        PointCollection points = series.axuv();
         ChartLabelLayout2 labelLayout = new ChartLabelLayout2((float)bounds.X, (float)bounds.Y, (float)bounds.Width, (float)bounds.Height, values, colors, chart.cxz(), labels, points);
         labelLayout.avny(series);
         Rectangle result = default(Rectangle);

@@ -396,7 +396,7 @@ internal partial struct PieChartRenderer
         chart.ResetLayout();
         int labelPosition = series.GetLabelPosition();
         double total = 0d;
-        DataPointCollection points = series.GetPoints();
+        PointCollection points = series.GetPoints();
         int r = 0;
         while (r < points.Count)
         {

@@ -19,7 +19,7 @@ internal partial struct PieChartRenderer {
 		int secondaryY = bounds.Y + bounds.Height / 2;
 		chart.GetTextFormat();
 		int seriesIndex = series.GetIndex();
-		DataPointCollection points = series.GetDataPoints();
+		PointCollection points = series.GetDataPoints();
 		int pointCount = points.Count;
 		int primaryCount = 0;
 		int secondaryCount = 0;

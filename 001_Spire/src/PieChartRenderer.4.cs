@@ -40,7 +40,7 @@ internal partial struct PieChartRenderer
             return;
         }
         float gap = Gap;
-        DataPointCollection points = series.axuv();
+        PointCollection points = series.axuv();
         int index = (int) indexes[0];
         BoundsHolder slide = points.ahyk(index).ajuf();
         // Removing here, and again in CollectRowMates, keeps each index from being laid out twice

@@ -133,7 +133,7 @@ internal partial struct PieChartRenderer
 	{
 		int seriesIndex = series.GetIndex();
 		double num = 0.0;
-		DataPointCollection data = series.GetDataPoints();
+		PointCollection data = series.GetDataPoints();
 		for (int i = 0; i < data.Count; i++)
 		{
 			// The total uses absolute values, so negative points take up a slice by their

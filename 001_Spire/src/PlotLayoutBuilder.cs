@@ -49,7 +49,7 @@ internal struct PlotLayoutBuilder
 		ArrayList pointLists = new ArrayList();
 		Pen pen = PenFactory.amig(series.axur());
 		ArrayList points = new ArrayList();
-		DataPointCollection dataPoints = series.axuv();
+		PointCollection dataPoints = series.axuv();
 		double averageX = 0.0;
 		double averageY = 0.0;
 		// The averages feed the standard deviation bars. Points that are null or fail the first

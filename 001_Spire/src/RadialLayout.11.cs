@@ -90,7 +90,7 @@ internal partial struct RadialLayout
             int currentIndex = entries.IndexOfSelected(current, arrowType, symbolTags);
             int seriesId = current.ofb();
             System.Collections.ArrayList points = new System.Collections.ArrayList();
-            DataPointCollection dataPoints = current.oeq();
+            PointCollection dataPoints = current.oeq();
 
             for (int pointIndex = 0; pointIndex < pointCount; pointIndex++)
             {

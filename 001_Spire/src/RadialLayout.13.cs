@@ -59,7 +59,7 @@ internal partial struct RadialLayout
                 float offset = order * barWidth;
                 float left = categoryWidth * position + spacing / 2f + offset;
                 left = layout.GetPageOneHost().GetLeft() + left;
-                DataPointCollection points = current.GetDataPoints();
+                PointCollection points = current.GetDataPoints();
 
                 int pointIndex = position;
                 // A reversed category axis reads points from the far end, so the visual slot and
@@ -164,7 +164,7 @@ internal partial struct RadialLayout
                 int index = current.GetIndex();
                 float offset = order * barWidth;
                 float left = categoryLeft + offset;
-                DataPointCollection points = current.GetDataPoints();
+                PointCollection points = current.GetDataPoints();
 
                 int pointIndex = position;
                 if (categoryAxis.IsLooping())
@@ -272,7 +272,7 @@ internal partial struct RadialLayout
             {
                 ChartSeries2 current = (ChartSeries2)series[seriesIndex];
                 int index = current.GetIndex();
-                DataPointCollection points = current.GetDataPoints();
+                PointCollection points = current.GetDataPoints();
 
                 int pointIndex = position;
                 if (categoryAxis.IsLooping())
@@ -413,7 +413,7 @@ internal partial struct RadialLayout
             {
                 ChartSeries2 current = (ChartSeries2)series[seriesIndex];
                 int index = current.GetIndex();
-                DataPointCollection points = current.GetDataPoints();
+                PointCollection points = current.GetDataPoints();
 
                 int pointIndex = position;
                 if (categoryAxis.IsLooping())

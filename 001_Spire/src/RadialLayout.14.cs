@@ -52,7 +52,7 @@ internal partial struct RadialLayout
 			{
 				ChartSeries2 current = (ChartSeries2)series[seriesPos];
 				int seriesIndex = current.SeriesIndex();
-				DataPointCollection points = current.DataPoints();
+				PointCollection points = current.DataPoints();
 				int pointIndex = position;
 				// A reversed category axis reads data points from the far end, independent of the
 				// layout position chosen above.
@@ -181,7 +181,7 @@ internal partial struct RadialLayout
 			{
 				ChartSeries2 current = (ChartSeries2)series[seriesPos];
 				int seriesIndex = current.SeriesIndex();
-				DataPointCollection points = current.DataPoints();
+				PointCollection points = current.DataPoints();
 				int pointIndex = position;
 				if (categoryAxis.IsLooping())
 				{
@@ -298,7 +298,7 @@ internal partial struct RadialLayout
 
 				ChartSeries2 current = (ChartSeries2)series[listIndex];
 				int seriesIndex = current.SeriesIndex();
-				DataPointCollection points = current.DataPoints();
+				PointCollection points = current.DataPoints();
 
 				for (int group = 0; group < groupCount; group++)
 				{
@@ -380,7 +380,7 @@ internal partial struct RadialLayout
 					int seriesIndex = current.SeriesIndex();
 					float left = groupWidth * position + gap / 2f;
 					left = layout.GetPageOneHost().PlotLeft() + left;
-					DataPointCollection points = current.DataPoints();
+					PointCollection points = current.DataPoints();
 					int pointIndex = position;
 					if (categoryAxis.IsLooping())
 					{

@@ -54,7 +54,7 @@ internal partial struct RadialLayout
                 }
                 ChartSeries2 series = (ChartSeries2)sortedSeries[seriesIndex];
                 int seriesNumber = series.GetIndex();
-                DataPointCollection points = series.GetPoints();
+                PointCollection points = series.GetPoints();
 
                 // Category order flips only for rotations from 180 up to 270, within this branch.
                 for (int labelStep = 0; labelStep < labelCount; labelStep++)
@@ -143,7 +143,7 @@ internal partial struct RadialLayout
                     }
                     ChartSeries2 series = (ChartSeries2)sortedSeries[seriesIndex];
                     int seriesNumber = series.GetIndex();
-                    DataPointCollection points = series.GetPoints();
+                    PointCollection points = series.GetPoints();
 
                     int pointIndex = labelIndex;
                     if (categoryAxis.IsLooping())

@@ -74,7 +74,7 @@ internal partial struct RadialLayout
 
                 ChartSeries2 chartSeries = (ChartSeries2)series[ seriesPos ];
                 int seriesIndex = chartSeries.GetIndex();
-                DataPointCollection points = chartSeries.GetPoints();
+                PointCollection points = chartSeries.GetPoints();
 
                 for ( int j = 0; j < categoryCount; j++ )
                 {
@@ -136,7 +136,7 @@ internal partial struct RadialLayout
 
                 ChartSeries2 chartSeries = (ChartSeries2)series[ seriesPos ];
                 int seriesIndex = chartSeries.GetIndex();
-                DataPointCollection points = chartSeries.GetPoints();
+                PointCollection points = chartSeries.GetPoints();
 
                 for ( int j = 0; j < categoryCount; j++ )
                 {

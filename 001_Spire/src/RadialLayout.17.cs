@@ -69,7 +69,7 @@ internal partial struct RadialLayout
 
             ChartSeries2 series = (ChartSeries2)seriesList[seriesIndex];
             int seriesId = series.ofb();
-            DataPointCollection points = series.oeq();
+            PointCollection points = series.oeq();
 
             for (int categoryPass = 0; categoryPass < categoryCount; categoryPass++)
             {

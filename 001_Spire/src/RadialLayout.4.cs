@@ -163,7 +163,7 @@ internal partial struct RadialLayout
 			seriesList.IndexOfSelected(series, kind, tags);
 			int seriesIndex = series.GetIndex();
 			ArrayList points = new ArrayList();
-			DataPointCollection values = series.GetPoints();
+			PointCollection values = series.GetPoints();
 
 			for (int p = 0; p < maxCountOfCategories; p++)
 			{

@@ -89,7 +89,7 @@ internal static System.Collections.ArrayList BuildRows(
         int position = entries.IndexOfSelected(current, direction, kinds);
         int seriesIndex = current.GetIndex();
         ArrayList points = new ArrayList();
-        DataPointCollection dataPoints = current.GetDataPoints();
+        PointCollection dataPoints = current.GetDataPoints();
 
         for (int pointIndex = 0; pointIndex < pointCount; pointIndex++)
         {

@@ -80,7 +80,7 @@ internal partial struct RadialLayout
         }
 
         int seriesId = series.ofb();
-        DataPointCollection points = series.oeq();
+        PointCollection points = series.oeq();
         ArrayList previous = new ArrayList();
 
         for (int pointIndex = 0; pointIndex < points.Count; pointIndex++)

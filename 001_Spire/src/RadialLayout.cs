@@ -75,7 +75,7 @@ internal partial struct RadialLayout
         }
 
         int seriesNumber = series.ofb();
-        DataPointCollection points = series.oeq();
+        PointCollection points = series.oeq();
         for (int index = 0; index < points.Count; index++)
         {
             AnimationSequence2 point = points.GetEntry(index);

@@ -28,11 +28,11 @@ internal struct RadialLayout2
         // On a logarithmic axis both limits are taken as log10, so the scale runs between
         // exponents, not raw values.
         double maxValue = valueRange.IsLogarithmic()
-            ? GeometryHelper.ComputeLog10(valueRange.MaxValue())
-            : valueRange.MaxValue();
+            ? GeometryHelper.ComputeLog10(valueRange.MaxValue)
+            : valueRange.MaxValue;
         double minValue = valueRange.IsLogarithmic()
-            ? GeometryHelper.ComputeLog10(valueRange.MinValue())
-            : valueRange.MinValue();
+            ? GeometryHelper.ComputeLog10(valueRange.MinValue)
+            : valueRange.MinValue;
 
         ArrayList labels = new ArrayList();
         double centerX = bounds.X + bounds.Width / 2d;

@@ -31,7 +31,7 @@ internal partial struct SeriesPointBuilder
 		ArrayList labelPoints = new ArrayList();
 		double scaleX = bounds.Width / (maxX - minX);
 		ArrayList points = new ArrayList();
-		DataPointCollection dataPoints = series.GetDataPoints();
+		PointCollection dataPoints = series.GetDataPoints();
 		for (int index = 0; index < count; index++)
 		{
 			AnimationSequence2 entry = dataPoints.GetEntry(index);

@@ -210,7 +210,7 @@ internal partial struct ShapeLayoutHelper
 		for (int i = 0; i < entries.Count; i++)
 		{
 			ChartSeries2 series = entries.GetSegment(i);
-			DataPointCollection points = series.GetDataPoints();
+			PointCollection points = series.GetDataPoints();
 			if (index < points.Count - 1)
 			{
 				points.RemoveAt(index);
@@ -224,7 +224,7 @@ internal partial struct ShapeLayoutHelper
 		for (int pageIndex = 0; pageIndex < pages.Count; pageIndex++)
 		{
 			ChartSeries2 series = pages.GetSegment(pageIndex);
-			DataPointCollection points = series.GetDataPoints();
+			PointCollection points = series.GetDataPoints();
 			int position = 0;
 			int pointIndex = 0;
 			while (pointIndex < points.Count)
@@ -246,7 +246,7 @@ internal partial struct ShapeLayoutHelper
 		}
 	}
 
-	private static void AddAxisLabel(AnimationEffect6 effect, ArrayList labels, EntryCollection2 entries, ref int index, DataPointCollection points, int position)
+	private static void AddAxisLabel(AnimationEffect6 effect, ArrayList labels, EntryCollection2 entries, ref int index, PointCollection points, int position)
 	{
 		PrintLayout layout = effect.Slide();
 		if (!effect.IsPathDirty())

@@ -158,7 +158,7 @@ internal partial struct ColumnLayout
 	{
 		int seriesIndex = series.GetSeriesIndex();
 		double total = 0d;
-		DataPointCollection points = series.GetDataPoints();
+		PointCollection points = series.GetDataPoints();
 		for (int i = 0; i < points.Count; i++)
 		{
 			// Slices are weighed by absolute value, so negative values still take a share of the

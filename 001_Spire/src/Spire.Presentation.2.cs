@@ -65,7 +65,7 @@ internal partial struct ChartLayoutEngine
 			}
 			ChartSeries2 series = (ChartSeries2)seriesList[seriesPosition];
 			int seriesIndex = series.GetIndex();
-			DataPointCollection points = series.GetPoints();
+			PointCollection points = series.GetPoints();
 			for (int step = 0; step < categoryTotal; step++)
 			{
 				int categoryPosition = reverseCategories ? categoryTotal - 1 - step : step;
