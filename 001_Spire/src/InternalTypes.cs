@@ -587,22 +587,6 @@ internal enum CompressionKind : int
 }
 
 /// <summary>
-/// The line width is an int, so any fractional width is lost.
-/// </summary>
-internal interface ShapeBase2
-{
-    IColorFill GetFill();
-
-    IFormatSettings GetStrokeSurface();
-
-    int GetLineWidth();
-
-    void SetLineWidth(int value);
-
-    ShapeKind3 GetShapeKind();
-}
-
-/// <summary>
 /// Every value is a multiple of 16, so each code occupies only the high four bits of a byte and
 /// leaves the low four bits free.
 /// </summary>
@@ -841,21 +825,6 @@ internal enum BitKind : sbyte
 {
     Zero = 0,
     One = 1,
-}
-
-/// <summary>
-/// Angle has no setter, so implementers derive it or fix it elsewhere; it cannot be assigned
-/// through this contract.
-/// </summary>
-internal interface GradientStyleBase
-{
-    GradientKind Kind { get; set; }
-
-    float Angle { get; }
-
-    IWeightedTint Stops { get; }
-
-    SixPhase Phase { get; set; }
 }
 
 /// <summary>
