@@ -175,6 +175,10 @@ internal enum FillKind3 : int
 	Solid = 1,
 	Gradient = 2,
 	Pattern = 3,
+	// The tick-mark kinds the chart renderer compares against.
+	Cross = 4,
+	Inside = 5,
+	Outside = 6,
 }
 
 /// <summary>

@@ -377,6 +377,32 @@ internal enum LabelPosition : int {
     Position0 = 0,
     Position1 = 1,
     Position2 = 2,
+    // The names the chart renderer's files use: axis kinds, tick-label and data-label positions.
+    Date = 3,
+    TimeScale = 4,
+    MultiLevel = 5,
+    Low = 6,
+    High = 7,
+    NextTo = 8,
+    None = 9,
+    Center = 10,
+    CENTER = Center,
+    InsideEnd = 11,
+    INSIDE_END = InsideEnd,
+    InsideBase = 12,
+    INSIDE_BASE = InsideBase,
+    OutsideEnd = 13,
+    Outside = 14,
+    BestFit = 15,
+    Left = 16,
+    Bottom = 17,
+    Above = 18,
+    Vertical = 19,
+    Maximum = 20,
+    Custom = 21,
+    BetweenTickMarks = 22,
+    Auto = 23,
+    ajvs = 24,
 }
 
 internal enum LayoutSpacing : int {
@@ -614,6 +640,12 @@ internal enum RetryPolicy2 : int {
 internal enum AxisGroup : int {
     Group1 = 1,
     Group2 = 2,
+    // The chart renderer names the two groups Primary and Secondary (some files primaryAxis and secondaryAxis).
+    Primary = Group1,
+    Secondary = Group2,
+    primaryAxis = Group1,
+    secondaryAxis = Group2,
+    Horizontal = 3,
 }
 
 /// <summary>

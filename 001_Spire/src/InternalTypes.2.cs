@@ -728,7 +728,14 @@ internal enum PairedIndex
 {
     Index1 = 1,
     Index2 = 2,
-    Index3 = 3
+    Index3 = 3,
+    // The chart renderer's date-axis time units.
+    Days = Index1,
+    Months = Index2,
+    Years = Index3,
+    Day = Days,
+    Month = Months,
+    Year = Years
 }
 
 internal enum SixKind
