@@ -34,6 +34,7 @@ internal partial class ChartBuilder
     private System.Collections.ArrayList _avls = new System.Collections.ArrayList();
     private System.Collections.ArrayList[] _avlu;
     private System.Collections.ArrayList _avlv = new System.Collections.ArrayList();
+    private ChartSeries2 _avlw;
     private System.Collections.ArrayList _avlx = new System.Collections.ArrayList();
     private System.Collections.ArrayList _avly = new System.Collections.ArrayList();
     private System.Collections.IList _avlz;
@@ -85,9 +86,9 @@ internal partial class ChartBuilder
     internal ChartSeries2 GetSeriesAt(int a0) => (ChartSeries2)items[a0];
     internal ChartSeries2 GetSeriesAt(int a0, AxisGroup a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => default;
     internal System.Collections.IList GetSeriesByGroup(ChartGrouping a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a1) => default;
-    internal object GetSeriesByIndex(int a0) => default;
+    internal ChartSeries2 GetSeriesByIndex(int a0) => (ChartSeries2)items[a0];
     internal System.Collections.IList GetSeriesByType(ChartGrouping a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a1) => default;
-    internal object GetSeriesCount(object a0, object a1) => default;
+    internal int GetSeriesCount(AxisGroup a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart a1) => default;
     internal ChartSeries2 GetSeriesFormat(ChartGrouping a0) => default;
     internal int GetSeriesIndex(ChartSeries2 a0, ChartGrouping a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => default;
     internal System.Collections.IList GetSeriesList() => items;
@@ -134,13 +135,13 @@ internal partial class ChartBuilder
     internal ChartSeries2 avlr(AxisGroup a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a1) => default;
     internal ChartSeries2 avlr(ChartSeries2 a0, AxisGroup a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => default;
     internal System.Collections.ArrayList avls() => _avls;
-    internal object avlt(object a0, object a1) => default;
+    internal int avlt(AxisGroup a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart a1) => default;
     internal System.Collections.ArrayList[] avlu() => _avlu;
     internal System.Collections.ArrayList avlv() => _avlv;
-    internal object avlw() => default;
-    internal object avlw(int a0) => default;
-    internal object avlw(ChartGrouping a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a1) => default;
-    internal object avlw(ChartSeries2 a0, ChartGrouping a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => default;
+    internal ChartSeries2 avlw() => _avlw;
+    internal ChartSeries2 avlw(int a0) => (ChartSeries2)items[a0];
+    internal ChartSeries2 avlw(ChartGrouping a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a1) => default;
+    internal ChartSeries2 avlw(ChartSeries2 a0, ChartGrouping a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => default;
     internal System.Collections.ArrayList avlx() => _avlx;
     internal System.Collections.ArrayList avly() => _avly;
     internal System.Collections.ArrayList avly(ChartGrouping a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart a1) => default;

@@ -4,6 +4,7 @@
 internal partial class ChartModel2
 {
     private ChartBuilder series;
+    private PlotArea plotArea;
     private ValueAxis _axis;
     private ValueAxis _categoryAxis;
     private bool _centersLabels;
@@ -17,6 +18,7 @@ internal partial class ChartModel2
     private float _gapDepth;
     private int _axisLineMode;
     private int _axisLineWidth;
+    private ValueAxis _axisOptions;
     private int _axisPosition;
     private ValueAxis _axisScale;
     private int _barShape;
@@ -24,6 +26,7 @@ internal partial class ChartModel2
     private float _baseSize;
     private System.Drawing.Rectangle _bounds;
     private ValueAxis _categoryScale;
+    private ValueAxis _chartFormat;
     private double _chartHeight;
     private Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart _chartType;
     private float _chartWidth;
@@ -31,7 +34,12 @@ internal partial class ChartModel2
     private int _crossOffset;
     private int _crossValue;
     private bool _date1904;
+    private ValueAxis _dateOptions;
+    private ValueAxis _dateRange;
+    private ValueAxis _dateScale;
     private int _direction;
+    private ValueAxis _displayOptions;
+    private ChartModel2 _document;
     private int _elevation;
     private float _fontScale;
     private int _gap;
@@ -67,8 +75,11 @@ internal partial class ChartModel2
     private ValueAxis _secondaryXAxis;
     private ValueAxis _secondaryYAxis;
     private ValueAxis _seriesAxis;
+    private ValueAxis _settings;
+    private ChartModel2 _size;
     private int _sortDirection;
     private float _textScale;
+    private ChartModel2 _theme;
     private float _unitHeight;
     private float _unitWidth;
     private bool _use1904;
@@ -124,7 +135,9 @@ internal partial class ChartModel2
     private bool _usesReferenceAxis;
     private double _zoomFactor;
     private RenderContext ___n0b918943df0962bc7a1824c0;
+    private ValueAxis ___n31489056e0916d59fe3add79;
     private Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart ___n4a44dc15364204a80fe80e90;
+    private ValueAxis ___n4b227777d4dd1fc61c6f884f;
     private bool ___n4e07408562bedb8b60ce05c1;
     private double ___n535fa30d7e25dd8a49f15367;
     private bool ___n59e19706d51d39f66711c265;
@@ -133,11 +146,16 @@ internal partial class ChartModel2
     private double ___n670671cd97404156226e5079;
     private ValueAxis ___n6b51d431df5d7f141cbececc;
     private int ___n6b86b273ff34fce19d6b804e;
+    private bool ___n6f4b6612125fb3a0daecd279;
     private int ___n785f3ec7eb32f30b90cd0fcf;
+    private ChartModel2 ___n7a61b53701befdae0eeeffae;
     private bool ___n9f14025af0065b30e47e23eb;
+    private ValueAxis ___na21855da08cb102d1d217c53;
+    private ValueAxis ___nb17ef6d19c7a5b1ee83b907c;
     private double ___nb7a56873cd771f2c446d369b;
     private double ___nc2356069e9d1e79ca9243781;
     private float ___nc6f3ac57944a531490cd3990;
+    private ValueAxis ___ne7f6c011776e8db7cd330b54;
     private bool ___neb1e33e8a81b697b75855af6;
     private int ___nf5ca38f748a1d6eaf726b8a4;
     private bool _aggj;
@@ -199,14 +217,14 @@ internal partial class ChartModel2
     internal object GetAxisInfo() => default;
     internal int GetAxisLineMode() => _axisLineMode;
     internal int GetAxisLineWidth() => _axisLineWidth;
-    internal object GetAxisOptions() => default;
+    internal ValueAxis GetAxisOptions() => _axisOptions;
     internal int GetAxisPosition() => _axisPosition;
     internal ValueAxis GetAxisScale() => _axisScale;
     internal int GetBarShape() => _barShape;
     internal int GetBarWidth() => _barWidth;
     internal float GetBaseSize() => _baseSize;
     internal object GetBaseTimeUnit() => default;
-    internal object GetBlockStyle() => default;
+    internal PlotArea GetBlockStyle() => plotArea ??= new PlotArea();
     internal object GetBottom() => default;
     internal System.Drawing.Rectangle GetBounds() => _bounds;
     internal ChartBuilder GetBuilder() => series ??= new ChartBuilder(this);
@@ -217,8 +235,9 @@ internal partial class ChartModel2
     internal object GetChart() => default;
     internal object GetChartArea() => default;
     internal ChartBuilder GetChartBuilder() => series ??= new ChartBuilder(this);
-    internal object GetChartData() => default;
-    internal object GetChartFormat() => default;
+    internal object GetChartColors(object a0, int a1) => default;
+    internal ChartBuilder GetChartData() => series ??= new ChartBuilder(this);
+    internal ValueAxis GetChartFormat() => _chartFormat;
     internal double GetChartHeight() => _chartHeight;
     internal object GetChartLayout() => default;
     internal object GetChartSize() => default;
@@ -237,26 +256,26 @@ internal partial class ChartModel2
     internal object GetDataTable() => default;
     internal bool GetDate1904() => _date1904;
     internal object GetDateBaseUnit() => default;
-    internal object GetDateOptions() => default;
+    internal ValueAxis GetDateOptions() => _dateOptions;
     internal object GetDateOrigin() => default;
-    internal object GetDateRange() => default;
-    internal object GetDateScale() => default;
+    internal ValueAxis GetDateRange() => _dateRange;
+    internal ValueAxis GetDateScale() => _dateScale;
     internal object GetDateSpan() => default;
     internal object GetDateSystem() => default;
     internal float GetDepthPercent() => _depthPercent;
     internal int GetDirection() => _direction;
-    internal object GetDisplayOptions() => default;
-    internal object GetDocument() => default;
+    internal ValueAxis GetDisplayOptions() => _displayOptions;
+    internal ChartModel2 GetDocument() => _document;
     internal int GetElevation() => _elevation;
     internal float GetFontScale() => _fontScale;
     internal float GetFontSize() => _fontSize;
     internal object GetFormatSource() => default;
-    internal object GetFrame3D() => default;
+    internal PlotArea GetFrame3D() => plotArea ??= new PlotArea();
     internal int GetGap() => _gap;
     internal float GetGapDepth() => _gapDepth;
     internal float GetGapPercent() => _gapPercent;
     internal int GetGapWidth() => _gapWidth;
-    internal object GetGeometry() => default;
+    internal PlotArea GetGeometry() => plotArea ??= new PlotArea();
     internal object GetGraphics() => default;
     internal object GetGrouping() => default;
     internal float GetHeight() => _height;
@@ -278,12 +297,12 @@ internal partial class ChartModel2
     internal object GetPalette(object a0) => default;
     internal int GetPieDiameter() => _pieDiameter;
     internal int GetPieRadius() => _pieRadius;
-    internal object GetPlotArea() => default;
+    internal PlotArea GetPlotArea() => plotArea ??= new PlotArea();
     internal System.Drawing.RectangleF GetPlotBounds() => _plotBounds;
     internal object GetPlotData() => default;
     internal object GetPlotGroups() => default;
     internal int GetPlotIndex() => _plotIndex;
-    internal object GetPlotLayout() => default;
+    internal PlotArea GetPlotLayout() => plotArea ??= new PlotArea();
     internal bool GetPlotVisibleOnly() => _plotVisibleOnly;
     internal object GetPrimaryAxis() => default;
     internal ValueAxis GetPrimaryCategoryAxis() => _primaryCategoryAxis;
@@ -317,11 +336,11 @@ internal partial class ChartModel2
     internal ChartBuilder GetSeriesCollection() => series ??= new ChartBuilder(this);
     internal object GetSeriesData() => default;
     internal ChartBuilder GetSeriesList() => series ??= new ChartBuilder(this);
-    internal object GetSeriesNodes() => default;
+    internal ChartBuilder GetSeriesNodes() => series ??= new ChartBuilder(this);
     internal ChartBuilder GetSeriesSet() => series ??= new ChartBuilder(this);
-    internal object GetSettings() => default;
+    internal ValueAxis GetSettings() => _settings;
     internal object GetShape() => default;
-    internal object GetSize() => default;
+    internal ChartModel2 GetSize() => _size;
     internal int GetSortDirection() => _sortDirection;
     internal object GetStyle() => default;
     internal object GetStyleIndex() => default;
@@ -330,7 +349,7 @@ internal partial class ChartModel2
     internal ChartBuilder GetTextProperties() => series ??= new ChartBuilder(this);
     internal float GetTextScale() => _textScale;
     internal ChartBuilder GetTextSource() => series ??= new ChartBuilder(this);
-    internal object GetTheme() => default;
+    internal ChartModel2 GetTheme() => _theme;
     internal object GetTitle() => default;
     internal float GetUnitHeight() => _unitHeight;
     internal float GetUnitWidth() => _unitWidth;
@@ -355,7 +374,7 @@ internal partial class ChartModel2
     internal bool HasFixedPlotArea() => _fixedPlotArea;
     internal bool HasLegend() => _legend;
     internal bool HasRadarStyle() => _radarStyle;
-    internal object Height { get; set; }
+    internal float Height { get => _height; set => _height = value; }
     internal bool Is1904DateSystem() => _is1904DateSystem;
     internal bool Is3D() => _is3D;
     internal bool IsAxisBetweenCategories() => _axisBetweenCategories;
@@ -406,7 +425,7 @@ internal partial class ChartModel2
     internal ChartBuilder Series() => series ??= new ChartBuilder(this);
     internal ChartBuilder SeriesBuilder { get => _seriesBuilder; set => _seriesBuilder = value; }
     internal object SeriesList() => default;
-    internal object SeriesNodes() => default;
+    internal ChartBuilder SeriesNodes() => series ??= new ChartBuilder(this);
     internal void SetAxesVisible(bool a0) { }
     internal void SetElevation(int a0) => _elevation = a0;
     internal object SetGap(int a0) => default;
@@ -437,10 +456,10 @@ internal partial class ChartModel2
     internal double ZoomFactor() => _zoomFactor;
     internal RenderContext __n0b918943df0962bc7a1824c0() => ___n0b918943df0962bc7a1824c0;
     internal object __n19581e27de7ced00ff1ce50b() => default;
-    internal object __n31489056e0916d59fe3add79() => default;
+    internal ValueAxis __n31489056e0916d59fe3add79() => ___n31489056e0916d59fe3add79;
     internal Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart __n4a44dc15364204a80fe80e90() => ___n4a44dc15364204a80fe80e90;
     internal Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart __n4a44dc15364204a80fe80e90(int a0) => default;
-    internal object __n4b227777d4dd1fc61c6f884f() => default;
+    internal ValueAxis __n4b227777d4dd1fc61c6f884f() => ___n4b227777d4dd1fc61c6f884f;
     internal bool __n4e07408562bedb8b60ce05c1() => ___n4e07408562bedb8b60ce05c1;
     internal double __n535fa30d7e25dd8a49f15367() => ___n535fa30d7e25dd8a49f15367;
     internal bool __n59e19706d51d39f66711c265() => ___n59e19706d51d39f66711c265;
@@ -450,21 +469,21 @@ internal partial class ChartModel2
     internal double __n670671cd97404156226e5079() => ___n670671cd97404156226e5079;
     internal ValueAxis __n6b51d431df5d7f141cbececc() => ___n6b51d431df5d7f141cbececc;
     internal int __n6b86b273ff34fce19d6b804e() => ___n6b86b273ff34fce19d6b804e;
-    internal object __n6f4b6612125fb3a0daecd279() => default;
+    internal bool __n6f4b6612125fb3a0daecd279() => ___n6f4b6612125fb3a0daecd279;
     internal int __n785f3ec7eb32f30b90cd0fcf() => ___n785f3ec7eb32f30b90cd0fcf;
     internal object __n7902699be42c8a8e46fbbb45() => default;
-    internal object __n7a61b53701befdae0eeeffae() => default;
+    internal ChartModel2 __n7a61b53701befdae0eeeffae() => ___n7a61b53701befdae0eeeffae;
     internal bool __n9f14025af0065b30e47e23eb() => ___n9f14025af0065b30e47e23eb;
-    internal object __na21855da08cb102d1d217c53() => default;
-    internal object __nb17ef6d19c7a5b1ee83b907c() => default;
+    internal ValueAxis __na21855da08cb102d1d217c53() => ___na21855da08cb102d1d217c53;
+    internal ValueAxis __nb17ef6d19c7a5b1ee83b907c() => ___nb17ef6d19c7a5b1ee83b907c;
     internal double __nb7a56873cd771f2c446d369b() => ___nb7a56873cd771f2c446d369b;
     internal double __nc2356069e9d1e79ca9243781() => ___nc2356069e9d1e79ca9243781;
     internal float __nc6f3ac57944a531490cd3990() => ___nc6f3ac57944a531490cd3990;
     internal object __nd029fa3a95e174a19934857f() => default;
     internal object __nd4735e3a265e16eee03f5971() => default;
-    internal object __nda4ea2a5506f2693eae190d9() => default;
+    internal ChartBuilder __nda4ea2a5506f2693eae190d9() => series ??= new ChartBuilder(this);
     internal object __ne629fa6598d732768f7c726b() => default;
-    internal object __ne7f6c011776e8db7cd330b54() => default;
+    internal ValueAxis __ne7f6c011776e8db7cd330b54() => ___ne7f6c011776e8db7cd330b54;
     internal bool __neb1e33e8a81b697b75855af6() => ___neb1e33e8a81b697b75855af6;
     internal object __nef2d127de37b942baad06145() => default;
     internal int __nf5ca38f748a1d6eaf726b8a4() => ___nf5ca38f748a1d6eaf726b8a4;
@@ -495,9 +514,9 @@ internal partial class ChartModel2
     internal ValueAxis aghg() => _aghg;
     internal ValueAxis aghh() => _aghh;
     internal ValueAxis aghi() => _aghi;
-    internal object aghk() => default;
-    internal object aghl() => default;
-    internal object aghm() => default;
+    internal PlotArea aghk() => plotArea ??= new PlotArea();
+    internal ChartBuilder aghl() => series ??= new ChartBuilder(this);
+    internal ChartBuilder aghm() => series ??= new ChartBuilder(this);
     internal System.Drawing.RectangleF aghn() => _aghn;
     internal int aghp() => _aghp;
     internal void aghq(int a0) { }

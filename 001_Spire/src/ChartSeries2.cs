@@ -17,9 +17,12 @@ internal partial class ChartSeries2
     private Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart _baseChartType;
     private float _bubbleScale;
     private ChartBuilder _builder;
+    private System.Collections.ArrayList _categories = new System.Collections.ArrayList();
     private ChartModel2 _chartModel;
     private DataPoint _defaultPoint;
+    private float _explosion;
     private int _firstSliceAngle;
+    private string _formatCode;
     private int _gapWidth;
     private ChartGrouping _grouping;
     private int _holeSize;
@@ -30,9 +33,11 @@ internal partial class ChartSeries2
     private string _name;
     private DataPoint _otherPoint;
     private float _overlap;
+    private ChartBuilder _pointFormats;
     private int _secondPlotSize;
     private int _seriesIndex;
     private MarkerStyle2 _sizeRepresents;
+    private ChartBuilder _values;
     private bool _dataLabels;
     private bool _dropLines;
     private bool _highLowLines;
@@ -40,7 +45,6 @@ internal partial class ChartSeries2
     private bool _labels;
     private bool _leaderLines;
     private bool _manualLayout;
-    private bool _pointFormats;
     private bool _pointOverrides;
     private bool _seriesLines;
     private bool _textXValues;
@@ -49,6 +53,7 @@ internal partial class ChartSeries2
     private int _indexInParent;
     private bool _compositePie;
     private bool _cumulative;
+    private bool _formatLinked;
     private bool _groupKind;
     private bool _lineType;
     private bool _oleKind;
@@ -80,10 +85,13 @@ internal partial class ChartSeries2
     private bool _varyColors;
     private string ___n19581e27de7ced00ff1ce50b;
     private bool ___n25fc0e7096fc653718202dc3;
+    private ChartBuilder ___n2c624232cdd221771294dfbb;
     private int ___n4523540f1504cd17100c4835;
     private float ___n4ec9599fc203d176a301536c;
+    private System.Collections.ArrayList ___n4fc82b26aecb47d2868c4efb = new System.Collections.ArrayList();
     private int ___n5feceb66ffc86f38d952786c;
     private int ___n624b60c58c9d8bfb6ff1886c;
+    private ValueAxis ___n670671cd97404156226e5079;
     private bool ___n6b51d431df5d7f141cbececc;
     private bool ___n6f4b6612125fb3a0daecd279;
     private double ___n76a50887d8f1c2e930175542;
@@ -98,10 +106,12 @@ internal partial class ChartSeries2
     private ChartModel2 _avkb;
     private DataPoint _avke;
     private ChartModel2 _avkg;
+    private ChartBuilder _avkp;
     private AxisGroup _avkr;
     private ChartBuilder _avks;
     private int _avkt;
     private bool _avku;
+    private ChartBuilder _avkv;
     private ChartGrouping _avkw;
     private bool _avkx;
     private int _avky;
@@ -114,6 +124,7 @@ internal partial class ChartSeries2
     private bool _avlh;
     private bool _avlj;
     private ChartModel2 _axun;
+    private ValueAxis _axus;
     private AxisGroup _axvd;
     private int _axvf;
     private ChartGrouping _axvi;
@@ -140,7 +151,7 @@ internal partial class ChartSeries2
     internal Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart ChartType { get => _chartType; set => _chartType = value; }
     internal object CurrentKind() => default;
     internal object DataLabel { get; set; }
-    internal object DataPoints() => default;
+    internal PointCollection DataPoints() => points ??= new PointCollection();
     internal object DownBars() => default;
     internal object DropLines() => default;
     internal float Duration() => _duration;
@@ -161,7 +172,7 @@ internal partial class ChartSeries2
     internal object GetBranchKind() => default;
     internal float GetBubbleScale() => _bubbleScale;
     internal ChartBuilder GetBuilder() => _builder;
-    internal object GetCategories() => default;
+    internal System.Collections.ArrayList GetCategories() => _categories;
     internal ChartModel2 GetChart() => _chart;
     internal ChartModel2 GetChartModel() => _chartModel;
     internal Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart GetChartType() => _chartType;
@@ -176,10 +187,12 @@ internal partial class ChartSeries2
     internal object GetDropLinesFormat() => default;
     internal object GetErrorBar() => default;
     internal object GetErrorBars() => default;
+    internal float GetExplosion() => _explosion;
     internal object GetFillFormat() => default;
     internal int GetFirstSliceAngle() => _firstSliceAngle;
     internal object GetFontColor() => default;
     internal object GetFormat() => default;
+    internal string GetFormatCode() => _formatCode;
     internal int GetGapWidth() => _gapWidth;
     internal ChartGrouping GetGrouping() => _grouping;
     internal object GetHighLowLines() => default;
@@ -203,9 +216,9 @@ internal partial class ChartSeries2
     internal object GetOutlineFormat() => default;
     internal float GetOverlap() => _overlap;
     internal object GetPlotArea() => default;
-    internal object GetPointFormats() => default;
+    internal ChartBuilder GetPointFormats() => _pointFormats;
     internal PointCollection GetPoints() => points ??= new PointCollection();
-    internal object GetReferences() => default;
+    internal PointCollection GetReferences() => points ??= new PointCollection();
     internal int GetSecondPlotSize() => _secondPlotSize;
     internal object GetSeriesCollection() => default;
     internal object GetSeriesFormat() => default;
@@ -219,7 +232,7 @@ internal partial class ChartSeries2
     internal object GetUpperLines() => default;
     internal object GetUpperNode() => default;
     internal object GetUpperOverlay() => default;
-    internal object GetValues() => default;
+    internal ChartBuilder GetValues() => _values;
     internal object GetXErrorBars() => default;
     internal object GetYErrorBars() => default;
     internal ChartGrouping Grouping { get => _grouping; set => _grouping = value; }
@@ -230,7 +243,7 @@ internal partial class ChartSeries2
     internal bool HasLabels() => _labels;
     internal bool HasLeaderLines() => _leaderLines;
     internal bool HasManualLayout() => _manualLayout;
-    internal bool HasPointFormats() => _pointFormats;
+    internal bool HasPointFormats() => default;
     internal bool HasPointOverrides() => _pointOverrides;
     internal bool HasSeriesLines() => _seriesLines;
     internal bool HasTextXValues { get => _textXValues; set => _textXValues = value; }
@@ -243,6 +256,7 @@ internal partial class ChartSeries2
     internal bool IsBaseType(Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a0) => default;
     internal bool IsCompositePie() => _compositePie;
     internal bool IsCumulative() => _cumulative;
+    internal bool IsFormatLinked() => _formatLinked;
     internal bool IsGroupKind() => _groupKind;
     internal bool IsLineType() => _lineType;
     internal bool IsOfFamily(Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a0) => default;
@@ -267,7 +281,7 @@ internal partial class ChartSeries2
     internal float Overlap() => _overlap;
     internal object Parent() => default;
     internal object Path() => default;
-    internal object Points() => default;
+    internal PointCollection Points() => points ??= new PointCollection();
     internal ChartModel2 Presentation() => _presentation;
     internal bool Reversed() => _reversed;
     internal float Rotation() => _rotation;
@@ -297,14 +311,15 @@ internal partial class ChartSeries2
     internal bool VaryColors { get => _varyColors; set => _varyColors = value; }
     internal string __n19581e27de7ced00ff1ce50b() => ___n19581e27de7ced00ff1ce50b;
     internal bool __n25fc0e7096fc653718202dc3() => ___n25fc0e7096fc653718202dc3;
-    internal object __n2c624232cdd221771294dfbb() => default;
+    internal ChartBuilder __n2c624232cdd221771294dfbb() => ___n2c624232cdd221771294dfbb;
     internal int __n4523540f1504cd17100c4835() => ___n4523540f1504cd17100c4835;
+    internal object __n4b227777d4dd1fc61c6f884f() => default;
     internal object __n4e07408562bedb8b60ce05c1() => default;
     internal float __n4ec9599fc203d176a301536c() => ___n4ec9599fc203d176a301536c;
-    internal object __n4fc82b26aecb47d2868c4efb() => default;
+    internal System.Collections.ArrayList __n4fc82b26aecb47d2868c4efb() => ___n4fc82b26aecb47d2868c4efb;
     internal int __n5feceb66ffc86f38d952786c() => ___n5feceb66ffc86f38d952786c;
     internal int __n624b60c58c9d8bfb6ff1886c() => ___n624b60c58c9d8bfb6ff1886c;
-    internal object __n670671cd97404156226e5079() => default;
+    internal ValueAxis __n670671cd97404156226e5079() => ___n670671cd97404156226e5079;
     internal bool __n6b51d431df5d7f141cbececc() => ___n6b51d431df5d7f141cbececc;
     internal bool __n6b86b273ff34fce19d6b804e(Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a0) => default;
     internal bool __n6f4b6612125fb3a0daecd279() => ___n6f4b6612125fb3a0daecd279;
@@ -318,6 +333,7 @@ internal partial class ChartSeries2
     internal object __nc2356069e9d1e79ca9243781() => default;
     internal BarType __ne629fa6598d732768f7c726b() => ___ne629fa6598d732768f7c726b;
     internal bool __neb1e33e8a81b697b75855af6() => ___neb1e33e8a81b697b75855af6;
+    internal object __nef2d127de37b942baad06145() => default;
     internal bool __nf5ca38f748a1d6eaf726b8a4() => ___nf5ca38f748a1d6eaf726b8a4;
     internal DataPoint avjz() => _avjz;
     internal bool avka(Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a0) => default;
@@ -334,12 +350,12 @@ internal partial class ChartSeries2
     internal object avkm() => default;
     internal object avkn() => default;
     internal PointCollection avko() => points ??= new PointCollection();
-    internal object avkp() => default;
+    internal ChartBuilder avkp() => _avkp;
     internal AxisGroup avkr() => _avkr;
     internal ChartBuilder avks() => _avks;
     internal int avkt() => _avkt;
     internal bool avku() => _avku;
-    internal object avkv() => default;
+    internal ChartBuilder avkv() => _avkv;
     internal ChartGrouping avkw() => _avkw;
     internal bool avkx() => _avkx;
     internal int avky() => _avky;
@@ -355,7 +371,7 @@ internal partial class ChartSeries2
     internal object axup() => default;
     internal object axuq() => default;
     internal object axur() => default;
-    internal object axus() => default;
+    internal ValueAxis axus() => _axus;
     internal object axuu() => default;
     internal PointCollection axuv() => points ??= new PointCollection();
     internal object axuw() => default;

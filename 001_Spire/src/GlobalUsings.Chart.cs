@@ -11,3 +11,5 @@ global using DataPoint2 = DataPoint;
 global using DataPoint3 = DataPoint;
 // DataPointCollection2 is PointCollection (a series' points) under another name.
 global using DataPointCollection2 = PointCollection;
+// BlockStyle is PlotArea (a chart's plot area and the bar sizes laid out in it) under another name.
+global using BlockStyle = PlotArea;

@@ -13,11 +13,12 @@ internal partial class PointCollection
     internal DataPoint GetItem(int a0) => (DataPoint)items[a0];
     internal DataPoint GetPoint(int a0) => (DataPoint)items[a0];
     internal object GetValue(int a0) => default;
-    internal object GetValueCell(int a0) => default;
+    internal PointCollection GetValueCell(int a0) => default;
     internal object ItemAt(int a0) => default;
     internal object PointAt(int a0) => default;
     internal object __n5feceb66ffc86f38d952786c(int a0) => default;
     internal DataPoint aeoa(int a0) => (DataPoint)items[a0];
     internal DataPoint aeog(int a0) => (DataPoint)items[a0];
     internal DataPoint ahyk(int a0) => (DataPoint)items[a0];
+    internal object fie(int a0) => default;
 }

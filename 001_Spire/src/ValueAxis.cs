@@ -35,12 +35,14 @@ internal partial class ValueAxis
     private double _computedMinorUnit;
     private ValueKind _crossKind;
     private double _crossValue;
+    private LabelPosition _crosses;
     private double _crossesAt;
     private ChartModel2 _data;
     private PairedIndex _dateIndex;
     private SeriesRange _dateRange;
     private SeriesRange _dateUnit;
     private ValueKind _defaultCrossKind;
+    private LabelPosition _defaultCrosses;
     private AxisDirection _direction;
     private int _firstIndex;
     private float _height;
@@ -48,11 +50,14 @@ internal partial class ValueAxis
     private System.Collections.ArrayList _items = new System.Collections.ArrayList();
     private ChartKind _kind;
     private LineJoin _labelAlignment;
+    private ValueAxis _labelBox;
     private int _labelInterval;
     private ChartKind _labelKind;
     private int _labelSkip;
     private int _labelSource;
     private int _lastIndex;
+    private ValueAxis _linePen;
+    private ValueAxis _lineStroke;
     private int _majorInterval;
     private LayoutMode _majorTickMark;
     private LayoutMode _majorTickMode;
@@ -77,11 +82,14 @@ internal partial class ValueAxis
     private ChartModel2 _model;
     private int _orientation;
     private float _origin;
+    private ChartModel2 _owner;
     private PairedIndex _pairedIndex;
+    private ChartModel2 _parent;
     private Weekday _placement;
     private int _primaryLevel;
     private SeriesRange _range;
     private bool _roundValues;
+    private ValueAxis _scale;
     private double _scaleMaximum;
     private double _scaleMinimum;
     private int _secondaryLevel;
@@ -89,6 +97,7 @@ internal partial class ValueAxis
     private int _sourceType;
     private double _stepFactor;
     private TextFormat _textFormat;
+    private ValueAxis _textProperties;
     private double _tickInterval;
     private ChartKind _tickLabelKind;
     private int _tickLabelSkip;
@@ -153,6 +162,7 @@ internal partial class ValueAxis
     private float _labelOverhangStart;
     private int _labelPosition;
     private int _labelSide;
+    private System.Collections.ArrayList _labelValues = new System.Collections.ArrayList();
     private float _labelWidth;
     private System.Collections.ArrayList _labels = new System.Collections.ArrayList();
     private int _lastLabelOverhang;
@@ -160,16 +170,20 @@ internal partial class ValueAxis
     private int _layoutWidth;
     private float _levelGap;
     private float _levelSpacing;
+    private ValueAxis _majorGridLines;
     private int _maxLabelHeight;
     private int _maxLabelWidth;
     private int _measuredHeight;
     private int _measuredWidth;
+    private ValueAxis _minorGridLines;
     private int _multiLevelMode;
     private int _position;
     private float _startOverhang;
     private int _tickLabelPosition;
+    private System.Collections.ArrayList _tickLabels = new System.Collections.ArrayList();
     private System.Collections.ArrayList _tickPositions = new System.Collections.ArrayList();
     private System.Collections.ArrayList _tickValues = new System.Collections.ArrayList();
+    private System.Collections.ArrayList _ticks = new System.Collections.ArrayList();
     private int _totalLabelHeight;
     private int _totalLabelWidth;
     private System.Collections.ArrayList _values = new System.Collections.ArrayList();
@@ -200,12 +214,15 @@ internal partial class ValueAxis
     private double ___nd4735e3a265e16eee03f5971;
     private double ___ne629fa6598d732768f7c726b;
     private int ___nf5ca38f748a1d6eaf726b8a4;
+    private ChartBuilder _agef;
+    private ChartBuilder _ageg;
     private float _ahwv;
     private float _ahww;
     private float _ahwx;
     private float _ahwy;
     private float _ahwz;
     private int _ahxa;
+    private System.Collections.ArrayList _ahxb = new System.Collections.ArrayList();
     private float _ahxc;
     private float _ahxd;
     private float _ahxe;
@@ -238,8 +255,10 @@ internal partial class ValueAxis
     private System.Collections.ArrayList _pci = new System.Collections.ArrayList();
     private int _pcj;
     private bool _pck;
+    private System.Collections.ArrayList _pcl = new System.Collections.ArrayList();
     private int _pcm;
     private bool _pco;
+    private ChartBuilder _pcs;
     private bool _pct;
     private ChartModel2 _pcx;
     private int _pcy;
@@ -316,7 +335,7 @@ internal partial class ValueAxis
     internal object GetCrossPosition() => default;
     internal object GetCrossType() => default;
     internal double GetCrossValue() => _crossValue;
-    internal object GetCrosses() => default;
+    internal LabelPosition GetCrosses() => _crosses;
     internal double GetCrossesAt() => _crossesAt;
     internal ChartModel2 GetData() => _data;
     internal object GetDataSource() => default;
@@ -324,7 +343,7 @@ internal partial class ValueAxis
     internal SeriesRange GetDateRange() => _dateRange;
     internal SeriesRange GetDateUnit() => _dateUnit;
     internal ValueKind GetDefaultCrossKind() => _defaultCrossKind;
-    internal object GetDefaultCrosses() => default;
+    internal LabelPosition GetDefaultCrosses() => _defaultCrosses;
     internal AxisDirection GetDirection() => _direction;
     internal object GetDisplayUnit() => default;
     internal object GetDisplayUnitLabel() => default;
@@ -337,13 +356,13 @@ internal partial class ValueAxis
     internal ChartKind GetKind() => _kind;
     internal LineJoin GetLabelAlignment() => _labelAlignment;
     internal object GetLabelAnchor() => default;
-    internal object GetLabelBox() => default;
+    internal ValueAxis GetLabelBox() => _labelBox;
     internal object GetLabelContainer() => default;
     internal object GetLabelFormat() => default;
     internal int GetLabelInterval() => _labelInterval;
     internal ChartKind GetLabelKind() => _labelKind;
     internal object GetLabelOrientation() => default;
-    internal object GetLabelPosition() => default;
+    internal LabelPosition GetLabelPosition() => default;
     internal object GetLabelShape() => default;
     internal int GetLabelSkip() => _labelSkip;
     internal int GetLabelSource() => _labelSource;
@@ -351,8 +370,8 @@ internal partial class ValueAxis
     internal int GetLastIndex() => _lastIndex;
     internal object GetLineFormat() => default;
     internal object GetLinePath() => default;
-    internal object GetLinePen() => default;
-    internal object GetLineStroke() => default;
+    internal ValueAxis GetLinePen() => _linePen;
+    internal ValueAxis GetLineStroke() => _lineStroke;
     internal object GetLineStyle() => default;
     internal object GetMajorGridLines() => default;
     internal object GetMajorGridlines() => default;
@@ -387,9 +406,9 @@ internal partial class ValueAxis
     internal int GetOrientation() => _orientation;
     internal float GetOrigin() => _origin;
     internal object GetOverflowMode() => default;
-    internal object GetOwner() => default;
+    internal ChartModel2 GetOwner() => _owner;
     internal PairedIndex GetPairedIndex() => _pairedIndex;
-    internal object GetParent() => default;
+    internal ChartModel2 GetParent() => _parent;
     internal object GetPath() => default;
     internal Weekday GetPlacement() => _placement;
     internal object GetPlotArea() => default;
@@ -399,7 +418,7 @@ internal partial class ValueAxis
     internal SeriesRange GetRange() => _range;
     internal object GetRenderer() => default;
     internal bool GetRoundValues() => _roundValues;
-    internal object GetScale() => default;
+    internal ValueAxis GetScale() => _scale;
     internal double GetScaleMaximum() => _scaleMaximum;
     internal double GetScaleMinimum() => _scaleMinimum;
     internal object GetSecondaryIndex() => default;
@@ -410,7 +429,7 @@ internal partial class ValueAxis
     internal object GetTextBody() => default;
     internal TextFormat GetTextFormat() => _textFormat;
     internal object GetTextOverflow() => default;
-    internal object GetTextProperties() => default;
+    internal ValueAxis GetTextProperties() => _textProperties;
     internal object GetTextStyle() => default;
     internal double GetTickInterval() => _tickInterval;
     internal object GetTickLabelFormat() => default;
@@ -490,7 +509,7 @@ internal partial class ValueAxis
     internal float LabelOverhangStart { get => _labelOverhangStart; set => _labelOverhangStart = value; }
     internal int LabelPosition { get => _labelPosition; set => _labelPosition = value; }
     internal int LabelSide { get => _labelSide; set => _labelSide = value; }
-    internal object LabelValues { get; set; }
+    internal System.Collections.ArrayList LabelValues { get => _labelValues; set => _labelValues = value; }
     internal float LabelWidth { get => _labelWidth; set => _labelWidth = value; }
     internal System.Collections.ArrayList Labels { get => _labels; set => _labels = value; }
     internal int LastLabelOverhang { get => _lastLabelOverhang; set => _lastLabelOverhang = value; }
@@ -500,7 +519,7 @@ internal partial class ValueAxis
     internal float LevelSpacing { get => _levelSpacing; set => _levelSpacing = value; }
     internal bool LogScale() => _logScale;
     internal bool LogScale(double a0) => default;
-    internal object MajorGridLines() => default;
+    internal ValueAxis MajorGridLines() => _majorGridLines;
     internal object MajorTimeUnit() => default;
     internal int MajorUnit() => _majorUnit;
     internal object MajorUnitScale() => default;
@@ -515,7 +534,7 @@ internal partial class ValueAxis
     internal int Min() => _min;
     internal double MinValue { get => _minValue; set => _minValue = value; }
     internal int Minimum() => _minimum;
-    internal object MinorGridLines() => default;
+    internal ValueAxis MinorGridLines() => _minorGridLines;
     internal double MinorUnit { get; set; }
     internal object MinorUnitScale() => default;
     internal object MinorUnitType() => default;
@@ -547,7 +566,7 @@ internal partial class ValueAxis
     internal object SetHasTitle(bool a0) => default;
     internal object SetLabelInterval(int a0) => default;
     internal object SetLabelIntervalAuto(bool a0) => default;
-    internal object SetLabelPosition(object a0) => default;
+    internal object SetLabelPosition(LabelPosition a0) => default;
     internal object SetMajorTickKind(FillKind3 a0) => default;
     internal void SetMajorTickMark(LayoutMode a0) => _majorTickMark = a0;
     internal void SetMajorUnit(double a0) => _majorUnit = (int)a0;
@@ -571,10 +590,10 @@ internal partial class ValueAxis
     internal double StepFactor() => _stepFactor;
     internal double TickInterval() => _tickInterval;
     internal int TickLabelPosition { get => _tickLabelPosition; set => _tickLabelPosition = value; }
-    internal object TickLabels { get; set; }
+    internal System.Collections.ArrayList TickLabels { get => _tickLabels; set => _tickLabels = value; }
     internal System.Collections.ArrayList TickPositions { get => _tickPositions; set => _tickPositions = value; }
     internal System.Collections.ArrayList TickValues { get => _tickValues; set => _tickValues = value; }
-    internal object Ticks { get; set; }
+    internal System.Collections.ArrayList Ticks { get => _ticks; set => _ticks = value; }
     internal double ToAxisValue(double a0) => default;
     internal double ToLogScale(double a0) => default;
     internal double ToLogValue(double a0) => default;
@@ -621,15 +640,15 @@ internal partial class ValueAxis
     internal object __ne7f6c011776e8db7cd330b54(bool a0) => default;
     internal void __nef2d127de37b942baad06145(double a0) { }
     internal int __nf5ca38f748a1d6eaf726b8a4() => ___nf5ca38f748a1d6eaf726b8a4;
-    internal object agef() => default;
-    internal object ageg() => default;
+    internal ChartBuilder agef() => _agef;
+    internal ChartBuilder ageg() => _ageg;
     internal float ahwv { get => _ahwv; set => _ahwv = value; }
     internal float ahww { get => _ahww; set => _ahww = value; }
     internal float ahwx { get => _ahwx; set => _ahwx = value; }
     internal float ahwy { get => _ahwy; set => _ahwy = value; }
     internal float ahwz { get => _ahwz; set => _ahwz = value; }
     internal int ahxa { get => _ahxa; set => _ahxa = value; }
-    internal object ahxb { get; set; }
+    internal System.Collections.ArrayList ahxb { get => _ahxb; set => _ahxb = value; }
     internal float ahxc { get => _ahxc; set => _ahxc = value; }
     internal float ahxd { get => _ahxd; set => _ahxd = value; }
     internal float ahxe { get => _ahxe; set => _ahxe = value; }
@@ -682,12 +701,12 @@ internal partial class ValueAxis
     internal System.Collections.ArrayList pci { get => _pci; set => _pci = value; }
     internal int pcj { get => _pcj; set => _pcj = value; }
     internal bool pck { get => _pck; set => _pck = value; }
-    internal object pcl { get; set; }
+    internal System.Collections.ArrayList pcl { get => _pcl; set => _pcl = value; }
     internal int pcm { get => _pcm; set => _pcm = value; }
     internal bool pco { get => _pco; set => _pco = value; }
     internal object pcr() => default;
-    internal object pcs() => default;
-    internal object pcs(double a0) => default;
+    internal ChartBuilder pcs() => _pcs;
+    internal ChartBuilder pcs(double a0) => default;
     internal bool pct() => _pct;
     internal object pcv(int a0) => default;
     internal void pcw(double a0) { }
