@@ -18,7 +18,7 @@ internal partial struct BarChartLayout
     /// <param name="rec_box">数据点矩形框</param>
     /// <param name="isMirror">左右是否翻转</param>
     /// <param name="barTableLeft">测量标签大小时使用的参数</param>
-    private static void LayoutLabel(RenderContext3 context, ValueAxis axis, SeriesCollection seriesCollection, int seriesIndex, int pointIndex, RectangleF rec_box, bool isMirror, int barTableLeft)
+    private static void LayoutLabel(RenderContext3 context, ValueAxis axis, ChartBuilder seriesCollection, int seriesIndex, int pointIndex, RectangleF rec_box, bool isMirror, int barTableLeft)
     {
         Rectangle tbr_box = default(Rectangle);
         BoundsHolder label = seriesCollection.GetSeries(seriesIndex).GetDataPoints().GetPoint(pointIndex).GetBoundsHolder();
@@ -134,7 +134,7 @@ internal partial struct BarChartLayout
         int barCount;
         ArrayList categories;
         AxisGroup axisGroup = series.GetAxisGroup();
-        SeriesCollection seriesCollection = chart.GetSeriesCollection();
+        ChartBuilder seriesCollection = chart.GetSeriesCollection();
         if (axisGroup == AxisGroup.Primary)
         {
             categoryAxis = chart.GetPrimaryCategoryAxis();

@@ -10,7 +10,7 @@ internal partial struct BarChartLayout
 	/// </summary>
 	private static void PlaceFirstPass(LayoutContext context, DataSource source, float baseLine, double baseValue)
 	{
-		SeriesCollection series = source.GetSeries();
+		ChartBuilder series = source.GetSeries();
 		PlotArea plotArea = source.GetPlotArea();
 		int seriesCount = series.Count;
 		Axis2 valueAxis = source.GetValueAxis();
@@ -88,7 +88,7 @@ internal partial struct BarChartLayout
 	/// </summary>
 	internal static void PlaceSecondPass(LayoutContext context, DataSource source, double baseValue, int categoryCount)
 	{
-		SeriesCollection series = source.GetSeries();
+		ChartBuilder series = source.GetSeries();
 		Axis2 valueAxis = source.GetValueAxis();
 		Axis2 categoryAxis = source.GetCategoryAxis();
 		PlotArea plotArea = source.GetPlotArea();
@@ -186,7 +186,7 @@ internal partial struct BarChartLayout
 	/// </summary>
 	private static void PlaceThirdPass(LayoutContext context, DataSource source, float baseLine, double baseValue)
 	{
-		SeriesCollection series = source.GetSeries();
+		ChartBuilder series = source.GetSeries();
 		Axis2 valueAxis = source.GetValueAxis();
 		Axis2 categoryAxis = source.GetCategoryAxis();
 		PlotArea plotArea = source.GetPlotArea();
@@ -269,7 +269,7 @@ internal partial struct BarChartLayout
 	/// </summary>
 	internal static void PlaceRowsDescending(LayoutContext context, DataSource source, double baseValue, int categoryCount)
 	{
-		SeriesCollection series = source.GetSeries();
+		ChartBuilder series = source.GetSeries();
 		Axis2 valueAxis = source.GetValueAxis();
 		Axis2 categoryAxis = source.GetCategoryAxis();
 		PlotArea plotArea = source.GetPlotArea();

@@ -16,7 +16,7 @@ internal partial struct BarChartLayout
     {
         AxisGroup axisGroup = series.GetAxisGroup();
         ChartType_Chart chartType = ChartType_Chart.BarStacked;
-        SeriesCollection allSeries = chart.GetSeries();
+        ChartBuilder allSeries = chart.GetSeries();
         ValueAxis categoryAxis;
         ValueAxis valueAxis;
         int seriesCount;

@@ -15,7 +15,7 @@ internal partial struct BarChartLayout
     {
         AxisGroup axisGroup = chartData.axvd();
         ChartType_Chart chartType = ChartType_Chart.BarStacked;
-        SeriesCollection seriesCollection = grp.cxl();
+        ChartBuilder seriesCollection = grp.cxl();
         ValueAxis categoryAxis;
         ValueAxis valueAxis;
         int barCount;

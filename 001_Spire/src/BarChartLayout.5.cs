@@ -9,7 +9,7 @@ internal partial struct BarChartLayout
     {
         AxisGroup axisGroup = series.axvd();
         ChartType_Chart chartType = ChartType_Chart.Bar100PercentStacked;
-        SeriesCollection seriesCollection = chart.cxl();
+        ChartBuilder seriesCollection = chart.cxl();
         ValueAxis categoryAxis;
         ValueAxis valueAxis;
         int seriesCount;

@@ -9,7 +9,7 @@ internal partial struct BarChartLayout
   {
     AxisGroup axisGroup = series.GetAxisGroup();
     ChartType_Chart chartType = ChartType_Chart.Bar100PercentStacked;
-    SeriesCollection seriesCollection = chart.GetSeriesCollection();
+    ChartBuilder seriesCollection = chart.GetSeriesCollection();
     ValueAxis categoryAxis;
     ValueAxis valueAxis;
     int seriesCount;

@@ -8,7 +8,7 @@ internal partial struct BarChartLayout
 #region Members
 	internal static void LayoutAxisLabels(RenderContext3 context, ChartModel2 model, float baseLine, double origin, int categoryCount)
 	{
-		SeriesCollection seriesCollection = model.cxl();
+		ChartBuilder seriesCollection = model.cxl();
 		int seriesCount = seriesCollection.Count;
 		ValueAxis valueAxis = model.cxn();
 		ValueAxis categoryAxis = model.cxf();
@@ -69,7 +69,7 @@ internal partial struct BarChartLayout
 
 	private static void LayoutStackedLabels(RenderContext3 context, ChartModel2 model, float baseLine, double origin)
 	{
-		SeriesCollection seriesCollection = model.cxl();
+		ChartBuilder seriesCollection = model.cxl();
 		ChartAxis3 plotAxis = model.cxr();
 		int seriesCount = seriesCollection.Count;
 		ValueAxis valueAxis = model.cxn();
@@ -137,7 +137,7 @@ internal partial struct BarChartLayout
 	/// </summary>
 	internal static void LayoutGroupedLabels(RenderContext3 context, ChartModel2 model, double origin, int categoryCount)
 	{
-		SeriesCollection seriesCollection = model.cxl();
+		ChartBuilder seriesCollection = model.cxl();
 		ValueAxis valueAxis = model.cxn();
 		ValueAxis categoryAxis = model.cxf();
 		float baseLine;
@@ -228,7 +228,7 @@ internal partial struct BarChartLayout
 
 	private static void LayoutRotatedLabels(RenderContext3 context, ChartModel2 model, float baseLine, double origin)
 	{
-		SeriesCollection seriesCollection = model.cxl();
+		ChartBuilder seriesCollection = model.cxl();
 		ValueAxis valueAxis = model.cxn();
 		ValueAxis categoryAxis = model.cxf();
 		ArrayList placedLabels = new ArrayList();
@@ -306,7 +306,7 @@ internal partial struct BarChartLayout
 	/// </summary>
 	internal static void LayoutRecursiveLabels(RenderContext3 context, ChartModel2 model, double origin, int categoryCount)
 	{
-		SeriesCollection seriesCollection = model.cxl();
+		ChartBuilder seriesCollection = model.cxl();
 		ValueAxis valueAxis = model.cxn();
 		ValueAxis categoryAxis = model.cxf();
 		float baseLine;

@@ -10,7 +10,7 @@ internal partial struct BarChartLayout
 	/// </summary>
 	private static void LayoutLabels(RenderContext3 context, ChartModel2 model, float valueOrigin, double scale)
 	{
-		SeriesCollection seriesCollection = model.GetSeriesCollection();
+		ChartBuilder seriesCollection = model.GetSeriesCollection();
 		ValueAxis valueAxis = model.GetValueAxis();
 		ValueAxis categoryAxis = model.GetCategoryAxis();
 		ArrayList placements = new ArrayList();
@@ -235,7 +235,7 @@ internal partial struct BarChartLayout
 
 	private static void DrawPlacedLabels(RenderContext3 context, ChartModel2 model, ArrayList placements)
 	{
-		SeriesCollection seriesCollection = model.GetSeriesCollection();
+		ChartBuilder seriesCollection = model.GetSeriesCollection();
 		for (int i = 0; i < placements.Count; i++)
 		{
 			object[] placement = placements[i] as object[];

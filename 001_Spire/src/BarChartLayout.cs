@@ -11,7 +11,7 @@ internal partial struct BarChartLayout
     {
         AxisGroup axisGroup = series.GetAxisGroup();
         ChartType_Chart chartType = ChartType_Chart.Bar;
-        SeriesCollection seriesCollection = chart.GetSeriesCollection();
+        ChartBuilder seriesCollection = chart.GetSeriesCollection();
         ValueAxis categoryAxis;
         ValueAxis valueAxis;
         int barSeriesCount;
@@ -402,7 +402,7 @@ internal partial struct BarChartLayout
             return;
         }
 
-        SeriesCollection seriesCollection = chart.GetSeriesCollection();
+        ChartBuilder seriesCollection = chart.GetSeriesCollection();
         for (int index = 0; index < bars.Count; index++)
         {
             object[] bar = (object[])bars[index];

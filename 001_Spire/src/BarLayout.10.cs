@@ -13,7 +13,7 @@ internal partial struct BarLayout
     {
         Orientation orientation = series.GetOrientation();
         Cell2 kind = Cell2.Bar;
-        SeriesCollection collection = source.GetSeries();
+        ChartBuilder collection = source.GetSeries();
 
         Axis2 categoryAxis;
         Axis2 valueAxis;
@@ -361,7 +361,7 @@ internal partial struct BarLayout
     /// </summary>
     internal static void LayoutSeries(LayoutContext context, DataSource source, float origin, double baseValue, int categoryCount)
     {
-        SeriesCollection collection = source.GetSeries();
+        ChartBuilder collection = source.GetSeries();
         int seriesCount = collection.Count;
         Axis2 valueAxis = source.GetValueAxis();
         Axis2 categoryAxis = source.GetCategoryAxis();

@@ -57,7 +57,7 @@ internal partial struct ChartAreaLayout
             baseline = bounds.Y + (float)valueAxis.GetMaximum() / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * bounds.Height;
         }
 
-        SeriesCollection seriesCollection = model.GetSeriesCollection();
+        ChartBuilder seriesCollection = model.GetSeriesCollection();
         double num = valueAxis.GetMinimum();
         double num2 = valueAxis.GetMaximum();
         bool flag = series.ShowLabels();

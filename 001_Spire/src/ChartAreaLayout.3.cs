@@ -14,7 +14,7 @@ internal partial struct ChartAreaLayout
     {
         ArrayList result = new ArrayList();
         ChartType_Chart chartType = ChartType_Chart.AreaStacked;
-        SeriesCollection allSeries = model.GetSeriesCollection();
+        ChartBuilder allSeries = model.GetSeriesCollection();
 
         ChartSeries2 firstSeries = model.GetSeriesCollection().FindFirst(axisGroup, chartType);
         if (firstSeries == null)

@@ -55,7 +55,7 @@ internal partial struct ChartAreaLayout
             zeroY = bounds.Y + (float)valueAxis.GetMaximum() / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * bounds.Height;
         }
 
-        SeriesCollection allSeries = chart.GetSeries();
+        ChartBuilder allSeries = chart.GetSeries();
         double minimum = valueAxis.GetMinimum();
         double maximum = valueAxis.GetMaximum();
         bool showLabels = series.HasLabels();

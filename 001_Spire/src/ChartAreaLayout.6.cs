@@ -9,7 +9,7 @@ internal partial struct ChartAreaLayout
     /// </summary>
     private static void LayoutNodes(RenderContext3 context, ChartModel2 model, float depth, double baseValue)
     {
-        SeriesCollection seriesCollection = model.cxl();
+        ChartBuilder seriesCollection = model.cxl();
         var seriesCount = seriesCollection.Count;
         ValueAxis valueAxis = model.cxn();
         ValueAxis categoryAxis = model.cxf();

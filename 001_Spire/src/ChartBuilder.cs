@@ -14,8 +14,10 @@ internal partial class ChartBuilder
     private System.Collections.ArrayList[] _itemGroups;
     private System.Collections.ArrayList _labels = new System.Collections.ArrayList();
     private System.Collections.ArrayList _primaryCategories = new System.Collections.ArrayList();
+    private System.Collections.ArrayList _primaryFormats = new System.Collections.ArrayList();
     private System.Collections.ArrayList _primarySeries = new System.Collections.ArrayList();
     private System.Collections.ArrayList _secondaryCategories = new System.Collections.ArrayList();
+    private System.Collections.ArrayList _secondaryFormats = new System.Collections.ArrayList();
     private System.Collections.ArrayList _secondarySeries = new System.Collections.ArrayList();
     private System.Collections.ArrayList _values = new System.Collections.ArrayList();
     private bool _primaryGroup;
@@ -28,6 +30,14 @@ internal partial class ChartBuilder
     private int _agel;
     private float _agem;
     private float _agen;
+    private bool _atix;
+    private bool _atiy;
+    private System.Collections.ArrayList _atjc = new System.Collections.ArrayList();
+    private System.Collections.ArrayList _atje = new System.Collections.ArrayList();
+    private System.Collections.ArrayList[] _atjg;
+    private System.Collections.ArrayList[] _atjh;
+    private int _atji;
+    private System.Collections.IList _atjl;
     private bool _avll;
     private bool _avlm;
     private System.Collections.ArrayList _avlq = new System.Collections.ArrayList();
@@ -51,6 +61,7 @@ internal partial class ChartBuilder
     internal object Add(ChartSeries2 a0) => items.Add(a0);
     internal object AddSeries(ChartSeries2 a0) => items.Add(a0);
     internal int Count => items.Count;
+    internal int CountByType(AxisGroup a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart a1) => default;
     internal int CountInvalidValues(ChartSeries2 a0, ChartGrouping a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => default;
     internal int CountSeries(ChartGrouping a0) => default;
     internal int CountSeries(ChartGrouping a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart a1) => default;
@@ -67,6 +78,8 @@ internal partial class ChartBuilder
     internal System.Collections.ArrayList GetChartTypeList() => _chartTypeList;
     internal object GetColorCount() => default;
     internal ChartSeries2 GetFirstSeries(AxisGroup a0) => default;
+    internal int GetGroupSeriesCount(AxisGroup a0) => default;
+    internal int GetGroupSeriesIndex(ChartSeries2 a0, AxisGroup a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => default;
     internal System.Collections.ArrayList[] GetGroups() => _groups;
     internal ChartSeries2 GetItem(int a0) => (ChartSeries2)items[a0];
     internal System.Collections.ArrayList[] GetItemGroups() => _itemGroups;
@@ -76,8 +89,10 @@ internal partial class ChartBuilder
     internal object GetNodes() => default;
     internal System.Collections.IList GetOrderedSeries() => items;
     internal System.Collections.ArrayList GetPrimaryCategories() => _primaryCategories;
+    internal System.Collections.ArrayList GetPrimaryFormats() => _primaryFormats;
     internal System.Collections.ArrayList GetPrimarySeries() => _primarySeries;
     internal System.Collections.ArrayList GetSecondaryCategories() => _secondaryCategories;
+    internal System.Collections.ArrayList GetSecondaryFormats() => _secondaryFormats;
     internal System.Collections.ArrayList GetSecondarySeries() => _secondarySeries;
     internal System.Collections.IList GetSeries() => items;
     internal System.Collections.IList GetSeries(int a0) => default;
@@ -99,12 +114,14 @@ internal partial class ChartBuilder
     internal object GetValueData() => default;
     internal object GetValueLists() => default;
     internal System.Collections.ArrayList GetValues() => _values;
+    internal System.Collections.IList GetVisibleSeries() => items;
     internal bool HasCategories { get; set; }
     internal bool HasPrimaryGroup { get => _primaryGroup; set => _primaryGroup = value; }
     internal bool HasSecondaryGroup { get => _secondaryGroup; set => _secondaryGroup = value; }
     internal bool HasValues { get; set; }
     internal int IndexOfSeries(ChartSeries2 a0, ChartGrouping a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => default;
     internal int IndexOfSeries(ChartSeries2 a0, ChartGrouping a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2, System.Collections.IList a3) => default;
+    internal object ItemAt(int a0) => default;
     internal object PrepareSeries(ChartSeries2 a0, AxisGroup a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => default;
     internal System.Collections.ArrayList PrimaryCategories() => _primaryCategories;
     internal System.Collections.ArrayList SecondaryCategories() => _secondaryCategories;
@@ -128,6 +145,19 @@ internal partial class ChartBuilder
     internal int agel() => _agel;
     internal float agem() => _agem;
     internal float agen() => _agen;
+    internal bool atix { get => _atix; set => _atix = value; }
+    internal bool atiy { get => _atiy; set => _atiy = value; }
+    internal System.Collections.ArrayList atjc() => _atjc;
+    internal System.Collections.IList atjd(int a0) => default;
+    internal System.Collections.IList atjd(AxisGroup a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a1) => default;
+    internal System.Collections.IList atjd(ChartSeries2 a0, AxisGroup a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => default;
+    internal System.Collections.ArrayList atje() => _atje;
+    internal int atjf(AxisGroup a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart a1) => default;
+    internal System.Collections.ArrayList[] atjg() => _atjg;
+    internal System.Collections.ArrayList[] atjh() => _atjh;
+    internal int atji() => _atji;
+    internal object atjk() => default;
+    internal System.Collections.IList atjl() => _atjl;
     internal bool avll { get => _avll; set => _avll = value; }
     internal bool avlm { get => _avlm; set => _avlm = value; }
     internal System.Collections.ArrayList avlq() => _avlq;

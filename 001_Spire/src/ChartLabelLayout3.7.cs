@@ -128,7 +128,7 @@ internal partial struct ChartLabelLayout3
         TextPainter.DrawLayout(axis.pcx(), state);
     }
 
-    internal static void PlaceRadialLabels(RenderContext3 context, SeriesCollection seriesCollection, ValueAxis axis, Rectangle plotArea)
+    internal static void PlaceRadialLabels(RenderContext3 context, ChartBuilder seriesCollection, ValueAxis axis, Rectangle plotArea)
     {
         if (MathUtil.avmu(plotArea))
         {

@@ -2,7 +2,7 @@ using Spire.Presentation.Converter.Cells.Charts.Interface.Enums;
 
 internal partial struct ChartLabelLayout3
 {
-    internal static void PlaceLabels(RenderContext3 context, SeriesCollection seriesCollection, ValueAxis axis, System.Drawing.Rectangle bounds)
+    internal static void PlaceLabels(RenderContext3 context, ChartBuilder seriesCollection, ValueAxis axis, System.Drawing.Rectangle bounds)
     {
         if (MathUtil.avmu(bounds))
         {

@@ -24,7 +24,7 @@ internal struct ChartLayout3
 	{
 		RenderContext3 context = chart.GetRenderContext();
 		chart.GetRenderContext().GetTextRenderingHint();
-		SeriesCollection seriesCollection = chart.GetSeriesCollection();
+		ChartBuilder seriesCollection = chart.GetSeriesCollection();
 		if (chart.GetSeriesCollection().Count == 0)
 		{
 			return;
@@ -520,7 +520,7 @@ internal struct ChartLayout3
 		LayoutChart(chart);
 		RenderContext3 context = chart.GetRenderContext();
 		TextRenderingHint savedHint = chart.GetRenderContext().GetTextRenderingHint();
-		SeriesCollection seriesCollection = chart.GetSeriesCollection();
+		ChartBuilder seriesCollection = chart.GetSeriesCollection();
 		if (chart.GetSeriesCollection().Count == 0)
 		{
 			return;

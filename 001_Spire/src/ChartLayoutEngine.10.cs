@@ -52,7 +52,7 @@ internal partial struct ChartLayoutEngine
             baselineY = bounds.Y + (float)valueAxis.__nb17ef6d19c7a5b1ee83b907c() / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * bounds.Height;
         }
 
-        SeriesCollection seriesCollection = chart.cxl();
+        ChartBuilder seriesCollection = chart.cxl();
         int seriesCount = seriesCollection.Count;
         float gapWidth = series.__n4523540f1504cd17100c4835() / 100f;
         double axisMin = valueAxis.__nf5ca38f748a1d6eaf726b8a4();

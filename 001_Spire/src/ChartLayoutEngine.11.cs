@@ -31,7 +31,7 @@ internal partial struct ChartLayoutEngine
         stackedTypes[0] = Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart.LineStacked;
         stackedTypes[1] = Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart.LineStackedWithDataMarkers;
         AxisGroup axisGroup = series.GetAxisGroup();
-        SeriesCollection allSeries = chart.GetSeries();
+        ChartBuilder allSeries = chart.GetSeries();
         int seriesCount = allSeries.Count;
         // Gap width is a percentage, so 150 becomes 1.5 and an up/down bar later gets barWidth /
         // 2.5 pixels.

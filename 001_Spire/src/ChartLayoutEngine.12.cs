@@ -9,7 +9,7 @@ internal partial struct ChartLayoutEngine
         ChartModel2 chart = series.axun();
         AxisGroup axisGroup = series.axvd();
         ChartType_Chart chartType = ChartType_Chart.Column100PercentStacked;
-        SeriesCollection seriesCollection = chart.cxl();
+        ChartBuilder seriesCollection = chart.cxl();
 
         ValueAxis categoryAxis;
         ValueAxis valueAxis;

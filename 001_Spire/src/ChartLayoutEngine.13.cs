@@ -29,7 +29,7 @@
 			ChartModel2 chartGroup = series.axun();
 			AxisGroup ctype = series.axvd();
 			Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart chartType = Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart.Column100PercentStacked;
-			SeriesCollection seriesList = chartGroup.cxl();
+			ChartBuilder seriesList = chartGroup.cxl();
 			float overlap = series.__n4ec9599fc203d176a301536c() / 100f;
 			float childGap = series.__n4523540f1504cd17100c4835() / 100f;
 

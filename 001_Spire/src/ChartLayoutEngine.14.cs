@@ -51,7 +51,7 @@ internal partial struct ChartLayoutEngine
 			zeroY = bounds.Y + (float)valueAxis.__nb17ef6d19c7a5b1ee83b907c() / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * bounds.Height;
 		}
 
-		SeriesCollection allSeries = model.cxl();
+		ChartBuilder allSeries = model.cxl();
 		int seriesCount = allSeries.Count;
 		float gapRatio = series.__n4523540f1504cd17100c4835() / 100f;
 		double axisMin = valueAxis.__nf5ca38f748a1d6eaf726b8a4();

@@ -13,7 +13,7 @@ internal partial struct ChartLayoutEngine
         AxisGroup seType = chart.axvd();
 
         //系列集合
-        SeriesCollection plotAres = model.cxl();
+        ChartBuilder plotAres = model.cxl();
         int iDeep = plotAres.Count;
         float wallThickness = chart.__n4ec9599fc203d176a301536c() / 100.0f;
         float depthThickness = chart.__n4523540f1504cd17100c4835() / 100.0f;

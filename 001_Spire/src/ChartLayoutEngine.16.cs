@@ -6,7 +6,7 @@ internal partial struct ChartLayoutEngine
 {
 	internal static void LayoutHorizontal(RenderContext3 context, ChartModel2 chart, float baseline, double crossValue, int categoryCount)
 	{
-		SeriesCollection seriesCollection = chart.GetSeriesCollection();
+		ChartBuilder seriesCollection = chart.GetSeriesCollection();
 		int seriesCount = seriesCollection.Count;
 		ValueAxis valueAxis = chart.GetValueAxis();
 		ValueAxis categoryAxis = chart.GetCategoryAxis();
@@ -80,7 +80,7 @@ internal partial struct ChartLayoutEngine
 
 	private static void LayoutVertical(RenderContext3 context, ChartModel2 chart, float baseline, double crossValue)
 	{
-		SeriesCollection seriesCollection = chart.GetSeriesCollection();
+		ChartBuilder seriesCollection = chart.GetSeriesCollection();
 		int seriesCount = seriesCollection.Count;
 		ValueAxis valueAxis = chart.GetValueAxis();
 		ValueAxis categoryAxis = chart.GetCategoryAxis();
@@ -145,7 +145,7 @@ internal partial struct ChartLayoutEngine
 
 	internal static void LayoutWrapped(RenderContext3 context, ChartModel2 chart, double crossValue, int categoryCount)
 	{
-		SeriesCollection seriesCollection = chart.GetSeriesCollection();
+		ChartBuilder seriesCollection = chart.GetSeriesCollection();
 		ValueAxis valueAxis = chart.GetValueAxis();
 		ValueAxis categoryAxis = chart.GetCategoryAxis();
 		float baseline = 0f;
@@ -246,7 +246,7 @@ internal partial struct ChartLayoutEngine
 	/// </summary>
 	private static void LayoutOverflow(RenderContext3 context, ChartModel2 chart, float baseline, double crossValue)
 	{
-		SeriesCollection seriesCollection = chart.GetSeriesCollection();
+		ChartBuilder seriesCollection = chart.GetSeriesCollection();
 		ValueAxis valueAxis = chart.GetValueAxis();
 		ValueAxis categoryAxis = chart.GetCategoryAxis();
 		ArrayList placements = new ArrayList();

@@ -5,7 +5,7 @@ internal partial struct ChartLayoutEngine
 {
     private static void LayoutNodes(RenderContext3 context, ChartModel2 model, float depthOffset, double baseValue)
     {
-        SeriesCollection seriesCollection = model.GetSeriesCollection();
+        ChartBuilder seriesCollection = model.GetSeriesCollection();
         ValueAxis valueAxis = model.GetValueAxis();
         ValueAxis categoryAxis = model.GetCategoryAxis();
         ValueAxis seriesAxis = model.GetSeriesAxis();

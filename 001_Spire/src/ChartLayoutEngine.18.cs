@@ -6,7 +6,7 @@ internal partial struct ChartLayoutEngine
 {
     internal static void CollectRows(RenderContext3 context, ChartModel2 chart, float thickness, double baseValue, int pointCount)
     {
-        SeriesCollection seriesCollection = chart.GetSeriesCollection();
+        ChartBuilder seriesCollection = chart.GetSeriesCollection();
         ValueAxis valueAxis = chart.GetValueAxis();
         ValueAxis categoryAxis = chart.GetCategoryAxis();
         // Without category labels, this layout is replaced by LayoutLabels.

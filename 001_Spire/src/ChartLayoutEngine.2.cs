@@ -14,7 +14,7 @@ internal partial struct ChartLayoutEngine
 	private static ArrayList ComputeBarLayouts(RenderContext3 context, ChartSeries2 series, Rectangle plotRect, float crossY, double crossValue)
 	{
 		ChartModel2 chart = series.GetChart();
-		SeriesCollection seriesCollection = chart.GetSeriesCollection();
+		ChartBuilder seriesCollection = chart.GetSeriesCollection();
 		AxisGroup axisGroup = series.GetAxisGroup();
 		// Defaults apply when the group has no first series: no overlap, and a gap of 1.5 bar
 		// widths. Otherwise every series in the group uses the first series' percentages.

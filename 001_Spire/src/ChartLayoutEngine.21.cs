@@ -91,7 +91,7 @@ float depth, float height, int index, int count)
         double negative = 0.0;
         ValueAxis axis = point.ajuc().cxn();
         double baseline = axis.__nd4735e3a265e16eee03f5971();
-        SeriesCollection series = point.ajuc().cxl();
+        ChartBuilder series = point.ajuc().cxl();
         series.atji();
         for (int pointIndex = 0; pointIndex < point.ajua().Count; pointIndex++)
         {
@@ -143,7 +143,7 @@ float depth, float height, int index, int count)
     /// <summary>
     /// Zero values go into neither sum; negativeSum is zero or less.
     /// </summary>
-    internal static void SplitSignedSums(SeriesCollection series, int pointIndex, out double positiveSum,
+    internal static void SplitSignedSums(ChartBuilder series, int pointIndex, out double positiveSum,
 out double negativeSum)
     {
         positiveSum = 0.0;
@@ -163,7 +163,7 @@ out double negativeSum)
         }
     }
 
-    internal static void ComputeExtents(SeriesCollection series, int seriesIndex, out double maximum,
+    internal static void ComputeExtents(ChartBuilder series, int seriesIndex, out double maximum,
 out double minimum)
     {
         // Starting both extents at zero keeps zero inside the range, so a chart with only positive

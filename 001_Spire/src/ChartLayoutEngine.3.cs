@@ -25,7 +25,7 @@ internal partial struct ChartLayoutEngine
 
     private static void PlaceLabel(RenderContext3 context, ValueAxis axis, int seriesIndex, int pointIndex, RectangleF bounds, bool isNegative, int scale)
     {
-        SeriesCollection seriesCollection = axis.GetChart().GetSeriesCollection();
+        ChartBuilder seriesCollection = axis.GetChart().GetSeriesCollection();
         BoundsHolder label = seriesCollection.GetSeries(seriesIndex).GetDataPoints().GetPoint(pointIndex).GetLabel();
         SizeF size = TableCellPainter.MeasureCell(context, axis, seriesCollection, seriesIndex, pointIndex, scale);
         // The label is always centred across the bar; only y depends on the position.

@@ -40,7 +40,7 @@ internal partial struct ChartLayoutEngine
         if (categoryAxis.__n4e07408562bedb8b60ce05c1() == LabelPosition.Left)
             return BuildDataPoints(context, series, bounds, baseline, (double)(float)crossValue);
 
-        SeriesCollection allSeries = model.cxl();
+        ChartBuilder allSeries = model.cxl();
         float gapRatio = series.__n4523540f1504cd17100c4835() / 100f;
 
         // For a log-scaled axis, the bounds and the cross value are moved into the transformed

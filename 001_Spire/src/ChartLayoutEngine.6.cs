@@ -9,7 +9,7 @@ internal partial struct ChartLayoutEngine
     /// </summary>
     internal static void LayoutCallout(RenderContext3 context, ValueAxis axis, int seriesIndex, int pointIndex, System.Drawing.PointF anchor, int flags)
     {
-        SeriesCollection slide = axis.GetChart().GetSeriesCollection();
+        ChartBuilder slide = axis.GetChart().GetSeriesCollection();
         ChartSeries2 series = slide.GetItem(seriesIndex);
         DataPoint2 point = series.GetPoints().GetItem(pointIndex);
         BoundsHolder textFrame = point.GetLabel();

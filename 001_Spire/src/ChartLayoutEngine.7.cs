@@ -22,7 +22,7 @@ internal partial struct ChartLayoutEngine
         lineTypes[1] = ChartType_Chart.LineWithDataMarkers;
 
         AxisGroup axisGroup = series.GetAxisGroup();
-        SeriesCollection allSeries = pChart.GetSeries();
+        ChartBuilder allSeries = pChart.GetSeries();
         int seriesCount = allSeries.Count;
         float valueToChartUnit = series.GetGapWidth() / 100.0f;
 

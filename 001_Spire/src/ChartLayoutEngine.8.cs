@@ -9,7 +9,7 @@ internal partial struct ChartLayoutEngine
     {
         ChartModel2 lt = serie.GetChartModel();
         ChartType_Chart drawType = ChartType_Chart.ColumnStacked;
-        SeriesCollection series = lt.GetSeries();
+        ChartBuilder series = lt.GetSeries();
         AxisGroup axisGroup = serie.GetAxisGroup();
         ValueAxis x;
         ValueAxis y;

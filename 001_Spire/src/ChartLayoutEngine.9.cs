@@ -10,7 +10,7 @@ internal partial struct ChartLayoutEngine
 		ChartModel2 model = series.axun();
 		AxisGroup axisGroup = series.axvd();
 		Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart chartType = Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart.ColumnStacked;
-		SeriesCollection seriesCollection = model.cxl();
+		ChartBuilder seriesCollection = model.cxl();
 		float overlap = series.__n4ec9599fc203d176a301536c() / 100f;
 		float gapWidth = series.__n4523540f1504cd17100c4835() / 100f;
 		ValueAxis categoryAxis;

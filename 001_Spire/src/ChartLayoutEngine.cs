@@ -13,7 +13,7 @@ internal partial struct ChartLayoutEngine
     {
         ArrayList arrayList = new ArrayList();
         ChartModel2 chart = series.GetChart();
-        SeriesCollection seriesCollection = chart.GetSeries();
+        ChartBuilder seriesCollection = chart.GetSeries();
         AxisGroup axisGroup = series.GetAxisGroup();
         ValueAxis categoryAxis;
         ValueAxis valueAxis;

@@ -197,7 +197,7 @@ internal partial class ChartLayoutHelper {
     }
 
     internal static void PopulateChartSeries(RenderContext3 context, ValueAxis axis, ArrayList labels, Rectangle bounds,
-        Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart chartType, SeriesCollection seriesCollection, bool option)
+        Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart chartType, ChartBuilder seriesCollection, bool option)
     {
         labels.Clear();
         ChartModel2 chart = axis.GetChart();

@@ -114,7 +114,7 @@ internal partial class ChartLayoutHelper
 		return result;
 	}
 
-	private static void FillChartCells(RenderContext3 context, ValueAxis axis, Rectangle bounds, ChartType_Chart chartType, SeriesCollection seriesCollection, bool isVertical)
+	private static void FillChartCells(RenderContext3 context, ValueAxis axis, Rectangle bounds, ChartType_Chart chartType, ChartBuilder seriesCollection, bool isVertical)
 	{
 		int stringKey = 8;
 		ChartModel2 model = axis.pcx();

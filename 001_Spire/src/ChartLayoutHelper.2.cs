@@ -14,7 +14,7 @@ internal partial class ChartLayoutHelper
     internal static void LayoutChart(ChartModel2 chart)
     {
         RenderContext3 context = chart.__n0b918943df0962bc7a1824c0();
-        SeriesCollection allSeries = chart.cxl();
+        ChartBuilder allSeries = chart.cxl();
         // With no series, or with series holding no items, the method returns before any layout is
         // done. The chart is then left untouched and cxd is not set to true.
         if (chart.cxl().Count == 0)
@@ -29,8 +29,8 @@ internal partial class ChartLayoutHelper
             throw new ArgumentException(error);
 
         ApplyChartTypeFormatting(chart);
-        SeriesCollection primary = new SeriesCollection(chart);
-        SeriesCollection secondary = new SeriesCollection(chart);
+        ChartBuilder primary = new ChartBuilder(chart);
+        ChartBuilder secondary = new ChartBuilder(chart);
         // Every series whose group is not Primary goes to the secondary collection, so a series
         // sits in exactly one of the two.
         foreach (ChartSeries2 series in allSeries)

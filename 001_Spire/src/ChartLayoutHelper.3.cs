@@ -20,7 +20,7 @@ internal partial class ChartLayoutHelper
 		TextRenderingHint savedHint = model.GetRenderContext().GetTextRenderingHint();
 		ChartRenderer.RenderSeries(model);
 		RenderContext3 context = model.GetRenderContext();
-		SeriesCollection allSeries = model.GetSeries();
+		ChartBuilder allSeries = model.GetSeries();
 		// Nothing is drawn past this point when the chart has no series, or when every value list
 		// is empty. The series pass above has still run in both cases.
 		if (model.GetSeries().Count == 0)
@@ -32,8 +32,8 @@ internal partial class ChartLayoutHelper
 			return;
 		}
 
-		SeriesCollection primarySeries = new SeriesCollection(model);
-		SeriesCollection secondarySeries = new SeriesCollection(model);
+		ChartBuilder primarySeries = new ChartBuilder(model);
+		ChartBuilder secondarySeries = new ChartBuilder(model);
 		foreach (ChartSeries2 series in allSeries)
 		{
 			if (series.GetAxisGroup() != AxisGroup.Primary)

@@ -22,9 +22,9 @@ internal partial class ChartLayoutHelper
 {
     internal static string SplitSeriesByAxis(ChartModel2 chartModel)
     {
-        SeriesCollection allSeries = chartModel.cxl();
-        SeriesCollection secondarySeries = new SeriesCollection(chartModel);
-        SeriesCollection primarySeries = new SeriesCollection(chartModel);
+        ChartBuilder allSeries = chartModel.cxl();
+        ChartBuilder secondarySeries = new ChartBuilder(chartModel);
+        ChartBuilder primarySeries = new ChartBuilder(chartModel);
         foreach (ChartSeries2 series in allSeries)
         {
             if (series.axvd() == AxisGroup.Secondary)
@@ -53,7 +53,7 @@ internal partial class ChartLayoutHelper
         chartModel.cxo().pdd().__n5feceb66ffc86f38d952786c("");
         return "";
     }
-    private static void NormalizeChartTypes(SeriesCollection seriesList)
+    private static void NormalizeChartTypes(ChartBuilder seriesList)
     {
         ChartSeries2 series = null;
         ChartType_Chart chartType = ChartType_Chart.Column;
@@ -169,7 +169,7 @@ internal partial class ChartLayoutHelper
     {
         ChartSeries2 series = null;
         ChartType_Chart chartType = new ChartType_Chart();
-        SeriesCollection chartSeriesList = chartModel.cxl();
+        ChartBuilder chartSeriesList = chartModel.cxl();
         foreach (ChartSeries2 item in chartSeriesList)
         {
             series = item;

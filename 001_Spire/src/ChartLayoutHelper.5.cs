@@ -18,7 +18,7 @@ internal class ChartLayoutHelper
                 model.GetChart().GetPlotArea().SetColor(model.GetPalette(false).GetColor(54));
         }
 
-        SeriesCollection seriesCollection = model.GetSeries();
+        ChartBuilder seriesCollection = model.GetSeries();
         for (int seriesIndex = 0; seriesIndex < seriesCollection.Count; seriesIndex++)
         {
             ChartSeries2 series = seriesCollection.GetItem(seriesIndex);

@@ -295,7 +295,7 @@ internal partial class ChartLayoutHelper
     /// Same as the value version, but for category and date axes. With no series there is nothing
     /// to measure against, so the result is 0.
     /// </summary>
-    internal static float GetCategoryCrossPosition(ValueAxis A_0, int A_1, int A_2, bool A_3, SeriesCollection A_4)
+    internal static float GetCategoryCrossPosition(ValueAxis A_0, int A_1, int A_2, bool A_3, ChartBuilder A_4)
     {
         if (A_4.Count == 0)
         {

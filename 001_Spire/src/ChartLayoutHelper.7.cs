@@ -14,7 +14,7 @@ internal partial class ChartLayoutHelper
 	/// Position 0 is used for pie, 1 and 2 are opposite sides, and 3 is used for line, which is
 	/// then refined below.
 	/// </summary>
-	private static void ApplyChartState(ValueAxis A_0, ValueAxis A_1, SeriesCollection A_2, ChartModel2 A_3)
+	private static void ApplyChartState(ValueAxis A_0, ValueAxis A_1, ChartBuilder A_2, ChartModel2 A_3)
 	{
 		// Only the first series decides the chart type, so A_2 must hold at least one series.
 		ChartType_Chart chartType = A_2.GetSeries(0).GetChartType();

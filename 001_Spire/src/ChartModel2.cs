@@ -54,6 +54,7 @@ internal partial class ChartModel2
     private System.Drawing.RectangleF _plotBounds;
     private int _plotIndex;
     private bool _plotVisibleOnly;
+    private ValueAxis _primaryAxis;
     private ValueAxis _primaryCategoryAxis;
     private int _primaryRadius;
     private ValueAxis _primaryScale;
@@ -66,6 +67,7 @@ internal partial class ChartModel2
     private int _rotationX;
     private double _rotationY;
     private ValueAxis _scale;
+    private ValueAxis _secondaryAxis;
     private ValueAxis _secondaryCategoryAxis;
     private ValueAxis _secondaryCategoryScale;
     private int _secondaryRadius;
@@ -300,11 +302,12 @@ internal partial class ChartModel2
     internal PlotArea GetPlotArea() => plotArea ??= new PlotArea();
     internal System.Drawing.RectangleF GetPlotBounds() => _plotBounds;
     internal object GetPlotData() => default;
+    internal object GetPlotFrame() => default;
     internal object GetPlotGroups() => default;
     internal int GetPlotIndex() => _plotIndex;
     internal PlotArea GetPlotLayout() => plotArea ??= new PlotArea();
     internal bool GetPlotVisibleOnly() => _plotVisibleOnly;
-    internal object GetPrimaryAxis() => default;
+    internal ValueAxis GetPrimaryAxis() => _primaryAxis;
     internal ValueAxis GetPrimaryCategoryAxis() => _primaryCategoryAxis;
     internal object GetPrimaryLabels() => default;
     internal int GetPrimaryRadius() => _primaryRadius;
@@ -320,7 +323,7 @@ internal partial class ChartModel2
     internal int GetRotationX() => _rotationX;
     internal double GetRotationY() => _rotationY;
     internal ValueAxis GetScale() => _scale;
-    internal object GetSecondaryAxis() => default;
+    internal ValueAxis GetSecondaryAxis() => _secondaryAxis;
     internal ValueAxis GetSecondaryCategoryAxis() => _secondaryCategoryAxis;
     internal ValueAxis GetSecondaryCategoryScale() => _secondaryCategoryScale;
     internal object GetSecondaryLabels() => default;
@@ -534,7 +537,7 @@ internal partial class ChartModel2
     internal object cxi() => default;
     internal object cxj() => default;
     internal object cxk() => default;
-    internal object cxl() => default;
+    internal ChartBuilder cxl() => series ??= new ChartBuilder(this);
     internal object cxm() => default;
     internal ValueAxis cxn() => _cxn;
     internal ValueAxis cxo() => _cxo;

@@ -13,7 +13,7 @@ internal partial struct ChartRenderer
 	private static ArrayList LayoutRows(LayoutContext context, DataSource dataSource, ChartSeries2 series, Rectangle plotArea, float originX, double crossValue)
 	{
 		Orientation orientation = series.GetOrientation();
-		SeriesCollection seriesCollection = dataSource.GetSeries();
+		ChartBuilder seriesCollection = dataSource.GetSeries();
 		Axis2 categoryAxis;
 		Axis2 valueAxis;
 		int seriesCount;

@@ -9,7 +9,7 @@ internal partial struct ChartRenderer
 {
     internal static void RenderSeries(ChartModel2 chart)
     {
-        SeriesCollection seriesList = chart.cxl();
+        ChartBuilder seriesList = chart.cxl();
         IEnumerator enumerator = seriesList.GetEnumerator();
         try
         {

@@ -34,7 +34,7 @@ internal struct ChartRenderer3
             xAxis = chart.GetSecondaryXAxis();
             yAxis = chart.GetSecondaryYAxis();
         }
-        SeriesCollection allSeries = chart.GetSeries();
+        ChartBuilder allSeries = chart.GetSeries();
         // On a log axis, bounds and origin are moved to log10 space so they share one linear scale
         // with the pixel offsets; point values themselves are used as they are.
         double yMin = yAxis.IsLogScale() ? MathUtil.Log10(yAxis.GetMinValue()) : yAxis.GetMinValue();
@@ -420,7 +420,7 @@ internal struct ChartRenderer3
     /// Returns 0 when no bubble series has points. In that case the radius math in DrawBubble
     /// divides by zero.
     /// </summary>
-    private static double GetMaxBubbleSize(SeriesCollection seriesList)
+    private static double GetMaxBubbleSize(ChartBuilder seriesList)
     {
         double maxSize = 0d;
         for (int s = 0; s < seriesList.Count; s++)
@@ -471,7 +471,7 @@ internal struct ChartRenderer3
     /// doubles auto major units once more than 11 labels exist. It writes the results back to the
     /// axes and re-measures the labels. Log axes are left unchanged.
     /// </summary>
-    internal static void RenderSeries(RenderContext3 context, SeriesCollection seriesList, Rectangle rect, int pointCount, bool autoXMajorUnit, bool autoXMinorUnit, bool autoXMax, bool autoXMin, bool autoYMajorUnit, bool autoYMinorUnit, bool autoYMax, bool autoYMin)
+    internal static void RenderSeries(RenderContext3 context, ChartBuilder seriesList, Rectangle rect, int pointCount, bool autoXMajorUnit, bool autoXMinorUnit, bool autoXMax, bool autoXMin, bool autoYMajorUnit, bool autoYMinorUnit, bool autoYMax, bool autoYMin)
     {
         ChartModel2 chart = seriesList.GetSeries(0).GetChart();
         ValueAxis xAxis = chart.GetPrimaryXAxis();
@@ -760,7 +760,7 @@ internal struct ChartRenderer3
     /// The x range counts every point with an x value, even empty ones. The y range skips empty
     /// points. Results are left unchanged if nothing qualifies.
     /// </summary>
-    private static void GetDataRange(SeriesCollection seriesList, int pointCount, ref double maxX, ref double minX, ref double maxY, ref double minY)
+    private static void GetDataRange(ChartBuilder seriesList, int pointCount, ref double maxX, ref double minX, ref double maxY, ref double minY)
     {
         bool hasX = false;
         bool hasY = false;

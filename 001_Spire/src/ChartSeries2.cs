@@ -35,6 +35,7 @@ internal partial class ChartSeries2
     private float _overlap;
     private ChartBuilder _pointFormats;
     private int _secondPlotSize;
+    private ChartBuilder _seriesCollection;
     private int _seriesIndex;
     private MarkerStyle2 _sizeRepresents;
     private ChartBuilder _values;
@@ -126,6 +127,7 @@ internal partial class ChartSeries2
     private ChartModel2 _axun;
     private ValueAxis _axus;
     private AxisGroup _axvd;
+    private ChartBuilder _axve;
     private int _axvf;
     private ChartGrouping _axvi;
     private bool _axvk;
@@ -157,6 +159,7 @@ internal partial class ChartSeries2
     internal float Duration() => _duration;
     internal bool Enabled() => _enabled;
     internal object End2() => default;
+    internal object EnsureFormat() => default;
     internal object ErrorBars() => default;
     internal object ExitPath() => default;
     internal BorderStyle3 Fill() => _fill;
@@ -169,6 +172,7 @@ internal partial class ChartSeries2
     internal object GetBarShape() => default;
     internal object GetBarType() => default;
     internal Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart GetBaseChartType() => _baseChartType;
+    internal object GetBounds() => default;
     internal object GetBranchKind() => default;
     internal float GetBubbleScale() => _bubbleScale;
     internal ChartBuilder GetBuilder() => _builder;
@@ -176,6 +180,7 @@ internal partial class ChartSeries2
     internal ChartModel2 GetChart() => _chart;
     internal ChartModel2 GetChartModel() => _chartModel;
     internal Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart GetChartType() => _chartType;
+    internal object GetColorScheme() => default;
     internal object GetColorStyle() => default;
     internal object GetDataLabel() => default;
     internal object GetDataLabels() => default;
@@ -220,7 +225,7 @@ internal partial class ChartSeries2
     internal PointCollection GetPoints() => points ??= new PointCollection();
     internal PointCollection GetReferences() => points ??= new PointCollection();
     internal int GetSecondPlotSize() => _secondPlotSize;
-    internal object GetSeriesCollection() => default;
+    internal ChartBuilder GetSeriesCollection() => _seriesCollection;
     internal object GetSeriesFormat() => default;
     internal int GetSeriesIndex() => _seriesIndex;
     internal object GetSeriesLineFormat() => default;
@@ -234,6 +239,7 @@ internal partial class ChartSeries2
     internal object GetUpperOverlay() => default;
     internal ChartBuilder GetValues() => _values;
     internal object GetXErrorBars() => default;
+    internal object GetXValues() => default;
     internal object GetYErrorBars() => default;
     internal ChartGrouping Grouping { get => _grouping; set => _grouping = value; }
     internal bool HasDataLabels() => _dataLabels;
@@ -254,6 +260,7 @@ internal partial class ChartSeries2
     internal int IndexInParent() => _indexInParent;
     internal object IsAnyKind(object a0) => default;
     internal bool IsBaseType(Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a0) => default;
+    internal bool IsChartType(Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a0) => default;
     internal bool IsCompositePie() => _compositePie;
     internal bool IsCumulative() => _cumulative;
     internal bool IsFormatLinked() => _formatLinked;
@@ -380,7 +387,7 @@ internal partial class ChartSeries2
     internal object axva() => default;
     internal object axvb() => default;
     internal AxisGroup axvd() => _axvd;
-    internal object axve() => default;
+    internal ChartBuilder axve() => _axve;
     internal int axvf() => _axvf;
     internal object axvg() => default;
     internal ChartGrouping axvi() => _axvi;

@@ -35,6 +35,7 @@ internal partial class DataPoint
     private bool _missing;
     private bool _skipped;
     private bool _xEmpty;
+    private bool _xValueEmpty;
     private bool _yEmpty;
     private ValueAxis _outline;
     private bool _usesSourceFormat;
@@ -45,7 +46,9 @@ internal partial class DataPoint
     private double ___n3fdba35f04dc8c462986c992;
     private bool ___n4b227777d4dd1fc61c6f884f;
     private int ___n4e07408562bedb8b60ce05c1;
+    private string ___n4fc82b26aecb47d2868c4efb;
     private bool ___n5feceb66ffc86f38d952786c;
+    private bool ___n6b51d431df5d7f141cbececc;
     private bool ___n6b86b273ff34fce19d6b804e;
     private bool ___n6f4b6612125fb3a0daecd279;
     private ChartBuilder ___n7902699be42c8a8e46fbbb45;
@@ -71,6 +74,7 @@ internal partial class DataPoint
     internal object Format { get; set; }
     internal object GetAxisOwner() => default;
     internal object GetBorder() => default;
+    internal object GetBounds() => default;
     internal double GetBubbleSize() => _bubbleSize;
     internal ChartModel2 GetChart() => _chart;
     internal ChartBuilder GetCollection() => _collection;
@@ -126,6 +130,7 @@ internal partial class DataPoint
     internal bool IsSkipped() => _skipped;
     internal bool IsSourceLinked() => _sourceLinked;
     internal bool IsXEmpty() => _xEmpty;
+    internal bool IsXValueEmpty() => _xValueEmpty;
     internal bool IsYEmpty() => _yEmpty;
     internal object Label() => default;
     internal object Line() => default;
@@ -145,7 +150,9 @@ internal partial class DataPoint
     internal double __n3fdba35f04dc8c462986c992() => ___n3fdba35f04dc8c462986c992;
     internal bool __n4b227777d4dd1fc61c6f884f() => ___n4b227777d4dd1fc61c6f884f;
     internal int __n4e07408562bedb8b60ce05c1() => ___n4e07408562bedb8b60ce05c1;
+    internal string __n4fc82b26aecb47d2868c4efb() => ___n4fc82b26aecb47d2868c4efb;
     internal bool __n5feceb66ffc86f38d952786c() => ___n5feceb66ffc86f38d952786c;
+    internal bool __n6b51d431df5d7f141cbececc() => ___n6b51d431df5d7f141cbececc;
     internal bool __n6b86b273ff34fce19d6b804e() => ___n6b86b273ff34fce19d6b804e;
     internal bool __n6f4b6612125fb3a0daecd279() => ___n6f4b6612125fb3a0daecd279;
     internal ChartBuilder __n7902699be42c8a8e46fbbb45() => ___n7902699be42c8a8e46fbbb45;

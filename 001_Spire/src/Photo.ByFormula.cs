@@ -11,7 +11,7 @@ using System.Drawing;
             {
                 return;
             }
-            SeriesCollection seriesList;
+            ChartBuilder seriesList;
             seriesList=model.cxl();
             ValueAxis valueAxis;
             valueAxis=model.cxn();
@@ -222,7 +222,7 @@ using System.Drawing;
         /// </summary>
         private static void PlaceBranch(RenderContext3 context,ChartModel2 model,float baseline,double baseValue,bool percent)
         {
-            SeriesCollection seriesList;
+            ChartBuilder seriesList;
             seriesList=model.cxl();
             ValueAxis valueAxis;
             valueAxis=model.cxn();

@@ -3,7 +3,7 @@ using System.Drawing;
 
 internal partial struct PieChartRenderer
 {
-	internal static SizeF MeasureText(RenderContext3 context, SeriesCollection seriesCollection, int seriesIndex, int pointIndex, double percent, float maxWidth, float maxHeight, double value)
+	internal static SizeF MeasureText(RenderContext3 context, ChartBuilder seriesCollection, int seriesIndex, int pointIndex, double percent, float maxWidth, float maxHeight, double value)
 	{
 		ChartSeries2 series = seriesCollection.GetSeries(seriesIndex);
 		ChartModel2 chart = series.GetChart();

@@ -21,7 +21,7 @@ internal partial struct ChartAreaLayout
 	{
 		ArrayList labels = new ArrayList();
 		ChartType_Chart chartType = ChartType_Chart.Area100PercentStacked;
-		SeriesCollection seriesCollection = chart.GetSeriesCollection();
+		ChartBuilder seriesCollection = chart.GetSeriesCollection();
 
 		ChartSeries2 firstSeries = seriesCollection.GetFirstSeries(axisGroup, chartType);
 		if (firstSeries == null)

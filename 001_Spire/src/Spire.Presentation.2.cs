@@ -5,7 +5,7 @@ internal partial struct ChartLayoutEngine
 {
 	private static void LayoutLabels(RenderContext3 context, ChartModel2 chart, float depthOffset, double baseValue)
 	{
-		SeriesCollection seriesCollection = chart.GetSeriesCollection();
+		ChartBuilder seriesCollection = chart.GetSeriesCollection();
 		ValueAxis valueAxis = chart.GetValueAxis();
 		ValueAxis categoryAxis = chart.GetCategoryAxis();
 		ValueAxis seriesAxis = chart.GetSeriesAxis();
@@ -253,7 +253,7 @@ internal partial struct ChartLayoutEngine
 	/// </summary>
 	internal static void ApplyPlacements(RenderContext3 context, ChartModel2 chart, ArrayList placements)
 	{
-		SeriesCollection seriesCollection = chart.GetSeriesCollection();
+		ChartBuilder seriesCollection = chart.GetSeriesCollection();
 		for (int index = 0; index < placements.Count; index++)
 		{
 			object[] placement = (object[])placements[index];

@@ -12,7 +12,7 @@ internal partial class ChartLayoutHelper {
     /// </summary>
     /// <param name="axis"></param>
     /// <param name="data"></param>
-    private static void BuildSeriesValues(ValueAxis axis, SeriesCollection data)
+    private static void BuildSeriesValues(ValueAxis axis, ChartBuilder data)
     {
         ArrayList tickValues = axis.pci;
         bool isStacked = axis.pcy() == Weekday.Stacked ||

@@ -10,7 +10,7 @@ internal struct TableCellPainter
 
     internal static int CellPadding = 3;
 
-    internal static SizeF MeasureCell(RenderContext3 context, ValueAxis axis, SeriesCollection seriesCollection, int seriesIndex, int pointIndex, int maxWidth)
+    internal static SizeF MeasureCell(RenderContext3 context, ValueAxis axis, ChartBuilder seriesCollection, int seriesIndex, int pointIndex, int maxWidth)
     {
         ChartSeries2 series = seriesCollection.atjd(seriesIndex);
         ChartModel2 chart = series.axun();
@@ -141,14 +141,14 @@ internal struct TableCellPainter
     }
 
 
-    internal static void DrawCellInRectangle(RenderContext3 context, ValueAxis axis, SeriesCollection seriesCollection, int seriesIndex, int pointIndex, Rectangle bounds)
+    internal static void DrawCellInRectangle(RenderContext3 context, ValueAxis axis, ChartBuilder seriesCollection, int seriesIndex, int pointIndex, Rectangle bounds)
     {
         RectangleF boundsF = new RectangleF((float)bounds.X, (float)bounds.Y, (float)bounds.Width, (float)bounds.Height);
         RenderCell(context, axis, seriesCollection, seriesIndex, pointIndex, boundsF);
     }
 
 
-    internal static void RenderCell(RenderContext3 context, ValueAxis axis, SeriesCollection seriesCollection, int seriesIndex, int pointIndex, RectangleF bounds)
+    internal static void RenderCell(RenderContext3 context, ValueAxis axis, ChartBuilder seriesCollection, int seriesIndex, int pointIndex, RectangleF bounds)
     {
         ChartSeries2 series = seriesCollection.atjd(seriesIndex);
         ChartModel2 chart = series.axun();

@@ -13,6 +13,7 @@ internal partial class ValueAxis
     private float _firstLabelOverhang;
     private bool _forcesBetweenTicks;
     private bool _autoBaseUnit;
+    private ValueKind _autoCrossType;
     private bool _autoMaximum;
     private bool _autoMinimum;
     private int _axisGroup;
@@ -34,6 +35,7 @@ internal partial class ValueAxis
     private double _computedMin;
     private double _computedMinorUnit;
     private ValueKind _crossKind;
+    private ValueKind _crossType;
     private double _crossValue;
     private LabelPosition _crosses;
     private double _crossesAt;
@@ -45,6 +47,8 @@ internal partial class ValueAxis
     private LabelPosition _defaultCrosses;
     private AxisDirection _direction;
     private int _firstIndex;
+    private double _fixedMaximum;
+    private double _fixedMinimum;
     private float _height;
     private PairedIndex _indexMap;
     private System.Collections.ArrayList _items = new System.Collections.ArrayList();
@@ -145,6 +149,7 @@ internal partial class ValueAxis
     private bool _minorUnitAuto;
     private bool _mirrored;
     private bool _opposite;
+    private bool _primary;
     private bool _reverseOrder;
     private bool _reversed;
     private bool _reversedOrder;
@@ -186,6 +191,8 @@ internal partial class ValueAxis
     private System.Collections.ArrayList _ticks = new System.Collections.ArrayList();
     private int _totalLabelHeight;
     private int _totalLabelWidth;
+    private float _unitHeight;
+    private float _unitWidth;
     private System.Collections.ArrayList _values = new System.Collections.ArrayList();
     private float _verticalLabelHeight;
     private float _verticalLabelWidth;
@@ -302,7 +309,7 @@ internal partial class ValueAxis
     internal double FromLogScale(double a0) => default;
     internal double FromScale(double a0) => default;
     internal bool GetAutoBaseUnit() => _autoBaseUnit;
-    internal object GetAutoCrossType() => default;
+    internal ValueKind GetAutoCrossType() => _autoCrossType;
     internal bool GetAutoMaximum() => _autoMaximum;
     internal bool GetAutoMinimum() => _autoMinimum;
     internal object GetAxis() => default;
@@ -333,7 +340,7 @@ internal partial class ValueAxis
     internal ValueKind GetCrossKind() => _crossKind;
     internal object GetCrossMode() => default;
     internal object GetCrossPosition() => default;
-    internal object GetCrossType() => default;
+    internal ValueKind GetCrossType() => _crossType;
     internal double GetCrossValue() => _crossValue;
     internal LabelPosition GetCrosses() => _crosses;
     internal double GetCrossesAt() => _crossesAt;
@@ -349,6 +356,8 @@ internal partial class ValueAxis
     internal object GetDisplayUnitLabel() => default;
     internal object GetDisplayUnits() => default;
     internal int GetFirstIndex() => _firstIndex;
+    internal double GetFixedMaximum() => _fixedMaximum;
+    internal double GetFixedMinimum() => _fixedMinimum;
     internal object GetFont() => default;
     internal float GetHeight() => _height;
     internal PairedIndex GetIndexMap() => _indexMap;
@@ -436,6 +445,7 @@ internal partial class ValueAxis
     internal ChartKind GetTickLabelKind() => _tickLabelKind;
     internal object GetTickLabelPosition() => default;
     internal int GetTickLabelSkip() => _tickLabelSkip;
+    internal object GetTickLabels() => default;
     internal object GetTickLine() => default;
     internal PairedIndex GetTickMark() => _tickMark;
     internal double GetTickMarkInterval() => _tickMarkInterval;
@@ -490,6 +500,7 @@ internal partial class ValueAxis
     internal bool IsMinorUnitAuto() => _minorUnitAuto;
     internal bool IsMirrored { get => _mirrored; set => _mirrored = value; }
     internal bool IsOpposite { get => _opposite; set => _opposite = value; }
+    internal bool IsPrimary { get => _primary; set => _primary = value; }
     internal bool IsReverseOrder() => _reverseOrder;
     internal bool IsReversed() => _reversed;
     internal bool IsReversedOrder() => _reversedOrder;
@@ -603,6 +614,8 @@ internal partial class ValueAxis
     internal int TotalLabelHeight { get => _totalLabelHeight; set => _totalLabelHeight = value; }
     internal int TotalLabelWidth { get => _totalLabelWidth; set => _totalLabelWidth = value; }
     internal double TransformValue(double a0) => default;
+    internal float UnitHeight { get => _unitHeight; set => _unitHeight = value; }
+    internal float UnitWidth { get => _unitWidth; set => _unitWidth = value; }
     internal void UpdateScale() { }
     internal System.Collections.ArrayList Values { get => _values; set => _values = value; }
     internal float VerticalLabelHeight { get => _verticalLabelHeight; set => _verticalLabelHeight = value; }
