@@ -61,12 +61,12 @@ internal partial class ChartBuilder
     internal object Add(ChartSeries2 a0) => items.Add(a0);
     internal object AddSeries(ChartSeries2 a0) => items.Add(a0);
     internal int Count => items.Count;
-    internal int CountByType(AxisGroup a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart a1) => default;
+    internal int CountByType(AxisGroup a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart a1) => Select(a0, a1).Count;
     internal int CountInvalidValues(ChartSeries2 a0, ChartGrouping a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => default;
-    internal int CountSeries(ChartGrouping a0) => default;
-    internal int CountSeries(ChartGrouping a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart a1) => default;
-    internal ChartSeries2 FindFirst(AxisGroup a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart a1) => default;
-    internal System.Collections.IList FindSeries(AxisGroup a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a1) => default;
+    internal int CountSeries(ChartGrouping a0) => Select(a0).Count;
+    internal int CountSeries(ChartGrouping a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart a1) => Select(a0, a1).Count;
+    internal ChartSeries2 FindFirst(AxisGroup a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart a1) => First(Select(a0, a1));
+    internal System.Collections.IList FindSeries(AxisGroup a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a1) => Select(a0, a1);
     internal System.Collections.IList FindSeries(ChartSeries2 a0, AxisGroup a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => default;
     internal ChartSeries2 Get(int a0) => (ChartSeries2)items[a0];
     internal ChartSeries2 GetAt(int a0) => (ChartSeries2)items[a0];
@@ -77,9 +77,9 @@ internal partial class ChartBuilder
     internal System.Collections.ArrayList GetCategoryValues() => _categoryValues;
     internal System.Collections.ArrayList GetChartTypeList() => _chartTypeList;
     internal object GetColorCount() => default;
-    internal ChartSeries2 GetFirstSeries(AxisGroup a0) => default;
-    internal int GetGroupSeriesCount(AxisGroup a0) => default;
-    internal int GetGroupSeriesIndex(ChartSeries2 a0, AxisGroup a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => default;
+    internal ChartSeries2 GetFirstSeries(AxisGroup a0) => First(Select(a0));
+    internal int GetGroupSeriesCount(AxisGroup a0) => Select(a0).Count;
+    internal int GetGroupSeriesIndex(ChartSeries2 a0, AxisGroup a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => Select(a1, a2).IndexOf(a0);
     internal System.Collections.ArrayList[] GetGroups() => _groups;
     internal ChartSeries2 GetItem(int a0) => (ChartSeries2)items[a0];
     internal System.Collections.ArrayList[] GetItemGroups() => _itemGroups;
@@ -96,21 +96,21 @@ internal partial class ChartBuilder
     internal System.Collections.ArrayList GetSecondarySeries() => _secondarySeries;
     internal System.Collections.IList GetSeries() => items;
     internal System.Collections.IList GetSeries(int a0) => default;
-    internal System.Collections.IList GetSeries(ChartGrouping a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a1) => default;
+    internal System.Collections.IList GetSeries(ChartGrouping a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a1) => Select(a0, a1);
     internal System.Collections.IList GetSeries(int a0, AxisGroup a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => default;
     internal ChartSeries2 GetSeriesAt(int a0) => (ChartSeries2)items[a0];
     internal ChartSeries2 GetSeriesAt(int a0, AxisGroup a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => default;
-    internal System.Collections.IList GetSeriesByGroup(ChartGrouping a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a1) => default;
+    internal System.Collections.IList GetSeriesByGroup(ChartGrouping a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a1) => Select(a0, a1);
     internal ChartSeries2 GetSeriesByIndex(int a0) => (ChartSeries2)items[a0];
-    internal System.Collections.IList GetSeriesByType(ChartGrouping a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a1) => default;
-    internal int GetSeriesCount(AxisGroup a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart a1) => default;
-    internal ChartSeries2 GetSeriesFormat(ChartGrouping a0) => default;
-    internal int GetSeriesIndex(ChartSeries2 a0, ChartGrouping a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => default;
+    internal System.Collections.IList GetSeriesByType(ChartGrouping a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a1) => Select(a0, a1);
+    internal int GetSeriesCount(AxisGroup a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart a1) => Select(a0, a1).Count;
+    internal ChartSeries2 GetSeriesFormat(ChartGrouping a0) => First(Select(a0));
+    internal int GetSeriesIndex(ChartSeries2 a0, ChartGrouping a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => Select(a1, a2).IndexOf(a0);
     internal System.Collections.IList GetSeriesList() => items;
-    internal System.Collections.IList GetSeriesList(AxisGroup a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a1) => default;
+    internal System.Collections.IList GetSeriesList(AxisGroup a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a1) => Select(a0, a1);
     internal object GetSeriesValues() => default;
-    internal int GetStackIndex(ChartSeries2 a0, ChartGrouping a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => default;
-    internal System.Collections.IList GetValidValues(ChartGrouping a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a1) => default;
+    internal int GetStackIndex(ChartSeries2 a0, ChartGrouping a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => Select(a1, a2).IndexOf(a0);
+    internal System.Collections.IList GetValidValues(ChartGrouping a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a1) => Select(a0, a1);
     internal object GetValueData() => default;
     internal object GetValueLists() => default;
     internal System.Collections.ArrayList GetValues() => _values;
@@ -119,7 +119,7 @@ internal partial class ChartBuilder
     internal bool HasPrimaryGroup { get => _primaryGroup; set => _primaryGroup = value; }
     internal bool HasSecondaryGroup { get => _secondaryGroup; set => _secondaryGroup = value; }
     internal bool HasValues { get; set; }
-    internal int IndexOfSeries(ChartSeries2 a0, ChartGrouping a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => default;
+    internal int IndexOfSeries(ChartSeries2 a0, ChartGrouping a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => Select(a1, a2).IndexOf(a0);
     internal int IndexOfSeries(ChartSeries2 a0, ChartGrouping a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2, System.Collections.IList a3) => default;
     internal object ItemAt(int a0) => default;
     internal object PrepareSeries(ChartSeries2 a0, AxisGroup a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => default;
@@ -149,10 +149,10 @@ internal partial class ChartBuilder
     internal bool atiy { get => _atiy; set => _atiy = value; }
     internal System.Collections.ArrayList atjc() => _atjc;
     internal System.Collections.IList atjd(int a0) => default;
-    internal System.Collections.IList atjd(AxisGroup a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a1) => default;
+    internal System.Collections.IList atjd(AxisGroup a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a1) => Select(a0, a1);
     internal System.Collections.IList atjd(ChartSeries2 a0, AxisGroup a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => default;
     internal System.Collections.ArrayList atje() => _atje;
-    internal int atjf(AxisGroup a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart a1) => default;
+    internal int atjf(AxisGroup a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart a1) => Select(a0, a1).Count;
     internal System.Collections.ArrayList[] atjg() => _atjg;
     internal System.Collections.ArrayList[] atjh() => _atjh;
     internal int atji() => _atji;
@@ -162,19 +162,19 @@ internal partial class ChartBuilder
     internal bool avlm { get => _avlm; set => _avlm = value; }
     internal System.Collections.ArrayList avlq() => _avlq;
     internal ChartSeries2 avlr(int a0) => (ChartSeries2)items[a0];
-    internal ChartSeries2 avlr(AxisGroup a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a1) => default;
+    internal ChartSeries2 avlr(AxisGroup a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a1) => First(Select(a0, a1));
     internal ChartSeries2 avlr(ChartSeries2 a0, AxisGroup a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => default;
     internal System.Collections.ArrayList avls() => _avls;
-    internal int avlt(AxisGroup a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart a1) => default;
+    internal int avlt(AxisGroup a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart a1) => Select(a0, a1).Count;
     internal System.Collections.ArrayList[] avlu() => _avlu;
     internal System.Collections.ArrayList avlv() => _avlv;
     internal ChartSeries2 avlw() => _avlw;
     internal ChartSeries2 avlw(int a0) => (ChartSeries2)items[a0];
-    internal ChartSeries2 avlw(ChartGrouping a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a1) => default;
+    internal ChartSeries2 avlw(ChartGrouping a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a1) => First(Select(a0, a1));
     internal ChartSeries2 avlw(ChartSeries2 a0, ChartGrouping a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => default;
     internal System.Collections.ArrayList avlx() => _avlx;
     internal System.Collections.ArrayList avly() => _avly;
-    internal System.Collections.ArrayList avly(ChartGrouping a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart a1) => default;
+    internal System.Collections.ArrayList avly(ChartGrouping a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart a1) => Select(a0, a1);
     internal System.Collections.IList avlz() => _avlz;
     internal System.Collections.ArrayList[] avma() => _avma;
     internal int avmb() => _avmb;
