@@ -66,22 +66,22 @@ internal partial class ValueAxis
     private LayoutMode _majorTickMark;
     private LayoutMode _majorTickMode;
     private PairedIndex _majorTimeUnit;
-    private int _majorUnit;
+    private double _majorUnit;
     private SeriesRange _majorUnitScale;
-    private float _max;
+    private double _max;
     private double _maxValue;
-    private int _maximum;
+    private double _maximum;
     private double _maximumBound;
     private double _maximumValue;
-    private int _min;
+    private double _min;
     private double _minValue;
-    private int _minimum;
+    private double _minimum;
     private double _minimumBound;
     private int _minorInterval;
     private LayoutMode _minorTickMark;
     private LayoutMode _minorTickMode;
     private PairedIndex _minorTimeUnit;
-    private int _minorUnit;
+    private double _minorUnit;
     private SeriesRange _minorUnitScale;
     private ChartModel2 _model;
     private int _orientation;
@@ -388,18 +388,18 @@ internal partial class ValueAxis
     internal LayoutMode GetMajorTickMark() => _majorTickMark;
     internal LayoutMode GetMajorTickMode() => _majorTickMode;
     internal PairedIndex GetMajorTimeUnit() => _majorTimeUnit;
-    internal int GetMajorUnit() => _majorUnit;
+    internal double GetMajorUnit() => _majorUnit;
     internal SeriesRange GetMajorUnitScale() => _majorUnitScale;
     internal object GetMajorUnitType() => default;
-    internal float GetMax() => _max;
+    internal double GetMax() => _max;
     internal double GetMaxValue() => _maxValue;
-    internal int GetMaximum() => _maximum;
+    internal double GetMaximum() => _maximum;
     internal double GetMaximumBound() => _maximumBound;
     internal object GetMaximumCrossMode() => default;
     internal double GetMaximumValue() => _maximumValue;
-    internal int GetMin() => _min;
+    internal double GetMin() => _min;
     internal double GetMinValue() => _minValue;
-    internal int GetMinimum() => _minimum;
+    internal double GetMinimum() => _minimum;
     internal double GetMinimumBound() => _minimumBound;
     internal object GetMinorGridLines() => default;
     internal object GetMinorGridlines() => default;
@@ -407,7 +407,7 @@ internal partial class ValueAxis
     internal LayoutMode GetMinorTickMark() => _minorTickMark;
     internal LayoutMode GetMinorTickMode() => _minorTickMode;
     internal PairedIndex GetMinorTimeUnit() => _minorTimeUnit;
-    internal int GetMinorUnit() => _minorUnit;
+    internal double GetMinorUnit() => _minorUnit;
     internal SeriesRange GetMinorUnitScale() => _minorUnitScale;
     internal object GetMinorUnitType() => default;
     internal ChartModel2 GetModel() => _model;
@@ -532,21 +532,21 @@ internal partial class ValueAxis
     internal bool LogScale(double a0) => default;
     internal ValueAxis MajorGridLines() => _majorGridLines;
     internal object MajorTimeUnit() => default;
-    internal int MajorUnit() => _majorUnit;
+    internal double MajorUnit() => _majorUnit;
     internal object MajorUnitScale() => default;
     internal object MajorUnitType() => default;
-    internal float Max() => _max;
+    internal float Max() => default;
     internal int MaxLabelHeight { get => _maxLabelHeight; set => _maxLabelHeight = value; }
     internal int MaxLabelWidth { get => _maxLabelWidth; set => _maxLabelWidth = value; }
-    internal float MaxValue { get; set; }
-    internal int Maximum() => _maximum;
+    internal double MaxValue { get => _maxValue; set => _maxValue = value; }
+    internal double Maximum() => _maximum;
     internal int MeasuredHeight { get => _measuredHeight; set => _measuredHeight = value; }
     internal int MeasuredWidth { get => _measuredWidth; set => _measuredWidth = value; }
-    internal int Min() => _min;
+    internal int Min() => default;
     internal double MinValue { get => _minValue; set => _minValue = value; }
-    internal int Minimum() => _minimum;
+    internal double Minimum() => _minimum;
     internal ValueAxis MinorGridLines() => _minorGridLines;
-    internal double MinorUnit { get; set; }
+    internal double MinorUnit { get => _minorUnit; set => _minorUnit = value; }
     internal object MinorUnitScale() => default;
     internal object MinorUnitType() => default;
     internal int MultiLevelMode { get => _multiLevelMode; set => _multiLevelMode = value; }
@@ -580,15 +580,15 @@ internal partial class ValueAxis
     internal object SetLabelPosition(LabelPosition a0) => default;
     internal object SetMajorTickKind(FillKind3 a0) => default;
     internal void SetMajorTickMark(LayoutMode a0) => _majorTickMark = a0;
-    internal void SetMajorUnit(double a0) => _majorUnit = (int)a0;
+    internal void SetMajorUnit(double a0) => _majorUnit = a0;
     internal void SetMajorUnitFlag(bool a0) { }
     internal void SetMaxValue(double a0) => _maxValue = a0;
-    internal void SetMaximum(double a0) => _maximum = (int)a0;
+    internal void SetMaximum(double a0) => _maximum = a0;
     internal void SetMinValue(double a0) => _minValue = a0;
-    internal void SetMinimum(double a0) => _minimum = (int)a0;
+    internal void SetMinimum(double a0) => _minimum = a0;
     internal object SetMinorTickKind(FillKind3 a0) => default;
     internal void SetMinorTickMark(LayoutMode a0) => _minorTickMark = a0;
-    internal void SetMinorUnit(double a0) => _minorUnit = (int)a0;
+    internal void SetMinorUnit(double a0) => _minorUnit = a0;
     internal void SetMinorUnitFlag(bool a0) { }
     internal void SetOrientation(object a0) { }
     internal object SetPosition(object a0) => default;
