@@ -22,6 +22,7 @@ internal partial class ChartBuilder
     private System.Collections.ArrayList _values = new System.Collections.ArrayList();
     private bool _primaryGroup;
     private bool _secondaryGroup;
+    private System.Drawing.Color ___n4e07408562bedb8b60ce05c1;
     private Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart ___n6b86b273ff34fce19d6b804e;
     private float _ageh;
     private float _agei;
@@ -131,6 +132,7 @@ internal partial class ChartBuilder
     internal object SetSecondaryGroup(int a0) => default;
     internal object SetValueData(object a0) => default;
     internal object SetValueLength(object a0) => default;
+    internal System.Drawing.Color __n4e07408562bedb8b60ce05c1() => ___n4e07408562bedb8b60ce05c1;
     internal ChartSeries2 __n5feceb66ffc86f38d952786c(int a0) => (ChartSeries2)items[a0];
     internal Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart __n6b86b273ff34fce19d6b804e() => ___n6b86b273ff34fce19d6b804e;
     internal object __nd4735e3a265e16eee03f5971(float a0) => default;

@@ -49,6 +49,7 @@ internal partial class ChartModel2
     private int _labelDirection;
     private float _labelWidth;
     private int _orientation;
+    private int _originOffset;
     private int _pieDiameter;
     private int _pieRadius;
     private System.Drawing.RectangleF _plotBounds;
@@ -80,6 +81,7 @@ internal partial class ChartModel2
     private ValueAxis _settings;
     private ChartModel2 _size;
     private int _sortDirection;
+    private SymbolSet _symbols;
     private float _textScale;
     private ChartModel2 _theme;
     private float _unitHeight;
@@ -116,6 +118,7 @@ internal partial class ChartModel2
     private bool _dateCategory;
     private bool _innerLayoutTarget;
     private bool _laidOut;
+    private bool _manualLayout;
     private bool _plotBetweenCategories;
     private float _labelScale;
     private double _plotHeight;
@@ -130,6 +133,7 @@ internal partial class ChartModel2
     private bool _useCommonAxis;
     private bool _useDate1904;
     private bool _uses1904DateSystem;
+    private bool _usesAlternateStyle;
     private bool _usesCategoryLevels;
     private bool _usesDateAxis;
     private bool _usesDateCategories;
@@ -217,6 +221,7 @@ internal partial class ChartModel2
     internal float GapWidth() => default;
     internal object GetAxisCrossing() => default;
     internal object GetAxisInfo() => default;
+    internal object GetAxisLayout() => default;
     internal int GetAxisLineMode() => _axisLineMode;
     internal int GetAxisLineWidth() => _axisLineWidth;
     internal ValueAxis GetAxisOptions() => _axisOptions;
@@ -246,9 +251,9 @@ internal partial class ChartModel2
     internal object GetChartTitle() => default;
     internal Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart GetChartType() => _chartType;
     internal float GetChartWidth() => _chartWidth;
-    internal object GetColorPalette(object a0) => default;
+    internal object GetColorPalette(bool a0) => default;
     internal object GetColorScheme() => default;
-    internal object GetColorSet(object a0) => default;
+    internal object GetColorSet(bool a0) => default;
     internal ValueAxis GetCrossAxis() => _crossAxis;
     internal int GetCrossOffset() => _crossOffset;
     internal int GetCrossValue() => _crossValue;
@@ -296,7 +301,8 @@ internal partial class ChartModel2
     internal object GetNodes() => default;
     internal object GetOptions() => default;
     internal int GetOrientation() => _orientation;
-    internal object GetPalette(object a0) => default;
+    internal int GetOriginOffset() => _originOffset;
+    internal object GetPalette(bool a0) => default;
     internal int GetPieDiameter() => _pieDiameter;
     internal int GetPieRadius() => _pieRadius;
     internal PlotArea GetPlotArea() => plotArea ??= new PlotArea();
@@ -347,7 +353,7 @@ internal partial class ChartModel2
     internal int GetSortDirection() => _sortDirection;
     internal object GetStyle() => default;
     internal object GetStyleIndex() => default;
-    internal object GetSymbols() => default;
+    internal SymbolSet GetSymbols() => _symbols;
     internal ChartBuilder GetTextFormat() => series ??= new ChartBuilder(this);
     internal ChartBuilder GetTextProperties() => series ??= new ChartBuilder(this);
     internal float GetTextScale() => _textScale;
@@ -396,6 +402,7 @@ internal partial class ChartModel2
     internal bool IsDateCategory() => _dateCategory;
     internal bool IsInnerLayoutTarget() => _innerLayoutTarget;
     internal bool IsLaidOut { get => _laidOut; set => _laidOut = value; }
+    internal bool IsManualLayout() => _manualLayout;
     internal bool IsPlotBetweenCategories() => _plotBetweenCategories;
     internal bool IsRadarStyle() => _radarStyle;
     internal object IsZeroBased() => default;
@@ -403,7 +410,7 @@ internal partial class ChartModel2
     internal float LabelScale() => _labelScale;
     internal object Left { get; set; }
     internal object Nodes() => default;
-    internal object Palette(object a0) => default;
+    internal object Palette(bool a0) => default;
     internal object PlotArea() => default;
     internal bool PlotBetweenCategories() => _plotBetweenCategories;
     internal object PlotBounds() => default;
@@ -449,6 +456,7 @@ internal partial class ChartModel2
     internal bool UseDate1904() => _useDate1904;
     internal bool Uses1904DateSystem() => _uses1904DateSystem;
     internal object Uses1904Dates() => default;
+    internal bool UsesAlternateStyle() => _usesAlternateStyle;
     internal bool UsesCategoryLevels() => _usesCategoryLevels;
     internal bool UsesDateAxis() => _usesDateAxis;
     internal bool UsesDateCategories() => _usesDateCategories;
@@ -525,6 +533,7 @@ internal partial class ChartModel2
     internal void aghq(int a0) { }
     internal int aghr() => _aghr;
     internal int aghs() => _aghs;
+    internal object aghu() => default;
     internal int ajov() => _ajov;
     internal bool cwz { get => _cwz; set => _cwz = value; }
     internal ValueAxis cxa { get => _cxa; set => _cxa = value; }

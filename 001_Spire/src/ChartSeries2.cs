@@ -13,13 +13,18 @@ internal partial class ChartSeries2
     private bool _enabled;
     private BorderStyle3 _fill;
     private DataPoint _aggregatePoint;
+    private ArrowType2 _arrowType;
     private AxisGroup _axisGroup;
     private Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart _baseChartType;
     private float _bubbleScale;
     private ChartBuilder _builder;
     private System.Collections.ArrayList _categories = new System.Collections.ArrayList();
     private ChartModel2 _chartModel;
+    private int _colorIndex;
+    private bool _colorScheme;
+    private bool _colorStyle;
     private DataPoint _defaultPoint;
+    private ArrowType2 _direction;
     private float _explosion;
     private int _firstSliceAngle;
     private string _formatCode;
@@ -38,6 +43,7 @@ internal partial class ChartSeries2
     private ChartBuilder _seriesCollection;
     private int _seriesIndex;
     private MarkerStyle2 _sizeRepresents;
+    private bool _style;
     private ChartBuilder _values;
     private bool _dataLabels;
     private bool _dropLines;
@@ -46,6 +52,7 @@ internal partial class ChartSeries2
     private bool _labels;
     private bool _leaderLines;
     private bool _manualLayout;
+    private bool _markers;
     private bool _pointOverrides;
     private bool _seriesLines;
     private bool _textXValues;
@@ -66,10 +73,13 @@ internal partial class ChartSeries2
     private bool _shapeKind;
     private bool _smooth;
     private bool _stacked;
+    private bool _varyColors;
     private bool _visible;
     private bool _xyChart;
     private bool _loop;
+    private bool _marked;
     private bool _minDelay;
+    private ArrowType2 _mode;
     private ChartModel2 _presentation;
     private bool _reversed;
     private float _rotation;
@@ -82,8 +92,9 @@ internal partial class ChartSeries2
     private bool _showsDataLabels;
     private bool _showsLeaderLines;
     private bool _splitsOnGaps;
+    private SymbolSet _targetKind;
+    private bool _usesCustomPalette;
     private bool _usesNetPercent;
-    private bool _varyColors;
     private string ___n19581e27de7ced00ff1ce50b;
     private bool ___n25fc0e7096fc653718202dc3;
     private ChartBuilder ___n2c624232cdd221771294dfbb;
@@ -124,6 +135,7 @@ internal partial class ChartSeries2
     private bool _avlg;
     private bool _avlh;
     private bool _avlj;
+    private bool _avlk;
     private ChartModel2 _axun;
     private ValueAxis _axus;
     private AxisGroup _axvd;
@@ -136,6 +148,7 @@ internal partial class ChartSeries2
     private bool _axvn;
     private bool _axvq;
     private bool _axvs;
+    private ArrowType2 _oey;
     private int _ofb;
 
     internal ChartSeries2(ChartModel2 chart, object source, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart type)
@@ -166,7 +179,7 @@ internal partial class ChartSeries2
     internal object Format { get; set; }
     internal float GapWidth() => default;
     internal DataPoint GetAggregatePoint() => _aggregatePoint;
-    internal object GetArrowType() => default;
+    internal ArrowType2 GetArrowType() => _arrowType;
     internal AxisGroup GetAxisGroup() => _axisGroup;
     internal object GetAxisOwner() => default;
     internal object GetBarShape() => default;
@@ -180,19 +193,21 @@ internal partial class ChartSeries2
     internal ChartModel2 GetChart() => _chart;
     internal ChartModel2 GetChartModel() => _chartModel;
     internal Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart GetChartType() => _chartType;
-    internal object GetColorScheme() => default;
-    internal object GetColorStyle() => default;
+    internal int GetColorIndex() => _colorIndex;
+    internal bool GetColorScheme() => _colorScheme;
+    internal bool GetColorStyle() => _colorStyle;
     internal object GetDataLabel() => default;
     internal object GetDataLabels() => default;
     internal PointCollection GetDataPoints() => points ??= new PointCollection();
     internal DataPoint GetDefaultPoint() => _defaultPoint;
-    internal object GetDirection() => default;
+    internal ArrowType2 GetDirection() => _direction;
     internal object GetDownBars() => default;
     internal object GetDropLines() => default;
     internal object GetDropLinesFormat() => default;
     internal object GetErrorBar() => default;
     internal object GetErrorBars() => default;
     internal float GetExplosion() => _explosion;
+    internal object GetFill() => default;
     internal object GetFillFormat() => default;
     internal int GetFirstSliceAngle() => _firstSliceAngle;
     internal object GetFontColor() => default;
@@ -210,6 +225,7 @@ internal partial class ChartSeries2
     internal object GetLeaderLineFormat() => default;
     internal object GetLeaderLines() => default;
     internal string GetLegendKeyText() => _legendKeyText;
+    internal object GetLine() => default;
     internal object GetLineFormat() => default;
     internal object GetLowerLines() => default;
     internal object GetLowerNode() => default;
@@ -232,7 +248,7 @@ internal partial class ChartSeries2
     internal object GetSeriesLines() => default;
     internal object GetShapeKind() => default;
     internal MarkerStyle2 GetSizeRepresents() => _sizeRepresents;
-    internal object GetStyle() => default;
+    internal bool GetStyle() => _style;
     internal object GetUpBars() => default;
     internal object GetUpperLines() => default;
     internal object GetUpperNode() => default;
@@ -249,6 +265,7 @@ internal partial class ChartSeries2
     internal bool HasLabels() => _labels;
     internal bool HasLeaderLines() => _leaderLines;
     internal bool HasManualLayout() => _manualLayout;
+    internal bool HasMarkers() => _markers;
     internal bool HasPointFormats() => default;
     internal bool HasPointOverrides() => _pointOverrides;
     internal bool HasSeriesLines() => _seriesLines;
@@ -278,12 +295,13 @@ internal partial class ChartSeries2
     internal bool IsSmooth() => _smooth;
     internal bool IsStacked() => _stacked;
     internal bool IsType(Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a0) => default;
+    internal bool IsVaryColors() => _varyColors;
     internal bool IsVisible() => _visible;
     internal bool IsXyChart() => _xyChart;
     internal bool Loop() => _loop;
-    internal object Marked() => default;
+    internal bool Marked() => _marked;
     internal bool MinDelay() => _minDelay;
-    internal object Mode() => default;
+    internal ArrowType2 Mode() => _mode;
     internal object Outline { get; set; }
     internal float Overlap() => _overlap;
     internal object Parent() => default;
@@ -308,10 +326,11 @@ internal partial class ChartSeries2
     internal object Start() => default;
     internal object StartState() => default;
     internal object StyleIndex() => default;
-    internal object TargetKind() => default;
+    internal SymbolSet TargetKind() => _targetKind;
     internal object Timing() => default;
     internal object Trigger() => default;
     internal object UpBars() => default;
+    internal bool UsesCustomPalette() => _usesCustomPalette;
     internal bool UsesNetPercent() => _usesNetPercent;
     internal object ValueAxis() => default;
     internal object Values2() => default;
@@ -354,6 +373,7 @@ internal partial class ChartSeries2
     internal object avki() => default;
     internal PointCollection avkj() => points ??= new PointCollection();
     internal object avkk() => default;
+    internal object avkl() => default;
     internal object avkm() => default;
     internal object avkn() => default;
     internal PointCollection avko() => points ??= new PointCollection();
@@ -374,6 +394,7 @@ internal partial class ChartSeries2
     internal bool avlg() => _avlg;
     internal bool avlh() => _avlh;
     internal bool avlj() => _avlj;
+    internal bool avlk() => _avlk;
     internal ChartModel2 axun() => _axun;
     internal object axup() => default;
     internal object axuq() => default;
@@ -405,6 +426,6 @@ internal partial class ChartSeries2
     internal object oev() => default;
     internal object oew() => default;
     internal object oex() => default;
-    internal object oey() => default;
+    internal ArrowType2 oey() => _oey;
     internal int ofb() => _ofb;
 }

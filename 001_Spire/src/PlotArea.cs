@@ -34,6 +34,7 @@ internal partial class PlotArea
     private double _relativeX;
     private double _relativeY;
     private float _right;
+    private System.Drawing.Size _size;
     private int _top;
     private float _valueCenter;
     private int _valueLength;
@@ -90,6 +91,7 @@ internal partial class PlotArea
     internal double GetRelativeX() => _relativeX;
     internal double GetRelativeY() => _relativeY;
     internal float GetRight() => _right;
+    internal System.Drawing.Size GetSize() => _size;
     internal object GetTextFormat() => default;
     internal int GetTop() => _top;
     internal float GetValueCenter() => _valueCenter;

@@ -113,8 +113,10 @@ internal partial class ValueAxis
     private int _tickUnit;
     private double _unitScale;
     private float _unitStep;
+    private double _value;
     private int _valueKind;
     private int _viewMode;
+    private Weekday _weekday;
     private bool _crossBetween;
     private bool _offsetCategories;
     private bool _title;
@@ -290,7 +292,7 @@ internal partial class ValueAxis
     private double _txh;
     private double _txi;
 
-    internal object BaseTimeUnit() => default;
+    internal CropMode BaseTimeUnit() => default;
     internal SeriesRange BaseUnit() => default;
     internal System.Collections.ArrayList Categories { get => _categories; set => _categories = value; }
     internal bool CentersLabels() => _centersLabels;
@@ -418,6 +420,7 @@ internal partial class ValueAxis
     internal ChartModel2 GetOwner() => _owner;
     internal PairedIndex GetPairedIndex() => _pairedIndex;
     internal ChartModel2 GetParent() => _parent;
+    internal object GetParentChart() => default;
     internal object GetPath() => default;
     internal Weekday GetPlacement() => _placement;
     internal object GetPlotArea() => default;
@@ -457,8 +460,10 @@ internal partial class ValueAxis
     internal object GetTitleInfo() => default;
     internal double GetUnitScale() => _unitScale;
     internal float GetUnitStep() => _unitStep;
+    internal double GetValue() => _value;
     internal int GetValueKind() => _valueKind;
     internal int GetViewMode() => _viewMode;
+    internal Weekday GetWeekday() => _weekday;
     internal object GetWidth() => default;
     internal bool HasCrossBetween() => _crossBetween;
     internal bool HasMaximum() => default;
@@ -574,6 +579,7 @@ internal partial class ValueAxis
     internal void SetCrossValue(double a0) => _crossValue = a0;
     internal void SetCrossesAt(double a0) => _crossesAt = a0;
     internal object SetDateUnit(SeriesRange a0) => default;
+    internal object SetFillKind(FillKind3 a0) => default;
     internal object SetHasTitle(bool a0) => default;
     internal object SetLabelInterval(int a0) => default;
     internal object SetLabelIntervalAuto(bool a0) => default;
@@ -595,6 +601,7 @@ internal partial class ValueAxis
     internal object SetRoundValues(bool a0) => default;
     internal object SetScaleValue(object a0) => default;
     internal object SetTickLabelKind(ChartKind a0) => default;
+    internal object SetValue(double a0) => default;
     internal void SetVisible(bool a0) => _visible = a0;
     internal object ShowTickMarks() => default;
     internal float StartOverhang { get => _startOverhang; set => _startOverhang = value; }
