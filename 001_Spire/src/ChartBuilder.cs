@@ -137,13 +137,13 @@ internal partial class ChartBuilder
     internal Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart __n6b86b273ff34fce19d6b804e() => ___n6b86b273ff34fce19d6b804e;
     internal object __nd4735e3a265e16eee03f5971(float a0) => default;
     internal float ageh() => _ageh;
-    internal float ageh(float a0) => default;
+    internal float ageh(float a0) => _ageh = a0;
     internal float agei() => _agei;
-    internal float agei(float a0) => default;
+    internal float agei(float a0) => _agei = a0;
     internal float agei(bool a0, int a1, int a2) => default;
     internal float agej() => _agej;
     internal float agek() => _agek;
-    internal float agek(float a0) => default;
+    internal float agek(float a0) => _agek = a0;
     internal int agel() => _agel;
     internal float agem() => _agem;
     internal float agen() => _agen;

@@ -120,6 +120,7 @@ internal partial class ChartModel2
     private bool _laidOut;
     private bool _manualLayout;
     private bool _plotBetweenCategories;
+    private bool _zeroBased;
     private float _labelScale;
     private double _plotHeight;
     private double _plotLeft;
@@ -133,6 +134,7 @@ internal partial class ChartModel2
     private bool _useCommonAxis;
     private bool _useDate1904;
     private bool _uses1904DateSystem;
+    private bool _uses1904Dates;
     private bool _usesAlternateStyle;
     private bool _usesCategoryLevels;
     private bool _usesDateAxis;
@@ -405,7 +407,7 @@ internal partial class ChartModel2
     internal bool IsManualLayout() => _manualLayout;
     internal bool IsPlotBetweenCategories() => _plotBetweenCategories;
     internal bool IsRadarStyle() => _radarStyle;
-    internal object IsZeroBased() => default;
+    internal bool IsZeroBased() => _zeroBased;
     internal object Kind() => default;
     internal float LabelScale() => _labelScale;
     internal object Left { get; set; }
@@ -455,7 +457,7 @@ internal partial class ChartModel2
     internal bool UseCommonAxis { get => _useCommonAxis; set => _useCommonAxis = value; }
     internal bool UseDate1904() => _useDate1904;
     internal bool Uses1904DateSystem() => _uses1904DateSystem;
-    internal object Uses1904Dates() => default;
+    internal bool Uses1904Dates() => _uses1904Dates;
     internal bool UsesAlternateStyle() => _usesAlternateStyle;
     internal bool UsesCategoryLevels() => _usesCategoryLevels;
     internal bool UsesDateAxis() => _usesDateAxis;

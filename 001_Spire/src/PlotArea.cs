@@ -118,15 +118,15 @@ internal partial class PlotArea
     internal int Width() => _width;
     internal object __nd4735e3a265e16eee03f5971(float a0) => default;
     internal float agen() => _agen;
-    internal float agen(float a0) => default;
+    internal float agen(float a0) => _agen = a0;
     internal float ageo() => _ageo;
-    internal float ageo(float a0) => default;
+    internal float ageo(float a0) => _ageo = a0;
     internal float ageo(bool a0, int a1, int a2) => default;
     internal float agep() => _agep;
     internal float ageq() => _ageq;
-    internal float ageq(float a0) => default;
+    internal float ageq(float a0) => _ageq = a0;
     internal float ager() => _ager;
     internal float ages() => _ages;
-    internal float ages(float a0) => default;
+    internal float ages(float a0) => _ages = a0;
     internal float aget() => _aget;
 }

@@ -222,6 +222,7 @@ internal partial class ValueAxis
     private bool ___nc6f3ac57944a531490cd3990;
     private double ___nd4735e3a265e16eee03f5971;
     private double ___ne629fa6598d732768f7c726b;
+    private object ___ne7f6c011776e8db7cd330b54;
     private int ___nf5ca38f748a1d6eaf726b8a4;
     private ChartBuilder _agef;
     private ChartBuilder _ageg;
@@ -240,6 +241,7 @@ internal partial class ValueAxis
     private System.Collections.ArrayList _ahxh = new System.Collections.ArrayList();
     private int _ahxi;
     private LineJoin _ahxk;
+    private object _ahxl;
     private ChartModel2 _ahxq;
     private Weekday _ahxr;
     private ChartModel2 _ahxw;
@@ -654,10 +656,10 @@ internal partial class ValueAxis
     internal bool __nc2356069e9d1e79ca9243781() => ___nc2356069e9d1e79ca9243781;
     internal bool __nc6f3ac57944a531490cd3990() => ___nc6f3ac57944a531490cd3990;
     internal double __nd4735e3a265e16eee03f5971() => ___nd4735e3a265e16eee03f5971;
-    internal double __nd4735e3a265e16eee03f5971(double a0) => default;
+    internal double __nd4735e3a265e16eee03f5971(double a0) => ___nd4735e3a265e16eee03f5971 = a0;
     internal double __ne629fa6598d732768f7c726b() => ___ne629fa6598d732768f7c726b;
-    internal object __ne7f6c011776e8db7cd330b54() => default;
-    internal object __ne7f6c011776e8db7cd330b54(bool a0) => default;
+    internal object __ne7f6c011776e8db7cd330b54() => ___ne7f6c011776e8db7cd330b54;
+    internal object __ne7f6c011776e8db7cd330b54(bool a0) => ___ne7f6c011776e8db7cd330b54 = a0;
     internal void __nef2d127de37b942baad06145(double a0) { }
     internal int __nf5ca38f748a1d6eaf726b8a4() => ___nf5ca38f748a1d6eaf726b8a4;
     internal ChartBuilder agef() => _agef;
@@ -677,8 +679,8 @@ internal partial class ValueAxis
     internal System.Collections.ArrayList ahxh { get => _ahxh; set => _ahxh = value; }
     internal int ahxi { get => _ahxi; set => _ahxi = value; }
     internal LineJoin ahxk() => _ahxk;
-    internal object ahxl() => default;
-    internal object ahxl(double a0) => default;
+    internal object ahxl() => _ahxl;
+    internal object ahxl(double a0) => _ahxl = a0;
     internal double ahxp(double a0) => default;
     internal ChartModel2 ahxq() => _ahxq;
     internal Weekday ahxr() => _ahxr;
