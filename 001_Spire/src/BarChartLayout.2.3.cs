@@ -10,7 +10,7 @@ internal partial struct BarChartLayout
 	/// </summary>
 	private static void PlaceFirstPass(LayoutContext context, DataSource source, float baseLine, double baseValue)
 	{
-		SeriesCollection series = source.GetSeries();
+		ChartBuilder series = source.GetSeries();
 		PlotArea plotArea = source.GetPlotArea();
 		int seriesCount = series.Count;
 		Axis2 valueAxis = source.GetValueAxis();
@@ -44,7 +44,7 @@ internal partial struct BarChartLayout
 			IList visibleSeries = series.GetVisibleSeries();
 			for (int s = 0; s < visibleSeries.Count; s++)
 			{
-				ChartSeries current = (ChartSeries)visibleSeries[s];
+				ChartSeries2 current = (ChartSeries2)visibleSeries[s];
 				int seriesIndex = current.GetIndex();
 				// This runs before the empty-point check, so skipped points still reserve their
 				// band.
@@ -83,7 +83,7 @@ internal partial struct BarChartLayout
 	/// </summary>
 	internal static void PlaceSecondPass(LayoutContext context, DataSource source, double baseValue, int categoryCount)
 	{
-		SeriesCollection series = source.GetSeries();
+		ChartBuilder series = source.GetSeries();
 		Axis2 valueAxis = source.GetValueAxis();
 		Axis2 categoryAxis = source.GetCategoryAxis();
 		PlotArea plotArea = source.GetPlotArea();
@@ -115,7 +115,7 @@ internal partial struct BarChartLayout
 			IList visibleSeries = series.GetVisibleSeries();
 			for (int s = 0; s < visibleSeries.Count; s++)
 			{
-				ChartSeries current = (ChartSeries)visibleSeries[s];
+				ChartSeries2 current = (ChartSeries2)visibleSeries[s];
 				int seriesIndex = current.GetIndex();
 				float top = categorySpan * category + gap / 2f;
 				top = plotArea.GetBottom() - top;
@@ -175,7 +175,7 @@ internal partial struct BarChartLayout
 	/// </summary>
 	private static void PlaceThirdPass(LayoutContext context, DataSource source, float baseLine, double baseValue)
 	{
-		SeriesCollection series = source.GetSeries();
+		ChartBuilder series = source.GetSeries();
 		Axis2 valueAxis = source.GetValueAxis();
 		Axis2 categoryAxis = source.GetCategoryAxis();
 		PlotArea plotArea = source.GetPlotArea();
@@ -203,7 +203,7 @@ internal partial struct BarChartLayout
 			IList visibleSeries = series.GetVisibleSeries();
 			for (int s = 0; s < visibleSeries.Count; s++)
 			{
-				ChartSeries current = (ChartSeries)visibleSeries[s];
+				ChartSeries2 current = (ChartSeries2)visibleSeries[s];
 				int seriesIndex = current.GetIndex();
 				CellRow values = current.GetValues();
 				int pointIndex = column;
@@ -256,7 +256,7 @@ internal partial struct BarChartLayout
 	/// </summary>
 	internal static void PlaceRowsDescending(LayoutContext context, DataSource source, double baseValue, int categoryCount)
 	{
-		SeriesCollection series = source.GetSeries();
+		ChartBuilder series = source.GetSeries();
 		Axis2 valueAxis = source.GetValueAxis();
 		Axis2 categoryAxis = source.GetCategoryAxis();
 		PlotArea plotArea = source.GetPlotArea();
@@ -286,7 +286,7 @@ internal partial struct BarChartLayout
 			IList visibleSeries = series.GetVisibleSeries();
 			for (int s = 0; s < visibleSeries.Count; s++)
 			{
-				ChartSeries current = (ChartSeries)visibleSeries[s];
+				ChartSeries2 current = (ChartSeries2)visibleSeries[s];
 				int seriesIndex = current.GetIndex();
 				float top = categorySpan * category + gap / 2f;
 				top = plotArea.GetBottom() - top;

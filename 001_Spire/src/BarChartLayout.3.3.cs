@@ -10,7 +10,7 @@ internal partial struct BarChartLayout
 	/// </summary>
 	private static void PlaceFirstPass(LayoutContext context, DataSource source, float baseLine, double baseValue)
 	{
-		SeriesCollection series = source.GetSeries();
+		ChartBuilder series = source.GetSeries();
 		PlotArea plotArea = source.GetPlotArea();
 		int seriesCount = series.Count;
 		Axis2 valueAxis = source.GetValueAxis();
@@ -46,7 +46,7 @@ internal partial struct BarChartLayout
 			IList visibleSeries = series.GetVisibleSeries();
 			for (int s = 0; s < visibleSeries.Count; s++)
 			{
-				ChartSeries current = (ChartSeries)visibleSeries[s];
+				ChartSeries2 current = (ChartSeries2)visibleSeries[s];
 				int seriesIndex = current.GetIndex();
 				// The decrement comes before the empty-point check, so a skipped point still
 				// reserves its band and later series keep their positions.
@@ -88,7 +88,7 @@ internal partial struct BarChartLayout
 	/// </summary>
 	internal static void PlaceSecondPass(LayoutContext context, DataSource source, double baseValue, int categoryCount)
 	{
-		SeriesCollection series = source.GetSeries();
+		ChartBuilder series = source.GetSeries();
 		Axis2 valueAxis = source.GetValueAxis();
 		Axis2 categoryAxis = source.GetCategoryAxis();
 		PlotArea plotArea = source.GetPlotArea();
@@ -121,7 +121,7 @@ internal partial struct BarChartLayout
 			IList visibleSeries = series.GetVisibleSeries();
 			for (int s = 0; s < visibleSeries.Count; s++)
 			{
-				ChartSeries current = (ChartSeries)visibleSeries[s];
+				ChartSeries2 current = (ChartSeries2)visibleSeries[s];
 				int seriesIndex = current.GetIndex();
 				// All series in a category share the same top, so their segments sit side by side
 				// along the value axis.
@@ -186,7 +186,7 @@ internal partial struct BarChartLayout
 	/// </summary>
 	private static void PlaceThirdPass(LayoutContext context, DataSource source, float baseLine, double baseValue)
 	{
-		SeriesCollection series = source.GetSeries();
+		ChartBuilder series = source.GetSeries();
 		Axis2 valueAxis = source.GetValueAxis();
 		Axis2 categoryAxis = source.GetCategoryAxis();
 		PlotArea plotArea = source.GetPlotArea();
@@ -215,7 +215,7 @@ internal partial struct BarChartLayout
 			IList visibleSeries = series.GetVisibleSeries();
 			for (int s = 0; s < visibleSeries.Count; s++)
 			{
-				ChartSeries current = (ChartSeries)visibleSeries[s];
+				ChartSeries2 current = (ChartSeries2)visibleSeries[s];
 				int seriesIndex = current.GetIndex();
 				CellRow values = current.GetValues();
 				int pointIndex = column;
@@ -269,7 +269,7 @@ internal partial struct BarChartLayout
 	/// </summary>
 	internal static void PlaceRowsDescending(LayoutContext context, DataSource source, double baseValue, int categoryCount)
 	{
-		SeriesCollection series = source.GetSeries();
+		ChartBuilder series = source.GetSeries();
 		Axis2 valueAxis = source.GetValueAxis();
 		Axis2 categoryAxis = source.GetCategoryAxis();
 		PlotArea plotArea = source.GetPlotArea();
@@ -299,7 +299,7 @@ internal partial struct BarChartLayout
 			IList visibleSeries = series.GetVisibleSeries();
 			for (int s = 0; s < visibleSeries.Count; s++)
 			{
-				ChartSeries current = (ChartSeries)visibleSeries[s];
+				ChartSeries2 current = (ChartSeries2)visibleSeries[s];
 				int seriesIndex = current.GetIndex();
 				float top = categorySpan * category + gap / 2f;
 				top = plotArea.GetBottom() - top;

@@ -12,11 +12,11 @@ internal partial struct BarChartLayout
     /// right. Returns an empty list when the series is not found among the stacked bar series of
     /// its axis group.
     /// </summary>
-    internal static ArrayList CollectBarRects(RenderContext3 context, ChartModel2 chart, ChartSeries series, Rectangle plotArea, int categoryCount)
+    internal static ArrayList CollectBarRects(RenderContext3 context, ChartModel2 chart, ChartSeries2 series, Rectangle plotArea, int categoryCount)
     {
         AxisGroup axisGroup = series.GetAxisGroup();
         ChartType_Chart chartType = ChartType_Chart.BarStacked;
-        SeriesCollection allSeries = chart.GetSeries();
+        ChartBuilder allSeries = chart.GetSeries();
         ValueAxis categoryAxis;
         ValueAxis valueAxis;
         int seriesCount;
@@ -38,11 +38,11 @@ internal partial struct BarChartLayout
         {
             // zeroX is the pixel where the value axis crosses zero. Example: min -10, max 30, X 0,
             // width 400 gives 400 - 30/40*400 = 100, or 300 when reversed.
-            zeroX = plotArea.X + (float)valueAxis.MaxValue() / (float)(valueAxis.MaxValue() - valueAxis.MinValue()) * plotArea.Width;
+            zeroX = plotArea.X + (float)valueAxis.MaxValue / (float)(valueAxis.MaxValue - valueAxis.MinValue) * plotArea.Width;
         }
         else
         {
-            zeroX = plotArea.Right - (float)valueAxis.MaxValue() / (float)(valueAxis.MaxValue() - valueAxis.MinValue()) * plotArea.Width;
+            zeroX = plotArea.Right - (float)valueAxis.MaxValue / (float)(valueAxis.MaxValue - valueAxis.MinValue) * plotArea.Width;
         }
 
         // Low label position takes a separate layout and skips everything below.
@@ -51,8 +51,8 @@ internal partial struct BarChartLayout
             return LayoutBarLabels(context, chart, series, plotArea, zeroX);
         }
 
-        double minValue = valueAxis.MinValue();
-        double maxValue = valueAxis.MaxValue();
+        double minValue = valueAxis.MinValue;
+        double maxValue = valueAxis.MaxValue;
         float overlap = series.Overlap() / 100f;
         float gapWidth = series.GapWidth() / 100f;
         ArrayList result = new ArrayList();
@@ -82,7 +82,7 @@ internal partial struct BarChartLayout
         }
 
         int colorIndex = series.GetIndex();
-        DataPointCollection points = series.GetPoints();
+        PointCollection points = series.GetPoints();
         ArrayList previousBar = new ArrayList();
 
         // The average counts empty or null points in the divisor but adds nothing for them. Only
@@ -138,7 +138,7 @@ internal partial struct BarChartLayout
                 {
                     for (int k = 0; k < seriesIndex; k++)
                     {
-                        DataPoint2 below = ((ChartSeries)sameTypeSeries[k]).GetPoints().GetItem(index);
+                        DataPoint2 below = ((ChartSeries2)sameTypeSeries[k]).GetPoints().GetItem(index);
                         if (below != null)
                         {
                             double belowValue = below.GetValue();
@@ -153,7 +153,7 @@ internal partial struct BarChartLayout
                 {
                     for (int k = 0; k < seriesIndex; k++)
                     {
-                        DataPoint2 below = ((ChartSeries)sameTypeSeries[k]).GetPoints().GetItem(index);
+                        DataPoint2 below = ((ChartSeries2)sameTypeSeries[k]).GetPoints().GetItem(index);
                         if (below != null)
                         {
                             double belowValue = below.GetValue();
@@ -168,8 +168,8 @@ internal partial struct BarChartLayout
                 // barWidth is this point's own length and left is the whole stack's length up to
                 // this point, both in pixels. Example: value 10 on top of 20 at 10 px per unit
                 // gives 100 and 300.
-                float barWidth = (float)Math.Abs(value) / (float)(valueAxis.MaxValue() - valueAxis.MinValue()) * plotArea.Width;
-                float left = (float)Math.Abs(stackedValue) / (float)(valueAxis.MaxValue() - valueAxis.MinValue()) * plotArea.Width;
+                float barWidth = (float)Math.Abs(value) / (float)(valueAxis.MaxValue - valueAxis.MinValue) * plotArea.Width;
+                float left = (float)Math.Abs(stackedValue) / (float)(valueAxis.MaxValue - valueAxis.MinValue) * plotArea.Width;
                 bool isZero = false;
                 if (barWidth == 0f)
                 {
@@ -419,7 +419,7 @@ internal partial struct BarChartLayout
     /// Joins the previous drawn bar to the current one: the facing horizontal edges, at the end
     /// given by each bar's extendsRight flag. Each list holds [RectangleF, bool] or is empty.
     /// </summary>
-    private static void DrawSeriesLine(RenderContext3 context, ChartSeries series, ref ArrayList previousBar, ArrayList currentBar)
+    private static void DrawSeriesLine(RenderContext3 context, ChartSeries2 series, ref ArrayList previousBar, ArrayList currentBar)
     {
         if (previousBar.Count > 0 && currentBar.Count > 0 && series.HasSeriesLines())
         {

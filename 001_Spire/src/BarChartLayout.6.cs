@@ -5,11 +5,11 @@ using Spire.Presentation.Converter.Cells.Charts.Interface.Enums;
 
 internal partial struct BarChartLayout
 {
-  private static ArrayList LayoutBarSeries(RenderContext3 context, ChartModel2 chart, ChartSeries series, Rectangle plotArea, float originX)
+  private static ArrayList LayoutBarSeries(RenderContext3 context, ChartModel2 chart, ChartSeries2 series, Rectangle plotArea, float originX)
   {
     AxisGroup axisGroup = series.GetAxisGroup();
     ChartType_Chart chartType = ChartType_Chart.Bar100PercentStacked;
-    SeriesCollection seriesCollection = chart.GetSeriesCollection();
+    ChartBuilder seriesCollection = chart.GetSeriesCollection();
     ValueAxis categoryAxis;
     ValueAxis valueAxis;
     int seriesCount;
@@ -26,15 +26,15 @@ internal partial struct BarChartLayout
       categories = ChartLayoutHelper.BuildNestedList((IList)chart.GetSeriesCollection().PrimaryCategories(), chart.Is1904DateSystem());
     }
 
-    double valueMin = valueAxis.MinValue();
-    double valueMax = valueAxis.MaxValue();
+    double valueMin = valueAxis.MinValue;
+    double valueMax = valueAxis.MaxValue;
     float overlap = series.Overlap() / 100f;
     float gapWidth = series.GapWidth() / 100f;
     ArrayList result = new ArrayList();
     int categoryCount = categories.Count;
     PairedIndex baseUnit = categoryAxis.BaseUnit();
-    int categoryMin = (int)categoryAxis.MinValue();
-    int categoryMax = (int)categoryAxis.MaxValue();
+    int categoryMin = (int)categoryAxis.MinValue;
+    int categoryMax = (int)categoryAxis.MaxValue;
     int slotCount = 0;
     // Between tick marks each category owns a whole slot, so the span needs one extra slot. On
     // tick marks the difference is used directly, and it is raised to 1 so the slot height below
@@ -111,7 +111,7 @@ internal partial struct BarChartLayout
         // earlier non-positive ones, so each sign grows away from the origin independently.
         if (value >= 0d) {
           for (int j = 0; j < position; j++) {
-            DataPoint2 previous = ((ChartSeries)seriesOnAxis[j]).DataPoints().GetPoint(index);
+            DataPoint2 previous = ((ChartSeries2)seriesOnAxis[j]).DataPoints().GetPoint(index);
             if (previous != null) {
               double previousValue = previous.Value();
               if (previousValue > 0d) {
@@ -121,7 +121,7 @@ internal partial struct BarChartLayout
           }
         } else {
           for (int j = 0; j < position; j++) {
-            DataPoint2 previous = ((ChartSeries)seriesOnAxis[j]).DataPoints().GetPoint(index);
+            DataPoint2 previous = ((ChartSeries2)seriesOnAxis[j]).DataPoints().GetPoint(index);
             if (previous != null) {
               double previousValue = previous.Value();
               if (previousValue <= 0d) {
@@ -134,7 +134,7 @@ internal partial struct BarChartLayout
         // The total adds magnitudes of every series on this axis and chart type at this category,
         // including later ones, so the segments of one category fill 100 percent of the span.
         for (int j = 0; j < seriesOnAxis.Count; j++) {
-          DataPoint2 other = ((ChartSeries)seriesOnAxis[j]).DataPoints().GetPoint(index);
+          DataPoint2 other = ((ChartSeries2)seriesOnAxis[j]).DataPoints().GetPoint(index);
           if (other != null) {
             double otherValue = other.Value();
             total += Math.Abs(otherValue);
@@ -148,8 +148,8 @@ internal partial struct BarChartLayout
           // span. Example: value 30, total 120, axis 0..100, width 400 gives 30 * 100 / 120 / 100
           // * 400 = 100. barLeft uses the running stack, so it marks the far end of this segment
           // from the origin.
-          barWidth = (float)Math.Abs(value) * 100f / (float)total / (float)(valueAxis.MaxValue() - valueAxis.MinValue()) * plotArea.Width;
-          barLeft = (float)Math.Abs(stacked) * 100f / (float)total / (float)(valueAxis.MaxValue() - valueAxis.MinValue()) * plotArea.Width;
+          barWidth = (float)Math.Abs(value) * 100f / (float)total / (float)(valueAxis.MaxValue - valueAxis.MinValue) * plotArea.Width;
+          barLeft = (float)Math.Abs(stacked) * 100f / (float)total / (float)(valueAxis.MaxValue - valueAxis.MinValue) * plotArea.Width;
         }
         bool isEmptyBar = barWidth == 0f;
 

@@ -8,7 +8,7 @@ internal partial struct BarChartLayout
 #region Members
 	internal static void LayoutAxisLabels(RenderContext3 context, ChartModel2 model, float baseLine, double origin, int categoryCount)
 	{
-		SeriesCollection seriesCollection = model.cxl();
+		ChartBuilder seriesCollection = model.cxl();
 		int seriesCount = seriesCollection.Count;
 		ValueAxis valueAxis = model.cxn();
 		ValueAxis categoryAxis = model.cxf();
@@ -27,7 +27,7 @@ internal partial struct BarChartLayout
 			ArrayList seriesList = seriesCollection.atjl();
 			for (int seriesIndex = 0; seriesIndex < seriesList.Count; seriesIndex++)
 			{
-				ChartSeries series = (ChartSeries)seriesList[seriesIndex];
+				ChartSeries2 series = (ChartSeries2)seriesList[seriesIndex];
 				int seriesNumber = series.axvf();
 				float seriesOffset = seriesIndex * barWidth;
 				float position = categoryWidth * categoryIndex + gapWidth / 2f + seriesOffset;
@@ -35,7 +35,7 @@ internal partial struct BarChartLayout
 				// far end of the category axis. Example: end 400, category width 100, gap 10, bar
 				// width 20, category 1, series 2 gives 400 - (100 + 5 + 40) = 255.
 				position = model.cxr().axso() - position;
-				DataPointCollection points = series.axuv();
+				PointCollection points = series.axuv();
 				int pointIndex = categoryIndex;
 				// On a reversed category axis the slot order stays the same but the data is read
 				// from the opposite end, so slot 0 shows the last point.
@@ -69,7 +69,7 @@ internal partial struct BarChartLayout
 
 	private static void LayoutStackedLabels(RenderContext3 context, ChartModel2 model, float baseLine, double origin)
 	{
-		SeriesCollection seriesCollection = model.cxl();
+		ChartBuilder seriesCollection = model.cxl();
 		ChartAxis3 plotAxis = model.cxr();
 		int seriesCount = seriesCollection.Count;
 		ValueAxis valueAxis = model.cxn();
@@ -105,12 +105,12 @@ internal partial struct BarChartLayout
 			IList seriesList = seriesCollection.atjl();
 			for (int seriesIndex = 0; seriesIndex < seriesList.Count; seriesIndex++)
 			{
-				ChartSeries series = (ChartSeries)seriesList[seriesIndex];
+				ChartSeries2 series = (ChartSeries2)seriesList[seriesIndex];
 				int seriesNumber = series.axvf();
 				// The decrement happens before the skip check, so a missing or hidden point still
 				// consumes its lane and the remaining bars stay aligned with their drawn bars.
 				position -= barWidth;
-				DataPointCollection points = series.axuv();
+				PointCollection points = series.axuv();
 				int pointIndex = categoryIndex;
 				if (categoryAxis.__n2c624232cdd221771294dfbb())
 					pointIndex = categoryCount - 1 - pointIndex;
@@ -137,7 +137,7 @@ internal partial struct BarChartLayout
 	/// </summary>
 	internal static void LayoutGroupedLabels(RenderContext3 context, ChartModel2 model, double origin, int categoryCount)
 	{
-		SeriesCollection seriesCollection = model.cxl();
+		ChartBuilder seriesCollection = model.cxl();
 		ValueAxis valueAxis = model.cxn();
 		ValueAxis categoryAxis = model.cxf();
 		float baseLine;
@@ -173,11 +173,11 @@ internal partial struct BarChartLayout
 			IList seriesList = seriesCollection.atjl();
 			for (int seriesIndex = 0; seriesIndex < seriesList.Count; seriesIndex++)
 			{
-				ChartSeries series = (ChartSeries)seriesList[seriesIndex];
+				ChartSeries2 series = (ChartSeries2)seriesList[seriesIndex];
 				int seriesNumber = series.axvf();
 				float position = categoryWidth * categoryIndex + gapWidth / 2f;
 				position = model.cxr().axso() - position;
-				DataPointCollection points = series.axuv();
+				PointCollection points = series.axuv();
 				int pointIndex = categoryIndex;
 				if (categoryAxis.__n2c624232cdd221771294dfbb())
 					pointIndex = categoryCount - 1 - pointIndex;
@@ -228,7 +228,7 @@ internal partial struct BarChartLayout
 
 	private static void LayoutRotatedLabels(RenderContext3 context, ChartModel2 model, float baseLine, double origin)
 	{
-		SeriesCollection seriesCollection = model.cxl();
+		ChartBuilder seriesCollection = model.cxl();
 		ValueAxis valueAxis = model.cxn();
 		ValueAxis categoryAxis = model.cxf();
 		ArrayList placedLabels = new ArrayList();
@@ -257,9 +257,9 @@ internal partial struct BarChartLayout
 			IList seriesList = seriesCollection.atjl();
 			for (int seriesIndex = 0; seriesIndex < seriesList.Count; seriesIndex++)
 			{
-				ChartSeries series = (ChartSeries)seriesList[seriesIndex];
+				ChartSeries2 series = (ChartSeries2)seriesList[seriesIndex];
 				int seriesNumber = series.axvf();
-				DataPointCollection points = series.axuv();
+				PointCollection points = series.axuv();
 				int pointIndex = categoryIndex;
 				if (categoryAxis.__n2c624232cdd221771294dfbb())
 					pointIndex = categoryCount - 1 - pointIndex;
@@ -306,7 +306,7 @@ internal partial struct BarChartLayout
 	/// </summary>
 	internal static void LayoutRecursiveLabels(RenderContext3 context, ChartModel2 model, double origin, int categoryCount)
 	{
-		SeriesCollection seriesCollection = model.cxl();
+		ChartBuilder seriesCollection = model.cxl();
 		ValueAxis valueAxis = model.cxn();
 		ValueAxis categoryAxis = model.cxf();
 		float baseLine;
@@ -338,11 +338,11 @@ internal partial struct BarChartLayout
 			IList seriesList = seriesCollection.atjl();
 			for (int seriesIndex = 0; seriesIndex < seriesList.Count; seriesIndex++)
 			{
-				ChartSeries series = (ChartSeries)seriesList[seriesIndex];
+				ChartSeries2 series = (ChartSeries2)seriesList[seriesIndex];
 				int seriesNumber = series.axvf();
 				float position = categoryWidth * categoryIndex + gapWidth / 2f;
 				position = model.cxr().axso() - position;
-				DataPointCollection points = series.axuv();
+				PointCollection points = series.axuv();
 				int pointIndex = categoryIndex;
 				if (categoryAxis.__n2c624232cdd221771294dfbb())
 					pointIndex = categoryCount - 1 - pointIndex;

@@ -10,7 +10,7 @@ internal partial struct BarChartLayout
 	/// </summary>
 	private static void LayoutLabels(RenderContext3 context, ChartModel2 model, float valueOrigin, double scale)
 	{
-		SeriesCollection seriesCollection = model.GetSeriesCollection();
+		ChartBuilder seriesCollection = model.GetSeriesCollection();
 		ValueAxis valueAxis = model.GetValueAxis();
 		ValueAxis categoryAxis = model.GetCategoryAxis();
 		ArrayList placements = new ArrayList();
@@ -42,9 +42,9 @@ internal partial struct BarChartLayout
 			IList seriesList = seriesCollection.GetItems();
 			for (int seriesIndex = 0; seriesIndex < seriesList.Count; seriesIndex++)
 			{
-				ChartSeries series = seriesList[seriesIndex] as ChartSeries;
+				ChartSeries2 series = seriesList[seriesIndex] as ChartSeries2;
 				int seriesNumber = series.GetIndex();
-				DataPointCollection points = series.GetPoints();
+				PointCollection points = series.GetPoints();
 				int pointIndex = categoryIndex;
 				if (categoryAxis.IsReversed())
 				{
@@ -235,7 +235,7 @@ internal partial struct BarChartLayout
 
 	private static void DrawPlacedLabels(RenderContext3 context, ChartModel2 model, ArrayList placements)
 	{
-		SeriesCollection seriesCollection = model.GetSeriesCollection();
+		ChartBuilder seriesCollection = model.GetSeriesCollection();
 		for (int i = 0; i < placements.Count; i++)
 		{
 			object[] placement = placements[i] as object[];
@@ -257,7 +257,7 @@ internal partial struct BarChartLayout
 	/// </summary>
 	private static void LayoutSliceLabel(RenderContext3 context, DataPoint2 point, ChartModel2 model, float position, float barWidth, float barDepth, float valueStart, float valueLength, double cumulative)
 	{
-		ChartSeries series = point.GetOwner().GetSeries();
+		ChartSeries2 series = point.GetOwner().GetSeries();
 		double startRatio = 1.0;
 		double endRatio = 1.0;
 		double positiveSum;

@@ -6,12 +6,12 @@ using Spire.Presentation.Converter.Cells.Charts.Interface.Enums;
 
 internal partial struct BarChartLayout
 {
-    internal static ArrayList ComputeBarLayout(RenderContext3 context, ChartModel2 chart, ChartSeries series,
+    internal static ArrayList ComputeBarLayout(RenderContext3 context, ChartModel2 chart, ChartSeries2 series,
         Rectangle plotArea, float origin, double crossValue, int pointCount)
     {
         AxisGroup axisGroup = series.GetAxisGroup();
         ChartType_Chart chartType = ChartType_Chart.Bar;
-        SeriesCollection seriesCollection = chart.GetSeriesCollection();
+        ChartBuilder seriesCollection = chart.GetSeriesCollection();
         ValueAxis categoryAxis;
         ValueAxis valueAxis;
         int barSeriesCount;
@@ -64,7 +64,7 @@ internal partial struct BarChartLayout
         double categoryHeight = (double)plotArea.Height / (double)categorySlots;
         int seriesPosition = seriesCollection.IndexOf(series, axisGroup, new ChartType_Chart[] { chartType });
         int seriesIndex = series.GetIndex();
-        DataPointCollection points = series.GetDataPoints();
+        PointCollection points = series.GetDataPoints();
 
         double average = 0d;
         for (int index = 0; index < pointCount; index++)
@@ -402,7 +402,7 @@ internal partial struct BarChartLayout
             return;
         }
 
-        SeriesCollection seriesCollection = chart.GetSeriesCollection();
+        ChartBuilder seriesCollection = chart.GetSeriesCollection();
         for (int index = 0; index < bars.Count; index++)
         {
             object[] bar = (object[])bars[index];
@@ -410,7 +410,7 @@ internal partial struct BarChartLayout
             int pointIndex = (int)bar[1];
             RectangleF bounds = (RectangleF)bar[2];
             bool isPositive = (bool)bar[3];
-            ChartSeries series = seriesCollection.GetSeries(seriesIndex);
+            ChartSeries2 series = seriesCollection.GetSeries(seriesIndex);
             ValueAxis axis;
             // Labels use the category axis of the series' own axis group, the same group the bar
             // was laid out against.

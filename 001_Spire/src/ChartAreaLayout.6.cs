@@ -9,7 +9,7 @@ internal partial struct ChartAreaLayout
     /// </summary>
     private static void LayoutNodes(RenderContext3 context, ChartModel2 model, float depth, double baseValue)
     {
-        SeriesCollection seriesCollection = model.cxl();
+        ChartBuilder seriesCollection = model.cxl();
         var seriesCount = seriesCollection.Count;
         ValueAxis valueAxis = model.cxn();
         ValueAxis categoryAxis = model.cxf();
@@ -72,9 +72,9 @@ internal partial struct ChartAreaLayout
                 {
                     seriesIndex = seriesList.Count - 1 - seriesIndex;
                 }
-                ChartSeries series = (ChartSeries)seriesList[seriesIndex];
+                ChartSeries2 series = (ChartSeries2)seriesList[seriesIndex];
                 int seriesOrder = series.axvf();
-                DataPointCollection dataPoints = series.axuv();
+                PointCollection dataPoints = series.axuv();
                 DataPoint2 lastPoint = null;
                 for (int categoryStep = 0; categoryStep < categoryCount; categoryStep++)
                 {
@@ -183,9 +183,9 @@ internal partial struct ChartAreaLayout
                 {
                     seriesIndex = seriesList.Count - 1 - seriesIndex;
                 }
-                ChartSeries series = (ChartSeries)seriesList[seriesIndex];
+                ChartSeries2 series = (ChartSeries2)seriesList[seriesIndex];
                 int seriesOrder = series.axvf();
-                DataPointCollection dataPoints = series.axuv();
+                PointCollection dataPoints = series.axuv();
                 DataPoint2 lastPoint = null;
                 for (int categoryStep = 0; categoryStep < categoryCount; categoryStep++)
                 {

@@ -4,7 +4,7 @@ using System.Drawing;
 
 internal partial struct ChartLabelLayout3
 {
-    internal static void PlaceAxisLabels(RenderContext3 context, ValueAxis axis, bool crossesAtMax, float axisY, Rectangle plotArea, ChartSeries series)
+    internal static void PlaceAxisLabels(RenderContext3 context, ValueAxis axis, bool crossesAtMax, float axisY, Rectangle plotArea, ChartSeries2 series)
     {
         if (MathUtil.avmu(plotArea))
         {
@@ -128,7 +128,7 @@ internal partial struct ChartLabelLayout3
         TextPainter.DrawLayout(axis.pcx(), state);
     }
 
-    internal static void PlaceRadialLabels(RenderContext3 context, SeriesCollection seriesCollection, ValueAxis axis, Rectangle plotArea)
+    internal static void PlaceRadialLabels(RenderContext3 context, ChartBuilder seriesCollection, ValueAxis axis, Rectangle plotArea)
     {
         if (MathUtil.avmu(plotArea))
         {

@@ -19,7 +19,7 @@ internal partial struct ChartLayoutEngine
     /// for the given series. Returns one entry per non-blank point of that series as {series index,
     /// point index, PointF, category axis} for data-label placement.
     /// </summary>
-    private static System.Collections.ArrayList BuildLineSeries(RenderContext3 context, ChartSeries series, 
+    private static System.Collections.ArrayList BuildLineSeries(RenderContext3 context, ChartSeries2 series, 
         System.Drawing.Rectangle bounds, float dropLineEndY)
     {
         System.Collections.ArrayList result = new System.Collections.ArrayList();
@@ -31,7 +31,7 @@ internal partial struct ChartLayoutEngine
         stackedTypes[0] = Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart.LineStacked;
         stackedTypes[1] = Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart.LineStackedWithDataMarkers;
         AxisGroup axisGroup = series.GetAxisGroup();
-        SeriesCollection allSeries = chart.GetSeries();
+        ChartBuilder allSeries = chart.GetSeries();
         int seriesCount = allSeries.Count;
         // Gap width is a percentage, so 150 becomes 1.5 and an up/down bar later gets barWidth /
         // 2.5 pixels.
@@ -105,7 +105,7 @@ internal partial struct ChartLayoutEngine
         System.Collections.IList stackedSeries = allSeries.GetSeriesOfTypes(axisGroup, stackedTypes);
         for (int seriesIndex = 0; seriesIndex < stackedSeries.Count; seriesIndex++)
         {
-            ChartSeries current = (ChartSeries)stackedSeries[seriesIndex];
+            ChartSeries2 current = (ChartSeries2)stackedSeries[seriesIndex];
             int stackIndex = allSeries.IndexOfSeries(current, axisGroup, stackedTypes);
             int currentIndex = current.GetIndex();
             System.Drawing.Pen pen = PenFactory.CreatePen(current.GetLineFormat());
@@ -177,7 +177,7 @@ internal partial struct ChartLayoutEngine
                 {
                     for (int lowerIndex = 0; lowerIndex < stackIndex; lowerIndex++)
                     {
-                        DataPoint2 lowerPoint = ((ChartSeries)stackedSeries[lowerIndex]).GetPoints().GetPoint(pointIndex);
+                        DataPoint2 lowerPoint = ((ChartSeries2)stackedSeries[lowerIndex]).GetPoints().GetPoint(pointIndex);
                         if (lowerPoint == null)
                         {
                             continue;
@@ -193,7 +193,7 @@ internal partial struct ChartLayoutEngine
                 {
                     for (int lowerIndex = 0; lowerIndex < stackIndex; lowerIndex++)
                     {
-                        DataPoint2 lowerPoint = ((ChartSeries)stackedSeries[lowerIndex]).GetPoints().GetPoint(pointIndex);
+                        DataPoint2 lowerPoint = ((ChartSeries2)stackedSeries[lowerIndex]).GetPoints().GetPoint(pointIndex);
                         if (lowerPoint == null)
                         {
                             continue;

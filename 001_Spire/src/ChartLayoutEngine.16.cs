@@ -6,7 +6,7 @@ internal partial struct ChartLayoutEngine
 {
 	internal static void LayoutHorizontal(RenderContext3 context, ChartModel2 chart, float baseline, double crossValue, int categoryCount)
 	{
-		SeriesCollection seriesCollection = chart.GetSeriesCollection();
+		ChartBuilder seriesCollection = chart.GetSeriesCollection();
 		int seriesCount = seriesCollection.Count;
 		ValueAxis valueAxis = chart.GetValueAxis();
 		ValueAxis categoryAxis = chart.GetCategoryAxis();
@@ -39,14 +39,14 @@ internal partial struct ChartLayoutEngine
 				// Series order flips with rotation as well. The slot offset below follows
 				// seriesPosition, so each series keeps its slot.
 				int seriesPosition = chart.GetRotation() <= 180 ? s : seriesList.Count - 1 - s;
-				ChartSeries series = (ChartSeries)seriesList[seriesPosition];
+				ChartSeries2 series = (ChartSeries2)seriesList[seriesPosition];
 				int seriesIndex = series.GetIndex();
 				// The offset comes from the position in the visible-series list, not from
 				// series.GetIndex(). Hidden series therefore leave no empty slot.
 				float offset = seriesPosition * barWidth;
 				float left = categoryWidth * position + gap / 2f + offset;
 				left = chart.GetPlotArea().GetLeft() + left;
-				DataPointCollection points = series.GetDataPoints();
+				PointCollection points = series.GetDataPoints();
 				int pointIndex = position;
 				// A reversed category axis keeps the slot but takes the mirrored data point.
 				if (categoryAxis.IsReversed())
@@ -80,7 +80,7 @@ internal partial struct ChartLayoutEngine
 
 	private static void LayoutVertical(RenderContext3 context, ChartModel2 chart, float baseline, double crossValue)
 	{
-		SeriesCollection seriesCollection = chart.GetSeriesCollection();
+		ChartBuilder seriesCollection = chart.GetSeriesCollection();
 		int seriesCount = seriesCollection.Count;
 		ValueAxis valueAxis = chart.GetValueAxis();
 		ValueAxis categoryAxis = chart.GetCategoryAxis();
@@ -114,11 +114,11 @@ internal partial struct ChartLayoutEngine
 			for (int s = 0; s < seriesList.Count; s++)
 			{
 				int seriesPosition = chart.GetRotation() <= 180 ? s : seriesList.Count - 1 - s;
-				ChartSeries series = (ChartSeries)seriesList[seriesPosition];
+				ChartSeries2 series = (ChartSeries2)seriesList[seriesPosition];
 				int seriesIndex = series.GetIndex();
 				float offset = seriesPosition * barWidth;
 				float left = categoryLeft + offset;
-				DataPointCollection points = series.GetDataPoints();
+				PointCollection points = series.GetDataPoints();
 				int pointIndex = position;
 				if (categoryAxis.IsReversed())
 				{
@@ -145,7 +145,7 @@ internal partial struct ChartLayoutEngine
 
 	internal static void LayoutWrapped(RenderContext3 context, ChartModel2 chart, double crossValue, int categoryCount)
 	{
-		SeriesCollection seriesCollection = chart.GetSeriesCollection();
+		ChartBuilder seriesCollection = chart.GetSeriesCollection();
 		ValueAxis valueAxis = chart.GetValueAxis();
 		ValueAxis categoryAxis = chart.GetCategoryAxis();
 		float baseline = 0f;
@@ -180,9 +180,9 @@ internal partial struct ChartLayoutEngine
 			IList seriesList = seriesCollection.GetVisibleSeries();
 			for (int s = 0; s < seriesList.Count; s++)
 			{
-				ChartSeries series = (ChartSeries)seriesList[s];
+				ChartSeries2 series = (ChartSeries2)seriesList[s];
 				int seriesIndex = series.GetIndex();
-				DataPointCollection points = series.GetDataPoints();
+				PointCollection points = series.GetDataPoints();
 				int pointIndex = position;
 				if (categoryAxis.IsReversed())
 				{
@@ -246,7 +246,7 @@ internal partial struct ChartLayoutEngine
 	/// </summary>
 	private static void LayoutOverflow(RenderContext3 context, ChartModel2 chart, float baseline, double crossValue)
 	{
-		SeriesCollection seriesCollection = chart.GetSeriesCollection();
+		ChartBuilder seriesCollection = chart.GetSeriesCollection();
 		ValueAxis valueAxis = chart.GetValueAxis();
 		ValueAxis categoryAxis = chart.GetCategoryAxis();
 		ArrayList placements = new ArrayList();
@@ -272,9 +272,9 @@ internal partial struct ChartLayoutEngine
 			IList seriesList = seriesCollection.GetVisibleSeries();
 			for (int s = 0; s < seriesList.Count; s++)
 			{
-				ChartSeries series = (ChartSeries)seriesList[s];
+				ChartSeries2 series = (ChartSeries2)seriesList[s];
 				int seriesIndex = series.GetIndex();
-				DataPointCollection points = series.GetDataPoints();
+				PointCollection points = series.GetDataPoints();
 				int pointIndex = position;
 				if (categoryAxis.IsReversed())
 				{

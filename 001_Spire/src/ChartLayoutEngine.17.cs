@@ -5,7 +5,7 @@ internal partial struct ChartLayoutEngine
 {
     private static void LayoutNodes(RenderContext3 context, ChartModel2 model, float depthOffset, double baseValue)
     {
-        SeriesCollection seriesCollection = model.GetSeriesCollection();
+        ChartBuilder seriesCollection = model.GetSeriesCollection();
         ValueAxis valueAxis = model.GetValueAxis();
         ValueAxis categoryAxis = model.GetCategoryAxis();
         ValueAxis seriesAxis = model.GetSeriesAxis();
@@ -48,9 +48,9 @@ internal partial struct ChartLayoutEngine
                     seriesIndex = seriesList.Count - 1 - seriesIndex;
                 if (seriesAxis.IsReversed())
                     seriesIndex = seriesList.Count - 1 - seriesIndex;
-                ChartSeries series = (ChartSeries)seriesList[seriesIndex];
+                ChartSeries2 series = (ChartSeries2)seriesList[seriesIndex];
                 int order = series.GetIndex();
-                DataPointCollection points = series.GetDataPoints();
+                PointCollection points = series.GetDataPoints();
                 for (int categoryStep = 0; categoryStep < categoryCount; categoryStep++)
                 {
                     int categoryIndex = categoryStep;
@@ -109,9 +109,9 @@ internal partial struct ChartLayoutEngine
                         seriesIndex = seriesList.Count - 1 - seriesIndex;
                     if (seriesAxis.IsReversed())
                         seriesIndex = seriesList.Count - 1 - seriesIndex;
-                    ChartSeries series = (ChartSeries)seriesList[seriesIndex];
+                    ChartSeries2 series = (ChartSeries2)seriesList[seriesIndex];
                     int order = series.GetIndex();
-                    DataPointCollection points = series.GetDataPoints();
+                    PointCollection points = series.GetDataPoints();
                     int pointIndex = categoryIndex;
                     if (categoryAxis.IsReversed())
                         pointIndex = categoryCount - 1 - categoryIndex;

@@ -6,7 +6,7 @@ internal partial struct ChartLayoutEngine
 {
     internal static void CollectRows(RenderContext3 context, ChartModel2 chart, float thickness, double baseValue, int pointCount)
     {
-        SeriesCollection seriesCollection = chart.GetSeriesCollection();
+        ChartBuilder seriesCollection = chart.GetSeriesCollection();
         ValueAxis valueAxis = chart.GetValueAxis();
         ValueAxis categoryAxis = chart.GetCategoryAxis();
         // Without category labels, this layout is replaced by LayoutLabels.
@@ -83,9 +83,9 @@ internal partial struct ChartLayoutEngine
                 {
                     listIndex = seriesList.Count - 1 - listIndex;
                 }
-                ChartSeries series = (ChartSeries)seriesList[listIndex];
+                ChartSeries2 series = (ChartSeries2)seriesList[listIndex];
                 int seriesOrder = series.GetIndex();
-                DataPointCollection points = series.GetDataPoints();
+                PointCollection points = series.GetDataPoints();
                 for (int slot = 0; slot < pointCount; slot += 1)
                 {
                     int position = slot;
@@ -163,9 +163,9 @@ internal partial struct ChartLayoutEngine
                 {
                     listIndex = seriesList.Count - 1 - listIndex;
                 }
-                ChartSeries series = (ChartSeries)seriesList[listIndex];
+                ChartSeries2 series = (ChartSeries2)seriesList[listIndex];
                 int seriesOrder = series.GetIndex();
-                DataPointCollection points = series.GetDataPoints();
+                PointCollection points = series.GetDataPoints();
                 for (int slot = 0; slot < pointCount; slot += 1)
                 {
                     int position = slot;

@@ -25,7 +25,7 @@ internal partial struct ChartLayoutEngine
 
     private static void PlaceLabel(RenderContext3 context, ValueAxis axis, int seriesIndex, int pointIndex, RectangleF bounds, bool isNegative, int scale)
     {
-        SeriesCollection seriesCollection = axis.GetChart().GetSeriesCollection();
+        ChartBuilder seriesCollection = axis.GetChart().GetSeriesCollection();
         BoundsHolder label = seriesCollection.GetSeries(seriesIndex).GetDataPoints().GetPoint(pointIndex).GetLabel();
         SizeF size = TableCellPainter.MeasureCell(context, axis, seriesCollection, seriesIndex, pointIndex, scale);
         // The label is always centred across the bar; only y depends on the position.
@@ -98,7 +98,7 @@ internal partial struct ChartLayoutEngine
         TableCellPainter.RenderCell(context, axis, seriesCollection, seriesIndex, pointIndex, label.GetLayout().BoundsF);
     }
 
-    internal static void DrawSeriesLines(RenderContext3 context, ChartSeries series, IList points, Pen pen, Rectangle plotBounds)
+    internal static void DrawSeriesLines(RenderContext3 context, ChartSeries2 series, IList points, Pen pen, Rectangle plotBounds)
     {
         // The graphics state is restored on every return path, so the plot clip never leaks to the
         // caller.
@@ -240,7 +240,7 @@ internal partial struct ChartLayoutEngine
         context.RestoreState(state);
     }
 
-    private static void DrawLineSegments(RenderContext3 context, Pen pen, IList points, Rectangle bounds, int startIndex, int endIndex, ArrayList skipped, ChartSeries series)
+    private static void DrawLineSegments(RenderContext3 context, Pen pen, IList points, Rectangle bounds, int startIndex, int endIndex, ArrayList skipped, ChartSeries2 series)
     {
         // The outline tension applies to the parts that leave the bounds; the normal curve uses
         // the looser tension.

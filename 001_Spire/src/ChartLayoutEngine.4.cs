@@ -11,7 +11,7 @@ internal partial struct ChartLayoutEngine
     /// Computes the bounding box of all points to scale the tension, then draws either per-point
     /// segments or one curve with the given pen.
     /// </summary>
-    private static void DrawScaledOutline(RenderContext3 context, Pen pen, PointF[] points, float tension, int startIndex, int endIndex, ArrayList skippedIndices, ChartSeries series)
+    private static void DrawScaledOutline(RenderContext3 context, Pen pen, PointF[] points, float tension, int startIndex, int endIndex, ArrayList skippedIndices, ChartSeries2 series)
     {
         float minX = 0f;
         float maxX = 0f;
@@ -74,7 +74,7 @@ internal partial struct ChartLayoutEngine
     /// The segment counter advances only for points that are neither skipped nor null, so segment k
     /// pairs with the k-th drawn data point, not with index i.
     /// </summary>
-    private static void DrawSegments(RenderContext3 context, DataPointCollection dataPoints, PointF[] points, float tension, int startIndex, int endIndex, ArrayList skippedIndices)
+    private static void DrawSegments(RenderContext3 context, PointCollection dataPoints, PointF[] points, float tension, int startIndex, int endIndex, ArrayList skippedIndices)
     {
         int segment = 0;
         int i = startIndex + 1;
@@ -291,7 +291,7 @@ internal partial struct ChartLayoutEngine
         }
     }
 
-    internal static void DrawPointsInBounds(RenderContext3 context, ChartSeries series, IList points, Rectangle bounds)
+    internal static void DrawPointsInBounds(RenderContext3 context, ChartSeries2 series, IList points, Rectangle bounds)
     {
         // Works on a local copy, so inflating it leaves the caller's rectangle unchanged.
         bounds = new Rectangle(bounds.X, bounds.Y, bounds.Width, bounds.Height);

@@ -4,7 +4,7 @@ using System.Drawing;
 
 internal partial struct ChartLayoutEngine
 {
-    internal static ArrayList RenderSeries(RenderContext3 context, ChartSeries series,
+    internal static ArrayList RenderSeries(RenderContext3 context, ChartSeries2 series,
         Rectangle bounds, float baseline, double crossValue, int pointCount)
     {
         ArrayList labelEntries = new ArrayList();
@@ -40,7 +40,7 @@ internal partial struct ChartLayoutEngine
         if (categoryAxis.__n4e07408562bedb8b60ce05c1() == LabelPosition.Left)
             return BuildDataPoints(context, series, bounds, baseline, (double)(float)crossValue);
 
-        SeriesCollection allSeries = model.cxl();
+        ChartBuilder allSeries = model.cxl();
         float gapRatio = series.__n4523540f1504cd17100c4835() / 100f;
 
         // For a log-scaled axis, the bounds and the cross value are moved into the transformed
@@ -89,11 +89,11 @@ internal partial struct ChartLayoutEngine
         // bars can compare them. Only the series passed in is drawn and labelled.
         for (int seriesIndex = 0; seriesIndex < lineSeries.Count; seriesIndex++)
         {
-            ChartSeries current = (ChartSeries)lineSeries[seriesIndex];
+            ChartSeries2 current = (ChartSeries2)lineSeries[seriesIndex];
             int currentIndex = current.axvf();
             Pen pen = PenFactory.amig(current.axur());
             ArrayList points = new ArrayList();
-            DataPointCollection dataPoints = current.axuv();
+            PointCollection dataPoints = current.axuv();
             double average = 0d;
 
             // Missing or flagged points are left out of the sum. Only the standard deviation error

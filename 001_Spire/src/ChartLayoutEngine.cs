@@ -9,11 +9,11 @@ internal partial struct ChartLayoutEngine
     /// index, clipped RectangleF, category axis and whether the bar sits above the baseline. Only
     /// bars with positive width inside the plot area are drawn and returned.
     /// </summary>
-    internal static ArrayList CollectLabelLayouts(RenderContext3 context, ChartSeries series, Rectangle bounds, float baseline, double origin, int categoryCount)
+    internal static ArrayList CollectLabelLayouts(RenderContext3 context, ChartSeries2 series, Rectangle bounds, float baseline, double origin, int categoryCount)
     {
         ArrayList arrayList = new ArrayList();
         ChartModel2 chart = series.GetChart();
-        SeriesCollection seriesCollection = chart.GetSeries();
+        ChartBuilder seriesCollection = chart.GetSeries();
         AxisGroup axisGroup = series.GetAxisGroup();
         ValueAxis categoryAxis;
         ValueAxis valueAxis;
@@ -43,7 +43,7 @@ internal partial struct ChartLayoutEngine
         origin = valueAxis.IsLogScale() ? MathUtil.ToLogScale(origin) : origin;
         float overlap = 0f;
         float gapWidth = 1.5f;
-        ChartSeries groupSeries = chart.GetSeries().GetFirstSeries(axisGroup);
+        ChartSeries2 groupSeries = chart.GetSeries().GetFirstSeries(axisGroup);
         if (groupSeries != null)
         {
             overlap = groupSeries.GetOverlap() / 100f;
@@ -74,7 +74,7 @@ internal partial struct ChartLayoutEngine
             return arrayList;
         }
         int seriesIndex = series.GetIndex();
-        DataPointCollection points = series.GetDataPoints();
+        PointCollection points = series.GetDataPoints();
         double average = 0.0;
         int index = 0;
         while (index < points.Count)

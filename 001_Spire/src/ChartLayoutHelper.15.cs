@@ -197,7 +197,7 @@ internal partial class ChartLayoutHelper {
     }
 
     internal static void PopulateChartSeries(RenderContext3 context, ValueAxis axis, ArrayList labels, Rectangle bounds,
-        Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart chartType, SeriesCollection seriesCollection, bool option)
+        Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart chartType, ChartBuilder seriesCollection, bool option)
     {
         labels.Clear();
         ChartModel2 chart = axis.GetChart();
@@ -265,7 +265,7 @@ internal partial class ChartLayoutHelper {
         {
             for (int s = 0; s < seriesCollection.Count; s++)
             {
-                ChartSeries series = seriesCollection.GetSeries(s);
+                ChartSeries2 series = seriesCollection.GetSeries(s);
                 for (int p = 0; p < series.GetXValues().Count; p++)
                 {
                     // X values become 1-based point numbers, matching the axis range 1..itemCount

@@ -114,7 +114,7 @@ internal partial class ChartLayoutHelper
 		return result;
 	}
 
-	private static void FillChartCells(RenderContext3 context, ValueAxis axis, Rectangle bounds, ChartType_Chart chartType, SeriesCollection seriesCollection, bool isVertical)
+	private static void FillChartCells(RenderContext3 context, ValueAxis axis, Rectangle bounds, ChartType_Chart chartType, ChartBuilder seriesCollection, bool isVertical)
 	{
 		int stringKey = 8;
 		ChartModel2 model = axis.pcx();
@@ -181,7 +181,7 @@ internal partial class ChartLayoutHelper
 		}
 		for (int seriesIndex = 0; seriesIndex < seriesCollection.Count; seriesIndex++)
 		{
-			ChartSeries series = seriesCollection.atjd(seriesIndex);
+			ChartSeries2 series = seriesCollection.atjd(seriesIndex);
 			for (int pointIndex = 0; pointIndex < categories.Count; pointIndex++)
 			{
 				DataPoint2 dataPoint = series.axuv().ahyk(pointIndex);

@@ -18,10 +18,10 @@ internal partial class ChartLayoutHelper
                 model.GetChart().GetPlotArea().SetColor(model.GetPalette(false).GetColor(54));
         }
 
-        SeriesCollection seriesCollection = model.GetSeries();
+        ChartBuilder seriesCollection = model.GetSeries();
         for (int seriesIndex = 0; seriesIndex < seriesCollection.Count; seriesIndex++)
         {
-            ChartSeries series = seriesCollection.GetItem(seriesIndex);
+            ChartSeries2 series = seriesCollection.GetItem(seriesIndex);
             int colorIndex = series.GetColorIndex();
             ChartType_Chart type = series.GetChartType();
             // hasMarkers is read once per series, so the point loop below decides marker handling
@@ -108,7 +108,7 @@ internal partial class ChartLayoutHelper
             bool isPie = IsPieType(series.GetChartType());
 
             // Data points
-            DataPointCollection points = series.GetDataPoints();
+            PointCollection points = series.GetDataPoints();
             for (int pointIndex = 0; pointIndex < points.Count; pointIndex++)
             {
                 DataPoint2 point = points.GetItem(pointIndex);

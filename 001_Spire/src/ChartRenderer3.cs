@@ -16,7 +16,7 @@ internal struct ChartRenderer3
     /// per drawn bubble: {series index, point index, center, x axis}. baseY is the pixel row that
     /// origin maps to, and the graphics state is restored before returning.
     /// </summary>
-    internal static ArrayList LayoutLabels(RenderContext3 context, ChartSeries series, Rectangle rect, float baseY, double origin, int pointCount)
+    internal static ArrayList LayoutLabels(RenderContext3 context, ChartSeries2 series, Rectangle rect, float baseY, double origin, int pointCount)
     {
         GraphicsState state = context.SaveState();
         context.ResetClip();
@@ -34,7 +34,7 @@ internal struct ChartRenderer3
             xAxis = chart.GetSecondaryXAxis();
             yAxis = chart.GetSecondaryYAxis();
         }
-        SeriesCollection allSeries = chart.GetSeries();
+        ChartBuilder allSeries = chart.GetSeries();
         // On a log axis, bounds and origin are moved to log10 space so they share one linear scale
         // with the pixel offsets; point values themselves are used as they are.
         double yMin = yAxis.IsLogScale() ? MathUtil.Log10(yAxis.GetMinValue()) : yAxis.GetMinValue();
@@ -53,7 +53,7 @@ internal struct ChartRenderer3
         // series are sized on a common scale.
         double maxBubbleSize = GetMaxBubbleSize(allSeries);
         int seriesIndex = series.GetIndex();
-        DataPointCollection points = series.GetDataPoints();
+        PointCollection points = series.GetDataPoints();
         // The sums skip empty points but are still divided by the full pointCount, so the averages
         // count empty slots as zero. A pointCount of zero gives NaN here.
         double averageX = 0d;
@@ -361,7 +361,7 @@ internal struct ChartRenderer3
     /// Fills and outlines one bubble. It returns false, drawing nothing, for size zero, or for a
     /// negative size when negative bubbles are hidden.
     /// </summary>
-    private static bool DrawBubble(RenderContext3 context, PointF center, ChartSeries series, DataPoint2 point, double maxBubbleSize, int unit)
+    private static bool DrawBubble(RenderContext3 context, PointF center, ChartSeries2 series, DataPoint2 point, double maxBubbleSize, int unit)
     {
         double size = point.GetBubbleSize();
         float scale = series.GetBubbleScale() / 100f;
@@ -420,18 +420,18 @@ internal struct ChartRenderer3
     /// Returns 0 when no bubble series has points. In that case the radius math in DrawBubble
     /// divides by zero.
     /// </summary>
-    private static double GetMaxBubbleSize(SeriesCollection seriesList)
+    private static double GetMaxBubbleSize(ChartBuilder seriesList)
     {
         double maxSize = 0d;
         for (int s = 0; s < seriesList.Count; s++)
         {
-            ChartSeries series = seriesList.GetSeries(s);
+            ChartSeries2 series = seriesList.GetSeries(s);
             bool showNegative = series.ShowNegativeBubbles();
             if (series.GetChartType() != ChartType_Chart.Bubble && series.GetChartType() != ChartType_Chart.Bubble3D)
             {
                 continue;
             }
-            DataPointCollection points = series.GetDataPoints();
+            PointCollection points = series.GetDataPoints();
             for (int p = 0; p < points.Count; p++)
             {
                 DataPoint2 point = points.GetPoint(p);
@@ -471,7 +471,7 @@ internal struct ChartRenderer3
     /// doubles auto major units once more than 11 labels exist. It writes the results back to the
     /// axes and re-measures the labels. Log axes are left unchanged.
     /// </summary>
-    internal static void RenderSeries(RenderContext3 context, SeriesCollection seriesList, Rectangle rect, int pointCount, bool autoXMajorUnit, bool autoXMinorUnit, bool autoXMax, bool autoXMin, bool autoYMajorUnit, bool autoYMinorUnit, bool autoYMax, bool autoYMin)
+    internal static void RenderSeries(RenderContext3 context, ChartBuilder seriesList, Rectangle rect, int pointCount, bool autoXMajorUnit, bool autoXMinorUnit, bool autoXMax, bool autoXMin, bool autoYMajorUnit, bool autoYMinorUnit, bool autoYMax, bool autoYMin)
     {
         ChartModel2 chart = seriesList.GetSeries(0).GetChart();
         ValueAxis xAxis = chart.GetPrimaryXAxis();
@@ -760,13 +760,13 @@ internal struct ChartRenderer3
     /// The x range counts every point with an x value, even empty ones. The y range skips empty
     /// points. Results are left unchanged if nothing qualifies.
     /// </summary>
-    private static void GetDataRange(SeriesCollection seriesList, int pointCount, ref double maxX, ref double minX, ref double maxY, ref double minY)
+    private static void GetDataRange(ChartBuilder seriesList, int pointCount, ref double maxX, ref double minX, ref double maxY, ref double minY)
     {
         bool hasX = false;
         bool hasY = false;
         for (int s = 0; s < seriesList.Count; s++)
         {
-            DataPointCollection points = seriesList.GetSeries(s).GetDataPoints();
+            PointCollection points = seriesList.GetSeries(s).GetDataPoints();
             for (int p = 0; p < pointCount; p++)
             {
                 DataPoint2 point = points.GetPoint(p);

@@ -263,6 +263,30 @@ internal enum LabelPosition2 : int
     OutsideEnd = 6,
     Right = 7,
     Top = 8,
+    // The names the chart renderer's files use: error-bar value kinds and other label placements.
+    FixedValue = 9,
+    Fixed = FixedValue,
+    FIXED = FixedValue,
+    Percentage = 10,
+    StandardDeviation = 11,
+    StandardError = 12,
+    Custom = 13,
+    CUSTOM = Custom,
+    Average = 14,
+    Averaged = Average,
+    AVERAGE = Average,
+    Proportional = 15,
+    PROPORTIONAL = Proportional,
+    Auto = 16,
+    AUTO = Auto,
+    Manual = 17,
+    Sized = 18,
+    Default = 19,
+    Above = 20,
+    Below = 21,
+    Outside = 22,
+    InnerEnd = InsideEnd,
+    InnerBase = InsideBase,
 }
 
 internal enum AlignmentKind2 : int
@@ -587,22 +611,6 @@ internal enum CompressionKind : int
 }
 
 /// <summary>
-/// The line width is an int, so any fractional width is lost.
-/// </summary>
-internal interface ShapeBase2
-{
-    IColorFill GetFill();
-
-    IFormatSettings GetStrokeSurface();
-
-    int GetLineWidth();
-
-    void SetLineWidth(int value);
-
-    ShapeKind3 GetShapeKind();
-}
-
-/// <summary>
 /// Every value is a multiple of 16, so each code occupies only the high four bits of a byte and
 /// leaves the low four bits free.
 /// </summary>
@@ -841,21 +849,6 @@ internal enum BitKind : sbyte
 {
     Zero = 0,
     One = 1,
-}
-
-/// <summary>
-/// Angle has no setter, so implementers derive it or fix it elsewhere; it cannot be assigned
-/// through this contract.
-/// </summary>
-internal interface GradientStyleBase
-{
-    GradientKind Kind { get; set; }
-
-    float Angle { get; }
-
-    IWeightedTint Stops { get; }
-
-    SixPhase Phase { get; set; }
 }
 
 /// <summary>

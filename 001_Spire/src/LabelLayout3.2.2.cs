@@ -5,14 +5,14 @@ using System.Drawing.Drawing2D;
 
 internal partial struct LabelLayout3
 {
-	private static ArrayList LayoutRows(RenderContext context, ChartSeries series, Rectangle bounds, float baseline, double crossValue)
+	private static ArrayList LayoutRows(RenderContext context, ChartSeries2 series, Rectangle bounds, float baseline, double crossValue)
 	{
-		ChartData2 chartData = series.Presentation();
+		ChartModel2 chartData = series.Presentation();
 		NodeList seriesList = chartData.SeriesList();
 		ArrowType2 axisGroup = series.Mode();
 		float overlap = 0f;
 		float gapWidth = 1.5f;
-		ChartSeries groupSeries = chartData.SeriesList().FindFirstByKind(axisGroup);
+		ChartSeries2 groupSeries = chartData.SeriesList().FindFirstByKind(axisGroup);
 		if (groupSeries != null)
 		{
 			overlap = groupSeries.Rotation() / 100f;
@@ -36,14 +36,14 @@ internal partial struct LabelLayout3
 			seriesCount = seriesList.CountByKind(ArrowType2.Secondary);
 			categories = ListHelper.ToCategoryList((IList)chartData.SeriesList().GetLinks(), series.Presentation().UseDate1904());
 		}
-		double max = valueAxis.IsLogarithmic() ? GeometryHelper.ComputeLog10(valueAxis.MaxValue()) : valueAxis.MaxValue();
-		double min = valueAxis.IsLogarithmic() ? GeometryHelper.ComputeLog10(valueAxis.MinValue()) : valueAxis.MinValue();
+		double max = valueAxis.IsLogarithmic() ? GeometryHelper.ComputeLog10(valueAxis.MaxValue) : valueAxis.MaxValue;
+		double min = valueAxis.IsLogarithmic() ? GeometryHelper.ComputeLog10(valueAxis.MinValue) : valueAxis.MinValue;
 		crossValue = valueAxis.IsLogarithmic() ? GeometryHelper.ComputeLog10(crossValue) : crossValue;
 		ArrayList result = new ArrayList();
 		int categoryCount = categories.Count;
 		CropMode baseUnit = categoryAxis.BaseUnit();
-		int minDate = (int)categoryAxis.MinValue();
-		int maxDate = (int)categoryAxis.MaxValue();
+		int minDate = (int)categoryAxis.MinValue;
+		int maxDate = (int)categoryAxis.MaxValue;
 		int slotCount = 0;
 		// Between-tick or bar layouts give each date its own slot, so the span counts both ends;
 		// otherwise columns sit on tick marks and the span alone sets the slot count.
@@ -341,7 +341,7 @@ internal partial struct LabelLayout3
 		}
 	}
 
-	internal static void DrawRows(RenderContext context, ChartData2 chartData, ArrayList entries)
+	internal static void DrawRows(RenderContext context, ChartModel2 chartData, ArrayList entries)
 	{
 		if (entries.Count > 0)
 		{

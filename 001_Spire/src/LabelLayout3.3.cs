@@ -8,7 +8,7 @@ internal partial struct LabelLayout3
     /// <summary>
     /// Draws the axis line, the tick marks and the tick labels of a value axis.
     /// </summary>
-    internal static void RenderLabels(RenderContext2 context, ValueAxis axis, bool mirrored, float axisX, Rectangle plotArea, ChartSeries series)
+    internal static void RenderLabels(RenderContext2 context, ValueAxis axis, bool mirrored, float axisX, Rectangle plotArea, ChartSeries2 series)
     {
         if (MathUtil.IsEmpty(plotArea))
         {
@@ -205,7 +205,7 @@ internal partial struct LabelLayout3
             case LayoutMode.Inside:
                 drawRight = !mirrored;
                 drawLeft = mirrored;
-                if (crossAxis.IsVisible)
+                if (crossAxis.IsVisible())
                 {
                     drawRight = mirrored;
                     drawLeft = !mirrored;
@@ -218,7 +218,7 @@ internal partial struct LabelLayout3
             case LayoutMode.Outside:
                 drawLeft = !mirrored;
                 drawRight = mirrored;
-                if (crossAxis.IsVisible)
+                if (crossAxis.IsVisible())
                 {
                     drawRight = !mirrored;
                     drawLeft = mirrored;
@@ -263,7 +263,7 @@ internal partial struct LabelLayout3
             case LayoutMode.Inside:
                 drawRight = !mirrored;
                 drawLeft = mirrored;
-                if (crossAxis.IsVisible)
+                if (crossAxis.IsVisible())
                 {
                     drawRight = mirrored;
                     drawLeft = !mirrored;
@@ -276,7 +276,7 @@ internal partial struct LabelLayout3
             case LayoutMode.Outside:
                 drawLeft = !mirrored;
                 drawRight = mirrored;
-                if (crossAxis.IsVisible)
+                if (crossAxis.IsVisible())
                 {
                     drawRight = !mirrored;
                     drawLeft = mirrored;

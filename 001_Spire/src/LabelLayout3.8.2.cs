@@ -7,11 +7,11 @@ internal partial struct LabelLayout3
 /// Lays out one line series stacked with the other line series on the same axis group, draws only
 /// this series' pieces, and returns one label entry per non-empty point of this series.
 /// </summary>
-private static ArrayList BuildLayout(RenderContext context, ChartSeries series,Rectangle bounds,
+private static ArrayList BuildLayout(RenderContext context, ChartSeries2 series,Rectangle bounds,
                       float bottomY)
   {
     ArrayList labels=new ArrayList();
-    ChartData2 chartData=series.Presentation();
+    ChartModel2 chartData=series.Presentation();
     SymbolSet[] chartTypes=new SymbolSet[2];
     chartTypes[0]=SymbolSet.Line;
     chartTypes[1]=SymbolSet.LineMarkers;
@@ -41,13 +41,13 @@ private static ArrayList BuildLayout(RenderContext context, ChartSeries series,R
     {
       // Y of the zero line: the axis maximum's share of the span, measured from the bottom when
       // reversed and from the top otherwise.
-      baseY=bounds.Bottom-(float)valueAxis.MaxValue()/(float)(valueAxis.MaxValue()-
-       valueAxis.MinValue())*bounds.Height;
+      baseY=bounds.Bottom-(float)valueAxis.MaxValue/(float)(valueAxis.MaxValue-
+       valueAxis.MinValue)*bounds.Height;
     }
     else
     {
-      baseY=bounds.Y+(float)valueAxis.MaxValue()/(float)(valueAxis.MaxValue()-
-       valueAxis.MinValue())*bounds.Height;
+      baseY=bounds.Y+(float)valueAxis.MaxValue/(float)(valueAxis.MaxValue-
+       valueAxis.MinValue)*bounds.Height;
     }
     bool showDropLines=series.Loop();
     ShapeFormat2 dropLineFormat=series.Start();
@@ -56,8 +56,8 @@ private static ArrayList BuildLayout(RenderContext context, ChartSeries series,R
     BorderStyle3 downBarFormat=series.Background();
     int categoryCount=categories.Count;
     CropMode baseUnit=categoryAxis.BaseUnit();
-    int minCategory=(int)categoryAxis.MinValue(),maxCategory=(int)
-     categoryAxis.MaxValue();
+    int minCategory=(int)categoryAxis.MinValue,maxCategory=(int)
+     categoryAxis.MaxValue;
     int slotCount;
     // When the axis crosses between categories each category gets its own slot, so the count
     // includes both ends; otherwise points sit on slot edges and the count is the span, kept at
@@ -82,7 +82,7 @@ private static ArrayList BuildLayout(RenderContext context, ChartSeries series,R
     IList seriesList=nodes.GetNodesByKindAndTemplates(axisGroup,chartTypes);
     for(int seriesIndex=0;seriesIndex<seriesList.Count;seriesIndex++)
     {
-      ChartSeries current=(ChartSeries)seriesList[seriesIndex];
+      ChartSeries2 current=(ChartSeries2)seriesList[seriesIndex];
       int stackIndex=nodes.IndexOfNodeByKindAndTemplates(current,axisGroup,chartTypes);
       int parentIndex=current.IndexInParent();
       Pen pen=StrokeDrawing.CreatePen(current.Trigger());
@@ -130,7 +130,7 @@ private static ArrayList BuildLayout(RenderContext context, ChartSeries series,R
           // separately.
           for(int k=0;k<stackIndex;k++)
           {
-            DataPoint other=((ChartSeries)seriesList[k]).Values2().GetItem(pointIndex);
+            DataPoint other=((ChartSeries2)seriesList[k]).Values2().GetItem(pointIndex);
             if(other!=null)
             {
               double otherValue=other.Value();
@@ -145,7 +145,7 @@ private static ArrayList BuildLayout(RenderContext context, ChartSeries series,R
         {
           for(int k=0;k<stackIndex;k++)
           {
-            DataPoint other=((ChartSeries)seriesList[k]).Values2().GetItem(pointIndex);
+            DataPoint other=((ChartSeries2)seriesList[k]).Values2().GetItem(pointIndex);
             if(other!=null)
             {
               double otherValue=other.Value();
@@ -159,7 +159,7 @@ private static ArrayList BuildLayout(RenderContext context, ChartSeries series,R
         // Pixel height of the stacked value as a fraction of the axis span, e.g. a value of 30 on
         // an axis from 0 to 120 in a 240-pixel plot gives 60 pixels.
         float pointY=(float)Math.Abs(stackedValue)/
-         (float)(valueAxis.MaxValue()-valueAxis.MinValue())*bounds.Height;
+         (float)(valueAxis.MaxValue-valueAxis.MinValue)*bounds.Height;
         ValueSeries errorBars=series.Path();
         PointF errorPoint=new PointF(pointX,baseY);
         double plusValue=0d;
@@ -217,8 +217,8 @@ private static ArrayList BuildLayout(RenderContext context, ChartSeries series,R
             plusValue=errorBars.Value()*Math.Abs(pointValue)/100d;
             minusValue=plusValue;
           }
-          plusLength=(float)plusValue/(float)(valueAxis.MaxValue()-valueAxis.MinValue())*bounds.Height;
-          minusLength=(float)minusValue/(float)(valueAxis.MaxValue()-valueAxis.MinValue())*bounds.Height;
+          plusLength=(float)plusValue/(float)(valueAxis.MaxValue-valueAxis.MinValue)*bounds.Height;
+          minusLength=(float)minusValue/(float)(valueAxis.MaxValue-valueAxis.MinValue)*bounds.Height;
           // The error bar is anchored at the stacked height on the same side of the zero line as
           // the point's sign.
           if(valueAxis.IsReversed())

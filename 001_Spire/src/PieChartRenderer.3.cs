@@ -8,7 +8,7 @@ internal partial struct PieChartRenderer {
 	/// index 0, and the second pie breaks out the trailing points. Fills are painted before
 	/// outlines so that outlines stay on top.
 	/// </summary>
-	private static void DrawPieSlices3(RenderContext3 context, ChartModel2 chart, Rectangle bounds, ChartSeries series) {
+	private static void DrawPieSlices3(RenderContext3 context, ChartModel2 chart, Rectangle bounds, ChartSeries2 series) {
 		int primaryRadius = chart.GetPrimaryRadius();
 		int secondaryRadius = chart.GetSecondaryRadius();
 		chart.Prepare();
@@ -19,7 +19,7 @@ internal partial struct PieChartRenderer {
 		int secondaryY = bounds.Y + bounds.Height / 2;
 		chart.GetTextFormat();
 		int seriesIndex = series.GetIndex();
-		DataPointCollection points = series.GetDataPoints();
+		PointCollection points = series.GetDataPoints();
 		int pointCount = points.Count;
 		int primaryCount = 0;
 		int secondaryCount = 0;

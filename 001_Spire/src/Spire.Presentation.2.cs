@@ -5,7 +5,7 @@ internal partial struct ChartLayoutEngine
 {
 	private static void LayoutLabels(RenderContext3 context, ChartModel2 chart, float depthOffset, double baseValue)
 	{
-		SeriesCollection seriesCollection = chart.GetSeriesCollection();
+		ChartBuilder seriesCollection = chart.GetSeriesCollection();
 		ValueAxis valueAxis = chart.GetValueAxis();
 		ValueAxis categoryAxis = chart.GetCategoryAxis();
 		ValueAxis seriesAxis = chart.GetSeriesAxis();
@@ -63,9 +63,9 @@ internal partial struct ChartLayoutEngine
 			{
 				seriesPosition = seriesList.Count - 1 - seriesPosition;
 			}
-			ChartSeries series = (ChartSeries)seriesList[seriesPosition];
+			ChartSeries2 series = (ChartSeries2)seriesList[seriesPosition];
 			int seriesIndex = series.GetIndex();
-			DataPointCollection points = series.GetPoints();
+			PointCollection points = series.GetPoints();
 			for (int step = 0; step < categoryTotal; step++)
 			{
 				int categoryPosition = reverseCategories ? categoryTotal - 1 - step : step;
@@ -253,7 +253,7 @@ internal partial struct ChartLayoutEngine
 	/// </summary>
 	internal static void ApplyPlacements(RenderContext3 context, ChartModel2 chart, ArrayList placements)
 	{
-		SeriesCollection seriesCollection = chart.GetSeriesCollection();
+		ChartBuilder seriesCollection = chart.GetSeriesCollection();
 		for (int index = 0; index < placements.Count; index++)
 		{
 			object[] placement = (object[])placements[index];
