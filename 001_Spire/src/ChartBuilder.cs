@@ -86,8 +86,8 @@ internal partial class ChartBuilder
     internal System.Collections.ArrayList[] GetItemGroups() => _itemGroups;
     internal System.Collections.ArrayList GetItems() => items;
     internal System.Collections.ArrayList GetLabels() => _labels;
-    internal object GetLinks() => default;
-    internal object GetNodes() => default;
+    internal System.Collections.ArrayList GetLinks() => _categoryValues;
+    internal System.Collections.ArrayList GetNodes() => _categories;
     internal System.Collections.IList GetOrderedSeries() => items;
     internal System.Collections.ArrayList GetPrimaryCategories() => _primaryCategories;
     internal System.Collections.ArrayList GetPrimaryFormats() => _primaryFormats;
@@ -96,7 +96,8 @@ internal partial class ChartBuilder
     internal System.Collections.ArrayList GetSecondaryFormats() => _secondaryFormats;
     internal System.Collections.ArrayList GetSecondarySeries() => _secondarySeries;
     internal System.Collections.IList GetSeries() => items;
-    internal System.Collections.IList GetSeries(int a0) => default;
+    internal ChartSeries2 GetSeries(int a0) => (ChartSeries2)items[a0];
+    internal ChartSeries2 GetNode(int a0) => (ChartSeries2)items[a0];
     internal System.Collections.IList GetSeries(ChartGrouping a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a1) => Select(a0, a1);
     internal System.Collections.IList GetSeries(int a0, AxisGroup a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => default;
     internal ChartSeries2 GetSeriesAt(int a0) => (ChartSeries2)items[a0];

@@ -333,7 +333,7 @@ internal partial class ChartSeries2
     internal bool UsesCustomPalette() => _usesCustomPalette;
     internal bool UsesNetPercent() => _usesNetPercent;
     internal object ValueAxis() => default;
-    internal object Values2() => default;
+    internal PointCollection Values2() => points ??= new PointCollection();
     internal bool VaryColors { get => _varyColors; set => _varyColors = value; }
     internal string __n19581e27de7ced00ff1ce50b() => ___n19581e27de7ced00ff1ce50b;
     internal bool __n25fc0e7096fc653718202dc3() => ___n25fc0e7096fc653718202dc3;

@@ -192,7 +192,7 @@ internal struct GeometryHelper
         }
     }
 
-    internal static void RemoveEmptyItems(AxisRange range, System.Collections.ArrayList labels, NodeList nodes)
+    internal static void RemoveEmptyItems(AxisRange range, System.Collections.ArrayList labels, ChartBuilder nodes)
     {
         int index;
         double value;
@@ -239,7 +239,7 @@ internal struct GeometryHelper
     }
 
     [ToggleAttribute(true)]
-    private static void RemoveValueAt(NodeList nodes, int index)
+    private static void RemoveValueAt(ChartBuilder nodes, int index)
     {
         int position;
         ChartSeries2 series;
@@ -257,7 +257,7 @@ internal struct GeometryHelper
 
     internal static void ApplyToChartItems(ChartModel2 chartData)
     {
-        NodeList nodes;
+        ChartBuilder nodes;
         ChartSeries2 series;
         DataSeries values;
         int seriesIndex;
@@ -291,7 +291,7 @@ internal struct GeometryHelper
         }
     }
 
-    private static void FilterLabelAt(AxisRange range, System.Collections.ArrayList labels, NodeList nodes, ref int index, DataSeries values, int position)
+    private static void FilterLabelAt(AxisRange range, System.Collections.ArrayList labels, ChartBuilder nodes, ref int index, DataSeries values, int position)
     {
         double value;
         string text;
@@ -394,7 +394,7 @@ internal struct GeometryHelper
         context.FillEllipse(new SolidBrush(color), centerX - diameter / 2, centerY - diameter / 2, diameter, diameter);
     }
 
-    internal static void ApplyLogTransform(AxisRange axisX, AxisRange axisY, NodeList nodes, ChartSeries2 series)
+    internal static void ApplyLogTransform(AxisRange axisX, AxisRange axisY, ChartBuilder nodes, ChartSeries2 series)
     {
         int logBase;
         int seriesIndex;

@@ -13,3 +13,5 @@ global using DataPoint3 = DataPoint;
 global using DataPointCollection2 = PointCollection;
 // BlockStyle is PlotArea (a chart's plot area and the bar sizes laid out in it) under another name.
 global using BlockStyle = PlotArea;
+// DataSeries is PointCollection (a series' values) under another name.
+global using DataSeries = PointCollection;
