@@ -5,7 +5,7 @@ using Spire.Presentation.Converter.Cells.Charts.Interface.Enums;
 
 internal partial struct AreaChartLayout
 {
-	internal static ArrayList LayoutDataPoints(RenderContext2 context, ChartDataSource dataSource, ChartSeries2 series, Rectangle bounds, float baseline, int pointCount)
+	internal static ArrayList LayoutDataPoints(RenderContext2 context, ChartModel2 dataSource, ChartSeries2 series, Rectangle bounds, float baseline, int pointCount)
 	{
 		ArrayList result = new ArrayList();
 		// With fewer than two points there is no area to draw, so an empty list is returned.

@@ -7,7 +7,7 @@ using Spire.Presentation.Converter.Cells.Charts.Interface.Enums;
 
 internal partial struct AreaChartLayout {
 	//-Methods-------------------------------------------
-	private static ArrayList BuildStackedAreaPoints(RenderContext2 context, ChartDataSource source
+	private static ArrayList BuildStackedAreaPoints(RenderContext2 context, ChartModel2 source
 		, ChartSeries2 targetSeries, Rectangle bounds, float axisY
 		, ChartGrouping grouping) {
 		ArrayList result = new ArrayList();

@@ -11,7 +11,7 @@ internal partial struct AreaChartLayout
     /// DrawStackedBands. Returns an empty list when fewer than two points exist, since an area
     /// needs at least two.
     /// </summary>
-    internal static ArrayList BuildPercentStackedPoints(RenderContext2 context, ChartDataSource dataSource, ChartSeries2 series, Rectangle bounds, float baseline, int pointCount)
+    internal static ArrayList BuildPercentStackedPoints(RenderContext2 context, ChartModel2 dataSource, ChartSeries2 series, Rectangle bounds, float baseline, int pointCount)
     {
         ArrayList result = new ArrayList();
         if (pointCount < 2)

@@ -10,7 +10,7 @@ internal partial struct AreaChartLayout
 	/// then draws both bands. Returns label placement records, or an empty list when no
 	/// 100%-stacked area series exists on this axis group.
 	/// </summary>
-	private static ArrayList BuildSeriesPoints(RenderContext2 context, ChartDataSource dataSource, ChartSeries2 series, Rectangle bounds, float baseline, ChartGrouping grouping)
+	private static ArrayList BuildSeriesPoints(RenderContext2 context, ChartModel2 dataSource, ChartSeries2 series, Rectangle bounds, float baseline, ChartGrouping grouping)
 	{
 		ArrayList labelInfos = new ArrayList();
 		ChartType_Chart chartType = ChartType_Chart.Area100PercentStacked;

@@ -122,7 +122,7 @@ internal partial struct AreaChartLayout {
     /// Draws each series as a 3D band, ordered back to front by the view rotation. Fewer than two
     /// categories draws nothing. A category axis on the left is handed to DrawBranch.
     /// </summary>
-    internal static void RenderSeries(RenderContext2 context, ChartDataSource source, float offset, double crossValue, int categoryCount) {
+    internal static void RenderSeries(RenderContext2 context, ChartModel2 source, float offset, double crossValue, int categoryCount) {
         if (categoryCount < 2) {
             return;
         }

@@ -3,7 +3,7 @@ using System.Drawing;
 
 internal partial struct AreaChartLayout
 {
-    private static void Draw3DAreaSeries(RenderContext2 context, ChartDataSource source, float depth, double baseValue)
+    private static void Draw3DAreaSeries(RenderContext2 context, ChartModel2 source, float depth, double baseValue)
     {
         ChartSeriesCollection seriesCollection = source.GetSeries();
         ValueAxis valueAxis = source.GetValueAxis();

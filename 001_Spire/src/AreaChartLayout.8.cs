@@ -8,7 +8,7 @@ internal partial struct AreaChartLayout
     /// Builds one outline per stacked layer plus a baseline, then hands the outlines and label
     /// anchors on for drawing. With fewer than two points nothing is laid out.
     /// </summary>
-    internal static void LayoutTree(RenderContext2 context, ChartDataSource source, float baseLevel, double value, int pointCount, bool percentStacked)
+    internal static void LayoutTree(RenderContext2 context, ChartModel2 source, float baseLevel, double value, int pointCount, bool percentStacked)
     {
         if (pointCount < 2)
             return;
@@ -175,7 +175,7 @@ internal partial struct AreaChartLayout
     /// Same stacking as LayoutTree, but each point is placed by its category value's slot between
     /// the axis minimum and maximum, not by its index.
     /// </summary>
-    private static void LayoutTreeNodes(RenderContext2 context, ChartDataSource source, float baseLevel, double value, bool percentStacked)
+    private static void LayoutTreeNodes(RenderContext2 context, ChartModel2 source, float baseLevel, double value, bool percentStacked)
     {
         ChartSeriesCollection seriesCollection = source.cxp();
         ValueAxis valueAxis = source.cxr();

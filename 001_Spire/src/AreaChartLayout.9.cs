@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 
 internal partial struct AreaChartLayout
 {
-    private static void SubdivideSegments(RenderContext2 context, ChartDataSource source, DataPoint2 dataPoint, IList segments)
+    private static void SubdivideSegments(RenderContext2 context, ChartModel2 source, DataPoint2 dataPoint, IList segments)
     {
         // At least two upper/lower pairs are needed to form one segment. The list alternates upper
         // and lower arrays, each holding a front point at [0] and a back point at [1].
@@ -127,7 +127,7 @@ internal partial struct AreaChartLayout
         return start1.X > intersection.X && end1.X < intersection.X && start2.X > intersection.X && end2.X < intersection.X;
     }
 
-    private static void DrawFilledQuads(RenderContext2 context, ChartDataSource source, DataPoint2 dataPoint, PointF[] corners)
+    private static void DrawFilledQuads(RenderContext2 context, ChartModel2 source, DataPoint2 dataPoint, PointF[] corners)
     {
         ChartFill fill = dataPoint.ajuj();
         Pen pen = LineDrawer.amim(dataPoint.ajuk());
@@ -176,7 +176,7 @@ internal partial struct AreaChartLayout
         }
     }
 
-    private static void DrawRibbon(RenderContext2 context, ChartDataSource source, DataPoint2 dataPoint, PointF[] frontUpper, PointF[] backUpper, PointF[] frontLower, PointF[] backLower)
+    private static void DrawRibbon(RenderContext2 context, ChartModel2 source, DataPoint2 dataPoint, PointF[] frontUpper, PointF[] backUpper, PointF[] frontLower, PointF[] backLower)
     {
         ChartFill fill = dataPoint.ajuj();
         Pen pen = LineDrawer.amim(dataPoint.ajuk());
@@ -220,7 +220,7 @@ internal partial struct AreaChartLayout
         }
     }
 
-    private static PointF[] CalculateTangentPoints(ChartDataSource source, float position, float depth, float radius, RenderContext2 context)
+    private static PointF[] CalculateTangentPoints(ChartModel2 source, float position, float depth, float radius, RenderContext2 context)
     {
         PointF[] points = new PointF[2];
         float center = source.cxv().axsu();

@@ -9,7 +9,7 @@ internal partial struct AreaChartLayout
     /// </summary>
     internal static ArrayList BuildPoints(
         RenderContext2 categoryAxisData,
-        ChartDataSource chart,
+        ChartModel2 chart,
         ChartSeries2 lineSeriesItem,
         Rectangle rectangle,
         float FirstScalePosition,
@@ -206,7 +206,7 @@ internal partial struct AreaChartLayout
     /// </summary>
     private static ArrayList BuildPoints(
         RenderContext2 categoryAxisData,
-        ChartDataSource chart,
+        ChartModel2 chart,
         ChartSeries2 lineSeriesItem,
         Rectangle rectangle,
         float FirstScalePosition,

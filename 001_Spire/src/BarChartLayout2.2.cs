@@ -109,7 +109,7 @@ internal partial struct BarChartLayout2
     /// index, clipped bounds, extendsForward }. Bars that are blank, fully outside the plot area or
     /// clipped too thin get no entry. Error-bar markers are positioned along the way.
     /// </summary>
-    private static System.Collections.ArrayList CollectLabelItems(RenderContext2 parentChart, ChartDataSource displayInfo,
+    private static System.Collections.ArrayList CollectLabelItems(RenderContext2 parentChart, ChartModel2 displayInfo,
         ChartSeries2 chartSeries, Rectangle areaBounds, float areaXPos, double valueRange)
     {
         ValueAxis chartDisplayInfo;

@@ -5,7 +5,7 @@ using Spire.Presentation.Converter.Cells.Charts.Interface.Enums;
 
 internal partial struct BarChartLayout2
 {
-    internal static ArrayList BuildBarRows(RenderContext2 context, ChartDataSource dataSource, ChartSeries2 series, Rectangle bounds, int categoryCount)
+    internal static ArrayList BuildBarRows(RenderContext2 context, ChartModel2 dataSource, ChartSeries2 series, Rectangle bounds, int categoryCount)
     {
         ChartGrouping _axisGroup = series.GetAxisGroup();
         //图表类型

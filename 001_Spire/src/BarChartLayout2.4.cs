@@ -21,7 +21,7 @@ internal partial struct BarChartLayout2
 	/// list is {row, category index, clipped bar RectangleF, label-on-right flag}. Points that are
 	/// null, clipped away or too thin add no entry.
 	/// </summary>
-	private static ArrayList LayoutChartSeries(RenderContext2 context, ChartDataSource source, ChartSeries2 series, Rectangle bounds, float baseX)
+	private static ArrayList LayoutChartSeries(RenderContext2 context, ChartModel2 source, ChartSeries2 series, Rectangle bounds, float baseX)
 	{
 		ValueAxis objcategoryD;
 		ValueAxis objvalueD;

@@ -11,7 +11,7 @@ internal partial struct BarChartLayout2
     /// object[4] per visible, unhidden point: series index, point index, bar rectangle, and whether
     /// the bar sits right of zero.
     /// </summary>
-    internal static ArrayList LayoutStackedBars(RenderContext2 context_, ChartDataSource source_, ChartSeries2 series_, Rectangle rectangle_, int categoryCount)
+    internal static ArrayList LayoutStackedBars(RenderContext2 context_, ChartModel2 source_, ChartSeries2 series_, Rectangle rectangle_, int categoryCount)
     {
         ChartGrouping group_ = series_.AxisGroup();
         ChartType_Chart charttype_ = ChartType_Chart.Bar100PercentStacked;

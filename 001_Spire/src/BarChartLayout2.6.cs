@@ -10,7 +10,7 @@ internal partial struct BarChartLayout2
     /// index, clipped RectangleF, label-on-right flag }. Returns the bars built so far if the
     /// series is not found among its group.
     /// </summary>
-    private static ArrayList LayoutPercentStackedBars(RenderContext2 context, ChartDataSource source, ChartSeries2 series, Rectangle bounds, float baseX)
+    private static ArrayList LayoutPercentStackedBars(RenderContext2 context, ChartModel2 source, ChartSeries2 series, Rectangle bounds, float baseX)
     {
         ChartGrouping grouping = series.axvi();
         ChartType_Chart chartType = ChartType_Chart.Bar100PercentStacked;

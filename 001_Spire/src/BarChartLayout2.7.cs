@@ -4,7 +4,7 @@ using System.Drawing;
 
 internal partial struct BarChartLayout2
 {
-    internal static void LayoutBarGroup(RenderContext2 context, ChartDataSource source, float baseline, double origin, int categoryCount)
+    internal static void LayoutBarGroup(RenderContext2 context, ChartModel2 source, float baseline, double origin, int categoryCount)
     {
         ChartSeriesCollection seriesCollection = source.cxp();
         int seriesCount = seriesCollection.Count;
@@ -78,7 +78,7 @@ internal partial struct BarChartLayout2
         DrawLabels(context, source, labels);
     }
 
-    private static void LayoutCategories(RenderContext2 context, ChartDataSource source, float baseline, double origin)
+    private static void LayoutCategories(RenderContext2 context, ChartModel2 source, float baseline, double origin)
     {
         ChartSeriesCollection seriesCollection = source.cxp();
         AxisScale2 plotArea = source.cxv();
@@ -146,7 +146,7 @@ internal partial struct BarChartLayout2
         DrawLabels(context, source, labels);
     }
 
-    internal static void LayoutOverlappedBars(RenderContext2 context, ChartDataSource source, double origin, int categoryCount)
+    internal static void LayoutOverlappedBars(RenderContext2 context, ChartModel2 source, double origin, int categoryCount)
     {
         ChartSeriesCollection seriesCollection = source.cxp();
         ValueAxis valueAxis = source.cxr();
@@ -241,7 +241,7 @@ internal partial struct BarChartLayout2
         DrawLabels(context, source, labels);
     }
 
-    private static void LayoutStackedBars(RenderContext2 context, ChartDataSource source, float baseline, double origin)
+    private static void LayoutStackedBars(RenderContext2 context, ChartModel2 source, float baseline, double origin)
     {
         ChartSeriesCollection seriesCollection = source.cxp();
         ValueAxis valueAxis = source.cxr();
@@ -315,7 +315,7 @@ internal partial struct BarChartLayout2
         DrawLabels(context, source, labels);
     }
 
-    internal static void LayoutSeriesGroup(RenderContext2 context, ChartDataSource source, double origin, int categoryCount)
+    internal static void LayoutSeriesGroup(RenderContext2 context, ChartModel2 source, double origin, int categoryCount)
     {
         ChartSeriesCollection seriesCollection = source.cxp();
         ValueAxis valueAxis = source.cxr();

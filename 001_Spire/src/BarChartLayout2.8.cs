@@ -8,7 +8,7 @@ internal partial struct BarChartLayout2
     /// Lays out every category's stacked segments, draws them in end-point order, and only then
     /// draws the data labels. Labels come last so no later segment can paint over them.
     /// </summary>
-    private static void LayoutSeries(RenderContext2 context, ChartDataSource source, float origin, double total)
+    private static void LayoutSeries(RenderContext2 context, ChartModel2 source, float origin, double total)
     {
         ChartSeriesCollection seriesCollection = source.cxp();
         ValueAxis valueAxis = source.cxr();
@@ -159,7 +159,7 @@ internal partial struct BarChartLayout2
     /// 1 or 2 above. The vertical position is raised by half the height plus the depth rise
     /// projected at the chart angle.
     /// </summary>
-    private static PointF ComputeLabelAnchor(ChartDataSource source, float position, float height, float depth, float start, float length)
+    private static PointF ComputeLabelAnchor(ChartModel2 source, float position, float height, float depth, float start, float length)
     {
         float end = start + length;
         float baseline = source.cxv().axsu();
@@ -187,7 +187,7 @@ internal partial struct BarChartLayout2
     /// Anchors the leader at the segment's midpoint and at the left edge of the bar, which is
     /// position minus half the width. Mode 0 is used at or below the baseline and 1 above it.
     /// </summary>
-    private static PointF ComputeLeaderPoint(ChartDataSource source, float position, float width, float depth, float start, float length)
+    private static PointF ComputeLeaderPoint(ChartModel2 source, float position, float width, float depth, float start, float length)
     {
         start += length / 2f;
         float baseline = source.cxv().axsu();
@@ -205,7 +205,7 @@ internal partial struct BarChartLayout2
     /// Each label entry holds series id, point index and anchor. The text is measured first, then
     /// drawn in a rectangle centred on the anchor.
     /// </summary>
-    private static void DrawLabels(RenderContext2 context, ChartDataSource source, ArrayList labels)
+    private static void DrawLabels(RenderContext2 context, ChartModel2 source, ArrayList labels)
     {
         ChartSeriesCollection seriesCollection = source.cxp();
         int index = 0;
@@ -228,7 +228,7 @@ internal partial struct BarChartLayout2
     /// Chooses a filled or outline shape by the series branch kind and works out the start and end
     /// ratios passed to the drawing call. Kinds not listed draw nothing.
     /// </summary>
-    private static void LayoutItem(RenderContext2 context, DataPoint2 point, ChartDataSource source, float position, float width, float depth, float start, float length, double value)
+    private static void LayoutItem(RenderContext2 context, DataPoint2 point, ChartModel2 source, float position, float width, float depth, float start, float length, double value)
     {
         ChartSeries2 series = point.ajug().ahyp();
         double startRatio = 1.0;

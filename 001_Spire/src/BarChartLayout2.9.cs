@@ -7,7 +7,7 @@ internal partial struct BarChartLayout2
     /// the same points lifted up by the scaled depth. The first loop pass uses startScale at value,
     /// and the second uses endScale at value + delta.
     /// </summary>
-    private static void DrawArcSegment(RenderContext2 context, DataPoint2 point, ChartDataSource source, float position, float depth, float width, float value, float delta, float endScale, float startScale)
+    private static void DrawArcSegment(RenderContext2 context, DataPoint2 point, ChartModel2 source, float position, float depth, float width, float value, float delta, float endScale, float startScale)
     {
         ChartFill fill = point.ajuj();
         System.Drawing.PointF[] corners = new System.Drawing.PointF[8];
@@ -132,7 +132,7 @@ internal partial struct BarChartLayout2
         }
     }
 
-    private static void DrawArcOutline(RenderContext2 context, DataPoint2 point, ChartDataSource source, float position, float depth, float radius, float value, float delta, float endScale, float startScale)
+    private static void DrawArcOutline(RenderContext2 context, DataPoint2 point, ChartModel2 source, float position, float depth, float radius, float value, float delta, float endScale, float startScale)
     {
         ChartFill fill = point.ajuj();
         float level = value;

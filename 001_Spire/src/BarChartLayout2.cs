@@ -10,7 +10,7 @@ internal partial struct BarChartLayout2
 	/// Returns one object[] per drawn bar: series index, point index, clipped rectangle and whether
 	/// the bar points right. RenderSavedBars reads that same layout back.
 	/// </summary>
-	internal static ArrayList ComputeBarLayouts(RenderContext2 context, ChartDataSource dataSource, ChartSeries2 series, Rectangle plotArea, float crossPosition, double crossValue, int categoryCount)
+	internal static ArrayList ComputeBarLayouts(RenderContext2 context, ChartModel2 dataSource, ChartSeries2 series, Rectangle plotArea, float crossPosition, double crossValue, int categoryCount)
 	{
 		var axisGroup = series.AxisGroup();
 		var barType = ChartType_Chart.Bar;
@@ -363,7 +363,7 @@ internal partial struct BarChartLayout2
 		context.DrawPath(pen, p);
 	}
 
-	internal static void RenderSavedBars(RenderContext2 context, ChartDataSource dataSource, Rectangle bounds, ArrayList items)
+	internal static void RenderSavedBars(RenderContext2 context, ChartModel2 dataSource, Rectangle bounds, ArrayList items)
 	{
 		ChartSeriesCollection series;
 		ValueAxis categoryAxis;

@@ -5,7 +5,7 @@ using Spire.Presentation.Converter.Cells.Charts.Interface.Enums;
 
 internal struct ChartDrawer
 {
-    internal static void DrawChartShape(ChartDataSource chart, Rectangle bounds, bool horizontal)
+    internal static void DrawChartShape(ChartModel2 chart, Rectangle bounds, bool horizontal)
     {
         if (IsPie3D(chart))
         {
@@ -314,7 +314,7 @@ internal struct ChartDrawer
     /// Paints the floor and walls, the gridlines, the box outline and the crossing line, in that
     /// order, so each later layer draws on top of the earlier ones.
     /// </summary>
-    internal static void DrawChartSeries(RenderContext2 graphics, ChartDataSource chart, bool horizontal)
+    internal static void DrawChartSeries(RenderContext2 graphics, ChartModel2 chart, bool horizontal)
     {
         if (IsPie3D(chart))
         {
@@ -723,7 +723,7 @@ internal struct ChartDrawer
     /// Strokes the floor only when viewed from above. Vertical layout uses the bottom face;
     /// horizontal layout uses the wall made of corners 0, 3, 7 and 4, which serves as its floor.
     /// </summary>
-    private static void DrawFloorOutline(RenderContext2 graphics, ChartDataSource chart, PointF[] corners, bool horizontal)
+    private static void DrawFloorOutline(RenderContext2 graphics, ChartModel2 chart, PointF[] corners, bool horizontal)
     {
         Pen pen = LineDrawer.amim(chart.cxn().vdz());
         if (chart.__n5f9c4ab08cac7457e9111a30() > 0)
@@ -749,7 +749,7 @@ internal struct ChartDrawer
     /// </summary>
     private static void DrawGridLines(RenderContext2 graphics, ValueAxis axis, PointF[] edges)
     {
-        ChartDataSource chart = axis.pda();
+        ChartModel2 chart = axis.pda();
         SeriesRange range = axis.__n4523540f1504cd17100c4835();
         double max;
         // When this flag is set, all four axis values go through the same conversion, so min, max
@@ -910,7 +910,7 @@ internal struct ChartDrawer
     /// </summary>
     private static int GetCrossOffset(ValueAxis axis, bool horizontal)
     {
-        ChartDataSource chart = axis.pda();
+        ChartModel2 chart = axis.pda();
         double cross;
         if (axis.__ne7f6c011776e8db7cd330b54())
         {
@@ -957,13 +957,13 @@ internal struct ChartDrawer
         return (int)(cross / (max - min) * size);
     }
 
-    private static bool IsPie3D(ChartDataSource chart)
+    private static bool IsPie3D(ChartModel2 chart)
     {
         ChartType_Chart chartType = chart.__n4a44dc15364204a80fe80e90();
         return chartType == ChartType_Chart.Pie3D || chartType == ChartType_Chart.Pie3DExploded;
     }
 
-    internal static bool IsColumnLikeChart(ChartDataSource chart)
+    internal static bool IsColumnLikeChart(ChartModel2 chart)
     {
         switch (chart.__n4a44dc15364204a80fe80e90())
         {

@@ -17,7 +17,7 @@ internal partial struct ChartLabelLayout
         GraphicsState state = context.Save();
         context.ResetClip();
         context.SetClip(plotRect);
-        ChartDataSource source = series.GetDataSource();
+        ChartModel2 source = series.GetDataSource();
         ChartGrouping group = series.GetAxisGroup();
         ValueAxis horizontalAxis;
         ValueAxis verticalAxis;
@@ -429,7 +429,7 @@ internal partial struct ChartLabelLayout
     /// </summary>
     internal static void DrawSeriesLabels(RenderContext2 context, ChartSeriesCollection seriesCollection, Rectangle plotRect, int pointCount, bool autoMajorX, bool autoMinorX, bool autoMaxX, bool autoMinX, bool autoMajorY, bool autoMinorY, bool autoMaxY, bool autoMinY)
     {
-        ChartDataSource source = seriesCollection.SeriesAt(0).GetDataSource();
+        ChartModel2 source = seriesCollection.SeriesAt(0).GetDataSource();
         ValueAxis horizontalAxis = source.GetPrimaryHorizontalAxis();
         ValueAxis verticalAxis = source.GetPrimaryVerticalAxis();
 

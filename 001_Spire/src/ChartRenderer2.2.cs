@@ -18,7 +18,7 @@ internal partial struct ChartRenderer2
         {
             return;
         }
-        ChartDataSource dataSource = chartContext.aepr();
+        ChartModel2 dataSource = chartContext.aepr();
         TextRenderingHint renderingHint = dataSource.__n0b918943df0962bc7a1824c0().__ne629fa6598d732768f7c726b();
         if (dataSource.cxl().artd().__nd4735e3a265e16eee03f5971())
         {
@@ -343,7 +343,7 @@ internal partial struct ChartRenderer2
         Size sampleSize = TextMeasurer.vde(context, Spire.Presentation.Collections.TextLineFormatCollection.b("", 7), chartContext.__n5feceb66ffc86f38d952786c());
         int height = 0;
         Font font = chartContext.__n5feceb66ffc86f38d952786c();
-        ChartDataSource dataSource = chartContext.aepr();
+        ChartModel2 dataSource = chartContext.aepr();
         ArrayList categories = dataSource.cxp().atjh();
         ArrayList[] labelRows = dataSource.cxp().atjl();
         float columnWidth = ((float) bounds.Width) / ((float) categories.Count);

@@ -29,7 +29,7 @@ internal partial struct LabelLayout3 {
             }
         }
 
-        ChartDataSource dataSource = axis.GetDataSource();
+        ChartModel2 dataSource = axis.GetDataSource();
         ArrayList formats;
         ArrayList[] levels;
         bool isCategory;
@@ -553,7 +553,7 @@ internal partial struct LabelLayout3 {
         return new Size(maxWidth, maxHeight);
     }
 
-    private static string BuildLabelText(ValueAxis axis, ChartDataSource dataSource, ArrayList values, ArrayList formats, int index, bool categoryMode, bool useFormats, bool isCategory, bool scaled, string seriesFormat, bool seriesLinked) {
+    private static string BuildLabelText(ValueAxis axis, ChartModel2 dataSource, ArrayList values, ArrayList formats, int index, bool categoryMode, bool useFormats, bool isCategory, bool scaled, string seriesFormat, bool seriesLinked) {
         object value = values[index];
         if (categoryMode) {
             if (!useFormats || !isCategory) {

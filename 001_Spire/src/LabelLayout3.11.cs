@@ -272,7 +272,7 @@ internal partial struct LabelLayout3
 		}
 	}
 
-	internal static void ResetPairedChannels(ChartDataSource source)
+	internal static void ResetPairedChannels(ChartModel2 source)
 	{
 		bool flag = false;
 		// When this check holds, nothing is reset.

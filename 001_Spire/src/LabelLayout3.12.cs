@@ -10,7 +10,7 @@ internal partial struct LabelLayout3
     /// </summary>
     private static float MeasureLabelSpan(RenderContext2 A_0, ValueAxis A_1, ChartSeries2 A_2)
     {
-        ChartDataSource source = A_1.pda();
+        ChartModel2 source = A_1.pda();
         ArrayList pcl = A_1.pcl;
         TextFormat format = A_1.pdf();
         string rtf = "";
@@ -72,7 +72,7 @@ internal partial struct LabelLayout3
         // object.
         ArrayList pcl = (ArrayList)A_1.pcl.Clone();
 
-        ChartDataSource b = A_1.pda();
+        ChartModel2 b = A_1.pda();
         b.cxv();
 
         bool skipIndex = true;

@@ -9,7 +9,7 @@ internal partial struct LabelLayout3
             return;
         }
 
-        ChartDataSource dataSource = axis.GetDataSource();
+        ChartModel2 dataSource = axis.GetDataSource();
         Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart chartType = dataSource.GetChartType();
         AxisScale2 scale = dataSource.GetScale();
         System.Drawing.PointF origin = GeometryHelper2.GetAxisOrigin(dataSource);
@@ -122,7 +122,7 @@ internal partial struct LabelLayout3
             return;
         }
 
-        ChartDataSource dataSource = axis.GetDataSource();
+        ChartModel2 dataSource = axis.GetDataSource();
         dataSource.GetScale();
         bool drawRight = false;
         bool drawLeft = false;
@@ -172,7 +172,7 @@ internal partial struct LabelLayout3
             return;
         }
 
-        ChartDataSource dataSource = axis.GetDataSource();
+        ChartModel2 dataSource = axis.GetDataSource();
         dataSource.GetScale();
         bool drawRight = false;
         bool drawLeft = false;

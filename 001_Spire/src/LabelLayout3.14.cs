@@ -17,7 +17,7 @@ internal partial struct LabelLayout3 {
 			return;
 		}
 
-		ChartDataSource chart = axis.GetChart();
+		ChartModel2 chart = axis.GetChart();
 		chart.GetPlotArea();
 		PointF[] points = GeometryHelper2.GetAxisPoints(chart);
 		ValueAxis crossAxis = chart.GetCrossAxis();

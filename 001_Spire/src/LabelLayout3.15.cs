@@ -7,7 +7,7 @@ internal partial struct LabelLayout3
 	//this method is called when rendering the labels of a value axis
 	private static void RenderLabels(RenderContext2 context, ValueAxis axis)
 	{
-		ChartDataSource source = axis.GetDataSource();
+		ChartModel2 source = axis.GetDataSource();
 		source.GetPlotArea();
 		PointF[] points = GeometryHelper2.GetAxisPoints(source);
 		bool atMinimum = false;

@@ -10,7 +10,7 @@ internal partial struct LabelLayout3
 	/// </summary>
 	private static void QuariRialine(RenderContext2 context, ValueAxis axis, int offset, int count)
 	{
-		ChartDataSource source = axis.pda();
+		ChartModel2 source = axis.pda();
 		source.cxv();
 		// Nothing is drawn when both the major and minor mark styles are None.
 		if (axis.__n3fdba35f04dc8c462986c992() == LayoutMode.None && axis.__n4523540f1504cd17100c4835() == LayoutMode.None)

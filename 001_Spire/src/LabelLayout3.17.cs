@@ -5,7 +5,7 @@ internal partial struct LabelLayout3
 {
     private static void DrawOutline(RenderContext2 context, ValueAxis axis, int shift)
     {
-        ChartDataSource dataSource = axis.GetDataSource();
+        ChartModel2 dataSource = axis.GetDataSource();
         dataSource.GetChartType();
         if (axis.GetMajorTickMark() == LayoutMode.None && axis.GetMinorTickMark() == LayoutMode.None)
         {

@@ -20,7 +20,7 @@ internal partial struct LabelLayout3
             return;
         }
 
-        ChartDataSource presentationChart = axis.pda();
+        ChartModel2 presentationChart = axis.pda();
         ChartType_Chart chartType = presentationChart.__n4a44dc15364204a80fe80e90();
         presentationChart.cxv();
         PointF[] points = GeometryHelper2.ffp(presentationChart);
@@ -120,7 +120,7 @@ internal partial struct LabelLayout3
 
     private static void DrawAxisLine(RenderContext2 g, ValueAxis axis)
     {
-        ChartDataSource presentationChart2 = axis.pda();
+        ChartModel2 presentationChart2 = axis.pda();
         presentationChart2.cxv();
 
         if (axis.__n3fdba35f04dc8c462986c992() == (LayoutMode)2
@@ -241,7 +241,7 @@ internal partial struct LabelLayout3
             return;
         }
 
-        ChartDataSource pres_chart = axis.pda();
+        ChartModel2 pres_chart = axis.pda();
         pres_chart.cxv();
         PointF[] points;
         points = GeometryHelper2.ffp(pres_chart);

@@ -6,7 +6,7 @@ internal partial struct LabelLayout3
 {
 	private static void PaintNode(RenderContext2 context, ValueAxis axis)
 	{
-		ChartDataSource source = axis.GetDataSource();
+		ChartModel2 source = axis.GetDataSource();
 		AxisScale2 scale = source.GetScale();
 		PointF[] origin = GeometryHelper2.GetOrigin(source);
 		GeometryHelper2.UpdateBounds(source);
@@ -108,7 +108,7 @@ internal partial struct LabelLayout3
 	/// </summary>
 	private static void PaintBranch(RenderContext2 context, ValueAxis axis, int offset, int divisions)
 	{
-		ChartDataSource source = axis.GetDataSource();
+		ChartModel2 source = axis.GetDataSource();
 		AxisScale2 scale = source.GetScale();
 		if (axis.GetMajorTickMark() == LayoutMode.None && axis.GetMinorTickMark() == LayoutMode.None)
 		{
@@ -228,7 +228,7 @@ internal partial struct LabelLayout3
 	/// </summary>
 	private static void PaintSpan(RenderContext2 context, int offset, ValueAxis axis)
 	{
-		ChartDataSource source = axis.GetDataSource();
+		ChartModel2 source = axis.GetDataSource();
 		AxisScale2 scale = source.GetScale();
 		if (axis.GetMajorTickMark() == LayoutMode.None && axis.GetMinorTickMark() == LayoutMode.None)
 		{

@@ -62,7 +62,7 @@ internal partial struct LabelLayout3
             }
         }
 
-        ChartDataSource dataSource = axis.GetDataSource();
+        ChartModel2 dataSource = axis.GetDataSource();
         dataSource.GetLabelData();
         TextFormat textFormat = axis.GetTextFormat();
 

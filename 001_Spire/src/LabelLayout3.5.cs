@@ -11,7 +11,7 @@ internal partial struct LabelLayout3
 	private static void ArrangeChartLabels(RenderContext2 context, ValueAxis axis, bool placeAbove, float position, Rectangle bounds)
 	{
 		ArrayList values = axis.Values;
-		ChartDataSource source = axis.GetDataSource();
+		ChartModel2 source = axis.GetDataSource();
 		LineDrawer.DrawLine(context, bounds.X, position, bounds.Right, position, axis.GetLinePen());
 		float top = 0f;
 		float offset = axis.GetTextFormat().GetOffset();

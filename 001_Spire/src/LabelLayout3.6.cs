@@ -94,7 +94,7 @@ internal partial struct LabelLayout3
         }
 
         LineDrawer.DrawLine(context, axisX, bounds.Y, axisX, bounds.Bottom, axis.GetLinePen());
-        ChartDataSource dataSource = axis.GetDataSource();
+        ChartModel2 dataSource = axis.GetDataSource();
         float labelX = 0f;
         float anchorX = 0f;
         float fontSize = axis.GetTextFormat().GetFont().Size;

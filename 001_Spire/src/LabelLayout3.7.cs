@@ -71,7 +71,7 @@ internal partial struct LabelLayout3
 	/// </summary>
 	private static void LayoutSegmentCells(RenderContext2 context, ValueAxis axis, bool aSub, float x, System.Drawing.Rectangle bounds) {
 		ArrayList values = axis.pcl;
-		ChartDataSource source = axis.pda();
+		ChartModel2 source = axis.pda();
 		LineDrawer.amil(context, x, bounds.Y, x, bounds.Bottom, axis.pdc());
 		float labelX = 0f;
 		float tabSize = axis.pdf().rdo();

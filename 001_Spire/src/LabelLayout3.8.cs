@@ -160,7 +160,7 @@ internal partial struct LabelLayout3 {
         if (axis.__n6f4b6612125fb3a0daecd279() == Orientation.None) {
             return;
         }
-        ChartDataSource dataSource = axis.pda();
+        ChartModel2 dataSource = axis.pda();
         TextFormat format = axis.pdf();
         seriesCollection.SeriesAt(0);
         System.Collections.ArrayList labels;

@@ -12,7 +12,7 @@ using Spire.Presentation.Converter.Cells.Charts.Interface.Enums;
 
 internal struct PieChartLayout
 {
-    internal static void InsetPlotArea(ChartDataSource dataSource, ref Rectangle bounds)
+    internal static void InsetPlotArea(ChartModel2 dataSource, ref Rectangle bounds)
     {
         if (bounds.Width <= 0)
         {
@@ -43,7 +43,7 @@ internal struct PieChartLayout
         ApplyPerspectiveBounds(ref bounds, dataSource, margin);
     }
 
-    internal static void ApplyPerspectiveBounds(ref Rectangle bounds, ChartDataSource dataSource, int margin)
+    internal static void ApplyPerspectiveBounds(ref Rectangle bounds, ChartModel2 dataSource, int margin)
     {
         double depthFactor = (1d / 7d) / Math.Cos(10d * Math.PI / 180);
         double rotation = dataSource.GetRotationX() * Math.PI / 180;
@@ -69,7 +69,7 @@ internal struct PieChartLayout
         dataSource.SetDepthRatio((float)depthRatio);
     }
 
-    internal static void RenderPieSeries(RenderContext2 context, ChartDataSource dataSource)
+    internal static void RenderPieSeries(RenderContext2 context, ChartModel2 dataSource)
     {
         ChartSeries2 series = ((ChartSeries2)dataSource.GetChart().GetSeries()[0]);
         DataPointList points = series.GetDataPoints();
@@ -123,7 +123,7 @@ internal struct PieChartLayout
 
     private static string BuildLabelText(ChartSeries2 series, int index, double percentage)
     {
-        ChartDataSource dataSource = series.GetDataSource();
+        ChartModel2 dataSource = series.GetDataSource();
         DataPoint2 point = series.GetDataPoints().GetPoint(index);
         ArrayList categories = dataSource.GetChart().GetCategories();
         ValueAxis axis = dataSource.GetValueAxis();
@@ -216,7 +216,7 @@ internal struct PieChartLayout
 
     internal static Rectangle LayoutLabelBounds(RenderContext2 context, ChartSeries2 series, Rectangle bounds, double[] values, Color[] colors, string[] labels)
     {
-        ChartDataSource dataSource = series.GetDataSource();
+        ChartModel2 dataSource = series.GetDataSource();
         DataPointList points = series.GetDataPoints();
         PieRenderer renderer = new PieRenderer(bounds.X, bounds.Y, bounds.Width, bounds.Height, values, colors, dataSource.GetPieOptions(), labels, points);
         renderer.SetSeries(series);
@@ -249,7 +249,7 @@ internal struct PieChartLayout
         StringFormat format = new StringFormat();
         format.Alignment = StringAlignment.Center;
         format.LineAlignment = StringAlignment.Center;
-        ChartDataSource dataSource = renderer.GetOwner().GetDataSource();
+        ChartModel2 dataSource = renderer.GetOwner().GetDataSource();
         double total = 0;
         double[] values = renderer.GetValues();
         for (int i = 0; i < values.Length; i++)

@@ -9,7 +9,7 @@ internal partial struct SeriesPointBuilder
     {
         // The grouping picks which pair of axes is used; Standard uses one pair and every other
         // grouping uses the other.
-        ChartDataSource dataSource = series.axus();
+        ChartModel2 dataSource = series.axus();
         ChartGrouping grouping = series.axvi();
         ValueAxis xAxis, yAxis;
         if (grouping == ChartGrouping.Standard)
