@@ -67,6 +67,7 @@ internal partial class DataPoint
     private ChartBuilder _amie;
     private ValueAxis _clt;
     private bool _cma;
+    private readonly BoundsHolder _ajuf = new BoundsHolder();
 
     internal object Effects() => default;
     internal double Explosion() => default;
@@ -167,7 +168,7 @@ internal partial class DataPoint
     internal ChartModel2 ajuc() => _ajuc;
     internal ValueAxis ajud() => _ajud;
     internal object ajue() => default;
-    internal object ajuf() => default;
+    internal BoundsHolder ajuf() => _ajuf;
     internal double ajuh() => _ajuh;
     internal bool ajui() => _ajui;
     internal object ajuk() => default;

@@ -1,0 +1,32 @@
+using System.Drawing;
+
+// The text frame of a chart element of the renderer's chart model (a data label's amli(), a legend item's
+// fgi(), a title's bavu()): its placed box (arsm), the text box inside it (arsl), its font and colour, and the
+// fill, line and owner the callers read (not yet written: handed out as object). Written from its callers
+// (TextPainter, TableCellPainter, ChartRenderer, ChartLabelLayout3): a value that nothing sets keeps its default.
+internal class BarStyle
+{
+    private Font ___nc2356069e9d1e79ca9243781;
+    private Color ___n4e07408562bedb8b60ce05c1;
+    private int _artd;
+    private int ___n5feceb66ffc86f38d952786c;
+
+    // The box the frame is placed in.
+    internal Rectangle arsm;
+
+    // The box its text is drawn in, set from arsm by artf().
+    internal Rectangle arsl;
+
+    internal Font __nc2356069e9d1e79ca9243781() => ___nc2356069e9d1e79ca9243781;
+    internal Color __n4e07408562bedb8b60ce05c1() => ___n4e07408562bedb8b60ce05c1;
+    internal object arsw() => default;
+    internal object arsy() => default;
+    internal object arsz() => default;
+
+    // The width and height the frame's text was measured against.
+    internal void artd(int width) => _artd = width;
+    internal void __n5feceb66ffc86f38d952786c(int height) => ___n5feceb66ffc86f38d952786c = height;
+
+    // Places the text box at the frame's box.
+    internal void artf() => arsl = arsm;
+}
