@@ -178,7 +178,7 @@ internal partial class DataPoint
     internal object amhx() => default;
     internal ValueAxis amhy() => _amhy;
     internal object amhz() => default;
-    internal object amia() => default;
+    internal BoundsHolder amia() => _ajuf;
     internal object amic() => default;
     internal object amid() => default;
     internal ChartBuilder amie() => _amie;
@@ -187,7 +187,7 @@ internal partial class DataPoint
     internal object cls() => default;
     internal ValueAxis clt() => _clt;
     internal object clu() => default;
-    internal object clw() => default;
+    internal BoundsHolder clw() => _ajuf;
     internal object clz() => default;
     internal bool cma() => _cma;
     internal object vrx() => default;

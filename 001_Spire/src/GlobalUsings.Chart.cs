@@ -15,3 +15,7 @@ global using DataPointCollection2 = PointCollection;
 global using BlockStyle = PlotArea;
 // DataSeries is PointCollection (a series' values) under another name.
 global using DataSeries = PointCollection;
+// DataLabel and SliceLabel are BoundsHolder (a point's data label) under other names: the copies of
+// TableCellPainter (TextLayoutHelper.cs, TextLayoutHelper.2.cs) read the same label under them.
+global using DataLabel = BoundsHolder;
+global using SliceLabel = BoundsHolder;
