@@ -19,3 +19,5 @@ global using DataSeries = PointCollection;
 // TableCellPainter (TextLayoutHelper.cs, TextLayoutHelper.2.cs) read the same label under them.
 global using DataLabel = BoundsHolder;
 global using SliceLabel = BoundsHolder;
+// ChartData is ChartModel2 (a chart: its plot area, rotation, gaps and axes) under another name in the label layouts.
+global using ChartData = ChartModel2;
