@@ -108,5 +108,8 @@ internal enum AxisKind
     Up = 104,
     Value = 105,
     Vertical = 106,
-    const_2 = 107
+    const_2 = 107,
+    // Also named by the renderer's files under AxisPosition (GlobalUsings.Chart.cs).
+    TimeScale = 108,
+    Auto = 109
 }

@@ -1341,5 +1341,7 @@ internal enum CodeKind : byte
     Lighten = 2,
     LightenLess = 3,
     Darken = 4,
-    DarkenLess = 5
+    DarkenLess = 5,
+    // The four presets that name it have one path, which they fill and stroke: the normal fill.
+    StretchToRight = 1
 }

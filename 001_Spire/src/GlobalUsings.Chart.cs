@@ -21,3 +21,5 @@ global using DataLabel = BoundsHolder;
 global using SliceLabel = BoundsHolder;
 // ChartData is ChartModel2 (a chart: its plot area, rotation, gaps and axes) under another name in the label layouts.
 global using ChartData = ChartModel2;
+// AxisPosition is AxisKind (an axis' kind and side: Date, TimeScale, Left, Right, Bottom, ...) under another name.
+global using AxisPosition = AxisKind;

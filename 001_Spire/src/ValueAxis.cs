@@ -18,6 +18,7 @@ internal partial class ValueAxis
     private bool _autoMinimum;
     private int _axisGroup;
     private AxisKind _axisKind;
+    private AxisKind _positionKind;
     private int _axisType;
     private PairedIndex _baseTimeUnit;
     private PairedIndex _baseUnit;
@@ -310,7 +311,7 @@ internal partial class ValueAxis
     internal object ExtendRange(double a0) => default;
     internal float FirstLabelOverhang { get => _firstLabelOverhang; set => _firstLabelOverhang = value; }
     internal bool ForcesBetweenTicks() => _forcesBetweenTicks;
-    internal double FromLogScale(double a0) => default;
+    internal double FromLogScale(double a0) => MathUtil.Pow10(a0);
     internal double FromScale(double a0) => default;
     internal bool GetAutoBaseUnit() => _autoBaseUnit;
     internal ValueKind GetAutoCrossType() => _autoCrossType;
@@ -426,7 +427,7 @@ internal partial class ValueAxis
     internal object GetPath() => default;
     internal Weekday GetPlacement() => _placement;
     internal object GetPlotArea() => default;
-    internal LineJoin GetPosition() => default;
+    internal AxisKind GetPosition() => _positionKind;
     internal object GetPrimaryIndex() => default;
     internal int GetPrimaryLevel() => _primaryLevel;
     internal SeriesRange GetRange() => _range;
@@ -536,7 +537,8 @@ internal partial class ValueAxis
     internal float LevelGap { get => _levelGap; set => _levelGap = value; }
     internal float LevelSpacing { get => _levelSpacing; set => _levelSpacing = value; }
     internal bool LogScale() => _logScale;
-    internal bool LogScale(double a0) => default;
+    // A value in the axis' own space: its log10 on a logarithmic axis, as the limits are converted.
+    internal double LogScale(double a0) => _logScale ? MathUtil.Log(a0) : a0;
     internal ValueAxis MajorGridLines() => _majorGridLines;
     internal object MajorTimeUnit() => default;
     internal double MajorUnit() => _majorUnit;
@@ -599,6 +601,7 @@ internal partial class ValueAxis
     internal void SetMinorUnit(double a0) => _minorUnit = a0;
     internal void SetMinorUnitFlag(bool a0) { }
     internal void SetOrientation(object a0) { }
+    internal void SetPosition(AxisKind a0) => _positionKind = a0;
     internal object SetPosition(object a0) => default;
     internal object SetRoundValues(bool a0) => default;
     internal object SetScaleValue(object a0) => default;
@@ -615,8 +618,8 @@ internal partial class ValueAxis
     internal System.Collections.ArrayList TickValues { get => _tickValues; set => _tickValues = value; }
     internal System.Collections.ArrayList Ticks { get => _ticks; set => _ticks = value; }
     internal double ToAxisValue(double a0) => default;
-    internal double ToLogScale(double a0) => default;
-    internal double ToLogValue(double a0) => default;
+    internal double ToLogScale(double a0) => MathUtil.Log(a0);
+    internal double ToLogValue(double a0) => MathUtil.Log(a0);
     internal double ToScale(int a0) => default;
     internal double ToScaleBound(int a0) => default;
     internal double ToScaleValue(double a0) => default;
