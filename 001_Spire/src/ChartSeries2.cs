@@ -3,6 +3,20 @@
 // getter and written by its setter under the names the callers use; a value that nothing sets keeps its default.
 internal partial class ChartSeries2
 {
+    // The line formats handed out (LabelFormat.cs), made on first use.
+    private LabelFormat _lf_GetLine;
+    private LabelFormat _lf_Trigger;
+    private LabelFormat _lf_StartState;
+    private LabelFormat _lf_axuw;
+    private LabelFormat _lf_GetSeriesLines;
+    private LabelFormat _lf_axur;
+    private LabelFormat _lf_GetSeriesLineFormat;
+    private LabelFormat _lf_GetLineFormat;
+    private LabelFormat _lf_axuy;
+    private LabelFormat _lf_axuz;
+    private LabelFormat _lf_GetDropLinesFormat;
+    private LabelFormat _lf_GetHighLowLinesFormat;
+    private LabelFormat _lf_GetLabelFormat;
     private object _source;
     private PointCollection points;
     private bool _autoPlay;
@@ -203,7 +217,7 @@ internal partial class ChartSeries2
     internal ArrowType2 GetDirection() => _direction;
     internal object GetDownBars() => default;
     internal object GetDropLines() => default;
-    internal object GetDropLinesFormat() => default;
+    internal LabelFormat GetDropLinesFormat() => _lf_GetDropLinesFormat ??= new LabelFormat();
     internal object GetErrorBar() => default;
     internal object GetErrorBars() => default;
     internal float GetExplosion() => _explosion;
@@ -216,17 +230,17 @@ internal partial class ChartSeries2
     internal int GetGapWidth() => _gapWidth;
     internal ChartGrouping GetGrouping() => _grouping;
     internal object GetHighLowLines() => default;
-    internal object GetHighLowLinesFormat() => default;
+    internal LabelFormat GetHighLowLinesFormat() => _lf_GetHighLowLinesFormat ??= new LabelFormat();
     internal int GetHoleSize() => _holeSize;
     internal int GetIndex() => _index;
-    internal object GetLabelFormat() => default;
+    internal LabelFormat GetLabelFormat() => _lf_GetLabelFormat ??= new LabelFormat();
     internal object GetLayout() => default;
     internal LayoutPhase GetLayoutPhase() => _layoutPhase;
     internal object GetLeaderLineFormat() => default;
     internal object GetLeaderLines() => default;
     internal string GetLegendKeyText() => _legendKeyText;
-    internal object GetLine() => default;
-    internal object GetLineFormat() => default;
+    internal LabelFormat GetLine() => _lf_GetLine ??= new LabelFormat();
+    internal LabelFormat GetLineFormat() => _lf_GetLineFormat ??= new LabelFormat();
     internal object GetLowerLines() => default;
     internal object GetLowerNode() => default;
     internal object GetLowerOverlay() => default;
@@ -244,8 +258,8 @@ internal partial class ChartSeries2
     internal ChartBuilder GetSeriesCollection() => _seriesCollection;
     internal object GetSeriesFormat() => default;
     internal int GetSeriesIndex() => _seriesIndex;
-    internal object GetSeriesLineFormat() => default;
-    internal object GetSeriesLines() => default;
+    internal LabelFormat GetSeriesLineFormat() => _lf_GetSeriesLineFormat ??= new LabelFormat();
+    internal LabelFormat GetSeriesLines() => _lf_GetSeriesLines ??= new LabelFormat();
     internal object GetShapeKind() => default;
     internal MarkerStyle2 GetSizeRepresents() => _sizeRepresents;
     internal bool GetStyle() => _style;
@@ -324,11 +338,11 @@ internal partial class ChartSeries2
     internal object Sound() => default;
     internal bool SplitsOnGaps() => _splitsOnGaps;
     internal object Start() => default;
-    internal object StartState() => default;
+    internal LabelFormat StartState() => _lf_StartState ??= new LabelFormat();
     internal object StyleIndex() => default;
     internal SymbolSet TargetKind() => _targetKind;
     internal object Timing() => default;
-    internal object Trigger() => default;
+    internal LabelFormat Trigger() => _lf_Trigger ??= new LabelFormat();
     internal object UpBars() => default;
     internal bool UsesCustomPalette() => _usesCustomPalette;
     internal bool UsesNetPercent() => _usesNetPercent;
@@ -398,13 +412,13 @@ internal partial class ChartSeries2
     internal ChartModel2 axun() => _axun;
     internal object axup() => default;
     internal object axuq() => default;
-    internal object axur() => default;
+    internal LabelFormat axur() => _lf_axur ??= new LabelFormat();
     internal ValueAxis axus() => _axus;
     internal object axuu() => default;
     internal PointCollection axuv() => points ??= new PointCollection();
-    internal object axuw() => default;
-    internal object axuy() => default;
-    internal object axuz() => default;
+    internal LabelFormat axuw() => _lf_axuw ??= new LabelFormat();
+    internal LabelFormat axuy() => _lf_axuy ??= new LabelFormat();
+    internal LabelFormat axuz() => _lf_axuz ??= new LabelFormat();
     internal object axva() => default;
     internal object axvb() => default;
     internal AxisGroup axvd() => _axvd;

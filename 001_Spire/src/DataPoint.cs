@@ -4,6 +4,16 @@
 // keeps its default.
 internal partial class DataPoint
 {
+    // The line formats handed out (LabelFormat.cs), made on first use.
+    private LabelFormat _lf_clu;
+    private LabelFormat _lf_ajue;
+    private LabelFormat _lf_GetLineFormat;
+    private LabelFormat _lf_GetLine;
+    private LabelFormat _lf_LineFormat;
+    private LabelFormat _lf_Line;
+    private LabelFormat _lf_ajuk;
+    private LabelFormat _lf_GetBorder;
+    private LabelFormat _lf_LineStyle;
     private double _bubbleSize;
     private ChartModel2 _chart;
     private ChartBuilder _collection;
@@ -74,7 +84,7 @@ internal partial class DataPoint
     internal object Fill() => default;
     internal object Format { get; set; }
     internal object GetAxisOwner() => default;
-    internal object GetBorder() => default;
+    internal LabelFormat GetBorder() => _lf_GetBorder ??= new LabelFormat();
     internal object GetBounds() => default;
     internal double GetBubbleSize() => _bubbleSize;
     internal ChartModel2 GetChart() => _chart;
@@ -93,8 +103,8 @@ internal partial class DataPoint
     internal int GetIndex() => _index;
     internal ValueAxis GetLabel() => _label;
     internal object GetLayout() => default;
-    internal object GetLine() => default;
-    internal object GetLineFormat() => default;
+    internal LabelFormat GetLine() => _lf_GetLine ??= new LabelFormat();
+    internal LabelFormat GetLineFormat() => _lf_GetLineFormat ??= new LabelFormat();
     internal object GetLineStyle() => default;
     internal object GetMarker() => default;
     internal string GetNumFormat() => _numFormat;
@@ -134,9 +144,9 @@ internal partial class DataPoint
     internal bool IsXValueEmpty() => _xValueEmpty;
     internal bool IsYEmpty() => _yEmpty;
     internal object Label() => default;
-    internal object Line() => default;
-    internal object LineFormat() => default;
-    internal object LineStyle() => default;
+    internal LabelFormat Line() => _lf_Line ??= new LabelFormat();
+    internal LabelFormat LineFormat() => _lf_LineFormat ??= new LabelFormat();
+    internal LabelFormat LineStyle() => _lf_LineStyle ??= new LabelFormat();
     internal object Marker() => default;
     internal ValueAxis Outline() => _outline;
     internal ChartModel2 Owner() => default;
@@ -167,11 +177,11 @@ internal partial class DataPoint
     internal object ajub() => default;
     internal ChartModel2 ajuc() => _ajuc;
     internal ValueAxis ajud() => _ajud;
-    internal object ajue() => default;
+    internal LabelFormat ajue() => _lf_ajue ??= new LabelFormat();
     internal BoundsHolder ajuf() => _ajuf;
     internal double ajuh() => _ajuh;
     internal bool ajui() => _ajui;
-    internal object ajuk() => default;
+    internal LabelFormat ajuk() => _lf_ajuk ??= new LabelFormat();
     internal object ajul() => default;
     internal bool ajuo() => _ajuo;
     internal object amhw() => default;
@@ -186,7 +196,7 @@ internal partial class DataPoint
     internal object amig() => default;
     internal object cls() => default;
     internal ValueAxis clt() => _clt;
-    internal object clu() => default;
+    internal LabelFormat clu() => _lf_clu ??= new LabelFormat();
     internal BoundsHolder clw() => _ajuf;
     internal object clz() => default;
     internal bool cma() => _cma;

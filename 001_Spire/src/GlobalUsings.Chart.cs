@@ -23,3 +23,6 @@ global using SliceLabel = BoundsHolder;
 global using ChartData = ChartModel2;
 // AxisPosition is AxisKind (an axis' kind and side: Date, TimeScale, Left, Right, Bottom, ...) under another name.
 global using AxisPosition = AxisKind;
+// PenFactory and LineDrawer are StrokeDrawing (draws a model line format with a System.Drawing pen) under other names.
+global using PenFactory = StrokeDrawing;
+global using LineDrawer = StrokeDrawing;

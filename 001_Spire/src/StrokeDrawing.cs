@@ -1,9 +1,9 @@
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-internal struct StrokeDrawing
+internal partial struct StrokeDrawing
 {
-    public static void DrawSegment(RenderContext context, float x1, float y1, float x2, float y2, ShapeFormat2 lineFormat)
+    public static void DrawSegment(RenderContext context, float x1, float y1, float x2, float y2, LabelFormat lineFormat)
     {
         // A line format without fill draws nothing; no pen is created.
         if (!lineFormat.HasFill)
@@ -15,12 +15,12 @@ internal struct StrokeDrawing
         context.DrawLine(pen, x1, y1, x2, y2);
     }
 
-    public static void DrawLine(RenderContext context, PointF start, PointF end, ShapeFormat2 lineFormat)
+    public static void DrawLine(RenderContext context, PointF start, PointF end, LabelFormat lineFormat)
     {
         DrawSegment(context, start.X, start.Y, end.X, end.Y, lineFormat);
     }
 
-    public static void DrawRectangle(RenderContext context, RectangleF bounds, ShapeFormat2 lineFormat)
+    public static void DrawRectangle(RenderContext context, RectangleF bounds, LabelFormat lineFormat)
     {
         DrawRectangleStyled(context, bounds.X, bounds.Y, bounds.Width, bounds.Height, lineFormat);
     }
@@ -38,7 +38,7 @@ internal struct StrokeDrawing
         return point.Y > bounds.Bottom;
     }
 
-    public static void DrawRectangleStyled(RenderContext context, float x, float y, float width, float height, ShapeFormat2 lineFormat)
+    public static void DrawRectangleStyled(RenderContext context, float x, float y, float width, float height, LabelFormat lineFormat)
     {
         if (!lineFormat.HasFill)
         {
@@ -52,7 +52,7 @@ internal struct StrokeDrawing
     /// <summary>
     /// Builds the pen from the fill color and Format.Width, cast to float.
     /// </summary>
-    public static Pen CreatePen(ShapeFormat2 lineFormat)
+    public static Pen CreatePen(LabelFormat lineFormat)
     {
         // The width is compared exactly against 1, 2 and 3 below, so a width like 1.5 matches no
         // dash pattern branch.
@@ -135,12 +135,12 @@ internal struct StrokeDrawing
     /// <summary>
     /// Integer overloads only widen to float and forward, so behavior matches the float versions.
     /// </summary>
-    public static void DrawLine(RenderContext context, Point start, Point end, ShapeFormat2 lineFormat)
+    public static void DrawLine(RenderContext context, Point start, Point end, LabelFormat lineFormat)
     {
         DrawLine(context, new PointF((float)start.X, (float)start.Y), new PointF((float)end.X, (float)end.Y), lineFormat);
     }
 
-    public static void DrawRectangle(RenderContext context, Rectangle bounds, ShapeFormat2 lineFormat)
+    public static void DrawRectangle(RenderContext context, Rectangle bounds, LabelFormat lineFormat)
     {
         DrawRectangle(context, new RectangleF((float)bounds.X, (float)bounds.Y, (float)bounds.Width, (float)bounds.Height), lineFormat);
     }

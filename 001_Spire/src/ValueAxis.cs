@@ -4,6 +4,13 @@
 // names the callers use; a value that nothing sets keeps its default.
 internal partial class ValueAxis
 {
+    // The line formats handed out (LabelFormat.cs), made on first use.
+    private LabelFormat _lf_GetLineFormat;
+    private LabelFormat _lf_pcz;
+    private LabelFormat _lf_txd;
+    private LabelFormat _lf_GetLineStyle;
+    private LabelFormat _lf_pda;
+    private LabelFormat _lf_GetAxisLine;
     private System.Collections.ArrayList _categories = new System.Collections.ArrayList();
     private bool _centersLabels;
     private bool _crossesAtMax;
@@ -61,8 +68,8 @@ internal partial class ValueAxis
     private int _labelSkip;
     private int _labelSource;
     private int _lastIndex;
-    private ValueAxis _linePen;
-    private ValueAxis _lineStroke;
+    private LabelFormat _linePen;
+    private LabelFormat _lineStroke;
     private int _majorInterval;
     private LayoutMode _majorTickMark;
     private LayoutMode _majorTickMode;
@@ -178,12 +185,12 @@ internal partial class ValueAxis
     private int _layoutWidth;
     private float _levelGap;
     private float _levelSpacing;
-    private ValueAxis _majorGridLines;
+    private LabelFormat _majorGridLines;
     private int _maxLabelHeight;
     private int _maxLabelWidth;
     private int _measuredHeight;
     private int _measuredWidth;
-    private ValueAxis _minorGridLines;
+    private LabelFormat _minorGridLines;
     private int _multiLevelMode;
     private int _position;
     private float _startOverhang;
@@ -320,7 +327,7 @@ internal partial class ValueAxis
     internal object GetAxis() => default;
     internal int GetAxisGroup() => _axisGroup;
     internal AxisKind GetAxisKind() => _axisKind;
-    internal object GetAxisLine() => default;
+    internal LabelFormat GetAxisLine() => _lf_GetAxisLine ??= new LabelFormat();
     internal object GetAxisPosition() => default;
     internal int GetAxisType() => _axisType;
     internal PairedIndex GetBaseTimeUnit() => _baseTimeUnit;
@@ -382,11 +389,11 @@ internal partial class ValueAxis
     internal int GetLabelSource() => _labelSource;
     internal object GetLabelStyle() => default;
     internal int GetLastIndex() => _lastIndex;
-    internal object GetLineFormat() => default;
+    internal LabelFormat GetLineFormat() => _lf_GetLineFormat ??= new LabelFormat();
     internal object GetLinePath() => default;
-    internal ValueAxis GetLinePen() => _linePen;
-    internal ValueAxis GetLineStroke() => _lineStroke;
-    internal object GetLineStyle() => default;
+    internal LabelFormat GetLinePen() => _linePen ??= new LabelFormat();
+    internal LabelFormat GetLineStroke() => _lineStroke ??= new LabelFormat();
+    internal LabelFormat GetLineStyle() => _lf_GetLineStyle ??= new LabelFormat();
     internal object GetMajorGridLines() => default;
     internal object GetMajorGridlines() => default;
     internal int GetMajorInterval() => _majorInterval;
@@ -539,7 +546,7 @@ internal partial class ValueAxis
     internal bool LogScale() => _logScale;
     // A value in the axis' own space: its log10 on a logarithmic axis, as the limits are converted.
     internal double LogScale(double a0) => _logScale ? MathUtil.Log(a0) : a0;
-    internal ValueAxis MajorGridLines() => _majorGridLines;
+    internal LabelFormat MajorGridLines() => _majorGridLines ??= new LabelFormat();
     internal object MajorTimeUnit() => default;
     internal double MajorUnit() => _majorUnit;
     internal object MajorUnitScale() => default;
@@ -554,7 +561,7 @@ internal partial class ValueAxis
     internal int Min() => default;
     internal double MinValue { get => _minValue; set => _minValue = value; }
     internal double Minimum() => _minimum;
-    internal ValueAxis MinorGridLines() => _minorGridLines;
+    internal LabelFormat MinorGridLines() => _minorGridLines ??= new LabelFormat();
     internal double MinorUnit { get => _minorUnit; set => _minorUnit = value; }
     internal object MinorUnitScale() => default;
     internal object MinorUnitType() => default;
@@ -737,8 +744,8 @@ internal partial class ValueAxis
     internal void pcw(double a0) { }
     internal ChartModel2 pcx() => _pcx;
     internal int pcy() => _pcy;
-    internal object pcz() => default;
-    internal object pda() => default;
+    internal LabelFormat pcz() => _lf_pcz ??= new LabelFormat();
+    internal LabelFormat pda() => _lf_pda ??= new LabelFormat();
     internal AxisKind pdb() => _pdb;
     internal object pdc() => default;
     internal object pdd() => default;
@@ -761,7 +768,7 @@ internal partial class ValueAxis
     internal object twv() => default;
     internal ChartModel2 txb() => _txb;
     internal int txc() => _txc;
-    internal object txd() => default;
+    internal LabelFormat txd() => _lf_txd ??= new LabelFormat();
     internal double txg() => _txg;
     internal double txh() => _txh;
     internal double txi() => _txi;

@@ -1,0 +1,41 @@
+// LabelFormat: the line format of the renderer's chart model (an axis line, gridlines, a series line, a point's
+// border, drop and high-low lines). Written from its callers: StrokeDrawing (also named PenFactory and LineDrawer,
+// see GlobalUsings.Chart.cs) builds its pen from it, and a line that is not visible draws nothing. The renderer's
+// files also name it ShapeFormat2 (StrokeDrawing.cs; pointed here: the document's ShapeFormat2 is another class).
+// Each value is kept in a field and read under the names its callers use; a value that nothing sets keeps its default.
+using System.Drawing;
+
+internal class LabelFormat
+{
+    private bool _visible = true;
+    private Color _color = Color.Black;
+    private double _width = 1d;
+    private ColorSlot _dashType = ColorSlot.Solid;
+
+    // Whether the line is drawn (avpg is the name most layout files use).
+    internal bool IsVisible() => _visible;
+    internal bool avpg() => _visible;
+    internal void SetVisible(bool value) => _visible = value;
+    internal bool HasFill => _visible;
+
+    internal Color FillColor
+    {
+        get => _color;
+        set => _color = value;
+    }
+
+    // The width and the dash type stand on the format itself; StrokeDrawing reads them through Format.
+    internal LabelFormat Format => this;
+
+    internal double Width
+    {
+        get => _width;
+        set => _width = value;
+    }
+
+    internal ColorSlot DashType
+    {
+        get => _dashType;
+        set => _dashType = value;
+    }
+}
