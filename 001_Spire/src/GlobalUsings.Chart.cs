@@ -26,3 +26,5 @@ global using AxisPosition = AxisKind;
 // PenFactory and LineDrawer are StrokeDrawing (draws a model line format with a System.Drawing pen) under other names.
 global using PenFactory = StrokeDrawing;
 global using LineDrawer = StrokeDrawing;
+// DateFormatter is NumberDateFormatter (formats a value with a number or date format code) under another name.
+global using DateFormatter = NumberDateFormatter;

@@ -3,7 +3,7 @@ using System.Globalization;
 using System.Text;
 using System.Text.RegularExpressions;
 
-internal struct NumberDateFormatter
+internal partial struct NumberDateFormatter
 {
 	internal static readonly string CheckPattern = "";
 
@@ -354,7 +354,7 @@ internal struct NumberDateFormatter
 		}
 		string original = format;
 		format = format.Replace("", null);
-		format = ConvertDateFormat(format, FormatOption.UnitedStates);
+		format = ConvertDateFormat(format, spr7213.UnitedStates);
 		int start = format.IndexOf("");
 		if (start == -1)
 		{
@@ -548,7 +548,7 @@ internal struct NumberDateFormatter
 			{
 				return value.ToString();
 			}
-			format = ConvertDateFormat(format, FormatOption.None);
+			format = ConvertDateFormat(format, spr7213.Default);
 			format = format.Replace("", "");
 			int divisor = GetScaleDivisor(format, ',');
 			if (divisor > 1)
@@ -701,7 +701,7 @@ internal struct NumberDateFormatter
 		return divisor;
 	}
 
-	private static string ConvertDateFormat(string format, FormatOption option)
+	private static string ConvertDateFormat(string format, spr7213 option)
 	{
 		int length = format.Length;
 		StringBuilder builder = new StringBuilder(length);
@@ -781,7 +781,7 @@ internal struct NumberDateFormatter
 				}
 				if (format.Length > index + 4 && format[index + 1] == 'M' && format[index + 2] == '/' && format[index + 3] == 'P' && format[index + 4] == 'M')
 				{
-					if (option != FormatOption.Germany)
+					if (option != spr7213.Germany)
 					{
 						builder.Append("");
 						builder.Replace('H', 'h');
@@ -794,7 +794,7 @@ internal struct NumberDateFormatter
 					index += 4;
 					break;
 				}
-				builder.Append(option == FormatOption.Italy ? 'y' : format[index]);
+				builder.Append(option == spr7213.Italy ? 'y' : format[index]);
 				break;
 			case 'D':
 			case 'd':
@@ -802,7 +802,7 @@ internal struct NumberDateFormatter
 				break;
 			case 'G':
 			case 'g':
-				builder.Append(option == FormatOption.Italy ? 'd' : format[index]);
+				builder.Append(option == spr7213.Italy ? 'd' : format[index]);
 				break;
 			case 'H':
 			case 'h':
@@ -812,7 +812,7 @@ internal struct NumberDateFormatter
 				}
 				break;
 			case 'J':
-				builder.Append(option == FormatOption.Germany ? 'y' : 'J');
+				builder.Append(option == spr7213.Germany ? 'y' : 'J');
 				break;
 			case 'M':
 			case 'm':
@@ -836,7 +836,7 @@ internal struct NumberDateFormatter
 				continue;
 			}
 			case 'T':
-				builder.Append(option == FormatOption.Germany ? 'd' : 'T');
+				builder.Append(option == spr7213.Germany ? 'd' : 'T');
 				break;
 			case 'Y':
 			case 'y':
@@ -865,7 +865,7 @@ internal struct NumberDateFormatter
 			index++;
 		}
 		string result = builder.ToString();
-		if (option == FormatOption.Germany && result.StartsWith(""))
+		if (option == spr7213.Germany && result.StartsWith(""))
 		{
 			result = result.Replace("", "");
 		}
