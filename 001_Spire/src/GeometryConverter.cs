@@ -1,7 +1,7 @@
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-internal class GeometryConverter
+internal partial class GeometryConverter
 {
     internal static RectangleF GetPathBounds(GraphicsPath path)
     {

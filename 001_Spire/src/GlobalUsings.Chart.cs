@@ -28,3 +28,6 @@ global using PenFactory = StrokeDrawing;
 global using LineDrawer = StrokeDrawing;
 // DateFormatter is NumberDateFormatter (formats a value with a number or date format code) under another name.
 global using DateFormatter = NumberDateFormatter;
+// PathConverter and PathHelper are GeometryConverter (path bounds, box and size copies) under other names.
+global using PathConverter = GeometryConverter;
+global using PathHelper = GeometryConverter;
