@@ -898,6 +898,19 @@ internal enum TextAlignment : int {
     Alignment7 = 7,
     Alignment8 = 8,
     Alignment9 = 9,
+    // The names the chart renderer's files use. Center is 1: TextMeasurer3.tsv is passed (TextAlignment)1 twice where
+    // the other measuring calls pass Center twice. Near, Middle and Far are Left, Center and Right (TextMeasurer maps
+    // Left and Top to the near side, Right and Bottom to the far side).
+    Left = 0,
+    Near = Left,
+    Center = 1,
+    Middle = Center,
+    Right = 2,
+    Far = Right,
+    Top = 3,
+    Bottom = 4,
+    Justify = 5,
+    Default = 6,
 }
 
 internal enum CacheMode : sbyte {
