@@ -6,6 +6,8 @@ using System.Drawing;
 // (TextPainter, TableCellPainter, ChartRenderer, ChartLabelLayout3): a value that nothing sets keeps its default.
 internal class BarStyle
 {
+    // The fill formats handed out (ChartFill.cs), made on first use.
+    private ChartFill _cf_arsy;
     private Font ___nc2356069e9d1e79ca9243781;
     private Color ___n4e07408562bedb8b60ce05c1;
     private int _artd;
@@ -20,7 +22,7 @@ internal class BarStyle
     internal Font __nc2356069e9d1e79ca9243781() => ___nc2356069e9d1e79ca9243781;
     internal Color __n4e07408562bedb8b60ce05c1() => ___n4e07408562bedb8b60ce05c1;
     internal object arsw() => default;
-    internal object arsy() => default;
+    internal ChartFill arsy() => _cf_arsy ??= new ChartFill();
     internal object arsz() => default;
 
     // The width and height the frame's text was measured against.

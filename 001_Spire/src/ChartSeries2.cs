@@ -3,6 +3,10 @@
 // getter and written by its setter under the names the callers use; a value that nothing sets keeps its default.
 internal partial class ChartSeries2
 {
+    // The fill formats handed out (ChartFill.cs), made on first use.
+    private ChartFill _cf_Bounds;
+    private ChartFill _cf_GetFill;
+    private ChartFill _cf_GetFillFormat;
     // The line formats handed out (LabelFormat.cs), made on first use.
     private LabelFormat _lf_GetLine;
     private LabelFormat _lf_Trigger;
@@ -175,7 +179,7 @@ internal partial class ChartSeries2
     internal bool AutoPlay() => _autoPlay;
     internal ChartGrouping AxisGroup() => default;
     internal BorderStyle3 Background() => _background;
-    internal object Bounds() => default;
+    internal ChartFill Bounds() => _cf_Bounds ??= new ChartFill();
     internal ChartModel2 Chart() => _chart;
     internal Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart ChartType { get => _chartType; set => _chartType = value; }
     internal object CurrentKind() => default;
@@ -221,8 +225,8 @@ internal partial class ChartSeries2
     internal object GetErrorBar() => default;
     internal object GetErrorBars() => default;
     internal float GetExplosion() => _explosion;
-    internal object GetFill() => default;
-    internal object GetFillFormat() => default;
+    internal ChartFill GetFill() => _cf_GetFill ??= new ChartFill();
+    internal ChartFill GetFillFormat() => _cf_GetFillFormat ??= new ChartFill();
     internal int GetFirstSliceAngle() => _firstSliceAngle;
     internal object GetFontColor() => default;
     internal object GetFormat() => default;

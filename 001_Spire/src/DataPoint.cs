@@ -4,6 +4,11 @@
 // keeps its default.
 internal partial class DataPoint
 {
+    // The fill formats handed out (ChartFill.cs), made on first use.
+    private ChartFill _cf_Fill;
+    private ChartFill _cf_GetFill;
+    private ChartFill _cf_GetFillFormat;
+    private ChartFill _cf_vry;
     // The line formats handed out (LabelFormat.cs), made on first use.
     private LabelFormat _lf_clu;
     private LabelFormat _lf_ajue;
@@ -81,7 +86,7 @@ internal partial class DataPoint
 
     internal object Effects() => default;
     internal double Explosion() => default;
-    internal object Fill() => default;
+    internal ChartFill Fill() => _cf_Fill ??= new ChartFill();
     internal object Format { get; set; }
     internal object GetAxisOwner() => default;
     internal LabelFormat GetBorder() => _lf_GetBorder ??= new LabelFormat();
@@ -92,8 +97,8 @@ internal partial class DataPoint
     internal object GetDataLabel() => default;
     internal object GetDataLabels() => default;
     internal float GetExplosion() => _explosion;
-    internal object GetFill() => default;
-    internal object GetFillFormat() => default;
+    internal ChartFill GetFill() => _cf_GetFill ??= new ChartFill();
+    internal ChartFill GetFillFormat() => _cf_GetFillFormat ??= new ChartFill();
     internal object GetFillStyle() => default;
     internal object GetFontColor() => default;
     internal object GetFormat() => default;
@@ -201,7 +206,7 @@ internal partial class DataPoint
     internal object clz() => default;
     internal bool cma() => _cma;
     internal object vrx() => default;
-    internal object vry() => default;
+    internal ChartFill vry() => _cf_vry ??= new ChartFill();
     internal object ᜈ() => default;
     internal object ᜟ() => default;
 }
