@@ -11,6 +11,7 @@ internal class ChartFill
     private bool _automatic = true;
     private Color _foreColor = Color.Empty;
     private Color _defaultColor = Color.Gray;
+    private bool _invertIfNegative;
 
     internal bool IsVisible() => _visible;
     internal void SetVisible(bool value) => _visible = value;
@@ -20,6 +21,18 @@ internal class ChartFill
     internal Color GetForeColor() => _foreColor.IsEmpty ? _defaultColor : _foreColor;
     internal void SetForeColor(Color value) => _foreColor = value;
     internal Color GetDefaultColor() => _defaultColor;
+    // A colour set by the layout makes the fill solid in that colour.
+    internal void SetColor(Color value)
+    {
+        _foreColor = value;
+        _automatic = false;
+    }
+    internal Color GetColor() => GetForeColor();
+    // Solid while the fill is visible, NoFill otherwise (the layouts test it against 0 and NoFill).
+    internal ColorSlot GetFillType() => _visible ? ColorSlot.Solid : ColorSlot.NoFill;
+    internal ColorSlot FillType() => GetFillType();
+    internal bool InvertIfNegative() => _invertIfNegative;
+    internal void SetInvertIfNegative(bool value) => _invertIfNegative = value;
     internal void SetDefaultColor(Color value) => _defaultColor = value;
 
     internal Brush CreateBrush(RectangleF bounds) => CreateBrush(bounds, 1f);

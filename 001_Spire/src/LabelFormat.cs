@@ -27,6 +27,10 @@ internal class LabelFormat
     // The width and the dash type stand on the format itself; StrokeDrawing reads them through Format.
     internal LabelFormat Format => this;
 
+    internal float GetWidth() => (float)_width;
+    internal void SetColor(Color value) => _color = value;
+    internal Color GetColor() => _color;
+
     internal double Width
     {
         get => _width;
