@@ -31,3 +31,7 @@ global using DateFormatter = NumberDateFormatter;
 // PathConverter and PathHelper are GeometryConverter (path bounds, box and size copies) under other names.
 global using PathConverter = GeometryConverter;
 global using PathHelper = GeometryConverter;
+// TextFormatter and TextLayoutHelper are TableCellPainter (a chart cell's or label's text: its value formatted, its
+// colour, its size and drawing) under other names; TextLayoutHelper.cs and TextLayoutHelper.2.cs are copies of it.
+global using TextFormatter = TableCellPainter;
+global using TextLayoutHelper = TableCellPainter;

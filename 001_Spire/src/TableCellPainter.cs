@@ -5,10 +5,9 @@ using System.Drawing.Text;
 using Spire.Presentation.Collections;
 using Spire.Presentation.Converter.Cells.Charts.Interface.Enums;
 
-internal struct TableCellPainter
+internal partial struct TableCellPainter
 {
 
-    internal static int CellPadding = 3;
 
     internal static SizeF MeasureCell(RenderContext3 context, ValueAxis axis, ChartBuilder seriesCollection, int seriesIndex, int pointIndex, int maxWidth)
     {
@@ -375,132 +374,6 @@ internal struct TableCellPainter
                 break;
         }
         return text;
-    }
-
-    internal static string FormatValue(object value, string format, bool linkedToSource)
-    {
-        if (value == null)
-            return "";
-        if (format == null)
-            return value.ToString();
-
-        string result = "";
-        TypeCode typeCode = Type.GetTypeCode(value.GetType());
-        try
-        {
-            if (ContainsDateToken(format))
-            {
-                if (typeCode == TypeCode.Int32)
-                {
-                    DateTime date = SerialToDate((int)value);
-                    return DateFormatter.agds((object)date, format, linkedToSource);
-                }
-                if (typeCode == TypeCode.Double)
-                {
-                    DateTime date = SerialToDate((double)value);
-                    return DateFormatter.agds((object)date, format, linkedToSource);
-                }
-            }
-            result = DateFormatter.agds(value, format, false);
-        }
-        catch (Exception ex)
-        {
-            ErrorLogger.aepy(ex);
-            result = value.ToString();
-        }
-        return result;
-    }
-
-    internal static Color ParseColorValue(object value, string format, Color defaultColor)
-    {
-        if (format == null)
-            return defaultColor;
-        if (format == "")
-            return defaultColor;
-
-        TypeCode typeCode = Type.GetTypeCode(value.GetType());
-        if (typeCode != TypeCode.Double && typeCode != TypeCode.Int32)
-            return defaultColor;
-        if (format.ToLower().IndexOf(TextLineFormatCollection.b("", 11)) <= 0)
-            return defaultColor;
-        if (Convert.ToDouble(value) < 0d)
-            return Color.Red;
-        return defaultColor;
-    }
-
-    internal static bool IsNumericText(object value, string format)
-    {
-        if (format == null)
-            return false;
-        if (format == "")
-            return false;
-
-        TypeCode typeCode = Type.GetTypeCode(value.GetType());
-        if (typeCode != TypeCode.Double && typeCode != TypeCode.Int32)
-            return false;
-        if (format.ToLower().IndexOf(TextLineFormatCollection.b("", 15)) <= 0)
-            return false;
-        return Convert.ToDouble(value) < 0d;
-    }
-
-    private static bool ContainsDateToken(string format)
-    {
-        string[] dateTokens = new string[]
-        {
-            TextLineFormatCollection.b("", 15),
-            TextLineFormatCollection.b("", 15),
-            TextLineFormatCollection.b("", 15),
-            TextLineFormatCollection.b("", 15),
-            TextLineFormatCollection.b("", 15),
-            TextLineFormatCollection.b("", 15),
-            TextLineFormatCollection.b("", 15),
-            TextLineFormatCollection.b("", 15),
-            TextLineFormatCollection.b("", 15),
-            TextLineFormatCollection.b("", 15),
-            TextLineFormatCollection.b("", 15),
-            TextLineFormatCollection.b("", 15),
-            TextLineFormatCollection.b("", 15),
-            TextLineFormatCollection.b("", 15),
-            TextLineFormatCollection.b("", 15),
-            TextLineFormatCollection.b("", 15),
-            TextLineFormatCollection.b("", 15),
-            TextLineFormatCollection.b("", 15),
-            TextLineFormatCollection.b("", 15),
-            TextLineFormatCollection.b("", 15),
-            TextLineFormatCollection.b("", 15),
-            TextLineFormatCollection.b("", 15),
-            TextLineFormatCollection.b("", 15),
-            TextLineFormatCollection.b("", 15),
-            TextLineFormatCollection.b("", 15),
-            TextLineFormatCollection.b("", 15),
-            TextLineFormatCollection.b("", 15),
-            TextLineFormatCollection.b("", 15),
-            TextLineFormatCollection.b("", 15),
-            TextLineFormatCollection.b("", 15),
-            TextLineFormatCollection.b("", 15),
-            TextLineFormatCollection.b("", 15)
-        };
-        for (int index = 0; index < dateTokens.Length; index++)
-        {
-            if (format.IndexOf(dateTokens[index]) != -1)
-                return true;
-            if (format.ToUpper().IndexOf(dateTokens[index]) != -1)
-                return true;
-        }
-        return false;
-    }
-
-    private static DateTime SerialToDate(double serial)
-    {
-        DateTime baseDate = new DateTime(1899, 12, 30, 0, 0, 1);
-        if (serial < 0)
-            return baseDate;
-        if (serial > 2958465.99)
-            return new DateTime(9999, 12, 31, 23, 59, 59);
-        if (serial < 60)
-            serial++;
-        DateTime result = baseDate + TimeSpan.FromDays(serial);
-        return result;
     }
 
     internal static bool IsScatterChart(ChartType_Chart chartType)
