@@ -911,6 +911,7 @@ internal enum TextAlignment : int {
     Bottom = 4,
     Justify = 5,
     Default = 6,
+    Distributed = 7,
 }
 
 internal enum CacheMode : sbyte {

@@ -35,3 +35,5 @@ global using PathHelper = GeometryConverter;
 // colour, its size and drawing) under other names; TextLayoutHelper.cs and TextLayoutHelper.2.cs are copies of it.
 global using TextFormatter = TableCellPainter;
 global using TextLayoutHelper = TableCellPainter;
+// HorizontalAlignment is TextAlignment (a label's alignment: Left, Center, Right, Top, Bottom, Justify, Distributed).
+global using HorizontalAlignment = TextAlignment;
