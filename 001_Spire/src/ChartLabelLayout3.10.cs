@@ -258,14 +258,6 @@ internal partial struct ChartLabelLayout3
         axis.pcg = firstOffset;
         axis.pch = lastOffset;
     }
-    internal static DateTime ConvertToDate(double d, bool isDate1904)
-    {
-        return MathUtil.avmp(d, isDate1904);
-    }
-    internal static int ConvertDateToSerial(DateTime dt, bool isDate1904)
-    {
-        return (int)MathUtil.avmp(dt, isDate1904);
-    }
     internal static string FormatAxisValue(ValueAxis axis, object value)
     {
         DateTime dateTime = default(DateTime);
@@ -318,113 +310,6 @@ internal partial struct ChartLabelLayout3
             text = TableCellPainter.FormatValue(value, fmtCode, formatOption);
         }
         return text;
-    }
-    internal static int CalculateDateDifference(PairedIndex unit, int serial1, int serial2, bool isDate1904)
-    {
-        int result;
-        DateTime dateTime = ConvertToDate((double)serial1, isDate1904);
-        DateTime dateTime2 = ConvertToDate((double)serial2, isDate1904);
-        switch (unit)
-        {
-            case PairedIndex.Day:
-                result = serial1 - serial2;
-                break;
-            case PairedIndex.Month:
-                result = (dateTime.Year - dateTime2.Year) * 12 + (dateTime.Month - dateTime2.Month);
-                break;
-            default:
-                result = dateTime.Year - dateTime2.Year;
-                break;
-        }
-        return result;
-    }
-    internal static int CountDateUnitsBetween(PairedIndex unit, int serial1, int serial2, bool isDate1904)
-    {
-        int result = 0;
-        DateTime dateTime = ConvertToDate((double)serial1, isDate1904);
-        DateTime dateTime2 = ConvertToDate((double)serial2, isDate1904);
-        switch (unit)
-        {
-            case PairedIndex.Day:
-                result = serial1 - serial2;
-                break;
-            case PairedIndex.Month:
-                result = (dateTime.Year - dateTime2.Year) * 12 + (dateTime.Month - dateTime2.Month);
-                if (dateTime.Day - dateTime2.Day > 0)
-                {
-                    result++;
-                }
-                break;
-            default:
-                result = dateTime.Year - dateTime2.Year;
-                if (dateTime.Month - dateTime2.Month > 0)
-                {
-                    result++;
-                    break;
-                }
-                if (dateTime.Day - dateTime2.Day > 0)
-                {
-                    result++;
-                }
-                break;
-        }
-        return result;
-    }
-    internal static int AddDateUnits(PairedIndex baseUnit, PairedIndex offsetUnit, int offsetInterval, int baseValue, bool IsDate1904)
-    {
-        DateTime dt = ConvertToDate((double)baseValue, IsDate1904);
-        DateTime dateTime;
-        switch (baseUnit)
-        {
-            case PairedIndex.Day:
-                switch (offsetUnit)
-                {
-                    case PairedIndex.Day:
-                        dateTime = dt.AddDays(offsetInterval);
-                        break;
-                    case PairedIndex.Month:
-                        dateTime = dt.AddMonths(offsetInterval);
-                        break;
-                    default:
-                        dateTime = dt.AddYears(offsetInterval);
-                        break;
-                }
-                break;
-            case PairedIndex.Month:
-                if (offsetUnit == PairedIndex.Month)
-                {
-                    dateTime = dt.AddMonths(offsetInterval);
-                }
-                else
-                {
-                    dateTime = dt.AddYears(offsetInterval);
-                }
-                break;
-            default:
-                dateTime = dt.AddYears(offsetInterval);
-                break;
-        }
-        return ConvertDateToSerial(dateTime, IsDate1904);
-    }
-    internal static int TruncateDateToUnit(PairedIndex unit, int baseValue, bool IsDate1904)
-    {
-        switch (unit)
-        {
-            case PairedIndex.Day:
-                return baseValue;
-            case PairedIndex.Month:
-                {
-                    DateTime dateTime = ConvertToDate((double)baseValue, IsDate1904);
-                    DateTime dt = new DateTime(dateTime.Year, dateTime.Month, 1);
-                    return ConvertDateToSerial(dt, IsDate1904);
-                }
-            default:
-                {
-                    DateTime dateTime = ConvertToDate((double)baseValue, IsDate1904);
-                    DateTime dt = new DateTime(dateTime.Year, 1, 1);
-                    return ConvertDateToSerial(dt, IsDate1904);
-                }
-        }
     }
     internal static int CountNestedItems(ChartDataPoint2 list)
     {

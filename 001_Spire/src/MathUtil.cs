@@ -31,6 +31,9 @@ internal static class MathUtil
 	internal static double avmv(double a, double b) => Subtract(a, b);
 
 	internal static double avmp(double a, double b) => Add(a, b);
+	// A spreadsheet date serial as a date and back (1904 base optional), as ChartLabelLayout3's date arithmetic calls them.
+	internal static DateTime avmp(double serial, bool date1904) => MathHelper3.rcb(serial, date1904);
+	internal static double avmp(DateTime date, bool date1904) => date1904 ? date.ToOADate() - 1462d : date.ToOADate();
 
 	internal static double Normalize(double value, double step) => Add(value, step);
 
