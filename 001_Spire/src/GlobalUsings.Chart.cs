@@ -31,9 +31,10 @@ global using DateFormatter = NumberDateFormatter;
 // PathConverter and PathHelper are GeometryConverter (path bounds, box and size copies) under other names.
 global using PathConverter = GeometryConverter;
 global using PathHelper = GeometryConverter;
-// TextFormatter and TextLayoutHelper are TableCellPainter (a chart cell's or label's text: its value formatted, its
+// TextFormatter, TextFormatter2 and TextLayoutHelper are TableCellPainter (a chart cell's or label's text: its value formatted, its
 // colour, its size and drawing) under other names; TextLayoutHelper.cs and TextLayoutHelper.2.cs are copies of it.
 global using TextFormatter = TableCellPainter;
 global using TextLayoutHelper = TableCellPainter;
+global using TextFormatter2 = TableCellPainter;
 // HorizontalAlignment is TextAlignment (a label's alignment: Left, Center, Right, Top, Bottom, Justify, Distributed).
 global using HorizontalAlignment = TextAlignment;

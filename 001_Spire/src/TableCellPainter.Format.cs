@@ -156,4 +156,13 @@ internal partial struct TableCellPainter
     internal static Color GetFormatColor(object value, string format, Color defaultColor) => ParseColorValue(value, format, defaultColor);
     internal static Color ApplyNumberColor(object value, string format, Color defaultColor) => ParseColorValue(value, format, defaultColor);
     internal static bool UsesRedFormat(object value, string format) => IsNumericText(value, format);
+    // TextFormatter2's names for the same two steps (a value's text, a value's colour), told apart by the last argument.
+    internal static string ApplyFormat(object value, string format, bool linkedToSource) => FormatValue(value, format, linkedToSource);
+    internal static Color ApplyFormat(object value, string format, Color defaultColor) => ParseColorValue(value, format, defaultColor);
+    internal static Color Format(object value, string format, Color defaultColor) => ParseColorValue(value, format, defaultColor);
+    internal static string Resolve(object value, string format, bool linkedToSource) => FormatValue(value, format, linkedToSource);
+    internal static Color Resolve(object value, string format, Color defaultColor) => ParseColorValue(value, format, defaultColor);
+    internal static string bavo(object value, string format, bool linkedToSource) => FormatValue(value, format, linkedToSource);
+    internal static Color bavo(object value, string format, Color defaultColor) => ParseColorValue(value, format, defaultColor);
+    internal static Color GetValueColor(object value, string format, Color defaultColor) => ParseColorValue(value, format, defaultColor);
 }
