@@ -43,7 +43,7 @@ internal partial class BitmapPixels
 
 			data.Normalize();
 			bool alpha = data.IsSet();
-			Bitmap bitmap = new Bitmap(width, height, alpha ? PixelFormat.Format32bppArgb : PixelFormat.Format32bppRgb);
+			Bitmap bitmap = new Bitmap(width, height, alpha ? System.Drawing.Imaging.PixelFormat.Format32bppArgb : System.Drawing.Imaging.PixelFormat.Format32bppRgb);
 
 			for (int i = 0, y = 0; y < height; y++)
 			{
@@ -84,19 +84,19 @@ internal partial class BitmapPixels
 
 		internal override BitmapPixels ReadBitmap(Bitmap bitmap)
 		{
-			PixelFormat pixfmt = Image.IsAlphaPixelFormat(bitmap.PixelFormat) ? PixelFormat.Format32bppArgb : PixelFormat.Format24bppRgb;
+			System.Drawing.Imaging.PixelFormat pixfmt = Image.IsAlphaPixelFormat(bitmap.PixelFormat) ? System.Drawing.Imaging.PixelFormat.Format32bppArgb : System.Drawing.Imaging.PixelFormat.Format24bppRgb;
 			if (bitmap.PixelFormat != pixfmt)
 			{
 				bitmap = BitmapConverter.ConvertFormat(bitmap, pixfmt);
 			}
 
-			if (bitmap.PixelFormat == PixelFormat.Format32bppArgb)
+			if (bitmap.PixelFormat == System.Drawing.Imaging.PixelFormat.Format32bppArgb)
 			{
 				BitmapPixels it = new BitmapPixels(bitmap.Width, bitmap.Height);
 				BmpLayout bd = new BmpLayout();
 				using (MemoryStream ms = new MemoryStream())
 				{
-					bitmap.Save(ms, ImageFormat.Bmp);
+					bitmap.Save(ms, System.Drawing.Imaging.ImageFormat.Bmp);
 					bd.ByteArrayData = ms.ToArray();
 					ReadBmpLayout(ref bd, 4);
 					ms.Close();
@@ -120,7 +120,7 @@ internal partial class BitmapPixels
 			BmpLayout bd2 = new BmpLayout();
 			using (MemoryStream ms = new MemoryStream())
 			{
-				bitmap.Save(ms, ImageFormat.Bmp);
+				bitmap.Save(ms, System.Drawing.Imaging.ImageFormat.Bmp);
 				bd2.ByteArrayData = ms.ToArray();
 				ReadBmpLayout(ref bd2, 3);
 				ms.Close();
@@ -145,6 +145,8 @@ internal partial class BitmapPixels
 			return DefaultMethod.WriteBitmap(data);
 		}
 
+		private static readonly BitmapConverter DefaultMethod;
+
 		static BmpPixelConverter()
 		{
 			DefaultMethod = new GdiPixelConverter();
@@ -155,7 +157,7 @@ internal partial class BitmapPixels
 	{
 		internal override BitmapPixels ReadBitmap(Bitmap bitmap)
 		{
-			PixelFormat pixfmt = Image.IsAlphaPixelFormat(bitmap.PixelFormat) ? PixelFormat.Format32bppArgb : PixelFormat.Format32bppRgb;
+			System.Drawing.Imaging.PixelFormat pixfmt = Image.IsAlphaPixelFormat(bitmap.PixelFormat) ? System.Drawing.Imaging.PixelFormat.Format32bppArgb : System.Drawing.Imaging.PixelFormat.Format32bppRgb;
 			if (bitmap.PixelFormat != pixfmt)
 			{
 				bitmap = BitmapConverter.ConvertFormat(bitmap, pixfmt);
@@ -215,14 +217,14 @@ internal partial class BitmapPixels
 			int height = data.Height;
 
 			data.Normalize();
-			PixelFormat bmpFormat;
+			System.Drawing.Imaging.PixelFormat bmpFormat;
 			if (data.IsSet())
 			{
-				bmpFormat = PixelFormat.Format32bppArgb;
+				bmpFormat = System.Drawing.Imaging.PixelFormat.Format32bppArgb;
 			}
 			else
 			{
-				bmpFormat = PixelFormat.Format32bppRgb;
+				bmpFormat = System.Drawing.Imaging.PixelFormat.Format32bppRgb;
 			}
 			Bitmap bitmap = new Bitmap(width, height, bmpFormat);
 			BitmapData bmpData = bitmap.LockBits(new Rectangle(0, 0, bitmap.Width, bitmap.Height), ImageLockMode.WriteOnly, bitmap.PixelFormat);

@@ -61,7 +61,7 @@ internal partial class BitmapPixels {
     static BitmapPixels() {
         try {
             BitmapPixels.GdiBitmapConverter gdiConverter = new BitmapPixels.GdiBitmapConverter();
-            Bitmap probe = new Bitmap(16, 16, PixelFormat.Format32bppArgb);
+            Bitmap probe = new Bitmap(16, 16, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
             gdiConverter.ReadBitmap(probe);
             converter = gdiConverter;
         }
@@ -93,7 +93,7 @@ internal partial class BitmapPixels {
 
         internal abstract Bitmap WriteBitmap(BitmapPixels pixels);
 
-        internal static Bitmap ConvertFormat(Bitmap source, PixelFormat format) {
+        internal static Bitmap ConvertFormat(Bitmap source, System.Drawing.Imaging.PixelFormat format) {
             if (source.PixelFormat == format) {
                 return source;
             }

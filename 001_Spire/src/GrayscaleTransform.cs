@@ -31,7 +31,7 @@ internal class GrayscaleTransform : ImageTransformBase, IEffectNodeFactory
         return pixels;
     }
 
-    EffectNode IEffectNodeFactory.CreateEffectNode(ActiveSlide slide, ColorFormat.ColorTransform colorTransform)
+    EffectNode IEffectNodeFactory.__n5feceb66ffc86f38d952786c(ActiveSlide slide, ColorFormat.ColorTransform colorTransform)
     {
         return NullEffectNode.Instance;
     }

@@ -6,5 +6,5 @@ using Spire.Presentation.Drawing;
 /// </summary>
 internal interface IEffectNodeFactory
 {
-	EffectNode CreateEffectNode(ActiveSlide slide, Spire.Presentation.Drawing.ColorFormat.ColorTransform transform);
+	EffectNode __n5feceb66ffc86f38d952786c(ActiveSlide slide, Spire.Presentation.Drawing.ColorFormat.ColorTransform transform);
 }

@@ -59,7 +59,7 @@ internal class OpacityTransform : ImageTransformBase, IEffectNodeFactory
 
 	#region IEffectNodeFactory members
 
-	EffectNode IEffectNodeFactory.CreateNode(ActiveSlide slide, ColorTransform format)
+	EffectNode IEffectNodeFactory.__n5feceb66ffc86f38d952786c(ActiveSlide slide, ColorTransform format)
 	{
 		return new ScalarEffectNode(Alpha);
 	}

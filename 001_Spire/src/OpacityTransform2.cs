@@ -45,7 +45,7 @@ internal class OpacityTransform2 : ImageTransformBase, IEffectNodeFactory
         return base.GetStringData(slide, colorTransform) + opacity;
     }
 
-    EffectNode IEffectNodeFactory.CreateEffectNode(ActiveSlide slide, ColorFormat.ColorTransform colorTransform)
+    EffectNode IEffectNodeFactory.__n5feceb66ffc86f38d952786c(ActiveSlide slide, ColorFormat.ColorTransform colorTransform)
     {
         return new AlphaEffectNode(opacity);
     }

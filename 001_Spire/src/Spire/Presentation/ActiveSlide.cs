@@ -1,0 +1,28 @@
+namespace Spire.Presentation
+{
+    /// <summary>
+    /// The base of the document's slides (slide, layout, master, notes master), written from its callers.
+    /// Its subclasses in the fragment come from several versions of the code and override the load, save,
+    /// theme and color-map steps with parameter and return types that the fragment does not hold
+    /// (LoadContext, SaveContext, Theme, ...); those steps are not declared here yet.
+    /// Callers that only pass a slide along (the picture effects) need no more than the type.
+    /// </summary>
+    public abstract partial class ActiveSlide
+    {
+        private uint slideId;
+
+        /// <summary>The slide's unique id in the presentation (the id of its sldId / sldLayoutId entry).</summary>
+        public uint SlideID
+        {
+            get { return slideId; }
+        }
+
+        /// <summary>The slide's name.</summary>
+        public string Name { get; set; }
+
+        internal void SetSlideUniqueID(uint id)
+        {
+            slideId = id;
+        }
+    }
+}
