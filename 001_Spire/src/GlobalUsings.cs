@@ -26,3 +26,10 @@ global using ChoiceContainer = ChildElement;
 // the same step, and the date formatters call it.
 global using IFieldFormatter = FieldFormatter;
 global using INumberingFormatter = FieldFormatter;
+// ExtensionData and ExtensionRecord are OfficeArtExtensionList under other names: the serializers read their extLst
+// child into it (new X(reader)) and write it back (WriteXml / WriteElement).
+global using ExtensionData = OfficeArtExtensionList;
+global using ExtensionRecord = OfficeArtExtensionList;
+// Mapping is LayoutTypes under another name: LayoutTypes' static Mapping tables are built-in shape outlines made of
+// its component tables (points, index lists, cell sets, values, frame sets), which are the fields of a LayoutTypes.
+global using Mapping = LayoutTypes;

@@ -4,7 +4,7 @@ using Spire.Presentation;
 using Spire.Presentation.Collections;
 
    #region Class OfficeArtExtensionList
-        internal class OfficeArtExtensionList: XmlElementBase2
+        internal class OfficeArtExtensionList: BulletBlock
         {
             
             #region //field
