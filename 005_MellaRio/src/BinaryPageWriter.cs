@@ -759,7 +759,7 @@ internal class BinaryPageWriter
             int recordCount = section.RecordCount();
             for (int i = 0; i < recordCount; i++)
             {
-                BiffRecord3 record = new BiffRecord3(index, section.GetRecord(i), chunks);
+                ConditionalRuleBlock record = new ConditionalRuleBlock(index, section.GetRecord(i), chunks);
                 records.Add(record);
                 // Only records with remaining chunks advance the chunk counter. Each one gets the
                 // next index within its section.
@@ -778,7 +778,7 @@ internal class BinaryPageWriter
                 bool discard = true;
                 for (int i = 0; i < recordCount; i++)
                 {
-                    BiffRecord3 record = (BiffRecord3)records[firstRecord + i];
+                    ConditionalRuleBlock record = (ConditionalRuleBlock)records[firstRecord + i];
                     if (!record.HasRemainingChunks())
                     {
                         discard = false;
@@ -808,7 +808,7 @@ internal class BinaryPageWriter
                 for (int i = 0; i < recordCount; i++)
                 {
                     BinaryRecordWriter writer = new BinaryRecordWriter();
-                    writer.Load((BiffRecord3)records[firstRecord + i]);
+                    writer.Load((ConditionalRuleBlock)records[firstRecord + i]);
                     writer.Write(sink);
                 }
                 // Sections without chunks are written fully here, so their records are always
@@ -819,7 +819,7 @@ internal class BinaryPageWriter
                 }
             }
         }
-        foreach (BiffRecord3 record in records)
+        foreach (ConditionalRuleBlock record in records)
         {
             LinkRecord2 link = new LinkRecord2();
             // A record with no remaining chunks writes a link to its successor and then its body.

@@ -10,7 +10,7 @@ internal class BinaryRecordWriter : PacketBase
 		SetRecordType(2170);
 	}
 
-	internal void Build(BiffRecord3 record)
+	internal void Build(ConditionalRuleBlock record)
 	{
 		currentRule = record.rule;
 		int size = 18;

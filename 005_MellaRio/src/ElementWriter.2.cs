@@ -10,7 +10,7 @@ internal class ElementWriter : PacketBase
 		fyz((short)(0x1B1));
 	}
 
-	internal void WriteElements(BiffRecord3 A_0)
+	internal void WriteElements(ConditionalRuleBlock A_0)
 	{
 
 		CellRecord11 record = A_0.aphe;

@@ -27,5 +27,14 @@ namespace Enterprise.Tests.Part5
 			Assert.Equal(FormulaToken.tBoolean, read.TokenCode);
 			Assert.False(read.Value);
 		}
+
+		[Fact]
+		public void A_record_of_the_older_record_base_is_written_as_type_length_and_data()
+		{
+			// U16Packet sets its type, length and data through BiffRecord3's names; values past 65535 keep their low 16 bits.
+			MemoryStream stream = new MemoryStream();
+			new U16Packet(0x12345).Write(new ByteSink(stream));
+			Assert.Equal(new byte[] { 0x26, 0x10, 2, 0, 0x45, 0x23 }, stream.ToArray());
+		}
 	}
 }
