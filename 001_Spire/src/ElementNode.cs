@@ -154,6 +154,7 @@ internal partial class ElementNode : XmlElement
     internal void bbi(string name, string ns, long value) { WriteRaw(name, ns, FormatValue(value)); }
     internal void bbi(string name, string ns, long value, long defaultValue) { WriteValue(name, ns, value, defaultValue); }
     internal void bbi(string name, string ns, float value) { WriteRaw(name, ns, FormatValue(value)); }
+    internal void SetAsSgl(string name, string ns, float value) { WriteRaw(name, ns, FormatValue(value)); }
     internal void bbi(string name, string ns, float value, float defaultValue) { WriteValue(name, ns, value, defaultValue); }
     internal double bbi(string name, string ns, double defaultValue) { return ReadValue(name, ns, defaultValue); }
     internal void bbi(string name, string ns, double value, double defaultValue) { WriteValue(name, ns, value, defaultValue); }

@@ -33,3 +33,7 @@ global using ExtensionRecord = OfficeArtExtensionList;
 // Mapping is LayoutTypes under another name: LayoutTypes' static Mapping tables are built-in shape outlines made of
 // its component tables (points, index lists, cell sets, values, frame sets), which are the fields of a LayoutTypes.
 global using Mapping = LayoutTypes;
+// OpacityEffectNode is EffectAmountNode under another name (the alpha effects' node holds one amount), and
+// NullEffectNode is SharedEffectNode (the grayscale effect's node holds no value: one shared instance).
+global using OpacityEffectNode = EffectAmountNode;
+global using NullEffectNode = SharedEffectNode;

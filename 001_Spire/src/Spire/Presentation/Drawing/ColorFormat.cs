@@ -49,6 +49,12 @@ namespace Spire.Presentation.Drawing
                 return Color.FromArgb(ToByte(Alpha), ToByte(Red), ToByte(Green), ToByte(Blue));
             }
 
+            // The channel names other callers use: aboq alpha, abor red, abos green, abot blue.
+            internal float aboq { get { return Alpha; } set { Alpha = value; } }
+            internal float abor { get { return Red; } set { Red = value; } }
+            internal float abos { get { return Green; } set { Green = value; } }
+            internal float abot { get { return Blue; } set { Blue = value; } }
+
             private static int ToByte(float value)
             {
                 return (int)Math.Round(Clamp(value, 0f, 1f) * 255f);
@@ -116,6 +122,20 @@ namespace Spire.Presentation.Drawing
         internal static void GetHsl(float red, float green, float blue, out float hue, out float saturation, out float luminance)
         {
             RgbToHsl(red, green, blue, out hue, out saturation, out luminance);
+        }
+
+        // RgbToHsl under the name the picture effects call.
+        internal static void abog(float red, float green, float blue, out float hue, out float saturation, out float luminance)
+        {
+            RgbToHsl(red, green, blue, out hue, out saturation, out luminance);
+        }
+
+        // HSL (hue in degrees) to an opaque color value, under the name the picture effects call.
+        internal static ColorTransform abok(float hue, float saturation, float luminance)
+        {
+            ColorTransform result = new ColorTransform();
+            HslToRgb(hue, saturation, luminance, out result.Red, out result.Green, out result.Blue);
+            return result;
         }
 
         internal static ColorContext HslToRgb(float hue, float saturation, float luminance)
