@@ -1,11 +1,11 @@
 using System;
 using MellaRio.Core.Parser.Biff_Records.ObjRecords;
 
-internal abstract class ObjSubRecord : ICloneable
+internal abstract partial class ObjSubRecord : ICloneable
 {
     protected const int HeaderSize = 4;
-    protected abstract void ReadData(byte[] data);
-    public abstract int GetSize(MellaRio.ExcelVersion version);
+    protected virtual void ReadData(byte[] data) { ParseData(data); }
+    public virtual int GetSize(MellaRio.ExcelVersion version) { return GetRecordSize(version); }
 
     private ObjSubRecord()
     {
@@ -23,6 +23,12 @@ internal abstract class ObjSubRecord : ICloneable
         ReadData(data);
     }
     public virtual void WriteData(MellaRio.Core.Parser.Biff_Records.DataProvider provider, int offset)
+    {
+        Write(provider, offset);
+    }
+
+    /// <summary>The last of the write names: the header (type, size less the header) and then the body.</summary>
+    private void WriteHeaderAndBody(MellaRio.Core.Parser.Biff_Records.DataProvider provider, int offset)
     {
         provider.WriteInt16(offset, (short)SubRecordType); offset += 2;
         ushort size = 0; size = (ushort)(GetSize(MellaRio.ExcelVersion. Version97to2003) - 4);

@@ -25,6 +25,7 @@ namespace MellaRio.Core.Parser.Biff_Records
 		Selection = 0x001D,
 		DateWindow1904 = 0x0022,
 		ExternName = 0x0023,
+		FilePass = 0x002F,
 		Font = 0x0031,
 		PrintedChartSize = 0x0033,
 		Continue = 0x003C,
