@@ -1,4 +1,4 @@
-// The name tables the code builds under other names (StringIndexMap, AttributeNameSet, StringEnumMap, sprⅴ) are
+// The name tables the code builds under other names (StringIndexMap, AttributeNameSet, StringEnumMap, NameList, sprⅴ) are
 // NamedIndexList: names in order, each name standing for its index. Each joins it here, with the names of its
 // lookups that its callers use.
 internal class StringIndexMap : NamedIndexList
@@ -22,6 +22,11 @@ internal class AttributeNameSet : NamedIndexList
 internal class StringEnumMap : NamedIndexList
 {
     public StringEnumMap(params string[] names) : base(names) { }
+}
+
+internal class NameList : NamedIndexList
+{
+    public NameList(params string[] names) : base(names) { }
 }
 
 internal class sprⅴ : NamedIndexList
