@@ -1,0 +1,26 @@
+using Spire.Presentation.Drawing;
+using Xunit;
+
+namespace Enterprise.Tests.Part1
+{
+	// A picture's hue effect (HueSaturationTransform, the first commit's own class) turns each pixel's hue toward
+	// the target hue by its amount, through the picture effects' base and ColorFormat's HSL steps; alpha stays.
+	public class PictureEffectTests
+	{
+		private static int ShiftHue(int pixel, float targetHue, float amount)
+		{
+			BitmapPixels pixels = new BitmapPixels(1, 1);
+			pixels.Pixels[0] = pixel;
+			ImageTransformBase effect = new HueSaturationTransform(targetHue, amount);
+			return effect.Apply(pixels, null, null).Pixels[0];
+		}
+
+		[Fact]
+		public void HueEffect_turns_red_toward_the_target_hue_by_its_amount()
+		{
+			int red = unchecked((int)0x80FF0000);
+			Assert.Equal(unchecked((int)0x8000FF00), ShiftHue(red, 120f, 100f));
+			Assert.Equal(unchecked((int)0x80FFFF00), ShiftHue(red, 120f, 50f));
+		}
+	}
+}
