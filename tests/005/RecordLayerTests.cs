@@ -36,5 +36,15 @@ namespace Enterprise.Tests.Part5
 			new U16Packet(0x12345).Write(new ByteSink(stream));
 			Assert.Equal(new byte[] { 0x26, 0x10, 2, 0, 0x45, 0x23 }, stream.ToArray());
 		}
+
+		[Fact]
+		public void A_flagged_string_is_written_compressed_only_when_every_character_fits_in_a_byte()
+		{
+			byte[] buffer = new byte[8];
+			Assert.Equal(3, StringCodec.WriteFlaggedString(buffer, 0, "Ab"));
+			Assert.Equal(new byte[] { 0, 0x41, 0x62 }, new[] { buffer[0], buffer[1], buffer[2] });
+			Assert.Equal(3, StringCodec.WriteFlaggedString(buffer, 0, "\u03A9"));
+			Assert.Equal(new byte[] { 1, 0xA9, 0x03 }, new[] { buffer[0], buffer[1], buffer[2] });
+		}
 	}
 }
