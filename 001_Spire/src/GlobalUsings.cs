@@ -37,3 +37,6 @@ global using Mapping = LayoutTypes;
 // NullEffectNode is SharedEffectNode (the grayscale effect's node holds no value: one shared instance).
 global using OpacityEffectNode = EffectAmountNode;
 global using NullEffectNode = SharedEffectNode;
+// Point2D is DoublePoint under another name: ScaledLayout is SegmentLayout's text-on-path step with Point2D where the
+// other has DoublePoint (same constructor, X(), Y(), Subtract).
+global using Point2D = DoublePoint;
