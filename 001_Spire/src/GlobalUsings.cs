@@ -26,3 +26,17 @@ global using ChoiceContainer = ChildElement;
 // the same step, and the date formatters call it.
 global using IFieldFormatter = FieldFormatter;
 global using INumberingFormatter = FieldFormatter;
+// ExtensionData and ExtensionRecord are OfficeArtExtensionList under other names: the serializers read their extLst
+// child into it (new X(reader)) and write it back (WriteXml / WriteElement).
+global using ExtensionData = OfficeArtExtensionList;
+global using ExtensionRecord = OfficeArtExtensionList;
+// Mapping is LayoutTypes under another name: LayoutTypes' static Mapping tables are built-in shape outlines made of
+// its component tables (points, index lists, cell sets, values, frame sets), which are the fields of a LayoutTypes.
+global using Mapping = LayoutTypes;
+// OpacityEffectNode is EffectAmountNode under another name (the alpha effects' node holds one amount), and
+// NullEffectNode is SharedEffectNode (the grayscale effect's node holds no value: one shared instance).
+global using OpacityEffectNode = EffectAmountNode;
+global using NullEffectNode = SharedEffectNode;
+// Point2D is DoublePoint under another name: ScaledLayout is SegmentLayout's text-on-path step with Point2D where the
+// other has DoublePoint (same constructor, X(), Y(), Subtract).
+global using Point2D = DoublePoint;
