@@ -21,7 +21,8 @@ internal partial class ChartDataPoint2
     internal object GetIndex() => default;
     internal string GetNumberFormat() => _numberFormat;
     internal string GetText() => _text;
-    internal object GetValue() => default;
+    // The entry's value, which its callers also read under its hash name.
+    internal object GetValue() => ___n5feceb66ffc86f38d952786c;
     internal bool HasText() => default;
     internal bool IsBlank() => _blank;
     internal bool IsFormatLinked() => _formatLinked;
