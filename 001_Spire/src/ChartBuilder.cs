@@ -109,6 +109,8 @@ internal partial class ChartBuilder
     internal ChartSeries2 GetSeriesFormat(ChartGrouping a0) => First(Select(a0));
     internal int GetSeriesIndex(ChartSeries2 a0, ChartGrouping a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => Select(a1, a2).IndexOf(a0);
     internal System.Collections.IList GetSeriesList() => items;
+    // The series in their plot order (the order they were added in).
+    internal System.Collections.IList GetSortedNodes() => items;
     internal System.Collections.IList GetSeriesList(AxisGroup a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a1) => Select(a0, a1);
     internal object GetSeriesValues() => default;
     internal int GetStackIndex(ChartSeries2 a0, ChartGrouping a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => Select(a1, a2).IndexOf(a0);

@@ -11,7 +11,7 @@ internal partial struct LabelLayout3
 	/// </summary>
 	internal static void LayoutBranch(RenderContext context, ChartModel2 chart, float origin, double crossValue, int categoryCount)
 	{
-		NodeList seriesList = chart.GetSeriesList();
+		ChartBuilder seriesList = chart.GetSeriesList();
 		AxisRange valueAxis = chart.GetValueAxis();
 		AxisRange categoryAxis = chart.GetCategoryAxis();
 		if (categoryAxis.Kind() == AxisKind.Date)
