@@ -385,7 +385,8 @@ internal partial class ChartSeries2
     internal object avkc() => default;
     internal object avkd() => default;
     internal DataPoint avke() => _avke;
-    internal object avkf() => default;
+    internal LabelFormat avkf() => _lf_avkf ??= new LabelFormat();
+    private LabelFormat _lf_avkf;
     internal ChartModel2 avkg() => _avkg;
     internal object avkh() => default;
     internal object avki() => default;

@@ -30,6 +30,11 @@ internal class LabelFormat
     internal float GetWidth() => (float)_width;
     internal void SetColor(Color value) => _color = value;
     internal Color GetColor() => _color;
+    // The series-line steps of the curve layouts: a colour set, and the pen that strokes a path.
+    internal void tcw(Color value) => _color = value;
+    internal Pen tcw(System.Drawing.Drawing2D.GraphicsPath path) => StrokeDrawing.CreatePen(this);
+    internal Pen tdc(System.Drawing.Drawing2D.GraphicsPath path) => StrokeDrawing.CreatePen(this);
+    internal LabelFormat Clone() => (LabelFormat)MemberwiseClone();
 
     internal double Width
     {

@@ -34,6 +34,9 @@ internal static class MathHelper3
 
 	// A date serial of a spreadsheet (days since 1900, or since 1904 in a 1904-based book).
 	internal static DateTime rcb(double serial, bool date1904) => DateTime.FromOADate(date1904 ? serial + 1462d : serial);
+	// A span's decimal magnitude (ChartLayout2 scales a curve's tension by it) and a point list as an array.
+	internal static int rcb(double value) => GeometryHelper.GetMagnitude(value);
+	internal static System.Drawing.PointF[] rcb(System.Collections.ArrayList points) => (System.Drawing.PointF[])points.ToArray(typeof(System.Drawing.PointF));
 
 	internal static int GetDecimalPlaces(double value) => MathUtil.GetDecimalPlaces(value);
 
