@@ -38,3 +38,5 @@ global using TextLayoutHelper = TableCellPainter;
 global using TextFormatter2 = TableCellPainter;
 // HorizontalAlignment is TextAlignment (a label's alignment: Left, Center, Right, Top, Bottom, Justify, Distributed).
 global using HorizontalAlignment = TextAlignment;
+// SeriesRange is PairedIndex (a date axis' time unit: Days, Months, Years) under another name.
+global using SeriesRange = PairedIndex;
