@@ -179,6 +179,23 @@ internal enum FillKind3 : int
 	Cross = 4,
 	Inside = 5,
 	Outside = 6,
+	// The renderer's files also name this enum LayoutMode and Alignment6 (GlobalUsings.Chart.cs). In and Out are the
+	// inside and outside marks; const_0..const_3 are the four marks in the schema's order (cross, in, none, out), as
+	// LayoutEngine's tick drawing switches on them (const_0 draws both sides, const_1 and const_3 one side each).
+	In = Inside,
+	Out = Outside,
+	const_0 = Cross,
+	const_1 = Inside,
+	const_2 = None,
+	const_3 = Outside,
+	Descending = 7,
+	Hidden = 8,
+	Flat = 9,
+	Flip = 10,
+	Left = 11,
+	Right = 12,
+	Rotate90 = 13,
+	Stacked = 14,
 }
 
 /// <summary>

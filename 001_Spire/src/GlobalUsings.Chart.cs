@@ -40,3 +40,6 @@ global using TextFormatter2 = TableCellPainter;
 global using HorizontalAlignment = TextAlignment;
 // SeriesRange is PairedIndex (a date axis' time unit: Days, Months, Years) under another name.
 global using SeriesRange = PairedIndex;
+// LayoutMode and Alignment6 are FillKind3 (an axis' tick marks: None, Cross, Inside, Outside, ...) under other names.
+global using LayoutMode = FillKind3;
+global using Alignment6 = FillKind3;
