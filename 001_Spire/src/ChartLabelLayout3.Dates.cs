@@ -124,4 +124,11 @@ internal partial struct ChartLabelLayout3
                 }
         }
     }
+    // The names the layout files that call this helper LabelMetrics (GlobalUsings.Chart.cs) give the same steps.
+    internal static int CountUnits(PairedIndex unit, int serial1, int serial2, bool isDate1904) => CalculateDateDifference(unit, serial1, serial2, isDate1904);
+    internal static int ᜁ(PairedIndex unit, int serial1, int serial2, bool isDate1904) => CalculateDateDifference(unit, serial1, serial2, isDate1904);
+    internal static int AlignToUnit(PairedIndex baseUnit, PairedIndex offsetUnit, int offsetInterval, int baseValue, bool isDate1904) => AddDateUnits(baseUnit, offsetUnit, offsetInterval, baseValue, isDate1904);
+    internal static int ᜀ(PairedIndex baseUnit, PairedIndex offsetUnit, int offsetInterval, int baseValue, bool isDate1904) => AddDateUnits(baseUnit, offsetUnit, offsetInterval, baseValue, isDate1904);
+    internal static int Normalize(PairedIndex unit, int baseValue, bool isDate1904) => TruncateDateToUnit(unit, baseValue, isDate1904);
+    internal static int ᜀ(PairedIndex unit, int baseValue, bool isDate1904) => TruncateDateToUnit(unit, baseValue, isDate1904);
 }

@@ -43,3 +43,5 @@ global using SeriesRange = PairedIndex;
 // LayoutMode and Alignment6 are FillKind3 (an axis' tick marks: None, Cross, Inside, Outside, ...) under other names.
 global using LayoutMode = FillKind3;
 global using Alignment6 = FillKind3;
+// LabelMetrics is ChartLabelLayout3 (its date arithmetic: differences, sums and truncation in date units) under another name.
+global using LabelMetrics = ChartLabelLayout3;
