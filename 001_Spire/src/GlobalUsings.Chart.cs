@@ -45,3 +45,5 @@ global using LayoutMode = FillKind3;
 global using Alignment6 = FillKind3;
 // LabelMetrics is ChartLabelLayout3 (its date arithmetic: differences, sums and truncation in date units) under another name.
 global using LabelMetrics = ChartLabelLayout3;
+// ShapeLayoutHelper is GeometryHelper (the renderer's number and box arithmetic) under another name.
+global using ShapeLayoutHelper = GeometryHelper;
