@@ -26,11 +26,6 @@ internal partial interface ILineFormat
     float Weight { get; set; }
 }
 
-internal partial interface IValueHolder
-{
-    object Value { get; set; }
-}
-
 internal delegate void RangeEventHandler(object sender, RangeEventArgs e);
 
 internal interface BlockBuilder : IDisposable
