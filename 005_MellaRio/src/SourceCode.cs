@@ -32,49 +32,6 @@ internal sealed class SortKeyComparer2 : IComparer
     }
 }
 
-internal sealed class ControlPacket : RecordBase
-{
-    internal ControlPacket(CellPosition position, BiffRecord record)
-    {
-        fxp(4123);
-        fxg = position;
-        fxl(6);
-        fxh = new byte[6];
-        // In this case the record gets fixed bytes and skips all of the fields below.
-        if (CellFilter.ammy(record.aktm()))
-        {
-            fxh[0] = 100;
-            fxh[2] = 1;
-            return;
-        }
-
-        Array.Copy(BitConverter.GetBytes((ushort)record.akuo()), 0, fxh, 0,
-            2);
-        // A value type not listed here leaves byte 2 at zero.
-        switch (record.akup())
-        {
-            case ValueType.akux:
-                fxh[2] = 2;
-                break;
-            case ValueType.akuy:
-                fxh[2] = 1;
-                break;
-        }
-
-        // Byte 4 always has bit 1 set. Bits 2 and 4 are added by the two checks below.
-        fxh[4] = 1;
-        if (record.akuh())
-        {
-            fxh[4] |= 2;
-        }
-
-        if (record.akuq())
-        {
-            fxh[4] |= 4;
-        }
-    }
-}
-
 internal sealed class SequencePacket : RecordBase
 {
     private int reserved;
