@@ -40,3 +40,6 @@ global using NullEffectNode = SharedEffectNode;
 // Point2D is DoublePoint under another name: ScaledLayout is SegmentLayout's text-on-path step with Point2D where the
 // other has DoublePoint (same constructor, X(), Y(), Subtract).
 global using Point2D = DoublePoint;
+// DocumentNode is PresentationXmlElement2 under another name: its subclasses are older copies of that class's
+// subclasses (ChildListElement, NumericElement, TextAttributes, ...) with the same constructor and attribute steps.
+global using DocumentNode = PresentationXmlElement2;
