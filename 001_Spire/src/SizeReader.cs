@@ -1,5 +1,8 @@
 internal partial class SizeReader:ElementReaderBase
 {
+    // Width and height in points (the attributes hold EMUs: 12700 a point); NaN when not set.
+    private double bcqh;
+    private double bcqi;
     protected override void ReadXml(System.Xml.XmlReader _reader)
     {
         var _loc_2 = false;
