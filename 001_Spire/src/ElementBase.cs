@@ -9,6 +9,17 @@ internal abstract class ElementBase
 {
     private static readonly string[] ReadNames = { "ReadXml", "ReadElement", "ReadContent", "ReadElements" };
 
+    // The name by which the subclasses' attribute readers match the attribute the reader stands on: its local name when
+    // it has no namespace, else its qualified name; null for a namespace declaration, which they skip.
+    protected static string __nc2356069e9d1e79ca9243781(XmlReader reader)
+    {
+        if (reader.NamespaceURI == "http://www.w3.org/2000/xmlns/")
+        {
+            return null;
+        }
+        return reader.NamespaceURI.Length == 0 ? reader.LocalName : reader.Name;
+    }
+
     protected ElementBase()
     {
         ResetDefaults();

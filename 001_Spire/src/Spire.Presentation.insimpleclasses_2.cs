@@ -320,31 +320,6 @@ internal class PieWedgeShape : ShapeBase3
 	{
 	}
 }
-internal class TileFlipModeConverter
-{
-	private static readonly StringIndexMap enz;
-
-	public static TileFlipMode ParseTileFlipMode(string value)
-	{
-		return (TileFlipMode)enz.GetIndex(value);
-	}
-
-	public static string FormatTileFlipMode(TileFlipMode value)
-	{
-		return enz.GetName((int)value);
-	}
-
-	static TileFlipModeConverter()
-	{
-		enz = new StringIndexMap(new string[]
-		{
-			TextLineFormatCollection.b("", 12),
-			TextLineFormatCollection.b("", 12),
-			TextLineFormatCollection.b("", 12),
-			TextLineFormatCollection.b("", 12)
-		});
-	}
-}
 internal class TextCapTypeConverter
 {
 	private static readonly StringIndexMap eoa;
