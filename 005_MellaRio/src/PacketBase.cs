@@ -90,6 +90,7 @@ internal partial class PacketBase
     // The length of the data.
     internal void SetLength(int length) { recordLength = length; }
     internal void SetDataLength(int length) { recordLength = length; }
+    internal void SetDataSize(int length) { recordLength = length; }
     internal void SetDataLen(int length) { recordLength = length; }
     internal void SetSize(int length) { recordLength = length; }
     internal void SetRecordLength(int length) { recordLength = length; }
@@ -128,6 +129,7 @@ internal partial class PacketBase
     internal byte[] m_bytes { get { return recordData; } set { recordData = value; } }
     internal byte[] bytes { get { return recordData; } set { recordData = value; } }
     internal byte[] Buffer { get { return recordData; } set { recordData = value; } }
+    internal byte[] buffer { get { return recordData; } set { recordData = value; } }
     internal byte[] eok { get { return recordData; } set { recordData = value; } }
     internal byte[] epv { get { return recordData; } set { recordData = value; } }
     internal byte[] fxw { get { return recordData; } set { recordData = value; } }

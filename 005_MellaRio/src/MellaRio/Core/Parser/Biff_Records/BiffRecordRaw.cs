@@ -168,6 +168,17 @@ namespace MellaRio.Core.Parser.Biff_Records
 			m_iCode = code;
 		}
 
+		/// <summary>The record number and the data length under the names other record versions set them.</summary>
+		public void SetCode(int code)
+		{
+			m_iCode = code;
+		}
+
+		public void SetLength(int length)
+		{
+			m_iLength = length;
+		}
+
 		public void SetRecordType(TBIFFRecord type)
 		{
 			m_iCode = (int)type;
