@@ -11,7 +11,7 @@ internal abstract class ElementBase
 
     // The name by which the subclasses' attribute readers match the attribute the reader stands on: its local name when
     // it has no namespace, else its qualified name; null for a namespace declaration, which they skip.
-    protected static string __nc2356069e9d1e79ca9243781(XmlReader reader)
+    protected string __nc2356069e9d1e79ca9243781(XmlReader reader)
     {
         if (reader.NamespaceURI == "http://www.w3.org/2000/xmlns/")
         {

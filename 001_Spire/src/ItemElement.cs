@@ -1,12 +1,10 @@
 // ItemElement: an element of the reader-based model (the items of ItemList2 and the three items of FrameElement).
-// Written from its callers, which create it, read it from an XmlReader and write it under the name they give; no
-// caller reads its values, so it keeps the element as it was read (attributes and content) and writes that back.
+// Written from its callers, which create it, read it and write it under the name they give; no caller reads its
+// values, so it is kept as it was read (RetainedElement).
 using System.Xml;
 
-internal class ItemElement : XmlElementBase2
+internal class ItemElement : RetainedElement
 {
-    private XmlElement element;
-
     public ItemElement()
     {
     }
@@ -14,33 +12,6 @@ internal class ItemElement : XmlElementBase2
     public ItemElement(XmlReader reader)
         : base(reader)
     {
-    }
-
-    // Reads the subtree, which leaves the reader on the element's end (or on the empty element), as its owners expect.
-    protected override void ReadContent(XmlReader reader)
-    {
-        using (XmlReader subtree = reader.ReadSubtree())
-        {
-            subtree.MoveToContent();
-            element = (XmlElement)new XmlDocument().ReadNode(subtree);
-        }
-    }
-
-    public override void WriteContent(string prefix, XmlWriter writer, string localName)
-    {
-        writer.WriteStartElement(prefix, localName, null);
-        if (element != null)
-        {
-            foreach (XmlAttribute attribute in element.Attributes)
-            {
-                attribute.WriteTo(writer);
-            }
-            foreach (XmlNode child in element.ChildNodes)
-            {
-                child.WriteTo(writer);
-            }
-        }
-        writer.WriteEndElement();
     }
 
     public delegate ItemElement ItemFactory();

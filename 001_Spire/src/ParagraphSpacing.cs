@@ -3,6 +3,13 @@ using Spire.Presentation.Collections;
 
 internal partial class ParagraphSpacing : ElementBase
 {
+  // The values its properties read and write (the attributes hold 60000ths, the last thousandths or a percentage;
+  // NaN when not set) and its effect child.
+  private float axdy;
+  private float axdz;
+  private float axea;
+  private float axeb;
+  private EffectHandle axec;
   protected override void ReadXml(XmlReader reader)
   {
     string elementName = reader.LocalName;
