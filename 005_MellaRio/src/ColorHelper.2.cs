@@ -18,6 +18,12 @@ internal class ColorHelper
 		return color.IsEmpty;
 	}
 
+	/// <summary>IsColorEmpty under the name its callers use (an empty colour is read as white or as none).</summary>
+	internal static bool afzt(System.Drawing.Color color)
+	{
+		return IsColorEmpty(color);
+	}
+
 	internal static bool IsNamedColor(System.Drawing.Color color)
 	{
 		return color.IsKnownColor;

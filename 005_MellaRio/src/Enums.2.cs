@@ -252,14 +252,6 @@ internal enum LabelPosition4 : int
     Value3 = 3,
 }
 
-internal enum LineStyle4 : int
-{
-    Value0 = 0,
-    Value1 = 1,
-    Value2 = 2,
-    Value3 = 3,
-}
-
 internal enum LayoutMode2 : int
 {
     Value0 = 0,

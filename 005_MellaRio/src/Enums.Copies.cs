@@ -154,3 +154,12 @@ internal enum ColorIndex : int
     Color6 = 6,
     Color7 = 7,
 }
+
+// from Enums.2.cs (LineStyle4 is the line of a shape, LineStyle4.cs)
+internal enum LineStyle4 : int
+{
+    Value0 = 0,
+    Value1 = 1,
+    Value2 = 2,
+    Value3 = 3,
+}

@@ -336,6 +336,17 @@ internal enum DataKind : int
     Formula = 5,
     Date = 6,
     Array = 7,
+
+    // The dash of a shape's line, under the names the line painters give it.
+    Solid,
+    SolidPattern,
+    Dash,
+    DashDot,
+    DashDotDot,
+    LongDash,
+    LongDashDot,
+    SquareDot,
+    RoundDot,
 }
 
 internal enum VisibilityKind : int
@@ -695,4 +706,25 @@ internal enum FormatCode : int
     Code2075 = 2075,
     Code2076 = 2076,
     Code4095 = 4095,
+
+    // The shape types under the names the painters give them (Office drawing shape-type numbers).
+    NotPrimitive = 0,
+    Rectangle = 1,
+    Ellipse = 3,
+    RightArrow = 13,
+    Line = 20,
+    StraightConnector1 = 32,
+    LeftArrow = 66,
+    DownArrow = 67,
+    UpArrow = 68,
+    LeftRightArrow = 69,
+    UpDownArrow = 70,
+    QuadArrow = 76,
+    LeftArrowCallout = 77,
+    RightArrowCallout = 78,
+    RightBrace = 88,
+    BlockArc = 95,
+    FlowchartProcess = 109,
+    FlowchartAlternateProcess = 176,
+    LeftRightUpArrow = 182,
 }

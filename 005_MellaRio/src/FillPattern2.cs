@@ -6,5 +6,12 @@ internal enum FillPattern2
 	None,
 	Solid,
 	Gradient,
-	Texture
+	Texture,
+
+	// The compound kind of a shape's line (single, double, thick-thin ...), as the pen builder names it.
+	Single,
+	Double,
+	ThickThin,
+	ThinThick,
+	ThickBetweenThin
 }

@@ -15,5 +15,12 @@ internal enum FillStyle3
 
     Option5 = 6,
 
-    Option6 = 7
+    Option6 = 7,
+
+    // The directions of a shape's text, as the text painters name them.
+    Rotated90 = 8,
+    Rotated270 = 9,
+    RotateClockwise = 10,
+    RotateCounterClockwise = 11,
+    Stacked = 12
 }

@@ -3,12 +3,12 @@ using System.Collections;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-internal class GradientBrushBuilder3
+internal partial class GradientBrushBuilder3
 {
     private GradientShape gradientKind;
     private float angle;
     private ColorStopList stops;
-    private PathShape pathShape;
+    private GradientShape pathShape;
 
     public GradientShape GradientKind
     {
@@ -26,7 +26,7 @@ internal class GradientBrushBuilder3
 
     public ColorStopList Stops => stops;
 
-    public PathShape PathShape
+    public GradientShape PathShape
     {
         get => pathShape;
         set => pathShape = value;
@@ -37,7 +37,7 @@ internal class GradientBrushBuilder3
         gradientKind = GradientShape.Linear;
         angle = 0f;
         stops = new ColorStopList();
-        pathShape = PathShape.Center;
+        pathShape = GradientShape.Center;
     }
 
     internal Brush CreateBrush(GraphicsPath path, Pen pen, bool option, float brightness)
@@ -98,18 +98,18 @@ internal class GradientBrushBuilder3
         for (int i = 0; i < count; i++)
         {
             FillStyle4 stop = (FillStyle4)arrayList[i];
-            Color color = stop.Tint;
+            Color color = stop.Tint();
             byte a = color.A;
-            Color color2 = stop.Tint;
+            Color color2 = stop.Tint();
             // Brightness scales red, green and blue but leaves alpha alone. A value above 1 can
             // push a channel past 255, and Color.FromArgb then throws.
             int r = (int)((float)(int)color2.R * brightness);
-            Color color3 = stop.Tint;
+            Color color3 = stop.Tint();
             int g = (int)((float)(int)color3.G * brightness);
-            Color color4 = stop.Tint;
+            Color color4 = stop.Tint();
             Color color5 = Color.FromArgb((int)a, r, g, (int)((float)(int)color4.B * brightness));
             // Opacity is a percentage used as the blend position, so 40 becomes 0.4.
-            float num = stop.Opacity / 100f;
+            float num = stop.Opacity() / 100f;
             arrayList2.Add(color5);
             arrayList3.Add(num);
             // A ColorBlend must start at position 0 and end at 1, so the first and last colours
@@ -151,7 +151,7 @@ internal class GradientBrushBuilder3
     private GraphicsPath CreateGradientPath(RectangleF bounds)
     {
         GraphicsPath path = new GraphicsPath();
-        if (PathShape == PathShape.Center)
+        if (PathShape == GradientShape.Center)
         {
             if (GradientKind == GradientShape.Rectangle)
             {
@@ -168,15 +168,15 @@ internal class GradientBrushBuilder3
             return path;
         }
         PointF empty = PointF.Empty;
-        if (PathShape == PathShape.BottomLeft)
+        if (PathShape == GradientShape.BottomLeft)
         {
             empty = new PointF(bounds.Left, bounds.Bottom);
         }
-        else if (PathShape == PathShape.BottomRight)
+        else if (PathShape == GradientShape.BottomRight)
         {
             empty = new PointF(bounds.Right, bounds.Bottom);
         }
-        else if (PathShape == PathShape.TopLeft)
+        else if (PathShape == GradientShape.TopLeft)
         {
             empty = new PointF(bounds.Left, bounds.Top);
         }

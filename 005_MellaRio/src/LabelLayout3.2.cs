@@ -8,7 +8,7 @@ internal partial struct LabelLayout3 {
         ShapeStyle5 A_1,
         RectangleF A_2)
     {
-        LabelPainter  l1;
+        LabelPainter3 l1;
         NodeList      l2;
         SizeF         l3;
         float         l4;
@@ -26,12 +26,12 @@ internal partial struct LabelLayout3 {
         // Counterclockwise text gets a box as wide as the label measured with no wrapping, so the
         // text is not wrapped before it is turned.
         if (A_1.GetOrientation () == FillStyle3.RotateCounterClockwise) {
-            l3 = DrawingStyles.MeasureText (A_0, A_1.GetText (), A_1.GetFont (), new SizeF (int.MaxValue, int.MaxValue));
+            l3 = MeasureText (A_0, A_1.GetText (), A_1.GetFont (), new SizeF (int.MaxValue, int.MaxValue));
 
             A_2 = new RectangleF (A_2.X, A_2.Y, l3.Width, A_2.Height);
         }
 
-        l1 = new LabelPainter (A_2, l2, A_1);
+        l1 = new LabelPainter3 (A_2, l2, A_1);
         l6 = A_1.GetVerticalAlignment ();
         l7 = A_1.GetHorizontalAlignment ();
 

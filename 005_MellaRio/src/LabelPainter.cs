@@ -3,7 +3,11 @@ using System.Drawing;
 using System.Collections;
 using System.Text.RegularExpressions;
 
-internal class LabelPainter {
+/// <summary>
+/// Lays out and paints the runs of a shape's text in its box (named LabelPainter3: LabelPainter is the
+/// chart label helper of LabelPainter.2.cs ... LabelPainter.22.cs).
+/// </summary>
+internal class LabelPainter3 {
 	private RenderContext2 context;
 	private System.Drawing.RectangleF bounds;
 	private NodeList alignment;
@@ -16,11 +20,11 @@ internal class LabelPainter {
 	internal Level2 Overflow;
 	internal Level2 HorizontalOverflow = Level2.Modern;
 	
-	public	LabelPainter(System.Drawing.RectangleF bounds, NodeList alignment, ShapeStyle5 style) : this(bounds, alignment, style, 1f, 1f) {
+	public	LabelPainter3(System.Drawing.RectangleF bounds, NodeList alignment, ShapeStyle5 style) : this(bounds, alignment, style, 1f, 1f) {
 	}
 
 
-	public	LabelPainter(System.Drawing.RectangleF bounds, NodeList alignment, ShapeStyle5 style, float scaleX, float scaleY) {
+	public	LabelPainter3(System.Drawing.RectangleF bounds, NodeList alignment, ShapeStyle5 style, float scaleX, float scaleY) {
 		this.bounds = bounds;
 		this.alignment = alignment;
 		runs = style.GetTextRuns();
@@ -34,6 +38,11 @@ internal class LabelPainter {
 
 	public	void	Render(RenderContext2 context) {
 		RenderRuns(context, true);
+	}
+
+	/// <summary>RenderRuns under the name the label layout calls.</summary>
+	internal void Paint(RenderContext2 context, bool clip) {
+		RenderRuns(context, clip);
 	}
 
 	public	void	RenderRuns(RenderContext2 context, bool clip) {

@@ -4,7 +4,7 @@ using System.Drawing;
 /// Line drawing settings for a shape. The Active getter can override the stored flag, based on the
 /// foreground colour and theme.
 /// </summary>
-internal class LineStyle4
+internal partial class LineStyle4
 {
 	// Variables
 	private ShapeStyle5 shapeStyle;

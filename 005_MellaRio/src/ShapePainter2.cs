@@ -229,7 +229,7 @@ internal partial class ShapePainter2 : System.IDisposable
 	/// </summary>
 	internal virtual System.Drawing.Drawing2D.GraphicsPath CreatePath(System.Drawing.RectangleF bounds)
 	{
-		return new System.Drawing.Drawing2D.GraphicsPath();
+		return __n5feceb66ffc86f38d952786c(bounds);
 	}
 
 	/// <summary>
@@ -378,9 +378,10 @@ internal partial class ShapePainter2 : System.IDisposable
 	}
 
 	/// <summary>
-	/// Renders the shape.
+	/// Renders the shape (the default drawing, reached from Render through the names the painters
+	/// override: see ShapePainter2.Names.cs).
 	/// </summary>
-	internal virtual void Render()
+	internal virtual void DrawSelf()
 	{
 		float prevOffsetX = 0;
 		float prevOffsetY = 0;
@@ -412,9 +413,9 @@ internal partial class ShapePainter2 : System.IDisposable
 	}
 
 	/// <summary>
-	/// Draws the text of the shape.
+	/// Draws the text of the shape (reached from DrawContent: see ShapePainter2.Names.cs).
 	/// </summary>
-	internal virtual void DrawContent()
+	internal virtual void DrawDecoration()
 	{
 		System.Drawing.RectangleF a_new = Shape.arnm();
 

@@ -1,0 +1,90 @@
+using System.Drawing;
+using System.Drawing.Drawing2D;
+
+/// <summary>
+/// The names under which the preset painters override ShapePainter2's steps. Each name hands on to
+/// the next, so a painter that overrides any one of them is reached from Render, CreatePath and
+/// DrawContent; the last name of each chain holds the default.
+/// </summary>
+internal partial class ShapePainter2
+{
+	/// <summary>The shape, under the other names the painters read it by.</summary>
+	protected ShapeStyle5 ShapeData
+	{
+		get { return Shape; }
+	}
+
+	protected ShapeStyle5 hex
+	{
+		get { return Shape; }
+	}
+
+	protected ShapeStyle5 Style
+	{
+		get { return Shape; }
+	}
+
+	// Render -> __n5feceb66ffc86f38d952786c() -> Draw -> DrawShape -> DrawSelf (the default drawing).
+	internal virtual void Render()
+	{
+		__n5feceb66ffc86f38d952786c();
+	}
+
+	internal virtual void __n5feceb66ffc86f38d952786c()
+	{
+		Draw();
+	}
+
+	internal virtual void Draw()
+	{
+		DrawShape();
+	}
+
+	internal virtual void DrawShape()
+	{
+		DrawSelf();
+	}
+
+	// DrawContent -> LayoutContent -> DrawDecoration (the shape's text).
+	internal virtual void DrawContent()
+	{
+		LayoutContent();
+	}
+
+	internal virtual void LayoutContent()
+	{
+		DrawDecoration();
+	}
+
+	// CreatePath -> __n5feceb66ffc86f38d952786c(RectangleF) -> GetPath -> BuildPath -> CreateShapePath
+	// -> BuildShapePath -> CreateOutlinePath (an empty path).
+	internal virtual GraphicsPath __n5feceb66ffc86f38d952786c(RectangleF bounds)
+	{
+		return GetPath(bounds);
+	}
+
+	internal virtual GraphicsPath GetPath(RectangleF bounds)
+	{
+		return BuildPath(bounds);
+	}
+
+	internal virtual GraphicsPath BuildPath(RectangleF bounds)
+	{
+		return CreateShapePath(bounds);
+	}
+
+	internal virtual GraphicsPath CreateShapePath(RectangleF bounds)
+	{
+		return BuildShapePath(bounds);
+	}
+
+	internal virtual GraphicsPath BuildShapePath(RectangleF bounds)
+	{
+		return CreateOutlinePath(bounds);
+	}
+
+	internal virtual GraphicsPath CreateOutlinePath(RectangleF bounds)
+	{
+		return new GraphicsPath();
+	}
+}
