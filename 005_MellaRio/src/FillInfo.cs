@@ -16,6 +16,7 @@ internal class FillInfo
 	internal bool IsNone() { return isNone; }
 	internal bool IsEmpty() { return isNone; }
 	internal bool IsNoFill() { return isNone; }
+	internal bool IsHidden() { return isNone; }
 	internal void SetNone(bool value) { isNone = value; }
 
 	/// <summary>True when the fill is a gradient.</summary>

@@ -10,4 +10,7 @@ internal partial class RenderContext
     internal void __n5feceb66ffc86f38d952786c(Pen pen, float x, float y, float width, float height, float startAngle, float sweepAngle) { graphics.DrawArc(pen, x, y, width, height, startAngle, sweepAngle); }
 
     internal void __n5feceb66ffc86f38d952786c(Pen pen, RectangleF rect, float startAngle, float sweepAngle) { graphics.DrawArc(pen, rect, startAngle, sweepAngle); }
+
+    /// <summary>MultiplyTransform under the name the ribbon painter calls.</summary>
+    internal void ApplyTransform(System.Drawing.Drawing2D.Matrix matrix) { graphics.MultiplyTransform(matrix); }
 }

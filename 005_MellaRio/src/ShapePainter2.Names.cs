@@ -24,6 +24,11 @@ internal partial class ShapePainter2
 		get { return Shape; }
 	}
 
+	protected ShapeStyle5 Info
+	{
+		get { return Shape; }
+	}
+
 	// Render -> __n5feceb66ffc86f38d952786c() -> Draw -> DrawShape -> DrawSelf (the default drawing).
 	internal virtual void Render()
 	{
