@@ -1,0 +1,46 @@
+using System.Drawing;
+using Xunit;
+
+namespace Enterprise.Tests.Part5
+{
+	// A preset painter draws its shape through ShapePainter2.Render: the fill goes into the path the
+	// painter builds (TriangleShape overrides the path under its numbered name), and a shape with no
+	// fill leaves the page as it was.
+	public class ShapePainterTests
+	{
+		private static Bitmap Paint(bool noFill)
+		{
+			Bitmap bitmap = new Bitmap(100, 100);
+			using (Graphics g = Graphics.FromImage(bitmap))
+			{
+				g.Clear(Color.White);
+				ShapeStyle5 shape = new ShapeStyle5();
+				shape.SetBounds(new RectangleF(0, 0, 100, 100));
+				shape.GetFill().SetColor(Color.Red);
+				shape.GetFill().SetNone(noFill);
+				new TriangleShape(new RenderContext(g), 0, 0, shape).Render();
+			}
+			return bitmap;
+		}
+
+		[Fact]
+		public void A_triangle_is_filled_inside_its_path_only()
+		{
+			using (Bitmap bitmap = Paint(false))
+			{
+				Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(50, 20).ToArgb());
+				Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(5, 90).ToArgb());
+				Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(95, 90).ToArgb());
+			}
+		}
+
+		[Fact]
+		public void A_shape_without_fill_paints_nothing()
+		{
+			using (Bitmap bitmap = Paint(true))
+			{
+				Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(50, 20).ToArgb());
+			}
+		}
+	}
+}
