@@ -1,8 +1,11 @@
+extern alias Part5;
+
 using System.Drawing;
 using Xunit;
 
 namespace Enterprise.Tests.Part5
 {
+	// RenderContext is named in 001 too: the 005 one is taken through its reference alias.
 	// A preset painter draws its shape through ShapePainter2.Render: the fill goes into the path the
 	// painter builds (TriangleShape overrides the path under its numbered name), and a shape with no
 	// fill leaves the page as it was.
@@ -18,7 +21,7 @@ namespace Enterprise.Tests.Part5
 				shape.SetBounds(new RectangleF(0, 0, 100, 100));
 				shape.GetFill().SetColor(Color.Red);
 				shape.GetFill().SetNone(noFill);
-				new TriangleShape(new RenderContext(g), 0, 0, shape).Render();
+				new TriangleShape(new Part5::RenderContext(g), 0, 0, shape).Render();
 			}
 			return bitmap;
 		}
