@@ -1,5 +1,5 @@
 // Repeats of classes that are built from their own files (CloneableList.2.cs, IValueHolder.2.cs,
-// LabelSstRecord.cs, StreamHelper.2.cs, ControlPacket.cs), moved unchanged out of the files that held them beside other
+// LabelSstRecord.cs, StreamHelper.2.cs, ControlPacket.cs, MellaRio.Base31.cs), moved unchanged out of the files that held them beside other
 // classes, so that those files and the built copies no longer collide. Listed in Copies.props: not built.
 
 // from ISerializable.cs
@@ -362,4 +362,25 @@ internal sealed class ControlPacket : RecordBase
             fxh[4] |= 4;
         }
     }
+}
+
+// from index.cs (copy of ITextStyle, built from MellaRio.Base31.cs)
+internal partial interface ITextStyle : IDisposable
+{
+[SpecialName]
+AnchorKind Anchor();
+[SpecialName]
+void SetAnchor(AnchorKind anchor);
+[SpecialName]
+string Caption();
+[SpecialName]
+void SetCaption(string caption);
+[SpecialName]
+Font TextFont();
+[SpecialName]
+void SetTextFont(Font font);
+[SpecialName]
+Color TextColor();
+[SpecialName]
+void SetTextColor(Color color);
 }

@@ -62,25 +62,6 @@ Mode3 = 3,
 Mode4 = 4,
 Mode5 = 5
 }
-internal partial interface ITextStyle : IDisposable
-{
-[SpecialName]
-AnchorKind Anchor();
-[SpecialName]
-void SetAnchor(AnchorKind anchor);
-[SpecialName]
-string Caption();
-[SpecialName]
-void SetCaption(string caption);
-[SpecialName]
-Font TextFont();
-[SpecialName]
-void SetTextFont(Font font);
-[SpecialName]
-Color TextColor();
-[SpecialName]
-void SetTextColor(Color color);
-}
 /// <summary>
 /// Each member is one bit, so styles combine. For example, Bold | Underline is 5.
 /// </summary>
