@@ -65,6 +65,13 @@ internal partial class ChartBuilder
     internal int CountByType(AxisGroup a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart a1) => Select(a0, a1).Count;
     internal int CountInvalidValues(ChartSeries2 a0, ChartGrouping a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => default;
     internal int CountSeries(ChartGrouping a0) => Select(a0).Count;
+    // The same lookups by axis group, as most layouts ask for them.
+    internal int CountSeries(AxisGroup a0) => Select(a0).Count;
+    internal int CountSeries(AxisGroup a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart a1) => Select(a0, a1).Count;
+    internal System.Collections.IList GetSeries(AxisGroup a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a1) => Select(a0, a1);
+    internal System.Collections.IList GetSeriesByType(AxisGroup a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a1) => Select(a0, a1);
+    internal int GetSeriesIndex(ChartSeries2 a0, AxisGroup a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => Select(a1, a2).IndexOf(a0);
+    internal int IndexOfSeries(ChartSeries2 a0, AxisGroup a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => Select(a1, a2).IndexOf(a0);
     internal int CountSeries(ChartGrouping a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart a1) => Select(a0, a1).Count;
     internal ChartSeries2 FindFirst(AxisGroup a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart a1) => First(Select(a0, a1));
     internal System.Collections.IList FindSeries(AxisGroup a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a1) => Select(a0, a1);
@@ -153,9 +160,9 @@ internal partial class ChartBuilder
     internal bool atix { get => _atix; set => _atix = value; }
     internal bool atiy { get => _atiy; set => _atiy = value; }
     internal System.Collections.ArrayList atjc() => _atjc;
-    internal System.Collections.IList atjd(int a0) => default;
+    internal ChartSeries2 atjd(int a0) => (ChartSeries2)items[a0];
     internal System.Collections.IList atjd(AxisGroup a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a1) => Select(a0, a1);
-    internal System.Collections.IList atjd(ChartSeries2 a0, AxisGroup a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => default;
+    internal int atjd(ChartSeries2 a0, AxisGroup a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => Select(a1, a2).IndexOf(a0);
     internal System.Collections.ArrayList atje() => _atje;
     internal int atjf(AxisGroup a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart a1) => Select(a0, a1).Count;
     internal System.Collections.ArrayList[] atjg() => _atjg;
@@ -167,16 +174,18 @@ internal partial class ChartBuilder
     internal bool avlm { get => _avlm; set => _avlm = value; }
     internal System.Collections.ArrayList avlq() => _avlq;
     internal ChartSeries2 avlr(int a0) => (ChartSeries2)items[a0];
-    internal ChartSeries2 avlr(AxisGroup a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a1) => First(Select(a0, a1));
-    internal ChartSeries2 avlr(ChartSeries2 a0, AxisGroup a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => default;
+    internal System.Collections.IList avlr(AxisGroup a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a1) => Select(a0, a1);
+    internal int avlr(ChartSeries2 a0, AxisGroup a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => Select(a1, a2).IndexOf(a0);
     internal System.Collections.ArrayList avls() => _avls;
     internal int avlt(AxisGroup a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart a1) => Select(a0, a1).Count;
     internal System.Collections.ArrayList[] avlu() => _avlu;
     internal System.Collections.ArrayList avlv() => _avlv;
     internal ChartSeries2 avlw() => _avlw;
     internal ChartSeries2 avlw(int a0) => (ChartSeries2)items[a0];
-    internal ChartSeries2 avlw(ChartGrouping a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a1) => First(Select(a0, a1));
-    internal ChartSeries2 avlw(ChartSeries2 a0, ChartGrouping a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => default;
+    internal System.Collections.IList avlw(ChartGrouping a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a1) => Select(a0, a1);
+    internal int avlw(ChartSeries2 a0, ChartGrouping a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => Select(a1, a2).IndexOf(a0);
+    internal System.Collections.IList avlw(AxisGroup a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a1) => Select(a0, a1);
+    internal int avlw(ChartSeries2 a0, AxisGroup a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => Select(a1, a2).IndexOf(a0);
     internal System.Collections.ArrayList avlx() => _avlx;
     internal System.Collections.ArrayList avly() => _avly;
     internal System.Collections.ArrayList avly(ChartGrouping a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart a1) => Select(a0, a1);

@@ -147,7 +147,7 @@ internal partial class ChartModel2
     private Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart ___n4a44dc15364204a80fe80e90;
     private ValueAxis ___n4b227777d4dd1fc61c6f884f;
     private bool ___n4e07408562bedb8b60ce05c1;
-    private double ___n535fa30d7e25dd8a49f15367;
+    private float ___n535fa30d7e25dd8a49f15367;
     private bool ___n59e19706d51d39f66711c265;
     private double ___n5f9c4ab08cac7457e9111a30;
     private bool ___n624b60c58c9d8bfb6ff1886c;
@@ -160,8 +160,8 @@ internal partial class ChartModel2
     private bool ___n9f14025af0065b30e47e23eb;
     private ValueAxis ___na21855da08cb102d1d217c53;
     private ValueAxis ___nb17ef6d19c7a5b1ee83b907c;
-    private double ___nb7a56873cd771f2c446d369b;
-    private double ___nc2356069e9d1e79ca9243781;
+    private float ___nb7a56873cd771f2c446d369b;
+    private float ___nc2356069e9d1e79ca9243781;
     private float ___nc6f3ac57944a531490cd3990;
     private ValueAxis ___ne7f6c011776e8db7cd330b54;
     private bool ___neb1e33e8a81b697b75855af6;
@@ -266,7 +266,8 @@ internal partial class ChartModel2
     internal bool GetDate1904() => _date1904;
     internal object GetDateBaseUnit() => default;
     internal ValueAxis GetDateOptions() => _dateOptions;
-    internal object GetDateOrigin() => default;
+    // The date system: true for the 1904 base (callers hand it to the date-unit arithmetic as IsDate1904).
+    internal bool GetDateOrigin() => _date1904;
     internal ValueAxis GetDateRange() => _dateRange;
     internal ValueAxis GetDateScale() => _dateScale;
     internal object GetDateSpan() => default;
@@ -304,7 +305,10 @@ internal partial class ChartModel2
     internal object GetOptions() => default;
     internal int GetOrientation() => _orientation;
     internal int GetOriginOffset() => _originOffset;
-    internal object GetPalette(bool a0) => default;
+    // The chart's colour palette: series and point colours by index (with the basic colours first when asked).
+    internal ColorPalette2 GetPalette(bool withBasicColors) => withBasicColors ? (_basicPalette ??= new ColorPalette2(null, true)) : (_palette ??= new ColorPalette2(null, false));
+    private ColorPalette2 _palette;
+    private ColorPalette2 _basicPalette;
     internal int GetPieDiameter() => _pieDiameter;
     internal int GetPieRadius() => _pieRadius;
     internal PlotArea GetPlotArea() => plotArea ??= new PlotArea();
@@ -474,7 +478,7 @@ internal partial class ChartModel2
     internal Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart __n4a44dc15364204a80fe80e90(int a0) => default;
     internal ValueAxis __n4b227777d4dd1fc61c6f884f() => ___n4b227777d4dd1fc61c6f884f;
     internal bool __n4e07408562bedb8b60ce05c1() => ___n4e07408562bedb8b60ce05c1;
-    internal double __n535fa30d7e25dd8a49f15367() => ___n535fa30d7e25dd8a49f15367;
+    internal float __n535fa30d7e25dd8a49f15367() => ___n535fa30d7e25dd8a49f15367;
     internal bool __n59e19706d51d39f66711c265() => ___n59e19706d51d39f66711c265;
     internal double __n5f9c4ab08cac7457e9111a30() => ___n5f9c4ab08cac7457e9111a30;
     internal object __n5feceb66ffc86f38d952786c() => default;
@@ -489,8 +493,8 @@ internal partial class ChartModel2
     internal bool __n9f14025af0065b30e47e23eb() => ___n9f14025af0065b30e47e23eb;
     internal ValueAxis __na21855da08cb102d1d217c53() => ___na21855da08cb102d1d217c53;
     internal ValueAxis __nb17ef6d19c7a5b1ee83b907c() => ___nb17ef6d19c7a5b1ee83b907c;
-    internal double __nb7a56873cd771f2c446d369b() => ___nb7a56873cd771f2c446d369b;
-    internal double __nc2356069e9d1e79ca9243781() => ___nc2356069e9d1e79ca9243781;
+    internal float __nb7a56873cd771f2c446d369b() => ___nb7a56873cd771f2c446d369b;
+    internal float __nc2356069e9d1e79ca9243781() => ___nc2356069e9d1e79ca9243781;
     internal float __nc6f3ac57944a531490cd3990() => ___nc6f3ac57944a531490cd3990;
     internal object __nd029fa3a95e174a19934857f() => default;
     internal object __nd4735e3a265e16eee03f5971() => default;
@@ -546,7 +550,8 @@ internal partial class ChartModel2
     internal ValueAxis cxf() => _cxf;
     internal ValueAxis cxg() => _cxg;
     internal object cxi() => default;
-    internal object cxj() => default;
+    internal ValueAxis cxj() => _cxj;
+    private ValueAxis _cxj;
     internal object cxk() => default;
     internal ChartBuilder cxl() => series ??= new ChartBuilder(this);
     internal object cxm() => default;

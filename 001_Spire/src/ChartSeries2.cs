@@ -160,7 +160,7 @@ internal partial class ChartSeries2
     private ChartBuilder _axve;
     private int _axvf;
     private ChartGrouping _axvi;
-    private bool _axvk;
+    private int _axvk;
     private bool _axvl;
     private bool _axvm;
     private bool _axvn;
@@ -168,6 +168,9 @@ internal partial class ChartSeries2
     private bool _axvs;
     private ArrowType2 _oey;
     private int _ofb;
+    // The series' error bars along x and along y (the value error bars of a bar, column or line series).
+    private DataLabel2 _xErrorBars;
+    private DataLabel2 _yErrorBars;
 
     internal ChartSeries2(ChartModel2 chart, object source, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart type)
     {
@@ -191,7 +194,7 @@ internal partial class ChartSeries2
     internal bool Enabled() => _enabled;
     internal object End2() => default;
     internal object EnsureFormat() => default;
-    internal object ErrorBars() => default;
+    internal DataLabel2 ErrorBars() => GetYErrorBars();
     internal object ExitPath() => default;
     internal BorderStyle3 Fill() => _fill;
     internal object Format { get; set; }
@@ -222,8 +225,8 @@ internal partial class ChartSeries2
     internal object GetDownBars() => default;
     internal object GetDropLines() => default;
     internal LabelFormat GetDropLinesFormat() => _lf_GetDropLinesFormat ??= new LabelFormat();
-    internal object GetErrorBar() => default;
-    internal object GetErrorBars() => default;
+    internal DataLabel2 GetErrorBar() => GetYErrorBars();
+    internal DataLabel2 GetErrorBars() => GetYErrorBars();
     internal float GetExplosion() => _explosion;
     internal ChartFill GetFill() => _cf_GetFill ??= new ChartFill();
     internal ChartFill GetFillFormat() => _cf_GetFillFormat ??= new ChartFill();
@@ -260,7 +263,7 @@ internal partial class ChartSeries2
     internal PointCollection GetReferences() => points ??= new PointCollection();
     internal int GetSecondPlotSize() => _secondPlotSize;
     internal ChartBuilder GetSeriesCollection() => _seriesCollection;
-    internal object GetSeriesFormat() => default;
+    internal DataLabel2 GetSeriesFormat() => GetYErrorBars();
     internal int GetSeriesIndex() => _seriesIndex;
     internal LabelFormat GetSeriesLineFormat() => _lf_GetSeriesLineFormat ??= new LabelFormat();
     internal LabelFormat GetSeriesLines() => _lf_GetSeriesLines ??= new LabelFormat();
@@ -272,9 +275,9 @@ internal partial class ChartSeries2
     internal object GetUpperNode() => default;
     internal object GetUpperOverlay() => default;
     internal ChartBuilder GetValues() => _values;
-    internal object GetXErrorBars() => default;
+    internal DataLabel2 GetXErrorBars() => _xErrorBars ??= new DataLabel2();
     internal object GetXValues() => default;
-    internal object GetYErrorBars() => default;
+    internal DataLabel2 GetYErrorBars() => _yErrorBars ??= new DataLabel2();
     internal ChartGrouping Grouping { get => _grouping; set => _grouping = value; }
     internal bool HasDataLabels() => _dataLabels;
     internal bool HasDropLines() => _dropLines;
@@ -383,13 +386,13 @@ internal partial class ChartSeries2
     internal bool avka(Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a0) => default;
     internal ChartModel2 avkb() => _avkb;
     internal object avkc() => default;
-    internal object avkd() => default;
+    internal DataLabel2 avkd() => GetYErrorBars();
     internal DataPoint avke() => _avke;
     internal LabelFormat avkf() => _lf_avkf ??= new LabelFormat();
     private LabelFormat _lf_avkf;
     internal ChartModel2 avkg() => _avkg;
     internal object avkh() => default;
-    internal object avki() => default;
+    internal DataLabel2 avki() => GetYErrorBars();
     internal PointCollection avkj() => points ??= new PointCollection();
     internal object avkk() => default;
     internal object avkl() => default;
@@ -415,11 +418,11 @@ internal partial class ChartSeries2
     internal bool avlj() => _avlj;
     internal bool avlk() => _avlk;
     internal ChartModel2 axun() => _axun;
-    internal object axup() => default;
-    internal object axuq() => default;
+    internal DataLabel2 axup() => GetYErrorBars();
+    internal DataLabel2 axuq() => GetXErrorBars();
     internal LabelFormat axur() => _lf_axur ??= new LabelFormat();
     internal ValueAxis axus() => _axus;
-    internal object axuu() => default;
+    internal DataLabel2 axuu() => GetYErrorBars();
     internal PointCollection axuv() => points ??= new PointCollection();
     internal LabelFormat axuw() => _lf_axuw ??= new LabelFormat();
     internal LabelFormat axuy() => _lf_axuy ??= new LabelFormat();
@@ -431,7 +434,7 @@ internal partial class ChartSeries2
     internal int axvf() => _axvf;
     internal object axvg() => default;
     internal ChartGrouping axvi() => _axvi;
-    internal bool axvk() => _axvk;
+    internal int axvk() => _axvk;
     internal bool axvl() => _axvl;
     internal bool axvm() => _axvm;
     internal bool axvn() => _axvn;

@@ -94,7 +94,8 @@ internal partial class DataPoint
     internal double GetBubbleSize() => _bubbleSize;
     internal ChartModel2 GetChart() => _chart;
     internal ChartBuilder GetCollection() => _collection;
-    internal object GetDataLabel() => default;
+    internal BoundsHolder GetDataLabel() => _dataLabel;
+    private BoundsHolder _dataLabel;
     internal object GetDataLabels() => default;
     internal float GetExplosion() => _explosion;
     internal ChartFill GetFill() => _cf_GetFill ??= new ChartFill();

@@ -876,6 +876,13 @@ internal enum TabStop : int
 	Right = 2,
 	Decimal = 3,
 	Bar = 4,
+	// The renderer's error bars name their value type TabStop too (DataLabel2 hands it out; the bar layouts switch on it).
+	Custom = 5,
+	FixedValue = 6,
+	Fixed = FixedValue,
+	Percentage = 7,
+	StandardDeviation = 8,
+	StandardError = 9,
 }
 
 internal enum CellMargin : int

@@ -47,3 +47,11 @@ global using Alignment6 = FillKind3;
 global using LabelMetrics = ChartLabelLayout3;
 // ShapeLayoutHelper is GeometryHelper (the renderer's number and box arithmetic) under another name.
 global using ShapeLayoutHelper = GeometryHelper;
+// SeriesFormat, ErrorBars and ErrorBarFormat are DataLabel2 (a series' error bars: value type, amount, custom values
+// and the bars a layout places) under other names; DataLabel3 and DataLabel4 are the same bars read with the value
+// type as a LabelPosition2 (ErrorBarsView, in DataLabel2.cs).
+global using DataLabel3 = ErrorBarsView;
+global using DataLabel4 = ErrorBarsView;
+global using SeriesFormat = DataLabel2;
+global using ErrorBars = DataLabel2;
+global using ErrorBarFormat = DataLabel2;

@@ -206,13 +206,13 @@ internal partial class ValueAxis
     private System.Collections.ArrayList _values = new System.Collections.ArrayList();
     private float _verticalLabelHeight;
     private float _verticalLabelWidth;
-    private bool ___n19581e27de7ced00ff1ce50b;
+    private double ___n19581e27de7ced00ff1ce50b;
     private bool ___n2c624232cdd221771294dfbb;
     private bool ___n35135aaa6cc23891b40cb3f3;
     private LayoutMode ___n3fdba35f04dc8c462986c992;
-    private LayoutMode ___n4523540f1504cd17100c4835;
+    private PairedIndex ___n4523540f1504cd17100c4835;
     private double ___n4a44dc15364204a80fe80e90;
-    private AxisKind ___n4e07408562bedb8b60ce05c1;
+    private LabelPosition ___n4e07408562bedb8b60ce05c1;
     private int ___n4ec9599fc203d176a301536c;
     private bool ___n4fc82b26aecb47d2868c4efb;
     private float ___n535fa30d7e25dd8a49f15367;
@@ -223,14 +223,13 @@ internal partial class ValueAxis
     private ChartKind ___n6f4b6612125fb3a0daecd279;
     private int ___n785f3ec7eb32f30b90cd0fcf;
     private int ___n8527a891e224136950ff32ca;
-    private int ___n9400f1b21cb527d7fa3d3eab;
+    private PairedIndex ___n9400f1b21cb527d7fa3d3eab;
     private int ___nb17ef6d19c7a5b1ee83b907c;
-    private double ___nb7a56873cd771f2c446d369b;
+    private float ___nb7a56873cd771f2c446d369b;
     private bool ___nc2356069e9d1e79ca9243781;
     private bool ___nc6f3ac57944a531490cd3990;
     private double ___nd4735e3a265e16eee03f5971;
-    private double ___ne629fa6598d732768f7c726b;
-    private object ___ne7f6c011776e8db7cd330b54;
+    private PairedIndex ___ne629fa6598d732768f7c726b;
     private int ___nf5ca38f748a1d6eaf726b8a4;
     private ChartBuilder _agef;
     private ChartBuilder _ageg;
@@ -357,7 +356,8 @@ internal partial class ValueAxis
     internal LabelPosition GetCrosses() => _crosses;
     internal double GetCrossesAt() => _crossesAt;
     internal ChartModel2 GetData() => _data;
-    internal object GetDataSource() => default;
+    internal ChartModel2 GetDataSource() => _dataSource;
+    private ChartModel2 _dataSource;
     internal PairedIndex GetDateIndex() => _dateIndex;
     internal SeriesRange GetDateRange() => _dateRange;
     internal SeriesRange GetDateUnit() => _dateUnit;
@@ -430,7 +430,7 @@ internal partial class ValueAxis
     internal ChartModel2 GetOwner() => _owner;
     internal PairedIndex GetPairedIndex() => _pairedIndex;
     internal ChartModel2 GetParent() => _parent;
-    internal object GetParentChart() => default;
+    internal ChartModel2 GetParentChart() => _chart;
     internal object GetPath() => default;
     internal Weekday GetPlacement() => _placement;
     internal object GetPlotArea() => default;
@@ -639,15 +639,15 @@ internal partial class ValueAxis
     internal System.Collections.ArrayList Values { get => _values; set => _values = value; }
     internal float VerticalLabelHeight { get => _verticalLabelHeight; set => _verticalLabelHeight = value; }
     internal float VerticalLabelWidth { get => _verticalLabelWidth; set => _verticalLabelWidth = value; }
-    internal bool __n19581e27de7ced00ff1ce50b() => ___n19581e27de7ced00ff1ce50b;
+    internal double __n19581e27de7ced00ff1ce50b() => ___n19581e27de7ced00ff1ce50b;
     internal bool __n19581e27de7ced00ff1ce50b(double a0) => default;
     internal bool __n2c624232cdd221771294dfbb() => ___n2c624232cdd221771294dfbb;
     internal bool __n35135aaa6cc23891b40cb3f3() => ___n35135aaa6cc23891b40cb3f3;
     internal LayoutMode __n3fdba35f04dc8c462986c992() => ___n3fdba35f04dc8c462986c992;
-    internal LayoutMode __n4523540f1504cd17100c4835() => ___n4523540f1504cd17100c4835;
+    internal PairedIndex __n4523540f1504cd17100c4835() => ___n4523540f1504cd17100c4835;
     internal double __n4a44dc15364204a80fe80e90() => ___n4a44dc15364204a80fe80e90;
     internal object __n4b227777d4dd1fc61c6f884f() => default;
-    internal AxisKind __n4e07408562bedb8b60ce05c1() => ___n4e07408562bedb8b60ce05c1;
+    internal LabelPosition __n4e07408562bedb8b60ce05c1() => ___n4e07408562bedb8b60ce05c1;
     internal int __n4ec9599fc203d176a301536c() => ___n4ec9599fc203d176a301536c;
     internal bool __n4fc82b26aecb47d2868c4efb() => ___n4fc82b26aecb47d2868c4efb;
     internal float __n535fa30d7e25dd8a49f15367() => ___n535fa30d7e25dd8a49f15367;
@@ -660,16 +660,17 @@ internal partial class ValueAxis
     internal int __n785f3ec7eb32f30b90cd0fcf() => ___n785f3ec7eb32f30b90cd0fcf;
     internal void __n7902699be42c8a8e46fbbb45(int a0) { }
     internal int __n8527a891e224136950ff32ca() => ___n8527a891e224136950ff32ca;
-    internal int __n9400f1b21cb527d7fa3d3eab() => ___n9400f1b21cb527d7fa3d3eab;
+    internal PairedIndex __n9400f1b21cb527d7fa3d3eab() => ___n9400f1b21cb527d7fa3d3eab;
     internal int __nb17ef6d19c7a5b1ee83b907c() => ___nb17ef6d19c7a5b1ee83b907c;
-    internal double __nb7a56873cd771f2c446d369b() => ___nb7a56873cd771f2c446d369b;
+    internal float __nb7a56873cd771f2c446d369b() => ___nb7a56873cd771f2c446d369b;
     internal bool __nc2356069e9d1e79ca9243781() => ___nc2356069e9d1e79ca9243781;
     internal bool __nc6f3ac57944a531490cd3990() => ___nc6f3ac57944a531490cd3990;
     internal double __nd4735e3a265e16eee03f5971() => ___nd4735e3a265e16eee03f5971;
     internal double __nd4735e3a265e16eee03f5971(double a0) => ___nd4735e3a265e16eee03f5971 = a0;
-    internal double __ne629fa6598d732768f7c726b() => ___ne629fa6598d732768f7c726b;
-    internal object __ne7f6c011776e8db7cd330b54() => ___ne7f6c011776e8db7cd330b54;
-    internal object __ne7f6c011776e8db7cd330b54(bool a0) => ___ne7f6c011776e8db7cd330b54 = a0;
+    internal PairedIndex __ne629fa6598d732768f7c726b() => ___ne629fa6598d732768f7c726b;
+    // Whether the axis is logarithmic (its callers map the range with MathUtil's log steps when it is).
+    internal bool __ne7f6c011776e8db7cd330b54() => _logScale;
+    internal void __ne7f6c011776e8db7cd330b54(bool a0) => _logScale = a0;
     internal void __nef2d127de37b942baad06145(double a0) { }
     internal int __nf5ca38f748a1d6eaf726b8a4() => ___nf5ca38f748a1d6eaf726b8a4;
     internal ChartBuilder agef() => _agef;
