@@ -7,4 +7,9 @@ internal partial struct ChartLabelLayout
         int end = ChartLabelLayout3.AddDateUnits(baseUnit, unit, count, start, date1904);
         return ChartLabelLayout3.CalculateDateDifference(baseUnit, end, start, date1904);
     }
+
+    // The category layouts' names for the date steps: the number of units from one serial back to another, and a
+    // serial truncated to the start of its unit.
+    internal static int pac(PairedIndex unit, int serial1, int serial2, bool date1904) => ChartLabelLayout3.CalculateDateDifference(unit, serial1, serial2, date1904);
+    internal static int pad(PairedIndex unit, int serial, bool date1904) => ChartLabelLayout3.TruncateDateToUnit(unit, serial, date1904);
 }

@@ -157,7 +157,6 @@ internal partial class ChartModel2
     private bool ___n6f4b6612125fb3a0daecd279;
     private int ___n785f3ec7eb32f30b90cd0fcf;
     private ChartModel2 ___n7a61b53701befdae0eeeffae;
-    private bool ___n9f14025af0065b30e47e23eb;
     private ValueAxis ___na21855da08cb102d1d217c53;
     private ValueAxis ___nb17ef6d19c7a5b1ee83b907c;
     private float ___nb7a56873cd771f2c446d369b;
@@ -490,7 +489,7 @@ internal partial class ChartModel2
     internal int __n785f3ec7eb32f30b90cd0fcf() => ___n785f3ec7eb32f30b90cd0fcf;
     internal object __n7902699be42c8a8e46fbbb45() => default;
     internal ChartModel2 __n7a61b53701befdae0eeeffae() => ___n7a61b53701befdae0eeeffae;
-    internal bool __n9f14025af0065b30e47e23eb() => ___n9f14025af0065b30e47e23eb;
+    internal bool __n9f14025af0065b30e47e23eb() => _date1904;
     internal ValueAxis __na21855da08cb102d1d217c53() => ___na21855da08cb102d1d217c53;
     internal ValueAxis __nb17ef6d19c7a5b1ee83b907c() => ___nb17ef6d19c7a5b1ee83b907c;
     internal float __nb7a56873cd771f2c446d369b() => ___nb7a56873cd771f2c446d369b;

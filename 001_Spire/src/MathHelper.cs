@@ -68,4 +68,8 @@ internal static class MathHelper
 	internal static int Ceiling(float value) => (int)Math.Ceiling(value);
 
 	internal static int RoundSize(float value) => (int)Math.Ceiling(value);
+
+	// A stacked point's start and value within the axis range, under the names the stacked layouts use
+	// (GeometryHelper.TryAdjustSpacing does the stacking).
+	internal static bool TryGetStackBounds(ref double value, out double start, System.Collections.IList seriesList, int seriesCount, int pointIndex, double maximum, double minimum) => GeometryHelper.TryAdjustSpacing(ref value, out start, seriesList, seriesCount, pointIndex, maximum, minimum);
 }

@@ -161,4 +161,10 @@ internal static class MathUtil
 
 	// A length in pixels at the given resolution, in points.
 	internal static double ToPoints(double value, double dpi) => value * 72d / dpi;
+
+	// A stacked point's start and value within the axis range, under the names the stacked layouts use
+	// (GeometryHelper.TryAdjustSpacing does the stacking); and the sum of the series' absolute values at a point.
+	internal static bool GetStackedRange(ref double value, out double start, System.Collections.IList seriesList, int seriesCount, int pointIndex, double maximum, double minimum) => GeometryHelper.TryAdjustSpacing(ref value, out start, seriesList, seriesCount, pointIndex, maximum, minimum);
+	internal static bool avmu(ref double value, out double start, System.Collections.IList seriesList, int seriesCount, int pointIndex, double maximum, double minimum) => GeometryHelper.TryAdjustSpacing(ref value, out start, seriesList, seriesCount, pointIndex, maximum, minimum);
+	internal static double avmu(System.Collections.IList seriesList, int pointIndex) => GeometryHelper.SumAbsoluteDeltas(seriesList, pointIndex);
 }
