@@ -23,9 +23,10 @@ global using SliceLabel = BoundsHolder;
 global using ChartData = ChartModel2;
 // AxisPosition is AxisKind (an axis' kind and side: Date, TimeScale, Left, Right, Bottom, ...) under another name.
 global using AxisPosition = AxisKind;
-// PenFactory and LineDrawer are StrokeDrawing (draws a model line format with a System.Drawing pen) under other names.
+// PenFactory, LineDrawer and Painter are StrokeDrawing (draws a model line format with a System.Drawing pen) under other names.
 global using PenFactory = StrokeDrawing;
 global using LineDrawer = StrokeDrawing;
+global using Painter = StrokeDrawing;
 // DateFormatter is NumberDateFormatter (formats a value with a number or date format code) under another name.
 global using DateFormatter = NumberDateFormatter;
 // PathConverter and PathHelper are GeometryConverter (path bounds, box and size copies) under other names.
@@ -55,3 +56,5 @@ global using DataLabel4 = ErrorBarsView;
 global using SeriesFormat = DataLabel2;
 global using ErrorBars = DataLabel2;
 global using ErrorBarFormat = DataLabel2;
+// Angles is ChartFill (a point's fill, which BrushFactory makes a brush of) in the 3-D bar layouts.
+global using Angles = ChartFill;
