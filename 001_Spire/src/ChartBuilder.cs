@@ -48,7 +48,6 @@ internal partial class ChartBuilder
     private ChartSeries2 _avlw;
     private System.Collections.ArrayList _avlx = new System.Collections.ArrayList();
     private System.Collections.ArrayList _avly = new System.Collections.ArrayList();
-    private System.Collections.IList _avlz;
     private System.Collections.ArrayList[] _avma;
     private int _avmb;
     private System.Collections.IList _avmd;
@@ -189,7 +188,7 @@ internal partial class ChartBuilder
     internal System.Collections.ArrayList avlx() => _avlx;
     internal System.Collections.ArrayList avly() => _avly;
     internal System.Collections.ArrayList avly(ChartGrouping a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart a1) => Select(a0, a1);
-    internal System.Collections.IList avlz() => _avlz;
+    internal System.Collections.ArrayList avlz() => items;
     internal System.Collections.ArrayList[] avma() => _avma;
     internal int avmb() => _avmb;
     internal System.Collections.IList avmd() => _avmd;

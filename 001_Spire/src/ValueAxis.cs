@@ -640,7 +640,8 @@ internal partial class ValueAxis
     internal float VerticalLabelHeight { get => _verticalLabelHeight; set => _verticalLabelHeight = value; }
     internal float VerticalLabelWidth { get => _verticalLabelWidth; set => _verticalLabelWidth = value; }
     internal double __n19581e27de7ced00ff1ce50b() => ___n19581e27de7ced00ff1ce50b;
-    internal bool __n19581e27de7ced00ff1ce50b(double a0) => default;
+    // A data value in the axis' scale (its log on a log axis), as the bar layouts map a point before measuring it.
+    internal double __n19581e27de7ced00ff1ce50b(double a0) => LogScale(a0);
     internal bool __n2c624232cdd221771294dfbb() => ___n2c624232cdd221771294dfbb;
     internal bool __n35135aaa6cc23891b40cb3f3() => ___n35135aaa6cc23891b40cb3f3;
     internal LayoutMode __n3fdba35f04dc8c462986c992() => ___n3fdba35f04dc8c462986c992;
