@@ -16,6 +16,9 @@ global using MarkupElement = XmlNodeBase;
 global using RenderContext2 = RenderContext;
 global using RenderContext3 = RenderContext;
 global using RenderContext5 = RenderContext;
+// LayoutContext is the same drawing context in the chart layouts (legend, bars), the page exporter and the SmartArt
+// arrangers: they measure text (ᜀ/MeasureString) and draw through it, and the page exporter gets it from CreateImage.
+global using LayoutContext = RenderContext;
 // GraphicsLock is LockProvider under another name: its users take the same shared lock object.
 global using GraphicsLock = LockProvider;
 // ChildHolder is ChildElement under another name: its users read the same named child by the same steps.
