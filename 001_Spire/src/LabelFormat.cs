@@ -11,6 +11,12 @@ internal class LabelFormat
     private Color _color = Color.Black;
     private double _width = 1d;
     private ColorSlot _dashType = ColorSlot.Solid;
+    // The segments a layout places for this line (series lines between stacked bars, grid rings), in order: each is a
+    // PointF[2] of its two ends.
+    internal readonly System.Collections.ArrayList Lines = new System.Collections.ArrayList();
+
+    internal void AddLine(PointF start, PointF end) => Lines.Add(new PointF[] { start, end });
+    internal void Add(PointF start, PointF end) => AddLine(start, end);
 
     // Whether the line is drawn (avpg is the name most layout files use).
     internal bool IsVisible() => _visible;
