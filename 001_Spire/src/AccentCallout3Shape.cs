@@ -22,12 +22,9 @@ internal class AccentCallout3Shape : ShapeBase3
     {
     }
 
-    public override ShapeKind Kind
+    public override PresetShapeType Kind()
     {
-        get
-        {
-            return ShapeKind.AccentCallout3;
-        }
+            return PresetShapeType.AccentCallout3;
     }
 
     public override PathBuilder2 CreateGeometry()

@@ -9,9 +9,9 @@ const string Adj5Name="adj5";
 public AdjustedShapeGeometry(ShapeContext context):base(context)
 {
 }
-[System.Runtime.CompilerServices.SpecialName]public override ShapeKind Kind()
+[System.Runtime.CompilerServices.SpecialName]public override PresetShapeType Kind()
 {
-return ShapeKind.CircularArrow;
+return PresetShapeType.CircularArrow;
 }
 public override PathBuilder2 BuildPath()
 {

@@ -6,12 +6,9 @@ internal class ArrowShape : ShapeBase3
 
 	private const string Adjust3Key = "adj3";
 
-	public override ShapeKind ShapeType
+	public override PresetShapeType ShapeType()
 	{
-		get
-		{
-			return ShapeKind.EllipseRibbon;
-		}
+			return PresetShapeType.EllipseRibbon;
 	}
 
 	public ArrowShape(sprᵪ parent)

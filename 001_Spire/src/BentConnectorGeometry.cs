@@ -4,8 +4,8 @@ internal class BentConnectorGeometry : ShapeBase3 {
     public BentConnectorGeometry(sprᵪ owner) : base(owner) {
     }
     [System.Runtime.CompilerServices.SpecialName]
-    public override ShapeKind GeometryKind() {
-        return ShapeKind.ᝢ;
+    public override PresetShapeType GeometryKind() {
+        return PresetShapeType.ᝢ;
     }
     public override PathBuilder2 CreatePath() {
         double x1, y2;

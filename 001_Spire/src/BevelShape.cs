@@ -12,9 +12,9 @@ internal class BevelShape : ShapeBase3
 	}
 
 	[SpecialName]
-	public override ShapeKind Kind()
+	public override PresetShapeType Kind()
 	{
-		return ShapeKind.ᜑ;
+		return PresetShapeType.ᜑ;
 	}
 
 	public override PathBuilder2 BuildShape()

@@ -7,9 +7,9 @@ internal class Callout2Shape : ShapeBase3
     private const string Adjust5Key = "adj5";
     private const string Adjust6Key = "adj6";
 
-    public Callout2Shape(ShapeHost host) : base(host) { }
+    public Callout2Shape(ShapeContext host) : base(host) { }
     [System.Runtime.CompilerServices.SpecialName]
-    public override ShapeKind PresetType() { return ShapeKind.Callout2; }
+    public override PresetShapeType PresetType() { return PresetShapeType.Callout2; }
     public override PathBuilder2 BuildChevronPath() {
 		double y1;
 		double x1;

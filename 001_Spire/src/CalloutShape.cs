@@ -8,12 +8,9 @@ internal class CalloutShape : ShapeBase3
 
 	private const string Adjust4Key = "adj4";
 
-	public override ShapeKind ShapeType
+	public override PresetShapeType ShapeType()
 	{
-		get
-		{
-			return ShapeKind.AccentBorderCallout1;
-		}
+			return PresetShapeType.AccentBorderCallout1;
 	}
 
 	public CalloutShape(sprᵪ parent)

@@ -4,11 +4,11 @@ internal class DoubleAdjustShape : ShapeBase3
 	{
 	}
 
-	public override ShapeKind ShapeKind
+	public override PresetShapeType ShapeKind
 	{
 		get
 		{
-			return ShapeKind.SnipRoundRect;
+			return PresetShapeType.SnipRoundRect;
 		}
 	}
 

@@ -11,12 +11,9 @@ internal class ExtendedPreset : ShapeBase3
 	public ExtendedPreset(ShapeContext context) : base(context)
 	{
 	}
-	public override ShapeKind Kind
+	public override PresetShapeType Kind()
 	{
-		get
-		{
-			return ShapeKind.UturnArrow;
-		}
+			return PresetShapeType.UturnArrow;
 	}
 	public override PathBuilder2 BuildPath()
 	{

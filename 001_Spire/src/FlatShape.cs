@@ -4,9 +4,8 @@ internal class FlatShape : ShapeBase3
     {
     }
 
-    public override ShapeKind ShapeType
-    {
-        get { return ShapeKind.FlowChartInternalStorage; }
+    public override PresetShapeType ShapeType()
+    { return PresetShapeType.FlowChartInternalStorage;
     }
 
     public override PathBuilder2 CreateGeometry()

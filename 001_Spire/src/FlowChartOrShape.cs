@@ -1,8 +1,8 @@
 internal class FlowChartOrShape : ShapeBase3
 {
-    public FlowChartOrShape(ShapeHost host) : base(host) { }
+    public FlowChartOrShape(ShapeContext host) : base(host) { }
     [System.Runtime.CompilerServices.SpecialName]
-    public override ShapeKind PresetType() { return ShapeKind.FlowChartOr; }
+    public override PresetShapeType PresetType() { return PresetShapeType.FlowChartOr; }
     public override PathBuilder2 BuildChevronPath() {
 		double innerDx;
 		double innerDy;

@@ -5,9 +5,9 @@ internal class FlowChartTerminatorGeometry : ShapeBase3
     {
     }
 
-    public override ShapeKind ShapeType()
+    public override PresetShapeType ShapeType()
     {
-        return ShapeKind.FlowChartTerminator;
+        return PresetShapeType.FlowChartTerminator;
     }
 
     public override PathBuilder2 BuildGeometry()

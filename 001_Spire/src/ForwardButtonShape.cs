@@ -8,9 +8,9 @@ internal class ForwardButtonShape : ShapeBase3
 	}
 
 	[SpecialName]
-	public override ShapeKind Kind()
+	public override PresetShapeType Kind()
 	{
-		return ShapeKind.ឤ;
+		return PresetShapeType.ឤ;
 	}
 
 	public override PathBuilder2 BuildShape()

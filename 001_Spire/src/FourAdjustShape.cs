@@ -11,9 +11,8 @@ internal class FourAdjustShape : ShapeBase3
     {
     }
 
-    public override ShapeKind ShapeType
-    {
-        get { return ShapeKind.UpDownArrowCallout; }
+    public override PresetShapeType ShapeType()
+    { return PresetShapeType.UpDownArrowCallout;
     }
 
     public override PathBuilder2 CreateGeometry()

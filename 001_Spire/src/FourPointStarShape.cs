@@ -3,11 +3,11 @@ using literal = Spire.Presentation.Collections.TextLineFormatCollection;
 class FourPointStarShape : ShapeBase3
 {
     const string AdjustName = "adj";
-    public FourPointStarShape(ShapeOwner owner) : base(owner) { }
+    public FourPointStarShape(ShapeContext owner) : base(owner) { }
 
-    public override ShapeKind Kind()
+    public override PresetShapeType Kind()
     {
-        return ShapeKind.Star4;
+        return PresetShapeType.Star4;
     }
 
     public override PathBuilder2 BuildGeometry()

@@ -4,12 +4,9 @@ internal class FrameShape : ShapeBase3
 {
 	private const string Adj1 = "adj1";
 
-	public override ShapeKind ShapeType
+	public override PresetShapeType ShapeType()
 	{
-		get
-		{
-			return ShapeKind.Frame;
-		}
+			return PresetShapeType.Frame;
 	}
 
 	public FrameShape(sprᵪ owner)

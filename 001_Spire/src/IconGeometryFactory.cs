@@ -12,9 +12,9 @@ internal class IconGeometryFactory : ShapeBase3
     {
     }
 
-    public override ShapeKind Kind()
+    public override PresetShapeType Kind()
     {
-        return ShapeKind.ឨ;
+        return PresetShapeType.ឨ;
     }
 
     public override PathBuilder2 CreateGeometry()

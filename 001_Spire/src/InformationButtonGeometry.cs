@@ -4,9 +4,9 @@ internal class InformationButtonGeometry:ShapeBase3
 public InformationButtonGeometry(ShapeContext context):base(context)
 {
 }
-[System.Runtime.CompilerServices.SpecialName]public override ShapeKind Kind()
+[System.Runtime.CompilerServices.SpecialName]public override PresetShapeType Kind()
 {
-return ShapeKind.ActionButtonInformation;
+return PresetShapeType.ActionButtonInformation;
 }
 public override PathBuilder2 BuildPath()
 {

@@ -7,9 +7,9 @@ internal partial class OctagonGeometry : ShapeBase3
     {
     }
 
-    public override ShapeKind ShapeType()
+    public override PresetShapeType ShapeType()
     {
-        return ShapeKind.Octagon;
+        return PresetShapeType.Octagon;
     }
 
     public override PathBuilder2 BuildGeometry()

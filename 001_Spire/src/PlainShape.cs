@@ -4,11 +4,11 @@ internal class PlainShape : ShapeBase3
 	{
 	}
 
-	public override ShapeKind ShapeKind
+	public override PresetShapeType ShapeKind
 	{
 		get
 		{
-			return ShapeKind.Funnel;
+			return PresetShapeType.Funnel;
 		}
 	}
 

@@ -144,5 +144,24 @@ internal enum PresetShapeType
     Wave = 140,
     WedgeEllipseCallout = 141,
     WedgeRRectCallout = 142,
-    WedgeRectCallout = 143
+    WedgeRectCallout = 143,
+    Frame = 144,
+    Funnel = 145,
+    PieWedge = 146,
+    Rectangle = 147,
+    SnipRoundRect = 148,
+    Star32 = 149,
+    Star4 = 150,
+    Star5 = 151,
+    // Presets that name their kind only by a hidden name (the class names say no more): distinct members.
+    ᜑ = 152,
+    ᜣ = 153,
+    ᜭ = 154,
+    ᝠ = 155,
+    ᝢ = 156,
+    ឤ = 157,
+    ឨ = 158,
+    П = 159,
+    з = 160,
+    Ხ = 161
 }

@@ -5,8 +5,8 @@ internal class RadialNodeLayout : ShapeBase3 {
     public RadialNodeLayout(sprᵪ owner) : base(owner) {
     }
     [System.Runtime.CompilerServices.SpecialName]
-    public override ShapeKind GetMode() {
-        return ShapeKind.Star32;
+    public override PresetShapeType GetMode() {
+        return PresetShapeType.Star32;
     }
     public override PathBuilder2 BuildDiagram() {
         int key = 5;

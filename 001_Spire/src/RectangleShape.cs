@@ -1,12 +1,12 @@
 class RectangleShape : ShapeBase3
 {
-    public RectangleShape(ShapeOwner owner) : base(owner)
+    public RectangleShape(ShapeContext owner) : base(owner)
     {
     }
 
-    public override ShapeKind Kind()
+    public override PresetShapeType Kind()
     {
-        return ShapeKind.Rectangle;
+        return PresetShapeType.Rectangle;
     }
 
     public override PathBuilder2 BuildGeometry()

@@ -10,9 +10,9 @@ internal class RectangleShape2 : ShapeBase3
 	}
 
 	[SpecialName]
-	public override ShapeKind Kind()
+	public override PresetShapeType Kind()
 	{
-		return (ShapeKind)87;
+		return (PresetShapeType)87;
 	}
 
 	public override PathBuilder2 BuildShape()

@@ -6,13 +6,13 @@ class RoundedRectangleShape : ShapeBase3
 {
     const string AdjustName = "adj";
 
-    public RoundedRectangleShape(ShapeOwner owner) : base(owner)
+    public RoundedRectangleShape(ShapeContext owner) : base(owner)
     {
     }
 
-    public override ShapeKind Kind()
+    public override PresetShapeType Kind()
     {
-        return ShapeKind.VerticalScroll;
+        return PresetShapeType.VerticalScroll;
     }
 
     public override PathBuilder2 BuildGeometry()

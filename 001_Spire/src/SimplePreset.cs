@@ -3,12 +3,9 @@ internal class SimplePreset : ShapeBase3
 	public SimplePreset(ShapeContext context) : base(context)
 	{
 	}
-	public override ShapeKind Kind
+	public override PresetShapeType Kind()
 	{
-		get
-		{
-			return ShapeKind.FlowChartInputOutput;
-		}
+			return PresetShapeType.FlowChartInputOutput;
 	}
 	public override PathBuilder2 BuildPath()
 	{

@@ -4,11 +4,11 @@ internal class TripleAdjustShape : ShapeBase3
 	{
 	}
 
-	public override ShapeKind ShapeKind
+	public override PresetShapeType ShapeKind
 	{
 		get
 		{
-			return ShapeKind.CurvedRightArrow;
+			return PresetShapeType.CurvedRightArrow;
 		}
 	}
 

@@ -6,12 +6,9 @@ internal class UpArrowShape : ShapeBase3
 
 	private const string Adj2 = "adj2";
 
-	public override ShapeKind ShapeType
+	public override PresetShapeType ShapeType()
 	{
-		get
-		{
-			return ShapeKind.ᜭ;
-		}
+			return PresetShapeType.ᜭ;
 	}
 
 	public UpArrowShape(sprᵪ owner)

@@ -4,12 +4,9 @@ internal class WedgeEllipseCalloutShape : ShapeBase3
 
 	private const string Adj2 = "adj2";
 
-	public override ShapeKind ShapeType
+	public override PresetShapeType ShapeType()
 	{
-		get
-		{
-			return ShapeKind.WedgeEllipseCallout;
-		}
+			return PresetShapeType.WedgeEllipseCallout;
 	}
 
 	public WedgeEllipseCalloutShape(sprᵪ owner)

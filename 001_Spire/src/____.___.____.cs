@@ -6,9 +6,9 @@ internal class ArcShapeGeometry : ShapeBase3
 	private const string AdjustmentName = "adj";
 
 	[System.Runtime.CompilerServices.SpecialName]
-	public override ShapeKind ShapeKind()
+	public override PresetShapeType Kind()
 	{
-		return global::ShapeKind.ᜣ;
+		return PresetShapeType.ᜣ;
 	}
 
 	public ArcShapeGeometry(sprᵪ owner)

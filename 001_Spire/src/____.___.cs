@@ -6,9 +6,9 @@ internal class CircleShapeGeometry : ShapeBase3
 	private const string AdjustmentName = "adj";
 
 	[System.Runtime.CompilerServices.SpecialName]
-	public override ShapeKind ShapeKind()
+	public override PresetShapeType Kind()
 	{
-		return global::ShapeKind.П;
+		return PresetShapeType.П;
 	}
 
 	public CircleShapeGeometry(sprᵪ owner)

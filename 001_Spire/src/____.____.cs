@@ -1,9 +1,9 @@
 internal class PlainShapeGeometry : ShapeBase3
 {
 	[System.Runtime.CompilerServices.SpecialName]
-	public override ShapeKind ShapeKind()
+	public override PresetShapeType Kind()
 	{
-		return global::ShapeKind.ᝠ;
+		return PresetShapeType.ᝠ;
 	}
 
 	public PlainShapeGeometry(sprᵪ owner)

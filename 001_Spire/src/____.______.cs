@@ -10,9 +10,9 @@ internal class TripleAdjustShapeGeometry : ShapeBase3
 	private const string Adjustment3Name = "adj3";
 
 	[System.Runtime.CompilerServices.SpecialName]
-	public override ShapeKind ShapeKind()
+	public override PresetShapeType Kind()
 	{
-		return global::ShapeKind.з;
+		return PresetShapeType.з;
 	}
 
 	public TripleAdjustShapeGeometry(sprᵪ owner)

@@ -5,9 +5,9 @@ internal class BracketShapeGeometry : ShapeBase3
 	private const string AdjustmentName = "adj";
 
 	[System.Runtime.CompilerServices.SpecialName]
-	public override ShapeKind ShapeKind()
+	public override PresetShapeType Kind()
 	{
-		return global::ShapeKind.Ხ;
+		return PresetShapeType.Ხ;
 	}
 
 	public BracketShapeGeometry(sprᵪ owner)

@@ -32,6 +32,19 @@ namespace Spire.Presentation
         internal static double Sat2(double x, double y, double z) { return x * Math.Sin(Math.Atan2(z, y)); }
         internal static double SinAtan2(double x, double y, double z) { return x * Math.Sin(Math.Atan2(z, y)); }
 
+        // The operators under the obfuscated names the ShapeBase3 presets call (each read from its uses there).
+        internal static double ᜅ(double x, double y, double z) { return AddSub(x, y, z); }
+        internal static double ᜆ(double x, double y, double z) { return MulDiv(x, y, z); }
+        internal static double ᜇ(double x, double y, double z) { return Pin(x, y, z); }
+        internal static double ᜄ(double x, double y, double z) { return AddDiv(x, y, z); }
+        internal static double ᜁ(double x, double angle) { return Sin(x, angle); }
+        internal static double ᜁ(double x, double y, double z) { return Mod(x, y, z); }
+        internal static double ᜂ(double x, double angle) { return Cos(x, angle); }
+        internal static double ᜃ(double x, double y) { return ArcTan(x, y); }
+        internal static double ᜃ(double x, double y, double z) { return IfElse(x, y, z); }
+        internal static double ᜂ(double x, double y, double z) { return Cat2(x, y, z); }
+        internal static double ᜀ(double x, double y, double z) { return Sat2(x, y, z); }
+
         internal class GuideCollection
         {
             private readonly Dictionary<string, double> values = new Dictionary<string, double>();
@@ -40,6 +53,12 @@ namespace Spire.Presentation
             internal void Set(string name, double value) { values[name] = value; }
             internal void SetValue(string name, double value) { values[name] = value; }
             internal void ᜀ(string name, double value) { values[name] = value; }
+
+            // An adjust value by its name: the preset's default unless the shape sets it; 0 for a name never set.
+            internal double ᜀ(string name) { double value; return values.TryGetValue(name, out value) ? value : 0d; }
+            internal double GetValue(string name) { return ᜀ(name); }
+            internal double Value(string name) { return ᜀ(name); }
+            internal double Get(string name) { return ᜀ(name); }
         }
 
         internal class GuideBuilder : GuideCollection

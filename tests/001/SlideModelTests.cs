@@ -1,0 +1,75 @@
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using Spire.Presentation;
+using Spire.Presentation.Drawing;
+using Xunit;
+
+namespace Enterprise.Tests.Part1
+{
+	// A preset shape (OctagonGeometry, the first commit's own class) builds its outline in the shape's frame through
+	// ShapeBase3 (its default adjust value) and PathBuilder2; then the path rules that outline rests on.
+	public class SlideModelTests
+	{
+		private static ShapeContext Frame(float width, float height)
+		{
+			return new ShapeContext(new GraphicFrame(0d, 0d, width, height, false, false, 0f), null, null, null, null);
+		}
+
+		[Fact]
+		public void Octagon_builds_a_filled_outline_with_cut_corners_and_its_text_box()
+		{
+			ShapeBase3 octagon = new OctagonGeometry(Frame(100f, 100f));
+			PathBuilder2 path = octagon.GetPath();
+
+			Assert.Equal(PresetShapeType.Octagon, octagon.GetKind());
+			ShapePathFigure figure = Assert.Single(path.Figures);
+			Assert.Equal(PathFillMode.Normal, figure.Fill);
+			Assert.True(figure.Stroke);
+			RectangleF bounds = figure.Path.GetBounds();
+			Assert.Equal(0f, bounds.Left, 3);
+			Assert.Equal(100f, bounds.Right, 3);
+			Assert.True(figure.Path.IsVisible(50f, 50f));
+			Assert.True(figure.Path.IsVisible(1f, 50f));
+			Assert.False(figure.Path.IsVisible(3f, 3f));
+			// The text box lies inside by the default adjust value (37500: 37.5 of the half-width, at 22.5 degrees).
+			Assert.Equal(50d - 37.5d * 0.92388d, path.TextBox.Left, 3);
+			Assert.Equal(50d + 37.5d * 0.92388d, path.TextBox.Bottom, 3);
+		}
+
+		[Fact]
+		public void Arc_takes_the_height_radius_first_and_ends_on_its_ellipse()
+		{
+			PathBuilder2 named = new PathBuilder2(Frame(100f, 50f));
+			named.MoveTo(100d, 25d);
+			named.ArcTo(25d, 50d, 0d, 5400000d);
+			named.LineTo(0d, 50d);
+
+			PathBuilder2 obfuscated = new PathBuilder2(Frame(100f, 50f));
+			obfuscated.ᜀ(100d, 25d);
+			obfuscated.ᜀ(25d, 50d, 0d, 5400000d);
+			obfuscated.ᜁ(0d, 50d);
+
+			foreach (PathBuilder2 path in new[] { named, obfuscated })
+			{
+				PointF[] points = path.Figures[0].Path.PathPoints;
+				PointF arcEnd = points[points.Length - 2];
+				Assert.Equal(50f, arcEnd.X, 2);
+				Assert.Equal(50f, arcEnd.Y, 2);
+			}
+		}
+
+		[Fact]
+		public void A_path_with_its_own_size_is_scaled_into_the_frame()
+		{
+			PathBuilder2 path = new PathBuilder2(Frame(100f, 200f));
+			path.StartPath(21600d, 21600d, PathFillMode.None, false, true);
+			path.MoveTo(0d, 0d);
+			path.LineTo(21600d, 10800d);
+
+			PointF end = path.Figures[0].Path.GetLastPoint();
+			Assert.Equal(100f, end.X, 3);
+			Assert.Equal(100f, end.Y, 3);
+			Assert.Equal(PathFillMode.None, path.Figures[0].Fill);
+		}
+	}
+}
