@@ -1,11 +1,11 @@
 internal class ArcShape : PresetGeometry
 {
-    public override PathBuilder BuildPath()
+    public override PathBuilder2 BuildPath()
     {
         double adjust, gap, cosPart, sinPart, cosInset, sinInset, diagPart, diagFar, diagNear, rayA, rayB, rayC, rayD, rayE, rayAFar, rayCFar, rayDFar, rayEFar, outerX1, outerY1, outerX2, outerY2;
         double xDiagFar, xDiagNear, xRayA, xRayC, xRayD, xRayE, xRayAFar, xRayCFar, xRayDFar, xRayEFar, xAdjust, xGap;
         double yGap, yDiagFar, yDiagNear, yRayA, yRayC, yRayD, yRayE, yRayAFar, yRayCFar, yRayDFar, yRayEFar;
-        PathBuilder path;
+        PathBuilder2 path;
         adjust = GeometryFormulas.Pin(12500d, this.Adjustments().Value(Spire.Presentation.Collections.TextLineFormatCollection.Decode("", 0)), 46875d);
         gap = GeometryFormulas.AddSub(50000d, 0d, adjust);
         cosPart = GeometryFormulas.MulDiv(gap, 30274d, 32768d);
@@ -51,8 +51,8 @@ internal class ArcShape : PresetGeometry
         yRayCFar = GeometryFormulas.MulDiv(Context().Bounds().Height(), rayCFar, 100000d);
         yRayDFar = GeometryFormulas.MulDiv(Context().Bounds().Height(), rayDFar, 100000d);
         yRayEFar = GeometryFormulas.MulDiv(Context().Bounds().Height(), rayEFar, 100000d);
-        path = new PathBuilder(Context());
-        path.Add(Context().Bounds().Width(), Context().Bounds().Height(), LineStyle2.Normal, false, true);
+        path = new PathBuilder2(Context());
+        path.Add(Context().Bounds().Width(), Context().Bounds().Height(), PathFillMode.Normal, false, true);
         path.MoveTo(Context().Bounds().Width(), Context().Bounds().Height() / 2d);
         path.Add(xRayAFar, yRayEFar);
         path.Add(xRayAFar, yRayE);
@@ -93,9 +93,9 @@ internal class ArcShape : PresetGeometry
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override PresetKind Kind()
+    public override PresetShapeType Kind()
     {
-        return PresetKind.Sun;
+        return PresetShapeType.Sun;
     }
 
     protected override void InitAdjustments(GeometryFormulas.GuideBuilder A_0)

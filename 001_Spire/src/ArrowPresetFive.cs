@@ -1,11 +1,8 @@
 internal class ArrowPresetFive : PresetGeometry
 {
-    public override PresetKind Kind
+    public override PresetShapeType Kind()
     {
-        get
-        {
-            return PresetKind.FourPointStar;
-        }
+            return PresetShapeType.FourPointStar;
     }
 
     public ArrowPresetFive(ShapeContext context)
@@ -13,7 +10,7 @@ internal class ArrowPresetFive : PresetGeometry
     {
     }
 
-    public override PathBuilder GetCustomGeometry()
+    public override PathBuilder2 GetCustomGeometry()
     {
         double num = GeometryFormulas.Pin(0.0, GetAdjustValues().GetValue("ANGLE"), 50000.0);
         double num2 = GeometryFormulas.MultiplyDivide(GetContext().GetViewport().GetWidth() / 2.0, num, 50000.0);
@@ -24,8 +21,8 @@ internal class ArrowPresetFive : PresetGeometry
         double num7 = GeometryFormulas.AddSubtract(GetContext().GetViewport().GetWidth() / 2.0, num4, 0.0);
         double num8 = GeometryFormulas.AddSubtract(GetContext().GetViewport().GetHeight() / 2.0, 0.0, num5);
         double num9 = GeometryFormulas.AddSubtract(GetContext().GetViewport().GetHeight() / 2.0, num5, 0.0);
-        PathBuilder customGeometry = new PathBuilder(GetContext());
-        customGeometry.AddPath(GetContext().GetViewport().GetWidth(), GetContext().GetViewport().GetHeight(), LineStyle2.Normal, false, true);
+        PathBuilder2 customGeometry = new PathBuilder2(GetContext());
+        customGeometry.AddPath(GetContext().GetViewport().GetWidth(), GetContext().GetViewport().GetHeight(), PathFillMode.Normal, false, true);
         customGeometry.MoveTo(0.0, GetContext().GetViewport().GetHeight() / 2.0);
         customGeometry.LineTo(num6, num8);
         customGeometry.LineTo(GetContext().GetViewport().GetWidth() / 2.0, 0.0);

@@ -2,12 +2,9 @@ using System;
 
 internal class ArrowPresetFour : PresetGeometry
 {
-    public override PresetKind Kind
+    public override PresetShapeType Kind()
     {
-        get
-        {
-            return PresetKind.Trapezoid;
-        }
+            return PresetShapeType.Trapezoid;
     }
 
     public ArrowPresetFour(ShapeContext context)
@@ -15,7 +12,7 @@ internal class ArrowPresetFour : PresetGeometry
     {
     }
 
-    public override PathBuilder GetCustomGeometry()
+    public override PathBuilder2 GetCustomGeometry()
     {
         double num = GeometryFormulas.MultiplyDivide(50000.0, GetContext().GetViewport().GetWidth(), Math.Min(GetContext().GetViewport().GetHeight(), GetContext().GetViewport().GetWidth()));
         double num2 = GeometryFormulas.Pin(0.0, GetAdjustValues().GetValue("ANGLE"), num);
@@ -24,8 +21,8 @@ internal class ArrowPresetFour : PresetGeometry
         double num8 = GeometryFormulas.MultiplyDivide(GetContext().GetViewport().GetWidth() / 3.0, num2, num);
         double num9 = GeometryFormulas.MultiplyDivide(GetContext().GetViewport().GetHeight() / 3.0, num2, num);
         double x = GeometryFormulas.AddSubtract(GetContext().GetViewport().GetWidth(), 0.0, num8);
-        PathBuilder customGeometry = new PathBuilder(GetContext());
-        customGeometry.AddPath(GetContext().GetViewport().GetWidth(), GetContext().GetViewport().GetHeight(), LineStyle2.Normal, false, true);
+        PathBuilder2 customGeometry = new PathBuilder2(GetContext());
+        customGeometry.AddPath(GetContext().GetViewport().GetWidth(), GetContext().GetViewport().GetHeight(), PathFillMode.Normal, false, true);
         customGeometry.MoveTo(0.0, GetContext().GetViewport().GetHeight());
         customGeometry.LineTo(num4, 0.0);
         customGeometry.LineTo(num5, 0.0);

@@ -2,12 +2,9 @@ using System;
 
 internal class ArrowPresetOne : PresetGeometry
 {
-    public override PresetKind Kind
+    public override PresetShapeType Kind()
     {
-        get
-        {
-            return PresetKind.VerticalScroll;
-        }
+            return PresetShapeType.VerticalScroll;
     }
 
     public ArrowPresetOne(ShapeContext context)
@@ -15,7 +12,7 @@ internal class ArrowPresetOne : PresetGeometry
     {
     }
 
-    public override PathBuilder GetCustomGeometry()
+    public override PathBuilder2 GetCustomGeometry()
     {
         double num = GeometryFormulas.Pin(0.0, GetAdjustValues().GetValue("ANGLE"), 25000.0);
         double num2 = GeometryFormulas.MultiplyDivide(Math.Min(GetContext().GetViewport().GetHeight(), GetContext().GetViewport().GetWidth()), num, 100000.0);
@@ -27,8 +24,8 @@ internal class ArrowPresetOne : PresetGeometry
         double num8 = GeometryFormulas.AddSubtract(GetContext().GetViewport().GetWidth(), 0.0, num3);
         double num10 = GeometryFormulas.AddSubtract(GetContext().GetViewport().GetHeight(), 0.0, num2);
         double num11 = GeometryFormulas.AddSubtract(GetContext().GetViewport().GetHeight(), 0.0, num3);
-        PathBuilder customGeometry = new PathBuilder(GetContext());
-        customGeometry.AddPath(GetContext().GetViewport().GetWidth(), GetContext().GetViewport().GetHeight(), LineStyle2.Normal, false, false);
+        PathBuilder2 customGeometry = new PathBuilder2(GetContext());
+        customGeometry.AddPath(GetContext().GetViewport().GetWidth(), GetContext().GetViewport().GetHeight(), PathFillMode.Normal, false, false);
         customGeometry.MoveTo(num3, GetContext().GetViewport().GetHeight());
         customGeometry.ArcTo(num3, num3, 5400000.0, -5400000.0);
         customGeometry.LineTo(num3, num11);
@@ -46,7 +43,7 @@ internal class ArrowPresetOne : PresetGeometry
         customGeometry.ArcTo(num3, num3, 0.0, 5400000.0);
         customGeometry.ArcTo(num4, num4, 5400000.0, 10800000.0);
         customGeometry.Close();
-        customGeometry.AddPath(GetContext().GetViewport().GetWidth(), GetContext().GetViewport().GetHeight(), LineStyle2.DarkenLess, false, false);
+        customGeometry.AddPath(GetContext().GetViewport().GetWidth(), GetContext().GetViewport().GetHeight(), PathFillMode.DarkenLess, false, false);
         customGeometry.MoveTo(num6, num3);
         customGeometry.ArcTo(num3, num3, 0.0, 5400000.0);
         customGeometry.ArcTo(num4, num4, 5400000.0, 10800000.0);
@@ -55,7 +52,7 @@ internal class ArrowPresetOne : PresetGeometry
         customGeometry.ArcTo(num3, num3, 0.0, 16200000.0);
         customGeometry.ArcTo(num4, num4, 16200000.0, 10800000.0);
         customGeometry.Close();
-        customGeometry.AddPath(GetContext().GetViewport().GetWidth(), GetContext().GetViewport().GetHeight(), LineStyle2.None, false, true);
+        customGeometry.AddPath(GetContext().GetViewport().GetWidth(), GetContext().GetViewport().GetHeight(), PathFillMode.None, false, true);
         customGeometry.MoveTo(num2, num10);
         customGeometry.LineTo(num2, num3);
         customGeometry.ArcTo(num3, num3, 10800000.0, 5400000.0);

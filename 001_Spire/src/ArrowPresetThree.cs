@@ -1,11 +1,8 @@
 internal class ArrowPresetThree : PresetGeometry
 {
-    public override PresetKind Kind
+    public override PresetShapeType Kind()
     {
-        get
-        {
-            return PresetKind.Triangle;
-        }
+            return PresetShapeType.Triangle;
     }
 
     public ArrowPresetThree(ShapeContext context)
@@ -13,14 +10,14 @@ internal class ArrowPresetThree : PresetGeometry
     {
     }
 
-    public override PathBuilder GetCustomGeometry()
+    public override PathBuilder2 GetCustomGeometry()
     {
         double num = GeometryFormulas.Pin(0.0, GetAdjustValues().GetValue("ANGLE"), 100000.0);
         double num2 = GeometryFormulas.MultiplyDivide(GetContext().GetViewport().GetWidth(), num, 200000.0);
         double num3 = GeometryFormulas.MultiplyDivide(GetContext().GetViewport().GetWidth(), num, 100000.0);
         double x = GeometryFormulas.AddSubtract(num2, GetContext().GetViewport().GetWidth() / 2.0, 0.0);
-        PathBuilder customGeometry = new PathBuilder(GetContext());
-        customGeometry.AddPath(GetContext().GetViewport().GetWidth(), GetContext().GetViewport().GetHeight(), LineStyle2.Normal, false, true);
+        PathBuilder2 customGeometry = new PathBuilder2(GetContext());
+        customGeometry.AddPath(GetContext().GetViewport().GetWidth(), GetContext().GetViewport().GetHeight(), PathFillMode.Normal, false, true);
         customGeometry.MoveTo(0.0, GetContext().GetViewport().GetHeight());
         customGeometry.LineTo(num3, 0.0);
         customGeometry.LineTo(GetContext().GetViewport().GetWidth(), GetContext().GetViewport().GetHeight());

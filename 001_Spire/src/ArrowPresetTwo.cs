@@ -2,12 +2,9 @@ using System;
 
 internal class ArrowPresetTwo : PresetGeometry
 {
-    public override PresetKind Kind
+    public override PresetShapeType Kind()
     {
-        get
-        {
-            return PresetKind.UpArrowCallout;
-        }
+            return PresetShapeType.UpArrowCallout;
     }
 
     public ArrowPresetTwo(ShapeContext context)
@@ -15,7 +12,7 @@ internal class ArrowPresetTwo : PresetGeometry
     {
     }
 
-    public override PathBuilder GetCustomGeometry()
+    public override PathBuilder2 GetCustomGeometry()
     {
         double num = GeometryFormulas.MultiplyDivide(50000.0, GetContext().GetViewport().GetWidth(), Math.Min(GetContext().GetViewport().GetHeight(), GetContext().GetViewport().GetWidth()));
         double num2 = GeometryFormulas.Pin(0.0, GetAdjustValues().GetValue("ANGLE"), num);
@@ -35,8 +32,8 @@ internal class ArrowPresetTwo : PresetGeometry
         double num16 = GeometryFormulas.MultiplyDivide(Math.Min(GetContext().GetViewport().GetHeight(), GetContext().GetViewport().GetWidth()), num6, 100000.0);
         double num17 = GeometryFormulas.MultiplyDivide(GetContext().GetViewport().GetHeight(), num9, 100000.0);
         double num18 = GeometryFormulas.AddSubtract(GetContext().GetViewport().GetHeight(), 0.0, num17);
-        PathBuilder customGeometry = new PathBuilder(GetContext());
-        customGeometry.AddPath(GetContext().GetViewport().GetWidth(), GetContext().GetViewport().GetHeight(), LineStyle2.Normal, false, true);
+        PathBuilder2 customGeometry = new PathBuilder2(GetContext());
+        customGeometry.AddPath(GetContext().GetViewport().GetWidth(), GetContext().GetViewport().GetHeight(), PathFillMode.Normal, false, true);
         customGeometry.MoveTo(0.0, num18);
         customGeometry.LineTo(num13, num18);
         customGeometry.LineTo(num13, num16);

@@ -6,12 +6,12 @@ internal class ChevronShape : PresetGeometry
 	{
 	}
 	[System.Runtime.CompilerServices.SpecialName]
-	public override PresetKind Kind()
+	public override PresetShapeType Kind()
 	{
-		return PresetKind.SixPointedStar;
+		return PresetShapeType.SixPointedStar;
 	}
 
-	public override PathBuilder __n5feceb66ffc86f38d952786c()
+	public override PathBuilder2 __n5feceb66ffc86f38d952786c()
 	{
 		double adjust = GeometryFormulas.enl(0.0, this.enl().__n5feceb66ffc86f38d952786c(TextLineFormatCollection.b("", 11)), 50000.0);
 		double scaledHalfWidth = GeometryFormulas.enm(this.eqb().adwd().ene() / 2.0, this.enl().__n5feceb66ffc86f38d952786c(TextLineFormatCollection.b("", 11)), 100000.0);
@@ -29,7 +29,7 @@ internal class ChevronShape : PresetGeometry
 		double innerSin = GeometryFormulas.enr(innerDy, 3600000.0);
 		double innerTop = GeometryFormulas.enn(this.eqb().adwd().enf() / 2.0, 0.0, innerSin);
 		double innerBottom = GeometryFormulas.enn(this.eqb().adwd().enf() / 2.0, innerSin, 0.0);
-		PathBuilder connectorPathInfo11 = new PathBuilder(this.eqb());
+		PathBuilder2 connectorPathInfo11 = new PathBuilder2(this.eqb());
 		connectorPathInfo11.erc(this.eqb().adwd().ene(), this.eqb().adwd().enf(), 0, false, true);
 		connectorPathInfo11.erb(outerLeft, this.eqb().adwd().enf() / 4.0);
 		connectorPathInfo11.erc(innerMidLeft, innerTop);

@@ -6,12 +6,12 @@ internal class DiamondShape : PresetGeometry
 	{
 	}
 	[System.Runtime.CompilerServices.SpecialName]
-	public override PresetKind Kind()
+	public override PresetShapeType Kind()
 	{
-		return PresetKind.Moon;
+		return PresetShapeType.Moon;
 	}
 
-	public override PathBuilder __n5feceb66ffc86f38d952786c()
+	public override PathBuilder2 __n5feceb66ffc86f38d952786c()
 	{
 		double adjust = GeometryFormulas.enl(0.0, this.enl().__n5feceb66ffc86f38d952786c(TextLineFormatCollection.b("", 9)), 87500.0);
 		double thickness = GeometryFormulas.enm(System.Math.Min(this.eqb().adwd().enf(), this.eqb().adwd().ene()), adjust, 100000.0);
@@ -45,7 +45,7 @@ internal class DiamondShape : PresetGeometry
 		double startAngle = GeometryFormulas.enp(negCenterX, this.eqb().adwd().enf() / 2.0);
 		double offsetAngle = GeometryFormulas.enn(startAngle, 0.0, 21600000.0);
 		double sweepAngle = GeometryFormulas.enn(offsetAngle, 0.0, innerAngle);
-		PathBuilder connectorPathInfo14 = new PathBuilder(this.eqb());
+		PathBuilder2 connectorPathInfo14 = new PathBuilder2(this.eqb());
 		connectorPathInfo14.erc(this.eqb().adwd().ene(), this.eqb().adwd().enf(), 0, false, true);
 		connectorPathInfo14.erb(this.eqb().adwd().ene(), this.eqb().adwd().enf());
 		connectorPathInfo14.erc(this.eqb().adwd().enf() / 2.0, this.eqb().adwd().ene(), 5400000.0, 10800000.0);

@@ -1,9 +1,9 @@
 internal class FlowchartShape : PresetGeometry
 {
-    public override PathBuilder BuildPath()
+    public override PathBuilder2 BuildPath()
     {
         double radiusX, radiusY, centerY, outerDx, middleDx, innerDx, upperDy, lowerDy, bottomDy, farLeft, left, nearLeft, nearRight, right, farRight, upper, lower, bottom, textBottom;
-        PathBuilder path;
+        PathBuilder2 path;
         radiusX = GeometryFormulas.MulDiv(Context().Bounds().Width() / 2d, this.Adjustments().Value(Spire.Presentation.Collections.TextLineFormatCollection.Decode("", 14)), 100000d);
         radiusY = GeometryFormulas.MulDiv(Context().Bounds().Height() / 2d, this.Adjustments().Value(Spire.Presentation.Collections.TextLineFormatCollection.Decode("", 14)), 100000d);
         centerY = GeometryFormulas.MulDiv(Context().Bounds().Height() / 2d, this.Adjustments().Value(Spire.Presentation.Collections.TextLineFormatCollection.Decode("", 14)), 100000d);
@@ -23,8 +23,8 @@ internal class FlowchartShape : PresetGeometry
         lower = GeometryFormulas.AddSub(centerY, lowerDy, 0d);
         bottom = GeometryFormulas.AddSub(centerY, bottomDy, 0d);
         textBottom = GeometryFormulas.AddSub(Context().Bounds().Height(), 0d, upper);
-        path = new PathBuilder(Context());
-        path.Add(Context().Bounds().Width(), Context().Bounds().Height(), LineStyle2.Normal, false, true);
+        path = new PathBuilder2(Context());
+        path.Add(Context().Bounds().Width(), Context().Bounds().Height(), PathFillMode.Normal, false, true);
         path.MoveTo(farLeft, lower);
         path.Add(left, upper);
         path.Add(Context().Bounds().Width() / 2d, 0d);
@@ -38,9 +38,9 @@ internal class FlowchartShape : PresetGeometry
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override PresetKind Kind()
+    public override PresetShapeType Kind()
     {
-        return PresetKind.Heptagon;
+        return PresetShapeType.Heptagon;
     }
 
     protected override void InitAdjustments(GeometryFormulas.GuideBuilder A_0)

@@ -1,10 +1,10 @@
 using System;
 internal class GearShape : PresetGeometry
 {
-    public override PathBuilder BuildPath()
+    public override PathBuilder2 BuildPath()
     {
         double adjust, rollSize, rollHalf, rollQuarter, rollOneHalf, rollDouble, bottomRoll, bottomHalf, bottomInner, rightRoll, rightHalf;
-        PathBuilder path;
+        PathBuilder2 path;
         adjust = GeometryFormulas.Pin(0d, this.Adjustments().Value(Spire.Presentation.Collections.TextLineFormatCollection.Decode("", 16)), 25000d);
         rollSize = GeometryFormulas.MulDiv(System.Math.Min(Context().Bounds().Height(), Context().Bounds().Width()), adjust, 100000d);
         rollHalf = GeometryFormulas.MulDiv(rollSize, 1d, 2d);
@@ -16,8 +16,8 @@ internal class GearShape : PresetGeometry
         bottomInner = GeometryFormulas.AddSub(bottomRoll, 0d, rollHalf);
         rightRoll = GeometryFormulas.AddSub(Context().Bounds().Width(), 0d, rollSize);
         rightHalf = GeometryFormulas.AddSub(Context().Bounds().Width(), 0d, rollHalf);
-        path = new PathBuilder(Context());
-        path.Add(Context().Bounds().Width(), Context().Bounds().Height(), LineStyle2.Normal, false, false);
+        path = new PathBuilder2(Context());
+        path.Add(Context().Bounds().Width(), Context().Bounds().Height(), PathFillMode.Normal, false, false);
         path.MoveTo(Context().Bounds().Width(), rollHalf);
         path.Add(rollHalf, rollHalf, 0d, 5400000d);
         path.Add(rightHalf, rollHalf);
@@ -35,7 +35,7 @@ internal class GearShape : PresetGeometry
         path.Add(rollHalf, rollHalf, 5400000d, -5400000d);
         path.Add(rollQuarter, rollQuarter, 0d, -10800000d);
         path.Close();
-        path.Add(Context().Bounds().Width(), Context().Bounds().Height(), LineStyle2.DarkenLess, false, false);
+        path.Add(Context().Bounds().Width(), Context().Bounds().Height(), PathFillMode.DarkenLess, false, false);
         path.MoveTo(rollHalf, rollDouble);
         path.Add(rollHalf, rollHalf, 5400000d, -5400000d);
         path.Add(rollQuarter, rollQuarter, 0d, -10800000d);
@@ -44,7 +44,7 @@ internal class GearShape : PresetGeometry
         path.Add(rollHalf, rollHalf, 5400000d, -16200000d);
         path.Add(rollQuarter, rollQuarter, 10800000d, -10800000d);
         path.Close();
-        path.Add(Context().Bounds().Width(), Context().Bounds().Height(), LineStyle2.None, false, true);
+        path.Add(Context().Bounds().Width(), Context().Bounds().Height(), PathFillMode.None, false, true);
         path.MoveTo(0d, rollOneHalf);
         path.Add(rollHalf, rollHalf, 10800000d, 5400000d);
         path.Add(rightRoll, rollSize);
@@ -73,9 +73,9 @@ internal class GearShape : PresetGeometry
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override PresetKind Kind()
+    public override PresetShapeType Kind()
     {
-        return PresetKind.HorizontalScroll;
+        return PresetShapeType.HorizontalScroll;
     }
 
     protected override void InitAdjustments(GeometryFormulas.GuideBuilder A_0)

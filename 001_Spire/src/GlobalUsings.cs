@@ -51,3 +51,7 @@ global using PathFillMode = Spire.Presentation.PathFillMode;
 // The preset shapes that name a shape's adjust-value table without its class: GeometryMath2's nested tables.
 global using GuideCollection = Spire.Presentation.GeometryMath2.GuideCollection;
 global using GuideBuilder = Spire.Presentation.GeometryMath2.GuideBuilder;
+// TextFormatBase, the base PresetGeometry names, is ShapeBase3: the same context, adjust values and steps. Its presets
+// name the text box ArcSegment3, which is GuideSet.
+global using TextFormatBase = ShapeBase3;
+global using ArcSegment3 = GuideSet;

@@ -7,12 +7,12 @@ internal class HexagonShape : PresetGeometry
 	{
 	}
 	[System.Runtime.CompilerServices.SpecialName]
-	public override PresetKind Kind()
+	public override PresetShapeType Kind()
 	{
-		return PresetKind.UpDownArrow;
+		return PresetShapeType.UpDownArrow;
 	}
 
-	public override PathBuilder __n5feceb66ffc86f38d952786c()
+	public override PathBuilder2 __n5feceb66ffc86f38d952786c()
 	{
 		double maxHead = GeometryFormulas.enm(50000.0, this.eqb().adwd().enf(), Math.Min(this.eqb().adwd().enf(), this.eqb().adwd().ene()));
 		double shaftAdjust = GeometryFormulas.enl(0.0, this.enl().__n5feceb66ffc86f38d952786c(TextLineFormatCollection.b("", 7)), 100000.0);
@@ -25,7 +25,7 @@ internal class HexagonShape : PresetGeometry
 		double insetY = GeometryFormulas.enm(shaftLeft, headLength, this.eqb().adwd().ene() / 2.0);
 		double textTop = GeometryFormulas.enn(headLength, 0.0, insetY);
 		double textBottom = GeometryFormulas.enn(lowerHeadTop, insetY, 0.0);
-		PathBuilder connectorPathInfo9 = new PathBuilder(this.eqb());
+		PathBuilder2 connectorPathInfo9 = new PathBuilder2(this.eqb());
 		connectorPathInfo9.erc(this.eqb().adwd().ene(), this.eqb().adwd().enf(), 0, false, true);
 		connectorPathInfo9.erb(0.0, headLength);
 		connectorPathInfo9.erc(this.eqb().adwd().ene() / 2.0, 0.0);

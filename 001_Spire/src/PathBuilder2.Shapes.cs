@@ -1,4 +1,5 @@
-// PathBuilder2 (this piece): the outline builder of the preset shapes (ShapeBase3), written from its callers. A preset
+// PathBuilder2 (this piece): the outline builder of the preset shapes (ShapeBase3), written from its callers, who
+// name each step in several ways. A preset
 // begins a path (its own width and height, its fill mode and two flags: the second is whether the path is stroked),
 // moves, draws lines, elliptic arcs and Bezier curves in that path's coordinates, closes figures and sets the text
 // box. Each path becomes a GraphicsPath scaled into the shape's frame. Angles are in 60,000ths of a degree, as in
@@ -53,6 +54,9 @@ internal partial class PathBuilder2
         y = 0d;
     }
 
+    public void Add(double width, double height, PathFillMode fill, bool flag, bool stroke) { BeginPath(width, height, fill, flag, stroke); }
+    public void AddPath(double width, double height, PathFillMode fill, bool flag, bool stroke) { BeginPath(width, height, fill, flag, stroke); }
+    public void erc(double width, double height, sprẊ fill, bool flag, bool stroke) { ᜀ(width, height, fill, flag, stroke); }
     public void StartPath(double width, double height, PathFillMode fill, bool flag, bool stroke) { BeginPath(width, height, fill, flag, stroke); }
     public void Initialize(double width, double height, PathFillMode fill, bool flag, bool stroke) { BeginPath(width, height, fill, flag, stroke); }
     public void AddFigure(double width, double height, PathFillMode fill, bool flag, bool stroke) { BeginPath(width, height, fill, flag, stroke); }
@@ -67,6 +71,7 @@ internal partial class PathBuilder2
 
     public void MoveTo(double x, double y) { ᜀ(x, y); }
     public void PathMoveTo(double x, double y) { ᜀ(x, y); }
+    public void erb(double x, double y) { ᜀ(x, y); }
 
     // ---- line
     public void ᜁ(double x, double y)
@@ -77,6 +82,8 @@ internal partial class PathBuilder2
     }
 
     public void LineTo(double x, double y) { ᜁ(x, y); }
+    public void Add(double x, double y) { ᜁ(x, y); }
+    public void erc(double x, double y) { ᜁ(x, y); }
 
     // ---- elliptic arc from the current point. Every version's arc step takes the height radius first (the pie wedge
     // passes the frame's height, then its width, for its quarter of the ellipse that fills the frame).
@@ -84,6 +91,9 @@ internal partial class PathBuilder2
     {
         ArcTo(heightRadius, widthRadius, startAngle, swingAngle);
     }
+
+    public void Add(double heightRadius, double widthRadius, double startAngle, double swingAngle) { ArcTo(heightRadius, widthRadius, startAngle, swingAngle); }
+    public void erc(double heightRadius, double widthRadius, double startAngle, double swingAngle) { ArcTo(heightRadius, widthRadius, startAngle, swingAngle); }
 
     public void ArcTo(double heightRadius, double widthRadius, double startAngle, double swingAngle)
     {
@@ -145,6 +155,7 @@ internal partial class PathBuilder2
 
     public void Close() { ᜄ(); }
     public void PathClose() { ᜄ(); }
+    public void ere() { ᜄ(); }
 
     // ---- the text box
     public void ᜀ(GuideSet box)
@@ -155,6 +166,8 @@ internal partial class PathBuilder2
     public void SetTextRect(GuideSet box) { ᜀ(box); }
     public void SetTextRectangle(GuideSet box) { ᜀ(box); }
     public void SetTextBounds(GuideSet box) { ᜀ(box); }
+    public void Add(GuideSet box) { ᜀ(box); }
+    public void erc(GuideSet box) { ᜀ(box); }
 
     internal GuideSet TextBox
     {

@@ -153,6 +153,13 @@ internal enum PresetShapeType
     Star32 = 149,
     Star4 = 150,
     Star5 = 151,
+    // Names the PresetGeometry presets give their kinds (FourPointStar is the four-point star, Star4, by another name).
+    FourPointStar = Star4,
+    Heptagon = 162,
+    MathPlus = 163,
+    SixPointedStar = 164,
+    Snip2DiagRect = 165,
+    Triangle = 166,
     // Presets that name their kind only by a hidden name (the class names say no more): distinct members.
     ᜑ = 152,
     ᜣ = 153,

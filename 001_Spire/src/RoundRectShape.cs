@@ -1,10 +1,10 @@
 using System;
 internal class RoundRectShape : PresetGeometry
 {
-    public override PathBuilder BuildPath()
+    public override PathBuilder2 BuildPath()
     {
         double adjust, corner, right, bottom, inset, insetRight, insetBottom;
-        PathBuilder path;
+        PathBuilder2 path;
         adjust = GeometryFormulas.Pin(0d, this.Adjustments().Value(Spire.Presentation.Collections.TextLineFormatCollection.Decode("", 8)), 50000d);
         corner = GeometryFormulas.MulDiv(System.Math.Min(Context().Bounds().Height(), Context().Bounds().Width()), adjust, 100000d);
         right = GeometryFormulas.AddSub(Context().Bounds().Width(), 0d, corner);
@@ -12,8 +12,8 @@ internal class RoundRectShape : PresetGeometry
         inset = GeometryFormulas.MulDiv(corner, 1d, 2d);
         insetRight = GeometryFormulas.AddSub(Context().Bounds().Width(), 0d, inset);
         insetBottom = GeometryFormulas.AddSub(Context().Bounds().Height(), 0d, inset);
-        path = new PathBuilder(Context());
-        path.Add(Context().Bounds().Width(), Context().Bounds().Height(), LineStyle2.Normal, false, true);
+        path = new PathBuilder2(Context());
+        path.Add(Context().Bounds().Width(), Context().Bounds().Height(), PathFillMode.Normal, false, true);
         path.MoveTo(0d, corner);
         path.Add(corner, 0d);
         path.Add(right, 0d);
@@ -28,9 +28,9 @@ internal class RoundRectShape : PresetGeometry
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override PresetKind Kind()
+    public override PresetShapeType Kind()
     {
-        return PresetKind.Octagon;
+        return PresetShapeType.Octagon;
     }
 
     protected override void InitAdjustments(GeometryFormulas.GuideBuilder A_0)

@@ -1,5 +1,6 @@
 // ShapeBase3: written from its subclasses (this fragment holds no definition of it). The base of the preset shapes
-// that build their outline with PathBuilder2 in a ShapeContext (sprᵪ). The subclasses come from several versions and
+// that build their outline with PathBuilder2 in a ShapeContext (sprᵪ); PresetGeometry's base TextFormatBase is this
+// class under another name (src/GlobalUsings.cs). The subclasses come from several versions and
 // give the same three steps many names: the preset's kind, its outline, and setting its adjust values to their
 // defaults. This base declares every name. Setting the defaults calls every name (a name a subclass does not override
 // does nothing); the kind and the outline run the name the subclass overrides. The adjust values are read by name.
@@ -11,10 +12,10 @@ internal abstract class ShapeBase3
 {
     private static readonly string[] KindNames = { "Kind", "get_ShapeKind", "ShapeType", "PresetType", "GetMode", "GeometryKind" };
 
-    private static readonly string[] PathNames = { "BuildGeometry", "CreateGeometry", "CreatePath", "BuildPath", "BuildShape", "Build", "BuildChevronPath", "CreateShape", "BuildDiagram" };
+    private static readonly string[] PathNames = { "BuildGeometry", "CreateGeometry", "CreatePath", "BuildPath", "BuildShape", "Build", "BuildChevronPath", "CreateShape", "BuildDiagram", "GetCustomGeometry", "__n5feceb66ffc86f38d952786c", "CreateTextFormat" };
 
     private readonly ShapeContext context;
-    private readonly GeometryMath2.GuideCollection guides = new GeometryMath2.GuideCollection();
+    private readonly GeometryMath2.GuideBuilder guides = new GeometryMath2.GuideBuilder();
 
     protected ShapeBase3(ShapeContext context)
     {
@@ -34,6 +35,10 @@ internal abstract class ShapeBase3
         DrawDefaultHandles(guides);
         ApplyState(guides);
         ApplySpacing(guides);
+        InitAdjustments(guides);
+        InitializeAdjustValues(guides);
+        __n5feceb66ffc86f38d952786c(guides);
+        DefineGuides(guides);
     }
 
     // ---- the shape's context and adjust values, under the names the subclasses read them by
@@ -42,11 +47,15 @@ internal abstract class ShapeBase3
     internal ShapeContext GetFrame() { return context; }
     internal ShapeContext Host() { return context; }
     internal ShapeContext Owner() { return context; }
+    internal ShapeContext GetContext() { return context; }
+    internal ShapeContext eqb() { return context; }
     internal ShapeExtent Frame() { return context.ᜂ(); }
     internal GeometryMath2.GuideCollection ᜆ() { return guides; }
     internal GeometryMath2.GuideCollection Adjustments() { return guides; }
     internal GeometryMath2.GuideCollection Guides() { return guides; }
     internal GeometryMath2.GuideCollection GetGuides() { return guides; }
+    internal GeometryMath2.GuideCollection GetAdjustValues() { return guides; }
+    internal GeometryMath2.GuideCollection enl() { return guides; }
 
     // ---- the preset's kind
     internal PresetShapeType GetKind()
@@ -78,6 +87,9 @@ internal abstract class ShapeBase3
     public virtual PathBuilder2 BuildChevronPath() { return null; }
     public virtual PathBuilder2 CreateShape() { return null; }
     public virtual PathBuilder2 BuildDiagram() { return null; }
+    public virtual PathBuilder2 GetCustomGeometry() { return null; }
+    public virtual PathBuilder2 __n5feceb66ffc86f38d952786c() { return null; }
+    public virtual PathBuilder2 CreateTextFormat() { return null; }
 
     // ---- the default adjust values
     protected virtual void SetAdjustments(GeometryMath2.GuideCollection guides) { }
@@ -95,6 +107,10 @@ internal abstract class ShapeBase3
     protected virtual void DrawDefaultHandles(GeometryMath2.GuideCollection guides) { }
     protected virtual void ApplyState(GeometryMath2.GuideCollection guides) { }
     protected virtual void ApplySpacing(GeometryMath2.GuideCollection guides) { }
+    protected virtual void InitAdjustments(GeometryMath2.GuideBuilder guides) { }
+    protected virtual void InitializeAdjustValues(GeometryMath2.GuideBuilder guides) { }
+    protected virtual void __n5feceb66ffc86f38d952786c(GeometryMath2.GuideBuilder guides) { }
+    protected virtual void DefineGuides(GeometryMath2.GuideBuilder guides) { }
 
     // Runs the first of the names that this object's class overrides.
     private object Run(string[] names)

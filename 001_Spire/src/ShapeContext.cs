@@ -1,6 +1,6 @@
 // ShapeContext: written from its callers (this fragment holds no definition of it). The context a shape is drawn in:
 // its frame, the canvas, its slide and the slide's render state. The preset shapes build their outline in the frame's
-// own box (0..width, 0..height), which they read as ᜂ(), Bounds(), Frame(), Size() or GetBounds(). sprᵪ is this class
+// own box (0..width, 0..height), which they read as ᜂ(), Bounds(), Frame(), Size(), GetBounds(), GetViewport() or adwd(). sprᵪ is this class
 // under the name the ShapeBase3 presets use (src/GlobalUsings.cs).
 using Spire.Presentation.Drawing;
 
@@ -43,6 +43,16 @@ internal class ShapeContext
     {
         return ᜂ();
     }
+
+    internal ShapeExtent GetViewport()
+    {
+        return ᜂ();
+    }
+
+    internal ShapeExtent adwd()
+    {
+        return ᜂ();
+    }
 }
 
 // The width and height of a shape's box, under the names the preset shapes read them by.
@@ -63,4 +73,6 @@ internal sealed class ShapeExtent
     internal double Height() { return height; }
     internal double GetWidth() { return width; }
     internal double GetHeight() { return height; }
+    internal double ene() { return width; }
+    internal double enf() { return height; }
 }

@@ -1,10 +1,10 @@
 using System;
 internal class StarShape : PresetGeometry
 {
-    public override PathBuilder BuildPath()
+    public override PathBuilder2 BuildPath()
     {
         double adjust, halfWidth, halfHeight, halfThickness, left, innerLeft, innerRight, right, top, innerTop, innerBottom, bottom;
-        PathBuilder path;
+        PathBuilder2 path;
         adjust = GeometryFormulas.Pin(0d, this.Adjustments().Value(Spire.Presentation.Collections.TextLineFormatCollection.Decode("", 4)), 73490d);
         halfWidth = GeometryFormulas.MulDiv(Context().Bounds().Width(), 73490d, 200000d);
         halfHeight = GeometryFormulas.MulDiv(Context().Bounds().Height(), 73490d, 200000d);
@@ -17,8 +17,8 @@ internal class StarShape : PresetGeometry
         innerTop = GeometryFormulas.AddSub(Context().Bounds().Height() / 2d, 0d, halfThickness);
         innerBottom = GeometryFormulas.AddSub(Context().Bounds().Height() / 2d, halfThickness, 0d);
         bottom = GeometryFormulas.AddSub(Context().Bounds().Height() / 2d, halfHeight, 0d);
-        path = new PathBuilder(Context());
-        path.Add(Context().Bounds().Width(), Context().Bounds().Height(), LineStyle2.Normal, false, true);
+        path = new PathBuilder2(Context());
+        path.Add(Context().Bounds().Width(), Context().Bounds().Height(), PathFillMode.Normal, false, true);
         path.MoveTo(left, innerTop);
         path.Add(innerLeft, innerTop);
         path.Add(innerLeft, top);
@@ -37,9 +37,9 @@ internal class StarShape : PresetGeometry
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override PresetKind Kind()
+    public override PresetShapeType Kind()
     {
-        return PresetKind.MathPlus;
+        return PresetShapeType.MathPlus;
     }
 
     protected override void InitAdjustments(GeometryFormulas.GuideBuilder A_0)

@@ -6,12 +6,12 @@ internal class StarShape2 : PresetGeometry
 	{
 	}
 	[System.Runtime.CompilerServices.SpecialName]
-	public override PresetKind Kind()
+	public override PresetShapeType Kind()
 	{
-		return PresetKind.QuadArrowCallout;
+		return PresetShapeType.QuadArrowCallout;
 	}
 
-	public override PathBuilder __n5feceb66ffc86f38d952786c()
+	public override PathBuilder2 __n5feceb66ffc86f38d952786c()
 	{
 		double shaftAdjust = GeometryFormulas.enl(0.0, this.enl().__n5feceb66ffc86f38d952786c(TextLineFormatCollection.b("", 8)), 50000.0);
 		double maxHead = GeometryFormulas.enm(shaftAdjust, 2.0, 1.0);
@@ -40,7 +40,7 @@ internal class StarShape2 : PresetGeometry
 		double shaftBottom = GeometryFormulas.enn(this.eqb().adwd().enf() / 2.0, shaftHalf, 0.0);
 		double headTop = GeometryFormulas.enn(this.eqb().adwd().enf() / 2.0, 0.0, headHalf);
 		double headBottom = GeometryFormulas.enn(this.eqb().adwd().enf() / 2.0, headHalf, 0.0);
-		PathBuilder connectorPathInfo13 = new PathBuilder(this.eqb());
+		PathBuilder2 connectorPathInfo13 = new PathBuilder2(this.eqb());
 		connectorPathInfo13.erc(this.eqb().adwd().ene(), this.eqb().adwd().enf(), 0, false, true);
 		connectorPathInfo13.erb(0.0, this.eqb().adwd().enf() / 2.0);
 		connectorPathInfo13.erc(headLength, shaftTop);

@@ -1,10 +1,10 @@
 using System;
 internal class TriangleShape : PresetGeometry
 {
-    public override PathBuilder BuildPath()
+    public override PathBuilder2 BuildPath()
     {
         double firstAdjust, secondAdjust, firstSnip, firstRight, firstBottom, secondSnip, secondRight, secondBottom, difference, largestSnip, inset, insetRight, insetBottom;
-        PathBuilder path;
+        PathBuilder2 path;
         firstAdjust = GeometryFormulas.Pin(0d, this.Adjustments().Value(Spire.Presentation.Collections.TextLineFormatCollection.Decode("", 5)), 50000d);
         secondAdjust = GeometryFormulas.Pin(0d, this.Adjustments().Value(Spire.Presentation.Collections.TextLineFormatCollection.Decode("", 5)), 50000d);
         firstSnip = GeometryFormulas.MulDiv(System.Math.Min(Context().Bounds().Height(), Context().Bounds().Width()), firstAdjust, 100000d);
@@ -18,8 +18,8 @@ internal class TriangleShape : PresetGeometry
         inset = GeometryFormulas.MulDiv(largestSnip, 1d, 2d);
         insetRight = GeometryFormulas.AddSub(Context().Bounds().Width(), 0d, inset);
         insetBottom = GeometryFormulas.AddSub(Context().Bounds().Height(), 0d, inset);
-        path = new PathBuilder(Context());
-        path.Add(Context().Bounds().Width(), Context().Bounds().Height(), LineStyle2.Normal, false, true);
+        path = new PathBuilder2(Context());
+        path.Add(Context().Bounds().Width(), Context().Bounds().Height(), PathFillMode.Normal, false, true);
         path.MoveTo(firstSnip, 0d);
         path.Add(secondRight, 0d);
         path.Add(Context().Bounds().Width(), secondSnip);
@@ -34,9 +34,9 @@ internal class TriangleShape : PresetGeometry
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override PresetKind Kind()
+    public override PresetShapeType Kind()
     {
-        return PresetKind.Snip2DiagRect;
+        return PresetShapeType.Snip2DiagRect;
     }
 
     protected override void InitAdjustments(GeometryFormulas.GuideBuilder A_0)

@@ -8,12 +8,12 @@ internal class UpDownArrowCalloutGeometry : PresetGeometry
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	public override PresetKind Kind()
+	public override PresetShapeType Kind()
 	{
-		return PresetKind.UpDownArrowCallout;
+		return PresetShapeType.UpDownArrowCallout;
 	}
 
-	public override PathBuilder CreatePath()
+	public override PathBuilder2 CreatePath()
 	{
 		int index = 1;
 		double maxAdj1 = GeometryFormulas.MulDiv(50000.0, Context().Size().Width(), Math.Min(Context().Size().Height(), Context().Size().Width()));
@@ -36,8 +36,8 @@ internal class UpDownArrowCalloutGeometry : PresetGeometry
 		double dy2 = GeometryFormulas.MulDiv(Context().Size().Height(), adj4, 200000.0);
 		double y1 = GeometryFormulas.AddSub(Context().Size().Height() / 2.0, 0.0, dy2);
 		double y3 = GeometryFormulas.AddSub(Context().Size().Height() / 2.0, dy2, 0.0);
-		var result = new PathBuilder(Context());
-		result.AddPath(Context().Size().Width(), Context().Size().Height(), LineStyle2.None, false, true);
+		var result = new PathBuilder2(Context());
+		result.AddPath(Context().Size().Width(), Context().Size().Height(), PathFillMode.None, false, true);
 		result.MoveTo(0.0, y1);
 		result.LineTo(x2, y1);
 		result.LineTo(x2, dy1);

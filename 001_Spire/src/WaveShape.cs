@@ -1,10 +1,10 @@
 using System;
 internal class WaveShape : PresetGeometry
 {
-    public override PathBuilder BuildPath()
+    public override PathBuilder2 BuildPath()
     {
         double maxAdjust, adjust, scaledHalfHeight, inset, rightInset, rise, top, bottom, halfMax, offset, factorA, factorB, shift, ratio, scaled, textFactor, textLeft, textTop, textRight, textBottom;
-        PathBuilder path;
+        PathBuilder2 path;
         maxAdjust = GeometryFormulas.MulDiv(50000d, Context().Bounds().Width(), System.Math.Min(Context().Bounds().Height(), Context().Bounds().Width()));
         adjust = GeometryFormulas.Pin(0d, this.Adjustments().Value(Spire.Presentation.Collections.TextLineFormatCollection.Decode("", 6)), maxAdjust);
         scaledHalfHeight = GeometryFormulas.MulDiv(Context().Bounds().Height() / 2d, this.Adjustments().Value(Spire.Presentation.Collections.TextLineFormatCollection.Decode("", 6)), 100000d);
@@ -25,8 +25,8 @@ internal class WaveShape : PresetGeometry
         textTop = GeometryFormulas.MulDiv(Context().Bounds().Height(), textFactor, 24d);
         textRight = GeometryFormulas.AddSub(Context().Bounds().Width(), 0d, textLeft);
         textBottom = GeometryFormulas.AddSub(Context().Bounds().Height(), 0d, textTop);
-        path = new PathBuilder(Context());
-        path.Add(Context().Bounds().Width(), Context().Bounds().Height(), LineStyle2.Normal, false, true);
+        path = new PathBuilder2(Context());
+        path.Add(Context().Bounds().Width(), Context().Bounds().Height(), PathFillMode.Normal, false, true);
         path.MoveTo(0d, Context().Bounds().Height() / 2d);
         path.Add(inset, top);
         path.Add(rightInset, top);
@@ -39,9 +39,9 @@ internal class WaveShape : PresetGeometry
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override PresetKind Kind()
+    public override PresetShapeType Kind()
     {
-        return PresetKind.Hexagon;
+        return PresetShapeType.Hexagon;
     }
 
     protected override void InitAdjustments(GeometryFormulas.GuideBuilder A_0)

@@ -45,6 +45,17 @@ namespace Spire.Presentation
         internal static double ᜂ(double x, double y, double z) { return Cat2(x, y, z); }
         internal static double ᜀ(double x, double y, double z) { return Sat2(x, y, z); }
 
+        // The same operators under the names the PresetGeometry presets call (each read from its uses there).
+        internal static double enl(double x, double y, double z) { return Pin(x, y, z); }
+        internal static double enm(double x, double y, double z) { return MulDiv(x, y, z); }
+        internal static double enn(double x, double y, double z) { return AddSub(x, y, z); }
+        internal static double eno(double x, double y, double z) { return AddDiv(x, y, z); }
+        internal static double enp(double x, double y) { return ArcTan(x, y); }
+        internal static double enp(double x, double y, double z) { return IfElse(x, y, z); }
+        internal static double enq(double x, double angle) { return Cos(x, angle); }
+        internal static double enq(double x, double y, double z) { return Cat2(x, y, z); }
+        internal static double enr(double x, double angle) { return Sin(x, angle); }
+
         internal class GuideCollection
         {
             private readonly Dictionary<string, double> values = new Dictionary<string, double>();
@@ -59,6 +70,7 @@ namespace Spire.Presentation
             internal double GetValue(string name) { return ᜀ(name); }
             internal double Value(string name) { return ᜀ(name); }
             internal double Get(string name) { return ᜀ(name); }
+            internal double __n5feceb66ffc86f38d952786c(string name) { return ᜀ(name); }
         }
 
         internal class GuideBuilder : GuideCollection
