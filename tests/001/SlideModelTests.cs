@@ -2,6 +2,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using Spire.Presentation;
 using Spire.Presentation.Drawing;
+using System;
 using Xunit;
 
 namespace Enterprise.Tests.Part1
@@ -70,6 +71,22 @@ namespace Enterprise.Tests.Part1
 			Assert.Equal(100f, end.X, 3);
 			Assert.Equal(100f, end.Y, 3);
 			Assert.Equal(PathFillMode.None, path.Figures[0].Fill);
+		}
+	
+		// The document's properties (DocumentPropertyStore through its interface): a custom property is found by its
+		// name in any case, and a value of a kind a document property cannot hold is refused.
+		[Fact]
+		public void Custom_property_is_found_in_any_case_and_other_kinds_are_refused()
+		{
+			IDocumentProperty properties = new DocumentPropertyStore();
+			properties["Reviewed"] = true;
+			properties["reviewed"] = false;
+			properties["Pages"] = 12;
+
+			Assert.Equal(2, properties.Count);
+			Assert.Equal(false, properties["REVIEWED"]);
+			Assert.Throws<DocumentEditException>(() => properties["Size"] = new Size(1, 2));
+			Assert.Equal(2, properties.Count);
 		}
 	}
 }
