@@ -1,0 +1,48 @@
+using Xunit;
+
+namespace Enterprise.Tests.Part5
+{
+	// The formula-token reference rules that moving rows rests on (see README, 005): the first commit's
+	// RecordPatcher scan over a token stream and ValueCodec's shared-formula row resolution.
+	public class FormulaModelTests
+	{
+		// A length-prefixed token stream (16-bit count, then the tokens) holding one relative
+		// reference token (0x2C: row, then column with its row-relative bit 0x80 in the high byte).
+		private static byte[] Stream(byte token, ushort row, byte columnFlags)
+		{
+			return new byte[] { 5, 0, token, (byte)row, (byte)(row >> 8), 1, columnFlags };
+		}
+
+		private static CellRange4 Rows(int first, int last)
+		{
+			return new CellRange4 { FirstRow = first, LastRow = last, FirstColumn = 0, LastColumn = 255 };
+		}
+
+		[Fact]
+		public void A_relative_reference_moved_into_the_range_is_found()
+		{
+			Assert.True(RecordPatcher.CheckRecordBounds(Stream(0x2C, 3, 0x80), -1, -1, 2, 0, Rows(4, 6)));
+			Assert.False(RecordPatcher.CheckRecordBounds(Stream(0x2C, 3, 0x80), -1, -1, 5, 0, Rows(4, 6)));
+		}
+
+		[Fact]
+		public void A_reference_whose_row_is_not_relative_is_not_tested()
+		{
+			Assert.False(RecordPatcher.CheckRecordBounds(Stream(0x2C, 5, 0x00), -1, -1, 0, 0, Rows(4, 6)));
+		}
+
+		[Fact]
+		public void An_unknown_token_ends_the_scan_without_a_match()
+		{
+			Assert.False(RecordPatcher.CheckRecordBounds(Stream(0xFF, 3, 0x80), -1, -1, 2, 0, Rows(4, 6)));
+		}
+
+		[Fact]
+		public void A_shared_row_past_the_last_sheet_row_wraps_and_an_absolute_row_stays()
+		{
+			byte[] data = System.BitConverter.GetBytes(1048570);
+			Assert.Equal(4, ValueCodec.ResolveSharedRow(data, 0, 10, 0x80));
+			Assert.Equal(1048570, ValueCodec.ResolveSharedRow(data, 0, 10, 0x00));
+		}
+	}
+}
