@@ -12,24 +12,24 @@ internal class GeosCurvedLeftArrow : ShapeBase3
 
     }
 
-    public override ShapeKind GeometryType
+    public override PresetShapeType GeometryType
     {
         get
         {
             return
-                ShapeKind.CurvedLeftArrow;
+                PresetShapeType.CurvedLeftArrow;
         }
     }
 
     public override PathBuilder2 CreatePath()
     {
         //Geom Guides
-        var g1 = GeometryMath2.Pin(0, Adjustments.GetValue(adj1), 33333);
+        var g1 = GeometryMath2.Pin(0, Adjustments().GetValue(adj1), 33333);
         var g2 = GeometryMath2.PlusMinus(100000, 0, g1);
-        var g3 = GeometryMath2.Pin(0, Adjustments.GetValue(adj2), g2);
+        var g3 = GeometryMath2.Pin(0, Adjustments().GetValue(adj2), g2);
         var g4 = GeometryMath2.PlusMinus(Builder.Geom.Width / 2, 0, Builder.Geom.Width / 32);
         var g5 = GeometryMath2.MultiplyDivide(100000, g4, System.Math.Min(Builder.Geom.Height, Builder.Geom.Width));
-        var g6 = GeometryMath2.Pin(0, Adjustments.GetValue(adj3), g5);
+        var g6 = GeometryMath2.Pin(0, Adjustments().GetValue(adj3), g5);
         var g7 = GeometryMath2.MultiplyDivide(System.Math.Min(Builder.Geom.Height, Builder.Geom.Width), g6, 100000);
         var g8 = GeometryMath2.PlusMinus(Builder.Geom.Width, 0, g7);
         var g9 = GeometryMath2.MultiplyDivide(Builder.Geom.Height, g3, 200000);

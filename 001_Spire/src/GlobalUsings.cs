@@ -43,9 +43,11 @@ global using Point2D = DoublePoint;
 // DocumentNode is PresentationXmlElement2 under another name: its subclasses are older copies of that class's
 // subclasses (ChildListElement, NumericElement, TextAttributes, ...) with the same constructor and attribute steps.
 global using DocumentNode = PresentationXmlElement2;
-// sprᵪ is ShapeContext under the name the ShapeBase3 presets give it. PathFill is the path fill mode under another
-// name, and the presets outside the Spire.Presentation namespace name PathFillMode without importing it.
+// sprᵪ and GeomBuilder are ShapeContext under the names the ShapeBase3 presets give it. PathFill is the path fill
+// mode under another name, and the presets outside the Spire.Presentation namespace name PathFillMode without
+// importing it.
 global using sprᵪ = ShapeContext;
+global using GeomBuilder = ShapeContext;
 global using PathFill = Spire.Presentation.PathFillMode;
 global using PathFillMode = Spire.Presentation.PathFillMode;
 // The preset shapes that name a shape's adjust-value table without its class: GeometryMath2's nested tables.

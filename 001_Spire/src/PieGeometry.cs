@@ -12,12 +12,12 @@ internal class PieGeometry : ShapeBase3
 
     }
 
-    public override ShapeKind GeometryType
+    public override PresetShapeType GeometryType
     {
         get
         {
             return
-                ShapeKind.CurvedRightArrow;
+                PresetShapeType.CurvedRightArrow;
         }
     }
 
@@ -25,8 +25,8 @@ internal class PieGeometry : ShapeBase3
     {
         //Geom Guids
         var g1   = GeometryMath2.MultiplyDivide(50000, Builder.Geom.Height, System.Math.Min(Builder.Geom.Height, Builder.Geom.Width));
-        var g2   = GeometryMath2.Pin(0, Adjustments.GetValue(adj2), g1);
-        var g3   = GeometryMath2.Pin(0, Adjustments.GetValue(adj1), g2);
+        var g2   = GeometryMath2.Pin(0, Adjustments().GetValue(adj2), g1);
+        var g3   = GeometryMath2.Pin(0, Adjustments().GetValue(adj1), g2);
         var g4   = GeometryMath2.MultiplyDivide(System.Math.Min(Builder.Geom.Height, Builder.Geom.Width), g3, 100000);
         var g5   = GeometryMath2.MultiplyDivide(System.Math.Min(Builder.Geom.Height, Builder.Geom.Width), g2, 100000);
         var g6   = GeometryMath2.AddDivide(g4, g5, 4);
@@ -38,7 +38,7 @@ internal class PieGeometry : ShapeBase3
         var g12  = System.Math.Sqrt(g11);
         var g13  = GeometryMath2.MultiplyDivide(g12, Builder.Geom.Width, g8);
         var g14  = GeometryMath2.MultiplyDivide(100000, g13, System.Math.Min(Builder.Geom.Height, Builder.Geom.Width));
-        var g15  = GeometryMath2.Pin(0, Adjustments.GetValue(adj1), g14);
+        var g15  = GeometryMath2.Pin(0, Adjustments().GetValue(adj1), g14);
         var g16  = GeometryMath2.MultiplyDivide(System.Math.Min(Builder.Geom.Height, Builder.Geom.Width), g15, 100000);
         var g17  = GeometryMath2.PlusMinus(g7, g4, 0);
         var g18  = GeometryMath2.MultiplyDivide(Builder.Geom.Width, Builder.Geom.Width, 1);

@@ -10,7 +10,7 @@ using Spire.Presentation;
 
 internal abstract class ShapeBase3
 {
-    private static readonly string[] KindNames = { "Kind", "get_ShapeKind", "ShapeType", "PresetType", "GetMode", "GeometryKind" };
+    private static readonly string[] KindNames = { "Kind", "get_ShapeKind", "ShapeType", "PresetType", "GetMode", "GeometryKind", "get_GeometryType" };
 
     private static readonly string[] PathNames = { "BuildGeometry", "CreateGeometry", "CreatePath", "BuildPath", "BuildShape", "Build", "BuildChevronPath", "CreateShape", "BuildDiagram", "GetCustomGeometry", "__n5feceb66ffc86f38d952786c", "CreateTextFormat" };
 
@@ -49,6 +49,7 @@ internal abstract class ShapeBase3
     internal ShapeContext Owner() { return context; }
     internal ShapeContext GetContext() { return context; }
     internal ShapeContext eqb() { return context; }
+    internal ShapeContext Builder { get { return context; } }
     internal ShapeExtent Frame() { return context.ᜂ(); }
     internal GeometryMath2.GuideCollection ᜆ() { return guides; }
     internal GeometryMath2.GuideCollection Adjustments() { return guides; }
@@ -71,6 +72,7 @@ internal abstract class ShapeBase3
     public virtual PresetShapeType PresetType() { return default(PresetShapeType); }
     public virtual PresetShapeType GetMode() { return default(PresetShapeType); }
     public virtual PresetShapeType GeometryKind() { return default(PresetShapeType); }
+    public virtual PresetShapeType GeometryType { get { return default(PresetShapeType); } }
 
     // ---- the outline
     internal PathBuilder2 GetPath()

@@ -19,6 +19,12 @@ internal class ShapeContext
         this.state = state;
     }
 
+    // The frame itself, which some presets read as Geom (its Width and Height).
+    internal GraphicFrame Geom
+    {
+        get { return frame; }
+    }
+
     internal ShapeExtent ᜂ()
     {
         return new ShapeExtent(frame.Width, frame.Height);
