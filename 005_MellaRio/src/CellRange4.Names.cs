@@ -1,6 +1,6 @@
 // The callers of CellRange4 name its four bounds also by the names other versions of the struct
-// gave them (in declaration order: first row, last row, first column, last column): aedv..aedy and
-// adcy, adcz, adda, addb. Each is the same field under another name.
+// gave them (in declaration order: first row, last row, first column, last column: aedv..aedy),
+// and the first row and column as adcy and adda. Each is the same field under another name.
 internal partial struct CellRange4
 {
     internal CellRange4(int firstRow, int firstColumn, int lastRow, int lastColumn)
@@ -17,7 +17,5 @@ internal partial struct CellRange4
     internal int aedy { get => LastColumn; set => LastColumn = value; }
 
     internal int adcy { get => FirstRow; set => FirstRow = value; }
-    internal int adcz { get => LastRow; set => LastRow = value; }
     internal int adda { get => FirstColumn; set => FirstColumn = value; }
-    internal int addb { get => LastColumn; set => LastColumn = value; }
 }

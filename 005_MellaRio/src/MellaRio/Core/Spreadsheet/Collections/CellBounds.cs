@@ -8,7 +8,7 @@ namespace MellaRio.Core.Spreadsheet.Collections
 	/// <summary>
 	/// Rectangle given by integer bounds.
 	/// </summary>
-	internal struct CellBounds
+	internal partial struct CellBounds
 		: IComparable
 	{
 		public int Left;
