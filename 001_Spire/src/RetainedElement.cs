@@ -28,6 +28,17 @@ internal abstract class RetainedElement : XmlElementBase2
 
     public override void WriteContent(string prefix, XmlWriter writer, string localName)
     {
+        WriteRetained(prefix, writer, localName);
+    }
+
+    // The write steps below WriteContent end here (their owners call WriteXmlCore, WriteXmlContent, ... directly).
+    public override void WriteXmlCore(string prefix, XmlWriter writer, string localName)
+    {
+        WriteRetained(prefix, writer, localName);
+    }
+
+    private void WriteRetained(string prefix, XmlWriter writer, string localName)
+    {
         writer.WriteStartElement(prefix, localName, null);
         if (element != null)
         {
