@@ -61,6 +61,11 @@ internal abstract class PngStreamParser {
 		SkipBytes((long)size);
 	}
 
+	// BufferedStreamLoader skips the bytes of a chunk under the name Skip.
+	protected void Skip(long count) {
+		SkipBytes(count);
+	}
+
 	protected void SkipBytes(long count) {
 		while (count > 0L) {
 			long result = BaseStream.Seek(count, SeekOrigin.Current);

@@ -3,7 +3,8 @@ using Xunit;
 namespace Enterprise.Tests.Part5
 {
 	// The formula-token reference rules that moving rows rests on (see README, 005): the first commit's
-	// RecordPatcher scan over a token stream and ValueCodec's shared-formula row resolution.
+	// RecordPatcher scan over a token stream and ValueCodec's shared-formula row resolution; and the PNG
+	// chunk reader that takes embedded data out of a picture.
 	public class FormulaModelTests
 	{
 		// A length-prefixed token stream (16-bit count, then the tokens) holding one relative
@@ -43,6 +44,19 @@ namespace Enterprise.Tests.Part5
 			byte[] data = System.BitConverter.GetBytes(1048570);
 			Assert.Equal(4, ValueCodec.ResolveSharedRow(data, 0, 10, 0x80));
 			Assert.Equal(1048570, ValueCodec.ResolveSharedRow(data, 0, 10, 0x00));
+		}
+			[Fact]
+		public void The_data_of_an_msOG_chunk_is_read_out_of_a_png_stream_past_other_chunks()
+		{
+			// PNG signature; a 2-byte chunk of another type (skipped whole, with its CRC); an msOG chunk
+			// of 14 bytes whose first 11 are its header, the rest the data; its CRC.
+			byte[] png = {
+				137, 80, 78, 71, 13, 10, 26, 10,
+				0, 0, 0, 2, (byte)'a', (byte)'b', (byte)'c', (byte)'d', 9, 9, 0, 0, 0, 0,
+				0, 0, 0, 14, (byte)'m', (byte)'s', (byte)'O', (byte)'G', 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 1, 2, 3, 0, 0, 0, 0 };
+			BufferedStreamLoader loader = new BufferedStreamLoader();
+			loader.Parse(new System.IO.MemoryStream(png));
+			Assert.Equal(new byte[] { 1, 2, 3 }, loader.GetBuffer());
 		}
 	}
 }
