@@ -16,6 +16,11 @@ internal class BinaryStreamWriter
     Output = stream;
   }
 
+  // VersionRecord writes its stream through static WriteText/WriteInt32 under this class's name: the
+  // length-prefixed, 4-byte padded string and the 32-bit number of BinaryHelper2.
+  internal static void WriteText(Stream stream, string value) { BinaryHelper2.WriteString(stream, value); }
+  internal static void WriteInt32(Stream stream, int value) { BinaryHelper2.WriteInt32(stream, value); }
+
   internal Stream BaseStream
   {
     get
