@@ -715,3 +715,147 @@ internal class bxo : RetainedElement
     {
     }
 }
+
+internal class cpv : RetainedElement
+{
+    public cpv()
+    {
+    }
+
+    public cpv(XmlReader reader)
+        : base(reader)
+    {
+    }
+
+    public delegate cpv cpw();
+
+    public delegate void cpx(cpv item);
+}
+
+internal class ListPart : RetainedElement
+{
+    public ListPart()
+    {
+    }
+
+    public ListPart(XmlReader reader)
+        : base(reader)
+    {
+    }
+
+    public delegate void ListCallback(ListPart value);
+
+    public delegate ListPart ListFactory();
+}
+
+internal class ColorMapNode : RetainedElement
+{
+    public ColorMapNode()
+    {
+    }
+
+    public ColorMapNode(XmlReader reader)
+        : base(reader)
+    {
+    }
+
+    public delegate ColorMapNode ColorMapGetter();
+
+    public delegate void ColorMapSetter(ColorMapNode value);
+}
+
+internal class LayoutChildPart : RetainedElement
+{
+    public LayoutChildPart()
+    {
+    }
+
+    public LayoutChildPart(XmlReader reader)
+        : base(reader)
+    {
+    }
+
+    public delegate LayoutChildPart ChildPartFactory();
+
+    public delegate void ChildPartSetter(LayoutChildPart value);
+}
+
+internal class ColorMapping : RetainedElement
+{
+    public ColorMapping()
+    {
+    }
+
+    public ColorMapping(XmlReader reader)
+        : base(reader)
+    {
+    }
+
+    public delegate void ColorMappingChangedHandler(ColorMapping value);
+
+    public delegate ColorMapping ColorMappingFactory();
+}
+
+internal class NestedElement : RetainedElement
+{
+    public NestedElement()
+    {
+    }
+
+    public NestedElement(XmlReader reader)
+        : base(reader)
+    {
+    }
+}
+
+internal class GradientFillElement : RetainedElement
+{
+    public GradientFillElement()
+    {
+    }
+
+    public GradientFillElement(XmlReader reader)
+        : base(reader)
+    {
+    }
+}
+
+internal class sprℿ : RetainedElement
+{
+    public sprℿ()
+    {
+    }
+
+    public sprℿ(XmlReader reader)
+        : base(reader)
+    {
+    }
+}
+
+internal class bxg : RetainedElement
+{
+    public bxg()
+    {
+    }
+
+    public bxg(XmlReader reader)
+        : base(reader)
+    {
+    }
+}
+
+internal class ChildReader : RetainedElement
+{
+    public ChildReader()
+    {
+    }
+
+    public ChildReader(XmlReader reader)
+        : base(reader)
+    {
+    }
+
+    public delegate ChildReader ChildFactory();
+
+    public delegate void ChildSetter(ChildReader value);
+}
