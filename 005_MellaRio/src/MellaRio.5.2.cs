@@ -91,12 +91,3 @@ internal partial class AxisScaleOptions {
 
     public System.Nullable<bool> IsReversed = null;
 }
-[System.Serializable]
-internal partial class UnexpectedRecordException : System.ApplicationException {
-    public UnexpectedRecordException(string A_0, System.Exception A_1) : base(A_0, A_1) {
-    }
-
-    private const string DefaultMessage = "Unexpected record.";
-
-    private const string MessageFormat = "Unexpected record {0}.";
-}

@@ -9,10 +9,6 @@ internal partial class ValueConverter3
 {
   private static readonly string[] formatPatterns;
 
-  private ValueConverter3()
-  {
-  }
-
   public static string FormatDateInvariant(DateTime value)
   {
     return value.ToString(RecordTableEnumerator.b("", 14), CultureInfo.InvariantCulture);
@@ -260,12 +256,6 @@ internal partial class ValueConverter3
   public static string FormatDoubleSenary(double value)
   {
     return value.ToString(RecordTableEnumerator.b("", 15), CultureInfo.InvariantCulture);
-  }
-
-  public static string FormatFloat(float value)
-  {
-    double number = value;
-    return number.ToString(RecordTableEnumerator.b("", 8), CultureInfo.InvariantCulture);
   }
 
   public static string FormatFloatAlternate(float value)
