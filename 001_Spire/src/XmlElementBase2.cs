@@ -209,6 +209,12 @@ internal abstract class XmlElementBase2
         return reader.NamespaceURI.Length == 0 ? reader.LocalName : reader.Name;
     }
 
+    // The same step under the name other readers call it by (TabStop, TextBodyProperties, XmlPropertySerializer, ...).
+    protected string GetAttributeName(XmlReader reader)
+    {
+        return __nc2356069e9d1e79ca9243781(reader);
+    }
+
     protected virtual void ReadXml(XmlReader reader) { }
     protected virtual void ReadElement(XmlReader reader) { }
     protected virtual void ReadXmlContent(XmlReader reader) { }
