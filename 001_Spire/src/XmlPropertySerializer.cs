@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Xml;
 
-internal class XmlPropertySerializer : ElementReaderBase
+internal partial class XmlPropertySerializer : ElementReaderBase
 {
 	private static Dictionary<string, int> childIndex;
 
