@@ -1,10 +1,6 @@
 internal partial class Md5Hasher
 {
 
-	private Md5Hasher()
-	{
-	}
-
 	public static Md5Context GetOrCreateContext(Md5Status status)
 	{
 		Md5Context result = null;

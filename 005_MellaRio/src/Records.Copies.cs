@@ -17,6 +17,14 @@ internal partial class ValueConverter3
 
 }
 
+// from Md5Hasher.2.cs: its parameterless constructor (built from Md5Hasher.cs)
+internal partial class Md5Hasher
+{
+	private Md5Hasher()
+	{
+	}
+}
+
 // from MellaRio.5.2.cs (built from UnexpectedRecordException.2.cs)
 [System.Serializable]
 internal partial class UnexpectedRecordException : System.ApplicationException {
