@@ -2,11 +2,6 @@ using System;
 
 internal partial class NamedPacket : PacketBase
 {
-    internal NamedPacket()
-    {
-        SetRecordType((short)0x800);
-    }
-
     internal void WriteName(CellRange value, string name)
     {
         byte[] bytes = System.Text.Encoding.Unicode.GetBytes(name);

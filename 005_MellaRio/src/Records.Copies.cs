@@ -25,6 +25,15 @@ internal partial class Md5Hasher
 	}
 }
 
+// from NamedPacket.2.cs: its constructor (built from NamedPacket.cs)
+internal partial class NamedPacket : PacketBase
+{
+    internal NamedPacket()
+    {
+        SetRecordType((short)0x800);
+    }
+}
+
 // from MellaRio.5.2.cs (built from UnexpectedRecordException.2.cs)
 [System.Serializable]
 internal partial class UnexpectedRecordException : System.ApplicationException {
