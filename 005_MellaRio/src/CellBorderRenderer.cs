@@ -1007,7 +1007,7 @@ internal struct CellBorderRenderer
 
     internal static void DrawShapeAlpha(RenderContext2 A_0, ShapeStyle5 A_1)
     {
-        new ShapeElement(A_0, A_1.GetLeft(), A_1.GetTop(), A_1).Render();
+        new TextBoxPainter(A_0, A_1.GetLeft(), A_1.GetTop(), A_1).Render();
     }
 
     internal static void DrawShapeBravo(RenderContext2 A_0, ShapeStyle5 A_1)

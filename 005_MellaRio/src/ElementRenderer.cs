@@ -1295,7 +1295,7 @@ internal class ElementRenderer
     private static void ApplyTextFormat(DrawingShape shape, ShapeStyle style)
     {
         ParameterAccessor source = shape.CreateCursor();
-        ShapeStyle3 format = new ShapeStyle3();
+        ShapeStyleValues format = new ShapeStyleValues();
         format.Style = MapWrapStyle(source.GetMode());
         format.LineColor = source.GetHighlightColor();
         format.FillColor = source.GetShadowColor();

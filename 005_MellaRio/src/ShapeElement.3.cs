@@ -2,9 +2,9 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-internal class ShapeElement : ShapeBase
+internal class ShapeElement3 : ShapeBase
 {
-    internal ShapeElement(RenderContext context, float x, float y, ShapeStyle2 style)
+    internal ShapeElement3(RenderContext context, float x, float y, ShapeStyle2 style)
         : base(context, x, y, style)
     {
     }

@@ -2,8 +2,8 @@
 /// Text box: paints its fill and border, then lays out the rotated and aligned label inside the
 /// border.
 /// </summary>
-class ShapeElement : ShapePainter2 {
-    internal ShapeElement(RenderContext2 context, float originX, float originY, ShapeStyle5 style) : base(context, originX, originY, style) {
+class TextBoxPainter : ShapePainter2 {
+    internal TextBoxPainter(RenderContext2 context, float originX, float originY, ShapeStyle5 style) : base(context, originX, originY, style) {
     }
     private void DrawBackground(RenderContext2 context, ShapeStyle5 style) {
         System.Drawing.RectangleF bounds = ShapeData.arnm();

@@ -1,3 +1,7 @@
+// ShapeElement is ShapePainter2 under an older name: its painters build over the same steps and
+// fields (ShapeElement.2.cs is that older copy), and ShapeStyle3 is the shape they draw, ShapeStyle5.
+global using ShapeElement = ShapePainter2;
+global using ShapeStyle3 = ShapeStyle5;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
@@ -29,6 +33,49 @@ internal partial class ShapePainter2
 		get { return Shape; }
 	}
 
+	// The fields under the names the ShapeElement painters use.
+	protected ShapeStyle5 element
+	{
+		get { return Shape; }
+		set { Shape = value; }
+	}
+
+	protected RenderContext2 graphics
+	{
+		get { return Graphics; }
+		set { Graphics = value; }
+	}
+
+	protected float positionX
+	{
+		get { return OffsetX; }
+		set { OffsetX = value; }
+	}
+
+	protected float positionY
+	{
+		get { return OffsetY; }
+		set { OffsetY = value; }
+	}
+
+	protected float originX
+	{
+		get { return OriginX; }
+		set { OriginX = value; }
+	}
+
+	protected float originY
+	{
+		get { return OriginY; }
+		set { OriginY = value; }
+	}
+
+	protected float rotationOffset
+	{
+		get { return ExtraRotation; }
+		set { ExtraRotation = value; }
+	}
+
 	// Render -> __n5feceb66ffc86f38d952786c() -> Draw -> DrawShape -> DrawSelf (the default drawing).
 	internal virtual void Render()
 	{
@@ -50,7 +97,7 @@ internal partial class ShapePainter2
 		DrawSelf();
 	}
 
-	// DrawContent -> LayoutContent -> DrawDecoration (the shape's text).
+	// DrawContent -> LayoutContent -> PaintContent -> DrawDecoration (the shape's text).
 	internal virtual void DrawContent()
 	{
 		LayoutContent();
@@ -58,11 +105,16 @@ internal partial class ShapePainter2
 
 	internal virtual void LayoutContent()
 	{
+		PaintContent();
+	}
+
+	internal virtual void PaintContent()
+	{
 		DrawDecoration();
 	}
 
 	// CreatePath -> __n5feceb66ffc86f38d952786c(RectangleF) -> GetPath -> BuildPath -> CreateShapePath
-	// -> BuildShapePath -> CreateOutlinePath (an empty path).
+	// -> BuildShapePath -> GetShapePath -> CreateOutline -> CreateOutlinePath (an empty path).
 	internal virtual GraphicsPath __n5feceb66ffc86f38d952786c(RectangleF bounds)
 	{
 		return GetPath(bounds);
@@ -84,6 +136,16 @@ internal partial class ShapePainter2
 	}
 
 	internal virtual GraphicsPath BuildShapePath(RectangleF bounds)
+	{
+		return GetShapePath(bounds);
+	}
+
+	internal virtual GraphicsPath GetShapePath(RectangleF bounds)
+	{
+		return CreateOutline(bounds);
+	}
+
+	internal virtual GraphicsPath CreateOutline(RectangleF bounds)
 	{
 		return CreateOutlinePath(bounds);
 	}

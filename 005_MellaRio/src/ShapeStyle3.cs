@@ -2,7 +2,7 @@
 /// Plain holder for one shape's style values. The paired methods read and write a single field
 /// each, with no checks or conversions.
 /// </summary>
-internal class ShapeStyle3
+internal class ShapeStyleValues
 {
     private FillStyle2 style;
     private System.Drawing.Color fillColor;

@@ -145,6 +145,7 @@ internal partial class ShapeStyle5
 	internal ShapeAdjustments5 Adjustments { get { return armr; } set { armr = value; } }
 	internal ShapeAdjustments5 AdjustValues { get { return armr; } }
 	internal ShapeAdjustments5 Geometry { get { return armr; } }
+	internal ShapeAdjustments5 arlw { get { return armr; } }
 
 	// The direction or variant under the painters' names.
 	internal int Direction { get { return arme; } set { arme = value; } }
@@ -153,6 +154,7 @@ internal partial class ShapeStyle5
 	internal int Variant { get { return arme; } }
 	internal int Corner { get { return arme; } }
 	internal int Orientation { get { return arme; } }
+	internal int arlj { get { return arme; } }
 
 	// The group under the painters' names.
 	internal ShapeGroup5 Group { get { return armg; } set { armg = value; } }
@@ -265,6 +267,8 @@ internal class ShapeAdjustments5
 	internal ArrayList Adjustments { get { return mmn; } }
 
 	internal ArrayList Items { get { return mmn; } }
+
+	internal ArrayList mls { get { return mmn; } }
 }
 
 /// <summary>The group (or text frame) that holds a shape: its anchor mode, 0 for a free anchor.</summary>
