@@ -13,6 +13,7 @@ internal class FillInfo
 
 	/// <summary>True when the shape has no fill.</summary>
 	internal bool aeha() { return isNone; }
+	internal bool xzt() { return isNone; }
 	internal bool IsNone() { return isNone; }
 	internal bool IsEmpty() { return isNone; }
 	internal bool IsNoFill() { return isNone; }
@@ -41,4 +42,8 @@ internal class FillInfo
 	/// <summary>The solid colour.</summary>
 	internal Color aehc() { return color; }
 	internal void SetColor(Color value) { color = value; }
+	internal Color xzv() { return color; }
+	internal void xzu(Color value) { color = value; }
+	internal Color FillColor { get { return color; } set { color = value; } }
+	internal bool HasStyle { get { return isGradient; } }
 }

@@ -13,6 +13,8 @@ internal partial class LineStyle4
 
 	// The weight in points.
 	internal float akyf() { return weight; }
+	internal float ayfh() { return weight; }
+	internal float Thickness { get { return weight; } }
 	internal float GetWeight() { return weight; }
 	internal float Weight() { return weight; }
 	internal float GetWidth() { return weight; }
@@ -21,6 +23,7 @@ internal partial class LineStyle4
 
 	// True when no line is drawn.
 	internal bool akxz() { return !Active; }
+	internal bool ayfa() { return !Active; }
 	internal bool IsNone() { return !Active; }
 	internal bool IsNoLine() { return !Active; }
 	internal bool IsHidden() { return !Active; }
@@ -28,6 +31,7 @@ internal partial class LineStyle4
 
 	/// <summary>The line colour.</summary>
 	internal Color akya() { return ForeColor; }
+	internal Color ayfd() { return ForeColor; }
 
 	/// <summary>The dash of the line.</summary>
 	internal DataKind akyd() { return Alignment; }

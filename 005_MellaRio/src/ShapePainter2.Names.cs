@@ -76,7 +76,45 @@ internal partial class ShapePainter2
 		set { ExtraRotation = value; }
 	}
 
-	// Render -> __n5feceb66ffc86f38d952786c() -> Draw -> DrawShape -> DrawSelf (the default drawing).
+	// The fields under the names the ShapeRenderer3 painters use.
+	protected RenderContext2 Canvas
+	{
+		get { return Graphics; }
+		set { Graphics = value; }
+	}
+
+	protected float Left
+	{
+		get { return OffsetX; }
+		set { OffsetX = value; }
+	}
+
+	protected float Top
+	{
+		get { return OffsetY; }
+		set { OffsetY = value; }
+	}
+
+	protected float OriginLeft
+	{
+		get { return OriginX; }
+		set { OriginX = value; }
+	}
+
+	protected float OriginTop
+	{
+		get { return OriginY; }
+		set { OriginY = value; }
+	}
+
+	protected float Angle
+	{
+		get { return ExtraRotation; }
+		set { ExtraRotation = value; }
+	}
+
+	// Render -> __n5feceb66ffc86f38d952786c() -> Draw -> DrawShape -> RenderShape -> abhi -> DrawSelf
+	// (the default drawing).
 	internal virtual void Render()
 	{
 		__n5feceb66ffc86f38d952786c();
@@ -94,10 +132,20 @@ internal partial class ShapePainter2
 
 	internal virtual void DrawShape()
 	{
+		RenderShape();
+	}
+
+	internal virtual void RenderShape()
+	{
+		abhi();
+	}
+
+	internal virtual void abhi()
+	{
 		DrawSelf();
 	}
 
-	// DrawContent -> LayoutContent -> PaintContent -> DrawDecoration (the shape's text).
+	// DrawContent -> LayoutContent -> PaintContent -> RenderContent -> DrawDecoration (the shape's text).
 	internal virtual void DrawContent()
 	{
 		LayoutContent();
@@ -110,11 +158,17 @@ internal partial class ShapePainter2
 
 	internal virtual void PaintContent()
 	{
+		RenderContent();
+	}
+
+	internal virtual void RenderContent()
+	{
 		DrawDecoration();
 	}
 
 	// CreatePath -> __n5feceb66ffc86f38d952786c(RectangleF) -> GetPath -> BuildPath -> CreateShapePath
-	// -> BuildShapePath -> GetShapePath -> CreateOutline -> CreateOutlinePath (an empty path).
+	// -> BuildShapePath -> GetShapePath -> CreateOutline -> getPath -> CreatePolygon -> CreateOutlinePath
+	// (an empty path).
 	internal virtual GraphicsPath __n5feceb66ffc86f38d952786c(RectangleF bounds)
 	{
 		return GetPath(bounds);
@@ -146,6 +200,16 @@ internal partial class ShapePainter2
 	}
 
 	internal virtual GraphicsPath CreateOutline(RectangleF bounds)
+	{
+		return getPath(bounds);
+	}
+
+	internal virtual GraphicsPath getPath(RectangleF bounds)
+	{
+		return CreatePolygon(bounds);
+	}
+
+	internal virtual GraphicsPath CreatePolygon(RectangleF bounds)
 	{
 		return CreateOutlinePath(bounds);
 	}

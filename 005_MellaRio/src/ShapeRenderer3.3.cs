@@ -1,6 +1,6 @@
-internal class ShapeRenderer3 : ShapeElement
+internal class TextFramePainter : ShapeElement
 {
-    internal ShapeRenderer3(RenderContext context, float originX, float originY, ShapeStyle3 style)
+    internal TextFramePainter(RenderContext context, float originX, float originY, ShapeStyle3 style)
         : base(context, originX, originY, style)
     {
     }

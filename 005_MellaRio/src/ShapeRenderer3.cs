@@ -5,10 +5,10 @@ using System.Drawing.Drawing2D;
 /// Fills and strokes a freeform shape. Each stored group becomes one GraphicsPath scaled into the
 /// element bounds.
 /// </summary>
-internal class ShapeRenderer3 : ShapeBase2
+internal class FreeformShapeRenderer : ShapeBase2
 {
 	
-	internal ShapeRenderer3(IGraphicsCanvas canvas, float x, float y, DiagramElement element):base(canvas, x, y, element)
+	internal FreeformShapeRenderer(IGraphicsCanvas canvas, float x, float y, DiagramElement element):base(canvas, x, y, element)
 	{
 		
 	}

@@ -987,7 +987,7 @@ internal struct ShapeRenderer5
 
 	internal static void PaintItem1(RenderContext context, ShapeStyle3 style)
 	{
-		ShapeRenderer3 painter = new ShapeRenderer3(context, style.armn(), style.armo(), style);
+		TextFramePainter painter = new TextFramePainter(context, style.armn(), style.armo(), style);
 		painter.Render();
 	}
 

@@ -269,6 +269,11 @@ internal class ShapeAdjustments5
 	internal ArrayList Items { get { return mmn; } }
 
 	internal ArrayList mls { get { return mmn; } }
+
+	/// <summary>The adjustments as the 97-2003 drawing stores them: ShapeAdjustment items (id and value).</summary>
+	internal ArrayList agtn = new ArrayList();
+
+	internal ArrayList ShapeAdjustments { get { return agtn; } }
 }
 
 /// <summary>The group (or text frame) that holds a shape: its anchor mode, 0 for a free anchor.</summary>
@@ -311,6 +316,10 @@ internal class ShapeMargins5
 
 	internal double GetLeft() { return Left; }
 	internal double GetTop() { return Top; }
+	internal double aenp() { return Left; }
+	internal double aenr() { return Top; }
+	internal double aenq() { return Right; }
+	internal double aens() { return Bottom; }
 	internal double GetRight() { return Right; }
 	internal double GetBottom() { return Bottom; }
 }

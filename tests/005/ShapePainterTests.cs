@@ -9,6 +9,8 @@ namespace Enterprise.Tests.Part5
 	// A preset painter draws its shape through ShapePainter2.Render: the fill goes into the path the
 	// painter builds (TriangleShape overrides the path under its numbered name), and a shape with no
 	// fill leaves the page as it was.
+	// libgdiplus draws on one thread at a time: the drawing tests share one collection.
+	[Collection("Part5 drawing")]
 	public class ShapePainterTests
 	{
 		private static Bitmap Paint(bool noFill)
