@@ -229,42 +229,6 @@ internal class RightTriangleShape2 : ShapeBase
   }
 }
 
-internal class FrameShape : ShapeBase
-{
-  internal FrameShape(RenderContext context, float left, float top, ShapeStyle style) : base(context, left, top, style)
-  {
-  }
-
-  internal override void Draw()
-  {
-    float x = originX;
-    float y = originY;
-    RectangleF hostBounds = ShapeHost.GetBounds();
-    float width = hostBounds.Width;
-    RectangleF hostBounds2 = ShapeHost.GetBounds();
-    float height = hostBounds2.Height;
-    RectangleF rectangleF = new RectangleF(x, y, width, height);
-    GraphicsPath path = new GraphicsPath();
-    path.AddRectangle(rectangleF);
-    Brush objectBrush = BrushFactory.CreateBrush(ShapeHost.GetFill(), path);
-    SmoothingMode smoothingMode = Canvas.GetSmoothingMode();
-    Canvas.SetSmoothingMode(SmoothingMode.AntiAlias);
-    Pen pen = BrushFactory.CreatePen(ShapeHost.GetLine());
-    if (!ShapeHost.GetFill().IsNone())
-      Canvas.FillRectangle(objectBrush, rectangleF);
-    // The dividers belong to the outline and are skipped along with it when the line is none.
-    if (!ShapeHost.GetLine().IsNone())
-    {
-      Canvas.DrawRectangle(pen, x, y, width, height);
-      // The divider lines sit one eighth of the width in from the left and one eighth of the
-      // height down from the top; in a 160 by 80 frame they fall at x + 20 and y + 10.
-      Canvas.DrawLine(pen, x + width / 8f, y, x + width / 8f, y + height);
-      Canvas.DrawLine(pen, x, y + height / 8f, x + width, y + height / 8f);
-    }
-    base.LayoutContent();
-    Canvas.SetSmoothingMode(smoothingMode);
-  }
-}
 
 internal class ActionButtonShape : ShapeBase
 {
