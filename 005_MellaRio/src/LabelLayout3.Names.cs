@@ -39,10 +39,9 @@ internal partial struct LabelLayout3
 		return new SolidBrush(Color.FromArgb(color.A, (int)red, (int)green, (int)blue));
 	}
 
-	/// <summary>The space kept between a shape's edge and its text: a quarter of the font size.</summary>
 	internal static float GetFontSpacing(Font font)
 	{
-		return font.Size / 4f;
+		return LineSpacing(font);
 	}
 
 	internal static void DrawTextInRect(RenderContext2 context, ShapeStyle5 shape, RectangleF bounds, string text, FillStyle3 direction, Font font, Color color, ShapeKind2 horizontalAlignment, ShapeKind2 verticalAlignment)

@@ -27,6 +27,7 @@ internal partial class LineStyle4
 	internal bool IsNone() { return !Active; }
 	internal bool IsNoLine() { return !Active; }
 	internal bool IsHidden() { return !Active; }
+	internal bool IsInvisible() { return !Active; }
 	internal bool IsEmpty() { return !Active; }
 
 	/// <summary>The line colour.</summary>

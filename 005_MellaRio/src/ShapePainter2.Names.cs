@@ -76,7 +76,13 @@ internal partial class ShapePainter2
 		set { ExtraRotation = value; }
 	}
 
-	// The fields under the names the ShapeRenderer3 painters use.
+	// The fields under the names the ShapeRenderer3 painters use; ShapeAdjustments are the shape's
+	// adjustments as the 97-2003 drawing stores them.
+	protected System.Collections.ArrayList ShapeAdjustments
+	{
+		get { return Shape.ShapeProperties.ShapeAdjustments; }
+	}
+
 	protected RenderContext2 Canvas
 	{
 		get { return Graphics; }

@@ -47,6 +47,10 @@ internal partial class ShapeStyle5
 	internal ArrayList auud() { return GetTextRuns(); }
 	internal ShapeAdjustments5 ausx { get { return legacyAdjustments; } }
 	internal ShapeAdjustments5 ShapeProperties { get { return legacyAdjustments; } }
+	internal ShapeAdjustments5 Data { get { return legacyAdjustments; } }
+	internal int ShapeKind { get { return arme; } }
+	internal FillInfo GetFillStyle() { return fill; }
+	internal LineStyle4 GetLineStyle() { return line; }
 }
 
 /// <summary>One adjustment of a 97-2003 drawing shape: the property id (327 for the first, 328 for

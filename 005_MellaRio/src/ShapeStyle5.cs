@@ -108,6 +108,7 @@ internal partial class ShapeStyle5
 
 	/// <summary>The shorter side, the length the preset adjustments scale by.</summary>
 	internal float GetScale() { return System.Math.Min(bounds.Width, bounds.Height); }
+	internal float GetShortSide() { return System.Math.Min(bounds.Width, bounds.Height); }
 
 	// The outer bounds (the box before flips and rotation; the same as the bounds unless set).
 	internal RectangleF arok() { return outerBounds.IsEmpty ? bounds : outerBounds; }
