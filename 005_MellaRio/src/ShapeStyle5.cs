@@ -108,6 +108,7 @@ internal partial class ShapeStyle5
 
 	/// <summary>The shorter side, the length the preset adjustments scale by.</summary>
 	internal float GetScale() { return System.Math.Min(bounds.Width, bounds.Height); }
+	internal float GetShortSide() { return System.Math.Min(bounds.Width, bounds.Height); }
 
 	// The outer bounds (the box before flips and rotation; the same as the bounds unless set).
 	internal RectangleF arok() { return outerBounds.IsEmpty ? bounds : outerBounds; }
@@ -145,6 +146,7 @@ internal partial class ShapeStyle5
 	internal ShapeAdjustments5 Adjustments { get { return armr; } set { armr = value; } }
 	internal ShapeAdjustments5 AdjustValues { get { return armr; } }
 	internal ShapeAdjustments5 Geometry { get { return armr; } }
+	internal ShapeAdjustments5 arlw { get { return armr; } }
 
 	// The direction or variant under the painters' names.
 	internal int Direction { get { return arme; } set { arme = value; } }
@@ -153,6 +155,7 @@ internal partial class ShapeStyle5
 	internal int Variant { get { return arme; } }
 	internal int Corner { get { return arme; } }
 	internal int Orientation { get { return arme; } }
+	internal int arlj { get { return arme; } }
 
 	// The group under the painters' names.
 	internal ShapeGroup5 Group { get { return armg; } set { armg = value; } }
@@ -265,6 +268,13 @@ internal class ShapeAdjustments5
 	internal ArrayList Adjustments { get { return mmn; } }
 
 	internal ArrayList Items { get { return mmn; } }
+
+	internal ArrayList mls { get { return mmn; } }
+
+	/// <summary>The adjustments as the 97-2003 drawing stores them: ShapeAdjustment items (id and value).</summary>
+	internal ArrayList agtn = new ArrayList();
+
+	internal ArrayList ShapeAdjustments { get { return agtn; } }
 }
 
 /// <summary>The group (or text frame) that holds a shape: its anchor mode, 0 for a free anchor.</summary>
@@ -307,6 +317,10 @@ internal class ShapeMargins5
 
 	internal double GetLeft() { return Left; }
 	internal double GetTop() { return Top; }
+	internal double aenp() { return Left; }
+	internal double aenr() { return Top; }
+	internal double aenq() { return Right; }
+	internal double aens() { return Bottom; }
 	internal double GetRight() { return Right; }
 	internal double GetBottom() { return Bottom; }
 }
