@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Enterprise.Tests.Part5
 {
-	// RenderContext is named in 001 too: the 005 one is taken through its reference alias.
+	// RenderContext and TriangleShape are named in 001 too: the 005 ones are taken through its reference alias.
 	// A preset painter draws its shape through ShapePainter2.Render: the fill goes into the path the
 	// painter builds (TriangleShape overrides the path under its numbered name), and a shape with no
 	// fill leaves the page as it was.
@@ -23,7 +23,7 @@ namespace Enterprise.Tests.Part5
 				shape.SetBounds(new RectangleF(0, 0, 100, 100));
 				shape.GetFill().SetColor(Color.Red);
 				shape.GetFill().SetNone(noFill);
-				new TriangleShape(new Part5::RenderContext(g), 0, 0, shape).Render();
+				new Part5::TriangleShape(new Part5::RenderContext(g), 0, 0, shape).Render();
 			}
 			return bitmap;
 		}
