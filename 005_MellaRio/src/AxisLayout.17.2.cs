@@ -11,12 +11,6 @@ using Spire.Additions.Ss.Chart;
 
 internal partial struct AxisLayout
 {
-	public static int DepthLimit;
-
-	public static int ColumnWidth;
-
-	public static int IndentWidth;
-
 	static AxisLayout()
 	{
 		DepthLimit = 10;

@@ -1,8 +1,6 @@
 using System.Collections;
 internal partial struct AxisLayout
 {
-    public static int LabelPadding = 10;
-    public static int DockSpacing = 8;
     public static int AxisSpacing = 14;
     /// <summary>
     /// Each guarded value is copied only when the source flag just copied is false.

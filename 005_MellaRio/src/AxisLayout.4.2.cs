@@ -3,9 +3,6 @@ using System.Drawing;
 
 internal partial struct AxisLayout
 {
-    public static int DepthLimit;
-    public static int ColumnWidth;
-
     private static Color QuantizeColor(Color color)
     {
         sprᤨ red = new sprᤨ("", color.R);

@@ -1,9 +1,5 @@
 internal partial struct AxisLayout
 {
-    public static int LabelPadding;
-
-    public static int DockSpacing;
-
     private static System.Drawing.Color QuantizeColor(System.Drawing.Color color)
     {
         ChannelBucket red = new ChannelBucket(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 2), color.R),

@@ -2,8 +2,6 @@ using System.Drawing;
 
 internal partial struct AxisLayout
 {
-	public static int ColumnWidth;
-
 	/// <summary>
 	/// Docks an element along one edge, shrinking bounds or growing the context offsets by its size
 	/// plus spacing. tte 0 takes no space, and tte 3 hands off to ArrangeSlots.

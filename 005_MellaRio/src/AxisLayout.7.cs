@@ -2,8 +2,6 @@ using System.Drawing;
 
 internal partial struct AxisLayout
 {
-	public static int DockSpacing = 0;
-
 	private static void ArrangeDockedChild(Worksheet3 sheet, RenderContext context, AxisScale scale, Size size, int spacing, ref Rectangle bounds, bool horizontal, bool redraw)
 	{
 		if(horizontal)

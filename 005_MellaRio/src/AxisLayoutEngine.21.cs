@@ -4,9 +4,6 @@ using System.Collections;
 internal partial class AxisLayoutEngine
 {
     public static int DefaultCount = 10;
-    public static int CompletedCount = 8;
-    public static int FailedCount = 5;
-    public static int SkippedCount = 16;
 
     /// <summary>
     /// Nothing is copied when target.ᜉ() is true. Each paired value is copied only when its flag on

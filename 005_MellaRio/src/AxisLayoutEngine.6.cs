@@ -5,7 +5,6 @@ using System.Drawing;
 internal partial class AxisLayoutEngine
 {
     public static int LabelGap;
-    public static int CompletedCount;
 
     internal static void ArrangeAllSides(SeriesSource source)
     {

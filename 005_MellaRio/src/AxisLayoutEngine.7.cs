@@ -2,7 +2,6 @@ using System.Collections;
 using System.Drawing;
 
 internal partial class AxisLayoutEngine {
-    public static int CompletedCount;
 
     /// <summary>
     /// Sets owner.ich from the owner's axis kind and the crossing settings of the other axis. In

@@ -3,9 +3,6 @@ using System.Drawing;
 
 internal partial class AxisScaleCalculator
 {
-    public static int ClearanceMargin;
-    public static int ExtraSpacing;
-
     internal static void ArrangeAll(ChartSeries series)
     {
 

@@ -1,5 +1,4 @@
 internal partial class AxisScaleCalculator {
-        public static int ExtraSpacing;
         private static void ResolveLayoutStatus(LayoutNode target, LayoutNode source, ItemList items, ChartSeries series) {
             int count = default(int), minimum = default(int);
             double value = default(double), limit = default(double);

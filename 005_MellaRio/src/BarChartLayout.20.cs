@@ -361,26 +361,6 @@ internal partial struct BarChartLayout
 	}
 
 	/// <summary>
-	/// When reverse is true, the list order is flipped, so the last list item becomes element 0.
-	/// </summary>
-	internal static PointF[] ToPointArray(ArrayList points, bool reverse)
-	{
-		PointF[] array = new PointF[points.Count];
-		for (int index = 0; index < points.Count; index++)
-		{
-			if (reverse)
-			{
-				array[points.Count - 1 - index] = (PointF)points[index];
-			}
-			else
-			{
-				array[index] = (PointF)points[index];
-			}
-		}
-		return array;
-	}
-
-	/// <summary>
 	/// Draws the part of the outline from startKey to endKey and wraps past 360. For example, start
 	/// 350 and end 10 becomes 350 to 370, which is 21 points read at keys modulo 360.
 	/// </summary>

@@ -2,11 +2,6 @@ using System.Collections;
 
 internal partial class ChartLayoutHelper
 {
-public static int FirstValue;
-public static int LayoutSpacing;
-public static int ThirdValue;
-public static int FourthValue;
-
 static ChartLayoutHelper()
 {
   FirstValue = 10;

@@ -3,9 +3,6 @@ using System.Drawing;
 
 internal partial class ChartLayoutHelper
 {
-	public static int FirstValue;
-	public static int LayoutSpacing;
-
 	internal static void LayoutChildren(ChartModel2 model)
 	{
 		ResizeByRatio(model.__n4a44dc15364204a80fe80e90());

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Drawing;
 
 partial class ChartLayoutHelper {
-  public static int LayoutSpacing;
 
   static void ApplyDockLayout(ValueRange axis, ValueRange crossAxis, SeriesCollection series, ChartModel2 model) {
     TokenKind kind = series.GetSeries(0).GetKind();

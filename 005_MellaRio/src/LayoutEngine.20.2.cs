@@ -2,10 +2,6 @@ using System.Collections;
 
 internal partial struct LayoutEngine
 {
-    public static int EdgeMargin;
-    public static int ExtraGap;
-    public static int ResetState;
-
     static LayoutEngine()
     {
         EdgeMargin = 10;

@@ -5,9 +5,6 @@ using MellaRio.Core.Spreadsheet.Collections;
 
 internal partial struct LayoutEngine
 {
-    public static int EdgeMargin;
-    public static int ExtraGap;
-
     private static Color BalanceColor(Color A_0)
     {
         int cipherKey = 18;

@@ -4,12 +4,6 @@ using System.Drawing;
 internal partial struct LayoutEngine
 {
     /// <summary>
-    /// A static value shared by every caller. It is added on top of the gap only for vertically
-    /// aligned series.
-    /// </summary>
-    public static int ExtraGap;
-
-    /// <summary>
     /// When true, room is taken by adjusting the context's offset fields instead of shrinking the
     /// bounds passed in.
     /// </summary>
