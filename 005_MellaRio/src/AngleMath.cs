@@ -1,11 +1,11 @@
 /// <summary>
-/// Angle helpers of the painters: an angle in degrees as radians, under the names they call it by.
+/// Angle helpers of the painters: an angle in degrees as radians (AngleConversion's), under the names they call it by.
 /// </summary>
 internal partial struct AngleMath
 {
 	internal static double agsk(double degrees)
 	{
-		return degrees * System.Math.PI / 180.0;
+		return AngleConversion.DegreesToRadians(degrees);
 	}
 
 	internal static double ToRadians(double degrees)
