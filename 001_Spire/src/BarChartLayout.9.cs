@@ -7,7 +7,7 @@ internal partial struct BarChartLayout
 {
 	private static void DrawWedgeSegments(RenderContext3 context, DataPoint2 dataPoint, ChartModel2 model, float top, float height, float width, float position, float offset, float secondScale, float firstScale)
 	{
-		FillSource fill = dataPoint.ajud();
+		ChartFill fill = dataPoint.ajud();
 		PointF[] corners = new PointF[8];
 		float center = model.cxr().axsp();
 		float current = position;
@@ -106,7 +106,7 @@ internal partial struct BarChartLayout
 
 	private static void DrawSliceShading(RenderContext3 context, DataPoint2 dataPoint, ChartModel2 model, float top, float height, float width, float position, float offset, float secondScale, float firstScale)
 	{
-		FillSource fill = dataPoint.ajud();
+		ChartFill fill = dataPoint.ajud();
 		float center = model.cxr().axsp();
 		Hashtable firstEdge = new Hashtable();
 		Hashtable secondEdge = new Hashtable();

@@ -31,4 +31,9 @@ internal class BarStyle
 
     // Places the text box at the frame's box.
     internal void artf() => arsl = arsm;
+
+    // The same boxes and step under the names the label layouts use (they set a box's X or Y in place).
+    internal ref Rectangle Bounds => ref arsm;
+    internal ref Rectangle TextBounds => ref arsl;
+    internal void UpdateBounds() => artf();
 }

@@ -28,6 +28,8 @@ internal class BoundsHolder
     internal RectangleF amla;
 
     internal BarStyle amli() => _frame;
+    // The label's placed frame under the name the pie and bar label layouts use.
+    internal BarStyle GetLayout() => _frame;
     internal bool __ne7f6c011776e8db7cd330b54() => ___ne7f6c011776e8db7cd330b54;
     internal string __n3fdba35f04dc8c462986c992() => ___n3fdba35f04dc8c462986c992;
     internal bool __ne629fa6598d732768f7c726b() => ___ne629fa6598d732768f7c726b;

@@ -37,4 +37,9 @@ internal partial class ChartBuilder
     {
         return series.Count > 0 ? (ChartSeries2)series[0] : null;
     }
+
+    private static ChartSeries2 At(IList series, int index)
+    {
+        return index >= 0 && index < series.Count ? (ChartSeries2)series[index] : null;
+    }
 }

@@ -74,7 +74,7 @@ internal partial class ChartBuilder
     internal int CountSeries(ChartGrouping a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart a1) => Select(a0, a1).Count;
     internal ChartSeries2 FindFirst(AxisGroup a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart a1) => First(Select(a0, a1));
     internal System.Collections.IList FindSeries(AxisGroup a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a1) => Select(a0, a1);
-    internal System.Collections.IList FindSeries(ChartSeries2 a0, AxisGroup a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => default;
+    internal int FindSeries(ChartSeries2 a0, AxisGroup a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => Select(a1, a2).IndexOf(a0);
     internal ChartSeries2 Get(int a0) => (ChartSeries2)items[a0];
     internal ChartSeries2 GetAt(int a0) => (ChartSeries2)items[a0];
     internal System.Collections.ArrayList GetCategories() => _categories;
@@ -85,6 +85,7 @@ internal partial class ChartBuilder
     internal System.Collections.ArrayList GetChartTypeList() => _chartTypeList;
     internal object GetColorCount() => default;
     internal ChartSeries2 GetFirstSeries(AxisGroup a0) => First(Select(a0));
+    internal ChartSeries2 GetFirstSeries(AxisGroup a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart a1) => First(Select(a0, a1));
     internal int GetGroupSeriesCount(AxisGroup a0) => Select(a0).Count;
     internal int GetGroupSeriesIndex(ChartSeries2 a0, AxisGroup a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => Select(a1, a2).IndexOf(a0);
     internal System.Collections.ArrayList[] GetGroups() => _groups;
@@ -105,9 +106,13 @@ internal partial class ChartBuilder
     internal ChartSeries2 GetSeries(int a0) => (ChartSeries2)items[a0];
     internal ChartSeries2 GetNode(int a0) => (ChartSeries2)items[a0];
     internal System.Collections.IList GetSeries(ChartGrouping a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a1) => Select(a0, a1);
-    internal System.Collections.IList GetSeries(int a0, AxisGroup a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => default;
+    // The series at a position among those of an axis group and types (null past the end).
+    internal ChartSeries2 GetSeries(int a0, AxisGroup a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => At(Select(a1, a2), a0);
+    internal ChartSeries2 GetSeries(int a0, ChartGrouping a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => At(Select(a1, a2), a0);
+    internal int IndexOf(ChartSeries2 a0, AxisGroup a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => Select(a1, a2).IndexOf(a0);
+    internal int IndexOf(ChartSeries2 a0, ChartGrouping a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => Select(a1, a2).IndexOf(a0);
     internal ChartSeries2 GetSeriesAt(int a0) => (ChartSeries2)items[a0];
-    internal ChartSeries2 GetSeriesAt(int a0, AxisGroup a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => default;
+    internal ChartSeries2 GetSeriesAt(int a0, AxisGroup a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => At(Select(a1, a2), a0);
     internal System.Collections.IList GetSeriesByGroup(ChartGrouping a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a1) => Select(a0, a1);
     internal ChartSeries2 GetSeriesByIndex(int a0) => (ChartSeries2)items[a0];
     internal System.Collections.IList GetSeriesByType(ChartGrouping a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a1) => Select(a0, a1);
@@ -187,7 +192,7 @@ internal partial class ChartBuilder
     internal int avlw(ChartSeries2 a0, AxisGroup a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => Select(a1, a2).IndexOf(a0);
     internal System.Collections.ArrayList avlx() => _avlx;
     internal System.Collections.ArrayList avly() => _avly;
-    internal System.Collections.ArrayList avly(ChartGrouping a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart a1) => Select(a0, a1);
+    internal int avly(ChartGrouping a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart a1) => Select(a0, a1).Count;
     internal System.Collections.ArrayList avlz() => items;
     internal System.Collections.ArrayList[] avma() => _avma;
     internal int avmb() => _avmb;

@@ -333,7 +333,7 @@ internal partial struct ChartLayout2
 			}
 			// A row is appended for every point, even when it holds nothing, so rows stay in step
 			// with point indices.
-			AppendLabelRow(context, series, ref labelRows, labelRow);
+			ConnectSeriesLines(context, series, ref labelRows, labelRow);
 		}
 		return result;
 	}

@@ -281,7 +281,7 @@ internal partial struct ChartLayoutEngine
     {
         if (previous == null || current == null || dataPoint == null)
             return;
-        FillSource fill = dataPoint.ajud();
+        ChartFill fill = dataPoint.ajud();
         GraphicsPath path = new GraphicsPath();
         path.AddPolygon(new PointF[] { previous[0], current[0], current[1], previous[1] });
         path.CloseAllFigures();

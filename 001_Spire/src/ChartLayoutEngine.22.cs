@@ -12,7 +12,7 @@ internal partial struct ChartLayoutEngine
     /// </summary>
     private static void DrawSlice3D(RenderContext3 renderer, ChartModel2 model, DataPoint2 point, PointF[] corners, float depth)
     {
-        FillSource fill = point.ajud();
+        ChartFill fill = point.ajud();
         Pen pen = PenFactory.amig(point.ajue());
         // The outline of face 0-3 is always drawn, even when the element has no depth.
         renderer.ajuz(pen, corners[0], corners[1]);

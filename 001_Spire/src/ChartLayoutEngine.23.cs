@@ -9,7 +9,7 @@ internal partial struct ChartLayoutEngine
     {
         point.ajua().ahyj();
         ChartModel2 model = point.ajuc();
-        FillSource fill = point.ajud();
+        ChartFill fill = point.ajud();
         int startAngle = model.__n785f3ec7eb32f30b90cd0fcf();
         System.Drawing.PointF topRight;
         System.Drawing.PointF topLeft;

@@ -187,7 +187,7 @@ internal partial class ChartSeries2
     internal Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart ChartType { get => _chartType; set => _chartType = value; }
     internal object CurrentKind() => default;
     internal object DataLabel { get; set; }
-    internal PointCollection DataPoints() => points ??= new PointCollection();
+    internal PointCollection DataPoints() => points ??= new PointCollection(this);
     internal object DownBars() => default;
     internal object DropLines() => default;
     internal float Duration() => _duration;
@@ -219,12 +219,13 @@ internal partial class ChartSeries2
     internal bool GetColorStyle() => _colorStyle;
     internal object GetDataLabel() => default;
     internal object GetDataLabels() => default;
-    internal PointCollection GetDataPoints() => points ??= new PointCollection();
+    internal PointCollection GetDataPoints() => points ??= new PointCollection(this);
     internal DataPoint GetDefaultPoint() => _defaultPoint;
     internal ArrowType2 GetDirection() => _direction;
     internal object GetDownBars() => default;
     internal object GetDropLines() => default;
     internal LabelFormat GetDropLinesFormat() => _lf_GetDropLinesFormat ??= new LabelFormat();
+    internal LabelFormat GetDropLineFormat() => GetDropLinesFormat();
     internal DataLabel2 GetErrorBar() => GetYErrorBars();
     internal DataLabel2 GetErrorBars() => GetYErrorBars();
     internal float GetExplosion() => _explosion;
@@ -259,8 +260,8 @@ internal partial class ChartSeries2
     internal float GetOverlap() => _overlap;
     internal object GetPlotArea() => default;
     internal ChartBuilder GetPointFormats() => _pointFormats;
-    internal PointCollection GetPoints() => points ??= new PointCollection();
-    internal PointCollection GetReferences() => points ??= new PointCollection();
+    internal PointCollection GetPoints() => points ??= new PointCollection(this);
+    internal PointCollection GetReferences() => points ??= new PointCollection(this);
     internal int GetSecondPlotSize() => _secondPlotSize;
     internal ChartBuilder GetSeriesCollection() => _seriesCollection;
     internal DataLabel2 GetSeriesFormat() => GetYErrorBars();
@@ -327,7 +328,7 @@ internal partial class ChartSeries2
     internal float Overlap() => _overlap;
     internal object Parent() => default;
     internal object Path() => default;
-    internal PointCollection Points() => points ??= new PointCollection();
+    internal PointCollection Points() => points ??= new PointCollection(this);
     internal ChartModel2 Presentation() => _presentation;
     internal bool Reversed() => _reversed;
     internal float Rotation() => _rotation;
@@ -354,7 +355,7 @@ internal partial class ChartSeries2
     internal bool UsesCustomPalette() => _usesCustomPalette;
     internal bool UsesNetPercent() => _usesNetPercent;
     internal object ValueAxis() => default;
-    internal PointCollection Values2() => points ??= new PointCollection();
+    internal PointCollection Values2() => points ??= new PointCollection(this);
     internal bool VaryColors { get => _varyColors; set => _varyColors = value; }
     internal string __n19581e27de7ced00ff1ce50b() => ___n19581e27de7ced00ff1ce50b;
     internal bool __n25fc0e7096fc653718202dc3() => ___n25fc0e7096fc653718202dc3;
@@ -393,12 +394,12 @@ internal partial class ChartSeries2
     internal ChartModel2 avkg() => _avkg;
     internal object avkh() => default;
     internal DataLabel2 avki() => GetYErrorBars();
-    internal PointCollection avkj() => points ??= new PointCollection();
+    internal PointCollection avkj() => points ??= new PointCollection(this);
     internal object avkk() => default;
     internal object avkl() => default;
     internal object avkm() => default;
     internal object avkn() => default;
-    internal PointCollection avko() => points ??= new PointCollection();
+    internal PointCollection avko() => points ??= new PointCollection(this);
     internal ChartBuilder avkp() => _avkp;
     internal AxisGroup avkr() => _avkr;
     internal ChartBuilder avks() => _avks;
@@ -423,7 +424,7 @@ internal partial class ChartSeries2
     internal LabelFormat axur() => _lf_axur ??= new LabelFormat();
     internal ValueAxis axus() => _axus;
     internal DataLabel2 axuu() => GetYErrorBars();
-    internal PointCollection axuv() => points ??= new PointCollection();
+    internal PointCollection axuv() => points ??= new PointCollection(this);
     internal LabelFormat axuw() => _lf_axuw ??= new LabelFormat();
     internal LabelFormat axuy() => _lf_axuy ??= new LabelFormat();
     internal LabelFormat axuz() => _lf_axuz ??= new LabelFormat();
@@ -442,7 +443,7 @@ internal partial class ChartSeries2
     internal bool axvs() => _axvs;
     internal object oei() => default;
     internal object oek() => default;
-    internal PointCollection oeq() => points ??= new PointCollection();
+    internal PointCollection oeq() => points ??= new PointCollection(this);
     internal object oes() => default;
     internal object oet() => default;
     internal object oev() => default;

@@ -74,13 +74,12 @@ internal partial class DataPoint
     private double ___neb1e33e8a81b697b75855af6;
     private float ___nf5ca38f748a1d6eaf726b8a4;
     private ChartModel2 _ajuc;
-    private ValueAxis _ajud;
+    private ChartFill _cf_ajud;
     private double _ajuh;
     private bool _ajui;
     private bool _ajuo;
     private ValueAxis _amhy;
     private ChartBuilder _amie;
-    private ValueAxis _clt;
     private bool _cma;
     private readonly BoundsHolder _ajuf = new BoundsHolder();
 
@@ -102,7 +101,13 @@ internal partial class DataPoint
     internal ChartFill GetFillFormat() => _cf_GetFillFormat ??= new ChartFill();
     internal object GetFillStyle() => default;
     internal object GetFontColor() => default;
-    internal object GetFormat() => default;
+    // The point's format: the layouts read its border (a bordered bar loses a pixel) from it.
+    internal DataPoint GetFormat() => this;
+    internal bool HasBorder() => GetBorder().IsVisible();
+    internal bool HasOutline() => GetBorder().IsVisible();
+    // The outline path a layout builds for the point (the dial segments of a 3-D doughnut), made on first use.
+    private System.Drawing.Drawing2D.GraphicsPath _path;
+    internal System.Drawing.Drawing2D.GraphicsPath GetPath() => _path ??= new System.Drawing.Drawing2D.GraphicsPath();
     internal string GetFormatCode() => _formatCode;
     internal bool GetFormatOption() => _formatOption;
     internal object GetHitPath() => default;
@@ -179,10 +184,14 @@ internal partial class DataPoint
     internal ChartModel2 __ne7f6c011776e8db7cd330b54() => ___ne7f6c011776e8db7cd330b54;
     internal double __neb1e33e8a81b697b75855af6() => ___neb1e33e8a81b697b75855af6;
     internal float __nf5ca38f748a1d6eaf726b8a4() => ___nf5ca38f748a1d6eaf726b8a4;
-    internal object ajua() => default;
+    // The collection the point was added to (PointCollection.Add), which knows the series.
+    private PointCollection _collectionOfPoints;
+    internal void SetCollection(PointCollection value) => _collectionOfPoints = value;
+    internal PointCollection ajua() => _collectionOfPoints;
     internal object ajub() => default;
     internal ChartModel2 ajuc() => _ajuc;
-    internal ValueAxis ajud() => _ajud;
+    // The point's fill (the 3-D pie and bar layouts build their brushes from it).
+    internal ChartFill ajud() => _cf_ajud ??= new ChartFill();
     internal LabelFormat ajue() => _lf_ajue ??= new LabelFormat();
     internal BoundsHolder ajuf() => _ajuf;
     internal double ajuh() => _ajuh;
@@ -200,8 +209,8 @@ internal partial class DataPoint
     internal ChartBuilder amie() => _amie;
     internal object amif() => default;
     internal object amig() => default;
-    internal object cls() => default;
-    internal ValueAxis clt() => _clt;
+    internal PointCollection cls() => _collectionOfPoints;
+    internal ChartFill clt() => _cf_ajud ??= new ChartFill();
     internal LabelFormat clu() => _lf_clu ??= new LabelFormat();
     internal BoundsHolder clw() => _ajuf;
     internal object clz() => default;

@@ -12,7 +12,7 @@ internal partial struct LabelLayout3
 	/// </summary>
 	private static void DrawCubeFaces(RenderContext context, ChartModel2 chartData, DataPoint dataPoint, PointF[] corners, float depth)
 	{
-		Bounds2 fill = dataPoint.clt();
+		ChartFill fill = dataPoint.clt();
 		Pen pen = StrokeDrawing.CreatePen(dataPoint.clu());
 		context.__n5feceb66ffc86f38d952786c(pen, corners[0], corners[1]);
 		context.__n5feceb66ffc86f38d952786c(pen, corners[1], corners[2]);

@@ -14,7 +14,7 @@ internal partial struct LabelLayout3
 
 		point.cls().hvu();
 		ChartModel2 chartData=point.__n2c624232cdd221771294dfbb();
-		Bounds2 bounds=point.clt();
+		ChartFill bounds=point.clt();
 		int angle=chartData.__n785f3ec7eb32f30b90cd0fcf();
 		GetElementsSetting(grCenter, out innerCenter, out outerCenter, out start, out end);
 		GetElementsSetting(grEnd, out innerEnd, out outerEnd, out endStart, out endEnd);

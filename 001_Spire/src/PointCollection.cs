@@ -4,6 +4,24 @@
 internal partial class PointCollection
 {
     private readonly System.Collections.ArrayList items = new System.Collections.ArrayList();
+    private readonly ChartSeries2 _series;
+
+    internal PointCollection() { }
+
+    // A series' points know their series (ChartSeries2 makes them with itself as owner).
+    internal PointCollection(ChartSeries2 series) => _series = series;
+
+    // Adds a point; the point then hands out this collection (DataPoint.ajua/cls).
+    internal int Add(DataPoint point)
+    {
+        point.SetCollection(this);
+        return items.Add(point);
+    }
+
+    // The series the points belong to, under the names the 3-D pie and bar layouts use, and a point by index.
+    internal ChartSeries2 ahyj() => _series;
+    internal ChartSeries2 hvu() => _series;
+    internal DataPoint hvu(int a0) => (DataPoint)items[a0];
 
     internal int Count => items.Count;
     internal DataPoint Get(int a0) => (DataPoint)items[a0];
