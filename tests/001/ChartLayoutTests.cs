@@ -1,4 +1,6 @@
 using System;
+using System.Collections;
+using System.Drawing;
 using Xunit;
 
 namespace Enterprise.Tests.Part1
@@ -33,6 +35,61 @@ namespace Enterprise.Tests.Part1
 			object[][] flat = RegressionMath.FitLinearModel(new[] { 4d, 4d, 4d }, new[] { new[] { 1d }, new[] { 2d }, new[] { 3d } });
 			Assert.Equal(FormulaErrorType.Number, flat[3][0]);
 			Assert.Equal(2d, (double)flat[3][1]);
+		}
+
+		// A drawing surface over a bitmap: the first commit's GraphicsCanvas with the steps its exporters add left empty.
+		private sealed class BitmapCanvas : GraphicsCanvas
+		{
+			internal BitmapCanvas(Graphics graphics) : base(graphics) { }
+			public override void Initialize() { }
+			public override Bitmap ToBitmap() => null;
+			public override void Finish() { }
+			public override void Present() { }
+		}
+
+		[Fact]
+		public void PieSideArcIsStrokedAcrossZeroWhenItStartsPastItsEnd()
+		{
+			// The 3-D pie side wall strokes the arc of its rim table (a point per whole degree) from the start key to the
+			// end key; a start past the end runs on through 360, so 340 -> 20 is the short arc on the right.
+			Hashtable rim = new Hashtable();
+			for (int key = 0; key < 360; key++)
+			{
+				double angle = key * Math.PI / 180d;
+				rim[key] = new PointF(50f + 40f * (float)Math.Cos(angle), 50f + 40f * (float)Math.Sin(angle));
+			}
+			using (Bitmap across = Stroke(rim, 20, 340))
+			{
+				Assert.True(IsInked(across, 90, 50));
+				Assert.False(IsInked(across, 10, 50));
+			}
+			using (Bitmap left = Stroke(rim, 200, 160))
+			{
+				Assert.True(IsInked(left, 10, 50));
+				Assert.False(IsInked(left, 90, 50));
+			}
+		}
+
+		private static Bitmap Stroke(Hashtable rim, int endKey, int startKey)
+		{
+			Bitmap bitmap = new Bitmap(100, 100);
+			using (Graphics graphics = Graphics.FromImage(bitmap))
+			using (Pen pen = new Pen(Color.Black, 3f))
+			{
+				graphics.Clear(Color.White);
+				ChartLayoutEngine.DrawSegment(new BitmapCanvas(graphics), endKey, startKey, rim, pen);
+			}
+			return bitmap;
+		}
+
+		// Whether any pixel within one of (x, y) was drawn dark.
+		private static bool IsInked(Bitmap bitmap, int x, int y)
+		{
+			for (int dx = -1; dx <= 1; dx++)
+				for (int dy = -1; dy <= 1; dy++)
+					if (bitmap.GetPixel(x + dx, y + dy).GetBrightness() < 0.5f)
+						return true;
+			return false;
 		}
 	}
 }
