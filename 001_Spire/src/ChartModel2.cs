@@ -252,7 +252,11 @@ internal partial class ChartModel2
     internal object GetChartTitle() => default;
     internal Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart GetChartType() => _chartType;
     internal float GetChartWidth() => _chartWidth;
-    internal object GetColorPalette(bool a0) => default;
+    // The palette a series takes its automatic colours from, by the series' basic-colours flag (GetPalette), under the
+    // names the bar and line layouts use.
+    internal ColorPalette2 GetColorPalette(bool a0) => GetPalette(a0);
+    internal ColorPalette2 GetColorScheme(bool a0) => GetPalette(a0);
+    internal ColorPalette2 __ne7f6c011776e8db7cd330b54(bool a0) => GetPalette(a0);
     internal object GetColorScheme() => default;
     internal object GetColorSet(bool a0) => default;
     internal ValueAxis GetCrossAxis() => _crossAxis;

@@ -347,7 +347,7 @@ internal partial class ChartSeries2
     internal bool SplitsOnGaps() => _splitsOnGaps;
     internal object Start() => default;
     internal LabelFormat StartState() => _lf_StartState ??= new LabelFormat();
-    internal object StyleIndex() => default;
+    internal bool StyleIndex() => _style;
     internal SymbolSet TargetKind() => _targetKind;
     internal object Timing() => default;
     internal LabelFormat Trigger() => _lf_Trigger ??= new LabelFormat();
@@ -373,7 +373,7 @@ internal partial class ChartSeries2
     internal bool __n6f4b6612125fb3a0daecd279() => ___n6f4b6612125fb3a0daecd279;
     internal double __n76a50887d8f1c2e930175542() => ___n76a50887d8f1c2e930175542;
     internal Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart __n7902699be42c8a8e46fbbb45() => ___n7902699be42c8a8e46fbbb45;
-    internal object __n7a61b53701befdae0eeeffae() => default;
+    internal bool __n7a61b53701befdae0eeeffae() => _style;
     internal Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart __n8527a891e224136950ff32ca() => ___n8527a891e224136950ff32ca;
     internal bool __n9400f1b21cb527d7fa3d3eab() => ___n9400f1b21cb527d7fa3d3eab;
     internal bool __nb17ef6d19c7a5b1ee83b907c() => ___nb17ef6d19c7a5b1ee83b907c;

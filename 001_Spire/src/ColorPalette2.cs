@@ -96,6 +96,10 @@ internal class ColorPalette2
             this.colors[num++] = customColors[i];
         }
     }
+    // GetColor under the names the bar layouts use.
+    internal System.Drawing.Color pao(int index) => GetColor(index);
+    internal System.Drawing.Color par(int index) => GetColor(index);
+
     /// <summary>
     /// Any index wraps around the palette, so series keep cycling through the colours. Both
     /// constructor paths add at least one entry, so the modulus never divides by zero.

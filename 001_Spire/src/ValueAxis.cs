@@ -387,7 +387,7 @@ internal partial class ValueAxis
     internal object GetLabelShape() => default;
     internal int GetLabelSkip() => _labelSkip;
     internal int GetLabelSource() => _labelSource;
-    internal object GetLabelStyle() => default;
+    internal TextStyle2 GetLabelStyle() => _textStyle ??= new TextStyle2();
     internal int GetLastIndex() => _lastIndex;
     internal LabelFormat GetLineFormat() => _lf_GetLineFormat ??= new LabelFormat();
     internal object GetLinePath() => default;
@@ -452,7 +452,7 @@ internal partial class ValueAxis
     internal TextFormat GetTextFormat() => _textFormat;
     internal object GetTextOverflow() => default;
     internal ValueAxis GetTextProperties() => _textProperties;
-    internal object GetTextStyle() => default;
+    internal TextStyle2 GetTextStyle() => _textStyle ??= new TextStyle2();
     internal double GetTickInterval() => _tickInterval;
     internal object GetTickLabelFormat() => default;
     internal ChartKind GetTickLabelKind() => _tickLabelKind;
@@ -707,7 +707,7 @@ internal partial class ValueAxis
     internal object ahxz() => default;
     internal object ahya() => default;
     internal void ahyb(bool a0) { }
-    internal object ahyc() => default;
+    internal TextStyle2 ahyc() => _textStyle ??= new TextStyle2();
     internal double ahye() => _ahye;
     internal double ahyf() => _ahyf;
     internal double ahyg() => _ahyg;
@@ -749,7 +749,9 @@ internal partial class ValueAxis
     internal LabelFormat pcz() => _lf_pcz ??= new LabelFormat();
     internal LabelFormat pda() => _lf_pda ??= new LabelFormat();
     internal AxisKind pdb() => _pdb;
-    internal object pdc() => default;
+    // The tick labels' text format (TextStyle2.cs), made on first use.
+    private TextStyle2 _textStyle;
+    internal TextStyle2 pdc() => _textStyle ??= new TextStyle2();
     internal object pdd() => default;
     internal object pde() => default;
     internal object pdf() => default;
