@@ -26,8 +26,18 @@ internal class BoundsHolder
 
     // The box the label was placed in by the pie layout.
     internal RectangleF amla;
+    // The same box under the name the pie label arranger moves it by (PieChartRenderera), whether the label may be
+    // moved there, and the quadrant (1 to 4) the label's slice ends in, which groups the labels it stacks.
+    internal ref RectangleF amgq => ref amla;
+    internal bool amgx;
+    private int _quadrant;
+    internal int amhc() => _quadrant;
 
     internal BarStyle amli() => _frame;
+    // Whether the label is shown (a layout places only shown labels).
+    private bool _visible;
+    internal bool IsVisible() => _visible;
+    internal void SetVisible(bool value) => _visible = value;
     // The label's placed frame under the name the pie and bar label layouts use.
     internal BarStyle GetLayout() => _frame;
     internal bool __ne7f6c011776e8db7cd330b54() => ___ne7f6c011776e8db7cd330b54;

@@ -195,7 +195,7 @@ internal partial class ChartSeries2
     internal object End2() => default;
     internal object EnsureFormat() => default;
     internal DataLabel2 ErrorBars() => GetYErrorBars();
-    internal object ExitPath() => default;
+    internal DataLabel2 ExitPath() => GetXErrorBars();
     internal BorderStyle3 Fill() => _fill;
     internal object Format { get; set; }
     internal float GapWidth() => default;
@@ -327,7 +327,7 @@ internal partial class ChartSeries2
     internal object Outline { get; set; }
     internal float Overlap() => _overlap;
     internal object Parent() => default;
-    internal object Path() => default;
+    internal DataLabel2 Path() => GetYErrorBars();
     internal PointCollection Points() => points ??= new PointCollection(this);
     internal ChartModel2 Presentation() => _presentation;
     internal bool Reversed() => _reversed;

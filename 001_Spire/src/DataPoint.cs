@@ -112,7 +112,7 @@ internal partial class DataPoint
     internal bool GetFormatOption() => _formatOption;
     internal object GetHitPath() => default;
     internal int GetIndex() => _index;
-    internal ValueAxis GetLabel() => _label;
+    internal BoundsHolder GetLabel() => _ajuf;
     internal object GetLayout() => default;
     internal LabelFormat GetLine() => _lf_GetLine ??= new LabelFormat();
     internal LabelFormat GetLineFormat() => _lf_GetLineFormat ??= new LabelFormat();
@@ -208,7 +208,7 @@ internal partial class DataPoint
     internal object amid() => default;
     internal ChartBuilder amie() => _amie;
     internal object amif() => default;
-    internal object amig() => default;
+    internal BoundsHolder amig() => _ajuf;
     internal PointCollection cls() => _collectionOfPoints;
     internal ChartFill clt() => _cf_ajud ??= new ChartFill();
     internal LabelFormat clu() => _lf_clu ??= new LabelFormat();

@@ -58,3 +58,6 @@ global using ErrorBars = DataLabel2;
 global using ErrorBarFormat = DataLabel2;
 // Angles is ChartFill (a point's fill, which BrushFactory makes a brush of) in the 3-D bar layouts.
 global using Angles = ChartFill;
+// ChartElement is the data label (BoundsHolder) in the pie label arrangers, which take it from a point (amig) and move
+// its box; other files use the name for an interface of the document's formats, which the fragment lacks.
+global using ChartElement = BoundsHolder;
