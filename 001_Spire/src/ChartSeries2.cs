@@ -141,7 +141,6 @@ internal partial class ChartSeries2
     private ChartBuilder _avks;
     private int _avkt;
     private bool _avku;
-    private ChartBuilder _avkv;
     private ChartGrouping _avkw;
     private bool _avkx;
     private int _avky;
@@ -405,7 +404,7 @@ internal partial class ChartSeries2
     internal ChartBuilder avks() => _avks;
     internal int avkt() => _avkt;
     internal bool avku() => _avku;
-    internal ChartBuilder avkv() => _avkv;
+    internal LabelFormat avkv() => GetSeriesLines();
     internal ChartGrouping avkw() => _avkw;
     internal bool avkx() => _avkx;
     internal int avky() => _avky;

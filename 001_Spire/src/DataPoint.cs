@@ -207,7 +207,7 @@ internal partial class DataPoint
     internal object amic() => default;
     internal object amid() => default;
     internal ChartBuilder amie() => _amie;
-    internal object amif() => default;
+    internal LabelFormat amif() => GetBorder();
     internal BoundsHolder amig() => _ajuf;
     internal PointCollection cls() => _collectionOfPoints;
     internal ChartFill clt() => _cf_ajud ??= new ChartFill();

@@ -17,10 +17,12 @@ internal class LabelFormat
 
     internal void AddLine(PointF start, PointF end) => Lines.Add(new PointF[] { start, end });
     internal void Add(PointF start, PointF end) => AddLine(start, end);
+    internal void __n5feceb66ffc86f38d952786c(PointF start, PointF end) => AddLine(start, end);
 
     // Whether the line is drawn (avpg is the name most layout files use).
     internal bool IsVisible() => _visible;
     internal bool avpg() => _visible;
+    internal bool tde() => _visible;
     internal void SetVisible(bool value) => _visible = value;
     internal bool HasFill => _visible;
 
