@@ -4,6 +4,9 @@
 // writes through the first name, reaches the step that the subclass overrides.
 internal abstract class ElementBase2
 {
+    // The element name a subclass sets for itself (the SmartArt connection list, ElementCollection).
+    internal string edc;
+
     internal virtual void Load(ElementNode node) { __n6b86b273ff34fce19d6b804e(node); }
     internal virtual void __n6b86b273ff34fce19d6b804e(ElementNode node) { ReadXml(node); }
     internal virtual void ReadXml(ElementNode node) { Read(node); }

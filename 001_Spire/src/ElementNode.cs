@@ -250,6 +250,7 @@ internal partial class ElementNode : XmlElement
     internal bool AttributeValue(string name, string ns, bool defaultValue) { return ReadValue(name, ns, defaultValue); }
     internal int AttributeValue(string name, string ns, int defaultValue) { return ReadValue(name, ns, defaultValue); }
     internal string AttributeValue(string name, string ns, string defaultValue) { return ReadValue(name, ns, defaultValue); }
+    internal void AttributeValue(string name, string ns, string value, string defaultValue) { WriteValue(name, ns, value, defaultValue); }
     internal bool GetAttributeOrDefault(string name, string ns, bool defaultValue) { return ReadValue(name, ns, defaultValue); }
     internal int GetAttributeOrDefault(string name, string ns, int defaultValue) { return ReadValue(name, ns, defaultValue); }
     internal long GetAttributeOrDefault(string name, string ns, long defaultValue) { return ReadValue(name, ns, defaultValue); }

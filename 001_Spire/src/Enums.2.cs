@@ -631,6 +631,11 @@ internal enum ReflectionKind : int
 	Tight = 1,
 	Half = 2,
 	Full = 3,
+	// The kinds of a SmartArt connection (SmartArtNode2 reads and writes its type attribute as one of these).
+	pt = 4,
+	presNode = 5,
+	parTrans = 6,
+	sibTrans = 7,
 }
 
 internal enum PictureEffect : int
