@@ -6,7 +6,8 @@ using Xunit;
 namespace Enterprise.Tests.Part1
 {
 	// The chart side's regression steps (RegressionMath, first commit: the least-squares fit that a linear trendline
-	// draws, and the correlation), with their error values where a result is undefined.
+	// draws, and the correlation), with their error values where a result is undefined; the 3-D pie side's arc; a
+	// SmartArt diagram's connection list.
 	public class ChartLayoutTests
 	{
 		[Fact]
@@ -68,6 +69,27 @@ namespace Enterprise.Tests.Part1
 				Assert.True(IsInked(left, 10, 50));
 				Assert.False(IsInked(left, 90, 50));
 			}
+		}
+
+		[Fact]
+		public void DiagramConnectionsCountTheirOrderAtTheSourceAndTheTarget()
+		{
+			// A SmartArt data model's connection list: a new connection counts the earlier ones of its kind from the same
+			// source (its order there) and into the same target, and is found again by source, kind and order.
+			ConnectorCollection connections = new ConnectorCollection();
+			ChildElement document = ChildElement.Create<object>("doc", null);
+			ChildElement first = ChildElement.Create<object>("p1", null);
+			ChildElement second = ChildElement.Create<object>("p2", null);
+			SmartArtNode2 toFirst = connections.AddConnector(ReflectionKind.pt, document, first, "");
+			SmartArtNode2 toSecond = connections.AddConnector(ReflectionKind.pt, document, second, "");
+			SmartArtNode2 otherKind = connections.AddConnector(ReflectionKind.parTrans, document, second, "");
+			SmartArtNode2 fromFirst = connections.AddConnector(ReflectionKind.pt, first, second, "");
+
+			Assert.Equal(new[] { 0, 1, 0, 0 }, new[] { toFirst.Level, toSecond.Level, otherKind.Level, fromFirst.Level });
+			Assert.Equal(new[] { 0, 0, 0, 1 }, new[] { toFirst.Rank, toSecond.Rank, otherKind.Rank, fromFirst.Rank });
+			Assert.Same(toSecond, connections.FindConnector("doc", 1, -1, ReflectionKind.pt));
+			Assert.Same(fromFirst, connections.FindConnector("p1", -1, 1, ReflectionKind.pt));
+			Assert.Null(connections.FindConnector("doc", 2, -1, ReflectionKind.pt));
 		}
 
 		private static Bitmap Stroke(Hashtable rim, int endKey, int startKey)
