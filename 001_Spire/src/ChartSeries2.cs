@@ -222,7 +222,7 @@ internal partial class ChartSeries2
     internal DataPoint GetDefaultPoint() => _defaultPoint;
     internal ArrowType2 GetDirection() => _direction;
     internal object GetDownBars() => default;
-    internal object GetDropLines() => default;
+    internal LabelFormat GetDropLines() => GetDropLinesFormat();
     internal LabelFormat GetDropLinesFormat() => _lf_GetDropLinesFormat ??= new LabelFormat();
     internal LabelFormat GetDropLineFormat() => GetDropLinesFormat();
     internal DataLabel2 GetErrorBar() => GetYErrorBars();
@@ -236,7 +236,7 @@ internal partial class ChartSeries2
     internal string GetFormatCode() => _formatCode;
     internal int GetGapWidth() => _gapWidth;
     internal ChartGrouping GetGrouping() => _grouping;
-    internal object GetHighLowLines() => default;
+    internal LabelFormat GetHighLowLines() => GetHighLowLinesFormat();
     internal LabelFormat GetHighLowLinesFormat() => _lf_GetHighLowLinesFormat ??= new LabelFormat();
     internal int GetHoleSize() => _holeSize;
     internal int GetIndex() => _index;
@@ -396,8 +396,8 @@ internal partial class ChartSeries2
     internal PointCollection avkj() => points ??= new PointCollection(this);
     internal object avkk() => default;
     internal object avkl() => default;
-    internal object avkm() => default;
-    internal object avkn() => default;
+    internal LabelFormat avkm() => GetDropLinesFormat();
+    internal LabelFormat avkn() => GetHighLowLinesFormat();
     internal PointCollection avko() => points ??= new PointCollection(this);
     internal ChartBuilder avkp() => _avkp;
     internal AxisGroup avkr() => _avkr;

@@ -87,7 +87,7 @@ internal partial class DataPoint
     internal double Explosion() => default;
     internal ChartFill Fill() => _cf_Fill ??= new ChartFill();
     internal object Format { get; set; }
-    internal object GetAxisOwner() => default;
+    internal LabelFormat GetAxisOwner() => GetBorder();
     internal LabelFormat GetBorder() => _lf_GetBorder ??= new LabelFormat();
     internal object GetBounds() => default;
     internal double GetBubbleSize() => _bubbleSize;

@@ -61,3 +61,6 @@ global using Angles = ChartFill;
 // ChartElement is the data label (BoundsHolder) in the pie label arrangers, which take it from a point (amig) and move
 // its box; other files use the name for an interface of the document's formats, which the fragment lacks.
 global using ChartElement = BoundsHolder;
+// AxisOwner is the line format (LabelFormat) in the line, bar, pie and bezier layouts: a series' drop and high-low
+// lines, a point's border.
+global using AxisOwner = LabelFormat;
