@@ -5,7 +5,7 @@ using MellaRio.Core.Parser.Biff_Records;
 using MellaRio.Core.Parser.Biff_Records.Formula;
 using MellaRio.Core;
 
-internal sealed class CloneHelper
+internal sealed partial class CloneHelper
 {
     public static int[] CloneInt32Array(int[] source)
     {
@@ -19,24 +19,6 @@ internal sealed class CloneHelper
         {
             result[i] = source[i];
         }
-        return result;
-    }
-
-    [CLSCompliant(false)]
-    public static ColumnInfo[] CloneEntryArray(ColumnInfo[] source)
-    {
-        if (source == null)
-        {
-            return null;
-        }
-
-        int length = source.Length;
-
-        ColumnInfo[] result = new ColumnInfo[length];
-
-        for (int i = 0; i < length; i++)
-            result[i] = (ColumnInfo)CloneObject((ICloneable)source[i]);
-
         return result;
     }
 
@@ -148,25 +130,6 @@ internal sealed class CloneHelper
         return result;
     }
 
-    public static List<CellFormat7> CloneBiffRecords(List<CellFormat7> source)
-    {
-        if (source == null)
-        {
-            return null;
-        }
-
-        List<CellFormat7> result = new List<CellFormat7>(source.Count);
-
-        for (int i = 0; i < source.Count; i++)
-        {
-            CellFormat7 format = source[i].irt();
-
-            result.Add(format);
-        }
-
-        return result;
-    }
-
     public static SortedList<int, int> CloneSortedList(SortedList<int, int> source)
     {
         if (source == null)
@@ -208,12 +171,6 @@ internal sealed class CloneHelper
     {
         return source == null ? null : source.Clone(parent);
     }
-
-	[CLSCompliant(false)]
-	public static object CloneOwned(BiffRecord4 record, BiffRecord4 parent)
-	{
-		return record == null ? null : record.CloneWithParent(parent);
-	}
 
     public static byte[] CloneByteArray(byte[] source)
     {
@@ -280,25 +237,6 @@ internal sealed class CloneHelper
                 key = (TKey)cloneable.Clone();
 
             result.Add(key, value);
-        }
-
-        return result;
-    }
-
-    public static Dictionary<CellFormat7, int> CloneDictionary(Dictionary<CellFormat7, int> source)
-    {
-        if (source == null)
-        {
-            throw new ArgumentNullException();
-        }
-
-        Dictionary<CellFormat7, int> result = new Dictionary<CellFormat7, int>();
-
-        foreach (KeyValuePair<CellFormat7, int> pair in source)
-        {
-            CellFormat7 format = pair.Key.irt();
-
-            result.Add(format, pair.Value);
         }
 
         return result;

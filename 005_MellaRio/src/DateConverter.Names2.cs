@@ -1,3 +1,4 @@
+global using CellReferenceParser2 = DateConverter;
 using System;
 
 /// <summary>
@@ -5,7 +6,8 @@ using System;
 /// DateTime (Convert, FromSerial, ToSerial, ᜀ; the argument types tell the direction), a column's
 /// letters from its zero-based index (avfu, avgp, ColumnToName, ToColumnLetters) and back
 /// (GetColumnIndex), a cell's name from its zero-based row and column (GetCellName) and back
-/// (ParseCellName).
+/// (ParseCellName). CellReferenceParser2 is this class under another name (its callers ask it for the same
+/// cell names, column letters and serial dates; a cell's name as atin(row, column), a column's as atio).
 /// </summary>
 internal partial class DateConverter
 {
@@ -21,6 +23,8 @@ internal partial class DateConverter
 	internal static string ToColumnLetters(int column) { return GetColumnName(column); }
 
 	internal static string GetCellName(int row, int column) { return atxt(row, column); }
+	internal static string atin(int row, int column) { return atxt(row, column); }
+	internal static string atio(int column) { return GetColumnName(column); }
 	internal static void ParseCellName(string name, out int row, out int column) { smethod_3(name, out row, out column); }
 
 	/// <summary>The zero-based index of a column's letters (an optional $ first): A is 0, Z 25, AA 26.</summary>

@@ -1,5 +1,5 @@
 // Other versions of enums that Enums.2.cs, Enums.cs, Enums.3.cs, 01-159.cs and index.cs repeated, whose value names no caller
-// uses (index.cs's PaperSize2: 4 uses, against 44 of PaperSize2.cs): the versions their callers name stand in
+// uses (index.cs's PaperSize2: 4 uses, against 44 of PaperSize2.cs; index.cs's ProtectionMode, None/Locked/Hidden, whose Locked and Hidden no caller names): the versions their callers name stand in
 // their own files or in Enums.cs. Moved here unchanged; listed in Copies.props.
 using System;
 
@@ -131,6 +131,13 @@ Legal = 2,
 A3 = 3,
 A4 = 4,
 A5 = 5
+}
+
+internal enum ProtectionMode
+{
+None = 0,
+Locked = 1,
+Hidden = 2
 }
 
 // from Enums.3.cs

@@ -94,12 +94,6 @@ Normal = 0,
 Preview = 1,
 Full = 2
 }
-internal enum ProtectionMode
-{
-None = 0,
-Locked = 1,
-Hidden = 2
-}
 /// <summary>
 /// The values do not follow declaration order. Inside is 3 even though it is listed after Above
 /// (4).

@@ -4,7 +4,8 @@ namespace Enterprise.Tests.Part5
 {
 	// The formula-token reference rules that moving rows rests on (see README, 005): the first commit's
 	// RecordPatcher scan over a token stream and ValueCodec's shared-formula row resolution; and the PNG
-	// chunk reader that takes embedded data out of a picture.
+	// chunk reader that takes embedded data out of a picture; a record read and written back through the
+	// record layer, and the record collection's equality rule.
 	public class FormulaModelTests
 	{
 		// A length-prefixed token stream (16-bit count, then the tokens) holding one relative
@@ -57,6 +58,35 @@ namespace Enterprise.Tests.Part5
 			BufferedStreamLoader loader = new BufferedStreamLoader();
 			loader.Parse(new System.IO.MemoryStream(png));
 			Assert.Equal(new byte[] { 1, 2, 3 }, loader.GetBuffer());
+		}
+
+		// A DEFCOLWIDTH record (0x55): its 16-bit column width after the number and the length.
+		private static DefaultColWidthRecord ReadColumnWidth(byte width)
+		{
+			int size;
+			return new DefaultColWidthRecord(new System.IO.MemoryStream(new byte[] { 0x55, 0, 2, 0, width, 0 }), out size);
+		}
+
+		[Fact]
+		public void A_default_column_width_record_is_read_and_written_back()
+		{
+			DefaultColWidthRecord record = ReadColumnWidth(10);
+			Assert.Equal(10, record.ColumnWidth);
+			record.ColumnWidth = 12;
+			System.IO.MemoryStream written = new System.IO.MemoryStream();
+			Assert.Equal(6, record.FillStream(new System.IO.BinaryWriter(written), new MellaRio.Core.Parser.Biff_Records.DataProvider(), null, 0));
+			Assert.Equal(new byte[] { 0x55, 0, 2, 0, 12, 0 }, written.ToArray());
+		}
+
+		[Fact]
+		public void A_record_collection_adds_a_record_only_when_no_equal_one_stands_in_it()
+		{
+			BiffRecordCollection records = new BiffRecordCollection();
+			records.AddIfAbsent(ReadColumnWidth(10));
+			records.AddIfAbsent(ReadColumnWidth(10));
+			records.AddIfAbsent(ReadColumnWidth(11));
+			Assert.Equal(2, records.Count);
+			Assert.Equal(11, ((DefaultColWidthRecord)records.GetRecord(1)).ColumnWidth);
 		}
 	}
 }

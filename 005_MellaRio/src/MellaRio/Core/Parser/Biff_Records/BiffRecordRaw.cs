@@ -470,6 +470,12 @@ namespace MellaRio.Core.Parser.Biff_Records
 			return record != null && record.m_iCode == m_iCode && CompareArrays(record.m_data, m_data);
 		}
 
+		// The same comparison under the name BiffRecordCollection.AddIfAbsent calls it by.
+		public bool xqq(BiffRecordRaw record)
+		{
+			return IsEqual(record);
+		}
+
 		public static bool CompareArrays(byte[] first, byte[] second)
 		{
 			if (first == null || second == null)
