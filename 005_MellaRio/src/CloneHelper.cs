@@ -242,32 +242,6 @@ internal sealed partial class CloneHelper
         return result;
     }
 
-    public static Dictionary<object, int> CloneDictionary(Dictionary<object, int> source)
-    {
-        if (source == null)
-        {
-            throw new ArgumentNullException();
-        }
-
-        Dictionary<object, int> result  = new Dictionary<object, int>();
-        object key;
-        CellFormat7 format;
-
-        foreach (KeyValuePair<object, int> pair in source)
-        {
-            key = pair.Key;
-
-            format = key as CellFormat7;
-
-            if (format != null)
-                key = format.Clone();
-
-            result.Add(key, pair.Value);
-        }
-
-        return result;
-    }
-
     public static Dictionary<int, int> CloneDictionary(Dictionary<int, int> source)
     {
         if (source == null)

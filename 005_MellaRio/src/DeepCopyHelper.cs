@@ -8,7 +8,7 @@ using MellaRio.Core;
 /// <summary>
 /// Helper methods for deep copying arrays, lists, dictionaries and streams
 /// </summary>
-internal sealed class DeepCopyHelper
+internal sealed partial class DeepCopyHelper
 {
     public static int[] CopyIntArray(int[] array)
     {
@@ -138,23 +138,6 @@ internal sealed class DeepCopyHelper
         return tempList;
     }
 
-    public static List<CellAttributes> CloneBiffRecordList(List<CellAttributes> list)
-    {
-        if (list == null)
-            return null;
-
-        int count = list.Count;
-        List<CellAttributes> tempList = new List<CellAttributes>(count);
-
-        for (int i = 0; i < count; i++)
-        {
-            CellAttributes item = list[i].InternalClone();
-
-            tempList.Add(item);
-        }
-        return tempList;
-    }
-
     public static SortedList<int, int> CloneIntSortedList(SortedList<int, int> list)
     {
         if (list == null)
@@ -232,17 +215,6 @@ internal sealed class DeepCopyHelper
         return cloneable.Clone(parent);
     }
 
-    [CLSCompliant(false)]
-    public static object CloneWithContext(BiffRecordBase2 cloneable, BiffRecordBase2 parent)
-    {
-        if (cloneable == null)
-        {
-            return null;
-        }
-
-        return cloneable.CloneWithParent(parent);
-    }
-
     public static byte[] CopyByteArray(byte[] byteArray)
     {
         if (byteArray == null)
@@ -275,23 +247,6 @@ internal sealed class DeepCopyHelper
         return tempArray;
     }
 
-    [CLSCompliant(false)]
-    public static ColumnInfoRecord[] CloneRecordArray(ColumnInfoRecord[] recordArray)
-    {
-        if (recordArray == null)
-            return null;
-
-        int arrayLength = recordArray.Length;
-        ColumnInfoRecord[] tempArray = new ColumnInfoRecord[arrayLength];
-
-        for (int i = 0; i < arrayLength; ++i)
-        {
-            tempArray[i] = (ColumnInfoRecord)CloneObject((ICloneable)recordArray[i]);
-        }
-
-        return tempArray;
-    }
-
     /// <summary>
     /// Clone a generic dictionary, cloning keys and values that are ICloneable
     /// </summary>
@@ -318,45 +273,6 @@ internal sealed class DeepCopyHelper
             }
 
             newDict.Add(key, value);
-        }
-        return newDict;
-    }
-
-    /// <summary>
-    /// Clone a Dictionary where the key is of type CellAttributes.
-    /// </summary>
-    public static Dictionary<CellAttributes, int> CloneDictionary(Dictionary<CellAttributes, int> unitDictionary)
-    {
-        if (unitDictionary == null)
-            throw new ArgumentNullException(nameof(unitDictionary));
-
-        Dictionary<CellAttributes, int> newDict = new Dictionary<CellAttributes, int>();
-        foreach (KeyValuePair<CellAttributes, int> pair in unitDictionary)
-        {
-            newDict.Add(pair.Key.InternalClone(), pair.Value);
-        }
-        return newDict;
-    }
-
-    /// <summary>
-    /// Clone a Dictionary whose keys may be of type CellAttributes.
-    /// </summary>
-    public static Dictionary<object, int> CloneDictionary(Dictionary<object, int> unitDictionary)
-    {
-        if (unitDictionary == null)
-            throw new ArgumentNullException(nameof(unitDictionary));
-
-        Dictionary<object, int> newDict = new Dictionary<object, int>();
-        foreach (KeyValuePair<object, int> pair in unitDictionary)
-        {
-            object key = pair.Key;
-            CellAttributes attributes = key as CellAttributes;
-            if (attributes != null)
-            {
-                key = attributes.Clone();
-            }
-
-            newDict.Add(key, pair.Value);
         }
         return newDict;
     }

@@ -1,6 +1,7 @@
 global using FormulaError = ErrorValue;
 global using CalcError = ErrorValue;
 global using ResultCode2 = ErrorValue;
+global using SentinelValue = ErrorValue;
 
 /// <summary>
 /// The error values a formula can give. The numbers are the ones the callers cast to: the kinds in
@@ -9,7 +10,8 @@ global using ResultCode2 = ErrorValue;
 /// error and const_8 the value error (ArithmeticHelper). The callers were written against several
 /// versions and name the same kind differently; each such name stands below for the same number.
 /// FormulaError is this enum under another name (const_0 ... const_8 are its numbers); so are CalcError (the
-/// error constants and cell error records) and ResultCode2 (the matrix functions' #NUM! and #DIV/0!).
+/// error constants and cell error records), ResultCode2 (the matrix functions' #NUM! and #DIV/0!) and SentinelValue
+/// (the regression statistics' #NUM! in the same result cell as the matrix functions', and #DIV/0! for a constant series).
 /// None, Unknown and Empty stand in the same switches as the kinds and as each other, so each has a
 /// number of its own past the kinds. The obfuscated names tnt, rto, rrt and ktq are not given:
 /// their callers don't show which kind they are.

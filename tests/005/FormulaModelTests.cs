@@ -5,7 +5,7 @@ namespace Enterprise.Tests.Part5
 	// The formula-token reference rules that moving rows rests on (see README, 005): the first commit's
 	// RecordPatcher scan over a token stream and ValueCodec's shared-formula row resolution; and the PNG
 	// chunk reader that takes embedded data out of a picture; a record read and written back through the
-	// record layer, and the record collection's equality rule.
+	// record layer, and the record collection's equality rule; a correlation's error value.
 	public class FormulaModelTests
 	{
 		// A length-prefixed token stream (16-bit count, then the tokens) holding one relative
@@ -87,6 +87,14 @@ namespace Enterprise.Tests.Part5
 			records.AddIfAbsent(ReadColumnWidth(11));
 			Assert.Equal(2, records.Count);
 			Assert.Equal(11, ((DefaultColWidthRecord)records.GetRecord(1)).ColumnWidth);
+		}
+
+		[Fact]
+		public void A_correlation_with_a_constant_series_is_the_division_by_zero_error()
+		{
+			System.Collections.ArrayList x = new System.Collections.ArrayList { 1d, 2d, 3d };
+			Assert.Equal(ErrorValue.Div0, MatrixMath.ComputePearsonCorrelation(x, new System.Collections.ArrayList { 5d, 5d, 5d }));
+			Assert.Equal(1d, (double)MatrixMath.ComputePearsonCorrelation(x, new System.Collections.ArrayList { 2d, 4d, 6d }), 12);
 		}
 	}
 }
