@@ -1,5 +1,7 @@
 internal partial class BoundsRecord3 : RecordBase2, FrameTarget
 {
+    private System.Drawing.Rectangle bounds;
+
     internal BoundsRecord3() : base(61455, 0)
     {
         bounds = new System.Drawing.Rectangle(0, 0, 0, 0);

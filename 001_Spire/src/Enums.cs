@@ -1359,3 +1359,157 @@ internal enum CodeKind : byte
     // The four presets that name it have one path, which they fill and stroke: the normal fill.
     StretchToRight = 1
 }
+
+// Enums written from their callers (issue 8, slide/shape/text round). The names a value list reads them by are hidden,
+// so the members carry the index their converters give (Kind0, Kind1, ...) and the names the callers use.
+
+/// <summary>A text warp preset (prstTxWarp): the 41 presets in the order of ShapeSettings2's name list; UnDefined when
+/// the element is absent, Custom for a warp that has no preset name (writing it is refused).</summary>
+internal enum TextShapeType : int {
+    UnDefined = -1,
+    None = 0,
+    Custom = 41,
+}
+
+/// <summary>A time node's type (p:cTn nodeType), read by MapKindConverter's nine names in the schema's order; the
+/// names are the ones AnimationTimingBuilder uses (the ninth, the timing root, has no caller).</summary>
+internal enum MapKind : int {
+    ClickEffect, WithEffect, AfterEffect, MainSequence, InteractiveSequence, ClickParallel, WithGroup, AfterGroup, Kind8,
+}
+
+/// <summary>The kind CodeConverter reads by its two names.</summary>
+internal enum TextKind : int {
+    Kind0, Kind1,
+}
+
+/// <summary>ScaleOption's three values; zne (index 2) is its default.</summary>
+internal enum ScaleKind : int {
+    Kind0 = 0, Kind1 = 1, zne = 2,
+}
+
+/// <summary>DirectionOption's three values; znl (index 2) is its default.</summary>
+internal enum EffectKind6 : int {
+    Kind0 = 0, Kind1 = 1, znl = 2,
+}
+
+/// <summary>SchemeSerializer's value; Zero is its default.</summary>
+internal enum ValueKind2 : int {
+    Zero = 0,
+}
+
+/// <summary>ReferenceElement2's kind, read by its two names.</summary>
+internal enum ReferenceKind : int {
+    Kind0, Kind1,
+}
+
+/// <summary>ColorStyleSerializer's mode: Default when the attribute holds its default text, else Custom.</summary>
+internal enum DocumentMode : int {
+    Default, Custom,
+}
+
+/// <summary>An attribute that is on or off.</summary>
+internal enum AttributeMode : int {
+    Off, On,
+}
+
+/// <summary>The point types of a GraphicsPath (PathTypes): start, line, cubic Bezier point, and the flag that closes the figure.</summary>
+[Flags]
+internal enum PathPointKind : byte {
+    ᜀ = 0,
+    ᜁ = 1,
+    ᜂ = 3,
+    ᜅ = 0x80,
+}
+
+/// <summary>A connection site: the first three by index, Unknown for any other (KindConverter's names give -1 for an unknown text).</summary>
+internal enum ConnectionSiteKind : sbyte {
+    Unknown = -1, First = 0, Second = 1, Third = 2,
+}
+
+/// <summary>A time node's type: its stored value less one (0..8), NotDefined when absent; the names are the ones
+/// AnimationConverter uses, in the order of MapKind (the same nine types).</summary>
+internal enum AnimationKind : int {
+    NotDefined = -1,
+    ClickEffect, WithEffect, AfterEffect, MainSequence, InteractiveSequence, ClickParagraph, WithGroup, AfterGroup, Kind8,
+}
+
+/// <summary>The values TriStateValueConverter reads by its three names (-1 for an unknown text).</summary>
+internal enum TriStateValue : int {
+    Kind0, Kind1, Kind2,
+}
+
+/// <summary>The values DualStateValueConverter reads by its two names.</summary>
+internal enum DualStateValue : int {
+    Kind0, Kind1,
+}
+
+/// <summary>The dash styles LineDashConverter reads by its three names.</summary>
+internal enum LineDashStyle : int {
+    Kind0, Kind1, Kind2,
+}
+
+/// <summary>TypedElement's mode, read by its eight names (default 5).</summary>
+internal enum ElementType : int {
+    Kind0, Kind1, Kind2, Kind3, Kind4, Kind5, Kind6, Kind7,
+}
+
+/// <summary>SettingsElement's kind, read by its four names.</summary>
+internal enum ElementKind3 : int {
+    Kind0, Kind1, Kind2, Kind3,
+}
+
+/// <summary>The alignment ShapeElement and AnimationEffectElement2 read by name (default 1).</summary>
+internal enum AlignmentKind3 : int {
+    Kind0, Kind1, Kind2, Kind3,
+}
+
+/// <summary>ColorAttributeElement's alignment, read by its six names.</summary>
+internal enum AlignmentKind4 : sbyte {
+    Kind0, Kind1, Kind2, Kind3, Kind4, Kind5,
+}
+
+/// <summary>EnumValueSerializer's alignment, read by its three names.</summary>
+internal enum TextAlignmentType2 : int {
+    Kind0, Kind1, Kind2,
+}
+
+/// <summary>MotionEffectElement's origin and mode values (default 0).</summary>
+internal enum OriginKind : int {
+    Kind0 = 0,
+}
+
+/// <summary>A date field's format (its style code 0..13, ListSyncer); None when the field has no parameters or its code is
+/// out of range.</summary>
+internal enum Alignment3 : int {
+    None = -1,
+    Format0, Format1, Format2, Format3, Format4, Format5, Format6, Format7, Format8, Format9, Format10, Format11, Format12, Format13,
+}
+
+/// <summary>ShapeAttributes' alignment, fill mode, line style and cap values, each read by index from its name list.</summary>
+internal enum AlignType : int { Kind0 = 0 }
+internal enum FillType2 : int { Kind0 = 0 }
+internal enum LineType : int { Kind0 = 0 }
+internal enum MeasureKind : int { Kind0 = 0 }
+
+/// <summary>A color list's method (ColorListEffect): the three values its attribute names.</summary>
+internal enum ColorListState : int { First, Second, Third }
+
+/// <summary>A color list's fill mode (ColorListEffect): the value its attribute names, or the other.</summary>
+internal enum FillFlag : int { First, Second }
+
+/// <summary>TimingElement's direction, read by index from its name list.</summary>
+internal enum Direction3 : int { Kind0 = 0 }
+
+/// <summary>FormulaXmlElement's function set, format and scope values, each read by index from its name list.</summary>
+internal enum CodeKind2 : sbyte { Kind0 = 0 }
+internal enum FormatKind : sbyte { Kind0 = 0 }
+internal enum ScopeKind : sbyte { Kind0 = 0 }
+
+/// <summary>EffectOptions' values: each is the index of an element's local name in its list, -1 when absent.</summary>
+internal enum ContainerKind : sbyte { Kind0 = 0 }
+internal enum EffectKind5 : sbyte { Kind0 = 0 }
+internal enum SpeedKind : sbyte { Kind0 = 0 }
+internal enum TimingKind : sbyte { Kind0 = 0 }
+
+/// <summary>What a media node's link targets (AudioShape, AnimationTimingNode).</summary>
+internal enum TargetKind : sbyte { None = -1, Shape = 0, Slide = 1 }

@@ -2,6 +2,10 @@ using System.IO;
 
 internal partial class IntPairRecord : RecordBase2
 {
+	private int firstValue;
+
+	private int secondValue;
+
 	internal IntPairRecord() : base(61460, 0)
 	{
 	}

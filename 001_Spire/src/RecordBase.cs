@@ -25,7 +25,7 @@ internal abstract class RecordBase : BinaryRecord
 
     internal ArrayList Children => bfk;
 
-    internal object Parent => Owner;
+    internal object Parent { get => Owner; set => Owner = value; }
 
     internal BinaryRecord bfl(int type)
     {

@@ -11,6 +11,17 @@ internal abstract class RecordBase2
     private PackedHeader header = new PackedHeader();
     private byte[] body;
 
+    protected RecordBase2()
+    {
+    }
+
+    /// <summary>A new record of the given type and version (the 4-bit version of its header).</summary>
+    protected RecordBase2(int recordType, int version)
+    {
+        header.SetRecordType(recordType);
+        header.SetVersion(version);
+    }
+
     internal PackedHeader GetHeader() => header;
     internal PackedHeader GetHead() => header;
     internal PackedHeader bxg() => header;

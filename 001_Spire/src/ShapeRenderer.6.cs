@@ -199,7 +199,7 @@ internal partial class ShapeRenderer
         // With no target, every read returns 0 and every write is ignored.
         if (proxy == null)
             return 0;
-        return proxy.__n5feceb66ffc86f38d952786c();
+        return proxy.Left();
     }
 
     [SpecialName]
@@ -207,7 +207,7 @@ internal partial class ShapeRenderer
     {
         FrameTarget proxy = GetTarget();
         if (proxy != null)
-            proxy.__n5feceb66ffc86f38d952786c(A_0);
+            proxy.Left(A_0);
     }
 
     [SpecialName]
@@ -216,7 +216,7 @@ internal partial class ShapeRenderer
         FrameTarget proxy = GetTarget();
         if (proxy == null)
             return 0;
-        return proxy.__n6b86b273ff34fce19d6b804e();
+        return proxy.Top();
     }
 
     [SpecialName]
@@ -224,7 +224,7 @@ internal partial class ShapeRenderer
     {
         FrameTarget proxy = GetTarget();
         if (proxy != null)
-            proxy.__n6b86b273ff34fce19d6b804e(A_0);
+            proxy.Top(A_0);
     }
 
     [SpecialName]
@@ -233,7 +233,7 @@ internal partial class ShapeRenderer
         FrameTarget proxy = GetTarget();
         if (proxy == null)
             return 0;
-        return proxy.__nd4735e3a265e16eee03f5971();
+        return proxy.Width();
     }
 
     [SpecialName]
@@ -241,7 +241,7 @@ internal partial class ShapeRenderer
     {
         FrameTarget proxy = GetTarget();
         if (proxy != null)
-            proxy.__nd4735e3a265e16eee03f5971(A_0);
+            proxy.Width(A_0);
     }
 
     [SpecialName]
@@ -250,7 +250,7 @@ internal partial class ShapeRenderer
         FrameTarget proxy = GetTarget();
         if (proxy == null)
             return 0;
-        return proxy.__n4e07408562bedb8b60ce05c1();
+        return proxy.Height();
     }
 
     [SpecialName]
@@ -258,7 +258,7 @@ internal partial class ShapeRenderer
     {
         FrameTarget proxy = GetTarget();
         if (proxy != null)
-            proxy.__n4e07408562bedb8b60ce05c1(A_0);
+            proxy.Height(A_0);
     }
 
     [SpecialName]
