@@ -88,5 +88,35 @@ namespace Enterprise.Tests.Part1
 			Assert.Throws<DocumentEditException>(() => properties["Size"] = new Size(1, 2));
 			Assert.Equal(2, properties.Count);
 		}
+
+		// A shape's child anchor record (BoundsRecord3, 0xF00F) read and written back through the drawing record base
+		// RecordBase2: its corners may come in any order and are kept as a rectangle, written as left, top, right,
+		// bottom behind a header that carries its type and body length.
+		[Fact]
+		public void Child_anchor_record_reads_corners_in_any_order_and_writes_them_back_normalised()
+		{
+			var input = new System.IO.MemoryStream();
+			var w = new System.IO.BinaryWriter(input);
+			w.Write(0xF00F << 16);
+			w.Write(16);
+			foreach (int v in new[] { 300, 400, 100, 50 })
+				w.Write(v);
+			input.Position = 0;
+			var reader = new System.IO.BinaryReader(input);
+
+			var anchor = new BoundsRecord3();
+			anchor.bxe(new PackedHeader(null, reader), reader);
+			FrameTarget frame = anchor;
+			Assert.Equal(new[] { 100, 50, 200, 350 }, new[] { frame.Left(), frame.Top(), frame.Width(), frame.Height() });
+
+			frame.Width(250);
+			var output = new System.IO.MemoryStream();
+			anchor.WriteRecord(new System.IO.BinaryWriter(output));
+			var back = new System.IO.BinaryReader(new System.IO.MemoryStream(output.ToArray()));
+			Assert.Equal(0xF00F << 16, back.ReadInt32());
+			Assert.Equal(16, back.ReadInt32());
+			Assert.Equal(new[] { 100, 50, 350, 400 }, new[] { back.ReadInt32(), back.ReadInt32(), back.ReadInt32(), back.ReadInt32() });
+			Assert.Equal(24, output.Length);
+		}
 	}
 }
