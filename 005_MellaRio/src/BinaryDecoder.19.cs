@@ -341,16 +341,6 @@ internal partial class BinaryDecoder
 		}
 	}
 
-	internal static bool IsHighBitSet(byte value)
-	{
-		return (value & 0x80) != 0;
-	}
-
-	internal static bool IsBit6Set(byte value)
-	{
-		return (value & 0x40) != 0;
-	}
-
 	/// <summary>
 	/// Returns true only when a bound at or above min is pushed below min, so the caller can drop
 	/// it. Example: min 5, value 6, delta -3 gives 3, so true. A value below min stays unchanged.

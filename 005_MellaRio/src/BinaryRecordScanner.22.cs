@@ -233,16 +233,6 @@ internal partial class BinaryRecordScanner
 		}
 	}
 
-	internal static bool TestBit7(byte value)
-	{
-		return (value & 0x80) != 0;
-	}
-
-	internal static bool TestBit6(byte value)
-	{
-		return (value & 0x40) != 0;
-	}
-
 	/// <summary>
 	/// Returns true when the shifted value falls below min; values already under min are left as
 	/// they are. With min 0, step -3 and value 2 the value becomes -1 and the result is true.

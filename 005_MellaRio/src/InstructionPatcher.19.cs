@@ -176,16 +176,6 @@ internal partial class InstructionPatcher
         }
     }
 
-    internal static bool IsHighBitSet(byte value)
-    {
-        return (value & 128) != 0;
-    }
-
-    internal static bool IsBit6Set(byte value)
-    {
-        return (value & 64) != 0;
-    }
-
     /// <summary>
     /// Returns true only when index was at or past start and delta moved it below start. A result
     /// above max is capped at max; an index below start is left unchanged and returns false.

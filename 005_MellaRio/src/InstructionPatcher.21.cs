@@ -142,16 +142,6 @@ internal partial class InstructionPatcher
         }
     }
 
-    internal static bool IsHighFlagSet(byte value)
-    {
-        return ((int)value & 128) != 0;
-    }
-
-    internal static bool IsSecondFlagSet(byte value)
-    {
-        return ((int)value & 64) != 0;
-    }
-
     /// <summary>
     /// Positions before start never move. The result is true only when the shift lands before
     /// start. For example, start 10, delta -3 and position 11 give 8, so it returns true. Positions

@@ -5,6 +5,10 @@ using MellaRio.Core.Parser.Biff_Records.ObjRecords;
 
 internal partial class ObjRboSubRecord : ObjSubRecord
 {
+    // The radio button's group and its selected state, as LoadData reads and Write writes them (one byte each).
+    private byte m_groupID;
+    private byte m_selected;
+
     public bool Enabled
     {
         get

@@ -213,19 +213,6 @@ internal partial class RecordParser
     }
 
     /// <summary>
-    /// Tests flag bit 7. ScanCursorRuns uses it to decide whether a bound is shifted.
-    /// </summary>
-    internal static bool IsHighBitSet(byte value)
-    {
-        return (value & 0x80) != 0;
-    }
-
-    internal static bool IsSecondBitSet(byte value)
-    {
-        return (value & 0x40) != 0;
-    }
-
-    /// <summary>
     /// Shifts value by delta when it is at or past start and caps it at limit. It returns true only
     /// when the shift moves value below start, which means it was removed. A value below start is
     /// never changed.

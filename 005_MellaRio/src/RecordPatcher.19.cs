@@ -237,16 +237,6 @@ internal partial class RecordPatcher
         }
     }
 
-    internal static bool IsHighBitSet(byte value)
-    {
-        return (value & 128) != 0;
-    }
-
-    internal static bool IsBit6Set(byte value)
-    {
-        return (value & 64) != 0;
-    }
-
     /// <summary>
     /// A value below lower is left as it is and gives false. A value that goes below lower after
     /// the shift gives true and is not clamped. For example, lower 5, step -3 and value 6 give 3

@@ -165,16 +165,6 @@ internal partial class RecordPatcher
         }
     }
 
-    internal static bool IsHighBitSet(byte h)
-    {
-        return (h & 0x80) != 0;
-    }
-
-    internal static bool IsBit6Set(byte h)
-    {
-        return (h & 0x40) != 0;
-    }
-
     /// <summary>
     /// Returns true only when a position at or past left is pushed below left by the shift;
     /// otherwise a shifted position is clipped to w.

@@ -322,16 +322,6 @@ internal partial class RecordScanner
 		}
 	}
 
-	internal static bool IsBit7Set(byte value)
-	{
-		return (value & 128) != 0;
-	}
-
-	internal static bool IsBit6Set(byte value)
-	{
-		return (value & 64) != 0;
-	}
-
 	/// <summary>
 	/// Returns true when a value at or past limit drops below it after the step. Otherwise it
 	/// clamps the value to max and returns false. Values below limit are never touched.

@@ -236,16 +236,6 @@ internal partial class RecordScanner
         }
     }
 
-    internal static bool IsBit7Set(byte value)
-    {
-        return (value & 0x80) != 0;
-    }
-
-    internal static bool IsBit6Set(byte value)
-    {
-        return (value & 0x40) != 0;
-    }
-
     /// <summary>
     /// Returns true only when value started at or above threshold and the delta moved it below
     /// threshold. Otherwise value is shifted and clamped to limit, or left alone if it started

@@ -160,3 +160,30 @@ partial class ChartDropBarRecord : BiffRecordRaw, IRecordStorage
 }
 #endregion
 
+// from RecordPatcher.21.cs: IsHighBitSet and IsBit6Set (built from RecordPatcher.Bits.cs)
+internal partial class RecordPatcher
+{
+    internal static bool IsHighBitSet(byte h)
+    {
+        return (h & 0x80) != 0;
+    }
+
+    internal static bool IsBit6Set(byte h)
+    {
+        return (h & 0x40) != 0;
+    }
+}
+
+// from RecordScanner.20.cs: IsBit7Set and IsBit6Set (built from RecordScanner.Bits.cs)
+internal partial class RecordScanner
+{
+    internal static bool IsBit7Set(byte value)
+    {
+        return (value & 0x80) != 0;
+    }
+
+    internal static bool IsBit6Set(byte value)
+    {
+        return (value & 0x40) != 0;
+    }
+}

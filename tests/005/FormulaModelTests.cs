@@ -39,6 +39,27 @@ namespace Enterprise.Tests.Part5
 			Assert.False(RecordPatcher.CheckRecordBounds(Stream(0xFF, 3, 0x80), -1, -1, 2, 0, Rows(4, 6)));
 		}
 
+		// A token stream with its 32-bit length first, holding one cell reference token (36: a 32-bit row, then
+		// the column, whose high byte carries the relative-row bit 0x80 and the relative-column bit 0x40).
+		private static byte[] CellReference(int row, byte column, byte flags)
+		{
+			return new byte[] { 7, 0, 0, 0, 36, (byte)row, 0, 0, 0, column, flags };
+		}
+
+		[Fact]
+		public void Moving_rows_shifts_the_relative_parts_of_a_reference_and_one_moved_above_the_sheet_becomes_an_error()
+		{
+			byte[] data = CellReference(3, 2, 0xC0);
+			RecordPatcher.WalkRecords(0, 2, 0, 0, 1, 0, data, -1, 0);
+			Assert.Equal(CellReference(5, 3, 0xC0), data);
+			data = CellReference(3, 2, 0x00);
+			RecordPatcher.WalkRecords(0, 2, 0, 0, 1, 0, data, -1, 0);
+			Assert.Equal(CellReference(3, 2, 0x00), data);
+			data = CellReference(3, 2, 0x80);
+			RecordPatcher.WalkRecords(0, -5, 0, 0, 0, 0, data, -1, 0);
+			Assert.Equal(42, data[4]);
+		}
+
 		[Fact]
 		public void A_shared_row_past_the_last_sheet_row_wraps_and_an_absolute_row_stays()
 		{

@@ -549,6 +549,29 @@ namespace MellaRio.Core.Parser.Biff_Records
 			return (value & (1u << bit)) != 0;
 		}
 
+		/// <summary>Sets or clears one bit of a record's flags field (the counterpart of GetBitFromVar).</summary>
+		public static void SetBitInVar(ref ushort variable, bool value, int bit)
+		{
+			variable = value ? (ushort)(variable | (1 << bit)) : (ushort)(variable & ~(1 << bit));
+		}
+
+		public static void SetBitInVar(ref uint variable, bool value, int bit)
+		{
+			variable = value ? variable | (1u << bit) : variable & ~(1u << bit);
+		}
+
+		/// <summary>The bits of a flags field that the mask selects, left in place.</summary>
+		public static ushort GetValueFromVar(ushort variable, ushort mask)
+		{
+			return (ushort)(variable & mask);
+		}
+
+		/// <summary>Replaces the bits of a flags field that the mask selects with those of the value.</summary>
+		public static void SetValueInVar(ref ushort variable, ushort mask, ushort value)
+		{
+			variable = (ushort)((variable & ~mask) | (value & mask));
+		}
+
 		/// <summary>Writes a 16-bit character count, a flags byte (1: 16-bit characters) and the characters.</summary>
 		public static void SetString16BitUpdateOffset(byte[] buffer, ref int offset, string value)
 		{

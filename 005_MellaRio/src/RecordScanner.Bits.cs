@@ -1,0 +1,16 @@
+// RecordScanner's bit tests of a reference token's flags byte (bit 7 marks a relative row, bit 6 a relative column),
+// moved here unchanged out of RecordScanner.19.cs, which needs SheetModel and stays out of the build,
+// so the pieces that call them build.
+
+internal partial class RecordScanner
+{
+	internal static bool IsBit7Set(byte value)
+	{
+		return (value & 128) != 0;
+	}
+
+	internal static bool IsBit6Set(byte value)
+	{
+		return (value & 64) != 0;
+	}
+}
