@@ -294,6 +294,9 @@ internal partial class ElementNode : XmlElement
     internal void dcg(NamedIndexList names, string name, string ns, int value, int defaultValue) { WriteNamedIndex(names, name, ns, value, defaultValue); }
     internal void bbi(NamedIndexList names, string name, string ns, int value, int defaultValue) { WriteNamedIndex(names, name, ns, value, defaultValue); }
     internal void SetBoolAttribute(string name, string ns, bool value) { WriteRaw(name, ns, FormatValue(value)); }
+    internal void SetBooleanAttribute(string name, string ns, bool value) { WriteRaw(name, ns, FormatValue(value)); }
+    internal bool boolAttr(string name, string ns, bool defaultValue) { return ReadValue(name, ns, defaultValue); }
+    internal void SetFloatAttribute(string name, string ns, float value, float defaultValue) { WriteValue(name, ns, value, defaultValue); }
     internal void SetDoubleAttribute(string name, string ns, double value) { WriteRaw(name, ns, FormatValue(value)); }
     internal void SetIntAttribute(string name, string ns, int value) { WriteRaw(name, ns, FormatValue(value)); }
     internal void SetIntegerAttribute(string name, string ns, int value) { WriteRaw(name, ns, FormatValue(value)); }

@@ -217,6 +217,8 @@ internal enum ToggleState : sbyte
 
 internal enum TextDirection : sbyte
 {
+	// No value (XmlPropertyElement writes nothing for it).
+	NotDefined = -1,
 	Horizontal = 0,
 	Vertical = 1,
 	Vertical270 = 2,

@@ -1335,7 +1335,7 @@ internal enum ErrorCategory : int {
     Category9 = 9,
 }
 
-internal enum ConnectorType : byte { Connector0, Connector1, Connector2, Connector3, Connector4, Connector5, /* the names the code gives the path commands (close moveTo lnTo arcTo quadBezTo cubicBezTo), in the schema's order */ Close = 0, End = 0, MoveTo = 1, Line = 1, LineTo = 2, ArcTo = 3, QuadBezierTo = 4, QuadTo = 4, CubicBezierTo = 5 }
+internal enum ConnectorType : byte { Connector0, Connector1, Connector2, Connector3, Connector4, Connector5, /* the names the code gives the path commands (close moveTo lnTo arcTo quadBezTo cubicBezTo), in the schema's order */ Close = 0, End = 0, MoveTo = 1, Line = 1, LineTo = 2, ArcTo = 3, QuadBezierTo = 4, QuadTo = 4, CubicBezierTo = 5, /* the hidden names of the effect presets (EffectPresetOne3, ...), read from the points each takes */ f = 1, b = 2, c = 3, d = 5 }
 
 /// <summary>
 /// The base is byte, so each value fits in one unsigned byte of 0 to 255.
@@ -1511,5 +1511,14 @@ internal enum EffectKind5 : sbyte { Kind0 = 0 }
 internal enum SpeedKind : sbyte { Kind0 = 0 }
 internal enum TimingKind : sbyte { Kind0 = 0 }
 
-/// <summary>What a media node's link targets (AudioShape, AnimationTimingNode).</summary>
-internal enum TargetKind : sbyte { None = -1, Shape = 0, Slide = 1 }
+/// <summary>A time condition's target element (EffectOptions: the index of the target's local name among the schema's
+/// sldTgt, sndTgt, spTgt, inkTgt), None when it has none; AudioShape and AnimationTimingNode name Slide and Shape.</summary>
+internal enum TargetKind : sbyte { None = -1, Slide = 0, Shape = 2 }
+
+/// <summary>A time condition's trigger event (SpreadsheetAttributes reads it by its 11 names, the schema's onBegin .. onStopAudio),
+/// None when absent; AudioShape names the last three.</summary>
+internal enum EffectKind4 : int { None = -1, OnNext = 8, OnPrevious = 9, OnStopAudio = 10 }
+
+/// <summary>A line end's type in the order of the DrawingML values (none, triangle, stealth, diamond, oval, arrow); the
+/// names are the ones IShapeProperties' users give.</summary>
+internal enum EndKind : int { None, Triangle, Stealth, Diamond, Oval, Arrow }

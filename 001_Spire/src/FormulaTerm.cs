@@ -62,10 +62,11 @@ internal sealed partial class FormulaTerm
 		Stride = stride;
 	}
 
-	internal FormulaTerm(string name, EffectKind kind, long origin, long extent, long stride, bool isOptional)
+	// The preset tables (BlindsEffects, WipeEffects, ...) pass the last flag by the name fmla.
+	internal FormulaTerm(string name, EffectKind kind, long origin, long extent, long stride, bool fmla)
 		: this(name, kind, origin, extent, stride)
 	{
-		IsOptional = isOptional;
+		IsOptional = fmla;
 	}
 
 	internal static void Parse(string formula, IDictionary guides, ArrayList entries, out EffectKind kind, out int argumentCount, out long first, out long second, out long third)

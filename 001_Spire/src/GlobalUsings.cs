@@ -60,3 +60,14 @@ global using GuideBuilder = Spire.Presentation.GeometryMath2.GuideBuilder;
 // name the text box ArcSegment3, which is GuideSet.
 global using TextFormatBase = ShapeBase3;
 global using ArcSegment3 = GuideSet;
+// FixedRecordBase, the base of the drawing records of another version (FixedRecord2, PayloadRecord), is RecordBase2:
+// the same header and steps; their step names (ReadPayload, WritePayload, GetRecordSize, ComputeSize) stand in its chains.
+global using FixedRecordBase = RecordBase2;
+// BinaryHelper is EndianBinaryCodec under the name the binary records use (its steps under their names in
+// EndianBinaryCodec.Names.cs).
+global using BinaryHelper = EndianBinaryCodec;
+// RootFinder, whose FindRoots PathDataWriter calls for the curve parameters in 0..1, is PolynomialMath (the Sturm root search).
+global using RootFinder = PolynomialMath;
+// ByteHelper is EndianBinaryCodec too (EntryRecord2, HeaderRecord); SortedSearch is SortedArrayHelper (SortedKeyValueList).
+global using ByteHelper = EndianBinaryCodec;
+global using SortedSearch = SortedArrayHelper;

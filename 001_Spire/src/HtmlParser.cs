@@ -93,7 +93,7 @@ internal abstract class HtmlParser
                 {
                     previous = current;
                     if (pos >= end)
-                        throw new Spire.Presentation.DocumentReadException(Spire.Presentation.Collections.AnimationEffectCollection.b("", 17));
+                        throw new DocumentReadException(Spire.Presentation.Collections.AnimationEffectCollection.b("", 17));
                     current = text[pos++];
                 }
             }

@@ -848,7 +848,9 @@ internal enum SmallBit : sbyte
 internal enum BinaryStep
 {
     Step0 = 0,
-    Step1 = 1
+    Step1 = 1,
+    // OptionElement's default (the value it reads when the attribute is absent).
+    Second = 1
 }
 
 internal enum SmallRoute : sbyte

@@ -191,7 +191,9 @@ internal enum LevelKind : sbyte
     Value1 = 1,
     Value2 = 2,
     Value3 = 3,
-    Value4 = 4
+    Value4 = 4,
+    // ModeOption's default (the value it reads when the attribute is absent).
+    zoh = 4
 }
 
 internal enum PointKind : int

@@ -32,6 +32,7 @@ internal class PresentationXmlElement2 : System.Xml.XmlElement
 	// The names the DocumentNode subclasses call: BodyInsets reads and writes the four insets as PaddingValues does.
 	internal string drr(string localName, string namespaceURI, string defaultValue) { return GetStringAttribute(localName, namespaceURI, defaultValue); }
 	internal double drt(string localName, string namespaceURI, double defaultValue) { return GetLengthAttribute(localName, namespaceURI, defaultValue); }
+	internal double GetDoubleWithUnit(string localName, string namespaceURI, double defaultValue) { return GetLengthAttribute(localName, namespaceURI, defaultValue); }
 	internal void drs(string localName, string namespaceURI, double value) { SetLengthAttribute(localName, namespaceURI, value); }
 	public string GetStringAttribute(string localName, string namespaceURI, string defaultValue)
 	{

@@ -27,6 +27,9 @@ internal abstract class RecordBase : BinaryRecord
 
     internal object Parent { get => Owner; set => Owner = value; }
 
+    // The record type under the name the codec records set it by (FixedIntegerCodec, TypedRecordCodec).
+    internal int RecordId { get => RecordType; set => RecordType = value; }
+
     internal BinaryRecord bfl(int type)
     {
         foreach (BinaryRecord child in bfk)

@@ -77,7 +77,8 @@ internal abstract class RecordBase2
     protected virtual void OnRead(BinaryReader reader) => Restore(reader);
     protected virtual void Restore(BinaryReader reader) => ReadFields(reader);
     protected virtual void ReadFields(BinaryReader reader) => ReadRecordContent(reader);
-    protected virtual void ReadRecordContent(BinaryReader reader) => __n5feceb66ffc86f38d952786c(reader);
+    protected virtual void ReadRecordContent(BinaryReader reader) => ReadPayload(reader);
+    protected virtual void ReadPayload(BinaryReader reader) => __n5feceb66ffc86f38d952786c(reader);
     protected virtual void __n5feceb66ffc86f38d952786c(BinaryReader reader) => body = reader.ReadBytes(header.GetLength());
 
     // The body write.
@@ -86,7 +87,8 @@ internal abstract class RecordBase2
     protected virtual void WriteTo(BinaryWriter writer) => OnWrite(writer);
     protected virtual void OnWrite(BinaryWriter writer) => WriteFields(writer);
     protected virtual void WriteFields(BinaryWriter writer) => WriteRecordContent(writer);
-    protected virtual void WriteRecordContent(BinaryWriter writer) => __n5feceb66ffc86f38d952786c(writer);
+    protected virtual void WriteRecordContent(BinaryWriter writer) => WritePayload(writer);
+    protected virtual void WritePayload(BinaryWriter writer) => __n5feceb66ffc86f38d952786c(writer);
     protected virtual void __n5feceb66ffc86f38d952786c(BinaryWriter writer)
     {
         if (body != null)
@@ -101,7 +103,9 @@ internal abstract class RecordBase2
     internal virtual int TotalLength() => GetByteLength();
     internal virtual int GetByteLength() => GetLength();
     internal virtual int GetLength() => GetDataLength();
-    internal virtual int GetDataLength() => __nef2d127de37b942baad06145();
+    internal virtual int GetDataLength() => GetRecordSize();
+    internal virtual int GetRecordSize() => ComputeSize();
+    internal virtual int ComputeSize() => __nef2d127de37b942baad06145();
     internal virtual int __nef2d127de37b942baad06145() => 8 + (body != null ? body.Length : 0);
 
     // The record type.

@@ -8,4 +8,10 @@ internal static class SortedArrayHelper
     {
         return Array.BinarySearch(keys, index, length, key);
     }
+
+    // The same search under the name SortedKeyValueList calls it by (it names this class SortedSearch).
+    internal static int ᜀ(int[] keys, int index, int length, int key)
+    {
+        return Array.BinarySearch(keys, index, length, key);
+    }
 }

@@ -215,6 +215,10 @@ internal abstract class XmlElementBase2
         return __nc2356069e9d1e79ca9243781(reader);
     }
 
+    protected string GetLocalName(XmlReader reader) { return __nc2356069e9d1e79ca9243781(reader); }
+    protected string ᜂ(XmlReader reader) { return __nc2356069e9d1e79ca9243781(reader); }
+    protected string GetAttributeLocalName(XmlReader reader) { return __nc2356069e9d1e79ca9243781(reader); }
+
     protected virtual void ReadXml(XmlReader reader) { }
     protected virtual void ReadElement(XmlReader reader) { }
     protected virtual void ReadXmlContent(XmlReader reader) { }

@@ -36,3 +36,4 @@ namespace Spire.OpenXml.Schema { }
 namespace Spire.OpenXml.REL { }
 namespace Spire.OpenXml.Collections { }
 namespace Spire.Drawing { }
+namespace Spire.Presentation.Internal.Utilities { }
