@@ -118,5 +118,22 @@ namespace Enterprise.Tests.Part1
 			Assert.Equal(new[] { 100, 50, 350, 400 }, new[] { back.ReadInt32(), back.ReadInt32(), back.ReadInt32(), back.ReadInt32() });
 			Assert.Equal(24, output.Length);
 		}
+
+		// A record table's sorted key list (SortedKeyValueList) finds each key's place by the binary search it calls
+		// SortedSearch: keys added in any order are kept in order with their values, and a key already held is refused.
+		[Fact]
+		public void Sorted_key_list_keeps_keys_in_order_and_refuses_a_repeated_key()
+		{
+			var list = new SortedKeyValueList();
+			list.Add(30, "c");
+			list.Add(10, "a");
+			list.Add(20, "b");
+
+			Assert.Equal(new[] { 10, 20, 30 }, new[] { list.GetKeyByIndex(0), list.GetKeyByIndex(1), list.GetKeyByIndex(2) });
+			Assert.Equal("b", list.GetValue(20));
+			Assert.False(list.ContainsKey(25));
+			Assert.Throws<ArgumentException>(() => list.Add(20, "again"));
+			Assert.Equal(3, list.Count());
+		}
 	}
 }
