@@ -27,8 +27,9 @@ internal abstract class RecordBase : BinaryRecord
 
     internal object Parent { get => Owner; set => Owner = value; }
 
-    // The record type under the name the codec records set it by (FixedIntegerCodec, TypedRecordCodec).
+    // The record type under the names other records set it by (FixedIntegerCodec, TypedRecordCodec, HeaderRecord, ...).
     internal int RecordId { get => RecordType; set => RecordType = value; }
+    internal int recordType { get => RecordType; set => RecordType = value; }
 
     internal BinaryRecord bfl(int type)
     {
