@@ -337,14 +337,6 @@ internal partial class BinaryRecordParser
             }
         }
     }
-    internal static bool IsHighBitSet(byte value)
-    {
-        return ((value & 0x80) != 0);
-    }
-    internal static bool IsBit6Set(byte value)
-    {
-        return ((value & 0x40) != 0);
-    }
     /// <summary>
     /// Returns true only when a value that started within range falls below min after the step; an
     /// overshoot past max is clamped instead.

@@ -1,6 +1,10 @@
 using System;
 [System.CLSCompliant(false)]
 internal partial class CloneableObjSubRecord : ObjSubRecord, System.ICloneable {
+    // The subrecord's data as it was read, written back unchanged, and its first 16-bit word.
+    private short firstWord;
+    private byte[] rawData;
+
     public short GetFirstWord() {
         return firstWord;
     }

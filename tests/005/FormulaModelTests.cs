@@ -5,7 +5,8 @@ namespace Enterprise.Tests.Part5
 	// The formula-token reference rules that moving rows rests on (see README, 005): the first commit's
 	// RecordPatcher scan over a token stream and ValueCodec's shared-formula row resolution; and the PNG
 	// chunk reader that takes embedded data out of a picture; a record read and written back through the
-	// record layer, and the record collection's equality rule; a correlation's error value.
+	// record layer, and the record collection's equality rule; an autofilter record's packed flags; the ROMAN
+	// function's numerals; a correlation's error value.
 	public class FormulaModelTests
 	{
 		// A length-prefixed token stream (16-bit count, then the tokens) holding one relative
@@ -108,6 +109,33 @@ namespace Enterprise.Tests.Part5
 			records.AddIfAbsent(ReadColumnWidth(11));
 			Assert.Equal(2, records.Count);
 			Assert.Equal(11, ((DefaultColWidthRecord)records.GetRecord(1)).ColumnWidth);
+		}
+
+		[Fact]
+		public void An_autofilter_record_keeps_its_display_index_above_its_flag_bits_when_written_back()
+		{
+			// AUTOFILTER (0x9E): column, flags (bit 3 and, from bit 7 on, the display index 1), two empty conditions.
+			byte[] bytes = new byte[28];
+			bytes[0] = 0x9E; bytes[2] = 24; bytes[4] = 2; bytes[6] = 0x88;
+			int size;
+			AutoFilterRecord record = new AutoFilterRecord(new System.IO.MemoryStream(bytes), out size);
+			Assert.Equal(1, record.GetDisplayIndex());
+			Assert.True(record.GetIsPercentEnabled());
+			record.SetIsPercentEnabled(false);
+			record.SetDisplayIndex(3);
+			Assert.Throws<System.ArgumentOutOfRangeException>(() => record.SetDisplayIndex(501));
+			System.IO.MemoryStream written = new System.IO.MemoryStream();
+			record.FillStream(new System.IO.BinaryWriter(written), new MellaRio.Core.Parser.Biff_Records.DataProvider(), null, 0);
+			byte[] result = written.ToArray();
+			Assert.Equal(28, result.Length);
+			Assert.Equal(0x0180, result[6] | result[7] << 8);
+		}
+
+		[Fact]
+		public void A_roman_numeral_is_built_from_the_subtractive_pairs_and_zero_gives_an_empty_text()
+		{
+			Assert.Equal("MCMXCIV", ArithmeticFunctions.ToRoman(1994, 0));
+			Assert.Equal("", ArithmeticFunctions.ToRoman(0, 0));
 		}
 
 		[Fact]
