@@ -135,5 +135,29 @@ namespace Enterprise.Tests.Part1
 			Assert.Throws<ArgumentException>(() => list.Add(20, "again"));
 			Assert.Equal(3, list.Count());
 		}
+
+		// A shape's text parameters in the binary record tree (ShapeEffectParameters): each string is an AttributeItem
+		// child (a 4026 string atom) told apart by its instance; setting a string again replaces it, and the record
+		// writes each child behind its header with the text in UTF-16.
+		[Fact]
+		public void Shape_parameters_keep_one_string_atom_per_instance_and_write_it_in_utf16()
+		{
+			var parameters = new ShapeEffectParameters();
+			parameters.SetCaption("Old");
+			parameters.SetDescription("About");
+			parameters.SetCaption("Title");
+
+			Assert.Equal("Title", parameters.GetCaption());
+			Assert.Equal("About", parameters.GetDescription());
+			Assert.Equal(2, parameters.Children.Count);
+
+			var buffer = new byte[64];
+			int written = parameters.Encode(0, buffer);
+			Assert.Equal(8 + 10 + 8 + 10, written);
+			Assert.Equal(1 << 4, BitConverter.ToUInt16(buffer, 0));
+			Assert.Equal(4026, BitConverter.ToUInt16(buffer, 2));
+			Assert.Equal(10, BitConverter.ToInt32(buffer, 4));
+			Assert.Equal("Title", System.Text.Encoding.Unicode.GetString(buffer, 8, 10));
+		}
 	}
 }
