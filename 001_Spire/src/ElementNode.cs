@@ -52,6 +52,7 @@ internal partial class ElementNode : XmlElement
 
     internal void SetAttribute(string name, string ns, string value, string defaultValue) { WriteValue(name, ns, value, defaultValue); }
     internal void SetAttribute(string name, string ns, bool value, bool defaultValue) { WriteValue(name, ns, value, defaultValue); }
+    internal void SetAttribute(string name, string ns, int value, int defaultValue) { WriteValue(name, ns, value, defaultValue); }
     internal void SetAttribute(string name, string ns, int value) { WriteRaw(name, ns, FormatValue(value)); }
     internal void SetAttribute(string name, string ns, bool value) { WriteRaw(name, ns, FormatValue(value)); }
 
