@@ -7,6 +7,8 @@ global using GeometryMath2 = Spire.Presentation.GeometryMath2;
 global using GeometryFormulas = Spire.Presentation.GeometryMath2;
 // ElementReaderBase is XmlElementBase2 under another name: its subclasses override the same steps.
 global using ElementReaderBase = XmlElementBase2;
+// ReaderBase is XmlElementBase2 too (RelativeRectangle, TransitionSideDirectionData override its steps).
+global using ReaderBase = XmlElementBase2;
 // HtmlTextParser names ConverterBase, the base of the HTML parse handlers, ElementHandler.
 global using ElementHandler = ConverterBase;
 // MarkupElement is XmlNodeBase under another name: its users call the same child and attribute helpers.
@@ -71,3 +73,5 @@ global using RootFinder = PolynomialMath;
 // ByteHelper is EndianBinaryCodec too (EntryRecord2, HeaderRecord); SortedSearch is SortedArrayHelper (SortedKeyValueList).
 global using ByteHelper = EndianBinaryCodec;
 global using SortedSearch = SortedArrayHelper;
+// TransitionSideDirectionConverter is TransitionDirectionConverter (TransitionSideDirectionData's name for it).
+global using TransitionSideDirectionConverter = TransitionDirectionConverter;

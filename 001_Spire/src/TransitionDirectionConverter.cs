@@ -1,7 +1,8 @@
 using Spire.Presentation.Drawing.Transition;
 
-// TransitionDirectionConverter: written from its caller SideDirectionTransition, which reads and writes a side
-// transition's dir attribute through it. The DrawingML values l, u, r, d; a text that is none of them reads as the
+// TransitionDirectionConverter: written from its callers SideDirectionTransition and TransitionSideDirectionData
+// (which names it TransitionSideDirectionConverter, global using), which read and write a side transition's dir
+// attribute through it. The DrawingML values l, u, r, d; a text that is none of them reads as the
 // schema's default, l.
 internal static class TransitionDirectionConverter
 {
@@ -17,4 +18,8 @@ internal static class TransitionDirectionConverter
     {
         return Values[(int)value];
     }
+
+    // The same steps under the names TransitionSideDirectionData calls them by.
+    internal static TransitionSideDirectionType Parse(string value) => ᜀ(value);
+    internal static string Format(TransitionSideDirectionType value) => ᜀ(value);
 }

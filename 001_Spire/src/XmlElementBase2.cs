@@ -102,6 +102,7 @@ internal abstract class XmlElementBase2
         ConnectHandlers();
         Init();
         EnsureInitialized();
+        OnInitialize();
     }
 
     private void MakeChildren()
@@ -113,6 +114,7 @@ internal abstract class XmlElementBase2
         CreateDefaults();
         CreateNodes();
         Finish();
+        OnFinish();
         FinishLoad();
         FinishState();
         InitializeChildren();
@@ -168,6 +170,7 @@ internal abstract class XmlElementBase2
     protected virtual void CreateHandler() { }
     protected virtual void CreateHandlers() { }
     protected virtual void Initialize() { }
+    protected virtual void OnInitialize() { }
     protected virtual void InitializeDelegates() { }
     protected virtual void InitializeFactory() { }
     protected virtual void InitializeHandler() { }
@@ -189,6 +192,7 @@ internal abstract class XmlElementBase2
     protected virtual void CreateDefaults() { }
     protected virtual void CreateNodes() { }
     protected virtual void Finish() { }
+    protected virtual void OnFinish() { }
     protected virtual void FinishLoad() { }
     protected virtual void FinishState() { }
     protected virtual void InitializeChildren() { }

@@ -37,3 +37,5 @@ namespace Spire.OpenXml.REL { }
 namespace Spire.OpenXml.Collections { }
 namespace Spire.Drawing { }
 namespace Spire.Presentation.Internal.Utilities { }
+namespace Spire.Presentation.PropertyList { }
+namespace Spire.Presentation.OpenXmlExpand { }
