@@ -7,7 +7,7 @@ internal class UnsignedArrayRecord : BinaryRecord
 	internal UnsignedArrayRecord()
 	{
 		base.RecordType = 1042;
-		set_Suffix(0);
+		Suffix = 0;
 	}
 
 	internal UnsignedArrayRecord(object owner, int recordType, int offset, int length, byte[] data)
