@@ -1,4 +1,4 @@
-internal class CellAddress
+internal partial class CellAddress
 {
 	internal string SheetName;
 

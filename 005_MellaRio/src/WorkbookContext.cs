@@ -1,6 +1,6 @@
 using System.Collections;
 
-class WorkbookContext
+partial class WorkbookContext
 {
     /// <summary>
     /// Holds the per-workbook tables used by the calculation engine. The evaluator fetches it for

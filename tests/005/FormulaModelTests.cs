@@ -3,7 +3,8 @@ using Xunit;
 namespace Enterprise.Tests.Part5
 {
 	// The formula-token reference rules that moving rows rests on (see README, 005): the first commit's
-	// RecordPatcher scan over a token stream and ValueCodec's shared-formula row resolution; and the PNG
+	// RecordPatcher scan over a token stream, its shift of a sheet-qualified reference through the workbook's
+	// external-sheet table, and ValueCodec's shared-formula row resolution; and the PNG
 	// chunk reader that takes embedded data out of a picture; a record read and written back through the
 	// record layer, and the record collection's equality rule; an autofilter record's packed flags; the ROMAN
 	// function's numerals; a correlation's error value.
@@ -59,6 +60,28 @@ namespace Enterprise.Tests.Part5
 			data = CellReference(3, 2, 0x80);
 			RecordPatcher.WalkRecords(0, -5, 0, 0, 0, 0, data, -1, 0);
 			Assert.Equal(42, data[4]);
+		}
+
+		// A length-prefixed stream of one sheet-qualified reference token (0x3A: external-sheet reference
+		// index, row, column, column flags).
+		private static byte[] SheetReference(ushort referenceIndex, ushort row)
+		{
+			return new byte[] { 7, 0, 0x3A, (byte)referenceIndex, (byte)(referenceIndex >> 8), (byte)row, (byte)(row >> 8), 1, 0 };
+		}
+
+		[Fact]
+		public void Removing_rows_shifts_a_reference_to_the_edited_sheet_through_the_external_sheet_table_and_keeps_one_to_another_sheet()
+		{
+			SheetContext3 book = new SheetContext3();
+			int otherSheet = book.tcx().FindOrAddEntry(0, 0, 0);
+			int editedSheet = book.tcx().FindOrAddEntry(0, 2, 2);
+			WorkbookContext sheet = new WorkbookContext { workbook = book, sheetIndex = 2 };
+			byte[] data = SheetReference((ushort)editedSheet, 10);
+			RecordPatcher.RewriteRecord(new CellRange4(2, 0, 3, 255), 2, sheet, false, data, -1, 0);
+			Assert.Equal(SheetReference((ushort)editedSheet, 8), data);
+			data = SheetReference((ushort)otherSheet, 10);
+			RecordPatcher.RewriteRecord(new CellRange4(2, 0, 3, 255), 2, sheet, false, data, -1, 0);
+			Assert.Equal(SheetReference((ushort)otherSheet, 10), data);
 		}
 
 		[Fact]
