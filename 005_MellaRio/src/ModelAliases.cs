@@ -5,3 +5,5 @@ global using DisplayMode = MellaRio.DisplayMode;
 global using FileFormat = MellaRio.FileFormat;
 global using ExcelVersion = MellaRio.ExcelVersion;
 global using DataCompressor = MellaRio.Core.Spreadsheet.Collections.DataCompressor;
+// TextDecoder is StringCodec: the reader of a record's flagged one-byte / UTF-16 characters.
+global using TextDecoder = StringCodec;

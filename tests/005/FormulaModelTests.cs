@@ -85,6 +85,14 @@ namespace Enterprise.Tests.Part5
 		}
 
 		[Fact]
+		public void A_formula_string_constant_is_read_past_other_tokens_in_one_byte_or_utf16_characters()
+		{
+			// A number token (0x1E, 2 bytes), then a string token (0x17: length, flag, characters).
+			Assert.Equal("ab", RecordPatcher.ReadStringAt(new byte[] { 8, 0, 0x1E, 5, 0, 0x17, 2, 0, (byte)'a', (byte)'b' }, -1));
+			Assert.Equal("\u03A9b", RecordPatcher.ReadStringAt(new byte[] { 7, 0, 0x17, 2, 1, 0xA9, 0x03, (byte)'b', 0 }, -1));
+		}
+
+		[Fact]
 		public void A_shared_row_past_the_last_sheet_row_wraps_and_an_absolute_row_stays()
 		{
 			byte[] data = System.BitConverter.GetBytes(1048570);
