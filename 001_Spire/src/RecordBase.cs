@@ -25,7 +25,11 @@ internal abstract class RecordBase : BinaryRecord
 
     internal ArrayList Children => bfk;
 
-    internal object Parent => Owner;
+    internal object Parent { get => Owner; set => Owner = value; }
+
+    // The record type under the names other records set it by (FixedIntegerCodec, TypedRecordCodec, HeaderRecord, ...).
+    internal int RecordId { get => RecordType; set => RecordType = value; }
+    internal int recordType { get => RecordType; set => RecordType = value; }
 
     internal BinaryRecord bfl(int type)
     {

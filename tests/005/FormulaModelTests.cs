@@ -3,8 +3,11 @@ using Xunit;
 namespace Enterprise.Tests.Part5
 {
 	// The formula-token reference rules that moving rows rests on (see README, 005): the first commit's
-	// RecordPatcher scan over a token stream and ValueCodec's shared-formula row resolution; and the PNG
-	// chunk reader that takes embedded data out of a picture.
+	// RecordPatcher scan over a token stream, its shift of a sheet-qualified reference through the workbook's
+	// external-sheet table, and ValueCodec's shared-formula row resolution; and the PNG
+	// chunk reader that takes embedded data out of a picture; a record read and written back through the
+	// record layer, and the record collection's equality rule; an autofilter record's packed flags; the ROMAN
+	// function's numerals; a correlation's error value.
 	public class FormulaModelTests
 	{
 		// A length-prefixed token stream (16-bit count, then the tokens) holding one relative
@@ -38,6 +41,57 @@ namespace Enterprise.Tests.Part5
 			Assert.False(RecordPatcher.CheckRecordBounds(Stream(0xFF, 3, 0x80), -1, -1, 2, 0, Rows(4, 6)));
 		}
 
+		// A token stream with its 32-bit length first, holding one cell reference token (36: a 32-bit row, then
+		// the column, whose high byte carries the relative-row bit 0x80 and the relative-column bit 0x40).
+		private static byte[] CellReference(int row, byte column, byte flags)
+		{
+			return new byte[] { 7, 0, 0, 0, 36, (byte)row, 0, 0, 0, column, flags };
+		}
+
+		[Fact]
+		public void Moving_rows_shifts_the_relative_parts_of_a_reference_and_one_moved_above_the_sheet_becomes_an_error()
+		{
+			byte[] data = CellReference(3, 2, 0xC0);
+			RecordPatcher.WalkRecords(0, 2, 0, 0, 1, 0, data, -1, 0);
+			Assert.Equal(CellReference(5, 3, 0xC0), data);
+			data = CellReference(3, 2, 0x00);
+			RecordPatcher.WalkRecords(0, 2, 0, 0, 1, 0, data, -1, 0);
+			Assert.Equal(CellReference(3, 2, 0x00), data);
+			data = CellReference(3, 2, 0x80);
+			RecordPatcher.WalkRecords(0, -5, 0, 0, 0, 0, data, -1, 0);
+			Assert.Equal(42, data[4]);
+		}
+
+		// A length-prefixed stream of one sheet-qualified reference token (0x3A: external-sheet reference
+		// index, row, column, column flags).
+		private static byte[] SheetReference(ushort referenceIndex, ushort row)
+		{
+			return new byte[] { 7, 0, 0x3A, (byte)referenceIndex, (byte)(referenceIndex >> 8), (byte)row, (byte)(row >> 8), 1, 0 };
+		}
+
+		[Fact]
+		public void Removing_rows_shifts_a_reference_to_the_edited_sheet_through_the_external_sheet_table_and_keeps_one_to_another_sheet()
+		{
+			SheetContext3 book = new SheetContext3();
+			int otherSheet = book.tcx().FindOrAddEntry(0, 0, 0);
+			int editedSheet = book.tcx().FindOrAddEntry(0, 2, 2);
+			WorkbookContext sheet = new WorkbookContext { workbook = book, sheetIndex = 2 };
+			byte[] data = SheetReference((ushort)editedSheet, 10);
+			RecordPatcher.RewriteRecord(new CellRange4(2, 0, 3, 255), 2, sheet, false, data, -1, 0);
+			Assert.Equal(SheetReference((ushort)editedSheet, 8), data);
+			data = SheetReference((ushort)otherSheet, 10);
+			RecordPatcher.RewriteRecord(new CellRange4(2, 0, 3, 255), 2, sheet, false, data, -1, 0);
+			Assert.Equal(SheetReference((ushort)otherSheet, 10), data);
+		}
+
+		[Fact]
+		public void A_formula_string_constant_is_read_past_other_tokens_in_one_byte_or_utf16_characters()
+		{
+			// A number token (0x1E, 2 bytes), then a string token (0x17: length, flag, characters).
+			Assert.Equal("ab", RecordPatcher.ReadStringAt(new byte[] { 8, 0, 0x1E, 5, 0, 0x17, 2, 0, (byte)'a', (byte)'b' }, -1));
+			Assert.Equal("\u03A9b", RecordPatcher.ReadStringAt(new byte[] { 7, 0, 0x17, 2, 1, 0xA9, 0x03, (byte)'b', 0 }, -1));
+		}
+
 		[Fact]
 		public void A_shared_row_past_the_last_sheet_row_wraps_and_an_absolute_row_stays()
 		{
@@ -57,6 +111,70 @@ namespace Enterprise.Tests.Part5
 			BufferedStreamLoader loader = new BufferedStreamLoader();
 			loader.Parse(new System.IO.MemoryStream(png));
 			Assert.Equal(new byte[] { 1, 2, 3 }, loader.GetBuffer());
+		}
+
+		// A DEFCOLWIDTH record (0x55): its 16-bit column width after the number and the length.
+		private static DefaultColWidthRecord ReadColumnWidth(byte width)
+		{
+			int size;
+			return new DefaultColWidthRecord(new System.IO.MemoryStream(new byte[] { 0x55, 0, 2, 0, width, 0 }), out size);
+		}
+
+		[Fact]
+		public void A_default_column_width_record_is_read_and_written_back()
+		{
+			DefaultColWidthRecord record = ReadColumnWidth(10);
+			Assert.Equal(10, record.ColumnWidth);
+			record.ColumnWidth = 12;
+			System.IO.MemoryStream written = new System.IO.MemoryStream();
+			Assert.Equal(6, record.FillStream(new System.IO.BinaryWriter(written), new MellaRio.Core.Parser.Biff_Records.DataProvider(), null, 0));
+			Assert.Equal(new byte[] { 0x55, 0, 2, 0, 12, 0 }, written.ToArray());
+		}
+
+		[Fact]
+		public void A_record_collection_adds_a_record_only_when_no_equal_one_stands_in_it()
+		{
+			BiffRecordCollection records = new BiffRecordCollection();
+			records.AddIfAbsent(ReadColumnWidth(10));
+			records.AddIfAbsent(ReadColumnWidth(10));
+			records.AddIfAbsent(ReadColumnWidth(11));
+			Assert.Equal(2, records.Count);
+			Assert.Equal(11, ((DefaultColWidthRecord)records.GetRecord(1)).ColumnWidth);
+		}
+
+		[Fact]
+		public void An_autofilter_record_keeps_its_display_index_above_its_flag_bits_when_written_back()
+		{
+			// AUTOFILTER (0x9E): column, flags (bit 3 and, from bit 7 on, the display index 1), two empty conditions.
+			byte[] bytes = new byte[28];
+			bytes[0] = 0x9E; bytes[2] = 24; bytes[4] = 2; bytes[6] = 0x88;
+			int size;
+			AutoFilterRecord record = new AutoFilterRecord(new System.IO.MemoryStream(bytes), out size);
+			Assert.Equal(1, record.GetDisplayIndex());
+			Assert.True(record.GetIsPercentEnabled());
+			record.SetIsPercentEnabled(false);
+			record.SetDisplayIndex(3);
+			Assert.Throws<System.ArgumentOutOfRangeException>(() => record.SetDisplayIndex(501));
+			System.IO.MemoryStream written = new System.IO.MemoryStream();
+			record.FillStream(new System.IO.BinaryWriter(written), new MellaRio.Core.Parser.Biff_Records.DataProvider(), null, 0);
+			byte[] result = written.ToArray();
+			Assert.Equal(28, result.Length);
+			Assert.Equal(0x0180, result[6] | result[7] << 8);
+		}
+
+		[Fact]
+		public void A_roman_numeral_is_built_from_the_subtractive_pairs_and_zero_gives_an_empty_text()
+		{
+			Assert.Equal("MCMXCIV", ArithmeticFunctions.ToRoman(1994, 0));
+			Assert.Equal("", ArithmeticFunctions.ToRoman(0, 0));
+		}
+
+		[Fact]
+		public void A_correlation_with_a_constant_series_is_the_division_by_zero_error()
+		{
+			System.Collections.ArrayList x = new System.Collections.ArrayList { 1d, 2d, 3d };
+			Assert.Equal(ErrorValue.Div0, MatrixMath.ComputePearsonCorrelation(x, new System.Collections.ArrayList { 5d, 5d, 5d }));
+			Assert.Equal(1d, (double)MatrixMath.ComputePearsonCorrelation(x, new System.Collections.ArrayList { 2d, 4d, 6d }), 12);
 		}
 	}
 }

@@ -36,3 +36,6 @@ namespace Spire.OpenXml.Schema { }
 namespace Spire.OpenXml.REL { }
 namespace Spire.OpenXml.Collections { }
 namespace Spire.Drawing { }
+namespace Spire.Presentation.Internal.Utilities { }
+namespace Spire.Presentation.PropertyList { }
+namespace Spire.Presentation.OpenXmlExpand { }

@@ -470,6 +470,12 @@ namespace MellaRio.Core.Parser.Biff_Records
 			return record != null && record.m_iCode == m_iCode && CompareArrays(record.m_data, m_data);
 		}
 
+		// The same comparison under the name BiffRecordCollection.AddIfAbsent calls it by.
+		public bool xqq(BiffRecordRaw record)
+		{
+			return IsEqual(record);
+		}
+
 		public static bool CompareArrays(byte[] first, byte[] second)
 		{
 			if (first == null || second == null)
@@ -541,6 +547,29 @@ namespace MellaRio.Core.Parser.Biff_Records
 		public static bool GetBitFromVar(uint value, int bit)
 		{
 			return (value & (1u << bit)) != 0;
+		}
+
+		/// <summary>Sets or clears one bit of a record's flags field (the counterpart of GetBitFromVar).</summary>
+		public static void SetBitInVar(ref ushort variable, bool value, int bit)
+		{
+			variable = value ? (ushort)(variable | (1 << bit)) : (ushort)(variable & ~(1 << bit));
+		}
+
+		public static void SetBitInVar(ref uint variable, bool value, int bit)
+		{
+			variable = value ? variable | (1u << bit) : variable & ~(1u << bit);
+		}
+
+		/// <summary>The bits of a flags field that the mask selects, left in place.</summary>
+		public static ushort GetValueFromVar(ushort variable, ushort mask)
+		{
+			return (ushort)(variable & mask);
+		}
+
+		/// <summary>Replaces the bits of a flags field that the mask selects with those of the value.</summary>
+		public static void SetValueInVar(ref ushort variable, ushort mask, ushort value)
+		{
+			variable = (ushort)((variable & ~mask) | (value & mask));
 		}
 
 		/// <summary>Writes a 16-bit character count, a flags byte (1: 16-bit characters) and the characters.</summary>
