@@ -1,6 +1,6 @@
 using System;
 
-internal struct AngleConverter
+internal partial struct AngleConverter
 {
 	/// <summary>
 	/// The constant is π / 180.

@@ -9,6 +9,7 @@ internal class FillInfo
 	private bool isNone;
 	private bool isGradient;
 	private Color color = Color.White;
+	private bool colorSet;
 	private GradientBrushBuilder3 gradient;
 
 	/// <summary>True when the shape has no fill.</summary>
@@ -41,9 +42,16 @@ internal class FillInfo
 
 	/// <summary>The solid colour.</summary>
 	internal Color aehc() { return color; }
-	internal void SetColor(Color value) { color = value; }
+	internal void SetColor(Color value) { color = value; colorSet = true; }
 	internal Color xzv() { return color; }
-	internal void xzu(Color value) { color = value; }
-	internal Color FillColor { get { return color; } set { color = value; } }
+	internal Color GetColor() { return color; }
+	internal void xzu(Color value) { SetColor(value); }
+	internal Color FillColor { get { return color; } set { SetColor(value); } }
+
+	/// <summary>True while no colour was set: the painters then give the fill white.</summary>
+	internal bool xzw() { return !colorSet; }
+	internal bool IsDefaultColor() { return !colorSet; }
+	internal bool NeedsDefaultColor() { return !colorSet; }
+	internal bool IsAutomatic() { return !colorSet; }
 	internal bool HasStyle { get { return isGradient; } }
 }

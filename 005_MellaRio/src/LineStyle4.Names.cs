@@ -33,6 +33,7 @@ internal partial class LineStyle4
 	/// <summary>The line colour.</summary>
 	internal Color akya() { return ForeColor; }
 	internal Color ayfd() { return ForeColor; }
+	internal Color GetColor() { return ForeColor; }
 
 	/// <summary>The dash of the line.</summary>
 	internal DataKind akyd() { return Alignment; }

@@ -483,8 +483,8 @@ internal class PresetShape5 {
 	{
 		context.__n5feceb66ffc86f38d952786c(SmoothingMode.HighQuality);
 		Pen outlinePen = new Pen(lineColor, lineWidth);
-		outlinePen.StartCap = LineCap.Flat;
-		outlinePen.EndCap = LineCap.Flat;
+		outlinePen.StartCap = System.Drawing.Drawing2D.LineCap.Flat;
+		outlinePen.EndCap = System.Drawing.Drawing2D.LineCap.Flat;
 		try
 		{
 			ushort[] segments = Geometry.ruy;
@@ -588,13 +588,13 @@ internal class PresetShape5 {
 		}
 	}
 
-	internal ShapeOutline CreateOutline()
+	internal PresetOutline CreateOutline()
 	{
 		if (Values == null)
 		{
 			return null;
 		}
-		return new ShapeOutline(this);
+		return new PresetOutline(this);
 	}
 
 	private static float GetAngle(float dx, float dy)

@@ -1,4 +1,4 @@
-internal sealed class ShapeGeometry
+internal sealed partial class ShapeGeometry3
 {
     internal const int UnsetValue = int.MinValue;
 
@@ -48,7 +48,7 @@ internal sealed class ShapeGeometry
 
     private static readonly System.Drawing.Point[] DefaultConnectionSites;
 
-    static ShapeGeometry()
+    static ShapeGeometry3()
     {
         DefaultTextRects = new ShapeRect[] { new ShapeRect(0, 0, 21600, 21600) };
         ZeroAdjustment = new int[1];
@@ -72,12 +72,12 @@ internal sealed class ShapeGeometry
         };
     }
 
-    internal ShapeGeometry(System.Drawing.Point[] points, ushort[] commands, ShapeFormula[] formulas, int[] adjustments, ShapeRect[] textRects, int width, int height, int reservedX, int reservedY, System.Drawing.Point[] connectionSites)
+    internal ShapeGeometry3(System.Drawing.Point[] points, ushort[] commands, ShapeFormula[] formulas, int[] adjustments, ShapeRect[] textRects, int width, int height, int reservedX, int reservedY, System.Drawing.Point[] connectionSites)
         : this(points, commands, formulas, adjustments, textRects, width, height, reservedX, reservedY, connectionSites, (ShapeHandleSet[])null)
     {
     }
 
-    internal ShapeGeometry(System.Drawing.Point[] points, ushort[] commands, ShapeFormula[] formulas, int[] adjustments, ShapeRect[] textRects, int width, int height, int reservedX, int reservedY, System.Drawing.Point[] connectionSites, ShapeHandleSet[] handles)
+    internal ShapeGeometry3(System.Drawing.Point[] points, ushort[] commands, ShapeFormula[] formulas, int[] adjustments, ShapeRect[] textRects, int width, int height, int reservedX, int reservedY, System.Drawing.Point[] connectionSites, ShapeHandleSet[] handles)
     {
         Points = points;
         Commands = commands;
@@ -101,7 +101,7 @@ internal sealed class ShapeGeometry
         Handles = handles;
     }
 
-    internal static ShapeGeometry CreateFromRecord(ShapeRecordInput record)
+    internal static ShapeGeometry3 CreateFromRecord(ShapeRecordInput record)
     {
         return null;
     }

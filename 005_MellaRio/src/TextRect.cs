@@ -3,7 +3,7 @@ using System.Drawing;
 /// <summary>
 /// Holds the top-left and bottom-right points of a text area.
 /// </summary>
-internal struct TextRect
+internal partial struct TextRect
 {
 	public Point Start;
 

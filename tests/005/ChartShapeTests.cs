@@ -71,6 +71,59 @@ namespace Enterprise.Tests.Part5
 			}
 		}
 
+		// The 97-2003 preset painters draw through PresetShape5 over a ShapeGeometry3: vertices that name a
+		// guide (int.MinValue + n) take the guide's value, and the guides read the shape's adjustments.
+		// The no-symbol (PresetShape6) is a ring whose thickness is its adjustment (21600ths, default 2700)
+		// with a slash at 45 degrees: the two half-discs beside the slash stay empty.
+		private static Bitmap PaintNoSymbol(int adjustment)
+		{
+			Bitmap bitmap = new Bitmap(100, 100);
+			using (Graphics g = Graphics.FromImage(bitmap))
+			{
+				g.Clear(Color.White);
+				ShapeStyle5 shape = new ShapeStyle5();
+				shape.SetBounds(new RectangleF(0, 0, 100, 100));
+				shape.GetFill().SetColor(Color.Red);
+				if (adjustment > 0)
+				{
+					shape.ShapeProperties.ShapeAdjustments.Add(new ShapeAdjustment(327, adjustment));
+				}
+				new PresetShape6(new Part5::RenderContext(g), 0, 0, shape).Render();
+			}
+			return bitmap;
+		}
+
+		[Fact]
+		public void A_no_symbol_ring_is_as_thick_as_its_adjustment()
+		{
+			using (Bitmap thin = PaintNoSymbol(0))
+			using (Bitmap thick = PaintNoSymbol(5400))
+			{
+				Assert.Equal(Color.White.ToArgb(), thin.GetPixel(3, 3).ToArgb());
+				Assert.Equal(Color.Red.ToArgb(), thin.GetPixel(50, 5).ToArgb());
+				Assert.Equal(Color.Red.ToArgb(), thin.GetPixel(50, 50).ToArgb());
+				Assert.Equal(Color.White.ToArgb(), thin.GetPixel(50, 18).ToArgb());
+				Assert.Equal(Color.Red.ToArgb(), thick.GetPixel(50, 18).ToArgb());
+			}
+		}
+
+		[Fact]
+		public void A_guide_reads_adjustments_other_guides_and_the_width()
+		{
+			ShapeGuide[] guides =
+			{
+				new ShapeGuide(0x2000, 327, 0, 0),      // adjustment 1
+				new ShapeGuide(0x8000, 21600, 0, 0x400), // 21600 - guide 0
+				new ShapeGuide(0x2001, 322, 1, 2),      // width * 1 / 2
+			};
+			ShapeGeometry3 geometry = new ShapeGeometry3(new Point[0], new ushort[0], guides, new[] { 5400 }, null, 21600, 21600, int.MinValue, int.MinValue, null);
+			byte used = 0;
+			Assert.Equal(16200f, geometry.EvaluateFormula(1, new[] { 5400 }, ref used));
+			Assert.Equal(0, used);
+			Assert.Equal(10800f, geometry.EvaluateFormula(2, new[] { 5400 }, ref used));
+			Assert.Equal(2, used);
+		}
+
 		[Fact]
 		public void A_clipped_rectangle_cuts_its_top_corners_in_direction_1()
 		{
