@@ -19,6 +19,7 @@ internal class FillInfo
 	internal bool IsEmpty() { return isNone; }
 	internal bool IsNoFill() { return isNone; }
 	internal bool IsHidden() { return isNone; }
+	internal bool aegf() { return isNone; }
 	internal void SetNone(bool value) { isNone = value; }
 
 	/// <summary>True when the fill is a gradient.</summary>
@@ -45,6 +46,7 @@ internal class FillInfo
 	internal void SetColor(Color value) { color = value; colorSet = true; }
 	internal Color xzv() { return color; }
 	internal Color GetColor() { return color; }
+	internal Color aegh() { return color; }
 	internal void xzu(Color value) { SetColor(value); }
 	internal Color FillColor { get { return color; } set { SetColor(value); } }
 

@@ -18,6 +18,7 @@ internal partial class LineStyle4
 	internal float GetWeight() { return weight; }
 	internal float Weight() { return weight; }
 	internal float GetWidth() { return weight; }
+	internal float akxk() { return weight; }
 	internal float GetLineWidth() { return weight; }
 	internal void SetWeight(float value) { weight = value; }
 
@@ -29,6 +30,7 @@ internal partial class LineStyle4
 	internal bool IsHidden() { return !Active; }
 	internal bool IsInvisible() { return !Active; }
 	internal bool IsEmpty() { return !Active; }
+	internal bool akxe() { return !Active; }
 
 	/// <summary>The line colour.</summary>
 	internal Color akya() { return ForeColor; }

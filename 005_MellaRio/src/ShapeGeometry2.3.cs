@@ -120,11 +120,6 @@ internal partial struct ShapeGeometry2
         return new SizeF(width, (float)height);
     }
 
-    internal static float GetFontPadding(Font font)
-    {
-        return (float)(font.Size / 4f);
-    }
-
     internal static RectangleF ComputeBounds(ShapeStyle3 style)
     {
         ArrowStyle arrow = style.GetArrowStyle();

@@ -69,6 +69,7 @@ internal class ShapeAdjustment
 	internal int yaa() { return id; }
 	internal int GetId() { return id; }
 	internal int GetPropertyId() { return id; }
+	internal int GetFormulaId() { return id; }
 	internal int xzz() { return value; }
 	internal int GetValue() { return value; }
 }
