@@ -44,7 +44,7 @@ internal class ShapeContentRenderer : ShapePainter2
     internal override void LayoutContent()
     {
         DrawFrame(Graphics, ShapeData);
-        if (ShapeData.GetTextDirection() == 1)
+        if ((int)ShapeData.GetTextDirection() == 1)
         {
             Graphics.ResetTransform();
         }

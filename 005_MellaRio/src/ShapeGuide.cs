@@ -28,6 +28,11 @@ internal struct ShapeGuide
 		kwo = argument2;
 		kwp = argument3;
 	}
+
+	internal ShapeGuide(int flags, int argument1, uint argument2, uint argument3)
+		: this(flags, argument1, (int)argument2, (int)argument3)
+	{
+	}
 }
 
 /// <summary>
