@@ -4,7 +4,8 @@ namespace Enterprise.Tests.Part5
 {
 	// The formula-token reference rules that moving rows rests on (see README, 005): the first commit's
 	// RecordPatcher scan over a token stream and ValueCodec's shared-formula row resolution; and the PNG
-	// chunk reader that takes embedded data out of a picture.
+	// chunk reader that takes embedded data out of a picture; a record read and written back through the
+	// record layer, and the record collection's equality rule; a correlation's error value.
 	public class FormulaModelTests
 	{
 		// A length-prefixed token stream (16-bit count, then the tokens) holding one relative
@@ -38,6 +39,27 @@ namespace Enterprise.Tests.Part5
 			Assert.False(RecordPatcher.CheckRecordBounds(Stream(0xFF, 3, 0x80), -1, -1, 2, 0, Rows(4, 6)));
 		}
 
+		// A token stream with its 32-bit length first, holding one cell reference token (36: a 32-bit row, then
+		// the column, whose high byte carries the relative-row bit 0x80 and the relative-column bit 0x40).
+		private static byte[] CellReference(int row, byte column, byte flags)
+		{
+			return new byte[] { 7, 0, 0, 0, 36, (byte)row, 0, 0, 0, column, flags };
+		}
+
+		[Fact]
+		public void Moving_rows_shifts_the_relative_parts_of_a_reference_and_one_moved_above_the_sheet_becomes_an_error()
+		{
+			byte[] data = CellReference(3, 2, 0xC0);
+			RecordPatcher.WalkRecords(0, 2, 0, 0, 1, 0, data, -1, 0);
+			Assert.Equal(CellReference(5, 3, 0xC0), data);
+			data = CellReference(3, 2, 0x00);
+			RecordPatcher.WalkRecords(0, 2, 0, 0, 1, 0, data, -1, 0);
+			Assert.Equal(CellReference(3, 2, 0x00), data);
+			data = CellReference(3, 2, 0x80);
+			RecordPatcher.WalkRecords(0, -5, 0, 0, 0, 0, data, -1, 0);
+			Assert.Equal(42, data[4]);
+		}
+
 		[Fact]
 		public void A_shared_row_past_the_last_sheet_row_wraps_and_an_absolute_row_stays()
 		{
@@ -57,6 +79,43 @@ namespace Enterprise.Tests.Part5
 			BufferedStreamLoader loader = new BufferedStreamLoader();
 			loader.Parse(new System.IO.MemoryStream(png));
 			Assert.Equal(new byte[] { 1, 2, 3 }, loader.GetBuffer());
+		}
+
+		// A DEFCOLWIDTH record (0x55): its 16-bit column width after the number and the length.
+		private static DefaultColWidthRecord ReadColumnWidth(byte width)
+		{
+			int size;
+			return new DefaultColWidthRecord(new System.IO.MemoryStream(new byte[] { 0x55, 0, 2, 0, width, 0 }), out size);
+		}
+
+		[Fact]
+		public void A_default_column_width_record_is_read_and_written_back()
+		{
+			DefaultColWidthRecord record = ReadColumnWidth(10);
+			Assert.Equal(10, record.ColumnWidth);
+			record.ColumnWidth = 12;
+			System.IO.MemoryStream written = new System.IO.MemoryStream();
+			Assert.Equal(6, record.FillStream(new System.IO.BinaryWriter(written), new MellaRio.Core.Parser.Biff_Records.DataProvider(), null, 0));
+			Assert.Equal(new byte[] { 0x55, 0, 2, 0, 12, 0 }, written.ToArray());
+		}
+
+		[Fact]
+		public void A_record_collection_adds_a_record_only_when_no_equal_one_stands_in_it()
+		{
+			BiffRecordCollection records = new BiffRecordCollection();
+			records.AddIfAbsent(ReadColumnWidth(10));
+			records.AddIfAbsent(ReadColumnWidth(10));
+			records.AddIfAbsent(ReadColumnWidth(11));
+			Assert.Equal(2, records.Count);
+			Assert.Equal(11, ((DefaultColWidthRecord)records.GetRecord(1)).ColumnWidth);
+		}
+
+		[Fact]
+		public void A_correlation_with_a_constant_series_is_the_division_by_zero_error()
+		{
+			System.Collections.ArrayList x = new System.Collections.ArrayList { 1d, 2d, 3d };
+			Assert.Equal(ErrorValue.Div0, MatrixMath.ComputePearsonCorrelation(x, new System.Collections.ArrayList { 5d, 5d, 5d }));
+			Assert.Equal(1d, (double)MatrixMath.ComputePearsonCorrelation(x, new System.Collections.ArrayList { 2d, 4d, 6d }), 12);
 		}
 	}
 }
