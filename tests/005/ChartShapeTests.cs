@@ -124,6 +124,42 @@ namespace Enterprise.Tests.Part5
 			Assert.Equal(2, used);
 		}
 
+		// Painters that read the shape under its third set of names (armr() the bounds, armn() the left
+		// edge ...) draw it too: the ring painter insets its inner ellipse by its adjustment (100,000ths of
+		// the shorter side, else a quarter), and the hole stays empty.
+		[Fact]
+		public void A_ring_painter_insets_its_hole_by_the_adjustment()
+		{
+			using (Bitmap quarter = PaintRing(0))
+			using (Bitmap tenth = PaintRing(10000))
+			{
+				Assert.Equal(Color.White.ToArgb(), quarter.GetPixel(3, 3).ToArgb());
+				Assert.Equal(Color.Red.ToArgb(), quarter.GetPixel(50, 20).ToArgb());
+				Assert.Equal(Color.White.ToArgb(), quarter.GetPixel(50, 50).ToArgb());
+				Assert.Equal(Color.White.ToArgb(), tenth.GetPixel(50, 20).ToArgb());
+				Assert.Equal(Color.Red.ToArgb(), tenth.GetPixel(50, 5).ToArgb());
+			}
+		}
+
+		private static Bitmap PaintRing(int adjustment)
+		{
+			Bitmap bitmap = new Bitmap(100, 100);
+			using (Graphics g = Graphics.FromImage(bitmap))
+			{
+				g.Clear(Color.White);
+				ShapeStyle5 shape = new ShapeStyle5();
+				shape.SetBounds(new RectangleF(0, 0, 100, 100));
+				shape.GetFill().SetColor(Color.Red);
+				if (adjustment > 0)
+				{
+					shape.Adjustments = new ShapeAdjustments5();
+					shape.Adjustments.Values.Add(adjustment);
+				}
+				new EllipsePathShape(new Part5::RenderContext(g), 0, 0, shape).Render();
+			}
+			return bitmap;
+		}
+
 		[Fact]
 		public void A_clipped_rectangle_cuts_its_top_corners_in_direction_1()
 		{
