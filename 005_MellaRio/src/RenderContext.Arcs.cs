@@ -22,4 +22,7 @@ internal partial class RenderContext
 
     /// <summary>MultiplyTransform under the name the ribbon painter calls.</summary>
     internal void ApplyTransform(System.Drawing.Drawing2D.Matrix matrix) { graphics.MultiplyTransform(matrix); }
+
+    /// <summary>MultiplyTransform under the name the flipping painters call.</summary>
+    internal void Transform(System.Drawing.Drawing2D.Matrix matrix) { graphics.MultiplyTransform(matrix); }
 }

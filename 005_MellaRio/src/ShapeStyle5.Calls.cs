@@ -3,7 +3,7 @@ using System.Drawing;
 /// <summary>
 /// The shape's values under a third set of names that some ShapeElement painters call: left (armn),
 /// top (armo), width (armk), height (arml), bounds (armr), fill (arms), line (armt); and the text
-/// margins, direction and adjustment list under other plain names.
+/// margins, direction, position, bounds and text direction under other plain names.
 /// </summary>
 internal partial class ShapeStyle5
 {
@@ -16,6 +16,10 @@ internal partial class ShapeStyle5
 	internal ShapeMargins5 GetTextMargin() { return margins; }
 	internal int FlipKind { get { return arme; } }
 	internal int ArrowDirection { get { return arme; } }
+	internal float GetX() { return bounds.X; }
+	internal float GetY() { return bounds.Y; }
+	internal RectangleF GetArrowRectangle() { return bounds; }
+	internal FillStyle3 GetTextFrame() { return textDirection; }
 }
 
 /// <summary>

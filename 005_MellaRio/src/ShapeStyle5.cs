@@ -269,6 +269,8 @@ internal class ShapeAdjustments5
 
 	internal ArrayList Items { get { return mmn; } }
 
+	internal ArrayList List { get { return mmn; } }
+
 	internal ArrayList mls { get { return mmn; } }
 
 	/// <summary>The adjustments as the 97-2003 drawing stores them: ShapeAdjustment items (id and value).</summary>
