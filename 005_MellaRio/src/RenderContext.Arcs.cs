@@ -23,6 +23,10 @@ internal partial class RenderContext
     /// <summary>MultiplyTransform under the name the ribbon painter calls.</summary>
     internal void ApplyTransform(System.Drawing.Drawing2D.Matrix matrix) { graphics.MultiplyTransform(matrix); }
 
+    /// <summary>The smoothing mode, read where a painter starts drawing (the other versions of the same
+    /// painters read it there as __n8527a891e224136950ff32ca or GetSmoothingMode; the result is not used).</summary>
+    internal System.Drawing.Drawing2D.SmoothingMode BeginDraw() { return graphics.SmoothingMode; }
+
     /// <summary>MultiplyTransform under the name the flipping painters call.</summary>
     internal void Transform(System.Drawing.Drawing2D.Matrix matrix) { graphics.MultiplyTransform(matrix); }
 }
