@@ -11,7 +11,7 @@ internal class ControlShapeSerializer : ShapeSerializer
 	static ControlShapeSerializer()
 	{
 		s_serializers = new Dictionary<Type, ShapeSerializer>();
-		s_serializers.Add(typeof(ShapeBase), new ShapeBaseSerializer());
+		s_serializers.Add(typeof(WorksheetShapeBase), new ShapeBaseSerializer());
 		s_serializers.Add(typeof(XlsComboBoxShape), new ComboBoxShapeWriter());
 		s_serializers.Add(typeof(MellaRio.RadioButton), new RadioButtonSerializer());
 	}

@@ -391,7 +391,7 @@ internal partial class DocumentSerializer : IDisposable
 
 	private void ExportSheets()
 	{
-		foreach (ShapeBase shape in this.sheet.GetShapes())
+		foreach (WorksheetShapeBase shape in this.sheet.GetShapes())
 		{
 			// Only shapes in the None2 state are treated as embedded charts; the cast below
 			// assumes that every such shape is a ChartShape.

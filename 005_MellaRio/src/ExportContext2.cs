@@ -12,9 +12,9 @@ internal class ExportContext2
 	internal NameTable2 Source;
 	internal Workbook5 Sheet;
 	internal Hashtable Aliases;
-	internal ShapeBase[] Cells;
+	internal WorksheetShapeBase[] Cells;
 
-	internal int AssignIndex(ShapeBase shape)
+	internal int AssignIndex(WorksheetShapeBase shape)
 	{
 		if (shape.Fill == null || shape.Fill.Id == -1)
 		{
@@ -105,16 +105,16 @@ internal class ExportContext2
 		return Source.Sheet.GetShapes();
 	}
 
-	private ShapeBase[] CollectCells()
+	private WorksheetShapeBase[] CollectCells()
 	{
 		ShapeCollectionBase shapes = GetShapes();
 		if (shapes == null || shapes.Count == 0)
 		{
 			return null;
 		}
-		ShapeBase[] found = new ShapeBase[shapes.Count];
+		WorksheetShapeBase[] found = new WorksheetShapeBase[shapes.Count];
 		int count = 0;
-		foreach (ShapeBase shape in shapes)
+		foreach (WorksheetShapeBase shape in shapes)
 		{
 			if (shape.Fill != null && shape.Fill.Data != null)
 			{
@@ -187,12 +187,12 @@ internal class ExportContext2
 				UpdateMaxIndex(shape);
 			}
 		}
-		ShapeBase[] result = new ShapeBase[count];
+		WorksheetShapeBase[] result = new WorksheetShapeBase[count];
 		Array.Copy(found, result, count);
 		return result;
 	}
 
-	private void UpdateMaxIndex(ShapeBase A_0)
+	private void UpdateMaxIndex(WorksheetShapeBase A_0)
 	{
 		if (A_0.Fill == null || A_0.Fill.Id < MaxIndex)
 		{
@@ -221,7 +221,7 @@ internal class ExportContext2
 		int num = valueList.Count;
 		for (int i = 0; i < num; i++)
 		{
-			ShapeBase obtainParameters = valueList.GetItem(i);
+			WorksheetShapeBase obtainParameters = valueList.GetItem(i);
 			if (obtainParameters != null && obtainParameters.GetKind() == FormatKind2.Control && obtainParameters.Fill != null && obtainParameters.Fill.Link != null)
 			{
 				return true;

@@ -248,7 +248,7 @@ internal class HeaderFooterRenderer
         if (pictureIndex < 0)
             return null;
 
-        ShapeBase shape = pictures.GetItem(pictureIndex);
+        WorksheetShapeBase shape = pictures.GetItem(pictureIndex);
         if (shape == null)
             return picture;
 

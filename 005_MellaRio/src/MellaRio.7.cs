@@ -226,7 +226,7 @@ internal class ShapeBase2 : IDisposable
 	protected bool disposed = false;
 	protected float left;
 	protected float top;
-	protected ShapeBase transform;
+	protected WorksheetShapeBase transform;
 	protected float pivotOffset;
 	protected float originalLeft;
 	protected float originalTop;
@@ -242,7 +242,7 @@ internal class ShapeBase2 : IDisposable
 	/// <param name="offsetX"></param>
 	/// <param name="offsetY"></param>
 	/// <param name="shapebase"></param>
-	internal ShapeBase2(RenderContext2 g, float offsetX, float offsetY, ShapeBase shapebase)
+	internal ShapeBase2(RenderContext2 g, float offsetX, float offsetY, WorksheetShapeBase shapebase)
 	{
 		pivotOffset = 0f;
 		this.canvas = g;
@@ -304,7 +304,7 @@ internal class ShapeBase2 : IDisposable
 		}
 	}
 
-	private Matrix RotateShape(ShapeBase shape)
+	private Matrix RotateShape(WorksheetShapeBase shape)
 	{
 		int num;
 		float cx, cy;
@@ -495,7 +495,7 @@ internal class ShapeBase2 : IDisposable
 		this.canvas.TranslateTransform(-center.X, -center.Y);
 	}
 
-	internal Matrix CreateTransformMatrix(ShapeBase shape)
+	internal Matrix CreateTransformMatrix(WorksheetShapeBase shape)
 	{
 		int rotation;
 		float cx, cy;
@@ -575,7 +575,7 @@ internal class Wedge : ShapeBase2
 	/// <param name="offsetX"></param>
 	/// <param name="offsetY"></param>
 	/// <param name="shapebase"></param>
-	internal Wedge(RenderContext2 g, float offsetX, float offsetY, ShapeBase shapebase) : base(g, offsetX, offsetY, shapebase)
+	internal Wedge(RenderContext2 g, float offsetX, float offsetY, WorksheetShapeBase shapebase) : base(g, offsetX, offsetY, shapebase)
 	{
 	}
 

@@ -25,7 +25,7 @@ internal class SegmentCollection : CollectionBase
 
     public void DeleteAt(int index)
     {
-        host.RemoveShape((ShapeBase)this[index]);
+        host.RemoveShape((WorksheetShapeBase)this[index]);
     }
 
     internal int Append(Segment segment)

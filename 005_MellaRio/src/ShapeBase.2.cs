@@ -1,4 +1,4 @@
-internal partial class ShapeBase
+internal partial class WorksheetShapeBase
 {
 	/// <summary>
 	/// Returns the row where the shape ends. For two-cell placement the result is never past the

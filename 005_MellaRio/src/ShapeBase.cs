@@ -1,4 +1,4 @@
-internal partial class ShapeBase
+internal partial class WorksheetShapeBase
 {
     public int GetLeftMargin()
     {

@@ -102,9 +102,9 @@ internal partial class ShapeEditor : IShapeEditor
 
   internal ShapeModel GetModel() => this.model;
 
-  public ShapeBase GetHost() => this.model;
+  public WorksheetShapeBase GetHost() => this.model;
 
-  ShapeBase IShapeEditor.GetHost() => this.GetHost();
+  WorksheetShapeBase IShapeEditor.GetHost() => this.GetHost();
 
   /// <summary>
   /// A non-empty label alone makes the editor ready. Otherwise any visible, hovered or formatting

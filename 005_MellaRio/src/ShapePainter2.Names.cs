@@ -1,6 +1,9 @@
 // ShapeElement is ShapePainter2 under an older name: its painters build over the same steps and
 // fields (ShapeElement.2.cs is that older copy), and ShapeStyle3 is the shape they draw, ShapeStyle5.
 global using ShapeElement = ShapePainter2;
+// ShapeBase is the same painter base under the name most preset painters derive from (the worksheet
+// shape's own base is WorksheetShapeBase).
+global using ShapeBase = ShapePainter2;
 global using ShapeStyle3 = ShapeStyle5;
 using System.Drawing;
 using System.Drawing.Drawing2D;

@@ -896,10 +896,10 @@ internal partial class WorksheetDataHolder : IDisposable
         {
             XlsShape shape = sheet.Shapes[i] as XlsShape;
 
-            if (!shape.VmlShape || !(shape is ShapeBase))
+            if (!shape.VmlShape || !(shape is WorksheetShapeBase))
                 continue;
 
-            ShapeBase control = shape as ShapeBase;
+            WorksheetShapeBase control = shape as WorksheetShapeBase;
             string objectType = "";
             CheckState checkState = control.CheckState;
             bool isLocked = control.IsTextLocked;
