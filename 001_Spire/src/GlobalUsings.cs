@@ -75,3 +75,6 @@ global using ByteHelper = EndianBinaryCodec;
 global using SortedSearch = SortedArrayHelper;
 // TransitionSideDirectionConverter is TransitionDirectionConverter (TransitionSideDirectionData's name for it).
 global using TransitionSideDirectionConverter = TransitionDirectionConverter;
+// The readers' and writers' name-to-index tables stand in one holder under these names too.
+global using AttributeNames = AttributeLookup;
+global using AttributeNameMaps = AttributeLookup;
