@@ -23,6 +23,9 @@ internal class BarStyle
     internal Color __n4e07408562bedb8b60ce05c1() => ___n4e07408562bedb8b60ce05c1;
     internal object arsw() => default;
     internal ChartFill arsy() => _cf_arsy ??= new ChartFill();
+    internal ChartFill GetFill() => arsy();
+    private LabelFormat _line;
+    internal LabelFormat GetLine() => _line ??= new LabelFormat();
     internal object arsz() => default;
 
     // The width and height the frame's text was measured against.

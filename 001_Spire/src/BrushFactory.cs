@@ -7,6 +7,7 @@ internal static class BrushFactory
 {
     internal static Brush CreateBrush(ChartFill fill, RectangleF bounds) => fill?.CreateBrush(bounds);
     internal static Brush CreateBrush(ChartFill fill, RectangleF bounds, float shade) => fill?.CreateBrush(bounds, shade);
+    internal static Brush CreateBrush(ChartFill fill, RectangleF bounds, bool inverted) => Create(fill, bounds, inverted);
     internal static Brush ahyg(ChartFill fill, RectangleF bounds) => CreateBrush(fill, bounds);
     internal static Brush ahyg(ChartFill fill, RectangleF bounds, float shade) => CreateBrush(fill, bounds, shade);
     internal static Brush ath(ChartFill fill, RectangleF bounds) => CreateBrush(fill, bounds);

@@ -109,6 +109,7 @@ internal partial class ChartBuilder
     // The series at a position among those of an axis group and types (null past the end).
     internal ChartSeries2 GetSeries(int a0, AxisGroup a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => At(Select(a1, a2), a0);
     internal ChartSeries2 GetSeries(int a0, ChartGrouping a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => At(Select(a1, a2), a0);
+    internal int IndexInGroup(ChartSeries2 a0, AxisGroup a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => Select(a1, a2).IndexOf(a0);
     internal int IndexOf(ChartSeries2 a0, AxisGroup a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => Select(a1, a2).IndexOf(a0);
     internal int IndexOf(ChartSeries2 a0, ChartGrouping a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => Select(a1, a2).IndexOf(a0);
     internal ChartSeries2 GetSeriesAt(int a0) => (ChartSeries2)items[a0];

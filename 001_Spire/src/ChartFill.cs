@@ -16,6 +16,8 @@ internal class ChartFill
     internal bool IsVisible() => _visible;
     internal void SetVisible(bool value) => _visible = value;
     internal bool IsAutomatic() => _automatic;
+    // A point's fill is inherited from its series while it is automatic (no colour of its own).
+    internal bool IsInherited => _automatic;
     internal void SetAutomatic(bool value) => _automatic = value;
     internal bool HasCustomColor() => !_foreColor.IsEmpty;
     internal Color GetForeColor() => _foreColor.IsEmpty ? _defaultColor : _foreColor;

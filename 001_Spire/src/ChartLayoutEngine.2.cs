@@ -362,13 +362,13 @@ internal partial struct ChartLayoutEngine
 		}
 
 		// Halves the line width off the size, but only when the bar is larger than that.
-		if (bounds.Width > dataPoint.GetLine().GetWidth().GetValue() / 2d)
+		if (bounds.Width > dataPoint.GetLine().GetWidth() / 2d)
 		{
-			bounds.Width -= (float)(dataPoint.GetLine().GetWidth().GetValue() / 2d);
+			bounds.Width -= (float)(dataPoint.GetLine().GetWidth() / 2d);
 		}
-		if (bounds.Height > dataPoint.GetLine().GetWidth().GetValue() / 2d)
+		if (bounds.Height > dataPoint.GetLine().GetWidth() / 2d)
 		{
-			bounds.Height -= (float)dataPoint.GetLine().GetWidth().GetValue() / 2f;
+			bounds.Height -= (float)dataPoint.GetLine().GetWidth() / 2f;
 		}
 		PenFactory.DrawBorder(context, bounds, dataPoint.GetLine());
 
@@ -407,9 +407,9 @@ internal partial struct ChartLayoutEngine
 		{
 			return;
 		}
-		if (bounds.Width > style.GetLine().GetWidth().GetValue() / 2d)
+		if (bounds.Width > style.GetLine().GetWidth() / 2d)
 		{
-			bounds.Width -= (float)style.GetLine().GetWidth().GetValue() / 2f;
+			bounds.Width -= (float)style.GetLine().GetWidth() / 2f;
 		}
 		// Keeps a visible border for zero-height backgrounds.
 		if (bounds.Height < 1f)

@@ -5,21 +5,6 @@ using Spire.Presentation.Converter.Cells.Charts.Interface.Enums;
 
 internal partial class ChartLayoutHelper
 {
-    /// <summary>
-    /// Converts each item's value to an int, in the same order as the input list; an empty input
-    /// gives an empty list. Every item must be a ChartDataPoint2 or the cast throws.
-    /// </summary>
-    internal static ArrayList BuildNestedList(IList lists, Boolean reverse)
-    {
-        ArrayList one = new ArrayList();
-        for (int i = 0; i < lists.Count; i++)
-        {
-            int cValue = ConvertToInt32(((ChartDataPoint2)lists[i]).GetValue(), reverse);
-            one.Add(cValue);
-        }
-        return one;
-    }
-
     /// <summary> 
     /// Works out the range, the tick values and the units of a value axis.
     /// </summary> 

@@ -232,7 +232,7 @@ internal partial class ChartSeries2
     internal ChartFill GetFillFormat() => _cf_GetFillFormat ??= new ChartFill();
     internal int GetFirstSliceAngle() => _firstSliceAngle;
     internal object GetFontColor() => default;
-    internal object GetFormat() => default;
+    internal ChartFill GetFormat() => GetFill();
     internal string GetFormatCode() => _formatCode;
     internal int GetGapWidth() => _gapWidth;
     internal ChartGrouping GetGrouping() => _grouping;
@@ -270,6 +270,7 @@ internal partial class ChartSeries2
     internal object GetShapeKind() => default;
     internal MarkerStyle2 GetSizeRepresents() => _sizeRepresents;
     internal bool GetStyle() => _style;
+    internal bool GetStyleIndex() => _style;
     internal object GetUpBars() => default;
     internal object GetUpperLines() => default;
     internal object GetUpperNode() => default;

@@ -30,7 +30,6 @@ internal partial class DataPoint
     private string _numFormat;
     private string _numberFormat;
     private ChartBuilder _owner;
-    private ChartBuilder _parent;
     private ValueAxis _series;
     private bool _sourceLinked;
     private double _value;
@@ -124,7 +123,7 @@ internal partial class DataPoint
     internal object GetOutlinePath() => default;
     internal object GetOutlineShape() => default;
     internal ChartBuilder GetOwner() => _owner;
-    internal ChartBuilder GetParent() => _parent;
+    internal PointCollection GetParent() => _collectionOfPoints;
     internal object GetPathStyle() => default;
     internal object GetPieShape() => default;
     internal object GetPoints() => default;

@@ -36,6 +36,7 @@ internal class LabelFormat
     internal LabelFormat Format => this;
 
     internal float GetWidth() => (float)_width;
+    internal ColorSlot GetFillType() => _visible ? ColorSlot.Solid : ColorSlot.NoFill;
     internal void SetColor(Color value) => _color = value;
     internal Color GetColor() => _color;
     // The series-line steps of the curve layouts: a colour set, and the pen that strokes a path.

@@ -20,6 +20,7 @@ internal partial class PointCollection
 
     // The series the points belong to, under the names the 3-D pie and bar layouts use, and a point by index.
     internal ChartSeries2 ahyj() => _series;
+    internal ChartSeries2 GetSeries() => _series;
     internal ChartSeries2 hvu() => _series;
     internal DataPoint hvu(int a0) => (DataPoint)items[a0];
 
