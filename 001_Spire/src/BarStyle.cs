@@ -39,4 +39,10 @@ internal class BarStyle
     internal ref Rectangle Bounds => ref arsm;
     internal ref Rectangle TextBounds => ref arsl;
     internal void UpdateBounds() => artf();
+    // The box a layout asks for (the frame's box), and whether a manual layout fixes its X or Y.
+    internal Rectangle RequestedBounds { get => arsm; set => arsm = value; }
+    private bool _customX;
+    private bool _customY;
+    internal bool HasCustomX() => _customX;
+    internal bool HasCustomY() => _customY;
 }

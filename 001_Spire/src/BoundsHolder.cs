@@ -55,4 +55,5 @@ internal class BoundsHolder
     internal bool __n7902699be42c8a8e46fbbb45() => ___n7902699be42c8a8e46fbbb45;
     internal bool __n4b227777d4dd1fc61c6f884f() => ___n4b227777d4dd1fc61c6f884f;
     internal LabelPosition2 __n2c624232cdd221771294dfbb() => ___n2c624232cdd221771294dfbb;
+    internal LabelPosition2 GetPosition() => ___n2c624232cdd221771294dfbb;
 }

@@ -179,6 +179,7 @@ internal partial class ChartBuilder
     internal bool avlm { get => _avlm; set => _avlm = value; }
     internal System.Collections.ArrayList avlq() => _avlq;
     internal ChartSeries2 avlr(int a0) => (ChartSeries2)items[a0];
+    internal ChartSeries2 avlr(int a0, AxisGroup a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => At(Select(a1, a2), a0);
     internal System.Collections.IList avlr(AxisGroup a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a1) => Select(a0, a1);
     internal int avlr(ChartSeries2 a0, AxisGroup a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => Select(a1, a2).IndexOf(a0);
     internal System.Collections.ArrayList avls() => _avls;

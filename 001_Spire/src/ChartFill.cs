@@ -16,6 +16,9 @@ internal class ChartFill
     internal bool IsVisible() => _visible;
     internal void SetVisible(bool value) => _visible = value;
     internal bool IsAutomatic() => _automatic;
+    // The box the fill covers, recorded by a layout that places its shape (a bar's fill).
+    private RectangleF _bounds;
+    internal void SetBounds(RectangleF bounds) => _bounds = bounds;
     // A point's fill is inherited from its series while it is automatic (no colour of its own).
     internal bool IsInherited => _automatic;
     internal void SetAutomatic(bool value) => _automatic = value;

@@ -12,4 +12,6 @@ internal partial struct ChartLabelLayout
     // serial truncated to the start of its unit.
     internal static int pac(PairedIndex unit, int serial1, int serial2, bool date1904) => ChartLabelLayout3.CalculateDateDifference(unit, serial1, serial2, date1904);
     internal static int pad(PairedIndex unit, int serial, bool date1904) => ChartLabelLayout3.TruncateDateToUnit(unit, serial, date1904);
+    // A serial moved by a count of offset units, counted in the base unit.
+    internal static int pad(PairedIndex baseUnit, PairedIndex offsetUnit, int offsetInterval, int baseValue, bool date1904) => ChartLabelLayout3.AddDateUnits(baseUnit, offsetUnit, offsetInterval, baseValue, date1904);
 }

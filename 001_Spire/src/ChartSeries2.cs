@@ -10,6 +10,7 @@ internal partial class ChartSeries2
     // The line formats handed out (LabelFormat.cs), made on first use.
     private LabelFormat _lf_GetLine;
     private LabelFormat _lf_Trigger;
+    private LabelFormat _lf_LeaderLines;
     private LabelFormat _lf_StartState;
     private LabelFormat _lf_axuw;
     private LabelFormat _lf_GetSeriesLines;
@@ -244,7 +245,7 @@ internal partial class ChartSeries2
     internal object GetLayout() => default;
     internal LayoutPhase GetLayoutPhase() => _layoutPhase;
     internal object GetLeaderLineFormat() => default;
-    internal object GetLeaderLines() => default;
+    internal LabelFormat GetLeaderLines() => _lf_LeaderLines ??= new LabelFormat();
     internal string GetLegendKeyText() => _legendKeyText;
     internal LabelFormat GetLine() => _lf_GetLine ??= new LabelFormat();
     internal LabelFormat GetLineFormat() => _lf_GetLineFormat ??= new LabelFormat();

@@ -13,7 +13,8 @@ internal enum ColorSlot
     LongDashDot = 9,
     LongDashDotDot = 10,
     MediumShade = 11,
-    NoFill = 12,
+    // No fill is 0: the chart layouts test a fill type against 0 ((int)GetFillType() != 0).
+    NoFill = 0,
     RoundDot = 13,
     Solid = 14,
     SquareDot = 15

@@ -890,6 +890,14 @@ internal enum TabStop : int
 	Percentage = 7,
 	StandardDeviation = 8,
 	StandardError = 9,
+	// The same value types under the names other bar layouts switch on: custom values per point, a percentage of the
+	// value, the standard deviation (bars around the mean) and the standard error.
+	PerPoint = Custom,
+	ValueScaled = Percentage,
+	Proportional = Percentage,
+	Averaged = StandardDeviation,
+	Average = StandardDeviation,
+	Auto = StandardError,
 }
 
 internal enum CellMargin : int

@@ -36,6 +36,9 @@ internal class LabelFormat
     internal LabelFormat Format => this;
 
     internal float GetWidth() => (float)_width;
+    // The box the line borders, recorded by a layout that places its shape (a bar's border).
+    private RectangleF _bounds;
+    internal void SetBounds(RectangleF bounds) => _bounds = bounds;
     internal ColorSlot GetFillType() => _visible ? ColorSlot.Solid : ColorSlot.NoFill;
     internal void SetColor(Color value) => _color = value;
     internal Color GetColor() => _color;

@@ -92,6 +92,7 @@ internal static class MathHelper3
 
 	// A stacked point's start and value within the axis range, under the names the stacked layouts use
 	// (GeometryHelper.TryAdjustSpacing does the stacking); and the sum of the series' absolute values at a point.
+	internal static bool rcb(ref double value, out double start, System.Collections.IList seriesList, int seriesCount, int pointIndex, double maximum, double minimum) => GeometryHelper.TryAdjustSpacing(ref value, out start, seriesList, seriesCount, pointIndex, maximum, minimum);
 	internal static bool TryGetStackedRange(ref double value, out double start, System.Collections.IList seriesList, int seriesCount, int pointIndex, double maximum, double minimum) => GeometryHelper.TryAdjustSpacing(ref value, out start, seriesList, seriesCount, pointIndex, maximum, minimum);
 	internal static double SumAtIndex(System.Collections.IList seriesList, int pointIndex) => GeometryHelper.SumAbsoluteDeltas(seriesList, pointIndex);
 }

@@ -7,7 +7,7 @@ namespace Enterprise.Tests.Part1
 {
 	// The chart side's regression steps (RegressionMath, first commit: the least-squares fit that a linear trendline
 	// draws, and the correlation), with their error values where a result is undefined; the 3-D pie side's arc; a
-	// SmartArt diagram's connection list.
+	// column bar's fill and the category values of its layout; a SmartArt diagram's connection list.
 	public class ChartLayoutTests
 	{
 		[Fact]
@@ -90,6 +90,61 @@ namespace Enterprise.Tests.Part1
 			Assert.Same(toSecond, connections.FindConnector("doc", 1, -1, ReflectionKind.pt));
 			Assert.Same(fromFirst, connections.FindConnector("p1", -1, 1, ReflectionKind.pt));
 			Assert.Null(connections.FindConnector("doc", 2, -1, ReflectionKind.pt));
+		}
+
+		[Fact]
+		public void ColumnBarBelowTheCrossLineTakesTheInvertedFillUnlessThePointHasItsOwn()
+		{
+			// The column layout's bar step (ChartLayoutEngine.DrawBarSegment) fills a point's bar with the point's fill; a
+			// bar reaching more than 2 px past the cross line is negative, and a series that inverts negatives fills it
+			// white. A point with a colour of its own no longer inherits the series' setting; an invisible fill draws nothing.
+			ChartSeries2 series = new ChartSeries2(null, null, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart.Column);
+			series.GetFormat().SetInvertIfNegative(true);
+			DataPoint point = new DataPoint();
+			series.GetDataPoints().Add(point);
+			point.GetLine().SetVisible(false);
+
+			Assert.Equal(Color.Gray.ToArgb(), DrawBar(point, new RectangleF(10, 10, 20, 30), 40f).ToArgb());
+			Assert.Equal(Color.White.ToArgb(), DrawBar(point, new RectangleF(10, 40, 20, 30), 40f).ToArgb());
+
+			point.GetFill().SetColor(Color.Red);
+			Assert.Equal(Color.Red.ToArgb(), DrawBar(point, new RectangleF(10, 40, 20, 30), 40f).ToArgb());
+
+			point.GetFill().SetVisible(false);
+			Assert.Equal(Color.Blue.ToArgb(), DrawBar(point, new RectangleF(10, 40, 20, 30), 40f).ToArgb());
+		}
+
+		[Fact]
+		public void CategoryTextBecomesWholeNumbersWithTheInvalidMarkForBlanks()
+		{
+			// The category layouts' conversion (ChartLayoutHelper.BuildNestedList / ConvertToInt32): a category's text is
+			// parsed as a whole number; an empty or a missing value is the invalid mark -10000.
+			ArrayList categories = new ArrayList();
+			foreach (string text in new[] { "17", "", null })
+			{
+				ChartDataPoint2 point = new ChartDataPoint2();
+				if (text != null)
+				{
+					point.__n5feceb66ffc86f38d952786c(text);
+				}
+				categories.Add(point);
+			}
+			Assert.Equal(new object[] { 17, -10000, -10000 }, ChartLayoutHelper.BuildNestedList(categories, false).ToArray());
+		}
+
+		// Draws one bar of the point onto a blue bitmap, with the cross line at crossY, and gives the colour at its middle.
+		private static Color DrawBar(DataPoint point, RectangleF bounds, float crossY)
+		{
+			using (Bitmap bitmap = new Bitmap(60, 100))
+			{
+				using (Graphics graphics = Graphics.FromImage(bitmap))
+				{
+					graphics.Clear(Color.Blue);
+					typeof(ChartLayoutEngine).GetMethod("DrawBarSegment", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
+						.Invoke(null, new object[] { new BitmapCanvas(graphics), point, bounds, Color.Empty, crossY, new ValueAxis() });
+				}
+				return bitmap.GetPixel((int)(bounds.X + bounds.Width / 2f), (int)(bounds.Y + bounds.Height / 2f));
+			}
 		}
 
 		private static Bitmap Stroke(Hashtable rim, int endKey, int startKey)
