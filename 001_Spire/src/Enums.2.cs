@@ -897,6 +897,7 @@ internal enum TabStop : int
 	Proportional = Percentage,
 	Averaged = StandardDeviation,
 	Average = StandardDeviation,
+	Stacked = StandardDeviation,
 	Auto = StandardError,
 }
 
