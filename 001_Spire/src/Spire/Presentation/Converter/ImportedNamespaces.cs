@@ -25,3 +25,4 @@ namespace Spire.Presentation.Converter.Cells.Charts.Interface.DataReference { }
 namespace Spire.Presentation.Converter.Cells.Charts.Impl.DataAccessor { }
 namespace Spire.Presentation.Converter.Cells.Charts.Element { }
 namespace Spire.Presentation.Converter.Cells.BaseShape { }
+namespace Spire.Presentation.IO { }
