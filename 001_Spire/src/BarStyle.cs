@@ -39,6 +39,8 @@ internal class BarStyle
     internal ref Rectangle Bounds => ref arsm;
     internal ref Rectangle TextBounds => ref arsl;
     internal void UpdateBounds() => artf();
+    internal void Update() => artf();
+    internal RectangleF BoundsF => arsm;
     // The box a layout asks for (the frame's box), and whether a manual layout fixes its X or Y.
     internal Rectangle RequestedBounds { get => arsm; set => arsm = value; }
     private bool _customX;

@@ -9,6 +9,11 @@ using Spire.Presentation.Converter.Cells.Charts;
 
 internal partial struct ChartLabelLayout3
 {
+    // The marker padding that a label's clipping margin is 1.5 times (the first commit's LayoutEngine.Factor, 4, in the same
+    // step of LabelLayout3_SeriesLabels.cs; LabelMetrics.MarkerPadding in LabelLayout.5.cs).
+    internal static float ffr = 4f;
+    internal static float MarkerPadding => ffr;
+
     internal static DateTime ConvertToDate(double d, bool isDate1904)
     {
         return MathUtil.avmp(d, isDate1904);

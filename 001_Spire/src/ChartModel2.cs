@@ -67,7 +67,6 @@ internal partial class ChartModel2
     private int _rotation;
     private int _rotationX;
     private double _rotationY;
-    private ValueAxis _scale;
     private ValueAxis _secondaryAxis;
     private ValueAxis _secondaryCategoryAxis;
     private ValueAxis _secondaryCategoryScale;
@@ -337,7 +336,8 @@ internal partial class ChartModel2
     internal int GetRotation() => _rotation;
     internal int GetRotationX() => _rotationX;
     internal double GetRotationY() => _rotationY;
-    internal ValueAxis GetScale() => _scale;
+    // The chart's width, which the label layouts scale by a factor into a label's largest width.
+    internal float GetScale() => _width;
     internal ValueAxis GetSecondaryAxis() => _secondaryAxis;
     internal ValueAxis GetSecondaryCategoryAxis() => _secondaryCategoryAxis;
     internal ValueAxis GetSecondaryCategoryScale() => _secondaryCategoryScale;
@@ -484,7 +484,7 @@ internal partial class ChartModel2
     internal float __n535fa30d7e25dd8a49f15367() => ___n535fa30d7e25dd8a49f15367;
     internal bool __n59e19706d51d39f66711c265() => ___n59e19706d51d39f66711c265;
     internal double __n5f9c4ab08cac7457e9111a30() => ___n5f9c4ab08cac7457e9111a30;
-    internal object __n5feceb66ffc86f38d952786c() => default;
+    internal float __n5feceb66ffc86f38d952786c() => _width;
     internal bool __n624b60c58c9d8bfb6ff1886c() => ___n624b60c58c9d8bfb6ff1886c;
     internal double __n670671cd97404156226e5079() => ___n670671cd97404156226e5079;
     internal ValueAxis __n6b51d431df5d7f141cbececc() => ___n6b51d431df5d7f141cbececc;

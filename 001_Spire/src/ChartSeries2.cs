@@ -222,7 +222,7 @@ internal partial class ChartSeries2
     internal PointCollection GetDataPoints() => points ??= new PointCollection(this);
     internal DataPoint GetDefaultPoint() => _defaultPoint;
     internal ArrowType2 GetDirection() => _direction;
-    internal object GetDownBars() => default;
+    internal BarStyle GetDownBars() => axvb();
     internal LabelFormat GetDropLines() => GetDropLinesFormat();
     internal LabelFormat GetDropLinesFormat() => _lf_GetDropLinesFormat ??= new LabelFormat();
     internal LabelFormat GetDropLineFormat() => GetDropLinesFormat();
@@ -252,7 +252,8 @@ internal partial class ChartSeries2
     internal object GetLowerLines() => default;
     internal object GetLowerNode() => default;
     internal object GetLowerOverlay() => default;
-    internal object GetMarker() => default;
+    private ChartMarker _marker;
+    internal ChartMarker GetMarker() => _marker ??= new ChartMarker();
     internal ChartModel2 GetModel() => _model;
     internal string GetName() => _name;
     internal DataPoint GetOtherPoint() => _otherPoint;
@@ -272,7 +273,7 @@ internal partial class ChartSeries2
     internal MarkerStyle2 GetSizeRepresents() => _sizeRepresents;
     internal bool GetStyle() => _style;
     internal bool GetStyleIndex() => _style;
-    internal object GetUpBars() => default;
+    internal BarStyle GetUpBars() => __n4e07408562bedb8b60ce05c1();
     internal object GetUpperLines() => default;
     internal object GetUpperNode() => default;
     internal object GetUpperOverlay() => default;
@@ -363,7 +364,10 @@ internal partial class ChartSeries2
     internal ChartBuilder __n2c624232cdd221771294dfbb() => ___n2c624232cdd221771294dfbb;
     internal int __n4523540f1504cd17100c4835() => ___n4523540f1504cd17100c4835;
     internal object __n4b227777d4dd1fc61c6f884f() => default;
-    internal object __n4e07408562bedb8b60ce05c1() => default;
+    // The up and down bars of a line or stock series (their fill and border frames).
+    private BarStyle _upBars;
+    private BarStyle _downBars;
+    internal BarStyle __n4e07408562bedb8b60ce05c1() => _upBars ??= new BarStyle();
     internal float __n4ec9599fc203d176a301536c() => ___n4ec9599fc203d176a301536c;
     internal System.Collections.ArrayList __n4fc82b26aecb47d2868c4efb() => ___n4fc82b26aecb47d2868c4efb;
     internal int __n5feceb66ffc86f38d952786c() => ___n5feceb66ffc86f38d952786c;
@@ -430,7 +434,7 @@ internal partial class ChartSeries2
     internal LabelFormat axuy() => _lf_axuy ??= new LabelFormat();
     internal LabelFormat axuz() => _lf_axuz ??= new LabelFormat();
     internal object axva() => default;
-    internal object axvb() => default;
+    internal BarStyle axvb() => _downBars ??= new BarStyle();
     internal AxisGroup axvd() => _axvd;
     internal ChartBuilder axve() => _axve;
     internal int axvf() => _axvf;

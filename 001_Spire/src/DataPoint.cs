@@ -102,6 +102,8 @@ internal partial class DataPoint
     internal object GetFontColor() => default;
     // The point's format: the layouts read its border (a bordered bar loses a pixel) from it.
     internal DataPoint GetFormat() => this;
+    // Whether another point's line is drawn alike, so that a line layout's path runs on through it.
+    internal bool IsSameAs(DataPoint other) => other != null && GetLine().IsSameAs(other.GetLine());
     internal bool HasBorder() => GetBorder().IsVisible();
     internal bool HasOutline() => GetBorder().IsVisible();
     // The outline path a layout builds for the point (the dial segments of a 3-D doughnut), made on first use.
@@ -116,7 +118,8 @@ internal partial class DataPoint
     internal LabelFormat GetLine() => _lf_GetLine ??= new LabelFormat();
     internal LabelFormat GetLineFormat() => _lf_GetLineFormat ??= new LabelFormat();
     internal object GetLineStyle() => default;
-    internal object GetMarker() => default;
+    private ChartMarker _marker;
+    internal ChartMarker GetMarker() => _marker ??= new ChartMarker();
     internal string GetNumFormat() => _numFormat;
     internal string GetNumberFormat() => _numberFormat;
     internal object GetOutline() => default;
@@ -187,7 +190,7 @@ internal partial class DataPoint
     private PointCollection _collectionOfPoints;
     internal void SetCollection(PointCollection value) => _collectionOfPoints = value;
     internal PointCollection ajua() => _collectionOfPoints;
-    internal object ajub() => default;
+    internal ChartMarker ajub() => GetMarker();
     internal ChartModel2 ajuc() => _ajuc;
     // The point's fill (the 3-D pie and bar layouts build their brushes from it).
     internal ChartFill ajud() => _cf_ajud ??= new ChartFill();

@@ -729,6 +729,19 @@ internal enum LevelCode : int
 /// </summary>
 internal enum ShapeKind3 : int
 {
+    // A chart marker's symbol, under the names the chart layouts use, in the order of the schema's marker styles.
+    Circle = 0,
+    Dash = 1,
+    Diamond = 2,
+    Dot = 3,
+    None = 4,
+    Picture = 5,
+    Plus = 6,
+    Square = 7,
+    Star = 8,
+    Triangle = 9,
+    X = 10,
+    Automatic = 11,
     Kind0 = 0,
     Kind7 = 7,
     Kind10 = 10,

@@ -47,6 +47,8 @@ internal class LabelFormat
     internal Pen tcw(System.Drawing.Drawing2D.GraphicsPath path) => StrokeDrawing.CreatePen(this);
     internal Pen tdc(System.Drawing.Drawing2D.GraphicsPath path) => StrokeDrawing.CreatePen(this);
     internal LabelFormat Clone() => (LabelFormat)MemberwiseClone();
+    // Whether another line format strokes alike (visibility, colour, width and dash).
+    internal bool IsSameAs(LabelFormat other) => other != null && _visible == other._visible && _color == other._color && _width == other._width && _dashType == other._dashType;
 
     internal double Width
     {

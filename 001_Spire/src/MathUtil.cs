@@ -31,6 +31,12 @@ internal static class MathUtil
 	internal static double avmv(double a, double b) => Subtract(a, b);
 
 	internal static double avmp(double a, double b) => Add(a, b);
+	// The share of the chart's width a data label may take (GeometryHelper.HandleScale, 0.2; ShapeLayoutHelper.Tolerance in
+	// its copy), under the names the label layouts use.
+	internal static float ScaleFactor => GeometryHelper.HandleScale;
+	internal static float avmn => GeometryHelper.HandleScale;
+	// The decimal magnitude of a value (GeometryHelper.GetMagnitude).
+	internal static int avmp(double value) => GeometryHelper.GetMagnitude(value);
 	// A spreadsheet date serial as a date and back (1904 base optional), as ChartLabelLayout3's date arithmetic calls them.
 	internal static DateTime avmp(double serial, bool date1904) => MathHelper3.rcb(serial, date1904);
 	internal static double avmp(DateTime date, bool date1904) => date1904 ? date.ToOADate() - 1462d : date.ToOADate();

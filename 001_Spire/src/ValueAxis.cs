@@ -499,6 +499,8 @@ internal partial class ValueAxis
     internal bool IsBetweenTicks() => _betweenTicks;
     internal bool IsCentered() => _centered;
     internal bool IsCrossBetween() => _crossBetween;
+    // The line layout's name for the same flag: the categories sit between the ticks, one slot each.
+    internal bool IsTextAxis() => _crossBetween;
     internal bool IsDeleted() => _deleted;
     internal bool IsEmpty() => _empty;
     internal bool IsHidden() => _hidden;
