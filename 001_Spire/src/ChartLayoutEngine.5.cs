@@ -400,53 +400,6 @@ internal partial struct ChartLayoutEngine
         return labelEntries;
     }
 
-    /// <summary>
-    /// Returns false when both ends lie on the same outer side of the bounds, more than the margin
-    /// away. Otherwise each end is pulled back to within the margin outside the bounds.
-    /// </summary>
-    private static bool TryClipLabel(Rectangle bounds, ref float x1, ref float y1, ref float x2, ref float y2)
-    {
-        float margin = ChartLabelLayout3.ffr * 1.5f;
-
-        if (x1 + margin <= bounds.X && x2 + margin <= bounds.X)
-            return false;
-
-        if (x1 - margin >= bounds.Right && x2 - margin >= bounds.Right)
-            return false;
-
-        if (y1 + margin <= bounds.Y && y2 + margin <= bounds.Y)
-            return false;
-
-        if (y1 - margin >= bounds.Bottom && y2 - margin >= bounds.Bottom)
-            return false;
-
-        if (x1 + margin < bounds.X)
-            x1 = bounds.X - margin;
-
-        if (x1 - margin > bounds.Right)
-            x1 = bounds.Right + margin;
-
-        if (x2 + margin < bounds.X)
-            x2 = bounds.X - margin;
-
-        if (x2 - margin > bounds.Right)
-            x2 = bounds.Right + margin;
-
-        if (y1 + margin < bounds.Y)
-            y1 = bounds.Y - margin;
-
-        if (y1 - margin > bounds.Bottom)
-            y1 = bounds.Bottom + margin;
-
-        if (y2 + margin < bounds.Y)
-            y2 = bounds.Y - margin;
-
-        if (y2 - margin > bounds.Bottom)
-            y2 = bounds.Bottom + margin;
-
-        return true;
-    }
-
     internal static void RenderAllSeries(RenderContext3 context, ChartModel2 model, ArrayList entries)
     {
         for (int index = 0; index < entries.Count; index++)
