@@ -385,17 +385,4 @@ internal partial struct ChartLayout2 {
             A_0 = qs;
         }
     }
-
-    /// <summary>
-    /// 点集转换
-    /// </summary>
-    internal static PointF[] ToPointArray(IList A_0) {
-        PointF[] t = new PointF[A_0.Count];
-
-        for (int s = 0; s < A_0.Count; s++) {
-            t[s] = (PointF)A_0[s];
-        }
-
-        return t;
-    }
 }
