@@ -1,4 +1,4 @@
-// AttributeLookup (also AttributeNames, AttributeNameMaps): the holder of the name-to-case tables that the code's string switches build once, on first
+// AttributeLookup (also AttributeNames, AttributeNameMaps, sprⴙ): the holder of the name-to-case tables that the code's string switches build once, on first
 // use, and keep. Written from its callers: one static field each.
 using System.Collections.Generic;
 
@@ -29,4 +29,12 @@ internal static class AttributeLookup
     internal static Dictionary<string, int> aecf;
     internal static Dictionary<string, int> aecg;
     internal static Dictionary<string, int> AttributeSetIndices;
+    internal static Dictionary<string, int> aduf;
+    internal static Dictionary<string, int> adzd;
+    internal static Dictionary<string, int> ᥲ;
+    internal static Dictionary<string, int> ᥳ;
+    internal static Dictionary<string, int> ᥴ;
+    internal static Dictionary<string, int> ᧄ;
+    internal static Dictionary<string, int> ᧅ;
+    internal static Dictionary<string, int> ᧆ;
 }

@@ -10,6 +10,15 @@ internal abstract class BulletBlock : XmlElementBase2
 
     public delegate void ExtensionSetter(BulletBlock value);
 
+    // The same two delegates under the names the ef readers give them (sprᩍ.lo/lp, bwb.bwc/bwd; see GlobalUsings.cs).
+    public delegate BulletBlock lo();
+
+    public delegate void lp(BulletBlock value);
+
+    public delegate BulletBlock bwc();
+
+    public delegate void bwd(BulletBlock value);
+
     protected BulletBlock()
     {
     }

@@ -820,30 +820,6 @@ internal class GradientFillElement : RetainedElement
     }
 }
 
-internal class sprℿ : RetainedElement
-{
-    public sprℿ()
-    {
-    }
-
-    public sprℿ(XmlReader reader)
-        : base(reader)
-    {
-    }
-}
-
-internal class bxg : RetainedElement
-{
-    public bxg()
-    {
-    }
-
-    public bxg(XmlReader reader)
-        : base(reader)
-    {
-    }
-}
-
 internal class ChildReader : RetainedElement
 {
     public ChildReader()
@@ -2423,6 +2399,78 @@ internal class ListEntryFormat : RetainedElement
     }
 
     public ListEntryFormat(XmlReader reader)
+        : base(reader)
+    {
+    }
+}
+
+internal class sprᱚ : RetainedElement
+{
+    public sprᱚ()
+    {
+    }
+
+    public sprᱚ(XmlReader reader)
+        : base(reader)
+    {
+    }
+}
+
+internal class sprᯋ : RetainedElement
+{
+    public sprᯋ()
+    {
+    }
+
+    public sprᯋ(XmlReader reader)
+        : base(reader)
+    {
+    }
+}
+
+internal class gt : RetainedElement
+{
+    public gt()
+    {
+    }
+
+    public gt(XmlReader reader)
+        : base(reader)
+    {
+    }
+}
+
+internal class ge : RetainedElement
+{
+    public ge()
+    {
+    }
+
+    public ge(XmlReader reader)
+        : base(reader)
+    {
+    }
+}
+
+internal class aju : RetainedElement
+{
+    public aju()
+    {
+    }
+
+    public aju(XmlReader reader)
+        : base(reader)
+    {
+    }
+}
+
+internal class avc : RetainedElement
+{
+    public avc()
+    {
+    }
+
+    public avc(XmlReader reader)
         : base(reader)
     {
     }

@@ -3,12 +3,12 @@
 // values to their defaults, making its child handlers, and making its child objects. It also overrides reading its
 // element and writing it. The subclasses give these steps many names. This base calls every name of a step, in the
 // order given below, before reading; a name that a subclass does not override does nothing. An element whose class
-// reads nothing is skipped. ElementReaderBase is this class under another name (src/GlobalUsings.cs).
+// reads nothing is skipped. ElementReaderBase and ef are this class under other names (src/GlobalUsings.cs).
 using System.Xml;
 
 internal abstract class XmlElementBase2
 {
-    private static readonly string[] ReadNames = { "ReadXml", "ReadElement", "ReadXmlContent", "ReadContent", "ReadFromXml", "ReadElements", "ReadElementContent", "ReadListContent", "ReadXmlCore", "ReadFrom" };
+    private static readonly string[] ReadNames = { "ReadXml", "ReadElement", "ReadXmlContent", "ReadContent", "ReadFromXml", "ReadElements", "ReadElementContent", "ReadListContent", "ReadXmlCore", "ReadFrom", "ᜀ" };
 
     protected XmlElementBase2()
     {
@@ -46,6 +46,7 @@ internal abstract class XmlElementBase2
             case "ReadListContent": ReadListContent(reader); return;
             case "ReadXmlCore": ReadXmlCore(reader); return;
             case "ReadFrom": ReadFrom(reader); return;
+            case "ᜀ": ᜀ(reader); return;
         }
     }
 
@@ -76,6 +77,7 @@ internal abstract class XmlElementBase2
         ResetToDefaults();
         ResetValues();
         ClearChildren();
+        ᜂ();
     }
 
     private void MakeHandlers()
@@ -103,6 +105,7 @@ internal abstract class XmlElementBase2
         Init();
         EnsureInitialized();
         OnInitialize();
+        ᜀ();
     }
 
     private void MakeChildren()
@@ -129,6 +132,7 @@ internal abstract class XmlElementBase2
         CreateChildFormat();
         OnAfterLoad();
         ValidateState();
+        ᜁ();
     }
 
     protected virtual void SetDefaults() { }
@@ -201,6 +205,11 @@ internal abstract class XmlElementBase2
     protected virtual void OnReadCompleted() { }
     protected virtual void PrepareDefaults() { }
     protected virtual void ReleaseState() { }
+    // The three steps under the hashed names of the readers that ef names (TypedEntryElement, sprᷝ, sprᮢ, ...):
+    // defaults, handlers, children.
+    protected virtual void ᜂ() { }
+    protected virtual void ᜀ() { }
+    protected virtual void ᜁ() { }
 
     // The name by which the subclasses' attribute readers match the attribute the reader stands on: its local name when
     // it has no namespace, else its qualified name; null for a namespace declaration, which they skip.
@@ -233,6 +242,26 @@ internal abstract class XmlElementBase2
     protected virtual void ReadListContent(XmlReader reader) { }
     protected virtual void ReadXmlCore(XmlReader reader) { }
     protected virtual void ReadFrom(XmlReader reader) { }
+    protected virtual void ᜀ(XmlReader reader) { }
+
+    // The write step under the hashed name that the ef readers override and their owners call; it starts the chain below.
+    public virtual void ᜀ(string prefix, XmlWriter writer, string localName) { WriteXml(prefix, writer, localName); }
+
+    // Writes a child element that holds only text (a line, a run's text, an id in braces). A null value writes the
+    // element, empty, only when it is required.
+    protected void ᜀ(string prefix, XmlWriter writer, string localName, string value, bool required)
+    {
+        if (value == null && !required)
+        {
+            return;
+        }
+        writer.WriteStartElement(prefix, localName, null);
+        if (value != null)
+        {
+            writer.WriteString(value);
+        }
+        writer.WriteEndElement();
+    }
 
     public virtual void WriteXml(string prefix, XmlWriter writer, string localName) { WriteElement(prefix, writer, localName); }
     public virtual void WriteElement(string prefix, XmlWriter writer, string localName) { WriteContent(prefix, writer, localName); }
