@@ -81,9 +81,10 @@ global using AttributeNameMaps = AttributeLookup;
 global using sprⴙ = AttributeLookup;
 // ef is XmlElementBase2 under the hashed names of its steps (read, defaults, handlers, children, write), which the
 // base calls in its chains. sprᩍ and bwb are BulletBlock, the base of the extLst elements, with their factory and
-// setter delegates (lo/lp, bwc/bwd); sprℿ and bxg are the extLst element itself, OfficeArtExtensionList.
+// setter delegates (lo/lp, bwc/bwd); sprℿ, bxg and aum are the extLst element itself, OfficeArtExtensionList.
 global using ef = XmlElementBase2;
 global using sprᩍ = BulletBlock;
 global using bwb = BulletBlock;
 global using sprℿ = OfficeArtExtensionList;
 global using bxg = OfficeArtExtensionList;
+global using aum = OfficeArtExtensionList;

@@ -680,18 +680,6 @@ internal class XmlStyleElement : RetainedElement
     }
 }
 
-internal class aum : RetainedElement
-{
-    public aum()
-    {
-    }
-
-    public aum(XmlReader reader)
-        : base(reader)
-    {
-    }
-}
-
 internal class ExtensionItemSerializer : RetainedElement
 {
     public ExtensionItemSerializer()
