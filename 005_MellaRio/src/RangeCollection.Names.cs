@@ -8,4 +8,35 @@ internal partial class RangeCollection
 	{
 		return GetValueAt(index);
 	}
+
+	/// <summary>The same step under the names other versions of the shifters call.</summary>
+	internal int mfc(int index)
+	{
+		return GetValueAt(index);
+	}
+
+	internal int GetSheetIndex(int index)
+	{
+		return GetValueAt(index);
+	}
+
+	internal int lyk(int index)
+	{
+		return GetValueAt(index);
+	}
+
+	internal int llb(int index)
+	{
+		return GetValueAt(index);
+	}
+
+	internal int ᜂ(int index)
+	{
+		return GetValueAt(index);
+	}
+
+	internal int ResolveSheetIndex(int index)
+	{
+		return GetValueAt(index);
+	}
 }

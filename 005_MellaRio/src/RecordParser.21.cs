@@ -7,7 +7,7 @@ internal partial class RecordParser
     /// column of area references whose end sits exactly on row or column by delta. Any token code
     /// not listed stops the walk, so the rest of the stream is left as it is.
     /// </summary>
-    internal static void DecodeStream(SheetContext3 context, bool adjustAreas, int row, int column, bool byRow, int delta, int position, int end, byte[] data)
+    internal static void DecodeStream(Worksheet2 context, bool adjustAreas, int row, int column, bool byRow, int delta, int position, int end, byte[] data)
     {
         // A position of -1 means the whole buffer: a two-byte length at offset 0 gives the token
         // byte count, and tokens start at offset 2. For example, a length of 20 gives end = 22.

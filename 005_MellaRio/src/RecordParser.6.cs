@@ -7,7 +7,7 @@ internal partial class RecordParser
 	/// Walks tokens from position up to end, rewriting row fields in place; an unrecognised token
 	/// stops the walk, so anything after it is left unchanged.
 	/// </summary>
-	internal static void RewriteInstructions(SheetContext3 context, bool adjust, int startRow, int rowDelta, int sourceRow, int targetRow, int position, int end, byte[] data)
+	internal static void RewriteInstructions(Worksheet2 context, bool adjust, int startRow, int rowDelta, int sourceRow, int targetRow, int position, int end, byte[] data)
 	{
 		int row;
 		int sheetIndex;

@@ -7,7 +7,7 @@ internal partial class RecordParser
     /// or after firstIndex; references whose rows no longer exist become their error-token form.
     /// Any unrecognised token stops the walk, so only the prefix before it is adjusted.
     /// </summary>
-    internal static void RewriteInstructions(SheetContext3 context, bool adjust, int firstIndex, int shift, int baseRow, int newBaseRow, int position, int end, ref byte[] data)
+    internal static void RewriteInstructions(Worksheet2 context, bool adjust, int firstIndex, int shift, int baseRow, int newBaseRow, int position, int end, ref byte[] data)
     {
         // A position of -1 means the whole formula: a 16-bit length at offset 0 precedes the
         // tokens, so the walk covers bytes 2 through 2 + length.

@@ -4,7 +4,7 @@ internal partial class RecordParser {
     /// references in place for rowCount rows inserted at firstRow. Rows are single bytes, so 255 is
     /// the largest row that can be stored.
     /// </summary>
-    internal static void DecodeStream(SheetContext3 context, bool shiftRows, int firstRow, int rowCount, int baseRow, int maxRow, int position, int end, byte[] data) {
+    internal static void DecodeStream(Worksheet2 context, bool shiftRows, int firstRow, int rowCount, int baseRow, int maxRow, int position, int end, byte[] data) {
         int row;
         int lastRow;
         int sheetIndex;
