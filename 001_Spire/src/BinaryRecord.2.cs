@@ -80,6 +80,10 @@ internal abstract partial class BinaryRecord
 			}
 			return (short)((this.HighNibble << 4) | (this.LowNibble & 15));
 		}
+		set
+		{
+			this.__n4e07408562bedb8b60ce05c1(value);
+		}
 	}
 
 	internal void __n4e07408562bedb8b60ce05c1(short value)

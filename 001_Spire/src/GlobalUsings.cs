@@ -27,6 +27,8 @@ global using GraphicsLock = LockProvider;
 global using ChildHolder = ChildElement;
 // ChoiceContainer is ChildElement under another name too: a named child read as one of several element kinds.
 global using ChoiceContainer = ChildElement;
+// aab is ChildElement too: the ef readers' choice of one child among several element kinds (sprᷝ, sprᮢ, sprⷺ).
+global using aab = ChildElement;
 // IFieldFormatter and INumberingFormatter are FieldFormatter under other names: the numeral formatters implement
 // the same step, and the date formatters call it.
 global using IFieldFormatter = FieldFormatter;
