@@ -136,6 +136,52 @@ namespace Enterprise.Tests.Part1
 			Assert.Equal(3, list.Count());
 		}
 
+		private static TypedEntryElement ReadEntry(string xml)
+		{
+			using (var reader = System.Xml.XmlReader.Create(new System.IO.StringReader(xml)))
+			{
+				reader.MoveToContent();
+				return new TypedEntryElement(reader);
+			}
+		}
+
+		// A reader-model element of the hashed-name version (TypedEntryElement, whose base ef is XmlElementBase2): the
+		// base runs its defaults, handlers and read steps, so its attributes and children are read, its extLst child is
+		// an OfficeArtExtensionList, and what still holds its default is left out when it is written back.
+		[Fact]
+		public void Typed_entry_is_read_through_its_steps_and_written_back_without_its_defaults()
+		{
+			TypedEntryElement entry = ReadEntry("<entry uid=\"7\" type=\"accent\" hlink=\"#00F\" folHlink=\"true\"><dark1 val=\"1\"/><other><x/></other><tx1><ext uri=\"{A}\"/></tx1></entry>");
+
+			Assert.Equal(7u, entry.Uid);
+			Assert.Equal("accent", entry.Type);
+			Assert.Equal("#00F", entry.Link);
+			Assert.True(entry.Followed);
+			Assert.NotNull(entry.Dark);
+			Assert.Null(entry.Light);
+			Assert.Single(Assert.IsType<OfficeArtExtensionList>(entry.ExtensionList).Items);
+
+			TypedEntryElement plain = ReadEntry("<entry uid=\"3\" type=\"dk\"/>");
+			var text = new System.IO.StringWriter();
+			using (var writer = System.Xml.XmlWriter.Create(text, new System.Xml.XmlWriterSettings { OmitXmlDeclaration = true }))
+			{
+				plain.ᜀ("", writer, "entry");
+			}
+			Assert.Equal("<entry uid=\"3\" type=\"dk\" />", text.ToString());
+		}
+
+		// The handlers step makes the child factories; each child is made once, a second one is refused.
+		[Fact]
+		public void Typed_entry_makes_each_child_once()
+		{
+			TypedEntryElement entry = ReadEntry("<entry uid=\"1\" type=\"t\"/>");
+
+			var dark = entry.DarkCreator();
+			Assert.Same(dark, entry.Dark);
+			Assert.Throws<Exception>(() => entry.DarkCreator());
+			Assert.NotNull(entry.ExtensionListCreator());
+		}
+
 		// A shape's text parameters in the binary record tree (ShapeEffectParameters): each string is an AttributeItem
 		// child (a 4026 string atom) told apart by its instance; setting a string again replaces it, and the record
 		// writes each child behind its header with the text in UTF-16.
