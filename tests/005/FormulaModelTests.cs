@@ -84,6 +84,32 @@ namespace Enterprise.Tests.Part5
 			Assert.Equal(SheetReference((ushort)otherSheet, 10), data);
 		}
 
+		// The same token in the layout of the column shifters of another version: reference index, a 16-bit
+		// column, an 8-bit row, a spare byte.
+		private static byte[] SheetReferenceByColumn(ushort referenceIndex, ushort column, byte row)
+		{
+			return new byte[] { 7, 0, 0x3A, (byte)referenceIndex, (byte)(referenceIndex >> 8), (byte)column, (byte)(column >> 8), row, 0 };
+		}
+
+		[Fact]
+		public void Removing_columns_moves_or_voids_a_reference_to_the_edited_sheet_and_keeps_one_to_another_sheet()
+		{
+			SheetContext3 book = new SheetContext3();
+			int otherSheet = book.tcx().FindOrAddEntry(0, 0, 0);
+			int editedSheet = book.tcx().FindOrAddEntry(0, 2, 2);
+			Worksheet2 sheet = new Worksheet2 { workbook = book, sheetIndex = 2 };
+			MellaRio.Core.Spreadsheet.Collections.CellBounds removed = new MellaRio.Core.Spreadsheet.Collections.CellBounds { Left = 3, Right = 4, Top = 0, Bottom = 255 };
+			byte[] data = SheetReferenceByColumn((ushort)editedSheet, 10, 5);
+			InstructionPatcher.PatchRecords2(removed, 2, sheet, false, data, -1, 0);
+			Assert.Equal(SheetReferenceByColumn((ushort)editedSheet, 8, 5), data);
+			data = SheetReferenceByColumn((ushort)editedSheet, 3, 5);
+			InstructionPatcher.PatchRecords2(removed, 2, sheet, false, data, -1, 0);
+			Assert.Equal(0x3C, data[2]);
+			data = SheetReferenceByColumn((ushort)otherSheet, 10, 5);
+			InstructionPatcher.PatchRecords2(removed, 2, sheet, false, data, -1, 0);
+			Assert.Equal(SheetReferenceByColumn((ushort)otherSheet, 10, 5), data);
+		}
+
 		[Fact]
 		public void A_formula_string_constant_is_read_past_other_tokens_in_one_byte_or_utf16_characters()
 		{
