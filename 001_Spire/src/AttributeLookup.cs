@@ -1,4 +1,4 @@
-// AttributeLookup (also AttributeNames, AttributeNameMaps, sprⴙ): the holder of the name-to-case tables that the code's string switches build once, on first
+// AttributeLookup (also AttributeNames, AttributeNameMaps, sprⴙ, dol): the holder of the name-to-case tables that the code's string switches build once, on first
 // use, and keep. Written from its callers: one static field each.
 using System.Collections.Generic;
 
@@ -37,4 +37,7 @@ internal static class AttributeLookup
     internal static Dictionary<string, int> ᧄ;
     internal static Dictionary<string, int> ᧅ;
     internal static Dictionary<string, int> ᧆ;
+    internal static Dictionary<string, int> adsc;
+    internal static Dictionary<string, int> ក;
+    internal static Dictionary<string, int> ខ;
 }

@@ -10,7 +10,7 @@ internal abstract class BulletBlock : XmlElementBase2
 
     public delegate void ExtensionSetter(BulletBlock value);
 
-    // The same two delegates under the names the ef readers give them (sprᩍ.lo/lp, bwb.bwc/bwd; see GlobalUsings.cs).
+    // The same two delegates under the names the ef readers give them (sprᩍ.lo/lp, bwb.bwc/bwd, sprᩋ.wb/wc; see GlobalUsings.cs).
     public delegate BulletBlock lo();
 
     public delegate void lp(BulletBlock value);
@@ -18,6 +18,10 @@ internal abstract class BulletBlock : XmlElementBase2
     public delegate BulletBlock bwc();
 
     public delegate void bwd(BulletBlock value);
+
+    public delegate BulletBlock wb();
+
+    public delegate void wc(BulletBlock value);
 
     protected BulletBlock()
     {

@@ -1,7 +1,7 @@
 // ChildElement: one child of a reader-built element, kept with the name it was read under (a choice among several
 // element kinds). Written from its callers: made by Create (or its other name ᜀ), read back by name and as the
 // kind the caller expects. ElementHandler (or VoidAction, ChangeHandler) is what an element hands its reader to make
-// the child for a name (aac in the ef readers). ChildHolder, ChoiceContainer and aab are this class under other names
+// the child for a name (aac, bqc in the ef/ee readers). ChildHolder, ChoiceContainer, aab and bqb are this class under other names
 // (src/GlobalUsings.cs).
 internal class ChildElement
 {
@@ -9,6 +9,7 @@ internal class ChildElement
     internal delegate ChildElement VoidAction(string name);
     internal delegate ChildElement ChangeHandler(string name);
     internal delegate ChildElement aac(string name);
+    internal delegate ChildElement bqc(string name);
 
     private readonly string name;
     private readonly object element;

@@ -27,8 +27,10 @@ global using GraphicsLock = LockProvider;
 global using ChildHolder = ChildElement;
 // ChoiceContainer is ChildElement under another name too: a named child read as one of several element kinds.
 global using ChoiceContainer = ChildElement;
-// aab is ChildElement too: the ef readers' choice of one child among several element kinds (sprᷝ, sprᮢ, sprⷺ).
+// aab and bqb are ChildElement too: the ef/ee readers' choice of one child among several element kinds (sprᷝ, sprᮢ,
+// sprⷺ, Drawing.GradientStopDataCollection).
 global using aab = ChildElement;
+global using bqb = ChildElement;
 // IFieldFormatter and INumberingFormatter are FieldFormatter under other names: the numeral formatters implement
 // the same step, and the date formatters call it.
 global using IFieldFormatter = FieldFormatter;
@@ -81,10 +83,15 @@ global using TransitionSideDirectionConverter = TransitionDirectionConverter;
 global using AttributeNames = AttributeLookup;
 global using AttributeNameMaps = AttributeLookup;
 global using sprⴙ = AttributeLookup;
+global using dol = AttributeLookup;
 // ef is XmlElementBase2 under the hashed names of its steps (read, defaults, handlers, children, write), which the
 // base calls in its chains. sprᩍ and bwb are BulletBlock, the base of the extLst elements, with their factory and
-// setter delegates (lo/lp, bwc/bwd); sprℿ, bxg and aum are the extLst element itself, OfficeArtExtensionList.
+// setter delegates (lo/lp, bwc/bwd, wb/wc); sprℿ, bxg, aum and bxo are the extLst element itself, OfficeArtExtensionList.
+// ee is XmlElementBase2 in the same way.
 global using ef = XmlElementBase2;
+global using ee = XmlElementBase2;
+global using sprᩋ = BulletBlock;
+global using bxo = OfficeArtExtensionList;
 global using sprᩍ = BulletBlock;
 global using bwb = BulletBlock;
 global using sprℿ = OfficeArtExtensionList;

@@ -692,18 +692,6 @@ internal class ExtensionItemSerializer : RetainedElement
     }
 }
 
-internal class bxo : RetainedElement
-{
-    public bxo()
-    {
-    }
-
-    public bxo(XmlReader reader)
-        : base(reader)
-    {
-    }
-}
-
 internal class cpv : RetainedElement
 {
     public cpv()
@@ -2459,6 +2447,18 @@ internal class avc : RetainedElement
     }
 
     public avc(XmlReader reader)
+        : base(reader)
+    {
+    }
+}
+
+internal class brc : RetainedElement
+{
+    public brc()
+    {
+    }
+
+    public brc(XmlReader reader)
         : base(reader)
     {
     }
