@@ -97,3 +97,8 @@ global using bwb = BulletBlock;
 global using sprℿ = OfficeArtExtensionList;
 global using bxg = OfficeArtExtensionList;
 global using aum = OfficeArtExtensionList;
+// bjt and apa are KindText (an element's kind kept as its text), bjs and aoz its converter KindTextConverter.
+global using bjt = KindText;
+global using apa = KindText;
+global using bjs = KindTextConverter;
+global using aoz = KindTextConverter;

@@ -2463,3 +2463,15 @@ internal class brc : RetainedElement
     {
     }
 }
+
+internal class sprᶹ : RetainedElement
+{
+    public sprᶹ()
+    {
+    }
+
+    public sprᶹ(XmlReader reader)
+        : base(reader)
+    {
+    }
+}
