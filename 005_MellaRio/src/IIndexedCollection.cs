@@ -3,7 +3,6 @@ using System.Reflection;
 /// <summary>
 /// An item that also holds child items reachable by index.
 /// </summary>
-[DefaultMember("Item")]
 internal partial interface IIndexedCollection : IItemBase
 {
     // Methods

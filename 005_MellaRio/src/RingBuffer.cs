@@ -7,7 +7,6 @@ using System.Reflection;
 /// below that length means full. Otherwise the items run from head up to tail, wrapping past the
 /// array end when tail is less than head.
 /// </summary>
-[DefaultMember("Item")]
 internal class RingBuffer
 {
   private object[] items;
