@@ -55,22 +55,22 @@ internal class IntegerRecord : BinaryRecord
 		this.RecordType = recordType;
 		this.Owner2 = container;
 		this.Owner = owner;
-		this.n5feceb66ffc86f38d952786c(data, offset, length);
+		this.__n5feceb66ffc86f38d952786c(data, offset, length);
 	}
-	protected override void n5feceb66ffc86f38d952786c(byte[] buffer, int offset, int length)
+	protected override void __n5feceb66ffc86f38d952786c(byte[] buffer, int offset, int length)
 	{
 		this.intValue = EndianBinaryCodec.ReadInt32At(buffer, offset);
 	}
-	internal override int n5feceb66ffc86f38d952786c(int offset, byte[] buffer)
+	internal override int __n5feceb66ffc86f38d952786c(int offset, byte[] buffer)
 	{
 		EndianBinaryCodec.WriteInt32At(buffer, offset, this.intValue);
-		return this.n4e07408562bedb8b60ce05c1();
+		return this.__n4e07408562bedb8b60ce05c1();
 	}
-	internal override int n4e07408562bedb8b60ce05c1()
+	internal override int __n4e07408562bedb8b60ce05c1()
 	{
 		return 4;
 	}
-	internal override int n5feceb66ffc86f38d952786c()
+	internal override int __n5feceb66ffc86f38d952786c()
 	{
 		return 4056;
 	}
@@ -144,7 +144,7 @@ internal class ColorRecord : BinaryRecord
 	internal ColorRecord()
 	{
 		this.RecordType = 4045;
-		base.n4e07408562bedb8b60ce05c1(0);
+		base.__n4e07408562bedb8b60ce05c1(0);
 		this.id = 0;
 		this.red = 0;
 		this.green = 0;
@@ -153,27 +153,27 @@ internal class ColorRecord : BinaryRecord
 	internal ColorRecord(object owner, int recordType, int offset, int length, byte[] data) : base(owner, recordType, offset, length, data)
 	{
 	}
-	protected override void n5feceb66ffc86f38d952786c(byte[] buffer, int offset, int length)
+	protected override void __n5feceb66ffc86f38d952786c(byte[] buffer, int offset, int length)
 	{
 		this.id = EndianBinaryCodec.ReadInt32At(buffer, offset);
 		this.red = buffer[offset + 4];
 		this.green = buffer[offset + 5];
 		this.blue = buffer[offset + 6];
 	}
-	internal override int n5feceb66ffc86f38d952786c(int offset, byte[] buffer)
+	internal override int __n5feceb66ffc86f38d952786c(int offset, byte[] buffer)
 	{
 		EndianBinaryCodec.WriteInt32At(buffer, offset, this.id);
 		buffer[offset + 4] = this.red;
 		buffer[offset + 5] = this.green;
 		buffer[offset + 6] = this.blue;
 		buffer[offset + 7] = 0;
-		return this.n4e07408562bedb8b60ce05c1();
+		return this.__n4e07408562bedb8b60ce05c1();
 	}
-	internal override int n4e07408562bedb8b60ce05c1()
+	internal override int __n4e07408562bedb8b60ce05c1()
 	{
 		return 8;
 	}
-	internal override int n5feceb66ffc86f38d952786c()
+	internal override int __n5feceb66ffc86f38d952786c()
 	{
 		return 4045;
 	}
@@ -246,7 +246,7 @@ internal class ShapeRecord3 : BinaryRecord
 	internal ShapeRecord3(object owner, int recordType, int offset, int length, byte[] data) : base(owner, recordType, offset, length, data)
 	{
 	}
-	protected override void n5feceb66ffc86f38d952786c(byte[] buffer, int offset, int length)
+	protected override void __n5feceb66ffc86f38d952786c(byte[] buffer, int offset, int length)
 	{
 		this.sizeWidth = EndianBinaryCodec.ReadInt32At(buffer, offset);
 		this.sizeHeight = EndianBinaryCodec.ReadInt32At(buffer, offset + 4);
@@ -263,7 +263,7 @@ internal class ShapeRecord3 : BinaryRecord
 		this.isHidden = (EndianBinaryCodec.ReadUnsignedByteAt(buffer, offset + 38) == 1);
 		this.isSelected = (EndianBinaryCodec.ReadUnsignedByteAt(buffer, offset + 39) == 1);
 	}
-	internal override int n5feceb66ffc86f38d952786c(int offset, byte[] buffer)
+	internal override int __n5feceb66ffc86f38d952786c(int offset, byte[] buffer)
 	{
 		EndianBinaryCodec.WriteInt32At(buffer, offset, this.sizeWidth);
 		EndianBinaryCodec.WriteInt32At(buffer, 4 + offset, this.sizeHeight);
@@ -279,9 +279,9 @@ internal class ShapeRecord3 : BinaryRecord
 		buffer[37 + offset] = (this.isVisible ? (byte)1 : (byte)0);
 		buffer[38 + offset] = (this.isHidden ? (byte)1 : (byte)0);
 		buffer[39 + offset] = (this.isSelected ? (byte)1 : (byte)0);
-		return this.n4e07408562bedb8b60ce05c1();
+		return this.__n4e07408562bedb8b60ce05c1();
 	}
-	internal override int n4e07408562bedb8b60ce05c1()
+	internal override int __n4e07408562bedb8b60ce05c1()
 	{
 		return 40;
 	}
@@ -409,7 +409,7 @@ internal class ShapeRecord3 : BinaryRecord
 			this.isSelected = value;
 		}
 	}
-	internal override int n5feceb66ffc86f38d952786c()
+	internal override int __n5feceb66ffc86f38d952786c()
 	{
 		return 1001;
 	}

@@ -1522,3 +1522,8 @@ internal enum EffectKind4 : int { None = -1, OnNext = 8, OnPrevious = 9, OnStopA
 /// <summary>A line end's type in the order of the DrawingML values (none, triangle, stealth, diamond, oval, arrow); the
 /// names are the ones IShapeProperties' users give.</summary>
 internal enum EndKind : int { None, Triangle, Stealth, Diamond, Oval, Arrow }
+
+/// <summary>How a picture that a text's HTML export writes is referred to (IDataSource.Write, kept per picture by
+/// ReferenceIndexTable): None writes no picture, Linked reads its address back from the data source, Embedded writes
+/// its bytes into the page.</summary>
+internal enum ImageRelation : int { None, Embedded, Linked }

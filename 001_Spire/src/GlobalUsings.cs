@@ -102,3 +102,10 @@ global using bjt = KindText;
 global using apa = KindText;
 global using bjs = KindTextConverter;
 global using aoz = KindTextConverter;
+// AttributeNameList is sprⅴ under another name: a name table built from its names, read by ᜀ(name) and ᜀ(index)
+// (ExtendedXmlElement's converted attributes, TextParagraphStyleElement, PresentationElement).
+global using AttributeNameList = sprⅴ;
+// sprḗ is ExtendedXmlElement under another name: its subclasses (UpdateAttributeElement, PresentationXmlElement,
+// TextParagraphStyleElement) take the same (prefix, localName, namespaceUri, document) constructor and call its
+// attribute steps; ShapeGeometry3 calls its AppendNewElement.
+global using sprḗ = ExtendedXmlElement;
