@@ -1,6 +1,6 @@
 using System;
 
-internal class ValueConverter
+internal partial class ValueConverter
 {
 	internal static object ConvertValue(object value, bool use1904)
 	{

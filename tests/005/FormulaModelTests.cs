@@ -7,7 +7,8 @@ namespace Enterprise.Tests.Part5
 	// external-sheet table, and ValueCodec's shared-formula row resolution; and the PNG
 	// chunk reader that takes embedded data out of a picture; a record read and written back through the
 	// record layer, and the record collection's equality rule; an autofilter record's packed flags; the ROMAN
-	// function's numerals; a correlation's error value.
+	// function's numerals; a correlation's error value; the column shifters of other versions (through a Worksheet2
+	// sheet, and over a Bounds2 area); ISODD/ISEVEN's reading of a number written as text.
 	public class FormulaModelTests
 	{
 		// A length-prefixed token stream (16-bit count, then the tokens) holding one relative
@@ -108,6 +109,33 @@ namespace Enterprise.Tests.Part5
 			data = SheetReferenceByColumn((ushort)otherSheet, 10, 5);
 			InstructionPatcher.PatchRecords2(removed, 2, sheet, false, data, -1, 0);
 			Assert.Equal(SheetReferenceByColumn((ushort)otherSheet, 10, 5), data);
+		}
+
+		[Fact]
+		public void Inserting_columns_moves_a_reference_in_the_inserted_rows_and_keeps_its_flags_and_one_outside_them()
+		{
+			// Columns inserted at column 3 for rows 2..5, as the row/column shifters read a Bounds2
+			// (first row, last row, first column).
+			Bounds2 inserted = new Bounds2();
+			inserted.adff = 2;
+			inserted.adfg = 5;
+			inserted.adfh = 3;
+			byte[] data = CellReference(4, 6, 0xC0);
+			RecordScanner.ParseRecords(inserted, 2, null, true, data, -1, 0, 0, 0, 0, 0);
+			Assert.Equal(CellReference(4, 8, 0xC0), data);
+			data = CellReference(9, 6, 0xC0);
+			RecordScanner.ParseRecords(inserted, 2, null, true, data, -1, 0, 0, 0, 0, 0);
+			Assert.Equal(CellReference(9, 6, 0xC0), data);
+		}
+
+		[Fact]
+		public void Isodd_reads_a_number_written_as_text_and_other_text_is_the_value_error()
+		{
+			Assert.Equal(true, InfoFunctions.IsOdd("3", false));
+			Assert.Equal(true, InfoFunctions.IsEven("$4", false));
+			Assert.Equal(true, InfoFunctions.IsEven("250%", false));
+			Assert.Equal(ErrorValue.Value, InfoFunctions.IsEven("three", false));
+			Assert.Equal(true, InfoFunctions.IsEven(null, false));
 		}
 
 		[Fact]

@@ -324,6 +324,7 @@ namespace MellaRio.Core.Spreadsheet.OleObject { }
 namespace MellaRio.Core.Spreadsheet.OleObjects { }
 namespace MellaRio.Core.Spreadsheet.PDFExport { }
 namespace MellaRio.Core.Spreadsheet.Page { }
+namespace MellaRio.Core.Spreadsheet.PageSetup { }
 namespace MellaRio.Core.Spreadsheet.PdfColorSpaces { }
 namespace MellaRio.Core.Spreadsheet.PdfGraphics { }
 namespace MellaRio.Core.Spreadsheet.Pictures { }
