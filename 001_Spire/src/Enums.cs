@@ -1527,3 +1527,16 @@ internal enum EndKind : int { None, Triangle, Stealth, Diamond, Oval, Arrow }
 /// ReferenceIndexTable): None writes no picture, Linked reads its address back from the data source, Embedded writes
 /// its bytes into the page.</summary>
 internal enum ImageRelation : int { None, Embedded, Linked }
+
+/// <summary>A colour's contrast rule (ContrastColor.ResolveDisplayColor): the two automatic rules become darken or
+/// lighten by the base colour's brightness; the others give a fixed colour, the base colour, or a shade of it.</summary>
+internal enum ContrastMode : int { Auto, AutoAlt, Transparent, WindowText, Same, Darken, DarkenAlt, Lighten, LightenAlt, BlackOrWhite }
+
+/// <summary>ToggleAttributeSerializer's flag: the two states its attribute's text stands for (names hidden).</summary>
+internal enum spr6288 : int { vml, vmm }
+
+/// <summary>TwoStateConverter's value: the index of its text among its two names (names hidden).</summary>
+internal enum aos : int { Kind0, Kind1 }
+
+/// <summary>ValueElement2's value: the index of its text among its four names (names hidden; the chart code names the third).</summary>
+internal enum spr᩹ : int { ᜀ, ᜁ, ᜂ, ᜃ }

@@ -109,3 +109,9 @@ global using AttributeNameList = sprⅴ;
 // TextParagraphStyleElement) take the same (prefix, localName, namespaceUri, document) constructor and call its
 // attribute steps; ShapeGeometry3 calls its AppendNewElement.
 global using sprḗ = ExtendedXmlElement;
+// Record is FontEntityRecord under another name: the font collection container (ValueRecordContainer, type 2005)
+// holds its font entries (type 4023) by their instance (Suffix), and CellStyle makes one by that type.
+global using Record = FontEntityRecord;
+// CharMapping is GlyphMetrics under another name: a cmap entry (character, glyph index, advance width, left bearing)
+// made by the same cmap walk in TimingEffectReader as in CmapTable (src/GlyphMetrics.Names.cs).
+global using CharMapping = GlyphMetrics;

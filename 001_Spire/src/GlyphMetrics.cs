@@ -1,4 +1,4 @@
-internal class GlyphMetrics
+internal partial class GlyphMetrics
 {
     private readonly char character;
     private readonly int ascent;
