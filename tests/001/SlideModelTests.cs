@@ -205,5 +205,23 @@ namespace Enterprise.Tests.Part1
 			Assert.Equal(10, BitConverter.ToInt32(buffer, 4));
 			Assert.Equal("Title", System.Text.Encoding.Unicode.GetString(buffer, 8, 10));
 		}
+
+		[Fact]
+		public void Character_table_finds_a_registered_character_and_falls_back_to_the_missing_glyph()
+		{
+			// The glyph table a font's cmap walk fills (its entries are GlyphMetrics, which that code names CharMapping):
+			// each entry by its character, the glyph-0 entry the default.
+			KeyedItemTable table = new KeyedItemTable();
+			GlyphMetrics missing = new GlyphMetrics('\uFFFF', 0, 500, 0);
+			GlyphMetrics letter = new GlyphMetrics('A', 36, 1366, 3);
+			table.Register(missing);
+			table.Register(letter);
+			table.Default = missing;
+
+			Assert.Same(letter, table.Lookup('A'));
+			Assert.Equal(36, table.Lookup('A').GetGlyphIndex());
+			Assert.Same(missing, table.Lookup('z'));
+			Assert.Throws<InvalidOperationException>(() => new KeyedItemTable().Lookup('A'));
+		}
 	}
 }
