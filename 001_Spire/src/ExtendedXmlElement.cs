@@ -7,7 +7,7 @@ using System.Xml;
 using Spire.Presentation;
 
 
-    internal class ExtendedXmlElement : XmlElement
+    internal partial class ExtendedXmlElement : XmlElement
     {
         public ExtendedXmlElement(string prefix, string localName, string namespaceUri, XmlDocument doc) : 
                 base(prefix, localName, namespaceUri, doc)

@@ -115,3 +115,6 @@ global using Record = FontEntityRecord;
 // CharMapping is GlyphMetrics under another name: a cmap entry (character, glyph index, advance width, left bearing)
 // made by the same cmap walk in TimingEffectReader as in CmapTable (src/GlyphMetrics.Names.cs).
 global using CharMapping = GlyphMetrics;
+// OoxmlElement is ExtendedXmlElement under another name: HostedElement takes its constructor and overrides its
+// ProcessDescendants step, Point3DAttribute reads and writes an attribute through it.
+global using OoxmlElement = ExtendedXmlElement;
