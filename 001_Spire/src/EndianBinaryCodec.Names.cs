@@ -18,4 +18,16 @@ internal partial class EndianBinaryCodec
 	public static short apwy(Stream stream) => ReadInt16FromStream(stream);
 	public static int apwz(Stream stream) => ReadInt32FromStream(stream);
 	public static byte[] apxa(Stream stream, int count) => ReadBytesFromStream(stream, count);
+	// Under sprᩣ's names: ᜈ/ᜅ/ᜄ read a 16-bit, 32-bit and unsigned 32-bit value at an offset; ᜁ writes a 16-bit or an
+	// unsigned 32-bit value there and ᜂ a 32-bit one; on a stream ᜁ reads/writes a 32-bit value, ᜀ writes a 16-bit one or reads a block.
+	public static short ᜈ(byte[] data, int offset) => ReadInt16At(data, offset);
+	public static int ᜅ(byte[] data, int offset) => ReadInt32At(data, offset);
+	public static long ᜄ(byte[] data, int offset) => ReadUInt32At(data, offset);
+	public static void ᜁ(byte[] data, int offset, short value) => WriteInt16At(data, offset, value);
+	public static void ᜁ(byte[] data, int offset, long value) => WriteUInt32At(data, offset, value);
+	public static void ᜂ(byte[] data, int offset, int value) => WriteInt32At(data, offset, value);
+	public static int ᜁ(Stream stream) => ReadInt32FromStream(stream);
+	public static void ᜁ(Stream stream, int value) => WriteInt32ToStream(stream, value);
+	public static void ᜀ(Stream stream, short value) => WriteInt16ToStream(stream, value);
+	public static byte[] ᜀ(Stream stream, int count) => ReadBytesFromStream(stream, count);
 }

@@ -76,6 +76,10 @@ global using BinaryHelper = EndianBinaryCodec;
 global using RootFinder = PolynomialMath;
 // ByteHelper is EndianBinaryCodec too (EntryRecord2, HeaderRecord); SortedSearch is SortedArrayHelper (SortedKeyValueList).
 global using ByteHelper = EndianBinaryCodec;
+// sprᩣ is EndianBinaryCodec under hashed names (FixedRecord, TextRecord, TextRulerRecord, the text style atoms of spr_.3.cs).
+global using sprᩣ = EndianBinaryCodec;
+// BinaryRecordBase, the base FixedRecord names (read/write/size steps ReadValue, WriteValue, GetValueSize), is RecordBase.
+global using BinaryRecordBase = RecordBase;
 global using SortedSearch = SortedArrayHelper;
 // TransitionSideDirectionConverter is TransitionDirectionConverter (TransitionSideDirectionData's name for it).
 global using TransitionSideDirectionConverter = TransitionDirectionConverter;

@@ -30,6 +30,9 @@ internal abstract class RecordBase : BinaryRecord
     // The record type under the names other records set it by (FixedIntegerCodec, TypedRecordCodec, HeaderRecord, ...).
     internal int RecordId { get => RecordType; set => RecordType = value; }
     internal int recordType { get => RecordType; set => RecordType = value; }
+    // The record type and the owner under the hashed names IntegerBox, UIntPairBox, PairedUIntBox and FixedRecord set them by.
+    internal int dxc { get => RecordType; set => RecordType = value; }
+    internal object ᜈ { get => Owner; set => Owner = value; }
 
     internal BinaryRecord bfl(int type)
     {
@@ -71,7 +74,8 @@ internal abstract class RecordBase : BinaryRecord
     protected virtual void ParseData(byte[] data, int offset, int length) => ReadBody(data, offset, length);
     protected virtual void ReadBody(byte[] data, int offset, int length) => ReadHeader(data, offset, length);
     protected virtual void ReadHeader(byte[] data, int offset, int length) => WriteValue(data, offset, length);
-    protected virtual void WriteValue(byte[] data, int offset, int length) => n5feceb66ffc86f38d952786c(data, offset, length);
+    protected virtual void WriteValue(byte[] data, int offset, int length) => ReadValue(data, offset, length);
+    protected virtual void ReadValue(byte[] data, int offset, int length) => n5feceb66ffc86f38d952786c(data, offset, length);
     protected virtual void n5feceb66ffc86f38d952786c(byte[] data, int offset, int length)
     {
         Data = new byte[length];
@@ -87,7 +91,8 @@ internal abstract class RecordBase : BinaryRecord
     internal virtual int Serialize(int offset, byte[] data) => WriteFields(offset, data);
     internal virtual int WriteFields(int offset, byte[] data) => WriteData(offset, data);
     internal virtual int WriteData(int offset, byte[] data) => ReadValue(offset, data);
-    internal virtual int ReadValue(int offset, byte[] data) => n5feceb66ffc86f38d952786c(offset, data);
+    internal virtual int ReadValue(int offset, byte[] data) => WriteValue(offset, data);
+    internal virtual int WriteValue(int offset, byte[] data) => n5feceb66ffc86f38d952786c(offset, data);
     internal virtual int n5feceb66ffc86f38d952786c(int offset, byte[] data)
     {
         if (bfk.Count == 0 && Data != null)
@@ -121,7 +126,8 @@ internal abstract class RecordBase : BinaryRecord
     internal virtual int GetDataSize() => GetFieldSize();
     internal virtual int GetFieldSize() => GetHeaderSize();
     internal virtual int GetHeaderSize() => ComputeLength();
-    internal virtual int ComputeLength() => n4e07408562bedb8b60ce05c1();
+    internal virtual int ComputeLength() => GetValueSize();
+    internal virtual int GetValueSize() => n4e07408562bedb8b60ce05c1();
     internal virtual int n4e07408562bedb8b60ce05c1()
     {
         if (bfk.Count == 0 && Data != null)
