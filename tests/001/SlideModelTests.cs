@@ -223,5 +223,21 @@ namespace Enterprise.Tests.Part1
 			Assert.Same(missing, table.Lookup('z'));
 			Assert.Throws<InvalidOperationException>(() => new KeyedItemTable().Lookup('A'));
 		}
+
+		// A 4-byte atom of the binary record family (FixedRecord, type 11009) read from its body at an offset and written
+		// back through the record base's steps: its value goes out little-endian, and a new atom still has its 4 bytes.
+		[Fact]
+		public void Fixed_record_reads_its_value_and_writes_it_back_little_endian()
+		{
+			byte[] data = { 0xAA, 0x78, 0x56, 0x34, 0x12, 0xBB };
+			var record = new FixedRecord(null, 11009, 1, 4, data);
+			var buffer = new byte[8];
+			Assert.Equal(4, record.Encode(2, buffer));
+			Assert.Equal(new byte[] { 0, 0, 0x78, 0x56, 0x34, 0x12, 0, 0 }, buffer);
+
+			var fresh = new FixedRecord();
+			Assert.Equal(11009, fresh.Kind());
+			Assert.Equal(4, fresh.Size());
+		}
 	}
 }
