@@ -1,4 +1,4 @@
-internal class CellRange : RangeBase
+internal partial class CellRange : RangeBase
 {
     private readonly int firstColumn;
     private readonly int lastColumn;
