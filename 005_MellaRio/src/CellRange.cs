@@ -1,4 +1,4 @@
-internal partial class CellRange : RangeBase
+internal class CellRange : RangeBase
 {
     private readonly int firstColumn;
     private readonly int lastColumn;
