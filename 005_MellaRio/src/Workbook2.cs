@@ -5,7 +5,7 @@ using System.Drawing;
 using System.IO;
 using System.Text;
 
-internal partial class Workbook2
+internal class Workbook2
 {
 	private CellFormat2 options;
 

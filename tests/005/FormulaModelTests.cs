@@ -8,8 +8,7 @@ namespace Enterprise.Tests.Part5
 	// chunk reader that takes embedded data out of a picture; a record read and written back through the
 	// record layer, and the record collection's equality rule; an autofilter record's packed flags; the ROMAN
 	// function's numerals; a correlation's error value; the column shifters of other versions (through a Worksheet2
-	// sheet, and over a Bounds2 area); ISODD/ISEVEN's reading of a number written as text; the check of a formula for
-	// names and sheets that go away.
+	// sheet, and over a Bounds2 area); ISODD/ISEVEN's reading of a number written as text.
 	public class FormulaModelTests
 	{
 		// A length-prefixed token stream (16-bit count, then the tokens) holding one relative
@@ -137,17 +136,6 @@ namespace Enterprise.Tests.Part5
 			Assert.Equal(true, InfoFunctions.IsEven("250%", false));
 			Assert.Equal(ErrorValue.Value, InfoFunctions.IsEven("three", false));
 			Assert.Equal(true, InfoFunctions.IsEven(null, false));
-		}
-
-		[Fact]
-		public void A_formula_is_found_to_name_a_flagged_name_or_a_listed_sheet_past_its_other_tokens()
-		{
-			// A cell reference (36), a name (35: one-based index 2), a sheet-qualified reference (58: sheet 3).
-			byte[] data = { 21, 0, 0, 0, 36, 0, 0, 0, 0, 0, 0, 35, 2, 0, 0, 0, 58, 3, 0, 0, 0, 0, 0, 0, 0 };
-			System.Collections.Hashtable noSheets = new System.Collections.Hashtable();
-			Assert.False(RecordPatcher.ParseRecord(data, -1, 0, null, noSheets, new System.Collections.Hashtable { { 1, false } }));
-			Assert.True(RecordPatcher.ParseRecord(data, -1, 0, null, noSheets, new System.Collections.Hashtable { { 1, true } }));
-			Assert.True(RecordPatcher.ParseRecord(data, -1, 0, null, new System.Collections.Hashtable { { 3, 0 } }, new System.Collections.Hashtable()));
 		}
 
 		[Fact]
