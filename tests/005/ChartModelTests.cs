@@ -1,0 +1,64 @@
+extern alias Part5;
+
+using Xunit;
+
+namespace Enterprise.Tests.Part5
+{
+	using AxisLabelLayout = Part5::AxisLabelLayout;
+	using AxisScale = Part5::AxisScale;
+	using ChartModel = Part5::ChartModel;
+	using TokenKind = Part5::TokenKind;
+
+	// The value axis's tick step: AxisLabelLayout.ComputeNiceTicks widens the axis ends to whole steps around
+	// the data (an automatic end gets one more step where the data crowds it) and then moves the step along the
+	// 1-2-5 ladder: coarser when the axis holds more intervals than its chart kind allows, finer otherwise while
+	// the finer step still fits ten times.
+	public class ChartModelTests
+	{
+		private static double Step(double dataMinimum, double dataMaximum, double step, int mode, TokenKind kind = TokenKind.Kind0, double crossesAt = -1d, double? fixedMaximum = null)
+		{
+			ChartModel chart = new ChartModel(kind);
+			chart.CrossesAt = crossesAt;
+			AxisScale scale = new AxisScale(chart);
+			if (fixedMaximum.HasValue)
+			{
+				scale.SetMaximum(fixedMaximum.Value);
+				scale.SetAutoMax(false);
+			}
+			AxisLabelLayout.ComputeNiceTicks(scale, dataMinimum, dataMaximum, ref step, mode, dataMaximum, dataMinimum, false, false);
+			return step;
+		}
+
+		[Fact]
+		public void An_automatic_axis_coarsens_a_step_that_gives_too_many_ticks_and_refines_one_that_gives_few()
+		{
+			// 0..23 by 1 becomes 0..24: 24 intervals, so the step goes up to 2.
+			Assert.Equal(2d, Step(0d, 23d, 1d, 3));
+			// 0..3 by 1 becomes 0..4: 4 intervals, and 0.5 still fits ten times.
+			Assert.Equal(0.5d, Step(0d, 3d, 1d, 3));
+			// The ladder: 2 goes up to 5, 5 to 10; 0.05 goes up to 0.1.
+			Assert.Equal(5d, Step(0d, 47d, 2d, 3));
+			Assert.Equal(10d, Step(0d, 90d, 5d, 3));
+			Assert.Equal(0.1d, Step(0d, 0.9d, 0.05d, 3));
+		}
+
+		[Fact]
+		public void A_fixed_maximum_counts_instead_of_the_data()
+		{
+			// Anchored at the minimum (mode 2), data 0..3 by 1 alone refines to 0.5; a fixed maximum of 30 gives 30
+			// intervals and coarsens to 2.
+			Assert.Equal(0.5d, Step(0d, 3d, 1d, 2));
+			Assert.Equal(2d, Step(0d, 3d, 1d, 2, fixedMaximum: 30d));
+		}
+
+		[Fact]
+		public void Line_kinds_allow_ten_intervals_and_others_eleven_unless_the_axis_crosses_at_the_minimum()
+		{
+			// 0..10 by 1 becomes 0..11: 11 intervals.
+			Assert.Equal(1d, Step(0d, 10d, 1d, 3));
+			Assert.Equal(2d, Step(0d, 10d, 1d, 3, TokenKind.Kind12));
+			Assert.Equal(2d, Step(0d, 10d, 1d, 3, TokenKind.Kind13));
+			Assert.Equal(2d, Step(0d, 10d, 1d, 3, crossesAt: 0d));
+		}
+	}
+}
