@@ -1,3 +1,5 @@
+global using MathHelper = ShapeGeometry2;
+
 // The decimal-rounding helpers of ShapeGeometry2, moved unchanged out of ShapeGeometry2.cs (which needs the chart
 // model to build) so that the axis layouts that round their ticks with them build.
 internal partial struct ShapeGeometry2
@@ -155,5 +157,31 @@ internal partial struct ShapeGeometry2
             precision = secondDigits;
         }
         return RoundToPrecision(first + second, precision);
+    }
+}
+
+// MathHelper is ShapeGeometry2's rounding helpers under the names the numbered layouts call (aevq the decimal
+// digits, aevm rounding to digits or adding, aevr subtracting, as their other copies call CountDecimalDigits,
+// RoundToPrecision, AddRounded and SubtractRounded).
+internal partial struct ShapeGeometry2
+{
+    internal static int aevq(double value)
+    {
+        return CountDecimalDigits(value);
+    }
+
+    internal static double aevm(double value, int precision)
+    {
+        return RoundToPrecision(value, precision);
+    }
+
+    internal static double aevm(double first, double second)
+    {
+        return AddRounded(first, second);
+    }
+
+    internal static double aevr(double first, double second)
+    {
+        return SubtractRounded(first, second);
     }
 }
