@@ -1,6 +1,6 @@
 using System;
 using System.Drawing;
-internal struct DoublePoint
+internal partial struct DoublePoint
 {
     private readonly double x;
     private readonly double y;

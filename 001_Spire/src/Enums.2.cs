@@ -207,6 +207,11 @@ internal enum AlignmentMode : sbyte
 	Unset = -1,
 	Start = 0,
 	End = 1,
+	// A SmartArt constraint's operator: none (the constraint sets the value), equal, at least, at most.
+	Fixed = 0,
+	Equal = 1,
+	AtLeast = 2,
+	AtMost = 3,
 }
 
 internal enum ToggleState : sbyte

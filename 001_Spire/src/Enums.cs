@@ -351,6 +351,9 @@ internal enum RenderTarget : int {
 internal enum AnchorType : int {
     Anchor0 = 0,
     Anchor1 = 1,
+    // A SmartArt constraint or rule: given by its own value (Fixed) or relative to a reference value.
+    Fixed = 0,
+    Relative = 1,
 }
 
 internal enum BorderStyle3 : sbyte {
@@ -1059,6 +1062,45 @@ internal enum ShapeProperty : int {
     Property61 = 61,
     Property62 = 62,
     Property63 = 63,
+    // The SmartArt constraint kinds that the layout algorithms name, by their order in the layout definition's
+    // constraint types (alignOff, begMarg, bendDist, begPad, b, ...); some carry two names.
+    ChildOffset = 0,
+    Distance = 2,
+    BeginPadding = 3,
+    PaddingStart = 3,
+    Bottom = 4,
+    BottomMargin = 5,
+    MarginBottom = 5,
+    BottomOffset = 6,
+    CenterX = 7,
+    CenterXOffset = 8,
+    CenterY = 9,
+    CenterYOffset = 10,
+    ConnectorDistance = 11,
+    Diameter = 12,
+    EndPadding = 14,
+    PaddingEnd = 14,
+    Height = 15,
+    HeightOffset = 17,
+    Left = 18,
+    LeftMargin = 19,
+    MarginLeft = 19,
+    Right = 21,
+    RightMargin = 22,
+    MarginRight = 22,
+    RightOffset = 23,
+    PrimaryFontSize = 24,
+    SecondaryFontSize = 26,
+    SiblingSpacing = 27,
+    SecondarySiblingSpacing = 28,
+    Spacing = 29,
+    NodeSpacing = 29,
+    StemThickness = 30,
+    Top = 31,
+    TopMargin = 32,
+    MarginTop = 32,
+    Width = 60,
+    WidthOffset = 62,
 }
 
 internal enum ShadowStyle : sbyte {

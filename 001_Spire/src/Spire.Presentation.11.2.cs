@@ -232,6 +232,11 @@ internal enum AnchorMode
     AnchorMode0 = 0,
     AnchorMode1 = 1,
     AnchorMode2 = 2,
+    // A SmartArt node's horizontal alignment: left (the default), centred or right.
+    Default = 0,
+    Center = 1,
+    End = 2,
+    Right = 2,
 }
 
 internal enum PriorityLevel : sbyte
