@@ -376,6 +376,12 @@ internal enum FlowDirection : int
 	RightToLeft = 1,
 	TopToBottom = 2,
 	BottomToTop = 3,
+	// The corner a SmartArt snake layout grows from: top left (Upright), top right (Row), bottom left (Shifted),
+	// bottom right.
+	Upright = 4,
+	Row = 5,
+	Shifted = 6,
+	BottomRight = 7,
 }
 
 internal enum GradientBias : int

@@ -1085,6 +1085,7 @@ internal enum ShapeProperty : int {
     Left = 18,
     LeftMargin = 19,
     MarginLeft = 19,
+    LeftOffset = 20,
     Right = 21,
     RightMargin = 22,
     MarginRight = 22,
@@ -1099,6 +1100,11 @@ internal enum ShapeProperty : int {
     Top = 31,
     TopMargin = 32,
     MarginTop = 32,
+    TopOffset = 33,
+    // The snake layout's stagger and the scale it records, kept in user-defined kinds.
+    Stagger = 34,
+    ScaleX = 35,
+    ScaleY = 36,
     Width = 60,
     WidthOffset = 62,
 }

@@ -8,9 +8,24 @@ internal abstract class LayoutBase
 {
     private LayoutOptionsBase options;
 
+    private LayoutDiagram diagram;
+
     protected LayoutBase()
     {
         options = new LayoutOptionsBase();
+        diagram = new LayoutDiagram();
+    }
+
+    // The diagram the algorithm lays out.
+    public LayoutDiagram Diagram
+    {
+        get { return diagram; }
+        set { diagram = value; }
+    }
+
+    public LayoutDiagram eig()
+    {
+        return diagram;
     }
 
     // The algorithm's settings (a subclass reads them as its own settings class).
@@ -64,6 +79,93 @@ internal abstract class LayoutBase
         return ein(scaleX) || ein(scaleY);
     }
 
+    // Checks the node's constraints without applying them: true when none changes a value.
+    public virtual bool ShouldFit(LayoutNode node)
+    {
+        return true;
+    }
+
+    // Applies the constraints on the node's own values: true when none changed one.
+    public virtual bool ArrangeChildren(LayoutNode node)
+    {
+        return true;
+    }
+
+    // Whether the node sizes itself to its content when its parent measures it (the shapes' algorithms do not).
+    public virtual bool __n4e07408562bedb8b60ce05c1()
+    {
+        return false;
+    }
+
+    // Whether the node's size follows its parent's scaling.
+    public virtual bool __ne7f6c011776e8db7cd330b54()
+    {
+        return true;
+    }
+
+    public bool ein(ShapeProperty property)
+    {
+        return __n5feceb66ffc86f38d952786c(property);
+    }
+
+    public bool ein(LayoutNode node, Extent available)
+    {
+        return __n5feceb66ffc86f38d952786c(node, available);
+    }
+
+    // A node that shows something: its own shape, or children within a size.
+    public static bool eiu(LayoutNode node)
+    {
+        if (node.ehu())
+        {
+            return true;
+        }
+        if (node.ega().Count > 0)
+        {
+            if (node.ehf().gpc() == 0.0 && node.eht(ShapeProperty.Width) == 0.0)
+            {
+                return false;
+            }
+            if (node.ehf().gpg() != 0.0)
+            {
+                return true;
+            }
+            return node.eht(ShapeProperty.Height) != 0.0;
+        }
+        return false;
+    }
+
+    // The offset that aligns the node's content inside its box.
+    public static Vector2 eiu(LayoutNode node, AnchorMode horizontal, ArrangeMode vertical)
+    {
+        LayoutItem2 box = node.ehf();
+        double x = 0.0;
+        double y = 0.0;
+        if (box.gpc() >= box.gom())
+        {
+            if (horizontal == AnchorMode.Center)
+            {
+                x = (box.gpc() - box.gom()) / 2.0;
+            }
+            else if (horizontal == AnchorMode.End)
+            {
+                x = box.gpc() - box.gom();
+            }
+        }
+        if (box.gpg() >= box.gor())
+        {
+            if (vertical == ArrangeMode.Center)
+            {
+                y = (box.gpg() - box.gor()) / 2.0;
+            }
+            else if (vertical == ArrangeMode.End)
+            {
+                y = box.gpg() - box.gor();
+            }
+        }
+        return new Vector2(x, y);
+    }
+
     // The offset a node is moved by after its siblings were placed.
     public virtual Vector2 ComputeNodeSize(LayoutNode node)
     {
@@ -97,31 +199,6 @@ internal abstract class LayoutBase
     // right/bottom.
     public static void ein(LayoutNode node, AnchorMode horizontal, ArrangeMode vertical)
     {
-        LayoutItem2 box = node.ehf();
-        double x = 0.0;
-        double y = 0.0;
-        if (box.gpc() >= box.gom())
-        {
-            if (horizontal == AnchorMode.Center)
-            {
-                x = (box.gpc() - box.gom()) / 2.0;
-            }
-            else if (horizontal == AnchorMode.End)
-            {
-                x = box.gpc() - box.gom();
-            }
-        }
-        if (box.gpg() >= box.gor())
-        {
-            if (vertical == ArrangeMode.Center)
-            {
-                y = (box.gpg() - box.gor()) / 2.0;
-            }
-            else if (vertical == ArrangeMode.End)
-            {
-                y = box.gpg() - box.gor();
-            }
-        }
-        box.ContentOffset = new Vector2(x, y);
+        node.ehf().ContentOffset = eiu(node, horizontal, vertical);
     }
 }

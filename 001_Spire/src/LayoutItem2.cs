@@ -40,9 +40,35 @@ internal class LayoutItem2
     // Where the content sits inside the box (set by LayoutBase.ein(node, horizontal, vertical)).
     public Vector2 ContentOffset;
 
+    // The box this one keeps its offset to (gpr), and whether it does (goz).
+    public LayoutItem2 Anchor;
+
+    public bool Anchored;
+
     public LayoutItem2(LayoutNode owner)
     {
         this.owner = owner;
+    }
+
+    // The node the box belongs to.
+    public LayoutNode gpb()
+    {
+        return owner;
+    }
+
+    public LayoutItem2 gpr()
+    {
+        return Anchor;
+    }
+
+    public bool goz()
+    {
+        return Anchored;
+    }
+
+    public Vector2 gon()
+    {
+        return new Vector2(left, top);
     }
 
     public double goj()
@@ -87,9 +113,29 @@ internal class LayoutItem2
         height = value;
     }
 
+    public double gpe()
+    {
+        return width;
+    }
+
+    public double gph()
+    {
+        return height;
+    }
+
     public double gom()
     {
         return contentWidth;
+    }
+
+    public void gou(double value)
+    {
+        contentWidth = value;
+    }
+
+    public void gow(double value)
+    {
+        contentHeight = value;
     }
 
     public double gor()

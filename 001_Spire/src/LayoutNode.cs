@@ -16,7 +16,7 @@ internal class LayoutNode
 
     private readonly LayoutItem2 box;
 
-    private readonly List<LayoutNode> children = new List<LayoutNode>();
+    private readonly LayoutContext2 children = new LayoutContext2();
 
     private readonly Dictionary<ShapeProperty, double> current = new Dictionary<ShapeProperty, double>();
 
@@ -26,8 +26,10 @@ internal class LayoutNode
 
     private readonly Dictionary<ShapeProperty, double> pending = new Dictionary<ShapeProperty, double>();
 
-    // The rules of the node's layout definition (null when it has none).
+    // The rules and the constraints of the node's layout definition (null when it has none).
     public FlowRuleList Rules;
+
+    public ConstraintList Constraints;
 
     // The gaps before and after the node along its parent's flow (egd, ege).
     public Vector2 LeadingGap;
@@ -56,9 +58,17 @@ internal class LayoutNode
         return parent;
     }
 
-    public List<LayoutNode> ega()
+    public LayoutContext2 ega()
     {
         return children;
+    }
+
+    // The data point the node presents (null for a node of the layout only).
+    public IShapeNode Point;
+
+    public IShapeNode ehc()
+    {
+        return Point;
     }
 
     // The children that are shapes, not connectors.
@@ -88,6 +98,36 @@ internal class LayoutNode
     public FlowRuleList ehk()
     {
         return Rules;
+    }
+
+    public ConstraintList ehj()
+    {
+        return Constraints;
+    }
+
+    // The factor a constraint multiplies its reference value by.
+    public double ehb(ConstraintSpec constraint)
+    {
+        return constraint.Factor;
+    }
+
+    // The top of the layout tree.
+    public LayoutNode ehg()
+    {
+        LayoutNode node = this;
+        while (node.parent != null)
+        {
+            node = node.parent;
+        }
+        return node;
+    }
+
+    // The node's scale on each axis (1 where none is kept).
+    public Vector2 egf()
+    {
+        double x = box.goo(FormatProperty.ScaleX);
+        double y = box.goo(FormatProperty.ScaleY);
+        return new Vector2(x == 0.0 ? 1.0 : x, y == 0.0 ? 1.0 : y);
     }
 
     // The node's position among its parent's children, counted from one.
@@ -148,6 +188,28 @@ internal class LayoutNode
     {
         double value;
         return limits.TryGetValue(property, out value) ? value : double.MaxValue;
+    }
+
+    // Sets a fit's result, held within its limit.
+    public void eht(ShapeProperty property, double value)
+    {
+        double limit;
+        if (limits.TryGetValue(property, out limit) && Math.Abs(limit) < Math.Abs(value))
+        {
+            value = limit;
+        }
+        results[property] = value;
+    }
+
+    // A value as the node's ancestors pass it down: its own, else its parent's.
+    public double ehm(ShapeProperty property)
+    {
+        double value;
+        if (current.TryGetValue(property, out value))
+        {
+            return value;
+        }
+        return parent != null ? parent.ehm(property) : eht(property);
     }
 
     // Sets a value and makes it its limit, unless a tighter limit stands.

@@ -163,3 +163,96 @@ internal class TreeHost : LayoutOptionsBase
         return Link;
     }
 }
+
+// A composite layout's settings: the aspect ratio its children keep (augy, 0 for none) and the node's alignment
+// (augz horizontal, auha vertical).
+internal class CompositeSettings : LayoutOptionsBase
+{
+    public double AspectRatio;
+
+    public double augy()
+    {
+        return AspectRatio;
+    }
+
+    public AnchorMode augz()
+    {
+        return qes();
+    }
+
+    public ArrangeMode auha()
+    {
+        return qeu();
+    }
+}
+
+// How a snake layout picks its grid: by the room it has (Auto), as square as the count allows (Fit), or with a set
+// number per line (FitHOnly).
+internal enum AlignMode
+{
+    Auto = 0,
+    Fit = 1,
+    FitHOnly = 2
+}
+
+// A snake layout's settings: the grid choice (astl) and its count per line (astm), whether lines are centred on each
+// other (astn), whether every line runs the same way (asto), the corner it grows from (astp), rows first (astq), and
+// how items align in a column (astr) and in a row (asts).
+internal class LayoutOptions : LayoutOptionsBase
+{
+    public AlignMode Grid;
+
+    public int PerLine = 1;
+
+    public bool CenterLines;
+
+    public bool SameDirection = true;
+
+    public FlowDirection Corner = FlowDirection.Upright;
+
+    public bool RowsFirst = true;
+
+    public AnchorMode ColumnAlignment;
+
+    public ArrangeMode RowAlignment;
+
+    public AlignMode astl()
+    {
+        return Grid;
+    }
+
+    public int astm()
+    {
+        return PerLine;
+    }
+
+    public bool astn()
+    {
+        return CenterLines;
+    }
+
+    public bool asto()
+    {
+        return SameDirection;
+    }
+
+    public FlowDirection astp()
+    {
+        return Corner;
+    }
+
+    public bool astq()
+    {
+        return RowsFirst;
+    }
+
+    public AnchorMode astr()
+    {
+        return ColumnAlignment;
+    }
+
+    public ArrangeMode asts()
+    {
+        return RowAlignment;
+    }
+}

@@ -697,8 +697,8 @@ internal class ShapeAutoFitter : LayoutBase
     /// </summary>
     private static bool HasAnchor(LayoutNode node) => node.ehf().goz() && node.ehf().gpr() != null;
 
-    private ShapeContext Context
+    private CompositeSettings Context
     {
-        get { return (ShapeContext)eio(); }
+        get { return (CompositeSettings)eio(); }
     }
 }

@@ -24,7 +24,7 @@ internal class ValueRange
         this.maximum = max;
     }
 
-    public double Maximum { get { return maximum; } }
+    public double Maximum() { return maximum; }
 
     public void AdjustMaximum(double value)
     {
