@@ -22,7 +22,7 @@ internal class LayoutItem2
 
     private readonly Dictionary<FormatProperty, double> values = new Dictionary<FormatProperty, double>();
 
-    // The size the node would take by itself (gpf, gpi); zero when it has none.
+    // The size the node would take by itself (gpf, gpi); where none is set, its box's size.
     public double PreferredWidth;
 
     public double PreferredHeight;
@@ -163,12 +163,12 @@ internal class LayoutItem2
 
     public double gpf()
     {
-        return PreferredWidth;
+        return PreferredWidth != 0.0 ? PreferredWidth : width;
     }
 
     public double gpi()
     {
-        return PreferredHeight;
+        return PreferredHeight != 0.0 ? PreferredHeight : height;
     }
 
     // The node's own size (true) or the largest it may take (false).
