@@ -680,18 +680,6 @@ internal class XmlStyleElement : RetainedElement
     }
 }
 
-internal class aum : RetainedElement
-{
-    public aum()
-    {
-    }
-
-    public aum(XmlReader reader)
-        : base(reader)
-    {
-    }
-}
-
 internal class ExtensionItemSerializer : RetainedElement
 {
     public ExtensionItemSerializer()
@@ -699,18 +687,6 @@ internal class ExtensionItemSerializer : RetainedElement
     }
 
     public ExtensionItemSerializer(XmlReader reader)
-        : base(reader)
-    {
-    }
-}
-
-internal class bxo : RetainedElement
-{
-    public bxo()
-    {
-    }
-
-    public bxo(XmlReader reader)
         : base(reader)
     {
     }
@@ -815,30 +791,6 @@ internal class GradientFillElement : RetainedElement
     }
 
     public GradientFillElement(XmlReader reader)
-        : base(reader)
-    {
-    }
-}
-
-internal class sprℿ : RetainedElement
-{
-    public sprℿ()
-    {
-    }
-
-    public sprℿ(XmlReader reader)
-        : base(reader)
-    {
-    }
-}
-
-internal class bxg : RetainedElement
-{
-    public bxg()
-    {
-    }
-
-    public bxg(XmlReader reader)
         : base(reader)
     {
     }
@@ -2423,6 +2375,102 @@ internal class ListEntryFormat : RetainedElement
     }
 
     public ListEntryFormat(XmlReader reader)
+        : base(reader)
+    {
+    }
+}
+
+internal class sprᱚ : RetainedElement
+{
+    public sprᱚ()
+    {
+    }
+
+    public sprᱚ(XmlReader reader)
+        : base(reader)
+    {
+    }
+}
+
+internal class sprᯋ : RetainedElement
+{
+    public sprᯋ()
+    {
+    }
+
+    public sprᯋ(XmlReader reader)
+        : base(reader)
+    {
+    }
+}
+
+internal class gt : RetainedElement
+{
+    public gt()
+    {
+    }
+
+    public gt(XmlReader reader)
+        : base(reader)
+    {
+    }
+}
+
+internal class ge : RetainedElement
+{
+    public ge()
+    {
+    }
+
+    public ge(XmlReader reader)
+        : base(reader)
+    {
+    }
+}
+
+internal class aju : RetainedElement
+{
+    public aju()
+    {
+    }
+
+    public aju(XmlReader reader)
+        : base(reader)
+    {
+    }
+}
+
+internal class avc : RetainedElement
+{
+    public avc()
+    {
+    }
+
+    public avc(XmlReader reader)
+        : base(reader)
+    {
+    }
+}
+
+internal class brc : RetainedElement
+{
+    public brc()
+    {
+    }
+
+    public brc(XmlReader reader)
+        : base(reader)
+    {
+    }
+}
+
+internal class sprᶹ : RetainedElement
+{
+    public sprᶹ()
+    {
+    }
+
+    public sprᶹ(XmlReader reader)
         : base(reader)
     {
     }
