@@ -68,6 +68,7 @@ internal partial class ChartBuilder
     internal int CountSeries(AxisGroup a0) => Select(a0).Count;
     internal int CountSeries(AxisGroup a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart a1) => Select(a0, a1).Count;
     internal System.Collections.IList GetSeries(AxisGroup a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a1) => Select(a0, a1);
+    internal System.Collections.IList GetSeriesOfTypes(AxisGroup a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a1) => Select(a0, a1);
     internal System.Collections.IList GetSeriesByType(AxisGroup a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a1) => Select(a0, a1);
     internal int GetSeriesIndex(ChartSeries2 a0, AxisGroup a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => Select(a1, a2).IndexOf(a0);
     internal int IndexOfSeries(ChartSeries2 a0, AxisGroup a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => Select(a1, a2).IndexOf(a0);
@@ -109,6 +110,7 @@ internal partial class ChartBuilder
     // The series at a position among those of an axis group and types (null past the end).
     internal ChartSeries2 GetSeries(int a0, AxisGroup a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => At(Select(a1, a2), a0);
     internal ChartSeries2 GetSeries(int a0, ChartGrouping a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => At(Select(a1, a2), a0);
+    internal int IndexInGroup(ChartSeries2 a0, AxisGroup a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => Select(a1, a2).IndexOf(a0);
     internal int IndexOf(ChartSeries2 a0, AxisGroup a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => Select(a1, a2).IndexOf(a0);
     internal int IndexOf(ChartSeries2 a0, ChartGrouping a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => Select(a1, a2).IndexOf(a0);
     internal ChartSeries2 GetSeriesAt(int a0) => (ChartSeries2)items[a0];
@@ -178,6 +180,7 @@ internal partial class ChartBuilder
     internal bool avlm { get => _avlm; set => _avlm = value; }
     internal System.Collections.ArrayList avlq() => _avlq;
     internal ChartSeries2 avlr(int a0) => (ChartSeries2)items[a0];
+    internal ChartSeries2 avlr(int a0, AxisGroup a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => At(Select(a1, a2), a0);
     internal System.Collections.IList avlr(AxisGroup a0, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a1) => Select(a0, a1);
     internal int avlr(ChartSeries2 a0, AxisGroup a1, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart[] a2) => Select(a1, a2).IndexOf(a0);
     internal System.Collections.ArrayList avls() => _avls;

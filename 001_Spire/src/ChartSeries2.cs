@@ -10,6 +10,7 @@ internal partial class ChartSeries2
     // The line formats handed out (LabelFormat.cs), made on first use.
     private LabelFormat _lf_GetLine;
     private LabelFormat _lf_Trigger;
+    private LabelFormat _lf_LeaderLines;
     private LabelFormat _lf_StartState;
     private LabelFormat _lf_axuw;
     private LabelFormat _lf_GetSeriesLines;
@@ -221,7 +222,7 @@ internal partial class ChartSeries2
     internal PointCollection GetDataPoints() => points ??= new PointCollection(this);
     internal DataPoint GetDefaultPoint() => _defaultPoint;
     internal ArrowType2 GetDirection() => _direction;
-    internal object GetDownBars() => default;
+    internal BarStyle GetDownBars() => axvb();
     internal LabelFormat GetDropLines() => GetDropLinesFormat();
     internal LabelFormat GetDropLinesFormat() => _lf_GetDropLinesFormat ??= new LabelFormat();
     internal LabelFormat GetDropLineFormat() => GetDropLinesFormat();
@@ -232,7 +233,7 @@ internal partial class ChartSeries2
     internal ChartFill GetFillFormat() => _cf_GetFillFormat ??= new ChartFill();
     internal int GetFirstSliceAngle() => _firstSliceAngle;
     internal object GetFontColor() => default;
-    internal object GetFormat() => default;
+    internal ChartFill GetFormat() => GetFill();
     internal string GetFormatCode() => _formatCode;
     internal int GetGapWidth() => _gapWidth;
     internal ChartGrouping GetGrouping() => _grouping;
@@ -244,14 +245,15 @@ internal partial class ChartSeries2
     internal object GetLayout() => default;
     internal LayoutPhase GetLayoutPhase() => _layoutPhase;
     internal object GetLeaderLineFormat() => default;
-    internal object GetLeaderLines() => default;
+    internal LabelFormat GetLeaderLines() => _lf_LeaderLines ??= new LabelFormat();
     internal string GetLegendKeyText() => _legendKeyText;
     internal LabelFormat GetLine() => _lf_GetLine ??= new LabelFormat();
     internal LabelFormat GetLineFormat() => _lf_GetLineFormat ??= new LabelFormat();
     internal object GetLowerLines() => default;
     internal object GetLowerNode() => default;
     internal object GetLowerOverlay() => default;
-    internal object GetMarker() => default;
+    private ChartMarker _marker;
+    internal ChartMarker GetMarker() => _marker ??= new ChartMarker();
     internal ChartModel2 GetModel() => _model;
     internal string GetName() => _name;
     internal DataPoint GetOtherPoint() => _otherPoint;
@@ -270,7 +272,8 @@ internal partial class ChartSeries2
     internal object GetShapeKind() => default;
     internal MarkerStyle2 GetSizeRepresents() => _sizeRepresents;
     internal bool GetStyle() => _style;
-    internal object GetUpBars() => default;
+    internal bool GetStyleIndex() => _style;
+    internal BarStyle GetUpBars() => __n4e07408562bedb8b60ce05c1();
     internal object GetUpperLines() => default;
     internal object GetUpperNode() => default;
     internal object GetUpperOverlay() => default;
@@ -361,7 +364,10 @@ internal partial class ChartSeries2
     internal ChartBuilder __n2c624232cdd221771294dfbb() => ___n2c624232cdd221771294dfbb;
     internal int __n4523540f1504cd17100c4835() => ___n4523540f1504cd17100c4835;
     internal object __n4b227777d4dd1fc61c6f884f() => default;
-    internal object __n4e07408562bedb8b60ce05c1() => default;
+    // The up and down bars of a line or stock series (their fill and border frames).
+    private BarStyle _upBars;
+    private BarStyle _downBars;
+    internal BarStyle __n4e07408562bedb8b60ce05c1() => _upBars ??= new BarStyle();
     internal float __n4ec9599fc203d176a301536c() => ___n4ec9599fc203d176a301536c;
     internal System.Collections.ArrayList __n4fc82b26aecb47d2868c4efb() => ___n4fc82b26aecb47d2868c4efb;
     internal int __n5feceb66ffc86f38d952786c() => ___n5feceb66ffc86f38d952786c;
@@ -428,7 +434,7 @@ internal partial class ChartSeries2
     internal LabelFormat axuy() => _lf_axuy ??= new LabelFormat();
     internal LabelFormat axuz() => _lf_axuz ??= new LabelFormat();
     internal object axva() => default;
-    internal object axvb() => default;
+    internal BarStyle axvb() => _downBars ??= new BarStyle();
     internal AxisGroup axvd() => _axvd;
     internal ChartBuilder axve() => _axve;
     internal int axvf() => _axvf;
