@@ -207,6 +207,11 @@ internal enum AlignmentMode : sbyte
 	Unset = -1,
 	Start = 0,
 	End = 1,
+	// A SmartArt constraint's operator: none (the constraint sets the value), equal, at least, at most.
+	Fixed = 0,
+	Equal = 1,
+	AtLeast = 2,
+	AtMost = 3,
 }
 
 internal enum ToggleState : sbyte
@@ -371,6 +376,12 @@ internal enum FlowDirection : int
 	RightToLeft = 1,
 	TopToBottom = 2,
 	BottomToTop = 3,
+	// The corner a SmartArt snake layout grows from: top left (Upright), top right (Row), bottom left (Shifted),
+	// bottom right.
+	Upright = 4,
+	Row = 5,
+	Shifted = 6,
+	BottomRight = 7,
 }
 
 internal enum GradientBias : int
