@@ -1,3 +1,4 @@
+extern alias Part1;
 using System;
 using System.Collections;
 using System.Drawing;
@@ -129,7 +130,7 @@ namespace Enterprise.Tests.Part1
 				}
 				categories.Add(point);
 			}
-			Assert.Equal(new object[] { 17, -10000, -10000 }, ChartLayoutHelper.BuildNestedList(categories, false).ToArray());
+			Assert.Equal(new object[] { 17, -10000, -10000 }, Part1::ChartLayoutHelper.BuildNestedList(categories, false).ToArray());
 		}
 
 		// Draws one bar of the point onto a blue bitmap, with the cross line at crossY, and gives the colour at its middle.

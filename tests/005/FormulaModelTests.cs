@@ -1,3 +1,4 @@
+extern alias Part5;
 using Xunit;
 
 namespace Enterprise.Tests.Part5
@@ -116,7 +117,7 @@ namespace Enterprise.Tests.Part5
 		{
 			// Columns inserted at column 3 for rows 2..5, as the row/column shifters read a Bounds2
 			// (first row, last row, first column).
-			Bounds2 inserted = new Bounds2();
+			Part5::Bounds2 inserted = new Part5::Bounds2();
 			inserted.adff = 2;
 			inserted.adfg = 5;
 			inserted.adfh = 3;
