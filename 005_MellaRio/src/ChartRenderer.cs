@@ -1594,7 +1594,7 @@ internal partial struct ChartRenderer {
     private static void DrawRichLabel(RenderContext2 context, System.Drawing.RectangleF area,
         LabelInfo label)
     {
-        TextAlignment3 alignment = new TextAlignment3();
+        StringAlignmentPair alignment = new StringAlignmentPair();
         alignment.Horizontal = TextMeasurer.ToStringAlignment(label.GetHorizontalAlignment());
         alignment.Vertical = TextMeasurer.ToStringAlignment(label.GetVerticalAlignment());
         LabelBox box = new LabelBox(area, alignment, label.GetRichText(),

@@ -972,7 +972,7 @@ internal partial struct ChartRenderer3
 
     private static void DrawLabelBox(RenderContext2 context, RectangleF bounds, SliceLabel label)
     {
-        TextAlignment3 alignment = new TextAlignment3();
+        StringAlignmentPair alignment = new StringAlignmentPair();
         alignment.Horizontal = TextMeasurer3.ToStringAlignment(label.GetHorizontalAlignment());
         alignment.Vertical = TextMeasurer3.ToStringAlignment(label.GetVerticalAlignment());
         LabelBox box = new LabelBox(bounds, alignment, label.GetRichText(), label.GetFrame().GetFont());

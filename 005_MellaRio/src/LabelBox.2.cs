@@ -4,7 +4,7 @@ internal partial class LabelBox
 
     private System.Drawing.RectangleF area;
 
-    private TextAlignment3 alignment;
+    private StringAlignmentPair alignment;
 
     private System.Drawing.Font font;
 
@@ -18,17 +18,17 @@ internal partial class LabelBox
 
     private bool isLaidOut;
 
-    public LabelBox(System.Drawing.Rectangle A_0, TextAlignment3 A_1, RunCollector A_2, System.Drawing.Font A_3) : 
+    public LabelBox(System.Drawing.Rectangle A_0, StringAlignmentPair A_1, RunCollector A_2, System.Drawing.Font A_3) : 
             this(new System.Drawing.RectangleF(((float)(A_0.X)), ((float)(A_0.Y)), ((float)(A_0.Width)), ((float)(A_0.Height))), A_1, A_2, A_3)
     {
     }
 
-    public LabelBox(System.Drawing.RectangleF A_0, TextAlignment3 A_1, RunCollector A_2, System.Drawing.Font A_3) : 
+    public LabelBox(System.Drawing.RectangleF A_0, StringAlignmentPair A_1, RunCollector A_2, System.Drawing.Font A_3) : 
             this(A_0, A_1, A_2, A_3, 1, 1)
     {
     }
 
-    public LabelBox(System.Drawing.RectangleF A_0, TextAlignment3 A_1, RunCollector A_2, System.Drawing.Font A_3, float A_4, float A_5)
+    public LabelBox(System.Drawing.RectangleF A_0, StringAlignmentPair A_1, RunCollector A_2, System.Drawing.Font A_3, float A_4, float A_5)
     {
         this.area = A_0;
         this.alignment = A_1;

@@ -1,6 +1,9 @@
 // The painters of shapes and charts name this drawing surface RenderContext2 (the formula-side class of
 // that name is CalcEngine2, another version of CalcEngine).
 global using RenderContext2 = RenderContext;
+// So do some 90 other painter and renderer files under RenderContext3 (the page export that stood
+// under that name is PageExportContext).
+global using RenderContext3 = RenderContext;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
@@ -60,6 +63,12 @@ internal partial class RenderContext
     internal void __nd4735e3a265e16eee03f5971(Pen pen, int x, int y, int width, int height) { graphics.DrawRectangle(pen, x, y, width, height); }
     internal void __n4e07408562bedb8b60ce05c1(float dx, float dy) { graphics.TranslateTransform(dx, dy); }
     internal void __n4e07408562bedb8b60ce05c1(Rectangle clip) { graphics.SetClip(clip); }
+    // The painters call this, under three names, before they lay out a shape's text: the shape's
+    // flip and rotation matrix, set when the painter was made, is dropped, so the text box (in page
+    // coordinates) is not drawn mirrored.
+    internal void __n4e07408562bedb8b60ce05c1() { graphics.ResetTransform(); }
+    internal void Reset() { graphics.ResetTransform(); }
+    internal void ResetState() { graphics.ResetTransform(); }
     internal GraphicsState __n4b227777d4dd1fc61c6f884f() { return graphics.Save(); }
     internal void __n4b227777d4dd1fc61c6f884f(Pen pen, PointF[] points) { graphics.DrawPolygon(pen, points); }
     internal SmoothingMode __n8527a891e224136950ff32ca() { return graphics.SmoothingMode; }

@@ -20,9 +20,9 @@ internal class ShapeGeometry : ChartElement
     /// </summary>
     internal FillRectElement Bounds = null;
 
-    internal List<GuideDefinition> Adjustments = new List<GuideDefinition>();
+    internal List<GeometryGuide> Adjustments = new List<GeometryGuide>();
 
-    internal List<GuideDefinition> Guides = new List<GuideDefinition>();
+    internal List<GeometryGuide> Guides = new List<GeometryGuide>();
 
     internal List<AdjustHandles> Handles = new List<AdjustHandles>();
 
@@ -75,7 +75,7 @@ internal class ShapeGeometry : ChartElement
                 // to null.
                 if (Adjustments == null)
                 {
-                    Adjustments = new List<GuideDefinition>();
+                    Adjustments = new List<GeometryGuide>();
                 }
                 ParseGuideList((XmlElement)child, Adjustments);
             }
@@ -91,14 +91,14 @@ internal class ShapeGeometry : ChartElement
                 case "avLst":
                     if (Adjustments == null)
                     {
-                        Adjustments = new List<GuideDefinition>();
+                        Adjustments = new List<GeometryGuide>();
                     }
                     ParseGuideList((XmlElement)child, Adjustments);
                     break;
                 case "gdLst":
                     if (Guides == null)
                     {
-                        Guides = new List<GuideDefinition>();
+                        Guides = new List<GeometryGuide>();
                     }
                     ParseGuideList((XmlElement)child, Guides);
                     break;
@@ -136,13 +136,13 @@ internal class ShapeGeometry : ChartElement
     /// <summary>
     /// Only "gd" children are taken; other elements inside the list are ignored.
     /// </summary>
-    private void ParseGuideList(XmlElement element, List<GuideDefinition> target)
+    private void ParseGuideList(XmlElement element, List<GeometryGuide> target)
     {
         foreach (XmlNode child in element.ChildNodes)
         {
             if (child.LocalName == "gd")
             {
-                GuideDefinition guide = new GuideDefinition();
+                GeometryGuide guide = new GeometryGuide();
                 guide.ReadXml(child);
                 target.Add(guide);
             }
@@ -391,7 +391,7 @@ internal class ShapeGeometry : ChartElement
                                     // Each list item is preceded by one byte that is skipped
                                     // before the item reads its own record.
                                     buffer.SkipRead(1L);
-                                    GuideDefinition item = new GuideDefinition();
+                                    GeometryGuide item = new GeometryGuide();
                                     item.ReadBinary(buffer);
                                     Adjustments.Add(item);
                                 }
@@ -416,7 +416,7 @@ internal class ShapeGeometry : ChartElement
                                         for (long i = 0L; i < count; i++)
                                         {
                                             buffer.SkipRead(1L);
-                                            GuideDefinition adjustment = new GuideDefinition();
+                                            GeometryGuide adjustment = new GeometryGuide();
                                             adjustment.ReadBinary(buffer);
                                             Adjustments.Add(adjustment);
                                         }
@@ -430,7 +430,7 @@ internal class ShapeGeometry : ChartElement
                                         for (long i = 0L; i < count; i++)
                                         {
                                             buffer.SkipRead(1L);
-                                            GuideDefinition guide = new GuideDefinition();
+                                            GeometryGuide guide = new GeometryGuide();
                                             guide.ReadBinary(buffer);
                                             Guides.Add(guide);
                                         }
@@ -631,7 +631,7 @@ internal class ShapeGeometry : ChartElement
         else
         {
             stringBuilder_0.Append("<a:avLst>");
-            foreach (GuideDefinition item in Adjustments)
+            foreach (GeometryGuide item in Adjustments)
             {
                 stringBuilder_0.Append(item.vmethod_5());
             }
@@ -644,7 +644,7 @@ internal class ShapeGeometry : ChartElement
         else
         {
             stringBuilder_0.Append("<a:gdLst>");
-            foreach (GuideDefinition item2 in Guides)
+            foreach (GeometryGuide item2 in Guides)
             {
                 stringBuilder_0.Append(item2.vmethod_5());
             }
@@ -714,7 +714,7 @@ internal class ShapeGeometry : ChartElement
         else
         {
             stringBuilder_0.Append("<a:avLst>");
-            foreach (GuideDefinition item in Adjustments)
+            foreach (GeometryGuide item in Adjustments)
             {
                 stringBuilder_0.Append(item.vmethod_5());
             }

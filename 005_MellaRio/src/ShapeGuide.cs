@@ -4,6 +4,10 @@
 global using ShapeFormula = ShapeGuide;
 global using ShapeRect = TextRect;
 global using ShapeRecordInput = ShapeKind3;
+// Other preset painters' tables name the same guides PathCommand2 and GuideDefinition (the DrawingML gd
+// element that stood under that name is GeometryGuide).
+global using PathCommand2 = ShapeGuide;
+global using GuideDefinition = ShapeGuide;
 
 /// <summary>
 /// One guide of a 97-2003 shape geometry, as that format stores it: the operation in the low byte of

@@ -36,6 +36,36 @@ internal partial class ShapePainter2
 		get { return Shape; }
 	}
 
+	protected ShapeStyle5 ShapeHost
+	{
+		get { return Shape; }
+	}
+
+	protected ShapeStyle5 DrawingState
+	{
+		get { return Shape; }
+	}
+
+	protected ShapeStyle5 DialSettings
+	{
+		get { return Shape; }
+	}
+
+	protected ShapeStyle5 Layout2
+	{
+		get { return Shape; }
+	}
+
+	protected ShapeStyle5 Settings
+	{
+		get { return Shape; }
+	}
+
+	protected ShapeStyle5 hey
+	{
+		get { return Shape; }
+	}
+
 	// The fields under the names the ShapeElement painters use.
 	protected ShapeStyle5 element
 	{

@@ -49,6 +49,15 @@ internal partial class ShapeStyle5
 	internal ShapeAdjustments5 ShapeProperties { get { return legacyAdjustments; } }
 	internal ShapeAdjustments5 Data { get { return legacyAdjustments; } }
 	internal int ShapeKind { get { return arme; } }
+	// The corner, orientation or direction value (1 to 4) and the adjustments (scaled by 100000)
+	// under the names other preset painters read them by.
+	internal int aurq { get { return arme; } }
+	internal int aqec { get { return arme; } }
+	internal int aomw { get { return arme; } }
+	internal int CornerRadius { get { return arme; } }
+	internal ShapeAdjustments5 aqep { get { return armr; } }
+	internal ShapeAdjustments5 Segments { get { return armr; } }
+	internal ArrayList ShapeAdjustments { get { return legacyAdjustments.ShapeAdjustments; } }
 	internal FillInfo GetFillStyle() { return fill; }
 	internal LineStyle4 GetLineStyle() { return line; }
 }

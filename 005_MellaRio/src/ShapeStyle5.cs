@@ -273,6 +273,10 @@ internal class ShapeAdjustments5
 
 	internal ArrayList mls { get { return mmn; } }
 
+	internal ArrayList mdr { get { return mmn; } }
+
+	internal ArrayList Values2 { get { return mmn; } }
+
 	/// <summary>The adjustments as the 97-2003 drawing stores them: ShapeAdjustment items (id and value).</summary>
 	internal ArrayList agtn = new ArrayList();
 

@@ -1,21 +1,24 @@
-using System.Drawing;
-using System.Drawing.Imaging;
-using System.Drawing.Drawing2D;
 /// <summary>
-/// Holds a horizontal and vertical string alignment pair; both start as Near.
+/// A cell's text alignment, horizontal or vertical, as the cell styles, readers, writers and text
+/// layout name it. General to Distributed are the horizontal codes 0 to 7 of the file format
+/// (RecordCodeLookup.ResolveValueKind maps the vertical codes onto Top, Center, Bottom, Justify and
+/// Distributed); None is 9, the value the alignment writer skips.
 /// </summary>
-internal class TextAlignment3
+internal enum TextAlignment3
 {
-	private StringAlignment horizontal;
-	private StringAlignment vertical;
-	public StringAlignment Horizontal
-	{
-		get { return horizontal; }
-		set { horizontal = value; }
-	}
-	public StringAlignment Vertical
-	{
-		get { return vertical; }
-		set { vertical = value; }
-	}
+	General = 0,
+	Left = 1,
+	Center = 2,
+	Right = 3,
+	Fill = 4,
+	Justify = 5,
+	CenterAcrossSelection = 6,
+	Distributed = 7,
+	Top = 8,
+	None = 9,
+	Bottom = 10,
+	Overflow = 11,
+	LeftIndent = 12,
+	Default = General,
+	CenterAcross = CenterAcrossSelection,
 }

@@ -7,7 +7,12 @@ using System.Drawing.Printing;
 using System.IO;
 using MellaRio.Core.Converter.Exporting.EMF;
 
-internal partial class RenderContext3
+/// <summary>
+/// The workbook's page export: lays out its sheets as pages and writes them as images, to a file,
+/// a stream or a printer. (It stood under the name RenderContext3, which some 90 painter and
+/// renderer files give the drawing surface RenderContext.)
+/// </summary>
+internal partial class PageExportContext
 {
     #region Fields
 
@@ -39,7 +44,7 @@ internal partial class RenderContext3
 
     #region Constructors
 
-    internal RenderContext3(Workbook2 A_0)
+    internal PageExportContext(Workbook2 A_0)
         : this(A_0, null)
     {
     }
@@ -47,7 +52,7 @@ internal partial class RenderContext3
     internal Hashtable RowCache = new Hashtable();
     internal Hashtable ColumnCache = new Hashtable();
 
-    internal RenderContext3(Workbook2 A_0, ConverterSetting A_1)
+    internal PageExportContext(Workbook2 A_0, ConverterSetting A_1)
     {
         converterSetting = A_1;
         workbook = A_0;

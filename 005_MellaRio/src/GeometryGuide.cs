@@ -2,10 +2,11 @@ using System;
 using System.Xml;
 
 /// <summary>
-/// A single gd guide, made of a name and a formula. In binary form the formula is stored as an
+/// A single gd guide, made of a name and a formula (it stood under the name GuideDefinition, which
+/// the 97-2003 preset tables give their guides, ShapeGuide). In binary form the formula is stored as an
 /// operator code followed by its arguments as strings.
 /// </summary>
-internal class GuideDefinition : ChartElement
+internal class GeometryGuide : ChartElement
 {
     //示例:none无
     //<pic:spPr>
@@ -41,10 +42,10 @@ internal class GuideDefinition : ChartElement
     /// <summary>
     /// 默认值
     /// </summary>
-    internal GuideDefinition() : this("a:gd")
+    internal GeometryGuide() : this("a:gd")
     {
     }
-    internal GuideDefinition(string name) : base(name)
+    internal GeometryGuide(string name) : base(name)
     {
 
     }
