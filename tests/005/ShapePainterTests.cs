@@ -39,6 +39,54 @@ namespace Enterprise.Tests.Part5
 			}
 		}
 
+		// A 97-2003 wedge-ellipse callout (ArcShape6, over ShapeRenderer3) is drawn through the guide engine
+		// from its default adjustments (1350, 25920 in 21600ths): the ellipse fills the box and the pointer
+		// runs down to below it, near the left edge.
+		private static Bitmap PaintCallout()
+		{
+			Bitmap bitmap = new Bitmap(100, 130);
+			using (Graphics g = Graphics.FromImage(bitmap))
+			{
+				g.Clear(Color.White);
+				ShapeStyle5 shape = new ShapeStyle5();
+				shape.SetBounds(new RectangleF(0, 0, 100, 100));
+				shape.GetFill().SetColor(Color.Red);
+				new ArcShape6(new Part5::RenderContext(g), 0, 0, shape).Render();
+			}
+			return bitmap;
+		}
+
+		[Fact]
+		public void A_wedge_ellipse_callout_draws_its_ellipse_and_pointer()
+		{
+			using (Bitmap bitmap = PaintCallout())
+			{
+				Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(50, 50).ToArgb());
+				Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(3, 3).ToArgb());
+				Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(40, 110).ToArgb());
+				Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(12, 111).ToArgb());
+			}
+		}
+
+		// A painter turns the page for a rotated shape when it is made; before it lays out the shape's
+		// text it drops that turn again, so the text box (in page coordinates) is not drawn turned or
+		// mirrored.
+		[Fact]
+		public void The_text_step_drops_the_shape_rotation()
+		{
+			using (Bitmap bitmap = new Bitmap(100, 100))
+			using (Graphics g = Graphics.FromImage(bitmap))
+			{
+				ShapeStyle5 shape = new ShapeStyle5();
+				shape.SetBounds(new RectangleF(10, 10, 60, 40));
+				shape.SetRotation(30);
+				ArcShape6 painter = new ArcShape6(new Part5::RenderContext(g), 10, 10, shape);
+				Assert.False(g.Transform.IsIdentity);
+				painter.RenderContent();
+				Assert.True(g.Transform.IsIdentity);
+			}
+		}
+
 		[Fact]
 		public void A_shape_without_fill_paints_nothing()
 		{
