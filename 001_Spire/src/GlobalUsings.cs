@@ -27,6 +27,10 @@ global using GraphicsLock = LockProvider;
 global using ChildHolder = ChildElement;
 // ChoiceContainer is ChildElement under another name too: a named child read as one of several element kinds.
 global using ChoiceContainer = ChildElement;
+// aab and bqb are ChildElement too: the ef/ee readers' choice of one child among several element kinds (sprᷝ, sprᮢ,
+// sprⷺ, Drawing.GradientStopDataCollection).
+global using aab = ChildElement;
+global using bqb = ChildElement;
 // IFieldFormatter and INumberingFormatter are FieldFormatter under other names: the numeral formatters implement
 // the same step, and the date formatters call it.
 global using IFieldFormatter = FieldFormatter;
@@ -78,3 +82,36 @@ global using TransitionSideDirectionConverter = TransitionDirectionConverter;
 // The readers' and writers' name-to-index tables stand in one holder under these names too.
 global using AttributeNames = AttributeLookup;
 global using AttributeNameMaps = AttributeLookup;
+global using sprⴙ = AttributeLookup;
+global using dol = AttributeLookup;
+// ef is XmlElementBase2 under the hashed names of its steps (read, defaults, handlers, children, write), which the
+// base calls in its chains. sprᩍ and bwb are BulletBlock, the base of the extLst elements, with their factory and
+// setter delegates (lo/lp, bwc/bwd, wb/wc); sprℿ, bxg, aum and bxo are the extLst element itself, OfficeArtExtensionList.
+// ee is XmlElementBase2 in the same way.
+global using ef = XmlElementBase2;
+global using ee = XmlElementBase2;
+global using sprᩋ = BulletBlock;
+global using bxo = OfficeArtExtensionList;
+global using sprᩍ = BulletBlock;
+global using bwb = BulletBlock;
+global using sprℿ = OfficeArtExtensionList;
+global using bxg = OfficeArtExtensionList;
+global using aum = OfficeArtExtensionList;
+// bjt and apa are KindText (an element's kind kept as its text), bjs and aoz its converter KindTextConverter.
+global using bjt = KindText;
+global using apa = KindText;
+global using bjs = KindTextConverter;
+global using aoz = KindTextConverter;
+// AttributeNameList is sprⅴ under another name: a name table built from its names, read by ᜀ(name) and ᜀ(index)
+// (ExtendedXmlElement's converted attributes, TextParagraphStyleElement, PresentationElement).
+global using AttributeNameList = sprⅴ;
+// sprḗ is ExtendedXmlElement under another name: its subclasses (UpdateAttributeElement, PresentationXmlElement,
+// TextParagraphStyleElement) take the same (prefix, localName, namespaceUri, document) constructor and call its
+// attribute steps; ShapeGeometry3 calls its AppendNewElement.
+global using sprḗ = ExtendedXmlElement;
+// Record is FontEntityRecord under another name: the font collection container (ValueRecordContainer, type 2005)
+// holds its font entries (type 4023) by their instance (Suffix), and CellStyle makes one by that type.
+global using Record = FontEntityRecord;
+// CharMapping is GlyphMetrics under another name: a cmap entry (character, glyph index, advance width, left bearing)
+// made by the same cmap walk in TimingEffectReader as in CmapTable (src/GlyphMetrics.Names.cs).
+global using CharMapping = GlyphMetrics;
