@@ -23,6 +23,9 @@ internal class BarStyle
     internal Color __n4e07408562bedb8b60ce05c1() => ___n4e07408562bedb8b60ce05c1;
     internal object arsw() => default;
     internal ChartFill arsy() => _cf_arsy ??= new ChartFill();
+    internal ChartFill GetFill() => arsy();
+    private LabelFormat _line;
+    internal LabelFormat GetLine() => _line ??= new LabelFormat();
     internal object arsz() => default;
 
     // The width and height the frame's text was measured against.
@@ -36,4 +39,12 @@ internal class BarStyle
     internal ref Rectangle Bounds => ref arsm;
     internal ref Rectangle TextBounds => ref arsl;
     internal void UpdateBounds() => artf();
+    internal void Update() => artf();
+    internal RectangleF BoundsF => arsm;
+    // The box a layout asks for (the frame's box), and whether a manual layout fixes its X or Y.
+    internal Rectangle RequestedBounds { get => arsm; set => arsm = value; }
+    private bool _customX;
+    private bool _customY;
+    internal bool HasCustomX() => _customX;
+    internal bool HasCustomY() => _customY;
 }

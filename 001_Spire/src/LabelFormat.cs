@@ -36,6 +36,10 @@ internal class LabelFormat
     internal LabelFormat Format => this;
 
     internal float GetWidth() => (float)_width;
+    // The box the line borders, recorded by a layout that places its shape (a bar's border).
+    private RectangleF _bounds;
+    internal void SetBounds(RectangleF bounds) => _bounds = bounds;
+    internal ColorSlot GetFillType() => _visible ? ColorSlot.Solid : ColorSlot.NoFill;
     internal void SetColor(Color value) => _color = value;
     internal Color GetColor() => _color;
     // The series-line steps of the curve layouts: a colour set, and the pen that strokes a path.
@@ -43,6 +47,8 @@ internal class LabelFormat
     internal Pen tcw(System.Drawing.Drawing2D.GraphicsPath path) => StrokeDrawing.CreatePen(this);
     internal Pen tdc(System.Drawing.Drawing2D.GraphicsPath path) => StrokeDrawing.CreatePen(this);
     internal LabelFormat Clone() => (LabelFormat)MemberwiseClone();
+    // Whether another line format strokes alike (visibility, colour, width and dash).
+    internal bool IsSameAs(LabelFormat other) => other != null && _visible == other._visible && _color == other._color && _width == other._width && _dashType == other._dashType;
 
     internal double Width
     {
