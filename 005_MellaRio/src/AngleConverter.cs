@@ -1,6 +1,6 @@
 using System;
 
-internal struct AngleConverter
+internal partial struct AngleConverter
 {
 	internal static double DegreesToRadians(double degrees)
 	{
