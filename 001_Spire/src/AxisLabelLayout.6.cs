@@ -6,8 +6,6 @@ using Spire.Presentation.Converter.Cells.Charts.Interface.Enums;
 using System.Drawing;
 
 internal partial struct AxisLabelLayout {
-    public static int DefaultMargin;
-    public static int ItemSpacing;
 
     private static Color BalanceColorChannels(Color color) {
         RankedName red = new RankedName("", color.R);
