@@ -1,8 +1,8 @@
-internal partial class LineFormatElement : XmlElementBase2 {
+internal partial class LineFormatElement2 : XmlElementBase2 {
 	
-	public delegate LineFormatElement FormatFactory();
-	public delegate void FormatHandler( LineFormatElement element );
-	public delegate void FormatAction( LineFormatElement element );
+	public delegate LineFormatElement2 FormatFactory();
+	public delegate void FormatHandler( LineFormatElement2 element );
+	public delegate void FormatAction( LineFormatElement2 element );
 	
 	private TextFormat format;
 	private XmlStyleElement style;
@@ -10,17 +10,17 @@ internal partial class LineFormatElement : XmlElementBase2 {
 	private StyleBase3.StyleSetter styleSetter;
 	public static readonly TextFormat DefaultFormat;
 	
-	static LineFormatElement() {
+	static LineFormatElement2() {
 		
 		DefaultFormat = FormatConverter.ᜀ( Spire.Presentation.Collections.TextLineFormatCollection.b( "", 7 ) );
 		
 	}
 	
-	public LineFormatElement( System.Xml.XmlReader reader ) : base( reader ) {
+	public LineFormatElement2( System.Xml.XmlReader reader ) : base( reader ) {
 		
 	}
 	
-	public LineFormatElement() : base() {
+	public LineFormatElement2() : base() {
 		
 	}
 	

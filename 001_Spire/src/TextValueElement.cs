@@ -1,7 +1,7 @@
 using System.Xml;
 using Spire.Presentation.Collections;
 
-internal partial class TextValueElement : ElementBase
+internal partial class TextValueElement2 : ElementBase
 {
 	private string value;
 
@@ -57,12 +57,12 @@ internal partial class TextValueElement : ElementBase
 		reader.MoveToElement();
 	}
 
-	public TextValueElement(XmlReader reader)
+	public TextValueElement2(XmlReader reader)
 			: base(reader)
 	{
 	}
 
-	public TextValueElement()
+	public TextValueElement2()
 	{
 	}
 
