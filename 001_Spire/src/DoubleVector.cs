@@ -2,7 +2,7 @@
 // point along a curve's tangent and normal with it. Written from its callers.
 using System;
 
-internal struct DoubleVector
+internal partial struct DoubleVector
 {
     private readonly double x;
     private readonly double y;

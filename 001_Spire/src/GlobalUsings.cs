@@ -122,3 +122,5 @@ global using CharMapping = GlyphMetrics;
 // OoxmlElement is ExtendedXmlElement under another name: HostedElement takes its constructor and overrides its
 // ProcessDescendants step, Point3DAttribute reads and writes an attribute through it.
 global using OoxmlElement = ExtendedXmlElement;
+// Vector2 is DoubleVector under another name: the SmartArt layout algorithms build and read the same x/y pair.
+global using Vector2 = DoubleVector;
