@@ -16,11 +16,11 @@ internal abstract class AffixNode : DateFormatBase
         this.suffix = suffix;
     }
 
-    internal override FormatResult Render(FormatArgs args, DateTime date, double value, bool flag)
+    internal override FormatResult4 Render(FormatArgs args, DateTime date, double value, bool flag)
     {
         // The base result takes precedence; affixes are added only when the base format leaves the
         // part kind Unset.
-        FormatResult result = base.Render(args, date, value, false);
+        FormatResult4 result = base.Render(args, date, value, false);
         if (result.method_6() != FormatPartKind.Unset)
         {
             return result;

@@ -48,13 +48,13 @@ internal abstract class AffixedFormatBase : DateExpression
 		Double value, 
 		StringBuilder output);
 
-	internal override FormatResult Format(
+	internal override FormatResult2 Format(
 		ValueContext context, 
 		DateTime date, 
 		Double value, 
 		bool asString)
 	{
-		FormatResult result = base.Format(context, date, value, false);
+		FormatResult2 result = base.Format(context, date, value, false);
 
 		if (result.afvl() != ValueKind2.Object)
 		{

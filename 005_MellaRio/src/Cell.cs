@@ -1525,7 +1525,7 @@ internal class Cell
             .method_22(style.method_86(), true) : GetWorkbookSheet().method_8().method_2().LayoutEngine()
             .method_21(style.method_76(), GetWorkbookSheet().method_8()
                 .method_74()));
-        FormatResult result = formatter.FormatRecordAs(GetWorkbookSheet().method_8().method_2().LayoutEngine()
+        FormatResult4 result = formatter.FormatRecordAs(GetWorkbookSheet().method_8().method_2().LayoutEngine()
             .method_16(), typeCode, value);
         if (result.method_5())
         {
@@ -1579,16 +1579,16 @@ internal class Cell
     {
         return GetNumberFormat(null);
     }
-    internal FormatResult FormatWithFormat(FormatArgs args, CellFormat5 format)
+    internal FormatResult4 FormatWithFormat(FormatArgs args, CellFormat5 format)
     {
         object value = GetPlainValue();
         if (value == null)
         {
-            return new FormatResult();
+            return new FormatResult4();
         }
         return GetNumberFormat(format).FormatRecord(args, value);
     }
-    internal FormatResult FormatWithFormatDefault(FormatArgs args)
+    internal FormatResult4 FormatWithFormatDefault(FormatArgs args)
     {
         return FormatWithFormat(args, null);
     }
@@ -1667,7 +1667,7 @@ internal class Cell
         {
             args.method_1(new Class945(width, true));
         }
-        FormatResult result = null;
+        FormatResult4 result = null;
         if (value is double)
         {
             result = GetWorkbookSheet().method_8().method_2().LayoutEngine()
@@ -1699,7 +1699,7 @@ internal class Cell
             return "";
         }
         FormatSettings2 settings = GetWorkbookSheet().method_8().method_2().LayoutEngine();
-        FormatResult result = GetDefaultNumberFormat().FormatRecord(settings.method_16(), value);
+        FormatResult4 result = GetDefaultNumberFormat().FormatRecord(settings.method_16(), value);
         if (result.method_5())
         {
             if (digits <= 1)
@@ -1755,7 +1755,7 @@ internal class Cell
         FormatArgs args = new FormatArgs();
         Class943 widthProvider = new Class943(this);
         args.method_1(widthProvider);
-        FormatResult result = GetDefaultNumberFormat().FormatRecord(args, value);
+        FormatResult4 result = GetDefaultNumberFormat().FormatRecord(args, value);
         if (result.method_5())
         {
             CellFormat5 style = GetStyleContext();

@@ -30,7 +30,7 @@ internal partial class Cell4
             {
                 formatter = uaz().lof().afok().zsf().GetFormatterByName(style.apdp(), true);
             }
-            FormatResult result = formatter.__n5feceb66ffc86f38d952786c(uaz().lof().afok().zsf().GetStore(), typeCode, value);
+            FormatResult2 result = formatter.__n5feceb66ffc86f38d952786c(uaz().lof().afok().zsf().GetStore(), typeCode, value);
             if (result.afwv())
             {
                 return MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 3);
@@ -81,18 +81,18 @@ internal partial class Cell4
         return GetFormatter(null);
     }
 
-    internal FormatResult ConvertValue(EvalContext context, CellStyle2 style)
+    internal FormatResult2 ConvertValue(EvalContext context, CellStyle2 style)
     {
         object value = UnwrapValue;
         if (value == null)
         {
-            return new FormatResult();
+            return new FormatResult2();
         }
         Branch formatter = GetFormatter(style);
         return formatter.__n5feceb66ffc86f38d952786c(context, value);
     }
 
-    internal FormatResult ConvertValueDefault(EvalContext context)
+    internal FormatResult2 ConvertValueDefault(EvalContext context)
     {
         return ConvertValue(context, null);
     }
@@ -166,7 +166,7 @@ internal partial class Cell4
         {
             context.aosz(new IndexResolver(11, false));
         }
-        FormatResult result;
+        FormatResult2 result;
         if (value is double)
         {
             result = ((ValueWriterBase)uaz().lof().afok().zsf().GetDefaultFormatter()).__n5feceb66ffc86f38d952786c(context, TypeCode.Double, value);
@@ -190,7 +190,7 @@ internal partial class Cell4
             return "";
         }
         LocaleFormatter formatter = uaz().lof().afok().zsf();
-        FormatResult result = GetDefaultFormatter().__n5feceb66ffc86f38d952786c(formatter.GetStore(), value);
+        FormatResult2 result = GetDefaultFormatter().__n5feceb66ffc86f38d952786c(formatter.GetStore(), value);
         if (result.afwv())
         {
             if (digits > 1)
@@ -236,7 +236,7 @@ internal partial class Cell4
             EvalContext context = new EvalContext();
             FormatPartWriter writer = new FormatPartWriter(this);
             context.aosz(writer);
-            FormatResult result = GetDefaultFormatter().__n5feceb66ffc86f38d952786c(context, value);
+            FormatResult2 result = GetDefaultFormatter().__n5feceb66ffc86f38d952786c(context, value);
             if (result.afwv())
             {
                 CellStyle2 style = ResolveRoot();

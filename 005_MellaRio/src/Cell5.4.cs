@@ -110,7 +110,7 @@ internal partial class Cell5
 		{
 			format = Workbook().lmv().afmz().zqv().oha(style.apce(), true);
 		}
-		FormatResult result = format.__n5feceb66ffc86f38d952786c(Workbook().lmv().afmz().zqv()
+		FormatResult2 result = format.__n5feceb66ffc86f38d952786c(Workbook().lmv().afmz().zqv()
 			.ohk(), typeCode, obj);
 		if (result.afvk())
 		{
@@ -161,18 +161,18 @@ internal partial class Cell5
 		return this.ResolveFormat(null);
 	}
 
-	internal FormatResult Evaluate(ValueContext context, CellStyle4 style)
+	internal FormatResult2 Evaluate(ValueContext context, CellStyle4 style)
 	{
 		object obj = UnwrappedValue();
 		if (obj == null)
 		{
-			return new FormatResult();
+			return new FormatResult2();
 		}
 		CellFormat14 format = this.ResolveFormat(style);
 		return format.__n5feceb66ffc86f38d952786c(context, obj);
 	}
 
-	internal FormatResult EvaluateDefault(ValueContext context)
+	internal FormatResult2 EvaluateDefault(ValueContext context)
 	{
 		return this.Evaluate(context, null);
 	}
@@ -244,7 +244,7 @@ internal partial class Cell5
 		{
 			context.aoro((INameLookup)new SpacingRule(11, false));
 		}
-		FormatResult result = null;
+		FormatResult2 result = null;
 		if (obj is double)
 		{
 			result = ((TokenParserBase)Workbook().lmv().afmz().zqv().ohl()).__n5feceb66ffc86f38d952786c(context, TypeCode.Double, obj);
@@ -268,7 +268,7 @@ internal partial class Cell5
 			return "";
 		}
 		FormatVisitor visitor = Workbook().lmv().afmz().zqv();
-		FormatResult result = DefaultFormat().__n5feceb66ffc86f38d952786c(visitor.ohk(), obj);
+		FormatResult2 result = DefaultFormat().__n5feceb66ffc86f38d952786c(visitor.ohk(), obj);
 		if (result.afvk())
 		{
 			if (digits > 1)
@@ -311,7 +311,7 @@ internal partial class Cell5
 		ValueContext context = new ValueContext();
 		PatternRule rule = new PatternRule(this);
 		context.aoro((INameLookup)rule);
-		FormatResult result = this.DefaultFormat().__n5feceb66ffc86f38d952786c(context, obj);
+		FormatResult2 result = this.DefaultFormat().__n5feceb66ffc86f38d952786c(context, obj);
 		if (!result.afvk())
 		{
 			for (int index = result.afvn() - 1; index > -1; index--)

@@ -134,7 +134,7 @@ internal partial class CellValue8
 			resolver = Workbook2().lnk().afnp().zrk()
 				.ohq(style.apcr());
 		}
-		FormatResult result = resolver.__n5feceb66ffc86f38d952786c(Workbook2().lnk().afnp().zrk()
+		FormatResult2 result = resolver.__n5feceb66ffc86f38d952786c(Workbook2().lnk().afnp().zrk()
 			.ohz(), typeCode, obj);
 		if (result.afwa())
 		{
@@ -188,18 +188,18 @@ internal partial class CellValue8
 		return ResolveFormula((CellStyle5)null);
 	}
 
-	internal FormatResult Evaluate(FormatContext2 context, CellStyle5 style)
+	internal FormatResult2 Evaluate(FormatContext2 context, CellStyle5 style)
 	{
 		object obj = GetCellValue();
 		if (obj == null)
 		{
-			return new FormatResult();
+			return new FormatResult2();
 		}
 		FormulaResolver resolver = ResolveFormula(style);
 		return resolver.__n5feceb66ffc86f38d952786c(context, obj);
 	}
 
-	internal FormatResult Evaluate(FormatContext2 context)
+	internal FormatResult2 Evaluate(FormatContext2 context)
 	{
 		return Evaluate(context, (CellStyle5)null);
 	}
@@ -280,7 +280,7 @@ internal partial class CellValue8
 		{
 			context.aose(new CellRangeToken(11, false));
 		}
-		FormatResult result = null;
+		FormatResult2 result = null;
 		if (obj is int)
 		{
 			result = ((CharScanner)Workbook2().lnk().afnp().zrk()
@@ -307,7 +307,7 @@ internal partial class CellValue8
 			return "";
 		}
 		FormatSettings settings = Workbook2().lnk().afnp().zrk();
-		FormatResult result = ResolveDefaultFormula().__n5feceb66ffc86f38d952786c(settings.ohz(), obj);
+		FormatResult2 result = ResolveDefaultFormula().__n5feceb66ffc86f38d952786c(settings.ohz(), obj);
 		if (result.afwa())
 		{
 			if (index > 1)
@@ -350,7 +350,7 @@ internal partial class CellValue8
 		FormatContext2 context = new FormatContext2();
 		ValueSource source = new ValueSource(this);
 		context.aose(source);
-		FormatResult result = ResolveDefaultFormula().__n5feceb66ffc86f38d952786c(context, obj);
+		FormatResult2 result = ResolveDefaultFormula().__n5feceb66ffc86f38d952786c(context, obj);
 		if (result.afwa())
 		{
 			CellStyle5 style = LoadFirstCell();

@@ -77,7 +77,7 @@ internal class CompositeExpression : TokenParserBase
 				}
 				arrayList2.Add((object)arrayList.Count);
 				arrayList3.Add((object)stringBuilder.Length);
-				arrayList4.Add(FormatResult.afvi('*' == A_0[A_1], stringBuilder.Length, A_0[A_1 + 1]));
+				arrayList4.Add(FormatResult2.afvi('*' == A_0[A_1], stringBuilder.Length, A_0[A_1 + 1]));
 				A_1++;
 				break;
 			case '"':
@@ -137,14 +137,14 @@ internal class CompositeExpression : TokenParserBase
 		}
 	}
 
-	public override FormatResult __n5feceb66ffc86f38d952786c(ValueContext A_0, TypeCode A_1, object A_2)
+	public override FormatResult2 __n5feceb66ffc86f38d952786c(ValueContext A_0, TypeCode A_1, object A_2)
 	{
 		return FormatValue(A_0, A_1, A_2, false);
 	}
 
-	internal FormatResult FormatValue(ValueContext A_0, TypeCode A_1, object A_2, bool A_3)
+	internal FormatResult2 FormatValue(ValueContext A_0, TypeCode A_1, object A_2, bool A_3)
 	{
-		FormatResult val = base.__n5feceb66ffc86f38d952786c(A_0, A_1, A_2);
+		FormatResult2 val = base.__n5feceb66ffc86f38d952786c(A_0, A_1, A_2);
 		if (val.afvl() == ValueKind2.Deferred)
 		{
 			switch (A_1)
@@ -169,7 +169,7 @@ internal class CompositeExpression : TokenParserBase
 		return val;
 	}
 
-	private void FormatNumber(ValueContext A_0, double A_1, FormatResult A_2, bool A_3)
+	private void FormatNumber(ValueContext A_0, double A_1, FormatResult2 A_2, bool A_3)
 	{
 		if (IsSingleSegment())
 		{
@@ -193,7 +193,7 @@ internal class CompositeExpression : TokenParserBase
 		ApplyText(A_2, resultStr);
 	}
 
-	private void ApplyScientific(FormatResult A_0, double A_1)
+	private void ApplyScientific(FormatResult2 A_0, double A_1)
 	{
 		string resultStr = ToScientific(A_1);
 		A_0.afvi(ValueKind2.Text, resultStr);
@@ -206,7 +206,7 @@ internal class CompositeExpression : TokenParserBase
 		return Regex.Replace(text2, "-[0-9]+$", new MatchEvaluator(ReplaceExponent));
 	}
 
-	private void FormatText(ValueContext A_0, string A_1, FormatResult A_2, bool A_3)
+	private void FormatText(ValueContext A_0, string A_1, FormatResult2 A_2, bool A_3)
 	{
 		if (IsSingleSegment())
 		{
@@ -236,14 +236,14 @@ internal class CompositeExpression : TokenParserBase
 		A_2.afvi(ValueKind2.Text, array2);
 	}
 
-	private void ApplyText(FormatResult A_0, string A_1)
+	private void ApplyText(FormatResult2 A_0, string A_1)
 	{
 		A_0.afvi((int[])null);
 		A_0.afvi(Color.Empty);
 		A_0.afvi(ValueKind2.Text, A_1);
 	}
 
-	private void ApplyLiteral(FormatResult A_0, bool A_1)
+	private void ApplyLiteral(FormatResult2 A_0, bool A_1)
 	{
 		if (indexes != null)
 		{
@@ -273,7 +273,7 @@ internal class CompositeExpression : TokenParserBase
 		A_0.afvi(ValueKind2.Text, array);
 	}
 
-	private void AppendSegment(char[] A_0, int A_1, FormatResult A_2)
+	private void AppendSegment(char[] A_0, int A_1, FormatResult2 A_2)
 	{
 		if (indexes != null)
 		{

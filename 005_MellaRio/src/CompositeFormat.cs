@@ -96,7 +96,7 @@ internal class CompositeFormat : AsciiMatcher
                         }
                         segmentIndexList.Add(segmentList.Count);
                         offsetList.Add(current.Length);
-                        markerList.Add(FormatResult.adfn(ch == '*', current.Length, format[start + 1]));
+                        markerList.Add(FormatResult5.adfn(ch == '*', current.Length, format[start + 1]));
                         start++;
                     }
                     break;
@@ -143,13 +143,13 @@ internal class CompositeFormat : AsciiMatcher
             markers[k] = (int)markerList[k];
         }
     }
-    public override FormatResult FormatValue(DateInfo date, TypeCode typeCode, object value)
+    public override FormatResult5 FormatValue(DateInfo date, TypeCode typeCode, object value)
     {
         return FormatValueCore(date, typeCode, value, false);
     }
-    internal FormatResult FormatValueCore(DateInfo date, TypeCode typeCode, object value, bool literalOnly)
+    internal FormatResult5 FormatValueCore(DateInfo date, TypeCode typeCode, object value, bool literalOnly)
     {
-        FormatResult result = base.__n5feceb66ffc86f38d952786c(date, typeCode, value);
+        FormatResult5 result = base.__n5feceb66ffc86f38d952786c(date, typeCode, value);
         // The base result is only replaced when it comes back blank; any other kind is returned
         // unchanged.
         if (result.adfp() != CellValueKind.Blank)
@@ -181,7 +181,7 @@ internal class CompositeFormat : AsciiMatcher
         }
         return result;
     }
-    private void Render(DateInfo date, double number, FormatResult result, bool literalOnly)
+    private void Render(DateInfo date, double number, FormatResult5 result, bool literalOnly)
     {
         if (IsSingleSegment())
         {
@@ -193,7 +193,7 @@ internal class CompositeFormat : AsciiMatcher
         // With literalOnly the number is replaced by empty text rather than formatted.
         SetText(result, literalOnly ? "" : ((AsciiMatcher)TemplateHelper.adge().mmd()).__n5feceb66ffc86f38d952786c(date, TypeCode.Double, number).adfr());
     }
-    private void Render(DateInfo date, string text, FormatResult result, bool literalOnly)
+    private void Render(DateInfo date, string text, FormatResult5 result, bool literalOnly)
     {
         if (IsSingleSegment())
         {
@@ -226,13 +226,13 @@ internal class CompositeFormat : AsciiMatcher
         }
         result.adfn(CellValueKind.String, output);
     }
-    private void SetText(FormatResult result, string text)
+    private void SetText(FormatResult5 result, string text)
     {
         result.adfn((int[])null);
         result.adfn(Color.Empty);
         result.adfn(CellValueKind.String, text);
     }
-    private void WriteFirstSegment(FormatResult result, bool negative)
+    private void WriteFirstSegment(FormatResult5 result, bool negative)
     {
         char[] output;
         if (markers != null)
@@ -264,7 +264,7 @@ internal class CompositeFormat : AsciiMatcher
         }
         result.adfn(CellValueKind.String, output);
     }
-    private void AppendSegment(char[] output, int segmentIndex, FormatResult result)
+    private void AppendSegment(char[] output, int segmentIndex, FormatResult5 result)
     {
         char[] segment;
         if (markers != null)

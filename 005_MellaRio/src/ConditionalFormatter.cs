@@ -69,7 +69,7 @@ internal class ConditionalFormatter : ValueFormatter
 		return value;
 	}
 
-	public override FormatResult __n5feceb66ffc86f38d952786c(FormatOptions options, TypeCode typeCode, object value)
+	public override FormatResult3 __n5feceb66ffc86f38d952786c(FormatOptions options, TypeCode typeCode, object value)
 	{
 		// Int32 is widened to double so integers take the same path as doubles.
 		if (typeCode == TypeCode.Int32)
@@ -175,7 +175,7 @@ internal class ConditionalFormatter : ValueFormatter
 		return this.fallback;
 	}
 
-	private FormatResult FormatWith(BaseParser section, FormatOptions options, TypeCode typeCode, object value)
+	private FormatResult3 FormatWith(BaseParser section, FormatOptions options, TypeCode typeCode, object value)
 	{
 		if (section.Kind() == NodeKind2.General)
 		{
@@ -185,7 +185,7 @@ internal class ConditionalFormatter : ValueFormatter
 		return section.__n5feceb66ffc86f38d952786c(options, typeCode, value);
 	}
 
-	private FormatResult FormatDate(FormatOptions options, DateTime value)
+	private FormatResult3 FormatDate(FormatOptions options, DateTime value)
 	{
 		double serial = base.__n5feceb66ffc86f38d952786c(value);
 		BaseParser section = this.SelectByDouble(options, serial);
@@ -203,7 +203,7 @@ internal class ConditionalFormatter : ValueFormatter
 		return ((TextNode)section).__n5feceb66ffc86f38d952786c(options, value, serial, true);
 	}
 
-	private FormatResult FormatNumber(FormatOptions options, double value)
+	private FormatResult3 FormatNumber(FormatOptions options, double value)
 	{
 		for (int index = 0; index < this.candidates.Length; index++)
 		{
@@ -236,7 +236,7 @@ internal class ConditionalFormatter : ValueFormatter
 	/// <summary>
 	/// Returns the shared buffer cleared and holding an empty General entry.
 	/// </summary>
-	private FormatResult FormatEmpty()
+	private FormatResult3 FormatEmpty()
 	{
 		buffer.adiy();
 		buffer.adiz(NodeKind2.General, "");

@@ -18,7 +18,7 @@ internal abstract class DateFormatBase : TextFormatBase, IRecordFormatter {
    /// If the kind is still Unset afterwards, the base did not handle the value and method_0 is
    /// applied.
    /// </summary>
-   public override FormatResult FormatValue(FormatArgs args, TypeCode typeCode, object value) {
+   public override FormatResult4 FormatValue(FormatArgs args, TypeCode typeCode, object value) {
       switch (typeCode) {
       case System.TypeCode.Double: {
             return this.FormatNumber(args, (double)value);
@@ -30,7 +30,7 @@ internal abstract class DateFormatBase : TextFormatBase, IRecordFormatter {
       if (typeCode == System.TypeCode.DateTime) {
          return this.FormatDate(args, (DateTime)value);
       }
-      FormatResult result = base.FormatValue(args, typeCode, value);
+      FormatResult4 result = base.FormatValue(args, typeCode, value);
       if (result.method_6() != FormatPartKind.Unset) {
          return result;
       }
@@ -42,8 +42,8 @@ internal abstract class DateFormatBase : TextFormatBase, IRecordFormatter {
    /// A base result whose kind has left Unset is returned as is. A negative serial is marked with
    /// args.method_2() only when this format allows negative dates.
    /// </summary>
-   internal virtual FormatResult FormatDateTime(FormatArgs args, DateTime date, double serial, bool applyRounding) {
-      FormatResult result = base.FormatValue(args, System.TypeCode.DateTime, date);
+   internal virtual FormatResult4 FormatDateTime(FormatArgs args, DateTime date, double serial, bool applyRounding) {
+      FormatResult4 result = base.FormatValue(args, System.TypeCode.DateTime, date);
       if (result.method_6() != FormatPartKind.Unset) {
          return result;
       }
@@ -54,17 +54,17 @@ internal abstract class DateFormatBase : TextFormatBase, IRecordFormatter {
       return result;
    }
 
-   private FormatResult FormatDate(FormatArgs args, DateTime date) {
+   private FormatResult4 FormatDate(FormatArgs args, DateTime date) {
       // The serial is 0 unless the format is time-zone aware, so the negative-serial check never
       // fires for plain DateTime input.
       return this.FormatDateTime(args, date, (!this.IsTimeZoneAware()) ? 0 : this.method_3(date), true);
    }
 
-   private FormatResult FormatNumber(FormatArgs args, double serial) {
+   private FormatResult4 FormatNumber(FormatArgs args, double serial) {
       // Serials above this bound are never turned into a DateTime. They take the numeric path and
       // are marked with args.method_2().
       if (serial > 2.958465999994E+06) {
-         FormatResult result = base.FormatValue(args, System.TypeCode.Double, serial);
+         FormatResult4 result = base.FormatValue(args, System.TypeCode.Double, serial);
          result.method_4(args.method_2());
          return result;
       }

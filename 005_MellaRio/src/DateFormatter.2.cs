@@ -33,7 +33,7 @@ internal class DateFormatter : DateExpression
 	/// <param name = "value">Value</param>
 	/// <param name = "round">Whether the date is rounded to the shown precision</param>
 	/// <returns>Result</returns>
-	internal override FormatResult Format(ValueContext context,
+	internal override FormatResult2 Format(ValueContext context,
 		DateTime date, double value, bool round)
 	{
 		// A rounding offset of zero means three or more fraction digits are shown, so there is
@@ -44,7 +44,7 @@ internal class DateFormatter : DateExpression
 			// throw, so the date is formatted as it stands.
 			if (date.CompareTo(akkg) > 0)
 			{
-				FormatResult unrounded = base.Format(context, date, value, round);
+				FormatResult2 unrounded = base.Format(context, date, value, round);
 				if (unrounded.afvl() == ValueKind2.Error)
 				{
 					unrounded.afvi(context.aoro());
@@ -57,7 +57,7 @@ internal class DateFormatter : DateExpression
 			date = date.AddMilliseconds(akkf);
 		}
 
-		FormatResult result = base.Format(context, date, value, false);
+		FormatResult2 result = base.Format(context, date, value, false);
 		if (result.afvl() != ValueKind2.Error)
 		{
 			return result;
@@ -77,7 +77,7 @@ internal class DateFormatter : DateExpression
 		{
 			if (akkb[index].GetValueType() != ValueKind2.Number)
 			{
-				FormatResult part = ((DateExpression)akkb[index]).Format(context, date,
+				FormatResult2 part = ((DateExpression)akkb[index]).Format(context, date,
 					value, false);
 				text.Append(part.afvi());
 			}

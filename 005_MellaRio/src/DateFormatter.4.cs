@@ -9,7 +9,7 @@ internal class DateFormatter : DateFormatterBase
 
 	protected override void __n5feceb66ffc86f38d952786c(FormatContext2 context, System.DateTime date, double value, System.Text.StringBuilder builder)
 	{
-		FormatResult formatted = pct.__n5feceb66ffc86f38d952786c(context, date, value, false);
+		FormatResult3 formatted = pct.__n5feceb66ffc86f38d952786c(context, date, value, false);
 		char[] array = formatted.adiy();
 		if (array != null && array.Length >= 1)
 		{

@@ -28,15 +28,15 @@ internal class DateTimeFormatSequence : DateFormatBase {
    /// false so it is not applied twice. Example: 10:15:59.6 with no fraction shown becomes
    /// 10:16:00.1 and prints 10:16:00.
    /// </summary>
-   internal override FormatResult FormatDateTime(FormatArgs args, DateTime date, double serial, bool applyRounding) {
-      FormatResult result;
+   internal override FormatResult4 FormatDateTime(FormatArgs args, DateTime date, double serial, bool applyRounding) {
+      FormatResult4 result;
       StringBuilder text;
       int offset;
       if (applyRounding && this.roundingMilliseconds != 0 && this.IsNegativeDateAllowed()) {
          // Past roundingLimit, adding the rounding milliseconds would overflow DateTime. The base
          // formats the value instead, and it is marked with args.method_2() if still unset.
          if (date.CompareTo(this.roundingLimit) > 0) {
-            FormatResult overflow = base.FormatDateTime(args, date, serial, applyRounding);
+            FormatResult4 overflow = base.FormatDateTime(args, date, serial, applyRounding);
             if (overflow.method_6() == FormatPartKind.Unset) {
                overflow.method_4(args.method_2());
             }
@@ -59,7 +59,7 @@ internal class DateTimeFormatSequence : DateFormatBase {
          if (this.parts[i].GetMode() == FormatPartKind.Literal) {
             offset = this.method_4(result, ((ConditionalPartBase)this.parts[i]).FormatValue(args, System.TypeCode.Double, 0d), text, offset);
          } else {
-            FormatResult partResult = ((DateFormatBase)this.parts[i]).FormatDateTime(args, date, serial, false);
+            FormatResult4 partResult = ((DateFormatBase)this.parts[i]).FormatDateTime(args, date, serial, false);
             text.Append(partResult.method_7());
          }
       }

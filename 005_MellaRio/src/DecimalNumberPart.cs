@@ -107,9 +107,9 @@ internal class DecimalNumberPart : AsciiMatcher
      * Returns a result object with the formatted text. Integers, doubles and dates are
      * written as numbers; all other values are handed back to the base implementation.
      */
-    public override FormatResult Format(DateInfo conversionContext, System.TypeCode tc, object value)
+    public override FormatResult5 Format(DateInfo conversionContext, System.TypeCode tc, object value)
     {
-        FormatResult result = base.Format(conversionContext, tc, value);
+        FormatResult5 result = base.Format(conversionContext, tc, value);
         if (result.adfp() != CellValueKind.Number)
             return result;
         switch(tc)
@@ -135,7 +135,7 @@ internal class DecimalNumberPart : AsciiMatcher
      * Formats the double into the result, surrounded by the text of the leading and trailing
      * formats and preceded by '-' when the value is negative.
      */
-    private void FormatDouble(DateInfo conversionContext, double d, FormatResult result)
+    private void FormatDouble(DateInfo conversionContext, double d, FormatResult5 result)
     {
         bool neg = false;
         if (d < 0)
@@ -143,8 +143,8 @@ internal class DecimalNumberPart : AsciiMatcher
             d = -d;
             neg = true;
         }
-        FormatResult leadingResult = null;
-        FormatResult trailingResult = null;
+        FormatResult5 leadingResult = null;
+        FormatResult5 trailingResult = null;
 
         if (hasSubFormats)
         {

@@ -182,7 +182,7 @@ internal partial class CellTextLayout : DrawableBase
 					obj2.Text = "";
 					break;
 				}
-				FormatResult formatted = obj.GetSheet().uaw(ActiveSheet, obj.GetFormula());
+				FormatResult2 formatted = obj.GetSheet().uaw(ActiveSheet, obj.GetFormula());
 				if (!formatted.afwv() && (obj.GetWorkbook() != CellKind6.DateTime || ActiveSheet.aosy().__n5feceb66ffc86f38d952786c(null, false) >= 5 || !(obj.GetSheet().ubt() == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 14))))
 				{
 					FormulaResult obj3 = FormulaMerger.ResolveReference(Book, obj.GetSheet(), obj.GetFormula(), true);
@@ -218,7 +218,7 @@ internal partial class CellTextLayout : DrawableBase
 					obj2.Text = "";
 					break;
 				}
-				FormatResult obj4 = obj.GetSheet().uaw(ActiveSheet);
+				FormatResult2 obj4 = obj.GetSheet().uaw(ActiveSheet);
 				if (obj4.afwv())
 				{
 					obj2.Text = BuildFillText(available, obj2.Format);

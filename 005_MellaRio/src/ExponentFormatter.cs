@@ -98,7 +98,7 @@ internal partial class ExponentFormatter : FormatNode
 		return NumberRounder.yht(fValue, FormatState.aazn());
 	}
 
-	internal override void __n5feceb66ffc86f38d952786c(FormatContext2 obj, double val, FormatResult section)
+	internal override void __n5feceb66ffc86f38d952786c(FormatContext2 obj, double val, FormatResult3 section)
 	{
 		string strResult = null;
 		if (m_iELength > 1 && val != 0)

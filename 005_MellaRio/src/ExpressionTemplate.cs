@@ -114,7 +114,7 @@ internal class ExpressionTemplate : ValueFormatter
 						// The part count at this point is the index of the part the mark falls in.
 						markChunkList.Add(partList.Count);
 						markOffsetList.Add(sb.Length);
-						markCodeList.Add(FormatResult.adiz((chars[pos]=='*'),sb.Length,chars[pos+1]));
+						markCodeList.Add(FormatResult3.adiz((chars[pos]=='*'),sb.Length,chars[pos+1]));
 						pos += 2;
 					}
 					else
@@ -166,7 +166,7 @@ internal class ExpressionTemplate : ValueFormatter
 	/// <param name="typeCode">Typecode of the desired result</param>
 	/// <param name="value">Value of desired type</param>
 	/// <returns>the result of the expression that represents this string</returns>
-	public override FormatResult FormatValue(FormatOptions options, TypeCode typeCode, object value)
+	public override FormatResult3 FormatValue(FormatOptions options, TypeCode typeCode, object value)
 	{
 		return (FormatValueCore(options,typeCode,value,false));
 	}
@@ -180,9 +180,9 @@ internal class ExpressionTemplate : ValueFormatter
 	/// <param name="value">Value of desired type</param>
 	/// <param name="asText">True, if the value is shown by the literal parts only</param>
 	/// <returns>the result of the expression that represents this string</returns>
-	internal FormatResult FormatValueCore(FormatOptions options, TypeCode typeCode, object value, bool asText)
+	internal FormatResult3 FormatValueCore(FormatOptions options, TypeCode typeCode, object value, bool asText)
 	{
-		FormatResult		cev = base.__n5feceb66ffc86f38d952786c(options, typeCode,value);
+		FormatResult3		cev = base.__n5feceb66ffc86f38d952786c(options, typeCode,value);
 
 		if (cev.adjb() != NodeKind2.Unformatted)
 		{
@@ -205,7 +205,7 @@ internal class ExpressionTemplate : ValueFormatter
 	/// <summary>
 	/// Sets the result for a number value.
 	/// </summary>
-	private void FormatNumber(FormatOptions options, double value, FormatResult result, bool asText)
+	private void FormatNumber(FormatOptions options, double value, FormatResult3 result, bool asText)
 	{
 		if (IsSingleChunk())
 		{
@@ -223,7 +223,7 @@ internal class ExpressionTemplate : ValueFormatter
 	/// <summary>
 	/// Sets the result for a text value, which is placed at each value placeholder of the template.
 	/// </summary>
-	private void FormatText(FormatOptions options, string text, FormatResult result, bool asText)
+	private void FormatText(FormatOptions options, string text, FormatResult3 result, bool asText)
 	{
 		char[] str;
 		char[] st;
@@ -272,7 +272,7 @@ internal class ExpressionTemplate : ValueFormatter
 	/// <summary>
 	/// Set the string part of a char parsed string.
 	/// </summary>
-	private void SetText(FormatResult result, string text)
+	private void SetText(FormatResult3 result, string text)
 	{
 		// Mark positions and color are cleared because plain text carries no padding.
 		result.adiz((int[]) null); result.adiz(Color.Empty);
@@ -282,7 +282,7 @@ internal class ExpressionTemplate : ValueFormatter
 	/// <summary>
 	/// Sets the literal part of the template as result, with a leading '-' for negative values.
 	/// </summary>
-	private void SetLiteral(FormatResult result, bool negative)
+	private void SetLiteral(FormatResult3 result, bool negative)
 	{
 		char[]	charsOfStrg;
 
@@ -320,7 +320,7 @@ internal class ExpressionTemplate : ValueFormatter
 	/// <summary>
 	/// Records the padding marks of the specified part and copies the part into the buffer.
 	/// </summary>
-	private void CopyChunk(char[] buffer, int index, FormatResult result)
+	private void CopyChunk(char[] buffer, int index, FormatResult3 result)
 	{
 		char[] chunk;
 

@@ -106,4 +106,52 @@ internal class FormatResult
 	{
 		spacingPositions[index] = position;
 	}
+
+	// The same spacing marks under the names the other formatters of this version call: the codes as
+	// "indexes"/"indices", a mark's position as an "index".
+	internal void SetIndexes(int[] codes)
+	{
+		SetSpacingCodes(codes);
+	}
+
+	internal void SetIndices(int[] codes)
+	{
+		SetSpacingCodes(codes);
+	}
+
+	internal int[] GetIndices()
+	{
+		return spacingCodes;
+	}
+
+	internal int[] GetIndexArray()
+	{
+		return spacingCodes;
+	}
+
+	internal int GetIndexCount()
+	{
+		return spacingCodes == null ? 0 : spacingCodes.Length;
+	}
+
+	internal int GetIndex(int index)
+	{
+		return spacingPositions[index];
+	}
+
+	internal void SetIndex(int index, int position)
+	{
+		spacingPositions[index] = position;
+	}
+
+	/// <summary>The text shown for a value that can't be written (the context's error or overflow text).</summary>
+	internal void SetError(string text)
+	{
+		SetValue(ValueKind3.Text, text);
+	}
+
+	internal void SetResult(string text)
+	{
+		SetValue(ValueKind3.Text, text);
+	}
 }

@@ -21,7 +21,7 @@ internal partial class FormatTokenWriter : AffixedFormatBase
 
 	protected override void __n5feceb66ffc86f38d952786c(ValueContext valueContext, DateTime date, double value, StringBuilder builder)
 	{
-		FormatResult result = formatter.__n5feceb66ffc86f38d952786c(valueContext, date, value, false);
+		FormatResult2 result = formatter.__n5feceb66ffc86f38d952786c(valueContext, date, value, false);
 		char[] chars = result.afvi();
 		if (chars == null || chars.Length < 1)
 			return;

@@ -78,7 +78,7 @@ internal class LocaleDateFormat : DateFormatBase
 		return builder.ToString();
 	}
 
-	internal override FormatResult Format(FormatArgs args, DateTime date, double value, bool roundToSecond)
+	internal override FormatResult4 Format(FormatArgs args, DateTime date, double value, bool roundToSecond)
 	{
 		if (roundToSecond)
 		{
@@ -86,7 +86,7 @@ internal class LocaleDateFormat : DateFormatBase
 			// never pushed beyond DateTime.MaxValue.
 			if (date.CompareTo(lastRoundableDate) > 0)
 			{
-				FormatResult overflowResult = base.Format(args, date, value, roundToSecond);
+				FormatResult4 overflowResult = base.Format(args, date, value, roundToSecond);
 				if (overflowResult.method_6() == FormatPartKind.Unset)
 				{
 					overflowResult.method_4(args.method_2());
@@ -97,7 +97,7 @@ internal class LocaleDateFormat : DateFormatBase
 			// truncates; 10:00:00.6 shows as 10:00:01.
 			date = date.AddMilliseconds(500.0);
 		}
-		FormatResult result = base.Format(args, date, value, roundToSecond);
+		FormatResult4 result = base.Format(args, date, value, roundToSecond);
 		if (result.method_6() != FormatPartKind.Unset)
 		{
 			return result;

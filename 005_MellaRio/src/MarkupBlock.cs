@@ -17,7 +17,7 @@ internal class MarkupBlock : ConditionalSection
     /// Rounds fractional seconds by adding half of the smallest shown unit before formatting, then
     /// formats with round false so the base never rounds a second time.
     /// </summary>
-    internal override FormatResult __n5feceb66ffc86f38d952786c(FormatContext2 context, System.DateTime value, double number, bool round)
+    internal override FormatResult3 __n5feceb66ffc86f38d952786c(FormatContext2 context, System.DateTime value, double number, bool round)
     {
         // ahvc is 500 ms with no fractional digits, 50 with one, 5 with two and 0 with three or
         // more. For example, 12.96 s shown as "ss" becomes 13.46 s and prints as 13.
@@ -27,7 +27,7 @@ internal class MarkupBlock : ConditionalSection
             // AddMilliseconds would go past the maximum and throw.
             if (value.CompareTo(ahvd) > 0)
             {
-                FormatResult limited = base.__n5feceb66ffc86f38d952786c(context, value, number, round);
+                FormatResult3 limited = base.__n5feceb66ffc86f38d952786c(context, value, number, round);
                 if (limited.adix() == ErrorCode.Pending)
                 {
                     // Sets the segment widths from the context on a result that the base left
@@ -38,7 +38,7 @@ internal class MarkupBlock : ConditionalSection
             }
             value = value.AddMilliseconds(ahvc);
         }
-        FormatResult result = base.__n5feceb66ffc86f38d952786c(context, value, number, false);
+        FormatResult3 result = base.__n5feceb66ffc86f38d952786c(context, value, number, false);
         // Only a Pending result still needs each part formatted here. Any other result is returned
         // as it stands.
         if (result.adix() != ErrorCode.Pending)
@@ -59,7 +59,7 @@ internal class MarkupBlock : ConditionalSection
             ErrorCode kind = ahuy[index].__nb17ef6d19c7a5b1ee83b907c();
             if (kind != ErrorCode.Number)
             {
-                FormatResult part = ((ConditionalSection) ahuy[index]).__n5feceb66ffc86f38d952786c(context, value, number, false);
+                FormatResult3 part = ((ConditionalSection) ahuy[index]).__n5feceb66ffc86f38d952786c(context, value, number, false);
                 text.Append(part.adiy());
             }
             else

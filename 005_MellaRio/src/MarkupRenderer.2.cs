@@ -13,7 +13,7 @@ internal partial class MarkupRenderer : ConditionNode {
 		return ahte;
 	}
 
-	internal override FormatResult __n5feceb66ffc86f38d952786c( DateArguments A_0, DateTime A_1, double A_2, bool A_3 ) {
+	internal override FormatResult5 __n5feceb66ffc86f38d952786c( DateArguments A_0, DateTime A_1, double A_2, bool A_3 ) {
 		// Rounding adds half of the smallest shown unit so that later truncation rounds instead.
 		// With whole seconds ahtf is 500, so 10:00:00.6 becomes 10:00:01.1 and shows as 10:00:01.
 		if ( A_3 && ahtf != 0 && __n5feceb66ffc86f38d952786c() ) {
@@ -21,7 +21,7 @@ internal partial class MarkupRenderer : ConditionNode {
 			// unrounded. ahtg is set only when ahtf is above zero, which the check before this
 			// guarantees.
 			if ( A_1.CompareTo( ahtg ) > 0 ) {
-				FormatResult overflowResult = base.__n5feceb66ffc86f38d952786c( A_0, A_1, A_2, A_3 );
+				FormatResult5 overflowResult = base.__n5feceb66ffc86f38d952786c( A_0, A_1, A_2, A_3 );
 				if ( overflowResult.adhc() == TokenKind.Pending ) {
 					overflowResult.adha( A_0.alxf() );
 				}
@@ -31,7 +31,7 @@ internal partial class MarkupRenderer : ConditionNode {
 		}
 		// Passes false because rounding has already been applied here; the base must not add it a
 		// second time.
-		FormatResult result = base.__n5feceb66ffc86f38d952786c( A_0, A_1, A_2, false );
+		FormatResult5 result = base.__n5feceb66ffc86f38d952786c( A_0, A_1, A_2, false );
 		if ( result.adhc() != TokenKind.Pending ) {
 			return result;
 		}

@@ -88,7 +88,7 @@ internal partial class FormatPatternParser:FormatPart
 								}
 								lsConLt.Add(lsSections.Count);
 								lsConVl.Add(sct1.Length);
-								lsConEq.Add(FormatResult.aehi(paChars[iStart] == '*', sct1.Length, paChars[iStart + 1]));
+								lsConEq.Add(FormatResult7.aehi(paChars[iStart] == '*', sct1.Length, paChars[iStart + 1]));
 								iStart++;
 							}
 							break;
@@ -119,7 +119,7 @@ internal partial class FormatPatternParser:FormatPart
 					}
 					lsConLt.Add(lsSections.Count);
 					lsConVl.Add(sct1.Length);
-					lsConEq.Add(FormatResult.aehi(paChars[iStart] == '*', sct1.Length, paChars[iStart + 1]));
+					lsConEq.Add(FormatResult7.aehi(paChars[iStart] == '*', sct1.Length, paChars[iStart + 1]));
 					iStart++;
 				}
 			}
@@ -167,14 +167,14 @@ internal partial class FormatPatternParser:FormatPart
 		}
 	}
 
-	public override FormatResult __n5feceb66ffc86f38d952786c(FormatContext2 context, TypeCode typeCode, object value)
+	public override FormatResult7 __n5feceb66ffc86f38d952786c(FormatContext2 context, TypeCode typeCode, object value)
 	{
 		return this.__n5feceb66ffc86f38d952786c(context, typeCode, value, false);
 	}
 
-	internal FormatResult __n5feceb66ffc86f38d952786c(FormatContext2 context, TypeCode typeCode, object value, bool noNumberText)
+	internal FormatResult7 __n5feceb66ffc86f38d952786c(FormatContext2 context, TypeCode typeCode, object value, bool noNumberText)
 	{
-		FormatResult result = base.__n5feceb66ffc86f38d952786c(context, typeCode, value);
+		FormatResult7 result = base.__n5feceb66ffc86f38d952786c(context, typeCode, value);
 		if (result.aehl() != CellValueKind.Unknown)
 		{
 			return result;
@@ -201,7 +201,7 @@ internal partial class FormatPatternParser:FormatPart
 		return result;
 	}
 
-	private void FormatNumber(FormatContext2 context, double value, FormatResult result, bool noNumberText)
+	private void FormatNumber(FormatContext2 context, double value, FormatResult7 result, bool noNumberText)
 	{
 		if (IsSinglePart())
 		{
@@ -226,7 +226,7 @@ internal partial class FormatPatternParser:FormatPart
 		SetText(result, text);
 	}
 
-	private void SetNumberText(FormatResult result, double value)
+	private void SetNumberText(FormatResult7 result, double value)
 	{
 		string text = FormatDigits(value);
 		result.aehi(CellValueKind.Text, text);
@@ -240,7 +240,7 @@ internal partial class FormatPatternParser:FormatPart
 		return Regex.Replace(text, pattern, ReplaceDigit);
 	}
 
-	private void FormatText(FormatContext2 context, string value, FormatResult result, bool literalOnly)
+	private void FormatText(FormatContext2 context, string value, FormatResult7 result, bool literalOnly)
 	{
 		if (IsSinglePart())
 		{
@@ -272,14 +272,14 @@ internal partial class FormatPatternParser:FormatPart
 		result.aehi(CellValueKind.Text, buffer);
 	}
 
-	private void SetText(FormatResult result, string text)
+	private void SetText(FormatResult7 result, string text)
 	{
 		result.aehi((int[])null);
 		result.aehi(Color.Empty);
 		result.aehi(CellValueKind.Text, text);
 	}
 
-	private void SetLiteral(FormatResult result, bool negative)
+	private void SetLiteral(FormatResult7 result, bool negative)
 	{
 		char[] chars;
 
@@ -318,7 +318,7 @@ internal partial class FormatPatternParser:FormatPart
 		result.aehi(CellValueKind.Text, chars);
 	}
 
-	private void CopySection(char[] buffer, int section, FormatResult result)
+	private void CopySection(char[] buffer, int section, FormatResult7 result)
 	{
 		if (vaz != null)
 		{

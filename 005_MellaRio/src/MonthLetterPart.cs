@@ -14,7 +14,7 @@ internal class MonthLetterPart : DateFormatterBase
 
     protected override void __n5feceb66ffc86f38d952786c(FormatContext2 context, DateTime date, double value, StringBuilder builder)
     {
-        FormatResult result = monthFormatter.__n5feceb66ffc86f38d952786c(context, date, value, false);
+        FormatResult3 result = monthFormatter.__n5feceb66ffc86f38d952786c(context, date, value, false);
         char[] chars = result.adiy();
         if (chars != null && chars.Length > 0)
         {

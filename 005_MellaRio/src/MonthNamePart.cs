@@ -28,7 +28,7 @@ internal class MonthNamePart : FormatElement
      */
     protected override void Format(DateInfo conversionContext, DateTime v, double d, StringBuilder result)
     {            
-        FormatResult analyzerResult = dateTimeAnalyzer.Format(conversionContext, v, d, false);
+        FormatResult5 analyzerResult = dateTimeAnalyzer.Format(conversionContext, v, d, false);
         char[] characters = analyzerResult.adfq();
         if (characters != null && characters.Length > 0)
         {

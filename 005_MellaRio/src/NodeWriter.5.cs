@@ -371,7 +371,7 @@ internal partial class NodeWriter : IDisposable
 		for (int i = 0; i < values.Count; i++)
 		{
 			CellValue2 value = (CellValue2)values[i];
-			FormatResult result;
+			FormatResult2 result;
 			if (value.name == "")
 			{
 				result = palette.afok().zsf().oik((string)null, value.hdy, false);

@@ -38,13 +38,13 @@ internal partial class NodeWriter : IDisposable
 				// An empty format is passed as null to the formatter.
 				if (format == "")
 					format = null;
-				FormatResult format2 = palette.afok().zsf().oik(format, (object)date, false);
+				FormatResult2 format2 = palette.afok().zsf().oik(format, (object)date, false);
 				return format2.afwx();
 
 			default:
 				if (format == "")
 					format = null;
-				FormatResult format1 = palette.afok().zsf().oik(format, a_cell.hdy, false);
+				FormatResult2 format1 = palette.afok().zsf().oik(format, a_cell.hdy, false);
 				return format1.afwx();
 		}
 	}

@@ -51,7 +51,7 @@ internal partial class NumberFormatParser
   internal override void __n5feceb66ffc86f38d952786c(
     ValueContext context,
     double value,
-    FormatResult result)
+    FormatResult2 result)
   {
     System.Text.StringBuilder text = new System.Text.StringBuilder();
     bool negative = value < 0d;
@@ -145,7 +145,7 @@ internal partial class NumberFormatParser
     result.afvi(ValueKind2.Text, text.ToString().ToCharArray());
   }
 
-  private void FormatWhole(ValueContext context, double value, FormatResult result, System.Text.StringBuilder text)
+  private void FormatWhole(ValueContext context, double value, FormatResult2 result, System.Text.StringBuilder text)
   {
     result.afvi(PlaceholderPositions);
     __n5feceb66ffc86f38d952786c(result, ((TokenParserBase)FallbackSection).__n5feceb66ffc86f38d952786c(context, System.TypeCode.Double, (object)value), text, 0);

@@ -559,7 +559,7 @@ internal class NumberFormatParser : FormatNode
         }
         return value;
     }
-    internal override void __n5feceb66ffc86f38d952786c(FormatOptions options, double value, FormatResult result)
+    internal override void __n5feceb66ffc86f38d952786c(FormatOptions options, double value, FormatResult6 result)
     {
         StringBuilder text = new StringBuilder();
         bool negative = value < 0.0;
@@ -660,7 +660,7 @@ internal class NumberFormatParser : FormatNode
         }
         result.aeue(ValueKind.Text, text.ToString().ToCharArray());
     }
-    private void FormatWholeNumber(FormatOptions options, double value, FormatResult result, StringBuilder text)
+    private void FormatWholeNumber(FormatOptions options, double value, FormatResult6 result, StringBuilder text)
     {
         result.aeue(jpz);
         __n5feceb66ffc86f38d952786c(result, ((BaseFormatter)jpv).__n5feceb66ffc86f38d952786c(options, TypeCode.Double, (object)value), text, 0);

@@ -467,7 +467,7 @@ internal class NumberFormatParser : FormatNode
       return !negative ? value : -value;
     }
 
-    internal override void __n5feceb66ffc86f38d952786c(FormatContext2 context, double value, FormatResult result)
+    internal override void __n5feceb66ffc86f38d952786c(FormatContext2 context, double value, FormatResult3 result)
     {
       StringBuilder builder = new StringBuilder();
       bool negative = value < 0.0;
@@ -559,7 +559,7 @@ internal class NumberFormatParser : FormatNode
       result.adiv(ErrorCode.Number, builder.ToString().ToCharArray());
     }
 
-    private void FormatWhole(FormatContext2 context, double value, FormatResult result, StringBuilder builder)
+    private void FormatWhole(FormatContext2 context, double value, FormatResult3 result, StringBuilder builder)
     {
       result.adiv(this.igo);
       __n5feceb66ffc86f38d952786c(result, ((FormatConverter) this.igk).__n5feceb66ffc86f38d952786c(context, TypeCode.Double, value), builder, 0);

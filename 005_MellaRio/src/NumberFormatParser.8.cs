@@ -519,7 +519,7 @@ internal class NumberFormatParser : NumberFormatNode
             return value;
     }
 
-    internal override void __n5feceb66ffc86f38d952786c(FormatOptions options, double value, FormatResult result)
+    internal override void __n5feceb66ffc86f38d952786c(FormatOptions options, double value, FormatResult3 result)
     {
         StringBuilder stringBuilder = new StringBuilder();
         bool negative = value < 0;
@@ -619,7 +619,7 @@ internal class NumberFormatParser : NumberFormatNode
         result.adiz(NodeKind2.Literal, stringBuilder.ToString().ToCharArray());
     }
 
-    private void FormatInteger(FormatOptions options, double value, FormatResult result, StringBuilder stringBuilder)
+    private void FormatInteger(FormatOptions options, double value, FormatResult3 result, StringBuilder stringBuilder)
     {
         result.adiz(igq);
         __n5feceb66ffc86f38d952786c(result, ((ValueFormatter)igm).__n5feceb66ffc86f38d952786c(options, TypeCode.Double, value), stringBuilder, 0);

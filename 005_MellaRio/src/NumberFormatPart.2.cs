@@ -72,9 +72,9 @@ internal partial class NumberFormatPart : FormatPart
 	{
 	}
 
-	public override FormatResult Format(FormatContext2 context, TypeCode typeCode, object value)
+	public override FormatResult7 Format(FormatContext2 context, TypeCode typeCode, object value)
 	{
-		FormatResult result = base.Format(context, typeCode, value);
+		FormatResult7 result = base.Format(context, typeCode, value);
 		if (result.aehl() != CellValueKind.DateTime)
 		{
 			return result;
@@ -100,7 +100,7 @@ internal partial class NumberFormatPart : FormatPart
 		}
 	}
 
-	private void FormatNumber(FormatContext2 context, double value, FormatResult result)
+	private void FormatNumber(FormatContext2 context, double value, FormatResult7 result)
 	{
 		bool negative;
 		// The magnitude is formatted unsigned, and the sign is added as a separate leading
@@ -114,8 +114,8 @@ internal partial class NumberFormatPart : FormatPart
 		{
 			negative = false;
 		}
-		FormatResult positiveResult = null;
-		FormatResult negativeResult = null;
+		FormatResult7 positiveResult = null;
+		FormatResult7 negativeResult = null;
 		if (hasNumberPart)
 		{
 			// A negative value cannot be rendered when either section reports the condition tested

@@ -14,7 +14,7 @@ internal struct NumberFormatter
             format = null;
         }
 
-        FormatResult result = formatter.ResolveValueByName(format, value, false);
+        FormatResult2 result = formatter.ResolveValueByName(format, value, false);
         return result.afwy(0, true);
     }
 

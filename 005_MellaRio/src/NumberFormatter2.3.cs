@@ -63,9 +63,9 @@ internal partial class NumberFormatter2 : BaseFormatter
     {
     }
 
-    public override FormatResult __n5feceb66ffc86f38d952786c(FormatOptions options, TypeCode typeCode, object value)
+    public override FormatResult6 __n5feceb66ffc86f38d952786c(FormatOptions options, TypeCode typeCode, object value)
     {
-        FormatResult result = base.__n5feceb66ffc86f38d952786c(options, typeCode, value);
+        FormatResult6 result = base.__n5feceb66ffc86f38d952786c(options, typeCode, value);
         switch (result.aeug())
         {
             case ValueKind.BLANK:
@@ -89,7 +89,7 @@ internal partial class NumberFormatter2 : BaseFormatter
         return result;
     }
 
-    private void FormatNumber(FormatOptions options, double value, FormatResult result)
+    private void FormatNumber(FormatOptions options, double value, FormatResult6 result)
     {
         bool negative;
         if (value < 0.0)
@@ -101,8 +101,8 @@ internal partial class NumberFormatter2 : BaseFormatter
         {
             negative = false;
         }
-        FormatResult primaryResult = null;
-        FormatResult secondaryResult = null;
+        FormatResult6 primaryResult = null;
+        FormatResult6 secondaryResult = null;
         if (hasSections)
         {
             if (negative && (hasLeadingSign || hasTrailingSign))

@@ -2,7 +2,7 @@ internal struct NumberFormatter3
 {
 	internal static string FormatValue(INodeVisitor visitor, object value, string format)
 	{
-		FormatResult result;
+		FormatResult3 result;
 		if (format != null && !(format == ""))
 		{
 			result = visitor.mnt(format, value, false);

@@ -44,8 +44,8 @@ internal partial class NumberFormatter4 : ValueWriterBase {
     }
     protected override void __n5feceb66ffc86f38d952786c(char[] buffer, int start, int length) {
     }
-    public override FormatResult __n5feceb66ffc86f38d952786c(EvalContext context, TypeCode typeCode, object value) {
-        FormatResult result = base.__n5feceb66ffc86f38d952786c(context, typeCode, value);
+    public override FormatResult2 __n5feceb66ffc86f38d952786c(EvalContext context, TypeCode typeCode, object value) {
+        FormatResult2 result = base.__n5feceb66ffc86f38d952786c(context, typeCode, value);
         if (result.afww() != CellDataType2.Unformatted) {
             return result;
         }
@@ -69,13 +69,13 @@ internal partial class NumberFormatter4 : ValueWriterBase {
             }
         }
     }
-    private void FormatNumber(EvalContext context, double value, FormatResult result) {
+    private void FormatNumber(EvalContext context, double value, FormatResult2 result) {
         bool negative = false;
         if (value < 0) {
             value = -value;
             negative = true;
         }
-        FormatResult positiveResult = null, negativeResult = null;
+        FormatResult2 positiveResult = null, negativeResult = null;
         if (hasNumericSection) {
             if (negative && (hasTextSection || hasZeroSection)) {
                 result.afwt(context.aosz());

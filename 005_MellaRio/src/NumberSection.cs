@@ -28,7 +28,7 @@ internal abstract class NumberSection : NumberFormatBase
 	{
 	}
 
-	internal override void FormatNumber(FormatArgs args, double value, FormatResult result)
+	internal override void FormatNumber(FormatArgs args, double value, FormatResult4 result)
 	{
 		// Only non-zero values go to the conditional part. Zero takes the normal path and is
 		// converted to financial numerals in ApplyDigits.
@@ -42,7 +42,7 @@ internal abstract class NumberSection : NumberFormatBase
 		ApplyDigits(result.method_7(), args, result);
 	}
 
-	internal void ApplyDigits(char[] digits, FormatArgs args, FormatResult result)
+	internal void ApplyDigits(char[] digits, FormatArgs args, FormatResult4 result)
 	{
 		int_7[0] = 0;
 		if (__ne9c3f3238c2cab42c2cfedf9().method_0().ToLower().Contains("[dbnum2]"))
@@ -282,7 +282,7 @@ internal abstract class NumberSection : NumberFormatBase
 						}
 						// Each inserted part is formatted once with 0.0. Its markers are recorded
 						// at their position in this output.
-						FormatResult partResult = class920_0[n][p].__n01b58d011da6209a0c60dec8(args, TypeCode.Double, 0.0);
+						FormatResult4 partResult = class920_0[n][p].__n01b58d011da6209a0c60dec8(args, TypeCode.Double, 0.0);
 						char[] partChars = partResult.method_7();
 						if (partChars != null)
 						{
@@ -325,7 +325,7 @@ internal abstract class NumberSection : NumberFormatBase
 						writePos += length;
 						readPos += length;
 					}
-					FormatResult partResult = class920_0[n][r].__n01b58d011da6209a0c60dec8(args, TypeCode.Double, 0.0);
+					FormatResult4 partResult = class920_0[n][r].__n01b58d011da6209a0c60dec8(args, TypeCode.Double, 0.0);
 					length = partResult.method_15();
 					if (length > 0)
 					{

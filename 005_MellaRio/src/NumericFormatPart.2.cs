@@ -68,9 +68,9 @@ internal class NumericFormatPart : FormatConverter
         return;
     }
 
-    public override FormatResult __n5feceb66ffc86f38d952786c(FormatContext2 context, TypeCode typeCode, object value)
+    public override FormatResult3 __n5feceb66ffc86f38d952786c(FormatContext2 context, TypeCode typeCode, object value)
     {
-        FormatResult result = base.__n5feceb66ffc86f38d952786c(context, typeCode, value);
+        FormatResult3 result = base.__n5feceb66ffc86f38d952786c(context, typeCode, value);
         if (result.adix() != ErrorCode.Number)
         {
             return result;
@@ -101,7 +101,7 @@ internal class NumericFormatPart : FormatConverter
         }
     }
 
-    private void FormatNumber(FormatContext2 context, double value, FormatResult result)
+    private void FormatNumber(FormatContext2 context, double value, FormatResult3 result)
     {
         bool negative;
         if (value < 0)
@@ -113,8 +113,8 @@ internal class NumericFormatPart : FormatConverter
         {
             negative = false;
         }
-        FormatResult prefix = null;
-        FormatResult suffix = null;
+        FormatResult3 prefix = null;
+        FormatResult3 suffix = null;
         if (hasSections)
         {
             if (negative && (prefixConditional || suffixConditional))

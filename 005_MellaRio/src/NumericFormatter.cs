@@ -47,9 +47,9 @@ internal NumericFormatter(FormatContext context, CharScanner leading, CharScanne
 		protected override void __n5feceb66ffc86f38d952786c(char[] buffer, int start, int length)
 		{
 		}
-		public override FormatResult __n5feceb66ffc86f38d952786c(FormatContext2 context, TypeCode typeCode, object value)
+		public override FormatResult2 __n5feceb66ffc86f38d952786c(FormatContext2 context, TypeCode typeCode, object value)
 		{
-			FormatResult result = base.__n5feceb66ffc86f38d952786c(context, typeCode, value);
+			FormatResult2 result = base.__n5feceb66ffc86f38d952786c(context, typeCode, value);
 			if (result.afwb() != ValueKind3.Pending) {
 				return result;
 			}
@@ -68,15 +68,15 @@ internal NumericFormatter(FormatContext context, CharScanner leading, CharScanne
 				return result;
 			}
 		}
-		private void FormatNumber(FormatContext2 context, double number, FormatResult result)
+		private void FormatNumber(FormatContext2 context, double number, FormatResult2 result)
 		{
 			bool negative = false;
 			if (number < 0.0) {
 				negative = true;
 				number = -number;
 			}
-			FormatResult leadingResult = null;
-			FormatResult trailingResult = null;
+			FormatResult2 leadingResult = null;
+			FormatResult2 trailingResult = null;
 			if (isSpecialCase) {
 				if (negative && (hasLeadingSign || hasTrailingSign)) {
 					result.afvy(context.aose());

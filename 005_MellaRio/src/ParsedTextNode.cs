@@ -14,9 +14,9 @@ internal class ParsedTextNode : MarkupNode
 
 	internal override int[] Widths() => ajgq;
 
-	internal override FormatResult __n5feceb66ffc86f38d952786c(FormatOptions options, DateTime value, double number, bool round)
+	internal override FormatResult6 __n5feceb66ffc86f38d952786c(FormatOptions options, DateTime value, double number, bool round)
 	{
-		FormatResult result;
+		FormatResult6 result;
 		// Rounding adds ajgr milliseconds before formatting so truncated output matches the shown
 		// precision; ajgr is 500 for whole seconds, 50 for one fractional digit, 5 for two, and 0
 		// for three or more, which turns rounding off.
@@ -60,7 +60,7 @@ internal class ParsedTextNode : MarkupNode
 			{
 				// Parts are always rendered with rounding off because the value was already
 				// rounded once above.
-				FormatResult partResult = ((MarkupNode)ajgn[i]).__n5feceb66ffc86f38d952786c(options, value, number, false);
+				FormatResult6 partResult = ((MarkupNode)ajgn[i]).__n5feceb66ffc86f38d952786c(options, value, number, false);
 				stringBuilder.Append(partResult.aeuh());
 			}
 		}

@@ -67,7 +67,7 @@ internal class ScientificFormatter : NumberFormatter
 		return DoubleFormatter.yep(A_0, FormatCursor.aawh());
 	}
 
-	internal override void __n5feceb66ffc86f38d952786c(DateInfo A_0, double A_1, FormatResult A_2)
+	internal override void __n5feceb66ffc86f38d952786c(DateInfo A_0, double A_1, FormatResult5 A_2)
 	{
 		string text = null;
 		if (axrr > 1 && A_1 != 0.0)

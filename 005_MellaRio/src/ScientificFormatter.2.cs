@@ -78,7 +78,7 @@ internal partial class ScientificFormatter : NumberFormatterBase
         return MathHelper2.aaqk(value, PrecisionSettings.adny());
     }
 
-    internal override void __n5feceb66ffc86f38d952786c(EvalContext writer, double value, FormatResult record)
+    internal override void __n5feceb66ffc86f38d952786c(EvalContext writer, double value, FormatResult2 record)
     {
         String s = null;
 

@@ -73,7 +73,7 @@ internal class ScientificFormatter : FormatSection
         return MathHelper2.aapa(A_0, ParseState.admn());
     }
 
-    internal override void FormatValue(ValueContext A_0, double A_1, FormatResult A_2)
+    internal override void FormatValue(ValueContext A_0, double A_1, FormatResult2 A_2)
     {
         string text = null;
         if (this.integerDigits > 1 && A_1 != 0d)

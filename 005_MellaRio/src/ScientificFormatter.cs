@@ -83,7 +83,7 @@ internal class ScientificFormatter : NumberFormatBase
         return NumberRounder.smethod_1(value, class953_0.method_2());
     }
 
-    internal override void WriteValue(FormatArgs args, double value, FormatResult result)
+    internal override void WriteValue(FormatArgs args, double value, FormatResult4 result)
     {
         string text = null;
         // The short pattern is used only for nonzero values whose truncated power of ten is within

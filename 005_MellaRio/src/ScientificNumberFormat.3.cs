@@ -79,9 +79,9 @@ internal class ScientificNumberFormat : ValueFormatter
     {
     }
 
-    public override FormatResult __n5feceb66ffc86f38d952786c(FormatOptions options, TypeCode typeCode, object value)
+    public override FormatResult3 __n5feceb66ffc86f38d952786c(FormatOptions options, TypeCode typeCode, object value)
     {
-        FormatResult result = base.__n5feceb66ffc86f38d952786c(options, typeCode, value);
+        FormatResult3 result = base.__n5feceb66ffc86f38d952786c(options, typeCode, value);
         if (result.adjb() != NodeKind2.Pending)
         {
             return result;
@@ -104,7 +104,7 @@ internal class ScientificNumberFormat : ValueFormatter
         }
     }
 
-    private void FormatDouble(FormatOptions options, double value, FormatResult result)
+    private void FormatDouble(FormatOptions options, double value, FormatResult3 result)
     {
         bool negative;
         if (value < 0d)
@@ -117,8 +117,8 @@ internal class ScientificNumberFormat : ValueFormatter
             negative = false;
         }
 
-        FormatResult primary = null;
-        FormatResult fallback = null;
+        FormatResult3 primary = null;
+        FormatResult3 fallback = null;
         if (hasSecondSection)
         {
             if (negative && (hasPositiveSection || hasZeroSection))

@@ -67,7 +67,7 @@ internal partial class ScientificNumberFormatter : NumberFormatterBase
 		return NumericUtil.zgr(value, NumericLimits.abys());
 	}
 
-	internal override void __n5feceb66ffc86f38d952786c(FormatContext2 context, double value, FormatResult result)
+	internal override void __n5feceb66ffc86f38d952786c(FormatContext2 context, double value, FormatResult7 result)
 	{
 		string text = null;
 		if (aytr > 1 && value != 0.0)

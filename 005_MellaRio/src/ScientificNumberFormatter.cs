@@ -95,7 +95,7 @@ internal class ScientificNumberFormatter : FormatNode
     /// <summary>
     /// Converts the value to text and stores it in the result.
     /// </summary>
-    internal override void __n5feceb66ffc86f38d952786c(FormatOptions options, double value, FormatResult result)
+    internal override void __n5feceb66ffc86f38d952786c(FormatOptions options, double value, FormatResult6 result)
     {
         string text = null;
 

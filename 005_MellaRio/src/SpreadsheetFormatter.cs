@@ -19,7 +19,7 @@ internal struct SpreadsheetFormatter
         {
             format = null;
         }
-        FormatResult result = settings.ohp(format, value, false);
+        FormatResult2 result = settings.ohp(format, value, false);
         return result.afwd(0, true);
     }
 

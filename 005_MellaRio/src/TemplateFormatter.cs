@@ -58,7 +58,7 @@ internal class TemplateFormatter : CharUtil
 						}
 						positions.Add(segments.Count);
 						offsets.Add(text.Length);
-						codes.Add(FormatResult.ᜀ(chars[pos] == '*', text.Length, chars[pos + 1]));
+						codes.Add(FormatResult8.ᜀ(chars[pos] == '*', text.Length, chars[pos + 1]));
 						// Skips the character after the marker; a marker as the last character is
 						// ignored.
 						pos++;
@@ -131,14 +131,14 @@ internal class TemplateFormatter : CharUtil
 		}
 	}
 
-	public override FormatResult Format(FormatTarget target, TypeCode typeCode, object value)
+	public override FormatResult8 Format(FormatTarget target, TypeCode typeCode, object value)
 	{
 		return FormatValue(target, typeCode, value, false);
 	}
 
-	internal FormatResult FormatValue(FormatTarget target, TypeCode typeCode, object value, bool plain)
+	internal FormatResult8 FormatValue(FormatTarget target, TypeCode typeCode, object value, bool plain)
 	{
-		FormatResult result = base.Format(target, typeCode, value);
+		FormatResult8 result = base.Format(target, typeCode, value);
 		// Only results the base left in this state are rendered here.
 		if(result.ᜉ() != ValueFormat.ᜇ)
 		{
@@ -166,7 +166,7 @@ internal class TemplateFormatter : CharUtil
 		return result;
 	}
 
-	private void FormatNumber(FormatTarget target, double value, FormatResult result, bool plain)
+	private void FormatNumber(FormatTarget target, double value, FormatResult8 result, bool plain)
 	{
 		if(HasSingleSegment())
 		{
@@ -178,7 +178,7 @@ internal class TemplateFormatter : CharUtil
 		}
 	}
 
-	private void FormatString(FormatTarget target, string value, FormatResult result, bool plain)
+	private void FormatString(FormatTarget target, string value, FormatResult8 result, bool plain)
 	{
 		if(HasSingleSegment())
 		{
@@ -213,14 +213,14 @@ internal class TemplateFormatter : CharUtil
 		result.ᜀ(ValueFormat.ᜁ, buffer);
 	}
 
-	private void WriteText(FormatResult result, string text)
+	private void WriteText(FormatResult8 result, string text)
 	{
 		result.ᜀ((int[])null);
 		result.ᜀ(Color.Empty);
 		result.ᜀ(ValueFormat.ᜁ, text);
 	}
 
-	private void WriteSign(FormatResult result, bool negative)
+	private void WriteSign(FormatResult8 result, bool negative)
 	{
 		if(ᜄ != null)
 		{
@@ -253,7 +253,7 @@ internal class TemplateFormatter : CharUtil
 		result.ᜀ(ValueFormat.ᜁ, chars);
 	}
 
-	private void CopySegment(char[] buffer, int index, FormatResult result)
+	private void CopySegment(char[] buffer, int index, FormatResult8 result)
 	{
 		if(ᜄ != null)
 		{

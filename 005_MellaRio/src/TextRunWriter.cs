@@ -20,7 +20,7 @@ internal class TextRunWriter : DurationBase
 
     protected override void __n5feceb66ffc86f38d952786c(FormatContext2 context, DateTime date, double value, StringBuilder builder)
     {
-        FormatResult result = this.qxv.__n5feceb66ffc86f38d952786c(context, date, value, false);
+        FormatResult2 result = this.qxv.__n5feceb66ffc86f38d952786c(context, date, value, false);
         char[] chars = result.afvy();
         if (((chars != null) && (chars.Length >= 1)))
         {

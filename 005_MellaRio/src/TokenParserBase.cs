@@ -13,7 +13,7 @@ internal abstract class TokenParserBase : CellFormat14
 	/// </summary>
 	protected FormatContext Workbook;
 
-	protected FormatResult Result = new FormatResult();
+	protected FormatResult2 Result = new FormatResult2();
 
 	#endregion Fields
 
@@ -43,12 +43,12 @@ internal abstract class TokenParserBase : CellFormat14
 
 	protected abstract void Evaluate(char[] buffer, int offset, int length);
 
-	public virtual FormatResult Format(ValueContext context, object value)
+	public virtual FormatResult2 Format(ValueContext context, object value)
 	{
 		return Format(context, System.Type.GetTypeCode(value.GetType()), value);
 	}
 
-	public virtual FormatResult Format(ValueContext context, System.TypeCode typeCode, object value)
+	public virtual FormatResult2 Format(ValueContext context, System.TypeCode typeCode, object value)
 	{
 		Result.afvh();
 
@@ -78,7 +78,7 @@ internal abstract class TokenParserBase : CellFormat14
 
 	#endregion
 
-	protected void SetText(object value, System.TypeCode typeCode, FormatResult result)
+	protected void SetText(object value, System.TypeCode typeCode, FormatResult2 result)
 	{
 		switch (typeCode)
 		{
@@ -96,7 +96,7 @@ internal abstract class TokenParserBase : CellFormat14
 		}
 	}
 
-	protected void SetText(object value, FormatResult result)
+	protected void SetText(object value, FormatResult2 result)
 	{
 		if (!(value is Boolean))
 		{
@@ -118,7 +118,7 @@ internal abstract class TokenParserBase : CellFormat14
 	}
 
 	protected int AppendResult(
-		FormatResult target, FormatResult source, StringBuilder text, int index)
+		FormatResult2 target, FormatResult2 source, StringBuilder text, int index)
 	{
 		int length;
 		int start;

@@ -67,7 +67,7 @@ internal class ValueMapper : TokenParserBase
 	/// Ints and doubles are widened to double and dates go through date selection first. A string
 	/// that passes DateConversion.IsBuiltInFormat is written out verbatim as text.
 	/// </summary>
-	public override FormatResult __n5feceb66ffc86f38d952786c(ValueContext context, System.TypeCode typeCode, object value)
+	public override FormatResult2 __n5feceb66ffc86f38d952786c(ValueContext context, System.TypeCode typeCode, object value)
 	{
 		switch (typeCode)
 		{
@@ -163,7 +163,7 @@ internal class ValueMapper : TokenParserBase
 		return fallback;
 	}
 
-	private FormatResult FormatWith(CellFormat14 converter, ValueContext context, System.TypeCode typeCode, object value)
+	private FormatResult2 FormatWith(CellFormat14 converter, ValueContext context, System.TypeCode typeCode, object value)
 	{
 		if (converter.GetValueType() == ValueKind2.Text)
 		{
@@ -176,7 +176,7 @@ internal class ValueMapper : TokenParserBase
 	/// A date section gets both the original DateTime and its number. Any other section gets only
 	/// the number, as a Double.
 	/// </summary>
-	private FormatResult FormatDate(ValueContext context, System.DateTime value)
+	private FormatResult2 FormatDate(ValueContext context, System.DateTime value)
 	{
 		double num = base.__n5feceb66ffc86f38d952786c(value);
 		CellFormat14 converter = SelectByNumber(context, num);
@@ -191,7 +191,7 @@ internal class ValueMapper : TokenParserBase
 		return NoMatchResult();
 	}
 
-	private FormatResult FormatNumber(ValueContext context, double value)
+	private FormatResult2 FormatNumber(ValueContext context, double value)
 	{
 		for (int i = 0; i < converters.Length; i++)
 		{
@@ -213,7 +213,7 @@ internal class ValueMapper : TokenParserBase
 	/// <summary>
 	/// Produces empty text when no section applies.
 	/// </summary>
-	private FormatResult NoMatchResult()
+	private FormatResult2 NoMatchResult()
 	{
 		Result.afvh();
 		Result.afvi(ValueKind2.Text, "");

@@ -5,7 +5,7 @@ internal abstract partial class ValueWriterBase : Branch
     public abstract void Accept(LocaleFormatter formatter);
     protected abstract void Parse(char[] chars, int start, int end);
     protected ExportOptions Context;
-    protected FormatResult Output = new FormatResult();
+    protected FormatResult2 Output = new FormatResult2();
 
     internal ValueWriterBase(ExportOptions options, string format)
     {
@@ -18,12 +18,12 @@ internal abstract partial class ValueWriterBase : Branch
         Parse(chars, 0, chars.Length);
     }
 
-    public virtual FormatResult Format(EvalContext context, object value)
+    public virtual FormatResult2 Format(EvalContext context, object value)
     {
         return Format(context, System.Type.GetTypeCode(value.GetType()), value);
     }
 
-    public virtual FormatResult Format(EvalContext context, System.TypeCode typeCode, object value)
+    public virtual FormatResult2 Format(EvalContext context, System.TypeCode typeCode, object value)
     {
         Output.afws();
         if (typeCode == System.TypeCode.String && ExcelDateHelper.IsBuiltInFormatCode(((string)(value))))
@@ -50,7 +50,7 @@ internal abstract partial class ValueWriterBase : Branch
         return null;
     }
 
-    protected void AppendValue(object value, System.TypeCode typeCode, FormatResult result)
+    protected void AppendValue(object value, System.TypeCode typeCode, FormatResult2 result)
     {
         switch (typeCode)
         {
@@ -64,7 +64,7 @@ internal abstract partial class ValueWriterBase : Branch
         }
     }
 
-    protected void AppendValue(object value, FormatResult result)
+    protected void AppendValue(object value, FormatResult2 result)
     {
         if (value is bool)
         {
@@ -87,7 +87,7 @@ internal abstract partial class ValueWriterBase : Branch
         return ExcelDateHelper.DateTimeToSerial(date, Context.afxj().GetIsFrozen());
     }
 
-    protected int AppendResult(FormatResult target, FormatResult source, System.Text.StringBuilder builder, int index)
+    protected int AppendResult(FormatResult2 target, FormatResult2 source, System.Text.StringBuilder builder, int index)
     {
         int count = source.afwy();
         if (count > 0)

@@ -1,10 +1,13 @@
+extern alias Part5;
+using System;
 using Xunit;
 
 namespace Enterprise.Tests.Part5
 {
 	// The workbook's inner book (SheetContext3, which the first commit also calls Workbook3) as the workbook
 	// reader fills it: sheets added in tab order, found by name; and the first commit's LevelBounds, which
-	// covers a cell only on the sheet (Worksheet4, a sheet of that book) it was made for.
+	// covers a cell only on the sheet (Worksheet4, a sheet of that book) it was made for; the first commit's
+	// text-section formatter writing a value into the number-format engine's FormatResult.
 	public class WorkbookModelTests
 	{
 		[Fact]
@@ -33,6 +36,51 @@ namespace Enterprise.Tests.Part5
 			Assert.Equal(1, book.FindSheet("summary").GetIndex());
 			Assert.Same(book, book.GetSheet(1).GetWorkbook());
 			Assert.Null(book.FindSheet("Chart1"));
+		}
+
+		// The first commit's text-section formatter (Formatter, a CharScanner) writing into a FormatResult.
+		private static string FormatText(string format, TypeCode typeCode, object value)
+		{
+			Formatter section = new Formatter(new FormatContext(), format);
+			return section.Format(new FormatContext2(), typeCode, value).GetText();
+		}
+
+		[Fact]
+		public void A_text_section_writes_its_literals_around_the_text()
+		{
+			Assert.Equal("<abc>", FormatText("\"<\"@\">\"", TypeCode.String, "abc"));
+			Assert.Equal("abc and abc", FormatText("@\" and \"@", TypeCode.String, "abc"));
+		}
+
+		[Fact]
+		public void A_section_of_literals_alone_shows_them_for_a_number_with_its_sign()
+		{
+			Assert.Equal("N/A", FormatText("\"N/A\"", TypeCode.Double, 5.0));
+			Assert.Equal("-N/A", FormatText("\"N/A\"", TypeCode.Double, -5.0));
+		}
+
+		[Fact]
+		public void A_fill_or_skip_mark_is_kept_out_of_the_text()
+		{
+			Formatter section = new Formatter(new FormatContext(), "@*-\"|\"");
+			Assert.Equal("ab|", section.Format(new FormatContext2(), TypeCode.String, "ab").GetText());
+			Assert.Single(section.PartFlags);
+		}
+
+		[Fact]
+		public void A_numbered_colour_is_the_palette_entry_seven_past_its_number()
+		{
+			FormatSettings settings = new FormatSettings();
+			FormatContext context = new FormatContext { Source = settings };
+			char[] code = "Color10]".ToCharArray();
+
+			Assert.Equal(code.Length, context.ParseColorSpec(code, 0, code.Length, null, false));
+			Assert.Equal(0x008000, context.Highlight.ToArgb() & 0xFFFFFF);
+
+			settings.workbook = new Part5::MellaRio.Core.Spreadsheet.XlsWorkbook(null, null, Part5::MellaRio.ExcelVersion.Version97to2003);
+			settings.workbook.InnerPalette[17] = System.Drawing.Color.Orange;
+			context.ParseColorSpec(code, 0, code.Length, null, false);
+			Assert.Equal(System.Drawing.Color.Orange.ToArgb(), context.Highlight.ToArgb());
 		}
 	}
 }

@@ -11,7 +11,7 @@ namespace MellaRio.Core.Spreadsheet
 	/// format and the grid size that format allows, and keeps the flags the readers and writers set.
 	/// Only the members whose types the part holds are written.
 	/// </summary>
-	internal class XlsWorkbook : XlsObject, IWorkbook
+	internal partial class XlsWorkbook : XlsObject, IWorkbook
 	{
 		/// <summary>The BIFF8 default palette: the eight fixed colours (0-7), then the 56 entries
 		/// (8-63) a file may redefine.</summary>
