@@ -1264,19 +1264,19 @@ internal sealed partial class PresentationLoader
 						TextStyle titleStyle = styles["title"];
 						if (paragraph.ParagraphProperties.Level >= 0)
 						{
-							if (titleStyle.LevelProperties[(int)paragraph.ParagraphProperties.Level] != null)
+							if (titleStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level] != null)
 							{
-								if (!float.IsNaN(titleStyle.LevelProperties[(int)paragraph.ParagraphProperties.Level].DefaultTabSize))
+								if (!float.IsNaN(titleStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTabSize))
 								{
-									pp.SetTabSize((short)titleStyle.LevelProperties[(int)paragraph.ParagraphProperties.Level].DefaultTabSize);
+									pp.SetTabSize((short)titleStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTabSize);
 								}
-								if (!float.IsNaN(titleStyle.LevelProperties[(int)paragraph.ParagraphProperties.Level].SpaceAfter))
+								if (!float.IsNaN(titleStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].SpaceAfter))
 								{
-									pp.SetSpaceAfter((short)titleStyle.LevelProperties[(int)paragraph.ParagraphProperties.Level].SpaceAfter);
+									pp.SetSpaceAfter((short)titleStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].SpaceAfter);
 								}
-								if (!float.IsNaN(titleStyle.LevelProperties[(int)paragraph.ParagraphProperties.Level].SpaceBefore))
+								if (!float.IsNaN(titleStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].SpaceBefore))
 								{
-									pp.SetSpaceBefore((short)titleStyle.LevelProperties[(int)paragraph.ParagraphProperties.Level].SpaceBefore);
+									pp.SetSpaceBefore((short)titleStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].SpaceBefore);
 								}
 							}
 						}
@@ -1286,19 +1286,19 @@ internal sealed partial class PresentationLoader
 						TextStyle bodyStyle = styles["body"];
 						if (paragraph.ParagraphProperties.Level >= 0)
 						{
-							if (bodyStyle.LevelProperties[(int)paragraph.ParagraphProperties.Level] != null)
+							if (bodyStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level] != null)
 							{
-								if (!float.IsNaN(bodyStyle.LevelProperties[(int)paragraph.ParagraphProperties.Level].DefaultTabSize))
+								if (!float.IsNaN(bodyStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTabSize))
 								{
-									pp.SetTabSize((short)bodyStyle.LevelProperties[(int)paragraph.ParagraphProperties.Level].DefaultTabSize);
+									pp.SetTabSize((short)bodyStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTabSize);
 								}
-								if (!float.IsNaN(bodyStyle.LevelProperties[(int)paragraph.ParagraphProperties.Level].SpaceAfter))
+								if (!float.IsNaN(bodyStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].SpaceAfter))
 								{
-									pp.SetSpaceAfter((short)bodyStyle.LevelProperties[(int)paragraph.ParagraphProperties.Level].SpaceAfter);
+									pp.SetSpaceAfter((short)bodyStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].SpaceAfter);
 								}
-								if (!float.IsNaN(bodyStyle.LevelProperties[(int)paragraph.ParagraphProperties.Level].SpaceBefore))
+								if (!float.IsNaN(bodyStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].SpaceBefore))
 								{
-									pp.SetSpaceBefore((short)bodyStyle.LevelProperties[(int)paragraph.ParagraphProperties.Level].SpaceBefore);
+									pp.SetSpaceBefore((short)bodyStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].SpaceBefore);
 								}
 							}
 						}
@@ -1308,19 +1308,19 @@ internal sealed partial class PresentationLoader
 						TextStyle otherStyle = styles[""];
 						if (paragraph.ParagraphProperties.Level >= 0)
 						{
-							if (otherStyle.LevelProperties[(int)paragraph.ParagraphProperties.Level] != null)
+							if (otherStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level] != null)
 							{
-								if (!float.IsNaN(otherStyle.LevelProperties[(int)paragraph.ParagraphProperties.Level].DefaultTabSize))
+								if (!float.IsNaN(otherStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTabSize))
 								{
-									pp.SetTabSize((short)otherStyle.LevelProperties[(int)paragraph.ParagraphProperties.Level].DefaultTabSize);
+									pp.SetTabSize((short)otherStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTabSize);
 								}
-								if (!float.IsNaN(otherStyle.LevelProperties[(int)paragraph.ParagraphProperties.Level].SpaceAfter))
+								if (!float.IsNaN(otherStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].SpaceAfter))
 								{
-									pp.SetSpaceAfter((short)otherStyle.LevelProperties[(int)paragraph.ParagraphProperties.Level].SpaceAfter);
+									pp.SetSpaceAfter((short)otherStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].SpaceAfter);
 								}
-								if (!float.IsNaN(otherStyle.LevelProperties[(int)paragraph.ParagraphProperties.Level].SpaceBefore))
+								if (!float.IsNaN(otherStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].SpaceBefore))
 								{
-									pp.SetSpaceBefore((short)otherStyle.LevelProperties[(int)paragraph.ParagraphProperties.Level].SpaceBefore);
+									pp.SetSpaceBefore((short)otherStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].SpaceBefore);
 								}
 							}
 						}
@@ -1367,27 +1367,27 @@ internal sealed partial class PresentationLoader
 								TextStyle cr = styles["title"];
 								if (paragraph.ParagraphProperties.Level >= 0)
 								{
-									if (cr.LevelProperties[(int)paragraph.ParagraphProperties.Level] != null)
+									if (cr.LevelStyles[(int)paragraph.ParagraphProperties.Level] != null)
 									{
-										if (!float.IsNaN(cr.LevelProperties[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.FontHeight))
+										if (!float.IsNaN(cr.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.FontHeight))
 										{
-											ff.SetFontSize((short)cr.LevelProperties[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.FontHeight);
+											ff.SetFontSize((short)cr.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.FontHeight);
 										}
-										if (cr.LevelProperties[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsBold != TriState.Null)
+										if (cr.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsBold != TriState.Null)
 										{
-											ff.SetBold(cr.LevelProperties[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsBold == TriState.True);
+											ff.SetBold(cr.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsBold == TriState.True);
 										}
-										if (cr.LevelProperties[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsItalic != TriState.Null)
+										if (cr.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsItalic != TriState.Null)
 										{
-											ff.SetItalic(cr.LevelProperties[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsItalic == TriState.True);
+											ff.SetItalic(cr.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsItalic == TriState.True);
 										}
-										if (cr.LevelProperties[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsInheritUnderlineLine != TriState.Null)
+										if (cr.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsInheritUnderlineLine != TriState.Null)
 										{
-											ff.SetUnderline(cr.LevelProperties[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsInheritUnderlineLine == TriState.True);
+											ff.SetUnderline(cr.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsInheritUnderlineLine == TriState.True);
 										}
-										if (cr.LevelProperties[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.LatinFont != null)
+										if (cr.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.LatinFont != null)
 										{
-											TextFont latinFont = cr.LevelProperties[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.LatinFont;
+											TextFont latinFont = cr.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.LatinFont;
 											if (!fonts.ContainsValue(latinFont))
 											{
 												placeholderFontBuilder.SetName(latinFont.FontName);
@@ -1419,27 +1419,27 @@ internal sealed partial class PresentationLoader
 								TextStyle oe = styles["body"];
 								if (paragraph.ParagraphProperties.Level >= 0)
 								{
-									if (oe.LevelProperties[(int)paragraph.ParagraphProperties.Level] != null)
+									if (oe.LevelStyles[(int)paragraph.ParagraphProperties.Level] != null)
 									{
-										if (!float.IsNaN(oe.LevelProperties[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.FontHeight))
+										if (!float.IsNaN(oe.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.FontHeight))
 										{
-											ff.SetFontSize((short)oe.LevelProperties[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.FontHeight);
+											ff.SetFontSize((short)oe.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.FontHeight);
 										}
-										if (oe.LevelProperties[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsBold != TriState.Null)
+										if (oe.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsBold != TriState.Null)
 										{
-											ff.SetBold(oe.LevelProperties[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsBold == TriState.True);
+											ff.SetBold(oe.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsBold == TriState.True);
 										}
-										if (oe.LevelProperties[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsItalic != TriState.Null)
+										if (oe.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsItalic != TriState.Null)
 										{
-											ff.SetItalic(oe.LevelProperties[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsItalic == TriState.True);
+											ff.SetItalic(oe.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsItalic == TriState.True);
 										}
-										if (oe.LevelProperties[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsInheritUnderlineLine != TriState.Null)
+										if (oe.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsInheritUnderlineLine != TriState.Null)
 										{
-											ff.SetUnderline(oe.LevelProperties[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsInheritUnderlineLine == TriState.True);
+											ff.SetUnderline(oe.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsInheritUnderlineLine == TriState.True);
 										}
-										if (oe.LevelProperties[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.LatinFont != null)
+										if (oe.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.LatinFont != null)
 										{
-											TextFont latinFont2 = oe.LevelProperties[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.LatinFont;
+											TextFont latinFont2 = oe.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.LatinFont;
 											if (!fonts.ContainsValue(latinFont2))
 											{
 												placeholderFontBuilder.SetName(latinFont2.FontName);
@@ -1471,31 +1471,31 @@ internal sealed partial class PresentationLoader
 								TextStyle f2 = styles[""];
 								if (paragraph.ParagraphProperties.Level >= 0)
 								{
-									if (f2.LevelProperties[(int)paragraph.ParagraphProperties.Level] != null)
+									if (f2.LevelStyles[(int)paragraph.ParagraphProperties.Level] != null)
 									{
-										if (!float.IsNaN(f2.LevelProperties[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.FontHeight))
+										if (!float.IsNaN(f2.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.FontHeight))
 										{
-											ff.SetFontSize((short)f2.LevelProperties[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.FontHeight);
+											ff.SetFontSize((short)f2.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.FontHeight);
 										}
-										if (!float.IsNaN(f2.LevelProperties[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.FontHeight))
+										if (!float.IsNaN(f2.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.FontHeight))
 										{
-											ff.SetFontSize((short)f2.LevelProperties[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.FontHeight);
+											ff.SetFontSize((short)f2.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.FontHeight);
 										}
-										if (f2.LevelProperties[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsBold != TriState.Null)
+										if (f2.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsBold != TriState.Null)
 										{
-											ff.SetBold(f2.LevelProperties[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsBold == TriState.True);
+											ff.SetBold(f2.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsBold == TriState.True);
 										}
-										if (f2.LevelProperties[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsItalic != TriState.Null)
+										if (f2.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsItalic != TriState.Null)
 										{
-											ff.SetItalic(f2.LevelProperties[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsItalic == TriState.True);
+											ff.SetItalic(f2.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsItalic == TriState.True);
 										}
-										if (f2.LevelProperties[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsInheritUnderlineLine != TriState.Null)
+										if (f2.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsInheritUnderlineLine != TriState.Null)
 										{
-											ff.SetUnderline(f2.LevelProperties[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsInheritUnderlineLine == TriState.True);
+											ff.SetUnderline(f2.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsInheritUnderlineLine == TriState.True);
 										}
-										if (f2.LevelProperties[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.LatinFont != null)
+										if (f2.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.LatinFont != null)
 										{
-											TextFont latinFont3 = f2.LevelProperties[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.LatinFont;
+											TextFont latinFont3 = f2.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.LatinFont;
 											if (!fonts.ContainsValue(latinFont3))
 											{
 												placeholderFontBuilder.SetName(latinFont3.FontName);

@@ -312,40 +312,40 @@ internal sealed partial class PresentationLoader
                                 case PlaceholderType.Title:
                                     pStyle = styles[TextLineFormatCollection.Decode("", stringKey)];
                                     if (source.ParagraphProperties.Level >= 0
-                                        && pStyle.Levels[source.ParagraphProperties.Level] != null)
+                                        && pStyle.LevelStyles[source.ParagraphProperties.Level] != null)
                                     {
-                                        if (!float.IsNaN(pStyle.Levels[source.ParagraphProperties.Level].DefaultTabSize))
-                                            paragraph.SetDefaultTabSize((short)pStyle.Levels[source.ParagraphProperties.Level].DefaultTabSize);
-                                        if (!float.IsNaN(pStyle.Levels[source.ParagraphProperties.Level].SpaceAfter))
-                                            paragraph.SetSpaceAfter((short)pStyle.Levels[source.ParagraphProperties.Level].SpaceAfter);
-                                        if (!float.IsNaN(pStyle.Levels[source.ParagraphProperties.Level].SpaceBefore))
-                                            paragraph.SetSpaceBefore((short)pStyle.Levels[source.ParagraphProperties.Level].SpaceBefore);
+                                        if (!float.IsNaN(pStyle.LevelStyles[source.ParagraphProperties.Level].DefaultTabSize))
+                                            paragraph.SetDefaultTabSize((short)pStyle.LevelStyles[source.ParagraphProperties.Level].DefaultTabSize);
+                                        if (!float.IsNaN(pStyle.LevelStyles[source.ParagraphProperties.Level].SpaceAfter))
+                                            paragraph.SetSpaceAfter((short)pStyle.LevelStyles[source.ParagraphProperties.Level].SpaceAfter);
+                                        if (!float.IsNaN(pStyle.LevelStyles[source.ParagraphProperties.Level].SpaceBefore))
+                                            paragraph.SetSpaceBefore((short)pStyle.LevelStyles[source.ParagraphProperties.Level].SpaceBefore);
                                     }
                                     break;
                                 case PlaceholderType.Body:
                                     pStyle = styles[TextLineFormatCollection.Decode("", stringKey)];
                                     if (source.ParagraphProperties.Level >= 0
-                                        && pStyle.Levels[source.ParagraphProperties.Level] != null)
+                                        && pStyle.LevelStyles[source.ParagraphProperties.Level] != null)
                                     {
-                                        if (!float.IsNaN(pStyle.Levels[source.ParagraphProperties.Level].DefaultTabSize))
-                                            paragraph.SetDefaultTabSize((short)pStyle.Levels[source.ParagraphProperties.Level].DefaultTabSize);
-                                        if (!float.IsNaN(pStyle.Levels[source.ParagraphProperties.Level].SpaceAfter))
-                                            paragraph.SetSpaceAfter((short)pStyle.Levels[source.ParagraphProperties.Level].SpaceAfter);
-                                        if (!float.IsNaN(pStyle.Levels[source.ParagraphProperties.Level].SpaceBefore))
-                                            paragraph.SetSpaceBefore((short)pStyle.Levels[source.ParagraphProperties.Level].SpaceBefore);
+                                        if (!float.IsNaN(pStyle.LevelStyles[source.ParagraphProperties.Level].DefaultTabSize))
+                                            paragraph.SetDefaultTabSize((short)pStyle.LevelStyles[source.ParagraphProperties.Level].DefaultTabSize);
+                                        if (!float.IsNaN(pStyle.LevelStyles[source.ParagraphProperties.Level].SpaceAfter))
+                                            paragraph.SetSpaceAfter((short)pStyle.LevelStyles[source.ParagraphProperties.Level].SpaceAfter);
+                                        if (!float.IsNaN(pStyle.LevelStyles[source.ParagraphProperties.Level].SpaceBefore))
+                                            paragraph.SetSpaceBefore((short)pStyle.LevelStyles[source.ParagraphProperties.Level].SpaceBefore);
                                     }
                                     break;
                                 default:
                                     pStyle = styles[TextLineFormatCollection.Decode("", stringKey)];
                                     if (source.ParagraphProperties.Level >= 0
-                                        && pStyle.Levels[source.ParagraphProperties.Level] != null)
+                                        && pStyle.LevelStyles[source.ParagraphProperties.Level] != null)
                                     {
-                                        if (!float.IsNaN(pStyle.Levels[source.ParagraphProperties.Level].DefaultTabSize))
-                                            paragraph.SetDefaultTabSize((short)pStyle.Levels[source.ParagraphProperties.Level].DefaultTabSize);
-                                        if (!float.IsNaN(pStyle.Levels[source.ParagraphProperties.Level].SpaceAfter))
-                                            paragraph.SetSpaceAfter((short)pStyle.Levels[source.ParagraphProperties.Level].SpaceAfter);
-                                        if (!float.IsNaN(pStyle.Levels[source.ParagraphProperties.Level].SpaceBefore))
-                                            paragraph.SetSpaceBefore((short)pStyle.Levels[source.ParagraphProperties.Level].SpaceBefore);
+                                        if (!float.IsNaN(pStyle.LevelStyles[source.ParagraphProperties.Level].DefaultTabSize))
+                                            paragraph.SetDefaultTabSize((short)pStyle.LevelStyles[source.ParagraphProperties.Level].DefaultTabSize);
+                                        if (!float.IsNaN(pStyle.LevelStyles[source.ParagraphProperties.Level].SpaceAfter))
+                                            paragraph.SetSpaceAfter((short)pStyle.LevelStyles[source.ParagraphProperties.Level].SpaceAfter);
+                                        if (!float.IsNaN(pStyle.LevelStyles[source.ParagraphProperties.Level].SpaceBefore))
+                                            paragraph.SetSpaceBefore((short)pStyle.LevelStyles[source.ParagraphProperties.Level].SpaceBefore);
                                     }
                                     break;
                             }
@@ -401,9 +401,9 @@ internal sealed partial class PresentationLoader
                                             break;
                                     }
                                     if (source.ParagraphProperties.Level >= 0
-                                        && rStyle.Levels[source.ParagraphProperties.Level] != null)
+                                        && rStyle.LevelStyles[source.ParagraphProperties.Level] != null)
                                     {
-                                        var levelProperties = rStyle.Levels[source.ParagraphProperties.Level].DefaultTextRangeProperties;
+                                        var levelProperties = rStyle.LevelStyles[source.ParagraphProperties.Level].DefaultTextRangeProperties;
                                         run.SetColor(levelProperties.Fill.SolidColor.Color);
                                         if (!float.IsNaN(levelProperties.FontHeight))
                                             run.SetFontHeight((short)levelProperties.FontHeight);
@@ -443,13 +443,13 @@ internal sealed partial class PresentationLoader
                                 }
 
                                 TextStyle cellStyle = cell.TextFrame.TextStyle;
-                                if (cellStyle != null && cellStyle.Levels[1] != null)
+                                if (cellStyle != null && cellStyle.LevelStyles[1] != null)
                                 {
-                                    if (!float.IsNaN(cellStyle.Levels[1].DefaultTextRangeProperties.FontHeight))
-                                        run.SetFontHeight((short)cellStyle.Levels[1].DefaultTextRangeProperties.FontHeight);
-                                    if (cellStyle.Levels[1].DefaultTextRangeProperties.LatinFont != null)
+                                    if (!float.IsNaN(cellStyle.LevelStyles[1].DefaultTextRangeProperties.FontHeight))
+                                        run.SetFontHeight((short)cellStyle.LevelStyles[1].DefaultTextRangeProperties.FontHeight);
+                                    if (cellStyle.LevelStyles[1].DefaultTextRangeProperties.LatinFont != null)
                                     {
-                                        TextFont cellFont = cellStyle.Levels[1].DefaultTextRangeProperties.LatinFont;
+                                        TextFont cellFont = cellStyle.LevelStyles[1].DefaultTextRangeProperties.LatinFont;
                                         if (!fonts.ContainsValue(cellFont))
                                         {
                                             if (!cellFont.FontName.Contains(TextLineFormatCollection.Decode("", stringKey)))

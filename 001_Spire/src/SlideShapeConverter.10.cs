@@ -1060,21 +1060,21 @@ internal sealed partial class SlideShapeConverter
                                 Spire.Presentation.TextStyle titleStyle = textStyles["title"];
                                 if (paragraph.ParagraphProperties.Level >= 0)
                                 {
-                                    if (titleStyle.cqb[(int)paragraph.ParagraphProperties.Level] != null)
+                                    if (titleStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level] != null)
                                     {
-                                        if (!float.IsNaN(titleStyle.cqb[(int)paragraph.ParagraphProperties.Level].DefaultTabSize))
+                                        if (!float.IsNaN(titleStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTabSize))
                                         {
-                                            bulletFormat.pmo((short)titleStyle.cqb[paragraph.ParagraphProperties.Level + 1].DefaultTabSize);
+                                            bulletFormat.pmo((short)titleStyle.LevelStyles[paragraph.ParagraphProperties.Level + 1].DefaultTabSize);
                                         }
 
-                                        if (!float.IsNaN(titleStyle.cqb[(int)paragraph.ParagraphProperties.Level].SpaceAfter))
+                                        if (!float.IsNaN(titleStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].SpaceAfter))
                                         {
-                                            bulletFormat.pmp((short)titleStyle.cqb[paragraph.ParagraphProperties.Level + 1].SpaceAfter);
+                                            bulletFormat.pmp((short)titleStyle.LevelStyles[paragraph.ParagraphProperties.Level + 1].SpaceAfter);
                                         }
 
-                                        if (!float.IsNaN(titleStyle.cqb[(int)paragraph.ParagraphProperties.Level].SpaceBefore))
+                                        if (!float.IsNaN(titleStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].SpaceBefore))
                                         {
-                                            bulletFormat.pmd((short)titleStyle.cqb[paragraph.ParagraphProperties.Level + 1].SpaceBefore);
+                                            bulletFormat.pmd((short)titleStyle.LevelStyles[paragraph.ParagraphProperties.Level + 1].SpaceBefore);
                                         }
                                     }
                                 }
@@ -1084,21 +1084,21 @@ internal sealed partial class SlideShapeConverter
                                 Spire.Presentation.TextStyle bodyStyle = textStyles["body"];
                                 if (paragraph.ParagraphProperties.Level >= 0)
                                 {
-                                    if (bodyStyle.cqb[(int)paragraph.ParagraphProperties.Level] != null)
+                                    if (bodyStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level] != null)
                                     {
-                                        if (!float.IsNaN(bodyStyle.cqb[(int)paragraph.ParagraphProperties.Level].DefaultTabSize))
+                                        if (!float.IsNaN(bodyStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTabSize))
                                         {
-                                            bulletFormat.pmo((short)bodyStyle.cqb[(int)paragraph.ParagraphProperties.Level].DefaultTabSize);
+                                            bulletFormat.pmo((short)bodyStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTabSize);
                                         }
 
-                                        if (!float.IsNaN(bodyStyle.cqb[(int)paragraph.ParagraphProperties.Level].SpaceAfter))
+                                        if (!float.IsNaN(bodyStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].SpaceAfter))
                                         {
-                                            bulletFormat.pmp((short)bodyStyle.cqb[(int)paragraph.ParagraphProperties.Level].SpaceAfter);
+                                            bulletFormat.pmp((short)bodyStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].SpaceAfter);
                                         }
 
-                                        if (!float.IsNaN(bodyStyle.cqb[(int)paragraph.ParagraphProperties.Level].SpaceBefore))
+                                        if (!float.IsNaN(bodyStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].SpaceBefore))
                                         {
-                                            bulletFormat.pmd((short)bodyStyle.cqb[(int)paragraph.ParagraphProperties.Level].SpaceBefore);
+                                            bulletFormat.pmd((short)bodyStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].SpaceBefore);
                                         }
                                     }
                                 }
@@ -1124,21 +1124,21 @@ internal sealed partial class SlideShapeConverter
                                 Spire.Presentation.TextStyle defaultStyle = textStyles["default"];
                                 if (paragraph.ParagraphProperties.Level >= 0)
                                 {
-                                    if (defaultStyle.cqb[(int)paragraph.ParagraphProperties.Level] != null)
+                                    if (defaultStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level] != null)
                                     {
-                                        if (!float.IsNaN(defaultStyle.cqb[(int)paragraph.ParagraphProperties.Level].DefaultTabSize))
+                                        if (!float.IsNaN(defaultStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTabSize))
                                         {
-                                            bulletFormat.pmo((short)defaultStyle.cqb[(int)paragraph.ParagraphProperties.Level].DefaultTabSize);
+                                            bulletFormat.pmo((short)defaultStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTabSize);
                                         }
 
-                                        if (!float.IsNaN(defaultStyle.cqb[(int)paragraph.ParagraphProperties.Level].SpaceAfter))
+                                        if (!float.IsNaN(defaultStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].SpaceAfter))
                                         {
-                                            bulletFormat.pmp((short)defaultStyle.cqb[(int)paragraph.ParagraphProperties.Level].SpaceAfter);
+                                            bulletFormat.pmp((short)defaultStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].SpaceAfter);
                                         }
 
-                                        if (!float.IsNaN(defaultStyle.cqb[(int)paragraph.ParagraphProperties.Level].SpaceBefore))
+                                        if (!float.IsNaN(defaultStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].SpaceBefore))
                                         {
-                                            bulletFormat.pmd((short)defaultStyle.cqb[(int)paragraph.ParagraphProperties.Level].SpaceBefore);
+                                            bulletFormat.pmd((short)defaultStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].SpaceBefore);
                                         }
                                     }
                                 }
@@ -1189,31 +1189,31 @@ internal sealed partial class SlideShapeConverter
                                         Spire.Presentation.TextStyle titleRunStyle = textStyles["title"];
                                         if (paragraph.ParagraphProperties.Level >= 0)
                                         {
-                                            if (titleRunStyle.cqb[(int)paragraph.ParagraphProperties.Level] != null)
+                                            if (titleRunStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level] != null)
                                             {
-                                                if (!float.IsNaN(titleRunStyle.cqb[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.FontHeight))
+                                                if (!float.IsNaN(titleRunStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.FontHeight))
                                                 {
-                                                    textRun.aigo((short)titleRunStyle.cqb[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.FontHeight);
+                                                    textRun.aigo((short)titleRunStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.FontHeight);
                                                 }
 
-                                                if (titleRunStyle.cqb[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsBold != Spire.Presentation.TriState.Null)
+                                                if (titleRunStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsBold != Spire.Presentation.TriState.Null)
                                                 {
-                                                    textRun.aigq((titleRunStyle.cqb[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsBold == Spire.Presentation.TriState.True ? 1 : 0) != 0);
+                                                    textRun.aigq((titleRunStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsBold == Spire.Presentation.TriState.True ? 1 : 0) != 0);
                                                 }
 
-                                                if (titleRunStyle.cqb[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsItalic != Spire.Presentation.TriState.Null)
+                                                if (titleRunStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsItalic != Spire.Presentation.TriState.Null)
                                                 {
-                                                    textRun.aigs((titleRunStyle.cqb[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsItalic == Spire.Presentation.TriState.True ? 1 : 0) != 0);
+                                                    textRun.aigs((titleRunStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsItalic == Spire.Presentation.TriState.True ? 1 : 0) != 0);
                                                 }
 
-                                                if (titleRunStyle.cqb[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsInheritUnderlineLine != Spire.Presentation.TriState.Null)
+                                                if (titleRunStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsInheritUnderlineLine != Spire.Presentation.TriState.Null)
                                                 {
-                                                    textRun.aigo((titleRunStyle.cqb[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsInheritUnderlineLine == Spire.Presentation.TriState.True ? 1 : 0) != 0);
+                                                    textRun.aigo((titleRunStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsInheritUnderlineLine == Spire.Presentation.TriState.True ? 1 : 0) != 0);
                                                 }
 
-                                                if (titleRunStyle.cqb[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.LatinFont != null)
+                                                if (titleRunStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.LatinFont != null)
                                                 {
-                                                    Spire.Presentation.TextFont titleFont = titleRunStyle.cqb[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.LatinFont;
+                                                    Spire.Presentation.TextFont titleFont = titleRunStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.LatinFont;
                                                     if (!fontTable.ContainsValue(titleFont))
                                                     {
                                                         placeholderFontRecord.__n5feceb66ffc86f38d952786c(titleFont.FontName);
@@ -1245,31 +1245,31 @@ internal sealed partial class SlideShapeConverter
                                         Spire.Presentation.TextStyle bodyRunStyle = textStyles["body"];
                                         if (paragraph.ParagraphProperties.Level >= 0)
                                         {
-                                            if (bodyRunStyle.cqb[(int)paragraph.ParagraphProperties.Level] != null)
+                                            if (bodyRunStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level] != null)
                                             {
-                                                if (!float.IsNaN(bodyRunStyle.cqb[paragraph.ParagraphProperties.Level + 1].DefaultTextRangeProperties.FontHeight))
+                                                if (!float.IsNaN(bodyRunStyle.LevelStyles[paragraph.ParagraphProperties.Level + 1].DefaultTextRangeProperties.FontHeight))
                                                 {
-                                                    textRun.aigo((short)bodyRunStyle.cqb[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.FontHeight);
+                                                    textRun.aigo((short)bodyRunStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.FontHeight);
                                                 }
 
-                                                if (bodyRunStyle.cqb[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsBold != Spire.Presentation.TriState.Null)
+                                                if (bodyRunStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsBold != Spire.Presentation.TriState.Null)
                                                 {
-                                                    textRun.aigq((bodyRunStyle.cqb[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsBold == Spire.Presentation.TriState.True ? 1 : 0) != 0);
+                                                    textRun.aigq((bodyRunStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsBold == Spire.Presentation.TriState.True ? 1 : 0) != 0);
                                                 }
 
-                                                if (bodyRunStyle.cqb[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsItalic != Spire.Presentation.TriState.Null)
+                                                if (bodyRunStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsItalic != Spire.Presentation.TriState.Null)
                                                 {
-                                                    textRun.aigs((bodyRunStyle.cqb[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsItalic == Spire.Presentation.TriState.True ? 1 : 0) != 0);
+                                                    textRun.aigs((bodyRunStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsItalic == Spire.Presentation.TriState.True ? 1 : 0) != 0);
                                                 }
 
-                                                if (bodyRunStyle.cqb[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsInheritUnderlineLine != Spire.Presentation.TriState.Null)
+                                                if (bodyRunStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsInheritUnderlineLine != Spire.Presentation.TriState.Null)
                                                 {
-                                                    textRun.aigo((bodyRunStyle.cqb[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsInheritUnderlineLine == Spire.Presentation.TriState.True ? 1 : 0) != 0);
+                                                    textRun.aigo((bodyRunStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsInheritUnderlineLine == Spire.Presentation.TriState.True ? 1 : 0) != 0);
                                                 }
 
-                                                if (bodyRunStyle.cqb[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.LatinFont != null)
+                                                if (bodyRunStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.LatinFont != null)
                                                 {
-                                                    Spire.Presentation.TextFont bodyFont = bodyRunStyle.cqb[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.LatinFont;
+                                                    Spire.Presentation.TextFont bodyFont = bodyRunStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.LatinFont;
                                                     if (!fontTable.ContainsValue(bodyFont))
                                                     {
                                                         placeholderFontRecord.__n5feceb66ffc86f38d952786c(bodyFont.FontName);
@@ -1317,36 +1317,36 @@ internal sealed partial class SlideShapeConverter
                                         Spire.Presentation.TextStyle defaultRunStyle = textStyles["default"];
                                         if (paragraph.ParagraphProperties.Level >= 0)
                                         {
-                                            if (defaultRunStyle.cqb[(int)paragraph.ParagraphProperties.Level] != null)
+                                            if (defaultRunStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level] != null)
                                             {
-                                                if (!float.IsNaN(defaultRunStyle.cqb[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.FontHeight))
+                                                if (!float.IsNaN(defaultRunStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.FontHeight))
                                                 {
-                                                    textRun.aigo((short)defaultRunStyle.cqb[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.FontHeight);
+                                                    textRun.aigo((short)defaultRunStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.FontHeight);
                                                 }
 
-                                                if (!float.IsNaN(defaultRunStyle.cqb[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.FontHeight))
+                                                if (!float.IsNaN(defaultRunStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.FontHeight))
                                                 {
-                                                    textRun.aigo((short)defaultRunStyle.cqb[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.FontHeight);
+                                                    textRun.aigo((short)defaultRunStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.FontHeight);
                                                 }
 
-                                                if (defaultRunStyle.cqb[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsBold != Spire.Presentation.TriState.Null)
+                                                if (defaultRunStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsBold != Spire.Presentation.TriState.Null)
                                                 {
-                                                    textRun.aigq((defaultRunStyle.cqb[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsBold == Spire.Presentation.TriState.True ? 1 : 0) != 0);
+                                                    textRun.aigq((defaultRunStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsBold == Spire.Presentation.TriState.True ? 1 : 0) != 0);
                                                 }
 
-                                                if (defaultRunStyle.cqb[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsItalic != Spire.Presentation.TriState.Null)
+                                                if (defaultRunStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsItalic != Spire.Presentation.TriState.Null)
                                                 {
-                                                    textRun.aigs((defaultRunStyle.cqb[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsItalic == Spire.Presentation.TriState.True ? 1 : 0) != 0);
+                                                    textRun.aigs((defaultRunStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsItalic == Spire.Presentation.TriState.True ? 1 : 0) != 0);
                                                 }
 
-                                                if (defaultRunStyle.cqb[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsInheritUnderlineLine != Spire.Presentation.TriState.Null)
+                                                if (defaultRunStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsInheritUnderlineLine != Spire.Presentation.TriState.Null)
                                                 {
-                                                    textRun.aigo((defaultRunStyle.cqb[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsInheritUnderlineLine == Spire.Presentation.TriState.True ? 1 : 0) != 0);
+                                                    textRun.aigo((defaultRunStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.IsInheritUnderlineLine == Spire.Presentation.TriState.True ? 1 : 0) != 0);
                                                 }
 
-                                                if (defaultRunStyle.cqb[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.LatinFont != null)
+                                                if (defaultRunStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.LatinFont != null)
                                                 {
-                                                    Spire.Presentation.TextFont defaultFont = defaultRunStyle.cqb[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.LatinFont;
+                                                    Spire.Presentation.TextFont defaultFont = defaultRunStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties.LatinFont;
                                                     if (!fontTable.ContainsValue(defaultFont))
                                                     {
                                                         placeholderFontRecord.__n5feceb66ffc86f38d952786c(defaultFont.FontName);

@@ -323,9 +323,9 @@ internal sealed partial class SlideShapeConverter
                                 break;
                         }
 
-                        if (paragraph.ParagraphProperties.Level >= 0 && placeholderStyle.cqb[(int)paragraph.ParagraphProperties.Level] != null)
+                        if (paragraph.ParagraphProperties.Level >= 0 && placeholderStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level] != null)
                         {
-                            var levelProperties = placeholderStyle.cqb[(int)paragraph.ParagraphProperties.Level];
+                            var levelProperties = placeholderStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level];
                             if (!float.IsNaN(levelProperties.DefaultTabSize))
                             {
                                 paragraphFormat.pmo((short)levelProperties.DefaultTabSize);
@@ -409,9 +409,9 @@ internal sealed partial class SlideShapeConverter
                                         break;
                                 }
 
-                                if (paragraph.ParagraphProperties.Level >= 0 && runStyle.cqb[(int)paragraph.ParagraphProperties.Level] != null)
+                                if (paragraph.ParagraphProperties.Level >= 0 && runStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level] != null)
                                 {
-                                    var runProperties = runStyle.cqb[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties;
+                                    var runProperties = runStyle.LevelStyles[(int)paragraph.ParagraphProperties.Level].DefaultTextRangeProperties;
                                     textRun.aigx(runProperties.Fill.SolidColor.Color);
                                     if (!float.IsNaN(runProperties.FontHeight))
                                     {
@@ -474,9 +474,9 @@ internal sealed partial class SlideShapeConverter
                                 textRun.aigx(range.Fill.SolidColor.Color);
                             }
 
-                            if (tableCell.TextFrame.TextStyle != null && tableCell.TextFrame.TextStyle.cqb[1] != null)
+                            if (tableCell.TextFrame.TextStyle != null && tableCell.TextFrame.TextStyle.LevelStyles[1] != null)
                             {
-                                var cellRangeProperties = tableCell.TextFrame.TextStyle.cqb[1].DefaultTextRangeProperties;
+                                var cellRangeProperties = tableCell.TextFrame.TextStyle.LevelStyles[1].DefaultTextRangeProperties;
                                 if (!float.IsNaN(cellRangeProperties.FontHeight))
                                 {
                                     textRun.aigo((short)cellRangeProperties.FontHeight);

@@ -33,7 +33,7 @@ internal sealed partial class SlideShapeConverter
 		while (slideIndex < akic().Count)
 		{
 			TextStyle defaultStyle = akii();
-			foreach (TextParagraphProperties paragraph in defaultStyle.cqb)
+			foreach (TextParagraphProperties paragraph in defaultStyle.LevelStyles)
 			{
 				paragraph.DefaultTextRangeProperties.FontHeight = paragraph.DefaultTextRangeProperties.FontHeight / yFactor;
 			}
@@ -72,7 +72,7 @@ internal sealed partial class SlideShapeConverter
 			// The master's three text styles are scaled only for a master seen for the first time.
 			if (!masterSeen)
 			{
-				foreach (TextParagraphProperties paragraph in master.pjq.cqb)
+				foreach (TextParagraphProperties paragraph in master.pjq.LevelStyles)
 				{
 					// Heights at or below twice yFactor are left alone, and so are NaN heights.
 					// With yFactor 1.5, a height of 3 stays 3 and a height of 30 becomes 20. Every
@@ -82,14 +82,14 @@ internal sealed partial class SlideShapeConverter
 						paragraph.DefaultTextRangeProperties.FontHeight = paragraph.DefaultTextRangeProperties.FontHeight / yFactor;
 					}
 				}
-				foreach (TextParagraphProperties paragraph in master.pjr.cqb)
+				foreach (TextParagraphProperties paragraph in master.pjr.LevelStyles)
 				{
 					if (paragraph != null && paragraph.DefaultTextRangeProperties.FontHeight > yFactor * 2f && !float.IsNaN(paragraph.DefaultTextRangeProperties.FontHeight))
 					{
 						paragraph.DefaultTextRangeProperties.FontHeight = paragraph.DefaultTextRangeProperties.FontHeight / yFactor;
 					}
 				}
-				foreach (TextParagraphProperties paragraph in master.pjs.cqb)
+				foreach (TextParagraphProperties paragraph in master.pjs.LevelStyles)
 				{
 					if (paragraph != null && paragraph.DefaultTextRangeProperties.FontHeight > yFactor * 2f && !float.IsNaN(paragraph.DefaultTextRangeProperties.FontHeight))
 					{
@@ -111,7 +111,7 @@ internal sealed partial class SlideShapeConverter
 						// styles.
 						if (float.IsNaN(autoShape.TextFrame.TextRange.Format.FontHeight))
 						{
-							foreach (TextParagraphProperties paragraph in autoShape.TextFrame.TextStyle.cqb)
+							foreach (TextParagraphProperties paragraph in autoShape.TextFrame.TextStyle.LevelStyles)
 							{
 								if (paragraph != null && paragraph.DefaultTextRangeProperties.FontHeight > yFactor * 2f && !float.IsNaN(paragraph.DefaultTextRangeProperties.FontHeight))
 								{
@@ -139,7 +139,7 @@ internal sealed partial class SlideShapeConverter
 							table[column, row].MarginTop = table[column, row].MarginTop / yFactor;
 							if (float.IsNaN(table[column, row].TextFrame.TextRange.Format.FontHeight))
 							{
-								foreach (TextParagraphProperties paragraph in table[column, row].TextFrame.TextStyle.cqb)
+								foreach (TextParagraphProperties paragraph in table[column, row].TextFrame.TextStyle.LevelStyles)
 								{
 									if (paragraph != null && paragraph.DefaultTextRangeProperties.FontHeight > yFactor * 2f && !float.IsNaN(paragraph.DefaultTextRangeProperties.FontHeight))
 									{
@@ -190,7 +190,7 @@ internal sealed partial class SlideShapeConverter
 							autoShape.TextFrame.TextRange.Format.FontHeight = autoShape.TextFrame.TextRange.Format.FontHeight / yFactor;
 							if (float.IsNaN(autoShape.TextFrame.TextRange.Format.FontHeight))
 							{
-								foreach (TextParagraphProperties paragraph in autoShape.TextFrame.TextStyle.cqb)
+								foreach (TextParagraphProperties paragraph in autoShape.TextFrame.TextStyle.LevelStyles)
 								{
 									if (paragraph != null && paragraph.DefaultTextRangeProperties.FontHeight > yFactor * 2f && !float.IsNaN(paragraph.DefaultTextRangeProperties.FontHeight))
 									{
@@ -215,7 +215,7 @@ internal sealed partial class SlideShapeConverter
 								table[column, row].TextFrame.TextRange.Format.FontHeight = table[column, row].TextFrame.TextRange.Format.FontHeight / yFactor;
 								if (float.IsNaN(table[column, row].TextFrame.TextRange.Format.FontHeight))
 								{
-									foreach (TextParagraphProperties paragraph in table[column, row].TextFrame.TextStyle.cqb)
+									foreach (TextParagraphProperties paragraph in table[column, row].TextFrame.TextStyle.LevelStyles)
 									{
 										if (paragraph != null && paragraph.DefaultTextRangeProperties.FontHeight > yFactor * 2f && !float.IsNaN(paragraph.DefaultTextRangeProperties.FontHeight))
 										{
@@ -250,7 +250,7 @@ internal sealed partial class SlideShapeConverter
 							autoShape.TextFrame.TextRange.Format.FontHeight = autoShape.TextFrame.TextRange.Format.FontHeight / yFactor;
 							if (float.IsNaN(autoShape.TextFrame.TextRange.Format.FontHeight))
 							{
-								foreach (TextParagraphProperties paragraph in autoShape.TextFrame.TextStyle.cqb)
+								foreach (TextParagraphProperties paragraph in autoShape.TextFrame.TextStyle.LevelStyles)
 								{
 									if (paragraph != null && paragraph.DefaultTextRangeProperties.FontHeight > yFactor * 2f && !float.IsNaN(paragraph.DefaultTextRangeProperties.FontHeight))
 									{
@@ -275,7 +275,7 @@ internal sealed partial class SlideShapeConverter
 								table[column, row].TextFrame.TextRange.Format.FontHeight = table[column, row].TextFrame.TextRange.Format.FontHeight / yFactor;
 								if (float.IsNaN(table[column, row].TextFrame.TextRange.Format.FontHeight))
 								{
-									foreach (TextParagraphProperties paragraph in table[column, row].TextFrame.TextStyle.cqb)
+									foreach (TextParagraphProperties paragraph in table[column, row].TextFrame.TextStyle.LevelStyles)
 									{
 										if (paragraph != null && paragraph.DefaultTextRangeProperties.FontHeight > yFactor * 2f && !float.IsNaN(paragraph.DefaultTextRangeProperties.FontHeight))
 										{

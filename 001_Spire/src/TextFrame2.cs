@@ -1249,12 +1249,12 @@ internal sealed partial class TextFrame2 : PptObject, IActiveSlide, ITextFramePr
 			}
 			defaultStyle = (holder.__n4b227777d4dd1fc61c6f884f() as TextFrame2).Style.acny(defaultStyle);
 		}
-		defaultStyle = defaultStyle.acun(PresentationContext.nia);
+		defaultStyle = defaultStyle.cln(PresentationContext.nia);
 		for (int level = 0; level < styles.Length; level++)
 		{
 			if (styles[level] != null)
 			{
-				styles[level] = styles[level].acun(PresentationContext.nia);
+				styles[level] = styles[level].cln(PresentationContext.nia);
 			}
 			else
 			{
@@ -1540,7 +1540,7 @@ internal sealed partial class TextFrame2 : PptObject, IActiveSlide, ITextFramePr
 				styles[level] = baseStyle.GetListLevelTextStyle(level);
 				if (styles[level] != null)
 				{
-					styles[level] = styles[level].acun(PresentationContext.nia);
+					styles[level] = styles[level].cln(PresentationContext.nia);
 				}
 				else
 				{
@@ -1624,7 +1624,7 @@ internal sealed partial class TextFrame2 : PptObject, IActiveSlide, ITextFramePr
 				styles[level] = baseStyle.GetListLevelTextStyle(level);
 				if (styles[level] != null)
 				{
-					styles[level] = styles[level].acun(PresentationContext.nia);
+					styles[level] = styles[level].cln(PresentationContext.nia);
 				}
 				else
 				{
