@@ -1,0 +1,105 @@
+/// <summary>
+/// The context a formula is evaluated or printed in, as the reference tokens see it: the workbook (its
+/// external-sheet table and its own supporting-book index), the sheet and the zero-based row and column of
+/// the cell that holds the formula (relative references and implicit intersection are taken from them),
+/// and whether references print in A1 or R1C1 style. The tokens of each version name the same values
+/// differently; the names below are those they call.
+/// </summary>
+internal partial class EvalContext
+{
+	private readonly SheetContext3 workbook;
+
+	private readonly int sheetIndex;
+
+	private readonly int row;
+
+	private readonly int column;
+
+	private bool a1Style = true;
+
+	internal EvalContext()
+	{
+	}
+
+	internal EvalContext(SheetContext3 workbook, int sheetIndex, int row, int column)
+	{
+		this.workbook = workbook;
+		this.sheetIndex = sheetIndex;
+		this.row = row;
+		this.column = column;
+	}
+
+	/// <summary>A copy, which a nested evaluation may change without touching the caller's.</summary>
+	internal EvalContext(EvalContext other)
+		: this(other.workbook, other.sheetIndex, other.row, other.column)
+	{
+		a1Style = other.a1Style;
+	}
+
+	// The formula cell's row.
+	internal int Row => row;
+	internal int CurrentRow => row;
+	internal int ContextRow => row;
+	internal int fld => row;
+	internal int feq => row;
+	internal int fob => row;
+	internal int gvq => row;
+
+	// The formula cell's column.
+	internal int Column => column;
+	internal int CurrentColumn => column;
+	internal int ContextColumn => column;
+	internal int fle => column;
+	internal int fer => column;
+	internal int foc => column;
+	internal int gvr => column;
+
+	// The formula's sheet.
+	internal int SheetIndex => sheetIndex;
+	internal int flr() => sheetIndex;
+	internal int GetSheetIndex() => sheetIndex;
+
+	/// <summary>The name of the formula cell, such as B3.</summary>
+	internal string GetCellName()
+	{
+		return DateConverter.atxt(row, column);
+	}
+
+	/// <summary>Whether references print in A1 style (else R1C1, relative to the formula cell).</summary>
+	internal bool IsA1Style
+	{
+		get { return a1Style; }
+		set { a1Style = value; }
+	}
+
+	internal bool UseA1Style
+	{
+		get { return a1Style; }
+		set { a1Style = value; }
+	}
+
+	/// <summary>The index of the workbook's own supporting book in its external-sheet table.</summary>
+	internal int GetBookIndex()
+	{
+		return workbook.GetBookIndex();
+	}
+
+	internal int BookIndex() => GetBookIndex();
+	internal int GetSelfBookIndex() => GetBookIndex();
+	internal int GetCurrentBookIndex() => GetBookIndex();
+
+	/// <summary>
+	/// The index in the workbook's external-sheet table of the entry for a book and a span of its sheets;
+	/// an entry is added when none stands for them yet.
+	/// </summary>
+	internal int GetSheetRange(int bookIndex, int firstSheet, int lastSheet)
+	{
+		return workbook.tcx().FindOrAddEntry(bookIndex, firstSheet, lastSheet);
+	}
+
+	/// <summary>The external-sheet entry of the formula's own sheet.</summary>
+	internal CellAddress CurrentSheetReference
+	{
+		get { return new CellAddress((ushort)GetBookIndex(), (ushort)sheetIndex, (ushort)sheetIndex); }
+	}
+}
