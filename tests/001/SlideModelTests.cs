@@ -224,6 +224,124 @@ namespace Enterprise.Tests.Part1
 			Assert.Throws<InvalidOperationException>(() => new KeyedItemTable().Lookup('A'));
 		}
 
+		private const string DrawingMl = "http://schemas.openxmlformats.org/drawingml/2006/main";
+		private const string PresentationMl = "http://schemas.openxmlformats.org/presentationml/2006/main";
+
+		// The slide parts' elements are ElementNodes; this document makes every element one.
+		private sealed class NodeDocument : System.Xml.XmlDocument
+		{
+			public override System.Xml.XmlElement CreateElement(string prefix, string localName, string namespaceURI)
+			{
+				return new ElementNode(prefix, localName, namespaceURI, this);
+			}
+		}
+
+		private static ElementNode Parse(string xml)
+		{
+			var document = new NodeDocument();
+			document.LoadXml(xml);
+			return (ElementNode)document.DocumentElement;
+		}
+
+		// A master's title style read from its txStyles and resolved the way a text frame resolves it: the style's own
+		// level values win, what it leaves unset comes from the presentation's built-in defaults; a level the style does
+		// not give is the inherited one itself, and a frame's own list style goes over the master's.
+		[Fact]
+		public void Master_title_style_levels_are_read_and_inherit_the_presentation_defaults()
+		{
+			ElementNode styles = Parse("<p:txStyles xmlns:p=\"" + PresentationMl + "\" xmlns:a=\"" + DrawingMl + "\"><p:titleStyle>"
+				+ "<a:defPPr algn=\"ctr\"/><a:lvl1pPr marL=\"342900\" indent=\"-342900\"><a:spcBef><a:spcPts val=\"600\"/></a:spcBef>"
+				+ "<a:buChar char=\"*\"/><a:defRPr sz=\"4400\" b=\"1\" u=\"sng\"><a:latin typeface=\"Georgia\"/></a:defRPr></a:lvl1pPr>"
+				+ "</p:titleStyle></p:txStyles>");
+			var title = new TextStyle(null);
+			title.cqk(styles, "titleStyle", PresentationMl);
+
+			Assert.Null(title.GetListLevelTextStyle(1));
+			Assert.Same(PresentationContext.nia, title.InheritLevel(1, PresentationContext.nia));
+			TextParagraphProperties level = title.InheritLevel(0, PresentationContext.nia);
+			Assert.Equal(27f, level.LeftMargin);
+			Assert.Equal(-27f, level.Indent);
+			Assert.Equal(-6f, level.SpaceBefore);
+			Assert.Equal(0f, level.SpaceAfter);
+			Assert.Equal(TextBulletType.Symbol, level.TextTextBulletType);
+			Assert.Equal('*', level.BulletChar);
+			Assert.Equal(44f, level.DefaultTextRangeProperties.FontHeight);
+			Assert.Equal(TriState.True, level.DefaultTextRangeProperties.IsBold);
+			Assert.Equal(TriState.False, level.DefaultTextRangeProperties.IsItalic);
+			Assert.Equal(TextUnderlineType.Single, level.DefaultTextRangeProperties.TextUnderlineType);
+			Assert.Equal("Georgia", level.DefaultTextRangeProperties.LatinFont.FontName);
+			Assert.Equal(TextAlignmentType.Left, level.Alignment);
+			Assert.Equal(TextAlignmentType.Center, title.InheritDefault(PresentationContext.nia).Alignment);
+			Assert.True(float.IsNaN(title.GetListLevelTextStyle(0).SpaceAfter));
+
+			var frameStyle = new TextStyle(null);
+			frameStyle.Load(Parse("<a:lstStyle xmlns:a=\"" + DrawingMl + "\"><a:lvl1pPr><a:defRPr sz=\"2000\"/></a:lvl1pPr></a:lstStyle>"));
+			TextParagraphProperties framed = frameStyle.acnz(0, level);
+			Assert.Equal(20f, framed.DefaultTextRangeProperties.FontHeight);
+			Assert.Equal(TriState.True, framed.DefaultTextRangeProperties.IsBold);
+			Assert.Equal(44f, level.DefaultTextRangeProperties.FontHeight);
+		}
+
+		// A list style written back: each level in its own element, lengths in EMU, a negative spacing as points and a
+		// positive one as a percentage; what is not set (a level, a value) is not written; read again, it is the same.
+		[Fact]
+		public void List_style_writes_only_what_is_set_and_reads_back_the_same()
+		{
+			var style = new TextStyle(null);
+			style.DefaultParagraphStyle.LineSpacing = 90f;
+			style.LevelStyles[2] = new TextParagraphProperties();
+			style.LevelStyles[2].SpaceAfter = -12f;
+			style.LevelStyles[2].LeftMargin = 36f;
+			style.LevelStyles[2].DefaultTextRangeProperties.IsItalic = TriState.False;
+
+			ElementNode body = Parse("<p:txStyles xmlns:p=\"" + PresentationMl + "\" xmlns:a=\"" + DrawingMl + "\"/>");
+			style.cql(body, "bodyStyle", DrawingMl);
+			Assert.Equal("<a:bodyStyle xmlns:a=\"" + DrawingMl + "\"><a:defPPr><a:lnSpc><a:spcPct val=\"90000\" /></a:lnSpc></a:defPPr>"
+				+ "<a:lvl2pPr marL=\"457200\"><a:spcAft><a:spcPts val=\"1200\" /></a:spcAft><a:defRPr i=\"0\" /></a:lvl2pPr></a:bodyStyle>",
+				body.FirstChild.OuterXml.Replace("\"/>", "\" />"));
+
+			var read = new TextStyle(null);
+			read.Load(body, "bodyStyle", DrawingMl);
+			Assert.Equal(90f, read.DefaultParagraphStyle.LineSpacing);
+			Assert.Null(read.GetListLevelTextStyle(0));
+			Assert.Equal(-12f, read.GetListLevelTextStyle(1).SpaceAfter);
+			Assert.Equal(36f, read.GetListLevelTextStyle(1).LeftMargin);
+			Assert.Equal(TriState.False, read.GetListLevelTextStyle(1).DefaultTextRangeProperties.IsItalic);
+			Assert.Equal(TriState.Null, read.GetListLevelTextStyle(1).DefaultTextRangeProperties.IsBold);
+		}
+
+		private sealed class SlideShape : Shape
+		{
+			internal SlideShape(ElementNode node) : base(null, node)
+			{
+			}
+		}
+
+		// A shape read from its p:sp element takes its id, name and alternative text and its frame (EMU, 60000ths of a
+		// degree, flips); its page transform mirrors and then turns the outline about the frame's centre, and the clip of
+		// a frame with a negative width reaches left to whole points.
+		[Fact]
+		public void Shape_reads_its_frame_and_turns_its_outline_about_the_centre()
+		{
+			var shape = new SlideShape(Parse("<p:sp xmlns:p=\"" + PresentationMl + "\" xmlns:a=\"" + DrawingMl + "\">"
+				+ "<p:nvSpPr><p:cNvPr id=\"4\" name=\"Title 3\" descr=\"Logo\"/></p:nvSpPr>"
+				+ "<p:spPr><a:xfrm rot=\"5400000\" flipH=\"1\"><a:off x=\"12700\" y=\"25400\"/><a:ext cx=\"127000\" cy=\"254000\"/></a:xfrm></p:spPr></p:sp>"));
+
+			Assert.Equal(4u, shape.ShapeId);
+			Assert.Equal("Title 3", shape.Name);
+			Assert.Equal("Logo", shape.AlternativeText);
+			Assert.Equal(new RectangleF(1f, 2f, 10f, 20f), shape.RawFrame.Rectangle);
+			Assert.Equal(90f, shape.RawFrame.Rotation);
+
+			PointF[] corner = { new PointF(1f, 2f) };
+			Shape.CreateTransform(shape.RawFrame).TransformPoints(corner);
+			Assert.Equal(16f, corner[0].X, 3);
+			Assert.Equal(17f, corner[0].Y, 3);
+
+			shape.Width = -2.5f;
+			Assert.Equal(new Rectangle(-2, 2, 3, 20), Shape.ExtendFrameRect(shape.RawFrame));
+		}
+
 		// A 4-byte atom of the binary record family (FixedRecord, type 11009) read from its body at an offset and written
 		// back through the record base's steps: its value goes out little-endian, and a new atom still has its 4 bytes.
 		[Fact]

@@ -2,12 +2,14 @@
 // body and other styles, the presentation's default text style, a text frame's lstStyle): the paragraph properties of
 // the style's default (DrawingML defPPr, LevelStyles[0]) and of its nine list levels (lvl1pPr .. lvl9pPr,
 // LevelStyles[1..9]). A level that the file does not give stays null; GetListLevelTextStyle hands out a level by its
-// 0-based depth. Its readers call the load and save steps under several names (Load/cqk/acnz/cqe, Save/cql/acny).
+// 0-based depth; InheritLevel/InheritDefault (acnz/acny) set a level over the one it inherits. Its readers call the
+// load and save steps under several names (Load/cqk/acnz/cqe, Save/cql/acny).
 namespace Spire.Presentation
 {
     public class TextStyle
     {
         internal const int LevelCount = 9;
+        private const string DrawingMl = "http://schemas.openxmlformats.org/drawingml/2006/main";
         private static readonly string[] LevelNames =
             { "defPPr", "lvl1pPr", "lvl2pPr", "lvl3pPr", "lvl4pPr", "lvl5pPr", "lvl6pPr", "lvl7pPr", "lvl8pPr", "lvl9pPr" };
 
@@ -78,12 +80,13 @@ namespace Spire.Presentation
         internal void acnz(ElementNode parent, string localName, string ns) { Load(parent, localName, ns); }
         internal void cqe(ElementNode parent, string localName, string ns) { Load(parent, localName, ns); }
 
-        /// <summary>Reads a list style element: its defPPr and lvlNpPr children.</summary>
+        /// <summary>Reads a list style element: its defPPr and lvlNpPr children (DrawingML elements, also under a
+        /// PresentationML style element such as a master's titleStyle).</summary>
         internal void Load(ElementNode listStyle)
         {
             for (int index = 0; index < LevelNames.Length; index++)
             {
-                ElementNode level = listStyle.FindChild(LevelNames[index], listStyle.NamespaceURI);
+                ElementNode level = listStyle.FindChild(LevelNames[index], null);
                 if (level == null)
                 {
                     LevelStyles[index] = null;
@@ -94,14 +97,15 @@ namespace Spire.Presentation
             }
         }
 
-        /// <summary>Writes the style as the child <paramref name="localName"/> of <paramref name="parent"/>.</summary>
+        /// <summary>Writes the style as the child <paramref name="localName"/> of <paramref name="parent"/>, its levels
+        /// as DrawingML elements.</summary>
         internal void Save(ElementNode parent, string localName, string ns)
         {
             ElementNode element = parent.AddChild(localName, ns);
             for (int index = 0; index < LevelNames.Length; index++)
             {
                 if (LevelStyles[index] != null)
-                    LevelStyles[index].Save(element.AddChild(LevelNames[index], ns));
+                    LevelStyles[index].Save(element.AddChild(LevelNames[index], DrawingMl));
             }
         }
 
