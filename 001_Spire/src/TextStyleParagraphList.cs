@@ -12,13 +12,13 @@ internal class TextStyleParagraphList
 		textStyle = style;
 	}
 
-	public ParagraphProperties GetParagraphProperties(int index)
+	public TextParagraphProperties GetParagraphProperties(int index)
 	{
 		if (index >= 0)
 		{
 			if (index <= 8)
 			{
-				return textStyle.acnl[index + 1];
+				return textStyle.LevelStyles[index + 1];
 			}
 			throw new System.IndexOutOfRangeException(AnimationEffectCollection.b("", 16));
 		}

@@ -317,19 +317,21 @@ namespace Enterprise.Tests.Part1
 			}
 		}
 
-		// A shape read from its p:sp element takes its id, name and alternative text and its frame (EMU, 60000ths of a
-		// degree, flips); its page transform mirrors and then turns the outline about the frame's centre, and the clip of
-		// a frame with a negative width reaches left to whole points.
+		// A shape read from its p:sp element takes its id, name, alternative text, placeholder (no idx: none) and its
+		// frame (EMU, 60000ths of a degree, flips); its page transform mirrors and then turns the outline about the frame's
+		// centre, and the clip of a frame with a negative width reaches left to whole points.
 		[Fact]
 		public void Shape_reads_its_frame_and_turns_its_outline_about_the_centre()
 		{
 			var shape = new SlideShape(Parse("<p:sp xmlns:p=\"" + PresentationMl + "\" xmlns:a=\"" + DrawingMl + "\">"
-				+ "<p:nvSpPr><p:cNvPr id=\"4\" name=\"Title 3\" descr=\"Logo\"/></p:nvSpPr>"
+				+ "<p:nvSpPr><p:cNvPr id=\"4\" name=\"Title 3\" descr=\"Logo\"/><p:cNvSpPr/><p:nvPr><p:ph type=\"ctrTitle\"/></p:nvPr></p:nvSpPr>"
 				+ "<p:spPr><a:xfrm rot=\"5400000\" flipH=\"1\"><a:off x=\"12700\" y=\"25400\"/><a:ext cx=\"127000\" cy=\"254000\"/></a:xfrm></p:spPr></p:sp>"));
 
 			Assert.Equal(4u, shape.ShapeId);
 			Assert.Equal("Title 3", shape.Name);
 			Assert.Equal("Logo", shape.AlternativeText);
+			Assert.Equal(PlaceholderType.CenteredTitle, shape.Placeholder.Type);
+			Assert.Equal(uint.MaxValue, shape.Placeholder.Index);
 			Assert.Equal(new RectangleF(1f, 2f, 10f, 20f), shape.RawFrame.Rectangle);
 			Assert.Equal(90f, shape.RawFrame.Rotation);
 

@@ -1,10 +1,10 @@
 // Shape: written from its callers (this fragment holds no definition of it). The base of a slide's shapes (ShapeNode
 // and the shape kinds the slide loaders create): the slide it stands on, its id, name and alternative text, its
-// element in the slide part, and its frame in points (left, top, width, height, rotation, flips), which a shape read
-// from its element takes from the element's xfrm (spPr/xfrm, grpSpPr/xfrm or a graphic frame's own xfrm; lengths in
-// EMU, the rotation in 60000ths of a degree). The drawing steps (CreateTransform, ExtendFrameRect) map the frame into
-// page space. Its fill, line, effect and placeholder members wait on FillFormat, TextLineFormat, EffectDag and
-// Placeholder, which the fragment lacks.
+// placeholder (nvPr/ph), its element in the slide part, and its frame in points (left, top, width, height, rotation,
+// flips), which a shape read from its element takes from the element's xfrm (spPr/xfrm, grpSpPr/xfrm or a graphic
+// frame's own xfrm; lengths in EMU, the rotation in 60000ths of a degree). The drawing steps (CreateTransform, ExtendFrameRect) map the frame into
+// page space. Its fill, line and effect members wait on FillFormat, TextLineFormat and EffectDag, which the fragment
+// lacks.
 using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
@@ -51,6 +51,9 @@ namespace Spire.Presentation
 
         public string AlternativeText { get; set; }
 
+        /// <summary>What the shape stands for when it is a placeholder (its nvPr's ph); null otherwise.</summary>
+        public Placeholder Placeholder { get; internal set; }
+
         /// <summary>The frame as read or set, in points.</summary>
         internal GraphicFrame RawFrame
         {
@@ -92,6 +95,10 @@ namespace Spire.Presentation
                 Name = identity.GetAttribute("name", "", "");
                 AlternativeText = identity.GetAttribute("descr", "", "");
             }
+            ElementNode application = properties == null ? null : FindChild(properties, "nvPr");
+            ElementNode ph = application == null ? null : FindChild(application, "ph");
+            if (ph != null)
+                Placeholder = Placeholder.Read(ph);
             ElementNode shapeProperties = FindChild(node, "spPr", "grpSpPr");
             ElementNode transform = FindChild(shapeProperties ?? node, "xfrm");
             if (transform == null)
