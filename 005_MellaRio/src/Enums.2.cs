@@ -58,6 +58,8 @@ internal enum ErrorCode : int
     Value19 = 19,
     Value20 = 20,
     Value21 = 21,
+    // A formula text the parser cannot read.
+    InvalidFormula = 22,
 }
 
 internal enum FrameKind : int

@@ -4,5 +4,11 @@ internal enum NodeKind
     One,
     Two,
     Three,
-    Four
+    Four,
+    // The kinds of a parsed formula's nodes (FormulaNode) that the formula parser gives them.
+    Value,
+    Array,
+    Function,
+    Group,
+    Operator
 }

@@ -6,7 +6,7 @@ using System.Drawing;
 /// direction, then the horizontal alignment (Append), the orientation and the vertical alignment; the
 /// label painter reads the two alignments back.
 /// </summary>
-internal class NodeList : ArrayList
+internal partial class NodeList : ArrayList
 {
 	internal void Append(object item)
 	{

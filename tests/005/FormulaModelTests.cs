@@ -231,5 +231,65 @@ namespace Enterprise.Tests.Part5
 			Assert.Equal(ErrorValue.Div0, MatrixMath.ComputePearsonCorrelation(x, new System.Collections.ArrayList { 5d, 5d, 5d }));
 			Assert.Equal(1d, (double)MatrixMath.ComputePearsonCorrelation(x, new System.Collections.ArrayList { 2d, 4d, 6d }), 12);
 		}
+
+		// The first commit's text-to-tree formula parser (FormulaParser2.Parse) over the parse-tree node
+		// FormulaNode: operands, operators and function calls are read into one level's NodeList, then built
+		// into a tree by operator priority.
+		private static FormulaNode Parse(string formula)
+		{
+			return new FormulaParser2(new SheetContext3()).Parse(formula, 0);
+		}
+
+		private static FormulaNode Child(FormulaNode node, int index)
+		{
+			return (FormulaNode)node.GetArguments()[index];
+		}
+
+		[Fact]
+		public void A_function_call_times_a_number_parses_into_a_tree()
+		{
+			FormulaNode root = Parse("SUM(A1,B2)*2");
+			Assert.Equal(NodeKind.Operator, root.rax());
+			Assert.Equal(new byte[] { 0x05 }, root.rav());
+			FormulaNode sum = Child(root, 0);
+			Assert.Equal(NodeKind.Function, sum.rax());
+			Assert.Equal("SUM", sum.rau());
+			Assert.Equal(2, sum.rat().Count);
+			Assert.Equal("A1", Child(sum, 0).rau());
+			Assert.Equal("B2", Child(sum, 1).rau());
+			Assert.Equal("2", Child(root, 1).rau());
+		}
+
+		[Fact]
+		public void Operators_bind_by_priority_and_from_the_left()
+		{
+			FormulaNode sum = Parse("1+2*3");
+			Assert.Equal("1", Child(sum, 0).rau());
+			Assert.Equal(new byte[] { 0x05 }, Child(sum, 1).rav());
+
+			FormulaNode difference = Parse("1-2-3");
+			Assert.Equal("3", Child(difference, 1).rau());
+			FormulaNode left = Child(difference, 0);
+			Assert.Equal(NodeKind.Operator, left.rax());
+			Assert.Equal("1", Child(left, 0).rau());
+			Assert.Equal("2", Child(left, 1).rau());
+		}
+
+		[Fact]
+		public void An_array_constant_holds_its_rows_of_cells()
+		{
+			FormulaNode array = Parse("{1,2;3,4}");
+			Assert.Equal(NodeKind.Array, array.rax());
+			FormulaNode[][] rows = (FormulaNode[][])array.rat()[0];
+			Assert.Equal(2, rows.Length);
+			Assert.Equal("4", rows[1][1].rau());
+			Assert.Same(array, rows[1][1].ras());
+		}
+
+		[Fact]
+		public void A_misspelt_error_literal_is_refused()
+		{
+			Assert.Throws<RecordException>(() => Parse("1+#DIV/1!"));
+		}
 	}
 }
