@@ -344,6 +344,30 @@ namespace Enterprise.Tests.Part1
 			Assert.Equal(new Rectangle(-2, 2, 3, 20), Shape.ExtendFrameRect(shape.RawFrame));
 		}
 
+		// A master's theme read from its part: its name and font scheme; the minor (body) font gives its latin typeface
+		// and the typeface of a script it lists (none for a script it does not list), and is written back as read.
+		[Fact]
+		public void Theme_reads_its_font_scheme_and_writes_a_font_back()
+		{
+			var theme = new Theme();
+			theme.Load(Parse("<a:theme xmlns:a=\"" + DrawingMl + "\" name=\"Office\"><a:themeElements><a:fontScheme name=\"Paper\">"
+				+ "<a:majorFont><a:latin typeface=\"Cambria\"/><a:ea typeface=\"\"/><a:cs typeface=\"\"/></a:majorFont>"
+				+ "<a:minorFont><a:latin typeface=\"Calibri\"/><a:ea typeface=\"\"/><a:cs typeface=\"\"/><a:font script=\"Jpan\" typeface=\"Meiryo\"/></a:minorFont>"
+				+ "</a:fontScheme></a:themeElements></a:theme>"));
+
+			Assert.Equal("Office", theme.Name);
+			Assert.Equal("Paper", theme.FontScheme.Name);
+			Assert.Equal("Cambria", theme.FontScheme.MajorFont.LatinFont.FontName);
+			Assert.Equal("Calibri", theme.FontScheme.MinorFont.LatinFont.FontName);
+			Assert.Equal("Meiryo", theme.FontScheme.MinorFont.ResolveScriptFont("Jpan"));
+			Assert.Null(theme.FontScheme.MinorFont.ResolveScriptFont("Hang"));
+
+			ElementNode style = Parse("<a:fontRef xmlns:a=\"" + DrawingMl + "\"/>");
+			theme.FontScheme.MinorFont.acia(style, "font", DrawingMl);
+			Assert.Equal("<a:font xmlns:a=\"" + DrawingMl + "\"><a:latin typeface=\"Calibri\" /><a:ea typeface=\"\" /><a:cs typeface=\"\" />"
+				+ "<a:font script=\"Jpan\" typeface=\"Meiryo\" /></a:font>", style.FirstChild.OuterXml);
+		}
+
 		// A 4-byte atom of the binary record family (FixedRecord, type 11009) read from its body at an offset and written
 		// back through the record base's steps: its value goes out little-endian, and a new atom still has its 4 bytes.
 		[Fact]
