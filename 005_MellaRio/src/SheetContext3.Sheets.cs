@@ -1,16 +1,26 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 
 /// <summary>
 /// The book's sheets in tab order, as the workbook readers fill them (AddSheet for each sheet record) and
-/// the reference writers, name lookups and sheet loops read them; the index of the book's own supporting
-/// book (SUPBOOK) under the names its readers and encoders call; the active tab the WINDOW1 record keeps.
+/// the reference writers, name lookups and sheet loops read them, and the same sheets by upper-case name,
+/// where the formula parser looks up a name read before a '!' (tbv); the index of the book's own
+/// supporting book (SUPBOOK) under the names its readers and encoders call; the active tab the WINDOW1
+/// record keeps.
 /// </summary>
 partial class SheetContext3
 {
 	private List<Worksheet2> sheets = new List<Worksheet2>();
 
+	private readonly Hashtable sheetsByName = new Hashtable();
+
 	private int activeSheetIndex;
+
+	internal Hashtable tbv()
+	{
+		return sheetsByName;
+	}
 
 	internal int Count
 	{
@@ -35,25 +45,20 @@ partial class SheetContext3
 		sheet.sheetIndex = sheets.Count;
 		sheet.name = name;
 		sheets.Add(sheet);
+		sheetsByName[name.ToUpper()] = sheet;
 		return sheet.sheetIndex;
 	}
 
 	internal void ClearSheets()
 	{
 		sheets.Clear();
+		sheetsByName.Clear();
 	}
 
 	/// <summary>The sheet of that name (sheet names compare without regard to case), or null.</summary>
 	internal Worksheet2 FindSheet(string name)
 	{
-		foreach (Worksheet2 sheet in sheets)
-		{
-			if (string.Equals(sheet.name, name, StringComparison.OrdinalIgnoreCase))
-			{
-				return sheet;
-			}
-		}
-		return null;
+		return (Worksheet2)sheetsByName[name.ToUpper()];
 	}
 
 	internal Worksheet2 GetSheetByName(string name)
