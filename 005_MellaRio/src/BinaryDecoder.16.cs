@@ -8,7 +8,7 @@ partial class BinaryDecoder
 {
     private const int MaxColumnIndex = 16383;
 
-    internal static void ParseBlock(CellRange4 range, int offset, WorksheetRecord sheet, bool shiftRelative, byte[] data, int position, int end, int reserved1, int reserved2, int reserved3, int reserved4)
+    internal static void ParseBlock(CellRange4 range, int offset, Worksheet2 sheet, bool shiftRelative, byte[] data, int position, int end, int reserved1, int reserved2, int reserved3, int reserved4)
     {
         // A position of -1 means the buffer starts with a 4-byte token length, so parsing begins
         // after it and end becomes that length plus 4. For example, a stored length of 20 gives

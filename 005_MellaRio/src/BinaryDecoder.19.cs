@@ -165,7 +165,7 @@ internal partial class BinaryDecoder
 	/// Changes in place only the bound that equals row or column exactly, adding shift to it. The
 	/// skip sizes here must match ParseValueList, or the walk loses sync with the token boundaries.
 	/// </summary>
-	internal static void RewriteRecords(WorksheetRecord record, bool includeAreas, int row, int column, bool byRow, int shift, int offset, int end, byte[] data)
+	internal static void RewriteRecords(Worksheet2 record, bool includeAreas, int row, int column, bool byRow, int shift, int offset, int end, byte[] data)
 	{
 		if (offset == -1)
 		{

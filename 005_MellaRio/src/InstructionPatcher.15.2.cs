@@ -7,7 +7,7 @@ internal partial class InstructionPatcher
     /// in range.adda..range.LastColumn by rowOffset, rewriting data in place; an unknown token
     /// stops the walk.
     /// </summary>
-    internal static void PatchRecords(CellRange4 range, int rowOffset, WorksheetRecord worksheet, bool patchLocalReferences, byte[] data, int offset, int end)
+    internal static void PatchRecords(CellRange4 range, int rowOffset, Worksheet2 worksheet, bool patchLocalReferences, byte[] data, int offset, int end)
     {
         if (rowOffset == 0)
         {

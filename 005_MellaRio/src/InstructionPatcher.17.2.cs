@@ -11,7 +11,7 @@ internal partial class InstructionPatcher
     /// Parsing stops at the first token code with no case, leaving the rest untouched. The four
     /// reserved arguments are not read here.
     /// </summary>
-    internal static void PatchBytes(CellRange4 range, int columnShift, WorksheetRecord sheet, bool adjustLocal, byte[] data, int position, int end, int reserved1, int reserved2, int reserved3, int reserved4)
+    internal static void PatchBytes(CellRange4 range, int columnShift, Worksheet2 sheet, bool adjustLocal, byte[] data, int position, int end, int reserved1, int reserved2, int reserved3, int reserved4)
     {
         int row;
         int lastRow;

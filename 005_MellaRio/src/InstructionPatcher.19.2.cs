@@ -8,7 +8,7 @@ internal partial class InstructionPatcher
 	/// the destination block into their error forms; an unrecognised token ends the walk with no
 	/// error.
 	/// </summary>
-	internal static void RebaseRecords(CellRange4 source, int destRow, int destColumn, WorksheetRecord sheet, bool rebaseReferences, byte[] data, int offset, int end)
+	internal static void RebaseRecords(CellRange4 source, int destRow, int destColumn, Worksheet2 sheet, bool rebaseReferences, byte[] data, int offset, int end)
 	{
 		// An offset of -1 means data starts with a 16-bit token length, so tokens begin at 2 and
 		// end is that length plus 2; the end argument is then ignored.

@@ -2,7 +2,7 @@ using System;
 
 internal partial class InstructionPatcher
 {
-    internal static void ParseRecordStream(WorksheetRecord sheet, bool adjustAreas, int row, int column, bool isRow, int delta, int offset, int end, byte[] data)
+    internal static void ParseRecordStream(Worksheet2 sheet, bool adjustAreas, int row, int column, bool isRow, int delta, int offset, int end, byte[] data)
     {
         // An offset of -1 means the data begins with a 2-byte token length, so the walk starts
         // after it and stops at that length plus 2.

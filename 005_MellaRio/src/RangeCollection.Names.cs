@@ -39,4 +39,14 @@ internal partial class RangeCollection
 	{
 		return GetValueAt(index);
 	}
+
+	internal int lwf(int index)
+	{
+		return GetValueAt(index);
+	}
+
+	internal int GetValue(int index)
+	{
+		return GetValueAt(index);
+	}
 }

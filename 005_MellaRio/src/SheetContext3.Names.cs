@@ -27,4 +27,14 @@ partial class SheetContext3
 	{
 		return tcx();
 	}
+
+	internal RangeCollection srz()
+	{
+		return tcx();
+	}
+
+	internal RangeCollection GetIndexMap()
+	{
+		return tcx();
+	}
 }

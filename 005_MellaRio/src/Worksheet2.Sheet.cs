@@ -15,4 +15,15 @@ partial class Worksheet2
 	{
 		sheetIndex = index;
 	}
+
+	// Its workbook and index under the names the BinaryDecoder/InstructionPatcher shifter pieces call.
+	internal SheetContext3 GetRows()
+	{
+		return workbook;
+	}
+
+	internal int GetItemCountValue()
+	{
+		return sheetIndex;
+	}
 }
