@@ -18,7 +18,7 @@ internal class RangeSelection2
   {
     if (replace)
       ranges.Clear();
-    ranges.Add((object) new CellRange3(row, column, row + rowCount - 1, column + columnCount - 1));
+    ranges.Add((object) new CellRange4(row, column, row + rowCount - 1, column + columnCount - 1));
     if (replace)
     {
       firstRow = row;
@@ -33,7 +33,7 @@ internal class RangeSelection2
     lastIndex = (short) -1;
     for (int index = 0; index < ranges.Count; ++index)
     {
-      CellRange3 range = (CellRange3) ranges[index];
+      CellRange4 range = (CellRange4) ranges[index];
       if (row >= range.acpk && row <= range.acpl && column >= range.acpm && column <= range.acpn)
       {
         lastIndex = (short) index;
@@ -42,7 +42,7 @@ internal class RangeSelection2
     }
     if (lastIndex != -1)
       return;
-    CellRange3 cell = default(CellRange3);
+    CellRange4 cell = default(CellRange4);
     cell.acpk = row;
     cell.acpl = row;
     cell.acpm = column;
@@ -122,7 +122,7 @@ internal class RangeSelection2
   internal void CopyFrom(RangeSelection2 source)
   {
     for (int index = 0; index < source.ranges.Count; ++index)
-      ranges.Add((object) (CellRange3) source.ranges[index]);
+      ranges.Add((object) (CellRange4) source.ranges[index]);
     firstColumn = source.firstColumn;
     lastIndex = source.lastIndex;
     firstRow = source.firstRow;

@@ -7,7 +7,7 @@ internal partial class RecordScanner
     /// references at or below row acpk whose columns lie in acpm..acpn. Rows are stored as 16-bit
     /// little-endian values.
     /// </summary>
-    internal static void RelocateRecords(CellRange3 range, int shift, RecordContext context, bool adjustLocalReferences, byte[] data, int offset, int end)
+    internal static void RelocateRecords(CellRange4 range, int shift, RecordContext context, bool adjustLocalReferences, byte[] data, int offset, int end)
     {
         if (shift == 0)
             return;

@@ -8,7 +8,7 @@ internal partial class RecordScanner
     /// by delta. Edits happen in place in data. Any token code not listed stops the walk at once,
     /// so bytes after it are left unchanged.
     /// </summary>
-    internal static void ScanRecords(CellRange3 range, int delta, RecordContext context, bool adjust, byte[] data, int position, int end, int reserved1, int reserved2, int reserved3, int reserved4)
+    internal static void ScanRecords(CellRange4 range, int delta, RecordContext context, bool adjust, byte[] data, int position, int end, int reserved1, int reserved2, int reserved3, int reserved4)
     {
         int row;
         int lastRow;
@@ -230,9 +230,9 @@ internal partial class RecordScanner
     /// something. covered is set when range swallows the block whole. In every other case the
     /// default range is returned with both flags false.
     /// </summary>
-    internal static CellRange3 SplitRangeLeft(CellRange3 range, int count, int firstRow, int firstColumn, int lastRow, int lastColumn, out bool changed, out bool covered)
+    internal static CellRange4 SplitRangeLeft(CellRange4 range, int count, int firstRow, int firstColumn, int lastRow, int lastColumn, out bool changed, out bool covered)
     {
-        CellRange3 result = default(CellRange3);
+        CellRange4 result = default(CellRange4);
         changed = false;
         covered = false;
 
@@ -337,9 +337,9 @@ internal partial class RecordScanner
     /// shifts cells by count columns, with the same meaning for changed, covered and a default
     /// result.
     /// </summary>
-    internal static CellRange3 SplitRangeRight(CellRange3 range, int count, int firstRow, int firstColumn, int lastRow, int lastColumn, out bool changed, out bool covered)
+    internal static CellRange4 SplitRangeRight(CellRange4 range, int count, int firstRow, int firstColumn, int lastRow, int lastColumn, out bool changed, out bool covered)
     {
-        CellRange3 result = default(CellRange3);
+        CellRange4 result = default(CellRange4);
         changed = false;
         covered = false;
 

@@ -7,7 +7,7 @@ internal partial class RecordScanner {
     /// destination become error references. Every other token is skipped by its fixed or encoded
     /// size.
     /// </summary>
-    internal static void RelocateRecords(CellRange3 source, int destRow, int destColumn, RecordContext context, bool adjustLocalReferences, byte[] data, int offset, int end) {
+    internal static void RelocateRecords(CellRange4 source, int destRow, int destColumn, RecordContext context, bool adjustLocalReferences, byte[] data, int offset, int end) {
         int row;
         byte column;
         int sheetIndex;

@@ -12,7 +12,7 @@ internal partial class RecordScanner
 	/// nonzero row that, plus rowOffset, lies in range.acpk..range.acpl inclusive. columnOffset is
 	/// never read.
 	/// </summary>
-	internal static bool IsValidSegment(byte[] data, int offset, int end, int rowOffset, int columnOffset, CellRange3 range)
+	internal static bool IsValidSegment(byte[] data, int offset, int end, int rowOffset, int columnOffset, CellRange4 range)
 	{
 		// An offset of -1 means the buffer starts with a 16-bit token length; the tokens begin at
 		// byte 2, so a length of 10 gives end = 12.
