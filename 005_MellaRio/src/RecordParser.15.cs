@@ -7,7 +7,7 @@ internal partial class RecordParser
     /// at or below range.FirstRow whose columns fall inside the range. Stops at the first unknown
     /// token, leaving the rest unchanged.
     /// </summary>
-    internal static void ShiftFormulaRows(CellRange range, int rowShift, SheetContext3 sheet, bool shiftLocalReferences, byte[] data, int offset, int end)
+    internal static void ShiftFormulaRows(CellRange4 range, int rowShift, Worksheet2 sheet, bool shiftLocalReferences, byte[] data, int offset, int end)
     {
         int row;
         byte firstColumn, lastColumn;

@@ -8,7 +8,7 @@ internal partial class RecordParser
 	/// token's size is fixed by its code or read from its bytes, so a wrong size misreads every
 	/// token after it.
 	/// </summary>
-	internal static void RelocateBranches(CellRange range, int count, SheetContext3 context, bool adjustReferences, byte[] data, int offset, int end)
+	internal static void RelocateBranches(CellRange4 range, int count, Worksheet2 context, bool adjustReferences, byte[] data, int offset, int end)
 	{
 		int row;
 		byte column;
@@ -19,7 +19,7 @@ internal partial class RecordParser
 		byte attrType;
 		bool changed;
 		bool deleted;
-		CellRange clipped;
+		CellRange4 clipped;
 
 		if (count == 0)
 		{

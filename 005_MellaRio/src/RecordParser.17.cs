@@ -8,7 +8,7 @@ internal partial class RecordParser
     /// range.nwh..range.ᜁ. Edits happen in place in data. An unrecognised token stops the walk, so
     /// anything after it is left unchanged.
     /// </summary>
-    internal static void RewriteRecord(CellRange range, int delta, SheetContext3 context, bool shiftReferences, byte[] data, int position, int end, int reserved1, int reserved2, int reserved3, int reserved4)
+    internal static void RewriteRecord(CellRange4 range, int delta, Worksheet2 context, bool shiftReferences, byte[] data, int position, int end, int reserved1, int reserved2, int reserved3, int reserved4)
     {
         int firstRow, lastRow, column, sheetIndex;
         byte length, token, flags;
@@ -259,9 +259,9 @@ internal partial class RecordParser
     /// rectangle that remains. When covered is true, range swallows the rectangle whole. When both
     /// are false, the rectangle is left as it is and the result is default.
     /// </summary>
-    internal static CellRange ClipByColumn(CellRange range, int delta, int firstRow, int firstColumn, int lastRow, int lastColumn, out bool clipped, out bool covered)
+    internal static CellRange4 ClipByColumn(CellRange4 range, int delta, int firstRow, int firstColumn, int lastRow, int lastColumn, out bool clipped, out bool covered)
     {
-        CellRange result = default(CellRange);
+        CellRange4 result = default(CellRange4);
         clipped = false;
         covered = false;
 
@@ -366,9 +366,9 @@ internal partial class RecordParser
     /// Mirror of ClipByColumn with rows and columns swapped. It tests the row span first and moves
     /// columns left by delta when range lies wholly left of the rectangle.
     /// </summary>
-    internal static CellRange ClipByRow(CellRange range, int delta, int firstRow, int firstColumn, int lastRow, int lastColumn, out bool clipped, out bool covered)
+    internal static CellRange4 ClipByRow(CellRange4 range, int delta, int firstRow, int firstColumn, int lastRow, int lastColumn, out bool clipped, out bool covered)
     {
-        CellRange result = default(CellRange);
+        CellRange4 result = default(CellRange4);
         clipped = false;
         covered = false;
 

@@ -5,7 +5,7 @@ internal partial class RecordParser
   /// deleted from range. Each token is skipped by its stored size, and an unknown token stops the
   /// walk, since the sizes after it cannot be known.
   /// </summary>
-  internal static void RewriteRecords(CellRange range,int count,SheetContext3 context,bool adjustLocal,byte[] data,int pos,int end)
+  internal static void RewriteRecords(CellRange4 range,int count,Worksheet2 context,bool adjustLocal,byte[] data,int pos,int end)
   {
     // A pos of -1 means data begins with a two-byte length, so the tokens start at offset 2 and
     // end is that length plus 2.
@@ -153,7 +153,7 @@ internal partial class RecordParser
             // The area is clipped against the deleted block. It either collapses into an error
             // token or has its bounds written back, with rows stored as little-endian ushorts and
             // columns as single bytes.
-            CellRange clipped=ClipByRow(range,count,firstRow,firstCol,lastRow,lastCol,out updated,out removed);
+            CellRange4 clipped=ClipByRow(range,count,firstRow,firstCol,lastRow,lastCol,out updated,out removed);
             if(removed)
               data[pos]=(byte)(data[pos]+6);
             else if(updated)
@@ -238,7 +238,7 @@ internal partial class RecordParser
             int lastRow=System.BitConverter.ToUInt16(data,pos+5);
             int lastCol=data[pos+9];
             bool updated,removed;
-            CellRange clipped=ClipByRow(range,count,firstRow,firstCol,lastRow,lastCol,out updated,out removed);
+            CellRange4 clipped=ClipByRow(range,count,firstRow,firstCol,lastRow,lastCol,out updated,out removed);
             if(removed)
               data[pos]=(byte)(data[pos]+2);
             else if(updated)

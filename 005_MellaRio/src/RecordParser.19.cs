@@ -7,7 +7,7 @@ internal partial class RecordParser
     /// and stops at the first token code it does not list. Offsets and row values are read with
     /// BitConverter, so host byte order applies.
     /// </summary>
-    internal static void Relocate(CellRange range, int destRow, int destColumn, SheetContext3 context, bool moveRefs, byte[] data, int offset, int end)
+    internal static void Relocate(CellRange4 range, int destRow, int destColumn, Worksheet2 context, bool moveRefs, byte[] data, int offset, int end)
     {
         // An offset of -1 means data starts with a two-byte length, so the tokens begin at 2 and
         // end that many bytes after it.

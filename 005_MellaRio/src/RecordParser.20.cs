@@ -8,7 +8,7 @@ internal partial class RecordParser
     /// rows of range. Every other token is skipped by its fixed or encoded length, so any length
     /// listed here must match the encoding or all later tokens are misread.
     /// </summary>
-    internal static bool HasRelativeRowInRange(byte[] data, int position, int end, int rowOffset, int columnOffset, CellRange range)
+    internal static bool HasRelativeRowInRange(byte[] data, int position, int end, int rowOffset, int columnOffset, CellRange4 range)
     {
         // A position of -1 means the whole formula. The stream then starts with a two-byte
         // little-endian length, and tokens begin at offset 2. Example: a length of 20 gives tokens

@@ -67,6 +67,22 @@ namespace Enterprise.Tests.Part5
 			Assert.Single(section.PartFlags);
 		}
 
+		// RecordParser.17's clip of an area against removed columns (a CellRange4 the shifters of that version
+		// named CellRange, with their bound names nwh/ᜁ/ᜂ/ᜃ).
+		[Fact]
+		public void Removing_columns_keeps_the_part_of_an_area_left_of_them_and_drops_an_area_inside()
+		{
+			CellRange4 removed = new CellRange4(0, 5, 65535, 255);
+
+			CellRange4 kept = RecordParser.ClipByColumn(removed, 0, 1, 2, 9, 9, out bool clipped, out bool covered);
+			Assert.True(clipped);
+			Assert.False(covered);
+			Assert.Equal(new[] { 1, 9, 2, 4 }, new[] { kept.FirstRow, kept.LastRow, kept.FirstColumn, kept.LastColumn });
+
+			RecordParser.ClipByColumn(removed, 0, 1, 6, 9, 8, out clipped, out covered);
+			Assert.True(covered);
+		}
+
 		[Fact]
 		public void A_numbered_colour_is_the_palette_entry_seven_past_its_number()
 		{
