@@ -9,7 +9,7 @@ internal partial class BinaryDecoder {
     /// code returns false at once, so a false result does not show the formula is free of such
     /// references. Running out of tokens also returns false.
     /// </summary>
-    internal static bool ValidateRecord(byte[] data, int start, int end, RowCollection rows, Hashtable sheets, Hashtable names)
+    internal static bool ValidateRecord(byte[] data, int start, int end, SheetContext3 rows, Hashtable sheets, Hashtable names)
     {
         int position = start;
         int index;
@@ -208,7 +208,7 @@ internal partial class BinaryDecoder {
     /// or external groups (57-61, 89-93, 121-125), whichever sheet it names. Token sizes must stay
     /// in step with the other overload.
     /// </summary>
-    internal static bool ValidateRecord(byte[] data, int start, int end, RowCollection rows)
+    internal static bool ValidateRecord(byte[] data, int start, int end, SheetContext3 rows)
     {
         int position = start;
         int count;

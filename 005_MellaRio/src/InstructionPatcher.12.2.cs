@@ -8,7 +8,7 @@ internal partial class InstructionPatcher
     /// outside the handled set stops the scan with false, because its size is unknown and later
     /// bytes could not be parsed reliably.
     /// </summary>
-    internal static bool ValidateRecord(byte[] data, int offset, int end, RowCollection rows, Hashtable sheets, Hashtable names)
+    internal static bool ValidateRecord(byte[] data, int offset, int end, SheetContext3 rows, Hashtable sheets, Hashtable names)
     {
         int pos = offset;
         // An offset of -1 means the buffer starts with a little-endian two-byte length. Bytes 0A
@@ -164,7 +164,7 @@ internal partial class InstructionPatcher
     /// Returns true on the first token from the cross-sheet groups, without inspecting which sheet
     /// it names. The size table must stay identical to the other overloads.
     /// </summary>
-    internal static bool ValidateRecord(byte[] data, int offset, int end, RowCollection rows)
+    internal static bool ValidateRecord(byte[] data, int offset, int end, SheetContext3 rows)
     {
         int pos = offset;
         // Same length-prefixed convention as the first overload.
