@@ -84,14 +84,14 @@ internal partial class HtmlTextParser : ElementHandler
                 this.collectedRanges.Add(textRange);
             }
             this.paragraphs[this.paragraphs.Count - 1].TextRanges.Append(textRange);
-            while (this.paragraphs[this.paragraphs.Count - 1].TextRanges.First.Text.StartsWith(Spire.Presentation.Collections.TextLineFormatCollection.b("", 17)))
+            while (this.paragraphs[this.paragraphs.Count - 1].TextRanges.FirstTextRange.Text.StartsWith(Spire.Presentation.Collections.TextLineFormatCollection.b("", 17)))
             {
                 char[] separator = new char[]
                 {
                     ' '
                 };
-                string trimmed = this.paragraphs[this.paragraphs.Count - 1].TextRanges.First.Text.TrimStart(separator);
-                this.paragraphs[this.paragraphs.Count - 1].TextRanges.First.Text = trimmed;
+                string trimmed = this.paragraphs[this.paragraphs.Count - 1].TextRanges.FirstTextRange.Text.TrimStart(separator);
+                this.paragraphs[this.paragraphs.Count - 1].TextRanges.FirstTextRange.Text = trimmed;
             }
             return;
         }

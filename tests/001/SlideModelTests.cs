@@ -368,6 +368,62 @@ namespace Enterprise.Tests.Part1
 				+ "<a:font script=\"Jpan\" typeface=\"Meiryo\" /></a:font>", style.FirstChild.OuterXml);
 		}
 
+		// A shape's text read from its txBody: each a:p a paragraph with its level, its runs (a line break as "\v") and
+		// their formats; the frame's text joins the paragraphs with "\r"; a paragraph shows the bullet its list level
+		// gives it once the level style is applied; written back, the body holds the same paragraphs and runs.
+		[Fact]
+		public void Text_body_is_read_into_paragraphs_and_runs_and_written_back()
+		{
+			ElementNode body = Parse("<p:txBody xmlns:p=\"" + PresentationMl + "\" xmlns:a=\"" + DrawingMl + "\"><a:bodyPr/>"
+				+ "<a:p><a:r><a:rPr lang=\"en-US\" b=\"1\"/><a:t>Sales</a:t></a:r><a:br/><a:r><a:t> 2024</a:t></a:r></a:p>"
+				+ "<a:p><a:pPr lvl=\"1\"/><a:r><a:t>Up</a:t></a:r></a:p></p:txBody>");
+			var paragraphs = new Spire.Presentation.Collections.ParagraphCollection();
+			paragraphs.Load(body);
+
+			Assert.Equal(2, paragraphs.Count);
+			Assert.Equal("Sales\v 2024\rUp", paragraphs.Text);
+			Assert.Equal(TriState.True, paragraphs[0].FirstTextRange.Format.IsBold);
+			Assert.Equal("en-US", paragraphs[0].FirstTextRange.Format.Language);
+			Assert.Same(paragraphs[0], paragraphs[0].TextRanges[2].Paragraph);
+			Assert.Equal(1, paragraphs[1].Depth);
+			Assert.False(paragraphs[1].HasBullet);
+
+			var style = new TextStyle(null);
+			style.Load(Parse("<a:lstStyle xmlns:a=\"" + DrawingMl + "\"><a:lvl2pPr><a:buChar char=\"-\"/></a:lvl2pPr></a:lstStyle>"));
+			paragraphs[1].ParagraphProperties.acuo(style.GetListLevelTextStyle(paragraphs[1].Depth));
+			Assert.True(paragraphs[1].HasBullet);
+
+			ElementNode written = Parse("<a:txBody xmlns:a=\"" + DrawingMl + "\"/>");
+			paragraphs.Save(written, DrawingMl);
+			var again = new Spire.Presentation.Collections.ParagraphCollection();
+			again.Load(written);
+			Assert.Equal("Sales\v 2024\rUp", again.Text);
+			Assert.Equal(TriState.True, again[0].FirstTextRange.Format.IsBold);
+			Assert.Equal('-', again[1].ParagraphProperties.BulletChar);
+		}
+
+		// Setting a frame's text makes one paragraph per line (any of \r\n, \r, \n), each starting from the first
+		// paragraph's properties and its first run's format, each its own copy.
+		[Fact]
+		public void Setting_text_makes_a_paragraph_per_line_in_the_first_paragraphs_format()
+		{
+			var paragraphs = new Spire.Presentation.Collections.ParagraphCollection();
+			var first = new TextParagraph();
+			first.ParagraphProperties.Alignment = TextAlignmentType.Right;
+			first.TextRanges.Append(new TextRange("old"));
+			first.FirstTextRange.Format.FontHeight = 24f;
+			paragraphs.Append(first);
+
+			paragraphs.Text = "one\r\ntwo\nthree";
+
+			Assert.Equal(3, paragraphs.Count);
+			Assert.Equal("one\rtwo\rthree", paragraphs.Text);
+			Assert.Equal(TextAlignmentType.Right, paragraphs[2].ParagraphProperties.Alignment);
+			Assert.Equal(24f, paragraphs[1].FirstTextRange.Format.FontHeight);
+			paragraphs[1].FirstTextRange.Format.FontHeight = 10f;
+			Assert.Equal(24f, paragraphs[2].FirstTextRange.Format.FontHeight);
+		}
+
 		// A 4-byte atom of the binary record family (FixedRecord, type 11009) read from its body at an offset and written
 		// back through the record base's steps: its value goes out little-endian, and a new atom still has its 4 bytes.
 		[Fact]

@@ -1,8 +1,8 @@
 // DefaultTextRangeProperties: written from its callers (this fragment holds no definition of it). The character
-// properties a paragraph level gives its text runs (DrawingML defRPr / rPr): size in points, bold, italic, underline,
-// strike, caps, baseline offset, the latin, east-asian, complex-script and symbol fonts and the run flags. A value
-// that is not set keeps its "unset" mark (NaN, TriState.Null, UnDefined, null), so that a level can take it from the
-// level or style it inherits from (Inherit). Its fill waits on the document's FillFormat, which the fragment lacks.
+// properties a paragraph level gives its text runs, and a run's own (DrawingML defRPr / rPr): language, size in points,
+// bold, italic, underline, strike, caps, baseline offset, the latin, east-asian, complex-script and symbol fonts and the
+// run flags. A value that is not set keeps its "unset" mark (NaN, TriState.Null, UnDefined, null), so that a level can
+// take it from the level or style it inherits from (Inherit). Its fill waits on the document's FillFormat, which the fragment lacks.
 namespace Spire.Presentation
 {
     internal class DefaultTextRangeProperties
@@ -15,6 +15,7 @@ namespace Spire.Presentation
         internal TextFont EastAsianFont;
         internal TextFont ComplexScriptFont;
         internal TextFont SymbolFont;
+        internal string Language;
         internal TriState IsBold = TriState.Null;
         internal TriState IsItalic = TriState.Null;
         internal TriState IsInheritUnderlineFill = TriState.Null;
@@ -48,6 +49,7 @@ namespace Spire.Presentation
             if (overwrite || EastAsianFont == null) EastAsianFont = source.EastAsianFont;
             if (overwrite || ComplexScriptFont == null) ComplexScriptFont = source.ComplexScriptFont;
             if (overwrite || SymbolFont == null) SymbolFont = source.SymbolFont;
+            if (overwrite || Language == null) Language = source.Language;
             if (overwrite || IsBold == TriState.Null) IsBold = source.IsBold;
             if (overwrite || IsItalic == TriState.Null) IsItalic = source.IsItalic;
             if (overwrite || IsInheritUnderlineFill == TriState.Null) IsInheritUnderlineFill = source.IsInheritUnderlineFill;
@@ -67,6 +69,7 @@ namespace Spire.Presentation
             FontHeight = size < 0 ? float.NaN : size / 100f;
             int baseline = element.GetIntAttribute("baseline", "", int.MinValue);
             ScriptDistance = baseline == int.MinValue ? float.NaN : baseline / 1000f;
+            Language = element.GetAttribute("lang", "", null);
             IsBold = ReadTriState(element, "b");
             IsItalic = ReadTriState(element, "i");
             Kumimoji = ReadTriState(element, "kumimoji");
@@ -88,6 +91,8 @@ namespace Spire.Presentation
         /// <summary>Writes the values that are set into a defRPr / rPr element.</summary>
         internal void Save(ElementNode element)
         {
+            if (Language != null)
+                element.SetAttribute("lang", "", Language, null);
             if (!float.IsNaN(FontHeight))
                 element.SetIntAttribute("sz", "", (int)System.Math.Round(FontHeight * 100f));
             if (!float.IsNaN(ScriptDistance))

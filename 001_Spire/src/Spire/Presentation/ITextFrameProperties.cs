@@ -1,11 +1,16 @@
 // ITextFrameProperties: written from its callers (this fragment holds no definition of it). The text frame of a shape,
 // a table cell, a chart's legend or title and a SmartArt node, as TextFrame2 implements it: its text, its own list
-// style, the insets in points, wrapping, anchoring, centring, vertical text and autofit. Its Paragraphs and TextRange
-// members (the ParagraphCollection and TextRange of the text model) are not declared yet: the fragment lacks both types.
+// style, its paragraphs and first run, the insets in points, wrapping, anchoring, centring, vertical text and autofit.
+using Spire.Presentation.Collections;
+
 namespace Spire.Presentation
 {
     public interface ITextFrameProperties
     {
+        ParagraphCollection Paragraphs { get; }
+
+        TextRange TextRange { get; }
+
         string Text { get; set; }
 
         TextStyle TextStyle { get; }
