@@ -44,6 +44,8 @@ internal partial class EvalContext
 	internal int feq => row;
 	internal int fob => row;
 	internal int gvq => row;
+	internal int flu => row;
+	internal int tpc() => row;
 
 	// The formula cell's column.
 	internal int Column => column;
@@ -53,17 +55,22 @@ internal partial class EvalContext
 	internal int fer => column;
 	internal int foc => column;
 	internal int gvr => column;
+	internal int flv => column;
+	internal int tpd() => column;
 
 	// The formula's sheet.
 	internal int SheetIndex => sheetIndex;
 	internal int flr() => sheetIndex;
 	internal int GetSheetIndex() => sheetIndex;
+	internal int fmi() => sheetIndex;
 
 	/// <summary>The name of the formula cell, such as B3.</summary>
 	internal string GetCellName()
 	{
 		return DateConverter.atxt(row, column);
 	}
+
+	internal string tpl() => GetCellName();
 
 	/// <summary>Whether references print in A1 style (else R1C1, relative to the formula cell).</summary>
 	internal bool IsA1Style
