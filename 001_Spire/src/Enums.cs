@@ -1588,3 +1588,7 @@ internal enum aos : int { Kind0, Kind1 }
 
 /// <summary>ValueElement2's value: the index of its text among its four names (names hidden; the chart code names the third).</summary>
 internal enum spr᩹ : int { ᜀ, ᜁ, ᜂ, ᜃ }
+
+/// <summary>Where a text style takes its font from (FontSettings, TableCellTextStyle): none, its own font (a:font, a
+/// LocaleFonts), or a reference to the theme's major/minor font (a:fontRef). TextFrame2 switches on the values 0, 1, 2.</summary>
+internal enum ColorSchemeMode : int { None = 0, Font = 1, FontReference = 2, FontRef = FontReference }

@@ -124,3 +124,5 @@ global using CharMapping = GlyphMetrics;
 global using OoxmlElement = ExtendedXmlElement;
 // Vector2 is DoubleVector under another name: the SmartArt layout algorithms build and read the same x/y pair.
 global using Vector2 = DoubleVector;
+// FontSourceKind is ColorSchemeMode under another name: TableCellTextStyle's font source (none, a:font, a:fontRef).
+global using FontSourceKind = ColorSchemeMode;
