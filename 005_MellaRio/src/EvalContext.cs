@@ -1,3 +1,6 @@
+// EvalContext3 is the same context under the name the tokens of another version use.
+global using EvalContext3 = EvalContext;
+
 /// <summary>
 /// The context a formula is evaluated or printed in, as the reference tokens see it: the workbook (its
 /// external-sheet table and its own supporting-book index), the sheet and the zero-based row and column of
@@ -45,6 +48,7 @@ internal partial class EvalContext
 	internal int fob => row;
 	internal int gvq => row;
 	internal int flu => row;
+	internal int gwy => row;
 	internal int tpc() => row;
 
 	// The formula cell's column.
@@ -56,13 +60,13 @@ internal partial class EvalContext
 	internal int foc => column;
 	internal int gvr => column;
 	internal int flv => column;
+	internal int gwz => column;
 	internal int tpd() => column;
 
 	// The formula's sheet.
 	internal int SheetIndex => sheetIndex;
-	internal int flr() => sheetIndex;
 	internal int GetSheetIndex() => sheetIndex;
-	internal int fmi() => sheetIndex;
+	internal int gxc => sheetIndex;
 
 	/// <summary>The name of the formula cell, such as B3.</summary>
 	internal string GetCellName()
@@ -85,6 +89,11 @@ internal partial class EvalContext
 		set { a1Style = value; }
 	}
 
+	internal bool gwv => a1Style;
+
+	/// <summary>The workbook the formula is in.</summary>
+	internal SheetContext3 gxj() => workbook;
+
 	/// <summary>The index of the workbook's own supporting book in its external-sheet table.</summary>
 	internal int GetBookIndex()
 	{
@@ -94,6 +103,9 @@ internal partial class EvalContext
 	internal int BookIndex() => GetBookIndex();
 	internal int GetSelfBookIndex() => GetBookIndex();
 	internal int GetCurrentBookIndex() => GetBookIndex();
+	internal int flr() => GetBookIndex();
+	internal int fmi() => GetBookIndex();
+	internal int gxm() => GetBookIndex();
 
 	/// <summary>
 	/// The index in the workbook's external-sheet table of the entry for a book and a span of its sheets;

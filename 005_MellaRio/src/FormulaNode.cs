@@ -1,3 +1,5 @@
+// FormulaNode3 is the same node under the name the evaluators of another version use.
+global using FormulaNode3 = FormulaNode;
 using System.Collections;
 using MellaRio.Core.Spreadsheet;
 
@@ -45,6 +47,8 @@ internal partial class FormulaNode
 	internal void ᜀ(FormulaNodeType value) => kind = (int)value;
 	internal NodeKind rax() => (NodeKind)kind;
 	internal void ras(NodeKind value) => kind = (int)value;
+	internal NodeKind qqe() => (NodeKind)kind;
+	internal NodeKind GetKind() => (NodeKind)kind;
 	internal NodeKind Kind
 	{
 		get { return (NodeKind)kind; }
@@ -53,6 +57,7 @@ internal partial class FormulaNode
 
 	// The text.
 	internal string ᜀ() => text;
+	internal string qqa() => text;
 	internal void ᜁ(string value) => text = value;
 	internal string rau() => text;
 	internal void rat(string value) => text = value;
@@ -93,6 +98,8 @@ internal partial class FormulaNode
 	internal byte[] ᜁ() => data;
 	internal void ᜀ(byte[] value) => data = value;
 	internal byte[] rav() => data;
+	internal byte[] qqb() => data;
+	internal byte[] GetTokenCodes() => data;
 	internal void ras(byte[] value) => data = value;
 	internal byte[] anap() => data;
 	internal void anam(byte[] value) => data = value;
@@ -128,6 +135,7 @@ internal partial class FormulaNode
 	internal ArrayList ᜃ() => children;
 	internal void ᜁ(FormulaNode child) => AddArgument(child);
 	internal ArrayList rat() => children;
+	internal ArrayList qqd() => children;
 	internal void rat(FormulaNode child) => AddArgument(child);
 	internal void ras(ArrayList value) => children = value;
 	internal void ras(FormulaNode[][] rows) => AddArgument(rows);
@@ -154,6 +162,7 @@ internal partial class FormulaNode
 	// The parent.
 	internal FormulaNode ᜅ() => parent;
 	internal FormulaNode ras() => parent;
+	internal FormulaNode qqc() => parent;
 	internal void ras(FormulaNode value) => parent = value;
 	internal FormulaNode anam() => parent;
 	internal void anam(FormulaNode value) => parent = value;
@@ -176,5 +185,6 @@ internal partial class FormulaNode
 	// Whether the argument was left out, under the other names.
 	internal bool ᜂ() => IsMissing();
 	internal bool rar() => IsMissing();
+	internal bool qpz() => IsMissing();
 	internal bool IsEmpty() => IsMissing();
 }
