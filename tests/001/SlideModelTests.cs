@@ -439,5 +439,25 @@ namespace Enterprise.Tests.Part1
 			Assert.Equal(11009, fresh.Kind());
 			Assert.Equal(4, fresh.Size());
 		}
+
+		// A font family (FontFamily2) files its faces by style: an exact match first, then the style with its
+		// underline, strikeout, italic, bold dropped in turn, then bold, italic and regular; an exact lookup finds
+		// nothing where the style is missing.
+		[Fact]
+		public void Font_family_finds_a_face_by_style_and_falls_back_to_a_near_style()
+		{
+			var family = new FontFamily2("Sans");
+			var regular = new FontFace();
+			var italic = new FontFace();
+			italic.aaft(FontStyle.Italic);
+			family.AddFace(regular);
+			family.AddFace(italic);
+
+			Assert.Same(italic, family.FindFace(FontStyle.Italic, true));
+			Assert.Null(family.FindFace(FontStyle.Bold | FontStyle.Italic, true));
+			Assert.Same(italic, family.FindFace(FontStyle.Bold | FontStyle.Italic | FontStyle.Underline, false));
+			Assert.Same(regular, family.FindFace(FontStyle.Underline, false));
+			Assert.Throws<NullReferenceException>(() => family.AddFace(null));
+		}
 	}
 }
