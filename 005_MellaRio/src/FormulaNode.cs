@@ -1,5 +1,9 @@
-// FormulaNode3 is the same node under the name the evaluators of another version use.
+// FormulaNode3, wt, wu and wn are the same node under the names the evaluators and encoders of other
+// versions use (wt, wu and wn call the members named ᜀ..ᜅ below).
 global using FormulaNode3 = FormulaNode;
+global using wt = FormulaNode;
+global using wu = FormulaNode;
+global using wn = FormulaNode;
 using System.Collections;
 using MellaRio.Core.Spreadsheet;
 
