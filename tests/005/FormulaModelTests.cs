@@ -249,10 +249,10 @@ namespace Enterprise.Tests.Part5
 		public void A_function_call_times_a_number_parses_into_a_tree()
 		{
 			FormulaNode root = Parse("SUM(A1,B2)*2");
-			Assert.Equal(NodeKind.Operator, root.rax());
+			Assert.Equal(Part5::NodeKind.Operator, root.rax());
 			Assert.Equal(new byte[] { 0x05 }, root.rav());
 			FormulaNode sum = Child(root, 0);
-			Assert.Equal(NodeKind.Function, sum.rax());
+			Assert.Equal(Part5::NodeKind.Function, sum.rax());
 			Assert.Equal("SUM", sum.rau());
 			Assert.Equal(2, sum.rat().Count);
 			Assert.Equal("A1", Child(sum, 0).rau());
@@ -270,7 +270,7 @@ namespace Enterprise.Tests.Part5
 			FormulaNode difference = Parse("1-2-3");
 			Assert.Equal("3", Child(difference, 1).rau());
 			FormulaNode left = Child(difference, 0);
-			Assert.Equal(NodeKind.Operator, left.rax());
+			Assert.Equal(Part5::NodeKind.Operator, left.rax());
 			Assert.Equal("1", Child(left, 0).rau());
 			Assert.Equal("2", Child(left, 1).rau());
 		}
@@ -279,7 +279,7 @@ namespace Enterprise.Tests.Part5
 		public void An_array_constant_holds_its_rows_of_cells()
 		{
 			FormulaNode array = Parse("{1,2;3,4}");
-			Assert.Equal(NodeKind.Array, array.rax());
+			Assert.Equal(Part5::NodeKind.Array, array.rax());
 			FormulaNode[][] rows = (FormulaNode[][])array.rat()[0];
 			Assert.Equal(2, rows.Length);
 			Assert.Equal("4", rows[1][1].rau());
