@@ -116,6 +116,16 @@ internal partial class EvalContext
 		return workbook.tcx().FindOrAddEntry(bookIndex, firstSheet, lastSheet);
 	}
 
+	/// <summary>
+	/// Whether an external-sheet entry stands for the formula's own sheet (the workbook's own book, a span
+	/// of just the formula's sheet): a reference with no sheet part is equal to such a reference.
+	/// </summary>
+	internal bool gvx(CellAddress address)
+	{
+		return address != null && address.BookIndex == GetBookIndex()
+			&& address.FirstSheet == sheetIndex && address.LastSheet == sheetIndex;
+	}
+
 	/// <summary>The external-sheet entry of the formula's own sheet.</summary>
 	internal CellAddress CurrentSheetReference
 	{

@@ -291,5 +291,19 @@ namespace Enterprise.Tests.Part5
 		{
 			Assert.Throws<RecordException>(() => Parse("1+#DIV/1!"));
 		}
+
+		// A range with no sheet part stands on the formula's own sheet: it equals the same cells named with
+		// the sheet's external-sheet entry (own book, one-sheet span), not with another sheet or a span.
+		[Fact]
+		public void A_range_without_a_sheet_equals_the_same_cells_on_the_formula_sheet_only()
+		{
+			EvalContext context = new EvalContext(new SheetContext3(), 2, 0, 0);
+			DocumentRange plain = new DocumentRange(null, 1, 1, 4, 3);
+			Assert.True(plain.EqualsWithComparer(new DocumentRange(new CellAddress(0, 2, 2), 1, 1, 4, 3), context));
+			Assert.False(plain.EqualsWithComparer(new DocumentRange(new CellAddress(0, 1, 1), 1, 1, 4, 3), context));
+			Assert.False(plain.EqualsWithComparer(new DocumentRange(new CellAddress(0, 2, 3), 1, 1, 4, 3), context));
+			Assert.False(plain.EqualsWithComparer(new DocumentRange(new CellAddress(0, 2, 2), 1, 1, 4, 4), context));
+			Assert.False(plain.Equals(new DocumentRange(new CellAddress(0, 2, 2), 1, 1, 4, 3)));
+		}
 	}
 }
