@@ -1,3 +1,6 @@
+// EvalContext3 is the same context under the name the tokens of another version use.
+global using EvalContext3 = EvalContext;
+
 /// <summary>
 /// The context a formula is evaluated or printed in, as the reference tokens see it: the workbook (its
 /// external-sheet table and its own supporting-book index), the sheet and the zero-based row and column of
@@ -44,6 +47,9 @@ internal partial class EvalContext
 	internal int feq => row;
 	internal int fob => row;
 	internal int gvq => row;
+	internal int flu => row;
+	internal int gwy => row;
+	internal int tpc() => row;
 
 	// The formula cell's column.
 	internal int Column => column;
@@ -53,17 +59,22 @@ internal partial class EvalContext
 	internal int fer => column;
 	internal int foc => column;
 	internal int gvr => column;
+	internal int flv => column;
+	internal int gwz => column;
+	internal int tpd() => column;
 
 	// The formula's sheet.
 	internal int SheetIndex => sheetIndex;
-	internal int flr() => sheetIndex;
 	internal int GetSheetIndex() => sheetIndex;
+	internal int gxc => sheetIndex;
 
 	/// <summary>The name of the formula cell, such as B3.</summary>
 	internal string GetCellName()
 	{
 		return DateConverter.atxt(row, column);
 	}
+
+	internal string tpl() => GetCellName();
 
 	/// <summary>Whether references print in A1 style (else R1C1, relative to the formula cell).</summary>
 	internal bool IsA1Style
@@ -78,6 +89,11 @@ internal partial class EvalContext
 		set { a1Style = value; }
 	}
 
+	internal bool gwv => a1Style;
+
+	/// <summary>The workbook the formula is in.</summary>
+	internal SheetContext3 gxj() => workbook;
+
 	/// <summary>The index of the workbook's own supporting book in its external-sheet table.</summary>
 	internal int GetBookIndex()
 	{
@@ -87,6 +103,9 @@ internal partial class EvalContext
 	internal int BookIndex() => GetBookIndex();
 	internal int GetSelfBookIndex() => GetBookIndex();
 	internal int GetCurrentBookIndex() => GetBookIndex();
+	internal int flr() => GetBookIndex();
+	internal int fmi() => GetBookIndex();
+	internal int gxm() => GetBookIndex();
 
 	/// <summary>
 	/// The index in the workbook's external-sheet table of the entry for a book and a span of its sheets;
@@ -95,6 +114,16 @@ internal partial class EvalContext
 	internal int GetSheetRange(int bookIndex, int firstSheet, int lastSheet)
 	{
 		return workbook.tcx().FindOrAddEntry(bookIndex, firstSheet, lastSheet);
+	}
+
+	/// <summary>
+	/// Whether an external-sheet entry stands for the formula's own sheet (the workbook's own book, a span
+	/// of just the formula's sheet): a reference with no sheet part is equal to such a reference.
+	/// </summary>
+	internal bool gvx(CellAddress address)
+	{
+		return address != null && address.BookIndex == GetBookIndex()
+			&& address.FirstSheet == sheetIndex && address.LastSheet == sheetIndex;
 	}
 
 	/// <summary>The external-sheet entry of the formula's own sheet.</summary>

@@ -249,10 +249,10 @@ namespace Enterprise.Tests.Part5
 		public void A_function_call_times_a_number_parses_into_a_tree()
 		{
 			FormulaNode root = Parse("SUM(A1,B2)*2");
-			Assert.Equal(NodeKind.Operator, root.rax());
+			Assert.Equal(Part5::NodeKind.Operator, root.rax());
 			Assert.Equal(new byte[] { 0x05 }, root.rav());
 			FormulaNode sum = Child(root, 0);
-			Assert.Equal(NodeKind.Function, sum.rax());
+			Assert.Equal(Part5::NodeKind.Function, sum.rax());
 			Assert.Equal("SUM", sum.rau());
 			Assert.Equal(2, sum.rat().Count);
 			Assert.Equal("A1", Child(sum, 0).rau());
@@ -270,7 +270,7 @@ namespace Enterprise.Tests.Part5
 			FormulaNode difference = Parse("1-2-3");
 			Assert.Equal("3", Child(difference, 1).rau());
 			FormulaNode left = Child(difference, 0);
-			Assert.Equal(NodeKind.Operator, left.rax());
+			Assert.Equal(Part5::NodeKind.Operator, left.rax());
 			Assert.Equal("1", Child(left, 0).rau());
 			Assert.Equal("2", Child(left, 1).rau());
 		}
@@ -279,7 +279,7 @@ namespace Enterprise.Tests.Part5
 		public void An_array_constant_holds_its_rows_of_cells()
 		{
 			FormulaNode array = Parse("{1,2;3,4}");
-			Assert.Equal(NodeKind.Array, array.rax());
+			Assert.Equal(Part5::NodeKind.Array, array.rax());
 			FormulaNode[][] rows = (FormulaNode[][])array.rat()[0];
 			Assert.Equal(2, rows.Length);
 			Assert.Equal("4", rows[1][1].rau());
@@ -290,6 +290,20 @@ namespace Enterprise.Tests.Part5
 		public void A_misspelt_error_literal_is_refused()
 		{
 			Assert.Throws<RecordException>(() => Parse("1+#DIV/1!"));
+		}
+
+		// A range with no sheet part stands on the formula's own sheet: it equals the same cells named with
+		// the sheet's external-sheet entry (own book, one-sheet span), not with another sheet or a span.
+		[Fact]
+		public void A_range_without_a_sheet_equals_the_same_cells_on_the_formula_sheet_only()
+		{
+			EvalContext context = new EvalContext(new SheetContext3(), 2, 0, 0);
+			DocumentRange plain = new DocumentRange(null, 1, 1, 4, 3);
+			Assert.True(plain.EqualsWithComparer(new DocumentRange(new CellAddress(0, 2, 2), 1, 1, 4, 3), context));
+			Assert.False(plain.EqualsWithComparer(new DocumentRange(new CellAddress(0, 1, 1), 1, 1, 4, 3), context));
+			Assert.False(plain.EqualsWithComparer(new DocumentRange(new CellAddress(0, 2, 3), 1, 1, 4, 3), context));
+			Assert.False(plain.EqualsWithComparer(new DocumentRange(new CellAddress(0, 2, 2), 1, 1, 4, 4), context));
+			Assert.False(plain.Equals(new DocumentRange(new CellAddress(0, 2, 2), 1, 1, 4, 3)));
 		}
 	}
 }
