@@ -64,3 +64,6 @@ global using ChartElement = BoundsHolder;
 // AxisOwner is the line format (LabelFormat) in the line, bar, pie and bezier layouts: a series' drop and high-low
 // lines, a point's border.
 global using AxisOwner = LabelFormat;
+// OutlineStyle2 is BrushStyle (a stroke: colour and width, made from a colour or a line format) under another name in
+// PathRenderer's shape entries.
+global using OutlineStyle2 = BrushStyle;
