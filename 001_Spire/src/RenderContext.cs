@@ -62,6 +62,9 @@ internal interface RenderContext
     RectangleF GetClip();
     void SetTransform(Matrix matrix);
     Bitmap GetBitmap();
+    // The System.Drawing surface under the context: the chart label steps measure a font's line height and test a
+    // region for emptiness on it (GraphicsMeasure).
+    Graphics GetGraphics();
 
     void __n5feceb66ffc86f38d952786c(Brush brush, GraphicsPath path);
     void __n5feceb66ffc86f38d952786c(Pen pen, GraphicsPath path);

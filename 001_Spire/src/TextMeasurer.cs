@@ -3,7 +3,7 @@ using System;
 using System.Text.RegularExpressions;
 using Spire.Presentation.Collections;
 
-internal struct TextMeasurer
+internal partial struct TextMeasurer
 {
     public static Size MeasureRotatedText(RenderContext context, string text,
         int angle, Font font, SizeF layoutSize, TextAlignment alignment,
