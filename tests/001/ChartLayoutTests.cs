@@ -133,6 +133,33 @@ namespace Enterprise.Tests.Part1
 			Assert.Equal(new object[] { 17, -10000, -10000 }, Part1::ChartLayoutHelper.BuildNestedList(categories, false).ToArray());
 		}
 
+		[Fact]
+		public void LabelTextTurnedAQuarterTakesTheSwappedSizeAndASlantedOneIsFittedIntoItsBox()
+		{
+			// The chart labels' measuring step (TextMeasurer.vcw, MeasureRotatedText) on a drawing surface: a label turned
+			// by 90 degrees is measured in the swapped box and has the swapped size; a slanted one takes its rotated
+			// extent, scaled down to the box where it is wider. An empty label is one line of the font high, as the
+			// surface gives the font's height (MeasureWrappedText through GetGraphics).
+			using (Bitmap bitmap = new Bitmap(200, 200))
+			using (Graphics graphics = Graphics.FromImage(bitmap))
+			using (Font font = new Font(FontFamily.GenericSansSerif, 12f))
+			{
+				Part1::RenderContext context = new BitmapCanvas(graphics);
+				Part1::TextAlignment center = Part1::TextAlignment.Center;
+				Size flat = Part1::TextMeasurer.vcw(context, "Quarter 4", 0, font, new SizeF(300f, 60f), center, center);
+				Size turned = Part1::TextMeasurer.vcw(context, "Quarter 4", -90, font, new SizeF(60f, 300f), center, center);
+				Assert.True(flat.Width > flat.Height);
+				Assert.Equal(new Size(flat.Height, flat.Width), turned);
+
+				Size slanted = Part1::TextMeasurer.vcw(context, "Quarter 4", 45, font, new SizeF(20f, 300f), center, center);
+				Assert.Equal(20, slanted.Width);
+				Assert.True(slanted.Height > 1 && slanted.Height <= 20);
+
+				SizeF empty = Part1::TextMeasurer.vcx(context, "", font, new SizeF(100f, 100f));
+				Assert.Equal(new SizeF(0f, (float)Math.Ceiling(font.GetHeight(graphics))), empty);
+			}
+		}
+
 		// Draws one bar of the point onto a blue bitmap, with the cross line at crossY, and gives the colour at its middle.
 		private static Color DrawBar(DataPoint point, RectangleF bounds, float crossY)
 		{
