@@ -317,19 +317,21 @@ namespace Enterprise.Tests.Part1
 			}
 		}
 
-		// A shape read from its p:sp element takes its id, name and alternative text and its frame (EMU, 60000ths of a
-		// degree, flips); its page transform mirrors and then turns the outline about the frame's centre, and the clip of
-		// a frame with a negative width reaches left to whole points.
+		// A shape read from its p:sp element takes its id, name, alternative text, placeholder (no idx: none) and its
+		// frame (EMU, 60000ths of a degree, flips); its page transform mirrors and then turns the outline about the frame's
+		// centre, and the clip of a frame with a negative width reaches left to whole points.
 		[Fact]
 		public void Shape_reads_its_frame_and_turns_its_outline_about_the_centre()
 		{
 			var shape = new SlideShape(Parse("<p:sp xmlns:p=\"" + PresentationMl + "\" xmlns:a=\"" + DrawingMl + "\">"
-				+ "<p:nvSpPr><p:cNvPr id=\"4\" name=\"Title 3\" descr=\"Logo\"/></p:nvSpPr>"
+				+ "<p:nvSpPr><p:cNvPr id=\"4\" name=\"Title 3\" descr=\"Logo\"/><p:cNvSpPr/><p:nvPr><p:ph type=\"ctrTitle\"/></p:nvPr></p:nvSpPr>"
 				+ "<p:spPr><a:xfrm rot=\"5400000\" flipH=\"1\"><a:off x=\"12700\" y=\"25400\"/><a:ext cx=\"127000\" cy=\"254000\"/></a:xfrm></p:spPr></p:sp>"));
 
 			Assert.Equal(4u, shape.ShapeId);
 			Assert.Equal("Title 3", shape.Name);
 			Assert.Equal("Logo", shape.AlternativeText);
+			Assert.Equal(PlaceholderType.CenteredTitle, shape.Placeholder.Type);
+			Assert.Equal(uint.MaxValue, shape.Placeholder.Index);
 			Assert.Equal(new RectangleF(1f, 2f, 10f, 20f), shape.RawFrame.Rectangle);
 			Assert.Equal(90f, shape.RawFrame.Rotation);
 
@@ -340,6 +342,86 @@ namespace Enterprise.Tests.Part1
 
 			shape.Width = -2.5f;
 			Assert.Equal(new Rectangle(-2, 2, 3, 20), Shape.ExtendFrameRect(shape.RawFrame));
+		}
+
+		// A master's theme read from its part: its name and font scheme; the minor (body) font gives its latin typeface
+		// and the typeface of a script it lists (none for a script it does not list), and is written back as read.
+		[Fact]
+		public void Theme_reads_its_font_scheme_and_writes_a_font_back()
+		{
+			var theme = new Theme();
+			theme.Load(Parse("<a:theme xmlns:a=\"" + DrawingMl + "\" name=\"Office\"><a:themeElements><a:fontScheme name=\"Paper\">"
+				+ "<a:majorFont><a:latin typeface=\"Cambria\"/><a:ea typeface=\"\"/><a:cs typeface=\"\"/></a:majorFont>"
+				+ "<a:minorFont><a:latin typeface=\"Calibri\"/><a:ea typeface=\"\"/><a:cs typeface=\"\"/><a:font script=\"Jpan\" typeface=\"Meiryo\"/></a:minorFont>"
+				+ "</a:fontScheme></a:themeElements></a:theme>"));
+
+			Assert.Equal("Office", theme.Name);
+			Assert.Equal("Paper", theme.FontScheme.Name);
+			Assert.Equal("Cambria", theme.FontScheme.MajorFont.LatinFont.FontName);
+			Assert.Equal("Calibri", theme.FontScheme.MinorFont.LatinFont.FontName);
+			Assert.Equal("Meiryo", theme.FontScheme.MinorFont.ResolveScriptFont("Jpan"));
+			Assert.Null(theme.FontScheme.MinorFont.ResolveScriptFont("Hang"));
+
+			ElementNode style = Parse("<a:fontRef xmlns:a=\"" + DrawingMl + "\"/>");
+			theme.FontScheme.MinorFont.acia(style, "font", DrawingMl);
+			Assert.Equal("<a:font xmlns:a=\"" + DrawingMl + "\"><a:latin typeface=\"Calibri\" /><a:ea typeface=\"\" /><a:cs typeface=\"\" />"
+				+ "<a:font script=\"Jpan\" typeface=\"Meiryo\" /></a:font>", style.FirstChild.OuterXml);
+		}
+
+		// A shape's text read from its txBody: each a:p a paragraph with its level, its runs (a line break as "\v") and
+		// their formats; the frame's text joins the paragraphs with "\r"; a paragraph shows the bullet its list level
+		// gives it once the level style is applied; written back, the body holds the same paragraphs and runs.
+		[Fact]
+		public void Text_body_is_read_into_paragraphs_and_runs_and_written_back()
+		{
+			ElementNode body = Parse("<p:txBody xmlns:p=\"" + PresentationMl + "\" xmlns:a=\"" + DrawingMl + "\"><a:bodyPr/>"
+				+ "<a:p><a:r><a:rPr lang=\"en-US\" b=\"1\"/><a:t>Sales</a:t></a:r><a:br/><a:r><a:t> 2024</a:t></a:r></a:p>"
+				+ "<a:p><a:pPr lvl=\"1\"/><a:r><a:t>Up</a:t></a:r></a:p></p:txBody>");
+			var paragraphs = new Spire.Presentation.Collections.ParagraphCollection();
+			paragraphs.Load(body);
+
+			Assert.Equal(2, paragraphs.Count);
+			Assert.Equal("Sales\v 2024\rUp", paragraphs.Text);
+			Assert.Equal(TriState.True, paragraphs[0].FirstTextRange.Format.IsBold);
+			Assert.Equal("en-US", paragraphs[0].FirstTextRange.Format.Language);
+			Assert.Same(paragraphs[0], paragraphs[0].TextRanges[2].Paragraph);
+			Assert.Equal(1, paragraphs[1].Depth);
+			Assert.False(paragraphs[1].HasBullet);
+
+			var style = new TextStyle(null);
+			style.Load(Parse("<a:lstStyle xmlns:a=\"" + DrawingMl + "\"><a:lvl2pPr><a:buChar char=\"-\"/></a:lvl2pPr></a:lstStyle>"));
+			paragraphs[1].ParagraphProperties.acuo(style.GetListLevelTextStyle(paragraphs[1].Depth));
+			Assert.True(paragraphs[1].HasBullet);
+
+			ElementNode written = Parse("<a:txBody xmlns:a=\"" + DrawingMl + "\"/>");
+			paragraphs.Save(written, DrawingMl);
+			var again = new Spire.Presentation.Collections.ParagraphCollection();
+			again.Load(written);
+			Assert.Equal("Sales\v 2024\rUp", again.Text);
+			Assert.Equal(TriState.True, again[0].FirstTextRange.Format.IsBold);
+			Assert.Equal('-', again[1].ParagraphProperties.BulletChar);
+		}
+
+		// Setting a frame's text makes one paragraph per line (any of \r\n, \r, \n), each starting from the first
+		// paragraph's properties and its first run's format, each its own copy.
+		[Fact]
+		public void Setting_text_makes_a_paragraph_per_line_in_the_first_paragraphs_format()
+		{
+			var paragraphs = new Spire.Presentation.Collections.ParagraphCollection();
+			var first = new TextParagraph();
+			first.ParagraphProperties.Alignment = TextAlignmentType.Right;
+			first.TextRanges.Append(new TextRange("old"));
+			first.FirstTextRange.Format.FontHeight = 24f;
+			paragraphs.Append(first);
+
+			paragraphs.Text = "one\r\ntwo\nthree";
+
+			Assert.Equal(3, paragraphs.Count);
+			Assert.Equal("one\rtwo\rthree", paragraphs.Text);
+			Assert.Equal(TextAlignmentType.Right, paragraphs[2].ParagraphProperties.Alignment);
+			Assert.Equal(24f, paragraphs[1].FirstTextRange.Format.FontHeight);
+			paragraphs[1].FirstTextRange.Format.FontHeight = 10f;
+			Assert.Equal(24f, paragraphs[2].FirstTextRange.Format.FontHeight);
 		}
 
 		// A 4-byte atom of the binary record family (FixedRecord, type 11009) read from its body at an offset and written
@@ -356,6 +438,26 @@ namespace Enterprise.Tests.Part1
 			var fresh = new FixedRecord();
 			Assert.Equal(11009, fresh.Kind());
 			Assert.Equal(4, fresh.Size());
+		}
+
+		// A font family (FontFamily2) files its faces by style: an exact match first, then the style with its
+		// underline, strikeout, italic, bold dropped in turn, then bold, italic and regular; an exact lookup finds
+		// nothing where the style is missing.
+		[Fact]
+		public void Font_family_finds_a_face_by_style_and_falls_back_to_a_near_style()
+		{
+			var family = new FontFamily2("Sans");
+			var regular = new FontFace();
+			var italic = new FontFace();
+			italic.aaft(FontStyle.Italic);
+			family.AddFace(regular);
+			family.AddFace(italic);
+
+			Assert.Same(italic, family.FindFace(FontStyle.Italic, true));
+			Assert.Null(family.FindFace(FontStyle.Bold | FontStyle.Italic, true));
+			Assert.Same(italic, family.FindFace(FontStyle.Bold | FontStyle.Italic | FontStyle.Underline, false));
+			Assert.Same(regular, family.FindFace(FontStyle.Underline, false));
+			Assert.Throws<NullReferenceException>(() => family.AddFace(null));
 		}
 	}
 }
