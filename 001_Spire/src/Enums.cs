@@ -1107,6 +1107,20 @@ internal enum ShapeProperty : int {
     ScaleY = 36,
     Width = 60,
     WidthOffset = 62,
+    // Shape3 (another version of this layout node, whose readable twin is ChartNode2) names this enum Axis
+    // (GlobalUsings.cs) and some kinds by other names: the rule kind its Arrange evens out, the height, the
+    // centres, bottom and top of its edge cases, the offsets it scales with the size, the font sizes, and no kind.
+    ᜈ = 11,
+    ᜐ = 15,
+    ᜉ = 7,
+    ᜋ = 9,
+    ᜂ = 4,
+    ᜡ = 31,
+    ᝀ = 62,
+    ContentHeight = 17,
+    TextScale = 24,
+    TextSpacing = 26,
+    Offset = -1,
 }
 
 internal enum ShadowStyle : sbyte {

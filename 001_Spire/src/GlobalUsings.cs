@@ -21,6 +21,9 @@ global using RenderContext5 = RenderContext;
 // LayoutContext is the same drawing context in the chart layouts (legend, bars), the page exporter and the SmartArt
 // arrangers: they measure text (ᜀ/MeasureString) and draw through it, and the page exporter gets it from CreateImage.
 global using LayoutContext = RenderContext;
+// Axis is ShapeProperty under another name: Shape3 and AxisDependency (def.cs), another version of LayoutNode, key their
+// constraint values by it (Width, Right, ContentHeight, ... in Enums.cs).
+global using Axis = ShapeProperty;
 // GraphicsLock is LockProvider under another name: its users take the same shared lock object.
 global using GraphicsLock = LockProvider;
 // ChildHolder is ChildElement under another name: its users read the same named child by the same steps.

@@ -1,0 +1,106 @@
+using System.Collections;
+
+// DiagramContext: written from its callers (ShapeLayoutPrinter, the context of ShapeTreeLayout in
+// Spire.Presentation.6.2.cs, SmartArtNode, ParagraphProperties2, ListAttributeSerializer, ShapeGroupBuilder in
+// Spire.Presentation.3.cs): a SmartArt diagram as its layout code sees it: the slide it stands on, its frame
+// (Left/Top/Width/Height, X/Y), the points of its data model (glz, also Points: NodeData) and their connections
+// (gly: SmartArtNode2). It finds a point by its model id among the points of a kind (gmn, also FindPoint) and says
+// whether a point's type is of a kind (MatchesKind, also gmq). SmartArt (SmartArt.cs, out of the build) is the same
+// diagram under readable names (nodeGroups, FindNodeByName, IsNodeTypeMatch) with its parts and its shape base.
+internal class DiagramContext
+{
+    internal Spire.Presentation.ActiveSlide Slide;
+
+    internal float Left;
+
+    internal float Top;
+
+    internal float Width;
+
+    internal float Height;
+
+    internal ArrayList glz = new ArrayList();
+
+    internal ArrayList gly = new ArrayList();
+
+    internal DiagramContext(Spire.Presentation.ActiveSlide slide)
+    {
+        Slide = slide;
+    }
+
+    internal float X
+    {
+        get { return Left; }
+    }
+
+    internal float Y
+    {
+        get { return Top; }
+    }
+
+    internal ArrayList Points
+    {
+        get { return glz; }
+    }
+
+    // The first point of the list with this model id whose type is of the kind.
+    internal ITextSource gmn(string modelId, PointFilter kind, ArrayList points)
+    {
+        foreach (ITextSource point in points)
+        {
+            if (MatchesKind(point.Kind, kind) && point.ModelId == modelId)
+            {
+                return point;
+            }
+        }
+        return null;
+    }
+
+    internal ITextSource FindPoint(string modelId, PointFilter kind, ArrayList points)
+    {
+        return gmn(modelId, kind, points);
+    }
+
+    internal bool MatchesKind(NodeDirection type, PointFilter kind)
+    {
+        switch (kind)
+        {
+            case PointFilter.All:
+                return true;
+            case PointFilter.Node:
+                return type == NodeDirection.Node;
+            case PointFilter.Document:
+                return type == NodeDirection.Document;
+            case PointFilter.Assistant:
+                return type == NodeDirection.Assistant;
+            case PointFilter.ParentTransition:
+                return type == NodeDirection.ParentTransition;
+            case PointFilter.Presentation:
+                return type == NodeDirection.Presentation;
+            case PointFilter.SiblingTransition:
+                return type == NodeDirection.SiblingTransition;
+            default:
+                return false;
+        }
+    }
+
+    internal bool gmq(NodeDirection type, PointFilter kind)
+    {
+        return MatchesKind(type, kind);
+    }
+}
+
+// The kinds of points a diagram's layout asks for (SmartArt's FindNodeByName, ShapeTreeLayout under the name
+// NodeKind3): all points, or the points of one type; Normal is the plain node. None asks for no kind.
+internal enum PointFilter
+{
+    None = -1,
+    All = 0,
+    Node = 1,
+    Normal = 1,
+    Document = 2,
+    Assistant = 3,
+    ParentTransition = 4,
+    Presentation = 5,
+    SiblingTransition = 6
+}
