@@ -5,7 +5,7 @@ internal sealed class BusContext
 {
 	private Bus bus;
 
-	private NodeData terminal;
+	private SegmentList terminal;
 
 	[System.Runtime.CompilerServices.SpecialName]
 	public Bus PrimaryBus()
@@ -14,7 +14,7 @@ internal sealed class BusContext
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	public NodeData PrimaryTerminal()
+	public SegmentList PrimaryTerminal()
 	{
 		return terminal;
 	}
@@ -22,6 +22,6 @@ internal sealed class BusContext
 	internal BusContext()
 	{
 		bus = new Bus();
-		terminal = new NodeData();
+		terminal = new SegmentList();
 	}
 }

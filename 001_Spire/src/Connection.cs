@@ -10,7 +10,7 @@ internal sealed class Connection : IGeometrySource
     /// <summary>
     /// Binding is handled by the base constructor.
     /// </summary>
-    public Connection(Bus bus, NodeData nodeData)
+    public Connection(Bus bus, SegmentList nodeData)
       : base(bus, nodeData)
     {
     }

@@ -12,7 +12,7 @@ internal class ConnectorCollection : ElementBase2, IEnumerable
         edc = TextLineFormatCollection.b("", 17);
     }
 
-    internal SmartArtNode2 AddConnector(ReflectionKind kind, ChildElement source, ChildElement target, string title)
+    internal SmartArtNode2 AddConnector(ReflectionKind kind, NodeData source, NodeData target, string title)
     {
         SmartArtNode2 connector = new SmartArtNode2(kind);
         connector.ResolveLabel(source, this);

@@ -44,11 +44,11 @@ internal class DiagramContext
     }
 
     // The first point of the list with this model id whose type is of the kind.
-    internal ITextSource gmn(string modelId, PointFilter kind, ArrayList points)
+    internal NodeData gmn(string modelId, PointFilter kind, ArrayList points)
     {
-        foreach (ITextSource point in points)
+        foreach (NodeData point in points)
         {
-            if (MatchesKind(point.Kind, kind) && point.ModelId == modelId)
+            if (MatchesKind(point.PointType, kind) && point.ModelId == modelId)
             {
                 return point;
             }
@@ -56,7 +56,7 @@ internal class DiagramContext
         return null;
     }
 
-    internal ITextSource FindPoint(string modelId, PointFilter kind, ArrayList points)
+    internal NodeData FindPoint(string modelId, PointFilter kind, ArrayList points)
     {
         return gmn(modelId, kind, points);
     }
@@ -68,7 +68,12 @@ internal class DiagramContext
             case PointFilter.All:
                 return true;
             case PointFilter.Node:
+            case PointFilter.Normal:
                 return type == NodeDirection.Node;
+            case PointFilter.NonNormal:
+                return type != NodeDirection.Node;
+            case PointFilter.NonAssistant:
+                return type != NodeDirection.Assistant;
             case PointFilter.Document:
                 return type == NodeDirection.Document;
             case PointFilter.Assistant:
@@ -90,17 +95,21 @@ internal class DiagramContext
     }
 }
 
-// The kinds of points a diagram's layout asks for (SmartArt's FindNodeByName, ShapeTreeLayout under the name
-// NodeKind3): all points, or the points of one type; Normal is the plain node. None asks for no kind.
+// The kinds of points a diagram's layout asks for (SmartArt's FindNodeByName; the layout definition's element types,
+// which ShapeTreeLayout and ShapeLayoutElement name NodeKind3 and read by their index in the names all, doc, node, norm,
+// nonNorm, asst, nonAsst, parTrans, pres, sibTrans): all points, or the points of one type or not of it. Normal is the
+// plain node. None asks for no kind.
 internal enum PointFilter
 {
     None = -1,
     All = 0,
-    Node = 1,
-    Normal = 1,
-    Document = 2,
-    Assistant = 3,
-    ParentTransition = 4,
-    Presentation = 5,
-    SiblingTransition = 6
+    Document = 1,
+    Node = 2,
+    Normal = 3,
+    NonNormal = 4,
+    Assistant = 5,
+    NonAssistant = 6,
+    ParentTransition = 7,
+    Presentation = 8,
+    SiblingTransition = 9
 }

@@ -24,6 +24,8 @@ global using LayoutContext = RenderContext;
 // Axis is ShapeProperty under another name: Shape3 and AxisDependency (def.cs), another version of LayoutNode, key their
 // constraint values by it (Width, Right, ContentHeight, ... in Enums.cs).
 global using Axis = ShapeProperty;
+// NodeKind3 is PointFilter under another name: ShapeTreeLayout and ShapeLayoutElement ask for points of a kind by it.
+global using NodeKind3 = PointFilter;
 // GraphicsLock is LockProvider under another name: its users take the same shared lock object.
 global using GraphicsLock = LockProvider;
 // ChildHolder is ChildElement under another name: its users read the same named child by the same steps.

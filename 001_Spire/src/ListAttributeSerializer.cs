@@ -125,7 +125,7 @@ internal class ListAttributeSerializer : SerializerBase
 		case ValueKind4.MaxDepth:
 		{
 			int maxLevel = 0;
-			foreach (ChildElement child in items)
+			foreach (NodeData child in items)
 			{
 				SmartArtNode itemNode = context.gmq(child);
 				if (itemNode.Level > maxLevel)

@@ -9,7 +9,7 @@ internal sealed class Node2
 	private DoublePoint anchor;
 	private Node2[] children;
 	private bool isSelected;
-	private NodeData data;
+	private SegmentList data;
 	public double X()
 	{
 		return this.x;
@@ -35,7 +35,7 @@ internal sealed class Node2
 		return this.style;
 	}
 
-	public NodeData Data()
+	public SegmentList Data()
 	{
 		return this.data;
 	}
@@ -49,7 +49,7 @@ internal sealed class Node2
 		this.style = new NodeStyle();
 		this.children = null;
 		this.isSelected = false;
-		this.data = new NodeData();
+		this.data = new SegmentList();
 	}
 
 	public Node2(Node2 other) : this(other.X(), other.Y())

@@ -1,7 +1,8 @@
-// NodeData: written from its callers (SmartArt, SmartArtNode.3, NodeStyleEntry): a point of a SmartArt diagram's data
+// NodeData: written from its callers (SmartArt, SmartArtNode.3, NodeStyleEntry, and under the name ChildElement, now
+// NodeData there, SmartArtNode2, ConnectorCollection and the SmartArt layout files): a point of a SmartArt diagram's data
 // model (a dgm:pt): its model id, its type (node, assistant, document, presentation, parent or sibling transition),
 // the id of the connection a transition point stands for, and its shape properties. Read from its element when one is
-// given. A connection takes its ends' model ids from it (GetText). It is the point the layout code names ITextSource.
+// given. A connection takes its ends' model ids from it (GetText, GetId). It is the point the layout code names ITextSource.
 internal class NodeData : ITextSource
 {
     internal string ModelId = "";
@@ -48,6 +49,11 @@ internal class NodeData : ITextSource
     }
 
     internal string GetText()
+    {
+        return ModelId;
+    }
+
+    internal string GetId()
     {
         return ModelId;
     }

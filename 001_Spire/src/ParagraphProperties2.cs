@@ -171,7 +171,7 @@ internal partial class ParagraphProperties2 : ElementBase2
         {
             foreach (SmartArtNode child in node.afdw())
             {
-                foreach (ChildElement element in child.pendingNodes)
+                foreach (NodeData element in child.pendingNodes)
                 {
                     if (element.agyq.asms != name && name != "")
                     {
@@ -186,7 +186,7 @@ internal partial class ParagraphProperties2 : ElementBase2
             }
         }
         System.Collections.ArrayList shapes = new System.Collections.ArrayList();
-        foreach (ChildElement element in elements)
+        foreach (NodeData element in elements)
         {
             Spire.Presentation.Shape shape = FindShape(context, element);
             shapes.Add(shape);
@@ -194,9 +194,9 @@ internal partial class ParagraphProperties2 : ElementBase2
         return shapes;
     }
 
-    internal Spire.Presentation.Shape FindShape(DiagramContext context, ChildElement element)
+    internal Spire.Presentation.Shape FindShape(DiagramContext context, NodeData element)
     {
-        foreach (ChildElement candidate in context.glz)
+        foreach (NodeData candidate in context.glz)
         {
             if (candidate.agyp == FrameKind.ParentTransition)
             {

@@ -156,7 +156,7 @@ internal sealed class SequenceBuilder
 		PortMap map = new PortMap(count);
 		for (int i = 0; i < count; i++)
 		{
-			map.ucz(new NodeData());
+			map.ucz(new SegmentList());
 		}
 		int segmentCount = source.epm().auie();
 		for (int e = 0; e < segmentCount; e++)
@@ -217,7 +217,7 @@ internal sealed class SequenceBuilder
 	private int AssignLabels()
 	{
 		// Segments with auip() true are gathered here and later sorted into level buckets.
-		NodeData linked = new NodeData();
+		SegmentList linked = new SegmentList();
 		int segmentCount = source.epm().auie();
 		for (int c = 0; c < segmentCount; c++)
 		{
@@ -231,8 +231,8 @@ internal sealed class SequenceBuilder
 		int oddCount = 0;
 		MarkComponent(start, level);
 		PortMap levels = new PortMap();
-		levels.ucz(new NodeData());
-		levels.ucz(new NodeData());
+		levels.ucz(new SegmentList());
+		levels.ucz(new SegmentList());
 		int linkedCount = linked.auie();
 		for (int y = 0; y < linkedCount; y++)
 		{
@@ -264,11 +264,11 @@ internal sealed class SequenceBuilder
 					oddCount++;
 				}
 			}
-			NodeData pending = levels.ucx(level + 1);
+			SegmentList pending = levels.ucx(level + 1);
 			// Unprocessed segments are re-sorted: those touching the new level stay at level+1,
 			// others move to level+2, always one bucket ahead of the loop.
-			levels.ucx(level + 1, new NodeData());
-			levels.ucz(new NodeData());
+			levels.ucx(level + 1, new SegmentList());
+			levels.ucz(new SegmentList());
 			for (int k = 0; k < pending.auie(); k++)
 			{
 				if (pending.auig(k).auio()[0].awtm() == level + 1 || pending.auig(k).auio()[1].awtm() == level + 1)

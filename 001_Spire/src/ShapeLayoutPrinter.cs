@@ -12,7 +12,7 @@ internal class ShapeLayoutPrinter
     /// <summary>
     /// Lays out the shapes of an element and traces its children.
     /// </summary>
-    internal void ProcessShapes(DiagramContext lo, ChildElement o, bool isChildNode)
+    internal void ProcessShapes(DiagramContext lo, NodeData o, bool isChildNode)
     {
         Shape comparandShape = ResolveShape(lo, o);
         if (comparandShape != null)
@@ -51,7 +51,7 @@ internal class ShapeLayoutPrinter
         ArrayList ids = CollectChildren(lo, o, false, null);
         for (int childIndex = 0; childIndex < ids.Count; childIndex++)
         {
-            Shape node = ResolveShape(lo, (ChildElement)ids[childIndex]);
+            Shape node = ResolveShape(lo, (NodeData)ids[childIndex]);
             Console.Write(TextLineFormatCollection.b("", 19) + childIndex + TextLineFormatCollection.b("", 19));
             TraceShapeType(node, 19);
         }
@@ -60,7 +60,7 @@ internal class ShapeLayoutPrinter
     /// <summary>
     /// Reads the parameters of a linear layout.
     /// </summary>
-    private void ReadLinearSettings(DiagramContext lo, ChildElement o)
+    private void ReadLinearSettings(DiagramContext lo, NodeData o)
     {
         Paragraph2 prc = o.agyt;
         o.agyu = new FooterSettings();
@@ -152,7 +152,7 @@ internal class ShapeLayoutPrinter
     /// <summary>
     /// Places the children one after another in the linear direction and scales them into the bounds.
     /// </summary>
-    private void LayoutLinear(DiagramContext lo, ChildElement o)
+    private void LayoutLinear(DiagramContext lo, NodeData o)
     {
         ReadLinearSettings(lo, o);
         ApplyRules(lo, o);
@@ -162,7 +162,7 @@ internal class ShapeLayoutPrinter
         float height = 0f;
         for (int i = 0; i < ids.Count; i++)
         {
-            Shape shape = ResolveShape(lo, (ChildElement)ids[i]);
+            Shape shape = ResolveShape(lo, (NodeData)ids[i]);
             Console.Write(TextLineFormatCollection.b("", 18) + i + TextLineFormatCollection.b("", 18));
             float left = width;
             float top = height;
@@ -195,7 +195,7 @@ internal class ShapeLayoutPrinter
         for (int i = 0; i < ids.Count; i++)
         {
             Console.Write(TextLineFormatCollection.b("", 18) + i + TextLineFormatCollection.b("", 18));
-            Shape shape = ResolveShape(lo, (ChildElement)ids[i]);
+            Shape shape = ResolveShape(lo, (NodeData)ids[i]);
             string direction = settings.auav;
             if (direction == TextLineFormatCollection.b("", 18))
             {
@@ -235,7 +235,7 @@ internal class ShapeLayoutPrinter
     /// <summary>
     /// Reads the parameters of a cycle layout.
     /// </summary>
-    private void ReadCycleSettings(DiagramContext lo, ChildElement o)
+    private void ReadCycleSettings(DiagramContext lo, NodeData o)
     {
         Paragraph2 prc = o.agyt;
         o.agyu = new RotationSettings();
@@ -273,7 +273,7 @@ internal class ShapeLayoutPrinter
     /// <summary>
     /// Places the nodes on a circle and the connectors between them.
     /// </summary>
-    private void LayoutCycle(DiagramContext lo, ChildElement o)
+    private void LayoutCycle(DiagramContext lo, NodeData o)
     {
         ReadCycleSettings(lo, o);
         ApplyRules(lo, o);
@@ -301,7 +301,7 @@ internal class ShapeLayoutPrinter
         ShapeNode connector = null;
         for (int i = 0; i < ids.Count; i++)
         {
-            Shape shape = ResolveShape(lo, (ChildElement)ids[i]);
+            Shape shape = ResolveShape(lo, (NodeData)ids[i]);
             Console.Write(TextLineFormatCollection.b("", 9) + i + TextLineFormatCollection.b("", 9));
             TraceShapeType(shape, 9);
             shape.Width = radius * 2f;
@@ -414,7 +414,7 @@ internal class ShapeLayoutPrinter
     /// <summary>
     /// Reads the parameters of a snake layout.
     /// </summary>
-    private void ReadSnakeSettings(DiagramContext lo, ChildElement o)
+    private void ReadSnakeSettings(DiagramContext lo, NodeData o)
     {
         o.agyu = new TableSettings();
         ApplyBounds(lo, o);
@@ -455,7 +455,7 @@ internal class ShapeLayoutPrinter
     /// <summary>
     /// Places the nodes in rows or columns that wrap, with connectors between them.
     /// </summary>
-    private void LayoutSnake(DiagramContext lo, ChildElement o)
+    private void LayoutSnake(DiagramContext lo, NodeData o)
     {
         ReadSnakeSettings(lo, o);
         ApplyRules(lo, o);
@@ -492,9 +492,9 @@ internal class ShapeLayoutPrinter
         else
         {
             SizeF bounds = new SizeF(settings.auan, settings.MarginTop);
-            Shape sample = ResolveShape(lo, (ChildElement)ids[0]);
+            Shape sample = ResolveShape(lo, (NodeData)ids[0]);
             SizeF nodeSize = new SizeF(sample.Width, sample.Height);
-            sample = ResolveShape(lo, (ChildElement)ids[1]);
+            sample = ResolveShape(lo, (NodeData)ids[1]);
             SizeF connectorSize = new SizeF(sample.Width, sample.Height);
             int rows = count;
             float best = 0f;
@@ -582,7 +582,7 @@ internal class ShapeLayoutPrinter
         for (int index = 0; index < ids.Count; index++)
         {
             Console.Write(TextLineFormatCollection.b("", 4) + index + TextLineFormatCollection.b("", 4));
-            Shape shape = ResolveShape(lo, (ChildElement)ids[index]);
+            Shape shape = ResolveShape(lo, (NodeData)ids[index]);
             TraceShapeType(shape, 4);
             if (index % 2 != 0)
             {
@@ -686,7 +686,7 @@ internal class ShapeLayoutPrinter
         for (int i = 0; i < ids.Count; i++)
         {
             Console.Write(TextLineFormatCollection.b("", 4) + i);
-            Shape placed = ResolveShape(lo, (ChildElement)ids[i]);
+            Shape placed = ResolveShape(lo, (NodeData)ids[i]);
             Console.Write(TextLineFormatCollection.b("", 4) + placed.Left + TextLineFormatCollection.b("", 4) + placed.Top);
         }
     }
@@ -790,7 +790,7 @@ internal class ShapeLayoutPrinter
     /// <summary>
     /// Reads the parameters of a connector layout.
     /// </summary>
-    private void ReadConnectorSettings(DiagramContext lo, ChildElement o)
+    private void ReadConnectorSettings(DiagramContext lo, NodeData o)
     {
         o.agyu = new ShapeSettings();
         ApplyBounds(lo, o);
@@ -843,7 +843,7 @@ internal class ShapeLayoutPrinter
     /// <summary>
     /// Gives the children the bounds of the element, or makes the element a rectangle when it has none.
     /// </summary>
-    private void LayoutConnector(DiagramContext lo, ChildElement o)
+    private void LayoutConnector(DiagramContext lo, NodeData o)
     {
         ReadConnectorSettings(lo, o);
         GetRules(lo, o);
@@ -855,7 +855,7 @@ internal class ShapeLayoutPrinter
             for (int i = 0; i < ids.Count; i++)
             {
                 Console.Write(TextLineFormatCollection.b("", 19) + i + TextLineFormatCollection.b("", 19));
-                Shape cs = ResolveShape(lo, (ChildElement)ids[i]);
+                Shape cs = ResolveShape(lo, (NodeData)ids[i]);
                 TraceShapeType(cs, 19);
                 if (shape != null)
                 {
@@ -887,7 +887,7 @@ internal class ShapeLayoutPrinter
     /// <summary>
     /// Reads the bounds of a text layout.
     /// </summary>
-    private void ReadTextSettings(DiagramContext lo, ChildElement o)
+    private void ReadTextSettings(DiagramContext lo, NodeData o)
     {
         ApplyBounds(lo, o);
         foreach (AttributeValue p in o.agyt)
@@ -898,7 +898,7 @@ internal class ShapeLayoutPrinter
     /// <summary>
     /// Traces the children of a text layout and lays them out.
     /// </summary>
-    private void LayoutText(DiagramContext lo, ChildElement o)
+    private void LayoutText(DiagramContext lo, NodeData o)
     {
         ReadTextSettings(lo, o);
         GetRules(lo, o);
@@ -906,7 +906,7 @@ internal class ShapeLayoutPrinter
         for (int i = 0; i < ids.Count; i++)
         {
             Console.Write(TextLineFormatCollection.b("", 1) + i + TextLineFormatCollection.b("", 1));
-            Shape cs = ResolveShape(lo, (ChildElement)ids[i]);
+            Shape cs = ResolveShape(lo, (NodeData)ids[i]);
             TraceShapeType(cs, 1);
         }
         ProcessChildren(lo, o, ids);
@@ -915,7 +915,7 @@ internal class ShapeLayoutPrinter
     /// <summary>
     /// Reads the bounds of a space layout.
     /// </summary>
-    private void ReadSpaceSettings(DiagramContext lo, ChildElement o)
+    private void ReadSpaceSettings(DiagramContext lo, NodeData o)
     {
         ApplyBounds(lo, o);
         foreach (AttributeValue p in o.agyt)
@@ -926,7 +926,7 @@ internal class ShapeLayoutPrinter
     /// <summary>
     /// Traces the children of a space layout and lays them out.
     /// </summary>
-    private void LayoutSpace(DiagramContext lo, ChildElement o)
+    private void LayoutSpace(DiagramContext lo, NodeData o)
     {
         ReadSpaceSettings(lo, o);
         GetRules(lo, o);
@@ -934,7 +934,7 @@ internal class ShapeLayoutPrinter
         for (int i = 0; i < ids.Count; i++)
         {
             Console.Write(TextLineFormatCollection.b("", 7) + i + TextLineFormatCollection.b("", 7));
-            Shape cs = ResolveShape(lo, (ChildElement)ids[i]);
+            Shape cs = ResolveShape(lo, (NodeData)ids[i]);
             TraceShapeType(cs, 7);
         }
         ProcessChildren(lo, o, ids);
@@ -943,7 +943,7 @@ internal class ShapeLayoutPrinter
     /// <summary>
     /// Reads the parameters of a pyramid layout.
     /// </summary>
-    private void ReadPyramidSettings(DiagramContext lo, ChildElement o)
+    private void ReadPyramidSettings(DiagramContext lo, NodeData o)
     {
         o.agyu = new HeaderSettings();
         ApplyBounds(lo, o);
@@ -961,7 +961,7 @@ internal class ShapeLayoutPrinter
     /// <summary>
     /// Stacks the children as the levels of a pyramid.
     /// </summary>
-    private void LayoutPyramid(DiagramContext lo, ChildElement o)
+    private void LayoutPyramid(DiagramContext lo, NodeData o)
     {
         ReadPyramidSettings(lo, o);
         ApplyRules(lo, o);
@@ -974,7 +974,7 @@ internal class ShapeLayoutPrinter
         for (int i = 0; i < ids.Count; i++)
         {
             Console.Write(TextLineFormatCollection.b("", 16) + i + TextLineFormatCollection.b("", 16));
-            Shape cs = ResolveShape(lo, (ChildElement)ids[i]);
+            Shape cs = ResolveShape(lo, (NodeData)ids[i]);
             TraceShapeType(cs, 16);
             if (settings.auar == TextLineFormatCollection.b("", 16))
             {
@@ -997,7 +997,7 @@ internal class ShapeLayoutPrinter
     /// <summary>
     /// Reads the parameters of a composite layout.
     /// </summary>
-    private void ReadCompositeSettings(DiagramContext lo, ChildElement o)
+    private void ReadCompositeSettings(DiagramContext lo, NodeData o)
     {
         o.agyu = new ChartSettings();
         ApplyBounds(lo, o);
@@ -1023,7 +1023,7 @@ internal class ShapeLayoutPrinter
     /// <summary>
     /// Gives every child the bounds of the element.
     /// </summary>
-    private void LayoutComposite(DiagramContext lo, ChildElement o)
+    private void LayoutComposite(DiagramContext lo, NodeData o)
     {
         ReadCompositeSettings(lo, o);
         ApplyRules(lo, o);
@@ -1031,7 +1031,7 @@ internal class ShapeLayoutPrinter
         for (int i = 0; i < ids.Count; i++)
         {
             Console.Write(TextLineFormatCollection.b("", 17) + i + TextLineFormatCollection.b("", 17));
-            Shape cs = ResolveShape(lo, (ChildElement)ids[i]);
+            Shape cs = ResolveShape(lo, (NodeData)ids[i]);
             TraceShapeType(cs, 17);
             cs.Left = o.agyu.auap;
             cs.Top = o.agyu.MarginBottom;
@@ -1044,7 +1044,7 @@ internal class ShapeLayoutPrinter
     /// <summary>
     /// Copies the bounds of the document or of the node into the layout information.
     /// </summary>
-    private void ApplyBounds(DiagramContext lo, ChildElement o)
+    private void ApplyBounds(DiagramContext lo, NodeData o)
     {
         PaddedSettings thispackage = o.agyu;
         Node sh = (Node)ResolveShape(lo, o);
@@ -1080,7 +1080,7 @@ internal class ShapeLayoutPrinter
     /// <summary>
     /// Scales and centers the children so that together they fit into the bounds of the element.
     /// </summary>
-    private void FitChildren(DiagramContext lo, ChildElement o)
+    private void FitChildren(DiagramContext lo, NodeData o)
     {
         ArrayList ids = CollectChildren(lo, o, false, null);
         PaddedSettings settings = o.agyu;
@@ -1089,7 +1089,7 @@ internal class ShapeLayoutPrinter
         PointF max = default(PointF);
         for (int i = 0; i < ids.Count; i++)
         {
-            Shape shape = ResolveShape(lo, (ChildElement)ids[i]);
+            Shape shape = ResolveShape(lo, (NodeData)ids[i]);
             if (i == 0)
             {
                 min = new PointF(shape.Left, shape.Top);
@@ -1128,7 +1128,7 @@ internal class ShapeLayoutPrinter
         }
         for (int i = 0; i < ids.Count; i++)
         {
-            Shape child = ResolveShape(lo, (ChildElement)ids[i]);
+            Shape child = ResolveShape(lo, (NodeData)ids[i]);
             float left = (child.Left - min.X) * scale + area.X + offsetX;
             float top = (child.Top - min.Y) * scale + area.Y + offsetY;
             child.Left = left;
@@ -1141,9 +1141,9 @@ internal class ShapeLayoutPrinter
     /// <summary>
     /// Finds the shape that presents the element, or the diagram itself.
     /// </summary>
-    internal Shape ResolveShape(DiagramContext lo, ChildElement o)
+    internal Shape ResolveShape(DiagramContext lo, NodeData o)
     {
-        foreach (ChildElement so in lo.glz)
+        foreach (NodeData so in lo.glz)
         {
             if (so.agyp == FrameKind.Presentation || so.agyo != o.agyq.asmr)
             {
@@ -1164,7 +1164,7 @@ internal class ShapeLayoutPrinter
     /// <summary>
     /// Collects the presentation elements below an element, optionally with their descendants.
     /// </summary>
-    private ArrayList CollectChildren(DiagramContext lo, ChildElement o, bool includeDescendants, ArrayList addto)
+    private ArrayList CollectChildren(DiagramContext lo, NodeData o, bool includeDescendants, ArrayList addto)
     {
         if (addto == null)
         {
@@ -1176,9 +1176,9 @@ internal class ShapeLayoutPrinter
             {
                 continue;
             }
-            ChildElement child = lo.gmn(src.StyleId, AlignmentKind.Presentation, lo.glz);
+            NodeData child = lo.gmn(src.StyleId, AlignmentKind.Presentation, lo.glz);
             bool be = false;
-            foreach (ChildElement et in addto)
+            foreach (NodeData et in addto)
             {
                 if (ReferenceEquals(et, child))
                 {
@@ -1198,10 +1198,10 @@ internal class ShapeLayoutPrinter
         return addto;
     }
 
-    private Column2 GetRules(DiagramContext lo, ChildElement o)
+    private Column2 GetRules(DiagramContext lo, NodeData o)
     {
         Column2 rules = new Column2();
-        ChildElement layoutNode = lo.gmn(o.agyq.asmr, AlignmentKind.All, lo.glz);
+        NodeData layoutNode = lo.gmn(o.agyq.asmr, AlignmentKind.All, lo.glz);
         SmartArtNode node = lo.gmq(layoutNode);
         if (node != null)
         {
@@ -1210,7 +1210,7 @@ internal class ShapeLayoutPrinter
         return rules;
     }
 
-    private void ApplyRules(DiagramContext lo, ChildElement o)
+    private void ApplyRules(DiagramContext lo, NodeData o)
     {
         foreach (ParagraphProperties2 rule in GetRules(lo, o))
         {
@@ -1218,11 +1218,11 @@ internal class ShapeLayoutPrinter
         }
     }
 
-    private void ProcessChildren(DiagramContext lo, ChildElement o, ArrayList ids)
+    private void ProcessChildren(DiagramContext lo, NodeData o, ArrayList ids)
     {
         for (int i = 0; i < ids.Count; i++)
         {
-            ChildElement so = (ChildElement)ids[i];
+            NodeData so = (NodeData)ids[i];
             so.agyv = o;
             ProcessShapes(lo, so, false);
         }
@@ -1240,9 +1240,9 @@ internal class ShapeLayoutPrinter
     /// <summary>
     /// Applies a size constraint to the shapes it selects.
     /// </summary>
-    private void ApplyRule(ParagraphProperties2 rule, ChildElement o, DiagramContext lo)
+    private void ApplyRule(ParagraphProperties2 rule, NodeData o, DiagramContext lo)
     {
-        foreach (ChildElement target in SelectElements(rule.HorizontalAlignment, o, lo))
+        foreach (NodeData target in SelectElements(rule.HorizontalAlignment, o, lo))
         {
             if (!MatchesAlignment(rule.StartLevel, target, lo))
             {
@@ -1327,14 +1327,14 @@ internal class ShapeLayoutPrinter
     /// <summary>
     /// Tells whether an element is of the kind a constraint asks for.
     /// </summary>
-    private bool MatchesAlignment(AlignmentKind kind, ChildElement o, DiagramContext lo)
+    private bool MatchesAlignment(AlignmentKind kind, NodeData o, DiagramContext lo)
     {
         if (kind == AlignmentKind.NotSet || kind == AlignmentKind.All)
         {
             return true;
         }
-        ChildElement match = null;
-        foreach (ChildElement candidate in lo.glz)
+        NodeData match = null;
+        foreach (NodeData candidate in lo.glz)
         {
             if (candidate.agyo == o.agyq.asmr)
             {
@@ -1364,12 +1364,12 @@ internal class ShapeLayoutPrinter
     /// <summary>
     /// Computes the value of a constraint from a referenced shape, the layout bounds or a fixed value.
     /// </summary>
-    private float EvaluateRule(Shape shape, ParagraphProperties2 rule, ChildElement o, DiagramContext lo, float current)
+    private float EvaluateRule(Shape shape, ParagraphProperties2 rule, NodeData o, DiagramContext lo, float current)
     {
         bool applies = rule.VerticalAnchorValue == RouteKind.Equal || rule.VerticalAnchorValue == RouteKind.None;
         if (rule.SecondaryAlignment != Level2.NotSet)
         {
-            foreach (ChildElement reference in SelectElements(rule.SecondaryAlignment, o, lo))
+            foreach (NodeData reference in SelectElements(rule.SecondaryAlignment, o, lo))
             {
                 if (!MatchesAlignment(rule.EndLevel, reference, lo))
                 {
@@ -1415,7 +1415,7 @@ internal class ShapeLayoutPrinter
     /// <summary>
     /// Selects the element itself, its children or its descendants.
     /// </summary>
-    private ArrayList SelectElements(Level2 axis, ChildElement o, DiagramContext lo)
+    private ArrayList SelectElements(Level2 axis, NodeData o, DiagramContext lo)
     {
         ArrayList elements = new ArrayList();
         switch (axis)

@@ -9,7 +9,7 @@ internal partial class SmartArtNode : ShapeNode, ISmartArtNode
     private NodeCollection childNodes;
     internal int Level;
     internal int Position;
-    internal ChildElement NodeData;
+    internal NodeData NodeData;
     internal NodeLink leftLink;
     internal NodeLink rightLink;
     internal SmartArtNode Parent;
@@ -35,7 +35,7 @@ internal partial class SmartArtNode : ShapeNode, ISmartArtNode
         this.Shapes.OwnerGroup = new GroupShape(this.diagramContext.Owner);
     }
 
-    internal ChildElement FindSlot(AlignmentKind kind)
+    internal NodeData FindSlot(AlignmentKind kind)
     {
         if (kind == AlignmentKind.None)
         {

@@ -74,7 +74,7 @@ internal partial class SmartArtNode2
 		this.Kind = Spire.Presentation.Collections.TextLineFormatCollection.b(34889,count);
 	}
 
-	internal void ResolveStyle(ChildElement layoutNodes, ConnectorCollection stack)
+	internal void ResolveStyle(NodeData layoutNodes, ConnectorCollection stack)
 	{
 		int num = 1;
 		if (layoutNodes != null)
@@ -100,7 +100,7 @@ internal partial class SmartArtNode2
 		throw new ArgumentNullException(Spire.Presentation.Collections.TextLineFormatCollection.b(13434,num));
 	}
 
-	internal void ResolveLabel(ChildElement classNodes, ConnectorCollection stack)
+	internal void ResolveLabel(NodeData classNodes, ConnectorCollection stack)
 	{
 		int count = 12;
 		if (classNodes != null)
@@ -126,7 +126,7 @@ internal partial class SmartArtNode2
 		throw new ArgumentNullException(Spire.Presentation.Collections.TextLineFormatCollection.b(13434, count));
 	}
 
-	internal void SetCategory(ChildElement textElementNodes)
+	internal void SetCategory(NodeData textElementNodes)
 	{
 		int count = 4;
 		if (textElementNodes != null)
@@ -137,7 +137,7 @@ internal partial class SmartArtNode2
 		throw new ArgumentNullException(Spire.Presentation.Collections.TextLineFormatCollection.b(13434,count));
 	}
 
-	internal void SetKind(ChildElement layoutNodes)
+	internal void SetKind(NodeData layoutNodes)
 	{
 		int count = 10;
 		if (layoutNodes != null)

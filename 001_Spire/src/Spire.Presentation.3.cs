@@ -64,7 +64,7 @@ class ShapeGroupBuilder
 		{
 			box.god().SetParent(groupShapes);
 			groupShapes.AddShape((Spire.Presentation.Shape)box.god());
-			ChildElement element;
+			NodeData element;
 			if (box.goy().egz().Count > 0)
 			{
 				element = box.goy().egz()[0].efm();
@@ -202,7 +202,7 @@ class ShapeGroupBuilder
 			ItemCollection3 items = this.host.gmr().sbq.bboo.edd;
 			ElementCollection source = (ElementCollection)items.asmq(typeof(ElementCollection), null);
 			this.shapeElements = new ElementCollection();
-			foreach (ChildElement element in source)
+			foreach (NodeData element in source)
 			{
 				if (element.agyp == (FrameKind)4 || element.agyp == (FrameKind)0)
 				{
@@ -312,7 +312,7 @@ class ShapeGroupBuilder
 
 	private void ApplyStyleSheet(BoxModel box, StyleSheet styleSheet)
 	{
-		ChildElement element;
+		NodeData element;
 		if (box.goy().egz().Count > 0)
 		{
 			element = box.goy().egz()[0].efm();
@@ -343,7 +343,7 @@ class ShapeGroupBuilder
 		this.ApplyLayoutColors(null, box, layout, index, count);
 	}
 
-	private void ApplyLayoutColors(ChildElement element, BoxModel box, ShapeLayout2 layout, int index, int count)
+	private void ApplyLayoutColors(NodeData element, BoxModel box, ShapeLayout2 layout, int index, int count)
 	{
 		int keyIndex = 15;
 		string styleName = box.goy().efm().agyx().asoc();

@@ -4,8 +4,8 @@ internal sealed partial class OutlineBuilder
 {
 	private IGeometrySource source;
 	private Bus bus;
-	private NodeData frameSegments;
-	private NodeData shapeSegments;
+	private SegmentList frameSegments;
+	private SegmentList shapeSegments;
 	private BusContext frame;
 
 	public OutlineBuilder(IGeometrySource A_0, IPathSource A_1, StyleFlags2[] A_2)
@@ -49,7 +49,7 @@ internal sealed partial class OutlineBuilder
 		Node2 previous = null;
 		Node2 first = null;
 		var count = path.PointCount();
-		shapeSegments = new NodeData(count);
+		shapeSegments = new SegmentList(count);
 		for (var index = 0; index < count; index++)
 		{
 			var x = path.GetPoint(index).X();
@@ -101,7 +101,7 @@ internal sealed partial class OutlineBuilder
 	/// </summary>
 	private void AddBuckets(Bucket[] buckets)
 	{
-		shapeSegments = new NodeData();
+		shapeSegments = new SegmentList();
 		var count = buckets.Length;
 		for (var bucketIndex = 0; bucketIndex < count; bucketIndex++)
 		{

@@ -1,3 +1,5 @@
+using System.IO;
+using System.Xml;
 using Xunit;
 
 namespace Enterprise.Tests.Part1
@@ -5,7 +7,8 @@ namespace Enterprise.Tests.Part1
 	// A SmartArt diagram's layout tree (LayoutNode and its box) laid out by the first commit's algorithms: a composite
 	// placing its children where their constraints put them (ShapeAutoFitter), a hierarchy's children (FlexLayoutRule),
 	// a hierarchy root over its children (TreeLayoutPass), a linear layout fitting its children into less room
-	// (LayoutPass), and the range a constraint narrows a value to (ValueRange).
+	// (LayoutPass), and the range a constraint narrows a value to (ValueRange); the data model's points (NodeData) as its
+	// connections (ConnectorCollection) join them and its diagram (DiagramContext) finds them.
 	public class DiagramLayoutTests
 	{
 		private static LayoutNode Box(LayoutNode parent, string name, LayoutBase rule, double width, double height)
@@ -105,6 +108,53 @@ namespace Enterprise.Tests.Part1
 			Assert.Equal(80d, connector.eht(ShapeProperty.Width));
 			// Nothing left to shrink: the fit reports no change.
 			Assert.False(rule.__n5feceb66ffc86f38d952786c(row, new Extent(200, 100)));
+		}
+
+		// A point of the diagram's data model, read from its dgm:pt element.
+		private static NodeData Point(string xml)
+		{
+			XmlReader reader = XmlReader.Create(new StringReader(xml));
+			reader.MoveToContent();
+			return new NodeData(new ElementNode(reader));
+		}
+
+		[Fact]
+		public void DataModelConnectionsJoinPointsByModelIdInTheirOrder()
+		{
+			NodeData document = Point("<pt modelId=\"0\" type=\"doc\"/>");
+			NodeData first = Point("<pt modelId=\"1\"/>");
+			NodeData second = Point("<pt modelId=\"2\" type=\"asst\"/>");
+			Assert.Equal(NodeDirection.Document, document.PointType);
+			Assert.Equal(NodeDirection.Node, first.PointType);
+			Assert.Equal(NodeDirection.Assistant, second.PointType);
+
+			ConnectorCollection connections = new ConnectorCollection();
+			SmartArtNode2 toFirst = connections.AddConnector(ReflectionKind.pt, document, first, "");
+			SmartArtNode2 toSecond = connections.AddConnector(ReflectionKind.pt, document, second, "");
+			// Each connection runs from the document point to a child; the second child comes second among its siblings.
+			Assert.Equal("0", toSecond.Label);
+			Assert.Equal("2", toSecond.StyleId);
+			Assert.Equal(0, toFirst.Level);
+			Assert.Equal(1, toSecond.Level);
+			Assert.Same(toSecond, connections.FindConnector("0", 1, -1, ReflectionKind.pt));
+		}
+
+		[Fact]
+		public void DiagramFindsAPointByModelIdOnlyAmongTheKindAsked()
+		{
+			DiagramContext diagram = new DiagramContext(null);
+			NodeData transition = Point("<pt modelId=\"3\" type=\"parTrans\" cxnId=\"9\"/>");
+			NodeData node = Point("<pt modelId=\"4\"/>");
+			diagram.glz.Add(transition);
+			diagram.glz.Add(node);
+
+			Assert.Null(diagram.FindPoint("3", PointFilter.Node, diagram.Points));
+			Assert.Same(transition, diagram.FindPoint("3", PointFilter.ParentTransition, diagram.Points));
+			Assert.Same(transition, diagram.FindPoint("3", PointFilter.All, diagram.Points));
+			Assert.Equal("9", transition.ConnectionId);
+			// Normal is the plain node; no kind finds nothing.
+			Assert.Same(node, diagram.gmn("4", PointFilter.Normal, diagram.glz));
+			Assert.Null(diagram.gmn("4", PointFilter.None, diagram.glz));
 		}
 
 		[Fact]
