@@ -1,12 +1,13 @@
 using System.Collections;
 
-// DiagramContext: written from its callers (ShapeLayoutPrinter, the context of ShapeTreeLayout in
-// Spire.Presentation.6.2.cs, SmartArtNode, ParagraphProperties2, ListAttributeSerializer, ShapeGroupBuilder in
-// Spire.Presentation.3.cs): a SmartArt diagram as its layout code sees it: the slide it stands on, its frame
-// (Left/Top/Width/Height, X/Y), the points of its data model (glz, also Points: NodeData) and their connections
-// (gly: SmartArtNode2). It finds a point by its model id among the points of a kind (gmn, also FindPoint) and says
-// whether a point's type is of a kind (MatchesKind, also gmq). SmartArt (SmartArt.cs, out of the build) is the same
-// diagram under readable names (nodeGroups, FindNodeByName, IsNodeTypeMatch) with its parts and its shape base.
+// DiagramContext: written from its callers (ShapeLayoutPrinter, SmartArtNode, ParagraphProperties2,
+// ListAttributeSerializer, ShapeGroupBuilder in Spire.Presentation.3.cs, and ShapeTreeLayout in
+// Spire.Presentation.6.2.cs, GroupedShapeBuilder and ShapeLayoutElement, which named it LayoutContext): a SmartArt
+// diagram as its layout code sees it: the slide it stands on, its frame (Left/Top/Width/Height, X/Y), the points of its
+// data model (glz, also Points and gmc: NodeData) and their connections (gly, also Connections: SmartArtNode2). It
+// finds a point by its model id among the points of a kind (gmn, also FindPoint and gmq) and says whether a point's
+// type is of a kind (MatchesKind, also gmq). SmartArt (SmartArt.cs, out of the build) is the same diagram under
+// readable names (nodeGroups, FindNodeByName, IsNodeTypeMatch) with its parts and its shape base.
 internal class DiagramContext
 {
     internal Spire.Presentation.ActiveSlide Slide;
@@ -43,6 +44,16 @@ internal class DiagramContext
         get { return glz; }
     }
 
+    internal ArrayList gmc
+    {
+        get { return glz; }
+    }
+
+    internal ArrayList Connections
+    {
+        get { return gly; }
+    }
+
     // The first point of the list with this model id whose type is of the kind.
     internal NodeData gmn(string modelId, PointFilter kind, ArrayList points)
     {
@@ -57,6 +68,11 @@ internal class DiagramContext
     }
 
     internal NodeData FindPoint(string modelId, PointFilter kind, ArrayList points)
+    {
+        return gmn(modelId, kind, points);
+    }
+
+    internal NodeData gmq(string modelId, PointFilter kind, ArrayList points)
     {
         return gmn(modelId, kind, points);
     }

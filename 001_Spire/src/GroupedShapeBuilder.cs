@@ -16,7 +16,7 @@ internal class GroupedShapeBuilder
 
     private PresentationDocument document;
 
-    private LayoutContext context;
+    private DiagramContext context;
 
     private TextBodyCollection textBodies;
 
@@ -29,7 +29,7 @@ internal class GroupedShapeBuilder
         return this.document;
     }
 
-    public LayoutContext Slide()
+    public DiagramContext Slide()
     {
         return this.context;
     }
@@ -44,7 +44,7 @@ internal class GroupedShapeBuilder
         return this.group;
     }
 
-    public GroupedShapeBuilder(LayoutContext context, ColorStyleSerializer serializer, IShapeNode shapeNode)
+    public GroupedShapeBuilder(DiagramContext context, ColorStyleSerializer serializer, IShapeNode shapeNode)
     {
         this.context = context;
         this.document = (PresentationDocument)ShapeFactory.eih(this, (ArchivableObject)serializer, (ShapeFactory)null);

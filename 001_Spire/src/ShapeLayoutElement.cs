@@ -91,7 +91,7 @@ internal class ShapeLayoutElement : ArchivableObject
         }
     }
 
-    internal void ApplyLayout(SmartArtNode node, LayoutContext context)
+    internal void ApplyLayout(SmartArtNode node, DiagramContext context)
     {
         System.Collections.ArrayList targets = CollectShapes(Alignment, Caption, Kind, HeightMode, node, context);
         node.AddEntry(Direction, Tag, Category, WidthMode);
@@ -171,7 +171,7 @@ internal class ShapeLayoutElement : ArchivableObject
         return value;
     }
 
-    internal System.Collections.ArrayList CollectShapes(AnchorType anchor, string name, NodeKind3 kind, ShapeProperty property, SmartArtNode node, LayoutContext context)
+    internal System.Collections.ArrayList CollectShapes(AnchorType anchor, string name, NodeKind3 kind, ShapeProperty property, SmartArtNode node, DiagramContext context)
     {
         System.Collections.ArrayList found = new System.Collections.ArrayList();
         if (anchor != AnchorType.Self)
@@ -204,7 +204,7 @@ internal class ShapeLayoutElement : ArchivableObject
         return shapes;
     }
 
-    internal Spire.Presentation.Shape FindShape(LayoutContext context, ITextSource source)
+    internal Spire.Presentation.Shape FindShape(DiagramContext context, ITextSource source)
     {
         foreach (ITextSource candidate in context.gmc)
         {

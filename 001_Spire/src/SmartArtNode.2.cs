@@ -9,7 +9,7 @@ partial class SmartArtNode : ShapeNode, Spire.Presentation.Diagrams.ISmartArtNod
 
     private ISmartArtNodeCollection2 childNodes; 
     internal SmartArtNode parent;
-    internal LayoutContext context;
+    internal DiagramContext context;
     internal TextBodyParser TextProperties = new TextBodyParser((IActiveSlide)null); 
     internal ArrayList pendingNodes = new ArrayList();
     internal int Depth;
@@ -21,7 +21,7 @@ partial class SmartArtNode : ShapeNode, Spire.Presentation.Diagrams.ISmartArtNod
     public SmartArtNode()
     {
     }
-    internal SmartArtNode(SmartArtNode A_0,LayoutContext A_1)
+    internal SmartArtNode(SmartArtNode A_0,DiagramContext A_1)
     {
         this.context = A_1;
         this.parent = A_0;

@@ -6,7 +6,7 @@ using Spire.Presentation.Collections;
 
 internal class ShapeTreeLayout
 {
-	internal void ArrangeShapes(LayoutContext context, ITextSource source, bool recursive)
+	internal void ArrangeShapes(DiagramContext context, ITextSource source, bool recursive)
 	{
 		Shape shape = FindShape(context, source);
 		if (shape != null)
@@ -57,7 +57,7 @@ internal class ShapeTreeLayout
 		}
 	}
 
-	private void ParseLinearParameters(LayoutContext context, ITextSource source)
+	private void ParseLinearParameters(DiagramContext context, ITextSource source)
 	{
 		ItemCollection2 parameters = source.Algorithm;
 		source.Settings = new TextLineFormatDefaults12();
@@ -117,7 +117,7 @@ internal class ShapeTreeLayout
 		settings.IsParsed = true;
 	}
 
-	private void ArrangeLinear(LayoutContext context, ITextSource source)
+	private void ArrangeLinear(DiagramContext context, ITextSource source)
 	{
 		ParseLinearParameters(context, source);
 		NodeList constraints = new NodeList();
@@ -194,7 +194,7 @@ internal class ShapeTreeLayout
 		FitToBounds(context, source);
 	}
 
-	private void ParseCycleParameters(LayoutContext context, ITextSource source)
+	private void ParseCycleParameters(DiagramContext context, ITextSource source)
 	{
 		ItemCollection2 parameters = source.Algorithm;
 		source.Settings = new ShapeStyle2();
@@ -219,7 +219,7 @@ internal class ShapeTreeLayout
 		}
 	}
 
-	private void ArrangeCycle(LayoutContext context, ITextSource source)
+	private void ArrangeCycle(DiagramContext context, ITextSource source)
 	{
 		ParseCycleParameters(context, source);
 		NodeList constraints = new NodeList();
@@ -369,7 +369,7 @@ internal class ShapeTreeLayout
 		}
 	}
 
-	private void ParseSnakeParameters(LayoutContext context, ITextSource source)
+	private void ParseSnakeParameters(DiagramContext context, ITextSource source)
 	{
 		source.Settings = new TextLineFormatDefaults6();
 		InitializeBounds(context, source);
@@ -396,7 +396,7 @@ internal class ShapeTreeLayout
 		}
 	}
 
-	private void ArrangeSnake(LayoutContext context, ITextSource source)
+	private void ArrangeSnake(DiagramContext context, ITextSource source)
 	{
 		ParseSnakeParameters(context, source);
 		NodeList constraints = new NodeList();
@@ -728,7 +728,7 @@ internal class ShapeTreeLayout
 		}
 	}
 
-	private void ParseConnectorParameters(LayoutContext context, ITextSource source)
+	private void ParseConnectorParameters(DiagramContext context, ITextSource source)
 	{
 		source.Settings = new ListStyle();
 		InitializeBounds(context, source);
@@ -763,7 +763,7 @@ internal class ShapeTreeLayout
 		}
 	}
 
-	private void ArrangeConnector(LayoutContext context, ITextSource source)
+	private void ArrangeConnector(DiagramContext context, ITextSource source)
 	{
 		ParseConnectorParameters(context, source);
 		ArrayList children = CollectChildren(context, source, false, null);
@@ -809,12 +809,12 @@ internal class ShapeTreeLayout
 		}
 	}
 
-	private void ParseTextParameters(LayoutContext context, ITextSource source)
+	private void ParseTextParameters(DiagramContext context, ITextSource source)
 	{
 		InitializeBounds(context, source);
 	}
 
-	private void ArrangeText(LayoutContext context, ITextSource source)
+	private void ArrangeText(DiagramContext context, ITextSource source)
 	{
 		ParseTextParameters(context, source);
 		ArrayList children = CollectChildren(context, source, false, null);
@@ -836,12 +836,12 @@ internal class ShapeTreeLayout
 		}
 	}
 
-	private void ParseShapeParameters(LayoutContext context, ITextSource source)
+	private void ParseShapeParameters(DiagramContext context, ITextSource source)
 	{
 		InitializeBounds(context, source);
 	}
 
-	private void ArrangeShape(LayoutContext context, ITextSource source)
+	private void ArrangeShape(DiagramContext context, ITextSource source)
 	{
 		ParseShapeParameters(context, source);
 		ArrayList children = CollectChildren(context, source, false, null);
@@ -863,7 +863,7 @@ internal class ShapeTreeLayout
 		}
 	}
 
-	private void ParsePyramidParameters(LayoutContext context, ITextSource source)
+	private void ParsePyramidParameters(DiagramContext context, ITextSource source)
 	{
 		source.Settings = new TextStyle3();
 		InitializeBounds(context, source);
@@ -876,7 +876,7 @@ internal class ShapeTreeLayout
 		}
 	}
 
-	private void ArrangePyramid(LayoutContext context, ITextSource source)
+	private void ArrangePyramid(DiagramContext context, ITextSource source)
 	{
 		ParsePyramidParameters(context, source);
 		NodeList constraints = new NodeList();
@@ -925,7 +925,7 @@ internal class ShapeTreeLayout
 		}
 	}
 
-	private void ParseCompositeParameters(LayoutContext context, ITextSource source)
+	private void ParseCompositeParameters(DiagramContext context, ITextSource source)
 	{
 		source.Settings = new TextLineFormatDefaults13();
 		InitializeBounds(context, source);
@@ -942,7 +942,7 @@ internal class ShapeTreeLayout
 		}
 	}
 
-	private void ArrangeComposite(LayoutContext context, ITextSource source)
+	private void ArrangeComposite(DiagramContext context, ITextSource source)
 	{
 		ParseCompositeParameters(context, source);
 		NodeList constraints = new NodeList();
@@ -976,7 +976,7 @@ internal class ShapeTreeLayout
 		}
 	}
 
-	private void InitializeBounds(LayoutContext context, ITextSource source)
+	private void InitializeBounds(DiagramContext context, ITextSource source)
 	{
 		ShapeSettings settings = source.Settings;
 		NodeItem item = (NodeItem)FindShape(context, source);
@@ -1004,7 +1004,7 @@ internal class ShapeTreeLayout
 		return scale;
 	}
 
-	private void FitToBounds(LayoutContext context, ITextSource source)
+	private void FitToBounds(DiagramContext context, ITextSource source)
 	{
 		ArrayList children = CollectChildren(context, source, false, null);
 		ShapeSettings settings = source.Settings;
@@ -1059,7 +1059,7 @@ internal class ShapeTreeLayout
 		}
 	}
 
-	internal Shape FindShape(LayoutContext context, ITextSource source)
+	internal Shape FindShape(DiagramContext context, ITextSource source)
 	{
 		foreach (ITextSource point in context.Points)
 		{
@@ -1078,7 +1078,7 @@ internal class ShapeTreeLayout
 		return context;
 	}
 
-	private ArrayList CollectChildren(LayoutContext context, ITextSource source, bool recursive, ArrayList result)
+	private ArrayList CollectChildren(DiagramContext context, ITextSource source, bool recursive, ArrayList result)
 	{
 		if (result == null)
 			result = new ArrayList();
@@ -1106,7 +1106,7 @@ internal class ShapeTreeLayout
 		return result;
 	}
 
-	private void ApplyConstraint(ShapeLayoutElement element, ITextSource source, LayoutContext context)
+	private void ApplyConstraint(ShapeLayoutElement element, ITextSource source, DiagramContext context)
 	{
 		ArrayList targets = GetTargets(element.Alignment, source, context);
 		foreach (ITextSource target in targets)
@@ -1188,7 +1188,7 @@ internal class ShapeTreeLayout
 		}
 	}
 
-	private bool MatchesElementType(NodeKind3 elementType, ITextSource source, LayoutContext context)
+	private bool MatchesElementType(NodeKind3 elementType, ITextSource source, DiagramContext context)
 	{
 		if (elementType == NodeKind3.None)
 			return true;
@@ -1215,7 +1215,7 @@ internal class ShapeTreeLayout
 		return true;
 	}
 
-	private float EvaluateConstraint(Shape shape, ShapeLayoutElement element, ITextSource source, LayoutContext context, float current)
+	private float EvaluateConstraint(Shape shape, ShapeLayoutElement element, ITextSource source, DiagramContext context, float current)
 	{
 		bool useReference = element.Mode == AlignmentMode.All || element.Mode == AlignmentMode.Normal;
 		if (element.Direction != AnchorType.None)
@@ -1264,7 +1264,7 @@ internal class ShapeTreeLayout
 		return current;
 	}
 
-	private ArrayList GetTargets(AnchorType anchor, ITextSource source, LayoutContext context)
+	private ArrayList GetTargets(AnchorType anchor, ITextSource source, DiagramContext context)
 	{
 		ArrayList targets = new ArrayList();
 		switch (anchor)
