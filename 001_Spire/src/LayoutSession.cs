@@ -21,7 +21,7 @@ sealed class LayoutSession
 
     public void Initialize(LayoutSource source)
     {
-        PointList points;
+        PointList2 points;
         ShapeDefaults defaults;
         LayoutLoader loader;
         points = context.Points();

@@ -17,7 +17,7 @@ internal class NodeData : ITextSource
 
     private ShapeSettings settings;
 
-    internal NodeData(ElementNode element)
+    internal NodeData(System.Xml.XmlElement element)
     {
         if (element == null)
         {

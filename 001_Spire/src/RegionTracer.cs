@@ -13,7 +13,7 @@ internal sealed class RegionTracer
     public bool TryAssignCell(ref int c1, ref int c2, ref short x, TraceSide side)
     {
         SlideContext context = this.layout.Context;
-        PointList points = this.layout.Context.Points;
+        PointList2 points = this.layout.Context.Points;
         int count = points.Count;
 
         if (this.layout.Cells[c1, c2].Visited)

@@ -8,7 +8,7 @@ internal sealed class ShapeOutlineBuilder
     /// </summary>
     public static void BuildOutline(ShapeDocument document, RenderContext3 context, int pointIndex, List<short> vertexIndices)
     {
-        PointList anchors = document.ᜃ().ᜄ();
+        PointList2 anchors = document.ᜃ().ᜄ();
 
         RecordList outline = document.ᜄ();
 
@@ -31,7 +31,7 @@ internal sealed class ShapeOutlineBuilder
         {
             for (int second = first + 1; second < 4; second++)
             {
-                PointList shared = new PointList(2);
+                PointList2 shared = new PointList2(2);
                 for (int vertex = 0; vertex < 4; vertex++)
                 {
                     if (vertex == first || vertex == second)
@@ -101,7 +101,7 @@ internal sealed class ShapeOutlineBuilder
     /// Moves both apex-to-shared edges so they start at the face's point, keeping each direction.
     /// Each edge is then reversed if it lies on the wrong side of reference relative to the other.
     /// </summary>
-    private static void BuildEdges(RecordList faces, int faceIndex, PointList shared,
+    private static void BuildEdges(RecordList faces, int faceIndex, PointList2 shared,
                  Anchor apex, Point2D reference, out Edge firstEdge, out Edge secondEdge)
     {
         Point2D crossing;
@@ -143,7 +143,7 @@ internal sealed class ShapeOutlineBuilder
                     System.Collections.Generic.IList<short>
                     vertexIndices, RenderContext3 context, int pointIndex)
     {
-        PointList anchors = document.ᜃ().ᜄ();
+        PointList2 anchors = document.ᜃ().ᜄ();
 
         sprᤲ surface =
                 document.ᜃ().ᜃ().ᜀ();

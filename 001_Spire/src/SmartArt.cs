@@ -617,7 +617,7 @@ internal partial class SmartArt : ShapeBase5, Spire.Presentation.Diagrams.ISmart
 			System.Collections.ArrayList matches = CollectShapes(presentationOf.Axes, presentationOf.PointTypes, presentationOf.Counts, presentationOf.Starts, presentationOf.Steps, node);
 			foreach (NodeData match in matches)
 			{
-				Connection connection = new Connection((XmlElementNode)null);
+				NodeStyleEntry connection = new NodeStyleEntry((XmlElementNode)null);
 				connection.Key = "" + System.Guid.NewGuid().ToString().ToUpper() + "";
 				connection.Kind = Grade.Secondary;
 				connection.Heading = match.ModelId;
@@ -664,7 +664,7 @@ internal partial class SmartArt : ShapeBase5, Spire.Presentation.Diagrams.ISmart
 		created.Properties.Title = point.ModelId;
 		if (parentLayoutNode != null)
 		{
-			Connection connection = new Connection((XmlElementNode)null);
+			NodeStyleEntry connection = new NodeStyleEntry((XmlElementNode)null);
 			connection.Key = "" + System.Guid.NewGuid().ToString().ToUpper() + "";
 			connection.Kind = Grade.Tertiary;
 			ElementBase ancestor = layoutNode.Context.ParentElement;
@@ -685,7 +685,7 @@ internal partial class SmartArt : ShapeBase5, Spire.Presentation.Diagrams.ISmart
 				}
 			}
 			int order = 0;
-			foreach (Connection other in connections)
+			foreach (NodeStyleEntry other in connections)
 			{
 				if (other.Heading == connection.Heading)
 				{
@@ -710,7 +710,7 @@ internal partial class SmartArt : ShapeBase5, Spire.Presentation.Diagrams.ISmart
 		ShapeTextProperties properties = null;
 		if (matches.Count != 0)
 		{
-			foreach (Connection connection in connections)
+			foreach (NodeStyleEntry connection in connections)
 			{
 				if (connection.Kind != Grade.Secondary)
 				{
@@ -788,7 +788,7 @@ internal partial class SmartArt : ShapeBase5, Spire.Presentation.Diagrams.ISmart
 		visitedPoints.Add(point);
 		for (int index = 0; index < connections.Count(); index++)
 		{
-			Connection connection = connections.Find(point.ModelId, index, -1, Grade.Primary);
+			NodeStyleEntry connection = connections.Find(point.ModelId, index, -1, Grade.Primary);
 			if (connection == null)
 			{
 				continue;
@@ -999,7 +999,7 @@ internal partial class SmartArt : ShapeBase5, Spire.Presentation.Diagrams.ISmart
 		for (int index = 0; index < node.GetChildNodes().Count; index++)
 		{
 			DiagramDefinition child = node.GetChildNodes()[index] as DiagramDefinition;
-			Connection connection = new Connection((XmlElementNode)null);
+			NodeStyleEntry connection = new NodeStyleEntry((XmlElementNode)null);
 			connection.Key = GetTransitionId(child.Point, points);
 			connection.Kind = Grade.Primary;
 			connection.Heading = node.Point.ModelId;

@@ -7,7 +7,7 @@ namespace Enterprise.Tests.Part1
 	// A SmartArt diagram's layout tree (LayoutNode and its box) laid out by the first commit's algorithms: a composite
 	// placing its children where their constraints put them (ShapeAutoFitter), a hierarchy's children (FlexLayoutRule),
 	// a hierarchy root over its children (TreeLayoutPass), a linear layout fitting its children into less room
-	// (LayoutPass), and the range a constraint narrows a value to (ValueRange); the data model's points (NodeData) as its
+	// (LayoutPass), and the range a constraint narrows a value to (ValueRange); the data model's points (PointList, NodeData) as its
 	// connections (ConnectorCollection) join them and its diagram (DiagramContext) finds them.
 	public class DiagramLayoutTests
 	{
@@ -110,20 +110,24 @@ namespace Enterprise.Tests.Part1
 			Assert.False(rule.__n5feceb66ffc86f38d952786c(row, new Extent(200, 100)));
 		}
 
-		// A point of the diagram's data model, read from its dgm:pt element.
-		private static NodeData Point(string xml)
+		// The points of a diagram's data model, read from its ptLst element.
+		private static PointList Points(string xml)
 		{
 			XmlReader reader = XmlReader.Create(new StringReader(xml));
 			reader.MoveToContent();
-			return new NodeData(new ElementNode(reader));
+			PointList points = new PointList();
+			points.ReadXml(new ElementNode(reader));
+			return points;
 		}
 
 		[Fact]
 		public void DataModelConnectionsJoinPointsByModelIdInTheirOrder()
 		{
-			NodeData document = Point("<pt modelId=\"0\" type=\"doc\"/>");
-			NodeData first = Point("<pt modelId=\"1\"/>");
-			NodeData second = Point("<pt modelId=\"2\" type=\"asst\"/>");
+			PointList points = Points("<ptLst><pt modelId=\"0\" type=\"doc\"/><pt modelId=\"1\"/><pt modelId=\"2\" type=\"asst\"/></ptLst>");
+			Assert.Equal(3, points.Count());
+			NodeData document = points.GetAt(0);
+			NodeData first = points.GetAt(1);
+			NodeData second = points.GetAt(2);
 			Assert.Equal(NodeDirection.Document, document.PointType);
 			Assert.Equal(NodeDirection.Node, first.PointType);
 			Assert.Equal(NodeDirection.Assistant, second.PointType);
@@ -143,10 +147,12 @@ namespace Enterprise.Tests.Part1
 		public void DiagramFindsAPointByModelIdOnlyAmongTheKindAsked()
 		{
 			DiagramContext diagram = new DiagramContext(null);
-			NodeData transition = Point("<pt modelId=\"3\" type=\"parTrans\" cxnId=\"9\"/>");
-			NodeData node = Point("<pt modelId=\"4\"/>");
-			diagram.glz.Add(transition);
-			diagram.glz.Add(node);
+			foreach (NodeData point in Points("<ptLst><pt modelId=\"3\" type=\"parTrans\" cxnId=\"9\"/><pt modelId=\"4\"/></ptLst>"))
+			{
+				diagram.glz.Add(point);
+			}
+			NodeData transition = (NodeData)diagram.glz[0];
+			NodeData node = (NodeData)diagram.glz[1];
 
 			Assert.Null(diagram.FindPoint("3", PointFilter.Node, diagram.Points));
 			Assert.Same(transition, diagram.FindPoint("3", PointFilter.ParentTransition, diagram.Points));
