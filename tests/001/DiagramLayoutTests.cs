@@ -8,7 +8,7 @@ namespace Enterprise.Tests.Part1
 	// placing its children where their constraints put them (ShapeAutoFitter), a hierarchy's children (FlexLayoutRule),
 	// a hierarchy root over its children (TreeLayoutPass), a linear layout fitting its children into less room
 	// (LayoutPass), and the range a constraint narrows a value to (ValueRange); the data model's points (PointList, NodeData) as its
-	// connections (ConnectorCollection) join them and its diagram (DiagramContext) finds them.
+	// connections (ConnectorCollection, DrawingShapeList) join them and its diagram (DiagramContext) finds them.
 	public class DiagramLayoutTests
 	{
 		private static LayoutNode Box(LayoutNode parent, string name, LayoutBase rule, double width, double height)
@@ -141,6 +141,25 @@ namespace Enterprise.Tests.Part1
 			Assert.Equal(0, toFirst.Level);
 			Assert.Equal(1, toSecond.Level);
 			Assert.Same(toSecond, connections.FindConnector("0", 1, -1, ReflectionKind.pt));
+		}
+
+		[Fact]
+		public void ParentConnectionsAreFoundByTheirOrderAtTheSource()
+		{
+			PointList points = Points("<ptLst><pt modelId=\"0\" type=\"doc\"/><pt modelId=\"1\"/><pt modelId=\"2\"/></ptLst>");
+			DrawingShapeList connections = new DrawingShapeList();
+			for (int index = 1; index < points.Count(); index++)
+			{
+				NodeStyleEntry connection = new NodeStyleEntry(Grade.Primary);
+				connection.CountTitleMatches(points.GetAt(0), connections);
+				connection.CountKindMatches(points.GetAt(index), connections);
+				connections.Add(connection);
+			}
+			// The walk over a parent's children asks for its connections by their order at the parent.
+			Assert.Equal("1", connections.Find("0", 0, -1, Grade.Primary).Name);
+			Assert.Equal("2", connections.Find("0", 1, -1, Grade.Primary).Name);
+			Assert.Null(connections.Find("0", 1, -1, Grade.Secondary));
+			Assert.Null(connections.Find("1", 0, -1, Grade.Primary));
 		}
 
 		[Fact]
