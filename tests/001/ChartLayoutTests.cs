@@ -78,9 +78,9 @@ namespace Enterprise.Tests.Part1
 			// A SmartArt data model's connection list: a new connection counts the earlier ones of its kind from the same
 			// source (its order there) and into the same target, and is found again by source, kind and order.
 			ConnectorCollection connections = new ConnectorCollection();
-			ChildElement document = ChildElement.Create<object>("doc", null);
-			ChildElement first = ChildElement.Create<object>("p1", null);
-			ChildElement second = ChildElement.Create<object>("p2", null);
+			NodeData document = new NodeData(null) { ModelId = "doc" };
+			NodeData first = new NodeData(null) { ModelId = "p1" };
+			NodeData second = new NodeData(null) { ModelId = "p2" };
 			SmartArtNode2 toFirst = connections.AddConnector(ReflectionKind.pt, document, first, "");
 			SmartArtNode2 toSecond = connections.AddConnector(ReflectionKind.pt, document, second, "");
 			SmartArtNode2 otherKind = connections.AddConnector(ReflectionKind.parTrans, document, second, "");

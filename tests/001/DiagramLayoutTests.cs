@@ -8,7 +8,7 @@ namespace Enterprise.Tests.Part1
 	// placing its children where their constraints put them (ShapeAutoFitter), a hierarchy's children (FlexLayoutRule),
 	// a hierarchy root over its children (TreeLayoutPass), a linear layout fitting its children into less room
 	// (LayoutPass), and the range a constraint narrows a value to (ValueRange); the data model's points (PointList, NodeData) as its
-	// connections (ConnectorCollection, DrawingShapeList) join them and its diagram (DiagramContext) finds them.
+	// connections (DrawingShapeList) join them and its diagram (DiagramContext) finds them.
 	public class DiagramLayoutTests
 	{
 		private static LayoutNode Box(LayoutNode parent, string name, LayoutBase rule, double width, double height)
@@ -118,29 +118,6 @@ namespace Enterprise.Tests.Part1
 			PointList points = new PointList();
 			points.ReadXml(new ElementNode(reader));
 			return points;
-		}
-
-		[Fact]
-		public void DataModelConnectionsJoinPointsByModelIdInTheirOrder()
-		{
-			PointList points = Points("<ptLst><pt modelId=\"0\" type=\"doc\"/><pt modelId=\"1\"/><pt modelId=\"2\" type=\"asst\"/></ptLst>");
-			Assert.Equal(3, points.Count());
-			NodeData document = points.GetAt(0);
-			NodeData first = points.GetAt(1);
-			NodeData second = points.GetAt(2);
-			Assert.Equal(NodeDirection.Document, document.PointType);
-			Assert.Equal(NodeDirection.Node, first.PointType);
-			Assert.Equal(NodeDirection.Assistant, second.PointType);
-
-			ConnectorCollection connections = new ConnectorCollection();
-			SmartArtNode2 toFirst = connections.AddConnector(ReflectionKind.pt, document, first, "");
-			SmartArtNode2 toSecond = connections.AddConnector(ReflectionKind.pt, document, second, "");
-			// Each connection runs from the document point to a child; the second child comes second among its siblings.
-			Assert.Equal("0", toSecond.Label);
-			Assert.Equal("2", toSecond.StyleId);
-			Assert.Equal(0, toFirst.Level);
-			Assert.Equal(1, toSecond.Level);
-			Assert.Same(toSecond, connections.FindConnector("0", 1, -1, ReflectionKind.pt));
 		}
 
 		[Fact]
