@@ -1,3 +1,5 @@
+using System.IO;
+using System.Xml;
 using Xunit;
 
 namespace Enterprise.Tests.Part1
@@ -5,7 +7,8 @@ namespace Enterprise.Tests.Part1
 	// A SmartArt diagram's layout tree (LayoutNode and its box) laid out by the first commit's algorithms: a composite
 	// placing its children where their constraints put them (ShapeAutoFitter), a hierarchy's children (FlexLayoutRule),
 	// a hierarchy root over its children (TreeLayoutPass), a linear layout fitting its children into less room
-	// (LayoutPass), and the range a constraint narrows a value to (ValueRange).
+	// (LayoutPass), and the range a constraint narrows a value to (ValueRange); the data model's points (PointList, NodeData) as its
+	// connections (DrawingShapeList) join them and its diagram (DiagramContext) finds them.
 	public class DiagramLayoutTests
 	{
 		private static LayoutNode Box(LayoutNode parent, string name, LayoutBase rule, double width, double height)
@@ -105,6 +108,55 @@ namespace Enterprise.Tests.Part1
 			Assert.Equal(80d, connector.eht(ShapeProperty.Width));
 			// Nothing left to shrink: the fit reports no change.
 			Assert.False(rule.__n5feceb66ffc86f38d952786c(row, new Extent(200, 100)));
+		}
+
+		// The points of a diagram's data model, read from its ptLst element.
+		private static PointList Points(string xml)
+		{
+			XmlReader reader = XmlReader.Create(new StringReader(xml));
+			reader.MoveToContent();
+			PointList points = new PointList();
+			points.ReadXml(new ElementNode(reader));
+			return points;
+		}
+
+		[Fact]
+		public void ParentConnectionsAreFoundByTheirOrderAtTheSource()
+		{
+			PointList points = Points("<ptLst><pt modelId=\"0\" type=\"doc\"/><pt modelId=\"1\"/><pt modelId=\"2\"/></ptLst>");
+			DrawingShapeList connections = new DrawingShapeList();
+			for (int index = 1; index < points.Count(); index++)
+			{
+				NodeStyleEntry connection = new NodeStyleEntry(Grade.Primary);
+				connection.CountTitleMatches(points.GetAt(0), connections);
+				connection.CountKindMatches(points.GetAt(index), connections);
+				connections.Add(connection);
+			}
+			// The walk over a parent's children asks for its connections by their order at the parent.
+			Assert.Equal("1", connections.Find("0", 0, -1, Grade.Primary).Name);
+			Assert.Equal("2", connections.Find("0", 1, -1, Grade.Primary).Name);
+			Assert.Null(connections.Find("0", 1, -1, Grade.Secondary));
+			Assert.Null(connections.Find("1", 0, -1, Grade.Primary));
+		}
+
+		[Fact]
+		public void DiagramFindsAPointByModelIdOnlyAmongTheKindAsked()
+		{
+			DiagramContext diagram = new DiagramContext(null);
+			foreach (NodeData point in Points("<ptLst><pt modelId=\"3\" type=\"parTrans\" cxnId=\"9\"/><pt modelId=\"4\"/></ptLst>"))
+			{
+				diagram.glz.Add(point);
+			}
+			NodeData transition = (NodeData)diagram.glz[0];
+			NodeData node = (NodeData)diagram.glz[1];
+
+			Assert.Null(diagram.FindPoint("3", PointFilter.Node, diagram.Points));
+			Assert.Same(transition, diagram.FindPoint("3", PointFilter.ParentTransition, diagram.Points));
+			Assert.Same(transition, diagram.FindPoint("3", PointFilter.All, diagram.Points));
+			Assert.Equal("9", transition.ConnectionId);
+			// Normal is the plain node; no kind finds nothing.
+			Assert.Same(node, diagram.gmn("4", PointFilter.Normal, diagram.glz));
+			Assert.Null(diagram.gmn("4", PointFilter.None, diagram.glz));
 		}
 
 		[Fact]
