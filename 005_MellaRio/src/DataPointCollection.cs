@@ -1,6 +1,6 @@
 using System.Collections;
 
-internal class DataPointCollection : CollectionBase, INumericArray
+internal partial class DataPointCollection : CollectionBase, INumericArray
 {
     private DataSeries series;
     private ChartModel chartModel;

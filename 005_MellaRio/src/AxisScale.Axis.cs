@@ -1,0 +1,121 @@
+// AxisRange and ValueRange are AxisScale under the names other versions of the layouts give an axis: their callers
+// call the same members (GetMinimum/GetMaximum and their numbered names #20/#16, IsReversed, IsLogarithmic,
+// GetMajorUnit, LabelWidth/LabelHeight, TickValues ...).
+global using AxisRange = AxisScale;
+global using ValueRange = AxisScale;
+
+using System.Collections;
+
+/// <summary>
+/// An axis's direction, scale kind, units and the sizes and values its layout computes, under the names the
+/// layouts call.
+/// </summary>
+internal partial class AxisScale
+{
+	/// <summary>Whether the axis runs from its maximum to its minimum.</summary>
+	internal bool Reversed;
+
+	/// <summary>Whether the axis is logarithmic (LogBase is then its base).</summary>
+	internal bool Logarithmic;
+
+	internal double LogBase = 10.0;
+
+	/// <summary>Whether the category axis places its points between the tick marks.</summary>
+	internal bool BetweenCategories = true;
+
+	private double majorUnit;
+
+	private double minorUnit;
+
+	/// <summary>The size of the widest and of the tallest tick label, as the layout measured them.</summary>
+	internal float LabelWidth;
+
+	internal float LabelHeight;
+
+	/// <summary>The values at the tick marks, as the layout computed them.</summary>
+	internal ArrayList TickValues = new ArrayList();
+
+	/// <summary>The axis's category or value texts, as the layout read them.</summary>
+	internal ArrayList Values = new ArrayList();
+
+	internal bool IsReversed()
+	{
+		return Reversed;
+	}
+
+	internal bool IsLogarithmic()
+	{
+		return Logarithmic;
+	}
+
+	internal bool IsLogScale()
+	{
+		return Logarithmic;
+	}
+
+	internal bool IsBetweenCategories()
+	{
+		return BetweenCategories;
+	}
+
+	internal bool IsCrossBetween()
+	{
+		return BetweenCategories;
+	}
+
+	internal double GetMajorUnit()
+	{
+		return majorUnit;
+	}
+
+	internal void SetMajorUnit(double value)
+	{
+		majorUnit = value;
+	}
+
+	internal double GetMinorUnit()
+	{
+		return minorUnit;
+	}
+
+	internal void SetMinorUnit(double value)
+	{
+		minorUnit = value;
+	}
+
+	internal double Maximum()
+	{
+		return maximum;
+	}
+
+	internal double Minimum()
+	{
+		return minimum;
+	}
+
+	internal double GetMax()
+	{
+		return maximum;
+	}
+
+	internal double GetMin()
+	{
+		return minimum;
+	}
+
+	/// <summary>The chart this axis belongs to, under the other names its callers use.</summary>
+	internal ChartModel GetChartArea()
+	{
+		return chart;
+	}
+
+	internal ChartModel GetModel()
+	{
+		return chart;
+	}
+
+	internal ChartModel GetChartModel()
+	{
+		return chart;
+	}
+}

@@ -1,0 +1,145 @@
+// ChartModel3 is DataSeries under the name another version of the layouts gives a series: its callers call the
+// same members (GetPoints/GetDataPoints, GetChart, GetIndex, GetKind and its numbered name #10, GetSeriesType ...).
+global using ChartModel3 = DataSeries;
+
+/// <summary>
+/// One series of a chart: its chart, chart kind, name, position among the chart's series, the collection that
+/// holds it and its data points (values, x values, blanks, number format), under the names its layouts call.
+/// Written from its callers.
+/// </summary>
+internal partial class DataSeries
+{
+	private readonly ChartModel chart;
+
+	private TokenKind kind;
+
+	private string name;
+
+	private SeriesCollection collection;
+
+	private DataPointCollection points;
+
+	internal DataSeries(ChartModel chart, string name, TokenKind kind)
+	{
+		this.chart = chart;
+		this.name = name;
+		this.kind = kind;
+	}
+
+	internal ChartModel GetChart()
+	{
+		return chart;
+	}
+
+	internal ChartModel GetModel()
+	{
+		return chart;
+	}
+
+	internal ChartModel mmt()
+	{
+		return chart;
+	}
+
+	internal ChartModel mvq()
+	{
+		return chart;
+	}
+
+	internal TokenKind GetKind()
+	{
+		return kind;
+	}
+
+	internal TokenKind GetChartType()
+	{
+		return kind;
+	}
+
+	internal TokenKind GetSeriesType()
+	{
+		return kind;
+	}
+
+	internal TokenKind GetChartKind()
+	{
+		return kind;
+	}
+
+	internal TokenKind __n4a44dc15364204a80fe80e90()
+	{
+		return kind;
+	}
+
+	internal void SetKind(TokenKind value)
+	{
+		kind = value;
+	}
+
+	internal bool MatchesKind(TokenKind value)
+	{
+		return kind == value;
+	}
+
+	internal bool IsSeriesTypeOf(TokenKind value)
+	{
+		return kind == value;
+	}
+
+	internal string GetName()
+	{
+		return name;
+	}
+
+	internal void SetName(string value)
+	{
+		name = value;
+	}
+
+	/// <summary>The collection the series was added to (null until then).</summary>
+	internal SeriesCollection GetSeriesCollection()
+	{
+		return collection;
+	}
+
+	internal SeriesCollection GetCollection()
+	{
+		return collection;
+	}
+
+	internal void SetCollection(SeriesCollection value)
+	{
+		collection = value;
+	}
+
+	/// <summary>The series's position in its collection, -1 while it is in none.</summary>
+	internal int GetIndex()
+	{
+		return collection == null ? -1 : collection.IndexOf(this);
+	}
+
+	internal int GetSeriesIndex()
+	{
+		return GetIndex();
+	}
+
+	/// <summary>The series's points, created empty on first use.</summary>
+	internal DataPointCollection GetPoints()
+	{
+		if (points == null)
+		{
+			points = new DataPointCollection(chart, this);
+		}
+		return points;
+	}
+
+	internal DataPointCollection GetDataPoints()
+	{
+		return GetPoints();
+	}
+
+	internal DataPointCollection Points()
+	{
+		return GetPoints();
+	}
+}
