@@ -1,5 +1,7 @@
 extern alias Part5;
 
+using System.Collections;
+using System.Linq;
 using Xunit;
 
 namespace Enterprise.Tests.Part5
@@ -8,6 +10,12 @@ namespace Enterprise.Tests.Part5
 	using AxisScale = Part5::AxisScale;
 	using ChartModel = Part5::ChartModel;
 	using TokenKind = Part5::TokenKind;
+	using DataSeries = Part5::DataSeries;
+	using DataPoint2 = Part5::DataPoint2;
+	using DataPointCollection = Part5::DataPointCollection;
+	using SeriesCollection = Part5::SeriesCollection;
+	using XlsChart = Part5::MellaRio.Core.Spreadsheet.Charts.XlsChart;
+	using ExcelChartType = Part5::MellaRio.ExcelChartType;
 
 	// The value axis's tick step: AxisLabelLayout.ComputeNiceTicks widens the axis ends to whole steps around
 	// the data (an automatic end gets one more step where the data crowds it) and then moves the step along the
@@ -59,6 +67,73 @@ namespace Enterprise.Tests.Part5
 			Assert.Equal(2d, Step(0d, 10d, 1d, 3, TokenKind.Kind12));
 			Assert.Equal(2d, Step(0d, 10d, 1d, 3, TokenKind.Kind13));
 			Assert.Equal(2d, Step(0d, 10d, 1d, 3, crossesAt: 0d));
+		}
+	}
+
+	// A chart's series and their points: DataPointCollection (the first commit's) adds, parents and attaches
+	// DataPoint2 points; a point given no x value takes its index as its x value (its category number).
+	public class ChartSeriesTests
+	{
+		private static DataPointCollection Points(params double[] values)
+		{
+			ChartModel chart = new ChartModel(TokenKind.Kind0);
+			DataSeries series = new DataSeries(chart, "Sales", TokenKind.Kind0);
+			chart.GetSeriesCollection().Add(series);
+			series.GetPoints().AddRange(values);
+			return series.GetPoints();
+		}
+
+		[Fact]
+		public void A_series_sorts_its_points_by_x_keeping_equal_x_in_their_order()
+		{
+			DataPointCollection points = Points(10d, 20d, 30d);
+			// The surplus fourth x value is dropped.
+			points.SetXValues(3d, 1d, 3d, 99d);
+			ArrayList sorted = points.GetSortedCopy();
+			Assert.Equal(new[] { 20d, 10d, 30d }, sorted.Cast<DataPoint2>().Select(p => p.GetValue()));
+			Assert.Equal(3, points.Count);
+		}
+
+		[Fact]
+		public void Category_points_are_found_by_their_index_and_given_x_values_replace_it()
+		{
+			DataPointCollection points = Points(10d, 20d, 30d);
+			Assert.Equal(20d, points.Find(1d).GetValue());
+			Assert.Null(points.Find(3d));
+			points.SetXValues(5d);
+			Assert.Equal(10d, points.Find(5d).GetValue());
+			Assert.Null(points.Find(0d));
+			// Y values stop at the shorter of the two.
+			points.SetYValues(1d, 2d);
+			Assert.Equal(new[] { 1d, 2d, 30d }, points.Items.Cast<DataPoint2>().Select(p => p.GetValue()));
+		}
+
+		[Fact]
+		public void A_series_keeps_its_index_in_its_chart_when_a_layout_regroups_it()
+		{
+			ChartModel chart = new ChartModel(TokenKind.Kind0);
+			DataSeries first = new DataSeries(chart, "A", TokenKind.Kind0);
+			DataSeries second = new DataSeries(chart, "B", TokenKind.Kind0);
+			chart.GetSeries().Add(first);
+			chart.GetSeries().Add(second);
+			SeriesCollection secondary = new SeriesCollection(chart);
+			secondary.Add(second);
+			Assert.Equal(1, second.GetIndex());
+			Assert.Same(second, secondary.GetItem(0));
+			Assert.Null(secondary.GetItem(1));
+		}
+
+		[Fact]
+		public void Pie_and_doughnut_charts_have_no_axes_and_only_true_3d_charts_a_series_axis()
+		{
+			XlsChart chart = new XlsChart { ChartType = ExcelChartType.DoughnutExploded };
+			Assert.False(chart.IsCategoryAxisAvail);
+			chart.ChartType = ExcelChartType.Column3DClustered;
+			Assert.True(chart.IsValueAxisAvail);
+			Assert.False(chart.IsSeriesAxisAvail);
+			Assert.True(chart.IsChart3D);
+			chart.ChartType = ExcelChartType.Column3D;
+			Assert.True(chart.IsSeriesAxisAvail);
 		}
 	}
 }
