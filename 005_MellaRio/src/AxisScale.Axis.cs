@@ -4,6 +4,7 @@
 global using AxisRange = AxisScale;
 global using ValueRange = AxisScale;
 
+using System;
 using System.Collections;
 
 /// <summary>
@@ -22,6 +23,17 @@ internal partial class AxisScale
 
 	/// <summary>Whether the category axis places its points between the tick marks.</summary>
 	internal bool BetweenCategories = true;
+
+	/// <summary>Whether the axis is shown.</summary>
+	internal bool Visible = true;
+
+	/// <summary>The value at which the other axis crosses this one.</summary>
+	internal double CrossesAt;
+
+	/// <summary>Whether the major and minor units are automatic (the layout then computes them).</summary>
+	internal bool MajorUnitAuto = true;
+
+	internal bool MinorUnitAuto = true;
 
 	private double majorUnit;
 
@@ -117,5 +129,46 @@ internal partial class AxisScale
 	internal ChartModel GetChartModel()
 	{
 		return chart;
+	}
+
+	internal bool IsVisible()
+	{
+		return Visible;
+	}
+
+	internal double GetCrossesAt()
+	{
+		return CrossesAt;
+	}
+
+	internal double GetCrossValue()
+	{
+		return CrossesAt;
+	}
+
+	internal bool IsMajorUnitAuto()
+	{
+		return MajorUnitAuto;
+	}
+
+	internal bool IsMinorUnitAuto()
+	{
+		return MinorUnitAuto;
+	}
+
+	/// <summary>A value in the axis's log space (its logarithm in the axis's base), where a log axis is laid out.</summary>
+	internal double ToLogValue(double value)
+	{
+		return Math.Log(value, LogBase);
+	}
+
+	internal double ToLogScale(double value)
+	{
+		return ToLogValue(value);
+	}
+
+	internal double TransformValue(double value)
+	{
+		return ToLogValue(value);
 	}
 }

@@ -30,6 +30,11 @@ internal partial class ChartModel
 
 	internal int Elevation;
 
+	/// <summary>A 3-D chart's depth and the gap between its series rows, in percent of the chart's width.</summary>
+	internal int DepthPercent = 100;
+
+	internal int GapDepth = 150;
+
 	/// <summary>Space between bar groups, in percent of a bar's width (Office's default is 150).</summary>
 	internal int GapWidth = 150;
 
@@ -178,5 +183,35 @@ internal partial class ChartModel
 	internal float GetHeight()
 	{
 		return Height;
+	}
+
+	internal int GetDepthPercent()
+	{
+		return DepthPercent;
+	}
+
+	internal int GetGapDepth()
+	{
+		return GapDepth;
+	}
+
+	internal AxisScale PrimaryCategoryAxis()
+	{
+		return GetCategoryAxis();
+	}
+
+	internal AxisScale PrimaryValueAxis()
+	{
+		return GetValueAxis();
+	}
+
+	internal AxisScale SecondaryCategoryAxis()
+	{
+		return GetSecondaryCategoryAxis();
+	}
+
+	internal AxisScale SecondaryValueAxis()
+	{
+		return GetSecondaryValueAxis();
 	}
 }

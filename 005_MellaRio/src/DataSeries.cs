@@ -19,6 +19,29 @@ internal partial class DataSeries
 
 	private DataPointCollection points;
 
+	/// <summary>The series's plot order (the layouts sort by it, then by index).</summary>
+	internal int Order;
+
+	/// <summary>
+	/// The options of the series's chart group: bar gap and overlap (percent of a bar's width), a pie's first
+	/// slice angle (degrees) and explosion (percent of the radius), and the lines and bars the group draws.
+	/// </summary>
+	internal int GapWidth = 150;
+
+	internal int Overlap;
+
+	internal int FirstSliceAngle;
+
+	internal int Explosion;
+
+	internal bool SeriesLines;
+
+	internal bool DropLines;
+
+	internal bool HighLowLines;
+
+	internal bool UpDownBars;
+
 	internal DataSeries(ChartModel chart, string name, TokenKind kind)
 	{
 		this.chart = chart;
@@ -123,6 +146,11 @@ internal partial class DataSeries
 		return GetIndex();
 	}
 
+	internal int GetOrder()
+	{
+		return Order;
+	}
+
 	/// <summary>The series's points, created empty on first use.</summary>
 	internal DataPointCollection GetPoints()
 	{
@@ -141,5 +169,45 @@ internal partial class DataSeries
 	internal DataPointCollection Points()
 	{
 		return GetPoints();
+	}
+
+	internal int GetGapWidth()
+	{
+		return GapWidth;
+	}
+
+	internal int GetOverlap()
+	{
+		return Overlap;
+	}
+
+	internal int GetFirstSliceAngle()
+	{
+		return FirstSliceAngle;
+	}
+
+	internal int GetExplosion()
+	{
+		return Explosion;
+	}
+
+	internal bool HasSeriesLines()
+	{
+		return SeriesLines;
+	}
+
+	internal bool HasDropLines()
+	{
+		return DropLines;
+	}
+
+	internal bool HasHighLowLines()
+	{
+		return HighLowLines;
+	}
+
+	internal bool HasUpDownBars()
+	{
+		return UpDownBars;
 	}
 }

@@ -4,7 +4,8 @@ using MellaRio;
 using Spire.License;
 
 // Orders break entries by capacity, then by count.
-internal partial class ItemOrderComparer : System.Collections.IComparer
+// The page-break rows' comparer, renamed: ItemOrderComparer is the series comparer of ItemOrderComparer.cs.
+internal partial class BreakRowComparer : System.Collections.IComparer
 {
     // first: first entry
     // second: second entry
