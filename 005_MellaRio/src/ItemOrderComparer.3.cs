@@ -1,6 +1,7 @@
 using System.Collections;
 
-internal partial class ItemOrderComparer : IComparer
+// The SortableItem comparer (as ValueComparer2), renamed: ItemOrderComparer is the series comparer of ItemOrderComparer.cs.
+internal partial class SortableItemComparer : IComparer
 {
 	public int Compare (object x, object y)
 	{

@@ -14,6 +14,7 @@ namespace Enterprise.Tests.Part5
 	using DataPoint2 = Part5::DataPoint2;
 	using DataPointCollection = Part5::DataPointCollection;
 	using SeriesCollection = Part5::SeriesCollection;
+	using ItemOrderComparer = Part5::ItemOrderComparer;
 	using XlsChart = Part5::MellaRio.Core.Spreadsheet.Charts.XlsChart;
 	using ExcelChartType = Part5::MellaRio.ExcelChartType;
 
@@ -121,6 +122,22 @@ namespace Enterprise.Tests.Part5
 			Assert.Equal(1, second.GetIndex());
 			Assert.Same(second, secondary.GetItem(0));
 			Assert.Null(secondary.GetItem(1));
+		}
+
+		[Fact]
+		public void The_stacking_layouts_sort_series_by_plot_order_then_by_index()
+		{
+			ChartModel chart = new ChartModel(TokenKind.Kind0);
+			DataSeries a = new DataSeries(chart, "A", TokenKind.Kind0);
+			DataSeries b = new DataSeries(chart, "B", TokenKind.Kind0);
+			DataSeries c = new DataSeries(chart, "C", TokenKind.Kind0);
+			chart.GetSeries().Add(a);
+			chart.GetSeries().Add(b);
+			chart.GetSeries().Add(c);
+			a.Order = 2;
+			ArrayList list = new ArrayList { a, c, b };
+			list.Sort(new ItemOrderComparer());
+			Assert.Equal(new[] { "B", "C", "A" }, list.Cast<DataSeries>().Select(s => s.GetName()));
 		}
 
 		[Fact]
