@@ -171,4 +171,25 @@ internal partial class AxisScale
 	{
 		return ToLogValue(value);
 	}
+
+	/// <summary>Numbered names the layouts call: #0 points between the tick marks, #6 the log scale, #14 the major unit, #43 reversed.</summary>
+	internal bool __n5feceb66ffc86f38d952786c()
+	{
+		return BetweenCategories;
+	}
+
+	internal bool __ne7f6c011776e8db7cd330b54()
+	{
+		return Logarithmic;
+	}
+
+	internal double __n8527a891e224136950ff32ca()
+	{
+		return majorUnit;
+	}
+
+	internal bool __n44cb730c420480a0477b505a()
+	{
+		return Reversed;
+	}
 }

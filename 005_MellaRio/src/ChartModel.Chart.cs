@@ -214,4 +214,15 @@ internal partial class ChartModel
 	{
 		return GetSecondaryValueAxis();
 	}
+
+	/// <summary>The 3-D rotation under the numbered names the 3-D layouts call (they take it modulo 90 and by 45).</summary>
+	internal int __nc2356069e9d1e79ca9243781()
+	{
+		return Rotation;
+	}
+
+	internal int __n9ddb966ab2d989ea7044e527()
+	{
+		return Rotation;
+	}
 }

@@ -165,4 +165,20 @@ internal partial class DataPoint2
 	{
 		return BubbleSize;
 	}
+
+	/// <summary>Numbered names the layouts call: #0 blank (they skip such points), #17 the number format, #18 source-linked.</summary>
+	internal bool __n5feceb66ffc86f38d952786c()
+	{
+		return blank;
+	}
+
+	internal string __n4523540f1504cd17100c4835()
+	{
+		return NumberFormat;
+	}
+
+	internal bool __n4ec9599fc203d176a301536c()
+	{
+		return SourceLinked;
+	}
 }
