@@ -1,6 +1,9 @@
 // ChartModel3 is DataSeries under the name another version of the layouts gives a series: its callers call the
 // same members (GetPoints/GetDataPoints, GetChart, GetIndex, GetKind and its numbered name #10, GetSeriesType ...).
 global using ChartModel3 = DataSeries;
+// DataSeries2 is DataSeries too: its callers (series, current, firstSeries ...) call GetPoints, GetIndex, GetGapWidth,
+// GetOverlap, GetAxisKind and GetChartArea, and moy for the chart whose date system (#37) they read.
+global using DataSeries2 = DataSeries;
 
 /// <summary>
 /// One series of a chart: its chart, chart kind, name, position among the chart's series, the collection that
@@ -65,6 +68,16 @@ internal partial class DataSeries
 	}
 
 	internal ChartModel mvq()
+	{
+		return chart;
+	}
+
+	internal ChartModel moy()
+	{
+		return chart;
+	}
+
+	internal ChartModel GetChartArea()
 	{
 		return chart;
 	}
