@@ -7,3 +7,6 @@ global using ExcelVersion = MellaRio.ExcelVersion;
 global using DataCompressor = MellaRio.Core.Spreadsheet.Collections.DataCompressor;
 // TextDecoder is StringCodec: the reader of a record's flagged one-byte / UTF-16 characters.
 global using TextDecoder = StringCodec;
+// ReferenceKind is TokenKind6: the operand class (Reference, Value, Array) a formula token or
+// expression asks of its operands or returns.
+global using ReferenceKind = MellaRio.Core.TokenKind6;

@@ -12,12 +12,10 @@ using System.Text;
 
 namespace MellaRio.Core
 {
-	/// <summary>Written from the members its implementations declare.</summary>
-	internal interface IWorksheet
+	/// <summary>Written from the members its implementations declare: the members that name types not yet built; the others are in IWorksheet.Members.cs.</summary>
+	internal partial interface IWorksheet
 	{
 		event XlsRange.CellValueChangedEventHandler CellValueChanged;
-
-		void SaveToHtml(Stream output);
 
 		void SaveToHtml(Stream output, HTMLOptions options);
 
@@ -26,12 +24,6 @@ namespace MellaRio.Core
 		IAutoFilters AutoFilters { get; }
 
 		IXLSRange[] Cells { get; }
-
-		bool DisplayPageBreaks { get; set; }
-
-		bool HasOleObjects { get; }
-
-		int Index { get; }
 
 		IXLSRange[] MergedCells { get; }
 
@@ -45,37 +37,9 @@ namespace MellaRio.Core
 
 		IXLSRange[] Columns { get; }
 
-		double DefaultRowHeight { get; set; }
-
-		double DefaultColumnWidth { get; set; }
-
 		XlsRange Range { get; }
 
-		int Zoom { get; set; }
-
-		int VerticalSplit { get; set; }
-
-		int HorizontalSplit { get; set; }
-
-		int FirstVisibleRow { get; set; }
-
-		int FirstVisibleColumn { get; set; }
-
-		int ActivePane { get; set; }
-
-		bool IsDisplayZeros { get; set; }
-
-		bool GridLinesVisible { get; set; }
-
-		ExcelColors GridLineColor { get; set; }
-
-		bool RowColumnHeadersVisible { get; set; }
-
 		IVPageBreaks VPageBreaks { get; }
-
-		IHPageBreaks HPageBreaks { get; }
-
-		bool IsStringsPreserved { get; set; }
 
 		IComments Comments { get; }
 
@@ -87,45 +51,11 @@ namespace MellaRio.Core
 
 		IHyperLinks HyperLinks { get; }
 
-		bool UseRangesCache { get; set; }
-
-		int TopVisibleRow { get; set; }
-
-		int LeftVisibleColumn { get; set; }
-
-		bool AllocatedRangeIncludesFormatting { get; set; }
-
 		PivotTablesCollection PivotTables { get; }
 
 		IListObjects ListObjects { get; }
 
 		IOleObjects OleObjects { get; }
-
-		void Clear();
-
-		int InsertArray(string[] array, int firstRow, int firstColumn, bool isVertical);
-
-		int InsertArray(int[] array, int firstRow, int firstColumn, bool isVertical);
-
-		int InsertArray(double[] array, int firstRow, int firstColumn, bool isVertical);
-
-		int InsertArray(DateTime[] array, int firstRow, int firstColumn, bool isVertical);
-
-		void Replace(string oldValue, double newValue);
-
-		void Replace(string oldValue, DateTime newValue);
-
-		void Replace(string oldValue, int[] newValue, bool isVertical);
-
-		void Replace(string oldValue, double[] newValue, bool isVertical);
-
-		void Replace(string oldValue, DataTable table, bool columnHeaders);
-
-		void Replace(string oldValue, DataColumn column, bool columnHeaders);
-
-		ExcelSheetType Type { get; }
-
-		System.Drawing.Image SaveToImage(System.IO.Stream stream, int firstRow, int firstColumn, int lastRow, int lastColumn, System.Drawing.Imaging.EmfType emfType);
 
 	}
 }
