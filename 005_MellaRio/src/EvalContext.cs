@@ -1,5 +1,10 @@
 // EvalContext3 is the same context under the name the tokens of another version use.
 global using EvalContext3 = EvalContext;
+// abs, abp and abl are the formula cell that the evaluators of three other versions hand to each
+// function (the cell's row, column and name, as ROW(), COLUMN() and their error texts read them).
+global using abs = EvalContext;
+global using abp = EvalContext;
+global using abl = EvalContext;
 
 /// <summary>
 /// The context a formula is evaluated or printed in, as the reference tokens see it: the workbook (its
@@ -50,6 +55,9 @@ internal partial class EvalContext
 	internal int flu => row;
 	internal int gwy => row;
 	internal int tpc() => row;
+	internal int kci() => row;
+	internal int kdy() => row;
+	internal int kcp() => row;
 
 	// The formula cell's column.
 	internal int Column => column;
@@ -62,6 +70,7 @@ internal partial class EvalContext
 	internal int flv => column;
 	internal int gwz => column;
 	internal int tpd() => column;
+	internal int ᜧ() => column;
 
 	// The formula's sheet.
 	internal int SheetIndex => sheetIndex;
@@ -75,6 +84,7 @@ internal partial class EvalContext
 	}
 
 	internal string tpl() => GetCellName();
+	internal string ᝀ() => GetCellName();
 
 	/// <summary>Whether references print in A1 style (else R1C1, relative to the formula cell).</summary>
 	internal bool IsA1Style

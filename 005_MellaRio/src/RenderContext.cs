@@ -4,6 +4,9 @@ global using RenderContext2 = RenderContext;
 // So do some 90 other painter and renderer files under RenderContext3 (the page export that stood
 // under that name is PageExportContext).
 global using RenderContext3 = RenderContext;
+// The cell, text and shape painters name the same drawing surface ShapeContext (they draw and measure
+// text, fill and transform on it); the sheet's shape list built as "new ShapeContext(sheet)" is another class.
+global using ShapeContext = RenderContext;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
