@@ -12,9 +12,6 @@ namespace MellaRio.Core.Converter.Exporting.EMF
         private ImageFormat imageFormat = ImageFormat.Png;
         private ImageFormat chartImageType = ImageFormat.Png;
         private bool isPaginated = true;
-        private bool isRegionClip = true;
-        private bool isReCalculateOnConvert = true;
-        private bool isDrawBackground = true;
         private PrintingPageType printingPage = PrintingPageType.Default;
 
         public int XDpi { get { return xDpi; } set { xDpi = value; } }
@@ -33,11 +30,11 @@ namespace MellaRio.Core.Converter.Exporting.EMF
 
         public PrintingPageType PrintingPage { get { return printingPage; } set { printingPage = value; } }
 
-        public bool IsRegionClip { get { return isRegionClip; } set { isRegionClip = value; } }
+        public bool IsRegionClip { get; set; }
 
-        public bool IsReCalculateOnConvert { get { return isReCalculateOnConvert; } set { isReCalculateOnConvert = value; } }
+        public bool IsReCalculateOnConvert { get; set; }
 
-        public bool IsDrawBackground { get { return isDrawBackground; } set { isDrawBackground = value; } }
+        public bool IsDrawBackground { get; set; }
 
         public bool ScaleByDpi { get; set; }
 
