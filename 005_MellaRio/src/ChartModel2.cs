@@ -5,6 +5,7 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Text;
 using MellaRio;
+using MellaRio.Core.Converter.Exporting.EMF;
 
 internal class ChartModel2
 {

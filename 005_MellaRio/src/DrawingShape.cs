@@ -751,7 +751,7 @@ internal partial class DrawingShape : IGraphicsHolder
 				Graphics graphics = Graphics.FromImage(bitmap);
 				Stream stream = new MemoryStream();
 				IGraphicsCanvas imageCanvas = null;
-				MellaRio.ConverterSetting converterSetting = new MellaRio.ConverterSetting();
+				MellaRio.Core.Converter.Exporting.EMF.ConverterSetting converterSetting = new MellaRio.Core.Converter.Exporting.EMF.ConverterSetting();
 				imageCanvas = new ImageRenderer(graphics, bitmap, System.Drawing.Imaging.ImageFormat.Png, converterSetting, stream, this);
 				imageCanvas.SetBuffer(new RenderCallback(graphics));
 				for (int j = 0; j < children.Count; j++)

@@ -8,7 +8,7 @@ using MellaRio.Core.Spreadsheet;
 
 internal partial class ImageStreamRenderer : GraphicsRenderTarget, IGraphicsCanvas
 {
-	public ImageStreamRenderer(int width, int height, System.Drawing.Imaging.ImageFormat imageFormat, MellaRio.ConverterSetting converterSetting, Stream stream, IGraphicsHolder graphicsHolder) : base(width, height, imageFormat, converterSetting, stream, graphicsHolder)
+	public ImageStreamRenderer(int width, int height, System.Drawing.Imaging.ImageFormat imageFormat, MellaRio.Core.Converter.Exporting.EMF.ConverterSetting converterSetting, Stream stream, IGraphicsHolder graphicsHolder) : base(width, height, imageFormat, converterSetting, stream, graphicsHolder)
 	{
 	}
 

@@ -2,6 +2,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using MellaRio;
+using MellaRio.Core.Converter.Exporting.EMF;
 using MellaRio.Core.Spreadsheet;
 
 internal class MetafileRenderer

@@ -9,7 +9,7 @@ internal class Workbook2
 {
 	private CellFormat2 options;
 
-	private MellaRio.ConverterSetting converterSetting;
+	private MellaRio.Core.Converter.Exporting.EMF.ConverterSetting converterSetting;
 
 	private bool isModified;
 
@@ -149,12 +149,12 @@ internal class Workbook2
 		options = value;
 	}
 
-	public MellaRio.ConverterSetting ConverterOptions()
+	public MellaRio.Core.Converter.Exporting.EMF.ConverterSetting ConverterOptions()
 	{
 		return converterSetting;
 	}
 
-	public void SetConverterOptions(MellaRio.ConverterSetting value)
+	public void SetConverterOptions(MellaRio.Core.Converter.Exporting.EMF.ConverterSetting value)
 	{
 		converterSetting = value;
 	}

@@ -12,7 +12,7 @@ internal class WorkbookPageRenderer
 
     private Workbook2 workbook;
 
-    private MellaRio.ConverterSetting converterSetting;
+    private MellaRio.Core.Converter.Exporting.EMF.ConverterSetting converterSetting;
 
     private SheetContext sheetContext;
 
@@ -83,7 +83,7 @@ internal class WorkbookPageRenderer
     /// Initializes a new instance of the <see cref="WorkbookPageRenderer"/> class.
     /// </summary>
     ///<param name="workbook">The workbook to be rendered as images.</param>
-    internal WorkbookPageRenderer(Workbook2 workbook, MellaRio.ConverterSetting setting, FontCache fontCache)
+    internal WorkbookPageRenderer(Workbook2 workbook, MellaRio.Core.Converter.Exporting.EMF.ConverterSetting setting, FontCache fontCache)
     {
         this.workbook = workbook;
         converterSetting = setting;
@@ -105,7 +105,7 @@ internal class WorkbookPageRenderer
         }
     }
 
-    internal WorkbookPageRenderer(Workbook2 workbook, MellaRio.ConverterSetting setting, bool print, FontCache fontCache)
+    internal WorkbookPageRenderer(Workbook2 workbook, MellaRio.Core.Converter.Exporting.EMF.ConverterSetting setting, bool print, FontCache fontCache)
     {
         this.workbook = workbook;
         converterSetting = setting;
@@ -212,7 +212,7 @@ internal class WorkbookPageRenderer
     public System.Drawing.Image RenderPage(int pageIndex, float dpix, float dpiy)
     {
 
-        MellaRio.ConverterSetting ex_setting = new MellaRio.ConverterSetting();
+        MellaRio.Core.Converter.Exporting.EMF.ConverterSetting ex_setting = new MellaRio.Core.Converter.Exporting.EMF.ConverterSetting();
         // The dpi values are truncated to whole numbers, so 150.9 becomes 150.
         ex_setting.XDpi = (int)dpix;
         ex_setting.YDpi = (int)dpiy;
@@ -227,13 +227,13 @@ internal class WorkbookPageRenderer
     /// <param name="index">Page index, start from 0.  </param>
     /// <param name="ex_setting">ES</param>
     /// <returns>The specified image.</returns>
-    public System.Drawing.Image RenderPage(int index, MellaRio.ConverterSetting ex_setting)
+    public System.Drawing.Image RenderPage(int index, MellaRio.Core.Converter.Exporting.EMF.ConverterSetting ex_setting)
     {
 
         return sheetContext.method_8(index, ex_setting, true);
     }
 
-    public void WritePageToStream(int pageIndex, Stream stream, MellaRio.ConverterSetting ex_setting)
+    public void WritePageToStream(int pageIndex, Stream stream, MellaRio.Core.Converter.Exporting.EMF.ConverterSetting ex_setting)
     {
         sheetContext.method_3(pageIndex, stream, ex_setting);
     }
@@ -249,7 +249,7 @@ internal class WorkbookPageRenderer
     /// <returns>Images of all pages. </returns>
     public System.Drawing.Image[] RenderAllPages(float dpix, float dpiy)
     {
-        MellaRio.ConverterSetting ex_setting = new MellaRio.ConverterSetting();
+        MellaRio.Core.Converter.Exporting.EMF.ConverterSetting ex_setting = new MellaRio.Core.Converter.Exporting.EMF.ConverterSetting();
         ex_setting.XDpi = (int)dpix;
         ex_setting.YDpi = (int)dpiy;
         System.Collections.Generic.List<System.Drawing.Image> pages = new List<System.Drawing.Image>();
