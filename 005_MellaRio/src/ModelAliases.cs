@@ -7,3 +7,6 @@ global using ExcelVersion = MellaRio.ExcelVersion;
 global using DataCompressor = MellaRio.Core.Spreadsheet.Collections.DataCompressor;
 // TextDecoder is StringCodec: the reader of a record's flagged one-byte / UTF-16 characters.
 global using TextDecoder = StringCodec;
+// The formula nodes that name an operand's class CellFormat8 (Reference, Value or Array: what the
+// node must resolve to) use the enum the cell encoders name TokenKind6: the same class.
+global using CellFormat8 = MellaRio.Core.TokenKind6;
