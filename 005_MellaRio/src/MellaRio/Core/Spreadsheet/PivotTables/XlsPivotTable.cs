@@ -10,7 +10,7 @@ namespace MellaRio.Core.Spreadsheet.PivotTables
 	/// elements the readers preserve unparsed by tag. A new table starts with the values the writers
 	/// leave out as defaults. Only the members whose types the part holds are written.
 	/// </summary>
-	internal class XlsPivotTable
+	internal class XlsPivotTable : IPivotTable
 	{
 		private readonly XlsWorksheet worksheet;
 		private readonly Dictionary<string, Stream> preservedElements = new Dictionary<string, Stream>();
