@@ -10,3 +10,6 @@ global using TextDecoder = StringCodec;
 // ReferenceKind is TokenKind6: the operand class (Reference, Value, Array) a formula token or
 // expression asks of its operands or returns.
 global using ReferenceKind = MellaRio.Core.TokenKind6;
+// The formula nodes that name an operand's class CellFormat8 (Reference, Value or Array: what the
+// node must resolve to) use the enum the cell encoders name TokenKind6: the same class.
+global using CellFormat8 = MellaRio.Core.TokenKind6;
