@@ -9,7 +9,7 @@ using System.Runtime.CompilerServices;
 namespace MellaRio.Core
 {
 	/// <summary>Written from the members its implementations declare.</summary>
-	internal interface IXLSRange
+	internal partial interface IXLSRange
 	{
 		string ErrorValue { get; set; }
 
@@ -18,8 +18,6 @@ namespace MellaRio.Core
 		int LastRow { get; set; }
 
 		void BorderInside(LineStyleType lineStyle, ExcelColors color);
-
-		IBorders Borders { get; }
 
 		string RangeAddress { get; }
 
@@ -32,8 +30,6 @@ namespace MellaRio.Core
 		string RangeR1C1AddressLocal { get; }
 
 		bool BooleanValue { get; set; }
-
-		MellaRio.CellRange[] Cells { get; }
 
 		int Column { get; }
 
@@ -93,10 +89,6 @@ namespace MellaRio.Core
 
 		bool HasStyle { get; }
 
-		MellaRio.Core.IHyperLinks Hyperlinks { get; }
-
-		MellaRio.HorizontalAlignType HorizontalAlignment { get; set; }
-
 		int IndentLevel { get; set; }
 
 		bool IsBlank { get; }
@@ -123,8 +115,6 @@ namespace MellaRio.Core
 
 		MellaRio.Core.IXLSRange[] Columns { get; }
 
-		MellaRio.Core.IStyle Style { get; set; }
-
 		string CellStyleName { get; set; }
 
 		string Text { get; set; }
@@ -139,8 +129,6 @@ namespace MellaRio.Core
 
 		MellaRio.VerticalAlignType VerticalAlignment { get; set; }
 
-		MellaRio.Core.IWorksheet Worksheet { get; }
-
 		MellaRio.Core.IXLSRange this[int row, int column] { get; set; }
 
 		MellaRio.Core.IXLSRange this[int row, int column, int lastRow, int lastColumn] { get; }
@@ -149,10 +137,6 @@ namespace MellaRio.Core
 
 		MellaRio.Core.IXLSRange this[string address, bool option] { get; }
 
-		MellaRio.ConditionalFormats ConditionalFormats { get; }
-
-		MellaRio.Validation DataValidation { get; }
-
 		string FormulaStringValue { get; set; }
 
 		double FormulaNumberValue { get; set; }
@@ -160,10 +144,6 @@ namespace MellaRio.Core
 		bool FormulaBoolValue { get; set; }
 
 		string FormulaErrorValue { get; set; }
-
-		MellaRio.Core.ICommentShape Comment { get; }
-
-		MellaRio.Core.IRichTextString RichText { get; }
 
 		bool HasMerged { get; }
 
@@ -176,8 +156,6 @@ namespace MellaRio.Core
 		MellaRio.IgnoreErrorType IgnoreErrorOptions { get; set; }
 
 		bool? IsStringsPreserved { get; set; }
-
-		MellaRio.BuiltInStyles? BuiltInStyle { get; set; }
 
 		MellaRio.Core.IXLSRange Merge(MellaRio.Core.IXLSRange range);
 
