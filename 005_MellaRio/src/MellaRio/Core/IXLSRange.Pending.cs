@@ -9,7 +9,7 @@ using System.Runtime.CompilerServices;
 namespace MellaRio.Core
 {
 	/// <summary>The members of IXLSRange whose types no built file declares yet; out of the build until they exist.</summary>
-	internal partial interface IXLSRange
+	public partial interface IXLSRange
 	{
 		IBorders Borders { get; }
 

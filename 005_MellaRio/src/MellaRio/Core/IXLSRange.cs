@@ -9,7 +9,7 @@ using System.Runtime.CompilerServices;
 namespace MellaRio.Core
 {
 	/// <summary>Written from the members its implementations declare.</summary>
-	internal partial interface IXLSRange
+	public partial interface IXLSRange
 	{
 		string ErrorValue { get; set; }
 
