@@ -405,9 +405,9 @@ internal class BlockWriter
 										resultText = null;
 									}
 								}
-								else if (cachedResult is Cell2)
+								else if (cachedResult is SharedStringValue)
 								{
-									resultText = ((Cell2)cachedResult).string_0;
+									resultText = ((SharedStringValue)cachedResult).string_0;
 								}
 								if (resultText != null)
 								{

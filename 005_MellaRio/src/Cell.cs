@@ -960,9 +960,9 @@ internal class Cell
             }
             else
             {
-                if (value is Cell2)
+                if (value is SharedStringValue)
                 {
-                    text = ((Cell2)value).string_0;
+                    text = ((SharedStringValue)value).string_0;
                 }
             }
             if (text != null)
@@ -1286,7 +1286,7 @@ internal class Cell
             case TypeCode.Boolean:
                 return CellValueType.const_0;
             default:
-                if (value is Cell2)
+                if (value is SharedStringValue)
                 {
                     return CellValueType.const_5;
                 }
@@ -1329,7 +1329,7 @@ internal class Cell
             case TypeCode.Boolean:
                 return CellValueType.const_0;
             default:
-                if (value is Cell2)
+                if (value is SharedStringValue)
                 {
                     return CellValueType.const_5;
                 }
@@ -1414,9 +1414,9 @@ internal class Cell
             default:
                 {
                     number = -1.0;
-                    if (cellValue is Cell2)
+                    if (cellValue is SharedStringValue)
                     {
-                        number = ((Cell2)cellValue).int_1;
+                        number = ((SharedStringValue)cellValue).int_1;
                         return Enum546.const_5;
                     }
                     if (cellValue is CellFormula)
@@ -1462,7 +1462,7 @@ internal class Cell
             case TypeCode.Boolean:
                 return CellKind.const_0;
             default:
-                if (cellValue is Cell2)
+                if (cellValue is SharedStringValue)
                 {
                     return CellKind.const_6;
                 }
@@ -1475,9 +1475,9 @@ internal class Cell
     }
     internal int GetErrorCode()
     {
-        if (cellValue is Cell2)
+        if (cellValue is SharedStringValue)
         {
-            return ((Cell2)cellValue).int_1;
+            return ((SharedStringValue)cellValue).int_1;
         }
         return -1;
     }
@@ -1724,9 +1724,9 @@ internal class Cell
         {
             value = ((CellFormula)value).object_0;
         }
-        if (value is Cell2)
+        if (value is SharedStringValue)
         {
-            return ((Cell2)value).string_0;
+            return ((SharedStringValue)value).string_0;
         }
         return value;
     }
@@ -1843,9 +1843,9 @@ internal class Cell
                 return "";
             }
         }
-        if (value is Cell2)
+        if (value is SharedStringValue)
         {
-            return ((Cell2)value).string_0;
+            return ((SharedStringValue)value).string_0;
         }
         switch (Type.GetTypeCode(value.GetType()))
         {
@@ -4101,9 +4101,9 @@ internal class Cell
                     return error;
                 }
             default:
-                if (value is Cell2)
+                if (value is SharedStringValue)
                 {
-                    return ((Cell2)value).string_0;
+                    return ((SharedStringValue)value).string_0;
                 }
                 return value;
         }
@@ -4274,9 +4274,9 @@ internal class Cell
         {
             return null;
         }
-        if (cellValue is Cell2)
+        if (cellValue is SharedStringValue)
         {
-            return ((Cell2)cellValue).string_0;
+            return ((SharedStringValue)cellValue).string_0;
         }
         object value = cellValue;
         if (value is CellFormula)
@@ -4372,10 +4372,10 @@ internal class Cell
                 }
             }
         }
-        else if (cellValue is Cell2)
+        else if (cellValue is SharedStringValue)
         {
             worksheet.method_6().method_16(cellValue, this);
-            richText = new FormulaCell(((Cell2)cellValue).string_0, null, 1);
+            richText = new FormulaCell(((SharedStringValue)cellValue).string_0, null, 1);
             richText.method_3(new ArrayList());
             cellValue = richText;
             worksheet.method_6().method_19(richText);
@@ -4419,9 +4419,9 @@ internal class Cell
     }
     public bool HasRichText()
     {
-        if (cellValue != null && cellValue is Cell2)
+        if (cellValue != null && cellValue is SharedStringValue)
         {
-            return ((Cell2)cellValue).vmethod_1();
+            return ((SharedStringValue)cellValue).vmethod_1();
         }
         return false;
     }

@@ -13,13 +13,13 @@ internal class Cell2Collection :
 	{
 		for (int i = 0; i < source.Count; i++)
 		{
-			Cell2 copy = new Cell2();
+			ConditionIcon copy = new ConditionIcon();
 			copy.CopyFrom(source[i]);
 			InnerList.Add(copy);
 		}
 	}
 
-	public Cell2 this[int index]
+	public ConditionIcon this[int index]
 	{
 		get
 		{
@@ -27,17 +27,17 @@ internal class Cell2Collection :
 			{
 				throw new ArgumentException(RecordTableEnumerator.b("", 8) + index);
 			}
-			return (Cell2)InnerList[index];
+			return (ConditionIcon)InnerList[index];
 		}
 	}
 
 	public int Add(RecordKind3 kind, int value)
 	{
-		InnerList.Add(new Cell2(kind, value));
+		InnerList.Add(new ConditionIcon(kind, value));
 		return base.Count - 1;
 	}
 
-	public int Add(Cell2 cell)
+	public int Add(ConditionIcon cell)
 	{
 		InnerList.Add(cell);
 		return base.Count - 1;

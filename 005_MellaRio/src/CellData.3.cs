@@ -143,7 +143,7 @@ internal partial class CellData {
     // shared with it.
     Cell = new Anchor(this);
     Cell.akxv(source.Cell);
-    Cell2 i = Host.tab;
+    Worksheet5 i = Host.tab;
     Block = i.lfy().suu().acld(source.Block,i);
     Borders = new BorderSet(this,source.Formula());
     Borders.lnt(source.Borders);
@@ -223,7 +223,7 @@ internal partial class CellData {
 
     Cell = new Anchor(this);
     Cell.akxv(source.Cell);
-    Cell2 i = Host.tab;
+    Worksheet5 i = Host.tab;
     Block = i.lfy().suu().acld(source.Block,i);
     Borders = new BorderSet(this,source.Formula());
     Borders.lnt(source.Borders);

@@ -59,7 +59,7 @@ internal partial class CellData
 		AutoFit = source.AutoFit;
 		Title = source.Title;
 		pendingFormula = source.pendingFormula;
-		Cell2 host = Host.tab;
+		Worksheet5 host = Host.tab;
 		Block = host.lfy().suu().acld(source.Block, host);
 		Borders = new BorderSet(this, source.Formula);
 		Borders.lns(source.Borders.lnj.apmf());

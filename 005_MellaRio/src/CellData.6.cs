@@ -167,7 +167,7 @@ internal partial class CellData
                 name = formula.Substring(1, firstIndex - 1);
         }
 
-        Cell2 sheet = Host.tab.lfz().aeno().ssh(name);
+        Worksheet5 sheet = Host.tab.lfz().aeno().ssh(name);
         if (sheet == null)
             return;
 
@@ -190,7 +190,7 @@ internal partial class CellData
             Session sheets = Host.tab.lfz().aeno();
             for (int j = 0; j < sheets.Count; j++)
             {
-                Cell2 sheet = sheets.ssg(j);
+                Worksheet5 sheet = sheets.ssg(j);
                 for (int k = 0; k < sheet.lgd().Count; k++)
                 {
                     CellData other = sheet.lgd().tac(k);

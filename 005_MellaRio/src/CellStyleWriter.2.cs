@@ -15,7 +15,7 @@ internal partial class CellStyleWriter : IDisposable {
                 host.SetName(cell.text);
             } else {
                 bool failed = false;
-                Cell2 reader = WriterFactory.Create(cell.GetNameBook(), cell.GetNameSheet());
+                RangeDataSource reader = WriterFactory.Create(cell.GetNameBook(), cell.GetNameSheet());
                 reader.Load((byte[])cell.GetNameSource());
                 ArrayList parts = reader.Collect(false, includeHidden, ref failed);
                 if (failed) {

@@ -132,14 +132,14 @@ internal partial class CellStyleWriter : IDisposable
         }
     }
 
-    private ArrayList[] BuildRowGroups(bool isColumn, Cell2 source, NodeList2 nodes, ref bool hasItems)
+    private ArrayList[] BuildRowGroups(bool isColumn, RangeDataSource source, NodeList2 nodes, ref bool hasItems)
     {
         int depth = 1;
         bool withHeader = false;
         hasItems = true;
         for (int i = 0; i < this.workbook.Cells().Count; i++)
         {
-            Cell2 cell = this.workbook.Cells().GetItem(i).GetCell();
+            RangeDataSource cell = this.workbook.Cells().GetItem(i).GetCell();
             if (this.workbook.Cells().GetItem(i).IsColumn() != isColumn)
             {
                 continue;
@@ -302,7 +302,7 @@ internal partial class CellStyleWriter : IDisposable
             return cell.GetDisplayText();
         }
         bool useText = false;
-        Cell2 source = WriterFactory.Create(cell.GetSourceKind(), cell.GetFormat());
+        RangeDataSource source = WriterFactory.Create(cell.GetSourceKind(), cell.GetFormat());
         source.Load((byte[])cell.GetData());
         ArrayList entries = source.GetRows(false, this.includeHidden, ref useText);
         if (useText)

@@ -184,7 +184,7 @@ internal partial class CellStyleWriter : IDisposable
 		}
 	}
 
-	private ArrayList CollectValues(CellValue2 value, Cell2 cell)
+	private ArrayList CollectValues(CellValue2 value, RangeDataSource cell)
 	{
 		bool hasHidden = false;
 		ArrayList entries = cell.GetEntries(true, this.includeHidden, ref hasHidden);
@@ -220,7 +220,7 @@ internal partial class CellStyleWriter : IDisposable
 		{
 			if (record.GetSecondaryKind() == CellKind2.Standard || record.GetSecondaryKind() == CellKind2.Category)
 			{
-				Cell2 categories = record.GetCategoryCell();
+				RangeDataSource categories = record.GetCategoryCell();
 				if (!categories.IsEmpty())
 				{
 					ArrayList categoryValues = this.CollectValues(record.GetSourceValue(), categories);
@@ -237,7 +237,7 @@ internal partial class CellStyleWriter : IDisposable
 			}
 			if (record.GetSecondaryKind() == CellKind2.Standard || record.GetSecondaryKind() == CellKind2.Category)
 			{
-				Cell2 valueCell = record.GetValueCell();
+				RangeDataSource valueCell = record.GetValueCell();
 				if (!valueCell.IsEmpty())
 				{
 					ArrayList values = this.CollectValues(record.GetSourceValue(), valueCell);

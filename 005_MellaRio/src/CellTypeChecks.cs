@@ -116,7 +116,7 @@ internal class CellTypeChecks
 		return true;
 	}
 
-	internal static ArrayList BuildColumnValues(ArrayList items, bool skipHidden, Cell2 cell, bool[] cachedColumns, ColorIndex2 function, CellBlock2 block, int index, Record2 record, out int count, out bool hasOtherValues)
+	internal static ArrayList BuildColumnValues(ArrayList items, bool skipHidden, PivotField2 cell, bool[] cachedColumns, ColorIndex2 function, CellBlock2 block, int index, Record2 record, out int count, out bool hasOtherValues)
 	{
 		count = 0;
 		hasOtherValues = false;

@@ -19,11 +19,11 @@ internal partial class CellValue2
 
 	private string label = "";
 
-	private Cell2 valuesFormula;
+	private RangeDataSource valuesFormula;
 
-	private Cell2 categoryFormula;
+	private RangeDataSource categoryFormula;
 
-	private Cell2 sizeFormula;
+	private RangeDataSource sizeFormula;
 
 	private belsarel79 items;
 
@@ -235,7 +235,7 @@ internal partial class CellValue2
 		else if (trimmed[0] == '=')
 		{
 			trimmed = trimmed.Substring(1);
-			Cell2 formula = WriterFactory.Create(GetRows(), GetWorksheet(), trimmed);
+			RangeDataSource formula = WriterFactory.Create(GetRows(), GetWorksheet(), trimmed);
 			content = formula.__n4b227777d4dd1fc61c6f884f();
 		}
 		else
@@ -327,12 +327,12 @@ internal partial class CellValue2
 		return formulaText;
 	}
 
-	internal Cell2 GetValuesCell()
+	internal RangeDataSource GetValuesCell()
 	{
 		return valuesFormula;
 	}
 
-	internal void SetValuesCell(Cell2 cell)
+	internal void SetValuesCell(RangeDataSource cell)
 	{
 		valuesFormula = cell;
 	}
@@ -359,12 +359,12 @@ internal partial class CellValue2
 		}
 	}
 
-	internal Cell2 GetCategoryCell()
+	internal RangeDataSource GetCategoryCell()
 	{
 		return categoryFormula;
 	}
 
-	internal void SetCategoryCell(Cell2 cell)
+	internal void SetCategoryCell(RangeDataSource cell)
 	{
 		categoryFormula = cell;
 	}
@@ -389,12 +389,12 @@ internal partial class CellValue2
 		sizeFormula = WriterFactory.Create(GetRows(), GetWorksheet(), formula);
 	}
 
-	internal Cell2 GetSizeCell()
+	internal RangeDataSource GetSizeCell()
 	{
 		return sizeFormula;
 	}
 
-	internal void SetSizeCell(Cell2 cell)
+	internal void SetSizeCell(RangeDataSource cell)
 	{
 		sizeFormula = cell;
 	}
@@ -535,9 +535,9 @@ internal partial class CellValue2
 			}
 			else if (source.content is byte[])
 			{
-				Cell2 original = WriterFactory.Create(source.GetRows(), source.GetWorksheet());
+				RangeDataSource original = WriterFactory.Create(source.GetRows(), source.GetWorksheet());
 				original.__n5feceb66ffc86f38d952786c((byte[])source.content);
-				Cell2 copy = WriterFactory.Create(GetRows(), GetWorksheet());
+				RangeDataSource copy = WriterFactory.Create(GetRows(), GetWorksheet());
 				copy.__n5feceb66ffc86f38d952786c(original, source.GetWorksheet().GetItemCount(), context);
 				content = copy.__n4b227777d4dd1fc61c6f884f();
 			}

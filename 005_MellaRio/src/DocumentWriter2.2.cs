@@ -578,7 +578,7 @@ internal partial class DocumentWriter2
 		Grid grid = this.document.gpg.fez();
 		for (int i = 0; i < grid.xki().Count; i++)
 		{
-			Cell2 row = grid.xki().abyu(i);
+			GridRow row = grid.xki().abyu(i);
 			if (row.ibh().Count != 0)
 			{
 				this.WriteRowCells(grid, row, row.ibh());
@@ -592,14 +592,14 @@ internal partial class DocumentWriter2
 		end.gla(this.stream);
 	}
 
-	private void WriteRowHeader(Cell2 A_0)
+	private void WriteRowHeader(GridRow A_0)
 	{
 		CellRecord22 rowHeader = new CellRecord22();
 		rowHeader.glb(A_0, 0, 0, this.bookContext.six.mpr);
 		rowHeader.gla(this.stream);
 	}
 
-	private void WriteRowCells(Grid A_0, Cell2 A_1, System.Collections.ArrayList A_2)
+	private void WriteRowCells(Grid A_0, GridRow A_1, System.Collections.ArrayList A_2)
 	{
 		CellRecord22 rowHeader = new CellRecord22();
 		Hashtable table = this.bookContext.six.mpr;

@@ -2,7 +2,7 @@ internal class ElementWriter4
 {
 	private Session session;
 
-	private Cell2 cell;
+	private Worksheet5 cell;
 
 	private NodeList nodes;
 
@@ -12,7 +12,7 @@ internal class ElementWriter4
 
 	private System.Collections.ArrayList groupStack;
 
-	internal ElementWriter4(Session session, Cell2 cell, NodeList nodes, OutputStream output)
+	internal ElementWriter4(Session session, Worksheet5 cell, NodeList nodes, OutputStream output)
 	{
 		this.session = session;
 		this.cell = cell;

@@ -2448,10 +2448,10 @@ internal class ExcelXmlWriter
 					case CellValueType.const_5:
 					{
 						object obj = cell.GetRawOrValue();
-						if (obj is Cell2)
+						if (obj is SharedStringValue)
 						{
 							text = "String";
-							text2 = (obj as Cell2).string_0;
+							text2 = (obj as SharedStringValue).string_0;
 						}
 						else
 						{

@@ -189,7 +189,7 @@ internal partial class FormatOptions
 
 	public void ResolvePivotSource(int index)
 	{
-		Cell2 field = PrimaryRecords().aqsu(index);
+		PivotField2 field = PrimaryRecords().aqsu(index);
 		if (field == null)
 		{
 			throw new ArgumentException(null);
@@ -204,7 +204,7 @@ internal partial class FormatOptions
 		}
 	}
 
-	public void ApplyPivotCache(Cell2 field)
+	public void ApplyPivotCache(PivotField2 field)
 	{
 		if (field == null)
 		{
@@ -280,7 +280,7 @@ internal partial class FormatOptions
 
 	public void ApplyNumericItems(int index, double start, double end, ArrayList kinds, double interval)
 	{
-		Cell2 field = PrimaryRecords().aqsu(index);
+		PivotField2 field = PrimaryRecords().aqsu(index);
 		if (field == null)
 		{
 			throw new ArgumentException(null);
@@ -295,7 +295,7 @@ internal partial class FormatOptions
 		}
 	}
 
-	public void ApplyNumericSource(Cell2 field, double start, double end, ArrayList kinds, double interval)
+	public void ApplyNumericSource(PivotField2 field, double start, double end, ArrayList kinds, double interval)
 	{
 		if (field == null)
 		{
@@ -352,7 +352,7 @@ internal partial class FormatOptions
 
 	public void ApplyDateItems(int index, DateTime start, DateTime end, ArrayList kinds, int interval)
 	{
-		Cell2 field = PrimaryRecords().aqsu(index);
+		PivotField2 field = PrimaryRecords().aqsu(index);
 		if (field == null)
 		{
 			throw new ArgumentException(null);

@@ -5,7 +5,7 @@ using System.Globalization;
 
 internal partial class FormatOptions
 {
-    public void BuildDateCache(Cell2 A_0, DateTime A_1, DateTime A_2, ArrayList A_3, int A_4)
+    public void BuildDateCache(PivotField2 A_0, DateTime A_1, DateTime A_2, ArrayList A_3, int A_4)
     {
         if (A_0 == null)
         {
@@ -82,7 +82,7 @@ internal partial class FormatOptions
         A_0.qnb();
         for (int index = 1; index < A_3.Count; index++)
         {
-            Cell2 cell = new Cell2(this.PrimaryRecords());
+            PivotField2 cell = new PivotField2(this.PrimaryRecords());
             this.PrimaryRecords().aqst(cell);
             cell.qmo = this.PrimaryRecords().aqsv() - 1;
             cell.qmt(true);
@@ -134,7 +134,7 @@ internal partial class FormatOptions
 
     public void ResolveSheet(int A_0)
     {
-        Cell2 cell = this.PrimaryRecords().aqsu(A_0);
+        PivotField2 cell = this.PrimaryRecords().aqsu(A_0);
         if (cell == null)
         {
             throw new ArgumentException("");
@@ -146,7 +146,7 @@ internal partial class FormatOptions
         this.ClearSheetRange(cell);
     }
 
-    public void ClearSheetRange(Cell2 A_0)
+    public void ClearSheetRange(PivotField2 A_0)
     {
         if (A_0 == null || (A_0.qmh != LayoutMode.Row && A_0.qmh != LayoutMode.Column))
         {
@@ -233,7 +233,7 @@ internal partial class FormatOptions
             PivotWriterHelper.akdw(A_0, this);
             return;
         }
-        Cell2 cell = null;
+        PivotField2 cell = null;
         for (int num3 = 0; num3 < this.Bookmarks.Count; num3++)
         {
             byte[] buffer = this.Bookmarks.geq(num3);
@@ -241,11 +241,11 @@ internal partial class FormatOptions
             {
                 if (buffer[1] == 30)
                 {
-                    PivotWriterHelper.akdv(A_0, 0, 30, this, (CellBlock2) null, (Cell2) null);
+                    PivotWriterHelper.akdv(A_0, 0, 30, this, (CellBlock2) null, (PivotField2) null);
                 }
                 else if (buffer[1] == 2)
                 {
-                    PivotWriterHelper.akdv(A_0, 0, 2, this, (CellBlock2) null, (Cell2) null);
+                    PivotWriterHelper.akdv(A_0, 0, 2, this, (CellBlock2) null, (PivotField2) null);
                 }
                 else
                 {
@@ -284,7 +284,7 @@ internal partial class FormatOptions
 
     internal void WriteCacheRecords(RecordWriter6 A_0)
     {
-        foreach (Cell2 cell in this.PrimaryRecords().aqsp)
+        foreach (PivotField2 cell in this.PrimaryRecords().aqsp)
         {
             RangeWriter rangeWriter = new RangeWriter();
             rangeWriter.aqoy(cell.qlx);

@@ -9,7 +9,7 @@ internal partial class FormatOptions
     internal CellBlock2 Body;
     internal ValueFormatter2 Formatter;
     internal ChangeObserver Cache;
-    internal Cell2 Anchor;
+    internal PivotField2 Anchor;
     internal ArrayList Groups;
     internal ArrayList ColumnFieldList;
     internal int StartRow;
@@ -58,7 +58,7 @@ internal partial class FormatOptions
     internal bool HasLinks;
     internal ExtensionStore Extensions;
     internal EntryCollection3 Cache2;
-    internal Cell2 PreviousAnchor;
+    internal PivotField2 PreviousAnchor;
     private object BoundDocument;
     private bool IsBusy;
     private bool IsOpen;
@@ -104,7 +104,7 @@ internal partial class FormatOptions
             bool flag = false;
             for (int index = 0; index < parts.aqsv(); index++)
             {
-                if (parts.aqsu(index).qnn().Equals(((Cell2)clone[num]).qnn()))
+                if (parts.aqsu(index).qnn().Equals(((PivotField2)clone[num]).qnn()))
                 {
                     flag = true;
                     list.Remove(parts.aqsu(index).qnn());
@@ -112,7 +112,7 @@ internal partial class FormatOptions
                 }
             }
 
-            Cell2 item = (Cell2)clone[num];
+            PivotField2 item = (PivotField2)clone[num];
             if (item.qng() || (item.qms() != null && item.qms().dre.Count > 0))
             {
                 flag = true;
@@ -122,7 +122,7 @@ internal partial class FormatOptions
                 continue;
             }
 
-            Cell2 namedItem = (Cell2)clone[num];
+            PivotField2 namedItem = (PivotField2)clone[num];
             CacheFields.luv.aqsp.Remove(namedItem);
             LayoutMode type = namedItem.qmh;
             switch (type)
@@ -144,7 +144,7 @@ internal partial class FormatOptions
                     {
                         for (int index = 0; index < CacheFields.luw.aqsp.Count; index++)
                         {
-                            if (((Cell2)CacheFields.luw.aqsp[index]).qmf.Equals(namedItem))
+                            if (((PivotField2)CacheFields.luw.aqsp[index]).qmf.Equals(namedItem))
                             {
                                 CacheFields.luw.aqsp.RemoveAt(index);
                                 index--;
@@ -159,14 +159,14 @@ internal partial class FormatOptions
         {
             foreach (string name in list)
             {
-                Cell2 value = parts.aqst(name);
+                PivotField2 value = parts.aqst(name);
                 CacheFields.luv.aqsp.Insert(value.qmo, value);
             }
         }
 
         for (int num2 = 0; num2 < CacheFields.luv.aqsp.Count; num2++)
         {
-            Cell2 value = (Cell2)CacheFields.luv.aqsp[num2];
+            PivotField2 value = (PivotField2)CacheFields.luv.aqsp[num2];
             value.qmz(num2);
         }
     }
@@ -182,7 +182,7 @@ internal partial class FormatOptions
         {
             object selected = null;
             bool hasSelection = false;
-            Cell2 namedItem = PrimaryRecords().aqsu(index);
+            PivotField2 namedItem = PrimaryRecords().aqsu(index);
             if (namedItem.qng() || namedItem.qms() != null)
             {
                 continue;
@@ -385,13 +385,13 @@ internal partial class FormatOptions
         return list;
     }
 
-    internal int FindRecordIndex(Cell2 record)
+    internal int FindRecordIndex(PivotField2 record)
     {
         if (record.qmh == LayoutMode.Column)
         {
             for (int num = 0; num < Headers().aqsv(); num++)
             {
-                Cell2 item = Headers().aqsu(num);
+                PivotField2 item = Headers().aqsu(num);
                 if (item.Equals(record))
                 {
                     return num + StartRow + 1;
@@ -404,7 +404,7 @@ internal partial class FormatOptions
         {
             for (int num2 = 0; num2 < Footers().aqsv(); num2++)
             {
-                Cell2 item = Footers().aqsu(num2);
+                PivotField2 item = Footers().aqsu(num2);
                 if (item.Equals(record))
                 {
                     return num2;
@@ -415,7 +415,7 @@ internal partial class FormatOptions
 
         for (int num3 = 0; num3 < DataRecords().aqsv(); num3++)
         {
-            Cell2 item = DataRecords().aqsu(num3);
+            PivotField2 item = DataRecords().aqsu(num3);
             if (item.Equals(record))
             {
                 return num3;

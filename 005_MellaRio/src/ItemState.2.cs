@@ -12,7 +12,7 @@ internal partial class ItemState
 
 	internal string LabelText;
 
-	internal Cell2 Context;
+	internal PivotField2 Context;
 
 	internal string Tag;
 
@@ -34,7 +34,7 @@ internal partial class ItemState
 
 	internal short Slot => SlotIndex;
 
-	internal ItemState(Cell2 context)
+	internal ItemState(PivotField2 context)
 	{
 		Context = context;
 		// Starts with a fixed flag set and priority 10; Position and SlotIndex begin at -1, which

@@ -151,7 +151,7 @@ internal class OleObject : ElementState
 				return null;
 			}
 			SheetRenderer2 context = GetContext();
-			Cell2 writer = WriterFactory.Create(context.WorkbookInfoValue(), context.Book());
+			RangeDataSource writer = WriterFactory.Create(context.WorkbookInfoValue(), context.Book());
 			writer.SetData(rawData);
 			writer.SetDataType(DataType3.Text);
 			return writer.GetEncoded();
@@ -159,7 +159,7 @@ internal class OleObject : ElementState
 		set
 		{
 			SheetRenderer2 context = GetContext();
-			Cell2 writer = WriterFactory.Create(context.WorkbookInfoValue(), context.Book(), value);
+			RangeDataSource writer = WriterFactory.Create(context.WorkbookInfoValue(), context.Book(), value);
 			rawData = writer.GetData();
 			progId = writer.GetProgId();
 		}
@@ -168,7 +168,7 @@ internal class OleObject : ElementState
 	internal void SetEncodedData(string value)
 	{
 		SheetRenderer2 context = GetContext();
-		Cell2 writer = WriterFactory.Create(context.WorkbookInfoValue(), context.Book(), value);
+		RangeDataSource writer = WriterFactory.Create(context.WorkbookInfoValue(), context.Book(), value);
 		rawData = writer.GetData();
 	}
 

@@ -167,7 +167,7 @@ internal class PackageLoader
 	{
 		for (int i = 0; i < options.PrimaryRecords().aqsv(); i++)
 		{
-			Cell2 cell = options.PrimaryRecords().aqsu(i);
+			PivotField2 cell = options.PrimaryRecords().aqsu(i);
 			if (!cell.qoa() || options.Body.amdw == null)
 			{
 				continue;

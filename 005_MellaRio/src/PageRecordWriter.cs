@@ -68,7 +68,7 @@ internal class PageRecordWriter : PacketBase
         // With fewer than two items, the kind defaults to 1 and the index to 65535.
         if (fieldSet.luw.aqsv() >= 2)
         {
-            Cell2 cell = ie.CurrentCellAddress();
+            PivotField2 cell = ie.CurrentCellAddress();
             int i = cell.qnm();
             LayoutMode mode = cell.qmh;
             switch (mode)

@@ -16,7 +16,7 @@ internal class RecordCollection8 :  CollectionBase
 	public int Add(CellInfo2 info)
 	{
 
-		base.InnerList.Add(new Cell2(this.parent, info));
+		base.InnerList.Add(new Trendline2(this.parent, info));
 		return base.Count - 1;
 	}
 
@@ -24,7 +24,7 @@ internal class RecordCollection8 :  CollectionBase
 
 	{
 
-		Cell2 cell = new Cell2(this.parent, info);
+		Trendline2 cell = new Trendline2(this.parent, info);
 		// The post-increment gives this cell the current counter value and advances it, so each
 		// indexed add takes the next number.
 		cell.auhe(this.parent.aujw().aksz().rop++);
@@ -41,7 +41,7 @@ internal class RecordCollection8 :  CollectionBase
 			{
 				throw new ArgumentException(RecordTableEnumerator.b("搯崱嬳ᘵ吷唹刻夽怿ⱁ╃⭅ⵇ摉", 6));
 			}
-			Cell2 cell = new Cell2(this.parent, info, name);
+			Trendline2 cell = new Trendline2(this.parent, info, name);
 
 			cell.auhe(this.parent.aujw().aksz().rop++);
 			base.InnerList.Add(cell);
@@ -50,16 +50,16 @@ internal class RecordCollection8 :  CollectionBase
 		return this.Add(info);
 	}
 
-	public Cell2 this[int index]
+	public Trendline2 this[int index]
 	{
 		get
 		{
 
-			return (Cell2)base.InnerList[index];
+			return (Trendline2)base.InnerList[index];
 		}
 	}
 
-	internal void AddItem(Cell2 cell)
+	internal void AddItem(Trendline2 cell)
 	{
 
 		base.InnerList.Add(cell);
@@ -71,7 +71,7 @@ internal class RecordCollection8 :  CollectionBase
 		for (int i = 0; i < source.Count; i++)
 		{
 			// The copy is added to the list before its state is taken from the source cell.
-			Cell2 copy = new Cell2(this.parent, source[i].auhe(), source[i].auhf());
+			Trendline2 copy = new Trendline2(this.parent, source[i].auhe(), source[i].auhf());
 			base.InnerList.Add(copy);
 			copy.auhc(source[i]);
 		}

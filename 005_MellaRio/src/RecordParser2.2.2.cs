@@ -15,7 +15,7 @@ internal partial class RecordParser2
                 continue;
             }
             BlockDescriptor descriptor = (BlockDescriptor)this.blockDescriptors[index];
-            Cell2 cell = WriterFactory.Create(this.cellContext, this.formulaContext);
+            RangeDataSource cell = WriterFactory.Create(this.cellContext, this.formulaContext);
             DataType3 type = DataType3.Number;
             int position = 0;
             groups[index].Sort(new EntryOrderComparer());

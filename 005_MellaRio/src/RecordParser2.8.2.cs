@@ -326,7 +326,7 @@ internal partial class RecordParser2
 		}
 		byte[] array = new byte[length + 2];
 		Array.Copy(afls, 6, array, 0, length + 2);
-		Cell2 cell = WriterFactory.Create(cellContext, formulaContext);
+		RangeDataSource cell = WriterFactory.Create(cellContext, formulaContext);
 		byte token = array[2];
 		switch (token)
 		{

@@ -282,7 +282,7 @@ internal class ReferenceToken2 : ArrayValueBase
         {
             return new spr5035(context, grid, formulaContext.jdz(), formulaContext.jec(), formulaContext.jef(), formulaContext.jei());
         }
-        Cell2 row = grid.xkm(formulaContext.jdz());
+        GridRow row = grid.xkm(formulaContext.jdz());
         if (row == null)
         {
             return new TileSlice((ArrayElement[])null, false, 0, formulaContext.jej(), 0, 1, DataType.Reference);

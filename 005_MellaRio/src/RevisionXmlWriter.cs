@@ -191,7 +191,7 @@ internal class RevisionXmlWriter
 		// matches no case writes neither a value nor a "t" attribute.
 		string type = null;
 		string text = null;
-		Cell2 inlineCell = null;
+		SharedStringValue inlineCell = null;
 		bool hasFormula = value.method_5();
 		bool preserveSpace = false;
 		switch (value.method_2())
@@ -231,7 +231,7 @@ internal class RevisionXmlWriter
 				else
 				{
 					type = "inlineStr";
-					inlineCell = (Cell2) value.method_6();
+					inlineCell = (SharedStringValue) value.method_6();
 				}
 				break;
 		}
@@ -287,7 +287,7 @@ internal class RevisionXmlWriter
 	/// and rich-text runs are added only when the cell reports it has some and the run list is not
 	/// empty.
 	/// </summary>
-	private void WriteInlineString(XmlTextWriter writer, Cell2 cell, Workbook2 workbook)
+	private void WriteInlineString(XmlTextWriter writer, SharedStringValue cell, Workbook2 workbook)
 	{
 		writer.WriteStartElement("is");
 		if (cell == null)

@@ -120,7 +120,7 @@ internal class SerializedCellRecord : GzipWriterBase
 		sheetIndex = session.sso().lwu(reference);
 		if (sheetIndex >= 0 && sheetIndex < session.Count)
 		{
-			Cell2 sheet = session.ssg(sheetIndex);
+			Worksheet5 sheet = session.ssg(sheetIndex);
 			CellWriter writer = sheet.lgb();
 			int row = BitConverter.ToUInt16(data, offset + 3);
 			byte column = data[offset + 5];

@@ -54,7 +54,7 @@ internal partial class SharedStringReader
 				}
 				if (charCount == 0)
 				{
-					Cell2 empty = new Cell2("", 0);
+					SharedStringValue empty = new SharedStringValue("", 0);
 					strings.method_10(empty, i);
 					offset += extLength + runsLength;
 					continue;
@@ -135,7 +135,7 @@ internal partial class SharedStringReader
 				}
 				else
 				{
-					Cell2 value = new Cell2(text, 0);
+					SharedStringValue value = new SharedStringValue(text, 0);
 					strings.method_10(value, i);
 				}
 				if (extLength <= 0)

@@ -167,7 +167,7 @@ internal partial class SheetExporter
 		int firstRow = start;
 		for (int level = 0; level < workbook.Footers().aqsv() - 1; level++)
 		{
-			Cell2 item = workbook.Footers().aqsu(level);
+			PivotField2 item = workbook.Footers().aqsu(level);
 			if (item.qnk())
 			{
 				firstRow++;
@@ -280,7 +280,7 @@ internal partial class SheetExporter
 				continue;
 			for (int index = 0; index < levels.Length; index++)
 			{
-				Cell2 item = workbook.Footers().aqsu(levels[index] - 1);
+				PivotField2 item = workbook.Footers().aqsu(levels[index] - 1);
 				if (!item.qnk())
 					continue;
 				CellStyle5 style = null;

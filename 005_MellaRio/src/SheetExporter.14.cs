@@ -21,7 +21,7 @@ internal partial class SheetExporter {
 		int column = 0;
 		int firstRow = rowOffset;
 		for (int footerIndex = 0; footerIndex < workbook.Footers().aqsv() - 1; footerIndex++) {
-			Cell2 footer = workbook.Footers().aqsu(footerIndex);
+			PivotField2 footer = workbook.Footers().aqsu(footerIndex);
 			if (footer.qnk()) {
 				firstRow++;
 				if (!footer.qov()) {
@@ -110,7 +110,7 @@ internal partial class SheetExporter {
 					}
 					continue;
 				}
-				Cell2 levelFooter = workbook.Footers().aqsu(footerPos);
+				PivotField2 levelFooter = workbook.Footers().aqsu(footerPos);
 				if (!levelFooter.qnk()) {
 					continue;
 				}
@@ -288,7 +288,7 @@ internal partial class SheetExporter {
 
 	private bool HasSpanAfter(int index) {
 		for (int i = index; i < workbook.Footers().aqsv() - 1; i++) {
-			Cell2 footer = workbook.Footers().aqsu(i);
+			PivotField2 footer = workbook.Footers().aqsu(i);
 			if (footer.qnk()) {
 				return false;
 			}
@@ -302,7 +302,7 @@ internal partial class SheetExporter {
 			index = workbook.Footers().aqsv() - 1;
 		}
 		for (int i = 0; i < index; i++) {
-			Cell2 footer = workbook.Footers().aqsu(i);
+			PivotField2 footer = workbook.Footers().aqsu(i);
 			if (!footer.qnk() || !footer.qov()) {
 				count++;
 			}

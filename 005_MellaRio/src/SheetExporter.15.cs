@@ -9,7 +9,7 @@ internal partial class SheetExporter
 		}
 		for (int position = index - 1; position >= 0; position--)
 		{
-			Cell2 cell = workbook.Footers().aqsu(position);
+			PivotField2 cell = workbook.Footers().aqsu(position);
 			if (!cell.qnk() || !cell.qov())
 			{
 				break;

@@ -134,7 +134,7 @@ internal partial class SheetExporter {
         return false;
     }
 
-    private Cell2 LookupSharedString(Record2 record, Record2 fallback) {
+    private PivotField2 LookupSharedString(Record2 record, Record2 fallback) {
         if (workbook.DataRecords() == null || workbook.DataRecords().Count() == 0) {
             return null;
         }

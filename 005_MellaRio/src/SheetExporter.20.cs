@@ -190,7 +190,7 @@ internal partial class SheetExporter
 	private void WriteCells(int row, int column, Record2 record, ArrayList matches)
 	{
 		CurrentIndex = row - workbook.CaretRow;
-		Cell2 cell = null;
+		PivotField2 cell = null;
 		if (record != null)
 		{
 			if (record.Kind == CellFlag.Hidden)
@@ -263,7 +263,7 @@ internal partial class SheetExporter
 			int[] rowFlags = new int[4 + workbook.Footers().aqsv()];
 			for (int index = 0; index < workbook.Footers().aqsv(); index++)
 			{
-				Cell2 item = workbook.Footers().aqsu(index);
+				PivotField2 item = workbook.Footers().aqsu(index);
 				if (item.qni())
 				{
 					expanded = true;
@@ -289,7 +289,7 @@ internal partial class SheetExporter
 			int[] columnFlags = new int[4 + workbook.Headers().aqsv()];
 			for (int index = 0; index < workbook.Headers().aqsv(); index++)
 			{
-				Cell2 item = workbook.Headers().aqsu(index);
+				PivotField2 item = workbook.Headers().aqsu(index);
 				if (item.qni())
 				{
 					expanded = true;

@@ -186,7 +186,7 @@ internal partial class SheetExporter
 				}
 				this.pendingItems.Add(this.entryIndex);
 				this.entryIndex++;
-				Cell2 field = fields.aqsu(level);
+				PivotField2 field = fields.aqsu(level);
 				if (field.qof())
 				{
 					this.rowKeys[this.entryIndex] = RecordTableEnumerator.b("='\u001c\u0019\f6", 7);
@@ -195,7 +195,7 @@ internal partial class SheetExporter
 			}
 			else
 			{
-				Cell2 field = fields.aqsu(level);
+				PivotField2 field = fields.aqsu(level);
 				string current = (string)this.rowKeys[this.entryIndex];
 				if (current != null && current.StartsWith(RecordTableEnumerator.b("='\u001c\u0019\f6", 7)))
 				{
@@ -243,7 +243,7 @@ internal partial class SheetExporter
 			return;
 		}
 
-		Cell2 parent = fields.aqsu(level - 1);
+		PivotField2 parent = fields.aqsu(level - 1);
 		if (!parent.qnq())
 		{
 			if (this.mode != LayoutMode.Outline)

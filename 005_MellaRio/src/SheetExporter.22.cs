@@ -83,7 +83,7 @@ internal partial class SheetExporter
         {
             return;
         }
-        Cell2 parent = parts.aqsu(level - 1);
+        PivotField2 parent = parts.aqsu(level - 1);
         if (parent.qnq())
         {
             return;
@@ -118,7 +118,7 @@ internal partial class SheetExporter
 
     private void BuildRecords(ElementGroup group, ArrayPartList parts, int[] record, int level, bool flag)
     {
-        Cell2 cell = parts.aqsu(level);
+        PivotField2 cell = parts.aqsu(level);
         int firstValue = record[0];
         bool grouped = cell.qni();
         if (!grouped && cell.qoe() && cell.qoh() > 0 && cell.qoh() < workbook.DataRecords().aqsv())
@@ -321,7 +321,7 @@ internal partial class SheetExporter
     private void InitRecord(int[] record, ArrayPartList parts)
     {
         int lastIndex = parts.aqsv() - 1;
-        Cell2 lastCell = parts.aqsu(lastIndex);
+        PivotField2 lastCell = parts.aqsu(lastIndex);
         record[0] = lastIndex + 1;
         record[2] = lastIndex;
         record[3] |= 1024;

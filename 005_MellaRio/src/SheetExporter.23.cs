@@ -8,7 +8,7 @@ using MellaRio.Core.Spreadsheet.Shapes;
 
 internal partial class SheetExporter
 {
-    private void WriteCellFlags(int[] record, int column, ArrayPartList parts, Cell2 cell)
+    private void WriteCellFlags(int[] record, int column, ArrayPartList parts, PivotField2 cell)
     {
         if (cell.qmt(CellFlags3.None))
         {
@@ -80,7 +80,7 @@ internal partial class SheetExporter
         record[1] = 0;
     }
 
-    private void WriteCellFlagsWithList(int[] record, int column, ArrayPartList parts, Cell2 cell, System.Collections.ArrayList cells)
+    private void WriteCellFlagsWithList(int[] record, int column, ArrayPartList parts, PivotField2 cell, System.Collections.ArrayList cells)
     {
         record[2] = column + 1;
         record[3] |= 512;
@@ -170,7 +170,7 @@ internal partial class SheetExporter
         int valueStatus = -1;
         for (int index = 0; index < workbook.Margins().aqsv(); index++)
         {
-            Cell2 entry = workbook.Margins().aqsu(index);
+            PivotField2 entry = workbook.Margins().aqsu(index);
             target = grid.agqe(firstRow + index, column, false);
             target.uab(entry.qnp());
             if (labelStatus == -1)
@@ -217,7 +217,7 @@ internal partial class SheetExporter
         int count = 0;
         for (int index = 0; index < workbook.Margins().aqsv(); index++)
         {
-            Cell2 entry = workbook.Margins().aqsu(index);
+            PivotField2 entry = workbook.Margins().aqsu(index);
             if (entry.qoo() >= 0 && entry.qoo() <= entry.qmr().qlt())
             {
                 count++;
@@ -261,7 +261,7 @@ internal partial class SheetExporter
 
         for (int footerIndex = 0; footerIndex < workbook.Footers().aqsv(); footerIndex++)
         {
-            Cell2 footer = workbook.Footers().aqsu(footerIndex);
+            PivotField2 footer = workbook.Footers().aqsu(footerIndex);
             if (footer.qni())
             {
                 continue;
@@ -286,7 +286,7 @@ internal partial class SheetExporter
 
         for (int headerIndex = 0; headerIndex < workbook.Headers().aqsv(); headerIndex++)
         {
-            Cell2 header = workbook.Headers().aqsu(headerIndex);
+            PivotField2 header = workbook.Headers().aqsu(headerIndex);
             if (header.qni())
             {
                 continue;
@@ -311,7 +311,7 @@ internal partial class SheetExporter
 
         for (int marginIndex = 0; marginIndex < workbook.Margins().aqsv(); marginIndex++)
         {
-            Cell2 margin = workbook.Margins().aqsu(marginIndex);
+            PivotField2 margin = workbook.Margins().aqsu(marginIndex);
             for (int itemIndex = 0; itemIndex < margin.qmr().qlt(); itemIndex++)
             {
                 CellRef item = margin.qmr().qlu(itemIndex);
@@ -341,7 +341,7 @@ internal partial class SheetExporter
                 }
                 int rowNumber = reader.RowNumber;
                 RangeEditor editor = reader.GetReader();
-                Cell2 primary = workbook.PrimaryRecords().aqsu(rowNumber);
+                PivotField2 primary = workbook.PrimaryRecords().aqsu(rowNumber);
                 if (primary.qni())
                 {
                     continue;

@@ -34,7 +34,7 @@ internal partial class SheetExporter
 				{
 					continue;
 				}
-				Cell2 cell = parts.aqsu(num3);
+				PivotField2 cell = parts.aqsu(num3);
 				// A selected index at or beyond the cell's count gives no constraint, so the
 				// position is skipped rather than failing the item.
 				if (record.Payload[num3] >= cell.qmr().qlt())
@@ -122,7 +122,7 @@ internal partial class SheetExporter
 				{
 					continue;
 				}
-				Cell2 cell = parts.aqsu(num3);
+				PivotField2 cell = parts.aqsu(num3);
 				if (record.Payload[num3] >= cell.qmr().qlt())
 				{
 					continue;

@@ -3,9 +3,9 @@ internal partial class SheetExporter {
     /// Returns positions in the source field's cached items whose DateTime falls in group
     /// itemIndex; non-DateTime items never match, and an unknown kind yields an empty list.
     /// </summary>
-    private System.Collections.ArrayList CollectIndices(int itemIndex, Cell2 cell, CellRef cellRef, int fieldIndex) {
+    private System.Collections.ArrayList CollectIndices(int itemIndex, PivotField2 cell, CellRef cellRef, int fieldIndex) {
         System.Collections.ArrayList result = new System.Collections.ArrayList();
-        Cell2 source = this.workbook.PrimaryRecords().aqsu(fieldIndex);
+        PivotField2 source = this.workbook.PrimaryRecords().aqsu(fieldIndex);
         DateFormatKind kind = cell.qmc.aqnq.drb;
         if (kind == DateFormatKind.Quarters) {
             for (int i = 0; i < source.qmc.aqnj.Count; i++) {

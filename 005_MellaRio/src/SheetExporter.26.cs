@@ -3,7 +3,7 @@ using System.Collections;
 
 internal partial class SheetExporter
 {
-    private ArrayList FindMatchingIndices(int itemIndex, Cell2 field, CellRef itemRef)
+    private ArrayList FindMatchingIndices(int itemIndex, PivotField2 field, CellRef itemRef)
     {
         ArrayList matches = new ArrayList();
         for (int i = 0; i < field.qmc.aqnj.Count; i++)

@@ -7,7 +7,7 @@ internal partial class SheetExporter
     /// </summary>
     private void BuildOutline(ElementGroup group, ArrayPartList fields, int level, bool clearItems)
     {
-        Cell2 field = fields.GetItem(level);
+        PivotField2 field = fields.GetItem(level);
         LineRange items = field.Items();
         bool showAll = field.ShowAllItems();
         int[] order = null;
@@ -108,7 +108,7 @@ internal partial class SheetExporter
 
         if (field.HasDataRecord())
         {
-            Cell2 dataField = workbook.DataRecords().GetItem(field.DataRecordIndex());
+            PivotField2 dataField = workbook.DataRecords().GetItem(field.DataRecordIndex());
             AppendOutlineNodes(dataField, group, field.TopFilter(), field.FilterCount());
         }
 
@@ -123,7 +123,7 @@ internal partial class SheetExporter
                 {
                     continue;
                 }
-                Cell2 dataField = workbook.DataRecords().GetItem(sheetIndex);
+                PivotField2 dataField = workbook.DataRecords().GetItem(sheetIndex);
                 RangeEditor editor = reader.GetReader();
                 if (rowNumber != field.FieldIndex())
                 {
@@ -194,7 +194,7 @@ internal partial class SheetExporter
             int firstRow = workbook.StartRow - workbook.CurrentIndex - 1;
             for (int i = 0; i < workbook.CurrentIndex; i++)
             {
-                Cell2 pageField = workbook.Margins().GetItem(i);
+                PivotField2 pageField = workbook.Margins().GetItem(i);
                 if (pageField.SelectedItem() == 32765)
                 {
                     continue;
@@ -233,7 +233,7 @@ internal partial class SheetExporter
     {
         for (int i = 0; i < workbook.Headers().Count(); i++)
         {
-            Cell2 header = workbook.Headers().GetItem(i);
+            PivotField2 header = workbook.Headers().GetItem(i);
             if (header.IsSorted() && header.SortSource() == -1)
             {
                 if (columnIndexes == null)
@@ -246,7 +246,7 @@ internal partial class SheetExporter
 
         for (int i = 0; i < workbook.Footers().Count(); i++)
         {
-            Cell2 footer = workbook.Footers().GetItem(i);
+            PivotField2 footer = workbook.Footers().GetItem(i);
             if (footer.IsSorted() && footer.SortSource() == -1)
             {
                 if (offsets == null)
@@ -283,7 +283,7 @@ internal partial class SheetExporter
     /// <summary>
     /// Returns the item indices of a field in sort order, the blank item first or last.
     /// </summary>
-    private int[] GetSortedIndices(Cell2 field)
+    private int[] GetSortedIndices(PivotField2 field)
     {
         if (field.FieldIndex() == -2 || field.FieldIndex() == 65534)
         {
@@ -326,7 +326,7 @@ internal partial class SheetExporter
     /// <summary>
     /// Keeps the groups chosen by the value filter and marks the items of the others as filtered.
     /// </summary>
-    private void AppendOutlineNodes(Cell2 dataField, ElementGroup group, bool top, int count)
+    private void AppendOutlineNodes(PivotField2 dataField, ElementGroup group, bool top, int count)
     {
         ValueIndex index = new ValueIndex(top, count);
         for (int i = 0; i < group.Children.Count; i++)

@@ -11,7 +11,7 @@ internal partial class SheetExporter
 	/// Drops every group item whose evaluated value is null or already present in the editor; the
 	/// children of each dropped item are marked excluded so later passes skip them.
 	/// </summary>
-	private void PruneItems(Cell2 cell, ElementGroup group, RangeEditor editor)
+	private void PruneItems(PivotField2 cell, ElementGroup group, RangeEditor editor)
 	{
         ElementGroup child;
         object value;
@@ -61,7 +61,7 @@ internal partial class SheetExporter
 	/// </summary>
 	private int[][] BuildIndexMap(int count)
 	{
-        Cell2 cell;
+        PivotField2 cell;
         int[][] numArray;
         int k;
         CellRef cellRef;
@@ -118,7 +118,7 @@ internal partial class SheetExporter
         ArrayList arrayList;
         int count;
         bool flag;
-        Cell2 cell;
+        PivotField2 cell;
         ArrayList values;
         if (workbook.Body.Blocks == null)
         {
@@ -179,7 +179,7 @@ internal partial class SheetExporter
         return context.Materialize(node, null);
     }
 
-	internal object EvaluateBinding(CellRef reference, CellRef target, ArrayList items, bool includeAll, Cell2 cell, int position, Record2 record)
+	internal object EvaluateBinding(CellRef reference, CellRef target, ArrayList items, bool includeAll, PivotField2 cell, int position, Record2 record)
 	{
 		object result;
 		int count;
@@ -214,11 +214,11 @@ internal partial class SheetExporter
 	/// </summary>
 	private void FillGroup(ElementGroup group, ArrayPartList parts, int index)
 	{
-        Cell2 cell;
+        PivotField2 cell;
         int sourceIndex;
         IndexMap indexMap;
         int k;
-        Cell2 sourceCell;
+        PivotField2 sourceCell;
         int[] order;
         ArrayList arrayList;
         int l;
@@ -256,7 +256,7 @@ internal partial class SheetExporter
 	/// </summary>
 	private bool NeedsSplit(ArrayPartList parts)
 	{
-        Cell2 cell;
+        PivotField2 cell;
         if (parts.Count() <= 1)
         {
             return (false);

@@ -176,7 +176,7 @@ internal partial class SheetExporter
 					{
 						continue;
 					}
-					Cell2 cell = LookupSharedString(record, null);
+					PivotField2 cell = LookupSharedString(record, null);
 					ArrayList matches = CollectMatches(record.Items, record, mode == LayoutMode.Outline, workbook.Footers());
 					if (cell == null)
 					{
@@ -284,7 +284,7 @@ internal partial class SheetExporter
 					continue;
 				}
 				Record2 columnRecord = (Record2)columnRecords[fieldIndex];
-				Cell2 cell = LookupSharedString(record, columnRecord);
+				PivotField2 cell = LookupSharedString(record, columnRecord);
 				ArrayList matches = CollectMatches(record.Items, columnRecord, mode == LayoutMode.Tabular, workbook.Headers());
 				if (cell == null)
 				{

@@ -85,7 +85,7 @@ internal partial class SheetExporter
         if (workbook.Body != null && workbook.Body.amdw != null && workbook.Body.amdw.Count != 0)
         {
             int footerIndex;
-            Cell2 footer;
+            PivotField2 footer;
             int refIndex;
             CellRef footerRef;
             for (footerIndex = 0; footerIndex < workbook.Footers().aqsv(); footerIndex++)
@@ -106,7 +106,7 @@ internal partial class SheetExporter
             }
             int headerIndex;
             int headerRefIndex;
-            Cell2 header;
+            PivotField2 header;
             for (headerIndex = 0; headerIndex < workbook.Headers().aqsv(); headerIndex++)
             {
                 header = workbook.Headers().aqsu(headerIndex);
@@ -125,7 +125,7 @@ internal partial class SheetExporter
             needsLayout = true;
         }
         int index;
-        Cell2 item;
+        PivotField2 item;
         // Counts the footer batches: starts at 1 and adds one for each footer before the last that
         // is not skipped. Example: three footers, none skipped, gives 1 + 2 = 3.
         for (index = 0; index < workbook.Footers().aqsv(); index++)

@@ -68,7 +68,7 @@ internal partial class SheetReader
 	/// <param name="reader">Reader.</param>
 	private void ReadSheets(System.Xml.XmlTextReader reader)
 	{
-		Cell2 sheet = null;
+		Worksheet5 sheet = null;
 		int index = 0;
 		string name = null;
 		string sheetId = null;
@@ -260,14 +260,14 @@ internal partial class SheetReader
 
 			if (name.ToUpper().Equals(RecordTableEnumerator.b("", 19).ToUpper()) && workbook.axhm().ContainsKey(sheetIndex))
 			{
-				Cell2 areaSheet = workbook.axhi(sheetIndex);
+				Worksheet5 areaSheet = workbook.axhi(sheetIndex);
 				int pos = refs.IndexOf('!');
 				refs = refs.Substring(pos + 1);
 				areaSheet.lhs().vlt(refs);
 			}
 			else if (name.ToUpper().Equals(RecordTableEnumerator.b("", 19).ToUpper()) && workbook.axhm().ContainsKey(sheetIndex))
 			{
-				Cell2 sheet = workbook.axhi(sheetIndex);
+				Worksheet5 sheet = workbook.axhi(sheetIndex);
 				int pos = refs.IndexOf(',');
 
 				if (pos != -1)

@@ -148,7 +148,7 @@ internal partial class SheetRecordReader2 {
                 if (group.arff != null) {
                     group.arff.tuq(position);
                 }
-                Cell2 cell = (Cell2) group.arez;
+                Trendline2 cell = (Trendline2) group.arez;
                 cell.auhe(position - recordCount);
                 position++;
             }

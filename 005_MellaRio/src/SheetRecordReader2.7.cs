@@ -518,7 +518,7 @@ internal partial class SheetRecordReader2
         }
 
         int index = parent.aukn().hcw(trendType);
-        Cell2 trendline = parent.aukn().hcv(index);
+        Trendline2 trendline = parent.aukn().hcv(index);
 
         if (entry != null)
         {

@@ -22,7 +22,7 @@ internal partial class SheetXmlReader2 {
 	private void ReadColumnFormats(System.Xml.XmlTextReader reader) {
 		int index;
 		ArrayPartList formats;
-		Cell2 cell;
+		PivotField2 cell;
 		int key = 1;
 		formats = context2.Footers();
 		if ( reader.IsEmptyElement ) {
@@ -38,7 +38,7 @@ internal partial class SheetXmlReader2 {
 			}
 			index = ValueFormatter.anhs(reader.GetAttribute(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key)));
 			if ( reader.GetAttribute(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key)) == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key) ) {
-				context2.Anchor = new Cell2(context2, context2.DataRecords());
+				context2.Anchor = new PivotField2(context2, context2.DataRecords());
 				context2.Anchor.qmo = -2;
 				context2.Anchor.qmh = LayoutMode.Primary;
 				formats.aqst(context2.CurrentCellAddress());
@@ -279,7 +279,7 @@ internal partial class SheetXmlReader2 {
 	private void ReadDefaultFormat(System.Xml.XmlTextReader reader) {
 		int index;
 		ArrayPartList formats;
-		Cell2 cell;
+		PivotField2 cell;
 		int key = 7;
 		formats = context2.Headers();
 		if ( reader.IsEmptyElement ) {
@@ -295,7 +295,7 @@ internal partial class SheetXmlReader2 {
 			}
 			index = ValueFormatter.anhs(reader.GetAttribute(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key)));
 			if ( reader.GetAttribute(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key)) == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", key) ) {
-				context2.Anchor = new Cell2(context2, context2.DataRecords());
+				context2.Anchor = new PivotField2(context2, context2.DataRecords());
 				context2.Anchor.qmo = -2;
 				context2.Anchor.qmh = LayoutMode.Secondary;
 				formats.aqst(context2.CurrentCellAddress());

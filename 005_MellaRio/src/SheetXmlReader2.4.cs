@@ -8,7 +8,7 @@ internal partial class SheetXmlReader2
 {
 	private void ReadSheet(XmlTextReader reader)
 	{
-		Cell2 tabRef = null;
+		PivotField2 tabRef = null;
 		if (reader.HasAttributes)
 		{
 			while (reader.MoveToNextAttribute())
@@ -81,7 +81,7 @@ internal partial class SheetXmlReader2
 	private void ReadCell(XmlTextReader reader)
 	{
 		ArrayPartList parts = context2.DataRecords();
-		Cell2 cell = null;
+		PivotField2 cell = null;
 		string text = null;
 		CellEntry entry = null;
 		if (reader.HasAttributes)
@@ -143,7 +143,7 @@ internal partial class SheetXmlReader2
 				case 1:
 				{
 					int index = ValueFormatter.anhs(reader.Value);
-					cell = new Cell2();
+					cell = new PivotField2();
 					cell.qlw = parts;
 					cell.qmf = context2.PrimaryRecords().aqsu(index);
 					cell.qmz(parts.aqsv());

@@ -7,7 +7,7 @@ using MellaRio.Core.Spreadsheet.Collections;
     {
         private void ReadSheet2(XmlTextReader reader)
         {
-            Cell2 cell = new Cell2(this.context2.PrimaryRecords());
+            PivotField2 cell = new PivotField2(this.context2.PrimaryRecords());
             cell.qmz(this.context2.PrimaryRecords().aqsv());
             cell.qmg = this.context2;
             cell.qmt(true);
@@ -329,7 +329,7 @@ using MellaRio.Core.Spreadsheet.Collections;
             reader.ReadEndElement();
         }
 
-        private void ReadPrintOptions(XmlTextReader reader, Cell2 cell)
+        private void ReadPrintOptions(XmlTextReader reader, PivotField2 cell)
         {
             if (reader.IsEmptyElement)
             {

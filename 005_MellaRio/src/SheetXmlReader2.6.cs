@@ -6,7 +6,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 
 internal partial class SheetXmlReader2
 {
-	private void ReadSheetView(XmlTextReader reader, Cell2 cell)
+	private void ReadSheetView(XmlTextReader reader, PivotField2 cell)
 	{
 		int key = 1;
 		if (reader.HasAttributes)
@@ -79,7 +79,7 @@ internal partial class SheetXmlReader2
 		reader.ReadEndElement();
 	}
 
-	private void ReadWorksheetRoot(XmlTextReader reader, Cell2 cell)
+	private void ReadWorksheetRoot(XmlTextReader reader, PivotField2 cell)
 	{
 		int key = 3;
 		if (reader.IsEmptyElement)
@@ -115,7 +115,7 @@ internal partial class SheetXmlReader2
 		reader.ReadEndElement();
 	}
 
-	private void ReadEntry(XmlTextReader reader, Cell2 cell)
+	private void ReadEntry(XmlTextReader reader, PivotField2 cell)
 	{
 		int key = 5;
 		CellFormat2 format = new CellFormat2();
@@ -180,7 +180,7 @@ internal partial class SheetXmlReader2
 		reader.ReadEndElement();
 	}
 
-	private void ReadChildEntries(XmlTextReader reader, CellFormat2 format, Cell2 cell)
+	private void ReadChildEntries(XmlTextReader reader, CellFormat2 format, PivotField2 cell)
 	{
 		int key = 6;
 		if (reader.IsEmptyElement)
@@ -204,7 +204,7 @@ internal partial class SheetXmlReader2
 		reader.ReadEndElement();
 	}
 
-	private void ReadItem(XmlTextReader reader, CellFormat2 format, Cell2 cell)
+	private void ReadItem(XmlTextReader reader, CellFormat2 format, PivotField2 cell)
 	{
 		int key = 13;
 		CellFormat item = new CellFormat();

@@ -22,7 +22,7 @@ internal partial class SheetXmlReader2
                         cf.SetValue((ushort) ValueFormatter.anht(reader.Value));
                         if (cf.Value() != 0xfffe)
                         {
-                            Cell2 record = context2.PrimaryRecords().aqsu(cf.Value());
+                            PivotField2 record = context2.PrimaryRecords().aqsu(cf.Value());
                             if (record.qmh == LayoutMode.Left)
                             {
                                 cf.SetHorizontalAlign((byte) 1);
@@ -191,7 +191,7 @@ internal partial class SheetXmlReader2
         reader.ReadEndElement();
     }
 
-    private void ReadStyleDetails(System.Xml.XmlTextReader reader, Cell2 cell)
+    private void ReadStyleDetails(System.Xml.XmlTextReader reader, PivotField2 cell)
     {
         CellRef cf = new CellRef(cell.qmr());
         cell.qmr().qlt(cf);
@@ -281,7 +281,7 @@ internal partial class SheetXmlReader2
         reader.Skip();
     }
 
-    private void ReadStylesheetEntries(System.Xml.XmlTextReader reader, Cell2 cell)
+    private void ReadStylesheetEntries(System.Xml.XmlTextReader reader, PivotField2 cell)
     {
         if (reader.IsEmptyElement)
         {

@@ -171,7 +171,7 @@ internal partial class SheetXmlReader2
                     Cell4 cell = table.Reader.GetItems().GetAt(i);
                     if (cell.GetKind() == ElementKind5.Formatted)
                     {
-                        Cell2 record = this.context2.PrimaryRecords().GetRecord(table.RowNumber);
+                        PivotField2 record = this.context2.PrimaryRecords().GetRecord(table.RowNumber);
                         record.Format = ((CellStyleInfo)cell.GetStyle()).GetFormat();
                     }
                 }

@@ -5,7 +5,7 @@ internal partial class SheetXmlReader2
    private string targetPath;
    private string sheetPath;
    private FormatOptions options;
-   private Cell2 currentCell;
+   private PivotField2 currentCell;
    private LayoutMode layoutMode;
    internal SheetXmlReader2 (RecordTable2 table, PathResolver resolver, string path)
    {

@@ -8,7 +8,7 @@ internal partial class SheetXmlWriter2
         int key = 11;
         for (int index = 0; index < rules.Count; index++)
         {
-            Cell2 rule = rules.hcv(index);
+            Trendline2 rule = rules.hcv(index);
             writer.WriteStartElement(RecordTableEnumerator.b("", key), null);
             if (!rule.auhd())
             {

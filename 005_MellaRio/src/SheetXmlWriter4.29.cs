@@ -72,7 +72,7 @@ internal partial class SheetXmlWriter4
 		writer.WriteAttributeString(RecordTableEnumerator.b(text, key), ValueFormatter.anhq(count));
 		for (int i = 0; i < count; i++)
 		{
-			Cell2 cell = records.aqsu(i);
+			PivotField2 cell = records.aqsu(i);
 			CellEntry entry = cell.qmd;
 			writer.WriteStartElement(RecordTableEnumerator.b(text, key));
 			if (entry.adkt() != null)
@@ -119,7 +119,7 @@ internal partial class SheetXmlWriter4
 		writer.WriteAttributeString(RecordTableEnumerator.b(text, key), ValueFormatter.anhq(count));
 		for (int i = 0; i < count; i++)
 		{
-			Cell2 cell = margins.aqsu(i);
+			PivotField2 cell = margins.aqsu(i);
 			writer.WriteStartElement(RecordTableEnumerator.b(text, key));
 			writer.WriteAttributeString(RecordTableEnumerator.b(text, key), ValueFormatter.anhq(cell.qmo));
 			if (cell.qme.oel != 32765)
@@ -154,7 +154,7 @@ internal partial class SheetXmlWriter4
 		writer.WriteAttributeString(RecordTableEnumerator.b(text, key), ValueFormatter.anhq(count));
 		for (int i = 0; i < count; i++)
 		{
-			Cell2 cell = footers.aqsu(i);
+			PivotField2 cell = footers.aqsu(i);
 			writer.WriteStartElement(RecordTableEnumerator.b(text, key));
 			writer.WriteAttributeString(RecordTableEnumerator.b(text, key), ValueFormatter.angb((short)cell.qmo));
 			writer.WriteEndElement();
@@ -176,7 +176,7 @@ internal partial class SheetXmlWriter4
 		writer.WriteAttributeString(RecordTableEnumerator.b(text, key), ValueFormatter.anhq(count));
 		for (int i = 0; i < count; i++)
 		{
-			Cell2 cell = headers.aqsu(i);
+			PivotField2 cell = headers.aqsu(i);
 			writer.WriteStartElement(RecordTableEnumerator.b(text, key));
 			writer.WriteAttributeString(RecordTableEnumerator.b(text, key), ValueFormatter.angb((short)cell.qmo));
 			writer.WriteEndElement();
@@ -755,7 +755,7 @@ internal partial class SheetXmlWriter4
 		writer.WriteEndElement();
 	}
 
-	private int CountColumns(Cell2 cell)
+	private int CountColumns(PivotField2 cell)
 	{
 		int count = cell.qlz.qlt();
 		if (cell.qmx())
@@ -778,7 +778,7 @@ internal partial class SheetXmlWriter4
 		return count;
 	}
 
-	private void WriteCellFlags(XmlTextWriter writer, Cell2 cell)
+	private void WriteCellFlags(XmlTextWriter writer, PivotField2 cell)
 	{
 		int key = 14;
 		string text = "\ud814\ud80a\ud80e\ud80f\ud811\ud801\ud805\ud80e";
@@ -842,7 +842,7 @@ internal partial class SheetXmlWriter4
 			|| this.sheet.gcr() == (CellKind2)18;
 	}
 
-	private void WriteRowAttributes(XmlTextWriter writer, Cell2 cell, int index)
+	private void WriteRowAttributes(XmlTextWriter writer, PivotField2 cell, int index)
 	{
 		int key = 19;
 		string text = "\ud814\ud80a\ud80e\ud80f\ud811\ud809\ud803\ud80f";
@@ -976,7 +976,7 @@ internal partial class SheetXmlWriter4
 		this.WriteCellFlags(writer, cell);
 	}
 
-	private void WriteCellStyle(XmlTextWriter writer, Cell2 cell)
+	private void WriteCellStyle(XmlTextWriter writer, PivotField2 cell)
 	{
 		int key = 14;
 		string text = "\ud814\ud80a\ud80e\ud80f\ud811\ud806\ud803\ud80e";
@@ -985,7 +985,7 @@ internal partial class SheetXmlWriter4
 		writer.WriteEndElement();
 	}
 
-	private void WriteCellLines(XmlTextWriter writer, Cell2 cell)
+	private void WriteCellLines(XmlTextWriter writer, PivotField2 cell)
 	{
 		int key = 13;
 		string text = "\ud814\ud80a\ud80e\ud80f\ud811\ud807\ud80a\ud80e";
@@ -1088,7 +1088,7 @@ internal partial class SheetXmlWriter4
 		writer.WriteAttributeString(RecordTableEnumerator.b(text, key), ValueFormatter.anhq(count));
 		for (int i = 0; i < count; i++)
 		{
-			Cell2 cell = rows.aqsu(i);
+			PivotField2 cell = rows.aqsu(i);
 			writer.WriteStartElement(RecordTableEnumerator.b(text, key));
 			this.WriteRowAttributes(writer, cell, i);
 			this.WriteCellLines(writer, cell);
@@ -1139,7 +1139,7 @@ internal partial class SheetXmlWriter4
 		writer.WriteEndElement();
 	}
 
-	private void WriteLink(XmlTextWriter writer, Cell2 cell)
+	private void WriteLink(XmlTextWriter writer, PivotField2 cell)
 	{
 		int key = 3;
 		string text = "\ud814\ud80a\ud80e\ud80f\ud811\ud809\ud801";
@@ -1199,7 +1199,7 @@ internal partial class SheetXmlWriter4
 		int index = -1;
 		if (this.sheet.CacheFields.luw.aqsv() > 1)
 		{
-			Cell2 cell = this.sheet.CurrentCellAddress();
+			PivotField2 cell = this.sheet.CurrentCellAddress();
 			if (cell != null)
 			{
 				index = cell.qnm();

@@ -21,7 +21,7 @@ internal class SstRecordWriter : RecordBase
 
 	private long streamPosition;
 
-	private Cell2[] cells;
+	private SharedStringValue[] cells;
 
 	/// <summary>
 	/// Any character outside 0x00-0x7F sends a text down the two-byte-per-character path.
@@ -138,7 +138,7 @@ internal class SstRecordWriter : RecordBase
 		int count = stringCount;
 		for (int i = 0; i < count; i++)
 		{
-			Cell2 cell = cells[i];
+			SharedStringValue cell = cells[i];
 			// Records where bucket i starts; i = 0 always produces an entry.
 			if ((long)i % (long)bucketSize == 0L)
 			{

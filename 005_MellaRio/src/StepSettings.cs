@@ -44,7 +44,7 @@ internal class StepSettings
 		segments = new SegmentCollection();
 		for (int i = 0; i < count; i++)
 		{
-			Cell2 segment = new Cell2(mode, i);
+			ConditionIcon segment = new ConditionIcon(mode, i);
 			segments.Add(segment);
 		}
 	}

@@ -6,7 +6,7 @@ using System;
 
 internal class TableDeserializer
 {
-    internal static Cell2 Read(byte[] buffer, int offset, ContextWrapper context)
+    internal static SharedStringValue Read(byte[] buffer, int offset, ContextWrapper context)
     {
         bool hasFontRuns = false;
         bool hasRichText = false;
@@ -80,6 +80,6 @@ internal class TableDeserializer
         {
             return new FormulaCell(text, formatRuns, 0);
         }
-        return new Cell2(text, 0);
+        return new SharedStringValue(text, 0);
     }
 }

@@ -112,7 +112,7 @@ internal class TextRecordParser: RecordParserBase
 				{
 					this.text = "";
 				}
-				Cell2 value = new Cell2(this.text, 0);
+				SharedStringValue value = new SharedStringValue(this.text, 0);
 				storage.SetEntry(value, index);
 			}
 			else

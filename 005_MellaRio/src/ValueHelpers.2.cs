@@ -63,7 +63,7 @@ partial class ValueHelpers
     int num1 = A_0.xki().abyy(A_1);
     if (num1 == -1)
       return (AnimationStep) null;
-    Cell2 cell = A_0.xki().abyu(num1);
+    GridRow cell = A_0.xki().abyu(num1);
     if (!cell.ibt())
       return (AnimationStep) null;
     return cell.ibm();

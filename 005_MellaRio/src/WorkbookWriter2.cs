@@ -269,9 +269,9 @@ internal partial class WorkbookWriter2 : BinaryWriterBase
 		case CellValueType.const_5:
 		{
 			object obj = cell.GetRawOrValue();
-			if (obj is Cell2)
+			if (obj is SharedStringValue)
 			{
-				text = TextUtil.smethod_87(((Cell2)obj).int_1);
+				text = TextUtil.smethod_87(((SharedStringValue)obj).int_1);
 			}
 			else if (obj is string)
 			{
@@ -280,7 +280,7 @@ internal partial class WorkbookWriter2 : BinaryWriterBase
 			break;
 		}
 		}
-		// Every branch ends up as a double. Null text (for example const_5 with neither a Cell2
+		// Every branch ends up as a double. Null text (for example const_5 with neither a SharedStringValue
 		// nor a string) and text that won't parse both fall back to 0.0 instead of failing the
 		// save.
 		try

@@ -580,7 +580,7 @@ internal class WorksheetParser
 
 		for (int offset = 0; offset < rowCount; offset++)
 		{
-			Cell2 row = this.grid.xki().abyt(this.currentRow + offset + 1, false, false);
+			GridRow row = this.grid.xki().abyt(this.currentRow + offset + 1, false, false);
 			row.ibj((byte)this.outlineLevel);
 			row.ibt(xfIndex);
 			row.ibj((ushort)(height * 20.0 + 0.5));

@@ -214,7 +214,7 @@ internal partial class WorksheetReader3 {
     private void ReadFormatting(XmlTextReader reader, CellRecord3 format)
     {
         int key = 5;
-        Cell2 entry = new Cell2(format);
+        Trendline2 entry = new Trendline2(format);
         reader.Read();
         while (reader.NodeType != XmlNodeType.EndElement) {
         	reader.MoveToContent();

@@ -236,7 +236,7 @@ internal partial class WorksheetXmlWriter
         {
             for (int segmentIndex = 0; segmentIndex < steps.segments.Count; segmentIndex++)
             {
-                Cell2 segment = steps.segments.ItemAt(segmentIndex);
+                ConditionIcon segment = steps.segments.ItemAt(segmentIndex);
                 WriteItem(writer, segment);
             }
         }
@@ -244,7 +244,7 @@ internal partial class WorksheetXmlWriter
         writer.WriteEndElement();
     }
 
-    void WriteItem(XmlTextWriter writer, Cell2 item)
+    void WriteItem(XmlTextWriter writer, ConditionIcon item)
     {
         writer.WriteStartElement("c:pt");
         writer.WriteAttributeString("c:idx", ValueConverter2.ToIndexText(item.Index()));

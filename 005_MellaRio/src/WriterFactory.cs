@@ -1,6 +1,6 @@
 internal class WriterFactory
 {
-	internal static Cell2 Create(RowCollection rows, WorksheetRecord sheet)
+	internal static RangeDataSource Create(RowCollection rows, WorksheetRecord sheet)
 	{
 		if (rows.GetOptions().IsNativeEnabled())
 		{
@@ -9,7 +9,7 @@ internal class WriterFactory
 		return new FallbackObjectWriter(rows, sheet);
 	}
 
-	internal static Cell2 Create(RowCollection rows, WorksheetRecord sheet, string data)
+	internal static RangeDataSource Create(RowCollection rows, WorksheetRecord sheet, string data)
 	{
 		if (rows.GetOptions().IsNativeEnabled())
 		{

@@ -137,9 +137,9 @@ partial class FormatOptions {
     CellGroup2 CollectMatches(ArrayList filters, ArrayPartList rowFields, ArrayPartList columnFields, Boolean option) {
         Int32[] rowIndexes;
         Int32 index;
-        Cell2 rowField;
+        PivotField2 rowField;
         Int32[] columnIndexes;
-        Cell2 columnField;
+        PivotField2 columnField;
         CellGroup2 root;
         ArrayList records;
         Boolean skip;
@@ -156,7 +156,7 @@ partial class FormatOptions {
         index = 0;
 
         for (enumerator = rowFields.Items.GetEnumerator(); enumerator.MoveNext(); ) {
-            rowField = (Cell2)enumerator.Current;
+            rowField = (PivotField2)enumerator.Current;
             rowIndexes[index++] = rowField.IsUnassigned() ? -1 : rowField.GetIndex();
         }
 
@@ -164,7 +164,7 @@ partial class FormatOptions {
         index = 0;
 
         for (enumerator = columnFields.Items.GetEnumerator(); enumerator.MoveNext(); ) {
-            columnField = (Cell2)enumerator.Current;
+            columnField = (PivotField2)enumerator.Current;
             columnIndexes[index++] = columnField.IsUnassigned() ? -1 : columnField.GetIndex();
         }
 
@@ -307,7 +307,7 @@ partial class FormatOptions {
     public void Walk(LayoutMode mode, Int32 index) {
         Walk(mode, PrimaryRecords().GetAt(index));
     }
-    public void Walk(LayoutMode mode, Cell2 field) {
+    public void Walk(LayoutMode mode, PivotField2 field) {
         if (mode != LayoutMode.Primary) {
             if (field.IsDataOnly()) {
                 if (mode != LayoutMode.Data) {
@@ -332,7 +332,7 @@ partial class FormatOptions {
     public Int32 IndexOf(LayoutMode mode, Int32 index) {
         return IndexOf(mode, PrimaryRecords().GetAt(index));
     }
-    public Int32 IndexOf(LayoutMode mode, Cell2 field) {
+    public Int32 IndexOf(LayoutMode mode, PivotField2 field) {
         if (mode != LayoutMode.Primary) {
             if (field.IsDataOnly()) {
                 if (mode != LayoutMode.Data) {
@@ -388,7 +388,7 @@ partial class FormatOptions {
     public ArrayPartList DataRecords() {
         return CacheFields.Data;
     }
-    public Cell2 CurrentCellAddress() {
+    public PivotField2 CurrentCellAddress() {
         return Anchor;
     }
     public ArrayPartList PrimaryRecords() {
