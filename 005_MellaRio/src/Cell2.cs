@@ -115,6 +115,12 @@ internal class Cell2
 		}
 	}
 
+	internal void tda(int number)
+	{
+		Clear();
+		value = number;
+	}
+
 	internal void tda(double number)
 	{
 		Clear();
