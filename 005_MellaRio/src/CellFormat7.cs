@@ -2,8 +2,8 @@
 /// One cell format (XF) of a book, as the styles readers fill it (SpreadsheetXmlReader.2: a named style
 /// format, or a cell format over its parent style), a cell applies another format onto it (Cell3.5,
 /// FormatMerger) and the styles writer reads it (Excel2007Serializer.3): its style name, whether it is a
-/// cell format, the parent style's index, the number format (index and text), protection, wrap, shrink to
-/// fit, rotation and indent. The book (RowCollection), font, borders, fill and alignment members its
+/// cell format, the parent style's index, the number format (index and text), protection, vertical
+/// alignment, wrap, shrink to fit, rotation and indent. The book (RowCollection), font, borders, fill and alignment members its
 /// callers also call name types no built file declares yet and are left out.
 /// </summary>
 internal class CellFormat7
@@ -14,6 +14,7 @@ internal class CellFormat7
     private int numberFormatIndex;
     private string numberFormat;
     private bool locked = true;
+    private MellaRio.VerticalAlignType verticalAlignment = MellaRio.VerticalAlignType.Bottom;
     private bool wrapText;
     private bool shrinkToFit;
     private int rotation;
@@ -108,6 +109,16 @@ internal class CellFormat7
         locked = value;
     }
 
+    internal MellaRio.VerticalAlignType GetVerticalAlignment()
+    {
+        return verticalAlignment;
+    }
+
+    internal void SetVerticalAlignment(MellaRio.VerticalAlignType value)
+    {
+        verticalAlignment = value;
+    }
+
     internal bool anwo()
     {
         return wrapText;
@@ -187,6 +198,7 @@ internal class CellFormat7
         numberFormatIndex = source.numberFormatIndex;
         numberFormat = source.numberFormat;
         locked = source.locked;
+        verticalAlignment = source.verticalAlignment;
         wrapText = source.wrapText;
         shrinkToFit = source.shrinkToFit;
         rotation = source.rotation;

@@ -5,8 +5,9 @@ using System;
 /// the BIFF XF writer (HeaderPacket2.2) and the differential format writers (HandleRecord, RecordBlock4)
 /// read it, and the XF readers fill it: the book it belongs to, its style name, whether it is a cell
 /// format or a style format, the parent style's index (4095 for none), the attribute-used flags, the number
-/// format (index and text), protection, wrap, shrink to fit and rotation. The font, borders, fill and
-/// alignment members its callers also call name types no built file declares yet and are left out.
+/// format (index and text), protection, horizontal and vertical alignment, wrap, shrink to fit and rotation.
+/// The font, borders, fill and reading order members its callers also call name types no built file
+/// declares yet and are left out.
 /// </summary>
 internal class CellStyle5
 {
@@ -19,6 +20,8 @@ internal class CellStyle5
     private string numberFormat;
     private bool locked = true;
     private bool hidden;
+    private TextAlignment3 horizontalAlignment = TextAlignment3.General;
+    private TextAlignment3 verticalAlignment = TextAlignment3.Bottom;
     private bool wrapText;
     private bool shrinkToFit;
     private int rotation;
@@ -184,6 +187,46 @@ internal class CellStyle5
         hidden = value;
     }
 
+    internal TextAlignment3 apcp()
+    {
+        return horizontalAlignment;
+    }
+
+    internal void apbg(TextAlignment3 value)
+    {
+        horizontalAlignment = value;
+    }
+
+    internal TextAlignment3 GetHorizontalAlignment()
+    {
+        return horizontalAlignment;
+    }
+
+    internal void SetHorizontalAlignment(TextAlignment3 value)
+    {
+        horizontalAlignment = value;
+    }
+
+    internal TextAlignment3 apco()
+    {
+        return verticalAlignment;
+    }
+
+    internal void apbj(TextAlignment3 value)
+    {
+        verticalAlignment = value;
+    }
+
+    internal TextAlignment3 GetVerticalAlignment()
+    {
+        return verticalAlignment;
+    }
+
+    internal void SetVerticalAlignment(TextAlignment3 value)
+    {
+        verticalAlignment = value;
+    }
+
     internal bool apcq()
     {
         return wrapText;
@@ -241,6 +284,8 @@ internal class CellStyle5
             && string.Equals(numberFormat, other.numberFormat, StringComparison.Ordinal)
             && locked == other.locked
             && hidden == other.hidden
+            && horizontalAlignment == other.horizontalAlignment
+            && verticalAlignment == other.verticalAlignment
             && wrapText == other.wrapText
             && shrinkToFit == other.shrinkToFit
             && rotation == other.rotation;
@@ -256,6 +301,8 @@ internal class CellStyle5
         numberFormat = source.numberFormat;
         locked = source.locked;
         hidden = source.hidden;
+        horizontalAlignment = source.horizontalAlignment;
+        verticalAlignment = source.verticalAlignment;
         wrapText = source.wrapText;
         shrinkToFit = source.shrinkToFit;
         rotation = source.rotation;
