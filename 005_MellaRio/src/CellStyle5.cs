@@ -51,6 +51,11 @@ internal class CellStyle5
         name = value;
     }
 
+    internal void apbm(string value)
+    {
+        name = value;
+    }
+
     internal string GetStyleName()
     {
         return name;
@@ -133,6 +138,11 @@ internal class CellStyle5
     }
 
     internal void apcw(string value)
+    {
+        numberFormat = value;
+    }
+
+    internal void apbg(string value)
     {
         numberFormat = value;
     }
