@@ -42,6 +42,7 @@ internal partial class EvalContext
 		: this(other.workbook, other.sheetIndex, other.row, other.column)
 	{
 		a1Style = other.a1Style;
+		CopyEvaluation(other);
 	}
 
 	// The formula cell's row.
