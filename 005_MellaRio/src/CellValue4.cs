@@ -352,7 +352,7 @@ internal class CellValue4
 			((ElementCollection)data).AddText(text);
 			return;
 		}
-		SetExpression(OperandKind.Equal, text, false, OperandKind.None, null);
+		SetExpression(FilterOperatorKind.Equal, text, false, FilterOperatorKind.None, null);
 	}
 
 	/// <summary>
@@ -380,7 +380,7 @@ internal class CellValue4
 		list.SetUseAnd(false);
 		data = list;
 		NodePair pair = new NodePair();
-		pair.SetOperator(OperandKind.NotEqual);
+		pair.SetOperator(FilterOperatorKind.NotEqual);
 		pair.SetValue((object)null);
 		list.Add(pair);
 	}
@@ -400,7 +400,7 @@ internal class CellValue4
 			return false;
 		}
 		NodePair pair = list.GetItem(0);
-		if (pair.GetOperator() != OperandKind.NotEqual)
+		if (pair.GetOperator() != FilterOperatorKind.NotEqual)
 		{
 			return false;
 		}
@@ -411,7 +411,7 @@ internal class CellValue4
 	/// Always replaces the current condition. The second pair is added only when its operator is
 	/// not None, so the list holds one or two pairs.
 	/// </summary>
-	internal void SetExpression(OperandKind firstOperator, object firstValue, bool useAnd, OperandKind secondOperator, object secondValue)
+	internal void SetExpression(FilterOperatorKind firstOperator, object firstValue, bool useAnd, FilterOperatorKind secondOperator, object secondValue)
 	{
 		kind = CellDataType2.CustomFilter;
 		ExpressionList list = new ExpressionList();
@@ -421,7 +421,7 @@ internal class CellValue4
 		first.SetOperator(firstOperator);
 		first.SetValue(firstValue);
 		list.Add(first);
-		if (secondOperator != OperandKind.None)
+		if (secondOperator != FilterOperatorKind.None)
 		{
 			NodePair second = new NodePair();
 			second.SetOperator(secondOperator);

@@ -492,21 +492,21 @@ internal partial class CodeMapper
 		return RecordTableEnumerator.b("", 3);
 	}
 
-	internal static string ToText(OperandKind A_0)
+	internal static string ToText(AlignmentKind A_0)
 	{
 		switch (A_0)
 		{
-		case OperandKind.Left:
+		case AlignmentKind.Left:
 			return RecordTableEnumerator.b("", 10);
-		case OperandKind.Center:
+		case AlignmentKind.Center:
 			return RecordTableEnumerator.b("", 10);
-		case OperandKind.Right:
+		case AlignmentKind.Right:
 			return null;
-		case OperandKind.Fill:
+		case AlignmentKind.Fill:
 			return RecordTableEnumerator.b("", 10);
-		case OperandKind.Justify:
+		case AlignmentKind.Justify:
 			return RecordTableEnumerator.b("", 10);
-		case OperandKind.Distributed:
+		case AlignmentKind.Distributed:
 			return RecordTableEnumerator.b("", 10);
 		default:
 			return null;

@@ -47,7 +47,7 @@ internal partial class EmfImageExporter : System.IDisposable
 		return null;
 	}
 
-	void WriteColorTable (EvaluationContext2 context)
+	void WriteColorTable (ash context)
 	{
 		if (isFinal) {
 			ShadingValue[] shades = context.omc.xmz;

@@ -11,7 +11,7 @@ internal partial class EmfImageExporter : IDisposable
     Layout2 textElement;
     LayoutContext shapeElement;
     ConverterSetting converterSetting;
-    EvaluationContext2 colorPalette;
+    ash colorPalette;
     bool hasTextValue;
     internal bool isRendering;
     bool isDisposed;

@@ -10,9 +10,9 @@ internal class FieldEntry
 
     internal object PrimaryValue;
 
-    internal OperandKind PrimaryKind = OperandKind.const_6;
+    internal FilterOperatorKind PrimaryKind = FilterOperatorKind.const_6;
 
-    internal OperandKind SecondaryKind = OperandKind.const_6;
+    internal FilterOperatorKind SecondaryKind = FilterOperatorKind.const_6;
 
     internal bool IsOptional
     {
@@ -84,12 +84,12 @@ internal class FieldEntry
         {
             switch (this.PrimaryKind)
             {
-                case OperandKind.const_2:
+                case FilterOperatorKind.const_2:
                     {
                         result.SetEmpty();
                         break;
                     }
-                case OperandKind.const_4:
+                case FilterOperatorKind.const_4:
                     {
                         result.InitExpressionList();
                         break;
@@ -99,7 +99,7 @@ internal class FieldEntry
         }
         // A single operand drops the optional bit, which only matters when two operands are
         // combined.
-        if (this.SecondaryKind == OperandKind.const_6)
+        if (this.SecondaryKind == FilterOperatorKind.const_6)
         {
             if (this.HasSuffix)
             {
@@ -107,7 +107,7 @@ internal class FieldEntry
             }
             else
             {
-                result.SetExpression(this.PrimaryKind, this.PrimaryValue, false, OperandKind.const_6, null);
+                result.SetExpression(this.PrimaryKind, this.PrimaryValue, false, FilterOperatorKind.const_6, null);
             }
             return result;
         }
@@ -138,7 +138,7 @@ internal class FieldEntry
                     // items are ignored.
                     if (elements.IsModified)
                     {
-                        this.PrimaryKind = OperandKind.const_2;
+                        this.PrimaryKind = FilterOperatorKind.const_2;
                         return;
                     }
                     if (elements.Count > 0)
@@ -149,12 +149,12 @@ internal class FieldEntry
                         if (obj is Element2)
                         {
                             Element2 element = (Element2)obj;
-                            this.PrimaryKind = OperandKind.const_5;
+                            this.PrimaryKind = FilterOperatorKind.const_5;
                             this.PrimaryValue = DateConverter3.atxt(element.xbk(), A_0.Context.aqav().afqo().lfj().srt().aemp().yuc());
                         }
                         else
                         {
-                            this.PrimaryKind = OperandKind.const_2;
+                            this.PrimaryKind = FilterOperatorKind.const_2;
                             this.PrimaryValue = obj;
                             // Bit 4 marks a first item that is text, so Serialize writes it back
                             // as a string instead of an expression.
@@ -171,12 +171,12 @@ internal class FieldEntry
                         if (obj is Element2)
                         {
                             Element2 element = (Element2)obj;
-                            this.SecondaryKind = OperandKind.const_5;
+                            this.SecondaryKind = FilterOperatorKind.const_5;
                             this.Value = DateConverter3.atxt(element.xbk(), A_0.Context.aqav().afqo().lfj().srt().aemp().yuc());
                         }
                         else
                         {
-                            this.SecondaryKind = OperandKind.const_2;
+                            this.SecondaryKind = FilterOperatorKind.const_2;
                             this.Value = obj;
                             if (obj is string)
                             {
@@ -197,11 +197,11 @@ internal class FieldEntry
                     if (flags.hbu())
                     {
                         this.Attributes |= 32;
-                        this.PrimaryKind = OperandKind.const_5;
+                        this.PrimaryKind = FilterOperatorKind.const_5;
                     }
                     else
                     {
-                        this.PrimaryKind = OperandKind.const_0;
+                        this.PrimaryKind = FilterOperatorKind.const_0;
                     }
                     if (flags.hbw())
                     {

@@ -3,7 +3,7 @@ using System.Drawing;
 
 internal class GradientPresetHelper
 {
-	internal static PaletteColor FindNearestColor(EvaluationContext2 context, RecordList2 stops)
+	internal static PaletteColor FindNearestColor(ash context, RecordList2 stops)
 	{
 		foreach (PaletteColor value in Enum.GetValues(typeof(PaletteColor)))
 		{

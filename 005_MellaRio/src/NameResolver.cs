@@ -2,7 +2,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 using System.Collections;
 using System;
 internal class NameResolver {
-	internal EvaluationContext2 Book;
+	internal ash Book;
 	internal ArrayList Ranges;
 	internal ArrayList Records;
 	internal ArrayList Formulas;
@@ -15,7 +15,7 @@ internal class NameResolver {
 	internal Hashtable Labels;
 	internal ArrayList Marks;
 	private RecordWriter4 writer;
-	internal NameResolver(EvaluationContext2 server) {
+	internal NameResolver(ash server) {
 		this.Book = server;
 		(this.Ranges) = new ArrayList();
 		(this.Results) = new ArrayList();

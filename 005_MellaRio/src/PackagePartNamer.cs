@@ -5,7 +5,7 @@ using System.Collections;
 
 internal class PackagePartNamer
 {
-		internal EvaluationContext2 Workbook;
+		internal ash Workbook;
 		
 		internal WorkbookSerializer Serializer;
 		
@@ -61,7 +61,7 @@ internal class PackagePartNamer
 		
 		internal bool HasChartParts;
 		
-		internal PackagePartNamer(EvaluationContext2 workbook, spr᷇ archive, bool writeProperties, bool binary)
+		internal PackagePartNamer(ash workbook, spr᷇ archive, bool writeProperties, bool binary)
 		{
 			PartNames = new Hashtable();
 			WriteProperties = true;
@@ -86,7 +86,7 @@ internal class PackagePartNamer
 			Initialize();
 		}
 		
-		internal PackagePartNamer(EvaluationContext2 workbook, spr᷇ archive, bool writeProperties, sprἉ format)
+		internal PackagePartNamer(ash workbook, spr᷇ archive, bool writeProperties, sprἉ format)
 		{
 			PartNames = new Hashtable();
 			WriteProperties = true;

@@ -13,7 +13,7 @@ internal partial class PivotCacheReader
 	private FormatTable m_caches;
 	private CacheField m_cacheField;
 	private Workbook4 m_sourceSheet;
-	private EvaluationContext2 m_workbook;
+	private ash m_workbook;
 	private string m_mainNsURI;
 	private PackageArchive m_fileSystem;
 	private PivotCache m_pivotCache;

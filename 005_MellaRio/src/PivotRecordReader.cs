@@ -8,7 +8,7 @@ internal class PivotRecordReader
 {
 	private RecordDataReader partReader;
 
-	private EvaluationContext2 context;
+	private ash context;
 
 	private PackageArchive package;
 

@@ -71,7 +71,7 @@ internal class ReportXmlWriter
     #endregion
 
     #region fields
-    private EvaluationContext2 m_nb;
+    private ash m_nb;
     private WorkbookPackage m_book;
     #endregion
 }

@@ -5,7 +5,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 
 internal partial class SheetRecordReader
 {
-    private EvaluationContext2 context;
+    private ash context;
     private sprᶄ source;
     private sprụ stream;
     private Workbook4 workbook;

@@ -6,7 +6,7 @@ internal partial class SheetXmlWriter2
 {
     private SharedStringTable sharedStrings;
     private ElementContext context;
-    private EvaluationContext2 evaluationContext;
+    private ash evaluationContext;
     private bool isWorkbookWriter;
     private Workbook3 workbook;
 
@@ -747,12 +747,12 @@ internal partial class SheetXmlWriter2
         writer.WriteEndElement();
     }
 
-    internal static void WriteColorElement(XmlTextWriter writer, ColorSpec color, int alpha, EvaluationContext2 evaluationContext)
+    internal static void WriteColorElement(XmlTextWriter writer, ColorSpec color, int alpha, ash evaluationContext)
     {
         WriteColorElementFull(writer, color, alpha, evaluationContext, false);
     }
 
-    internal static void WriteColorElementFull(XmlTextWriter writer, ColorSpec color, int alpha, EvaluationContext2 evaluationContext, bool usePresetName)
+    internal static void WriteColorElementFull(XmlTextWriter writer, ColorSpec color, int alpha, ash evaluationContext, bool usePresetName)
     {
         bool written = false;
         if (usePresetName)

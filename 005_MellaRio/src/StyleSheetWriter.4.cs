@@ -8,7 +8,7 @@ using MellaRio.Core.Converter;
 using MellaRio.Core.Converter.Spreadsheet.ExcelStyle;
 internal partial class StyleSheetWriter
 {
-    private EvaluationContext2 evaluationContext;
+    private ash evaluationContext;
     private Workbook4 workbook;
     private NameTable2 nameTable;
     internal StyleSheetWriter(NameTable2 nameTable)

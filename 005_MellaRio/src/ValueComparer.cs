@@ -179,7 +179,7 @@ internal class ValueComparer
 		{
 			return 0d;
 		}
-		if (value is OperandKind)
+		if (value is ErrorValue)
 		{
 			return 1d;
 		}
@@ -220,11 +220,11 @@ internal class ValueComparer
 
 	internal static object CompareValues(object left, object right, bool use1904DateSystem, bool ignoreCase)
 	{
-		if (left is OperandKind)
+		if (left is ErrorValue)
 		{
 			return left;
 		}
-		if (right is OperandKind)
+		if (right is ErrorValue)
 		{
 			return right;
 		}
@@ -291,11 +291,11 @@ internal class ValueComparer
 
 	internal static object CompareOperandsCore(object left, object right, string op, bool use1904DateSystem, bool useWildcards)
 	{
-		if (left is OperandKind)
+		if (left is ErrorValue)
 		{
 			return left;
 		}
-		if (right is OperandKind)
+		if (right is ErrorValue)
 		{
 			return right;
 		}
@@ -437,105 +437,105 @@ internal class ValueComparer
 		return MatchText(left.ToString(), right.ToString(), op) == 1;
 	}
 
-	internal static string GetKindName(OperandKind kind)
+	internal static string GetKindName(ErrorValue kind)
 	{
 		switch (kind)
 		{
-			case OperandKind.DivisionByZero:
+			case ErrorValue.DivisionByZero:
 				return RecordTableEnumerator.b("", 0);
-			case OperandKind.NotAvailable:
+			case ErrorValue.NotAvailable:
 				return RecordTableEnumerator.b("", 0);
-			case OperandKind.Name:
+			case ErrorValue.Name:
 				return RecordTableEnumerator.b("", 0);
-			case OperandKind.Null:
+			case ErrorValue.Null:
 				return RecordTableEnumerator.b("", 0);
-			case OperandKind.Number:
+			case ErrorValue.Number:
 				return RecordTableEnumerator.b("", 0);
-			case OperandKind.Reference:
+			case ErrorValue.Reference:
 				return RecordTableEnumerator.b("", 0);
-			case OperandKind.Unknown:
+			case ErrorValue.Unknown:
 				return RecordTableEnumerator.b("", 0);
-			case OperandKind.Value:
+			case ErrorValue.Value:
 				return RecordTableEnumerator.b("", 0);
 			default:
 				return null;
 		}
 	}
 
-	internal static OperandKind ParseKind(byte code)
+	internal static ErrorValue ParseKind(byte code)
 	{
 		switch (code)
 		{
 			case 0:
-				return OperandKind.Null;
+				return ErrorValue.Null;
 			case 7:
-				return OperandKind.DivisionByZero;
+				return ErrorValue.DivisionByZero;
 			case 15:
-				return OperandKind.Value;
+				return ErrorValue.Value;
 			case 23:
-				return OperandKind.Reference;
+				return ErrorValue.Reference;
 			case 29:
-				return OperandKind.Name;
+				return ErrorValue.Name;
 			case 36:
-				return OperandKind.Number;
+				return ErrorValue.Number;
 			case 42:
-				return OperandKind.NotAvailable;
+				return ErrorValue.NotAvailable;
 			default:
-				return OperandKind.None;
+				return ErrorValue.None;
 		}
 	}
 
-	internal static OperandKind ParseKindName(string text, out bool isKind)
+	internal static ErrorValue ParseKindName(string text, out bool isKind)
 	{
 		isKind = true;
 		if (text.Length != 0 && text[0] == '#')
 		{
 			if (text == RecordTableEnumerator.b("", 13))
 			{
-				return OperandKind.DivisionByZero;
+				return ErrorValue.DivisionByZero;
 			}
 			if (text == RecordTableEnumerator.b("", 13))
 			{
-				return OperandKind.NotAvailable;
+				return ErrorValue.NotAvailable;
 			}
 			if (text == RecordTableEnumerator.b("", 13))
 			{
-				return OperandKind.Name;
+				return ErrorValue.Name;
 			}
 			if (text == RecordTableEnumerator.b("", 13))
 			{
-				return OperandKind.Null;
+				return ErrorValue.Null;
 			}
 			if (text == RecordTableEnumerator.b("", 13))
 			{
-				return OperandKind.Number;
+				return ErrorValue.Number;
 			}
 			if (text == RecordTableEnumerator.b("", 13))
 			{
-				return OperandKind.Reference;
+				return ErrorValue.Reference;
 			}
 			if (text == RecordTableEnumerator.b("", 13))
 			{
-				return OperandKind.Value;
+				return ErrorValue.Value;
 			}
 			if (text == RecordTableEnumerator.b("", 13))
 			{
-				return OperandKind.Unknown;
+				return ErrorValue.Unknown;
 			}
 		}
 		isKind = false;
-		return OperandKind.None;
+		return ErrorValue.None;
 	}
 
 	internal static object CompareOperandsLoose(object left, object right, string op, bool use1904DateSystem)
 	{
-		if (left is OperandKind)
+		if (left is ErrorValue)
 		{
-			left = GetKindName((OperandKind)left);
+			left = GetKindName((ErrorValue)left);
 		}
-		if (right is OperandKind)
+		if (right is ErrorValue)
 		{
-			right = GetKindName((OperandKind)right);
+			right = GetKindName((ErrorValue)right);
 		}
 		if (left == null || right == null)
 		{
@@ -672,11 +672,11 @@ internal class ValueComparer
 
 	internal static object CompareOperandsStrict(object left, object right, string op, bool use1904DateSystem)
 	{
-		if (left is OperandKind)
+		if (left is ErrorValue)
 		{
 			return left;
 		}
-		if (right is OperandKind)
+		if (right is ErrorValue)
 		{
 			return right;
 		}
@@ -897,7 +897,7 @@ internal class ValueComparer
 			return value;
 		}
 		value = ValueFormatter.puf(value, false);
-		if (value is OperandKind)
+		if (value is ErrorValue)
 		{
 			return value;
 		}
@@ -1000,7 +1000,7 @@ internal class ValueComparer
 			return result;
 		}
 		value = ValueFormatter.puf(value, false);
-		if (!(value is OperandKind))
+		if (!(value is ErrorValue))
 		{
 			result[1] = (double)value / 100d;
 		}

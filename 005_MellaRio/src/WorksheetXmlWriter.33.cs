@@ -2,7 +2,7 @@ internal partial class WorksheetXmlWriter
 {
 	private sprḓ owner;
 
-	private EvaluationContext2 context;
+	private ash context;
 
 	private System.Xml.XmlTextWriter writer;
 

@@ -4,7 +4,7 @@ using System.Linq;
 using System;
 partial class XmlSheetWriter
 {
-    EvaluationContext2 ihc;
+    ash ihc;
     WorkbookPackageWriter package;
     internal XmlSheetWriter(WorkbookPackageWriter A_0)
     {
