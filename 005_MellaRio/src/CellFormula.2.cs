@@ -118,7 +118,7 @@ internal class CellFormula : Document
 	{
 		bool flag;
 		AreaInfo array;
-		Operand cell;
+		ElementNode cell;
 		int num;
 		int num2;
 		if (this.fub() != null)
@@ -250,7 +250,7 @@ internal class CellFormula : Document
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal Operand[] GetReferencedRanges()
+	internal ElementNode[] GetReferencedRanges()
 	{
 		System.Collections.ArrayList arrayList;
 		bool flag;
@@ -258,7 +258,7 @@ internal class CellFormula : Document
 		AreaInfo array;
 		int sheetReference;
 		int sheetIndex;
-		Operand[] result;
+		ElementNode[] result;
 		if (this.formulaBytes == null)
 		{
 			return null;
@@ -285,10 +285,10 @@ internal class CellFormula : Document
 		{
 			arrayList.Add(resolver.afnj(array.adbz + index, array.adcb, false));
 		}
-		result = new Operand[arrayList.Count];
+		result = new ElementNode[arrayList.Count];
 		for (int i = 0; i < result.Length; i++)
 		{
-			result[i] = (Operand)arrayList[i];
+			result[i] = (ElementNode)arrayList[i];
 		}
 		return result;
 	}

@@ -44,7 +44,7 @@ internal class ChartItemRenderer : RendererBase {
 	private int FindIconIndex() {
 		ArrayList thresholds = new ArrayList();
 		try {
-			foreach (Operand operand in this.source.Conditions()) {
+			foreach (IconCriterion operand in this.source.Conditions()) {
 				if (operand.Value() == null) {
 					continue;
 				}
@@ -53,7 +53,7 @@ internal class ChartItemRenderer : RendererBase {
 			}
 
 			for (int index = this.source.Conditions().Count - 1; index >= 0; index--) {
-				Operand condition = this.source.Conditions().GetAt(index);
+				IconCriterion condition = this.source.Conditions().GetAt(index);
 				double threshold = (double)thresholds[index];
 				if (this.cell.ValueType() == AxisKind.Error || this.cell.ValueType() == AxisKind.Text) {
 					return -1;
