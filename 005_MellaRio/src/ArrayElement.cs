@@ -2,6 +2,9 @@
 // token (ReferenceToken.7.cs) is SheetReferenceToken's twin over EvalContext, and its operator node
 // (BinaryExpression.5.cs) turns two Operands into its evaluating nodes as PairType does two ArrayElements.
 global using Operand = ArrayElement;
+// TokenKind6 (the operand class: reference, value or array) is named by the evaluating tokens outside its
+// namespace.
+global using TokenKind6 = MellaRio.Core.TokenKind6;
 using System.Text;
 
 /// <summary>
@@ -31,7 +34,7 @@ internal interface ArrayElement
 	ArrayElement ToBool(EvaluationContext2 context);
 
 	/// <summary>The operand class (reference, value or array) the node yields.</summary>
-	MellaRio.Core.TokenKind6 GetResultClass(EvaluationContext2 context);
+	TokenKind6 GetResultClass(EvaluationContext2 context);
 
 	/// <summary>Appends the node's formula text.</summary>
 	void AppendTo(StringBuilder builder, EvaluationContext2 context);

@@ -1,4 +1,4 @@
-internal class NegativeOperand : Operand
+internal class NegativeOperand : OperandCheckToken
 {
 	#region Code
 

@@ -1,4 +1,4 @@
-internal class NonNegativeOperand : Operand
+internal class NonNegativeOperand : OperandCheckToken
 {
 	#region Code
 

@@ -1,4 +1,4 @@
-internal class NonZeroOperand : Operand
+internal class NonZeroOperand : OperandCheckToken
 {
 	#region Code
 

@@ -1,4 +1,4 @@
-internal class PositiveOperand : Operand
+internal class PositiveOperand : OperandCheckToken
 {
 	#region Code
 
