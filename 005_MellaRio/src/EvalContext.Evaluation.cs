@@ -68,6 +68,19 @@ internal partial class EvalContext
 		return false;
 	}
 
+	/// <summary>
+	/// A sheet or book name as a reference prints it: in apostrophes, its own apostrophes doubled, where
+	/// the bare name would not read back as a name ('Sheet 1'!A1).
+	/// </summary>
+	internal string QuoteName(string name)
+	{
+		if (name == null || !NameValidator.NeedsQuotes(name))
+			return name;
+		return "'" + name.Replace("'", "''") + "'";
+	}
+
+	internal string FormatName(string name) => QuoteName(name);
+
 	// The workbook, under the names these tokens call.
 	internal SheetContext3 GetWorkbook() => workbook;
 	internal SheetContext3 Workbook() => workbook;
