@@ -68,6 +68,17 @@ internal partial class EvalContext
 		return false;
 	}
 
+	// The same, under the names the name token of the Operand version (ReferenceToken.7) calls.
+	internal object Owner
+	{
+		get { return currentName; }
+		set { currentName = value; }
+	}
+	internal ArrayElement GetCached(object name) => GetCachedValue(name);
+	internal void SetCached(object name, ArrayElement value) => SetCachedValue(name, value);
+	internal void RemoveCached(object name) => RemoveCachedValue(name);
+	internal bool IsEvaluating(object name) => IsCalculating(name);
+
 	/// <summary>
 	/// A sheet or book name as a reference prints it: in apostrophes, its own apostrophes doubled, where
 	/// the bare name would not read back as a name ('Sheet 1'!A1).
