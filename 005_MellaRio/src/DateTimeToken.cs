@@ -101,7 +101,7 @@ internal class DateTimeToken : TokenBase
 
     public override void Accept(Palette palette)
     {
-        ElementItem[] items = elements;
+        FormatElement[] items = elements;
         for (int i = 0; i < items.Length; i++)
         {
             items[i].Accept(palette);
@@ -445,12 +445,12 @@ internal class DateTimeToken : TokenBase
 
         if (formatInfoArray.Count > 0)
         {
-            elements = new ElementItem[formatInfoArray.Count];
+            elements = new FormatElement[formatInfoArray.Count];
             for (j = 0; j < elements.Length; j++)
             {
                 if (!(formatInfoArray[j] is string))
                 {
-                    elements[j] = (ElementItem)formatInfoArray[j];
+                    elements[j] = (FormatElement)formatInfoArray[j];
                     // finished becomes true once any date/time element reports being finished.
                     if (!finished && elements[j].ResultKind() == CellStyle3.DateTime)
                     {

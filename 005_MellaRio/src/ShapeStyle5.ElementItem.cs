@@ -1,0 +1,84 @@
+// ShapeRenderer2 (ShapeRenderer2.4.cs), the shape classes built on ShapeBase and the metafile writer
+// draw the shape ShapeStyle5 under the name ElementItem: its position and size, rotation and flips,
+// line, fill, text, font and alignment, the connector's direction and end points, read under a
+// fourth set of names (aqe*, aqf*, aqd*). MetafileWriter reads it by GetRotation and GetFill.
+global using ElementItem = ShapeStyle5;
+
+using System.Collections;
+using System.Drawing;
+
+/// <summary>
+/// The shape's values under the names ShapeRenderer2 reads them by, and the state of the form
+/// controls it draws (check box, list box, combo box).
+/// </summary>
+internal partial class ShapeStyle5
+{
+	private System.Windows.Forms.CheckState checkState;
+	private IList listItems;
+	private int listTopIndex;
+	private IList listSelection;
+	private string comboText;
+
+	/// <summary>The connector's direction (1 to 4: which corners its line joins).</summary>
+	internal int aqdj { get { return arme; } set { arme = value; } }
+
+	/// <summary>Set when a picture is drawn with the shape's rotation and flips.</summary>
+	internal bool aqdm;
+
+	/// <summary>The start and end points of the connector line last drawn.</summary>
+	internal PointF aqdr { get { return armm; } set { armm = value; } }
+
+	internal PointF aqds { get { return armn; } set { armn = value; } }
+
+	internal ShapeOffset5 aqee() { return textOffset; }
+	internal int aqei() { return rotation; }
+	internal float aqek() { return bounds.Width; }
+	internal float aqem() { return bounds.Height; }
+	internal float aqeo() { return bounds.X; }
+	internal int aqeq() { return rotation; }
+	internal RectangleF aqer() { return bounds; }
+	internal FillInfo aqes() { return fill; }
+	internal LineStyle4 aqet() { return line; }
+	internal Font aqeu() { return arnp(); }
+	internal Color aqev() { return fontColor; }
+	internal ShapeKind2 aqew() { return horizontalAlignment; }
+	internal ShapeKind2 aqex() { return verticalAlignment; }
+	internal FillStyle3 aqfa() { return textDirection; }
+	internal string aqff() { return text; }
+	internal bool aqfm() { return flipVertical; }
+	internal bool aqfn() { return flipHorizontal; }
+
+	/// <summary>The outer box; a thin border is drawn from its corner.</summary>
+	internal RectangleF aqfo() { return arok(); }
+
+	// A check box's or option button's state.
+	internal System.Windows.Forms.CheckState aqfh() { return checkState; }
+	internal void SetCheckState(System.Windows.Forms.CheckState value) { checkState = value; }
+
+	// A list box's items, the index of the first one shown, and the indexes of the selected ones.
+	internal IList aqfi() { return listItems; }
+	internal int aqfj() { return listTopIndex; }
+	internal IList aqfk() { return listSelection; }
+	internal void SetListItems(IList items, int topIndex, IList selection)
+	{
+		listItems = items;
+		listTopIndex = topIndex;
+		listSelection = selection;
+	}
+
+	// The text a combo box shows.
+	internal string aqfl() { return comboText; }
+	internal void SetComboText(string value) { comboText = value; }
+}
+
+/// <summary>
+/// aqep is the adjustments property of ShapeStyle5 under the older painters' names; ShapeRenderer2
+/// calls aqep() for the shape's top edge, reached here.
+/// </summary>
+internal static class ElementItemCalls
+{
+	internal static float aqep(this ShapeStyle5 shape)
+	{
+		return shape.GetTop();
+	}
+}
