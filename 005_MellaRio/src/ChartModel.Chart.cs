@@ -1,8 +1,9 @@
-// ChartArea and ChartModel4 are ChartModel under the names other versions of the layouts give the chart: their
-// callers call the same members (GetPlotArea, GetValueAxis, GetRotation, IsDate1904, the date-system flag #37,
-// the between-categories flag #32, GetSeriesCollection ...).
+// ChartArea, ChartModel4 and PlotArea2 are ChartModel under the names other versions of the layouts give the
+// chart: their callers call the same members (GetPlotArea, GetValueAxis, GetRotation, IsDate1904, the date-system
+// flag #37, the between-categories flag #32, GetSeriesCollection ...).
 global using ChartArea = ChartModel;
 global using ChartModel4 = ChartModel;
+global using PlotArea2 = ChartModel;
 
 using System.Globalization;
 
