@@ -31,6 +31,8 @@ internal partial class ShapeStyle5
 	internal PointF aqds { get { return armn; } set { armn = value; } }
 
 	internal ShapeOffset5 aqee() { return textOffset; }
+
+	/// <summary>The rotation the metafile export checks on the shape it exports (MetafileWriter's GetRotation).</summary>
 	internal int aqei() { return rotation; }
 	internal float aqek() { return bounds.Width; }
 	internal float aqem() { return bounds.Height; }
