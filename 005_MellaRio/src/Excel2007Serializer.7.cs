@@ -63,7 +63,7 @@ internal partial class Excel2007Serializer
         wr.WriteAttributeString("", workbook.DefaultTableStyleName);
         wr.WriteAttributeString("", workbook.DefaultPivotStyleName);
 
-        foreach (KeyValuePair<string, PivotTableStyle> pair in workbook.CustomTableStyles)
+        foreach (KeyValuePair<string, CustomTableStyle> pair in workbook.CustomTableStyles)
         {
             WriteTableStyle(wr, pair.Key, pair.Value);
         }
@@ -76,7 +76,7 @@ internal partial class Excel2007Serializer
     /// <param name="wr">XML stream writer.</param>
     /// <param name="name">Name of the style.</param>
     /// <param name="style">The style that should be written.</param>
-    private void WriteTableStyle(XmlWriter wr, string name, PivotTableStyle style)
+    private void WriteTableStyle(XmlWriter wr, string name, CustomTableStyle style)
     {
         if (wr == null) throw new ArgumentNullException("");
         if (name == null) throw new ArgumentNullException("");

@@ -205,8 +205,8 @@ internal partial class ShapeXmlReader
 		if (!reader.MoveToAttribute(XmlDataType.ATTR_NAME))
 			throw new XmlException(XmlDataType.ATTR_NAME);
 
-		workbook.CustomTableStyles.Add(reader.Value, new PivotTableStyle(reader.Value));
-		PivotTableStyle pivotTableStyle = workbook.CustomTableStyles[reader.Value];
+		workbook.CustomTableStyles.Add(reader.Value, new CustomTableStyle(reader.Value));
+		CustomTableStyle pivotTableStyle = workbook.CustomTableStyles[reader.Value];
 		reader.MoveToElement();
 
 		if (reader.IsEmptyElement)

@@ -194,8 +194,8 @@ internal partial class ShapeXmlReader
         if (!reader.MoveToAttribute("name"))
             throw new XmlException("name");
 
-        workbook.CustomTableStyles.Add(reader.Value, new PivotTableStyle(reader.Value));
-        PivotTableStyle tableStyle = workbook.CustomTableStyles[reader.Value];
+        workbook.CustomTableStyles.Add(reader.Value, new CustomTableStyle(reader.Value));
+        CustomTableStyle tableStyle = workbook.CustomTableStyles[reader.Value];
         reader.MoveToElement();
 
         if (reader.IsEmptyElement)

@@ -290,7 +290,7 @@ internal partial class SheetXmlWriter {
 		writer.WriteAttributeString(RecordTableEnumerator.b("", 4), aido.CustomTableStyles.Count.ToString());
 		writer.WriteAttributeString(RecordTableEnumerator.b("", 4), aido.DefaultTableStyleName);
 		writer.WriteAttributeString(RecordTableEnumerator.b("", 4), aido.DefaultPivotStyleName);
-		foreach (KeyValuePair<string, PivotTableStyle> customTableStyle in aido.CustomTableStyles)
+		foreach (KeyValuePair<string, CustomTableStyle> customTableStyle in aido.CustomTableStyles)
 		{
 			WriteTableStyle(writer, customTableStyle.Key, customTableStyle.Value);
 		}

@@ -36,7 +36,7 @@ using MellaRio.Charts.Formatting;
 
 internal partial class SheetXmlWriter
 {
-    private void SaveDifferentialStyles(XmlWriter writer, string tagName, PivotTableStyle tableStyle)
+    private void SaveDifferentialStyles(XmlWriter writer, string tagName, CustomTableStyle tableStyle)
     {
         if (writer == null)
             throw new ArgumentNullException("xmlWriter");

@@ -232,14 +232,14 @@ internal partial class SheetXmlWriter4
         writer.WriteAttributeString("", workbook.CustomTableStyles.Count.ToString());
         writer.WriteAttributeString("", workbook.DefaultTableStyleName);
         writer.WriteAttributeString("", workbook.DefaultPivotStyleName);
-        foreach (KeyValuePair<string, PivotTableStyle> pair in workbook.CustomTableStyles)
+        foreach (KeyValuePair<string, CustomTableStyle> pair in workbook.CustomTableStyles)
         {
             this.WriteTableStyle(writer, pair.Key, pair.Value);
         }
         writer.WriteEndElement();
     }
 
-    private void WriteTableStyle(XmlWriter writer, string name, PivotTableStyle style)
+    private void WriteTableStyle(XmlWriter writer, string name, CustomTableStyle style)
     {
         if (writer == null)
         {

@@ -226,7 +226,7 @@ internal partial class WorksheetReader2
 
 	private void ReadPivotStyles(XmlReader reader)
 	{
-		PivotTableStyle style = default(PivotTableStyle);
+		CustomTableStyle style = default(CustomTableStyle);
 		PivotTableElement key = default(PivotTableElement);
 		int id = 0;
 
@@ -235,7 +235,7 @@ internal partial class WorksheetReader2
 
 		if (!reader.MoveToAttribute(ExcelTagNames.Name))
 			throw new XmlException(ExcelTagNames.Name);
-		asmy.CustomTableStyles.Add(reader.Value, new PivotTableStyle(reader.Value));
+		asmy.CustomTableStyles.Add(reader.Value, new CustomTableStyle(reader.Value));
 		style = asmy.CustomTableStyles[reader.Value];
 		reader.MoveToElement();
 

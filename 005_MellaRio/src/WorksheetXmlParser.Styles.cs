@@ -150,8 +150,8 @@ internal partial class WorksheetXmlParser
         {
             throw new XmlException(FilePassRecord.b("", 13));
         }
-        workbook.CustomTableStyles.Add(reader.Value, new PivotTableStyle(reader.Value));
-        PivotTableStyle pivotTableStyle = workbook.CustomTableStyles[reader.Value];
+        workbook.CustomTableStyles.Add(reader.Value, new CustomTableStyle(reader.Value));
+        CustomTableStyle pivotTableStyle = workbook.CustomTableStyles[reader.Value];
         reader.MoveToElement();
         if (reader.IsEmptyElement)
         {

@@ -187,8 +187,8 @@ internal partial class WorksheetXmlReader
 
         if (!reader.MoveToAttribute(RecordTableEnumerator.b("", 10)))
             throw new XmlException(RecordTableEnumerator.b("", 10));
-        workbook.CustomTableStyles.Add(reader.Value, new PivotTableStyle(reader.Value));
-        PivotTableStyle styles = workbook.CustomTableStyles[reader.Value];
+        workbook.CustomTableStyles.Add(reader.Value, new CustomTableStyle(reader.Value));
+        CustomTableStyle styles = workbook.CustomTableStyles[reader.Value];
         reader.MoveToElement();
 
         if (reader.IsEmptyElement)

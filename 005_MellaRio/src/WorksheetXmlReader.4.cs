@@ -279,8 +279,8 @@ internal partial class WorksheetXmlReader
             throw new System.Xml.XmlException(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 12));
         }
 
-        asmd.CustomTableStyles.Add(reader.Value, new MellaRio.Core.Spreadsheet.PivotTables.PivotTableStyle(reader.Value));
-        MellaRio.Core.Spreadsheet.PivotTables.PivotTableStyle customTableStyle = asmd.CustomTableStyles[reader.Value];
+        asmd.CustomTableStyles.Add(reader.Value, new MellaRio.Core.Spreadsheet.PivotTables.CustomTableStyle(reader.Value));
+        MellaRio.Core.Spreadsheet.PivotTables.CustomTableStyle customTableStyle = asmd.CustomTableStyles[reader.Value];
         reader.MoveToElement();
 
         if (reader.IsEmptyElement)

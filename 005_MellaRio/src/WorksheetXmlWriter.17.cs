@@ -298,7 +298,7 @@ internal partial class WorksheetXmlWriter
         writer.WriteAttributeString("defaultTableStyle", aibg.DefaultTableStyleName);
         writer.WriteAttributeString("defaultPivotStyle", aibg.DefaultPivotStyleName);
 
-        foreach (KeyValuePair<string, PivotTableStyle> valuePair in aibg.CustomTableStyles)
+        foreach (KeyValuePair<string, CustomTableStyle> valuePair in aibg.CustomTableStyles)
             Write(writer, valuePair.Key, valuePair.Value);
 
         writer.WriteEndElement();

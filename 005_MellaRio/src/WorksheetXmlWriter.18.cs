@@ -21,7 +21,7 @@ using MellaRio.Core.Spreadsheet;
 
 internal partial class WorksheetXmlWriter
 {
-    private void WriteTableStyle(XmlWriter writer, string name, PivotTableStyle style)
+    private void WriteTableStyle(XmlWriter writer, string name, CustomTableStyle style)
     {
         int stringKey = 15;
         if (writer == null)

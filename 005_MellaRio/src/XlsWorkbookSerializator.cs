@@ -62,7 +62,7 @@ internal partial class XlsWorkbookSerializator
         writer.WriteAttributeString("defaultTableStyle", workbook.DefaultTableStyleName);
         writer.WriteAttributeString("defaultPivotStyle", workbook.DefaultPivotStyleName);
 
-        foreach (KeyValuePair<string, PivotTableStyle> style in workbook.CustomTableStyles)
+        foreach (KeyValuePair<string, CustomTableStyle> style in workbook.CustomTableStyles)
         {
             WritePivotTableStyle(writer, style.Key, style.Value);
         }
@@ -71,7 +71,7 @@ internal partial class XlsWorkbookSerializator
 
     }
 
-    private void WritePivotTableStyle(XmlWriter writer, string tableStyleName, PivotTableStyle style)
+    private void WritePivotTableStyle(XmlWriter writer, string tableStyleName, CustomTableStyle style)
     {
         if (writer == null)
             throw new ArgumentNullException("writer");
