@@ -9,7 +9,7 @@ namespace MellaRio.Core.Spreadsheet
 	/// (one-based; -1 while the sheet is empty), its column widths, and its view
 	/// settings (as the readers set them). Only the members whose types the part holds are written.
 	/// </summary>
-	internal class XlsWorksheet : XlsWorksheetBase
+	internal class XlsWorksheet : XlsWorksheetBase, IInternalWorksheet
 	{
 		// The widest digit of the default font (11-point Calibri) in pixels, which column widths count in.
 		private const int MaxDigitWidth = 7;
