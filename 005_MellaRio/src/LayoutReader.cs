@@ -1092,7 +1092,7 @@ internal class LayoutReader : RecordParserBase
 		{
 			BlockInfo info = new BlockInfo();
 			result = get_Parser().ReadAttributesInto(size, ReadElementInfo, info);
-			BorderLine element = null;
+			TableStyleElement element = null;
 			// For styles that are pivot styles or are not table styles, two element kinds are
 			// changed to other kinds before the element is created.
 			if (style.IsPivot() || !style.IsTable())
@@ -1106,7 +1106,7 @@ internal class LayoutReader : RecordParserBase
 					info.Kind(ColorIndex.Option10);
 				}
 			}
-			element = new BorderLine(style.Elements(), info.Kind());
+			element = new TableStyleElement(style.Elements(), info.Kind());
 			// The stored size and differential format index are narrowed to int.
 			element.Size = (int)info.Length();
 			element.SetDxfId((int)info.Offset());

@@ -1424,8 +1424,8 @@ internal class ListObject2
 				bool flag7 = IsProtected();
 				if (flag7)
 				{
-					BorderLine firstStripe = style.method_3().method_2(ColorIndex.Option2);
-					BorderLine secondStripe = style.method_3().method_2(ColorIndex.Option18);
+					TableStyleElement firstStripe = style.method_3().method_2(ColorIndex.Option2);
+					TableStyleElement secondStripe = style.method_3().method_2(ColorIndex.Option18);
 					int num2 = 1;
 					bool flag8 = firstStripe != null;
 					if (flag8)
@@ -1458,8 +1458,8 @@ internal class ListObject2
 				bool flag12 = IsCollapsed();
 				if (flag12)
 				{
-					BorderLine firstRowStripe = style.method_3().method_2(ColorIndex.Option5);
-					BorderLine secondRowStripe = style.method_3().method_2(ColorIndex.Option20);
+					TableStyleElement firstRowStripe = style.method_3().method_2(ColorIndex.Option5);
+					TableStyleElement secondRowStripe = style.method_3().method_2(ColorIndex.Option20);
 					int num7 = 1;
 					bool flag13 = firstRowStripe != null;
 					if (flag13)
@@ -1538,7 +1538,7 @@ internal class ListObject2
 	/// </summary>
 	private CellFormat5 ApplyStyleElement(CellFormat5 format, PivotTableStyle style, ColorIndex element, int row, int column, int stripeIndex, int stripeSize, Hashtable borderWeights)
 	{
-		BorderLine line = style.method_3().method_2(element);
+		TableStyleElement line = style.method_3().method_2(element);
 		BorderSpec spec = CreateBorderSpec(element, row, column, stripeIndex, stripeSize);
 		bool flag = line != null && line.method_7() != null;
 		if (flag)

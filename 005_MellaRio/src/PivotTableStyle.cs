@@ -3,15 +3,16 @@
 /// table style of a workbook's style list, as the predefined style builders create it, the binary
 /// readers fill it and the style records write it. It keeps the style's name and whether it
 /// applies to pivot tables and to tables; a new style applies to both until a reader sets the
-/// flags. The style elements (an element kind, its size and its CellFormat5 format: method_9,
-/// AddElement, SetElement, SetElementFormat, method_3, Elements, SetElements) are left out: their
-/// format and element classes are not in the build yet.
+/// flags, and its elements (<see cref="SettingCollection"/>), which start empty. The builders'
+/// element registrations (method_9, AddElement, SetElement, SetElementFormat: a kind, a size and a
+/// CellFormat5 format) are left out: their format class is not in the build yet.
 /// </summary>
 internal class PivotTableStyle
 {
 	private readonly string name;
 	private bool isPivot = true;
 	private bool isTable = true;
+	private SettingCollection elements;
 
 	/// <summary>Creates the style named <paramref name="name"/> for the workbook's style list
 	/// <paramref name="styles"/>, which the builders hand in first; no caller asks a style for its
@@ -19,6 +20,7 @@ internal class PivotTableStyle
 	internal PivotTableStyle(object styles, string name)
 	{
 		this.name = name;
+		elements = new SettingCollection(this);
 	}
 
 	internal string Name()
@@ -46,11 +48,37 @@ internal class PivotTableStyle
 		isTable = value;
 	}
 
+	internal SettingCollection Elements()
+	{
+		return elements;
+	}
+
+	internal SettingCollection method_3()
+	{
+		return elements;
+	}
+
+	/// <summary>Replaces the style's elements, as a reader does before it adds the ones it reads.</summary>
+	internal void SetElements(SettingCollection value)
+	{
+		elements = value;
+	}
+
 	/// <summary>Fills this style from <paramref name="source"/>, a style of the same name in another
-	/// workbook; the name and the list this style belongs to stay.</summary>
+	/// workbook: its flags and an element of the same kind and size for each of its elements. The
+	/// name stays; the source elements' differential format indexes count among the other
+	/// workbook's formats, so the new elements take none.</summary>
 	internal void method_1(PivotTableStyle source)
 	{
 		isPivot = source.isPivot;
 		isTable = source.isTable;
+		elements = new SettingCollection(this);
+		for (int i = 0; i < source.elements.Count; i++)
+		{
+			TableStyleElement sourceElement = source.elements.method_1(i);
+			TableStyleElement element = new TableStyleElement(elements, sourceElement.Kind);
+			element.Size = sourceElement.Size;
+			elements.AddElement(element);
+		}
 	}
 }
