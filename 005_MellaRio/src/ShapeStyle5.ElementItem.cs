@@ -55,22 +55,14 @@ internal partial class ShapeStyle5
 
 	// A check box's or option button's state.
 	internal System.Windows.Forms.CheckState aqfh() { return checkState; }
-	internal void SetCheckState(System.Windows.Forms.CheckState value) { checkState = value; }
 
 	// A list box's items, the index of the first one shown, and the indexes of the selected ones.
 	internal IList aqfi() { return listItems; }
 	internal int aqfj() { return listTopIndex; }
 	internal IList aqfk() { return listSelection; }
-	internal void SetListItems(IList items, int topIndex, IList selection)
-	{
-		listItems = items;
-		listTopIndex = topIndex;
-		listSelection = selection;
-	}
 
 	// The text a combo box shows.
 	internal string aqfl() { return comboText; }
-	internal void SetComboText(string value) { comboText = value; }
 }
 
 /// <summary>
