@@ -2,13 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using MellaRio.Core.Parser.Biff_Records;
+using MellaRio.Core.Parser.Biff_Records.MsoDrawing;
 
 /// <summary>
 /// Base of the drawing (MSO) records that the drawing record classes derive from: the 8-byte
 /// record header (version and instance, record type, body length) before each record body, read
-/// from a byte array or a stream and written back before the body, with the stream helpers that
-/// the record bodies read and write their values through. Only the members the records and the
-/// record factory call.
+/// from a byte array or a stream and written back before the body (a new record takes its type
+/// from its MsoRecordTypeAttribute), with the stream helpers that the record bodies read and
+/// write their values through. Only the members the records and the record factory call.
 /// </summary>
 [CLSCompliant(false)]
 internal abstract class MsoRecord : BiffRecordRaw
@@ -34,6 +35,9 @@ internal abstract class MsoRecord : BiffRecordRaw
 	public MsoRecord(MsoRecord parent)
 	{
 		m_parent = parent;
+		object[] types = GetType().GetCustomAttributes(typeof(MsoRecordTypeAttribute), true);
+		if (types.Length > 0)
+			m_usRecordType = (ushort)((MsoRecordTypeAttribute)types[0]).RecordType;
 	}
 
 	public MsoRecord(MsoRecord parent, byte[] data, int offset)
@@ -77,6 +81,11 @@ internal abstract class MsoRecord : BiffRecordRaw
 	public void SetInstance(int value)
 	{
 		m_usVersionAndInstance = (ushort)((m_usVersionAndInstance & VersionMask) | ((value << InstanceShift) & InstanceMask));
+	}
+
+	public void SetRecordType(MsoRecords type)
+	{
+		m_usRecordType = (ushort)type;
 	}
 
 	// Sets the version.
