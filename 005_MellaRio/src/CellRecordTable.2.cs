@@ -706,7 +706,7 @@ internal partial class CellRecordTable : ICloneable, IDisposable
     }
 
     [CLSCompliant(false)]
-    internal void ReadRecords(RecordReader4 reader, bool parseOnly, SSTDictionary sst, XlsWorksheet sheet, IDecryptor decryptor)
+    internal void ReadRecords(RecordStreamReader reader, bool parseOnly, SSTDictionary sst, XlsWorksheet sheet, IDecryptor decryptor)
     {
         if (reader == null)
             throw new ArgumentNullException(RecordTableEnumerator.GetText("", 12));
@@ -843,7 +843,7 @@ internal partial class CellRecordTable : ICloneable, IDisposable
     }
 
     [CLSCompliant(false)]
-    internal bool ReadRows(RecordIndex index, RecordReader4 reader, bool parseOnly, SSTDictionary sst, XlsWorksheet sheet)
+    internal bool ReadRows(RecordIndex index, RecordStreamReader reader, bool parseOnly, SSTDictionary sst, XlsWorksheet sheet)
     {
         if (index == null)
             return false;
@@ -921,7 +921,7 @@ internal partial class CellRecordTable : ICloneable, IDisposable
         m_lastRow += count;
     }
 
-    private bool ReadDbCell(FormulaRecord5 dbCell, RecordReader4 reader, bool parseOnly, SSTDictionary sst, XlsWorksheet sheet)
+    private bool ReadDbCell(FormulaRecord5 dbCell, RecordStreamReader reader, bool parseOnly, SSTDictionary sst, XlsWorksheet sheet)
     {
         if (dbCell == null)
             throw new ArgumentNullException(RecordTableEnumerator.GetText("", 1));

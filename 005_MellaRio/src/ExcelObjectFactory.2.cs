@@ -155,7 +155,7 @@ internal partial class ExcelObjectFactory : UnitConverter
     {
       return base.CreateDefault(parent, stream, userPasword, decryptionType, keyLength, version, tempFolder, encoding);
     }
-    internal override XlsWorksheet CreateWorksheet(object parent, RecordReader4 reader, ExcelParseOptions options, bool onlyColumnWidth, Dictionary<int, int> dictChartShapeCount, IDecryptor decryptor)
+    internal override XlsWorksheet CreateWorksheet(object parent, RecordStreamReader reader, ExcelParseOptions options, bool onlyColumnWidth, Dictionary<int, int> dictChartShapeCount, IDecryptor decryptor)
     {
       return new Worksheet(this, parent, reader, options, onlyColumnWidth, dictChartShapeCount, decryptor);
     }

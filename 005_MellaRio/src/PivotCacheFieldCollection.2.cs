@@ -34,7 +34,7 @@ internal class PivotCacheFieldCollection : CollectionExtended<XlsPivotCacheField
         }
     }
 
-    internal void ReadFields(RecordReader4 iter, int nfieldCount)
+    internal void ReadFields(RecordStreamReader iter, int nfieldCount)
     {
         if (iter == null)
         {

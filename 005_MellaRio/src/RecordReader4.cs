@@ -4,7 +4,8 @@ using System.IO;
 /// <summary>
 /// Reads a BIFF record stream piece by piece for the record stream readers: a record's 16-bit id or
 /// length, its body, moves forward or back over bytes, the current position (a sheet's BOF offset)
-/// and the end of the stream. Only the members its callers use.
+/// and the end of the stream. Only the members its callers use; the record stream reader's pieces
+/// call the same reads and moves under the other names at the end.
 /// </summary>
 internal class RecordReader4
 {
@@ -54,5 +55,46 @@ internal class RecordReader4
 	public long bade()
 	{
 		return stream.Position;
+	}
+
+	// The stream read, as the decryption of the record stream reads it.
+	public Stream BaseStream
+	{
+		get { return stream; }
+	}
+
+	public ushort ReadUInt16(byte[] buffer)
+	{
+		return badb(buffer);
+	}
+
+	public ushort ReadRecordType(byte[] buffer)
+	{
+		return badb(buffer);
+	}
+
+	public ushort ReadRecordId(byte[] buffer)
+	{
+		return badb(buffer);
+	}
+
+	public void Skip(int count)
+	{
+		bada(count);
+	}
+
+	public void Seek(int count)
+	{
+		bada(count);
+	}
+
+	public void Read(byte[] buffer)
+	{
+		bada(buffer);
+	}
+
+	public void ReadBytes(byte[] buffer)
+	{
+		bada(buffer);
 	}
 }
