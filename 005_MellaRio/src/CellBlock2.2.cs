@@ -1622,7 +1622,7 @@ internal partial class CellBlock2 : CollectionBase
 
 	internal void RefreshArrayFormulas(ArrayList rows)
 	{
-		ReadContext context = this.workbook.ᜬ();
+		FormulaBookContext context = this.workbook.ᜬ();
 		EvaluationContext cell = null;
 		for (int index = 0; index < this.Count; index++)
 		{

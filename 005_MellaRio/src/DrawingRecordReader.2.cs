@@ -20,7 +20,7 @@ internal partial class DrawingRecordReader
 	private byte[] recordData;
 	private ushort recordLength;
 
-	private ReadContext context;
+	private FormulaBookContext context;
 
 	private Workbook4 workbook;
 
@@ -33,7 +33,7 @@ internal partial class DrawingRecordReader
 
 	private ArrayList groupStack;
 
-	internal DrawingRecordReader(RecordSource source, ByteReader reader, ReadContext context, Workbook4 workbook, object owner)
+	internal DrawingRecordReader(RecordSource source, ByteReader reader, FormulaBookContext context, Workbook4 workbook, object owner)
 	{
 		recordSource = source;
 		this.reader = reader;

@@ -30,7 +30,7 @@ internal class NameResolver {
 		(this.Marks) = new ArrayList();
 		(this.writer) = new RecordWriter4(server.omn());
 	}
-	public string ResolvePageName(ReadContext range, DataCompressor eventargs) {
+	public string ResolvePageName(FormulaBookContext range, DataCompressor eventargs) {
 		if (eventargs != null) {
 			if (eventargs.ᜄ() != null) {
 				this.writer.ᜀ(false);

@@ -15,7 +15,7 @@ internal partial class RecordReader2
 	private byte[] data;
 	private ushort recordSize;
 	private spr᪱ view;
-	private ReadContext context;
+	private FormulaBookContext context;
 	private Workbook4 workbook;
 	private CellValue3 dataField;
 	private int rowItemCount;
@@ -30,7 +30,7 @@ internal partial class RecordReader2
 		idBuffer = new byte[2];
 	}
 
-	internal void ReadRecords(ReadContext context, Workbook4 workbook, RecordSource source, ByteReader reader)
+	internal void ReadRecords(FormulaBookContext context, Workbook4 workbook, RecordSource source, ByteReader reader)
 	{
 		this.workbook = workbook;
 		this.context = context;

@@ -211,7 +211,7 @@ internal class ReferenceCodec
         return true;
     }
 
-    internal static byte[] EncodeReferenceList(ReadContext context, int sheetIndex, string formula, bool addParenthesis, bool allowNames, out bool success)
+    internal static byte[] EncodeReferenceList(FormulaBookContext context, int sheetIndex, string formula, bool addParenthesis, bool allowNames, out bool success)
     {
         success = true;
         char[] separator = new char[1];
@@ -262,7 +262,7 @@ internal class ReferenceCodec
         return result;
     }
 
-    internal static byte[] EncodeReferenceToken(ReadContext context, int sheetIndex, string reference, bool use3D, bool allowNames, bool inlineNames, out bool success)
+    internal static byte[] EncodeReferenceToken(FormulaBookContext context, int sheetIndex, string reference, bool use3D, bool allowNames, bool inlineNames, out bool success)
     {
         int stringKey = 18;
         int nameSheetIndex = -1;

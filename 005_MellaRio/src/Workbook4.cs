@@ -420,39 +420,39 @@ internal class Workbook4 {
 			break;
 		}
 		Styles = new CellStyles(this);
-		ReadContext item;
+		NamedStyleItem item;
 		switch (kind) {
 		case (RecordKind2) 65:
-			item = new ReadContext(Styles, (RecordKind2) 37, false);
+			item = new NamedStyleItem(Styles, (RecordKind2) 37, false);
 			item.ajti(true);
 			Styles.mdz(item);
 			break;
 		case (RecordKind2) 66:
-			item = new ReadContext(Styles, (RecordKind2) 37, false);
+			item = new NamedStyleItem(Styles, (RecordKind2) 37, false);
 			item.ajti(true);
 			item.ajtq(true);
 			Styles.mdz(item);
 			break;
 		case (RecordKind2) 67:
 			GetSecondaryValue().tpl(true);
-			item = new ReadContext(Styles, (RecordKind2) 14, false);
+			item = new NamedStyleItem(Styles, (RecordKind2) 14, false);
 			Styles.mdz(item);
-			item = new ReadContext(Styles, (RecordKind2) 37, true);
+			item = new NamedStyleItem(Styles, (RecordKind2) 37, true);
 			item.ajti(true);
 			Styles.mdz(item);
 			break;
 		case (RecordKind2) 68:
 			GetSecondaryValue().tpl(true);
-			item = new ReadContext(Styles, (RecordKind2) 14, false);
+			item = new NamedStyleItem(Styles, (RecordKind2) 14, false);
 			Styles.mdz(item);
-			item = new ReadContext(Styles, (RecordKind2) 37, true);
+			item = new NamedStyleItem(Styles, (RecordKind2) 37, true);
 			item.ajti(true);
 			item.ajtx(100);
 			item.ajtq(true);
 			Styles.mdz(item);
 			break;
 		default:
-			item = new ReadContext(Styles, kind, false);
+			item = new NamedStyleItem(Styles, kind, false);
 			Styles.mdz(item);
 			break;
 		}
@@ -760,8 +760,8 @@ internal class Workbook4 {
 		}
 		if (source.Styles != null) {
 			Styles.Clear();
-			foreach (ReadContext item in source.Styles) {
-				ReadContext copy = new ReadContext(Styles);
+			foreach (NamedStyleItem item in source.Styles) {
+				NamedStyleItem copy = new NamedStyleItem(Styles);
 				copy.ajsv(item);
 				Styles.mdz(copy);
 			}

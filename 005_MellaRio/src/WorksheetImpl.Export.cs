@@ -4,7 +4,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 
 internal partial class XmlStyleReader
 {
-	private bool TryReadCell(ReadContext context)
+	private bool TryReadCell(ElementReadState context)
 	{
 		CellObject cell;
 		CellReference2 reference = (CellReference2)2;
@@ -82,7 +82,7 @@ internal partial class XmlStyleReader
 		return true;
 	}
 
-	private void ReadRowChildren(XmlElement element, ReadContext context)
+	private void ReadRowChildren(XmlElement element, ElementReadState context)
 	{
 		if (!TryReadCell(context))
 		{
@@ -104,7 +104,7 @@ internal partial class XmlStyleReader
 		}
 	}
 
-	private void ReadSheetElement(XmlElement element, ReadContext context)
+	private void ReadSheetElement(XmlElement element, ElementReadState context)
 	{
 		ChildCollection children = context.afxn.fhr.alsn;
 		string localName = element.LocalName;
@@ -134,7 +134,7 @@ internal partial class XmlStyleReader
 		}
 	}
 
-	private void ReadAttributeValues(XmlElement element, ReadContext context)
+	private void ReadAttributeValues(XmlElement element, ElementReadState context)
 	{
 		ChartData chartData = context.afxn.fhr.alsn.jwt;
 		foreach (XmlAttribute item in element.Attributes)
@@ -199,7 +199,7 @@ internal partial class XmlStyleReader
 		}
 	}
 
-	private void ReadContentElements(XmlElement element, ReadContext context)
+	private void ReadContentElements(XmlElement element, ElementReadState context)
 	{
 		FormatOptions options = null;
 		if (context.afxn.fhr.alsn.jwt != null)
@@ -297,7 +297,7 @@ internal partial class XmlStyleReader
 		}
 	}
 
-	private void ReadItemList(XmlElement element, ReadContext context)
+	private void ReadItemList(XmlElement element, ElementReadState context)
 	{
 		ListData listData = null;
 		if (context.afxn.fhr.alsn.jwt != null)

@@ -8,7 +8,7 @@ internal partial class WorksheetXmlReader
 	private void ReadRecord(XmlTextReader reader)
 	{
 		int key = 17;
-		ReadContext context = new ReadContext(workbook.rhe());
+		NamedStyleItem context = new NamedStyleItem(workbook.rhe());
 		workbook.rhe().mdz(context);
 		context.ajtc((RecordKind2)46);
 		reader.Read();
@@ -111,7 +111,7 @@ internal partial class WorksheetXmlReader
 	private void ReadTextRecord(XmlTextReader reader, bool isExtended)
 	{
 		int key = 2;
-		ReadContext context = new ReadContext(workbook.rhe());
+		NamedStyleItem context = new NamedStyleItem(workbook.rhe());
 		workbook.rhe().mdz(context);
 		context.ajtc((RecordKind2)0);
 		string kindName = RecordTableEnumerator.b("", key);
@@ -188,7 +188,7 @@ internal partial class WorksheetXmlReader
 	private void ReadListRecord(XmlTextReader reader, bool isExtended)
 	{
 		int key = 11;
-		ReadContext context = new ReadContext(workbook.rhe());
+		NamedStyleItem context = new NamedStyleItem(workbook.rhe());
 		workbook.rhe().mdz(context);
 		context.ajtc((RecordKind2)44);
 		reader.Read();
@@ -278,7 +278,7 @@ internal partial class WorksheetXmlReader
 	private void ReadStringRecord(XmlTextReader reader)
 	{
 		int key = 9;
-		ReadContext context = new ReadContext(workbook.rhe());
+		NamedStyleItem context = new NamedStyleItem(workbook.rhe());
 		workbook.rhe().mdz(context);
 		context.ajtc((RecordKind2)63);
 		string kindName = RecordTableEnumerator.b("", key);

@@ -8,7 +8,7 @@ internal partial class WorksheetXmlReader
 {
 	private void ReadWorksheetEntry( XmlTextReader reader, bool isPrimary )
 	{
-		ReadContext context = new ReadContext( workbook.rhe() );
+		NamedStyleItem context = new NamedStyleItem( workbook.rhe() );
 		workbook.rhe().mdz( context );
 		context.ajtc( RecordKind2.Entry );
 
@@ -75,7 +75,7 @@ internal partial class WorksheetXmlReader
 
 	private void ReadNestedFlags( XmlTextReader reader, bool isShared )
 	{
-		ReadContext context = new ReadContext( workbook.rhe() );
+		NamedStyleItem context = new NamedStyleItem( workbook.rhe() );
 		workbook.rhe().mdz( context );
 		context.ajtc( RecordKind2.Nested );
 		if ( isShared )
@@ -183,7 +183,7 @@ internal partial class WorksheetXmlReader
 		workbook.rgx( context.ajtb() );
 	}
 
-	private void ReadNodeChildren( XmlTextReader reader, ReadContext context )
+	private void ReadNodeChildren( XmlTextReader reader, NamedStyleItem context )
 	{
 		if ( reader.IsEmptyElement )
 		{
@@ -254,7 +254,7 @@ internal partial class WorksheetXmlReader
 
 	private void ReadCellContent( XmlTextReader reader, bool hasFormula )
 	{
-		ReadContext context = new ReadContext( workbook.rhe() );
+		NamedStyleItem context = new NamedStyleItem( workbook.rhe() );
 		workbook.rhe().mdz( context );
 		context.ajtc( RecordKind2.Cell );
 

@@ -8,7 +8,7 @@ using System.Xml.Xsl;
 
 internal partial class XmlStyleReader
 {
-    private void ReadDocumentProperty(XmlElement A_0, ReadContext A_1)
+    private void ReadDocumentProperty(XmlElement A_0, ElementReadState A_1)
     {
         XmlNodeList childNodes_ = A_0.ChildNodes;
         for (int i = 0; i < childNodes_.Count; i++)
@@ -36,7 +36,7 @@ internal partial class XmlStyleReader
         }
     }
 
-    private void ReadSheetData(XmlElement A_0, ReadContext A_1)
+    private void ReadSheetData(XmlElement A_0, ElementReadState A_1)
     {
         FormattedText val = A_1.afxn.fnl();
         XmlElement val4 = XmlHelper.alnv(A_0, "conditionalFormatting");
@@ -89,7 +89,7 @@ internal partial class XmlStyleReader
         }
     }
 
-    private void ReadAttributes(XmlElement A_0, ReadContext A_1)
+    private void ReadAttributes(XmlElement A_0, ElementReadState A_1)
     {
         FormattedText val = A_1.afxn.fnl();
         PropertyBuilder val2 = A_1.afxn.fjj();
@@ -150,7 +150,7 @@ internal partial class XmlStyleReader
         }
     }
 
-    private void LoadRelatedPart(ReadContext A_0)
+    private void LoadRelatedPart(ElementReadState A_0)
     {
         FormatEntry entry = (FormatEntry)Bindings[A_0.afxc];
         XmlTextReader reader = null;
@@ -255,7 +255,7 @@ internal partial class XmlStyleReader
         theme.adyk.hlv(paptPath);
     }
 
-    private void ReadStyleElements(XmlElement A_0, ReadContext A_1)
+    private void ReadStyleElements(XmlElement A_0, ElementReadState A_1)
     {
         LoadRelatedPart(A_1);
         XmlElement val = A_0;
@@ -300,7 +300,7 @@ internal partial class XmlStyleReader
         }
     }
 
-    private void ReadColumnElements(XmlElement A_0, ReadContext A_1)
+    private void ReadColumnElements(XmlElement A_0, ElementReadState A_1)
     {
         XmlNodeList childNodes_ = A_0.ChildNodes;
         for (int num = 0; num < childNodes_.Count; num++)
@@ -318,7 +318,7 @@ internal partial class XmlStyleReader
         }
     }
 
-    private void ReadPartContent(XmlElement A_0, ReadContext A_1)
+    private void ReadPartContent(XmlElement A_0, ElementReadState A_1)
     {
         try
         {

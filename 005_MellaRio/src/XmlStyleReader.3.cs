@@ -5,7 +5,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 
 internal partial class XmlStyleReader
 {
-	private void ReadSheetFlags(XmlElement element, ReadContext context)
+	private void ReadSheetFlags(XmlElement element, ElementReadState context)
 	{
 		XmlNodeList nllist = element.ChildNodes;
 		bool enabled = true;
@@ -36,7 +36,7 @@ internal partial class XmlStyleReader
 		}
 	}
 
-	private void ReadMarginValues(XmlElement element, ReadContext context)
+	private void ReadMarginValues(XmlElement element, ElementReadState context)
 	{
 		MarginSettings margins = context.afxn.fjk();
 		string svalue = XmlHelper.alnw(element, RecordTableEnumerator.b("", 19));
@@ -69,7 +69,7 @@ internal partial class XmlStyleReader
 		}
 	}
 
-	private void ReadFillPattern(XmlElement element, ReadContext context)
+	private void ReadFillPattern(XmlElement element, ElementReadState context)
 	{
 		XmlNodeList nllist = element.ChildNodes;
 		for (int i = 0; i < nllist.Count; i++)
@@ -111,7 +111,7 @@ internal partial class XmlStyleReader
 		}
 	}
 
-	private void ReadColorElements(XmlElement element, ReadContext context)
+	private void ReadColorElements(XmlElement element, ElementReadState context)
 	{
 		StyleRecord3 record = new StyleRecord3();
 		XmlNodeList nllist = element.ChildNodes;
@@ -151,7 +151,7 @@ internal partial class XmlStyleReader
 		}
 	}
 
-	private void ReadChildElements(XmlElement element, ReadContext context)
+	private void ReadChildElements(XmlElement element, ElementReadState context)
 	{
 		XmlNodeList nllist = element.ChildNodes;
 		for (int i = 0; i < nllist.Count; i++)
@@ -167,7 +167,7 @@ internal partial class XmlStyleReader
 		}
 	}
 
-	private void ReadAttributeValues2(XmlElement element, ReadContext context)
+	private void ReadAttributeValues2(XmlElement element, ElementReadState context)
 	{
 		CellObject cell = context.afxn;
 		FontRecord font = null;

@@ -42,7 +42,7 @@ using System.Windows.Forms;
 
 internal partial class XmlStyleReader
 {
-    private void ImportSheetElement(XmlElement node, ReadContext context)
+    private void ImportSheetElement(XmlElement node, ElementReadState context)
     {
         CellFormat2 color;
         string attributeName;

@@ -4,7 +4,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 
 internal partial class XmlStyleReader
 {
-    private void ParseElement(XmlElement parent, ReadContext context)
+    private void ParseElement(XmlElement parent, ElementReadState context)
     {
         FormatOptions options = null;
         if (context.afxn.fhr.alsn.jwt != null)
@@ -185,7 +185,7 @@ internal partial class XmlStyleReader
         HasFrame = hasFrame;
     }
 
-    private void ParseStyleElement(XmlElement element, ReadContext context)
+    private void ParseStyleElement(XmlElement element, ElementReadState context)
     {
         string rotationText = XmlHelper.alnw(element, RecordTableEnumerator.b("", 18));
         if (rotationText != null)

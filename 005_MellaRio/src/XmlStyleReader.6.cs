@@ -7,7 +7,7 @@ using System.Xml;
 
 internal partial class XmlStyleReader
 {
-	private void ParseDrawingElement(XmlElement A_0, ReadContext A_1)
+	private void ParseDrawingElement(XmlElement A_0, ElementReadState A_1)
 	{
 		XmlElement pathList = XmlHelper.alnv(A_0, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 9));
 		if (pathList == null)
@@ -159,7 +159,7 @@ internal partial class XmlStyleReader
 		return new Point(int.Parse(attribute), int.Parse(attribute2));
 	}
 
-	private void ParseDefinedNames(XmlElement A_0, ReadContext A_1)
+	private void ParseDefinedNames(XmlElement A_0, ElementReadState A_1)
 	{
 		string attribute = XmlHelper.alnw(A_0, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 13));
 		if (attribute != null)
@@ -202,7 +202,7 @@ internal partial class XmlStyleReader
 		return xmlTextReader;
 	}
 
-	private void LoadImageData(ReadContext A_0)
+	private void LoadImageData(ElementReadState A_0)
 	{
 		FormatEntry val = (FormatEntry)Bindings[A_0.afxc];
 		if (A_0.afxd)
@@ -277,7 +277,7 @@ internal partial class XmlStyleReader
 		theme.adyk.hln.Add(Path.GetFileName(val.aaix));
 	}
 
-	private void ApplyHyperlink(ReadContext A_0, string A_1, int A_2)
+	private void ApplyHyperlink(ElementReadState A_0, string A_1, int A_2)
 	{
 		ItemKind2 kind = ItemKind2.Hyperlink;
 		bool num = A_0.afxn == null;

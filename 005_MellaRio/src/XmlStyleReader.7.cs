@@ -3,7 +3,7 @@ using System.Xml;
 
 internal partial class XmlStyleReader
 {
-    private bool IsKindResolved(ReadContext context)
+    private bool IsKindResolved(ElementReadState context)
     {
         context.afxo();
         ItemKind2 kind = context.afxo();
@@ -29,7 +29,7 @@ internal partial class XmlStyleReader
         }
         return context.afxo() == ItemKind2.Option0;
     }
-    private void ReadRecordFields(XmlElement element, ReadContext context)
+    private void ReadRecordFields(XmlElement element, ElementReadState context)
     {
         XmlNodeList records = NodeChecks.ayyp((XmlNode)element, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 12), this.ScopeName);
         for (int index = 0; index < records.Count; ++index)
@@ -43,7 +43,7 @@ internal partial class XmlStyleReader
             context.afxj = XmlHelper.alnw((XmlNode)record, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 12));
         }
     }
-    private void ReadElements(XmlElement element, ReadContext context)
+    private void ReadElements(XmlElement element, ElementReadState context)
     {
         if (context.afxe)
         {
@@ -58,7 +58,7 @@ internal partial class XmlStyleReader
                 break;
         }
     }
-    private bool TryReadElement(XmlElement element, ReadContext context)
+    private bool TryReadElement(XmlElement element, ElementReadState context)
     {
         string name = element.LocalName;
         if (name == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 6))
@@ -75,7 +75,7 @@ internal partial class XmlStyleReader
             return false;
         return true;
     }
-    private void ReadCellFormat(XmlElement element, ReadContext context)
+    private void ReadCellFormat(XmlElement element, ElementReadState context)
     {
         XmlElement alignment = XmlHelper.alnv((XmlNode)element, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 9));
         if (alignment != null)
@@ -105,7 +105,7 @@ internal partial class XmlStyleReader
         if (flagsElement != null)
             context.afxp(CellFlags.None);
     }
-    private void ReadNestedElements(XmlElement element, ReadContext context)
+    private void ReadNestedElements(XmlElement element, ElementReadState context)
     {
         foreach (object item in element)
         {
@@ -171,7 +171,7 @@ internal partial class XmlStyleReader
     {
         return this.Bindings != null && key != null && this.Bindings.ContainsKey((object)key);
     }
-    private void ReadSheetReference(XmlElement element, ReadContext context)
+    private void ReadSheetReference(XmlElement element, ElementReadState context)
     {
         XmlElement reference = XmlHelper.alnv((XmlNode)element, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 8));
         if (reference == null)

@@ -4,7 +4,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 
 internal partial class XmlStyleReader
 {
-	private bool ReadElement(XmlElement element, ReadContext context)
+	private bool ReadElement(XmlElement element, ElementReadState context)
 	{
 		int key = 4;
 		bool found = false;
@@ -127,7 +127,7 @@ internal partial class XmlStyleReader
 		return found;
 	}
 
-	private void ReadNestedElement(XmlElement element, ReadContext context, bool primary)
+	private void ReadNestedElement(XmlElement element, ElementReadState context, bool primary)
 	{
 		int key = 16;
 		XmlNodeList children = element.ChildNodes;

@@ -57,14 +57,14 @@ internal partial class XmlStyleReader
     {
       if (node is XmlElement)
       {
-        ReadContext context = new ReadContext();
+        ElementReadState context = new ElementReadState();
         this.ConvertElement((XmlElement) node, context, num, false);
       }
       ++num;
     }
   }
 
-  private void ConvertElement(XmlElement element, ReadContext context, int index, bool isNested)
+  private void ConvertElement(XmlElement element, ElementReadState context, int index, bool isNested)
   {
     context.afxe = isNested;
     bool flag1 = this.ReadElement(element, context);
@@ -195,7 +195,7 @@ internal partial class XmlStyleReader
     }
   }
 
-  private void ConvertProperties(XmlElement element, ReadContext context)
+  private void ConvertProperties(XmlElement element, ElementReadState context)
   {
     this.TryReadCell(context);
     ChildCollection children = context.afxn.fhr.alsn;
@@ -229,7 +229,7 @@ internal partial class XmlStyleReader
     }
   }
 
-  private void ConvertGroupItems(XmlElement element, ReadContext context)
+  private void ConvertGroupItems(XmlElement element, ElementReadState context)
   {
     ChartData chartData = context.afxn.fhr.alsn.jwt;
     ArrayList arrayList = new ArrayList();
@@ -252,7 +252,7 @@ internal partial class XmlStyleReader
         }
         else
         {
-          ReadContext childContext = new ReadContext();
+          ElementReadState childContext = new ElementReadState();
           this.ConvertElement(childElement, childContext, num++, true);
           if (childContext.afxn != null)
             arrayList.Add((object) childContext.afxn);
@@ -298,7 +298,7 @@ internal partial class XmlStyleReader
         string localName = xmlElement.LocalName;
         if (!(localName == "Header") && !(localName == "Info"))
         {
-          ReadContext context = new ReadContext();
+          ElementReadState context = new ElementReadState();
           this.ConvertElement(xmlElement, context, num1++, true);
           if (context.afxn != null)
             arrayList.Add((object) context.afxn);

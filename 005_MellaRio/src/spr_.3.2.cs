@@ -11,7 +11,7 @@ internal partial class sprḙ
 
 	private StringBuilder formulaText;
 
-	private ReadContext recordTable;
+	private FormulaBookContext recordTable;
 
 	private EvaluationContext context;
 
@@ -63,7 +63,7 @@ internal partial class sprḙ
 		A_0.Append(arrayData.ᜌ());
 	}
 
-	internal sprḙ(ReadContext A_0)
+	internal sprḙ(FormulaBookContext A_0)
 	{
 		formulaText = new StringBuilder();
 		recordTable = A_0;

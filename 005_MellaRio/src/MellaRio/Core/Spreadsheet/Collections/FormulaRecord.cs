@@ -38,7 +38,7 @@ namespace MellaRio.Core.Spreadsheet.Collections
 		/// <summary>
 		/// Книга.
 		/// </summary>
-		private ReadContext book;
+		private FormulaBookContext book;
 
 		/// <summary>
 		/// Лист.
@@ -83,7 +83,7 @@ namespace MellaRio.Core.Spreadsheet.Collections
 		/// <param name="book">Книга.</param>
 		/// <param name="context">Лист.</param>
 		/// <param name="formula">Формула.</param>
-		internal FormulaRecord(ReadContext book, Workbook4 context, string formula)
+		internal FormulaRecord(FormulaBookContext book, Workbook4 context, string formula)
 		{
 			this.book = book;
 			this.context = context;
@@ -95,7 +95,7 @@ namespace MellaRio.Core.Spreadsheet.Collections
 		/// </summary>
 		/// <param name="book">Книга.</param>
 		/// <param name="context">Лист.</param>
-		internal FormulaRecord(ReadContext book, Workbook4 context)
+		internal FormulaRecord(FormulaBookContext book, Workbook4 context)
 		{
 			this.book = book;
 			this.context = context;
