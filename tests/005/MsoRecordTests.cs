@@ -1,8 +1,12 @@
+extern alias Part5;
+
 using System.IO;
 using Xunit;
 
 namespace Enterprise.Tests.Part5
 {
+	using ClientAnchorRecord = Part5::ClientAnchorRecord;
+
 	// The drawing (MSO) records on their base, MsoRecord, as the first commit's client anchor record uses it.
 	public class MsoRecordTests
 	{
