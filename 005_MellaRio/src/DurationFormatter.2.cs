@@ -4,7 +4,7 @@ internal partial class DurationFormatter : DateFormat
 {
     public override bool IsNegativeAllowed() => true;
     public override bool IsLiteral() => false;
-    protected override void Append(Context context, DateTime date, double serial, StringBuilder builder)
+    protected override void Append(FormatSource context, DateTime date, double serial, StringBuilder builder)
     {
         double num;
         if (!(scale > 72000.0))

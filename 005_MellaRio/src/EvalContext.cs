@@ -5,6 +5,10 @@ global using EvalContext3 = EvalContext;
 global using abs = EvalContext;
 global using abp = EvalContext;
 global using abl = EvalContext;
+// Context is the same context under the name the formula tokens of another version use (ReferenceToken,
+// ReferenceToken2, CellResolver, ItemList2, FormulaRecord, the operators and literals): the formula cell's
+// workbook, sheet, row and column that a token is evaluated or printed in.
+global using Context = EvalContext;
 
 /// <summary>
 /// The context a formula is evaluated or printed in, as the reference tokens see it: the workbook (its

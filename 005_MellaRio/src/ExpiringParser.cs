@@ -6,7 +6,7 @@ internal class ExpiringParser : DateFormatBase {
     private bool hasDateParts;
     private System.DateTime roundingLimit;
 
-    internal ExpiringParser(Context context, string format) : base(context, format) {
+    internal ExpiringParser(FormatContext context, string format) : base(context, format) {
     }
 
     internal override int[] Values() {

@@ -147,12 +147,12 @@ internal class FormatFraction : FormatEvaluator
 		}
 	}
 
-	public override FormatWriter Format(Context A_0, System.TypeCode A_1, object A_2)
+	public override FormatWriter Format(FormatSource A_0, System.TypeCode A_1, object A_2)
 	{
 		return FormatValue(A_0, A_1, A_2, false);
 	}
 
-	internal FormatWriter FormatValue(Context context, System.TypeCode typeCode, object value, bool suppressValue)
+	internal FormatWriter FormatValue(FormatSource context, System.TypeCode typeCode, object value, bool suppressValue)
 	{
 		FormatWriter result = base.__n5feceb66ffc86f38d952786c(context, typeCode, value);
 		if (result.acym() != OutputKind.Unresolved)
@@ -186,7 +186,7 @@ internal class FormatFraction : FormatEvaluator
 		return result;
 	}
 
-	private void FormatNumber(Context context, double value, FormatWriter writer, bool suppressValue)
+	private void FormatNumber(FormatSource context, double value, FormatWriter writer, bool suppressValue)
 	{
 		if (IsLiteral())
 		{
@@ -200,7 +200,7 @@ internal class FormatFraction : FormatEvaluator
 		SetPlainText(writer, suppressValue ? "" : ((FormatEvaluator)CharBufferFactory.aczb().mgh()).__n5feceb66ffc86f38d952786c(context, System.TypeCode.Double, value).acyo());
 	}
 
-	private void FormatText(Context context, string text, FormatWriter writer, bool suppressValue)
+	private void FormatText(FormatSource context, string text, FormatWriter writer, bool suppressValue)
 	{
 		if (IsLiteral())
 		{

@@ -533,7 +533,7 @@ internal class FormatPatternParser : FormatNode {
         return value;
     }
 
-    internal override void __n5feceb66ffc86f38d952786c(Context context, double value, FormatWriter writer)
+    internal override void __n5feceb66ffc86f38d952786c(FormatSource context, double value, FormatWriter writer)
     {
         System.Text.StringBuilder text = new System.Text.StringBuilder();
         bool negative = value < 0.0;
@@ -633,7 +633,7 @@ internal class FormatPatternParser : FormatNode {
         writer.acyk(OutputKind.Text, text.ToString().ToCharArray());
     }
 
-    private void WriteWholeNumber(Context context, double value, FormatWriter writer, System.Text.StringBuilder text)
+    private void WriteWholeNumber(FormatSource context, double value, FormatWriter writer, System.Text.StringBuilder text)
     {
         writer.acyk(hzb);
         __n5feceb66ffc86f38d952786c(writer, ((FormatEvaluator)hyx).__n5feceb66ffc86f38d952786c(context, System.TypeCode.Double, value), text, 0);

@@ -17,7 +17,7 @@ internal class LocalizedDateFormat : DateFormatBase
         maxRoundableDate = max.AddMilliseconds(-500d);
     }
 
-    internal LocalizedDateFormat(Context context, string format, bool raw) : base(context, format)
+    internal LocalizedDateFormat(FormatContext context, string format, bool raw) : base(context, format)
     {
         short localeId = ApplicationInfo.GetLocaleId();
         if (localeId == -3072)

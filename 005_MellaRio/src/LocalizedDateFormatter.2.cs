@@ -17,7 +17,7 @@ internal class LocalizedDateFormatter : DateFormat
 		ouo = false;
 	}
 
-	protected override void __n5feceb66ffc86f38d952786c(Context context, DateTime date, double value, StringBuilder builder)
+	protected override void __n5feceb66ffc86f38d952786c(FormatSource context, DateTime date, double value, StringBuilder builder)
 	{
 		FormatWriter writer = oun.__n5feceb66ffc86f38d952786c(context, date, value, false);
 		char[] array = writer.acyn();

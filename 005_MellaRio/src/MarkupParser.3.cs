@@ -21,7 +21,7 @@ internal class MarkupParser : Matcher
 		return offsets;
 	}
 
-	internal override FormatWriter Format(Context A_0, DateTime A_1, double A_2, bool A_3)
+	internal override FormatWriter Format(FormatSource A_0, DateTime A_1, double A_2, bool A_3)
 	{
 		// Rounding shift applies only when A_3 is set, sub-second digits limit it, and the parsed
 		// segments report content; otherwise the value is formatted as given.

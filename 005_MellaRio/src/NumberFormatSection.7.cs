@@ -18,7 +18,7 @@ internal class NumberFormatSection : FormatNode
 
     private bool hasSign;
 
-    internal NumberFormatSection(Context A_0, FormatNode A_1, FormatNode A_2) : base(A_0, "")
+    internal NumberFormatSection(FormatContext A_0, FormatNode A_1, FormatNode A_2) : base(A_0, "")
     {
         LoadDecimalSeparator(ApplicationInfo.xro());
         positiveNode = A_1;

@@ -4,7 +4,7 @@ using System.Text;
 
 internal partial class RatioFormatter : NumberFormatterBase
 {
-	internal RatioFormatter(Context context, string format) : base(context, format)
+	internal RatioFormatter(FormatContext context, string format) : base(context, format)
 	{
 	}
 

@@ -7,7 +7,7 @@ using System.Text;
 internal class ReferenceExpression : ElementBase
 {
     private AreaReference area;
-    private Context operand;
+    private Cell operand;
 
     public ReferenceExpression(AreaReference area)
     {
@@ -49,12 +49,12 @@ internal class ReferenceExpression : ElementBase
     }
 
     /// Gets value data (can be null)
-    public override Context Operand
+    public override Cell Operand
     {
         get { return operand; }
     }
 
-    public override bool SetOperand(Context value)
+    public override bool SetOperand(Cell value)
     {
         operand = value;
         return true;
@@ -149,7 +149,7 @@ internal class ReferenceExpression : ElementBase
         return ArrayHelper.astg(RangeHelper.juc(context.gwb(), (int)address.jun, (int)address.juo, row, column), context);
     }
 
-    private FormulaExpression PrepareOperand(Context value, EvalContext context)
+    private FormulaExpression PrepareOperand(Cell value, EvalContext context)
     {
         if (value == null)
             return null;

@@ -8,7 +8,7 @@ internal class ReferenceToken : ElementBase {
     private object _book;
     private int _index;
     private FormulaNode _operand;
-    private Context _chain;
+    private Cell _chain;
 
     /// <summary>
     /// Initializes a new instance of this class for a name defined in this workbook.
@@ -68,11 +68,11 @@ internal class ReferenceToken : ElementBase {
         set { _operand = value; }
     }
 
-    public override Context Chain {
+    public override Cell Chain {
         get { return _chain; }
     }
 
-    public override bool SetChain(Context chain) {
+    public override bool SetChain(Cell chain) {
         _chain = chain;
         return true;
     }
@@ -95,7 +95,7 @@ internal class ReferenceToken : ElementBase {
         }
         if (_chain != null) {
             if (_chain.NeedsUpdate(para)) {
-                Context chain = _chain;
+                Cell chain = _chain;
                 _chain = null;
                 chain.Update(evaluateDefinition(Compute(para), para), para, true);
                 _chain = chain;
@@ -155,7 +155,7 @@ internal class ReferenceToken : ElementBase {
                 result = evaluateDefinition(result, para);
             }
             if (result == null || !result.SetChain(_chain)) {
-                Context chain = _chain;
+                Cell chain = _chain;
                 _chain = null;
                 chain.Update(result, para, true);
                 _chain = chain;
@@ -167,7 +167,7 @@ internal class ReferenceToken : ElementBase {
     private FormulaExpression evaluateDefinition(FormulaExpression expression, EvalContext para) {
         if (_chain != null) {
             para = createNameContext(para);
-            Context chain = _chain;
+            Cell chain = _chain;
             _chain = null;
             chain.Update(expression, para, false);
             _chain = chain;

@@ -41,7 +41,7 @@ internal partial class RuleWriter : FormatEvaluator
         }
         return value;
     }
-    public override FormatWriter Format(Context context, TypeCode typeCode, object value)
+    public override FormatWriter Format(FormatSource context, TypeCode typeCode, object value)
     {
         switch (typeCode)
         {
@@ -74,7 +74,7 @@ internal partial class RuleWriter : FormatEvaluator
         }
         return rule.Format(context, typeCode, value);
     }
-    internal Rule SelectByDouble(Context context, double value)
+    internal Rule SelectByDouble(FormatSource context, double value)
     {
         for (int index = 0; index < items.Length; index++)
         {
@@ -85,7 +85,7 @@ internal partial class RuleWriter : FormatEvaluator
         }
         return fallback;
     }
-    internal Rule SelectByDate(Context context, DateTime date)
+    internal Rule SelectByDate(FormatSource context, DateTime date)
     {
         double serial = base.ToSerialDate(date);
         for (int index = 0; index < items.Length; index++)
@@ -97,7 +97,7 @@ internal partial class RuleWriter : FormatEvaluator
         }
         return fallback;
     }
-    internal Rule SelectByValue(Context context, TypeCode typeCode, object value)
+    internal Rule SelectByValue(FormatSource context, TypeCode typeCode, object value)
     {
         switch (typeCode)
         {
@@ -127,7 +127,7 @@ internal partial class RuleWriter : FormatEvaluator
         }
         return fallback;
     }
-    private FormatWriter FormatWith(Rule rule, Context context, TypeCode typeCode, object value)
+    private FormatWriter FormatWith(Rule rule, FormatSource context, TypeCode typeCode, object value)
     {
         if (rule.GetKind() == OutputKind.Text)
         {
@@ -135,7 +135,7 @@ internal partial class RuleWriter : FormatEvaluator
         }
         return rule.Format(context, typeCode, value);
     }
-    private FormatWriter FormatDate(Context context, DateTime date)
+    private FormatWriter FormatDate(FormatSource context, DateTime date)
     {
         double serial = base.ToSerialDate(date);
         Rule rule = SelectByDouble(context, serial);
@@ -151,14 +151,14 @@ internal partial class RuleWriter : FormatEvaluator
         }
         return ((Matcher)rule).FormatDate(context, date, serial, true);
     }
-    private FormatWriter FormatDouble(Context context, double value)
+    private FormatWriter FormatDouble(FormatSource context, double value)
     {
         for (int index = 0; index < items.Length; index++)
         {
             if (filters[index].Matches(value))
             {
                 Rule rule = items[index];
-                Context current = context;
+                FormatSource current = context;
                 TypeCode typeCode = TypeCode.Double;
                 // The matched section gets the magnitude, so -5 is formatted as 5; the negative
                 // section's own layout supplies any sign.

@@ -18,7 +18,7 @@ internal class ScientificNumberFormatter : NumberFormatterBase
     #endregion
 
     #region Ctor
-    internal ScientificNumberFormatter(Context context, string format)
+    internal ScientificNumberFormatter(FormatContext context, string format)
         : base(context, format)
     {
         Init(ApplicationInfo.GetDateInfoSource());

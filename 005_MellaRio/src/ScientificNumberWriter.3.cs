@@ -77,7 +77,7 @@ internal class ScientificNumberWriter : FormatNode
         return DoubleRounding.Round(value, FormatState.GetSignificantDigits());
     }
 
-    internal override void Format(Context context, double value, FormatWriter writer)
+    internal override void Format(FormatSource context, double value, FormatWriter writer)
     {
         string text = null;
 

@@ -5,7 +5,7 @@ using System.Text;
 
 internal partial class TemplateWriter : FormatNode
 {
-    internal TemplateWriter( Context context, string format ) : base( context, format )
+    internal TemplateWriter( FormatContext context, string format ) : base( context, format )
     {}
     [System.Runtime.CompilerServices.SpecialName]
     internal override int[] Flags()
