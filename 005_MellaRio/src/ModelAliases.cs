@@ -13,3 +13,6 @@ global using ReferenceKind = MellaRio.Core.TokenKind6;
 // The formula nodes that name an operand's class CellFormat8 (Reference, Value or Array: what the
 // node must resolve to) use the enum the cell encoders name TokenKind6: the same class.
 global using CellFormat8 = MellaRio.Core.TokenKind6;
+// The formula encoders and nodes of another version (FormulaEncoder2, LevelConverter, CellGroup,
+// BinaryExpression, MaskedElement) name the same operand class (Reference, Value or Array) ElementDescriptor.
+global using ElementDescriptor = MellaRio.Core.TokenKind6;
