@@ -1,3 +1,6 @@
+// ValueKind is the same kind under the name the evaluating tokens of other versions give it (Kind(),
+// GetKind(), GetValueKind(), Descriptor() of their operand and expression nodes).
+global using ValueKind = OperandKind;
 /// <summary>
 /// Written from its callers: what a formula operand or expression node is (ArrayElement.Kind), which the
 /// evaluators switch on before they cast a node to its class (a Name to the name token, a Reference to
@@ -30,5 +33,28 @@ internal enum OperandKind
 	// cell reference (CellReference, SubRangeView) return them, where SheetReferenceToken casts a Function
 	// node to ValueArrayRecord and a Reference node to CellReference.
 	ᜇ = Function,
-	ᜉ = Reference
+	ᜉ = Reference,
+
+	// The names the ValueKind versions give the same kinds: the argument-list call (ArgumentListExpression,
+	// ArgumentExpressionSet) is the function call that CellGroup and FunctionCall.2 call Function; a text
+	// criterion or matched string (StringCriterion, TextCriteria, TextMatchValue) is a text value.
+	FunctionCall = Function,
+	String = Text,
+
+	// Kinds only those versions give their own nodes (each returned by its node class and compared by its
+	// own version's evaluators): the range and operation nodes (BinaryExpression.4, GridSlice; the name
+	// tokens' Operation, Node and Criteria slots), grids and cursors over cells (ParsedReference.2,
+	// NF-12354, GridCursor.2), subrecord expressions, records and sheet-index, power and table-cell nodes.
+	Range = 32,
+	Operation,
+	Node,
+	Criteria,
+	Grid,
+	Cursor,
+	Expression,
+	Record,
+	WorksheetIndex,
+	POWER_RECORD,
+	TABLE_CELL,
+	const_10
 }
