@@ -1,3 +1,8 @@
+// Token is the same node under the name the evaluating tokens of other versions give their base (the
+// reference, name, function-call and constant tokens over ParseContext, FormulaContext and EvalContext:
+// each evaluates to another node, shifts with a copied formula and prints itself, as Evaluate, Shift and
+// WriteFormula below do).
+global using Token = Expression;
 using System.Text;
 
 /// <summary>
