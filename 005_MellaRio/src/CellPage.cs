@@ -323,63 +323,63 @@ internal class CellPage
 		return null;
 	}
 
-	private ValueKind GetValueKind(object value)
+	private PageCellKind GetValueKind(object value)
 	{
 		if (value == null)
 		{
-			return ValueKind.ᜀ;
+			return PageCellKind.ᜀ;
 		}
 		if (value is ErrorValue)
 		{
-			return ValueKind.ᜃ;
+			return PageCellKind.ᜃ;
 		}
 		System.TypeCode typeCode = System.Type.GetTypeCode(value.GetType());
 		if (typeCode == System.TypeCode.Double)
 		{
-			return ValueKind.ᜁ;
+			return PageCellKind.ᜁ;
 		}
 		if (typeCode == System.TypeCode.String)
 		{
-			return ValueKind.ᜂ;
+			return PageCellKind.ᜂ;
 		}
-		return ValueKind.ᜀ;
+		return PageCellKind.ᜀ;
 	}
 
-	private object NormalizeValue(object value, out ValueKind kind)
+	private object NormalizeValue(object value, out PageCellKind kind)
 	{
-		kind = ValueKind.ᜀ;
+		kind = PageCellKind.ᜀ;
 		if (value == null)
 		{
 			return value;
 		}
 		if (value is ErrorValue)
 		{
-			kind = ValueKind.ᜃ;
+			kind = PageCellKind.ᜃ;
 			return value;
 		}
 		switch (System.Type.GetTypeCode(value.GetType()))
 		{
 		case System.TypeCode.Boolean:
-			kind = ValueKind.ᜄ;
+			kind = PageCellKind.ᜄ;
 			break;
 		case System.TypeCode.Double:
-			kind = ValueKind.ᜁ;
+			kind = PageCellKind.ᜁ;
 			break;
 		case System.TypeCode.DateTime:
-			kind = ValueKind.ᜁ;
+			kind = PageCellKind.ᜁ;
 			// Dates are stored as numbers, so they read back as double.
 			value = DateConverter.ᜀ((System.DateTime)value, false);
 			break;
 		case System.TypeCode.String:
 		{
-			kind = ValueKind.ᜂ;
+			kind = PageCellKind.ᜂ;
 			bool isError = false;
 			// Text that parses as an error code is stored as an error value, not as a string.
 			ErrorValue error = ErrorCodeText.ᜁ((string)value, out isError);
 			if (isError)
 			{
 				value = error;
-				kind = ValueKind.ᜃ;
+				kind = PageCellKind.ᜃ;
 			}
 			break;
 		}
@@ -401,7 +401,7 @@ internal class CellPage
 			// On a miss the counter takes the index being written, not the count plus one.
 			EntryCount = index;
 		}
-		ValueKind kind = ValueKind.ᜀ;
+		PageCellKind kind = PageCellKind.ᜀ;
 		value = NormalizeValue(value, out kind);
 		int newSize = MeasureValue(implicitIndex, kind, value);
 		// The buffer must be resized before anything is written, because it may move the tail or
@@ -417,10 +417,10 @@ internal class CellPage
 		}
 		switch (kind)
 		{
-		case ValueKind.ᜁ:
+		case PageCellKind.ᜁ:
 			System.Array.Copy(System.BitConverter.GetBytes((double)value), 0, Data, offset + position, 8);
 			break;
-		case ValueKind.ᜂ:
+		case PageCellKind.ᜂ:
 		{
 			string text = (string)value;
 			// The count is text.Length chars, while the byte length depends on the encoding
@@ -440,12 +440,12 @@ internal class CellPage
 			System.Array.Copy(bytes, 0, Data, offset + position + 1, bytes.Length);
 			break;
 		}
-		case ValueKind.ᜃ:
+		case PageCellKind.ᜃ:
 			// Clears the high nibble before storing the 4-bit error code.
 			Data[offset] &= 15;
 			Data[offset] |= (byte)(EncodeKindCode((ErrorValue)value) << 4);
 			break;
-		case ValueKind.ᜄ:
+		case PageCellKind.ᜄ:
 			if ((bool)value)
 			{
 				Data[offset] |= 16;
@@ -519,7 +519,7 @@ internal class CellPage
 		return size;
 	}
 
-	internal int MeasureValue(bool implicitIndex, ValueKind kind, object value)
+	internal int MeasureValue(bool implicitIndex, PageCellKind kind, object value)
 	{
 		int size = 1;
 		if (!implicitIndex)
@@ -528,10 +528,10 @@ internal class CellPage
 		}
 		switch (kind)
 		{
-		case ValueKind.ᜁ:
+		case PageCellKind.ᜁ:
 			size += 8;
 			break;
-		case ValueKind.ᜂ:
+		case PageCellKind.ᜂ:
 		{
 			byte[] bytes = TextHelper.ᜌ((string)value);
 			size += 3;
@@ -549,7 +549,7 @@ internal class CellPage
 	/// Appends at the end, copying the raw payload from source. previousIndex must be the last
 	/// column already stored so the implicit or explicit choice stays right.
 	/// </summary>
-	internal void WriteEntry(int previousIndex, int index, ValueKind kind, byte[] source, int sourceOffset)
+	internal void WriteEntry(int previousIndex, int index, PageCellKind kind, byte[] source, int sourceOffset)
 	{
 		int size = 1;
 		if (index - previousIndex != 1)
@@ -558,10 +558,10 @@ internal class CellPage
 		}
 		switch (kind)
 		{
-		case ValueKind.ᜁ:
+		case PageCellKind.ᜁ:
 			size += 8;
 			break;
-		case ValueKind.ᜂ:
+		case PageCellKind.ᜂ:
 		{
 			int charCount = System.BitConverter.ToUInt16(source, sourceOffset);
 			if (source[sourceOffset + 2] != 0)
@@ -596,10 +596,10 @@ internal class CellPage
 		}
 		switch (kind)
 		{
-		case ValueKind.ᜁ:
+		case PageCellKind.ᜁ:
 			System.Array.Copy(source, sourceOffset, Data, offset + position, 8);
 			break;
-		case ValueKind.ᜂ:
+		case PageCellKind.ᜂ:
 		{
 			int byteCount = System.BitConverter.ToUInt16(source, sourceOffset);
 			if (source[sourceOffset + 2] != 0)
@@ -613,10 +613,10 @@ internal class CellPage
 			System.Array.Copy(source, sourceOffset, Data, offset + position, byteCount);
 			break;
 		}
-		case ValueKind.ᜃ:
+		case PageCellKind.ᜃ:
 			Data[offset] |= (byte)(EncodeKindCode(ErrorCodeText.ᜂ(source[sourceOffset])) << 4);
 			break;
-		case ValueKind.ᜄ:
+		case PageCellKind.ᜄ:
 			if (source[sourceOffset] == 1)
 			{
 				Data[offset] |= 16;

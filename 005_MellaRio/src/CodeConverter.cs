@@ -393,52 +393,52 @@ internal partial class CodeConverter
         }
     }
 
-    internal static ValueKind ByteToLevel(byte code)
+    internal static MellaRio.ConditionValueType ByteToLevel(byte code)
     {
         switch (code)
         {
             case 1:
-                return ValueKind.Number;
+                return MellaRio.ConditionValueType.Number;
             case 2:
-                return ValueKind.Lowest;
+                return MellaRio.ConditionValueType.Lowest;
             case 3:
-                return ValueKind.Highest;
+                return MellaRio.ConditionValueType.Highest;
             case 4:
-                return ValueKind.Percent;
+                return MellaRio.ConditionValueType.Percent;
             case 5:
-                return ValueKind.Percentile;
+                return MellaRio.ConditionValueType.Percentile;
             case 6:
-                return ValueKind.AutoMax;
+                return MellaRio.ConditionValueType.AutoMax;
             case 7:
-                return ValueKind.Formula;
+                return MellaRio.ConditionValueType.Formula;
             case 8:
-                return ValueKind.AutoMin;
+                return MellaRio.ConditionValueType.AutoMin;
             default:
-                return ValueKind.None;
+                return MellaRio.ConditionValueType.None;
         }
     }
 
-    internal static int LevelToInt(ValueKind kind)
+    internal static int LevelToInt(MellaRio.ConditionValueType kind)
     {
         switch (kind)
         {
-            case ValueKind.Number:
+            case MellaRio.ConditionValueType.Number:
                 return 1;
-            case ValueKind.Highest:
+            case MellaRio.ConditionValueType.Highest:
                 return 3;
-            case ValueKind.Percentile:
+            case MellaRio.ConditionValueType.Percentile:
                 return 5;
-            case ValueKind.Formula:
+            case MellaRio.ConditionValueType.Formula:
                 return 7;
-            case ValueKind.AutoMax:
+            case MellaRio.ConditionValueType.AutoMax:
                 return 6;
-            case ValueKind.AutoMin:
+            case MellaRio.ConditionValueType.AutoMin:
                 return 8;
-            case ValueKind.None:
+            case MellaRio.ConditionValueType.None:
                 return 0;
-            case ValueKind.Lowest:
+            case MellaRio.ConditionValueType.Lowest:
                 return 2;
-            case ValueKind.Percent:
+            case MellaRio.ConditionValueType.Percent:
                 return 4;
             default:
                 return 0;

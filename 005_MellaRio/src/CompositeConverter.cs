@@ -46,9 +46,9 @@ internal partial class CompositeConverter : CharComparer {
     // rescale the value.
     Converter2 converter = value > 0d ? ajgj[0] : ajgj[1];
     switch (converter.__nf5ca38f748a1d6eaf726b8a4()) {
-    case ValueKind.Number:
-    case ValueKind.Percent:
-    case ValueKind.Scientific:
+    case ValueKind3.Number:
+    case ValueKind3.Percent:
+    case ValueKind3.Scientific:
       return ((FormatSection)converter).jpt(value);
     default:
       return value;
@@ -68,7 +68,7 @@ internal partial class CompositeConverter : CharComparer {
       // Strings that pass this check are returned as General text without any section lookup.
       if (StringHelper.agbg((string)value)) {
         gcz.aeug();
-        gcz.aeuh(ValueKind.General, value.ToString());
+        gcz.aeuh(ValueKind3.General, value.ToString());
         return gcz;
       }
       break;
@@ -79,7 +79,7 @@ internal partial class CompositeConverter : CharComparer {
     }
     // A General section in a three-section format with a default is formatted through
     // FormatValueCore with its flag set.
-    if (ajgj.Length == 3 && ajgl != null && converter.__nf5ca38f748a1d6eaf726b8a4() == ValueKind.General) {
+    if (ajgj.Length == 3 && ajgl != null && converter.__nf5ca38f748a1d6eaf726b8a4() == ValueKind3.General) {
       return ((NumberFormatter)converter).FormatValueCore(writer, typeCode, value, true);
     }
     return converter.FormatValue(writer, typeCode, value);
@@ -136,7 +136,7 @@ internal partial class CompositeConverter : CharComparer {
 
   private ConversionResult FormatWith(Converter2 converter, CellWriter writer,
   TypeCode typeCode, object value) {
-    if (converter.__nf5ca38f748a1d6eaf726b8a4() == ValueKind.General) {
+    if (converter.__nf5ca38f748a1d6eaf726b8a4() == ValueKind3.General) {
       return ((NumberFormatter)converter).FormatValueCore(writer, typeCode, value, true);
     }
     return converter.FormatValue(writer, typeCode, value);
@@ -149,7 +149,7 @@ internal partial class CompositeConverter : CharComparer {
       return GetEmptyResult();
     }
     // A non-date section matched by a date formats the serial number as a double.
-    if (converter.__nf5ca38f748a1d6eaf726b8a4() != ValueKind.Date) {
+    if (converter.__nf5ca38f748a1d6eaf726b8a4() != ValueKind3.Date) {
       return FormatWith(converter, writer, TypeCode.Double, (object)serial);
     }
     return ((DateConverter)converter).__n5feceb66ffc86f38d952786c(writer, value, serial, true);
@@ -176,13 +176,13 @@ internal partial class CompositeConverter : CharComparer {
   /// </summary>
   private ConversionResult GetEmptyResult() {
     gcz.aeug();
-    gcz.aeuh(ValueKind.General, "");
+    gcz.aeuh(ValueKind3.General, "");
     return gcz;
   }
 
   [SpecialName]
-  public override ValueKind Kind() {
-    return ValueKind.Composite;
+  public override ValueKind3 Kind() {
+    return ValueKind3.Composite;
   }
 
   public override void Accept(FormatVisitor visitor) {

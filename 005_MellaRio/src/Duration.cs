@@ -4,11 +4,11 @@ internal class Duration
 
 	internal int secondaryScaled;
 
-	private ValueKind kind;
+	private DurationKind kind;
 
 	internal Duration()
 	{
-		this.kind = ValueKind.NotDefined;
+		this.kind = DurationKind.NotDefined;
 	}
 
 	public double PrimaryValue
@@ -19,9 +19,9 @@ internal class Duration
 		}
 		set
 		{
-			if (value > 0.0 && this.kind == ValueKind.None)
+			if (value > 0.0 && this.kind == DurationKind.None)
 			{
-				this.kind = ValueKind.NotDefined;
+				this.kind = DurationKind.NotDefined;
 			}
 			this.primaryScaled = (int)(value * UnitScale.igl);
 		}
@@ -35,15 +35,15 @@ internal class Duration
 		}
 		set
 		{
-			if (value > 0.0 && this.kind == ValueKind.None)
+			if (value > 0.0 && this.kind == DurationKind.None)
 			{
-				this.kind = ValueKind.NotDefined;
+				this.kind = DurationKind.NotDefined;
 			}
 			this.secondaryScaled = (int)(value * UnitScale.igl);
 		}
 	}
 
-	public ValueKind Kind
+	public DurationKind Kind
 	{
 		get
 		{

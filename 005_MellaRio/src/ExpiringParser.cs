@@ -19,7 +19,7 @@ internal class ExpiringParser : DateFormatBase {
             // and throw, so those dates go to the base formatter unshifted.
             if (date.CompareTo(this.roundingLimit) > 0) {
                 CellValueSink overflow = base.__n5feceb66ffc86f38d952786c(context, date, number, applyRounding);
-                if (overflow.arup() == ValueKind.Custom) {
+                if (overflow.arup() == ValueKind3.Custom) {
                     overflow.arun(context.fcq());
                 }
                 return overflow;
@@ -34,7 +34,7 @@ internal class ExpiringParser : DateFormatBase {
         // second time.
         CellValueSink result = base.__n5feceb66ffc86f38d952786c(context, date, number, false);
         // Only custom results are rebuilt from the segments; any other kind is returned as is.
-        if (result.arup() != ValueKind.Custom) {
+        if (result.arup() != ValueKind3.Custom) {
             return result;
         }
 
@@ -47,7 +47,7 @@ internal class ExpiringParser : DateFormatBase {
         // Segments are written in parse order. Number segments are padding templates; they are
         // written with 0d and merged by position into the text.
         for (int index = 0; index < this.segments.Length; index++) {
-            if (this.segments[index].__n3fdba35f04dc8c462986c992() != ValueKind.Number) {
+            if (this.segments[index].__n3fdba35f04dc8c462986c992() != ValueKind3.Number) {
                 CellValueSink part = ((DateFormatBase)this.segments[index]).__n5feceb66ffc86f38d952786c(context, date, number, false);
                 text.Append(part.aruq());
             } else {
@@ -55,7 +55,7 @@ internal class ExpiringParser : DateFormatBase {
             }
         }
 
-        result.arun(ValueKind.DateTime, text.ToString());
+        result.arun(ValueKind3.DateTime, text.ToString());
         return result;
     }
 
@@ -327,7 +327,7 @@ internal class ExpiringParser : DateFormatBase {
                     this.segments[partIndex] = (Segment)parts[partIndex];
                     // Non-string segments count as date parts only when they are of DateTime kind
                     // and report date parts themselves.
-                    if (!this.hasDateParts && this.segments[partIndex].__n3fdba35f04dc8c462986c992() == ValueKind.DateTime) {
+                    if (!this.hasDateParts && this.segments[partIndex].__n3fdba35f04dc8c462986c992() == ValueKind3.DateTime) {
                         this.hasDateParts = ((DateFormatBase)this.segments[partIndex]).__n5feceb66ffc86f38d952786c();
                     }
                 }
@@ -415,8 +415,8 @@ internal class ExpiringParser : DateFormatBase {
         return hasDateParts;
     }
 
-    public override ValueKind __n4e07408562bedb8b60ce05c1() {
-        return ValueKind.DateTime;
+    public override ValueKind3 __n4e07408562bedb8b60ce05c1() {
+        return ValueKind3.DateTime;
     }
 
     /// <summary>

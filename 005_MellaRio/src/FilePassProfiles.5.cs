@@ -55,11 +55,11 @@ internal partial class FilePassProfiles
         steps[2] = CreateHeaderStep(context, accent);
         steps[3] = CreateHeaderStep(context, accent);
         steps[4] = new AnimationStep(context);
-        steps[4].Apply(5, Text(key), ValueKind.Theme, 1, 0d);
+        steps[4].Apply(5, Text(key), MellaRio.ColorType.Theme, 1, 0d);
         steps[5] = CreateHeaderStep(context, accent);
-        steps[5].Apply(0, Text(key), ValueKind.Theme, 1, 0d);
+        steps[5].Apply(0, Text(key), MellaRio.ColorType.Theme, 1, 0d);
         steps[6] = new AnimationStep(context);
-        steps[6].Apply(0, ValueKind.Theme, 1, 0d);
+        steps[6].Apply(0, MellaRio.ColorType.Theme, 1, 0d);
         AddBorders(steps[6], key, 1, 0d, outline);
         return Assemble(context, key, steps);
     }
@@ -72,10 +72,10 @@ internal partial class FilePassProfiles
         steps[2] = CreateBoldStep(context, 1);
         steps[3] = CreateBoldStep(context, 1);
         steps[4] = CreateBoldStep(context, 1);
-        steps[4].Apply(5, Text(key), ValueKind.Theme, borderColor, 0d);
+        steps[4].Apply(5, Text(key), MellaRio.ColorType.Theme, borderColor, 0d);
         steps[5] = CreateBoldStep(context, 1);
         steps[6] = new AnimationStep(context);
-        steps[6].Apply(0, ValueKind.Theme, 1, 0d);
+        steps[6].Apply(0, MellaRio.ColorType.Theme, 1, 0d);
         ApplyFill(steps[6], fillColor, fillTint);
         AddBorders(steps[6], key, borderColor, borderTint, true);
         return Assemble(context, key, steps);
@@ -92,7 +92,7 @@ internal partial class FilePassProfiles
     {
         AnimationStep step = new AnimationStep(context);
         step.GetFont().SetBold(true);
-        step.Apply(0, ValueKind.Theme, fontColor, 0d);
+        step.Apply(0, MellaRio.ColorType.Theme, fontColor, 0d);
         return step;
     }
 
@@ -106,23 +106,23 @@ internal partial class FilePassProfiles
     private static void ApplyFill(AnimationStep step, int color, double tint)
     {
         step.Apply(StepKind3.Solid);
-        step.Apply(1, ValueKind.Theme, color, tint);
-        step.Apply(2, ValueKind.Theme, color, tint);
+        step.Apply(1, MellaRio.ColorType.Theme, color, tint);
+        step.Apply(2, MellaRio.ColorType.Theme, color, tint);
     }
 
     private static void AddBorders(AnimationStep step, int key, int color, double tint, bool outline)
     {
         if (outline)
         {
-            step.Apply(3, Text(key), ValueKind.Theme, color, tint);
-            step.Apply(4, Text(key), ValueKind.Theme, color, tint);
+            step.Apply(3, Text(key), MellaRio.ColorType.Theme, color, tint);
+            step.Apply(4, Text(key), MellaRio.ColorType.Theme, color, tint);
         }
-        step.Apply(5, Text(key), ValueKind.Theme, color, tint);
-        step.Apply(0, Text(key), ValueKind.Theme, color, tint);
+        step.Apply(5, Text(key), MellaRio.ColorType.Theme, color, tint);
+        step.Apply(0, Text(key), MellaRio.ColorType.Theme, color, tint);
         if (outline)
         {
-            step.Apply(8, Text(key), ValueKind.Theme, color, tint);
-            step.Apply(7, Text(key), ValueKind.Theme, color, tint);
+            step.Apply(8, Text(key), MellaRio.ColorType.Theme, color, tint);
+            step.Apply(7, Text(key), MellaRio.ColorType.Theme, color, tint);
         }
     }
 

@@ -63,42 +63,42 @@ internal partial class FilePassProfiles
         AnimationStep columnStripe = new AnimationStep(context);
         steps[0] = columnStripe;
         columnStripe.Apply(StepKind3.Solid);
-        columnStripe.Apply(1, ValueKind.Theme, theme, stripeTint);
-        columnStripe.Apply(2, ValueKind.Theme, theme, stripeTint);
+        columnStripe.Apply(1, MellaRio.ColorType.Theme, theme, stripeTint);
+        columnStripe.Apply(2, MellaRio.ColorType.Theme, theme, stripeTint);
 
         AnimationStep rowStripe = new AnimationStep(context);
         steps[1] = rowStripe;
         rowStripe.Apply(StepKind3.Solid);
-        rowStripe.Apply(1, ValueKind.Theme, theme, stripeTint);
-        rowStripe.Apply(2, ValueKind.Theme, theme, stripeTint);
+        rowStripe.Apply(1, MellaRio.ColorType.Theme, theme, stripeTint);
+        rowStripe.Apply(2, MellaRio.ColorType.Theme, theme, stripeTint);
 
         AnimationStep lastColumn = new AnimationStep(context);
         steps[2] = lastColumn;
         lastColumn.GetFormat().SetBold(true);
-        lastColumn.Apply(0, ValueKind.Theme, theme, borderTint);
+        lastColumn.Apply(0, MellaRio.ColorType.Theme, theme, borderTint);
 
         AnimationStep firstColumn = new AnimationStep(context);
         steps[3] = firstColumn;
         firstColumn.GetFormat().SetBold(true);
-        firstColumn.Apply(0, ValueKind.Theme, theme, borderTint);
+        firstColumn.Apply(0, MellaRio.ColorType.Theme, theme, borderTint);
 
         AnimationStep totalRow = new AnimationStep(context);
         steps[4] = totalRow;
         totalRow.GetFormat().SetBold(true);
-        totalRow.Apply(0, ValueKind.Theme, theme, borderTint);
-        totalRow.Apply(5, FilePassRecord.GetString("", key), ValueKind.Theme, theme, 0d);
+        totalRow.Apply(0, MellaRio.ColorType.Theme, theme, borderTint);
+        totalRow.Apply(5, FilePassRecord.GetString("", key), MellaRio.ColorType.Theme, theme, 0d);
 
         AnimationStep headerRow = new AnimationStep(context);
         steps[5] = headerRow;
         headerRow.GetFormat().SetBold(true);
-        headerRow.Apply(0, ValueKind.Theme, theme, borderTint);
-        headerRow.Apply(0, FilePassRecord.GetString("", key), ValueKind.Theme, theme, 0d);
+        headerRow.Apply(0, MellaRio.ColorType.Theme, theme, borderTint);
+        headerRow.Apply(0, FilePassRecord.GetString("", key), MellaRio.ColorType.Theme, theme, 0d);
 
         AnimationStep wholeTable = new AnimationStep(context);
         steps[6] = wholeTable;
-        wholeTable.Apply(0, ValueKind.Theme, theme, borderTint);
-        wholeTable.Apply(5, FilePassRecord.GetString("", key), ValueKind.Theme, theme, 0d);
-        wholeTable.Apply(0, FilePassRecord.GetString("", key), ValueKind.Theme, theme, 0d);
+        wholeTable.Apply(0, MellaRio.ColorType.Theme, theme, borderTint);
+        wholeTable.Apply(5, FilePassRecord.GetString("", key), MellaRio.ColorType.Theme, theme, 0d);
+        wholeTable.Apply(0, FilePassRecord.GetString("", key), MellaRio.ColorType.Theme, theme, 0d);
 
         AnimationTimeline profile = new AnimationTimeline(context.GetOwner(), FilePassRecord.GetString("", key));
         profile.SetStep(SlotKind.WholeTable, 1, steps[6]);
@@ -117,51 +117,51 @@ internal partial class FilePassProfiles
 
         AnimationStep secondColumnStripe = new AnimationStep(context);
         steps[0] = secondColumnStripe;
-        secondColumnStripe.Apply(3, FilePassRecord.GetString("", key), ValueKind.Theme, theme, 0d);
+        secondColumnStripe.Apply(3, FilePassRecord.GetString("", key), MellaRio.ColorType.Theme, theme, 0d);
 
         AnimationStep firstColumnStripe = new AnimationStep(context);
         steps[1] = firstColumnStripe;
-        firstColumnStripe.Apply(3, FilePassRecord.GetString("", key), ValueKind.Theme, theme, 0d);
+        firstColumnStripe.Apply(3, FilePassRecord.GetString("", key), MellaRio.ColorType.Theme, theme, 0d);
 
         AnimationStep secondRowStripe = new AnimationStep(context);
         steps[2] = secondRowStripe;
-        secondRowStripe.Apply(5, FilePassRecord.GetString("", key), ValueKind.Theme, theme, 0d);
+        secondRowStripe.Apply(5, FilePassRecord.GetString("", key), MellaRio.ColorType.Theme, theme, 0d);
 
         AnimationStep firstRowStripe = new AnimationStep(context);
         steps[3] = firstRowStripe;
-        firstRowStripe.Apply(5, FilePassRecord.GetString("", key), ValueKind.Theme, theme, 0d);
+        firstRowStripe.Apply(5, FilePassRecord.GetString("", key), MellaRio.ColorType.Theme, theme, 0d);
 
         AnimationStep lastColumn = new AnimationStep(context);
         steps[4] = lastColumn;
         lastColumn.GetFormat().SetBold(true);
-        lastColumn.Apply(0, ValueKind.Theme, 1, 0d);
+        lastColumn.Apply(0, MellaRio.ColorType.Theme, 1, 0d);
 
         AnimationStep firstColumn = new AnimationStep(context);
         steps[5] = firstColumn;
         firstColumn.GetFormat().SetBold(true);
-        firstColumn.Apply(0, ValueKind.Theme, 1, 0d);
+        firstColumn.Apply(0, MellaRio.ColorType.Theme, 1, 0d);
 
         AnimationStep totalRow = new AnimationStep(context);
         steps[6] = totalRow;
         totalRow.GetFormat().SetBold(true);
-        totalRow.Apply(0, ValueKind.Theme, 1, 0d);
-        totalRow.Apply(5, FilePassRecord.GetString("", key), ValueKind.Theme, theme, 0d);
+        totalRow.Apply(0, MellaRio.ColorType.Theme, 1, 0d);
+        totalRow.Apply(5, FilePassRecord.GetString("", key), MellaRio.ColorType.Theme, theme, 0d);
 
         AnimationStep headerRow = new AnimationStep(context);
         steps[7] = headerRow;
         headerRow.GetFormat().SetBold(true);
-        headerRow.Apply(0, ValueKind.Theme, 0, 0d);
+        headerRow.Apply(0, MellaRio.ColorType.Theme, 0, 0d);
         headerRow.Apply(StepKind3.Solid);
-        headerRow.Apply(1, ValueKind.Theme, theme, 0d);
-        headerRow.Apply(2, ValueKind.Theme, theme, 0d);
+        headerRow.Apply(1, MellaRio.ColorType.Theme, theme, 0d);
+        headerRow.Apply(2, MellaRio.ColorType.Theme, theme, 0d);
 
         AnimationStep wholeTable = new AnimationStep(context);
         steps[8] = wholeTable;
-        wholeTable.Apply(0, ValueKind.Theme, 1, 0d);
-        wholeTable.Apply(3, FilePassRecord.GetString("", key), ValueKind.Theme, theme, 0d);
-        wholeTable.Apply(4, FilePassRecord.GetString("", key), ValueKind.Theme, theme, 0d);
-        wholeTable.Apply(5, FilePassRecord.GetString("", key), ValueKind.Theme, theme, 0d);
-        wholeTable.Apply(0, FilePassRecord.GetString("", key), ValueKind.Theme, theme, 0d);
+        wholeTable.Apply(0, MellaRio.ColorType.Theme, 1, 0d);
+        wholeTable.Apply(3, FilePassRecord.GetString("", key), MellaRio.ColorType.Theme, theme, 0d);
+        wholeTable.Apply(4, FilePassRecord.GetString("", key), MellaRio.ColorType.Theme, theme, 0d);
+        wholeTable.Apply(5, FilePassRecord.GetString("", key), MellaRio.ColorType.Theme, theme, 0d);
+        wholeTable.Apply(0, FilePassRecord.GetString("", key), MellaRio.ColorType.Theme, theme, 0d);
 
         AnimationTimeline profile = new AnimationTimeline(context.GetOwner(), FilePassRecord.GetString("", key));
         profile.SetStep(SlotKind.WholeTable, 1, steps[8]);

@@ -134,7 +134,7 @@ internal partial class FormatPatternParser : CaseInsensitiveMatcher
     internal FormatWriter FormatValueCore(FormatSource A_0, TypeCode A_1, object A_2, bool A_3)
     {
         FormatWriter writer = base.CreateWriter(A_0, A_1, A_2);
-        if (writer.GetValueKind() != ValueKind.Unformatted)
+        if (writer.GetValueKind() != ValueKind3.Unformatted)
         {
             return writer;
         }
@@ -186,7 +186,7 @@ internal partial class FormatPatternParser : CaseInsensitiveMatcher
     private void WriteScientific(FormatWriter A_0, double A_1)
     {
         string text = ToScientific(A_1);
-        A_0.SetValue(ValueKind.String, text);
+        A_0.SetValue(ValueKind3.String, text);
     }
 
     private static string ToScientific(double A_0)
@@ -223,14 +223,14 @@ internal partial class FormatPatternParser : CaseInsensitiveMatcher
             this.writePosition += array.Length;
             this.CopySegment(array2, i, A_2);
         }
-        A_2.SetValue(ValueKind.String, array2);
+        A_2.SetValue(ValueKind3.String, array2);
     }
 
     private void WriteText(FormatWriter A_0, string A_1)
     {
         A_0.SetFills(null);
         A_0.SetColor(Color.Empty);
-        A_0.SetValue(ValueKind.String, A_1);
+        A_0.SetValue(ValueKind3.String, A_1);
     }
 
     private void WriteLiteral(FormatWriter A_0, bool A_1)
@@ -277,7 +277,7 @@ internal partial class FormatPatternParser : CaseInsensitiveMatcher
         {
             array = new char[0];
         }
-        A_0.SetValue(ValueKind.String, array);
+        A_0.SetValue(ValueKind3.String, array);
     }
 
     private void CopySegment(char[] A_0, int A_1, FormatWriter A_2)
@@ -298,9 +298,9 @@ internal partial class FormatPatternParser : CaseInsensitiveMatcher
         }
     }
 
-    public override ValueKind GetResultKind()
+    public override ValueKind3 GetResultKind()
     {
-        return ValueKind.String;
+        return ValueKind3.String;
     }
 
     public override void Accept(FormatVisitor A_0)

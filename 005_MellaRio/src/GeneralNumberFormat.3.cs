@@ -44,7 +44,7 @@ internal class GeneralNumberFormat : CaseInsensitiveMatcher
             this.hasSections = true;
             // A zero-testing condition in a section cannot also hold for a negative number, so
             // this is remembered to reject negatives later.
-            if (prefix.GetSectionKind() == ValueKind.Conditional && ((IZeroTestable)prefix).IsZero())
+            if (prefix.GetSectionKind() == ValueKind3.Conditional && ((IZeroTestable)prefix).IsZero())
                 this.prefixTestsZero = true;
             if (prefix.GetDigits() != null)
                 this.modifiers = prefix.GetDigits();
@@ -52,7 +52,7 @@ internal class GeneralNumberFormat : CaseInsensitiveMatcher
         if (suffix != null)
         {
             this.hasSections = true;
-            if (suffix.GetSectionKind() == ValueKind.Conditional && ((IZeroTestable)suffix).IsZero())
+            if (suffix.GetSectionKind() == ValueKind3.Conditional && ((IZeroTestable)suffix).IsZero())
                 this.suffixTestsZero = true;
             if (suffix.GetDigits() != null)
             {
@@ -92,7 +92,7 @@ internal class GeneralNumberFormat : CaseInsensitiveMatcher
         FormatWriter writer = base.Format(source, valueTypeCode, value);
         // Anything the base class already produced is returned unchanged; only values still
         // unformatted reach the general rules below.
-        if (writer.GetKind() != ValueKind.Unformatted)
+        if (writer.GetKind() != ValueKind3.Unformatted)
             return writer;
 
         switch (valueTypeCode)
@@ -278,7 +278,7 @@ internal class GeneralNumberFormat : CaseInsensitiveMatcher
             dest = tempDest;
         }
 
-        writer.SetResult(ValueKind.Text, dest);
+        writer.SetResult(ValueKind3.Text, dest);
     }
 
     /// <summary>
@@ -536,11 +536,11 @@ internal class GeneralNumberFormat : CaseInsensitiveMatcher
 
     #region properties-declarations, misc
 
-    public override ValueKind ResultKind
+    public override ValueKind3 ResultKind
     {
         get
         {
-            return ValueKind.General;
+            return ValueKind3.General;
         }
     }
 

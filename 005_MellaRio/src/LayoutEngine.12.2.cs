@@ -14,15 +14,15 @@ internal partial struct LayoutEngine {
   DataSeries secondary = context.GetSecondarySeries();
   CellRecord5 firstItem = (CellRecord5)first[0];
   CellRecord5 secondItem = (CellRecord5)second[0];
-  ValueKind firstKind = firstItem.GetKind();
-  ValueKind secondKind = secondItem.GetKind();
+  SeriesChartKind firstKind = firstItem.GetKind();
+  SeriesChartKind secondKind = secondItem.GetKind();
   bool matched;
-  if (firstKind == ValueKind.ColumnClustered || firstKind == ValueKind.ColumnStacked || firstKind == ValueKind.ColumnPercentStacked || firstKind == ValueKind.CylinderClustered) {
-   matched = secondKind == ValueKind.ColumnClustered || secondKind == ValueKind.ColumnStacked || secondKind == ValueKind.ColumnPercentStacked || secondKind == ValueKind.CylinderClustered;
-  } else if (firstKind == ValueKind.BarClustered || firstKind == ValueKind.BarStacked || firstKind == ValueKind.BarPercentStacked) {
-   matched = secondKind == ValueKind.BarClustered || secondKind == ValueKind.BarStacked || secondKind == ValueKind.BarPercentStacked;
-  } else if (firstKind == ValueKind.Radar) {
-   matched = secondKind == ValueKind.Radar;
+  if (firstKind == SeriesChartKind.ColumnClustered || firstKind == SeriesChartKind.ColumnStacked || firstKind == SeriesChartKind.ColumnPercentStacked || firstKind == SeriesChartKind.CylinderClustered) {
+   matched = secondKind == SeriesChartKind.ColumnClustered || secondKind == SeriesChartKind.ColumnStacked || secondKind == SeriesChartKind.ColumnPercentStacked || secondKind == SeriesChartKind.CylinderClustered;
+  } else if (firstKind == SeriesChartKind.BarClustered || firstKind == SeriesChartKind.BarStacked || firstKind == SeriesChartKind.BarPercentStacked) {
+   matched = secondKind == SeriesChartKind.BarClustered || secondKind == SeriesChartKind.BarStacked || secondKind == SeriesChartKind.BarPercentStacked;
+  } else if (firstKind == SeriesChartKind.Radar) {
+   matched = secondKind == SeriesChartKind.Radar;
   } else {
    return false;
   }
@@ -135,7 +135,7 @@ internal partial struct LayoutEngine {
   }
   return result;
  }
- internal static void ApplyChartLayout(RenderContext context, DataSeries series, double maximum, double minimum, bool checkVisibility, ArrayList ticks, ValueKind kind, Rectangle bounds, bool horizontal, CellRecord5 record) {
+ internal static void ApplyChartLayout(RenderContext context, DataSeries series, double maximum, double minimum, bool checkVisibility, ArrayList ticks, SeriesChartKind kind, Rectangle bounds, bool horizontal, CellRecord5 record) {
   if (series.IsLogarithmic()) {
    ComputeSeriesLayout(context, series, maximum, minimum, ticks, kind, bounds, horizontal, record);
    return;
@@ -203,8 +203,8 @@ internal partial struct LayoutEngine {
    available = horizontal ? bounds.Width : bounds.Height;
   }
   while (series.IsMajorUnitAuto() && ticks.Count > 3 && labelSize > available && available != 0) {
-   ValueKind chartKind = series.GetContext().GetChartKind();
-   bool manyLabelsAllowed = chartKind == ValueKind.ConeClustered || chartKind == ValueKind.CylinderClustered || chartKind == ValueKind.CylinderStacked || chartKind == ValueKind.CylinderPercentStacked || chartKind == ValueKind.ConeStacked || chartKind == ValueKind.Line;
+   SeriesChartKind chartKind = series.GetContext().GetChartKind();
+   bool manyLabelsAllowed = chartKind == SeriesChartKind.ConeClustered || chartKind == SeriesChartKind.CylinderClustered || chartKind == SeriesChartKind.CylinderStacked || chartKind == SeriesChartKind.CylinderPercentStacked || chartKind == SeriesChartKind.ConeStacked || chartKind == SeriesChartKind.Line;
    if (manyLabelsAllowed && ticks.Count <= 12) {
     break;
    }

@@ -103,86 +103,86 @@ internal partial struct LayoutEngine
 		}
 	}
 
-	internal static bool IsTerminatorToken(ValueKind kind)
+	internal static bool IsTerminatorToken(SeriesChartKind kind)
 	{
 		switch (kind)
 		{
-		case (ValueKind)2:
-		case (ValueKind)5:
-		case (ValueKind)8:
-		case (ValueKind)11:
-		case (ValueKind)16:
-		case (ValueKind)20:
-		case (ValueKind)23:
-		case (ValueKind)26:
-		case (ValueKind)30:
-		case (ValueKind)33:
-		case (ValueKind)39:
-		case (ValueKind)42:
-		case (ValueKind)52:
-		case (ValueKind)55:
+		case (SeriesChartKind)2:
+		case (SeriesChartKind)5:
+		case (SeriesChartKind)8:
+		case (SeriesChartKind)11:
+		case (SeriesChartKind)16:
+		case (SeriesChartKind)20:
+		case (SeriesChartKind)23:
+		case (SeriesChartKind)26:
+		case (SeriesChartKind)30:
+		case (SeriesChartKind)33:
+		case (SeriesChartKind)39:
+		case (SeriesChartKind)42:
+		case (SeriesChartKind)52:
+		case (SeriesChartKind)55:
 			return true;
 		default:
 			return false;
 		}
 	}
 
-	internal static bool IsLineBreakToken(ValueKind kind)
+	internal static bool IsLineBreakToken(SeriesChartKind kind)
 	{
 		switch (kind)
 		{
-		case (ValueKind)12:
-		case (ValueKind)13:
-		case (ValueKind)60:
-		case (ValueKind)61:
-		case (ValueKind)62:
-		case (ValueKind)63:
-		case (ValueKind)64:
+		case (SeriesChartKind)12:
+		case (SeriesChartKind)13:
+		case (SeriesChartKind)60:
+		case (SeriesChartKind)61:
+		case (SeriesChartKind)62:
+		case (SeriesChartKind)63:
+		case (SeriesChartKind)64:
 			return true;
 		default:
 			return false;
 		}
 	}
 
-	private static bool IsOperatorToken(ValueKind kind)
+	private static bool IsOperatorToken(SeriesChartKind kind)
 	{
 		switch (kind)
 		{
 		// Each kind here is one below a kind in IsTerminatorToken, so keep both lists in step.
-		case (ValueKind)1:
-		case (ValueKind)4:
-		case (ValueKind)7:
-		case (ValueKind)10:
-		case (ValueKind)15:
-		case (ValueKind)19:
-		case (ValueKind)22:
-		case (ValueKind)25:
-		case (ValueKind)29:
-		case (ValueKind)32:
-		case (ValueKind)38:
-		case (ValueKind)41:
-		case (ValueKind)51:
-		case (ValueKind)54:
+		case (SeriesChartKind)1:
+		case (SeriesChartKind)4:
+		case (SeriesChartKind)7:
+		case (SeriesChartKind)10:
+		case (SeriesChartKind)15:
+		case (SeriesChartKind)19:
+		case (SeriesChartKind)22:
+		case (SeriesChartKind)25:
+		case (SeriesChartKind)29:
+		case (SeriesChartKind)32:
+		case (SeriesChartKind)38:
+		case (SeriesChartKind)41:
+		case (SeriesChartKind)51:
+		case (SeriesChartKind)54:
 			return true;
 		default:
 			return false;
 		}
 	}
 
-	private static bool IsWhitespaceToken(ValueKind kind)
+	private static bool IsWhitespaceToken(SeriesChartKind kind)
 	{
 		// Both kinds also count as line breaks in IsLineBreakToken.
-		return kind == (ValueKind)13 || kind == (ValueKind)12;
+		return kind == (SeriesChartKind)13 || kind == (SeriesChartKind)12;
 	}
 
-	private static bool IsCommentDelimiter(ValueKind kind)
+	private static bool IsCommentDelimiter(SeriesChartKind kind)
 	{
-		return kind == (ValueKind)57 || kind == (ValueKind)58 || kind == (ValueKind)59;
+		return kind == (SeriesChartKind)57 || kind == (SeriesChartKind)58 || kind == (SeriesChartKind)59;
 	}
 
-	private static bool IsSeparatorToken(ValueKind kind)
+	private static bool IsSeparatorToken(SeriesChartKind kind)
 	{
-		return kind == (ValueKind)1 || kind == (ValueKind)4;
+		return kind == (SeriesChartKind)1 || kind == (SeriesChartKind)4;
 	}
 
 	/// <summary>

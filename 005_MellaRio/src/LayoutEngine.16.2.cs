@@ -5,7 +5,7 @@ using System.Drawing;
 internal partial struct LayoutEngine
 {
 
-    internal static void BuildTicks(DataSeries series, double maxValue, double minValue, ValueKind kind, float axisLength,
+    internal static void BuildTicks(DataSeries series, double maxValue, double minValue, SeriesChartKind kind, float axisLength,
         bool applyScale, CellRecord5 record, bool autoMax, bool autoMin, bool isVerticalErrorBar)
     {
         LayoutContext scaling = series.GetLayoutContext();
@@ -31,9 +31,9 @@ internal partial struct LayoutEngine
             return;
         }
 
-        bool isPercent = kind == ValueKind.ColumnPercentStacked || kind == ValueKind.BarPercentStacked
-            || scaling.GetValueKind() == ValueKind.AreaPercentStacked
-            || scaling.GetValueKind() == ValueKind.LinePercentStacked;
+        bool isPercent = kind == SeriesChartKind.ColumnPercentStacked || kind == SeriesChartKind.BarPercentStacked
+            || scaling.GetValueKind() == SeriesChartKind.AreaPercentStacked
+            || scaling.GetValueKind() == SeriesChartKind.LinePercentStacked;
         if (isPercent)
         {
             if (maxValue == 100d && autoMax)
@@ -127,7 +127,7 @@ internal partial struct LayoutEngine
 
     private static float MeasureLabelWidth(DataSeries series, CellRecord5 record, float axisLength)
     {
-        ValueKind chartCategoryType = record.GetValueKind();
+        SeriesChartKind chartCategoryType = record.GetValueKind();
         LayoutContext scaling = series.GetLayoutContext();
         CellFont font = series.GetFont();
         ChartSeries layoutTarget = record.GetSeriesList().GetItem(0);
@@ -143,7 +143,7 @@ internal partial struct LayoutEngine
         for (int num1 = 0; num1 < series.cachePointValueList.Count; num1++)
         {
             double value = (double)series.cachePointValueList[num1];
-            if (chartCategoryType == ValueKind.ColumnPercentStacked || chartCategoryType == ValueKind.BarPercentStacked)
+            if (chartCategoryType == SeriesChartKind.ColumnPercentStacked || chartCategoryType == SeriesChartKind.BarPercentStacked)
             {
                 value /= 100d;
                 format = "";

@@ -5,7 +5,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 
 internal partial struct LayoutEngine
 {
-    internal static void FillArrayValues(RenderContext context, DataSeries series, ArrayList values, Rectangle bounds, ValueKind kind, ItemCollection4 records, bool flag)
+    internal static void FillArrayValues(RenderContext context, DataSeries series, ArrayList values, Rectangle bounds, SeriesChartKind kind, ItemCollection4 records, bool flag)
     {
         values.Clear();
         LayoutContext layout = series.GetContext();
@@ -15,7 +15,7 @@ internal partial struct LayoutEngine
             double minimum;
             double maximum;
             TryGetBounds(records.GetItems(), out minimum, out maximum, series);
-            if (kind == ValueKind.Blank && minimum == 0d && maximum == 0d)
+            if (kind == SeriesChartKind.Blank && minimum == 0d && maximum == 0d)
             {
                 series.SetMajorUnit(1d);
             }
@@ -56,7 +56,7 @@ internal partial struct LayoutEngine
         {
             foreach (CellRecord5 record in records)
             {
-                if (record.GetKind() != ValueKind.Paired)
+                if (record.GetKind() != SeriesChartKind.Paired)
                 {
                     primary.Add(record);
                 }
@@ -71,7 +71,7 @@ internal partial struct LayoutEngine
             secondaryMaximum = Math.Ceiling(secondaryMaximum);
             if (series.GetNumberFormat() == RecordTableEnumerator.GetString("", 6))
             {
-                ApplyChartLayout(context, series, secondaryMaximum, secondaryMinimum, secondaryFound, values, ValueKind.Paired, bounds, true, secondary.GetRecord(0));
+                ApplyChartLayout(context, series, secondaryMaximum, secondaryMinimum, secondaryFound, values, SeriesChartKind.Paired, bounds, true, secondary.GetRecord(0));
                 return;
             }
         }
@@ -119,7 +119,7 @@ internal partial struct LayoutEngine
                 }
             }
         }
-        else if (kind == ValueKind.Indexed)
+        else if (kind == SeriesChartKind.Indexed)
         {
             for (int number = 1; number <= primary.RecordAt(0).GetValues().Count; number++)
             {
@@ -354,16 +354,16 @@ internal partial struct LayoutEngine
         return !allSkipped;
     }
 
-    private static bool IsErrorKind(ValueKind kind)
+    private static bool IsErrorKind(SeriesChartKind kind)
     {
         switch (kind)
         {
-            case ValueKind.ErrorNull:
-            case ValueKind.ErrorDivide:
-            case ValueKind.ErrorValue:
-            case ValueKind.ErrorReference:
-            case ValueKind.ErrorName:
-            case ValueKind.ErrorNumber:
+            case SeriesChartKind.ErrorNull:
+            case SeriesChartKind.ErrorDivide:
+            case SeriesChartKind.ErrorValue:
+            case SeriesChartKind.ErrorReference:
+            case SeriesChartKind.ErrorName:
+            case SeriesChartKind.ErrorNumber:
                 return true;
         }
         return false;

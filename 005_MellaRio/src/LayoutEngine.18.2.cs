@@ -3,7 +3,7 @@ using System.Drawing;
 
 internal partial struct LayoutEngine
 {
-    private static void LayoutTickLabels(RenderContext renderContext, DataSeries axis, Rectangle bounds, ValueKind valueKind, bool isVertical, bool keepRotation)
+    private static void LayoutTickLabels(RenderContext renderContext, DataSeries axis, Rectangle bounds, SeriesChartKind valueKind, bool isVertical, bool keepRotation)
     {
         LayoutContext layout = axis.GetLayoutContext();
         float padding = 0f;

@@ -19,7 +19,7 @@ internal partial struct LayoutEngine
     double maximum,
     double minimum,
     System.Collections.ArrayList values,
-    ValueKind kind,
+    SeriesChartKind kind,
     System.Drawing.Rectangle bounds,
     bool vertical,
     CellRecord5 record)
@@ -281,9 +281,9 @@ internal partial struct LayoutEngine
     for (int index = 0; index < layout.__ne629fa6598d732768f7c726b().Count; ++index)
     {
       FormulaToken3 token = layout.__ne629fa6598d732768f7c726b().__n5feceb66ffc86f38d952786c(index);
-      if (token.__n8527a891e224136950ff32ca() == ValueKind.NameX
-          || token.__n8527a891e224136950ff32ca() == ValueKind.Area3D
-          || token.__n8527a891e224136950ff32ca() == ValueKind.Ref3D)
+      if (token.__n8527a891e224136950ff32ca() == PtgKind.NameX
+          || token.__n8527a891e224136950ff32ca() == PtgKind.Area3D
+          || token.__n8527a891e224136950ff32ca() == PtgKind.Ref3D)
         return false;
     }
     for (int index = 0; index < layout.__ne629fa6598d732768f7c726b().Count; ++index)

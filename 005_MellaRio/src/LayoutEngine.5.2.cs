@@ -82,25 +82,25 @@ internal partial struct LayoutEngine
             A_0.__n6b86b273ff34fce19d6b804e(1);
     }
 
-    internal static bool IsResizableCategory(ValueKind A_0)
+    internal static bool IsResizableCategory(SeriesChartKind A_0)
     {
         switch (A_0)
         {
-            case (ValueKind)6:
-            case (ValueKind)7:
-            case (ValueKind)8:
-            case (ValueKind)9:
-            case (ValueKind)10:
-            case (ValueKind)11:
-            case (ValueKind)24:
-            case (ValueKind)25:
-            case (ValueKind)26:
-            case (ValueKind)31:
-            case (ValueKind)32:
-            case (ValueKind)33:
-            case (ValueKind)53:
-            case (ValueKind)54:
-            case (ValueKind)55:
+            case (SeriesChartKind)6:
+            case (SeriesChartKind)7:
+            case (SeriesChartKind)8:
+            case (SeriesChartKind)9:
+            case (SeriesChartKind)10:
+            case (SeriesChartKind)11:
+            case (SeriesChartKind)24:
+            case (SeriesChartKind)25:
+            case (SeriesChartKind)26:
+            case (SeriesChartKind)31:
+            case (SeriesChartKind)32:
+            case (SeriesChartKind)33:
+            case (SeriesChartKind)53:
+            case (SeriesChartKind)54:
+            case (SeriesChartKind)55:
                 return true;
         }
         return false;

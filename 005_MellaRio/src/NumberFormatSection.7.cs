@@ -29,7 +29,7 @@ internal class NumberFormatSection : FormatNode
         if (A_1 != null)
         {
             hasSign = true;
-            if (A_1.Kind == ValueKind.DateTime && ((DateFormatBase)(object)A_1).__n5feceb66ffc86f38d952786c())
+            if (A_1.Kind == ValueKind3.DateTime && ((DateFormatBase)(object)A_1).__n5feceb66ffc86f38d952786c())
             {
                 hasLeadingText = true;
             }
@@ -43,7 +43,7 @@ internal class NumberFormatSection : FormatNode
             return;
         }
         hasSign = true;
-        if (A_2.Kind == ValueKind.DateTime && ((DateFormatBase)(object)A_2).__n5feceb66ffc86f38d952786c())
+        if (A_2.Kind == ValueKind3.DateTime && ((DateFormatBase)(object)A_2).__n5feceb66ffc86f38d952786c())
         {
             hasTrailingText = true;
         }
@@ -72,7 +72,7 @@ internal class NumberFormatSection : FormatNode
     public override CellValueSink Format(FormatContext A_0, TypeCode A_1, object A_2)
     {
         CellValueSink result = base.Format(A_0, A_1, A_2);
-        if (result.arup() != ValueKind.Number)
+        if (result.arup() != ValueKind3.Number)
         {
             return result;
         }
@@ -241,7 +241,7 @@ internal class NumberFormatSection : FormatNode
             Array.Copy(array, 0, array5, 1, array.Length);
             array = array5;
         }
-        A_2.arun(ValueKind.Text, array);
+        A_2.arun(ValueKind3.Text, array);
     }
 
     private string FormatSignificant(FormatContext A_0, double A_1, int A_2)
@@ -464,7 +464,7 @@ internal class NumberFormatSection : FormatNode
         A_0.Append(A_1);
     }
 
-    public override ValueKind Kind => ValueKind.General;
+    public override ValueKind3 Kind => ValueKind3.General;
 
     private void LoadDecimalSeparator(DateInfoSource A_0)
     {

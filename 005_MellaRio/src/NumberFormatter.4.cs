@@ -150,7 +150,7 @@ internal partial class NumberFormatter : CharComparer
     {
         ConversionResult result = base.Convert(writer, typeCode, value);
 
-        if (result.GetKind() != ValueKind.Number)
+        if (result.GetKind() != ValueKind3.Number)
             return result;
 
         switch (typeCode)
@@ -202,7 +202,7 @@ internal partial class NumberFormatter : CharComparer
     private void WriteDigits(ConversionResult result, double value)
     {
         string digits = FormatDouble(value);
-        result.SetValue(ValueKind.String, digits);
+        result.SetValue(ValueKind3.String, digits);
     }
     internal static string FormatDouble(double value)
     {
@@ -242,13 +242,13 @@ internal partial class NumberFormatter : CharComparer
             this.AppendSegment(buffer, segmentIndex, result);
         }
 
-        result.SetValue(ValueKind.String, buffer);
+        result.SetValue(ValueKind3.String, buffer);
     }
     private void WritePlainText(ConversionResult result, string text)
     {
         result.SetWidths(null);
         result.SetColor(Color.Empty);
-        result.SetValue(ValueKind.String, text);
+        result.SetValue(ValueKind3.String, text);
     }
     private void WriteLiteral(ConversionResult result, bool negative)
     {
@@ -282,7 +282,7 @@ internal partial class NumberFormatter : CharComparer
             literal = segments[0] != null ? segments[0] : new char[0];
         }
 
-        result.SetValue(ValueKind.String, literal);
+        result.SetValue(ValueKind3.String, literal);
     }
     private void AppendSegment(char[] buffer, int segmentIndex, ConversionResult result)
     {
@@ -304,9 +304,9 @@ internal partial class NumberFormatter : CharComparer
 
         writePosition += segment.Length;
     }
-    public override ValueKind ResultKind()
+    public override ValueKind3 ResultKind()
     {
-        return ValueKind.String;
+        return ValueKind3.String;
     }
 
     public override void Accept(FormatVisitor visitor) { }

@@ -14,7 +14,7 @@ internal partial class NumberFormatter2 : BaseFormatter
         if (primary != null)
         {
             hasSections = true;
-            if (primary.__nf5ca38f748a1d6eaf726b8a4() == ValueKind.FORMULA)
+            if (primary.__nf5ca38f748a1d6eaf726b8a4() == ValueKind3.FORMULA)
             {
                 if (((MarkupNode)primary).__n5feceb66ffc86f38d952786c())
                 {
@@ -29,7 +29,7 @@ internal partial class NumberFormatter2 : BaseFormatter
         if (secondary != null)
         {
             hasSections = true;
-            if (secondary.__nf5ca38f748a1d6eaf726b8a4() == ValueKind.FORMULA)
+            if (secondary.__nf5ca38f748a1d6eaf726b8a4() == ValueKind3.FORMULA)
             {
                 if (((MarkupNode)secondary).__n5feceb66ffc86f38d952786c())
                 {
@@ -68,7 +68,7 @@ internal partial class NumberFormatter2 : BaseFormatter
         FormatResult6 result = base.__n5feceb66ffc86f38d952786c(options, typeCode, value);
         switch (result.aeug())
         {
-            case ValueKind.BLANK:
+            case ValueKind3.BLANK:
                 switch (typeCode)
                 {
                 case TypeCode.Double:
@@ -238,7 +238,7 @@ internal partial class NumberFormatter2 : BaseFormatter
             Array.Copy(chars, 0, signed, 1, chars.Length);
             chars = signed;
         }
-        result.aeue(ValueKind.STRING, chars);
+        result.aeue(ValueKind3.STRING, chars);
     }
 
     private string FormatGeneral(FormatOptions options, double value, int width)
@@ -461,9 +461,9 @@ internal partial class NumberFormatter2 : BaseFormatter
         builder.Append(exponent);
     }
 
-    public override ValueKind __n5feceb66ffc86f38d952786c()
+    public override ValueKind3 __n5feceb66ffc86f38d952786c()
     {
-        return ValueKind.NUMSTRING;
+        return ValueKind3.NUMSTRING;
     }
 
     private void SetDecimalSeparator(ContentVisitor visitor)

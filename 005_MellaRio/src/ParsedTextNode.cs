@@ -27,7 +27,7 @@ internal class ParsedTextNode : MarkupNode
 			if (value.CompareTo(this.ajgs) > 0)
 			{
 				result = base.__n5feceb66ffc86f38d952786c(options, value, number, round);
-				if (result.aeug() == (ValueKind)7)
+				if (result.aeug() == (ValueKind3)7)
 					result.aeue(options.anlj());
 				return result;
 			}
@@ -37,7 +37,7 @@ internal class ParsedTextNode : MarkupNode
 		}
 
 		result = base.__n5feceb66ffc86f38d952786c(options, value, number, false);
-		if (result.aeug() != (ValueKind)7)
+		if (result.aeug() != (ValueKind3)7)
 			return result;
 
 		// Literal runs register their argument indexes in ajgq; those are attached to the result
@@ -49,7 +49,7 @@ internal class ParsedTextNode : MarkupNode
 		int num = 0;
 		for (int i = 0; i < ajgn.Length; i++)
 		{
-			if (ajgn[i].__nf5ca38f748a1d6eaf726b8a4() == (ValueKind)1)
+			if (ajgn[i].__nf5ca38f748a1d6eaf726b8a4() == (ValueKind3)1)
 			{
 				TemplateSplitter splitter = (TemplateSplitter)this.ajgn[i];
 				// Literal runs are rendered against a fixed zero double, not the date, and the
@@ -65,7 +65,7 @@ internal class ParsedTextNode : MarkupNode
 			}
 		}
 
-		result.aeue((ValueKind)3, stringBuilder.ToString());
+		result.aeue((ValueKind3)3, stringBuilder.ToString());
 		return result;
 	}
 
@@ -342,7 +342,7 @@ internal class ParsedTextNode : MarkupNode
 				else
 				{
 					this.ajgn[i] = (ContentPart)parts[i];
-					if (!this.ajgp && this.ajgn[i].__nf5ca38f748a1d6eaf726b8a4() == (ValueKind)3)
+					if (!this.ajgp && this.ajgn[i].__nf5ca38f748a1d6eaf726b8a4() == (ValueKind3)3)
 						this.ajgp = ((MarkupNode)this.ajgn[i]).__n5feceb66ffc86f38d952786c();
 				}
 			}
@@ -434,7 +434,7 @@ internal class ParsedTextNode : MarkupNode
 
 	public override bool __n5feceb66ffc86f38d952786c() => ajgp;
 
-	public override ValueKind __n4e07408562bedb8b60ce05c1() => (ValueKind)3;
+	public override ValueKind3 __n4e07408562bedb8b60ce05c1() => (ValueKind3)3;
 
 	public override void __n5feceb66ffc86f38d952786c(ContentVisitor visitor)
 	{

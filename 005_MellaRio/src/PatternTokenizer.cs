@@ -152,7 +152,7 @@ using System.Text;
 		internal FormatPart FormatTypedValue(DateFormatInput A_0, TypeCode A_1, object A_2, bool A_3)
 		{
 			FormatPart part = base.__n5feceb66ffc86f38d952786c(A_0, A_1, A_2);
-			if (part.adav() != ValueKind.Unformatted)
+			if (part.adav() != ValueKind3.Unformatted)
 			{
 				return part;
 			}
@@ -221,14 +221,14 @@ using System.Text;
 				tvi += array.Length;
 				AppendSegment(array2, i, A_2);
 			}
-			A_2.adat(ValueKind.Text, array2);
+			A_2.adat(ValueKind3.Text, array2);
 		}
 
 		private void SetPlainText(FormatPart A_0, string A_1)
 		{
 			A_0.adat((int[])null);
 			A_0.adat(Color.Empty);
-			A_0.adat(ValueKind.Text, A_1);
+			A_0.adat(ValueKind3.Text, A_1);
 		}
 
 		private void FormatSingleSegment(FormatPart A_0, bool A_1)
@@ -274,7 +274,7 @@ using System.Text;
 			{
 				array = tvd[0];
 			}
-			A_0.adat(ValueKind.Text, array);
+			A_0.adat(ValueKind3.Text, array);
 		}
 
 		private void AppendSegment(char[] A_0, int A_1, FormatPart A_2)
@@ -297,11 +297,11 @@ using System.Text;
 			}
 		}
 
-		public override ValueKind Kind
+		public override ValueKind3 Kind
 		{
 			get
 			{
-				return ValueKind.Text;
+				return ValueKind3.Text;
 			}
 		}
 

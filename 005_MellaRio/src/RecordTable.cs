@@ -249,7 +249,7 @@ internal class RecordTable
         }
     }
 
-    public int[] AddRecordWithRange(CellBounds range, ScriptArea type, ValueKind kind, string errMsg, string errTitle)
+    public int[] AddRecordWithRange(CellBounds range, ScriptArea type, MellaRio.ValidationComparisonOperator kind, string errMsg, string errTitle)
     {
         int[] numArray = new int[2];
         numArray[0] = this.AddRecord(type, kind, errMsg, errTitle);
@@ -270,7 +270,7 @@ internal class RecordTable
         return num;
     }
 
-    public int AddRecord(ScriptArea type, ValueKind kind, string errorMessage, string errorTitle)
+    public int AddRecord(ScriptArea type, MellaRio.ValidationComparisonOperator kind, string errorMessage, string errorTitle)
     {
         CellRecord11 record = new CellRecord11(this);
         record.xur(type);
@@ -435,7 +435,7 @@ internal class RecordTable
             {
                 return true;
             }
-            if (record.xva() == ValueKind.Between || record.xva() == ValueKind.NotBetween)
+            if (record.xva() == MellaRio.ValidationComparisonOperator.Between || record.xva() == MellaRio.ValidationComparisonOperator.NotBetween)
             {
                 if (record.xuu() != null)
                 {

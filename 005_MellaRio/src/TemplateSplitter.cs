@@ -136,7 +136,7 @@ partial class TemplateSplitter : BaseFormatter
 		internal FormatResult RenderValue(FormatOptions options, TypeCode typeCode, object value, bool hideValue)
 		{
 			FormatResult result = base.Format(options, typeCode, value);
-			if (result.GetKind() != ValueKind.Pending)
+			if (result.GetKind() != ValueKind3.Pending)
 			{
 				return result;
 			}
@@ -193,7 +193,7 @@ partial class TemplateSplitter : BaseFormatter
 		void RenderScientific(FormatResult result, double value)
 		{
 			string text = FormatNumber(value);
-			result.SetText(ValueKind.Text, text);
+			result.SetText(ValueKind3.Text, text);
 		}
 
 		internal static string FormatNumber(double value)
@@ -235,14 +235,14 @@ partial class TemplateSplitter : BaseFormatter
 				writePos += array.Length;
 				AppendSegment(array2, i, result);
 			}
-			result.SetText(ValueKind.Text, array2);
+			result.SetText(ValueKind3.Text, array2);
 		}
 
 		void SetPlainText(FormatResult result, string text)
 		{
 			result.SetPaddings(null);
 			result.SetColor(Color.Empty);
-			result.SetText(ValueKind.Text, text);
+			result.SetText(ValueKind3.Text, text);
 		}
 
 		void RenderSign(FormatResult result, bool negative)
@@ -289,7 +289,7 @@ partial class TemplateSplitter : BaseFormatter
 			{
 				array = new char[0];
 			}
-			result.SetText(ValueKind.Text, array);
+			result.SetText(ValueKind3.Text, array);
 		}
 
 		void AppendSegment(char[] buffer, int index, FormatResult result)
@@ -310,9 +310,9 @@ partial class TemplateSplitter : BaseFormatter
 			}
 		}
 
-		public override ValueKind ResultKind
+		public override ValueKind3 ResultKind
 		{
-			get { return ValueKind.Text; }
+			get { return ValueKind3.Text; }
 		}
 
 		public override void Accept(ContentVisitor visitor)

@@ -129,7 +129,7 @@ internal partial class TemplateWriter : FormatNode
     {
         CellValueSink result = base.__n5feceb66ffc86f38d952786c(context, typeCode, value);
         // Only values the base format could not resolve are handled here.
-        if (result.arup() != ValueKind.Unresolved)
+        if (result.arup() != ValueKind3.Unresolved)
             return result;
         switch (typeCode)
         {
@@ -187,13 +187,13 @@ internal partial class TemplateWriter : FormatNode
             arvg += insert.Length;
             AppendSegment(buffer, segment, sink);
         }
-        sink.arun(ValueKind.Text, buffer);
+        sink.arun(ValueKind3.Text, buffer);
     }
     private void SetPlainText( CellValueSink sink, string text )
     {
         sink.arun(null);
         sink.arun(Color.Empty);
-        sink.arun(ValueKind.Text, text);
+        sink.arun(ValueKind3.Text, text);
     }
     private void WriteLiteral( CellValueSink sink, bool negative )
     {
@@ -222,7 +222,7 @@ internal partial class TemplateWriter : FormatNode
         }
         else
             text = arvb[0] ?? new char[0];
-        sink.arun(ValueKind.Text, text);
+        sink.arun(ValueKind3.Text, text);
     }
     private void AppendSegment( char[] buffer, int segmentIndex, CellValueSink sink )
     {
@@ -244,9 +244,9 @@ internal partial class TemplateWriter : FormatNode
         }
     }
     [System.Runtime.CompilerServices.SpecialName]
-    public override ValueKind Kind()
+    public override ValueKind3 Kind()
     {
-        return ValueKind.Text;
+        return ValueKind3.Text;
     }
     public override void Reset( DateInfoSource dateInfo )
     {

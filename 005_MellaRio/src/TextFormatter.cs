@@ -31,7 +31,7 @@ internal class TextFormatter : DateConverter
       if (date.CompareTo(maxDate) > 0)
       {
         ConversionResult overflow = base.__n5feceb66ffc86f38d952786c(writer, date, value, adjust);
-        if (overflow.aeuj() == ValueKind.Unformatted)
+        if (overflow.aeuj() == ValueKind3.Unformatted)
         {
           overflow.aeuh(writer.anlo());
         }
@@ -46,7 +46,7 @@ internal class TextFormatter : DateConverter
 
     // The base is tried first with adjust off; any result other than Unformatted is final.
     ConversionResult result = base.__n5feceb66ffc86f38d952786c(writer, date, value, false);
-    if (result.aeuj() != ValueKind.Unformatted)
+    if (result.aeuj() != ValueKind3.Unformatted)
     {
       return result;
     }
@@ -60,8 +60,8 @@ internal class TextFormatter : DateConverter
     int position = 0;
     for (int index = 0; index < nodes.Length; ++index)
     {
-      ValueKind kind = nodes[index].__nf5ca38f748a1d6eaf726b8a4();
-      if (kind == ValueKind.Number)
+      ValueKind3 kind = nodes[index].__nf5ca38f748a1d6eaf726b8a4();
+      if (kind == ValueKind3.Number)
       {
         // Number sections are rendered from 0.0, not the cell value, and write into the shared
         // text at a running position.
@@ -74,7 +74,7 @@ internal class TextFormatter : DateConverter
       }
     }
 
-    result.aeuh(ValueKind.Date, text.ToString());
+    result.aeuh(ValueKind3.Date, text.ToString());
     return result;
   }
 
@@ -422,7 +422,7 @@ internal class TextFormatter : DateConverter
         {
           nodes[index] = (Converter2)parts[index];
           // For node parts, the first Date node that reports date parts decides the flag.
-          if (!hasDateParts && nodes[index].__nf5ca38f748a1d6eaf726b8a4() == ValueKind.Date)
+          if (!hasDateParts && nodes[index].__nf5ca38f748a1d6eaf726b8a4() == ValueKind3.Date)
           {
             hasDateParts = ((DateConverter) (object) nodes[index]).__n5feceb66ffc86f38d952786c();
           }
@@ -537,9 +537,9 @@ internal class TextFormatter : DateConverter
     return hasDateParts;
   }
 
-  public override ValueKind __n4e07408562bedb8b60ce05c1()
+  public override ValueKind3 __n4e07408562bedb8b60ce05c1()
   {
-    return ValueKind.Date;
+    return ValueKind3.Date;
   }
 
   /// <summary>

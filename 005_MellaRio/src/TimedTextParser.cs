@@ -34,7 +34,7 @@ internal class TimedTextParser : IZeroTestable
                 // Near the upper limit, the value is formatted by the base class with the caller's
                 // rounding flag instead of the offset.
                 FormatWriter unrounded = base.Format(source, date, value, round);
-                if (unrounded.adjg() == ValueKind.DateValue)
+                if (unrounded.adjg() == ValueKind3.DateValue)
                 {
                     unrounded.adje(source.alzl());
                 }
@@ -48,7 +48,7 @@ internal class TimedTextParser : IZeroTestable
 
         FormatWriter result = base.Format(source, date, value, false);
         // Results that are not dates are returned unchanged, without segment rendering.
-        if (result.adjg() != ValueKind.DateValue)
+        if (result.adjg() != ValueKind3.DateValue)
         {
             return result;
         }
@@ -63,8 +63,8 @@ internal class TimedTextParser : IZeroTestable
         // append their own text. The output follows segment order.
         for (int i = 0; i < segments.Length; ++i)
         {
-            ValueKind kind = segments[i].__nb17ef6d19c7a5b1ee83b907c();
-            if (kind == ValueKind.Number)
+            ValueKind3 kind = segments[i].__nb17ef6d19c7a5b1ee83b907c();
+            if (kind == ValueKind3.Number)
             {
                 position = __n5feceb66ffc86f38d952786c(result,
                     ((FormatPatternParser)segments[i]).__n5feceb66ffc86f38d952786c(source, TypeCode.Double, (object)0d),
@@ -76,7 +76,7 @@ internal class TimedTextParser : IZeroTestable
                 text.Append(part.adjh());
             }
         }
-        result.adje(ValueKind.DateTime, text.ToString());
+        result.adje(ValueKind3.DateTime, text.ToString());
         return result;
     }
 
@@ -415,7 +415,7 @@ internal class TimedTextParser : IZeroTestable
                 else
                 {
                     segments[i] = (SegmentItem)parts[i];
-                    if (!hasTimePart && segments[i].__nb17ef6d19c7a5b1ee83b907c() == ValueKind.DateTime)
+                    if (!hasTimePart && segments[i].__nb17ef6d19c7a5b1ee83b907c() == ValueKind3.DateTime)
                     {
                         hasTimePart = ((IZeroTestable)segments[i]).HasTimePart();
                     }
@@ -527,9 +527,9 @@ internal class TimedTextParser : IZeroTestable
         return hasTimePart;
     }
 
-	public override ValueKind GetValueKind()
+	public override ValueKind3 GetValueKind()
     {
-        return ValueKind.DateTime;
+        return ValueKind3.DateTime;
     }
 
     public override void Accept(FormatVisitor d)

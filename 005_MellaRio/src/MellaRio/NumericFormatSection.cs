@@ -68,7 +68,7 @@ internal class NumericFormatSection : CharComparer
 		{
 			hasSections = true;
 
-			if (left.GetSectionKind() == ValueKind.Date && ((DateConverter)(object)left).IsElapsed())
+			if (left.GetSectionKind() == ValueKind3.Date && ((DateConverter)(object)left).IsElapsed())
 				prefixIsElapsed = true;
 
 			if (left.Positions != null)
@@ -80,7 +80,7 @@ internal class NumericFormatSection : CharComparer
 
 		hasSections = true;
 
-		if (right.GetSectionKind() == ValueKind.Date && ((DateConverter)(object)right).IsElapsed())
+		if (right.GetSectionKind() == ValueKind3.Date && ((DateConverter)(object)right).IsElapsed())
 			suffixIsElapsed = true;
 
 		if (right.Positions == null)
@@ -127,7 +127,7 @@ internal class NumericFormatSection : CharComparer
 	{
 		ConversionResult result = base.Format(args, argumentCode, argument);
 
-		if (result.GetKind() != ValueKind.Unformatted)
+		if (result.GetKind() != ValueKind3.Unformatted)
 			return result;
 
 		switch (argumentCode)
@@ -320,7 +320,7 @@ internal class NumericFormatSection : CharComparer
 			chars = signed;
 		}
 
-		result.SetValue(ValueKind.Formatted, chars);
+		result.SetValue(ValueKind3.Formatted, chars);
 	}
 
 	/// <summary>
@@ -574,11 +574,11 @@ internal class NumericFormatSection : CharComparer
 	/// <summary>
 	/// Gets the kind of the section.
 	/// </summary>
-	public override ValueKind Kind
+	public override ValueKind3 Kind
 	{
 		get
 		{
-			return ValueKind.Number;
+			return ValueKind3.Number;
 		}
 	}
 		

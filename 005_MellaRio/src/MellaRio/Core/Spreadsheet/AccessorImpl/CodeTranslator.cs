@@ -32,90 +32,90 @@ namespace MellaRio.Core.Spreadsheet.AccessorImpl
             }
 
 		}
-		internal static string FormatToken(ValueKind kind)
+		internal static string FormatToken(CellKind3 kind)
 		{
 			switch (kind)
             {
-            case ValueKind.DigitizedPlotArea :
+            case CellKind3.DigitizedPlotArea :
                 		return "tickSpacing";
 
-            case ValueKind.DefaultFields :
+            case CellKind3.DefaultFields :
                 		return "upBar";
 
-            case ValueKind.DataLabels:
+            case CellKind3.DataLabels:
                 		return "titlesDataRange";
 
-            case ValueKind.CustomView:
+            case CellKind3.CustomView:
                 		return "titleOverlay";
 
-            case ValueKind.CustomProperty:
+            case CellKind3.CustomProperty:
                 		return "titleMinor";
 
-            case ValueKind.Curve:
+            case CellKind3.Curve:
                 		return "titleMajor";
 
-            case ValueKind.ChartLayout:
+            case CellKind3.ChartLayout:
                 		return "toolbarVisible";
 
-            case ValueKind.CrossesAt:
+            case CellKind3.CrossesAt:
                 		return "titlePos";
 
             default:
 				throw new FormulaException(ErrorCode3.InvalidValue, kind.ToString());
 			}
 		}
-		internal static string DescribeToken(ValueKind kind)
+		internal static string DescribeToken(CellKind3 kind)
 		{
 			switch (kind)
             {
-            case ValueKind.DigitizedPlotArea :
+            case CellKind3.DigitizedPlotArea :
                 		return "digitizedPlotArea";
 
-            case ValueKind.DefaultFields :
+            case CellKind3.DefaultFields :
                 		return "defaultFields";
 
-            case ValueKind.DataLabels:
+            case CellKind3.DataLabels:
                 		return "dataLabels";
 
-            case ValueKind.CustomView:
+            case CellKind3.CustomView:
                 		return "custView";
 
-            case ValueKind.CustomProperty:
+            case CellKind3.CustomProperty:
                 		return "customProperty";
 
-            case ValueKind.Curve:
+            case CellKind3.Curve:
                 		return "curve";
 
-            case ValueKind.ChartLayout:
+            case CellKind3.ChartLayout:
                 		return "crtLayout";
 
-            case ValueKind.CrossesAt:
+            case CellKind3.CrossesAt:
                 		return "crossesAt";
 
             default:
 				throw new FormulaException(ErrorCode3.InvalidValue, kind.ToString());
 			}
 		}
-		internal static ValueKind ParseToken(string name)
+		internal static CellKind3 ParseToken(string name)
 		{
 			switch (name)
             {
             case "crossesAt1":
-				return ValueKind.CrossesAt;
+				return CellKind3.CrossesAt;
             case "crtLayout":
-				return ValueKind.ChartLayout;
+				return CellKind3.ChartLayout;
             case "curve":
-				return ValueKind.Curve;
+				return CellKind3.Curve;
             case "customProperty":
-				return ValueKind.CustomProperty;
+				return CellKind3.CustomProperty;
             case "custView":
-				return ValueKind.CustomView;
+				return CellKind3.CustomView;
             case "dataLabels":
-				return ValueKind.DataLabels;
+				return CellKind3.DataLabels;
             case "defaultField":
-				return ValueKind.DefaultFields;
+				return CellKind3.DefaultFields;
             case "digitizedPlotArea":
-				return ValueKind.DigitizedPlotArea;
+				return CellKind3.DigitizedPlotArea;
             default:
 				throw new FormulaException(ErrorCode3.InvalidValue, name);
             }
