@@ -2,7 +2,7 @@ using System;
 using System.Text;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal class CellArrayReference : CellReferenceBase, CellValue
+internal class CellArrayReference : CellReferenceBase, Token
 {
 	private object source;
 
@@ -46,7 +46,7 @@ internal class CellArrayReference : CellReferenceBase, CellValue
 	{
 		if (!this.IsMultiCell())
 		{
-			CellValue value = this.Lookup(context);
+			Token value = this.Lookup(context);
 			if (value != null)
 			{
 				return value.PageSourceOf(context);
@@ -85,13 +85,13 @@ internal class CellArrayReference : CellReferenceBase, CellValue
 		return true;
 	}
 
-	CellValue CellValue.Evaluate(ParseContext context)
+	Token Token.Evaluate(ParseContext context)
 	{
 		if (this.slot != null && this.slot.IsSetFor(context))
 		{
 			return this.slot.Value();
 		}
-		CellValue result;
+		Token result;
 		if (this.cache == null)
 		{
 			result = this.Prepare(this.Rebind(context), context);
@@ -118,13 +118,13 @@ internal class CellArrayReference : CellReferenceBase, CellValue
 		return result;
 	}
 
-	public override CellValue Rebind(ParseContext context)
+	public override Token Rebind(ParseContext context)
 	{
 		if (this.cache != null && !this.cache.IsValidFor(context))
 		{
 			return this.cache.Result(context);
 		}
-		CellValue value = context.GetCached(this.source);
+		Token value = context.GetCached(this.source);
 		if (value == null)
 		{
 			value = this.Parse(context, true);
@@ -146,7 +146,7 @@ internal class CellArrayReference : CellReferenceBase, CellValue
 					}
 					else
 					{
-						context.SetCached(this.source, (CellValue)ResultKind.Pending);
+						context.SetCached(this.source, (Token)ResultKind.Pending);
 					}
 					break;
 				case 1:
@@ -179,7 +179,7 @@ internal class CellArrayReference : CellReferenceBase, CellValue
 		return value;
 	}
 
-	private CellValue Prepare(CellValue value, ParseContext context)
+	private Token Prepare(Token value, ParseContext context)
 	{
 		if (this.cache != null)
 		{
@@ -199,7 +199,7 @@ internal class CellArrayReference : CellReferenceBase, CellValue
 		return this.ApplyImplicitSheet(value, context);
 	}
 
-	private CellValue ApplyImplicitSheet(CellValue value, ParseContext context)
+	private Token ApplyImplicitSheet(Token value, ParseContext context)
 	{
 		if (value != null && value.TokenType() == CellKind.Reference && !this.IsMultiCell() && ((Cell)this.source).SheetNumber() > 0)
 		{
@@ -230,9 +230,9 @@ internal class CellArrayReference : CellReferenceBase, CellValue
 		return result;
 	}
 
-	private CellValue Lookup(ParseContext context)
+	private Token Lookup(ParseContext context)
 	{
-		CellValue value = context.GetCached(this.source);
+		Token value = context.GetCached(this.source);
 		if (value != null)
 		{
 			return value;
@@ -244,17 +244,17 @@ internal class CellArrayReference : CellReferenceBase, CellValue
 	public override ComputedResult Compute(ParseContext context, PageSource pageSource)
 	{
 		context = this.CreateContext(context);
-		CellValue value = this.ApplyImplicitSheet(this.Rebind(context), context);
+		Token value = this.ApplyImplicitSheet(this.Rebind(context), context);
 		if (value == null)
 		{
-			return new ResultNode((CellValue)null);
+			return new ResultNode((Token)null);
 		}
 		return value.Compute(context, pageSource);
 	}
 
-	public override CellValue Slice(int row, int column, ParseContext context)
+	public override Token Slice(int row, int column, ParseContext context)
 	{
-		CellValue value = this.Rebind(context);
+		Token value = this.Rebind(context);
 		if (value == null)
 		{
 			return null;
@@ -262,7 +262,7 @@ internal class CellArrayReference : CellReferenceBase, CellValue
 		return value.Slice(row, column, context);
 	}
 
-	private CellValue Parse(ParseContext context, bool flag)
+	private Token Parse(ParseContext context, bool flag)
 	{
 		byte[] data = this.GetData();
 		if (data == null)
@@ -334,7 +334,7 @@ internal class CellArrayReference : CellReferenceBase, CellValue
 
 	private int Measure(ParseContext context, PageSource pageSource)
 	{
-		CellValue value = this.Lookup(context);
+		Token value = this.Lookup(context);
 		if (value == null)
 		{
 			return 0;
@@ -342,7 +342,7 @@ internal class CellArrayReference : CellReferenceBase, CellValue
 		return this.Measure(context, value, pageSource);
 	}
 
-	private int Measure(ParseContext context, CellValue value, PageSource pageSource)
+	private int Measure(ParseContext context, Token value, PageSource pageSource)
 	{
 		switch (value.TokenType())
 		{
@@ -350,7 +350,7 @@ internal class CellArrayReference : CellReferenceBase, CellValue
 		{
 			BinaryNode node = (BinaryNode)value;
 			int result = 0;
-			CellValue operand = node.Left();
+			Token operand = node.Left();
 			if (operand != null)
 			{
 				result = Math.Max(this.Measure(context, operand, pageSource), result);
@@ -372,7 +372,7 @@ internal class CellArrayReference : CellReferenceBase, CellValue
 			{
 				return 0;
 			}
-			CellValue[][] rows = ((ArrayNode)value).Rows();
+			Token[][] rows = ((ArrayNode)value).Rows();
 			if (rows.Length > 1 || rows[0].Length > 1)
 			{
 				return 1;
@@ -389,7 +389,7 @@ internal class CellArrayReference : CellReferenceBase, CellValue
 				result = 1;
 			}
 			ArgumentSourceList sources = function.Info().ArgumentSources();
-			CellValue[] arguments = function.Arguments();
+			Token[] arguments = function.Arguments();
 			if (arguments == null)
 			{
 				return result;
@@ -492,7 +492,7 @@ internal class CellArrayReference : CellReferenceBase, CellValue
 		builder.Append('\'').Append(bytes.Name()).Append('\'');
 	}
 
-	public override bool IsSameAs(CellValue value)
+	public override bool IsSameAs(Token value)
 	{
 		if (value.TokenType() != CellKind.ArrayReference)
 		{

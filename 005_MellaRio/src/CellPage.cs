@@ -323,63 +323,63 @@ internal class CellPage
 		return null;
 	}
 
-	private PageCellKind GetValueKind(object value)
+	private CellValueType GetValueKind(object value)
 	{
 		if (value == null)
 		{
-			return PageCellKind.ᜀ;
+			return CellValueType.ᜀ;
 		}
 		if (value is ErrorValue)
 		{
-			return PageCellKind.ᜃ;
+			return CellValueType.ᜃ;
 		}
 		System.TypeCode typeCode = System.Type.GetTypeCode(value.GetType());
 		if (typeCode == System.TypeCode.Double)
 		{
-			return PageCellKind.ᜁ;
+			return CellValueType.ᜁ;
 		}
 		if (typeCode == System.TypeCode.String)
 		{
-			return PageCellKind.ᜂ;
+			return CellValueType.ᜂ;
 		}
-		return PageCellKind.ᜀ;
+		return CellValueType.ᜀ;
 	}
 
-	private object NormalizeValue(object value, out PageCellKind kind)
+	private object NormalizeValue(object value, out CellValueType kind)
 	{
-		kind = PageCellKind.ᜀ;
+		kind = CellValueType.ᜀ;
 		if (value == null)
 		{
 			return value;
 		}
 		if (value is ErrorValue)
 		{
-			kind = PageCellKind.ᜃ;
+			kind = CellValueType.ᜃ;
 			return value;
 		}
 		switch (System.Type.GetTypeCode(value.GetType()))
 		{
 		case System.TypeCode.Boolean:
-			kind = PageCellKind.ᜄ;
+			kind = CellValueType.ᜄ;
 			break;
 		case System.TypeCode.Double:
-			kind = PageCellKind.ᜁ;
+			kind = CellValueType.ᜁ;
 			break;
 		case System.TypeCode.DateTime:
-			kind = PageCellKind.ᜁ;
+			kind = CellValueType.ᜁ;
 			// Dates are stored as numbers, so they read back as double.
 			value = DateConverter.ᜀ((System.DateTime)value, false);
 			break;
 		case System.TypeCode.String:
 		{
-			kind = PageCellKind.ᜂ;
+			kind = CellValueType.ᜂ;
 			bool isError = false;
 			// Text that parses as an error code is stored as an error value, not as a string.
 			ErrorValue error = ErrorCodeText.ᜁ((string)value, out isError);
 			if (isError)
 			{
 				value = error;
-				kind = PageCellKind.ᜃ;
+				kind = CellValueType.ᜃ;
 			}
 			break;
 		}
@@ -401,7 +401,7 @@ internal class CellPage
 			// On a miss the counter takes the index being written, not the count plus one.
 			EntryCount = index;
 		}
-		PageCellKind kind = PageCellKind.ᜀ;
+		CellValueType kind = CellValueType.ᜀ;
 		value = NormalizeValue(value, out kind);
 		int newSize = MeasureValue(implicitIndex, kind, value);
 		// The buffer must be resized before anything is written, because it may move the tail or
@@ -417,10 +417,10 @@ internal class CellPage
 		}
 		switch (kind)
 		{
-		case PageCellKind.ᜁ:
+		case CellValueType.ᜁ:
 			System.Array.Copy(System.BitConverter.GetBytes((double)value), 0, Data, offset + position, 8);
 			break;
-		case PageCellKind.ᜂ:
+		case CellValueType.ᜂ:
 		{
 			string text = (string)value;
 			// The count is text.Length chars, while the byte length depends on the encoding
@@ -440,12 +440,12 @@ internal class CellPage
 			System.Array.Copy(bytes, 0, Data, offset + position + 1, bytes.Length);
 			break;
 		}
-		case PageCellKind.ᜃ:
+		case CellValueType.ᜃ:
 			// Clears the high nibble before storing the 4-bit error code.
 			Data[offset] &= 15;
 			Data[offset] |= (byte)(EncodeKindCode((ErrorValue)value) << 4);
 			break;
-		case PageCellKind.ᜄ:
+		case CellValueType.ᜄ:
 			if ((bool)value)
 			{
 				Data[offset] |= 16;
@@ -519,7 +519,7 @@ internal class CellPage
 		return size;
 	}
 
-	internal int MeasureValue(bool implicitIndex, PageCellKind kind, object value)
+	internal int MeasureValue(bool implicitIndex, CellValueType kind, object value)
 	{
 		int size = 1;
 		if (!implicitIndex)
@@ -528,10 +528,10 @@ internal class CellPage
 		}
 		switch (kind)
 		{
-		case PageCellKind.ᜁ:
+		case CellValueType.ᜁ:
 			size += 8;
 			break;
-		case PageCellKind.ᜂ:
+		case CellValueType.ᜂ:
 		{
 			byte[] bytes = TextHelper.ᜌ((string)value);
 			size += 3;
@@ -549,7 +549,7 @@ internal class CellPage
 	/// Appends at the end, copying the raw payload from source. previousIndex must be the last
 	/// column already stored so the implicit or explicit choice stays right.
 	/// </summary>
-	internal void WriteEntry(int previousIndex, int index, PageCellKind kind, byte[] source, int sourceOffset)
+	internal void WriteEntry(int previousIndex, int index, CellValueType kind, byte[] source, int sourceOffset)
 	{
 		int size = 1;
 		if (index - previousIndex != 1)
@@ -558,10 +558,10 @@ internal class CellPage
 		}
 		switch (kind)
 		{
-		case PageCellKind.ᜁ:
+		case CellValueType.ᜁ:
 			size += 8;
 			break;
-		case PageCellKind.ᜂ:
+		case CellValueType.ᜂ:
 		{
 			int charCount = System.BitConverter.ToUInt16(source, sourceOffset);
 			if (source[sourceOffset + 2] != 0)
@@ -596,10 +596,10 @@ internal class CellPage
 		}
 		switch (kind)
 		{
-		case PageCellKind.ᜁ:
+		case CellValueType.ᜁ:
 			System.Array.Copy(source, sourceOffset, Data, offset + position, 8);
 			break;
-		case PageCellKind.ᜂ:
+		case CellValueType.ᜂ:
 		{
 			int byteCount = System.BitConverter.ToUInt16(source, sourceOffset);
 			if (source[sourceOffset + 2] != 0)
@@ -613,10 +613,10 @@ internal class CellPage
 			System.Array.Copy(source, sourceOffset, Data, offset + position, byteCount);
 			break;
 		}
-		case PageCellKind.ᜃ:
+		case CellValueType.ᜃ:
 			Data[offset] |= (byte)(EncodeKindCode(ErrorCodeText.ᜂ(source[sourceOffset])) << 4);
 			break;
-		case PageCellKind.ᜄ:
+		case CellValueType.ᜄ:
 			if (source[sourceOffset] == 1)
 			{
 				Data[offset] |= 16;

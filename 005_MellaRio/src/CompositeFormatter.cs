@@ -164,12 +164,12 @@ internal class CompositeFormatter : FormatPart
         }
     }
 
-    public override FormatBuffer Format(CellValue cell, System.TypeCode typeCode, object value)
+    public override FormatBuffer Format(FormatContext2 cell, System.TypeCode typeCode, object value)
     {
         return FormatValue(cell, typeCode, value, false);
     }
 
-    internal FormatBuffer FormatValue(CellValue cell, System.TypeCode typeCode, object value, bool plainText)
+    internal FormatBuffer FormatValue(FormatContext2 cell, System.TypeCode typeCode, object value, bool plainText)
     {
         FormatBuffer buffer = base.__n5feceb66ffc86f38d952786c(cell, typeCode, value);
         // Only a General result from the base call is filled here. Any other kind is returned as
@@ -205,7 +205,7 @@ internal class CompositeFormatter : FormatPart
         return buffer;
     }
 
-    private void FormatNumber(CellValue cell, double number, FormatBuffer buffer, bool plainText)
+    private void FormatNumber(FormatContext2 cell, double number, FormatBuffer buffer, bool plainText)
     {
         // With no '@' in the section, a number shows only the literal text, plus a minus sign when
         // negative. Otherwise it is formatted by another format part, or left empty for plain
@@ -220,7 +220,7 @@ internal class CompositeFormatter : FormatPart
         }
     }
 
-    private void FormatText(CellValue cell, string text, FormatBuffer buffer, bool plainText)
+    private void FormatText(FormatContext2 cell, string text, FormatBuffer buffer, bool plainText)
     {
         // Without '@', non-plain output shows the value text alone and clears widths and colour.
         // Plain output shows only the literal piece.

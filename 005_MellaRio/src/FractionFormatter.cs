@@ -502,7 +502,7 @@ internal class FractionFormatter : FormatNode
         return negative ? -value : value;
     }
 
-    internal override void Format(CellValue cell, double value, FormatBuffer buffer)
+    internal override void Format(FormatContext2 cell, double value, FormatBuffer buffer)
     {
         double scaled = 0d;
         int denominatorValue = 0;
@@ -602,7 +602,7 @@ internal class FractionFormatter : FormatNode
         buffer.Append(NumberKind.Fraction, text.ToString().ToCharArray());
     }
 
-    private void FormatWhole(CellValue cell, double value, FormatBuffer buffer, StringBuilder text)
+    private void FormatWhole(FormatContext2 cell, double value, FormatBuffer buffer, StringBuilder text)
     {
         buffer.Append(wholeWidths);
         AppendDigits(buffer, ((FormatPart)wholePart).Format(cell, TypeCode.Double, value), text, 0);

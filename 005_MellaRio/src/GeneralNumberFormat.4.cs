@@ -83,7 +83,7 @@ internal class GeneralNumberFormat : FormatPart
     {
     }
 
-    public override FormatBuffer __n5feceb66ffc86f38d952786c(CellValue value, TypeCode typeCode, object data)
+    public override FormatBuffer __n5feceb66ffc86f38d952786c(FormatContext2 value, TypeCode typeCode, object data)
     {
         FormatBuffer buffer = base.__n5feceb66ffc86f38d952786c(value, typeCode, data);
         if (buffer.adfb() != NumberKind.Unformatted)
@@ -112,7 +112,7 @@ internal class GeneralNumberFormat : FormatPart
         return buffer;
     }
 
-    private void FormatNumber(CellValue value, double number, FormatBuffer buffer)
+    private void FormatNumber(FormatContext2 value, double number, FormatBuffer buffer)
     {
         bool flag;
         if (number < 0.0)
@@ -281,7 +281,7 @@ internal class GeneralNumberFormat : FormatPart
         }
     }
 
-    private string FormatDigits(CellValue value, double number, int digits)
+    private string FormatDigits(FormatContext2 value, double number, int digits)
     {
         if (number == 0.0)
         {

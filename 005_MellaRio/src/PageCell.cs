@@ -83,7 +83,7 @@ internal class PageCell
     /// A record without an explicit index takes the previous column plus one, so callers pass the
     /// previous column in index.
     /// </summary>
-    internal CellValue ParseRecord(int index, int offset)
+    internal Cell3 ParseRecord(int index, int offset)
     {
         if ((Data[offset] & 8) != 0)
         {
@@ -122,7 +122,7 @@ internal class PageCell
         return value;
     }
 
-    internal CellValue ParseRecordFields(int index, int offset)
+    internal Cell3 ParseRecordFields(int index, int offset)
     {
         int position = 1;
         if ((Data[offset] & 8) != 0)
@@ -165,7 +165,7 @@ internal class PageCell
                 value = !((Data[offset] & 240) == 0);
                 break;
         }
-        return new CellValue(index, value);
+        return new Cell3(index, value);
     }
 
     /// <summary>

@@ -42,7 +42,7 @@ internal partial class ReferenceCellRecord : CellReferenceBase {
         return true;
     }
 
-    public override CellValue ResolveReference(ParseContext context) {
+    public override Token ResolveReference(ParseContext context) {
         ArrayBounds bounds = GetBounds(context);
         if (bounds != null && bounds.FirstSheet != bounds.LastSheet) {
             return ResultKind.ReferenceError;
@@ -57,7 +57,7 @@ internal partial class ReferenceCellRecord : CellReferenceBase {
             int sheetIndex = cachedEntry.Owner().Sheet().Index();
             bounds = context.CreateBounds(sheetIndex, sheetIndex);
         }
-        CellValue value = ResolveRange(context, bounds, cachedEntry.RowIndex(), cachedEntry.ColumnIndex(), true);
+        Token value = ResolveRange(context, bounds, cachedEntry.RowIndex(), cachedEntry.ColumnIndex(), true);
         EvaluationContext entry = cachedEntry;
         cachedEntry = null;
         entry.SetValue(value, context, true);
@@ -65,11 +65,11 @@ internal partial class ReferenceCellRecord : CellReferenceBase {
         return value;
     }
 
-    public override CellValue ResolveOffset(int rowOffset, int columnOffset, ParseContext context) {
+    public override Token ResolveOffset(int rowOffset, int columnOffset, ParseContext context) {
         return ResolveCell(context, GetBounds(context), rowOffset + anchor.FirstRow(), columnOffset + anchor.FirstColumn(), false);
     }
 
-    private CellValue ResolveRange(ParseContext context, ArrayBounds bounds, int row, int column, bool evaluate) {
+    private Token ResolveRange(ParseContext context, ArrayBounds bounds, int row, int column, bool evaluate) {
         if (anchor.FirstRow() == anchor.LastRow()) {
             if (anchor.FirstColumn() == anchor.LastColumn()) {
                 row = anchor.FirstRow();
@@ -96,7 +96,7 @@ internal partial class ReferenceCellRecord : CellReferenceBase {
         return ResolveCell(context, bounds, row, column, evaluate);
     }
 
-    private CellValue ResolveCell(ParseContext context, ArrayBounds bounds, int row, int column, bool evaluate) {
+    private Token ResolveCell(ParseContext context, ArrayBounds bounds, int row, int column, bool evaluate) {
         if (bounds == null) {
             EvaluationContext entry = context.Sheet.Cells().Get(row, column);
             if (!evaluate) {
@@ -117,7 +117,7 @@ internal partial class ReferenceCellRecord : CellReferenceBase {
         return ResultKind.ReferenceError;
     }
 
-    private CellValue EvaluateEntry(EvaluationContext entry, ParseContext context) {
+    private Token EvaluateEntry(EvaluationContext entry, ParseContext context) {
         if (entry == null) {
             return null;
         }
@@ -148,7 +148,7 @@ internal partial class ReferenceCellRecord : CellReferenceBase {
         return bounds.FirstSheet >= context.Workbook().Count;
     }
 
-    public override CellValue Simplify(ParseContext context) {
+    public override Token Simplify(ParseContext context) {
         if (IsOutOfBounds(GetBounds(context), context)) {
             return ResultKind.ReferenceError;
         }
@@ -169,7 +169,7 @@ internal partial class ReferenceCellRecord : CellReferenceBase {
             return new ErrorNode(target);
         }
         if (anchor.IsValueReference()) {
-            CellValue value;
+            Token value;
             if (bounds == null || bounds == context.DefaultBounds) {
                 value = TokenFactory.GetValue(context.Sheet.Cells().Get(anchor.FirstRow(), anchor.FirstColumn()), context);
             }

@@ -346,7 +346,7 @@ internal class LiteralNode: FormatNode
 		return NumericHelper.ydy(A_0, ido.aavq());
 	}
 
-	internal override void __n5feceb66ffc86f38d952786c(CellValue A_0, double A_1, FormatBuffer A_2)
+	internal override void __n5feceb66ffc86f38d952786c(FormatContext2 A_0, double A_1, FormatBuffer A_2)
 	{
 		string text = null;
 		if (axre > 1 && A_1 != 0.0)

@@ -306,14 +306,14 @@ internal class LegendRecord : BiffRecordRaw, IRecordStorage
 
 internal class CellValueSlot
 {
-	CellValue m_value;
+	Token m_value;
 	bool m_isSet = false;
 	public bool IsSetFor(ParseContext context)
 	{
 		return m_isSet;
 	}
 
-	public CellValue Value
+	public Token Value
 	{
 		get
 		{
@@ -321,12 +321,12 @@ internal class CellValueSlot
 		}
 	}
 
-	internal void SetValue(CellValue value)
+	internal void SetValue(Token value)
 	{
 		m_value = value;
 	}
 
-	public void Assign(ParseContext context, CellValue value)
+	public void Assign(ParseContext context, Token value)
 	{
 		m_isSet = true;
 		m_value = value;
