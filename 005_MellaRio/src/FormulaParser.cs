@@ -143,7 +143,7 @@ internal partial class FormulaParser
         this.Label = label;
         this.Index = index;
         char[] chars = format.ToCharArray();
-        Token token = null;
+        FormatPatternToken token = null;
         int end = -1;
         string bracket = null;
         int decimalDigits = 0;
@@ -160,7 +160,7 @@ internal partial class FormulaParser
             {
                 case '"':
                     end = FindChar(chars, ch, pos);
-                    token = new Token(TokenType.Literal, format.Substring(pos + 1, end - pos - 1));
+                    token = new FormatPatternToken(TokenType.Literal, format.Substring(pos + 1, end - pos - 1));
                     this.Tokens.Add(token);
                     pos = end;
                     break;
@@ -172,7 +172,7 @@ internal partial class FormulaParser
                         this.State = BorderStyle9.Number;
                     }
                     end = ScanNumber(chars, pos, ref hasThousands, ref hasDecimalPoint, ref zeroCount, ref digitCount);
-                    token = new Token(TokenType.Digits, null);
+                    token = new FormatPatternToken(TokenType.Digits, null);
                     this.Tokens.Add(token);
                     token.Values.Add(new string[] { "", NumberFormatter.ToText(zeroCount) });
                     if (hasThousands)
@@ -189,13 +189,13 @@ internal partial class FormulaParser
                 case '\u20AC':
                 case '\uFFE1':
                 case '\uFFE5':
-                    token = new Token(TokenType.Currency, ch.ToString());
+                    token = new FormatPatternToken(TokenType.Currency, ch.ToString());
                     this.Tokens.Add(token);
                     this.State = BorderStyle9.Currency;
                     break;
                 case '%':
                     this.State = BorderStyle9.Percent;
-                    token = new Token(TokenType.Literal, "");
+                    token = new FormatPatternToken(TokenType.Literal, "");
                     this.Tokens.Add(token);
                     break;
                 case '*':
@@ -207,14 +207,14 @@ internal partial class FormulaParser
                     }
                     if (this.State == BorderStyle9.Date || this.State == BorderStyle9.Time)
                     {
-                        token = new Token(TokenType.Literal, "");
+                        token = new FormatPatternToken(TokenType.Literal, "");
                         this.Tokens.Add(token);
                         break;
                     }
                     end = ScanDigits(chars, pos + 1, ref decimalDigits, ref optionalDecimals);
                     if (token == null)
                     {
-                        token = new Token(TokenType.Digits, null);
+                        token = new FormatPatternToken(TokenType.Digits, null);
                         this.Tokens.Add(token);
                         token.Values.Add(new string[] { "", "" });
                     }
@@ -230,7 +230,7 @@ internal partial class FormulaParser
                     if (end < chars.Length)
                     {
                         this.State = BorderStyle9.Number;
-                        token = new Token(TokenType.Fraction, null);
+                        token = new FormatPatternToken(TokenType.Fraction, null);
                         token.Values.Add(new string[] { "", NumberFormatter.ToText(end - pos) });
                         pos = end;
                         end = FindCharOrEnd(chars, '?', end);
@@ -244,20 +244,20 @@ internal partial class FormulaParser
                     {
                         this.State = BorderStyle9.Text;
                     }
-                    token = new Token(TokenType.Text, null);
+                    token = new FormatPatternToken(TokenType.Text, null);
                     this.Tokens.Add(token);
                     break;
                 case 'A':
                 case 'a':
                     if (pos != chars.Length - 1 && (chars[pos + 1] == 'M' || chars[pos + 1] == 'm'))
                     {
-                        token = new Token(TokenType.AmPm, null);
+                        token = new FormatPatternToken(TokenType.AmPm, null);
                         this.Tokens.Add(token);
                         pos += 4;
                     }
                     else
                     {
-                        token = new Token(TokenType.Literal, ch.ToString());
+                        token = new FormatPatternToken(TokenType.Literal, ch.ToString());
                         this.Tokens.Add(token);
                     }
                     break;
@@ -267,11 +267,11 @@ internal partial class FormulaParser
                     this.State = BorderStyle9.Date;
                     if (end - pos == 4)
                     {
-                        token = new Token(TokenType.DayName, null);
+                        token = new FormatPatternToken(TokenType.DayName, null);
                     }
                     else
                     {
-                        token = new Token(TokenType.Day, null);
+                        token = new FormatPatternToken(TokenType.Day, null);
                     }
                     if (end - pos >= 2)
                     {
@@ -291,7 +291,7 @@ internal partial class FormulaParser
                     }
                     else
                     {
-                        token = new Token(TokenType.Literal, ch.ToString());
+                        token = new FormatPatternToken(TokenType.Literal, ch.ToString());
                         this.Tokens.Add(token);
                     }
                     if (digitCount != zeroCount)
@@ -312,7 +312,7 @@ internal partial class FormulaParser
                 case 'H':
                 case 'h':
                     end = ScanKeyword(chars, 'h', pos);
-                    token = new Token(TokenType.Hour, null);
+                    token = new FormatPatternToken(TokenType.Hour, null);
                     if (this.State == BorderStyle9.General)
                     {
                         this.State = BorderStyle9.Time;
@@ -336,7 +336,7 @@ internal partial class FormulaParser
                         {
                             this.State = BorderStyle9.Time;
                         }
-                        token = new Token(TokenType.Minute, null);
+                        token = new FormatPatternToken(TokenType.Minute, null);
                         if (end - pos >= 2)
                         {
                             token.Values.Add(BlankRow);
@@ -346,7 +346,7 @@ internal partial class FormulaParser
                     else
                     {
                         this.State = BorderStyle9.Date;
-                        token = new Token(TokenType.Month, null);
+                        token = new FormatPatternToken(TokenType.Month, null);
                         switch (end - pos)
                         {
                             case 1:
@@ -373,7 +373,7 @@ internal partial class FormulaParser
                 case 'S':
                 case 's':
                     end = ScanKeyword(chars, 's', pos);
-                    token = new Token(TokenType.Second, null);
+                    token = new FormatPatternToken(TokenType.Second, null);
                     if (this.State == BorderStyle9.General)
                     {
                         this.State = BorderStyle9.Time;
@@ -395,7 +395,7 @@ internal partial class FormulaParser
                 case 'y':
                     end = ScanKeyword(chars, 'y', pos);
                     this.State = BorderStyle9.Date;
-                    token = new Token(TokenType.Year, null);
+                    token = new FormatPatternToken(TokenType.Year, null);
                     if (end - pos > 2)
                     {
                         token.Values.Add(BlankRow);
@@ -409,7 +409,7 @@ internal partial class FormulaParser
                     if (bracket.Length == 1 && (bracket[0] == 'H' || bracket[0] == 'h'))
                     {
                         this.Rows.Add(new string[] { "", "" });
-                        token = new Token(TokenType.Hour, null);
+                        token = new FormatPatternToken(TokenType.Hour, null);
                         this.Tokens.Add(token);
                     }
                     else if (bracket[0] != '$' && FormulaConverter.IsKnownName(bracket.ToLower()))
@@ -417,7 +417,7 @@ internal partial class FormulaParser
                         Color color = Color.FromName(bracket);
                         if (!color.IsEmpty)
                         {
-                            token = new Token(TokenType.Color, null);
+                            token = new FormatPatternToken(TokenType.Color, null);
                             token.Values.Add(new string[] { "", NumberFormatter.ToText(color) });
                             this.Tokens.Add(token);
                         }
@@ -428,7 +428,7 @@ internal partial class FormulaParser
                     pos++;
                     if (pos < format.Length)
                     {
-                        token = new Token(TokenType.Literal, format[pos].ToString());
+                        token = new FormatPatternToken(TokenType.Literal, format[pos].ToString());
                         this.Tokens.Add(token);
                     }
                     break;
@@ -440,7 +440,7 @@ internal partial class FormulaParser
                     }
                     else
                     {
-                        token = new Token(TokenType.Literal, "");
+                        token = new FormatPatternToken(TokenType.Literal, "");
                         this.Tokens.Add(token);
                     }
                     break;
@@ -451,7 +451,7 @@ internal partial class FormulaParser
                     }
                     else
                     {
-                        token = new Token(TokenType.Literal, ch.ToString());
+                        token = new FormatPatternToken(TokenType.Literal, ch.ToString());
                         this.Tokens.Add(token);
                     }
                     break;
@@ -489,7 +489,7 @@ internal partial class FormulaParser
         }
         for (int i = 0; i < parts; i++)
         {
-            Token token = new Token(TokenType.Section, null);
+            FormatPatternToken token = new FormatPatternToken(TokenType.Section, null);
             token.Values.Add(new string[] { text, "" });
             token.Values.Add(new string[] { str, "" + this.Index + "" + i });
             this.Tokens.Add(token);

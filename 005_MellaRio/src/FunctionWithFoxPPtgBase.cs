@@ -8,9 +8,9 @@ using MellaRio.Core.Spreadsheet;
 using MellaRio.Core.Parser.Biff_Records;
 using MellaRio.Core.Parser.Biff_Records.Formula;
 
-[Token(FormulaToken.tMemFunc2)]
-[Token(FormulaToken.tMemFunc3)]
-[Token(FormulaToken.tMemFunc1)]
+[FormulaTokenAttribute(FormulaToken.tMemFunc2)]
+[FormulaTokenAttribute(FormulaToken.tMemFunc3)]
+[FormulaTokenAttribute(FormulaToken.tMemFunc1)]
 [CLSCompliant(false)]
 class FunctionWithFoxPPtgBase : Ptg
 {

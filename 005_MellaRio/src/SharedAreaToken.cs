@@ -8,9 +8,9 @@ using MellaRio.Core.Spreadsheet.Collections;
 
 // Represents the Area tokens combined with the relative reference operator
 [CLSCompliant(false)]
-[Token(FormulaToken.tAreaN2)]
-[Token(FormulaToken.tAreaN3)]
-[Token(FormulaToken.tAreaN1)]
+[FormulaTokenAttribute(FormulaToken.tAreaN2)]
+[FormulaTokenAttribute(FormulaToken.tAreaN3)]
+[FormulaTokenAttribute(FormulaToken.tAreaN1)]
 internal class SharedAreaToken : AreaToken
 {
     #region PrivateVars

@@ -13,10 +13,10 @@ using MellaRio.Core.Parser.Biff_Records;
 
 /// <summary> Represents to the functions without fixed number of parameters.(such as: Sum())
 /// </summary>
-[Token(FormulaToken.tFunctionVar2)]
-[Token(FormulaToken.tFunctionVar1)]
+[FormulaTokenAttribute(FormulaToken.tFunctionVar2)]
+[FormulaTokenAttribute(FormulaToken.tFunctionVar1)]
 [CLSCompliant(false)]
-[Token(FormulaToken.tFunctionVar3)]
+[FormulaTokenAttribute(FormulaToken.tFunctionVar3)]
 internal partial class VarArgFunctionToken : FunctionToken
 {
     #region Constructors

@@ -9,9 +9,9 @@ namespace MellaRio.Core.Parser.Biff_Records.Formula
 	/// <summary>
 	/// tFuncVar
 	/// </summary>
-	[Token(FormulaToken.tFunctionVar1)]
-	[Token(FormulaToken.tFunctionVar2)]
-	[Token(FormulaToken.tFunctionVar3)]
+	[FormulaTokenAttribute(FormulaToken.tFunctionVar1)]
+	[FormulaTokenAttribute(FormulaToken.tFunctionVar2)]
+	[FormulaTokenAttribute(FormulaToken.tFunctionVar3)]
 	[CLSCompliant(false)]
 	internal class FunctionVarToken : FunctionTokenBase
 	{
