@@ -188,22 +188,22 @@ internal class AttributeBuilder
 		}
 	}
 
-	internal void SetElementType(TokenKind5 A_0)
+	internal void SetElementType(TokenKind A_0)
 	{
 		switch (A_0)
 		{
-		case TokenKind5.Kind37:
-		case TokenKind5.Kind38:
-		case TokenKind5.Kind39:
+		case TokenKind.Kind37:
+		case TokenKind.Kind38:
+		case TokenKind.Kind39:
 			ChangeKind(CellFormatKind.None);
 			Refresh();
 			break;
-		case TokenKind5.Kind57:
+		case TokenKind.Kind57:
 			ChangeKind(CellFormatKind.None);
 			Refresh();
 			break;
-		case TokenKind5.Kind62:
-		case TokenKind5.Kind64:
+		case TokenKind.Kind62:
+		case TokenKind.Kind64:
 			ChangeKind(CellFormatKind.None);
 			Refresh();
 			break;

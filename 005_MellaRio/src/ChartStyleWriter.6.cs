@@ -121,14 +121,14 @@ internal partial class ChartStyleWriter
 	{
 		switch (chartKind)
 		{
-		case TokenKind5.Kind35:
-		case TokenKind5.Kind36:
-		case TokenKind5.Kind44:
-		case TokenKind5.Kind45:
-		case TokenKind5.Kind46:
-		case TokenKind5.Kind47:
-		case TokenKind5.Kind48:
-		case TokenKind5.Kind49:
+		case TokenKind.Kind35:
+		case TokenKind.Kind36:
+		case TokenKind.Kind44:
+		case TokenKind.Kind45:
+		case TokenKind.Kind46:
+		case TokenKind.Kind47:
+		case TokenKind.Kind48:
+		case TokenKind.Kind49:
 			WriteTextContent();
 			WriteDefaultElement();
 			return;

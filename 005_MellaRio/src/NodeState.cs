@@ -65,7 +65,7 @@ internal class NodeState
     /// Only CellRecord3 and CellData owners report a kind. Any other owner, including null, falls
     /// back to Kind14.
     /// </summary>
-    internal TokenKind5 ResolveStateCode()
+    internal TokenKind ResolveStateCode()
     {
         if (owner is CellRecord3)
         {
@@ -75,7 +75,7 @@ internal class NodeState
         {
             return ((CellData)owner).GetTokenKind();
         }
-        return TokenKind5.Kind14;
+        return TokenKind.Kind14;
     }
 
     /// <summary>
@@ -89,40 +89,40 @@ internal class NodeState
         {
             return status;
         }
-        TokenKind5 kind = ResolveStateCode();
+        TokenKind kind = ResolveStateCode();
         switch (kind)
         {
-            case TokenKind5.Kind9:
-            case TokenKind5.Kind10:
-            case TokenKind5.Kind11:
-            case TokenKind5.Kind17:
-            case TokenKind5.Kind18:
-            case TokenKind5.Kind19:
-            case TokenKind5.Kind20:
+            case TokenKind.Kind9:
+            case TokenKind.Kind10:
+            case TokenKind.Kind11:
+            case TokenKind.Kind17:
+            case TokenKind.Kind18:
+            case TokenKind.Kind19:
+            case TokenKind.Kind20:
                 return AttributeKind2.Kind0;
-            case TokenKind5.Kind21:
-            case TokenKind5.Kind22:
-            case TokenKind5.Kind23:
-            case TokenKind5.Kind24:
-            case TokenKind5.Kind25:
-            case TokenKind5.Kind26:
-            case TokenKind5.Kind27:
+            case TokenKind.Kind21:
+            case TokenKind.Kind22:
+            case TokenKind.Kind23:
+            case TokenKind.Kind24:
+            case TokenKind.Kind25:
+            case TokenKind.Kind26:
+            case TokenKind.Kind27:
                 return AttributeKind2.Kind4;
-            case TokenKind5.Kind28:
-            case TokenKind5.Kind29:
-            case TokenKind5.Kind30:
-            case TokenKind5.Kind31:
-            case TokenKind5.Kind32:
-            case TokenKind5.Kind33:
-            case TokenKind5.Kind34:
+            case TokenKind.Kind28:
+            case TokenKind.Kind29:
+            case TokenKind.Kind30:
+            case TokenKind.Kind31:
+            case TokenKind.Kind32:
+            case TokenKind.Kind33:
+            case TokenKind.Kind34:
                 return AttributeKind2.Kind3;
-            case TokenKind5.Kind50:
-            case TokenKind5.Kind51:
-            case TokenKind5.Kind52:
-            case TokenKind5.Kind53:
-            case TokenKind5.Kind54:
-            case TokenKind5.Kind55:
-            case TokenKind5.Kind56:
+            case TokenKind.Kind50:
+            case TokenKind.Kind51:
+            case TokenKind.Kind52:
+            case TokenKind.Kind53:
+            case TokenKind.Kind54:
+            case TokenKind.Kind55:
+            case TokenKind.Kind56:
                 return AttributeKind2.Kind1;
             default:
                 return status;
@@ -421,10 +421,10 @@ internal class NodeState
     /// </summary>
     internal void Refresh()
     {
-        TokenKind5 kind = ResolveStateCode();
+        TokenKind kind = ResolveStateCode();
         switch (kind)
         {
-            case TokenKind5.Kind13:
+            case TokenKind.Kind13:
                 // Kind13 sets both the flagged field and bit 1 directly, without clearing the
                 // active flag the way SetFlagged does.
                 flagged = true;
@@ -433,19 +433,19 @@ internal class NodeState
                 EnsureAttrList();
                 ValueBindingProperty().InitializeFor(ResolveStateCode());
                 break;
-            case TokenKind5.Kind12:
-            case TokenKind5.Kind64:
+            case TokenKind.Kind12:
+            case TokenKind.Kind64:
                 EnsureAttributeRecord();
                 ValueBindingProperty().InitializeFor(ResolveStateCode());
                 break;
-            case TokenKind5.Kind35:
-            case TokenKind5.Kind36:
-            case TokenKind5.Kind47:
-            case TokenKind5.Kind48:
+            case TokenKind.Kind35:
+            case TokenKind.Kind36:
+            case TokenKind.Kind47:
+            case TokenKind.Kind48:
                 handler = new NodeHandler(this);
                 break;
-            case TokenKind5.Kind61:
-            case TokenKind5.Kind62:
+            case TokenKind.Kind61:
+            case TokenKind.Kind62:
                 // This sets the fields directly instead of calling SetRetained, so the active flag
                 // is kept.
                 retained = true;
@@ -453,18 +453,18 @@ internal class NodeState
                 EnsureAttributeRecord();
                 ValueBindingProperty().InitializeFor(ResolveStateCode());
                 break;
-            case TokenKind5.Kind60:
+            case TokenKind.Kind60:
                 NodeSetProperty().SetEnabled(false);
                 ValueBindingProperty().InitializeFor(ResolveStateCode());
                 break;
-            case TokenKind5.Kind44:
+            case TokenKind.Kind44:
                 handler = new NodeHandler(this);
                 handler.Initialize(0);
                 break;
-            case TokenKind5.Kind37:
-            case TokenKind5.Kind38:
-            case TokenKind5.Kind39:
-            case TokenKind5.Kind57:
+            case TokenKind.Kind37:
+            case TokenKind.Kind38:
+            case TokenKind.Kind39:
+            case TokenKind.Kind57:
                 ValueBindingProperty().InitializeFor(ResolveStateCode());
                 break;
         }

@@ -48,129 +48,129 @@ internal partial class NodeWriter : System.IDisposable {
     /// Maps each token kind to a label placement. Any kind not listed, and every kind in the
     /// Default groups, gives Default. Only Kind44 to Kind49 give None.
     /// </summary>
-    LabelPosition ClassifyToken(TokenKind5 A_0) {
+    LabelPosition ClassifyToken(TokenKind A_0) {
         switch (A_0) {
-        case TokenKind5.Kind0:
-        case TokenKind5.Kind1:
-        case TokenKind5.Kind2:
-        case TokenKind5.Kind3:
-        case TokenKind5.Kind4:
-        case TokenKind5.Kind5: {
+        case TokenKind.Kind0:
+        case TokenKind.Kind1:
+        case TokenKind.Kind2:
+        case TokenKind.Kind3:
+        case TokenKind.Kind4:
+        case TokenKind.Kind5: {
                 return LabelPosition.Default;
             }
-        case TokenKind5.Kind6: {
+        case TokenKind.Kind6: {
                 return LabelPosition.Inside;
             }
-        case TokenKind5.Kind7:
-        case TokenKind5.Kind8: {
+        case TokenKind.Kind7:
+        case TokenKind.Kind8: {
                 return LabelPosition.Default;
             }
-        case TokenKind5.Kind9: {
+        case TokenKind.Kind9: {
                 return LabelPosition.Inside;
             }
-        case TokenKind5.Kind10:
-        case TokenKind5.Kind11: {
+        case TokenKind.Kind10:
+        case TokenKind.Kind11: {
                 return LabelPosition.Default;
             }
-        case TokenKind5.Kind12:
-        case TokenKind5.Kind13: {
+        case TokenKind.Kind12:
+        case TokenKind.Kind13: {
                 return LabelPosition.Center;
             }
-        case TokenKind5.Kind14: {
+        case TokenKind.Kind14: {
                 return LabelPosition.Inside;
             }
-        case TokenKind5.Kind15:
-        case TokenKind5.Kind16: {
+        case TokenKind.Kind15:
+        case TokenKind.Kind16: {
                 return LabelPosition.Default;
             }
-        case TokenKind5.Kind17:
-        case TokenKind5.Kind18: {
+        case TokenKind.Kind17:
+        case TokenKind.Kind18: {
                 return LabelPosition.Inside;
             }
-        case TokenKind5.Kind19:
-        case TokenKind5.Kind20: {
+        case TokenKind.Kind19:
+        case TokenKind.Kind20: {
                 return LabelPosition.Default;
             }
-        case TokenKind5.Kind21: {
+        case TokenKind.Kind21: {
                 return LabelPosition.Inside;
             }
-        case TokenKind5.Kind22:
-        case TokenKind5.Kind23: {
+        case TokenKind.Kind22:
+        case TokenKind.Kind23: {
                 return LabelPosition.Default;
             }
-        case TokenKind5.Kind24: {
+        case TokenKind.Kind24: {
                 return LabelPosition.Inside;
             }
-        case TokenKind5.Kind25:
-        case TokenKind5.Kind26: {
+        case TokenKind.Kind25:
+        case TokenKind.Kind26: {
                 return LabelPosition.Default;
             }
-        case TokenKind5.Kind27:
-        case TokenKind5.Kind28: {
+        case TokenKind.Kind27:
+        case TokenKind.Kind28: {
                 return LabelPosition.Inside;
             }
-        case TokenKind5.Kind29:
-        case TokenKind5.Kind30: {
+        case TokenKind.Kind29:
+        case TokenKind.Kind30: {
                 return LabelPosition.Default;
             }
-        case TokenKind5.Kind31: {
+        case TokenKind.Kind31: {
                 return LabelPosition.Inside;
             }
-        case TokenKind5.Kind32:
-        case TokenKind5.Kind33: {
+        case TokenKind.Kind32:
+        case TokenKind.Kind33: {
                 return LabelPosition.Default;
             }
-        case TokenKind5.Kind34: {
+        case TokenKind.Kind34: {
                 return LabelPosition.Inside;
             }
-        case TokenKind5.Kind35:
-        case TokenKind5.Kind36: {
+        case TokenKind.Kind35:
+        case TokenKind.Kind36: {
                 return LabelPosition.Default;
             }
-        case TokenKind5.Kind37:
-        case TokenKind5.Kind38:
-        case TokenKind5.Kind39:
-        case TokenKind5.Kind40:
-        case TokenKind5.Kind41:
-        case TokenKind5.Kind42:
-        case TokenKind5.Kind43: {
+        case TokenKind.Kind37:
+        case TokenKind.Kind38:
+        case TokenKind.Kind39:
+        case TokenKind.Kind40:
+        case TokenKind.Kind41:
+        case TokenKind.Kind42:
+        case TokenKind.Kind43: {
                 return LabelPosition.Center;
             }
-        case TokenKind5.Kind44:
-        case TokenKind5.Kind45:
-        case TokenKind5.Kind46:
-        case TokenKind5.Kind47:
-        case TokenKind5.Kind48:
-        case TokenKind5.Kind49: {
+        case TokenKind.Kind44:
+        case TokenKind.Kind45:
+        case TokenKind.Kind46:
+        case TokenKind.Kind47:
+        case TokenKind.Kind48:
+        case TokenKind.Kind49: {
                 return LabelPosition.None;
             }
-        case TokenKind5.Kind50: {
+        case TokenKind.Kind50: {
                 return LabelPosition.Inside;
             }
-        case TokenKind5.Kind51:
-        case TokenKind5.Kind52: {
+        case TokenKind.Kind51:
+        case TokenKind.Kind52: {
                 return LabelPosition.Default;
             }
-        case TokenKind5.Kind53: {
+        case TokenKind.Kind53: {
                 return LabelPosition.Inside;
             }
-        case TokenKind5.Kind54:
-        case TokenKind5.Kind55: {
+        case TokenKind.Kind54:
+        case TokenKind.Kind55: {
                 return LabelPosition.Default;
             }
-        case TokenKind5.Kind56: {
+        case TokenKind.Kind56: {
                 return LabelPosition.Inside;
             }
-        case TokenKind5.Kind57:
-        case TokenKind5.Kind58:
-        case TokenKind5.Kind59: {
+        case TokenKind.Kind57:
+        case TokenKind.Kind58:
+        case TokenKind.Kind59: {
                 return LabelPosition.Default;
             }
-        case TokenKind5.Kind60:
-        case TokenKind5.Kind61:
-        case TokenKind5.Kind62:
-        case TokenKind5.Kind63:
-        case TokenKind5.Kind64: {
+        case TokenKind.Kind60:
+        case TokenKind.Kind61:
+        case TokenKind.Kind62:
+        case TokenKind.Kind63:
+        case TokenKind.Kind64: {
                 return LabelPosition.Center;
             }
         default: {
@@ -185,12 +185,12 @@ internal partial class NodeWriter : System.IDisposable {
     /// </summary>
     bool IsSeparatorToken(WorkbookContext2 A_0) {
         switch (A_0.rpx()) {
-        case TokenKind5.Kind3:
-        case TokenKind5.Kind17:
-        case TokenKind5.Kind27:
-        case TokenKind5.Kind34:
-        case TokenKind5.Kind43:
-        case TokenKind5.Kind56: {
+        case TokenKind.Kind3:
+        case TokenKind.Kind17:
+        case TokenKind.Kind27:
+        case TokenKind.Kind34:
+        case TokenKind.Kind43:
+        case TokenKind.Kind56: {
                 return true;
             }
         default: {

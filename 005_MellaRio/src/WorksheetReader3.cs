@@ -304,7 +304,7 @@ internal partial class WorksheetReader3
       reader.ReadEndElement();
       if (noStyleEntry)
         this.records.rpf(false);
-      if (!this.blnReplaceCalcTextDone && (this.records.rpx() == TokenKind5.Kind45 || this.records.rpx() == TokenKind5.Kind48))
+      if (!this.blnReplaceCalcTextDone && (this.records.rpx() == TokenKind.Kind45 || this.records.rpx() == TokenKind.Kind48))
         this.records.roz(0);
       if (!hasShapeProperties)
         this.records.rqa().adyj(true);
