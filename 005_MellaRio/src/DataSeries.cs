@@ -4,6 +4,11 @@ global using ChartModel3 = DataSeries;
 // DataSeries2 is DataSeries too: its callers (series, current, firstSeries ...) call GetPoints, GetIndex, GetGapWidth,
 // GetOverlap, GetAxisKind and GetChartArea, and moy for the chart whose date system (#37) they read.
 global using DataSeries2 = DataSeries;
+// ChartData and Series2 are DataSeries under the names other versions of the layouts give a series: their callers
+// make one as (chart, name, chart kind) and call the same members (GetKind and its numbered name #10, GetPoints /
+// GetDataPoints, GetIndex / GetSeriesIndex, GetOrder, MatchesKind, GetFirstSliceAngle, GetChartType ...).
+global using ChartData = DataSeries;
+global using Series2 = DataSeries;
 
 /// <summary>
 /// One series of a chart: its chart, chart kind, name, position among the chart's series, the collection that
