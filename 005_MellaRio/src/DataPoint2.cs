@@ -1,6 +1,10 @@
 // CellRecord15 is DataPoint2 under the name the point collections' INumericArray gives a point: DataPointCollection
 // returns its DataPoint2 items as CellRecord15 and calls SetYValue on them.
 global using CellRecord15 = DataPoint2;
+// DataPoint is DataPoint2 under the name most chart layouts give a point: they make one as (chart, value) and call
+// the same members (GetValue / GetYValue and its numbered name #14, GetXValue, IsEmpty / IsBlank and #0, the
+// number format #17 / GetNumberFormat, source-linked #18 / IsSourceLinked, GetBubbleSize ...).
+global using DataPoint = DataPoint2;
 
 using System.Collections;
 
