@@ -20,7 +20,7 @@ internal partial struct AxisLabelLayout
         {
             DataSeries series = (DataSeries)seriesList[seriesIndex];
             TokenKind chartType = series.GetChartType();
-            Series2 errorBars = vertical ? series.GetYErrorBars() : series.GetXErrorBars();
+            SeriesErrorBars errorBars = vertical ? series.GetYErrorBars() : series.GetXErrorBars();
             if (errorBars == null || errorBars.GetInclude() == FlagKind.None)
             {
                 continue;

@@ -132,7 +132,7 @@ internal partial struct BezierPatchRenderer
         // supplies the lower outline.
         if (!currentSeries.Equals(series))
           continue;
-        Series2 pointSeries = series.agxg();
+        SeriesErrorBars pointSeries = series.agxg();
         double startValue = 0d;
         double endValue = 0d;
         float startOffset = 0f;
@@ -314,7 +314,7 @@ internal partial struct BezierPatchRenderer
         }
         if (!currentSeries.Equals(series))
           continue;
-        Series2 pointSeries = series.agxg();
+        SeriesErrorBars pointSeries = series.agxg();
         double startValue = 0d;
         double endValue = 0d;
         float startOffset = 0f;

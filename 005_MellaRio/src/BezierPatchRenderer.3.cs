@@ -208,7 +208,7 @@ internal partial struct BezierPatchRenderer
 					continue;
 				}
 
-				Series2 errorBars = series.agxg();
+				SeriesErrorBars errorBars = series.agxg();
 				double plusAmount = 0d;
 				double minusAmount = 0d;
 				float plusHeight = 0f;

@@ -198,7 +198,7 @@ internal partial struct BezierPatchRenderer
 					continue;
 				}
 
-				Series2 errorBars = series.GetErrorBars();
+				SeriesErrorBars errorBars = series.GetErrorBars();
 				double plus = 0d;
 				double minus = 0d;
 				float plusHeight = 0f;

@@ -105,7 +105,7 @@ internal partial struct BezierPatchRenderer
       PointF location = new PointF((float) x, (float) y);
       points.Add((object) location);
 
-      Series2 errorBar = series.GetErrorBar();
+      SeriesErrorBars errorBar = series.GetErrorBar();
       double plus = 0d;
       double minus = 0d;
       float plusHeight = 0f;
@@ -260,7 +260,7 @@ internal partial struct BezierPatchRenderer
         points.Add((object) location);
       }
 
-      Series2 errorBar = series.GetErrorBar();
+      SeriesErrorBars errorBar = series.GetErrorBar();
       double plus = 0d;
       double minus = 0d;
       float plusHeight = 0f;

@@ -182,7 +182,7 @@ internal partial struct ChartLayout
                 // The magnitude is converted to pixels here. The direction from baseY is taken
                 // from the sign of the point's own value, not from the total.
                 float y = (float)System.Math.Abs(total) / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * bounds.Height;
-                Series2 errorBars = series.agxg();
+                SeriesErrorBars errorBars = series.agxg();
 
                 // Error bars are placed only for the series being laid out, and at its stacked
                 // position rather than at its raw value.

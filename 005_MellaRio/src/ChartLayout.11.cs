@@ -144,7 +144,7 @@ internal partial struct ChartLayout {
           empty = true;
         }
 
-        Series2 errorBars = series.GetErrorBars();
+        SeriesErrorBars errorBars = series.GetErrorBars();
         if (errorBars != null && errorBars.GetFlag() != FlagKind.None) {
           System.Drawing.PointF anchor = new System.Drawing.PointF(left + barWidth / 2f, baseline);
           double plus = 0d;

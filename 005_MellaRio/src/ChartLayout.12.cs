@@ -199,7 +199,7 @@ internal partial struct ChartLayout
 				empty = true;
 			}
 
-			Series2 errorBars = series.GetErrorBars();
+			SeriesErrorBars errorBars = series.GetErrorBars();
 			if (errorBars != null && errorBars.GetDirection() != FlagKind.Horizontal)
 			{
 				PointF anchor = new PointF(left + barWidth / 2f, zeroLine);

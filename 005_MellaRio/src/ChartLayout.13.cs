@@ -170,7 +170,7 @@ internal partial struct ChartLayout
 					// with a height of 200, that puts it 100px from the baseline.
 					offset = (float)Math.Abs(stackSum) * 100f / (float)total / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * bounds.Height;
 				}
-				Series2 errorBars = series.GetErrorBars();
+				SeriesErrorBars errorBars = series.GetErrorBars();
 				if (errorBars != null && errorBars.GetDirection() != FlagKind.Horizontal && current.Equals(series))
 				{
 					PointF origin = new PointF((float)x, baseline);

@@ -204,7 +204,7 @@ internal partial struct ChartLayout
 				// axis.
 				bool upward = valueAxis.__n73475cb40a568e8da8a045ce() != (value < 0d);
 
-				Series2 errorBars = owner.agxg();
+				SeriesErrorBars errorBars = owner.agxg();
 				if (errorBars != null && errorBars.__n4e07408562bedb8b60ce05c1() != FlagKind.Horizontal && isOwner)
 				{
 					PointF origin = new PointF((float)x, zeroY);

@@ -106,7 +106,7 @@ internal partial struct ChartLayout
       // This is taken before the sign of height is normalised below. Zero-height bars still get a
       // label but no fill or border bounds.
       bool isZero = height == 0f;
-      Series2 errorBars = series.GetErrorBars();
+      SeriesErrorBars errorBars = series.GetErrorBars();
       if (errorBars != null && errorBars.GetDirection() != FlagKind.None)
       {
         PointF center = new PointF(left + barWidth / 2f, baseline);

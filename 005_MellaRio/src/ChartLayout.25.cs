@@ -128,7 +128,7 @@ internal partial struct ChartLayout
 			// Captured before the sign is removed. A zero-height bar still gets one pixel below,
 			// but aplu is skipped for it.
 			bool isZero = height == 0f;
-			Series2 bars = series.agxg();
+			SeriesErrorBars bars = series.agxg();
 			if (bars != null && bars.__n4e07408562bedb8b60ce05c1() != FlagKind.None)
 			{
 				PointF anchor = new PointF(left + barWidth / 2f, baseline);

@@ -100,7 +100,7 @@ internal partial struct ChartLayout {
                 // range. Example: value 30, base 0, range 0..100 and height 200 gives offset 60. A
                 // zero range divides by zero here.
                 double offset = (value - baseValue) / (maxValue - minValue) * bounds.Height;
-                Series2 errorBars = series.agxg();
+                SeriesErrorBars errorBars = series.agxg();
                 // Error bars are added only for the series itself, and not when their kind is 2.
                 // The centre starts at baseY and is then moved by the same offset as the point, so
                 // the bar stays centred on the plotted value.

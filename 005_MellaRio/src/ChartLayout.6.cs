@@ -125,7 +125,7 @@ internal partial struct ChartLayout {
                 // Pixel offset of the value from the origin. With origin 0, min 0, max 100 and
                 // height 200, a value of 25 gives a step of 50.
                 float step = (float)(value - originValue) / (float)(max - min) * bounds.Height;
-                Series2 errorBars = series.GetErrorBars();
+                SeriesErrorBars errorBars = series.GetErrorBars();
                 if (errorBars != null && current.Equals(series) && errorBars.GetDirection() != FlagKind.None) {
                     PointF anchor = new PointF(x, baseY);
                     double plus = 0d;

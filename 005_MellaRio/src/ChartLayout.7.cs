@@ -347,7 +347,7 @@ internal partial struct ChartLayout
                     empty = true;
                 }
 
-                Series2 errorBars = series.agxg();
+                SeriesErrorBars errorBars = series.agxg();
                 if (errorBars != null && errorBars.__n4e07408562bedb8b60ce05c1() != FlagKind.None)
                 {
                     // The error bar is anchored at the bar's horizontal centre and at the outer

@@ -153,7 +153,7 @@ internal partial struct ChartLayout
 				float top = (float)System.Math.Abs(stackedValue) / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * bounds.Height;
 				// Captured before the border adjustment below changes barHeight.
 				bool isEmpty = barHeight == 0f;
-				Series2 errorBars = series.agxg();
+				SeriesErrorBars errorBars = series.agxg();
 				if (errorBars != null && errorBars.__n4e07408562bedb8b60ce05c1() != FlagKind.None)
 				{
 					System.Drawing.PointF errorPoint = new System.Drawing.PointF(left + barWidth / 2f, baseLine);

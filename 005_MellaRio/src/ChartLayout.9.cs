@@ -163,7 +163,7 @@ internal partial struct ChartLayout
                 // sign is applied later from the point's own value, not from the total.
                 float y = (float)Math.Abs(total) / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * rect.Height;
 
-                Series2 errorBars = chart.agxg();
+                SeriesErrorBars errorBars = chart.agxg();
                 if (errorBars != null && errorBars.__n4e07408562bedb8b60ce05c1() != FlagKind.None && current.Equals(chart))
                 {
                     // Error bars start at the baseline and are then shifted by the stacked height,

@@ -138,7 +138,7 @@ internal partial struct ChartLayout4
                 isZeroLength = true;
             }
             float barLeft = originX;
-            Series2 errorBar = series.agxg();
+            SeriesErrorBars errorBar = series.agxg();
             PointF anchor = new PointF(originX, barTop + height / 2f);
             double minusAmount = 0d;
             double plusAmount = 0d;

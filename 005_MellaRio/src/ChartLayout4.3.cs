@@ -175,7 +175,7 @@ internal partial struct ChartLayout4
                     isEmpty = true;
                 }
 
-                Series2 errorBars = series.agxg();
+                SeriesErrorBars errorBars = series.agxg();
                 PointF anchor = new PointF(baseline, barTop + barHeight / 2f);
                 if (errorBars != null)
                 {

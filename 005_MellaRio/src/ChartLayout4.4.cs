@@ -183,7 +183,7 @@ internal partial struct ChartLayout4
                     hidden = true;
                 }
 
-                Series2 errorBars = series.GetErrorBars();
+                SeriesErrorBars errorBars = series.GetErrorBars();
                 PointF errorOrigin = new PointF(zeroX, top + barHeight / 2f);
                 double plus = 0d;
                 double minus = 0d;

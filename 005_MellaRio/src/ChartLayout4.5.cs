@@ -172,7 +172,7 @@ internal partial struct ChartLayout4
                 float left = (float)Math.Abs(stacked) * 100f / (float)total / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * bounds.Width;
                 bool empty = width == 0f;
 
-                Series2 errorBars = series.agxg();
+                SeriesErrorBars errorBars = series.agxg();
                 PointF anchor = new PointF(origin, top + barHeight / 2f);
                 double firstValue = 0d;
                 double secondValue = 0d;

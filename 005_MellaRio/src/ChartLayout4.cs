@@ -95,7 +95,7 @@ internal partial struct ChartLayout4
 			// length, so the bar extends right of origin.
 			float length = (float)(crossValue - value) / (float)(valueAxis.Maximum() - valueAxis.Minimum()) * bounds.Width;
 			bool isZero = length == 0f;
-			Series2 errorBars = series.ErrorBars();
+			SeriesErrorBars errorBars = series.ErrorBars();
 			if (errorBars != null)
 			{
 				PointF anchor = new PointF(origin, top + barHeight / 2f);

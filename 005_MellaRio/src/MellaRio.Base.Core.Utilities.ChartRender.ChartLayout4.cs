@@ -148,7 +148,7 @@ internal partial struct ChartLayout4
 				{
 					isEmpty = true;
 				}
-				Series2 errorBars = series.agxg();
+				SeriesErrorBars errorBars = series.agxg();
 				PointF anchor = new PointF(origin, top + barHeight / 2f);
 				double plus = 0d;
 				double minus = 0d;

@@ -95,7 +95,7 @@ internal struct PointLayoutBuilder
          // Screen Y grows downward, so the offset is subtracted below unless the value axis is
          // reversed. Example: value 5, base 0, range 0 to 10, height 200 gives 100 pixels.
          double offsetY = (point.__n8527a891e224136950ff32ca() - baseValue) / (valueMax - valueMin) * bounds.Height;
-         Series2 xErrorBar = series.agxh();
+         SeriesErrorBars xErrorBar = series.agxh();
          System.Drawing.PointF errorOrigin = new System.Drawing.PointF((float)posX, baseY);
          double plusValue = 0d;
          double minusValue = 0d;
@@ -138,7 +138,7 @@ internal struct PointLayoutBuilder
             xErrorBar.yct(errorOrigin, plusLength, minusLength);
          }
 
-         Series2 yErrorBar = series.agxg();
+         SeriesErrorBars yErrorBar = series.agxg();
          plusValue = 0d;
          minusValue = 0d;
          plusLength = 0f;

@@ -66,7 +66,7 @@ internal struct SeriesRenderer {
             // 200-pixel-high plot, value 30 and cross 0 give 60 px; values below the cross give a
             // negative length.
             double len = (value - crossValue) / (seriesValueEnd - seriesValueStart) * bounds.Height;
-            Series2 seriesTextFormat = series.GetXErrorBars();
+            SeriesErrorBars seriesTextFormat = series.GetXErrorBars();
             PointF point = new PointF((float)pointX, baseline);
             double plus = 0d;
             double minus = 0d;
@@ -109,7 +109,7 @@ internal struct SeriesRenderer {
                 }
             }
             seriesTextFormat.Draw(point, shapeHeightLocal, shapeHeightNext);
-            Series2 seriesValueFormat = series.GetYErrorBars();
+            SeriesErrorBars seriesValueFormat = series.GetYErrorBars();
             plus = 0d;
             minus = 0d;
             shapeHeightLocal = 0f;
