@@ -38,7 +38,7 @@ internal partial class ChartTextWriter
 		xmlWrite.WriteEndElement();
 	}
 
-	internal static void WriteShapeFill(System.Xml.XmlWriter xmlWrite, FillFormat drawObj, ChartData book, MellaRio.Core.Spreadsheet.XmlSerialization.RelationsCollection drawRelations)
+	internal static void WriteShapeFill(System.Xml.XmlWriter xmlWrite, FillFormat drawObj, WorkbookSerializer book, MellaRio.Core.Spreadsheet.XmlSerialization.RelationsCollection drawRelations)
 	{
 		if (xmlWrite == null)
 		{
@@ -74,7 +74,7 @@ internal partial class ChartTextWriter
 	public static void WriteChartTextArea(System.Xml.XmlWriter xmlWrite, MellaRio.Core.IChartTextArea textArea, MellaRio.Core.Spreadsheet.XlsWorkbook book, MellaRio.Core.Spreadsheet.XmlSerialization.RelationsCollection relations, double transparent)
 	{
 		MellaRio.Core.Spreadsheet.Charts.XlsChartTextArea xlsChartTextArea = null;
-		ChartData dataHolderN = null;
+		WorkbookSerializer dataHolderN = null;
 		if (xmlWrite == null)
 		{
 			throw new System.ArgumentNullException("xmlWrite");

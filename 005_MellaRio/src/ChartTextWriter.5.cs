@@ -42,7 +42,7 @@ internal partial class ChartTextWriter
     }
 
 
-    internal static void WritePictureFill(XmlWriter writer, Image image, ChartData chartData, RelationsCollection relations, IShapeFill fill)
+    internal static void WritePictureFill(XmlWriter writer, Image image, WorkbookSerializer chartData, RelationsCollection relations, IShapeFill fill)
     {
         XlsShapeFill shapeFill = default(XlsShapeFill);
         string fileName = default(string);
@@ -56,7 +56,7 @@ internal partial class ChartTextWriter
         {
             throw new ArgumentNullException("image");
         }
-        if (chartData == (ChartData)null)
+        if (chartData == (WorkbookSerializer)null)
         {
             throw new ArgumentNullException("currentSheet");
         }
@@ -196,7 +196,7 @@ internal partial class ChartTextWriter
     }
 
 
-    static void WriteTextureFill(XmlWriter writer, IShapeFill fill, ChartData chartData, RelationsCollection relations)
+    static void WriteTextureFill(XmlWriter writer, IShapeFill fill, WorkbookSerializer chartData, RelationsCollection relations)
     {
         Image image = default(Image);
         GradientTextureType texture = default(GradientTextureType);
@@ -213,7 +213,7 @@ internal partial class ChartTextWriter
         {
             throw new ArgumentNullException("fill");
         }
-        if (chartData == (ChartData)null)
+        if (chartData == (WorkbookSerializer)null)
         {
             throw new ArgumentNullException("currentSheet");
         }

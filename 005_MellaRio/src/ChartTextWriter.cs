@@ -39,17 +39,17 @@ internal partial class ChartTextWriter
 			return;
 		}
 		WorksheetDataHolder dataHolder = chart.DataHolder;
-		ChartData chartData = dataHolder.uwz();
+		WorkbookSerializer chartData = dataHolder.uwz();
 		RelationsCollection relations = chart.Relations;
 		WriteChartFillBorderDataFull(writer, fillBorder, chartData, relations, borderFlag, borderOption, borderExtra);
 	}
 
-	public static void WriteChartFillBorderData(XmlWriter writer, IChartFillBorder fillBorder, ChartData chartData, RelationsCollection relations, bool borderFlag, bool borderOption)
+	public static void WriteChartFillBorderData(XmlWriter writer, IChartFillBorder fillBorder, WorkbookSerializer chartData, RelationsCollection relations, bool borderFlag, bool borderOption)
 	{
 		WriteChartFillBorderDataFull(writer, fillBorder, chartData, relations, borderFlag, borderOption, false);
 	}
 
-	public static void WriteChartFillBorderDataFull(XmlWriter writer, IChartFillBorder fillBorder, ChartData chartData, RelationsCollection relations, bool borderFlag, bool borderOption, bool borderExtra)
+	public static void WriteChartFillBorderDataFull(XmlWriter writer, IChartFillBorder fillBorder, WorkbookSerializer chartData, RelationsCollection relations, bool borderFlag, bool borderOption, bool borderExtra)
 	{
 		if (writer == null)
 		{

@@ -143,7 +143,7 @@ internal class LineShapeXmlWriter : ShapeDrawingWriter
     /// <param name="chartData">Chart data.</param>
     /// <param name="relations">Relations.</param>
     /// <param name="prefix">Namespace.</param>
-    private void SerializeShapeProperties(XmlWriter writer, XlsLineShape line, ChartData chartData, RelationsCollection relations, string prefix)
+    private void SerializeShapeProperties(XmlWriter writer, XlsLineShape line, WorkbookSerializer chartData, RelationsCollection relations, string prefix)
     {
         if (writer == null)
             throw new ArgumentNullException(RecordTableEnumerator.b("", 7));

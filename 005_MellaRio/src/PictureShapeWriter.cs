@@ -161,7 +161,7 @@ internal class PictureShapeWriter : TextBoxShapeWriter {
         System.Drawing.Image image = default;
         MellaRio.Core.Spreadsheet.Shapes.XlsBitmapShape bitmapShape;
         System.Drawing.Imaging.ImageFormat format;
-        ChartData imageStore;
+        WorkbookSerializer imageStore;
         string imagePath, relationId;
 
         if (shape == null) {

@@ -288,7 +288,7 @@ internal class ShapeDrawingWriter : TextBoxShapeWriter
         }
         else
         {
-            ChartData chartData = holder.uwz();
+            WorkbookSerializer chartData = holder.uwz();
             int nextId = chartData.alms() + 1;
             chartData.almt(nextId);
             shapeId = nextId;
@@ -383,7 +383,7 @@ internal class ShapeDrawingWriter : TextBoxShapeWriter
         writer.WriteEndElement();
     }
 
-    protected void __n5feceb66ffc86f38d952786c(XmlWriter writer, XlsShape shape, ChartData chartData, RelationsCollection relations)
+    protected void __n5feceb66ffc86f38d952786c(XmlWriter writer, XlsShape shape, WorkbookSerializer chartData, RelationsCollection relations)
     {
         if (shape.HasFill)
         {

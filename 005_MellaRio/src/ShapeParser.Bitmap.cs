@@ -222,7 +222,7 @@ internal partial class PictureShapeParser : ShapeParser
             if (relation == null)
                 throw new System.Xml.XmlException("Worksheet:ShapeParser:Shape name not found by Key 'r:id', name is " + relationId);
             XlsWorksheetBase xlsWorksheetBas = shape.Worksheet;
-            string targetURI = ChartData.ResolvePath(refID, relation.Target);
+            string targetURI = WorkbookSerializer.ResolvePath(refID, relation.Target);
             Image image = xlsWorksheetBas.DataHolder.Images.GetImage(targetURI);
             if (reader.MoveToAttribute(SecondPrintPageYAttribute))
             {

@@ -135,7 +135,7 @@ internal class TextBoxShapeSerializer : ShapeDrawingWriter
 			ChartTextWriter.WriteLineFormat(writer, format, string.Empty);
 		writer.WriteEndElement();
 	}
-	private void SerializeShapeProperties(XmlWriter writer, XlsTextBoxShape textBox, ChartData chartData, RelationsCollection relations, string ns)
+	private void SerializeShapeProperties(XmlWriter writer, XlsTextBoxShape textBox, WorkbookSerializer chartData, RelationsCollection relations, string ns)
 	{
 		if (writer == null)
 			throw new ArgumentNullException(string.Empty);
@@ -161,7 +161,7 @@ internal class TextBoxShapeSerializer : ShapeDrawingWriter
 		SerializeFillAndLine(writer, textBox, chartData, relations);
 		writer.WriteEndElement();
 	}
-	private void SerializePresetGeometry(XmlWriter writer, XlsTextBoxShape textBox, ChartData chartData)
+	private void SerializePresetGeometry(XmlWriter writer, XlsTextBoxShape textBox, WorkbookSerializer chartData)
 	{
 		if (writer == null)
 			throw new ArgumentNullException(string.Empty);
@@ -176,7 +176,7 @@ internal class TextBoxShapeSerializer : ShapeDrawingWriter
 		writer.WriteEndElement();
 		writer.WriteEndElement();
 	}
-	private void SerializeAdjustedValueLst(XmlWriter writer, XlsTextBoxShape textBox, ChartData chartData)
+	private void SerializeAdjustedValueLst(XmlWriter writer, XlsTextBoxShape textBox, WorkbookSerializer chartData)
 	{
 		if (writer == null)
 			throw new ArgumentException(string.Empty);

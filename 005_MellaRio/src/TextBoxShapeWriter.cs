@@ -84,7 +84,7 @@ internal abstract partial class TextBoxShapeWriter
         TextBoxShapeBase textBox = shape as TextBoxShapeBase;
         writer.WriteStartElement("spPr", XmlSerializationHelper.GetNamespaceByPrefix("a"));
         var fillType = textBox.Fill.FillType;
-        ChartData book;
+        WorkbookSerializer book;
 
         switch (fillType)
         {
@@ -149,7 +149,7 @@ internal abstract partial class TextBoxShapeWriter
         }
         WriteGradientStyle(writer, shape);
     }
-    protected virtual void WriteTextureFill(XmlWriter writer, TextBoxShapeBase shape, ChartData book, RelationsCollection relations)
+    protected virtual void WriteTextureFill(XmlWriter writer, TextBoxShapeBase shape, WorkbookSerializer book, RelationsCollection relations)
     {
         if (writer == null) throw new ArgumentNullException(nameof(writer));
         if (shape == null) throw new ArgumentNullException(nameof(shape));
@@ -189,7 +189,7 @@ internal abstract partial class TextBoxShapeWriter
         writer.WriteAttributeString("name", XmlSerializationHelper.GetNamespaceByPrefix("r"), name);
     }
 
-    protected virtual void WritePictureRelation(XmlWriter writer, TextBoxShapeBase shape, ChartData book, RelationsCollection relations)
+    protected virtual void WritePictureRelation(XmlWriter writer, TextBoxShapeBase shape, WorkbookSerializer book, RelationsCollection relations)
     {
         if (writer == null) throw new ArgumentNullException(nameof(writer));
         if (book == null) throw new ArgumentNullException(nameof(book));
@@ -231,7 +231,7 @@ internal abstract partial class TextBoxShapeWriter
         writer.WriteAttributeString("bwMode", "auto");
 
     }
-    protected virtual void WritePatternFill(XmlWriter writer, TextBoxShapeBase shape, ChartData book, RelationsCollection relations)
+    protected virtual void WritePatternFill(XmlWriter writer, TextBoxShapeBase shape, WorkbookSerializer book, RelationsCollection relations)
     {
         if (writer == null) throw new ArgumentNullException(nameof(writer));
         if (shape == null) throw new ArgumentNullException(nameof(shape));
@@ -261,7 +261,7 @@ internal abstract partial class TextBoxShapeWriter
         writer.WriteAttributeString("embed", XmlSerializationHelper.GetNamespaceByPrefix("r"), imageId);
         writer.WriteAttributeString("name", XmlSerializationHelper.GetNamespaceByPrefix("r"), name);
     }
-    protected virtual void SerializePictureFill(XmlWriter writer, TextBoxShapeBase shape, ChartData book, RelationsCollection relations)
+    protected virtual void SerializePictureFill(XmlWriter writer, TextBoxShapeBase shape, WorkbookSerializer book, RelationsCollection relations)
     {
         if (writer == null) throw new ArgumentNullException(nameof(writer));
         if (book == null) throw new ArgumentNullException(nameof(book));
@@ -349,7 +349,7 @@ internal abstract partial class TextBoxShapeWriter
         }
     }
 
-    protected virtual void WriteLineStyle(XmlWriter writer, TextBoxShapeBase shape, ChartData book, RelationsCollection relations)
+    protected virtual void WriteLineStyle(XmlWriter writer, TextBoxShapeBase shape, WorkbookSerializer book, RelationsCollection relations)
     {
         if (writer == null)
         {

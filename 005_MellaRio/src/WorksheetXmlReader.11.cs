@@ -40,7 +40,7 @@ internal partial class WorksheetXmlReader
 
 		WorksheetDataHolder dataHolder = parent.DataHolder;
 		RelationsCollection relationsCollection = dataHolder.GetRelations();
-		ChartData chartData = dataHolder.GetChartData();
+		WorkbookSerializer chartData = dataHolder.GetChartData();
 		string textboxLinkString = null;
 
 		if (reader.MoveToAttribute("string"))

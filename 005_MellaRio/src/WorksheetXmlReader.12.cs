@@ -52,7 +52,7 @@ internal partial class WorksheetXmlReader
             chartShape = (XlsChartShape)((XlsWorksheetChartsCollection)sheet.Charts).Add();
             XlsChart chart = chartShape.ChartObject;
             WorksheetDataHolder dataHolder = sheet.DataHolder;
-            ChartData chartData = dataHolder.uwz();
+            WorkbookSerializer chartData = dataHolder.uwz();
             RelationsCollection relations = dataHolder.uxh();
             chart.DataHolder = dataHolder;
             ParseChartContent(reader, chart, relations, chartData, path);
@@ -192,7 +192,7 @@ internal partial class WorksheetXmlReader
                                 parentShape.ChildShapes.Add(chartShape);
                                 XlsChart chart = chartShape.ChartObject;
                                 WorksheetDataHolder dataHolder = sheet.DataHolder;
-                                ChartData chartData = dataHolder.uwz();
+                                WorkbookSerializer chartData = dataHolder.uwz();
                                 RelationsCollection relations = dataHolder.uxh();
                                 chart.DataHolder = dataHolder;
                                 ParseChartContent(reader, chart, relations, chartData, path);

@@ -215,7 +215,7 @@ internal partial class WorksheetXmlReader
 		XlsBitmapShape picture = new ExcelPicture((ExcelObjectFactory)sheet.AppImplementation, sheet.InnerShapes);
 		WorksheetDataHolder dataHolder = sheet.DataHolder;
 		RelationsCollection relations = dataHolder.uxh();
-		ChartData chartData = dataHolder.uwz();
+		WorkbookSerializer chartData = dataHolder.uwz();
 		if (reader.MoveToAttribute(RecordTableEnumerator.b("", 10)))
 		{
 			picture.Macro = reader.Value;
@@ -283,7 +283,7 @@ internal partial class WorksheetXmlReader
 		bitmapShape.ShapePropertiesStream = stream;
 	}
 
-	private void ReadBitmapShape(XmlReader reader, XlsBitmapShape shape, RelationsCollection relations, string parentPath, ChartData chartData, List<string> names, Dictionary<string, object> items)
+	private void ReadBitmapShape(XmlReader reader, XlsBitmapShape shape, RelationsCollection relations, string parentPath, WorkbookSerializer chartData, List<string> names, Dictionary<string, object> items)
 	{
 		if (reader == null)
 		{

@@ -138,7 +138,7 @@ internal partial class WorksheetXmlReader
 		}
 	}
 
-	private void ReadWorksheets(XmlReader reader, RelationsCollection relations, ChartData chartData, string path)
+	private void ReadWorksheets(XmlReader reader, RelationsCollection relations, WorkbookSerializer chartData, string path)
 	{
 		if (reader == null)
 		{
@@ -180,7 +180,7 @@ internal partial class WorksheetXmlReader
 		reader.Read();
 	}
 
-	private void ReadSheetEntry(XmlReader reader, RelationsCollection relations, ChartData chartData, string path)
+	private void ReadSheetEntry(XmlReader reader, RelationsCollection relations, WorkbookSerializer chartData, string path)
 	{
 		if (reader == null)
 		{

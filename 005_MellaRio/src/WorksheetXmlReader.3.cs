@@ -204,12 +204,12 @@ internal partial class WorksheetXmlReader
 			throw new XmlException();
 		}
 		relation.MarkAsRead();
-		ChartData dataHolder = chart.SheetData.GetDataHolder();
+		WorkbookSerializer dataHolder = chart.SheetData.GetDataHolder();
 		string itemPath = chart.SheetData.GetArchiveItem().GetItemName();
 		string parentPath;
-		ChartData.GetParentPath(itemPath, out parentPath);
+		WorkbookSerializer.GetParentPath(itemPath, out parentPath);
 		XmlReader drawingReader = dataHolder.CreateReader(relation, parentPath, out itemPath);
-		string relationsPath = ChartData.GetRelationsPath(itemPath);
+		string relationsPath = WorkbookSerializer.GetRelationsPath(itemPath);
 		RelationsCollection relations = dataHolder.ParseRelations(relationsPath);
 		while (drawingReader.LocalName != RecordTableEnumerator.b("", 13))
 		{
@@ -242,7 +242,7 @@ internal partial class WorksheetXmlReader
 		return ReadOffset(reader);
 	}
 
-	private void ReadChartRelation(XmlReader reader, XlsChart chart, RelationsCollection relations, ChartData dataHolder, string itemPath)
+	private void ReadChartRelation(XmlReader reader, XlsChart chart, RelationsCollection relations, WorkbookSerializer dataHolder, string itemPath)
 	{
 		if (!reader.MoveToAttribute(RecordTableEnumerator.b("", 15), RecordTableEnumerator.b("", 15)))
 		{
@@ -251,10 +251,10 @@ internal partial class WorksheetXmlReader
 		string text = reader.Value;
 		RelationEntry value = relations[text];
 		string parentPath;
-		ChartData.GetParentPath(itemPath, out parentPath);
+		WorkbookSerializer.GetParentPath(itemPath, out parentPath);
 		string chartPath;
 		XmlReader chartReader = dataHolder.CreateReader(value, parentPath, out chartPath);
-		string packageRelationsPath = ChartData.GetRelationsPath(chartPath);
+		string packageRelationsPath = WorkbookSerializer.GetRelationsPath(chartPath);
 		RelationsCollection chartRelations = dataHolder.ParseRelations(packageRelationsPath);
 		if (chartRelations != null)
 		{

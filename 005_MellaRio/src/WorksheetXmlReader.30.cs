@@ -143,7 +143,7 @@ void ReadBackgroundImage(XmlReader reader, XlsWorksheet sheet, string basePath)
 			WorksheetDataHolder dataHolder = sheet.DataHolder;
 			RelationsCollection relations = dataHolder.uxg();
 			RelationEntry relation = relations[id];
-			ChartData package = dataHolder.uwz();
+			WorkbookSerializer package = dataHolder.uwz();
 			ZipEntry entry = package.alme(relation, basePath);
 			Stream memoryStream = new MemoryStream();
 			MemoryStream ms = (MemoryStream)entry.DataStream();

@@ -164,7 +164,7 @@ internal partial class WorksheetXmlReader
 		}
 	}
 
-	public void ReadWorkbookXml(XmlReader reader, RelationsCollection relations, ChartData chartData, String path, Stream workbookStream, Stream outputStream, ref List<Dictionary<String, String>> sheetEntries, Stream externalStream)
+	public void ReadWorkbookXml(XmlReader reader, RelationsCollection relations, WorkbookSerializer chartData, String path, Stream workbookStream, Stream outputStream, ref List<Dictionary<String, String>> sheetEntries, Stream externalStream)
 	{
 		if (reader == null)
 		{

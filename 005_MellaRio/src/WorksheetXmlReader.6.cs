@@ -13,7 +13,7 @@ internal partial class WorksheetXmlReader {
         int num_;
         XmlWriter writer_;
         WorksheetDataHolder dataHolder_;
-        ChartData chartData_;
+        WorkbookSerializer chartData_;
         List<ConditionalFormatBlock> savedConditionalFormats_;
         XmlReader extReader_;
 
@@ -191,7 +191,7 @@ internal partial class WorksheetXmlReader {
     private void ReadConditionalFormats(XlsWorksheet worksheet, XmlReader xmlReader)
     {
         string localName_;
-        ChartData chartData_;
+        WorkbookSerializer chartData_;
         List<ConditionalFormatBlock> savedConditionalFormats_;
         if (worksheet == null)
             throw new System.ArgumentNullException(RecordTableEnumerator.b("", 13));
