@@ -31,7 +31,7 @@ internal class BarChartRenderer : IDisposable
 
 	#region Constructors
 
-	internal BarChartRenderer(CellFormat8 chart, DataPoint[] points, int width, int height, Bitmap bitmap, RenderContext useGraph)
+	internal BarChartRenderer(CellFormat8 chart, SparklinePoint[] points, int width, int height, Bitmap bitmap, RenderContext useGraph)
 	{
 		int count = points.Length;
 		this.chart = chart;
@@ -50,11 +50,11 @@ internal class BarChartRenderer : IDisposable
 		InitCalculate(points);
 	}
 
-	void InitCalculate(DataPoint[] points)
+	void InitCalculate(SparklinePoint[] points)
 	{
 		phase = ChartHelper.GetRenderPhase(points);
 		int count = points.Length;
-		DataPoint textItem = null;
+		SparklinePoint textItem = null;
 
 		for (int i = 0; i < count; i++)
 		{

@@ -35,7 +35,7 @@ internal class BarChartRenderer : IDisposable
 
 	private float minValue;
 
-	internal BarChartRenderer(CellFormat8 format, DataPoint[] dataPoints, int width, int height, Bitmap bitmap, RenderContext2 context)
+	internal BarChartRenderer(CellFormat8 format, SparklinePoint[] dataPoints, int width, int height, Bitmap bitmap, RenderContext2 context)
 	{
 		int count = dataPoints.Length;
 		this.format = format;
@@ -53,13 +53,13 @@ internal class BarChartRenderer : IDisposable
 		LoadPoints(dataPoints);
 	}
 
-	private void LoadPoints(DataPoint[] dataPoints)
+	private void LoadPoints(SparklinePoint[] dataPoints)
 	{
 		matchResult = SortUtil.CollectMatches(dataPoints);
 		int count = dataPoints.Length;
 		for (int i = 0; i < count; i++)
 		{
-			DataPoint dataPoint = dataPoints[i];
+			SparklinePoint dataPoint = dataPoints[i];
 			if (string.Equals(dataPoint.ToString(), string.Empty, StringComparison.InvariantCultureIgnoreCase))
 			{
 				values[i] = 0f;

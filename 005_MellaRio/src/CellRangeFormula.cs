@@ -43,19 +43,19 @@ internal class CellRangeFormula
 		this.formulaBytes = this.owner.lnj().tds().mcq("=" + value, 0, 0, ParseOptions2.None, ElementDescriptor.None, false, true);
 	}
 
-	internal DataPoint[] GetCellRanges()
+	internal SparklinePoint[] GetCellRanges()
 	{
 		this.Evaluate();
 		CellGrid grid = this.owner.lnj().tby(this.sheetName).lnm();
-		DataPoint[] points;
+		SparklinePoint[] points;
 
 		if (this.firstRow == this.lastRow)
 		{
-			points = new DataPoint[this.lastColumn - this.firstColumn + 1];
+			points = new SparklinePoint[this.lastColumn - this.firstColumn + 1];
 			for (int i = 0; i < points.Length; i++)
 			{
 				CellValue8 cell = grid.agpy(this.firstRow, i + this.firstColumn);
-				DataPoint point = new DataPoint();
+				SparklinePoint point = new SparklinePoint();
 				points[i] = point;
 				if (cell == null)
 				{
@@ -70,11 +70,11 @@ internal class CellRangeFormula
 		}
 		else
 		{
-			points = new DataPoint[this.lastRow - this.firstRow + 1];
+			points = new SparklinePoint[this.lastRow - this.firstRow + 1];
 			for (int i = 0; i < points.Length; i++)
 			{
 				CellValue8 cell = grid.agpy(this.firstRow + i, this.firstColumn);
-				DataPoint point = new DataPoint();
+				SparklinePoint point = new SparklinePoint();
 				points[i] = point;
 				if (cell == null)
 				{

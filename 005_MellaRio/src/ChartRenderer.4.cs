@@ -7,7 +7,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 internal class ChartRenderer : IDisposable
 {
 	private ChartTheme theme;
-	private DataPoint[] dataPoints;
+	private SparklinePoint[] dataPoints;
 	private Bitmap bitmap;
 	private RenderContext context;
 	private int plotWidth;
@@ -22,7 +22,7 @@ internal class ChartRenderer : IDisposable
 	private TrendDirection direction;
 	private float valueRange;
 	private float baseValue;
-	internal ChartRenderer(ChartTheme chartTheme, DataPoint[] points, int chartWidth, int chartHeight, Bitmap image, RenderContext renderContext)
+	internal ChartRenderer(ChartTheme chartTheme, SparklinePoint[] points, int chartWidth, int chartHeight, Bitmap image, RenderContext renderContext)
 	{
 		theme = chartTheme;
 		dataPoints = points;
@@ -37,13 +37,13 @@ internal class ChartRenderer : IDisposable
 		BuildPoints(points);
 	}
 
-	private void BuildPoints(DataPoint[] points)
+	private void BuildPoints(SparklinePoint[] points)
 	{
 		int num = points.Length;
 		direction = SeriesMath.fln(points);
 		int num2 = width / num;
 		int num3 = 0;
-		foreach (DataPoint point in points)
+		foreach (SparklinePoint point in points)
 		{
 			if (!string.Equals(point.ToString(), RecordTableEnumerator.b(" vermaak", 4), StringComparison.InvariantCultureIgnoreCase))
 			{

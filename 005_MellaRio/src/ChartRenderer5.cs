@@ -19,7 +19,7 @@ internal class ChartRenderer5 : IDisposable
     private float range;
     private float baseValue;
 
-    internal ChartRenderer5(CellFormat8 format, DataPoint[] dataPoints, int width, int height, Bitmap bitmap, RenderContext2 context)
+    internal ChartRenderer5(CellFormat8 format, SparklinePoint[] dataPoints, int width, int height, Bitmap bitmap, RenderContext2 context)
     {
         this.format = format;
         this.innerWidth = width - Convert.ToInt32(0.3 * width - 0.3 * width / dataPoints.Length * (dataPoints.Length - 1));
@@ -33,7 +33,7 @@ internal class ChartRenderer5 : IDisposable
         this.LoadPoints(dataPoints);
     }
 
-    private void LoadPoints(DataPoint[] dataPoints)
+    private void LoadPoints(SparklinePoint[] dataPoints)
     {
         int count = dataPoints.Length;
         this.matchResult = SortUtil.CollectMatches(dataPoints);
@@ -41,7 +41,7 @@ internal class ChartRenderer5 : IDisposable
 
         for (int index = 0; index < count; index++)
         {
-            DataPoint dataPoint = dataPoints[index];
+            SparklinePoint dataPoint = dataPoints[index];
             if (string.Equals(dataPoint.ToString(), "", StringComparison.InvariantCultureIgnoreCase))
             {
                 this.values[index] = 0f;

@@ -19,12 +19,12 @@ internal struct SortUtil
         }
     }
 
-    internal static bool IsMatch(DataPoint A_0)
+    internal static bool IsMatch(SparklinePoint A_0)
     {
         return string.Equals(A_0.ToString(), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 16), StringComparison.InvariantCultureIgnoreCase);
     }
 
-    internal static MatchResult CollectMatches(DataPoint[] A_0)
+    internal static MatchResult CollectMatches(SparklinePoint[] A_0)
     {
         MatchResult result = (MatchResult)(-1);
         int num = A_0.Length;
@@ -34,7 +34,7 @@ internal struct SortUtil
         int[] array = new int[num];
         for (int i = 0; i < num; i++)
         {
-            DataPoint dataPoint = A_0[i];
+            SparklinePoint dataPoint = A_0[i];
             if (string.Equals(dataPoint.ToString(), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 19), StringComparison.InvariantCultureIgnoreCase))
                 array[i] = 1;
             else if (Convert.ToInt32(dataPoint.ajze) < 0)

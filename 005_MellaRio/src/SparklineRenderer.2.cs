@@ -6,7 +6,7 @@ internal partial class SparklineRenderer : IDisposable
 {
 	private CellFormat8 m_format;
 
-	private DataPoint[] m_points;
+	private SparklinePoint[] m_points;
 
 	private Bitmap m_bitmap;
 
@@ -36,7 +36,7 @@ internal partial class SparklineRenderer : IDisposable
 
 	private float m_baseValue;
 
-	internal SparklineRenderer(CellFormat8 A_0, DataPoint[] A_1, int A_2, int A_3, Bitmap A_4, RenderContext A_5)
+	internal SparklineRenderer(CellFormat8 A_0, SparklinePoint[] A_1, int A_2, int A_3, Bitmap A_4, RenderContext A_5)
 	{
 		m_format = A_0;
 		m_points = A_1;
@@ -51,11 +51,11 @@ internal partial class SparklineRenderer : IDisposable
 		BuildBars(A_1);
 	}
 
-	private void BuildBars(DataPoint[] A_0)
+	private void BuildBars(SparklinePoint[] A_0)
 	{
 		int num = A_0.Length;
 		m_phase = ChartHelper.GetRenderPhase(A_0);
-		DataPoint point = null;
+		SparklinePoint point = null;
 		int num2 = m_width / num;
 		for (int num3 = 0; num3 < num; num3++)
 		{

@@ -2,7 +2,7 @@ internal partial class SparklineRenderer : System.IDisposable
 {
     private CellFormat8 format;
     
-    private DataPoint[] dataPoints;
+    private SparklinePoint[] dataPoints;
     
     private System.Drawing.Bitmap bitmap;
     
@@ -32,7 +32,7 @@ internal partial class SparklineRenderer : System.IDisposable
     
     private float baseValue;
     
-    internal SparklineRenderer(CellFormat8 format, DataPoint[] dataPoints, int width, int height, System.Drawing.Bitmap bitmap, RenderContext2 context)
+    internal SparklineRenderer(CellFormat8 format, SparklinePoint[] dataPoints, int width, int height, System.Drawing.Bitmap bitmap, RenderContext2 context)
     {
         this.format = format;
         this.dataPoints = dataPoints;
@@ -47,14 +47,14 @@ internal partial class SparklineRenderer : System.IDisposable
         this.BuildPoints(dataPoints);
     }
     
-    private void BuildPoints(DataPoint[] dataPoints)
+    private void BuildPoints(SparklinePoint[] dataPoints)
     {
         int count = dataPoints.Length;
         this.matchResult = SortUtil.CollectMatches(dataPoints);
         int step = (this.width / count);
         for (int index = 0; index < count; index++)
         {
-            DataPoint point = dataPoints[index];
+            SparklinePoint point = dataPoints[index];
             if (string.Equals(point.ToString(), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 1), System.StringComparison.InvariantCultureIgnoreCase))
             {
                 this.values[index] = 0f;
