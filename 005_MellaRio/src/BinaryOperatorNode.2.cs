@@ -1,15 +1,15 @@
 internal class BinaryOperatorNode : CompositeMatcher
 {
 	private byte operatorCode;
-	private CellValue3 cellValue;
+	private ReferenceKind cellValue;
 
-	public BinaryOperatorNode(ExpressionBase A_0, EvaluationContext A_1, CellValue3 A_2) : base(A_1, EvaluateOperands(A_0.rka(), A_0.rkc(), A_1, A_2))
+	public BinaryOperatorNode(ExpressionBase A_0, EvaluationContext A_1, ReferenceKind A_2) : base(A_1, EvaluateOperands(A_0.rka(), A_0.rkc(), A_1, A_2))
 	{
 		cellValue = A_2;
 		operatorCode = A_0.__nef2d127de37b942baad06145();
 	}
 
-	public BinaryOperatorNode(byte A_0, ExpressionNode A_1, ExpressionNode A_2, EvaluationContext A_3, CellValue3 A_4) : base(A_3, EvaluateOperands(A_1, A_2, A_3, A_4))
+	public BinaryOperatorNode(byte A_0, ExpressionNode A_1, ExpressionNode A_2, EvaluationContext A_3, ReferenceKind A_4) : base(A_3, EvaluateOperands(A_1, A_2, A_3, A_4))
 	{
 		cellValue = A_4;
 		operatorCode = A_0;
@@ -18,7 +18,7 @@ internal class BinaryOperatorNode : CompositeMatcher
 	/// <summary>
 	/// Used by Reduce and ReduceAll to rebuild the node from already transformed operands.
 	/// </summary>
-	private BinaryOperatorNode(byte A_0, EvaluationContext A_1, EvaluationResult A_2, EvaluationResult A_3, CellValue3 A_4) : base(A_1, new EvaluationResult[]
+	private BinaryOperatorNode(byte A_0, EvaluationContext A_1, EvaluationResult A_2, EvaluationResult A_3, ReferenceKind A_4) : base(A_1, new EvaluationResult[]
 	{
 		A_2,
 		A_3
@@ -31,7 +31,7 @@ internal class BinaryOperatorNode : CompositeMatcher
 	/// <summary>
 	/// Missing operands leave null slots; Reduce and ReduceAll check each child for null.
 	/// </summary>
-	private static EvaluationResult[] EvaluateOperands(ExpressionNode left, ExpressionNode right, EvaluationContext context, CellValue3 value)
+	private static EvaluationResult[] EvaluateOperands(ExpressionNode left, ExpressionNode right, EvaluationContext context, ReferenceKind value)
 	{
 		EvaluationResult[] results = new EvaluationResult[2];
 		if (left != null)

@@ -86,16 +86,16 @@ internal class NameReference : RangeReferenceBase
 
 	#region Methods
 
-	public override CellValue3 Evaluate(EvaluationContext context)
+	public override ReferenceKind Evaluate(EvaluationContext context)
 	{
 		if (HasIndex)
-			return CellValue3.Value;
+			return ReferenceKind.Value;
 
 		ExpressionNode node = GetDefinition(context);
 		if (node != null)
 			return node.Evaluate(context);
 
-		return CellValue3.Value;
+		return ReferenceKind.Value;
 	}
 
 	public override bool SetChild(FieldValue child)
@@ -160,7 +160,7 @@ internal class NameReference : RangeReferenceBase
 			{
 				node = ApplyLocalScope(node, context);
 
-				switch (GetResultShape(context, node, CellValue3.Value))
+				switch (GetResultShape(context, node, ReferenceKind.Value))
 				{
 					case 0:
 						node = ApplyLocalScope(Prepare(node, context), context);
@@ -281,7 +281,7 @@ internal class NameReference : RangeReferenceBase
 		return new FormulaTokenReader(context).Parse(FormulaData, 0, -1, false);
 	}
 
-	public override EvaluationResult Calculate(EvaluationContext context, CellValue3 mode)
+	public override EvaluationResult Calculate(EvaluationContext context, ReferenceKind mode)
 	{
 		context = CreateNameContext(context);
 		ExpressionNode node = ApplyLocalScope(ResolveValue(context), context);
@@ -373,7 +373,7 @@ internal class NameReference : RangeReferenceBase
 		}
 	}
 
-	private int GetResultShape(EvaluationContext context, CellValue3 mode)
+	private int GetResultShape(EvaluationContext context, ReferenceKind mode)
 	{
 		ExpressionNode node = GetDefinition(context);
 		if (node == null)
@@ -382,7 +382,7 @@ internal class NameReference : RangeReferenceBase
 		return GetResultShape(context, node, mode);
 	}
 
-	private int GetResultShape(EvaluationContext context, ExpressionNode node, CellValue3 mode)
+	private int GetResultShape(EvaluationContext context, ExpressionNode node, ReferenceKind mode)
 	{
 		TileKind kind = node.GetNodeKind();
 
@@ -410,7 +410,7 @@ internal class NameReference : RangeReferenceBase
 
 			case TileKind.Array:
 			{
-				if (mode == CellValue3.Array)
+				if (mode == ReferenceKind.Array)
 					return 0;
 
 				ExpressionNode[][] rows = ((ArrayConstant)node).GetRows();
@@ -450,7 +450,7 @@ internal class NameReference : RangeReferenceBase
 					if (arguments[i] == null)
 						continue;
 
-					CellValue3 argumentMode = mode == CellValue3.Array ? mode : parameters.GetArgumentClass(i);
+					ReferenceKind argumentMode = mode == ReferenceKind.Array ? mode : parameters.GetArgumentClass(i);
 					shape = System.Math.Max(GetResultShape(context, arguments[i], argumentMode), shape);
 
 					if (shape == 2)
@@ -471,7 +471,7 @@ internal class NameReference : RangeReferenceBase
 					|| !segment.IsLastRowAbsolute() || !segment.IsLastColumnAbsolute())
 					return 2;
 
-				if (mode == CellValue3.Array)
+				if (mode == ReferenceKind.Array)
 					return 0;
 
 				if (segment.GetRowCount() > 1)

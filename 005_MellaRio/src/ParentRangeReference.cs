@@ -16,8 +16,8 @@ internal partial class ParentRangeReference : RangeReferenceBase  {
 	public override object  __n4e07408562bedb8b60ce05c1() {
 		return this.jzx ;
 	}
-	public override CellValue3  __n6b86b273ff34fce19d6b804e(EvaluationContext context) {
-		return CellValue3.Reference;
+	public override ReferenceKind  __n6b86b273ff34fce19d6b804e(EvaluationContext context) {
+		return ReferenceKind.Reference;
 	}
 	public override byte  __n6b86b273ff34fce19d6b804e() {
 		return 0xff;
@@ -111,7 +111,7 @@ internal partial class ParentRangeReference : RangeReferenceBase  {
 		if (this.jzz(this.GetSheetEntry(context), context)) return MatchSentinels.rkj;
 		return this;
 	}
-	public override EvaluationResult  jzz(EvaluationContext context, CellValue3 mode) {
+	public override EvaluationResult  jzz(EvaluationContext context, ReferenceKind mode) {
 		FormulaSegment segment;
 		ExpressionNode node;
 		EvaluationResult result;
@@ -120,7 +120,7 @@ internal partial class ParentRangeReference : RangeReferenceBase  {
 		int index;
 		CellEntry entry = GetSheetEntry(context);
 		if (this.jzz(entry, context)) return new NullReferenceResult(( ExpressionNode ) MatchSentinels.rkj);
-		if (mode == CellValue3.Reference) {
+		if (mode == ReferenceKind.Reference) {
 			segment = this.jzx ;
 			if (!ReferenceEquals(entry, this.jzx .aava())) {
 				segment = new FormulaSegment(this.jzx );
