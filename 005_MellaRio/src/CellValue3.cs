@@ -70,6 +70,11 @@ internal partial class CellValue3
 		return sourceLinked;
 	}
 
+	internal bool GetFormatFlag()
+	{
+		return sourceLinked;
+	}
+
 	internal bool __n6b86b273ff34fce19d6b804e()
 	{
 		return sourceLinked;

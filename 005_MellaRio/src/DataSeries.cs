@@ -127,6 +127,22 @@ internal partial class DataSeries
 		return kind == value;
 	}
 
+	/// <summary>Whether the series's kind is one of the given kinds (the layouts ask for a family: line, stacked line ...).</summary>
+	internal bool IsOfKind(TokenKind[] kinds)
+	{
+		return System.Array.IndexOf(kinds, kind) >= 0;
+	}
+
+	internal bool IsKindOf(TokenKind[] kinds)
+	{
+		return IsOfKind(kinds);
+	}
+
+	internal bool IsOfType(TokenKind[] kinds)
+	{
+		return IsOfKind(kinds);
+	}
+
 	internal string GetName()
 	{
 		return name;
