@@ -143,7 +143,7 @@ internal partial class FormatOptions
 
     #region Property Name and Value
 
-    internal CellValue3 CellValue
+    internal PivotTableStyle CellValue
     {
         get
         {
@@ -160,9 +160,9 @@ internal partial class FormatOptions
                 RawValue varPropertyValueWriteValue = (RawValue)this.BoundDocument;
                 return this.Context.tke.lnj().tfa().attk(varPropertyValueWriteValue);
             }
-            else if (this.BoundDocument is CellValue3)
+            else if (this.BoundDocument is PivotTableStyle)
             {
-                CellValue3 varPropertyValueWriteValue2 = (CellValue3)this.BoundDocument;
+                PivotTableStyle varPropertyValueWriteValue2 = (PivotTableStyle)this.BoundDocument;
                 return varPropertyValueWriteValue2;
             }
 
@@ -182,8 +182,8 @@ internal partial class FormatOptions
                 return null;
             else if (this.BoundDocument is string)
                 return (string)this.BoundDocument;
-            else if (this.BoundDocument is CellValue3)
-                return ((CellValue3)this.BoundDocument).akik();
+            else if (this.BoundDocument is PivotTableStyle)
+                return ((PivotTableStyle)this.BoundDocument).akik();
 
             return ValueCodec.fyo((RawValue)this.BoundDocument);
         }

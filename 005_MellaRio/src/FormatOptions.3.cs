@@ -16,7 +16,7 @@ internal partial class FormatOptions
             return null;
         }
 
-        CellValue3 cellValue = this.CellValue;
+        PivotTableStyle cellValue = this.CellValue;
         stSheet = cellValue.akij().axap(CellIndex.WholeTable);
 
         if (stSheet != null)
@@ -374,7 +374,7 @@ internal partial class FormatOptions
         if (source.FieldList.Count == 0 || source.BoundDocument != null)
         {
             int index = sheet.tfa().atto(source.CellValue.akik());
-            CellValue3 value = sheet.tfa().attk(index);
+            PivotTableStyle value = sheet.tfa().attk(index);
             // The source's value is copied into the shared entry before its key is read back into
             // Text.
             value.akij(source.CellValue);

@@ -2,7 +2,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 
 internal class PresetLayouts
 {
-	internal static CellValue3 BuildLayoutOne(SheetContext3 context)
+	internal static PivotTableStyle BuildLayoutOne(SheetContext3 context)
 	{
 		CellStyle5 style = null;
 		CellStyle5[] styles = new CellStyle5[7];
@@ -41,7 +41,7 @@ internal class PresetLayouts
 		style.apbj(BorderStyle2.Thin);
 		style.apbj(1, AttributeId.Theme, 4, 0.7999816888943144);
 		style.apbj(2, AttributeId.Theme, 4, 0.7999816888943144);
-		CellValue3 result = new CellValue3(context.tfa(), RecordTableEnumerator.b("", 16));
+		PivotTableStyle result = new PivotTableStyle(context.tfa(), RecordTableEnumerator.b("", 16));
 		result.akij(CellIndex.WholeTable, 1, styles[6]);
 		result.akij(CellIndex.FirstHeaderCell, 1, styles[5]);
 		result.akij(CellIndex.LastHeaderCell, 1, styles[4]);
@@ -52,7 +52,7 @@ internal class PresetLayouts
 		return result;
 	}
 
-	internal static CellValue3 BuildLayoutTwo(SheetContext3 context)
+	internal static PivotTableStyle BuildLayoutTwo(SheetContext3 context)
 	{
 		CellStyle5 style = null;
 		CellStyle5[] styles = new CellStyle5[7];
@@ -91,7 +91,7 @@ internal class PresetLayouts
 		style.apbj(BorderStyle2.Thin);
 		style.apbj(1, AttributeId.Theme, 6, 0.7999816888943144);
 		style.apbj(2, AttributeId.Theme, 6, 0.7999816888943144);
-		CellValue3 result = new CellValue3(context.tfa(), RecordTableEnumerator.b("", 16));
+		PivotTableStyle result = new PivotTableStyle(context.tfa(), RecordTableEnumerator.b("", 16));
 		result.akij(CellIndex.WholeTable, 1, styles[6]);
 		result.akij(CellIndex.FirstHeaderCell, 1, styles[5]);
 		result.akij(CellIndex.LastHeaderCell, 1, styles[4]);
@@ -102,7 +102,7 @@ internal class PresetLayouts
 		return result;
 	}
 
-	internal static CellValue3 BuildLayoutThree(SheetContext3 context)
+	internal static PivotTableStyle BuildLayoutThree(SheetContext3 context)
 	{
 		CellStyle5 style = null;
 		CellStyle5[] styles = new CellStyle5[7];
@@ -141,7 +141,7 @@ internal class PresetLayouts
 		style.apbj(BorderStyle2.Thin);
 		style.apbj(1, AttributeId.Theme, 8, 0.7999816888943144);
 		style.apbj(2, AttributeId.Theme, 8, 0.7999816888943144);
-		CellValue3 result = new CellValue3(context.tfa(), RecordTableEnumerator.b("", 6));
+		PivotTableStyle result = new PivotTableStyle(context.tfa(), RecordTableEnumerator.b("", 6));
 		result.akij(CellIndex.WholeTable, 1, styles[6]);
 		result.akij(CellIndex.FirstHeaderCell, 1, styles[5]);
 		result.akij(CellIndex.LastHeaderCell, 1, styles[4]);

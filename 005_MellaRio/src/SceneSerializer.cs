@@ -91,7 +91,7 @@ internal class SceneSerializer
         new TaggedPayload(509).WriteTo(this.stream);
     }
 
-    private void WriteItemCollection(CellValue3 A_0)
+    private void WriteItemCollection(PivotTableStyle A_0)
     {
         // Each item is written as a header, then one packet per chunk, then a closing tag, even
         // when it has no chunks.

@@ -350,7 +350,7 @@ internal class WorkbookDeserializer
 		data = loader.ReadByteArray(stream);
 		string name = PacketSerializer.ReadPrefixedString(data, 6);
 		int index = book.GetTableStyles().Add(name);
-		CellValue3 tableStyle = book.GetTableStyles().GetStyle(index);
+		PivotTableStyle tableStyle = book.GetTableStyles().GetStyle(index);
 		tableStyle.SetIsPivot((data[0] & 2) != 0);
 		tableStyle.SetIsTable((data[0] & 4) != 0);
 		while (true)
@@ -377,7 +377,7 @@ internal class WorkbookDeserializer
 	/// <summary>
 	/// Parse a table style element.
 	/// </summary>
-	private void ReadTableStyleElement(CellValue3 tableStyle)
+	private void ReadTableStyleElement(PivotTableStyle tableStyle)
 	{
 		data = loader.ReadByteArray(stream);
 		tableStyle.Listener = new ChunkListener(tableStyle);
