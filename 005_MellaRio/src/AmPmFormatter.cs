@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using System.Threading;
 
-internal class AmPmFormatter : FormatPart
+internal class AmPmFormatter : FormatTokenBase
 {
     private const string TimePattern = "tt";
     private const string AmPmPattern = "AM/PM";

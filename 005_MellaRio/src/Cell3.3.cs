@@ -220,7 +220,7 @@ internal partial class Cell3
 		case SlotKind2.Regular:
 		case SlotKind2.RegularString:
 		case SlotKind2.ExternalReferenceValue:
-			return ((FormatPart)(object)branch).jqh(value);
+			return ((FormatSection)(object)branch).jqh(value);
 		case SlotKind2.Variant:
 			return ((RuleSelector)(object)branch).__n5feceb66ffc86f38d952786c(value);
 		default:

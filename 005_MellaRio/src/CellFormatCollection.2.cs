@@ -10,7 +10,7 @@ internal class CellFormatCollection : MellaRio.Core.Spreadsheet.Collections.Coll
     private const int TextSection=3;
     private CellFormatCollection(ExcelObjectFactory parent,object application):base(parent,application)
       {}
-    public CellFormatCollection(ExcelObjectFactory parent,object application,System.Collections.Generic.IList<FormatPart> data):base(parent,application)
+    public CellFormatCollection(ExcelObjectFactory parent,object application,System.Collections.Generic.IList<FormatTokenBase> data):base(parent,application)
         {
             int id=17;
             if(data==null)
@@ -53,20 +53,20 @@ internal class CellFormatCollection : MellaRio.Core.Spreadsheet.Collections.Coll
     /// <summary>
     /// Adds all suitable records.
     /// </summary>
-    private void AddSections(System.Collections.Generic.IList<FormatPart> data)
+    private void AddSections(System.Collections.Generic.IList<FormatTokenBase> data)
     {
         const int errorCode=1;
 
            if (data==null)
             throw new System.ArgumentNullException(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("+\n\x01\x010k",errorCode));
-            System.Collections.Generic.List<FormatPart> list=new System.Collections.Generic.List<FormatPart>();
+            System.Collections.Generic.List<FormatTokenBase> list=new System.Collections.Generic.List<FormatTokenBase>();
             for(int i=0,count=data.Count;i<count;i++)
             {
-                FormatPart rec=data[i];
+                FormatTokenBase rec=data[i];
                 if(rec.__n5feceb66ffc86f38d952786c()==TokenKind2.Separator)
                 {
                     this.InnerList.Add(new FormatContext3(this.AppImplementation as ExcelObjectFactory,this,list));
-                    list=new System.Collections.Generic.List<FormatPart>();
+                    list=new System.Collections.Generic.List<FormatTokenBase>();
                 }
                 else
                 {

@@ -3,7 +3,7 @@
 /// '@' placeholder, and the value's text goes between them. Fill ('*') and padding ('_') markers
 /// are kept as widths tied to a piece and an offset.
 /// </summary>
-internal class CompositeFormatter : FormatPart
+internal class CompositeFormatter : FormatSection
 
 {
     private char[][] pieces;
@@ -216,7 +216,7 @@ internal class CompositeFormatter : FormatPart
         }
         else
         {
-            WriteRawText(buffer, plainText ? "" : ((FormatPart)etg.Source.mli()).__n5feceb66ffc86f38d952786c(cell, System.TypeCode.Double, number).adfd());
+            WriteRawText(buffer, plainText ? "" : ((FormatSection)etg.Source.mli()).__n5feceb66ffc86f38d952786c(cell, System.TypeCode.Double, number).adfd());
         }
     }
 

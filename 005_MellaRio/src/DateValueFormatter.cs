@@ -3,7 +3,7 @@ using System;
 using System.Globalization;
 using System.Text.RegularExpressions;
 
-internal class DateValueFormatter : FormatPart
+internal class DateValueFormatter : FormatTokenBase
 {
 	private const string TwoDigitFormat = "00";
 

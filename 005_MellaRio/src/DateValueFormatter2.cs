@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using System.Text.RegularExpressions;
 
-internal class DateValueFormatter2 : FormatPart
+internal class DateValueFormatter2 : FormatTokenBase
 {
     private const string TwoDigitFormat = "00";
     private static readonly Regex FormatRegex = new Regex(@"(\[.*\])*(s|ss)(([,\.])(0+))*",

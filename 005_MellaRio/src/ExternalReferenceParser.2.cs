@@ -4,7 +4,7 @@ using MellaRio.Core;
 using MellaRio.Core.Spreadsheet.Collections;
 using MellaRio.Core.Spreadsheet.Shapes;
 
-class ExternalReferenceParser : FormatPart
+class ExternalReferenceParser : FormatTokenBase
 {
     private const char EscapeChar = '\\';
     private const char LiteralMarker = '@';

@@ -1,7 +1,7 @@
 using System;
 using System.Globalization;
 
-internal class FillCodeParser : FormatPart
+internal class FillCodeParser : FormatTokenBase
 {
 	#region Consts
 	private const char RepeatPrefix = '*';

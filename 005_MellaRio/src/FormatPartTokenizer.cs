@@ -5,7 +5,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 
 internal class FormatPartTokenizer : XlsObject
 {
-	private List<FormatPart> parts = new List<FormatPart>();
+	private List<FormatTokenBase> parts = new List<FormatTokenBase>();
 
 	public FormatPartTokenizer(ExcelObjectFactory factory, object parent)
 		: base(factory, parent)
@@ -52,17 +52,17 @@ internal class FormatPartTokenizer : XlsObject
 		{
 			throw new ArgumentException(RecordTableEnumerator.GetString("", 14), RecordTableEnumerator.GetString("", 14));
 		}
-		List<FormatPart> list = new List<FormatPart>();
+		List<FormatTokenBase> list = new List<FormatTokenBase>();
 		int position = 0;
 		while (position < length)
 		{
 			for (int index = 0; index < parts.Count; index++)
 			{
-				FormatPart part = parts[index];
+				FormatTokenBase part = parts[index];
 				int end = part.Match(format, position);
 				if (end > position)
 				{
-					part = (FormatPart)part.Clone();
+					part = (FormatTokenBase)part.Clone();
 					if (part.GetKind() == TokenKind2.Placeholder && (list.Count == 0 || list[list.Count - 1].GetKind() == TokenKind2.Placeholder))
 					{
 						list.Add(parts[17]);

@@ -35,7 +35,7 @@ internal class FormatPartsRecord
 	/// Each part takes ten bytes: a converted byte at the offset, then a field starting two bytes
 	/// later.
 	/// </summary>
-	private void WritePart(int A_0, FormatPart A_1)
+	private void WritePart(int A_0, FormatRecordPart A_1)
 	{
 		hsb[A_0] = (byte)ByteConverter.bbkm(A_1.apqh);
 		hsd(hsb, A_0 + 2, A_1.apqg, 64);

@@ -80,7 +80,7 @@ internal class FractionFormatter : FormatNode
                         }
                         else if (last <= -1)
                         {
-                            start = FormatPart.SkipLiteral(format, start, end);
+                            start = FormatSection.SkipLiteral(format, start, end);
                         }
                         else if (format[start] > '0' && format[start] <= '9')
                         {
@@ -106,7 +106,7 @@ internal class FractionFormatter : FormatNode
             }
             else
             {
-                start = FormatPart.SkipLiteral(format, start, end);
+                start = FormatSection.SkipLiteral(format, start, end);
             }
         }
 
@@ -589,11 +589,11 @@ internal class FractionFormatter : FormatNode
         {
             if (negative)
                 text.Append('-');
-            position = AppendDigits(buffer, ((FormatPart)integerPart).Format(cell, TypeCode.Double, whole), text, 0);
+            position = AppendDigits(buffer, ((FormatSection)integerPart).Format(cell, TypeCode.Double, whole), text, 0);
             negative = false;
         }
 
-        position = AppendDigits(buffer, ((FormatPart)numerator).Format(cell, TypeCode.Double, negative ? -scaled : scaled), text, position);
+        position = AppendDigits(buffer, ((FormatSection)numerator).Format(cell, TypeCode.Double, negative ? -scaled : scaled), text, position);
         text.Append('/');
 
         if (denominator != null)
@@ -605,7 +605,7 @@ internal class FractionFormatter : FormatNode
     private void FormatWhole(CellValue cell, double value, FormatBuffer buffer, StringBuilder text)
     {
         buffer.Append(wholeWidths);
-        AppendDigits(buffer, ((FormatPart)wholePart).Format(cell, TypeCode.Double, value), text, 0);
+        AppendDigits(buffer, ((FormatSection)wholePart).Format(cell, TypeCode.Double, value), text, 0);
         buffer.Append(NumberKind.Fraction, text.ToString().ToCharArray());
     }
 

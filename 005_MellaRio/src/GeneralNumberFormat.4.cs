@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 
-internal class GeneralNumberFormat : FormatPart
+internal class GeneralNumberFormat : FormatSection
 {
     private static readonly double[] roundingThresholds = new double[]
     {
@@ -9,9 +9,9 @@ internal class GeneralNumberFormat : FormatPart
         9999999999.5, 99999999999.5, 999999999999.5, 9999999999999.5, 99999999999999.5, 999999999999999.5, 1e16
     };
 
-    private FormatPart positiveToken;
+    private FormatSection positiveToken;
 
-    private FormatPart negativeToken;
+    private FormatSection negativeToken;
 
     private string decimalSeparator;
 
@@ -23,7 +23,7 @@ internal class GeneralNumberFormat : FormatPart
 
     private int[] extraIndices;
 
-    internal GeneralNumberFormat(ColorParser parser, FormatPart positivePart, FormatPart negativePart) : base(parser, "")
+    internal GeneralNumberFormat(ColorParser parser, FormatSection positivePart, FormatSection negativePart) : base(parser, "")
     {
         ReadSeparator(etg.Source);
         positiveToken = positivePart;

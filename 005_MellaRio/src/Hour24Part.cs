@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using System.Text.RegularExpressions;
 
-internal class Hour24Part : FormatPart
+internal class Hour24Part : FormatTokenBase
 {
     private static readonly Regex HourRegex = new Regex("", RegexOptions.Compiled);
 

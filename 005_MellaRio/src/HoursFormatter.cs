@@ -3,7 +3,7 @@ using System;
 using System.Globalization;
 using System.Text.RegularExpressions;
 
-internal class HoursFormatter : FormatPart
+internal class HoursFormatter : FormatTokenBase
 {
 	private static readonly Regex FormatRegex;
 

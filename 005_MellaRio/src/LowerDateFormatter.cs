@@ -3,7 +3,7 @@ using System;
 using System.Globalization;
 using System.Text.RegularExpressions;
 
-internal class LowerDateFormatter : FormatPart
+internal class LowerDateFormatter : FormatTokenBase
 {
 	private static readonly Regex FormatRegex;
 

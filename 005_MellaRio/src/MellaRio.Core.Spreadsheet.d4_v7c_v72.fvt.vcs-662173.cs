@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Text;
 using System.Text.RegularExpressions;
 
-internal partial class FormatPatternParser:FormatPart
+internal partial class FormatPatternParser:FormatSection
 {
 	internal FormatPatternParser(FormatBase @ignore, string formatPart):base(@ignore, formatPart)
 	{
@@ -221,7 +221,7 @@ internal partial class FormatPatternParser:FormatPart
 		}
 		else
 		{
-			text = ((FormatPart)FormatSource.aehy().nni()).__n5feceb66ffc86f38d952786c(context, TypeCode.Double, (object)value).aehm();
+			text = ((FormatSection)FormatSource.aehy().nni()).__n5feceb66ffc86f38d952786c(context, TypeCode.Double, (object)value).aehm();
 		}
 		SetText(result, text);
 	}

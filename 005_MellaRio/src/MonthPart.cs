@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using System.Text.RegularExpressions;
 
-internal class MonthPart : FormatPart
+internal class MonthPart : FormatTokenBase
 {
     private static readonly Regex MonthRegex = new Regex("", RegexOptions.Compiled);
 

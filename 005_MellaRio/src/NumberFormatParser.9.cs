@@ -86,7 +86,7 @@ internal partial class NumberFormatParser : NumberFormatBase
 						}
 						else if (last <= -1)
 						{
-							index = FormatPart.SkipLiteral(chars, index, end);
+							index = FormatSection.SkipLiteral(chars, index, end);
 						}
 						else if (next > '0' && next <= '9')
 						{
@@ -116,7 +116,7 @@ internal partial class NumberFormatParser : NumberFormatBase
 			}
 			else
 			{
-				index = FormatPart.SkipLiteral(chars, index, end);
+				index = FormatSection.SkipLiteral(chars, index, end);
 			}
 		}
 
@@ -648,10 +648,10 @@ internal partial class NumberFormatParser : NumberFormatBase
 			{
 				text.Append('-');
 			}
-			position = WriteResult(sink, ((FormatPart)integerFormat).FormatValue(context, TypeCode.Double, whole), text, 0);
+			position = WriteResult(sink, ((FormatSection)integerFormat).FormatValue(context, TypeCode.Double, whole), text, 0);
 			negative = false;
 		}
-		position = WriteResult(sink, ((FormatPart)numeratorFormat).FormatValue(context, TypeCode.Double, negative ? -numerator : numerator), text, position);
+		position = WriteResult(sink, ((FormatSection)numeratorFormat).FormatValue(context, TypeCode.Double, negative ? -numerator : numerator), text, position);
 		text.Append('/');
 		if (denominatorFormat != null)
 		{
@@ -663,7 +663,7 @@ internal partial class NumberFormatParser : NumberFormatBase
 	private void FormatWhole(FormatContext2 context, double value, IValueSink sink, StringBuilder text)
 	{
 		sink.Add(wholeNumberCodes);
-		WriteResult(sink, ((FormatPart)wholeNumberFormat).FormatValue(context, TypeCode.Double, value), text, 0);
+		WriteResult(sink, ((FormatSection)wholeNumberFormat).FormatValue(context, TypeCode.Double, value), text, 0);
 		sink.Add(ResultKind.Text, text.ToString().ToCharArray());
 	}
 

@@ -2,7 +2,7 @@ using System;
 using System.Text;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal partial class NumberFormatPart : FormatPart
+internal partial class NumberFormatPart : FormatSection
 {
 	static NumberFormatPart()
 	{
@@ -12,7 +12,7 @@ internal partial class NumberFormatPart : FormatPart
 		RoundingThresholds = new double[] { 0.95, 9.5, 99.5, 999.5, 9999.5, 99999.5, 999999.5, 9.9999995e+06, 9.99999995e+07, 9.999999995e+08, 9.9999999995e+09, 9.99999999995e+10, 9.999999999995e+11, 9.9999999999995e+12, 9.99999999999995e+13, 9.999999999999995e+14, 1e+16 };
 	}
 
-	internal NumberFormatPart(FormatBase owner, FormatPart positiveSection, FormatPart negativeSection)
+	internal NumberFormatPart(FormatBase owner, FormatSection positiveSection, FormatSection negativeSection)
 		: base(owner, "")
 	{
 		LoadDecimalSeparator(FormatSource.aehy());

@@ -81,7 +81,7 @@ internal partial class NumberFormatSection : NumberFormatterBase
                         }
                         else if (lastDigit <= -1)
                         {
-                            start = FormatPart.SkipLiteral(pattern, start, end);
+                            start = FormatSection.SkipLiteral(pattern, start, end);
                         }
                         else if (next > '0' && next <= '9')
                         {
@@ -111,7 +111,7 @@ internal partial class NumberFormatSection : NumberFormatterBase
             }
             else
             {
-                start = FormatPart.SkipLiteral(pattern, start, end);
+                start = FormatSection.SkipLiteral(pattern, start, end);
             }
         }
 
@@ -641,10 +641,10 @@ internal partial class NumberFormatSection : NumberFormatterBase
             {
                 text.Append('-');
             }
-            position = AppendParts(result, ((FormatPart)integerFormat).FormatValue(context, TypeCode.Double, (object)whole), text, 0);
+            position = AppendParts(result, ((FormatSection)integerFormat).FormatValue(context, TypeCode.Double, (object)whole), text, 0);
             negative = false;
         }
-        position = AppendParts(result, ((FormatPart)numeratorFormat).FormatValue(context, TypeCode.Double, (object)(negative ? -numerator : numerator)), text, position);
+        position = AppendParts(result, ((FormatSection)numeratorFormat).FormatValue(context, TypeCode.Double, (object)(negative ? -numerator : numerator)), text, position);
         text.Append('/');
         if (denominatorFormat != null)
         {
@@ -656,7 +656,7 @@ internal partial class NumberFormatSection : NumberFormatterBase
     private void AppendWhole(FormatContext2 context, double value, FormatResult result, StringBuilder text)
     {
         result.Append(integerCodes);
-        AppendParts(result, ((FormatPart)wholeFormat).FormatValue(context, TypeCode.Double, (object)value), text, 0);
+        AppendParts(result, ((FormatSection)wholeFormat).FormatValue(context, TypeCode.Double, (object)value), text, 0);
         result.Append(CellValueKind.Text, text.ToString().ToCharArray());
     }
 

@@ -2,19 +2,19 @@ using MellaRio.Core.Spreadsheet.Collections;
 using System;
 using System.Text;
 
-internal class NumberFormatSection : FormatPart
+internal class NumberFormatSection : FormatSection
 {
     private static double[] roundingThresholds = new double[] { 0.95, 9.5, 99.5, 999.5, 9999.5, 99999.5, 999999.5, 9999999.5, 99999999.5, 999999999.5, 9999999999.5, 99999999999.5, 999999999999.5, 9999999999999.5, 99999999999999.5, 999999999999999.5, 10000000000000000.0 };
 
-    private FormatPart positiveFormat;
-    private FormatPart negativeFormat;
+    private FormatSection positiveFormat;
+    private FormatSection negativeFormat;
     private string decimalSeparator;
     private int[] digitPositions;
     private bool hasGroupSeparator;
     private bool hasExponent;
     private bool hasDecimalPoint;
 
-    internal NumberFormatSection(FormatContext context, FormatPart positive, FormatPart negative)
+    internal NumberFormatSection(FormatContext context, FormatSection positive, FormatSection negative)
         : base(context, "")
     {
         this.ApplyProvider(eqc.adaz());

@@ -3,14 +3,14 @@ using System.Collections;
 using System.Text;
 using MellaRio.Core.Spreadsheet.Collections;
 
-internal partial class NumberPatternFormatter : FormatPart
+internal partial class NumberPatternFormatter : FormatSection
 {
     private const int TextKey = 17;
 
-    private FormatPart wholePart;
-    private FormatPart integerOnlyPart;
-    private FormatPart numeratorPart;
-    private FormatPart denominatorPart;
+    private FormatSection wholePart;
+    private FormatSection integerOnlyPart;
+    private FormatSection numeratorPart;
+    private FormatSection denominatorPart;
     private int[] positions;
     private int[] wholePositions;
     private int denominatorValue;
@@ -516,9 +516,9 @@ internal partial class NumberPatternFormatter : FormatPart
         builder.Append(pattern[index]);
     }
 
-    private FormatPart CreateNumericPart(bool plain, StringBuilder builder, ArrayList positionList)
+    private FormatSection CreateNumericPart(bool plain, StringBuilder builder, ArrayList positionList)
     {
-        FormatPart part;
+        FormatSection part;
         if (plain)
         {
             part = new ScientificFormatter(Host, builder.ToString());

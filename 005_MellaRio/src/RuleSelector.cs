@@ -62,7 +62,7 @@ internal class RuleSelector : BufferHelper
 		case SlotKind2.Number:
 		case SlotKind2.Fraction:
 		case SlotKind2.Scientific:
-			return ((FormatPart)branch).AdjustValue(value);
+			return ((FormatSection)branch).AdjustValue(value);
 		default:
 			return value;
 		}

@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 
-internal partial class ScientificFormatter : FormatPart
+internal partial class ScientificFormatter : FormatSection
 {
     internal ScientificFormatter(FormatContext2 context, string format) : base(context, format)
     {

@@ -32,7 +32,7 @@ internal class SectionList : CollectionExtended<FormatContext>, ICloneParent
     }
 
     public SectionList(ApplicationObject application, object parent,
-        IList<FormatPart> streams)
+        IList<FormatTokenBase> streams)
         : base((AppContext)application, parent)
     {
         const string methodName = "FormatParser(IEnumerable<TokenStream> streams)";
@@ -69,21 +69,21 @@ internal class SectionList : CollectionExtended<FormatContext>, ICloneParent
             return GetSectionAt(3).CellType;
     }
 
-    private void Parse(IList<FormatPart> streams)
+    private void Parse(IList<FormatTokenBase> streams)
     {
         if (streams == null)
             throw new ArgumentNullException("streams");
 
-        List<FormatPart> lParameters = new List<FormatPart>();
+        List<FormatTokenBase> lParameters = new List<FormatTokenBase>();
 
         for (int i = 0, iCount = streams.Count; i < iCount; i++)
         {
-            FormatPart stream = streams[i];
+            FormatTokenBase stream = streams[i];
             switch (stream.GetTokenType())
             {
                 case MellaRio.Core.FormatParser.FormatTokens.TokenType.Section:
                     InnerList.Add(new FormatContext(AppImplementation as ApplicationObject, this, lParameters));
-                    lParameters = new List<FormatPart>();
+                    lParameters = new List<FormatTokenBase>();
                     break;
                 default:
                     lParameters.Add(stream);

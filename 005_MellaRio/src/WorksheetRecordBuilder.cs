@@ -60,11 +60,11 @@ internal class WorksheetRecordBuilder
     internal void AddDefaultFormat()
     {
         FormatRecord format = new FormatRecord();
-        format.mzh = new FormatPart();
-        format.mzj = new FormatPart();
-        format.mzg = new FormatPart();
-        format.mzi = new FormatPart();
-        format.mzk = new FormatPart();
+        format.mzh = new FormatRecordPart();
+        format.mzj = new FormatRecordPart();
+        format.mzg = new FormatRecordPart();
+        format.mzi = new FormatRecordPart();
+        format.mzk = new FormatRecordPart();
         format.mzf = FormatEntries.Add(format);
     }
 
