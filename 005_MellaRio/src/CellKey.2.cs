@@ -2,7 +2,7 @@ using System;
 
 internal partial class CellKey
 {
-	internal static CellKey CreateFromRecord(CellXfData cell)
+	internal static CellKey CreateFromRecord(CellData2 cell)
 	{
 		CellKey key = new CellKey();
 		if (cell.anik())

@@ -2,7 +2,7 @@ using System;
 
 internal class DataValidationRecord : SerializableRecord
 {
-	internal DataValidationRecord(ValidationEntry data)
+	internal DataValidationRecord(CellData2 data)
 	{
 		Kind = 347;
 		int size = 48;

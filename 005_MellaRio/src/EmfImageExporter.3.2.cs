@@ -221,7 +221,7 @@ internal partial class EmfImageExporter : IDisposable
         bool rowsHaveItems = true;
         bool columnsHaveItems = true;
 
-        foreach (PivotFieldItem field in sheet.GetFields())
+        foreach (CellData2 field in sheet.GetFields())
         {
             if (field.GetItemData() == null)
             {
@@ -252,7 +252,7 @@ internal partial class EmfImageExporter : IDisposable
         }
     }
 
-    private string FormatRecord(PivotFieldItem record)
+    private string FormatRecord(CellData2 record)
     {
         if (record.GetRawValue() == null)
             return null;

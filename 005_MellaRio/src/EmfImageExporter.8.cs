@@ -443,7 +443,7 @@ internal partial class EmfImageExporter : IDisposable
         IEnumerator cellEnumerator = null, layerEnumerator = null;
         int index = 0, position = 0;
         sprỦ layer;
-        ChartSeriesNode cell;
+        CellData2 cell;
         CellLayout layout = null;
         ChartContext chart = null;
         spr‿ key = null;
@@ -461,7 +461,7 @@ internal partial class EmfImageExporter : IDisposable
                     cellEnumerator = sheet.jfy().GetEnumerator();
                     while (cellEnumerator.MoveNext())
                     {
-                        cell = (ChartSeriesNode)(cellEnumerator.Current);
+                        cell = (CellData2)(cellEnumerator.Current);
                         if (!cell.ᜮ())
                         {
                             continue;

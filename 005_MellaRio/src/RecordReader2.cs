@@ -53,7 +53,7 @@ internal partial class RecordReader2
 
   internal void ReadRowElement(XmlTextReader reader)
   {
-    XmlMapEntry data = new XmlMapEntry();
+    CellData2 data = new CellData2();
     this.table.aypi.afnx().ted().asyf(data);
     if (reader.HasAttributes)
     {
