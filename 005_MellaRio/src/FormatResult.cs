@@ -6,7 +6,7 @@ using System.Drawing;
 /// [Red] gives it, and the spacing marks of the format (<c>*x</c> repeats x to fill the cell, <c>_x</c> leaves
 /// the width of x), each encoded by <see cref="EncodeSpacing"/> with its position in the text.
 /// </summary>
-internal class FormatResult
+internal partial class FormatResult
 {
 	private ValueKind3 kind = ValueKind3.Pending;
 
