@@ -1,7 +1,7 @@
 using System;
 internal class BinaryPacket : SerializableRecord
 {
-    internal BinaryPacket(CellData2 data)
+    internal BinaryPacket(XmlMappedCell data)
     {
         this.Kind = 352;
         int num = 0;

@@ -1381,7 +1381,7 @@ class CellFilter {
                 return named.GetRange().GetBounds();
             }
             string columnName = columnMatch.Groups[1].Value;
-            foreach (CellData2 column in named.GetColumns())
+            foreach (TableColumnInfo column in named.GetColumns())
             {
                 if (column.GetName() == columnName)
                 {

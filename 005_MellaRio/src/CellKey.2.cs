@@ -2,7 +2,7 @@ using System;
 
 internal partial class CellKey
 {
-	internal static CellKey CreateFromRecord(CellData2 cell)
+	internal static CellKey CreateFromRecord(CellXfData cell)
 	{
 		CellKey key = new CellKey();
 		if (cell.anik())

@@ -207,7 +207,7 @@ internal partial class CellRecord7
             this.Session = value;
         }
     }
-    void CopyStyle(CellData2 target, CellData2 template)
+    void CopyStyle(CellXfData target, CellXfData template)
     {
         if (template.angq((ColorFlag)11))
         {
@@ -295,7 +295,7 @@ internal partial class CellRecord7
             }
         }
     }
-    void CopyStyleFrom(CellData2 target, Opcode opcode)
+    void CopyStyleFrom(CellXfData target, Opcode opcode)
     {
         Capture capture = this.Value.aira().avck(opcode);
         if (capture != null)

@@ -1,14 +1,14 @@
 using System;
 
 internal partial class CellRecord7 {
-    internal CellData2 TryMatch(int row, int column) {
+    internal CellXfData TryMatch(int row, int column) {
         // Cells outside the rectangle from BaseIndex to BottomRow and from ColumnStart to
         // ColumnEnd get no layers at all.
         if (row < BaseIndex || row > BottomRow || column < ColumnStart || column > ColumnEnd) {
             return null;
         }
         Group2 a = Value();
-        CellData2 b = null;
+        CellXfData b = null;
         // If no capture exists for opcode 0, b stays null and every CopyStyleFrom below receives
         // null.
         Capture c = a.aira().avck((Opcode)0);

@@ -376,12 +376,12 @@ internal partial class CellRecord7
 		new EditSession(this).aruf();
 	}
 
-	public void Apply(CellData2 data)
+	public void Apply(CellXfData data)
 	{
 		new EditSession(this).arua(data);
 	}
 
-	public void Apply(int row, int column, CellData2 data)
+	public void Apply(int row, int column, CellXfData data)
 	{
 		new EditSession(this).arub(row, column, data);
 	}

@@ -197,7 +197,7 @@ internal partial class CellRecord7
                 continue;
             }
             FieldSerializer serializer = new FieldSerializer(entry);
-            CellData2 data = entry.GetData();
+            CacheFieldData data = entry.GetData();
             RecordSource2 source = new RecordSource2(data);
             serializer.SetRecord(source.GetRecord());
             serializer.Write(sink);

@@ -100,9 +100,9 @@ internal partial class CellRecord7
 
 	internal CellSet Builder;
 
-	internal CellData2[,] Grid;
+	internal CellXfData[,] Grid;
 
-	internal CellData2[,] MirrorGrid;
+	internal CellXfData[,] MirrorGrid;
 
 	internal bool IsEnabled;
 

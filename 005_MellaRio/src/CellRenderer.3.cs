@@ -632,7 +632,7 @@ internal class CellRenderer
 		Color bottomFill = Color.Empty;
 		Color cellFill = cell.atqm().angw();
 		BorderSet cellBorders = cell.atqm().anha();
-		CellData2 neighbour = Metrics.afcb(row, column - 1);
+		CellXfData neighbour = Metrics.afcb(row, column - 1);
 		if (neighbour.anha() != null)
 		{
 			if (borders != null)
@@ -744,8 +744,8 @@ internal class CellRenderer
 				{
 					hiddenColumns++;
 				}
-				CellData2 source = Metrics.afbn(row, column).tcz(false);
-				BorderSet borders = new BorderSet(new CellData2(Metrics.afcd()));
+				CellXfData source = Metrics.afbn(row, column).tcz(false);
+				BorderSet borders = new BorderSet(new CellXfData(Metrics.afcd()));
 				if (source != null)
 				{
 					borders.zqp(source.anha());

@@ -31,7 +31,7 @@ internal class CellWriter2
 		return columnLimit;
 	}
 
-	internal void WriteCell(CellData2 cell)
+	internal void WriteCell(ValidationSegment cell)
 	{
 		if (cell.IsCompiled())
 		{
@@ -106,7 +106,7 @@ internal class CellWriter2
 		cell.SetSecondTokens(second);
 	}
 
-	private byte[] BuildValueTokens(CellData2 cell, int index)
+	private byte[] BuildValueTokens(ValidationSegment cell, int index)
 	{
 		string text = (index == 1) ? cell.GetFirstFormula() : cell.GetSecondFormula();
 		if (text == null || text == RecordTableEnumerator.Decode("", 16))

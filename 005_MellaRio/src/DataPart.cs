@@ -72,7 +72,7 @@ internal class DataPart : NamedDataPart
 	}
 
 	internal void RemapReferences(Cell2 Workbookimpl,
-		CellData2 stream, IndexMapper hybridwb)
+		WorksheetRefData stream, IndexMapper hybridwb)
 	{
 		if (this.tokens != null && this.tokens.Count > 0)
 		{

@@ -2,7 +2,7 @@ using System;
 
 internal class DataValidationRecord : SerializableRecord
 {
-	internal DataValidationRecord(CellData2 data)
+	internal DataValidationRecord(ValidationEntry data)
 	{
 		Kind = 347;
 		int size = 48;

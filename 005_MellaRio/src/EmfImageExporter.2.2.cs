@@ -3,7 +3,7 @@ using System.Drawing;
 
 internal partial class EmfImageExporter : IDisposable
 {
-	private void WriteNode(CellData2 node, IOutputSink sink)
+	private void WriteNode(ChartSeriesNode node, IOutputSink sink)
 	{
 		// Each of style, text style and paragraph falls back to the parent's default when the node
 		// has none; a null result writes nothing.
@@ -34,7 +34,7 @@ internal partial class EmfImageExporter : IDisposable
 	/// Per-index overrides win over the node's own values, which in turn win over the parent's
 	/// defaults, checked separately for each property.
 	/// </summary>
-	private void WriteNodeIndexed(CellData2 node, IOutputSink sink, int index)
+	private void WriteNodeIndexed(ChartSeriesNode node, IOutputSink sink, int index)
 	{
 		sprế item = node.ᜆ().ᜆ(index);
 		// Without an item for this index the node's own text is written and no numeric value is

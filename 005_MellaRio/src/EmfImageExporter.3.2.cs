@@ -221,7 +221,7 @@ internal partial class EmfImageExporter : IDisposable
         bool rowsHaveItems = true;
         bool columnsHaveItems = true;
 
-        foreach (CellData2 field in sheet.GetFields())
+        foreach (PivotFieldItem field in sheet.GetFields())
         {
             if (field.GetItemData() == null)
             {
@@ -252,7 +252,7 @@ internal partial class EmfImageExporter : IDisposable
         }
     }
 
-    private string FormatRecord(CellData2 record)
+    private string FormatRecord(PivotFieldItem record)
     {
         if (record.GetRawValue() == null)
             return null;

@@ -113,7 +113,7 @@ internal partial class EmfImageExporter : System.IDisposable
 			WriteFillProperties (frame.ᜂ (), target.ᜁ ());
 	}
 
-	System.Collections.ArrayList CollectRunValues (CellData2 cell, DataCompressor source)
+	System.Collections.ArrayList CollectRunValues (ChartSeriesNode cell, DataCompressor source)
 	{
 		bool found = false;
 		System.Collections.ArrayList entries = source.ᜀ (true, hasTextValue, ref found);
@@ -247,7 +247,7 @@ internal partial class EmfImageExporter : System.IDisposable
 		if (element.jcr () == null && element.jcs () == -1 && element.ᜑ () is sprế)
 		{
 			sprế cellValue = (sprế)element.ᜑ ();
-			CellData2 data = cellValue.ᜋ ();
+			ChartSeriesNode data = cellValue.ᜋ ();
 
 			if (data.ᝋ ().jcr () != null || data.ᝋ ().jcs () != -1)
 			{

@@ -337,7 +337,7 @@ internal partial class EmfImageExporter : IDisposable
         }
     }
 
-    private void WriteChartItems(ChartContext context, CellData2 data)
+    private void WriteChartItems(ChartContext context, ChartSeriesNode data)
     {
         foreach (DataPoint2 point in data.ᝃ())
         {

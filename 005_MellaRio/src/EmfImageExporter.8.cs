@@ -443,7 +443,7 @@ internal partial class EmfImageExporter : IDisposable
         IEnumerator cellEnumerator = null, layerEnumerator = null;
         int index = 0, position = 0;
         sprỦ layer;
-        CellData2 cell;
+        ChartSeriesNode cell;
         CellLayout layout = null;
         ChartContext chart = null;
         spr‿ key = null;
@@ -461,7 +461,7 @@ internal partial class EmfImageExporter : IDisposable
                     cellEnumerator = sheet.jfy().GetEnumerator();
                     while (cellEnumerator.MoveNext())
                     {
-                        cell = (CellData2)(cellEnumerator.Current);
+                        cell = (ChartSeriesNode)(cellEnumerator.Current);
                         if (!cell.ᜮ())
                         {
                             continue;

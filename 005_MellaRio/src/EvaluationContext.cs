@@ -1703,7 +1703,7 @@ internal class EvaluationContext
 		SheetBuilder builder = this.sheetBuilder;
 		string key = ValueFormatter.angb(source, builder);
 		builder.aezu.Add((object)key);
-		CellData2 part = new CellData2();
+		XmlMapEntry part = new XmlMapEntry();
 		part.nzg = this.Sheets.ted().Count + 1;
 		this.Sheets.ted().asyc.Add((object)ValueFormatter.angb(this.Sheets.ted().Count + 1));
 		this.Sheets.ted().asyd = "";

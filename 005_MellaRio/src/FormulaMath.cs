@@ -54,7 +54,7 @@ internal class FormulaMath
 
     internal static double ParseNumericToken(Cell2 cell)
     {
-        CellData2 data;
+        CellXfData data;
         string format;
         string[] sections;
         int bracketEnd;
@@ -154,7 +154,7 @@ internal class FormulaMath
 
     internal static double ParseReferenceValue(Cell2 cell)
     {
-        CellData2 data;
+        CellXfData data;
         string format;
         string[] sections;
         int bracketEnd;
@@ -720,7 +720,7 @@ internal class FormulaMath
 
     internal static string DescribeRecord(Cell2 cell)
     {
-        CellData2 data;
+        CellXfData data;
         string format;
         int builtInIndex;
 

@@ -27,8 +27,8 @@ internal class ItemStyleCursor
 		{
 			return true;
 		}
-		CellData2 expected = workbook.sgv().aeqb(itemIndex);
-		CellData2 actual = null;
+		CellXfData expected = workbook.sgv().aeqb(itemIndex);
+		CellXfData actual = null;
 		int index = context.kui().afbk(cell, 0, 0);
 		if (index != -1)
 		{
@@ -131,7 +131,7 @@ internal class ItemStyleCursor
 		{
 			return;
 		}
-		CellData2 entry = workbook.sgv().aeqb(itemIndex);
+		CellXfData entry = workbook.sgv().aeqb(itemIndex);
 		if (enabled)
 		{
 			style = entry.anfz;

@@ -240,7 +240,7 @@ internal partial class RecordParser2
         }
         for (int j = 0; j < num2; j++)
         {
-            CellData2 val5 = new CellData2(val.qso());
+            XmlMappedCell val5 = new XmlMappedCell(val.qso());
             val.qso().atul(val5);
             val5.aajz(j);
             val5.aajv = BitConverter.ToInt32(ahen, num);

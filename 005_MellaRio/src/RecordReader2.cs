@@ -53,7 +53,7 @@ internal partial class RecordReader2
 
   internal void ReadRowElement(XmlTextReader reader)
   {
-    CellData2 data = new CellData2();
+    XmlMapEntry data = new XmlMapEntry();
     this.table.aypi.afnx().ted().asyf(data);
     if (reader.HasAttributes)
     {

@@ -21,7 +21,7 @@ internal class RecordWriter3 : RecordBase
 		this.AppendRecord(header);
 	}
 
-	internal void Emit(CellData2 data, ElementWriter writer, CellPosition position)
+	internal void Emit(DefinedNameData data, ElementWriter writer, CellPosition position)
 	{
 		NameRecord2 nameRecord = new NameRecord2(position);
 		nameRecord.Load(data, writer);

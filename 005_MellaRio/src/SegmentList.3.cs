@@ -18,7 +18,7 @@ internal partial class SegmentList : CollectionBase
         this.owner = owner;
     }
 
-    internal int AddSegment(CellData2 segment)
+    internal int AddSegment(ValidationSegment segment)
     {
         base.InnerList.Add(segment);
         return (base.Count - 1);
@@ -26,7 +26,7 @@ internal partial class SegmentList : CollectionBase
 
     public int AddNewSegment()
     {
-        base.InnerList.Add(new CellData2(this));
+        base.InnerList.Add(new ValidationSegment(this));
         return (base.Count - 1);
     }
 
@@ -34,7 +34,7 @@ internal partial class SegmentList : CollectionBase
     /// Every range of the incoming segment is first cut out of all current segments, so no cell
     /// ends up in two segments; segments emptied by this are dropped.
     /// </summary>
-    public int AddSegmentTree(CellData2 segment)
+    public int AddSegmentTree(ValidationSegment segment)
     {
         for (int i = 0; i < segment.GetRanges().Count; i++)
         {
@@ -45,14 +45,14 @@ internal partial class SegmentList : CollectionBase
         return (base.Count - 1);
     }
 
-    public CellData2 this[int index]
+    public ValidationSegment this[int index]
     {
-        get { return (CellData2) base.InnerList[index]; }
+        get { return (ValidationSegment) base.InnerList[index]; }
     }
 
     public void ShiftRange(int rowOffset, int columnOffset)
     {
-        foreach (CellData2 segment in this)
+        foreach (ValidationSegment segment in this)
         {
             segment.Offset(rowOffset, columnOffset);
         }
@@ -62,7 +62,7 @@ internal partial class SegmentList : CollectionBase
     {
         for (int i = 0; i < this.Count; i++)
         {
-            CellData2 segment = this[i];
+            ValidationSegment segment = this[i];
             segment.RemoveRange(range);
             if (segment.GetRanges().Count <= 0)
             {
@@ -73,11 +73,11 @@ internal partial class SegmentList : CollectionBase
         }
     }
 
-    internal void RemoveSpanFrom(CellRange range, CellData2 keep)
+    internal void RemoveSpanFrom(CellRange range, ValidationSegment keep)
     {
         for (int i = 0; i < this.Count; i++)
         {
-            CellData2 segment = this[i];
+            ValidationSegment segment = this[i];
             segment.RemoveRange(range);
             // The kept segment still loses the range but is never removed here, even when it ends
             // up with no ranges, so the caller can refill it afterwards.
@@ -98,7 +98,7 @@ internal partial class SegmentList : CollectionBase
     /// segment is not added to this list. If no range holds the cell, a new empty-rule segment with
     /// just that cell is returned, also not added.
     /// </summary>
-    public CellData2 FindOrSplit(int row, int column)
+    public ValidationSegment FindOrSplit(int row, int column)
     {
         CellRange cell = new CellRange
         {
@@ -109,7 +109,7 @@ internal partial class SegmentList : CollectionBase
         };
         for (int i = 0; i < this.Count; i++)
         {
-            CellData2 segment = this[i];
+            ValidationSegment segment = this[i];
             for (int j = 0; j < segment.GetRanges().Count; j++)
             {
                 CellRange existing = (CellRange) segment.GetRanges()[j];
@@ -119,23 +119,23 @@ internal partial class SegmentList : CollectionBase
                 }
                 if ((existing.FirstRow != existing.LastRow) || (existing.FirstColumn != existing.LastColumn))
                 {
-                    CellData2 split = new CellData2(this);
+                    ValidationSegment split = new ValidationSegment(this);
                     split.CopyFrom(segment, cell, this.Owner, null);
                     return split;
                 }
                 return segment;
             }
         }
-        CellData2 created = new CellData2(this);
+        ValidationSegment created = new ValidationSegment(this);
         created.GetRanges().Add(cell);
         return created;
     }
 
     internal void CopyFrom(SegmentList source)
     {
-        foreach (CellData2 segment in source)
+        foreach (ValidationSegment segment in source)
         {
-            CellData2 copy = new CellData2(this);
+            ValidationSegment copy = new ValidationSegment(this);
             copy.CopyFrom(segment);
             this.AddSegment(copy);
         }
@@ -146,7 +146,7 @@ internal partial class SegmentList : CollectionBase
 
     private void ComputeAnchors()
     {
-        foreach (CellData2 segment in this)
+        foreach (ValidationSegment segment in this)
         {
             int column;
             int row;
@@ -159,7 +159,7 @@ internal partial class SegmentList : CollectionBase
         // GetAnchor is called on each segment with the results thrown away, so any anchor work it
         // does is done before the ranges change.
         this.ComputeAnchors();
-        foreach (CellData2 segment in source)
+        foreach (ValidationSegment segment in source)
         {
             int num = segment.GetRanges().Count;
             // The count is read before the loop, so ranges merged in during the loop are not
@@ -184,7 +184,7 @@ internal partial class SegmentList : CollectionBase
                     // instead.
                     if (this != source)
                     {
-                        CellData2 copy = new CellData2(this);
+                        ValidationSegment copy = new ValidationSegment(this);
                         copy.CopyFrom(segment, moved, this.owner, options);
                         base.InnerList.Add(copy);
                         continue;
@@ -198,7 +198,7 @@ internal partial class SegmentList : CollectionBase
     internal void ShiftBackward(SegmentList source, int sourceColumn, int targetColumn, int count, CopyOptions options)
     {
         this.ComputeAnchors();
-        foreach (CellData2 segment in source)
+        foreach (ValidationSegment segment in source)
         {
             int num = segment.GetRanges().Count;
             for (int i = 0; i < num; i++)
@@ -216,7 +216,7 @@ internal partial class SegmentList : CollectionBase
                     };
                     if (this != source)
                     {
-                        CellData2 copy = new CellData2(this);
+                        ValidationSegment copy = new ValidationSegment(this);
                         copy.CopyFrom(segment, moved, this.owner, options);
                         base.InnerList.Add(copy);
                         continue;
@@ -235,7 +235,7 @@ internal partial class SegmentList : CollectionBase
             return;
         }
         this.ComputeAnchors();
-        foreach (CellData2 segment in source)
+        foreach (ValidationSegment segment in source)
         {
             int num = segment.GetRanges().Count;
             for (int i = 0; i < num; i++)
@@ -255,7 +255,7 @@ internal partial class SegmentList : CollectionBase
                     moved.LastColumn = (found.LastColumn - found.FirstColumn) + moved.FirstColumn;
                     if (this != source)
                     {
-                        CellData2 copy = new CellData2(this);
+                        ValidationSegment copy = new ValidationSegment(this);
                         copy.CopyFrom(segment, moved, this.owner, options);
                         base.InnerList.Add(copy);
                     }
@@ -274,7 +274,7 @@ internal partial class SegmentList : CollectionBase
         int index = 0;
         while (index < this.Count)
         {
-            CellData2 segment = this[index];
+            ValidationSegment segment = this[index];
             // Segments with no ranges are stepped over but kept in the list.
             if ((segment.GetRanges() == null) || (segment.GetRanges().Count == 0))
             {
@@ -328,7 +328,7 @@ internal partial class SegmentList : CollectionBase
                     // anchor than the ones that stayed.
                     if (unchanged.Count != 0)
                     {
-                        CellData2 copy = new CellData2(this);
+                        ValidationSegment copy = new ValidationSegment(this);
                         copy.CloneFrom(segment);
                         segment = copy;
                         // The copy goes in before the current segment, so index is stepped past it
@@ -353,7 +353,7 @@ internal partial class SegmentList : CollectionBase
         }
     }
 
-    private void UpdateFormula(bool shifted, CellData2 segment, CellRange range, int count, EditKind kind, ArrayCursor target, bool force, int column, 
+    private void UpdateFormula(bool shifted, ValidationSegment segment, CellRange range, int count, EditKind kind, ArrayCursor target, bool force, int column, 
         int row)
     {
         int newColumn = column;
@@ -408,7 +408,7 @@ internal partial class SegmentList : CollectionBase
         // A count of zero leaves every segment untouched.
         if (count != 0)
         {
-            foreach (CellData2 segment in this)
+            foreach (ValidationSegment segment in this)
             {
                 segment.MoveForward(index, count, this.owner);
             }
@@ -419,7 +419,7 @@ internal partial class SegmentList : CollectionBase
     {
         if (count != 0)
         {
-            foreach (CellData2 segment in this)
+            foreach (ValidationSegment segment in this)
             {
                 segment.MoveBackward(index, count, this.owner);
             }
@@ -449,7 +449,7 @@ internal partial class SegmentList : CollectionBase
             int row = 0;
             int column = 0;
             DateConverter.ParseCellName(cellName, out row, out column);
-            foreach (CellData2 segment in this)
+            foreach (ValidationSegment segment in this)
             {
                 // Only enabled segments of kind Custom are checked against the active cell.
                 if ((segment.GetKind() != CellKind3.Custom) || !segment.IsEnabled())

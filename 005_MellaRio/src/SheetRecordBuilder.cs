@@ -14,7 +14,7 @@ internal class SheetRecordBuilder
 		builder.AddPlaceholderCells();
 		builder.AddDefaultRow();
 		RecordCollection records = exportContext.aajt.adzh().sgw();
-		CellData2 cell = records.zpq(0);
+		CellXfData cell = records.zpq(0);
 		cell.anhf(false);
 		builder.AddCellRecord(cell, 0);
 		cell = records.zpq(15);
@@ -55,7 +55,7 @@ internal class SheetRecordBuilder
 		row.mgn = this.rowKeys.Add(row);
 	}
 
-	internal void AddCellRecord(CellData2 cell, int index)
+	internal void AddCellRecord(CellXfData cell, int index)
 	{
 		CellRecord6 record = new CellRecord6();
 		record.hkz = cell;
@@ -124,7 +124,7 @@ internal class SheetRecordBuilder
 		}
 	}
 
-	internal void AddNameRecord(CellData2 cell, string name, int recordIndex)
+	internal void AddNameRecord(CellXfData cell, string name, int recordIndex)
 	{
 		NameEntry entry = new NameEntry();
 		entry.jxq = name;
@@ -132,7 +132,7 @@ internal class SheetRecordBuilder
 		this.nameRecords.Add(entry);
 	}
 
-	private short GetCellKeyIndex(CellData2 cell)
+	private short GetCellKeyIndex(CellXfData cell)
 	{
 		if ((int)cell.angy() == 0 && !cell.anik())
 		{
@@ -152,7 +152,7 @@ internal class SheetRecordBuilder
 		return (short)num;
 	}
 
-	private short GetRowKeyIndex(CellData2 cell)
+	private short GetRowKeyIndex(CellXfData cell)
 	{
 		if (!cell.anhd())
 		{

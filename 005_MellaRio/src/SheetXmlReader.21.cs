@@ -33,7 +33,7 @@ internal partial class SheetXmlReader
             {
                 if ((k2.ᜁ() >= 0) && (k2.ᜁ() < num2))
                 {
-                    CellData2 i1 = (CellData2) this.loadedParts[k2.ᜁ()];
+                    ChartSeriesNode i1 = (ChartSeriesNode) this.loadedParts[k2.ᜁ()];
                     k2.ᜀ(i1.uvl());
                 }
             }
@@ -41,7 +41,7 @@ internal partial class SheetXmlReader
 
         for (int num5 = 0; num5 < num2; num5++)
         {
-            CellData2 i2 = this.workbook.jfy().ᜀ(num5);
+            ChartSeriesNode i2 = this.workbook.jfy().ᜀ(num5);
             if (i2.uur() != null)
             {
                 for (int num6 = 0; num6 < i2.ᝃ().Count; num6++)

@@ -78,7 +78,7 @@ internal partial class SheetXmlReader
 		CellDataCollection cellData = workbook.GetCellData();
 		for (int i = 0; i < cellData.Count; i++)
 		{
-			CellData2 data = cellData.GetAt(i);
+			ChartDataEntry data = cellData.GetAt(i);
 			if (data.GetOwner() == item && !data.IsEmpty())
 			{
 				flag = false;
@@ -167,7 +167,7 @@ internal partial class SheetXmlReader
 		CellDataCollection cellData = workbook.GetCellData();
 		for (int i = 0; i < cellData.Count; i++)
 		{
-			CellData2 data = cellData.GetAt(i);
+			ChartDataEntry data = cellData.GetAt(i);
 			if (data.GetCount() > 0)
 			{
 				flag = true;

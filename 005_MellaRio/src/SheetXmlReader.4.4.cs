@@ -151,7 +151,7 @@ internal partial class SheetXmlReader
         StyleRecordCollection gRecords = this.workbook.GetStyleRecords();
         for (int index = 0; index < gRecords.Count; ++index)
         {
-            CellData2 gRecord = gRecords.GetRecord(index);
+            CellXfData gRecord = gRecords.GetRecord(index);
             if (ReferenceEquals(gRecord.GetFormatEntry(), cursor)
                 && gRecord.GetTextProperties() != null
                 && gRecord.GetKind() == RecordKind.Default)

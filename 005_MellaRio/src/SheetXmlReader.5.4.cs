@@ -6,7 +6,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 internal partial class SheetXmlReader
 {
 	// Methods
-	private void ReadColor(XmlTextReader reader, CellData2 cellData)
+	private void ReadColor(XmlTextReader reader, ChartSeriesNode cellData)
 	{
 		if (reader.IsEmptyElement)
 		{
@@ -37,7 +37,7 @@ internal partial class SheetXmlReader
 		reader.ReadEndElement();
 	}
 
-	private void ReadCellMargins(XmlTextReader reader, CellData2 cellData)
+	private void ReadCellMargins(XmlTextReader reader, ChartSeriesNode cellData)
 	{
 		AttributeSet attributes = cellData.uuh().ᜐ().ᜁ();
 		if (attributes.ᜀ() == null)
@@ -97,7 +97,7 @@ internal partial class SheetXmlReader
 		reader.ReadEndElement();
 	}
 
-	private void ReadSheetBuilder(XmlTextReader reader, CellData2 cellData)
+	private void ReadSheetBuilder(XmlTextReader reader, ChartSeriesNode cellData)
 	{
 		SheetBuilder builder;
 		if (cellData.uva() != null)

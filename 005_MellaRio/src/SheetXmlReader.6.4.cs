@@ -237,7 +237,7 @@ internal partial class SheetXmlReader
     /// </summary>
     /// <param name="pxr">The xml reader of the data point.</param>
     /// <param name="pvgDrw">The cell data that receives the data point.</param>
-    private void ReadRecordInto(XmlTextReader pxr, CellData2 pvgDrw)
+    private void ReadRecordInto(XmlTextReader pxr, ChartSeriesNode pvgDrw)
 	{
 		var mcell = new DataPoint2(pvgDrw);
 		pxr.Read();

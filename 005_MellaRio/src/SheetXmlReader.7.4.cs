@@ -53,7 +53,7 @@ internal partial class SheetXmlReader {
         }
     }
 
-    private void ReadIntervalProperties(System.Xml.XmlTextReader reader, ElementBuilder builder, CellData2 data) {
+    private void ReadIntervalProperties(System.Xml.XmlTextReader reader, ElementBuilder builder, ChartSeriesNode data) {
         int key = 1;
         reader.Read();
         while (reader.NodeType != System.Xml.XmlNodeType.EndElement) {

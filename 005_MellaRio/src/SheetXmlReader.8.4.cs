@@ -6,7 +6,7 @@ using System.Xml.Schema;
 using System.Drawing.Drawing2D;
 internal partial class SheetXmlReader
 {
-	private void ReadSheetRecords(XmlTextReader reader, CellData2 cellData)
+	private void ReadSheetRecords(XmlTextReader reader, SheetLayoutData cellData)
 	{
 		ColumnEntry entry = null;
 		ElementBuilder builder = null;
@@ -173,7 +173,7 @@ internal partial class SheetXmlReader
 		}
 	}
 
-	private void ReadFormatSection(XmlTextReader reader, CellData2 cellData)
+	private void ReadFormatSection(XmlTextReader reader, SheetLayoutData cellData)
 	{
 		ColumnEntry entry = new ColumnEntry(cellData, 0);
 		string text = null;
@@ -285,7 +285,7 @@ internal partial class SheetXmlReader
 		return record.GetTable().HasContent();
 	}
 
-	private void ReadTextBody(XmlTextReader reader, CellData2 cellData)
+	private void ReadTextBody(XmlTextReader reader, SheetLayoutData cellData)
 	{
 		reader.Read();
 		while (reader.NodeType != XmlNodeType.EndElement)

@@ -24,7 +24,7 @@ internal partial class SheetXmlReader
 
         private System.Collections.Hashtable lookupTable;
 
-        private void ReadShape(System.Xml.XmlTextReader reader, CellData2 cellData)
+        private void ReadShape(System.Xml.XmlTextReader reader, ChartSeriesNode cellData)
         {
             reader.Read();
             while (reader.NodeType != System.Xml.XmlNodeType.EndElement)

@@ -38,7 +38,7 @@ internal partial class SheetXmlWriter2
         AttributeSet2 line = context.GetLine();
         if (line == null && context.Kind == CellKind2.Series)
         {
-            CellData2 series = (CellData2)context.Owner;
+            ChartSeriesNode series = (ChartSeriesNode)context.Owner;
             if (series.GetCellType() == CellType.LineSeries)
                 line = series.GetFormat().GetLine();
         }
@@ -56,7 +56,7 @@ internal partial class SheetXmlWriter2
         }
         else if (context.Kind == CellKind2.DataPoint && context.Owner is ChildElement)
         {
-            CellData2 parent = ((ChildElement)context.Owner).GetParent();
+            ChartSeriesNode parent = ((ChildElement)context.Owner).GetParent();
             if (parent != null)
             {
                 BorderStyle4 parentFill = parent.GetContext().GetFillFormat();
@@ -71,7 +71,7 @@ internal partial class SheetXmlWriter2
         }
         else if (context.Kind == CellKind2.DataPoint && context.Owner is ChildElement)
         {
-            CellData2 parent = ((ChildElement)context.Owner).GetParent();
+            ChartSeriesNode parent = ((ChildElement)context.Owner).GetParent();
             if (parent != null)
             {
                 AttributeSet2 parentLine = parent.GetContext().GetLine();
@@ -101,7 +101,7 @@ internal partial class SheetXmlWriter2
         Shape3DInfo shape = context.GetShape3D();
         if (shape == null && context.Kind == CellKind2.DataPoint && context.Owner is ChildElement)
         {
-            CellData2 parent = ((ChildElement)context.Owner).GetParent();
+            ChartSeriesNode parent = ((ChildElement)context.Owner).GetParent();
             if (parent != null)
             {
                 Shape3DInfo parentShape = parent.GetContext().GetShape3D();
@@ -162,7 +162,7 @@ internal partial class SheetXmlWriter2
         FontInfo2 scene = context.GetScene3D();
         if (scene == null && context.Kind == CellKind2.DataPoint && context.Owner is ChildElement)
         {
-            CellData2 parent = ((ChildElement)context.Owner).GetParent();
+            ChartSeriesNode parent = ((ChildElement)context.Owner).GetParent();
             if (parent != null)
             {
                 FontInfo2 parentScene = parent.GetContext().GetScene3D();
@@ -241,7 +241,7 @@ internal partial class SheetXmlWriter2
         {
             if (context.Kind == CellKind2.DataPoint && context.Owner is ChildElement)
             {
-                CellData2 parent = ((ChildElement)context.Owner).GetParent();
+                ChartSeriesNode parent = ((ChildElement)context.Owner).GetParent();
                 if (parent != null)
                 {
                     CellStyle2 parentEffects = parent.GetContext().GetEffects();

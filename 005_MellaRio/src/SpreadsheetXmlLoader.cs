@@ -13,7 +13,7 @@ internal partial class SpreadsheetXmlLoader
  internal static Hashtable KeyOrderByPath = new Hashtable();
  internal static ArrayList RootNodeList = new ArrayList();
  internal static ArrayList ChildNodeList = new ArrayList();
- internal static void AddSheetPartEntry(CellData2 A_0, CellIterator A_1, string A_2, int A_3, string A_4)
+ internal static void AddSheetPartEntry(XmlPartBinding A_0, CellIterator A_1, string A_2, int A_3, string A_4)
  {
   BlobSource _loc1_;
   if(A_4.Length<=0)
@@ -50,7 +50,7 @@ internal partial class SpreadsheetXmlLoader
    MaxNodeLevel = A_2;
   } 
  }
- internal static void AddRootNodeEntry(CellData2 A_0, CellIterator A_1, int A_2, string A_3, int A_4, string A_5, object A_6)
+ internal static void AddRootNodeEntry(XmlPartBinding A_0, CellIterator A_1, int A_2, string A_3, int A_4, string A_5, object A_6)
  {
   AddSheetPartEntry(A_0, A_1, A_3, A_2, A_5);
   NodeEntry _loc1_ = new NodeEntry();
@@ -64,7 +64,7 @@ internal partial class SpreadsheetXmlLoader
   } 
   RootNodeList.Add(_loc1_);
  }
- internal static void AddChildNodeEntry(CellData2 A_0, CellIterator A_1, int A_2, string A_3, int A_4, string A_5, object A_6)
+ internal static void AddChildNodeEntry(XmlPartBinding A_0, CellIterator A_1, int A_2, string A_3, int A_4, string A_5, object A_6)
  {
   AddSheetPartEntry(A_0, A_1, A_3, A_2, A_5);
   NodeEntry _loc1_ = new NodeEntry();
@@ -103,7 +103,7 @@ internal partial class SpreadsheetXmlLoader
   }
   return false;
  }
- internal static void ParseElementTree(CellData2 A_0, CellIterator A_1, XmlElement A_2, int A_3, string A_4, WorkbookContext A_5, int A_6, int A_7, int A_8)
+ internal static void ParseElementTree(XmlPartBinding A_0, CellIterator A_1, XmlElement A_2, int A_3, string A_4, WorkbookContext A_5, int A_6, int A_7, int A_8)
  {
   object _loc4_;
   int _loc5_;
@@ -323,7 +323,7 @@ internal partial class SpreadsheetXmlLoader
   _loc1_.LastColumn = A_0.ColumnEnd();
   return ValueFormatter.ToAddress(_loc1_);
  }
- internal static void LoadSheetDocument(CellData2 A_0, string A_1, WorkbookContext A_2, CellIterator A_3, int A_4, int A_5)
+ internal static void LoadSheetDocument(XmlPartBinding A_0, string A_1, WorkbookContext A_2, CellIterator A_3, int A_4, int A_5)
  {
   try
   {

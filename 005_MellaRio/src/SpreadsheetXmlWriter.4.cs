@@ -306,7 +306,7 @@ internal partial class SpreadsheetXmlWriter
         writer.WriteEndElement();
     }
 
-    private void WriteCellStyle(System.Xml.XmlTextWriter writer, CellData2 cellData, bool prepare, object owner)
+    private void WriteCellStyle(System.Xml.XmlTextWriter writer, ConditionalFormatData cellData, bool prepare, object owner)
     {
         CellType type = cellData.GetCellType();
         writer.WriteStartElement("conditionalFormatting");
@@ -322,7 +322,7 @@ internal partial class SpreadsheetXmlWriter
             if (owner is ExtensionItem)
             {
                 CellFormulaData formula = ((ExtensionItem)owner).GetFormula();
-                CellData2 style = formula.GetStyle();
+                ConditionalFormatData style = formula.GetStyle();
                 if (style != null && style.GetCellType() == type)
                 {
                     writeOperator = false;

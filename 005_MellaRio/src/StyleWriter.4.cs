@@ -10,7 +10,7 @@ internal partial class StyleWriter : IDisposable
 	{
 		BorderInfo border = default(BorderInfo);
 		BaseNode brush = default(BaseNode);
-		CellData2 node = default(CellData2);
+		RowFormatData node = default(RowFormatData);
 		CellData4 element = default(CellData4);
 		if (data.atbp() != null)
 		{
@@ -68,11 +68,11 @@ internal partial class StyleWriter : IDisposable
 	{
 		BorderInfo border = default(BorderInfo);
 		BaseNode brush = default(BaseNode);
-		CellData2 node = default(CellData2);
+		RowFormatData node = default(RowFormatData);
 		CellData4 element = default(CellData4);
 		BorderInfo itemBorder = default(BorderInfo);
 		BaseNode itemBrush = default(BaseNode);
-		CellData2 itemNode = default(CellData2);
+		RowFormatData itemNode = default(RowFormatData);
 		CellData4 itemElement = default(CellData4);
 		ExtensionItem item = data.atbf().jyy(index);
 		if (item == null)

@@ -177,7 +177,7 @@ internal partial class StyleWriter : System.IDisposable
     /// <summary>
     ///获取行数据信息
     /// </summary>
-    private void WriteNode(CellData2 row, spr164 target)
+    private void WriteNode(RowFormatData row, spr164 target)
     {
         if (!row.afhn)
         {

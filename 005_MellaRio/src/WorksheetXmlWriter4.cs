@@ -81,14 +81,14 @@ internal class WorksheetXmlWriter4
 
         for (int i = 0; i < count; i++)
         {
-            CellData2 cell = record.qso().atul(i);
+            XmlMappedCell cell = record.qso().atul(i);
             WriteCell(writer, cell);
         }
 
         writer.WriteEndElement();
     }
 
-    private void WriteCell(XmlTextWriter writer, CellData2 cell)
+    private void WriteCell(XmlTextWriter writer, XmlMappedCell cell)
     {
         int key = 11;
         string value;
@@ -233,7 +233,7 @@ internal class WorksheetXmlWriter4
         return CodeTranslator.anil(record.qsd[index]);
     }
 
-    private string FormatCellIndexedValue(CellData2 cell, int index)
+    private string FormatCellIndexedValue(XmlMappedCell cell, int index)
     {
         if (cell.aajn == null)
             return null;

@@ -25,7 +25,7 @@ internal class XmlPathIndexer
 
 	internal static void AddLinkEntry(CellFormat6 format, AttributeRecord2 record, string path, int index, string name)
 	{
-		CellData2 cell = new CellData2(record.qso(), name, index);
+		XmlMappedCell cell = new XmlMappedCell(record.qso(), name, index);
 		cell.aajy(name);
 		cell.aaix = new LinkInfo2();
 		cell.aaix.tlu = format.oab;
@@ -368,7 +368,7 @@ internal class XmlPathIndexer
 				for (int k = 0; k < pathEntries.Count; k++)
 				{
 					XmlEntry entry = (XmlEntry)pathEntries[k];
-					CellData2 cell = record.qso().atum(entry.zor);
+					XmlMappedCell cell = record.qso().atum(entry.zor);
 					if (cell != null)
 					{
 						cell.aaiy++;

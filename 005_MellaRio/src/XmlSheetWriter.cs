@@ -40,7 +40,7 @@ internal partial class XmlSheetWriter
         int recordIndex = 0;
         while (recordIndex < records.Count)
         {
-            CellData2 record = records.GetRecord(recordIndex);
+            XmlMapEntry record = records.GetRecord(recordIndex);
             WriteColumn(writer, record);
             recordIndex++;
         }
@@ -49,7 +49,7 @@ internal partial class XmlSheetWriter
         writer.Flush();
     }
 
-    private void WriteGroup(XmlTextWriter writer, CellData2 record)
+    private void WriteGroup(XmlTextWriter writer, XmlMapEntry record)
     {
         string collapsed = record.nzl;
         writer.WriteStartElement("Group");
@@ -60,7 +60,7 @@ internal partial class XmlSheetWriter
         writer.WriteEndElement();
     }
 
-    private void WriteColumn(XmlTextWriter writer, CellData2 record)
+    private void WriteColumn(XmlTextWriter writer, XmlMapEntry record)
     {
         MessageState style = record.nzn;
         writer.WriteStartElement("Column");

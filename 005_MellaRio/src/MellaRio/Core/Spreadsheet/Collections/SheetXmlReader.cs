@@ -7,9 +7,9 @@ namespace MellaRio.Core.Spreadsheet.Collections
 {
     internal partial class SheetXmlReader
     {
-        private CellData2 ReadCell(System.Xml.XmlTextReader reader, sprỦ source)
+        private ChartSeriesNode ReadCell(System.Xml.XmlTextReader reader, sprỦ source)
         {
-            CellData2 bok = new CellData2(this.stringTable, this.workbook.jfy(), 0);
+            ChartSeriesNode bok = new ChartSeriesNode(this.stringTable, this.workbook.jfy(), 0);
             bok.ᜀ(source);
             string text = null;
             string text2 = null;
@@ -169,7 +169,7 @@ namespace MellaRio.Core.Spreadsheet.Collections
             return bok;
         }
 
-        private void ApplyListValues(CellData2 item, string[] values, bool useAlternate, bool useSecondary)
+        private void ApplyListValues(ChartSeriesNode item, string[] values, bool useAlternate, bool useSecondary)
         {
             if (useAlternate)
             {
@@ -304,7 +304,7 @@ namespace MellaRio.Core.Spreadsheet.Collections
             }
         }
 
-        private void ReadListSection(System.Xml.XmlTextReader reader, CellData2 item)
+        private void ReadListSection(System.Xml.XmlTextReader reader, ChartSeriesNode item)
         {
             if (reader.IsEmptyElement)
             {
@@ -334,7 +334,7 @@ namespace MellaRio.Core.Spreadsheet.Collections
             reader.ReadEndElement();
         }
 
-        private void ReadListGroup(System.Xml.XmlTextReader reader, CellData2 item)
+        private void ReadListGroup(System.Xml.XmlTextReader reader, ChartSeriesNode item)
         {
             if (reader.IsEmptyElement)
             {
@@ -364,7 +364,7 @@ namespace MellaRio.Core.Spreadsheet.Collections
             reader.ReadEndElement();
         }
 
-        private void ReadListEntries(System.Xml.XmlTextReader reader, CellData2 item)
+        private void ReadListEntries(System.Xml.XmlTextReader reader, ChartSeriesNode item)
         {
             if (reader.IsEmptyElement)
             {
