@@ -379,12 +379,12 @@ partial class DateConverter2 {
 		}
 		return result;
 	}
-	public static SheetContext2 ParseFile(string fileName) {
+	public static WorkbookFileFormat ParseFile(string fileName) {
 		FileStream fileStream = null;
-		SheetContext2 result;
+		WorkbookFileFormat result;
 		try {
 			fileStream = System.IO.File.Open(fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
-			SheetContext2 context = ParseNamedStream(fileName, fileStream);
+			WorkbookFileFormat context = ParseNamedStream(fileName, fileStream);
 			fileStream.Close();
 			result = context;
 		}
@@ -396,13 +396,13 @@ partial class DateConverter2 {
 		}
 		return result;
 	}
-	public static SheetContext2 ParseStream(Stream stream) {
+	public static WorkbookFileFormat ParseStream(Stream stream) {
 		return ParseNamedStream(null, stream);
 	}
-	internal static SheetContext2 ParseNamedStream(string fileName, Stream stream) {
+	internal static WorkbookFileFormat ParseNamedStream(string fileName, Stream stream) {
 		long position = stream.Position;
 		bool recognized = false;
-		SheetContext2 result = SheetContext2.Unknown;
+		WorkbookFileFormat result = WorkbookFileFormat.Unknown;
 		BinaryReader binaryReader = new BinaryReader(stream);
 		long num = binaryReader.ReadInt64();
 		int recordType = (int)(num & 65535);
@@ -412,18 +412,18 @@ partial class DateConverter2 {
 			CompoundFile2 compoundFile = new CompoundFile2(stream);
 			if (compoundFile.GetRootStorage().GetStream(StringTable.Values[112]) != null)
 			{
-				result = SheetContext2.Biff8;
+				result = WorkbookFileFormat.Biff8;
 			}
 			else if (compoundFile.GetRootStorage().GetStream(StringTable.Values[113]) != null)
 			{
-				result = SheetContext2.OpenXml;
+				result = WorkbookFileFormat.OpenXml;
 			}
 			else
 			{
 				MemoryStream memoryStream = compoundFile.GetRootStorage().GetStream(StringTable.Values[125]);
 				if (memoryStream == null)
 				{
-					result = SheetContext2.Unknown;
+					result = WorkbookFileFormat.Unknown;
 				}
 				else
 				{
@@ -431,11 +431,11 @@ partial class DateConverter2 {
 					memoryStream.Read(array, 0, array.Length);
 					if (array[0] != 9 || array[1] != 8 || array[2] != 16 || array[3] != 0 || array[4] != 0 || array[5] != 6)
 					{
-						result = SheetContext2.Biff5;
+						result = WorkbookFileFormat.Biff5;
 					}
 					else
 					{
-						result = SheetContext2.Biff8;
+						result = WorkbookFileFormat.Biff8;
 					}
 				}
 			}
@@ -445,19 +445,19 @@ partial class DateConverter2 {
 		switch (recordType)
 		{
 			case 1033:
-				return SheetContext2.Biff4;
+				return WorkbookFileFormat.Biff4;
 			case 521:
-				return SheetContext2.Biff3;
+				return WorkbookFileFormat.Biff3;
 			case 9:
-				return SheetContext2.Biff2;
+				return WorkbookFileFormat.Biff2;
 		}
 		if ((num & 4294967295L) == 526345L)
 		{
-			return SheetContext2.Biff5;
+			return WorkbookFileFormat.Biff5;
 		}
 		if ((num & 4294967295L) == 67324752L)
 		{
-			result = SheetContext2.OpenXml;
+			result = WorkbookFileFormat.OpenXml;
 			if (fileName == null)
 			{
 				MemoryStream memoryStream2 = new MemoryStream();
@@ -469,23 +469,23 @@ partial class DateConverter2 {
 				}
 				else if (cache.FindEntry(StringTable.Values[114], true) != -1)
 				{
-					result = SheetContext2.OpenDocument;
+					result = WorkbookFileFormat.OpenDocument;
 				}
 				else if (cache.FindEntry(StringTable.Values[115], true) != -1)
 				{
-					result = SheetContext2.Xlsb;
+					result = WorkbookFileFormat.Xlsb;
 				}
 				else if (cache.FindEntry(StringTable.Values[126], true) != -1)
 				{
-					result = SheetContext2.OtherPackage;
+					result = WorkbookFileFormat.OtherPackage;
 				}
 				else if (cache.FindEntry(StringTable.Values[127], true) != -1)
 				{
-					result = SheetContext2.ForeignPackage;
+					result = WorkbookFileFormat.ForeignPackage;
 				}
 				else
 				{
-					result = SheetContext2.Unknown;
+					result = WorkbookFileFormat.Unknown;
 				}
 				cache.Release();
 				memoryStream2.Close();
@@ -517,32 +517,32 @@ partial class DateConverter2 {
 			switch (value)
 			{
 				case 0:
-					return SheetContext2.OpenDocument;
+					return WorkbookFileFormat.OpenDocument;
 				case 1:
-					return SheetContext2.OpenXml;
+					return WorkbookFileFormat.OpenXml;
 				case 2:
-					return SheetContext2.OpenXmlTemplate;
+					return WorkbookFileFormat.OpenXmlTemplate;
 				case 3:
-					return SheetContext2.OpenXmlMacro;
+					return WorkbookFileFormat.OpenXmlMacro;
 				case 4:
-					return SheetContext2.OpenXmlAddIn;
+					return WorkbookFileFormat.OpenXmlAddIn;
 				case 5:
 				case 6:
-					return SheetContext2.Xlsb;
+					return WorkbookFileFormat.Xlsb;
 				case 7:
-					return SheetContext2.Unknown;
+					return WorkbookFileFormat.Unknown;
 				default:
 					return result;
 			}
 		}
 		if ((num & 4294967295L) == 1178882085L)
 		{
-			return SheetContext2.Pdf;
+			return WorkbookFileFormat.Pdf;
 		}
 		if (WorkbookHelper.DetectTextEncoding(stream, binaryReader, num) == 1)
 		{
 			recognized = true;
-			result = SheetContext2.XmlSpreadsheet;
+			result = WorkbookFileFormat.XmlSpreadsheet;
 		}
 		if (recognized || fileName == null)
 		{
@@ -556,11 +556,11 @@ partial class DateConverter2 {
 		string lowered = text.ToLower();
 		if (lowered == StringTable.Values[90])
 		{
-			return SheetContext2.Csv;
+			return WorkbookFileFormat.Csv;
 		}
 		if (lowered == StringTable.Values[104])
 		{
-			return SheetContext2.TabDelimited;
+			return WorkbookFileFormat.TabDelimited;
 		}
 		return result;
 	}

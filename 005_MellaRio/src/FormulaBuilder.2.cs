@@ -3,12 +3,12 @@ using System.Text;
 
 internal partial class FormulaBuilder : BaseExpression
 {
-    public FormulaBuilder(SheetContext2 function)
+    public FormulaBuilder(FunctionInfo function)
     {
         aclj = function;
     }
 
-    public SheetContext2 GetFunctionInfo()
+    public FunctionInfo GetFunctionInfo()
     {
         return aclj;
     }

@@ -52,7 +52,7 @@ internal partial class WorkbookPackageWriter
 
 	internal int limit;
 
-	private SheetContext2 context;
+	private CellPosition context;
 
 	internal Hashtable nameMap = new Hashtable();
 
@@ -70,7 +70,7 @@ internal partial class WorkbookPackageWriter
 		Initialize();
 	}
 
-	internal WorkbookPackageWriter(Workbook2 workbook, CacheFactory source, bool includeHidden, SheetContext2 context)
+	internal WorkbookPackageWriter(Workbook2 workbook, CacheFactory source, bool includeHidden, CellPosition context)
 	{
 		this.workbook = workbook;
 		this.source = source;
@@ -591,7 +591,7 @@ internal partial class WorkbookPackageWriter
 		AddOverride("_rId5", "_rId5");
 		if (!includeHidden)
 		{
-			if (context != SheetContext2.Template)
+			if (context != CellPosition.Template)
 			{
 				AddOverride("_rId7", "_rId7");
 			}
@@ -602,7 +602,7 @@ internal partial class WorkbookPackageWriter
 		}
 		else
 		{
-			if (context != SheetContext2.MacroTemplate)
+			if (context != CellPosition.MacroTemplate)
 			{
 				AddOverride("_rId6", "_rId6");
 			}
