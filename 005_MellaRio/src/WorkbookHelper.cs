@@ -330,24 +330,24 @@ internal class WorkbookHelper
 	/// </summary>
 	/// <param name="kind">Data kind.</param>
 	/// <returns>File format.</returns>
-	internal static SheetContext2 ToFileFormat(DataKind kind)
+	internal static WorkbookFileFormat ToFileFormat(DataKind kind)
 	{
 		switch (kind)
 		{
 			case (DataKind)1:
-				return (SheetContext2)1;
+				return (WorkbookFileFormat)1;
 			case (DataKind)5:
-				return (SheetContext2)5;
+				return (WorkbookFileFormat)5;
 			case (DataKind)11:
-				return (SheetContext2)11;
+				return (WorkbookFileFormat)11;
 			case (DataKind)14:
-				return (SheetContext2)14;
+				return (WorkbookFileFormat)14;
 			case (DataKind)15:
-				return (SheetContext2)15;
+				return (WorkbookFileFormat)15;
 			case (DataKind)16:
-				return (SheetContext2)16;
+				return (WorkbookFileFormat)16;
 			default:
-				return (SheetContext2)6;
+				return (WorkbookFileFormat)6;
 		}
 	}
 
@@ -372,10 +372,10 @@ internal class WorkbookHelper
 	/// <param name="hasXlsxFormat"></param>
 	/// <param name="parseMethod"></param>
 	/// <returns></returns>
-	internal static SheetContext2 DetectFileFormat(string fileName, Stream stream, out bool hasXlsxFormat, out int parseMethod)
+	internal static WorkbookFileFormat DetectFileFormat(string fileName, Stream stream, out bool hasXlsxFormat, out int parseMethod)
 	{
 		hasXlsxFormat = false;
-		SheetContext2 result = (SheetContext2)6;
+		WorkbookFileFormat result = (WorkbookFileFormat)6;
 		BinaryReader val = new BinaryReader(stream);
 		long num = val.ReadInt64();
 		parseMethod = (int)(num & 65535L);
@@ -383,12 +383,12 @@ internal class WorkbookHelper
 		if (num == -2226271756974174256L)
 		{
 			hasXlsxFormat = true;
-			result = (SheetContext2)5;
+			result = (WorkbookFileFormat)5;
 		}
 		else if ((num & 4294967295L) == 67324752L)
 		{
 			hasXlsxFormat = true;
-			result = (SheetContext2)6;
+			result = (WorkbookFileFormat)6;
 			if (fileName != null)
 			{
 				string extension = Path.GetExtension(fileName);
@@ -413,23 +413,23 @@ internal class WorkbookHelper
 						switch (value)
 						{
 							case 0:
-								result = (SheetContext2)6;
+								result = (WorkbookFileFormat)6;
 								break;
 							case 1:
-								result = (SheetContext2)7;
+								result = (WorkbookFileFormat)7;
 								break;
 							case 2:
-								result = (SheetContext2)8;
+								result = (WorkbookFileFormat)8;
 								break;
 							case 3:
-								result = (SheetContext2)9;
+								result = (WorkbookFileFormat)9;
 								break;
 							case 4:
-								result = (SheetContext2)16;
+								result = (WorkbookFileFormat)16;
 								break;
 							case 5:
 							case 6:
-								result = (SheetContext2)14;
+								result = (WorkbookFileFormat)14;
 								break;
 						}
 					}
@@ -439,7 +439,7 @@ internal class WorkbookHelper
 		else if (DetectTextEncoding(stream, val, num) == 1)
 		{
 			hasXlsxFormat = true;
-			result = (SheetContext2)15;
+			result = (WorkbookFileFormat)15;
 		}
 		if (!hasXlsxFormat && fileName != null)
 		{
@@ -450,12 +450,12 @@ internal class WorkbookHelper
 				if (text == RecordTableEnumerator.b("", 1))
 				{
 					hasXlsxFormat = true;
-					return (SheetContext2)1;
+					return (WorkbookFileFormat)1;
 				}
 				if (text == RecordTableEnumerator.b("", 1))
 				{
 					hasXlsxFormat = true;
-					return (SheetContext2)11;
+					return (WorkbookFileFormat)11;
 				}
 			}
 		}
