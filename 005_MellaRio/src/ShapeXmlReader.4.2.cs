@@ -298,7 +298,7 @@ internal partial class ShapeXmlReader
 		}
 
 		sst.UpdateRefCounts(index);
-		sst.RefIndexMap = refs;
+		sst.IndexMap = refs;
 		return refs;
 	}
 }

@@ -278,7 +278,7 @@ internal partial class ShapeXmlReader
         }
 
         sst.UpdateRefCounts(rowCount);
-        sst.m_arrayRecordMerge = deletedReferenceRecords;
+        sst.IndexMap = deletedReferenceRecords;
         return deletedReferenceRecords;
     }
 }

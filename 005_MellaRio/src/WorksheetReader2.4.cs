@@ -321,7 +321,7 @@ internal partial class WorksheetReader2
 		}
 
 		dict.UpdateRefCounts(count);
-		dict.Strings = outer;
+		dict.IndexMap = outer;
 		return outer;
 	}
 }
