@@ -19,7 +19,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
         m_boldWeight = 700;
         m_normalWeight = 400;
         InitializeWorkbook();
-        m_record = (XfRecord)RecordFactory.GetRecord(TBIFFRecord.ExtendedFormat);
+        m_record = (ExtendedFormatRecord)RecordFactory.GetRecord(TBIFFRecord.ExtendedFormat);
         SetRecord(m_record);
     }
 
@@ -41,12 +41,12 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
         Parse(data, position);
     }
 
-    internal XlsExtendedFormat(AppHost application, object parent, XfRecord record)
+    internal XlsExtendedFormat(AppHost application, object parent, ExtendedFormatRecord record)
         : this(application, parent, record, true)
     {
     }
 
-    internal XlsExtendedFormat(AppHost application, object parent, XfRecord record, bool register)
+    internal XlsExtendedFormat(AppHost application, object parent, ExtendedFormatRecord record, bool register)
         : base(application, parent)
     {
         m_boldWeight = 700;
@@ -74,16 +74,16 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
         if (position < 0 || position > data.Count - 1)
             throw new ArgumentOutOfRangeException("", "");
 
-        SetRecord((XfRecord)data[position]);
+        SetRecord((ExtendedFormatRecord)data[position]);
     }
 
-    internal void SetRecord(XfRecord record)
+    internal void SetRecord(ExtendedFormatRecord record)
     {
         SetRecord(record, true);
     }
 
     [CLSCompliant(false)]
-    protected void SetRecord(XfRecord record, bool register)
+    protected void SetRecord(ExtendedFormatRecord record, bool register)
     {
         m_record = record;
         if (m_record.FontIndex > m_book.InnerFonts.Count)
@@ -165,12 +165,12 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
         ((IExtendedFormat)this).PatternColor = value;
     }
 
-    internal XfRecord.TXFType GetXfType()
+    internal ExtendedFormatRecord.TXFType GetXfType()
     {
         return m_record.XfType;
     }
 
-    internal void SetXfType(XfRecord.TXFType value)
+    internal void SetXfType(ExtendedFormatRecord.TXFType value)
     {
         m_record.XfType = value;
         MarkDirty();
@@ -196,12 +196,12 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
         m_extendedFormatIndex = value;
     }
 
-    internal XfRecord GetXfRecord()
+    internal ExtendedFormatRecord GetXfRecord()
     {
         return m_record;
     }
 
-    internal void SetXfRecord(XfRecord value)
+    internal void SetXfRecord(ExtendedFormatRecord value)
     {
         if (value == null)
             throw new ArgumentNullException();
@@ -242,7 +242,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
         return ((IExtendedFormat)this).PatternKnownColor == ExcelColors.BlackCustom;
     }
 
-    private XfRecord GetParentRecord()
+    private ExtendedFormatRecord GetParentRecord()
     {
         if (IsCustomFormat())
             return ((XlsExtendedFormat)m_book.GetExtFormat(GetRecordIndex())).GetXfRecord();
@@ -379,7 +379,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
     {
         get
         {
-            XfRecord record = ((IExtendedFormat)this).IncludeAlignment ? m_record : GetParentRecord();
+            ExtendedFormatRecord record = ((IExtendedFormat)this).IncludeAlignment ? m_record : GetParentRecord();
             return record.HorizontalAlignment;
         }
         set
@@ -512,7 +512,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
     {
         get
         {
-            XfRecord record = ((IExtendedFormat)this).IncludeAlignment ? m_record : GetParentRecord();
+            ExtendedFormatRecord record = ((IExtendedFormat)this).IncludeAlignment ? m_record : GetParentRecord();
             return record.VerticalAlignment;
         }
         set
@@ -888,7 +888,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
     {
         get
         {
-            XfRecord record = ((IExtendedFormat)this).IncludeBorder ? m_record : GetParentRecord();
+            ExtendedFormatRecord record = ((IExtendedFormat)this).IncludeBorder ? m_record : GetParentRecord();
             return record.LeftBorderLineStyle;
         }
         set
@@ -909,7 +909,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
     {
         get
         {
-            XfRecord record = ((IExtendedFormat)this).IncludeBorder ? m_record : GetParentRecord();
+            ExtendedFormatRecord record = ((IExtendedFormat)this).IncludeBorder ? m_record : GetParentRecord();
             return record.RightBorderLineStyle;
         }
         set
@@ -930,7 +930,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
     {
         get
         {
-            XfRecord record = ((IExtendedFormat)this).IncludeBorder ? m_record : GetParentRecord();
+            ExtendedFormatRecord record = ((IExtendedFormat)this).IncludeBorder ? m_record : GetParentRecord();
             return record.TopBorderLineStyle;
         }
         set
@@ -951,7 +951,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
     {
         get
         {
-            XfRecord record = ((IExtendedFormat)this).IncludeBorder ? m_record : GetParentRecord();
+            ExtendedFormatRecord record = ((IExtendedFormat)this).IncludeBorder ? m_record : GetParentRecord();
             return record.BottomBorderLineStyle;
         }
         set
@@ -972,7 +972,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
     {
         get
         {
-            XfRecord record = ((IExtendedFormat)this).IncludeBorder ? m_record : GetParentRecord();
+            ExtendedFormatRecord record = ((IExtendedFormat)this).IncludeBorder ? m_record : GetParentRecord();
             return (LineStyleType)record.DiagonalLineStyle;
         }
         set
@@ -999,7 +999,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
     {
         get
         {
-            XfRecord record = ((IExtendedFormat)this).IncludeBorder ? m_record : GetParentRecord();
+            ExtendedFormatRecord record = ((IExtendedFormat)this).IncludeBorder ? m_record : GetParentRecord();
             return (LineStyleType)record.DiagonalLineStyle;
         }
         set
@@ -1026,7 +1026,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
     {
         get
         {
-            XfRecord record = ((IExtendedFormat)this).IncludeBorder ? m_record : GetParentRecord();
+            ExtendedFormatRecord record = ((IExtendedFormat)this).IncludeBorder ? m_record : GetParentRecord();
             return record.ShowDiagonalUp;
         }
         set
@@ -1044,7 +1044,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
     {
         get
         {
-            XfRecord record = ((IExtendedFormat)this).IncludeBorder ? m_record : GetParentRecord();
+            ExtendedFormatRecord record = ((IExtendedFormat)this).IncludeBorder ? m_record : GetParentRecord();
             return record.ShowDiagonalDown;
         }
         set
@@ -1079,11 +1079,11 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
     internal XlsExtendedFormat GetOrCreateFormat(bool register)
     {
         XlsExtendedFormat format = this;
-        if (format.GetXfRecord().XfType != default(XfRecord.TXFType))
+        if (format.GetXfRecord().XfType != default(ExtendedFormatRecord.TXFType))
             return format;
 
         format = m_book.CreateExtFormat(format);
-        format.GetXfRecord().XfType = XfRecord.TXFType.XF_STYLE;
+        format.GetXfRecord().XfType = ExtendedFormatRecord.TXFType.XF_STYLE;
         format.SetRecordIndex(GetExtendedFormatIndex());
 
         if (register)
@@ -1094,9 +1094,9 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 
     internal XlsExtendedFormat MergeFormat(XlsExtendedFormat source)
     {
-        XfRecord.TXFType type = GetXfRecord().XfType;
+        ExtendedFormatRecord.TXFType type = GetXfRecord().XfType;
         XlsExtendedFormat result = GetEditableFormat();
-        if (type != default(XfRecord.TXFType))
+        if (type != default(ExtendedFormatRecord.TXFType))
             return result;
 
         IExtendedFormat format = this;
@@ -1155,7 +1155,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
     internal void SyncRecordFields()
     {
         IExtendedFormat format = this;
-        XfRecord parent = GetParentRecord();
+        ExtendedFormatRecord parent = GetParentRecord();
 
         if (!format.IncludeAlignment)
             m_record.CopyAlignment(parent);
@@ -1284,17 +1284,17 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 
     public void Serialize(RecordArrayList records)
     {
-        XfRecord record = (XfRecord)m_record.Clone();
+        ExtendedFormatRecord record = (ExtendedFormatRecord)m_record.Clone();
         record.ForegroundColorIndex = (ushort)((IExtendedFormat)this).KnownColor;
         record.BackgroundColorIndex = (ushort)((IExtendedFormat)this).PatternKnownColor;
         ApplyRecordChanges(record);
         records.Add(record);
     }
 
-    protected void ApplyRecordChanges(XfRecord record)
+    protected void ApplyRecordChanges(ExtendedFormatRecord record)
     {
         XlsExtendedFormat defaultFormat = (XlsExtendedFormat)m_book.GetExtFormat(0);
-        XfRecord defaultRecord = defaultFormat.m_record;
+        ExtendedFormatRecord defaultRecord = defaultFormat.m_record;
 
         if (GetRecordIndex() != 0 && (IsCustomFormat() || m_extendedFormatIndex <= 20))
             return;
@@ -1416,8 +1416,8 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
 
     private static void CopyBorders(XlsExtendedFormat source, XlsExtendedFormat destination, bool clearSource)
     {
-        XfRecord src = source.GetXfRecord();
-        XfRecord dest = destination.GetXfRecord();
+        ExtendedFormatRecord src = source.GetXfRecord();
+        ExtendedFormatRecord dest = destination.GetXfRecord();
 
         dest.BottomBorderLineStyle = src.BottomBorderLineStyle;
         dest.LeftBorderLineStyle = src.LeftBorderLineStyle;
@@ -1500,7 +1500,7 @@ internal partial class XlsExtendedFormat : XlsObject, IInternalAddtionalFormat, 
     public XlsExtendedFormat Clone(object parent)
     {
         XlsExtendedFormat format = MemberwiseClone() as XlsExtendedFormat;
-        format.m_record = m_record.Clone() as XfRecord;
+        format.m_record = m_record.Clone() as ExtendedFormatRecord;
         format.SetExtendedFormatIndex(65535);
 
         if (parent != format.Parent)
