@@ -13,7 +13,7 @@ internal class BinaryExpression : RepeatMatcher
 		operatorCode = source.__n7902699be42c8a8e46fbbb45();
 	}
 
-	public BinaryExpression(byte code, EvalResult left, EvalResult right, FormulaContext formulaContext, PrintScope printScope)
+	public BinaryExpression(byte code, Operand left, Operand right, FormulaContext formulaContext, PrintScope printScope)
 		: base(formulaContext, BuildOperands(left, right, formulaContext, printScope))
 	{
 		scope = printScope;
@@ -28,7 +28,7 @@ internal class BinaryExpression : RepeatMatcher
 	}
 
 	// Converts both operands into expressions; a missing operand stays null.
-	private static Expression[] BuildOperands(EvalResult left, EvalResult right, FormulaContext formulaContext, PrintScope printScope)
+	private static Expression[] BuildOperands(Operand left, Operand right, FormulaContext formulaContext, PrintScope printScope)
 	{
 		Expression[] operands = new Expression[2];
 

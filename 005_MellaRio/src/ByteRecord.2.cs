@@ -35,7 +35,7 @@ internal partial class ByteRecord : RecordBase2
 		return this.admd[this.adme];
 	}
 
-	public override EvalResult Parse(FormulaContext context)
+	public override Operand Parse(FormulaContext context)
 	{
 		byte tokenType = this.admd[this.adme];
 		if (tokenType != 24)
@@ -98,7 +98,7 @@ internal partial class ByteRecord : RecordBase2
 		builder.Append(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 5));
 	}
 
-	public override bool Matches(EvalResult other)
+	public override bool Matches(Operand other)
 	{
 		if (other.__n2c624232cdd221771294dfbb() != ValueKind3.Bytes)
 		{

@@ -3,6 +3,13 @@
 // each evaluates to another node, shifts with a copied formula and prints itself, as Evaluate, Shift and
 // WriteFormula below do).
 global using Token = Expression;
+// EvalResult is the same node under the name the tokens of other versions give what they compile into
+// (AreaReferenceToken.2, ReferenceNode.2, RangeReferenceNode, ReferenceToken.8 and the operator nodes:
+// their Evaluate/Compile/BuildNode return it and the operators hold two of them, as BinaryExpression.5
+// turns two Operands into Expressions). Where a version names its operand value EvalResult (the
+// record-based tokens over FormulaContext, whose CreateOperand/CreateExpression give Expressions), that
+// file calls it Operand.
+global using EvalResult = Expression;
 using System.Text;
 
 /// <summary>

@@ -13,7 +13,7 @@ internal class FormulaRecord : ByteRecord
         return default(PrintScope);
     }
 
-    public override EvalResult Parse(FormulaContext context)
+    public override Operand Parse(FormulaContext context)
     {
         byte[] data = Data();
         int offset = Offset();
@@ -83,7 +83,7 @@ internal class FormulaRecord : ByteRecord
         return new ResultRecord(new CellRange(sheets.GetExternSheets().GetSheet(externIndex), firstRow, firstColumn, lastRow, lastColumn));
     }
 
-    public override EvalResult EvaluateAt(int row, int column, FormulaContext context)
+    public override Operand EvaluateAt(int row, int column, FormulaContext context)
     {
         return Parse(context).EvaluateAt(row, column, context);
     }

@@ -28,7 +28,7 @@ internal class GridView : GridViewBase
 		get { return ValueKind3.Area; }
 	}
 
-	public override EvalResult GetValue(int row, int column)
+	public override Operand GetValue(int row, int column)
 	{
 		// A single row or column is broadcast: any index maps back to it.
 		if (totalRows == 1)

@@ -78,5 +78,5 @@ internal class NumberLiteral : RecordBase2
 	/// The kind is checked before the cast so that a non-number operand gives false without the
 	/// cast being reached.
 	/// </summary>
-	public override bool __n5feceb66ffc86f38d952786c(EvalResult other) {return (other.__n2c624232cdd221771294dfbb()==ValueKind3.Number && ((NumberLiteral)other).number==number);}
+	public override bool __n5feceb66ffc86f38d952786c(Operand other) {return (other.__n2c624232cdd221771294dfbb()==ValueKind3.Number && ((NumberLiteral)other).number==number);}
 }

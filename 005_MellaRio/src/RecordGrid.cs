@@ -1,12 +1,12 @@
 internal class RecordGrid : RecordBase2 {
-    private EvalResult[][] rows;
+    private Operand[][] rows;
 
-    public RecordGrid(EvalResult[][] values)
+    public RecordGrid(Operand[][] values)
 	{
 		rows = values;
 	}
 
-	public EvalResult[][] Rows
+	public Operand[][] Rows
 	{
 		get { return rows; }
 	}
@@ -31,7 +31,7 @@ internal class RecordGrid : RecordBase2 {
 		return 32;
 	}
 
-    public override EvalResult Evaluate(FormulaContext context)
+    public override Operand Evaluate(FormulaContext context)
 	{
 		return rows[0][0];
 	}
@@ -41,7 +41,7 @@ internal class RecordGrid : RecordBase2 {
 		return new RecordCursor(rows);
 	}
 
-    public override EvalResult GetCell(int row, int column, FormulaContext context)
+    public override Operand GetCell(int row, int column, FormulaContext context)
 	{
 		if (row >= rows.Length)
 		{
@@ -70,11 +70,11 @@ internal class RecordGrid : RecordBase2 {
 				rowSeparator = '|';
 				columnSeparator = ';';
 			}
-			foreach (EvalResult[] row in rows)
+			foreach (Operand[] row in rows)
 			{
 				if (row != null)
 				{
-					foreach (EvalResult cell in row)
+					foreach (Operand cell in row)
 					{
 						if (cell != null)
 						{
@@ -91,7 +91,7 @@ internal class RecordGrid : RecordBase2 {
 		builder.Append('}');
 	}
 
-    public override bool IsSameValue(EvalResult value)
+    public override bool IsSameValue(Operand value)
 	{
 		if (value.__n2c624232cdd221771294dfbb() != ValueKind3.Array)
 		{

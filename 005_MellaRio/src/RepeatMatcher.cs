@@ -37,9 +37,9 @@ internal abstract class RepeatMatcher : GridViewBase
 
 	private bool[] exhausted;
 
-	protected abstract EvalResult __n5feceb66ffc86f38d952786c(int row, int column, MatchCapture capture);
+	protected abstract Operand __n5feceb66ffc86f38d952786c(int row, int column, MatchCapture capture);
 
-	protected abstract EvalResult __n5feceb66ffc86f38d952786c(EvalResult[] values, MatchCapture capture);
+	protected abstract Operand __n5feceb66ffc86f38d952786c(Operand[] values, MatchCapture capture);
 
 	/// <summary>
 	/// Sizes the block from the children. Null children are ignored. Bounds and cache arrays are
@@ -522,11 +522,11 @@ internal abstract class RepeatMatcher : GridViewBase
 				ScanCell(fmh, fmi);
 			}
 		}
-		EvalResult[] values = null;
+		Operand[] values = null;
 		MatchCapture capture = null;
 		if (fmh == nextRow && fmi == nextColumn)
 		{
-			values = new EvalResult[children.Length];
+			values = new Operand[children.Length];
 			// Reset to the block end, then lowered to the smallest next position among the
 			// children that advance.
 			nextRow = fmf;
@@ -623,7 +623,7 @@ internal abstract class RepeatMatcher : GridViewBase
 				}
 				if (values == null)
 				{
-					values = new EvalResult[children.Length];
+					values = new Operand[children.Length];
 				}
 				values[i] = child.__nef2d127de37b942baad06145();
 			}
@@ -654,7 +654,7 @@ internal abstract class RepeatMatcher : GridViewBase
 				}
 				if (values == null)
 				{
-					values = new EvalResult[children.Length];
+					values = new Operand[children.Length];
 				}
 				values[i] = child.__nef2d127de37b942baad06145();
 			}
@@ -688,7 +688,7 @@ internal abstract class RepeatMatcher : GridViewBase
 					}
 					if (values == null)
 					{
-						values = new EvalResult[children.Length];
+						values = new Operand[children.Length];
 					}
 					values[i] = child.__nef2d127de37b942baad06145();
 				}
@@ -696,7 +696,7 @@ internal abstract class RepeatMatcher : GridViewBase
 				{
 					if (values == null)
 					{
-						values = new EvalResult[children.Length];
+						values = new Operand[children.Length];
 					}
 					values[i] = child.__nef2d127de37b942baad06145();
 				}
@@ -968,7 +968,7 @@ internal abstract class RepeatMatcher : GridViewBase
 	/// Replaces entries for the children that report true on the single-cell check with their (0,
 	/// 0) value.
 	/// </summary>
-	private void FillFixedValues(EvalResult[] values)
+	private void FillFixedValues(Operand[] values)
 	{
 		for (int i = 0; i < values.Length; i++)
 		{
@@ -983,17 +983,17 @@ internal abstract class RepeatMatcher : GridViewBase
 	/// <summary>
 	/// Computes the shared value once and then serves it from sharedCapture on every later call.
 	/// </summary>
-	private EvalResult SharedValue()
+	private Operand SharedValue()
 	{
 		if (sharedCapture != null)
 		{
 			return sharedCapture.pdz();
 		}
-		EvalResult[] values = null;
+		Operand[] values = null;
 		sharedCapture = new MatchCapture();
 		if ((flags & 1) != 0)
 		{
-			values = new EvalResult[children.Length];
+			values = new Operand[children.Length];
 			FillFixedValues(values);
 		}
 		return __n5feceb66ffc86f38d952786c(values, sharedCapture);
@@ -1003,7 +1003,7 @@ internal abstract class RepeatMatcher : GridViewBase
 	/// Combines the one-row operands at the given column and caches the result by column -
 	/// firstColumn when a cache exists. Single-cell operands read (0, 0).
 	/// </summary>
-	private EvalResult ColumnValue(int column)
+	private Operand ColumnValue(int column)
 	{
 		MatchCapture capture = null;
 		if (captures != null)
@@ -1016,7 +1016,7 @@ internal abstract class RepeatMatcher : GridViewBase
 			capture = new MatchCapture();
 			captures[column - firstColumn] = capture;
 		}
-		EvalResult[] values = new EvalResult[children.Length];
+		Operand[] values = new Operand[children.Length];
 		bool hasFixed = HasFixedCells();
 		for (int i = 0; i < children.Length; i++)
 		{
@@ -1037,7 +1037,7 @@ internal abstract class RepeatMatcher : GridViewBase
 		return __n5feceb66ffc86f38d952786c(values, capture);
 	}
 
-	private EvalResult RowValue(int row)
+	private Operand RowValue(int row)
 	{
 		MatchCapture capture = null;
 		if (captures != null)
@@ -1050,7 +1050,7 @@ internal abstract class RepeatMatcher : GridViewBase
 			capture = new MatchCapture();
 			captures[row - firstRow] = capture;
 		}
-		EvalResult[] values = new EvalResult[children.Length];
+		Operand[] values = new Operand[children.Length];
 		bool hasFixed = HasFixedCells();
 		for (int i = 0; i < children.Length; i++)
 		{
@@ -1076,7 +1076,7 @@ internal abstract class RepeatMatcher : GridViewBase
 	/// past the shortest operand are empty, and cells outside the live range get a row, column or
 	/// shared value.
 	/// </summary>
-	public override EvalResult CreateBranch(int row, int column)
+	public override Operand CreateBranch(int row, int column)
 	{
 		if (fmf == 1)
 		{
@@ -1119,7 +1119,7 @@ internal abstract class RepeatMatcher : GridViewBase
 			}
 			capture = new MatchCapture();
 			captures[column - firstColumn] = capture;
-			EvalResult result = __n5feceb66ffc86f38d952786c(row, column, capture);
+			Operand result = __n5feceb66ffc86f38d952786c(row, column, capture);
 			capture.pdz(result);
 			return result;
 		}
@@ -1132,7 +1132,7 @@ internal abstract class RepeatMatcher : GridViewBase
 			}
 			capture = new MatchCapture();
 			captures[row - firstRow] = capture;
-			EvalResult result = __n5feceb66ffc86f38d952786c(row, column, capture);
+			Operand result = __n5feceb66ffc86f38d952786c(row, column, capture);
 			capture.pdz(result);
 			return result;
 		}

@@ -50,7 +50,7 @@ internal partial class ResultRecord : RecordBase2
 		return true;
 	}
 
-	public override EvalResult __nef2d127de37b942baad06145(FormulaContext context)
+	public override Operand __nef2d127de37b942baad06145(FormulaContext context)
 	{
 		CellPosition reference = ResolveReference(context);
 		if (reference != null && reference.iks != reference.ikt)
@@ -70,7 +70,7 @@ internal partial class ResultRecord : RecordBase2
 			int sheetIndex = khs.sdv().aecp().jxk();
 			reference = context.foi(sheetIndex, sheetIndex);
 		}
-		EvalResult result = EvaluateClipped(context, reference, khs.sec(), khs.sed(), true);
+		Operand result = EvaluateClipped(context, reference, khs.sec(), khs.sed(), true);
 		CellRecord2 owner = khs;
 		khs = null;
 		owner.sdt(result, context, true);
@@ -78,12 +78,12 @@ internal partial class ResultRecord : RecordBase2
 		return result;
 	}
 
-	public override EvalResult EvaluateOffset(int rowOffset, int columnOffset, FormulaContext context)
+	public override Operand EvaluateOffset(int rowOffset, int columnOffset, FormulaContext context)
 	{
 		return EvaluateAt(context, ResolveReference(context), rowOffset + khr.abfm(), columnOffset + khr.abfp(), false);
 	}
 
-	private EvalResult EvaluateClipped(FormulaContext context, CellPosition reference, int row, int column, bool resolve)
+	private Operand EvaluateClipped(FormulaContext context, CellPosition reference, int row, int column, bool resolve)
 	{
 		if (khr.abfm() == khr.abfs())
 		{
@@ -119,7 +119,7 @@ internal partial class ResultRecord : RecordBase2
 		return EvaluateAt(context, reference, row, column, resolve);
 	}
 
-	private EvalResult EvaluateAt(FormulaContext context, CellPosition reference, int row, int column, bool resolve)
+	private Operand EvaluateAt(FormulaContext context, CellPosition reference, int row, int column, bool resolve)
 	{
 		if (reference == null)
 		{
@@ -146,7 +146,7 @@ internal partial class ResultRecord : RecordBase2
 		return ResolveCell(cell, context);
 	}
 
-	private EvalResult ResolveCell(CellRecord2 cell, FormulaContext context)
+	private Operand ResolveCell(CellRecord2 cell, FormulaContext context)
 	{
 		if (cell == null)
 		{
@@ -178,7 +178,7 @@ internal partial class ResultRecord : RecordBase2
 		return position.iks >= context.fok().Count;
 	}
 
-	public override EvalResult Simplify(FormulaContext context)
+	public override Operand Simplify(FormulaContext context)
 	{
 		if (IsOutOfRange(ResolveReference(context), context))
 		{
@@ -192,7 +192,7 @@ internal partial class ResultRecord : RecordBase2
 		CellPosition reference = ResolveReference(context);
 		if (IsOutOfRange(reference, context))
 		{
-			return new ResultWrapper((EvalResult)EmptyCell.rti);
+			return new ResultWrapper((Operand)EmptyCell.rti);
 		}
 		if (scope == PrintScope.rtf)
 		{
@@ -206,7 +206,7 @@ internal partial class ResultRecord : RecordBase2
 		}
 		if (khr.abfv())
 		{
-			EvalResult value;
+			Operand value;
 			if (reference == null || (object)reference == (object)context.foe)
 			{
 				value = ArrayComparer.arhq(context.fnx.jvc().aecj(khr.abfm(), khr.abfp()), context);
@@ -269,7 +269,7 @@ internal partial class ResultRecord : RecordBase2
 		CellBlock row = sheet.aecy(khr.abfm());
 		if (row == null)
 		{
-			return new EmptyOperand((EvalResult[])null, false, 0, khr.abfk(), 0, 1, ValueKind3.rth);
+			return new EmptyOperand((Operand[])null, false, 0, khr.abfk(), 0, 1, ValueKind3.rth);
 		}
 		return new CellOperand(context, row, khr.abfp(), khr.abfu());
 	}

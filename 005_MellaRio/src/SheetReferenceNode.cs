@@ -47,7 +47,7 @@ internal class SheetReferenceNode : RecordBase2
             return PrintScope.Default;
         }
 
-        EvalResult definition = this.GetDefinition(context);
+        Operand definition = this.GetDefinition(context);
         if (definition != null)
         {
             return definition.Evaluate(context);
@@ -87,14 +87,14 @@ internal class SheetReferenceNode : RecordBase2
         return true;
     }
 
-    public virtual EvalResult Calculate(FormulaContext context)
+    public virtual Operand Calculate(FormulaContext context)
     {
         if (this.child != null && this.child.HasValue(context))
         {
             return this.child.GetValue();
         }
 
-        EvalResult result;
+        Operand result;
         if (this.owner != null)
         {
             if (this.owner.NeedsUpdate(context))
@@ -124,14 +124,14 @@ internal class SheetReferenceNode : RecordBase2
         return result;
     }
 
-    public override EvalResult Dereference(FormulaContext context)
+    public override Operand Dereference(FormulaContext context)
     {
         if (this.owner != null && !this.owner.IsStale(context))
         {
             return this.owner.GetValue(context);
         }
 
-        EvalResult result = context.GetCachedValue(this.source);
+        Operand result = context.GetCachedValue(this.source);
         if (result != null)
         {
             if (ReferenceEquals(result, EmptyCell.Blank))
@@ -193,7 +193,7 @@ internal class SheetReferenceNode : RecordBase2
         return result;
     }
 
-    private EvalResult ResolveResult(EvalResult value, FormulaContext context)
+    private Operand ResolveResult(Operand value, FormulaContext context)
     {
         if (this.owner != null)
         {
@@ -217,7 +217,7 @@ internal class SheetReferenceNode : RecordBase2
         return this.ApplyExternalSheet(value, context);
     }
 
-    private EvalResult ApplyExternalSheet(EvalResult value, FormulaContext context)
+    private Operand ApplyExternalSheet(Operand value, FormulaContext context)
     {
         if (value != null && value.GetValueKind() == ValueKind3.Reference && !this.IsPositive() && ((NameReference)this.source).GetSheetScope() > 0)
         {
@@ -251,9 +251,9 @@ internal class SheetReferenceNode : RecordBase2
         return nameContext;
     }
 
-    private EvalResult GetDefinition(FormulaContext context)
+    private Operand GetDefinition(FormulaContext context)
     {
-        EvalResult cached = context.GetCachedValue(this.source);
+        Operand cached = context.GetCachedValue(this.source);
         if (cached != null)
         {
             return cached;
@@ -265,18 +265,18 @@ internal class SheetReferenceNode : RecordBase2
     public override Expression CreateOperand(FormulaContext context, PrintScope scope)
     {
         context = this.CreateNameContext(context);
-        EvalResult result = this.ApplyExternalSheet(this.Dereference(context), context);
+        Operand result = this.ApplyExternalSheet(this.Dereference(context), context);
         if (result == null)
         {
-            return new ResultWrapper((EvalResult)null);
+            return new ResultWrapper((Operand)null);
         }
 
         return result.CreateOperand(context, scope);
     }
 
-    public override EvalResult EvaluateOffset(int row, int column, FormulaContext context)
+    public override Operand EvaluateOffset(int row, int column, FormulaContext context)
     {
-        EvalResult result = this.Dereference(context);
+        Operand result = this.Dereference(context);
         if (result != null)
         {
             return result.EvaluateOffset(row, column, context);
@@ -285,7 +285,7 @@ internal class SheetReferenceNode : RecordBase2
         return null;
     }
 
-    private EvalResult ParseDefinition(FormulaContext context, bool flag)
+    private Operand ParseDefinition(FormulaContext context, bool flag)
     {
         byte[] data = this.GetFormulaBytes();
         if (data == null)
@@ -360,7 +360,7 @@ internal class SheetReferenceNode : RecordBase2
 
     private int GetCacheMode(FormulaContext context, PrintScope scope)
     {
-        EvalResult definition = this.GetDefinition(context);
+        Operand definition = this.GetDefinition(context);
         if (definition == null)
         {
             return 0;
@@ -369,14 +369,14 @@ internal class SheetReferenceNode : RecordBase2
         return this.GetCacheMode(context, definition, scope);
     }
 
-    private int GetCacheMode(FormulaContext context, EvalResult value, PrintScope scope)
+    private int GetCacheMode(FormulaContext context, Operand value, PrintScope scope)
     {
         switch (value.GetValueKind())
         {
             case ValueKind3.Binary:
             {
                 ArgumentSource operation = (ArgumentSource)value;
-                EvalResult operand = operation.GetLeft();
+                Operand operand = operation.GetLeft();
                 int mode = 0;
                 if (operand != null)
                 {
@@ -402,7 +402,7 @@ internal class SheetReferenceNode : RecordBase2
                     return 0;
                 }
 
-                EvalResult[][] rows = ((RecordGrid)value).Rows();
+                Operand[][] rows = ((RecordGrid)value).Rows();
                 if (rows.Length > 1 || rows[0].Length > 1)
                 {
                     return 1;
@@ -426,7 +426,7 @@ internal class SheetReferenceNode : RecordBase2
                 }
 
                 OptionBase parameters = call.GetDefinition().GetParameters();
-                EvalResult[] arguments = call.GetArguments();
+                Operand[] arguments = call.GetArguments();
                 if (arguments == null || arguments.Length <= 0)
                 {
                     return mode;
@@ -542,7 +542,7 @@ internal class SheetReferenceNode : RecordBase2
         builder.Append(name.GetName());
     }
 
-    public override bool IsSameReference(EvalResult other)
+    public override bool IsSameReference(Operand other)
     {
         if (other.GetValueKind() != ValueKind3.Name)
         {

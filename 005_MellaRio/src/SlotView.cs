@@ -51,7 +51,7 @@ internal class SlotView : Expression
     /// <summary>
     /// The requested row index is ignored, so any row reads from the bound row of the source.
     /// </summary>
-    public EvalResult GetSlot(int rowIndex, int columnIndex)
+    public Operand GetSlot(int rowIndex, int columnIndex)
     {
         return source.GetSlot(row, columnIndex);
     }
@@ -98,7 +98,7 @@ internal class SlotView : Expression
     }
 
     [SpecialName]
-    public EvalResult Current()
+    public Operand Current()
     {
         return source.Current();
     }
