@@ -4,7 +4,7 @@ internal partial class BinaryOperation : Expression {
 		opcode = builder.__n535fa30d7e25dd8a49f15367();
 	}
 
-	public BinaryOperation(byte code, CellItem left, CellItem right, Context context, CellFlag flags) : base(context, BuildOperands(left, right, context, flags)) {
+	public BinaryOperation(byte code, Operand left, Operand right, Context context, CellFlag flags) : base(context, BuildOperands(left, right, context, flags)) {
 		options = flags;
 		opcode = code;
 	}
@@ -18,7 +18,7 @@ internal partial class BinaryOperation : Expression {
 	/// Operands are converted in the same context and flags as the node; a null side leaves its
 	/// slot null, so the array always has two entries.
 	/// </summary>
-	private static FormulaExpression[] BuildOperands(CellItem left, CellItem right, Context context, CellFlag flags) {
+	private static FormulaExpression[] BuildOperands(Operand left, Operand right, Context context, CellFlag flags) {
 		FormulaExpression[] operands;
 		operands = new FormulaExpression[2];
 		if (left != null) {

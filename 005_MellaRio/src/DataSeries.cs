@@ -9,6 +9,11 @@ global using DataSeries2 = DataSeries;
 // GetDataPoints, GetIndex / GetSeriesIndex, GetOrder, MatchesKind, GetFirstSliceAngle, GetChartType ...).
 global using ChartData = DataSeries;
 global using Series2 = DataSeries;
+// CellItem is DataSeries under the name the axis-scale and label layouts give a series: they make one as (chart, name,
+// chart kind) as a stand-in when an axis group has none, and call GetKind, GetPoints / GetDataPoints (GetAt gives the
+// DataPoint2), GetIndex, MatchesKind, GetGapWidth and the group options on it. The formula tokens that name their
+// operand value CellItem (ReferenceToken, ReferenceToken2, DoubleLiteral ...) call it Operand in their own files.
+global using CellItem = DataSeries;
 
 /// <summary>
 /// One series of a chart: its chart, chart kind, name, position among the chart's series, the collection that

@@ -73,7 +73,7 @@ internal partial class DoubleLiteral : ParsedToken {
 		builder.Append(vrp.ToString());
 	}
 
-	public override bool SameValue(CellItem other) {
+	public override bool SameValue(Operand other) {
 		// Kind Number is what permits the cast to DoubleLiteral.
 		if (other.__nc2356069e9d1e79ca9243781() == ValueKind3.Number) {
 			return ((DoubleLiteral)other).vrp == vrp;

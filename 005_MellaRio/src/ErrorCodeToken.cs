@@ -74,7 +74,7 @@ internal class ErrorCodeToken : ParsedToken
         builder.Append(ByteToChar.ToErrorString(m_errorCode));
     }
 
-    public override bool IsSameAs(CellItem item)
+    public override bool IsSameAs(Operand item)
     {
         if (item.Kind == ValueKind3.Error)
         {

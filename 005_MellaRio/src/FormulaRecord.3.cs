@@ -12,7 +12,7 @@ internal class FormulaRecord : RecordBase {
 		return CellFlag.FormulaReferenceSingle;
 	}
 
-    public override CellItem ParseCell(Context A_0)
+    public override Operand ParseCell(Context A_0)
 	{
 		byte[] array = base.GetData();
 		int offset = base.GetOffset();
@@ -86,7 +86,7 @@ internal class FormulaRecord : RecordBase {
 		return new ReferenceToken(new CellRange2(session.GetExternSheets().GetSheetName(refIndex), firstRow, firstColumn, lastRow, lastColumn));
 	}
 
-	public override CellItem Offset(int A_0, int A_1, Context A_2)
+	public override Operand Offset(int A_0, int A_1, Context A_2)
 	{
 		return this.ParseCell(A_2).Offset(A_0, A_1, A_2);
 	}

@@ -57,7 +57,7 @@ internal class ReferenceToken : ParsedToken
         return true;
     }
 
-    public override CellItem Evaluate(Context context)
+    public override Operand Evaluate(Context context)
     {
         CellPosition position = ResolvePosition(context);
         if (position != null && position.jve != position.jvf)
@@ -77,7 +77,7 @@ internal class ReferenceToken : ParsedToken
             int sheetIndex = handler.tpz().afpe().lij();
             position = context.gwn(sheetIndex, sheetIndex);
         }
-        CellItem result = Resolve(context, position, handler.tqg(), handler.tqh(), true);
+        Operand result = Resolve(context, position, handler.tqg(), handler.tqh(), true);
         Cell current = handler;
         handler = null;
         current.tpx(result, context, true);
@@ -85,12 +85,12 @@ internal class ReferenceToken : ParsedToken
         return result;
     }
 
-    public override CellItem ShiftedReference(int rowOffset, int columnOffset, Context context)
+    public override Operand ShiftedReference(int rowOffset, int columnOffset, Context context)
     {
         return ReadCell(context, ResolvePosition(context), rowOffset + range.acsv(), columnOffset + range.acsy(), false);
     }
 
-    private CellItem Resolve(Context context, CellPosition position, int row, int column, bool useHandler)
+    private Operand Resolve(Context context, CellPosition position, int row, int column, bool useHandler)
     {
         if (range.acsv() == range.actb())
         {
@@ -126,7 +126,7 @@ internal class ReferenceToken : ParsedToken
         return ReadCell(context, position, row, column, useHandler);
     }
 
-    private CellItem ReadCell(Context context, CellPosition position, int row, int column, bool useHandler)
+    private Operand ReadCell(Context context, CellPosition position, int row, int column, bool useHandler)
     {
         Cell cell;
         if (position == null)
@@ -152,7 +152,7 @@ internal class ReferenceToken : ParsedToken
         return ArrayComparer.asvm(cell, context);
     }
 
-    private CellItem ReadValue(Cell cell, Context context)
+    private Operand ReadValue(Cell cell, Context context)
     {
         if (cell == null)
         {
@@ -191,7 +191,7 @@ internal class ReferenceToken : ParsedToken
         return position.jve >= context.gwp().Count;
     }
 
-    public override CellItem Normalize(Context context)
+    public override Operand Normalize(Context context)
     {
         if (IsCellValid(ResolvePosition(context), context))
         {
@@ -205,7 +205,7 @@ internal class ReferenceToken : ParsedToken
         CellPosition position = ResolvePosition(context);
         if (IsCellValid(position, context))
         {
-            return new ErrorResult((CellItem)ErrorCodeToken.tfl);
+            return new ErrorResult((Operand)ErrorCodeToken.tfl);
         }
         if (flag == default(CellFlag))
         {
@@ -219,7 +219,7 @@ internal class ReferenceToken : ParsedToken
         }
         if (range.acte())
         {
-            CellItem value;
+            Operand value;
             if (position == null || object.ReferenceEquals(position, context.gwj))
             {
                 value = ArrayComparer.asvm(context.gwc.lgb().afoy(range.acsv(), range.acsy()), context);
@@ -282,7 +282,7 @@ internal class ReferenceToken : ParsedToken
         SheetRef sheetRef = writer.afpn(range.acsv());
         if (sheetRef == null)
         {
-            return new NullPart((CellItem[])null, false, 0, range.acst(), 0, 1, ValueKind3.Reference);
+            return new NullPart((Operand[])null, false, 0, range.acst(), 0, 1, ValueKind3.Reference);
         }
         return new SpanPart(context, sheetRef, range.acsy(), range.actd());
     }

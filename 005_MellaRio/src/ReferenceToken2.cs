@@ -42,7 +42,7 @@ internal partial class ReferenceToken2 : ParsedToken
         {
             return CellFlag.None;
         }
-        CellItem spr;
+        Operand spr;
         spr = ParseDefinition(A_0);
         if (spr != null)
         {
@@ -85,9 +85,9 @@ internal partial class ReferenceToken2 : ParsedToken
         return true;
     }
 
-    public virtual CellItem Reduce(Context A_0)
+    public virtual Operand Reduce(Context A_0)
     {
-        CellItem result;
+        Operand result;
         if (cache != null && cache.qpl(A_0))
         {
             return cache.qpl();
@@ -118,13 +118,13 @@ internal partial class ReferenceToken2 : ParsedToken
         return result;
     }
 
-    public override CellItem ResolveFilter(Context A_0)
+    public override Operand ResolveFilter(Context A_0)
     {
         if (filter != null && !filter.tqe(A_0))
         {
             return filter.tpu(A_0);
         }
-        CellItem item = A_0.gwn(owner);
+        Operand item = A_0.gwn(owner);
         if (item != null)
         {
             if (item == ErrorCodeToken.tfn)
@@ -153,7 +153,7 @@ internal partial class ReferenceToken2 : ParsedToken
                         }
                         else
                         {
-                            A_0.gwn(owner, (CellItem)ErrorCodeToken.tfn);
+                            A_0.gwn(owner, (Operand)ErrorCodeToken.tfn);
                         }
                         break;
                     case 1:
@@ -182,7 +182,7 @@ internal partial class ReferenceToken2 : ParsedToken
         return item;
     }
 
-    private CellItem Convert(Context A_0, CellItem A_1)
+    private Operand Convert(Context A_0, Operand A_1)
     {
         if (filter != null)
         {
@@ -205,7 +205,7 @@ internal partial class ReferenceToken2 : ParsedToken
         return HandleSelfAndRefs(A_1, A_0);
     }
 
-    private CellItem HandleSelfAndRefs(CellItem A_0, Context A_1)
+    private Operand HandleSelfAndRefs(Operand A_0, Context A_1)
     {
         if (A_0 != null && A_0.__nc2356069e9d1e79ca9243781() == ValueKind3.Ptg3DName && !HasSheetIndex() && ((ExternalReference)owner).zjm() > 0)
         {
@@ -236,9 +236,9 @@ internal partial class ReferenceToken2 : ParsedToken
         return context;
     }
 
-    private CellItem ParseDefinition(Context A_0)
+    private Operand ParseDefinition(Context A_0)
     {
-        CellItem spr = A_0.gwn(owner);
+        Operand spr = A_0.gwn(owner);
         if (spr != null)
         {
             return spr;
@@ -249,17 +249,17 @@ internal partial class ReferenceToken2 : ParsedToken
     public override FormulaExpression CreateTokenFor(Context A_0, CellFlag A_1)
     {
         A_0 = ResetRelFlags(A_0);
-        CellItem spr = HandleSelfAndRefs(ResolveFilter(A_0), A_0);
+        Operand spr = HandleSelfAndRefs(ResolveFilter(A_0), A_0);
         if (spr != null)
         {
             return spr.__n5feceb66ffc86f38d952786c(A_0, A_1);
         }
-        return new ErrorResult((CellItem)null);
+        return new ErrorResult((Operand)null);
     }
 
-    public override CellItem ShiftedReference(int A_0, int A_1, Context A_2)
+    public override Operand ShiftedReference(int A_0, int A_1, Context A_2)
     {
-        CellItem spr = ResolveFilter(A_2);
+        Operand spr = ResolveFilter(A_2);
         if (spr != null)
         {
             return spr.__n5feceb66ffc86f38d952786c(A_0, A_1, A_2);
@@ -267,7 +267,7 @@ internal partial class ReferenceToken2 : ParsedToken
         return null;
     }
 
-    private CellItem ParseToken(Context A_0, bool A_1)
+    private Operand ParseToken(Context A_0, bool A_1)
     {
         byte[] array = GetData();
         if (array == null)
@@ -340,7 +340,7 @@ internal partial class ReferenceToken2 : ParsedToken
 
     private int Classify(Context A_0, CellFlag A_1)
     {
-        CellItem spr = ParseDefinition(A_0);
+        Operand spr = ParseDefinition(A_0);
         if (spr == null)
         {
             return 0;
@@ -348,7 +348,7 @@ internal partial class ReferenceToken2 : ParsedToken
         return Classify(A_0, spr, A_1);
     }
 
-    private int Classify(Context A_0, CellItem A_1, CellFlag A_2)
+    private int Classify(Context A_0, Operand A_1, CellFlag A_2)
     {
         ValueKind3 kind = A_1.__nc2356069e9d1e79ca9243781();
         int num = 0;
@@ -363,7 +363,7 @@ internal partial class ReferenceToken2 : ParsedToken
                     num = 1;
                 }
                 Evaluator evaluator = list.Owner().gvv();
-                CellItem[] array = list.Items();
+                Operand[] array = list.Items();
                 if (array != null)
                 {
                     for (int i = 0; i < array.Length; i++)
@@ -385,7 +385,7 @@ internal partial class ReferenceToken2 : ParsedToken
             case ValueKind3.Ptg2DMatrixSingleElement:
             {
                 Builder builder = (Builder)A_1;
-                CellItem first = builder.tfc();
+                Operand first = builder.tfc();
                 if (first != null)
                 {
                     num = Math.Max(Classify(A_0, first, A_2), num);
@@ -394,7 +394,7 @@ internal partial class ReferenceToken2 : ParsedToken
                         return num;
                     }
                 }
-                CellItem second = builder.tfe();
+                Operand second = builder.tfe();
                 if (second != null)
                 {
                     num = Math.Max(Classify(A_0, second, A_2), num);
@@ -409,7 +409,7 @@ internal partial class ReferenceToken2 : ParsedToken
                 {
                     return 0;
                 }
-                CellItem[][] rows = ((spr5002)A_1).alex();
+                Operand[][] rows = ((spr5002)A_1).alex();
                 if (rows.Length > 1 || rows[0].Length > 1)
                 {
                     return 1;
@@ -498,7 +498,7 @@ internal partial class ReferenceToken2 : ParsedToken
         A_0.Append(spr2.zja());
     }
 
-    public override bool IsSame(CellItem A_0)
+    public override bool IsSame(Operand A_0)
     {
         if (A_0.__nc2356069e9d1e79ca9243781() != ValueKind3.Ptg3DRef)
         {

@@ -19,7 +19,7 @@ internal class IntersectionToken : TokenBase
         get { return 5; }
     }
 
-    protected override CellItem Combine(CellRange2 left, CellRange2 right, CellPosition sheet, Context context)
+    protected override Operand Combine(CellRange2 left, CellRange2 right, CellPosition sheet, Context context)
     {
         if (sheet != null && sheet.FirstSheet != sheet.LastSheet)
         {
@@ -61,7 +61,7 @@ internal class RangeOperatorToken : TokenBase
         get { return 1; }
     }
 
-    protected override CellItem Combine(CellRange2 left, CellRange2 right, CellPosition sheet, Context context)
+    protected override Operand Combine(CellRange2 left, CellRange2 right, CellPosition sheet, Context context)
     {
         if (!left.IsValid || !right.IsValid)
         {
