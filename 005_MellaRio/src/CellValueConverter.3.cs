@@ -140,11 +140,11 @@ internal abstract partial class CellValueConverter
             string upper = operand.ToUpper();
             if (upper.Equals( "" ))
             {
-                value = BooleanValue.True;
+                value = BooleanOperand.True;
             }
             else if (upper.Equals( "" ))
             {
-                value = BooleanValue.False;
+                value = BooleanOperand.False;
             }
             else
             {
@@ -203,8 +203,8 @@ internal abstract partial class CellValueConverter
         {
             case TypeCode.Boolean:
                 if ((bool)value)
-                    return BooleanValue.True;
-                return BooleanValue.False;
+                    return BooleanOperand.True;
+                return BooleanOperand.False;
             case TypeCode.Int32:
                 int integer = (int)value;
                 if (integer != 0)
@@ -254,7 +254,7 @@ internal abstract partial class CellValueConverter
         switch (right.GetKind())
         {
             case ValueKind.Boolean:
-                return CompareWithBoolean( left, ((BooleanValue)right).Value() );
+                return CompareWithBoolean( left, ((BooleanOperand)right).Value() );
             case ValueKind.Text:
                 switch (left.GetKind())
                 {
@@ -305,7 +305,7 @@ internal abstract partial class CellValueConverter
         switch (value.GetKind())
         {
             case ValueKind.Boolean:
-                if (flag == ((BooleanValue)value).Value())
+                if (flag == ((BooleanOperand)value).Value())
                     return 0;
                 if (flag)
                     return -1;
@@ -324,7 +324,7 @@ internal abstract partial class CellValueConverter
         switch (value.GetKind())
         {
             case ValueKind.Boolean:
-                if (((BooleanValue)value).Value())
+                if (((BooleanOperand)value).Value())
                     return 1;
                 return 0;
             case ValueKind.Text:
@@ -375,7 +375,7 @@ internal abstract partial class CellValueConverter
                     case ValueKind.Boolean:
                         break;
                     case ValueKind.Text:
-                        value = new TextLiteral( ((BooleanValue)value).Value() ? "" : "" );
+                        value = new TextLiteral( ((BooleanOperand)value).Value() ? "" : "" );
                         break;
                     default:
                         return code == NotEqualsCode;
@@ -411,7 +411,7 @@ internal abstract partial class CellValueConverter
         if (result.GetKind() != ValueKind.Boolean)
             return false;
 
-        return ((BooleanValue)result).Value();
+        return ((BooleanOperand)result).Value();
     }
 
     private static bool MatchesEmpty( Cell target, byte code )
@@ -497,7 +497,7 @@ internal abstract partial class CellValueConverter
             if (item.GetKind() == ValueKind.Error)
                 return (CommonErrors)item;
 
-            BooleanValue flag = item.ToBooleanValue( context );
+            BooleanOperand flag = item.ToBooleanValue( context );
             if (flag == null)
                 return CommonErrors.Error6;
             values[index] = flag.Value();

@@ -65,9 +65,9 @@ internal class EvaluatedValue : BaseRecord
 		return new TextLiteral(number.ToString());
 	}
 
-	public override BooleanValue ToBool(EvalContext3 A_0)
+	public override BooleanOperand ToBool(EvalContext3 A_0)
 	{
-		return new BooleanValue(number != 0.0);
+		return new BooleanOperand(number != 0.0);
 	}
 
 	public override void __n5feceb66ffc86f38d952786c(StringBuilder A_0, EvalContext3 A_1)

@@ -396,7 +396,7 @@ internal class FormulaTokenReader : RecordStreamReader
 					}
 					break;
 				case 2:
-					values[row][column] = new BooleanValue(this.m_data[this.m_recordEnd + 1] != 0);
+					values[row][column] = new BooleanOperand(this.m_data[this.m_recordEnd + 1] != 0);
 					this.m_recordEnd += 2;
 					break;
 				case 4:

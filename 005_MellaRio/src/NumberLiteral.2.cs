@@ -61,9 +61,9 @@ internal partial class NumberLiteral : AreaTokenBase
         return new TextValue(vtf.ToString());
     }
 
-    public override BooleanValue __n4e07408562bedb8b60ce05c1(ParseContext context)
+    public override BooleanOperand __n4e07408562bedb8b60ce05c1(ParseContext context)
     {
-        return new BooleanValue(vtf != 0d);
+        return new BooleanOperand(vtf != 0d);
     }
 
     public override void __n5feceb66ffc86f38d952786c(StringBuilder builder, ParseContext context)

@@ -145,7 +145,7 @@ internal class RefTokenFactory
                     break;
                 case 0x1D:  // boolean constant
                     EnsureBytes(dataBuffer, offset, 2);
-                    BooleanValue boolValue = new BooleanValue(dataBuffer[offset + 1] != 0);
+                    BooleanOperand boolValue = new BooleanOperand(dataBuffer[offset + 1] != 0);
                     stack.Push(boolValue);
                     mReader.Seek(offset + 2);
                     break;

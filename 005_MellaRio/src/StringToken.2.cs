@@ -79,16 +79,16 @@ internal class StringToken : ReferenceBase
         return this;
     }
 
-    public override BooleanValue Matches(ParseContext context)
+    public override BooleanOperand Matches(ParseContext context)
     {
         string upper = _text.ToUpper();
         if (upper.Equals(RecordTableEnumerator.b("", 1)))
         {
-            return new BooleanValue(true);
+            return new BooleanOperand(true);
         }
         if (upper.Equals(RecordTableEnumerator.b("", 1)))
         {
-            return new BooleanValue(false);
+            return new BooleanOperand(false);
         }
         return null;
     }

@@ -64,18 +64,18 @@ internal partial class TextCriteria : ConstantBase
 			return this;
 		}
 
-		public override BooleanValue EvaluateOperator(EvalContext parentRecord)
+		public override BooleanOperand EvaluateOperator(EvalContext parentRecord)
 		{
 			var name = m_formExp.ToUpper();
 
 			if (name.Equals("TRUE"))
 			{
-				return new BooleanValue(true);
+				return new BooleanOperand(true);
 			}
 
 			if (name.Equals("FALSE"))
 			{
-				return new BooleanValue(false);
+				return new BooleanOperand(false);
 			}
 
 			return null;

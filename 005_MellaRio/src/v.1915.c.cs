@@ -65,17 +65,17 @@ internal partial class TextLiteral : BaseRecord
 		return this;
 	}
 
-	public override BooleanValue ToBoolean(EvalContext3 context)
+	public override BooleanOperand ToBoolean(EvalContext3 context)
 	{
 		int stringKey = 18;
 		string upper = text.ToUpper();
 		if (upper.Equals(RecordTableEnumerator.b("", stringKey)))
 		{
-			return new BooleanValue(true);
+			return new BooleanOperand(true);
 		}
 		if (upper.Equals(RecordTableEnumerator.b("", stringKey)))
 		{
-			return new BooleanValue(false);
+			return new BooleanOperand(false);
 		}
 		return null;
 	}

@@ -57,9 +57,9 @@ namespace MellaRio.Core.Spreadsheet.Collections
 			return new TextCriteria(numberValue.ToString());
 		}
 
-		public override BooleanValue ToBoolean(EvalContext context)
+		public override BooleanOperand ToBoolean(EvalContext context)
 		{
-			return new BooleanValue(numberValue != 0.0);
+			return new BooleanOperand(numberValue != 0.0);
 		}
 
 		public override void AppendText(System.Text.StringBuilder builder, EvalContext context)
