@@ -1,18 +1,18 @@
 internal class BinaryNode : ExpressionBase
 {
 	private byte operatorCode;
-	private Expression2 owner;
+	private TokenKind6 owner;
 
 	/// <summary>
 	/// Both operands are evaluated at construction. A null operand leaves its slot null.
 	/// </summary>
-	public BinaryNode (ParameterList parameters, EvalContext context, Expression2 owner) : base (context, BinaryNode.EvaluateOperands (parameters.GetFirst (), parameters.GetSecond (), context, owner))
+	public BinaryNode (ParameterList parameters, EvalContext context, TokenKind6 owner) : base (context, BinaryNode.EvaluateOperands (parameters.GetFirst (), parameters.GetSecond (), context, owner))
 	{
 		this.owner = owner;
 		operatorCode = parameters.GetOperator ();
 	}
 
-	public BinaryNode (byte operatorCode, Expression left, Expression right, EvalContext context, Expression2 owner) : base (context, BinaryNode.EvaluateOperands (left, right, context, owner))
+	public BinaryNode (byte operatorCode, Expression left, Expression right, EvalContext context, TokenKind6 owner) : base (context, BinaryNode.EvaluateOperands (left, right, context, owner))
 	{
 		this.owner = owner;
 		this.operatorCode = operatorCode;
@@ -21,7 +21,7 @@ internal class BinaryNode : ExpressionBase
 	/// <summary>
 	/// Takes operands that are already rewritten, so nothing is evaluated again.
 	/// </summary>
-	private BinaryNode (byte operatorCode, EvalContext context, EvalResult left, EvalResult right, Expression2 owner) : base (context, new EvalResult[]
+	private BinaryNode (byte operatorCode, EvalContext context, EvalResult left, EvalResult right, TokenKind6 owner) : base (context, new EvalResult[]
 	{
 		left,
 		right
@@ -31,7 +31,7 @@ internal class BinaryNode : ExpressionBase
 		this.operatorCode = operatorCode;
 	}
 
-	private static EvalResult[] EvaluateOperands (Expression left, Expression right, EvalContext context, Expression2 owner)
+	private static EvalResult[] EvaluateOperands (Expression left, Expression right, EvalContext context, TokenKind6 owner)
 	{
 		EvalResult[] array = new EvalResult[2];
 		if (left != null) {

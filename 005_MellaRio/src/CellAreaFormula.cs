@@ -74,7 +74,7 @@ internal class CellAreaFormula : ConstantBase
         return false;
     }
 
-    public override Expression2 Evaluate(EvalContext context)
+    public override Operand Evaluate(EvalContext context)
     {
         SheetRef sheet = ResolveSheet(context);
         if (sheet != null && sheet.FirstSheetIndex != sheet.LastSheetIndex)
@@ -93,7 +93,7 @@ internal class CellAreaFormula : ConstantBase
             sheet = context.GetSheetRef(index, index);
         }
 
-        Expression2 result = EvaluateAt(context, sheet, parent.GetRow(), parent.GetColumn(), true);
+        Operand result = EvaluateAt(context, sheet, parent.GetRow(), parent.GetColumn(), true);
         ICellValue cell = parent;
         parent = null;
         cell.SetValue(result, context, true);
@@ -101,13 +101,13 @@ internal class CellAreaFormula : ConstantBase
         return result;
     }
 
-    public override Expression2 EvaluateOffset(int rowOffset, int columnOffset, EvalContext context)
+    public override Operand EvaluateOffset(int rowOffset, int columnOffset, EvalContext context)
     {
         return EvaluateCell(context, ResolveSheet(context),
             rowOffset + area.FirstRow, columnOffset + area.FirstColumn, false);
     }
 
-    private Expression2 EvaluateAt(EvalContext context, SheetRef sheet, int row, int column, bool calculate)
+    private Operand EvaluateAt(EvalContext context, SheetRef sheet, int row, int column, bool calculate)
     {
         if (area.FirstRow == area.LastRow)
         {
@@ -136,7 +136,7 @@ internal class CellAreaFormula : ConstantBase
         return EvaluateCell(context, sheet, row, column, calculate);
     }
 
-    private Expression2 EvaluateCell(EvalContext context, SheetRef sheet, int row, int column, bool calculate)
+    private Operand EvaluateCell(EvalContext context, SheetRef sheet, int row, int column, bool calculate)
     {
         if (sheet == null)
         {
@@ -161,7 +161,7 @@ internal class CellAreaFormula : ConstantBase
         return CriteriaHelper.GetCellValue(target, context);
     }
 
-    private Expression2 ResolveValue(ICellValue cell, EvalContext context)
+    private Operand ResolveValue(ICellValue cell, EvalContext context)
     {
         if (cell == null)
             return null;
@@ -194,7 +194,7 @@ internal class CellAreaFormula : ConstantBase
         return sheet.FirstSheetIndex >= context.GetSheets().Count;
     }
 
-    public override Expression2 EvaluateOrError(EvalContext context)
+    public override Operand EvaluateOrError(EvalContext context)
     {
         if (IsReferenceInRange(ResolveSheet(context), context))
             return ParseResult.RefError;
@@ -205,7 +205,7 @@ internal class CellAreaFormula : ConstantBase
     {
         SheetRef sheet = ResolveSheet(context);
         if (IsReferenceInRange(sheet, context))
-            return new ExpressionResult((Expression2)ParseResult.RefError);
+            return new ExpressionResult((Operand)ParseResult.RefError);
 
         if (scope == ArgumentScope.Reference)
         {
@@ -220,7 +220,7 @@ internal class CellAreaFormula : ConstantBase
 
         if (area.IsSingleCell)
         {
-            Expression2 value;
+            Operand value;
             if (sheet == null || object.ReferenceEquals(sheet, context.SheetReference))
             {
                 value = CriteriaHelper.GetCellValue(
@@ -287,7 +287,7 @@ internal class CellAreaFormula : ConstantBase
 
         ArgumentRef row = cells.GetRow(area.FirstRow);
         if (row == null)
-            return new ErrorExpression((Expression2[])null, false, 0, area.ColumnCount, 0, 1, ValueKind.Area);
+            return new ErrorExpression((Operand[])null, false, 0, area.ColumnCount, 0, 1, ValueKind.Area);
 
         return new OffsetExpression(context, row, area.FirstColumn, area.LastColumn);
     }

@@ -11,9 +11,9 @@ internal partial class CellValueReader : spr3125
     {
     }
 
-    public override Expression2 ReadKind(EvalContext context)
+    public override TokenKind6 ReadKind(EvalContext context)
     {
-        return default(Expression2);
+        return default(TokenKind6);
     }
 
     /// <summary>
@@ -82,7 +82,7 @@ internal partial class CellValueReader : spr3125
         return ReadCell(context).GetElement(row, column, context);
     }
 
-    public virtual EvalResult Evaluate(EvalContext context, Expression2 kind)
+    public virtual EvalResult Evaluate(EvalContext context, TokenKind6 kind)
     {
         return ReadCell(context).Evaluate(context, kind);
     }

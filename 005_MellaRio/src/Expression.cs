@@ -10,6 +10,13 @@ global using Token = Expression;
 // record-based tokens over FormulaContext, whose CreateOperand/CreateExpression give Expressions), that
 // file calls it Operand.
 global using EvalResult = Expression;
+// Expression2 is the same node under the name other versions give what a token builds over a ParseContext
+// (ArrayConstant.6, ReferenceNode, ReferenceToken.6, SheetReferenceFormatter, UnionReference: an operand turns
+// into it as RangeSelection shows) and the base their operator and group nodes extend (BinaryExpression,
+// CellGroup). The versions that name the operand class Expression2 (Value, Array, None: SheetReference,
+// ReferenceNode.2, CellValueReader.2, BinaryNode.4) call it TokenKind6, and those that name the operand value
+// so (RangeReference, CellAreaFormula, NumberLiteral, CompositeNode) call it Operand, in their own files.
+global using Expression2 = Expression;
 using System.Text;
 
 /// <summary>

@@ -44,7 +44,7 @@ internal class RangeReference : ConstantBase
         {
             return ArgumentScope.Value;
         }
-        Expression2 expression = GetCachedOrParse(context);
+        Operand expression = GetCachedOrParse(context);
         if (expression == null)
         {
             return ArgumentScope.Value;
@@ -82,9 +82,9 @@ internal class RangeReference : ConstantBase
         return true;
     }
 
-    public virtual Expression2 Resolve(EvalContext context)
+    public virtual Operand Resolve(EvalContext context)
     {
-        Expression2 result;
+        Operand result;
         if (resolver != null && resolver.pbf(context))
         {
             return resolver.pbf();
@@ -115,13 +115,13 @@ internal class RangeReference : ConstantBase
         return result;
     }
 
-    public override Expression2 Calculate(EvalContext context)
+    public override Operand Calculate(EvalContext context)
     {
         if (cell != null && !cell.sbj(context))
         {
             return cell.saz(context);
         }
-        Expression2 result = context.flx(source);
+        Operand result = context.flx(source);
         if (result == null)
         {
             result = Parse(context, true);
@@ -143,7 +143,7 @@ internal class RangeReference : ConstantBase
                         }
                         else
                         {
-                            context.flx(source, (Expression2)ParseResult.rqs);
+                            context.flx(source, (Operand)ParseResult.rqs);
                         }
                         break;
                     case 1:
@@ -177,7 +177,7 @@ internal class RangeReference : ConstantBase
         return result;
     }
 
-    private Expression2 Substitute(Expression2 expression, EvalContext context)
+    private Operand Substitute(Operand expression, EvalContext context)
     {
         if (cell != null)
         {
@@ -197,7 +197,7 @@ internal class RangeReference : ConstantBase
         return AdjustArea(expression, context);
     }
 
-    private Expression2 AdjustArea(Expression2 expression, EvalContext context)
+    private Operand AdjustArea(Operand expression, EvalContext context)
     {
         if (expression == null || expression.GetKind() != ValueKind.Area || IsRange())
         {
@@ -238,9 +238,9 @@ internal class RangeReference : ConstantBase
         return result;
     }
 
-    private Expression2 GetCachedOrParse(EvalContext context)
+    private Operand GetCachedOrParse(EvalContext context)
     {
-        Expression2 cached = context.flx(source);
+        Operand cached = context.flx(source);
         if (cached != null)
         {
             return cached;
@@ -251,17 +251,17 @@ internal class RangeReference : ConstantBase
     public override Expression GetAreaExpression(EvalContext context, ArgumentScope scope)
     {
         context = CreateContext(context);
-        Expression2 expression = AdjustArea(Calculate(context), context);
+        Operand expression = AdjustArea(Calculate(context), context);
         if (expression == null)
         {
-            return new ExpressionResult((Expression2)null);
+            return new ExpressionResult((Operand)null);
         }
         return expression.Build(context, scope);
     }
 
-    public override Expression2 EvaluateOffset(int row, int column, EvalContext context)
+    public override Operand EvaluateOffset(int row, int column, EvalContext context)
     {
-        Expression2 expression = Calculate(context);
+        Operand expression = Calculate(context);
         if (expression == null)
         {
             return null;
@@ -269,7 +269,7 @@ internal class RangeReference : ConstantBase
         return expression.EvaluateOffset(row, column, context);
     }
 
-    private Expression2 Parse(EvalContext context, bool flag)
+    private Operand Parse(EvalContext context, bool flag)
     {
         byte[] tokens = GetTokens();
         if (tokens == null)
@@ -339,7 +339,7 @@ internal class RangeReference : ConstantBase
 
     private int GetArrayRank(EvalContext context, ArgumentScope scope)
     {
-        Expression2 expression = GetCachedOrParse(context);
+        Operand expression = GetCachedOrParse(context);
         if (expression == null)
         {
             return 0;
@@ -347,14 +347,14 @@ internal class RangeReference : ConstantBase
         return GetArrayRank(context, expression, scope);
     }
 
-    private int GetArrayRank(EvalContext context, Expression2 expression, ArgumentScope scope)
+    private int GetArrayRank(EvalContext context, Operand expression, ArgumentScope scope)
     {
         switch (expression.GetKind())
         {
             case ValueKind.Node:
             {
                 SourceNode node = (SourceNode)expression;
-                Expression2 child = node.rqh();
+                Operand child = node.rqh();
                 int rank = 0;
                 if (child != null)
                 {
@@ -377,7 +377,7 @@ internal class RangeReference : ConstantBase
                 {
                     return 0;
                 }
-                Expression2[][] rows = ((spr4807)expression).ajoy();
+                Operand[][] rows = ((spr4807)expression).ajoy();
                 if (rows.Length > 1)
                 {
                     return 1;
@@ -399,7 +399,7 @@ internal class RangeReference : ConstantBase
                         break;
                 }
                 spr5818 info = function.amca().flf();
-                Expression2[] arguments = function.amcd();
+                Operand[] arguments = function.amcd();
                 if (arguments == null)
                 {
                     return rank;
@@ -503,7 +503,7 @@ internal class RangeReference : ConstantBase
         builder.Append(name.auvo());
     }
 
-    public override bool IsEquivalent(Expression2 other)
+    public override bool IsEquivalent(Operand other)
     {
         if (other.GetKind() != ValueKind.Reference)
         {

@@ -38,9 +38,9 @@ internal partial class ReferenceNode : FormulaNode
 			return this.cursor;
 		}
 	}
-	public override Expression2 Resolve(EvalContext context)
+	public override TokenKind6 Resolve(EvalContext context)
 	{
-		return Expression2.None;
+		return TokenKind6.None;
 	}
 	public override byte MaxDepth
 	{
@@ -187,14 +187,14 @@ internal partial class ReferenceNode : FormulaNode
 		}
 		return this;
 	}
-	public override EvalResult Compile(EvalContext context, Expression2 mode)
+	public override EvalResult Compile(EvalContext context, TokenKind6 mode)
 	{
 		CellAddress address = this.GetAddress(context);
 		if (this.Contains(address, context))
 		{
 			return new EmptyResult((Expression)ErrorValue.RefError);
 		}
-		if (mode == Expression2.None)
+		if (mode == TokenKind6.None)
 		{
 			ExpressionBuilder builder = this.cursor;
 			if ((object)address != (object)this.cursor.Address())

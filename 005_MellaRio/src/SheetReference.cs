@@ -38,14 +38,14 @@ internal partial class SheetReference : FormulaNode
     {
         return source;
     }
-    public override Expression2 Evaluate(EvalContext context)
+    public override TokenKind6 Evaluate(EvalContext context)
     {
         if (IsIndexed())
         {
-            return Expression2.Value;
+            return TokenKind6.Value;
         }
         Expression definition = GetDefinition(context);
-        return (definition != null) ? definition.Evaluate(context) : Expression2.Value;
+        return (definition != null) ? definition.Evaluate(context) : TokenKind6.Value;
     }
     public override byte TokenId()
     {
@@ -118,7 +118,7 @@ internal partial class SheetReference : FormulaNode
             else if (!context.IsTracked(source))
             {
                 result = BindToSheet(result, context);
-                switch (GetResultShape(context, result, Expression2.Value))
+                switch (GetResultShape(context, result, TokenKind6.Value))
                 {
                     case 0:
                         result = BindToSheet(Prepare(result, context), context);
@@ -220,7 +220,7 @@ internal partial class SheetReference : FormulaNode
         }
         return new FormulaCompiler(context).Parse(FormulaData(), 0, -1, false);
     }
-    public override EvalResult Compile(EvalContext context, Expression2 mode)
+    public override EvalResult Compile(EvalContext context, TokenKind6 mode)
     {
         context = CreateContext(context);
         Expression expression = BindToSheet(Materialize(context), context);
@@ -312,13 +312,13 @@ internal partial class SheetReference : FormulaNode
             ? ((DefinedName)source).FormulaData()
             : ((ExternalBook)source).FormulaData();
     }
-    private int GetDefinitionShape(EvalContext context, Expression2 mode)
+    private int GetDefinitionShape(EvalContext context, TokenKind6 mode)
     {
         Expression definition = GetDefinition(context);
         return (definition == null) ? 0
             : GetResultShape(context, definition, mode);
     }
-    private int GetResultShape(EvalContext context, Expression expression, Expression2 mode)
+    private int GetResultShape(EvalContext context, Expression expression, TokenKind6 mode)
     {
         switch (expression.NodeKind())
         {
@@ -344,7 +344,7 @@ internal partial class SheetReference : FormulaNode
                 }
             case TokenKind.Array:
                 {
-                    if (mode == Expression2.Array)
+                    if (mode == TokenKind6.Array)
                     {
                         return 0;
                     }
@@ -376,7 +376,7 @@ internal partial class SheetReference : FormulaNode
                         {
                             continue;
                         }
-                        Expression2 argumentMode = (mode == Expression2.Array) ? mode : parameters.ArgumentKind(i);
+                        TokenKind6 argumentMode = (mode == TokenKind6.Array) ? mode : parameters.ArgumentKind(i);
                         shape = Math.Max(GetResultShape(context, arguments[i], argumentMode), shape);
                         if (shape == 2)
                         {
@@ -394,7 +394,7 @@ internal partial class SheetReference : FormulaNode
                     {
                         return 2;
                     }
-                    if (mode == Expression2.Array)
+                    if (mode == TokenKind6.Array)
                     {
                         return 0;
                     }

@@ -9,7 +9,7 @@ namespace MellaRio.Core.Spreadsheet.Collections
 			operatorToken = source.GetOperatorToken();
 		}
 
-		public CompositeNode(byte operatorToken, Expression2 left, Expression2 right, EvalContext context, ArgumentScope scope)
+		public CompositeNode(byte operatorToken, Operand left, Operand right, EvalContext context, ArgumentScope scope)
 			: base(context, BuildOperands(left, right, context, scope))
 		{
 			this.scope = scope;
@@ -23,7 +23,7 @@ namespace MellaRio.Core.Spreadsheet.Collections
 			this.operatorToken = operatorToken;
 		}
 
-		private static Expression[] BuildOperands(Expression2 left, Expression2 right, EvalContext context, ArgumentScope scope)
+		private static Expression[] BuildOperands(Operand left, Operand right, EvalContext context, ArgumentScope scope)
 		{
 			Expression[] array = new Expression[2];
 			if (left != null)

@@ -81,7 +81,7 @@ namespace MellaRio.Core.Spreadsheet.Collections
 			}
 		}
 
-		public override bool EqualsExpression(Expression2 other)
+		public override bool EqualsExpression(Operand other)
 		{
 			if (other.GetKind() == ValueKind.Number)
 			{
