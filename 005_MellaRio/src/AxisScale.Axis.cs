@@ -3,6 +3,12 @@
 // GetMajorUnit, LabelWidth/LabelHeight, TickValues ...).
 global using AxisRange = AxisScale;
 global using ValueRange = AxisScale;
+// ElementNode is AxisScale under the name another version gives a chart's axis: the chart makes its primary category
+// and value axes, the secondary ones and the series axis (SheetRenderer.32), and its writers read the scale from it
+// (log scale and base, minimum and maximum unless automatic: SpreadsheetXmlWriter.6, SheetXmlWriter.6.2) and its
+// line styles (SheetXmlWriter2.3.3). The reader that names the sheet cell ElementNode (RecordParser.4, CellFormula.2,
+// ReferenceToken2.2) calls it Cell2 in its own files.
+global using ElementNode = AxisScale;
 
 using System;
 using System.Collections;

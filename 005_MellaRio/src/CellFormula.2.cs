@@ -118,7 +118,7 @@ internal class CellFormula : Document
 	{
 		bool flag;
 		AreaInfo array;
-		ElementNode cell;
+		Cell2 cell;
 		int num;
 		int num2;
 		if (this.fub() != null)
@@ -250,7 +250,7 @@ internal class CellFormula : Document
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal ElementNode[] GetReferencedRanges()
+	internal Cell2[] GetReferencedRanges()
 	{
 		System.Collections.ArrayList arrayList;
 		bool flag;
@@ -258,7 +258,7 @@ internal class CellFormula : Document
 		AreaInfo array;
 		int sheetReference;
 		int sheetIndex;
-		ElementNode[] result;
+		Cell2[] result;
 		if (this.formulaBytes == null)
 		{
 			return null;
@@ -285,10 +285,10 @@ internal class CellFormula : Document
 		{
 			arrayList.Add(resolver.afnj(array.adbz + index, array.adcb, false));
 		}
-		result = new ElementNode[arrayList.Count];
+		result = new Cell2[arrayList.Count];
 		for (int i = 0; i < result.Length; i++)
 		{
-			result[i] = (ElementNode)arrayList[i];
+			result[i] = (Cell2)arrayList[i];
 		}
 		return result;
 	}

@@ -775,7 +775,7 @@ internal partial class RecordParser
         ushort row = BitConverter.ToUInt16(this.recordData, 0);
         ushort column = BitConverter.ToUInt16(this.recordData, 2);
         ushort xf = BitConverter.ToUInt16(this.recordData, 4);
-        ElementNode cell = this.cells.afno().vft((int)row, (int)column, false, false, false);
+        Cell2 cell = this.cells.afno().vft((int)row, (int)column, false, false, false);
         cell.tok((int)xf);
         object value = null;
         if (this.recordData[12] == (byte)255 && this.recordData[13] == (byte)255)
@@ -861,7 +861,7 @@ internal partial class RecordParser
         ushort row = BitConverter.ToUInt16(this.recordData, 0);
         ushort column = BitConverter.ToUInt16(this.recordData, 2);
         ushort xf = BitConverter.ToUInt16(this.recordData, 4);
-        ElementNode cell = this.cells.afno().vft((int)row, (int)column, false, false, false);
+        Cell2 cell = this.cells.afno().vft((int)row, (int)column, false, false, false);
         cell.tok((int)xf);
         cell.tok(this.recordData, this.mode);
         this.recordType = reader.azzl(this.shortBuffer);
@@ -927,7 +927,7 @@ internal partial class RecordParser
         reader.azzk(-2);
     }
 
-    private void ReadArray(ElementNode cell, RecordReader3 reader)
+    private void ReadArray(Cell2 cell, RecordReader3 reader)
     {
         this.ReadRecord(reader);
         AreaInfo area = default(AreaInfo);
@@ -941,7 +941,7 @@ internal partial class RecordParser
         cell.toy().aeyp(true);
     }
 
-    private void ReadSharedFormula(ElementNode cell, RecordReader3 reader)
+    private void ReadSharedFormula(Cell2 cell, RecordReader3 reader)
     {
         this.ReadRecord(reader);
         AreaInfo area = default(AreaInfo);
@@ -962,7 +962,7 @@ internal partial class RecordParser
         ushort xf = BitConverter.ToUInt16(this.recordData, 4);
         byte value = this.recordData[6];
         byte isError = this.recordData[7];
-        ElementNode cell = this.cells.afno().vft((int)row, (int)column, false, false, false);
+        Cell2 cell = this.cells.afno().vft((int)row, (int)column, false, false, false);
         cell.tok((int)xf);
         if (isError != (byte)0)
             cell.toh((object)NumberChecker.xlg(value));
@@ -976,7 +976,7 @@ internal partial class RecordParser
         ushort row = BitConverter.ToUInt16(this.recordData, 0);
         byte column = this.recordData[2];
         ushort xf = BitConverter.ToUInt16(this.recordData, 4);
-        ElementNode cell = this.cells.afno().vft((int)row, (int)column, false, false, false);
+        Cell2 cell = this.cells.afno().vft((int)row, (int)column, false, false, false);
         cell.tok((int)xf);
     }
 
@@ -988,7 +988,7 @@ internal partial class RecordParser
         for (int i = 0; i < this.recordData.Length / 2 - 3; ++i)
         {
             ushort xf = BitConverter.ToUInt16(this.recordData, 4 + 2 * i);
-            ElementNode cell = this.cells.afno().vft((int)row, firstColumn + i, false, false, false);
+            Cell2 cell = this.cells.afno().vft((int)row, firstColumn + i, false, false, false);
             cell.tok((int)xf);
         }
     }
@@ -1000,7 +1000,7 @@ internal partial class RecordParser
         byte column = this.recordData[2];
         ushort xf = BitConverter.ToUInt16(this.recordData, 4);
         double value = BitConverter.ToDouble(this.recordData, 6);
-        ElementNode cell = this.cells.afno().vft((int)row, (int)column, false, false, false);
+        Cell2 cell = this.cells.afno().vft((int)row, (int)column, false, false, false);
         cell.tok((int)xf);
         cell.toh(value);
     }
@@ -1026,7 +1026,7 @@ internal partial class RecordParser
         }
         if ((rk & 1) != 0)
             value /= 100d;
-        ElementNode cell = this.cells.afno().vft((int)row, (int)column, false, false, false);
+        Cell2 cell = this.cells.afno().vft((int)row, (int)column, false, false, false);
         cell.tok((int)xf);
         cell.toh(value);
     }
@@ -1055,7 +1055,7 @@ internal partial class RecordParser
             }
             if ((rk & 1) != 0)
                 value /= 100d;
-            ElementNode cell = this.cells.afno().vft((int)row, firstColumn + i, false, false, false);
+            Cell2 cell = this.cells.afno().vft((int)row, firstColumn + i, false, false, false);
             cell.tok((int)xf);
             cell.tol(value);
         }
@@ -1068,7 +1068,7 @@ internal partial class RecordParser
         byte column = this.recordData[2];
         ushort xf = BitConverter.ToUInt16(this.recordData, 4);
         int stringIndex = BitConverter.ToInt32(this.recordData, 6);
-        ElementNode cell = this.cells.afno().vft((int)row, (int)column, false, false, false);
+        Cell2 cell = this.cells.afno().vft((int)row, (int)column, false, false, false);
         cell.tok((int)xf);
         this.cells.afnn().arpp(cell, stringIndex);
     }
@@ -1467,7 +1467,7 @@ internal partial class RecordParser
             text = Encoding.Unicode.GetString(this.recordData, 9, length * 2);
         else
             text = StringDecoder.akbo(this.recordData, 9, length);
-        ElementNode cell = this.cells.afno().vft((int)row, (int)column, false, false, false);
+        Cell2 cell = this.cells.afno().vft((int)row, (int)column, false, false, false);
         cell.tok((int)xf);
         cell.tol(text);
     }

@@ -3,7 +3,7 @@ using System.Text;
 internal class ReferenceToken2 : ArrayTokenBase
 {
     private CellAddress anchor;
-    private ElementNode operand;
+    private Cell2 operand;
 
     public ReferenceToken2(CellAddress address)
     {
@@ -45,12 +45,12 @@ internal class ReferenceToken2 : ArrayTokenBase
         return 255;
     }
 
-    public override ElementNode Context()
+    public override Cell2 Context()
     {
         return operand;
     }
 
-    public override bool TryAttach(ElementNode value)
+    public override bool TryAttach(Cell2 value)
     {
         operand = value;
         return true;
@@ -77,7 +77,7 @@ internal class ReferenceToken2 : ArrayTokenBase
             locator = context.gvb(sheet, sheet);
         }
         Token result = ResolveIntersection(context, locator, operand.tou(), operand.tov(), true);
-        ElementNode current = operand;
+        Cell2 current = operand;
         operand = null;
         current.tok(result, context, true);
         operand = current;
@@ -127,7 +127,7 @@ internal class ReferenceToken2 : ArrayTokenBase
 
     private Token ResolveCell(ParseContext context, CellLocator locator, int row, int column, bool resolveValue)
     {
-        ElementNode cell;
+        Cell2 cell;
         if (locator == null)
         {
             cell = context.guq.leq().afnj(row, column);
@@ -151,7 +151,7 @@ internal class ReferenceToken2 : ArrayTokenBase
         return ToToken(cell, context);
     }
 
-    private Token ToToken(ElementNode cell, ParseContext context)
+    private Token ToToken(Cell2 cell, ParseContext context)
     {
         if (cell == null)
         {
