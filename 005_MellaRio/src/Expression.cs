@@ -3,6 +3,20 @@
 // each evaluates to another node, shifts with a copied formula and prints itself, as Evaluate, Shift and
 // WriteFormula below do).
 global using Token = Expression;
+// EvalResult is the same node under the name the tokens of other versions give what they compile into
+// (AreaReferenceToken.2, ReferenceNode.2, RangeReferenceNode, ReferenceToken.8 and the operator nodes:
+// their Evaluate/Compile/BuildNode return it and the operators hold two of them, as BinaryExpression.5
+// turns two Operands into Expressions). Where a version names its operand value EvalResult (the
+// record-based tokens over FormulaContext, whose CreateOperand/CreateExpression give Expressions), that
+// file calls it Operand.
+global using EvalResult = Expression;
+// Expression2 is the same node under the name other versions give what a token builds over a ParseContext
+// (ArrayConstant.6, ReferenceNode, ReferenceToken.6, SheetReferenceFormatter, UnionReference: an operand turns
+// into it as RangeSelection shows) and the base their operator and group nodes extend (BinaryExpression,
+// CellGroup). The versions that name the operand class Expression2 (Value, Array, None: SheetReference,
+// ReferenceNode.2, CellValueReader.2, BinaryNode.4) call it TokenKind6, and those that name the operand value
+// so (RangeReference, CellAreaFormula, NumberLiteral, CompositeNode) call it Operand, in their own files.
+global using Expression2 = Expression;
 using System.Text;
 
 /// <summary>
