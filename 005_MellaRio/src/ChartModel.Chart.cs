@@ -4,6 +4,10 @@
 global using ChartArea = ChartModel;
 global using ChartModel4 = ChartModel;
 global using PlotArea2 = ChartModel;
+// ChartData2 is ChartModel too, the chart the bar, label and axis layouts get from an axis (GetChartData): they call
+// its axes (GetValueAxis, GetCategoryAxis, GetSecondaryValueAxis ...), GetPlotArea, IsDate1904 and its numbered
+// members. The workbook package that the shape and chart serializers also call ChartData2 is another class.
+global using ChartData2 = ChartModel;
 
 using System.Globalization;
 
