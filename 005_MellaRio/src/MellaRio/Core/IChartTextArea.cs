@@ -8,7 +8,7 @@ namespace MellaRio.Core
 	/// implementations (XlsChartTitleArea, XlsChartLegendArea, XlsChartDataLabelArea, ChartTextArea) declare.
 	/// The frame format is left out until IChartFrameFormat builds.
 	/// </summary>
-	internal interface IChartTextArea : IFont
+	public interface IChartTextArea : IFont
 	{
 		/// <summary>The area's text.</summary>
 		string Text { get; set; }

@@ -6,7 +6,7 @@ using System.Drawing;
 namespace MellaRio.Core
 {
 	/// <summary>Written from the members its implementations declare.</summary>
-	internal interface IFont
+	public interface IFont
 	{
 		bool IsBold { get; set; }
 
