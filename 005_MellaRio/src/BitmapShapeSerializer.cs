@@ -145,7 +145,7 @@ internal class BitmapShapeSerializer : ShapeSerializer
 		{
 			imageFormat = ImageFormat.Png;
 		}
-		ChartData2 package = serializer.Package;
+		ChartContext package = serializer.Package;
 		serializer.Package.SetImageFormat(imageFormat);
 		string extension = package.AddImage(picture, imageFormat, null);
 		string result = relations.GenerateRelationId();

@@ -6,7 +6,7 @@ global using ChartModel4 = ChartModel;
 global using PlotArea2 = ChartModel;
 // ChartData2 is ChartModel too, the chart the bar, label and axis layouts get from an axis (GetChartData): they call
 // its axes (GetValueAxis, GetCategoryAxis, GetSecondaryValueAxis ...), GetPlotArea, IsDate1904 and its numbered
-// members. The workbook package that the shape and chart serializers also call ChartData2 is another class.
+// members. The workbook package that the shape and chart serializers called ChartData2 is ChartContext (renamed there).
 global using ChartData2 = ChartModel;
 
 using System.Globalization;

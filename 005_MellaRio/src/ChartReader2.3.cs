@@ -2,7 +2,7 @@ internal partial class ChartReader2
 {
   private static System.Collections.Generic.Dictionary<string, int> rectAlignmentNames;
 
-  public static void ReadShapeFill(System.Xml.XmlReader reader, MellaRio.Core.IShapeFill fill, MellaRio.Core.Spreadsheet.XmlSerialization.RelationsCollection relations, ChartData2 chartData)
+  public static void ReadShapeFill(System.Xml.XmlReader reader, MellaRio.Core.IShapeFill fill, MellaRio.Core.Spreadsheet.XmlSerialization.RelationsCollection relations, ChartContext chartData)
   {
     if (reader == null)
     {
@@ -41,7 +41,7 @@ internal partial class ChartReader2
           path = path.Substring(0, index);
           index = path.LastIndexOf('/');
           path = path.Substring(0, index);
-          path = ChartData2.CombinePath(path, relation.GetTarget());
+          path = ChartContext.CombinePath(path, relation.GetTarget());
           System.Drawing.Image image = chartData.LoadImage(path);
           fill.CustomPicture(image, MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.Decrypt("", 0));
         }

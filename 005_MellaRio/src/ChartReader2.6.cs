@@ -128,7 +128,7 @@ internal partial class ChartReader2 {
         }
         target.ᜀ(color, true);
     }
-    internal static void ReadChartInterior(System.Xml.XmlReader reader, ChartFormatContext format, ChartData2 chartData, MellaRio.Core.Spreadsheet.XmlSerialization.RelationsCollection relations) {
+    internal static void ReadChartInterior(System.Xml.XmlReader reader, ChartFormatContext format, ChartContext chartData, MellaRio.Core.Spreadsheet.XmlSerialization.RelationsCollection relations) {
         int stringKey = 13;
         if (reader == null) {
             throw new System.ArgumentNullException(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", stringKey));

@@ -7,7 +7,7 @@ using MellaRio.Core.Spreadsheet.Collections;
 internal partial class ChartReader2
 {
     private static void ReadLighting(XmlReader reader, Format3D format,
-            RelationsCollection relations, ChartData2 chartData)
+            RelationsCollection relations, ChartContext chartData)
     {
         if (reader == null)
             throw new ArgumentNullException(RecordTableEnumerator.b("ॺॻॺॹॻॵॽॷॲॻ", 7));
@@ -37,7 +37,7 @@ internal partial class ChartReader2
         reader.Read();
     }
 
-    internal static void ReadChartFormat(XmlReader reader, RecordData record, ChartData2 chartData)
+    internal static void ReadChartFormat(XmlReader reader, RecordData record, ChartContext chartData)
     {
         if (reader == null)
             throw new ArgumentNullException(RecordTableEnumerator.b("", 8));
@@ -165,7 +165,7 @@ internal partial class ChartReader2
         return xlsxChartMaterialType;
     }
 
-    private static void ReadShadow(XmlReader reader, MellaRio.ChartShadow shadow, RelationsCollection relations, ChartData2 chartData, ReadContext context)
+    private static void ReadShadow(XmlReader reader, MellaRio.ChartShadow shadow, RelationsCollection relations, ChartContext chartData, ReadContext context)
     {
         if (reader == null)
             throw new ArgumentNullException(RecordTableEnumerator.b("", 7));

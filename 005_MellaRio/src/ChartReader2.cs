@@ -54,7 +54,7 @@ internal partial class ChartReader2
     public static void ReadElement(
         XmlReader reader,
         IChartTextArea2 textArea,
-        ChartData2 data,
+        ChartContext data,
         RelationsCollection relations)
     {
         ChartReader2.ReadChartElement(reader, textArea, data, relations, null);
@@ -63,7 +63,7 @@ internal partial class ChartReader2
     public static void ReadChartElement(
         XmlReader reader,
         IChartTextArea2 textArea,
-        ChartData2 data,
+        ChartContext data,
         RelationsCollection relations,
         float? size)
     {
@@ -88,7 +88,7 @@ internal partial class ChartReader2
         reader.Read();
     }
 
-    public static void ReadChartTextArea(XmlReader reader, IChartTextArea2 textArea, RelationsCollection relations, ChartData2 data, float? size)
+    public static void ReadChartTextArea(XmlReader reader, IChartTextArea2 textArea, RelationsCollection relations, ChartContext data, float? size)
     {
         if (reader.NodeType != XmlNodeType.Element)
         {

@@ -68,12 +68,12 @@ internal partial class ChartSerializatorCommon
             return;
 
         FileDataHolder dataHolder = chart.DataHolder;
-        ChartData2 builder = dataHolder.Package;
+        ChartContext builder = dataHolder.Package;
         RelationsCollection relations = chart.Relations;
         SerializeChartBorderData(writer, fillBorder, builder, relations, outLineExist, autoColor);
     }
 
-    public static void SerializeChartBorderData(XmlWriter writer, IChartFillBorder fill, ChartData2 builder, RelationsCollection relations, bool outlineExist, bool autoColor)
+    public static void SerializeChartBorderData(XmlWriter writer, IChartFillBorder fill, ChartContext builder, RelationsCollection relations, bool outlineExist, bool autoColor)
     {
         if (writer == null)
             throw new ArgumentNullException("writer");

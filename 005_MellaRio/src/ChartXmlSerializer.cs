@@ -145,7 +145,7 @@ internal partial class ChartXmlSerializer {
       writer.WriteElementString(str, "", string.Empty);
     }
 
-    private static void WriteImageFill(System.Xml.XmlWriter writer, System.Drawing.Image image, ChartData2 data, MellaRio.Core.Spreadsheet.XmlSerialization.RelationsCollection relations, MellaRio.Core.IShapeFill fill)
+    private static void WriteImageFill(System.Xml.XmlWriter writer, System.Drawing.Image image, ChartContext data, MellaRio.Core.Spreadsheet.XmlSerialization.RelationsCollection relations, MellaRio.Core.IShapeFill fill)
     {
       if (writer == null)
         throw new System.ArgumentNullException("");

@@ -108,7 +108,7 @@ internal partial class DrawingSerializer
 		A_0.WriteEndElement();
 	}
 
-	private static void WriteShapeFill(XmlWriter A_0, MellaRio.Core.IShapeFill A_1, ChartData2 A_2, MellaRio.Core.Spreadsheet.XmlSerialization.RelationsCollection A_3)
+	private static void WriteShapeFill(XmlWriter A_0, MellaRio.Core.IShapeFill A_1, ChartContext A_2, MellaRio.Core.Spreadsheet.XmlSerialization.RelationsCollection A_3)
 	{
 		if (A_0 == null)
 		{

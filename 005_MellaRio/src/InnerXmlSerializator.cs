@@ -37,7 +37,7 @@ internal partial class InnerXmlSerializator
         if (coll != null)
             caches = coll.Count;
 
-        ChartData2 holder = workbook.DataHolder;
+        ChartContext holder = workbook.DataHolder;
 
         if (caches <= 0 && holder.ᜤ().Count <= 0)
             return;

@@ -324,7 +324,7 @@ internal class ShapeDrawingWriter : ShapeSerializer
     }
 
     protected void WriteShapeProperties(XmlWriter writer,
-        XlsShape container, ChartData2 context, RelationsCollection relations)
+        XlsShape container, ChartContext context, RelationsCollection relations)
     {
         if (container.HasFill)
         {

@@ -1,6 +1,6 @@
 internal class ShapeXmlParser
 {
-    public static void ReadShape(MellaRio.Core.ITextBox textBox, System.Xml.XmlReader reader, MellaRio.Core.Spreadsheet.XmlSerialization.RelationsCollection relations, string path, System.Collections.Generic.List<string> items, ChartData2 chartData, ReadContext context)
+    public static void ReadShape(MellaRio.Core.ITextBox textBox, System.Xml.XmlReader reader, MellaRio.Core.Spreadsheet.XmlSerialization.RelationsCollection relations, string path, System.Collections.Generic.List<string> items, ChartContext chartData, ReadContext context)
     {
         if (textBox == null)
         {
@@ -157,7 +157,7 @@ internal class ShapeXmlParser
         ReadContext.SkipWhiteSpaces(reader);
     }
 
-    private static void ReadShapeChildren(MellaRio.Core.IShape shape, System.Xml.XmlReader reader, MellaRio.Core.Spreadsheet.XmlSerialization.RelationsCollection relations, string path, System.Collections.Generic.List<string> items, ChartData2 chartData, ReadContext context)
+    private static void ReadShapeChildren(MellaRio.Core.IShape shape, System.Xml.XmlReader reader, MellaRio.Core.Spreadsheet.XmlSerialization.RelationsCollection relations, string path, System.Collections.Generic.List<string> items, ChartContext chartData, ReadContext context)
     {
         if (shape == null)
         {

@@ -19,7 +19,7 @@ internal class TextBoxShapeSerializer : ShapeDrawingWriter {
             throw new System.ArgumentOutOfRangeException(RecordTableEnumerator.b("", 4));
         }
 
-        ChartData2 chartData = A_2.Package;
+        ChartContext chartData = A_2.Package;
         string string0;
         if (A_1.ParentShapes.Worksheet != null) {
             string0 = RecordTableEnumerator.b("", 4);
@@ -94,7 +94,7 @@ internal class TextBoxShapeSerializer : ShapeDrawingWriter {
         A_0.WriteEndElement();
     }
 
-    private void WriteTextBoxShapeProperties(System.Xml.XmlWriter A_0, MellaRio.Core.Spreadsheet.Shapes.XlsTextBoxShape A_1, ChartData2 A_2, MellaRio.Core.Spreadsheet.XmlSerialization.RelationsCollection A_3, string A_4) {
+    private void WriteTextBoxShapeProperties(System.Xml.XmlWriter A_0, MellaRio.Core.Spreadsheet.Shapes.XlsTextBoxShape A_1, ChartContext A_2, MellaRio.Core.Spreadsheet.XmlSerialization.RelationsCollection A_3, string A_4) {
         if (A_0 == null) {
             throw new System.ArgumentNullException(RecordTableEnumerator.b("", 0));
         }

@@ -23,7 +23,7 @@ internal partial class WorksheetDataHolder : IDisposable
     private const string VmlExtension = "vml";
 
     private ZipEntry2 m_part;
-    private ChartData2 m_package;
+    private ChartContext m_package;
     private MemoryStream m_cfStream;
     private string m_localPath;
     private string m_relationType;
@@ -43,7 +43,7 @@ internal partial class WorksheetDataHolder : IDisposable
 
     #region Constructors
 
-    public WorksheetDataHolder(ChartData2 package, Relation relation, string basePath)
+    public WorksheetDataHolder(ChartContext package, Relation relation, string basePath)
     {
         if (package == null)
             throw new ArgumentNullException("rels");
@@ -54,7 +54,7 @@ internal partial class WorksheetDataHolder : IDisposable
         m_package = package;
     }
 
-    public WorksheetDataHolder(ChartData2 package, ZipEntry2 part)
+    public WorksheetDataHolder(ChartContext package, ZipEntry2 part)
     {
         if (part == null)
             throw new ArgumentNullException("Part");
@@ -67,7 +67,7 @@ internal partial class WorksheetDataHolder : IDisposable
 
     #region Properties
 
-    public ChartData2 Package
+    public ChartContext Package
     {
         get { return m_package; }
     }
@@ -233,7 +233,7 @@ internal partial class WorksheetDataHolder : IDisposable
     {
         ReadContext reader = m_package.GetReadContext();
         string fileName = m_part.FileName;
-        string relationsPath = ChartData2.GetRelationsPath(fileName);
+        string relationsPath = ChartContext.GetRelationsPath(fileName);
         m_relations = m_package.ReadRelations(relationsPath);
         XmlReader xmlReader = UtilityMethods.CreateReader(m_part.DataStream);
         reader.ParseChartsheet(xmlReader, chart);
@@ -359,7 +359,7 @@ internal partial class WorksheetDataHolder : IDisposable
             directory = directory.Replace('\\', '/');
             string partPath;
             XmlReader reader = m_package.ReadPart(relation, directory, out partPath);
-            string relationsPath = ChartData2.GetRelationsPath(partPath);
+            string relationsPath = ChartContext.GetRelationsPath(partPath);
             drawingRelations = m_package.ReadRelations(relationsPath);
             int index = partPath.LastIndexOf('/');
             if (index >= 0)
@@ -408,7 +408,7 @@ internal partial class WorksheetDataHolder : IDisposable
         directory = directory.Replace('\\', '/');
         byte[] data = sheet.DataHolder.Package.GetPartData(relation, directory, false);
         string fileName = relation.Target;
-        fileName = ChartData2.CombinePath(directory, fileName);
+        fileName = ChartContext.CombinePath(directory, fileName);
         fileName = fileName.Replace('\\', '/');
         string contentType = m_package.GetContentType("/" + fileName);
         oleObject.ContentType = contentType;
@@ -441,16 +441,16 @@ internal partial class WorksheetDataHolder : IDisposable
         string directory = Path.GetDirectoryName(m_part.FileName);
         directory = directory.Replace('\\', '/');
         XmlReader xmlReader = m_package.ReadPart(relation, directory);
-        string partPath = ChartData2.CombinePath(directory, relation.Target);
+        string partPath = ChartContext.CombinePath(directory, relation.Target);
         ReadContext reader = m_package.GetReadContext();
-        string relationsPath = ChartData2.GetRelationsPath(partPath);
+        string relationsPath = ChartContext.GetRelationsPath(partPath);
         RelationsCollection relations = m_package.ReadRelations(relationsPath);
 
         if (relations != null)
             m_commentRelations = relations;
 
         string partDirectory;
-        ChartData2.SplitPath(partPath, out partDirectory);
+        ChartContext.SplitPath(partPath, out partDirectory);
         List<string> usedRelations = new List<string>();
         reader.ParseVmlShapes(xmlReader, sheet, partDirectory, usedRelations, shapes);
         PackageFileWriter archive = m_package.GetArchive();
@@ -1207,7 +1207,7 @@ internal partial class WorksheetDataHolder : IDisposable
         }
     }
 
-    internal WorksheetDataHolder Clone(ChartData2 package)
+    internal WorksheetDataHolder Clone(ChartContext package)
     {
         WorksheetDataHolder clone = (WorksheetDataHolder)MemberwiseClone();
         clone.m_package = package;

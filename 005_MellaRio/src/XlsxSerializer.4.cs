@@ -264,8 +264,8 @@ internal partial class XlsxSerializer
 			return;
 		}
 		WorksheetDataHolder dataHolder = sheet.DataHolder;
-		ChartData2 resources = dataHolder.Package;
-		string str = ChartData2.GetContentType(image.RawFormat, out var fileExtension);
+		ChartContext resources = dataHolder.Package;
+		string str = ChartContext.GetContentType(image.RawFormat, out var fileExtension);
 		resources.GetDefaultContentTypes()[fileExtension] = str;
 		string target = resources.SaveImage(image, null);
 		RelationsCollection items = dataHolder.Relations;

@@ -194,7 +194,7 @@ internal partial class sprᾥ
 		writer.WriteEndElement();
 	}
 
-	internal static void WriteFill(System.Xml.XmlWriter writer, sprṨ fill, ChartData2 chartData, MellaRio.Core.Spreadsheet.XmlSerialization.RelationsCollection relations)
+	internal static void WriteFill(System.Xml.XmlWriter writer, sprṨ fill, ChartContext chartData, MellaRio.Core.Spreadsheet.XmlSerialization.RelationsCollection relations)
 	{
 		if (writer == null)
 		{
@@ -237,7 +237,7 @@ internal partial class sprᾥ
 			throw new System.ArgumentNullException(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 12));
 		}
 		MellaRio.Core.Spreadsheet.Charts.XlsChartTextArea chartTextArea = textArea as MellaRio.Core.Spreadsheet.Charts.XlsChartTextArea;
-		ChartData2 chartData = workbook.DataHolder;
+		ChartContext chartData = workbook.DataHolder;
 		writer.WriteStartElement(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 12), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 12));
 		if (chartTextArea.HasText)
 		{
