@@ -1,0 +1,32 @@
+using System;
+
+namespace MellaRio.Core
+{
+	/// <summary>A table (list object) of a worksheet. Written from the members its implementations (ListObject, WorksheetListObject, WorksheetTable) declare; the members naming types not built or not public yet stay in IListObject.Pending.cs.</summary>
+	public partial interface IListObject
+	{
+		string Name { get; set; }
+
+		IXLSRange Location { get; set; }
+
+		int Index { get; }
+
+		MellaRio.TableBuiltInStyles BuiltInTableStyle { get; set; }
+
+		string DisplayName { get; set; }
+
+		int TotalsRowCount { get; }
+
+		bool ShowTableStyleRowStripes { get; set; }
+
+		bool ShowTableStyleColumnStripes { get; set; }
+
+		bool DisplayFirstColumn { get; set; }
+
+		bool DisplayLastColumn { get; set; }
+
+		bool DisplayHeaderRow { get; set; }
+
+		bool DisplayTotalRow { get; set; }
+	}
+}
