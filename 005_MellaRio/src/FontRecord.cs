@@ -438,7 +438,7 @@ class FontRecord : BiffRecordRaw, IRecordStorage
     /// Returns hash code for this font record
     /// </summary>
     /// <returns>Returns hash code</returns>
-    public override int GetHashCode2()
+    public int GetHashCode2()
     {
         if (m_iHashCode == INDEX_INVALID)
             m_iHashCode = this._font_height.GetHashCode() +
