@@ -3,11 +3,9 @@ using System.Collections.Generic;
 
 namespace MellaRio.Core
 {
-	/// <summary>The members of IListObject whose types no built file declares (IListObjectColumn, AutoFiltersCollection) or that are not public yet (IWorksheet); out of the build until they are.</summary>
+	/// <summary>The members of IListObject whose types no built file declares (AutoFiltersCollection) or that are not public yet (IWorksheet); out of the build until they are.</summary>
 	public partial interface IListObject
 	{
-		IList<IListObjectColumn> Columns { get; }
-
 		MellaRio.Core.IWorksheet Worksheet { get; }
 
 		MellaRio.Collections.AutoFiltersCollection AutoFilters { get; }

@@ -2,12 +2,14 @@ using System;
 
 namespace MellaRio.Core
 {
-	/// <summary>A table (list object) of a worksheet. Written from the members its implementations (ListObject, WorksheetListObject, WorksheetTable) declare; the members naming types not built or not public yet stay in IListObject.Pending.cs.</summary>
+	/// <summary>A table (list object) of a worksheet. Written from the members its implementations (ListObject, WorksheetListObject, WorksheetTable) declare; the members naming types not built or not public yet (IWorksheet, AutoFiltersCollection) stay in IListObject.Pending.cs.</summary>
 	public partial interface IListObject
 	{
 		string Name { get; set; }
 
 		IXLSRange Location { get; set; }
+
+		System.Collections.Generic.IList<IListObjectColumn> Columns { get; }
 
 		int Index { get; }
 

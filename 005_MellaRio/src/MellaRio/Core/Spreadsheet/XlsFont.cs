@@ -56,12 +56,6 @@ namespace MellaRio.Core.Spreadsheet
 			color.AfterChange += ColorChanged;
 		}
 
-		/// <summary>The record that holds this font's BIFF data.</summary>
-		internal FontRecord Record
-		{
-			get { return record; }
-		}
-
 		/// <summary>Position of the font in the workbook's font list.</summary>
 		public int Index
 		{
