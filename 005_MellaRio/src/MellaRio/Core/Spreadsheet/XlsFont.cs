@@ -66,7 +66,7 @@ namespace MellaRio.Core.Spreadsheet
 		/// <summary>The workbook the font belongs to, found through its parents.</summary>
 		public XlsWorkbook ParentWorkbook
 		{
-			get { return Parent as XlsWorkbook ?? (XlsWorkbook)FindParent(typeof(XlsWorkbook)); }
+			get { return (XlsWorkbook)FindParent(typeof(XlsWorkbook)); }
 		}
 
 		public OColor OColor
