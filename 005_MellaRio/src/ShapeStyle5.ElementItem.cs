@@ -15,7 +15,6 @@ internal partial class ShapeStyle5
 {
 	private System.Windows.Forms.CheckState checkState;
 	private IList listItems;
-	private int listTopIndex;
 	private IList listSelection;
 	private string comboText;
 
@@ -55,14 +54,24 @@ internal partial class ShapeStyle5
 
 	// A check box's or option button's state.
 	internal System.Windows.Forms.CheckState aqfh() { return checkState; }
+	internal void SetCheckState(ScrollState state) { checkState = (System.Windows.Forms.CheckState)(int)state; }
 
 	// A list box's items, the index of the first one shown, and the indexes of the selected ones.
 	internal IList aqfi() { return listItems; }
-	internal int aqfj() { return listTopIndex; }
+	// No converter scrolls a list box: it is shown from its first item.
+	internal int aqfj() { return 0; }
 	internal IList aqfk() { return listSelection; }
+
+	// The converters fill the list the same way under their names: items added one by one or handed on whole,
+	// and the selected indexes.
+	internal IList GetItems() { return listItems ?? (listItems = new ArrayList()); }
+	internal IList GetListItems() { return GetItems(); }
+	internal void SetListItems(IList items) { listItems = items; }
+	internal void SetSelectedIndexes(IList indexes) { listSelection = indexes; }
 
 	// The text a combo box shows.
 	internal string aqfl() { return comboText; }
+	internal void SetSelectedValue(object value) { comboText = System.Convert.ToString(value); }
 }
 
 /// <summary>
