@@ -3,10 +3,10 @@
 // tree into a CodeDom outline for the converter's look-ups, and VBScanner / SharpCFileReader / SharpCParser
 // are the names VBSourceFileCompiler drives them by: SharpCParser writes the tree through 004's CSharpCodeWriter.
 // The parser covers the common statements: Imports, Namespace, Module / Class / Structure / Interface,
-// fields, Sub / Function / Property (Get / Set), Dim / Const, assignment (= += -=), calls, If / ElseIf / Else,
-// For / For Each, Do / While loops, Select Case, Try / Catch / Finally, Return, Exit, Throw, With is kept
-// as its body. What it does not know (Enum, Event, Declare, On Error, line labels...) becomes an
-// UnsupportedStatement that the writer marks in the output.
+// fields, Sub / Function / Property (Get / Set), Dim / Const, New, assignment (= += -=), calls, If / ElseIf / Else,
+// For / For Each, Do / While loops, Select Case, Try / Catch / Finally, With (.x inside it), Return, Exit, Throw;
+// Not takes the whole comparison after it (VB precedence). What it does not know (Enum, Event, Declare,
+// On Error, line labels, .x outside a With...) becomes an UnsupportedStatement that the writer marks in the output.
 using System;
 using System.CodeDom;
 using System.Collections;
@@ -223,6 +223,7 @@ namespace Spire.TransKing.VBCS
 	public class VBParser
 	{
 		private VBLexer lexer;
+		private int withDepth;
 
 		/// <summary>The tree of the last file parsed: options, imports, namespaces and types.</summary>
 		public TypeNode CompilationUnit { get; private set; }
@@ -394,9 +395,9 @@ namespace Spire.TransKing.VBCS
 					if (Accept("New"))
 					{
 						type = new ArraySpecifier(Name());
-						InvocationExpression creation = new InvocationExpression(new IdentifierExpression(type.e()));
+						InvocationExpression creation = new InvocationExpression(new IdentifierExpression("new " + type.e()));
 						if (Accept("(")) Arguments(creation.GetArguments());
-						initializer = new ObjectCreation(creation);
+						initializer = creation;
 					}
 					else
 						type = new ArraySpecifier(Name());
@@ -557,8 +558,8 @@ namespace Spire.TransKing.VBCS
 					} while (Accept(","));
 					SkipLine();
 					CaseSection section = new CaseSection(Block("Case", "End"));
-					foreach (CaseCondition condition in conditions) section.AddChild(condition);
-					select.AddChild(section);
+					section.Condition().AddRange(conditions);
+					select.Cases().Add(section);
 				}
 				SkipLine();
 				return select;
@@ -581,16 +582,18 @@ namespace Spire.TransKing.VBCS
 				if (Accept("Finally")) { SkipLine(); finallyBlock = Block("End"); }
 				SkipLine();
 				statement = new ContinueStatement(tryBlock, finallyBlock);
-				foreach (CatchClause clause in catches) statement.AddChild(clause);
+				statement.GetCatchClauses().AddRange(catches);
 				return statement;
 			}
 			if (Accept("With"))
 			{
-				Expression();
+				ArgumentExpression name = Expression();
 				SkipLine();
+				withDepth++;
 				BlockStatement body = Block("End");
+				withDepth--;
 				SkipLine();
-				return body;
+				return new ScopeStatement(name, body);
 			}
 			if (Accept("Return"))
 			{
@@ -620,7 +623,7 @@ namespace Spire.TransKing.VBCS
 					default: return new ExitStatement(Exitchoices.Try);
 				}
 			}
-			if (At("End") || At("Next") || At("Loop") || At("Else") || At("ElseIf") || At("Case") || At("Catch") || At("Finally") || At("On") || At("Resume") || At("GoTo"))
+			if (At("End") || At("Next") || At("Loop") || At("Else") || At("ElseIf") || At("Case") || At("Catch") || At("Finally") || At("On") || At("Resume") || At("GoTo") || At(".") && withDepth == 0)
 			{
 				UnsupportedStatement unknown = new UnsupportedStatement(Peek().Text);
 				SkipLine();
@@ -718,6 +721,12 @@ namespace Spire.TransKing.VBCS
 		private ArgumentExpression Binary(int level)
 		{
 			if (level == Levels.Length) return Unary();
+			// Not binds looser than a comparison (Not a Is b is Not (a Is b)), tighter than And
+			if (level == 2 && Accept("Not"))
+			{
+				ArgumentExpression operand = Binary(level);
+				return new UnaryExpression(UnaryOperator.Not, operand is BinaryExpression ? new ParenthesizedExpression(operand) : operand);
+			}
 			ArgumentExpression left = Binary(level + 1);
 			while (true)
 			{
@@ -791,11 +800,12 @@ namespace Spire.TransKing.VBCS
 			if (token.Is("TypeOf")) { ArgumentExpression value = Postfix(Primary()); Accept("Is"); return new IsExpression(value, new ArraySpecifier(Name())); }
 			if (token.Is("New"))
 			{
-				InvocationExpression creation = new InvocationExpression(new IdentifierExpression(Name()));
+				// the tree has no object-creation node (ObjectCreation is AddressOf): New T(a) is the call "new T"(a)
+				InvocationExpression creation = new InvocationExpression(new IdentifierExpression("new " + Name()));
 				if (Accept("(")) Arguments(creation.GetArguments());
-				return new ObjectCreation(creation);
+				return creation;
 			}
-			if (token.Is(".")) return new MemberReference(null, Next().Text);
+			if (token.Is(".")) return withDepth > 0 ? new MemberReference(null, Next().Text) : (ArgumentExpression)new UnsupportedExpression();
 			return new IdentifierExpression(token.Text);
 		}
 
