@@ -20,7 +20,11 @@ namespace SpreadsheetExample
 
             ToolStrip tools = new ToolStrip();
             Add(tools, "Add sheet", delegate { spreadsheet.AddWorksheet(); });
-            Add(tools, "Sort column", delegate { Sheet.SortColumn(ActiveColumn); });
+            Add(tools, "Sort column", delegate
+            {
+                Sheet.SortColumn(ActiveColumn);
+                spreadsheet.Invalidate();
+            });
             Add(tools, "Filter", delegate
             {
                 Sheet.CreateRowFilter(1, -1, "");
