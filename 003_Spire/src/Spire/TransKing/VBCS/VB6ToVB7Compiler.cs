@@ -339,7 +339,7 @@ namespace Spire.TransKing.VBCS
 
         public string FindItem(string propertyName)
         {
-            return hashtable[propertyName].ToString();
+            return Convert.ToString(hashtable[propertyName]);
         }
 
         public void Read(string propertyName, ref object Value, IErrorLog log)

@@ -176,7 +176,7 @@ namespace Spire.TransKing.VBCS
                 fileName = r["RelPath"].ToString();
                 fullName = StringGlobals.ConcatenateFolderAndFile(mdPath, fileName);
 
-                if (!fullName.EndsWith(".frx"))
+                if (fullName.EndsWith(".frx"))
                     continue;
 
                 fileCount += 1;
@@ -311,6 +311,7 @@ namespace Spire.TransKing.VBCS
             if (!isLibrary)
                 return;
 
+            if (m_VBProj.Tables.Contains("ProjectReference"))
             foreach (System.Data.DataRow r in m_VBProj.Tables["ProjectReference"].Rows)
             {
                 string newFileName = StringGlobals.ConcatenateFolderAndFile(r["RelPath"].ToString(), r["RelPath"].ToString());

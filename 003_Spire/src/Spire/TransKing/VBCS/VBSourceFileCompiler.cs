@@ -39,7 +39,7 @@ namespace Spire.TransKing.VBCS
 			try
 			{
 				FileBegun(new FileInfo(InFile).Name);
-				int num = Regex.Matches(PFile.ReadFileContent(InFile), "^.*$").Count;
+				int num = Regex.Matches(PFile.ReadFileContent(InFile), "^.*$", RegexOptions.Multiline).Count;
 				VBLineCount(num);
 			}
 			catch (Exception exception1)
