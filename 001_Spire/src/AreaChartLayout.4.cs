@@ -176,8 +176,8 @@ internal partial struct AreaChartLayout
                     if (other != null)
                     {
                         // Absolute values, so a negative entry widens the total instead of
-                        // cancelling. If every value here is zero, the division below has a zero
-                        // denominator.
+                        // cancelling. If every value here is zero, the point sits on the zero
+                        // line.
                         totalValue += Math.Abs(other.GetValue());
                     }
                 }
@@ -185,7 +185,7 @@ internal partial struct AreaChartLayout
                 // Percent of the category total scaled to the axis span. Example: cumulative 30 of
                 // total 120 is 25 percent; with span 100 and height 200 that is 50 px from the
                 // zero line.
-                float y = (float)Math.Abs(stackedValue) * 100f / (float)totalValue / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * bounds.Height;
+                float y = totalValue == 0d ? 0f : (float)Math.Abs(stackedValue) * 100f / (float)totalValue / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * bounds.Height;
                 if (valueAxis.IsReversed())
                 {
                     y = stackedValue <= 0d ? zeroLine - y : zeroLine + y;
@@ -261,10 +261,19 @@ internal partial struct AreaChartLayout
                             // Standard deviation bars are placed at the series average, not at the
                             // point, so they are added here and skipped by the common AddBar
                             // below.
-                            double size = bounds.Height / (valueAxis.TickValues.Count - 1) * average * errorBars.GetAmount();
+                            double deviation = 0d;
+                            for (int q = 0; q < pointCount; q++)
+                            {
+                                DataPoint2 devPoint = dataPoints.GetPoint(q);
+                                double devValue = (devPoint != null && !devPoint.IsEmpty()) ? devPoint.GetValue() : 0d;
+                                deviation += (devValue - average) * (devValue - average);
+                            }
+                            deviation = Math.Sqrt(deviation / pointCount);
+                            double size = bounds.Height / (valueAxis.TickValues.Count - 1) * (deviation * errorBars.GetAmount() / valueAxis.GetMajorUnit());
                             float.TryParse(size.ToString(), out plus);
                             minus = plus;
-                            float center = (float)(average / (maximum - minimum) * bounds.Height) - bounds.Y / pointCount;
+                            float centerOffset = (float)(average / (maximum - minimum) * bounds.Height);
+                            float center = valueAxis.IsReversed() ? zeroLine + centerOffset : zeroLine - centerOffset;
                             errorBars.AddBar(new PointF(point.X, center), plus, minus);
                             break;
                         }
