@@ -137,9 +137,11 @@ internal partial struct AreaChartLayout
 					int previousIndex = seriesIndex;
 					while (previousIndex > 0)
 					{
-						if (((ArrayList)seriesPoints[previousIndex - 1])[categoryIndex] != null)
+						ArrayList lowerPoints = (ArrayList)seriesPoints[previousIndex - 1];
+						int lowerPointIndex = categoryAxis.IsReversed() ? lowerPoints.Count - 1 - categoryIndex : categoryIndex;
+						if (lowerPoints[lowerPointIndex] != null)
 						{
-							gapPoint = (PointF)((ArrayList)seriesPoints[previousIndex - 1])[categoryIndex];
+							gapPoint = (PointF)lowerPoints[lowerPointIndex];
 							break;
 						}
 						previousIndex--;
@@ -163,7 +165,7 @@ internal partial struct AreaChartLayout
 					}
 				}
 				// The absolute values of all series at this category form 100%. If every value is
-				// zero, the division in the next step yields a non-finite Y.
+				// zero, the point sits on the zero line.
 				for (int stackIndex = 0; stackIndex < orderedSeries.Count; stackIndex++)
 				{
 					DataPoint2 stackPoint = ((ChartSeries2)orderedSeries[stackIndex]).GetDataPoints().PointAt(categoryIndex);
@@ -175,7 +177,7 @@ internal partial struct AreaChartLayout
 				// Share of the total in percent, scaled to the axis span. For example, a
 				// cumulative 30 out of a total of 60 gives 50; on a 0 to 100 axis with height 200,
 				// that is 100 px above zero.
-				float pointY = (float)Math.Abs(stackedValue) * 100f / (float)stackTotal / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * bounds.Height;
+				float pointY = stackTotal == 0.0 ? 0f : (float)Math.Abs(stackedValue) * 100f / (float)stackTotal / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * bounds.Height;
 				if (valueAxis.IsReversed())
 				{
 					pointY = !(stackedValue <= 0.0) ? zeroLine + pointY : zeroLine - pointY;
@@ -249,7 +251,7 @@ internal partial struct AreaChartLayout
 						// Standard-deviation bars are centred on a level derived from the series
 						// mean rather than on the data point, so they are added here and skipped
 						// below.
-						float centerY = (float)(average / (maximum - minimum) * bounds.Height) - bounds.Y / categoryCount;
+						float centerY = valueAxis.IsReversed() ? zeroLine + (float)(average / (maximum - minimum) * bounds.Height) : zeroLine - (float)(average / (maximum - minimum) * bounds.Height);
 						PointF center = new PointF(pointF.X, centerY);
 						errorBars.AddBar(center, plusLength, minusLength);
 						break;
