@@ -120,11 +120,12 @@ internal partial struct AreaChartLayout
                 if (percentStacked)
                 {
                     if (total == 0d)
-                        continue;
-                    // The layer's share of the total becomes a percent and is then scaled by the
-                    // axis span. A stacked 30 of a total 120 gives 25, drawn at 25 / (max - min)
-                    // of the axis length.
-                    height = (float)stacked * 100f / (float)total / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * source.cxv().axsx();
+                        height = 0f;
+                    else
+                        // The layer's share of the total becomes a percent and is then scaled by the
+                        // axis span. A stacked 30 of a total 120 gives 25, drawn at 25 / (max - min)
+                        // of the axis length.
+                        height = (float)stacked * 100f / (float)total / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * source.cxv().axsx();
                 }
                 else
                 {
@@ -271,7 +272,7 @@ internal partial struct AreaChartLayout
                 for (int otherIndex = 0; otherIndex < sortedSeries.Count; otherIndex++)
                 {
                     DataPoint2 other = ((ChartSeries2)sortedSeries[otherIndex]).axva().ahyq(dataIndex);
-                    if (other != null && !point.__n5feceb66ffc86f38d952786c())
+                    if (other != null && !other.__n5feceb66ffc86f38d952786c())
                         total += Math.Abs(other.__n3fdba35f04dc8c462986c992());
                 }
 
@@ -279,8 +280,9 @@ internal partial struct AreaChartLayout
                 if (percentStacked)
                 {
                     if (total == 0d)
-                        continue;
-                    height = (float)stacked * 100f / (float)total / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * source.cxv().axsx();
+                        height = 0f;
+                    else
+                        height = (float)stacked * 100f / (float)total / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * source.cxv().axsx();
                 }
                 else
                 {
