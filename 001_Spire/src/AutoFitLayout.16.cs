@@ -211,10 +211,10 @@ internal partial struct AutoFitLayout
                     {
                         x += axis.LoopLimit() * stepX / 2f;
                         y += axis.LoopLimit() * stepY / 2f;
-                        // This check uses Y even on the near-horizontal branch; on a flat axis
-                        // start.Y equals end.Y, so it relies on the rounded equality to pass.
-                        if ((start.Y <= y && y <= end.Y) || (start.Y >= y && y >= end.Y)
-                            || Math.Round(y) == Math.Round(start.Y) || Math.Round(y) == Math.Round(end.Y))
+                        // This check uses X, matching the loop bound on the near-horizontal
+                        // branch.
+                        if ((start.X <= x && x <= end.X) || (start.X >= x && x >= end.X)
+                            || Math.Round(x) == Math.Round(start.X) || Math.Round(x) == Math.Round(end.X))
                         {
                             if (minorAbove)
                             {
