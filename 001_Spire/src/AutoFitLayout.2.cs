@@ -199,7 +199,7 @@ internal partial struct AutoFitLayout
 			{
 				int elapsed = DiffInPeriodUnits(effect.Easing(), (int)position, (int)rangeMin, effect.Slide().__n9f14025af0065b30e47e23eb());
 				offset = scale * elapsed;
-				if (elapsed % periodsPerMajor == 0 && effect.MainTimeline().wnh())
+				if (periodsPerMajor > 0 && elapsed % periodsPerMajor == 0 && effect.MainTimeline().wnh())
 				{
 					onMajorLine = true;
 				}
