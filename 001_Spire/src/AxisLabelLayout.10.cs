@@ -32,7 +32,7 @@ internal partial struct AxisLabelLayout
                 ComputeNiceBounds(range, out rangeUnit, out rangeBound);
                 if (dataMin / range >= 5d)
                 {
-                    axisMin = MathHelper3.PreciseSubtract(dataMin, rangeBound) / 2d;
+                    axisMin = MathHelper3.PreciseSubtract(dataMin, rangeBound / 2d);
                     axisMax = dataMin + rangeBound;
                     majorUnit = Math.Abs(rangeUnit);
                     // Caps the tick count. With a range of 90 and a unit of 10, nine intervals
