@@ -118,9 +118,9 @@ internal partial struct AxisLabelLayout
             {
                 ratio *= 2;
             }
-            // div is how many labels fit along the axis. It is zero when one label is longer than
-            // the axis, and the modulo below then throws.
-            div = (int)(ceg / (ratio + space));
+            // div is how many labels fit along the axis. It is kept at least one, even when one
+            // label is longer than the axis.
+            div = Math.Max(1, (int)(ceg / (ratio + space)));
             if (count1 % div != 0)
             {
                 // Round up: with 50 labels and room for 12, every 5th label is shown (50 / 12 = 4,
@@ -260,7 +260,7 @@ internal partial struct AxisLabelLayout
                 ratio *= 2;
             }
             // Same round-up as above: the number of labels per shown label.
-            step = (int)(ceg / (ratio + space));
+            step = Math.Max(1, (int)(ceg / (ratio + space)));
             if (count1 % step != 0)
             {
                 startPos = count1 / step + 1;
