@@ -235,8 +235,8 @@ internal partial struct AxisLabelLayout
     tick.GetLayout().Bounds.X = pos.Right - tick.GetLayout().Bounds.Width;
     TextStyle2 st = cva.GetLabelStyle();
     DataPoint3 cea = cei.GetPoints().GetAt(0);
-    string strFormat = cea.GetNumberFormat();
-    bool aln = cea.IsSourceLinked();
+    string strFormat = cea != null ? cea.GetNumberFormat() : null;
+    bool aln = cea != null && cea.IsSourceLinked();
     bool vert = false;
     // Point formats are used only when the axis style is source-linked.
     if (st.IsSourceLinked() && cea != null)
