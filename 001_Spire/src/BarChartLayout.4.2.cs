@@ -200,7 +200,7 @@ internal partial struct BarChartLayout
 							minus = plus;
 							break;
 						case LabelPosition2.StandardDeviation:
-							size = bounds.Height / (valueAxis.Ticks.Count - 1) * average * label.GetAmount();
+							size = bounds.Height / (valueAxis.Ticks.Count - 1) * (average * label.GetAmount() / valueAxis.GetMajorUnit());
 							float.TryParse(size.ToString(), out plus);
 							minus = plus;
 							// Standard deviation indicators are drawn at a Y derived from the
