@@ -29,14 +29,14 @@ internal partial struct BarChartLayout
         float origin;
         if (!valueAxis.__n2c624232cdd221771294dfbb())
         {
-            // The origin is the fraction of the axis range that lies below the maximum, measured
+            // The origin is the fraction of the axis range that lies below zero, measured
             // from the left edge. With min -50, max 50 and a width of 200, it sits at X + 100. A
             // reversed axis measures it from the right edge instead.
-            origin = bounds.X + (float)valueAxis.__nb17ef6d19c7a5b1ee83b907c() / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * bounds.Width;
+            origin = bounds.X + (float)(-valueAxis.__nf5ca38f748a1d6eaf726b8a4()) / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * bounds.Width;
         }
         else
         {
-            origin = bounds.Right - (float)valueAxis.__nb17ef6d19c7a5b1ee83b907c() / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * bounds.Width;
+            origin = bounds.Right - (float)(-valueAxis.__nf5ca38f748a1d6eaf726b8a4()) / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * bounds.Width;
         }
 
         if (categoryAxis.__n4e07408562bedb8b60ce05c1() == LabelPosition.High)
