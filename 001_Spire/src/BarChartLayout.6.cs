@@ -174,7 +174,7 @@ internal partial struct BarChartLayout
               }
               // Error lengths turn data units into pixels as plot height per tick interval times
               // value per major unit.
-              length = plotArea.Height / (valueAxis.Ticks.Count - 1) * (customValue / valueAxis.MajorUnit());
+              length = (double)plotArea.Height / (valueAxis.Ticks.Count - 1) * (customValue / valueAxis.MajorUnit());
               float.TryParse(length.ToString(), out plusLength);
               try {
                 if (errorBars.MinusValues().Count <= index) {
@@ -185,21 +185,21 @@ internal partial struct BarChartLayout
               } catch (Exception ex) {
                 ErrorLogger.Log(ex);
               }
-              length = plotArea.Height / (valueAxis.Ticks.Count - 1) * (customValue / valueAxis.MajorUnit());
+              length = (double)plotArea.Height / (valueAxis.Ticks.Count - 1) * (customValue / valueAxis.MajorUnit());
               float.TryParse(length.ToString(), out minusLength);
               break;
             case TabStop.FixedValue:
-              length = plotArea.Height / (valueAxis.Ticks.Count - 1) * (errorBars.Amount() / valueAxis.MajorUnit());
+              length = (double)plotArea.Height / (valueAxis.Ticks.Count - 1) * (errorBars.Amount() / valueAxis.MajorUnit());
               float.TryParse(length.ToString(), out plusLength);
               minusLength = plusLength;
               break;
             case TabStop.Percentage:
-              length = plotArea.Height / (valueAxis.Ticks.Count - 1) * (dataPoint.Value() / valueAxis.MajorUnit() * (errorBars.Amount() / 100d));
+              length = (double)plotArea.Height / (valueAxis.Ticks.Count - 1) * (dataPoint.Value() / valueAxis.MajorUnit() * (errorBars.Amount() / 100d));
               float.TryParse(length.ToString(), out plusLength);
               minusLength = plusLength;
               break;
             case TabStop.StandardDeviation:
-              length = plotArea.Height / (valueAxis.Ticks.Count - 1) * average * errorBars.Amount();
+              length = (double)plotArea.Height / (valueAxis.Ticks.Count - 1) * average * errorBars.Amount();
               float.TryParse(length.ToString(), out plusLength);
               minusLength = plusLength;
               // The standard deviation bar is drawn at the mean position rather than at the bar
@@ -208,9 +208,9 @@ internal partial struct BarChartLayout
               break;
             case TabStop.StandardError:
               if (plotArea.Height <= plotArea.Width) {
-                plusLength = (float)(plotArea.Height / (valueAxis.Ticks.Count - 1) * 1.2);
+                plusLength = (float)((double)plotArea.Height / (valueAxis.Ticks.Count - 1) * 1.2);
               } else {
-                plusLength = (float)(plotArea.Height / (valueAxis.Ticks.Count - 1) * 0.8);
+                plusLength = (float)((double)plotArea.Height / (valueAxis.Ticks.Count - 1) * 0.8);
               }
               minusLength = plusLength;
               break;
@@ -233,7 +233,7 @@ internal partial struct BarChartLayout
             errorBars.Draw(new PointF(anchor.X, meanY), plusLength, minusLength);
           }
         }
-        if (errorBars.ValueType() != TabStop.StandardDeviation) {
+        if (errorBars != null && errorBars.ValueType() != TabStop.StandardDeviation) {
           errorBars.Draw(anchor, plusLength, minusLength);
         }
 
