@@ -224,7 +224,7 @@ internal partial struct BarChartLayout2
                             {
                                 ErrorLogger.Log(ex);
                             }
-                            size_ = rectangle_.Height / (valueAxis.Labels.Count - 1) * (custom_ / valueAxis.MajorUnit());
+                            size_ = rectangle_.Width / (max_ - min_) * custom_;
                             // Going through a string and TryParse leaves the size at 0 when the
                             // double does not parse as a float.
                             float.TryParse(size_.ToString(), out plus_);
@@ -236,21 +236,21 @@ internal partial struct BarChartLayout2
                             {
                                 ErrorLogger.Log(ex);
                             }
-                            size_ = rectangle_.Height / (valueAxis.Labels.Count - 1) * (custom_ / valueAxis.MajorUnit());
+                            size_ = rectangle_.Width / (max_ - min_) * custom_;
                             float.TryParse(size_.ToString(), out minus_);
                             break;
                         case LabelPosition2.FixedValue:
-                            size_ = rectangle_.Height / (valueAxis.Labels.Count - 1) * (errorBars.Value() / valueAxis.MajorUnit());
+                            size_ = rectangle_.Width / (max_ - min_) * errorBars.Value();
                             float.TryParse(size_.ToString(), out plus_);
                             minus_ = plus_;
                             break;
                         case LabelPosition2.Percentage:
-                            size_ = rectangle_.Height / (valueAxis.Labels.Count - 1) * (point_.Value() / valueAxis.MajorUnit() * (errorBars.Value() / 100d));
+                            size_ = rectangle_.Width / (max_ - min_) * (point_.Value() * (errorBars.Value() / 100d));
                             float.TryParse(size_.ToString(), out plus_);
                             minus_ = plus_;
                             break;
                         case LabelPosition2.StandardDeviation:
-                            size_ = rectangle_.Height / (valueAxis.Labels.Count - 1) * average_ * errorBars.Value();
+                            size_ = rectangle_.Width / (max_ - min_) * (average_ * errorBars.Value());
                             float.TryParse(size_.ToString(), out plus_);
                             minus_ = plus_;
                             // The standard-deviation branch draws at its own y, from the average
