@@ -266,10 +266,9 @@ internal partial struct BarChartLayout2
             float current = startAngle - rotation;
             while (current <= endAngle - rotation)
             {
-                // The % 360 only wraps values above 360. A negative current, which happens when
-                // rotation is above 90, gives a negative key that is absent from the table, so
-                // casting the lookup to PointF fails.
-                int startKey = (int)(current % 360f);
+                // The % 360 wraps values above 360, and adding 360 before a second % 360 wraps a
+                // negative current (rotation above 90) into 0..360, so the key is in the table.
+                int startKey = (int)((current % 360f + 360f) % 360f);
                 System.Drawing.PointF outerStart = (System.Drawing.PointF)outer[startKey];
                 System.Drawing.PointF innerStart = (System.Drawing.PointF)inner[startKey];
                 // The first and last segments are pinned to the ring's highest and lowest points
@@ -298,11 +297,11 @@ internal partial struct BarChartLayout2
                 int endKey;
                 if (current + sweep > endAngle - rotation)
                 {
-                    endKey = (endAngle - rotation) % 360;
+                    endKey = ((endAngle - rotation) % 360 + 360) % 360;
                 }
                 else
                 {
-                    endKey = (int)((current + sweep) % 360f);
+                    endKey = (int)(((current + sweep) % 360f + 360f) % 360f);
                 }
                 System.Drawing.PointF outerEnd = (System.Drawing.PointF)outer[endKey];
                 System.Drawing.PointF innerEnd = (System.Drawing.PointF)inner[endKey];
