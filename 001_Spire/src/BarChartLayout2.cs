@@ -185,7 +185,7 @@ internal partial struct BarChartLayout2
 					}
 					case LabelPosition2.Average:
 					{
-						double myBarHeight = plotArea.Height / (valueAxis.Labels.Count - 1) * average * labels.Scale();
+						double myBarHeight = plotArea.Height / (valueAxis.Labels.Count - 1) * (average * labels.Scale() / valueAxis.ScaleUnit());
 						float.TryParse(myBarHeight.ToString(), out outVal);
 						outHeight = outVal;
 						float startPointY = (float)((average - crossValue) / (max - min) * plotArea.Height) - plotArea.Y / categoryCount;
