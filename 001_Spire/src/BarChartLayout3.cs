@@ -115,12 +115,12 @@ internal struct BarChartLayout3
 		averageX /= pointCount;
 		averageY /= pointCount;
 		// If every point carries the flag, flagged points are drawn instead of skipped; otherwise
-		// flagged points are skipped. This loop reads every point without a null check.
+		// flagged points are skipped. This loop ignores missing (null) points.
 		bool allFlagged = true;
 		int j = 0;
 		while (j < pointCount)
 		{
-			if (!dataPoints.aeog(j).__n6b86b273ff34fce19d6b804e())
+			if (dataPoints.aeog(j) != null && !dataPoints.aeog(j).__n6b86b273ff34fce19d6b804e())
 			{
 				allFlagged = false;
 			}
