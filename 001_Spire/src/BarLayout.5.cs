@@ -210,8 +210,8 @@ internal partial struct BarLayout
 
 					// Error amounts are brought into the same percent-of-total units as the bars
 					// before scaling.
-					minus = minus * 100d / total;
-					plus = plus * 100d / total;
+					minus = total != 0d ? minus * 100d / total : 0d;
+					plus = total != 0d ? plus * 100d / total : 0d;
 					plusLength = (float)plus / (float)(valueAxis.Maximum() - valueAxis.Minimum()) * bounds.Width;
 					minusLength = (float)minus / (float)(valueAxis.Maximum() - valueAxis.Minimum()) * bounds.Width;
 					if (valueAxis.IsReversed())
