@@ -208,8 +208,8 @@ internal partial struct BarLayout
 
                     // Error amounts go through the same percentage scaling as the bars so they
                     // match the bar lengths on screen.
-                    minus = minus * 100d / total;
-                    plus = plus * 100d / total;
+                    minus = total != 0d ? minus * 100d / total : 0d;
+                    plus = total != 0d ? plus * 100d / total : 0d;
                     plusLength = (float)plus / (float)(valueAxis.Maximum() - valueAxis.Minimum()) * bounds.Width;
                     minusLength = (float)minus / (float)(valueAxis.Maximum() - valueAxis.Minimum()) * bounds.Width;
 
