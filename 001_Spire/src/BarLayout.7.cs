@@ -36,11 +36,17 @@ internal partial struct BarLayout
         int dateCount = dates.Count;
         for (int dateIndex = 0; dateIndex < dateCount; dateIndex++)
         {
-            int date = int.Parse(dates[dateIndex].ToString());
+            int dateSlot = categoryAxis.IsReversed() ? dateCount - 1 - dateIndex : dateIndex;
+            int date = int.Parse(dates[dateSlot].ToString());
             date = LayoutEngine.GetPeriodStart(baseUnit, date, data.Is1904DateSystem());
             // Dates are measured from the axis minimum, so the earliest period lands at the bottom
             // of the category length.
             int periodIndex = LayoutEngine.GetDateDifference(baseUnit, date, (int)categoryAxis.GetMinimum(), data.Is1904DateSystem());
+            if (categoryAxis.IsReversed())
+            {
+                // The period of the mirrored point's date is mirrored across the slot grid.
+                periodIndex = periodCount - 1 - periodIndex;
+            }
             float offset = categoryStep * periodIndex;
             float position = offset + gap / 2f;
             // Bars are drawn upward from the bottom edge. One bar width is added here because
@@ -210,9 +216,14 @@ internal partial struct BarLayout
         for (int dateIndex = 0; dateIndex < dateCount; dateIndex++)
         {
             ArrayList slices = new ArrayList();
-            int date = int.Parse(dates[dateIndex].ToString());
+            int dateSlot = categoryAxis.IsReversed() ? dateCount - 1 - dateIndex : dateIndex;
+            int date = int.Parse(dates[dateSlot].ToString());
             date = LayoutEngine.GetPeriodStart(baseUnit, date, data.Is1904DateSystem());
             int periodIndex = LayoutEngine.GetDateDifference(baseUnit, date, (int)categoryAxis.GetMinimum(), data.Is1904DateSystem());
+            if (categoryAxis.IsReversed())
+            {
+                periodIndex = periodCount - 1 - periodIndex;
+            }
             float offset = categoryStep * periodIndex;
             float position = offset + gap / 2f;
             position = data.GetAxisInfo().GetBottom() - position;
