@@ -258,7 +258,8 @@ internal partial struct BezierOutline
                         // The standard deviation case draws its bar at this computed average row,
                         // not at the data point. That is why the general draw call below skips
                         // this type.
-                        float averageY = (float)(average / (maximum - minimum) * plotArea.Height) - plotArea.Y / pointCount;
+                        float averageY = (float)(average / (maximum - minimum) * plotArea.Height);
+                        averageY = valueAxis.__n2c624232cdd221771294dfbb() ? zeroPosition + averageY : zeroPosition - averageY;
                         PointF averagePosition = new PointF(position.X, averageY);
                         errorBars.rcv(averagePosition, plusValue, minusValue);
                         break;
