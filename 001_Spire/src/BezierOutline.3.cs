@@ -143,7 +143,12 @@ internal partial struct BezierOutline
                 // category, and it gets no error bar.
                 if (point == null)
                 {
-                    points.Add(new PointF(pointX, baseLine));
+                    int missingAt = 0;
+                    while (missingAt < points.Count && ((PointF)points[missingAt]).X <= pointX)
+                    {
+                        missingAt++;
+                    }
+                    points.Insert(missingAt, new PointF(pointX, baseLine));
                     continue;
                 }
 
@@ -257,12 +262,28 @@ internal partial struct BezierOutline
                         minusLength = plusLength;
                         break;
                     case TabStop.StandardDeviation:
-                        length = bounds.Height / (valueAxis.TickValues.Count - 1) * mean * errorBars.GetValue();
+                        double sumSquares = 0d;
+                        for (int q = 0; q < categoryCount; q++)
+                        {
+                            DataPoint sdPoint = builder.GetSeriesByIndex(seriesNumber).GetPoints().GetPoint(q);
+                            double sdValue = sdPoint != null && !sdPoint.IsBlank() ? sdPoint.GetValue() : 0d;
+                            sumSquares += (sdValue - mean) * (sdValue - mean);
+                        }
+                        double deviation = categoryCount > 1 ? Math.Sqrt(sumSquares / (categoryCount - 1)) : 0d;
+                        length = bounds.Height / (valueAxis.TickValues.Count - 1) * (deviation * errorBars.GetValue() / valueAxis.GetMajorUnit());
                         float.TryParse(length.ToString(), out plusLength);
                         minusLength = plusLength;
                         // This bar is added here with its own Y, so the shared AddBar call below
                         // skips this type.
-                        float barY = (float)(mean / (valueMax - valueMin) * bounds.Height) - bounds.Y / categoryCount;
+                        float barY = (float)(Math.Abs(mean) / (valueMax - valueMin) * bounds.Height);
+                        if (valueAxis.IsReversed())
+                        {
+                            barY = mean <= 0d ? zeroLineY - barY : zeroLineY + barY;
+                        }
+                        else
+                        {
+                            barY = mean <= 0d ? zeroLineY + barY : zeroLineY - barY;
+                        }
                         errorBars.AddBar(new PointF(shapePoint.X, barY), plusLength, minusLength);
                         break;
                     case TabStop.StandardError:
