@@ -113,8 +113,8 @@ internal partial struct BezierOutline {
                         }
                     }
                     // sum is the absolute total over all series at this category, so the stacked
-                    // share becomes a percentage. If every value is zero, the division yields NaN
-                    // or infinity.
+                    // share becomes a percentage. If every value is zero, the share is taken as
+                    // zero.
                     for (int column = 0; column < groupSeries.Count; column++) {
                         DataPoint other = ((ChartSeries2)groupSeries[column]).GetPoints().GetAt(k);
                         if (other != null) {
@@ -123,7 +123,7 @@ internal partial struct BezierOutline {
                     }
                     // The percentage is scaled by the axis span. With total 30, sum 60, span 100
                     // and height 200, top is 50% of 200/100 = 100 pixels from zeroY.
-                    float top = (float)Math.Abs(total) * 100f / (float)sum / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * bounds.Height;
+                    float top = sum == 0d ? 0f : (float)Math.Abs(total) * 100f / (float)sum / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * bounds.Height;
                     if (valueAxis.IsReversed()) {
                         // Non-positive totals go to the opposite side of zeroY from positive ones,
                         // and the direction flips when the value axis is reversed.
