@@ -136,15 +136,18 @@ internal partial struct BezierOutline
 				float offset;
 				if (percentStacked)
 				{
-					// With no data in the category there is no percentage; the point is skipped,
-					// so this row ends up shorter than rows that have it.
+					// With no data in the category there is no percentage; the point sits on the
+					// zero line, so this row stays as long as the other rows.
 					if (sum == 0.0)
 					{
-						continue;
+						offset = 0f;
 					}
-					// Example: total 30, sum 120, axis span 100, height 400 gives 25 percent, an
-					// offset of 100.
-					offset = (float)Math.Abs(total) * 100f / (float)sum / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * model.aghe().agen();
+					else
+					{
+						// Example: total 30, sum 120, axis span 100, height 400 gives 25 percent, an
+						// offset of 100.
+						offset = (float)Math.Abs(total) * 100f / (float)sum / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * model.aghe().agen();
+					}
 				}
 				else
 				{
@@ -319,10 +322,9 @@ internal partial struct BezierOutline
 				for (int other = 0; other < seriesList.Count; other++)
 				{
 					DataPoint item = ((ChartSeries2)seriesList[other]).avkj().aeoa(pointIndex);
-					// Here the skip flag is checked on the current series' point rather than on
-					// each item, so one flagged point drops the whole category from the
-					// denominator.
-					if (item != null && !point.__n5feceb66ffc86f38d952786c())
+					// Here the skip flag is checked on each item, so flagged points are left out
+					// of the denominator.
+					if (item != null && !item.__n5feceb66ffc86f38d952786c())
 					{
 						sum += Math.Abs(item.__n3fdba35f04dc8c462986c992());
 					}
@@ -332,9 +334,12 @@ internal partial struct BezierOutline
 				{
 					if (sum == 0.0)
 					{
-						continue;
+						offset = 0f;
 					}
-					offset = (float)Math.Abs(total) * 100f / (float)sum / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * model.aghe().agen();
+					else
+					{
+						offset = (float)Math.Abs(total) * 100f / (float)sum / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * model.aghe().agen();
+					}
 				}
 				else
 				{
