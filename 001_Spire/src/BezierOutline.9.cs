@@ -22,7 +22,7 @@ internal partial struct BezierOutline
         PointF[] backUpper = new PointF[count];
         PointF[] frontLower = new PointF[count];
         PointF[] backLower = new PointF[count];
-        for (int i = 0; i < curves.Count; i += 2) {
+        for (int i = 0; i + 1 < curves.Count; i += 2) {
             PointF[] upper = (PointF[])curves[i];
             PointF[] lower = (PointF[])curves[i + 1];
             frontUpper[i / 2] = upper[0];
