@@ -110,7 +110,9 @@ internal partial struct BezierOutline
                 continue;
             }
             double y = baseline;
-            double value = point.__n3fdba35f04dc8c462986c992();
+            double value = valueAxis.__ne7f6c011776e8db7cd330b54()
+                ? valueAxis.ahxp(point.__n3fdba35f04dc8c462986c992())
+                : point.__n3fdba35f04dc8c462986c992();
             // The value is scaled by the axis span and measured from baseline. Example: minimum 0,
             // span 0 to 100, height 200 and value 25 gives an offset of 50 pixels. Screen y grows
             // downward, so a normal axis subtracts the offset and a reversed one adds it.
@@ -193,7 +195,8 @@ internal partial struct BezierOutline
                             double size = bounds.Height / (valueAxis.ahxb.Count - 1) * average * format.__n4e07408562bedb8b60ce05c1();
                             float.TryParse(size.ToString(), out width);
                             height = width;
-                            float top = (float)((average - minimum) / (maximum - lowest) * bounds.Height) - bounds.Y / count;
+                            double meanOffset = (average - minimum) / (maximum - lowest) * bounds.Height;
+                            float top = (float)(valueAxis.__n2c624232cdd221771294dfbb() ? baseline + meanOffset : baseline - meanOffset);
                             PointF center = new PointF(location.X, top);
                             format.rcv(center, width, height);
                             break;
