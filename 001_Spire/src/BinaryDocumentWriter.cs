@@ -55,7 +55,7 @@ internal class BinaryDocumentWriter
 
   private void ReadShape(int shape, Header2 header, ShapeEntry entry)
   {
-    if (shape < 0 || shape >= this.offsets.Length || !this.activeShapes.Add(shape))
+    if (shape < 0 || shape >= this.offsets.Length - 1 || this.offsets[shape] == this.offsets[shape + 1] || !this.activeShapes.Add(shape))
       return;
     try
     {
@@ -295,7 +295,7 @@ internal class BinaryDocumentWriter
               int last = this.ShapeIndex.iot(this.ShapeIndex.ioq() - 1);
               newShape = last + 1;
               map.ion(oldShape, (object) newShape);
-              this.ShapeIndex.ion(newShape, (object) oldShape);
+              this.ShapeIndex.ion(oldShape, (object) newShape);
             }
             byte[] arguments = this.reader.__nd4735e3a265e16eee03f5971(BinaryDocumentWriter.GetArgumentSize(flags));
             writer.__nd4735e3a265e16eee03f5971((int) (ushort) newShape);
