@@ -91,7 +91,7 @@ internal sealed partial class CellGrid : ShapeBase, ITable
                 }
                 if (TryGetStylePart(Document.Band2VStyle, Document.Band2VTextStyle, slide, state, theme, frame, out fill, out font, out left, out top, out right, out bottom, out insideHorizontal, out insideVertical, out diagonalDown, out diagonalUp))
                 {
-                    ApplyStripeStyle(firstBandColumn + 1, lastBandColumn, fills, fonts, borders, fill, font, left, top, right, bottom, insideHorizontal, insideVertical, diagonalDown, diagonalUp);
+                    ApplyBandStyle(firstBandColumn + 1, lastBandColumn, fills, fonts, borders, fill, font, left, top, right, bottom, insideHorizontal, insideVertical, diagonalDown, diagonalUp);
                 }
             }
 
