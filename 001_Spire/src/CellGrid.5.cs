@@ -171,6 +171,9 @@ internal sealed partial class CellGrid : ShapeBase, Spire.Presentation.ITable {
             return;
         }
         Spire.Presentation.Cell cell = ((Spire.Presentation.ITable)this)[columnIndex, rowIndex];
+        if (cell.MergedTo != null) {
+            cell = cell.MergedTo;
+        }
         // The given position may fall inside a merge. Styling is moved to the merge's anchor, and
         // its edges are drawn around the whole span.
         columnIndex = cell.FirstColumnIndex;
