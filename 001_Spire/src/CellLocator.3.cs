@@ -281,7 +281,7 @@ internal sealed partial class CellLocator
   CellTemplate template = document.aqfy.__n5feceb66ffc86f38d952786c (kind);
   // A template with fewer levels than the index, or no template at all, leaves the merged values
   // as they are.
-  if (template != null && index < template.dln.Count) {
+  if (template != null && index >= 0 && index < template.dln.Count) {
    CellSpec spec = (CellSpec)template.dln[index];
    if (spec.ajzl () != -2) {
     cell.dip.dji = spec.ajzl ();
@@ -301,7 +301,7 @@ internal sealed partial class CellLocator
 
   // An index clamped by the table is used as the cache key, so it is the clamped level that is
   // stored.
-  if (cache != null && (int)kind < cache.GetLength (0) && index < cache.GetLength (1)) {
+  if (cache != null && (int)kind < cache.GetLength (0) && index >= 0 && index < cache.GetLength (1)) {
    cache[(int)kind, index] = cell;
   }
 
