@@ -49,8 +49,10 @@ internal sealed partial class CellLocator {
 
         // The master entry is cloned so that the overlays and defaults below never change the
         // shared style table.
-        cell.Attributes = (CellAttributes)source.Attributes.Clone();
-        cell.Format = (CellFormatBlock)source.Format.Clone();
+        if (source != null) {
+            cell.Attributes = (CellAttributes)source.Attributes.Clone();
+            cell.Format = (CellFormatBlock)source.Format.Clone();
+        }
         CellTemplate template = document.StyleSheet.GetTemplate(kind);
 
         if (template != null && level < template.Specs.Count) {
@@ -158,6 +160,8 @@ internal sealed partial class CellLocator {
             attributes.FontIndex = -1;
             attributes.UseDefaultFont = false;
         }
+
+        int textFontIndex = attributes.FontIndex;
 
         // An index of 0 or more is resolved once and then set to -1. Running this method again on
         // the same cell therefore leaves the font unchanged.
@@ -272,7 +276,7 @@ internal sealed partial class CellLocator {
         // font is suppressed.
         if ((format.Flags & 4) > 0) {
             if (format.BulletFontIndex == -1) {
-                format.BulletFontIndex = attributes.FontIndex;
+                format.BulletFontIndex = textFontIndex;
             }
 
             format.UseBulletFont = false;
