@@ -293,9 +293,9 @@ internal class ChannelAccessor
     {
         try
         {
-            // The cast to IReadable is made even when only IWritable matches, so a renderer that
-            // is writable but not readable throws here. The catch turns that into a null result.
-            if (renderer is IReadable || renderer is IWritable)
+            // Only a readable renderer is reached through IReadable; any other renderer goes
+            // through its owner.
+            if (renderer is IReadable)
             {
                 return ((IReadable)renderer).aioe().bbmg().atzg().tlk();
             }
@@ -317,7 +317,7 @@ internal class ChannelAccessor
     private Datapoint getTextRangeCFInContinueFormatting()
     {
         ParagraphSpan span;
-        if (renderer is IReadable || renderer is IWritable)
+        if (renderer is IReadable)
         {
             GroupNode2 group = ((IReadable)renderer).aioe();
             span = group.bbmg();
