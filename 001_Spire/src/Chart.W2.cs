@@ -105,7 +105,10 @@ internal partial struct PieLabelLayout
 			}
 			GraphicsPath slicePath = new GraphicsPath();
 			slicePath.AddPie(mainRect, (float)startAngle, (float)sweepAngle);
-			point.GetFill().Set(slicePath);
+			if (point != null)
+			{
+				point.GetFill().Set(slicePath);
+			}
 			startAngle += sweepAngle;
 		}
 
@@ -147,7 +150,10 @@ internal partial struct PieLabelLayout
 			{
 				outlinePath.AddArc(mainRect, (float)startAngle, (float)sweepAngle);
 			}
-			point.GetLine().Set(outlinePath);
+			if (point != null)
+			{
+				point.GetLine().Set(outlinePath);
+			}
 			startAngle += sweepAngle;
 		}
 
@@ -290,7 +296,6 @@ internal partial struct PieLabelLayout
 			}
 			double percent = mainValues[0];
 			SizeF size = new SizeF(0f, 0f);
-			size = MeasureMergedText(context, chart.GetTextProperties(), seriesIndex, index - 1, percent, maxWidth, labelWidth, mainValues[0]);
 			double labelX = 0d;
 			double labelY = 0d;
 			double offset = 0d;
@@ -320,6 +325,7 @@ internal partial struct PieLabelLayout
 				radius = secondRadius;
 				offset = secondRadius * explosion;
 			}
+			size = MeasureMergedText(context, chart.GetTextProperties(), seriesIndex, index - 1, percent, maxWidth, labelWidth, mainValues[0]);
 			// Zero-sized slices get no label.
 			if (sweepAngle == 0d)
 			{
