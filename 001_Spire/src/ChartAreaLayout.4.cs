@@ -114,6 +114,16 @@ internal partial struct ChartAreaLayout
                 }
             }
             average /= pointCount;
+            double deviation = 0d;
+            for (int i = 0; i < pointCount; i++)
+            {
+                DataPoint2 point = currentPoints.GetPoint(i);
+                if (point != null && !point.IsEmpty())
+                {
+                    deviation += (point.GetValue() - average) * (point.GetValue() - average);
+                }
+            }
+            deviation = Math.Sqrt(deviation / (pointCount - 1));
 
             for (int pointIndex = 0; pointIndex < pointCount; pointIndex++)
             {
@@ -166,7 +176,7 @@ internal partial struct ChartAreaLayout
                     }
                 }
                 // The total uses absolute values so negative entries still count toward the 100%.
-                // A zero total leaves the division without a finite result.
+                // A zero total places the point on the zero line.
                 for (int column = 0; column < groupSeries.Count; column++)
                 {
                     DataPoint2 other = ((ChartSeries2)groupSeries[column]).GetPoints().GetPoint(pointIndex);
@@ -179,7 +189,7 @@ internal partial struct ChartAreaLayout
                 // Converts the cumulative share into a percentage height on the value axis. For
                 // example, with value 30, total 60, axis range 100 and height 200, the offset is
                 // 50% / 100 * 200 = 100 pixels.
-                float offset = (float)Math.Abs(value) * 100f / (float)total / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * bounds.Height;
+                float offset = total == 0d ? 0f : (float)Math.Abs(value) * 100f / (float)total / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * bounds.Height;
                 float pointY;
                 if (valueAxis.IsReversed())
                 {
@@ -250,12 +260,13 @@ internal partial struct ChartAreaLayout
                         minus = plus;
                         break;
                     case TabStop.StandardDeviation:
-                        double deviationHeight = bounds.Height / (valueAxis.Ticks.Count - 1) * average * errorBars.GetAmount();
+                        double deviationHeight = bounds.Height / (valueAxis.Ticks.Count - 1) * (deviation * errorBars.GetAmount() / valueAxis.GetMajorUnit());
                         float.TryParse(deviationHeight.ToString(), out plus);
                         minus = plus;
                         // Standard deviation places its own mark at a Y derived from the series
                         // average, so the generic mark below is skipped for this kind.
-                        float markY = (float)(average / (maximum - minimum) * bounds.Height) - bounds.Y / pointCount;
+                        float averageOffset = (float)(average / (maximum - minimum) * bounds.Height);
+                        float markY = valueAxis.IsReversed() ? zeroY + averageOffset : zeroY - averageOffset;
                         errorBars.AddMark(new PointF(location.X, markY), plus, minus);
                         break;
                     case TabStop.StandardError:
