@@ -14,6 +14,7 @@ internal partial struct ChartAreaLayout
 			// Lines with fewer than two points cannot form an area and are skipped.
 			if (arrayList.Count < 2)
 				continue;
+			path.Reset();
 			var firstPoint = (PointF) arrayList[0];
 			for (var index2 = 0; index2 < arrayList.Count; ++index2)
 			{
