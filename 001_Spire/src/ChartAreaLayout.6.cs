@@ -209,10 +209,9 @@ internal partial struct ChartAreaLayout
                         pointIndex = categoryCount - 1 - categoryIndex;
                     }
                     DataPoint2 point = dataPoints.ahyk(pointIndex);
-                    // Unlike the first branch, a flagged but present point keeps its value here,
-                    // so its band is drawn at full height even though it gets no label and is
-                    // followed by a break marker.
-                    double value = point != null ? point.__n3fdba35f04dc8c462986c992() : 0d;
+                    // As in the first branch, a null or flagged point contributes height 0, so
+                    // the band still has a base and a top at this slot.
+                    double value = 0d;
                     if (point != null && !point.__n5feceb66ffc86f38d952786c())
                     {
                         value = point.__n3fdba35f04dc8c462986c992();
