@@ -24,7 +24,7 @@ internal partial struct ChartAreaLayout
         PointF[] secondFront = new PointF[spanCount];
         PointF[] secondBack = new PointF[spanCount];
 
-        for (int i = 0; i < dataPoints.Count; i += 2)
+        for (int i = 0; i + 1 < dataPoints.Count; i += 2)
         {
             PointF[] firtPoints = (PointF[])dataPoints[i];
             PointF[] secondPoints = (PointF[])dataPoints[i + 1];
