@@ -84,6 +84,19 @@ internal partial struct ChartAreaLayout
 		// toward zero.
 		average /= pointCount;
 
+		// 计算标准差
+		double deviation = 0d;
+		for (int k = 0; k < pointCount; k++)
+		{
+			DataPoint2 item = dataPoints.ahyk(k);
+			if (item != null && !item.__n5feceb66ffc86f38d952786c())
+			{
+				double diff = item.__n3fdba35f04dc8c462986c992() - average;
+				deviation += diff * diff;
+			}
+		}
+		deviation = Math.Sqrt(deviation / pointCount);
+
 		for (int index = 0; index < pointCount; index++)
 		{
 			DataPoint2 point = dataPoints.ahyk(index);
@@ -148,9 +161,8 @@ internal partial struct ChartAreaLayout
 							// Error heights are scaled by rect.Height / (tick count - 1) per major
 							// unit. For example, Height 300 with 4 ticks gives 100 px per unit, so
 							// with a major unit of 10 a custom value of 5 gives 50 px. One tick
-							// divides by zero; integer division truncates first if Height and
-							// Count are both int.
-							double plusHeight = rect.Height / (bc.pci.Count - 1) * (custom / bc.__n8527a891e224136950ff32ca());
+							// leaves no finite scale.
+							double plusHeight = (double)rect.Height / (bc.pci.Count - 1) * (custom / bc.__n8527a891e224136950ff32ca());
 							// The round trip through a string yields 0 when the text does not
 							// parse; out-of-range doubles become infinity rather than failing.
 							float.TryParse(plusHeight.ToString(), out plus);
@@ -162,7 +174,7 @@ internal partial struct ChartAreaLayout
 							{
 								ErrorLogger.aepy(ex);
 							}
-							double minusHeight = rect.Height / (bc.pci.Count - 1) * (custom / bc.__n8527a891e224136950ff32ca());
+							double minusHeight = (double)rect.Height / (bc.pci.Count - 1) * (custom / bc.__n8527a891e224136950ff32ca());
 							float.TryParse(minusHeight.ToString(), out minus);
 						}
 						break;
@@ -182,13 +194,13 @@ internal partial struct ChartAreaLayout
 						break;
 					case TabStop.StandardDeviation:
 						{
-							double d = rect.Height / (bc.pci.Count - 1) * average * errorBars.__n4e07408562bedb8b60ce05c1();
+							double d = (double)rect.Height / (bc.pci.Count - 1) * (deviation * errorBars.__n4e07408562bedb8b60ce05c1() / bc.__n8527a891e224136950ff32ca());
 							float.TryParse(d.ToString(), out plus);
 							minus = plus;
 							// The bar is centred on the series average rather than on the point,
-							// so every point's bar sits at the same height; the rect.Y /
-							// pointCount term is subtracted as it stands.
-							float centerY = (float)((average - baseValue) / (axMax - axMin) * rect.Height) - rect.Y / pointCount;
+							// so every point's bar sits at the same height.
+							double centerDelta = (average - baseValue) / (axMax - axMin) * rect.Height;
+							float centerY = (float)(bc.__n2c624232cdd221771294dfbb() ? offset + centerDelta : offset - centerDelta);
 							errorBars.aeov(new PointF(location.X, centerY), plus, minus);
 						}
 						break;
@@ -201,10 +213,9 @@ internal partial struct ChartAreaLayout
 						break;
 				}
 			}
-			// This runs even when errorBars is null, so a series without error bars throws here
-			// rather than skipping; the null check above guards only the switch. StandardDeviation
+			// A series without error bars is skipped here. StandardDeviation
 			// is excluded because that case already placed its bar at the average.
-			if (errorBars.__n7902699be42c8a8e46fbbb45() != TabStop.StandardDeviation)
+			if (errorBars != null && errorBars.__n7902699be42c8a8e46fbbb45() != TabStop.StandardDeviation)
 			{
 				errorBars.aeov(location, plus, minus);
 			}
@@ -240,10 +251,10 @@ internal partial struct ChartAreaLayout
 			seriesList = ChartLayoutHelper.BuildNestedList(chart.cxl().atjc(), chart.__n9f14025af0065b30e47e23eb());
 		}
 
-		// Unlike the index-based overload, no log transform is applied to the limits or the base
-		// here.
-		double axMin = bc.__nf5ca38f748a1d6eaf726b8a4();
-		double axMax = bc.__nb17ef6d19c7a5b1ee83b907c();
+		// As in the index-based overload, a log axis maps the limits and the base with avmt.
+		double axMin = bc.__ne7f6c011776e8db7cd330b54() ? MathUtil.avmt(bc.__nf5ca38f748a1d6eaf726b8a4()) : bc.__nf5ca38f748a1d6eaf726b8a4();
+		double axMax = bc.__ne7f6c011776e8db7cd330b54() ? MathUtil.avmt(bc.__nb17ef6d19c7a5b1ee83b907c()) : bc.__nb17ef6d19c7a5b1ee83b907c();
+		baseValue = bc.__ne7f6c011776e8db7cd330b54() ? (float)MathUtil.avmt(baseValue) : baseValue;
 		bool autoMax = series.__n9400f1b21cb527d7fa3d3eab();
 		LabelFormat axisOfValue = series.axuy();
 		int count = seriesList.Count;
@@ -311,7 +322,7 @@ internal partial struct ChartAreaLayout
 			}
 
 			float pointY = offset;
-			float value = (float)point.__n3fdba35f04dc8c462986c992();
+			float value = (float)(bc.__ne7f6c011776e8db7cd330b54() ? MathUtil.avmt(point.__n3fdba35f04dc8c462986c992()) : point.__n3fdba35f04dc8c462986c992());
 			// This is done in float precision, unlike the double arithmetic in the other overload.
 			float delta = (value - baseValue) / (float)(axMax - axMin) * rect.Height;
 			if (bc.__n2c624232cdd221771294dfbb())
@@ -387,7 +398,7 @@ internal partial struct ChartAreaLayout
 						break;
 				}
 			}
-			if (errorBars.__n7902699be42c8a8e46fbbb45() != TabStop.StandardDeviation)
+			if (errorBars != null && errorBars.__n7902699be42c8a8e46fbbb45() != TabStop.StandardDeviation)
 			{
 				errorBars.aeov(location, plus, minus);
 			}
