@@ -897,7 +897,7 @@ internal struct ChartDrawer
                 }
                 else
                 {
-                    value += axis.__n4ec9599fc203d176a301536c();
+                    value += minorUnit;
                 }
             }
         }
