@@ -169,7 +169,7 @@ internal partial struct ChartLabelLayout
 					{
 						rectangle.X = ((stepX > 0f) ? (points[0].X + (float)index * stepX) : (points[0].X + (float)(index + 1) * stepX));
 						rectangle.Y = points[0].Y - scale.ahww - spacing;
-						rectangle.Width = scale.ahwv;
+						rectangle.Width = Math.Abs(stepX);
 						rectangle.Height = scale.ahww;
 					}
 					else if (angle <= 0.7853981633974483)
