@@ -258,8 +258,8 @@ internal partial struct ChartLabelLayout
         unitLabel.GetLayout().Bounds.X = plotArea.Right - unitLabel.GetLayout().Bounds.Width;
         TextStyle3 style = axis.GetLabelStyle();
         DataPoint firstPoint = series.GetDataPoints().GetAt(0);
-        string sourceFormat = firstPoint.GetFormatCode();
-        bool sourceLinked = firstPoint.UsesSourceFormat();
+        string sourceFormat = firstPoint != null ? firstPoint.GetFormatCode() : "";
+        bool sourceLinked = firstPoint != null && firstPoint.UsesSourceFormat();
         bool useSourceFormat = false;
         if (style.IsSourceLinked() && firstPoint != null)
         {
