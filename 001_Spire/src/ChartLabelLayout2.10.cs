@@ -184,7 +184,8 @@ internal partial struct ChartLabelLayout2 {
               float.TryParse( length.ToString(), out plus );
               minus = plus;
               float meanY = baseLineY - ( float )( mean / ( valueMax - valueMin ) * bounds.Height );
-              errorBars.AddBar( new PointF( barOrigin.X, meanY ), plus, minus );
+              if ( current.Equals( series ) )
+                errorBars.AddBar( new PointF( barOrigin.X, meanY ), plus, minus );
               break;
             }
             case LabelPosition2.StandardError:
