@@ -185,10 +185,11 @@ internal partial struct ChartLabelLayout2
                     }
                 }
 
-                // When every value in this category is zero, no percent exists. Nothing is
-                // recorded for this point.
+                // When every value in this category is zero, no percent exists. Only an empty
+                // placeholder is recorded for this point.
                 if (summax == 0d)
                 {
+                    pointArray.Add(null);
                     continue;
                 }
 
@@ -264,7 +265,10 @@ internal partial struct ChartLabelLayout2
                             float.TryParse(d11.ToString(), out plusLength);
                             minusLength = plusLength;
                             float averageY = axisY - (float)(average / (yMax - yMin) * bounds.Height);
-                            errorBars.Draw(new PointF(barPoint.X, averageY), plusLength, minusLength);
+                            if (serie.Equals(series))
+                            {
+                                errorBars.Draw(new PointF(barPoint.X, averageY), plusLength, minusLength);
+                            }
                             break;
                         case LabelPosition2.StandardError:
                             // This length ignores the data. It is 1.2 tick intervals on a wide
