@@ -254,10 +254,13 @@ internal partial struct ChartLabelLayout2
                             minusLength = plusLength;
                             // Standard-deviation bars are centred on the series mean measured from
                             // the given axis position rather than on the point, and are drawn here
-                            // for whichever series is current.
+                            // only for the given series.
                             float meanY = axisPosition - (float)(average / (valueMax - valueMin) * plotArea.Height);
                             PointF meanPoint = new PointF(errorPoint.X, meanY);
-                            errorBars.Draw(meanPoint, plusLength, minusLength);
+                            if (current.Equals(series))
+                            {
+                                errorBars.Draw(meanPoint, plusLength, minusLength);
+                            }
                             break;
                         case LabelPosition2.StandardError:
                             // Standard-error bars use a fixed fraction of a tick interval that
