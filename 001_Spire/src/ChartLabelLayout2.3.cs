@@ -189,7 +189,7 @@ internal partial struct ChartLabelLayout2
                 }
                 // When the outline changes, the finished run is drawn in the old style. The new
                 // run then starts from the last point so the line stays continuous.
-                if (!current.GetOutline().IsSameAs(dataPoint.GetOutline()) && polyLine.Count > 1)
+                if (polyLine.Count > 1 && !current.GetOutline().IsSameAs(dataPoint.GetOutline()))
                 {
                     DrawSegmentedPath(g, ToPointArray(polyLine), current);
                     current = dataPoint;
