@@ -191,7 +191,7 @@ internal partial struct ChartLabelLayout2
 							// The standard-deviation bar is centred on the series average rather
 							// than on the point, so it is passed averageY. This case moves p1
 							// itself, which is why the shared move below skips it.
-							float averageY = A_3 - (float)((average - minValue) / (maxValue - minAxisValue) * A_2.Height);
+							float averageY = A_3 - (valueAxis.__n2c624232cdd221771294dfbb() ? -1f : 1f) * (float)((average - minValue) / (maxValue - minAxisValue) * A_2.Height);
 							if (valueAxis.__n2c624232cdd221771294dfbb())
 							{
 								p1.Y += (float)height;
@@ -200,7 +200,10 @@ internal partial struct ChartLabelLayout2
 							{
 								p1.Y -= (float)height;
 							}
-							row.rcy(new PointF(p1.X, averageY), xPoint, yPoint);
+							if (shape_General.Equals(A_1))
+							{
+								row.rcy(new PointF(p1.X, averageY), xPoint, yPoint);
+							}
 							break;
 						case LabelPosition2.StandardError:
 							if (A_2.Height <= A_2.Width)
