@@ -123,6 +123,7 @@ internal partial struct ChartLabelLayout2
             ArrayList points = new ArrayList();
 
             double average = 0d;
+            int averageCount = 0;
             for (int k = 0; k < pointCount; k++)
             {
                 DataPoint3 dataPoint = series.avko().aeog(k);
@@ -131,8 +132,12 @@ internal partial struct ChartLabelLayout2
                     continue;
                 }
                 average += dataPoint.__n3fdba35f04dc8c462986c992();
+                averageCount++;
             }
-            average /= pointCount;
+            if (averageCount > 0)
+            {
+                average /= averageCount;
+            }
 
             for (int pointIndex = 0; pointIndex < pointCount; pointIndex++)
             {
@@ -170,6 +175,10 @@ internal partial struct ChartLabelLayout2
 
                 float y = baseY;
                 float value = (float)row.__n3fdba35f04dc8c462986c992();
+                if (valueAxis.__ne7f6c011776e8db7cd330b54())
+                {
+                    value = (float)valueAxis.ahxv(value);
+                }
                 // The value's distance above minValue is scaled to pixels. For example, value 30,
                 // min 0, range 100 and height 200 give 60 px.
                 float offsetY = (float)(value - minValue) / (float)(maxValue - minScale) * bounds.Height;
