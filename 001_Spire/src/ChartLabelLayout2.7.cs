@@ -84,17 +84,22 @@ internal partial struct ChartLabelLayout2
 		PointCollection points = series.GetPoints();
 		ArrayList labelBounds = new ArrayList();
 		double average = 0d;
+		int averagedCount = 0;
 		for (int i = 0; i < points.Count; i++)
 		{
 			DataPoint3 point = points.GetPoint(i);
 			if (point != null && !point.IsEmpty() && !point.IsExcluded())
 			{
 				average += point.GetValue();
+				averagedCount++;
 			}
 		}
-		// Divides by the full point count, including empty and excluded points, so those points
-		// pull the average toward zero. With no points this is 0/0 and gives NaN.
-		average /= points.Count;
+		// Divides by the number of points that were summed, skipping empty and excluded points.
+		// With no such points the average stays at zero.
+		if (averagedCount > 0)
+		{
+			average /= averagedCount;
+		}
 
 		for (int index = 0; index < points.Count; index++)
 		{
@@ -104,9 +109,8 @@ internal partial struct ChartLabelLayout2
 			float barWidth = (float)categoryWidth / (seriesCount - overlap * (seriesCount - 1) + gapWidth);
 			float overlapWidth = barWidth * overlap;
 			float gapSize = barWidth * gapWidth;
-			// The offset adds up across iterations and is never reset, so each later point moves
-			// further right by seriesIndex times the step.
-			offset += seriesIndex * (barWidth - overlapWidth);
+			// The offset moves the bar right by seriesIndex times the step within its category.
+			offset = seriesIndex * (barWidth - overlapWidth);
 			float left = (float)categoryWidth * index + gapSize / 2f + offset;
 			if (!categoryAxis.IsBetweenCategories() && !chart.IsPlotBetweenCategories())
 			{
