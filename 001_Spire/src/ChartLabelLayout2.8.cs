@@ -240,7 +240,7 @@ internal partial struct ChartLabelLayout2 {
                     }
                 }
 
-                if (errorBar != null && errorBar.__n7902699be42c8a8e46fbbb45() != LabelPosition2.StandardError) {
+                if (errorBar != null && errorBar.__n7902699be42c8a8e46fbbb45() != LabelPosition2.StandardError && errorBar.__n7902699be42c8a8e46fbbb45() != LabelPosition2.StandardDeviation) {
                     errorBar.rcy(errorOrigin, plusLength, minusLength);
                 }
 
