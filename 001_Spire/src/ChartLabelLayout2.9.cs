@@ -252,8 +252,8 @@ internal partial struct ChartLabelLayout2
                             minusLength = plusLength;
                             break;
                         // Standard deviation bars are drawn here, centred on the series average
-                        // rather than on the point. They are drawn on every pass, not only for the
-                        // series being laid out, and are skipped by the per-point drawing below.
+                        // rather than on the point. They are drawn only for the series being laid
+                        // out, and are skipped by the per-point drawing below.
                         case LabelPosition2.StandardDeviation:
                             length = plotArea.Height / (valueAxis.TickValues.Count - 1) *
                                 errorBars.GetValue();
@@ -262,7 +262,10 @@ internal partial struct ChartLabelLayout2
                             float averageY = baseline - (float)(average / (maximum - minimum) *
                                 plotArea.Height);
                             PointF averagePoint = new PointF(barPoint.X, averageY);
-                            errorBars.Draw(averagePoint, plusLength, minusLength);
+                            if (current.Equals(series))
+                            {
+                                errorBars.Draw(averagePoint, plusLength, minusLength);
+                            }
                             break;
                         case LabelPosition2.StandardError:
                             // Standard error bars have a fixed length: 1.2 tick intervals on a
