@@ -369,7 +369,12 @@ internal partial struct ChartLabelLayout3
                     PenFactory.DrawLine(context, x - minorLength, position, x, position, axis.GetLineFormat());
                 }
                 // Same step rule as the major ticks, using the minor unit and its time unit.
-                position += unitLength * CalculateDateDifference(baseUnit, AddDateUnits(axis.GetBaseUnit(), axis.GetMinorTimeUnit(), (int)axis.GetMinorUnit(), (int)axis.GetMinimum(), axis.GetChart().IsDate1904()), (int)axis.GetMinimum(), axis.GetChart().IsDate1904());
+                float minorStep = unitLength * CalculateDateDifference(baseUnit, AddDateUnits(axis.GetBaseUnit(), axis.GetMinorTimeUnit(), (int)axis.GetMinorUnit(), (int)axis.GetMinimum(), axis.GetChart().IsDate1904()), (int)axis.GetMinimum(), axis.GetChart().IsDate1904());
+                if (minorStep == 0)
+                {
+                    break;
+                }
+                position += minorStep;
             }
 
             // A second pass draws the ticks again on the crossing line, shifted by the cross
