@@ -144,7 +144,7 @@ internal partial struct ChartLabelLayout3
 					minorOffset = scale * minorUnits;
 					// A minor line landing on a whole multiple of the major interval is hidden
 					// when major lines are shown; unitsPerMajor is only nonzero for date axes.
-					if (minorUnits % unitsPerMajor == 0 && axis.pda().avpg())
+					if (axis.pda().avpg() && unitsPerMajor != 0 && minorUnits % unitsPerMajor == 0)
 						covered = true;
 				}
 				else
