@@ -372,8 +372,8 @@ internal partial struct ChartLayout
 			int tableHeight = spr᪳.ᜀ(graphics, chart.ᜎ(), bounds);
 			if (tableHeight > chart.ᜎ().ᜅ())
 			{
-				chart.ᜎ().ᜀ(tableHeight);
 				int growth = tableHeight - chart.ᜎ().ᜅ();
+				chart.ᜎ().ᜀ(tableHeight);
 				chart.ᜎ().tly.Height += growth;
 				bool flat = chart.__nf49f21b85715087a7275ff65() <= 0 || horizontal;
 				if (!flat && IsFrontQuadrant(quadrant))
@@ -1103,7 +1103,7 @@ internal partial struct ChartLayout
 				bounds.Height -= titleSize.Height + TitleGap - space;
 			}
 		}
-		if (chart.__nf49f21b85715087a7275ff65() <= 0)
+		if (chart.__nf49f21b85715087a7275ff65() < 0)
 		{
 			axis.ᜦ().ᜀ("");
 			return;
