@@ -918,6 +918,7 @@ internal partial struct ChartLayout
                 // Unlike PlacePointLegend, TopRight here also moves the plot area down by the
                 // legend height while narrowing it.
                 plotArea.Y += size.Height + spacing;
+                plotArea.Height -= size.Height + spacing;
                 break;
 
             case GradientStop2.Left:
