@@ -304,7 +304,7 @@ internal partial struct ChartLayout2
                 {
                     if (!valueAxis.IsReversed())
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             barCenter.Y += stackHeight;
                         }
@@ -315,7 +315,7 @@ internal partial struct ChartLayout2
                     }
                     else
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             barCenter.Y -= stackHeight;
                         }
