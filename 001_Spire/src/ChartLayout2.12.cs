@@ -160,11 +160,12 @@ internal partial struct ChartLayout2
 						total += Math.Abs(otherValue);
 					}
 				}
-				// When every series is zero or missing here, no point is added to the list. The
-				// later positions in this series then shift down by one index, so the high-low and
-				// up/down passes pair them with the wrong category.
+				// When every series is zero or missing here, an empty placeholder is added to the
+				// list, so the later positions in this series keep their own index and the high-low
+				// and up/down passes pair them with the right category.
 				if (total == 0.0)
 				{
+					points.Add(null);
 					continue;
 				}
 				// Offset is the point's share of the category total in percent, mapped onto the
@@ -228,7 +229,10 @@ internal partial struct ChartLayout2
 						// calls.
 						float averageY = bottom - (float)(average / (maximum - minimum) * plotArea.Height);
 						PointF averagePoint = new PointF(barPoint.X, averageY);
-						errorBars.rcv(averagePoint, plusLength, minusLength);
+						if (current.Equals(series))
+						{
+							errorBars.rcv(averagePoint, plusLength, minusLength);
+						}
 						break;
 					}
 					case TabStop.StandardError:
