@@ -320,7 +320,7 @@ internal partial struct ChartLayout2
                     }
                 }
 
-                if (current.Equals(series) && errorBars.GetValueType() != TabStop.StandardDeviation)
+                if (current.Equals(series) && errorBars != null && errorBars.GetValueType() != TabStop.StandardDeviation)
                 {
                     errorBars.SetBar(barPoint, plus, minus);
                 }
