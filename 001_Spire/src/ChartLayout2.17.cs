@@ -174,7 +174,7 @@ internal partial struct ChartLayout2
                     }
 
                     double scaled = valueAxis.ScaleValue(point.GetValue());
-                    float height = (float)(origin - scaled) / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * model.GetPlotArea().GetHeight();
+                    float height = (float)(origin - scaled) / (float)(maxValue - minValue) * model.GetPlotArea().GetHeight();
                     if (valueAxis.IsReversed())
                     {
                         height = -height;
