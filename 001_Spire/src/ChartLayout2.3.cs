@@ -204,7 +204,7 @@ internal partial struct ChartLayout2 {
                     // When the line format changes from the previous point's, the collected run is
                     // drawn with the old format. The new run then restarts from the run's last
                     // point so the two pieces still meet.
-                    if (!y.amhz().__n5feceb66ffc86f38d952786c(c.amhz()) && x.Count > 1)
+                    if (x.Count > 1 && !y.amhz().__n5feceb66ffc86f38d952786c(c.amhz()))
                     {
                         DrawSmoothedPath(A_0, ToPointArray((IList)x), y);
                         y = c;
