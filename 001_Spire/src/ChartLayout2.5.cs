@@ -121,7 +121,7 @@ internal partial struct ChartLayout2
                 }
 
                 double y = baseY;
-                double value = point.GetValue();
+                double value = valueAxis.IsLogarithmic() ? valueAxis.ToLogScale(point.GetValue()) : point.GetValue();
                 // Converts a value to a pixel distance from baseY; e.g. value 30, minValue 0, axis
                 // 0..60, height 300 gives 150 px. minValue was mapped to log scale above so this
                 // stays consistent on logarithmic axes.
@@ -193,7 +193,10 @@ internal partial struct ChartLayout2
                             {
                                 barPoint.Y -= (float)offset;
                             }
-                            errorBars.AddBar(new PointF(barPoint.X, averageY), plus, minus);
+                            if (current.Equals(series))
+                            {
+                                errorBars.AddBar(new PointF(barPoint.X, averageY), plus, minus);
+                            }
                             break;
 
                         case TabStop.StandardError:
@@ -224,7 +227,7 @@ internal partial struct ChartLayout2
 
                 // Only the series being laid out records error bars; other line series are walked
                 // just to collect points for high-low lines and up/down bars.
-                if (current.Equals(series) && errorBars.GetValueType() != TabStop.StandardDeviation)
+                if (current.Equals(series) && errorBars != null && errorBars.GetValueType() != TabStop.StandardDeviation)
                 {
                     errorBars.AddBar(barPoint, plus, minus);
                 }
