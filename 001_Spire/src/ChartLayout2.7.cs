@@ -93,9 +93,9 @@ internal partial struct ChartLayout2
 			float barWidth = (float)slotWidth / (stackCount - overlap * (stackCount - 1) + gapWidth);
 			float overlapWidth = barWidth * overlap;
 			float gapOffset = barWidth * gapWidth;
-			// This adds to seriesOffset on every point, so after the first category the horizontal
-			// offset keeps growing for any series whose seriesIndex is above zero.
-			seriesOffset += seriesIndex * (barWidth - overlapWidth);
+			// seriesOffset is recomputed for every point from the series position, so the
+			// horizontal offset stays the same in each category.
+			seriesOffset = seriesIndex * (barWidth - overlapWidth);
 			float left = (float)slotWidth * pointIndex + gapOffset / 2f + seriesOffset;
 			if (!categoryAxis.IsCrossBetween() && !chart.IsBetweenTickMarks())
 			{
