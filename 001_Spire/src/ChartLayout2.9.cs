@@ -223,7 +223,10 @@ internal partial struct ChartLayout2
 							// than on the point, so the anchor is not moved below and the bar is
 							// placed here instead.
 							float averageY = baseline - (float)(average / (axisMax - axisMin) * bounds.Height);
-							format.rcv(new PointF(anchor.X, averageY), upperHeight, lowerHeight);
+							if (current.Equals(series))
+							{
+								format.rcv(new PointF(anchor.X, averageY), upperHeight, lowerHeight);
+							}
 							break;
 						case TabStop.StandardError:
 							if (bounds.Height <= bounds.Width)
