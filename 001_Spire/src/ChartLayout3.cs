@@ -1166,6 +1166,7 @@ internal struct ChartLayout3
 			{
 				bounds.Height -= titleSize.Height + padding - room;
 			}
+			return;
 		}
 		if (chart.GetElevation() <= 0)
 		{
