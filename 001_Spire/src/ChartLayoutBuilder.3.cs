@@ -143,7 +143,7 @@ internal partial struct ChartLayoutBuilder {
                 // percent of the category's absolute sum, scaled to the axis span. For example, a
                 // running total of 30 with a sum of 60 gives 50; on an axis from 0 to 100 with a
                 // plot height of 200, that is 100 pixels from the origin.
-                float height = (float)Math.Abs(total) * 100f / (float)absoluteSum / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * plotArea.Height;
+                float height = absoluteSum == 0d ? 0f : (float)Math.Abs(total) * 100f / (float)absoluteSum / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * plotArea.Height;
                 if (valueAxis.__n2c624232cdd221771294dfbb()) {
                     if (!(total <= 0d)) {
                         height = origin + height;
