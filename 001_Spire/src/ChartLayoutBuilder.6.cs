@@ -136,14 +136,17 @@ internal partial struct ChartLayoutBuilder
 				{
 					if (total == 0d)
 					{
-						// A category with a zero total is skipped in percent mode. It adds no edge
-						// to this row.
-						continue;
+						// A category with a zero total sits at zero in percent mode. It still adds
+						// an edge to this row.
+						offset = 0f;
 					}
-					// The offset is the share of the total, scaled by axis span and height. For
-					// example, 30 of 60 is 50%; with a span of 100 and a height of 300 that gives
-					// 150 px.
-					offset = (float)Math.Abs(stacked) * 100f / (float)total / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * chart.aghk().aget();
+					else
+					{
+						// The offset is the share of the total, scaled by axis span and height. For
+						// example, 30 of 60 is 50%; with a span of 100 and a height of 300 that gives
+						// 150 px.
+						offset = (float)Math.Abs(stacked) * 100f / (float)total / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * chart.aghk().aget();
+					}
 				}
 				else
 				{
@@ -295,7 +298,7 @@ internal partial struct ChartLayoutBuilder
 				{
 					DataPoint3 otherPoint = ((ChartSeries3)seriesList[other]).avko().aeog(pointIndex);
 					// When the current point is flagged, no total is built. In percent mode that
-					// category is then skipped.
+					// category then sits at zero.
 					if (otherPoint == null || (point != null && point.__n5feceb66ffc86f38d952786c()))
 					{
 						continue;
@@ -307,9 +310,12 @@ internal partial struct ChartLayoutBuilder
 				{
 					if (total == 0d)
 					{
-						continue;
+						offset = 0f;
 					}
-					offset = (float)Math.Abs(stacked) * 100f / (float)total / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * chart.aghk().aget();
+					else
+					{
+						offset = (float)Math.Abs(stacked) * 100f / (float)total / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * chart.aghk().aget();
+					}
 				}
 				else
 				{
