@@ -226,7 +226,8 @@ internal partial struct ChartLayoutBuilder
                             // The Average mode places its label at a Y taken from the series
                             // average rather than at the point itself, so it arranges its own
                             // label here.
-                            float averageY = (float)(average / (axisMax - axisMin) * groupRectangle.Height) - groupRectangle.Y / pointCount;
+                            float averageY = (float)(Math.Abs(average) / (axisMax - axisMin) * groupRectangle.Height);
+                            averageY = valueAxis.IsReversed() == (average <= 0d) ? zeroLine - averageY : zeroLine + averageY;
                             label.Arrange(new PointF(point.X, averageY), labelWidth, labelHeight);
                             break;
                         case LabelPosition2.Auto:
