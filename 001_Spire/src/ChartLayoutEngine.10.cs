@@ -320,7 +320,7 @@ internal partial struct ChartLayoutEngine
 
                 // Only the series being laid out gets its labels positioned. The other stacked
                 // series are walked only so their heights can be stacked.
-                if (current.Equals((object)series) && !dataPoint.__n5feceb66ffc86f38d952786c() && dataLabel.__n7902699be42c8a8e46fbbb45() != TabStop.Average)
+                if (current.Equals((object)series) && !dataPoint.__n5feceb66ffc86f38d952786c() && dataLabel != null && dataLabel.__n7902699be42c8a8e46fbbb45() != TabStop.Average)
                 {
                     dataLabel.aeov(labelAnchor, labelWidth, labelHeight);
                 }
@@ -447,7 +447,7 @@ internal partial struct ChartLayoutEngine
                     firstY = point.Y;
                     hasFirst = true;
                 }
-                else if (listIndex == seriesCount - 1)
+                else if (listIndex == seriesPointLists.Count - 1)
                 {
                     lastY = point.Y;
                     hasLast = true;
