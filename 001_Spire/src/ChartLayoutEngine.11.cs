@@ -448,7 +448,7 @@ internal partial struct ChartLayoutEngine
                     firstY = point.Y;
                     hasFirst = true;
                 }
-                else if (seriesIndex == seriesCount - 1)
+                else if (seriesIndex == seriesPoints.Count - 1)
                 {
                     lastY = point.Y;
                     hasLast = true;
