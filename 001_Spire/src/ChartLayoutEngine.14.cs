@@ -288,7 +288,8 @@ internal partial struct ChartLayoutEngine
 							float.TryParse(scaled.ToString(), out plusLength);
 							minusLength = plusLength;
 							float centerY = (float)(average / (axisMax - axisMin) * bounds.Height) - bounds.Y / pointCount;
-							errorBars.aeov(new PointF(errorBarPoint.X, centerY), plusLength, minusLength);
+							if (current.Equals(series))
+								errorBars.aeov(new PointF(errorBarPoint.X, centerY), plusLength, minusLength);
 							break;
 						}
 						case TabStop.StandardError:
@@ -411,7 +412,7 @@ internal partial struct ChartLayoutEngine
 					firstY = point.Y;
 					hasFirst = true;
 				}
-				else if (seriesPosition == seriesCount - 1)
+				else if (seriesPosition == seriesPoints.Count - 1)
 				{
 					lastY = point.Y;
 					hasLast = true;
