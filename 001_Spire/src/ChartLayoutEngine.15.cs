@@ -330,8 +330,8 @@ internal partial struct ChartLayoutEngine
             bool bHasLast = false;
             float fFirstY = 0f;
             float fLastY = 0f;
-            // The first series is index 0 in the filtered list. The last one is taken at the index
-            // equal to the full collection count minus one, so up/down bars need both of those
+            // The first series is index 0 in the filtered list. The last one is the final entry
+            // of the filtered list, so up/down bars need both of those
             // series to have a point here.
             for (int pi = 0; pi < seriesPoints.Count; pi++)
             {
@@ -376,7 +376,7 @@ internal partial struct ChartLayoutEngine
                     fFirstY = pt.Y;
                     bHasFirst = true;
                 }
-                else if (pi == iDeep - 1)
+                else if (pi == seriesPoints.Count - 1)
                 {
                     fLastY = pt.Y;
                     bHasLast = true;
