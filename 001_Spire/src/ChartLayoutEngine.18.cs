@@ -187,6 +187,7 @@ internal partial struct ChartLayoutEngine
                     DataPoint2 point = points.GetPoint(pointIndex);
                     if (point == null || point.IsHidden())
                     {
+                        paths.Add(null);
                         continue;
                     }
                     double value = valueAxis.LogScale(point.GetValue());
