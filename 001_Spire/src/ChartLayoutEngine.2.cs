@@ -100,7 +100,7 @@ internal partial struct ChartLayoutEngine
 			float gapSpace = barWidth * gapWidth;
 			int categoryValue = int.Parse(categories[pointIndex].ToString());
 			categoryValue = ChartLabelLayout3.TruncateDateToUnit(baseUnit, categoryValue, series.GetChart().Is1904DateSystem());
-			int slotIndex = ChartLabelLayout3.CalculateDateDifference(baseUnit, categoryValue, categoryMax, series.GetChart().Is1904DateSystem());
+			int slotIndex = ChartLabelLayout3.CalculateDateDifference(baseUnit, categoryMin, categoryValue, series.GetChart().Is1904DateSystem());
 			float slotOffset = (float)(slotWidth * slotIndex);
 			if (!categoryAxis.IsCrossBetween() && !chart.IsCrossBetween())
 			{
@@ -144,9 +144,9 @@ internal partial struct ChartLayoutEngine
 			}
 
 			double pointValue = dataPoint.GetValue();
-			// Signed pixel height. Axis 0..100, cross 0, value 50 and plot height 200 give (0 −
-			// 50) / (0 − 100) × 200 = 100.
-			float barHeight = (float)(crossValue - pointValue) / (float)(axisMin - axisMax) * plotRect.Height;
+			// Signed pixel height. Axis 0..100, cross 0, value 50 and plot height 200 give (50 −
+			// 0) / (0 − 100) × 200 = −100.
+			float barHeight = (float)(pointValue - crossValue) / (float)(axisMin - axisMax) * plotRect.Height;
 			bool isZeroHeight = barHeight == 0f;
 
 			DataLabel2 errorBars = series.GetErrorBars();
