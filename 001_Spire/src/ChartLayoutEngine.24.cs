@@ -568,8 +568,8 @@ internal partial struct ChartLayoutEngine
             // and is never made shorter.
             if (newRowsHeight > table.GetRowsHeight())
             {
-                table.SetBodyHeight(newRowsHeight);
                 int growth = newRowsHeight - table.GetRowsHeight();
+                table.SetBodyHeight(newRowsHeight);
                 table.Bounds.Height += growth;
                 if (chart.GetElevation() <= 0 || isBar)
                 {
@@ -1441,6 +1441,7 @@ internal partial struct ChartLayoutEngine
     {
         AxisScale seriesAxis = chart.GetSeriesAxis();
         ArrayList labels = chart.GetSeriesAxis().Labels;
+        labels.Clear();
         IList series = chart.GetSeriesBuilder().GetSeries();
         for (int i = 0; i < series.Count; i++)
         {
