@@ -91,6 +91,7 @@ internal partial struct ChartLayoutEngine
                     {
                         context.__n5feceb66ffc86f38d952786c(pen, points, segment, 1, tension);
                     }
+                    pen.Dispose();
                     segment++;
                 }
             }
