@@ -138,7 +138,9 @@ internal partial struct ChartLayoutEngine
                     positionX = bounds.X + bounds.Width - positionX;
 
                 double positionY = baseline;
-                double value = point.__n3fdba35f04dc8c462986c992();
+                double value = valueAxis.__ne7f6c011776e8db7cd330b54()
+                    ? MathUtil.avmt(point.__n3fdba35f04dc8c462986c992())
+                    : point.__n3fdba35f04dc8c462986c992();
                 // Offset in pixels from the cross value, scaled by the axis span over the plot
                 // height. For example, a value of 30 with a cross of 0 on a 0 to 100 axis in a 200
                 // pixel tall area gives 60. If max equals min, the divisor is zero.
@@ -162,9 +164,9 @@ internal partial struct ChartLayoutEngine
                             // instead of stopping the render.
                             try
                             {
-                                amount = errorBars.__nef2d127de37b942baad06145().Count <= seriesIndex
+                                amount = errorBars.__nef2d127de37b942baad06145().Count <= pointIndex
                                     ? 0d
-                                    : Convert.ToDouble(errorBars.__nef2d127de37b942baad06145()[seriesIndex]);
+                                    : Convert.ToDouble(errorBars.__nef2d127de37b942baad06145()[pointIndex]);
                             }
                             catch (Exception ex)
                             {
@@ -182,8 +184,8 @@ internal partial struct ChartLayoutEngine
 
                             try
                             {
-                                amount = errorBars.__ne7f6c011776e8db7cd330b54().Count > seriesIndex
-                                    ? Convert.ToDouble(errorBars.__ne7f6c011776e8db7cd330b54()[seriesIndex])
+                                amount = errorBars.__ne7f6c011776e8db7cd330b54().Count > pointIndex
+                                    ? Convert.ToDouble(errorBars.__ne7f6c011776e8db7cd330b54()[pointIndex])
                                     : 0d;
                             }
                             catch (Exception ex)
