@@ -100,9 +100,18 @@ internal partial struct ChartLayoutEngine
             for (int i = 0; i < categoryCount; i++)
             {
                 DataPoint2 item = current.GetPoints().GetItem(i);
-                average += item.GetValue();
+                if (item != null)
+                    average += item.GetValue();
             }
             average /= categoryCount;
+            double deviation = 0d;
+            for (int i = 0; i < categoryCount; i++)
+            {
+                DataPoint2 item = current.GetPoints().GetItem(i);
+                if (item != null)
+                    deviation += (item.GetValue() - average) * (item.GetValue() - average);
+            }
+            deviation = Math.Sqrt(deviation / categoryCount);
 
             for (int pointIndex = 0; pointIndex < categoryCount; pointIndex++)
             {
@@ -161,10 +170,10 @@ internal partial struct ChartLayoutEngine
                             // before.
                             try
                             {
-                                if (errorBars.GetPlusValues().Count <= serial)
+                                if (errorBars.GetPlusValues().Count <= pointIndex)
                                     customValue = 0d;
                                 else
-                                    customValue = Convert.ToDouble(errorBars.GetPlusValues()[serial]);
+                                    customValue = Convert.ToDouble(errorBars.GetPlusValues()[pointIndex]);
                             }
                             catch (Exception ex)
                             {
@@ -172,18 +181,17 @@ internal partial struct ChartLayoutEngine
                             }
                             // One major unit maps to one tick interval, e.g. height 300 with 4
                             // ticks is 100 px per unit, so custom 5 on major unit 10 is 50 px.
-                            // Values are picked by the series' position among line series, not by
-                            // point.
+                            // Values are picked by the point's index.
                             valPix = bounds.Height / (valueAxis.TickValues.Count - 1) * (customValue / valueAxis.GetMajorUnit());
                             // TryParse leaves the result at 0 when the text does not parse.
                             float.TryParse(valPix.ToString(), out plus);
 
                             try
                             {
-                                if (errorBars.GetMinusValues().Count <= serial)
+                                if (errorBars.GetMinusValues().Count <= pointIndex)
                                     customValue = 0d;
                                 else
-                                    customValue = Convert.ToDouble(errorBars.GetMinusValues()[serial]);
+                                    customValue = Convert.ToDouble(errorBars.GetMinusValues()[pointIndex]);
                             }
                             catch (Exception ex)
                             {
@@ -208,10 +216,11 @@ internal partial struct ChartLayoutEngine
                         case TabStop.StandardDeviation:
                             // Here the bar is anchored at the series mean, and it is added inside
                             // this case, so the generic steps below skip this type.
-                            valPix = bounds.Height / (valueAxis.TickValues.Count - 1) * average * errorBars.GetValue();
+                            valPix = bounds.Height / (valueAxis.TickValues.Count - 1) * (deviation * errorBars.GetValue() / valueAxis.GetMajorUnit());
                             float.TryParse(valPix.ToString(), out plus);
                             minus = plus;
-                            float meanY = (float)((average - originValue) / (maximum - minimum) * bounds.Height) - bounds.Y / categoryCount;
+                            float meanOffset = (float)((average - originValue) / (maximum - minimum) * bounds.Height);
+                            float meanY = valueAxis.IsReversed() ? baseY + meanOffset : baseY - meanOffset;
                             if (valueAxis.IsReversed())
                                 errorBarPoint.Y += by;
                             else
@@ -241,7 +250,7 @@ internal partial struct ChartLayoutEngine
                     }
                 }
 
-                if (current.Equals(series) && errorBars.GetValueType() != TabStop.StandardDeviation)
+                if (current.Equals(series) && errorBars != null && errorBars.GetValueType() != TabStop.StandardDeviation)
                     errorBars.AddErrorBar(errorBarPoint, plus, minus);
 
                 // Screen Y grows downward, so a normal axis subtracts the offset.
@@ -347,14 +356,14 @@ internal partial struct ChartLayoutEngine
                         minY = p.Y;
                 }
 
-                // Open comes from the first line series and close from the one whose position
-                // equals the total series count minus one, which counts series of every type.
+                // Open comes from the first line series and close from the last line series on
+                // this axis group.
                 if (s == 0)
                 {
                     openY = p.Y;
                     hasOpen = true;
                 }
-                else if (s == seriesCount - 1)
+                else if (s == seriesPoints.Count - 1)
                 {
                     closeY = p.Y;
                     hasClose = true;
