@@ -102,9 +102,9 @@ internal partial struct ChartLayoutEngine
             float overlapWidth = barWidth * overlap;
             float gapSize = barWidth * gapWidth;
             // Running offset for this series within its category group: each earlier series of the
-            // same type adds one bar width minus the overlap. It is added again for every point,
-            // so later categories accumulate a larger offset.
-            num3 += length * (barWidth - overlapWidth);
+            // same type adds one bar width minus the overlap. It is the same for every point,
+            // so each category gets the same offset.
+            num3 = length * (barWidth - overlapWidth);
             float left = (float)num2 * i + gapSize / 2f + num3;
             // Tick-mark placement centres each bar group on its tick, so the group is moved back
             // by half a category.
