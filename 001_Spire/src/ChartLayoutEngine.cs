@@ -126,7 +126,7 @@ internal partial struct ChartLayoutEngine
             double value = point.GetValue();
             // Positive when the value is below the origin, because screen y grows downward.
             // Example: origin 0, value 50, range 100 and height 200 give -100.
-            float barHeight = (float)(origin - value) / (float)(max - min) * bounds.Height;
+            float barHeight = (float)(origin - (valueAxis.IsLogScale() ? MathUtil.ToLogScale(value) : value)) / (float)(max - min) * bounds.Height;
             bool isZero = false;
             if (barHeight == 0f)
             {
@@ -185,7 +185,15 @@ internal partial struct ChartLayoutEngine
                         }
                     case TabStop.StandardDeviation:
                         {
-                            double deviationValue = bounds.Height / (valueAxis.TickValues.Count - 1) * average * errorBars.GetAmount();
+                            double sumSquares = 0.0;
+                            for (int i = 0; i < points.Count; i++)
+                            {
+                                DataPoint2 other = points.Get(i);
+                                double otherValue = (other != null && !other.IsEmpty()) ? other.GetValue() : 0.0;
+                                sumSquares += (otherValue - average) * (otherValue - average);
+                            }
+                            double deviation = points.Count > 1 ? Math.Sqrt(sumSquares / (points.Count - 1)) : 0.0;
+                            double deviationValue = bounds.Height / (valueAxis.TickValues.Count - 1) * (deviation * errorBars.GetAmount() / valueAxis.GetMajorUnit());
                             float.TryParse(deviationValue.ToString(), out plus);
                             minus = plus;
                             // Standard deviation places its geometry at the average's height
@@ -229,8 +237,8 @@ internal partial struct ChartLayoutEngine
                     }
                 }
             }
-            // This check runs even when errorBars is null.
-            if (errorBars.GetErrorBarType() != TabStop.StandardDeviation)
+            // This check runs only when errorBars is present.
+            if (errorBars != null && errorBars.GetErrorBarType() != TabStop.StandardDeviation)
             {
                 errorBars.SetGeometry(center, plus, minus);
             }
