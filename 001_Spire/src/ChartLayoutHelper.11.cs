@@ -185,7 +185,7 @@ internal partial class ChartLayoutHelper
             SplitScaledValue(range, out rangeStep, out rangeBound);
             if (dataMinValue / range >= 5d)
             {
-                minValue = MathUtil.Subtract(dataMinValue, rangeBound) / 2d;
+                minValue = MathUtil.Subtract(dataMinValue, rangeBound / 2d);
                 maxValue = dataMinValue + rangeBound;
                 majorUnit = Math.Abs(rangeStep);
                 // If the data span would need 8 or more gridlines at this unit, the unit is
