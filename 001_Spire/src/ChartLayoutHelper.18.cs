@@ -103,12 +103,12 @@ internal partial class ChartLayoutHelper
             {
                 labelExtent *= 2f;
             }
-            // perStep is the number of labels that fit in the available length, rounded down. The
-            // step count below is categoryCount / perStep, rounded up. For example, 100 categories
-            // with 30 labels per step give a step of 4.
-            int perStep = (int)(available / (labelExtent + spacing));
+            // perStep is the number of labels that fit in the available length, rounded down, with
+            // a floor of 1. The step count below is categoryCount / perStep, rounded up. For
+            // example, 100 categories with 30 labels per step give a step of 4.
+            int perStep = System.Math.Max(1, (int)(available / (labelExtent + spacing)));
             int step;
-            // A perStep of 0 would make this modulo throw. That happens when one label, plus
+            // perStep is kept at 1 or more, so this modulo cannot throw even when one label, plus
             // spacing, is longer than the whole axis.
             if (categoryCount % perStep == 0)
             {
@@ -238,7 +238,7 @@ internal partial class ChartLayoutHelper
             {
                 labelExtent *= 2f;
             }
-            int perStep = (int)(available / (labelExtent + spacing));
+            int perStep = System.Math.Max(1, (int)(available / (labelExtent + spacing)));
             int step;
             if (categoryCount % perStep == 0)
             {
