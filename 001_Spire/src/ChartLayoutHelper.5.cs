@@ -145,8 +145,8 @@ internal partial class ChartLayoutHelper
                         {
                             if (point.GetMarker().GetStyle() != ShapeKind3.Automatic)
                             {
-                                point.GetMarker().GetFill().SetColor(pointLineColor);
-                                point.GetMarker().GetBorder().SetColor(Color.Black);
+                                point.GetMarker().GetFill().SetColor(Color.Black);
+                                point.GetMarker().GetBorder().SetColor(pointLineColor);
                             }
                             point.GetMarker().SetStyle(ShapeKind3.Circle);
                         }
