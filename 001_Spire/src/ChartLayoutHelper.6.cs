@@ -187,7 +187,7 @@ internal partial class ChartLayoutHelper
 				A_0.GetTitle().GetFrame().Bounds.Y = A_1.Y - size2.Height;
                 return;
             }
-			A_0.GetTitle().GetFrame().Bounds.Y = size2.Height + ElementMargin;
+			A_0.GetTitle().GetFrame().Bounds.Y = ElementMargin;
         }
     }
 
