@@ -355,8 +355,8 @@ internal partial struct ChartLayoutHelper2
             bool allFlagged = true;
             for (int p = 0; p < points.Count; p++)
             {
-                // This reads every point without a null check, unlike the loop below.
-                if (!points.__n5feceb66ffc86f38d952786c(p).__n6b86b273ff34fce19d6b804e())
+                // Missing points are passed over here, as in the loop below.
+                if (points.__n5feceb66ffc86f38d952786c(p) != null && !points.__n5feceb66ffc86f38d952786c(p).__n6b86b273ff34fce19d6b804e())
                 {
                     allFlagged = false;
                 }
