@@ -188,9 +188,9 @@ internal partial struct ChartLayoutHelper2
 
             if (dataMin / range >= 5d)
             {
-                // This halves the whole difference rather than subtracting half the span. The
+                // This subtracts half the span from the minimum. The
                 // result is only a start value, and it is replaced below when the limits are auto.
-                axisMin = MathHelper.Subtract(dataMin, rangeSpan) / 2d;
+                axisMin = MathHelper.Subtract(dataMin, rangeSpan / 2d);
                 axisMax = dataMin + rangeSpan;
                 majorUnit = Math.Abs(rangeUnit);
 
