@@ -256,8 +256,8 @@ internal partial struct ChartLayoutHelper2
 			for (int i = 0; i < items.Count && i < itemCount; i++)
 			{
 				Item item = (Item)items[i];
-				// The date format is used only when the item says so and hasText is true.
-				if (item.__n4e07408562bedb8b60ce05c1() && hasText)
+				// The date format is used only when the item says so and hasText is false.
+				if (item.__n4e07408562bedb8b60ce05c1() && !hasText)
 				{
 					DateTime date = MathHelper.rce(Convert.ToDouble(item.__n5feceb66ffc86f38d952786c()), model.__n9f14025af0065b30e47e23eb());
 					string formatted = NumberFormatter.FormatValue(date, item.__nd4735e3a265e16eee03f5971(), item.__n6b86b273ff34fce19d6b804e());
