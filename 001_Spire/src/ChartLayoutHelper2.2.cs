@@ -241,7 +241,7 @@ internal partial struct ChartLayoutHelper2
 					}
 				}
 			}
-			if (format.__n7902699be42c8a8e46fbbb45() != TabStop.Averaged)
+			if (format != null && format.__n7902699be42c8a8e46fbbb45() != TabStop.Averaged)
 			{
 				format.rcv(anchor, markWidth, markHeight);
 			}
