@@ -260,11 +260,11 @@ internal partial struct ChartLayoutHelper2
             }
             else
             {
-                // If there is too little room above the plot, the title's top is placed at its own
-                // height plus FirstTotal.
+                // If there is too little room above the plot, the title's top is placed FirstTotal
+                // below the chart top.
                 if (plotArea.Y < size.Height + FirstTotal && axis.ahyd().ahvk().__n4a44dc15364204a80fe80e90())
                 {
-                    axis.ahyd().ahvk().atho.Y = size.Height + FirstTotal;
+                    axis.ahyd().ahvk().atho.Y = FirstTotal;
                 }
                 else
                 {
