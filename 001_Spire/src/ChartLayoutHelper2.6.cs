@@ -222,7 +222,7 @@ internal partial struct ChartLayoutHelper2
                             }
                             // The length is measured in units of one tick interval of the value
                             // axis, scaled by the bounds height.
-                            length = bounds.Height / (valAxis.ahxb.Count - 1) * (customValue / valAxis.__n8527a891e224136950ff32ca());
+                            length = (double)bounds.Height / Math.Max(valAxis.ahxb.Count - 1, 1) * (customValue / valAxis.__n8527a891e224136950ff32ca());
                             // TryParse leaves the length at 0 if the formatted double cannot be
                             // read back.
                             float.TryParse(length.ToString(), out plusLength);
@@ -234,24 +234,24 @@ internal partial struct ChartLayoutHelper2
                             {
                                 ErrorLogger.aepy(exception);
                             }
-                            length = bounds.Height / (valAxis.ahxb.Count - 1) * (customValue / valAxis.__n8527a891e224136950ff32ca());
+                            length = (double)bounds.Height / Math.Max(valAxis.ahxb.Count - 1, 1) * (customValue / valAxis.__n8527a891e224136950ff32ca());
                             float.TryParse(length.ToString(), out minusLength);
                             break;
 
                         case TabStop.FixedValue:
-                            length = bounds.Height / (valAxis.ahxb.Count - 1) * (errorBars.__n4e07408562bedb8b60ce05c1() / valAxis.__n8527a891e224136950ff32ca());
+                            length = (double)bounds.Height / Math.Max(valAxis.ahxb.Count - 1, 1) * (errorBars.__n4e07408562bedb8b60ce05c1() / valAxis.__n8527a891e224136950ff32ca());
                             float.TryParse(length.ToString(), out plusLength);
                             minusLength = plusLength;
                             break;
 
                         case TabStop.Percentage:
-                            length = bounds.Height / (valAxis.ahxb.Count - 1) * (dataPoint.__n3fdba35f04dc8c462986c992() / valAxis.__n8527a891e224136950ff32ca() * (errorBars.__n4e07408562bedb8b60ce05c1() / 100d));
+                            length = (double)bounds.Height / Math.Max(valAxis.ahxb.Count - 1, 1) * (dataPoint.__n3fdba35f04dc8c462986c992() / valAxis.__n8527a891e224136950ff32ca() * (errorBars.__n4e07408562bedb8b60ce05c1() / 100d));
                             float.TryParse(length.ToString(), out plusLength);
                             minusLength = plusLength;
                             break;
 
                         case TabStop.StandardDeviation:
-                            length = bounds.Height / (valAxis.ahxb.Count - 1) * average * errorBars.__n4e07408562bedb8b60ce05c1();
+                            length = (double)bounds.Height / Math.Max(valAxis.ahxb.Count - 1, 1) * average * errorBars.__n4e07408562bedb8b60ce05c1();
                             float.TryParse(length.ToString(), out plusLength);
                             minusLength = plusLength;
                             // Only standard deviation moves the error bar's center to the average
@@ -264,11 +264,11 @@ internal partial struct ChartLayoutHelper2
                             // whether the plot is wider than it is tall.
                             if (bounds.Height <= bounds.Width)
                             {
-                                plusLength = (float)(bounds.Height / (valAxis.ahxb.Count - 1) * 1.2);
+                                plusLength = (float)((double)bounds.Height / Math.Max(valAxis.ahxb.Count - 1, 1) * 1.2);
                             }
                             else
                             {
-                                plusLength = (float)(bounds.Height / (valAxis.ahxb.Count - 1) * 0.8);
+                                plusLength = (float)((double)bounds.Height / Math.Max(valAxis.ahxb.Count - 1, 1) * 0.8);
                             }
                             minusLength = plusLength;
                             break;
