@@ -149,11 +149,15 @@ internal partial struct ChartLayoutHelper2
 		if(horizontal)
 		{
 			Rectangle original=PathConverter.Copy(drawingbounds);
+			var originalInsetX=chart.InsetX;
+			var originalInsetWidth=chart.InsetWidth;
 			for(int pass=2;pass>0;pass--)
 			{
-				// Each pass restarts from the original rectangle so overflow is never applied
-				// twice.
+				// Each pass restarts from the original rectangle and insets so overflow is never
+				// applied twice.
 				drawingbounds=new Rectangle(original.X,original.Y,original.Width,original.Height);
+				chart.InsetX=originalInsetX;
+				chart.InsetWidth=originalInsetWidth;
 				// Labels need size.Width beyond the cross point, e.g. 130 px of labels against
 				// offset 100 gives overflow 30; the cast truncates fractions.
 				int overflow=(int)(size.Width-offset);
@@ -190,9 +194,13 @@ internal partial struct ChartLayoutHelper2
 		else
 		{
 			Rectangle original=PathConverter.Copy(drawingbounds);
+			var originalInsetY=chart.InsetY;
+			var originalInsetHeight=chart.InsetHeight;
 			for(int pass=2;pass>0;pass--)
 			{
 				drawingbounds=new Rectangle(original.X,original.Y,original.Width,original.Height);
+				chart.InsetY=originalInsetY;
+				chart.InsetHeight=originalInsetHeight;
 				int overflow=(int)(size.Height-offset);
 				if(overflow>0)
 				{
