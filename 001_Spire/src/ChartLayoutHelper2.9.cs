@@ -173,9 +173,9 @@ internal partial struct ChartLayoutHelper2
             float current = startAngle - rotation;
             while (current <= endAngle - rotation)
             {
-                // Keys are whole degrees, so the cast drops any fraction; a negative current gives
-                // a negative key that is not in the map and unboxes to a null failure.
-                int startKey = (int)(current % 360f);
+                // Keys are whole degrees, so the cast drops any fraction; a negative current is
+                // wrapped into the 0..359 range first so the key is in the map.
+                int startKey = (int)(((current % 360f) + 360f) % 360f);
                 PointF outerStart = (PointF)outerPoints[startKey];
                 PointF innerStart = (PointF)innerPoints[startKey];
                 // The first slice starts at the lowest outer and inner points rather than the
@@ -204,9 +204,9 @@ internal partial struct ChartLayoutHelper2
 
                 int endKey;
                 if (current + span > endAngle - rotation)
-                    endKey = (endAngle - rotation) % 360;
+                    endKey = (((endAngle - rotation) % 360) + 360) % 360;
                 else
-                    endKey = (int)((current + span) % 360f);
+                    endKey = (int)((((current + span) % 360f) + 360f) % 360f);
                 PointF outerEnd = (PointF)outerPoints[endKey];
                 PointF innerEnd = (PointF)innerPoints[endKey];
                 // The last slice is clamped to end at the highest points, closing the band against
