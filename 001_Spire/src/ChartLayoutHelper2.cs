@@ -331,13 +331,13 @@ internal partial struct ChartLayoutHelper2
       case LabelPosition2.Center:
         x = barBounds.X + barBounds.Width / 2f - size.Width / 2f;
         break;
-      case LabelPosition2.InsideEnd:
+      case LabelPosition2.InsideBase:
         if (startsAtOrigin)
           x = barBounds.X + 5;
         else
           x = barBounds.X + barBounds.Width - size.Width;
         break;
-      case LabelPosition2.InsideBase:
+      case LabelPosition2.InsideEnd:
         if (startsAtOrigin)
           x = barBounds.X + barBounds.Width - size.Width - 1;
         else
