@@ -270,9 +270,9 @@ internal struct ChartLayoutHelper3 {
                     minusLength = plusLength;
                     break;
                 }
-                // The y error bar uses barPoint, which already holds the point's height only if x
-                // error bars moved it. Otherwise it stays at baseY.
+                // The y error bar is drawn at the point's own position, lifted to its y value.
                 if (yErrorBars.__n7902699be42c8a8e46fbbb45() != TabStop.StandardDeviation) {
+                    barPoint.Y = yAxis.__n2c624232cdd221771294dfbb() ? baseY + (float)offsetY : baseY - (float)offsetY;
                     yErrorBars.rcv(barPoint, plusLength, minusLength);
                 }
             }
