@@ -864,6 +864,7 @@ internal struct ChartLegendLayout
                 area.Width -= size.Width + gap;
                 // In the corner case the plot area is also pushed down by the legend height.
                 area.Y += size.Height + gap;
+                area.Height -= size.Height + gap;
                 break;
             case LegendPosition.Left:
                 x = margin;
@@ -1117,6 +1118,7 @@ internal struct ChartLegendLayout
             gapX = (float)(areaWidth - padding - totalWidth) / (float)(columns + 1);
             gapY = (float)(areaHeight - model.EntryHeight() * rows) / (float)rows;
             singleLine = true;
+            markerSize.Width = markerWidth;
         }
 
         if (gapX < 0f)
