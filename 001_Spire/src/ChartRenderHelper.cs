@@ -215,7 +215,7 @@ internal partial struct ChartRenderHelper
 			float az = start - rotation ;
 			while (az <= end - rotation)
 			{
-				int ew = (int)(az % 360) ;
+				int ew = ((int)(az % 360) + 360) % 360 ;
 				PointF point1 = (PointF)htLeft[ew] ;
 				PointF point2 = (PointF)htRight[ew] ;
 				// The first and last strips snap to the extreme rim points so the fill meets the
@@ -244,11 +244,11 @@ internal partial struct ChartRenderHelper
 				int next ;
 				if (az + df > end - rotation)
 				{
-					next = (end - rotation) % 360 ;
+					next = ((end - rotation) % 360 + 360) % 360 ;
 				}
 				else
 				{
-					next = (int)((az + df) % 360) ;
+					next = ((int)((az + df) % 360) + 360) % 360 ;
 				}
 				PointF point3 = (PointF)htLeft[next] ;
 				PointF point4 = (PointF)htRight[next] ;
