@@ -60,14 +60,16 @@ internal partial struct ChartRenderer
             }
             // Points outside the axis limits are skipped entirely: no bubble, no error bars and no
             // result entry.
-            if (point.GetYValue() > yMax || point.GetYValue() < yMin || point.GetXValue() > xMax || point.GetXValue() < xMin)
+            double pointX = xAxis.IsLogarithmic() ? GeometryHelper.ComputeLog10(point.GetXValue()) : point.GetXValue();
+            double pointY = yAxis.IsLogarithmic() ? GeometryHelper.ComputeLog10(point.GetYValue()) : point.GetYValue();
+            if (pointY > yMax || pointY < yMin || pointX > xMax || pointX < xMin)
             {
                 continue;
             }
 
             // X is measured from xMin, but Y is measured from crossValue around baseY. Both flip
             // when the axis is reversed.
-            double centerX = (float)xScale * (point.GetXValue() - xMin);
+            double centerX = (float)xScale * (pointX - xMin);
             if (xAxis.IsReversed())
             {
                 centerX = bounds.X + bounds.Width - centerX;
@@ -78,7 +80,7 @@ internal partial struct ChartRenderer
             }
 
             double centerY = baseY;
-            double yValue = point.GetYValue();
+            double yValue = pointY;
             double offsetY = (yValue - crossValue) / (yMax - yMin) * bounds.Height;
             ValueSeries xErrorBars = series.ExitPath();
             PointF barOrigin = new PointF((float)centerX, baseY);
