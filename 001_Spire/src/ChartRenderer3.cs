@@ -567,7 +567,7 @@ internal struct ChartRenderer3
                             tick += step;
                         }
                         yValues.Reverse();
-                        tick = 0d;
+                        tick = -step;
                         while (tick > last || MathUtil.Subtract(last, tick) < step)
                         {
                             tick = Math.Round(tick, decimals);
@@ -694,7 +694,7 @@ internal struct ChartRenderer3
                     tick += step;
                 }
                 xValues.Reverse();
-                tick = 0d;
+                tick = -step;
                 while (tick > last || MathUtil.Subtract(last, tick) < step)
                 {
                     tick = Math.Round(tick, decimals);
