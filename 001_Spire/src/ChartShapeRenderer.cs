@@ -927,7 +927,7 @@ internal struct ChartShapeRenderer
                 }
                 else
                 {
-                    value += axis.__n4ec9599fc203d176a301536c();
+                    value += minorUnit;
                 }
             }
         }
