@@ -116,7 +116,7 @@ internal partial struct ColumnLayout
             }
             GraphicsPath path = new GraphicsPath();
             path.AddPie(mainRect, (float)start, (float)sweep);
-            point.Timeline().Apply(path);
+            point?.Timeline().Apply(path);
             start += sweep;
         }
 
@@ -157,7 +157,7 @@ internal partial struct ColumnLayout
             {
                 outline.AddArc(mainRect, (float)start, (float)sweep);
             }
-            point.Effects().Add(outline);
+            point?.Effects().Add(outline);
             start += sweep;
         }
 
