@@ -87,7 +87,9 @@ internal partial struct ColumnLayout {
             }
             System.Drawing.Drawing2D.GraphicsPath slice = new System.Drawing.Drawing2D.GraphicsPath();
             slice.AddPie(pieRect, (float) startAngle, (float) sweep);
-            point.Timeline().Set(slice);
+            if (point != null) {
+                point.Timeline().Set(slice);
+            }
             startAngle += sweep;
         }
 
@@ -117,7 +119,9 @@ internal partial struct ColumnLayout {
             } else {
                 outline.AddArc(pieRect, (float) startAngle, (float) sweep);
             }
-            point.Effects().Add(outline);
+            if (point != null) {
+                point.Effects().Add(outline);
+            }
             startAngle += sweep;
         }
 
