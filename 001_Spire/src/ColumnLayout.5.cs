@@ -87,7 +87,7 @@ internal partial struct ColumnLayout {
 				outerRect.Y -= (float)ringWidth;
 				outerRect.Width += 2f * (float)ringWidth;
 				outerRect.Height += 2f * (float)ringWidth;
-				path.AddArc(outerRect, (float)angle, (float)sweep);
+				path.AddArc(outerRect, (float)(angle + sweep), (float)-sweep);
 				radians = (360.0 - angle) * Math.PI / 180.0;
 				pointX = ringRadius * Math.Cos(radians);
 				pointY = ringRadius * Math.Sin(radians);
@@ -269,7 +269,7 @@ internal partial struct ColumnLayout {
 				outerRect.Y -= (float)ringWidth;
 				outerRect.Width += 2f * (float)ringWidth;
 				outerRect.Height += 2f * (float)ringWidth;
-				path.AddArc(outerRect, (float)angle, (float)sweep);
+				path.AddArc(outerRect, (float)(angle + sweep), (float)-sweep);
 				radians = (360.0 - angle) * Math.PI / 180.0;
 				pointX = ringRadius * Math.Cos(radians);
 				pointY = ringRadius * Math.Sin(radians);
