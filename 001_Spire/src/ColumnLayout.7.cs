@@ -287,15 +287,15 @@ internal partial struct ColumnLayout
                     break;
 
                 case 2:
-                    ((ArrayList) groups[0]).Add(indexes[i]);
+                    ((ArrayList) groups[1]).Add(indexes[i]);
                     break;
 
                 case 3:
-                    ((ArrayList) groups[0]).Add(indexes[i]);
+                    ((ArrayList) groups[2]).Add(indexes[i]);
                     break;
 
                 case 4:
-                    ((ArrayList) groups[0]).Add(indexes[i]);
+                    ((ArrayList) groups[3]).Add(indexes[i]);
                     break;
             }
         }
