@@ -113,7 +113,7 @@ internal partial struct ColumnLayout
 					if (ContainsAll(candidate, current))
 					{
 						clusters.RemoveAt(inner);
-						break;
+						inner--;
 					}
 				}
 				else if (ContainsAll(current, candidate))
