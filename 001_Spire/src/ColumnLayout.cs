@@ -168,6 +168,7 @@ internal partial struct ColumnLayout
             SliceLabel2 label = point.Trigger();
             if (!label.dnb())
             {
+                start -= ComputeAngle(point.Offset(), total);
                 continue;
             }
             // The share passed to the label text falls back to 0.01 when every value is zero,
