@@ -64,12 +64,12 @@ internal class CubicBezier : IDisposable
 				BrushFactory.ath(A_3.clt(), GeometryConverter.GetPathBounds(path), 0.5f);
         }
 
-        if (A_3.clt().__n4b227777d4dd1fc61c6f884f() != 0)
+        if (A_3 != null && A_3.clt().__n4b227777d4dd1fc61c6f884f() != 0)
         {
             A_0.__n5feceb66ffc86f38d952786c(A_2, path);
         }
 
-        if (A_3.clu().mpz())
+        if (A_3 != null && A_3.clu().mpz())
         {
             A_0.__n5feceb66ffc86f38d952786c(A_1, path);
         }
