@@ -67,7 +67,7 @@ internal sealed partial class DefaultTable : ChartElementBase, ITable
 					{
 						if (insideVertical != null)
 						{
-							borders[rowIndex, columnIndex + offset, 0] = insideVertical;
+							borders[rowIndex + offset, columnIndex, 0] = insideVertical;
 						}
 					}
 					else if (left != null)
@@ -131,7 +131,7 @@ internal sealed partial class DefaultTable : ChartElementBase, ITable
 				}
 				int colSpan = cell.ColSpan;
 				int rowSpan = cell.RowSpan;
-				for (int offset = 0; offset < colSpan; offset++)
+				for (int offset = 0; offset < rowSpan; offset++)
 				{
 					if (previousColumn != null && (previousColumn[rowIndex + offset].ColSpan & 1) != 1)
 					{
@@ -150,14 +150,14 @@ internal sealed partial class DefaultTable : ChartElementBase, ITable
 					}
 				}
 				TableRow previousRow = (rowIndex > 0) ? Rows.bfit(rowIndex - 1) : null;
-				TableRow nextRow = (rowIndex + colSpan < count) ? Rows.bfit(rowIndex + rowSpan) : null;
+				TableRow nextRow = (rowIndex + rowSpan < count) ? Rows.bfit(rowIndex + rowSpan) : null;
 				for (int offset = 0; offset < colSpan; offset++)
 				{
 					if (previousRow != null && (previousRow[columnIndex + offset].FirstColumnIndex & 1) == parity)
 					{
 						if (insideHorizontal != null)
 						{
-							borders[rowIndex + offset, columnIndex, 1] = insideHorizontal;
+							borders[rowIndex, columnIndex + offset, 1] = insideHorizontal;
 						}
 					}
 					else if (top != null)
