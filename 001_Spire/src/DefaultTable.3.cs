@@ -275,9 +275,9 @@ internal sealed partial class DefaultTable : ChartElementBase, Spire.Presentatio
 				spans[first] = cell.RowSpan;
 				candidate = borders[row, columnIndex, 0];
 				Spire.Presentation.Cell following = cell;
-				if (row < rowCount - 1)
+				if (row < rowCount)
 				{
-					following = tableColumn.bxi(row + 1);
+					following = tableColumn.bxi(row);
 				}
 				// The segment is also cut when the next row's cell is merged. This keeps a
 				// vertical line from running into a cell spanned from elsewhere.
