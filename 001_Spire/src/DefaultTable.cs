@@ -99,7 +99,7 @@ internal sealed partial class DefaultTable : ChartElementBase, Spire.Presentatio
 				found = TryReadCell(style.agrz, style.agsm, slide, context, theme, frame, out body, out textStyle, out left, out top, out right, out bottom, out insideHorizontal, out insideVertical, out diagonalDown, out diagonalUp);
 				if (found)
 				{
-					FillRowCells(firstBandColumn + 1, lastBandColumn, bodies, textStyles, borders, body, textStyle, left, top, right, bottom, insideHorizontal, insideVertical, diagonalDown, diagonalUp);
+					FillColumnCells(firstBandColumn + 1, lastBandColumn, bodies, textStyles, borders, body, textStyle, left, top, right, bottom, insideHorizontal, insideVertical, diagonalDown, diagonalUp);
 				}
 			}
 
@@ -175,7 +175,7 @@ internal sealed partial class DefaultTable : ChartElementBase, Spire.Presentatio
 						{
 							for (int column = columnCount - minSpan; column < columnCount; column++)
 							{
-								borders[row, column, 0] = horizontal;
+								borders[row, column, 1] = horizontal;
 							}
 						}
 
