@@ -97,7 +97,7 @@ internal class DrawableShape : ShapeBase
     {
         if (this.IsVisible() != other.IsVisible())
         {
-            return true;
+            return false;
         }
         if (!this.IsVisible())
         {
