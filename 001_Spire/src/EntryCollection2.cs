@@ -138,8 +138,10 @@ internal class EntryCollection2 : CollectionBase, INodeCollection
         for (int i = 0; i < Count; i++)
             ret.Add(this.GetEntry(i).__n4fc82b26aecb47d2868c4efb().Count);
         ret.Sort();
-        // Sorting ascending puts the largest count last. With no items the list is empty and this
-        // index is -1, so an empty collection throws instead of returning zero.
+        // Sorting ascending puts the largest count last. With no items the list is empty, so an
+        // empty collection returns zero.
+        if (ret.Count == 0)
+            return 0;
         return (int)ret[ret.Count - 1];
     }
 
