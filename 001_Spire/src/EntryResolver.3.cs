@@ -156,7 +156,7 @@ internal sealed partial class EntryResolver
         ItemTable table = slide.Formats.GetItemTable(region);
         // Per-entry keys override Phase, Step, Anchor and Depth last, after the merge, and apply
         // even when own was null.
-        if (table != null && index < table.Keys.Count)
+        if (table != null && index >= 0 && index < table.Keys.Count)
         {
             FormatKey key = (FormatKey)table.Keys[index];
             if (key.GetPhase() != -2)
@@ -173,7 +173,7 @@ internal sealed partial class EntryResolver
 
         // The result is stored only when the index fits the cache; clamping earlier may have
         // changed index, so the stored slot can differ from the requested one.
-        if (cache != null && (int)region < cache.GetLength(0) && index < cache.GetLength(1))
+        if (cache != null && (int)region < cache.GetLength(0) && index >= 0 && index < cache.GetLength(1))
             cache[(int)region, index] = result;
 
         return result;
