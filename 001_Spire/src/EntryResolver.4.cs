@@ -42,19 +42,22 @@ internal sealed partial class EntryResolver
 			// A level past the last template entry is clamped to that last entry. The clamped
 			// level is also used for the item table and the cache slot, so all deeper levels share
 			// one record.
-			if (decoder.Entries.Count <= level)
+			if (decoder.Entries.Count > 0 && decoder.Entries.Count <= level)
 			{
 				level = decoder.Entries.Count - 1;
 			}
-			if (level >= 0)
+			if (level >= 0 && level < decoder.Entries.Count)
 			{
 				template = (ObjectRecord2)decoder.Entries[level];
 			}
 		}
 		// The template is cloned so that filling in defaults below leaves the shared template
 		// unchanged.
-		record.Defaults = (ShapeDefaults)template.Defaults.Clone();
-		record.State = (ShapeState)template.State.Clone();
+		if (template != null)
+		{
+			record.Defaults = (ShapeDefaults)template.Defaults.Clone();
+			record.State = (ShapeState)template.State.Clone();
+		}
 
 		ItemTable table = slide.Styles.GetItemTable(region);
 		if (table != null && level < table.Items.Count)
