@@ -78,10 +78,13 @@ internal sealed partial class EntryResolver
             if (standalone)
             {
                 // A standalone region inherits nothing through InheritFrom; it takes a copy of its
-                // decoder entry and stops after one pass. This needs a decoder entry; with none,
-                // parent stays null here.
-                result.Defaults = (ShapeDefaults)parent.Defaults.Clone();
-                result.State = (ShapeState)parent.State.Clone();
+                // decoder entry and stops after one pass. With no decoder entry, parent stays null
+                // here and the defaults below apply.
+                if (parent != null)
+                {
+                    result.Defaults = (ShapeDefaults)parent.Defaults.Clone();
+                    result.State = (ShapeState)parent.State.Clone();
+                }
                 break;
             }
         }
