@@ -144,6 +144,14 @@ internal class FlexLayoutRule : LayoutBase
                     pairHeight = item.gpg();
                 }
             }
+            if (Settings.aoty() == LayoutPhase.FromBottom)
+            {
+                y -= pairHeight;
+            }
+            else if (Settings.aoty() == LayoutPhase.FromRight)
+            {
+                x -= pairWidth;
+            }
             for (int slot = 0; slot < 2 && index < count; slot++, index++)
             {
                 double cellWidth = slot == 0 ? evenWidth : oddWidth;
@@ -177,13 +185,14 @@ internal class FlexLayoutRule : LayoutBase
                 }
             }
             // After each pair the primary coordinate is reset to 0 and the secondary coordinate
-            // advances by the pair's extent plus branchSpacing. This starts the next pair on a new
-            // line.
+            // advances by the pair's extent plus branchSpacing. In the reversed directions the
+            // pair's extent is taken before placing it, so only branchSpacing is added here. This
+            // starts the next pair on a new line.
             switch (Settings.aoty())
             {
                 case LayoutPhase.FromBottom:
                     x = 0.0;
-                    y -= branchSpacing + pairHeight;
+                    y -= branchSpacing;
                     break;
 
                 case LayoutPhase.FromLeft:
@@ -193,7 +202,7 @@ internal class FlexLayoutRule : LayoutBase
 
                 case LayoutPhase.FromRight:
                     y = 0.0;
-                    x -= branchSpacing + pairWidth;
+                    x -= branchSpacing;
                     break;
 
                 case LayoutPhase.FromTop:
@@ -372,10 +381,9 @@ internal class FlexLayoutRule : LayoutBase
         {
             foreach (Bounds2 other in placed)
             {
-                // Overlap is tested only by whether either cross-axis edge of the candidate falls
-                // inside a placed shape. A candidate that fully contains a placed shape does not
-                // count as overlapping.
-                if ((current.aoue() >= other.aoue() && current.aoue() <= other.aoug()) || (current.aoug() >= other.aoue() && current.aoug() <= other.aoug()))
+                // Overlap is tested by whether the cross-axis ranges of the candidate and a placed
+                // shape intersect, edges included.
+                if (current.aoue() <= other.aoug() && current.aoug() >= other.aoue())
                 {
                     offset = Math.Max(offset, other.aouh() - current.aouf());
                     found = true;
@@ -394,7 +402,7 @@ internal class FlexLayoutRule : LayoutBase
         {
             foreach (Bounds2 other in placed)
             {
-                if ((current.aouf() >= other.aouf() && current.aouf() <= other.aouh()) || (current.aouh() >= other.aouf() && current.aouh() <= other.aouh()))
+                if (current.aouf() <= other.aouh() && current.aouh() >= other.aouf())
                 {
                     offset = Math.Max(offset, other.aoug() - current.aoue());
                     found = true;
