@@ -17,7 +17,7 @@ internal sealed class GridBuilder
 	{
 		int num;
 		// BuildSingle returns null when more than one group exists, so the list is used only when
-		// num is 0 or 1.
+		// num is -1, 0 or 1.
 		CellPairList list = this.BuildSingle(out num);
 		bool flag = num > 1;
 		CellPairList result;
@@ -37,7 +37,7 @@ internal sealed class GridBuilder
 		count = this.CountGroups();
 		// A count of 0 (no odd-level regions) is still returned as one pair built from the whole
 		// data.
-		bool flag = count == 1 || count == 0;
+		bool flag = count == 1 || count == 0 || count == -1;
 		CellPairList result;
 		if (flag)
 		{
