@@ -224,8 +224,8 @@ internal sealed partial class HyperlinkRenderer {
                     if (index < this.Lines.Length) {
                         float start = this.Lines[this.columnStarts[column]].LeftEdge();
                         // A line stays in the column only while its right edge, measured from the
-                        // column's first line, is strictly below the column height.
-                        while (index < this.Lines.Length && this.Lines[index].RightEdge() - start < columnHeight) {
+                        // column's first line, does not exceed the column height.
+                        while (index < this.Lines.Length && this.Lines[index].RightEdge() - start <= columnHeight) {
                             index++;
                         }
                         if (index < this.Lines.Length) {
