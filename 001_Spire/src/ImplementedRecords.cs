@@ -299,8 +299,13 @@ internal class EntryListRecord : EffectNode3
                 EndianBinaryCodec.WriteInt16At(buffer, index + offset, key.Rank);
                 offset += 2;
             }
-            EndianBinaryCodec.WriteInt32At(buffer, index + offset, 0);
+            EndianBinaryCodec.WriteInt32At(buffer, index + offset, key.Count);
             offset += 4;
+            if ((key.Count & 0x100000) != 0)
+            {
+                EndianBinaryCodec.WriteInt32At(buffer, index + offset, key.Gap);
+                offset += 4;
+            }
         }
         // The return value is the number of bytes written, counted from index.
         return offset;
@@ -329,6 +334,10 @@ internal class EntryListRecord : EffectNode3
                 size += 4;
             }
             size += 4;
+            if ((key.Count & 0x100000) != 0)
+            {
+                size += 4;
+            }
         }
         return size;
     }
