@@ -91,7 +91,7 @@ internal partial class LabelLayout
       double value = point.GetValue();
       double stackTotal = value;
       double total = 0d;
-      // Positive values stack only on earlier positive values, and negative or zero values stack
+      // Positive or zero values stack only on earlier positive values, and negative values stack
       // only on earlier non-positive ones. stackTotal therefore marks the far end of this bar in
       // its own direction.
       if (value >= 0d)
@@ -187,14 +187,14 @@ internal partial class LabelLayout
         // value's sign and the axis direction point to.
         if (valueAxis.IsReversed())
         {
-          if (value <= 0d)
+          if (value < 0d)
             errorOrigin.Y -= barTop;
           else
             errorOrigin.Y += barTop;
         }
         else
         {
-          if (value <= 0d)
+          if (value < 0d)
             errorOrigin.Y += barTop;
           else
             errorOrigin.Y -= barTop;
