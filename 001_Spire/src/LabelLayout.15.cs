@@ -310,7 +310,7 @@ internal partial class LabelLayout
 						pointIndex = categoryCount - 1 - column;
 					}
 					DataPoint2 point = points.GetPoint(pointIndex);
-					if (point == null || point.IsEmpty())
+					if (point == null || point.IsEmpty() || point.IsHidden())
 					{
 						continue;
 					}
