@@ -15,6 +15,12 @@ internal partial class LabelLayout
         AxisRange valueAxis = chart.ᜐ();
         AxisRange categoryAxis = chart.dtm();
         AxisRange seriesAxis = chart.ᜑ();
+        double maxValue = valueAxis.ᜋ() ? ShapeLayoutHelper.ToLog10(valueAxis.__n72e339a6c48df2d7f70e5ceb()) : valueAxis.__n72e339a6c48df2d7f70e5ceb();
+        double minValue = valueAxis.ᜋ() ? ShapeLayoutHelper.ToLog10(valueAxis.__n9ba8e90e2376b82eff7294a5()) : valueAxis.__n9ba8e90e2376b82eff7294a5();
+        if (valueAxis.ᜋ())
+        {
+            baseValue = ShapeLayoutHelper.ToLog10(baseValue);
+        }
         float x = chart.__ne22aa5195d3e052c35b9387e() / 100.0f;
         float y = chart.__nb90eea43b1018d208bd0d121() / 100.0f;
         float alpha = chart.__n72e339a6c48df2d7f70e5ceb() / 100.0f;
@@ -100,9 +106,9 @@ internal partial class LabelLayout
                     // a fraction of the axis span, scaled to the axis length. With base 0, value
                     // 50, axis 0–100 and length 200, it is (0 - 50) / (100 - 0) * 200 = -100. An
                     // axis whose two bounds are equal divides by zero and yields infinity or NaN.
-                    // Unlike in EmitLabelGroups, neither the bounds nor the base value are
-                    // converted to log here.
-                    float offset = (float)(baseValue - pointValue) / (float)(valueAxis.__n72e339a6c48df2d7f70e5ceb() - valueAxis.__n9ba8e90e2376b82eff7294a5()) * chart.ᜬ().ᜀ();
+                    // As in EmitLabelGroups, the bounds and the base value are converted to log
+                    // on a log axis.
+                    float offset = (float)(baseValue - pointValue) / (float)(maxValue - minValue) * chart.ᜬ().ᜀ();
                     if (valueAxis.ᜎ())
                     {
                         offset = -offset;
@@ -166,7 +172,7 @@ internal partial class LabelLayout
                     }
 
                     double pointValue = valueAxis.ᜁ(point.__ne22aa5195d3e052c35b9387e());
-                    float offset = (float)(baseValue - pointValue) / (float)(valueAxis.__n72e339a6c48df2d7f70e5ceb() - valueAxis.__n9ba8e90e2376b82eff7294a5()) * chart.ᜬ().ᜀ();
+                    float offset = (float)(baseValue - pointValue) / (float)(maxValue - minValue) * chart.ᜬ().ᜀ();
                     if (valueAxis.ᜎ())
                     {
                         offset = -offset;
