@@ -271,7 +271,7 @@ internal partial class LabelLayout
 		rect.X = (int)rect.X;
 		bool invert = point.Owner().Format().Fill().InvertIfNegative();
 		// The point's own invert setting wins over the series setting only when set on the point.
-		if (!point.FillFormat().IsInvertSet)
+		if (point.FillFormat().IsInvertSet)
 		{
 			invert = point.FillFormat().InvertIfNegative();
 		}
