@@ -101,14 +101,14 @@ internal partial class LabelLayout {
         GraphicsPath capPath = new GraphicsPath();
         Brush capBrush;
         // Only one cap is shaded. When the elevation and the height have the same sign, the quad
-        // at corners 0-3 is used with factor 0. Otherwise the opposite quad at corners 4-7 is used
-        // with 0.6666667, the same factor as a flat base seen from above.
+        // at corners 0-3 is used. Otherwise the opposite quad at corners 4-7 is used. The factor
+        // follows the elevation as for a flat base: 0.6666667 above, 0 below.
         if ((elevation > 0) == (height > 0f)) {
             capPath.AddPolygon(new PointF[] { corners[0], corners[1], corners[2], corners[3] });
-            capBrush = BrushFactory.CreateBrush(fill, PathHelper.GetBounds(capPath), 0f);
+            capBrush = BrushFactory.CreateBrush(fill, PathHelper.GetBounds(capPath), elevation > 0 ? 0.6666667f : 0f);
         } else {
             capPath.AddPolygon(new PointF[] { corners[4], corners[5], corners[6], corners[7] });
-            capBrush = BrushFactory.CreateBrush(fill, PathHelper.GetBounds(capPath), 0.6666667f);
+            capBrush = BrushFactory.CreateBrush(fill, PathHelper.GetBounds(capPath), elevation > 0 ? 0.6666667f : 0f);
         }
         context.FillPath(capBrush, capPath);
         context.DrawPath(pen, capPath);
