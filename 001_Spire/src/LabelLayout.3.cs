@@ -118,7 +118,7 @@ internal partial class LabelLayout
 				}
 				// When the formatting changes, the finished run is drawn in the old format and the
 				// next run starts again from its last point, so the line has no gap.
-				if (!format.GetFormat().IsEquivalentTo(dataPoint.GetFormat()) && segment.Count > 1)
+				if (segment.Count > 1 && !format.GetFormat().IsEquivalentTo(dataPoint.GetFormat()))
 				{
 					DrawSegmentsByAngle(context, ToPointArray(segment), format);
 					format = dataPoint;
