@@ -100,9 +100,9 @@ internal partial class LabelLayout
 				double y = baseY;
 				double value = point.Value();
 				// Pixel offset from the origin; with a log axis the origin and limits are already
-				// log10 but the point value is not. Example: range 0..100, Height 200, value 25,
-				// origin 0 gives 50 pixels.
-				double offset = (value - origin) / (maximum - minimum) * bounds.Height;
+				// log10 and the point value is converted here. Example: range 0..100, Height 200,
+				// value 25, origin 0 gives 50 pixels.
+				double offset = ((valueAxis.IsLogarithmic() ? ShapeLayoutHelper.ToLog10(value) : value) - origin) / (maximum - minimum) * bounds.Height;
 				ValueSeries errorBars = series.ErrorBars();
 				PointF barOrigin = new PointF((float)x, baseY);
 				double plus = 0d;
@@ -272,14 +272,14 @@ internal partial class LabelLayout
 				int barWidth = (int)(step / (1f + gapRatio));
 				RectangleF bar = default(RectangleF);
 				// Pixel Y grows downward, so firstY <= lastY means the first series sits higher on
-				// screen and gets the up-bar style.
+				// screen, a falling category, and gets the down-bar style.
 				if (firstY <= lastY)
 				{
 					bar.Width = barWidth;
 					bar.Height = lastY - firstY;
 					bar.X = lineX - bar.Width / 2f;
 					bar.Y = firstY;
-					DrawLabelBackground(context, upBarStyle, bar);
+					DrawLabelBackground(context, downBarStyle, bar);
 				}
 				else
 				{
@@ -287,7 +287,7 @@ internal partial class LabelLayout
 					bar.Height = firstY - lastY;
 					bar.X = lineX - bar.Width / 2f;
 					bar.Y = lastY;
-					DrawLabelBackground(context, downBarStyle, bar);
+					DrawLabelBackground(context, upBarStyle, bar);
 				}
 			}
 		}
