@@ -83,9 +83,8 @@ internal partial class LabelLayout
 			float barWidth = (float)slotWidth / (seriesCount - overlap * (seriesCount - 1) + gapWidth);
 			float overlapWidth = barWidth * overlap;
 			float gapSpace = barWidth * gapWidth;
-			// stackOffset is never reset, so every point adds another stackIndex step to the
-			// offset carried over from earlier points.
-			stackOffset += stackIndex * (barWidth - overlapWidth);
+			// stackOffset is recomputed for every point from this series' stack index.
+			stackOffset = stackIndex * (barWidth - overlapWidth);
 			float left = (float)slotWidth * index + gapSpace / 2f + stackOffset;
 			if (!categoryAxis.IsBetweenCategories() && !chartData.HasCategorySlots())
 			{
