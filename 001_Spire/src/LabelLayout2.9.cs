@@ -114,7 +114,7 @@ internal partial class LabelLayout2
             double pointValue = point.Offset();
             // This is a signed length from the base value to the point value, scaled to the plot
             // width. Its sign is used below to decide which way the bar extends.
-            float length = (float)(value - pointValue) / (float)(valueAxis.StartOffset() - valueAxis.MoveDistance()) * plotArea.Width;
+            float length = (float)(value - (valueAxis.IsRunning() ? valueAxis.ComputeLog(pointValue) : pointValue)) / (float)(maximum - minimum) * plotArea.Width;
             bool isZeroLength = false;
             // The flag is kept because length is later made positive and the box gets 1 extra
             // pixel of width; zero-length bars skip the inset styling.
@@ -175,7 +175,7 @@ internal partial class LabelLayout2
                 }
 
                 // Error extents are scaled against the log-space range when the axis is
-                // logarithmic, while the bar length uses the raw range.
+                // logarithmic, as is the bar length.
                 primaryLength = (float)primaryError / (float)(maximum - minimum) * plotArea.Width;
                 secondaryLength = (float)secondaryError / (float)(maximum - minimum) * plotArea.Width;
 
@@ -191,7 +191,10 @@ internal partial class LabelLayout2
                 }
             }
 
-            errorBars.AddVertex(anchor, primaryLength, secondaryLength);
+            if (errorBars != null)
+            {
+                errorBars.AddVertex(anchor, primaryLength, secondaryLength);
+            }
 
             // After this step length is non-negative and left is the bar's leftmost x, whichever
             // way the axis runs and whatever the value's sign.
