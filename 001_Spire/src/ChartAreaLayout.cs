@@ -122,7 +122,7 @@ internal partial struct ChartAreaLayout
 			}
 
 			double pointY = offset;
-			double value = point.__n3fdba35f04dc8c462986c992();
+			double value = bc.__ne7f6c011776e8db7cd330b54() ? MathUtil.avmt(point.__n3fdba35f04dc8c462986c992()) : point.__n3fdba35f04dc8c462986c992();
 			// Pixels per value unit are rect.Height / (axMax - axMin). For example, value 30, base
 			// 0 and range 0..100 on Height 200 give 60 px above offset. Equal axMax and axMin make
 			// this infinite or NaN.
@@ -293,6 +293,19 @@ internal partial struct ChartAreaLayout
 		// count is the size of the nested category list, not the point count, and 0 gives NaN.
 		average /= count;
 
+		// 计算标准差
+		double deviation = 0d;
+		for (int k = 0; k < count; k++)
+		{
+			DataPoint2 item = series.axuv().ahyk(k);
+			if (item != null && !item.__n5feceb66ffc86f38d952786c())
+			{
+				double diff = item.__n3fdba35f04dc8c462986c992() - average;
+				deviation += diff * diff;
+			}
+		}
+		deviation = Math.Sqrt(deviation / count);
+
 		for (int index = 0; index < count; index++)
 		{
 			DataPoint2 point = series.axuv().ahyk(index);
@@ -352,7 +365,7 @@ internal partial struct ChartAreaLayout
 							{
 								ErrorLogger.aepy(ex);
 							}
-							double plusHeight = rect.Height / (bc.pci.Count - 1) * (custom / bc.__n8527a891e224136950ff32ca());
+							double plusHeight = (double)rect.Height / (bc.pci.Count - 1) * (custom / bc.__n8527a891e224136950ff32ca());
 							float.TryParse(plusHeight.ToString(), out plus);
 							try
 							{
@@ -362,7 +375,7 @@ internal partial struct ChartAreaLayout
 							{
 								ErrorLogger.aepy(ex);
 							}
-							double minusHeight = rect.Height / (bc.pci.Count - 1) * (custom / bc.__n8527a891e224136950ff32ca());
+							double minusHeight = (double)rect.Height / (bc.pci.Count - 1) * (custom / bc.__n8527a891e224136950ff32ca());
 							float.TryParse(minusHeight.ToString(), out minus);
 						}
 						break;
@@ -382,10 +395,11 @@ internal partial struct ChartAreaLayout
 						break;
 					case TabStop.StandardDeviation:
 						{
-							double d = rect.Height / (bc.pci.Count - 1) * average * errorBars.__n4e07408562bedb8b60ce05c1();
+							double d = (double)rect.Height / (bc.pci.Count - 1) * (deviation * errorBars.__n4e07408562bedb8b60ce05c1() / bc.__n8527a891e224136950ff32ca());
 							float.TryParse(d.ToString(), out plus);
 							minus = plus;
-							float centerY = (float)((average - baseValue) / (axMax - axMin) * rect.Height) - rect.Y / count;
+							double centerDelta = (average - baseValue) / (axMax - axMin) * rect.Height;
+							float centerY = (float)(bc.__n2c624232cdd221771294dfbb() ? offset + centerDelta : offset - centerDelta);
 							errorBars.aeov(new PointF(location.X, centerY), plus, minus);
 						}
 						break;
