@@ -271,7 +271,10 @@ internal partial struct ChartLayoutEngine
                             }
 
                             PointF labelPoint = new PointF(labelAnchor.X, labelOffsetY);
-                            dataLabel.aeov(labelPoint, labelWidth, labelHeight);
+                            if (current.Equals((object)series))
+                            {
+                                dataLabel.aeov(labelPoint, labelWidth, labelHeight);
+                            }
                             break;
                         }
 
