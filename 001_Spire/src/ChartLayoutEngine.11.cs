@@ -310,7 +310,7 @@ internal partial struct ChartLayoutEngine
                         }
                     }
 
-                    if (errorBars.GetValueType() == TabStop.StandardDeviation)
+                    if (current.Equals(series) && errorBars.GetValueType() == TabStop.StandardDeviation)
                     {
                         PointF deviationPoint = new PointF(errorPoint.X, deviationY);
                         errorBars.AddErrorBar(deviationPoint, plusLength, minusLength);
