@@ -143,7 +143,9 @@ internal class NodeList : CollectionBase, INodeCollection
 		}
 		counts.Sort();
 		// Sorting puts the largest count last, so this is the maximum. With no series, counts is
-		// empty and the index is -1, which throws ArgumentOutOfRangeException.
+		// empty and the result is zero.
+		if (counts.Count == 0)
+			return 0;
 		return (int)counts[counts.Count - 1];
 	}
 
