@@ -8,7 +8,8 @@ namespace Enterprise.Tests.Part1
 {
 	// The chart side's regression steps (RegressionMath, first commit: the least-squares fit that a linear trendline
 	// draws, and the correlation), with their error values where a result is undefined; the 3-D pie side's arc; a
-	// column bar's fill and the category values of its layout; a SmartArt diagram's connection list.
+	// column bar's fill, its height on a logarithmic axis and the category values of its layout; a SmartArt diagram's
+	// connection list.
 	public class ChartLayoutTests
 	{
 		[Fact]
@@ -116,6 +117,36 @@ namespace Enterprise.Tests.Part1
 		}
 
 		[Fact]
+		public void ColumnOnALogarithmicValueAxisTakesItsHeightInDecades()
+		{
+			// The column layout (ChartLayoutEngine.CollectLabelLayouts) maps the bounds, the origin and the value of a
+			// logarithmic axis to log10: on 1..1000 over 300 px, the value 100 stands two decades (200 px) above the
+			// origin 1.
+			ChartModel2 chart = new ChartModel2();
+			ValueAxis values = new ValueAxis();
+			values.SetMinimum(1d);
+			values.SetMaximum(1000d);
+			values.__ne7f6c011776e8db7cd330b54(true);
+			SetField(chart, "_primaryCategoryAxis", new ValueAxis());
+			SetField(chart, "_primaryValueAxis", values);
+			ChartSeries2 series = new ChartSeries2(chart, null, Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart.Column);
+			SetField(series, "_axisGroup", AxisGroup.Primary);
+			chart.GetSeries().Add(series);
+			DataPoint point = new DataPoint();
+			SetField(point, "_value", 100d);
+			series.GetDataPoints().Add(point);
+
+			using (Bitmap bitmap = new Bitmap(100, 300))
+			using (Graphics graphics = Graphics.FromImage(bitmap))
+			{
+				ArrayList bars = ChartLayoutEngine.CollectLabelLayouts(new BitmapCanvas(graphics), series, new Rectangle(0, 0, 100, 300), 300f, 1d, 1);
+				RectangleF bar = (RectangleF)((object[])bars[0])[2];
+				Assert.Equal(100f, bar.Y, 3);
+				Assert.Equal(201f, bar.Height, 3);
+			}
+		}
+
+		[Fact]
 		public void CategoryTextBecomesWholeNumbersWithTheInvalidMarkForBlanks()
 		{
 			// The category layouts' conversion (ChartLayoutHelper.BuildNestedList / ConvertToInt32): a category's text is
@@ -173,6 +204,13 @@ namespace Enterprise.Tests.Part1
 				}
 				return bitmap.GetPixel((int)(bounds.X + bounds.Width / 2f), (int)(bounds.Y + bounds.Height / 2f));
 			}
+		}
+
+		// The chart model's axes, a series' axis group and a point's value have no setter in the model, so a case sets
+		// their fields.
+		private static void SetField(object target, string name, object value)
+		{
+			target.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(target, value);
 		}
 
 		private static Bitmap Stroke(Hashtable rim, int endKey, int startKey)

@@ -69,6 +69,29 @@ namespace Enterprise.Tests.Part1
 		}
 
 		[Fact]
+		public void HierarchyChildrenInPairsGrowUpwardByEachPairsOwnHeight()
+		{
+			// Children two to a row, rows growing from the bottom: each row rises by its own height, so a taller second
+			// row stands clear of the first with the branch spacing between.
+			FlexLayoutRule rule = new FlexLayoutRule();
+			rule.Options = new FlexLayoutSettings { Direction = LayoutPhase.FromLeft, SecondaryDirection = LayoutPhase.FromBottom };
+			LayoutNode parent = Box(null, "children", rule, 100, 0);
+			parent.ehv(ShapeProperty.SecondarySiblingSpacing, 10);
+			parent.ehv(ShapeProperty.SiblingSpacing, 5);
+			LayoutNode a = Box(parent, "node", new FlexLayoutRule(), 40, 20);
+			LayoutNode b = Box(parent, "node", new FlexLayoutRule(), 40, 20);
+			LayoutNode c = Box(parent, "node", new FlexLayoutRule(), 40, 50);
+			LayoutNode d = Box(parent, "node", new FlexLayoutRule(), 40, 50);
+
+			Assert.True(rule.__n5feceb66ffc86f38d952786c(parent));
+
+			Assert.Equal(new[] { 0d, 60d }, new[] { a.ehf().goj(), a.ehf().gol() });
+			Assert.Equal(new[] { 45d, 60d }, new[] { b.ehf().goj(), b.ehf().gol() });
+			Assert.Equal(new[] { 0d, 0d }, new[] { c.ehf().goj(), c.ehf().gol() });
+			Assert.Equal(new[] { 45d, 0d }, new[] { d.ehf().goj(), d.ehf().gol() });
+		}
+
+		[Fact]
 		public void HierarchyRootCentresItsShapeOverTheChildrenBelow()
 		{
 			TreeLayoutPass rule = new TreeLayoutPass();
