@@ -245,7 +245,15 @@ internal partial struct AreaChartLayout
 						break;
 					case LabelPosition2.StandardDeviation:
 					{
-						barHeight = bounds.Height / (valueAxis.MajorTicks.Count - 1) * average * errorBars.GetValue();
+						double deviation = 0.0;
+						for (int devIndex = 0; devIndex < categoryCount; devIndex++)
+						{
+							DataPoint2 devPoint = seriesCollection.SeriesAt(dataIndex).GetDataPoints().PointAt(devIndex);
+							double devValue = (devPoint != null && !devPoint.IsEmpty()) ? devPoint.GetValue() : 0.0;
+							deviation += (devValue - average) * (devValue - average);
+						}
+						deviation = Math.Sqrt(deviation / categoryCount);
+						barHeight = bounds.Height / (valueAxis.MajorTicks.Count - 1) * (deviation * errorBars.GetValue() / valueAxis.GetMajorUnit());
 						float.TryParse(barHeight.ToString(), out plusLength);
 						minusLength = plusLength;
 						// Standard-deviation bars are centred on a level derived from the series
