@@ -142,9 +142,11 @@ internal partial struct AreaChartLayout
                     // entries because every category adds one point.
                     while (previous > 0)
                     {
-                        if (((ArrayList)seriesPoints[previous - 1])[p] != null)
+                        ArrayList lowerPoints = (ArrayList)seriesPoints[previous - 1];
+                        int lowerIndex = categoryAxis.IsReversed() ? lowerPoints.Count - 1 - p : p;
+                        if (lowerPoints[lowerIndex] != null)
                         {
-                            basePoint = (PointF)((ArrayList)seriesPoints[previous - 1])[p];
+                            basePoint = (PointF)lowerPoints[lowerIndex];
                             break;
                         }
                         previous--;
