@@ -16,8 +16,8 @@ internal partial struct AxisLabelLayout
         ChartType_Chart chartType = series.GetChartType();
         TextStyle2 textStyle = scale.GetTextStyle();
         DataPoint3 firstPoint = series.GetPoints().GetItem(0);
-        string numberFormat = firstPoint.GetNumberFormat();
-        bool useSourceFormat = firstPoint.UsesSourceFormat();
+        string numberFormat = firstPoint != null ? firstPoint.GetNumberFormat() : null;
+        bool useSourceFormat = firstPoint != null && firstPoint.UsesSourceFormat();
         bool formatFromSource = false;
         if (textStyle.IsLinkedToSource() && firstPoint != null)
         {
