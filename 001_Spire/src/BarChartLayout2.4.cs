@@ -227,7 +227,7 @@ internal partial struct BarChartLayout2
 							height = width;
 							break;
 						case LabelPosition2.StandardDeviation:
-							size = (double)bounds.Height / (objvalueD.pcl.Count - 1) * average * errorBar.__n4e07408562bedb8b60ce05c1();
+							size = (double)bounds.Height / (objvalueD.pcl.Count - 1) * (average * errorBar.__n4e07408562bedb8b60ce05c1() / objvalueD.__n8527a891e224136950ff32ca());
 							float.TryParse(size.ToString(), out width);
 							height = width;
 							// Only the standard deviation case puts the error bar at its own
