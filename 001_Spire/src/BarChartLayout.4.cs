@@ -250,7 +250,7 @@ internal partial struct BarChartLayout
                         }
                         case TabStop.StandardDeviation:
                         {
-                            double deviationLength = axisPlaceArea.Height / (valueAxis.pci.Count - 1) * average * errorBar.__n4e07408562bedb8b60ce05c1();
+                            double deviationLength = axisPlaceArea.Height / (valueAxis.pci.Count - 1) * (average * errorBar.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
                             float.TryParse(deviationLength.ToString(), out plusSize);
                             minusSize = plusSize;
                             // The standard-deviation error bar is anchored at a vertical position
