@@ -191,10 +191,9 @@ internal partial struct LayoutEngine
                     {
                         posX += axis.GetTickSpacing() * stepX / 2f;
                         posY += axis.GetTickSpacing() * stepY / 2f;
-                        // This extra mark is bounded by Y, not X as the enclosing loop is, so on a
-                        // flat axis whose Y is constant it is always in range.
-                        if ((start.Y <= posY && posY <= end.Y) || (start.Y >= posY && posY >= end.Y)
-                            || Math.Round(posY) == Math.Round(start.Y) || Math.Round(posY) == Math.Round(end.Y))
+                        // This extra mark is bounded by X, like the enclosing loop.
+                        if ((start.X <= posX && posX <= end.X) || (start.X >= posX && posX >= end.X)
+                            || Math.Round(posX) == Math.Round(start.X) || Math.Round(posX) == Math.Round(end.X))
                         {
                             if (minorAbove)
                                 StrokeDrawing.DrawSegment(context, posX, posY - minorLength, posX, posY, axis.GetLineStroke());
