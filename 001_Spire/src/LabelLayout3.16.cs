@@ -211,9 +211,8 @@ internal partial struct LabelLayout3
 					{
 						tickX += axis.__nb7a56873cd771f2c446d369b() * stepX / 2f;
 						tickY += axis.__nb7a56873cd771f2c446d369b() * stepY / 2f;
-						// This test checks Y, unlike the X test that controls the enclosing loop,
-						// so on a perfectly flat line every extra mark passes.
-						if ((start.Y <= tickY && tickY <= end.Y) || (start.Y >= tickY && tickY >= end.Y) || Math.Round(tickY) == Math.Round(start.Y) || Math.Round(tickY) == Math.Round(end.Y))
+						// This test checks X, like the test that controls the enclosing loop.
+						if ((start.X <= tickX && tickX <= end.X) || (start.X >= tickX && tickX >= end.X) || Math.Round(tickX) == Math.Round(start.X) || Math.Round(tickX) == Math.Round(end.X))
 						{
 							if (minorAbove)
 							{
