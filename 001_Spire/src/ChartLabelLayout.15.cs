@@ -167,10 +167,10 @@ internal partial struct ChartLabelLayout {
                     if (axis.GetMajorTickMark() == FillKind3.None) {
                         tickX += axis.GetTickSpacing() * stepX / 2f;
                         tickY += axis.GetTickSpacing() * stepY / 2f;
-                        // This range check tests Y even in the horizontal branch.
-                        if ((start.Y <= tickY && tickY <= end.Y) || (start.Y >= tickY && tickY >= end.Y)
-                            || System.Math.Round((double)tickY) == System.Math.Round((double)start.Y)
-                            || System.Math.Round((double)tickY) == System.Math.Round((double)end.Y)) {
+                        // This range check tests X, like the loop of the horizontal branch.
+                        if ((start.X <= tickX && tickX <= end.X) || (start.X >= tickX && tickX >= end.X)
+                            || System.Math.Round((double)tickX) == System.Math.Round((double)start.X)
+                            || System.Math.Round((double)tickX) == System.Math.Round((double)end.X)) {
                             if (minorAbove) {
                                 axis.GetCanvas().DrawLine(tickX, tickY - minorLength, tickX, tickY);
                             }
