@@ -216,10 +216,8 @@ internal partial struct AxisLabelLayout
                     {
                         x += axis.__nb7a56873cd771f2c446d369b() * stepX / 2f;
                         y += axis.__nb7a56873cd771f2c446d369b() * stepY / 2f;
-                        // This check tests Y even though this branch is bounded by X. On a
-                        // perfectly flat axis, start Y equals end Y, so the test reduces to the
-                        // rounding match.
-                        if (IsInSpan(y, start.Y, end.Y))
+                        // This check tests X, as this branch is bounded by X.
+                        if (IsInSpan(x, start.X, end.X))
                         {
                             if (minorAbove)
                             {
