@@ -225,7 +225,7 @@ internal partial struct AxisLabelLayout
             {
                 int minorIndex = CountTimeUnits(scale.GetBaseTimeUnit(), (int)minorValue, (int)minimum, scale.GetAxis().IsDate1904());
                 minorOffset = pixelsPerUnit * minorIndex;
-                if (minorIndex % minorsPerMajor == 0 && scale.GetMajorGridLines().IsVisible())
+                if (minorsPerMajor > 0 && minorIndex % minorsPerMajor == 0 && scale.GetMajorGridLines().IsVisible())
                 {
                     onMajorLine = true;
                 }
