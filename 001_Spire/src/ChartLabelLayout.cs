@@ -201,7 +201,7 @@ internal partial struct ChartLabelLayout
 			{
 				int units = CountDateUnits(scale.GetCalendar(), (int)minorValue, (int)lower, scale.GetAxis().GetBaseTimeUnit());
 				offset = unitLength * units;
-				if (units % majorSpan == 0 && scale.GetMajorGridlines().IsVisible())
+				if (majorSpan > 0 && units % majorSpan == 0 && scale.GetMajorGridlines().IsVisible())
 				{
 					onMajorLine = true;
 				}
