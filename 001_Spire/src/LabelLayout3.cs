@@ -175,7 +175,7 @@ internal partial struct LabelLayout3
                     offset = scale * units;
                     // A minor line that falls on a major one is skipped only when major lines are
                     // shown, so it is not drawn twice.
-                    if (units % majorStepCount == 0 && axis.MajorGridLines().IsVisible())
+                    if (majorStepCount > 0 && units % majorStepCount == 0 && axis.MajorGridLines().IsVisible())
                     {
                         onMajor = true;
                     }
