@@ -147,7 +147,7 @@ internal partial struct LayoutEngine {
                     if (dateAxis) {
                         int steps = GetDateDifference(axis.BaseUnit(), (int)value, (int)lower, date1904);
                         offset = scale * steps;
-                        if (steps % majorSpan == 0 && axis.MajorGridLines().IsVisible()) {
+                        if (majorSpan > 0 && steps % majorSpan == 0 && axis.MajorGridLines().IsVisible()) {
                             onMajor = true;
                         }
                     } else {
