@@ -233,7 +233,7 @@ internal partial struct BarChartLayout
 				// Keys are whole degrees, so the float angle is truncated; bands only line up with
 				// stored points while angles stay whole, which the tilt remainder on the first
 				// band restores.
-				int startKey = (int)(angle % 360f);
+				int startKey = (int)((angle % 360f + 360f) % 360f);
 				PointF firstStart = (PointF)firstEdge[startKey];
 				PointF secondStart = (PointF)secondEdge[startKey];
 				if (angle == 90 - tilt)
@@ -256,7 +256,7 @@ internal partial struct BarChartLayout
 				{
 					sweep = tilt % step;
 				}
-				int endKey = angle + sweep > 270 - tilt ? (270 - tilt) % 360 : (int)((angle + sweep) % 360f);
+				int endKey = angle + sweep > 270 - tilt ? ((270 - tilt) % 360 + 360) % 360 : (int)(((angle + sweep) % 360f + 360f) % 360f);
 				PointF firstEnd = (PointF)firstEdge[endKey];
 				PointF secondEnd = (PointF)secondEdge[endKey];
 				// The last band is clamped to the extreme bottom points so the side closes exactly
