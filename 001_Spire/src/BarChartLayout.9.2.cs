@@ -197,7 +197,7 @@ internal partial struct BarChartLayout {
 				float angle = startAngle - rotation;
 				while (angle <= endAngle - rotation)
 				{
-					int index = (int)(angle % 360f);
+					int index = (int)((angle % 360f + 360f) % 360f);
 					PointF lowerStart = (PointF)hash1[index];
 					PointF upperStart = (PointF)hash2[index];
 					// The first and last band edges snap to the extreme points, so the bands meet
@@ -224,11 +224,11 @@ internal partial struct BarChartLayout {
 					int endIndex;
 					if (angle + step > endAngle - rotation)
 					{
-						endIndex = (endAngle - rotation) % 360;
+						endIndex = ((endAngle - rotation) % 360 + 360) % 360;
 					}
 					else
 					{
-						endIndex = (int)((angle + step) % 360f);
+						endIndex = (int)(((angle + step) % 360f + 360f) % 360f);
 					}
 					PointF lowerEnd = (PointF)hash1[endIndex];
 					PointF upperEnd = (PointF)hash2[endIndex];
