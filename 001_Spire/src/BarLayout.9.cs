@@ -201,7 +201,7 @@ internal partial struct BarLayout
             {
                 // The cast truncates, so half-degree angles such as 97.5 read the point stored
                 // under key 97.
-                int fromKey = (int)(angle % 360f);
+                int fromKey = (int)((angle % 360f + 360f) % 360f);
                 PointF startFrom = (PointF)startPoints[fromKey];
                 PointF endFrom = (PointF)endPoints[fromKey];
                 // The first slice starts at the measured extreme point instead of the table point.
@@ -227,9 +227,9 @@ internal partial struct BarLayout
                 // The last slice is clamped to the bottom angle. It ends at the measured bottom
                 // point so it never overshoots.
                 if (angle + sweep > bottomAngle - rotation)
-                    toKey = (bottomAngle - rotation) % 360;
+                    toKey = ((bottomAngle - rotation) % 360 + 360) % 360;
                 else
-                    toKey = (int)((angle + sweep) % 360f);
+                    toKey = (int)(((angle + sweep) % 360f + 360f) % 360f);
                 PointF startTo = (PointF)startPoints[toKey];
                 PointF endTo = (PointF)endPoints[toKey];
                 if (angle + sweep >= bottomAngle - rotation)
