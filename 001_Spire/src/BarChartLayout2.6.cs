@@ -220,7 +220,7 @@ internal partial struct BarChartLayout2
                             labelHeight = labelWidth;
                             break;
                         case LabelPosition2.Average:
-                            scaled = bounds.Height / (valueAxis.pcl.Count - 1) * average * label.__n4e07408562bedb8b60ce05c1();
+                            scaled = bounds.Height / (valueAxis.pcl.Count - 1) * (average * label.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
                             float.TryParse(scaled.ToString(), out labelWidth);
                             labelHeight = labelWidth;
                             // Only this case places the marker at a vertical position derived from
