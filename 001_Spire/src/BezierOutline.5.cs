@@ -162,7 +162,7 @@ internal partial struct BezierOutline
                 double sum = 0d;
                 // The divisor is the sum of absolute values across the whole stack, so the top of
                 // the stack reaches 100. If every value is zero or missing, the sum is zero and
-                // pointY becomes NaN or infinity.
+                // the share is taken as zero.
                 for (int j = 0; j < stackSeries.Count; j++)
                 {
                     DataPoint other = ((ChartSeries2)stackSeries[j]).avkj().aeoa(num13);
@@ -175,7 +175,7 @@ internal partial struct BezierOutline
                 // The cumulative total is turned into a percent and then scaled to the axis range.
                 // With total 30, sum 60, an axis range of 100 and a height of 200, pointY is 30 *
                 // 100 / 60 / 100 * 200 = 100 pixels from zeroY.
-                float pointY = (float)Math.Abs(total) * 100f / (float)sum / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * plotArea.Height;
+                float pointY = sum == 0d ? 0f : (float)Math.Abs(total) * 100f / (float)sum / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * plotArea.Height;
                 if (valueAxis.__n2c624232cdd221771294dfbb())
                 {
                     pointY = total <= 0d ? zeroY - pointY : zeroY + pointY;
