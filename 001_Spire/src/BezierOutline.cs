@@ -415,7 +415,8 @@ internal partial struct BezierOutline
                             double size = bounds.Height / (valueAxis.ahxb.Count - 1) * average * format.__n4e07408562bedb8b60ce05c1();
                             float.TryParse(size.ToString(), out width);
                             height = width;
-                            float top = (float)((average - minimum) / (maximum - lowest) * bounds.Height) - bounds.Y / categoryCount;
+                            double meanOffset = (average - minimum) / (maximum - lowest) * bounds.Height;
+                            float top = (float)(valueAxis.__n2c624232cdd221771294dfbb() ? baseline + meanOffset : baseline - meanOffset);
                             PointF center = new PointF(location.X, top);
                             format.rcv(center, width, height);
                             break;
