@@ -55,7 +55,7 @@ internal sealed partial class CellLocator {
         }
         CellTemplate template = document.StyleSheet.GetTemplate(kind);
 
-        if (template != null && level < template.Specs.Count) {
+        if (template != null && level >= 0 && level < template.Specs.Count) {
             CellSpec spec = (CellSpec)template.Specs[level];
 
             // FontAlignment uses -2 as its "unset" marker because -1 is a real value.
@@ -84,7 +84,7 @@ internal sealed partial class CellLocator {
 
         // The fully resolved cell is cached. Later calls for the same slot get this same instance,
         // so callers share one object.
-        if (cache != null && (int)kind < cache.GetLength(0) && level < cache.GetLength(1)) {
+        if (cache != null && (int)kind < cache.GetLength(0) && level >= 0 && level < cache.GetLength(1)) {
             cache[(int)kind, level] = cell;
         }
 
