@@ -87,6 +87,14 @@ internal partial struct BezierOutline {
                 }
             }
             average /= pointCount;
+            double deviation = 0d;
+            for (int k = 0; k < pointCount; k++) {
+                DataPoint point = values.GetAt(k);
+                if (point != null && !point.IsBlank()) {
+                    deviation += (point.GetValue() - average) * (point.GetValue() - average);
+                }
+            }
+            deviation = Math.Sqrt(deviation / (pointCount - 1));
             for (int k = 0; k < pointCount; k++) {
                 DataPoint point = values.GetAt(k);
                 // Each x sits one pixel right of its slot start, shifted half a slot when
@@ -193,13 +201,14 @@ internal partial struct BezierOutline {
                                     break;
                                 }
                                 case TabStop.StandardDeviation: {
-                                    double deviationHeight = bounds.Height / (valueAxis.TickValues.Count - 1) * average * format.GetValue();
+                                    double deviationHeight = bounds.Height / (valueAxis.TickValues.Count - 1) * (deviation * format.GetValue() / valueAxis.GetMajorUnit());
                                     float.TryParse(deviationHeight.ToString(), out plus);
                                     minus = plus;
                                     // Standard-deviation bars are anchored at a center derived
                                     // from the series mean rather than at the point, so the
                                     // general AddBar below skips them.
-                                    float center = (float)(average / (maximum - minimum) * bounds.Height) - bounds.Y / pointCount;
+                                    float averageOffset = (float)(average / (maximum - minimum) * bounds.Height);
+                                    float center = valueAxis.IsReversed() ? zeroY + averageOffset : zeroY - averageOffset;
                                     format.AddBar(new PointF(location.X, center), plus, minus);
                                     break;
                                 }
