@@ -66,16 +66,19 @@ internal partial struct ChartLabelLayout2 {
         double slotWidth = (double)plotArea.Width / (double)slotCount;
         ArrayList labelRows = new ArrayList();
         double mean = 0d;
+        int meanCount = 0;
         // The mean is only used to place standard deviation error bars. Points that are null or
-        // flagged by either check are skipped, but the division is still by the full category
-        // count, so skipped points pull the mean toward zero.
+        // flagged by either check are skipped, and the division is by the number of points summed.
         for (int index = 0; index < categoryCount; index++) {
             DataPoint3 point = series.avko().aeog(index);
             if (point != null && !point.__n5feceb66ffc86f38d952786c() && !point.__n6b86b273ff34fce19d6b804e()) {
                 mean += point.__n3fdba35f04dc8c462986c992();
+                meanCount++;
             }
         }
-        mean /= categoryCount;
+        if (meanCount > 0) {
+            mean /= meanCount;
+        }
 
         for (int pointIndex = 0; pointIndex < categoryCount; pointIndex++) {
             DataPoint3 dataPoint = series.avko().aeog(pointIndex);
