@@ -228,13 +228,13 @@ internal partial struct ChartLabelLayout2 {
                     // in whichever direction that end lies for this axis orientation.
                     if (errorBar.__n7902699be42c8a8e46fbbb45() != LabelPosition2.StandardError) {
                         if (valueAxis.__n2c624232cdd221771294dfbb()) {
-                            if (value <= 0d) {
+                            if (value < 0d) {
                                 errorOrigin.Y -= stackHeight;
                             } else {
                                 errorOrigin.Y += stackHeight;
                             }
                         } else {
-                            if (value <= 0d) {
+                            if (value < 0d) {
                                 errorOrigin.Y += stackHeight;
                             } else {
                                 errorOrigin.Y -= stackHeight;
