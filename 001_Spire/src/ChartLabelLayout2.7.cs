@@ -271,7 +271,7 @@ internal partial struct ChartLabelLayout2
 					{
 						if (valueAxis.IsReversed())
 						{
-							if (value <= 0d)
+							if (value < 0d)
 							{
 								anchor.Y -= top;
 							}
@@ -282,7 +282,7 @@ internal partial struct ChartLabelLayout2
 						}
 						else
 						{
-							if (value <= 0d)
+							if (value < 0d)
 							{
 								anchor.Y += top;
 							}
