@@ -252,7 +252,7 @@ internal partial struct ChartLayoutEngine
 						// axis is reversed.
 						if (valueAxis.__n2c624232cdd221771294dfbb())
 						{
-							if (value <= 0d)
+							if (value < 0d)
 							{
 								anchor.Y -= barTop;
 							}
@@ -263,7 +263,7 @@ internal partial struct ChartLayoutEngine
 						}
 						else
 						{
-							if (value <= 0d)
+							if (value < 0d)
 							{
 								anchor.Y += barTop;
 							}
