@@ -78,18 +78,22 @@ internal partial struct ChartLayout2
         double slotWidth = (double)bounds.Width / (double)slotCount;
         ArrayList labelRects = new ArrayList();
         double average = 0d;
+        int averageCount = 0;
         for (int index = 0; index < categoryCount; index++)
         {
             DataPoint point = series.GetPoints().GetAt(index);
             if (point != null && !point.IsEmpty() && !point.IsBlank())
             {
                 average += point.GetValue();
+                averageCount++;
             }
         }
-        // The average covers every category, blank ones included, and feeds only the standard
-        // deviation error bar. With no categories this divides by zero and gives NaN, but the
-        // loops below do not run.
-        average /= categoryCount;
+        // The average covers only the points summed and feeds only the standard deviation error
+        // bar. With no such points it stays at zero.
+        if (averageCount > 0)
+        {
+            average /= averageCount;
+        }
 
         for (int pointIndex = 0; pointIndex < categoryCount; pointIndex++)
         {
