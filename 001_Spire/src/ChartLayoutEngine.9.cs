@@ -68,17 +68,22 @@ internal partial struct ChartLayoutEngine
 		double slotWidth = (double)bounds.Width / (double)slotCount;
 		System.Collections.ArrayList leaderLines = new System.Collections.ArrayList();
 		double average = 0d;
+		int averageCount = 0;
 		for (int index = 0; index < pointCount; index++)
 		{
 			DataPoint2 point = series.axuv().ahyk(index);
 			if (point != null && !point.__n5feceb66ffc86f38d952786c())
 			{
 				average += point.__n3fdba35f04dc8c462986c992();
+				averageCount++;
 			}
 		}
-		// The average divides by the full point count, so null or flagged points still count in
-		// the denominator.
-		average /= pointCount;
+		// The average divides by the number of points summed, so null or flagged points do not
+		// count in the denominator.
+		if (averageCount > 0)
+		{
+			average /= averageCount;
+		}
 		for (int pointIndex = 0; pointIndex < pointCount; pointIndex++)
 		{
 			DataPoint2 dataPoint = series.axuv().ahyk(pointIndex);
