@@ -251,7 +251,10 @@ namespace Spire.Presentation.Converter.Cells.Charts.Impl
 								// the point, so the anchor shift below is skipped for them.
 								float averageY = baseline - (float)(average / (maximum - minimum) * bounds.Height);
 								PointF averagePoint = new PointF(anchor.X, averageY);
-								errorBars.rcv(averagePoint, plusSize, minusSize);
+								if (current.Equals((object)series))
+								{
+									errorBars.rcv(averagePoint, plusSize, minusSize);
+								}
 								break;
 							case TabStop.StandardError:
 								// Standard error bars use a fixed multiple of the interval: 1.2
