@@ -10,8 +10,8 @@ internal partial struct ChartLabelLayout
 		ChartType_Chart chartType = series.__n7902699be42c8a8e46fbbb45();
 		TextStyle3 style = axis.ahxw();
 		DataPoint firstPoint = series.avkj().aeoa(0);
-		string format = firstPoint.__ne629fa6598d732768f7c726b();
-		bool formatFlag = firstPoint.__nb17ef6d19c7a5b1ee83b907c();
+		string format = firstPoint != null ? firstPoint.__ne629fa6598d732768f7c726b() : "";
+		bool formatFlag = firstPoint != null && firstPoint.__nb17ef6d19c7a5b1ee83b907c();
 		bool useSourceFormat = false;
 		if (style.__n4e07408562bedb8b60ce05c1() && firstPoint != null)
 		{
