@@ -110,7 +110,7 @@ internal partial struct RadialLayout
                 }
                 // On a style change the previous run is drawn and its last point starts the new
                 // run, so the line stays unbroken across the change.
-                if (!runFormat.Effects().IsSameAs(format.Effects()) && run.Count > 1)
+                if (run.Count > 1 && !runFormat.Effects().IsSameAs(format.Effects()))
                 {
                     SubdividePolyline(context, ToPointArray(run), runFormat);
                     runFormat = format;
