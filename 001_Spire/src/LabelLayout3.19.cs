@@ -330,7 +330,12 @@ internal partial struct LabelLayout3
 					LineDrawer.DrawLine(context, x - minorLength, position, x, position, axis.GetLineFormat());
 				}
 				// Same stepping as the major ticks, but using the minor unit and time unit.
-				position += unitLength * CountUnits(range, GetUnitValue(axis.GetDateRange(), axis.GetMinorTimeUnit(), (int)axis.GetMinorUnit(), (int)axis.GetMinimum(), axis.GetDataSource().IsDate1904()), (int)axis.GetMinimum(), axis.GetDataSource().IsDate1904());
+				float minorStep = unitLength * CountUnits(range, GetUnitValue(axis.GetDateRange(), axis.GetMinorTimeUnit(), (int)axis.GetMinorUnit(), (int)axis.GetMinimum(), axis.GetDataSource().IsDate1904()), (int)axis.GetMinimum(), axis.GetDataSource().IsDate1904());
+				if (minorStep == 0)
+				{
+					break;
+				}
+				position += minorStep;
 			}
 			if (offset <= 0)
 			{
