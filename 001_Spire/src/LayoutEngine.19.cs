@@ -326,7 +326,12 @@ internal partial struct LayoutEngine
 				}
 				// Minor ticks advance by their own interval, using the same date conversion as the
 				// major ticks.
-				position += unitLength * GetDateDifference(mode, AddDateInterval(axis.__n624b60c58c9d8bfb6ff1886c(), axis.__n9400f1b21cb527d7fa3d3eab(), (int)axis.__n4ec9599fc203d176a301536c(), (int)axis.__nf5ca38f748a1d6eaf726b8a4(), axis.txb().__n9f14025af0065b30e47e23eb()), (int)axis.__nf5ca38f748a1d6eaf726b8a4(), axis.txb().__n9f14025af0065b30e47e23eb());
+				float minorStep = unitLength * GetDateDifference(mode, AddDateInterval(axis.__n624b60c58c9d8bfb6ff1886c(), axis.__n9400f1b21cb527d7fa3d3eab(), (int)axis.__n4ec9599fc203d176a301536c(), (int)axis.__nf5ca38f748a1d6eaf726b8a4(), axis.txb().__n9f14025af0065b30e47e23eb()), (int)axis.__nf5ca38f748a1d6eaf726b8a4(), axis.txb().__n9f14025af0065b30e47e23eb());
+				if (minorStep == 0)
+				{
+					break;
+				}
+				position += minorStep;
 			}
 			if (offset <= 0)
 			{
