@@ -398,7 +398,12 @@ internal partial struct AutoFitLayout
                 {
                     axis.Timeline().wng(tickX - minorLength, position, tickX, position);
                 }
-                position += unitLength * DiffInPeriodUnits(baseUnit, AddPeriods(axis.Easing(), axis.MoveEase(), (int)axis.EndOffset(), (int)axis.MoveDistance(), axis.Slide().IsModifiedFlag()), (int)axis.MoveDistance(), axis.Slide().IsModifiedFlag());
+                float minorStep = unitLength * DiffInPeriodUnits(baseUnit, AddPeriods(axis.Easing(), axis.MoveEase(), (int)axis.EndOffset(), (int)axis.MoveDistance(), axis.Slide().IsModifiedFlag()), (int)axis.MoveDistance(), axis.Slide().IsModifiedFlag());
+                if (minorStep == 0)
+                {
+                    break;
+                }
+                position += minorStep;
             }
 
             if (shift <= 0)
