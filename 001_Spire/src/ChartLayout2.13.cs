@@ -274,7 +274,10 @@ internal partial struct ChartLayout2
                             // Standard deviation bars are centred on the series mean rather than
                             // on the point, and are placed here rather than below.
                             float meanY = axisY - (float)(average / (maximum - minimum) * bounds.Height);
-                            errorBars.SetBar(new PointF(barPoint.X, meanY), plus, minus);
+                            if (current.Equals(series))
+                            {
+                                errorBars.SetBar(new PointF(barPoint.X, meanY), plus, minus);
+                            }
                             break;
                         case TabStop.StandardError:
                             // Standard error bars get a fixed length of 1.2 tick intervals on wide
