@@ -203,9 +203,12 @@ internal partial struct ChartLayout2
 						float.TryParse(length.ToString(), out plusLength);
 						minusLength = plusLength;
 						// Standard-deviation bars are centred on the series mean rather than on
-						// the point, and they are added here for every line series in the group.
+						// the point, and they are added here for the series being laid out only.
 						float meanY = originY - (float)((mean - originValue) / (maximum - minimum) * bounds.Height);
-						errorBars.AddBar(new System.Drawing.PointF(barOrigin.X, meanY), plusLength, minusLength);
+						if (current.Equals(series))
+						{
+							errorBars.AddBar(new System.Drawing.PointF(barOrigin.X, meanY), plusLength, minusLength);
+						}
 						break;
 					}
 					case TabStop.StandardError:
