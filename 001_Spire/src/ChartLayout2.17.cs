@@ -96,8 +96,7 @@ internal partial struct ChartLayout2
                     DataPoint point = points.GetItem(pointIndex);
                     if (point == null || point.IsEmpty())
                     {
-                        // A null placeholder keeps this list aligned with its slots in this
-                        // branch.
+                        // A null placeholder keeps this list aligned with its slots.
                         entries.Add(null);
                         continue;
                     }
@@ -170,6 +169,7 @@ internal partial struct ChartLayout2
                     DataPoint point = points.GetItem(pointIndex);
                     if (point == null || point.IsEmpty())
                     {
+                        entries.Add(null);
                         continue;
                     }
 
