@@ -381,8 +381,8 @@ internal struct ChartLayout3
 			int entriesHeight = LegendRenderer.CalculateLegendHeight(context, chart.GetLegend(), bounds);
 			if (entriesHeight > chart.GetLegend().GetContentHeight())
 			{
-				chart.GetLegend().SetEntriesHeight(entriesHeight);
 				int growth = entriesHeight - chart.GetLegend().GetContentHeight();
+				chart.GetLegend().SetEntriesHeight(entriesHeight);
 				chart.GetLegend().Bounds.Height += growth;
 				GetPieSliceOutline(chart);
 				// Same placement rule as the first legend pass. Only the extra height that the
@@ -1316,14 +1316,14 @@ internal struct ChartLayout3
 	}
 
 	/// <summary>
-	/// Adds one series-axis label per series name, in series order, to the existing list without
-	/// clearing it. The axis then spans 0 to the series count and crosses at the middle, so 4
-	/// series cross at 2.
+	/// Clears the series-axis labels and adds one label per series name, in series order. The
+	/// axis then spans 0 to the series count and crosses at the middle, so 4 series cross at 2.
 	/// </summary>
 	private static void FillSeriesAxisLabels(ChartModel2 chart)
 	{
 		ValueAxis axis = chart.GetSeriesAxis();
 		ArrayList labels = chart.GetSeriesAxis().Labels;
+		labels.Clear();
 		IList seriesList = chart.GetSeriesCollection().GetSeriesList();
 		for (int index = 0; index < seriesList.Count; index++)
 		{
