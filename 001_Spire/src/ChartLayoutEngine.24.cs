@@ -1299,9 +1299,11 @@ internal partial struct ChartLayoutEngine
                 else
                     area.Height += titleSize.Height + Spacing - space;
             }
+            if (IsOuterLayout(chart))
+                ChartShapeLayout.LayoutChartShape(chart, area, false);
+            return;
         }
-        // A series axis title is dropped at zero or negative elevation, even though zero elevation
-        // has already reserved room for it.
+        // Zero elevation returned above, so only a negative elevation drops the title.
         if (chart.GetElevation() <= 0)
         {
             axis.GetTitle().SetText("");
