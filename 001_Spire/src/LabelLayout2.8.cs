@@ -223,12 +223,11 @@ using System;
                 int margin = layout.MarginValue();
                 float segment = 7.5f;
                 // Walks from key 90 to 270, shifted back by the margin, in 7.5-degree steps; keys
-                // are taken mod 360 so negative shifts cannot arise only if margin stays at or
-                // below 90.
+                // are wrapped into 0..359, so a margin above 90 still finds stored keys.
                 float current = first - margin;
                 while (current <= last - margin)
                 {
-                    int startKey = (int)(current % 360f);
+                    int startKey = ((int)(current % 360f) + 360) % 360;
                     System.Drawing.PointF outerStart = (System.Drawing.PointF)startPoints[startKey];
                     System.Drawing.PointF innerStart = (System.Drawing.PointF)endPoints[startKey];
                     // The first segment starts at the topmost point rather than a sampled key so
@@ -255,11 +254,11 @@ using System;
                     // Clamps the last segment so it never samples past the end key.
                     if (current + step > last - margin)
                     {
-                        endKey = (last - margin) % 360;
+                        endKey = ((last - margin) % 360 + 360) % 360;
                     }
                     else
                     {
-                        endKey = (int)((current + step) % 360f);
+                        endKey = ((int)((current + step) % 360f) + 360) % 360;
                     }
                     System.Drawing.PointF outerEnd = (System.Drawing.PointF)startPoints[endKey];
                     System.Drawing.PointF innerEnd = (System.Drawing.PointF)endPoints[endKey];
