@@ -326,8 +326,8 @@ internal struct ChartRenderer3
                 }
                 if (yBarType != TabStop.StandardDeviation)
                 {
-                    // The y bars use barCenter, which has already been moved to the bubble row
-                    // only if x error bars exist; otherwise it is still at baseY.
+                    // The y bars use barCenter, placed on the bubble row here.
+                    barCenter.Y = (float)(yAxis.IsReversed() ? baseY + offsetY : baseY - offsetY);
                     yErrorBars.Draw(barCenter, plusLength, minusLength);
                 }
             }
