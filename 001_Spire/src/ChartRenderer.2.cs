@@ -441,7 +441,7 @@ internal partial struct ChartRenderer
                             tick += step;
                         }
                         yTicks.Reverse();
-                        tick = 0d;
+                        tick = -step;
                         while (tick > bottom || GeometryHelper.RoundedDifference(bottom, tick) < step)
                         {
                             tick = Math.Round(tick, digits);
@@ -569,7 +569,7 @@ internal partial struct ChartRenderer
                     tick += step;
                 }
                 xTicks.Reverse();
-                tick = 0d;
+                tick = -step;
                 while (tick > bottom || GeometryHelper.RoundedDifference(bottom, tick) < step)
                 {
                     tick = Math.Round(tick, digits);
