@@ -648,7 +648,7 @@ internal struct BubbleChartLayout
                 value += step;
             }
             ticks.Reverse();
-            value = 0d;
+            value = -step;
             while (value > last || MathHelper3.Subtract(last, value) < step)
             {
                 value = Math.Round(value, decimals);
