@@ -103,7 +103,10 @@ internal partial struct PieChartRenderer
 			}
 			GraphicsPath slicePath = new GraphicsPath();
 			slicePath.AddPie(pieRect, (float)startAngle, (float)sweepAngle);
-			point.amie().__n5feceb66ffc86f38d952786c(slicePath);
+			if (point != null)
+			{
+				point.amie().__n5feceb66ffc86f38d952786c(slicePath);
+			}
 			startAngle += sweepAngle;
 		}
 
@@ -144,7 +147,10 @@ internal partial struct PieChartRenderer
 			{
 				outlinePath.AddArc(pieRect, (float)startAngle, (float)sweepAngle);
 			}
-			point.amif().__n5feceb66ffc86f38d952786c(outlinePath);
+			if (point != null)
+			{
+				point.amif().__n5feceb66ffc86f38d952786c(outlinePath);
+			}
 			startAngle += sweepAngle;
 		}
 
