@@ -265,15 +265,15 @@ internal partial struct PieChartRenderer
                     break;
 
                 case 2:
-                    ((ArrayList) objArray[0]).Add(indexes[i]);
+                    ((ArrayList) objArray[1]).Add(indexes[i]);
                     break;
 
                 case 3:
-                    ((ArrayList) objArray[0]).Add(indexes[i]);
+                    ((ArrayList) objArray[2]).Add(indexes[i]);
                     break;
 
                 case 4:
-                    ((ArrayList) objArray[0]).Add(indexes[i]);
+                    ((ArrayList) objArray[3]).Add(indexes[i]);
                     break;
             }
         }
