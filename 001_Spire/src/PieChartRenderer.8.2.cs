@@ -335,7 +335,7 @@ internal partial struct PieChartRenderer
 					if (ContainsAll(otherCluster, cluster))
 					{
 						result.RemoveAt(other);
-						break;
+						other--;
 					}
 				}
 				else if (ContainsAll(cluster, otherCluster))
