@@ -74,16 +74,22 @@ internal partial struct ChartLayout2
 		DataPointCollection2 points = series.GetPoints();
 		ArrayList labelRows = new ArrayList();
 		double average = 0.0;
+		int averagedCount = 0;
 		for (int index = 0; index < points.Count; index++)
 		{
 			DataPoint point = points.GetPoint(index);
 			if (point != null && !point.IsEmpty() && !point.IsHidden())
 			{
 				average += point.GetValue();
+				averagedCount++;
 			}
 		}
-		// Empty and hidden points add nothing to the sum but still count in the divisor.
-		average /= points.Count;
+		// Divides by the number of points that were summed, skipping empty and hidden points.
+		// With no such points the average stays at zero.
+		if (averagedCount > 0)
+		{
+			average /= averagedCount;
+		}
 		for (int pointIndex = 0; pointIndex < points.Count; pointIndex++)
 		{
 			DataPoint current = points.GetPoint(pointIndex);
