@@ -81,17 +81,22 @@ internal partial struct ChartLayoutEngine
         PointCollection points = serie.GetPoints();
         ArrayList previous = new ArrayList();
         double average = 0.0;
+        int averagedCount = 0;
         for (int i = 0; i < points.Count; i++)
         {
             DataPoint2 current = points.GetItem(i);
             if (current != null && !current.IsEmpty())
             {
                 average += current.GetValue();
+                averagedCount++;
             }
         }
-        // The sum skips empty and null points, but the divisor is still the full point count, so
-        // empty points lower the average.
-        average /= points.Count;
+        // The sum skips empty and null points, and so does the divisor. With no such points the
+        // average stays at zero.
+        if (averagedCount > 0)
+        {
+            average /= averagedCount;
+        }
         for (int i = 0; i < points.Count; i++)
         {
             DataPoint2 point = points.GetItem(i);
