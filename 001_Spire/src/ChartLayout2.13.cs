@@ -190,10 +190,11 @@ internal partial struct ChartLayout2
                         total += Math.Abs(other.GetValue());
                     }
                 }
-                // A category with no nonzero values has no share. It gets no point, no entry and
-                // no error bar.
+                // A category with no nonzero values has no share. It gets only an empty
+                // placeholder, no point and no error bar.
                 if (total == 0d)
                 {
+                    points.Add(null);
                     continue;
                 }
 
