@@ -165,10 +165,13 @@ internal partial struct ChartLayoutEngine
                         dTotal += Math.Abs(other.__n3fdba35f04dc8c462986c992());
                 }
 
-                // When every series is empty or zero at this category, no entry is added, not even
-                // null, so this series' list is one shorter than the category count.
+                // When every series is empty or zero at this category, a null entry is added, so
+                // this series' list keeps one entry per category.
                 if (dTotal == 0d)
+                {
+                    points.Add(null);
                     continue;
+                }
 
                 // The point's share of the category total, in percent, is scaled to pixels over
                 // the value-axis range. For example, a stack of 30 in a total of 120 is 25; with
@@ -336,8 +339,8 @@ internal partial struct ChartLayoutEngine
             for (int pi = 0; pi < seriesPoints.Count; pi++)
             {
                 System.Collections.ArrayList arReal = (System.Collections.ArrayList)seriesPoints[pi];
-                // The lists can be shorter than the category count, as noted above, so the index
-                // is checked against the length.
+                // Categories without a point hold null, and the index is also checked against the
+                // length.
                 if (arReal.Count <= gi || arReal[gi] == null)
                     continue;
 
