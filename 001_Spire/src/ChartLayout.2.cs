@@ -1267,6 +1267,7 @@ internal partial struct ChartLayout
 	{
 		ol axis = chart.ᜑ();
 		ArrayList labels = chart.ᜑ().lah;
+		labels.Clear();
 		IList series = chart.dto().ᜆ();
 		for (int i = 0; i < series.Count; i++)
 		{
