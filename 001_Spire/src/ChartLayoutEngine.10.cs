@@ -201,7 +201,7 @@ internal partial struct ChartLayoutEngine
                                 // When the custom size list is too short or a value won't convert,
                                 // a size of 0 is used, and the failure is logged instead of
                                 // aborting the layout.
-                                labelValue = dataLabel.__nef2d127de37b942baad06145().Count <= seriesIndex ? 0d : Convert.ToDouble(dataLabel.__nef2d127de37b942baad06145()[seriesIndex]);
+                                labelValue = dataLabel.__nef2d127de37b942baad06145().Count <= pointIndex ? 0d : Convert.ToDouble(dataLabel.__nef2d127de37b942baad06145()[pointIndex]);
                             }
                             catch (Exception ex)
                             {
@@ -215,7 +215,7 @@ internal partial struct ChartLayoutEngine
 
                             try
                             {
-                                labelValue = dataLabel.__ne7f6c011776e8db7cd330b54().Count <= seriesIndex ? 0d : Convert.ToDouble(dataLabel.__ne7f6c011776e8db7cd330b54()[seriesIndex]);
+                                labelValue = dataLabel.__ne7f6c011776e8db7cd330b54().Count <= pointIndex ? 0d : Convert.ToDouble(dataLabel.__ne7f6c011776e8db7cd330b54()[pointIndex]);
                             }
                             catch (Exception ex)
                             {
