@@ -267,8 +267,8 @@ internal partial struct ChartLabelLayout
                 }
                 if (verticalLabel.GetPosition() != LabelPosition2.Average)
                 {
-                    // The vertical label uses labelPoint, which was already moved to the bubble's
-                    // Y only if a horizontal label exists. Without one, it stays at baseY.
+                    // The vertical label is placed at the bubble's own Y.
+                    labelPoint.Y = verticalAxis.IsReversed() ? baseY + (float)bubbleOffset : baseY - (float)bubbleOffset;
                     verticalLabel.Place(labelPoint, labelDx, labelDy);
                 }
             }
@@ -525,7 +525,7 @@ internal partial struct ChartLabelLayout
                             tick += yUnit;
                         }
                         yTicks.Reverse();
-                        tick = 0d;
+                        tick = -yUnit;
                         while (tick > last || MathUtil.Subtract(last, tick) < yUnit)
                         {
                             tick = Math.Round(tick, decimals);
@@ -651,7 +651,7 @@ internal partial struct ChartLabelLayout
                     tick += xUnit;
                 }
                 xTicks.Reverse();
-                tick = 0d;
+                tick = -xUnit;
                 while (tick > last || MathUtil.Subtract(last, tick) < xUnit)
                 {
                     tick = Math.Round(tick, decimals);
