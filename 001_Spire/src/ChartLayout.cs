@@ -1176,6 +1176,7 @@ internal partial struct ChartLayout
             columnGap = (float)(areaWidth - margin - rowWidth) / (float)(columns + 1);
             rowGap = (float)(areaHeight - view.__n6b86b273ff34fce19d6b804e() * rows) / (float)rows;
             singleRow = true;
+            keySize.Width = keyWidth;
         }
         else
         {
