@@ -91,6 +91,14 @@ internal partial struct ChartLayoutBuilder {
                 }
             }
             average /= pointCount;
+            double deviation = 0d;
+            for (int p = 0; p < pointCount; p++) {
+                DataPoint3 dataPoint = values.aeog(p);
+                if (dataPoint != null && !dataPoint.__n5feceb66ffc86f38d952786c()) {
+                    deviation += (dataPoint.__n3fdba35f04dc8c462986c992() - average) * (dataPoint.__n3fdba35f04dc8c462986c992() - average);
+                }
+            }
+            deviation = Math.Sqrt(deviation / (pointCount - 1));
 
             for (int p = 0; p < pointCount; p++) {
                 DataPoint3 point = values.aeog(p);
@@ -204,10 +212,11 @@ internal partial struct ChartLayoutBuilder {
                         break;
                     }
                     case LabelPosition2.Manual: {
-                        double sizeValue = plotArea.Height / (valueAxis.ahxh.Count - 1) * average * label.__n4e07408562bedb8b60ce05c1();
+                        double sizeValue = plotArea.Height / (valueAxis.ahxh.Count - 1) * (deviation * label.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
                         float.TryParse(sizeValue.ToString(), out labelWidth);
                         labelHeight = labelWidth;
-                        float top = (float)(average / (axisMax - axisMin) * plotArea.Height) - plotArea.Y / pointCount;
+                        float averageOffset = (float)(average / (axisMax - axisMin) * plotArea.Height);
+                        float top = valueAxis.__n2c624232cdd221771294dfbb() ? origin + averageOffset : origin - averageOffset;
                         label.rcy(new PointF(location.X, top), labelWidth, labelHeight);
                         break;
                     }
