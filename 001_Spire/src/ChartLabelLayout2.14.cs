@@ -189,9 +189,10 @@ internal partial struct ChartLabelLayout2
                     total += Math.Abs(otherValue);
                 }
                 // A category whose values are all zero or missing has no share to plot, so it gets
-                // no point, not even a null placeholder.
+                // only a null placeholder.
                 if (total == 0d)
                 {
+                    points.Add(null);
                     continue;
                 }
 
