@@ -259,7 +259,7 @@ internal partial struct RadialLayout
                     // sign and axis direction.
                     if (valueAxis.IsLooping())
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.Y -= barTop;
                         }
@@ -270,7 +270,7 @@ internal partial struct RadialLayout
                     }
                     else
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.Y += barTop;
                         }
