@@ -256,7 +256,7 @@ internal partial struct RadialLayout
                     // segment, and the direction depends on the sign and on axis reversal.
                     if (valueAxis.IsLooping())
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.Y -= barTop;
                         }
@@ -267,7 +267,7 @@ internal partial struct RadialLayout
                     }
                     else
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.Y += barTop;
                         }
