@@ -218,7 +218,7 @@ internal partial struct LabelLayout3
 					// value's sign points to.
 					if (valueAxis.IsReversed())
 					{
-						if (value <= 0d)
+						if (value < 0d)
 						{
 							errorPoint.Y -= barTop;
 						}
@@ -229,7 +229,7 @@ internal partial struct LabelLayout3
 					}
 					else
 					{
-						if (value <= 0d)
+						if (value < 0d)
 						{
 							errorPoint.Y += barTop;
 						}
