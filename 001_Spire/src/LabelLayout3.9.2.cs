@@ -218,7 +218,7 @@ internal partial struct LabelLayout3
 				minusHeight = (float)minus / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * bounds.Height;
 				if (valueAxis.IsReversed())
 				{
-					if (value <= 0d)
+					if (value < 0d)
 					{
 						// Moves the error bar anchor to the outer end of the bar, flipped when the
 						// value axis is reversed.
@@ -231,7 +231,7 @@ internal partial struct LabelLayout3
 				}
 				else
 				{
-					if (value <= 0d)
+					if (value < 0d)
 					{
 						barPoint.Y += barTop;
 					}
