@@ -241,7 +241,7 @@ internal partial struct LabelLayout3
 						// direction flips with the axis orientation and the value's sign.
 						if (valueAxis.__n2c624232cdd221771294dfbb())
 						{
-							if (value <= 0d)
+							if (value < 0d)
 							{
 								errorOrigin.Y -= barTop;
 							}
@@ -252,7 +252,7 @@ internal partial struct LabelLayout3
 						}
 						else
 						{
-							if (value <= 0d)
+							if (value < 0d)
 							{
 								errorOrigin.Y += barTop;
 							}
