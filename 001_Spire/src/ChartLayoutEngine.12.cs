@@ -233,14 +233,14 @@ internal partial struct ChartLayoutEngine
                 {
                     if (valueAxis.__n2c624232cdd221771294dfbb())
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                             errorOrigin.Y -= barTop;
                         else
                             errorOrigin.Y += barTop;
                     }
                     else
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                             errorOrigin.Y += barTop;
                         else
                             errorOrigin.Y -= barTop;
