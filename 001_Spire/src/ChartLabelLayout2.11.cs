@@ -125,9 +125,9 @@ internal partial struct ChartLabelLayout2
                 double stackedValue = value;
                 double total = 0d;
 
-                // Positive values stack only on earlier positive values, and negative or zero
-                // values only on earlier values that are zero or below, so each sign builds its
-                // own stack away from the zero line.
+                // Positive or zero values stack only on earlier positive values, and negative values
+                // only on earlier values that are zero or below, so each sign builds its own stack
+                // away from the zero line.
                 if (value >= 0d)
                 {
                     for (int j = 0; j < seriesOrder; j++)
@@ -275,7 +275,7 @@ internal partial struct ChartLabelLayout2
                     {
                         if (valueAxis.__n2c624232cdd221771294dfbb())
                         {
-                            if (value <= 0d)
+                            if (value < 0d)
                             {
                                 center.Y -= barTop;
                             }
@@ -286,7 +286,7 @@ internal partial struct ChartLabelLayout2
                         }
                         else
                         {
-                            if (value <= 0d)
+                            if (value < 0d)
                             {
                                 center.Y += barTop;
                             }
