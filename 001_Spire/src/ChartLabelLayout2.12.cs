@@ -144,9 +144,8 @@ internal partial struct ChartLabelLayout2
                 double value = point.GetValue();
                 double stackTop = value;
                 double total = 0d;
-                // Positive values stack only on earlier positive values, and negative or zero
-                // values only on earlier non-positive ones. This keeps the two sides of the zero
-                // line apart.
+                // Positive or zero values stack only on earlier positive values, and negative values
+                // only on earlier non-positive ones. This keeps the two sides of the zero line apart.
                 if (value >= 0d)
                 {
                     for (int i = 0; i < seriesPosition; i++)
@@ -292,7 +291,7 @@ internal partial struct ChartLabelLayout2
                         // of zero given by the sign and the axis direction.
                         if (valueAxis.IsReversed())
                         {
-                            if (value <= 0d)
+                            if (value < 0d)
                             {
                                 errorPoint.Y -= barTop;
                             }
@@ -303,7 +302,7 @@ internal partial struct ChartLabelLayout2
                         }
                         else
                         {
-                            if (value <= 0d)
+                            if (value < 0d)
                             {
                                 errorPoint.Y += barTop;
                             }
