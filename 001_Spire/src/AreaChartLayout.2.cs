@@ -96,6 +96,14 @@ internal partial struct AreaChartLayout
 			// The sum skips null and flagged points, but the divisor is still pointCount, so a gap
 			// counts as zero. For example, values 2, 4 and a gap give an average of 6 / 3 = 2.
 			average /= pointCount;
+			double deviation = 0.0;
+			for (int j = 0; j < pointCount; j++)
+			{
+				DataPoint2 devPoint = dataPoints.ahyq(j);
+				double devValue = (devPoint != null && !devPoint.__n5feceb66ffc86f38d952786c()) ? devPoint.__n3fdba35f04dc8c462986c992() : 0.0;
+				deviation += (devValue - average) * (devValue - average);
+			}
+			deviation = Math.Sqrt(deviation / pointCount);
 			for (int j = 0; j < pointCount; j++)
 			{
 				DataPoint2 dataPoint = dataPoints.ahyq(j);
@@ -216,10 +224,11 @@ internal partial struct AreaChartLayout
 						minusAmount = plusAmount;
 						break;
 					case LabelPosition2.StandardDeviation:
-						double deviationSize = bounds.Height / (valueAxis.pcl.Count - 1) * average * errorBars.__n4e07408562bedb8b60ce05c1();
+						double deviationSize = bounds.Height / (valueAxis.pcl.Count - 1) * (deviation * errorBars.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
 						float.TryParse(deviationSize.ToString(), out plusAmount);
 						minusAmount = plusAmount;
-						float averageY = (float)(average / (axisMaximum - axisMinimum) * bounds.Height) - bounds.Y / pointCount;
+						float averageOffset = (float)(average / (axisMaximum - axisMinimum) * bounds.Height);
+						float averageY = valueAxis.__n2c624232cdd221771294dfbb() ? zeroLine + averageOffset : zeroLine - averageOffset;
 						errorBars.aepb(new PointF(location.X, averageY), plusAmount, minusAmount);
 						break;
 					case LabelPosition2.StandardError:
