@@ -99,6 +99,13 @@ internal partial struct AreaChartLayout {
 			// Divides by the full category count, not by the number of counted points, so skipped
 			// points pull the average down; an empty category list gives NaN.
 			average /= pointCount;
+			double deviation = 0d;
+			for (int i = 0; i < pointCount; i++) {
+				DataPoint2 point = collection.SeriesAt(dataIndex).axva().ahyq(i);
+				double pointValue = (point != null && !point.__n5feceb66ffc86f38d952786c()) ? point.__n3fdba35f04dc8c462986c992() : 0d;
+				deviation += (pointValue - average) * (pointValue - average);
+			}
+			deviation = Math.Sqrt(deviation / pointCount);
 
 			for (int pointIndex = 0; pointIndex < pointCount; pointIndex++) {
 				DataPoint2 point = collection.SeriesAt(dataIndex).axva().ahyq(pointIndex);
@@ -224,14 +231,17 @@ internal partial struct AreaChartLayout {
 					break;
 				case LabelPosition2.StandardDeviation:
 					barSize = bounds.Height / (valueAxis.pcl.Count - 1)
-						* average * errorBar.__n4e07408562bedb8b60ce05c1();
+						* (deviation * errorBar.__n4e07408562bedb8b60ce05c1()
+						/ valueAxis.__n8527a891e224136950ff32ca());
 					float.TryParse(barSize.ToString(), out plusValue);
 					minusValue = plusValue;
 					// Standard deviation bars are anchored at the average height rather than at
 					// the point, so they are placed here and skipped by the general placement
 					// below.
-					float averageY = (float)(average / (axisMax - axisMin) * bounds.Height)
-						- bounds.Y / pointCount;
+					float averageOffset = (float)(average / (axisMax - axisMin) * bounds.Height);
+					float averageY = valueAxis.__n2c624232cdd221771294dfbb()
+						? baseline + averageOffset
+						: baseline - averageOffset;
 					errorBar.aepb(new PointF(location.X, averageY), plusValue, minusValue);
 					break;
 				case LabelPosition2.StandardError:
