@@ -83,6 +83,14 @@ internal partial struct AreaChartLayout
         // average towards zero. If the categoryCount parameter were zero this would be a division
         // by zero, but the count check at the top returns first.
         average /= categoryCount;
+        double deviation = 0d;
+        for (int k = 0; k < categoryCount; k++)
+        {
+            DataPoint2 item = dataPoints.GetAt(k);
+            if (item != null && !item.IsEmpty())
+                deviation += (item.Value() - average) * (item.Value() - average);
+        }
+        deviation = Math.Sqrt(deviation / categoryCount);
 
         for (int index = 0; index < categoryCount; index++)
         {
@@ -168,13 +176,14 @@ internal partial struct AreaChartLayout
                     minus = plus;
                     break;
                 case LabelPosition2.StandardDeviation:
-                    double deviationSize = rectangle.Height / (valueAxis.TickMarks.Count - 1) * average * errorBars.Value();
+                    double deviationSize = (double)rectangle.Height / (valueAxis.TickMarks.Count - 1) * (deviation * errorBars.Value() / valueAxis.MajorUnit());
                     float.TryParse(deviationSize.ToString(), out plus);
                     minus = plus;
                     // Standard deviation bars are anchored at the height of the series average
                     // rather than at the point. For that reason they are arranged here and skipped
                     // by the shared call after the switch.
-                    float averageY = (float)((average - MaximumOfValues) / (axisMaximum - axisMinimum) * rectangle.Height) - rectangle.Y / categoryCount;
+                    double centerDelta = (average - MaximumOfValues) / (axisMaximum - axisMinimum) * rectangle.Height;
+                    float averageY = (float)(valueAxis.IsReversed() ? FirstScalePosition + centerDelta : FirstScalePosition - centerDelta);
                     errorBars.Arrange(new PointF(location.X, averageY), plus, minus);
                     break;
                 case LabelPosition2.StandardError:
@@ -270,6 +279,14 @@ internal partial struct AreaChartLayout
         // Empty points count towards the divisor here as well. An empty category list would make
         // this a division by zero.
         average /= categoryCount;
+        double deviation = 0d;
+        for (int k = 0; k < categoryCount; k++)
+        {
+            DataPoint2 item = lineSeriesItem.GetPoints().GetAt(k);
+            if (item != null && !item.IsEmpty())
+                deviation += (item.Value() - average) * (item.Value() - average);
+        }
+        deviation = Math.Sqrt(deviation / categoryCount);
 
         for (int index = 0; index < categoryCount; index++)
         {
@@ -354,10 +371,11 @@ internal partial struct AreaChartLayout
                     minus = plus;
                     break;
                 case LabelPosition2.StandardDeviation:
-                    double deviationSize = rectangle.Height / (valueAxis.TickMarks.Count - 1) * average * errorBars.Value();
+                    double deviationSize = (double)rectangle.Height / (valueAxis.TickMarks.Count - 1) * (deviation * errorBars.Value() / valueAxis.MajorUnit());
                     float.TryParse(deviationSize.ToString(), out plus);
                     minus = plus;
-                    float averageY = (float)((average - FirstAxisCustomized) / (axisMaximum - axisMinimum) * rectangle.Height) - rectangle.Y / categoryCount;
+                    double centerDelta = (average - FirstAxisCustomized) / (axisMaximum - axisMinimum) * rectangle.Height;
+                    float averageY = (float)(valueAxis.IsReversed() ? FirstScalePosition + centerDelta : FirstScalePosition - centerDelta);
                     errorBars.Arrange(new PointF(location.X, averageY), plus, minus);
                     break;
                 case LabelPosition2.StandardError:
