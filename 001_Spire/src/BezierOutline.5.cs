@@ -112,6 +112,14 @@ internal partial struct BezierOutline
                 }
             }
             mean /= categoryCount;
+            double deviation = 0d;
+            for (int num13 = 0; num13 < categoryCount; num13++)
+            {
+                DataPoint obj = builder.avlr(seriesKey).avkj().aeoa(num13);
+                double objValue = (obj != null && !obj.__n5feceb66ffc86f38d952786c()) ? obj.__n3fdba35f04dc8c462986c992() : 0d;
+                deviation += (objValue - mean) * (objValue - mean);
+            }
+            deviation = Math.Sqrt(deviation / categoryCount);
 
             for (int num13 = 0; num13 < categoryCount; num13++)
             {
@@ -271,11 +279,12 @@ internal partial struct BezierOutline
                         minus = plus;
                         break;
                     case TabStop.StandardDeviation:
-                        float.TryParse((plotArea.Height / (valueAxis.ahxb.Count - 1) * mean * errorBars.__n4e07408562bedb8b60ce05c1()).ToString(), out plus);
+                        float.TryParse((plotArea.Height / (valueAxis.ahxb.Count - 1) * (deviation * errorBars.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca())).ToString(), out plus);
                         minus = plus;
                         // The standard deviation bar is placed at the mean height rather than at
                         // the point, so it is set here and skipped by the common call below.
-                        float meanY = (float)(mean / (maxValue - minValue) * plotArea.Height) - plotArea.Y / categoryCount;
+                        float meanOffset = (float)(mean / (maxValue - minValue) * plotArea.Height);
+                        float meanY = valueAxis.__n2c624232cdd221771294dfbb() ? zeroY + meanOffset : zeroY - meanOffset;
                         errorBars.rcv(new PointF(location.X, meanY), plus, minus);
                         break;
                     case TabStop.StandardError:
