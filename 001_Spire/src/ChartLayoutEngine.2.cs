@@ -203,7 +203,15 @@ internal partial struct ChartLayoutEngine
 					}
 					case TabStop.StandardDeviation:
 					{
-						double deviationDistance = plotRect.Height / (valueAxis.TickValues.Count - 1) * average * errorBars.GetValue();
+						double sumSquares = 0d;
+						for (int i = 0; i < categoryCount; i++)
+						{
+							DataPoint2 other = series.GetDataPoints().GetPoint(i);
+							double otherValue = (other != null && !other.IsEmpty()) ? other.GetValue() : 0d;
+							sumSquares += (otherValue - average) * (otherValue - average);
+						}
+						double deviation = categoryCount > 1 ? Math.Sqrt(sumSquares / (categoryCount - 1)) : 0d;
+						double deviationDistance = plotRect.Height / (valueAxis.TickValues.Count - 1) * (deviation * errorBars.GetValue() / valueAxis.GetMajorUnit());
 						float.TryParse(deviationDistance.ToString(), out plusLength);
 						minusLength = plusLength;
 						// Standard deviation bars are anchored at the average's height, not at the
