@@ -124,6 +124,16 @@ internal partial struct ChartLayoutEngine
             // With zero categories this divides by zero and yields NaN; it is only used by the
             // standard deviation error bars.
             average /= categoryCount;
+            double deviation = 0.0;
+            for (int valueIndex = 0; valueIndex < categoryCount; valueIndex++)
+            {
+                DataPoint2 averagedPoint = series.GetPoints().GetPoint(valueIndex);
+                if (averagedPoint != null && !averagedPoint.IsBlank())
+                {
+                    deviation += (averagedPoint.GetValue() - average) * (averagedPoint.GetValue() - average);
+                }
+            }
+            deviation = System.Math.Sqrt(deviation / categoryCount);
 
             for (int pointIndex = 0; pointIndex < categoryCount; pointIndex++)
             {
@@ -265,10 +275,11 @@ internal partial struct ChartLayoutEngine
                             // Standard deviation bars are recorded at deviationY rather than at
                             // the point, so they are added here and skipped by the general add
                             // below.
-                            scaled = bounds.Height / (valueAxis.Ticks.Count - 1) * average * errorBars.GetValue();
+                            scaled = bounds.Height / (valueAxis.Ticks.Count - 1) * (deviation * errorBars.GetValue() / valueAxis.GetMajorUnit());
                             float.TryParse(scaled.ToString(), out plusLength);
                             minusLength = plusLength;
-                            deviationY = (float)(average / (axisMax - axisMin) * bounds.Height) - bounds.Y / categoryCount;
+                            float meanOffset = (float)(average / (axisMax - axisMin) * bounds.Height);
+                            deviationY = valueAxis.IsReversed() ? zeroY + meanOffset : zeroY - meanOffset;
                             break;
                         case TabStop.StandardError:
                             // Standard error bars use a fixed fraction of a tick height, larger in
