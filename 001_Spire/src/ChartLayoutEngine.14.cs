@@ -106,6 +106,16 @@ internal partial struct ChartLayoutEngine
 			// Divides by pointCount, so null points and points for which
 			// __n5feceb66ffc86f38d952786c() is true still count in the divisor.
 			average /= pointCount;
+			double deviation = 0d;
+			for (int pointIndex = 0; pointIndex < pointCount; pointIndex++)
+			{
+				DataPoint2 dataPoint = dataPoints.ahyk(pointIndex);
+				if (dataPoint != null && !dataPoint.__n5feceb66ffc86f38d952786c())
+				{
+					deviation += (dataPoint.__n3fdba35f04dc8c462986c992() - average) * (dataPoint.__n3fdba35f04dc8c462986c992() - average);
+				}
+			}
+			deviation = Math.Sqrt(deviation / pointCount);
 
 			for (int pointIndex = 0; pointIndex < pointCount; pointIndex++)
 			{
@@ -284,10 +294,11 @@ internal partial struct ChartLayoutEngine
 							// The standard-deviation bar is centred on the series average, not on
 							// the point, so it is drawn here and skipped by the general call
 							// below.
-							scaled = bounds.Height / (valueAxis.pci.Count - 1) * average * errorBars.__n4e07408562bedb8b60ce05c1();
+							scaled = bounds.Height / (valueAxis.pci.Count - 1) * (deviation * errorBars.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
 							float.TryParse(scaled.ToString(), out plusLength);
 							minusLength = plusLength;
-							float centerY = (float)(average / (axisMax - axisMin) * bounds.Height) - bounds.Y / pointCount;
+							float meanOffset = (float)(average / (axisMax - axisMin) * bounds.Height);
+							float centerY = valueAxis.__n2c624232cdd221771294dfbb() ? zeroY + meanOffset : zeroY - meanOffset;
 							if (current.Equals(series))
 								errorBars.aeov(new PointF(errorBarPoint.X, centerY), plusLength, minusLength);
 							break;
