@@ -97,6 +97,14 @@ internal partial struct ChartAreaLayout
             }
             // Blank and missing points add nothing but still count in the divisor.
             average /= categoryCount;
+            double deviation = 0d;
+            for (int n = 0; n < categoryCount; n++)
+            {
+                DataPoint2 point = allSeries.GetSeries(currentIndex).GetPoints().GetPoint(n);
+                if (point != null && !point.IsBlank())
+                    deviation += (point.GetValue() - average) * (point.GetValue() - average);
+            }
+            deviation = Math.Sqrt(deviation / categoryCount);
 
             for (int k = 0; k < categoryCount; k++)
             {
@@ -218,10 +226,11 @@ internal partial struct ChartAreaLayout
                     // AddBar below skips this type. Without that check, the point would get two
                     // bars.
                     case TabStop.StandardDeviation:
-                        scaled = area.Height / (valueAxis.TickLabels.Count - 1) * average * errorBars.GetAmount();
+                        scaled = area.Height / (valueAxis.TickLabels.Count - 1) * (deviation * errorBars.GetAmount() / valueAxis.GetMajorUnit());
                         float.TryParse(scaled.ToString(), out plus);
                         minus = plus;
-                        float centerY = (float)(average / (yMax - yMin) * area.Height) - area.Y / categoryCount;
+                        float averageOffset = (float)(average / (yMax - yMin) * area.Height);
+                        float centerY = valueAxis.IsReversed() ? zeroY + averageOffset : zeroY - averageOffset;
                         errorBars.AddBar(new PointF(pointF.X, centerY), plus, minus);
                         break;
                     case TabStop.StandardError:
