@@ -176,7 +176,7 @@ internal partial struct BarChartLayout
                         labelHeight = labelWidth;
                         break;
                     case LabelPosition2.AVERAGE:
-                        float.TryParse((plotArea.Height / (valueAxis.Labels.Count - 1) * average * label.GetScale()).ToString(), out labelWidth);
+                        float.TryParse((plotArea.Height / (valueAxis.Labels.Count - 1) * (average * label.GetScale() / valueAxis.GetMajorUnit())).ToString(), out labelWidth);
                         labelHeight = labelWidth;
                         // Only the average position sets its own vertical position from the
                         // average value. Every other position uses the bar's vertical centre.
