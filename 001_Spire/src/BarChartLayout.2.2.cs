@@ -186,7 +186,7 @@ internal partial struct BarChartLayout
                         labelHeight = labelWidth;
                         break;
                     case LabelPosition2.Averaged:
-                        double averageSize = bounds.Height / (valAxis.TickValues.Count - 1) * average * label.GetScale();
+                        double averageSize = bounds.Height / (valAxis.TickValues.Count - 1) * (average * label.GetScale() / valAxis.GetMajorUnit());
                         float.TryParse(averageSize.ToString(), out labelWidth);
                         labelHeight = labelWidth;
                         // Averaged markers are placed here at their own Y, so the shared placement
