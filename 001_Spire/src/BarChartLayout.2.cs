@@ -283,7 +283,7 @@ internal partial struct BarChartLayout
                         minus = plus;
                         break;
                     case TabStop.StandardDeviation:
-                        double deviationLength = plotArea.Height / (valueAxis.Ticks.Count - 1) * average * errorBar.GetAmount();
+                        double deviationLength = plotArea.Height / (valueAxis.Ticks.Count - 1) * (average * errorBar.GetAmount() / valueAxis.GetMajorUnit());
                         float.TryParse(deviationLength.ToString(), out plus);
                         minus = plus;
                         // Standard deviation bars are placed at the series average instead of at
