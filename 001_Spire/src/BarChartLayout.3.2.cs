@@ -222,7 +222,7 @@ internal partial struct BarChartLayout
 						}
 						case LabelPosition2.Average:
 						{
-							double size = bounds.Height / (valueAxis.Ticks.Count - 1) * average * label.GetSize();
+							double size = bounds.Height / (valueAxis.Ticks.Count - 1) * (average * label.GetSize() / valueAxis.GetMajorUnit());
 							float.TryParse(size.ToString(), out labelWidth);
 							labelHeight = labelWidth;
 							// Average labels get their own y from the series average and ignore
