@@ -234,7 +234,7 @@ internal partial struct BarChartLayout
                         // shared draw below excludes it.
                         case TabStop.StandardDeviation:
                         {
-                            double deviationHeight = plotArea.Height / (valueAxis.Ticks.Count - 1) * average * errorBar.Amount();
+                            double deviationHeight = plotArea.Height / (valueAxis.Ticks.Count - 1) * (average * errorBar.Amount() / valueAxis.MajorUnit());
                             float.TryParse(deviationHeight.ToString(), out plus);
                             minus = plus;
                             float lineY = (float)(average / (maxValue - minValue) * plotArea.Height) - plotArea.Y / points.Count;
