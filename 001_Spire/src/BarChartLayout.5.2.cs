@@ -252,7 +252,7 @@ internal partial struct BarChartLayout
                             minus = plus;
                             break;
                         case LabelPosition2.StandardDeviation:
-                            length = rect.Height / (valueAxis.Ticks.Count - 1) * average * errorBars.GetAmount();
+                            length = rect.Height / (valueAxis.Ticks.Count - 1) * (average * errorBars.GetAmount() / valueAxis.GetMajorUnit());
                             float.TryParse(length.ToString(), out plus);
                             minus = plus;
                             // Only standard deviation places its error bar at a y position derived
