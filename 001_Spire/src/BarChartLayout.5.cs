@@ -239,7 +239,7 @@ internal partial struct BarChartLayout
                             labelHeight = labelWidth;
                             break;
                         case TabStop.Average:
-                            size = bounds.Height / (valueAxis.pci.Count - 1) * average * dataLabel.__n4e07408562bedb8b60ce05c1();
+                            size = bounds.Height / (valueAxis.pci.Count - 1) * (average * dataLabel.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
                             float.TryParse(size.ToString(), out labelWidth);
                             labelHeight = labelWidth;
                             // In Average mode the label is anchored here with its own vertical
