@@ -260,7 +260,7 @@ internal partial struct BarChartLayout
                             minus = plus;
                             break;
                         case LabelPosition2.StandardDeviation:
-                            extent = bounds.Height / (valueAxis.TickLabels.Count - 1) * average * errorBars.GetAmount();
+                            extent = bounds.Height / (valueAxis.TickLabels.Count - 1) * (average * errorBars.GetAmount() / valueAxis.GetMajorUnit());
                             float.TryParse(extent.ToString(), out plus);
                             minus = plus;
                             markerY = (float)(average / (maximum - minimum) * bounds.Height) - bounds.Y / pointCount;
