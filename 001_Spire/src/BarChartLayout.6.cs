@@ -199,7 +199,7 @@ internal partial struct BarChartLayout
               minusLength = plusLength;
               break;
             case TabStop.StandardDeviation:
-              length = (double)plotArea.Height / (valueAxis.Ticks.Count - 1) * average * errorBars.Amount();
+              length = (double)plotArea.Height / (valueAxis.Ticks.Count - 1) * (average * errorBars.Amount() / valueAxis.MajorUnit());
               float.TryParse(length.ToString(), out plusLength);
               minusLength = plusLength;
               // The standard deviation bar is drawn at the mean position rather than at the bar
