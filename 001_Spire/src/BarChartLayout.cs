@@ -182,7 +182,7 @@ internal partial struct BarChartLayout
                         plusLength = minusLength;
                         break;
                     case TabStop.StandardDeviation:
-                        length = plotArea.Height / (valueAxis.TickValues.Count - 1) * average * errorBars.GetValue();
+                        length = plotArea.Height / (valueAxis.TickValues.Count - 1) * (average * errorBars.GetValue() / valueAxis.GetMajorUnit());
                         float.TryParse(length.ToString(), out minusLength);
                         plusLength = minusLength;
                         // The standard-deviation bar is drawn here at its own point and is left
