@@ -219,7 +219,7 @@ internal partial struct BarChartLayout2
                             _minus = _plus;
                             break;
                         case LabelPosition2.StandardDeviation:
-                            float.TryParse((bounds.Height / (_valueAxis.Ticks.Count - 1) * _average * _errorBars.GetValue()).ToString(), out _plus);
+                            float.TryParse((bounds.Height / (_valueAxis.Ticks.Count - 1) * (_average * _errorBars.GetValue() / _valueAxis.GetMajorUnit())).ToString(), out _plus);
                             _minus = _plus;
                             // Standard deviation draws at its own point here and is left out of
                             // the common draw below.
