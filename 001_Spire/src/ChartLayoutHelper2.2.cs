@@ -197,7 +197,7 @@ internal partial struct ChartLayoutHelper2
 						}
 					case TabStop.Averaged:
 						{
-							double averageSize = plotArea.Height / (valueAxis.ahxb.Count - 1) * average * format.__n4e07408562bedb8b60ce05c1();
+							double averageSize = plotArea.Height / (valueAxis.ahxb.Count - 1) * (average * format.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
 							float.TryParse(averageSize.ToString(), out markWidth);
 							markHeight = markWidth;
 							// The Averaged case places its marker here itself, at the mean height;
