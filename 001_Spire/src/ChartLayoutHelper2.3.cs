@@ -249,7 +249,7 @@ internal partial struct ChartLayoutHelper2
                         }
                         case TabStop.StandardDeviation:
                         {
-                            double size = plotArea.Height / (valueAxis.Ticks.Count - 1) * average * errorBars.GetValue();
+                            double size = plotArea.Height / (valueAxis.Ticks.Count - 1) * (average * errorBars.GetValue() / valueAxis.GetMajorUnit());
                             float.TryParse(size.ToString(), out plusLength);
                             minusLength = plusLength;
                             deviationY = (float)(average / (maximum - minimum) * plotArea.Height) - plotArea.Y / points.Count;
