@@ -225,7 +225,7 @@ internal partial struct ChartLayoutHelper2
                             minusLength = plusLength;
                             break;
                         case TabStop.StandardDeviation:
-                            amount = plotArea.Height / (valueAxis.ahxb.Count - 1) * average * errorBars.__n4e07408562bedb8b60ce05c1();
+                            amount = plotArea.Height / (valueAxis.ahxb.Count - 1) * (average * errorBars.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
                             float.TryParse(amount.ToString(), out plusLength);
                             minusLength = plusLength;
                             // Standard deviation bars are centred on the series average rather
