@@ -243,7 +243,7 @@ internal partial struct ChartLayoutHelper2
                             minus = plus;
                             break;
                         case TabStop.StandardDeviation:
-                            amount = plotArea.Height / (valueAxis.ahxb.Count - 1) * average * errorBars.__n4e07408562bedb8b60ce05c1();
+                            amount = plotArea.Height / (valueAxis.ahxb.Count - 1) * (average * errorBars.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
                             float.TryParse(amount.ToString(), out plus);
                             minus = plus;
                             // Standard deviation bars are drawn from here, at their own vertical
