@@ -251,7 +251,7 @@ internal partial struct ChartLayoutHelper2
                             break;
 
                         case TabStop.StandardDeviation:
-                            length = (double)bounds.Height / Math.Max(valAxis.ahxb.Count - 1, 1) * average * errorBars.__n4e07408562bedb8b60ce05c1();
+                            length = (double)bounds.Height / Math.Max(valAxis.ahxb.Count - 1, 1) * (average * errorBars.__n4e07408562bedb8b60ce05c1() / valAxis.__n8527a891e224136950ff32ca());
                             float.TryParse(length.ToString(), out plusLength);
                             minusLength = plusLength;
                             // Only standard deviation moves the error bar's center to the average
