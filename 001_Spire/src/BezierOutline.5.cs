@@ -257,7 +257,7 @@ internal partial struct BezierOutline
                         }
                         // Formatting with ToString and then TryParse leaves the size at 0 when the
                         // result is NaN or infinite and cannot be parsed back.
-                        float.TryParse((plotArea.Height / (valueAxis.ahxb.Count - 1) * (barValue / valueAxis.__n8527a891e224136950ff32ca())).ToString(), out plus);
+                        float.TryParse(((double)plotArea.Height / Math.Max(valueAxis.ahxb.Count - 1, 1) * (barValue / valueAxis.__n8527a891e224136950ff32ca())).ToString(), out plus);
                         try
                         {
                             barValue = errorBars.__ne7f6c011776e8db7cd330b54().Count <= num13
@@ -268,18 +268,18 @@ internal partial struct BezierOutline
                         {
                             ErrorLogger.aepy(ex);
                         }
-                        float.TryParse((plotArea.Height / (valueAxis.ahxb.Count - 1) * (barValue / valueAxis.__n8527a891e224136950ff32ca())).ToString(), out minus);
+                        float.TryParse(((double)plotArea.Height / Math.Max(valueAxis.ahxb.Count - 1, 1) * (barValue / valueAxis.__n8527a891e224136950ff32ca())).ToString(), out minus);
                         break;
                     case TabStop.FixedValue:
-                        float.TryParse((plotArea.Height / (valueAxis.ahxb.Count - 1) * (errorBars.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca())).ToString(), out plus);
+                        float.TryParse(((double)plotArea.Height / Math.Max(valueAxis.ahxb.Count - 1, 1) * (errorBars.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca())).ToString(), out plus);
                         minus = plus;
                         break;
                     case TabStop.Percentage:
-                        float.TryParse((plotArea.Height / (valueAxis.ahxb.Count - 1) * (point.__n3fdba35f04dc8c462986c992() / valueAxis.__n8527a891e224136950ff32ca() * (errorBars.__n4e07408562bedb8b60ce05c1() / 100d))).ToString(), out plus);
+                        float.TryParse(((double)plotArea.Height / Math.Max(valueAxis.ahxb.Count - 1, 1) * (point.__n3fdba35f04dc8c462986c992() / valueAxis.__n8527a891e224136950ff32ca() * (errorBars.__n4e07408562bedb8b60ce05c1() / 100d))).ToString(), out plus);
                         minus = plus;
                         break;
                     case TabStop.StandardDeviation:
-                        float.TryParse((plotArea.Height / (valueAxis.ahxb.Count - 1) * (deviation * errorBars.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca())).ToString(), out plus);
+                        float.TryParse(((double)plotArea.Height / Math.Max(valueAxis.ahxb.Count - 1, 1) * (deviation * errorBars.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca())).ToString(), out plus);
                         minus = plus;
                         // The standard deviation bar is placed at the mean height rather than at
                         // the point, so it is set here and skipped by the common call below.
@@ -292,11 +292,11 @@ internal partial struct BezierOutline
                         // than the data: 1.2 when the plot is wide, 0.8 when it is tall.
                         if (plotArea.Height <= plotArea.Width)
                         {
-                            plus = (float)(plotArea.Height / (valueAxis.ahxb.Count - 1) * 1.2);
+                            plus = (float)((double)plotArea.Height / Math.Max(valueAxis.ahxb.Count - 1, 1) * 1.2);
                         }
                         else
                         {
-                            plus = (float)(plotArea.Height / (valueAxis.ahxb.Count - 1) * 0.8);
+                            plus = (float)((double)plotArea.Height / Math.Max(valueAxis.ahxb.Count - 1, 1) * 0.8);
                         }
                         minus = plus;
                         break;
