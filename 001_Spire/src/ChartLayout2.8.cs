@@ -207,7 +207,7 @@ internal partial struct ChartLayout2
 							}
 							// The pixel size of one axis step is height/(tick count - 1). Fewer
 							// than two ticks leaves a zero or negative divisor here.
-							size = bounds.Height / (valueAxis.ahxb.Count - 1) * (customSize / valueAxis.__n8527a891e224136950ff32ca());
+							size = (double)bounds.Height / Math.Max(valueAxis.ahxb.Count - 1, 1) * (customSize / valueAxis.__n8527a891e224136950ff32ca());
 							// Going through a string means that a size which does not parse leaves
 							// the marker dimension at 0.
 							float.TryParse(size.ToString(), out markerWidth);
@@ -219,21 +219,21 @@ internal partial struct ChartLayout2
 							{
 								ErrorLogger.aepy(ex);
 							}
-							size = bounds.Height / (valueAxis.ahxb.Count - 1) * (customSize / valueAxis.__n8527a891e224136950ff32ca());
+							size = (double)bounds.Height / Math.Max(valueAxis.ahxb.Count - 1, 1) * (customSize / valueAxis.__n8527a891e224136950ff32ca());
 							float.TryParse(size.ToString(), out markerHeight);
 							break;
 						case TabStop.Fixed:
-							size = bounds.Height / (valueAxis.ahxb.Count - 1) * (marker.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
+							size = (double)bounds.Height / Math.Max(valueAxis.ahxb.Count - 1, 1) * (marker.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
 							float.TryParse(size.ToString(), out markerWidth);
 							markerHeight = markerWidth;
 							break;
 						case TabStop.Proportional:
-							size = bounds.Height / (valueAxis.ahxb.Count - 1) * (dataPoint.__n3fdba35f04dc8c462986c992() / valueAxis.__n8527a891e224136950ff32ca() * (marker.__n4e07408562bedb8b60ce05c1() / 100d));
+							size = (double)bounds.Height / Math.Max(valueAxis.ahxb.Count - 1, 1) * (dataPoint.__n3fdba35f04dc8c462986c992() / valueAxis.__n8527a891e224136950ff32ca() * (marker.__n4e07408562bedb8b60ce05c1() / 100d));
 							float.TryParse(size.ToString(), out markerWidth);
 							markerHeight = markerWidth;
 							break;
 						case TabStop.Average:
-							size = bounds.Height / (valueAxis.ahxb.Count - 1) * marker.__n4e07408562bedb8b60ce05c1();
+							size = (double)bounds.Height / Math.Max(valueAxis.ahxb.Count - 1, 1) * marker.__n4e07408562bedb8b60ce05c1();
 							float.TryParse(size.ToString(), out markerWidth);
 							markerHeight = markerWidth;
 							float averageY = baseline - (float)(average / (axisMax - axisMin) * bounds.Height);
@@ -244,11 +244,11 @@ internal partial struct ChartLayout2
 						case TabStop.Auto:
 							if (bounds.Height <= bounds.Width)
 							{
-								markerWidth = (float)(bounds.Height / (valueAxis.ahxb.Count - 1) * 1.2);
+								markerWidth = (float)((double)bounds.Height / Math.Max(valueAxis.ahxb.Count - 1, 1) * 1.2);
 							}
 							else
 							{
-								markerWidth = (float)(bounds.Height / (valueAxis.ahxb.Count - 1) * 0.8);
+								markerWidth = (float)((double)bounds.Height / Math.Max(valueAxis.ahxb.Count - 1, 1) * 0.8);
 							}
 							markerHeight = markerWidth;
 							break;
