@@ -164,7 +164,7 @@ internal partial struct ChartLayoutHelper2
 							{
 								ErrorLogger.aepy(ex);
 							}
-							double scaledWidth = plotArea.Height / (valueAxis.ahxb.Count - 1) * (size / valueAxis.__n8527a891e224136950ff32ca());
+							double scaledWidth = (double)plotArea.Height / Math.Max(valueAxis.ahxb.Count - 1, 1) * (size / valueAxis.__n8527a891e224136950ff32ca());
 							float.TryParse(scaledWidth.ToString(), out markWidth);
 
 							try
@@ -177,27 +177,27 @@ internal partial struct ChartLayoutHelper2
 							{
 								ErrorLogger.aepy(ex);
 							}
-							double scaledHeight = plotArea.Height / (valueAxis.ahxb.Count - 1) * (size / valueAxis.__n8527a891e224136950ff32ca());
+							double scaledHeight = (double)plotArea.Height / Math.Max(valueAxis.ahxb.Count - 1, 1) * (size / valueAxis.__n8527a891e224136950ff32ca());
 							float.TryParse(scaledHeight.ToString(), out markHeight);
 							break;
 						}
 					case TabStop.Fixed:
 						{
-							double fixedSize = plotArea.Height / (valueAxis.ahxb.Count - 1) * (format.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
+							double fixedSize = (double)plotArea.Height / Math.Max(valueAxis.ahxb.Count - 1, 1) * (format.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
 							float.TryParse(fixedSize.ToString(), out markWidth);
 							markHeight = markWidth;
 							break;
 						}
 					case TabStop.ValueScaled:
 						{
-							double scaledSize = plotArea.Height / (valueAxis.ahxb.Count - 1) * (dataPoint.__n3fdba35f04dc8c462986c992() / valueAxis.__n8527a891e224136950ff32ca() * (format.__n4e07408562bedb8b60ce05c1() / 100d));
+							double scaledSize = (double)plotArea.Height / Math.Max(valueAxis.ahxb.Count - 1, 1) * (dataPoint.__n3fdba35f04dc8c462986c992() / valueAxis.__n8527a891e224136950ff32ca() * (format.__n4e07408562bedb8b60ce05c1() / 100d));
 							float.TryParse(scaledSize.ToString(), out markWidth);
 							markHeight = markWidth;
 							break;
 						}
 					case TabStop.Averaged:
 						{
-							double averageSize = plotArea.Height / (valueAxis.ahxb.Count - 1) * (average * format.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
+							double averageSize = (double)plotArea.Height / Math.Max(valueAxis.ahxb.Count - 1, 1) * (average * format.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
 							float.TryParse(averageSize.ToString(), out markWidth);
 							markHeight = markWidth;
 							// The Averaged case places its marker here itself, at the mean height;
@@ -218,11 +218,11 @@ internal partial struct ChartLayoutHelper2
 						{
 							if (plotArea.Height <= plotArea.Width)
 							{
-								markWidth = (float)(plotArea.Height / (valueAxis.ahxb.Count - 1) * 1.2);
+								markWidth = (float)((double)plotArea.Height / Math.Max(valueAxis.ahxb.Count - 1, 1) * 1.2);
 							}
 							else
 							{
-								markWidth = (float)(plotArea.Height / (valueAxis.ahxb.Count - 1) * 0.8);
+								markWidth = (float)((double)plotArea.Height / Math.Max(valueAxis.ahxb.Count - 1, 1) * 0.8);
 							}
 							markHeight = markWidth;
 							break;
