@@ -199,7 +199,7 @@ internal partial struct ChartLayoutHelper2
                             }
                             // Error lengths are scaled in plot height per axis step, where the
                             // step count is the number of value axis entries minus one.
-                            amount = plotArea.Height / (valueAxis.ahxb.Count - 1) * (customValue / valueAxis.__n8527a891e224136950ff32ca());
+                            amount = (double)plotArea.Height / System.Math.Max(valueAxis.ahxb.Count - 1, 1) * (customValue / valueAxis.__n8527a891e224136950ff32ca());
                             float.TryParse(amount.ToString(), out plusLength);
                             try
                             {
@@ -211,21 +211,21 @@ internal partial struct ChartLayoutHelper2
                             {
                                 ErrorLogger.aepy(ex);
                             }
-                            amount = plotArea.Height / (valueAxis.ahxb.Count - 1) * (customValue / valueAxis.__n8527a891e224136950ff32ca());
+                            amount = (double)plotArea.Height / System.Math.Max(valueAxis.ahxb.Count - 1, 1) * (customValue / valueAxis.__n8527a891e224136950ff32ca());
                             float.TryParse(amount.ToString(), out minusLength);
                             break;
                         case TabStop.FixedValue:
-                            amount = plotArea.Height / (valueAxis.ahxb.Count - 1) * (errorBars.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
+                            amount = (double)plotArea.Height / System.Math.Max(valueAxis.ahxb.Count - 1, 1) * (errorBars.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
                             float.TryParse(amount.ToString(), out plusLength);
                             minusLength = plusLength;
                             break;
                         case TabStop.Percentage:
-                            amount = plotArea.Height / (valueAxis.ahxb.Count - 1) * (dataPoint.__n3fdba35f04dc8c462986c992() / valueAxis.__n8527a891e224136950ff32ca() * (errorBars.__n4e07408562bedb8b60ce05c1() / 100d));
+                            amount = (double)plotArea.Height / System.Math.Max(valueAxis.ahxb.Count - 1, 1) * (dataPoint.__n3fdba35f04dc8c462986c992() / valueAxis.__n8527a891e224136950ff32ca() * (errorBars.__n4e07408562bedb8b60ce05c1() / 100d));
                             float.TryParse(amount.ToString(), out plusLength);
                             minusLength = plusLength;
                             break;
                         case TabStop.StandardDeviation:
-                            amount = plotArea.Height / (valueAxis.ahxb.Count - 1) * (average * errorBars.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
+                            amount = (double)plotArea.Height / System.Math.Max(valueAxis.ahxb.Count - 1, 1) * (average * errorBars.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
                             float.TryParse(amount.ToString(), out plusLength);
                             minusLength = plusLength;
                             // Standard deviation bars are centred on the series average rather
@@ -237,11 +237,11 @@ internal partial struct ChartLayoutHelper2
                             // when the plot is wide than when it is tall.
                             if (plotArea.Height <= plotArea.Width)
                             {
-                                plusLength = (float)(plotArea.Height / (valueAxis.ahxb.Count - 1) * 1.2);
+                                plusLength = (float)((double)plotArea.Height / System.Math.Max(valueAxis.ahxb.Count - 1, 1) * 1.2);
                             }
                             else
                             {
-                                plusLength = (float)(plotArea.Height / (valueAxis.ahxb.Count - 1) * 0.8);
+                                plusLength = (float)((double)plotArea.Height / System.Math.Max(valueAxis.ahxb.Count - 1, 1) * 0.8);
                             }
                             minusLength = plusLength;
                             break;
