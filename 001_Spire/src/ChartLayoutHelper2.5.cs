@@ -219,7 +219,7 @@ internal partial struct ChartLayoutHelper2
                             }
                             // Each error amount is scaled by plot height per axis interval divided
                             // by the axis unit.
-                            amount = plotArea.Height / (valueAxis.ahxb.Count - 1) * (customValue / valueAxis.__n8527a891e224136950ff32ca());
+                            amount = (double)plotArea.Height / Math.Max(valueAxis.ahxb.Count - 1, 1) * (customValue / valueAxis.__n8527a891e224136950ff32ca());
                             float.TryParse(amount.ToString(), out plus);
                             try
                             {
@@ -229,21 +229,21 @@ internal partial struct ChartLayoutHelper2
                             {
                                 ErrorLogger.aepy(ex);
                             }
-                            amount = plotArea.Height / (valueAxis.ahxb.Count - 1) * (customValue / valueAxis.__n8527a891e224136950ff32ca());
+                            amount = (double)plotArea.Height / Math.Max(valueAxis.ahxb.Count - 1, 1) * (customValue / valueAxis.__n8527a891e224136950ff32ca());
                             float.TryParse(amount.ToString(), out minus);
                             break;
                         case TabStop.FixedValue:
-                            amount = plotArea.Height / (valueAxis.ahxb.Count - 1) * (errorBars.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
+                            amount = (double)plotArea.Height / Math.Max(valueAxis.ahxb.Count - 1, 1) * (errorBars.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
                             float.TryParse(amount.ToString(), out plus);
                             minus = plus;
                             break;
                         case TabStop.Percentage:
-                            amount = plotArea.Height / (valueAxis.ahxb.Count - 1) * (point.__n3fdba35f04dc8c462986c992() / valueAxis.__n8527a891e224136950ff32ca() * (errorBars.__n4e07408562bedb8b60ce05c1() / 100d));
+                            amount = (double)plotArea.Height / Math.Max(valueAxis.ahxb.Count - 1, 1) * (point.__n3fdba35f04dc8c462986c992() / valueAxis.__n8527a891e224136950ff32ca() * (errorBars.__n4e07408562bedb8b60ce05c1() / 100d));
                             float.TryParse(amount.ToString(), out plus);
                             minus = plus;
                             break;
                         case TabStop.StandardDeviation:
-                            amount = plotArea.Height / (valueAxis.ahxb.Count - 1) * (average * errorBars.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
+                            amount = (double)plotArea.Height / Math.Max(valueAxis.ahxb.Count - 1, 1) * (average * errorBars.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
                             float.TryParse(amount.ToString(), out plus);
                             minus = plus;
                             // Standard deviation bars are drawn from here, at their own vertical
@@ -276,11 +276,11 @@ internal partial struct ChartLayoutHelper2
                         case TabStop.StandardError:
                             if (plotArea.Height <= plotArea.Width)
                             {
-                                plus = (float)(plotArea.Height / (valueAxis.ahxb.Count - 1) * 1.2);
+                                plus = (float)((double)plotArea.Height / Math.Max(valueAxis.ahxb.Count - 1, 1) * 1.2);
                             }
                             else
                             {
-                                plus = (float)(plotArea.Height / (valueAxis.ahxb.Count - 1) * 0.8);
+                                plus = (float)((double)plotArea.Height / Math.Max(valueAxis.ahxb.Count - 1, 1) * 0.8);
                             }
                             minus = plus;
                             break;
