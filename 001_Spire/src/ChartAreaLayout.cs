@@ -180,14 +180,14 @@ internal partial struct ChartAreaLayout
 						break;
 					case TabStop.FixedValue:
 						{
-							double d = rect.Height / (bc.pci.Count - 1) * (errorBars.__n4e07408562bedb8b60ce05c1() / bc.__n8527a891e224136950ff32ca());
+							double d = (double)rect.Height / (bc.pci.Count - 1) * (errorBars.__n4e07408562bedb8b60ce05c1() / bc.__n8527a891e224136950ff32ca());
 							float.TryParse(d.ToString(), out plus);
 							minus = plus;
 						}
 						break;
 					case TabStop.Percentage:
 						{
-							double d = rect.Height / (bc.pci.Count - 1) * (point.__n3fdba35f04dc8c462986c992() / bc.__n8527a891e224136950ff32ca() * (errorBars.__n4e07408562bedb8b60ce05c1() / 100d));
+							double d = (double)rect.Height / (bc.pci.Count - 1) * (point.__n3fdba35f04dc8c462986c992() / bc.__n8527a891e224136950ff32ca() * (errorBars.__n4e07408562bedb8b60ce05c1() / 100d));
 							float.TryParse(d.ToString(), out plus);
 							minus = plus;
 						}
@@ -206,9 +206,9 @@ internal partial struct ChartAreaLayout
 						break;
 					case TabStop.StandardError:
 						if (rect.Height <= rect.Width)
-							plus = (float)(rect.Height / (bc.pci.Count - 1) * 1.2);
+							plus = (float)((double)rect.Height / (bc.pci.Count - 1) * 1.2);
 						else
-							plus = (float)(rect.Height / (bc.pci.Count - 1) * 0.8);
+							plus = (float)((double)rect.Height / (bc.pci.Count - 1) * 0.8);
 						minus = plus;
 						break;
 				}
@@ -381,14 +381,14 @@ internal partial struct ChartAreaLayout
 						break;
 					case TabStop.FixedValue:
 						{
-							double d = rect.Height / (bc.pci.Count - 1) * (errorBars.__n4e07408562bedb8b60ce05c1() / bc.__n8527a891e224136950ff32ca());
+							double d = (double)rect.Height / (bc.pci.Count - 1) * (errorBars.__n4e07408562bedb8b60ce05c1() / bc.__n8527a891e224136950ff32ca());
 							float.TryParse(d.ToString(), out plus);
 							minus = plus;
 						}
 						break;
 					case TabStop.Percentage:
 						{
-							double d = rect.Height / (bc.pci.Count - 1) * (point.__n3fdba35f04dc8c462986c992() / bc.__n8527a891e224136950ff32ca() * (errorBars.__n4e07408562bedb8b60ce05c1() / 100d));
+							double d = (double)rect.Height / (bc.pci.Count - 1) * (point.__n3fdba35f04dc8c462986c992() / bc.__n8527a891e224136950ff32ca() * (errorBars.__n4e07408562bedb8b60ce05c1() / 100d));
 							float.TryParse(d.ToString(), out plus);
 							minus = plus;
 						}
@@ -405,9 +405,9 @@ internal partial struct ChartAreaLayout
 						break;
 					case TabStop.StandardError:
 						if (rect.Height <= rect.Width)
-							plus = (float)(rect.Height / (bc.pci.Count - 1) * 1.2);
+							plus = (float)((double)rect.Height / (bc.pci.Count - 1) * 1.2);
 						else
-							plus = (float)(rect.Height / (bc.pci.Count - 1) * 0.8);
+							plus = (float)((double)rect.Height / (bc.pci.Count - 1) * 0.8);
 						minus = plus;
 						break;
 				}
