@@ -148,7 +148,7 @@ internal partial struct AreaChartLayout
                     // Worked example: a 200-pixel height with 5 tick marks gives 50 pixels per
                     // major unit. With a major unit of 10, a custom value of 4 gives 50 * 0.4 = 20
                     // pixels.
-                    double plusSize = rectangle.Height / (valueAxis.TickMarks.Count - 1) * (value / valueAxis.MajorUnit());
+                    double plusSize = (double)rectangle.Height / (valueAxis.TickMarks.Count - 1) * (value / valueAxis.MajorUnit());
                     // The length goes through a string parse to become a float. If the parse
                     // fails, the bar length becomes zero.
                     float.TryParse(plusSize.ToString(), out plus);
@@ -160,18 +160,18 @@ internal partial struct AreaChartLayout
                     {
                         ErrorLogger.Log(ex);
                     }
-                    double minusSize = rectangle.Height / (valueAxis.TickMarks.Count - 1) * (value / valueAxis.MajorUnit());
+                    double minusSize = (double)rectangle.Height / (valueAxis.TickMarks.Count - 1) * (value / valueAxis.MajorUnit());
                     float.TryParse(minusSize.ToString(), out minus);
                     break;
                 case LabelPosition2.FixedValue:
-                    double fixedSize = rectangle.Height / (valueAxis.TickMarks.Count - 1) * (errorBars.Value() / valueAxis.MajorUnit());
+                    double fixedSize = (double)rectangle.Height / (valueAxis.TickMarks.Count - 1) * (errorBars.Value() / valueAxis.MajorUnit());
                     float.TryParse(fixedSize.ToString(), out plus);
                     minus = plus;
                     break;
                 case LabelPosition2.Percentage:
                     // The percentage applies to this point's own value. For example, a value of 20
                     // at 10 percent with a major unit of 10 gives 0.2 major units.
-                    double percentSize = rectangle.Height / (valueAxis.TickMarks.Count - 1) * (dataPoint.Value() / valueAxis.MajorUnit() * (errorBars.Value() / 100d));
+                    double percentSize = (double)rectangle.Height / (valueAxis.TickMarks.Count - 1) * (dataPoint.Value() / valueAxis.MajorUnit() * (errorBars.Value() / 100d));
                     float.TryParse(percentSize.ToString(), out plus);
                     minus = plus;
                     break;
@@ -190,9 +190,9 @@ internal partial struct AreaChartLayout
                     // Standard error bars get a fixed length that does not depend on the data: 1.2
                     // tick intervals on wide or square plots and 0.8 on tall ones.
                     if (rectangle.Height <= rectangle.Width)
-                        plus = (float)(rectangle.Height / (valueAxis.TickMarks.Count - 1) * 1.2);
+                        plus = (float)((double)rectangle.Height / (valueAxis.TickMarks.Count - 1) * 1.2);
                     else
-                        plus = (float)(rectangle.Height / (valueAxis.TickMarks.Count - 1) * 0.8);
+                        plus = (float)((double)rectangle.Height / (valueAxis.TickMarks.Count - 1) * 0.8);
                     minus = plus;
                     break;
             }
@@ -347,7 +347,7 @@ internal partial struct AreaChartLayout
                     {
                         ErrorLogger.Log(ex);
                     }
-                    double plusSize = rectangle.Height / (valueAxis.TickMarks.Count - 1) * (value / valueAxis.MajorUnit());
+                    double plusSize = (double)rectangle.Height / (valueAxis.TickMarks.Count - 1) * (value / valueAxis.MajorUnit());
                     float.TryParse(plusSize.ToString(), out plus);
                     try
                     {
@@ -357,16 +357,16 @@ internal partial struct AreaChartLayout
                     {
                         ErrorLogger.Log(ex);
                     }
-                    double minusSize = rectangle.Height / (valueAxis.TickMarks.Count - 1) * (value / valueAxis.MajorUnit());
+                    double minusSize = (double)rectangle.Height / (valueAxis.TickMarks.Count - 1) * (value / valueAxis.MajorUnit());
                     float.TryParse(minusSize.ToString(), out minus);
                     break;
                 case LabelPosition2.FixedValue:
-                    double fixedSize = rectangle.Height / (valueAxis.TickMarks.Count - 1) * (errorBars.Value() / valueAxis.MajorUnit());
+                    double fixedSize = (double)rectangle.Height / (valueAxis.TickMarks.Count - 1) * (errorBars.Value() / valueAxis.MajorUnit());
                     float.TryParse(fixedSize.ToString(), out plus);
                     minus = plus;
                     break;
                 case LabelPosition2.Percentage:
-                    double percentSize = rectangle.Height / (valueAxis.TickMarks.Count - 1) * (dataPoint.Value() / valueAxis.MajorUnit() * (errorBars.Value() / 100d));
+                    double percentSize = (double)rectangle.Height / (valueAxis.TickMarks.Count - 1) * (dataPoint.Value() / valueAxis.MajorUnit() * (errorBars.Value() / 100d));
                     float.TryParse(percentSize.ToString(), out plus);
                     minus = plus;
                     break;
@@ -380,9 +380,9 @@ internal partial struct AreaChartLayout
                     break;
                 case LabelPosition2.StandardError:
                     if (rectangle.Height <= rectangle.Width)
-                        plus = (float)(rectangle.Height / (valueAxis.TickMarks.Count - 1) * 1.2);
+                        plus = (float)((double)rectangle.Height / (valueAxis.TickMarks.Count - 1) * 1.2);
                     else
-                        plus = (float)(rectangle.Height / (valueAxis.TickMarks.Count - 1) * 0.8);
+                        plus = (float)((double)rectangle.Height / (valueAxis.TickMarks.Count - 1) * 0.8);
                     minus = plus;
                     break;
             }
