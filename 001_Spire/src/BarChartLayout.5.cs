@@ -215,7 +215,7 @@ internal partial struct BarChartLayout
                             // Label sizes are scaled from one value-axis interval, the height
                             // divided by the number of gaps between axis entries. A custom value
                             // that cannot be read is logged and left at 0.
-                            size = bounds.Height / (valueAxis.pci.Count - 1) * (customValue / valueAxis.__n8527a891e224136950ff32ca());
+                            size = (double)bounds.Height / (valueAxis.pci.Count - 1) * (customValue / valueAxis.__n8527a891e224136950ff32ca());
                             float.TryParse(size.ToString(), out labelWidth);
                             try
                             {
@@ -225,21 +225,21 @@ internal partial struct BarChartLayout
                             {
                                 ErrorLogger.aepy(ex);
                             }
-                            size = bounds.Height / (valueAxis.pci.Count - 1) * (customValue / valueAxis.__n8527a891e224136950ff32ca());
+                            size = (double)bounds.Height / (valueAxis.pci.Count - 1) * (customValue / valueAxis.__n8527a891e224136950ff32ca());
                             float.TryParse(size.ToString(), out labelHeight);
                             break;
                         case TabStop.Fixed:
-                            size = bounds.Height / (valueAxis.pci.Count - 1) * (dataLabel.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
+                            size = (double)bounds.Height / (valueAxis.pci.Count - 1) * (dataLabel.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
                             float.TryParse(size.ToString(), out labelWidth);
                             labelHeight = labelWidth;
                             break;
                         case TabStop.Proportional:
-                            size = bounds.Height / (valueAxis.pci.Count - 1) * (dataPoint.__n3fdba35f04dc8c462986c992() / valueAxis.__n8527a891e224136950ff32ca() * (dataLabel.__n4e07408562bedb8b60ce05c1() / 100d));
+                            size = (double)bounds.Height / (valueAxis.pci.Count - 1) * (dataPoint.__n3fdba35f04dc8c462986c992() / valueAxis.__n8527a891e224136950ff32ca() * (dataLabel.__n4e07408562bedb8b60ce05c1() / 100d));
                             float.TryParse(size.ToString(), out labelWidth);
                             labelHeight = labelWidth;
                             break;
                         case TabStop.Average:
-                            size = bounds.Height / (valueAxis.pci.Count - 1) * (average * dataLabel.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
+                            size = (double)bounds.Height / (valueAxis.pci.Count - 1) * (average * dataLabel.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
                             float.TryParse(size.ToString(), out labelWidth);
                             labelHeight = labelWidth;
                             // In Average mode the label is anchored here with its own vertical
@@ -273,11 +273,11 @@ internal partial struct BarChartLayout
                         case TabStop.Auto:
                             if (bounds.Height <= bounds.Width)
                             {
-                                labelWidth = (float)(bounds.Height / (valueAxis.pci.Count - 1) * 1.2);
+                                labelWidth = (float)((double)bounds.Height / (valueAxis.pci.Count - 1) * 1.2);
                             }
                             else
                             {
-                                labelWidth = (float)(bounds.Height / (valueAxis.pci.Count - 1) * 0.8);
+                                labelWidth = (float)((double)bounds.Height / (valueAxis.pci.Count - 1) * 0.8);
                             }
                             labelHeight = labelWidth;
                             break;
