@@ -226,7 +226,7 @@ internal partial struct BarChartLayout
                             {
                                 ErrorLogger.Log(ex);
                             }
-                            length = rect.Height / (valueAxis.Ticks.Count - 1) * (customValue / valueAxis.GetMajorUnit());
+                            length = (double)rect.Height / (valueAxis.Ticks.Count - 1) * (customValue / valueAxis.GetMajorUnit());
                             // The length goes to float through its string form. If that parse
                             // fails, plus stays 0.
                             float.TryParse(length.ToString(), out plus);
@@ -238,21 +238,21 @@ internal partial struct BarChartLayout
                             {
                                 ErrorLogger.Log(ex);
                             }
-                            length = rect.Height / (valueAxis.Ticks.Count - 1) * (customValue / valueAxis.GetMajorUnit());
+                            length = (double)rect.Height / (valueAxis.Ticks.Count - 1) * (customValue / valueAxis.GetMajorUnit());
                             float.TryParse(length.ToString(), out minus);
                             break;
                         case LabelPosition2.FixedValue:
-                            length = rect.Height / (valueAxis.Ticks.Count - 1) * (errorBars.GetAmount() / valueAxis.GetMajorUnit());
+                            length = (double)rect.Height / (valueAxis.Ticks.Count - 1) * (errorBars.GetAmount() / valueAxis.GetMajorUnit());
                             float.TryParse(length.ToString(), out plus);
                             minus = plus;
                             break;
                         case LabelPosition2.Percentage:
-                            length = rect.Height / (valueAxis.Ticks.Count - 1) * (point.GetValue() / valueAxis.GetMajorUnit() * (errorBars.GetAmount() / 100d));
+                            length = (double)rect.Height / (valueAxis.Ticks.Count - 1) * (point.GetValue() / valueAxis.GetMajorUnit() * (errorBars.GetAmount() / 100d));
                             float.TryParse(length.ToString(), out plus);
                             minus = plus;
                             break;
                         case LabelPosition2.StandardDeviation:
-                            length = rect.Height / (valueAxis.Ticks.Count - 1) * (average * errorBars.GetAmount() / valueAxis.GetMajorUnit());
+                            length = (double)rect.Height / (valueAxis.Ticks.Count - 1) * (average * errorBars.GetAmount() / valueAxis.GetMajorUnit());
                             float.TryParse(length.ToString(), out plus);
                             minus = plus;
                             // Only standard deviation places its error bar at a y position derived
@@ -285,11 +285,11 @@ internal partial struct BarChartLayout
                         case LabelPosition2.StandardError:
                             if (rect.Height <= rect.Width)
                             {
-                                plus = (float)(rect.Height / (valueAxis.Ticks.Count - 1) * 1.2);
+                                plus = (float)((double)rect.Height / (valueAxis.Ticks.Count - 1) * 1.2);
                             }
                             else
                             {
-                                plus = (float)(rect.Height / (valueAxis.Ticks.Count - 1) * 0.8);
+                                plus = (float)((double)rect.Height / (valueAxis.Ticks.Count - 1) * 0.8);
                             }
                             minus = plus;
                             break;
