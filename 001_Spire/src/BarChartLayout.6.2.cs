@@ -229,7 +229,7 @@ internal partial struct BarChartLayout
                             // The error extent converts a value amount into pixels per major unit,
                             // using the tick-label spacing across the bounds height. Parsing back
                             // through a string leaves plus at zero if the text does not parse.
-                            extent = bounds.Height / (valueAxis.TickLabels.Count - 1) * (amount / valueAxis.GetMajorUnit());
+                            extent = (double)bounds.Height / (valueAxis.TickLabels.Count - 1) * (amount / valueAxis.GetMajorUnit());
                             float.TryParse(extent.ToString(), out plus);
                             try
                             {
@@ -246,21 +246,21 @@ internal partial struct BarChartLayout
                             {
                                 ErrorLogger.Log(ex);
                             }
-                            extent = bounds.Height / (valueAxis.TickLabels.Count - 1) * (amount / valueAxis.GetMajorUnit());
+                            extent = (double)bounds.Height / (valueAxis.TickLabels.Count - 1) * (amount / valueAxis.GetMajorUnit());
                             float.TryParse(extent.ToString(), out minus);
                             break;
                         case LabelPosition2.FixedValue:
-                            extent = bounds.Height / (valueAxis.TickLabels.Count - 1) * (errorBars.GetAmount() / valueAxis.GetMajorUnit());
+                            extent = (double)bounds.Height / (valueAxis.TickLabels.Count - 1) * (errorBars.GetAmount() / valueAxis.GetMajorUnit());
                             float.TryParse(extent.ToString(), out plus);
                             minus = plus;
                             break;
                         case LabelPosition2.Percentage:
-                            extent = bounds.Height / (valueAxis.TickLabels.Count - 1) * (point.GetValue() / valueAxis.GetMajorUnit() * (errorBars.GetAmount() / 100d));
+                            extent = (double)bounds.Height / (valueAxis.TickLabels.Count - 1) * (point.GetValue() / valueAxis.GetMajorUnit() * (errorBars.GetAmount() / 100d));
                             float.TryParse(extent.ToString(), out plus);
                             minus = plus;
                             break;
                         case LabelPosition2.StandardDeviation:
-                            extent = bounds.Height / (valueAxis.TickLabels.Count - 1) * (average * errorBars.GetAmount() / valueAxis.GetMajorUnit());
+                            extent = (double)bounds.Height / (valueAxis.TickLabels.Count - 1) * (average * errorBars.GetAmount() / valueAxis.GetMajorUnit());
                             float.TryParse(extent.ToString(), out plus);
                             minus = plus;
                             markerY = (float)(average / (maximum - minimum) * bounds.Height) - bounds.Y / pointCount;
@@ -270,11 +270,11 @@ internal partial struct BarChartLayout
                             // and does not depend on the data.
                             if (bounds.Height <= bounds.Width)
                             {
-                                plus = (float)(bounds.Height / (valueAxis.TickLabels.Count - 1) * 1.2);
+                                plus = (float)((double)bounds.Height / (valueAxis.TickLabels.Count - 1) * 1.2);
                             }
                             else
                             {
-                                plus = (float)(bounds.Height / (valueAxis.TickLabels.Count - 1) * 0.8);
+                                plus = (float)((double)bounds.Height / (valueAxis.TickLabels.Count - 1) * 0.8);
                             }
                             minus = plus;
                             break;
