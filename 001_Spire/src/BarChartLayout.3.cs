@@ -200,7 +200,7 @@ internal partial struct BarChartLayout
                             {
                                 ErrorLogger.Log(ex);
                             }
-                            double plusHeight = plotArea.Height / (valueAxis.Ticks.Count - 1) * (errorValue / valueAxis.MajorUnit());
+                            double plusHeight = (double)plotArea.Height / (valueAxis.Ticks.Count - 1) * (errorValue / valueAxis.MajorUnit());
                             // On a failed parse TryParse writes 0, so that side draws with no
                             // length.
                             float.TryParse(plusHeight.ToString(), out plus);
@@ -212,20 +212,20 @@ internal partial struct BarChartLayout
                             {
                                 ErrorLogger.Log(ex);
                             }
-                            double minusHeight = plotArea.Height / (valueAxis.Ticks.Count - 1) * (errorValue / valueAxis.MajorUnit());
+                            double minusHeight = (double)plotArea.Height / (valueAxis.Ticks.Count - 1) * (errorValue / valueAxis.MajorUnit());
                             float.TryParse(minusHeight.ToString(), out minus);
                             break;
                         }
                         case TabStop.FixedValue:
                         {
-                            double fixedHeight = plotArea.Height / (valueAxis.Ticks.Count - 1) * (errorBar.Amount() / valueAxis.MajorUnit());
+                            double fixedHeight = (double)plotArea.Height / (valueAxis.Ticks.Count - 1) * (errorBar.Amount() / valueAxis.MajorUnit());
                             float.TryParse(fixedHeight.ToString(), out plus);
                             minus = plus;
                             break;
                         }
                         case TabStop.Percentage:
                         {
-                            double percentHeight = plotArea.Height / (valueAxis.Ticks.Count - 1) * (point.GetValue() / valueAxis.MajorUnit() * (errorBar.Amount() / 100d));
+                            double percentHeight = (double)plotArea.Height / (valueAxis.Ticks.Count - 1) * (point.GetValue() / valueAxis.MajorUnit() * (errorBar.Amount() / 100d));
                             float.TryParse(percentHeight.ToString(), out plus);
                             minus = plus;
                             break;
@@ -234,7 +234,7 @@ internal partial struct BarChartLayout
                         // shared draw below excludes it.
                         case TabStop.StandardDeviation:
                         {
-                            double deviationHeight = plotArea.Height / (valueAxis.Ticks.Count - 1) * (average * errorBar.Amount() / valueAxis.MajorUnit());
+                            double deviationHeight = (double)plotArea.Height / (valueAxis.Ticks.Count - 1) * (average * errorBar.Amount() / valueAxis.MajorUnit());
                             float.TryParse(deviationHeight.ToString(), out plus);
                             minus = plus;
                             float lineY = (float)(average / (maxValue - minValue) * plotArea.Height) - plotArea.Y / points.Count;
@@ -268,11 +268,11 @@ internal partial struct BarChartLayout
                         {
                             if (plotArea.Height <= plotArea.Width)
                             {
-                                plus = (float)(plotArea.Height / (valueAxis.Ticks.Count - 1) * 1.2);
+                                plus = (float)((double)plotArea.Height / (valueAxis.Ticks.Count - 1) * 1.2);
                             }
                             else
                             {
-                                plus = (float)(plotArea.Height / (valueAxis.Ticks.Count - 1) * 0.8);
+                                plus = (float)((double)plotArea.Height / (valueAxis.Ticks.Count - 1) * 0.8);
                             }
                             minus = plus;
                             break;
