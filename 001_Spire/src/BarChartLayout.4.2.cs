@@ -173,7 +173,7 @@ internal partial struct BarChartLayout
 							// Indicator lengths are turned into pixels through the tick spacing:
 							// plot height over the number of tick intervals, times the amount in
 							// major units.
-							size = bounds.Height / (valueAxis.Ticks.Count - 1) * (amount / valueAxis.GetMajorUnit());
+							size = (double)bounds.Height / (valueAxis.Ticks.Count - 1) * (amount / valueAxis.GetMajorUnit());
 							// The size is passed through its string form, so a value that does not
 							// parse leaves the length at zero.
 							float.TryParse(size.ToString(), out plus);
@@ -185,22 +185,22 @@ internal partial struct BarChartLayout
 							{
 								ErrorLogger.Log(ex);
 							}
-							size = bounds.Height / (valueAxis.Ticks.Count - 1) * (amount / valueAxis.GetMajorUnit());
+							size = (double)bounds.Height / (valueAxis.Ticks.Count - 1) * (amount / valueAxis.GetMajorUnit());
 							float.TryParse(size.ToString(), out minus);
 							break;
 						}
 						case LabelPosition2.Fixed:
-							size = bounds.Height / (valueAxis.Ticks.Count - 1) * (label.GetAmount() / valueAxis.GetMajorUnit());
+							size = (double)bounds.Height / (valueAxis.Ticks.Count - 1) * (label.GetAmount() / valueAxis.GetMajorUnit());
 							float.TryParse(size.ToString(), out plus);
 							minus = plus;
 							break;
 						case LabelPosition2.Percentage:
-							size = bounds.Height / (valueAxis.Ticks.Count - 1) * (current.GetValue() / valueAxis.GetMajorUnit() * (label.GetAmount() / 100d));
+							size = (double)bounds.Height / (valueAxis.Ticks.Count - 1) * (current.GetValue() / valueAxis.GetMajorUnit() * (label.GetAmount() / 100d));
 							float.TryParse(size.ToString(), out plus);
 							minus = plus;
 							break;
 						case LabelPosition2.StandardDeviation:
-							size = bounds.Height / (valueAxis.Ticks.Count - 1) * (average * label.GetAmount() / valueAxis.GetMajorUnit());
+							size = (double)bounds.Height / (valueAxis.Ticks.Count - 1) * (average * label.GetAmount() / valueAxis.GetMajorUnit());
 							float.TryParse(size.ToString(), out plus);
 							minus = plus;
 							// Standard deviation indicators are drawn at a Y derived from the
@@ -209,9 +209,9 @@ internal partial struct BarChartLayout
 							break;
 						case LabelPosition2.StandardError:
 							if (bounds.Height <= bounds.Width)
-								plus = (float)(bounds.Height / (valueAxis.Ticks.Count - 1) * 1.2);
+								plus = (float)((double)bounds.Height / (valueAxis.Ticks.Count - 1) * 1.2);
 							else
-								plus = (float)(bounds.Height / (valueAxis.Ticks.Count - 1) * 0.8);
+								plus = (float)((double)bounds.Height / (valueAxis.Ticks.Count - 1) * 0.8);
 							minus = plus;
 							break;
 					}
