@@ -317,7 +317,7 @@ internal sealed partial class ParagraphRenderer
 					}
 
 					float columnTop = Lines[ColumnStarts[column]].akpe();
-					while (lineIndex < Lines.Length && Lines[lineIndex].akpf() - columnTop < columnHeight) {
+					while (lineIndex < Lines.Length && Lines[lineIndex].akpf() - columnTop <= columnHeight) {
 						lineIndex++;
 					}
 
