@@ -172,8 +172,11 @@ internal sealed partial class PresentationDocument
             // a field-by-field merge, and skip the second pass.
             if (copyDirect)
             {
-                result.Settings = (ShapeSettings)source.Settings.Clone();
-                result.Format = (ShapeFormat3)source.Format.Clone();
+                if (source != null)
+                {
+                    result.Settings = (ShapeSettings)source.Settings.Clone();
+                    result.Format = (ShapeFormat3)source.Format.Clone();
+                }
                 break;
             }
             pass++;
@@ -182,7 +185,7 @@ internal sealed partial class PresentationDocument
         // Per-level entry-list keys override four format fields after all merging. Their sentinels
         // match the ones used above.
         EntryListRecord entryList = group.Records.GetEntryList(kind);
-        if (entryList != null && level < entryList.Keys.Count)
+        if (entryList != null && level >= 0 && level < entryList.Keys.Count)
         {
             BindingKey key = (BindingKey)entryList.Keys[level];
             if (key.Flags() != -2)
@@ -377,7 +380,7 @@ internal sealed partial class PresentationDocument
 
         // The result is stored under the possibly clamped level. The lookup at the top used the
         // level as passed in.
-        if (cache != null && (int)kind < cache.GetLength(0) && level < cache.GetLength(1))
+        if (cache != null && (int)kind < cache.GetLength(0) && level >= 0 && level < cache.GetLength(1))
         {
             cache[(int)kind, level] = result;
         }
