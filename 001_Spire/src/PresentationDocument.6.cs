@@ -37,22 +37,25 @@ internal sealed partial class PresentationDocument
         ChildRecord formatRuns = resultContainer.Records.GetChildRecord(kind);
         if (formatRuns != null)
         {
-            if (formatRuns.Items.Count <= level)
+            if (formatRuns.Items.Count > 0 && formatRuns.Items.Count <= level)
             {
                 // A level past the last stored entry falls back to the deepest one, so level 7
                 // with three entries reads entry 2. The clamped level is also used for the
                 // overrides, the defaults and the cache slot below.
                 level = formatRuns.Items.Count - 1;
             }
-            if (level >= 0)
+            if (level >= 0 && level < formatRuns.Items.Count)
             {
                 defaultMatrix = (AttributeValue)formatRuns.Items[level];
             }
         }
         // The settings and format are cloned so that the defaults filled in below change only this
         // result and never the shared record entry it was read from.
-        result.Settings = (ShapeSettings)defaultMatrix.Settings.Clone();
-        result.Format = (ShapeFormat3)defaultMatrix.Format.Clone();
+        if (defaultMatrix != null)
+        {
+            result.Settings = (ShapeSettings)defaultMatrix.Settings.Clone();
+            result.Format = (ShapeFormat3)defaultMatrix.Format.Clone();
+        }
 
         EntryListRecord bullets = resultContainer.Records.GetEntryList(kind);
         if (bullets != null && level < bullets.Entries.Count)
