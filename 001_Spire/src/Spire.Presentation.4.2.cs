@@ -223,7 +223,7 @@ internal sealed partial class CellLocator
 		// Numbering values from the template spec for this level override everything merged from
 		// styles.
 		CellTemplate template = document.Styles.GetTemplate(kind);
-		if (template != null && level < template.Specs.Count)
+		if (template != null && level >= 0 && level < template.Specs.Count)
 		{
 			CellSpec spec = (CellSpec)template.Specs[level];
 			if (spec.GetNumberingScheme() != -2)
@@ -480,7 +480,7 @@ internal sealed partial class CellLocator
 
 		// Only finished cells are stored; a kind or level outside the cache bounds is rebuilt on
 		// every call.
-		if (cache != null && (int)kind < cache.GetLength(0) && level < cache.GetLength(1))
+		if (cache != null && (int)kind < cache.GetLength(0) && level >= 0 && level < cache.GetLength(1))
 		{
 			cache[(int)kind, level] = cell;
 		}
