@@ -100,7 +100,10 @@ internal partial struct PieLabelLayout
 			}
 			GraphicsPath slicePath = new GraphicsPath();
 			slicePath.AddPie(pieBounds, (float)startAngle, (float)sweepAngle);
-			slicePoint.GetFill().SetPath(slicePath);
+			if (slicePoint != null)
+			{
+				slicePoint.GetFill().SetPath(slicePath);
+			}
 			startAngle += sweepAngle;
 		}
 
@@ -141,7 +144,10 @@ internal partial struct PieLabelLayout
 			{
 				outlinePath.AddArc(pieBounds, (float)startAngle, (float)sweepAngle);
 			}
-			slicePoint.GetOutline().SetPath(outlinePath);
+			if (slicePoint != null)
+			{
+				slicePoint.GetOutline().SetPath(outlinePath);
+			}
 			startAngle += sweepAngle;
 		}
 
