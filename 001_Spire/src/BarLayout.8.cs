@@ -23,9 +23,14 @@ internal partial struct BarLayout
         for (int categoryIndex = 0; categoryIndex < count; categoryIndex++)
         {
             ArrayList slices = new ArrayList();
-            int category = int.Parse(categories[categoryIndex].ToString());
+            int categorySlot = categoryAxis.__n2c624232cdd221771294dfbb() ? count - 1 - categoryIndex : categoryIndex;
+            int category = int.Parse(categories[categorySlot].ToString());
             category = LayoutEngine.GetPeriodStart(unit, category, chart.__n9f14025af0065b30e47e23eb());
             int offset = LayoutEngine.GetDateDifference(unit, category, (int)categoryAxis.__nf5ca38f748a1d6eaf726b8a4(), chart.__n9f14025af0065b30e47e23eb());
+            if (categoryAxis.__n2c624232cdd221771294dfbb())
+            {
+                offset = categoryCount - 1 - offset;
+            }
             // Offsets the bar by half the gap inside its category band, then flips against the
             // plot top so categories run downward.
             float position = (float)(categorySize * offset);
