@@ -163,9 +163,9 @@ internal partial struct BezierOutline
                 int pointIndex = direction.__n2c624232cdd221771294dfbb() ? foregroundNumDataCount - 1 - slot : slot;
                 DataPoint point = points.aeoa(pointIndex);
                 double baseValue = 0d;
-                // In even quadrants a point that reports true here keeps a base of 0 and so sweeps
-                // the full distance. Odd quadrants always read its value.
-                if (point != null && (oddQuadrant || !point.__n5feceb66ffc86f38d952786c()))
+                // A null point, or one that reports true here, keeps a base of 0 and so sweeps the
+                // full distance, in every quadrant.
+                if (point != null && !point.__n5feceb66ffc86f38d952786c())
                 {
                     baseValue = point.__n3fdba35f04dc8c462986c992();
                 }
