@@ -253,8 +253,8 @@ internal partial struct PieChartRenderer
 	}
 
 	/// <summary>
-	/// Four lists are always created. Only groups[0] receives items, for amhc() values 1 to 4.
-	/// Other values are dropped.
+	/// Four lists are always created, one per amhc() value 1 to 4, and each item goes into the
+	/// list for its value. Other values are dropped.
 	/// </summary>
 	private static object[] PartitionByLevel(ChartSeries3 series, ArrayList items)
 	{
@@ -272,7 +272,7 @@ internal partial struct PieChartRenderer
 			case 2:
 			case 3:
 			case 4:
-				((ArrayList)groups[0]).Add(items[index]);
+				((ArrayList)groups[element.amhc() - 1]).Add(items[index]);
 				break;
 			}
 		}
