@@ -8,8 +8,8 @@ internal partial struct AxisLabelLayout
     Spire.Presentation.Converter.Cells.Charts.Interface.Enums.ChartType_Chart chartType = series.__n7902699be42c8a8e46fbbb45();
     TextStyle2 textStyle = scale.ahyc();
     DataPoint3 firstPoint = series.avko().aeog(0);
-    string format = firstPoint.__ne629fa6598d732768f7c726b();
-    bool sourceFlag = firstPoint.__nb17ef6d19c7a5b1ee83b907c();
+    string format = firstPoint != null ? firstPoint.__ne629fa6598d732768f7c726b() : null;
+    bool sourceFlag = firstPoint != null && firstPoint.__nb17ef6d19c7a5b1ee83b907c();
     bool useSourceFormat = false;
     if (textStyle.__n4e07408562bedb8b60ce05c1() && firstPoint != null)
       useSourceFormat = true;
