@@ -212,10 +212,9 @@ internal partial struct BarChartLayout
                             {
                                 ErrorLogger.aepy(ex);
                             }
-                            // Label sizes are scaled from one value-axis interval, the height
-                            // divided by the number of gaps between axis entries. A custom value
-                            // that cannot be read is logged and left at 0.
-                            size = (double)bounds.Height / (valueAxis.pci.Count - 1) * (customValue / valueAxis.__n8527a891e224136950ff32ca());
+                            // Label sizes are scaled by the plot width over the value-axis range.
+                            // A custom value that cannot be read is logged and left at 0.
+                            size = bounds.Width / (axisMax - axisMin) * customValue;
                             float.TryParse(size.ToString(), out labelWidth);
                             try
                             {
@@ -225,21 +224,21 @@ internal partial struct BarChartLayout
                             {
                                 ErrorLogger.aepy(ex);
                             }
-                            size = (double)bounds.Height / (valueAxis.pci.Count - 1) * (customValue / valueAxis.__n8527a891e224136950ff32ca());
+                            size = bounds.Width / (axisMax - axisMin) * customValue;
                             float.TryParse(size.ToString(), out labelHeight);
                             break;
                         case TabStop.Fixed:
-                            size = (double)bounds.Height / (valueAxis.pci.Count - 1) * (dataLabel.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
+                            size = bounds.Width / (axisMax - axisMin) * dataLabel.__n4e07408562bedb8b60ce05c1();
                             float.TryParse(size.ToString(), out labelWidth);
                             labelHeight = labelWidth;
                             break;
                         case TabStop.Proportional:
-                            size = (double)bounds.Height / (valueAxis.pci.Count - 1) * (dataPoint.__n3fdba35f04dc8c462986c992() / valueAxis.__n8527a891e224136950ff32ca() * (dataLabel.__n4e07408562bedb8b60ce05c1() / 100d));
+                            size = bounds.Width / (axisMax - axisMin) * (dataPoint.__n3fdba35f04dc8c462986c992() * (dataLabel.__n4e07408562bedb8b60ce05c1() / 100d));
                             float.TryParse(size.ToString(), out labelWidth);
                             labelHeight = labelWidth;
                             break;
                         case TabStop.Average:
-                            size = (double)bounds.Height / (valueAxis.pci.Count - 1) * (average * dataLabel.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
+                            size = bounds.Width / (axisMax - axisMin) * (average * dataLabel.__n4e07408562bedb8b60ce05c1());
                             float.TryParse(size.ToString(), out labelWidth);
                             labelHeight = labelWidth;
                             // In Average mode the label is anchored here with its own vertical
