@@ -226,7 +226,7 @@ internal partial struct BarChartLayout
                             {
                                 ErrorLogger.Log(ex);
                             }
-                            length = (double)rect.Height / (valueAxis.Ticks.Count - 1) * (customValue / valueAxis.GetMajorUnit());
+                            length = rect.Width / (max - min) * customValue;
                             // The length goes to float through its string form. If that parse
                             // fails, plus stays 0.
                             float.TryParse(length.ToString(), out plus);
@@ -238,21 +238,21 @@ internal partial struct BarChartLayout
                             {
                                 ErrorLogger.Log(ex);
                             }
-                            length = (double)rect.Height / (valueAxis.Ticks.Count - 1) * (customValue / valueAxis.GetMajorUnit());
+                            length = rect.Width / (max - min) * customValue;
                             float.TryParse(length.ToString(), out minus);
                             break;
                         case LabelPosition2.FixedValue:
-                            length = (double)rect.Height / (valueAxis.Ticks.Count - 1) * (errorBars.GetAmount() / valueAxis.GetMajorUnit());
+                            length = rect.Width / (max - min) * errorBars.GetAmount();
                             float.TryParse(length.ToString(), out plus);
                             minus = plus;
                             break;
                         case LabelPosition2.Percentage:
-                            length = (double)rect.Height / (valueAxis.Ticks.Count - 1) * (point.GetValue() / valueAxis.GetMajorUnit() * (errorBars.GetAmount() / 100d));
+                            length = rect.Width / (max - min) * (point.GetValue() * (errorBars.GetAmount() / 100d));
                             float.TryParse(length.ToString(), out plus);
                             minus = plus;
                             break;
                         case LabelPosition2.StandardDeviation:
-                            length = (double)rect.Height / (valueAxis.Ticks.Count - 1) * (average * errorBars.GetAmount() / valueAxis.GetMajorUnit());
+                            length = rect.Width / (max - min) * (average * errorBars.GetAmount());
                             float.TryParse(length.ToString(), out plus);
                             minus = plus;
                             // Only standard deviation places its error bar at a y position derived
