@@ -172,9 +172,8 @@ internal partial struct BarChartLayout
               } catch (Exception ex) {
                 ErrorLogger.Log(ex);
               }
-              // Error lengths turn data units into pixels as plot height per tick interval times
-              // value per major unit.
-              length = (double)plotArea.Height / (valueAxis.Ticks.Count - 1) * (customValue / valueAxis.MajorUnit());
+              // Error lengths turn data units into pixels as plot width over the value-axis span.
+              length = plotArea.Width / (valueMax - valueMin) * customValue;
               float.TryParse(length.ToString(), out plusLength);
               try {
                 if (errorBars.MinusValues().Count <= index) {
@@ -185,21 +184,21 @@ internal partial struct BarChartLayout
               } catch (Exception ex) {
                 ErrorLogger.Log(ex);
               }
-              length = (double)plotArea.Height / (valueAxis.Ticks.Count - 1) * (customValue / valueAxis.MajorUnit());
+              length = plotArea.Width / (valueMax - valueMin) * customValue;
               float.TryParse(length.ToString(), out minusLength);
               break;
             case TabStop.FixedValue:
-              length = (double)plotArea.Height / (valueAxis.Ticks.Count - 1) * (errorBars.Amount() / valueAxis.MajorUnit());
+              length = plotArea.Width / (valueMax - valueMin) * errorBars.Amount();
               float.TryParse(length.ToString(), out plusLength);
               minusLength = plusLength;
               break;
             case TabStop.Percentage:
-              length = (double)plotArea.Height / (valueAxis.Ticks.Count - 1) * (dataPoint.Value() / valueAxis.MajorUnit() * (errorBars.Amount() / 100d));
+              length = plotArea.Width / (valueMax - valueMin) * (dataPoint.Value() * (errorBars.Amount() / 100d));
               float.TryParse(length.ToString(), out plusLength);
               minusLength = plusLength;
               break;
             case TabStop.StandardDeviation:
-              length = (double)plotArea.Height / (valueAxis.Ticks.Count - 1) * (average * errorBars.Amount() / valueAxis.MajorUnit());
+              length = plotArea.Width / (valueMax - valueMin) * (average * errorBars.Amount());
               float.TryParse(length.ToString(), out plusLength);
               minusLength = plusLength;
               // The standard deviation bar is drawn at the mean position rather than at the bar
