@@ -226,10 +226,10 @@ internal partial struct BarChartLayout
                             {
                                 ErrorLogger.Log(ex);
                             }
-                            // The error extent converts a value amount into pixels per major unit,
-                            // using the tick-label spacing across the bounds height. Parsing back
-                            // through a string leaves plus at zero if the text does not parse.
-                            extent = (double)bounds.Height / (valueAxis.TickLabels.Count - 1) * (amount / valueAxis.GetMajorUnit());
+                            // The error extent converts a value amount into pixels, using the bounds
+                            // width over the value-axis range. Parsing back through a string leaves
+                            // plus at zero if the text does not parse.
+                            extent = bounds.Width / (maximum - minimum) * amount;
                             float.TryParse(extent.ToString(), out plus);
                             try
                             {
@@ -246,21 +246,21 @@ internal partial struct BarChartLayout
                             {
                                 ErrorLogger.Log(ex);
                             }
-                            extent = (double)bounds.Height / (valueAxis.TickLabels.Count - 1) * (amount / valueAxis.GetMajorUnit());
+                            extent = bounds.Width / (maximum - minimum) * amount;
                             float.TryParse(extent.ToString(), out minus);
                             break;
                         case LabelPosition2.FixedValue:
-                            extent = (double)bounds.Height / (valueAxis.TickLabels.Count - 1) * (errorBars.GetAmount() / valueAxis.GetMajorUnit());
+                            extent = bounds.Width / (maximum - minimum) * errorBars.GetAmount();
                             float.TryParse(extent.ToString(), out plus);
                             minus = plus;
                             break;
                         case LabelPosition2.Percentage:
-                            extent = (double)bounds.Height / (valueAxis.TickLabels.Count - 1) * (point.GetValue() / valueAxis.GetMajorUnit() * (errorBars.GetAmount() / 100d));
+                            extent = bounds.Width / (maximum - minimum) * (point.GetValue() * (errorBars.GetAmount() / 100d));
                             float.TryParse(extent.ToString(), out plus);
                             minus = plus;
                             break;
                         case LabelPosition2.StandardDeviation:
-                            extent = (double)bounds.Height / (valueAxis.TickLabels.Count - 1) * (average * errorBars.GetAmount() / valueAxis.GetMajorUnit());
+                            extent = bounds.Width / (maximum - minimum) * (average * errorBars.GetAmount());
                             float.TryParse(extent.ToString(), out plus);
                             minus = plus;
                             markerY = (float)(average / (maximum - minimum) * bounds.Height) - bounds.Y / pointCount;
