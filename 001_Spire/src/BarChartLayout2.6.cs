@@ -194,7 +194,7 @@ internal partial struct BarChartLayout2
                             {
                                 ErrorLogger.aeqe(ex);
                             }
-                            scaled = (double)bounds.Height / (valueAxis.pcl.Count - 1) * (size / valueAxis.__n8527a891e224136950ff32ca());
+                            scaled = bounds.Width / (maximum - minimum) * size;
                             // Going through a string makes labelWidth 0 when the double does not
                             // parse as a float, for example NaN or infinity from a zero divisor.
                             float.TryParse(scaled.ToString(), out labelWidth);
@@ -206,21 +206,21 @@ internal partial struct BarChartLayout2
                             {
                                 ErrorLogger.aeqe(ex);
                             }
-                            scaled = (double)bounds.Height / (valueAxis.pcl.Count - 1) * (size / valueAxis.__n8527a891e224136950ff32ca());
+                            scaled = bounds.Width / (maximum - minimum) * size;
                             float.TryParse(scaled.ToString(), out labelHeight);
                             break;
                         case LabelPosition2.Fixed:
-                            scaled = (double)bounds.Height / (valueAxis.pcl.Count - 1) * (label.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
+                            scaled = bounds.Width / (maximum - minimum) * label.__n4e07408562bedb8b60ce05c1();
                             float.TryParse(scaled.ToString(), out labelWidth);
                             labelHeight = labelWidth;
                             break;
                         case LabelPosition2.Proportional:
-                            scaled = (double)bounds.Height / (valueAxis.pcl.Count - 1) * (dataPoint.__n3fdba35f04dc8c462986c992() / valueAxis.__n8527a891e224136950ff32ca() * (label.__n4e07408562bedb8b60ce05c1() / 100d));
+                            scaled = bounds.Width / (maximum - minimum) * (dataPoint.__n3fdba35f04dc8c462986c992() * (label.__n4e07408562bedb8b60ce05c1() / 100d));
                             float.TryParse(scaled.ToString(), out labelWidth);
                             labelHeight = labelWidth;
                             break;
                         case LabelPosition2.Average:
-                            scaled = (double)bounds.Height / (valueAxis.pcl.Count - 1) * (average * label.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
+                            scaled = bounds.Width / (maximum - minimum) * (average * label.__n4e07408562bedb8b60ce05c1());
                             float.TryParse(scaled.ToString(), out labelWidth);
                             labelHeight = labelWidth;
                             // Only this case places the marker at a vertical position derived from
