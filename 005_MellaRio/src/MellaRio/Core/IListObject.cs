@@ -2,7 +2,7 @@ using System;
 
 namespace MellaRio.Core
 {
-	/// <summary>A table (list object) of a worksheet. Written from the members its implementations (ListObject, WorksheetListObject, WorksheetTable) declare; the members naming types not built or not public yet (IWorksheet, AutoFiltersCollection) stay in IListObject.Pending.cs.</summary>
+	/// <summary>A table (list object) of a worksheet. Written from the members its implementations (ListObject, WorksheetListObject, WorksheetTable) declare; the members naming types not built or not public yet (IWorksheet, AutoFiltersCollection) are left out.</summary>
 	public partial interface IListObject
 	{
 		string Name { get; set; }

@@ -2,7 +2,7 @@ using System;
 
 namespace MellaRio.Core
 {
-	/// <summary>A defined name of a workbook or a worksheet. Written from the members its callers use (the name collections, formula tokens and the XML writers and readers); Worksheet stays in INamedRange.Pending.cs while IWorksheet is internal.</summary>
+	/// <summary>A defined name of a workbook or a worksheet. Written from the members its callers use (the name collections, formula tokens and the XML writers and readers); Worksheet is left out while IWorksheet is internal.</summary>
 	public partial interface INamedRange
 	{
 		/// <summary>Zero-based position of the name in the workbook's name list.</summary>
