@@ -384,6 +384,10 @@ internal class TextLabelRecord : FormattedTextRecord
 				return;
 			}
 		}
+		else
+		{
+			return;
+		}
 		labelStyle.PayloadData = PayloadBytes;
 		WriteBody(labelStyle, false, false);
 		labelStyle.SetFormattedText(formattedText);
