@@ -27,12 +27,18 @@ internal partial class TextUtilities
 					while (i < array.Length)
 					{
 						// Inside quotes, a doubled quote ("") appends one quote character.
-						if ((array[i] != '"') || (i + 1 >= array.Length) || (array[i + 1] != '"'))
+						if (array[i] == '"')
 						{
-							break;
+							if ((i + 1 >= array.Length) || (array[i + 1] != '"'))
+							{
+								break;
+							}
+							stringBuilder.Append('"');
+							i++;
+							i++;
+							continue;
 						}
-						stringBuilder.Append('"');
-						i++;
+						stringBuilder.Append(array[i]);
 						i++;
 					}
 				}
@@ -414,7 +420,17 @@ internal partial class TextUtilities
 					}
 					// After a '*', the outcome depends solely on whether the rest of the pattern
 					// ends exactly on the last text character.
-					j = FindStarMatchIndex(array, array2, i + 1, j);
+					int start = j;
+					j = FindStarMatchIndex(array, array2, i + 1, start);
+					while (j < textLength - 1)
+					{
+						int next = FindStarMatchIndex(array, array2, i + 1, ++start);
+						if (next >= textLength)
+						{
+							break;
+						}
+						j = next;
+					}
 					if (j >= textLength)
 					{
 						return 1;
@@ -500,7 +516,17 @@ internal partial class TextUtilities
 						j--;
 						continue;
 					}
-					j = FindStarMatchIndex(array, array2, i + 1, j);
+					int start = j;
+					j = FindStarMatchIndex(array, array2, i + 1, start);
+					while (j < textLength - 1)
+					{
+						int next = FindStarMatchIndex(array, array2, i + 1, ++start);
+						if (next >= textLength)
+						{
+							break;
+						}
+						j = next;
+					}
 					if (j >= textLength)
 					{
 						return false;
@@ -763,6 +789,15 @@ internal partial class TextUtilities
 					case '?':
 						stringBuilder.Append('.');
 						continue;
+					case '~':
+						if (i + 1 < array.Length && (array[i + 1] == '*' || array[i + 1] == '?'))
+						{
+							i++;
+							stringBuilder.Append('\\');
+							stringBuilder.Append(array[i]);
+							continue;
+						}
+						break;
 					// '*' becomes ".*" and '?' becomes ".", so "a*b?" turns into "^a.*b.$".
 					case '*':
 						stringBuilder.Append('.');
