@@ -160,8 +160,8 @@ internal class TextureFill : IRenderContext
 	}
 	public void SetScale(double value)
 	{
-		// Scale is held within 0 to 1E+09. Zero is allowed here even though the brush divides by
-		// it.
+		// Scale is held within 0 to 1E+09. Zero is allowed here; the brush then draws tiles at the
+		// default scale of 1.
 		if (value > 1E+09)
 		{
 			this.scale = 1E+09;
@@ -268,9 +268,9 @@ internal class TextureFill : IRenderContext
 			return textureBrush2;
 		}
 		RectangleF bounds = PathBounds.adrq(path);
-		// Dividing by scale makes each tile shorter as scale grows; a scale of 0 gives an infinite
-		// height before the int cast.
-		Bitmap scaledBitmap = new Bitmap((int)bounds.Width, (int)((double)((float)this.image.Height * bounds.Width / (float)this.image.Width) / this.scale));
+		// Dividing by scale makes each tile shorter as scale grows; a scale of 0 is drawn at the
+		// default scale of 1.
+		Bitmap scaledBitmap = new Bitmap((int)bounds.Width, (int)((double)((float)this.image.Height * bounds.Width / (float)this.image.Width) / (this.scale > 0.0 ? this.scale : 1.0)));
 		Graphics scaledGraphics = Graphics.FromImage(scaledBitmap);
 		RectangleF scaledDstRect = new RectangleF(0f, 0f, (float)scaledBitmap.Width, (float)scaledBitmap.Height);
 		RectangleF scaledSrcRect = new RectangleF(0f, 0f, (float)this.image.Width, (float)this.image.Height);
