@@ -43,19 +43,21 @@ internal class RangeTableBuilder
 					index = sortedList.IndexOfKey(run.method_2());
 					if (index != sortedList.Count - 1)
 					{
-						for (int j = index + 1; j < sortedList.Count - 1; j++)
+						for (int j = index + 1; j < sortedList.Count; j++)
 						{
 							int key = (int)sortedList.GetKey(j);
 							if (key < run.method_2() + run.method_3())
 							{
-								key = (int)sortedList.GetKey(j + 1);
+								key = j + 1 < sortedList.Count ? (int)sortedList.GetKey(j + 1) : int.MaxValue;
 								if (key <= run.method_2() + run.method_3())
 								{
 									sortedList.RemoveAt(j);
 									j--;
 									continue;
 								}
-								sortedList[run.method_2() + run.method_3()] = run.method_6().method_56();
+								int format = (int)sortedList.GetByIndex(j);
+								sortedList.RemoveAt(j);
+								sortedList[run.method_2() + run.method_3()] = format;
 								break;
 							}
 							if (key <= run.method_2() + run.method_3())
