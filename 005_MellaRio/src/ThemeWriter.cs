@@ -95,9 +95,9 @@ internal class ThemeWriter : BinaryWriterBase
 	}
 
 	/// <summary>
-	/// A system colour that has a name becomes record 4, with the ARGB integer as a decimal string
+	/// A system colour that has a name becomes record 4, with the colour's name
 	/// followed by R, G and B. Any other slot becomes record 1 with R, G and B only. Alpha is
-	/// written only inside that string.
+	/// not written.
 	/// </summary>
 	private void WriteColorSlot(ColorSlot slot)
 	{
@@ -105,9 +105,8 @@ internal class ThemeWriter : BinaryWriterBase
 		{
 			this.writer.BeginRecord(4);
 			this.writer.WriteByte(OfficeValueConverters.PrimaryByteLimit);
-			// ToArgb gives a signed int, so an opaque colour prints as a negative number. For
-			// example, opaque white, 0xFFFFFFFF, is written as "-1".
-			this.writer.WriteString(0, slot.GetColor().ToArgb().ToString() ?? "");
+			// The system colour is written by its name.
+			this.writer.WriteString(0, slot.SystemColorName);
 			this.writer.WriteByteValue(1, slot.GetColor().R);
 			this.writer.WriteByteValue(2, slot.GetColor().G);
 			this.writer.WriteByteValue(3, slot.GetColor().B);
