@@ -24,11 +24,10 @@ internal class ThreeAdjustShapePainter : ShapeBase
         {
             if (base.shape.hyperlink.values.Count > 0)
             {
-                // Reading three stored values means a list with one or two entries throws at index
-                // 1 or 2.
+                // A list with one or two entries takes the fixed defaults for the values it lacks.
                 adjust1 = Convert.ToInt64(base.shape.hyperlink.values[0]);
-                adjust2 = Convert.ToInt64(base.shape.hyperlink.values[1]);
-                adjust3 = Convert.ToInt64(base.shape.hyperlink.values[2]);
+                adjust2 = base.shape.hyperlink.values.Count > 1 ? Convert.ToInt64(base.shape.hyperlink.values[1]) : -670584L;
+                adjust3 = base.shape.hyperlink.values.Count > 2 ? Convert.ToInt64(base.shape.hyperlink.values[2]) : 0x124f8L;
             }
             else
             {
