@@ -47,9 +47,12 @@ internal class ThumbnailPainter : ItemRendererBase {
     /// </summary>
     private int FindItemIndex() {
         System.Collections.ArrayList thresholds = new System.Collections.ArrayList();
+        System.Collections.ArrayList records = new System.Collections.ArrayList();
         try {
             foreach (ItemRecord item in this.listProvider.mtr()) {
+                records.Add(item);
                 if (item.iku() == null) {
+                    thresholds.Add(null);
                     continue;
                 }
                 object threshold = ItemRendererBase.__n5feceb66ffc86f38d952786c(this.expression, item, this.output, this.formatter);
@@ -58,7 +61,11 @@ internal class ThumbnailPainter : ItemRendererBase {
             // Thresholds are checked from the last index down, so the first match is the highest
             // one reached.
             int index = this.listProvider.mtr().Count - 1;
-            foreach (ItemRecord item in this.listProvider.mtr()) {
+            for (; index >= 0; index--) {
+                ItemRecord item = (ItemRecord)records[index];
+                if (thresholds[index] == null) {
+                    continue;
+                }
                 double threshold = (double)thresholds[index];
                 if (this.expression.sba() == ItemMode.Error || this.expression.sba() == ItemMode.Blank) {
                     return -1;
@@ -72,7 +79,6 @@ internal class ThumbnailPainter : ItemRendererBase {
                 } else if (this.expression.sbl() > threshold) {
                     return index;
                 }
-                index--;
             }
             return 0;
         } catch {
