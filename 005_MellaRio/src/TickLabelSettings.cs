@@ -382,6 +382,7 @@ internal class TickLabelSettings
 			case TextVerticalValue.StackedLeftToRight:
 				IsStacked = true;
 				IsVertical = false;
+				StackMode = default(ResultKind);
 				break;
 			case TextVerticalValue.StackedRightToLeft:
 				IsStacked = true;
@@ -424,6 +425,7 @@ internal class TickLabelSettings
 		labelPosition = source.labelPosition;
 		IsVertical = source.IsVertical;
 		IsStacked = source.IsStacked;
+		stackMode = source.stackMode;
 	}
 
 	internal TickLabelSettings(ChartAxis3 axis)
