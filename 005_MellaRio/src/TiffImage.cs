@@ -243,7 +243,7 @@ internal class TiffImage
             {
                 return false;
             }
-            if (this.bitsPerSample[0] != 0)
+            if (this.bitsPerSample[0] != 0 && this.bitsPerSample[0] != 1)
             {
                 return false;
             }
@@ -269,7 +269,7 @@ internal class TiffImage
                 return false;
             }
             return this.compression == Compression.None
-                || this.compression == Compression.CcittRle
+                || this.compression == Compression.Lzw
                 || this.compression == Compression.PackBits;
         }
     }
