@@ -68,8 +68,8 @@ internal class TileCursor : FormulaResult
 		for (_row = Math.Max(0, -_rowOffset); _row < rowLimit; _row++)
 		{
 			ArrayElement[] line = _data[_row];
-			// Rows beyond the end of rowShifts keep the shift of the last shifted row, not the
-			// plain column offset.
+			// Rows beyond the end of rowShifts use the plain column offset.
+			_shift = _columnOffset;
 			if (rowShifts != null && _row < rowShifts.Length)
 			{
 				_shift = _columnOffset + rowShifts[_row];
@@ -282,7 +282,7 @@ internal class TileCursor : FormulaResult
 		// The line end is capped at the rightmost filled column, so any trailing cells past the
 		// bounds are skipped.
 		_lineEnd = Math.Min(_line.Length, _lastColumn - _shift + 1);
-		if (_lineEnd >= 1)
+		if (_lineEnd > Math.Max(0, _firstColumn - _shift))
 		{
 			_column = Math.Max(0, _firstColumn - _shift);
 			return true;
