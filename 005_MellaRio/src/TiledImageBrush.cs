@@ -323,10 +323,12 @@ internal class TiledImageBrush : PictureWriter
             RectangleF destRect = new RectangleF(0f, 0f, (float)bitmap.Width, (float)bitmap.Height);
             RectangleF srcRect = new RectangleF(0f, 0f, (float)this.image.Width, (float)this.image.Height);
             graphics.DrawImage(this.image, destRect, srcRect, GraphicsUnit.Pixel);
+            graphics.Dispose();
             TextureBrush brush = new TextureBrush(bitmap);
             System.Drawing.Drawing2D.Matrix matrix = new System.Drawing.Drawing2D.Matrix();
             matrix.Translate(bounds.X, bounds.Y);
             brush.Transform = matrix;
+            bitmap.Dispose();
             return brush;
         }
         if (this.layout == ImageLayout.Tiled)
@@ -339,6 +341,7 @@ internal class TiledImageBrush : PictureWriter
             RectangleF destRect = new RectangleF(0f, 0f, (float)bitmap.Width, (float)bitmap.Height);
             RectangleF srcRect = new RectangleF(0f, 0f, (float)this.image.Width, (float)this.image.Height);
             graphics.DrawImage(this.image, destRect, srcRect, GraphicsUnit.Pixel);
+            graphics.Dispose();
             int remainder = (int)bounds.Height % bitmap.Height;
             TextureBrush brush = new TextureBrush(bitmap);
             System.Drawing.Drawing2D.Matrix matrix = new System.Drawing.Drawing2D.Matrix();
@@ -347,6 +350,7 @@ internal class TiledImageBrush : PictureWriter
             // the top.
             matrix.Translate(bounds.X, bounds.Y - (bitmap.Height - remainder));
             brush.Transform = matrix;
+            bitmap.Dispose();
             return brush;
         }
         RectangleF scaledBounds = PathBounds.adsg(path);
@@ -357,11 +361,13 @@ internal class TiledImageBrush : PictureWriter
         RectangleF scaledDest = new RectangleF(0f, 0f, (float)scaledBitmap.Width, (float)scaledBitmap.Height);
         RectangleF scaledSrc = new RectangleF(0f, 0f, (float)this.image.Width, (float)this.image.Height);
         scaledGraphics.DrawImage(this.image, scaledDest, scaledSrc, GraphicsUnit.Pixel);
+        scaledGraphics.Dispose();
         int scaledRemainder = (int)scaledBounds.Height % scaledBitmap.Height;
         TextureBrush scaledBrush = new TextureBrush(scaledBitmap);
         System.Drawing.Drawing2D.Matrix scaledMatrix = new System.Drawing.Drawing2D.Matrix();
         scaledMatrix.Translate(scaledBounds.X, scaledBounds.Y - (scaledBitmap.Height - scaledRemainder));
         scaledBrush.Transform = scaledMatrix;
+        scaledBitmap.Dispose();
         return scaledBrush;
     }
 
