@@ -408,9 +408,13 @@ internal class TimedTextParser : IZeroTestable
                         formatString = new string(tempFormat);
                     }
 					segments[i] = new SectionFormatFactory(ewa, formatString, false);
-					// Any plain pattern part counts as a time part. Token parts are asked only
-					// until one of them reports time.
-					hasTimePart = true;
+					// A plain pattern part counts as a time part only when it holds an hour,
+					// minute or second letter. Token parts are asked only until one of them
+					// reports time.
+					if (!hasTimePart)
+					{
+						hasTimePart = formatString.IndexOfAny(new char[] { 'H', 'h', 'm', 's' }) >= 0;
+					}
                 }
                 else
                 {
