@@ -57,12 +57,21 @@ internal class ToolbarItemRenderer : ToolbarRendererBase
                     object obj2 = ToolbarRendererBase.__n5feceb66ffc86f38d952786c(this.metrics, item, this.host, this.theme);
                     list.Add(obj2);
                 }
+                else
+                {
+                    list.Add(null);
+                }
             }
             // Walks from the last index downward, so the highest matching index wins. If nothing
             // matches, the result is 0.
             int num = this.model.mqn().Count - 1;
             foreach (ToolbarItem item2 in this.model.mqn())
             {
+                if (list[num] == null)
+                {
+                    num--;
+                    continue;
+                }
                 double num2 = (double) list[num];
                 // A Collapsed or Hidden state gives -1, and BuildLayout then returns null.
                 if ((this.metrics.rxn() == ItemState.Collapsed) || (this.metrics.rxn() == ItemState.Hidden))
