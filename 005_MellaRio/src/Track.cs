@@ -218,13 +218,13 @@ internal class Track
 			return;
 		}
 		workbook.ᜧ().ᜥ();
-		if (context.nem || ReferenceEquals(workbook.ᜯ(), source.workbook.ᜯ()))
+		if ((context != null && context.nem) || ReferenceEquals(workbook.ᜯ(), source.workbook.ᜯ()))
 		{
 			return;
 		}
 		// Each source style is converted only once per copy; later columns reuse the index cached
 		// in context.nen.
-		if (context.nen[source.code] != null)
+		if (context != null && context.nen[source.code] != null)
 		{
 			code = (int)context.nen[source.code];
 			return;
@@ -239,7 +239,10 @@ internal class Track
 		{
 			code = -1;
 		}
-		context.nen.Add(originalCode, code);
+		if (context != null)
+		{
+			context.nen.Add(originalCode, code);
+		}
 	}
 
 	internal bool IsSameAs(Track other)
