@@ -350,7 +350,7 @@ internal partial class TreeNode
 						entryRow[3] |= node.position << 1;
 						current[3] = entryRow[3];
 					}
-					node = parent;
+					node = node.parent;
 				}
 			}
 			else
@@ -549,9 +549,8 @@ internal partial class TreeNode
 				blankRow[3] = 8192;
 				if (level != 0)
 				{
-					// Copies level*2 slots of outer positions, which can reach past the slots for
-					// levels below this one.
-					Array.Copy(current, 4, blankRow, 4, level * 2);
+					// Copies one slot of outer position per level above this one.
+					Array.Copy(current, 4, blankRow, 4, level);
 				}
 				blankRow[4 + level] = position;
 				result.Add(blankRow);
@@ -584,7 +583,7 @@ internal partial class TreeNode
 				for (int index = level; index >= current[0]; index--)
 				{
 					current[4 + index] = entryRow[4 + index] = node.position;
-					node = parent;
+					node = node.parent;
 				}
 			}
 			else
