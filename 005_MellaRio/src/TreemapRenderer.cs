@@ -419,6 +419,7 @@ internal class TreemapRenderer
         int groupEnd = 0;
         ArrayList groups = new ArrayList();
         ArrayList current = null;
+        IListItem lastCategory = null;
         for (int i = startIndex; i <= endIndex; i++)
         {
             ISeriesPoint point = points.imethod_0(i);
@@ -437,6 +438,7 @@ internal class TreemapRenderer
                     currentLevel++;
                     category = category.Children.imethod_0(0);
                 }
+                lastCategory = category;
                 if (current == null)
                 {
                     groups.Add(new ArrayList());
@@ -503,7 +505,7 @@ internal class TreemapRenderer
                     groupStart = i;
                 }
                 // The last index closes the open group. If endIndex itself has non-positive
-                // weight, this block never runs, and the last group never gets its children slot.
+                // weight, this block never runs, and the last group is closed after the loop.
                 if (i == endIndex)
                 {
                     groupEnd = i;
@@ -516,6 +518,18 @@ internal class TreemapRenderer
                         current.Insert(2, new ArrayList());
                     }
                 }
+            }
+        }
+        if (current != null && current.Count == 3)
+        {
+            groupEnd = endIndex;
+            if (lastCategory.Children.Count > 0)
+            {
+                current.Insert(2, TreemapRenderer.BuildGroupTree(groupStart, groupEnd, level + 1, depth, points, categories));
+            }
+            else
+            {
+                current.Insert(2, new ArrayList());
             }
         }
         return groups;
