@@ -122,9 +122,8 @@ internal class Trendline : ChartElement
 			{
 				this.stringBuilder_0.Append("<c:name>");
 			}
-			// The name is appended without escaping, so markup characters in it are passed through
-			// unchanged.
-			this.stringBuilder_0.Append(this.string_0);
+			// The name is appended with its markup characters escaped.
+			this.stringBuilder_0.Append(this.string_0.Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;"));
 			this.stringBuilder_0.Append("</c:name>");
 		}
 		if (this.ShapeProps != null)
