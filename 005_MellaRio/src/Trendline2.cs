@@ -360,6 +360,16 @@ internal class Trendline2 : FillFormat2
 	internal void CopyFrom(Trendline2 source)
 	{
 		base.CopyFrom(source);
+		PolynomialOrder = source.PolynomialOrder;
+		period = source.period;
+		forward = source.forward;
+		backward = source.backward;
+		intercept = source.intercept;
+		isInterceptSet = source.isInterceptSet;
+		displayEquation = source.displayEquation;
+		displayRSquared = source.displayRSquared;
+		labelX = source.labelX;
+		labelY = source.labelY;
 		// Effects are cloned into a new object owned by this trendline, not shared with the
 		// source.
 		if (source.effects != null)
