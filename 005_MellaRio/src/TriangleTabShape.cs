@@ -120,8 +120,8 @@ internal class TriangleTabShape : ShapeBase
 		}
 		if (!class1065_0.Outline().method_3())
 		{
-			interface83_0.DrawPolyBezierF(pen, body);
-			interface83_0.DrawPolyBezierF(pen, corner);
+			interface83_0.DrawPolygonF(pen, body);
+			interface83_0.DrawPolygonF(pen, corner);
 		}
 		base.DrawCaption();
 		interface83_0.SetSmoothingMode(previousMode);
