@@ -127,7 +127,7 @@ internal class TripleLineShape : ShapeBase
 		graphicsPath.StartFigure();
 		graphicsPath.AddLine(left + bendX + offsetX, top + bendY + offsetY, left + headX + offsetX, top + headY + offsetY);
 		graphicsPath.StartFigure();
-		graphicsPath.AddLine(left + headX + offsetX, top + left + offsetY, left + headX + offsetX, top + height + offsetY);
+		graphicsPath.AddLine(left + headX + offsetX, top + offsetY, left + headX + offsetX, top + height + offsetY);
 		return graphicsPath;
 	}
 
