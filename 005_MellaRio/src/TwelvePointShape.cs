@@ -38,8 +38,8 @@ internal class TwelvePointShape : ShapePainter2
             // The first value is the shaft thickness, the second the head half-width and the third
             // the head length, each out of 100000.
             num = size * (Convert.ToSingle(hex.armr.mmn[0]) / 100000f);
-            num2 = size * Convert.ToSingle(hex.armr.mmn[1]) / 100000f;
-            num3 = size * Convert.ToSingle(hex.armr.mmn[2]) / 100000f;
+            num2 = hex.armr.mmn.Count > 1 ? size * Convert.ToSingle(hex.armr.mmn[1]) / 100000f : size * 0.25f;
+            num3 = hex.armr.mmn.Count > 2 ? size * Convert.ToSingle(hex.armr.mmn[2]) / 100000f : size * 0.25f;
         }
 
         GraphicsPath graphicsPath = new GraphicsPath();
