@@ -35,9 +35,9 @@ internal class TwinBarShape : ShapeBase
         }
         else
         {
-            // With adjustment values present, the first two must exist or the index fails.
+            // With adjustment values present, the first sets the bar and the second, if any, the gap.
             barHeight = Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(ShapeModel.arlg.mld[0]) / 100000f;
-            gapHeight = Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(ShapeModel.arlg.mld[1]) / 100000f;
+            gapHeight = ShapeModel.arlg.mld.Count > 1 ? Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(ShapeModel.arlg.mld[1]) / 100000f : Math.Min(bounds.Width, bounds.Height) * 0.1176f;
         }
         // With no bar thickness but a gap, only two open lines are drawn at the edges of the gap.
         if ((barHeight <= 0f) && (gapHeight != 0f))
