@@ -24,7 +24,7 @@ internal class TwoAdjustShapePainter : ShapeBase
             {
                 // Convert.ToInt64 throws if a stored value cannot be read as a number.
                 adjust1 = Convert.ToInt64(base.shape.hyperlink.values[0]);
-                adjust2 = Convert.ToInt64(base.shape.hyperlink.values[1]);
+                adjust2 = (base.shape.hyperlink.values.Count > 1) ? Convert.ToInt64(base.shape.hyperlink.values[1]) : 50000L;
             }
             else
             {
