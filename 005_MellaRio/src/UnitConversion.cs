@@ -45,9 +45,9 @@ internal class UnitConversion
 
 	public static double HundredthsMmToPoints(double A_0)
 	{
-		// Divides by points per hundredth of a millimetre; 2540 hundredths (one inch) gives about
+		// Multiplies by points per hundredth of a millimetre; 2540 hundredths (one inch) gives about
 		// 72 points.
-		return A_0 / 0.002834645882776876;
+		return A_0 * (UnitConversion.PointsPerMillimeter / 100.0);
 	}
 
 	public static int HundredthsMmToPointsInt(double A_0)
