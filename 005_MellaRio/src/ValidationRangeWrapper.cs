@@ -15,7 +15,7 @@ using MellaRio.CellStyles;
 /// Presents one IDataValidation over every cell of m_range: a getter returns a value only when all
 /// cells agree, and a setter writes the value into each cell's own validation.
 /// </summary>
-internal class ValidationRangeWrapper : CommonWrapper , IFormulaHost
+internal class ValidationRangeWrapper : CommonWrapper , IDataValidation , IFormulaHost
 {
     #region Private Member
 
