@@ -97,6 +97,7 @@ internal class ValueCollector
 			case Alignment.Error:
 				return true;
 			case Alignment.Number:
+				values.Add(context.GetValue());
 				count++;
 				return true;
 			default:
