@@ -2,8 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 /// <summary>
-/// Orders page breaks by row, then by column. It never returns 0, so two equal breaks compare as -1
-/// and sorting has no stable tie.
+/// Orders page breaks by row, then by column. Two equal breaks compare as 0.
 /// </summary>
 class ValueComparer3 : IComparer
 {
@@ -22,7 +21,11 @@ class ValueComparer3 : IComparer
             {
                 return -1;
             }
-            if (column <= columcomp)
+            if (column == columcomp)
+            {
+                return 0;
+            }
+            if (column < columcomp)
             {
                 return -1;
             }
