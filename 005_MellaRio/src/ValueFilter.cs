@@ -547,9 +547,14 @@ internal class ValueFilter
     /// </summary>
     private bool MatchText(String text, bool isValue)
     {
+        String search = searchText;
         if (!options.MatchCase())
         {
             text = text.ToUpper();
+            if (options.UseRegex())
+            {
+                search = searchText.ToUpper();
+            }
         }
 
         switch (options.GetMatchMode())
@@ -557,11 +562,11 @@ internal class ValueFilter
             case MatchMode.Contains:
                 // Contains, starts-with and ends-with compare the raw search text even when
                 // regular expressions are on; the regex is applied only in whole-text mode.
-                return !(text.IndexOf(searchText) == -1);
+                return !(text.IndexOf(search) == -1);
             case MatchMode.StartsWith:
-                return text.StartsWith(searchText);
+                return text.StartsWith(search);
             case MatchMode.EndsWith:
-                return text.EndsWith(searchText);
+                return text.EndsWith(search);
             case MatchMode.Whole:
                 if (options.UseRegex())
                 {
