@@ -108,7 +108,7 @@ internal class ValueIndex
 			}
 			ValueEntry entry = (ValueEntry)entries[num2];
 			// Numeric entries are skipped, so a new error never goes before a number.
-			if (entry.wdz as ErrorValue != null)
+			if (entry.wdz is ErrorValue)
 			{
 				int num3 = NameValidator2.bbjf((ErrorValue)entry.wdz);
 				if (num3 == num)
