@@ -140,7 +140,7 @@ internal class ValueResolver
         {
             char c;
             c = array[i];
-            // This is the reverse mapping, but it reads ';' rather than ',' as the list separator
+            // This is the reverse mapping, reading ',' as the list separator
             // to replace.
             if (c == '.')
             {
@@ -148,7 +148,7 @@ internal class ValueResolver
                 changed = true;
                 i++;
             }
-            else if (c == ';')
+            else if (c == ',')
             {
                 array[i] = listSeparator;
                 changed = true;
