@@ -693,6 +693,7 @@ internal class ViewItem
     }
     internal void SetOffsets(int left, int top, int right, int bottom)
     {
+        hasOffsets = true;
         offsetLeft = left;
         offsetTop = top;
         offsetRight = right;
