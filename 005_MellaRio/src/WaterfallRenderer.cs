@@ -139,11 +139,12 @@ internal class WaterfallRenderer
     }
 
     /// <summary>
-    /// Entries must come from CalculateWaterfallPoints. Indexing point i by the entry position
-    /// assumes that no points were skipped.
+    /// Entries must come from CalculateWaterfallPoints. Skipped points are passed over when
+    /// matching entries to points.
     /// </summary>
     internal static void DrawWaterfallLabels(IGraphicsCanvas canvas, ChartArea chartArea, ArrayList entries)
     {
+        int pointIndex = -1;
         for (int i = 0; i < entries.Count; i++)
         {
             object[] entry = (object[])entries[i];
@@ -151,7 +152,12 @@ internal class WaterfallRenderer
             RectangleF bar = (RectangleF)entry[1];
             _ = (ChartAxis)entry[2];
             ChartSeries series = (ChartSeries)entry[3];
-            DataPoint point = series.method_11().method_1(i);
+            do
+            {
+                pointIndex++;
+            }
+            while (series.method_11().method_1(pointIndex).__n85e501d3d411c9982f486222() == InputMethod.Value3);
+            DataPoint point = series.method_11().method_1(pointIndex);
             DataLabel dataLabel = point.method_7();
             string format = dataLabel.__nd10bf05c0ccd864bb1e079cd();
             bool linked = dataLabel.__nc3a29c5a9d0d723c759d85a3();
