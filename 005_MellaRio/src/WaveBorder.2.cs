@@ -31,10 +31,10 @@ public GraphicsPath __n5feceb66ffc86f38d952786c(float x, float y, float width, f
 		if (this.AppState.appw.lsm.Count > 0)
 		{
 			// Adjustments are on a 100000 scale: the first is a fraction of the height and the
-			// second a signed fraction of the width. lsm must hold two entries once it is
-			// non-empty.
+			// second a signed fraction of the width. When lsm holds only one entry the shift
+			// stays 0.
 			waveHeight =  Convert.ToSingle(this.AppState.appw.lsm[0]) * height / 100000f;
-			shift =  Convert.ToSingle(this.AppState.appw.lsm[1]) * width / 100000f;
+			shift =  this.AppState.appw.lsm.Count > 1 ? Convert.ToSingle(this.AppState.appw.lsm[1]) * width / 100000f : 0f;
 		}
 		else
 		{
