@@ -39,9 +39,9 @@ internal class WavePainter : ShapePainter2
 		if (Shape.armr != null && Shape.armr.mmn.Count > 0)
 		{
 			// The first adjustment sets wave amplitude relative to height, and the second sets
-			// sideways skew relative to width. Reading index 1 assumes at least two values exist.
+			// sideways skew relative to width. A missing second value means no skew.
 			horOff = System.Convert.ToSingle(Shape.armr.mmn[0]) * shapeHeight / AdjustmentScale;
-			verOff = System.Convert.ToSingle(Shape.armr.mmn[1]) * shapeWidth / AdjustmentScale;
+			verOff = Shape.armr.mmn.Count > 1 ? System.Convert.ToSingle(Shape.armr.mmn[1]) * shapeWidth / AdjustmentScale : 0;
 		}
 		else
 		{
