@@ -41,7 +41,7 @@ internal class WavePathShape : ShapeBase
 				// With an adjustment scale of 100000, the default 6520 on a 200-high shape gives
 				// an amplitude of about 13.
 				amplitude = Convert.ToSingle(shape.hyperlink.adjustValues[0]) * height / adjustmentScale;
-				shift = Convert.ToSingle(shape.hyperlink.adjustValues[1]) * width / adjustmentScale;
+				shift = (shape.hyperlink.adjustValues.Count > 1 ? Convert.ToSingle(shape.hyperlink.adjustValues[1]) : 0f) * width / adjustmentScale;
 			}
 			else
 			{
