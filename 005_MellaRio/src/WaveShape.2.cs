@@ -67,10 +67,11 @@ internal class WaveShape : ShapeRenderer6
         // Each edge is shortened by twice the shift, e.g. width 100 and shift 25 give a span of
         // 50.
         float span = width - 2 * System.Math.Abs(m);
-        // When the two values differ, the path comes back empty.
+        // When the two values differ, the outline is mirrored left to right.
+        bool mirrored = false;
         if (this.Shape.GetPrimaryValue() != this.Shape.GetSecondaryValue())
         {
-            return graphicsPath;
+            mirrored = true;
         }
 
         // A negative shift moves the top edge right and the bottom edge left; a positive one does
@@ -86,6 +87,13 @@ internal class WaveShape : ShapeRenderer6
             graphicsPath.AddBezier(x + width, y + height - t, x + 2 * System.Math.Abs(m) + 1 * span / 2, y + height + 2 * t, x + 2 * System.Math.Abs(m) + span / 2, y + height - 4 * t, x + 2 * System.Math.Abs(m), y + height - t);
         }
         graphicsPath.CloseFigure();
+        if (mirrored)
+        {
+            using (System.Drawing.Drawing2D.Matrix flip = new System.Drawing.Drawing2D.Matrix(-1, 0, 0, 1, 2 * x + width, 0))
+            {
+                graphicsPath.Transform(flip);
+            }
+        }
         return graphicsPath;
     }
 }
