@@ -13,9 +13,12 @@ internal class WindowPacket : PacketBase
         return (ushort)windowSize;
     }
 
+    /// <summary>
+    /// ushort.MaxValue maps to 0 and any other value is stored plus one, matching the getter.
+    /// </summary>
     internal void AckNumber(ushort A_0)
     {
-        windowSize = A_0;
+        ackNumber = A_0 != ushort.MaxValue ? A_0 + 1 : 0;
     }
 
     /// <summary>
@@ -31,19 +34,9 @@ internal class WindowPacket : PacketBase
         return ushort.MaxValue;
     }
 
-    /// <summary>
-    /// ushort.MaxValue maps to 0 and any other value is stored plus one, matching the getter.
-    /// </summary>
     internal void WindowSize(ushort A_0)
     {
-        if (A_0 != ushort.MaxValue)
-        {
-            ackNumber = A_0 + 1;
-        }
-        else
-        {
-            ackNumber = 0;
-        }
+        windowSize = A_0;
     }
 
     internal int DataLength()
