@@ -325,11 +325,18 @@ internal class WindowTwoRecord : BiffRecordRaw, IRecordStorage
 		iProvider.WriteInt32( iOffset, m_iHeaderColor );
 		iOffset += 4;
 
-		iProvider.WriteUInt16( iOffset, m_iPageBreakZoom );
-		iOffset += 2;
-		iProvider.WriteUInt16( iOffset, m_iNormalZoom );
-		iOffset += 2;
-		iProvider.WriteInt32( iOffset, m_iReserved );
+		if ( m_iLength > FixedRecordSize )
+		{
+			iProvider.WriteUInt16( iOffset, m_iPageBreakZoom );
+			iOffset += 2;
+			iProvider.WriteUInt16( iOffset, m_iNormalZoom );
+			iOffset += 2;
+		}
+
+		if ( m_iLength > FixedRecordSize + 4 )
+		{
+			iProvider.WriteInt32( iOffset, m_iReserved );
+		}
 	}
 
 	/// <summary>
