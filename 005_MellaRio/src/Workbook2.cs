@@ -433,7 +433,7 @@ internal class Workbook2
 		options.isRotated = loadOptions.Rotated();
 		options.isMirrored = loadOptions.Mirrored();
 		cancellation = loadOptions.Cancellation();
-		if (stream.Length == 0L)
+		if (stream.CanSeek && stream.Length == 0L)
 		{
 			return;
 		}
@@ -441,20 +441,18 @@ internal class Workbook2
 		{
 			bool isBuffered = false;
 			// Format detection below seeks, so a non-seekable stream is first read completely into
-			// memory. The buffer is sized from Length, and the loop stops when Read returns 0.
+			// memory. The memory buffer grows as needed, because Length is unavailable on such
+			// streams.
 			if (!stream.CanSeek)
 			{
-				byte[] buffer = new byte[(int)stream.Length];
-				int offset = 0;
-				int read;
-				do
-				{
-					read = stream.Read(buffer, offset, buffer.Length - offset);
-					offset += read;
-				}
-				while (read > 0);
-				stream = new MemoryStream(buffer);
+				MemoryStream buffer = new MemoryStream();
+				stream.CopyTo(buffer);
+				stream = buffer;
 				isBuffered = true;
+				if (stream.Length == 0L)
+				{
+					return;
+				}
 			}
 			stream.Seek(0L, SeekOrigin.Begin);
 			bool isSupported = false;
