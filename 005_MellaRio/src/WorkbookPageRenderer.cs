@@ -276,11 +276,11 @@ internal class WorkbookPageRenderer
     {
         System.Drawing.Printing.PrintDocument pd = new System.Drawing.Printing.PrintDocument();
 
-        this.ApplyPaperSettings(pd.DefaultPageSettings);
-
         // Resetting to page 0 here means OnPrintPage reads the printer's page range again on the
         // first page.
         this.currentPage = 0;
+
+        this.ApplyPaperSettings(pd.DefaultPageSettings);
 
         // A caller-supplied PrintPage handler replaces OnPrintPage completely, so the page range
         // logic below does not run.
