@@ -2651,7 +2651,7 @@ internal partial class WorkbookXmlReader : XlsObject
             CellFormula2 namedRange = workbook.class1580_0.method_20().method_13()
                 .method_9(item);
             // For workbook names, '=' is added only when missing, and a missing RefersTo becomes
-            // "=". Sheet-scoped names always get '=' prepended.
+            // "=". Sheet-scoped names follow the same rule.
             namedRange.string_6 = ((refersTo == null || !refersTo.StartsWith("=")) ? ("=" + refersTo) : refersTo);
             namedRange.method_34(hidden);
         }
@@ -2659,7 +2659,7 @@ internal partial class WorkbookXmlReader : XlsObject
         {
             int item = workbook.class1580_0.method_20().method_13().method_4(sheetIndex, name);
             CellFormula2 namedRange = workbook.class1580_0.method_20().method_13().method_9(item);
-            namedRange.string_6 = "=" + refersTo;
+            namedRange.string_6 = ((refersTo == null || !refersTo.StartsWith("=")) ? ("=" + refersTo) : refersTo);
             namedRange.method_34(hidden);
         }
 
@@ -2925,6 +2925,8 @@ internal partial class WorkbookXmlReader : XlsObject
         hasWorksheet = false;
         // Per-workbook state is reset here because the same reader object can be reused.
         namedRangeReferences.Clear();
+        styleIndexes.Clear();
+        pendingFormulas.Clear();
         activeSheetIndex = 0;
         displayedTab = 0;
         workbook.class1580_0.method_20().method_97();
