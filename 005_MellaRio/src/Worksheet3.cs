@@ -964,15 +964,15 @@ listObjects.RemoveAt(index--);
                 }
                 return;
             }
-            // Transposed layout: one table column per sheet row. Its type is sampled at column
-            // index rowIndex of that row, not at firstColumn.
+            // Transposed layout: one table column per sheet row. Its type is sampled at
+            // firstColumn of that row.
             for (int rowIndex = firstRow; rowIndex < firstRow + rowCount; rowIndex++)
             {
                 dataTable.Columns.Add();
                 Row2 row = this.Rows().FindOrInsertRow(rowIndex, true, false);
                 if (row != null)
                 {
-                    Cell cell = row.FindCell(rowIndex);
+                    Cell cell = row.FindCell(firstColumn);
                     if (cell != null)
                     {
                         this.SetColumnType(dataTable, rowIndex - firstRow, cell);
@@ -5839,8 +5839,8 @@ listObjects.RemoveAt(index--);
             return null;
         }
         /// <summary>
-        /// Searches rows from the bottom. Within the lowest row that has a match, the rightmost
-        /// non-blank cell is returned, and a cell in lastColumn returns at once.
+        /// Searches rows from the bottom. The rightmost non-blank cell is returned, the lowest one
+        /// when several share that column, and a cell in lastColumn returns at once.
         /// </summary>
         public Cell FindLastInRange(int firstRow, int lastRow, short firstColumn, short lastColumn)
         {
@@ -5853,7 +5853,7 @@ listObjects.RemoveAt(index--);
                 {
                     if (row.Index < firstRow)
                     {
-                        return null;
+                        return result;
                     }
                     for (int j = (int)row.CellCount() - 1; j >= 0; j--)
                     {
@@ -5989,12 +5989,12 @@ listObjects.RemoveAt(index--);
                 return false;
             }
             // Areas are turned into 1-based rectangles. FromLTRB is exclusive at the right and
-            // bottom, so an area one cell wide gives an empty rectangle.
-            System.Drawing.Rectangle rectangle = System.Drawing.Rectangle.FromLTRB((int)(area.StartColumn + 1), (int)(area.StartRow + 1), (int)(area.EndColumn + 1), (int)(area.EndRow + 1));
+            // bottom, so the right and bottom edges are taken one past the last cell.
+            System.Drawing.Rectangle rectangle = System.Drawing.Rectangle.FromLTRB((int)(area.StartColumn + 1), (int)(area.StartRow + 1), (int)(area.EndColumn + 2), (int)(area.EndRow + 2));
             foreach (object item in this.MergeCollection())
             {
                 CellArea2 merged = (CellArea2)item;
-                System.Drawing.Rectangle mergedRect = System.Drawing.Rectangle.FromLTRB((int)(merged.StartColumn + 1), (int)(merged.StartRow + 1), (int)(merged.EndColumn + 1), (int)(merged.EndRow + 1));
+                System.Drawing.Rectangle mergedRect = System.Drawing.Rectangle.FromLTRB((int)(merged.StartColumn + 1), (int)(merged.StartRow + 1), (int)(merged.EndColumn + 2), (int)(merged.EndRow + 2));
                 if (!System.Drawing.Rectangle.Intersect(mergedRect, rectangle).IsEmpty)
                 {
                     return true;
