@@ -174,9 +174,10 @@ internal class WorksheetCellList : CollectionBase
 			cell = this.GetCellAt(i);
 			if (cell.get_Row() == row && cell.get_Column() == column)
 			{
-				// Only the shape is removed here; the loop does not step back, so the removal call
-				// must also drop the list entry for the scan to stay right.
+				// Only the shape is removed here; the removal call also drops the list entry, so
+				// the loop steps back for the scan to stay right.
 				this.worksheet.method_119().method_73(cell.get_Comment());
+				--i;
 			}
 		}
 		return;
@@ -191,6 +192,7 @@ internal class WorksheetCellList : CollectionBase
 			if (cell.get_Row() == row && cell.get_Column() == column)
 			{
 				this.worksheet.method_119().method_73(cell.get_Comment());
+				--i;
 			}
 		}
 		return;
