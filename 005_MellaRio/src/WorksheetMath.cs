@@ -189,7 +189,12 @@ internal class WorksheetMath
 		{
 			double sum = first + second;
 			// Rounding to 13 places removes float residue. 0.1 + 0.2 gives 0.3.
-			return Math.Round(sum, 13);
+			double rounded = Math.Round(sum, 13);
+			if (AreApproxEqual(sum, rounded))
+			{
+				return rounded;
+			}
+			return sum;
 		}
 		// Nearly equal operands subtract to exactly 0 rather than to a tiny remainder.
 		if (AreApproxEqual(first, second))
