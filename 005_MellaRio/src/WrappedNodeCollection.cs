@@ -119,7 +119,9 @@ internal class WrappedNodeCollection : NodeBase
         }
         // Null arguments stay null in the slice, so argument positions still line up with the
         // argument kinds.
-        return new WrappedNodeCollection(this.formulaContext, this.Context, items, this.isOriginal);
+        WrappedNodeCollection slice = new WrappedNodeCollection(this.formulaContext, this.Context, items, this.isOriginal);
+        slice.forceReference = this.forceReference;
+        return slice;
     }
 
     public override CellReader Transform(int index)
@@ -132,7 +134,9 @@ internal class WrappedNodeCollection : NodeBase
             if (this.Children[i] != null)
                 items[i] = this.Children[i].Transform(index);
         }
-        return new WrappedNodeCollection(this.formulaContext, this.Context, items, this.isOriginal);
+        WrappedNodeCollection slice = new WrappedNodeCollection(this.formulaContext, this.Context, items, this.isOriginal);
+        slice.forceReference = this.forceReference;
+        return slice;
     }
 
     private static bool ReturnsReference(Expression expression)
