@@ -113,8 +113,10 @@ internal partial class XmlHelper
 
 	internal static XmlTextReader CreateReaderFromString(string A_0)
 	{
-		// Unlike the other factories, this one leaves the reader's default resolver in place.
-		return new XmlTextReader(A_0);
+		// Like the other factories, this one clears the reader's resolver.
+		XmlTextReader xmlTextReader = new XmlTextReader(A_0);
+		xmlTextReader.XmlResolver = null;
+		return xmlTextReader;
 	}
 
 	internal static XmlTextReader CreateReaderFromStringReader(StringReader A_0)
