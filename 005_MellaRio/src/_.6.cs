@@ -39,11 +39,11 @@ internal partial class spr᪱
 		{
 			ᜀ(result, (sprᠱ)6);
 		}
-		if (A_0 == ery)
+		if (A_1 == ery)
 		{
 			ᜀ(result, sprᠱ.ᜂ);
 		}
-		if (A_0 == ery + 1)
+		if (A_1 == ery + 1)
 		{
 			ᜀ(result, (sprᠱ)4);
 		}
