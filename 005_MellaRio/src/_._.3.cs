@@ -48,13 +48,15 @@ internal class ArcShape : ShapeBase2
 		else
 		{
 			// Stored angles are in sixtieths of a thousandth of a degree. For example, 2280000 /
-			// 60000 = 38 degrees. This branch reads two entries whenever the list is non-empty.
+			// 60000 = 38 degrees. This branch reads the second entry only when it is present.
 			startAngle = Convert.ToSingle(transform.tnk.Items[0]) / 60000f;
-			endAngle = Convert.ToSingle(transform.tnk.Items[1]) / 60000f;
+			endAngle = transform.tnk.Items.Count > 1 ? Convert.ToSingle(transform.tnk.Items[1]) / 60000f : 270f;
 		}
-		// The sweep is the difference of the two angles. The defaults 38 and 270 give a 232-degree
-		// sweep.
-		graphicsPath.AddArc(x, y, width, height, startAngle, endAngle - startAngle);
+		// The sweep runs clockwise from the start angle to the end angle. The defaults 38 and 270
+		// give a 232-degree sweep.
+		float sweepAngle = endAngle - startAngle;
+		if (sweepAngle < 0f) sweepAngle += 360f;
+		graphicsPath.AddArc(x, y, width, height, startAngle, sweepAngle);
 		graphicsPath.CloseFigure();
 		return graphicsPath;
 	}
