@@ -72,9 +72,9 @@ internal class UnitConverter
             string suffix = value.Substring(value.Length - 2);
             char first = suffix[0];
             char second = suffix[1];
-            // The last two characters are treated as a unit whenever either of them is not a
+            // The last two characters are treated as a unit only when neither of them is a
             // digit.
-            if (first < '0' || first > '9' || second < '0' || second > '9')
+            if ((first < '0' || first > '9') && (second < '0' || second > '9'))
             {
                 unit = suffix;
                 value = value.Substring(0, value.Length - 2);
@@ -138,7 +138,7 @@ internal class UnitConverter
 
     internal static double RoundTripPoints(double value)
     {
-        return MilliunitsToPoints((int)(value * 1000.0));
+        return MilliunitsToPoints(PointsToMilliunits(value));
     }
 
     internal static int PointsToWholeUnits(double value)
