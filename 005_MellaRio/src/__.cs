@@ -149,17 +149,17 @@ internal partial struct sprᬾ
                             double average;
                             // Odd counts take the middle point. Even counts take the mean of the
                             // two middle points, e.g. values 2,4,6,8 give (4+6)/2 = 5. These
-                            // points are read by position and are not checked for null.
+                            // points are read by position; a missing point counts as zero.
                             if (pointCount % 2 != 0)
                             {
                                 bks middle = points.ᜁ(pointCount / 2);
-                                average = middle.__nf49f21b85715087a7275ff65();
+                                average = middle != null ? middle.__nf49f21b85715087a7275ff65() : 0d;
                             }
                             else
                             {
                                 bks upper = points.ᜁ(pointCount / 2);
                                 bks lower = points.ᜁ(pointCount / 2 - 1);
-                                average = (upper.__nf49f21b85715087a7275ff65() + lower.__nf49f21b85715087a7275ff65()) / 2d;
+                                average = ((upper != null ? upper.__nf49f21b85715087a7275ff65() : 0d) + (lower != null ? lower.__nf49f21b85715087a7275ff65() : 0d)) / 2d;
                             }
 
                             float averageLength = (float)(baseValue - average) / (float)(valueAxis.__n353581f5e56762bc03effb33() - valueAxis.__n9ba8e90e2376b82eff7294a5()) * chart.rdi().ᜌ();
@@ -302,13 +302,13 @@ internal partial struct sprᬾ
                             if (pointCount % 2 != 0)
                             {
                                 bks middle = points.ᜁ(pointCount / 2);
-                                average = middle.__nf49f21b85715087a7275ff65();
+                                average = middle != null ? middle.__nf49f21b85715087a7275ff65() : 0d;
                             }
                             else
                             {
                                 bks upper = points.ᜁ(pointCount / 2);
                                 bks lower = points.ᜁ(pointCount / 2 - 1);
-                                average = (upper.__nf49f21b85715087a7275ff65() + lower.__nf49f21b85715087a7275ff65()) / 2d;
+                                average = ((upper != null ? upper.__nf49f21b85715087a7275ff65() : 0d) + (lower != null ? lower.__nf49f21b85715087a7275ff65() : 0d)) / 2d;
                             }
 
                             float averageLength = (float)(baseValue - average) / (float)(valueAxis.__n353581f5e56762bc03effb33() - valueAxis.__n9ba8e90e2376b82eff7294a5()) * chart.rdi().ᜌ();
