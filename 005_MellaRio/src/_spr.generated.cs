@@ -40,7 +40,7 @@ internal partial class ArrayOperations {
                     if (table.Length > rowCount) {
                         rowCount = table.Length;
                         // The first entry may set the size without breaking uniformity. Only a
-                        // later entry that grows it, or any non-table entry, forces the rebuild.
+                        // later entry of another size, or any non-table entry, forces the rebuild.
                         if (index != 0) {
                             uniform = false;
                         }
@@ -50,6 +50,9 @@ internal partial class ArrayOperations {
                         if (index != 0) {
                             uniform = false;
                         }
+                    }
+                    if (index != 0 && (table.Length < rowCount || table[0].Length < columnCount)) {
+                        uniform = false;
                     }
                 } else {
                     uniform = false;
@@ -250,17 +253,17 @@ internal partial class ArrayOperations {
             } else if (item is System.Array) {
                 System.Array leftRow = (System.Array) item;
                 System.Array rightRow = (System.Array) right.GetValue(row);
-                // The row is sized by the right operand but filled up to the left operand's
-                // length. Each cell joins the first elements of both rows, with null read as an
-                // empty string.
-                result[row] = new object[rightRow.Length];
+                // The row is sized by the longer operand but filled up to the left operand's
+                // length. Each cell joins the matching elements of both rows, with null or a
+                // missing right element read as an empty string.
+                result[row] = new object[System.Math.Max(leftRow.Length, rightRow.Length)];
                 int column = 0;
                 while (column < leftRow.Length) {
-                    object first = leftRow.GetValue(0);
+                    object first = leftRow.GetValue(column);
                     if (first == null) {
                         first = "";
                     }
-                    object second = rightRow.GetValue(0);
+                    object second = column < rightRow.Length ? rightRow.GetValue(column) : null;
                     if (second == null) {
                         second = "";
                     }
@@ -295,9 +298,8 @@ internal partial class ArrayOperations {
                 result[row] = new object[values.Length];
                 int column = 0;
                 while (column < values.Length) {
-                    // Only element 0 of the row is read, so every column gets the same joined
-                    // text.
-                    object first = values.GetValue(0);
+                    // Each column joins its own cell text with the suffix.
+                    object first = values.GetValue(column);
                     if (first == null) {
                         first = "";
                     }
