@@ -112,9 +112,11 @@ internal partial class spr᩺ : __n208eb1d30645b263f7582b5b {
         }
 
         // The columns ᜮ.ᜁ to ᜮ.ᜃ and xny to xnz are both added to the width. Any overlap between
-        // them is counted twice.
+        // them is counted only once.
         for (int column = xny; column <= xnz && column >= 0; column++) {
-            width += (float)(xnr.gxf().ows(column) * 72d * ᜑ[0]);
+            if (column < ᜮ.ᜁ || column > ᜮ.ᜃ) {
+                width += (float)(xnr.gxf().ows(column) * 72d * ᜑ[0]);
+            }
         }
 
         for (int row = xnw; row <= xnx && row >= 0; row++) {
