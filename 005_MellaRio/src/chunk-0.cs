@@ -224,7 +224,7 @@ internal partial struct sprᭁ
                     }
 
                     bkf point = points.ᜁ(pointIndex);
-                    double value = point.__nf49f21b85715087a7275ff65();
+                    double value = 0d;
                     if (point != null && !point.__n844e20388dd97f9e974f1348())
                     {
                         value = point.__nf49f21b85715087a7275ff65();
@@ -299,15 +299,15 @@ internal partial struct sprᭁ
         double value = 0d;
         if (pointCount % 2 != 0)
         {
-            // The middle points are read here without checking them for null or empty.
+            // A missing middle point counts as zero; empty points are read without a check.
             bkf middle = points.ᜁ(pointCount / 2);
-            value = middle.__nf49f21b85715087a7275ff65();
+            value = middle != null ? middle.__nf49f21b85715087a7275ff65() : 0d;
         }
         else
         {
             bkf upper = points.ᜁ(pointCount / 2);
             bkf lower = points.ᜁ(pointCount / 2 - 1);
-            value = (upper.__nf49f21b85715087a7275ff65() + lower.__nf49f21b85715087a7275ff65()) / 2d;
+            value = ((upper != null ? upper.__nf49f21b85715087a7275ff65() : 0d) + (lower != null ? lower.__nf49f21b85715087a7275ff65() : 0d)) / 2d;
         }
 
         float height = (float)(baseValue - value) / (float)(valueAxis.__n353581f5e56762bc03effb33() - valueAxis.__n9ba8e90e2376b82eff7294a5()) * chart.rbw().ᜌ();
