@@ -124,12 +124,13 @@ internal partial struct ChartGeometry {
                 float yPoint;
                 if (percentStacked)
                 {
-                    // With a zero total, the point is skipped and adds no handle to this row.
+                    // With a zero total, the point sits on the zero line.
                     if (total == 0d)
-                        continue;
+                        yPoint = 0f;
                     // Example: value 30 of total 60 is 50 percent; with an axis range of 100 and a
                     // height of 200, that gives 100 px.
-                    yPoint = (float)Math.Abs(value) * 100f / (float)total / (float)(valueAxis.Maximum() - valueAxis.Minimum()) * chart.PlotArea().GetHeight();
+                    else
+                        yPoint = (float)Math.Abs(value) * 100f / (float)total / (float)(valueAxis.Maximum() - valueAxis.Minimum()) * chart.PlotArea().GetHeight();
                 }
                 else
                     yPoint = (float)Math.Abs(value) / (float)(valueAxis.Maximum() - valueAxis.Minimum()) * chart.PlotArea().GetHeight();
@@ -163,11 +164,11 @@ internal partial struct ChartGeometry {
                     // Takes the two middle categories of this row and of the row below, and
                     // averages these four corners. With 4 categories it uses indices 1 and 2; with
                     // 5 it uses 1 and 3, skipping the exact middle.
-                    PointF[] pre = (PointF[])currentRow[categoryCount / 2 - 1];
+                    PointF[] pre = (PointF[])currentRow[Math.Max(categoryCount / 2 - 1, 0)];
                     PointF[] pts = (PointF[])currentRow[categoryCount / 2];
-                    PointF[] raw = (PointF[])previousRow[categoryCount / 2 - 1];
+                    PointF[] raw = (PointF[])previousRow[Math.Max(categoryCount / 2 - 1, 0)];
                     PointF[] refs = (PointF[])previousRow[categoryCount / 2];
-                    if (categoryCount % 2 != 0)
+                    if (categoryCount % 2 != 0 && categoryCount > 1)
                     {
                         pts = (PointF[])currentRow[categoryCount / 2 + 1];
                         refs = (PointF[])previousRow[categoryCount / 2 + 1];
