@@ -120,6 +120,13 @@ private static void ᜁ(hk renderer, ayr layout, Rectangle bounds, aul series)
 		if (fraction == 0d)
 			fraction = 0.001;
 
+		if (point == null)
+		{
+			angle += fraction;
+			reverseAngle -= fraction;
+			continue;
+		}
+
 		if (point.__n8e460346e8391531988bbcb9() > 0f)
 			ᜀ(point, pieRect, angle, (float)fraction, reverseAngle);
 
@@ -156,6 +163,13 @@ private static void ᜁ(hk renderer, ayr layout, Rectangle bounds, aul series)
 		fraction = ᜀ(values[j], max);
 		if (fraction == 0d)
 			fraction = 0.001;
+
+		if (point == null)
+		{
+			angle += fraction;
+			reverseAngle -= fraction;
+			continue;
+		}
 
 		if (point.__n8e460346e8391531988bbcb9() > 0f)
 			ᜀ(point, pieRect, angle, (float)fraction, reverseAngle);
@@ -217,7 +231,7 @@ private static void ᜁ(hk renderer, ayr layout, Rectangle bounds, aul series)
 
 		PointF upper = new PointF((float)(centerX + pieRadius * Math.Cos(theta)), (float)(centerY - pieRadius * Math.Sin(theta)));
 		PointF lower = new PointF((float)(centerX + pieRadius * Math.Cos(-theta)), (float)(centerY - pieRadius * Math.Sin(-theta)));
-		if (otherPoint.__n8e460346e8391531988bbcb9() > 0f)
+		if (otherPoint != null && otherPoint.__n8e460346e8391531988bbcb9() > 0f)
 		{
 			// Shifts both line ends right by the explosion of the gathered slice, which is a
 			// percentage of pieRadius.
@@ -264,10 +278,9 @@ private static void ᜁ(hk renderer, ayr layout, Rectangle bounds, aul series)
 		else
 			maxLabelWidth = layout.ᜢ() * 0.2f;
 
-		// The label is measured with labelValue from the previous iteration, and only then is
-		// labelValue updated; on the first pass this is values[0].
-		SizeF ftSize = ᜀ(renderer, layout.ᜪ(), serieIndex, k - 1, labelValue, maxLabelWidth, labelScale, values[0]);
+		// labelValue is updated for this slice before the label is measured.
 		labelValue = total == 0d ? 0.01 : values[k] / total;
+		SizeF ftSize = ᜀ(renderer, layout.ᜪ(), serieIndex, k - 1, labelValue, maxLabelWidth, labelScale, values[0]);
 		fraction = max == 0d ? 0d : values[k] / max * 360d;
 
 		double explodeOffset = radius * explosion;
