@@ -29,7 +29,7 @@ internal class RoundCornerRectangleShape : ShapeElement
             // Adjustment values are fractions of the shorter side in units of 1/100000. For a 200
             // x 100 box, a value of 16000 gives a radius of 100 * 16000 / 100000 = 16.
             firstRadius = System.Math.Min(bounds.Width, bounds.Height) * System.Convert.ToSingle(element.arlw.mls[0]) / 100000F;
-            secondRadius = System.Math.Min(bounds.Width, bounds.Height) * System.Convert.ToSingle(element.arlw.mls[1]) / 100000F;
+            secondRadius = element.arlw.mls.Count > 1 ? System.Math.Min(bounds.Width, bounds.Height) * System.Convert.ToSingle(element.arlw.mls[1]) / 100000F : 0F;
         }
 
         // A zero or negative first radius together with a zero second radius draws a plain
