@@ -231,7 +231,9 @@ internal partial class PictureFill : IFillSettings
         RectangleF target = new RectangleF(0f, 0f, bitmap.Width, bitmap.Height);
         RectangleF source = new RectangleF(0f, 0f, image.Width, image.Height);
         graphics.DrawImage(image, target, source, GraphicsUnit.Pixel);
+        graphics.Dispose();
         TextureBrush textureBrush = new TextureBrush(bitmap);
+        bitmap.Dispose();
         Matrix matrix = new Matrix();
         matrix.Translate(bounds.X, bounds.Y);
         textureBrush.Transform = matrix;
@@ -247,6 +249,7 @@ internal partial class PictureFill : IFillSettings
         RectangleF target = new RectangleF(0f, 0f, bitmap.Width, bitmap.Height);
         RectangleF source = new RectangleF(0f, 0f, image.Width, image.Height);
         graphics.DrawImage(image, target, source, GraphicsUnit.Pixel);
+        graphics.Dispose();
         // The tile is shifted up by (tile height - remainder) so a tile edge lines up with the
         // bottom of the shape and any partial tile falls at the top. Example: bounds height 250
         // and tile height 100 give remainder 50. Tiles then start at Y-50 and the third one ends
@@ -255,6 +258,7 @@ internal partial class PictureFill : IFillSettings
         TextureBrush textureBrush = new TextureBrush(bitmap);
         Matrix matrix = new Matrix();
         matrix.Translate(bounds.X, bounds.Y - (bitmap.Height - remainder));
+        bitmap.Dispose();
         textureBrush.Transform = matrix;
         return textureBrush;
       }
@@ -266,10 +270,12 @@ internal partial class PictureFill : IFillSettings
       RectangleF scaledTarget = new RectangleF(0f, 0f, scaledBitmap.Width, scaledBitmap.Height);
       RectangleF scaledSource = new RectangleF(0f, 0f, image.Width, image.Height);
       scaledGraphics.DrawImage(image, scaledTarget, scaledSource, GraphicsUnit.Pixel);
+      scaledGraphics.Dispose();
       int scaledRemainder = (int)rect.Height % scaledBitmap.Height;
       TextureBrush scaledBrush = new TextureBrush(scaledBitmap);
       Matrix scaledMatrix = new Matrix();
       scaledMatrix.Translate(rect.X, rect.Y - (scaledBitmap.Height - scaledRemainder));
+      scaledBitmap.Dispose();
       scaledBrush.Transform = scaledMatrix;
       return scaledBrush;
     }
