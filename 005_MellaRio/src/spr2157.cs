@@ -25,11 +25,11 @@ internal partial class ObjSubRecordData : ObjSubRecord, ICloneable
 
   public override void WriteRecordData(DataProvider provider, int offset)
   {
-    // The header is the type, then a fixed length of 22, then the payload; the stated size of 26
+    // The header is the type, then the payload length, then the payload; the stated size
     // counts these 4 header bytes.
     provider.WriteInt16(offset, (short)fbh());
     offset += 2;
-    provider.WriteInt16(offset, 22);
+    provider.WriteInt16(offset, (short)avhh.Length);
     offset += 2;
     provider.WriteBytes(offset, avhh, 0, avhh.Length);
   }
@@ -43,7 +43,7 @@ internal partial class ObjSubRecordData : ObjSubRecord, ICloneable
 
   public override int GetRecordSize(ExcelVersion version)
   {
-    return 26;
+    return avhh.Length + 4;
   }
 }
 
