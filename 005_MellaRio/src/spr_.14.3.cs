@@ -180,11 +180,10 @@ internal partial class sprᮦ
 				return value;
 			}
 			double number = (double)value;
-			// A zero scalar makes the product zero, so 0 is returned at once without reading the
-			// remaining arguments.
+			// A zero scalar is not a valid input, so an error value is returned at once.
 			if (number == 0.0)
 			{
-				return 0.0;
+				return bfg.ᜅ;
 			}
 			if (number < 0.0)
 			{
