@@ -221,8 +221,8 @@ internal partial struct sprᬾ
 						}
 						// Error amounts are rescaled to percent of the same total, so they share
 						// the point's vertical scale.
-						minus = minus * 100d / total;
-						plus = plus * 100d / total;
+						minus = total != 0d ? minus * 100d / total : 0d;
+						plus = total != 0d ? plus * 100d / total : 0d;
 						plusHeight = (float)plus / (float)(valueAxis.__n353581f5e56762bc03effb33() - valueAxis.__n9ba8e90e2376b82eff7294a5()) * plotArea.Height;
 						minusHeight = (float)minus / (float)(valueAxis.__n353581f5e56762bc03effb33() - valueAxis.__n9ba8e90e2376b82eff7294a5()) * plotArea.Height;
 						errorBars.ᜀ(location, plusHeight, minusHeight);
