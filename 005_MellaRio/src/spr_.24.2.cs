@@ -11,10 +11,10 @@ internal partial struct spr᪴ {
         double angle, explosion, offset, offsetX, offsetY, sliceCenterX, sliceCenterY; double labelAngle; RectangleF pieBounds;
         int labelIndex; bks point; bph label; GraphicsPath slicePath;
         double share, labelShare, midAngle, midRadians, labelExplosion, anchorX, anchorY; RectangleF labelBounds; float leaderLength;
-        int styleIndex; double total; sprἢ points; int index;
-        A_1.ᜪ(); styleIndex = A_3.pae(); total = 0.0;
+        int styleIndex; double total; sprἢ points; int index; double maxExplosion;
+        A_1.ᜪ(); styleIndex = A_3.pae(); total = 0.0; maxExplosion = 0.0;
         points = A_3.ᜏ();
-        for (index = 0; index < points.Count; index++) { total += Math.Abs(points.ᜀ(index).ᜎ()); }
+        for (index = 0; index < points.Count; index++) { total += Math.Abs(points.ᜀ(index).ᜎ()); maxExplosion = Math.Max(maxExplosion, (double)points.ᜁ(index).__n8e460346e8391531988bbcb9()); }
         // A zero total means every value is zero, so no slice has a share and nothing is laid out.
         if (total == 0.0) { return; }
         centerX = A_2.X + A_2.Width / 2.0; centerY = A_2.Y + A_2.Height / 2.0;
@@ -24,7 +24,7 @@ internal partial struct spr᪴ {
         midAngleBase = 90.0f - A_3.__n844e20388dd97f9e974f1348();
         // The radius shrinks so the exploded pie still fits the width: at 25 the pie takes 1/1.25
         // of the half-width, 80%.
-        radius = A_2.Width / 2.0 / (1 + A_3.__n844e20388dd97f9e974f1348() / 100.0f);
+        radius = A_2.Width / 2.0 / (1 + maxExplosion / 100.0);
         for (sliceIndex = 0; sliceIndex < points.Count; sliceIndex++) {
             points.ᜁ(sliceIndex).ᜠ(); sweep = ᜀ(points.ᜀ(sliceIndex).ᜎ(), total);
             // The middle angle is measured counterclockwise from the top, in radians, while AddPie
