@@ -144,7 +144,7 @@ internal partial struct sprᭁ
                 for (int other = 0; other < seriesList.Count; other++)
                 {
                     bkf otherPoint = ((auh)seriesList[other]).ᜏ().ᜁ(pointIndex);
-                    if (otherPoint != null && !point.__n844e20388dd97f9e974f1348())
+                    if (otherPoint != null && !otherPoint.__n844e20388dd97f9e974f1348())
                     {
                         total += Math.Abs(otherPoint.__nf49f21b85715087a7275ff65());
                     }
@@ -154,16 +154,19 @@ internal partial struct sprᭁ
                 float height;
                 if (percent)
                 {
-                    // A point whose series total is zero has no percentage, so no shape is added
-                    // to the row for it.
+                    // A point whose series total is zero has no percentage, so its shape sits on
+                    // the zero line.
                     if (total == 0d)
                     {
-                        continue;
+                        height = 0f;
                     }
-                    // In percent mode the share of the total is scaled over the axis span. For a
-                    // value of 30, a total of 120, an axis from 0 to 100 and a plot height of 200,
-                    // this gives 25% and 50 pixels.
-                    height = (float)Math.Abs(value) * 100f / (float)total / (float)(valueAxis.__n353581f5e56762bc03effb33() - valueAxis.__n9ba8e90e2376b82eff7294a5()) * chart.rbw().ᜌ();
+                    else
+                    {
+                        // In percent mode the share of the total is scaled over the axis span. For a
+                        // value of 30, a total of 120, an axis from 0 to 100 and a plot height of 200,
+                        // this gives 25% and 50 pixels.
+                        height = (float)Math.Abs(value) * 100f / (float)total / (float)(valueAxis.__n353581f5e56762bc03effb33() - valueAxis.__n9ba8e90e2376b82eff7294a5()) * chart.rbw().ᜌ();
+                    }
                 }
                 else
                 {
@@ -206,11 +209,11 @@ internal partial struct sprᭁ
                     // The label goes at the average of the two middle points of this row and the
                     // row below. With 5 points it uses indexes 1 and 3 and straddles index 2. With
                     // 4 points it uses 1 and 2.
-                    PointF[] first = (PointF[])row[pointCount / 2 - 1];
+                    PointF[] first = (PointF[])row[Math.Max(pointCount / 2 - 1, 0)];
                     PointF[] second = (PointF[])row[pointCount / 2];
-                    PointF[] previousFirst = (PointF[])previousRow[pointCount / 2 - 1];
+                    PointF[] previousFirst = (PointF[])previousRow[Math.Max(pointCount / 2 - 1, 0)];
                     PointF[] previousSecond = (PointF[])previousRow[pointCount / 2];
-                    if (pointCount % 2 != 0)
+                    if (pointCount % 2 != 0 && pointCount > 1)
                     {
                         second = (PointF[])row[pointCount / 2 + 1];
                         previousSecond = (PointF[])previousRow[pointCount / 2 + 1];
