@@ -312,17 +312,17 @@ internal partial struct spr᪵
                     }
                 case 2:
                     {
-                        ((ArrayList)queues[0]).Add(indexes[i]);
+                        ((ArrayList)queues[1]).Add(indexes[i]);
                         break;
                     }
                 case 3:
                     {
-                        ((ArrayList)queues[0]).Add(indexes[i]);
+                        ((ArrayList)queues[2]).Add(indexes[i]);
                         break;
                     }
                 case 4:
                     {
-                        ((ArrayList)queues[0]).Add(indexes[i]);
+                        ((ArrayList)queues[3]).Add(indexes[i]);
                         break;
                     }
             }
