@@ -34,7 +34,7 @@ internal partial struct sprᵣ
 				// and 100/10 = 10, so the minimum is lifted.
 				if (dataMin / span >= 5.0)
 				{
-					axisMin = MathHelper.ᜁ(dataMin, spanRounded) / 2.0;
+					axisMin = dataMin - spanRounded / 2.0;
 					axisMax = dataMin + spanRounded;
 					majorUnit = Math.Abs(spanUnit);
 					double low = dataMin - majorUnit;
