@@ -104,6 +104,8 @@ internal partial struct sprᵣ
                 height *= 2f;
 
             fitCount = (int)(width / (height + lineSpac));
+            if (fitCount == 0)
+                fitCount = 1;
             // This is the number of labels per step, rounded up. With Fit 100 and fitCount 30,
             // value is 4, so every fourth category is labelled.
             value = (Fit % fitCount == 0) ? (Fit / fitCount) : (Fit / fitCount) + 1;
@@ -233,6 +235,8 @@ internal partial struct sprᵣ
                 height *= 2f;
 
             fitCount = (int)(width / (height + lineSpac));
+            if (fitCount == 0)
+                fitCount = 1;
             value = (Fit % fitCount == 0) ? (Fit / fitCount) : (Fit / fitCount) + 1;
 
             if (axis.ᜢ() == LegendPosition.ᜀ)
