@@ -277,11 +277,11 @@ internal partial class spr᩻ : __nb467d377b5dd617bdccac8a2
 			{
 				item.ᜁ = new sprⅭ(xmg.ola(), null);
 			}
-			// An empty run ends the whole loop, so later runs are neither appended to vge nor
-			// checked.
+			// An empty run needs no font check, so it is skipped and later runs are still
+			// processed.
 			if (string.IsNullOrEmpty(item.jhv))
 			{
-				break;
+				continue;
 			}
 			for (int i = 0; i < item.jhv.Length; i++)
 			{
