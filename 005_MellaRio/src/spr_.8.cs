@@ -91,9 +91,8 @@ internal class spr᳤
 				{
 					// Whole-column reference with an approximate match: the scan end is rounded up
 					// to a power of two minus one, e.g. 300 used rows gives 2^9 - 1 = 511. A last
-					// used row of 0 makes the log negative infinity, so the cast result must not
-					// be relied on there.
-					double size = Math.Pow(2d, Math.Ceiling(Math.Log((double)lastUsedRow, 2d)));
+					// used row of 0 gives a scan end of 0.
+					double size = Math.Pow(2d, Math.Ceiling(Math.Log((double)lastUsedRow + 1d, 2d)));
 					lastUsedRow = (int)size - 1;
 				}
 				lastRow = lastUsedRow;
@@ -330,7 +329,12 @@ internal class spr᳤
 					{
 						return result;
 					}
-					return MatchString(key, data, start, middle - 1, line, vertical, matchType);
+					result = MatchString(key, data, start, middle - 1, line, vertical, matchType);
+					if (!(result is bfh) || found == -1)
+					{
+						return result;
+					}
+					return (double)found;
 				}
 				int comparison = key.CompareTo(cell.ToString().ToUpper());
 				if (comparison == 0)
