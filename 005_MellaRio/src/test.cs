@@ -145,9 +145,9 @@ internal partial struct sprᭁ
                     if (total == 0d)
                     {
                         // With percent stacking, a slot whose values across all series sum to zero
-                        // in absolute terms gets no shape in this layer. Later index-based lookups
-                        // into this layer then shift.
-                        continue;
+                        // in absolute terms has a zero stacked value, so a unit divisor keeps its
+                        // shape on the zero line and the layer aligned by index.
+                        total = 1d;
                     }
                     // The cumulative value becomes a share of the absolute total, times 100, then
                     // is scaled over the axis span. For example 30 of a total of 120 with a span
