@@ -297,7 +297,7 @@ partial class spr᩺ : __n208eb1d30645b263f7582b5b
         foreach (yy run in cell.ᜀ())
         {
             // Run text is appended to the cell's text before the empty check, so an empty run
-            // still stops the loop after it is added.
+            // is still added before it is skipped.
             cell.vhq += run.jjd;
             if (run.ᜁ == null)
             {
@@ -306,8 +306,8 @@ partial class spr᩺ : __n208eb1d30645b263f7582b5b
             hasNonAscii = false;
             if (string.IsNullOrEmpty(run.jjd))
             {
-                // The first empty run ends processing of all later runs in the cell.
-                break;
+                // An empty run is skipped; later runs in the cell are still processed.
+                continue;
             }
             for (index = 0; index < run.jjd.Length; index++)
             {
