@@ -352,8 +352,7 @@ internal class LayoutState
             else
             {
                 this.top = 0;
-                // At 8 or more rows the offset is left unchanged here, while the mixed case below
-                // uses 8070.
+                // At 8 or more rows the offset is 8070, as in the mixed case below.
                 if (rows < 8)
                 {
                     sheet = this.workbook.lmx();
@@ -364,6 +363,10 @@ internal class LayoutState
                     // Sums the row heights and scales them by 72 * 20 / tdw(); the + 0.5 rounds to
                     // nearest. For example 300 with tdw 96 gives 4500.
                     this.bottom = (int)((this.bottom * 72f * 20f / this.workbook.lmu().tdw()) + 0.5);
+                }
+                else
+                {
+                    this.bottom = 8070;
                 }
                 this.height = (short)rows;
                 this.width = 0;
@@ -571,11 +574,10 @@ internal class LayoutState
         Worksheet2 sheet = this.workbook.lmx();
         if (columnOffset != 0)
         {
-            // Lowers the offset once for each flagged entry; the lookup uses columnCount rather
-            // than i, so it checks the same column on every pass.
+            // Lowers the offset once for each column that akcl flags within the range.
             for (int i = columnOffset; i < columnCount; i++)
             {
-                int index = sheet.agoy().wbx(columnCount);
+                int index = sheet.agoy().wbx(i);
                 if (index != -1)
                 {
                     CellRange7 column = sheet.agoy().wbt(index);
