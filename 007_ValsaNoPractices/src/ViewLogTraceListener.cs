@@ -23,6 +23,11 @@ namespace ValsaNo.Practices
         {
             // Each message is followed by two line breaks, leaving a blank line between entries.
             // AppendText must run on the control's UI thread.
+            if (DisplayControl.InvokeRequired && DisplayControl.IsHandleCreated)
+            {
+                DisplayControl.BeginInvoke(new Action<string>(Write), message);
+                return;
+            }
             DisplayControl.AppendText(string.Format("{0}{1}{1}", message, Environment.NewLine));
         }
 
