@@ -68,6 +68,7 @@ internal class ArrayRangeCursor : Binding
 		while (rowPos < num)
 		{
 			Cell[] line = cells[rowPos];
+			rowStart = firstColumn;
 			if (shifts != null && rowPos < shifts.Length)
 			{
 				rowStart = firstColumn + shifts[rowPos];
@@ -277,7 +278,7 @@ internal class ArrayRangeCursor : Binding
 		// Limit is relative to this row's shift; a row that ends before minColumn or starts past
 		// maxColumn is skipped.
 		columnLimit = Math.Min(rowCells.Length, maxColumn - rowStart + 1);
-		if (columnLimit < 1)
+		if (columnLimit <= Math.Max(0, minColumn - rowStart))
 		{
 			return false;
 		}
