@@ -382,8 +382,8 @@ internal class TextureStyle
 		}
 		RectangleF rectangleF3 = GeometryHelper.GetBounds(path);
 		// Zoom divides the fitted height, so zoom 2.0 halves the tile: a 100x50 image in a
-		// 200-wide shape is fitted to 100 high, then 50. Zoom 0 divides by zero.
-		int height = (int)(image.Height * rectangleF3.Width / image.Width / zoom);
+		// 200-wide shape is fitted to 100 high, then 50. Zoom 0 is drawn at the default zoom of 1.
+		int height = (int)(image.Height * rectangleF3.Width / image.Width / (zoom > 0.0 ? zoom : 1.0));
 		Bitmap bitmap3 = new Bitmap((int)rectangleF3.Width, height);
 		Graphics graphics3 = Graphics.FromImage(bitmap3);
 		RectangleF destRect3 = new RectangleF(0f, 0f, bitmap3.Width, bitmap3.Height);
