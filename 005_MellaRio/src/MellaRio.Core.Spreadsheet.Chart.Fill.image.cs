@@ -360,7 +360,7 @@ internal class ImageFill : ComponentBase
 			return textureBrush2;
 		}
 		RectangleF rectangleF4 = PathConverter.GetBounds(path);
-		Bitmap bitmap3 = new Bitmap((int)rectangleF4.Width, (int)(image.Height * rectangleF4.Width / image.Width / scale));
+		Bitmap bitmap3 = new Bitmap((int)rectangleF4.Width, (int)(image.Height * rectangleF4.Width / image.Width / (scale > 0.0 ? scale : 1.0)));
 		Graphics graphics3 = Graphics.FromImage(bitmap3);
 		RectangleF dstRect3 = new RectangleF(0f, 0f, bitmap3.Width, bitmap3.Height);
 		RectangleF srcRect3 = new RectangleF(0f, 0f, image.Width, image.Height);
