@@ -356,7 +356,10 @@ internal class TextureStyle
 			RectangleF destRect = new RectangleF(0f, 0f, bitmap.Width, bitmap.Height);
 			RectangleF srcRect = new RectangleF(0f, 0f, image.Width, image.Height);
 			graphics.DrawImage(image, destRect, srcRect, GraphicsUnit.Pixel);
-			return new TextureBrush(bitmap);
+			graphics.Dispose();
+			TextureBrush textureBrush = new TextureBrush(bitmap);
+			bitmap.Dispose();
+			return textureBrush;
 		}
 		if (tiling == TilingKind.FitWidth)
 		{
@@ -368,6 +371,7 @@ internal class TextureStyle
 			RectangleF destRect2 = new RectangleF(0f, 0f, bitmap2.Width, bitmap2.Height);
 			RectangleF srcRect2 = new RectangleF(0f, 0f, image.Width, image.Height);
 			graphics2.DrawImage(image, destRect2, srcRect2, GraphicsUnit.Pixel);
+			graphics2.Dispose();
 			// Leftover rows when the bounds height is not a whole number of tiles. Example: bounds
 			// 130 high, tile 50 high gives 30.
 			int num2 = (int)rectangleF2.Height % bitmap2.Height;
@@ -378,6 +382,7 @@ internal class TextureStyle
 			// shift is 20.
 			matrix2.Translate(rectangleF2.X, rectangleF2.Y - (float)(bitmap2.Height - num2));
 			textureBrush2.Transform = matrix2;
+			bitmap2.Dispose();
 			return textureBrush2;
 		}
 		RectangleF rectangleF3 = GeometryHelper.GetBounds(path);
@@ -389,6 +394,7 @@ internal class TextureStyle
 		RectangleF destRect3 = new RectangleF(0f, 0f, bitmap3.Width, bitmap3.Height);
 		RectangleF srcRect3 = new RectangleF(0f, 0f, image.Width, image.Height);
 		graphics3.DrawImage(image, destRect3, srcRect3, GraphicsUnit.Pixel);
+		graphics3.Dispose();
 		// As in the fit-width case, shift the tiles up so that a tile edge lands exactly on the
 		// bottom of the bounds.
 		int num = (int)rectangleF3.Height % bitmap3.Height;
@@ -396,6 +402,7 @@ internal class TextureStyle
 		System.Drawing.Drawing2D.Matrix matrix3 = new System.Drawing.Drawing2D.Matrix();
 		matrix3.Translate(rectangleF3.X, rectangleF3.Y - (float)(bitmap3.Height - num));
 		textureBrush3.Transform = matrix3;
+		bitmap3.Dispose();
 		return textureBrush3;
 	}
 }
