@@ -338,10 +338,12 @@ internal class ImageFill : ComponentBase
 			RectangleF dstRect = new RectangleF(0f, 0f, bitmap.Width, bitmap.Height);
 			RectangleF srcRect = new RectangleF(0f, 0f, image.Width, image.Height);
 			graphics.DrawImage(image, dstRect, srcRect, GraphicsUnit.Pixel);
+			graphics.Dispose();
 			TextureBrush textureBrush = new TextureBrush(bitmap);
 			Matrix matrix = new Matrix();
 			matrix.Translate(rectangleF.X, rectangleF.Y);
 			textureBrush.Transform = matrix;
+			bitmap.Dispose();
 			return textureBrush;
 		}
 		if (fillStyle == BrushStyle.Fit)
@@ -352,11 +354,13 @@ internal class ImageFill : ComponentBase
 			RectangleF dstRect2 = new RectangleF(0f, 0f, bitmap2.Width, bitmap2.Height);
 			RectangleF srcRect2 = new RectangleF(0f, 0f, image.Width, image.Height);
 			graphics2.DrawImage(image, dstRect2, srcRect2, GraphicsUnit.Pixel);
+			graphics2.Dispose();
 			int num = (int)rectangleF2.Height % bitmap2.Height;
 			TextureBrush textureBrush2 = new TextureBrush(bitmap2);
 			Matrix matrix2 = new Matrix();
 			matrix2.Translate(rectangleF2.X, rectangleF2.Y - (float)(bitmap2.Height - num));
 			textureBrush2.Transform = matrix2;
+			bitmap2.Dispose();
 			return textureBrush2;
 		}
 		RectangleF rectangleF4 = PathConverter.GetBounds(path);
@@ -365,11 +369,13 @@ internal class ImageFill : ComponentBase
 		RectangleF dstRect3 = new RectangleF(0f, 0f, bitmap3.Width, bitmap3.Height);
 		RectangleF srcRect3 = new RectangleF(0f, 0f, image.Width, image.Height);
 		graphics3.DrawImage(image, dstRect3, srcRect3, GraphicsUnit.Pixel);
+		graphics3.Dispose();
 		int num2 = (int)rectangleF4.Height % bitmap3.Height;
 		TextureBrush textureBrush4 = new TextureBrush(bitmap3);
 		Matrix matrix4 = new Matrix();
 		matrix4.Translate(rectangleF4.X, rectangleF4.Y - (float)(bitmap3.Height - num2));
 		textureBrush4.Transform = matrix4;
+		bitmap3.Dispose();
 		return textureBrush4;
 	}
 
