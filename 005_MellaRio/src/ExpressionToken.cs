@@ -362,7 +362,8 @@ internal partial class ExpressionToken : CultureFormatterBase
 					}
 
 					nodes[i] = new DateTimeFormatter(Context, pattern, false);
-					hasTimePart = true;
+					if (!hasTimePart)
+						hasTimePart = pattern.IndexOfAny(new char[] { 'H', 'h', 'm', 's' }) >= 0;
 				}
 				else
 				{
