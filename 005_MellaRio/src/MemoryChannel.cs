@@ -178,8 +178,8 @@ class MemoryChannel
     {
         channelIndex = source.channelIndex;
         frequency = source.frequency;
-        // A null context takes this branch, but the remapping further down dereferences context
-        // without a check.
+        // A null context takes this branch, and the remapping further down is then done without
+        // the cache.
         if (context == null || !context.abdq)
         {
             // The width is rebuilt through the pixel round-trip so it follows this workbook's unit
@@ -194,14 +194,14 @@ class MemoryChannel
             return;
         }
         workbook.lfm().aemx();
-        if (context.abdm || workbook.lfl() == source.workbook.lfl())
+        if ((context != null && context.abdm) || workbook.lfl() == source.workbook.lfl())
         {
             listIndex = source.listIndex;
             return;
         }
         // context.abdn caches source index to new index, so each foreign style is registered only
         // once per copy.
-        if (context.abdn[source.listIndex] != null)
+        if (context != null && context.abdn[source.listIndex] != null)
         {
             listIndex = (int)context.abdn[source.listIndex];
             return;
@@ -216,7 +216,10 @@ class MemoryChannel
         {
             listIndex = -1;
         }
-        context.abdn.Add(sourceIndex, listIndex);
+        if (context != null)
+        {
+            context.abdn.Add(sourceIndex, listIndex);
+        }
     }
 
     /// <summary>
