@@ -335,7 +335,17 @@ internal class SpreadsheetTextHelpers
                 }
                 else
                 {
-                    textIndex = FindWildcardMatch(patternChars, textChars, patternIndex + 1, textIndex);
+                    int start = textIndex;
+                    textIndex = FindWildcardMatch(patternChars, textChars, patternIndex + 1, start);
+                    while (textIndex < textLength - 1)
+                    {
+                        int next = FindWildcardMatch(patternChars, textChars, patternIndex + 1, ++start);
+                        if (next >= textLength)
+                        {
+                            break;
+                        }
+                        textIndex = next;
+                    }
                     if (textIndex >= textLength)
                     {
                         return 1;
@@ -396,7 +406,17 @@ internal class SpreadsheetTextHelpers
                 }
                 else
                 {
-                    textIndex = FindWildcardMatch(patternChars, textChars, patternIndex + 1, textIndex);
+                    int start = textIndex;
+                    textIndex = FindWildcardMatch(patternChars, textChars, patternIndex + 1, start);
+                    while (textIndex < textLength - 1)
+                    {
+                        int next = FindWildcardMatch(patternChars, textChars, patternIndex + 1, ++start);
+                        if (next >= textLength)
+                        {
+                            break;
+                        }
+                        textIndex = next;
+                    }
                     if (textIndex >= textLength)
                     {
                         return false;
@@ -637,6 +657,18 @@ internal class SpreadsheetTextHelpers
                 case '}':
                     builder.Append('\\');
                     builder.Append(current);
+                    break;
+                case '~':
+                    if (index + 1 < chars.Length && (chars[index + 1] == '*' || chars[index + 1] == '?'))
+                    {
+                        index++;
+                        builder.Append('\\');
+                        builder.Append(chars[index]);
+                    }
+                    else
+                    {
+                        builder.Append(current);
+                    }
                     break;
                 case '*':
                     builder.Append('.');
