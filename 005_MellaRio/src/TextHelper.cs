@@ -34,11 +34,23 @@ internal class TextHelper
             else
             {
                 i++;
-                while (i < chArray.Length && chArray[i] == '"' && (i + 1) < chArray.Length && chArray[i + 1] == '"')
+                while (i < chArray.Length)
                 {
-                    builder.Append('"');
-                    i++;
-                    i++;
+                    if (chArray[i] != '"')
+                    {
+                        builder.Append(chArray[i]);
+                        i++;
+                    }
+                    else if ((i + 1) < chArray.Length && chArray[i + 1] == '"')
+                    {
+                        builder.Append('"');
+                        i++;
+                        i++;
+                    }
+                    else
+                    {
+                        break;
+                    }
                 }
             }
         }
@@ -165,7 +177,17 @@ internal class TextHelper
                 }
                 if (chArray[index + 1] != '*')
                 {
-                    textIndex = FindWildcardMatch(chArray, chArray2, index + 1, textIndex);
+                    int start = textIndex;
+                    textIndex = FindWildcardMatch(chArray, chArray2, index + 1, start);
+                    while (textIndex < textLength - 1)
+                    {
+                        int next = FindWildcardMatch(chArray, chArray2, index + 1, ++start);
+                        if (next >= textLength)
+                        {
+                            break;
+                        }
+                        textIndex = next;
+                    }
                     if (textIndex >= textLength)
                     {
                         return 1;
@@ -231,7 +253,17 @@ internal class TextHelper
                 }
                 if (chArray[index + 1] != '*')
                 {
-                    textIndex = FindWildcardMatch(chArray, chArray2, index + 1, textIndex);
+                    int start = textIndex;
+                    textIndex = FindWildcardMatch(chArray, chArray2, index + 1, start);
+                    while (textIndex < textLength - 1)
+                    {
+                        int next = FindWildcardMatch(chArray, chArray2, index + 1, ++start);
+                        if (next >= textLength)
+                        {
+                            break;
+                        }
+                        textIndex = next;
+                    }
                     if (textIndex >= textLength)
                     {
                         return false;
@@ -481,6 +513,18 @@ internal class TextHelper
                     case '}':
                         builder.Append('\\');
                         builder.Append(ch);
+                        break;
+                    case '~':
+                        if (index + 1 < chars.Length && (chars[index + 1] == '*' || chars[index + 1] == '?'))
+                        {
+                            index++;
+                            builder.Append('\\');
+                            builder.Append(chars[index]);
+                        }
+                        else
+                        {
+                            builder.Append(ch);
+                        }
                         break;
                     case '*':
                         builder.Append('.');
