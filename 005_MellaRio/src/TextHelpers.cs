@@ -36,11 +36,23 @@ internal class TextHelpers
             {
                 i++;
 
-                while (i < array.Length && array[i] == '"' && i + 1 < array.Length && array[i + 1] == '"')
+                while (i < array.Length)
                 {
-                    stringBuilder.Append('"');
-                    i++;
-                    i++;
+                    if (array[i] != '"')
+                    {
+                        stringBuilder.Append(array[i]);
+                        i++;
+                    }
+                    else if (i + 1 < array.Length && array[i + 1] == '"')
+                    {
+                        stringBuilder.Append('"');
+                        i++;
+                        i++;
+                    }
+                    else
+                    {
+                        break;
+                    }
                 }
             }
 
@@ -215,7 +227,17 @@ internal class TextHelpers
 
                 if (patternChars[patternIndex + 1] != '*')
                 {
-                    textIndex = MatchWildcardIndex(patternChars, textChars, patternIndex + 1, textIndex);
+                    int start = textIndex;
+                    textIndex = MatchWildcardIndex(patternChars, textChars, patternIndex + 1, start);
+                    while (textIndex < textLength - 1)
+                    {
+                        int next = MatchWildcardIndex(patternChars, textChars, patternIndex + 1, ++start);
+                        if (next >= textLength)
+                        {
+                            break;
+                        }
+                        textIndex = next;
+                    }
 
                     if (textIndex >= textLength)
                     {
@@ -296,7 +318,17 @@ internal class TextHelpers
 
                 if (patternChars[patternIndex + 1] != '*')
                 {
-                    textIndex = MatchWildcardIndex(patternChars, textChars, patternIndex + 1, textIndex);
+                    int start = textIndex;
+                    textIndex = MatchWildcardIndex(patternChars, textChars, patternIndex + 1, start);
+                    while (textIndex < textLength - 1)
+                    {
+                        int next = MatchWildcardIndex(patternChars, textChars, patternIndex + 1, ++start);
+                        if (next >= textLength)
+                        {
+                            break;
+                        }
+                        textIndex = next;
+                    }
 
                     if (textIndex >= textLength)
                     {
@@ -610,6 +642,18 @@ internal class TextHelpers
                     case '}':
                         stringBuilder.Append('\\');
                         stringBuilder.Append(c);
+                        break;
+                    case '~':
+                        if (i + 1 < array.Length && (array[i + 1] == '*' || array[i + 1] == '?'))
+                        {
+                            i++;
+                            stringBuilder.Append('\\');
+                            stringBuilder.Append(array[i]);
+                        }
+                        else
+                        {
+                            stringBuilder.Append(c);
+                        }
                         break;
                     case '*':
                         stringBuilder.Append('.');
