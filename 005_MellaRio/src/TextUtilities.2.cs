@@ -44,10 +44,22 @@ internal partial class TextUtilities
 			else
 			{
 				index++;
-				while (index + 1 < chars.Length && chars[index] == '"' && chars[index + 1] == '"')
+				while (index < chars.Length)
 				{
-					field.Append('"');
-					index += 2;
+					if (chars[index] != '"')
+					{
+						field.Append(chars[index]);
+						index++;
+					}
+					else if (index + 1 < chars.Length && chars[index + 1] == '"')
+					{
+						field.Append('"');
+						index += 2;
+					}
+					else
+					{
+						break;
+					}
 				}
 			}
 			index++;
@@ -220,7 +232,17 @@ internal partial class TextUtilities
 				}
 				if (patternChars[patternIndex + 1] != '*')
 				{
-					textIndex = MatchWildcardSegment(patternChars, textChars, patternIndex + 1, textIndex);
+					int start = textIndex;
+					textIndex = MatchWildcardSegment(patternChars, textChars, patternIndex + 1, start);
+					while (textIndex < textLength - 1)
+					{
+						int next = MatchWildcardSegment(patternChars, textChars, patternIndex + 1, ++start);
+						if (next >= textLength)
+						{
+							break;
+						}
+						textIndex = next;
+					}
 					if (textIndex >= textLength)
 					{
 						return 1;
@@ -298,7 +320,17 @@ internal partial class TextUtilities
 				}
 				if (patternChars[patternIndex + 1] != '*')
 				{
-					textIndex = MatchWildcardSegment(patternChars, textChars, patternIndex + 1, textIndex);
+					int start = textIndex;
+					textIndex = MatchWildcardSegment(patternChars, textChars, patternIndex + 1, start);
+					while (textIndex < textLength - 1)
+					{
+						int next = MatchWildcardSegment(patternChars, textChars, patternIndex + 1, ++start);
+						if (next >= textLength)
+						{
+							break;
+						}
+						textIndex = next;
+					}
 					if (textIndex >= textLength)
 					{
 						return false;
@@ -575,6 +607,18 @@ internal partial class TextUtilities
 					break;
 					case '?':
 					stringBuilder.Append('.');
+					break;
+					case '~':
+					if (index + 1 < chars.Length && (chars[index + 1] == '*' || chars[index + 1] == '?'))
+					{
+						index++;
+						stringBuilder.Append('\\');
+						stringBuilder.Append(chars[index]);
+					}
+					else
+					{
+						stringBuilder.Append(chars[index]);
+					}
 					break;
 					case '*':
 					stringBuilder.Append('.');
