@@ -351,7 +351,17 @@ internal partial class TextUtilities
 				}
 				if (patternChars[patternIndex + 1] != '*')
 				{
-					textIndex = MatchPatternIndex(patternChars, textChars, patternIndex + 1, textIndex);
+					int start = textIndex;
+					textIndex = MatchPatternIndex(patternChars, textChars, patternIndex + 1, start);
+					while (textIndex < textLength - 1)
+					{
+						int next = MatchPatternIndex(patternChars, textChars, patternIndex + 1, ++start);
+						if (next >= textLength)
+						{
+							break;
+						}
+						textIndex = next;
+					}
 					if (textIndex >= textLength)
 					{
 						return 1;
@@ -417,7 +427,17 @@ internal partial class TextUtilities
 				}
 				if (patternChars[patternIndex + 1] != '*')
 				{
-					textIndex = MatchPatternIndex(patternChars, textChars, patternIndex + 1, textIndex);
+					int start = textIndex;
+					textIndex = MatchPatternIndex(patternChars, textChars, patternIndex + 1, start);
+					while (textIndex < textLength - 1)
+					{
+						int next = MatchPatternIndex(patternChars, textChars, patternIndex + 1, ++start);
+						if (next >= textLength)
+						{
+							break;
+						}
+						textIndex = next;
+					}
 					if (textIndex >= textLength)
 					{
 						return false;
@@ -667,6 +687,18 @@ internal partial class TextUtilities
 				case '}':
 					builder.Append('\\');
 					builder.Append(current);
+					break;
+				case '~':
+					if (index + 1 < chars.Length && (chars[index + 1] == '*' || chars[index + 1] == '?'))
+					{
+						index++;
+						builder.Append('\\');
+						builder.Append(chars[index]);
+					}
+					else
+					{
+						builder.Append(current);
+					}
 					break;
 				case '*':
 					builder.Append('.');
