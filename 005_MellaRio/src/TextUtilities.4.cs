@@ -25,7 +25,12 @@ internal partial class TextUtilities {
             } else if (chars[i] == '"') {
                 i++;
                 while (i < chars.Length) {
-                    if (chars[i] != '"' || i + 1 >= chars.Length || chars[i + 1] != '"') {
+                    if (chars[i] != '"') {
+                        field.Append(chars[i]);
+                        i++;
+                        continue;
+                    }
+                    if (i + 1 >= chars.Length || chars[i + 1] != '"') {
                         break;
                     }
                     field.Append('"');
@@ -132,7 +137,15 @@ internal partial class TextUtilities {
                     return 0;
                 }
                 if (patternChars[p + 1] != '*') {
-                    t = FindPatternMatch(patternChars, textChars, p + 1, t);
+                    int start = t;
+                    t = FindPatternMatch(patternChars, textChars, p + 1, start);
+                    while (t < textLength - 1) {
+                        int next = FindPatternMatch(patternChars, textChars, p + 1, ++start);
+                        if (next >= textLength) {
+                            break;
+                        }
+                        t = next;
+                    }
                     if (t >= textLength) {
                         return 1;
                     }
@@ -177,7 +190,15 @@ internal partial class TextUtilities {
                     return true;
                 }
                 if (patternChars[p + 1] != '*') {
-                    t = FindPatternMatch(patternChars, textChars, p + 1, t);
+                    int start = t;
+                    t = FindPatternMatch(patternChars, textChars, p + 1, start);
+                    while (t < textLength - 1) {
+                        int next = FindPatternMatch(patternChars, textChars, p + 1, ++start);
+                        if (next >= textLength) {
+                            break;
+                        }
+                        t = next;
+                    }
                     if (t >= textLength) {
                         return false;
                     }
@@ -375,6 +396,15 @@ internal partial class TextUtilities {
             case '}':
                 expression.Append('\\');
                 expression.Append(current);
+                break;
+            case '~':
+                if (i + 1 < chars.Length && (chars[i + 1] == '*' || chars[i + 1] == '?')) {
+                    i++;
+                    expression.Append('\\');
+                    expression.Append(chars[i]);
+                } else {
+                    expression.Append(current);
+                }
                 break;
             case '*':
                 expression.Append('.');
