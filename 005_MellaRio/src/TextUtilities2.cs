@@ -497,7 +497,17 @@ internal class TextUtilities2
 				}
 				else
 				{
-					g = FindWildcardMatchIndex( a, b, e + 1, g );
+					int start = g;
+					g = FindWildcardMatchIndex( a, b, e + 1, start );
+					while ( g < d - 1 )
+					{
+						int next = FindWildcardMatchIndex( a, b, e + 1, ++start );
+						if ( next >= d )
+						{
+							break;
+						}
+						g = next;
+					}
 
 					if ( g >= d )
 					{
@@ -595,7 +605,17 @@ internal class TextUtilities2
 				}
 				else
 				{
-					g = FindWildcardMatchIndex( a, b, e + 1, g );
+					int start = g;
+					g = FindWildcardMatchIndex( a, b, e + 1, start );
+					while ( g < d - 1 )
+					{
+						int next = FindWildcardMatchIndex( a, b, e + 1, ++start );
+						if ( next >= d )
+						{
+							break;
+						}
+						g = next;
+					}
 
 					if ( g >= d )
 					{
@@ -1005,6 +1025,19 @@ internal class TextUtilities2
 			case '|':
 				e.Append('\\');
 				e.Append(a[g]);
+				break;
+
+			case '~':
+				if ( g + 1 < a.Length && ( a[g + 1] == '*' || a[g + 1] == '?' ) )
+				{
+					g = g + 1;
+					e.Append( '\\' );
+					e.Append( a[g] );
+				}
+				else
+				{
+					e.Append( a[g] );
+				}
 				break;
 
 			case '*':
