@@ -31,7 +31,7 @@ internal class TableBuilder
 					sortedList[run.GetStart() + run.GetLength()] = defaultFontIndex;
 					continue;
 				}
-				for (int num = index + 1; num < sortedList.Count - 1; num++)
+				for (int num = index + 1; num < sortedList.Count; num++)
 				{
 					int key = (int)sortedList.GetKey(num);
 					if (key >= run.GetStart() + run.GetLength())
@@ -44,10 +44,12 @@ internal class TableBuilder
 					}
 					else
 					{
-						key = (int)sortedList.GetKey(num + 1);
+						key = num + 1 < sortedList.Count ? (int)sortedList.GetKey(num + 1) : int.MaxValue;
 						if (key > run.GetStart() + run.GetLength())
 						{
-							sortedList[run.GetStart() + run.GetLength()] = run.GetFormat().GetFontIndex();
+							int format = (int)sortedList.GetByIndex(num);
+							sortedList.RemoveAt(num);
+							sortedList[run.GetStart() + run.GetLength()] = format;
 							break;
 						}
 						// Entries strictly inside the run are overwritten by it and dropped; num
