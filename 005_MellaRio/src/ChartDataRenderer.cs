@@ -23,8 +23,8 @@ internal class ChartDataRenderer : ShapePainter2
         else
         {
             adjust1 = Convert.ToInt64(ShapeData.Adjustments.Values[0]);
-            adjust2 = Convert.ToInt64(ShapeData.Adjustments.Values[1]);
-            adjust3 = Convert.ToInt64(ShapeData.Adjustments.Values[2]);
+            adjust2 = ShapeData.Adjustments.Values.Count > 1 ? Convert.ToInt64(ShapeData.Adjustments.Values[1]) : -670584L;
+            adjust3 = ShapeData.Adjustments.Values.Count > 2 ? Convert.ToInt64(ShapeData.Adjustments.Values[2]) : 75000L;
         }
 
         Snapshot[] snapshots = new Snapshot[]
