@@ -24,8 +24,8 @@ internal class GradientBarRenderer : ShapeBase
         if (ShapeContext.AdjustValues != null && ShapeContext.AdjustValues.Values.Count > 0)
         {
             adjust1 = Convert.ToInt64(ShapeContext.AdjustValues.Values[0]);
-            adjust2 = Convert.ToInt64(ShapeContext.AdjustValues.Values[1]);
-            adjust3 = Convert.ToInt64(ShapeContext.AdjustValues.Values[2]);
+            adjust2 = ShapeContext.AdjustValues.Values.Count > 1 ? Convert.ToInt64(ShapeContext.AdjustValues.Values[1]) : -670584L;
+            adjust3 = ShapeContext.AdjustValues.Values.Count > 2 ? Convert.ToInt64(ShapeContext.AdjustValues.Values[2]) : 75000L;
         }
         else
         {
