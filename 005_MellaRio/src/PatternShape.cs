@@ -17,8 +17,8 @@ internal class PatternShape : ShapeElement
         if (element.arlw != null && element.arlw.mls.Count > 0)
         {
             num = Convert.ToInt64(element.arlw.mls[0]);
-            num2 = Convert.ToInt64(element.arlw.mls[1]);
-            num3 = Convert.ToInt64(element.arlw.mls[2]);
+            num2 = element.arlw.mls.Count > 1 ? Convert.ToInt64(element.arlw.mls[1]) : -670584L;
+            num3 = element.arlw.mls.Count > 2 ? Convert.ToInt64(element.arlw.mls[2]) : 75000L;
         }
         else
         {
