@@ -19,8 +19,8 @@ internal class RectangleShape : ShapeBase
         else
         {
             adjust1 = System.Convert.ToInt64(DialSettings.aonj.kql[0]);
-            adjust2 = System.Convert.ToInt64(DialSettings.aonj.kql[1]);
-            adjust3 = System.Convert.ToInt64(DialSettings.aonj.kql[2]);
+            adjust2 = DialSettings.aonj.kql.Count > 1 ? System.Convert.ToInt64(DialSettings.aonj.kql[1]) : -670584L;
+            adjust3 = DialSettings.aonj.kql.Count > 2 ? System.Convert.ToInt64(DialSettings.aonj.kql[2]) : 75000L;
         }
 
         GuideValue[] guides = new GuideValue[3]
