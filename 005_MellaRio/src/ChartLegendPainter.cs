@@ -46,18 +46,29 @@ class ChartLegendPainter : LegendPainterBase
     private int GetEntryIndex()
     {
         ArrayList entryValues = new ArrayList();
+        ArrayList records = new ArrayList();
         try
         {
             foreach (LegendEntry entry in source.GetEntries())
             {
+                records.Add(entry);
                 if (entry.GetValue() != null)
                 {
                     entryValues.Add(LegendPainterBase.ComputeValue(columnInfo, entry, area, options));
                 }
+                else
+                {
+                    entryValues.Add(null);
+                }
             }
             int index = source.GetEntries().Count - 1;
-            foreach (LegendEntry entry in source.GetEntries())
+            for (; index >= 0; index--)
             {
+                LegendEntry entry = (LegendEntry)records[index];
+                if (entryValues[index] == null)
+                {
+                    continue;
+                }
                 double threshold = (double)entryValues[index];
                 if (columnInfo.GetColorIndex() == ColorIndex.Magenta || columnInfo.GetColorIndex() == ColorIndex.Yellow)
                 {
@@ -74,7 +85,6 @@ class ChartLegendPainter : LegendPainterBase
                 {
                     return index;
                 }
-                index--;
             }
         }
         catch
