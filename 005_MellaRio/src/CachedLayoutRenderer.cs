@@ -37,20 +37,31 @@ internal partial class CachedLayoutRenderer : BaseRenderer
     private int FindMarkerIndex()
     {
         System.Collections.ArrayList widths = new System.Collections.ArrayList();
+        System.Collections.ArrayList records = new System.Collections.ArrayList();
         try
         {
             foreach (Item pictureData in xlsPicFormula.GetItems())
             {
+                records.Add(pictureData);
                 if (pictureData.GetValue() != null)
                 {
                     object item = BaseRenderer.MeasureItem
                         (variableDic, pictureData, officeDrawing, internalPopChartFromat);
                     widths.Add(item);
                 }
+                else
+                {
+                    widths.Add(null);
+                }
             }
             int defaultCount = xlsPicFormula.GetItems().Count - 1;
-            foreach (Item pictureData in xlsPicFormula.GetItems())
+            for (; defaultCount >= 0; defaultCount--)
             {
+                Item pictureData = (Item)records[defaultCount];
+                if (widths[defaultCount] == null)
+                {
+                    continue;
+                }
                 double defaultWidth = (double)widths[defaultCount];
                 if (variableDic.GetMode() == LayoutMode.Stretch
                     || variableDic.GetMode() == LayoutMode.Fill)
@@ -68,7 +79,6 @@ internal partial class CachedLayoutRenderer : BaseRenderer
                 {
                     return defaultCount;
                 }
-                defaultCount--;
             }
             return 0;
         }
