@@ -53,20 +53,31 @@ internal class ExpanderArrowRenderer : TreeRendererBase
 	private int FindSelectedIndex()
 	{
 		ArrayList arrayList = new ArrayList();
+		ArrayList records = new ArrayList();
 		try
 		{
 			foreach (Branch branch in pcn.acpb())
 			{
+				records.Add(branch);
 				if (branch.ayrl() != null)
 				{
 					arrayList.Add(TreeRendererBase.__n5feceb66ffc86f38d952786c(pcp, branch, pcq, pco));
+				}
+				else
+				{
+					arrayList.Add(null);
 				}
 			}
 			// Walks the branches from the last position down, so a branch with ayrt set matches on
 			// an equal position and any other only on a strictly greater one.
 			int index = pcn.acpb().Count - 1;
-			foreach (Branch branch in pcn.acpb())
+			for (; index >= 0; index--)
 			{
+				Branch branch = (Branch)records[index];
+				if (arrayList[index] == null)
+				{
+					continue;
+				}
 				double position = (double)arrayList[index];
 				if (pcp.airj() == Align.Distributed)
 				{
@@ -87,7 +98,6 @@ internal class ExpanderArrowRenderer : TreeRendererBase
 				{
 					return index;
 				}
-				index--;
 			}
 			return 0;
 		}
