@@ -44,20 +44,28 @@ internal partial class LegendRenderer : LegendRendererBase
     private int FindEntryIndex()
     {
         ArrayList thresholds = new ArrayList();
+        ArrayList records = new ArrayList();
         try
         {
             foreach (LegendEntry entry in afov.atxk())
             {
+                records.Add(entry);
                 if (entry.aktq() == null)
                 {
+                    thresholds.Add(null);
                     continue;
                 }
                 object threshold = LegendRendererBase.__n5feceb66ffc86f38d952786c(afox, entry, afoy, afow);
                 thresholds.Add(threshold);
             }
             int index = afov.atxk().Count - 1;
-            foreach (LegendEntry entry in afov.atxk())
+            for (; index >= 0; index--)
             {
+                LegendEntry entry = (LegendEntry)records[index];
+                if (thresholds[index] == null)
+                {
+                    continue;
+                }
                 double threshold = (double)thresholds[index];
                 if (afox.lnp() == PlacementMode.Error || afox.lnp() == PlacementMode.Blank)
                 {
@@ -74,7 +82,6 @@ internal partial class LegendRenderer : LegendRendererBase
                 {
                     return index;
                 }
-                index--;
             }
         }
         catch
