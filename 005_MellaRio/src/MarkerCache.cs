@@ -27,23 +27,32 @@ internal partial class MarkerCache : MarkerBase
 		try
 		{
 			System.Collections.ArrayList arrayList = new System.Collections.ArrayList();
+			System.Collections.ArrayList records = new System.Collections.ArrayList();
 			foreach (Token item in source.GetTokens())
 			{
+				records.Add(item);
 				if (item.GetValue() != null)
 				{
 					object value = MarkerBase.Evaluate(expression, item, layoutEngine, imageLoader);
 					arrayList.Add(value);
+				}
+				else
+				{
+					arrayList.Add(null);
 				}
 			}
 			double num = 0.0;
 			// Thresholds are walked from the last entry down, so the first match is the highest
 			// threshold the value reaches.
 			int num2 = source.GetTokens().Count - 1;
-			foreach (Token item2 in source.GetTokens())
+			for (; num2 >= 0; num2--)
 			{
-				Token token = item2;
-				// This indexes the evaluated list by token position, so it assumes every token
-				// produced a value; a short list throws and the catch yields -1.
+				Token token = (Token)records[num2];
+				// A token that produced no value is skipped.
+				if (arrayList[num2] == null)
+				{
+					continue;
+				}
 				num = (double)arrayList[num2];
 				if (expression.GetStatus() == Status.Error || expression.GetStatus() == Status.Invalid)
 				{
@@ -55,7 +64,6 @@ internal partial class MarkerCache : MarkerBase
 				{
 					return num2;
 				}
-				num2--;
 			}
 			// A value below every threshold maps to the first entry.
 			return 0;
