@@ -58,10 +58,16 @@ internal class CachedImageRenderer : ElementRenderer
           object threshold = ElementRenderer.__n5feceb66ffc86f38d952786c(this.cellValue, item, this.renderContext, this.theme);
           thresholds.Add(threshold);
         }
+        else
+        {
+          thresholds.Add((object) null);
+        }
       }
       for (int index = this.rowSource.mts().Count - 1; index >= 0; --index)
       {
         ChartItem item = this.rowSource.mts().arhk(index);
+        if (thresholds[index] == null)
+          continue;
         double num = (double) thresholds[index];
         if (this.cellValue.sbs() == ScaleMode.Error || this.cellValue.sbs() == ScaleMode.Blank)
           return -1;
