@@ -46,6 +46,7 @@ internal class ChartItemRenderer : RendererBase {
 		try {
 			foreach (IconCriterion operand in this.source.Conditions()) {
 				if (operand.Value() == null) {
+					thresholds.Add(null);
 					continue;
 				}
 
@@ -54,6 +55,9 @@ internal class ChartItemRenderer : RendererBase {
 
 			for (int index = this.source.Conditions().Count - 1; index >= 0; index--) {
 				IconCriterion condition = this.source.Conditions().GetAt(index);
+				if (thresholds[index] == null) {
+					continue;
+				}
 				double threshold = (double)thresholds[index];
 				if (this.cell.ValueType() == AxisKind.Error || this.cell.ValueType() == AxisKind.Text) {
 					return -1;
