@@ -72,11 +72,15 @@ internal class ChartSeriesRenderer : BasePainter
             {
                 if (request.Data != null)
                     thresholds.Add(BasePainter.GetThreshold(cellValue, request, range, context));
+                else
+                    thresholds.Add(null);
             }
 
             for (int i = pageCache.Requests.Count - 1; i >= 0; i--)
             {
                 CellValue6 request = pageCache.Requests.GetItem(i);
+                if (thresholds[i] == null)
+                    continue;
                 double threshold = (double)thresholds[i];
                 if (cellValue.GetValueKind2() == CellKind4.Error || cellValue.GetValueKind2() == CellKind4.Text)
                     return -1;
