@@ -59,10 +59,18 @@ internal class ChartSeriesRenderer : SeriesRendererBase
                     object value = SeriesRendererBase.__n5feceb66ffc86f38d952786c(axisSet, point, options, style);
                     values.Add(value);
                 }
+                else
+                {
+                    values.Add(null);
+                }
             }
             for (int index = series.oeq().Count - 1; index >= 0; index--)
             {
                 SeriesPoint point = series.oeq().assu(index);
+                if (values[index] == null)
+                {
+                    continue;
+                }
                 double value = (double)values[index];
                 if (axisSet.tna() == PointKind.Radar || axisSet.tna() == PointKind.Polar)
                 {
