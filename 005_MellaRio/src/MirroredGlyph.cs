@@ -126,7 +126,7 @@ internal class MirroredGlyph : ShapeBase
 			val.StartFigure();
 			val.AddLine(x + num5 + num13, y + num6 + num15, x + num3 + num13, y + num4 + num15);
 			val.StartFigure();
-			val.AddLine(x + num3 + num13, y + x + num15, x + num3 + num13, y + height + num15);
+			val.AddLine(x + num3 + num13, y + num15, x + num3 + num13, y + height + num15);
 			return val;
 		}
 	}
