@@ -19,7 +19,7 @@ internal class CubeShape : ShapeElement
         if (element.arlw != null && element.arlw.mls.Count > 0)
         {
             barHeight = Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(element.arlw.mls[0]) / 100000f;
-            gap = Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(element.arlw.mls[1]) / 100000f;
+            gap = element.arlw.mls.Count > 1 ? Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(element.arlw.mls[1]) / 100000f : Math.Min(bounds.Width, bounds.Height) * 0.1176f;
         }
         else
         {
