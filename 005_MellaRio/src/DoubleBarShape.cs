@@ -24,9 +24,9 @@ internal class DoubleBarShape : ShapeBase
 				if (parent.hyperlink.arrayList_0.Count > 0)
 				{
 					// Adjustment values are scaled by float_2 against the shorter side; a list
-					// holding only one entry makes the [1] read below throw.
+					// holding only one entry keeps the default gap.
 					barHeight = System.Math.Min(bounds.Width, bounds.Height) * global::System.Convert.ToSingle(parent.hyperlink.arrayList_0[0]) / float_2;
-					gap = System.Math.Min(bounds.Width, bounds.Height) * global::System.Convert.ToSingle(parent.hyperlink.arrayList_0[1]) / float_2;
+					gap = (parent.hyperlink.arrayList_0.Count > 1) ? (System.Math.Min(bounds.Width, bounds.Height) * global::System.Convert.ToSingle(parent.hyperlink.arrayList_0[1]) / float_2) : (System.Math.Min(bounds.Width, bounds.Height) * 0.1176f);
 				}
 				else
 				{
