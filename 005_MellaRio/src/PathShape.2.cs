@@ -20,7 +20,7 @@ internal class PathShape : ShapeBase
             if (AppState.appw.lsm.Count > 0)
             {
                 barHeight = Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(AppState.appw.lsm[0]) / 100000f;
-                gap = Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(AppState.appw.lsm[1]) / 100000f;
+                gap = AppState.appw.lsm.Count > 1 ? Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(AppState.appw.lsm[1]) / 100000f : Math.Min(bounds.Width, bounds.Height) * 0.1176f;
             }
             else
             {
