@@ -156,7 +156,7 @@ internal class CrossBarShapeGeometry : ShapeBase
         if (DrawingState.custGeom != null && DrawingState.custGeom.avLst.Count > 0)
         {
             r = Math.Min(rect.Width, rect.Height) * Convert.ToSingle(DrawingState.custGeom.avLst[0]) / 100000;
-            rData = Math.Min(rect.Width, rect.Height) * Convert.ToSingle(DrawingState.custGeom.avLst[1]) / 100000;
+            rData = DrawingState.custGeom.avLst.Count > 1 ? Math.Min(rect.Width, rect.Height) * Convert.ToSingle(DrawingState.custGeom.avLst[1]) / 100000 : Math.Min(rect.Width, rect.Height) * 0.1176f;
         }
         else
         {
