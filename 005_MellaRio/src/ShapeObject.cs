@@ -21,7 +21,7 @@ internal class MathEqual2 : ShapePainter2
         if (this.ShapeData.Geometry != null && this.ShapeData.Geometry.AdjustValues.Count > 0)
         {
             adj = Math.Min(rect.Width, rect.Height) * Convert.ToSingle(this.ShapeData.Geometry.AdjustValues[0]) / 100000f;
-            vf = Math.Min(rect.Width, rect.Height) * Convert.ToSingle(this.ShapeData.Geometry.AdjustValues[1]) / 100000f;
+            vf = this.ShapeData.Geometry.AdjustValues.Count > 1 ? Math.Min(rect.Width, rect.Height) * Convert.ToSingle(this.ShapeData.Geometry.AdjustValues[1]) / 100000f : Math.Min(rect.Width, rect.Height) * 0.117600f;
         }
         else
         {
