@@ -18,7 +18,7 @@ internal class ChartCanvasElement : ShapePainter2
         if (hex.armr != null && hex.armr.mmn.Count > 0)
         {
             firstAdjust = Convert.ToInt64(hex.armr.mmn[0]);
-            secondAdjust = Convert.ToInt64(hex.armr.mmn[1]);
+            secondAdjust = (hex.armr.mmn.Count > 1) ? Convert.ToInt64(hex.armr.mmn[1]) : 50000L;
         }
 
         Snapshot[] adjustValues = new Snapshot[2]
