@@ -14,7 +14,7 @@ internal class ChartFrameRenderer : ShapeElement
         if (element.Adjustments != null && element.Adjustments.Values.Count > 0)
         {
             adjust1 = System.Convert.ToInt64(element.Adjustments.Values[0]);
-            adjust2 = System.Convert.ToInt64(element.Adjustments.Values[1]);
+            adjust2 = (element.Adjustments.Values.Count > 1) ? System.Convert.ToInt64(element.Adjustments.Values[1]) : 50000L;
         }
         else
         {
