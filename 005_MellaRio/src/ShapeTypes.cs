@@ -226,7 +226,7 @@ internal class SegmentedBorderShape : ShapeBase
         if (DrawingState.Geometry != null && DrawingState.Geometry.AdjustValues.Count > 0)
         {
             adjust1 = Convert.ToInt64(DrawingState.Geometry.AdjustValues[0]);
-            adjust2 = Convert.ToInt64(DrawingState.Geometry.AdjustValues[1]);
+            adjust2 = (DrawingState.Geometry.AdjustValues.Count > 1) ? Convert.ToInt64(DrawingState.Geometry.AdjustValues[1]) : 50000L;
         }
         else
         {
