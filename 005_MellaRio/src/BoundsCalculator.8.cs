@@ -26,7 +26,7 @@ internal partial struct BoundsCalculator
         else
         {
             firstAdjust = Convert.ToInt64(descriptor.aqdr.mdc[0]);
-            secondAdjust = Convert.ToInt64(descriptor.aqdr.mdc[1]);
+            secondAdjust = (descriptor.aqdr.mdc.Count > 1) ? Convert.ToInt64(descriptor.aqdr.mdc[1]) : 50000L;
         }
         GuideValue[] guideValueArray = new GuideValue[] { new GuideValue(RecordTableEnumerator.b("䶚䶔䶞", 15), firstAdjust), new GuideValue(RecordTableEnumerator.b("䶚䶔䶞", 15), secondAdjust) };
         GuideValue[] guideValues = guideValueArray;
