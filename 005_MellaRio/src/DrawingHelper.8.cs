@@ -17,7 +17,7 @@ internal partial struct DrawingHelper
         else
         {
             adjust1 = Convert.ToInt64(style.appw.lsm[0]);
-            adjust2 = Convert.ToInt64(style.appw.lsm[1]);
+            adjust2 = (style.appw.lsm.Count > 1) ? Convert.ToInt64(style.appw.lsm[1]) : 50000L;
         }
         int nameKey = 15;
         RecordGroup[] pars = new RecordGroup[2];
