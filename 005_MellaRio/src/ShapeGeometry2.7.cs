@@ -16,7 +16,7 @@ internal partial struct ShapeGeometry2
         if (style.arlw != null)
         {
             adjust1 = Convert.ToInt64(style.arlw.mls[0]);
-            adjust2 = Convert.ToInt64(style.arlw.mls[1]);
+            adjust2 = (style.arlw.mls.Count > 1) ? Convert.ToInt64(style.arlw.mls[1]) : 50000L;
         }
         else
         {
