@@ -15,7 +15,7 @@ internal partial struct BoundsCalculator
         else
         {
             adjust1 = Convert.ToInt64(style.custGeom.avLst[0]);
-            adjust2 = Convert.ToInt64(style.custGeom.avLst[1]);
+            adjust2 = (style.custGeom.avLst.Count > 1) ? Convert.ToInt64(style.custGeom.avLst[1]) : 50000L;
         }
 
         NamedValue[] guides = new NamedValue[]
