@@ -11,7 +11,7 @@ using MellaRio.Core.Parser.Biff_Records.Formula;
 using MellaRio.Base;
 
 internal partial class RangeValidationWrapper :
-    CommonWrapper, IFormulaTarget
+    CommonWrapper, IFormulaTarget, IDataValidation
 {
     /// <summary>
     /// Range being presented; setters reach its cells only through the rectangles reported by
