@@ -9,13 +9,12 @@ internal partial class BreakRowComparer : System.Collections.IComparer
 {
     // first: first entry
     // second: second entry
-    // Returns 1 if first sorts after second, otherwise -1.
+    // Returns 1 if first sorts after second, 0 if they are equal, otherwise -1.
     public int Compare(object first, object second)
     {
         BreakRow a = (BreakRow)first;
         BreakRow b = (BreakRow)second;
 
-        // Never returns 0, even for equal entries, so a sort may place equal items in any order.
         if (a.GetCapacity() > b.GetCapacity())
         {
             return 1;
@@ -27,6 +26,10 @@ internal partial class BreakRowComparer : System.Collections.IComparer
         if (a.GetCount() > b.GetCount())
         {
             return 1;
+        }
+        if (a.GetCount() == b.GetCount())
+        {
+            return 0;
         }
         return -1;
     }
