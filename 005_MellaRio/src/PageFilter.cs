@@ -528,17 +528,21 @@ internal class PageFilter {
     /// always compare plain text. The formatted flag is not read here.
     /// </summary>
     bool MatchText( string textstr, bool formatted ) {
+        string search = searchText;
         if( !state.MatchCase() ) {
             textstr = textstr.ToUpper();
+            if( state.UseRegex() ) {
+                search = searchText.ToUpper();
+            }
         }
 
         switch( state.GetMatchKind() ) {
             case MatchKind.Contains:
-                return textstr.IndexOf( searchText ) != -1;
+                return textstr.IndexOf( search ) != -1;
             case MatchKind.StartsWith:
-                return textstr.StartsWith( searchText );
+                return textstr.StartsWith( search );
             case MatchKind.EndsWith:
-                return textstr.EndsWith( searchText );
+                return textstr.EndsWith( search );
             case MatchKind.Whole:
                 // match entire
                 if( state.UseRegex() ) {
