@@ -87,7 +87,7 @@ internal class RecordLookup {
     }
 
     /// <summary>
-    /// Inverse of NormalizeListSeparators: '.' becomes the locale decimal separator and ';' the
+    /// Inverse of NormalizeListSeparators: '.' becomes the locale decimal separator and ',' the
     /// locale list separator; invariant symbols leave the text untouched.
     /// </summary>
     internal static string NormalizeDecimalSeparators(string text, EvaluationContext context) {
@@ -104,7 +104,7 @@ internal class RecordLookup {
                 sourceArray[index] = decimalSeparator;
                 changed = true;
                 index++;
-            } else if (sourceArray[index] == ';') {
+            } else if (sourceArray[index] == ',') {
                 sourceArray[index] = listSeparator;
                 changed = true;
                 index++;
