@@ -117,7 +117,7 @@ partial class CacheLookup
     }
 
     /// <summary>
-    /// This is the reverse direction: '.' becomes the locale decimal separator and ';' becomes the
+    /// This is the reverse direction: '.' becomes the locale decimal separator and ',' becomes the
     /// locale list separator.
     /// </summary>
     internal static string NormalizeListSeparators(string formula, CounterSource source)
@@ -139,7 +139,7 @@ partial class CacheLookup
                 changed=true;
                 index++;
             }
-            else if (chars[index]==';')
+            else if (chars[index]==',')
             {
                 chars[index]=listSeparator;
                 changed=true;
