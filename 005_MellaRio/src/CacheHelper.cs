@@ -120,7 +120,7 @@ internal partial class CacheHelper
     }
 
     /// <summary>
-    /// Inverse direction of EncodeForLookup, turning '.' and ';' back into the locale's decimal and
+    /// Inverse direction of EncodeForLookup, turning '.' and ',' back into the locale's decimal and
     /// list separators.
     /// </summary>
     internal static string EncodeForPath(string text, CalendarContext context)
@@ -140,7 +140,7 @@ internal partial class CacheHelper
                     changed = true;
                     index++;
                 }
-                else if (chars[index] == ';')
+                else if (chars[index] == ',')
                 {
                     chars[index] = listSeparator;
                     changed = true;
