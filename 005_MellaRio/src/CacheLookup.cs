@@ -116,7 +116,7 @@ internal partial class CacheLookup
 	}
 
 	/// <summary>
-	/// Maps '.' and ';' back to the locale separators when ajgy() is false.
+	/// Maps '.' and ',' back to the locale separators when ajgy() is false.
 	/// </summary>
 	internal static string DecodeSeparators(string text, CalculationContext context)
 	{
@@ -135,7 +135,7 @@ internal partial class CacheLookup
 					changed = true;
 					i++;
 				}
-				else if (array[i] == ';')
+				else if (array[i] == ',')
 				{
 					array[i] = listSeparator;
 					changed = true;
