@@ -112,8 +112,8 @@ internal class BevelShape : ShapeBase2
 		}
 		if (!element.Spacer().IsNone())
 		{
-			canvas.DrawPolyBezierF(pen, outline);
-			canvas.DrawPolyBezierF(pen, facet);
+			canvas.DrawPolygonF(pen, outline);
+			canvas.DrawPolygonF(pen, facet);
 		}
 		base.DrawText();
 		canvas.SetSmoothingMode(smoothingMode);
