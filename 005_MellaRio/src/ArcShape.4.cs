@@ -21,17 +21,19 @@ internal class ArcShape : ShapeBase
 		float endAngle = default(float);
 		if (ChartContext.aqeu != null && ChartContext.aqeu.mdt.Count > 0)
 		{
-			// Angles are stored in 60000ths of a degree. The sweep is end minus start, so an end
-			// angle smaller than the start draws counter-clockwise.
+			// Angles are stored in 60000ths of a degree. The sweep runs clockwise from start to end,
+			// so an end angle smaller than the start wraps through 360.
 			startAngle = Convert.ToSingle(ChartContext.aqeu.mdt[0]) / 60000f;
-			endAngle = Convert.ToSingle(ChartContext.aqeu.mdt[1]) / 60000f;
+			endAngle = ChartContext.aqeu.mdt.Count > 1 ? Convert.ToSingle(ChartContext.aqeu.mdt[1]) / 60000f : 270f;
 		}
 		else
 		{
 			startAngle = 38f;
 			endAngle = 270f;
 		}
-		graphicsPath.AddArc(X, Y, Width, Height, startAngle, endAngle - startAngle);
+		float sweepAngle = endAngle - startAngle;
+		if (sweepAngle < 0f) sweepAngle += 360f;
+		graphicsPath.AddArc(X, Y, Width, Height, startAngle, sweepAngle);
 		graphicsPath.CloseFigure();
 		return graphicsPath;
 	}
