@@ -20,18 +20,21 @@ internal class ArcShape : ShapeBase
 		float endAngle = 0f;
 		if (Layout2.Segments != null && Layout2.Segments.Values2.Count > 0)
 		{
-			// Stored angles are in 60000ths of a degree, so 5400000 becomes 90 degrees. Only
-			// Values2[0] is checked by the count test, so Values2[1] must also exist.
+			// Stored angles are in 60000ths of a degree, so 5400000 becomes 90 degrees. A missing
+			// Values2[1] leaves the end at 270.
 			startAngle = Convert.ToSingle(Layout2.Segments.Values2[0]) / 60000f;
-			endAngle = Convert.ToSingle(Layout2.Segments.Values2[1]) / 60000f;
+			endAngle = Layout2.Segments.Values2.Count > 1 ? Convert.ToSingle(Layout2.Segments.Values2[1]) / 60000f : 270f;
 		}
 		else
 		{
 			startAngle = 38f;
 			endAngle = 270f;
 		}
-		// AddArc takes a sweep, not an end angle: 38 to 270 sweeps 232 degrees.
-		path.AddArc(left, top, width, height, startAngle, endAngle - startAngle);
+		// AddArc takes a sweep, not an end angle: 38 to 270 sweeps 232 degrees, clockwise; an end
+		// below the start wraps through 360.
+		float sweepAngle = endAngle - startAngle;
+		if (sweepAngle < 0f) sweepAngle += 360f;
+		path.AddArc(left, top, width, height, startAngle, sweepAngle);
 		path.CloseFigure();
 		return path;
 	}
