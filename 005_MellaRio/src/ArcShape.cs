@@ -25,7 +25,7 @@ class ArcShape : ShapeBase
         {
             // Stored values are divided by 60000 to get degrees.
             startAngle = Convert.ToSingle(class1065_0.hyperlink.arrayList_0[0]) / 60000f;
-            endAngle = Convert.ToSingle(class1065_0.hyperlink.arrayList_0[1]) / 60000f;
+            endAngle = class1065_0.hyperlink.arrayList_0.Count > 1 ? Convert.ToSingle(class1065_0.hyperlink.arrayList_0[1]) / 60000f : 270f;
         }
         else
         {
@@ -33,7 +33,9 @@ class ArcShape : ShapeBase
             startAngle = 38f;
             endAngle = 270f;
         }
-        path.AddArc(x, y, width, height, startAngle, endAngle - startAngle);
+        float sweepAngle = endAngle - startAngle;
+        if (sweepAngle < 0f) sweepAngle += 360f;
+        path.AddArc(x, y, width, height, startAngle, sweepAngle);
         path.CloseFigure();
         return path;
     }
