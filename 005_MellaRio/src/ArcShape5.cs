@@ -14,21 +14,22 @@ internal class ArcShape5 : ShapePainter2
     /// </summary>
     internal override GraphicsPath __n5feceb66ffc86f38d952786c(RectangleF bounds)
     {
-        // Reads both mmn[0] and mmn[1] once the list is non-empty, so a list holding a single
-        // entry throws when index 1 is read.
+        // A list holding a single entry leaves the end angle at 270.
         if (ShapeData.armr != null && ShapeData.armr.mmn.Count > 0)
         {
             // Angles are stored in 60000ths of a degree, so 2700000 becomes 45 degrees.
             float startAngle = Convert.ToSingle(ShapeData.armr.mmn[0]) / 60000f;
-            float endAngle = Convert.ToSingle(ShapeData.armr.mmn[1]) / 60000f;
+            float endAngle = ShapeData.armr.mmn.Count > 1 ? Convert.ToSingle(ShapeData.armr.mmn[1]) / 60000f : 270f;
             float originX = OriginX;
             float originY = OriginY;
             float width = bounds.Width;
             float height = bounds.Height;
             GraphicsPath graphicsPath = new GraphicsPath();
             // GDI+ takes a sweep rather than an end angle, so the sweep is end minus start; a
-            // negative result sweeps counterclockwise.
-            graphicsPath.AddArc(originX, originY, width, height, startAngle, endAngle - startAngle);
+            // negative result wraps through 360, so the arc always runs clockwise.
+            float sweepAngle = endAngle - startAngle;
+            if (sweepAngle < 0f) sweepAngle += 360f;
+            graphicsPath.AddArc(originX, originY, width, height, startAngle, sweepAngle);
             graphicsPath.CloseFigure();
             return graphicsPath;
         }
