@@ -9,8 +9,8 @@ internal class ItemPainter59 : ShapeElement
     }
 
     /// <summary>
-    /// Adjustment angles are in 1/60000 of a degree. The sweep is end minus start, measured
-    /// clockwise from the x-axis.
+    /// Adjustment angles are in 1/60000 of a degree, measured clockwise from the x-axis. The sweep
+    /// runs clockwise from start to end, wrapping through 360 when end is below start.
     /// </summary>
     internal override GraphicsPath CreateOutline(RectangleF bounds)
     {
@@ -26,7 +26,7 @@ internal class ItemPainter59 : ShapeElement
             if (this.element.Adjustments.Values.Count > 0)
             {
                 degVal = Convert.ToSingle(this.element.Adjustments.Values[0]) / 60000f;
-                degVal2 = Convert.ToSingle(this.element.Adjustments.Values[1]) / 60000f;
+                degVal2 = this.element.Adjustments.Values.Count > 1 ? Convert.ToSingle(this.element.Adjustments.Values[1]) / 60000f : 270f;
             }
             else
             {
@@ -40,7 +40,9 @@ internal class ItemPainter59 : ShapeElement
             degVal = 38f;
             degVal2 = 270f;
         }
-        graphicsPath.AddArc(xArm, yArm, width, height, degVal, degVal2 - degVal);
+        float sweep = degVal2 - degVal;
+        if (sweep < 0f) sweep += 360f;
+        graphicsPath.AddArc(xArm, yArm, width, height, degVal, sweep);
         // Closing the figure adds the chord, so fill and outline share one path.
         graphicsPath.CloseFigure();
         return graphicsPath;
