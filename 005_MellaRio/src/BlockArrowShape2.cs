@@ -29,10 +29,10 @@ class BlockArrowShape2 : ShapeBase
                 // The three adjustments are all scaled by the shorter side, so a 200 by 100 box
                 // with an adjustment of half of adjustScale gives 50 units.
                 num = num4 * (Convert.ToSingle(shape.hyperlink.adjustValues[0]) / adjustScale);
-                // Indices 1 and 2 are read whenever the list is non-empty, so a list with fewer
-                // than three values throws here.
-                num2 = num4 * Convert.ToSingle(shape.hyperlink.adjustValues[1]) / adjustScale;
-                num3 = num4 * Convert.ToSingle(shape.hyperlink.adjustValues[2]) / adjustScale;
+                // A list with fewer than three values leaves the missing ones at a quarter of the
+                // shorter side.
+                num2 = shape.hyperlink.adjustValues.Count > 1 ? num4 * Convert.ToSingle(shape.hyperlink.adjustValues[1]) / adjustScale : num4 * 0.25f;
+                num3 = shape.hyperlink.adjustValues.Count > 2 ? num4 * Convert.ToSingle(shape.hyperlink.adjustValues[2]) / adjustScale : num4 * 0.25f;
             }
             else
             {
