@@ -36,10 +36,10 @@ class CrossShape : ShapeBase
 		else
 		{
 			// Adjustment values are read in hundred-thousandths, so 25000 gives a quarter of the
-			// shorter side. A non-empty list with fewer than three entries throws here.
+			// shorter side. A missing second or third entry keeps the quarter default.
 			shaftWidth = size * (Convert.ToSingle(hch.aqeu.mdt[0]) / 100000f);
-			headWidth = size * Convert.ToSingle(hch.aqeu.mdt[1]) / 100000f;
-			headLength = size * Convert.ToSingle(hch.aqeu.mdt[2]) / 100000f;
+			headWidth = hch.aqeu.mdt.Count > 1 ? size * Convert.ToSingle(hch.aqeu.mdt[1]) / 100000f : size * 0.25f;
+			headLength = hch.aqeu.mdt.Count > 2 ? size * Convert.ToSingle(hch.aqeu.mdt[2]) / 100000f : size * 0.25f;
 		}
 
 		var path = new GraphicsPath();
