@@ -29,8 +29,8 @@ internal class CrossShape : ShapeBase2
 			shaftWidth = size * (Convert.ToSingle(transform.Adjustments.Values[0]) / 100000f);
 			// Here the multiply happens before the divide, unlike shaftWidth; the value is the
 			// same apart from float rounding.
-			headWidth = size * Convert.ToSingle(transform.Adjustments.Values[1]) / 100000f;
-			headLength = size * Convert.ToSingle(transform.Adjustments.Values[2]) / 100000f;
+			headWidth = transform.Adjustments.Values.Count > 1 ? size * Convert.ToSingle(transform.Adjustments.Values[1]) / 100000f : size * 0.25f;
+			headLength = transform.Adjustments.Values.Count > 2 ? size * Convert.ToSingle(transform.Adjustments.Values[2]) / 100000f : size * 0.25f;
 		}
 		else
 		{
