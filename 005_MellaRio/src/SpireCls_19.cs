@@ -285,8 +285,8 @@ internal class TwelvePointShape : ShapeBase
 			adjust1 = minSide * (global::System.Convert.ToSingle(ᜅ.tna.ᜀ[0]) / 100000f);
 			// adjust2 is half the head width, adjust3 the head length and adjust1 the shaft
 			// thickness.
-			adjust2 = minSide * global::System.Convert.ToSingle(ᜅ.tna.ᜀ[1]) / 100000f;
-			adjust3 = minSide * global::System.Convert.ToSingle(ᜅ.tna.ᜀ[2]) / 100000f;
+			adjust2 = ᜅ.tna.ᜀ.Count > 1 ? minSide * global::System.Convert.ToSingle(ᜅ.tna.ᜀ[1]) / 100000f : minSide * 0.25f;
+			adjust3 = ᜅ.tna.ᜀ.Count > 2 ? minSide * global::System.Convert.ToSingle(ᜅ.tna.ᜀ[2]) / 100000f : minSide * 0.25f;
 		}
 		else
 		{
