@@ -291,12 +291,11 @@ class BezierRibbonShape : ShapeBase
 		{
 			if (shape.hyperlink.adjustValues.Count > 0)
 			{
-				// Only the count is checked, so a list holding a single value throws when index 1
-				// is read for the shift.
+				// A list holding a single value leaves the shift at zero.
 				waveHeight = System.Convert.ToSingle(shape.hyperlink.adjustValues[0]) * height / adjustScale;
 				// The first value scales the wave depth by the height and the second scales the
 				// sideways shift by the width.
-				shift = System.Convert.ToSingle(shape.hyperlink.adjustValues[1]) * width / adjustScale;
+				shift = shape.hyperlink.adjustValues.Count > 1 ? System.Convert.ToSingle(shape.hyperlink.adjustValues[1]) * width / adjustScale : 0f;
 			}
 			else
 			{
