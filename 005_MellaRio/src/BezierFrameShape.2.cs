@@ -31,7 +31,7 @@ internal partial class BezierFrameShape : ShapeBase
 		else if (hdn.arlg.mld.Count > 0)
 		{
 			wave = Convert.ToSingle(hdn.arlg.mld[0]) * height / 100000f;
-			shift = Convert.ToSingle(hdn.arlg.mld[1]) * width / 100000f;
+			shift = hdn.arlg.mld.Count > 1 ? Convert.ToSingle(hdn.arlg.mld[1]) * width / 100000f : 0f;
 		}
 		else
 		{
