@@ -619,7 +619,7 @@ internal class Wedge : ShapeBase2
 		else
 		{
 			w = System.Convert.ToSingle(this.transform.LineDataCore.AdjustValue[0]) * height / AdjustmentScale;
-			h = System.Convert.ToSingle(this.transform.LineDataCore.AdjustValue[1]) * width / AdjustmentScale;
+			h = this.transform.LineDataCore.AdjustValue.Count > 1 ? System.Convert.ToSingle(this.transform.LineDataCore.AdjustValue[1]) * width / AdjustmentScale : 0f;
 		}
 		span = width - 2 * System.Math.Abs(h);
 
