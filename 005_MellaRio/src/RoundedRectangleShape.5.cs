@@ -27,7 +27,7 @@ internal class RoundedRectangleShape : ShapeBase
 			if (AppState.appw.lsm.Count > 0)
 			{
 				waveHeight = Convert.ToSingle(AppState.appw.lsm[0]) * a_h / 100000f;
-				waveShift = Convert.ToSingle(AppState.appw.lsm[1]) * a_w / 100000f;
+				waveShift = AppState.appw.lsm.Count > 1 ? Convert.ToSingle(AppState.appw.lsm[1]) * a_w / 100000f : 0f;
 			}
 			else
 			{
