@@ -87,6 +87,52 @@ namespace Enterprise.Tests.Part5
 			}
 		}
 
+		// A preset whose adjustment list holds fewer values than it reads takes the defaults for the
+		// missing ones instead of failing.
+		private static Bitmap PaintWithOneAdjustment(int value, bool wave)
+		{
+			Bitmap bitmap = new Bitmap(100, 100);
+			using (Graphics g = Graphics.FromImage(bitmap))
+			{
+				g.Clear(Color.White);
+				ShapeStyle5 shape = new ShapeStyle5();
+				shape.SetBounds(new RectangleF(0, 0, 100, 100));
+				shape.GetFill().SetColor(Color.Red);
+				shape.Adjustments = new ShapeAdjustments5();
+				shape.Adjustments.Values.Add(value);
+				shape.Direction = 1;
+				if (wave)
+				{
+					new WavePainter(new Part5::RenderContext(g), 0, 0, shape).Render();
+				}
+				else
+				{
+					new TwelvePointShape(new Part5::RenderContext(g), 0, 0, shape).Render();
+				}
+			}
+			return bitmap;
+		}
+
+		[Fact]
+		public void A_bent_arrow_with_one_adjustment_draws_with_the_default_head()
+		{
+			using (Bitmap bitmap = PaintWithOneAdjustment(25000, false))
+			{
+				Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(75, 50).ToArgb());
+				Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(30, 30).ToArgb());
+			}
+		}
+
+		[Fact]
+		public void A_wave_with_one_adjustment_draws_without_skew()
+		{
+			using (Bitmap bitmap = PaintWithOneAdjustment(12500, true))
+			{
+				Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(50, 50).ToArgb());
+				Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(50, 3).ToArgb());
+			}
+		}
+
 		[Fact]
 		public void A_shape_without_fill_paints_nothing()
 		{
