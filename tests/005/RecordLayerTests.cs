@@ -46,5 +46,22 @@ namespace Enterprise.Tests.Part5
 			Assert.Equal(3, StringCodec.WriteFlaggedString(buffer, 0, "\u03A9"));
 			Assert.Equal(new byte[] { 1, 0xA9, 0x03 }, new[] { buffer[0], buffer[1], buffer[2] });
 		}
+
+		[Fact]
+		public void A_window_record_read_at_its_ten_fixed_bytes_is_written_back_in_ten_bytes()
+		{
+			// No zooms stored: writing it into a block must leave the next record's bytes as they are.
+			byte[] record = { 0x3E, 0x02, 10, 0, 0xB6, 0x06, 1, 0, 2, 0, 0x40, 0, 0, 0 };
+			int read;
+			WindowTwoRecord window = new WindowTwoRecord(new MemoryStream(record), out read);
+			byte[] block = new byte[22];
+			for (int i = 0; i < block.Length; i++) block[i] = 0xEE;
+			DataProvider provider = new DataProvider(block);
+			window.InfillInternalData(provider, 4, ExcelVersion.Version97to2003);
+			byte[] written = provider.GetBuffer();
+			Assert.Equal(10, window.GetStoreSize(ExcelVersion.Version97to2003));
+			Assert.Equal((byte)0x40, written[10]);
+			Assert.Equal(new byte[] { 0xEE, 0xEE, 0xEE, 0xEE, 0xEE, 0xEE, 0xEE, 0xEE }, new[] { written[14], written[15], written[16], written[17], written[18], written[19], written[20], written[21] });
+		}
 	}
 }
