@@ -30,8 +30,8 @@ internal class ItemPainter94 : ShapeElement
         if (element.arlw != null && element.arlw.mls.Count > 0)
         {
             shaftWidth = size * (Convert.ToSingle(element.arlw.mls[0]) / 100000);
-            headWidth = size * Convert.ToSingle(element.arlw.mls[1]) / 100000;
-            headLength = size * Convert.ToSingle(element.arlw.mls[2]) / 100000;
+            headWidth = element.arlw.mls.Count > 1 ? size * Convert.ToSingle(element.arlw.mls[1]) / 100000 : size * (0.25f);
+            headLength = element.arlw.mls.Count > 2 ? size * Convert.ToSingle(element.arlw.mls[2]) / 100000 : size * (0.25f);
         }
         else
         {
