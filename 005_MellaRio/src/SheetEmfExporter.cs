@@ -649,7 +649,7 @@ internal class SheetEmfExporter : GraphicsContainer
             bool hasWideChars = false;
             if (string.IsNullOrEmpty(run.Text))
             {
-                return;
+                continue;
             }
             for (int i = 0; i < run.Text.Length; i++)
             {
