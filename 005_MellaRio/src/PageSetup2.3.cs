@@ -385,6 +385,10 @@ internal partial class PageSetup2
 				}
 				lineSize = (int)(lineSize * 72f * 20f / context.kuf().shh() + 0.5);
 			}
+			else
+			{
+				lineSize = 8070;
+			}
 			columnSpan = (short)splitRow;
 			column = 0;
 		}
@@ -541,7 +545,7 @@ internal partial class PageSetup2
 			for (int i = num; i < newColumn; i++)
 			{
 				// Each hidden entry found (ails / wnb) moves the scroll start back by one.
-				int index = resolver.afay().uul(newColumn);
+				int index = resolver.afay().uul(i);
 				if (index == -1)
 				{
 					continue;
