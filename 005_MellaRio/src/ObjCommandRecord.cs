@@ -28,7 +28,7 @@ internal partial class ObjCommandRecord : ObjSubRecord, System.ICloneable
 	{
 		provider.WriteInt16(offset, (short)hiu());
 		offset += 2;
-		provider.WriteInt16(offset, 22);
+		provider.WriteInt16(offset, (short)ahti.Length);
 		offset += 2;
 		provider.WriteBytes(offset, ahti, 0, ahti.Length);
 	}
@@ -42,6 +42,6 @@ internal partial class ObjCommandRecord : ObjSubRecord, System.ICloneable
 
 	public override int GetRecordSize(ExcelVersion version)
 	{
-		return 26;
+		return ahti.Length + 4;
 	}
 }
