@@ -27,8 +27,7 @@ internal partial class ObjDataSubRecord : ObjSubRecord, ICloneable
     {
         A_0.WriteInt16(A_1, (short)base.fat());
         A_1 += 2;
-        // The length field is always 22, whatever the payload length.
-        A_0.WriteInt16(A_1, 22);
+        A_0.WriteInt16(A_1, (short)this.field_1_prefs.Length);
         A_1 += 2;
         A_0.WriteBytes(A_1, this.field_1_prefs, 0, this.field_1_prefs.Length);
     }
@@ -43,9 +42,8 @@ internal partial class ObjDataSubRecord : ObjSubRecord, ICloneable
 
     public override int GetRecordSize(ExcelVersion A_0)
     {
-        // 26 is the 2-byte type plus the 2-byte length plus the 22-byte length that WriteTo
-        // writes, whatever the payload holds.
-        return 26;
+        // The 2-byte type and the 2-byte length come before the payload.
+        return this.field_1_prefs.Length + 4;
     }
 
     // Properties
