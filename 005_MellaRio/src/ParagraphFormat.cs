@@ -286,7 +286,10 @@ internal class ParagraphFormat
 			RectangleF destRect = new RectangleF(0f, 0f, stretched.Width, stretched.Height);
 			RectangleF srcRect = new RectangleF(0f, 0f, image.Width, image.Height);
 			graphics.DrawImage(image, destRect, srcRect, GraphicsUnit.Pixel);
-			return new TextureBrush(stretched);
+			graphics.Dispose();
+			TextureBrush stretchedBrush = new TextureBrush(stretched);
+			stretched.Dispose();
+			return stretchedBrush;
 		}
 		if (anchorMode == TextAlignment5.FitWidth)
 		{
@@ -297,6 +300,7 @@ internal class ParagraphFormat
 			RectangleF destRect = new RectangleF(0f, 0f, fitted.Width, fitted.Height);
 			RectangleF srcRect = new RectangleF(0f, 0f, image.Width, image.Height);
 			graphics.DrawImage(image, destRect, srcRect, GraphicsUnit.Pixel);
+			graphics.Dispose();
 			int remainder = (int)bounds.Height % fitted.Height;
 			TextureBrush brush = new TextureBrush(fitted);
 			Matrix transform = new Matrix();
@@ -304,6 +308,7 @@ internal class ParagraphFormat
 			// 150 tile, the remainder is 100, so tiles start 50 above bounds.Y and the third ends
 			// exactly at the bottom.
 			transform.Translate(bounds.X, bounds.Y - (fitted.Height - remainder));
+			fitted.Dispose();
 			brush.Transform = transform;
 			return brush;
 		}
@@ -314,10 +319,12 @@ internal class ParagraphFormat
 		RectangleF zoomDestRect = new RectangleF(0f, 0f, zoomed.Width, zoomed.Height);
 		RectangleF zoomSrcRect = new RectangleF(0f, 0f, image.Width, image.Height);
 		zoomGraphics.DrawImage(image, zoomDestRect, zoomSrcRect, GraphicsUnit.Pixel);
+		zoomGraphics.Dispose();
 		int zoomRemainder = (int)bounds.Height % zoomed.Height;
 		TextureBrush zoomBrush = new TextureBrush(zoomed);
 		Matrix zoomTransform = new Matrix();
 		zoomTransform.Translate(bounds.X, bounds.Y - (zoomed.Height - zoomRemainder));
+		zoomed.Dispose();
 		zoomBrush.Transform = zoomTransform;
 		return zoomBrush;
 	}
