@@ -194,7 +194,10 @@ internal partial class PictureFill
             RectangleF stretchedTarget = new RectangleF(0f, 0f, stretched.Width, stretched.Height);
             RectangleF stretchedSource = new RectangleF(0f, 0f, image.Width, image.Height);
             stretchedGraphics.DrawImage(image, stretchedTarget, stretchedSource, GraphicsUnit.Pixel);
-            return new TextureBrush(stretched);
+            stretchedGraphics.Dispose();
+            TextureBrush stretchedBrush = new TextureBrush(stretched);
+            stretched.Dispose();
+            return stretchedBrush;
         }
 
         if (wrapping == SortOrder.FitWidth)
@@ -206,6 +209,7 @@ internal partial class PictureFill
             RectangleF fittedTarget = new RectangleF(0f, 0f, fitted.Width, fitted.Height);
             RectangleF fittedSource = new RectangleF(0f, 0f, image.Width, image.Height);
             fittedGraphics.DrawImage(image, fittedTarget, fittedSource, GraphicsUnit.Pixel);
+            fittedGraphics.Dispose();
             // The tile is shifted up so a whole tile ends at the bottom of the bounds. With a
             // bounds height of 400 and a tile height of 150, the remainder is 100, so the tile
             // starts 50 above the top.
@@ -213,6 +217,7 @@ internal partial class PictureFill
             TextureBrush fittedBrush = new TextureBrush(fitted);
             Matrix fittedTransform = new Matrix();
             fittedTransform.Translate(bounds.X, bounds.Y - (fitted.Height - fittedRemainder));
+            fitted.Dispose();
             fittedBrush.Transform = fittedTransform;
             return fittedBrush;
         }
@@ -224,10 +229,12 @@ internal partial class PictureFill
         RectangleF scaledTarget = new RectangleF(0f, 0f, scaled.Width, scaled.Height);
         RectangleF scaledSource = new RectangleF(0f, 0f, image.Width, image.Height);
         scaledGraphics.DrawImage(image, scaledTarget, scaledSource, GraphicsUnit.Pixel);
+        scaledGraphics.Dispose();
         int scaledRemainder = (int)bounds.Height % scaled.Height;
         TextureBrush scaledBrush = new TextureBrush(scaled);
         Matrix scaledTransform = new Matrix();
         scaledTransform.Translate(bounds.X, bounds.Y - (scaled.Height - scaledRemainder));
+        scaled.Dispose();
         scaledBrush.Transform = scaledTransform;
         return scaledBrush;
     }
