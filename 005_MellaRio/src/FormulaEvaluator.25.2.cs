@@ -49,7 +49,7 @@ internal partial class FormulaEvaluator
 			double number = (double) value;
 			if (number == 0.0)
 			{
-				return 0.0;
+				return ErrorValue.Num;
 			}
 			if (number < 0.0)
 			{
