@@ -31,7 +31,7 @@ internal partial class FormulaEvaluator2
                     return value;
                 double number = (double)value;
                 if (number == 0d)
-                    return 0d;
+                    return ErrorValue.Number;
                 if (number < 0d)
                     return ErrorValue.Number;
                 product *= number;
