@@ -46,7 +46,7 @@ internal partial class FormulaEvaluator3
             double number = (double)value;
             if (number == 0d)
             {
-                return 0d;
+                return ErrorValue.Num;
             }
             if (number < 0d)
             {
