@@ -149,10 +149,9 @@ internal partial class sprᮤ {
                 return value;
             }
             double number = (double)value;
-            // A zero scalar returns 0 immediately, so later arguments are never evaluated, even
-            // ones holding errors.
+            // A zero scalar is not a valid input, so an error value is returned at once.
             if (number == 0d) {
-                return 0d;
+                return bfq.ᜅ;
             }
             if (number < 0d) {
                 return bfq.ᜅ;
