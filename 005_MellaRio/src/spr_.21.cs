@@ -38,7 +38,7 @@ internal partial class sprᮧ
 			double number = (double)value;
 			if (number == 0d)
 			{
-				return 0d;
+				return bfh.ᜅ;
 			}
 			if (number < 0d)
 			{
