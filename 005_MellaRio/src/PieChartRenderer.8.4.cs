@@ -344,8 +344,8 @@ internal partial struct PieChartRenderer
 
     private static object[] GroupByKind(ChartData chart, ArrayList indices)
     {
-        // Four lists are allocated, but every kind from 1 to 4 is added to the first one. Other
-        // kinds are not added to any list.
+        // Four lists are allocated, and kinds 1 to 4 go to lists 0 to 3. Other kinds are not added
+        // to any list.
         object[] groups = new object[4];
         groups[0] = new ArrayList();
         groups[1] = new ArrayList();
@@ -361,7 +361,7 @@ internal partial struct PieChartRenderer
                 case 2:
                 case 3:
                 case 4:
-                    ((ArrayList)groups[0]).Add(indices[index]);
+                    ((ArrayList)groups[kind - 1]).Add(indices[index]);
                     break;
             }
         }
