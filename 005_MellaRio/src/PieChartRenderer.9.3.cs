@@ -422,13 +422,13 @@ internal partial struct PieChartRenderer
                     ((ArrayList)quadrants[0]).Add(indices[i]);
                     break;
                 case 2:
-                    ((ArrayList)quadrants[0]).Add(indices[i]);
+                    ((ArrayList)quadrants[1]).Add(indices[i]);
                     break;
                 case 3:
-                    ((ArrayList)quadrants[0]).Add(indices[i]);
+                    ((ArrayList)quadrants[2]).Add(indices[i]);
                     break;
                 case 4:
-                    ((ArrayList)quadrants[0]).Add(indices[i]);
+                    ((ArrayList)quadrants[3]).Add(indices[i]);
                     break;
             }
         }
