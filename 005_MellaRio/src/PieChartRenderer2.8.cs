@@ -499,15 +499,15 @@ internal partial struct PieChartRenderer2
                     break;
 
                 case 2:
-                    ((ArrayList)lists[0]).Add(indices[index]);
+                    ((ArrayList)lists[1]).Add(indices[index]);
                     break;
 
                 case 3:
-                    ((ArrayList)lists[0]).Add(indices[index]);
+                    ((ArrayList)lists[2]).Add(indices[index]);
                     break;
 
                 case 4:
-                    ((ArrayList)lists[0]).Add(indices[index]);
+                    ((ArrayList)lists[3]).Add(indices[index]);
                     break;
             }
         }
