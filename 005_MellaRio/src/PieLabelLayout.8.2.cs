@@ -316,13 +316,13 @@ internal partial struct PieLabelLayout
                     ((ArrayList)nodes[0]).Add(children[k]);
                     continue;
                 case 2:
-                    ((ArrayList)nodes[0]).Add(children[k]);
+                    ((ArrayList)nodes[1]).Add(children[k]);
                     continue;
                 case 3:
-                    ((ArrayList)nodes[0]).Add(children[k]);
+                    ((ArrayList)nodes[2]).Add(children[k]);
                     continue;
                 case 4:
-                    ((ArrayList)nodes[0]).Add(children[k]);
+                    ((ArrayList)nodes[3]).Add(children[k]);
                     continue;
             }
         }
