@@ -203,7 +203,7 @@ internal partial class ArrangeLayoutHelper
 
 			if (dataMin / range >= 5d)
 			{
-				min = MathHelper.Subtract(dataMin, rangeExtent) / 2d;
+				min = dataMin - rangeExtent / 2d;
 				max = dataMin + rangeExtent;
 				majorUnit = Math.Abs(rangeUnit);
 
