@@ -32,7 +32,7 @@ internal partial struct AxisLabelLayout
 				// minimum; otherwise the axis is anchored at zero.
 				if (dataMin / span >= 5.0)
 				{
-					axisMin = ShapeGeometry2.SubtractRounded(dataMin, padding) / 2.0;
+					axisMin = dataMin - padding / 2.0;
 					axisMax = dataMin + padding;
 					majorUnit = System.Math.Abs(step);
 					double low = dataMin - majorUnit;
