@@ -45,7 +45,7 @@ internal partial struct AxisLayout
                 // 20 and max 110 the ratio is 0.22 and the minimum drops to 0 further down.
                 if (dataMin / range >= 5.0)
                 {
-                    niceMin = RenderDefaults.SubtractRounded(dataMin, offset) / 2.0;
+                    niceMin = dataMin - offset / 2.0;
                     niceMax = dataMin + offset;
                     majorUnit = Math.Abs(unit);
                     double low = dataMin - majorUnit;
