@@ -44,7 +44,7 @@ internal partial struct AxisLayout {
                 // Clustered data far from zero: with dataMin=100 and dataMax=110, 100/10=10
                 // reaches 5, so the axis leaves zero and starts near the data instead.
                 if(dataMin / span >= 5) {
-                    min=DrawingHelper.SubtractRounded(dataMin, bound) / 2;
+                    min=dataMin - bound / 2;
                     max=dataMin + bound;
                     majorUnit=Math.Abs(step);
                     double low=dataMin - majorUnit;
