@@ -178,7 +178,7 @@ internal partial class AxisLayoutEngine
             NormalizeRange(span, out spanUnit, out spanExtent);
             if (dataMin / span >= 5d)
             {
-                minimum = ChartRenderer.SubtractRounded(dataMin, spanExtent) / 2d;
+                minimum = dataMin - spanExtent / 2d;
                 maximum = dataMin + spanExtent;
                 majorUnit = Math.Abs(spanUnit);
                 // Eight or more units across the data counts as too many gridlines, so the unit is
