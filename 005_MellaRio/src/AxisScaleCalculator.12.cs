@@ -179,7 +179,7 @@ internal partial class AxisScaleCalculator
             NormalizeToMantissa(span, out spanStep, out spanOffset);
             if (minValue / span >= 5d)
             {
-                lower = MathHelper3.axaf(minValue, spanOffset) / 2d;
+                lower = minValue - spanOffset / 2d;
                 upper = minValue + spanOffset;
                 step = Math.Abs(spanStep);
                 // If the span would need eight or more ticks, ScaleUpToRange is asked to widen the
