@@ -186,7 +186,7 @@ internal partial class AxisTickCalculator
             NormalizeToDecimalRange(span, out spanUnit, out spanExtent);
             if (dataMin / span >= 5.0)
             {
-                min = MathHelper.ayjs(dataMin, spanExtent) / 2.0;
+                min = dataMin - spanExtent / 2.0;
                 max = dataMin + spanExtent;
                 majorUnit = Math.Abs(spanUnit);
                 // Eight or more ticks across the span counts as too many, so the unit is scaled
