@@ -193,7 +193,7 @@ internal partial class ChartLayoutHelper
                 hle(span, out spanUnit, out spanBound);
                 if (dataMin / span >= 5)
                 {
-                    axisMin = MathHelper2.ayix(dataMin, spanBound) / 2;
+                    axisMin = dataMin - spanBound / 2;
                     axisMax = dataMin + spanBound;
                     majorUnit = Math.Abs(spanUnit);
                     // Eight or more units across the data is taken as too many ticks, so the unit
