@@ -36,7 +36,7 @@ internal partial struct LayoutEngine
                 // anchored; 10..30 gives 0.5 and is.
                 if (dataMin / span >= 5.0)
                 {
-                    axisMin = RoundingHelper.Subtract(dataMin, spanBound) / 2.0;
+                    axisMin = dataMin - spanBound / 2.0;
                     axisMax = dataMin + spanBound;
                     majorUnit = Math.Abs(spanStep);
                     double low = dataMin - majorUnit;
