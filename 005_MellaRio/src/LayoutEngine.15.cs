@@ -44,7 +44,7 @@ internal partial struct LayoutEngine
 				// zero, e.g. data 100..110 (ratio 10). Otherwise the axis starts at zero.
 				if (dataMinimum / span >= 5d)
 				{
-					axisMinimum = MathHelper.Subtract(dataMinimum, spanBound) / 2d;
+					axisMinimum = dataMinimum - spanBound / 2d;
 					axisMaximum = dataMinimum + spanBound;
 					majorUnit = Math.Abs(spanUnit);
 					double lower = dataMinimum - majorUnit;
