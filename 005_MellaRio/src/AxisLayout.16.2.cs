@@ -114,9 +114,13 @@ internal partial struct AxisLayout
                 // shown and they are spaced further apart.
                 labelExtent = labelExtent * 2;
             }
-            // This is truncated, so it can be 0 when one label is wider than the available space.
-            // The modulo on the next line then divides by zero.
+            // This is truncated, so it can be 0 when one label is wider than the available space;
+            // it is then raised to 1 so the modulo below does not divide by zero.
             int perLabel = (int)(available / (labelExtent + spacing));
+            if (perLabel == 0)
+            {
+                perLabel = 1;
+            }
             int steps;
             // Ceiling division: the number of base units each label must cover so that all the
             // labels fit. For example, 100 units and 30 labels per axis give 4.
@@ -249,6 +253,10 @@ internal partial struct AxisLayout
                 labelExtent = labelExtent * 2;
             }
             int perLabel = (int)(available / (labelExtent + spacing));
+            if (perLabel == 0)
+            {
+                perLabel = 1;
+            }
             int gap;
             if (count % perLabel == 0)
             {
