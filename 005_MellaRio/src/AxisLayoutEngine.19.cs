@@ -113,8 +113,12 @@ internal partial class AxisLayoutEngine
                 extent *= 2;
             }
             // Number of labels that fit. This is zero when a single extent is larger than the
-            // available space, and count % perLabel below then divides by zero.
+            // available space, so it is raised to 1 before count % perLabel below.
             int perLabel = (int)(available / (extent + spacing));
+            if (perLabel == 0)
+            {
+                perLabel = 1;
+            }
             int step;
             // The step is the ceiling of count / perLabel. For example, 31 labels with 10 per
             // label space gives a step of 4, and 30 gives 3.
@@ -253,6 +257,10 @@ internal partial class AxisLayoutEngine
                 extent *= 2;
             }
             int perLabel = (int)(available / (extent + spacing));
+            if (perLabel == 0)
+            {
+                perLabel = 1;
+            }
             int step;
             if (count % perLabel == 0)
             {
