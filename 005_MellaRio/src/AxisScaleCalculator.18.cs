@@ -115,6 +115,10 @@ internal partial class AxisScaleCalculator
             }
 
             int perLabel = (int)(available / (labelSize + spacing));
+            if (perLabel == 0)
+            {
+                perLabel = 1;
+            }
             // Ceiling division gives base units per label. For example, count 50 and 8 labels per
             // axis gives 7.
             int steps = count % perLabel == 0 ? count / perLabel : count / perLabel + 1;
@@ -257,6 +261,10 @@ internal partial class AxisScaleCalculator
             }
 
             int perLabel = (int)(available / (labelSize + spacing));
+            if (perLabel == 0)
+            {
+                perLabel = 1;
+            }
             int steps = count % perLabel == 0 ? count / perLabel : count / perLabel + 1;
             DateUnit customScale = node.GetCustomMajorUnitScale();
             double customMajor = node.GetCustomMajorUnit();
