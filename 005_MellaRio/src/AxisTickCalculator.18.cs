@@ -99,9 +99,13 @@ internal partial class AxisTickCalculator
 				// again.
 				labelExtent *= 2f;
 			}
-			// This can be 0 when one label is wider than the whole axis. The modulo and division
-			// on the next line would then throw DivideByZeroException.
+			// This can be 0 when one label is wider than the whole axis, so it is raised to 1
+			// before the modulo and division below.
 			int labelsPerArea = (int)(available / (labelExtent + spacing));
+			if (labelsPerArea == 0)
+			{
+				labelsPerArea = 1;
+			}
 			// This is a ceiling division, giving labels per step. For example, count 25 with 10
 			// labels per area gives a step of 3.
 			int step = (count % labelsPerArea != 0) ? (count / labelsPerArea + 1) : (count / labelsPerArea);
@@ -223,6 +227,10 @@ internal partial class AxisTickCalculator
 				labelExtent *= 2f;
 			}
 			int labelsPerArea = (int)(available / (labelExtent + spacing));
+			if (labelsPerArea == 0)
+			{
+				labelsPerArea = 1;
+			}
 			int step = (count % labelsPerArea != 0) ? (count / labelsPerArea + 1) : (count / labelsPerArea);
 			if (axis.__nd4735e3a265e16eee03f5971() == AxisScale2.Days)
 			{
