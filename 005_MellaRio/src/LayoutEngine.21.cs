@@ -104,6 +104,10 @@ internal partial struct LayoutEngine
             }
 
             int labelsPerAxis = (int)(axisLength / (labelExtent + padding));
+            if (labelsPerAxis == 0)
+            {
+                labelsPerAxis = 1;
+            }
             int step = labelCount % labelsPerAxis == 0 ? labelCount / labelsPerAxis : labelCount / labelsPerAxis + 1;
 
             if (canvas.GetBaseUnit() == ScaleInfo.Days)
@@ -227,6 +231,10 @@ internal partial struct LayoutEngine
             }
 
             int labelsPerAxis = (int)(axisLength / (labelExtent + padding));
+            if (labelsPerAxis == 0)
+            {
+                labelsPerAxis = 1;
+            }
             int step = labelCount % labelsPerAxis == 0 ? labelCount / labelsPerAxis : labelCount / labelsPerAxis + 1;
 
             if (canvas.GetBaseUnit() == ScaleInfo.Days)
