@@ -100,8 +100,10 @@ internal partial class LayoutEngine2
             if (bVertical && !fixedRotation && axis.GetTextFormat().GetRotation() > 0)
                 h *= 2f;
             // colNum is the number of labels that fit. If one label is wider than the axis, colNum
-            // is 0 and the modulo below throws.
+            // is 0 and is raised to 1 so the modulo below does not throw.
             int colNum = (int)(totalWidth / (h + paddingH));
+            if (colNum == 0)
+                colNum = 1;
             // listY is ceil(count / colNum), the number of base units per label. For example, 100
             // days with 40 slots gives 3.
             int listY = count % colNum == 0 ? count / colNum : count / colNum + 1;
@@ -229,6 +231,8 @@ internal partial class LayoutEngine2
             if (bVertical && !fixedRotation && axis.GetTextFormat().GetRotation() > 0)
                 h *= 2f;
             int colNum = (int)(totalWidth / (h + paddingH));
+            if (colNum == 0)
+                colNum = 1;
             int listY = count % colNum == 0 ? count / colNum : count / colNum + 1;
             if (axis.GetBaseUnit() == AxisScale.Days)
             {
