@@ -101,6 +101,10 @@ internal partial struct AxisLayout
 			}
 
 			int perLabel = (int)(available / (labelLength + labelExtra));
+			if (perLabel == 0)
+			{
+				perLabel = 1;
+			}
 			int step = count % perLabel == 0 ? count / perLabel : count / perLabel + 1;
 
 			if (scale.__nd4735e3a265e16eee03f5971() == ScaleInfo.Days)
@@ -207,6 +211,10 @@ internal partial struct AxisLayout
 			}
 
 			int perLabel = (int)(available / (labelLength + labelExtra));
+			if (perLabel == 0)
+			{
+				perLabel = 1;
+			}
 			int step = count % perLabel == 0 ? count / perLabel : count / perLabel + 1;
 
 			if (scale.__nd4735e3a265e16eee03f5971() == ScaleInfo.Days)
