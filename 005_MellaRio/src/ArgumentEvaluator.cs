@@ -88,7 +88,7 @@ internal class ArgumentEvaluator
 		else if (lastRow > lastDataRow)
 		{
 			if (firstRow == 0 && lastRow == 65535 && approximate)
-				lastDataRow = (int)Math.Pow(2d, Math.Ceiling(Math.Log(lastDataRow, 2d))) - 1;
+				lastDataRow = (int)Math.Pow(2d, Math.Ceiling(Math.Log(lastDataRow + 1d, 2d))) - 1;
 			lastRow = lastDataRow;
 			if (firstRow > lastRow)
 				lastRow = firstRow;
