@@ -108,7 +108,7 @@ internal class CellEvaluator
                 // span; for example, a last used row of 100 gives 127.
                 if (firstRow == 0 && lastRow == 1048575 && matchType != 0)
                 {
-                    usedLastRow = (int)Math.Pow(2d, Math.Ceiling(Math.Log((double)usedLastRow, 2d))) - 1;
+                    usedLastRow = (int)Math.Pow(2d, Math.Ceiling(Math.Log((double)usedLastRow + 1d, 2d))) - 1;
                 }
 
                 lastRow = usedLastRow;
