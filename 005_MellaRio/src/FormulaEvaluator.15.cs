@@ -96,7 +96,7 @@ internal partial class FormulaEvaluator
 					// For a whole-column reference, rounds the used last row up to one less than a
 					// power of two so the binary search sees the same midpoints; e.g. a used last
 					// row of 300 becomes 511, and rows past the data read as empty.
-					usedLastRow = (int)Math.Pow(2d, Math.Ceiling(Math.Log((double)usedLastRow, 2d))) - 1;
+					usedLastRow = (int)Math.Pow(2d, Math.Ceiling(Math.Log((double)usedLastRow + 1d, 2d))) - 1;
 				}
 				lastRow = usedLastRow;
 				if (firstRow > lastRow)
