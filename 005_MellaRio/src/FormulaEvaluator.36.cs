@@ -126,7 +126,7 @@ internal partial class FormulaEvaluator
         {
             if (firstRow == 0 && lastRow == 1048575 && approximate)
             {
-                double power = Math.Pow(2d, Math.Ceiling(Math.Log((double)usedLastRow, 2d)));
+                double power = Math.Pow(2d, Math.Ceiling(Math.Log((double)usedLastRow + 1d, 2d)));
                 usedLastRow = (int)power - 1;
             }
             lastRow = usedLastRow;
