@@ -116,7 +116,7 @@ internal partial class FormulaEvaluator2
 		{
 			if ((firstRow == 0) && (lastRow == 65535) && approximate)
 			{
-				double size = Math.Pow(2d, Math.Ceiling(Math.Log((double)lastUsedRow, 2d)));
+				double size = Math.Pow(2d, Math.Ceiling(Math.Log((double)lastUsedRow + 1d, 2d)));
 				lastUsedRow = (int)size - 1;
 			}
 			lastRow = lastUsedRow;
