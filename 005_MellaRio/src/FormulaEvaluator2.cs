@@ -86,7 +86,7 @@ internal partial class FormulaEvaluator2
         {
             if (firstRow == 0 && lastRow == 1048575 && lookInFormulas)
             {
-                double power = Math.Pow(2d, Math.Ceiling(Math.Log((double)maxRow, 2d)));
+                double power = Math.Pow(2d, Math.Ceiling(Math.Log((double)maxRow + 1d, 2d)));
                 maxRow = (int)power - 1;
             }
             lastRow = maxRow;
