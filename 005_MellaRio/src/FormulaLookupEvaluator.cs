@@ -102,7 +102,7 @@ internal class FormulaLookupEvaluator
 		{
 			if (firstRow == 0 && lastRow == 65535 && approximate)
 			{
-				maxRow = (int)Math.Pow(2d, Math.Ceiling(Math.Log(maxRow, 2d))) - 1;
+				maxRow = (int)Math.Pow(2d, Math.Ceiling(Math.Log(maxRow + 1d, 2d))) - 1;
 			}
 			lastRow = maxRow;
 			if (firstRow > lastRow)
