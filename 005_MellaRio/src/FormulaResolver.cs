@@ -132,7 +132,7 @@ internal class FormulaResolver
         {
             if (firstRow == 0 && lastRow == 1048575 && approximate)
             {
-                usedLastRow = (int)Math.Pow(2d, Math.Ceiling(Math.Log(usedLastRow, 2d))) - 1;
+                usedLastRow = (int)Math.Pow(2d, Math.Ceiling(Math.Log(usedLastRow + 1d, 2d))) - 1;
             }
 
             lastRow = usedLastRow;
