@@ -61,7 +61,7 @@ internal class MatchFunction {
                         // used row up to one below a power of two, so the binary search halves
                         // over a fixed span. Example: last used row 300 gives 2^9 - 1 = 511. An
                         // exact single-column lookup never takes this path.
-                        double rounded = Math.Pow(2d, Math.Ceiling(Math.Log((double)lastUsedRow, 2d)));
+                        double rounded = Math.Pow(2d, Math.Ceiling(Math.Log((double)lastUsedRow + 1d, 2d)));
                         lastUsedRow = (int)rounded - 1;
                     }
                     lastRow = lastUsedRow;
