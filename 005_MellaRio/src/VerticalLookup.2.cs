@@ -99,7 +99,7 @@ internal partial class VerticalLookup
         {
             if (firstRow == 0 && lastRow == 1048575 && approximate)
             {
-                double rounded = Math.Pow(2d, Math.Ceiling(Math.Log((double)usedLastRow, 2d)));
+                double rounded = Math.Pow(2d, Math.Ceiling(Math.Log((double)usedLastRow + 1d, 2d)));
                 usedLastRow = (int)rounded - 1;
             }
             lastRow = usedLastRow;
