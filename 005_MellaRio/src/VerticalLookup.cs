@@ -103,7 +103,7 @@ internal partial class VerticalLookup
 		{
 			if (firstRow == 0 && lastRow == 65535 && approximate)
 			{
-				double power = Math.Pow(2d, Math.Ceiling(Math.Log((double)usedLastRow, 2d)));
+				double power = Math.Pow(2d, Math.Ceiling(Math.Log((double)usedLastRow + 1d, 2d)));
 				usedLastRow = (int)power - 1;
 			}
 			lastRow = usedLastRow;
