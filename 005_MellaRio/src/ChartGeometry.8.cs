@@ -129,11 +129,11 @@ internal partial struct ChartGeometry
 				float offset;
 				if (asPercent)
 				{
+					// A zero total means a zero stacked value; a unit divisor keeps the shape
+					// on the zero line and the row aligned by index.
 					if (sum == 0d)
 					{
-						// A segment whose values all sum to zero has no share, so it adds no row
-						// entry; later indexing into this row then shifts.
-						continue;
+						sum = 1d;
 					}
 					// Example: a stacked total of 30 against an absolute sum of 60 is 50%, scaled
 					// by range length over range span.
@@ -182,11 +182,11 @@ internal partial struct ChartGeometry
 				{
 					// For the single label, averages the two middle segments of this row and the
 					// one below.
-					PointF[] first = (PointF[])row[segmentCount / 2 - 1];
+					PointF[] first = (PointF[])row[Math.Max(segmentCount / 2 - 1, 0)];
 					PointF[] second = (PointF[])row[segmentCount / 2];
-					PointF[] previousFirst = (PointF[])previousRow[segmentCount / 2 - 1];
+					PointF[] previousFirst = (PointF[])previousRow[Math.Max(segmentCount / 2 - 1, 0)];
 					PointF[] previousSecond = (PointF[])previousRow[segmentCount / 2];
-					if (segmentCount % 2 != 0)
+					if (segmentCount % 2 != 0 && segmentCount > 1)
 					{
 						second = (PointF[])row[segmentCount / 2 + 1];
 						previousSecond = (PointF[])previousRow[segmentCount / 2 + 1];
