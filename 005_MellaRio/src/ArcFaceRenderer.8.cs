@@ -150,12 +150,11 @@ internal partial struct ArcFaceRenderer
 				float height;
 				if (percentStacked)
 				{
+					// A zero total means a zero stacked value; a unit divisor keeps the shape
+					// on the zero line and the row aligned by index.
 					if (total == 0.0)
 					{
-						// A zero total in percent mode adds no band for this column and records no
-						// label.
-						column++;
-						continue;
+						total = 1.0;
 					}
 					// Percent mode scales the cumulative value by the column's absolute total. For
 					// example, value 30 of total 60 is 50; on a 0..100 value range with axis
@@ -196,13 +195,13 @@ internal partial struct ArcFaceRenderer
 						// last column is reached, so the whole row exists by then.
 						if (column == categoryCount - 1)
 						{
-							PointF[] first = (PointF[])row[categoryCount / 2 - 1];
+							PointF[] first = (PointF[])row[Math.Max(categoryCount / 2 - 1, 0)];
 							PointF[] second = (PointF[])row[categoryCount / 2];
-							PointF[] firstBelow = (PointF[])previousRow[categoryCount / 2 - 1];
+							PointF[] firstBelow = (PointF[])previousRow[Math.Max(categoryCount / 2 - 1, 0)];
 							PointF[] secondBelow = (PointF[])previousRow[categoryCount / 2];
 							// For an odd count the pair skips the middle column. For example, with
 							// 5 categories it uses indices 1 and 3, which bracket index 2.
-							if (categoryCount % 2 != 0)
+							if (categoryCount % 2 != 0 && categoryCount > 1)
 							{
 								second = (PointF[])row[categoryCount / 2 + 1];
 								secondBelow = (PointF[])previousRow[categoryCount / 2 + 1];
