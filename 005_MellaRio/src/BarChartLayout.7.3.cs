@@ -107,12 +107,11 @@ internal partial struct BarChartLayout
 				float height;
 				if (percentStacked)
 				{
+					// A zero total means a zero stacked value; a unit divisor keeps the shape
+					// on the zero line and the row aligned by index.
 					if (total == 0d)
 					{
-						// With a zero category total nothing is added for this column, so current
-						// can be shorter than segmentCount. The previous.Count check below relies
-						// on this.
-						continue;
+						total = 1d;
 					}
 					// Example: stacked 30 of total 60 gives 50 percent units, scaled by the axis
 					// range like absolute values.
@@ -155,11 +154,11 @@ internal partial struct BarChartLayout
 				{
 					// The series label is the mean of the two middle columns' tops and the layer
 					// below. For an odd count such as 5, columns 1 and 3 straddle the middle.
-					PointF[] first = (PointF[])current[segmentCount / 2 - 1];
+					PointF[] first = (PointF[])current[Math.Max(segmentCount / 2 - 1, 0)];
 					PointF[] second = (PointF[])current[segmentCount / 2];
-					PointF[] firstPrevious = (PointF[])previous[segmentCount / 2 - 1];
+					PointF[] firstPrevious = (PointF[])previous[Math.Max(segmentCount / 2 - 1, 0)];
 					PointF[] secondPrevious = (PointF[])previous[segmentCount / 2];
-					if (segmentCount % 2 != 0)
+					if (segmentCount % 2 != 0 && segmentCount > 1)
 					{
 						second = (PointF[])current[segmentCount / 2 + 1];
 						secondPrevious = (PointF[])previous[segmentCount / 2 + 1];
