@@ -142,12 +142,11 @@ internal partial struct BarChartLayout
                 float offset;
                 if (percentStacked)
                 {
-                    // A category whose values are all zero has no percentage. It is skipped and
-                    // adds no curve to the band, so this band can be shorter than the base band.
+                    // A zero total means a zero stacked value; a unit divisor keeps the shape
+                    // on the zero line and the row aligned by index.
                     if (total == 0.0)
                     {
-                        j++;
-                        continue;
+                        total = 1.0;
                     }
                     // Percent mode scales the share by the value-axis span. For example, stacked
                     // 30 of total 120 gives 25, and on a 0..100 axis with height 200 that is 50
@@ -197,12 +196,12 @@ internal partial struct BarChartLayout
                     if (j == count - 1)
                     {
                         // This indexing assumes band and previousBand both hold every category.
-                        // With count below 2, count / 2 - 1 is negative.
-                        PointF[] first = (PointF[])band[count / 2 - 1];
+                        // With a single category both pairs use index 0.
+                        PointF[] first = (PointF[])band[Math.Max(count / 2 - 1, 0)];
                         PointF[] second = (PointF[])band[count / 2];
-                        PointF[] firstLower = (PointF[])previousBand[count / 2 - 1];
+                        PointF[] firstLower = (PointF[])previousBand[Math.Max(count / 2 - 1, 0)];
                         PointF[] secondLower = (PointF[])previousBand[count / 2];
-                        if (count % 2 != 0)
+                        if (count % 2 != 0 && count > 1)
                         {
                             second = (PointF[])band[count / 2 + 1];
                             secondLower = (PointF[])previousBand[count / 2 + 1];
