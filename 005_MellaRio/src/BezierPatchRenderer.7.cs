@@ -114,11 +114,11 @@ internal partial struct BezierPatchRenderer
 				float offset;
 				if (percentStacked)
 				{
+					// A zero total means a zero stacked value; a unit divisor keeps the shape
+					// on the zero line and the row aligned by index.
 					if (total == 0d)
 					{
-						// With percent stacking and an all-zero total, this category adds no band
-						// or label.
-						continue;
+						total = 1d;
 					}
 					offset = (float)Math.Abs(stackedValue) * 100f / (float)total / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * chart.GetPlotArea().GetHeight();
 				}
@@ -155,11 +155,11 @@ internal partial struct BezierPatchRenderer
 					// Centered labels average the two middle bands with the bands below them. With
 					// an odd count this skips the true middle, so 5 categories use indices 1 and
 					// 3.
-					PointF[] first = (PointF[])current[categoryCount / 2 - 1];
+					PointF[] first = (PointF[])current[Math.Max(categoryCount / 2 - 1, 0)];
 					PointF[] second = (PointF[])current[categoryCount / 2];
-					PointF[] firstBelow = (PointF[])previous[categoryCount / 2 - 1];
+					PointF[] firstBelow = (PointF[])previous[Math.Max(categoryCount / 2 - 1, 0)];
 					PointF[] secondBelow = (PointF[])previous[categoryCount / 2];
-					if (categoryCount % 2 != 0)
+					if (categoryCount % 2 != 0 && categoryCount > 1)
 					{
 						second = (PointF[])current[categoryCount / 2 + 1];
 						secondBelow = (PointF[])previous[categoryCount / 2 + 1];
