@@ -151,11 +151,11 @@ internal partial struct BranchRenderer
                 float height = 0;
                 if (asPercent)
                 {
-                    // A category where every value is zero or empty has no percentage, so no edge
-                    // is added and this row ends up shorter than categoryCount.
+                    // A zero total means a zero stacked value; a unit divisor keeps the shape
+                    // on the zero line and the row aligned by index.
                     if (total == 0.0)
                     {
-                        continue;
+                        total = 1.0;
                     }
 
                     // Example: stacked 30 of total 120 is 25%; on a 0..100 axis with height 200
@@ -209,12 +209,12 @@ internal partial struct BranchRenderer
                 // skips the exact middle category, so 5 categories use columns 1 and 3.
                 if (column == categoryCount - 1)
                 {
-                    // Needs at least two categories, otherwise the index below is -1.
-                    PointF[] rowLeft = (PointF[])row[categoryCount / 2 - 1];
+                    // With a single category both pairs use index 0.
+                    PointF[] rowLeft = (PointF[])row[Math.Max(categoryCount / 2 - 1, 0)];
                     PointF[] rowRight = (PointF[])row[categoryCount / 2];
-                    PointF[] previousLeft = (PointF[])previousRow[categoryCount / 2 - 1];
+                    PointF[] previousLeft = (PointF[])previousRow[Math.Max(categoryCount / 2 - 1, 0)];
                     PointF[] previousRight = (PointF[])previousRow[categoryCount / 2];
-                    if (categoryCount % 2 != 0)
+                    if (categoryCount % 2 != 0 && categoryCount > 1)
                     {
                         rowRight = (PointF[])row[categoryCount / 2 + 1];
                         previousRight = (PointF[])previousRow[categoryCount / 2 + 1];
