@@ -123,10 +123,10 @@ internal partial struct BranchRenderer
                 float offset;
                 if (isPercent)
                 {
-                    // A zero total would divide by zero; the column is skipped, which leaves this
-                    // row shorter than pointCount.
+                    // A zero total means a zero stacked value; a unit divisor keeps the shape
+                    // on the zero line and the row aligned by index.
                     if (total == 0d)
-                        continue;
+                        total = 1d;
                     // Example: stacked 30 of total 120 on a 0..100 axis gives 25% of the plot
                     // height.
                     offset = (float)stacked * 100f / (float)total / valueRange * plotArea.Height();
@@ -165,13 +165,13 @@ internal partial struct BranchRenderer
                 {
                     // Assumes both rows hold every column; a skipped column would shift or break
                     // these indices.
-                    PointF[] rowLeft = (PointF[])row[pointCount / 2 - 1];
+                    PointF[] rowLeft = (PointF[])row[Math.Max(pointCount / 2 - 1, 0)];
                     PointF[] rowRight = (PointF[])row[pointCount / 2];
-                    PointF[] previousLeft = (PointF[])previousRow[pointCount / 2 - 1];
+                    PointF[] previousLeft = (PointF[])previousRow[Math.Max(pointCount / 2 - 1, 0)];
                     PointF[] previousRight = (PointF[])previousRow[pointCount / 2];
                     // For odd counts, the right index steps past the middle column, so the centre
                     // averages columns either side of it.
-                    if (pointCount % 2 != 0)
+                    if (pointCount % 2 != 0 && pointCount > 1)
                     {
                         rowRight = (PointF[])row[pointCount / 2 + 1];
                         previousRight = (PointF[])previousRow[pointCount / 2 + 1];
