@@ -155,13 +155,11 @@ internal partial struct ChartLayout2
                 float offset;
                 if (asPercent)
                 {
-                    // In percent mode, a category whose total is zero adds no shape to this row.
-                    // The row is then shorter than pointCount, so the Count check before labels
-                    // and the middle indexes used for the name can point at shifted shapes or fall
-                    // out of range.
+                    // A zero total means a zero stacked value; a unit divisor keeps the shape
+                    // on the zero line and the row aligned by index.
                     if (total == 0d)
                     {
-                        continue;
+                        total = 1d;
                     }
                     // The share is taken as a percentage (0..100) before it is scaled by the value
                     // span.
@@ -207,11 +205,11 @@ internal partial struct ChartLayout2
                 // taking pointCount/2-1 and pointCount/2+1.
                 if (pointIndex == pointCount - 1)
                 {
-                    PointF[] upperLeft = (PointF[])row[pointCount / 2 - 1];
+                    PointF[] upperLeft = (PointF[])row[Math.Max(pointCount / 2 - 1, 0)];
                     PointF[] upperRight = (PointF[])row[pointCount / 2];
-                    PointF[] lowerLeft = (PointF[])previousRow[pointCount / 2 - 1];
+                    PointF[] lowerLeft = (PointF[])previousRow[Math.Max(pointCount / 2 - 1, 0)];
                     PointF[] lowerRight = (PointF[])previousRow[pointCount / 2];
-                    if (pointCount % 2 != 0)
+                    if (pointCount % 2 != 0 && pointCount > 1)
                     {
                         upperRight = (PointF[])row[pointCount / 2 + 1];
                         lowerRight = (PointF[])previousRow[pointCount / 2 + 1];
