@@ -153,11 +153,11 @@ internal partial struct ChartLayout2
                 float height;
                 if (percentStacked)
                 {
+                    // A zero total means a zero stacked value; a unit divisor keeps the shape
+                    // on the zero line and the row aligned by index.
                     if (totalValue == 0d)
                     {
-                        // In percent mode a zero total adds no segment for this category, so later
-                        // indexes in this level's list shift down by one.
-                        continue;
+                        totalValue = 1d;
                     }
                     // The height is this level's share of the stack in percent, mapped onto the
                     // span. A stacked value of 30 out of 120 gives 25, and on a 0–100 span that is
@@ -206,13 +206,12 @@ internal partial struct ChartLayout2
                 {
                     // The level label goes at the average of the four middle edge points of this
                     // level and the one below. With 4 categories it uses indexes 1 and 2, and with
-                    // 5 it uses indexes 1 and 3. At least two categories are needed, or the index
-                    // becomes -1.
-                    PointF[] upperLeft = (PointF[])list2[barCount / 2 - 1];
+                    // 5 it uses indexes 1 and 3. With a single category both pairs use index 0.
+                    PointF[] upperLeft = (PointF[])list2[Math.Max(barCount / 2 - 1, 0)];
                     PointF[] upperRight = (PointF[])list2[barCount / 2];
-                    PointF[] lowerLeft = (PointF[])previous[barCount / 2 - 1];
+                    PointF[] lowerLeft = (PointF[])previous[Math.Max(barCount / 2 - 1, 0)];
                     PointF[] lowerRight = (PointF[])previous[barCount / 2];
-                    if (barCount % 2 != 0)
+                    if (barCount % 2 != 0 && barCount > 1)
                     {
                         upperRight = (PointF[])list2[barCount / 2 + 1];
                         lowerRight = (PointF[])previous[barCount / 2 + 1];
