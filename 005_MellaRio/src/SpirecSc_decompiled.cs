@@ -127,11 +127,11 @@ internal partial struct sprᬾ
 				float height;
 				if (isPercent)
 				{
+					// A zero total means a zero stacked value; a unit divisor keeps the shape
+					// on the zero line and the row aligned by index.
 					if (total == 0d)
 					{
-						// Skips a slot whose values total zero, which leaves seriesPoints shorter
-						// than pointCount and shifts later indices.
-						continue;
+						total = 1d;
 					}
 					// Values 30 and 70 give the second series 100% of the axis span, the top of
 					// the stack.
@@ -176,11 +176,11 @@ internal partial struct sprᬾ
 				}
 				else if (pointIndex == pointCount - 1)
 				{
-					PointF[] leftBar = (PointF[])seriesPoints[pointCount / 2 - 1];
+					PointF[] leftBar = (PointF[])seriesPoints[Math.Max(pointCount / 2 - 1, 0)];
 					PointF[] rightBar = (PointF[])seriesPoints[pointCount / 2];
-					PointF[] previousLeft = (PointF[])previousPoints[pointCount / 2 - 1];
+					PointF[] previousLeft = (PointF[])previousPoints[Math.Max(pointCount / 2 - 1, 0)];
 					PointF[] previousRight = (PointF[])previousPoints[pointCount / 2];
-					if (pointCount % 2 != 0)
+					if (pointCount % 2 != 0 && pointCount > 1)
 					{
 						rightBar = (PointF[])seriesPoints[pointCount / 2 + 1];
 						previousRight = (PointF[])previousPoints[pointCount / 2 + 1];
