@@ -129,9 +129,7 @@ internal partial struct BezierPatchRenderer
                 for (int other = 0; other < seriesList.Count; other++)
                 {
                     DataPoint2 otherPoint = ((DataSeries)seriesList[other]).agxm().GetPoint(pointIndex);
-                    // This tests the current series' point, not otherPoint, so a null current
-                    // point makes this throw when any other series has a point here.
-                    if (otherPoint != null && !point.__n5feceb66ffc86f38d952786c())
+                    if (otherPoint != null && !otherPoint.__n5feceb66ffc86f38d952786c())
                     {
                         absTotal += Math.Abs(otherPoint.__n8527a891e224136950ff32ca());
                     }
@@ -140,11 +138,11 @@ internal partial struct BezierPatchRenderer
                 float height;
                 if (percentStacked)
                 {
-                    // With every value at this category being zero, no percentage exists; the
-                    // category gets no arc, so row becomes shorter than categoryTotal.
+                    // A zero total means a zero stacked value; a unit divisor keeps the shape
+                    // on the zero line and the row aligned by index.
                     if (absTotal == 0d)
                     {
-                        continue;
+                        absTotal = 1d;
                     }
                     // Worked example: sum 30, absTotal 120 gives 25 percent; on a 0 to 100 axis
                     // with a plot height of 200 that is 50 units.
@@ -205,13 +203,13 @@ internal partial struct BezierPatchRenderer
                 }
                 else if (categoryIndex == categoryTotal - 1)
                 {
-                    PointF[] firstArc = (PointF[])row[categoryTotal / 2 - 1];
+                    PointF[] firstArc = (PointF[])row[Math.Max(categoryTotal / 2 - 1, 0)];
                     PointF[] secondArc = (PointF[])row[categoryTotal / 2];
-                    PointF[] firstPrevious = (PointF[])previousRow[categoryTotal / 2 - 1];
+                    PointF[] firstPrevious = (PointF[])previousRow[Math.Max(categoryTotal / 2 - 1, 0)];
                     PointF[] secondPrevious = (PointF[])previousRow[categoryTotal / 2];
                     // With an odd category count the second pair moves one step past the middle,
                     // so the two pairs straddle the centre category.
-                    if (categoryTotal % 2 != 0)
+                    if (categoryTotal % 2 != 0 && categoryTotal > 1)
                     {
                         secondArc = (PointF[])row[categoryTotal / 2 + 1];
                         secondPrevious = (PointF[])previousRow[categoryTotal / 2 + 1];
