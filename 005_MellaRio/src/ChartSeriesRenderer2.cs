@@ -2033,11 +2033,11 @@ internal struct ChartSeriesRenderer2
 				}
 				else
 				{
-					// When all values in percent mode are zero, no edge is added for that
-					// category.
+					// A zero total means a zero stacked value; a unit divisor keeps the shape
+					// on the zero line and the row aligned by index.
 					if (absoluteSum == 0.0)
 					{
-						continue;
+						absoluteSum = 1.0;
 					}
 					height = (float)Math.Abs(total) * 100f / (float)absoluteSum / (float)(valueAxis.__nd3d27c4a5258b3c1648283f7() - valueAxis.__n56e1a10eef361a7de3ba7295()) * chartArea.method_13().method_11();
 				}
@@ -2091,13 +2091,13 @@ internal struct ChartSeriesRenderer2
 					}
 					else if (category == pointCount - 1)
 					{
-						PointF[] leftEdge = (PointF[])edges[pointCount / 2 - 1];
+						PointF[] leftEdge = (PointF[])edges[Math.Max(pointCount / 2 - 1, 0)];
 						PointF[] rightEdge = (PointF[])edges[pointCount / 2];
-						PointF[] previousLeftEdge = (PointF[])previousEdges[pointCount / 2 - 1];
+						PointF[] previousLeftEdge = (PointF[])previousEdges[Math.Max(pointCount / 2 - 1, 0)];
 						PointF[] previousRightEdge = (PointF[])previousEdges[pointCount / 2];
 						// An odd count averages the edges either side of the middle category. With
 						// 5 categories these are indexes 1 and 3.
-						if (pointCount % 2 != 0)
+						if (pointCount % 2 != 0 && pointCount > 1)
 						{
 							rightEdge = (PointF[])edges[pointCount / 2 + 1];
 							previousRightEdge = (PointF[])previousEdges[pointCount / 2 + 1];
@@ -2232,7 +2232,7 @@ internal struct ChartSeriesRenderer2
 				for (int m = 0; m < seriesList.Count; m++)
 				{
 					DataPoint stackPoint = ((ChartSeries)seriesList[m]).method_11().method_1(pointIndex);
-					if (stackPoint != null && !dataPoint.imethod_2())
+					if (stackPoint != null && !stackPoint.imethod_2())
 					{
 						double stackValue = stackPoint.__na85700f27edee9e1be1fc1c1();
 						absoluteSum += Math.Abs(stackValue);
@@ -2245,9 +2245,11 @@ internal struct ChartSeriesRenderer2
 				}
 				else
 				{
+					// A zero total means a zero stacked value; a unit divisor keeps the shape
+					// on the zero line and the row aligned by index.
 					if (absoluteSum == 0.0)
 					{
-						continue;
+						absoluteSum = 1.0;
 					}
 					height = (float)Math.Abs(total) * 100f / (float)absoluteSum / (float)(valueAxis.__nd3d27c4a5258b3c1648283f7() - valueAxis.__n56e1a10eef361a7de3ba7295()) * chartArea.method_13().method_11();
 				}
@@ -2299,11 +2301,11 @@ internal struct ChartSeriesRenderer2
 					}
 					else if (k == categoryCount - 1)
 					{
-						PointF[] leftEdge = (PointF[])edges[categoryCount / 2 - 1];
+						PointF[] leftEdge = (PointF[])edges[Math.Max(categoryCount / 2 - 1, 0)];
 						PointF[] rightEdge = (PointF[])edges[categoryCount / 2];
-						PointF[] previousLeftEdge = (PointF[])previousEdges[categoryCount / 2 - 1];
+						PointF[] previousLeftEdge = (PointF[])previousEdges[Math.Max(categoryCount / 2 - 1, 0)];
 						PointF[] previousRightEdge = (PointF[])previousEdges[categoryCount / 2];
-						if (categoryCount % 2 != 0)
+						if (categoryCount % 2 != 0 && categoryCount > 1)
 						{
 							rightEdge = (PointF[])edges[categoryCount / 2 + 1];
 							previousRightEdge = (PointF[])previousEdges[categoryCount / 2 + 1];
