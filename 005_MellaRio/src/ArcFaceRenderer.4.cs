@@ -234,8 +234,8 @@ internal partial struct ArcFaceRenderer
                         }
                         // Error amounts are rescaled into percentage units against the same
                         // category total so they match the plotted height.
-                        minus = minus * 100d / total;
-                        plus = plus * 100d / total;
+                        minus = total != 0d ? minus * 100d / total : 0d;
+                        plus = total != 0d ? plus * 100d / total : 0d;
                         plusHeight = (float)plus / valueSpan * bounds.Height;
                         minusHeight = (float)minus / valueSpan * bounds.Height;
                         errorBars.AddPoint(plotPoint, plusHeight, minusHeight);
