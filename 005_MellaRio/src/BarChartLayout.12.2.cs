@@ -210,10 +210,9 @@ internal partial struct BarChartLayout
 							break;
 						}
 						// Error amounts are turned into percentages of the same category total so
-						// they match the plotted scale; a zero total yields infinite or NaN
-						// heights here.
-						minusValue = minusValue * 100d / total;
-						plusValue = plusValue * 100d / total;
+						// they match the plotted scale; a zero total gives zero heights here.
+						minusValue = total != 0d ? minusValue * 100d / total : 0d;
+						plusValue = total != 0d ? plusValue * 100d / total : 0d;
 						plusHeight = (float)plusValue / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * bounds.Height;
 						minusHeight = (float)minusValue / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * bounds.Height;
 						// With the value axis reversed, positive shares grow downward from the
