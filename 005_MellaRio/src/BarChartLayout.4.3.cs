@@ -209,9 +209,9 @@ internal partial struct BarChartLayout
 								break;
 						}
 						// Error amounts are converted into the same percent-of-total units as the
-						// point. A zero total gives an infinite or NaN length here.
-						minus = minus * 100d / total;
-						plus = plus * 100d / total;
+						// point. A zero total gives a zero length here.
+						minus = total != 0d ? minus * 100d / total : 0d;
+						plus = total != 0d ? plus * 100d / total : 0d;
 						float plusLength = (float)plus / (float)(valueRange.GetMaximum() - valueRange.GetMinimum()) * bounds.Height;
 						float minusLength = (float)minus / (float)(valueRange.GetMaximum() - valueRange.GetMinimum()) * bounds.Height;
 						errorBars.AddBar(point, plusLength, minusLength);
