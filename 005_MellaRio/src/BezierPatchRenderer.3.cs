@@ -244,8 +244,8 @@ internal partial struct BezierPatchRenderer
 					}
 					// Error amounts are scaled to percent of the same category total so they match
 					// the plotted share.
-					minusAmount = minusAmount * 100d / total;
-					plusAmount = plusAmount * 100d / total;
+					minusAmount = total != 0d ? minusAmount * 100d / total : 0d;
+					plusAmount = total != 0d ? plusAmount * 100d / total : 0d;
 					plusHeight = (float)plusAmount / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * bounds.Height;
 					minusHeight = (float)minusAmount / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * bounds.Height;
 					errorBars.yct(point, plusHeight, minusHeight);
