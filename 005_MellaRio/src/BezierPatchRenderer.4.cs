@@ -221,9 +221,9 @@ internal partial struct BezierPatchRenderer
 							break;
 					}
 					// Error amounts are turned into percent of the same total as the point, so the
-					// bars match the scaled height. A zero total here divides by zero.
-					minus = minus * 100d / total;
-					plus = plus * 100d / total;
+					// bars match the scaled height. A zero total gives zero here.
+					minus = total != 0d ? minus * 100d / total : 0d;
+					plus = total != 0d ? plus * 100d / total : 0d;
 					plusHeight = (float)plus / (float)(valueScale.GetMaximum() - valueScale.GetMinimum()) * plotArea.Height;
 					minusHeight = (float)minus / (float)(valueScale.GetMaximum() - valueScale.GetMinimum()) * plotArea.Height;
 				}
