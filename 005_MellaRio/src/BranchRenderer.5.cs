@@ -251,8 +251,8 @@ internal partial struct BranchRenderer
 
                 // Error extents are converted into the same percent-of-total units as y, and then
                 // into pixels.
-                minus = minus * 100d / total;
-                plus = plus * 100d / total;
+                minus = total != 0d ? minus * 100d / total : 0d;
+                plus = total != 0d ? plus * 100d / total : 0d;
                 float plusHeight = (float)plus / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * bounds.Height;
                 float minusHeight = (float)minus / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * bounds.Height;
                 errorBars.ayli(point, plusHeight, minusHeight);
