@@ -215,8 +215,8 @@ internal partial struct ChartGeometry
 
 				// Error amounts are scaled by the same category total so they match the percentage
 				// axis.
-				minus = minus * 100d / total;
-				plus = plus * 100d / total;
+				minus = total != 0d ? minus * 100d / total : 0d;
+				plus = total != 0d ? plus * 100d / total : 0d;
 				float plusHeight = (float)plus / (float)(valueAxis.Maximum() - valueAxis.Minimum()) * bounds.Height;
 				float minusHeight = (float)minus / (float)(valueAxis.Maximum() - valueAxis.Minimum()) * bounds.Height;
 				errorBars.Draw(point, plusHeight, minusHeight);
