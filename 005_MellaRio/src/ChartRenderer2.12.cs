@@ -213,8 +213,8 @@ internal partial struct ChartRenderer2
 						}
 						// Error amounts are scaled by the same category total so they match the
 						// percent axis.
-						minusValue = minusValue * 100d / total;
-						plusValue = plusValue * 100d / total;
+						minusValue = total != 0d ? minusValue * 100d / total : 0d;
+						plusValue = total != 0d ? plusValue * 100d / total : 0d;
 						plusHeight = (float)plusValue / (float)(valueRange.__nb17ef6d19c7a5b1ee83b907c() - valueRange.__nf5ca38f748a1d6eaf726b8a4()) * bounds.Height;
 						minusHeight = (float)minusValue / (float)(valueRange.__nb17ef6d19c7a5b1ee83b907c() - valueRange.__nf5ca38f748a1d6eaf726b8a4()) * bounds.Height;
 						if (valueRange.__n44cb730c420480a0477b505a())
