@@ -202,8 +202,8 @@ internal partial struct sprᭁ
 				}
 				// Error lengths are turned into percent of the category total, the same scale as
 				// the stacked value.
-				minusValue = minusValue * 100d / total;
-				plusValue = plusValue * 100d / total;
+				minusValue = total != 0d ? minusValue * 100d / total : 0d;
+				plusValue = total != 0d ? plusValue * 100d / total : 0d;
 				plusHeight = (float)plusValue / (float)(valueAxis.__n353581f5e56762bc03effb33() - valueAxis.__n9ba8e90e2376b82eff7294a5()) * plotArea.Height;
 				minusHeight = (float)minusValue / (float)(valueAxis.__n353581f5e56762bc03effb33() - valueAxis.__n9ba8e90e2376b82eff7294a5()) * plotArea.Height;
 				errorBars.ᜀ(location, plusHeight, minusHeight);
