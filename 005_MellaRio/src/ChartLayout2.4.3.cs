@@ -246,8 +246,8 @@ internal partial struct ChartLayout2
                         // Error amounts are turned into percentages of the same column total, so a
                         // bar matches the point's scale. For example, an amount of 6 with a total
                         // of 120 gives 5%.
-                        plusAmount = plusAmount * 100d / total;
-                        minusAmount = minusAmount * 100d / total;
+                        plusAmount = total != 0d ? plusAmount * 100d / total : 0d;
+                        minusAmount = total != 0d ? minusAmount * 100d / total : 0d;
                         float minusHeight = (float)minusAmount / (float)(valueRange.GetMaximum() - valueRange.GetMinimum()) * bounds.Height;
                         float plusHeight = (float)plusAmount / (float)(valueRange.GetMaximum() - valueRange.GetMinimum()) * bounds.Height;
                         errorAxis.AddBar(point, minusHeight, plusHeight);
