@@ -117,6 +117,12 @@ internal partial struct PieChartRenderer
                 // nonzero angle.
                 sweepAngle = 0.001;
             }
+            if (point == null)
+            {
+                startAngle += sweepAngle;
+                reverseAngle -= sweepAngle;
+                continue;
+            }
             if (point.GetExplosion() > 0f)
             {
                 OffsetSector(point, pieBounds, startAngle, (double)(float)sweepAngle, reverseAngle);
@@ -158,6 +164,12 @@ internal partial struct PieChartRenderer
             if (sweepAngle == 0d)
             {
                 sweepAngle = 0.001;
+            }
+            if (point == null)
+            {
+                startAngle += sweepAngle;
+                reverseAngle -= sweepAngle;
+                continue;
             }
             if (point.GetExplosion() > 0f)
             {
@@ -216,7 +228,7 @@ internal partial struct PieChartRenderer
                 double angle = Math.Acos(radius / distance) + Math.Asin(barSize / distance);
                 PointF upper = new PointF((float)(pieCenterX + radius * Math.Cos(angle)), (float)(pieCenterY - radius * Math.Sin(angle)));
                 PointF lower = new PointF((float)(pieCenterX + radius * Math.Cos(-angle)), (float)(pieCenterY - radius * Math.Sin(-angle)));
-                if (otherPoint.GetExplosion() > 0f)
+                if (otherPoint != null && otherPoint.GetExplosion() > 0f)
                 {
                     // The lines are shifted right by the same distance the combined slice is
                     // exploded, so they start at the moved slice.
@@ -234,7 +246,7 @@ internal partial struct PieChartRenderer
                 double angle = Math.Abs(pieValues[0]) / pieTotal * Math.PI;
                 PointF upper = new PointF((float)(pieCenterX + radius * Math.Cos(angle)), (float)(pieCenterY - radius * Math.Sin(angle)));
                 PointF lower = new PointF((float)(pieCenterX + radius * Math.Cos(-angle)), (float)(pieCenterY - radius * Math.Sin(-angle)));
-                if (otherPoint.GetExplosion() > 0f)
+                if (otherPoint != null && otherPoint.GetExplosion() > 0f)
                 {
                     float offset = (float)(radius * otherPoint.GetExplosion() / 100d);
                     upper.X += offset;
