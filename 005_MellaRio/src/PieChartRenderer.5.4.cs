@@ -126,7 +126,7 @@ internal partial struct PieChartRenderer
             {
                 sweepAngle = 0.001;
             }
-            if (point.GetExplosion() > 0f)
+            if (point != null && point.GetExplosion() > 0f)
             {
                 AdjustLabelPosition(point, pieRect, startAngle, (float)(sweepAngle == 0d ? 0.01 : sweepAngle), rotation);
             }
@@ -148,7 +148,7 @@ internal partial struct PieChartRenderer
             {
                 brush.Dispose();
             }
-            if (point.GetExplosion() > 0f)
+            if (point != null && point.GetExplosion() > 0f)
             {
                 // AdjustLabelPosition may leave a transform on the context for an exploded slice,
                 // and it must be cleared before the next slice is drawn.
@@ -201,7 +201,7 @@ internal partial struct PieChartRenderer
             {
                 sweepAngle = 0.001;
             }
-            if (point.GetExplosion() > 0f)
+            if (point != null && point.GetExplosion() > 0f)
             {
                 AdjustLabelPosition(point, pieRect, startAngle, (float)(sweepAngle == 0d ? 0.01 : sweepAngle), rotation);
             }
@@ -221,7 +221,7 @@ internal partial struct PieChartRenderer
             {
                 pen.Dispose();
             }
-            if (point.GetExplosion() > 0f)
+            if (point != null && point.GetExplosion() > 0f)
             {
                 context.ResetTransform();
             }
@@ -272,7 +272,7 @@ internal partial struct PieChartRenderer
                 halfAngle = Math.Acos(radius / centerDistance) + Math.Asin(barSize / centerDistance);
                 PointF upperStart = new PointF((float)(pieCenterX + radius * Math.Cos(halfAngle)), (float)(pieCenterY - radius * Math.Sin(halfAngle)));
                 PointF lowerStart = new PointF((float)(pieCenterX + radius * Math.Cos(-halfAngle)), (float)(pieCenterY - radius * Math.Sin(-halfAngle)));
-                if (otherPoint.GetExplosion() > 0f)
+                if (otherPoint != null && otherPoint.GetExplosion() > 0f)
                 {
                     // The connector starts move right with the combined slice's explosion offset,
                     // so they stay on the exploded slice.
@@ -290,7 +290,7 @@ internal partial struct PieChartRenderer
                 halfAngle = Math.Abs(pieValues[0]) / pieTotal * Math.PI;
                 PointF upperStart = new PointF((float)(pieCenterX + radius * Math.Cos(halfAngle)), (float)(pieCenterY - radius * Math.Sin(halfAngle)));
                 PointF lowerStart = new PointF((float)(pieCenterX + radius * Math.Cos(-halfAngle)), (float)(pieCenterY - radius * Math.Sin(-halfAngle)));
-                if (otherPoint.GetExplosion() > 0f)
+                if (otherPoint != null && otherPoint.GetExplosion() > 0f)
                 {
                     float shift = (float)(radius * otherPoint.GetExplosion() / 100d);
                     upperStart.X += shift;
@@ -348,11 +348,9 @@ internal partial struct PieChartRenderer
             {
                 fontSize = layout.GetFontSize() * 0.2f;
             }
-            // The measurement uses valueRatio from the previous iteration; on the first iteration
-            // that is the combined total itself, not a ratio.
-            labelSize = MeasureCellText(context, layout.GetDataSource(), seriesIndex, index - 1, valueRatio, fontSize, labelScale, pieValues[0]);
             // With a zero total, the ratio falls back to 0.01 instead of dividing by zero.
             valueRatio = total == 0d ? 0.01 : pieValues[index] / total;
+            labelSize = MeasureCellText(context, layout.GetDataSource(), seriesIndex, index - 1, valueRatio, fontSize, labelScale, pieValues[0]);
             sweepAngle = pieTotal == 0d ? 0d : pieValues[index] / pieTotal * 2d * 180d;
             double explosionOffset = pieRadius * explosion;
             // The label sits at the slice's mid-angle, walked clockwise from the start of the
