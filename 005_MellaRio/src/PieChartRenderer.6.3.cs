@@ -128,7 +128,7 @@ internal partial struct PieChartRenderer
             {
                 sweepAngle = 0.001;
             }
-            if (point.GetExplosion() > 0f)
+            if (point != null && point.GetExplosion() > 0f)
             {
                 PlaceItemLabel(point, pieRect, startAngle, (float)(sweepAngle == 0d ? 0.01 : sweepAngle), reverseAngle);
             }
@@ -149,7 +149,7 @@ internal partial struct PieChartRenderer
             {
                 brush.Dispose();
             }
-            if (point.GetExplosion() > 0f)
+            if (point != null && point.GetExplosion() > 0f)
             {
                 // Undoes the transform set up by PlaceItemLabel for an exploded slice.
                 context.ResetTransform();
@@ -201,7 +201,7 @@ internal partial struct PieChartRenderer
             {
                 sweepAngle = 0.001;
             }
-            if (point.GetExplosion() > 0f)
+            if (point != null && point.GetExplosion() > 0f)
             {
                 PlaceItemLabel(point, pieRect, startAngle, (float)(sweepAngle == 0d ? 0.01 : sweepAngle), reverseAngle);
             }
@@ -221,7 +221,7 @@ internal partial struct PieChartRenderer
             {
                 pen.Dispose();
             }
-            if (point.GetExplosion() > 0f)
+            if (point != null && point.GetExplosion() > 0f)
             {
                 context.ResetTransform();
             }
@@ -279,7 +279,7 @@ internal partial struct PieChartRenderer
                 // center.
                 PointF upperStart = new PointF((float)(centerX + radius * Math.Cos(tangentAngle)), (float)(centerY - radius * Math.Sin(tangentAngle)));
                 PointF lowerStart = new PointF((float)(centerX + radius * Math.Cos(-tangentAngle)), (float)(centerY - radius * Math.Sin(-tangentAngle)));
-                if (otherPoint.GetExplosion() > 0f)
+                if (otherPoint != null && otherPoint.GetExplosion() > 0f)
                 {
                     // Connector starts follow the combined slice outward by its explosion
                     // percentage of the radius.
@@ -296,7 +296,7 @@ internal partial struct PieChartRenderer
                 double edgeAngle = Math.Abs(pieValues[0]) / pieTotal * Math.PI;
                 PointF upperStart = new PointF((float)(centerX + radius * Math.Cos(edgeAngle)), (float)(centerY - radius * Math.Sin(edgeAngle)));
                 PointF lowerStart = new PointF((float)(centerX + radius * Math.Cos(-edgeAngle)), (float)(centerY - radius * Math.Sin(-edgeAngle)));
-                if (otherPoint.GetExplosion() > 0f)
+                if (otherPoint != null && otherPoint.GetExplosion() > 0f)
                 {
                     float shift = (float)(radius * otherPoint.GetExplosion() / 100d);
                     upperStart.X += shift;
@@ -358,9 +358,9 @@ internal partial struct PieChartRenderer
             {
                 fontSize = chart.GetFontSize() * 0.2f;
             }
+            percent = total == 0d ? 0.01 : pieValues[sliceIndex] / total;
             // The index passed is sliceIndex-1, so -1 denotes the combined slice.
             labelSize = MeasureContent(context, chart.GetTextFormat(), seriesIndex, sliceIndex - 1, percent, fontSize, labelScale, pieValues[0]);
-            percent = total == 0d ? 0.01 : pieValues[sliceIndex] / total;
             // The sweep is in degrees: the share of the pie total times 360.
             sweepAngle = pieTotal == 0d ? 0d : pieValues[sliceIndex] / pieTotal * 2d * 180d;
             double explosionOffset = pieSize * explosionRatio;
