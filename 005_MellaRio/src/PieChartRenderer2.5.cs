@@ -126,7 +126,7 @@ internal partial struct PieChartRenderer2
                 // A zero sweep is bumped to a tiny angle so the pie path is never degenerate.
                 sweep = 0.001;
             }
-            if (point.GetExplosion() > 0f)
+            if (point != null && point.GetExplosion() > 0f)
             {
                 PlaceRotated(point, pieRect, startAngle, (float)(sweep == 0d ? 0.01 : sweep), rotation);
             }
@@ -147,7 +147,7 @@ internal partial struct PieChartRenderer2
             {
                 brush.Dispose();
             }
-            if (point.GetExplosion() > 0f)
+            if (point != null && point.GetExplosion() > 0f)
             {
                 context.ResetTransform();
             }
@@ -200,7 +200,7 @@ internal partial struct PieChartRenderer2
             {
                 sweep = 0.001;
             }
-            if (point.GetExplosion() > 0f)
+            if (point != null && point.GetExplosion() > 0f)
             {
                 PlaceRotated(point, pieRect, startAngle, (float)(sweep == 0d ? 0.01 : sweep), rotation);
             }
@@ -220,7 +220,7 @@ internal partial struct PieChartRenderer2
             {
                 pen.Dispose();
             }
-            if (point.GetExplosion() > 0f)
+            if (point != null && point.GetExplosion() > 0f)
             {
                 context.ResetTransform();
             }
@@ -269,7 +269,7 @@ internal partial struct PieChartRenderer2
                 double angle = Math.Acos(radius / distance) + Math.Asin(barSize / distance);
                 PointF upper = new PointF((float)(pieCenterX + radius * Math.Cos(angle)), (float)(pieCenterY - radius * Math.Sin(angle)));
                 PointF lower = new PointF((float)(pieCenterX + radius * Math.Cos(-angle)), (float)(pieCenterY - radius * Math.Sin(-angle)));
-                if (defaultPoint.GetExplosion() > 0f)
+                if (defaultPoint != null && defaultPoint.GetExplosion() > 0f)
                 {
                     // The connector ends move right by the grouped slice's explosion, which is a
                     // share of the radius, so they follow the exploded slice.
@@ -287,7 +287,7 @@ internal partial struct PieChartRenderer2
                 double angle = Math.Abs(pieValues[0]) / pieTotal * Math.PI;
                 PointF upper = new PointF((float)(pieCenterX + radius * Math.Cos(angle)), (float)(pieCenterY - radius * Math.Sin(angle)));
                 PointF lower = new PointF((float)(pieCenterX + radius * Math.Cos(-angle)), (float)(pieCenterY - radius * Math.Sin(-angle)));
-                if (defaultPoint.GetExplosion() > 0f)
+                if (defaultPoint != null && defaultPoint.GetExplosion() > 0f)
                 {
                     float shift = (float)(radius * defaultPoint.GetExplosion() / 100d);
                     upper.X += shift;
@@ -343,10 +343,9 @@ internal partial struct PieChartRenderer2
             {
                 fontSize = chart.GetFontSize() * 0.2f;
             }
-            // The text is measured with the ratio left over from the previous step. ratio is
-            // updated only afterwards; on the first pass it starts as the grouped value.
-            SizeF labelSize = MeasureCellText(context, chart.GetLabelFont(), seriesIndex, index - 1, ratio, fontSize, textScale, pieValues[0]);
+            // ratio is updated for this slice before the text is measured.
             ratio = grandTotal == 0d ? 0.01 : pieValues[index] / grandTotal;
+            SizeF labelSize = MeasureCellText(context, chart.GetLabelFont(), seriesIndex, index - 1, ratio, fontSize, textScale, pieValues[0]);
             sweep = pieTotal == 0d ? 0d : pieValues[index] / pieTotal * 2d * 180d;
             double offset = pieRadius * explosion;
             // The label sits at the middle of the slice. Example: a slice from 45 down to -45
