@@ -120,6 +120,12 @@ internal partial struct PieLabelLayout
 				// A zero sweep is bumped to a tiny value so that AddPie still produces a path.
 				sweepAngle = 0.001;
 			}
+			if (point == null)
+			{
+				startAngle += sweepAngle;
+				remaining -= sweepAngle;
+				continue;
+			}
 			if (point.GetExplosion() > 0f)
 			{
 				ExplodeSlice(point, pieBounds, startAngle, (float)(sweepAngle == 0d ? 0.01 : sweepAngle), remaining);
@@ -162,6 +168,12 @@ internal partial struct PieLabelLayout
 			if (sweepAngle == 0d)
 			{
 				sweepAngle = 0.001;
+			}
+			if (point == null)
+			{
+				startAngle += sweepAngle;
+				remaining -= sweepAngle;
+				continue;
 			}
 			if (point.GetExplosion() > 0f)
 			{
@@ -217,7 +229,7 @@ internal partial struct PieLabelLayout
 				double angle = Math.Acos(radius / distance) + Math.Asin(barWidth / distance);
 				PointF upper = new PointF((float)(centerX + radius * Math.Cos(angle)), (float)(centerY - radius * Math.Sin(angle)));
 				PointF lower = new PointF((float)(centerX + radius * Math.Cos(-angle)), (float)(centerY - radius * Math.Sin(-angle)));
-				if (otherPoint.GetExplosion() > 0f)
+				if (otherPoint != null && otherPoint.GetExplosion() > 0f)
 				{
 					float offset = (float)(radius * otherPoint.GetExplosion() / 100d);
 					upper.X += offset;
@@ -231,7 +243,7 @@ internal partial struct PieLabelLayout
 				double angle = Math.Abs(pieValues[0]) / pieTotal * Math.PI;
 				PointF upper = new PointF((float)(centerX + radius * Math.Cos(angle)), (float)(centerY - radius * Math.Sin(angle)));
 				PointF lower = new PointF((float)(centerX + radius * Math.Cos(-angle)), (float)(centerY - radius * Math.Sin(-angle)));
-				if (otherPoint.GetExplosion() > 0f)
+				if (otherPoint != null && otherPoint.GetExplosion() > 0f)
 				{
 					float offset = (float)(radius * otherPoint.GetExplosion() / 100d);
 					upper.X += offset;
@@ -287,11 +299,9 @@ internal partial struct PieLabelLayout
 			{
 				fontScale = chart.GetPlotHeight() * 0.2f;
 			}
-			// The size is measured with labelValue before it is reassigned below. As a result, the
-			// size reflects the previous slice's percentage, and the first slice is measured using
-			// the raw combined total.
-			labelSize = MeasureText(context, chart.GetLabelFormat(), seriesIndex, index - 1, labelValue, fontScale, plotWidth, pieValues[0]);
+			// labelValue is updated for this slice before the size is measured.
 			labelValue = total == 0d ? 0.01 : pieValues[index] / total;
+			labelSize = MeasureText(context, chart.GetLabelFormat(), seriesIndex, index - 1, labelValue, fontScale, plotWidth, pieValues[0]);
 			sweepAngle = pieTotal == 0d ? 0d : pieValues[index] / pieTotal * 360d;
 			double offset = pieRadius * explosion;
 			double midAngle = (startAngle - sweepAngle / 2d) % 360d;
