@@ -111,6 +111,11 @@ internal partial struct spr᪵ {
             if (sweepAngle == 0d) {
                 sweepAngle = 0.001;
             }
+            if (slicePoint == null) {
+                startAngle += sweepAngle;
+                reverseAngle -= sweepAngle;
+                continue;
+            }
             // Exploded slices are offset before the fill path is built; reverseAngle tracks the
             // same angle with the opposite sign.
             if (slicePoint.__n8e460346e8391531988bbcb9() > 0f) {
@@ -152,6 +157,11 @@ internal partial struct spr᪵ {
             sweepAngle = ᜀ(primaryValues[outlineIndex], primaryTotal);
             if (sweepAngle == 0d) {
                 sweepAngle = 0.001;
+            }
+            if (outlinePoint == null) {
+                startAngle += sweepAngle;
+                reverseAngle -= sweepAngle;
+                continue;
             }
             if (outlinePoint.__n8e460346e8391531988bbcb9() > 0f) {
                 ᜀ(outlinePoint, pieBounds, startAngle, (float)sweepAngle, reverseAngle);
@@ -207,7 +217,7 @@ internal partial struct spr᪵ {
             System.Drawing.PointF lowerStart = new System.Drawing.PointF((float)(centerX + pieRadius * System.Math.Cos(-lineAngle)), (float)(centerY - pieRadius * System.Math.Sin(-lineAngle)));
             // Follows the other slice's explosion, shifting the line starts right by that
             // percentage of the pie radius.
-            if (otherPoint.__n8e460346e8391531988bbcb9() > 0f) {
+            if (otherPoint != null && otherPoint.__n8e460346e8391531988bbcb9() > 0f) {
                 float shift = (float)(pieRadius * otherPoint.__n8e460346e8391531988bbcb9() / 100d);
                 upperStart.X += shift;
                 lowerStart.X += shift;
