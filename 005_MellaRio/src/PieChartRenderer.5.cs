@@ -297,8 +297,8 @@ internal partial struct PieChartRenderer
                 fontSize = model.__nd4735e3a265e16eee03f5971() * 0.175f;
             else
                 fontSize = model.__nd4735e3a265e16eee03f5971() * 0.2f;
-            labelSize = MeasureCellContent(context, model.ahcs(), formatIndex, pieIndex - 1, share, fontSize, zoom, pieValues[0]);
             share = total != 0d ? pieValues[pieIndex] / total : 0.01;
+            labelSize = MeasureCellContent(context, model.ahcs(), formatIndex, pieIndex - 1, share, fontSize, zoom, pieValues[0]);
             sweep = pieTotal != 0d ? pieValues[pieIndex] / pieTotal * 2d * 180d : 0d;
             double explodeOffset = radius * explosion;
             // The label sits on the bisector of the slice, at the slice's start minus half its
