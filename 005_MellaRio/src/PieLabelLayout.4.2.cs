@@ -121,6 +121,12 @@ internal partial struct PieLabelLayout
             {
                 sweepAngle = 0.001;
             }
+            if (slicePoint == null)
+            {
+                startAngle += sweepAngle;
+                reverseAngle -= sweepAngle;
+                continue;
+            }
             // Exploded slices have their geometry shifted before the path is built; the same check
             // around the render call keeps the shift scoped to this slice.
             if (slicePoint.__n785f3ec7eb32f30b90cd0fcf() > 0f)
@@ -164,6 +170,12 @@ internal partial struct PieLabelLayout
             if (sweepAngle == 0d)
             {
                 sweepAngle = 0.001;
+            }
+            if (slicePoint == null)
+            {
+                startAngle += sweepAngle;
+                reverseAngle -= sweepAngle;
+                continue;
             }
             if (slicePoint.__n785f3ec7eb32f30b90cd0fcf() > 0f)
             {
@@ -224,7 +236,7 @@ internal partial struct PieLabelLayout
                 double angle = Math.Acos(radius / centerDistance) + Math.Asin(barWidth / centerDistance);
                 PointF connectorTop = new PointF((float)(pieCenterX + radius * Math.Cos(angle)), (float)(pieCenterY - radius * Math.Sin(angle)));
                 PointF connectorBottom = new PointF((float)(pieCenterX + radius * Math.Cos(-angle)), (float)(pieCenterY - radius * Math.Sin(-angle)));
-                if (otherPoint.__n785f3ec7eb32f30b90cd0fcf() > 0f)
+                if (otherPoint != null && otherPoint.__n785f3ec7eb32f30b90cd0fcf() > 0f)
                 {
                     // The connector ends follow an exploded combined slice, shifted right by its
                     // explode percentage of the radius.
@@ -242,7 +254,7 @@ internal partial struct PieLabelLayout
                 double angle = Math.Abs(pieValues[0]) / pieTotal * Math.PI;
                 PointF connectorTop = new PointF((float)(pieCenterX + radius * Math.Cos(angle)), (float)(pieCenterY - radius * Math.Sin(angle)));
                 PointF connectorBottom = new PointF((float)(pieCenterX + radius * Math.Cos(-angle)), (float)(pieCenterY - radius * Math.Sin(-angle)));
-                if (otherPoint.__n785f3ec7eb32f30b90cd0fcf() > 0f)
+                if (otherPoint != null && otherPoint.__n785f3ec7eb32f30b90cd0fcf() > 0f)
                 {
                     float explodeOffset = (float)(radius * otherPoint.__n785f3ec7eb32f30b90cd0fcf() / 100d);
                     connectorTop.X += explodeOffset;
@@ -304,8 +316,8 @@ internal partial struct PieLabelLayout
             }
             // labelIndex-1 is -1 for the combined slice, so the text source can tell it apart from
             // real points.
-            labelSize = awxg(context, chartArea.akaz(), seriesIndex, labelIndex - 1, fraction, fontScale, areaScale, pieValues[0]);
             fraction = grandTotal == 0d ? 0.01 : pieValues[labelIndex] / grandTotal;
+            labelSize = awxg(context, chartArea.akaz(), seriesIndex, labelIndex - 1, fraction, fontScale, areaScale, pieValues[0]);
             sweepAngle = pieTotal == 0d ? 0d : pieValues[labelIndex] / pieTotal * 360d;
             double explodeDistance = pieRadius * explosion;
             double midAngle = (startAngle - sweepAngle / 2d) % 360d;
