@@ -57,10 +57,12 @@ internal partial struct spr᪴
 		int stringKey = 15;
 		int seriesIndex = series.pae();
 		double total = 0.0;
+		double maxExplosion = 0.0;
 		sprἢ points = series.ᜏ();
 		for (int d = 0; d < points.Count; d++)
 		{
 			total += Math.Abs(points.ᜀ(d).ᜎ());
+			maxExplosion = Math.Max(maxExplosion, (double)points.ᜁ(d).__n8e460346e8391531988bbcb9());
 		}
 		if (total == 0.0)
 		{
@@ -71,7 +73,7 @@ internal partial struct spr᪴
 		double remaining = 90f - series.__n844e20388dd97f9e974f1348();
 		GraphicsPath outline = new GraphicsPath();
 		ArrayList piePaths = new ArrayList();
-		double radius = bounds.Width / 2.0 / (1f + series.__n844e20388dd97f9e974f1348() / 100f);
+		double radius = bounds.Width / 2.0 / (1 + maxExplosion / 100.0);
 		double centerX = bounds.X + bounds.Width / 2.0;
 		double centerY = bounds.Y + bounds.Height / 2.0;
 		RectangleF rect = new RectangleF((float)(centerX - radius), (float)(centerY - radius), (float)(2.0 * radius), (float)(2.0 * radius));
