@@ -65,9 +65,11 @@ internal partial struct spr᪵
         int stringKey = 9;
         int groupIndex = chartGroup.oys();
         double total = 0d;
+        double maxExplosion = 0d;
         sprἤ points = chartGroup.ᜏ();
         for (int index = 0; index < points.Count; index++) {
             total += System.Math.Abs(points.ᜀ(index).ᜎ());
+            maxExplosion = System.Math.Max(maxExplosion, (double)points.ᜁ(index).__n8e460346e8391531988bbcb9());
         }
         if (total == 0d) {
             return;
@@ -78,7 +80,7 @@ internal partial struct spr᪵
         double turnAngle = 90f - chartGroup.__n844e20388dd97f9e974f1348();
         System.Drawing.Drawing2D.GraphicsPath outline = new System.Drawing.Drawing2D.GraphicsPath();
         System.Collections.ArrayList slicePaths = new System.Collections.ArrayList();
-        double radius = plotArea.Width / 2d / (1.0 + chartGroup.__n844e20388dd97f9e974f1348() / 100.0);
+        double radius = plotArea.Width / 2d / (1.0 + maxExplosion / 100.0);
         double centerX = plotArea.X + plotArea.Width / 2.0;
         double centerY = plotArea.Y + plotArea.Height / 2.0;
         System.Drawing.RectangleF pieBounds = new System.Drawing.RectangleF((float)(centerX - radius), (float)(centerY - radius), (float)(2d * radius), (float)(2d * radius));
