@@ -172,7 +172,10 @@ internal class ArgumentEvaluator
 				object upper = SearchSortedText(evaluator, text, middle + 1, high, rows);
 				if (!(upper is ErrorValue))
 					return upper;
-				return SearchSortedText(evaluator, text, low, middle - 1, rows);
+				object lower = SearchSortedText(evaluator, text, low, middle - 1, rows);
+				if (!(lower is ErrorValue) || found == -1)
+					return lower;
+				return (double)found;
 			}
 
 			int comparison = value is double ? 1 : key.CompareTo(value.ToString().ToUpper());
