@@ -270,7 +270,12 @@ internal partial class FormulaEvaluator
                 {
                     return upperResult;
                 }
-                return LookupSorted(context, value, low, middle - 1, rows);
+                object lowerResult = LookupSorted(context, value, low, middle - 1, rows);
+                if (!(lowerResult is ParseError) || result == -1)
+                {
+                    return lowerResult;
+                }
+                return (double)result;
             }
 
             int comparison;
