@@ -226,7 +226,12 @@ internal partial class FormulaEvaluator2
 				{
 					return result;
 				}
-				return MatchTextApproximate(context, text, low, middle - 1, table);
+				result = MatchTextApproximate(context, text, low, middle - 1, table);
+				if (!(result is ErrorCode) || found == -1)
+				{
+					return result;
+				}
+				return (double)found;
 			}
 
 			int comparison = (value is double) ? 1 : upperText.CompareTo(value.ToString().ToUpper());
