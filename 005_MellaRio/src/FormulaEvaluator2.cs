@@ -194,7 +194,9 @@ internal partial class FormulaEvaluator2
             {
                 object upper = FindInTable(find, compareString, half + 1, endRow, tableArray);
                 if (!(upper is ErrorValue)) return upper;
-                return FindInTable(find, compareString, beginRow, half - 1, tableArray);
+                object lower = FindInTable(find, compareString, beginRow, half - 1, tableArray);
+                if (!(lower is ErrorValue) || result == -1) return lower;
+                return (double)result;
             }
 
             // numbers sort before text; text is compared case insensitive
