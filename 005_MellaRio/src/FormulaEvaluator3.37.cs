@@ -229,7 +229,12 @@ internal partial class FormulaEvaluator3
                 {
                     return upperResult;
                 }
-                return FindTextSorted(context, text, low, middle - 1, rows);
+                object lowerResult = FindTextSorted(context, text, low, middle - 1, rows);
+                if (!(lowerResult is ErrorValue) || found == -1)
+                {
+                    return lowerResult;
+                }
+                return (double)found;
             }
 
             int comparison = item is double ? 1 : upperText.CompareTo(item.ToString().ToUpper());
