@@ -202,7 +202,12 @@ internal class FormulaLookupEvaluator
 				{
 					return upper;
 				}
-				return FindApproximateText(evaluator, text, low, middle - 1, rows);
+				object lower = FindApproximateText(evaluator, text, low, middle - 1, rows);
+				if (!(lower is ErrorValue) || found == -1)
+				{
+					return lower;
+				}
+				return (double)found;
 			}
 			int comparison = (value is double) ? 1 : upperText.CompareTo(value.ToString().ToUpper());
 			if (comparison == 0)
