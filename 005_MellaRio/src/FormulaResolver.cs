@@ -277,7 +277,14 @@ internal class FormulaResolver
                     return upperResult;
                 }
 
-                return MatchStringSorted(context, lookupValue, low, middle - 1, rows);
+                object lowerResult = MatchStringSorted(context, lookupValue, low, middle - 1, rows);
+
+                if (!(lowerResult is ValueKind2) || found == -1)
+                {
+                    return lowerResult;
+                }
+
+                return (double)found;
             }
 
             int comparison;
