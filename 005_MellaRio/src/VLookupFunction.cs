@@ -217,7 +217,12 @@ internal class VLookupFunction
 				{
 					return upperResult;
 				}
-				return FindTextSorted(evaluator, text, low, middle - 1, data);
+				object lowerResult = FindTextSorted(evaluator, text, low, middle - 1, data);
+				if (!(lowerResult is ErrorValue) || found == -1)
+				{
+					return lowerResult;
+				}
+				return (double)found;
 			}
 			int comparison = (cell is double) ? 1 : upperText.CompareTo(cell.ToString().ToUpper());
 			if (comparison == 0)
