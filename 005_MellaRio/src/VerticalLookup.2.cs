@@ -195,7 +195,9 @@ internal partial class VerticalLookup
             {
                 object upperResult = FindTextSorted(context, text, middle + 1, high, rows);
                 if (upperResult is AlignmentKind)
-                    return FindTextSorted(context, text, low, middle - 1, rows);
+                    upperResult = FindTextSorted(context, text, low, middle - 1, rows);
+                if (upperResult is AlignmentKind && matchIndex != -1)
+                    return (double)matchIndex;
                 return upperResult;
             }
 
