@@ -229,7 +229,12 @@ internal partial class VerticalLookup
 				{
 					return right;
 				}
-				return MatchTextSorted(context, text, first, middle - 1, rows);
+				object left = MatchTextSorted(context, text, first, middle - 1, rows);
+				if (!(left is FormulaToken2) || found == -1)
+				{
+					return left;
+				}
+				return (double)found;
 			}
 			int comparison;
 			if (value is double)
