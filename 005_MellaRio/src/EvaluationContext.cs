@@ -349,7 +349,7 @@ internal class EvaluationContext
 		this.model.IsSelected = options.apof();
 		this.model.IsDirtyFlag = options.apol();
 		this.encryption = options.apon();
-		if (stream.Length == 0L)
+		if (stream.CanSeek && stream.Length == 0L)
 		{
 			return;
 		}
@@ -358,17 +358,14 @@ internal class EvaluationContext
 			bool buffered = false;
 			if (!stream.CanSeek)
 			{
-				byte[] buffer = new byte[(int)stream.Length];
-				int offset = 0;
-				int read;
-				do
-				{
-					read = stream.Read(buffer, offset, buffer.Length - offset);
-					offset += read;
-				}
-				while (read > 0);
-				stream = new MemoryStream(buffer);
+				MemoryStream buffer = new MemoryStream();
+				stream.CopyTo(buffer);
+				stream = buffer;
 				buffered = true;
+				if (stream.Length == 0L)
+				{
+					return;
+				}
 			}
 			stream.Seek(0L, SeekOrigin.Begin);
 			bool recognized = false;
