@@ -149,8 +149,8 @@ internal class EmfPageExporter
         get
         {
             PrintDocument document = new PrintDocument();
-            ConfigurePrintDocument(document);
             pageIndex = 0;
+            ConfigurePrintDocument(document);
             if (converterSetting.PrintPageEventHandler == null)
                 document.PrintPage += new PrintPageEventHandler(OnPrintPage);
             else
