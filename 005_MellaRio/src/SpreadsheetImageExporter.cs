@@ -148,8 +148,8 @@ internal class SpreadsheetImageExporter
         get
         {
             System.Drawing.Printing.PrintDocument document = new System.Drawing.Printing.PrintDocument();
-            this.Initialize(document);
             this.pageIndex = 0;
+            this.Initialize(document);
             if (setting.PrintPageEventHandler == null)
                 document.PrintPage += new System.Drawing.Printing.PrintPageEventHandler(OnPrintPage);
             else
