@@ -436,7 +436,7 @@ internal partial class BlockTable : IEnumerable
 			{
 				continue;
 			}
-			Cell2 typeCell = typeRow.ajbw(row);
+			Cell2 typeCell = typeRow.ajbw(firstColumn);
 			if (typeCell != null)
 			{
 				this.SetColumnType(table, row - firstRow, typeCell);
