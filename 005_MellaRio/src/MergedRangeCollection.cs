@@ -187,6 +187,7 @@ internal class MergedRangeCollection : CollectionBase
 			if (record.GetRow() == row && record.GetColumn() == column)
 			{
 				this.sheet.GetShapes().RemoveShape(record.GetShape());
+				i--;
 			}
 		}
 	}
@@ -204,6 +205,7 @@ internal class MergedRangeCollection : CollectionBase
 			if (record.GetRow() == row && record.GetColumn() == column)
 			{
 				this.sheet.GetShapes().RemoveShape(record.GetShape());
+				i--;
 			}
 		}
 	}
