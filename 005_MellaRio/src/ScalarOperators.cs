@@ -174,7 +174,13 @@ internal class ScalarOperators
 		{
 			// Sums are rounded to 13 places so binary noise disappears: 0.1 + 0.2 gives 0.3, not
 			// 0.30000000000000004.
-			return Math.Round(first + second, 13);
+			double sum = first + second;
+			double rounded = Math.Round(sum, 13);
+			if (NearlyEquals(sum, rounded))
+			{
+				return rounded;
+			}
+			return sum;
 		}
 		// Operands equal within NearlyEquals subtract to exactly 0, not a tiny residue.
 		if (NearlyEquals(first, second))
