@@ -176,7 +176,13 @@ internal class ArithmeticHelper
 						return leftNumber - rightNumber;
 					}
 					// Rounding to 13 decimals removes binary noise from sums such as 0.1 + 0.2.
-					return Math.Round(leftNumber + rightNumber, 13);
+					double sum = leftNumber + rightNumber;
+					double rounded = Math.Round(sum, 13);
+					if (ArithmeticHelper.AlmostEquals(sum, rounded))
+					{
+						return rounded;
+					}
+					return sum;
 				}
 				return right;
 			}
