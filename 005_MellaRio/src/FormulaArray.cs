@@ -121,7 +121,9 @@ internal partial class FormulaArray : ExpressionBase
 				array[value] = this.operands[value].Resolve(A_0);
 			}
 		}
-		return new FormulaArray(this.function, this.formulaContext, array, this.isArray);
+		FormulaArray slice = new FormulaArray(this.function, this.formulaContext, array, this.isArray);
+		slice.forceReference = this.forceReference;
+		return slice;
 	}
 
 	public override Evaluator ResolveRelative(int A_0)
@@ -138,7 +140,9 @@ internal partial class FormulaArray : ExpressionBase
 				array[value] = this.operands[value].ResolveRelative(A_0);
 			}
 		}
-		return new FormulaArray(this.function, this.formulaContext, array, this.isArray);
+		FormulaArray slice = new FormulaArray(this.function, this.formulaContext, array, this.isArray);
+		slice.forceReference = this.forceReference;
+		return slice;
 	}
 
 	private static bool IsReferenceFunction(Cell A_0)
