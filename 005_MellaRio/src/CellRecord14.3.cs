@@ -42,11 +42,11 @@ internal partial class CellRecord14 {
         {
             gcc(style, (BindingKey)6);
         }
-        if (row == ColumnOffset)
+        if (column == ColumnOffset)
         {
             gcc(style, (BindingKey)3);
         }
-        if (row == ColumnOffset + 1)
+        if (column == ColumnOffset + 1)
         {
             gcc(style, (BindingKey)4);
         }
