@@ -29,10 +29,10 @@ internal partial class CellRecord7 {
         if (row == fps + 1) {
             CopyStyleFrom(b, (Opcode)6);
         }
-        if (row == EndColumnOffset) {
+        if (column == EndColumnOffset) {
             CopyStyleFrom(b, (Opcode)3);
         }
-        if (row == EndColumnOffset + 1) {
+        if (column == EndColumnOffset + 1) {
             CopyStyleFrom(b, (Opcode)4);
         }
         // These blocks can overlap: with a PrimaryTable count of 4 or more, the count >= 3 and >=
