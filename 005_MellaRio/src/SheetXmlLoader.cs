@@ -677,7 +677,7 @@ internal partial class SheetXmlLoader
             string suffix = value.Substring(value.Length - 2);
             char first = suffix[0];
             char second = suffix[1];
-            if (first < '0' || first > '9' || second < '0' || second > '9')
+            if ((first < '0' || first > '9') && (second < '0' || second > '9'))
             {
                 unit = suffix;
                 value = value.Substring(0, value.Length - 2);
