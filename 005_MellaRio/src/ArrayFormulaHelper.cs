@@ -236,16 +236,16 @@ internal class ArrayFormulaHelper {
             } else {
                 Array leftRow = (Array)item;
                 Array rightRow = (Array)right.GetValue(c);
-                // The result row is sized to the right row but filled only up to the left length,
-                // so extra right cells stay null.
-                sum[c] = new object[rightRow.Length];
+                // The result row is sized to the longer row but filled only up to the left length,
+                // so extra right cells stay null and missing right cells join as empty text.
+                sum[c] = new object[Math.Max(leftRow.Length, rightRow.Length)];
                 for (int g = 0; g < leftRow.Length; g++) {
                     object first = leftRow.GetValue(g);
                     if (first == null) {
                         // Null cells join as empty text, so null & "a" gives "a".
                         first = "";
                     }
-                    object second = rightRow.GetValue(g);
+                    object second = g < rightRow.Length ? rightRow.GetValue(g) : null;
                     if (second == null) {
                         second = "";
                     }
