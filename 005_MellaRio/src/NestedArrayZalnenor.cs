@@ -30,8 +30,8 @@ internal class NestedArrayZalnenor
 	{
 		int rowCount = 1;
 		int columnCount = 1;
-		// Stays true only when no scalar is present and no array after the first is larger than
-		// the running maximum. In that case the input array itself is returned unchanged.
+		// Stays true only when no scalar is present and no array after the first differs in size
+		// from the running maximum. In that case the input array itself is returned unchanged.
 		bool isUniform = true;
 		for (int i = 0; i < values.Length; i++)
 		{
@@ -62,6 +62,10 @@ internal class NestedArrayZalnenor
 				{
 					isUniform = false;
 				}
+			}
+			if (i != 0 && (matrix.Length < rowCount || matrix[0].Length < columnCount))
+			{
+				isUniform = false;
 			}
 		}
 		if (isUniform)
