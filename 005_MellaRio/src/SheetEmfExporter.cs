@@ -2046,7 +2046,10 @@ internal class SheetEmfExporter : GraphicsContainer
         }
         for (int column = firstColumn; column <= lastColumn && column >= 0; column++)
         {
-            width += (float)(sheet.GetGrid().GetColumnWidth(column) * 72d * scale[0]);
+            if (column < printArea.FirstColumn || column > printArea.LastColumn)
+            {
+                width += (float)(sheet.GetGrid().GetColumnWidth(column) * 72d * scale[0]);
+            }
         }
         for (int row = firstRow; row <= lastRow && row >= 0; row++)
         {
