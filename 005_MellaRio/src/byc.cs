@@ -112,7 +112,10 @@ internal partial class spr᩼ : __n4e0ab5482245502371a99386
         }
         for (column = xmc; column <= xmd && column >= 0; column++)
         {
-            width += (float)(xlv.gvn().ouw(column) * 72 * ᜑ[0]);
+            if (column < ᜮ.ᜁ || column > ᜮ.ᜃ)
+            {
+                width += (float)(xlv.gvn().ouw(column) * 72 * ᜑ[0]);
+            }
         }
         for (row = xma; row <= xmb && row >= 0; row++)
         {
