@@ -124,13 +124,14 @@ internal partial struct ArcFaceRenderer
                     // middle values are averaged.
                     if (catCount % 2 != 0)
                     {
-                        midVal = ders.hgz(catCount / 2).__n8527a891e224136950ff32ca();
+                        DataPoint2 middlePoint = ders.hgz(catCount / 2);
+                        midVal = middlePoint != null ? middlePoint.__n8527a891e224136950ff32ca() : 0d;
                     }
                     else
                     {
                         DataPoint2 upper = ders.hgz(catCount / 2);
                         DataPoint2 lower = ders.hgz(catCount / 2 - 1);
-                        midVal = (upper.__n8527a891e224136950ff32ca() + lower.__n8527a891e224136950ff32ca()) / 2d;
+                        midVal = ((upper != null ? upper.__n8527a891e224136950ff32ca() : 0d) + (lower != null ? lower.__n8527a891e224136950ff32ca() : 0d)) / 2d;
                     }
                     float midHei = (float)(val - midVal) / (float)(xAxis.__nb17ef6d19c7a5b1ee83b907c() - xAxis.__nf5ca38f748a1d6eaf726b8a4())
                         * chart.akbf().aftf();
