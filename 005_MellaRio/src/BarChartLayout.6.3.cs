@@ -152,13 +152,13 @@ internal partial struct BarChartLayout
                         if (categoryCount % 2 != 0)
                         {
                             DataPoint2 middle = points.GetPoint(categoryCount / 2);
-                            middleValue = middle.GetValue();
+                            middleValue = middle != null ? middle.GetValue() : 0d;
                         }
                         else
                         {
                             DataPoint2 upper = points.GetPoint(categoryCount / 2);
                             DataPoint2 lower = points.GetPoint(categoryCount / 2 - 1);
-                            middleValue = (upper.GetValue() + lower.GetValue()) / 2d;
+                            middleValue = ((upper != null ? upper.GetValue() : 0d) + (lower != null ? lower.GetValue() : 0d)) / 2d;
                         }
 
                         float middleHeight = (float)(baseValue - middleValue) / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * layout.GetPlotArea().GetHeight();
@@ -294,13 +294,13 @@ internal partial struct BarChartLayout
                         if (categoryCount % 2 != 0)
                         {
                             DataPoint2 middle = points.GetPoint(categoryCount / 2);
-                            middleValue = middle.GetValue();
+                            middleValue = middle != null ? middle.GetValue() : 0d;
                         }
                         else
                         {
                             DataPoint2 upper = points.GetPoint(categoryCount / 2);
                             DataPoint2 lower = points.GetPoint(categoryCount / 2 - 1);
-                            middleValue = (upper.GetValue() + lower.GetValue()) / 2d;
+                            middleValue = ((upper != null ? upper.GetValue() : 0d) + (lower != null ? lower.GetValue() : 0d)) / 2d;
                         }
 
                         float middleHeight = (float)(baseValue - middleValue) / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * layout.GetPlotArea().GetHeight();
