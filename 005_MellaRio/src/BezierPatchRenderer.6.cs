@@ -127,13 +127,14 @@ internal partial struct BezierPatchRenderer
                         double middleValue;
                         if (pointCount % 2 != 0)
                         {
-                            middleValue = points.GetPoint(pointCount / 2).__n8527a891e224136950ff32ca();
+                            DataPoint2 middlePoint = points.GetPoint(pointCount / 2);
+                            middleValue = middlePoint != null ? middlePoint.__n8527a891e224136950ff32ca() : 0d;
                         }
                         else
                         {
                             DataPoint2 upper = points.GetPoint(pointCount / 2);
                             DataPoint2 lower = points.GetPoint(pointCount / 2 - 1);
-                            middleValue = (upper.__n8527a891e224136950ff32ca() + lower.__n8527a891e224136950ff32ca()) / 2d;
+                            middleValue = ((upper != null ? upper.__n8527a891e224136950ff32ca() : 0d) + (lower != null ? lower.__n8527a891e224136950ff32ca() : 0d)) / 2d;
                         }
                         float middleLength = (float)(baseline - middleValue) / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * chart.alfh().agva();
                         if (valueAxis.__n73475cb40a568e8da8a045ce())
@@ -186,7 +187,7 @@ internal partial struct BezierPatchRenderer
                     if (categoryAxis.__n73475cb40a568e8da8a045ce())
                         pointIndex = pointCount - 1 - categoryPosition;
                     DataPoint2 point = points.GetPoint(pointIndex);
-                    double baseValue = point.__n8527a891e224136950ff32ca();
+                    double baseValue = 0d;
                     if (point != null && !point.__n5feceb66ffc86f38d952786c())
                     {
                         baseValue = point.__n8527a891e224136950ff32ca();
@@ -215,13 +216,14 @@ internal partial struct BezierPatchRenderer
                         double middleValue;
                         if (pointCount % 2 != 0)
                         {
-                            middleValue = points.GetPoint(pointCount / 2).__n8527a891e224136950ff32ca();
+                            DataPoint2 middlePoint = points.GetPoint(pointCount / 2);
+                            middleValue = middlePoint != null ? middlePoint.__n8527a891e224136950ff32ca() : 0d;
                         }
                         else
                         {
                             DataPoint2 upper = points.GetPoint(pointCount / 2);
                             DataPoint2 lower = points.GetPoint(pointCount / 2 - 1);
-                            middleValue = (upper.__n8527a891e224136950ff32ca() + lower.__n8527a891e224136950ff32ca()) / 2d;
+                            middleValue = ((upper != null ? upper.__n8527a891e224136950ff32ca() : 0d) + (lower != null ? lower.__n8527a891e224136950ff32ca() : 0d)) / 2d;
                         }
                         float middleLength = (float)(baseline - middleValue) / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * chart.alfh().agva();
                         if (valueAxis.__n73475cb40a568e8da8a045ce())
