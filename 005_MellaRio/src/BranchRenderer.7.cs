@@ -185,9 +185,7 @@ internal partial struct BranchRenderer
                         pointIndex = categoryCount - 1 - slot;
                     }
                     DataPoint3 point = points.GetAt(pointIndex);
-                    // This value is read before the null check below, unlike the other branch, so
-                    // a missing point is not treated as 0 here.
-                    double value = point.GetValue();
+                    double value = 0d;
                     if (point != null && !point.IsEmpty())
                     {
                         value = point.GetValue();
@@ -251,11 +249,12 @@ internal partial struct BranchRenderer
     {
         if (categoryCount % 2 != 0)
         {
-            return points.GetAt(categoryCount / 2).GetValue();
+            DataPoint3 middlePoint = points.GetAt(categoryCount / 2);
+            return middlePoint != null ? middlePoint.GetValue() : 0d;
         }
         DataPoint3 upper = points.GetAt(categoryCount / 2);
         DataPoint3 lower = points.GetAt(categoryCount / 2 - 1);
-        return (upper.GetValue() + lower.GetValue()) / 2d;
+        return ((upper != null ? upper.GetValue() : 0d) + (lower != null ? lower.GetValue() : 0d)) / 2d;
     }
 
     private static PointF GetBranchMidpoint(PointF[] basePoints, PointF[] topPoints, int rotation)
