@@ -129,13 +129,14 @@ internal partial struct BranchRenderer
 						double middleValue = 0d;
 						if (pointCount % 2 != 0)
 						{
-							middleValue = points.GetAt(pointCount / 2).GetValue();
+							DataPoint3 middlePoint = points.GetAt(pointCount / 2);
+							middleValue = middlePoint != null ? middlePoint.GetValue() : 0d;
 						}
 						else
 						{
 							DataPoint3 upper = points.GetAt(pointCount / 2);
 							DataPoint3 lower = points.GetAt(pointCount / 2 - 1);
-							middleValue = (upper.GetValue() + lower.GetValue()) / 2d;
+							middleValue = ((upper != null ? upper.GetValue() : 0d) + (lower != null ? lower.GetValue() : 0d)) / 2d;
 						}
 						float middleLength = (float)(baseValue - middleValue) / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * model.GetPlotArea().GetHeight();
 						if (valueAxis.IsReversed())
@@ -257,13 +258,14 @@ internal partial struct BranchRenderer
 						double middleValue = 0d;
 						if (pointCount % 2 != 0)
 						{
-							middleValue = points.GetAt(pointCount / 2).GetValue();
+							DataPoint3 middlePoint = points.GetAt(pointCount / 2);
+							middleValue = middlePoint != null ? middlePoint.GetValue() : 0d;
 						}
 						else
 						{
 							DataPoint3 upper = points.GetAt(pointCount / 2);
 							DataPoint3 lower = points.GetAt(pointCount / 2 - 1);
-							middleValue = (upper.GetValue() + lower.GetValue()) / 2d;
+							middleValue = ((upper != null ? upper.GetValue() : 0d) + (lower != null ? lower.GetValue() : 0d)) / 2d;
 						}
 						float middleLength = (float)(baseValue - middleValue) / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * model.GetPlotArea().GetHeight();
 						if (valueAxis.IsReversed())
