@@ -130,15 +130,14 @@ internal partial struct ChartGeometry {
                             double centerValue;
                             // The middle value is the centre element for an odd count, or the mean
                             // of the two centre elements for an even count; with 4 points that is
-                            // the mean of indices 1 and 2. These elements are read without a null
-                            // check.
+                            // the mean of indices 1 and 2. A missing element counts as zero.
                             if (pointCount % 2 != 0) {
                                 ChartElement center = sheet.psn(pointCount / 2);
-                                centerValue = center.Left();
+                                centerValue = center != null ? center.Left() : 0d;
                             } else {
                                 ChartElement upper = sheet.psn(pointCount / 2);
                                 ChartElement lower = sheet.psn(pointCount / 2 - 1);
-                                centerValue = (upper.Left() + lower.Left()) / 2d;
+                                centerValue = ((upper != null ? upper.Left() : 0d) + (lower != null ? lower.Left() : 0d)) / 2d;
                             }
 
                             float centerHeight = (float)(baseValue - centerValue) / (float)(valueRange.__nb17ef6d19c7a5b1ee83b907c() - valueRange.__nf5ca38f748a1d6eaf726b8a4()) * analyzer.vpx().agjq();
@@ -247,11 +246,11 @@ internal partial struct ChartGeometry {
                             double middleValue;
                             if (pointCount % 2 != 0) {
                                 ChartElement middle = seriesSheet.psn(pointCount / 2);
-                                middleValue = middle.Left();
+                                middleValue = middle != null ? middle.Left() : 0d;
                             } else {
                                 ChartElement upper = seriesSheet.psn(pointCount / 2);
                                 ChartElement lower = seriesSheet.psn(pointCount / 2 - 1);
-                                middleValue = (upper.Left() + lower.Left()) / 2d;
+                                middleValue = ((upper != null ? upper.Left() : 0d) + (lower != null ? lower.Left() : 0d)) / 2d;
                             }
 
                             float middleHeight = (float)(baseValue - middleValue) / (float)(valueRange.__nb17ef6d19c7a5b1ee83b907c() - valueRange.__nf5ca38f748a1d6eaf726b8a4()) * analyzer.vpx().agjq();
