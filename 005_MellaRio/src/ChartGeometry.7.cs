@@ -128,13 +128,14 @@ internal partial struct ChartGeometry
                         double middle;
                         if (indexCount % 2 != 0)
                         {
-                            middle = values.GetElement(indexCount / 2).Left();
+                            ChartElement middlePoint = values.GetElement(indexCount / 2);
+                            middle = middlePoint != null ? middlePoint.Left() : 0d;
                         }
                         else
                         {
                             ChartElement upper = values.GetElement(indexCount / 2);
                             ChartElement lower = values.GetElement(indexCount / 2 - 1);
-                            middle = (upper.Left() + lower.Left()) / 2d;
+                            middle = ((upper != null ? upper.Left() : 0d) + (lower != null ? lower.Left() : 0d)) / 2d;
                         }
 
                         float middleHeight = (float)(baseValue - middle) / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * analyzer.GetPlotArea().GetHeight();
