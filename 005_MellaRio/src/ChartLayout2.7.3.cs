@@ -162,13 +162,14 @@ internal partial struct ChartLayout2
 					double middleValue;
 					if (categoryCount % 2 != 0)
 					{
-						middleValue = samples.GetSample(categoryCount / 2).GetValue();
+						DataPoint3 middlePoint = samples.GetSample(categoryCount / 2);
+						middleValue = middlePoint != null ? middlePoint.GetValue() : 0d;
 					}
 					else
 					{
 						DataPoint3 upperMiddle = samples.GetSample(categoryCount / 2);
 						DataPoint3 lowerMiddle = samples.GetSample(categoryCount / 2 - 1);
-						middleValue = (upperMiddle.GetValue() + lowerMiddle.GetValue()) / 2d;
+						middleValue = ((upperMiddle != null ? upperMiddle.GetValue() : 0d) + (lowerMiddle != null ? lowerMiddle.GetValue() : 0d)) / 2d;
 					}
 					float middleHeight = (float)(A_3 - middleValue) / (float)(valueRange.GetMaximum() - valueRange.GetMinimum()) * A_1.GetPlotBounds().GetHeight();
 					if (valueRange.IsReversed())
