@@ -1439,11 +1439,12 @@ internal struct ChartSeriesRenderer2
 							{
 								DataPoint upperMiddle = dataPoints.method_1(pointCount / 2);
 								DataPoint lowerMiddle = dataPoints.method_1(pointCount / 2 - 1);
-								middleValue = (upperMiddle.__na85700f27edee9e1be1fc1c1() + lowerMiddle.__na85700f27edee9e1be1fc1c1()) / 2.0;
+								middleValue = ((upperMiddle != null ? upperMiddle.__na85700f27edee9e1be1fc1c1() : 0.0) + (lowerMiddle != null ? lowerMiddle.__na85700f27edee9e1be1fc1c1() : 0.0)) / 2.0;
 							}
 							else
 							{
-								middleValue = dataPoints.method_1(pointCount / 2).__na85700f27edee9e1be1fc1c1();
+								DataPoint middlePoint = dataPoints.method_1(pointCount / 2);
+								middleValue = middlePoint != null ? middlePoint.__na85700f27edee9e1be1fc1c1() : 0.0;
 							}
 							float middleHeight = (float)(baseValue - middleValue) / (float)(valueAxis.__nd3d27c4a5258b3c1648283f7() - valueAxis.__n56e1a10eef361a7de3ba7295()) * chartArea.method_13().method_11();
 							if (valueAxis.__n7031245003a5041e8b66955c())
@@ -1569,11 +1570,12 @@ internal struct ChartSeriesRenderer2
 							{
 								DataPoint upperMiddle = dataPoints.method_1(pointCount / 2);
 								DataPoint lowerMiddle = dataPoints.method_1(pointCount / 2 - 1);
-								middleValue = (upperMiddle.__na85700f27edee9e1be1fc1c1() + lowerMiddle.__na85700f27edee9e1be1fc1c1()) / 2.0;
+								middleValue = ((upperMiddle != null ? upperMiddle.__na85700f27edee9e1be1fc1c1() : 0.0) + (lowerMiddle != null ? lowerMiddle.__na85700f27edee9e1be1fc1c1() : 0.0)) / 2.0;
 							}
 							else
 							{
-								middleValue = dataPoints.method_1(pointCount / 2).__na85700f27edee9e1be1fc1c1();
+								DataPoint middlePoint = dataPoints.method_1(pointCount / 2);
+								middleValue = middlePoint != null ? middlePoint.__na85700f27edee9e1be1fc1c1() : 0.0;
 							}
 							float middleHeight = (float)(baseValue - middleValue) / (float)(valueAxis.__nd3d27c4a5258b3c1648283f7() - valueAxis.__n56e1a10eef361a7de3ba7295()) * chartArea.method_13().method_11();
 							if (valueAxis.__n7031245003a5041e8b66955c())
@@ -1737,11 +1739,12 @@ internal struct ChartSeriesRenderer2
 							{
 								DataPoint upperMiddle = dataPoints.method_1(categoryCount / 2);
 								DataPoint lowerMiddle = dataPoints.method_1(categoryCount / 2 - 1);
-								middleValue = (upperMiddle.__na85700f27edee9e1be1fc1c1() + lowerMiddle.__na85700f27edee9e1be1fc1c1()) / 2.0;
+								middleValue = ((upperMiddle != null ? upperMiddle.__na85700f27edee9e1be1fc1c1() : 0.0) + (lowerMiddle != null ? lowerMiddle.__na85700f27edee9e1be1fc1c1() : 0.0)) / 2.0;
 							}
 							else
 							{
-								middleValue = dataPoints.method_1(categoryCount / 2).__na85700f27edee9e1be1fc1c1();
+								DataPoint middlePoint = dataPoints.method_1(categoryCount / 2);
+								middleValue = middlePoint != null ? middlePoint.__na85700f27edee9e1be1fc1c1() : 0.0;
 							}
 							float middleHeight = (float)(baseValue - middleValue) / (float)(valueAxis.__nd3d27c4a5258b3c1648283f7() - valueAxis.__n56e1a10eef361a7de3ba7295()) * chartArea.method_13().method_11();
 							if (valueAxis.__n7031245003a5041e8b66955c())
@@ -1868,11 +1871,12 @@ internal struct ChartSeriesRenderer2
 							{
 								DataPoint upperMiddle = dataPoints.method_1(categoryCount / 2);
 								DataPoint lowerMiddle = dataPoints.method_1(categoryCount / 2 - 1);
-								middleValue = (upperMiddle.__na85700f27edee9e1be1fc1c1() + lowerMiddle.__na85700f27edee9e1be1fc1c1()) / 2.0;
+								middleValue = ((upperMiddle != null ? upperMiddle.__na85700f27edee9e1be1fc1c1() : 0.0) + (lowerMiddle != null ? lowerMiddle.__na85700f27edee9e1be1fc1c1() : 0.0)) / 2.0;
 							}
 							else
 							{
-								middleValue = dataPoints.method_1(categoryCount / 2).__na85700f27edee9e1be1fc1c1();
+								DataPoint middlePoint = dataPoints.method_1(categoryCount / 2);
+								middleValue = middlePoint != null ? middlePoint.__na85700f27edee9e1be1fc1c1() : 0.0;
 							}
 							float middleHeight = (float)(baseValue - middleValue) / (float)(valueAxis.__nd3d27c4a5258b3c1648283f7() - valueAxis.__n56e1a10eef361a7de3ba7295()) * chartArea.method_13().method_11();
 							if (valueAxis.__n7031245003a5041e8b66955c())
