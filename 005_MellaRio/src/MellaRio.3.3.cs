@@ -120,12 +120,15 @@ internal partial struct sprᭁ
                         double median;
                         if (categoryCount % 2 != 0)
                         {
-                            median = values.ᜁ(categoryCount / 2).__nf49f21b85715087a7275ff65();
+                            bkf middlePoint = values.ᜁ(categoryCount / 2);
+                            median = middlePoint != null ? middlePoint.__nf49f21b85715087a7275ff65() : 0d;
                         }
                         else
                         {
-                            median = (values.ᜁ(categoryCount / 2).__nf49f21b85715087a7275ff65()
-                                + values.ᜁ(categoryCount / 2 - 1).__nf49f21b85715087a7275ff65()) / 2d;
+                            bkf upper = values.ᜁ(categoryCount / 2);
+                            bkf lower = values.ᜁ(categoryCount / 2 - 1);
+                            median = ((upper != null ? upper.__nf49f21b85715087a7275ff65() : 0d)
+                                + (lower != null ? lower.__nf49f21b85715087a7275ff65() : 0d)) / 2d;
                         }
 
                         float medianLength = ScaleValue(chart, valueAxis, baseValue, median);
