@@ -164,13 +164,14 @@ internal partial struct BarChartRenderer
                     // points 1 and 2.
                     if (seriesCount % 2 != 0)
                     {
-                        middleValue = points.ᜁ(seriesCount / 2).__nf49f21b85715087a7275ff65();
+                        bks middlePoint = points.ᜁ(seriesCount / 2);
+                        middleValue = middlePoint != null ? middlePoint.__nf49f21b85715087a7275ff65() : 0d;
                     }
                     else
                     {
                         bks upper = points.ᜁ(seriesCount / 2);
                         bks lower = points.ᜁ(seriesCount / 2 - 1);
-                        middleValue = (upper.__nf49f21b85715087a7275ff65() + lower.__nf49f21b85715087a7275ff65()) / 2d;
+                        middleValue = ((upper != null ? upper.__nf49f21b85715087a7275ff65() : 0d) + (lower != null ? lower.__nf49f21b85715087a7275ff65() : 0d)) / 2d;
                     }
 
                     float middleLength = (float)(baseValue - middleValue) / valueSpan * chart.rdi().ᜌ();
