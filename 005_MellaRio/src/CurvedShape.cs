@@ -26,7 +26,7 @@ internal class CurvedShape : ShapePainter2
         if (hex.armr != null && hex.armr.mmn.Count > 0)
         {
             amplitude = Convert.ToSingle(hex.armr.mmn[0]) * height / 100000f;
-            shift = Convert.ToSingle(hex.armr.mmn[1]) * width / 100000f;
+            shift = hex.armr.mmn.Count > 1 ? Convert.ToSingle(hex.armr.mmn[1]) * width / 100000f : 0f;
         }
         else
         {
