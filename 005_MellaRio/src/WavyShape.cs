@@ -26,7 +26,7 @@ internal class WavyShape : ShapeBase
         if (Layout2.Segments != null && Layout2.Segments.Values2.Count > 0)
         {
             amplitude = Convert.ToSingle(Layout2.Segments.Values2[0]) * height / 100000f;
-            shift = Convert.ToSingle(Layout2.Segments.Values2[1]) * width / 100000f;
+            shift = Layout2.Segments.Values2.Count > 1 ? Convert.ToSingle(Layout2.Segments.Values2[1]) * width / 100000f : 0f;
         }
         else
         {
