@@ -160,7 +160,7 @@ internal partial class BezierFrameShape : ShapeBase
         if (DrawingState.Geometry != null && DrawingState.Geometry.AdjustValues.Count > 0)
         {
             ShapeHeight = Convert.ToSingle(DrawingState.Geometry.AdjustValues[0]) * height / 100000f;
-            ShapeWidth = Convert.ToSingle(DrawingState.Geometry.AdjustValues[1]) * width / 100000f;
+            ShapeWidth = DrawingState.Geometry.AdjustValues.Count > 1 ? Convert.ToSingle(DrawingState.Geometry.AdjustValues[1]) * width / 100000f : 0f;
         }
         else
         {
