@@ -39,9 +39,10 @@ internal partial class BezierFrameShape : ShapeBase
 			shift = 0f * width / 100000f;
 		}
 		float innerWidth = width - 2f * Math.Abs(shift);
+		bool mirrored = false;
 		if (hdn.army() != hdn.armx())
 		{
-			return graphicsPath;
+			mirrored = true;
 		}
 		if (shift >= 0f)
 		{
@@ -54,6 +55,13 @@ internal partial class BezierFrameShape : ShapeBase
 			graphicsPath.AddBezier(x + 2f * Math.Abs(shift), y + wave, x + 2f * Math.Abs(shift) + innerWidth / 2f, y - 2f * wave, x + 2f * Math.Abs(shift) + innerWidth / 2f, y + 4f * wave, x + width, y + wave);
 			graphicsPath.AddBezier(x + innerWidth, y + height - wave, x + innerWidth / 2f, y + height + 2f * wave, x + innerWidth / 2f, y + height - 4f * wave, x, y + height - wave);
 			graphicsPath.CloseFigure();
+		}
+		if (mirrored)
+		{
+			using (Matrix flip = new Matrix(-1, 0, 0, 1, 2 * x + width, 0))
+			{
+				graphicsPath.Transform(flip);
+			}
 		}
 		return graphicsPath;
 	}
