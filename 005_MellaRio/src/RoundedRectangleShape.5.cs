@@ -40,9 +40,10 @@ internal class RoundedRectangleShape : ShapeBase
 			waveHeight = 12500f * a_h / 100000f;
 			waveShift = 0f * a_w / 100000f;
 		}
+		bool mirrored = false;
 		if (AppState.apro() != AppState.aprn())
 		{
-			return graphicsPath;
+			mirrored = true;
 		}
 		Single innerWidth = a_w - 2f * Math.Abs(waveShift);
 		if (waveShift >= 0f)
@@ -56,6 +57,13 @@ internal class RoundedRectangleShape : ShapeBase
 			graphicsPath.AddBezier(a_x + innerWidth, a_y + a_h - waveHeight, a_x + innerWidth / 2f, a_y + a_h + 2f * waveHeight, a_x + innerWidth / 2f, a_y + a_h - 4f * waveHeight, a_x, a_y + a_h - waveHeight);
 		}
 		graphicsPath.CloseFigure();
+		if (mirrored)
+		{
+			using (Matrix flip = new Matrix(-1, 0, 0, 1, 2 * a_x + a_w, 0))
+			{
+				graphicsPath.Transform(flip);
+			}
+		}
 		return graphicsPath;
 	}
 }
