@@ -623,9 +623,10 @@ internal class Wedge : ShapeBase2
 		}
 		span = width - 2 * System.Math.Abs(h);
 
+		bool mirrored = false;
 		if (this.transform.FlipH != this.transform.FlipV)
 		{
-			return path;
+			mirrored = true;
 		}
 
 		#region draw path
@@ -645,6 +646,13 @@ internal class Wedge : ShapeBase2
 		}
 		#endregion
 
+		if (mirrored)
+		{
+			using (Matrix flip = new Matrix(-1, 0, 0, 1, 2 * x + width, 0))
+			{
+				path.Transform(flip);
+			}
+		}
 		return path;
 	}
 }
