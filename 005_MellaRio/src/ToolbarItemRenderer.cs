@@ -48,10 +48,12 @@ internal class ToolbarItemRenderer : ToolbarRendererBase
     private int FindActiveIndex()
     {
         ArrayList list = new ArrayList();
+        ArrayList items = new ArrayList();
         try
         {
             foreach (ToolbarItem item in this.model.mqn())
             {
+                items.Add(item);
                 if (item.iht() != null)
                 {
                     object obj2 = ToolbarRendererBase.__n5feceb66ffc86f38d952786c(this.metrics, item, this.host, this.theme);
@@ -65,8 +67,9 @@ internal class ToolbarItemRenderer : ToolbarRendererBase
             // Walks from the last index downward, so the highest matching index wins. If nothing
             // matches, the result is 0.
             int num = this.model.mqn().Count - 1;
-            foreach (ToolbarItem item2 in this.model.mqn())
+            while (num >= 0)
             {
+                ToolbarItem item2 = (ToolbarItem) items[num];
                 if (list[num] == null)
                 {
                     num--;
