@@ -356,7 +356,7 @@ internal class TiledImageBrush : PictureWriter
         RectangleF scaledBounds = PathBounds.adsg(path);
         // This is like the tiled case, with the tile height divided by scale. A scale of 2 turns
         // the 150-high tile into 75.
-        Bitmap scaledBitmap = new Bitmap((int)scaledBounds.Width, (int)(this.image.Height * scaledBounds.Width / this.image.Width / this.scale));
+        Bitmap scaledBitmap = new Bitmap((int)scaledBounds.Width, (int)(this.image.Height * scaledBounds.Width / this.image.Width / (this.scale > 0.0 ? this.scale : 1.0)));
         Graphics scaledGraphics = Graphics.FromImage(scaledBitmap);
         RectangleF scaledDest = new RectangleF(0f, 0f, (float)scaledBitmap.Width, (float)scaledBitmap.Height);
         RectangleF scaledSrc = new RectangleF(0f, 0f, (float)this.image.Width, (float)this.image.Height);
