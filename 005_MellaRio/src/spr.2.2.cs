@@ -265,7 +265,7 @@ internal partial class PictureFill : IFillSettings
       RectangleF rect = PathGeometry.GetBounds(path);
       // Same as Stack, but the tile height is divided by scale, so scale 2 halves each tile's
       // height. Example: a 200x100 image, bounds 400 wide and scale 2 give a 400x100 tile.
-      Bitmap scaledBitmap = new Bitmap((int)rect.Width, (int)(image.Height * rect.Width / image.Width / scale));
+      Bitmap scaledBitmap = new Bitmap((int)rect.Width, (int)(image.Height * rect.Width / image.Width / (scale > 0 ? scale : 1)));
       Graphics scaledGraphics = Graphics.FromImage(scaledBitmap);
       RectangleF scaledTarget = new RectangleF(0f, 0f, scaledBitmap.Width, scaledBitmap.Height);
       RectangleF scaledSource = new RectangleF(0f, 0f, image.Width, image.Height);
