@@ -314,7 +314,7 @@ internal class ParagraphFormat
 		}
 		// Any other anchor works like FitWidth, but the tile height is divided by zoom, so zoom 2
 		// gives 75 instead of 150.
-		Bitmap zoomed = new Bitmap((int)bounds.Width, (int)(image.Height * bounds.Width / image.Width / zoom));
+		Bitmap zoomed = new Bitmap((int)bounds.Width, (int)(image.Height * bounds.Width / image.Width / (zoom > 0.0 ? zoom : 1.0)));
 		Graphics zoomGraphics = Graphics.FromImage(zoomed);
 		RectangleF zoomDestRect = new RectangleF(0f, 0f, zoomed.Width, zoomed.Height);
 		RectangleF zoomSrcRect = new RectangleF(0f, 0f, image.Width, image.Height);
