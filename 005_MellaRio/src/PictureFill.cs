@@ -223,8 +223,8 @@ internal partial class PictureFill
         }
 
         // Any wrapping other than stretch or fit-to-width lands here. The fitted height is divided
-        // by scale, so a scale of 2 halves the tile height; a scale of 0 divides by zero.
-        Bitmap scaled = new Bitmap((int)bounds.Width, (int)(image.Height * bounds.Width / image.Width / scale));
+        // by scale, so a scale of 2 halves the tile height; a scale of 0 is drawn at scale 1.
+        Bitmap scaled = new Bitmap((int)bounds.Width, (int)(image.Height * bounds.Width / image.Width / (scale > 0d ? scale : 1d)));
         Graphics scaledGraphics = Graphics.FromImage(scaled);
         RectangleF scaledTarget = new RectangleF(0f, 0f, scaled.Width, scaled.Height);
         RectangleF scaledSource = new RectangleF(0f, 0f, image.Width, image.Height);
