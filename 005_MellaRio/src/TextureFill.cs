@@ -214,7 +214,7 @@ internal class TextureFill : IRenderContext
 	}
 	/// <summary>
 	/// Every branch builds a new TextureBrush; the non-mirrored branches also build a bitmap and
-	/// Graphics the brush does not free. The caller owns the brush. The image must be non-null
+	/// Graphics, freed once the brush is made. The caller owns the brush. The image must be non-null
 	/// here, and for the fit-width and scaled branches its width must be nonzero.
 	/// </summary>
 	internal Brush CreateBrush(GraphicsPath path, float factor)
@@ -240,10 +240,12 @@ internal class TextureFill : IRenderContext
 			RectangleF dstRect = new RectangleF(0f, 0f, (float)bitmap.Width, (float)bitmap.Height);
 			RectangleF srcRect = new RectangleF(0f, 0f, (float)this.image.Width, (float)this.image.Height);
 			graphics.DrawImage(this.image, dstRect, srcRect, GraphicsUnit.Pixel);
+			graphics.Dispose();
 			TextureBrush textureBrush = new TextureBrush(bitmap);
 			Matrix matrix = new Matrix();
 			matrix.Translate(rectangleF.X, rectangleF.Y);
 			textureBrush.Transform = matrix;
+			bitmap.Dispose();
 			return textureBrush;
 		}
 		if (this.fillMode == FillMode2.FitWidth)
@@ -257,6 +259,7 @@ internal class TextureFill : IRenderContext
 			RectangleF dstRect2 = new RectangleF(0f, 0f, (float)bitmap2.Width, (float)bitmap2.Height);
 			RectangleF srcRect2 = new RectangleF(0f, 0f, (float)this.image.Width, (float)this.image.Height);
 			graphics2.DrawImage(this.image, dstRect2, srcRect2, GraphicsUnit.Pixel);
+			graphics2.Dispose();
 			// Leftover rows after whole tiles; for height 60 and tile height 25, num is 10.
 			int num = (int)rectangleF.Height % bitmap2.Height;
 			TextureBrush textureBrush2 = new TextureBrush(bitmap2);
@@ -265,6 +268,7 @@ internal class TextureFill : IRenderContext
 			// with the numbers above, Y moves up by 15.
 			matrix2.Translate(rectangleF.X, rectangleF.Y - (float)(bitmap2.Height - num));
 			textureBrush2.Transform = matrix2;
+			bitmap2.Dispose();
 			return textureBrush2;
 		}
 		RectangleF bounds = PathBounds.adrq(path);
@@ -275,11 +279,13 @@ internal class TextureFill : IRenderContext
 		RectangleF scaledDstRect = new RectangleF(0f, 0f, (float)scaledBitmap.Width, (float)scaledBitmap.Height);
 		RectangleF scaledSrcRect = new RectangleF(0f, 0f, (float)this.image.Width, (float)this.image.Height);
 		scaledGraphics.DrawImage(this.image, scaledDstRect, scaledSrcRect, GraphicsUnit.Pixel);
+		scaledGraphics.Dispose();
 		int num2 = (int)bounds.Height % scaledBitmap.Height;
 		TextureBrush scaledBrush = new TextureBrush(scaledBitmap);
 		Matrix scaledMatrix = new Matrix();
 		scaledMatrix.Translate(bounds.X, bounds.Y - (float)(scaledBitmap.Height - num2));
 		scaledBrush.Transform = scaledMatrix;
+		scaledBitmap.Dispose();
 		return scaledBrush;
 	}
 	~TextureFill()
