@@ -188,11 +188,11 @@ internal partial struct sprᭁ
 
                     // Only the last point of such a series adds a label, placed at the average of
                     // one corner of the two middle bars in this layer and the one below.
-                    PointF[] currentLeft = (PointF[])current[pointCount / 2 - 1];
+                    PointF[] currentLeft = (PointF[])current[Math.Max(pointCount / 2 - 1, 0)];
                     PointF[] currentRight = (PointF[])current[pointCount / 2];
-                    PointF[] previousLeft = (PointF[])previous[pointCount / 2 - 1];
+                    PointF[] previousLeft = (PointF[])previous[Math.Max(pointCount / 2 - 1, 0)];
                     PointF[] previousRight = (PointF[])previous[pointCount / 2];
-                    if (pointCount % 2 != 0)
+                    if (pointCount % 2 != 0 && pointCount > 1)
                     {
                         // With an odd count the right pair is taken one slot past the middle. For
                         // 5 points that is indices 1 and 3, around the centre bar at 2.
