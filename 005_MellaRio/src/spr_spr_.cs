@@ -38,11 +38,11 @@ internal partial class spr᪲
 		{
 			ᜀ(format, (sprᠵ)6);
 		}
-		if (A_0 == eqp)
+		if (A_1 == eqp)
 		{
 			ᜀ(format, sprᠵ.ᜂ);
 		}
-		if (A_0 == eqp + 1)
+		if (A_1 == eqp + 1)
 		{
 			ᜀ(format, (sprᠵ)4);
 		}
