@@ -55,23 +55,27 @@ internal class WavePainter : ShapePainter2
 		// gives 80.
 		float width = shapeWidth - 2 * Math.Abs(verOff);
 
-		// A path is built only when both flips are set or both are clear; otherwise an empty path
-		// is returned.
-		if (Shape.aroj() == Shape.aroi())
+		// A single flip (horizontal or vertical, not both) mirrors the outline left to right.
+		bool mirrored = Shape.aroj() != Shape.aroi();
+		// Positive skew starts the top curve at the left edge and shifts the bottom curve
+		// right; negative skew does the opposite.
+		if (verOff >= 0)
 		{
-			// Positive skew starts the top curve at the left edge and shifts the bottom curve
-			// right; negative skew does the opposite.
-			if (verOff >= 0)
+			a_new.AddBezier(x, y + horOff, x + width / 2, y - 2 * horOff, x + 1 * width / 2, y + 4 * horOff, x + width, y + horOff);
+			a_new.AddBezier(x + shapeWidth, y + shapeHeight - horOff, x + 2 * Math.Abs(verOff) + 1 * width / 2, y + shapeHeight + 2 * horOff, x + 2 * Math.Abs(verOff) + width / 2, y + shapeHeight - 4 * horOff, x + 2 * Math.Abs(verOff), y + shapeHeight - horOff);
+			a_new.CloseFigure();
+		}
+		else
+		{
+			a_new.AddBezier(x + 2 * Math.Abs(verOff), y + horOff, x + 2 * Math.Abs(verOff) + width / 2, y - 2 * horOff, x + 2 * Math.Abs(verOff) + width / 2, y + 4 * horOff, x + shapeWidth, y + horOff);
+			a_new.AddBezier(x + width, y + shapeHeight - horOff, x + width / 2, y + shapeHeight + 2 * horOff, x + width / 2, y + shapeHeight - 4 * horOff, x, y + shapeHeight - horOff);
+			a_new.CloseFigure();
+		}
+		if (mirrored)
+		{
+			using (var flip = new System.Drawing.Drawing2D.Matrix(-1, 0, 0, 1, 2 * x + shapeWidth, 0))
 			{
-				a_new.AddBezier(x, y + horOff, x + width / 2, y - 2 * horOff, x + 1 * width / 2, y + 4 * horOff, x + width, y + horOff);
-				a_new.AddBezier(x + shapeWidth, y + shapeHeight - horOff, x + 2 * Math.Abs(verOff) + 1 * width / 2, y + shapeHeight + 2 * horOff, x + 2 * Math.Abs(verOff) + width / 2, y + shapeHeight - 4 * horOff, x + 2 * Math.Abs(verOff), y + shapeHeight - horOff);
-				a_new.CloseFigure();
-			}
-			else
-			{
-				a_new.AddBezier(x + 2 * Math.Abs(verOff), y + horOff, x + 2 * Math.Abs(verOff) + width / 2, y - 2 * horOff, x + 2 * Math.Abs(verOff) + width / 2, y + 4 * horOff, x + shapeWidth, y + horOff);
-				a_new.AddBezier(x + width, y + shapeHeight - horOff, x + width / 2, y + shapeHeight + 2 * horOff, x + width / 2, y + shapeHeight - 4 * horOff, x, y + shapeHeight - horOff);
-				a_new.CloseFigure();
+				a_new.Transform(flip);
 			}
 		}
 
