@@ -16,7 +16,7 @@ internal class WavyFrameShape : ShapeBase2 {
         if (gee.asvn != null && gee.asvn.aksh.Count > 0)
         {
             y = System.Convert.ToSingle(gee.asvn.aksh[0]) * A_3 / 100000f;
-            x = System.Convert.ToSingle(gee.asvn.aksh[1]) * A_2 / 100000f;
+            x = gee.asvn.aksh.Count > 1 ? System.Convert.ToSingle(gee.asvn.aksh[1]) * A_2 / 100000f : 0;
         }
         else
         {
