@@ -314,27 +314,31 @@ class BezierRibbonShape : ShapeBase
 		// edges are offset by the same amount in opposite directions; e.g. a width of 200 with a
 		// shift of 20 gives edges 160 wide.
 		float waveWidth = width - 2f * System.Math.Abs(shift);
-		// A path is built only when rotation and flip agree; otherwise the path comes back empty
-		// and nothing is drawn.
-		if (shape.IsRotated() == shape.IsFlipped())
+		// When exactly one of rotation and flip is set, the outline is mirrored left to right.
+		bool mirrored = shape.IsRotated() != shape.IsFlipped();
+		// A positive shift moves the bottom edge right, a negative one moves the top edge
+		// right.
+		if (shift >= 0f)
 		{
-			// A positive shift moves the bottom edge right, a negative one moves the top edge
-			// right.
-			if (shift >= 0f)
+			// Control points at -2 and +4 wave heights around the baseline bend the edge into
+			// one S wave.
+			graphicsPath.AddBezier(x, y + waveHeight, x + waveWidth / 2f, y - 2f * waveHeight, x + 1f * waveWidth / 2f, y + 4f * waveHeight, x + waveWidth, y + waveHeight);
+			// The bottom edge runs right to left, so the points go round in one direction and
+			// CloseFigure adds the straight vertical sides.
+			graphicsPath.AddBezier(x + width, y + height - waveHeight, x + 2f * System.Math.Abs(shift) + 1f * waveWidth / 2f, y + height + 2f * waveHeight, x + 2f * System.Math.Abs(shift) + waveWidth / 2f, y + height - 4f * waveHeight, x + 2f * System.Math.Abs(shift), y + height - waveHeight);
+			graphicsPath.CloseFigure();
+		}
+		else
+		{
+			graphicsPath.AddBezier(x + 2f * System.Math.Abs(shift), y + waveHeight, x + 2f * System.Math.Abs(shift) + waveWidth / 2f, y - 2f * waveHeight, x + 2f * System.Math.Abs(shift) + waveWidth / 2f, y + 4f * waveHeight, x + width, y + waveHeight);
+			graphicsPath.AddBezier(x + waveWidth, y + height - waveHeight, x + waveWidth / 2f, y + height + 2f * waveHeight, x + waveWidth / 2f, y + height - 4f * waveHeight, x, y + height - waveHeight);
+			graphicsPath.CloseFigure();
+		}
+		if (mirrored)
+		{
+			using (System.Drawing.Drawing2D.Matrix flip = new System.Drawing.Drawing2D.Matrix(-1, 0, 0, 1, 2 * x + width, 0))
 			{
-				// Control points at -2 and +4 wave heights around the baseline bend the edge into
-				// one S wave.
-				graphicsPath.AddBezier(x, y + waveHeight, x + waveWidth / 2f, y - 2f * waveHeight, x + 1f * waveWidth / 2f, y + 4f * waveHeight, x + waveWidth, y + waveHeight);
-				// The bottom edge runs right to left, so the points go round in one direction and
-				// CloseFigure adds the straight vertical sides.
-				graphicsPath.AddBezier(x + width, y + height - waveHeight, x + 2f * System.Math.Abs(shift) + 1f * waveWidth / 2f, y + height + 2f * waveHeight, x + 2f * System.Math.Abs(shift) + waveWidth / 2f, y + height - 4f * waveHeight, x + 2f * System.Math.Abs(shift), y + height - waveHeight);
-				graphicsPath.CloseFigure();
-			}
-			else
-			{
-				graphicsPath.AddBezier(x + 2f * System.Math.Abs(shift), y + waveHeight, x + 2f * System.Math.Abs(shift) + waveWidth / 2f, y - 2f * waveHeight, x + 2f * System.Math.Abs(shift) + waveWidth / 2f, y + 4f * waveHeight, x + width, y + waveHeight);
-				graphicsPath.AddBezier(x + waveWidth, y + height - waveHeight, x + waveWidth / 2f, y + height + 2f * waveHeight, x + waveWidth / 2f, y + height - 4f * waveHeight, x, y + height - waveHeight);
-				graphicsPath.CloseFigure();
+				graphicsPath.Transform(flip);
 			}
 		}
 		return graphicsPath;
