@@ -225,9 +225,9 @@ internal partial struct LabelLayout3
 
                     // Error amounts are turned into percentages of the same category total as the
                     // point, so the bar lengths match the plotted scale. A zero total gives
-                    // infinite or NaN lengths here.
-                    minus = minus * 100d / total;
-                    plus = plus * 100d / total;
+                    // zero lengths here.
+                    minus = total != 0d ? minus * 100d / total : 0d;
+                    plus = total != 0d ? plus * 100d / total : 0d;
                     plusLength = (float)plus / (float)(valueAxis.Maximum() - valueAxis.Minimum()) * bounds.Height;
                     minusLength = (float)minus / (float)(valueAxis.Maximum() - valueAxis.Minimum()) * bounds.Height;
 
@@ -373,15 +373,14 @@ internal partial struct LabelLayout3
                     }
                 }
 
-                // The bars compare series 0 with the series whose index is seriesCount-1.
-                // seriesCount counts every node in the chart, not only the stacked ones, so the
-                // last bar edge is set only when those indexes match.
+                // The bars compare series 0 with the last stacked series. seriesPoints holds
+                // only the stacked series, so the last bar edge comes from its last entry.
                 if (s == 0)
                 {
                     firstY = location.Y;
                     hasFirst = true;
                 }
-                else if (s == seriesCount - 1)
+                else if (s == seriesPoints.Count - 1)
                 {
                     lastY = location.Y;
                     hasLast = true;
