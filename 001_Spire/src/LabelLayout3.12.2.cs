@@ -263,7 +263,7 @@ internal partial struct LabelLayout3
 					}
 				}
 
-				if (current.Equals(group) && !point.IsEmpty())
+				if (errorBars != null && current.Equals(group) && !point.IsEmpty())
 				{
 					errorBars.AddPosition(anchor, plusHeight, minusHeight);
 				}
