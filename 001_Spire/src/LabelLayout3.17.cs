@@ -128,9 +128,11 @@ internal partial struct LabelLayout3
                     if (majorDown)
                         LineDrawer.DrawLine(context, x, y, x, y + majorLength, axis.GetLineFormat());
                     // The advance is recomputed on every tick and multiplies the step, so one tick
-                    // can skip several category positions. If the advance is zero, x never moves
-                    // and the loop never ends.
+                    // can skip several category positions. If the advance is zero, x would never
+                    // move, so the walk stops there.
                     int advance = GetMajorAdvance(axis, range);
+                    if (advance == 0)
+                        break;
                     x += stepX * advance;
                     y += stepY * advance;
                 }
@@ -166,6 +168,8 @@ internal partial struct LabelLayout3
                     if (minorDown)
                         LineDrawer.DrawLine(context, x, y, x, y + minorLength, axis.GetLineFormat());
                     int advance = GetMinorAdvance(axis, range);
+                    if (advance == 0)
+                        break;
                     x += stepX * advance;
                     y += stepY * advance;
                 }
@@ -220,6 +224,8 @@ internal partial struct LabelLayout3
                     if (majorLeft)
                         LineDrawer.DrawLine(context, x - majorLength, y, x, y, axis.GetLineFormat());
                     int advance = GetMajorAdvance(axis, range);
+                    if (advance == 0)
+                        break;
                     x += stepX * advance;
                     y += stepY * advance;
                 }
@@ -255,6 +261,8 @@ internal partial struct LabelLayout3
                     if (minorLeft)
                         LineDrawer.DrawLine(context, x - minorLength, y, x, y, axis.GetLineFormat());
                     int advance = GetMinorAdvance(axis, range);
+                    if (advance == 0)
+                        break;
                     x += stepX * advance;
                     y += stepY * advance;
                 }
