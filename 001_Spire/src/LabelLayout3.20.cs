@@ -258,7 +258,7 @@ internal partial struct LabelLayout3
 		float middle = left + width / 2f;
 		double radians = angle * Math.PI / 180.0;
 		halfHeight = (float)(width / 2f * Math.Sin(radians));
-		float edgeX = (float)(middle + width / 2f * Math.Cos(radians));
+		float edgeX = (float)(middle + width * topScale / 2f * Math.Cos(radians));
 		float distance;
 		if (edgeX <= centerX)
 		{
