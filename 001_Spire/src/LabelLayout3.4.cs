@@ -125,7 +125,7 @@ internal partial struct LabelLayout3
             {
                 tickX = (float)(plotArea.X + plotArea.Width - (index + 1) * step);
                 labelX = (float)(plotArea.X + plotArea.Width - offset);
-                centerX = (float)(plotArea.X + plotArea.Width - (index + 1) * step + step / 2d);
+                centerX = (float)(plotArea.X + plotArea.Width - offset + step / 2d);
             }
             else
             {
@@ -133,7 +133,7 @@ internal partial struct LabelLayout3
                 // labelX is one step behind offset, and the label rectangle adds back half a step.
                 // The box is therefore centered on the slot or tick for this index.
                 labelX = (float)(plotArea.X + offset - step);
-                centerX = (float)(plotArea.X + (index + 1) * step - step / 2d);
+                centerX = (float)(plotArea.X + offset - step / 2d);
             }
 
             // Labels are thinned to every GetLabelInterval()-th index. Indexes past the category
