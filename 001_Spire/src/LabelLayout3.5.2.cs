@@ -44,7 +44,7 @@ internal partial struct LabelLayout3
 
         double maxValue;
         // On a logarithmic axis the maximum, minimum and base value are all moved into log10 space
-        // so the height formula below stays linear. The point values themselves are not converted.
+        // so the height formula below stays linear. Point values are converted in that formula.
         if (valueAxis.IsLogarithmic())
         {
             maxValue = GeometryHelper.ComputeLog10(valueAxis.GetMaximum());
@@ -162,7 +162,7 @@ internal partial struct LabelLayout3
                 // base value gives a negative height and draws below the baseline. For example,
                 // with a value of 30, a base of 0, a range of 0 to 100 and a 200 px plot, the
                 // height is 60 px.
-                var height = (float) ((value - baseValue) / (maxValue - minValue) * plotArea.Height);
+                var height = (float) (((valueAxis.IsLogarithmic() ? GeometryHelper.ComputeLog10(value) : value) - baseValue) / (maxValue - minValue) * plotArea.Height);
                 var errorBars = series.Path();
                 var errorOrigin = new System.Drawing.PointF(x, baseline);
                 double plusError = 0d;
@@ -365,15 +365,13 @@ internal partial struct LabelLayout3
                     }
                 }
 
-                // Open comes from the first row and close from the row at index seriesCount - 1.
-                // seriesCount counts every node, so close is set only when that index matches a
-                // stock row.
+                // Open comes from the first row and close from the last stock row.
                 if (rowIndex == 0)
                 {
                     openY = point.Y;
                     hasOpen = true;
                 }
-                else if (rowIndex == seriesCount - 1)
+                else if (rowIndex == seriesPoints.Count - 1)
                 {
                     closeY = point.Y;
                     hasClose = true;
