@@ -305,14 +305,14 @@ internal partial struct LabelLayout3
 						minY = location.Y;
 					}
 				}
-				// The first series supplies the opening Y. The closing Y is taken only when the
-				// index equals nodeCount - 1.
+				// The first series supplies the opening Y. The closing Y is taken only from the
+				// last stacked series.
 				if (seriesIndex == 0)
 				{
 					firstY = location.Y;
 					hasFirst = true;
 				}
-				else if (seriesIndex == nodeCount - 1)
+				else if (seriesIndex == seriesPoints.Count - 1)
 				{
 					lastY = location.Y;
 					hasLast = true;
