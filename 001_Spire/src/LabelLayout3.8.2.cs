@@ -244,7 +244,7 @@ private static ArrayList BuildLayout(RenderContext context, ChartSeries2 series,
             }
           }
         }
-        if(current.Equals(series)&&!point.IsEmpty())
+        if(current.Equals(series)&&errorBars!=null&&!point.IsEmpty())
         {
           errorBars.Render(errorPoint,plusLength,minusLength);
         }
@@ -381,15 +381,14 @@ private static ArrayList BuildLayout(RenderContext context, ChartSeries2 series,
             minY=rowPoint.Y;
           }
         }
-        // Up/down bars compare the first row with the row at the node count minus one; the
-        // last-row check is compared against the node count, not the row count.
+        // Up/down bars compare the first row with the last row.
         if(rowIndex==0)
         {
           firstY=rowPoint.Y;
           hasFirst=true;
         }
         else
-        if(rowIndex==nodeCount-1)
+        if(rowIndex==allRows.Count-1)
         {
           lastY=rowPoint.Y;
           hasLast=true;
