@@ -39,11 +39,11 @@ internal partial struct LabelLayout3 {
         labelBox.fgm().arsr.X = plotArea.Right - labelBox.fgm().arsr.Width;
         TextFormat format = axis.pdf();
         DataPoint2 point = series.axva().ahyq(0);
-        string pointFormat = point.__n4fc82b26aecb47d2868c4efb();
-        bool linkedToSource = point.__n6b51d431df5d7f141cbececc();
+        string pointFormat = point != null ? point.__n4fc82b26aecb47d2868c4efb() : null;
+        bool linkedToSource = point != null && point.__n6b51d431df5d7f141cbececc();
         bool useSourceFormat = false;
         // The source number format is used only when the format asks for it and a first data point
-        // exists. The point is read before this null check.
+        // exists. A missing point leaves the format empty and the link flag false.
         if (format.__n4e07408562bedb8b60ce05c1() && point != null) {
             useSourceFormat = true;
         }
