@@ -44,8 +44,8 @@ internal partial struct LayoutEngine
 
         // Converts the crossing value into pixels along the plot height. Example: with min 0, max
         // 100, crossing 25 and a height of 200, the line is shifted 50 pixels up. Equal limits
-        // make the divisor zero, and the double result is then cast to int unchecked.
-        int crossOffset = (int)(crossValue / (maxValue - minValue) * chartData.msh().flv());
+        // leave the line unshifted.
+        int crossOffset = maxValue == minValue ? 0 : (int)(crossValue / (maxValue - minValue) * chartData.msh().flv());
         if (crossOffset != 0)
         {
             StrokeDrawing.DrawSegment(context, points[0].X, points[0].Y - crossOffset, points[1].X, points[1].Y - crossOffset, axis.txd());
