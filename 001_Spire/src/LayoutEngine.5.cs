@@ -85,7 +85,7 @@ internal partial struct LayoutEngine
         // Tick length is 28 percent of the label font size, so ticks scale with the text.
         float tickLength = ScaleTo28Percent(axis.GetTextFormat().GetDefaultSpacing().Size);
         // The loop body runs at least once, so one tick is drawn even when the step leaves the
-        // range at once. A zero step, from a zero minor unit, never leaves the range.
+        // range at once. A zero step, from a zero minor unit, stops after that one tick.
         do
         {
             if (drawBefore)
@@ -98,7 +98,7 @@ internal partial struct LayoutEngine
             }
             current += step;
         }
-        while (start <= current && current <= end);
+        while (step != 0f && start <= current && current <= end);
     }
 
     /// <summary>
