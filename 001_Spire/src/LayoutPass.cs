@@ -230,11 +230,11 @@ internal class LayoutPass : LayoutBase
             LayoutNode node = (LayoutNode)A_0.ega()[i];
             if (IsHorizontal())
             {
-                num2 += PlaceHorizontally(node, num2, A_0.ehf().gpc(), GetOptions().qfg());
+                num2 += PlaceHorizontally(node, num2, A_0.ehf().gpg(), GetOptions().qfg());
             }
             else
             {
-                num += PlaceVertically(node, num, A_0.ehf().gpg(), GetOptions().qfh());
+                num += PlaceVertically(node, num, A_0.ehf().gpc(), GetOptions().qfh());
             }
         }
     }
@@ -360,17 +360,16 @@ internal class LayoutPass : LayoutBase
             // The list is refilled below with the contiguous children between first and last. This
             // includes any children in that range that the rule did not return.
             list.Clear();
-            // Sizes outside the run are summed: every child before it, plus only the single child
-            // right after it.
+            // Sizes outside the run are summed: every child before it, plus every child after it.
             for (int j = 0; j < first; j++)
             {
                 LayoutNode node = (LayoutNode)A_0.ega()[j];
                 num2 += node.ehf().gpc();
                 num3 += node.ehf().gpg();
             }
-            if (last < A_0.ega().Count)
+            for (int m = last; m < A_0.ega().Count; m++)
             {
-                LayoutNode node2 = (LayoutNode)A_0.ega()[last];
+                LayoutNode node2 = (LayoutNode)A_0.ega()[m];
                 num2 += node2.ehf().gpc();
                 num3 += node2.ehf().gpg();
             }
