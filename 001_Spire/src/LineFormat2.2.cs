@@ -342,6 +342,7 @@ internal sealed partial class LineFormat2 : ICloneable
 
         beginWidth = source.beginWidth;
         endWidth = source.endWidth;
+        dashPattern = source.dashPattern;
 
     }
 
@@ -500,8 +501,10 @@ internal sealed partial class LineFormat2 : ICloneable
                 dashPattern = textLine.DashPattern;
         }
 
-        // The fill always receives the format's fill, even when no other setting changed.
-        Fill.ApplyFill(context, ref color, ref state, (CellFillFormat)textLine.FillFormat);
+        // The fill, when present, always receives the format's fill, even when no other setting
+        // changed.
+        if (Fill != null)
+            Fill.ApplyFill(context, ref color, ref state, (CellFillFormat)textLine.FillFormat);
 
         // NaN marks a width the format does not set.
         if (!double.IsNaN(textLine.Width))
@@ -523,7 +526,7 @@ internal sealed partial class LineFormat2 : ICloneable
     {
         BrushSource source;
         if (!HasFill)
-            source = new SolidBrushSource(new ArgbColorValue(ThemeLine.eck().ToArgb()));
+            source = new SolidBrushSource(new ArgbColorValue(this.Color.ToArgb()));
         else
             source = Fill.RenderDefault();
         // Width is in points and relativeTo is the number of output units per inch, so dividing by
@@ -627,7 +630,7 @@ internal sealed partial class LineFormat2 : ICloneable
     {
         Brush brush;
         if (!HasFill)
-            brush = new SolidBrush(themeLine.eck());
+            brush = new SolidBrush(this.Color);
         else
             brush = Fill.CreateBrush();
         Pen pen = new Pen(brush, (float)Width * relativeTo / 72f);
@@ -889,7 +892,8 @@ internal sealed partial class LineFormat2 : ICloneable
     public object Clone()
     {
         LineFormat2 copy = (LineFormat2)MemberwiseClone();
-        copy.Fill = (ShapeFill)Fill.Clone();
+        if (Fill != null)
+            copy.Fill = (ShapeFill)Fill.Clone();
         return copy;
     }
     #endregion
