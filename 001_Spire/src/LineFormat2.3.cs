@@ -289,8 +289,11 @@ internal sealed partial class LineFormat2 : ICloneable
                 dashPattern = textLineFormat.DashPattern;
             }
         }
-        // The fill is applied on every pass, even when the format sets no width or style.
-        Fill.Apply(state, ref context, ref tag, textLineFormat.FillFormat);
+        // The fill, when present, is applied on every pass, even when the format sets no width or style.
+        if (Fill != null)
+        {
+            Fill.Apply(state, ref context, ref tag, textLineFormat.FillFormat);
+        }
         // NaN width means unspecified. A negative width keeps the theme fallback in place.
         if (!double.IsNaN(textLineFormat.Width))
         {
@@ -1045,7 +1048,7 @@ internal sealed partial class LineFormat2 : ICloneable
     public object Clone()
     {
         LineFormat2 copy = (LineFormat2)MemberwiseClone();
-        copy.Fill = (FillBrush)Fill.Clone();
+        copy.Fill = (Fill == null) ? null : (FillBrush)Fill.Clone();
         return copy;
     }
 
