@@ -119,18 +119,18 @@ internal class MarkerPainter : Hyperlink2
 			return true;
 
 		if (!HasKind)
-			return true;
+			return false;
 
 		if (Kind != other.Kind)
-			return false;
+			return true;
 
 		if (!GetFillCanvas().SameStyleAs(other.GetFillCanvas()))
-			return false;
+			return true;
 
 		if (!GetStrokeCanvas().SameStyleAs(other.GetStrokeCanvas()))
-			return false;
+			return true;
 
-		return PixelSize == other.PixelSize;
+		return PixelSize != other.PixelSize;
 	}
 
 	internal void ApplyKind(ActionKind value)
