@@ -160,7 +160,7 @@ internal class MatrixStatistics
         }
         double[][] transposed = Transpose(design);
         double[][] product = MultiplyMatrices(transposed, design);
-        double[][] inverse = InvertMatrix(product);
+        double[][] inverse = InvertMatrix(product) ?? new double[0][];
         // Only the diagonal of the inverse times the mean squared error is used. Index row maps to
         // slot inverse.Length - row - 1, so with two predictors row 0 (intercept) lands in slot 2
         // and rows 1 and 2 land in slots 1 and 0, which matches the reversed order of row 0.
@@ -270,7 +270,7 @@ internal class MatrixStatistics
             regressionSum += (mean - fitted[row]) * (mean - fitted[row]);
         }
         // No zero-coefficient adjustment is made here, unlike the fit with an intercept.
-        double degreesOfFreedom = rowCount - columnCount - 1;
+        double degreesOfFreedom = rowCount - columnCount;
         double meanSquareError = residualSum / degreesOfFreedom;
         double standardError = System.Math.Sqrt(meanSquareError);
         result[2][1] = standardError;
