@@ -35,7 +35,7 @@ internal sealed class ModelBuilder
     private Layer BuildSingleLayer(out int count)
     {
         count = this.ComputeComponentCount();
-        if (count == 0 || count == 1)
+        if (count <= 1)
         {
             Layer layer = new Layer(1);
             layer.aoxa(this.network.eps());
