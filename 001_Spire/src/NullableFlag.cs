@@ -13,7 +13,7 @@ internal class NullableFlag : BinaryRecord2
 
     public NullableFlag(bool value)
     {
-        this.__n5feceb66ffc86f38d952786c(new byte[0]);
+        this.__n5feceb66ffc86f38d952786c(new byte[1]);
         // Nonzero means true, matching the test in LoadFlag.
         this.qon()[0] = (byte)(value ? 1 : 0);
         this.__n5feceb66ffc86f38d952786c(StorageMode.None);
