@@ -67,7 +67,7 @@ internal partial class PageCollection
                 context.jfz.Remove(info);
             }
             PageContent content = page.mqg.ᜨ().ᜂ().ᜁ();
-            if (content != null)
+            if (content != null && info != null)
             {
                 for (int j = 0; j < content.zzn.Count; j++)
                 {
