@@ -96,7 +96,7 @@ internal sealed partial class ParagraphBulletLayout
 					else
 						bulletFormat = CreateBulletFormat(renderContext, bulletRange, bulletFont, ParentContext.GetTheme(), false);
 
-					if (float.IsNaN(paragraph.ParagraphProperties.BulletSize))
+					if (!float.IsNaN(paragraph.ParagraphProperties.BulletSize))
 					{
 						if (paragraph.ParagraphProperties.BulletSize < 0f)
 							bulletFormat.SetSize((short)(-paragraph.ParagraphProperties.BulletSize));
