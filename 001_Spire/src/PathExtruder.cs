@@ -149,20 +149,18 @@ internal partial class PathExtruder
                     double edgeLength = Math.Sqrt(edgeX * edgeX + edgeY * edgeY);
                     // Edges of zero length are skipped so that they add no side faces with
                     // degenerate normals.
-                    if (edgeLength < float.Epsilon)
+                    if (edgeLength >= float.Epsilon)
                     {
-                        continue;
+                        // This scales the edge direction to length 2. The test point is 1/10 of the
+                        // way along the edge and 2 units to its left, and IsVisible reports which side
+                        // of the edge the filled interior lies on.
+                        edgeX /= edgeLength / 2d;
+                        edgeY /= edgeLength / 2d;
+                        float testX = (float)(quad[0].afcj + edgeX * edgeLength / 20d - edgeY);
+                        float testY = (float)(quad[0].afck + edgeY * edgeLength / 20d + edgeX);
+                        bool inside = path.IsVisible(testX, testY);
+                        faces.Add(new PolygonData((Vector3[])quad.Clone(), inside));
                     }
-
-                    // This scales the edge direction to length 2. The test point is 1/10 of the
-                    // way along the edge and 2 units to its left, and IsVisible reports which side
-                    // of the edge the filled interior lies on.
-                    edgeX /= edgeLength / 2d;
-                    edgeY /= edgeLength / 2d;
-                    float testX = (float)(quad[0].afcj + edgeX * edgeLength / 20d - edgeY);
-                    float testY = (float)(quad[0].afck + edgeY * edgeLength / 20d + edgeX);
-                    bool inside = path.IsVisible(testX, testY);
-                    faces.Add(new PolygonData((Vector3[])quad.Clone(), inside));
                 }
 
                 if ((pathTypes[pointIndex] & (int)PathPointType.CloseSubpath) == 0)
