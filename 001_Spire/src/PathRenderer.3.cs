@@ -290,6 +290,7 @@ internal partial class PathRenderer
 
                 GraphicsPath rebuilt = new GraphicsPath(points, source.PathTypes, source.FillMode);
                 entries.Add(new ShapeEntry(this, rebuilt, Channel.Fill, pathPolicy, pathColor, LineKind.None, (OutlineStyle2)null));
+                offset += source.PointCount;
             }
             return;
         }
