@@ -186,9 +186,8 @@ new System.Drawing.Point(left, top), new System.Drawing.Point(right, top) , new 
             System.Text.UnicodeEncoding encoding;
             encoding = new System.Text.UnicodeEncoding();
             byte[] bytes, data;
-            // A null value is not replaced here, unlike SetTitle, which substitutes an empty
-            // string.
-            bytes = encoding.GetBytes(value);
+            // A null value is replaced with an empty string, as in SetTitle.
+            bytes = encoding.GetBytes(value == null ? "" : value);
             // Two extra zero bytes form a UTF-16 terminator; the readers strip one trailing zero
             // char.
             data = new byte[bytes.Length + 2];
