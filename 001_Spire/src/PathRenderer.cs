@@ -258,6 +258,9 @@ internal partial class PathRenderer
 		lights[2] = halfway;
 		// The light vectors are moved into the same space as the face normals.
 		inverseTransform.TransformVectors(lights);
+		keyLight = lights[0];
+		fillLight = lights[1];
+		halfway = lights[2];
 		keyLight.Normalize();
 		fillLight.Normalize();
 		halfway.Normalize();
