@@ -122,7 +122,7 @@ internal class PathShape : System.IDisposable
             0,
             1,
             1,
-            129
+            1
         };
         // Default is built after pointTypes, so nothing reads the table before it exists.
         PathShape.Default = new PathShape();
