@@ -156,12 +156,12 @@ using System.Drawing;
                     float flHeight;
                     if(percent)
                     {
-                        // When every value in this category is zero or absent, no point is added
-                        // to this layer for the category. Later indexes into this layer and into
-                        // alPrevious then no longer line up with k.
+                        // When every value in this category is zero or absent, the layer still
+                        // gets a point at zero height for the category, so later indexes into
+                        // this layer and into alPrevious keep lining up with k.
                         if(nDivisor==0d)
                         {
-                            continue;
+                            nDivisor=1d;
                         }
                         // Percent mode: the running total over the category total, times 100, over
                         // the axis range, times the axis length. For example, values 2, 3 and 5
