@@ -176,6 +176,7 @@ internal partial struct PieChartRenderer
 			ChartElement label = point.GetDataLabel();
 			if (!label.IsVisible())
 			{
+				angle -= ComputeSweepAngle(point.GetValue(), seriesValuesSum);
 				continue;
 			}
 
