@@ -229,7 +229,10 @@ internal partial struct PieChartRenderer
         {
             SliceLabel label = values.PointAt(i).Label();
             if (!label.IsVisible())
+            {
+                startAngle -= ComputeSweepAngle(values.ValueAt(i).ToDouble(), total);
                 continue;
+            }
 
             // With a zero total the share falls back to 0.01 rather than dividing by zero.
             double share = (total == 0.0) ? 0.01 : Math.Abs(values.ValueAt(i).ToDouble()) / total;
