@@ -96,7 +96,9 @@ internal partial struct PieChartRenderer {
             }
             GraphicsPath path = new GraphicsPath();
             path.AddPie(firstBounds, (float)startAngle, (float)sweep);
-            point.amie().Add(path);
+            if (point != null) {
+                point.amie().Add(path);
+            }
             startAngle += sweep;
         }
 
@@ -130,7 +132,9 @@ internal partial struct PieChartRenderer {
             else {
                 outline.AddArc(firstBounds, (float)startAngle, (float)sweep);
             }
-            owner.amif().Add(outline);
+            if (owner != null) {
+                owner.amif().Add(outline);
+            }
             startAngle += sweep;
         }
 
@@ -257,7 +261,8 @@ internal partial struct PieChartRenderer {
             float textWidth = label.amgy().atid().tde()
                 ? chart.GetChartWidth() * 0.175f
                 : chart.GetChartWidth() * 0.2f;
-            double ratio = firstValues[0];
+            double ratio = grandTotal == 0 ? 0.01
+                : (n < firstCount ? firstValues[n] : secondValues[n - firstCount]) / grandTotal;
             SizeF size = MeasureFormattedText(context, chart.aghe(), seriesIndex, n - 1, ratio,
                 textWidth, fontScale, firstValues[0]);
             double labelX = 0;
