@@ -289,7 +289,7 @@ internal partial struct PieChartRenderer {
 				fontSize = chart.GetBaseSize() * 0.2f;
 			}
 
-			double ratio = primaryValues[0];
+			double ratio = grandTotal == 0 ? 0.01 : (labelIndex < primaryCount ? primaryValues[labelIndex] : secondaryValues[labelIndex - primaryCount]) / grandTotal;
 			SizeF labelSize = MeasureText(context, chart.GetTextFormat(), seriesIndex, labelIndex - 1, ratio, fontSize, scale, primaryValues[0]);
 			double labelX = 0;
 			double labelY = 0;
