@@ -199,8 +199,8 @@ internal partial struct PieChartRenderer
 
 		// Pie labels
 		ChartElement label = series.avkh();
-		// The value passed for the first measurement is pieValues[0]; after that, percentage
-		// always holds the previous slice's share, set after MeasureFormattedText runs.
+		// percentage is set to each slice's share before MeasureFormattedText runs, so the
+		// measured and drawn text use the same value.
 		double percentage = pieValues[0];
 		SizeF labelSize = new SizeF(0f, 0f);
 		double labelX = 0.0;
@@ -245,8 +245,8 @@ internal partial struct PieChartRenderer
 			{
 				labelExtent = model.__n5feceb66ffc86f38d952786c() * 0.175f;
 			}
-			labelSize = MeasureFormattedText(context, model.aghe(), labelFormat, index - 1, percentage, labelExtent, labelFactor, pieValues[0]);
 			percentage = (total == 0.0) ? 0.01 : (pieValues[index] / total);
+			labelSize = MeasureFormattedText(context, model.aghe(), labelFormat, index - 1, percentage, labelExtent, labelFactor, pieValues[0]);
 			sweepAngle = (pieTotal == 0.0) ? 0.0 : (pieValues[index] / pieTotal * 360.0);
 			double labelRadius = pieRadius * explosion;
 			double midAngle = (startAngle - sweepAngle / 2.0) % 360.0;
