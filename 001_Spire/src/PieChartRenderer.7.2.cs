@@ -320,17 +320,17 @@ internal partial struct PieChartRenderer
                     }
                 case 2:
                     {
-                        ((System.Collections.ArrayList)groups[0]).Add(indices[i]);
+                        ((System.Collections.ArrayList)groups[1]).Add(indices[i]);
                         break;
                     }
                 case 3:
                     {
-                        ((System.Collections.ArrayList)groups[0]).Add(indices[i]);
+                        ((System.Collections.ArrayList)groups[2]).Add(indices[i]);
                         break;
                     }
                 case 4:
                     {
-                        ((System.Collections.ArrayList)groups[0]).Add(indices[i]);
+                        ((System.Collections.ArrayList)groups[3]).Add(indices[i]);
                         break;
                     }
             }
