@@ -170,6 +170,7 @@ internal partial struct PieLabelLayout {
             DataPoint point = points.GetDataPoint(pointIndex);
             DataLabel label = point.GetDataLabel();
             if (!label.IsVisible()) {
+                X_ -= GetSweepAngle(point.GetValue(), total);
                 continue;
             }
             // When all values are zero the total is 0, so percent falls back to 0.01 and is not
