@@ -81,7 +81,7 @@ internal struct PlotLayoutBuilder
 			// skipped, the series pen is used.
 			pen = PenFactory.amig(point.ajue());
 			// The scale is cast to float before multiplying, so pointX carries float precision.
-			double pointX = (float)horizontalScale * (point.__n19581e27de7ced00ff1ce50b() - horizontalMin);
+			double pointX = (float)horizontalScale * ((horizontalAxis.__ne7f6c011776e8db7cd330b54() ? MathUtil.avmt(point.__n19581e27de7ced00ff1ce50b()) : point.__n19581e27de7ced00ff1ce50b()) - horizontalMin);
 			// On a reversed horizontal axis the offset is measured back from the right edge.
 			if (horizontalAxis.__n2c624232cdd221771294dfbb())
 			{
@@ -92,7 +92,7 @@ internal struct PlotLayoutBuilder
 				pointX = bounds.X + pointX;
 			}
 			double pointY = baseY;
-			double pointValue = point.__n3fdba35f04dc8c462986c992();
+			double pointValue = verticalAxis.__ne7f6c011776e8db7cd330b54() ? MathUtil.avmt(point.__n3fdba35f04dc8c462986c992()) : point.__n3fdba35f04dc8c462986c992();
 			// The step is measured from the axis origin, not from verticalMin, because pointY
 			// starts at baseY. For example, value 30 with origin 10, range 0..100 and height 200
 			// gives 40 pixels.
@@ -197,8 +197,8 @@ internal struct PlotLayoutBuilder
 					break;
 				}
 			}
-			// This check runs even when horizontalMarker is null.
-			if (horizontalMarker.__n7902699be42c8a8e46fbbb45() != TabStop.StandardDeviation)
+			// This check runs only when horizontalMarker is set.
+			if (horizontalMarker != null && horizontalMarker.__n7902699be42c8a8e46fbbb45() != TabStop.StandardDeviation)
 			{
 				horizontalMarker.aeov(markerOrigin, plusExtent, minusExtent);
 			}
@@ -253,9 +253,10 @@ internal struct PlotLayoutBuilder
 					double deviationValue = bounds.Height / (verticalAxis.pci.Count - 1) * averageY * verticalMarker.__n4e07408562bedb8b60ce05c1();
 					float.TryParse(deviationValue.ToString(), out plusExtent);
 					minusExtent = plusExtent;
-					// The deviation bar is placed from the average value, offset by bounds.Y
-					// divided by pointCount.
-					float markerY = (float)((averageY - axisOrigin) / (verticalMax - verticalMin) * bounds.Height) - bounds.Y / pointCount;
+					// The deviation bar is placed from the average value, measured from the base
+					// line in the direction of the vertical axis.
+					float averageStep = (float)((averageY - axisOrigin) / (verticalMax - verticalMin) * bounds.Height);
+					float markerY = verticalAxis.__n2c624232cdd221771294dfbb() ? baseY + averageStep : baseY - averageStep;
 					PointF verticalPoint = new PointF(markerOrigin.X, markerY);
 					verticalMarker.aeov(verticalPoint, plusExtent, minusExtent);
 					break;
@@ -273,8 +274,8 @@ internal struct PlotLayoutBuilder
 					break;
 				}
 			}
-			// This check runs even when verticalMarker is null.
-			if (verticalMarker.__n7902699be42c8a8e46fbbb45() != TabStop.StandardDeviation)
+			// This check runs only when verticalMarker is set.
+			if (verticalMarker != null && verticalMarker.__n7902699be42c8a8e46fbbb45() != TabStop.StandardDeviation)
 			{
 				verticalMarker.aeov(markerOrigin, plusExtent, minusExtent);
 			}
