@@ -227,11 +227,15 @@ class PolynomialRoots {
       // rebuilt after every deflation.
       double[] derivative = sequence[1];
       double root = (low + high) / 2d;
+      while (EvaluatePolynomial(derivative, root) == 0d && EvaluatePolynomial(coefficients, root) != 0d && root != high) {
+        root = (root + high) / 2d;
+      }
       double step = 1e+300;
       double previousStep = 0d;
       do {
         previousStep = step;
-        step = -EvaluatePolynomial(coefficients, root) / EvaluatePolynomial(derivative, root);
+        double value = EvaluatePolynomial(coefficients, root);
+        step = value == 0d ? 0d : -value / EvaluatePolynomial(derivative, root);
         root += step;
       } while (Math.Abs(previousStep) >= Math.Abs(step) && Math.Abs(step) >= tolerance);
       if (!(Math.Abs(step) < tolerance) || !(Math.Abs(EvaluatePolynomial(coefficients, root)) < valueTolerance)) {
@@ -247,7 +251,7 @@ class PolynomialRoots {
         if (low <= root && root <= high) {
           roots.Add(root);
         }
-      } while (Math.Abs(EvaluatePolynomial(coefficients, root)) < valueTolerance);
+      } while (GetDegree(coefficients) > 1 && Math.Abs(EvaluatePolynomial(coefficients, root)) < valueTolerance);
       sequence = BuildSturmSequence(coefficients);
       rootCount = CountRootsInInterval(sequence, low, high);
     }
