@@ -255,7 +255,7 @@ internal class PolynomialSolver {
         if (lower <= x && x <= upper) {
           roots.Add(x);
         }
-      } while (System.Math.Abs(Evaluate(coefficients, x)) < residualTolerance);
+      } while (GetEffectiveLength(coefficients) > 1 && System.Math.Abs(Evaluate(coefficients, x)) < residualTolerance);
       // The sequence is rebuilt after deflation because the lower-degree polynomial has a new
       // derivative and new remainders.
       sequence = SturmSequence(coefficients);
