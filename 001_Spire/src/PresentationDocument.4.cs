@@ -91,7 +91,7 @@ internal sealed partial class PresentationDocument {
 
 			// When no columns remain, a row whose key equals the first ShapeGroup4 row's key is
 			// kept. FirstRowEntry returns null when no row is a ShapeGroup4.
-			if (seenIds.Count == 0 &&
+			if (seenIds.Count == 0 && FirstRowEntry() != null &&
 				Rows().ItemAt(i).ColorCount() == FirstRowEntry().ColorCount())
 			{
 				continue;
@@ -166,7 +166,7 @@ internal sealed partial class PresentationDocument {
 			for ( int where = 0; where < _chart.Resource().Container().GetItems().Count; where++ )
 			{
 				AnimatedPart _graph = _chart.Resource().Container().GetItems()[where] as AnimatedPart;
-				if (_graph.Header().Offset > pos)
+				if (_graph != null && _graph.Header().Offset > pos)
 				{
 					_graph.Header().Offset -= len;
 				}
