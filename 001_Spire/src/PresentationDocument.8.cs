@@ -160,7 +160,7 @@ internal sealed partial class PresentationDocument
         // is done.
         if ((object)source.GetContext() == (object)target)
         {
-            return this.CopyWithId(source, id);
+            return target.CopyWithId(source, id);
         }
 
         Slide2 original = source;
