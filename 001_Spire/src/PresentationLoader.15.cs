@@ -621,7 +621,7 @@ internal sealed partial class PresentationLoader
                 target.GetLine().SetSecondary(DozenCode.ShortDash);
                 break;
             case Spire.Presentation.LineDashStyleType.SystemDot:
-                target.GetLine().SetSecondary(DozenCode.Solid);
+                target.GetLine().SetSecondary(DozenCode.ShortDot);
                 break;
             case Spire.Presentation.LineDashStyleType.SystemDashDot:
                 target.GetLine().SetSecondary(DozenCode.ShortDashDot);
