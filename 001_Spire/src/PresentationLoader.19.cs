@@ -30,6 +30,7 @@ internal sealed partial class PresentationLoader {
             // The style returned by akic has its font heights divided without any NaN check or
             // size threshold.
             TextStyle defaultStyle = this.akic();
+            if (i == 0)
             foreach (TextParagraphProperties tp in defaultStyle.cpt) {
                 tp.DefaultTextRangeProperties.FontHeight = tp.DefaultTextRangeProperties.FontHeight / scaleY;
             }
