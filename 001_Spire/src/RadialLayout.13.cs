@@ -362,6 +362,17 @@ internal partial struct RadialLayout
 
         ArrayList labels = new ArrayList();
 
+        int groupingKind = LabelFormatter.GetGroupingKind(entries.SortedCopy());
+        double baseValue = 0d;
+        if (groupingKind == 1)
+        {
+            baseValue = valueAxis.MoveDistance();
+        }
+        else if (groupingKind == 2)
+        {
+            baseValue = valueAxis.StartOffset();
+        }
+
         // The category axis bounds are truncated to integers because the period helpers work on
         // integer dates.
         int maximum = (int)categoryAxis.StartOffset();
@@ -436,11 +447,16 @@ internal partial struct RadialLayout
                     continue;
                 }
 
+                if (seriesIndex == 0 && (groupingKind == 1 || groupingKind == 2))
+                {
+                    value -= baseValue;
+                }
+
                 // Value and stacked value are scaled by the same factor. For example, an axis from
                 // 0 to 200 over an extent of 400 makes a value of 50 a length of 100.
                 float length = (float)value / (float)(valueAxis.StartOffset() - valueAxis.MoveDistance())
                                * layout.GetPageOneHost().GetExtent();
-                float stackedLength = (float)stackedValue
+                float stackedLength = (float)(stackedValue - baseValue)
                                       / (float)(valueAxis.StartOffset() - valueAxis.MoveDistance())
                                       * layout.GetPageOneHost().GetExtent();
 
