@@ -151,10 +151,10 @@ internal partial struct RadialLayout
                     if ( categoryAxis.IsLooping() ) pointIndex = categoryCount - 1 - slot;
 
                     AnimationSequence2 point = points.GetEntry( pointIndex );
-                    if ( point == null || point.IsEmpty() ) continue;
+                    if ( point == null || point.IsEmpty() ) { currentRound.Add( null ); continue; }
 
                     double value = valueAxis.ScaleValue( point.Offset() );
-                    float radius = (float)( baseValue - value ) / (float)( valueAxis.StartOffset() - valueAxis.MoveDistance() ) * layout.GetPageOneHost().GetHeight();
+                    float radius = (float)( baseValue - value ) / (float)( maxValue - minValue ) * layout.GetPageOneHost().GetHeight();
                     if ( valueAxis.IsLooping() ) radius = -radius;
 
                     object[] entry = new object[ 2 ];
