@@ -241,7 +241,7 @@ internal static System.Collections.ArrayList BuildRows(
 
             // Vertices are added only for the series being drawn, though all selected series are
             // walked to build the stack.
-            if (current.Equals(series))
+            if (current.Equals(series) && errorBars != null)
             {
                 errorBars.AddVertex(errorPoint, plusLength, minusLength);
             }
