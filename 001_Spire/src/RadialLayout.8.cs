@@ -86,6 +86,7 @@ internal partial struct RadialLayout
             int position = entries.IndexOfSelected(current, axisGroup, chartTypes);
             int seriesId = current.GetIndex();
             ArrayList points = new ArrayList();
+            ArrayList columnPoints = new ArrayList();
 
             for (int pointIndex = 0; pointIndex < categoryCount; pointIndex++)
             {
@@ -93,6 +94,7 @@ internal partial struct RadialLayout
                 if (point == null || point.IsEmpty())
                 {
                     points.Add(null);
+                    columnPoints.Add(null);
                     continue;
                 }
 
@@ -253,6 +255,7 @@ internal partial struct RadialLayout
                 }
 
                 PointF location = new PointF(pointX, pointY);
+                columnPoints.Add(location);
                 // Keeps points ordered by x ascending. On a looping axis later categories have
                 // smaller x, so each new point goes in ahead of earlier ones and the line still
                 // draws left to right.
@@ -296,7 +299,7 @@ internal partial struct RadialLayout
                 DrawSeriesLine(context, current, points, bounds);
             }
             // Every series' list is kept so the column pass can compare series at the same index.
-            seriesPoints.Add(points);
+            seriesPoints.Add(columnPoints);
         }
 
         for (int column = 0; column < categoryCount; column++)
