@@ -146,9 +146,9 @@ class RegressionMath
     }
     double[][] transposed = TransposeMatrix(design);
     double[][] product = MultiplyMatrices(transposed, design);
-    // InvertMatrix can return null on a zero pivot, and the loop below would then throw.
+    // InvertMatrix can return null on a zero pivot; the standard errors are then left unset.
     double[][] inverse = InvertMatrix(product);
-    for (int p = 0; p < inverse.Length; p++)
+    for (int p = 0; inverse != null && p < inverse.Length; p++)
     {
       for (int q = 0; q < inverse[p].Length; q++)
       {
@@ -247,26 +247,26 @@ class RegressionMath
     for (int row = 0; row < rowCount; row++)
     {
       residualSum += (yValues[row] - fitted[row]) * (yValues[row] - fitted[row]);
-      regressionSum += (yMean - fitted[row]) * (yMean - fitted[row]);
+      regressionSum += fitted[row] * fitted[row];
     }
-    // The degrees of freedom and the standard-error design still include the intercept column even
-    // though no intercept is fitted.
-    double degreesOfFreedom = rowCount - columnCount - 1;
+    // The degrees of freedom and the standard-error design leave out the intercept column, since
+    // no intercept is fitted.
+    double degreesOfFreedom = rowCount - columnCount;
     double variance = residualSum / degreesOfFreedom;
     result[2][1] = System.Math.Sqrt(variance);
     double[][] design = new double[xValues.Length][];
     for (int row = 0; row < xValues.Length; row++)
     {
-      design[row] = new double[xValues[row].Length + 1];
-      for (int col = 0; col < xValues[row].Length + 1; col++)
+      design[row] = new double[xValues[row].Length];
+      for (int col = 0; col < xValues[row].Length; col++)
       {
-        design[row][col] = col != 0 ? xValues[row][col - 1] : 1.0;
+        design[row][col] = xValues[row][col];
       }
     }
     double[][] transposed = TransposeMatrix(design);
     double[][] product = MultiplyMatrices(transposed, design);
     double[][] inverse = InvertMatrix(product);
-    for (int p = 0; p < inverse.Length; p++)
+    for (int p = 0; inverse != null && p < inverse.Length; p++)
     {
       for (int q = 0; q < inverse[p].Length; q++)
       {
