@@ -477,9 +477,8 @@ internal partial class RouteTableBuilder : Element2
             targets.Add(node);
             return;
         }
-        // This checks SecondaryAlignment rather than HorizontalAlignment, so a None source
-        // alignment also yields no targets.
-        if (settings.SecondaryAlignment == Level2.None)
+        // A None target alignment yields no targets.
+        if (settings.HorizontalAlignment == Level2.None)
         {
             return;
         }
