@@ -60,9 +60,9 @@ internal struct SegmentBuilder
             // The line pen ends up as the format of the last drawn point, not the series trigger
             // pen.
             pen = StrokeDrawing.CreatePen(point.GetLineFormat());
-            // The point's X value is used as it stands, without log10, even when the horizontal
-            // axis is logarithmic.
-            double x = (float)scaleX * (point.XValue() - horizontalMin);
+            // The point's X value is taken in log10 space when the horizontal axis is
+            // logarithmic, matching the limits.
+            double x = (float)scaleX * ((horizontalAxis.IsLogarithmic() ? GeometryHelper.ComputeLog10(point.XValue()) : point.XValue()) - horizontalMin);
             if (!horizontalAxis.IsReversed())
             {
                 x = bounds.X + x;
@@ -138,7 +138,7 @@ internal struct SegmentBuilder
                     location.Y -= (float)offset;
                 }
             }
-            horizontalBars.Draw(location, plusLength, minusLength);
+            if (horizontalBars != null) horizontalBars.Draw(location, plusLength, minusLength);
 
             ValueSeries verticalBars = series.Path();
             plus = 0.0;
@@ -184,7 +184,7 @@ internal struct SegmentBuilder
                 plusLength = (float)plus / (float)(verticalMax - verticalMin) * bounds.Height;
                 minusLength = (float)minus / (float)(verticalMax - verticalMin) * bounds.Height;
             }
-            verticalBars.Draw(location, plusLength, minusLength);
+            if (verticalBars != null) verticalBars.Draw(location, plusLength, minusLength);
 
             // Screen Y grows downward, so a normal axis subtracts the height offset and a reversed
             // one adds it.
