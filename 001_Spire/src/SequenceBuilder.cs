@@ -221,7 +221,7 @@ internal sealed class SequenceBuilder
 		int segmentCount = source.epm().auie();
 		for (int c = 0; c < segmentCount; c++)
 		{
-			if (source.epm().auig(c).auip())
+			if (source.epm().auig(c).auip() && source.epm().auig(c).auio()[0] != null && source.epm().auig(c).auio()[1] != null)
 			{
 				linked.auif(source.epm().auig(c));
 			}
