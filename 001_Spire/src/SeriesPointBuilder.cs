@@ -45,7 +45,8 @@ internal partial struct SeriesPointBuilder
         System.Collections.ArrayList points = new System.Collections.ArrayList();
         DataPointList dataPoints = series.axva();
 
-        // The sums skip null and flagged points, but the division below is always by pointCount.
+        // The sums skip null and flagged points, and the division below counts only the summed points.
+        int summedCount = 0;
         double meanX = 0d;
         double meanY = 0d;
         for (int index = 0; index < pointCount; index++)
@@ -55,10 +56,11 @@ internal partial struct SeriesPointBuilder
             {
                 meanX += point.__n19581e27de7ced00ff1ce50b();
                 meanY += point.__n3fdba35f04dc8c462986c992();
+                summedCount++;
             }
         }
-        meanX /= pointCount;
-        meanY /= pointCount;
+        meanX /= summedCount;
+        meanY /= summedCount;
 
         for (int pointIndex = 0; pointIndex < pointCount; pointIndex++)
         {
@@ -194,7 +196,7 @@ internal partial struct SeriesPointBuilder
             }
             // Standard deviation bars were drawn at the mean inside the switch, so they are not
             // drawn again at the point.
-            if (xErrorBar.__n7902699be42c8a8e46fbbb45() != LabelPosition2.StandardDeviation)
+            if (xErrorBar != null && xErrorBar.__n7902699be42c8a8e46fbbb45() != LabelPosition2.StandardDeviation)
                 xErrorBar.aepb(position, barWidth, barHeight);
 
             DataLabel3 yErrorBar = series.axuu();
@@ -268,7 +270,7 @@ internal partial struct SeriesPointBuilder
                         }
                 }
             }
-            if (yErrorBar.__n7902699be42c8a8e46fbbb45() != LabelPosition2.StandardDeviation)
+            if (yErrorBar != null && yErrorBar.__n7902699be42c8a8e46fbbb45() != LabelPosition2.StandardDeviation)
                 yErrorBar.aepb(position, barWidth, barHeight);
 
             // pointY moves only here, after both error bars have used position.
