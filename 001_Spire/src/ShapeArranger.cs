@@ -635,7 +635,7 @@ internal class ShapeArranger : LayoutBase
             }
 
             end = NormalizeAngle(end, false);
-            if (angles.Contains(end))
+            if (!angles.Contains(end))
             {
                 angles.Add(NormalizeAngle(end, false));
             }
