@@ -95,7 +95,7 @@ internal class ShapeDrawer : ShapeBase2
   {
     if (HasShape() != A_0.HasShape())
     {
-      return true;
+      return false;
     }
     if (!HasShape())
     {
