@@ -726,7 +726,7 @@ internal class ShapeGeometryMaps
 		{
 			adjusts[1].Value += 360f;
 		}
-		adjusts[2].RawValue = (long)Math.Round(values[1] * 1000d / 216d);
+		adjusts[2].RawValue = (long)Math.Round(values[2] * 1000d / 216d);
 	}
 
 	private static void ConvertBrace(float width, float height, ShapeAdjust[] adjusts, int[] values)
