@@ -23,6 +23,7 @@ internal sealed class ShapeOutlineBuilder
         {
             outline.Add(faces.ᜁ(0));
             outline.Add(faces.ᜁ(2));
+            return;
         }
 
         // Visits each of the six vertex pairs (first, second). The other two vertices form the
