@@ -181,16 +181,22 @@ internal partial class ShapeRenderer
             offset += path.PointCount;
         }
 
-        int second = 1;
+        if (pointTotal == 0)
+        {
+            A_0.Segments = new PointSetBounds[0];
+            A_0.Outlines = points;
+            return;
+        }
+        int second = System.Math.Min(1, pointTotal - 1);
         // These loops look for two more points that do not coincide with points[0], so that the
-        // cross product can give the winding. They assume the front set holds at least three
-        // distinct points, and they do not stop at the end of the array.
-        while (points[0].Coincides(points[second]))
+        // cross product can give the winding. They stop at the last front point, so a front set
+        // without three distinct points gives a zero cross product.
+        while (second < pointTotal - 1 && points[0].Coincides(points[second]))
         {
             second++;
         }
-        int third = second + 1;
-        while (points[second].Coincides(points[third]))
+        int third = System.Math.Min(second + 1, pointTotal - 1);
+        while (third < pointTotal - 1 && points[second].Coincides(points[third]))
         {
             third++;
         }
