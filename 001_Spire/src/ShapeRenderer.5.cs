@@ -132,10 +132,10 @@ internal partial class ShapeRenderer
         __n6b51d431df5d7f141cbececc();
         int left = ComputeCenterX();
         int top = ComputeCenterY();
-        // The extra 1 makes the right and bottom edges inclusive, so a zero-size shape still spans
+        // The right and bottom edges are inclusive, so a zero-size shape still spans
         // one pixel.
-        int right = left + ComputeRotatedWidth() + 1;
-        int bottom = top + ComputeRotatedHeight() + 1;
+        int right = left + ComputeRotatedWidth();
+        int bottom = top + ComputeRotatedHeight();
 
         Point[] corners = new Point[4];
         corners[0] = new Point(left, top);
