@@ -89,7 +89,7 @@ internal sealed partial class SlideShapeConverter
         {
             ((PathExtruder)fill).__n5feceb66ffc86f38d952786c((int)shape.bpg.__n6b86b273ff34fce19d6b804e() - 180);
         }
-        else
+        else if (shape.bpg != null)
         {
             ((PathExtruder)fill).__n5feceb66ffc86f38d952786c((int)shape.bpg.__n6b86b273ff34fce19d6b804e());
         }
@@ -118,7 +118,7 @@ internal sealed partial class SlideShapeConverter
         {
             ((PathExtruder)fill).__n5feceb66ffc86f38d952786c((int)shape.bpg.__n6b86b273ff34fce19d6b804e() - 180);
         }
-        else
+        else if (shape.bpg != null)
         {
             ((PathExtruder)fill).__n5feceb66ffc86f38d952786c((int)shape.bpg.__n6b86b273ff34fce19d6b804e());
         }
