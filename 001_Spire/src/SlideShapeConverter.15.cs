@@ -135,7 +135,7 @@ internal sealed partial class SlideShapeConverter
                     StrokeMeta.SetDashStyle(DashPatternKind.SystemDash);
                     break;
                 case LineDashStyleType.SystemDot:
-                    StrokeMeta.SetDashStyle(DashPatternKind.Solid);
+                    StrokeMeta.SetDashStyle(DashPatternKind.SystemDot);
                     break;
                 case LineDashStyleType.SystemDashDot:
                     StrokeMeta.SetDashStyle(DashPatternKind.SystemDashDot);
