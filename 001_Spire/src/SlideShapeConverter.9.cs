@@ -192,7 +192,7 @@ internal sealed partial class SlideShapeConverter
                 dmlSp.GetLine().AddHeadEnd(LineEndKind.None);
                 break;
         }
-        beginLength = shape.Line.LineEndLength;
+        beginLength = shape.Line.LineBeginLength;
         switch (beginLength)
         {
             // None and Short both map to the small head length, so the two cannot be told apart
