@@ -154,9 +154,10 @@ internal partial struct ChartAreaLayout
 					for (int previous = seriesIndex; previous > 0; previous--)
 					{
 						ArrayList previousPoints = (ArrayList)pointLists[previous - 1];
-						if (previousPoints[categoryIndex] != null)
+						int sameCategory = categoryAxis.IsReversed() ? previousPoints.Count - 1 - categoryIndex : categoryIndex;
+						if (previousPoints[sameCategory] != null)
 						{
-							blankPoint = (PointF)previousPoints[categoryIndex];
+							blankPoint = (PointF)previousPoints[sameCategory];
 							break;
 						}
 					}
@@ -187,9 +188,9 @@ internal partial struct ChartAreaLayout
 				}
 
 				// Share of the category total scaled to the axis span; with an axis from 0 to 100
-				// a stacked value of 30 out of a total of 120 gives 25% of the plot height. Totals
-				// use absolute values, so a category whose points are all zero divides by zero.
-				float pointY = (float)Math.Abs(stackedValue) * 100f / (float)total / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * plotBounds.Height;
+				// a stacked value of 30 out of a total of 120 gives 25% of the plot height. A
+				// category whose points are all zero sits on the zero line.
+				float pointY = total == 0d ? 0f : (float)Math.Abs(stackedValue) * 100f / (float)total / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * plotBounds.Height;
 				if (valueAxis.IsReversed())
 				{
 					// On a reversed axis positive values grow downwards from the zero line, so the
@@ -233,10 +234,9 @@ internal partial struct ChartAreaLayout
 							{
 								ErrorLogger.Log(ex);
 							}
-							// One tick interval is the plot height divided by the number of gaps
-							// between ticks, so a value of one major unit gives a bar one interval
-							// long.
-							barLength = plotBounds.Height / (valueAxis.TickValues.Count - 1) * (customValue / valueAxis.GetMajorUnit());
+							// A value takes the same share of the plot height as of the axis span,
+							// so a value of one major unit gives a bar one tick interval long.
+							barLength = (double)plotBounds.Height / (axisMaximum - axisMinimum) * customValue;
 							float.TryParse(barLength.ToString(), out plusLength);
 							try
 							{
@@ -248,21 +248,21 @@ internal partial struct ChartAreaLayout
 							{
 								ErrorLogger.Log(ex);
 							}
-							barLength = plotBounds.Height / (valueAxis.TickValues.Count - 1) * (customValue / valueAxis.GetMajorUnit());
+							barLength = (double)plotBounds.Height / (axisMaximum - axisMinimum) * customValue;
 							float.TryParse(barLength.ToString(), out minusLength);
 							break;
 						case TabStop.FixedValue:
-							barLength = plotBounds.Height / (valueAxis.TickValues.Count - 1) * (errorBars.GetValue() / valueAxis.GetMajorUnit());
+							barLength = (double)plotBounds.Height / (axisMaximum - axisMinimum) * errorBars.GetValue();
 							float.TryParse(barLength.ToString(), out plusLength);
 							minusLength = plusLength;
 							break;
 						case TabStop.Percentage:
-							barLength = plotBounds.Height / (valueAxis.TickValues.Count - 1) * (dataPoint.GetValue() / valueAxis.GetMajorUnit() * (errorBars.GetValue() / 100d));
+							barLength = (double)plotBounds.Height / (axisMaximum - axisMinimum) * (dataPoint.GetValue() * (errorBars.GetValue() / 100d));
 							float.TryParse(barLength.ToString(), out plusLength);
 							minusLength = plusLength;
 							break;
 						case TabStop.StandardDeviation:
-							barLength = plotBounds.Height / (valueAxis.TickValues.Count - 1) * average * errorBars.GetValue();
+							barLength = plotBounds.Height * valueAxis.GetMajorUnit() / (axisMaximum - axisMinimum) * average * errorBars.GetValue();
 							float.TryParse(barLength.ToString(), out plusLength);
 							minusLength = plusLength;
 							// Standard deviation bars are anchored at the series mean instead of
@@ -276,11 +276,11 @@ internal partial struct ChartAreaLayout
 							// than it is tall.
 							if (plotBounds.Height <= plotBounds.Width)
 							{
-								plusLength = (float)(plotBounds.Height / (valueAxis.TickValues.Count - 1) * 1.2);
+								plusLength = (float)(plotBounds.Height * valueAxis.GetMajorUnit() / (axisMaximum - axisMinimum) * 1.2);
 							}
 							else
 							{
-								plusLength = (float)(plotBounds.Height / (valueAxis.TickValues.Count - 1) * 0.8);
+								plusLength = (float)(plotBounds.Height * valueAxis.GetMajorUnit() / (axisMaximum - axisMinimum) * 0.8);
 							}
 							minusLength = plusLength;
 							break;
