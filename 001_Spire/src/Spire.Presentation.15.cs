@@ -227,8 +227,8 @@ internal partial class LabelLayout
 
                     // Error amounts are converted to percentages of the same total as the point,
                     // so they scale the same way as its height.
-                    minus = minus * 100d / total;
-                    plus = plus * 100d / total;
+                    minus = total != 0d ? minus * 100d / total : 0d;
+                    plus = total != 0d ? plus * 100d / total : 0d;
                     plusHeight = (float)plus / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * bounds.Height;
                     minusHeight = (float)minus / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * bounds.Height;
 
@@ -259,7 +259,7 @@ internal partial class LabelLayout
                     }
                 }
 
-                if (current.Equals(series) && !point.IsEmpty())
+                if (current.Equals(series) && errorBars != null && !point.IsEmpty())
                 {
                     errorBars.Draw(errorOrigin, plusHeight, minusHeight);
                 }
