@@ -76,7 +76,7 @@ internal partial struct LabelLayout3 {
             float barWidth = (float)slotWidth / (groupCount - overlapRatio * (groupCount - 1) + gapRatio);
             float overlap = barWidth * overlapRatio;
             float gap = barWidth * gapRatio;
-            offset += seriesIndex * (barWidth - overlap);
+            offset = seriesIndex * (barWidth - overlap);
             float left = (float)slotWidth * pointIndex + gap / 2f + offset;
             if (!categoryAxis.IsBetweenCategories() && !chart.PlotBetweenCategories()) {
                 // On-tick layout shifts the bar back half a slot so the group is centred on the
