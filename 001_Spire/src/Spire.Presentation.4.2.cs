@@ -197,13 +197,13 @@ internal sealed partial class CellLocator
 			if (styles != null)
 			{
 				// A level past the last entry clamps to the last entry, and level stays clamped
-				// for the template, defaults and cache index below. With no entries, level becomes
-				// -1 and source keeps its previous value.
-				if (styles.entries.Count <= level)
+				// for the template, defaults and cache index below. With no entries, level is kept
+				// and source keeps its previous value.
+				if (styles.entries.Count > 0 && styles.entries.Count <= level)
 				{
 					level = styles.entries.Count - 1;
 				}
-				if (level >= 0)
+				if (level >= 0 && level < styles.entries.Count)
 				{
 					source = (Cell2)styles.entries[level];
 				}
