@@ -679,7 +679,7 @@ internal class TreeLayout : LayoutBase {
                 // Scale factors are stored only when the width ratio passes this check.
                 if (LayoutBase.ein(extent.asty() / node.ehf().gpf())) {
                     node.ehb(widthScale, ShapeProperty.ScaleX);
-                    node.ehb(widthScale, ShapeProperty.ScaleY);
+                    node.ehb(heightScale, ShapeProperty.ScaleY);
                 }
                 node.ehf().goo(FormatProperty.Height, height * heightScale);
                 node.ehf().goo(FormatProperty.Width, width * widthScale);
