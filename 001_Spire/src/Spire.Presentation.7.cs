@@ -86,6 +86,10 @@ internal class GlyphTableRebuilder
 		{
 			throw new System.IO.InvalidDataException("Glyph index is outside the glyph offset table.");
 		}
+		if (glyphIndex + 1 < offsets.Length && offsets[glyphIndex + 1] == offsets[glyphIndex])
+		{
+			return;
+		}
 		if (!glyphsBeingRead.Add(glyphIndex))
 		{
 			throw new System.IO.InvalidDataException("Composite glyph refers to itself.");
