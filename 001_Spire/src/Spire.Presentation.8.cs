@@ -65,9 +65,10 @@ internal sealed partial class OutlineBuilder
 			// closed back to its anchor.
 			if ((types[index] & StyleFlags2.CloseSubpath) != 0)
 			{
-				// The closing point gets its own node only when it is not already at the anchor.
+				// The closing point gets its own node only when it is not already at the anchor or
+				// the previous node.
 				// This keeps a duplicate vertex out when the path repeats its start point.
-				if (!node.IsNear(first))
+				if (!node.IsNear(first) && !node.IsNear(previous))
 				{
 					bus.Add(node);
 					shapeSegments.Add(new Segment(previous, node));
