@@ -183,12 +183,16 @@ internal partial struct AxisLabelLayout
 		{
 			int passes = 2;
 			Rectangle original = PathConverter.amfb(bounds);
+			var originalLeft = owner.aggn;
+			var originalRight = owner.aggp;
 			// Runs a second pass because shrinking the bounds moves the crossing point, which can
 			// change the overflow. Bounds are restored from the copy at the start of each pass, so
 			// only the last pass's bounds remain.
 			while (passes > 0)
 			{
 				bounds = new Rectangle(original.X, original.Y, original.Width, original.Height);
+				owner.aggn = originalLeft;
+				owner.aggp = originalRight;
 				// Overflow is how far the label extent plus spacing reaches past the crossing
 				// point. With an extent of 130 and a position of 100, 30 px must be found.
 				int overflow = (int)(extent.Width - position);
