@@ -85,10 +85,10 @@ internal sealed partial class TextBodyParser : Spire.Presentation.PptObject, Spi
 
                 properties.HasBullet = ReadTriState(mask, bulletFlags, 4);
 
-                if ((bulletFlags & 4) == 0) {
+                if ((mask & 4) != 0 && (bulletFlags & 4) == 0) {
 
                     properties.HasBullet = Spire.Presentation.TriState.False;
-                } else {
+                } else if ((mask & 4) != 0) {
 
                     properties.HasBullet = Spire.Presentation.TriState.True;
                 }
