@@ -10,6 +10,12 @@ namespace Spire.Presentation.Converter.Cells.Charts.Impl
 
 	internal struct ChartLayout2
 	{
+		private static double IntervalHeight(Rectangle bounds, AxisScale2 valueAxis)
+		{
+			int intervals = valueAxis.ahxb.Count - 1;
+			return intervals > 0 ? (double)bounds.Height / intervals : 0d;
+		}
+
 		/// Lays out the points of the line series inside the client bounds.
 		/// Returns a list of entries that hold the series index, the point index,
 		/// the point location and the category axis.
@@ -98,6 +104,7 @@ namespace Spire.Presentation.Converter.Cells.Charts.Impl
 				int stackIndex = builder.avlr(current, axisGroup, stackedTypes);
 				int currentIndex = current.avkt();
 				ArrayList points = new ArrayList();
+				ArrayList categoryPoints = new ArrayList();
 				double average = 0d;
 				for (int rowIndex = 0; rowIndex < categoryCount; rowIndex++)
 				{
@@ -117,6 +124,7 @@ namespace Spire.Presentation.Converter.Cells.Charts.Impl
 					if (point == null || point.__n5feceb66ffc86f38d952786c())
 					{
 						points.Add(null);
+						categoryPoints.Add(null);
 						continue;
 					}
 
@@ -211,7 +219,7 @@ namespace Spire.Presentation.Converter.Cells.Charts.Impl
 								}
 								// Error sizes are scaled by the height divided by one less than
 								// the count of valueAxis.ahxb.
-								size = bounds.Height / (valueAxis.ahxb.Count - 1) * (errorValue / valueAxis.__n8527a891e224136950ff32ca());
+								size = IntervalHeight(bounds, valueAxis) * (errorValue / valueAxis.__n8527a891e224136950ff32ca());
 								// The size goes through a string round trip. If parsing fails, the
 								// size stays at zero.
 								float.TryParse(size.ToString(), out plusSize);
@@ -230,21 +238,21 @@ namespace Spire.Presentation.Converter.Cells.Charts.Impl
 								{
 									ErrorLogger.aepy(ex);
 								}
-								size = bounds.Height / (valueAxis.ahxb.Count - 1) * (errorValue / valueAxis.__n8527a891e224136950ff32ca());
+								size = IntervalHeight(bounds, valueAxis) * (errorValue / valueAxis.__n8527a891e224136950ff32ca());
 								float.TryParse(size.ToString(), out minusSize);
 								break;
 							case TabStop.Fixed:
-								size = bounds.Height / (valueAxis.ahxb.Count - 1) * (errorBars.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
+								size = IntervalHeight(bounds, valueAxis) * (errorBars.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
 								float.TryParse(size.ToString(), out plusSize);
 								minusSize = plusSize;
 								break;
 							case TabStop.Percentage:
-								size = bounds.Height / (valueAxis.ahxb.Count - 1) * (point.__n3fdba35f04dc8c462986c992() / valueAxis.__n8527a891e224136950ff32ca() * (errorBars.__n4e07408562bedb8b60ce05c1() / 100d));
+								size = IntervalHeight(bounds, valueAxis) * (point.__n3fdba35f04dc8c462986c992() / valueAxis.__n8527a891e224136950ff32ca() * (errorBars.__n4e07408562bedb8b60ce05c1() / 100d));
 								float.TryParse(size.ToString(), out plusSize);
 								minusSize = plusSize;
 								break;
 							case TabStop.StandardDeviation:
-								size = bounds.Height / (valueAxis.ahxb.Count - 1) * errorBars.__n4e07408562bedb8b60ce05c1();
+								size = IntervalHeight(bounds, valueAxis) * errorBars.__n4e07408562bedb8b60ce05c1();
 								float.TryParse(size.ToString(), out plusSize);
 								minusSize = plusSize;
 								// Standard deviation bars are placed at the series average, not at
@@ -301,7 +309,7 @@ namespace Spire.Presentation.Converter.Cells.Charts.Impl
 						}
 					}
 
-					if (current.Equals((object)series) && errorBars.__n7902699be42c8a8e46fbbb45() != TabStop.StandardDeviation)
+					if (current.Equals((object)series) && errorBars != null && errorBars.__n7902699be42c8a8e46fbbb45() != TabStop.StandardDeviation)
 					{
 						errorBars.rcv(anchor, plusSize, minusSize);
 					}
@@ -317,6 +325,7 @@ namespace Spire.Presentation.Converter.Cells.Charts.Impl
 					}
 
 					PointF location = new PointF(x, pointY);
+					categoryPoints.Add(location);
 					// Points are kept in increasing X order, and null entries are passed over in
 					// the comparison. On a reversed category axis, where X falls as the index
 					// rises, each new point is inserted before the earlier ones.
@@ -364,7 +373,7 @@ namespace Spire.Presentation.Converter.Cells.Charts.Impl
 				{
 					DrawSeriesLines(context, current, points, bounds);
 				}
-				seriesPoints.Add(points);
+				seriesPoints.Add(categoryPoints);
 			}
 
 			// For each category, the highest and lowest Y across all series are found, and the
