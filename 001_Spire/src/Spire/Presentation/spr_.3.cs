@@ -78,17 +78,19 @@ namespace Spire.Presentation
                     skippedPoints.Add(null);
                     continue;
                 }
-                if (item.__n8e460346e8391531988bbcb9() > yMaxValue || item.__n8e460346e8391531988bbcb9() < yMinValue)
+                double itemY = yAxis.ᜋ() ? yAxis.ᜅ(item.__n8e460346e8391531988bbcb9()) : item.__n8e460346e8391531988bbcb9();
+                double itemX = xAxis.ᜋ() ? xAxis.ᜅ(item.ᜌ()) : item.ᜌ();
+                if (itemY > yMaxValue || itemY < yMinValue)
                 {
                     continue;
                 }
-                if (item.ᜌ() > xMaxValue || item.ᜌ() < xMinValue)
+                if (itemX > xMaxValue || itemX < xMinValue)
                 {
                     continue;
                 }
                 // The scale is cast to float before multiplying, so positions carry
                 // single-precision rounding in the scale factor.
-                double xOffset = (float) scaleX * (item.ᜌ() - xMinValue);
+                double xOffset = (float) scaleX * (itemX - xMinValue);
                 if (!xAxis.ᜎ())
                 {
                     // X is measured from the left edge unless the axis is reversed, in which case
@@ -100,7 +102,7 @@ namespace Spire.Presentation
                     xOffset = bounds.X + bounds.Width - xOffset;
                 }
                 double yPosition = baseline;
-                double yValue = item.__n8e460346e8391531988bbcb9();
+                double yValue = itemY;
                 // The Y offset is measured from axisOrigin, not from yMinValue, because baseline
                 // is the pixel row of that origin. For example, with an origin of 0, a range of 0
                 // to 100, a value of 25 and a height of 200, the offset is 50 px.
@@ -167,9 +169,8 @@ namespace Spire.Presentation
                     {
                         errorBarPoint.Y -= (float) yOffset;
                     }
+                    xErrorBars.ᜀ(errorBarPoint, plusLength, minusLength);
                 }
-                // This is called even when xErrorBars is null.
-                xErrorBars.ᜀ(errorBarPoint, plusLength, minusLength);
                 sprᲁ yErrorBars = series.dtn();
                 plusValue = 0.0;
                 minusValue = 0.0;
@@ -215,10 +216,10 @@ namespace Spire.Presentation
                     // These are float divisions, unlike the double arithmetic used for X.
                     plusLength = (float) plusValue / (float) (yMaxValue - yMinValue) * bounds.Height;
                     minusLength = (float) minusValue / (float) (yMaxValue - yMinValue) * bounds.Height;
+                    // The Y error bars use the anchor point set in the X block above, so that block
+                    // must run first.
+                    yErrorBars.ᜀ(errorBarPoint, plusLength, minusLength);
                 }
-                // The Y error bars use the anchor point set in the X block above, so that block
-                // must run first.
-                yErrorBars.ᜀ(errorBarPoint, plusLength, minusLength);
                 // A reversed Y axis draws downward from the baseline, and a normal axis draws
                 // upward.
                 if (yAxis.ᜎ())
