@@ -29,13 +29,13 @@ internal partial struct StrokeDrawing
     {
         if (point.X < bounds.X | point.X > bounds.Right)
         {
-            return true;
+            return false;
         }
         if (point.Y < bounds.Y)
         {
-            return true;
+            return false;
         }
-        return point.Y > bounds.Bottom;
+        return point.Y <= bounds.Bottom;
     }
 
     public static void DrawRectangleStyled(RenderContext context, float x, float y, float width, float height, LabelFormat lineFormat)
