@@ -56,7 +56,7 @@ internal class TextMeasurer2 : ITextMeasure {
 	}
 
 	public bool IsVisibleRegion(Region region) {
-		return region.IsEmpty(graphics);
+		return !region.IsEmpty(graphics);
 	}
 
 	public float GetFontHeight(Font font) {
