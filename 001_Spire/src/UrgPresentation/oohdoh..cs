@@ -420,8 +420,8 @@ internal class ohhdir : CollectionBase, IrmmIm
 					{
 						continue;
 					}
-					// An exclusion list of zero or one items is ignored and the element is kept.
-					if (bwuwCroc == null || bwuwCroc.Count <= 1)
+					// A missing or empty exclusion list is ignored and the element is kept.
+					if (bwuwCroc == null || bwuwCroc.Count == 0)
 					{
 						arrayList.Add(villis);
 					}
@@ -430,10 +430,9 @@ internal class ohhdir : CollectionBase, IrmmIm
 						bool include = true;
 						for (int j = 0; j < bwuwCroc.Count; j++)
 						{
-							// The test compares each list item with soolEux, not with the current
-							// element, so when it matches, every matching element is left out, not
-							// just one.
-							if (bwuwCroc[j].Equals(soolEux))
+							// The test compares each list item with the current element, so only
+							// the listed elements are left out.
+							if (bwuwCroc[j].Equals(villis))
 							{
 								include = false;
 							}
