@@ -234,7 +234,10 @@ internal partial struct sprứ
 						errorBarPoint.X += barX;
 					}
 				}
-				errorBars.ᜀ(errorBarPoint, lowerLength, upperLength);
+				if (errorBars != null)
+				{
+					errorBars.ᜀ(errorBarPoint, lowerLength, upperLength);
+				}
 				if (valueAxis.ᜎ())
 				{
 					if (value >= 0d)
