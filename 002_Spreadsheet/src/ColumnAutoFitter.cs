@@ -13,24 +13,24 @@ class ColumnAutoFitter
 {
     Worksheet2 sheet;
     private Graphics measureGraphics;
+    private Bitmap measureBitmap;
 
     internal ColumnAutoFitter(Worksheet2 spreadsheet)
     {
         sheet = spreadsheet;
-        // Only the Graphics is kept; the bitmap is disposed once it leaves the using block.
-        using (Bitmap mapp = new Bitmap(10, 20))
-        {
-            measureGraphics = Graphics.FromImage(mapp);
-            mapp.Dispose();
-        }
+        // The bitmap is kept alongside the Graphics so the drawing surface stays valid.
+        measureBitmap = new Bitmap(10, 20);
+        measureGraphics = Graphics.FromImage(measureBitmap);
     }
     /// <summary>
-    /// The measuring Graphics is released only when this object is finalized.
+    /// The measuring Graphics and its bitmap are released only when this object is finalized.
     /// </summary>
     ~ColumnAutoFitter()
     {
         if (measureGraphics != null)
             measureGraphics.Dispose();
+        if (measureBitmap != null)
+            measureBitmap.Dispose();
 
     }
     private bool IsValidRange(int startRow, int startCol, int endRow, int endCol)
