@@ -31,12 +31,16 @@ internal class ItemComparer : IComparer
         {
             return 1;
         }
-        // Equal sizes never compare equal: Position is checked against the other item's Id, and
-        // the result is 1 or -1.
-        if (first.Position > second.Id)
+        // Equal sizes are ordered by Position: the item with the greater Position sorts after
+        // the other, and equal Positions compare equal.
+        if (first.Position > second.Position)
         {
             return 1;
         }
-        return -1;
+        if (first.Position < second.Position)
+        {
+            return -1;
+        }
+        return 0;
     }
 }
