@@ -34,7 +34,7 @@ internal class ObjectPositionComparer : IComparer
 		else if (_X.ᜂ == _Y.ᜂ)
 		{
 			//行比较
-			if (_X.ᜁ > _Y.abp)
+			if (_X.ᜁ > _Y.ᜁ)
 				return 1;
 			else
 				return -1;
