@@ -25,8 +25,9 @@ internal class RowColumnComparer : System.Collections.IComparer
 
 		if (a.ᜂ < b.ᜂ) return -1;
 		if (a.ᜂ != b.ᜂ) return 1;
-		if (a.ᜁ > b.abr) return 1;
+		if (a.ᜁ > b.ᜁ) return 1;
+		if (a.ᜁ < b.ᜁ) return -1;
 
-		return -1;
+		return 0;
 	}
 }
