@@ -607,13 +607,8 @@ namespace Spire.Spreadsheet.Forms.Collections
         {
             foreach (ArrayList row in rows)
             {
-                if ((index + 1) <= row.Count)
-                {
-                    row.CopyTo(array, index);
-                    index = 0;
-                    continue;
-                }
-                index -= row.Count;
+                row.CopyTo(array, index);
+                index += row.Count;
             }
         }
 
@@ -785,8 +780,8 @@ namespace Spire.Spreadsheet.Forms.Collections
 
         public void Reset()
         {
-            currentRow = partialRange ? LeftColumn - 1 : -1;
-            currentColumn = partialRange ? TopRow - 1 : -1;
+            currentRow = partialRange ? TopRow - 1 : -1;
+            currentColumn = partialRange ? LeftColumn - 1 : -1;
             return;
         }
 
