@@ -100,9 +100,11 @@ namespace Spire.Spreadsheet.Forms
 							{
 								j = minRow;
 							}
-							cellRangeInfo3 = new CellRangeInfo(num5, i2, j, i2);
+							cellRangeInfo3 = new CellRangeInfo(j, i2, num5, i2);
 							sheet.SelectRange(cellRangeInfo3);
 						}
+						else
+						{
 						// Extends from the far edge of the existing range: the bottom when the
 						// range starts at the active row, otherwise the top.
 						j = (cellRangeInfo3.Top >= num5) ? cellRangeInfo3.Bottom : cellRangeInfo3.Top;
@@ -125,6 +127,7 @@ namespace Spire.Spreadsheet.Forms
 						{
 							cellRangeInfo3.Top = j;
 							cellRangeInfo3.Bottom = num5;
+						}
 						}
 						cellRangeInfo3.Bottom = sheet.GetVisibleIndex(SelectionType.Prior, cellRangeInfo3.Bottom);
 						num5 = j;
@@ -259,7 +262,8 @@ namespace Spire.Spreadsheet.Forms
 						}
 						else
 						{
-							selectedRange = sheet.GetCellRange(cellAdressInfo2);
+							selectedRange = new CellRangeInfo(cellAdressInfo.Row, cellAdressInfo.Column, cellAdressInfo2.Row, cellAdressInfo2.Column);
+							sheet.SelectRange(selectedRange);
 						}
 					}
 					else
@@ -293,7 +297,8 @@ namespace Spire.Spreadsheet.Forms
 						}
 						else
 						{
-							selectedRange = sheet.GetCellRange(cellAdressInfo);
+							selectedRange = new CellRangeInfo(cellAdressInfo.Row, cellAdressInfo.Column, cellAdressInfo2.Row, cellAdressInfo2.Column);
+							sheet.SelectRange(selectedRange);
 						}
 					}
 					else
