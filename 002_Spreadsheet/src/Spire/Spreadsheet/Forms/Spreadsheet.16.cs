@@ -168,10 +168,10 @@ namespace Spire.Spreadsheet.Forms
                 {
                     num1 = 1;
                 }
-                // Maximum is compared before it is reassigned, so the branch depends on the
-                // previous Maximum. With 100 columns and 10 fitting, the result is LargeChange 11
+                // The bar scrolls only when fewer columns fit than the sheet has. With 100 columns
+                // and 10 fitting, the result is LargeChange 11
                 // and Maximum 109.
-                if (num1 <= horizontalScroll.Maximum)
+                if (num1 < cellNum)
                 {
                     horizontalScroll.LargeChange = num1 + 1;
                     horizontalScroll.Maximum = cellNum - 1 + num1;
@@ -217,7 +217,7 @@ namespace Spire.Spreadsheet.Forms
             {
                 num4 = 1;
             }
-            if (num4 <= verticalScroll.Maximum)
+            if (num4 < lastRow)
             {
                 verticalScroll.LargeChange = num4 + 1;
                 verticalScroll.Maximum = lastRow - 1 + num4;
