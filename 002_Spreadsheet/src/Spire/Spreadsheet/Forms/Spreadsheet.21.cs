@@ -203,7 +203,7 @@ namespace Spire.Spreadsheet.Forms
                 this.Cursor = Cursors.Default;
             }
 
-            if (cellEditor2 == null || !cellEditor2.EditorVisible)
+            if (cellEditor2 != null && !cellEditor2.EditorVisible)
             {
                 if (row >= 0 && column >= 0 && row < sheet.GetRowCount() && column < sheet.GetColumnCount())
                 {
