@@ -49,7 +49,11 @@ namespace Spire.Spreadsheet.Forms
                     mergedRange = this.GetMergedRange(current);
                     // From a merged cell, step from the merged block's bottom row, not the active
                     // row, so the move leaves the block instead of landing inside it again.
-                    this.sheet.SetActiveCell(this.sheet.GetNextRow(SelectionType.Down,mergedRange.Bottom),mergedRange.Left);
+                    if(!fromKeyboard || editEnded)
+                    {
+                        this.sheet.SetActiveCell(this.sheet.GetNextRow(SelectionType.Down,mergedRange.Bottom),mergedRange.Left);
+                        current = this.sheet.GetActiveCellAddress();
+                    }
                 }
                 else
                 {
@@ -72,7 +76,7 @@ namespace Spire.Spreadsheet.Forms
                         this.formulaBar.Focus();
                     }
                 }
-                // This is built from the address read before any merged snap or merged step, so
+                // This is built from the address read before any merged snap, so
                 // the selection can differ from the final active cell; the scroll below reads the
                 // active cell again.
                 this.selectionRange = new CellRangeInfo(current.Row,current.Column,current.Row,current.Column);
