@@ -31,10 +31,15 @@ internal class ValueComparer
         switch (typeCode)
         {
         case TypeCode.Empty:
-            if (typeCode2 != TypeCode.Empty)
+            if (IsNumber(typeCode2))
             {
-                // Null against any value compares as an empty string against that value's text, so
-                // null sorts before any non-empty text.
+                // Null against a number compares as zero, mirroring the numeric case.
+                result = 0.0.CompareTo(((IConvertible)A_1).ToDouble(CultureInfo.InvariantCulture));
+            }
+            else if (typeCode2 != TypeCode.Empty)
+            {
+                // Null against any other value compares as an empty string against that value's
+                // text, so null sorts before any non-empty text.
                 result = string.Empty.CompareTo(A_1.ToString());
             }
             else
