@@ -78,6 +78,10 @@ internal partial class StyleCopier
 		{
 			target.BuiltInFormatIndex = source.BuiltInFormatIndex;
 		}
+		if (source.IsPropertySet(StyleProperty.PatternColor))
+		{
+			target.BackgroundColor = source.BackgroundColor;
+		}
 		if (source.IsPropertySet(StyleProperty.PatternsFlag))
 		{
 			target.PatternsFlag = source.PatternsFlag;
