@@ -107,6 +107,11 @@ internal partial class Worksheet2 : IWorksheet
             }
             num4++;
         }
+        if ((destRange.Top != range.Top) || (destRange.Bottom != range.Bottom) || (destRange.Left != range.Left) || (destRange.Right != range.Right))
+        {
+            this.Merge(destRange);
+            return;
+        }
         this.columnRangeBinding.AddRange(destRange);
         // Redraws the view after the stored merges change.
         this.spreadsheet.Invalidate();
