@@ -17,9 +17,9 @@ public partial class CSharpCodeWriter : ICodeVisitor
 			string tv;
 			// Upper-casing makes the match case-insensitive the way VB names are, so "KeyDown",
 			// "keydown" and "KEYDOWN" all reach the same case. Each new case label must be written
-			// in upper case or it can never match. ToUpper uses the current culture, so names
-			// holding culture-sensitive letters may not match as expected.
-			tv = eventName.ToUpper();
+			// in upper case or it can never match. ToUpperInvariant ignores the current culture, so
+			// names upper-case the same way under every culture.
+			tv = eventName.ToUpperInvariant();
 			switch(tv) {
 				case "ONBUILDBEGIN":
 					// handlerName is pasted in as written, never checked or escaped; it must
