@@ -274,12 +274,13 @@ public partial class CSharpCodeWriter : ICodeVisitor
     private void EmitPendingLines()
     {
         ArrayList emittedLines = new ArrayList();
-        // This flushes every remaining comment and directive regardless of position. The comments
-        // here get no line break of their own, so each one runs into the text written after it.
+        // This flushes every remaining comment and directive regardless of position. Each comment
+        // here ends with its own line break.
         foreach (CommentLine line in this.GetCommentLines())
         {
             this.AppendIndent(this.ActiveBuilder(), this.indentLevel);
             this.a(("//" + line.d()));
+            this.EndLine();
             emittedLines.Add(line);
         }
         foreach (CommentLine line in emittedLines)
@@ -307,6 +308,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
         {
             this.AppendIndent(this.ActiveBuilder(), this.indentLevel);
             this.a(("//" + line.d()));
+            this.EndLine();
             emittedLines.Add(line);
         }
         foreach (CommentLine line in emittedLines)
