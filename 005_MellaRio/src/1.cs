@@ -256,15 +256,28 @@ internal class Md5Engine
 			return ErrorCode2.BufferTooSmall;
 		}
 		Md5State state = A_0.axze;
-		// Only the four state words are written, low byte first; the bytes still buffered and the
-		// bit length in LengthLow and LengthHigh are not folded in here.
+		// The message is padded with 0x80 and zeros up to 56 bytes into a block, then the 64-bit
+		// bit length fills words 14 and 15 before the last transform.
+		uint lengthLow = state.LengthLow;
+		uint lengthHigh = state.LengthHigh;
+		byte[] padding = new byte[64];
+		padding[0] = 128;
+		uint padLength = (state.BufferUsed < 56) ? (56 - state.BufferUsed) : (120 - state.BufferUsed);
+		HashUpdate(A_0, padding, 0u, padLength);
+		state.Block[14] = lengthLow;
+		state.Block[15] = lengthHigh;
+		Transform(state);
+		// The four state words are written, low byte first.
 		WriteWord(state.StateA, A_1, ref position);
 		WriteWord(state.StateB, A_1, ref position);
 		WriteWord(state.StateC, A_1, ref position);
 		WriteWord(state.StateD, A_1, ref position);
-		// The state words are reset so the handle can start a new digest, but BufferUsed,
-		// LengthLow and LengthHigh keep their values.
+		// The state words, BufferUsed, LengthLow and LengthHigh are reset so the handle can start
+		// a new digest.
 		Initialize(state);
+		state.BufferUsed = 0u;
+		state.LengthLow = 0u;
+		state.LengthHigh = 0u;
 		return ErrorCode2.Success;
 	}
 
