@@ -103,7 +103,7 @@ internal partial class sprᮦ
                     case TypeCode.Boolean:
                         if (!(bool)value)
                         {
-                            return 0;
+                            return 0d;
                         }
                         return -1d;
                     case TypeCode.Double:
@@ -141,7 +141,7 @@ internal partial class sprᮦ
                     case TypeCode.Boolean:
                         if (!(bool)value)
                         {
-                            return 0;
+                            return 0d;
                         }
                         return -1d;
                     case TypeCode.Double:
