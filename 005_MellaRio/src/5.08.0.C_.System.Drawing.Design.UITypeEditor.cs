@@ -78,7 +78,7 @@ internal partial struct spr᪵
                 outerRect.Y -= (float)ringWidth;
                 outerRect.Width += 2f * (float)ringWidth;
                 outerRect.Height += 2f * (float)ringWidth;
-                graphicsPath.AddArc(outerRect, (float)startAngle, (float)sweepAngle);
+                graphicsPath.AddArc(outerRect, (float)(startAngle + sweepAngle), -(float)sweepAngle);
                 double beginAngle = (360.0 - startAngle) * Math.PI / 180.0;
                 PointF innerStart = new PointF((float)(centerX + innerRadius * Math.Cos(beginAngle)), (float)(centerY - innerRadius * Math.Sin(beginAngle)));
                 PointF outerStart = new PointF((float)(centerX + (innerRadius + ringWidth) * Math.Cos(beginAngle)), (float)(centerY - (innerRadius + ringWidth) * Math.Sin(beginAngle)));
