@@ -43,9 +43,9 @@ internal class AccentCalloutShape : ShapeBase2
         float startY = 0f;
         float endY = 0f;
         // Adjustment values are in 1/100000 units of width or height, with y at index 0 and 2 and
-        // x at index 1 and 3. Without adjustments the leader starts left of the box (x at -0.08333
+        // x at index 1 and 3. Without all four adjustments the leader starts left of the box (x at -0.08333
         // of the width) and ends below it (y at 1.125 of the height).
-        if (this.Context.Adjustments != null && this.Context.Adjustments.Values.Count > 0)
+        if (this.Context.Adjustments != null && this.Context.Adjustments.Values.Count > 3)
         {
             startX = System.Convert.ToSingle(this.Context.Adjustments.Values[1]) / 100000f * this.Context.GetWidth();
             endX = System.Convert.ToSingle(this.Context.Adjustments.Values[3]) / 100000f * this.Context.GetWidth();
@@ -131,7 +131,7 @@ internal class AccentCalloutShape : ShapeBase2
         float endX = 0f;
         float startY = 0f;
         float endY = 0f;
-        if (this.Context.Adjustments != null && this.Context.Adjustments.Values.Count > 0)
+        if (this.Context.Adjustments != null && this.Context.Adjustments.Values.Count > 3)
         {
             startX = System.Convert.ToSingle(this.Context.Adjustments.Values[1]) / 100000f * this.Context.GetWidth();
             endX = System.Convert.ToSingle(this.Context.Adjustments.Values[3]) / 100000f * this.Context.GetWidth();
