@@ -85,7 +85,7 @@ internal class AdjustedPolygonShape : ShapeBase2
 			}
 			else if (offsetX > bounds.Width && offsetY < bounds.Height / 2f)
 			{
-				angle = 360f - AtanDegrees((bounds.Height / 2f + offsetY) / (offsetX - bounds.Width / 2f));
+				angle = 360f - AtanDegrees((bounds.Height / 2f - offsetY) / (offsetX - bounds.Width / 2f));
 			}
 			else
 			{
@@ -321,7 +321,7 @@ internal class AdjustedPolygonShape : ShapeBase2
 			}
 			else if (num > ShapeHost.atkp() && num2 < ShapeHost.atkr() / 2f)
 			{
-				num10 = 360f - AtanDegrees((ShapeHost.atkr() / 2f + num2) / (num - ShapeHost.atkp() / 2f));
+				num10 = 360f - AtanDegrees((ShapeHost.atkr() / 2f - num2) / (num - ShapeHost.atkp() / 2f));
 			}
 			else
 			{
