@@ -34,8 +34,8 @@ public AesCryptor(AesCryptor.KeySize keySize, byte[] key, CipherMode mode)
             num = 32;
             break;
     }
-    this.decryptor = this.rijndael.CreateDecryptor(key, new byte[num]);
-    this.encryptor = this.rijndael.CreateEncryptor(key, new byte[num]);
+    this.decryptor = this.rijndael.CreateDecryptor(key, new byte[this.rijndael.BlockSize / 8]);
+    this.encryptor = this.rijndael.CreateEncryptor(key, new byte[this.rijndael.BlockSize / 8]);
 }
 
 public void Encrypt(byte[] input, byte[] output)
