@@ -37,17 +37,16 @@ internal class AesTransform
                 break;
             
             default:
-                // An unknown KeySize leaves key_size at 0 and passes an empty IV.
+                // An unknown KeySize leaves key_size at 0.
                 break;
             case AesTransform.KeySize.Size256:
                 key_size = 32;
                 break;
         }
         
-        // The IV is all zero bytes, with its length taken from the key size rather than the block
-        // size.
-        this.decryptor = this.rijndael.CreateDecryptor(key, new byte[key_size]);
-        this.encryptor = this.rijndael.CreateEncryptor(key, new byte[key_size]);
+        // The IV is all zero bytes, with its length taken from the block size.
+        this.decryptor = this.rijndael.CreateDecryptor(key, new byte[this.rijndael.BlockSize / 8]);
+        this.encryptor = this.rijndael.CreateEncryptor(key, new byte[this.rijndael.BlockSize / 8]);
     }
     
     public void Encrypt(byte[] input, byte[] output)
