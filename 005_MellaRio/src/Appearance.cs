@@ -101,7 +101,7 @@ internal class Appearance : ICloneable, IStyled
     /// </summary>
     internal bool Equals(Appearance A_0)
     {
-        return this.Opacity == A_0.Opacity && this.Fill == A_0.Fill && this.Mode == A_0.Mode && this.Shadow == A_0.Shadow && this.Outline == A_0.Outline && this.Offset == A_0.Offset && this.Pivot == A_0.Pivot && this.Border == A_0.Border && this.Anchor == A_0.Anchor && this.Layer == A_0.Layer && this.Mask == A_0.Mask && this.Offset == default(Vector2) && this.Anchor == default(Vector2);
+        return this.Opacity == A_0.Opacity && this.Fill == A_0.Fill && this.Mode == A_0.Mode && this.Shadow == A_0.Shadow && this.Outline == A_0.Outline && this.Offset == A_0.Offset && this.Pivot == A_0.Pivot && this.Border == A_0.Border && this.Anchor == A_0.Anchor && this.Layer == A_0.Layer && this.Mask == A_0.Mask;
     }
 
     /// <summary>
