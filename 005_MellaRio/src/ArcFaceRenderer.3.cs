@@ -212,8 +212,8 @@ internal partial struct ArcFaceRenderer
 
                 // Error extents are rescaled into the same percent-of-category units as the point
                 // before being turned into pixels.
-                minusValue = minusValue * 100d / sum;
-                plusValue = plusValue * 100d / sum;
+                minusValue = sum != 0d ? minusValue * 100d / sum : 0d;
+                plusValue = sum != 0d ? plusValue * 100d / sum : 0d;
 
                 float plusHeight = (float)plusValue / (float)(valueAxis.GetMax() - valueAxis.GetMin()) * plotRect.Height;
                 float minusHeight = (float)minusValue / (float)(valueAxis.GetMax() - valueAxis.GetMin()) * plotRect.Height;
