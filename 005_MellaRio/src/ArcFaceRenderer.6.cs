@@ -140,11 +140,11 @@ internal partial struct ArcFaceRenderer {
                         // with 4 points it averages index 1 and index 2.
                         if (A_4 % 2 != 0) {
                             DataPoint2 middle = values.hgz(A_4 / 2);
-                            middleValue = middle.__n8527a891e224136950ff32ca();
+                            middleValue = middle != null ? middle.__n8527a891e224136950ff32ca() : 0d;
                         } else {
                             DataPoint2 upper = values.hgz(A_4 / 2);
                             DataPoint2 lower = values.hgz(A_4 / 2 - 1);
-                            middleValue = (upper.__n8527a891e224136950ff32ca() + lower.__n8527a891e224136950ff32ca()) / 2d;
+                            middleValue = ((upper != null ? upper.__n8527a891e224136950ff32ca() : 0d) + (lower != null ? lower.__n8527a891e224136950ff32ca() : 0d)) / 2d;
                         }
 
                         float middleHeight = (float)(A_3 - middleValue) / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * A_1.akbf().aftf();
@@ -261,11 +261,11 @@ internal partial struct ArcFaceRenderer {
                         double middleValue = 0d;
                         if (A_4 % 2 != 0) {
                             DataPoint2 middle = values.hgz(A_4 / 2);
-                            middleValue = middle.__n8527a891e224136950ff32ca();
+                            middleValue = middle != null ? middle.__n8527a891e224136950ff32ca() : 0d;
                         } else {
                             DataPoint2 upper = values.hgz(A_4 / 2);
                             DataPoint2 lower = values.hgz(A_4 / 2 - 1);
-                            middleValue = (upper.__n8527a891e224136950ff32ca() + lower.__n8527a891e224136950ff32ca()) / 2d;
+                            middleValue = ((upper != null ? upper.__n8527a891e224136950ff32ca() : 0d) + (lower != null ? lower.__n8527a891e224136950ff32ca() : 0d)) / 2d;
                         }
 
                         float middleHeight = (float)(A_3 - middleValue) / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * A_1.akbf().aftf();
