@@ -103,11 +103,10 @@ internal partial struct ArcFaceRenderer
                 PointF[] point2 = BarChartLayout.BuildRadialPoints(w, chart, f, areaHei, chaHeit, areaWid, colInd + 1, j.Count);
                 rectPoints.Add(point2);
 
-                // Each bar adds three entries: the base outline, the top outline, and either null
-                // for a missing point or nothing otherwise.
+                // Each bar adds its base outline and top outline, even for a missing point, which
+                // gets no label.
                 if (point == null || point.__n5feceb66ffc86f38d952786c())
                 {
-                    rectPoints.Add(null);
                 }
                 else if (!coll.afwt())
                 {
