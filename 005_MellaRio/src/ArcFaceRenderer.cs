@@ -191,8 +191,12 @@ internal partial struct ArcFaceRenderer
 			valueAxis = chartArea.SecondaryValueAxis();
 			categories = ListBuilder.Build(chartArea.Categories().SecondaryValues(), chartArea.Uses1904DateSystem());
 		}
-		double minValue = valueAxis.Minimum();
-		double maxValue = valueAxis.Maximum();
+		double minValue = valueAxis.IsLogarithmic() ? valueAxis.Transform(valueAxis.Minimum()) : valueAxis.Minimum();
+		double maxValue = valueAxis.IsLogarithmic() ? valueAxis.Transform(valueAxis.Maximum()) : valueAxis.Maximum();
+		if (valueAxis.IsLogarithmic())
+		{
+			originValue = (float)valueAxis.Transform(originValue);
+		}
 		bool smooth = series.IsSmooth();
 		PlotArea plotArea = series.GetPlotArea();
 		int count = categories.Count;
@@ -250,8 +254,8 @@ internal partial struct ArcFaceRenderer
 				continue;
 			}
 			float y = baseLine;
-			float pointValue = (float)chartGroup.Value();
-			// This overload does not apply the logarithmic transform used for the index axis.
+			float pointValue = (float)(valueAxis.IsLogarithmic() ? valueAxis.Transform(chartGroup.Value()) : chartGroup.Value());
+			// On a logarithmic value axis the value, the limits and the origin are in transformed space.
 			float delta = (pointValue - originValue) / (float)(maxValue - minValue) * rect.Height;
 			if (valueAxis.IsReversed())
 			{
