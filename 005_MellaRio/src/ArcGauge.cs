@@ -30,7 +30,7 @@ internal class ArcGauge : ShapePainter2 {
             System.Drawing.Drawing2D.GraphicsPath graphicsPath = new System.Drawing.Drawing2D.GraphicsPath();
             // Adjustment values are angles in 60000ths of a degree; the first is the start and the
             // second the end.
-            if (Shape.Adjustments != null && Shape.Adjustments.Values.Count > 0) {
+            if (Shape.Adjustments != null && Shape.Adjustments.Values.Count > 1) {
                 num = System.Convert.ToSingle(Shape.Adjustments.Values[0]);
                 num2 = System.Convert.ToSingle(Shape.Adjustments.Values[1]);
             } else {
@@ -82,7 +82,7 @@ internal class ArcGauge : ShapePainter2 {
         }
         if (!Shape.GetLine().IsNone()) {
             System.Drawing.Drawing2D.GraphicsPath graphicsPath2 = new System.Drawing.Drawing2D.GraphicsPath();
-            if (Shape.Adjustments != null) {
+            if (Shape.Adjustments != null && Shape.Adjustments.Values.Count > 1) {
                 num = System.Convert.ToSingle(Shape.Adjustments.Values[0]);
                 num2 = System.Convert.ToSingle(Shape.Adjustments.Values[1]);
             } else {
