@@ -6,7 +6,7 @@ internal struct ArcSegmentLocator
         {
             // The start is exclusive and the end inclusive, so a shared boundary angle belongs to
             // the earlier slice.
-            if (angle > startAngles[index] % 360 && angle <= startAngles[index] + sweepAngles[index] % 360)
+            if (angle > startAngles[index] % 360 && angle <= startAngles[index] % 360 + sweepAngles[index])
             {
                 return index;
             }
@@ -17,7 +17,7 @@ internal struct ArcSegmentLocator
 
         for (int index = 0; index < startAngles.Length; index++)
         {
-            if (angle > startAngles[index] % 360 && angle <= startAngles[index] + sweepAngles[index] % 360)
+            if (angle > startAngles[index] % 360 && angle <= startAngles[index] % 360 + sweepAngles[index])
             {
                 return index;
             }
