@@ -123,7 +123,7 @@ internal class ArgumentExpressionSet : ExpressionBase
 					bindings[position] = this.arguments[position].BindAt(index);
 				}
 			}
-			return new ArgumentExpressionSet(this.owner, this.context, bindings, this.enabled);
+			return new ArgumentExpressionSet(this.owner, this.context, bindings, this.enabled) { bindAsReference = this.bindAsReference };
 		}
 		return this;
 	}
@@ -143,7 +143,7 @@ internal class ArgumentExpressionSet : ExpressionBase
 					bindings[position] = this.arguments[position].BindReadOnlyAt(index);
 				}
 			}
-			return new ArgumentExpressionSet(this.owner, this.context, bindings, this.enabled);
+			return new ArgumentExpressionSet(this.owner, this.context, bindings, this.enabled) { bindAsReference = this.bindAsReference };
 		}
 		return this;
 	}
