@@ -268,6 +268,14 @@ internal class ArithmeticHelper
 		{
 			return right;
 		}
+		if (left == null)
+		{
+			left = right is string ? (object)string.Empty : right is bool ? (object)false : 0.0;
+		}
+		if (right == null)
+		{
+			right = left is string ? (object)string.Empty : left is bool ? (object)false : 0.0;
+		}
 		switch (Type.GetTypeCode(left.GetType()))
 		{
 			case TypeCode.Double:
@@ -470,7 +478,7 @@ internal class ArithmeticHelper
 			{
 				// An odd reciprocal is treated as an odd root: -8^(1/3) becomes -(8^(1/3)) = -2.
 				// An even root such as ^0.5 gives const_5.
-				if (1 / exponent % 2 != 0)
+				if (ArithmeticHelper.AlmostEquals(1 / exponent, Math.Round(1 / exponent)) && Math.Round(1 / exponent) % 2 != 0)
 				{
 					root = -Math.Pow(-baseNumber, exponent);
 					if (double.IsNaN(root))
