@@ -140,7 +140,7 @@ internal partial class ArrangeLayoutHelper
                 min = groupMin;
                 max = groupMax;
             }
-            else
+            else if (found)
             {
                 if (groupMin < min)
                 {
