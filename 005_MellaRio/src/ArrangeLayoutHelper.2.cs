@@ -288,7 +288,7 @@ internal partial class ArrangeLayoutHelper
                 var height = shape.Height();
                 area = layout.ahbi().Area();
                 shape.Height(height + area.Y);
-                layout.ahbi().Left(0);
+                layout.ahbi().Top(0);
             }
 
             area = layout.ahbi().Area();
@@ -620,9 +620,8 @@ internal partial class ArrangeLayoutHelper
                 var secondaryValueAxisExtent = (int)(layout.ahbd().oyx().hly() + layout.ahbd().oze() + layout.ahbd().ozf() + 0.5);
                 if (secondaryData.__n4a44dc15364204a80fe80e90() == (TokenKind)60 || secondaryData.__n4a44dc15364204a80fe80e90() == (TokenKind)12)
                 {
-                    // The size is measured from the primary value axis title, not the secondary
-                    // one.
-                    hko(layout.__n4a44dc15364204a80fe80e90(), secondaryInverted);
+                    // The size is measured from the secondary value axis title.
+                    hko(layout.ahbd(), secondaryInverted);
                     SizeF secondaryValueTitleBound;
                     if (!secondaryInverted)
                     {
@@ -633,7 +632,7 @@ internal partial class ArrangeLayoutHelper
                         secondaryValueTitleBound = new SizeF(plot.Width * 0.2f, plot.Height * 0.9f);
                     }
 
-                    var secondaryValueTitleSize = MeasureHelper.kip(layout, layout.__n4a44dc15364204a80fe80e90().oym(), secondaryValueTitleBound, initial);
+                    var secondaryValueTitleSize = MeasureHelper.kip(layout, layout.ahbd().oym(), secondaryValueTitleBound, initial);
                     secondaryValueAxisExtent += secondaryValueTitleSize.Height;
                 }
 
