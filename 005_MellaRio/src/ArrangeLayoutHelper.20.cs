@@ -44,8 +44,8 @@ internal partial class ArrangeLayoutHelper {
             }
             // This is the number of base units per label needed to fit. For example, with count
             // 40, available 200, extent 20 and spacing 0, 10 labels fit and steps is 4. The
-            // divisor must not be zero, so available must be at least one label extent.
-            int steps = CeilingDivide(count, (int)(available / (labelExtent + spacing)));
+            // divisor is never less than one, as at least one label is taken to fit.
+            int steps = CeilingDivide(count, Math.Max(1, (int)(available / (labelExtent + spacing))));
             if (axis.GetBaseTimeUnit() == ScaleInfo.Days) {
                 if (steps <= 2) {
                     ApplyUnits(axis, steps, 1.0, axis.GetBaseTimeUnit());
@@ -79,7 +79,7 @@ internal partial class ArrangeLayoutHelper {
                 ApplyCustomMajorUnit(axis);
                 return;
             }
-            int steps = CeilingDivide(count, (int)(available / (labelExtent + spacing)));
+            int steps = CeilingDivide(count, Math.Max(1, (int)(available / (labelExtent + spacing))));
             if (axis.GetBaseTimeUnit() == ScaleInfo.Days) {
                 if (steps <= 2) {
                     ApplyDayUnits(axis, steps);
