@@ -50,9 +50,9 @@ internal partial class ArrangeLayoutHelper
 				secondarySeries.Add(item);
 			}
 		}
-		// This uses the first primary series even when every series is on the secondary axis, so
-		// the shown code does not guarantee that primarySeries is non-empty at this point.
-		ChartData primary = primarySeries.GetAt(0);
+		// This uses the first primary series, or the first series overall when every series is on
+		// the secondary axis.
+		ChartData primary = primarySeries.Count > 0 ? primarySeries.GetAt(0) : series.GetAt(0);
 		// A placeholder Area series stands in when there is no secondary series, so the secondary
 		// axis code below always has a kind to test and never reads a null.
 		ChartData secondary = new ChartData(layout, null, TokenKind.Area);
