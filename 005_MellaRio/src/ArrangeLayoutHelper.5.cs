@@ -141,8 +141,8 @@ internal partial class ArrangeLayoutHelper
                         {
                             if (worksheet.ydd().__n4e07408562bedb8b60ce05c1() != ColorMode.None)
                             {
-                                worksheet.ydd().kjo().ayjk(pointMarkerColor);
-                                worksheet.ydd().kjn().__n5feceb66ffc86f38d952786c(System.Drawing.Color.Black);
+                                worksheet.ydd().kjo().ayjk(System.Drawing.Color.Black);
+                                worksheet.ydd().kjn().__n5feceb66ffc86f38d952786c(pointMarkerColor);
                             }
                             worksheet.ydd().__n5feceb66ffc86f38d952786c(ColorMode.Solid);
                         }
@@ -164,8 +164,8 @@ internal partial class ArrangeLayoutHelper
                             }
                             else if (fillMode != ColorMode.None)
                             {
-                                worksheet.ydd().kjo().ayjk(markerColor);
-                                worksheet.ydd().kjn().__n5feceb66ffc86f38d952786c(IsImageFill(fillMode) ? System.Drawing.Color.Empty : markerColor);
+                                worksheet.ydd().kjo().ayjk(pointMarkerColor);
+                                worksheet.ydd().kjn().__n5feceb66ffc86f38d952786c(IsImageFill(fillMode) ? System.Drawing.Color.Empty : pointMarkerColor);
                             }
                             // This works the same way as the series level, but uses the point's
                             // own palette index.
