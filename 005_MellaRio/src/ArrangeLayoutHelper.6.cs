@@ -198,7 +198,7 @@ internal partial class ArrangeLayoutHelper
                 }
                 else
                 {
-                    axis.GetTitle().GetFrame().Bounds.Y = size.Height + DefaultWidth;
+                    axis.GetTitle().GetFrame().Bounds.Y = DefaultWidth;
                 }
             }
         }
@@ -275,7 +275,7 @@ internal partial class ArrangeLayoutHelper
             return 0f;
         }
         float position = 0f;
-        bool backward = isHorizontal ? !axis.IsReversed() : axis.IsReversed();
+        bool backward = isHorizontal ? axis.IsReversed() : !axis.IsReversed();
         LayoutContext context = axis.GetContext();
 
         if (axis.GetAxisKind() == Alignment3.Date)
