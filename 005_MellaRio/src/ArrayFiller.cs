@@ -148,6 +148,9 @@ internal class ArrayFiller
                                 case TypeCode.String:
                                     result = this.MatchString((string)item, table, start, end, index, vertical, matchType);
                                     break;
+                                default:
+                                    result = this.MatchString(item.ToString(), table, start, end, index, vertical, matchType);
+                                    break;
                             }
                             if (!(result is double))
                                 return result;
@@ -203,6 +206,8 @@ internal class ArrayFiller
                         object result = this.MatchString(upperText, table, middle + 1, high, index, vertical, matchType);
                         if (result is ErrorValue)
                             result = this.MatchString(upperText, table, low, middle - 1, index, vertical, matchType);
+                        if (result is ErrorValue && found != -1)
+                            return (double)found;
                         return result;
                     }
                     int comparison = upperText.CompareTo(value.ToString().ToUpper());
@@ -260,6 +265,8 @@ internal class ArrayFiller
                         object result = this.MatchString(upperText, table, middle + 1, high, index, vertical, matchType);
                         if (result is ErrorValue)
                             result = this.MatchString(upperText, table, low, middle - 1, index, vertical, matchType);
+                        if (result is ErrorValue && found != -1)
+                            return (double)found;
                         return result;
                     }
                     int comparison = upperText.CompareTo(value.ToString().ToUpper());
