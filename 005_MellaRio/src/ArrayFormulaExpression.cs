@@ -125,7 +125,9 @@ if (dims[i] == null)
 continue;
 dims[i] = dims[i].__naea92132c4cbeb263e6ac2bf(index);
 }
-return new ArrayFormulaExpression(formulaSource, gue, dims, this.isShared);
+ArrayFormulaExpression element = new ArrayFormulaExpression(formulaSource, gue, dims, this.isShared);
+element.isArray = this.isArray;
+return element;
 }
 else
 return this;
@@ -145,7 +147,9 @@ if (dims[i] == null)
 continue;
 dims[i] = dims[i].__n0b918943df0962bc7a1824c0(index);
 }
-return new ArrayFormulaExpression(formulaSource, gue, dims, this.isShared);
+ArrayFormulaExpression element = new ArrayFormulaExpression(formulaSource, gue, dims, this.isShared);
+element.isArray = this.isArray;
+return element;
 }
 else
 return this;
