@@ -37,12 +37,14 @@ internal class ArrayFormulaHelper {
             object[][] matrix = (object[][])operands[d];
             if (matrix.Length > rows) {
                 rows = matrix.Length;
-                // Growth from the first operand does not break uniformity; only a later operand
-                // that is larger than everything before it does. For example, operands of 3x1 then
-                // 2x1 stay uniform, but 2x1 then 3x1 do not.
+                // Growth from the first operand does not break uniformity; a later operand that is
+                // larger or smaller than the size so far does. For example, operands of 3x1 then
+                // 3x1 stay uniform, but 3x1 then 2x1 do not.
                 if (d != 0) {
                     alreadyUniform = false;
                 }
+            } else if (matrix.Length < rows) {
+                alreadyUniform = false;
             }
             // Width is read from row 0 only, so every matrix must have a non-null first row; later
             // rows are assumed to be no wider.
@@ -51,6 +53,8 @@ internal class ArrayFormulaHelper {
                 if (d != 0) {
                     alreadyUniform = false;
                 }
+            } else if (matrix[0].Length < cols) {
+                alreadyUniform = false;
             }
         }
         // Returned as-is, with no copy, so callers get the same array and matrices they passed in.
@@ -149,7 +153,7 @@ internal class ArrayFormulaHelper {
             // The width is taken from the first left row and used for every row, so a null first
             // row makes the width 0 and a shorter later row throws.
             if (e == 0) {
-                width = leftRow.Length;
+                width = leftRow == null ? 0 : leftRow.Length;
             }
             result[e] = new object[width];
             for (int l = 0; l < width; l++) {
@@ -278,6 +282,9 @@ internal class ArrayFormulaHelper {
                     }
                     result[c][e] = first.ToString() + second.ToString();
                 }
+            } else {
+                result[c] = new object[1];
+                result[c][0] = item.ToString() + (scalar == null ? "" : scalar.ToString());
             }
         }
         return result;
