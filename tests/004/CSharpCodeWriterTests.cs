@@ -331,6 +331,30 @@ namespace Enterprise.Tests.Part4
             Assert.Equal(new[] { "9:OnError statement  is not implemented." }, warnings.ToArray());
         }
         [Fact]
+        public void CommentLeftAfterTheTypeEndsItsLine()
+        {
+            CSharpCodeWriter writer = new CSharpCodeWriter();
+            writer.GetCommentLines().Add(new CommentLine(" the end", new Point(0, 100)));
+
+            Assert.EndsWith("\t// the end\n}\n", Convert(Module(Call("A")), writer));
+        }
+
+        [Fact]
+        public void HandlerTypeIsFoundUnderTurkishCulture()
+        {
+            System.Globalization.CultureInfo saved = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("tr-TR");
+            try
+            {
+                Assert.Equal("new QueryContinueDragEventHandler(Form1_QueryContinueDrag)", CSharpCodeWriter.GetHandlerExpression("QueryContinueDrag", "Form1_QueryContinueDrag"));
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = saved;
+            }
+        }
+
+        [Fact]
         public void HostHooksNameDelegatesAndFillInitializeComponent()
         {
             CSharpCodeWriter writer = new CSharpCodeWriter();
