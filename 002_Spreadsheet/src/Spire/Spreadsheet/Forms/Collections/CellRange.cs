@@ -856,7 +856,7 @@ namespace Spire.Spreadsheet.Forms.Collections
                 }
             }
 
-            currentRow = partialRange ? LeftColumn - 1 : -1;
+            currentRow = partialRange ? TopRow - 1 : -1;
             currentColumn = partialRange ? LeftColumn - 1 : -1;
             return false;
         }
