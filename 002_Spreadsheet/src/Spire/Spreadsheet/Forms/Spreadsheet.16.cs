@@ -267,7 +267,7 @@ namespace Spire.Spreadsheet.Forms
                 {
                     num1 = 1;
                 }
-                if (num1 <= horizontalScroll.Maximum)
+                if (num1 < num2)
                 {
                     horizontalScroll.LargeChange = num1 + 1;
                     horizontalScroll.Maximum = num2 - 1 + num1;
@@ -299,7 +299,7 @@ namespace Spire.Spreadsheet.Forms
             {
                 num3 = 1;
             }
-            if (num3 <= verticalScroll.Maximum)
+            if (num3 < lastRow)
             {
                 verticalScroll.LargeChange = num3 + 1;
                 verticalScroll.Maximum = lastRow - 1 + num3;
