@@ -450,7 +450,11 @@ namespace Spire.Spreadsheet.Forms
                 if (IsMergedCell(custTopLeft))
                 {
                     CellRangeInfo merged = GetMergedRange(custTopLeft);
-                    sheet.SetActiveCell(merged.Top, sheet.GetNextColumn(SelectionType.Right, merged.Right));
+                    if (!docancel || editEnded)
+                    {
+                        sheet.SetActiveCell(merged.Top, sheet.GetNextColumn(SelectionType.Right, merged.Right));
+                        custTopLeft = sheet.GetActiveCellAddress();
+                    }
                 }
                 else
                 {
