@@ -4,20 +4,22 @@ internal class AutoFitter
 {
 	private Worksheet2 worksheet;
 	private System.Drawing.Graphics measureGraphics;
+	private System.Drawing.Bitmap measureBitmap;
 	internal AutoFitter(Worksheet2 sheet)
 	{
 		worksheet = sheet;
-		using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(10, 20))
-		{
-			measureGraphics = System.Drawing.Graphics.FromImage(bitmap);
-			bitmap.Dispose();
-		}
+		measureBitmap = new System.Drawing.Bitmap(10, 20);
+		measureGraphics = System.Drawing.Graphics.FromImage(measureBitmap);
 	}
 	~AutoFitter()
 	{
 		if (measureGraphics != null)
 		{
 			measureGraphics.Dispose();
+		}
+		if (measureBitmap != null)
+		{
+			measureBitmap.Dispose();
 		}
 	}
 	private bool IsRangeValid(int firstRow, int firstColumn, int lastRow, int lastColumn)
