@@ -15,16 +15,15 @@ internal class CellLayoutMeasurer
 
 	private Graphics measureGraphics = null;
 
+	private Bitmap measureBitmap = null;
+
 	internal CellLayoutMeasurer(Worksheet2 worksheet)
 	{
 		this.worksheet = worksheet;
 		// The Graphics only needs a device context for MeasureString; it is created once and
-		// reused for every cell measured.
-		using (Bitmap bitmap = new Bitmap(10, 20))
-		{
-			this.measureGraphics = Graphics.FromImage(bitmap);
-			bitmap.Dispose();
-		}
+		// reused for every cell measured. Its bitmap is kept with it so the surface stays valid.
+		this.measureBitmap = new Bitmap(10, 20);
+		this.measureGraphics = Graphics.FromImage(this.measureBitmap);
 	}
 
 	~CellLayoutMeasurer()
@@ -37,6 +36,10 @@ internal class CellLayoutMeasurer
 		if (this.measureGraphics != null)
 		{
 			this.measureGraphics.Dispose();
+		}
+		if (this.measureBitmap != null)
+		{
+			this.measureBitmap.Dispose();
 		}
 	}
 
