@@ -11,14 +11,14 @@ internal class TextMeasurer
 
 	private Worksheet2 sheet;
 	private System.Drawing.Graphics graphics;
+	private Bitmap bmp;
 
 	internal TextMeasurer(Worksheet2 spread)
 	{
 		sheet = spread;
 		// The Graphics is taken from a small bitmap and serves only to measure strings.
-		Bitmap bmp = new Bitmap(10,20);
+		bmp = new Bitmap(10,20);
 		graphics = Graphics.FromImage(bmp);
-		bmp.Dispose();
 	}
 
 
@@ -27,6 +27,10 @@ internal class TextMeasurer
 		if(graphics != null)
 		{
 			graphics.Dispose();
+		}
+		if(bmp != null)
+		{
+			bmp.Dispose();
 		}
 
 	}
