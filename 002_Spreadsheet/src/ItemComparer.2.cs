@@ -34,11 +34,16 @@ internal class ItemComparer : IComparer
         {
             return 1;
         }
-        if (a.ᜁ > b.abu)
+        if (a.ᜁ > b.ᜁ)
         {
             return 1;
         }
 
-        return -1;
+        if (a.ᜁ < b.ᜁ)
+        {
+            return -1;
+        }
+
+        return 0;
     }
 }
