@@ -37,7 +37,12 @@ internal class ValueComparer
 				r = 0;
 				break;
 			}
-			// Null sorts as an empty string against any value.
+			// Null compares as 0 against a number and as an empty string against any other value.
+			if (yc >= TypeCode.SByte && yc <= TypeCode.Decimal)
+			{
+				r = 0.0.CompareTo( ((IConvertible)y).ToDouble(System.Globalization.CultureInfo.InvariantCulture) );
+				break;
+			}
 			r = string.Empty.CompareTo( y.ToString() );
 			break;
 
