@@ -30,7 +30,11 @@ internal class ValueComparer
 		switch (typeCode)
 		{
 		case TypeCode.Empty:
-			if (typeCode2 != TypeCode.Empty)
+			if (typeCode2 >= TypeCode.SByte && typeCode2 <= TypeCode.Decimal)
+			{
+				num = 0.0.CompareTo(System.Convert.ToDouble(b, System.Globalization.CultureInfo.InvariantCulture));
+			}
+			else if (typeCode2 != TypeCode.Empty)
 			{
 				num = string.Empty.CompareTo(b.ToString());
 			}
