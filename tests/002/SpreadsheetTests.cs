@@ -133,6 +133,55 @@ namespace Enterprise.Tests.Part2
         }
 
         [Fact]
+        public void MergeTouchingAChainOfMergesStoresOneArea()
+        {
+            IWorksheet sheet = NewControl().GetActiveWorksheet();
+            sheet.Merge(new CellRangeInfo(0, 1, 1, 2));
+            sheet.Merge(new CellRangeInfo(1, 0, 2, 0));
+
+            sheet.Merge(new CellRangeInfo(0, 0, 0, 1));
+            Assert.Equal(1, sheet.MergeRangesCount);
+        }
+
+        [Fact]
+        public void CopyToPutsTheCellsOfEveryRowIntoTheArray()
+        {
+            IWorksheet sheet = NewControl().GetActiveWorksheet();
+            sheet.SetText(0, 0, "a");
+            sheet.SetText(1, 0, "b");
+            sheet.SetText(1, 1, "c");
+
+            object[] cells = new object[sheet.Cells.Count];
+            sheet.Cells.CopyTo(cells, 0);
+            Assert.Equal(3, cells.Length);
+            Assert.DoesNotContain(null, cells);
+        }
+
+        private class KeyedSpreadsheet : Spreadsheet
+        {
+            public void Press(System.Windows.Forms.Keys keys)
+            {
+                System.Windows.Forms.Message message = new System.Windows.Forms.Message();
+                ProcessCmdKey(ref message, keys);
+            }
+        }
+
+        [Fact]
+        public void ShiftEndWithoutASelectedRangeSelectsToTheRowEnd()
+        {
+            KeyedSpreadsheet control = new KeyedSpreadsheet();
+            IWorksheet sheet = control.GetActiveWorksheet();
+            sheet.ClearSelection();
+            Assert.Null(sheet.GetSelectedRange());
+
+            control.Press(System.Windows.Forms.Keys.End | System.Windows.Forms.Keys.Shift);
+            CellRangeInfo range = sheet.GetSelectedRange();
+            Assert.NotNull(range);
+            Assert.Equal(0, range.Left);
+            Assert.True(range.Right > 0);
+        }
+
+        [Fact]
         public void AddedSheetsCanBeSwitchedTo()
         {
             Spreadsheet control = NewControl();
