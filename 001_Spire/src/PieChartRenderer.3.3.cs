@@ -320,7 +320,7 @@ internal partial struct PieChartRenderer
 			{
 				fontScale = data.__n5feceb66ffc86f38d952786c() * 0.175f;
 			}
-			double ratio = leftValues[0];
+			double ratio = total == 0d ? 0.01 : (index < leftCount ? leftValues[index] : rightValues[index - leftCount]) / total;
 			SizeF labelSize = new SizeF(0f, 0f);
 			labelSize = MeasureTextBlock(context, data.msc(), seriesIndex, index - 1, ratio, fontScale, textFactor, leftValues[0]);
 			double labelX = 0d;
