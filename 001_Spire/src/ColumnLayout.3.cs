@@ -306,9 +306,7 @@ internal partial struct ColumnLayout
                 fontSize = layout.GetBaseSize() * 0.175f;
             }
 
-            // percentage starts as the aggregate value, but both branches below overwrite it
-            // before it is drawn.
-            double percentage = mainValues[0];
+            double percentage = total == 0d ? 0.01 : (index < mainCount ? mainValues[index] : secondValues[index - mainCount]) / total;
             SizeF labelSize = MeasureLabel(context, layout.GetPageList(), seriesIndex, index - 1, percentage, fontSize, pageHeight, mainValues[0]);
             double labelX = 0d;
             double labelY = 0d;
