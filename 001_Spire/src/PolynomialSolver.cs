@@ -232,13 +232,17 @@ internal class PolynomialSolver {
     while (rootCount > 0) {
       double[] derivative = sequence[1];
       double x = (lower + upper) / 2;
+      while (Evaluate(derivative, x) == 0 && Evaluate(coefficients, x) != 0 && x != upper) {
+        x = (x + upper) / 2;
+      }
       double step = 1e+300;
       double previousStep;
       do {
         previousStep = step;
         // Newton steps start at the midpoint and run while the step keeps shrinking; a growing
         // step ends the loop as divergence.
-        step = -Evaluate(coefficients, x) / Evaluate(derivative, x);
+        double value = Evaluate(coefficients, x);
+        step = value == 0 ? 0 : -value / Evaluate(derivative, x);
         x += step;
       } while (System.Math.Abs(previousStep) >= System.Math.Abs(step) && System.Math.Abs(step) >= stepTolerance);
       // Stops searching if Newton did not converge or the residual is not below 0.001; roots found
