@@ -254,12 +254,15 @@ internal class PolynomialMath
         {
             double[] derivative = sturm[1];
             double x = (low + high) / 2.0;
+            while (EvaluatePolynomial(derivative, x) == 0.0 && EvaluatePolynomial(coefficients, x) != 0.0 && x != high)
+                x = (x + high) / 2.0;
             double step = 1E300;
             double previousStep = 0.0;
             do
             {
                 previousStep = step;
-                step = -EvaluatePolynomial(coefficients, x) / EvaluatePolynomial(derivative, x);
+                double value = EvaluatePolynomial(coefficients, x);
+                step = value == 0.0 ? 0.0 : -value / EvaluatePolynomial(derivative, x);
                 x += step;
             }
             while (Math.Abs(previousStep) >= Math.Abs(step) && Math.Abs(step) >= stepTolerance);
@@ -273,7 +276,7 @@ internal class PolynomialMath
                 if (low <= x && x <= high)
                     roots.Add(x);
             }
-            while (Math.Abs(EvaluatePolynomial(coefficients, x)) < valueTolerance);
+            while (GetDegree(coefficients) > 1 && Math.Abs(EvaluatePolynomial(coefficients, x)) < valueTolerance);
 
             sturm = BuildSturmSequence(coefficients);
             count = CountRootsInRange(sturm, low, high);
