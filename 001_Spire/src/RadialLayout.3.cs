@@ -365,11 +365,12 @@ internal partial struct RadialLayout
                 // Steps back once so the outer loop's increment lands on the first point outside
                 // the bounds.
                 index--;
+                PointF lastDrawn = (PointF)segment[segment.Count - 1];
                 if (segment.Count == 2 || splitIndex == 0)
                 {
                     DrawScaledPolyline(context, pen, ToPointArray(segment), lineTension);
                     segment.Clear();
-                    segment.Add(point);
+                    segment.Add(lastDrawn);
                     wasInside = false;
                     wasOutside = false;
                 }
@@ -378,7 +379,7 @@ internal partial struct RadialLayout
                     context.DrawCurve(pen, ToPointArray(segment, 0, splitIndex), curveTension);
                     DrawScaledPolyline(context, pen, ToPointArray(segment, splitIndex, segment.Count - 1), lineTension);
                     segment.Clear();
-                    segment.Add(point);
+                    segment.Add(lastDrawn);
                     wasInside = false;
                     wasOutside = false;
                 }
