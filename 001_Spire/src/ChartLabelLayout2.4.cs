@@ -89,12 +89,13 @@ internal partial struct ChartLabelLayout2
                 // Steps back one so the increment at the end of the loop lands on the first
                 // outside point, or on the end of the list.
                 trailingIndex--;
+                PointF lastDrawn = (PointF)result[result.Count - 1];
 
                 if (result.Count == 2 || splitIndex == 0)
                 {
                     DrawCurve(context, pen, ToPointArray(result), truncateMark);
                     result.Clear();
-                    result.Add(currentPoint);
+                    result.Add(lastDrawn);
                     hasOutsidePoint = false;
                     hasInsidePoint = false;
                 }
@@ -105,7 +106,7 @@ internal partial struct ChartLabelLayout2
                     context.__n5feceb66ffc86f38d952786c(pen, CopyPointRange(result, 0, splitIndex), afterCoord);
                     DrawCurve(context, pen, CopyPointRange(result, splitIndex, result.Count - 1), truncateMark);
                     result.Clear();
-                    result.Add(currentPoint);
+                    result.Add(lastDrawn);
                     hasOutsidePoint = false;
                     hasInsidePoint = false;
                 }
