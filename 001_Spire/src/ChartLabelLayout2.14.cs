@@ -87,6 +87,7 @@ internal partial struct ChartLabelLayout2
             int stackIndex = builder.GetSeriesIndex(current, grouping, lineType);
             int seriesNumber = current.GetIndex();
             ArrayList points = new ArrayList();
+            ArrayList columnPoints = new ArrayList();
             double average = 0d;
             // The mean skips empty and hidden points but still divides by the full category count,
             // so those points count as zero. It is only used to place standard-deviation error
@@ -110,6 +111,7 @@ internal partial struct ChartLabelLayout2
                 if (point == null || point.IsEmpty())
                 {
                     points.Add(null);
+                    columnPoints.Add(null);
                     continue;
                 }
 
@@ -193,6 +195,7 @@ internal partial struct ChartLabelLayout2
                 if (total == 0d)
                 {
                     points.Add(null);
+                    columnPoints.Add(null);
                     continue;
                 }
 
@@ -335,6 +338,7 @@ internal partial struct ChartLabelLayout2
                 }
 
                 PointF location = new PointF(x, pointY);
+                columnPoints.Add(location);
                 // Points are kept sorted by X, so on a reversed category axis later categories are
                 // inserted ahead of earlier ones. Null placeholders are skipped when comparing but
                 // stay in the list.
@@ -381,7 +385,7 @@ internal partial struct ChartLabelLayout2
             {
                 DrawRadarSeries(context, current, points, plotArea);
             }
-            seriesPoints.Add(points);
+            seriesPoints.Add(columnPoints);
         }
 
         // Within each category, lowestY keeps the largest screen Y, which is the lowest on screen,
