@@ -97,6 +97,7 @@ internal partial struct ChartLayout2
             int stackIndex = builder.GetSeriesIndex(current, axisGroup, chartTypes);
             int currentIndex = current.GetIndex();
             ArrayList points = new ArrayList();
+            ArrayList columnPoints = new ArrayList();
             double average = 0d;
             for (int k = 0; k < categoryCount; k++)
             {
@@ -116,6 +117,7 @@ internal partial struct ChartLayout2
                 if (point == null || point.IsBlank())
                 {
                     points.Add(null);
+                    columnPoints.Add(null);
                     continue;
                 }
 
@@ -195,6 +197,7 @@ internal partial struct ChartLayout2
                 if (total == 0d)
                 {
                     points.Add(null);
+                    columnPoints.Add(null);
                     continue;
                 }
 
@@ -342,6 +345,7 @@ internal partial struct ChartLayout2
                 }
 
                 PointF location = new PointF(x, pointY);
+                columnPoints.Add(location);
                 // Points are kept ordered by X, so the line is joined left to right even when the
                 // category axis is reversed. Null placeholders for blank categories are skipped
                 // while searching.
@@ -388,7 +392,7 @@ internal partial struct ChartLayout2
             {
                 DrawSeriesLines(context, current, points, bounds);
             }
-            seriesPoints.Add(points);
+            seriesPoints.Add(columnPoints);
         }
 
         // For each category, the extremes and the first and last series across all stacked series
