@@ -95,6 +95,7 @@ internal partial struct ChartLayout2
 			builder.PrepareSeries(current, axisGroup, lineTypes);
 			int seriesOrder = current.GetIndex();
 			System.Collections.ArrayList positions = new System.Collections.ArrayList();
+			System.Collections.ArrayList columnPoints = new System.Collections.ArrayList();
 
 			double mean = 0d;
 			for (int index = 0; index < categoryCount; index++)
@@ -116,6 +117,7 @@ internal partial struct ChartLayout2
 				if (row == null || row.IsEmpty())
 				{
 					positions.Add(null);
+					columnPoints.Add(null);
 					continue;
 				}
 
@@ -257,6 +259,7 @@ internal partial struct ChartLayout2
 				}
 
 				System.Drawing.PointF position = new System.Drawing.PointF(x, y);
+				columnPoints.Add(position);
 				if (positions.Count == 0)
 				{
 					positions.Add(position);
@@ -302,7 +305,7 @@ internal partial struct ChartLayout2
 			{
 				DrawSeriesLines(context, series, positions, bounds);
 			}
-			seriesPoints.Add(positions);
+			seriesPoints.Add(columnPoints);
 		}
 
 		for (int pointIndex = 0; pointIndex < categoryCount; pointIndex++)
