@@ -110,6 +110,7 @@ internal partial struct ChartLayoutEngine
             int currentIndex = current.GetIndex();
             System.Drawing.Pen pen = PenFactory.CreatePen(current.GetLineFormat());
             System.Collections.ArrayList linePoints = new System.Collections.ArrayList();
+            System.Collections.ArrayList columnPoints = new System.Collections.ArrayList();
             // The mean is taken from the given series, not from the current one, and blank or
             // missing points add nothing while still counting in the divisor.
             double average = 0.0;
@@ -143,6 +144,7 @@ internal partial struct ChartLayoutEngine
                 if (dataPoint == null)
                 {
                     linePoints.Add(null);
+                    columnPoints.Add(null);
                     continue;
                 }
 
@@ -347,6 +349,7 @@ internal partial struct ChartLayoutEngine
                 }
 
                 PointF linePoint = new PointF(pointX, pointY);
+                columnPoints.Add(linePoint);
                 // Points are kept sorted by X so reversed axes still draw left to right; nulls are
                 // skipped while looking for the insert position.
                 if (linePoints.Count == 0)
@@ -396,7 +399,7 @@ internal partial struct ChartLayoutEngine
             {
                 DrawSeriesLines(context, current, (System.Collections.IList)linePoints, pen, bounds);
             }
-            seriesPoints.Add(linePoints);
+            seriesPoints.Add(columnPoints);
         }
 
         // For each category, gathers the stacked points of all series to find the extreme rows for
