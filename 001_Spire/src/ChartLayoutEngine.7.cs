@@ -95,6 +95,7 @@ internal partial struct ChartLayoutEngine
             int seriesIndex = current.GetIndex();
             Pen l = PenFactory.CreatePen(current.GetLineFormat()); // line pen
             ArrayList ptsList = new ArrayList();
+            ArrayList columnPoints = new ArrayList();
 
             double average = 0d;
             for (int i = 0; i < categoryCount; i++)
@@ -120,6 +121,7 @@ internal partial struct ChartLayoutEngine
                 if (point == null || point.IsBlank() || point.IsHidden())
                 {
                     ptsList.Add(null);
+                    columnPoints.Add(null);
                     continue;
                 }
 
@@ -260,6 +262,7 @@ internal partial struct ChartLayoutEngine
                     y -= by;
 
                 PointF location = new PointF(xPos, y);
+                columnPoints.Add(location);
                 // Keeps ptsList ordered by X, skipping null gaps: a new point goes before the
                 // first visible point with a larger X, so a reversed axis still yields
                 // left-to-right order.
@@ -305,7 +308,7 @@ internal partial struct ChartLayoutEngine
             if (current.Equals(series))
                 DrawSeriesLines(context, series, ptsList, l, bounds);
 
-            seriesPoints.Add(ptsList);
+            seriesPoints.Add(columnPoints);
         }
 
         for (int pointIndex = 0; pointIndex < categoryCount; pointIndex++)
