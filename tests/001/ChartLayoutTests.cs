@@ -28,6 +28,21 @@ namespace Enterprise.Tests.Part1
 		}
 
 		[Fact]
+		public void FitThroughTheOriginCountsNoIntercept()
+		{
+			// y = 2, 5, 5, 9 at x = 1..4 with the intercept fixed at 0: slope Σxy / Σx² = 63 / 30, residual sum 2.7 on
+			// n - k = 3 degrees of freedom, regression sum Σŷ² = 132.3, so R² = 0.98, F = 147 and the slope's error √(0.9 / 30).
+			double[] y = { 2d, 5d, 5d, 9d };
+			double[][] x = { new[] { 1d }, new[] { 2d }, new[] { 3d }, new[] { 4d } };
+			object[][] fit = RegressionMath.FitLinearModelWithStats(y, x);
+			Assert.Equal(2.1d, (double)fit[0][0], 9);
+			Assert.Equal(3d, (double)fit[3][1]);
+			Assert.Equal(0.98d, (double)fit[2][0], 9);
+			Assert.Equal(147d, (double)fit[3][0], 9);
+			Assert.Equal(Math.Sqrt(0.03d), (double)fit[1][0], 9);
+		}
+
+		[Fact]
 		public void FlatDataGivesTheFormulaErrorValues()
 		{
 			// A constant series has no spread: the correlation is #DIV/0!, and a fit whose coefficients all come out

@@ -33,6 +33,14 @@ namespace Enterprise.Tests.Part1
 		}
 
 		[Fact]
+		public void FindRootsInInterval_finds_the_roots_when_the_slope_is_zero_at_the_midpoint()
+		{
+			// x² - 1 on [-2, 2]: Newton starts at the midpoint 0, where the derivative is 0.
+			double[] roots = PolynomialRoots.FindRootsInInterval(new[] { -1d, 0d, 1d }, -2d, 2d);
+			Assert.Equal(new[] { -1d, 1d }, Array.ConvertAll(roots, r => Math.Round(r, 6)));
+		}
+
+		[Fact]
 		public void CountRootsInInterval_counts_distinct_real_roots_by_sturm_sign_changes()
 		{
 			double[][] sequence = PolynomialRoots.BuildSturmSequence(Cubic);
