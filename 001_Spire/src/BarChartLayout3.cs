@@ -313,10 +313,10 @@ internal struct BarChartLayout3
 					double size = bounds.Height / (verticalAxis.ahxh.Count - 1) * averageY * verticalLabel.__n4e07408562bedb8b60ce05c1();
 					float.TryParse(size.ToString(), out markWidth);
 					markHeight = markWidth;
-					// Unlike the horizontal case, this centre is a raw bar length minus bounds.Y /
-					// pointCount, not offset from baseY; pointCount is an int, so the division
-					// truncates.
-					float centerY = (float)((averageY - baseValue) / (verticalMax - verticalMin) * bounds.Height) - bounds.Y / pointCount;
+					// The deviation bar is placed from the average value, measured from the base line in
+					// the direction of the vertical axis.
+					float averageStep = (float)((averageY - baseValue) / (verticalMax - verticalMin) * bounds.Height);
+					float centerY = verticalAxis.__n2c624232cdd221771294dfbb() ? baseY + averageStep : baseY - averageStep;
 					verticalLabel.rcy(new PointF(anchor.X, centerY), markWidth, markHeight);
 					break;
 				}
