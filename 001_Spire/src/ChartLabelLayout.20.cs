@@ -247,9 +247,10 @@ internal partial struct ChartLabelLayout
                         {
                             float.TryParse((plotRect.Height / (verticalAxis.TickValues.Count - 1) * averageY * verticalLabel.GetOffset()).ToString(), out labelDx);
                             labelDy = labelDx;
-                            // Unlike the horizontal case, this Y is not offset from baseY, and
-                            // plotRect.Y is divided by pointCount.
-                            float averageTop = (float)((averageY - baseValue) / (yMax - yMin) * plotRect.Height) - plotRect.Y / pointCount;
+                            // The deviation bar is placed from the average value, measured from the base line in
+                            // the direction of the vertical axis.
+                            float averageStep = (float)((averageY - baseValue) / (yMax - yMin) * plotRect.Height);
+                            float averageTop = verticalAxis.IsReversed() ? baseY + averageStep : baseY - averageStep;
                             verticalLabel.Place(new PointF(labelPoint.X, averageTop), labelDx, labelDy);
                             break;
                         }
