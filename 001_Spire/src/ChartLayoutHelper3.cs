@@ -254,9 +254,10 @@ internal struct ChartLayoutHelper3 {
                     length = bounds.Height / (yAxis.ahxb.Count - 1) * meanY * yErrorBars.__n4e07408562bedb8b60ce05c1();
                     float.TryParse(length.ToString(), out plusLength);
                     minusLength = plusLength;
-                    // Unlike the horizontal case, this y position is neither measured from baseY
-                    // nor flipped for a reversed axis.
-                    float meanPy = (float)((meanY - baseValue) / (yMax - yMin) * bounds.Height) - bounds.Y / count;
+                    // The deviation bar is placed from the average value, measured from the base line in
+                    // the direction of the vertical axis.
+                    float averageStep = (float)((meanY - baseValue) / (yMax - yMin) * bounds.Height);
+                    float meanPy = yAxis.__n2c624232cdd221771294dfbb() ? baseY + averageStep : baseY - averageStep;
                     PointF meanPoint = new PointF(barPoint.X, meanPy);
                     yErrorBars.rcv(meanPoint, plusLength, minusLength);
                     break;
