@@ -306,10 +306,10 @@ internal struct ChartRenderer3
                             barLength = rect.Height / (yAxis.Values.Count - 1) * averageY * yErrorBars.GetValue();
                             float.TryParse(barLength.ToString(), out plusLength);
                             minusLength = plusLength;
-                            // This position is computed relative to the origin offset and has
-                            // rect.Y / pointCount subtracted; it does not go through baseY like
-                            // the other rows.
-                            float averageYPosition = (float)((averageY - origin) / (yMax - yMin) * rect.Height) - rect.Y / pointCount;
+                            // The deviation bar is placed from the average value, measured from the base line in
+                            // the direction of the vertical axis.
+                            float averageStep = (float)((averageY - origin) / (yMax - yMin) * rect.Height);
+                            float averageYPosition = yAxis.IsReversed() ? baseY + averageStep : baseY - averageStep;
                             PointF averageCenter = new PointF(barCenter.X, averageYPosition);
                             yErrorBars.Draw(averageCenter, plusLength, minusLength);
                             break;
