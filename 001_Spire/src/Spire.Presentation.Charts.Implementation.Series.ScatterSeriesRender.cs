@@ -251,7 +251,8 @@ internal struct BubbleChartLayout
                         minusLength = plusLength;
                         // The y standard deviation bar is placed from the mean y. It is drawn
                         // here, and the draw after the switch is skipped for this type.
-                        float meanPositionY = (float)((meanY - crossValue) / (yMax - yMin) * bounds.Height) - bounds.Y / pointCount;
+                        float averageStep = (float)((meanY - crossValue) / (yMax - yMin) * bounds.Height);
+                        float meanPositionY = yAxis.IsReversed() ? baseY + averageStep : baseY - averageStep;
                         yErrorBars.Draw(new PointF(errorOrigin.X, meanPositionY), plusLength, minusLength);
                         break;
                     case TabStop.StandardError:
