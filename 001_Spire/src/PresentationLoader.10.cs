@@ -697,6 +697,9 @@ internal sealed partial class PresentationLoader
 			break;
 
 		case LineDashStyleType.SystemDot:
+			shapeRecord.GetLine().ApplyAlternate(DozenCode.SystemDot);
+			break;
+
 		default:
 			shapeRecord.GetLine().ApplyAlternate(DozenCode.Solid);
 			break;
