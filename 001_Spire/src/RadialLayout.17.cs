@@ -49,8 +49,6 @@ internal partial struct RadialLayout
             return;
         }
 
-        // Empty points keep a placeholder branch only for the first and third quadrants.
-        bool keepEmptyBranches = angle < 90 || (angle >= 180 && angle < 270);
         bool reverseSeries = angle < 90 || angle >= 270;
         bool reverseCategories = angle >= 180;
         // The label corner follows the series order: vertex 0 when series run in reverse, vertex 1
@@ -97,10 +95,7 @@ internal partial struct RadialLayout
                 AnimationSequence2 point = points.GetEntry(pointIndex);
                 if (point == null || point.__n5feceb66ffc86f38d952786c())
                 {
-                    if (keepEmptyBranches)
-                    {
-                        branches.Add(null);
-                    }
+                    branches.Add(null);
                     continue;
                 }
 
