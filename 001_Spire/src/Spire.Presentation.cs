@@ -230,9 +230,13 @@ internal partial struct AxisLabelLayout
 
 		int rounds = 2;
 		Rectangle start = PathConverter.amfb(bounds);
+		var originalTop = owner.aggo;
+		var originalBottom = owner.aggq;
 		while (rounds > 0)
 		{
 			bounds = new Rectangle(start.X, start.Y, start.Width, start.Height);
+			owner.aggo = originalTop;
+			owner.aggq = originalBottom;
 			int excess = (int)(extent.Height - position);
 			if (excess > 0)
 			{
