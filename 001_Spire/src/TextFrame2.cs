@@ -456,11 +456,11 @@ internal sealed partial class TextFrame2 : PptObject, IActiveSlide, ITextFramePr
 					int bulletFlags = EndianBinaryCodec.ReadInt16At(data, start + offset);
 					offset += 2;
 					properties.acsz = GetFlagState(mask, bulletFlags, 4);
-					if ((bulletFlags & 4) != 0)
+					if ((mask & 4) != 0 && (bulletFlags & 4) != 0)
 					{
 						properties.acsz = TriState.True;
 					}
-					else
+					else if ((mask & 4) != 0)
 					{
 						properties.acsz = TriState.False;
 					}
