@@ -121,7 +121,7 @@ internal partial struct LabelLayout3
             // Points are stored at ten times device scale, so they are divided by 10 before the
             // test against the device clip bounds; a point the test accepts is nulled and later
             // treated as a break in the line.
-            if (StrokeDrawing.ContainsPoint(new PointF(point.X / 10f, point.Y / 10f), clipBounds))
+            if (StrokeDrawing.IsOutside(new PointF(point.X / 10f, point.Y / 10f), clipBounds))
             {
                 points[i] = null;
             }
@@ -322,7 +322,7 @@ internal partial struct LabelLayout3
                 }
             }
 
-            bool inside = StrokeDrawing.ContainsPoint(point, clip);
+            bool inside = StrokeDrawing.IsOutside(point, clip);
             if (!inside)
             {
                 if (wasInside)
@@ -344,7 +344,7 @@ internal partial struct LabelLayout3
                 while (index < points.Count)
                 {
                     PointF next = (PointF)points[index];
-                    if (!StrokeDrawing.ContainsPoint(next, clip))
+                    if (!StrokeDrawing.IsOutside(next, clip))
                     {
                         break;
                     }
