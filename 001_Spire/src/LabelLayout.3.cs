@@ -32,7 +32,7 @@ internal partial class LabelLayout
 			// Points are stored at ten times drawing scale, so they are divided by 10 before the
 			// clip test; a point that passes the test is nulled and so breaks the line into
 			// separate runs.
-			if (Painter.ContainsPoint(new PointF(point.X / 10f, point.Y / 10f), clip))
+			if (Painter.IsOutside(new PointF(point.X / 10f, point.Y / 10f), clip))
 			{
 				points[i] = null;
 			}
@@ -199,7 +199,7 @@ internal partial class LabelLayout
 					continue;
 				}
 			}
-			bool inside = Painter.ContainsPoint(point, bounds);
+			bool inside = Painter.IsOutside(point, bounds);
 			if (!inside)
 			{
 				if (wasInside)
@@ -224,7 +224,7 @@ internal partial class LabelLayout
 				while (index < points.Count)
 				{
 					PointF nextPoint = (PointF)points[index];
-					if (!Painter.ContainsPoint(nextPoint, bounds))
+					if (!Painter.IsOutside(nextPoint, bounds))
 					{
 						break;
 					}
