@@ -82,6 +82,7 @@ internal struct ChartLayoutHelper3 {
         DataPointCollection2 dataPoints = series.avkj();
         double meanX = 0d;
         double meanY = 0d;
+        int summedCount = 0;
         for (int index = 0; index < count; index++) {
             DataPoint point = dataPoints.aeoa(index);
             if (point == null || point.__n5feceb66ffc86f38d952786c() || point.__n6b86b273ff34fce19d6b804e()) {
@@ -89,11 +90,14 @@ internal struct ChartLayoutHelper3 {
             }
             meanX += point.__neb1e33e8a81b697b75855af6();
             meanY += point.__n3fdba35f04dc8c462986c992();
+            summedCount++;
         }
-        // The sums skip null, hidden and blank points but still divide by count, so skipped points
-        // pull the means toward zero. With count 0 both means become NaN.
-        meanX /= count;
-        meanY /= count;
+        // The sums skip null, hidden and blank points, and so does the divisor. With no summed
+        // point both means stay 0.
+        if (summedCount > 0) {
+            meanX /= summedCount;
+            meanY /= summedCount;
+        }
 
         bool allBlank = true;
         // Reads each point without a null check, so this loop expects every index below count to
