@@ -99,8 +99,8 @@ internal struct BarChartLayout3
 		double averageX = 0.0;
 		double averageY = 0.0;
 		int i = 0;
-		// Sums only present, unflagged points, but the division below uses the full pointCount, so
-		// skipped points pull both averages toward zero.
+		int summedCount = 0;
+		// Sums only present, unflagged points, and the division below counts only those points.
 		while (i < pointCount)
 		{
 			DataPoint3 dataPoint = dataPoints.aeog(i);
@@ -108,12 +108,16 @@ internal struct BarChartLayout3
 			{
 				averageX += dataPoint.__neb1e33e8a81b697b75855af6();
 				averageY += dataPoint.__n3fdba35f04dc8c462986c992();
+				summedCount++;
 			}
 			i++;
 		}
-		// With pointCount of zero both averages become NaN.
-		averageX /= pointCount;
-		averageY /= pointCount;
+		// With no summed point both averages stay 0.
+		if (summedCount > 0)
+		{
+			averageX /= summedCount;
+			averageY /= summedCount;
+		}
 		// If every point carries the flag, flagged points are drawn instead of skipped; otherwise
 		// flagged points are skipped. This loop ignores missing (null) points.
 		bool allFlagged = true;
