@@ -82,6 +82,7 @@ internal partial struct ChartLayoutEngine
             int iSerNo = ser.axvf();
             System.Drawing.Pen penSerFormat = PenFactory.amig(ser.axur());
             System.Collections.ArrayList points = new System.Collections.ArrayList();
+            System.Collections.ArrayList categoryPoints = new System.Collections.ArrayList();
 
             //平均值
             double dAverage = 0d;
@@ -101,6 +102,7 @@ internal partial struct ChartLayoutEngine
                 if (dataPoint == null)
                 {
                     points.Add(null);
+                    categoryPoints.Add(null);
                     continue;
                 }
 
@@ -170,6 +172,7 @@ internal partial struct ChartLayoutEngine
                 if (dTotal == 0d)
                 {
                     points.Add(null);
+                    categoryPoints.Add(null);
                     continue;
                 }
 
@@ -187,6 +190,7 @@ internal partial struct ChartLayoutEngine
                 {
                     double dErr;
                     double dLen;
+                    double tickInterval = valAxis.pci.Count > 1 ? (double)clientBounds.Height / (valAxis.pci.Count - 1) : 0d;
                     switch (errorBar.__n7902699be42c8a8e46fbbb45())
                     {
                         case TabStop.Custom:
@@ -204,7 +208,7 @@ internal partial struct ChartLayoutEngine
                             // One tick interval is height/(tick count-1) px. The error amount is
                             // scaled by how many major units it spans. For example, 300 px over 7
                             // ticks is 50 px per unit, so an error of 2 units gives 100 px.
-                            dLen = clientBounds.Height / (valAxis.pci.Count - 1) * (dErr / valAxis.__n8527a891e224136950ff32ca());
+                            dLen = tickInterval * (dErr / valAxis.__n8527a891e224136950ff32ca());
                             // If parsing fails, TryParse leaves the length at zero.
                             float.TryParse(dLen.ToString(), out fPlus);
                             try
@@ -215,23 +219,23 @@ internal partial struct ChartLayoutEngine
                             {
                                 ErrorLogger.aepy(ex);
                             }
-                            dLen = clientBounds.Height / (valAxis.pci.Count - 1) * (dErr / valAxis.__n8527a891e224136950ff32ca());
+                            dLen = tickInterval * (dErr / valAxis.__n8527a891e224136950ff32ca());
                             float.TryParse(dLen.ToString(), out fMinus);
                             break;
                         case TabStop.FixedValue:
-                            dLen = clientBounds.Height / (valAxis.pci.Count - 1) * (errorBar.__n4e07408562bedb8b60ce05c1() / valAxis.__n8527a891e224136950ff32ca());
+                            dLen = tickInterval * (errorBar.__n4e07408562bedb8b60ce05c1() / valAxis.__n8527a891e224136950ff32ca());
                             float.TryParse(dLen.ToString(), out fPlus);
                             fMinus = fPlus;
                             break;
                         case TabStop.Percentage:
-                            dLen = clientBounds.Height / (valAxis.pci.Count - 1) * (dataPoint.__n3fdba35f04dc8c462986c992() / valAxis.__n8527a891e224136950ff32ca() * (errorBar.__n4e07408562bedb8b60ce05c1() / 100d));
+                            dLen = tickInterval * (dataPoint.__n3fdba35f04dc8c462986c992() / valAxis.__n8527a891e224136950ff32ca() * (errorBar.__n4e07408562bedb8b60ce05c1() / 100d));
                             float.TryParse(dLen.ToString(), out fPlus);
                             fMinus = fPlus;
                             break;
                         case TabStop.StandardDeviation:
                             // This length is the mean times the bar amount in tick intervals. The
                             // bar is drawn right away at its own Y, based on the mean.
-                            dLen = clientBounds.Height / (valAxis.pci.Count - 1) * dAverage * errorBar.__n4e07408562bedb8b60ce05c1();
+                            dLen = tickInterval * dAverage * errorBar.__n4e07408562bedb8b60ce05c1();
                             float.TryParse(dLen.ToString(), out fPlus);
                             fMinus = fPlus;
                             float fMeanY = (float)(dAverage / (dMax - dMin) * clientBounds.Height) - clientBounds.Y / iCount;
@@ -239,9 +243,9 @@ internal partial struct ChartLayoutEngine
                             break;
                         case TabStop.StandardError:
                             if (clientBounds.Height <= clientBounds.Width)
-                                fPlus = (float)(clientBounds.Height / (valAxis.pci.Count - 1) * 1.2);
+                                fPlus = (float)(tickInterval * 1.2);
                             else
-                                fPlus = (float)(clientBounds.Height / (valAxis.pci.Count - 1) * 0.8);
+                                fPlus = (float)(tickInterval * 0.8);
                             fMinus = fPlus;
                             break;
                         default: break;
@@ -281,6 +285,7 @@ internal partial struct ChartLayoutEngine
                     fY = dVal < 0d ? fBaseY + fY : fBaseY - fY;
 
                 System.Drawing.PointF ptNow = new System.Drawing.PointF(fX, fY);
+                categoryPoints.Add(ptNow);
                 // Keeps the list sorted by X and skips null holes. A new point goes before the
                 // first point with a larger X, or at the end if there is none.
                 if (points.Count == 0)
@@ -318,7 +323,7 @@ internal partial struct ChartLayoutEngine
             if (ser.Equals(chart))
                 DrawSeriesLines(graph, ser, (System.Collections.IList)points, penSerFormat, clientBounds);
 
-            seriesPoints.Add(points);
+            seriesPoints.Add(categoryPoints);
         }
 
         //高低点连线与涨跌柱线
