@@ -92,6 +92,7 @@ internal partial struct ChartLayoutEngine
 			int seriesIndex = current.axvf();
 			Pen pen = PenFactory.amig(current.axur());
 			ArrayList points = new ArrayList();
+			ArrayList categoryPoints = new ArrayList();
 			PointCollection dataPoints = current.axuv();
 
 			double average = 0d;
@@ -125,6 +126,7 @@ internal partial struct ChartLayoutEngine
 					// A null placeholder keeps list indices aligned with point indices for the
 					// high-low and up/down bar pass.
 					points.Add(null);
+					categoryPoints.Add(null);
 					continue;
 				}
 
@@ -230,6 +232,7 @@ internal partial struct ChartLayoutEngine
 					}
 
 					double scaled;
+					double tickInterval = valueAxis.pci.Count > 1 ? (double)bounds.Height / (valueAxis.pci.Count - 1) : 0d;
 					switch (errorBars.__n7902699be42c8a8e46fbbb45())
 					{
 						case TabStop.Custom:
@@ -255,7 +258,7 @@ internal partial struct ChartLayoutEngine
 							}
 							// One value-axis unit is the height of one gridline interval scaled by
 							// __n8527a891e224136950ff32ca().
-							scaled = bounds.Height / (valueAxis.pci.Count - 1) * (customValue / valueAxis.__n8527a891e224136950ff32ca());
+							scaled = tickInterval * (customValue / valueAxis.__n8527a891e224136950ff32ca());
 							// Round-trips through text to get a float; if parsing fails the length
 							// is zero.
 							float.TryParse(scaled.ToString(), out plusLength);
@@ -275,17 +278,17 @@ internal partial struct ChartLayoutEngine
 							{
 								ErrorLogger.aepy(ex);
 							}
-							scaled = bounds.Height / (valueAxis.pci.Count - 1) * (customValue / valueAxis.__n8527a891e224136950ff32ca());
+							scaled = tickInterval * (customValue / valueAxis.__n8527a891e224136950ff32ca());
 							float.TryParse(scaled.ToString(), out minusLength);
 							break;
 						}
 						case TabStop.FixedValue:
-							scaled = bounds.Height / (valueAxis.pci.Count - 1) * (errorBars.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
+							scaled = tickInterval * (errorBars.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
 							float.TryParse(scaled.ToString(), out plusLength);
 							minusLength = plusLength;
 							break;
 						case TabStop.Percentage:
-							scaled = bounds.Height / (valueAxis.pci.Count - 1) * (dataPoint.__n3fdba35f04dc8c462986c992() / valueAxis.__n8527a891e224136950ff32ca() * (errorBars.__n4e07408562bedb8b60ce05c1() / 100d));
+							scaled = tickInterval * (dataPoint.__n3fdba35f04dc8c462986c992() / valueAxis.__n8527a891e224136950ff32ca() * (errorBars.__n4e07408562bedb8b60ce05c1() / 100d));
 							float.TryParse(scaled.ToString(), out plusLength);
 							minusLength = plusLength;
 							break;
@@ -294,7 +297,7 @@ internal partial struct ChartLayoutEngine
 							// The standard-deviation bar is centred on the series average, not on
 							// the point, so it is drawn here and skipped by the general call
 							// below.
-							scaled = bounds.Height / (valueAxis.pci.Count - 1) * (deviation * errorBars.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
+							scaled = tickInterval * (deviation * errorBars.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
 							float.TryParse(scaled.ToString(), out plusLength);
 							minusLength = plusLength;
 							float meanOffset = (float)(average / (axisMax - axisMin) * bounds.Height);
@@ -309,11 +312,11 @@ internal partial struct ChartLayoutEngine
 							// data.
 							if (bounds.Height <= bounds.Width)
 							{
-								plusLength = (float)(bounds.Height / (valueAxis.pci.Count - 1) * 1.2);
+								plusLength = (float)(tickInterval * 1.2);
 							}
 							else
 							{
-								plusLength = (float)(bounds.Height / (valueAxis.pci.Count - 1) * 0.8);
+								plusLength = (float)(tickInterval * 0.8);
 							}
 							minusLength = plusLength;
 							break;
@@ -338,6 +341,7 @@ internal partial struct ChartLayoutEngine
 				}
 
 				PointF position = new PointF((float)pointX, pointY);
+				categoryPoints.Add(position);
 				points.Add(position);
 				if (current.Equals(series))
 				{
@@ -361,7 +365,7 @@ internal partial struct ChartLayoutEngine
 			}
 			// Every series' points are kept, even undrawn ones, because the bar pass needs the
 			// whole group.
-			seriesPoints.Add(points);
+			seriesPoints.Add(categoryPoints);
 		}
 
 		for (int pointIndex = 0; pointIndex < pointCount; pointIndex++)
