@@ -164,6 +164,7 @@ internal partial struct ChartLayoutEngine
                 {
                     double valPix;
                     double customValue;
+                    double tickInterval = valueAxis.TickValues.Count > 1 ? (double)bounds.Height / (valueAxis.TickValues.Count - 1) : 0d;
                     switch (errorBars.GetValueType())
                     {
                         case TabStop.Custom:
@@ -184,7 +185,7 @@ internal partial struct ChartLayoutEngine
                             // One major unit maps to one tick interval, e.g. height 300 with 4
                             // ticks is 100 px per unit, so custom 5 on major unit 10 is 50 px.
                             // Values are picked by the point's index.
-                            valPix = bounds.Height / (valueAxis.TickValues.Count - 1) * (customValue / valueAxis.GetMajorUnit());
+                            valPix = tickInterval * (customValue / valueAxis.GetMajorUnit());
                             // TryParse leaves the result at 0 when the text does not parse.
                             float.TryParse(valPix.ToString(), out plus);
 
@@ -199,18 +200,18 @@ internal partial struct ChartLayoutEngine
                             {
                                 ErrorLogger.Log(ex);
                             }
-                            valPix = bounds.Height / (valueAxis.TickValues.Count - 1) * (customValue / valueAxis.GetMajorUnit());
+                            valPix = tickInterval * (customValue / valueAxis.GetMajorUnit());
                             float.TryParse(valPix.ToString(), out minus);
                             break;
 
                         case TabStop.Fixed:
-                            valPix = bounds.Height / (valueAxis.TickValues.Count - 1) * (errorBars.GetValue() / valueAxis.GetMajorUnit());
+                            valPix = tickInterval * (errorBars.GetValue() / valueAxis.GetMajorUnit());
                             float.TryParse(valPix.ToString(), out plus);
                             minus = plus;
                             break;
 
                         case TabStop.Percentage:
-                            valPix = bounds.Height / (valueAxis.TickValues.Count - 1) * (point.GetValue() / valueAxis.GetMajorUnit() * (errorBars.GetValue() / 100d));
+                            valPix = tickInterval * (point.GetValue() / valueAxis.GetMajorUnit() * (errorBars.GetValue() / 100d));
                             float.TryParse(valPix.ToString(), out plus);
                             minus = plus;
                             break;
@@ -218,7 +219,7 @@ internal partial struct ChartLayoutEngine
                         case TabStop.StandardDeviation:
                             // Here the bar is anchored at the series mean, and it is added inside
                             // this case, so the generic steps below skip this type.
-                            valPix = bounds.Height / (valueAxis.TickValues.Count - 1) * (deviation * errorBars.GetValue() / valueAxis.GetMajorUnit());
+                            valPix = tickInterval * (deviation * errorBars.GetValue() / valueAxis.GetMajorUnit());
                             float.TryParse(valPix.ToString(), out plus);
                             minus = plus;
                             float meanOffset = (float)((average - originValue) / (maximum - minimum) * bounds.Height);
@@ -236,9 +237,9 @@ internal partial struct ChartLayoutEngine
                             // Standard error uses a fixed 1.2 or 0.8 tick intervals, chosen by the
                             // plot area's aspect.
                             if (bounds.Height <= bounds.Width)
-                                plus = (float)(bounds.Height / (valueAxis.TickValues.Count - 1) * 1.2);
+                                plus = (float)(tickInterval * 1.2);
                             else
-                                plus = (float)(bounds.Height / (valueAxis.TickValues.Count - 1) * 0.8);
+                                plus = (float)(tickInterval * 0.8);
                             minus = plus;
                             break;
                     }
