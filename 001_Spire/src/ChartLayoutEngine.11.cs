@@ -230,6 +230,7 @@ internal partial struct ChartLayoutEngine
                 {
                     double scaled;
                     float deviationY = 0.0f;
+                    double tickInterval = valueAxis.Ticks.Count > 1 ? (double)bounds.Height / (valueAxis.Ticks.Count - 1) : 0d;
                     switch (errorBars.GetValueType())
                     {
                         case TabStop.Custom:
@@ -246,7 +247,7 @@ internal partial struct ChartLayoutEngine
                             // A value is turned into pixels as pixels per tick times the number of
                             // major units; with 200 pixels, 5 ticks and major unit 10, an amount
                             // of 5 gives 50 * 0.5 = 25.
-                            scaled = bounds.Height / (valueAxis.Ticks.Count - 1) * (amount / valueAxis.GetMajorUnit());
+                            scaled = tickInterval * (amount / valueAxis.GetMajorUnit());
                             // Round-tripping through a string keeps plusLength at 0 when the
                             // double cannot parse as a float.
                             float.TryParse(scaled.ToString(), out plusLength);
@@ -259,16 +260,16 @@ internal partial struct ChartLayoutEngine
                             {
                                 ErrorLogger.Log(minusError);
                             }
-                            scaled = bounds.Height / (valueAxis.Ticks.Count - 1) * (amount / valueAxis.GetMajorUnit());
+                            scaled = tickInterval * (amount / valueAxis.GetMajorUnit());
                             float.TryParse(scaled.ToString(), out minusLength);
                             break;
                         case TabStop.FixedValue:
-                            scaled = bounds.Height / (valueAxis.Ticks.Count - 1) * (errorBars.GetValue() / valueAxis.GetMajorUnit());
+                            scaled = tickInterval * (errorBars.GetValue() / valueAxis.GetMajorUnit());
                             float.TryParse(scaled.ToString(), out plusLength);
                             minusLength = plusLength;
                             break;
                         case TabStop.Percentage:
-                            scaled = bounds.Height / (valueAxis.Ticks.Count - 1) * (dataPoint.GetValue() / 
+                            scaled = tickInterval * (dataPoint.GetValue() / 
                                 valueAxis.GetMajorUnit() * (errorBars.GetValue() / 100.0));
                             float.TryParse(scaled.ToString(), out plusLength);
                             minusLength = plusLength;
@@ -277,7 +278,7 @@ internal partial struct ChartLayoutEngine
                             // Standard deviation bars are recorded at deviationY rather than at
                             // the point, so they are added here and skipped by the general add
                             // below.
-                            scaled = bounds.Height / (valueAxis.Ticks.Count - 1) * (deviation * errorBars.GetValue() / valueAxis.GetMajorUnit());
+                            scaled = tickInterval * (deviation * errorBars.GetValue() / valueAxis.GetMajorUnit());
                             float.TryParse(scaled.ToString(), out plusLength);
                             minusLength = plusLength;
                             float meanOffset = (float)(average / (axisMax - axisMin) * bounds.Height);
@@ -288,11 +289,11 @@ internal partial struct ChartLayoutEngine
                             // wide plot areas than in tall ones.
                             if (bounds.Height <= bounds.Width)
                             {
-                                plusLength = (float)(bounds.Height / (valueAxis.Ticks.Count - 1) * 1.2);
+                                plusLength = (float)(tickInterval * 1.2);
                             }
                             else
                             {
-                                plusLength = (float)(bounds.Height / (valueAxis.Ticks.Count - 1) * 0.8);
+                                plusLength = (float)(tickInterval * 0.8);
                             }
                             minusLength = plusLength;
                             break;
