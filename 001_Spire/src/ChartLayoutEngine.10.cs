@@ -93,6 +93,7 @@ internal partial struct ChartLayoutEngine
             int seriesOrder = current.axvf();
             Pen pen = PenFactory.amig(current.axur());
             ArrayList points = new ArrayList();
+            ArrayList categoryPoints = new ArrayList();
             PointCollection dataPoints = current.axuv();
 
             // The average comes from the series being laid out, not from the current one, and it
@@ -117,6 +118,7 @@ internal partial struct ChartLayoutEngine
                 if (dataPoint == null)
                 {
                     points.Add((object)null);
+                    categoryPoints.Add(null);
                     continue;
                 }
 
@@ -192,6 +194,7 @@ internal partial struct ChartLayoutEngine
                 {
                     double scaled;
                     double labelValue;
+                    double tickInterval = valueAxis.pci.Count > 1 ? (double)bounds.Height / (valueAxis.pci.Count - 1) : 0d;
                     switch (dataLabel.__n7902699be42c8a8e46fbbb45())
                     {
                         case TabStop.Custom:
@@ -208,7 +211,7 @@ internal partial struct ChartLayoutEngine
                                 ErrorLogger.aepy(ex);
                             }
 
-                            scaled = bounds.Height / (valueAxis.pci.Count - 1) * (labelValue / valueAxis.__n8527a891e224136950ff32ca());
+                            scaled = tickInterval * (labelValue / valueAxis.__n8527a891e224136950ff32ca());
                             // Converting through a string leaves the width at 0 when the text
                             // won't parse, for example with Infinity or NaN.
                             float.TryParse(scaled.ToString(), out labelWidth);
@@ -222,18 +225,18 @@ internal partial struct ChartLayoutEngine
                                 ErrorLogger.aepy(ex);
                             }
 
-                            scaled = bounds.Height / (valueAxis.pci.Count - 1) * (labelValue / valueAxis.__n8527a891e224136950ff32ca());
+                            scaled = tickInterval * (labelValue / valueAxis.__n8527a891e224136950ff32ca());
                             float.TryParse(scaled.ToString(), out labelHeight);
                             break;
 
                         case TabStop.Fixed:
-                            scaled = bounds.Height / (valueAxis.pci.Count - 1) * (dataLabel.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
+                            scaled = tickInterval * (dataLabel.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
                             float.TryParse(scaled.ToString(), out labelWidth);
                             labelHeight = labelWidth;
                             break;
 
                         case TabStop.Proportional:
-                            scaled = bounds.Height / (valueAxis.pci.Count - 1) * (dataPoint.__n3fdba35f04dc8c462986c992() / valueAxis.__n8527a891e224136950ff32ca() * (dataLabel.__n4e07408562bedb8b60ce05c1() / 100d));
+                            scaled = tickInterval * (dataPoint.__n3fdba35f04dc8c462986c992() / valueAxis.__n8527a891e224136950ff32ca() * (dataLabel.__n4e07408562bedb8b60ce05c1() / 100d));
                             float.TryParse(scaled.ToString(), out labelWidth);
                             labelHeight = labelWidth;
                             break;
@@ -242,7 +245,7 @@ internal partial struct ChartLayoutEngine
                         {
                             // In Average mode the label is placed here with its own Y. The shared
                             // placement below and the per-point placement both skip it.
-                            scaled = bounds.Height / (valueAxis.pci.Count - 1) * average * dataLabel.__n4e07408562bedb8b60ce05c1();
+                            scaled = tickInterval * average * dataLabel.__n4e07408562bedb8b60ce05c1();
                             float.TryParse(scaled.ToString(), out labelWidth);
                             labelHeight = labelWidth;
                             float labelOffsetY = (float)(average / (axisMax - axisMin) * bounds.Height) - bounds.Y / pointCount;
@@ -281,11 +284,11 @@ internal partial struct ChartLayoutEngine
                         case TabStop.Auto:
                             if (bounds.Height <= bounds.Width)
                             {
-                                labelWidth = (float)(bounds.Height / (valueAxis.pci.Count - 1) * 1.2);
+                                labelWidth = (float)(tickInterval * 1.2);
                             }
                             else
                             {
-                                labelWidth = (float)(bounds.Height / (valueAxis.pci.Count - 1) * 0.8);
+                                labelWidth = (float)(tickInterval * 0.8);
                             }
                             labelHeight = labelWidth;
                             break;
@@ -354,6 +357,7 @@ internal partial struct ChartLayoutEngine
                 }
 
                 PointF point = new PointF((float)pointX, (float)pointY);
+                categoryPoints.Add(point);
                 points.Add((object)point);
 
                 if (current.Equals((object)series))
@@ -384,7 +388,7 @@ internal partial struct ChartLayoutEngine
                 DrawSeriesLines(context, current, (IList)points, pen, bounds);
             }
 
-            seriesPointLists.Add((object)points);
+            seriesPointLists.Add(categoryPoints);
         }
 
         // Column pass over all stacked series' points. It finds the extreme Ys for high-low lines,
