@@ -213,6 +213,7 @@ internal partial struct AreaChartLayout
                 {
                     continue;
                 }
+                double tickInterval = valueAxis.TickValues.Count > 1 ? (double)bounds.Height / (valueAxis.TickValues.Count - 1) : 0d;
                 switch (errorBars.GetValueType())
                 {
                     case LabelPosition2.Custom:
@@ -230,7 +231,7 @@ internal partial struct AreaChartLayout
                             }
                             // One major unit spans height / (tick count - 1) pixels, so the custom
                             // amount is converted into tick units and then into pixels.
-                            double plusSize = bounds.Height / (valueAxis.TickValues.Count - 1) * (amount / valueAxis.GetMajorUnit());
+                            double plusSize = tickInterval * (amount / valueAxis.GetMajorUnit());
                             float.TryParse(plusSize.ToString(), out plus);
                             try
                             {
@@ -240,20 +241,20 @@ internal partial struct AreaChartLayout
                             {
                                 ErrorLogger.Log(ex);
                             }
-                            double minusSize = bounds.Height / (valueAxis.TickValues.Count - 1) * (amount / valueAxis.GetMajorUnit());
+                            double minusSize = tickInterval * (amount / valueAxis.GetMajorUnit());
                             float.TryParse(minusSize.ToString(), out minus);
                             break;
                         }
                     case LabelPosition2.FixedValue:
                         {
-                            double size = bounds.Height / (valueAxis.TickValues.Count - 1) * (errorBars.GetAmount() / valueAxis.GetMajorUnit());
+                            double size = tickInterval * (errorBars.GetAmount() / valueAxis.GetMajorUnit());
                             float.TryParse(size.ToString(), out plus);
                             minus = plus;
                             break;
                         }
                     case LabelPosition2.Percentage:
                         {
-                            double size = bounds.Height / (valueAxis.TickValues.Count - 1) * (dataPoint.GetValue() / valueAxis.GetMajorUnit() * (errorBars.GetAmount() / 100d));
+                            double size = tickInterval * (dataPoint.GetValue() / valueAxis.GetMajorUnit() * (errorBars.GetAmount() / 100d));
                             float.TryParse(size.ToString(), out plus);
                             minus = plus;
                             break;
@@ -271,7 +272,7 @@ internal partial struct AreaChartLayout
                                 deviation += (devValue - average) * (devValue - average);
                             }
                             deviation = Math.Sqrt(deviation / pointCount);
-                            double size = bounds.Height / (valueAxis.TickValues.Count - 1) * (deviation * errorBars.GetAmount() / valueAxis.GetMajorUnit());
+                            double size = tickInterval * (deviation * errorBars.GetAmount() / valueAxis.GetMajorUnit());
                             float.TryParse(size.ToString(), out plus);
                             minus = plus;
                             float centerOffset = (float)(average / (maximum - minimum) * bounds.Height);
@@ -284,11 +285,11 @@ internal partial struct AreaChartLayout
                         // plots than landscape ones, independent of the data.
                         if (bounds.Height > bounds.Width)
                         {
-                            plus = (float)(bounds.Height / (valueAxis.TickValues.Count - 1) * 0.8);
+                            plus = (float)(tickInterval * 0.8);
                         }
                         else
                         {
-                            plus = (float)(bounds.Height / (valueAxis.TickValues.Count - 1) * 1.2);
+                            plus = (float)(tickInterval * 1.2);
                         }
                         minus = plus;
                         break;
