@@ -201,6 +201,7 @@ internal partial struct AreaChartLayout
 				float plusLength = 0f;
 				float minusLength = 0f;
 				double barHeight;
+				double tickInterval = valueAxis.MajorTicks.Count > 1 ? (double)bounds.Height / (valueAxis.MajorTicks.Count - 1) : 0d;
 				switch (errorBars.GetValueType())
 				{
 					case LabelPosition2.Custom:
@@ -217,7 +218,7 @@ internal partial struct AreaChartLayout
 						// One major-tick gap in pixels times the error in major units. With 6
 						// ticks, a height of 200, a unit of 20 and an error of 10, the length is
 						// 40 × 0.5 = 20 px.
-						barHeight = bounds.Height / (valueAxis.MajorTicks.Count - 1) * (errorValue / valueAxis.GetMajorUnit());
+						barHeight = tickInterval * (errorValue / valueAxis.GetMajorUnit());
 						// Round-trips through a string to narrow the value to float. If parsing
 						// fails, the length stays 0.
 						float.TryParse(barHeight.ToString(), out plusLength);
@@ -229,17 +230,17 @@ internal partial struct AreaChartLayout
 						{
 							ErrorLogger.Log(ex);
 						}
-						barHeight = bounds.Height / (valueAxis.MajorTicks.Count - 1) * (errorValue / valueAxis.GetMajorUnit());
+						barHeight = tickInterval * (errorValue / valueAxis.GetMajorUnit());
 						float.TryParse(barHeight.ToString(), out minusLength);
 						break;
 					}
 					case LabelPosition2.FixedValue:
-						barHeight = bounds.Height / (valueAxis.MajorTicks.Count - 1) * (errorBars.GetValue() / valueAxis.GetMajorUnit());
+						barHeight = tickInterval * (errorBars.GetValue() / valueAxis.GetMajorUnit());
 						float.TryParse(barHeight.ToString(), out plusLength);
 						minusLength = plusLength;
 						break;
 					case LabelPosition2.Percentage:
-						barHeight = bounds.Height / (valueAxis.MajorTicks.Count - 1) * (dataPoint.GetValue() / valueAxis.GetMajorUnit() * (errorBars.GetValue() / 100.0));
+						barHeight = tickInterval * (dataPoint.GetValue() / valueAxis.GetMajorUnit() * (errorBars.GetValue() / 100.0));
 						float.TryParse(barHeight.ToString(), out plusLength);
 						minusLength = plusLength;
 						break;
@@ -253,7 +254,7 @@ internal partial struct AreaChartLayout
 							deviation += (devValue - average) * (devValue - average);
 						}
 						deviation = Math.Sqrt(deviation / categoryCount);
-						barHeight = bounds.Height / (valueAxis.MajorTicks.Count - 1) * (deviation * errorBars.GetValue() / valueAxis.GetMajorUnit());
+						barHeight = tickInterval * (deviation * errorBars.GetValue() / valueAxis.GetMajorUnit());
 						float.TryParse(barHeight.ToString(), out plusLength);
 						minusLength = plusLength;
 						// Standard-deviation bars are centred on a level derived from the series
@@ -269,11 +270,11 @@ internal partial struct AreaChartLayout
 						// plots, without regard to the data.
 						if (bounds.Height <= bounds.Width)
 						{
-							plusLength = (float)(bounds.Height / (valueAxis.MajorTicks.Count - 1) * 1.2);
+							plusLength = (float)(tickInterval * 1.2);
 						}
 						else
 						{
-							plusLength = (float)(bounds.Height / (valueAxis.MajorTicks.Count - 1) * 0.8);
+							plusLength = (float)(tickInterval * 0.8);
 						}
 						minusLength = plusLength;
 						break;
