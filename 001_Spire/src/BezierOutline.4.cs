@@ -156,6 +156,7 @@ internal partial struct BezierOutline {
                         float plus = 0f;
                         float minus = 0f;
                         if (format != null) {
+                            double tickInterval = valueAxis.TickValues.Count > 1 ? (double)bounds.Height / (valueAxis.TickValues.Count - 1) : 0d;
                             switch (format.GetValueType()) {
                                 case TabStop.Custom: {
                                     double value = 0d;
@@ -173,7 +174,7 @@ internal partial struct BezierOutline {
                                     }
                                     // Bar length is value/majorUnit tick intervals, each tick
                                     // interval being height/(tickCount-1) pixels.
-                                    double plusHeight = bounds.Height / (valueAxis.TickValues.Count - 1) * (value / valueAxis.GetMajorUnit());
+                                    double plusHeight = tickInterval * (value / valueAxis.GetMajorUnit());
                                     float.TryParse(plusHeight.ToString(), out plus);
                                     try {
                                         if (format.GetMinusValues().Count <= k) {
@@ -184,24 +185,24 @@ internal partial struct BezierOutline {
                                     } catch (Exception ex) {
                                         ErrorLogger.Log(ex);
                                     }
-                                    double minusHeight = bounds.Height / (valueAxis.TickValues.Count - 1) * (value / valueAxis.GetMajorUnit());
+                                    double minusHeight = tickInterval * (value / valueAxis.GetMajorUnit());
                                     float.TryParse(minusHeight.ToString(), out minus);
                                     break;
                                 }
                                 case TabStop.Fixed: {
-                                    double fixedHeight = bounds.Height / (valueAxis.TickValues.Count - 1) * (format.GetValue() / valueAxis.GetMajorUnit());
+                                    double fixedHeight = tickInterval * (format.GetValue() / valueAxis.GetMajorUnit());
                                     float.TryParse(fixedHeight.ToString(), out plus);
                                     minus = plus;
                                     break;
                                 }
                                 case TabStop.Percentage: {
-                                    double percentHeight = bounds.Height / (valueAxis.TickValues.Count - 1) * (point.GetValue() / valueAxis.GetMajorUnit() * (format.GetValue() / 100d));
+                                    double percentHeight = tickInterval * (point.GetValue() / valueAxis.GetMajorUnit() * (format.GetValue() / 100d));
                                     float.TryParse(percentHeight.ToString(), out plus);
                                     minus = plus;
                                     break;
                                 }
                                 case TabStop.StandardDeviation: {
-                                    double deviationHeight = bounds.Height / (valueAxis.TickValues.Count - 1) * (deviation * format.GetValue() / valueAxis.GetMajorUnit());
+                                    double deviationHeight = tickInterval * (deviation * format.GetValue() / valueAxis.GetMajorUnit());
                                     float.TryParse(deviationHeight.ToString(), out plus);
                                     minus = plus;
                                     // Standard-deviation bars are anchored at a center derived
@@ -216,9 +217,9 @@ internal partial struct BezierOutline {
                                     // Standard error uses a fixed fraction of one tick interval:
                                     // 1.2 on wide or square plots and 0.8 on tall ones.
                                     if (bounds.Height <= bounds.Width) {
-                                        plus = (float)(bounds.Height / (valueAxis.TickValues.Count - 1) * 1.2);
+                                        plus = (float)(tickInterval * 1.2);
                                     } else {
-                                        plus = (float)(bounds.Height / (valueAxis.TickValues.Count - 1) * 0.8);
+                                        plus = (float)(tickInterval * 0.8);
                                     }
                                     minus = plus;
                                     break;
