@@ -217,6 +217,7 @@ internal partial struct ChartAreaLayout
 
                 float plus = 0f;
                 float minus = 0f;
+                double tickInterval = valueAxis.Ticks.Count > 1 ? (double)bounds.Height / (valueAxis.Ticks.Count - 1) : 0d;
                 switch (errorBars.GetKind())
                 {
                     case TabStop.Custom:
@@ -233,7 +234,7 @@ internal partial struct ChartAreaLayout
                         }
                         // Heights scale by the pixel span of one major unit, taken as the plot
                         // height divided by the gaps between ticks.
-                        double plusHeight = bounds.Height / (valueAxis.Ticks.Count - 1) * (amount / valueAxis.GetMajorUnit());
+                        double plusHeight = tickInterval * (amount / valueAxis.GetMajorUnit());
                         float.TryParse(plusHeight.ToString(), out plus);
                         try
                         {
@@ -244,23 +245,23 @@ internal partial struct ChartAreaLayout
                         {
                             ErrorLogger.Log(ex);
                         }
-                        double minusHeight = bounds.Height / (valueAxis.Ticks.Count - 1) * (amount / valueAxis.GetMajorUnit());
+                        double minusHeight = tickInterval * (amount / valueAxis.GetMajorUnit());
                         float.TryParse(minusHeight.ToString(), out minus);
                         break;
                     case TabStop.Fixed:
-                        double fixedHeight = bounds.Height / (valueAxis.Ticks.Count - 1) * (errorBars.GetAmount() / valueAxis.GetMajorUnit());
+                        double fixedHeight = tickInterval * (errorBars.GetAmount() / valueAxis.GetMajorUnit());
                         float.TryParse(fixedHeight.ToString(), out plus);
                         minus = plus;
                         break;
                     case TabStop.Percentage:
                         // The percentage is taken of the raw point value, not of its stacked
                         // share.
-                        double percentHeight = bounds.Height / (valueAxis.Ticks.Count - 1) * (dataPoint.GetValue() / valueAxis.GetMajorUnit() * (errorBars.GetAmount() / 100d));
+                        double percentHeight = tickInterval * (dataPoint.GetValue() / valueAxis.GetMajorUnit() * (errorBars.GetAmount() / 100d));
                         float.TryParse(percentHeight.ToString(), out plus);
                         minus = plus;
                         break;
                     case TabStop.StandardDeviation:
-                        double deviationHeight = bounds.Height / (valueAxis.Ticks.Count - 1) * (deviation * errorBars.GetAmount() / valueAxis.GetMajorUnit());
+                        double deviationHeight = tickInterval * (deviation * errorBars.GetAmount() / valueAxis.GetMajorUnit());
                         float.TryParse(deviationHeight.ToString(), out plus);
                         minus = plus;
                         // Standard deviation places its own mark at a Y derived from the series
@@ -274,11 +275,11 @@ internal partial struct ChartAreaLayout
                         // square plots than for tall ones.
                         if (bounds.Height <= bounds.Width)
                         {
-                            plus = (float)(bounds.Height / (valueAxis.Ticks.Count - 1) * 1.2);
+                            plus = (float)(tickInterval * 1.2);
                         }
                         else
                         {
-                            plus = (float)(bounds.Height / (valueAxis.Ticks.Count - 1) * 0.8);
+                            plus = (float)(tickInterval * 0.8);
                         }
                         minus = plus;
                         break;
