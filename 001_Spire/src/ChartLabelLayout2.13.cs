@@ -208,6 +208,7 @@ internal partial struct ChartLabelLayout2
                     LabelPosition2 valueType = errorBars.GetValueType();
                     double barValue = 0d;
                     double d11;
+                    double tickInterval = valueAxis.Ticks.Count > 1 ? (double)bounds.Height / (valueAxis.Ticks.Count - 1) : 0d;
                     switch (valueType)
                     {
                         case LabelPosition2.Custom:
@@ -227,7 +228,7 @@ internal partial struct ChartLabelLayout2
                             // Height is an int, so the per-interval size uses integer division.
                             // For example, height 210 with 5 ticks gives 52 px, not 52.5. A value
                             // of 10 on a major unit of 20 is half an interval, so 26 px.
-                            d11 = bounds.Height / (valueAxis.Ticks.Count - 1) * (barValue / valueAxis.GetMajorUnit());
+                            d11 = tickInterval * (barValue / valueAxis.GetMajorUnit());
                             // The length goes through text and back. If it fails to parse, the
                             // length is 0.
                             float.TryParse(d11.ToString(), out plusLength);
@@ -242,18 +243,18 @@ internal partial struct ChartLabelLayout2
                             {
                                 ErrorLogger.Log(ex);
                             }
-                            d11 = bounds.Height / (valueAxis.Ticks.Count - 1) * (barValue / valueAxis.GetMajorUnit());
+                            d11 = tickInterval * (barValue / valueAxis.GetMajorUnit());
                             float.TryParse(d11.ToString(), out minusLength);
                             break;
                         case LabelPosition2.Fixed:
-                            d11 = bounds.Height / (valueAxis.Ticks.Count - 1) * (errorBars.GetValue() / valueAxis.GetMajorUnit());
+                            d11 = tickInterval * (errorBars.GetValue() / valueAxis.GetMajorUnit());
                             float.TryParse(d11.ToString(), out plusLength);
                             minusLength = plusLength;
                             break;
                         case LabelPosition2.Percentage:
                             // The percentage applies to the raw point value, not to the stacked
                             // percent.
-                            d11 = bounds.Height / (valueAxis.Ticks.Count - 1) * (point.GetValue() / valueAxis.GetMajorUnit() * (errorBars.GetValue() / 100d));
+                            d11 = tickInterval * (point.GetValue() / valueAxis.GetMajorUnit() * (errorBars.GetValue() / 100d));
                             float.TryParse(d11.ToString(), out plusLength);
                             minusLength = plusLength;
                             break;
@@ -261,7 +262,7 @@ internal partial struct ChartLabelLayout2
                             // The error-bar value is taken directly as a number of tick intervals.
                             // The bar is drawn at the series average, not at the point, so the
                             // positioning below is skipped.
-                            d11 = bounds.Height / (valueAxis.Ticks.Count - 1) * errorBars.GetValue();
+                            d11 = tickInterval * errorBars.GetValue();
                             float.TryParse(d11.ToString(), out plusLength);
                             minusLength = plusLength;
                             float averageY = axisY - (float)(average / (yMax - yMin) * bounds.Height);
@@ -275,11 +276,11 @@ internal partial struct ChartLabelLayout2
                             // plot and 0.8 on a tall one.
                             if (bounds.Height <= bounds.Width)
                             {
-                                plusLength = (float)(bounds.Height / (valueAxis.Ticks.Count - 1) * 1.2);
+                                plusLength = (float)(tickInterval * 1.2);
                             }
                             else
                             {
-                                plusLength = (float)(bounds.Height / (valueAxis.Ticks.Count - 1) * 0.8);
+                                plusLength = (float)(tickInterval * 0.8);
                             }
                             minusLength = plusLength;
                             break;
