@@ -215,6 +215,7 @@ internal partial struct ChartLabelLayout2
                     // Lengths for custom, fixed and percentage types are converted to pixels as
                     // plot height per tick interval times the amount in major units. With 5 ticks,
                     // a 200 px plot, major unit 25 and amount 10, that gives 50 * 0.4 = 20 px.
+                    double tickInterval = valueAxis.TickValues.Count > 1 ? (double)plotArea.Height / (valueAxis.TickValues.Count - 1) : 0d;
                     switch (errorBars.GetValueType())
                     {
                         case LabelPosition2.Custom:
@@ -229,7 +230,7 @@ internal partial struct ChartLabelLayout2
                             {
                                 ErrorLogger.Log(ex);
                             }
-                            length = plotArea.Height / (valueAxis.TickValues.Count - 1) * (amount / valueAxis.GetMajorUnit());
+                            length = tickInterval * (amount / valueAxis.GetMajorUnit());
                             float.TryParse(length.ToString(), out plusLength);
                             try
                             {
@@ -239,21 +240,21 @@ internal partial struct ChartLabelLayout2
                             {
                                 ErrorLogger.Log(ex);
                             }
-                            length = plotArea.Height / (valueAxis.TickValues.Count - 1) * (amount / valueAxis.GetMajorUnit());
+                            length = tickInterval * (amount / valueAxis.GetMajorUnit());
                             float.TryParse(length.ToString(), out minusLength);
                             break;
                         case LabelPosition2.FixedValue:
-                            length = plotArea.Height / (valueAxis.TickValues.Count - 1) * (errorBars.GetValue() / valueAxis.GetMajorUnit());
+                            length = tickInterval * (errorBars.GetValue() / valueAxis.GetMajorUnit());
                             float.TryParse(length.ToString(), out plusLength);
                             minusLength = plusLength;
                             break;
                         case LabelPosition2.Percentage:
-                            length = plotArea.Height / (valueAxis.TickValues.Count - 1) * (point.GetValue() / valueAxis.GetMajorUnit() * (errorBars.GetValue() / 100d));
+                            length = tickInterval * (point.GetValue() / valueAxis.GetMajorUnit() * (errorBars.GetValue() / 100d));
                             float.TryParse(length.ToString(), out plusLength);
                             minusLength = plusLength;
                             break;
                         case LabelPosition2.StandardDeviation:
-                            length = plotArea.Height / (valueAxis.TickValues.Count - 1) * errorBars.GetValue();
+                            length = tickInterval * errorBars.GetValue();
                             float.TryParse(length.ToString(), out plusLength);
                             minusLength = plusLength;
                             // Standard-deviation bars are centred on the series mean measured from
@@ -271,11 +272,11 @@ internal partial struct ChartLabelLayout2
                             // depends only on the plot's aspect ratio, not on the data.
                             if (plotArea.Height <= plotArea.Width)
                             {
-                                plusLength = (float)(plotArea.Height / (valueAxis.TickValues.Count - 1) * 1.2);
+                                plusLength = (float)(tickInterval * 1.2);
                             }
                             else
                             {
-                                plusLength = (float)(plotArea.Height / (valueAxis.TickValues.Count - 1) * 0.8);
+                                plusLength = (float)(tickInterval * 0.8);
                             }
                             minusLength = plusLength;
                             break;
