@@ -135,6 +135,7 @@ internal partial struct ChartLabelLayout2
 				{
 					double errorValue;
 					double step;
+					double tickInterval = valueAxis.ahxh.Count > 1 ? (double)A_2.Height / (valueAxis.ahxh.Count - 1) : 0d;
 					switch (row.__n7902699be42c8a8e46fbbb45())
 					{
 						case LabelPosition2.Custom:
@@ -153,7 +154,7 @@ internal partial struct ChartLabelLayout2
 							// number of gridline gaps, times the amount in major units. For
 							// example, a height of 300 with 6 ticks and a major unit of 10 makes
 							// an amount of 5 into 30.
-							step = A_2.Height / (valueAxis.ahxh.Count - 1) *
+							step = tickInterval *
 								(errorValue / valueAxis.__n8527a891e224136950ff32ca());
 							// Going through the string drops values that do not parse, which
 							// leaves xPoint at 0.
@@ -168,24 +169,24 @@ internal partial struct ChartLabelLayout2
 							{
 								ErrorLogger.aeqe(e);
 							}
-							step = A_2.Height / (valueAxis.ahxh.Count - 1) *
+							step = tickInterval *
 								(errorValue / valueAxis.__n8527a891e224136950ff32ca());
 							float.TryParse(step.ToString(), out yPoint);
 							break;
 						case LabelPosition2.Fixed:
-							step = A_2.Height / (valueAxis.ahxh.Count - 1) *
+							step = tickInterval *
 								(row.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
 							float.TryParse(step.ToString(), out xPoint);
 							yPoint = xPoint;
 							break;
 						case LabelPosition2.Percentage:
-							step = A_2.Height / (valueAxis.ahxh.Count - 1) *
+							step = tickInterval *
 								(value / valueAxis.__n8527a891e224136950ff32ca() * (row.__n4e07408562bedb8b60ce05c1() / 100d));
 							float.TryParse(step.ToString(), out xPoint);
 							yPoint = xPoint;
 							break;
 						case LabelPosition2.StandardDeviation:
-							step = A_2.Height / (valueAxis.ahxh.Count - 1) * row.__n4e07408562bedb8b60ce05c1();
+							step = tickInterval * row.__n4e07408562bedb8b60ce05c1();
 							float.TryParse(step.ToString(), out xPoint);
 							yPoint = xPoint;
 							// The standard-deviation bar is centred on the series average rather
@@ -208,11 +209,11 @@ internal partial struct ChartLabelLayout2
 						case LabelPosition2.StandardError:
 							if (A_2.Height <= A_2.Width)
 							{
-								xPoint = (float)(A_2.Height / (valueAxis.ahxh.Count - 1) * 1.2);
+								xPoint = (float)(tickInterval * 1.2);
 							}
 							else
 							{
-								xPoint = (float)(A_2.Height / (valueAxis.ahxh.Count - 1) * 0.8);
+								xPoint = (float)(tickInterval * 0.8);
 							}
 							yPoint = xPoint;
 							break;
