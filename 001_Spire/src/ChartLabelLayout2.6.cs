@@ -190,6 +190,7 @@ internal partial struct ChartLabelLayout2
                 if (errorBars != null)
                 {
                     double scaled;
+                    double tickInterval = valueAxis.ahxh.Count > 1 ? (double)bounds.Height / (valueAxis.ahxh.Count - 1) : 0d;
                     switch (errorBars.__n7902699be42c8a8e46fbbb45())
                     {
                         case LabelPosition2.Custom:
@@ -215,7 +216,7 @@ internal partial struct ChartLabelLayout2
                             // Height divided by (tick count − 1) gives pixels per major interval.
                             // For example, 200 px with 5 ticks gives 50 px, and a value of 10 with
                             // an interval of 20 gives 25 px.
-                            scaled = bounds.Height / (valueAxis.ahxh.Count - 1) * (customValue / valueAxis.__n8527a891e224136950ff32ca());
+                            scaled = tickInterval * (customValue / valueAxis.__n8527a891e224136950ff32ca());
                             // Round-tripping through a string means plusLength becomes 0 if the
                             // text does not parse as a float.
                             float.TryParse(scaled.ToString(), out plusLength);
@@ -235,25 +236,25 @@ internal partial struct ChartLabelLayout2
                             {
                                 ErrorLogger.aeqe(ex);
                             }
-                            scaled = bounds.Height / (valueAxis.ahxh.Count - 1) * (customValue / valueAxis.__n8527a891e224136950ff32ca());
+                            scaled = tickInterval * (customValue / valueAxis.__n8527a891e224136950ff32ca());
                             float.TryParse(scaled.ToString(), out minusLength);
                             break;
                         }
                         case LabelPosition2.FixedValue:
                             // A fixed value gives the same length both ways.
-                            scaled = bounds.Height / (valueAxis.ahxh.Count - 1) * (errorBars.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
+                            scaled = tickInterval * (errorBars.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
                             float.TryParse(scaled.ToString(), out plusLength);
                             minusLength = plusLength;
                             break;
                         case LabelPosition2.Percentage:
                             // The length is a percentage of this point's own value.
-                            scaled = bounds.Height / (valueAxis.ahxh.Count - 1) * (row.__n3fdba35f04dc8c462986c992() / valueAxis.__n8527a891e224136950ff32ca() * (errorBars.__n4e07408562bedb8b60ce05c1() / 100d));
+                            scaled = tickInterval * (row.__n3fdba35f04dc8c462986c992() / valueAxis.__n8527a891e224136950ff32ca() * (errorBars.__n4e07408562bedb8b60ce05c1() / 100d));
                             float.TryParse(scaled.ToString(), out plusLength);
                             minusLength = plusLength;
                             break;
                         case LabelPosition2.StandardDeviation:
                         {
-                            scaled = bounds.Height / (valueAxis.ahxh.Count - 1) * errorBars.__n4e07408562bedb8b60ce05c1();
+                            scaled = tickInterval * errorBars.__n4e07408562bedb8b60ce05c1();
                             float.TryParse(scaled.ToString(), out plusLength);
                             minusLength = plusLength;
                             // Standard deviation bars are centred on the mean, not on the point.
@@ -269,11 +270,11 @@ internal partial struct ChartLabelLayout2
                         case LabelPosition2.StandardError:
                             if (bounds.Height <= bounds.Width)
                             {
-                                plusLength = (float)(bounds.Height / (valueAxis.ahxh.Count - 1) * 1.2);
+                                plusLength = (float)(tickInterval * 1.2);
                             }
                             else
                             {
-                                plusLength = (float)(bounds.Height / (valueAxis.ahxh.Count - 1) * 0.8);
+                                plusLength = (float)(tickInterval * 0.8);
                             }
                             minusLength = plusLength;
                             break;
