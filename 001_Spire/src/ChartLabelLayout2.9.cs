@@ -202,6 +202,7 @@ internal partial struct ChartLabelLayout2
                     // Error bar lengths are converted to pixels as height per major tick interval
                     // times the value in major units. This relies on TickValues holding at least
                     // two entries.
+                    double tickInterval = valueAxis.TickValues.Count > 1 ? (double)plotArea.Height / (valueAxis.TickValues.Count - 1) : 0d;
                     switch (errorBars.GetValueType())
                     {
                         case LabelPosition2.Custom:
@@ -220,7 +221,7 @@ internal partial struct ChartLabelLayout2
                                 ErrorLogger.Log(ex);
                             }
 
-                            length = plotArea.Height / (valueAxis.TickValues.Count - 1) *
+                            length = tickInterval *
                                 (amount / valueAxis.GetMajorUnit());
                             float.TryParse(length.ToString(), out plusLength);
                             try
@@ -234,18 +235,18 @@ internal partial struct ChartLabelLayout2
                                 ErrorLogger.Log(ex);
                             }
 
-                            length = plotArea.Height / (valueAxis.TickValues.Count - 1) *
+                            length = tickInterval *
                                 (amount / valueAxis.GetMajorUnit());
                             float.TryParse(length.ToString(), out minusLength);
                             break;
                         case LabelPosition2.FixedValue:
-                            length = plotArea.Height / (valueAxis.TickValues.Count - 1) *
+                            length = tickInterval *
                                 (errorBars.GetValue() / valueAxis.GetMajorUnit());
                             float.TryParse(length.ToString(), out plusLength);
                             minusLength = plusLength;
                             break;
                         case LabelPosition2.Percentage:
-                            length = plotArea.Height / (valueAxis.TickValues.Count - 1) *
+                            length = tickInterval *
                                 (dataPoint.GetValue() / valueAxis.GetMajorUnit() *
                                 (errorBars.GetValue() / 100d));
                             float.TryParse(length.ToString(), out plusLength);
@@ -255,7 +256,7 @@ internal partial struct ChartLabelLayout2
                         // rather than on the point. They are drawn only for the series being laid
                         // out, and are skipped by the per-point drawing below.
                         case LabelPosition2.StandardDeviation:
-                            length = plotArea.Height / (valueAxis.TickValues.Count - 1) *
+                            length = tickInterval *
                                 errorBars.GetValue();
                             float.TryParse(length.ToString(), out plusLength);
                             minusLength = plusLength;
