@@ -179,6 +179,7 @@ internal partial struct ChartLayout2
 				if (errorBars != null)
 				{
 					double length;
+					double tickInterval = valueAxis.ahxb.Count > 1 ? (double)plotArea.Height / (valueAxis.ahxb.Count - 1) : 0d;
 					switch (errorBars.__n7902699be42c8a8e46fbbb45())
 					{
 					case TabStop.Custom:
@@ -195,7 +196,7 @@ internal partial struct ChartLayout2
 						// The error length is converted from axis units to pixels through the
 						// pixel height of one major unit, taken as the height divided by the
 						// number of tick gaps.
-						length = plotArea.Height / (valueAxis.ahxb.Count - 1) * (custom / valueAxis.__n8527a891e224136950ff32ca());
+						length = tickInterval * (custom / valueAxis.__n8527a891e224136950ff32ca());
 						float.TryParse(length.ToString(), out plusLength);
 						try
 						{
@@ -205,23 +206,23 @@ internal partial struct ChartLayout2
 						{
 							ErrorLogger.aepy(ex);
 						}
-						length = plotArea.Height / (valueAxis.ahxb.Count - 1) * (custom / valueAxis.__n8527a891e224136950ff32ca());
+						length = tickInterval * (custom / valueAxis.__n8527a891e224136950ff32ca());
 						float.TryParse(length.ToString(), out minusLength);
 						break;
 					}
 					case TabStop.Fixed:
-						length = plotArea.Height / (valueAxis.ahxb.Count - 1) * (errorBars.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
+						length = tickInterval * (errorBars.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
 						float.TryParse(length.ToString(), out plusLength);
 						minusLength = plusLength;
 						break;
 					case TabStop.Percentage:
-						length = plotArea.Height / (valueAxis.ahxb.Count - 1) * (point.__n3fdba35f04dc8c462986c992() / valueAxis.__n8527a891e224136950ff32ca() * (errorBars.__n4e07408562bedb8b60ce05c1() / 100.0));
+						length = tickInterval * (point.__n3fdba35f04dc8c462986c992() / valueAxis.__n8527a891e224136950ff32ca() * (errorBars.__n4e07408562bedb8b60ce05c1() / 100.0));
 						float.TryParse(length.ToString(), out plusLength);
 						minusLength = plusLength;
 						break;
 					case TabStop.StandardDeviation:
 					{
-						length = plotArea.Height / (valueAxis.ahxb.Count - 1) * errorBars.__n4e07408562bedb8b60ce05c1();
+						length = tickInterval * errorBars.__n4e07408562bedb8b60ce05c1();
 						float.TryParse(length.ToString(), out plusLength);
 						minusLength = plusLength;
 						// Standard-deviation bars are drawn once per point at the series average
@@ -240,11 +241,11 @@ internal partial struct ChartLayout2
 						// whether the plot is wider or taller.
 						if (plotArea.Height <= plotArea.Width)
 						{
-							plusLength = (float)(plotArea.Height / (valueAxis.ahxb.Count - 1) * 1.2);
+							plusLength = (float)(tickInterval * 1.2);
 						}
 						else
 						{
-							plusLength = (float)(plotArea.Height / (valueAxis.ahxb.Count - 1) * 0.8);
+							plusLength = (float)(tickInterval * 0.8);
 						}
 						minusLength = plusLength;
 						break;
