@@ -213,6 +213,7 @@ internal partial struct ChartLayout2
                 {
                     double errorValue;
                     double scaled;
+                    double tickInterval = valueAxis.TickValues.Count > 1 ? (double)bounds.Height / (valueAxis.TickValues.Count - 1) : 0d;
                     switch (errorBars.GetValueType())
                     {
                         case TabStop.Custom:
@@ -235,7 +236,7 @@ internal partial struct ChartLayout2
                             // Pixels per tick interval times the error in major units. For
                             // example, a height of 300 with 6 ticks gives 60 px per tick, and an
                             // error of 10 with a major unit of 20 gives 30 px.
-                            scaled = bounds.Height / (valueAxis.TickValues.Count - 1) * (errorValue / valueAxis.GetMajorUnit());
+                            scaled = tickInterval * (errorValue / valueAxis.GetMajorUnit());
                             // The double is converted to float by way of its text form. If parsing
                             // fails, the bar length stays 0.
                             float.TryParse(scaled.ToString(), out plus);
@@ -254,25 +255,25 @@ internal partial struct ChartLayout2
                             {
                                 ErrorLogger.Log(ex);
                             }
-                            scaled = bounds.Height / (valueAxis.TickValues.Count - 1) * (errorValue / valueAxis.GetMajorUnit());
+                            scaled = tickInterval * (errorValue / valueAxis.GetMajorUnit());
                             float.TryParse(scaled.ToString(), out minus);
                             break;
                         case TabStop.FixedValue:
-                            scaled = bounds.Height / (valueAxis.TickValues.Count - 1) * (errorBars.GetValue() / valueAxis.GetMajorUnit());
+                            scaled = tickInterval * (errorBars.GetValue() / valueAxis.GetMajorUnit());
                             float.TryParse(scaled.ToString(), out plus);
                             minus = plus;
                             break;
                         case TabStop.Percentage:
                             // The percentage applies to the point's own raw value, not to its
                             // stacked share.
-                            scaled = bounds.Height / (valueAxis.TickValues.Count - 1) * (value / valueAxis.GetMajorUnit() * (errorBars.GetValue() / 100d));
+                            scaled = tickInterval * (value / valueAxis.GetMajorUnit() * (errorBars.GetValue() / 100d));
                             float.TryParse(scaled.ToString(), out plus);
                             minus = plus;
                             break;
                         case TabStop.StandardDeviation:
                             // The standard deviation count is scaled by tick spacing alone,
                             // without dividing by the major unit.
-                            scaled = bounds.Height / (valueAxis.TickValues.Count - 1) * errorBars.GetValue();
+                            scaled = tickInterval * errorBars.GetValue();
                             float.TryParse(scaled.ToString(), out plus);
                             minus = plus;
                             // Standard deviation bars are centred on the series mean rather than
@@ -288,11 +289,11 @@ internal partial struct ChartLayout2
                             // or square plots and 0.8 on tall ones.
                             if (bounds.Height <= bounds.Width)
                             {
-                                plus = (float)(bounds.Height / (valueAxis.TickValues.Count - 1) * 1.2);
+                                plus = (float)(tickInterval * 1.2);
                             }
                             else
                             {
-                                plus = (float)(bounds.Height / (valueAxis.TickValues.Count - 1) * 0.8);
+                                plus = (float)(tickInterval * 0.8);
                             }
                             minus = plus;
                             break;
