@@ -133,6 +133,7 @@ internal partial struct ChartLayout2
 
                 if (errorBars != null)
                 {
+                    double tickInterval = valueAxis.TickValues.Count > 1 ? (double)bounds.Height / (valueAxis.TickValues.Count - 1) : 0d;
                     switch (errorBars.GetValueType())
                     {
                         case TabStop.Custom:
@@ -151,7 +152,7 @@ internal partial struct ChartLayout2
                             // Pixels per major unit times the error amount in major units; e.g.
                             // height 300 with 7 ticks gives 50 px per unit, and a value of 4 with
                             // major unit 2 gives 100 px.
-                            double plusSize = bounds.Height / (valueAxis.TickValues.Count - 1) * (custom / valueAxis.GetMajorUnit());
+                            double plusSize = tickInterval * (custom / valueAxis.GetMajorUnit());
                             float.TryParse(plusSize.ToString(), out plus);
 
                             try
@@ -162,18 +163,18 @@ internal partial struct ChartLayout2
                             {
                                 ErrorLogger.Log(ex);
                             }
-                            double minusSize = bounds.Height / (valueAxis.TickValues.Count - 1) * (custom / valueAxis.GetMajorUnit());
+                            double minusSize = tickInterval * (custom / valueAxis.GetMajorUnit());
                             float.TryParse(minusSize.ToString(), out minus);
                             break;
 
                         case TabStop.FixedValue:
-                            double fixedSize = bounds.Height / (valueAxis.TickValues.Count - 1) * (errorBars.GetAmount() / valueAxis.GetMajorUnit());
+                            double fixedSize = tickInterval * (errorBars.GetAmount() / valueAxis.GetMajorUnit());
                             float.TryParse(fixedSize.ToString(), out plus);
                             minus = plus;
                             break;
 
                         case TabStop.Percentage:
-                            double percentSize = bounds.Height / (valueAxis.TickValues.Count - 1) * (point.GetValue() / valueAxis.GetMajorUnit() * (errorBars.GetAmount() / 100d));
+                            double percentSize = tickInterval * (point.GetValue() / valueAxis.GetMajorUnit() * (errorBars.GetAmount() / 100d));
                             float.TryParse(percentSize.ToString(), out plus);
                             minus = plus;
                             break;
@@ -181,7 +182,7 @@ internal partial struct ChartLayout2
                         // Standard-deviation bars are anchored at the series average, not at the
                         // point, and are added here, so the generic AddBar below skips this type.
                         case TabStop.StandardDeviation:
-                            double deviationSize = bounds.Height / (valueAxis.TickValues.Count - 1) * errorBars.GetAmount();
+                            double deviationSize = tickInterval * errorBars.GetAmount();
                             float.TryParse(deviationSize.ToString(), out plus);
                             minus = plus;
                             float averageY = baseY - (float)((average - minValue) / (axisMax - axisMin) * bounds.Height);
@@ -202,11 +203,11 @@ internal partial struct ChartLayout2
                         case TabStop.StandardError:
                             if (bounds.Height <= bounds.Width)
                             {
-                                plus = (float)(bounds.Height / (valueAxis.TickValues.Count - 1) * 1.2);
+                                plus = (float)(tickInterval * 1.2);
                             }
                             else
                             {
-                                plus = (float)(bounds.Height / (valueAxis.TickValues.Count - 1) * 0.8);
+                                plus = (float)(tickInterval * 0.8);
                             }
                             minus = plus;
                             break;
