@@ -155,6 +155,7 @@ internal partial struct ChartLayout2
 				if (errorBars != null)
 				{
 					double length;
+					double tickInterval = valueAxis.Ticks.Count > 1 ? (double)bounds.Height / (valueAxis.Ticks.Count - 1) : 0d;
 					switch (errorBars.GetValueType())
 					{
 					case TabStop.Custom:
@@ -175,7 +176,7 @@ internal partial struct ChartLayout2
 						// the error value by the major unit gives the bar length in pixels. With a
 						// height of 300, 4 ticks and a major unit of 10, a custom value of 5 gives
 						// 100 * 0.5 = 50.
-						length = bounds.Height / (valueAxis.Ticks.Count - 1) * (customValue / valueAxis.GetMajorUnit());
+						length = tickInterval * (customValue / valueAxis.GetMajorUnit());
 						float.TryParse(length.ToString(), out plusLength);
 						try
 						{
@@ -185,23 +186,23 @@ internal partial struct ChartLayout2
 						{
 							ErrorLogger.Log(ex);
 						}
-						length = bounds.Height / (valueAxis.Ticks.Count - 1) * (customValue / valueAxis.GetMajorUnit());
+						length = tickInterval * (customValue / valueAxis.GetMajorUnit());
 						float.TryParse(length.ToString(), out minusLength);
 						break;
 					}
 					case TabStop.FixedValue:
-						length = bounds.Height / (valueAxis.Ticks.Count - 1) * (errorBars.GetValue() / valueAxis.GetMajorUnit());
+						length = tickInterval * (errorBars.GetValue() / valueAxis.GetMajorUnit());
 						float.TryParse(length.ToString(), out plusLength);
 						minusLength = plusLength;
 						break;
 					case TabStop.Percentage:
-						length = bounds.Height / (valueAxis.Ticks.Count - 1) * (row.GetValue() / valueAxis.GetMajorUnit() * (errorBars.GetValue() / 100d));
+						length = tickInterval * (row.GetValue() / valueAxis.GetMajorUnit() * (errorBars.GetValue() / 100d));
 						float.TryParse(length.ToString(), out plusLength);
 						minusLength = plusLength;
 						break;
 					case TabStop.StandardDeviation:
 					{
-						length = bounds.Height / (valueAxis.Ticks.Count - 1) * errorBars.GetValue();
+						length = tickInterval * errorBars.GetValue();
 						float.TryParse(length.ToString(), out plusLength);
 						minusLength = plusLength;
 						// Standard-deviation bars are centred on the series mean rather than on
@@ -218,11 +219,11 @@ internal partial struct ChartLayout2
 						// interval: 1.2 on wide or square plots and 0.8 on tall ones.
 						if (bounds.Height <= bounds.Width)
 						{
-							plusLength = (float)(bounds.Height / (valueAxis.Ticks.Count - 1) * 1.2);
+							plusLength = (float)(tickInterval * 1.2);
 						}
 						else
 						{
-							plusLength = (float)(bounds.Height / (valueAxis.Ticks.Count - 1) * 0.8);
+							plusLength = (float)(tickInterval * 0.8);
 						}
 						minusLength = plusLength;
 						break;
