@@ -175,6 +175,7 @@ internal partial struct ChartLayout2
 				{
 					double levelValue;
 					double scaled;
+					double tickInterval = valueAxis.ahxb.Count > 1 ? (double)bounds.Height / (valueAxis.ahxb.Count - 1) : 0d;
 					switch (format.__n7902699be42c8a8e46fbbb45())
 					{
 						case TabStop.Custom:
@@ -190,7 +191,7 @@ internal partial struct ChartLayout2
 							// Error amounts are scaled by the pixel height of one gridline
 							// interval divided by the per-interval value; a value list shorter
 							// than the point index yields zero.
-							scaled = bounds.Height / (valueAxis.ahxb.Count - 1) * (levelValue / valueAxis.__n8527a891e224136950ff32ca());
+							scaled = tickInterval * (levelValue / valueAxis.__n8527a891e224136950ff32ca());
 							// Round-tripping through text leaves the height at zero if parsing
 							// fails.
 							float.TryParse(scaled.ToString(), out upperHeight);
@@ -202,21 +203,21 @@ internal partial struct ChartLayout2
 							{
 								ErrorLogger.aepy(ex);
 							}
-							scaled = bounds.Height / (valueAxis.ahxb.Count - 1) * (levelValue / valueAxis.__n8527a891e224136950ff32ca());
+							scaled = tickInterval * (levelValue / valueAxis.__n8527a891e224136950ff32ca());
 							float.TryParse(scaled.ToString(), out lowerHeight);
 							break;
 						case TabStop.Fixed:
-							scaled = bounds.Height / (valueAxis.ahxb.Count - 1) * (format.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
+							scaled = tickInterval * (format.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
 							float.TryParse(scaled.ToString(), out upperHeight);
 							lowerHeight = upperHeight;
 							break;
 						case TabStop.Percentage:
-							scaled = bounds.Height / (valueAxis.ahxb.Count - 1) * (point.__n3fdba35f04dc8c462986c992() / valueAxis.__n8527a891e224136950ff32ca() * (format.__n4e07408562bedb8b60ce05c1() / 100d));
+							scaled = tickInterval * (point.__n3fdba35f04dc8c462986c992() / valueAxis.__n8527a891e224136950ff32ca() * (format.__n4e07408562bedb8b60ce05c1() / 100d));
 							float.TryParse(scaled.ToString(), out upperHeight);
 							lowerHeight = upperHeight;
 							break;
 						case TabStop.StandardDeviation:
-							scaled = bounds.Height / (valueAxis.ahxb.Count - 1) * format.__n4e07408562bedb8b60ce05c1();
+							scaled = tickInterval * format.__n4e07408562bedb8b60ce05c1();
 							float.TryParse(scaled.ToString(), out upperHeight);
 							lowerHeight = upperHeight;
 							// Standard deviation bars are centred on the series average rather
@@ -231,11 +232,11 @@ internal partial struct ChartLayout2
 						case TabStop.StandardError:
 							if (bounds.Height <= bounds.Width)
 							{
-								upperHeight = (float)(bounds.Height / (valueAxis.ahxb.Count - 1) * 1.2);
+								upperHeight = (float)(tickInterval * 1.2);
 							}
 							else
 							{
-								upperHeight = (float)(bounds.Height / (valueAxis.ahxb.Count - 1) * 0.8);
+								upperHeight = (float)(tickInterval * 0.8);
 							}
 							lowerHeight = upperHeight;
 							break;
