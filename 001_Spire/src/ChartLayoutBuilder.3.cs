@@ -178,6 +178,7 @@ internal partial struct ChartLayoutBuilder {
                 float labelWidth = 0f;
                 float labelHeight = 0f;
                 if (label != null) {
+                    double tickInterval = valueAxis.ahxh.Count > 1 ? (double)plotArea.Height / (valueAxis.ahxh.Count - 1) : 0d;
                     switch (label.__n7902699be42c8a8e46fbbb45()) {
                     case LabelPosition2.Sized: {
                         double size = 0d;
@@ -188,31 +189,31 @@ internal partial struct ChartLayoutBuilder {
                         } catch (Exception ex) {
                             ErrorLogger.aeqe(ex);
                         }
-                        double widthValue = plotArea.Height / (valueAxis.ahxh.Count - 1) * (size / valueAxis.__n8527a891e224136950ff32ca());
+                        double widthValue = tickInterval * (size / valueAxis.__n8527a891e224136950ff32ca());
                         float.TryParse(widthValue.ToString(), out labelWidth);
                         try {
                             size = label.__ne7f6c011776e8db7cd330b54().Count <= p ? 0d : Convert.ToDouble(label.__ne7f6c011776e8db7cd330b54()[p]);
                         } catch (Exception ex) {
                             ErrorLogger.aeqe(ex);
                         }
-                        double heightValue = plotArea.Height / (valueAxis.ahxh.Count - 1) * (size / valueAxis.__n8527a891e224136950ff32ca());
+                        double heightValue = tickInterval * (size / valueAxis.__n8527a891e224136950ff32ca());
                         float.TryParse(heightValue.ToString(), out labelHeight);
                         break;
                     }
                     case LabelPosition2.Fixed: {
-                        double sizeValue = plotArea.Height / (valueAxis.ahxh.Count - 1) * (label.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
+                        double sizeValue = tickInterval * (label.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
                         float.TryParse(sizeValue.ToString(), out labelWidth);
                         labelHeight = labelWidth;
                         break;
                     }
                     case LabelPosition2.Proportional: {
-                        double sizeValue = plotArea.Height / (valueAxis.ahxh.Count - 1) * (point.__n3fdba35f04dc8c462986c992() / valueAxis.__n8527a891e224136950ff32ca() * (label.__n4e07408562bedb8b60ce05c1() / 100d));
+                        double sizeValue = tickInterval * (point.__n3fdba35f04dc8c462986c992() / valueAxis.__n8527a891e224136950ff32ca() * (label.__n4e07408562bedb8b60ce05c1() / 100d));
                         float.TryParse(sizeValue.ToString(), out labelWidth);
                         labelHeight = labelWidth;
                         break;
                     }
                     case LabelPosition2.Manual: {
-                        double sizeValue = plotArea.Height / (valueAxis.ahxh.Count - 1) * (deviation * label.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
+                        double sizeValue = tickInterval * (deviation * label.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
                         float.TryParse(sizeValue.ToString(), out labelWidth);
                         labelHeight = labelWidth;
                         float averageOffset = (float)(average / (axisMax - axisMin) * plotArea.Height);
@@ -224,9 +225,9 @@ internal partial struct ChartLayoutBuilder {
                         // A plot wider than it is tall gets labels 1.2 value-axis steps wide,
                         // otherwise 0.8.
                         if (plotArea.Height <= plotArea.Width) {
-                            labelWidth = (float)(plotArea.Height / (valueAxis.ahxh.Count - 1) * 1.2);
+                            labelWidth = (float)(tickInterval * 1.2);
                         } else {
-                            labelWidth = (float)(plotArea.Height / (valueAxis.ahxh.Count - 1) * 0.8);
+                            labelWidth = (float)(tickInterval * 0.8);
                         }
                         labelHeight = labelWidth;
                         break;
