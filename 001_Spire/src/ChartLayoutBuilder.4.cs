@@ -220,6 +220,7 @@ internal partial struct ChartLayoutBuilder
                     if (label != null)
                     {
                         double scaled;
+                        double tickInterval = valueAxis.TickValues.Count > 1 ? (double)bounds.Height / (valueAxis.TickValues.Count - 1) : 0d;
                         switch (label.GetPosition())
                         {
                             case LabelPosition2.Custom:
@@ -235,7 +236,7 @@ internal partial struct ChartLayoutBuilder
                                 // Converts an error amount into pixels as major units times the
                                 // pixel height of one tick interval. This needs at least two tick
                                 // values and a non-zero major unit.
-                                scaled = bounds.Height / (valueAxis.TickValues.Count - 1) * (amount / valueAxis.GetMajorUnit());
+                                scaled = tickInterval * (amount / valueAxis.GetMajorUnit());
                                 float.TryParse(scaled.ToString(), out plus);
                                 try
                                 {
@@ -245,21 +246,21 @@ internal partial struct ChartLayoutBuilder
                                 {
                                     ErrorLogger.Log(ex);
                                 }
-                                scaled = bounds.Height / (valueAxis.TickValues.Count - 1) * (amount / valueAxis.GetMajorUnit());
+                                scaled = tickInterval * (amount / valueAxis.GetMajorUnit());
                                 float.TryParse(scaled.ToString(), out minus);
                                 break;
                             case LabelPosition2.FixedValue:
-                                scaled = bounds.Height / (valueAxis.TickValues.Count - 1) * (label.GetValue() / valueAxis.GetMajorUnit());
+                                scaled = tickInterval * (label.GetValue() / valueAxis.GetMajorUnit());
                                 float.TryParse(scaled.ToString(), out plus);
                                 minus = plus;
                                 break;
                             case LabelPosition2.Percentage:
-                                scaled = bounds.Height / (valueAxis.TickValues.Count - 1) * (dataPoint.GetValue() / valueAxis.GetMajorUnit() * (label.GetValue() / 100d));
+                                scaled = tickInterval * (dataPoint.GetValue() / valueAxis.GetMajorUnit() * (label.GetValue() / 100d));
                                 float.TryParse(scaled.ToString(), out plus);
                                 minus = plus;
                                 break;
                             case LabelPosition2.StandardDeviation:
-                                scaled = bounds.Height / (valueAxis.TickValues.Count - 1) * average * label.GetValue();
+                                scaled = tickInterval * average * label.GetValue();
                                 float.TryParse(scaled.ToString(), out plus);
                                 minus = plus;
                                 // The standard-deviation marker is anchored at a height taken from
@@ -274,11 +275,11 @@ internal partial struct ChartLayoutBuilder
                                 // value computed from the data.
                                 if (bounds.Height <= bounds.Width)
                                 {
-                                    plus = (float)(bounds.Height / (valueAxis.TickValues.Count - 1) * 1.2);
+                                    plus = (float)(tickInterval * 1.2);
                                 }
                                 else
                                 {
-                                    plus = (float)(bounds.Height / (valueAxis.TickValues.Count - 1) * 0.8);
+                                    plus = (float)(tickInterval * 0.8);
                                 }
                                 minus = plus;
                                 break;
