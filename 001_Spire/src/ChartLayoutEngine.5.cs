@@ -154,6 +154,7 @@ internal partial struct ChartLayoutEngine
                 {
                     double scaled;
 
+                    double tickInterval = valueAxis.pci.Count > 1 ? (double)bounds.Height / (valueAxis.pci.Count - 1) : 0d;
                     switch (errorBars.__n7902699be42c8a8e46fbbb45())
                     {
                         case TabStop.Custom:
@@ -176,7 +177,7 @@ internal partial struct ChartLayoutEngine
                             // Pixel length is the tick-step height, plot height over (tick count -
                             // 1), times the amount in axis-step units. With integer operands, the
                             // first division truncates. A single tick divides by zero.
-                            scaled = bounds.Height / (valueAxis.pci.Count - 1) *
+                            scaled = tickInterval *
                                      (amount / valueAxis.__n8527a891e224136950ff32ca());
                             // Parsing the double's string form turns a non-finite or out-of-range
                             // result into 0.
@@ -193,13 +194,13 @@ internal partial struct ChartLayoutEngine
                                 ErrorLogger.aepy(ex);
                             }
 
-                            scaled = bounds.Height / (valueAxis.pci.Count - 1) *
+                            scaled = tickInterval *
                                      (amount / valueAxis.__n8527a891e224136950ff32ca());
                             float.TryParse(scaled.ToString(), out minus);
                             break;
 
                         case TabStop.FixedValue:
-                            scaled = bounds.Height / (valueAxis.pci.Count - 1) *
+                            scaled = tickInterval *
                                      (errorBars.__n4e07408562bedb8b60ce05c1() /
                                       valueAxis.__n8527a891e224136950ff32ca());
                             float.TryParse(scaled.ToString(), out plus);
@@ -207,7 +208,7 @@ internal partial struct ChartLayoutEngine
                             break;
 
                         case TabStop.Percentage:
-                            scaled = bounds.Height / (valueAxis.pci.Count - 1) *
+                            scaled = tickInterval *
                                      (point.__n3fdba35f04dc8c462986c992() /
                                       valueAxis.__n8527a891e224136950ff32ca() *
                                       (errorBars.__n4e07408562bedb8b60ce05c1() / 100d));
@@ -216,7 +217,7 @@ internal partial struct ChartLayoutEngine
                             break;
 
                         case TabStop.StandardDeviation:
-                            scaled = bounds.Height / (valueAxis.pci.Count - 1) * average *
+                            scaled = tickInterval * average *
                                      errorBars.__n4e07408562bedb8b60ce05c1();
                             float.TryParse(scaled.ToString(), out plus);
                             minus = plus;
@@ -242,9 +243,9 @@ internal partial struct ChartLayoutEngine
 
                         case TabStop.StandardError:
                             if (bounds.Height <= bounds.Width)
-                                plus = (float)(bounds.Height / (valueAxis.pci.Count - 1) * 1.2);
+                                plus = (float)(tickInterval * 1.2);
                             else
-                                plus = (float)(bounds.Height / (valueAxis.pci.Count - 1) * 0.8);
+                                plus = (float)(tickInterval * 0.8);
 
                             minus = plus;
                             break;
