@@ -269,11 +269,11 @@ namespace Spire.Presentation.Converter.Cells.Charts.Impl
 								// when the area is wide and 0.8 when it is tall.
 								if (bounds.Height <= bounds.Width)
 								{
-									plusSize = (float)(bounds.Height / (valueAxis.ahxb.Count - 1) * 1.2);
+									plusSize = (float)(IntervalHeight(bounds, valueAxis) * 1.2);
 								}
 								else
 								{
-									plusSize = (float)(bounds.Height / (valueAxis.ahxb.Count - 1) * 0.8);
+									plusSize = (float)(IntervalHeight(bounds, valueAxis) * 0.8);
 								}
 								minusSize = plusSize;
 								break;
