@@ -206,6 +206,7 @@ internal partial struct SeriesPointBuilder
             barHeight = 0f;
             if (yErrorBar != null)
             {
+                double tickInterval = yAxis.pcl.Count > 1 ? (double)bounds.Height / (yAxis.pcl.Count - 1) : 0d;
                 switch (yErrorBar.__n7902699be42c8a8e46fbbb45())
                 {
                     case LabelPosition2.Custom:
@@ -219,7 +220,7 @@ internal partial struct SeriesPointBuilder
                             {
                                 ErrorLogger.aeqe(ex);
                             }
-                            double extent = bounds.Height / (yAxis.pcl.Count - 1) * (yErrorValue / yAxis.__n8527a891e224136950ff32ca());
+                            double extent = tickInterval * (yErrorValue / yAxis.__n8527a891e224136950ff32ca());
                             float.TryParse(extent.ToString(), out barWidth);
                             try
                             {
@@ -229,27 +230,27 @@ internal partial struct SeriesPointBuilder
                             {
                                 ErrorLogger.aeqe(ex);
                             }
-                            extent = bounds.Height / (yAxis.pcl.Count - 1) * (yErrorValue / yAxis.__n8527a891e224136950ff32ca());
+                            extent = tickInterval * (yErrorValue / yAxis.__n8527a891e224136950ff32ca());
                             float.TryParse(extent.ToString(), out barHeight);
                             break;
                         }
                     case LabelPosition2.FixedValue:
                         {
-                            double extent = bounds.Height / (yAxis.pcl.Count - 1) * (yErrorBar.__n4e07408562bedb8b60ce05c1() / yAxis.__n8527a891e224136950ff32ca());
+                            double extent = tickInterval * (yErrorBar.__n4e07408562bedb8b60ce05c1() / yAxis.__n8527a891e224136950ff32ca());
                             float.TryParse(extent.ToString(), out barWidth);
                             barHeight = barWidth;
                             break;
                         }
                     case LabelPosition2.Percentage:
                         {
-                            double extent = bounds.Height / (yAxis.pcl.Count - 1) * (current.__n3fdba35f04dc8c462986c992() / yAxis.__n8527a891e224136950ff32ca() * (yErrorBar.__n4e07408562bedb8b60ce05c1() / 100d));
+                            double extent = tickInterval * (current.__n3fdba35f04dc8c462986c992() / yAxis.__n8527a891e224136950ff32ca() * (yErrorBar.__n4e07408562bedb8b60ce05c1() / 100d));
                             float.TryParse(extent.ToString(), out barWidth);
                             barHeight = barWidth;
                             break;
                         }
                     case LabelPosition2.StandardDeviation:
                         {
-                            double extent = bounds.Height / (yAxis.pcl.Count - 1) * meanY * yErrorBar.__n4e07408562bedb8b60ce05c1();
+                            double extent = tickInterval * meanY * yErrorBar.__n4e07408562bedb8b60ce05c1();
                             float.TryParse(extent.ToString(), out barWidth);
                             barHeight = barWidth;
                             // The mean is converted to screen y the same way as stepY, measured
@@ -263,9 +264,9 @@ internal partial struct SeriesPointBuilder
                     case LabelPosition2.StandardError:
                         {
                             if (bounds.Height > bounds.Width)
-                                barWidth = (float)(bounds.Height / (yAxis.pcl.Count - 1) * 0.8);
+                                barWidth = (float)(tickInterval * 0.8);
                             else
-                                barWidth = (float)(bounds.Height / (yAxis.pcl.Count - 1) * 1.2);
+                                barWidth = (float)(tickInterval * 1.2);
                             barHeight = barWidth;
                             break;
                         }
