@@ -145,6 +145,7 @@ internal partial struct ChartLayoutBuilder
 			}
 			float minusSize = 0f;
 			float plusSize = 0f;
+			double tickInterval = valueAxis.ahxh.Count > 1 ? (double)bounds.Height / (valueAxis.ahxh.Count - 1) : 0d;
 			switch (errorBars.__n7902699be42c8a8e46fbbb45())
 			{
 				case LabelPosition2.Custom:
@@ -164,7 +165,7 @@ internal partial struct ChartLayoutBuilder
 					// units of __n8527a891e224136950ff32ca. For example, Height 200 with 5 entries
 					// gives 50 px per step. An error of 10 over a unit of 20 then gives 25 px. An
 					// ahxh with one entry divides by zero.
-					double minusHeight = bounds.Height / (valueAxis.ahxh.Count - 1) * (errorValue / valueAxis.__n8527a891e224136950ff32ca());
+					double minusHeight = tickInterval * (errorValue / valueAxis.__n8527a891e224136950ff32ca());
 					// Converting through a string means a failed parse leaves the size at 0f
 					// rather than throwing.
 					float.TryParse(minusHeight.ToString(), out minusSize);
@@ -176,13 +177,13 @@ internal partial struct ChartLayoutBuilder
 					{
 						ErrorLogger.aeqe(ex);
 					}
-					double plusHeight = bounds.Height / (valueAxis.ahxh.Count - 1) * (errorValue / valueAxis.__n8527a891e224136950ff32ca());
+					double plusHeight = tickInterval * (errorValue / valueAxis.__n8527a891e224136950ff32ca());
 					float.TryParse(plusHeight.ToString(), out plusSize);
 					break;
 				}
 				case LabelPosition2.Fixed:
 				{
-					double fixedHeight = bounds.Height / (valueAxis.ahxh.Count - 1) * (errorBars.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
+					double fixedHeight = tickInterval * (errorBars.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
 					float.TryParse(fixedHeight.ToString(), out minusSize);
 					plusSize = minusSize;
 					break;
@@ -191,7 +192,7 @@ internal partial struct ChartLayoutBuilder
 				{
 					// The percentage applies to this point's own value, so bars grow with the
 					// value.
-					double percentHeight = bounds.Height / (valueAxis.ahxh.Count - 1) * (dataPoint.__n3fdba35f04dc8c462986c992() / valueAxis.__n8527a891e224136950ff32ca() * (errorBars.__n4e07408562bedb8b60ce05c1() / 100d));
+					double percentHeight = tickInterval * (dataPoint.__n3fdba35f04dc8c462986c992() / valueAxis.__n8527a891e224136950ff32ca() * (errorBars.__n4e07408562bedb8b60ce05c1() / 100d));
 					float.TryParse(percentHeight.ToString(), out minusSize);
 					plusSize = minusSize;
 					break;
@@ -199,7 +200,7 @@ internal partial struct ChartLayoutBuilder
 				case LabelPosition2.StandardDeviation:
 				{
 					// The size scales by the series mean, not by the spread of the values.
-					double deviationHeight = bounds.Height / (valueAxis.ahxh.Count - 1) * mean * errorBars.__n4e07408562bedb8b60ce05c1();
+					double deviationHeight = tickInterval * mean * errorBars.__n4e07408562bedb8b60ce05c1();
 					float.TryParse(deviationHeight.ToString(), out minusSize);
 					plusSize = minusSize;
 					// For this type, the bar is centred on the mean's offset rather than on the
@@ -216,11 +217,11 @@ internal partial struct ChartLayoutBuilder
 					// 1.2 steps when the plot is wide or square, 0.8 steps when it is tall.
 					if (bounds.Height <= bounds.Width)
 					{
-						minusSize = (float)(bounds.Height / (valueAxis.ahxh.Count - 1) * 1.2);
+						minusSize = (float)(tickInterval * 1.2);
 					}
 					else
 					{
-						minusSize = (float)(bounds.Height / (valueAxis.ahxh.Count - 1) * 0.8);
+						minusSize = (float)(tickInterval * 0.8);
 					}
 					plusSize = minusSize;
 					break;
@@ -362,6 +363,7 @@ internal partial struct ChartLayoutBuilder
 			}
 			float minusSize = 0f;
 			float plusSize = 0f;
+			double tickInterval = valueAxis.ahxh.Count > 1 ? (double)bounds.Height / (valueAxis.ahxh.Count - 1) : 0d;
 			switch (errorBars.__n7902699be42c8a8e46fbbb45())
 			{
 				case LabelPosition2.Custom:
@@ -375,7 +377,7 @@ internal partial struct ChartLayoutBuilder
 					{
 						ErrorLogger.aeqe(ex);
 					}
-					double minusHeight = bounds.Height / (valueAxis.ahxh.Count - 1) * (errorValue / valueAxis.__n8527a891e224136950ff32ca());
+					double minusHeight = tickInterval * (errorValue / valueAxis.__n8527a891e224136950ff32ca());
 					float.TryParse(minusHeight.ToString(), out minusSize);
 					try
 					{
@@ -385,27 +387,27 @@ internal partial struct ChartLayoutBuilder
 					{
 						ErrorLogger.aeqe(ex);
 					}
-					double plusHeight = bounds.Height / (valueAxis.ahxh.Count - 1) * (errorValue / valueAxis.__n8527a891e224136950ff32ca());
+					double plusHeight = tickInterval * (errorValue / valueAxis.__n8527a891e224136950ff32ca());
 					float.TryParse(plusHeight.ToString(), out plusSize);
 					break;
 				}
 				case LabelPosition2.Fixed:
 				{
-					double fixedHeight = bounds.Height / (valueAxis.ahxh.Count - 1) * (errorBars.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
+					double fixedHeight = tickInterval * (errorBars.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
 					float.TryParse(fixedHeight.ToString(), out minusSize);
 					plusSize = minusSize;
 					break;
 				}
 				case LabelPosition2.Percentage:
 				{
-					double percentHeight = bounds.Height / (valueAxis.ahxh.Count - 1) * (dataPoint.__n3fdba35f04dc8c462986c992() / valueAxis.__n8527a891e224136950ff32ca() * (errorBars.__n4e07408562bedb8b60ce05c1() / 100d));
+					double percentHeight = tickInterval * (dataPoint.__n3fdba35f04dc8c462986c992() / valueAxis.__n8527a891e224136950ff32ca() * (errorBars.__n4e07408562bedb8b60ce05c1() / 100d));
 					float.TryParse(percentHeight.ToString(), out minusSize);
 					plusSize = minusSize;
 					break;
 				}
 				case LabelPosition2.StandardDeviation:
 				{
-					double deviationHeight = bounds.Height / (valueAxis.ahxh.Count - 1) * mean * errorBars.__n4e07408562bedb8b60ce05c1();
+					double deviationHeight = tickInterval * mean * errorBars.__n4e07408562bedb8b60ce05c1();
 					float.TryParse(deviationHeight.ToString(), out minusSize);
 					plusSize = minusSize;
 					// The divisor is categoryCount, so this offset differs from the bar layout
@@ -419,11 +421,11 @@ internal partial struct ChartLayoutBuilder
 				{
 					if (bounds.Height <= bounds.Width)
 					{
-						minusSize = (float)(bounds.Height / (valueAxis.ahxh.Count - 1) * 1.2);
+						minusSize = (float)(tickInterval * 1.2);
 					}
 					else
 					{
-						minusSize = (float)(bounds.Height / (valueAxis.ahxh.Count - 1) * 0.8);
+						minusSize = (float)(tickInterval * 0.8);
 					}
 					plusSize = minusSize;
 					break;
