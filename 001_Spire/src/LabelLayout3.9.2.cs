@@ -241,7 +241,10 @@ internal partial struct LabelLayout3
 					}
 				}
 			}
-			errorBars.Draw(barPoint, plusHeight, minusHeight);
+			if (errorBars != null)
+			{
+				errorBars.Draw(barPoint, plusHeight, minusHeight);
+			}
 			if (valueAxis.IsReversed())
 			{
 				if (value < 0d)
