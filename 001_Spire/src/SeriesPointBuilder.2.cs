@@ -40,7 +40,7 @@ internal partial struct SeriesPointBuilder
 				points.Add(null);
 				continue;
 			}
-			double pointX = (float)scaleX * (entry.Duration() - minX);
+			double pointX = (float)scaleX * ((horizontalEffect.IsRunning() ? horizontalEffect.ComputeLog(entry.Duration()) : entry.Duration()) - minX);
 			if (!horizontalEffect.IsLooping())
 			{
 				pointX = bounds.X + pointX;
@@ -105,7 +105,7 @@ internal partial struct SeriesPointBuilder
 					location.Y -= (float)delta;
 				}
 			}
-			upperNode.AddVertex(location, width, height);
+			if (upperNode != null) upperNode.AddVertex(location, width, height);
 			ShapeNode lowerNode = series.GetLowerNode();
 			start = 0.0;
 			end = 0.0;
@@ -150,7 +150,7 @@ internal partial struct SeriesPointBuilder
 				width = (float)start / (float)(maxY - minY) * bounds.Height;
 				height = (float)end / (float)(maxY - minY) * bounds.Height;
 			}
-			lowerNode.AddVertex(location, width, height);
+			if (lowerNode != null) lowerNode.AddVertex(location, width, height);
 			if (verticalEffect.IsLooping())
 			{
 				pointY += delta;
