@@ -175,7 +175,10 @@ internal partial struct BarChartLayout
                 }
             }
 
-            errorBars.AddBar(anchor, minusLength, plusLength);
+            if (errorBars != null)
+            {
+                errorBars.AddBar(anchor, minusLength, plusLength);
+            }
 
             float left = origin;
             if (!valueAxis.IsReversed())
