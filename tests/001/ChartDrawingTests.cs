@@ -24,6 +24,17 @@ namespace Enterprise.Tests.Part1
 		}
 
 		[Fact]
+		public void ClipTestFindsPointsInsideTheBounds()
+		{
+			// A line layout nulls the points outside its clip (IsOutside), so a point inside must
+			// be found there and one past the right edge must not.
+			RectangleF clip = new RectangleF(0f, 0f, 100f, 50f);
+			Assert.True(StrokeDrawing.ContainsPoint(new PointF(40f, 20f), clip));
+			Assert.False(StrokeDrawing.ContainsPoint(new PointF(140f, 20f), clip));
+			Assert.False(StrokeDrawing.IsOutside(new PointF(40f, 20f), clip));
+		}
+
+		[Fact]
 		public void ShadedFillScalesItsColourAndAHiddenFillGivesNoBrush()
 		{
 			ChartFill fill = new ChartFill();
