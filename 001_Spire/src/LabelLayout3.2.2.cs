@@ -177,7 +177,10 @@ internal partial struct LabelLayout3
 					errorPoint.Y += barHeight;
 				}
 			}
-			errorBars.Draw(errorPoint, plusHeight, minusHeight);
+			if (errorBars != null)
+			{
+				errorBars.Draw(errorPoint, plusHeight, minusHeight);
+			}
 			float top = baseline;
 			if (valueAxis.IsReversed())
 			{
