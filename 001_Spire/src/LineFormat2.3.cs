@@ -686,9 +686,9 @@ internal sealed partial class LineFormat2 : ICloneable
     internal LineStyle CreateStrokeAt(float scale)
     {
         // Width is in points; scale/72 converts it to the target units. The default Scale of 576
-        // gives 8 units per point, and 72 keeps points as they are. Without a custom fill,
-        // ThemeLine must not be null here.
-        LineStyle result = new LineStyle(HasCustomFill ? Fill.CreateShade() : new ImageBrush(new ArgbColor(ThemeLine.Color.ToArgb())), (float)Width * scale / 72f);
+        // gives 8 units per point, and 72 keeps points as they are. Without a custom fill or a
+        // theme, the line is black, as FillColor gives.
+        LineStyle result = new LineStyle(HasCustomFill ? Fill.CreateShade() : new ImageBrush(new ArgbColor(FillColor.ToArgb())), (float)Width * scale / 72f);
         result.DashCap = (CapStyle == Spire.Presentation.LineCapStyle.Round) ? DashCap.Round : DashCap.Flat;
         result.LineJoin = (global::System.Drawing.Drawing2D.LineJoin)JoinMap.Map(JoinStyle);
         // DashStyle is set to Custom first so that assigning DashPattern below applies. Only the
@@ -804,8 +804,8 @@ internal sealed partial class LineFormat2 : ICloneable
 
     internal Pen CreatePenAt(float scale)
     {
-        // When HasCustomFill is false, the brush comes from ThemeLine, so a theme must be set.
-        Pen pen = new Pen((HasCustomFill ? Fill.CreateBrush() : new SolidBrush(ThemeLine.Color)), (float)Width * scale / 72f);
+        // When HasCustomFill is false, the brush takes FillColor: the theme's color, or black.
+        Pen pen = new Pen((HasCustomFill ? Fill.CreateBrush() : new SolidBrush(FillColor)), (float)Width * scale / 72f);
         pen.LineJoin = (LineJoin)JoinMap.Map(JoinStyle);
         pen.DashCap = ((CapStyle == Spire.Presentation.LineCapStyle.Round) ? DashCap.Round : DashCap.Flat);
         pen.DashStyle = System.Drawing.Drawing2D.DashStyle.Custom;
