@@ -267,29 +267,21 @@ internal class MatrixStatistics
         for (int row = 0; row < rowCount; row++)
         {
             residualSum += (values[row] - fitted[row]) * (values[row] - fitted[row]);
-            regressionSum += (mean - fitted[row]) * (mean - fitted[row]);
+            regressionSum += fitted[row] * fitted[row];
         }
         // No zero-coefficient adjustment is made here, unlike the fit with an intercept.
         double degreesOfFreedom = rowCount - columnCount;
         double meanSquareError = residualSum / degreesOfFreedom;
         double standardError = System.Math.Sqrt(meanSquareError);
         result[2][1] = standardError;
-        // The design still gets a leading column of ones, so the standard-error row has
-        // columnCount + 1 entries here as well.
+        // The design has no column of ones, since no intercept is fitted.
         double[][] design = new double[predictors.Length][];
         for (int row = 0; row < predictors.Length; row++)
         {
-            design[row] = new double[predictors[row].Length + 1];
-            for (int column = 0; column < predictors[row].Length + 1; column++)
+            design[row] = new double[predictors[row].Length];
+            for (int column = 0; column < predictors[row].Length; column++)
             {
-                if (column != 0)
-                {
-                    design[row][column] = predictors[row][column - 1];
-                }
-                else
-                {
-                    design[row][column] = 1;
-                }
+                design[row][column] = predictors[row][column];
             }
         }
         double[][] transposed = Transpose(design);
