@@ -59,7 +59,7 @@ internal sealed partial class ParagraphRenderer
 					bulletFormat = this.CreateRunFormat((PaintOptions2)null, start.CurrentRange(), bulletFont, this.FontContext.GetDefaultFormat(), false);
 				}
 				_ = (ParagraphRenderer.ObjectKey)this.GlyphCache[bulletFormat.GetCacheKey()];
-				if (float.IsNaN(paragraph.ParagraphProperties.BulletSize))
+				if (!float.IsNaN(paragraph.ParagraphProperties.BulletSize))
 				{
 					if (paragraph.ParagraphProperties.BulletSize < 0f)
 					{
