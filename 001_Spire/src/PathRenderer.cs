@@ -140,21 +140,21 @@ internal partial class PathRenderer
 					double dx = corners[1].X - corners[0].X;
 					double dy = corners[1].Y - corners[0].Y;
 					double length = Math.Sqrt(dx * dx + dy * dy);
-					if (length < float.Epsilon)
-						continue;
+					if (length >= float.Epsilon)
+					{
+						dx /= length / 2d;
+						dy /= length / 2d;
+						// The direction was scaled to length 2, so the probe sits a tenth of the way
+						// along the edge and two units to its left. Example: an edge of length 10
+						// along +X gives dx = 0.2, dy = 0, probe at (corners[0].X + 1, corners[0].Y +
+						// 0.2).
+						float probeX = (float)(corners[0].X + dx * length / 20d - dy);
+						float probeY = (float)(corners[0].Y + dy * length / 20d + dx);
 
-					dx /= length / 2d;
-					dy /= length / 2d;
-					// The direction was scaled to length 2, so the probe sits a tenth of the way
-					// along the edge and two units to its left. Example: an edge of length 10
-					// along +X gives dx = 0.2, dy = 0, probe at (corners[0].X + 1, corners[0].Y +
-					// 0.2).
-					float probeX = (float)(corners[0].X + dx * length / 20d - dy);
-					float probeY = (float)(corners[0].Y + dy * length / 20d + dx);
+						bool inside = path.IsVisible(probeX, probeY);
 
-					bool inside = path.IsVisible(probeX, probeY);
-
-					faces.Add(new FaceRecord((Vector3[])corners.Clone(), inside));
+						faces.Add(new FaceRecord((Vector3[])corners.Clone(), inside));
+					}
 				}
 
 				if ((types[index] & 128) == 0)
