@@ -276,7 +276,11 @@ internal partial class PathExtruder
             // specular. It is projected with only the output transform and normalised again
             // afterwards.
             Vector3 halfway = Vector3.afco(new Vector3(0f, 0f, -1f), keyLight);
-            projection.dzh(new Vector3[] { keyLight, fillLight, halfway });
+            Vector3[] lights = new Vector3[] { keyLight, fillLight, halfway };
+            projection.dzh(lights);
+            keyLight = lights[0];
+            fillLight = lights[1];
+            halfway = lights[2];
             keyLight.afcp();
             fillLight.afcp();
             halfway.afcp();
