@@ -487,7 +487,7 @@ using System.Text;
                 return;
             }
             UnicodeEncoding A_2 = new UnicodeEncoding();
-            byte[] A_3 = A_2.GetBytes(A_0);
+            byte[] A_3 = A_2.GetBytes(A_0 == null ? "" : A_0);
             byte[] A_4 = new byte[A_3.Length + 2];
             Array.Copy(A_3, 0, A_4, 0, A_3.Length);
             A_4[A_4.Length - 1] = 0x00;
@@ -540,7 +540,7 @@ using System.Text;
                 return;
             }
             UnicodeEncoding A_2 = new UnicodeEncoding();
-            byte[] A_3 = A_2.GetBytes(A_0);
+            byte[] A_3 = A_2.GetBytes(A_0 == null ? "" : A_0);
             byte[] A_4 = new byte[A_3.Length + 2];
             Array.Copy(A_3, 0, A_4, 0, A_3.Length);
             A_4[A_4.Length - 1] = 0x00;
