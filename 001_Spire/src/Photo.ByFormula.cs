@@ -369,9 +369,11 @@ using System.Drawing;
                     float flHeight;
                     if(percent)
                     {
+                        // An all-zero category still gets a point, at zero height, so indexes keep lining up.
                         if(nDivisor==0d)
                         {
-                            continue;
+                            nDividend=0d;
+                            nDivisor=1d;
                         }
                         flHeight=(float)nDividend*100f/(float)nDivisor/(float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c()-valueAxis.__nf5ca38f748a1d6eaf726b8a4())*model.cxr().axss();
                     }
