@@ -324,15 +324,14 @@ internal partial class LabelLayout
                     }
                 }
 
-                // Up/down bars join the first series and the one at position seriesCount - 1 of
-                // the scaler. If that series has no point here, or is not among the line series,
-                // no bar is drawn.
+                // Up/down bars join the first and the last line series. If either has no point
+                // here, no bar is drawn.
                 if (s == 0)
                 {
                     firstY = position.Y;
                     hasFirst = true;
                 }
-                else if (s == seriesCount - 1)
+                else if (s == seriesPoints.Count - 1)
                 {
                     lastY = position.Y;
                     hasLast = true;
