@@ -430,14 +430,13 @@ internal partial class LabelLayout
                     }
                 }
 
-                // The first and last series in the group bound the up/down bar. The last is
-                // matched against the scaler's Count, not against the number of rows.
+                // The first and last series in the group bound the up/down bar.
                 if (s == 0)
                 {
                     firstY = location.Y;
                     hasFirst = true;
                 }
-                else if (s == seriesCount - 1)
+                else if (s == rows.Count - 1)
                 {
                     lastY = location.Y;
                     hasLast = true;
