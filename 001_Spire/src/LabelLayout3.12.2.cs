@@ -387,14 +387,13 @@ internal partial struct LabelLayout3
 					hasMin = true;
 				}
 
-				// The first row and the row at nodeCount - 1 supply the open and close values for
-				// the up/down bar.
+				// The first and the last row supply the open and close values for the up/down bar.
 				if (rowIndex == 0)
 				{
 					firstY = location.Y;
 					hasFirst = true;
 				}
-				else if (rowIndex == nodeCount - 1)
+				else if (rowIndex == rows.Count - 1)
 				{
 					lastY = location.Y;
 					hasLast = true;
