@@ -311,15 +311,14 @@ internal partial class LabelLayout
                     }
                 }
 
-                // The open value comes from the first series and the close value from the series
-                // at index seriesCount - 1, so up/down bars need both ends present in this
-                // category.
+                // The open value comes from the first series and the close value from the last
+                // row, so up/down bars need both ends present in this category.
                 if (rowIndex == 0)
                 {
                     openY = rowPoint.Y;
                     hasOpen = true;
                 }
-                else if (rowIndex == seriesCount - 1)
+                else if (rowIndex == seriesRows.Count - 1)
                 {
                     closeY = rowPoint.Y;
                     hasClose = true;
