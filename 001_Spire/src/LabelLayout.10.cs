@@ -357,14 +357,13 @@ internal partial class LabelLayout
                     }
                 }
 
-                // The first series is the open value and the series at scaler.Count - 1 is the
-                // close value; a close only counts if that series index is reached.
+                // The first series is the open value and the last row is the close value.
                 if (rowIndex == 0)
                 {
                     openY = rowPoint.Y;
                     hasOpen = true;
                 }
-                else if (rowIndex == seriesCount - 1)
+                else if (rowIndex == rows.Count - 1)
                 {
                     closeY = rowPoint.Y;
                     hasClose = true;
