@@ -108,8 +108,10 @@ internal partial struct AutoFitLayout {
                         effect.Timeline().wng(x, y, x, y + majorLength);
                     }
                     // The advance is recomputed each tick from the major interval; if it comes
-                    // back as 0 the position never moves and this loop does not end.
+                    // back as 0 the position would never move, so the walk stops there.
                     int majorStep = DiffInPeriodUnits(unit, AddPeriods(effect.Easing(), effect.FadeEase(), (int)effect.RepeatCount(), (int)effect.MoveDistance(), effect.Slide().IsModifiedFlag()), (int)effect.MoveDistance(), effect.Slide().IsModifiedFlag());
+                    if (majorStep == 0)
+                        break;
                     x += stepX * majorStep;
                     y += stepY * majorStep;
                 }
@@ -150,9 +152,10 @@ internal partial struct AutoFitLayout {
                     if (minorBelow) {
                         effect.Timeline().wng(x, y, x, y + minorLength);
                     }
-                    // Same stall risk as the major walk: a zero minor interval leaves x and y
-                    // unchanged.
+                    // As in the major walk, a zero minor interval stops the walk.
                     int minorStep = DiffInPeriodUnits(unit, AddPeriods(effect.Easing(), effect.MoveEase(), (int)effect.EndOffset(), (int)effect.MoveDistance(), effect.Slide().IsModifiedFlag()), (int)effect.MoveDistance(), effect.Slide().IsModifiedFlag());
+                    if (minorStep == 0)
+                        break;
                     x += stepX * minorStep;
                     y += stepY * minorStep;
                 }
@@ -209,6 +212,8 @@ internal partial struct AutoFitLayout {
                         effect.Timeline().wng(x - majorLength, y, x, y);
                     }
                     int majorStep = DiffInPeriodUnits(unit, AddPeriods(effect.Easing(), effect.FadeEase(), (int)effect.RepeatCount(), (int)effect.MoveDistance(), effect.Slide().IsModifiedFlag()), (int)effect.MoveDistance(), effect.Slide().IsModifiedFlag());
+                    if (majorStep == 0)
+                        break;
                     x += stepX * majorStep;
                     y += stepY * majorStep;
                 }
@@ -249,6 +254,8 @@ internal partial struct AutoFitLayout {
                     }
                     bool modified = effect.Slide().IsModifiedFlag();
                     int minorStep = DiffInPeriodUnits(unit, AddPeriods(effect.Easing(), effect.MoveEase(), (int)effect.EndOffset(), (int)effect.MoveDistance(), modified), (int)effect.MoveDistance(), modified);
+                    if (minorStep == 0)
+                        break;
                     x += stepX * minorStep;
                     y += stepY * minorStep;
                 }
