@@ -174,8 +174,11 @@ internal partial struct AxisLabelLayout
                     // Each advance covers a whole multiple of the base step, taken from paf, so
                     // one mark can skip several divisions. posX and posY get the same factor so
                     // the mark stays on the segment.
-                    posX += stepX * paf(range, pag(A_1.__n4523540f1504cd17100c4835(), A_1.__ne629fa6598d732768f7c726b(), (int)A_1.__n8527a891e224136950ff32ca(), (int)A_1.__nf5ca38f748a1d6eaf726b8a4(), A_1.ahxw().__n9f14025af0065b30e47e23eb()), (int)A_1.__nf5ca38f748a1d6eaf726b8a4(), A_1.ahxw().__n9f14025af0065b30e47e23eb());
-                    posY += stepY * paf(range, pag(A_1.__n4523540f1504cd17100c4835(), A_1.__ne629fa6598d732768f7c726b(), (int)A_1.__n8527a891e224136950ff32ca(), (int)A_1.__nf5ca38f748a1d6eaf726b8a4(), A_1.ahxw().__n9f14025af0065b30e47e23eb()), (int)A_1.__nf5ca38f748a1d6eaf726b8a4(), A_1.ahxw().__n9f14025af0065b30e47e23eb());
+                    int advance = paf(range, pag(A_1.__n4523540f1504cd17100c4835(), A_1.__ne629fa6598d732768f7c726b(), (int)A_1.__n8527a891e224136950ff32ca(), (int)A_1.__nf5ca38f748a1d6eaf726b8a4(), A_1.ahxw().__n9f14025af0065b30e47e23eb()), (int)A_1.__nf5ca38f748a1d6eaf726b8a4(), A_1.ahxw().__n9f14025af0065b30e47e23eb());
+                    if (advance == 0)
+                        break;
+                    posX += stepX * advance;
+                    posY += stepY * advance;
                 }
 
                 bool minorAbove = false;
@@ -226,8 +229,11 @@ internal partial struct AxisLabelLayout
                     }
                     // The minor multiplier is built from a different pair of A_1 values than the
                     // major one. This is the only difference between the two walks.
-                    posX += stepX * paf(range, pag(A_1.__n4523540f1504cd17100c4835(), A_1.__n9400f1b21cb527d7fa3d3eab(), (int)A_1.__n4ec9599fc203d176a301536c(), (int)A_1.__nf5ca38f748a1d6eaf726b8a4(), A_1.ahxw().__n9f14025af0065b30e47e23eb()), (int)A_1.__nf5ca38f748a1d6eaf726b8a4(), A_1.ahxw().__n9f14025af0065b30e47e23eb());
-                    posY += stepY * paf(range, pag(A_1.__n4523540f1504cd17100c4835(), A_1.__n9400f1b21cb527d7fa3d3eab(), (int)A_1.__n4ec9599fc203d176a301536c(), (int)A_1.__nf5ca38f748a1d6eaf726b8a4(), A_1.ahxw().__n9f14025af0065b30e47e23eb()), (int)A_1.__nf5ca38f748a1d6eaf726b8a4(), A_1.ahxw().__n9f14025af0065b30e47e23eb());
+                    int advance = paf(range, pag(A_1.__n4523540f1504cd17100c4835(), A_1.__n9400f1b21cb527d7fa3d3eab(), (int)A_1.__n4ec9599fc203d176a301536c(), (int)A_1.__nf5ca38f748a1d6eaf726b8a4(), A_1.ahxw().__n9f14025af0065b30e47e23eb()), (int)A_1.__nf5ca38f748a1d6eaf726b8a4(), A_1.ahxw().__n9f14025af0065b30e47e23eb());
+                    if (advance == 0)
+                        break;
+                    posX += stepX * advance;
+                    posY += stepY * advance;
                 }
             }
             else
@@ -310,8 +316,11 @@ internal partial struct AxisLabelLayout
                     {
                         A_1.ahxy().__n5feceb66ffc86f38d952786c(posX - majorLength, posY, posX, posY);
                     }
-                    posX += stepX * paf(range, pag(A_1.__n4523540f1504cd17100c4835(), A_1.__ne629fa6598d732768f7c726b(), (int)A_1.__n8527a891e224136950ff32ca(), (int)A_1.__nf5ca38f748a1d6eaf726b8a4(), A_1.ahxw().__n9f14025af0065b30e47e23eb()), (int)A_1.__nf5ca38f748a1d6eaf726b8a4(), A_1.ahxw().__n9f14025af0065b30e47e23eb());
-                    posY += stepY * paf(range, pag(A_1.__n4523540f1504cd17100c4835(), A_1.__ne629fa6598d732768f7c726b(), (int)A_1.__n8527a891e224136950ff32ca(), (int)A_1.__nf5ca38f748a1d6eaf726b8a4(), A_1.ahxw().__n9f14025af0065b30e47e23eb()), (int)A_1.__nf5ca38f748a1d6eaf726b8a4(), A_1.ahxw().__n9f14025af0065b30e47e23eb());
+                    int advance = paf(range, pag(A_1.__n4523540f1504cd17100c4835(), A_1.__ne629fa6598d732768f7c726b(), (int)A_1.__n8527a891e224136950ff32ca(), (int)A_1.__nf5ca38f748a1d6eaf726b8a4(), A_1.ahxw().__n9f14025af0065b30e47e23eb()), (int)A_1.__nf5ca38f748a1d6eaf726b8a4(), A_1.ahxw().__n9f14025af0065b30e47e23eb());
+                    if (advance == 0)
+                        break;
+                    posX += stepX * advance;
+                    posY += stepY * advance;
                 }
 
                 bool minorRight = false;
@@ -374,11 +383,13 @@ internal partial struct AxisLabelLayout
                     {
                         A_1.ahxy().__n5feceb66ffc86f38d952786c(posX - minorLength, posY, posX, posY);
                     }
-                    // Read once per step and passed to both paf calls, so posX and posY always
-                    // advance with the same flag.
+                    // Read once per step, so pag and paf use the same flag.
                     bool reversed = A_1.ahxw().__n9f14025af0065b30e47e23eb();
-                    posX += stepX * paf(range, pag(A_1.__n4523540f1504cd17100c4835(), A_1.__n9400f1b21cb527d7fa3d3eab(), (int)A_1.__n4ec9599fc203d176a301536c(), (int)A_1.__nf5ca38f748a1d6eaf726b8a4(), reversed), (int)A_1.__nf5ca38f748a1d6eaf726b8a4(), reversed);
-                    posY += stepY * paf(range, pag(A_1.__n4523540f1504cd17100c4835(), A_1.__n9400f1b21cb527d7fa3d3eab(), (int)A_1.__n4ec9599fc203d176a301536c(), (int)A_1.__nf5ca38f748a1d6eaf726b8a4(), reversed), (int)A_1.__nf5ca38f748a1d6eaf726b8a4(), reversed);
+                    int advance = paf(range, pag(A_1.__n4523540f1504cd17100c4835(), A_1.__n9400f1b21cb527d7fa3d3eab(), (int)A_1.__n4ec9599fc203d176a301536c(), (int)A_1.__nf5ca38f748a1d6eaf726b8a4(), reversed), (int)A_1.__nf5ca38f748a1d6eaf726b8a4(), reversed);
+                    if (advance == 0)
+                        break;
+                    posX += stepX * advance;
+                    posY += stepY * advance;
                 }
             }
 
