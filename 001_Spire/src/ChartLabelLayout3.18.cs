@@ -105,7 +105,7 @@ internal partial struct ChartLabelLayout3 {
     float posY = start.Y;
     // The tick position can overshoot an end by a fraction, so a tick whose rounded X equals
     // either end's rounded X still counts; this keeps the last tick from dropping out when float
-    // steps drift. A step count of zero would never move the position and loop forever.
+    // steps drift. A step count of zero stops the walk, as it would never move the position.
     while ((start.X <= posX && posX <= end.X) || (start.X >= posX && posX >= end.X) || Math.Round((double)posX) == Math.Round((double)start.X) || Math.Round((double)posX) == Math.Round((double)end.X)) {
      if (majorUp) {
       PenFactory.amif(context, posX, posY - majorLength, posX, posY, axis.pcz());
@@ -114,6 +114,8 @@ internal partial struct ChartLabelLayout3 {
       PenFactory.amif(context, posX, posY, posX, posY + majorLength, axis.pcz());
      }
      int majorSteps = CalculateDateDifference(unitIndex, AddDateUnits(axis.__n4523540f1504cd17100c4835(), axis.__ne629fa6598d732768f7c726b(), (int)axis.__n8527a891e224136950ff32ca(), (int)axis.__nf5ca38f748a1d6eaf726b8a4(), axis.pcx().__n9f14025af0065b30e47e23eb()), (int)axis.__nf5ca38f748a1d6eaf726b8a4(), axis.pcx().__n9f14025af0065b30e47e23eb());
+     if (majorSteps == 0)
+       break;
      posX += stepX * majorSteps;
      posY += stepY * majorSteps;
     }
@@ -150,6 +152,8 @@ internal partial struct ChartLabelLayout3 {
       PenFactory.amif(context, posX, posY, posX, posY + minorLength, axis.pcz());
      }
      int minorSteps = CalculateDateDifference(unitIndex, AddDateUnits(axis.__n4523540f1504cd17100c4835(), axis.__n9400f1b21cb527d7fa3d3eab(), (int)axis.__n4ec9599fc203d176a301536c(), (int)axis.__nf5ca38f748a1d6eaf726b8a4(), axis.pcx().__n9f14025af0065b30e47e23eb()), (int)axis.__nf5ca38f748a1d6eaf726b8a4(), axis.pcx().__n9f14025af0065b30e47e23eb());
+     if (minorSteps == 0)
+       break;
      posX += stepX * minorSteps;
      posY += stepY * minorSteps;
     }
@@ -207,6 +211,8 @@ internal partial struct ChartLabelLayout3 {
       PenFactory.amif(context, curX - majorLength, curY, curX, curY, axis.pcz());
      }
      int majorSteps = CalculateDateDifference(unitIndex, AddDateUnits(axis.__n4523540f1504cd17100c4835(), axis.__ne629fa6598d732768f7c726b(), (int)axis.__n8527a891e224136950ff32ca(), (int)axis.__nf5ca38f748a1d6eaf726b8a4(), axis.pcx().__n9f14025af0065b30e47e23eb()), (int)axis.__nf5ca38f748a1d6eaf726b8a4(), axis.pcx().__n9f14025af0065b30e47e23eb());
+     if (majorSteps == 0)
+       break;
      curX += stepX * majorSteps;
      curY += stepY * majorSteps;
     }
@@ -252,6 +258,8 @@ internal partial struct ChartLabelLayout3 {
      }
      bool unitFlag = axis.pcx().__n9f14025af0065b30e47e23eb();
      int minorSteps = CalculateDateDifference(unitIndex, AddDateUnits(axis.__n4523540f1504cd17100c4835(), axis.__n9400f1b21cb527d7fa3d3eab(), (int)axis.__n4ec9599fc203d176a301536c(), (int)axis.__nf5ca38f748a1d6eaf726b8a4(), unitFlag), (int)axis.__nf5ca38f748a1d6eaf726b8a4(), unitFlag);
+     if (minorSteps == 0)
+       break;
      curX += stepX * minorSteps;
      curY += stepY * minorSteps;
     }
