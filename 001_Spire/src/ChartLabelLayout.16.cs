@@ -138,6 +138,8 @@ internal partial struct ChartLabelLayout
                     // The multiplier is computed afresh for each tick. Slots are spaced by this
                     // value rather than always advancing by one.
                     float majorStep = pac(pairedIndex, pad(A_1.__n4523540f1504cd17100c4835(), A_1.__ne629fa6598d732768f7c726b(), (int)A_1.__n8527a891e224136950ff32ca(), (int)A_1.__nf5ca38f748a1d6eaf726b8a4(), A_1.ahxq().__n9f14025af0065b30e47e23eb()), (int)A_1.__nf5ca38f748a1d6eaf726b8a4(), A_1.ahxq().__n9f14025af0065b30e47e23eb());
+                    if (majorStep == 0)
+                        break;
                     tickX += stepX * majorStep;
                     tickY += stepY * majorStep;
                 }
@@ -185,6 +187,8 @@ internal partial struct ChartLabelLayout
                         A_1.ahxs().__n5feceb66ffc86f38d952786c(tickX, tickY, tickX, tickY + minorLength);
                     }
                     float minorStep = pac(pairedIndex, pad(A_1.__n4523540f1504cd17100c4835(), A_1.__n9400f1b21cb527d7fa3d3eab(), (int)A_1.__n4ec9599fc203d176a301536c(), (int)A_1.__nf5ca38f748a1d6eaf726b8a4(), A_1.ahxq().__n9f14025af0065b30e47e23eb()), (int)A_1.__nf5ca38f748a1d6eaf726b8a4(), A_1.ahxq().__n9f14025af0065b30e47e23eb());
+                    if (minorStep == 0)
+                        break;
                     tickX += stepX * minorStep;
                     tickY += stepY * minorStep;
                 }
@@ -248,6 +252,8 @@ internal partial struct ChartLabelLayout
                         A_1.ahxs().__n5feceb66ffc86f38d952786c(tickX - majorLength, tickY, tickX, tickY);
                     }
                     float majorStep = pac(pairedIndex, pad(A_1.__n4523540f1504cd17100c4835(), A_1.__ne629fa6598d732768f7c726b(), (int)A_1.__n8527a891e224136950ff32ca(), (int)A_1.__nf5ca38f748a1d6eaf726b8a4(), A_1.ahxq().__n9f14025af0065b30e47e23eb()), (int)A_1.__nf5ca38f748a1d6eaf726b8a4(), A_1.ahxq().__n9f14025af0065b30e47e23eb());
+                    if (majorStep == 0)
+                        break;
                     tickX += stepX * majorStep;
                     tickY += stepY * majorStep;
                 }
@@ -294,6 +300,8 @@ internal partial struct ChartLabelLayout
                     }
                     bool flag = A_1.ahxq().__n9f14025af0065b30e47e23eb();
                     float minorStep = pac(pairedIndex, pad(A_1.__n4523540f1504cd17100c4835(), A_1.__n9400f1b21cb527d7fa3d3eab(), (int)A_1.__n4ec9599fc203d176a301536c(), (int)A_1.__nf5ca38f748a1d6eaf726b8a4(), flag), (int)A_1.__nf5ca38f748a1d6eaf726b8a4(), flag);
+                    if (minorStep == 0)
+                        break;
                     tickX += stepX * minorStep;
                     tickY += stepY * minorStep;
                 }
