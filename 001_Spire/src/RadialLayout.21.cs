@@ -279,7 +279,7 @@ internal partial struct RadialLayout
 		// The cylinderTop argument is overwritten here, so its incoming value is never used. The
 		// height comes from the angle alone: at 90 degrees it equals width/2.
 		cylinderTop = (float)(width / 2f * Math.Sin(radians));
-		float edge = (float)(center + width / 2f * Math.Cos(radians));
+		float edge = (float)(center + width * vratio / 2f * Math.Cos(radians));
 		// Angles from 180 to 360 inclusive select the mirrored vertex kinds (1 or 0), matching the
 		// 360-d keys in DrawCubeRing.
 		bool secondHalf = angle >= 180d && angle <= 360d;
