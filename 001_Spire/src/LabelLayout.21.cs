@@ -188,7 +188,7 @@ internal partial class LabelLayout {
         double angle = degrees * 3.141592653589793 / 180d;
         // Here the vertical offset uses half the width, while DrawDialSegments uses height.
         float offsetY = (float)(width / 2f * Math.Sin(angle));
-        float edgeX = (float)(middle + width / 2f * Math.Cos(angle));
+        float edgeX = (float)(middle + width * outerScale / 2f * Math.Cos(angle));
         float span;
         if (edgeX <= centerX) {
             span = 2f * (centerX - edgeX);
