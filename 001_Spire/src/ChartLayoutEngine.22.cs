@@ -306,8 +306,7 @@ internal partial struct ChartLayoutEngine
         // The radius argument is replaced here by half the width times sin(angle). For example,
         // width 200 at 90 degrees gives 100, so the value passed in has no effect.
         radius = (float)(width / 2f * Math.Sin(angle));
-        // Unlike LayoutPieLabels, y is not scaled by topScale here.
-        float y = (float)(center + width / 2f * Math.Cos(angle));
+        float y = (float)(center + width * topScale / 2f * Math.Cos(angle));
         float distance;
         if (y <= baseline)
         {
