@@ -115,11 +115,11 @@ internal partial struct LayoutEngine {
                 // A reversed axis mirrors all positions from the right edge.
                 tickX = (float)(bounds.X + bounds.Width - (index + 1) * step);
                 slotLeft = (float)(bounds.X + bounds.Width - centerOffset);
-                labelCenterX = (float)(bounds.X + bounds.Width - (index + 1) * step + step / 2d);
+                labelCenterX = (float)(bounds.X + bounds.Width - centerOffset + step / 2d);
             } else {
                 tickX = (float)(bounds.X + (index + 1) * step);
                 slotLeft = (float)(bounds.X + centerOffset - step);
-                labelCenterX = (float)(bounds.X + (index + 1) * step - step / 2d);
+                labelCenterX = (float)(bounds.X + centerOffset - step / 2d);
             }
 
             // Only every label-interval-th category gets a label. Indexes past the category list
