@@ -139,13 +139,13 @@ internal partial struct AutoFitLayout
 				// sits at the right end.
 				tickX = (float)(bounds.X + bounds.Width - (index + 1) * slotWidth);
 				slotStart = (float)(bounds.X + bounds.Width - offset);
-				slotCenter = (float)(bounds.X + bounds.Width - (index + 1) * slotWidth + slotWidth / 2d);
+				slotCenter = (float)(bounds.X + bounds.Width - offset + slotWidth / 2d);
 			}
 			else
 			{
 				tickX = (float)(bounds.X + (index + 1) * slotWidth);
 				slotStart = (float)(bounds.X + offset - slotWidth);
-				slotCenter = (float)(bounds.X + (index + 1) * slotWidth - slotWidth / 2d);
+				slotCenter = (float)(bounds.X + offset - slotWidth / 2d);
 			}
 
 			// Only every FrameCount()-th item gets a label, and never past the end of pathPoints.
