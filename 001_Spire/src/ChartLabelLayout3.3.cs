@@ -129,13 +129,13 @@ internal partial struct ChartLabelLayout3
 			{
 				tickPosition = (float)(bounds.X + bounds.Width - (index + 1) * step);
 				labelLeft = (float)(bounds.X + bounds.Width - end);
-				textCenter = (float)(bounds.X + bounds.Width - (index + 1) * step + step / 2d);
+				textCenter = (float)(bounds.X + bounds.Width - end + step / 2d);
 			}
 			else
 			{
 				tickPosition = (float)(bounds.X + (index + 1) * step);
 				labelLeft = (float)(bounds.X + end - step);
-				textCenter = (float)(bounds.X + (index + 1) * step - step / 2d);
+				textCenter = (float)(bounds.X + end - step / 2d);
 			}
 			// Labels are drawn only for every nth category, with n from the label-skip value, and
 			// only while a matching value exists in pci.
