@@ -162,13 +162,13 @@ internal partial struct AxisLabelLayout
             {
                 tickX = (float)(bounds.X + bounds.Width - (index + 1) * step);
                 labelX = (float)(bounds.X + bounds.Width - offset);
-                textX = (float)(bounds.X + bounds.Width - (index + 1) * step + step / 2d);
+                textX = (float)(bounds.X + bounds.Width - offset + step / 2d);
             }
             else
             {
                 tickX = (float)(bounds.X + (index + 1) * step);
                 labelX = (float)(bounds.X + offset - step);
-                textX = (float)(bounds.X + (index + 1) * step - step / 2d);
+                textX = (float)(bounds.X + offset - step / 2d);
             }
 
             // Only every n-th category gets a label, counted from index 0, and indexes past the
