@@ -168,7 +168,7 @@ internal partial struct ChartLabelLayout
             {
                 tickX = (float)(plotArea.X + plotArea.Width - (index + 1) * slotWidth);
                 labelX = (float)(plotArea.X + plotArea.Width - center);
-                rotatedX = (float)(plotArea.X + plotArea.Width - (index + 1) * slotWidth + slotWidth / 2d);
+                rotatedX = (float)(plotArea.X + plotArea.Width - center + slotWidth / 2d);
             }
             else
             {
@@ -176,7 +176,7 @@ internal partial struct ChartLabelLayout
                 // LabelX is the slot's left edge; the bounds below add half a slot and subtract
                 // half the label width to center the label.
                 labelX = (float)(plotArea.X + center - slotWidth);
-                rotatedX = (float)(plotArea.X + (index + 1) * slotWidth - slotWidth / 2d);
+                rotatedX = (float)(plotArea.X + center - slotWidth / 2d);
             }
 
             // Labels go only on every interval-th category and only for categories that exist,
