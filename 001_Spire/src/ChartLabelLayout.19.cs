@@ -41,8 +41,8 @@ internal partial struct ChartLabelLayout
 		else
 			crossValue -= lowerEdge;
 		// Shift in pixels from the plot edge to the crossing point; e.g. min 0, max 100, cross 25,
-		// plot length 400 gives 100. Equal maximum and minimum divide by zero here.
-		offset = (int)(crossValue / (upperEdge - lowerEdge) * tPath.GetPlotBounds().GetLength());
+		// plot length 400 gives 100. Equal maximum and minimum leave the line unshifted.
+		offset = upperEdge == lowerEdge ? 0 : (int)(crossValue / (upperEdge - lowerEdge) * tPath.GetPlotBounds().GetLength());
 		if (offset != 0)
 			ptm.GetLinePath().AddLine(mcc[0].X, mcc[0].Y - offset, mcc[1].X, mcc[1].Y - offset);
 		if (tPath.GetOriginOffset() >= 0)
