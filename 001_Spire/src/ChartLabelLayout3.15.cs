@@ -40,9 +40,9 @@ internal partial struct ChartLabelLayout3
         }
 
         // Scales the crossing value into pixels along the cross axis. Example: crossValue 25 on a
-        // 0..100 range over 200 px gives 50. A flat range (maximum equal to minimum) divides by
-        // zero here.
-        int crossOffset = (int)(crossValue / (maximum - minimum) * model.cxr().axss());
+        // 0..100 range over 200 px gives 50. A flat range (maximum equal to minimum) leaves the
+        // line unshifted.
+        int crossOffset = maximum == minimum ? 0 : (int)(crossValue / (maximum - minimum) * model.cxr().axss());
         if (crossOffset != 0)
         {
             // An extra axis line is drawn only when the crossing is off the edge, shifted up by
