@@ -50,8 +50,8 @@ internal partial struct ChartLabelLayout
         }
 
         // Scales the crossing distance to pixels. Example: 25 of a 0..100 range on a 200 px length
-        // gives 50. Equal max and min divide by zero here.
-        int offset = (int)(crossValue / (maxValue - minValue) * ch.aghe().agen());
+        // gives 50. Equal max and min leave the line unshifted.
+        int offset = maxValue == minValue ? 0 : (int)(crossValue / (maxValue - minValue) * ch.aghe().agen());
         // A zero offset would redraw the base line, so the shifted line is drawn only when it
         // moves.
         if (offset != 0)
