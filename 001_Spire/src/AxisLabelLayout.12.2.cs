@@ -45,7 +45,7 @@ internal partial struct AxisLabelLayout
         // Turns the crossing value into a pixel offset as a share of the cross axis range times
         // the plot height. For example, a range from 0 to 100, a crossing at 25 and a height of
         // 200 give an offset of 50 pixels.
-        int captionOffsetHeight = (int)(seriesInterval / (captionInterval - captionOffset) * chart.aghk().aget());
+        int captionOffsetHeight = captionInterval == captionOffset ? 0 : (int)(seriesInterval / (captionInterval - captionOffset) * chart.aghk().aget());
         if (captionOffsetHeight != 0)
         {
             axis.ahxy().__n5feceb66ffc86f38d952786c(dirPos[0].X, dirPos[0].Y - captionOffsetHeight, dirPos[1].X, dirPos[1].Y - captionOffsetHeight);
