@@ -954,7 +954,7 @@ internal struct ChartDrawer
         }
         // The cast to int truncates, so crossings under one pixel from the start give 0 and no
         // line is drawn.
-        return (int)(cross / (max - min) * size);
+        return max == min ? 0 : (int)(cross / (max - min) * size);
     }
 
     private static bool IsPie3D(ChartModel2 chart)
