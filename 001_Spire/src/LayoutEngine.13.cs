@@ -133,7 +133,7 @@ internal partial struct LayoutEngine
         // The crossing point is measured from the axis end that is drawn at the bottom. For
         // example, min 0, max 100, crosses at 25 and plot height 200 give 50. On a reversed axis
         // it is 100 - 25 = 75, giving 150.
-        int offsetY = (int)(crossValue / (max - min) * Rf.GetPlotArea().GetHeight());
+        int offsetY = max == min ? 0 : (int)(crossValue / (max - min) * Rf.GetPlotArea().GetHeight());
         if (PPTFormat.GetLabelPosition() == QuadKind.Low)
         {
             path[0].Y -= offsetY;
