@@ -36,7 +36,7 @@ internal partial struct LabelLayout3 {
 
 		// Fraction of the cross axis range times plot height, cast toward zero: crossing 25 on a
 		// 0..100 range with a 200 pixel plot gives a shift of 50.
-		int shift = (int)(crossValue / (maximum - minimum) * chart.GetPlotArea().GetHeight());
+		int shift = maximum == minimum ? 0 : (int)(crossValue / (maximum - minimum) * chart.GetPlotArea().GetHeight());
 		// With zero shift the shifted line would coincide with the base line, so it is drawn only
 		// when the shift is nonzero.
 		if (shift != 0) {
