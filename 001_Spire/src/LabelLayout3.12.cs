@@ -120,7 +120,7 @@ internal partial struct LabelLayout3
         // Scales that distance to the axis length and truncates it to whole units. For example,
         // min 0, max 100, cross 25 and axsx 200 give dy 50; when reversed, the distance is 75 and
         // dy is 150.
-        int dy = (int)(cross / (max - min) * b.cxv().axsx());
+        int dy = max == min ? 0 : (int)(cross / (max - min) * b.cxv().axsx());
 
         // Move the labels next to the crossing point
         if (A_1.__n6f4b6612125fb3a0daecd279() == Orientation.NextTo)
