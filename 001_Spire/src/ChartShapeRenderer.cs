@@ -961,7 +961,7 @@ internal struct ChartShapeRenderer
             length = chart.cxr().axsq();
         }
 
-        return (int)(crossValue / (maximum - minimum) * length);
+        return maximum == minimum ? 0 : (int)(crossValue / (maximum - minimum) * length);
     }
 
     private static bool IsPie3D(ChartModel2 chart)
