@@ -39,9 +39,8 @@ internal partial struct AutoFitLayout
             crossValue -= minValue;
 
         // Converts the crossing value into pixels of plot height. Example: max 100, min 0, cross
-        // 25, height 400 gives offset 100. If max equals min this divides by zero and the cast
-        // result is undefined.
-        int offset = (int)(crossValue / (maxValue - minValue) * layout.GetPageOneHost().GetHeight());
+        // 25, height 400 gives offset 100. If max equals min the line is left unshifted.
+        int offset = maxValue == minValue ? 0 : (int)(crossValue / (maxValue - minValue) * layout.GetPageOneHost().GetHeight());
 
         if (offset != 0)
             axis.Timeline().DrawLine(axisPoints[0].X, axisPoints[0].Y - offset, axisPoints[1].X, axisPoints[1].Y - offset);
