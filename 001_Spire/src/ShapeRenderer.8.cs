@@ -604,7 +604,7 @@ internal partial class ShapeRenderer
 			length = chart.GetPlotBox().GetWidth();
 		}
 		// The cast to int cuts the fraction off, so the crossing can land up to a pixel short.
-		return (int)(crossValue / (maximum - minimum) * length);
+		return maximum == minimum ? 0 : (int)(crossValue / (maximum - minimum) * length);
 	}
 
 	private static void DrawFloorOutline(RenderContext5 renderer, CacheContext context, PointF[] corners, bool isHorizontal)
