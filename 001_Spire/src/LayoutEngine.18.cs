@@ -236,7 +236,7 @@ internal partial struct LayoutEngine
             crossOffset = chartData.GetValueAxis().GetCrossesAt() - chartData.GetValueAxis().GetMinimum();
         }
 
-        int crossPosition = (int)(crossOffset / (chartData.GetValueAxis().GetMaximum() - chartData.GetValueAxis().GetMinimum()) * chartData.GetPlotArea().GetWidth());
+        int crossPosition = chartData.GetValueAxis().GetMaximum() == chartData.GetValueAxis().GetMinimum() ? 0 : (int)(crossOffset / (chartData.GetValueAxis().GetMaximum() - chartData.GetValueAxis().GetMinimum()) * chartData.GetPlotArea().GetWidth());
         StrokeDrawing.DrawSegment(context, axisPoints[0].X, axisPoints[0].Y, axisPoints[0].X, axisPoints[0].Y - chartData.GetPlotArea().GetHeight(), axis.GetLineFormat());
         if (crossPosition > 0)
         {
