@@ -30,7 +30,7 @@ internal partial struct AxisLabelLayout
 		// Fraction of the range between the cross point and the far end, scaled to the block
 		// width; e.g. range 0..100, crossValue 25, width 400 gives an offset of 100 pixels. The
 		// cast truncates toward zero.
-		int crossOffset = (int)(crossValue / (model.aghg().__nb17ef6d19c7a5b1ee83b907c() - model.aghg().__nf5ca38f748a1d6eaf726b8a4()) * block.ager());
+		int crossOffset = model.aghg().__nb17ef6d19c7a5b1ee83b907c() == model.aghg().__nf5ca38f748a1d6eaf726b8a4() ? 0 : (int)(crossValue / (model.aghg().__nb17ef6d19c7a5b1ee83b907c() - model.aghg().__nf5ca38f748a1d6eaf726b8a4()) * block.ager());
 
 		// A second vertical line is drawn at the crossing position only when it differs from the
 		// plot edge.
