@@ -228,7 +228,7 @@ internal partial struct AutoFitLayout
         {
             crossDistance = layout.GetPageThreeView().Duration() - layout.GetPageThreeView().MoveDistance();
         }
-        int crossOffset = (int)(crossDistance / (layout.GetPageThreeView().StartOffset() - layout.GetPageThreeView().MoveDistance()) * layout.GetPageOneHost().Width());
+        int crossOffset = layout.GetPageThreeView().StartOffset() == layout.GetPageThreeView().MoveDistance() ? 0 : (int)(crossDistance / (layout.GetPageThreeView().StartOffset() - layout.GetPageThreeView().MoveDistance()) * layout.GetPageOneHost().Width());
 
         if (crossOffset != 0)
         {
