@@ -29,7 +29,7 @@ internal partial struct AutoFitLayout
         // other view's value range. With StartOffset 100, MoveDistance 0, Duration 25 and rca() of
         // 400 this gives 100. When the other view IsLooping, the distance is measured from
         // StartOffset instead, which gives 300. The cast truncates toward zero.
-        int crossX = (int)(crossOffset / (layout.GetPageThreeView().StartOffset() - layout.GetPageThreeView().MoveDistance()) * layout.GetPageOneHost().rca());
+        int crossX = layout.GetPageThreeView().StartOffset() == layout.GetPageThreeView().MoveDistance() ? 0 : (int)(crossOffset / (layout.GetPageThreeView().StartOffset() - layout.GetPageThreeView().MoveDistance()) * layout.GetPageOneHost().rca());
 
         // A crossX of zero means the crossing coincides with the axis line, so no separate line is
         // drawn.
