@@ -25,7 +25,7 @@ internal partial struct AxisLabelLayout
         // Converts the value-axis crossing point into pixels of plot height. Example: min 0, max
         // 100, crosses at 25, plot height 200 gives offset 50. Truncation to int means offsets
         // under one pixel become zero.
-        int offset = (int)(crossDistance / (chart.GetValueAxis().GetMaximum() - chart.GetValueAxis().GetMinimum()) * chart.GetPlotArea().GetHeight());
+        int offset = chart.GetValueAxis().GetMaximum() == chart.GetValueAxis().GetMinimum() ? 0 : (int)(crossDistance / (chart.GetValueAxis().GetMaximum() - chart.GetValueAxis().GetMinimum()) * chart.GetPlotArea().GetHeight());
         if (offset != 0)
         {
             // The line is moved up by the offset so it is drawn where the value axis crosses, not
