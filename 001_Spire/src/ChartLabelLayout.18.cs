@@ -22,7 +22,7 @@ internal partial struct ChartLabelLayout
         }
         // Maps the crossing offset onto the plot width as a fraction of the full range. Example: a
         // range of 0..100, an offset of 25 and a width of 400 give 100 pixels.
-        int crossPosition = (int)(crossOffset / (model.agha().__nb17ef6d19c7a5b1ee83b907c() - model.agha().__nf5ca38f748a1d6eaf726b8a4()) * model.aghe().agel());
+        int crossPosition = model.agha().__nb17ef6d19c7a5b1ee83b907c() == model.agha().__nf5ca38f748a1d6eaf726b8a4() ? 0 : (int)(crossOffset / (model.agha().__nb17ef6d19c7a5b1ee83b907c() - model.agha().__nf5ca38f748a1d6eaf726b8a4()) * model.aghe().agel());
 
         // A second axis line is drawn at the crossing offset only when it differs from the corner
         // itself.
