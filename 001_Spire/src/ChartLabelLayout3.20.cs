@@ -26,7 +26,7 @@ internal partial struct ChartLabelLayout3
         // example, a crossing at 25 on a 0..100 axis 400 pixels wide gives 100. On a reversed axis
         // the distance is measured from the maximum, so the offset still counts from the left
         // edge.
-        int crossOffset = (int)(crossDistance / (chart.GetCrossAxis().GetMaximum() - chart.GetCrossAxis().GetMinimum()) * chart.GetPlotArea().GetWidth());
+        int crossOffset = chart.GetCrossAxis().GetMaximum() == chart.GetCrossAxis().GetMinimum() ? 0 : (int)(crossDistance / (chart.GetCrossAxis().GetMaximum() - chart.GetCrossAxis().GetMinimum()) * chart.GetPlotArea().GetWidth());
         PenFactory.DrawLine(context, outline[0].X, outline[0].Y, outline[0].X, outline[0].Y - chart.GetPlotArea().GetHeight(), axis.GetLineFormat());
         if (crossOffset > 0)
         {
