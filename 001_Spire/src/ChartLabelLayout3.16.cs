@@ -30,9 +30,9 @@ internal partial struct ChartLabelLayout3
             crossDistance = chart.GetCrossAxis().GetCrossesAt() - chart.GetCrossAxis().GetMinimum();
         }
         // Converts the crossing point into pixels across the plot height. Example: cross axis
-        // 0..100 crossing at 25 on a 200 px plot gives shift 50. If maximum equals minimum this
-        // divides by zero.
-        int shift = (int)(crossDistance / (chart.GetCrossAxis().GetMaximum() - chart.GetCrossAxis().GetMinimum()) * chart.GetPlotArea().GetHeight());
+        // 0..100 crossing at 25 on a 200 px plot gives shift 50. If maximum equals minimum the
+        // line is left unshifted.
+        int shift = chart.GetCrossAxis().GetMaximum() == chart.GetCrossAxis().GetMinimum() ? 0 : (int)(crossDistance / (chart.GetCrossAxis().GetMaximum() - chart.GetCrossAxis().GetMinimum()) * chart.GetPlotArea().GetHeight());
 
         // A second copy of the line is drawn at the crossing position only when it differs from
         // the base position.
