@@ -188,7 +188,7 @@ internal partial struct ChartLabelLayout
             crossDistance = chart.GetCrossAxis().GetMaximum() - chart.GetCrossAxis().GetCrossesAt();
         else
             crossDistance = chart.GetCrossAxis().GetCrossesAt() - chart.GetCrossAxis().GetMinimum();
-        int crossOffset = (int)(crossDistance / (chart.GetCrossAxis().GetMaximum() - chart.GetCrossAxis().GetMinimum()) * chart.GetPlotArea().GetWidth());
+        int crossOffset = chart.GetCrossAxis().GetMaximum() == chart.GetCrossAxis().GetMinimum() ? 0 : (int)(crossDistance / (chart.GetCrossAxis().GetMaximum() - chart.GetCrossAxis().GetMinimum()) * chart.GetPlotArea().GetWidth());
 
         if (crossOffset != 0)
             scale.GetRenderer().DrawLine(corners[0].X + crossOffset, corners[0].Y, corners[0].X + crossOffset, corners[0].Y - chart.GetPlotArea().GetHeight());
