@@ -314,6 +314,6 @@ internal partial struct ChartLabelLayout3
             }
             position += interval;
         }
-        while (startY <= position && position <= endY);
+        while (interval != 0f && startY <= position && position <= endY);
     }
 }
