@@ -229,6 +229,6 @@ internal partial struct ChartLabelLayout3
             }
             position += step;
         }
-        while (top <= position && position <= bottom);
+        while (step != 0f && top <= position && position <= bottom);
     }
 }
