@@ -263,6 +263,6 @@ internal partial struct ChartLabelLayout
 			}
 			position += step;
 		}
-		while (start <= position && position <= end);
+		while (step != 0f && start <= position && position <= end);
 	}
 }
