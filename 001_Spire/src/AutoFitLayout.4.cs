@@ -378,6 +378,6 @@ internal partial struct AutoFitLayout
             }
             y += step;
         }
-        while (top <= y && y <= bottom);
+        while (step != 0f && top <= y && y <= bottom);
     }
 }
