@@ -206,6 +206,6 @@ internal partial struct ChartLabelLayout
                 axis.ahxs().__n5feceb66ffc86f38d952786c(x - length, position, x, position);
             position += step;
         }
-        while (top <= position && position <= bottom);
+        while (step != 0f && top <= position && position <= bottom);
     }
 }
