@@ -214,6 +214,6 @@ internal partial struct AutoFitLayout
 			}
 			position += step;
 		}
-		while (top <= position && position <= bottom);
+		while (step != 0f && top <= position && position <= bottom);
 	}
 }
