@@ -332,6 +332,6 @@ internal partial struct LayoutEngine
 			}
 			y += step;
 		}
-		while (start <= y && y <= end);
+		while (step != 0f && start <= y && y <= end);
 	}
 }
