@@ -214,6 +214,6 @@ internal partial struct LayoutEngine
                 StrokeDrawing.DrawSegment(context, x - length, current, x, current, axis.txd());
 
             current += step;
-        } while (start <= current && current <= end);
+        } while (step != 0f && start <= current && current <= end);
     }
 }
