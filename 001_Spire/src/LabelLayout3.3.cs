@@ -313,6 +313,6 @@ internal partial struct LabelLayout3
 
             position += step;
         }
-        while (top <= position && position <= bottom);
+        while (step != 0f && top <= position && position <= bottom);
     }
 }
