@@ -288,6 +288,6 @@ internal partial struct AxisLabelLayout
         scale.ahxy().__n5feceb66ffc86f38d952786c(axisX - tickLength, position, axisX, position);
       position += step;
     }
-    while (top <= position && position <= bottom);
+    while (step != 0f && top <= position && position <= bottom);
   }
 }
