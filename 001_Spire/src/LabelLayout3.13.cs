@@ -226,6 +226,6 @@ internal partial struct LabelLayout3
             }
             y += step;
         }
-        while (top <= y && y <= bottom);
+        while (step != 0f && top <= y && y <= bottom);
     }
 }
