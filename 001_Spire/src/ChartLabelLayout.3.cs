@@ -339,6 +339,6 @@ internal partial struct ChartLabelLayout
 			}
 			position += step;
 		}
-		while (top <= position && position <= bottom);
+		while (step != 0f && top <= position && position <= bottom);
 	}
 }
