@@ -247,6 +247,6 @@ internal partial struct AutoFitLayout
 			}
 			current += step;
 		}
-		while (start <= current && current <= end);
+		while (step != 0f && start <= current && current <= end);
 	}
 }
