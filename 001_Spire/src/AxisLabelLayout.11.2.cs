@@ -22,8 +22,8 @@ internal partial struct AxisLabelLayout
         TextStyle2 formatArea = A_1.GetTextStyle();
         ChartSeries3 series = chart.GetSeriesCollection().GetSeries(0);
         DataPoint3 dataPoint = series.GetDataPoints().GetItem(0);
-        string styleTextFormat = dataPoint.GetNumberFormat();
-        bool isSourceLinked = dataPoint.IsSourceLinked();
+        string styleTextFormat = dataPoint != null ? dataPoint.GetNumberFormat() : null;
+        bool isSourceLinked = dataPoint != null && dataPoint.IsSourceLinked();
 
         bool useSourceFormat = false;
         if (formatArea.IsLinkedToSource() && dataPoint != null)
