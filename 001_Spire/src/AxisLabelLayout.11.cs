@@ -201,8 +201,8 @@ internal partial struct AxisLabelLayout
 		ChartType_Chart chartType = series.__n7902699be42c8a8e46fbbb45();
 		TextStyle3 style = axis.ahxw();
 		DataPoint point = series.avkj().aeoa(0);
-		string numberFormat = point.__ne629fa6598d732768f7c726b();
-		bool linkedToSource = point.__nb17ef6d19c7a5b1ee83b907c();
+		string numberFormat = point != null ? point.__ne629fa6598d732768f7c726b() : null;
+		bool linkedToSource = point != null && point.__nb17ef6d19c7a5b1ee83b907c();
 		bool useNumberFormat = false;
 		if (style.__n4e07408562bedb8b60ce05c1() && point != null)
 		{
