@@ -272,8 +272,8 @@ internal partial struct AxisLabelLayout
 		ChartType_Chart chartType = series.__n7902699be42c8a8e46fbbb45();
 		TextStyle3 textStyle = scale.ahxw();
 		DataPoint point = series.avkj().aeoa(0);
-		string format = point.__ne629fa6598d732768f7c726b();
-		bool isLinked = point.__nb17ef6d19c7a5b1ee83b907c();
+		string format = point != null ? point.__ne629fa6598d732768f7c726b() : null;
+		bool isLinked = point != null && point.__nb17ef6d19c7a5b1ee83b907c();
 		bool useFormat = false;
 		if (textStyle.__n4e07408562bedb8b60ce05c1() && point != null)
 		{
