@@ -254,8 +254,8 @@ internal partial struct AxisLabelLayout
 
         TextStyle3 style = axis.ahxw();
         DataPoint point = series.avkj().aeoa(0);
-        string format = point.__ne629fa6598d732768f7c726b();
-        bool linked = point.__nb17ef6d19c7a5b1ee83b907c();
+        string format = point != null ? point.__ne629fa6598d732768f7c726b() : null;
+        bool linked = point != null && point.__nb17ef6d19c7a5b1ee83b907c();
         bool useFormat = false;
 
         if (style.__n4e07408562bedb8b60ce05c1() && point != null)
