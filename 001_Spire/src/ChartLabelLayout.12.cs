@@ -18,8 +18,8 @@ internal partial struct ChartLabelLayout
         TextStyle3 labelStyle = axis.ahxw();
         ChartSeries2 firstSeries = chart.aggy().avlr(0);
         DataPoint firstPoint = firstSeries.avkj().aeoa(0);
-        string numberFormat = firstPoint.__ne629fa6598d732768f7c726b();
-        bool sourceLinked = firstPoint.__nb17ef6d19c7a5b1ee83b907c();
+        string numberFormat = firstPoint != null ? firstPoint.__ne629fa6598d732768f7c726b() : null;
+        bool sourceLinked = firstPoint != null && firstPoint.__nb17ef6d19c7a5b1ee83b907c();
         bool useSourceFormat = false;
         if (labelStyle.__n4e07408562bedb8b60ce05c1() && firstPoint != null)
             useSourceFormat = true;
