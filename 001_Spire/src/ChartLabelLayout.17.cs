@@ -17,8 +17,8 @@ internal partial struct ChartLabelLayout
         TextStyle3 style = scale.GetTextStyle();
         ChartSeries2 series = chart.GetSeries().GetItem(0);
         DataPoint point = series.GetPoints().GetItem(0);
-        string numberFormat = point.GetNumberFormat();
-        bool sourceLinked = point.IsLinkedToSource();
+        string numberFormat = point != null ? point.GetNumberFormat() : null;
+        bool sourceLinked = point != null && point.IsLinkedToSource();
         bool usePointFormat = false;
         if (style.IsLinkedToSource() && point != null)
             usePointFormat = true;
