@@ -22,8 +22,8 @@ internal partial struct ChartLabelLayout3
         TextStyle2 textStyle = axis.GetTextStyle();
         ChartSeries2 series = chart.GetSeries().GetAt(0);
         DataPoint2 point = series.GetPoints().GetAt(0);
-        string numberFormat = point.GetNumberFormat();
-        bool formatLinked = point.IsFormatLinked();
+        string numberFormat = point != null ? point.GetNumberFormat() : null;
+        bool formatLinked = point != null && point.IsFormatLinked();
         bool useSeriesFormat = false;
         if (textStyle.IsLinkedToSource() && point != null)
         {
