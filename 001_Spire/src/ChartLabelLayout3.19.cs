@@ -21,8 +21,8 @@ internal partial struct ChartLabelLayout3
         TextStyle2 style = axis.pdc();
         ChartSeries2 series = chart.cxl().atjd(0);
         DataPoint2 firstPoint = series.axuv().ahyk(0);
-        string numberFormat = firstPoint.__ne629fa6598d732768f7c726b();
-        bool sourceLinked = firstPoint.__nb17ef6d19c7a5b1ee83b907c();
+        string numberFormat = firstPoint != null ? firstPoint.__ne629fa6598d732768f7c726b() : null;
+        bool sourceLinked = firstPoint != null && firstPoint.__nb17ef6d19c7a5b1ee83b907c();
         bool useSeriesFormat = style.__n4e07408562bedb8b60ce05c1() && firstPoint != null;
 
         float top = outline[0].Y + ffs(axis.pdc().__n5feceb66ffc86f38d952786c().Size);
