@@ -195,8 +195,8 @@ internal partial class ChartLayoutHelper
         ChartType_Chart chartType = series.GetChartType();
         TextStyle2 font = axis.GetFont();
         DataPoint2 label = series.ValueAxis().AllLabel(0);
-        string format = label.GetNumFormat();
-        bool sourLi = label.GetSourceLinked();
+        string format = label != null ? label.GetNumFormat() : null;
+        bool sourLi = label != null && label.GetSourceLinked();
         bool useLabelFormat = false;
         if (font.UseSourceFormat() && label != null)
         {
