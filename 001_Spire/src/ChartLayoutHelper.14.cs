@@ -278,8 +278,8 @@ internal partial class ChartLayoutHelper
         ChartType_Chart chartType = series.__n7902699be42c8a8e46fbbb45();
         TextStyle2 style = axis.pdc();
         DataPoint2 point = series.axuv().ahyk(0);
-        string format = point.__ne629fa6598d732768f7c726b();
-        bool linkedFormat = point.__nb17ef6d19c7a5b1ee83b907c();
+        string format = point != null ? point.__ne629fa6598d732768f7c726b() : null;
+        bool linkedFormat = point != null && point.__nb17ef6d19c7a5b1ee83b907c();
         bool usePointFormat = false;
         if (style.__n4e07408562bedb8b60ce05c1() && point != null)
         {
