@@ -231,8 +231,8 @@ internal partial struct ChartLayoutHelper2
         ChartType_Chart chartType = series.__n7902699be42c8a8e46fbbb45();
         TextStyle2 textStyle = axis.ahyc();
         DataPoint3 dataPoint = series.avko().aeog(0);
-        string format = dataPoint.__ne629fa6598d732768f7c726b();
-        bool linked = dataPoint.__nb17ef6d19c7a5b1ee83b907c();
+        string format = dataPoint != null ? dataPoint.__ne629fa6598d732768f7c726b() : null;
+        bool linked = dataPoint != null && dataPoint.__nb17ef6d19c7a5b1ee83b907c();
         bool useFormat = false;
         if (textStyle.__n4e07408562bedb8b60ce05c1() && dataPoint != null)
         {
