@@ -17,8 +17,8 @@ internal partial struct LabelLayout3
         TextFormat textFormat = axis.GetTextFormat();
         ChartSeries2 series = dataSource.GetSeries().GetItem(0);
         DataPoint2 point = series.GetDataPoints().GetItem(0);
-        string pointFormat = point.GetNumberFormat();
-        bool pointFormatLinked = point.IsFormatLinked();
+        string pointFormat = point != null ? point.GetNumberFormat() : null;
+        bool pointFormatLinked = point != null && point.IsFormatLinked();
         bool useSourceFormat = false;
         if (textFormat.IsSourceLinked() && point != null)
         {
