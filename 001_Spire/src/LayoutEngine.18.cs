@@ -19,8 +19,8 @@ internal partial struct LayoutEngine
         TextFormat textFormat = axis.GetTextFormat();
         ChartSeries2 series = chartData.GetSeriesCollection().GetSeries(0);
         DataPoint firstPoint = series.Values2().GetAt(0);
-        string sourceFormat = firstPoint.GetNumberFormat();
-        bool sourceLinked = firstPoint.IsLinkedToSource();
+        string sourceFormat = firstPoint != null ? firstPoint.GetNumberFormat() : null;
+        bool sourceLinked = firstPoint != null && firstPoint.IsLinkedToSource();
         bool useSourceFormat = textFormat.IsSourceLinked() && firstPoint != null;
 
         float labelTop = axisPoints[0].Y + ScaleTo40Percent(axis.GetTextFormat().GetDefaultSpacing().Size);
