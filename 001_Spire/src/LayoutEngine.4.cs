@@ -226,8 +226,8 @@ internal partial struct LayoutEngine
         SymbolSet symbols = series.TargetKind();
         TextFormat textFormat = axis.GetTextFormat();
         DataPoint firstPoint = series.Values2().GetItem(0);
-        string formatCode = firstPoint.GetFormatCode();
-        bool sourceLinked = firstPoint.IsSourceLinked();
+        string formatCode = firstPoint != null ? firstPoint.GetFormatCode() : null;
+        bool sourceLinked = firstPoint != null && firstPoint.IsSourceLinked();
         bool useCustomFormat = false;
         if (textFormat.HasCustomFormat() && firstPoint != null)
         {
