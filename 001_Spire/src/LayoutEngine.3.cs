@@ -14,8 +14,8 @@ internal partial struct LayoutEngine
 		SymbolSet symbols = series.TargetKind();
 		TextFormat format = axis.__ne7f6c011776e8db7cd330b54();
 		DataPoint point = series.Values2().hvu(0);
-		string numberFormat = point.__ne629fa6598d732768f7c726b();
-		bool linked = point.__nb17ef6d19c7a5b1ee83b907c();
+		string numberFormat = point != null ? point.__ne629fa6598d732768f7c726b() : null;
+		bool linked = point != null && point.__nb17ef6d19c7a5b1ee83b907c();
 		bool useSourceFormat = false;
 		if (format.__n4e07408562bedb8b60ce05c1() && point != null)
 		{
