@@ -220,8 +220,8 @@ internal partial struct ChartLayoutHelper2
 		}
 		TextStyle2 textStyle = A_1.ahyc();
 		DataPoint3 dataPoint = A_3.avko().aeog(0);
-		string text = dataPoint.__ne629fa6598d732768f7c726b();
-		bool fontBold = dataPoint.__nb17ef6d19c7a5b1ee83b907c();
+		string text = dataPoint != null ? dataPoint.__ne629fa6598d732768f7c726b() : null;
+		bool fontBold = dataPoint != null && dataPoint.__nb17ef6d19c7a5b1ee83b907c();
 		bool flag = false;
 		if (textStyle.__n4e07408562bedb8b60ce05c1() && dataPoint != null)
 		{
