@@ -210,8 +210,8 @@ internal partial struct ChartLabelLayout3
         DataPoint2 firstPoint = series.axuv().ahyk(0);
         ChartType_Chart chartType = series.GetChartType();
         TextStyle2 style = axis.pdc();
-        string formatCode = firstPoint.GetNumberFormat();
-        bool formatOption = firstPoint.GetFormatOption();
+        string formatCode = firstPoint != null ? firstPoint.GetNumberFormat() : null;
+        bool formatOption = firstPoint != null && firstPoint.GetFormatOption();
         bool useSeriesFormat = false;
         if (style.IsSourceLinked() && firstPoint != null)
         {
