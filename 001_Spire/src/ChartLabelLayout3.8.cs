@@ -123,8 +123,8 @@ internal partial struct ChartLabelLayout3
         DataPoint2 point = series.axuv().ahyk(0);
         ChartType_Chart chartType = series.__n7902699be42c8a8e46fbbb45();
         TextStyle2 style = axis.pdc();
-        string numberFormat = point.__ne629fa6598d732768f7c726b();
-        bool sourceLinked = point.__nb17ef6d19c7a5b1ee83b907c();
+        string numberFormat = point != null ? point.__ne629fa6598d732768f7c726b() : null;
+        bool sourceLinked = point != null && point.__nb17ef6d19c7a5b1ee83b907c();
         bool usePointFormat = false;
         if (style.__n4e07408562bedb8b60ce05c1() && point != null)
         {
