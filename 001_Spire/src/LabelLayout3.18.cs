@@ -28,8 +28,8 @@ internal partial struct LabelLayout3
         TextFormat textFormat = axis.pdf();
         ChartSeries2 datasource = presentationChart.cxp().atji(0);
         DataPoint2 series = datasource.axva().ahyq(0);
-        string serios_category = series.__ne629fa6598d732768f7c726b();
-        bool same = series.__nb17ef6d19c7a5b1ee83b907c();
+        string serios_category = series != null ? series.__ne629fa6598d732768f7c726b() : null;
+        bool same = series != null && series.__nb17ef6d19c7a5b1ee83b907c();
         bool has_converted_mark = false;
         if (textFormat.__n4e07408562bedb8b60ce05c1() && series != null)
         {
