@@ -162,7 +162,7 @@ internal struct BarChartLayout3
 			double pointValue = verticalAxis.__ne7f6c011776e8db7cd330b54() ? verticalAxis.ahxv(point.__n3fdba35f04dc8c462986c992()) : point.__n3fdba35f04dc8c462986c992();
 			// Bar length is the value's share of the vertical span in pixels, e.g. value 30 over
 			// base 0 on a 0..60 axis with height 300 gives 150 px.
-			double barLength = (pointValue - baseValue) / (verticalMax - verticalMin) * bounds.Height;
+			double barLength = ((verticalAxis.__ne7f6c011776e8db7cd330b54() ? verticalAxis.ahxv(pointValue) : pointValue) - baseValue) / (verticalMax - verticalMin) * bounds.Height;
 			DataLabel4 horizontalLabel = series.avkj();
 			PointF anchor = new PointF((float)posX, baseY);
 			float markWidth = 0f;
