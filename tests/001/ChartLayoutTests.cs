@@ -55,6 +55,23 @@ namespace Enterprise.Tests.Part1
 			Assert.Equal(2d, (double)flat[3][1]);
 		}
 
+		[Fact]
+		public void LinearFitWithAConstantColumnDropsItAndAFitThroughTheOriginKeepsEveryRowButOneFree()
+		{
+			// y = 3 + 2x beside a constant column: the design with its column of ones is singular, so the constant's
+			// coefficient comes back 0 and the fit still stands.
+			double[] y = { 5d, 7d, 9d, 11d, 13d };
+			double[][] x = { new[] { 1d, 4d }, new[] { 2d, 4d }, new[] { 3d, 4d }, new[] { 4d, 4d }, new[] { 5d, 4d } };
+			object[][] fit = MatrixStatistics.FitLinearModel(y, x);
+			Assert.Equal(0d, (double)fit[0][0], 9);
+			Assert.Equal(2d, (double)fit[0][1], 9);
+			Assert.Equal(3d, (double)fit[0][2], 9);
+
+			// Through the origin one coefficient is fitted from four rows: three degrees of freedom.
+			object[][] origin = MatrixStatistics.FitLinearModelAlternate(new[] { 2d, 4d, 6d, 9d }, new[] { new[] { 1d }, new[] { 2d }, new[] { 3d }, new[] { 4d } });
+			Assert.Equal(3d, (double)origin[3][1]);
+		}
+
 		// A drawing surface over a bitmap: the first commit's GraphicsCanvas with the steps its exporters add left empty.
 		private sealed class BitmapCanvas : GraphicsCanvas
 		{

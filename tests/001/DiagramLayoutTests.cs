@@ -133,6 +133,19 @@ namespace Enterprise.Tests.Part1
 			Assert.False(rule.__n5feceb66ffc86f38d952786c(row, new Extent(200, 100)));
 		}
 
+		[Fact]
+		public void LinearRowCentresItsChildAcrossTheRowsHeight()
+		{
+			LayoutPass rule = new LayoutPass();
+			rule.Options = new LayoutOptions2 { Flow = LayoutPhase.LeftToRight, RowAlignment = ArrangeMode.Center };
+			LayoutNode row = Box(null, "row", rule, 300, 20);
+			LayoutNode child = Box(row, "node", new FlexLayoutRule(), 50, 20);
+
+			rule.__n5feceb66ffc86f38d952786c(row);
+			// The row is as high as its child, so the centred child stays at its top, not half the row's width down.
+			Assert.Equal(new[] { 0d, 0d }, new[] { child.ehf().goj(), child.ehf().gol() });
+		}
+
 		// The points of a diagram's data model, read from its ptLst element.
 		private static PointList Points(string xml)
 		{
