@@ -508,7 +508,7 @@ namespace Spire.TransKing.Project.Converter
             string returnValue;
             try
             {
-                eventName = GetSystemTypeFromString( eventName.ToUpper() );
+                eventName = GetSystemTypeFromString( eventName.ToUpperInvariant() );
                 switch (eventName)
                 {
                     case ("ABORT"): 
