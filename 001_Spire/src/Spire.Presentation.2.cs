@@ -46,9 +46,6 @@ internal partial struct ChartLayoutEngine
 		{
 			return;
 		}
-		// Empty points leave a null slot in paths only in the first and third quadrants of
-		// rotation.
-		bool keepEmptyPoints = rotation < 90 || (rotation >= 180 && rotation < 270);
 		bool reverseSeries = rotation < 90 || rotation >= 270;
 		bool reverseCategories = rotation >= 180;
 		// Front views (rotation under 90 or from 270) anchor labels at the first returned corner,
@@ -83,10 +80,7 @@ internal partial struct ChartLayoutEngine
 				DataPoint2 point = points.GetPoint(pointIndex);
 				if (point == null || point.IsEmpty())
 				{
-					if (keepEmptyPoints)
-					{
-						paths.Add(null);
-					}
+					paths.Add(null);
 					continue;
 				}
 				double value = valueAxis.ToAxisValue(point.GetValue());
