@@ -129,7 +129,12 @@ internal partial struct ArcFaceRenderer
                 // the list rather than leaving a gap.
                 if (dataPoint == null)
                 {
-                    points.Add(new PointF(x, baseline));
+                    int missingAt = 0;
+                    while (missingAt < points.Count && ((PointF)points[missingAt]).X <= x)
+                    {
+                        missingAt++;
+                    }
+                    points.Insert(missingAt, new PointF(x, baseline));
                     continue;
                 }
 
