@@ -131,18 +131,17 @@ internal partial struct ChartLayout2
                         double centerValue = 0d;
                         // For an odd count the middle sample is used, for example index 5 uses
                         // sample 2. For an even count the two middle samples are averaged, for
-                        // example index 4 averages samples 1 and 2. These samples are not checked
-                        // for null.
+                        // example index 4 averages samples 1 and 2. A missing sample counts as 0.
                         if (index % 2 != 0)
                         {
                             DataPoint3 middle = samples.GetSample(index / 2);
-                            centerValue = middle.__n8527a891e224136950ff32ca();
+                            centerValue = middle != null ? middle.__n8527a891e224136950ff32ca() : 0d;
                         }
                         else
                         {
                             DataPoint3 upper = samples.GetSample(index / 2);
                             DataPoint3 lower = samples.GetSample(index / 2 - 1);
-                            centerValue = (upper.__n8527a891e224136950ff32ca() + lower.__n8527a891e224136950ff32ca()) / 2d;
+                            centerValue = ((upper != null ? upper.__n8527a891e224136950ff32ca() : 0d) + (lower != null ? lower.__n8527a891e224136950ff32ca() : 0d)) / 2d;
                         }
 
                         float centerExtent = (float)(minimumOnXAxis - centerValue) / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * graphicsState.ahcd().hly();
@@ -260,13 +259,13 @@ internal partial struct ChartLayout2
                         if (index % 2 != 0)
                         {
                             DataPoint3 middle = samples.GetSample(index / 2);
-                            centerValue = middle.__n8527a891e224136950ff32ca();
+                            centerValue = middle != null ? middle.__n8527a891e224136950ff32ca() : 0d;
                         }
                         else
                         {
                             DataPoint3 upper = samples.GetSample(index / 2);
                             DataPoint3 lower = samples.GetSample(index / 2 - 1);
-                            centerValue = (upper.__n8527a891e224136950ff32ca() + lower.__n8527a891e224136950ff32ca()) / 2d;
+                            centerValue = ((upper != null ? upper.__n8527a891e224136950ff32ca() : 0d) + (lower != null ? lower.__n8527a891e224136950ff32ca() : 0d)) / 2d;
                         }
 
                         float centerExtent = (float)(minimumOnXAxis - centerValue) / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * graphicsState.ahcd().hly();
