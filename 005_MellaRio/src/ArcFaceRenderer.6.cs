@@ -111,17 +111,13 @@ internal partial struct ArcFaceRenderer {
                     }
 
                     PointF[] basePoints = BarChartLayout.BuildRadialPoints(A_0, A_1, A_2, 0f, offset, barDepth, order + 1, seriesList.Count);
-                    // Segments are stored in triples of base, top and a null marker. The base and
-                    // top arrays are added even for empty points, so each slot keeps its place in
-                    // the list.
+                    // Segments are stored in pairs of base and top. Both arrays are added even for
+                    // empty points, so each slot keeps its place in the list.
                     segments.Add(basePoints);
                     PointF[] topPoints = BarChartLayout.BuildRadialPoints(A_0, A_1, A_2, height, offset, barDepth, order + 1, seriesList.Count);
                     segments.Add(topPoints);
 
                     if (point == null || point.__n5feceb66ffc86f38d952786c()) {
-                        // The null marks a break in the series, which SplitSegments uses to split
-                        // the outline.
-                        segments.Add(null);
                         continue;
                     }
 
@@ -247,7 +243,6 @@ internal partial struct ArcFaceRenderer {
                     segments.Add(topPoints);
 
                     if (point == null || point.__n5feceb66ffc86f38d952786c()) {
-                        segments.Add(null);
                         continue;
                     }
 
