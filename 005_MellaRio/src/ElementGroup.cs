@@ -123,7 +123,7 @@ internal partial class ElementGroup : CompositeNode
 				array[i] = this.elements[i].GetRow(index);
 			}
 		}
-		return new ElementGroup(this.context, this.parseContext, array, this.isRoot);
+		return new ElementGroup(this.context, this.parseContext, array, this.isRoot) { isNested = this.isNested };
 	}
 
 	public override RangeBase ResolveAt(int index)
@@ -140,7 +140,7 @@ internal partial class ElementGroup : CompositeNode
 				array[i] = this.elements[i].GetColumn(index);
 			}
 		}
-		return new ElementGroup(this.context, this.parseContext, array, this.isRoot);
+		return new ElementGroup(this.context, this.parseContext, array, this.isRoot) { isNested = this.isNested };
 	}
 
 	private static bool IsReferenceFunction(IWorkbookNode node)
