@@ -107,7 +107,7 @@ internal partial class FormattedRange : Expression
             if (m_operands[i] != null)
                 operands[i] = m_operands[i].GetRow(index);
         }
-        return new FormattedRange(m_owner, m_context, operands, m_fixed);
+        return new FormattedRange(m_owner, m_context, operands, m_fixed) { m_satisfied = m_satisfied };
     }
     public override FormulaExpression SelectNonEmpty(int index)
     {
@@ -119,7 +119,7 @@ internal partial class FormattedRange : Expression
             if (m_operands[i] != null)
                 operands[i] = m_operands[i].GetColumn(index);
         }
-        return new FormattedRange(m_owner, m_context, operands, m_fixed);
+        return new FormattedRange(m_owner, m_context, operands, m_fixed) { m_satisfied = m_satisfied };
     }
     private static bool IsReferenceFunction(CellItem item)
     {
