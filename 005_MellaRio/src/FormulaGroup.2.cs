@@ -120,7 +120,7 @@ internal partial class FormulaGroup : FormulaGroupBase
 			}
 		}
 		// Null argument bindings stay null in the per-row copy.
-		return new FormulaGroup(this.callee, this.evalContext, array, this.fromCall);
+		return new FormulaGroup(this.callee, this.evalContext, array, this.fromCall) { evaluateAsArray = this.evaluateAsArray };
 	}
 
 	public override Binding Resolve(int column)
@@ -137,7 +137,7 @@ internal partial class FormulaGroup : FormulaGroupBase
 				array[i] = this.bindings[i].SelectColumn(column);
 			}
 		}
-		return new FormulaGroup(this.callee, this.evalContext, array, this.fromCall);
+		return new FormulaGroup(this.callee, this.evalContext, array, this.fromCall) { evaluateAsArray = this.evaluateAsArray };
 	}
 
 	private static bool IsReferenceFunction(Cell node)
