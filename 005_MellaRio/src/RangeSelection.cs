@@ -114,7 +114,7 @@ internal partial class RangeSelection : RangeBase
                 array[i] = this.gmm[i].__ne29c9c180c6279b0b02abd6a(index);
         }
         // Null operands stay null in the slice; the array flag is carried over.
-        return new RangeSelection(this.qdb, this.gml, array, this.qde);
+        return new RangeSelection(this.qdb, this.gml, array, this.qde) { qdc = this.qdc };
     }
 
     public override Expression2 SliceFromOffset(int index)
@@ -129,7 +129,7 @@ internal partial class RangeSelection : RangeBase
             if (this.gmm[i] != null)
                 array[i] = this.gmm[i].__nc6f3ac57944a531490cd3990(index);
         }
-        return new RangeSelection(this.qdb, this.gml, array, this.qde);
+        return new RangeSelection(this.qdb, this.gml, array, this.qde) { qdc = this.qdc };
     }
 
     private static bool IsVolatileReference(ArrayElement element)
