@@ -264,6 +264,14 @@ internal class ScalarOperators
 		{
 			return right;
 		}
+		if (left == null)
+		{
+			left = right is string ? (object)string.Empty : right is bool ? (object)false : 0.0;
+		}
+		if (right == null)
+		{
+			right = left is string ? (object)string.Empty : left is bool ? (object)false : 0.0;
+		}
 		TypeCode leftType = Type.GetTypeCode(left.GetType());
 		if (leftType == TypeCode.Boolean)
 		{
@@ -414,12 +422,12 @@ internal class ScalarOperators
 			{
 				return 1.0;
 			}
-			// A negative base with a fractional exponent is taken as a root. An even root is an
-			// error. An odd root keeps the sign, so (-8)^(1/3) gives -2.
+			// A negative base with a fractional exponent is taken as a root. An even or non-whole
+			// root is an error. An odd root keeps the sign, so (-8)^(1/3) gives -2.
 			if (Math.Abs(exponent) < 1.0)
 			{
 				double root = 1.0 / exponent;
-				if (root % 2.0 == 0.0)
+				if (!NearlyEquals(root, Math.Round(root)) || Math.Round(root) % 2.0 == 0.0)
 				{
 					return ErrorValue.InvalidNumber;
 				}
