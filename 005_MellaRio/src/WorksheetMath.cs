@@ -278,6 +278,14 @@ internal class WorksheetMath
 		{
 			return right;
 		}
+		if (left == null)
+		{
+			left = right is string ? (object)string.Empty : right is bool ? (object)false : 0.0;
+		}
+		if (right == null)
+		{
+			right = left is string ? (object)string.Empty : left is bool ? (object)false : 0.0;
+		}
 		TypeCode leftType = Type.GetTypeCode(left.GetType());
 		if (leftType == TypeCode.Boolean)
 		{
@@ -432,12 +440,12 @@ internal class WorksheetMath
 			{
 				return 1.0;
 			}
-			// A fractional exponent on a negative base is read as a root. An even root such as
-			// (-4)^0.5 gives NUM. An odd root such as (-8)^(1/3) gives -(8^(1/3)) = -2.
+			// A fractional exponent on a negative base is read as a root. An even or non-whole
+			// root such as (-4)^0.5 or (-4)^0.3 gives NUM. An odd root such as (-8)^(1/3) gives -(8^(1/3)) = -2.
 			if (Math.Abs(exponent) < 1.0)
 			{
 				double root = 1.0 / exponent;
-				if (root % 2.0 == 0.0)
+				if (!AreApproxEqual(root, Math.Round(root)) || Math.Round(root) % 2.0 == 0.0)
 				{
 					return ErrorValue.NUM;
 				}
