@@ -132,8 +132,7 @@ internal partial struct AxisLayout
             double groupMax;
             bool found = ComputeBounds((ArrayList)groups[index], out groupMin, out groupMax);
             // Leading groups with no bounds are skipped; the first group that yields bounds seeds
-            // minimum and maximum, and later groups only widen them. Later failing groups still
-            // take part with their out values.
+            // minimum and maximum, and later groups that yield bounds only widen them.
             if (index == skipped && !found)
             {
                 skipped++;
@@ -145,7 +144,7 @@ internal partial struct AxisLayout
                 minimum = groupMin;
                 maximum = groupMax;
             }
-            else
+            else if (found)
             {
                 if (groupMin < minimum)
                 {
