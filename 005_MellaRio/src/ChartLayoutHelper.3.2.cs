@@ -133,10 +133,8 @@ internal partial struct ChartLayoutHelper
                 min = low;
                 max = high;
             }
-            else
+            else if (found)
             {
-                // Runs after the first one that found bounds are compared even when their own
-                // lookup failed, so low and high count here regardless of the result.
                 if (low < min)
                 {
                     min = low;
