@@ -226,15 +226,14 @@ internal partial class LayoutCalculator
             A_0.SetPlotBounds(A_0.GetPlotArea().Bounds());
             A_0.PlotRectangle = A_0.GetPlotArea().Bounds();
             Rectangle plotBounds = A_0.GetPlotArea().Bounds();
-            // A manual plot area above or left of the chart is shortened by the overhang; note
-            // that both branches reset Left, not Top.
+            // A manual plot area above or left of the chart is shortened by the overhang.
             if (plotBounds.Y < 0)
             {
                 TextShape2 plotArea = A_0.GetPlotArea();
                 int height = plotArea.Height();
                 plotBounds = A_0.GetPlotArea().Bounds();
                 plotArea.Height(height + plotBounds.Y);
-                A_0.GetPlotArea().Left(0);
+                A_0.GetPlotArea().Top(0);
             }
             plotBounds = A_0.GetPlotArea().Bounds();
             if (plotBounds.X < 0)
