@@ -516,9 +516,9 @@ internal partial struct AxisLabelLayout
                 int secondaryLabelExtent = (int)(sheet.alex().arvi().abkm() + sheet.alex().arvo() + sheet.alex().arvp() + 0.5);
                 if (secondaryFirst.__n4a44dc15364204a80fe80e90() == TokenKind.Kind60 || secondaryFirst.__n4a44dc15364204a80fe80e90() == TokenKind.Kind12)
                 {
-                    RotateShapeText(sheet.__n3fdba35f04dc8c462986c992(), secondaryText);
+                    RotateShapeText(sheet.alex(), secondaryText);
                     SizeF secondaryTextLimit = new SizeF(plotBounds.Width, plotBounds.Height);
-                    Size secondaryTextSize = sheet.__n3fdba35f04dc8c462986c992().arux().__n5feceb66ffc86f38d952786c(secondaryTextLimit);
+                    Size secondaryTextSize = sheet.alex().arux().__n5feceb66ffc86f38d952786c(secondaryTextLimit);
                     secondaryLabelExtent += secondaryTextSize.Height;
                 }
                 if (primaryText != secondaryText)
