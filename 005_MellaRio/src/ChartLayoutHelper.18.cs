@@ -108,9 +108,9 @@ internal partial class ChartLayoutHelper
 			{
 				extent = (extent * 2f);
 			}
-			// perAxis can truncate to 0 when one label is wider than the space available, and the
-			// modulo that follows then divides by zero.
-			perAxis = ((int)((available / (extent + spacing))));
+			// perAxis is at least 1, as one label is taken to fit even when it is wider than the
+			// space available.
+			perAxis = Math.Max(1, (int)(available / (extent + spacing)));
 			// This is a ceiling division: 25 labels with room for 10 give step 3, so every third
 			// unit is labelled.
 			if ((count % perAxis) == 0)
@@ -248,7 +248,7 @@ internal partial class ChartLayoutHelper
 			{
 				extent = (extent * 2f);
 			}
-			perAxis = ((int)((available / (extent + spacing))));
+			perAxis = Math.Max(1, (int)(available / (extent + spacing)));
 			if ((count % perAxis) == 0)
 			{
 				step = (count / perAxis);
