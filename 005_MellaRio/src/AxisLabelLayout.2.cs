@@ -50,7 +50,7 @@ internal partial struct AxisLabelLayout
 
         // The first series of each axis group decides chart kind, text versus numeric categories,
         // and how labels and gridlines are drawn for that whole group.
-        DataSeries primaryFirst = primarySeries.Get(0);
+        DataSeries primaryFirst = primarySeries.Count > 0 ? primarySeries.Get(0) : allSeries.Get(0);
         // Stands in for the secondary group when it is empty, so the secondary kind checks below
         // have a column-kind series to test instead of a null one.
         DataSeries secondaryFirst = new DataSeries(model, null, TokenKind.Column);
