@@ -62,7 +62,7 @@ internal partial struct AxisLabelLayout
 
         ShapeGeometry2.PruneEmptyNodes(sheet.__n3fdba35f04dc8c462986c992(), sheet.alfb().owm(), primarySeries);
         ShapeGeometry2.PruneEmptyNodes(sheet.alex(), sheet.alfb().owo(), secondarySeries);
-        DataSeries primaryFirst = primarySeries.own(0);
+        DataSeries primaryFirst = primarySeries.Count > 0 ? primarySeries.own(0) : _cellsCache.own(0);
         DataSeries secondaryFirst = new DataSeries(sheet, null, TokenKind.Kind14);
         if (secondarySeries.Count > 0)
         {
