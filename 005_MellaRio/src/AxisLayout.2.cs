@@ -50,7 +50,7 @@ internal partial struct AxisLayout
 
         // The first primary series stands for the whole primary axis. Its kind decides the numeric
         // format, the category placement and the axis style used below.
-        DataSeries primaryValue = primarySeries.ovd(0);
+        DataSeries primaryValue = primarySeries.Count > 0 ? primarySeries.ovd(0) : series.ovd(0);
         // A placeholder series of Kind14 is built so that the secondary checks below have a series
         // to read even when no series is assigned to the secondary axis.
         DataSeries secondaryValue = new DataSeries(cs, null, TokenKind.Kind14);
