@@ -82,7 +82,7 @@ internal partial class ArrangeLayoutHelper
 
         MathHelper.ayhz(layout.__n4a44dc15364204a80fe80e90(), layout.ahbh().arwz(), primarySeries);
         MathHelper.ayhz(layout.ahbd(), layout.ahbh().arxb(), secondarySeries);
-        var primaryData = primarySeries.arxa(0);
+        var primaryData = primarySeries.Count > 0 ? primarySeries.arxa(0) : allSeries.arxa(0);
         // A placeholder keeps secondaryData non-null when there are no secondary series. Later
         // calls read its kind unconditionally.
         var secondaryData = new ChartData(layout, null, (TokenKind)14);
