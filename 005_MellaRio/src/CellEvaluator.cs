@@ -289,6 +289,9 @@ internal class CellEvaluator
                                 case TypeCode.String:
                                     result = FindMatch((string)item, table, start, end, index, vertical, matchType);
                                     break;
+                                default:
+                                    result = FindMatch(item.ToString(), table, start, end, index, vertical, matchType);
+                                    break;
                             }
 
                             if (!(result is double))
@@ -451,6 +454,11 @@ internal class CellEvaluator
                         if (result is ErrorValue)
                         {
                             result = FindMatch(text, table, start, middle - 1, index, vertical, matchType);
+                        }
+
+                        if (result is ErrorValue && found != -1)
+                        {
+                            return (double)found;
                         }
 
                         return result;
