@@ -140,6 +140,9 @@ internal partial class FormulaEvaluator
 						case TypeCode.String:
 							result = this.Match((string)item, data, start, end, column, byRows, matchType);
 							break;
+						default:
+							result = this.Match(item.ToString(), data, start, end, column, byRows, matchType);
+							break;
 						}
 						if (!(result is double))
 						{
@@ -182,7 +185,12 @@ internal partial class FormulaEvaluator
 					{
 						return result;
 					}
-					return this.Match(text, data, start, middle - 1, column, byRows, matchType);
+					result = this.Match(text, data, start, middle - 1, column, byRows, matchType);
+					if (result is CalcError && found != -1)
+					{
+						return (double)found;
+					}
+					return result;
 				}
 				int comparison = text.CompareTo(entry.ToString().ToUpper());
 				if (comparison == 0)
@@ -252,7 +260,12 @@ internal partial class FormulaEvaluator
 					{
 						return result;
 					}
-					return this.Match(text, data, start, middle - 1, column, byRows, matchType);
+					result = this.Match(text, data, start, middle - 1, column, byRows, matchType);
+					if (result is CalcError && found != -1)
+					{
+						return (double)found;
+					}
+					return result;
 				}
 				int comparison = text.CompareTo(entry.ToString().ToUpper());
 				if (comparison == 0)
