@@ -221,6 +221,10 @@ internal partial class FormulaEvaluator4
 					{
 						result = MatchText(upperValue, data, start, middle - 1, fixedIndex, vertical, matchType);
 					}
+					if (result is ErrorValue && found != -1)
+					{
+						return (double)found;
+					}
 					return result;
 				}
 				int comparison = upperValue.CompareTo(cell.ToString().ToUpper());
