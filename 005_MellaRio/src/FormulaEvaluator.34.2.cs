@@ -75,7 +75,7 @@ internal partial class FormulaEvaluator
                         {
                             return -1d;
                         }
-                        return 0;
+                        return 0d;
                     case TypeCode.Double:
                         return -1d * (double)value;
                     default:
@@ -97,7 +97,7 @@ internal partial class FormulaEvaluator
                 }
                 if (strict)
                 {
-                    return 0;
+                    return 0d;
                 }
                 return 0d;
             case TypeCode.Double:
