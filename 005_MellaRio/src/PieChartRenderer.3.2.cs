@@ -15,7 +15,7 @@ internal partial struct PieChartRenderer
 		{
 			// Start is exclusive and end inclusive, so a boundary angle belongs to the slice
 			// ending there.
-			if (angle > startAngles[index] % 360d && angle <= startAngles[index] + sweepAngles[index] % 360d)
+			if (angle > startAngles[index] % 360d && angle <= startAngles[index] % 360d + sweepAngles[index])
 			{
 				return index;
 			}
@@ -25,7 +25,7 @@ internal partial struct PieChartRenderer
 		angle += 360d;
 		for (int index = 0; index < startAngles.Length; index++)
 		{
-			if (angle > startAngles[index] % 360d && angle <= startAngles[index] + sweepAngles[index] % 360d)
+			if (angle > startAngles[index] % 360d && angle <= startAngles[index] % 360d + sweepAngles[index])
 			{
 				return index;
 			}
