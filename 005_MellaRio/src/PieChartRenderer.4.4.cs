@@ -8,7 +8,7 @@ internal partial struct PieChartRenderer
     {
         for (int i = 0; i < startAngles.Length; i++)
         {
-            if (angle > startAngles[i] % 360.0 && angle <= startAngles[i] + sweepAngles[i] % 360.0)
+            if (angle > startAngles[i] % 360.0 && angle <= startAngles[i] % 360.0 + sweepAngles[i])
             {
                 return i;
             }
@@ -19,7 +19,7 @@ internal partial struct PieChartRenderer
         angle += 360.0;
         for (int i = 0; i < startAngles.Length; i++)
         {
-            if (angle > startAngles[i] % 360.0 && angle <= startAngles[i] + sweepAngles[i] % 360.0)
+            if (angle > startAngles[i] % 360.0 && angle <= startAngles[i] % 360.0 + sweepAngles[i])
             {
                 return i;
             }
