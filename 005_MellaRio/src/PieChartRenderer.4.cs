@@ -7,7 +7,7 @@ internal partial struct PieChartRenderer
             // Start is exclusive, end inclusive; the first matching slice wins.
             if (angle > startAngles[i] % 360.0)
             {
-                if (angle <= startAngles[i] + sweepAngles[i] % 360.0)
+                if (angle <= startAngles[i] % 360.0 + sweepAngles[i])
                 {
                     return i;
                 }
@@ -20,7 +20,7 @@ internal partial struct PieChartRenderer
         {
             if (angle > startAngles[i] % 360.0)
             {
-                if (angle <= startAngles[i] + sweepAngles[i] % 360.0)
+                if (angle <= startAngles[i] % 360.0 + sweepAngles[i])
                 {
                     return i;
                 }
