@@ -1311,7 +1311,7 @@ internal partial struct PieChartRenderer
 	{
 		for (int i = 0; i < starts.Length; i++)
 		{
-			if (angle > starts[i] % 360.0 && angle <= starts[i] + sweeps[i] % 360.0)
+			if (angle > starts[i] % 360.0 && angle <= starts[i] % 360.0 + sweeps[i])
 			{
 				return i;
 			}
@@ -1320,7 +1320,7 @@ internal partial struct PieChartRenderer
 		int j;
 		for (j = 0; j < starts.Length; j++)
 		{
-			if (angle > starts[j] % 360.0 && angle <= starts[j] + sweeps[j] % 360.0)
+			if (angle > starts[j] % 360.0 && angle <= starts[j] % 360.0 + sweeps[j])
 			{
 				break;
 			}
