@@ -97,7 +97,7 @@ internal class CalloutShape3 : ShapeBase2
             }
             else if (tipX > bounds.Width && tipY < bounds.Height / 2f)
             {
-                tipAngle = 360f - AtanDegrees((bounds.Height / 2f + tipY) / (tipX - bounds.Width / 2f));
+                tipAngle = 360f - AtanDegrees((bounds.Height / 2f - tipY) / (tipX - bounds.Width / 2f));
             }
             else
             {
@@ -406,7 +406,7 @@ internal class CalloutShape3 : ShapeBase2
             }
             else if (tipX > width && tipY < height / 2f)
             {
-                tipAngle = 360f - AtanDegrees((height / 2f + tipY) / (tipX - width / 2f));
+                tipAngle = 360f - AtanDegrees((height / 2f - tipY) / (tipX - width / 2f));
             }
             else
             {
