@@ -334,7 +334,7 @@ internal class GaugeShape : ShapeBase2
 			// to land in the last quadrant.
 			if (pointerX > width && pointerY < height / 2f)
 			{
-				return 360f - AtanDegrees((height / 2f + pointerY) / (pointerX - width / 2f));
+				return 360f - AtanDegrees((height / 2f - pointerY) / (pointerX - width / 2f));
 			}
 			return AtanDegrees(pointerY / pointerX);
 		}
