@@ -79,7 +79,7 @@ internal class CalloutShape2 : ShapeBase2
 			}
 			else if (offsetX > rect.Width && offsetY < rect.Height / 2f)
 			{
-				angle = 360f - (float)(Math.Atan((rect.Height / 2f + offsetY) / (offsetX - rect.Width / 2f)) * 180.0 / Math.PI);
+				angle = 360f - (float)(Math.Atan((rect.Height / 2f - offsetY) / (offsetX - rect.Width / 2f)) * 180.0 / Math.PI);
 			}
 			else
 			{
@@ -337,7 +337,7 @@ internal class CalloutShape2 : ShapeBase2
 			}
 			else if (offsetX > Element.Width() && offsetY < Element.Height() / 2f)
 			{
-				angle = 360f - (float)(Math.Atan((Element.Height() / 2f + offsetY) / (offsetX - Element.Width() / 2f)) * 180.0 / Math.PI);
+				angle = 360f - (float)(Math.Atan((Element.Height() / 2f - offsetY) / (offsetX - Element.Width() / 2f)) * 180.0 / Math.PI);
 			}
 			else
 			{
