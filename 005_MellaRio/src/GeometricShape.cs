@@ -77,7 +77,7 @@ internal class GeometricShape : ShapeRenderer3
 			}
 			else if (width > bounds.Width && height < bounds.Height / 2f)
 			{
-				angle = 360f - (float)(Math.Atan((double)((bounds.Height / 2f + height) / (width - bounds.Width / 2f))) * 180.0 / 3.1415926535897931);
+				angle = 360f - (float)(Math.Atan((double)((bounds.Height / 2f - height) / (width - bounds.Width / 2f))) * 180.0 / 3.1415926535897931);
 			}
 			else
 			{
@@ -308,7 +308,7 @@ internal class GeometricShape : ShapeRenderer3
 			}
 			else if (offsetX > this.Shape.auth() && offsetY < this.Shape.autj() / 2f)
 			{
-				angle = 360f - (float)(Math.Atan((double)((this.Shape.autj() / 2f + offsetY) / (offsetX - this.Shape.auth() / 2f))) * 180.0 / 3.1415926535897931);
+				angle = 360f - (float)(Math.Atan((double)((this.Shape.autj() / 2f - offsetY) / (offsetX - this.Shape.auth() / 2f))) * 180.0 / 3.1415926535897931);
 			}
 			else
 			{
