@@ -305,7 +305,7 @@ internal class PresetShapePath : ShapeBase2
 				if (offsetX < width / 2 && offsetY > height)
 					return 90 + ToDegrees(Math.Atan((width / 2 - offsetX) / (offsetY - height / 2)));
 				if (offsetX > width && offsetY < height / 2)
-					return 360 - ToDegrees(Math.Atan((height / 2 + offsetY) / (offsetX - width / 2)));
+					return 360 - ToDegrees(Math.Atan((height / 2 - offsetY) / (offsetX - width / 2)));
 				return ToDegrees(Math.Atan(offsetY / offsetX));
 			}
 			// The target is left of the box. The offset is added to the half width because it is
