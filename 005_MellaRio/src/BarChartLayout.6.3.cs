@@ -119,8 +119,7 @@ internal partial struct BarChartLayout
                     }
 
                     // Every category adds a bottom and a top outline, whether or not its point is
-                    // blank. A blank or missing point also adds a null right after them, so
-                    // PaintSegments gets a pair followed by null for each gap.
+                    // blank, so PaintSegments gets one pair per category.
                     PointF[] bottomEdge = Painter.GetBarPoints(context, layout, depth, 0f, left, barWidth, order + 1, items.Count);
                     outlines.Add(bottomEdge);
                     PointF[] topEdge = Painter.GetBarPoints(context, layout, depth, height, left, barWidth, order + 1, items.Count);
@@ -128,7 +127,6 @@ internal partial struct BarChartLayout
 
                     if (point == null || point.IsBlank())
                     {
-                        outlines.Add(null);
                         continue;
                     }
 
@@ -277,7 +275,6 @@ internal partial struct BarChartLayout
 
                     if (point == null || point.IsBlank())
                     {
-                        outlines.Add(null);
                         continue;
                     }
 
