@@ -100,18 +100,16 @@ internal partial struct BezierPatchRenderer
                     if (valueAxis.__n73475cb40a568e8da8a045ce())
                         length = -length;
                     // For each category the outline list gets a start arc (length 0) followed by
-                    // an end arc. A null is added after them when the point is missing. The curve
-                    // code reads the list in this grouping, so the order of the adds must stay the
-                    // same.
+                    // an end arc. The curve code reads the list in this grouping, so the order of
+                    // the adds must stay the same.
                     PointF[] start = ChartLayout.GetArcPoints(context, chart, radius, 0f, position, barWidth, seriesIndex + 1, seriesList.Count);
                     outlines.Add(start);
                     PointF[] end = ChartLayout.GetArcPoints(context, chart, radius, length, position, barWidth, seriesIndex + 1, seriesList.Count);
                     outlines.Add(end);
-                    // A missing point still adds its zero-value arcs so the grouping stays intact.
-                    // The null then marks those arcs as a gap.
+                    // A missing point still adds its zero-value arcs so the grouping stays intact,
+                    // and gets no label.
                     if (point == null || point.__n5feceb66ffc86f38d952786c())
                     {
-                        outlines.Add(null);
                     }
                     else if (!series.agyk())
                     {
@@ -202,7 +200,6 @@ internal partial struct BezierPatchRenderer
                     outlines.Add(end);
                     if (point == null || point.__n5feceb66ffc86f38d952786c())
                     {
-                        outlines.Add(null);
                     }
                     else if (!series.agyk())
                     {
