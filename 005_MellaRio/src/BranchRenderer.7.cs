@@ -100,8 +100,7 @@ internal partial struct BranchRenderer
                     }
                     DataPoint3 point = points.GetAt(pointIndex);
                     double value = 0d;
-                    // A missing or empty point is drawn at value 0. It leaves lastPoint unchanged
-                    // and adds a null entry after its pair of edges.
+                    // A missing or empty point is drawn at value 0. It leaves lastPoint unchanged.
                     if (point != null && !point.IsEmpty())
                     {
                         value = point.GetValue();
@@ -109,15 +108,13 @@ internal partial struct BranchRenderer
                     }
                     float height = ToBranchHeight(model, valueAxis, baseValue, value);
                     // Each point adds a base edge at height 0 and a top edge at the value height,
-                    // in that order. SplitCurveSegments reads the list as these pairs, each
-                    // followed by any null marker.
+                    // in that order. SplitCurveSegments reads the list as these pairs.
                     PointF[] basePoints = ChartLayout2.ComputeBranchPoints(context, model, depth, 0f, x, seriesDepth, seriesIndex + 1, seriesList.Count);
                     segments.Add(basePoints);
                     PointF[] topPoints = ChartLayout2.ComputeBranchPoints(context, model, depth, height, x, seriesDepth, seriesIndex + 1, seriesList.Count);
                     segments.Add(topPoints);
                     if (point == null || point.IsEmpty())
                     {
-                        segments.Add(null);
                     }
                     else if (series.IsLabelCentered())
                     {
@@ -198,7 +195,6 @@ internal partial struct BranchRenderer
                     segments.Add(topPoints);
                     if (point == null || point.IsEmpty())
                     {
-                        segments.Add(null);
                     }
                     else if (series.IsLabelCentered())
                     {
