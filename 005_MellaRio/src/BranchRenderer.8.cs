@@ -104,15 +104,13 @@ internal partial struct BranchRenderer
 						length = -length;
 					}
 					// Each point adds two outlines, a zero-length one at the origin and one of the
-					// computed length. An empty or missing point then adds a null after its pair,
-					// and non-empty points add no third entry.
+					// computed length, so the list holds one pair per point.
 					PointF[] inner = ChartLayout2.ComputeBarPoints(context, model, origin, 0f, categoryPosition, barWidth, seriesNumber + 1, seriesList.Count);
 					segments.Add(inner);
 					PointF[] outer = ChartLayout2.ComputeBarPoints(context, model, origin, length, categoryPosition, barWidth, seriesNumber + 1, seriesList.Count);
 					segments.Add(outer);
 					if (point == null || point.IsEmpty())
 					{
-						segments.Add(null);
 						continue;
 					}
 					// With a single label per series, only the point at index 0 gets one. It sits
@@ -244,7 +242,6 @@ internal partial struct BranchRenderer
 					segments.Add(outer);
 					if (point == null || point.IsEmpty())
 					{
-						segments.Add(null);
 						continue;
 					}
 					if (series.HasSingleLabel())
