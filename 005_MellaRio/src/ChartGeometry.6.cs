@@ -97,7 +97,7 @@ internal partial struct ChartGeometry {
                     ChartElement element = sheet.psn(elementIndex);
                     double value = 0d;
                     // Missing or empty elements keep a value of zero, so their segments are laid
-                    // out at zero height but marked with a null below.
+                    // out at zero height.
                     if (element != null && !element.__n5feceb66ffc86f38d952786c()) {
                         value = element.Left();
                         lastElement = element;
@@ -112,16 +112,15 @@ internal partial struct ChartGeometry {
                         height = -height;
                     }
 
-                    // Each point contributes a base outline and a top outline, followed by an
-                    // optional null, and DrawCurveSegments reads them in that order.
+                    // Each point contributes a base outline and a top outline, and
+                    // DrawCurveSegments reads them in that order.
                     PointF[] baseLine = CurveMath.adia(context, analyzer, depth, 0f, posX, segmentDepth, order + 1, seriesList.Count);
                     segments.Add(baseLine);
                     PointF[] topLine = CurveMath.adia(context, analyzer, depth, height, posX, segmentDepth, order + 1, seriesList.Count);
                     segments.Add(topLine);
 
-                    // A null entry breaks the series at an empty point.
+                    // An empty point gets no label.
                     if (element == null || element.__n5feceb66ffc86f38d952786c()) {
-                        segments.Add(null);
                     } else if (point.avye()) {
                         if (elementIndex == 0) {
                             float centerX = analyzer.vpx().agjo() / 2f;
@@ -237,7 +236,6 @@ internal partial struct ChartGeometry {
                     segments.Add(pointTop);
 
                     if (pointElement == null || pointElement.__n5feceb66ffc86f38d952786c()) {
-                        segments.Add(null);
                     } else if (seriesPoint.avye()) {
                         if (pointIndex == 0) {
                             float middleX = analyzer.vpx().agjo() / 2f;
