@@ -111,10 +111,9 @@ internal partial struct ChartGeometry
                 PointF[] topPoints = CurveMath.ProjectPoints(context, analyzer, depth, height, x, barWidth, seriesIndex + 1, points.Count);
                 segments.Add(topPoints);
 
-                // A null entry follows the base and top points of a category with no value.
+                // A category with no value gets no label.
                 if (!hasValue)
                 {
-                    segments.Add(null);
                 }
                 else if (point.IsAggregated())
                 {
