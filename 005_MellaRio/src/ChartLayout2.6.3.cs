@@ -110,12 +110,10 @@ internal partial struct ChartLayout2
                     PointF[] second = ChartRenderer2.CalculateLabelPoints(drawParams, graphicsState, firstSeriesOnXAxis, extent, slotLeft, barWidth, seriesOrder + 1, seriesList.Count);
                     segments.Add(second);
 
-                    // A missing or flagged point still adds its two outlines, then a null marker
-                    // so later code can tell where the run is broken. No label anchor is recorded
-                    // for it.
+                    // A missing or flagged point still adds its two outlines. No label anchor is
+                    // recorded for it.
                     if (point == null || point.__n5feceb66ffc86f38d952786c())
                     {
-                        segments.Add(null);
                         continue;
                     }
 
@@ -244,7 +242,6 @@ internal partial struct ChartLayout2
 
                     if (point == null || point.__n5feceb66ffc86f38d952786c())
                     {
-                        segments.Add(null);
                         continue;
                     }
 
