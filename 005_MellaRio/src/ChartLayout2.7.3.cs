@@ -141,11 +141,9 @@ internal partial struct ChartLayout2
 				PointF[] topPoints = ChartRenderer2.CalculateLabelPoints(A_0, A_1, A_2, barHeight, left, barWidth, index + 1, items.Count);
 				segments.Add(topPoints);
 
-				// A null entry marks a missing value, so the base and top points just before it
-				// get no label.
+				// A missing value gets no label for its base and top points.
 				if (!hasValue)
 				{
-					segments.Add(null);
 					continue;
 				}
 
