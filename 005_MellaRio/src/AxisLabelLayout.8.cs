@@ -119,8 +119,8 @@ internal partial struct AxisLabelLayout
                     // earlier 30 and own 20 in a column of 30, 20 and 50 gives a total of 100 and
                     // a value of 50.
                     value = stacked * 100d / sum;
-                    plus = plus * 100d / sum;
-                    minus = minus * 100d / sum;
+                    plus = sum != 0d ? plus * 100d / sum : 0d;
+                    minus = sum != 0d ? minus * 100d / sum : 0d;
                 }
 
                 if (plus > 0d && plus + value >= scale.GetMaximum()
