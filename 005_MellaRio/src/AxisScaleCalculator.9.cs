@@ -107,8 +107,8 @@ internal partial class AxisScaleCalculator
 					// Example: values 30, -10, 60 give sum 100, so a third series at 60 stacked on
 					// 30 becomes 90. A zero sum divides by zero.
 					value = total * 100.0 / sum;
-					plus = plus * 100.0 / sum;
-					minus = minus * 100.0 / sum;
+					plus = sum != 0.0 ? plus * 100.0 / sum : 0.0;
+					minus = sum != 0.0 ? minus * 100.0 / sum : 0.0;
 				}
 				// A positive plus amount extends upward; a negative minus amount is handled the
 				// same way in the next block. Each check respects which directions the series
