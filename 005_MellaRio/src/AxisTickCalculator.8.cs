@@ -170,8 +170,8 @@ internal partial class AxisTickCalculator
                             // second. The stack is 50 and the total is 100, so the value becomes
                             // 50%, and an error amount of 5 becomes 5%.
                             value = stackedValue * 100.0 / total;
-                            plusAmount = plusAmount * 100.0 / total;
-                            minusAmount = minusAmount * 100.0 / total;
+                            plusAmount = total != 0.0 ? plusAmount * 100.0 / total : 0.0;
+                            minusAmount = total != 0.0 ? minusAmount * 100.0 / total : 0.0;
                         }
                     }
 
