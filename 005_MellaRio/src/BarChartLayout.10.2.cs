@@ -224,8 +224,8 @@ internal partial struct BarChartLayout
 
                 // Error amounts are scaled by the same percentage factor as the bars so they match
                 // the stacked heights.
-                minusValue = minusValue * 100d / total;
-                plusValue = plusValue * 100d / total;
+                minusValue = total != 0d ? minusValue * 100d / total : 0d;
+                plusValue = total != 0d ? plusValue * 100d / total : 0d;
                 plusLength = (float)plusValue / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * bounds.Height;
                 minusLength = (float)minusValue / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * bounds.Height;
                 // The error bar is anchored at the outer end of the stacked bar, on the side of
