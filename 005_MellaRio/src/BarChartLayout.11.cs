@@ -244,8 +244,8 @@ internal partial struct BarChartLayout
 
                     // Error amounts are converted to percent of the same total so they match the
                     // plotted scale.
-                    plus = plus * 100d / total;
-                    minus = minus * 100d / total;
+                    plus = total != 0d ? plus * 100d / total : 0d;
+                    minus = total != 0d ? minus * 100d / total : 0d;
                     minusHeight = (float)minus / (float)(valueAxis.Maximum() - valueAxis.Minimum()) * bounds.Height;
                     plusHeight = (float)plus / (float)(valueAxis.Maximum() - valueAxis.Minimum()) * bounds.Height;
 
