@@ -236,8 +236,8 @@ internal partial struct BarChartLayout
                         // Error amounts are converted into the same percentage scale as the point
                         // before being turned into pixel lengths, or the bars would be sized in
                         // raw data units on a percent axis.
-                        plus = plus * 100d / total;
-                        minus = minus * 100d / total;
+                        plus = total != 0d ? plus * 100d / total : 0d;
+                        minus = total != 0d ? minus * 100d / total : 0d;
                         minusLength = (float)minus / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * bounds.Height;
                         plusLength = (float)plus / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * bounds.Height;
                         // The bar origin moves from zeroY by the same height and direction the
