@@ -183,8 +183,8 @@ internal partial struct BarChartLayout
 					}
 					// Error amounts go through the same percentage-of-total scaling as the bar
 					// width, so their lengths match the bar's pixel scale.
-					minus = minus * 100d / total;
-					plus = plus * 100d / total;
+					minus = total != 0d ? minus * 100d / total : 0d;
+					plus = total != 0d ? plus * 100d / total : 0d;
 					plusLength = (float)plus / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * A_3.Width;
 					minusLength = (float)minus / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * A_3.Width;
 					// The error-bar anchor moves from the axis crossing A_4 to the stack's far
