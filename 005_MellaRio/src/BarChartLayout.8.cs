@@ -225,8 +225,8 @@ internal partial struct BarChartLayout
 
 					// Error amounts are converted to the same percent-of-total scale as the bars
 					// before being turned into pixels.
-					minus = minus * 100d / total;
-					plus = plus * 100d / total;
+					minus = total != 0d ? minus * 100d / total : 0d;
+					plus = total != 0d ? plus * 100d / total : 0d;
 					plusLength = (float)plus / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * bounds.Height;
 					minusLength = (float)minus / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * bounds.Height;
 
