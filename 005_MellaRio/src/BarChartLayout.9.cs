@@ -225,8 +225,8 @@ internal partial struct BarChartLayout
 
                 // Error amounts are scaled into percent of the same total, so they match the bar
                 // heights.
-                plus = plus * 100d / total;
-                minus = minus * 100d / total;
+                plus = total != 0d ? plus * 100d / total : 0d;
+                minus = total != 0d ? minus * 100d / total : 0d;
                 float minusHeight = (float)minus / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * A_2.Height;
                 float plusHeight = (float)plus / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * A_2.Height;
                 // The anchor moves to the bar's outer end, which is away from the baseline. The
