@@ -982,8 +982,8 @@ internal partial struct BarLayout
                         }
                         // Error amounts are rescaled to percent of total, the same way as the
                         // bars, before conversion to pixels.
-                        minusValue = minusValue * 100.0 / total;
-                        plusValue = plusValue * 100.0 / total;
+                        minusValue = total != 0.0 ? minusValue * 100.0 / total : 0.0;
+                        plusValue = total != 0.0 ? plusValue * 100.0 / total : 0.0;
                         plusLength = (float)plusValue / (float)(valueAxis.__nd3d27c4a5258b3c1648283f7() - valueAxis.__n56e1a10eef361a7de3ba7295()) * (float)plotArea.Height;
                         minusLength = (float)minusValue / (float)(valueAxis.__nd3d27c4a5258b3c1648283f7() - valueAxis.__n56e1a10eef361a7de3ba7295()) * (float)plotArea.Height;
                         // For negative bars the plus direction points the other way, so its length
