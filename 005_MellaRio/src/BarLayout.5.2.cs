@@ -162,8 +162,8 @@ internal partial struct BarLayout {
 
                     // Error amounts are rescaled by the same total, so they are in the same
                     // percentage units as the bar.
-                    minusValue = minusValue * 100d / total;
-                    plusValue = plusValue * 100d / total;
+                    minusValue = total != 0d ? minusValue * 100d / total : 0d;
+                    plusValue = total != 0d ? plusValue * 100d / total : 0d;
                     plusLength = (float)plusValue / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * bounds.Width;
                     minusLength = (float)minusValue / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * bounds.Width;
                     // The error-bar anchor moves by the stacked offset toward the side the value
