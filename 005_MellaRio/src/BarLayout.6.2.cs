@@ -207,9 +207,9 @@ internal partial struct BarLayout
                             break;
                     }
                     // Error amounts go through the same percentage scaling as the bars, so they
-                    // line up with the bar ends. A total of zero here gives NaN or infinity.
-                    minusAmount = minusAmount * 100d / total;
-                    plusAmount = plusAmount * 100d / total;
+                    // line up with the bar ends. A total of zero gives no error amount.
+                    minusAmount = total != 0d ? minusAmount * 100d / total : 0d;
+                    plusAmount = total != 0d ? plusAmount * 100d / total : 0d;
                     plusLength = (float)plusAmount / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * plotArea.Width;
                     minusLength = (float)minusAmount / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * plotArea.Width;
                     // The error bar is anchored at the bar's far end, on the side of the origin
