@@ -167,8 +167,8 @@ internal partial struct ChartLayout {
           }
 
           // Error amounts are rescaled into percent of the total, to match the bar heights.
-          minus = minus * 100d / total;
-          plus = plus * 100d / total;
+          minus = total != 0d ? minus * 100d / total : 0d;
+          plus = total != 0d ? plus * 100d / total : 0d;
           plusLength = (float)plus / valueSpan * bounds.Height;
           minusLength = (float)minus / valueSpan * bounds.Height;
           // The anchor moves from the baseline to the outer end of the stacked bar, in the
