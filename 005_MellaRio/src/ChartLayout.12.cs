@@ -222,8 +222,8 @@ internal partial struct ChartLayout
 				}
 
 				// Error amounts are converted to the same percent-of-total units as the bars.
-				minus = minus * 100d / total;
-				plus = plus * 100d / total;
+				minus = total != 0d ? minus * 100d / total : 0d;
+				plus = total != 0d ? plus * 100d / total : 0d;
 				float plusLength = (float)plus / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * bounds.Height;
 				float minusLength = (float)minus / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * bounds.Height;
 				if (valueAxis.IsReversed())
