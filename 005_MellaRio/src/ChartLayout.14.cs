@@ -227,8 +227,8 @@ internal partial struct ChartLayout
 					}
 					// Error amounts are turned into percent of the category total so they match
 					// the stacked scale.
-					plusValue = plusValue * 100d / total;
-					minusValue = minusValue * 100d / total;
+					plusValue = total != 0d ? plusValue * 100d / total : 0d;
+					minusValue = total != 0d ? minusValue * 100d / total : 0d;
 					float minusLength = (float)minusValue / valueSpan * bounds.Height;
 					float plusLength = (float)plusValue / valueSpan * bounds.Height;
 					if (upward)
