@@ -203,8 +203,8 @@ internal partial struct ChartLayout
                     }
                     // Error amounts are turned into percentages of the same total as the bar, so
                     // their lengths match the stacked bar scale.
-                    plus = plus * 100d / total;
-                    minus = minus * 100d / total;
+                    plus = total != 0d ? plus * 100d / total : 0d;
+                    minus = total != 0d ? minus * 100d / total : 0d;
                     minusLength = (float)minus / (float)(valueRange.GetMaximum() - valueRange.GetMinimum()) * A_3.Width;
                     plusLength = (float)plus / (float)(valueRange.GetMaximum() - valueRange.GetMinimum()) * A_3.Width;
                     // The error bar anchor sits at the bar's far end, on the side of the base that
