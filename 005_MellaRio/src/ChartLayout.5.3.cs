@@ -207,8 +207,8 @@ internal partial struct ChartLayout
 							break;
 					}
 					// Error amounts are put on the same percentage scale as the bars.
-					minus = minus * 100d / total;
-					plus = plus * 100d / total;
+					minus = total != 0d ? minus * 100d / total : 0d;
+					plus = total != 0d ? plus * 100d / total : 0d;
 					plusWidth = (float)plus / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * bounds.Width;
 					minusWidth = (float)minus / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * bounds.Width;
 					// The error bar centre moves to the stacked end on the side the value's sign
