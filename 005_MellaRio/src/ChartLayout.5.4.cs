@@ -217,9 +217,9 @@ internal partial struct ChartLayout
                     }
 
                     // Error amounts are rescaled to percent of the total, matching the bar units.
-                    // A zero total makes these values non-finite.
-                    plusAmount = plusAmount * 100d / total;
-                    minusAmount = minusAmount * 100d / total;
+                    // A zero total gives no error amount.
+                    plusAmount = total != 0d ? plusAmount * 100d / total : 0d;
+                    minusAmount = total != 0d ? minusAmount * 100d / total : 0d;
                     minusLength = (float)minusAmount / (float)(valueAxis.__n7d47d6f177ecfcc035affa0d() - valueAxis.__n9ba8e90e2376b82eff7294a5()) * plotArea.Width;
                     plusLength = (float)plusAmount / (float)(valueAxis.__n7d47d6f177ecfcc035affa0d() - valueAxis.__n9ba8e90e2376b82eff7294a5()) * plotArea.Width;
 
