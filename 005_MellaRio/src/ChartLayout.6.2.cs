@@ -205,8 +205,8 @@ internal partial struct ChartLayout
 					// Error amounts use the same percent-of-total scale as the bar, so they line
 					// up with its end. The division runs whenever an error bar exists, even when
 					// the total is 0.
-					plusValue = plusValue * 100d / total;
-					minusValue = minusValue * 100d / total;
+					plusValue = total != 0d ? plusValue * 100d / total : 0d;
+					minusValue = total != 0d ? minusValue * 100d / total : 0d;
 					minusWidth = (float)minusValue / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * bounds.Width;
 					plusWidth = (float)plusValue / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * bounds.Width;
 					// The anchor moves to the stacked end of the bar. Its direction flips with the
