@@ -198,8 +198,8 @@ internal partial struct ChartLayout
 					}
 					// Error amounts are rescaled to percent of the total so they match the bar
 					// lengths.
-					minusValue = minusValue * 100d / total;
-					plusValue = plusValue * 100d / total;
+					minusValue = total != 0d ? minusValue * 100d / total : 0d;
+					plusValue = total != 0d ? plusValue * 100d / total : 0d;
 					plusLength = (float)plusValue / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * bounds.Width;
 					minusLength = (float)minusValue / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * bounds.Width;
 					// The error-bar anchor starts at the origin and moves to the bar's far end.
