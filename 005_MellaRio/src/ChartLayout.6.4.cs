@@ -197,8 +197,8 @@ internal partial struct ChartLayout {
                             break;
                     }
 
-                    minusAmount = minusAmount * 100d / total;
-                    plusAmount = plusAmount * 100d / total;
+                    minusAmount = total != 0d ? minusAmount * 100d / total : 0d;
+                    plusAmount = total != 0d ? plusAmount * 100d / total : 0d;
                     plusLength = (float)plusAmount / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * bounds.Width;
                     minusLength = (float)minusAmount / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * bounds.Width;
                     if (valueAxis.IsReversed()) {
