@@ -1350,8 +1350,8 @@ internal partial struct ChartLayout
                     }
                     // Error amounts are converted to the same percent scale as the bars before
                     // being turned into pixels.
-                    minusValue = minusValue * 100d / total;
-                    plusValue = plusValue * 100d / total;
+                    minusValue = total != 0d ? minusValue * 100d / total : 0d;
+                    plusValue = total != 0d ? plusValue * 100d / total : 0d;
                     plusLength = (float)plusValue / (float)(valueAxis.GetMax() - valueAxis.GetMin()) * plotRect.Width;
                     minusLength = (float)minusValue / (float)(valueAxis.GetMax() - valueAxis.GetMin()) * plotRect.Width;
                     if (!valueAxis.IsReversed())
@@ -1619,8 +1619,8 @@ internal partial struct ChartLayout
                             minusValue = plusValue;
                             break;
                     }
-                    minusValue = minusValue * 100d / total;
-                    plusValue = plusValue * 100d / total;
+                    minusValue = total != 0d ? minusValue * 100d / total : 0d;
+                    plusValue = total != 0d ? plusValue * 100d / total : 0d;
                     plusLength = (float)plusValue / (float)(valueAxis.GetMax() - valueAxis.GetMin()) * plotRect.Width;
                     minusLength = (float)minusValue / (float)(valueAxis.GetMax() - valueAxis.GetMin()) * plotRect.Width;
                     if (!valueAxis.IsReversed())
