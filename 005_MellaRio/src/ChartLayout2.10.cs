@@ -153,8 +153,8 @@ internal partial struct ChartLayout2 {
                 }
                 // Error amounts are turned into percentages of the category total so they use the
                 // same scale as the bar height.
-                minusValue = minusValue * 100d / total;
-                plusValue = plusValue * 100d / total;
+                minusValue = total != 0d ? minusValue * 100d / total : 0d;
+                plusValue = total != 0d ? plusValue * 100d / total : 0d;
                 plusLength = (float)plusValue / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * bounds.Height;
                 minusLength = (float)minusValue / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * bounds.Height;
                 if (valueAxis.__n44cb730c420480a0477b505a()) {
