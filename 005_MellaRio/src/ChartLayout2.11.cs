@@ -227,8 +227,8 @@ internal partial struct ChartLayout2
                     }
                     // Error amounts are turned into percentages of the category total, the same
                     // scale the bars use.
-                    plusAmount = plusAmount * 100d / total;
-                    minusAmount = minusAmount * 100d / total;
+                    plusAmount = total != 0d ? plusAmount * 100d / total : 0d;
+                    minusAmount = total != 0d ? minusAmount * 100d / total : 0d;
                     minusLength = (float)minusAmount / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * area.Height;
                     plusLength = (float)plusAmount / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * area.Height;
                     if (valueAxis.__n44cb730c420480a0477b505a())
