@@ -601,8 +601,8 @@ internal partial struct ChartLayout2
 						}
 						// Error amounts turn into percentages of the same total, so they match the
 						// bar scale.
-						minusValue = minusValue * 100.0 / total;
-						plusValue = plusValue * 100.0 / total;
+						minusValue = total != 0.0 ? minusValue * 100.0 / total : 0.0;
+						plusValue = total != 0.0 ? plusValue * 100.0 / total : 0.0;
 						width = (float)plusValue / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * (float)plotRect.Height;
 						height = (float)minusValue / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * (float)plotRect.Height;
 						if (!valueAxis.IsReversed())
@@ -924,8 +924,8 @@ internal partial struct ChartLayout2
 							minusValue = plusValue;
 							break;
 						}
-						minusValue = minusValue * 100.0 / total;
-						plusValue = plusValue * 100.0 / total;
+						minusValue = total != 0.0 ? minusValue * 100.0 / total : 0.0;
+						plusValue = total != 0.0 ? plusValue * 100.0 / total : 0.0;
 						width = (float)plusValue / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * (float)plotRect.Height;
 						height = (float)minusValue / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * (float)plotRect.Height;
 						if (!valueAxis.IsReversed())
