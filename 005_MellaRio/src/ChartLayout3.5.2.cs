@@ -227,8 +227,8 @@ internal partial struct ChartLayout3
 
                     // Error amounts are turned into the same percent-of-total units as the bar
                     // widths, so the bars match the stacked scale.
-                    minusValue = minusValue * 100d / total;
-                    plusValue = plusValue * 100d / total;
+                    minusValue = total != 0d ? minusValue * 100d / total : 0d;
+                    plusValue = total != 0d ? plusValue * 100d / total : 0d;
                     plusLength = (float)plusValue / valueSpan * A_3.Width;
                     minusLength = (float)minusValue / valueSpan * A_3.Width;
 
