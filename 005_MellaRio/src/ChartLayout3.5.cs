@@ -193,8 +193,8 @@ internal partial struct ChartLayout3
                     }
                     // Error amounts are converted to the same percent-of-total scale as the bars,
                     // so they line up with the bar ends.
-                    minus = minus * 100d / total;
-                    plus = plus * 100d / total;
+                    minus = total != 0d ? minus * 100d / total : 0d;
+                    plus = total != 0d ? plus * 100d / total : 0d;
                     plusLength = (float)plus / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * bounds.Width;
                     minusLength = (float)minus / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * bounds.Width;
                     // The error bar anchors at the bar's outer end. The direction flips with the
