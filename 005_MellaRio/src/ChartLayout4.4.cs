@@ -223,8 +223,8 @@ internal partial struct ChartLayout4
 
                     // Error amounts are rescaled by the same percent-of-total factor as the bar,
                     // so they are drawn in the bar's units.
-                    minus = minus * 100d / total;
-                    plus = plus * 100d / total;
+                    minus = total != 0d ? minus * 100d / total : 0d;
+                    plus = total != 0d ? plus * 100d / total : 0d;
                     plusLength = (float)plus / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * bounds.Width;
                     minusLength = (float)minus / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * bounds.Width;
                     // The error bar is placed at the outer end of the stacked bar, on the side of
