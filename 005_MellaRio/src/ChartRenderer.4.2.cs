@@ -246,8 +246,8 @@ internal partial struct ChartRenderer
 
                     // Error amounts get the same percentage scaling as the bars, so they match the
                     // bar lengths.
-                    minus = minus * 100d / total;
-                    plus = plus * 100d / total;
+                    minus = total != 0d ? minus * 100d / total : 0d;
+                    plus = total != 0d ? plus * 100d / total : 0d;
                     plusWidth = (float)plus / range * parentArea.Width;
                     minusWidth = (float)minus / range * parentArea.Width;
 
