@@ -210,8 +210,8 @@ internal partial struct ChartRenderer
                     }
                     // Error amounts are converted to the same percent-of-total units as the bar
                     // before being turned into pixel lengths.
-                    minus = minus * 100d / total;
-                    plus = plus * 100d / total;
+                    minus = total != 0d ? minus * 100d / total : 0d;
+                    plus = total != 0d ? plus * 100d / total : 0d;
                     plusLength = (float)plus / (float)(valueScale.__nb17ef6d19c7a5b1ee83b907c() - valueScale.__nf5ca38f748a1d6eaf726b8a4()) * bounds.Width;
                     minusLength = (float)minus / (float)(valueScale.__nb17ef6d19c7a5b1ee83b907c() - valueScale.__nf5ca38f748a1d6eaf726b8a4()) * bounds.Width;
                     // The error bar is anchored at the outer end of the stacked bar; which side
