@@ -252,8 +252,8 @@ internal partial struct ChartRenderer2
 
                         // Error amounts are turned into percent of the category total so they
                         // share the y scale of the plotted point.
-                        minusAmount = minusAmount * 100d / total;
-                        plusAmount = plusAmount * 100d / total;
+                        minusAmount = total != 0d ? minusAmount * 100d / total : 0d;
+                        plusAmount = total != 0d ? plusAmount * 100d / total : 0d;
                         plusLength = (float)plusAmount / (float)(valueRange.GetMaximum() - valueRange.GetMinimum()) * bounds.Height;
                         minusLength = (float)minusAmount / (float)(valueRange.GetMaximum() - valueRange.GetMinimum()) * bounds.Height;
 
