@@ -256,8 +256,8 @@ internal partial struct LabelLayoutHelper
 
                         // Error amounts are turned into percent of the category total so they
                         // match the 100% scale of the height.
-                        minus = minus * 100d / total;
-                        plus = plus * 100d / total;
+                        minus = total != 0d ? minus * 100d / total : 0d;
+                        plus = total != 0d ? plus * 100d / total : 0d;
                         plusLength = (float)plus / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * bounds.Height;
                         minusLength = (float)minus / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * bounds.Height;
 
