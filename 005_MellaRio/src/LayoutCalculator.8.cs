@@ -129,10 +129,10 @@ internal partial class LayoutCalculator
                         // Percent-stacked: the point and both error sizes become percentages of
                         // the sum of absolute values at index j over every group. With values 30,
                         // -10 and 60 the total is 100, so a 5-unit error stays 5. A zero total
-                        // yields infinity or NaN here, and nothing guards against it.
+                        // yields infinity or NaN for the point, and no error sizes.
                         pointValue = stackedValue * 100d / total;
-                        plusValue = plusValue * 100d / total;
-                        minusValue = minusValue * 100d / total;
+                        plusValue = total != 0d ? plusValue * 100d / total : 0d;
+                        minusValue = total != 0d ? minusValue * 100d / total : 0d;
                     }
 
                     // Widen the top of the axis by whole steps until it clears the bar end. For
