@@ -132,8 +132,8 @@ internal partial struct LayoutEngine
 					// same way. For example, values 30, 20 and 50 give sum 100, so the third
 					// series (total 100) maps to 100. A zero sum yields an infinite or NaN result.
 					value = total * 100d / sum;
-					plus = plus * 100d / sum;
-					minus = minus * 100d / sum;
+					plus = sum != 0d ? plus * 100d / sum : 0d;
+					minus = sum != 0d ? minus * 100d / sum : 0d;
 				}
 
 				if (plus > 0d && plus + value >= canvas.__nb17ef6d19c7a5b1ee83b907c()
