@@ -218,8 +218,8 @@ internal partial struct SeriesLayout
 
                     // Error amounts are converted to percent of the category total so they match
                     // the bar scale.
-                    minus = minus * 100d / total;
-                    plus = plus * 100d / total;
+                    minus = total != 0d ? minus * 100d / total : 0d;
+                    plus = total != 0d ? plus * 100d / total : 0d;
                     plusWidth = (float)plus / (float)(valueAxis.Maximum - valueAxis.Minimum) * bounds.Width;
                     minusWidth = (float)minus / (float)(valueAxis.Maximum - valueAxis.Minimum) * bounds.Width;
 
