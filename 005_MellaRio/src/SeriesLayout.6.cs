@@ -216,8 +216,8 @@ internal partial struct SeriesLayout
 
                     // Error amounts are turned into percentages of the same total as the bar, so
                     // they line up with the bar scale.
-                    plus = plus * 100d / total;
-                    minus = minus * 100d / total;
+                    plus = total != 0d ? plus * 100d / total : 0d;
+                    minus = total != 0d ? minus * 100d / total : 0d;
                     float minusLength = (float)minus / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * A_3.Width;
                     float plusLength = (float)plus / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * A_3.Width;
                     // The end point lies at the tip of the segment, on the side given by the value
