@@ -68,6 +68,26 @@ namespace Enterprise.Tests.Part5
 			}
 		}
 
+		// An arc (ArcGauge) whose adjustments hold only one value is drawn as the default quarter wedge,
+		// from the top to the right edge, instead of failing on the missing end angle.
+		[Fact]
+		public void An_arc_with_a_single_adjustment_draws_the_default_wedge()
+		{
+			using (Bitmap bitmap = new Bitmap(100, 100))
+			using (Graphics g = Graphics.FromImage(bitmap))
+			{
+				g.Clear(Color.White);
+				ShapeStyle5 shape = new ShapeStyle5();
+				shape.SetBounds(new RectangleF(0, 0, 100, 100));
+				shape.GetFill().SetColor(Color.Red);
+				shape.Adjustments = new ShapeAdjustments5();
+				shape.Adjustments.Values.Add(5400000);
+				new ArcGauge(new Part5::RenderContext(g), 0, 0, shape).Render();
+				Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(70, 30).ToArgb());
+				Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(30, 70).ToArgb());
+			}
+		}
+
 		// A painter turns the page for a rotated shape when it is made; before it lays out the shape's
 		// text it drops that turn again, so the text box (in page coordinates) is not drawn turned or
 		// mirrored.
