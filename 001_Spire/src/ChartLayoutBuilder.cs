@@ -179,13 +179,13 @@ internal partial struct ChartLayoutBuilder
                 }
 
                 // Label sizes convert value units to pixels through the tick spacing: Height/(tick
-                // count-1) pixels per MajorUnit. Fewer than two ticks make this divisor zero or
-                // negative.
+                // count-1) pixels per MajorUnit, or zero with fewer than two ticks.
                 DataLabel4 label = series.DataLabel;
                 float labelWidth = 0f;
                 float labelHeight = 0f;
                 if (label != null)
                 {
+                    double tickInterval = valueAxis.Ticks.Count > 1 ? (double)groupRectangle.Height / (valueAxis.Ticks.Count - 1) : 0d;
                     switch (label.Position)
                     {
                         case LabelPosition2.Manual:
@@ -201,7 +201,7 @@ internal partial struct ChartLayoutBuilder
                             {
                                 ErrorLogger.Log(ex);
                             }
-                            float.TryParse((groupRectangle.Height / (valueAxis.Ticks.Count - 1) * (size / valueAxis.MajorUnit)).ToString(), out labelWidth);
+                            float.TryParse((tickInterval * (size / valueAxis.MajorUnit)).ToString(), out labelWidth);
                             try
                             {
                                 size = label.Heights.Count > j ? Convert.ToDouble(label.Heights[j]) : 0d;
@@ -210,18 +210,18 @@ internal partial struct ChartLayoutBuilder
                             {
                                 ErrorLogger.Log(ex);
                             }
-                            float.TryParse((groupRectangle.Height / (valueAxis.Ticks.Count - 1) * (size / valueAxis.MajorUnit)).ToString(), out labelHeight);
+                            float.TryParse((tickInterval * (size / valueAxis.MajorUnit)).ToString(), out labelHeight);
                             break;
                         case LabelPosition2.Fixed:
-                            float.TryParse((groupRectangle.Height / (valueAxis.Ticks.Count - 1) * (label.Scale / valueAxis.MajorUnit)).ToString(), out labelWidth);
+                            float.TryParse((tickInterval * (label.Scale / valueAxis.MajorUnit)).ToString(), out labelWidth);
                             labelHeight = labelWidth;
                             break;
                         case LabelPosition2.Proportional:
-                            float.TryParse((groupRectangle.Height / (valueAxis.Ticks.Count - 1) * (dataPoint.Value / valueAxis.MajorUnit * (label.Scale / 100d))).ToString(), out labelWidth);
+                            float.TryParse((tickInterval * (dataPoint.Value / valueAxis.MajorUnit * (label.Scale / 100d))).ToString(), out labelWidth);
                             labelHeight = labelWidth;
                             break;
                         case LabelPosition2.Average:
-                            float.TryParse((groupRectangle.Height / (valueAxis.Ticks.Count - 1) * average * label.Scale).ToString(), out labelWidth);
+                            float.TryParse((tickInterval * average * label.Scale).ToString(), out labelWidth);
                             labelHeight = labelWidth;
                             // The Average mode places its label at a Y taken from the series
                             // average rather than at the point itself, so it arranges its own
@@ -233,11 +233,11 @@ internal partial struct ChartLayoutBuilder
                         case LabelPosition2.Auto:
                             if (groupRectangle.Height <= groupRectangle.Width)
                             {
-                                labelWidth = (float)(groupRectangle.Height / (valueAxis.Ticks.Count - 1) * 1.2);
+                                labelWidth = (float)(tickInterval * 1.2);
                             }
                             else
                             {
-                                labelWidth = (float)(groupRectangle.Height / (valueAxis.Ticks.Count - 1) * 0.8);
+                                labelWidth = (float)(tickInterval * 0.8);
                             }
                             labelHeight = labelWidth;
                             break;
