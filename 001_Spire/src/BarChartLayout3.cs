@@ -271,6 +271,7 @@ internal struct BarChartLayout3
 			markHeight = 0f;
 			if (verticalLabel != null)
 			{
+				double tickInterval = verticalAxis.ahxh.Count > 1 ? (double)bounds.Height / (verticalAxis.ahxh.Count - 1) : 0.0;
 				switch (verticalLabel.__n7902699be42c8a8e46fbbb45())
 				{
 				case LabelPosition2.Custom:
@@ -284,7 +285,7 @@ internal struct BarChartLayout3
 					{
 						ErrorLogger.aeqe(ex3);
 					}
-					double plusSize = bounds.Height / (verticalAxis.ahxh.Count - 1) * (errorValue / verticalAxis.__n8527a891e224136950ff32ca());
+					double plusSize = tickInterval * (errorValue / verticalAxis.__n8527a891e224136950ff32ca());
 					float.TryParse(plusSize.ToString(), out markWidth);
 					try
 					{
@@ -294,27 +295,27 @@ internal struct BarChartLayout3
 					{
 						ErrorLogger.aeqe(ex4);
 					}
-					double minusSize = bounds.Height / (verticalAxis.ahxh.Count - 1) * (errorValue / verticalAxis.__n8527a891e224136950ff32ca());
+					double minusSize = tickInterval * (errorValue / verticalAxis.__n8527a891e224136950ff32ca());
 					float.TryParse(minusSize.ToString(), out markHeight);
 					break;
 				}
 				case LabelPosition2.FixedValue:
 				{
-					double size = bounds.Height / (verticalAxis.ahxh.Count - 1) * (verticalLabel.__n4e07408562bedb8b60ce05c1() / verticalAxis.__n8527a891e224136950ff32ca());
+					double size = tickInterval * (verticalLabel.__n4e07408562bedb8b60ce05c1() / verticalAxis.__n8527a891e224136950ff32ca());
 					float.TryParse(size.ToString(), out markWidth);
 					markHeight = markWidth;
 					break;
 				}
 				case LabelPosition2.Percentage:
 				{
-					double size = bounds.Height / (verticalAxis.ahxh.Count - 1) * (point.__n3fdba35f04dc8c462986c992() / verticalAxis.__n8527a891e224136950ff32ca() * (verticalLabel.__n4e07408562bedb8b60ce05c1() / 100.0));
+					double size = tickInterval * (point.__n3fdba35f04dc8c462986c992() / verticalAxis.__n8527a891e224136950ff32ca() * (verticalLabel.__n4e07408562bedb8b60ce05c1() / 100.0));
 					float.TryParse(size.ToString(), out markWidth);
 					markHeight = markWidth;
 					break;
 				}
 				case LabelPosition2.StandardDeviation:
 				{
-					double size = bounds.Height / (verticalAxis.ahxh.Count - 1) * averageY * verticalLabel.__n4e07408562bedb8b60ce05c1();
+					double size = tickInterval * averageY * verticalLabel.__n4e07408562bedb8b60ce05c1();
 					float.TryParse(size.ToString(), out markWidth);
 					markHeight = markWidth;
 					// The deviation bar is placed from the average value, measured from the base line in
@@ -325,7 +326,7 @@ internal struct BarChartLayout3
 					break;
 				}
 				case LabelPosition2.StandardError:
-					markWidth = (float)(bounds.Height / (verticalAxis.ahxh.Count - 1) * (bounds.Height <= bounds.Width ? 1.2 : 0.8));
+					markWidth = (float)(tickInterval * (bounds.Height <= bounds.Width ? 1.2 : 0.8));
 					markHeight = markWidth;
 					break;
 				}
