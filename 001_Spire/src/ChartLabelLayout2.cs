@@ -137,6 +137,7 @@ using Spire.Presentation.Converter.Cells.Charts.Interface.Enums;
                 float labelHeight = 0f;
                 if (label != null)
                 {
+                    double tickInterval = valueAxis.ahxh.Count > 1 ? (double)bounds.Height / (valueAxis.ahxh.Count - 1) : 0d;
                     switch (label.__n7902699be42c8a8e46fbbb45())
                     {
                         case LabelPosition2.Custom:
@@ -153,8 +154,8 @@ using Spire.Presentation.Converter.Cells.Charts.Interface.Enums;
                             }
                             // One value-axis interval equals bounds.Height divided by the number
                             // of gaps between labels. The custom size, expressed in axis units, is
-                            // scaled by that. An axis with one label divides by zero.
-                            double customWidth = bounds.Height / (valueAxis.ahxh.Count - 1) * (customSize / valueAxis.__n8527a891e224136950ff32ca());
+                            // scaled by that. An axis with one label gives zero.
+                            double customWidth = tickInterval * (customSize / valueAxis.__n8527a891e224136950ff32ca());
                             // This round-trips through the current culture's string form. If the
                             // parse fails, labelWidth is set to zero.
                             float.TryParse(customWidth.ToString(), out labelWidth);
@@ -168,21 +169,21 @@ using Spire.Presentation.Converter.Cells.Charts.Interface.Enums;
                             {
                                 ErrorLogger.aeqe(ex);
                             }
-                            double customHeight = bounds.Height / (valueAxis.ahxh.Count - 1) * (customSize / valueAxis.__n8527a891e224136950ff32ca());
+                            double customHeight = tickInterval * (customSize / valueAxis.__n8527a891e224136950ff32ca());
                             float.TryParse(customHeight.ToString(), out labelHeight);
                             break;
                         case LabelPosition2.Fixed:
-                            double fixedSize = bounds.Height / (valueAxis.ahxh.Count - 1) * (label.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
+                            double fixedSize = tickInterval * (label.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
                             float.TryParse(fixedSize.ToString(), out labelWidth);
                             labelHeight = labelWidth;
                             break;
                         case LabelPosition2.Percent:
-                            double percentSize = bounds.Height / (valueAxis.ahxh.Count - 1) * (point.__n3fdba35f04dc8c462986c992() / valueAxis.__n8527a891e224136950ff32ca() * (label.__n4e07408562bedb8b60ce05c1() / 100d));
+                            double percentSize = tickInterval * (point.__n3fdba35f04dc8c462986c992() / valueAxis.__n8527a891e224136950ff32ca() * (label.__n4e07408562bedb8b60ce05c1() / 100d));
                             float.TryParse(percentSize.ToString(), out labelWidth);
                             labelHeight = labelWidth;
                             break;
                         case LabelPosition2.Total:
-                            double totalSize = bounds.Height / (valueAxis.ahxh.Count - 1) * label.__n4e07408562bedb8b60ce05c1();
+                            double totalSize = tickInterval * label.__n4e07408562bedb8b60ce05c1();
                             float.TryParse(totalSize.ToString(), out labelWidth);
                             labelHeight = labelWidth;
                             // A Total label sits at the series average, not at this column's top.
