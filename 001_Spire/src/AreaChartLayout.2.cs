@@ -184,6 +184,7 @@ internal partial struct AreaChartLayout
 				}
 				float plusAmount = 0f;
 				float minusAmount = 0f;
+				double tickInterval = valueAxis.pcl.Count > 1 ? (double)bounds.Height / (valueAxis.pcl.Count - 1) : 0.0;
 				switch (errorBars.__n7902699be42c8a8e46fbbb45())
 				{
 					case LabelPosition2.Custom:
@@ -198,7 +199,7 @@ internal partial struct AreaChartLayout
 						}
 						// Error bar sizes scale by bounds.Height divided by the number of entries
 						// in pcl minus one, so they depend on pcl holding at least two entries.
-						double plusSize = bounds.Height / (valueAxis.pcl.Count - 1) * (customValue / valueAxis.__n8527a891e224136950ff32ca());
+						double plusSize = tickInterval * (customValue / valueAxis.__n8527a891e224136950ff32ca());
 						// Parsing the size back from its string form leaves the amount at 0
 						// whenever the value cannot be read as a float.
 						float.TryParse(plusSize.ToString(), out plusAmount);
@@ -210,21 +211,21 @@ internal partial struct AreaChartLayout
 						{
 							ErrorLogger.aeqe(ex);
 						}
-						double minusSize = bounds.Height / (valueAxis.pcl.Count - 1) * (customValue / valueAxis.__n8527a891e224136950ff32ca());
+						double minusSize = tickInterval * (customValue / valueAxis.__n8527a891e224136950ff32ca());
 						float.TryParse(minusSize.ToString(), out minusAmount);
 						break;
 					case LabelPosition2.FixedValue:
-						double fixedSize = bounds.Height / (valueAxis.pcl.Count - 1) * (errorBars.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
+						double fixedSize = tickInterval * (errorBars.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
 						float.TryParse(fixedSize.ToString(), out plusAmount);
 						minusAmount = plusAmount;
 						break;
 					case LabelPosition2.Percentage:
-						double percentSize = bounds.Height / (valueAxis.pcl.Count - 1) * (dataPoint.__n3fdba35f04dc8c462986c992() / valueAxis.__n8527a891e224136950ff32ca() * (errorBars.__n4e07408562bedb8b60ce05c1() / 100.0));
+						double percentSize = tickInterval * (dataPoint.__n3fdba35f04dc8c462986c992() / valueAxis.__n8527a891e224136950ff32ca() * (errorBars.__n4e07408562bedb8b60ce05c1() / 100.0));
 						float.TryParse(percentSize.ToString(), out plusAmount);
 						minusAmount = plusAmount;
 						break;
 					case LabelPosition2.StandardDeviation:
-						double deviationSize = bounds.Height / (valueAxis.pcl.Count - 1) * (deviation * errorBars.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
+						double deviationSize = tickInterval * (deviation * errorBars.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
 						float.TryParse(deviationSize.ToString(), out plusAmount);
 						minusAmount = plusAmount;
 						float averageOffset = (float)(average / (axisMaximum - axisMinimum) * bounds.Height);
@@ -234,11 +235,11 @@ internal partial struct AreaChartLayout
 					case LabelPosition2.StandardError:
 						if (bounds.Height <= bounds.Width)
 						{
-							plusAmount = (float)(bounds.Height / (valueAxis.pcl.Count - 1) * 1.2);
+							plusAmount = (float)(tickInterval * 1.2);
 						}
 						else
 						{
-							plusAmount = (float)(bounds.Height / (valueAxis.pcl.Count - 1) * 0.8);
+							plusAmount = (float)(tickInterval * 0.8);
 						}
 						minusAmount = plusAmount;
 						break;
