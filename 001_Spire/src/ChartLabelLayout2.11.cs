@@ -198,6 +198,7 @@ internal partial struct ChartLabelLayout2
                 if (errorBar != null)
                 {
                     double size;
+                    double tickInterval = valueAxis.ahxh.Count > 1 ? (double)drawRec.Height / (valueAxis.ahxh.Count - 1) : 0d;
                     switch (errorBar.__n7902699be42c8a8e46fbbb45())
                     {
                         case LabelPosition2.Custom:
@@ -215,7 +216,7 @@ internal partial struct ChartLabelLayout2
                             // The pixels per axis major unit come from the height divided by the
                             // number of gridline steps. The custom amount is converted into units
                             // first. A missing or unreadable entry counts as 0.
-                            size = drawRec.Height / (valueAxis.ahxh.Count - 1) * (customValue / valueAxis.__n8527a891e224136950ff32ca());
+                            size = tickInterval * (customValue / valueAxis.__n8527a891e224136950ff32ca());
                             // The double is parsed back through its string. When parsing fails,
                             // the size ends up 0.
                             float.TryParse(size.ToString(), out plusSize);
@@ -230,24 +231,24 @@ internal partial struct ChartLabelLayout2
                             {
                                 ErrorLogger.aeqe(e);
                             }
-                            size = drawRec.Height / (valueAxis.ahxh.Count - 1) * (customValue / valueAxis.__n8527a891e224136950ff32ca());
+                            size = tickInterval * (customValue / valueAxis.__n8527a891e224136950ff32ca());
                             float.TryParse(size.ToString(), out minusSize);
                             break;
 
                         case LabelPosition2.FixedValue:
-                            size = drawRec.Height / (valueAxis.ahxh.Count - 1) * (errorBar.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
+                            size = tickInterval * (errorBar.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
                             float.TryParse(size.ToString(), out plusSize);
                             minusSize = plusSize;
                             break;
 
                         case LabelPosition2.Percentage:
-                            size = drawRec.Height / (valueAxis.ahxh.Count - 1) * (point.__n3fdba35f04dc8c462986c992() / valueAxis.__n8527a891e224136950ff32ca() * (errorBar.__n4e07408562bedb8b60ce05c1() / 100d));
+                            size = tickInterval * (point.__n3fdba35f04dc8c462986c992() / valueAxis.__n8527a891e224136950ff32ca() * (errorBar.__n4e07408562bedb8b60ce05c1() / 100d));
                             float.TryParse(size.ToString(), out plusSize);
                             minusSize = plusSize;
                             break;
 
                         case LabelPosition2.StandardDeviation:
-                            size = drawRec.Height / (valueAxis.ahxh.Count - 1) * errorBar.__n4e07408562bedb8b60ce05c1();
+                            size = tickInterval * errorBar.__n4e07408562bedb8b60ce05c1();
                             float.TryParse(size.ToString(), out plusSize);
                             minusSize = plusSize;
                             // The average has empty points and points with the second flag left
@@ -261,11 +262,11 @@ internal partial struct ChartLabelLayout2
                             // the plot is wider than it is tall.
                             if (drawRec.Height <= drawRec.Width)
                             {
-                                plusSize = (float)(drawRec.Height / (valueAxis.ahxh.Count - 1) * 1.2);
+                                plusSize = (float)(tickInterval * 1.2);
                             }
                             else
                             {
-                                plusSize = (float)(drawRec.Height / (valueAxis.ahxh.Count - 1) * 0.8);
+                                plusSize = (float)(tickInterval * 0.8);
                             }
                             minusSize = plusSize;
                             break;
