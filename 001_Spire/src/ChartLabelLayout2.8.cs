@@ -167,6 +167,7 @@ internal partial struct ChartLabelLayout2 {
                 float minusLength = 0f;
                 if (errorBar != null) {
                     double scaled;
+                    double tickInterval = valueAxis.ahxh.Count > 1 ? (double)plotArea.Height / (valueAxis.ahxh.Count - 1) : 0d;
                     switch (errorBar.__n7902699be42c8a8e46fbbb45()) {
                     case LabelPosition2.Custom:
                         double customValue = 0d;
@@ -180,23 +181,23 @@ internal partial struct ChartLabelLayout2 {
                         // Error lengths are scaled by pixels per axis step. The value is divided
                         // by the axis step and multiplied by the pixel height of one interval
                         // between ahxh entries.
-                        scaled = plotArea.Height / (valueAxis.ahxh.Count - 1) * (customValue / valueAxis.__n8527a891e224136950ff32ca());
+                        scaled = tickInterval * (customValue / valueAxis.__n8527a891e224136950ff32ca());
                         float.TryParse(scaled.ToString(), out plusLength);
                         try {
                             customValue = errorBar.__ne7f6c011776e8db7cd330b54().Count <= pointIndex ? 0d : Convert.ToDouble(errorBar.__ne7f6c011776e8db7cd330b54()[pointIndex]);
                         } catch (Exception ex) {
                             ErrorLogger.aeqe(ex);
                         }
-                        scaled = plotArea.Height / (valueAxis.ahxh.Count - 1) * (customValue / valueAxis.__n8527a891e224136950ff32ca());
+                        scaled = tickInterval * (customValue / valueAxis.__n8527a891e224136950ff32ca());
                         float.TryParse(scaled.ToString(), out minusLength);
                         break;
                     case LabelPosition2.FixedValue:
-                        scaled = plotArea.Height / (valueAxis.ahxh.Count - 1) * (errorBar.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
+                        scaled = tickInterval * (errorBar.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
                         float.TryParse(scaled.ToString(), out plusLength);
                         minusLength = plusLength;
                         break;
                     case LabelPosition2.Percentage:
-                        scaled = plotArea.Height / (valueAxis.ahxh.Count - 1) * (dataPoint.__n3fdba35f04dc8c462986c992() / valueAxis.__n8527a891e224136950ff32ca() * (errorBar.__n4e07408562bedb8b60ce05c1() / 100d));
+                        scaled = tickInterval * (dataPoint.__n3fdba35f04dc8c462986c992() / valueAxis.__n8527a891e224136950ff32ca() * (errorBar.__n4e07408562bedb8b60ce05c1() / 100d));
                         float.TryParse(scaled.ToString(), out plusLength);
                         minusLength = plusLength;
                         break;
@@ -204,7 +205,7 @@ internal partial struct ChartLabelLayout2 {
                     // at the top of the stack. The origin shift below is still applied, but the
                     // later draw call skips this case, so it is drawn only once.
                     case LabelPosition2.StandardDeviation:
-                        scaled = plotArea.Height / (valueAxis.ahxh.Count - 1) * errorBar.__n4e07408562bedb8b60ce05c1();
+                        scaled = tickInterval * errorBar.__n4e07408562bedb8b60ce05c1();
                         float.TryParse(scaled.ToString(), out plusLength);
                         minusLength = plusLength;
                         float meanY = baseline - (float)(mean / (axisMax - axisMin) * plotArea.Height);
@@ -216,9 +217,9 @@ internal partial struct ChartLabelLayout2 {
                         // axis intervals, depending on whether the plot is wide or tall. These
                         // bars are never drawn here.
                         if (plotArea.Height <= plotArea.Width) {
-                            plusLength = (float)(plotArea.Height / (valueAxis.ahxh.Count - 1) * 1.2);
+                            plusLength = (float)(tickInterval * 1.2);
                         } else {
-                            plusLength = (float)(plotArea.Height / (valueAxis.ahxh.Count - 1) * 0.8);
+                            plusLength = (float)(tickInterval * 0.8);
                         }
                         minusLength = plusLength;
                         break;
