@@ -123,6 +123,7 @@ internal partial struct ChartLayout2 {
 			float plus = 0f;
 			float minus = 0f;
 			if (errorBars != null) {
+				double tickInterval = valueAxis.Ticks.Count > 1 ? (double)bounds.Height / (valueAxis.Ticks.Count - 1) : 0d;
 				switch (errorBars.GetValueType()) {
 				case TabStop.alignClearAll0: {
 						double customValue = 0d;
@@ -134,7 +135,7 @@ internal partial struct ChartLayout2 {
 						} catch (Exception ex) {
 							ErrorLogger.Log(ex);
 						}
-						double plusHeight = bounds.Height / (valueAxis.Ticks.Count - 1) * (customValue / valueAxis.GetDisplayUnit());
+						double plusHeight = tickInterval * (customValue / valueAxis.GetDisplayUnit());
 						float.TryParse(plusHeight.ToString(), out plus);
 						try {
 							if (errorBars.GetMinusValues().Count <= index)
@@ -144,24 +145,24 @@ internal partial struct ChartLayout2 {
 						} catch (Exception ex) {
 							ErrorLogger.Log(ex);
 						}
-						double minusHeight = bounds.Height / (valueAxis.Ticks.Count - 1) * (customValue / valueAxis.GetDisplayUnit());
+						double minusHeight = tickInterval * (customValue / valueAxis.GetDisplayUnit());
 						float.TryParse(minusHeight.ToString(), out minus);
 						break;
 					}
 				case TabStop.alignLeft: {
-						double fixedHeight = bounds.Height / (valueAxis.Ticks.Count - 1) * (errorBars.GetValue() / valueAxis.GetDisplayUnit());
+						double fixedHeight = tickInterval * (errorBars.GetValue() / valueAxis.GetDisplayUnit());
 						float.TryParse(fixedHeight.ToString(), out plus);
 						minus = plus;
 						break;
 					}
 				case TabStop.alignCenter: {
-						double percentHeight = bounds.Height / (valueAxis.Ticks.Count - 1) * (point.GetValue() / valueAxis.GetDisplayUnit() * (errorBars.GetValue() / 100d));
+						double percentHeight = tickInterval * (point.GetValue() / valueAxis.GetDisplayUnit() * (errorBars.GetValue() / 100d));
 						float.TryParse(percentHeight.ToString(), out plus);
 						minus = plus;
 						break;
 					}
 				case TabStop.alignRight: {
-						double deviationHeight = bounds.Height / (valueAxis.Ticks.Count - 1) * errorBars.GetValue();
+						double deviationHeight = tickInterval * errorBars.GetValue();
 						float.TryParse(deviationHeight.ToString(), out plus);
 						minus = plus;
 						// In this case the error bar is anchored at the series average rather than
@@ -174,9 +175,9 @@ internal partial struct ChartLayout2 {
 					}
 				case TabStop.alignBottom:
 					if (bounds.Height <= bounds.Width)
-						plus = (float)(bounds.Height / (valueAxis.Ticks.Count - 1) * 1.2);
+						plus = (float)(tickInterval * 1.2);
 					else
-						plus = (float)(bounds.Height / (valueAxis.Ticks.Count - 1) * 0.8);
+						plus = (float)(tickInterval * 0.8);
 					minus = plus;
 					break;
 				}
