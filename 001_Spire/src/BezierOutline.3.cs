@@ -216,6 +216,7 @@ internal partial struct BezierOutline
                 }
 
                 double length;
+                double tickInterval = valueAxis.TickValues.Count > 1 ? (double)bounds.Height / (valueAxis.TickValues.Count - 1) : 0d;
                 switch (errorBars.GetValueType())
                 {
                     case TabStop.Custom:
@@ -231,7 +232,7 @@ internal partial struct BezierOutline
                         // One tick interval is bounds.Height / (tick count - 1) pixels, and that
                         // is scaled by how many major units the error spans. For example, with
                         // height 200, 5 ticks and a major unit of 10, an error of 5 gives 25 px.
-                        length = bounds.Height / (valueAxis.TickValues.Count - 1) * (errorValue / valueAxis.GetMajorUnit());
+                        length = tickInterval * (errorValue / valueAxis.GetMajorUnit());
                         // Going through a string leaves plusLength at 0 whenever the formatted
                         // double does not parse as a float, for example when it is NaN or out of
                         // range.
@@ -246,18 +247,18 @@ internal partial struct BezierOutline
                         {
                             ErrorLogger.Log(ex);
                         }
-                        length = bounds.Height / (valueAxis.TickValues.Count - 1) * (errorValue / valueAxis.GetMajorUnit());
+                        length = tickInterval * (errorValue / valueAxis.GetMajorUnit());
                         float.TryParse(length.ToString(), out minusLength);
                         break;
                     case TabStop.FixedValue:
-                        length = bounds.Height / (valueAxis.TickValues.Count - 1) * (errorBars.GetValue() / valueAxis.GetMajorUnit());
+                        length = tickInterval * (errorBars.GetValue() / valueAxis.GetMajorUnit());
                         float.TryParse(length.ToString(), out plusLength);
                         minusLength = plusLength;
                         break;
                     case TabStop.Percentage:
                         // The percentage is applied to this point's own value, not to the stacked
                         // total.
-                        length = bounds.Height / (valueAxis.TickValues.Count - 1) * (point.GetValue() / valueAxis.GetMajorUnit() * (errorBars.GetValue() / 100d));
+                        length = tickInterval * (point.GetValue() / valueAxis.GetMajorUnit() * (errorBars.GetValue() / 100d));
                         float.TryParse(length.ToString(), out plusLength);
                         minusLength = plusLength;
                         break;
@@ -270,7 +271,7 @@ internal partial struct BezierOutline
                             sumSquares += (sdValue - mean) * (sdValue - mean);
                         }
                         double deviation = categoryCount > 1 ? Math.Sqrt(sumSquares / (categoryCount - 1)) : 0d;
-                        length = bounds.Height / (valueAxis.TickValues.Count - 1) * (deviation * errorBars.GetValue() / valueAxis.GetMajorUnit());
+                        length = tickInterval * (deviation * errorBars.GetValue() / valueAxis.GetMajorUnit());
                         float.TryParse(length.ToString(), out plusLength);
                         minusLength = plusLength;
                         // This bar is added here with its own Y, so the shared AddBar call below
@@ -291,11 +292,11 @@ internal partial struct BezierOutline
                         // fraction of one tick interval, chosen by the shape of the plot area.
                         if (bounds.Height > bounds.Width)
                         {
-                            plusLength = (float)(bounds.Height / (valueAxis.TickValues.Count - 1) * 0.8);
+                            plusLength = (float)(tickInterval * 0.8);
                         }
                         else
                         {
-                            plusLength = (float)(bounds.Height / (valueAxis.TickValues.Count - 1) * 1.2);
+                            plusLength = (float)(tickInterval * 1.2);
                         }
                         minusLength = plusLength;
                         break;
