@@ -138,6 +138,7 @@ internal partial struct ChartLayoutEngine
             float minus = 0f;
             if (errorBars != null)
             {
+                double tickInterval = valueAxis.TickValues.Count > 1 ? (double)bounds.Height / (valueAxis.TickValues.Count - 1) : 0d;
                 switch (errorBars.GetErrorBarType())
                 {
                     case TabStop.Custom:
@@ -154,7 +155,7 @@ internal partial struct ChartLayoutEngine
                             // Converts a data amount to pixels using the height per tick interval
                             // divided by the major unit. This relies on the axis having at least
                             // two tick values.
-                            double plusValue = bounds.Height / (valueAxis.TickValues.Count - 1) * (customValue / valueAxis.GetMajorUnit());
+                            double plusValue = tickInterval * (customValue / valueAxis.GetMajorUnit());
                             // The round trip through text leaves plus at 0 if parsing fails.
                             float.TryParse(plusValue.ToString(), out plus);
                             try
@@ -165,20 +166,20 @@ internal partial struct ChartLayoutEngine
                             {
                                 ErrorLogger.Log(ex2);
                             }
-                            double minusValue = bounds.Height / (valueAxis.TickValues.Count - 1) * (customValue / valueAxis.GetMajorUnit());
+                            double minusValue = tickInterval * (customValue / valueAxis.GetMajorUnit());
                             float.TryParse(minusValue.ToString(), out minus);
                             break;
                         }
                     case TabStop.FixedValue:
                         {
-                            double fixedValue = bounds.Height / (valueAxis.TickValues.Count - 1) * (errorBars.GetAmount() / valueAxis.GetMajorUnit());
+                            double fixedValue = tickInterval * (errorBars.GetAmount() / valueAxis.GetMajorUnit());
                             float.TryParse(fixedValue.ToString(), out plus);
                             minus = plus;
                             break;
                         }
                     case TabStop.Percentage:
                         {
-                            double percentValue = bounds.Height / (valueAxis.TickValues.Count - 1) * (point.GetValue() / valueAxis.GetMajorUnit() * (errorBars.GetAmount() / 100d));
+                            double percentValue = tickInterval * (point.GetValue() / valueAxis.GetMajorUnit() * (errorBars.GetAmount() / 100d));
                             float.TryParse(percentValue.ToString(), out plus);
                             minus = plus;
                             break;
@@ -193,7 +194,7 @@ internal partial struct ChartLayoutEngine
                                 sumSquares += (otherValue - average) * (otherValue - average);
                             }
                             double deviation = points.Count > 1 ? Math.Sqrt(sumSquares / (points.Count - 1)) : 0.0;
-                            double deviationValue = bounds.Height / (valueAxis.TickValues.Count - 1) * (deviation * errorBars.GetAmount() / valueAxis.GetMajorUnit());
+                            double deviationValue = tickInterval * (deviation * errorBars.GetAmount() / valueAxis.GetMajorUnit());
                             float.TryParse(deviationValue.ToString(), out plus);
                             minus = plus;
                             // Standard deviation places its geometry at the average's height
@@ -216,11 +217,11 @@ internal partial struct ChartLayoutEngine
                         // on the plot area's aspect ratio, rather than one derived from the data.
                         if (bounds.Height > bounds.Width)
                         {
-                            plus = (float)(bounds.Height / (valueAxis.TickValues.Count - 1) * 0.8);
+                            plus = (float)(tickInterval * 0.8);
                         }
                         else
                         {
-                            plus = (float)(bounds.Height / (valueAxis.TickValues.Count - 1) * 1.2);
+                            plus = (float)(tickInterval * 1.2);
                         }
                         minus = plus;
                         break;
