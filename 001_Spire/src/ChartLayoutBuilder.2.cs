@@ -217,6 +217,7 @@ internal partial struct ChartLayoutBuilder
                 }
 
                 double length;
+                double tickInterval = valueAxis.ahxh.Count > 1 ? (double)bounds.Height / (valueAxis.ahxh.Count - 1) : 0d;
                 switch (errorBar.__n7902699be42c8a8e46fbbb45())
                 {
                     case LabelPosition2.Custom:
@@ -237,7 +238,7 @@ internal partial struct ChartLayoutBuilder
                             // interval times the amount in interval units. Example: height 300
                             // with 6 labels gives 60 px per interval; amount 10 with interval 20
                             // gives 30 px.
-                            length = bounds.Height / (valueAxis.ahxh.Count - 1) * (amount / valueAxis.__n8527a891e224136950ff32ca());
+                            length = tickInterval * (amount / valueAxis.__n8527a891e224136950ff32ca());
                             float.TryParse(length.ToString(), out plus);
                             try
                             {
@@ -245,26 +246,26 @@ internal partial struct ChartLayoutBuilder
                             }
                             catch (Exception ex) { ErrorLogger.aeqe(ex); }
 
-                            length = bounds.Height / (valueAxis.ahxh.Count - 1) * (amount / valueAxis.__n8527a891e224136950ff32ca());
+                            length = tickInterval * (amount / valueAxis.__n8527a891e224136950ff32ca());
                             float.TryParse(length.ToString(), out minus);
                             break;
                         }
 
                     case LabelPosition2.FixedValue:
-                        length = bounds.Height / (valueAxis.ahxh.Count - 1) * (errorBar.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
+                        length = tickInterval * (errorBar.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
                         float.TryParse(length.ToString(), out plus);
                         minus = plus;
                         break;
 
                     case LabelPosition2.Percentage:
-                        length = bounds.Height / (valueAxis.ahxh.Count - 1) * (dataPoint.__n3fdba35f04dc8c462986c992() / valueAxis.__n8527a891e224136950ff32ca() * (errorBar.__n4e07408562bedb8b60ce05c1() / 100d));
+                        length = tickInterval * (dataPoint.__n3fdba35f04dc8c462986c992() / valueAxis.__n8527a891e224136950ff32ca() * (errorBar.__n4e07408562bedb8b60ce05c1() / 100d));
                         float.TryParse(length.ToString(), out plus);
                         minus = plus;
                         break;
 
                     case LabelPosition2.StandardDeviation:
                         {
-                            length = bounds.Height / (valueAxis.ahxh.Count - 1) * mean * errorBar.__n4e07408562bedb8b60ce05c1();
+                            length = tickInterval * mean * errorBar.__n4e07408562bedb8b60ce05c1();
                             float.TryParse(length.ToString(), out plus);
                             minus = plus;
                             // A standard-deviation bar is anchored at a Y taken from the series
@@ -281,11 +282,11 @@ internal partial struct ChartLayoutBuilder
                         // the data.
                         if (bounds.Height <= bounds.Width)
                         {
-                            plus = (float)(bounds.Height / (valueAxis.ahxh.Count - 1) * 1.2);
+                            plus = (float)(tickInterval * 1.2);
                         }
                         else
                         {
-                            plus = (float)(bounds.Height / (valueAxis.ahxh.Count - 1) * 0.8);
+                            plus = (float)(tickInterval * 0.8);
                         }
 
                         minus = plus;
