@@ -202,6 +202,7 @@ internal partial struct ChartLayout2
 				{
 					TabStop valueType = errorBars.GetValueType();
 					double size;
+					double tickInterval = valueAxis.Ticks.Count > 1 ? (double)bounds.Height / (valueAxis.Ticks.Count - 1) : 0d;
 					switch (valueType)
 					{
 						case TabStop.Custom:
@@ -223,7 +224,7 @@ internal partial struct ChartLayout2
 							}
 							// Height/(ticks-1) is pixels per major unit, which turns an error
 							// amount in axis units into pixels.
-							size = bounds.Height / (valueAxis.Ticks.Count - 1) * (customValue / valueAxis.GetMajorUnit());
+							size = tickInterval * (customValue / valueAxis.GetMajorUnit());
 							// If the float parse fails, the size stays 0.
 							float.TryParse(size.ToString(), out plus);
 							try
@@ -241,21 +242,21 @@ internal partial struct ChartLayout2
 							{
 								ErrorLogger.Log(ex);
 							}
-							size = bounds.Height / (valueAxis.Ticks.Count - 1) * (customValue / valueAxis.GetMajorUnit());
+							size = tickInterval * (customValue / valueAxis.GetMajorUnit());
 							float.TryParse(size.ToString(), out minus);
 							break;
 						case TabStop.FixedValue:
-							size = bounds.Height / (valueAxis.Ticks.Count - 1) * (errorBars.GetValue() / valueAxis.GetMajorUnit());
+							size = tickInterval * (errorBars.GetValue() / valueAxis.GetMajorUnit());
 							float.TryParse(size.ToString(), out plus);
 							minus = plus;
 							break;
 						case TabStop.Percentage:
-							size = bounds.Height / (valueAxis.Ticks.Count - 1) * (point.GetValue() / valueAxis.GetMajorUnit() * (errorBars.GetValue() / 100d));
+							size = tickInterval * (point.GetValue() / valueAxis.GetMajorUnit() * (errorBars.GetValue() / 100d));
 							float.TryParse(size.ToString(), out plus);
 							minus = plus;
 							break;
 						case TabStop.StandardDeviation:
-							size = bounds.Height / (valueAxis.Ticks.Count - 1) * errorBars.GetValue();
+							size = tickInterval * errorBars.GetValue();
 							float.TryParse(size.ToString(), out plus);
 							minus = plus;
 							// A standard-deviation bar is anchored at the series average rather
@@ -267,11 +268,11 @@ internal partial struct ChartLayout2
 						case TabStop.StandardError:
 							if (bounds.Height <= bounds.Width)
 							{
-								plus = (float)(bounds.Height / (valueAxis.Ticks.Count - 1) * 1.2);
+								plus = (float)(tickInterval * 1.2);
 							}
 							else
 							{
-								plus = (float)(bounds.Height / (valueAxis.Ticks.Count - 1) * 0.8);
+								plus = (float)(tickInterval * 0.8);
 							}
 							minus = plus;
 							break;
