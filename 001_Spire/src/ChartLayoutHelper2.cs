@@ -114,6 +114,7 @@ internal partial struct ChartLayoutHelper2
       float minusLength = 0f;
       if (errorBars != null)
       {
+        double tickInterval = valueAxis.TickLabels.Count > 1 ? (double)plotArea.Height / (valueAxis.TickLabels.Count - 1) : 0.0;
         switch (errorBars.GetErrorType())
         {
           case TabStop.Custom:
@@ -132,7 +133,7 @@ internal partial struct ChartLayoutHelper2
             // Error lengths are measured in tick steps along the plot height: the error divided by
             // the major unit gives steps, and each step is the height divided by the gaps between
             // tick labels. With 300 px, 7 labels and unit 10, an error of 5 gives 25 px.
-            double plus = plotArea.Height / (valueAxis.TickLabels.Count - 1) * (customValue / valueAxis.GetMajorUnit());
+            double plus = tickInterval * (customValue / valueAxis.GetMajorUnit());
             // Going through a string means a length that cannot be parsed back (NaN or infinity)
             // leaves zero.
             float.TryParse(plus.ToString(), out plusLength);
@@ -144,27 +145,27 @@ internal partial struct ChartLayoutHelper2
             {
               ErrorLogger.Log(ex);
             }
-            double minus = plotArea.Height / (valueAxis.TickLabels.Count - 1) * (customValue / valueAxis.GetMajorUnit());
+            double minus = tickInterval * (customValue / valueAxis.GetMajorUnit());
             float.TryParse(minus.ToString(), out minusLength);
             break;
           }
           case TabStop.FixedValue:
           {
-            double fixedLength = plotArea.Height / (valueAxis.TickLabels.Count - 1) * (errorBars.GetValue() / valueAxis.GetMajorUnit());
+            double fixedLength = tickInterval * (errorBars.GetValue() / valueAxis.GetMajorUnit());
             float.TryParse(fixedLength.ToString(), out plusLength);
             minusLength = plusLength;
             break;
           }
           case TabStop.Percentage:
           {
-            double percentLength = plotArea.Height / (valueAxis.TickLabels.Count - 1) * (point.GetValue() / valueAxis.GetMajorUnit() * (errorBars.GetValue() / 100.0));
+            double percentLength = tickInterval * (point.GetValue() / valueAxis.GetMajorUnit() * (errorBars.GetValue() / 100.0));
             float.TryParse(percentLength.ToString(), out plusLength);
             minusLength = plusLength;
             break;
           }
           case TabStop.StandardDeviation:
           {
-            double deviationLength = plotArea.Height / (valueAxis.TickLabels.Count - 1) * mean * errorBars.GetValue();
+            double deviationLength = tickInterval * mean * errorBars.GetValue();
             float.TryParse(deviationLength.ToString(), out plusLength);
             minusLength = plusLength;
             // The standard-deviation bar is centred at the series mean rather than at the point,
@@ -182,9 +183,9 @@ internal partial struct ChartLayoutHelper2
             // The standard-error arm is a fixed share of one tick step, not drawn from the data.
             // It is larger when the plot is wider than it is tall.
             if (plotArea.Height <= plotArea.Width)
-              plusLength = (float) (plotArea.Height / (valueAxis.TickLabels.Count - 1) * 1.2);
+              plusLength = (float) (tickInterval * 1.2);
             else
-              plusLength = (float) (plotArea.Height / (valueAxis.TickLabels.Count - 1) * 0.8);
+              plusLength = (float) (tickInterval * 0.8);
             minusLength = plusLength;
             break;
           }
