@@ -163,6 +163,7 @@ internal partial struct ChartLayoutEngine
             {
                 TabStop valueType = errorBar.__n7902699be42c8a8e46fbbb45();
                 double amount;
+                double tickInterval = valueAxis.pci.Count > 1 ? (double)bounds.Height / (valueAxis.pci.Count - 1) : 0d;
                 switch (valueType)
                 {
                     case TabStop.Custom:
@@ -180,7 +181,7 @@ internal partial struct ChartLayoutEngine
                             }
                             // Custom error amounts are read per point. A missing entry or one that
                             // fails to convert counts as 0, and the failure is only logged.
-                            amount = bounds.Height / (valueAxis.pci.Count - 1) * (customValue / valueAxis.__n8527a891e224136950ff32ca());
+                            amount = tickInterval * (customValue / valueAxis.__n8527a891e224136950ff32ca());
                             float.TryParse(amount.ToString(), out plusAmount);
 
                             try
@@ -193,23 +194,23 @@ internal partial struct ChartLayoutEngine
                             {
                                 ErrorLogger.aepy(ex);
                             }
-                            amount = bounds.Height / (valueAxis.pci.Count - 1) * (customValue / valueAxis.__n8527a891e224136950ff32ca());
+                            amount = tickInterval * (customValue / valueAxis.__n8527a891e224136950ff32ca());
                             float.TryParse(amount.ToString(), out minusAmount);
                             break;
                         }
                     case TabStop.Fixed:
-                        amount = bounds.Height / (valueAxis.pci.Count - 1) * (errorBar.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
+                        amount = tickInterval * (errorBar.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
                         float.TryParse(amount.ToString(), out plusAmount);
                         minusAmount = plusAmount;
                         break;
                     case TabStop.Percentage:
-                        amount = bounds.Height / (valueAxis.pci.Count - 1) * (current.__n3fdba35f04dc8c462986c992() / valueAxis.__n8527a891e224136950ff32ca() * (errorBar.__n4e07408562bedb8b60ce05c1() / 100d));
+                        amount = tickInterval * (current.__n3fdba35f04dc8c462986c992() / valueAxis.__n8527a891e224136950ff32ca() * (errorBar.__n4e07408562bedb8b60ce05c1() / 100d));
                         float.TryParse(amount.ToString(), out plusAmount);
                         minusAmount = plusAmount;
                         break;
                     case TabStop.StandardDeviation:
                         {
-                            amount = bounds.Height / (valueAxis.pci.Count - 1) * average * errorBar.__n4e07408562bedb8b60ce05c1();
+                            amount = tickInterval * average * errorBar.__n4e07408562bedb8b60ce05c1();
                             float.TryParse(amount.ToString(), out plusAmount);
                             minusAmount = plusAmount;
                             // Only the standard deviation case places its error bar at its own Y
@@ -220,9 +221,9 @@ internal partial struct ChartLayoutEngine
                         }
                     case TabStop.StandardError:
                         if (bounds.Height <= bounds.Width)
-                            plusAmount = (float)(bounds.Height / (valueAxis.pci.Count - 1) * 1.2);
+                            plusAmount = (float)(tickInterval * 1.2);
                         else
-                            plusAmount = (float)(bounds.Height / (valueAxis.pci.Count - 1) * 0.8);
+                            plusAmount = (float)(tickInterval * 0.8);
                         minusAmount = plusAmount;
                         break;
                 }
