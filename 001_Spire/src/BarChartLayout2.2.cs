@@ -255,6 +255,7 @@ internal partial struct BarChartLayout2
             if (errorBar != null)
             {
                 double seriesValueRange;
+                double tickInterval = displayView.pcl.Count > 1 ? (double)areaBounds.Height / (displayView.pcl.Count - 1) : 0d;
                 switch (errorBar.__n7902699be42c8a8e46fbbb45())
                 {
                     case LabelPosition2.Custom:
@@ -273,7 +274,7 @@ internal partial struct BarChartLayout2
                         }
                         // Formatting to a string and parsing back narrows to float. If parsing
                         // fails, plusLength becomes 0.
-                        float.TryParse((areaBounds.Height / (displayView.pcl.Count - 1)
+                        float.TryParse((tickInterval
                             * (seriesValueRange / displayView.__n8527a891e224136950ff32ca())).ToString(), out plusLength);
                         try
                         {
@@ -287,22 +288,22 @@ internal partial struct BarChartLayout2
                         {
                             ErrorLogger.aeqe(ex);
                         }
-                        float.TryParse((areaBounds.Height / (displayView.pcl.Count - 1)
+                        float.TryParse((tickInterval
                             * (seriesValueRange / displayView.__n8527a891e224136950ff32ca())).ToString(), out minusLength);
                         break;
                     case LabelPosition2.FixedValue:
-                        float.TryParse((areaBounds.Height / (displayView.pcl.Count - 1)
+                        float.TryParse((tickInterval
                             * (errorBar.__n4e07408562bedb8b60ce05c1() / displayView.__n8527a891e224136950ff32ca())).ToString(), out plusLength);
                         minusLength = plusLength;
                         break;
                     case LabelPosition2.Percentage:
-                        float.TryParse((areaBounds.Height / (displayView.pcl.Count - 1)
+                        float.TryParse((tickInterval
                             * (dataPoint.__n3fdba35f04dc8c462986c992() / displayView.__n8527a891e224136950ff32ca()
                             * (errorBar.__n4e07408562bedb8b60ce05c1() / 100d))).ToString(), out plusLength);
                         minusLength = plusLength;
                         break;
                     case LabelPosition2.StandardDeviation:
-                        float.TryParse((areaBounds.Height / (displayView.pcl.Count - 1)
+                        float.TryParse((tickInterval
                             * averageValue * errorBar.__n4e07408562bedb8b60ce05c1()).ToString(), out plusLength);
                         minusLength = plusLength;
                         // Standard deviation places its marker at the series average, not at the
@@ -324,11 +325,11 @@ internal partial struct BarChartLayout2
                         // wider than tall, otherwise 0.8.
                         if (areaBounds.Height <= areaBounds.Width)
                         {
-                            plusLength = (float)(areaBounds.Height / (displayView.pcl.Count - 1) * 1.2);
+                            plusLength = (float)(tickInterval * 1.2);
                         }
                         else
                         {
-                            plusLength = (float)(areaBounds.Height / (displayView.pcl.Count - 1) * 0.8);
+                            plusLength = (float)(tickInterval * 0.8);
                         }
                         minusLength = plusLength;
                         break;
