@@ -195,6 +195,7 @@ internal partial struct ChartAreaLayout
                     continue;
                 }
 
+                double tickInterval = valueAxis.Ticks.Count > 1 ? (double)bounds.Height / (valueAxis.Ticks.Count - 1) : 0d;
                 // The alignment chooses how the two offsets val and @var are computed. Each is a
                 // pixel distance equal to the pixel height of one tick interval scaled by a value
                 // in major units.
@@ -220,7 +221,7 @@ internal partial struct ChartAreaLayout
                         {
                             ErrorLogger.Log(ex);
                         }
-                        float.TryParse((bounds.Height / (valueAxis.Ticks.Count - 1) * (args / valueAxis.GetMajorUnit())).ToString(), out val);
+                        float.TryParse((tickInterval * (args / valueAxis.GetMajorUnit())).ToString(), out val);
                         try
                         {
                             if (label.GetPlusValues().Count <= num13)
@@ -236,21 +237,21 @@ internal partial struct ChartAreaLayout
                         {
                             ErrorLogger.Log(ex);
                         }
-                        float.TryParse((bounds.Height / (valueAxis.Ticks.Count - 1) * (args / valueAxis.GetMajorUnit())).ToString(), out @var);
+                        float.TryParse((tickInterval * (args / valueAxis.GetMajorUnit())).ToString(), out @var);
                         break;
                     case TabStop.Center:
-                        float.TryParse((bounds.Height / (valueAxis.Ticks.Count - 1) * (label.GetPosition() / valueAxis.GetMajorUnit())).ToString(), out val);
+                        float.TryParse((tickInterval * (label.GetPosition() / valueAxis.GetMajorUnit())).ToString(), out val);
                         @var = val;
                         break;
                     // The offset is a percentage of the point's own value.
                     case TabStop.Right:
-                        float.TryParse((bounds.Height / (valueAxis.Ticks.Count - 1) * (current.GetValue() / valueAxis.GetMajorUnit() * (label.GetPosition() / 100d))).ToString(), out val);
+                        float.TryParse((tickInterval * (current.GetValue() / valueAxis.GetMajorUnit() * (label.GetPosition() / 100d))).ToString(), out val);
                         @var = val;
                         break;
                     // This case adds its own point, placed from the series average, so it is
                     // excluded from the shared AddPoint call below.
                     case TabStop.Decimal:
-                        float.TryParse((bounds.Height / (valueAxis.Ticks.Count - 1) * average * label.GetPosition()).ToString(), out val);
+                        float.TryParse((tickInterval * average * label.GetPosition()).ToString(), out val);
                         @var = val;
                         float y = (float)(average / (num2 - num) * bounds.Height) - bounds.Y / pointCount;
                         PointF point = new PointF(point4.X, y);
@@ -261,11 +262,11 @@ internal partial struct ChartAreaLayout
                     case TabStop.Bar:
                         if (bounds.Height <= bounds.Width)
                         {
-                            val = (float)(bounds.Height / (valueAxis.Ticks.Count - 1) * 1.2);
+                            val = (float)(tickInterval * 1.2);
                         }
                         else
                         {
-                            val = (float)(bounds.Height / (valueAxis.Ticks.Count - 1) * 0.8);
+                            val = (float)(tickInterval * 0.8);
                         }
                         @var = val;
                         break;
