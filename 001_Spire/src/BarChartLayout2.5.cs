@@ -209,6 +209,7 @@ internal partial struct BarChartLayout2
                 if (errorBars != null)
                 {
                     double size_;
+                    double tickInterval = valueAxis.Labels.Count > 1 ? (double)rectangle_.Height / (valueAxis.Labels.Count - 1) : 0d;
                     switch (errorBars.ValueType())
                     {
                         case LabelPosition2.Custom:
@@ -284,11 +285,11 @@ internal partial struct BarChartLayout2
                         case LabelPosition2.StandardError:
                             if (rectangle_.Height <= rectangle_.Width)
                             {
-                                plus_ = (float)(rectangle_.Height / (valueAxis.Labels.Count - 1) * 1.2);
+                                plus_ = (float)(tickInterval * 1.2);
                             }
                             else
                             {
-                                plus_ = (float)(rectangle_.Height / (valueAxis.Labels.Count - 1) * 0.8);
+                                plus_ = (float)(tickInterval * 0.8);
                             }
                             minus_ = plus_;
                             break;
