@@ -233,6 +233,7 @@
 						if (dataLabel != null)
 						{
 							double size;
+							double tickInterval = yAxis.pci.Count > 1 ? (double)bounds.Height / (yAxis.pci.Count - 1) : 0d;
 							switch (dataLabel.__n7902699be42c8a8e46fbbb45())
 							{
 								case TabStop.Custom:
@@ -245,7 +246,7 @@
 									{
 										ErrorLogger.aepy(ex);
 									}
-									size = bounds.Height / (yAxis.pci.Count - 1) * (customValue / yAxis.__n8527a891e224136950ff32ca());
+									size = tickInterval * (customValue / yAxis.__n8527a891e224136950ff32ca());
 									float.TryParse(size.ToString(), out datalbwidth);
 									try
 									{
@@ -255,21 +256,21 @@
 									{
 										ErrorLogger.aepy(ex);
 									}
-									size = bounds.Height / (yAxis.pci.Count - 1) * (customValue / yAxis.__n8527a891e224136950ff32ca());
+									size = tickInterval * (customValue / yAxis.__n8527a891e224136950ff32ca());
 									float.TryParse(size.ToString(), out datalbheight);
 									break;
 								case TabStop.Fixed:
-									size = bounds.Height / (yAxis.pci.Count - 1) * (dataLabel.__n4e07408562bedb8b60ce05c1() / yAxis.__n8527a891e224136950ff32ca());
+									size = tickInterval * (dataLabel.__n4e07408562bedb8b60ce05c1() / yAxis.__n8527a891e224136950ff32ca());
 									float.TryParse(size.ToString(), out datalbwidth);
 									datalbheight = datalbwidth;
 									break;
 								case TabStop.Proportional:
-									size = bounds.Height / (yAxis.pci.Count - 1) * (aviPointBase.__n3fdba35f04dc8c462986c992() / yAxis.__n8527a891e224136950ff32ca() * (dataLabel.__n4e07408562bedb8b60ce05c1() / 100d));
+									size = tickInterval * (aviPointBase.__n3fdba35f04dc8c462986c992() / yAxis.__n8527a891e224136950ff32ca() * (dataLabel.__n4e07408562bedb8b60ce05c1() / 100d));
 									float.TryParse(size.ToString(), out datalbwidth);
 									datalbheight = datalbwidth;
 									break;
 								case TabStop.Stacked:
-									size = bounds.Height / (yAxis.pci.Count - 1) * average * dataLabel.__n4e07408562bedb8b60ce05c1();
+									size = tickInterval * average * dataLabel.__n4e07408562bedb8b60ce05c1();
 									float.TryParse(size.ToString(), out datalbwidth);
 									datalbheight = datalbwidth;
 									// Stacked label sizing uses the series average rather than
@@ -281,11 +282,11 @@
 								case TabStop.Auto:
 									if (bounds.Height <= bounds.Width)
 									{
-										datalbwidth = (float)(bounds.Height / (yAxis.pci.Count - 1) * 1.2);
+										datalbwidth = (float)(tickInterval * 1.2);
 									}
 									else
 									{
-										datalbwidth = (float)(bounds.Height / (yAxis.pci.Count - 1) * 0.8);
+										datalbwidth = (float)(tickInterval * 0.8);
 									}
 									datalbheight = datalbwidth;
 									break;
