@@ -185,6 +185,7 @@ internal partial struct ChartLayoutEngine
 				if (errorBars != null)
 				{
 					double length;
+					double tickInterval = valueAxis.pci.Count > 1 ? (double)bounds.Height / (valueAxis.pci.Count - 1) : 0d;
 					switch (errorBars.__n7902699be42c8a8e46fbbb45())
 					{
 						case TabStop.Custom:
@@ -201,7 +202,7 @@ internal partial struct ChartLayoutEngine
 							// Error lengths are scaled by the pixel height of one gridline step
 							// (height / (gridline count - 1)) and by the axis major unit. A custom
 							// value that fails to convert stays at 0.
-							length = bounds.Height / (valueAxis.pci.Count - 1) * (customValue / valueAxis.__n8527a891e224136950ff32ca());
+							length = tickInterval * (customValue / valueAxis.__n8527a891e224136950ff32ca());
 							float.TryParse(length.ToString(), out plusLength);
 							try
 							{
@@ -211,23 +212,23 @@ internal partial struct ChartLayoutEngine
 							{
 								ErrorLogger.aepy(exception);
 							}
-							length = bounds.Height / (valueAxis.pci.Count - 1) * (customValue / valueAxis.__n8527a891e224136950ff32ca());
+							length = tickInterval * (customValue / valueAxis.__n8527a891e224136950ff32ca());
 							float.TryParse(length.ToString(), out minusLength);
 							break;
 						}
 						case TabStop.FixedValue:
-							length = bounds.Height / (valueAxis.pci.Count - 1) * (errorBars.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
+							length = tickInterval * (errorBars.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
 							float.TryParse(length.ToString(), out plusLength);
 							minusLength = plusLength;
 							break;
 						case TabStop.Percentage:
-							length = bounds.Height / (valueAxis.pci.Count - 1) * (dataPoint.__n3fdba35f04dc8c462986c992() / valueAxis.__n8527a891e224136950ff32ca() * (errorBars.__n4e07408562bedb8b60ce05c1() / 100d));
+							length = tickInterval * (dataPoint.__n3fdba35f04dc8c462986c992() / valueAxis.__n8527a891e224136950ff32ca() * (errorBars.__n4e07408562bedb8b60ce05c1() / 100d));
 							float.TryParse(length.ToString(), out plusLength);
 							minusLength = plusLength;
 							break;
 						case TabStop.StandardDeviation:
 						{
-							length = bounds.Height / (valueAxis.pci.Count - 1) * average * errorBars.__n4e07408562bedb8b60ce05c1();
+							length = tickInterval * average * errorBars.__n4e07408562bedb8b60ce05c1();
 							float.TryParse(length.ToString(), out plusLength);
 							minusLength = plusLength;
 							// Standard deviation bars are placed at the series average instead of
@@ -241,11 +242,11 @@ internal partial struct ChartLayoutEngine
 							// ratio, not on the data.
 							if (bounds.Height <= bounds.Width)
 							{
-								plusLength = (float)(bounds.Height / (valueAxis.pci.Count - 1) * 1.2);
+								plusLength = (float)(tickInterval * 1.2);
 							}
 							else
 							{
-								plusLength = (float)(bounds.Height / (valueAxis.pci.Count - 1) * 0.8);
+								plusLength = (float)(tickInterval * 0.8);
 							}
 							minusLength = plusLength;
 							break;
