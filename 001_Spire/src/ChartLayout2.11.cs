@@ -222,6 +222,7 @@ internal partial struct ChartLayout2
             if (errorBars != null)
             {
                 double amount;
+                double tickInterval = valueAxis.TickValues.Count > 1 ? (double)bounds.Height / (valueAxis.TickValues.Count - 1) : 0d;
                 switch (errorBars.GetErrorValueType())
                 {
                     case TabStop.Custom:
@@ -245,8 +246,8 @@ internal partial struct ChartLayout2
                         }
                         // Error amounts go from value units to pixels through the tick spacing:
                         // height / (ticks - 1) pixels per major unit. With fewer than two ticks
-                        // this divides by zero.
-                        amount = bounds.Height / (valueAxis.TickValues.Count - 1) * (customValue / valueAxis.GetMajorUnit());
+                        // this is zero.
+                        amount = tickInterval * (customValue / valueAxis.GetMajorUnit());
                         float.TryParse(amount.ToString(), out plus);
                         try
                         {
@@ -263,21 +264,21 @@ internal partial struct ChartLayout2
                         {
                             ErrorLogger.Log(ex);
                         }
-                        amount = bounds.Height / (valueAxis.TickValues.Count - 1) * (customValue / valueAxis.GetMajorUnit());
+                        amount = tickInterval * (customValue / valueAxis.GetMajorUnit());
                         float.TryParse(amount.ToString(), out minus);
                         break;
                     case TabStop.FixedValue:
-                        amount = bounds.Height / (valueAxis.TickValues.Count - 1) * (errorBars.GetValue() / valueAxis.GetMajorUnit());
+                        amount = tickInterval * (errorBars.GetValue() / valueAxis.GetMajorUnit());
                         float.TryParse(amount.ToString(), out plus);
                         minus = plus;
                         break;
                     case TabStop.Percentage:
-                        amount = bounds.Height / (valueAxis.TickValues.Count - 1) * (dataPoint.GetValue() / valueAxis.GetMajorUnit() * (errorBars.GetValue() / 100d));
+                        amount = tickInterval * (dataPoint.GetValue() / valueAxis.GetMajorUnit() * (errorBars.GetValue() / 100d));
                         float.TryParse(amount.ToString(), out plus);
                         minus = plus;
                         break;
                     case TabStop.StandardDeviation:
-                        amount = bounds.Height / (valueAxis.TickValues.Count - 1) * errorBars.GetValue();
+                        amount = tickInterval * errorBars.GetValue();
                         float.TryParse(amount.ToString(), out plus);
                         minus = plus;
                         // The standard deviation bar is centred on the series average, not on the
@@ -292,11 +293,11 @@ internal partial struct ChartLayout2
                         // data.
                         if (bounds.Height <= bounds.Width)
                         {
-                            plus = (float)(bounds.Height / (valueAxis.TickValues.Count - 1) * 1.2);
+                            plus = (float)(tickInterval * 1.2);
                         }
                         else
                         {
-                            plus = (float)(bounds.Height / (valueAxis.TickValues.Count - 1) * 0.8);
+                            plus = (float)(tickInterval * 0.8);
                         }
                         minus = plus;
                         break;
