@@ -225,6 +225,7 @@ internal struct ChartLayoutHelper3 {
             plusLength = 0f;
             minusLength = 0f;
             if (yErrorBars != null) {
+                double tickInterval = yAxis.ahxb.Count > 1 ? (double)bounds.Height / (yAxis.ahxb.Count - 1) : 0d;
                 switch (yErrorBars.__n7902699be42c8a8e46fbbb45()) {
                 case TabStop.Custom: {
                     double yErrorValue = 0d;
@@ -233,29 +234,29 @@ internal struct ChartLayoutHelper3 {
                     } catch (Exception ex) {
                         ErrorLogger.aepy(ex);
                     }
-                    length = bounds.Height / (yAxis.ahxb.Count - 1) * (yErrorValue / yAxis.__n8527a891e224136950ff32ca());
+                    length = tickInterval * (yErrorValue / yAxis.__n8527a891e224136950ff32ca());
                     float.TryParse(length.ToString(), out plusLength);
                     try {
                         yErrorValue = yErrorBars.__ne7f6c011776e8db7cd330b54().Count <= index ? 0d : Convert.ToDouble(yErrorBars.__ne7f6c011776e8db7cd330b54()[index]);
                     } catch (Exception ex) {
                         ErrorLogger.aepy(ex);
                     }
-                    length = bounds.Height / (yAxis.ahxb.Count - 1) * (yErrorValue / yAxis.__n8527a891e224136950ff32ca());
+                    length = tickInterval * (yErrorValue / yAxis.__n8527a891e224136950ff32ca());
                     float.TryParse(length.ToString(), out minusLength);
                     break;
                 }
                 case TabStop.FixedValue:
-                    length = bounds.Height / (yAxis.ahxb.Count - 1) * (yErrorBars.__n4e07408562bedb8b60ce05c1() / yAxis.__n8527a891e224136950ff32ca());
+                    length = tickInterval * (yErrorBars.__n4e07408562bedb8b60ce05c1() / yAxis.__n8527a891e224136950ff32ca());
                     float.TryParse(length.ToString(), out plusLength);
                     minusLength = plusLength;
                     break;
                 case TabStop.Percentage:
-                    length = bounds.Height / (yAxis.ahxb.Count - 1) * (point.__n3fdba35f04dc8c462986c992() / yAxis.__n8527a891e224136950ff32ca() * (yErrorBars.__n4e07408562bedb8b60ce05c1() / 100d));
+                    length = tickInterval * (point.__n3fdba35f04dc8c462986c992() / yAxis.__n8527a891e224136950ff32ca() * (yErrorBars.__n4e07408562bedb8b60ce05c1() / 100d));
                     float.TryParse(length.ToString(), out plusLength);
                     minusLength = plusLength;
                     break;
                 case TabStop.StandardDeviation: {
-                    length = bounds.Height / (yAxis.ahxb.Count - 1) * meanY * yErrorBars.__n4e07408562bedb8b60ce05c1();
+                    length = tickInterval * meanY * yErrorBars.__n4e07408562bedb8b60ce05c1();
                     float.TryParse(length.ToString(), out plusLength);
                     minusLength = plusLength;
                     // The deviation bar is placed from the average value, measured from the base line in
@@ -268,9 +269,9 @@ internal struct ChartLayoutHelper3 {
                 }
                 case TabStop.StandardError:
                     if (bounds.Height <= bounds.Width) {
-                        plusLength = (float)(bounds.Height / (yAxis.ahxb.Count - 1) * 1.2);
+                        plusLength = (float)(tickInterval * 1.2);
                     } else {
-                        plusLength = (float)(bounds.Height / (yAxis.ahxb.Count - 1) * 0.8);
+                        plusLength = (float)(tickInterval * 0.8);
                     }
                     minusLength = plusLength;
                     break;
