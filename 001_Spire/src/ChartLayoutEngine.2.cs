@@ -155,6 +155,7 @@ internal partial struct ChartLayoutEngine
 			float minusLength = 0f;
 			if (errorBars != null)
 			{
+				double tickInterval = valueAxis.TickValues.Count > 1 ? (double)plotRect.Height / (valueAxis.TickValues.Count - 1) : 0d;
 				switch (errorBars.GetValueType())
 				{
 					case TabStop.Custom:
@@ -172,7 +173,7 @@ internal partial struct ChartLayoutEngine
 						}
 						// Pixels per tick interval times error in major units. Height 200, 5
 						// ticks, major unit 25 and error 10 give 50 × 0.4 = 20 px.
-						double plusDistance = plotRect.Height / (valueAxis.TickValues.Count - 1) * (errorValue / valueAxis.GetMajorUnit());
+						double plusDistance = tickInterval * (errorValue / valueAxis.GetMajorUnit());
 						// A failed parse leaves the length at 0.
 						float.TryParse(plusDistance.ToString(), out plusLength);
 						try
@@ -183,20 +184,20 @@ internal partial struct ChartLayoutEngine
 						{
 							ErrorLogger.Log(ex);
 						}
-						double minusDistance = plotRect.Height / (valueAxis.TickValues.Count - 1) * (errorValue / valueAxis.GetMajorUnit());
+						double minusDistance = tickInterval * (errorValue / valueAxis.GetMajorUnit());
 						float.TryParse(minusDistance.ToString(), out minusLength);
 						break;
 					}
 					case TabStop.FixedValue:
 					{
-						double fixedDistance = plotRect.Height / (valueAxis.TickValues.Count - 1) * (errorBars.GetValue() / valueAxis.GetMajorUnit());
+						double fixedDistance = tickInterval * (errorBars.GetValue() / valueAxis.GetMajorUnit());
 						float.TryParse(fixedDistance.ToString(), out plusLength);
 						minusLength = plusLength;
 						break;
 					}
 					case TabStop.Percentage:
 					{
-						double percentDistance = plotRect.Height / (valueAxis.TickValues.Count - 1) * (dataPoint.GetValue() / valueAxis.GetMajorUnit() * (errorBars.GetValue() / 100d));
+						double percentDistance = tickInterval * (dataPoint.GetValue() / valueAxis.GetMajorUnit() * (errorBars.GetValue() / 100d));
 						float.TryParse(percentDistance.ToString(), out plusLength);
 						minusLength = plusLength;
 						break;
@@ -211,7 +212,7 @@ internal partial struct ChartLayoutEngine
 							sumSquares += (otherValue - average) * (otherValue - average);
 						}
 						double deviation = categoryCount > 1 ? Math.Sqrt(sumSquares / (categoryCount - 1)) : 0d;
-						double deviationDistance = plotRect.Height / (valueAxis.TickValues.Count - 1) * (deviation * errorBars.GetValue() / valueAxis.GetMajorUnit());
+						double deviationDistance = tickInterval * (deviation * errorBars.GetValue() / valueAxis.GetMajorUnit());
 						float.TryParse(deviationDistance.ToString(), out plusLength);
 						minusLength = plusLength;
 						// Standard deviation bars are anchored at the average's height, not at the
@@ -231,11 +232,11 @@ internal partial struct ChartLayoutEngine
 					case TabStop.StandardError:
 						if (plotRect.Height <= plotRect.Width)
 						{
-							plusLength = (float)(plotRect.Height / (valueAxis.TickValues.Count - 1) * 1.2);
+							plusLength = (float)(tickInterval * 1.2);
 						}
 						else
 						{
-							plusLength = (float)(plotRect.Height / (valueAxis.TickValues.Count - 1) * 0.8);
+							plusLength = (float)(tickInterval * 0.8);
 						}
 						minusLength = plusLength;
 						break;
