@@ -178,6 +178,7 @@ internal partial struct ChartLabelLayout2
 				float minusLength = 0f;
 				if (errorBars != null)
 				{
+					double tickInterval = valueAxis.TickValues.Count > 1 ? (double)plotArea.Height / (valueAxis.TickValues.Count - 1) : 0d;
 					switch (errorBars.GetValueType())
 					{
 						case LabelPosition2.Custom:
@@ -201,7 +202,7 @@ internal partial struct ChartLabelLayout2
 							// Converts a value into pixels using the spacing between ticks. For
 							// example, a height of 200 with 5 ticks gives 50 pixels per major
 							// unit.
-							double plusSize = plotArea.Height / (valueAxis.TickValues.Count - 1) * (customValue / valueAxis.GetMajorUnit());
+							double plusSize = tickInterval * (customValue / valueAxis.GetMajorUnit());
 							// The round trip through a string leaves the length at 0 if the text
 							// does not parse, for example for NaN or Infinity.
 							float.TryParse(plusSize.ToString(), out plusLength);
@@ -220,27 +221,27 @@ internal partial struct ChartLabelLayout2
 							{
 								ErrorLogger.Log(ex);
 							}
-							double minusSize = plotArea.Height / (valueAxis.TickValues.Count - 1) * (customValue / valueAxis.GetMajorUnit());
+							double minusSize = tickInterval * (customValue / valueAxis.GetMajorUnit());
 							float.TryParse(minusSize.ToString(), out minusLength);
 							break;
 						}
 						case LabelPosition2.FixedValue:
 						{
-							double fixedSize = plotArea.Height / (valueAxis.TickValues.Count - 1) * (errorBars.GetValue() / valueAxis.GetMajorUnit());
+							double fixedSize = tickInterval * (errorBars.GetValue() / valueAxis.GetMajorUnit());
 							float.TryParse(fixedSize.ToString(), out plusLength);
 							minusLength = plusLength;
 							break;
 						}
 						case LabelPosition2.Percentage:
 						{
-							double percentSize = plotArea.Height / (valueAxis.TickValues.Count - 1) * (dataPoint.GetValue() / valueAxis.GetMajorUnit() * (errorBars.GetValue() / 100d));
+							double percentSize = tickInterval * (dataPoint.GetValue() / valueAxis.GetMajorUnit() * (errorBars.GetValue() / 100d));
 							float.TryParse(percentSize.ToString(), out plusLength);
 							minusLength = plusLength;
 							break;
 						}
 						case LabelPosition2.StandardDeviation:
 						{
-							double deviationSize = plotArea.Height / (valueAxis.TickValues.Count - 1) * errorBars.GetValue();
+							double deviationSize = tickInterval * errorBars.GetValue();
 							float.TryParse(deviationSize.ToString(), out plusLength);
 							minusLength = plusLength;
 							// Standard deviation bars are drawn at the series average instead of
@@ -254,11 +255,11 @@ internal partial struct ChartLabelLayout2
 						{
 							if (plotArea.Height <= plotArea.Width)
 							{
-								plusLength = (float)(plotArea.Height / (valueAxis.TickValues.Count - 1) * 1.2);
+								plusLength = (float)(tickInterval * 1.2);
 							}
 							else
 							{
-								plusLength = (float)(plotArea.Height / (valueAxis.TickValues.Count - 1) * 0.8);
+								plusLength = (float)(tickInterval * 0.8);
 							}
 							minusLength = plusLength;
 							break;
