@@ -243,6 +243,7 @@ internal partial struct BarChartLayout
             float minus = 0f;
             if (errorBar != null)
             {
+                double tickInterval = valueAxis.Ticks.Count > 1 ? (double)plotArea.Height / (valueAxis.Ticks.Count - 1) : 0d;
                 switch (errorBar.GetErrorBarType())
                 {
                     case TabStop.Custom:
@@ -259,7 +260,7 @@ internal partial struct BarChartLayout
                         }
                         // Error lengths are scaled by plot height per tick interval times value
                         // per major unit. This needs at least two ticks and a nonzero major unit.
-                        double plusLength = plotArea.Height / (valueAxis.Ticks.Count - 1) * (customValue / valueAxis.GetMajorUnit());
+                        double plusLength = tickInterval * (customValue / valueAxis.GetMajorUnit());
                         float.TryParse(plusLength.ToString(), out plus);
                         try
                         {
@@ -269,21 +270,21 @@ internal partial struct BarChartLayout
                         {
                             ErrorLogger.Log(ex);
                         }
-                        double minusLength = plotArea.Height / (valueAxis.Ticks.Count - 1) * (customValue / valueAxis.GetMajorUnit());
+                        double minusLength = tickInterval * (customValue / valueAxis.GetMajorUnit());
                         float.TryParse(minusLength.ToString(), out minus);
                         break;
                     case TabStop.FixedValue:
-                        double fixedLength = plotArea.Height / (valueAxis.Ticks.Count - 1) * (errorBar.GetAmount() / valueAxis.GetMajorUnit());
+                        double fixedLength = tickInterval * (errorBar.GetAmount() / valueAxis.GetMajorUnit());
                         float.TryParse(fixedLength.ToString(), out plus);
                         minus = plus;
                         break;
                     case TabStop.Percentage:
-                        double percentLength = plotArea.Height / (valueAxis.Ticks.Count - 1) * (point.GetValue() / valueAxis.GetMajorUnit() * (errorBar.GetAmount() / 100d));
+                        double percentLength = tickInterval * (point.GetValue() / valueAxis.GetMajorUnit() * (errorBar.GetAmount() / 100d));
                         float.TryParse(percentLength.ToString(), out plus);
                         minus = plus;
                         break;
                     case TabStop.StandardDeviation:
-                        double deviationLength = plotArea.Height / (valueAxis.Ticks.Count - 1) * (average * errorBar.GetAmount() / valueAxis.GetMajorUnit());
+                        double deviationLength = tickInterval * (average * errorBar.GetAmount() / valueAxis.GetMajorUnit());
                         float.TryParse(deviationLength.ToString(), out plus);
                         minus = plus;
                         // Standard deviation bars are placed at the series average instead of at
@@ -298,9 +299,9 @@ internal partial struct BarChartLayout
                         break;
                     case TabStop.StandardError:
                         if (plotArea.Height <= plotArea.Width)
-                            plus = (float)(plotArea.Height / (valueAxis.Ticks.Count - 1) * 1.2);
+                            plus = (float)(tickInterval * 1.2);
                         else
-                            plus = (float)(plotArea.Height / (valueAxis.Ticks.Count - 1) * 0.8);
+                            plus = (float)(tickInterval * 0.8);
                         minus = plus;
                         break;
                 }
