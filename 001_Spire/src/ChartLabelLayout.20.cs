@@ -210,6 +210,7 @@ internal partial struct ChartLabelLayout
             labelDy = 0f;
             if (verticalLabel != null)
             {
+                double tickInterval = verticalAxis.TickValues.Count > 1 ? (double)plotRect.Height / (verticalAxis.TickValues.Count - 1) : 0d;
                 switch (verticalLabel.GetPosition())
                 {
                     case LabelPosition2.Custom:
@@ -223,7 +224,7 @@ internal partial struct ChartLabelLayout
                             {
                                 ErrorLogger.Log(ex);
                             }
-                            float.TryParse((plotRect.Height / (verticalAxis.TickValues.Count - 1) * (customOffset / verticalAxis.GetMajorUnit())).ToString(), out labelDx);
+                            float.TryParse((tickInterval * (customOffset / verticalAxis.GetMajorUnit())).ToString(), out labelDx);
                             try
                             {
                                 customOffset = verticalLabel.GetYOffsets().Count <= index ? 0d : Convert.ToDouble(verticalLabel.GetYOffsets()[index]);
@@ -232,20 +233,20 @@ internal partial struct ChartLabelLayout
                             {
                                 ErrorLogger.Log(ex);
                             }
-                            float.TryParse((plotRect.Height / (verticalAxis.TickValues.Count - 1) * (customOffset / verticalAxis.GetMajorUnit())).ToString(), out labelDy);
+                            float.TryParse((tickInterval * (customOffset / verticalAxis.GetMajorUnit())).ToString(), out labelDy);
                             break;
                         }
                     case LabelPosition2.Offset:
-                        float.TryParse((plotRect.Height / (verticalAxis.TickValues.Count - 1) * (verticalLabel.GetOffset() / verticalAxis.GetMajorUnit())).ToString(), out labelDx);
+                        float.TryParse((tickInterval * (verticalLabel.GetOffset() / verticalAxis.GetMajorUnit())).ToString(), out labelDx);
                         labelDy = labelDx;
                         break;
                     case LabelPosition2.Scaled:
-                        float.TryParse((plotRect.Height / (verticalAxis.TickValues.Count - 1) * (point.GetY() / verticalAxis.GetMajorUnit() * (verticalLabel.GetOffset() / 100d))).ToString(), out labelDx);
+                        float.TryParse((tickInterval * (point.GetY() / verticalAxis.GetMajorUnit() * (verticalLabel.GetOffset() / 100d))).ToString(), out labelDx);
                         labelDy = labelDx;
                         break;
                     case LabelPosition2.Average:
                         {
-                            float.TryParse((plotRect.Height / (verticalAxis.TickValues.Count - 1) * averageY * verticalLabel.GetOffset()).ToString(), out labelDx);
+                            float.TryParse((tickInterval * averageY * verticalLabel.GetOffset()).ToString(), out labelDx);
                             labelDy = labelDx;
                             // The deviation bar is placed from the average value, measured from the base line in
                             // the direction of the vertical axis.
@@ -257,11 +258,11 @@ internal partial struct ChartLabelLayout
                     case LabelPosition2.Auto:
                         if (plotRect.Height <= plotRect.Width)
                         {
-                            labelDx = (float)(plotRect.Height / (verticalAxis.TickValues.Count - 1) * 1.2);
+                            labelDx = (float)(tickInterval * 1.2);
                         }
                         else
                         {
-                            labelDx = (float)(plotRect.Height / (verticalAxis.TickValues.Count - 1) * 0.8);
+                            labelDx = (float)(tickInterval * 0.8);
                         }
                         labelDy = labelDx;
                         break;
