@@ -146,6 +146,7 @@ internal partial struct BarChartLayout
             float labelHeight = 0f;
             if (label != null)
             {
+                double tickInterval = valAxis.TickValues.Count > 1 ? (double)bounds.Height / (valAxis.TickValues.Count - 1) : 0d;
                 switch (label.GetPosition())
                 {
                     case LabelPosition2.Custom:
@@ -160,7 +161,7 @@ internal partial struct BarChartLayout
                         }
                         // Marker size is set on the value-axis tick scale: plot height per tick
                         // interval times the size in major units.
-                        double customWidth = bounds.Height / (valAxis.TickValues.Count - 1) * (size / valAxis.GetMajorUnit());
+                        double customWidth = tickInterval * (size / valAxis.GetMajorUnit());
                         // Going through a string and TryParse leaves the size at 0 when the double
                         // cannot be read back as a float.
                         float.TryParse(customWidth.ToString(), out labelWidth);
@@ -172,21 +173,21 @@ internal partial struct BarChartLayout
                         {
                             ErrorLogger.Log(ex);
                         }
-                        double customHeight = bounds.Height / (valAxis.TickValues.Count - 1) * (size / valAxis.GetMajorUnit());
+                        double customHeight = tickInterval * (size / valAxis.GetMajorUnit());
                         float.TryParse(customHeight.ToString(), out labelHeight);
                         break;
                     case LabelPosition2.Fixed:
-                        double fixedSize = bounds.Height / (valAxis.TickValues.Count - 1) * (label.GetScale() / valAxis.GetMajorUnit());
+                        double fixedSize = tickInterval * (label.GetScale() / valAxis.GetMajorUnit());
                         float.TryParse(fixedSize.ToString(), out labelWidth);
                         labelHeight = labelWidth;
                         break;
                     case LabelPosition2.Proportional:
-                        double proportionalSize = bounds.Height / (valAxis.TickValues.Count - 1) * (point.GetValue() / valAxis.GetMajorUnit() * (label.GetScale() / 100d));
+                        double proportionalSize = tickInterval * (point.GetValue() / valAxis.GetMajorUnit() * (label.GetScale() / 100d));
                         float.TryParse(proportionalSize.ToString(), out labelWidth);
                         labelHeight = labelWidth;
                         break;
                     case LabelPosition2.Averaged:
-                        double averageSize = bounds.Height / (valAxis.TickValues.Count - 1) * (average * label.GetScale() / valAxis.GetMajorUnit());
+                        double averageSize = tickInterval * (average * label.GetScale() / valAxis.GetMajorUnit());
                         float.TryParse(averageSize.ToString(), out labelWidth);
                         labelHeight = labelWidth;
                         // Averaged markers are placed here at their own Y, so the shared placement
@@ -205,11 +206,11 @@ internal partial struct BarChartLayout
                     case LabelPosition2.Auto:
                         if (bounds.Height <= bounds.Width)
                         {
-                            labelWidth = (float)(bounds.Height / (valAxis.TickValues.Count - 1) * 1.2);
+                            labelWidth = (float)(tickInterval * 1.2);
                         }
                         else
                         {
-                            labelWidth = (float)(bounds.Height / (valAxis.TickValues.Count - 1) * 0.8);
+                            labelWidth = (float)(tickInterval * 0.8);
                         }
                         labelHeight = labelWidth;
                         break;
