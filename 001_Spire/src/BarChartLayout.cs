@@ -134,6 +134,7 @@ internal partial struct BarChartLayout
             {
                 double amount;
                 double length;
+                double tickInterval = valueAxis.TickValues.Count > 1 ? (double)plotArea.Height / (valueAxis.TickValues.Count - 1) : 0d;
                 switch (errorBars.GetValueType())
                 {
                     case TabStop.Custom:
@@ -153,7 +154,7 @@ internal partial struct BarChartLayout
                         }
                         // One major unit maps to the height of one tick interval. Example: height
                         // 200, five ticks, unit 10, amount 5 gives 200 / 4 * 0.5 = 25.
-                        length = plotArea.Height / (valueAxis.TickValues.Count - 1) * (amount / valueAxis.GetMajorUnit());
+                        length = tickInterval * (amount / valueAxis.GetMajorUnit());
                         float.TryParse(length.ToString(), out minusLength);
 
                         try
@@ -166,23 +167,23 @@ internal partial struct BarChartLayout
                         {
                             ErrorLogger.Log(ex);
                         }
-                        length = plotArea.Height / (valueAxis.TickValues.Count - 1) * (amount / valueAxis.GetMajorUnit());
+                        length = tickInterval * (amount / valueAxis.GetMajorUnit());
                         float.TryParse(length.ToString(), out plusLength);
                         break;
                     case TabStop.Fixed:
-                        length = plotArea.Height / (valueAxis.TickValues.Count - 1) *
+                        length = tickInterval *
                                  (errorBars.GetValue() / valueAxis.GetMajorUnit());
                         float.TryParse(length.ToString(), out minusLength);
                         plusLength = minusLength;
                         break;
                     case TabStop.Percentage:
-                        length = plotArea.Height / (valueAxis.TickValues.Count - 1) *
+                        length = tickInterval *
                                  (dataPoint.GetValue() / valueAxis.GetMajorUnit() * (errorBars.GetValue() / 100d));
                         float.TryParse(length.ToString(), out minusLength);
                         plusLength = minusLength;
                         break;
                     case TabStop.StandardDeviation:
-                        length = plotArea.Height / (valueAxis.TickValues.Count - 1) * (average * errorBars.GetValue() / valueAxis.GetMajorUnit());
+                        length = tickInterval * (average * errorBars.GetValue() / valueAxis.GetMajorUnit());
                         float.TryParse(length.ToString(), out minusLength);
                         plusLength = minusLength;
                         // The standard-deviation bar is drawn here at its own point and is left
@@ -202,11 +203,11 @@ internal partial struct BarChartLayout
                     case TabStop.StandardError:
                         if (plotArea.Height <= plotArea.Width)
                         {
-                            minusLength = (float)(plotArea.Height / (valueAxis.TickValues.Count - 1) * 1.2);
+                            minusLength = (float)(tickInterval * 1.2);
                         }
                         else
                         {
-                            minusLength = (float)(plotArea.Height / (valueAxis.TickValues.Count - 1) * 0.8);
+                            minusLength = (float)(tickInterval * 0.8);
                         }
                         plusLength = minusLength;
                         break;
