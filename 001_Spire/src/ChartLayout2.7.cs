@@ -164,6 +164,7 @@ internal partial struct ChartLayout2
 				float minusLength = 0f;
 				if (errorBars != null)
 				{
+					double tickInterval = valueAxis.Labels.Count > 1 ? (double)area.Height / (valueAxis.Labels.Count - 1) : 0.0;
 					switch (errorBars.GetValueType())
 					{
 					case TabStop.Custom:
@@ -181,7 +182,7 @@ internal partial struct ChartLayout2
 						}
 						// Error lengths convert data units to pixels through the spacing between
 						// axis labels. This assumes at least two labels and a nonzero major unit.
-						double plusHeight = area.Height / (valueAxis.Labels.Count - 1) * (customValue / valueAxis.GetMajorUnit());
+						double plusHeight = tickInterval * (customValue / valueAxis.GetMajorUnit());
 						float.TryParse(plusHeight.ToString(), out plusLength);
 						try
 						{
@@ -191,27 +192,27 @@ internal partial struct ChartLayout2
 						{
 							ErrorLogger.Log(ex2);
 						}
-						double minusHeight = area.Height / (valueAxis.Labels.Count - 1) * (customValue / valueAxis.GetMajorUnit());
+						double minusHeight = tickInterval * (customValue / valueAxis.GetMajorUnit());
 						float.TryParse(minusHeight.ToString(), out minusLength);
 						break;
 					}
 					case TabStop.FixedValue:
 					{
-						double fixedHeight = area.Height / (valueAxis.Labels.Count - 1) * (errorBars.GetValue() / valueAxis.GetMajorUnit());
+						double fixedHeight = tickInterval * (errorBars.GetValue() / valueAxis.GetMajorUnit());
 						float.TryParse(fixedHeight.ToString(), out plusLength);
 						minusLength = plusLength;
 						break;
 					}
 					case TabStop.Percentage:
 					{
-						double percentHeight = area.Height / (valueAxis.Labels.Count - 1) * (current.GetValue() / valueAxis.GetMajorUnit() * (errorBars.GetValue() / 100.0));
+						double percentHeight = tickInterval * (current.GetValue() / valueAxis.GetMajorUnit() * (errorBars.GetValue() / 100.0));
 						float.TryParse(percentHeight.ToString(), out plusLength);
 						minusLength = plusLength;
 						break;
 					}
 					case TabStop.StandardDeviation:
 					{
-						double deviationHeight = area.Height / (valueAxis.Labels.Count - 1) * errorBars.GetValue();
+						double deviationHeight = tickInterval * errorBars.GetValue();
 						float.TryParse(deviationHeight.ToString(), out plusLength);
 						minusLength = plusLength;
 						// Standard deviation bars are anchored at the series average rather than
@@ -224,11 +225,11 @@ internal partial struct ChartLayout2
 					case TabStop.StandardError:
 						if (area.Height <= area.Width)
 						{
-							plusLength = (float)(area.Height / (valueAxis.Labels.Count - 1) * 1.2);
+							plusLength = (float)(tickInterval * 1.2);
 						}
 						else
 						{
-							plusLength = (float)(area.Height / (valueAxis.Labels.Count - 1) * 0.8);
+							plusLength = (float)(tickInterval * 0.8);
 						}
 						minusLength = plusLength;
 						break;
