@@ -250,6 +250,7 @@ internal struct ChartRenderer3
             if (yErrorBars != null)
             {
                 TabStop yBarType = yErrorBars.GetValueType();
+                double tickInterval = yAxis.Values.Count > 1 ? (double)rect.Height / (yAxis.Values.Count - 1) : 0d;
                 switch (yBarType)
                 {
                     case TabStop.Custom:
@@ -270,7 +271,7 @@ internal struct ChartRenderer3
                             {
                                 ErrorLogger.Log(ex);
                             }
-                            barLength = rect.Height / (yAxis.Values.Count - 1) * (customValue / yAxis.GetMajorUnit());
+                            barLength = tickInterval * (customValue / yAxis.GetMajorUnit());
                             float.TryParse(barLength.ToString(), out plusLength);
                             try
                             {
@@ -287,23 +288,23 @@ internal struct ChartRenderer3
                             {
                                 ErrorLogger.Log(ex);
                             }
-                            barLength = rect.Height / (yAxis.Values.Count - 1) * (customValue / yAxis.GetMajorUnit());
+                            barLength = tickInterval * (customValue / yAxis.GetMajorUnit());
                             float.TryParse(barLength.ToString(), out minusLength);
                             break;
                         }
                     case TabStop.FixedValue:
-                        barLength = rect.Height / (yAxis.Values.Count - 1) * (yErrorBars.GetValue() / yAxis.GetMajorUnit());
+                        barLength = tickInterval * (yErrorBars.GetValue() / yAxis.GetMajorUnit());
                         float.TryParse(barLength.ToString(), out plusLength);
                         minusLength = plusLength;
                         break;
                     case TabStop.Percentage:
-                        barLength = rect.Height / (yAxis.Values.Count - 1) * (point.GetY() / yAxis.GetMajorUnit() * (yErrorBars.GetValue() / 100d));
+                        barLength = tickInterval * (point.GetY() / yAxis.GetMajorUnit() * (yErrorBars.GetValue() / 100d));
                         float.TryParse(barLength.ToString(), out plusLength);
                         minusLength = plusLength;
                         break;
                     case TabStop.StandardDeviation:
                         {
-                            barLength = rect.Height / (yAxis.Values.Count - 1) * averageY * yErrorBars.GetValue();
+                            barLength = tickInterval * averageY * yErrorBars.GetValue();
                             float.TryParse(barLength.ToString(), out plusLength);
                             minusLength = plusLength;
                             // The deviation bar is placed from the average value, measured from the base line in
@@ -317,11 +318,11 @@ internal struct ChartRenderer3
                     case TabStop.StandardError:
                         if (rect.Height <= rect.Width)
                         {
-                            plusLength = (float)(rect.Height / (yAxis.Values.Count - 1) * 1.2);
+                            plusLength = (float)(tickInterval * 1.2);
                         }
                         else
                         {
-                            plusLength = (float)(rect.Height / (yAxis.Values.Count - 1) * 0.8);
+                            plusLength = (float)(tickInterval * 0.8);
                         }
                         minusLength = plusLength;
                         break;
