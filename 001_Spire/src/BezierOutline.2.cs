@@ -201,6 +201,7 @@ internal partial struct BezierOutline
                     continue;
                 }
 
+                double tickInterval = valueAxis.ahxb.Count > 1 ? (double)plotArea.Height / (valueAxis.ahxb.Count - 1) : 0d;
                 switch (errorBars.__n7902699be42c8a8e46fbbb45())
                 {
                     case TabStop.Custom:
@@ -220,7 +221,7 @@ internal partial struct BezierOutline
                         }
                         // These heights are scaled by plot height per gridline gap, so the axis
                         // needs at least two entries in ahxb.
-                        double plusHeight = plotArea.Height / (valueAxis.ahxb.Count - 1) * (customValue / valueAxis.__n8527a891e224136950ff32ca());
+                        double plusHeight = tickInterval * (customValue / valueAxis.__n8527a891e224136950ff32ca());
                         // Converts the value through a string so that a double which cannot be
                         // parsed as a float leaves the value at 0.
                         float.TryParse(plusHeight.ToString(), out plusValue);
@@ -235,24 +236,24 @@ internal partial struct BezierOutline
                         {
                             ErrorLogger.aepy(ex);
                         }
-                        double minusHeight = plotArea.Height / (valueAxis.ahxb.Count - 1) * (customValue / valueAxis.__n8527a891e224136950ff32ca());
+                        double minusHeight = tickInterval * (customValue / valueAxis.__n8527a891e224136950ff32ca());
                         float.TryParse(minusHeight.ToString(), out minusValue);
                         break;
 
                     case TabStop.FixedValue:
-                        double fixedHeight = plotArea.Height / (valueAxis.ahxb.Count - 1) * (errorBars.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
+                        double fixedHeight = tickInterval * (errorBars.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
                         float.TryParse(fixedHeight.ToString(), out plusValue);
                         minusValue = plusValue;
                         break;
 
                     case TabStop.Percentage:
-                        double percentHeight = plotArea.Height / (valueAxis.ahxb.Count - 1) * (dataPoint.__n3fdba35f04dc8c462986c992() / valueAxis.__n8527a891e224136950ff32ca() * (errorBars.__n4e07408562bedb8b60ce05c1() / 100d));
+                        double percentHeight = tickInterval * (dataPoint.__n3fdba35f04dc8c462986c992() / valueAxis.__n8527a891e224136950ff32ca() * (errorBars.__n4e07408562bedb8b60ce05c1() / 100d));
                         float.TryParse(percentHeight.ToString(), out plusValue);
                         minusValue = plusValue;
                         break;
 
                     case TabStop.StandardDeviation:
-                        double deviationHeight = plotArea.Height / (valueAxis.ahxb.Count - 1) * average * errorBars.__n4e07408562bedb8b60ce05c1();
+                        double deviationHeight = tickInterval * average * errorBars.__n4e07408562bedb8b60ce05c1();
                         float.TryParse(deviationHeight.ToString(), out plusValue);
                         minusValue = plusValue;
                         // The standard deviation case draws its bar at this computed average row,
@@ -269,11 +270,11 @@ internal partial struct BezierOutline
                         // landscape plots and 0.8 on portrait ones.
                         if (plotArea.Height <= plotArea.Width)
                         {
-                            plusValue = (float)(plotArea.Height / (valueAxis.ahxb.Count - 1) * 1.2);
+                            plusValue = (float)(tickInterval * 1.2);
                         }
                         else
                         {
-                            plusValue = (float)(plotArea.Height / (valueAxis.ahxb.Count - 1) * 0.8);
+                            plusValue = (float)(tickInterval * 0.8);
                         }
                         minusValue = plusValue;
                         break;
