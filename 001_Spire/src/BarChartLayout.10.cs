@@ -139,6 +139,7 @@ internal partial struct BarChartLayout
             float labelHeight = 0f;
             if (label != null)
             {
+                double tickInterval = valueAxis.Labels.Count > 1 ? (double)plotArea.Height / (valueAxis.Labels.Count - 1) : 0d;
                 switch (label.GetPosition())
                 {
                     case LabelPosition2.CUSTOM:
@@ -155,7 +156,7 @@ internal partial struct BarChartLayout
                         // Label size is the value-axis label spacing scaled by size in major
                         // units. Labels.Count must be above 1, or the division by Count - 1 fails.
                         // When TryParse fails, labelWidth is left at 0.
-                        float.TryParse((plotArea.Height / (valueAxis.Labels.Count - 1) * (size / valueAxis.GetMajorUnit())).ToString(), out labelWidth);
+                        float.TryParse((tickInterval * (size / valueAxis.GetMajorUnit())).ToString(), out labelWidth);
                         try
                         {
                             size = label.GetHeights().Count <= index ? 0d : Convert.ToDouble(label.GetHeights()[index]);
@@ -165,18 +166,18 @@ internal partial struct BarChartLayout
                             ErrorLogger.Log(ex);
                         }
 
-                        float.TryParse((plotArea.Height / (valueAxis.Labels.Count - 1) * (size / valueAxis.GetMajorUnit())).ToString(), out labelHeight);
+                        float.TryParse((tickInterval * (size / valueAxis.GetMajorUnit())).ToString(), out labelHeight);
                         break;
                     case LabelPosition2.FIXED:
-                        float.TryParse((plotArea.Height / (valueAxis.Labels.Count - 1) * (label.GetScale() / valueAxis.GetMajorUnit())).ToString(), out labelWidth);
+                        float.TryParse((tickInterval * (label.GetScale() / valueAxis.GetMajorUnit())).ToString(), out labelWidth);
                         labelHeight = labelWidth;
                         break;
                     case LabelPosition2.PROPORTIONAL:
-                        float.TryParse((plotArea.Height / (valueAxis.Labels.Count - 1) * (point.GetValue() / valueAxis.GetMajorUnit() * (label.GetScale() / 100d))).ToString(), out labelWidth);
+                        float.TryParse((tickInterval * (point.GetValue() / valueAxis.GetMajorUnit() * (label.GetScale() / 100d))).ToString(), out labelWidth);
                         labelHeight = labelWidth;
                         break;
                     case LabelPosition2.AVERAGE:
-                        float.TryParse((plotArea.Height / (valueAxis.Labels.Count - 1) * (average * label.GetScale() / valueAxis.GetMajorUnit())).ToString(), out labelWidth);
+                        float.TryParse((tickInterval * (average * label.GetScale() / valueAxis.GetMajorUnit())).ToString(), out labelWidth);
                         labelHeight = labelWidth;
                         // Only the average position sets its own vertical position from the
                         // average value. Every other position uses the bar's vertical centre.
@@ -197,11 +198,11 @@ internal partial struct BarChartLayout
                         {
                             // Automatic labels are square, at 1.2 label spacings in a landscape
                             // plot area and 0.8 otherwise.
-                            labelWidth = (float)(plotArea.Height / (valueAxis.Labels.Count - 1) * 1.2);
+                            labelWidth = (float)(tickInterval * 1.2);
                         }
                         else
                         {
-                            labelWidth = (float)(plotArea.Height / (valueAxis.Labels.Count - 1) * 0.8);
+                            labelWidth = (float)(tickInterval * 0.8);
                         }
 
                         labelHeight = labelWidth;
