@@ -175,6 +175,7 @@ internal partial struct ChartLayoutEngine
                 TabStop errorType = errorBars.GetErrorType();
                 float deviationY = 0f;
                 double range;
+                double tickInterval = y.TickValues.Count > 1 ? (double)rect.Height / (y.TickValues.Count - 1) : 0.0;
                 switch (errorType)
                 {
                     case TabStop.Custom:
@@ -191,9 +192,9 @@ internal partial struct ChartLayoutEngine
                             ErrorLogger.Log(ex);
                         }
                         // A data value is turned into pixels through the major unit and the
-                        // spacing between ticks. The tick list must have at least two entries, or
-                        // the divisor is zero.
-                        range = rect.Height / (y.TickValues.Count - 1) * (custom / y.GetMajorUnit());
+                        // spacing between ticks. With fewer than two ticks
+                        // this is zero.
+                        range = tickInterval * (custom / y.GetMajorUnit());
                         // Rounding through a string gives plus as float. If parsing fails,
                         // TryParse sets plus to 0.
                         float.TryParse(range.ToString(), out plus);
@@ -205,21 +206,21 @@ internal partial struct ChartLayoutEngine
                         {
                             ErrorLogger.Log(ex);
                         }
-                        range = rect.Height / (y.TickValues.Count - 1) * (custom / y.GetMajorUnit());
+                        range = tickInterval * (custom / y.GetMajorUnit());
                         float.TryParse(range.ToString(), out minus);
                         break;
                     case TabStop.FixedValue:
-                        range = rect.Height / (y.TickValues.Count - 1) * (errorBars.GetValue() / y.GetMajorUnit());
+                        range = tickInterval * (errorBars.GetValue() / y.GetMajorUnit());
                         float.TryParse(range.ToString(), out plus);
                         minus = plus;
                         break;
                     case TabStop.Percentage:
-                        range = rect.Height / (y.TickValues.Count - 1) * (point.GetValue() / y.GetMajorUnit() * (errorBars.GetValue() / 100.0));
+                        range = tickInterval * (point.GetValue() / y.GetMajorUnit() * (errorBars.GetValue() / 100.0));
                         float.TryParse(range.ToString(), out plus);
                         minus = plus;
                         break;
                     case TabStop.StandardDeviation:
-                        range = rect.Height / (y.TickValues.Count - 1) * average * errorBars.GetValue();
+                        range = tickInterval * average * errorBars.GetValue();
                         float.TryParse(range.ToString(), out plus);
                         minus = plus;
                         // Standard deviation bars are anchored at a height computed from the
@@ -229,11 +230,11 @@ internal partial struct ChartLayoutEngine
                     case TabStop.StandardError:
                         if (rect.Height <= rect.Width)
                         {
-                            plus = (float)(rect.Height / (y.TickValues.Count - 1) * 1.2);
+                            plus = (float)(tickInterval * 1.2);
                         }
                         else
                         {
-                            plus = (float)(rect.Height / (y.TickValues.Count - 1) * 0.8);
+                            plus = (float)(tickInterval * 0.8);
                         }
                         minus = plus;
                         break;
