@@ -207,6 +207,7 @@ internal struct PlotLayoutBuilder
 			minusExtent = 0f;
 			if (verticalMarker != null)
 			{
+				double tickInterval = verticalAxis.pci.Count > 1 ? (double)bounds.Height / (verticalAxis.pci.Count - 1) : 0.0;
 				switch (verticalMarker.__n7902699be42c8a8e46fbbb45())
 				{
 				case TabStop.Custom:
@@ -220,7 +221,7 @@ internal struct PlotLayoutBuilder
 					{
 						ErrorLogger.aepy(ex);
 					}
-					double plusValue = bounds.Height / (verticalAxis.pci.Count - 1) * (verticalValue / verticalAxis.__n8527a891e224136950ff32ca());
+					double plusValue = tickInterval * (verticalValue / verticalAxis.__n8527a891e224136950ff32ca());
 					float.TryParse(plusValue.ToString(), out plusExtent);
 					try
 					{
@@ -230,27 +231,27 @@ internal struct PlotLayoutBuilder
 					{
 						ErrorLogger.aepy(ex);
 					}
-					double minusValue = bounds.Height / (verticalAxis.pci.Count - 1) * (verticalValue / verticalAxis.__n8527a891e224136950ff32ca());
+					double minusValue = tickInterval * (verticalValue / verticalAxis.__n8527a891e224136950ff32ca());
 					float.TryParse(minusValue.ToString(), out minusExtent);
 					break;
 				}
 				case TabStop.FixedValue:
 				{
-					double fixedValue = bounds.Height / (verticalAxis.pci.Count - 1) * (verticalMarker.__n4e07408562bedb8b60ce05c1() / verticalAxis.__n8527a891e224136950ff32ca());
+					double fixedValue = tickInterval * (verticalMarker.__n4e07408562bedb8b60ce05c1() / verticalAxis.__n8527a891e224136950ff32ca());
 					float.TryParse(fixedValue.ToString(), out plusExtent);
 					minusExtent = plusExtent;
 					break;
 				}
 				case TabStop.Percentage:
 				{
-					double percentValue = bounds.Height / (verticalAxis.pci.Count - 1) * (point.__n3fdba35f04dc8c462986c992() / verticalAxis.__n8527a891e224136950ff32ca() * (verticalMarker.__n4e07408562bedb8b60ce05c1() / 100.0));
+					double percentValue = tickInterval * (point.__n3fdba35f04dc8c462986c992() / verticalAxis.__n8527a891e224136950ff32ca() * (verticalMarker.__n4e07408562bedb8b60ce05c1() / 100.0));
 					float.TryParse(percentValue.ToString(), out plusExtent);
 					minusExtent = plusExtent;
 					break;
 				}
 				case TabStop.StandardDeviation:
 				{
-					double deviationValue = bounds.Height / (verticalAxis.pci.Count - 1) * averageY * verticalMarker.__n4e07408562bedb8b60ce05c1();
+					double deviationValue = tickInterval * averageY * verticalMarker.__n4e07408562bedb8b60ce05c1();
 					float.TryParse(deviationValue.ToString(), out plusExtent);
 					minusExtent = plusExtent;
 					// The deviation bar is placed from the average value, measured from the base
@@ -264,11 +265,11 @@ internal struct PlotLayoutBuilder
 				case TabStop.StandardError:
 					if (bounds.Height <= bounds.Width)
 					{
-						plusExtent = (float)(bounds.Height / (verticalAxis.pci.Count - 1) * 1.2);
+						plusExtent = (float)(tickInterval * 1.2);
 					}
 					else
 					{
-						plusExtent = (float)(bounds.Height / (verticalAxis.pci.Count - 1) * 0.8);
+						plusExtent = (float)(tickInterval * 0.8);
 					}
 					minusExtent = plusExtent;
 					break;
