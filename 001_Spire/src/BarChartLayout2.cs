@@ -128,6 +128,7 @@ internal partial struct BarChartLayout2
 			float outHeight = 0f;
 			if (labels != null)
 			{
+				double tickInterval = valueAxis.Labels.Count > 1 ? (double)plotArea.Height / (valueAxis.Labels.Count - 1) : 0d;
 				switch (labels.SizeMode())
 				{
 					case LabelPosition2.FromValues:
@@ -148,7 +149,7 @@ internal partial struct BarChartLayout2
 						{
 							ErrorLogger.Log(ex);
 						}
-						double width = plotArea.Height / (valueAxis.Labels.Count - 1) * (size / valueAxis.ScaleUnit());
+						double width = tickInterval * (size / valueAxis.ScaleUnit());
 						float.TryParse(width.ToString(), out outVal);
 						try
 						{
@@ -165,27 +166,27 @@ internal partial struct BarChartLayout2
 						{
 							ErrorLogger.Log(ex);
 						}
-						double width2 = plotArea.Height / (valueAxis.Labels.Count - 1) * (size / valueAxis.ScaleUnit());
+						double width2 = tickInterval * (size / valueAxis.ScaleUnit());
 						float.TryParse(width2.ToString(), out outHeight);
 						break;
 					}
 					case LabelPosition2.Fixed:
 					{
-						double myBarHeight = plotArea.Height / (valueAxis.Labels.Count - 1) * (labels.Scale() / valueAxis.ScaleUnit());
+						double myBarHeight = tickInterval * (labels.Scale() / valueAxis.ScaleUnit());
 						float.TryParse(myBarHeight.ToString(), out outVal);
 						outHeight = outVal;
 						break;
 					}
 					case LabelPosition2.Proportional:
 					{
-						double myBarHeight = plotArea.Height / (valueAxis.Labels.Count - 1) * (y.Value() / valueAxis.ScaleUnit() * (labels.Scale() / 100d));
+						double myBarHeight = tickInterval * (y.Value() / valueAxis.ScaleUnit() * (labels.Scale() / 100d));
 						float.TryParse(myBarHeight.ToString(), out outVal);
 						outHeight = outVal;
 						break;
 					}
 					case LabelPosition2.Average:
 					{
-						double myBarHeight = plotArea.Height / (valueAxis.Labels.Count - 1) * (average * labels.Scale() / valueAxis.ScaleUnit());
+						double myBarHeight = tickInterval * (average * labels.Scale() / valueAxis.ScaleUnit());
 						float.TryParse(myBarHeight.ToString(), out outVal);
 						outHeight = outVal;
 						float startPointY = (float)((average - crossValue) / (max - min) * plotArea.Height) - plotArea.Y / categoryCount;
@@ -204,11 +205,11 @@ internal partial struct BarChartLayout2
 					{
 						if (plotArea.Height > plotArea.Width)
 						{
-							outVal = (float)(plotArea.Height / (valueAxis.Labels.Count - 1) * 0.8);
+							outVal = (float)(tickInterval * 0.8);
 						}
 						else
 						{
-							outVal = (float)(plotArea.Height / (valueAxis.Labels.Count - 1) * 1.2);
+							outVal = (float)(tickInterval * 1.2);
 						}
 						outHeight = outVal;
 						break;
