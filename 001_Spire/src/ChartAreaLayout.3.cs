@@ -181,6 +181,7 @@ internal partial struct ChartAreaLayout
 
                 double amount = 0d;
                 double scaled;
+                double tickInterval = valueAxis.TickLabels.Count > 1 ? (double)area.Height / (valueAxis.TickLabels.Count - 1) : 0d;
                 switch (errorBars.GetErrorType())
                 {
                     case TabStop.Custom:
@@ -197,7 +198,7 @@ internal partial struct ChartAreaLayout
                         // Pixels per major unit are height/(tick count - 1), scaled by the amount
                         // in units. For example, height 300 with 6 tick labels gives 60 px per
                         // unit; amount 10 with major unit 20 gives 30 px.
-                        scaled = area.Height / (valueAxis.TickLabels.Count - 1) * (amount / valueAxis.GetMajorUnit());
+                        scaled = tickInterval * (amount / valueAxis.GetMajorUnit());
                         // If the parse fails, the value stays 0, so the bar has no length on that
                         // side.
                         float.TryParse(scaled.ToString(), out plus);
@@ -209,16 +210,16 @@ internal partial struct ChartAreaLayout
                         {
                             ErrorLogger.Log(ex);
                         }
-                        scaled = area.Height / (valueAxis.TickLabels.Count - 1) * (amount / valueAxis.GetMajorUnit());
+                        scaled = tickInterval * (amount / valueAxis.GetMajorUnit());
                         float.TryParse(scaled.ToString(), out minus);
                         break;
                     case TabStop.FixedValue:
-                        scaled = area.Height / (valueAxis.TickLabels.Count - 1) * (errorBars.GetAmount() / valueAxis.GetMajorUnit());
+                        scaled = tickInterval * (errorBars.GetAmount() / valueAxis.GetMajorUnit());
                         float.TryParse(scaled.ToString(), out plus);
                         minus = plus;
                         break;
                     case TabStop.Percentage:
-                        scaled = area.Height / (valueAxis.TickLabels.Count - 1) * (dataPoint.GetValue() / valueAxis.GetMajorUnit() * (errorBars.GetAmount() / 100d));
+                        scaled = tickInterval * (dataPoint.GetValue() / valueAxis.GetMajorUnit() * (errorBars.GetAmount() / 100d));
                         float.TryParse(scaled.ToString(), out plus);
                         minus = plus;
                         break;
@@ -226,7 +227,7 @@ internal partial struct ChartAreaLayout
                     // AddBar below skips this type. Without that check, the point would get two
                     // bars.
                     case TabStop.StandardDeviation:
-                        scaled = area.Height / (valueAxis.TickLabels.Count - 1) * (deviation * errorBars.GetAmount() / valueAxis.GetMajorUnit());
+                        scaled = tickInterval * (deviation * errorBars.GetAmount() / valueAxis.GetMajorUnit());
                         float.TryParse(scaled.ToString(), out plus);
                         minus = plus;
                         float averageOffset = (float)(average / (yMax - yMin) * area.Height);
@@ -237,9 +238,9 @@ internal partial struct ChartAreaLayout
                         // Standard error uses a fixed fraction of a tick step, chosen by the
                         // plot's aspect ratio, rather than the data.
                         if (area.Height <= area.Width)
-                            plus = (float)(area.Height / (valueAxis.TickLabels.Count - 1) * 1.2);
+                            plus = (float)(tickInterval * 1.2);
                         else
-                            plus = (float)(area.Height / (valueAxis.TickLabels.Count - 1) * 0.8);
+                            plus = (float)(tickInterval * 0.8);
                         minus = plus;
                         break;
                 }
