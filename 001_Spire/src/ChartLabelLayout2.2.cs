@@ -222,6 +222,7 @@ internal partial struct ChartLabelLayout2
             float plus = 0f;
             if (errorBars != null)
             {
+                double tickInterval = valueAxis.TickValues.Count > 1 ? (double)plotArea.Height / (valueAxis.TickValues.Count - 1) : 0.0;
                 switch (errorBars.GetPosition())
                 {
                     case LabelPosition2.Custom:
@@ -241,7 +242,7 @@ internal partial struct ChartLabelLayout2
                         // Converts a data-unit length to pixels through the tick spacing: pixels
                         // per major unit times the number of major units. E.g. height 200, 5
                         // ticks, unit 25, value 10 gives 50*0.4 = 20.
-                        double minusLength = plotArea.Height / (valueAxis.TickValues.Count - 1) * (customValue / valueAxis.GetMajorUnit());
+                        double minusLength = tickInterval * (customValue / valueAxis.GetMajorUnit());
                         // Round-trips through text, so minus stays zero if the double does not
                         // parse as a float.
                         float.TryParse(minusLength.ToString(), out minus);
@@ -254,27 +255,27 @@ internal partial struct ChartLabelLayout2
                             ErrorLogger.Log(ex);
                         }
 
-                        double plusLength = plotArea.Height / (valueAxis.TickValues.Count - 1) * (customValue / valueAxis.GetMajorUnit());
+                        double plusLength = tickInterval * (customValue / valueAxis.GetMajorUnit());
                         float.TryParse(plusLength.ToString(), out plus);
                         break;
                     }
                     case LabelPosition2.FixedValue:
                     {
-                        double length = plotArea.Height / (valueAxis.TickValues.Count - 1) * (errorBars.GetScale() / valueAxis.GetMajorUnit());
+                        double length = tickInterval * (errorBars.GetScale() / valueAxis.GetMajorUnit());
                         float.TryParse(length.ToString(), out minus);
                         plus = minus;
                         break;
                     }
                     case LabelPosition2.Percentage:
                     {
-                        double length = plotArea.Height / (valueAxis.TickValues.Count - 1) * (point.GetValue() / valueAxis.GetMajorUnit() * (errorBars.GetScale() / 100.0));
+                        double length = tickInterval * (point.GetValue() / valueAxis.GetMajorUnit() * (errorBars.GetScale() / 100.0));
                         float.TryParse(length.ToString(), out minus);
                         plus = minus;
                         break;
                     }
                     case LabelPosition2.StandardDeviation:
                     {
-                        double length = plotArea.Height / (valueAxis.TickValues.Count - 1) * errorBars.GetScale();
+                        double length = tickInterval * errorBars.GetScale();
                         float.TryParse(length.ToString(), out minus);
                         plus = minus;
                         // Standard deviation bars centre on the mean line of the series rather
@@ -288,11 +289,11 @@ internal partial struct ChartLabelLayout2
                         // plot area is wide than when it is tall.
                         if (plotArea.Height <= plotArea.Width)
                         {
-                            minus = (float)(plotArea.Height / (valueAxis.TickValues.Count - 1) * 1.2);
+                            minus = (float)(tickInterval * 1.2);
                         }
                         else
                         {
-                            minus = (float)(plotArea.Height / (valueAxis.TickValues.Count - 1) * 0.8);
+                            minus = (float)(tickInterval * 0.8);
                         }
 
                         plus = minus;
