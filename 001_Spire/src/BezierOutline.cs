@@ -132,6 +132,7 @@ internal partial struct BezierOutline
             float height = 0f;
             if (format != null)
             {
+                double tickInterval = valueAxis.ahxb.Count > 1 ? (double)bounds.Height / (valueAxis.ahxb.Count - 1) : 0d;
                 switch (format.__n7902699be42c8a8e46fbbb45())
                 {
                     case TabStop.Custom:
@@ -152,7 +153,7 @@ internal partial struct BezierOutline
                             // value of the axis. Custom takes separate plus and minus values by
                             // point index. A missing or unconvertible entry gives 0, and a failed
                             // conversion is logged without being rethrown.
-                            double plusSize = bounds.Height / (valueAxis.ahxb.Count - 1) * (size / valueAxis.__n8527a891e224136950ff32ca());
+                            double plusSize = tickInterval * (size / valueAxis.__n8527a891e224136950ff32ca());
                             // Going through ToString and TryParse leaves width at 0 if the text
                             // does not parse back as a float.
                             float.TryParse(plusSize.ToString(), out width);
@@ -167,13 +168,13 @@ internal partial struct BezierOutline
                             {
                                 ErrorLogger.aepy(ex);
                             }
-                            double minusSize = bounds.Height / (valueAxis.ahxb.Count - 1) * (size / valueAxis.__n8527a891e224136950ff32ca());
+                            double minusSize = tickInterval * (size / valueAxis.__n8527a891e224136950ff32ca());
                             float.TryParse(minusSize.ToString(), out height);
                             break;
                         }
                     case TabStop.Fixed:
                         {
-                            double size = bounds.Height / (valueAxis.ahxb.Count - 1) * (format.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
+                            double size = tickInterval * (format.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
                             float.TryParse(size.ToString(), out width);
                             height = width;
                             break;
@@ -182,7 +183,7 @@ internal partial struct BezierOutline
                         {
                             // Percentage scales the bar by the point's own value, so a value of 0
                             // gives a zero-size bar.
-                            double size = bounds.Height / (valueAxis.ahxb.Count - 1) * (point.__n3fdba35f04dc8c462986c992() / valueAxis.__n8527a891e224136950ff32ca() * (format.__n4e07408562bedb8b60ce05c1() / 100d));
+                            double size = tickInterval * (point.__n3fdba35f04dc8c462986c992() / valueAxis.__n8527a891e224136950ff32ca() * (format.__n4e07408562bedb8b60ce05c1() / 100d));
                             float.TryParse(size.ToString(), out width);
                             height = width;
                             break;
@@ -192,7 +193,7 @@ internal partial struct BezierOutline
                             // The deviation bar is sized from the series mean and is centred at
                             // the mean's height instead of at the point, so it is registered here
                             // and skipped by the shared call below.
-                            double size = bounds.Height / (valueAxis.ahxb.Count - 1) * average * format.__n4e07408562bedb8b60ce05c1();
+                            double size = tickInterval * average * format.__n4e07408562bedb8b60ce05c1();
                             float.TryParse(size.ToString(), out width);
                             height = width;
                             double meanOffset = (average - minimum) / (maximum - lowest) * bounds.Height;
@@ -206,11 +207,11 @@ internal partial struct BezierOutline
                         // plots and 0.8 in tall ones, regardless of the data.
                         if (bounds.Height <= bounds.Width)
                         {
-                            width = (float)(bounds.Height / (valueAxis.ahxb.Count - 1) * 1.2);
+                            width = (float)(tickInterval * 1.2);
                         }
                         else
                         {
-                            width = (float)(bounds.Height / (valueAxis.ahxb.Count - 1) * 0.8);
+                            width = (float)(tickInterval * 0.8);
                         }
                         height = width;
                         break;
@@ -365,6 +366,7 @@ internal partial struct BezierOutline
             float height = 0f;
             if (format != null)
             {
+                double tickInterval = valueAxis.ahxb.Count > 1 ? (double)bounds.Height / (valueAxis.ahxb.Count - 1) : 0d;
                 switch (format.__n7902699be42c8a8e46fbbb45())
                 {
                     case TabStop.Custom:
@@ -380,7 +382,7 @@ internal partial struct BezierOutline
                             {
                                 ErrorLogger.aepy(ex);
                             }
-                            double plusSize = bounds.Height / (valueAxis.ahxb.Count - 1) * (size / valueAxis.__n8527a891e224136950ff32ca());
+                            double plusSize = tickInterval * (size / valueAxis.__n8527a891e224136950ff32ca());
                             float.TryParse(plusSize.ToString(), out width);
                             try
                             {
@@ -392,27 +394,27 @@ internal partial struct BezierOutline
                             {
                                 ErrorLogger.aepy(ex);
                             }
-                            double minusSize = bounds.Height / (valueAxis.ahxb.Count - 1) * (size / valueAxis.__n8527a891e224136950ff32ca());
+                            double minusSize = tickInterval * (size / valueAxis.__n8527a891e224136950ff32ca());
                             float.TryParse(minusSize.ToString(), out height);
                             break;
                         }
                     case TabStop.Fixed:
                         {
-                            double size = bounds.Height / (valueAxis.ahxb.Count - 1) * (format.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
+                            double size = tickInterval * (format.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
                             float.TryParse(size.ToString(), out width);
                             height = width;
                             break;
                         }
                     case TabStop.Percentage:
                         {
-                            double size = bounds.Height / (valueAxis.ahxb.Count - 1) * (point.__n3fdba35f04dc8c462986c992() / valueAxis.__n8527a891e224136950ff32ca() * (format.__n4e07408562bedb8b60ce05c1() / 100d));
+                            double size = tickInterval * (point.__n3fdba35f04dc8c462986c992() / valueAxis.__n8527a891e224136950ff32ca() * (format.__n4e07408562bedb8b60ce05c1() / 100d));
                             float.TryParse(size.ToString(), out width);
                             height = width;
                             break;
                         }
                     case TabStop.StandardDeviation:
                         {
-                            double size = bounds.Height / (valueAxis.ahxb.Count - 1) * average * format.__n4e07408562bedb8b60ce05c1();
+                            double size = tickInterval * average * format.__n4e07408562bedb8b60ce05c1();
                             float.TryParse(size.ToString(), out width);
                             height = width;
                             double meanOffset = (average - minimum) / (maximum - lowest) * bounds.Height;
@@ -424,11 +426,11 @@ internal partial struct BezierOutline
                     case TabStop.StandardError:
                         if (bounds.Height <= bounds.Width)
                         {
-                            width = (float)(bounds.Height / (valueAxis.ahxb.Count - 1) * 1.2);
+                            width = (float)(tickInterval * 1.2);
                         }
                         else
                         {
-                            width = (float)(bounds.Height / (valueAxis.ahxb.Count - 1) * 0.8);
+                            width = (float)(tickInterval * 0.8);
                         }
                         height = width;
                         break;
