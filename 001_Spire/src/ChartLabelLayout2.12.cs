@@ -215,6 +215,7 @@ internal partial struct ChartLabelLayout2
                 {
                     double size;
                     double customValue = 0d;
+                    double tickInterval = valueAxis.Ticks.Count > 1 ? (double)bounds.Height / (valueAxis.Ticks.Count - 1) : 0d;
                     switch (errorBars.GetValueType())
                     {
                         case LabelPosition2.Custom:
@@ -231,7 +232,7 @@ internal partial struct ChartLabelLayout2
                             // bounds.Height / (tick count - 1) is the pixel height of one major
                             // unit, so the custom amount is turned into major units and then into
                             // pixels. A missing entry counts as 0.
-                            size = bounds.Height / (valueAxis.Ticks.Count - 1) * (customValue / valueAxis.GetMajorUnit());
+                            size = tickInterval * (customValue / valueAxis.GetMajorUnit());
                             // The size goes through text into a float, and plusSize stays 0 when
                             // the parse fails.
                             float.TryParse(size.ToString(), out plusSize);
@@ -245,23 +246,23 @@ internal partial struct ChartLabelLayout2
                             {
                                 ErrorLogger.Log(ex);
                             }
-                            size = bounds.Height / (valueAxis.Ticks.Count - 1) * (customValue / valueAxis.GetMajorUnit());
+                            size = tickInterval * (customValue / valueAxis.GetMajorUnit());
                             float.TryParse(size.ToString(), out minusSize);
                             break;
                         case LabelPosition2.FixedValue:
-                            size = bounds.Height / (valueAxis.Ticks.Count - 1) * (errorBars.GetAmount() / valueAxis.GetMajorUnit());
+                            size = tickInterval * (errorBars.GetAmount() / valueAxis.GetMajorUnit());
                             float.TryParse(size.ToString(), out plusSize);
                             minusSize = plusSize;
                             break;
                         case LabelPosition2.Percentage:
                             // The percentage is taken of the raw point value, not of the bar's
                             // percent height.
-                            size = bounds.Height / (valueAxis.Ticks.Count - 1) * (point.GetValue() / valueAxis.GetMajorUnit() * (errorBars.GetAmount() / 100d));
+                            size = tickInterval * (point.GetValue() / valueAxis.GetMajorUnit() * (errorBars.GetAmount() / 100d));
                             float.TryParse(size.ToString(), out plusSize);
                             minusSize = plusSize;
                             break;
                         case LabelPosition2.StandardDeviation:
-                            size = bounds.Height / (valueAxis.Ticks.Count - 1) * errorBars.GetAmount();
+                            size = tickInterval * errorBars.GetAmount();
                             float.TryParse(size.ToString(), out plusSize);
                             minusSize = plusSize;
                             // Standard-deviation bars are drawn around the series average rather
@@ -275,11 +276,11 @@ internal partial struct ChartLabelLayout2
                             // whether the plot is wider than it is tall.
                             if (bounds.Height <= bounds.Width)
                             {
-                                plusSize = (float)(bounds.Height / (valueAxis.Ticks.Count - 1) * 1.2);
+                                plusSize = (float)(tickInterval * 1.2);
                             }
                             else
                             {
-                                plusSize = (float)(bounds.Height / (valueAxis.Ticks.Count - 1) * 0.8);
+                                plusSize = (float)(tickInterval * 0.8);
                             }
                             minusSize = plusSize;
                             break;
