@@ -213,6 +213,7 @@ internal struct BubbleChartLayout
             if (yErrorBars != null)
             {
                 TabStop yErrorType = yErrorBars.GetValueType();
+                double tickInterval = yAxis.TickValues.Count > 1 ? (double)bounds.Height / (yAxis.TickValues.Count - 1) : 0d;
                 switch (yErrorType)
                 {
                     case TabStop.Custom:
@@ -227,7 +228,7 @@ internal struct BubbleChartLayout
                         }
                         // The y bars use the same scaling as the x bars, but with the height and
                         // the y tick count.
-                        float.TryParse((bounds.Height / (yAxis.TickValues.Count - 1) * (errorValue / yAxis.GetMajorUnit())).ToString(), out plusLength);
+                        float.TryParse((tickInterval * (errorValue / yAxis.GetMajorUnit())).ToString(), out plusLength);
                         try
                         {
                             errorValue = yErrorBars.GetMinusValues().Count <= index ? 0d : Convert.ToDouble(yErrorBars.GetMinusValues()[index]);
@@ -236,18 +237,18 @@ internal struct BubbleChartLayout
                         {
                             ErrorLogger.Log(ex);
                         }
-                        float.TryParse((bounds.Height / (yAxis.TickValues.Count - 1) * (errorValue / yAxis.GetMajorUnit())).ToString(), out minusLength);
+                        float.TryParse((tickInterval * (errorValue / yAxis.GetMajorUnit())).ToString(), out minusLength);
                         break;
                     case TabStop.FixedValue:
-                        float.TryParse((bounds.Height / (yAxis.TickValues.Count - 1) * (yErrorBars.GetValue() / yAxis.GetMajorUnit())).ToString(), out plusLength);
+                        float.TryParse((tickInterval * (yErrorBars.GetValue() / yAxis.GetMajorUnit())).ToString(), out plusLength);
                         minusLength = plusLength;
                         break;
                     case TabStop.Percentage:
-                        float.TryParse((bounds.Height / (yAxis.TickValues.Count - 1) * (point.GetY() / yAxis.GetMajorUnit() * (yErrorBars.GetValue() / 100d))).ToString(), out plusLength);
+                        float.TryParse((tickInterval * (point.GetY() / yAxis.GetMajorUnit() * (yErrorBars.GetValue() / 100d))).ToString(), out plusLength);
                         minusLength = plusLength;
                         break;
                     case TabStop.StandardDeviation:
-                        float.TryParse((bounds.Height / (yAxis.TickValues.Count - 1) * meanY * yErrorBars.GetValue()).ToString(), out plusLength);
+                        float.TryParse((tickInterval * meanY * yErrorBars.GetValue()).ToString(), out plusLength);
                         minusLength = plusLength;
                         // The y standard deviation bar is placed from the mean y. It is drawn
                         // here, and the draw after the switch is skipped for this type.
@@ -258,11 +259,11 @@ internal struct BubbleChartLayout
                     case TabStop.StandardError:
                         if (bounds.Height <= bounds.Width)
                         {
-                            plusLength = (float)(bounds.Height / (yAxis.TickValues.Count - 1) * 1.2);
+                            plusLength = (float)(tickInterval * 1.2);
                         }
                         else
                         {
-                            plusLength = (float)(bounds.Height / (yAxis.TickValues.Count - 1) * 0.8);
+                            plusLength = (float)(tickInterval * 0.8);
                         }
                         minusLength = plusLength;
                         break;
