@@ -184,6 +184,7 @@ internal partial struct AreaChartLayout {
 					continue;
 
 				double barSize;
+				double tickInterval = valueAxis.pcl.Count > 1 ? (double)bounds.Height / (valueAxis.pcl.Count - 1) : 0d;
 				switch (errorBar.__n7902699be42c8a8e46fbbb45()) {
 				case LabelPosition2.Custom: {
 					double barValue = 0d;
@@ -197,7 +198,7 @@ internal partial struct AreaChartLayout {
 					} catch (Exception ex) {
 						ErrorLogger.aeqe(ex);
 					}
-					barSize = bounds.Height / (valueAxis.pcl.Count - 1)
+					barSize = tickInterval
 						* (barValue / valueAxis.__n8527a891e224136950ff32ca());
 					// Round-trips through text to narrow to float; on failure plusValue stays 0.
 					float.TryParse(barSize.ToString(), out plusValue);
@@ -209,20 +210,20 @@ internal partial struct AreaChartLayout {
 					} catch (Exception ex) {
 						ErrorLogger.aeqe(ex);
 					}
-					barSize = bounds.Height / (valueAxis.pcl.Count - 1)
+					barSize = tickInterval
 						* (barValue / valueAxis.__n8527a891e224136950ff32ca());
 					float.TryParse(barSize.ToString(), out minusValue);
 					break;
 				}
 				case LabelPosition2.FixedValue:
-					barSize = bounds.Height / (valueAxis.pcl.Count - 1)
+					barSize = tickInterval
 						* (errorBar.__n4e07408562bedb8b60ce05c1()
 						/ valueAxis.__n8527a891e224136950ff32ca());
 					float.TryParse(barSize.ToString(), out plusValue);
 					minusValue = plusValue;
 					break;
 				case LabelPosition2.Percentage:
-					barSize = bounds.Height / (valueAxis.pcl.Count - 1)
+					barSize = tickInterval
 						* (point.__n3fdba35f04dc8c462986c992()
 						/ valueAxis.__n8527a891e224136950ff32ca()
 						* (errorBar.__n4e07408562bedb8b60ce05c1() / 100d));
@@ -230,7 +231,7 @@ internal partial struct AreaChartLayout {
 					minusValue = plusValue;
 					break;
 				case LabelPosition2.StandardDeviation:
-					barSize = bounds.Height / (valueAxis.pcl.Count - 1)
+					barSize = tickInterval
 						* (deviation * errorBar.__n4e07408562bedb8b60ce05c1()
 						/ valueAxis.__n8527a891e224136950ff32ca());
 					float.TryParse(barSize.ToString(), out plusValue);
@@ -247,9 +248,9 @@ internal partial struct AreaChartLayout {
 				case LabelPosition2.StandardError:
 					// Fixed size relative to one gridline interval, larger on wide plots.
 					if (bounds.Height <= bounds.Width)
-						plusValue = (float)(bounds.Height / (valueAxis.pcl.Count - 1) * 1.2);
+						plusValue = (float)(tickInterval * 1.2);
 					else
-						plusValue = (float)(bounds.Height / (valueAxis.pcl.Count - 1) * 0.8);
+						plusValue = (float)(tickInterval * 0.8);
 					minusValue = plusValue;
 					break;
 				}
