@@ -149,6 +149,7 @@ internal partial struct ChartLayout2
             float minus = 0f;
             if (errorBars != null)
             {
+                double tickInterval = valueAxis.TickValues.Count > 1 ? (double)plotArea.Height / (valueAxis.TickValues.Count - 1) : 0d;
                 switch (errorBars.GetErrorBarType())
                 {
                     case TabStop.Custom:
@@ -164,7 +165,7 @@ internal partial struct ChartLayout2
                         // Error amounts are converted to pixels through the tick spacing: plot
                         // height over the number of tick intervals, scaled by the amount in major
                         // units.
-                        double plusOffset = plotArea.Height / (valueAxis.TickValues.Count - 1) * (amount / valueAxis.GetMajorUnit());
+                        double plusOffset = tickInterval * (amount / valueAxis.GetMajorUnit());
                         float.TryParse(plusOffset.ToString(), out plus);
                         try
                         {
@@ -174,26 +175,26 @@ internal partial struct ChartLayout2
                         {
                             ErrorLogger.Log(ex);
                         }
-                        double minusOffset = plotArea.Height / (valueAxis.TickValues.Count - 1) * (amount / valueAxis.GetMajorUnit());
+                        double minusOffset = tickInterval * (amount / valueAxis.GetMajorUnit());
                         float.TryParse(minusOffset.ToString(), out minus);
                         break;
                     case TabStop.FixedValue:
-                        double fixedOffset = plotArea.Height / (valueAxis.TickValues.Count - 1) * (errorBars.GetValue() / valueAxis.GetMajorUnit());
+                        double fixedOffset = tickInterval * (errorBars.GetValue() / valueAxis.GetMajorUnit());
                         float.TryParse(fixedOffset.ToString(), out plus);
                         minus = plus;
                         break;
                     case TabStop.Percentage:
-                        double percentOffset = plotArea.Height / (valueAxis.TickValues.Count - 1) * (value / valueAxis.GetMajorUnit() * (errorBars.GetValue() / 100d));
+                        double percentOffset = tickInterval * (value / valueAxis.GetMajorUnit() * (errorBars.GetValue() / 100d));
                         float.TryParse(percentOffset.ToString(), out plus);
                         minus = plus;
                         break;
                     case TabStop.StandardDeviation:
-                        double deviationOffset = plotArea.Height / (valueAxis.TickValues.Count - 1) * errorBars.GetValue();
+                        double deviationOffset = tickInterval * errorBars.GetValue();
                         float.TryParse(deviationOffset.ToString(), out plus);
                         minus = plus;
                         // The standard deviation bar is placed at the series mean instead of the
                         // bar tip, so it is added here and skipped by the common call below.
-                        float meanY = baseline - (float)((mean - origin) * (plotArea.Height / (valueAxis.TickValues.Count - 1)));
+                        float meanY = baseline - (float)((mean - origin) * tickInterval);
                         PointF meanPoint = new PointF(anchor.X, meanY);
                         errorBars.AddErrorBar(meanPoint, plus, minus);
                         break;
@@ -202,11 +203,11 @@ internal partial struct ChartLayout2
                         // depending on the plot's aspect, and is not taken from the data.
                         if (plotArea.Height <= plotArea.Width)
                         {
-                            plus = (float)(plotArea.Height / (valueAxis.TickValues.Count - 1) * 1.2);
+                            plus = (float)(tickInterval * 1.2);
                         }
                         else
                         {
-                            plus = (float)(plotArea.Height / (valueAxis.TickValues.Count - 1) * 0.8);
+                            plus = (float)(tickInterval * 0.8);
                         }
                         minus = plus;
                         break;
