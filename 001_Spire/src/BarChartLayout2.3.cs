@@ -185,6 +185,7 @@ internal partial struct BarChartLayout2
                 float _minus = 0f;
                 if (_errorBars != null)
                 {
+                    double tickInterval = _valueAxis.Ticks.Count > 1 ? (double)bounds.Height / (_valueAxis.Ticks.Count - 1) : 0d;
                     switch (_errorBars.GetValueType())
                     {
                         case LabelPosition2.Custom:
@@ -198,8 +199,8 @@ internal partial struct BarChartLayout2
                                 ErrorLogger.Log(ex);
                             }
                             // Error lengths are scaled from the plot height and the tick count;
-                            // one tick leaves no finite scale.
-                            float.TryParse(((double)bounds.Height / (_valueAxis.Ticks.Count - 1) * (_customValue / _valueAxis.GetMajorUnit())).ToString(), out _plus);
+                            // one tick gives zero.
+                            float.TryParse((tickInterval * (_customValue / _valueAxis.GetMajorUnit())).ToString(), out _plus);
                             try
                             {
                                 _customValue = _errorBars.GetMinusValues().Count > i ? Convert.ToDouble(_errorBars.GetMinusValues()[i]) : 0d;
@@ -208,18 +209,18 @@ internal partial struct BarChartLayout2
                             {
                                 ErrorLogger.Log(ex);
                             }
-                            float.TryParse(((double)bounds.Height / (_valueAxis.Ticks.Count - 1) * (_customValue / _valueAxis.GetMajorUnit())).ToString(), out _minus);
+                            float.TryParse((tickInterval * (_customValue / _valueAxis.GetMajorUnit())).ToString(), out _minus);
                             break;
                         case LabelPosition2.FixedValue:
-                            float.TryParse(((double)bounds.Height / (_valueAxis.Ticks.Count - 1) * (_errorBars.GetValue() / _valueAxis.GetMajorUnit())).ToString(), out _plus);
+                            float.TryParse((tickInterval * (_errorBars.GetValue() / _valueAxis.GetMajorUnit())).ToString(), out _plus);
                             _minus = _plus;
                             break;
                         case LabelPosition2.Percentage:
-                            float.TryParse(((double)bounds.Height / (_valueAxis.Ticks.Count - 1) * (_point.GetValue() / _valueAxis.GetMajorUnit() * (_errorBars.GetValue() / 100d))).ToString(), out _plus);
+                            float.TryParse((tickInterval * (_point.GetValue() / _valueAxis.GetMajorUnit() * (_errorBars.GetValue() / 100d))).ToString(), out _plus);
                             _minus = _plus;
                             break;
                         case LabelPosition2.StandardDeviation:
-                            float.TryParse(((double)bounds.Height / (_valueAxis.Ticks.Count - 1) * (_average * _errorBars.GetValue() / _valueAxis.GetMajorUnit())).ToString(), out _plus);
+                            float.TryParse((tickInterval * (_average * _errorBars.GetValue() / _valueAxis.GetMajorUnit())).ToString(), out _plus);
                             _minus = _plus;
                             // Standard deviation draws at its own point here and is left out of
                             // the common draw below.
@@ -253,11 +254,11 @@ internal partial struct BarChartLayout2
                             // step, longer when the plot is wider than tall.
                             if (bounds.Height <= bounds.Width)
                             {
-                                _plus = (float)((double)bounds.Height / (_valueAxis.Ticks.Count - 1) * 1.2);
+                                _plus = (float)(tickInterval * 1.2);
                             }
                             else
                             {
-                                _plus = (float)((double)bounds.Height / (_valueAxis.Ticks.Count - 1) * 0.8);
+                                _plus = (float)(tickInterval * 0.8);
                             }
                             _minus = _plus;
                             break;
