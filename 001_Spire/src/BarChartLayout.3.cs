@@ -184,6 +184,7 @@ internal partial struct BarChartLayout
                 float minus = 0f;
                 if (errorBar != null)
                 {
+                    double tickInterval = valueAxis.Ticks.Count > 1 ? (double)plotArea.Height / (valueAxis.Ticks.Count - 1) : 0d;
                     switch (errorBar.ValueType())
                     {
                         case TabStop.Custom:
@@ -200,7 +201,7 @@ internal partial struct BarChartLayout
                             {
                                 ErrorLogger.Log(ex);
                             }
-                            double plusHeight = (double)plotArea.Height / (valueAxis.Ticks.Count - 1) * (errorValue / valueAxis.MajorUnit());
+                            double plusHeight = tickInterval * (errorValue / valueAxis.MajorUnit());
                             // On a failed parse TryParse writes 0, so that side draws with no
                             // length.
                             float.TryParse(plusHeight.ToString(), out plus);
@@ -212,20 +213,20 @@ internal partial struct BarChartLayout
                             {
                                 ErrorLogger.Log(ex);
                             }
-                            double minusHeight = (double)plotArea.Height / (valueAxis.Ticks.Count - 1) * (errorValue / valueAxis.MajorUnit());
+                            double minusHeight = tickInterval * (errorValue / valueAxis.MajorUnit());
                             float.TryParse(minusHeight.ToString(), out minus);
                             break;
                         }
                         case TabStop.FixedValue:
                         {
-                            double fixedHeight = (double)plotArea.Height / (valueAxis.Ticks.Count - 1) * (errorBar.Amount() / valueAxis.MajorUnit());
+                            double fixedHeight = tickInterval * (errorBar.Amount() / valueAxis.MajorUnit());
                             float.TryParse(fixedHeight.ToString(), out plus);
                             minus = plus;
                             break;
                         }
                         case TabStop.Percentage:
                         {
-                            double percentHeight = (double)plotArea.Height / (valueAxis.Ticks.Count - 1) * (point.GetValue() / valueAxis.MajorUnit() * (errorBar.Amount() / 100d));
+                            double percentHeight = tickInterval * (point.GetValue() / valueAxis.MajorUnit() * (errorBar.Amount() / 100d));
                             float.TryParse(percentHeight.ToString(), out plus);
                             minus = plus;
                             break;
@@ -234,7 +235,7 @@ internal partial struct BarChartLayout
                         // shared draw below excludes it.
                         case TabStop.StandardDeviation:
                         {
-                            double deviationHeight = (double)plotArea.Height / (valueAxis.Ticks.Count - 1) * (average * errorBar.Amount() / valueAxis.MajorUnit());
+                            double deviationHeight = tickInterval * (average * errorBar.Amount() / valueAxis.MajorUnit());
                             float.TryParse(deviationHeight.ToString(), out plus);
                             minus = plus;
                             float lineY = (float)(average / (maxValue - minValue) * plotArea.Height) - plotArea.Y / points.Count;
@@ -268,11 +269,11 @@ internal partial struct BarChartLayout
                         {
                             if (plotArea.Height <= plotArea.Width)
                             {
-                                plus = (float)((double)plotArea.Height / (valueAxis.Ticks.Count - 1) * 1.2);
+                                plus = (float)(tickInterval * 1.2);
                             }
                             else
                             {
-                                plus = (float)((double)plotArea.Height / (valueAxis.Ticks.Count - 1) * 0.8);
+                                plus = (float)(tickInterval * 0.8);
                             }
                             minus = plus;
                             break;
