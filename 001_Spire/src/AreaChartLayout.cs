@@ -133,6 +133,7 @@ internal partial struct AreaChartLayout
 
             // Error bar lengths are expressed in pixels. One major unit of value equals the plot
             // height divided by the number of tick intervals.
+            double tickInterval = valueAxis.TickMarks.Count > 1 ? (double)rectangle.Height / (valueAxis.TickMarks.Count - 1) : 0d;
             switch (errorBars.GetValueType())
             {
                 case LabelPosition2.Custom:
@@ -148,7 +149,7 @@ internal partial struct AreaChartLayout
                     // Worked example: a 200-pixel height with 5 tick marks gives 50 pixels per
                     // major unit. With a major unit of 10, a custom value of 4 gives 50 * 0.4 = 20
                     // pixels.
-                    double plusSize = (double)rectangle.Height / (valueAxis.TickMarks.Count - 1) * (value / valueAxis.MajorUnit());
+                    double plusSize = tickInterval * (value / valueAxis.MajorUnit());
                     // The length goes through a string parse to become a float. If the parse
                     // fails, the bar length becomes zero.
                     float.TryParse(plusSize.ToString(), out plus);
@@ -160,23 +161,23 @@ internal partial struct AreaChartLayout
                     {
                         ErrorLogger.Log(ex);
                     }
-                    double minusSize = (double)rectangle.Height / (valueAxis.TickMarks.Count - 1) * (value / valueAxis.MajorUnit());
+                    double minusSize = tickInterval * (value / valueAxis.MajorUnit());
                     float.TryParse(minusSize.ToString(), out minus);
                     break;
                 case LabelPosition2.FixedValue:
-                    double fixedSize = (double)rectangle.Height / (valueAxis.TickMarks.Count - 1) * (errorBars.Value() / valueAxis.MajorUnit());
+                    double fixedSize = tickInterval * (errorBars.Value() / valueAxis.MajorUnit());
                     float.TryParse(fixedSize.ToString(), out plus);
                     minus = plus;
                     break;
                 case LabelPosition2.Percentage:
                     // The percentage applies to this point's own value. For example, a value of 20
                     // at 10 percent with a major unit of 10 gives 0.2 major units.
-                    double percentSize = (double)rectangle.Height / (valueAxis.TickMarks.Count - 1) * (dataPoint.Value() / valueAxis.MajorUnit() * (errorBars.Value() / 100d));
+                    double percentSize = tickInterval * (dataPoint.Value() / valueAxis.MajorUnit() * (errorBars.Value() / 100d));
                     float.TryParse(percentSize.ToString(), out plus);
                     minus = plus;
                     break;
                 case LabelPosition2.StandardDeviation:
-                    double deviationSize = (double)rectangle.Height / (valueAxis.TickMarks.Count - 1) * (deviation * errorBars.Value() / valueAxis.MajorUnit());
+                    double deviationSize = tickInterval * (deviation * errorBars.Value() / valueAxis.MajorUnit());
                     float.TryParse(deviationSize.ToString(), out plus);
                     minus = plus;
                     // Standard deviation bars are anchored at the height of the series average
@@ -190,9 +191,9 @@ internal partial struct AreaChartLayout
                     // Standard error bars get a fixed length that does not depend on the data: 1.2
                     // tick intervals on wide or square plots and 0.8 on tall ones.
                     if (rectangle.Height <= rectangle.Width)
-                        plus = (float)((double)rectangle.Height / (valueAxis.TickMarks.Count - 1) * 1.2);
+                        plus = (float)(tickInterval * 1.2);
                     else
-                        plus = (float)((double)rectangle.Height / (valueAxis.TickMarks.Count - 1) * 0.8);
+                        plus = (float)(tickInterval * 0.8);
                     minus = plus;
                     break;
             }
@@ -335,6 +336,7 @@ internal partial struct AreaChartLayout
             if (errorBars == null)
                 continue;
 
+            double tickInterval = valueAxis.TickMarks.Count > 1 ? (double)rectangle.Height / (valueAxis.TickMarks.Count - 1) : 0d;
             switch (errorBars.GetValueType())
             {
                 case LabelPosition2.Custom:
@@ -347,7 +349,7 @@ internal partial struct AreaChartLayout
                     {
                         ErrorLogger.Log(ex);
                     }
-                    double plusSize = (double)rectangle.Height / (valueAxis.TickMarks.Count - 1) * (value / valueAxis.MajorUnit());
+                    double plusSize = tickInterval * (value / valueAxis.MajorUnit());
                     float.TryParse(plusSize.ToString(), out plus);
                     try
                     {
@@ -357,21 +359,21 @@ internal partial struct AreaChartLayout
                     {
                         ErrorLogger.Log(ex);
                     }
-                    double minusSize = (double)rectangle.Height / (valueAxis.TickMarks.Count - 1) * (value / valueAxis.MajorUnit());
+                    double minusSize = tickInterval * (value / valueAxis.MajorUnit());
                     float.TryParse(minusSize.ToString(), out minus);
                     break;
                 case LabelPosition2.FixedValue:
-                    double fixedSize = (double)rectangle.Height / (valueAxis.TickMarks.Count - 1) * (errorBars.Value() / valueAxis.MajorUnit());
+                    double fixedSize = tickInterval * (errorBars.Value() / valueAxis.MajorUnit());
                     float.TryParse(fixedSize.ToString(), out plus);
                     minus = plus;
                     break;
                 case LabelPosition2.Percentage:
-                    double percentSize = (double)rectangle.Height / (valueAxis.TickMarks.Count - 1) * (dataPoint.Value() / valueAxis.MajorUnit() * (errorBars.Value() / 100d));
+                    double percentSize = tickInterval * (dataPoint.Value() / valueAxis.MajorUnit() * (errorBars.Value() / 100d));
                     float.TryParse(percentSize.ToString(), out plus);
                     minus = plus;
                     break;
                 case LabelPosition2.StandardDeviation:
-                    double deviationSize = (double)rectangle.Height / (valueAxis.TickMarks.Count - 1) * (deviation * errorBars.Value() / valueAxis.MajorUnit());
+                    double deviationSize = tickInterval * (deviation * errorBars.Value() / valueAxis.MajorUnit());
                     float.TryParse(deviationSize.ToString(), out plus);
                     minus = plus;
                     double centerDelta = (average - FirstAxisCustomized) / (axisMaximum - axisMinimum) * rectangle.Height;
@@ -380,9 +382,9 @@ internal partial struct AreaChartLayout
                     break;
                 case LabelPosition2.StandardError:
                     if (rectangle.Height <= rectangle.Width)
-                        plus = (float)((double)rectangle.Height / (valueAxis.TickMarks.Count - 1) * 1.2);
+                        plus = (float)(tickInterval * 1.2);
                     else
-                        plus = (float)((double)rectangle.Height / (valueAxis.TickMarks.Count - 1) * 0.8);
+                        plus = (float)(tickInterval * 0.8);
                     minus = plus;
                     break;
             }
