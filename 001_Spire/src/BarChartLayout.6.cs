@@ -160,6 +160,7 @@ internal partial struct BarChartLayout
         if (errorBars != null) {
           double length;
           float meanY = 0f;
+          double tickInterval = valueAxis.Ticks.Count > 1 ? (double)plotArea.Height / (valueAxis.Ticks.Count - 1) : 0d;
           switch (errorBars.ValueType()) {
             case TabStop.Custom:
               double customValue = 0d;
@@ -207,9 +208,9 @@ internal partial struct BarChartLayout
               break;
             case TabStop.StandardError:
               if (plotArea.Height <= plotArea.Width) {
-                plusLength = (float)((double)plotArea.Height / (valueAxis.Ticks.Count - 1) * 1.2);
+                plusLength = (float)(tickInterval * 1.2);
               } else {
-                plusLength = (float)((double)plotArea.Height / (valueAxis.Ticks.Count - 1) * 0.8);
+                plusLength = (float)(tickInterval * 0.8);
               }
               minusLength = plusLength;
               break;
