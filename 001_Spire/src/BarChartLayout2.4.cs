@@ -182,6 +182,7 @@ internal partial struct BarChartLayout2
 				{
 					float errorY = 0f;
 					double size;
+					double tickInterval = objvalueD.pcl.Count > 1 ? (double)bounds.Height / (objvalueD.pcl.Count - 1) : 0.0;
 					switch (errorBar.__n7902699be42c8a8e46fbbb45())
 					{
 						case LabelPosition2.Custom:
@@ -198,9 +199,9 @@ internal partial struct BarChartLayout2
 								ErrorLogger.aeqe(ex);
 							}
 							// Error bar sizes are scaled from the plot height and the value axis
-							// tick count and unit, not from barWidth. A count of 1 divides by
+							// tick count and unit, not from barWidth. A count of 1 gives
 							// zero.
-							size = (double)bounds.Height / (objvalueD.pcl.Count - 1) * (amount / objvalueD.__n8527a891e224136950ff32ca());
+							size = tickInterval * (amount / objvalueD.__n8527a891e224136950ff32ca());
 							// Converting through a string leaves width at 0 when the double cannot
 							// be parsed, such as NaN or infinity.
 							float.TryParse(size.ToString(), out width);
@@ -212,22 +213,22 @@ internal partial struct BarChartLayout2
 							{
 								ErrorLogger.aeqe(ex2);
 							}
-							size = (double)bounds.Height / (objvalueD.pcl.Count - 1) * (amount / objvalueD.__n8527a891e224136950ff32ca());
+							size = tickInterval * (amount / objvalueD.__n8527a891e224136950ff32ca());
 							float.TryParse(size.ToString(), out height);
 							break;
 						}
 						case LabelPosition2.FixedValue:
-							size = (double)bounds.Height / (objvalueD.pcl.Count - 1) * (errorBar.__n4e07408562bedb8b60ce05c1() / objvalueD.__n8527a891e224136950ff32ca());
+							size = tickInterval * (errorBar.__n4e07408562bedb8b60ce05c1() / objvalueD.__n8527a891e224136950ff32ca());
 							float.TryParse(size.ToString(), out width);
 							height = width;
 							break;
 						case LabelPosition2.Percentage:
-							size = (double)bounds.Height / (objvalueD.pcl.Count - 1) * (dataPoint.__n3fdba35f04dc8c462986c992() / objvalueD.__n8527a891e224136950ff32ca() * (errorBar.__n4e07408562bedb8b60ce05c1() / 100.0));
+							size = tickInterval * (dataPoint.__n3fdba35f04dc8c462986c992() / objvalueD.__n8527a891e224136950ff32ca() * (errorBar.__n4e07408562bedb8b60ce05c1() / 100.0));
 							float.TryParse(size.ToString(), out width);
 							height = width;
 							break;
 						case LabelPosition2.StandardDeviation:
-							size = (double)bounds.Height / (objvalueD.pcl.Count - 1) * (average * errorBar.__n4e07408562bedb8b60ce05c1() / objvalueD.__n8527a891e224136950ff32ca());
+							size = tickInterval * (average * errorBar.__n4e07408562bedb8b60ce05c1() / objvalueD.__n8527a891e224136950ff32ca());
 							float.TryParse(size.ToString(), out width);
 							height = width;
 							// Only the standard deviation case puts the error bar at its own
@@ -237,11 +238,11 @@ internal partial struct BarChartLayout2
 						case LabelPosition2.StandardError:
 							if (bounds.Height <= bounds.Width)
 							{
-								width = (float)((double)bounds.Height / (objvalueD.pcl.Count - 1) * 1.2);
+								width = (float)(tickInterval * 1.2);
 							}
 							else
 							{
-								width = (float)((double)bounds.Height / (objvalueD.pcl.Count - 1) * 0.8);
+								width = (float)(tickInterval * 0.8);
 							}
 							height = width;
 							break;
