@@ -207,6 +207,7 @@ internal partial struct BarChartLayout
                     float markerY = 0f;
                     double amount;
                     double extent;
+                    double tickInterval = valueAxis.TickLabels.Count > 1 ? (double)bounds.Height / (valueAxis.TickLabels.Count - 1) : 0d;
                     switch (errorBars.GetErrorType())
                     {
                         case LabelPosition2.Custom:
@@ -270,11 +271,11 @@ internal partial struct BarChartLayout
                             // and does not depend on the data.
                             if (bounds.Height <= bounds.Width)
                             {
-                                plus = (float)((double)bounds.Height / (valueAxis.TickLabels.Count - 1) * 1.2);
+                                plus = (float)(tickInterval * 1.2);
                             }
                             else
                             {
-                                plus = (float)((double)bounds.Height / (valueAxis.TickLabels.Count - 1) * 0.8);
+                                plus = (float)(tickInterval * 0.8);
                             }
                             minus = plus;
                             break;
