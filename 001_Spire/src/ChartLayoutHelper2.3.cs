@@ -183,6 +183,7 @@ internal partial struct ChartLayoutHelper2
                 {
                     float deviationY = 0f;
                     TabStop valueType = errorBars.GetValueType();
+                    double tickInterval = valueAxis.Ticks.Count > 1 ? (double)plotArea.Height / (valueAxis.Ticks.Count - 1) : 0d;
                     switch (valueType)
                     {
                         case TabStop.Custom:
@@ -210,7 +211,7 @@ internal partial struct ChartLayoutHelper2
                             // The error size is scaled in units of the major tick: the plot height
                             // divided by the number of tick intervals, times the value over the
                             // major unit.
-                            double plusSize = (double)plotArea.Height / (valueAxis.Ticks.Count - 1) * (customValue / valueAxis.GetMajorUnit());
+                            double plusSize = tickInterval * (customValue / valueAxis.GetMajorUnit());
                             float.TryParse(plusSize.ToString(), out plusLength);
 
                             try
@@ -229,27 +230,27 @@ internal partial struct ChartLayoutHelper2
                                 ErrorLogger.Log(ex);
                             }
 
-                            double minusSize = (double)plotArea.Height / (valueAxis.Ticks.Count - 1) * (customValue / valueAxis.GetMajorUnit());
+                            double minusSize = tickInterval * (customValue / valueAxis.GetMajorUnit());
                             float.TryParse(minusSize.ToString(), out minusLength);
                             break;
                         }
                         case TabStop.FixedValue:
                         {
-                            double size = (double)plotArea.Height / (valueAxis.Ticks.Count - 1) * (errorBars.GetValue() / valueAxis.GetMajorUnit());
+                            double size = tickInterval * (errorBars.GetValue() / valueAxis.GetMajorUnit());
                             float.TryParse(size.ToString(), out plusLength);
                             minusLength = plusLength;
                             break;
                         }
                         case TabStop.Percentage:
                         {
-                            double size = (double)plotArea.Height / (valueAxis.Ticks.Count - 1) * (point.GetValue() / valueAxis.GetMajorUnit() * (errorBars.GetValue() / 100d));
+                            double size = tickInterval * (point.GetValue() / valueAxis.GetMajorUnit() * (errorBars.GetValue() / 100d));
                             float.TryParse(size.ToString(), out plusLength);
                             minusLength = plusLength;
                             break;
                         }
                         case TabStop.StandardDeviation:
                         {
-                            double size = (double)plotArea.Height / (valueAxis.Ticks.Count - 1) * (average * errorBars.GetValue() / valueAxis.GetMajorUnit());
+                            double size = tickInterval * (average * errorBars.GetValue() / valueAxis.GetMajorUnit());
                             float.TryParse(size.ToString(), out plusLength);
                             minusLength = plusLength;
                             deviationY = (float)(average / (maximum - minimum) * plotArea.Height) - plotArea.Y / points.Count;
@@ -261,11 +262,11 @@ internal partial struct ChartLayoutHelper2
                             // 0.8 when the plot is taller than it is wide, whatever the data.
                             if (plotArea.Height <= plotArea.Width)
                             {
-                                plusLength = (float)((double)plotArea.Height / (valueAxis.Ticks.Count - 1) * 1.2);
+                                plusLength = (float)(tickInterval * 1.2);
                             }
                             else
                             {
-                                plusLength = (float)((double)plotArea.Height / (valueAxis.Ticks.Count - 1) * 0.8);
+                                plusLength = (float)(tickInterval * 0.8);
                             }
 
                             minusLength = plusLength;
