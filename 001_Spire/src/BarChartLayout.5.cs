@@ -200,6 +200,7 @@ internal partial struct BarChartLayout
                 {
                     double size;
                     double customValue;
+                    double tickInterval = valueAxis.pci.Count > 1 ? (double)bounds.Height / (valueAxis.pci.Count - 1) : 0d;
                     switch (dataLabel.__n7902699be42c8a8e46fbbb45())
                     {
                         case TabStop.Custom:
@@ -272,11 +273,11 @@ internal partial struct BarChartLayout
                         case TabStop.Auto:
                             if (bounds.Height <= bounds.Width)
                             {
-                                labelWidth = (float)((double)bounds.Height / (valueAxis.pci.Count - 1) * 1.2);
+                                labelWidth = (float)(tickInterval * 1.2);
                             }
                             else
                             {
-                                labelWidth = (float)((double)bounds.Height / (valueAxis.pci.Count - 1) * 0.8);
+                                labelWidth = (float)(tickInterval * 0.8);
                             }
                             labelHeight = labelWidth;
                             break;
