@@ -184,6 +184,7 @@ internal partial struct BarChartLayout
                 float minusSize = 0f;
                 if (errorBar != null)
                 {
+                    double tickInterval = valueAxis.pci.Count > 1 ? (double)axisPlaceArea.Height / (valueAxis.pci.Count - 1) : 0d;
                     switch (errorBar.__n7902699be42c8a8e46fbbb45())
                     {
                         case TabStop.Custom:
@@ -209,7 +210,7 @@ internal partial struct BarChartLayout
                             // Error lengths are scaled by the plot height divided by the number of
                             // axis intervals (tick count minus one) times the value in major
                             // units.
-                            double plusLength = (double)axisPlaceArea.Height / (valueAxis.pci.Count - 1) * (customValue / valueAxis.__n8527a891e224136950ff32ca());
+                            double plusLength = tickInterval * (customValue / valueAxis.__n8527a891e224136950ff32ca());
                             // Round-tripping through a string leaves plusSize at zero if the
                             // double is not a parsable float, e.g. NaN or infinity text in some
                             // cultures.
@@ -230,27 +231,27 @@ internal partial struct BarChartLayout
                             {
                                 ErrorLogger.aepy(ex);
                             }
-                            double minusLength = (double)axisPlaceArea.Height / (valueAxis.pci.Count - 1) * (customValue / valueAxis.__n8527a891e224136950ff32ca());
+                            double minusLength = tickInterval * (customValue / valueAxis.__n8527a891e224136950ff32ca());
                             float.TryParse(minusLength.ToString(), out minusSize);
                             break;
                         }
                         case TabStop.FixedValue:
                         {
-                            double fixedLength = (double)axisPlaceArea.Height / (valueAxis.pci.Count - 1) * (errorBar.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
+                            double fixedLength = tickInterval * (errorBar.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
                             float.TryParse(fixedLength.ToString(), out plusSize);
                             minusSize = plusSize;
                             break;
                         }
                         case TabStop.Percentage:
                         {
-                            double percentLength = (double)axisPlaceArea.Height / (valueAxis.pci.Count - 1) * (dataPoint.__n3fdba35f04dc8c462986c992() / valueAxis.__n8527a891e224136950ff32ca() * (errorBar.__n4e07408562bedb8b60ce05c1() / 100d));
+                            double percentLength = tickInterval * (dataPoint.__n3fdba35f04dc8c462986c992() / valueAxis.__n8527a891e224136950ff32ca() * (errorBar.__n4e07408562bedb8b60ce05c1() / 100d));
                             float.TryParse(percentLength.ToString(), out plusSize);
                             minusSize = plusSize;
                             break;
                         }
                         case TabStop.StandardDeviation:
                         {
-                            double deviationLength = (double)axisPlaceArea.Height / (valueAxis.pci.Count - 1) * (average * errorBar.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
+                            double deviationLength = tickInterval * (average * errorBar.__n4e07408562bedb8b60ce05c1() / valueAxis.__n8527a891e224136950ff32ca());
                             float.TryParse(deviationLength.ToString(), out plusSize);
                             minusSize = plusSize;
                             // The standard-deviation error bar is anchored at a vertical position
@@ -287,11 +288,11 @@ internal partial struct BarChartLayout
                             // when the plot area is wide rather than tall.
                             if (axisPlaceArea.Height <= axisPlaceArea.Width)
                             {
-                                plusSize = (float)((double)axisPlaceArea.Height / (valueAxis.pci.Count - 1) * 1.2);
+                                plusSize = (float)(tickInterval * 1.2);
                             }
                             else
                             {
-                                plusSize = (float)((double)axisPlaceArea.Height / (valueAxis.pci.Count - 1) * 0.8);
+                                plusSize = (float)(tickInterval * 0.8);
                             }
                             minusSize = plusSize;
                             break;
