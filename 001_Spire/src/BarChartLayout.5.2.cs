@@ -211,6 +211,7 @@ internal partial struct BarChartLayout
                 if (errorBars != null)
                 {
                     double length;
+                    double tickInterval = valueAxis.Ticks.Count > 1 ? (double)rect.Height / (valueAxis.Ticks.Count - 1) : 0d;
                     switch (errorBars.GetValueType())
                     {
                         case LabelPosition2.Custom:
@@ -285,11 +286,11 @@ internal partial struct BarChartLayout
                         case LabelPosition2.StandardError:
                             if (rect.Height <= rect.Width)
                             {
-                                plus = (float)((double)rect.Height / (valueAxis.Ticks.Count - 1) * 1.2);
+                                plus = (float)(tickInterval * 1.2);
                             }
                             else
                             {
-                                plus = (float)((double)rect.Height / (valueAxis.Ticks.Count - 1) * 0.8);
+                                plus = (float)(tickInterval * 0.8);
                             }
                             minus = plus;
                             break;
