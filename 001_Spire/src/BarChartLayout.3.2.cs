@@ -177,6 +177,7 @@ internal partial struct BarChartLayout
 				if (label != null)
 				{
 					float labelY = 0f;
+					double tickInterval = valueAxis.Ticks.Count > 1 ? (double)bounds.Height / (valueAxis.Ticks.Count - 1) : 0d;
 					switch (label.GetPosition())
 					{
 						case LabelPosition2.Custom:
@@ -192,7 +193,7 @@ internal partial struct BarChartLayout
 							}
 							// Custom sizes are per point and scaled by pixels per major unit. A
 							// missing entry, or one that fails to convert, gives size 0.
-							double scaledWidth = (double)bounds.Height / (valueAxis.Ticks.Count - 1) * (size / valueAxis.GetMajorUnit());
+							double scaledWidth = tickInterval * (size / valueAxis.GetMajorUnit());
 							float.TryParse(scaledWidth.ToString(), out labelWidth);
 							try
 							{
@@ -202,27 +203,27 @@ internal partial struct BarChartLayout
 							{
 								ErrorLogger.Log(ex);
 							}
-							double scaledHeight = (double)bounds.Height / (valueAxis.Ticks.Count - 1) * (size / valueAxis.GetMajorUnit());
+							double scaledHeight = tickInterval * (size / valueAxis.GetMajorUnit());
 							float.TryParse(scaledHeight.ToString(), out labelHeight);
 							break;
 						}
 						case LabelPosition2.Fixed:
 						{
-							double size = (double)bounds.Height / (valueAxis.Ticks.Count - 1) * (label.GetSize() / valueAxis.GetMajorUnit());
+							double size = tickInterval * (label.GetSize() / valueAxis.GetMajorUnit());
 							float.TryParse(size.ToString(), out labelWidth);
 							labelHeight = labelWidth;
 							break;
 						}
 						case LabelPosition2.Proportional:
 						{
-							double size = (double)bounds.Height / (valueAxis.Ticks.Count - 1) * (current.GetValue() / valueAxis.GetMajorUnit() * (label.GetSize() / 100d));
+							double size = tickInterval * (current.GetValue() / valueAxis.GetMajorUnit() * (label.GetSize() / 100d));
 							float.TryParse(size.ToString(), out labelWidth);
 							labelHeight = labelWidth;
 							break;
 						}
 						case LabelPosition2.Average:
 						{
-							double size = (double)bounds.Height / (valueAxis.Ticks.Count - 1) * (average * label.GetSize() / valueAxis.GetMajorUnit());
+							double size = tickInterval * (average * label.GetSize() / valueAxis.GetMajorUnit());
 							float.TryParse(size.ToString(), out labelWidth);
 							labelHeight = labelWidth;
 							// Average labels get their own y from the series average and ignore
@@ -234,11 +235,11 @@ internal partial struct BarChartLayout
 						{
 							if (bounds.Height <= bounds.Width)
 							{
-								labelWidth = (float)((double)bounds.Height / (valueAxis.Ticks.Count - 1) * 1.2);
+								labelWidth = (float)(tickInterval * 1.2);
 							}
 							else
 							{
-								labelWidth = (float)((double)bounds.Height / (valueAxis.Ticks.Count - 1) * 0.8);
+								labelWidth = (float)(tickInterval * 0.8);
 							}
 							labelHeight = labelWidth;
 							break;
