@@ -180,6 +180,7 @@ internal partial struct BarChartLayout2
                 {
                     LabelPosition2 position = label.__n7902699be42c8a8e46fbbb45();
                     double scaled;
+                    double tickInterval = valueAxis.pcl.Count > 1 ? (double)bounds.Height / (valueAxis.pcl.Count - 1) : 0d;
                     switch (position)
                     {
                         case LabelPosition2.PerPoint:
@@ -244,9 +245,9 @@ internal partial struct BarChartLayout2
                             break;
                         case LabelPosition2.Auto:
                             if (bounds.Height <= bounds.Width)
-                                labelWidth = (float) ((double)bounds.Height / (valueAxis.pcl.Count - 1) * 1.2);
+                                labelWidth = (float) (tickInterval * 1.2);
                             else
-                                labelWidth = (float) ((double)bounds.Height / (valueAxis.pcl.Count - 1) * 0.8);
+                                labelWidth = (float) (tickInterval * 0.8);
                             labelHeight = labelWidth;
                             break;
                     }
