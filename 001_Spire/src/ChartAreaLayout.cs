@@ -142,6 +142,7 @@ internal partial struct ChartAreaLayout
 			float minus = 0f;
 			if (errorBars != null)
 			{
+				double tickInterval = bc.pci.Count > 1 ? (double)rect.Height / (bc.pci.Count - 1) : 0d;
 				switch (errorBars.__n7902699be42c8a8e46fbbb45())
 				{
 					case TabStop.Custom:
@@ -161,8 +162,8 @@ internal partial struct ChartAreaLayout
 							// Error heights are scaled by rect.Height / (tick count - 1) per major
 							// unit. For example, Height 300 with 4 ticks gives 100 px per unit, so
 							// with a major unit of 10 a custom value of 5 gives 50 px. One tick
-							// leaves no finite scale.
-							double plusHeight = (double)rect.Height / (bc.pci.Count - 1) * (custom / bc.__n8527a891e224136950ff32ca());
+							// gives zero.
+							double plusHeight = tickInterval * (custom / bc.__n8527a891e224136950ff32ca());
 							// The round trip through a string yields 0 when the text does not
 							// parse; out-of-range doubles become infinity rather than failing.
 							float.TryParse(plusHeight.ToString(), out plus);
@@ -174,27 +175,27 @@ internal partial struct ChartAreaLayout
 							{
 								ErrorLogger.aepy(ex);
 							}
-							double minusHeight = (double)rect.Height / (bc.pci.Count - 1) * (custom / bc.__n8527a891e224136950ff32ca());
+							double minusHeight = tickInterval * (custom / bc.__n8527a891e224136950ff32ca());
 							float.TryParse(minusHeight.ToString(), out minus);
 						}
 						break;
 					case TabStop.FixedValue:
 						{
-							double d = (double)rect.Height / (bc.pci.Count - 1) * (errorBars.__n4e07408562bedb8b60ce05c1() / bc.__n8527a891e224136950ff32ca());
+							double d = tickInterval * (errorBars.__n4e07408562bedb8b60ce05c1() / bc.__n8527a891e224136950ff32ca());
 							float.TryParse(d.ToString(), out plus);
 							minus = plus;
 						}
 						break;
 					case TabStop.Percentage:
 						{
-							double d = (double)rect.Height / (bc.pci.Count - 1) * (point.__n3fdba35f04dc8c462986c992() / bc.__n8527a891e224136950ff32ca() * (errorBars.__n4e07408562bedb8b60ce05c1() / 100d));
+							double d = tickInterval * (point.__n3fdba35f04dc8c462986c992() / bc.__n8527a891e224136950ff32ca() * (errorBars.__n4e07408562bedb8b60ce05c1() / 100d));
 							float.TryParse(d.ToString(), out plus);
 							minus = plus;
 						}
 						break;
 					case TabStop.StandardDeviation:
 						{
-							double d = (double)rect.Height / (bc.pci.Count - 1) * (deviation * errorBars.__n4e07408562bedb8b60ce05c1() / bc.__n8527a891e224136950ff32ca());
+							double d = tickInterval * (deviation * errorBars.__n4e07408562bedb8b60ce05c1() / bc.__n8527a891e224136950ff32ca());
 							float.TryParse(d.ToString(), out plus);
 							minus = plus;
 							// The bar is centred on the series average rather than on the point,
@@ -206,9 +207,9 @@ internal partial struct ChartAreaLayout
 						break;
 					case TabStop.StandardError:
 						if (rect.Height <= rect.Width)
-							plus = (float)((double)rect.Height / (bc.pci.Count - 1) * 1.2);
+							plus = (float)(tickInterval * 1.2);
 						else
-							plus = (float)((double)rect.Height / (bc.pci.Count - 1) * 0.8);
+							plus = (float)(tickInterval * 0.8);
 						minus = plus;
 						break;
 				}
@@ -352,6 +353,7 @@ internal partial struct ChartAreaLayout
 			float minus = 0f;
 			if (errorBars != null)
 			{
+				double tickInterval = bc.pci.Count > 1 ? (double)rect.Height / (bc.pci.Count - 1) : 0d;
 				switch (errorBars.__n7902699be42c8a8e46fbbb45())
 				{
 					case TabStop.Custom:
@@ -365,7 +367,7 @@ internal partial struct ChartAreaLayout
 							{
 								ErrorLogger.aepy(ex);
 							}
-							double plusHeight = (double)rect.Height / (bc.pci.Count - 1) * (custom / bc.__n8527a891e224136950ff32ca());
+							double plusHeight = tickInterval * (custom / bc.__n8527a891e224136950ff32ca());
 							float.TryParse(plusHeight.ToString(), out plus);
 							try
 							{
@@ -375,27 +377,27 @@ internal partial struct ChartAreaLayout
 							{
 								ErrorLogger.aepy(ex);
 							}
-							double minusHeight = (double)rect.Height / (bc.pci.Count - 1) * (custom / bc.__n8527a891e224136950ff32ca());
+							double minusHeight = tickInterval * (custom / bc.__n8527a891e224136950ff32ca());
 							float.TryParse(minusHeight.ToString(), out minus);
 						}
 						break;
 					case TabStop.FixedValue:
 						{
-							double d = (double)rect.Height / (bc.pci.Count - 1) * (errorBars.__n4e07408562bedb8b60ce05c1() / bc.__n8527a891e224136950ff32ca());
+							double d = tickInterval * (errorBars.__n4e07408562bedb8b60ce05c1() / bc.__n8527a891e224136950ff32ca());
 							float.TryParse(d.ToString(), out plus);
 							minus = plus;
 						}
 						break;
 					case TabStop.Percentage:
 						{
-							double d = (double)rect.Height / (bc.pci.Count - 1) * (point.__n3fdba35f04dc8c462986c992() / bc.__n8527a891e224136950ff32ca() * (errorBars.__n4e07408562bedb8b60ce05c1() / 100d));
+							double d = tickInterval * (point.__n3fdba35f04dc8c462986c992() / bc.__n8527a891e224136950ff32ca() * (errorBars.__n4e07408562bedb8b60ce05c1() / 100d));
 							float.TryParse(d.ToString(), out plus);
 							minus = plus;
 						}
 						break;
 					case TabStop.StandardDeviation:
 						{
-							double d = (double)rect.Height / (bc.pci.Count - 1) * (deviation * errorBars.__n4e07408562bedb8b60ce05c1() / bc.__n8527a891e224136950ff32ca());
+							double d = tickInterval * (deviation * errorBars.__n4e07408562bedb8b60ce05c1() / bc.__n8527a891e224136950ff32ca());
 							float.TryParse(d.ToString(), out plus);
 							minus = plus;
 							double centerDelta = (average - baseValue) / (axMax - axMin) * rect.Height;
@@ -405,9 +407,9 @@ internal partial struct ChartAreaLayout
 						break;
 					case TabStop.StandardError:
 						if (rect.Height <= rect.Width)
-							plus = (float)((double)rect.Height / (bc.pci.Count - 1) * 1.2);
+							plus = (float)(tickInterval * 1.2);
 						else
-							plus = (float)((double)rect.Height / (bc.pci.Count - 1) * 0.8);
+							plus = (float)(tickInterval * 0.8);
 						minus = plus;
 						break;
 				}
