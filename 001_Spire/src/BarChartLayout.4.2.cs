@@ -157,6 +157,7 @@ internal partial struct BarChartLayout
 					LabelPosition2 kind = label.GetPosition();
 					float labelY = 0f;
 					double size;
+					double tickInterval = valueAxis.Ticks.Count > 1 ? (double)bounds.Height / (valueAxis.Ticks.Count - 1) : 0d;
 					switch (kind)
 					{
 						case LabelPosition2.Custom:
@@ -173,7 +174,7 @@ internal partial struct BarChartLayout
 							// Indicator lengths are turned into pixels through the tick spacing:
 							// plot height over the number of tick intervals, times the amount in
 							// major units.
-							size = (double)bounds.Height / (valueAxis.Ticks.Count - 1) * (amount / valueAxis.GetMajorUnit());
+							size = tickInterval * (amount / valueAxis.GetMajorUnit());
 							// The size is passed through its string form, so a value that does not
 							// parse leaves the length at zero.
 							float.TryParse(size.ToString(), out plus);
@@ -185,22 +186,22 @@ internal partial struct BarChartLayout
 							{
 								ErrorLogger.Log(ex);
 							}
-							size = (double)bounds.Height / (valueAxis.Ticks.Count - 1) * (amount / valueAxis.GetMajorUnit());
+							size = tickInterval * (amount / valueAxis.GetMajorUnit());
 							float.TryParse(size.ToString(), out minus);
 							break;
 						}
 						case LabelPosition2.Fixed:
-							size = (double)bounds.Height / (valueAxis.Ticks.Count - 1) * (label.GetAmount() / valueAxis.GetMajorUnit());
+							size = tickInterval * (label.GetAmount() / valueAxis.GetMajorUnit());
 							float.TryParse(size.ToString(), out plus);
 							minus = plus;
 							break;
 						case LabelPosition2.Percentage:
-							size = (double)bounds.Height / (valueAxis.Ticks.Count - 1) * (current.GetValue() / valueAxis.GetMajorUnit() * (label.GetAmount() / 100d));
+							size = tickInterval * (current.GetValue() / valueAxis.GetMajorUnit() * (label.GetAmount() / 100d));
 							float.TryParse(size.ToString(), out plus);
 							minus = plus;
 							break;
 						case LabelPosition2.StandardDeviation:
-							size = (double)bounds.Height / (valueAxis.Ticks.Count - 1) * (average * label.GetAmount() / valueAxis.GetMajorUnit());
+							size = tickInterval * (average * label.GetAmount() / valueAxis.GetMajorUnit());
 							float.TryParse(size.ToString(), out plus);
 							minus = plus;
 							// Standard deviation indicators are drawn at a Y derived from the
@@ -209,9 +210,9 @@ internal partial struct BarChartLayout
 							break;
 						case LabelPosition2.StandardError:
 							if (bounds.Height <= bounds.Width)
-								plus = (float)((double)bounds.Height / (valueAxis.Ticks.Count - 1) * 1.2);
+								plus = (float)(tickInterval * 1.2);
 							else
-								plus = (float)((double)bounds.Height / (valueAxis.Ticks.Count - 1) * 0.8);
+								plus = (float)(tickInterval * 0.8);
 							minus = plus;
 							break;
 					}
