@@ -53,8 +53,9 @@ internal struct PlotLayoutBuilder
 		double averageX = 0.0;
 		double averageY = 0.0;
 		// The averages feed the standard deviation bars. Points that are null or fail the first
-		// check are left out of the sum, but the divisor is still pointCount. With values 2, 4 and
-		// one skipped point, averageX is 6 / 3 = 2, not 3.
+		// check are left out of the sum and of the divisor. With values 2, 4 and one skipped
+		// point, averageX is 6 / 2 = 3.
+		int summedCount = 0;
 		for (int averageIndex = 0; averageIndex < pointCount; averageIndex++)
 		{
 			DataPoint2 averagePoint = dataPoints.ahyk(averageIndex);
@@ -62,11 +63,12 @@ internal struct PlotLayoutBuilder
 			{
 				averageX += averagePoint.__n19581e27de7ced00ff1ce50b();
 				averageY += averagePoint.__n3fdba35f04dc8c462986c992();
+				summedCount++;
 			}
 		}
-		// A pointCount of zero yields NaN here, and the loop below then does nothing.
-		averageX /= pointCount;
-		averageY /= pointCount;
+		// No summed point yields NaN here, and the loop below then draws no point.
+		averageX /= summedCount;
+		averageY /= summedCount;
 		for (int index = 0; index < pointCount; index++)
 		{
 			DataPoint2 point = dataPoints.ahyk(index);
