@@ -51,6 +51,7 @@ internal partial struct ChartLabelLayout
 
         double averageX = 0d;
         double averageY = 0d;
+        int summedCount = 0;
         for (int i = 0; i < pointCount; i++)
         {
             DataPoint2 point = points.ItemAt(i);
@@ -58,13 +59,13 @@ internal partial struct ChartLabelLayout
             {
                 averageX += point.GetX();
                 averageY += point.GetY();
+                summedCount++;
             }
         }
-        // This divides by pointCount, not by the number of non-empty points, so empty points pull
-        // the average toward zero. A pointCount of 0 yields NaN; the drawing loop then does not
-        // run.
-        averageX /= pointCount;
-        averageY /= pointCount;
+        // This divides by the number of non-empty points. No such point yields NaN; the drawing
+        // loop then draws no point.
+        averageX /= summedCount;
+        averageY /= summedCount;
 
         for (int index = 0; index < pointCount; index++)
         {
