@@ -54,10 +54,11 @@ internal struct ChartRenderer3
         double maxBubbleSize = GetMaxBubbleSize(allSeries);
         int seriesIndex = series.GetIndex();
         PointCollection points = series.GetDataPoints();
-        // The sums skip empty points but are still divided by the full pointCount, so the averages
-        // count empty slots as zero. A pointCount of zero gives NaN here.
+        // The sums skip empty points and are divided by the number of summed points. No summed
+        // point gives NaN here.
         double averageX = 0d;
         double averageY = 0d;
+        int summedCount = 0;
         for (int i = 0; i < pointCount; i++)
         {
             DataPoint2 point = points.GetPoint(i);
@@ -67,9 +68,10 @@ internal struct ChartRenderer3
             }
             averageX += point.GetX();
             averageY += point.GetY();
+            summedCount++;
         }
-        averageX /= pointCount;
-        averageY /= pointCount;
+        averageX /= summedCount;
+        averageY /= summedCount;
 
         for (int index = 0; index < pointCount; index++)
         {
