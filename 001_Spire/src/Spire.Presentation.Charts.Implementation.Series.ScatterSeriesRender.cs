@@ -59,10 +59,11 @@ internal struct BubbleChartLayout
         int seriesIndex = series.GetIndex();
         DataPointCollection2 points = series.GetDataPoints();
 
-        // These means feed only the standard deviation error bars. The divisor is pointCount, not
-        // the number of points that were summed.
+        // These means feed only the standard deviation error bars. The divisor is the number of
+        // points that were summed.
         double meanX = 0d;
         double meanY = 0d;
+        int summedCount = 0;
         for (int index = 0; index < pointCount; index++)
         {
             DataPoint point = points.GetItem(index);
@@ -72,9 +73,10 @@ internal struct BubbleChartLayout
             }
             meanX += point.GetX();
             meanY += point.GetY();
+            summedCount++;
         }
-        meanX /= pointCount;
-        meanY /= pointCount;
+        meanX /= summedCount;
+        meanY /= summedCount;
 
         for (int index = 0; index < pointCount; index++)
         {
