@@ -356,14 +356,14 @@ internal partial class LabelLayout
                     }
                 }
 
-                // Up/down bars span from the first series to the series at the last scaler
-                // position. A category lacking either gets no bar.
+                // Up/down bars span from the first series row to the last series row. A category
+                // lacking either gets no bar.
                 if (rowIndex == 0)
                 {
                     firstY = location.Y;
                     hasFirst = true;
                 }
-                else if (rowIndex == seriesCount - 1)
+                else if (rowIndex == rows.Count - 1)
                 {
                     lastY = location.Y;
                     hasLast = true;
