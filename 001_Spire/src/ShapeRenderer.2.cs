@@ -142,19 +142,18 @@ internal partial class ShapeRenderer
                     double dy = quad[1].Y - quad[0].Y;
                     double length = System.Math.Sqrt(dx * dx + dy * dy);
                     // Zero-length segments give no face and no direction for the inside test.
-                    if (length < 1.4012984643248171E-45)
+                    if (length >= 1.4012984643248171E-45)
                     {
-                        continue;
+                        dx /= length / 2.0;
+                        dy /= length / 2.0;
+                        // The test point lies a tenth of the way along the edge and is pushed off it
+                        // sideways by 2 units. IsVisible then tells which side the fill lies on, and
+                        // the face stores that.
+                        float testX = (float)(quad[0].X + dx * length / 20.0 - dy);
+                        float testY = (float)(quad[0].Y + dy * length / 20.0 + dx);
+                        bool inside = path.IsVisible(testX, testY);
+                        faces.Add(new PointSetBounds((Point3D[])quad.Clone(), inside));
                     }
-                    dx /= length / 2.0;
-                    dy /= length / 2.0;
-                    // The test point lies a tenth of the way along the edge and is pushed off it
-                    // sideways by 2 units. IsVisible then tells which side the fill lies on, and
-                    // the face stores that.
-                    float testX = (float)(quad[0].X + dx * length / 20.0 - dy);
-                    float testY = (float)(quad[0].Y + dy * length / 20.0 + dx);
-                    bool inside = path.IsVisible(testX, testY);
-                    faces.Add(new PointSetBounds((Point3D[])quad.Clone(), inside));
                 }
                 // A closed figure whose end is more than 0.5 (Manhattan distance) from its start
                 // gets one more face to close the gap.
