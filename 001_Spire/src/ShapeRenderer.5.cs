@@ -234,7 +234,7 @@ internal partial class ShapeRenderer
         if (GetParentGroup() == null || GetParentGroup().GetSlide() == null)
             return;
 
-        byte[] text = new UnicodeEncoding().GetBytes(title);
+        byte[] text = new UnicodeEncoding().GetBytes(title == null ? "" : title);
         // Two extra zero bytes end the UTF-16 text with one NUL character, which GetTitle strips
         // again on reading.
         byte[] data = new byte[text.Length + 2];
@@ -274,7 +274,7 @@ internal partial class ShapeRenderer
         if (GetParentGroup() == null || GetParentGroup().GetSlide() == null)
             return;
 
-        byte[] text = new UnicodeEncoding().GetBytes(description);
+        byte[] text = new UnicodeEncoding().GetBytes(description == null ? "" : description);
         byte[] data = new byte[text.Length + 2];
         Array.Copy(text, 0, data, 0, text.Length);
         data[data.Length - 1] = 0;
