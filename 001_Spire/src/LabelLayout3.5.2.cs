@@ -109,6 +109,7 @@ internal partial struct LabelLayout3
             var seriesPosition = current.IndexInParent();
             System.Drawing.Pen pen = StrokeDrawing.CreatePen(current.Trigger());
             var row = new System.Collections.ArrayList();
+            var categoryRow = new System.Collections.ArrayList();
             for (var pointIndex = 0; pointIndex < categoryCount; pointIndex++)
             {
                 var point = current.Values2().GetAt(pointIndex);
@@ -117,6 +118,7 @@ internal partial struct LabelLayout3
                     // A null placeholder keeps row positions aligned with category indexes, which
                     // the high-low pass depends on.
                     row.Add(null);
+                    categoryRow.Add(null);
                     continue;
                 }
 
@@ -253,10 +255,10 @@ internal partial struct LabelLayout3
                 }
 
                 var location = new System.Drawing.PointF(x, y);
+                categoryRow.Add(location);
                 // Each point is inserted before the first non-null point with a greater X, so the
-                // row ends up sorted by X when the category axis is reversed. Because the row
-                // index can then differ from the category index, the high-low pass may pair points
-                // by insertion order instead of by category.
+                // row ends up sorted by X when the category axis is reversed. The high-low pass
+                // reads categoryRow instead, which keeps the category order.
                 if (row.Count == 0)
                 {
                     row.Add(location);
@@ -306,7 +308,7 @@ internal partial struct LabelLayout3
                 RenderPathSegments(context, series, row, pen, plotArea);
             }
 
-            seriesPoints.Add(row);
+            seriesPoints.Add(categoryRow);
         }
 
         for (var categoryIndex = 0; categoryIndex < categoryCount; categoryIndex++)
