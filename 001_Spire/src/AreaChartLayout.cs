@@ -73,16 +73,21 @@ internal partial struct AreaChartLayout
         DataPointList dataPoints = lineSeriesItem.GetPoints();
 
         double average = 0d;
+        int averagedCount = 0;
         for (int i = 0; i < categoryCount; i++)
         {
             DataPoint2 item = dataPoints.GetAt(i);
             if (item != null && !item.IsEmpty())
+            {
                 average += item.Value();
+                averagedCount++;
+            }
         }
-        // Empty or missing points add nothing to the sum but are still counted, so they pull the
-        // average towards zero. If the categoryCount parameter were zero this would be a division
-        // by zero, but the count check at the top returns first.
-        average /= categoryCount;
+        // Empty or missing points are left out of both the sum and the divisor.
+        if (averagedCount > 0)
+        {
+            average /= averagedCount;
+        }
         double deviation = 0d;
         for (int k = 0; k < categoryCount; k++)
         {
@@ -271,15 +276,21 @@ internal partial struct AreaChartLayout
         ArrayList points = new ArrayList();
 
         double average = 0d;
+        int averagedCount = 0;
         for (int i = 0; i < categoryCount; i++)
         {
             DataPoint2 item = lineSeriesItem.GetPoints().GetAt(i);
             if (item != null && !item.IsEmpty())
+            {
                 average += item.Value();
+                averagedCount++;
+            }
         }
-        // Empty points count towards the divisor here as well. An empty category list would make
-        // this a division by zero.
-        average /= categoryCount;
+        // Empty points are left out of the divisor here as well.
+        if (averagedCount > 0)
+        {
+            average /= averagedCount;
+        }
         double deviation = 0d;
         for (int k = 0; k < categoryCount; k++)
         {
