@@ -63,17 +63,21 @@ internal partial struct BarChartLayout
 
         double slotHeight = (double)bounds.Height / (double)slotCount;
         double average = 0d;
+        int averagedCount = 0;
         for (int index = 0; index < numcate; index++)
         {
             DataPoint3 point = series.GetPoints().GetPoint(index);
             if (point != null && !point.IsEmpty())
             {
                 average += point.GetValue();
+                averagedCount++;
             }
         }
-        // Empty and null points add nothing but still count in the divisor, so the average is
-        // taken over every category.
-        average /= numcate;
+        // Empty and null points are left out of both the sum and the divisor.
+        if (averagedCount > 0)
+        {
+            average /= averagedCount;
+        }
 
         for (int index = 0; index < numcate; index++)
         {
