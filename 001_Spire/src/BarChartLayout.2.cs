@@ -178,15 +178,21 @@ internal partial struct BarChartLayout
         double unitHeight = (double)plotArea.Height / (double)unitCount;
         //数据点平均值
         double average = 0d;
+        int averagedCount = 0;
         for (int k = 0; k < categoryCount; k++)
         {
             DataPoint2 dataPoint = series.GetDataPoints().GetPoint(k);
             if (dataPoint != null && !dataPoint.IsEmpty())
+            {
                 average += dataPoint.GetValue();
+                averagedCount++;
+            }
         }
-        // The sum includes only non-empty points but divides by every category, so empty points
-        // pull the average toward zero. With no categories this divides by zero and yields NaN.
-        average /= categoryCount;
+        // The sum and the divisor include only non-empty points. With none the average stays 0.
+        if (averagedCount > 0)
+        {
+            average /= averagedCount;
+        }
 
         for (int index = 0; index < categoryCount; index++)
         {
