@@ -60,16 +60,20 @@ internal partial struct BarChartLayout
 		double slotHeight = (double)bounds.Height / (double)slotCount;
 		ArrayList connectorPoints = new ArrayList();
 		double average = 0d;
+		int averagedCount = 0;
 		for (int pointIndex = 0; pointIndex < categoryCount; pointIndex++)
 		{
 			DataPoint3 point = series.GetDataPoints().GetAt(pointIndex);
 			if (point == null || point.IsEmpty())
 				continue;
 			average += point.GetValue();
+			averagedCount++;
 		}
-		// Empty points add nothing but still count in the divisor, so the average is taken over
-		// every category.
-		average /= categoryCount;
+		// Empty points are left out of both the sum and the divisor.
+		if (averagedCount > 0)
+		{
+			average /= averagedCount;
+		}
 
 		for (int index = 0; index < categoryCount; index++)
 		{
