@@ -68,17 +68,21 @@ internal partial struct BarChartLayout
 
         // Average of all values of the series.
         double average = 0d;
+        int averagedCount = 0;
         for (int k = 0; k < categoryCount; k++)
         {
             DataPoint2 point = chartData.axuv().ahyk(k);
             if (point != null && !point.__n5feceb66ffc86f38d952786c())
             {
                 average += point.__n3fdba35f04dc8c462986c992();
+                averagedCount++;
             }
         }
-        // Divides by the full category count, including hidden and null points; with zero
-        // categories this yields NaN, though the loops below then do nothing.
-        average /= categoryCount;
+        // Divides by the number of summed points, leaving out hidden and null points.
+        if (averagedCount > 0)
+        {
+            average /= averagedCount;
+        }
 
         ArrayList connectorList = new ArrayList();
         for (int index = 0; index < categoryCount; index++)
