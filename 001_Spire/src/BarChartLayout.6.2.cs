@@ -67,17 +67,22 @@ internal partial struct BarChartLayout
         double slotHeight = (double)bounds.Height / (double)slotCount;
         ArrayList connectors = new ArrayList();
         // The mean of the non-empty point values. It feeds only the standard-deviation error bars.
-        // With no categories, pointCount is zero and the division gives NaN.
+        // With no non-empty point it stays 0.
         double average = 0d;
+        int averagedCount = 0;
         for (int index = 0; index < pointCount; index++)
         {
             DataPoint3 point = series.GetDataPoints().GetPoint(index);
             if (point != null && !point.IsEmpty())
             {
                 average += point.GetValue();
+                averagedCount++;
             }
         }
-        average /= pointCount;
+        if (averagedCount > 0)
+        {
+            average /= averagedCount;
+        }
 
         for (int pointIndex = 0; pointIndex < pointCount; pointIndex++)
         {
