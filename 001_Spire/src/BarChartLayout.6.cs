@@ -50,15 +50,18 @@ internal partial struct BarChartLayout
 
     double slotHeight = (double)plotArea.Height / (double)slotCount;
     double average = 0d;
+    int averagedCount = 0;
     for (int i = 0; i < categoryCount; i++) {
       DataPoint2 point = series.DataPoints().GetPoint(i);
       if (point != null && !point.IsBlank()) {
         average += point.Value();
+        averagedCount++;
       }
     }
-    // The sum skips blank and missing points but the count does not, so blanks pull the mean
-    // toward zero.
-    average /= categoryCount;
+    // The sum and the count both skip blank and missing points.
+    if (averagedCount > 0) {
+      average /= averagedCount;
+    }
 
     ArrayList connectorBars = new ArrayList();
     for (int index = 0; index < categoryCount; index++) {
