@@ -67,17 +67,21 @@ internal partial struct BarChartLayout
         PointCollection points = series.GetDataPoints();
 
         double average = 0d;
+        int averagedCount = 0;
         for (int index = 0; index < pointCount; index++)
         {
             DataPoint2 point = points.GetPoint(index);
             if (point != null && !point.IsEmpty())
             {
                 average += point.GetValue();
+                averagedCount++;
             }
         }
-        // Empty and null points add nothing here but still count in the divisor, so they pull the
-        // average toward zero.
-        average /= pointCount;
+        // Empty and null points are left out of both the sum and the divisor.
+        if (averagedCount > 0)
+        {
+            average /= averagedCount;
+        }
 
         for (int pointIndex = 0; pointIndex < points.Count; pointIndex++)
         {
