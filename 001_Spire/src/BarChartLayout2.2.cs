@@ -179,15 +179,20 @@ internal partial struct BarChartLayout2
 
         double slotHeight = (double)areaBounds.Height / (double)slotCount;
         double averageValue = 0d;
+        int averagedCount = 0;
         for (int k = 0; k < pointCount; k++)
         {
             DataPoint2 point = chartSeries.axva().ahyq(k);
             if (point != null && !point.__n5feceb66ffc86f38d952786c())
             {
                 averageValue += point.__n3fdba35f04dc8c462986c992();
+                averagedCount++;
             }
         }
-        averageValue /= pointCount;
+        if (averagedCount > 0)
+        {
+            averageValue /= averagedCount;
+        }
 
         for (int j = 0; j < pointCount; j++)
         {
