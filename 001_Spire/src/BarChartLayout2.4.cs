@@ -70,16 +70,21 @@ internal partial struct BarChartLayout2
 		// later shifted back by half a row. This centres each bar on its tick.
 		double rowHeight = (double)bounds.Height / (double)maxScale;
 		double average = 0.0;
+		int averagedCount = 0;
 		for (int k = 0; k < num3; k++)
 		{
 			DataPoint2 point = series.axva().ahyq(k);
 			if (point != null && !point.__n5feceb66ffc86f38d952786c())
 			{
 				average += point.__n3fdba35f04dc8c462986c992();
+				averagedCount++;
 			}
 		}
-		// Divides by every category, including ones that were skipped or empty.
-		average /= num3;
+		// Divides by the number of summed points, leaving out skipped or empty ones.
+		if (averagedCount > 0)
+		{
+			average /= averagedCount;
+		}
 		ArrayList connectors = new ArrayList();
 		for (int index = 0; index < num3; index++)
 		{
