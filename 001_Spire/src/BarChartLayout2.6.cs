@@ -62,18 +62,22 @@ internal partial struct BarChartLayout2
 
         // Example: a 300-pixel-high plot with 4 slots gives 75 pixels per category.
         double slotHeight = (double) bounds.Height / slotCount;
-        // Mean of the non-hidden points over all categories, hidden ones counting as zero; only
-        // the Average marker sizing uses it.
+        // Mean of the non-hidden points; only the Average marker sizing uses it.
         double average = 0d;
+        int averagedCount = 0;
         for (int i = 0; i < categoryCount; i++)
         {
             DataPoint2 point = series.axva().ahyq(i);
             if (point != null && !point.__n5feceb66ffc86f38d952786c())
+            {
                 average += point.__n3fdba35f04dc8c462986c992();
+                averagedCount++;
+            }
         }
-        // With an empty category list this divides by zero, and as a double the result is NaN, not
-        // an exception.
-        average /= categoryCount;
+        if (averagedCount > 0)
+        {
+            average /= averagedCount;
+        }
 
         ArrayList connectors = new ArrayList();
         for (int index = 0; index < categoryCount; index++)
