@@ -68,17 +68,21 @@ internal partial struct BarChartLayout2
 		int seriesIndex = series.SeriesIndex();
 		DataPointList points = series.DataPoints();
 		double average = 0d;
+		int averagedCount = 0;
 		for (int i = 0; i < categoryCount; i++)
 		{
 			DataPoint2 item = points.ItemAt(i);
 			if (item != null && !item.IsBlank())
 			{
 				average += item.Value();
+				averagedCount++;
 			}
 		}
-		// Blank and missing points count toward categoryCount, so they lower the average rather
-		// than being skipped.
-		average /= categoryCount;
+		// Blank and missing points are skipped in both the sum and the divisor.
+		if (averagedCount > 0)
+		{
+			average /= averagedCount;
+		}
 
 		for (int i = 0; i < points.Count; i++)
 		{
