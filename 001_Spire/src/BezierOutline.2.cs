@@ -119,17 +119,22 @@ internal partial struct BezierOutline
 
             //平均值
             double average = 0d;
+            int averagedCount = 0;
             for (int index = 0; index < pointCount; index++)
             {
                 DataPoint item = dataPoints.aeoa(index);
                 if (item != null && !item.__n5feceb66ffc86f38d952786c())
                 {
                     average += item.__n3fdba35f04dc8c462986c992();
+                    averagedCount++;
                 }
             }
-            // The sum is divided by pointCount, not by the count of values added. Null points and
-            // points flagged by the check above therefore pull the average down.
-            average /= pointCount;
+            // The sum is divided by the count of values added, so null points and points flagged by
+            // the check above are left out.
+            if (averagedCount > 0)
+            {
+                average /= averagedCount;
+            }
 
             for (int pointIndex = 0; pointIndex < pointCount; pointIndex++)
             {
