@@ -99,20 +99,23 @@ internal partial struct BezierOutline
             int seriesNumber = current.GetIndex();
             ArrayList points = new ArrayList();
 
-            // The mean divides by categoryCount, so blank and missing points count as zero. Only
-            // the StandardDeviation error bars use it.
+            // The mean divides by the number of non-blank points. Only the StandardDeviation error
+            // bars use it.
             double mean = 0d;
+            int averagedCount = 0;
             for (int p = 0; p < categoryCount; p++)
             {
                 DataPoint point = builder.GetSeriesByIndex(seriesNumber).GetPoints().GetPoint(p);
                 if (point != null && !point.IsBlank())
                 {
                     mean += point.GetValue();
+                    averagedCount++;
                 }
             }
-            // When there are no categories this is 0/0, which gives NaN, but the point loop below
-            // then never runs.
-            mean /= categoryCount;
+            if (averagedCount > 0)
+            {
+                mean /= averagedCount;
+            }
 
             for (int p = 0; p < categoryCount; p++)
             {
