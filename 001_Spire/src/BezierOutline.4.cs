@@ -78,15 +78,18 @@ internal partial struct BezierOutline {
             ArrayList points = new ArrayList();
             DataPointCollection2 values = builder.GetSeries(index).GetPoints();
             double average = 0d;
-            // The mean counts blank points in the divisor but not in the sum, so blanks pull it
-            // toward zero.
+            int averagedCount = 0;
+            // The mean leaves blank points out of both the sum and the divisor.
             for (int k = 0; k < pointCount; k++) {
                 DataPoint point = values.GetAt(k);
                 if (point != null && !point.IsBlank()) {
                     average += point.GetValue();
+                    averagedCount++;
                 }
             }
-            average /= pointCount;
+            if (averagedCount > 0) {
+                average /= averagedCount;
+            }
             double deviation = 0d;
             for (int k = 0; k < pointCount; k++) {
                 DataPoint point = values.GetAt(k);
