@@ -72,18 +72,23 @@ internal partial struct BezierOutline
         series.avkt();
         ArrayList points = new ArrayList();
         DataPointCollection2 dataPoints = series.avkj();
-        // The mean divides by count, not by the number of points included, so skipped or null
-        // points still count in the denominator and pull the mean toward zero.
+        // The mean divides by the number of points included, so skipped or null points are left
+        // out.
         double average = 0d;
+        int averagedCount = 0;
         for (int i = 0; i < count; i++)
         {
             DataPoint point = dataPoints.aeoa(i);
             if (point != null && !point.__n5feceb66ffc86f38d952786c())
             {
                 average += point.__n3fdba35f04dc8c462986c992();
+                averagedCount++;
             }
         }
-        average /= count;
+        if (averagedCount > 0)
+        {
+            average /= averagedCount;
+        }
         for (int i = 0; i < count; i++)
         {
             DataPoint point = dataPoints.aeoa(i);
@@ -286,17 +291,20 @@ internal partial struct BezierOutline
         series.avkt();
         ArrayList points = new ArrayList();
         double average = 0d;
+        int averagedCount = 0;
         for (int i = 0; i < categoryCount; i++)
         {
             DataPoint point = series.avkj().aeoa(i);
             if (point != null && !point.__n5feceb66ffc86f38d952786c())
             {
                 average += point.__n3fdba35f04dc8c462986c992();
+                averagedCount++;
             }
         }
-        // With no categories this divides by zero; for a double that gives NaN rather than an
-        // exception.
-        average /= categoryCount;
+        if (averagedCount > 0)
+        {
+            average /= averagedCount;
+        }
         for (int i = 0; i < categoryCount; i++)
         {
             DataPoint point = series.avkj().aeoa(i);
