@@ -102,18 +102,23 @@ internal partial struct ChartAreaLayout
             ArrayList iCmdLst = new ArrayList();
             PointCollection points = seriesCollection.GetSeries(item.GetIndex()).GetPoints();
 
-            // Empty points add nothing, but the divisor is still pointCount. Example: values 2,
-            // empty, 4 average to 2.
+            // Empty points are left out of the sum and the divisor. Example: values 2, empty, 4
+            // average to 3.
             double average = 0d;
+            int averagedCount = 0;
             for (int i = 0; i < pointCount; i++)
             {
                 DataPoint2 point = points.GetPoint(i);
                 if (point != null && !point.IsEmpty())
                 {
                     average += point.GetValue();
+                    averagedCount++;
                 }
             }
-            average /= pointCount;
+            if (averagedCount > 0)
+            {
+                average /= averagedCount;
+            }
 
             for (int num13 = 0; num13 < pointCount; num13++)
             {
