@@ -89,14 +89,21 @@ internal partial struct ChartAreaLayout
             ArrayList points = new ArrayList();
 
             double average = 0d;
+            int averagedCount = 0;
             for (int n = 0; n < categoryCount; n++)
             {
                 DataPoint2 point = allSeries.GetSeries(currentIndex).GetPoints().GetPoint(n);
                 if (point != null && !point.IsBlank())
+                {
                     average += point.GetValue();
+                    averagedCount++;
+                }
             }
-            // Blank and missing points add nothing but still count in the divisor.
-            average /= categoryCount;
+            // Blank and missing points are left out of the sum and the divisor.
+            if (averagedCount > 0)
+            {
+                average /= averagedCount;
+            }
             double deviation = 0d;
             for (int n = 0; n < categoryCount; n++)
             {
