@@ -105,15 +105,20 @@ internal partial struct ChartAreaLayout
             // This is the mean of the non-empty values over all categories. Only the
             // standard-deviation error bar reads it.
             double average = 0d;
+            int averagedCount = 0;
             for (int i = 0; i < pointCount; i++)
             {
                 DataPoint2 point = currentPoints.GetPoint(i);
                 if (point != null && !point.IsEmpty())
                 {
                     average += point.GetValue();
+                    averagedCount++;
                 }
             }
-            average /= pointCount;
+            if (averagedCount > 0)
+            {
+                average /= averagedCount;
+            }
             double deviation = 0d;
             for (int i = 0; i < pointCount; i++)
             {
