@@ -72,17 +72,21 @@ internal partial struct ChartAreaLayout
 
 		// 计算平均值
 		double average = 0d;
+		int averagedCount = 0;
 		for (int k = 0; k < pointCount; k++)
 		{
 			DataPoint2 item = dataPoints.ahyk(k);
 			if (item != null && !item.__n5feceb66ffc86f38d952786c())
 			{
 				average += item.__n3fdba35f04dc8c462986c992();
+				averagedCount++;
 			}
 		}
-		// Empty or null points count in the divisor but add nothing, so they pull the average
-		// toward zero.
-		average /= pointCount;
+		// Empty or null points are left out of the sum and the divisor.
+		if (averagedCount > 0)
+		{
+			average /= averagedCount;
+		}
 
 		// 计算标准差
 		double deviation = 0d;
@@ -283,16 +287,20 @@ internal partial struct ChartAreaLayout
 
 		// 计算平均值
 		double average = 0d;
+		int averagedCount = 0;
 		for (int k = 0; k < count; k++)
 		{
 			DataPoint2 item = series.axuv().ahyk(k);
 			if (item != null && !item.__n5feceb66ffc86f38d952786c())
 			{
 				average += item.__n3fdba35f04dc8c462986c992();
+				averagedCount++;
 			}
 		}
-		// count is the size of the nested category list, not the point count, and 0 gives NaN.
-		average /= count;
+		if (averagedCount > 0)
+		{
+			average /= averagedCount;
+		}
 
 		// 计算标准差
 		double deviation = 0d;
