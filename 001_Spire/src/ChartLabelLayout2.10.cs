@@ -74,15 +74,19 @@ internal partial struct ChartLabelLayout2 {
       int stackIndex = allSeries.GetStackIndex( current, group, stackedTypes );
       int currentIndex = current.Index();
       ArrayList points = new ArrayList();
-      // Hidden and blank points add nothing to the sum, but the division still uses the full
-      // category count.
+      // Hidden and blank points are left out of the sum and of the division.
       double mean = 0d;
+      int averagedCount = 0;
       for ( int k = 0; k < categoryCount; k++ ) {
         DataPoint3 row = current.Points().GetPoint( k );
-        if ( row != null && !row.IsBlank() && !row.IsHidden() )
+        if ( row != null && !row.IsBlank() && !row.IsHidden() ) {
           mean += row.Value();
+          averagedCount++;
+        }
       }
-      mean /= categoryCount;
+      if (averagedCount > 0) {
+        mean /= averagedCount;
+      }
       for ( int pointIndex = 0; pointIndex < categoryCount; pointIndex++ ) {
         DataPoint3 point = current.Points().GetPoint( pointIndex );
         // A blank point keeps a null placeholder so that the index in each row still matches its
