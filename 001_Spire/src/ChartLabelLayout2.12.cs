@@ -76,17 +76,21 @@ internal partial struct ChartLabelLayout2
         double slotWidth = (double)bounds.Width / (double)slotCount;
         ArrayList mergedRects = new ArrayList();
         double average = 0d;
+        int averagedCount = 0;
         for (int index = 0; index < categoryCount; index++)
         {
             DataPoint3 dataPoint = series.GetDataPoints().GetAt(index);
             if (dataPoint != null && !dataPoint.IsEmpty() && !dataPoint.IsHidden())
             {
                 average += dataPoint.GetValue();
+                averagedCount++;
             }
         }
-        // Empty and hidden points add nothing to the sum but still count in the divisor. With no
-        // categories the result is NaN.
-        average /= categoryCount;
+        // Empty and hidden points are left out of the sum and the divisor.
+        if (averagedCount > 0)
+        {
+            average /= averagedCount;
+        }
 
         for (int categoryIndex = 0; categoryIndex < categoryCount; categoryIndex++)
         {
