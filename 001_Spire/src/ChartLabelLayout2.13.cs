@@ -98,18 +98,23 @@ internal partial struct ChartLabelLayout2
             ArrayList pointArray = new ArrayList();
             PointCollection yValues = serie.GetPoints();
 
-            // Empty and hidden points add nothing but still count in the divisor. The average is
-            // used only by standard-deviation error bars.
+            // Empty and hidden points are left out of the sum and the divisor. The average is used
+            // only by standard-deviation error bars.
             double average = 0d;
+            int averagedCount = 0;
             for (int i = 0; i < pointCount; i++)
             {
                 DataPoint3 point = yValues.GetPoint(i);
                 if (point != null && !point.IsEmpty() && !point.IsHidden())
                 {
                     average += point.GetValue();
+                    averagedCount++;
                 }
             }
-            average /= pointCount;
+            if (averagedCount > 0)
+            {
+                average /= averagedCount;
+            }
 
             for (int i = 0; i < pointCount; i++)
             {
