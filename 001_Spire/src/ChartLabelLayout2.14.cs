@@ -89,9 +89,9 @@ internal partial struct ChartLabelLayout2
             ArrayList points = new ArrayList();
             ArrayList columnPoints = new ArrayList();
             double average = 0d;
-            // The mean skips empty and hidden points but still divides by the full category count,
-            // so those points count as zero. It is only used to place standard-deviation error
-            // bars.
+            int averagedCount = 0;
+            // The mean leaves empty and hidden points out of both the sum and the divisor. It is
+            // only used to place standard-deviation error bars.
             for (int pointIndex = 0; pointIndex < categoryCount; pointIndex++)
             {
                 DataPoint3 row = current.GetPoints().GetPoint(pointIndex);
@@ -100,8 +100,12 @@ internal partial struct ChartLabelLayout2
                     continue;
                 }
                 average += row.GetValue();
+                averagedCount++;
             }
-            average /= categoryCount;
+            if (averagedCount > 0)
+            {
+                average /= averagedCount;
+            }
 
             for (int categoryIndex = 0; categoryIndex < categoryCount; categoryIndex++)
             {
