@@ -138,18 +138,22 @@ internal partial struct ChartLabelLayout2
 
         double slotWidth = (double)plotArea.Width / (double)categorySlots;
         double average = 0.0;
+        int averagedCount = 0;
         for (int index = 0; index < count; index++)
         {
             DataPoint3 point = series.GetPoints().GetItem(index);
             if (point != null && !point.IsEmpty() && !point.IsHidden())
             {
                 average += point.GetValue();
+                averagedCount++;
             }
         }
 
-        // The sum skips empty and hidden points but is divided by all categories, so those points
-        // count as zero in the mean; with no categories this divides by zero and yields NaN.
-        average /= count;
+        // The sum skips empty and hidden points and is divided by the number of points summed.
+        if (averagedCount > 0)
+        {
+            average /= averagedCount;
+        }
 
         for (int index = 0; index < count; index++)
         {
