@@ -85,17 +85,22 @@ internal partial struct ChartLabelLayout2
 			ArrayList cmd = new System.Collections.ArrayList();
 			PointCollection xAxisValues = shape_General.avko();
 			double average = 0d;
+			int averagedCount = 0;
 			for (int m = 0; m < A_5; m++)
 			{
 				DataPoint3 item = xAxisValues.aeog(m);
 				if (item != null && !item.__n5feceb66ffc86f38d952786c())
 				{
 					average += item.__n3fdba35f04dc8c462986c992();
+					averagedCount++;
 				}
 			}
-			// Empty or missing points add nothing but still count in A_5. For example, values 2, 4
-			// and one empty point give 6 / 3 = 2.
-			average /= A_5;
+			// Empty or missing points are left out of the sum and the divisor. For example, values
+			// 2, 4 and one empty point give 6 / 2 = 3.
+			if (averagedCount > 0)
+			{
+				average /= averagedCount;
+			}
 			for (int j = 0; j < A_5; j++)
 			{
 				DataPoint3 item = xAxisValues.aeog(j);
