@@ -78,18 +78,22 @@ using Spire.Presentation.Converter.Cells.Charts.Interface.Enums;
             int seriesId = series.avky();
             PointCollection points = series.avko();
             double average = 0d;
-            // The average only counts points that are present and not flagged. It is still divided
-            // by the full count, so skipped points pull it toward zero. It is used only for the
-            // Total label position.
+            int averagedCount = 0;
+            // The average only counts points that are present and not flagged, in the sum and in
+            // the divisor. It is used only for the Total label position.
             for (int i = 0; i < count; i++)
             {
                 DataPoint3 current = points.aeog(i);
                 if (current != null && !current.__n5feceb66ffc86f38d952786c() && !current.__n6b86b273ff34fce19d6b804e())
                 {
                     average += current.__n3fdba35f04dc8c462986c992();
+                    averagedCount++;
                 }
             }
-            average /= count;
+            if (averagedCount > 0)
+            {
+                average /= averagedCount;
+            }
             for (int index = 0; index < points.Count; index++)
             {
                 DataPoint3 point = points.aeog(index);
