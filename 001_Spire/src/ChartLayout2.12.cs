@@ -78,17 +78,21 @@ internal partial struct ChartLayout2
 			ArrayList points = new ArrayList();
 			DataPointCollection2 dataPoints = current.avkj();
 			double average = 0.0;
+			int averagedCount = 0;
 			for (int i = 0; i < pointCount; i++)
 			{
 				DataPoint dataPoint = dataPoints.aeoa(i);
 				if (dataPoint != null && !dataPoint.__n5feceb66ffc86f38d952786c() && !dataPoint.__n6b86b273ff34fce19d6b804e())
 				{
 					average += dataPoint.__n3fdba35f04dc8c462986c992();
+					averagedCount++;
 				}
 			}
-			// Missing, blank and excluded points add nothing to the sum, but the division still
-			// uses the full pointCount, so the average counts them as zeros.
-			average /= pointCount;
+			// Missing, blank and excluded points are left out of the sum and the division.
+			if (averagedCount > 0)
+			{
+				average /= averagedCount;
+			}
 			for (int index = 0; index < pointCount; index++)
 			{
 				DataPoint point = dataPoints.aeoa(index);
