@@ -99,17 +99,22 @@ internal partial struct ChartLayout2
             ArrayList points = new ArrayList();
             ArrayList columnPoints = new ArrayList();
             double average = 0d;
+            int averagedCount = 0;
             for (int k = 0; k < categoryCount; k++)
             {
                 DataPoint row = current.GetPoints().Get(k);
                 if (row != null && !row.IsBlank() && !row.IsHidden())
                 {
                     average += row.GetValue();
+                    averagedCount++;
                 }
             }
-            // The mean is taken over every category, including blank ones. It is used only to
-            // place standard deviation error bars.
-            average /= categoryCount;
+            // The mean is taken over the non-blank, visible points. It is used only to place
+            // standard deviation error bars.
+            if (averagedCount > 0)
+            {
+                average /= averagedCount;
+            }
 
             for (int category = 0; category < categoryCount; category++)
             {
