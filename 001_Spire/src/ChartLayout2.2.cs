@@ -59,13 +59,17 @@ internal partial struct ChartLayout2 {
 
 		double slotWidth = (double)bounds.Width / (double)slotCount;
 		double average = 0d;
+		int averagedCount = 0;
 		for (int index = 0; index < categoryCount; index++) {
 			DataPoint point = series.GetPoints().GetAt(index);
 			if (point == null || point.IsEmpty() || point.IsHidden())
 				continue;
 			average += point.GetValue();
+			averagedCount++;
 		}
-		average /= categoryCount;
+		if (averagedCount > 0) {
+			average /= averagedCount;
+		}
 
 		for (int index = 0; index < categoryCount; index++) {
 			DataPoint point = series.GetPoints().GetAt(index);
