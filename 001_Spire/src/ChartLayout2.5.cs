@@ -79,18 +79,22 @@ internal partial struct ChartLayout2
             DataPointCollection2 dataPoints = current.GetPoints();
 
             double average = 0d;
+            int averagedCount = 0;
             for (int p = 0; p < categoryCount; p++)
             {
                 DataPoint point = dataPoints.GetPoint(p);
                 if (point != null && !point.IsEmpty())
                 {
                     average += point.GetValue();
+                    averagedCount++;
                 }
             }
-            // Divides by categoryCount, not by the number of non-empty points, so empty points
-            // pull the average toward zero. The average is only used to place the
+            // Divides by the number of non-empty points. The average is only used to place the
             // standard-deviation bar.
-            average /= categoryCount;
+            if (averagedCount > 0)
+            {
+                average /= averagedCount;
+            }
 
             for (int p = 0; p < categoryCount; p++)
             {
