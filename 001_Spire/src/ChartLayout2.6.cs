@@ -98,18 +98,23 @@ internal partial struct ChartLayout2
 			System.Collections.ArrayList columnPoints = new System.Collections.ArrayList();
 
 			double mean = 0d;
+			int averagedCount = 0;
 			for (int index = 0; index < categoryCount; index++)
 			{
 				DataPoint point = series.GetPoints().GetItem(index);
 				if (point != null && !point.IsEmpty() && !point.IsMissing())
 				{
 					mean += point.GetValue();
+					averagedCount++;
 				}
 			}
 			// The mean is read from the series being laid out, not from the current one in the
-			// loop, and is divided by every category, so an empty or missing point counts as zero.
-			// It is only used to centre standard-deviation error bars.
-			mean /= categoryCount;
+			// loop, and is divided by the number of points summed, so an empty or missing point is
+			// left out. It is only used to centre standard-deviation error bars.
+			if (averagedCount > 0)
+			{
+				mean /= averagedCount;
+			}
 
 			for (int pointIndex = 0; pointIndex < categoryCount; pointIndex++)
 			{
