@@ -78,17 +78,22 @@ internal partial struct ChartLayout2
 		double slotWidth = (double)bounds.Width / (double)slotCount;
 		ArrayList labelState = new ArrayList();
 		double average = 0d;
+		int averagedCount = 0;
 		for (int pointIndex = 0; pointIndex < categoryCount; pointIndex++)
 		{
 			DataPoint point = series.avkj().aeoa(pointIndex);
 			if (point != null && !point.__n5feceb66ffc86f38d952786c() && !point.__n6b86b273ff34fce19d6b804e())
 			{
 				average += point.__n3fdba35f04dc8c462986c992();
+				averagedCount++;
 			}
 		}
-		// The sum is divided by every category, so skipped or null points still count in the
-		// divisor. With no categories this becomes 0/0 = NaN, but the loop below then never runs.
-		average /= categoryCount;
+		// The sum is divided by the number of points summed, so skipped or null points are left
+		// out.
+		if (averagedCount > 0)
+		{
+			average /= averagedCount;
+		}
 
 		for (int index = 0; index < categoryCount; index++)
 		{
