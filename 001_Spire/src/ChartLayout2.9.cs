@@ -85,6 +85,7 @@ internal partial struct ChartLayout2
 			DataPointCollection2 dataPoints = current.avkj();
 
 			double average = 0d;
+			int averagedCount = 0;
 			for (int k = 0; k < pointCount; k++)
 			{
 				DataPoint sample = dataPoints.aeoa(k);
@@ -93,10 +94,13 @@ internal partial struct ChartLayout2
 					continue;
 				}
 				average += sample.__n3fdba35f04dc8c462986c992();
+				averagedCount++;
 			}
-			// Divides by pointCount even though skipped samples added nothing, so blanks count as
-			// zeros in the average; pointCount of zero gives NaN.
-			average /= pointCount;
+			// Divides by the number of samples summed, so blanks are left out of the average.
+			if (averagedCount > 0)
+			{
+				average /= averagedCount;
+			}
 
 			for (int pointIndex = 0; pointIndex < pointCount; pointIndex++)
 			{
