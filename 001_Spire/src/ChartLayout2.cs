@@ -84,17 +84,21 @@ internal partial struct ChartLayout2
         int seriesIndex = series.GetIndex();
         DataPointCollection2 points = series.GetPoints();
         double mean = 0d;
-        // Empty and hidden points add nothing to the sum, but the divisor is still the full point
-        // count, so they pull the mean toward zero.
+        int averagedCount = 0;
+        // Empty and hidden points are left out of the sum and the divisor.
         for (int i = 0; i < pointCount; i++)
         {
             DataPoint current = points.GetPoint(i);
             if (current != null && !current.IsEmpty() && !current.IsHidden())
             {
                 mean += current.GetValue();
+                averagedCount++;
             }
         }
-        mean /= pointCount;
+        if (averagedCount > 0)
+        {
+            mean /= averagedCount;
+        }
 
         for (int index = 0; index < points.Count; index++)
         {
