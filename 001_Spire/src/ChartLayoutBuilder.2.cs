@@ -103,19 +103,22 @@ internal partial struct ChartLayoutBuilder
             int dataIndex = current.avky();
             ArrayList points = new ArrayList();
             double mean = 0d;
+            int averagedCount = 0;
             for (int p = 0; p < categoryCount; p++)
             {
                 DataPoint3 point = builder.avlw(dataIndex).avko().aeog(p);
                 if (point != null && !point.__n5feceb66ffc86f38d952786c())
                 {
                     mean += point.__n3fdba35f04dc8c462986c992();
+                    averagedCount++;
                 }
             }
 
-            // The sum skips null points and points flagged by this check, yet it is divided by the
-            // full category count, so excluded points pull the mean toward zero. Zero categories
-            // give NaN.
-            mean /= categoryCount;
+            // The sum skips null points and points flagged by this check, and so does the divisor.
+            if (averagedCount > 0)
+            {
+                mean /= averagedCount;
+            }
 
             for (int p = 0; p < categoryCount; p++)
             {
