@@ -80,17 +80,20 @@ internal partial struct ChartLayoutBuilder {
             ArrayList points = new ArrayList();
             PointCollection values = builder.avlw(index).avko();
 
-            // Skipped and flagged points add nothing but still count in the divisor. For example,
-            // 2, missing, 4 over 3 points gives an average of 2. Only the Manual label case uses
-            // it.
+            // Skipped and flagged points are left out of the sum and the divisor. For example, 2,
+            // missing, 4 gives an average of 3. Only the Manual label case uses it.
             double average = 0d;
+            int averagedCount = 0;
             for (int p = 0; p < pointCount; p++) {
                 DataPoint3 dataPoint = values.aeog(p);
                 if (dataPoint != null && !dataPoint.__n5feceb66ffc86f38d952786c()) {
                     average += dataPoint.__n3fdba35f04dc8c462986c992();
+                    averagedCount++;
                 }
             }
-            average /= pointCount;
+            if (averagedCount > 0) {
+                average /= averagedCount;
+            }
             double deviation = 0d;
             for (int p = 0; p < pointCount; p++) {
                 DataPoint3 dataPoint = values.aeog(p);
