@@ -102,17 +102,22 @@ internal partial struct ChartLayoutBuilder
             int currentIndex = current.GetIndex();
             ArrayList line = new ArrayList();
             double average = 0d;
+            int averagedCount = 0;
             for (int k = 0; k < categoryCount; k++)
             {
                 DataPoint3 valuePoint = chart.GetSeries(currentIndex).GetPoints().GetPoint(k);
                 if (valuePoint != null && !valuePoint.IsBlank())
                 {
                     average += valuePoint.GetValue();
+                    averagedCount++;
                 }
             }
-            // This mean feeds only the standard-deviation error marker. Blank or missing points
-            // add nothing but still count in the divisor, and an empty category list gives NaN.
-            average /= categoryCount;
+            // This mean feeds only the standard-deviation error marker. Blank or missing points are
+            // left out of the sum and the divisor.
+            if (averagedCount > 0)
+            {
+                average /= averagedCount;
+            }
 
             for (int k = 0; k < categoryCount; k++)
             {
