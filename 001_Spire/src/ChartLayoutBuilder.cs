@@ -103,18 +103,23 @@ internal partial struct ChartLayoutBuilder
             ArrayList points = new ArrayList();
             PointCollection dataPoints = builder.GetSeries(index).Points;
 
-            // The average divides by pointCount even when points are blank, so blanks count as
-            // zero. Only the Average label mode uses it.
+            // The average leaves blank points out of the sum and the divisor. Only the Average
+            // label mode uses it.
             double average = 0d;
+            int averagedCount = 0;
             for (int j = 0; j < pointCount; j++)
             {
                 DataPoint3 dataPoint = dataPoints.GetPoint(j);
                 if (dataPoint != null && !dataPoint.IsBlank)
                 {
                     average += dataPoint.Value;
+                    averagedCount++;
                 }
             }
-            average /= pointCount;
+            if (averagedCount > 0)
+            {
+                average /= averagedCount;
+            }
 
             for (int j = 0; j < pointCount; j++)
             {
