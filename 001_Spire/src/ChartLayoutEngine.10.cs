@@ -96,19 +96,24 @@ internal partial struct ChartLayoutEngine
             ArrayList categoryPoints = new ArrayList();
             PointCollection dataPoints = current.axuv();
 
-            // The average comes from the series being laid out, not from the current one, and it
-            // is divided by pointCount even when points are missing or flagged. For example,
-            // values 2, 4 and one missing point with pointCount 3 give 6/3 = 2.
+            // The average comes from the series being laid out, not from the current one, and
+            // missing or flagged points are left out of the sum and the divisor. For example,
+            // values 2, 4 and one missing point give 6/2 = 3.
             double average = 0d;
+            int averagedCount = 0;
             for (int avgIndex = 0; avgIndex < pointCount; avgIndex++)
             {
                 DataPoint2 averagedPoint = series.axuv().ahyk(avgIndex);
                 if (averagedPoint != null && !averagedPoint.__n5feceb66ffc86f38d952786c())
                 {
                     average += averagedPoint.__n3fdba35f04dc8c462986c992();
+                    averagedCount++;
                 }
             }
-            average /= pointCount;
+            if (averagedCount > 0)
+            {
+                average /= averagedCount;
+            }
 
             // A null is still added for a missing point, so each list index stays equal to the
             // category index. The high-low and up/down passes read points by that index.
