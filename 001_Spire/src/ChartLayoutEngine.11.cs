@@ -112,19 +112,23 @@ internal partial struct ChartLayoutEngine
             System.Collections.ArrayList linePoints = new System.Collections.ArrayList();
             System.Collections.ArrayList columnPoints = new System.Collections.ArrayList();
             // The mean is taken from the given series, not from the current one, and blank or
-            // missing points add nothing while still counting in the divisor.
+            // missing points are left out of the sum and the divisor.
             double average = 0.0;
+            int averagedCount = 0;
             for (int valueIndex = 0; valueIndex < categoryCount; valueIndex++)
             {
                 DataPoint2 averagedPoint = series.GetPoints().GetPoint(valueIndex);
                 if (averagedPoint != null && !averagedPoint.IsBlank())
                 {
                     average += averagedPoint.GetValue();
+                    averagedCount++;
                 }
             }
-            // With zero categories this divides by zero and yields NaN; it is only used by the
-            // standard deviation error bars.
-            average /= categoryCount;
+            // It is only used by the standard deviation error bars.
+            if (averagedCount > 0)
+            {
+                average /= averagedCount;
+            }
             double deviation = 0.0;
             for (int valueIndex = 0; valueIndex < categoryCount; valueIndex++)
             {
