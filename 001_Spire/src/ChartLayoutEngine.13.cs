@@ -91,15 +91,20 @@
 			ArrayList leaderLines = new ArrayList();
 
 			double average = 0d;
+			int averagedCount = 0;
 			for (int k = 0; k < num; k++)
 			{
 				DataPoint2 point = series.axuv().ahyk(k);
 				if (point != null && !point.__n5feceb66ffc86f38d952786c())
 				{
 					average += point.__n3fdba35f04dc8c462986c992();
+					averagedCount++;
 				}
 			}
-			average /= num;
+			if (averagedCount > 0)
+			{
+				average /= averagedCount;
+			}
 
 			for (int index = 0; index < num; index++)
 			{
