@@ -96,17 +96,22 @@ internal partial struct ChartLayoutEngine
 			PointCollection dataPoints = current.axuv();
 
 			double average = 0d;
+			int averagedCount = 0;
 			for (int pointIndex = 0; pointIndex < pointCount; pointIndex++)
 			{
 				DataPoint2 dataPoint = dataPoints.ahyk(pointIndex);
 				if (dataPoint != null && !dataPoint.__n5feceb66ffc86f38d952786c())
 				{
 					average += dataPoint.__n3fdba35f04dc8c462986c992();
+					averagedCount++;
 				}
 			}
-			// Divides by pointCount, so null points and points for which
-			// __n5feceb66ffc86f38d952786c() is true still count in the divisor.
-			average /= pointCount;
+			// Divides by the number of summed points, so null points and points for which
+			// __n5feceb66ffc86f38d952786c() is true are left out.
+			if (averagedCount > 0)
+			{
+				average /= averagedCount;
+			}
 			double deviation = 0d;
 			for (int pointIndex = 0; pointIndex < pointCount; pointIndex++)
 			{
