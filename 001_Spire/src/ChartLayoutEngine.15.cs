@@ -86,15 +86,21 @@ internal partial struct ChartLayoutEngine
 
             //平均值
             double dAverage = 0d;
+            int averagedCount = 0;
             for (int vi = 0; vi < iCount; vi++)
             {
                 DataPoint2 pt = ser.axuv().ahyk(vi);
                 if (pt != null && !pt.__n5feceb66ffc86f38d952786c())
+                {
                     dAverage += pt.__n3fdba35f04dc8c462986c992();
+                    averagedCount++;
+                }
             }
-            // The divisor is the full category count, which includes points that are null or
-            // flagged, even though those add nothing to the sum.
-            dAverage /= iCount;
+            // The divisor counts only the summed points, leaving out null or flagged ones.
+            if (averagedCount > 0)
+            {
+                dAverage /= averagedCount;
+            }
 
             for (int ci = 0; ci < iCount; ci++)
             {
