@@ -79,15 +79,20 @@ internal partial struct ChartLayoutEngine
 
 		double slotWidth = (double)plotRect.Width / (double)slotCount;
 		double average = 0d;
+		int averagedCount = 0;
 		for (int index = 0; index < categoryCount; index++)
 		{
 			DataPoint2 averagePoint = series.GetDataPoints().GetPoint(index);
 			if (averagePoint != null && !averagePoint.IsEmpty())
 			{
 				average += averagePoint.GetValue();
+				averagedCount++;
 			}
 		}
-		average /= categoryCount;
+		if (averagedCount > 0)
+		{
+			average /= averagedCount;
+		}
 
 		for (int pointIndex = 0; pointIndex < categoryCount; pointIndex++)
 		{
