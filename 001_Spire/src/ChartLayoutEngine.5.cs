@@ -95,6 +95,7 @@ internal partial struct ChartLayoutEngine
             ArrayList points = new ArrayList();
             PointCollection dataPoints = current.axuv();
             double average = 0d;
+            int averagedCount = 0;
 
             // Missing or flagged points are left out of the sum. Only the standard deviation error
             // bar uses this sum.
@@ -103,12 +104,17 @@ internal partial struct ChartLayoutEngine
                 DataPoint2 dataPoint = dataPoints.ahyk(k);
 
                 if (dataPoint != null && !dataPoint.__n5feceb66ffc86f38d952786c())
+                {
                     average += dataPoint.__n3fdba35f04dc8c462986c992();
+                    averagedCount++;
+                }
             }
 
-            // The divisor is pointCount, not the number of points that were summed, so skipped
-            // points pull the average toward zero.
-            average /= pointCount;
+            // The divisor is the number of points that were summed.
+            if (averagedCount > 0)
+            {
+                average /= averagedCount;
+            }
 
             for (int pointIndex = 0; pointIndex < pointCount; pointIndex++)
             {
