@@ -68,17 +68,21 @@ internal partial struct ChartLayoutHelper2
 
 		double slotHeight = (double)plotArea.Height / (double)slotCount;
 		double average = 0d;
+		int averagedCount = 0;
 		for (int n = 0; n < categoryCount; n++)
 		{
 			DataPoint point = series.avkj().aeoa(n);
 			if (point != null && !point.__n5feceb66ffc86f38d952786c())
 			{
 				average += point.__n3fdba35f04dc8c462986c992();
+				averagedCount++;
 			}
 		}
-		// Hidden and missing points add nothing to the sum but still count in the divisor. With
-		// zero categories this divides by zero and gives NaN.
-		average /= categoryCount;
+		// Hidden and missing points are left out of the sum and the divisor.
+		if (averagedCount > 0)
+		{
+			average /= averagedCount;
+		}
 
 		for (int index = 0; index < categoryCount; index++)
 		{
