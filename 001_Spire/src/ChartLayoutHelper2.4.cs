@@ -58,17 +58,21 @@ internal partial struct ChartLayoutHelper2
         System.Collections.ArrayList connectorPoints = new System.Collections.ArrayList();
 
         double average = 0d;
+        int averagedCount = 0;
         for (int index = 0; index < categoryCount; index++)
         {
             DataPoint point = series.avkj().aeoa(index);
             if (point != null && !point.__n5feceb66ffc86f38d952786c())
             {
                 average += point.__n3fdba35f04dc8c462986c992();
+                averagedCount++;
             }
         }
-        // Divides by the full category count, so empty points count as zero in the average; with
-        // no categories this is a division by zero on double and gives NaN.
-        average /= categoryCount;
+        // Divides by the number of non-empty points, so empty points are left out of the average.
+        if (averagedCount > 0)
+        {
+            average /= averagedCount;
+        }
 
         for (int pointIndex = 0; pointIndex < categoryCount; pointIndex++)
         {
