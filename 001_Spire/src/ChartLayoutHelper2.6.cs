@@ -67,17 +67,22 @@ internal partial struct ChartLayoutHelper2
         double slotHeight = (double)bounds.Height / (double)slotCount;
         ArrayList connectorPoints = new ArrayList();
         double average = 0.0;
+        int averagedCount = 0;
         for (int index = 0; index < categoryCount; index++)
         {
             DataPoint point = series.avkj().aeoa(index);
             if (point != null && !point.__n5feceb66ffc86f38d952786c())
             {
                 average += point.__n3fdba35f04dc8c462986c992();
+                averagedCount++;
             }
         }
-        // The average divides by every category, empty points included, and it feeds only the
-        // standard-deviation error bars. With no categories the division gives NaN.
-        average /= categoryCount;
+        // The average divides by the non-empty points only, and it feeds only the
+        // standard-deviation error bars.
+        if (averagedCount > 0)
+        {
+            average /= averagedCount;
+        }
 
         for (int cellIndex = 0; cellIndex < categoryCount; cellIndex++)
         {
