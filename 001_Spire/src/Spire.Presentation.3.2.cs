@@ -82,17 +82,22 @@ internal partial struct ChartLayoutBuilder
 		ArrayList points = new ArrayList();
 		PointCollection dataPoints = series.avko();
 		double mean = 0d;
+		int averagedCount = 0;
 		for (int index = 0; index < pointCount; index++)
 		{
 			DataPoint3 dataPoint = dataPoints.aeog(index);
 			if (dataPoint != null && !dataPoint.__n5feceb66ffc86f38d952786c())
 			{
 				mean += dataPoint.__n3fdba35f04dc8c462986c992();
+				averagedCount++;
 			}
 		}
-		// The divisor is pointCount, including null points and points skipped by the filter above.
-		// Those points count as zero in the mean.
-		mean /= pointCount;
+		// The divisor counts only the points summed above, leaving out null points and points
+		// skipped by the filter.
+		if (averagedCount > 0)
+		{
+			mean /= averagedCount;
+		}
 		for (int index = 0; index < pointCount; index++)
 		{
 			DataPoint3 dataPoint = dataPoints.aeog(index);
@@ -288,15 +293,20 @@ internal partial struct ChartLayoutBuilder
 		series.avky();
 		ArrayList points = new ArrayList();
 		double mean = 0d;
+		int averagedCount = 0;
 		for (int index = 0; index < categoryCount; index++)
 		{
 			DataPoint3 dataPoint = series.avko().aeog(index);
 			if (dataPoint != null && !dataPoint.__n5feceb66ffc86f38d952786c())
 			{
 				mean += dataPoint.__n3fdba35f04dc8c462986c992();
+				averagedCount++;
 			}
 		}
-		mean /= categoryCount;
+		if (averagedCount > 0)
+		{
+			mean /= averagedCount;
+		}
 		for (int index = 0; index < categoryCount; index++)
 		{
 			DataPoint3 dataPoint = series.avko().aeog(index);
