@@ -100,21 +100,26 @@ internal partial struct ChartLabelLayout2
             ArrayList points = new ArrayList();
             PointCollection dataPoints = current.GetPoints();
             double average = 0.0;
+            int averagedCount = 0;
             int num12 = 0;
-            // The average counts only visible, non-empty points but still divides by
-            // categoryCount. It is used only to place standard deviation error bars.
+            // The average counts only visible, non-empty points, in the sum and in the divisor.
+            // It is used only to place standard deviation error bars.
             while (num12 < categoryCount)
             {
                 DataPoint3 point = dataPoints.GetPoint(num12);
                 if (point != null && !point.IsEmpty() && !point.IsHidden())
                 {
                     average += point.GetValue();
+                    averagedCount++;
                 }
 
                 num12++;
             }
 
-            average /= categoryCount;
+            if (averagedCount > 0)
+            {
+                average /= averagedCount;
+            }
             int index = 0;
             while (index < categoryCount)
             {
