@@ -195,11 +195,9 @@ internal partial class AxisTickCalculator {
                         }
 
                         if (autoFormat) {
-                            // In this branch the black is reversed compared with the series pass:
-                            // the border takes the point's colour and the fill is black.
                             if (point.GetMarker().GetStyle() != Alignment3.None) {
-                                point.GetMarker().GetBorder().SetColor(pointMarkerColor);
-                                point.GetMarker().GetFill().SetColor(System.Drawing.Color.Black);
+                                point.GetMarker().GetBorder().SetColor(System.Drawing.Color.Black);
+                                point.GetMarker().GetFill().SetColor(pointMarkerColor);
                             }
 
                             point.GetMarker().SetStyle(Alignment3.Style3);
@@ -246,9 +244,7 @@ internal partial class AxisTickCalculator {
                                         break;
                                 }
                             } else if (point.GetMarker().GetStyle() != Alignment3.None) {
-                                // Explicit marker styles on a varied point take the series marker
-                                // colour, not the point's colour.
-                                point.GetMarker().GetBorder().SetColor(markerColor);
+                                point.GetMarker().GetBorder().SetColor(pointMarkerColor);
                                 switch (point.GetMarker().GetStyle()) {
                                     case Alignment3.Style5:
                                     case Alignment3.Style6:
@@ -258,7 +254,7 @@ internal partial class AxisTickCalculator {
                                         point.GetMarker().GetFill().SetColor(System.Drawing.Color.Empty);
                                         break;
                                     default:
-                                        point.GetMarker().GetFill().SetColor(markerColor);
+                                        point.GetMarker().GetFill().SetColor(pointMarkerColor);
                                         break;
                                 }
                             }
