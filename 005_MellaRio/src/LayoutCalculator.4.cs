@@ -69,8 +69,7 @@ internal partial class LayoutCalculator {
                     if (series.mbu().__n4e07408562bedb8b60ce05c1() != ColorRole.REGULAR) {
 
                         // In this branch the first marker colour is set to black and the second to
-                        // the fill colour, which is the reverse of the per-point code in the same
-                        // branch further down.
+                        // the fill colour, as in the per-point code further down.
                         series.mbu().jrk().awlt(System.Drawing.Color.Black);
                         series.mbu().jrj().__n5feceb66ffc86f38d952786c(markerColor);
                     }
@@ -197,11 +196,8 @@ internal partial class LayoutCalculator {
 
                                 if (point.wvm().__n4e07408562bedb8b60ce05c1() != ColorRole.REGULAR) {
 
-                                    // In this branch the marker colours for per-point colouring
-                                    // are the reverse of the series-level ones: the first is the
-                                    // point's fill colour and the second is black.
-                                    point.wvm().jrk().awlt(pointMarkerColor);
-                                    point.wvm().jrj().__n5feceb66ffc86f38d952786c(System.Drawing.Color.Black);
+                                    point.wvm().jrk().awlt(System.Drawing.Color.Black);
+                                    point.wvm().jrj().__n5feceb66ffc86f38d952786c(pointMarkerColor);
                                 }
                                 point.wvm().__n5feceb66ffc86f38d952786c(ColorRole.DEGREE);
                             }
@@ -238,11 +234,7 @@ internal partial class LayoutCalculator {
                                     }
                                 } else if (point.wvm().__n4e07408562bedb8b60ce05c1() != ColorRole.REGULAR) {
 
-                                    // This branch uses the series markerColor, not
-                                    // pointMarkerColor, so for these marker styles the point takes
-                                    // the series colour while the zero-style branch above takes
-                                    // the point's colour.
-                                    point.wvm().jrk().awlt(markerColor);
+                                    point.wvm().jrk().awlt(pointMarkerColor);
                                     if (point.wvm().__n4e07408562bedb8b60ce05c1() == ColorRole.RECTILINEAR_ARROW
                                         || point.wvm().__n4e07408562bedb8b60ce05c1() == ColorRole.CURVILINEAR_ARROW
                                         || point.wvm().__n4e07408562bedb8b60ce05c1() == ColorRole.PILE_OF_BALLS
@@ -252,7 +244,7 @@ internal partial class LayoutCalculator {
                                         point.wvm().jrj().__n5feceb66ffc86f38d952786c(System.Drawing.Color.Empty);
                                     } else {
 
-                                        point.wvm().jrj().__n5feceb66ffc86f38d952786c(markerColor);
+                                        point.wvm().jrj().__n5feceb66ffc86f38d952786c(pointMarkerColor);
                                     }
                                 }
 
