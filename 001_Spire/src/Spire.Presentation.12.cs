@@ -110,17 +110,21 @@ internal partial struct ChartAreaLayout
 			int dataIndex = currentSeries.GetIndex();
 			ArrayList points = new ArrayList();
 
-			// Blank points add nothing, but the divisor is still the full category count.
 			double average = 0d;
+			int averagedCount = 0;
 			for (int pointIndex = 0; pointIndex < categoryCount; pointIndex++)
 			{
 				DataPoint2 dataPoint = seriesCollection.GetSeriesByIndex(dataIndex).GetDataPoints().GetPoint(pointIndex);
 				if (dataPoint != null && !dataPoint.IsEmpty())
 				{
 					average += dataPoint.GetValue();
+					averagedCount++;
 				}
 			}
-			average /= categoryCount;
+			if (averagedCount > 0)
+			{
+				average /= averagedCount;
+			}
 
 			for (int categoryIndex = 0; categoryIndex < categoryCount; categoryIndex++)
 			{
