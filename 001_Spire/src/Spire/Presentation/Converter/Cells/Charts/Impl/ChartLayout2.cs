@@ -106,17 +106,20 @@ namespace Spire.Presentation.Converter.Cells.Charts.Impl
 				ArrayList points = new ArrayList();
 				ArrayList categoryPoints = new ArrayList();
 				double average = 0d;
+				int averagedCount = 0;
 				for (int rowIndex = 0; rowIndex < categoryCount; rowIndex++)
 				{
 					DataPoint row = current.avkj().aeoa(rowIndex);
 					if (row != null && !row.__n5feceb66ffc86f38d952786c() && !row.__n6b86b273ff34fce19d6b804e())
 					{
 						average += row.__n3fdba35f04dc8c462986c992();
+						averagedCount++;
 					}
 				}
-				// The divisor counts every category, including skipped points, which add nothing
-				// to the sum.
-				average /= categoryCount;
+				if (averagedCount > 0)
+				{
+					average /= averagedCount;
+				}
 
 				for (int pointIndex = 0; pointIndex < categoryCount; pointIndex++)
 				{
