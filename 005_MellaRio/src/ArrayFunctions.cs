@@ -380,7 +380,7 @@ internal class ArrayFunctions
 
 	private static double GammaContinuedFraction(double alpha, double x)
 	{
-		double tiny = double.Epsilon;
+		double tiny = 1.0 / Math.Sqrt(double.MaxValue);
 		double huge = 1.0 / tiny;
 		double iteration = 0.0;
 		double term;
@@ -1245,10 +1245,10 @@ internal class ArrayFunctions
 		}
 		double statistic = 0.0;
 		bool failed = false;
-		// Degrees of freedom come from the first row's width; a single row gives 0, which
-		// ChiSquareUpperTail rejects with 0. Each expected row must be at least as long as its
+		// Degrees of freedom come from the first row's width; a single row or column uses the
+		// other dimension less one. Each expected row must be at least as long as its
 		// observed row.
-		int degreesOfFreedom = (rows - 1) * (observed[0].Length - 1);
+		int degreesOfFreedom = (rows == 1 || observed[0].Length == 1) ? rows * observed[0].Length - 1 : (rows - 1) * (observed[0].Length - 1);
 		for (int row = 0; row < rows; row++)
 		{
 			for (int column = 0; column < observed[row].Length; column++)
@@ -1368,6 +1368,10 @@ internal class ArrayFunctions
 		}
 		else
 		{
+			if (below < 0 || below + 1 >= count)
+			{
+				return ErrorValue.NA;
+			}
 			rank = (below + (x - values[below]) / (values[below + 1] - values[below])) / (count - 1);
 		}
 		double scale = Math.Pow(10.0, significance);
