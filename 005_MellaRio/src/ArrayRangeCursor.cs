@@ -229,7 +229,7 @@ internal class ArrayRangeCursor : Binding
 		{
 			// Steps one before the target, clamped to the filled area, so TryAdvanceBlock lands on
 			// the first cell at or after it.
-			columnPos = Math.Max(columnIndex, minColumn - rowStart) - 1;
+			columnPos = Math.Max(Math.Max(columnIndex, minColumn - rowStart), 0) - 1;
 			return TryAdvanceBlock();
 		}
 		return true;
