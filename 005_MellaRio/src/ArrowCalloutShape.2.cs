@@ -33,14 +33,13 @@ internal class ArrowCalloutShape : ShapeBase
 		if ( adjCount == 1 )
 		{
 			// With one adjustment, a parameter that does not report 327 keeps the default arm
-			// width and reads the head depth from index 1. That index exists only when a second
-			// adjustment is stored, so this branch depends on it.
+			// width and reads the head depth from that single adjustment at index 0.
 			if ( ( ( ShapeParameter )ShapeHost.ausc.agss[ 0 ] ).xzf() != 327 )
 			{
 				// The default inset is about 23.7 percent per side; for a width of 100 this leaves
 				// an arm width of about 52.6.
 				widthD = bounds.Width - ( 2 * ( bounds.Width * 0.23685186f ) );
-				heightD = bounds.Height - ( ( Convert.ToSingle( ( ( ShapeParameter )ShapeHost.ausc.agss[ 1 ] ).xze() ) / 21600f ) * bounds.Height );
+				heightD = bounds.Height - ( ( Convert.ToSingle( ( ( ShapeParameter )ShapeHost.ausc.agss[ 0 ] ).xze() ) / 21600f ) * bounds.Height );
 			}
 			else
 			{
@@ -90,9 +89,8 @@ internal class ArrowCalloutShape : ShapeBase
 			}
 		}
 
-		// Cases 1, 2 and 4 add the hfa/hfb offset to every point. Case 3 offsets only the first
-		// and eighth x values and the tip's y value. Any other type leaves every point at the
-		// origin.
+		// Cases 1, 2, 3 and 4 add the hfa/hfb offset to every point. Any other type leaves every
+		// point at the origin.
 		int type = ShapeHost.aurq;
 		switch ( type )
 		{
@@ -114,16 +112,16 @@ internal class ArrowCalloutShape : ShapeBase
 				break;
 
 			case 3:
-				points[ 0 ] = new PointF( hfa, bounds.Height - heightD );
-				points[ 1 ] = new PointF( bounds.Width / 2, 0 + hfb );
-				points[ 2 ] = new PointF( bounds.Width, bounds.Height - heightD );
-				points[ 3 ] = new PointF( ( bounds.Width - widthD ) / 2 + widthD, bounds.Height - heightD );
-				points[ 4 ] = new PointF( ( bounds.Width - widthD ) / 2 + widthD, heightD );
-				points[ 5 ] = new PointF( bounds.Width, heightD );
-				points[ 6 ] = new PointF( bounds.Width / 2, bounds.Height );
-				points[ 7 ] = new PointF( hfa, heightD );
-				points[ 8 ] = new PointF( ( bounds.Width - widthD ) / 2, heightD );
-				points[ 9 ] = new PointF( ( bounds.Width - widthD ) / 2, bounds.Height - heightD );
+				points[ 0 ] = new PointF( hfa, bounds.Height - heightD + hfb );
+				points[ 1 ] = new PointF( bounds.Width / 2 + hfa, 0 + hfb );
+				points[ 2 ] = new PointF( bounds.Width + hfa, bounds.Height - heightD + hfb );
+				points[ 3 ] = new PointF( ( bounds.Width - widthD ) / 2 + widthD + hfa, bounds.Height - heightD + hfb );
+				points[ 4 ] = new PointF( ( bounds.Width - widthD ) / 2 + widthD + hfa, heightD + hfb );
+				points[ 5 ] = new PointF( bounds.Width + hfa, heightD + hfb );
+				points[ 6 ] = new PointF( bounds.Width / 2 + hfa, bounds.Height + hfb );
+				points[ 7 ] = new PointF( hfa, heightD + hfb );
+				points[ 8 ] = new PointF( ( bounds.Width - widthD ) / 2 + hfa, heightD + hfb );
+				points[ 9 ] = new PointF( ( bounds.Width - widthD ) / 2 + hfa, bounds.Height - heightD + hfb );
 				break;
 		}
 
