@@ -21,16 +21,15 @@ internal class ArrowCalloutShape : ShapeBase
 		GraphicsPath path = new GraphicsPath();
 		if (shape.hyperlink != null)
 		{
-			// Both values are read once the count exceeds 0, so a single value throws.
+			// The second value is read only when present; otherwise its default of 50000 is used.
 			if (shape.hyperlink.values.Count > 0)
 			{
 				shaftWidth = bounds.Width * Convert.ToSingle(shape.hyperlink.values[0]) / adjustScale;
 				float aspect;
 				if (bounds.Height > bounds.Width)
 				{
-					// Height over width, floored at 1 only in this branch. The default branches
-					// below use the raw ratio, so a wide box gives a ratio below 1 and a shorter
-					// bodyLength. Example: width 200, height 100 gives 100 * (1 - 0.5 / 0.5) = 0
+					// Height over width, floored at 1 as in the default branches below, so a wide
+					// box uses a ratio of 1. Example: width 200, height 100 gives 100 * (1 - 0.5 / 1) = 50
 					// when adjustScale is 100000.
 					aspect = bounds.Height / bounds.Width;
 				}
@@ -38,20 +37,20 @@ internal class ArrowCalloutShape : ShapeBase
 				{
 					aspect = 1f;
 				}
-				bodyLength = bounds.Height * (1f - Convert.ToSingle(shape.hyperlink.values[1]) / (adjustScale * aspect));
+				bodyLength = bounds.Height * (1f - (shape.hyperlink.values.Count > 1 ? Convert.ToSingle(shape.hyperlink.values[1]) : 50000f) / (adjustScale * aspect));
 			}
 			else
 			{
 				shaftWidth = bounds.Width * 0.5f;
-				// No flooring here, unlike the branch above.
-				float aspect2 = bounds.Height / bounds.Width;
+				// Floored at 1, as in the branch above.
+				float aspect2 = Math.Max(bounds.Height / bounds.Width, 1f);
 				bodyLength = bounds.Height * (1f - 50000f / (adjustScale * aspect2));
 			}
 		}
 		else
 		{
 			shaftWidth = bounds.Width * 0.5f;
-			float aspect3 = bounds.Height / bounds.Width;
+			float aspect3 = Math.Max(bounds.Height / bounds.Width, 1f);
 			bodyLength = bounds.Height * (1f - 50000f / (adjustScale * aspect3));
 		}
 		// Compares bodyLength with the width although it is derived from the height; the two match
