@@ -54,9 +54,9 @@ internal class ArrowLineRenderer : ShapeBase
 		float num8 = 0f;
 		if (shape.hyperlink != null)
 		{
-			// A non-empty list is read at indexes 0 through 3; even indexes are y values (scaled
+			// A list of at least four values is read at indexes 0 through 3; even indexes are y values (scaled
 			// by height) and odd indexes are x values (scaled by width).
-			if (shape.hyperlink.adjustValues.Count > 0)
+			if (shape.hyperlink.adjustValues.Count > 3)
 			{
 				num5 = Convert.ToSingle(shape.hyperlink.adjustValues[0]) / adjustScale * shape.Height();
 				num6 = Convert.ToSingle(shape.hyperlink.adjustValues[1]) / adjustScale * shape.Width();
@@ -144,7 +144,7 @@ internal class ArrowLineRenderer : ShapeBase
 		float num6 = 0f;
 		float num7 = 0f;
 		float num8 = 0f;
-		if (shape.hyperlink != null && shape.hyperlink.adjustValues.Count > 0)
+		if (shape.hyperlink != null && shape.hyperlink.adjustValues.Count > 3)
 		{
 			num5 = Convert.ToSingle(shape.hyperlink.adjustValues[0]) / adjustScale * shape.Height();
 			num6 = Convert.ToSingle(shape.hyperlink.adjustValues[1]) / adjustScale * shape.Width();
