@@ -21,7 +21,7 @@ internal class ArrowShape : ShapeBase
 		if (DrawingState.aqep == null || DrawingState.aqep.mdr.Count <= 0)
 		{
 			shaftHeight = bounds.Height * 0.5f;
-			float ratio = bounds.Width / bounds.Height;
+			float ratio = (bounds.Width > bounds.Height) ? (bounds.Width / bounds.Height) : 1f;
 			// Default head length is half the height, measured along the width. Example: 200 by
 			// 100 gives ratio 2, so headOffset = 200 * (1 - 0.25) = 150 and each head spans 50
 			// units.
@@ -33,7 +33,8 @@ internal class ArrowShape : ShapeBase
 			// The ratio is clamped to 1 when the shape is taller than wide, so the second
 			// adjustment is then read against the width alone.
 			float ratio = (bounds.Width > bounds.Height) ? (bounds.Width / bounds.Height) : 1f;
-			headOffset = bounds.Width * (1f - Convert.ToSingle(DrawingState.aqep.mdr[1]) / (100000f * ratio));
+			float headAdjust = (DrawingState.aqep.mdr.Count > 1) ? Convert.ToSingle(DrawingState.aqep.mdr[1]) : 50000f;
+			headOffset = bounds.Width * (1f - headAdjust / (100000f * ratio));
 		}
 		// A zero or negative shaft height leaves no body, so the arrow is reduced to a bare line
 		// or a single triangle when the head length reaches its limits.
