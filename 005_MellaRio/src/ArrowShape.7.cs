@@ -25,13 +25,13 @@ internal class ArrowShape : ShapeBase
         if (ShapeConfig.aqfg == null)
         {
             shaftHeight = bounds.Height * 0.5f;
-            float width = bounds.Width / bounds.Height;
+            float width = Math.Max(1f, bounds.Width / bounds.Height);
             headOffset = bounds.Width * (1f - 50000f / (100000f * width));
         }
         else if (ShapeConfig.aqfg.meg.Count <= 0)
         {
             shaftHeight = bounds.Height * 0.5f;
-            float width1 = bounds.Width / bounds.Height;
+            float width1 = Math.Max(1f, bounds.Width / bounds.Height);
             headOffset = bounds.Width * (1f - 50000f / (100000f * width1));
         }
         else
