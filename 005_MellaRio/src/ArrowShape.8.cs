@@ -33,7 +33,7 @@ internal class ArrowShape : ShapeBase {
         else
         {
             shaftHeight = bounds.Height * 0.5f;
-            var ratio = bounds.Width / bounds.Height;
+            var ratio = (double) bounds.Width > (double) bounds.Height ? bounds.Width / bounds.Height : 1f;
             // Default: a 200x100 box gives ratio 2 and headLength 200*(1-0.25)=150, so each head
             // is 50 wide.
             headLength = bounds.Width * (1f - 50000f / (100000f * ratio));
