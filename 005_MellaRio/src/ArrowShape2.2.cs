@@ -22,8 +22,8 @@ internal class ArrowShape2 : ShapeElement {
             float ratio = bounds.Width / bounds.Height;
             headInset = bounds.Width * (1f - 50000f / (100000f * ratio));
         } else {
-            // The first adjustment is a fraction of the height in 100000ths, and the second is
-            // read unguarded, so a list with one value throws here.
+            // The first adjustment is a fraction of the height in 100000ths, and the second
+            // defaults to 50000 when the list holds only one value.
             shaftHeight = bounds.Height * System.Convert.ToSingle(element.Adjustments.Values[0]) / 100000f;
             float aspect;
             // A tall or square box uses aspect 1, so the second adjustment is then measured
@@ -33,7 +33,7 @@ internal class ArrowShape2 : ShapeElement {
             } else {
                 aspect = 1f;
             }
-            headInset = bounds.Width * (1f - System.Convert.ToSingle(element.Adjustments.Values[1]) / (100000f * aspect));
+            headInset = bounds.Width * (1f - (element.Adjustments.Values.Count > 1 ? System.Convert.ToSingle(element.Adjustments.Values[1]) : 50000f) / (100000f * aspect));
         }
         // A zero-height shaft collapses the arrow to open lines or a single triangle. These are
         // returned before the ten-point outline.
