@@ -47,7 +47,7 @@ internal class ArrowShape3 : ShapeBase
 		float startY = 0f;
 		float bendX = 0f;
 		float bendY = 0f;
-		if (Style.Adjustments != null && Style.Adjustments.Values.Count > 0)
+		if (Style.Adjustments != null && Style.Adjustments.Values.Count >= 6)
 		{
 			// Adjustment values are in 1/100000 of the shape size, so 50000 on a 200-wide shape
 			// gives 100; index 0 and 1 hold the start point, 2 and 3 the bend, 4 and 5 the tip,
@@ -139,7 +139,7 @@ internal class ArrowShape3 : ShapeBase
 		float startY = 0f;
 		float bendX = 0f;
 		float bendY = 0f;
-		if (Style.Adjustments != null && Style.Adjustments.Values.Count > 0)
+		if (Style.Adjustments != null && Style.Adjustments.Values.Count >= 6)
 		{
 			tipX = Convert.ToSingle(Style.Adjustments.Values[5]) / 100000f * Style.GetWidth();
 			tipY = Convert.ToSingle(Style.Adjustments.Values[4]) / 100000f * Style.GetHeight();
