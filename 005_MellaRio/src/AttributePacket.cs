@@ -70,7 +70,7 @@ internal class AttributePacket : PacketBase
 		{
 			return;
 		}
-		Array.Copy(BitConverter.GetBytes(item.xyb()), 0, fyr, offset, 4);
+		Array.Copy(BitConverter.GetBytes(kindCode), 0, fyr, offset, 4);
 	}
 	internal void WriteHeader(CellEntry4 entry)
 	{
