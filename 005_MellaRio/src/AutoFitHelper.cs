@@ -326,7 +326,9 @@ internal class AutoFitHelper
                     ArrayList runEntries = new ArrayList(cell.GetTextRuns().Count);
                     for (int l = 0; l < cell.GetTextRuns().Count; l++)
                     {
-                        AutoFitHelper.AddMeasureEntry(runEntries, runFormats[l], runTexts[l]);
+                        ArrayList runList = new ArrayList(1);
+                        AutoFitHelper.AddMeasureEntry(runList, runFormats[l], runTexts[l]);
+                        runEntries.Add(runList[0]);
                     }
                     columnEntries.Add(runEntries);
                 }
@@ -352,6 +354,10 @@ internal class AutoFitHelper
                     {
                         MeasureEntry runEntry = (MeasureEntry)runEntries[m];
                         width += AutoFitHelper.MeasureEntryWidth(runEntry, defaultWidth, bounds);
+                        if (m > 0)
+                        {
+                            width -= AutoFitHelper.MeasureDigitWidth(runEntry.string_0, runEntry.int_0, runEntry.fontStyle_0) * 4 + 1;
+                        }
                     }
                     // Indentation is taken from the first run only, and added once to the summed
                     // width.
