@@ -303,7 +303,7 @@ internal partial struct AxisLabelLayout
             }
             else
             {
-                axisMaximum = scale.GetMinimum();
+                axisMaximum = scale.GetMaximum();
             }
         }
 
