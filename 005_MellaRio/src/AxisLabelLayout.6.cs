@@ -206,13 +206,13 @@ internal partial struct AxisLabelLayout
             while (passes > 0)
             {
                 // Each pass restarts from the original rectangle, so only the last pass's shrink
-                // is applied to area. Changes to the model offsets and extra size still add up
-                // across both passes.
+                // is applied to area. Changes to the model offsets and extra size are made on the
+                // first pass only.
                 area = new System.Drawing.Rectangle(original.X, original.Y, original.Width, original.Height);
                 // The label extent that does not fit between the plot edge and the crossing point;
                 // nothing is reserved when the labels fit.
                 int overflow = (int)(extent.Width - offset);
-                if (overflow > 0)
+                if (overflow > 0 && (passes == 2 || model.GetPlotLayout().IsManual()))
                 {
                     // With a manual plot layout the plot rectangle itself gives up the space;
                     // otherwise the chart margins grow and the plot keeps its size. A reversed
@@ -254,7 +254,7 @@ internal partial struct AxisLabelLayout
         {
             area = new System.Drawing.Rectangle(source.X, source.Y, source.Width, source.Height);
             int excess = (int)(extent.Height - offset);
-            if (excess > 0)
+            if (excess > 0 && (rounds == 2 || model.GetPlotLayout().IsManual()))
             {
                 if (model.GetPlotLayout().IsManual())
                 {
