@@ -134,6 +134,10 @@ internal partial struct AxisLabelLayout
                 max = groupMax;
                 continue;
             }
+            if (!found)
+            {
+                continue;
+            }
             if (groupMin < min)
             {
                 min = groupMin;
