@@ -304,6 +304,8 @@ internal partial struct AxisLayout
         CellList2 points = series.GetPoints();
         for (int position = 0; position < points.Count; position++)
         {
+            if (points.GetPoint(position) == null)
+                continue;
             if (points.GetPoint(position).GetKind() == CellKind.Blank)
                 continue;
             if (points.GetPoint(position).GetKind() == CellKind.Error)
