@@ -276,7 +276,7 @@ internal partial struct AxisLayout
 			}
 			else
 			{
-				upper = entry.GetMinimum();
+				upper = entry.GetMaximum();
 			}
 		}
 
