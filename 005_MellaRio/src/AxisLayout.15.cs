@@ -309,7 +309,7 @@ internal partial struct AxisLayout
 			}
 			else
 			{
-				maximum = scale.GetMinimum();
+				maximum = scale.GetMaximum();
 			}
 		}
 
