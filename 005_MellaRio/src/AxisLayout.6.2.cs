@@ -215,11 +215,11 @@ internal partial struct AxisLayout
 							bounds.Width -= overflow;
 						}
 					}
-					else if (shape.ᜐ())
+					else if (pass == 1 && shape.ᜐ())
 					{
 						context.rcz += overflow;
 					}
-					else
+					else if (pass == 1)
 					{
 						context.rcx -= overflow;
 						context.rcz += overflow;
@@ -251,12 +251,12 @@ internal partial struct AxisLayout
 							bounds.Height -= overflow;
 						}
 					}
-					else if (shape.ᜐ())
+					else if (pass == 1 && shape.ᜐ())
 					{
 						context.rcy -= overflow;
 						context.rda += overflow;
 					}
-					else
+					else if (pass == 1)
 					{
 						context.rda += overflow;
 					}
