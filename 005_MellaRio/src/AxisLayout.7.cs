@@ -228,7 +228,7 @@ internal partial struct AxisLayout
 							bounds.Width -= overflow;
 						}
 					}
-					else
+					else if(attempts == 1)
 					{
 						if(scale.IsOppositeSide())
 						{
@@ -269,7 +269,7 @@ internal partial struct AxisLayout
 						bounds.Height -= overflow;
 					}
 				}
-				else
+				else if(attempts == 1)
 				{
 					if(scale.IsOppositeSide())
 					{
