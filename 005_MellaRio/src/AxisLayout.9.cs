@@ -183,7 +183,7 @@ internal partial struct AxisLayout
 			{
 				// A secondary axis takes the side that does not belong to the primary axis of the
 				// same orientation.
-				scale.artm(vertical ? AxisKind2.Top : AxisKind2.Right);
+				scale.artm(vertical ? AxisKind2.Left : AxisKind2.Bottom);
 			}
 		}
 		else
@@ -194,7 +194,7 @@ internal partial struct AxisLayout
 			}
 			else
 			{
-				scale.artm(vertical ? AxisKind2.Bottom : AxisKind2.Left);
+				scale.artm(vertical ? AxisKind2.Right : AxisKind2.Top);
 			}
 		}
 		// When this value is zero the chosen side is mirrored once more to the opposite edge.
