@@ -572,7 +572,7 @@ internal partial class AxisLayoutEngine
                 int secondaryCategoryOffset = (int)(source.ᜱ().ᜆ().ᜀ() + source.ᜱ().ᜅ() + source.ᜱ().ida() + 0.5);
                 if (secondaryFirst.hiq() == TokenKind.Bar || secondaryFirst.hiq() == TokenKind.Text2)
                 {
-                    ApplyRightDock(source.ᜑ(), secondaryAnchored);
+                    ApplyRightDock(source.ᜱ(), secondaryAnchored);
                     SizeF secondaryCategoryArea;
                     if (!secondaryAnchored)
                     {
@@ -582,7 +582,7 @@ internal partial class AxisLayoutEngine
                     {
                         secondaryCategoryArea = new SizeF(bounds.Width * 0.2f, bounds.Height * 0.9f);
                     }
-                    Size extraSize = SizeAdjuster.ᜀ(source, source.ᜑ().ᜄ(), secondaryCategoryArea, plotArea);
+                    Size extraSize = SizeAdjuster.ᜀ(source, source.ᜱ().ᜄ(), secondaryCategoryArea, plotArea);
                     secondaryCategoryOffset += extraSize.Height;
                 }
                 if (primaryAnchored != secondaryAnchored)
