@@ -326,7 +326,7 @@ internal partial class AxisLayoutEngine
 			else if (secondary.IsRadial())
 				ValueFormatter.ArrangeAxis(context, secondarySeries, source.GetSecondaryCategoryAxis(), bounds);
 			else
-				ValueFormatter.ArrangeCrossAxis(context, source.GetSecondaryCategoryAxis(), source.GetPrimaryValueAxis().GetCrossesAt(), secondaryValueX, bounds, secondary);
+				ValueFormatter.ArrangeCrossAxis(context, source.GetSecondaryCategoryAxis(), source.GetSecondaryValueAxis().GetCrossesAt(), secondaryValueX, bounds, secondary);
 		}
 
 		if (source.GetChartArea().GetTextFormat().IsAntiAliased())
