@@ -148,8 +148,8 @@
                             {
                                 if (point.GetExpandedExplicit().ᜀ() != Alignment5.ᜅ)
                                 {
-                                    point.GetExpandedExplicit().ᜂ().ᜀ(pointFillColor);
-                                    point.GetExpandedExplicit().ᜅ().ᜀ(System.Drawing.Color.Black);
+                                    point.GetExpandedExplicit().ᜂ().ᜀ(System.Drawing.Color.Black);
+                                    point.GetExpandedExplicit().ᜅ().ᜀ(pointFillColor);
                                 }
 
                                 point.GetExpandedExplicit().ᜀ(Alignment5.ᜇ);
