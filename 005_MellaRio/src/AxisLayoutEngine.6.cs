@@ -190,7 +190,7 @@ internal partial class AxisLayoutEngine
         }
         else if (axis.ᜫ().ᜀ().__n9ba8e90e2376b82eff7294a5())
         {
-            axis.ᜫ().ᜀ().ozr.Y = size2.Height + LabelGap;
+            axis.ᜫ().ᜀ().ozr.Y = LabelGap;
         }
         else
         {
