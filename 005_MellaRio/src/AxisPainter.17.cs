@@ -146,7 +146,7 @@ internal partial struct AxisPainter
 					{
 						bounds.X = (stepX > 0f) ? (line[0].X + index * stepX) : (line[0].X + (index + 1) * stepX);
 						bounds.Y = line[0].Y - axis.LabelHeight - padding;
-						bounds.Width = axis.LabelWidth;
+						bounds.Width = Math.Abs(stepX);
 						bounds.Height = axis.LabelHeight;
 					}
 					else if (angle <= Math.PI / 4.0)
