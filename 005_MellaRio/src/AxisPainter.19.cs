@@ -17,6 +17,9 @@ internal partial struct AxisPainter
             return;
 
         PointF[] points = CurveGeometry.GetEndPoints(metrics);
+        // A line with coincident end points has no length to place ticks along.
+        if (points[0] == points[1])
+            return;
         double lineRad;
         // A vertical line would divide by zero in the slope, so its angle is set to a right angle
         // directly.
