@@ -147,10 +147,11 @@ internal partial struct AxisPainter
                     bounds.Height = axis.LabelHeight;
                 }
             }
-            // Whatever the branch, the final box always uses the fixed label size; only the
-            // position varies.
-            bounds.Width = axis.LabelWidth;
-            bounds.Height = axis.LabelHeight;
+            // Labels that no branch above placed are left undrawn.
+            else
+            {
+                continue;
+            }
             DrawRotatedText(context, Rectangle.Round(bounds), text, style.GetAngle(), style.GetFont(), style.GetColor(), TextAlignment.Center, TextAlignment.Center);
         }
         RenderStroke(context, axis, shift, axis.Labels.Count);
