@@ -64,10 +64,10 @@ internal partial struct AxisPainter {
             }
         }
         bool useSourceText = false;
-        if (style.IsSourceLinked() && labels.Count > 0) {
+        if (style.IsSourceLinked() && labels != null && labels.Count > 0) {
             useSourceText = true;
         }
-        if (levels != null && levels.Length > 0 && labels.Count > 0) {
+        if (levels != null && levels.Length > 0 && labels != null && labels.Count > 0) {
             useSourceText = true;
         }
         int count = categoryCount;
@@ -215,7 +215,7 @@ internal partial struct AxisPainter {
             }
         }
         // Category groups need levels, source labels and a visible label position.
-        if (levels == null || levels.Length <= 0 || labels.Count <= 0 || axis.LabelPosition == 0) {
+        if (levels == null || levels.Length <= 0 || labels == null || labels.Count <= 0 || axis.LabelPosition == 0) {
             return;
         }
         // One offset step is reserved per level plus one, so 2 levels with a 10 px offset take 30
