@@ -277,8 +277,8 @@ internal partial struct AxisPainter
         layout.apue().gzw.X = plotArea.Right - layout.apue().gzw.Width;
         LabelStyle style = range.apyn();
         CellStyle cellStyle = format.afib().gzj(0);
-        string numberFormat = cellStyle.__n6b51d431df5d7f141cbececc();
-        bool sourceLinked = cellStyle.__n3fdba35f04dc8c462986c992();
+        string numberFormat = cellStyle != null ? cellStyle.__n6b51d431df5d7f141cbececc() : "";
+        bool sourceLinked = cellStyle != null && cellStyle.__n3fdba35f04dc8c462986c992();
         bool useCellFormat = false;
         if (style.__n4e07408562bedb8b60ce05c1() && cellStyle != null)
         {
