@@ -210,7 +210,7 @@ internal partial struct AxisPainter
             {
                 int units = CalculateDateDifference(axis.__nd4735e3a265e16eee03f5971(), (int)minorValue, (int)min, axis.apyi().__n7a61b53701befdae0eeeffae());
                 minorOffset = scale * units;
-                if (units % majorUnitSpan == 0 && axis.apyl().afjl())
+                if (majorUnitSpan != 0 && units % majorUnitSpan == 0 && axis.apyl().afjl())
                 {
                     onMajor = true;
                 }
