@@ -334,7 +334,7 @@ internal struct AxisPainter2 {
                         // Reversing before the downward pass yields one list from largest to
                         // smallest, with zero appearing once as the join.
                         yTicks.Reverse();
-                        value = 0d;
+                        value = -step;
                         while (value > last || MathUtil.adhh(last, value) < step) {
                             value = MathUtil.adhc(value, digits);
                             yTicks.Add((object)value);
@@ -436,7 +436,7 @@ internal struct AxisPainter2 {
                     value += step;
                 }
                 xTicks.Reverse();
-                value = 0d;
+                value = -step;
                 while (value > last || MathUtil.adhh(last, value) < step) {
                     value = MathUtil.adhc(value, digits);
                     xTicks.Add((object)value);
