@@ -250,7 +250,7 @@ internal partial class AxisScaleCalculator
             if (panelBounds.X < 0)
             {
                 chart.GetPanel().SetWidth(chart.GetPanel().GetWidth() + panelBounds.X);
-                chart.GetPanel().SetHeight(0);
+                chart.GetPanel().SetX(0);
             }
             // The right and bottom edges are held at 4000. For example, a panel at X 3900 with
             // width 300 is cut to width 100, so X plus width equals 4000.
@@ -543,11 +543,11 @@ internal partial class AxisScaleCalculator
                 int secondaryCategoryMargin = (int)(chart.GetSecondaryCategoryAxis().GetLabelFont().GetSize() + chart.GetSecondaryCategoryAxis().GetLabelOffset() + chart.GetSecondaryCategoryAxis().GetTickLength() + 0.5);
                 if (secondaryCell.GetKind() == CellKind4.HorizontalStacked || secondaryCell.GetKind() == CellKind4.Horizontal)
                 {
-                    RotateContentItem(chart.GetCategoryAxis(), secondaryRotated);
+                    RotateContentItem(chart.GetSecondaryCategoryAxis(), secondaryRotated);
                     SizeF secondaryCategoryTickArea = !secondaryRotated
                         ? new SizeF(bounds.Width * 0.9f, bounds.Height * 0.2f)
                         : new SizeF(bounds.Width * 0.2f, bounds.Height * 0.9f);
-                    Size secondaryCategoryTickSize = ShapeRenderer.MeasureText(chart, chart.GetCategoryAxis().GetTickLabels(), secondaryCategoryTickArea, originalBounds);
+                    Size secondaryCategoryTickSize = ShapeRenderer.MeasureText(chart, chart.GetSecondaryCategoryAxis().GetTickLabels(), secondaryCategoryTickArea, originalBounds);
                     secondaryCategoryMargin += secondaryCategoryTickSize.Height;
                 }
                 // This uses the same crossing rule for the secondary category axis, with the roles
