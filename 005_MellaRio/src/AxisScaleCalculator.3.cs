@@ -410,7 +410,7 @@ internal partial class AxisScaleCalculator
             }
             else
             {
-                LabelRenderer.DrawCartesianSeries(context, chart.GetSecondaryValueAxis(), chart.GetPrimaryCategoryAxis().IsReversed(), secondaryCategoryX, plotBounds, secondaryFirst);
+                LabelRenderer.DrawCartesianSeries(context, chart.GetSecondaryValueAxis(), chart.GetSecondaryCategoryAxis().IsReversed(), secondaryCategoryX, plotBounds, secondaryFirst);
             }
         }
 
