@@ -121,8 +121,8 @@ internal partial class AxisScaleCalculator
 							var line = point.GetLine();
 							if (line.GetRole() != ColorRole.s1)
 							{
-								line.GetForeground().Set(pointColor);
-								line.GetBackground().SetColor(Color.Black);
+								line.GetForeground().Set(Color.Black);
+								line.GetBackground().SetColor(pointColor);
 							}
 							line.Set(ColorRole.s3);
 						}
