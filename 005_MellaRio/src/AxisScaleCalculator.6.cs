@@ -162,7 +162,7 @@ internal partial class AxisScaleCalculator
                 node.oqd().kbp().afxy.Y = area.Bottom;
         }
         else if (area.Y < size.Height + ClearanceMargin && node.oqd().kbp().__n4a44dc15364204a80fe80e90())
-            node.oqd().kbp().afxy.Y = size.Height + ClearanceMargin;
+            node.oqd().kbp().afxy.Y = ClearanceMargin;
         else
             node.oqd().kbp().afxy.Y = area.Y - size.Height;
     }
