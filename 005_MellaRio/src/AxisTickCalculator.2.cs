@@ -316,7 +316,7 @@ internal partial class AxisTickCalculator
             if (secondaryFlag)
                 ChartRenderer4.RenderAxisLabels2(context, rr.GetSecondaryValueAxis(), rr.GetSecondaryCategoryAxis().IsReversed(), secondaryCategoryY, bounds, secondaryFirst);
             else if (!secondaryFirst.IsRadar())
-                ChartRenderer4.DrawSeriesLabels(context, rr.GetSecondaryValueAxis(), rr.GetCategoryAxis().IsReversed(), secondaryCategoryX, bounds, secondaryFirst);
+                ChartRenderer4.DrawSeriesLabels(context, rr.GetSecondaryValueAxis(), rr.GetSecondaryCategoryAxis().IsReversed(), secondaryCategoryX, bounds, secondaryFirst);
             else
                 ChartRenderer4.DrawRadarSeries(context, secondarySeries, rr.GetSecondaryValueAxis(), bounds);
         }
