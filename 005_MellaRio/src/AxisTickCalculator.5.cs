@@ -143,7 +143,7 @@ internal partial class AxisTickCalculator {
                     series.pai().kkm().agzm.Y = bounds.Bottom;
                 }
             } else if (bounds.Y < size.Height + DefaultWidth && series.pai().kkm().__neb1e33e8a81b697b75855af6()) {
-                series.pai().kkm().agzm.Y = size.Height + DefaultWidth;
+                series.pai().kkm().agzm.Y = DefaultWidth;
             } else {
                 series.pai().kkm().agzm.Y = bounds.Y - size.Height;
             }
