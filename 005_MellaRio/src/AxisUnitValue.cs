@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Xml;
 /// <summary>
 /// A numeric axis unit such as majorUnit or minorUnit; null means the val attribute was absent or
@@ -37,9 +38,9 @@ internal class AxisUnitValue : ChartElement
 			if (xmlAttribute.LocalName == "val" && !string.IsNullOrEmpty(value))
 			{
 				method_6(bool_2: true);
-				// double.Parse uses the current culture, so under a comma-decimal culture "0.5"
-				// does not parse to one half.
-				NumericValue = double.Parse(value);
+				// Parsed with the invariant culture, so "0.5" reads as one half under any
+				// current culture.
+				NumericValue = double.Parse(value, CultureInfo.InvariantCulture);
 			}
 		}
 	}
