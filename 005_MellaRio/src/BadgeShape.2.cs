@@ -29,12 +29,12 @@ internal class BadgeShape : ShapeRenderer3
         if (!Shape.GetLine().IsHidden())
         {
             var array = new PointF[4];
-            // The cross points halve Bottom and Right, not the centre, so they only line up with
-            // the ellipse when Left and Top are zero.
-            array[0] = new PointF(rect.X, rect.Bottom / 2f);
-            array[1] = new PointF(rect.Right / 2f, rect.Y);
-            array[2] = new PointF(rect.Right, rect.Bottom / 2f);
-            array[3] = new PointF(rect.Right / 2f, rect.Bottom);
+            // The cross points pass through the centre of the rectangle, so they line up with
+            // the ellipse wherever it is placed.
+            array[0] = new PointF(rect.X, rect.Y + rect.Height / 2f);
+            array[1] = new PointF(rect.X + rect.Width / 2f, rect.Y);
+            array[2] = new PointF(rect.Right, rect.Y + rect.Height / 2f);
+            array[3] = new PointF(rect.X + rect.Width / 2f, rect.Bottom);
             Canvas.DrawEllipse(penByLineColor, rect);
             Canvas.DrawLine(penByLineColor, array[0], array[2]);
             Canvas.DrawLine(penByLineColor, array[1], array[3]);
