@@ -1138,9 +1138,9 @@ internal struct Bar3DPainter
 				}
 				else
 				{
-					// This adds the raw minor unit even on log axes, while the start used the log
-					// value.
-					minorValue += axis.__n48405227fd926e92ba4ae79d();
+					// This adds the minor unit in the same space as the start, so log axes step
+					// by the log value.
+					minorValue += minorUnit;
 				}
 			}
 		}
