@@ -192,11 +192,16 @@ internal partial struct BarChartLayout
                         total += Math.Abs(otherValue);
                     }
                 }
-                // A zero total would divide by zero. The point is skipped without adding a null
-                // placeholder, so later indexes in this series' list shift against the category
+                // A zero total would divide by zero. The point is skipped with a null placeholder,
+                // so later indexes in this series' list stay aligned with the category
                 // index.
                 if (total == 0d)
                 {
+                    points.Add(null);
+                    if (current.Equals(series))
+                    {
+                        markerPoints.Add(null);
+                    }
                     continue;
                 }
 
