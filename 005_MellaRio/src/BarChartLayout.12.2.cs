@@ -355,15 +355,14 @@ internal partial struct BarChartLayout
 						bottom = location.Y;
 					}
 				}
-				// The last point counts only when the last row index matches the chart's full
-				// series count, so up/down bars need both the first and the last series present at
-				// that category.
+				// The last point counts only for the last collected row, so up/down bars need both
+				// the first and the last series present at that category.
 				if (index == 0)
 				{
 					firstY = location.Y;
 					hasFirst = true;
 				}
-				else if (index == seriesCount - 1)
+				else if (index == seriesPoints.Count - 1)
 				{
 					lastY = location.Y;
 					hasLast = true;
