@@ -269,6 +269,12 @@ internal partial struct BarChartLayout
       // within that slot.
       ArrayList labels = new ArrayList();
       ArrayList seriesList = series.GetVisibleSeries();
+      int stacking = ListBuilder.GetStackingMode(seriesList);
+      double origin = 0.0;
+      if (stacking == 1)
+        origin = valueAxis.GetMinimum();
+      else if (stacking == 2)
+        origin = valueAxis.GetMaximum();
       for (int seriesIndex = 0; seriesIndex < seriesList.Count; ++seriesIndex)
       {
         DataSeries2 dataSeries = (DataSeries2) seriesList[seriesIndex];
@@ -284,10 +290,12 @@ internal partial struct BarChartLayout
         double stackedValue;
         if (!MathHelper.ComputeStackedValue(ref value, out stackedValue, seriesList, seriesIndex, pointIndex, valueAxis.GetMaximum(), valueAxis.GetMinimum()))
           continue;
+        // As in the category bar layout, the origin is subtracted here, with the first-series
+        // adjustment made.
+        if ((stacking == 1 || stacking == 2) && seriesIndex == 0)
+          value -= origin;
         float barHeight = (float) value / (float) (valueAxis.GetMaximum() - valueAxis.GetMinimum()) * area.GetPlotArea().GetHeight();
-        // Unlike the category bar layout, the origin is not subtracted here, and neither is the
-        // first-series adjustment made.
-        float stackHeight = (float) stackedValue / (float) (valueAxis.GetMaximum() - valueAxis.GetMinimum()) * area.GetPlotArea().GetHeight();
+        float stackHeight = (float) (stackedValue - origin) / (float) (valueAxis.GetMaximum() - valueAxis.GetMinimum()) * area.GetPlotArea().GetHeight();
         float top;
         if (!valueAxis.IsReversed())
         {
