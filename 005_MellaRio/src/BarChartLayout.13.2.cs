@@ -389,7 +389,7 @@ internal partial struct BarChartLayout
                     firstY = trackPoint.Y;
                     hasFirst = true;
                 }
-                else if (trackIndex == seriesCount - 1)
+                else if (trackIndex == tracks.Count - 1)
                 {
                     lastY = trackPoint.Y;
                     hasLast = true;
