@@ -203,7 +203,7 @@ internal partial struct BarChartLayout
                     }
 
                     double value = valueAxis.__n4e07408562bedb8b60ce05c1(point.__n8527a891e224136950ff32ca());
-                    float offset = (float)(baseValue - value) / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * area.akbf().aftf();
+                    float offset = (float)(baseValue - value) / (float)(maxValue - minValue) * area.akbf().aftf();
                     if (valueAxis.__n2c624232cdd221771294dfbb())
                     {
                         offset = -offset;
