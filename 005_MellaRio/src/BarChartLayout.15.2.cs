@@ -369,8 +369,8 @@ internal partial struct BarChartLayout {
 
                     DataPoint3 point = points.opl(pointIndex);
 
-                    // Unlike the other branches, this check does not skip points flagged by xko().
-                    if (point == null || point.__n5feceb66ffc86f38d952786c()) {
+                    // As in the other branches, this check skips points flagged by xko().
+                    if (point == null || point.__n5feceb66ffc86f38d952786c() || point.xko()) {
                         continue;
                     }
 
