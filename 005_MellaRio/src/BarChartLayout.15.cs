@@ -188,8 +188,9 @@ internal partial struct BarChartLayout
                     DataPoint2 point = points.hgz(pointIndex);
                     if (point == null || point.__n5feceb66ffc86f38d952786c())
                     {
-                        // Unlike the other branch, a missing point adds no null slot here, so the
-                        // bar list for this series can be shorter than the category count.
+                        // A null slot is kept for a missing or flagged point so the list passed to
+                        // ConnectSeriesPoints stays one entry per category.
+                        bars.Add(null);
                         continue;
                     }
 
