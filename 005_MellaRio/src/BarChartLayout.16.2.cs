@@ -18,6 +18,9 @@ internal partial struct BarChartLayout
         float gapDepthRatio = chart.GetGapDepth() / 100f;
         float gapWidthRatio = chart.GetGapWidth() / 100f;
         ArrayList labels = new ArrayList();
+        double maximum = valueAxis.IsLogarithmic() ? MathUtil2.Log10(valueAxis.GetMaximum()) : valueAxis.GetMaximum();
+        double minimum = valueAxis.IsLogarithmic() ? MathUtil2.Log10(valueAxis.GetMinimum()) : valueAxis.GetMinimum();
+        crossValue = valueAxis.IsLogarithmic() ? MathUtil2.Log10(crossValue) : crossValue;
         int maxCategory = (int)categoryAxis.GetMaximum();
         int minCategory = (int)categoryAxis.GetMinimum();
         ValueRange range = categoryAxis.GetValueRange();
@@ -96,7 +99,7 @@ internal partial struct BarChartLayout
                     // For example, crossValue 0, value 50, an axis of 0 to 100 and a plot height
                     // of 200 give -100. The sign gives the direction, so a negative value points
                     // up in screen coordinates.
-                    float height = (float)(crossValue - value) / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * chart.GetPlotArea().GetHeight();
+                    float height = (float)(crossValue - value) / (float)(maximum - minimum) * chart.GetPlotArea().GetHeight();
                     if (valueAxis.IsReversed())
                     {
                         height = -height;
@@ -155,7 +158,7 @@ internal partial struct BarChartLayout
                         continue;
                     }
                     double value = valueAxis.TransformValue(point.GetValue());
-                    float height = (float)(crossValue - value) / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * chart.GetPlotArea().GetHeight();
+                    float height = (float)(crossValue - value) / (float)(maximum - minimum) * chart.GetPlotArea().GetHeight();
                     if (valueAxis.IsReversed())
                     {
                         height = -height;
