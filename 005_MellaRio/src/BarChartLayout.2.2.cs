@@ -195,7 +195,7 @@ internal partial struct BarChartLayout {
 
                 // On a format change, the finished segment is drawn in the old style. The new
                 // segment restarts from its last point so the two pieces meet without a gap.
-                if (!style.GetFormat().IsSameAs(current.GetFormat()) && segment.Count > 1) {
+                if (segment.Count > 1 && !style.GetFormat().IsSameAs(current.GetFormat())) {
                     DrawCurvedPoints(context, ToPointArray(segment), style);
                     style = current;
                     PointF last = (PointF)segment[segment.Count - 1];
