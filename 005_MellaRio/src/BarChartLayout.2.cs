@@ -81,7 +81,7 @@ internal partial struct BarChartLayout
 					}
 					// On a line format change the run is stroked in the old style, and the new run
 					// restarts from the last stroked point so the line stays joined.
-					if (!lineStyle.GetLineFormat().IsSameAs(dataPoint.GetLineFormat()) && line.Count > 1)
+					if (line.Count > 1 && !lineStyle.GetLineFormat().IsSameAs(dataPoint.GetLineFormat()))
 					{
 						PointF[] linePoints = ToPointArray((IList)line);
 						StrokePoints(context, linePoints, lineStyle);
