@@ -227,9 +227,11 @@ internal partial struct BarChartLayout
                         }
                     }
                 }
-                // This runs even when the series has no error bars, with a null errorBars, zero
-                // lengths and the anchor left at the origin.
-                errorBars.awme(anchor, plusLength, minusLength);
+                // This runs only when the series has error bars.
+                if (errorBars != null)
+                {
+                    errorBars.awme(anchor, plusLength, minusLength);
+                }
 
                 // With a reversed value axis, positive bars grow to the left of the origin and
                 // negative bars grow to the right.
