@@ -216,9 +216,9 @@ internal partial struct BarChartLayout
             float barWidth = (float)slotWidth / (groupSize - overlap * (groupSize - 1) + gapWidth);
             float overlapWidth = barWidth * overlap;
             float gap = barWidth * gapWidth;
-            // offset is never reset, so each point adds seriesIndex times the step again; for
+            // offset is seriesIndex times the step within the slot; for
             // seriesIndex 0 it stays zero.
-            offset += seriesIndex * (barWidth - overlapWidth);
+            offset = seriesIndex * (barWidth - overlapWidth);
             float left = (float)slotWidth * pointIndex + gap / 2f + offset;
             // On tick marks the slot is centred on its division, so the bar moves back half a
             // slot.
