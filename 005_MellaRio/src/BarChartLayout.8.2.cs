@@ -322,14 +322,13 @@ internal partial struct BarChartLayout
 						minY = location.Y;
 					}
 				}
-				// Open is the first stacked list and close the one at index seriesCount - 1;
-				// seriesCount counts every chart series, not just the stacked lists.
+				// Open is the first stacked list and close the last one laid out.
 				if (listIndex == 0)
 				{
 					openY = location.Y;
 					hasOpen = true;
 				}
-				else if (listIndex == seriesCount - 1)
+				else if (listIndex == seriesPoints.Count - 1)
 				{
 					closeY = location.Y;
 					hasClose = true;
