@@ -233,7 +233,7 @@ internal partial struct BarChartLayout
                 // direction flips with a reversed value axis and with the value's sign.
                 if (valueAxis.__n2c624232cdd221771294dfbb())
                 {
-                    if (value <= 0d)
+                    if (value < 0d)
                     {
                         anchor.Y -= top;
                     }
@@ -244,7 +244,7 @@ internal partial struct BarChartLayout
                 }
                 else
                 {
-                    if (value <= 0d)
+                    if (value < 0d)
                     {
                         anchor.Y += top;
                     }
