@@ -426,8 +426,8 @@ internal struct BarCornerCalculator
 			int newRowsHeight = ListPainter.MeasureHeight(canvas, chart.method_4(), plotArea);
 			if (newRowsHeight > chart.method_4().method_11())
 			{
-				chart.method_4().method_12(newRowsHeight);
 				int growth = newRowsHeight - chart.method_4().method_11();
+				chart.method_4().method_12(newRowsHeight);
 				chart.method_4().rectangle_0.Height += growth;
 				GetSliceCorners(chart);
 				if (chart.__n5668df047f31638b7bcb1bb2() <= 0 | isHorizontal)
@@ -1186,7 +1186,7 @@ internal struct BarCornerCalculator
 				plotArea.Height -= titleSize.Height + InnerPadding - gap;
 			}
 		}
-		if (chart.__n5668df047f31638b7bcb1bb2() > 0)
+		else if (chart.__n5668df047f31638b7bcb1bb2() > 0)
 		{
 			if (edgePoints[0].Y == edgePoints[1].Y)
 			{
