@@ -169,11 +169,11 @@ internal partial struct BarLayout
 			Int32 firstAngle = model.__n59e19706d51d39f66711c265();
 			Single segmentAngle = 7.5f;
 			// Bands run from 90 to 270 degrees, shifted by firstAngle. Keys wrap with % 360, so a
-			// start that goes below zero relies on the table lookups for the resulting keys.
+			// start that goes below zero maps to the matching key in 0..359.
 			Single current = startAngle - firstAngle;
 			while (current <= endAngle - firstAngle)
 			{
-				Int32 startKey = (Int32)(current % 360f);
+				Int32 startKey = ((Int32)(current % 360f) + 360) % 360;
 				PointF outerStart = (PointF)hashtable1[startKey];
 				PointF innerStart = (PointF)hashtable2[startKey];
 				// The first and last bands snap to the extreme points found above, so the wall
@@ -198,11 +198,11 @@ internal partial struct BarLayout
 				Int32 endKey;
 				if (current + sweep > endAngle - firstAngle)
 				{
-					endKey = (endAngle - firstAngle) % 360;
+					endKey = ((endAngle - firstAngle) % 360 + 360) % 360;
 				}
 				else
 				{
-					endKey = (Int32)((current + sweep) % 360f);
+					endKey = ((Int32)((current + sweep) % 360f) + 360) % 360;
 				}
 				PointF outerEnd = (PointF)hashtable1[endKey];
 				PointF innerEnd = (PointF)hashtable2[endKey];
@@ -220,7 +220,7 @@ internal partial struct BarLayout
 				Int32 angle = (Int32)current;
 				while (angle <= (Int32)current + (Int32)sweep)
 				{
-					outerPoints[index] = (PointF)hashtable1[angle % 360];
+					outerPoints[index] = (PointF)hashtable1[(angle % 360 + 360) % 360];
 					index++;
 					angle++;
 				}
@@ -231,7 +231,7 @@ internal partial struct BarLayout
 				angle = (Int32)current + (Int32)sweep;
 				while (angle >= (Int32)current)
 				{
-					innerPoints[index] = (PointF)hashtable2[angle % 360];
+					innerPoints[index] = (PointF)hashtable2[(angle % 360 + 360) % 360];
 					index++;
 					angle--;
 				}
