@@ -152,8 +152,8 @@ internal partial struct BarLayout
 				{
 					errorPoint.X -= width;
 				}
+				errorBars.AddPoint(errorPoint, plusLength, minusLength);
 			}
-			errorBars.AddPoint(errorPoint, plusLength, minusLength);
 			float left = origin;
 			if (valueAxis.IsReversed())
 			{
