@@ -109,11 +109,11 @@ internal partial struct BarLayout
                 }
                 else
                 {
-                    // Both probes hit the range bounds, so the point falls between first and last
-                    // with no real point in between.
-                    if (upper == end && lower == start)
+                    // The lower probe hit the range start, so the point falls between first and the
+                    // upper probe with no real point in between.
+                    if (lower == start)
                     {
-                        points.Insert(end, point);
+                        points.Insert(upper, point);
                     }
                 }
             }
@@ -286,7 +286,7 @@ internal partial struct BarLayout
             float gap = barWidth * gapWidth;
             // Each series shifts right by (barWidth - overlapWidth) per earlier series. At 100%
             // overlap this is 0, so stacked bars share one x.
-            offset += seriesIndex * (barWidth - overlapWidth);
+            offset = seriesIndex * (barWidth - overlapWidth);
             float barX = (float)slotWidth * j + gap / 2f + offset;
             // On-tick placement centres the slot on the tick, so the bar moves back half a slot.
             if (!categoryAxis.IsBetweenCategories() && !chartArea.IsAxisBetweenCategories())
