@@ -615,6 +615,14 @@ internal partial struct BarLayout {
         SeriesCollection seriesCollection = chartArea.method_7();
         ChartAxis rangeAxis = chartArea.method_9();
         ChartAxis itemAxis = chartArea.method_1();
+        int baseKind = SeriesValueHelper.smethod_38(seriesCollection.method_20());
+        double baseLine = 0.0;
+        if (baseKind == 1) {
+            baseLine = rangeAxis.__n56e1a10eef361a7de3ba7295();
+        }
+        else if (baseKind == 2) {
+            baseLine = rangeAxis.__nd3d27c4a5258b3c1648283f7();
+        }
         System.Collections.ArrayList labelInfos = new System.Collections.ArrayList();
         int itemAxisMax = (int)itemAxis.__nd3d27c4a5258b3c1648283f7();
         int itemAxisMin = (int)itemAxis.__n56e1a10eef361a7de3ba7295();
@@ -653,8 +661,12 @@ internal partial struct BarLayout {
                 if (dataPoint == null || dataPoint.imethod_2()) continue;
                 double value = dataPoint.__na85700f27edee9e1be1fc1c1();
                 if (DrawingUtilities.AdjustValueWithinLimits(ref value, out double stackedValue, list, seriesIndex, pointIndex, rangeAxis.__nd3d27c4a5258b3c1648283f7(), rangeAxis.__n56e1a10eef361a7de3ba7295())) {
+                    if ((baseKind == 1 || baseKind == 2) && j == 0) {
+                        value -= baseLine;
+                    }
+
                     float height = (float)value / (float)(rangeAxis.__nd3d27c4a5258b3c1648283f7() - rangeAxis.__n56e1a10eef361a7de3ba7295()) * chartArea.method_13().method_11();
-                    float top = (float)stackedValue / (float)(rangeAxis.__nd3d27c4a5258b3c1648283f7() - rangeAxis.__n56e1a10eef361a7de3ba7295()) * chartArea.method_13().method_11();
+                    float top = (float)(stackedValue - baseLine) / (float)(rangeAxis.__nd3d27c4a5258b3c1648283f7() - rangeAxis.__n56e1a10eef361a7de3ba7295()) * chartArea.method_13().method_11();
                     float y = 0f;
                     if (rangeAxis.__n7031245003a5041e8b66955c()) {
                         y = zeroPos + (top - height);
