@@ -192,10 +192,19 @@ internal partial struct BarLayout
                 {
                     continue;
                 }
-                // In the date layout both the length and the end are plain value-to-axis-range
-                // ratios, and no series is treated specially.
-                float barLength = (float)val / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * chart.ahcy().hmr();
-                float endLength = (float)endValue / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * chart.ahcy().hmr();
+                // In the date layout the length and the end are measured as in the category
+                // layout: the first series and the stack end from the axis minimum, later
+                // series as plain lengths.
+                float barLength;
+                if (k != 0)
+                {
+                    barLength = (float)val / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * chart.ahcy().hmr();
+                }
+                else
+                {
+                    barLength = (float)(val - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * chart.ahcy().hmr();
+                }
+                float endLength = (float)(endValue - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * chart.ahcy().hmr();
                 float barBegin;
                 if (!valueAxis.__n44cb730c420480a0477b505a())
                 {
