@@ -515,9 +515,9 @@ internal partial struct BarLayout {
                         continue;
                     }
                     double a = xAxis.method_23(categoryData2.__na85700f27edee9e1be1fc1c1());
-                    // This branch scales with the raw axis bounds, not the log-transformed ones
-                    // used in the first branch.
-                    float elementValue = (float)(crossValue - a) / (float)(xAxis.__nd3d27c4a5258b3c1648283f7() - xAxis.__n56e1a10eef361a7de3ba7295()) * (float)area.method_13().method_11();
+                    // This branch scales with the same transformed bounds used in the first
+                    // branch.
+                    float elementValue = (float)(crossValue - a) / (float)(axisMax - axisMin) * (float)area.method_13().method_11();
                     if (xAxis.__n7031245003a5041e8b66955c()) {
                         elementValue = 0f - elementValue;
                     }
