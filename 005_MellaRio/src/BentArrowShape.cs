@@ -39,11 +39,11 @@ internal class BentArrowShape : ShapeBase2
         }
         else if (count == 2)
         {
-            // With two items, the first is the head position (val2) and the second the head depth
-            // (val3); only the shaft value takes its default.
-            val = width * 0.41351852f;
-            val2 = width * Convert.ToSingle(((AdjustValue)this.GaugeMetrics.Adjustments.Items[0]).GetValue()) / 21600f;
-            val3 = height * Convert.ToSingle(((AdjustValue)this.GaugeMetrics.Adjustments.Items[1]).GetValue()) / 21600f;
+            // With two items, the first is the shaft value (val) and the second the head position
+            // (val2); only the head depth takes its default.
+            val = width * (Convert.ToSingle(((AdjustValue)this.GaugeMetrics.Adjustments.Items[0]).GetValue()) / 21600f);
+            val2 = width * Convert.ToSingle(((AdjustValue)this.GaugeMetrics.Adjustments.Items[1]).GetValue()) / 21600f;
+            val3 = height * 0.33185184f;
         }
         else if (count == 1)
         {
