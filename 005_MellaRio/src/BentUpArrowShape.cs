@@ -27,13 +27,13 @@ internal class BentUpArrowShape : ShapeBase
 		float size = Math.Min(width, height);
 		if (class1065_0.hyperlink != null)
 		{
-			// Once any values are present, three are read, so a list with fewer than three makes
-			// the ArrayList indexer throw.
+			// Once any values are present, up to three are read, and any value the list lacks
+			// takes its default.
 			if (class1065_0.hyperlink.arrayList_0.Count > 0)
 			{
 				shaftWidth = size * (Convert.ToSingle(class1065_0.hyperlink.arrayList_0[0]) / float_2);
-				headHalfWidth = size * Convert.ToSingle(class1065_0.hyperlink.arrayList_0[1]) / float_2;
-				headLength = size * Convert.ToSingle(class1065_0.hyperlink.arrayList_0[2]) / float_2;
+				headHalfWidth = (class1065_0.hyperlink.arrayList_0.Count > 1) ? (size * Convert.ToSingle(class1065_0.hyperlink.arrayList_0[1]) / float_2) : (size * 0.25f);
+				headLength = (class1065_0.hyperlink.arrayList_0.Count > 2) ? (size * Convert.ToSingle(class1065_0.hyperlink.arrayList_0[2]) / float_2) : (size * 0.25f);
 			}
 			else
 			{
