@@ -63,11 +63,11 @@ partial class BevelFrame : ShapeBase
         }
         if (!class1065_0.Outline().method_3())
         {
-            interface83_0.DrawPolyBezierF(pen, topFace);
-            interface83_0.DrawPolyBezierF(pen, rightFace);
-            interface83_0.DrawPolyBezierF(pen, bottomFace);
-            interface83_0.DrawPolyBezierF(pen, leftFace);
-            interface83_0.DrawPolyBezierF(pen, frontFace);
+            interface83_0.DrawPolygonF(pen, topFace);
+            interface83_0.DrawPolygonF(pen, rightFace);
+            interface83_0.DrawPolygonF(pen, bottomFace);
+            interface83_0.DrawPolygonF(pen, leftFace);
+            interface83_0.DrawPolygonF(pen, frontFace);
         }
         // The base step runs only after this shape's own fill and outline are drawn.
         base.vmethod_4();
