@@ -90,7 +90,7 @@ internal class BevelShape:ShapeElement
         }
         // When mirrored, coordinates are reflected within the box and the shift switches to the
         // overflow on the far side, since that side now sticks out past zero.
-        if(element.arnn())
+        if(element.arno())
         {
             x1=-x1+width;
             x2=-x2+width;
@@ -178,7 +178,7 @@ internal class BevelShape:ShapeElement
         {
             shiftY=-minY;
         }
-        if(element.arnn())
+        if(element.arno())
         {
             x1=-x1+width;
             x2=-x2+width;
