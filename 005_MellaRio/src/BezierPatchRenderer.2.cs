@@ -167,9 +167,10 @@ internal partial struct BezierPatchRenderer
           startOffset = (float) startValue / (float) (valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * bounds.Height;
           endOffset = (float) endValue / (float) (valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * bounds.Height;
         }
-        // The placed location and its two offsets are passed on even when the offsets stay at
-        // zero.
-        pointSeries.yct(location, startOffset, endOffset);
+        // When an error-bar series is attached, the placed location and its two offsets are passed
+        // on even when the offsets stay at zero.
+        if (pointSeries != null)
+          pointSeries.yct(location, startOffset, endOffset);
       }
       pointLists.Add(points);
     }
@@ -345,7 +346,8 @@ internal partial struct BezierPatchRenderer
           startOffset = (float) startValue / (float) (valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * bounds.Height;
           endOffset = (float) endValue / (float) (valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * bounds.Height;
         }
-        pointSeries.yct(location, startOffset, endOffset);
+        if (pointSeries != null)
+          pointSeries.yct(location, startOffset, endOffset);
       }
       pointLists.Add(points);
     }
