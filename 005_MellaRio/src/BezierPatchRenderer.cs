@@ -94,9 +94,8 @@ internal partial struct BezierPatchRenderer
       double value = point.GetValue();
       // Value-to-pixel scale: with a range of 0 to 100, a 200-pixel-high plot and origin 0, a
       // value of 25 lifts the point 25 / 100 * 200 = 50 pixels above the baseline. On a
-      // logarithmic axis the value itself is used as is, while maximum, minimum and origin are in
-      // log units.
-      double offset = (value - origin) / (maximum - minimum) * bounds.Height;
+      // logarithmic axis the value is mapped to log units, like maximum, minimum and origin.
+      double offset = ((valueAxis.IsLogarithmic() ? valueAxis.ToLogScale(value) : value) - origin) / (maximum - minimum) * bounds.Height;
       if (valueAxis.IsReversed())
         y += offset;
       else
@@ -134,8 +133,9 @@ internal partial struct BezierPatchRenderer
         plusHeight = (float) plus / (float) (maximum - minimum) * bounds.Height;
         minusHeight = (float) minus / (float) (maximum - minimum) * bounds.Height;
       }
-      // Called even when the series has no error bar; heights are zero in that case.
-      errorBar.AddErrorBar(location, plusHeight, minusHeight);
+      // Called only when the series has an error bar.
+      if (errorBar != null)
+        errorBar.AddErrorBar(location, plusHeight, minusHeight);
     }
 
     DrawAreaSegments(context, series, (IList) points, gaps, baseline, smooth, lineStyle, result, categoryAxis, bounds);
@@ -287,7 +287,8 @@ internal partial struct BezierPatchRenderer
         plusHeight = (float) plus / (float) (valueAxis.GetMaximum() - valueAxis.GetMinimum()) * bounds.Height;
         minusHeight = (float) minus / (float) (valueAxis.GetMaximum() - valueAxis.GetMinimum()) * bounds.Height;
       }
-      errorBar.AddErrorBar(location, plusHeight, minusHeight);
+      if (errorBar != null)
+        errorBar.AddErrorBar(location, plusHeight, minusHeight);
     }
 
     DrawAreaSegments(context, series, (IList) points, gaps, baseline, smooth, lineStyle, result, categoryAxis, bounds);
