@@ -199,7 +199,7 @@ internal partial class BinaryDecoder
 				// baseColumn, using the flag byte at offset + 6.
 				int refRow = ValueCodec2.anrw(buffer, offset + 1, baseRow, buffer[offset + 6]);
 				int refColumn = ValueCodec2.anrv(buffer, offset + 5, baseColumn, buffer[offset + 6]);
-				if (refRow == row && refColumn == column)
+				if (sameSheet && refRow == row && refColumn == column)
 				{
 					return true;
 				}
@@ -216,7 +216,7 @@ internal partial class BinaryDecoder
 				int lastRow = ValueCodec2.anrw(buffer, offset + 5, baseRow, buffer[offset + 12]);
 				int firstColumn = ValueCodec2.anrv(buffer, offset + 9, baseColumn, buffer[offset + 10]);
 				int lastColumn = ValueCodec2.anrv(buffer, offset + 11, baseColumn, buffer[offset + 12]);
-				if (row >= firstRow && row <= lastRow && column >= firstColumn && column <= lastColumn)
+				if (sameSheet && row >= firstRow && row <= lastRow && column >= firstColumn && column <= lastColumn)
 				{
 					return true;
 				}
@@ -340,6 +340,20 @@ internal partial class BinaryDecoder
 				pos += length * 2 + 3;
 				break;
 			}
+			case 24:
+				if (buffer[pos + 1] == 25)
+				{
+					pos += 14;
+				}
+				else if (buffer[pos + 1] == 29)
+				{
+					pos += 6;
+				}
+				else
+				{
+					pos++;
+				}
+				break;
 			case 25:
 				if (buffer[pos + 1] == 4)
 				{
