@@ -55,12 +55,12 @@ internal partial class BinaryDecoder
                 case 0x19:
                     attribute = data[offset + 0x1];
                     // Attribute 0x4 carries a variable-length payload sized by the 16-bit count at
-                    // offset+2, so the token takes count + 5 bytes; every other attribute takes 4
-                    // bytes.
+                    // offset+2, a table of count + 1 two-byte offsets, so the token takes
+                    // 2 * count + 6 bytes; every other attribute takes 4 bytes.
                     if (attribute == 0x4)
                     {
                         ushort count = BitConverter.ToUInt16(data, offset + 0x2);
-                        offset += count + 0x5;
+                        offset += count * 0x2 + 0x6;
                     }
                     else
                     {
@@ -167,7 +167,7 @@ internal partial class BinaryDecoder
                     if (attribute == 0x4)
                     {
                         ushort count = BitConverter.ToUInt16(data, offset + 0x2);
-                        offset += count + 0x5;
+                        offset += count * 0x2 + 0x6;
                     }
                     else
                     {
@@ -271,7 +271,7 @@ internal partial class BinaryDecoder
                     if (attribute == 0x4)
                     {
                         ushort count = BitConverter.ToUInt16(data, offset + 0x2);
-                        offset += count + 0x5;
+                        offset += count * 0x2 + 0x6;
                     }
                     else
                     {
