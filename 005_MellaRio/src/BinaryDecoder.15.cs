@@ -88,7 +88,7 @@ internal partial class BinaryDecoder
 				if (attribute == 4)
 				{
 					skip = BitConverter.ToUInt16(data, offset + 2);
-					offset += skip + 5;
+					offset += (skip + 1) * 2 + 4;
 				}
 				else
 				{
