@@ -279,7 +279,7 @@ partial class BinaryDecoder
             return result;
         }
 
-        if (deleted.FirstRow > firstRow || deleted.LastRow < lastRow)
+        if (deleted.LastColumn < lastColumn || deleted.FirstRow > firstRow || deleted.LastRow < lastRow)
         {
             return result;
         }
