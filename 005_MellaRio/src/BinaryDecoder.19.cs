@@ -37,6 +37,9 @@ internal partial class BinaryDecoder
 				case 0x39:
 				case 0x59:
 				case 0x79:
+				case 0x2C:
+				case 0x4C:
+				case 0x6C:
 					i += 7;
 					break;
 
@@ -136,9 +139,6 @@ internal partial class BinaryDecoder
 				case 0x23:
 				case 0x43:
 				case 0x63:
-				case 0x2C:
-				case 0x4C:
-				case 0x6C:
 					i += 5;
 					break;
 
@@ -220,6 +220,9 @@ internal partial class BinaryDecoder
 				case 0x17:
 					int cnt = BitConverter.ToUInt16(data, offset + 1);
 					offset += cnt * 2 + 3;
+					break;
+				case 0x18:
+					offset += 6;
 					break;
 				case 0x19:
 					if (data[offset + 1] == 0x04)
