@@ -273,10 +273,10 @@ internal partial class BinaryDecoder
 						{
 							lastRow--;
 						}
-						ValueCodec2.anrx(data, outPos + 3, firstRow, 0, true, false);
-						ValueCodec2.anrx(data, outPos + 7, lastRow, 0, true, false);
-						ValueCodec2.anrv(data, outPos + 11, columnIndex, 0, true, false);
-						ValueCodec2.anrv(data, outPos + 13, columnIndex, 0, true, false);
+						ValueCodec2.anrx(result, outPos + 3, firstRow, 0, true, false);
+						ValueCodec2.anrx(result, outPos + 7, lastRow, 0, true, false);
+						ValueCodec2.anrv(result, outPos + 11, columnIndex, 0, true, false);
+						ValueCodec2.anrv(result, outPos + 13, columnIndex, 0, true, false);
 					}
 					outPos += 15;
 					pos += 14;
@@ -341,6 +341,7 @@ internal partial class BinaryDecoder
 			case 121:
 				size = 7;
 				break;
+			case 31:
 			case 58:
 			case 60:
 			case 90:
@@ -349,7 +350,6 @@ internal partial class BinaryDecoder
 			case 124:
 				size = 9;
 				break;
-			case 31:
 			case 37:
 			case 43:
 			case 45:
