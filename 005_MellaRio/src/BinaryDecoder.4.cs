@@ -62,11 +62,11 @@ internal partial class BinaryDecoder {
 
                 case 25: {
                     byte attribute = data[pos + 1];
-                    // Attribute 4 carries a variable-length body whose size is at pos+2. Every
-                    // other attribute is a fixed 4 bytes.
+                    // Attribute 4 carries a variable-length body of two-byte jump entries whose
+                    // count, less one, is at pos+2. Every other attribute is a fixed 4 bytes.
                     if (attribute == 4) {
                         ushort count = BitConverter.ToUInt16(data, pos + 2);
-                        pos += count + 5;
+                        pos += count * 2 + 6;
                     } else {
                         pos += 4;
                     }
@@ -262,7 +262,8 @@ internal partial class BinaryDecoder {
                                 row = MaxRow;
                             } else if (row < 0) {
                                 row = 0;
-                            } else if (row < minRow && rowOffset < 0) {
+                            }
+                            if (row < minRow && rowOffset < 0) {
                                 row = minRow;
                             }
                             ValueCodec2.anrx(data, pos + 3, row, 0, false, false);
@@ -274,7 +275,8 @@ internal partial class BinaryDecoder {
                                 row = MaxRow;
                             } else if (row < 0) {
                                 row = 0;
-                            } else if (row < minRow && rowOffset < 0) {
+                            }
+                            if (row < minRow && rowOffset < 0) {
                                 row = minRow;
                             }
                             ValueCodec2.anrx(data, pos + 7, row, 0, false, false);
