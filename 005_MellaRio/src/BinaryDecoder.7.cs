@@ -74,7 +74,7 @@ internal partial class BinaryDecoder
 						byte attrType = data[offset + 1];
 						if (attrType == 4)
 						{
-							offset += BitConverter.ToUInt16(data, offset + 2) + 5;
+							offset += BitConverter.ToUInt16(data, offset + 4) + 4;
 						}
 						else
 						{
