@@ -233,10 +233,10 @@ internal partial class BinaryDecoder
                             }
                             else
                             {
-                                // These writes pass index as the base, while the neighbouring
-                                // non-relative writes pass 0.
-                                ValueCodec2.anrw(data, position + 9, first, index, false, false);
-                                ValueCodec2.anrw(data, position + 11, last, index, false, false);
+                                // These writes pass 0 as the base, like the neighbouring
+                                // non-relative writes.
+                                ValueCodec2.anrw(data, position + 9, first, 0, false, false);
+                                ValueCodec2.anrw(data, position + 11, last, 0, false, false);
                             }
                         }
                     }
