@@ -133,7 +133,7 @@ internal partial class BinaryDecoder
           break;
         case 25:
           if (data[pos + 1] == 4)
-            pos += BitConverter.ToUInt16(data, pos + 2) + 5;
+            pos += 2 * BitConverter.ToUInt16(data, pos + 2) + 6;
           else
             pos += 4;
           break;
