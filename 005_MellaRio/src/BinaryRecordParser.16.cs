@@ -243,7 +243,7 @@ internal partial class BinaryRecordParser
 		}
 		if (range.aedx > firstColumn)
 		{
-			if (range.aedv <= firstRow && range.aedw >= lastRow)
+			if (range.aedy >= lastColumn && range.aedv <= firstRow && range.aedw >= lastRow)
 			{
 				changed = true;
 				result.aedv = firstRow;
