@@ -60,7 +60,7 @@ internal partial class BinaryRecordParser
                     if (attr == 4)
                     {
                         ushort count = BitConverter.ToUInt16(data, i + 2);
-                        i += count + 5;
+                        i += (count + 1) * 2 + 4;
                     }
                     else
                     {
@@ -118,7 +118,7 @@ internal partial class BinaryRecordParser
                     break;
 
                 case 44: case 76: case 108:
-                    i += 5;
+                    i += 7;
                     break;
 
                 case 45: case 77: case 109:
@@ -188,7 +188,7 @@ internal partial class BinaryRecordParser
                     if (attr == 4)
                     {
                         ushort count = BitConverter.ToUInt16(data, position + 2);
-                        position += count + 5;
+                        position += (count + 1) * 2 + 4;
                     }
                     else
                     {
@@ -233,7 +233,7 @@ internal partial class BinaryRecordParser
                     {
                         if (byRow)
                         {
-                            int row = BitConverter.ToUInt16(data, position + 5);
+                            int row = BitConverter.ToInt32(data, position + 5);
                             if (row == targetRow)
                             {
                                 // Only an exact match on the bound is shifted; bounds lying past
@@ -273,8 +273,8 @@ internal partial class BinaryRecordParser
                     position += 13;
                     break;
 
-                // This token is skipped by 7 bytes here but by 5 in ReadIntegerList, so the two
-                // walks can disagree about where later tokens begin.
+                // This token is skipped by 7 bytes here, as in ReadIntegerList, so the two
+                // walks agree about where later tokens begin.
                 case 44: case 76: case 108:
                     position += 7;
                     break;
@@ -303,7 +303,7 @@ internal partial class BinaryRecordParser
                             // The 3D form carries two more bytes before the bounds than the plain
                             // area token, so its row sits at offset 7 instead of 5 and its column
                             // at 13 instead of 11.
-                            int row = BitConverter.ToUInt16(data, position + 7);
+                            int row = BitConverter.ToInt32(data, position + 7);
                             if (row == targetRow)
                             {
                                 row += delta;
