@@ -9,7 +9,7 @@ internal partial class BinaryRecordParser
         switch (typeCode)
         {
             case System.TypeCode.Boolean:
-                result = new byte[8] { 4, 0, 0, 0, (byte)((bool)value ? 1 : 0), 0, 0, 0 };
+                result = new byte[6] { 2, 0, 0, 0, 0x1D, (byte)((bool)value ? 1 : 0) };
                 break;
 
             case System.TypeCode.Char:
@@ -112,6 +112,13 @@ internal partial class BinaryRecordParser
                 if (max == 3)
                 {
                     return (int)System.BitConverter.ToUInt16(value, offset + 1);
+                }
+                return null;
+
+            case 0x1D: //TYPE BOOLEAN
+                if (max == 2)
+                {
+                    return value[offset + 1] != 0;
                 }
                 return null;
 
