@@ -110,6 +110,13 @@ internal partial class BinaryRecordParser
             if (end <= data.Length)
                 Array.Copy(data, end, result, newLength + dst, data.Length - end);
         }
+        else
+        {
+            dst = src;
+            Array.Copy(data, 0, result, 0, src);
+            if (end <= data.Length)
+                Array.Copy(data, end, result, end + extra, data.Length - end);
+        }
         if (end > data.Length)
             end = data.Length;
 
