@@ -79,8 +79,8 @@ internal partial class BinaryRecordParser
 				byte attributeType = data[position + 1];
 				if (attributeType == 4)
 				{
-					ushort choiceLength = BitConverter.ToUInt16(data, position + 2);
-					position += choiceLength + 5;
+					ushort choiceLength = BitConverter.ToUInt16(data, position + 4);
+					position += choiceLength + 4;
 				}
 				else
 				{
