@@ -1,7 +1,11 @@
 using System;
+using System.Collections.Generic;
 
 internal partial class BinaryRecordParser
 {
+    [ThreadStatic]
+    private static HashSet<int> activeNameIndexes;
+
     internal static bool ReadRecords(byte[] data, int start, int end, int baseRow, int baseColumn, SheetContext3 context, CellGrid grid, RecordSink2 sink, bool isExternal, string bookName, string sheetName)
     {
         int pos = start;
@@ -141,9 +145,20 @@ internal partial class BinaryRecordParser
                     nameIndex = BitConverter.ToUInt16(data, pos + 1) - 1;
                     formula = context.tbx().qpo(nameIndex);
                     nameData = formula.aaeb();
-                    if (nameData != null)
+                    if (activeNameIndexes == null)
                     {
-                        ReadRecords(nameData, -1, -1, baseRow, baseColumn, context, grid, sink, isExternal, bookName, sheetName);
+                        activeNameIndexes = new HashSet<int>();
+                    }
+                    if (nameData != null && activeNameIndexes.Add(nameIndex))
+                    {
+                        try
+                        {
+                            ReadRecords(nameData, -1, -1, baseRow, baseColumn, context, grid, sink, isExternal, bookName, sheetName);
+                        }
+                        finally
+                        {
+                            activeNameIndexes.Remove(nameIndex);
+                        }
                     }
                 }
                 pos += 5;
