@@ -55,7 +55,7 @@ internal partial class BinaryRecordParser
 				if (attribute == 4)
 				{
 					ushort choiceLength = BitConverter.ToUInt16(data, offset + 2);
-					offset += choiceLength + 5;
+					offset += 4 + (choiceLength + 1) * 2;
 				}
 				else
 				{
