@@ -115,7 +115,7 @@ internal partial class BinaryRecordScanner
                         if (kind == 4)
                         {
                             int length = BitConverter.ToUInt16(tokens, position + 2);
-                            position += length + 5;
+                            position += 2 * (length + 1) + 4;
                         }
                         else
                         {
