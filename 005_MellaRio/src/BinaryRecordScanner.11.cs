@@ -88,10 +88,10 @@ internal partial class BinaryRecordScanner {
                 }
                 break;
             case 25:
-                // With sub-code 4 the token carries a 16-bit count at pos+2, and the skip is that
-                // count plus 5.
+                // With sub-code 4 the token carries a 16-bit count at pos+2, and the skip is the
+                // 4 header bytes plus count+1 two-byte offsets.
                 if (tokens[pos + 1] == 4) {
-                    pos += BitConverter.ToUInt16(tokens, pos + 2) + 5;
+                    pos += BitConverter.ToUInt16(tokens, pos + 2) * 2 + 6;
                 } else {
                     pos += 4;
                 }
@@ -257,7 +257,7 @@ internal partial class BinaryRecordScanner {
                 }
             case 25:
                 if (tokens[pos + 1] == 4) {
-                    pos += BitConverter.ToUInt16(tokens, pos + 2) + 5;
+                    pos += BitConverter.ToUInt16(tokens, pos + 2) * 2 + 6;
                 } else {
                     pos += 4;
                 }
