@@ -53,12 +53,12 @@ internal partial class BinaryRecordScanner
                     {
                         byte attribute = data[pos + 1];
                         // Only attribute 4 carries a variable part: a 16-bit count at pos+2, then
-                        // count+5 bytes in all. A count of 3 skips 8 bytes. Every other attribute
+                        // 2*count+6 bytes in all. A count of 3 skips 12 bytes. Every other attribute
                         // is a fixed 4 bytes.
                         if (attribute == 4)
                         {
                             ushort count = BitConverter.ToUInt16(data, pos + 2);
-                            pos += count + 5;
+                            pos += 2 * count + 6;
                         }
                         else
                         {
