@@ -61,7 +61,7 @@ internal partial class BinaryRecordScanner
                     if (attrType == 4)
                     {
                         ushort size = System.BitConverter.ToUInt16(data, offset + 2);
-                        offset += size + 5;
+                        offset += (size + 1) * 2 + 4;
                     }
                     else
                     {
@@ -205,7 +205,7 @@ internal partial class BinaryRecordScanner
                             lastColumn, out changed, out removed);
                         if (removed)
                         {
-                            data[offset] = (byte)(data[offset] + 6);
+                            data[offset] = (byte)(data[offset] + 2);
                         }
                         else if (changed)
                         {
