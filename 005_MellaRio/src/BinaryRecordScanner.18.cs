@@ -31,9 +31,13 @@ internal partial class BinaryRecordScanner
 					int column = data[offset + 3];
 					if (row >= bounds.adff && row <= bounds.adfg && column >= bounds.adfh)
 					{
-						// Single-cell columns are not capped, so a column past 255 wraps in the
-						// byte cast. Area references below clamp to 255 instead.
+						// Columns are stored in one byte, so a shifted column is held at 255,
+						// as area references below are.
 						column += count;
+						if (column > 255)
+						{
+							column = 255;
+						}
 						data[offset + 3] = (byte)column;
 					}
 				}
@@ -198,6 +202,10 @@ internal partial class BinaryRecordScanner
 					if (row >= bounds.adff && row <= bounds.adfg && column >= bounds.adfh)
 					{
 						column += count;
+						if (column > 255)
+						{
+							column = 255;
+						}
 						data[offset + 5] = (byte)column;
 					}
 				}
