@@ -56,10 +56,10 @@ internal partial class BinaryRecordScanner
                 case 25:
                 {
                     byte attribute = data[pos + 1];
-                    // Only attribute 4 is followed by a 16-bit count of extra bytes. Every other
-                    // attribute is a fixed 4 bytes long.
+                    // Only attribute 4 is followed by a 16-bit count and count+1 2-byte offsets.
+                    // Every other attribute is a fixed 4 bytes long.
                     if (attribute == 4)
-                        pos += BitConverter.ToUInt16(data, pos + 2) + 5;
+                        pos += 2 * (BitConverter.ToUInt16(data, pos + 2) + 1) + 4;
                     else
                         pos += 4;
                     break;
