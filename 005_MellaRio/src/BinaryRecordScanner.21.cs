@@ -53,8 +53,8 @@ internal partial class BinaryRecordScanner
                     if (data[position + 1] == 4)
                     {
                         // In this method the extra size is read at offset 4 and skip+4 is added.
-                        // CollectValues reads it at offset 2 and adds skip+5, so changing one does
-                        // not keep the other in step.
+                        // CollectValues reads it the same way, but changing one does not keep the
+                        // other in step.
                         ushort skip = BitConverter.ToUInt16(data, position + 4);
                         position += skip + 4;
                     }
@@ -271,8 +271,8 @@ internal partial class BinaryRecordScanner
                 case 25:
                     if (data[position + 1] == 4)
                     {
-                        ushort skip = BitConverter.ToUInt16(data, position + 2);
-                        position += skip + 5;
+                        ushort skip = BitConverter.ToUInt16(data, position + 4);
+                        position += skip + 4;
                     }
                     else
                     {
