@@ -91,10 +91,10 @@ internal partial class BinaryRecordScanner
                     attrType = tokens[position + 1];
                     if (attrType == 4)
                     {
-                        // Attribute type 4 carries a count followed by that many extra bytes, so
-                        // the step is count + 5; with 3 it is 8 bytes.
+                        // Attribute type 4 carries a count followed by count + 1 two-byte offsets,
+                        // so the step is 2 * count + 6; with 3 it is 12 bytes.
                         choiceCount = BitConverter.ToUInt16(tokens, position + 2);
-                        position += choiceCount + 5;
+                        position += 2 * choiceCount + 6;
                     }
                     else
                     {
