@@ -148,7 +148,7 @@ internal partial class BinaryRecordScanner
                     int lastRow = BitConverter.ToUInt16(data, position + 3);
                     int firstColumn = data[position + 5];
                     int lastColumn = data[position + 7];
-                    for (int row = firstRow; row < lastRow; row++)
+                    for (int row = firstRow; row <= lastRow; row++)
                     {
                         Row2 line = table.afrd(row);
                         if (line == null)
@@ -261,7 +261,7 @@ internal partial class BinaryRecordScanner
                     {
                         lastColumn = relativeLastColumn;
                     }
-                    for (int row = firstRow; row < lastRow; row++)
+                    for (int row = firstRow; row <= lastRow; row++)
                     {
                         Row2 line = table.afrd(row);
                         if (line == null)
@@ -316,7 +316,7 @@ internal partial class BinaryRecordScanner
                     if (bookIndex == context.suj() && sheetIndex >= 0 && sheetIndex <= context.Count)
                     {
                         BlockTable sheetTable = context.stx(sheetIndex).lhr();
-                        for (int row = firstRow; row < lastRow; row++)
+                        for (int row = firstRow; row <= lastRow; row++)
                         {
                             Row2 line = sheetTable.afrd(row);
                             if (line == null)
