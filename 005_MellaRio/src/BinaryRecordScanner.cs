@@ -187,9 +187,9 @@ internal partial class BinaryRecordScanner
                     break;
 
                 case 0x19:
-                    // For a 0x04 subtype, the 16-bit count at i+2 adds variable data after a
-                    // 5-byte header.
-                    if (buf[i + 1] == 0x04) i += BitConverter.ToUInt16(buf, i + 2) + 5;
+                    // For a 0x04 subtype, the 16-bit count at i+2 adds a table of count+1
+                    // two-byte offsets after a 4-byte header.
+                    if (buf[i + 1] == 0x04) i += 2 * BitConverter.ToUInt16(buf, i + 2) + 6;
                     else i += 4;
                     break;
 
