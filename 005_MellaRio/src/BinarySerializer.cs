@@ -258,9 +258,9 @@ internal class BinarySerializer
 		int num2 = 0;
 		while (num2 < 4)
 		{
-			// A byte above 128 ends the value and is added whole, including its high bit, so this
-			// layout differs from WriteVarIntBytes.
-			if (A_0[A_1] > 128)
+			// A byte below 128 ends the value and is added whole, matching the layout of
+			// WriteVarIntBytes.
+			if (A_0[A_1] < 128)
 			{
 				num += A_0[A_1++] << num2 * 7;
 				break;
@@ -277,7 +277,7 @@ internal class BinarySerializer
 		for (int i = 0; i < 4; i++)
 		{
 			byte b = A_0.ReadByte();
-			if (b > 128)
+			if (b < 128)
 			{
 				num += b << i * 7;
 				break;
