@@ -23,10 +23,10 @@ internal class BitFlagHelper2
 
     internal void RemoveRange(UInt16 first, UInt16 last)
     {
-        // Both ends are inclusive. If last is 65535, the key wraps to 0 and the loop does not end.
-        for (UInt16 key = first; key <= last; key++)
+        // Both ends are inclusive.
+        for (int key = first; key <= last; key++)
         {
-            entries.Remove(key);
+            entries.Remove((UInt16)key);
         }
     }
 
@@ -284,9 +284,9 @@ internal class BitFlagHelper2
         if (temp is Color)
         {
             Color color = (Color)temp;
-            // ToArgb gives 0xRRGGBB, which is the reverse of the stored raw order. Red comes back
-            // as 0xFF0000, while the raw value has 0x0000FF.
-            return color.ToArgb() & 16777215;
+            // The stored raw order has R in the low byte, then G, then B. Red comes back as
+            // 0x0000FF, as in the raw value.
+            return color.R | (color.G << 8) | (color.B << 16);
         }
         else
         {
