@@ -50,8 +50,8 @@ internal class BitmapDitherer
             pixelIndex = row * sourceStride;
             for (int col = 0; col < width; col++)
             {
-                // Sum of the bytes at offsets 1 to 3, so the range is 0 to 765.
-                int sum = pixels[pixelIndex + 1] + pixels[pixelIndex + 2] + pixels[pixelIndex + 3];
+                // Sum of the bytes at offsets 0 to 2, so the range is 0 to 765.
+                int sum = pixels[pixelIndex] + pixels[pixelIndex + 1] + pixels[pixelIndex + 2];
                 blockSums[col / 4, row / 4] += sum;
                 pixelIndex += 4;
             }
@@ -107,7 +107,7 @@ internal class BitmapDitherer
             // at its own stride offset.
             for (int col = 0; col < width; col++)
             {
-                brightness = pixels[pixelIndex + 1] + pixels[pixelIndex + 2] + pixels[pixelIndex + 3];
+                brightness = pixels[pixelIndex] + pixels[pixelIndex + 1] + pixels[pixelIndex + 2];
                 threshold = (int)blockSums[col / 4, row / 4];
                 if (brightness > threshold)
                 {
