@@ -115,8 +115,8 @@ internal class BlipElement : ChartElement
 					reader.SkipRead(6L);
 					string value = reader.ReadSizedString();
 					reader.SkipRead(1L);
-					// An embed read earlier in this record takes precedence over tag 3; tags 10
-					// and 11 always replace it.
+					// An embed read earlier in this record takes precedence over tag 3; tag 10
+					// always replaces it.
 					if (!string.IsNullOrEmpty(value) && EmbedRef == null)
 					{
 						EmbedRef = new RelationshipIdHolder();
@@ -125,9 +125,12 @@ internal class BlipElement : ChartElement
 					break;
 				}
 			case 10:
-			case 11:
 				EmbedRef = new RelationshipIdHolder();
 				EmbedRef.RelationshipName = BinaryHelpers.ResolveRelationshipTarget(reader.label, reader.ReadSizedString());
+				break;
+			case 11:
+				LinkRef = new RelationshipIdHolder();
+				LinkRef.RelationshipName = BinaryHelpers.ResolveRelationshipTarget(reader.label, reader.ReadSizedString());
 				break;
 			default:
 				reader.SkipPrefixedBlock();
