@@ -31,7 +31,7 @@ internal class BlockArrowShape : ShapeBase
                 // Index 0 sets the body thickness and index 1 the head length, both as 1/100000 of
                 // the shorter side. The default is half of it for each.
                 num5 = num7 * (System.Convert.ToSingle(ShapeModel.arlg.mld[0]) / 100000f);
-                num6 = num7 * System.Convert.ToSingle(ShapeModel.arlg.mld[1]) / 100000f;
+                num6 = ShapeModel.arlg.mld.Count > 1 ? num7 * System.Convert.ToSingle(ShapeModel.arlg.mld[1]) / 100000f : num7 * 0.5f;
             }
             else
             {
