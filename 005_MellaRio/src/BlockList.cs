@@ -54,7 +54,7 @@ internal class BlockList
 		{
 			throw new ArgumentNullException("stream");
 		}
-		BinaryHelper2.smethod_3(stream, headerSize);
+		BinaryHelper2.smethod_3(stream, DefaultHeaderSize);
 		int count = blocks.Count;
 		BinaryHelper2.smethod_3(stream, count);
 		for (int i = 0; i < count; i++)
