@@ -17,6 +17,11 @@ internal partial class BlockTable : IEnumerable
         if (currentOffset >= start)
         {
             currentOffset -= (short)count;
+            // An extent inside the removed slots is pulled back to the last slot before start.
+            if (currentOffset < start)
+            {
+                currentOffset = (short)(start > 0 ? start - 1 : 0);
+            }
         }
         nodes.vja(start, count);
         // Cells on other sheets can point into this sheet, so when asked, each other sheet's cells
