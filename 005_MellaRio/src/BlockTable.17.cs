@@ -104,7 +104,7 @@ internal partial class BlockTable : IEnumerable
         {
             lastRow = GetSpanCount(0);
         }
-        if (lastRow == -1)
+        if (lastRow == -1 || lastRow < firstRow)
         {
             return;
         }
