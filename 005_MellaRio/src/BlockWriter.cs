@@ -497,7 +497,7 @@ internal class BlockWriter
 				blockInfo.Add((uint)cellStream.Position);
 			}
 			row = iterator.GetStyleSheet();
-			if (row == null || row.method_44() > 199)
+			if (row == null || row.method_44() > 65535)
 			{
 				break;
 			}
@@ -523,7 +523,7 @@ internal class BlockWriter
 	{
 		if (blockInfo.Count > 0)
 		{
-			blockInfo[1] = (uint)((ulong)(uint)blockInfo[1] - (ulong)rowStream.Position);
+			blockInfo[1] = (uint)((ulong)rowStream.Position - (ulong)(uint)blockInfo[1]);
 			if (cellStream.Length < 1)
 			{
 				blockInfo.RemoveRange(2, blockInfo.Count - 2);
