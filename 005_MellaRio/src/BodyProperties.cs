@@ -465,6 +465,7 @@ internal class BodyProperties : ChartElement
 		AppendPresetAttribute("anchor", anchor);
 		AppendIntAttribute("rot", Rotation);
 		AppendIntAttribute("lIns", LeftInset);
+		AppendIntAttribute("rIns", RightInset);
 		AppendIntAttribute("tIns", TopInset);
 		AppendIntAttribute("bIns", BottomInset);
 		AppendIntAttribute("numCol", ColumnCount);
@@ -491,7 +492,7 @@ internal class BodyProperties : ChartElement
 		}
 		if (shape3D != null)
 		{
-			builder.Append(shape3D.GetElementName());
+			builder.Append(shape3D.ToXml());
 		}
 		if (FlatTxZ.HasValue)
 		{
