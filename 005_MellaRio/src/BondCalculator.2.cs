@@ -304,7 +304,12 @@ internal partial class BondCalculator
 
 	private static System.DateTime AddMonths(System.DateTime date, int months, int basis, bool endOfMonth)
 	{
-		return date.AddMonths(months);
+		System.DateTime result = date.AddMonths(months);
+		if (endOfMonth && IsLastDayOfMonth(date))
+		{
+			return new System.DateTime(result.Year, result.Month, DaysInMonth(result.Year, result.Month));
+		}
+		return result;
 	}
 
 	internal static object PriceOddFirstCoupon(System.DateTime issue, System.DateTime firstInterest, System.DateTime settlement, double rate, double par, int frequency, int basis)
@@ -325,7 +330,7 @@ internal partial class BondCalculator
 		System.DateTime periodStart;
 		if (settlement > firstInterest)
 		{
-			periodStart = PreviousCouponDate(firstInterest, settlement, months, basis);
+			periodStart = PreviousCouponDate(firstInterest, settlement, frequency, basis);
 		}
 		else
 		{
@@ -1119,7 +1124,7 @@ internal partial class BondCalculator
 		System.DateTime previous = (System.DateTime)PreviousCouponDateChecked(settlement, maturity, frequency, basis);
 		double accruedDays = DayCount(previous, settlement, 1, basis);
 		double periodDays = (double)CouponDaysForward(settlement, maturity, frequency, basis);
-		double daysToRedemption = periodDays - accruedDays + 1.0;
+		double daysToRedemption = periodDays - accruedDays;
 		if (count <= 1.0)
 		{
 			// With one coupon or fewer left, the yield is solved in closed form from simple
@@ -1326,6 +1331,10 @@ internal partial class BondCalculator
 
 	internal static double NumberOfPeriods(double rate, double payment, double presentValue, double futureValue, double type)
 	{
+		if (rate == 0.0)
+		{
+			return -(presentValue + futureValue) / payment;
+		}
 		double ratio = (payment * (1.0 + rate * type) / rate - futureValue) / (presentValue + payment * (1.0 + rate * type) / rate);
 		return System.Math.Log(ratio, 1.0 + rate);
 	}
@@ -1386,7 +1395,7 @@ internal partial class BondCalculator
 			total += amount;
 		}
 		// A fractional period removes the matching share of the last whole period's charge.
-		return amount - amount * (period - whole);
+		return amount - amount * System.Math.Abs(period - whole);
 	}
 
 	internal static double DecliningBalanceBetween(double cost, double salvage, double life, double startPeriod, double endPeriod, double factor, bool noSwitch)
@@ -1449,7 +1458,7 @@ internal partial class BondCalculator
 		double remainder = dollar % 1.0;
 		// The fractional part is read as a numerator over the fraction. For example, 1.02 with
 		// fraction 16 gives 1 + 0.02/16*100 = 1.125.
-		return whole + remainder / fraction * 100.0;
+		return whole + remainder / fraction * System.Math.Pow(10.0, System.Math.Ceiling(System.Math.Log10(fraction)));
 	}
 
 	internal static object DollarFraction(double dollar, double fraction)
@@ -1466,7 +1475,7 @@ internal partial class BondCalculator
 		double remainder = dollar % 1.0;
 		// Inverse of the decimal conversion. For example, 1.125 with fraction 16 gives 1 +
 		// 0.125*16/100 = 1.02.
-		return whole + remainder * fraction / 100.0;
+		return whole + remainder * fraction / System.Math.Pow(10.0, System.Math.Ceiling(System.Math.Log10(fraction)));
 	}
 
 	internal static object EffectiveRate(double nominalRate, int periods)
@@ -1606,19 +1615,19 @@ internal partial class BondCalculator
 		{
 			return ErrorCode.DivisionByZero;
 		}
-		double[] positive = new double[values.Length - negatives];
-		double[] negative = new double[negatives];
+		double[] positive = new double[values.Length];
+		double[] negative = new double[values.Length];
 		int positiveIndex = 0;
 		int negativeIndex = 0;
 		for (int i = 0; i < values.Length; i++)
 		{
 			if (values[i] < 0.0)
 			{
-				negative[negativeIndex++] = values[i];
+				negative[i] = values[i];
 			}
 			else
 			{
-				positive[positiveIndex++] = values[i];
+				positive[i] = values[i];
 			}
 		}
 		// Positives are moved forward with the reinvestment rate. Negatives are discounted with
