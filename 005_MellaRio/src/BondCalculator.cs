@@ -431,7 +431,7 @@ internal partial class BondCalculator
 		// past firstInterest.
 		if (settlement > firstInterest)
 		{
-			couponDate = PreviousCouponDate(firstInterest, settlement, monthsPerPeriod, basis);
+			couponDate = PreviousCouponDate(firstInterest, settlement, frequency, basis);
 		}
 		else
 		{
@@ -637,7 +637,7 @@ internal partial class BondCalculator
 		double amount = NearlyEqual(remaining, 2.0) ? (value * 0.5) : (value * rate);
 		rate = NearlyEqual(remaining, 2.0) ? 1.0 : rate;
 		// Below salvage the depreciation becomes the excess over salvage, floored at zero.
-		if (value < salvage)
+		if (value - amount < salvage)
 		{
 			depreciation = (value - salvage < 0.0) ? 0.0 : (value - salvage);
 		}
@@ -1870,7 +1870,7 @@ internal partial class BondCalculator
 		double whole = (int)fractionalDollar;
 		double remainder = fractionalDollar % 1.0;
 		// Example: 1.02 with fraction 16 gives 1 + 0.02/16*100 = 1.125.
-		double result = whole + remainder / fraction * 100.0;
+		double result = whole + remainder / fraction * Math.Pow(10.0, Math.Ceiling(Math.Log10(fraction)));
 		return result;
 	}
 
@@ -2035,8 +2035,8 @@ internal partial class BondCalculator
 	}
 
 	/// <summary>
-	/// Values are split by sign while keeping their order in each list. The positive and negative
-	/// series are then discounted as separate compressed sequences.
+	/// Values are split by sign while keeping their period positions in each list. The positive and
+	/// negative series are then discounted over the full series length.
 	/// </summary>
 	internal static object InternalRateOfReturn(double[] values, double financeRate, double reinvestRate)
 	{
@@ -2057,19 +2057,19 @@ internal partial class BondCalculator
 		{
 			return FormulaToken2.DivisionByZero;
 		}
-		double[] positives = new double[values.Length - negativeCount];
-		double[] negatives = new double[negativeCount];
+		double[] positives = new double[values.Length];
+		double[] negatives = new double[values.Length];
 		int positiveIndex = 0;
 		int negativeIndex = 0;
 		for (int j = 0; j < values.Length; j++)
 		{
 			if (values[j] < 0.0)
 			{
-				negatives[negativeIndex++] = values[j];
+				negatives[j] = values[j];
 			}
 			else
 			{
-				positives[positiveIndex++] = values[j];
+				positives[j] = values[j];
 			}
 		}
 		double numerator = -WeightedSeriesSum(reinvestRate, positives) * Math.Pow(1.0 + reinvestRate, (double)positives.Length);
