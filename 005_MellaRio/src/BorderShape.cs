@@ -272,7 +272,7 @@ internal class BorderShape : ShapeBase2
                 {
                     coords = thick
                         ? new[] { weight / 2f, weight / 2f, width, ShapeHost.atkr() }
-                        : new[] { inset, inset, width - inset, ShapeHost.atkr() + inset };
+                        : new[] { inset, inset, width - inset, ShapeHost.atkr() - inset };
                 }
                 else
                 {
