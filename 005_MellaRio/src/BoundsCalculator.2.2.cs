@@ -197,9 +197,9 @@ internal partial struct BoundsCalculator
             float stackedHeight = textSize.Width / length * stackedCount;
             if (verticalAlignment == ShapeKind.Center && horizontalAlignment == ShapeKind.Center)
             {
-                // The column's X comes from the width alone, not from bounds.X, so the centre is
-                // taken from the surface origin rather than from the cell's left edge.
-                bounds = new RectangleF(bounds.Width / 2f - columnWidth / 2f, bounds.Y, columnWidth, bounds.Height);
+                // The column's X is offset from bounds.X, so the centre is taken from the cell's
+                // left edge.
+                bounds = new RectangleF(bounds.X + bounds.Width / 2f - columnWidth / 2f, bounds.Y, columnWidth, bounds.Height);
             }
             else if (verticalAlignment == ShapeKind.Top && horizontalAlignment == ShapeKind.Left)
             {
@@ -207,43 +207,43 @@ internal partial struct BoundsCalculator
             }
             else if (verticalAlignment == ShapeKind.Top && horizontalAlignment == ShapeKind.Center)
             {
-                bounds = new RectangleF(bounds.Width / 2f - columnWidth / 2f, bounds.Y, columnWidth, bounds.Height);
+                bounds = new RectangleF(bounds.X + bounds.Width / 2f - columnWidth / 2f, bounds.Y, columnWidth, bounds.Height);
             }
             else if (verticalAlignment == ShapeKind.Top && horizontalAlignment == ShapeKind.Right)
             {
-                bounds = new RectangleF(bounds.Width - columnWidth / 2f, bounds.Y, columnWidth, bounds.Height);
+                bounds = new RectangleF(bounds.X + bounds.Width - columnWidth / 2f, bounds.Y, columnWidth, bounds.Height);
             }
             else if (verticalAlignment == ShapeKind.Top && horizontalAlignment == ShapeKind.Justify)
             {
-                bounds = new RectangleF(bounds.Width - columnWidth, bounds.Y, columnWidth, bounds.Height);
+                bounds = new RectangleF(bounds.X + bounds.Width - columnWidth, bounds.Y, columnWidth, bounds.Height);
             }
             else if (verticalAlignment == ShapeKind.Center && horizontalAlignment == ShapeKind.Left)
             {
-                bounds = new RectangleF(bounds.X, bounds.Height / 2f - stackedHeight / 2f, columnWidth, bounds.Height);
+                bounds = new RectangleF(bounds.X, bounds.Y + bounds.Height / 2f - stackedHeight / 2f, columnWidth, bounds.Height);
             }
             else if (verticalAlignment == ShapeKind.Center && horizontalAlignment == ShapeKind.Right)
             {
-                bounds = new RectangleF(bounds.Width - columnWidth / 2f, bounds.Height / 2f - stackedHeight / 2f, columnWidth, bounds.Height);
+                bounds = new RectangleF(bounds.X + bounds.Width - columnWidth / 2f, bounds.Y + bounds.Height / 2f - stackedHeight / 2f, columnWidth, bounds.Height);
             }
             else if (verticalAlignment == ShapeKind.Center && horizontalAlignment == ShapeKind.Justify)
             {
-                bounds = new RectangleF(bounds.Width - columnWidth, bounds.Height / 2f - stackedHeight / 2f, columnWidth, bounds.Height);
+                bounds = new RectangleF(bounds.X + bounds.Width - columnWidth, bounds.Y + bounds.Height / 2f - stackedHeight / 2f, columnWidth, bounds.Height);
             }
             else if (verticalAlignment == ShapeKind.Bottom && horizontalAlignment == ShapeKind.Left)
             {
-                bounds = new RectangleF(bounds.X, bounds.Height / 2f, columnWidth, bounds.Height);
+                bounds = new RectangleF(bounds.X, bounds.Y + bounds.Height / 2f, columnWidth, bounds.Height);
             }
             else if (verticalAlignment == ShapeKind.Bottom && horizontalAlignment == ShapeKind.Center)
             {
-                bounds = new RectangleF(bounds.Width / 2f - columnWidth / 2f, bounds.Height / 2f, columnWidth, bounds.Height);
+                bounds = new RectangleF(bounds.X + bounds.Width / 2f - columnWidth / 2f, bounds.Y + bounds.Height / 2f, columnWidth, bounds.Height);
             }
             else if (verticalAlignment == ShapeKind.Bottom && horizontalAlignment == ShapeKind.Right)
             {
-                bounds = new RectangleF(bounds.Width - columnWidth / 2f, bounds.Height / 2f, columnWidth, bounds.Height);
+                bounds = new RectangleF(bounds.X + bounds.Width - columnWidth / 2f, bounds.Y + bounds.Height / 2f, columnWidth, bounds.Height);
             }
             else if (verticalAlignment == ShapeKind.Bottom && horizontalAlignment == ShapeKind.Justify)
             {
-                bounds = new RectangleF(bounds.Width - columnWidth, bounds.Height / 2f, columnWidth, bounds.Height);
+                bounds = new RectangleF(bounds.X + bounds.Width - columnWidth, bounds.Y + bounds.Height / 2f, columnWidth, bounds.Height);
             }
             else if (verticalAlignment == ShapeKind.Justify && horizontalAlignment == ShapeKind.Left)
             {
@@ -251,15 +251,15 @@ internal partial struct BoundsCalculator
             }
             else if (verticalAlignment == ShapeKind.Justify && horizontalAlignment == ShapeKind.Center)
             {
-                bounds = new RectangleF(bounds.Width / 2f - columnWidth / 2f, bounds.Y, columnWidth, bounds.Height);
+                bounds = new RectangleF(bounds.X + bounds.Width / 2f - columnWidth / 2f, bounds.Y, columnWidth, bounds.Height);
             }
             else if (verticalAlignment == ShapeKind.Justify && horizontalAlignment == ShapeKind.Right)
             {
-                bounds = new RectangleF(bounds.Width - columnWidth / 2f, bounds.Y, columnWidth, bounds.Height);
+                bounds = new RectangleF(bounds.X + bounds.Width - columnWidth / 2f, bounds.Y, columnWidth, bounds.Height);
             }
             else if (verticalAlignment == ShapeKind.Justify && horizontalAlignment == ShapeKind.Justify)
             {
-                bounds = new RectangleF(bounds.Width - columnWidth, bounds.Y, columnWidth, bounds.Height);
+                bounds = new RectangleF(bounds.X + bounds.Width - columnWidth, bounds.Y, columnWidth, bounds.Height);
             }
         }
         else
