@@ -167,8 +167,7 @@ internal partial struct BoundsCalculator
 			{
 				matrix.Translate(center.X - textArea.Height / 2, center.Y - textArea.Width / 2);
 			}
-			// Nothing in this method undoes the rotation, so it stays in force for the Draw call
-			// below.
+			// The rotation stays in force for the Draw call below and is reset after it.
 			iGraphics.ApplyTransform(matrix);
 		}
 
@@ -186,6 +185,10 @@ internal partial struct BoundsCalculator
 			needVec = false;
 		}
 		iTextDrawing.Draw(iGraphics, needVec);
+		if (direction == LabelOrientation.TopToBottom || direction == LabelOrientation.BottomToTop)
+		{
+			iGraphics.ResetTransform();
+		}
 	}
 
 
