@@ -24,11 +24,11 @@ internal partial struct BoundsCalculator
 		}
 		bool bothCaps = hasBeginCap && hasEndCap;
 		float weight = shape.GetLineFormat().GetWeight();
-		// Lines heavier than 1 are not handled and get an empty rectangle at the origin, not the
-		// shape bounds.
+		// Lines heavier than 1 get the shape bounds anchored at the shape's left/top, with no cap
+		// padding.
 		if (weight > 1f)
 		{
-			return result;
+			return new System.Drawing.RectangleF(shape.GetLeft(), shape.GetTop(), shape.GetBounds().Width, shape.GetBounds().Height);
 		}
 		System.Drawing.RectangleF bounds = shape.GetBounds();
 		float x = shape.GetLeft();
