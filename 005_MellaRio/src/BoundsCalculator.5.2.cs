@@ -163,11 +163,11 @@ internal partial struct BoundsCalculator
       System.Drawing.RectangleF result = default(System.Drawing.RectangleF);
       if (width > descriptor.aqef() && height > descriptor.aqeh()) {
          result = new System.Drawing.RectangleF(descriptor.aqej(), descriptor.aqek(), width, height);
-      } else if (width > descriptor.aqef() && height < descriptor.aqeh()) {
+      } else if (width > descriptor.aqef() && height <= descriptor.aqeh()) {
          result = new System.Drawing.RectangleF(descriptor.aqej(), descriptor.aqek(), width, descriptor.aqem().Height);
-      } else if (width < descriptor.aqef() && height > descriptor.aqeh()) {
+      } else if (width <= descriptor.aqef() && height > descriptor.aqeh()) {
          result = new System.Drawing.RectangleF(descriptor.aqej(), descriptor.aqek(), descriptor.aqem().Width, height);
-      } else if (width < descriptor.aqef() && height < descriptor.aqeh()) {
+      } else if (width <= descriptor.aqef() && height <= descriptor.aqeh()) {
          result = new System.Drawing.RectangleF(descriptor.aqej(), descriptor.aqek(), descriptor.aqem().Width, descriptor.aqem().Height);
       }
       // Half the line width on each side covers a stroke centred on the outline.
