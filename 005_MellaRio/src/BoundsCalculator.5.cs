@@ -239,20 +239,19 @@ internal partial struct BoundsCalculator
   }
 
   /// <summary>
-  /// shift is truncated to an int before it is added. Each channel is clamped to 0–255 before
-  /// factor is applied, so a factor above 1 can push a channel past 255, and Color.FromArgb then
-  /// throws ArgumentException.
+  /// shift is truncated to an int before it is added. Each channel is clamped to 0–255 after
+  /// factor is applied, so a factor above 1 saturates a channel at 255.
   /// </summary>
   private static Color AdjustColor(FillStyle fill, float factor, float shift)
   {
     Color color = fill.adfk();
     float alpha = color.A;
     float red = color.R + (int) shift;
-    red = Math.Max(0f, Math.Min(red, 255f)) * factor;
+    red = Math.Max(0f, Math.Min(red * factor, 255f));
     float green = color.G + (int) shift;
-    green = Math.Max(0f, Math.Min(green, 255f)) * factor;
+    green = Math.Max(0f, Math.Min(green * factor, 255f));
     float blue = color.B + (int) shift;
-    blue = Math.Max(0f, Math.Min(blue, 255f)) * factor;
+    blue = Math.Max(0f, Math.Min(blue * factor, 255f));
     return Color.FromArgb((int) alpha, (int) red, (int) green, (int) blue);
   }
 
