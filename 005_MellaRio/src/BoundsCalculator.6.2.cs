@@ -162,18 +162,21 @@ internal partial struct BoundsCalculator
         float pointX1;
         float pointX2;
         float pointY1;
+        float pointY2;
         if (descriptor.aqdr != null)
         {
-            // Only indices 0, 1 and 3 are read here, giving two X values and one Y value.
+            // Indices 1 and 3 give two X values, indices 0 and 2 two Y values.
             pointX1 = System.Convert.ToSingle(descriptor.aqdr.mdc[1]) / 100000.0f * descriptor.aqef();
             pointX2 = System.Convert.ToSingle(descriptor.aqdr.mdc[3]) / 100000.0f * descriptor.aqef();
             pointY1 = System.Convert.ToSingle(descriptor.aqdr.mdc[0]) / 100000.0f * descriptor.aqeh();
+            pointY2 = System.Convert.ToSingle(descriptor.aqdr.mdc[2]) / 100000.0f * descriptor.aqeh();
         }
         else
         {
             pointX1 = -0.08333f * descriptor.aqef();
             pointX2 = -0.38333f * descriptor.aqef();
             pointY1 = 0.1875f * descriptor.aqeh();
+            pointY2 = 1.125f * descriptor.aqeh();
         }
 
         float extraWidth = 0;
@@ -191,9 +194,9 @@ internal partial struct BoundsCalculator
         }
 
         float extraHeight = 0;
-        // These lines compare pointX1 with pointY1 to find the vertical extent.
-        float minY = pointX1 > pointY1 ? pointY1 : pointX1;
-        float maxY = pointX1 < pointY1 ? pointY1 : pointX1;
+        // The two Y values set the vertical extent.
+        float minY = pointY1 > pointY2 ? pointY2 : pointY1;
+        float maxY = pointY1 < pointY2 ? pointY2 : pointY1;
         if (minY < 0)
         {
             extraHeight += -minY;
