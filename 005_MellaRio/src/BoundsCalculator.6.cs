@@ -205,8 +205,8 @@ internal partial struct BoundsCalculator
   }
 
   /// <summary>
-  /// Reads four adjustment values but uses only three of them. Values[2] is still converted, so it
-  /// must be numeric or the call throws.
+  /// Reads four adjustment values: two x values bound the width and two y values bound the height.
+  /// Values[2] must be numeric or the call throws.
   /// </summary>
   internal static RectangleF ComputeFrameBoundsCompact(
     ShapeStyle style)
@@ -214,20 +214,20 @@ internal partial struct BoundsCalculator
     float x1;
     float x2;
     float y1;
+    float y2;
     if (style.Adjustments != null)
     {
       x1 = Convert.ToSingle(style.Adjustments.Values[1]) / 100000f * style.GetWidth();
       x2 = Convert.ToSingle(style.Adjustments.Values[3]) / 100000f * style.GetWidth();
       y1 = Convert.ToSingle(style.Adjustments.Values[0]) / 100000f * style.GetHeight();
-      Convert.ToSingle(style.Adjustments.Values[2]);
-      style.GetHeight();
+      y2 = Convert.ToSingle(style.Adjustments.Values[2]) / 100000f * style.GetHeight();
     }
     else
     {
       x1 = -0.08333f * style.GetWidth();
       x2 = -0.38333f * style.GetWidth();
       y1 = 0.1875f * style.GetHeight();
-      style.GetHeight();
+      y2 = 1.125f * style.GetHeight();
     }
     float extraWidth = 0.0f;
     float minX;
@@ -247,17 +247,17 @@ internal partial struct BoundsCalculator
     if (maxX > style.GetWidth())
       extraWidth += maxX - style.GetWidth();
     float extraHeight = 0.0f;
-    // The height range is taken from x1 together with y1.
+    // The height range is taken from y1 together with y2.
     float low;
-    if (x1 > y1)
+    if (y2 > y1)
       low = y1;
     else
-      low = x1;
+      low = y2;
     float high;
-    if (x1 < y1)
+    if (y2 < y1)
       high = y1;
     else
-      high = x1;
+      high = y2;
     if (low < 0f)
       extraHeight += -low;
     if (high > style.GetHeight())
