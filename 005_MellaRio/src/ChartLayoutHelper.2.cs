@@ -574,11 +574,11 @@ internal partial class ChartLayoutHelper
                 if (secondaryFirst.__n4a44dc15364204a80fe80e90() == TokenKind.BarStacked
                     || secondaryFirst.__n4a44dc15364204a80fe80e90() == TokenKind.Bar)
                 {
-                    ToggleWrap(chart.__n4a44dc15364204a80fe80e90(), secondaryRotated);
+                    ToggleWrap(chart.ahbt(), secondaryRotated);
                     SizeF secondaryItemArea = secondaryRotated
                         ? new SizeF(plotRect.Width * 0.2f, plotRect.Height * 0.9f)
                         : new SizeF(plotRect.Width * 0.9f, plotRect.Height * 0.2f);
-                    Size secondaryItemSize = RotatedTextRenderer.MeasureItem(chart, chart.__n4a44dc15364204a80fe80e90().ozb(), secondaryItemArea, outerRect);
+                    Size secondaryItemSize = RotatedTextRenderer.MeasureItem(chart, chart.ahbt().ozb(), secondaryItemArea, outerRect);
                     secondaryCategoryDepth += secondaryItemSize.Height;
                 }
                 if (chart.ahbt().oyn != 3
