@@ -583,9 +583,7 @@ internal partial class LayoutEngine2
                 int labelExtent = (int)(chart.agax().__ne7f6c011776e8db7cd330b54().__n5feceb66ffc86f38d952786c() + chart.agax().__nef2d127de37b942baad06145() + chart.agax().oqh() + 0.5);
                 if (secondaryFirst.mnn() == (ElementKind2)60 || secondaryFirst.mnn() == (ElementKind2)12)
                 {
-                    // The frame style and text here come from the primary category axis (agaw)
-                    // while the flip is the secondary one.
-                    ApplyFrameStyle(chart.agaw(), secondaryFlipped);
+                    ApplyFrameStyle(chart.agax(), secondaryFlipped);
                     SizeF textArea;
                     if (secondaryFlipped)
                     {
@@ -595,7 +593,7 @@ internal partial class LayoutEngine2
                     {
                         textArea = new SizeF(bounds.Width * 0.9f, bounds.Height * 0.2f);
                     }
-                    Size textSize = Painter.kbb(chart, chart.agaw().__n4b227777d4dd1fc61c6f884f(), textArea, plotArea);
+                    Size textSize = Painter.kbb(chart, chart.agax().__n4b227777d4dd1fc61c6f884f(), textArea, plotArea);
                     labelExtent += textSize.Height;
                 }
                 if (primaryFlipped != secondaryFlipped)
