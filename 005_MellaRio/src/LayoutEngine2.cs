@@ -278,7 +278,7 @@ internal partial class LayoutEngine2
                 int width = plot.Width();
                 plotBounds = chart.agbc().Bounds();
                 plot.Width(width + plotBounds.X);
-                chart.agbc().Height(0);
+                chart.agbc().Left(0);
             }
             // The right and bottom edges are limited to 4000. For example, Left 3900 with Width
             // 300 is cut to Width 100.
