@@ -506,11 +506,9 @@ internal partial class LayoutCalculator
                 int secondaryValueExtent = (int)(A_0.GetSecondaryValueAxis().GetFont().GetLineHeight() + A_0.GetSecondaryValueAxis().GetPaddingStart() + A_0.GetSecondaryValueAxis().GetPaddingEnd() + 0.5);
                 if (secondSeries.GetChartKind() == TokenKind3.Scatter || secondSeries.GetChartKind() == TokenKind3.Bar)
                 {
-                    // These calls use the primary value axis, not the secondary one, when sizing
-                    // the secondary label title.
-                    ApplySecondaryState(A_0.GetValueAxis(), secondaryHorizontal);
+                    ApplySecondaryState(A_0.GetSecondaryValueAxis(), secondaryHorizontal);
                     SizeF secondaryValueLabelLimit = secondaryHorizontal ? new SizeF(bounds.Width * 0.2f, bounds.Height * 0.9f) : new SizeF(bounds.Width * 0.9f, bounds.Height * 0.2f);
-                    Size secondaryValueTitleSize = ChartLegend.Measure(A_0, A_0.GetValueAxis().GetLabelInfo(), secondaryValueLabelLimit, innerBounds);
+                    Size secondaryValueTitleSize = ChartLegend.Measure(A_0, A_0.GetSecondaryValueAxis().GetLabelInfo(), secondaryValueLabelLimit, innerBounds);
                     secondaryValueExtent += secondaryValueTitleSize.Height;
                 }
                 if (primaryHorizontal == secondaryHorizontal)
