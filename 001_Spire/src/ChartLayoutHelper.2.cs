@@ -446,15 +446,13 @@ internal partial class ChartLayoutHelper
                 if (secondaryFirst.__n7902699be42c8a8e46fbbb45() == ChartType_Chart.Scatter ||
                     secondaryFirst.__n7902699be42c8a8e46fbbb45() == ChartType_Chart.Bubble)
                 {
-                    // This measures the primary category axis, cxf, even though the gap being
-                    // built belongs to the secondary axis.
-                    vdn(chart.cxf(), secondaryBar);
+                    vdn(chart.cxg(), secondaryBar);
                     SizeF area;
                     if (secondaryBar)
                         area = new SizeF(plot.Width * 0.2f, plot.Height * 0.9f);
                     else
                         area = new SizeF(plot.Width * 0.9f, plot.Height * 0.2f);
-                    Size itemSize = TextPainter.MeasureItemSize(chart, chart.cxf().pcs(), area, outer);
+                    Size itemSize = TextPainter.MeasureItemSize(chart, chart.cxg().pcs(), area, outer);
                     gap += itemSize.Height;
                 }
                 if (primaryBar != secondaryBar)
