@@ -392,7 +392,7 @@ internal partial class ChartLayoutHelper
 			}
 			else
 			{
-				ChartLabelLayout3.DrawDataLabels(context, model.GetSecondaryValueAxis(), model.GetPrimaryCategoryAxis().IsReversed(), secondaryCategoryX, plotBounds, secondary);
+				ChartLabelLayout3.DrawDataLabels(context, model.GetSecondaryValueAxis(), model.GetSecondaryCategoryAxis().IsReversed(), secondaryCategoryX, plotBounds, secondary);
 			}
 		}
 		if (model.GetChartArea().GetFont().UseAntiAlias())
