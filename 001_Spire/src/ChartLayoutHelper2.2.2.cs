@@ -376,8 +376,7 @@ internal partial struct ChartLayoutHelper2
 			}
 			else
 			{
-				// The primary category axis's reversal flag is passed here, not the secondary one.
-				AxisLabelLayout.PaintBulletItems(context, chart.GetSecondaryValueAxis(), chart.GetCategoryAxis().IsReversed(), secondaryCategoryX, plotBounds, firstSecondary);
+				AxisLabelLayout.PaintBulletItems(context, chart.GetSecondaryValueAxis(), chart.GetSecondaryCategoryAxis().IsReversed(), secondaryCategoryX, plotBounds, firstSecondary);
 			}
 		}
 
