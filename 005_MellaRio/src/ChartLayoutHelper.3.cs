@@ -406,7 +406,7 @@ internal partial class ChartLayoutHelper
             }
             else
             {
-                LabelLayout2.DrawValueLabels(context, chart.GetSecondaryValueAxis(), chart.GetCategoryAxis().IsReversed(), secondaryCategoryX, bounds, secondaryFirst);
+                LabelLayout2.DrawValueLabels(context, chart.GetSecondaryValueAxis(), chart.GetSecondaryCategoryAxis().IsReversed(), secondaryCategoryX, bounds, secondaryFirst);
             }
         }
 
