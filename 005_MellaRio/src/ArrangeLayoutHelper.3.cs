@@ -374,9 +374,7 @@ internal partial class ArrangeLayoutHelper
 			}
 			else if (!secondary.IsRadar())
 			{
-				// This takes its crossing point from the primary category axis, not the secondary
-				// one.
-				Arithmetic.PlaceInverted(context, layout.GetSecondaryValueAxis(), layout.GetPrimaryCategoryAxis().GetCrossesAt(), secondaryCategoryX, bounds, secondary);
+				Arithmetic.PlaceInverted(context, layout.GetSecondaryValueAxis(), layout.GetSecondaryCategoryAxis().GetCrossesAt(), secondaryCategoryX, bounds, secondary);
 			}
 			else
 			{
