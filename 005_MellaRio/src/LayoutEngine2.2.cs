@@ -413,9 +413,7 @@ internal partial class LayoutEngine2
             }
             else
             {
-                // The category argument here comes from the primary category axis, not the
-                // secondary one.
-                DashPainter.DrawDataLabels(context, chart.agbe(), chart.agaw().__n2c624232cdd221771294dfbb(), secondaryValueX, plotArea, secondaryFirst);
+                DashPainter.DrawDataLabels(context, chart.agbe(), chart.agax().__n2c624232cdd221771294dfbb(), secondaryValueX, plotArea, secondaryFirst);
             }
         }
 
