@@ -161,8 +161,8 @@ internal partial class LayoutEngine2
                             var marker = point.GetMarker();
                             if (marker.GetStyle() != CellStyle8.None)
                             {
-                                marker.GetForeground().SetColor(pointFillColor);
-                                marker.GetBackground().SetColor(Color.Black);
+                                marker.GetForeground().SetColor(Color.Black);
+                                marker.GetBackground().SetColor(pointFillColor);
                             }
                             // As with series markers, every point marker on the base palette ends
                             // up Square, including those that were None.
