@@ -176,11 +176,9 @@
                                 }
                                 else if (point.GetExpandedExplicit().ᜀ() != Alignment5.ᜅ)
                                 {
-                                    // In this branch the colours come from the series fill, not
-                                    // the point fill, even though the point is coloured per slot.
-                                    point.GetExpandedExplicit().ᜂ().ᜀ(fillColor);
+                                    point.GetExpandedExplicit().ᜂ().ᜀ(pointFillColor);
 
-                                    point.GetExpandedExplicit().ᜅ().ᜀ(IsOpenBorderStyle(point.GetExpandedExplicit().ᜀ()) ? System.Drawing.Color.Empty : fillColor);
+                                    point.GetExpandedExplicit().ᜅ().ᜀ(IsOpenBorderStyle(point.GetExpandedExplicit().ᜀ()) ? System.Drawing.Color.Empty : pointFillColor);
                                 }
 
                                 if (point.GetExpandedExplicit().ᜀ() == Alignment5.ᜀ)
