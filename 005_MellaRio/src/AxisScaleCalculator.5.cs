@@ -144,10 +144,8 @@ internal partial class AxisScaleCalculator
 							}
 							else if (role != ColorRole.s1)
 							{
-								// Unlike the s0 branch, other non-s1 roles take the item colour
-								// here, not the point colour.
-								line.GetForeground().Set(itemColor);
-								line.GetBackground().SetColor(ClearsBackground(role) ? Color.Empty : itemColor);
+								line.GetForeground().Set(pointColor);
+								line.GetBackground().SetColor(ClearsBackground(role) ? Color.Empty : pointColor);
 							}
 							if (line.GetRole() == ColorRole.s0)
 							{
