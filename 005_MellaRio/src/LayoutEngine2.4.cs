@@ -139,8 +139,8 @@ internal partial class LayoutEngine2
                             }
                             else if (marker.GetStyle() != CellStyle8.None)
                             {
-                                marker.GetForeground().SetColor(fillColor);
-                                marker.GetBackground().SetColor(IsHollowMarker(marker.GetStyle()) ? Color.Empty : fillColor);
+                                marker.GetForeground().SetColor(pointFillColor);
+                                marker.GetBackground().SetColor(IsHollowMarker(marker.GetStyle()) ? Color.Empty : pointFillColor);
                             }
                             if (marker.GetStyle() == CellStyle8.Automatic)
                             {
