@@ -155,7 +155,7 @@ internal partial struct AxisLabelLayout {
                 if (bounds.Y >= size.Height + DefaultMargin)
                     axis.GetTitleInfo().GetTitle().Bounds.Y = bounds.Y - size.Height;
                 else if (axis.GetTitleInfo().GetTitle().OverlapsVertically())
-                    axis.GetTitleInfo().GetTitle().Bounds.Y = size.Height + DefaultMargin;
+                    axis.GetTitleInfo().GetTitle().Bounds.Y = DefaultMargin;
                 else
                     axis.GetTitleInfo().GetTitle().Bounds.Y = bounds.Y - size.Height;
             }
