@@ -237,7 +237,7 @@ internal partial struct AxisLayout
             {
                 if (area.Y < itemSize.Height + DepthLimit && shape.ᜫ().ᜀ().__ndaa8f60f065c43639695d66b())
                 {
-                    shape.ᜫ().ᜀ().fjl.Y = itemSize.Height + DepthLimit;
+                    shape.ᜫ().ᜀ().fjl.Y = DepthLimit;
                 }
                 else
                 {
