@@ -243,7 +243,7 @@ internal partial struct AxisLayout
             {
                 if (bounds.Y < size.Height + LabelPadding && scale.GetTitle().GetFrame().ClampVertically())
                 {
-                    scale.GetTitle().GetFrame().Bounds.Y = size.Height + LabelPadding;
+                    scale.GetTitle().GetFrame().Bounds.Y = LabelPadding;
                 }
                 else
                 {
