@@ -237,7 +237,7 @@ internal partial struct ChartLayoutHelper
                 }
                 else
                 {
-                    label.fic.Y = size.Height + FirstCount;
+                    label.fic.Y = FirstCount;
                 }
             }
         }
