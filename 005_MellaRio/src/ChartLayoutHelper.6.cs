@@ -179,7 +179,7 @@ internal partial class ChartLayoutHelper
 		{
 			// The title is pushed down far enough to leave FirstValue above it, though it then may
 			// overlap target.
-			range.ozn().kjr().agyr.Y = size.Height + FirstValue;
+			range.ozn().kjr().agyr.Y = FirstValue;
 		}
 		else
 		{
