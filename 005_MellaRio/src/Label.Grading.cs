@@ -233,7 +233,7 @@ internal partial struct AxisLabelLayout
                 if (plotArea.Y >= size.Height + EdgeMargin)
                     axis.GetTitle().GetFrame().Bounds.Y = plotArea.Y - size.Height;
                 else if (axis.GetTitle().GetFrame().CanMoveVertically())
-                    axis.GetTitle().GetFrame().Bounds.Y = size.Height + EdgeMargin;
+                    axis.GetTitle().GetFrame().Bounds.Y = EdgeMargin;
                 else
                     axis.GetTitle().GetFrame().Bounds.Y = plotArea.Y - size.Height;
             }
