@@ -130,7 +130,7 @@ internal partial class LayoutCalculator {
                 if (plotRect.Y >= size.Height + FirstCount || !frame.IsAutoY()) {
                     frame.Bounds.Y = plotRect.Y - size.Height;
                 } else {
-                    frame.Bounds.Y = size.Height + FirstCount;
+                    frame.Bounds.Y = FirstCount;
                 }
             } else {
                 // This mirrors the top case, using the space left between the plot bottom and the
