@@ -241,7 +241,7 @@ internal partial struct LayoutEngine
             {
                 if (rect.Y < itemSize.Height + DefaultWidth && item.aruo().alaw().__nc6f3ac57944a531490cd3990())
                 {
-                    item.aruo().alaw().hjm.Y = itemSize.Height + DefaultWidth;
+                    item.aruo().alaw().hjm.Y = DefaultWidth;
                 }
                 else
                 {
