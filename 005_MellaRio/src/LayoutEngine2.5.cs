@@ -162,7 +162,7 @@ internal partial class LayoutEngine2
                 }
                 else if (axis.GetTitle().GetFrame().CanShiftVertically())
                 {
-                    axis.GetTitle().GetFrame().Bounds.Y = frameSize.Height + EdgeMargin;
+                    axis.GetTitle().GetFrame().Bounds.Y = EdgeMargin;
                 }
                 else
                 {
