@@ -194,7 +194,7 @@ internal partial struct LayoutEngine
         else
         {
             if (A_1.Y < size.Height + LayoutEngine.EdgeMargin && A_0.aowc().aihc().__n4a44dc15364204a80fe80e90())
-                A_0.aowc().aihc().fxh.Y = size.Height + LayoutEngine.EdgeMargin;
+                A_0.aowc().aihc().fxh.Y = LayoutEngine.EdgeMargin;
             else
                 A_0.aowc().aihc().fxh.Y = A_1.Y - size.Height;
         }
