@@ -164,7 +164,7 @@ internal partial struct AxisLabelLayout
                     {
                         rectangle.X = stepX > 0f ? coordinates[0].X + index * stepX : coordinates[0].X + (index + 1) * stepX;
                         rectangle.Y = coordinates[0].Y - scale.LabelHeight - gap;
-                        rectangle.Width = scale.LabelWidth;
+                        rectangle.Width = Math.Abs(stepX);
                         rectangle.Height = scale.LabelHeight;
                     }
                     else if (angle <= Math.PI / 4)
