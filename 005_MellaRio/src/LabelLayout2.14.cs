@@ -194,7 +194,7 @@ internal partial struct LabelLayout2
 					{
 						bounds.X = stepX > 0f ? points[0].X + index * stepX : points[0].X + (index + 1) * stepX;
 						bounds.Y = points[0].Y - scale.LabelHeight - labelGap;
-						bounds.Width = scale.LabelWidth;
+						bounds.Width = Math.Abs(stepX);
 						bounds.Height = scale.LabelHeight;
 					}
 					else if (angle <= 0.7853981633974483)
