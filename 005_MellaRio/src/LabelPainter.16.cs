@@ -156,7 +156,7 @@ internal partial struct LabelPainter
                     {
                         bounds.X = stepX > 0f ? axisLine[0].X + index * stepX : axisLine[0].X + (index + 1) * stepX;
                         bounds.Y = axisLine[0].Y - canvas.LabelHeight - offset;
-                        bounds.Width = canvas.LabelWidth;
+                        bounds.Width = Math.Abs(stepX);
                         bounds.Height = canvas.LabelHeight;
                     }
                     else if (angle <= Math.PI / 4)
