@@ -20,6 +20,8 @@ internal partial struct LabelLayout
         // points[0] and points[1] are the two ends of the axis edge; the angle below is measured
         // from them.
         PointF[] points = EdgePoints.aqba(chartData);
+        if (points[0] == points[1])
+            return;
         double angle;
         // A vertical edge would divide by zero in the slope, so it is given 90 degrees directly.
         // Abs keeps the angle in 0 to 90 degrees regardless of direction. For example, ends at
