@@ -20,6 +20,10 @@ internal partial struct LabelLayout
         }
 
         PointF[] corners = ChartLabelLayout2.GetLabelCorners(plotArea);
+        if (corners[0] == corners[1])
+        {
+            return;
+        }
         double angle;
         // Equal X values mean a vertical line. Setting π/2 directly avoids dividing by a zero
         // width.
