@@ -24,6 +24,10 @@ internal partial struct LabelLayout2
         }
 
         PointF[] corners = ChartLabelLayout.ComputeLabelCorners(model);
+        if (corners[0] == corners[1])
+        {
+            return;
+        }
         double slope;
         // A vertical axis has equal X values, so the slope is set to 90 degrees directly instead
         // of dividing by zero.
