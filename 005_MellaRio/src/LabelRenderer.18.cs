@@ -24,6 +24,10 @@ internal partial struct LabelRenderer
         }
 
         PointF[] points = GeometryHelper.aqpy(series);
+        if (points[0] == points[1])
+        {
+            return;
+        }
         double angle;
         // A vertical segment would divide by zero in the slope, so it is given a right angle
         // directly.
