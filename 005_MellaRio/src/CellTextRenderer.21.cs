@@ -168,11 +168,10 @@ internal partial struct CellTextRenderer
                     labelBounds.Height = cellContext.aqmi;
                 }
             }
-
-            // Size is always reset to the fixed label size, so the widths set above only affect
-            // nothing beyond this point.
-            labelBounds.Width = cellContext.aqmh;
-            labelBounds.Height = cellContext.aqmi;
+            else
+            {
+                continue;
+            }
             DrawRotatedText(
                 renderContext,
                 Rectangle.Round(labelBounds),
