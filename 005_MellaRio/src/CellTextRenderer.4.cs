@@ -96,11 +96,11 @@ internal partial struct CellTextRenderer
         bool useItemFormats = false;
         // items is dereferenced without a null check here, so a null items list throws when this
         // flag or groups is set.
-        if (style.__n4e07408562bedb8b60ce05c1() && items.Count > 0)
+        if (style.__n4e07408562bedb8b60ce05c1() && items != null && items.Count > 0)
         {
             useItemFormats = true;
         }
-        if (groups != null && groups.Length > 0 && items.Count > 0)
+        if (groups != null && groups.Length > 0 && items != null && items.Count > 0)
         {
             useItemFormats = true;
         }
@@ -308,7 +308,7 @@ internal partial struct CellTextRenderer
             }
         }
 
-        if (groups == null || groups.Length <= 0 || items.Count <= 0 || cell.aqmo == 0)
+        if (groups == null || groups.Length <= 0 || items == null || items.Count <= 0 || cell.aqmo == 0)
         {
             return;
         }
