@@ -67,10 +67,10 @@ internal partial struct GridRenderer {
 			}
 		}
 		bool useItemText = false;
-		if (style.__n4e07408562bedb8b60ce05c1() && items.Count > 0) {
+		if (style.__n4e07408562bedb8b60ce05c1() && items != null && items.Count > 0) {
 			useItemText = true;
 		}
-		if (groups != null && groups.Length > 0 && items.Count > 0) {
+		if (groups != null && groups.Length > 0 && items != null && items.Count > 0) {
 			useItemText = true;
 		}
 		int divisions = 0;
@@ -219,7 +219,7 @@ internal partial struct GridRenderer {
 			}
 		}
 		// Group labels need groups, items and a label position other than 0.
-		if (groups == null || groups.Length <= 0 || items.Count <= 0 || range.aqmj == 0) {
+		if (groups == null || groups.Length <= 0 || items == null || items.Count <= 0 || range.aqmj == 0) {
 			return;
 		}
 		// Each group level takes one label offset, plus one more for the item labels themselves.
