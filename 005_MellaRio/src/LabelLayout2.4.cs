@@ -98,11 +98,11 @@ internal partial struct LabelLayout2
         // Number formats come from the source cells when the style is linked to the source, or
         // when grouped labels exist. Otherwise the style's own formatting is used through
         // FormatCellValue.
-        if (style.IsSourceLinked() && items.Count > 0)
+        if (style.IsSourceLinked() && items != null && items.Count > 0)
         {
             useSourceFormat = true;
         }
-        if (groups != null && groups.Length > 0 && items.Count > 0)
+        if (groups != null && groups.Length > 0 && items != null && items.Count > 0)
         {
             useSourceFormat = true;
         }
@@ -333,7 +333,7 @@ internal partial struct LabelLayout2
             }
         }
         // Grouped labels are laid out only when groups and items exist and labels are shown.
-        if (groups == null || groups.Length <= 0 || items.Count <= 0 || axis.LabelMode == 0)
+        if (groups == null || groups.Length <= 0 || items == null || items.Count <= 0 || axis.LabelMode == 0)
         {
             return;
         }
