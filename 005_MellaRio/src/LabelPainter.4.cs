@@ -95,10 +95,10 @@ internal partial struct LabelPainter {
             }
         }
         useItems = false;
-        if (style.IsSourceLinked() && items.Count > 0) {
+        if (style.IsSourceLinked() && items != null && items.Count > 0) {
             useItems = true;
         }
-        if (levels != null && levels.Length > 0 && items.Count > 0) {
+        if (levels != null && levels.Length > 0 && items != null && items.Count > 0) {
             useItems = true;
         }
         slots = 0;
@@ -238,7 +238,7 @@ internal partial struct LabelPainter {
         }
         // Multi-level labels need levels, items and a placement. With any of these missing, only
         // the first row is drawn.
-        if (levels == null || levels.Length <= 0 || items.Count <= 0 || canvas.Placement == 0) {
+        if (levels == null || levels.Length <= 0 || items == null || items.Count <= 0 || canvas.Placement == 0) {
             return;
         }
         // Each level takes one label offset, plus one more. With 2 levels and an offset of 5 the
