@@ -110,11 +110,11 @@ internal partial struct AxisLabelLayout
         bool useItemFormat = false;
         // Per-item formats are used when the style asks for them or when multi-level columns
         // exist, but only when items is not empty.
-        if (style.__n4e07408562bedb8b60ce05c1() && items.Count > 0)
+        if (style.__n4e07408562bedb8b60ce05c1() && items != null && items.Count > 0)
         {
             useItemFormat = true;
         }
-        if (columns != null && columns.Length > 0 && items.Count > 0)
+        if (columns != null && columns.Length > 0 && items != null && items.Count > 0)
         {
             useItemFormat = true;
         }
@@ -295,7 +295,7 @@ internal partial struct AxisLabelLayout
 
         // Multi-level column labels are laid out only when columns and items both exist and labels
         // are not turned off.
-        if (columns == null || columns.Length <= 0 || items.Count <= 0 || axis.ahxi == 0)
+        if (columns == null || columns.Length <= 0 || items == null || items.Count <= 0 || axis.ahxi == 0)
         {
             return;
         }
