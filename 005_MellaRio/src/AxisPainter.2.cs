@@ -71,8 +71,8 @@ internal partial struct AxisPainter {
 		TokenKind3 numberKind = format.__n4a44dc15364204a80fe80e90();
 		LabelStyle labelStyle = axis.apyn();
 		CellStyle cellStyle = format.afib().gzj(0);
-		string numberFormat = cellStyle.__n4523540f1504cd17100c4835();
-		bool linkedFlag = cellStyle.__n4ec9599fc203d176a301536c();
+		string numberFormat = cellStyle != null ? cellStyle.__n4523540f1504cd17100c4835() : "";
+		bool linkedFlag = cellStyle != null && cellStyle.__n4ec9599fc203d176a301536c();
 		bool useSourceFormat = false;
 		if (labelStyle.__n4e07408562bedb8b60ce05c1() && cellStyle != null) {
 			useSourceFormat = true;
