@@ -19,8 +19,8 @@ internal partial struct AxisPainter
 		LabelStyle ft = range.apyn();
 		CellFormat4 format = chart.ajms().oay(0);
 		CellStyle valax = format.afib().gzj(0);
-		string formatStr = valax.__n4523540f1504cd17100c4835();
-		bool isLinked = valax.__n4ec9599fc203d176a301536c();
+		string formatStr = valax != null ? valax.__n4523540f1504cd17100c4835() : "";
+		bool isLinked = valax != null && valax.__n4ec9599fc203d176a301536c();
 		bool useSourceFormat = false;
 		if (ft.__n4e07408562bedb8b60ce05c1() && valax != null)
 		{
