@@ -15,8 +15,8 @@ internal partial struct AxisPainter
 		TextMetrics metrics = axis.apyi();
 		LabelStyle labelStyle = axis.apyn();
 		CellStyle cellStyle = format.afib().gzj(0);
-		string numberFormat = cellStyle.__n4523540f1504cd17100c4835();
-		bool formatFlag = cellStyle.__n4ec9599fc203d176a301536c();
+		string numberFormat = cellStyle != null ? cellStyle.__n4523540f1504cd17100c4835() : "";
+		bool formatFlag = cellStyle != null && cellStyle.__n4ec9599fc203d176a301536c();
 		bool useCellFormat = false;
 		if (labelStyle.__n4e07408562bedb8b60ce05c1() && cellStyle != null)
 		{
