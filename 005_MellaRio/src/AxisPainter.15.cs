@@ -19,8 +19,8 @@ internal partial struct AxisPainter
         LabelStyle labelStyle = axis.GetLabelStyle();
         CellFormat4 series = metrics.GetSeriesList().Get(0);
         CellStyle firstCell = series.GetDataCells().Get(0);
-        string numberFormat = firstCell.GetNumberFormat();
-        bool isLinked = firstCell.IsLinked();
+        string numberFormat = firstCell != null ? firstCell.GetNumberFormat() : "";
+        bool isLinked = firstCell != null && firstCell.IsLinked();
         bool useSourceFormat = labelStyle.IsSourceLinked() && firstCell != null;
 
         float labelX = 0f;
