@@ -212,7 +212,7 @@ internal partial struct CellTextRenderer
 					minorOffset = scale * days;
 					// A minor position that matches a major line is skipped while major lines are
 					// drawn, so no line is drawn twice.
-					if (days % dayStep == 0 && cell.aqnc().afxj())
+					if (dayStep != 0 && days % dayStep == 0 && cell.aqnc().afxj())
 					{
 						onMajor = true;
 					}
