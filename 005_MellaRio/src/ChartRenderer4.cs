@@ -178,7 +178,7 @@ internal partial struct ChartRenderer4 {
                 offset = scale * steps;
                 // A minor line sharing a position with a drawn major line is skipped; when major
                 // lines are off, every minor line is drawn.
-                if (steps % majorSteps == 0 && series.paf().aykw()) {
+                if (majorSteps != 0 && steps % majorSteps == 0 && series.paf().aykw()) {
                     onMajorLine = true;
                 }
             } else {
