@@ -184,7 +184,7 @@ internal partial struct DashPainter
 				minorOffset = scale * unitsFromMin;
 				// Minors that land on a major date are skipped so the major line is not overdrawn;
 				// minorsPerMajor is the base-unit count of one major step.
-				if (unitsFromMin % minorsPerMajor == 0 && axis.MajorGridLine().IsVisible())
+				if (minorsPerMajor != 0 && unitsFromMin % minorsPerMajor == 0 && axis.MajorGridLine().IsVisible())
 				{
 					skipMinor = true;
 				}
