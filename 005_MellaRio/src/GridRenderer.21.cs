@@ -140,7 +140,7 @@ internal partial struct GridRenderer {
                     majorOffset = scale * elapsed;
                     // A major date line that falls on a whole number of minor steps would repeat a
                     // visible minor line, so it is left out.
-                    if (elapsed % unitsPerMinor == 0 && range.MinorGridLines().IsVisible()) {
+                    if (unitsPerMinor != 0 && elapsed % unitsPerMinor == 0 && range.MinorGridLines().IsVisible()) {
                         onMinorLine = true;
                     }
                 }
