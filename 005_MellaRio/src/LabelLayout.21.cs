@@ -187,7 +187,7 @@ internal partial struct LabelLayout {
 					if (isDate) {
 						int minorUnits= CalculateDateDifference(canvas.__nd4735e3a265e16eee03f5971(), (int)minorValue, (int)minValue, canvas.arui().__n7a61b53701befdae0eeeffae());
 						minorOffset= scale * minorUnits;
-						if (minorUnits % majorSpan == 0 && canvas.arul().agyb()) {
+						if (majorSpan != 0 && minorUnits % majorSpan == 0 && canvas.arul().agyb()) {
 							onMajorLine= true;
 						}
 					} else {
