@@ -226,7 +226,7 @@ internal partial struct LabelLayout
 				minorOffset = step * minorIndex;
 				// Minor lines that land on a major line are skipped only when major lines are
 				// drawn, to avoid drawing twice at the same spot.
-				if (minorIndex % majorSpan == 0 && scale.oer().awls())
+				if (majorSpan != 0 && minorIndex % majorSpan == 0 && scale.oer().awls())
 				{
 					skip = true;
 				}
