@@ -177,9 +177,7 @@ internal partial struct LabelLayout2
 			{
 				int units = CountYearsBetween(range.__nd4735e3a265e16eee03f5971(), (int)current, (int)minimum, range.ozg().__n7a61b53701befdae0eeeffae());
 				offset = scale * units;
-				// A zero minorPerMajor makes this modulo throw, so the date branch relies on a
-				// major step of at least one unit.
-				if (units % minorPerMajor == 0 && range.ozk().aykb())
+				if (minorPerMajor != 0 && units % minorPerMajor == 0 && range.ozk().aykb())
 				{
 					onMajorLine = true;
 				}
