@@ -236,7 +236,7 @@ internal partial struct LabelLayout2
                 minorOffset = step * minorSpan;
                 // Skips minor lines whose date distance from the minimum is a whole number of
                 // major spans while major gridlines are shown, so the two sets never overlap.
-                if (minorSpan % majorSpan == 0 && scale.GetMajorGridLines().IsVisible())
+                if (majorSpan != 0 && minorSpan % majorSpan == 0 && scale.GetMajorGridLines().IsVisible())
                 {
                     onMajorLine = true;
                 }
