@@ -205,7 +205,7 @@ internal partial struct LabelPainter
 					offset = scale * units;
 					// A minor line that lands on a major line is not drawn when major gridlines
 					// are visible.
-					if (units % unitsPerMajor == 0 && canvas.GetMajorGridlines().IsVisible())
+					if (unitsPerMajor != 0 && units % unitsPerMajor == 0 && canvas.GetMajorGridlines().IsVisible())
 					{
 						onMajorLine = true;
 					}
