@@ -172,7 +172,7 @@ internal partial struct LabelRenderer
                 offset = scale * elapsed;
                 // A minor line that falls on a visible major line is skipped so the two are not
                 // drawn twice.
-                if (elapsed % majorSpan == 0 && node.MajorGridLines().IsVisible())
+                if (majorSpan != 0 && elapsed % majorSpan == 0 && node.MajorGridLines().IsVisible())
                 {
                     onMajorLine = true;
                 }
