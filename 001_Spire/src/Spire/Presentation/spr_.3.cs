@@ -474,7 +474,7 @@ namespace Spire.Presentation
                                 tick += yStep;
                             }
                             yValues.Reverse();
-                            tick = 0.0;
+                            tick = -yStep;
                             while ((tick > yLast) || (dax.ᜁ(yLast, tick) < yStep))
                             {
                                 tick = Math.Round(tick, yDigits);
@@ -600,7 +600,7 @@ namespace Spire.Presentation
                         tick += xStep;
                     }
                     xValues.Reverse();
-                    tick = 0.0;
+                    tick = -xStep;
                     while ((tick > xLast) || (dax.ᜁ(xLast, tick) < xStep))
                     {
                         tick = Math.Round(tick, xDigits);
