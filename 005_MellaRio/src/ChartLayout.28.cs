@@ -364,7 +364,7 @@ internal partial struct ChartLayout
                             value += unit;
                         }
                         yTicks.Reverse();
-                        value = 0d;
+                        value = -unit;
                         while (value > last || DrawingHelper.SubtractRounded(last, value) < unit)
                         {
                             value = DrawingHelper.RoundToSignificantDigits(value, digits);
@@ -485,7 +485,7 @@ internal partial struct ChartLayout
                     value += unit;
                 }
                 xTicks.Reverse();
-                value = 0d;
+                value = -unit;
                 while (value > last || DrawingHelper.SubtractRounded(last, value) < unit)
                 {
                     value = DrawingHelper.RoundToSignificantDigits(value, digits);
