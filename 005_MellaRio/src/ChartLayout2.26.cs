@@ -419,11 +419,9 @@ internal partial struct ChartLayout2
                             tick += step;
                         }
                         // The upward run is reversed to keep the list ordered from top to bottom.
-                        // The downward run then appends from zero again, so zero appears twice in
-                        // the list.
                         ticksY.Reverse();
 
-                        tick = 0d;
+                        tick = -step;
                         while (tick > bottom || MathUtil.Subtract(bottom, tick) < step)
                         {
                             tick = MathUtil.Round(tick, decimals);
@@ -553,7 +551,7 @@ internal partial struct ChartLayout2
                 }
                 ticksX.Reverse();
 
-                tick = 0d;
+                tick = -step;
                 while (tick > bottom || MathUtil.Subtract(bottom, tick) < step)
                 {
                     tick = MathUtil.Round(tick, decimals);
