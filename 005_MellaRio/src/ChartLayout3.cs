@@ -351,7 +351,7 @@ internal partial struct ChartLayout3
                             value += step;
                         }
                         yTicks.Reverse();
-                        value = 0.0;
+                        value = -step;
                         while (value > bottom || MathHelper.Subtract(bottom, value) < step)
                         {
                             value = MathHelper.Round(value, decimals);
@@ -469,7 +469,7 @@ internal partial struct ChartLayout3
                         value += step;
                     }
                     xTicks.Reverse();
-                    value = 0.0;
+                    value = -step;
                     while (value > left || MathHelper.Subtract(left, value) < step)
                     {
                         value = MathHelper.Round(value, decimals);
