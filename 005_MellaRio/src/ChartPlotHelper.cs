@@ -388,7 +388,7 @@ internal struct ChartPlotHelper
 							tick += step;
 						}
 						yTicks.Reverse();
-						tick = 0d;
+						tick = -step;
 						while (tick > last || MathHelper.Subtract(last, tick) < step)
 						{
 							tick = MathHelper.Round(tick, digits);
@@ -518,7 +518,7 @@ internal struct ChartPlotHelper
 					tick += step;
 				}
 				xTicks.Reverse();
-				tick = 0d;
+				tick = -step;
 				while (tick > last || MathHelper.Subtract(last, tick) < step)
 				{
 					tick = MathHelper.Round(tick, digits);
