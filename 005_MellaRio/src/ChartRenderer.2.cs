@@ -377,7 +377,7 @@ internal struct ChartRenderer
 							value += step;
 						}
 						yTicks.Reverse();
-						value = 0d;
+						value = -step;
 						while (value > last || MathHelper.Subtract(last, value) < step)
 						{
 							value = MathHelper.Round(value, digits);
@@ -504,7 +504,7 @@ internal struct ChartRenderer
 					value += step;
 				}
 				xTicks.Reverse();
-				value = 0d;
+				value = -step;
 				while (value > last || MathHelper.Subtract(last, value) < step)
 				{
 					value = MathHelper.Round(value, digits);
