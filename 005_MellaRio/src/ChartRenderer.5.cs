@@ -415,7 +415,7 @@ internal struct ChartRenderer
                             tick += step;
                         }
                         ticks.Reverse();
-                        tick = 0d;
+                        tick = -step;
                         while (tick > last || MathUtil2.Subtract(last, tick) < step)
                         {
                             tick = MathUtil2.ScaleByExponent(tick, digits);
@@ -555,7 +555,7 @@ internal struct ChartRenderer
                     tick += step;
                 }
                 xTicks.Reverse();
-                tick = 0d;
+                tick = -step;
                 while (tick > last || MathUtil2.Subtract(last, tick) < step)
                 {
                     tick = MathUtil2.ScaleByExponent(tick, digits);
