@@ -387,7 +387,7 @@ internal struct ChartSeriesLayout
               value += yMajor;
             }
             yValues.Reverse();
-            value = 0.0;
+            value = -yMajor;
             while (value > last || CurrencyFormatter.acib(last, value) < yMajor)
             {
               value = CurrencyFormatter.achw(value, decimals);
@@ -509,7 +509,7 @@ internal struct ChartSeriesLayout
           value += xMajor;
         }
         xValues.Reverse();
-        value = 0.0;
+        value = -xMajor;
         while (value > last || CurrencyFormatter.acib(last, value) < xMajor)
         {
           value = CurrencyFormatter.achw(value, decimals);
