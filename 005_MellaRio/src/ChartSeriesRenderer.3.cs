@@ -366,7 +366,7 @@ internal struct ChartSeriesRenderer {
                             value += step;
                         }
                         yTicks.Reverse();
-                        value = 0d;
+                        value = -step;
                         while (value > bottom || MathHelper.Subtract(bottom, value) < step) {
                             value = MathHelper.Round(value, decimals);
                             yTicks.Add(value);
@@ -475,7 +475,7 @@ internal struct ChartSeriesRenderer {
                     value += step;
                 }
                 xTicks.Reverse();
-                value = 0d;
+                value = -step;
                 while (value > bottom || MathHelper.Subtract(bottom, value) < step) {
                     value = MathHelper.Round(value, decimals);
                     xTicks.Add(value);
