@@ -394,7 +394,7 @@ internal struct GraphRenderer
                             value += step;
                         }
                         yTicks.Reverse();
-                        value = 0d;
+                        value = -step;
                         while (value > bottom || MathHelper2.Subtract(bottom, value) < step)
                         {
                             value = MathHelper2.Round(value, digits);
@@ -525,7 +525,7 @@ internal struct GraphRenderer
                     value += step;
                 }
                 xTicks.Reverse();
-                value = 0d;
+                value = -step;
                 while (value > last || MathHelper2.Subtract(last, value) < step)
                 {
                     value = MathHelper2.Round(value, digits);
