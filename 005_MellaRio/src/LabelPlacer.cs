@@ -384,7 +384,7 @@ internal struct LabelPlacer
                             value += step;
                         }
                         ticks.Reverse();
-                        value = 0d;
+                        value = -step;
                         while (value > last || MathUtil.Subtract(last, value) < step)
                         {
                             value = MathUtil.Round(value, digits);
@@ -510,7 +510,7 @@ internal struct LabelPlacer
                     value += step;
                 }
                 xTicks.Reverse();
-                value = 0d;
+                value = -step;
                 while (value > last || MathUtil.Subtract(last, value) < step)
                 {
                     value = MathUtil.Round(value, digits);
