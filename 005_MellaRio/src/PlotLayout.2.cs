@@ -368,7 +368,7 @@ internal partial struct PlotLayout
 							tick += step;
 						}
 						ticks.Reverse();
-						tick = 0.0;
+						tick = -step;
 						while (tick > last || MathHelper.Subtract(last, tick) < step)
 						{
 							tick = MathHelper.Round(tick, digits);
@@ -495,7 +495,7 @@ internal partial struct PlotLayout
 					tick += step;
 				}
 				xTicks.Reverse();
-				tick = 0.0;
+				tick = -step;
 				while (tick > last || MathHelper.Subtract(last, tick) < step)
 				{
 					tick = MathHelper.Round(tick, digits);
