@@ -454,7 +454,7 @@ internal struct SeriesRenderer {
                 tick += step;
             }
             labels.Reverse();
-            tick = 0d;
+            tick = -step;
             while(tick > last || ShapeGeometry2.SubtractRounded(last, tick) < step) {
                 tick = ShapeGeometry2.RoundToPrecision(tick, decimalPlaces);
                 labels.Add(tick);
