@@ -188,7 +188,7 @@ internal partial class LayoutCalculator
             SplitMantissa(span, out spanUnit, out spanExtent);
             if (dataMin / span >= 5d)
             {
-                minValue = MathUtil2.awko(dataMin, spanExtent) / 2d;
+                minValue = MathUtil2.awko(dataMin, spanExtent / 2d);
                 maxValue = dataMin + spanExtent;
                 majorUnit = Math.Abs(spanUnit);
                 // Eight or more steps across the data counts as too many, and the unit is
