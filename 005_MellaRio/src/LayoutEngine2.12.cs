@@ -185,7 +185,7 @@ internal partial class LayoutEngine2
             NormalizeRange(span, out spanUnit, out spanStep);
             if (minValue / span >= 5)
             {
-                minResult = MathUtil.awzx(minValue, spanStep) / 2;
+                minResult = MathUtil.awzx(minValue, spanStep / 2);
                 maxResult = minValue + spanStep;
                 majorUnit = System.Math.Abs(spanUnit);
                 // A span covering 8 or more units would crowd the axis with ticks, so the unit is
