@@ -232,7 +232,7 @@ internal partial struct BarChartLayout
                 // the baseline that matches the value's sign and the axis direction.
                 if (valueAxis.IsReversed())
                 {
-                    if (value <= 0d)
+                    if (value < 0d)
                     {
                         anchor.Y -= top;
                     }
@@ -243,7 +243,7 @@ internal partial struct BarChartLayout
                 }
                 else
                 {
-                    if (value <= 0d)
+                    if (value < 0d)
                     {
                         anchor.Y += top;
                     }
