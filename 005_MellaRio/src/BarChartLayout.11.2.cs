@@ -230,14 +230,14 @@ internal partial struct BarChartLayout
                     // mirrored when the value axis is reversed.
                     if (catTitle.__n2c624232cdd221771294dfbb())
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                             topPoint.Y -= barTop;
                         else
                             topPoint.Y += barTop;
                     }
                     else
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                             topPoint.Y += barTop;
                         else
                             topPoint.Y -= barTop;
