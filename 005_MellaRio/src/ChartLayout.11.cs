@@ -174,13 +174,13 @@ internal partial struct ChartLayout {
           // The anchor moves from the baseline to the outer end of the stacked bar, in the
           // direction the axis and the sign give.
           if (header2.IsReversed()) {
-            if (value <= 0d) {
+            if (value < 0d) {
               anchor.Y -= top;
             } else {
               anchor.Y += top;
             }
           } else {
-            if (value <= 0d) {
+            if (value < 0d) {
               anchor.Y += top;
             } else {
               anchor.Y -= top;
