@@ -159,14 +159,14 @@ internal partial struct ChartLayout2 {
                 minusLength = (float)minusValue / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * bounds.Height;
                 if (valueAxis.__n44cb730c420480a0477b505a()) {
                     // Error bars start at the far end of the stack. A zero value is treated as
-                    // negative here, while the bar placement below treats zero as positive.
-                    if (value <= 0d)
+                    // positive here, as the bar placement below does.
+                    if (value < 0d)
                         errorOrigin.Y -= barTop;
                     else
                         errorOrigin.Y += barTop;
                 }
                 else {
-                    if (value <= 0d)
+                    if (value < 0d)
                         errorOrigin.Y += barTop;
                     else
                         errorOrigin.Y -= barTop;
