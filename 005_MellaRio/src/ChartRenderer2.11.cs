@@ -184,13 +184,13 @@ internal partial struct ChartRenderer2 {
 					// The error bar is anchored at the far end of the stack for this point, on the
 					// side of the baseline that matches its sign.
 					if (valueRange.__n44cb730c420480a0477b505a()) {
-						if (value <= 0d) {
+						if (value < 0d) {
 							anchor.Y -= top;
 						} else {
 							anchor.Y += top;
 						}
 					} else {
-						if (value <= 0d) {
+						if (value < 0d) {
 							anchor.Y += top;
 						} else {
 							anchor.Y -= top;
