@@ -172,7 +172,7 @@ internal partial struct LabelLayoutHelper {
                 float startOffset = (float)startValue / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * bounds.Height;
                 float endOffset = (float)endValue / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * bounds.Height;
                 if (valueAxis.__n2c624232cdd221771294dfbb()) {
-                    if (value <= 0d) {
+                    if (value < 0d) {
                         // The anchor moves to the far end of this stack segment, in the direction
                         // the axis orientation puts it.
                         anchor.Y -= top;
@@ -180,7 +180,7 @@ internal partial struct LabelLayoutHelper {
                         anchor.Y += top;
                     }
                 } else {
-                    if (value <= 0d) {
+                    if (value < 0d) {
                         anchor.Y += top;
                     } else {
                         anchor.Y -= top;
