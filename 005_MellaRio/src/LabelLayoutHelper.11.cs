@@ -349,7 +349,7 @@ internal partial struct LabelLayoutHelper
 
                     {
 
-                        if (value <= 0d)
+                        if (value < 0d)
 
                             anchor.Y -= top;
 
@@ -363,7 +363,7 @@ internal partial struct LabelLayoutHelper
 
                     {
 
-                        if (value <= 0d)
+                        if (value < 0d)
 
                             anchor.Y += top;
 
