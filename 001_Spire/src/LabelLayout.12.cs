@@ -220,7 +220,7 @@ internal partial class LabelLayout
 						minusHeight = (float)minus / (float)(valueRange.__n72e339a6c48df2d7f70e5ceb() - valueRange.__n9ba8e90e2376b82eff7294a5()) * bounds.Height;
 						if (valueRange.ᜎ())
 						{
-							if (value <= 0d)
+							if (value < 0d)
 							{
 								anchor.Y -= top;
 							}
@@ -229,7 +229,7 @@ internal partial class LabelLayout
 								anchor.Y += top;
 							}
 						}
-						else if (value <= 0d)
+						else if (value < 0d)
 						{
 							anchor.Y += top;
 						}
