@@ -674,8 +674,8 @@ internal struct ChartLayoutArranger
                 // nothing moves.
                 if (axisHeight > chart.method_4().method_11())
                 {
-                    chart.method_4().method_12(axisHeight);
                     int extraHeight = axisHeight - chart.method_4().method_11();
+                    chart.method_4().method_12(axisHeight);
                     chart.method_4().rectangle_0.Height += extraHeight;
                     ComputeOuterCorners(chart);
                     // The band and the plot area move together by the extra height, so the band
@@ -1663,7 +1663,7 @@ internal struct ChartLayoutArranger
                     plotArea.Height -= size.Height + labelSpace - num;
             }
         }
-        if (chart.__n5668df047f31638b7bcb1bb2() > 0)
+        else if (chart.__n5668df047f31638b7bcb1bb2() > 0)
         {
             if (Points[0].Y == Points[1].Y)
             {
