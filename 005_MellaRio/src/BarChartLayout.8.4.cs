@@ -137,7 +137,7 @@ internal partial struct BarChartLayout
 			float current = startAngle - rotation;
 			while (current <= endAngle - rotation)
 			{
-				int startIndex = (int)(current % 360f);
+				int startIndex = ((int)(current % 360f) + 360) % 360;
 				System.Drawing.PointF bottomStart = (System.Drawing.PointF)bottomPoints[startIndex];
 				System.Drawing.PointF topStart = (System.Drawing.PointF)topPoints[startIndex];
 				// The first and last strips are pinned to the silhouette points so the side meets
@@ -163,11 +163,11 @@ internal partial struct BarChartLayout
 				int endIndex;
 				if (current + step > endAngle - rotation)
 				{
-					endIndex = (endAngle - rotation) % 360;
+					endIndex = ((endAngle - rotation) % 360 + 360) % 360;
 				}
 				else
 				{
-					endIndex = (int)((current + step) % 360f);
+					endIndex = ((int)((current + step) % 360f) + 360) % 360;
 				}
 				System.Drawing.PointF bottomEnd = (System.Drawing.PointF)bottomPoints[endIndex];
 				System.Drawing.PointF topEnd = (System.Drawing.PointF)topPoints[endIndex];
