@@ -59,7 +59,7 @@ internal partial struct ChartLayout
 			float current = startAngle - rotation;
 			while (current <= endAngle - rotation)
 			{
-				int index = (int)(current % 360f);
+				int index = ((int)(current % 360f) + 360) % 360;
 				PointF topStart = (PointF)topPoints[index];
 				PointF baseStart = (PointF)basePoints[index];
 				// The first strip starts at the topmost ellipse points and the last ends at the
@@ -81,7 +81,7 @@ internal partial struct ChartLayout
 				{
 					sweep = rotation % step;
 				}
-				int endIndex = (current + sweep > endAngle - rotation) ? ((endAngle - rotation) % 360) : ((int)((current + sweep) % 360f));
+				int endIndex = (current + sweep > endAngle - rotation) ? (((endAngle - rotation) % 360 + 360) % 360) : (((int)((current + sweep) % 360f) + 360) % 360);
 				PointF topEnd = (PointF)topPoints[endIndex];
 				PointF baseEnd = (PointF)basePoints[endIndex];
 				if (current + sweep >= endAngle - rotation)
