@@ -138,12 +138,12 @@ internal partial struct ChartLayout
 			int lastAngle = 270;
 			int rotation = series.__n844e20388dd97f9e974f1348();
 			float step = 7.5f;
-			// Walks 90..270 shifted by rotation in 7.5-degree steps. startIndex relies on current
-			// staying non-negative so that % 360 gives a valid key.
+			// Walks 90..270 shifted by rotation in 7.5-degree steps. startIndex wraps a current
+			// below zero into 0..359 so that it is a valid key.
 			float current = firstAngle - rotation;
 			while (current <= lastAngle - rotation)
 			{
-				int startIndex = (int)(current % 360f);
+				int startIndex = ((int)(current % 360f) + 360) % 360;
 				PointF outerStart = (PointF)outerPoints[startIndex];
 				PointF innerStart = (PointF)innerPoints[startIndex];
 				// The first slice starts at the extreme points rather than the sampled key, so the
@@ -170,7 +170,7 @@ internal partial struct ChartLayout
 				}
 
 				// This clamps the last slice to the end angle so no slice runs past 270-rotation.
-				int endIndex = current + sweep > lastAngle - rotation ? (lastAngle - rotation) % 360 : (int)((current + sweep) % 360f);
+				int endIndex = current + sweep > lastAngle - rotation ? ((lastAngle - rotation) % 360 + 360) % 360 : ((int)((current + sweep) % 360f) + 360) % 360;
 				PointF outerEnd = (PointF)outerPoints[endIndex];
 				PointF innerEnd = (PointF)innerPoints[endIndex];
 				if (current + sweep >= lastAngle - rotation)
