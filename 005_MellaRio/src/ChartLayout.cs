@@ -2779,7 +2779,7 @@ internal partial struct ChartLayout
             {
                 // Keys are whole degrees, so the float angle is truncated to an int and wrapped
                 // into 0..359.
-                int index = (int)(currentAngle % 360f);
+                int index = ((int)(currentAngle % 360f) + 360) % 360;
                 PointF startPoint = (PointF)linePoint[index];
                 PointF endPoint = (PointF)linePointTwo[index];
                 // The first band starts at the topmost points of the two end ellipses (smallest Y)
@@ -2807,7 +2807,7 @@ internal partial struct ChartLayout
                 }
                 // The next key is clamped to the sweep's end angle, so the last band never reads a
                 // key beyond the visible half.
-                int index2 = currentAngle + span > lastAngle - elevation ? (lastAngle - elevation) % 360 : (int)((currentAngle + span) % 360f);
+                int index2 = currentAngle + span > lastAngle - elevation ? ((lastAngle - elevation) % 360 + 360) % 360 : ((int)((currentAngle + span) % 360f) + 360) % 360;
                 PointF nextStart = (PointF)linePoint[index2];
                 PointF nextEnd = (PointF)linePointTwo[index2];
                 // The last band closes on the lowest points of the two ellipses (largest Y),
