@@ -117,7 +117,7 @@ internal partial struct ChartLayout3
 			float current = startAngle - rotation;
 			while (current <= endAngle - rotation)
 			{
-				int startKey = (int)(current % 360f);
+				int startKey = ((int)(current % 360f) + 360) % 360;
 				PointF nearStart = (PointF)nearPoints[startKey];
 				PointF farStart = (PointF)farPoints[startKey];
 				// The first and last segments snap to the lowest and highest points of each
@@ -141,11 +141,11 @@ internal partial struct ChartLayout3
 				int endKey;
 				if (current + sweep > endAngle - rotation)
 				{
-					endKey = (endAngle - rotation) % 360;
+					endKey = ((endAngle - rotation) % 360 + 360) % 360;
 				}
 				else
 				{
-					endKey = (int)((current + sweep) % 360f);
+					endKey = ((int)((current + sweep) % 360f) + 360) % 360;
 				}
 				PointF nearEnd = (PointF)nearPoints[endKey];
 				PointF farEnd = (PointF)farPoints[endKey];
