@@ -119,7 +119,7 @@ internal partial struct ChartLayout3
             float current = topAngle - rotation;
             while (current <= bottomAngle - rotation)
             {
-                int key = (int)(current % 360f);
+                int key = ((int)(current % 360f) + 360) % 360;
                 PointF outerStart = (PointF)coor[key];
                 PointF innerStart = (PointF)cCoor[key];
                 // The first band starts exactly at the extreme points found above, not at a table
@@ -148,11 +148,11 @@ internal partial struct ChartLayout3
                 int endKey;
                 if (current + span > bottomAngle - rotation)
                 {
-                    endKey = (bottomAngle - rotation) % 360;
+                    endKey = ((bottomAngle - rotation) % 360 + 360) % 360;
                 }
                 else
                 {
-                    endKey = (int)((current + span) % 360f);
+                    endKey = ((int)((current + span) % 360f) + 360) % 360;
                 }
                 PointF outerEnd = (PointF)coor[endKey];
                 PointF innerEnd = (PointF)cCoor[endKey];
