@@ -153,7 +153,7 @@ internal partial struct ChartLayout4
             {
                 // The cast truncates the angle to a whole degree, because the tables only hold
                 // integer keys.
-                int startIndex = (int)(halfAngle % 360f);
+                int startIndex = ((int)(halfAngle % 360f) + 360) % 360;
                 PointF startTop = (PointF)hashTop[startIndex];
                 PointF startBottom = (PointF)hashBottom[startIndex];
 
@@ -182,8 +182,8 @@ internal partial struct ChartLayout4
                 }
 
                 int endIndex = halfAngle + intDownFactor > intNewStart - nAngle
-                    ? (intNewStart - nAngle) % 360
-                    : (int)((halfAngle + intDownFactor) % 360f);
+                    ? ((intNewStart - nAngle) % 360 + 360) % 360
+                    : ((int)((halfAngle + intDownFactor) % 360f) + 360) % 360;
                 PointF endTop = (PointF)hashTop[endIndex];
                 PointF endBottom = (PointF)hashBottom[endIndex];
 
