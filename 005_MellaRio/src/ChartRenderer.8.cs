@@ -198,7 +198,7 @@ internal partial struct ChartRenderer
 			{
 				// Keys are ints 0..360, so current is reduced modulo 360 and truncated to an int
 				// before lookup.
-				int startKey = (int)(current % 360f);
+				int startKey = ((int)(current % 360f) + 360) % 360;
 				PointF outerStart = (PointF)startPoints[startKey];
 				PointF innerStart = (PointF)endPoints[startKey];
 				if (current == firstAngle - sliceAngle)
@@ -225,11 +225,11 @@ internal partial struct ChartRenderer
 				// The last step is clipped so its end key never passes lastAngle - sliceAngle.
 				if (current + step > lastAngle - sliceAngle)
 				{
-					endKey = (lastAngle - sliceAngle) % 360;
+					endKey = ((lastAngle - sliceAngle) % 360 + 360) % 360;
 				}
 				else
 				{
-					endKey = (int)((current + step) % 360f);
+					endKey = ((int)((current + step) % 360f) + 360) % 360;
 				}
 				PointF outerEnd = (PointF)startPoints[endKey];
 				PointF innerEnd = (PointF)endPoints[endKey];
