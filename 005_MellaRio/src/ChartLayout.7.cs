@@ -181,9 +181,9 @@ internal partial struct ChartLayout
             points.Insert(lower + 1, point);
             return;
         }
-        if (upper == end && lower == start)
+        if (lower == start)
         {
-            points.Insert(end, point);
+            points.Insert(upper, point);
         }
     }
 
@@ -280,7 +280,7 @@ internal partial struct ChartLayout
             float barWidth = (float)slotWidth / (groupCount - overlap * (groupCount - 1) + gapWidth);
             float overlapWidth = barWidth * overlap;
             float gap = barWidth * gapWidth;
-            offset += seriesIndex * (barWidth - overlapWidth);
+            offset = seriesIndex * (barWidth - overlapWidth);
             float left = (float)slotWidth * index + gap / 2f + offset;
             if (!categoryAxis.__n5feceb66ffc86f38d952786c() && !model.__ne29c9c180c6279b0b02abd6a())
             {
