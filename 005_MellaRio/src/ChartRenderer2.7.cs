@@ -183,7 +183,7 @@ internal partial struct ChartRenderer2
             float barWidth = (float)slotWidth / (barSeriesCount - overlap * (barSeriesCount - 1) + gapWidth);
             float overlapWidth = barWidth * overlap;
             float gapSize = barWidth * gapWidth;
-            seriesOffset += seriesIndex * (barWidth - overlapWidth);
+            seriesOffset = seriesIndex * (barWidth - overlapWidth);
             float left = (float)slotWidth * pointIndex + gapSize / 2f + seriesOffset;
 
             // On-tick axes centre each slot on its tick, so shift back half a slot.
