@@ -165,7 +165,7 @@ internal partial struct LabelLayoutHelper
             float gapSpace = barWidth * gapWidth;
             // offset is added to on every point and is never reset inside the loop, so its value
             // depends on how many points came before.
-            offset += seriesIndex * (barWidth - overlapWidth);
+            offset = seriesIndex * (barWidth - overlapWidth);
             float left = (((float) slotWidth) * pointIndex) + (gapSpace / 2f) + offset;
             if (!categoryAxis.__n5feceb66ffc86f38d952786c() && !chartGroup.__ne29c9c180c6279b0b02abd6a())
             {
