@@ -139,7 +139,7 @@ internal partial struct ChartLayout2
 			float barWidth = (float)slotWidth / (seriesCount - overlap * (seriesCount - 1) + gapWidth);
 			float overlapWidth = barWidth * overlap;
 			float gapSize = barWidth * gapWidth;
-			offset += seriesIndex * (barWidth - overlapWidth);
+			offset = seriesIndex * (barWidth - overlapWidth);
 			float barX = (float)slotWidth * pointIndex + gapSize / 2f + offset;
 			if (!categoryAxis.IsBetweenTickMarks() && !plotArea.IsBetweenCategories())
 			{
