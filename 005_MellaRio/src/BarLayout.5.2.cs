@@ -181,8 +181,8 @@ internal partial struct BarLayout {
                             anchor.X += left;
                         }
                     }
+                    errorBars.ayli(anchor, plusLength, minusLength);
                 }
-                errorBars.ayli(anchor, plusLength, minusLength);
 
                 // For positive values the bar ends at offset + width past the origin, so its left
                 // edge is origin - offset on a reversed axis, or origin + offset - width
