@@ -427,9 +427,13 @@ internal partial struct BarLayout
         int categoryCount = categories.Count;
         for (int categoryIndex = 0; categoryIndex < categoryCount; categoryIndex++)
         {
-            int category = int.Parse(categories[categoryIndex].ToString());
+            int category = int.Parse(categories[categoryAxis.IsReversed() ? categoryCount - 1 - categoryIndex : categoryIndex].ToString());
             category = ChartRenderer4.TruncateDatePart(scale, category, chart.IsDate1904());
             int slot = ChartRenderer4.GetDateDifference(scale, category, (int)categoryAxis.GetMinimum(), chart.IsDate1904());
+            if (categoryAxis.IsReversed())
+            {
+                slot = slotCount - 1 - slot;
+            }
             float slotOffset = (float)(slotHeight * slot);
             float barTop = slotOffset + gap / 2f;
             // One barSize is added here because the series loop subtracts it before placing the
