@@ -34,11 +34,15 @@ internal partial struct ChartLayout
         {
             // Each category key is turned back into an integer date serial through its string
             // form, so every key must print as an integer.
-            int period = int.Parse(keysList[k].ToString());
+            int period = int.Parse(keysList[categoryAxis.IsReversed() ? keyCount - 1 - k : k].ToString());
             // A date is snapped to the start of its period so that values inside the same month or
             // year share one slot.
             period = CellTextRenderer.GetPeriodStart(unit, period, area.IsDate1904());
             int offset = CellTextRenderer.GetDateDifference(unit, period, (int)categoryAxis.GetMinimum(), area.IsDate1904());
+            if (categoryAxis.IsReversed())
+            {
+                offset = periodCount - 1 - offset;
+            }
             float start = periodLength * offset;
             float position = start + bandWidth / 2f;
             // The vertical axis grows downward, so the offset is subtracted from the bottom. One
@@ -57,8 +61,8 @@ internal partial struct ChartLayout
                 int pointIndex = k;
                 if (categoryAxis.IsReversed())
                 {
-                    // A reversed category axis reads points from the far end, while the slot
-                    // position stays unchanged.
+                    // A reversed category axis reads points from the far end, and the slot above
+                    // is taken from the same point's date, mirrored.
                     pointIndex = keyCount - 1 - pointIndex;
                 }
                 DataPoint point = points.GetPoint(pointIndex);
