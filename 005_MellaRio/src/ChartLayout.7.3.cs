@@ -260,8 +260,8 @@ internal partial struct ChartLayout
                 {
                     continue;
                 }
-                float length = (float)value / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * area.GetAnchorInfo().GetExtent();
-                float endLength = (float)end / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * area.GetAnchorInfo().GetExtent();
+                float length = (float)(j != 0 ? value : value - valueAxis.GetMinimum()) / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * area.GetAnchorInfo().GetExtent();
+                float endLength = (float)(end - valueAxis.GetMinimum()) / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * area.GetAnchorInfo().GetExtent();
                 float segmentStart;
                 if (valueAxis.IsReversed())
                 {
