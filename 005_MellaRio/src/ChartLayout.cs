@@ -2044,8 +2044,8 @@ internal partial struct ChartLayout
                     double stackEnd;
                     if (DrawingUtilities.AdjustValueWithinLimits(ref value, out stackEnd, ordered, order, pointIndex, valueAxis.GetMax(), valueAxis.GetMin()))
                     {
-                        float length = (float)value / (float)(valueAxis.GetMax() - valueAxis.GetMin()) * chartArea.GetGeometry().GetPlotWidth();
-                        float endLength = (float)stackEnd / (float)(valueAxis.GetMax() - valueAxis.GetMin()) * chartArea.GetGeometry().GetPlotWidth();
+                        float length = (float)(s != 0 ? value : value - valueAxis.GetMin()) / (float)(valueAxis.GetMax() - valueAxis.GetMin()) * chartArea.GetGeometry().GetPlotWidth();
+                        float endLength = (float)(stackEnd - valueAxis.GetMin()) / (float)(valueAxis.GetMax() - valueAxis.GetMin()) * chartArea.GetGeometry().GetPlotWidth();
                         float start;
                         if (valueAxis.IsReversed())
                         {
