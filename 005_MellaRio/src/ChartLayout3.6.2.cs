@@ -260,10 +260,10 @@ internal partial struct ChartLayout3
                     continue;
                 }
 
-                // Unlike the index-based stacked layout, every series here uses the raw start
-                // amount, including the first.
-                float startLength = (float)start / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * sheet.GetLayoutMetrics().GetPlotWidth();
-                float endLength = (float)end / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * sheet.GetLayoutMetrics().GetPlotWidth();
+                // As in the index-based stacked layout, the first series and the stack end are
+                // measured from the axis minimum.
+                float startLength = (float)(i != 0 ? start : start - valueAxis.GetMinimum()) / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * sheet.GetLayoutMetrics().GetPlotWidth();
+                float endLength = (float)(end - valueAxis.GetMinimum()) / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * sheet.GetLayoutMetrics().GetPlotWidth();
                 float barEnd;
                 if (valueAxis.IsReversed())
                 {
