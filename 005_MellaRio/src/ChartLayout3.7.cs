@@ -270,8 +270,8 @@ internal partial struct ChartLayout3
                     continue;
                 }
 
-                float startLength = (float)start / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * plotArea.GetBounds().GetWidth();
-                float endLength = (float)end / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * plotArea.GetBounds().GetWidth();
+                float startLength = (float)(seriesIndex != 0 ? start : start - valueAxis.GetMinimum()) / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * plotArea.GetBounds().GetWidth();
+                float endLength = (float)(end - valueAxis.GetMinimum()) / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * plotArea.GetBounds().GetWidth();
 
                 float barOrigin;
                 if (valueAxis.IsReversed())
