@@ -236,10 +236,10 @@ internal partial struct SeriesLayout
                 {
                     continue;
                 }
-                // Unlike the vertical stacked path, the first series is not offset by the axis
-                // minimum here, and the top is measured from zero.
-                float length = (float)value / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * A_1.GetMetrics().GetExtent();
-                float top = (float)stackedValue / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * A_1.GetMetrics().GetExtent();
+                // As in the vertical stacked path, the first series and the top are measured from
+                // the axis minimum.
+                float length = (float)(j != 0 ? value : value - valueAxis.GetMinimum()) / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * A_1.GetMetrics().GetExtent();
+                float top = (float)(stackedValue - valueAxis.GetMinimum()) / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * A_1.GetMetrics().GetExtent();
                 float end;
                 if (!valueAxis.IsReversed())
                 {
