@@ -183,9 +183,8 @@ internal partial struct ChartLayout
 						continue;
 					}
 					double value = valueAxis.Transform(point.GetValue());
-					// Unlike the first loop, this uses the raw axis bounds, not the
-					// log-transformed ones.
-					float height = (float) (A_3 - value) / (float) (valueAxis.GetMaximum() - valueAxis.GetMinimum()) * A_1.GetPlotArea().GetHeight();
+					// As in the first loop, this uses the log-transformed axis bounds.
+					float height = (float) (A_3 - value) / (float) (maxValue - minValue) * A_1.GetPlotArea().GetHeight();
 					if (valueAxis.IsReversed())
 					{
 						height = -height;
