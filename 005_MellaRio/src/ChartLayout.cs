@@ -489,7 +489,7 @@ internal partial struct ChartLayout
             {
                 double value = point.GetValue();
                 // Unlike the category layout, this length uses the log-transformed axis bounds.
-                float length = (float)(crossValue - value) / (float)(axisMax - axisMin) * plotRect.Width;
+                float length = (float)(crossValue - (valueAxis.IsLogScale() ? valueAxis.ToLogValue(value) : value)) / (float)(axisMax - axisMin) * plotRect.Width;
                 bool isZero = false;
                 if (length == 0f)
                 {
