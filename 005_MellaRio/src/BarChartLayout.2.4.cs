@@ -184,8 +184,8 @@ internal partial struct BarChartLayout
 				{
 					center.X -= width;
 				}
+				errorBar.awme(center, plusLength, minusLength);
 			}
-			errorBar.awme(center, plusLength, minusLength);
 			if (valueAxis.__n44cb730c420480a0477b505a())
 			{
 				if (width < 0f)
