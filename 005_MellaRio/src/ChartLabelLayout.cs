@@ -150,8 +150,8 @@ internal partial struct ChartLabelLayout
                     {
                         point.X += barWidth;
                     }
+                    item.method_0(point, num16, num17);
                 }
-                item.method_0(point, num16, num17);
                 // Folds the signed width into a positive width and a left x. Where the bar starts
                 // (at zero or at its other end) depends on the sign and on the axis direction.
                 float x = zeroX;
@@ -609,8 +609,8 @@ internal partial struct ChartLabelLayout
                     {
                         point.X += num12;
                     }
+                    lineMark.method_0(point, num16, num17);
                 }
-                lineMark.method_0(point, num16, num17);
 
                 if (!horzAxis.__n7031245003a5041e8b66955c())
                 {
