@@ -221,9 +221,8 @@ internal partial struct ChartLayout
 				{
 					anchor.X -= barWidth;
 				}
+				errorBars.ᜀ(anchor, plusLength, minusLength);
 			}
-
-			errorBars.ᜀ(anchor, plusLength, minusLength);
 
 			float barX;
 			barX = A_4;
