@@ -146,8 +146,8 @@ internal partial struct ChartLayout
                     {
                         anchor.X += length;
                     }
+                    errorBars.Arrange(anchor, plusLength, minusLength);
                 }
-                errorBars.Arrange(anchor, plusLength, minusLength);
                 float x = baseX;
                 // Normalises the rectangle to a positive width. x moves left only when the bar
                 // extends left of baseX, which happens for a positive length on a normal axis or a
@@ -529,8 +529,8 @@ internal partial struct ChartLayout
                     {
                         anchor.X += length;
                     }
+                    errorBars.Arrange(anchor, plusLength, minusLength);
                 }
-                errorBars.Arrange(anchor, plusLength, minusLength);
                 if (!valueAxis.IsReversed())
                 {
                     if (length < 0f)
