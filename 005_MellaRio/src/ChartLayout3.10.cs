@@ -142,8 +142,8 @@ internal partial struct ChartLayout3
                 {
                     origin.X -= length;
                 }
+                errorBars.AddErrorBar(origin, plusLength, minusLength);
             }
-            errorBars.AddErrorBar(origin, plusLength, minusLength);
             float left = baseX;
             if (valueAxis.GetIsReversed())
             {
