@@ -1555,8 +1555,8 @@ internal partial struct ChartLabelLayout
                             point.X -= num16;
                         }
                     }
+                    lineMark.method_0(point, num21, num22);
                 }
-                lineMark.method_0(point, num21, num22);
 
                 if (!horzAxis.__n7031245003a5041e8b66955c())
                 {
@@ -1862,8 +1862,8 @@ internal partial struct ChartLabelLayout
                             point.X -= num16;
                         }
                     }
+                    lineMark.method_0(point, num21, num22);
                 }
-                lineMark.method_0(point, num21, num22);
 
                 if (!horzAxis.__n7031245003a5041e8b66955c())
                 {
