@@ -223,8 +223,8 @@ internal partial struct ChartLayout
 					{
 						anchor.X += left;
 					}
+					errorBars.Draw(anchor, plusLength, minusLength);
 				}
-				errorBars.Draw(anchor, plusLength, minusLength);
 				if (valueAxis.IsReversed())
 				{
 					if (value >= 0d)
