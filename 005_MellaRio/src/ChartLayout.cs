@@ -1373,8 +1373,8 @@ internal partial struct ChartLayout
                     {
                         anchor.X -= endLength;
                     }
+                    errorBars.Arrange(anchor, plusLength, minusLength);
                 }
-                errorBars.Arrange(anchor, plusLength, minusLength);
                 float x;
                 if (!valueAxis.IsReversed())
                 {
@@ -1642,8 +1642,8 @@ internal partial struct ChartLayout
                     {
                         anchor.X -= endLength;
                     }
+                    errorBars.Arrange(anchor, plusLength, minusLength);
                 }
-                errorBars.Arrange(anchor, plusLength, minusLength);
                 float x;
                 if (!valueAxis.IsReversed())
                 {
