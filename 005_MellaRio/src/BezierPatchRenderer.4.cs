@@ -226,8 +226,8 @@ internal partial struct BezierPatchRenderer
 					plus = total != 0d ? plus * 100d / total : 0d;
 					plusHeight = (float)plus / (float)(valueScale.GetMaximum() - valueScale.GetMinimum()) * plotArea.Height;
 					minusHeight = (float)minus / (float)(valueScale.GetMaximum() - valueScale.GetMinimum()) * plotArea.Height;
+					errorBars.AddBar(point, plusHeight, minusHeight);
 				}
-				errorBars.AddBar(point, plusHeight, minusHeight);
 			}
 
 			outlines.Add(points);
