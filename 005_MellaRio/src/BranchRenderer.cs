@@ -217,9 +217,8 @@ internal partial struct BranchRenderer
 				// point's offset.
 				plusHeight = (float)plus / (float)(valueMax - valueMin) * bounds.Height;
 				minusHeight = (float)minus / (float)(valueMax - valueMin) * bounds.Height;
+				bars.ayli(location, plusHeight, minusHeight);
 			}
-
-			bars.ayli(location, plusHeight, minusHeight);
 		}
 
 		// 1 means all values are zero or positive, 2 means all are negative, 3 means mixed. If
@@ -396,9 +395,8 @@ internal partial struct BranchRenderer
 
 				plusHeight = (float)plus / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * bounds.Height;
 				minusHeight = (float)minus / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * bounds.Height;
+				bars.ayli(location, plusHeight, minusHeight);
 			}
-
-			bars.ayli(location, plusHeight, minusHeight);
 		}
 
 		DrawSeries(context, series, points, emptyIndexes, baseY, drawOption, labelOptions, result, categoryAxis, bounds, 1);
