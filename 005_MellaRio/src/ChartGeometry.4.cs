@@ -240,9 +240,8 @@ internal partial struct ChartGeometry
                     firstValue = firstValue * 100d / absoluteTotal;
                     firstHeight = (float)firstValue / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * bounds.Height;
                     secondHeight = (float)secondValue / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * bounds.Height;
+                    errorBar.vng(key, firstHeight, secondHeight);
                 }
-
-                errorBar.vng(key, firstHeight, secondHeight);
             }
 
             pointLists.Add(points);
