@@ -155,9 +155,8 @@ internal partial struct ChartGeometry
                 // Error amounts become pixel heights with the same scale as the values.
                 plusHeight = (float)plus / (float)(maximum - minimum) * bounds.Height;
                 minusHeight = (float)minus / (float)(maximum - minimum) * bounds.Height;
+                errorBars.AddPoint(location, plusHeight, minusHeight);
             }
-
-            errorBars.AddPoint(location, plusHeight, minusHeight);
         }
 
         DrawAreaFill(context, point, points, emptyIndices, baseline, smooth, options, result, categoryAxis, bounds);
@@ -308,9 +307,8 @@ internal partial struct ChartGeometry
 
                 plusHeight = (float)plus / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * bounds.Height;
                 minusHeight = (float)minus / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * bounds.Height;
+                errorBars.AddPoint(location, plusHeight, minusHeight);
             }
-
-            errorBars.AddPoint(location, plusHeight, minusHeight);
         }
 
         DrawAreaFill(context, point, points, emptyIndices, baseline, smooth, options, result, categoryAxis, bounds);
