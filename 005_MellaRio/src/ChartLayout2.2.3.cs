@@ -189,8 +189,8 @@ internal partial struct ChartLayout2
 						}
 						plusHeight = (float)plus / (float)(valueRange.__nb17ef6d19c7a5b1ee83b907c() - valueRange.__nf5ca38f748a1d6eaf726b8a4()) * bounds.Height;
 						minusHeight = (float)minus / (float)(valueRange.__nb17ef6d19c7a5b1ee83b907c() - valueRange.__nf5ca38f748a1d6eaf726b8a4()) * bounds.Height;
+						axis.aykn(point, plusHeight, minusHeight);
 					}
-					axis.aykn(point, plusHeight, minusHeight);
 				}
 			}
 			columns.Add(points);
