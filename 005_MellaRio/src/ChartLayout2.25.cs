@@ -149,8 +149,8 @@ internal partial struct ChartLayout2 {
                 }
                 plusHeight = (float)plus / (float)(maximum - minimum) * plotArea.Height;
                 minusHeight = (float)minus / (float)(maximum - minimum) * plotArea.Height;
+                errorBars.Draw(point, plusHeight, minusHeight);
             }
-            errorBars.Draw(point, plusHeight, minusHeight);
         }
 
         // The sign code tells segment creation which values occurred: 1 means only positive, 2
@@ -273,8 +273,8 @@ internal partial struct ChartLayout2 {
                 }
                 plusHeight = (float)plus / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * plotArea.Height;
                 minusHeight = (float)minus / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * plotArea.Height;
+                errorBars.Draw(point, plusHeight, minusHeight);
             }
-            errorBars.Draw(point, plusHeight, minusHeight);
         }
 
         // The date layout always passes a sign code of 1, whatever the signs of the values.
