@@ -238,8 +238,8 @@ plusValue=plusValue*100d/total;
 minusValue=minusValue*100d/total;
 minusHeight=(float)minusValue/(float)(valueAxis.__n353581f5e56762bc03effb33()-valueAxis.__n9ba8e90e2376b82eff7294a5())*bounds.Height;
 plusHeight=(float)plusValue/(float)(valueAxis.__n353581f5e56762bc03effb33()-valueAxis.__n9ba8e90e2376b82eff7294a5())*bounds.Height;
-}
 errorBars.ᜀ(point,minusHeight,plusHeight);
+}
 }
 }
 seriesPoints.Add(points);
