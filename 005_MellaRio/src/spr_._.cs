@@ -215,9 +215,8 @@ internal partial struct sprᬾ
                     // Bar extents use the same value-to-pixel scale as the point heights.
                     plusHeight = (float)plus / (float)(valueAxis.__n353581f5e56762bc03effb33() - valueAxis.__n9ba8e90e2376b82eff7294a5()) * bounds.Height;
                     minusHeight = (float)minus / (float)(valueAxis.__n353581f5e56762bc03effb33() - valueAxis.__n9ba8e90e2376b82eff7294a5()) * bounds.Height;
+                    errorBars.ᜀ(location, plusHeight, minusHeight);
                 }
-
-                errorBars.ᜀ(location, plusHeight, minusHeight);
             }
 
             pointLists.Add(points);
@@ -452,9 +451,8 @@ internal partial struct sprᬾ
                     // axis.
                     plusHeight = (float)plus / (float)(valueAxis.__n353581f5e56762bc03effb33() - valueAxis.__n9ba8e90e2376b82eff7294a5()) * bounds.Height;
                     minusHeight = (float)minus / (float)(valueAxis.__n353581f5e56762bc03effb33() - valueAxis.__n9ba8e90e2376b82eff7294a5()) * bounds.Height;
+                    errorBars.ᜀ(location, plusHeight, minusHeight);
                 }
-
-                errorBars.ᜀ(location, plusHeight, minusHeight);
             }
 
             pointLists.Add(points);
