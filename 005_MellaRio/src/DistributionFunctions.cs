@@ -404,8 +404,8 @@ internal class DistributionFunctions
 
 	private static double ComputeGammaContinuedFraction(double alpha, double x)
 	{
-		double tiny = double.Epsilon;
-		double huge = float.PositiveInfinity;
+		double tiny = 1.0 / float.MaxValue;
+		double huge = float.MaxValue;
 		double iteration = 0.0;
 		double factor = 0.0;
 		double aTerm = 1.0 - alpha;
@@ -1260,8 +1260,9 @@ internal class DistributionFunctions
 		}
 		double statistic = 0.0;
 		bool isError = false;
-		// Degrees of freedom (rows-1)(cols-1) use the width of the first row only.
-		int degreesOfFreedom = (rowCount - 1) * (actual[0].Length - 1);
+		// Degrees of freedom (rows-1)(cols-1), or cells-1 for a single row or column, use the width
+		// of the first row only.
+		int degreesOfFreedom = (rowCount == 1 || actual[0].Length == 1) ? rowCount * actual[0].Length - 1 : (rowCount - 1) * (actual[0].Length - 1);
 		for (int i = 0; i < rowCount; i++)
 		{
 			for (int j = 0; j < actual[i].Length; j++)
