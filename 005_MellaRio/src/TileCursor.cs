@@ -236,7 +236,7 @@ internal class TileCursor : FormulaResult
 		}
 		// The column is clamped to the left bound, then stepped back one so that AdvanceRow lands
 		// on the first filled cell at or after it.
-		_column = Math.Max(column, _firstColumn - _shift) - 1;
+		_column = Math.Max(Math.Max(column, _firstColumn - _shift), 0) - 1;
 		return AdvanceRow();
 	}
 
