@@ -234,7 +234,7 @@ internal partial class GridCursor : IRangeSet
 		}
 		// Jumps straight to the first filled column if the request lies before it, then IsEmpty
 		// advances one step onto the target or the next filled cell.
-		currentColumn = Math.Max(column, minColumn - currentColumnOffset) - 1;
+		currentColumn = Math.Max(Math.Max(column, minColumn - currentColumnOffset), 0) - 1;
 		return ((IRangeSet)this).IsEmpty();
 	}
 
