@@ -176,7 +176,7 @@ internal class ArrayView : RangeBase
         column -= m_currentOffset;
         if (column != m_currentColumn)
         {
-            m_currentColumn = Math.Max(column, m_firstColumn - m_currentOffset) - 1;
+            m_currentColumn = Math.Max(Math.Max(column, m_firstColumn - m_currentOffset), 0) - 1;
             return this.AdvanceCell();
         }
         return true;
