@@ -31,10 +31,9 @@ internal class PresetShapeGeometry : ShapeBase2
                     else
                     {
                         bodyWidth = rect.Width - 2f * (rect.Width * 0.23685186f);
-                        // With one adjust value, this branch reads index 1, which only exists when
-                        // the list has two entries; it is reached with a single entry when the
-                        // kind is not 327.
-                        bodyHeight = rect.Height - System.Convert.ToSingle(((AdjustValue2)ShapeHost.atkf.afrr[1]).xdn()) / 21600f * rect.Height;
+                        // With one adjust value whose kind is not 327, that single value at index 0
+                        // sets the head depth.
+                        bodyHeight = rect.Height - System.Convert.ToSingle(((AdjustValue2)ShapeHost.atkf.afrr[0]).xdn()) / 21600f * rect.Height;
                     }
                     break;
                 }
@@ -84,8 +83,7 @@ internal class PresetShapeGeometry : ShapeBase2
                 return graphicsPath;
             }
         }
-        // Cases 1, 2 and 4 are identical; case 3 applies the hda offset only to the left points
-        // and drops hdb except at the top tip. Any other value leaves all ten points at the
+        // Cases 1, 2, 3 and 4 are identical. Any other value leaves all ten points at the
         // origin, so the path is a degenerate closed figure.
         switch (ShapeHost.atjt)
         {
@@ -126,16 +124,16 @@ internal class PresetShapeGeometry : ShapeBase2
                 }
             case 3:
                 {
-                    array[0] = new System.Drawing.PointF(this.hda, rect.Height - bodyHeight);
-                    array[1] = new System.Drawing.PointF(rect.Width / 2f, this.hdb);
-                    array[2] = new System.Drawing.PointF(rect.Width, rect.Height - bodyHeight);
-                    array[3] = new System.Drawing.PointF((rect.Width - bodyWidth) / 2f + bodyWidth, rect.Height - bodyHeight);
-                    array[4] = new System.Drawing.PointF((rect.Width - bodyWidth) / 2f + bodyWidth, bodyHeight);
-                    array[5] = new System.Drawing.PointF(rect.Width, bodyHeight);
-                    array[6] = new System.Drawing.PointF(rect.Width / 2f, rect.Height);
-                    array[7] = new System.Drawing.PointF(this.hda, bodyHeight);
-                    array[8] = new System.Drawing.PointF((rect.Width - bodyWidth) / 2f, bodyHeight);
-                    array[9] = new System.Drawing.PointF((rect.Width - bodyWidth) / 2f, rect.Height - bodyHeight);
+                    array[0] = new System.Drawing.PointF(this.hda, rect.Height - bodyHeight + this.hdb);
+                    array[1] = new System.Drawing.PointF(rect.Width / 2f + this.hda, this.hdb);
+                    array[2] = new System.Drawing.PointF(rect.Width + this.hda, rect.Height - bodyHeight + this.hdb);
+                    array[3] = new System.Drawing.PointF((rect.Width - bodyWidth) / 2f + bodyWidth + this.hda, rect.Height - bodyHeight + this.hdb);
+                    array[4] = new System.Drawing.PointF((rect.Width - bodyWidth) / 2f + bodyWidth + this.hda, bodyHeight + this.hdb);
+                    array[5] = new System.Drawing.PointF(rect.Width + this.hda, bodyHeight + this.hdb);
+                    array[6] = new System.Drawing.PointF(rect.Width / 2f + this.hda, rect.Height + this.hdb);
+                    array[7] = new System.Drawing.PointF(this.hda, bodyHeight + this.hdb);
+                    array[8] = new System.Drawing.PointF((rect.Width - bodyWidth) / 2f + this.hda, bodyHeight + this.hdb);
+                    array[9] = new System.Drawing.PointF((rect.Width - bodyWidth) / 2f + this.hda, rect.Height - bodyHeight + this.hdb);
                     break;
                 }
             case 4:
