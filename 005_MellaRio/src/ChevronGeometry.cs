@@ -67,8 +67,8 @@ class ChevronGeometry : ShapeRenderer3 {
             }
         }
 
-        // Drawing mode 3 uses bounds-relative coordinates without the origin offsets; modes 1, 2
-        // and 4 add OriginLeft and OriginTop. Any other mode leaves every point at (0, 0).
+        // Drawing modes 1, 2, 3 and 4 add OriginLeft and OriginTop. Any other mode leaves every
+        // point at (0, 0).
         int kind = Shape.ausl;
         if (kind == 1 || kind == 2 || kind == 4) {
             points[0] = new PointF(((float)OriginLeft), ((float)(bounds.Height - innerHeight + OriginTop)));
@@ -84,16 +84,16 @@ class ChevronGeometry : ShapeRenderer3 {
         }
 
         if (kind == 3) {
-            points[0] = new PointF(((float)OriginLeft), ((float)(bounds.Height - innerHeight)));
-            points[1] = new PointF(((float)(bounds.Width / 2f)), ((float)(OriginTop)));
-            points[2] = new PointF(((float)(bounds.Width)), ((float)(bounds.Height - innerHeight)));
-            points[3] = new PointF(((float)((bounds.Width - innerWidth) / 2f) + innerWidth), ((float)(bounds.Height - innerHeight)));
-            points[4] = new PointF(((float)((bounds.Width - innerWidth) / 2f) + innerWidth), ((float)(innerHeight)));
-            points[5] = new PointF(((float)(bounds.Width)), ((float)(innerHeight)));
-            points[6] = new PointF(((float)(bounds.Width / 2f)), ((float)(bounds.Height)));
-            points[7] = new PointF(((float)(OriginLeft)), ((float)(innerHeight)));
-            points[8] = new PointF(((float)((bounds.Width - innerWidth) / 2f)), ((float)(innerHeight)));
-            points[9] = new PointF(((float)((bounds.Width - innerWidth) / 2f)), ((float)(bounds.Height - innerHeight)));
+            points[0] = new PointF(((float)OriginLeft), ((float)(bounds.Height - innerHeight + OriginTop)));
+            points[1] = new PointF(((float)((bounds.Width / 2f) + OriginLeft)), ((float)(OriginTop)));
+            points[2] = new PointF(((float)(bounds.Width + OriginLeft)), ((float)(bounds.Height - innerHeight + OriginTop)));
+            points[3] = new PointF(((float)(((bounds.Width - innerWidth) / 2f) + innerWidth + OriginLeft)), ((float)(bounds.Height - innerHeight + OriginTop)));
+            points[4] = new PointF(((float)(((bounds.Width - innerWidth) / 2f) + innerWidth + OriginLeft)), ((float)(innerHeight + OriginTop)));
+            points[5] = new PointF(((float)(bounds.Width + OriginLeft)), ((float)(innerHeight + OriginTop)));
+            points[6] = new PointF(((float)((bounds.Width / 2f) + OriginLeft)), ((float)(bounds.Height + OriginTop)));
+            points[7] = new PointF(((float)(OriginLeft)), ((float)(innerHeight + OriginTop)));
+            points[8] = new PointF(((float)(((bounds.Width - innerWidth) / 2f) + OriginLeft)), ((float)(innerHeight + OriginTop)));
+            points[9] = new PointF(((float)(((bounds.Width - innerWidth) / 2f) + OriginLeft)), ((float)(bounds.Height - innerHeight + OriginTop)));
         }
 
         // Segments join the points in index order and close back to point 0, so reordering the
