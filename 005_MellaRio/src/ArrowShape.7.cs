@@ -49,7 +49,7 @@ internal class ArrowShape : ShapeBase
             {
                 aspectRatio = bounds.Width / bounds.Height;
             }
-            headOffset = bounds.Width * (1f - Convert.ToSingle(ShapeConfig.aqfg.meg[1]) / (100000f * aspectRatio));
+            headOffset = bounds.Width * (1f - (ShapeConfig.aqfg.meg.Count > 1 ? Convert.ToSingle(ShapeConfig.aqfg.meg[1]) : 50000f) / (100000f * aspectRatio));
         }
         // Zero shaft with zero head length: draw three lines meeting at the right midpoint instead
         // of a closed arrow.
