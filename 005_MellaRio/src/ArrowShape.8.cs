@@ -28,7 +28,7 @@ internal class ArrowShape : ShapeBase {
                 ratio = bounds.Width / bounds.Height;
             // Despite its name, headLength is the x-coordinate where the right head starts; the
             // left head ends at Width - headLength.
-            headLength = bounds.Width * (1f - Convert.ToSingle(AppState.appw.lsm[1]) / (100000f * ratio));
+            headLength = bounds.Width * (1f - (AppState.appw.lsm.Count > 1 ? Convert.ToSingle(AppState.appw.lsm[1]) : 50000f) / (100000f * ratio));
         }
         else
         {
