@@ -15,11 +15,11 @@ internal class ArrowShape2 : ShapeElement {
         // head is 25 wide.
         if (element.Adjustments == null) {
             shaftHeight = bounds.Height * 0.5f;
-            float ratio = bounds.Width / bounds.Height;
+            float ratio = System.Math.Max(1f, bounds.Width / bounds.Height);
             headInset = bounds.Width * (1f - 50000f / (100000f * ratio));
         } else if (element.Adjustments.Values.Count <= 0) {
             shaftHeight = bounds.Height * 0.5f;
-            float ratio = bounds.Width / bounds.Height;
+            float ratio = System.Math.Max(1f, bounds.Width / bounds.Height);
             headInset = bounds.Width * (1f - 50000f / (100000f * ratio));
         } else {
             // The first adjustment is a fraction of the height in 100000ths, and the second
