@@ -28,12 +28,12 @@ internal class ArrowShape2 : ShapePainter2
 				{
 					num5 = bounds.Width / bounds.Height;
 				}
-				num2 = bounds.Width * (1f - Convert.ToSingle(hex.armr.mmn[1]) / (100000f * num5));
+				num2 = bounds.Width * (1f - (hex.armr.mmn.Count > 1 ? Convert.ToSingle(hex.armr.mmn[1]) : 50000f) / (100000f * num5));
 			}
 			else
 			{
 				num = bounds.Height * 0.5f;
-				float num8 = bounds.Width / bounds.Height;
+				float num8 = Math.Max(1f, bounds.Width / bounds.Height);
 				num2 = bounds.Width * (1f - 50000f / (100000f * num8));
 			}
 		}
@@ -41,7 +41,7 @@ internal class ArrowShape2 : ShapePainter2
 		{
 			float num9;
 			num = bounds.Height * 0.5f;
-			num9 = bounds.Width / bounds.Height;
+			num9 = Math.Max(1f, bounds.Width / bounds.Height);
 			num2 = bounds.Width * (1f - 50000f / (100000f * num9));
 		}
 		if (num <= 0f && num2 == bounds.Width)
