@@ -37,14 +37,13 @@ internal class BlockArrowShape : ShapeBase
 				}
 				// offset is where the right head begins, measured from the left. width - offset is
 				// where the left head ends, so both heads have the same depth.
-				offset = bounds.Width * (1f - Convert.ToSingle(this.class1065_0.hyperlink.arrayList_0[1]) / (this.float_2 * ratio));
+				offset = bounds.Width * (1f - (this.class1065_0.hyperlink.arrayList_0.Count > 1 ? Convert.ToSingle(this.class1065_0.hyperlink.arrayList_0[1]) : 50000f) / (this.float_2 * ratio));
 			}
 			else
 			{
-				// Unlike the explicit-value branch, the default branch always divides by
-				// width/height, even on tall frames.
+				// As in the explicit-value branch, the ratio is floored at 1 on tall frames.
 				thickness = bounds.Height * 0.5f;
-				float ratio = bounds.Width / bounds.Height;
+				float ratio = Math.Max(1f, bounds.Width / bounds.Height);
 				// For a frame of height 100, the default thickness is 50, and the shaft runs from
 				// 25 to 75 below the top.
 				offset = bounds.Width * (1f - 50000f / (this.float_2 * ratio));
@@ -53,7 +52,7 @@ internal class BlockArrowShape : ShapeBase
 		else
 		{
 			thickness = bounds.Height * 0.5f;
-			float ratio = bounds.Width / bounds.Height;
+			float ratio = Math.Max(1f, bounds.Width / bounds.Height);
 			offset = bounds.Width * (1f - 50000f / (this.float_2 * ratio));
 		}
 		// With zero thickness and zero head depth, only open lines are returned and no closed
