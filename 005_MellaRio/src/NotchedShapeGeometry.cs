@@ -25,19 +25,19 @@ internal class NotchedShapeGeometry : ShapePainter2
         if (ShapeData.armr == null || ShapeData.armr.mmn.Count <= 0)
         {
             width = bounds.Width * 0.5f;
-            // Divides by bounds.Width, so a zero width gives an infinite or NaN ratio.
-            float ratio = bounds.Height / bounds.Width;
+            // Floored at 1 for shapes wider than tall, as in the branch below.
+            float ratio = Math.Max(1f, bounds.Height / bounds.Width);
             headSize = bounds.Height * (1f - 50000f / (100000f * ratio));
         }
         else
         {
             // Adjustment values are in 1/100000 units; mmn[0] scales the shaft width and mmn[1]
-            // the head, which needs at least two entries.
+            // the head, which defaults to 50000 when only one entry is stored.
             width = bounds.Width * Convert.ToSingle(ShapeData.armr.mmn[0]) / 100000f;
             // Capping the ratio at 1 for shapes wider than tall keeps the head from growing past
             // what the height allows.
             float ratio = bounds.Height > bounds.Width ? bounds.Height / bounds.Width : 1f;
-            headSize = bounds.Height * (1f - Convert.ToSingle(ShapeData.armr.mmn[1]) / (100000f * ratio));
+            headSize = bounds.Height * (1f - (ShapeData.armr.mmn.Count > 1 ? Convert.ToSingle(ShapeData.armr.mmn[1]) : 50000f) / (100000f * ratio));
         }
 
         // A non-positive shaft width falls back to degenerate outlines; any other headSize at zero
