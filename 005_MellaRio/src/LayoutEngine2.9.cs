@@ -188,7 +188,7 @@ internal partial class LayoutEngine2 {
                 min = groupMin;
                 max = groupMax;
             }
-            else
+            else if (found)
             {
                 if (groupMin < min)
                 {
