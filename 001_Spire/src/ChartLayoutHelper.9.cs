@@ -158,7 +158,7 @@ internal partial class ChartLayoutHelper
                 minimum = groupMin;
                 maximum = groupMax;
             }
-            else
+            else if (hasData)
             {
                 if (groupMin < minimum)
                 {
