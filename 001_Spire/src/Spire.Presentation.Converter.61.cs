@@ -143,7 +143,7 @@ internal partial struct AxisLabelLayout
                 min = groupMin;
                 max = groupMax;
             }
-            else
+            else if (valid)
             {
                 if (groupMin < min)
                 {
