@@ -172,6 +172,10 @@ internal partial class AxisTickCalculator
                 maximum = groupMaximum;
                 continue;
             }
+            if (!computed)
+            {
+                continue;
+            }
             if (groupMinimum < minimum)
             {
                 minimum = groupMinimum;
