@@ -111,7 +111,7 @@ internal partial struct AxisLabelLayout
 			}
 			else
 			{
-				upper = scale.__nf5ca38f748a1d6eaf726b8a4();
+				upper = scale.__nb17ef6d19c7a5b1ee83b907c();
 			}
 		}
 
