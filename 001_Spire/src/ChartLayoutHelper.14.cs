@@ -135,7 +135,7 @@ internal partial class ChartLayoutHelper
             }
             else
             {
-                axisMax = axis.__nf5ca38f748a1d6eaf726b8a4();
+                axisMax = axis.__nb17ef6d19c7a5b1ee83b907c();
             }
         }
 
