@@ -137,7 +137,7 @@ internal partial class ArrangeLayoutHelper
             }
             else
             {
-                dCross = axis.GetMinimum();
+                dCross = axis.GetMaximum();
             }
         }
 
