@@ -111,7 +111,7 @@ internal partial class AxisLayoutEngine {
                 }
             }
             else {
-                upper = axis.__n9ba8e90e2376b82eff7294a5();
+                upper = axis.__n7d47d6f177ecfcc035affa0d();
             }
         }
         savedUnit = majorUnit;
