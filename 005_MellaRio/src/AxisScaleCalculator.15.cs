@@ -128,7 +128,7 @@ internal partial class AxisScaleCalculator
             }
             else
             {
-                upper = node.GetMinimum();
+                upper = node.GetMaximum();
             }
         }
 
