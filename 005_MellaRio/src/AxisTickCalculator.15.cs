@@ -136,7 +136,7 @@ internal partial class AxisTickCalculator
             }
             else
             {
-                high = series.__nf5ca38f748a1d6eaf726b8a4();
+                high = series.__nb17ef6d19c7a5b1ee83b907c();
             }
         }
         savedStep = step;
