@@ -296,7 +296,7 @@ internal partial struct ChartLayoutHelper
 			}
 			else
 			{
-				maximum = axis.GetMinValue();
+				maximum = axis.GetMaxValue();
 			}
 		}
 		double originalStep = step;
