@@ -273,7 +273,7 @@ internal partial struct LayoutEngine
 			}
 			else
 			{
-				upper = series.__nf5ca38f748a1d6eaf726b8a4();
+				upper = series.__nb17ef6d19c7a5b1ee83b907c();
 			}
 		}
 		// Kept so the downward trial below can be undone.
