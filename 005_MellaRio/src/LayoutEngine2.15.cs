@@ -71,7 +71,7 @@ internal partial class LayoutEngine2 {
 					newMax = MathUtil.awzr(newMax + majorUnit, digits);
 				}
 			} else {
-				newMax = axis.__nf5ca38f748a1d6eaf726b8a4();
+				newMax = axis.__nb17ef6d19c7a5b1ee83b907c();
 			}
 		}
 		double previousUnit = majorUnit;
