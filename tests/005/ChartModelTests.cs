@@ -7,6 +7,7 @@ using Xunit;
 namespace Enterprise.Tests.Part5
 {
 	using AxisLabelLayout = Part5::AxisLabelLayout;
+	using AxisLayout = Part5::AxisLayout;
 	using AxisScale = Part5::AxisScale;
 	using ChartModel = Part5::ChartModel;
 	using TokenKind = Part5::TokenKind;
@@ -58,6 +59,23 @@ namespace Enterprise.Tests.Part5
 			// intervals and coarsens to 2.
 			Assert.Equal(0.5d, Step(0d, 3d, 1d, 2));
 			Assert.Equal(2d, Step(0d, 3d, 1d, 2, fixedMaximum: 30d));
+		}
+
+		[Fact]
+		public void A_fixed_maximum_counts_when_the_axis_walks_both_ways_from_zero()
+		{
+			// Walking from zero (mode 3), data 0..3 by 1 alone refines to 0.5; a fixed maximum of 30 gives 30
+			// intervals and coarsens to 2, in AxisLabelLayout and in its AxisLayout copy alike.
+			Assert.Equal(0.5d, Step(0d, 3d, 1d, 3));
+			Assert.Equal(2d, Step(0d, 3d, 1d, 3, fixedMaximum: 30d));
+			ChartModel chart = new ChartModel(TokenKind.Kind0);
+			chart.CrossesAt = -1d;
+			AxisScale scale = new AxisScale(chart);
+			scale.SetMaximum(30d);
+			scale.SetAutoMax(false);
+			double step = 1d;
+			AxisLayout.ComputeAxisTicks(scale, 0d, 3d, ref step, 3, 3d, 0d, false, false);
+			Assert.Equal(2d, step);
 		}
 
 		[Fact]
