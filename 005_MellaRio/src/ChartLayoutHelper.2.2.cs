@@ -239,11 +239,11 @@ internal partial struct ChartLayoutHelper
                             bounds.Width -= overflow;
                         }
                     }
-                    else if (axis.ᜐ())
+                    else if (passes == 2 && axis.ᜐ())
                     {
                         source.rbn += overflow;
                     }
-                    else
+                    else if (passes == 2)
                     {
                         source.rbl -= overflow;
                         source.rbn += overflow;
@@ -278,12 +278,12 @@ internal partial struct ChartLayoutHelper
                             bounds.Height -= overflow;
                         }
                     }
-                    else if (axis.ᜐ())
+                    else if (passes == 2 && axis.ᜐ())
                     {
                         source.rbm -= overflow;
                         source.rbo += overflow;
                     }
-                    else
+                    else if (passes == 2)
                     {
                         source.rbo += overflow;
                     }
