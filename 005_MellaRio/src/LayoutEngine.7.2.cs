@@ -236,11 +236,11 @@ internal partial struct LayoutEngine
                             bounds.Width -= overflow;
                         }
                     }
-                    else if (series.__n2c624232cdd221771294dfbb())
+                    else if (pass == 1 && series.__n2c624232cdd221771294dfbb())
                     {
                         lr.aikd += overflow;
                     }
-                    else
+                    else if (pass == 1)
                     {
                         lr.aikb -= overflow;
                         lr.aikd += overflow;
@@ -272,12 +272,12 @@ internal partial struct LayoutEngine
                             bounds.Height -= overflow;
                         }
                     }
-                    else if (series.__n2c624232cdd221771294dfbb())
+                    else if (pass == 1 && series.__n2c624232cdd221771294dfbb())
                     {
                         lr.aikc -= overflow;
                         lr.aike += overflow;
                     }
-                    else
+                    else if (pass == 1)
                     {
                         lr.aike += overflow;
                     }
