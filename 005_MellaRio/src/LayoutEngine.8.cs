@@ -204,11 +204,11 @@ internal partial struct LayoutEngine
                             bounds.Width -= overflow;
                         }
                     }
-                    else if (canvas.IsReversed())
+                    else if (pass == 1 && canvas.IsReversed())
                     {
                         area.OffsetWidth += overflow;
                     }
-                    else
+                    else if (pass == 1)
                     {
                         area.OffsetLeft -= overflow;
                         area.OffsetWidth += overflow;
@@ -242,12 +242,12 @@ internal partial struct LayoutEngine
                             bounds.Height -= overflow;
                         }
                     }
-                    else if (canvas.IsReversed())
+                    else if (pass == 1 && canvas.IsReversed())
                     {
                         area.OffsetTop -= overflow;
                         area.OffsetHeight += overflow;
                     }
-                    else
+                    else if (pass == 1)
                     {
                         area.OffsetHeight += overflow;
                     }
