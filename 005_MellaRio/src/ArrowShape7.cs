@@ -44,9 +44,8 @@ internal class ArrowShape7 : ShapePainter2
       float attachY = 0.0f;
       float bendX = 0.0f;
       float bendY = 0.0f;
-      // With no adjustments the defaults apply. With any adjustments at least six values are read,
-      // so a shorter list fails on indexing.
-      if (this.Style.Adjustments == null || this.Style.Adjustments.Values.Count <= 0)
+      // With fewer than six adjustments the defaults apply; otherwise six values are read.
+      if (this.Style.Adjustments == null || this.Style.Adjustments.Values.Count <= 5)
       {
         tipX = -0.46667f * this.Style.GetWidth();
         tipY = 1.125f * this.Style.GetHeight();
@@ -133,7 +132,7 @@ internal class ArrowShape7 : ShapePainter2
       float attachY = 0.0f;
       float bendX = 0.0f;
       float bendY = 0.0f;
-      if (this.Style.Adjustments == null || this.Style.Adjustments.Values.Count <= 0)
+      if (this.Style.Adjustments == null || this.Style.Adjustments.Values.Count <= 5)
       {
         tipX = -0.46667f * this.Style.GetWidth();
         tipY = 1.125f * this.Style.GetHeight();
