@@ -34,7 +34,7 @@ internal class BracketShape : ShapeBase
         float minX, maxX, minY, maxY;
         float shiftX = 0, overflowX = 0, shiftY = 0, overflowY = 0;
 
-        if (Context.Adjustments != null && Context.Adjustments.Values.Count > 0)
+        if (Context.Adjustments != null && Context.Adjustments.Values.Count > 3)
         {
             x1 = Convert.ToSingle(Context.Adjustments.Values[1]) / 100000f * Context.GetWidth();
             x2 = Convert.ToSingle(Context.Adjustments.Values[3]) / 100000f * Context.GetWidth();
@@ -96,7 +96,7 @@ internal class BracketShape : ShapeBase
         RectangleF contentBounds;
         float lineWidth;
 
-        if (Context.Adjustments != null)
+        if (Context.Adjustments != null && Context.Adjustments.Values.Count > 3)
         {
             x1 = Convert.ToSingle(Context.Adjustments.Values[1]) / 100000f * Context.GetWidth();
             x2 = Convert.ToSingle(Context.Adjustments.Values[3]) / 100000f * Context.GetWidth();
