@@ -39,7 +39,7 @@ partial class Callout1Shape : ShapeBase2
 		float x1;
 		float y2;
 		float x2;
-		if (transform.Adjustments == null || transform.Adjustments.Values.Count <= 0)
+		if (transform.Adjustments == null || transform.Adjustments.Values.Count <= 3)
 		{
 			// Default pointer when no adjustments are given: it starts just left of the box and
 			// ends below it and further to the left.
@@ -130,7 +130,7 @@ partial class Callout1Shape : ShapeBase2
 		float x1;
 		float y2;
 		float x2;
-		if (transform.Adjustments == null || transform.Adjustments.Values.Count <= 0)
+		if (transform.Adjustments == null || transform.Adjustments.Values.Count <= 3)
 		{
 			y1 = 0.1875f * transform.GetHeight();
 			x1 = -0.08333f * transform.GetWidth();
