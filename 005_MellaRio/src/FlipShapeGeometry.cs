@@ -53,12 +53,12 @@ internal class FlipShapeGeometry : ShapeElement
         float adj5 = 0f;
         float adj6 = 0f;
         
-        // When there are any adjustment values, indices 0 to 5 are all read. A list with 1 to 5
-        // entries throws. Values are in 1/100000 of the shape size, so 50000 on a 200-wide shape
+        // When there are at least six adjustment values, indices 0 to 5 are all read; a shorter
+        // list uses the defaults. Values are in 1/100000 of the shape size, so 50000 on a 200-wide shape
         // gives 100.
         if (this.element.AdjustValues != null)
         {
-            if (this.element.AdjustValues.List.Count > 0)
+            if (this.element.AdjustValues.List.Count > 5)
             {
                 // List order is y,x pairs starting from the bar: [0]/[1] bar (adj4/adj3), [2]/[3]
                 // elbow (adj6/adj5), [4]/[5] tip (adj2/adj1).
@@ -164,7 +164,7 @@ internal class FlipShapeGeometry : ShapeElement
         float height = element.GetHeight();
         if (this.element.AdjustValues != null)
         {
-            if (this.element.AdjustValues.List.Count > 0)
+            if (this.element.AdjustValues.List.Count > 5)
             {
                 adj1 = (Convert.ToSingle(this.element.AdjustValues.List[5]) / 100000f) * width;
                 adj2 = (Convert.ToSingle(this.element.AdjustValues.List[4]) / 100000f) * height;
