@@ -46,8 +46,8 @@ internal class FlipTransformShape : ShapeBase
         float startY;
         float endY;
         // Adjust values are read as fractions of 100000, with index 1 and 3 along X and 0 and 2
-        // along Y; a nonempty list needs at least four entries or indexing throws.
-        if (ShapeModel.Geometry != null && ShapeModel.Geometry.AdjustValues.Count > 0)
+        // along Y; a list with fewer than four entries uses the defaults.
+        if (ShapeModel.Geometry != null && ShapeModel.Geometry.AdjustValues.Count > 3)
         {
             startX = System.Convert.ToSingle(ShapeModel.Geometry.AdjustValues[1]) / 100000f * ShapeModel.GetWidth();
             endX = System.Convert.ToSingle(ShapeModel.Geometry.AdjustValues[3]) / 100000f * ShapeModel.GetWidth();
@@ -133,7 +133,7 @@ internal class FlipTransformShape : ShapeBase
         float endX;
         float startY;
         float endY;
-        if (ShapeModel.Geometry != null && ShapeModel.Geometry.AdjustValues.Count > 0)
+        if (ShapeModel.Geometry != null && ShapeModel.Geometry.AdjustValues.Count > 3)
         {
             startX = System.Convert.ToSingle(ShapeModel.Geometry.AdjustValues[1]) / 100000f * ShapeModel.GetWidth();
             endX = System.Convert.ToSingle(ShapeModel.Geometry.AdjustValues[3]) / 100000f * ShapeModel.GetWidth();
