@@ -39,7 +39,7 @@ internal class FlippedShape : ShapeBase {
 		float adjustY2 = 0f;
 		float adjustX2 = 0f;
 
-		if (ChartContext.aqeu != null && ChartContext.aqeu.mdt.Count > 0) {
+		if (ChartContext.aqeu != null && ChartContext.aqeu.mdt.Count > 3) {
 			adjustY1 = System.Convert.ToSingle(ChartContext.aqeu.mdt[0]) / 100000f * ChartContext.aqfk();
 			adjustX1 = System.Convert.ToSingle(ChartContext.aqeu.mdt[1]) / 100000f * ChartContext.aqfi();
 			adjustY2 = System.Convert.ToSingle(ChartContext.aqeu.mdt[2]) / 100000f * ChartContext.aqfk();
@@ -108,7 +108,7 @@ internal class FlippedShape : ShapeBase {
 		float adjustY2 = 0f;
 		float adjustX2 = 0f;
 
-		if (ChartContext.aqeu != null && ChartContext.aqeu.mdt.Count > 0) {
+		if (ChartContext.aqeu != null && ChartContext.aqeu.mdt.Count > 3) {
 			adjustY1 = System.Convert.ToSingle(ChartContext.aqeu.mdt[0]) / 100000f * ChartContext.aqfk();
 			adjustX1 = System.Convert.ToSingle(ChartContext.aqeu.mdt[1]) / 100000f * ChartContext.aqfi();
 			adjustY2 = System.Convert.ToSingle(ChartContext.aqeu.mdt[2]) / 100000f * ChartContext.aqfk();
