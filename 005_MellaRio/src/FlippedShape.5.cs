@@ -41,7 +41,7 @@ internal class FlippedShape : ShapeBase
 		float accentY = 0f;
 		float bendX = 0f;
 		float bendY = 0f;
-		if (ShapeConfig.Adjustments != null && ShapeConfig.Adjustments.Values.Count > 0)
+		if (ShapeConfig.Adjustments != null && ShapeConfig.Adjustments.Values.Count > 5)
 		{
 			// Adjustment values are in 1/100000 of the size, so 50000 gives half the width or
 			// height. Indices 0 through 5 must all exist once the list is non-empty.
@@ -142,8 +142,8 @@ internal class FlippedShape : ShapeBase
 		float accentY = 0f;
 		float bendX = 0f;
 		float bendY = 0f;
-		// Unlike Draw, an empty non-null list also takes this branch, and indexing then throws.
-		if (ShapeConfig.Adjustments != null)
+		// As in Draw, a list with fewer than six values takes the defaults.
+		if (ShapeConfig.Adjustments != null && ShapeConfig.Adjustments.Values.Count > 5)
 		{
 			tipX = Convert.ToSingle(ShapeConfig.Adjustments.Values[5]) / 100000f * ShapeConfig.GetWidth();
 			tipY = Convert.ToSingle(ShapeConfig.Adjustments.Values[4]) / 100000f * ShapeConfig.GetHeight();
