@@ -42,7 +42,7 @@ internal class FlippedShape : ShapeBase
         // Adjust values are in thousandths of a percent of width or height: 50000 over a 200-wide
         // box gives 100. Index order is startY, startX, bendY, bendX, tipY, tipX, so Y comes
         // before X within each pair.
-        if (this.ᜅ.tnf != null && this.ᜅ.tnf.ᜀ.Count > 0)
+        if (this.ᜅ.tnf != null && this.ᜅ.tnf.ᜀ.Count > 5)
         {
             tipX = Convert.ToSingle(this.ᜅ.tnf.ᜀ[5]) / 100000f * this.ᜅ.tni();
             tipY = Convert.ToSingle(this.ᜅ.tnf.ᜀ[4]) / 100000f * this.ᜅ.ᜡ();
@@ -117,7 +117,7 @@ internal class FlippedShape : ShapeBase
         float startY;
         float bendX;
         float bendY;
-        if (this.ᜅ.tnf != null && this.ᜅ.tnf.ᜀ.Count > 0)
+        if (this.ᜅ.tnf != null && this.ᜅ.tnf.ᜀ.Count > 5)
         {
             tipX = Convert.ToSingle(this.ᜅ.tnf.ᜀ[5]) / 100000f * this.ᜅ.tni();
             tipY = Convert.ToSingle(this.ᜅ.tnf.ᜀ[4]) / 100000f * this.ᜅ.ᜡ();
