@@ -41,7 +41,7 @@ class FlippedShape3 : ShapePainter2
         float y2;
         // With no adjustment values, fixed fractions of the size are used; otherwise indices 0 to
         // 3 must all exist.
-        if (this.hex.armr == null || this.hex.armr.mmn.Count <= 0)
+        if (this.hex.armr == null || this.hex.armr.mmn.Count <= 3)
         {
             x1 = -0.08333f * this.hex.arnf();
             x2 = -0.38333f * this.hex.arnf();
@@ -123,7 +123,7 @@ class FlippedShape3 : ShapePainter2
         float x2;
         float y1;
         float y2;
-        if (this.hex.armr == null || this.hex.armr.mmn.Count <= 0)
+        if (this.hex.armr == null || this.hex.armr.mmn.Count <= 3)
         {
             x1 = -0.08333f * this.hex.arnf();
             x2 = -0.38333f * this.hex.arnf();
