@@ -48,7 +48,7 @@ internal class FlippedSymbolShape : ShapePainter2
 		// Adjustment values are in 1/100000 of the side they scale. With width 120, mmn[5] =
 		// -46667 gives startX of about -56. mmn holds y before x for each point: [0,1] anchor,
 		// [2,3] bend, [4,5] start.
-		if (hex.armr != null && hex.armr.mmn.Count > 0)
+		if (hex.armr != null && hex.armr.mmn.Count > 5)
 		{
 			startX = Convert.ToSingle(hex.armr.mmn[5]) / 100000f * hex.arnf();
 			startY = Convert.ToSingle(hex.armr.mmn[4]) / 100000f * hex.arng();
@@ -147,7 +147,7 @@ internal class FlippedSymbolShape : ShapePainter2
 		float anchorY = 0f;
 		float bendX = 0f;
 		float bendY = 0f;
-		if (hex.armr != null && hex.armr.mmn.Count > 0)
+		if (hex.armr != null && hex.armr.mmn.Count > 5)
 		{
 			startX = Convert.ToSingle(hex.armr.mmn[5]) / 100000f * hex.arnf();
 			startY = Convert.ToSingle(hex.armr.mmn[4]) / 100000f * hex.arng();
