@@ -48,7 +48,7 @@ internal class MirroredShape2 : ShapeBase
 		float startY;
 		float bendX;
 		float bendY;
-		if (AppState.Geometry != null && AppState.Geometry.AdjustValues.Count > 0)
+		if (AppState.Geometry != null && AppState.Geometry.AdjustValues.Count > 5)
 		{
 			// Adjust values are in 1/100000 of the shape size, so 50000 on a width of 200 gives
 			// 100. Index order is fixed: 0/1 start Y/X, 2/3 bend Y/X, 4/5 tip Y/X. A non-empty
@@ -148,7 +148,7 @@ internal class MirroredShape2 : ShapeBase
 		float startY;
 		float bendX;
 		float bendY;
-		if (AppState.Geometry != null && AppState.Geometry.AdjustValues.Count > 0)
+		if (AppState.Geometry != null && AppState.Geometry.AdjustValues.Count > 5)
 		{
 			tipX = Convert.ToSingle(AppState.Geometry.AdjustValues[5]) / 100000f * AppState.GetWidth();
 			tipY = Convert.ToSingle(AppState.Geometry.AdjustValues[4]) / 100000f * AppState.GetHeight();
