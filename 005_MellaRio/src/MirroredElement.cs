@@ -47,7 +47,7 @@ internal class MirroredElement : ShapeBase
         float endY = 0f;
         // The adjust values are in 100000ths of the shape size; index 1 and 3 are x, 0 and 2 are
         // y, so 50000 on a width of 200 gives 100.
-        if (ShapeModel.arlg != null && ShapeModel.arlg.mld.Count > 0)
+        if (ShapeModel.arlg != null && ShapeModel.arlg.mld.Count > 3)
         {
             startX = Convert.ToSingle(ShapeModel.arlg.mld[1]) / 100000f * ShapeModel.arlu();
             endX = Convert.ToSingle(ShapeModel.arlg.mld[3]) / 100000f * ShapeModel.arlu();
@@ -127,7 +127,7 @@ internal class MirroredElement : ShapeBase
         float endX = 0f;
         float startY = 0f;
         float endY = 0f;
-        if (ShapeModel.arlg != null && ShapeModel.arlg.mld.Count > 0)
+        if (ShapeModel.arlg != null && ShapeModel.arlg.mld.Count > 3)
         {
             startX = Convert.ToSingle(ShapeModel.arlg.mld[1]) / 100000f * ShapeModel.arlu();
             endX = Convert.ToSingle(ShapeModel.arlg.mld[3]) / 100000f * ShapeModel.arlu();
