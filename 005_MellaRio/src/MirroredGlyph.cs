@@ -53,9 +53,8 @@ internal class MirroredGlyph : ShapeBase
 			float num4 = 0f;
 			float num5 = 0f;
 			float num6 = 0f;
-			// Values2 is read at indices 0 to 5, so a non-empty list shorter than six entries
-			// throws here.
-			if (Layout2.Segments != null && Layout2.Segments.Values2.Count > 0)
+			// Values2 is read at indices 0 to 5 only when it holds at least six entries.
+			if (Layout2.Segments != null && Layout2.Segments.Values2.Count > 5)
 			{
 				// Settings are in hundred-thousandths of the size: 50000 on a width of 200 gives
 				// 100.
@@ -145,9 +144,8 @@ internal class MirroredGlyph : ShapeBase
 			float num4 = 0f;
 			float num5 = 0f;
 			float num6 = 0f;
-			// Unlike the path builder, an empty Values2 list is not checked here and throws at the
-			// first index.
-			if (Layout2.Segments != null)
+			// As in the path builder, a Values2 list with fewer than six entries takes the defaults.
+			if (Layout2.Segments != null && Layout2.Segments.Values2.Count > 5)
 			{
 				num = Convert.ToSingle(Layout2.Segments.Values2[5]) / 100000f * Layout2.Width2();
 				num2 = Convert.ToSingle(Layout2.Segments.Values2[4]) / 100000f * Layout2.Height2();
