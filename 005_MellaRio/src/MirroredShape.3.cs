@@ -49,7 +49,7 @@ internal class MirroredShape : ShapeBase
 		float num4 = 0f;
 		// Without adjust values, fixed fractions place the leader outside the box: with height 100
 		// and width 200 the first end sits at (-16.7, 18.75) and the second at (-76.7, 112.5).
-		if (DrawingState.aqep == null || DrawingState.aqep.mdr.Count <= 0)
+		if (DrawingState.aqep == null || DrawingState.aqep.mdr.Count <= 3)
 		{
 			num = 0.1875f * DrawingState.aqff();
 			num2 = -0.08333f * DrawingState.aqfd();
@@ -126,7 +126,7 @@ internal class MirroredShape : ShapeBase
 		float num2 = 0f;
 		float num3 = 0f;
 		float num4 = 0f;
-		if (DrawingState.aqep == null || DrawingState.aqep.mdr.Count <= 0)
+		if (DrawingState.aqep == null || DrawingState.aqep.mdr.Count <= 3)
 		{
 			num = 0.1875f * DrawingState.aqff();
 			num2 = -0.08333f * DrawingState.aqfd();
