@@ -37,7 +37,7 @@ internal class MirroredShape : ShapeBase2
         float ptY2 = 0.0f;
         if(this.transform.AdjustValues != null)
         {
-            if(this.transform.AdjustValues.Values.Count > 0)
+            if(this.transform.AdjustValues.Values.Count > 5)
             {
                 ptX0 = System.Convert.ToSingle(this.transform.AdjustValues.Values[5]) / 100000.0f * this.transform.GetWidth();
                 ptY0 = System.Convert.ToSingle(this.transform.AdjustValues.Values[4]) / 100000.0f * this.transform.GetHeight();
@@ -109,7 +109,7 @@ internal class MirroredShape : ShapeBase2
         float ptY2 = 0.0f;
         if(this.transform.AdjustValues != null)
         {
-            if(this.transform.AdjustValues.Values.Count > 0)
+            if(this.transform.AdjustValues.Values.Count > 5)
             {
                 ptX0 = System.Convert.ToSingle(this.transform.AdjustValues.Values[5]) / 100000.0f * this.transform.GetWidth();
                 ptY0 = System.Convert.ToSingle(this.transform.AdjustValues.Values[4]) / 100000.0f * this.transform.GetHeight();
