@@ -34,7 +34,7 @@ internal class MirroredShape : ShapePainter2
 
 	private void GetCalloutPoints(out float x1, out float y1, out float x2, out float y2)
 	{
-		if (ShapeData.Adjustments != null && ShapeData.Adjustments.Values.Count > 0)
+		if (ShapeData.Adjustments != null && ShapeData.Adjustments.Values.Count > 3)
 		{
 			// Adjustment values are in 1/100000 of the shape size, stored in the order y1, x1, y2,
 			// x2. For example, 18750 on a height of 80 gives y1 = 15.
