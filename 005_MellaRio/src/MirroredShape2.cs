@@ -54,9 +54,9 @@ x1 = (0.0f);
 x2 = (0.0f);
 y1 = (0.0f);
 y2 = (0.0f);
-// Adjustment values are in 1/100000 of the size, in the order y1, x1, y2, x2. Any non-empty list
-// must hold at least four values.
-if(ShapeData.Adjustments!=null&&ShapeData.Adjustments.Values.Count>0)
+// Adjustment values are in 1/100000 of the size, in the order y1, x1, y2, x2. A list with fewer
+// than four values uses the defaults.
+if(ShapeData.Adjustments!=null&&ShapeData.Adjustments.Values.Count>3)
 {
 x1 = (Convert.ToSingle(ShapeData.Adjustments.Values[1])/100000.0f*ShapeData.GetWidth());
 x2 = (Convert.ToSingle(ShapeData.Adjustments.Values[3])/100000.0f*ShapeData.GetWidth());
@@ -134,7 +134,7 @@ x1 = (0.0f);
 x2 = (0.0f);
 y1 = (0.0f);
 y2 = (0.0f);
-if(ShapeData.Adjustments!=null&&ShapeData.Adjustments.Values.Count>0)
+if(ShapeData.Adjustments!=null&&ShapeData.Adjustments.Values.Count>3)
 {
 x1 = (Convert.ToSingle(ShapeData.Adjustments.Values[1])/100000.0f*ShapeData.GetWidth());
 x2 = (Convert.ToSingle(ShapeData.Adjustments.Values[3])/100000.0f*ShapeData.GetWidth());
