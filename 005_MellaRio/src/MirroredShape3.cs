@@ -42,9 +42,9 @@ internal class MirroredShape3 : ShapeElement
         float x1;
         float y2;
         float x2;
-        // Values are in 1/100000 of a size, so 18750 gives 0.1875. Any non-empty list must hold at
-        // least four entries, or the indexing throws.
-        if (element.arlw != null && element.arlw.mls.Count > 0)
+        // Values are in 1/100000 of a size, so 18750 gives 0.1875. A list with fewer than four
+        // entries uses the defaults.
+        if (element.arlw != null && element.arlw.mls.Count > 3)
         {
             y1 = Convert.ToSingle(element.arlw.mls[0]) / 100000f * element.arml();
             x1 = Convert.ToSingle(element.arlw.mls[1]) / 100000f * element.armk();
@@ -117,7 +117,7 @@ internal class MirroredShape3 : ShapeElement
         float x1;
         float y2;
         float x2;
-        if (element.arlw != null && element.arlw.mls.Count > 0)
+        if (element.arlw != null && element.arlw.mls.Count > 3)
         {
             y1 = Convert.ToSingle(element.arlw.mls[0]) / 100000f * element.arml();
             x1 = Convert.ToSingle(element.arlw.mls[1]) / 100000f * element.armk();
