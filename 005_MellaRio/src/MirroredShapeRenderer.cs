@@ -51,7 +51,7 @@ internal class MirroredShapeRenderer : ShapeBase2 {
         
         // Without adjust values, fixed fractions of the box place the leader points, some of them
         // outside it (negative X, Y beyond the height).
-        if ((gee.asvn == null) || (gee.asvn.aksh.Count <= 0)) {
+        if ((gee.asvn == null) || (gee.asvn.aksh.Count <= 5)) {
             num4 = -0.46667f * gee.aswb();
             num5 = 1.125f * gee.aswc();
             num6 = -0.08333f * gee.aswb();
@@ -60,7 +60,7 @@ internal class MirroredShapeRenderer : ShapeBase2 {
             num9 = 0.1875f * gee.aswc();
         }
         
-        if ((gee.asvn != null) && (gee.asvn.aksh.Count > 0)) {
+        if ((gee.asvn != null) && (gee.asvn.aksh.Count > 5)) {
             // Adjust values are stored in hundred-thousandths, so 18750 becomes 0.1875 of the
             // size; indices 5/4 are the leader tip, 1/0 the bar end, 3/2 the bend.
             num4 = Convert.ToSingle(gee.asvn.aksh[5]) / 100000f * gee.aswb();
@@ -174,7 +174,7 @@ internal class MirroredShapeRenderer : ShapeBase2 {
         float val4 = 0f;
         float val5 = 0f;
         float val6 = 0f;
-        if ((gee.asvn == null) || (gee.asvn.aksh.Count <= 0)) {
+        if ((gee.asvn == null) || (gee.asvn.aksh.Count <= 5)) {
             val = -0.46667f * gee.aswb();
             val2 = 1.125f * gee.aswc();
             val3 = -0.08333f * gee.aswb();
@@ -182,7 +182,7 @@ internal class MirroredShapeRenderer : ShapeBase2 {
             val5 = -0.16667f * gee.aswb();
             val6 = 0.1875f * gee.aswc();
         }
-        if ((gee.asvn != null) && (gee.asvn.aksh.Count > 0)) {
+        if ((gee.asvn != null) && (gee.asvn.aksh.Count > 5)) {
             val = Convert.ToSingle(gee.asvn.aksh[5]) / 100000f * gee.aswb();
             val2 = Convert.ToSingle(gee.asvn.aksh[4]) / 100000f * gee.aswc();
             val3 = Convert.ToSingle(gee.asvn.aksh[1]) / 100000f * gee.aswb();
