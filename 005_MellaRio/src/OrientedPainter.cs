@@ -61,10 +61,10 @@ internal class OrientedPainter : ShapePainter2
 		float num2 = 0;
 		float num3 = 0;
 		float num4 = 0;
-		if (hex.armr != null && hex.armr.mmn.Count > 0)
+		if (hex.armr != null && hex.armr.mmn.Count > 3)
 		{
 			// Adjustment values are in 1/100000 of the shape size, so 18750 on a 200-high shape
-			// puts the start at y = 37.5. Only Count > 0 is checked before reading four entries.
+			// puts the start at y = 37.5. All four entries must be present.
 			num1 = Convert.ToSingle(hex.armr.mmn[0]) / 100000f * hex.arng();
 			num2 = Convert.ToSingle(hex.armr.mmn[1]) / 100000f * hex.arnf();
 			num3 = Convert.ToSingle(hex.armr.mmn[2]) / 100000f * hex.arng();
@@ -158,7 +158,7 @@ internal class OrientedPainter : ShapePainter2
 		float num2 = 0;
 		float num3 = 0;
 		float num4 = 0;
-		if (hex.armr != null && hex.armr.mmn.Count > 0)
+		if (hex.armr != null && hex.armr.mmn.Count > 3)
 		{
 			num1 = Convert.ToSingle(hex.armr.mmn[0]) / 100000f * hex.arng();
 			num2 = Convert.ToSingle(hex.armr.mmn[1]) / 100000f * hex.arnf();
