@@ -48,7 +48,7 @@ internal partial class OrientedRenderer : ShapeBase
         float startX = 0f;
         float endY = 0f;
         float endX = 0f;
-        if (this.DialSettings.Adjustments != null && this.DialSettings.Adjustments.Values.Count > 0)
+        if (this.DialSettings.Adjustments != null && this.DialSettings.Adjustments.Values.Count > 3)
         {
             // Adjustment values are fractions of the shape size in units of 1/100000. For example,
             // 18750 with a height of 80 gives 0.1875 * 80 = 15.
@@ -125,7 +125,7 @@ internal partial class OrientedRenderer : ShapeBase
         float startX = 0f;
         float endY = 0f;
         float endX = 0f;
-        if (this.DialSettings.Adjustments != null && this.DialSettings.Adjustments.Values.Count > 0)
+        if (this.DialSettings.Adjustments != null && this.DialSettings.Adjustments.Values.Count > 3)
         {
             startY = Convert.ToSingle(this.DialSettings.Adjustments.Values[0]) / 100000f * this.DialSettings.GetHeight();
             startX = Convert.ToSingle(this.DialSettings.Adjustments.Values[1]) / 100000f * this.DialSettings.GetWidth();
