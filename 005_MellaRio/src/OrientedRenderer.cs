@@ -34,7 +34,7 @@ internal partial class OrientedRenderer : ShapeBase {
 		float endX;
 		// Without adjustment values, fixed fractions of the box are used; negative X fractions put
 		// both end points left of the box, so the shift below pushes the line back inside.
-		if (DrawingState.Geometry == null || DrawingState.Geometry.Adjustments.Count <= 0) {
+		if (DrawingState.Geometry == null || DrawingState.Geometry.Adjustments.Count <= 3) {
 			startY = 0.1875f * DrawingState.GetHeight();
 			startX = -0.08333f * DrawingState.GetWidth();
 			endY = 1.125f * DrawingState.GetHeight();
@@ -117,7 +117,7 @@ internal partial class OrientedRenderer : ShapeBase {
 		float startX;
 		float endY;
 		float endX;
-		if (DrawingState.Geometry == null || DrawingState.Geometry.Adjustments.Count <= 0) {
+		if (DrawingState.Geometry == null || DrawingState.Geometry.Adjustments.Count <= 3) {
 			startY = 0.1875f * DrawingState.GetHeight();
 			startX = -0.08333f * DrawingState.GetWidth();
 			endY = 1.125f * DrawingState.GetHeight();
