@@ -49,8 +49,8 @@ internal class OrientedShape : ShapeBase
         float num9 = 0f;
         float num10 = 0f;
         // Adjust values are in hundred-thousandths of the size, so 50000 on a width of 200 gives
-        // 100. Indices 0 to 5 must all exist once the list is non-empty.
-        if (this.Layout2.Segments != null && this.Layout2.Segments.Values2.Count > 0)
+        // 100. Indices 0 to 5 are read only when all six exist.
+        if (this.Layout2.Segments != null && this.Layout2.Segments.Values2.Count > 5)
         {
             num5 = (Convert.ToSingle(this.Layout2.Segments.Values2[5]) / 100000f) * this.Layout2.Width2();
             num6 = (Convert.ToSingle(this.Layout2.Segments.Values2[4]) / 100000f) * this.Layout2.Height2();
@@ -156,9 +156,8 @@ internal class OrientedShape : ShapeBase
         float num8 = 0f;
         float num9 = 0f;
         float num10 = 0f;
-        // Unlike the path builder, this only checks for null, so an empty Segments list fails on
-        // index 5 instead of falling back to the defaults.
-        if (this.Layout2.Segments != null)
+        // As in the path builder, a list with fewer than six entries falls back to the defaults.
+        if (this.Layout2.Segments != null && this.Layout2.Segments.Values2.Count > 5)
         {
             num5 = (Convert.ToSingle(this.Layout2.Segments.Values2[5]) / 100000f) * this.Layout2.Width2();
             num6 = (Convert.ToSingle(this.Layout2.Segments.Values2[4]) / 100000f) * this.Layout2.Height2();
