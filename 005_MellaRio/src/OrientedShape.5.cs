@@ -45,7 +45,7 @@ internal class OrientedShape : ShapeBase2
     }
     else
     {
-      if (this.transform.Adjustments.Values.Count > 0)
+      if (this.transform.Adjustments.Values.Count > 3)
       {
         // Adjustment values are in 1/100000 of the shape's size. Indexes 1 and 3 are x positions
         // scaled by width, and indexes 0 and 2 are y positions scaled by height.
@@ -125,7 +125,7 @@ internal class OrientedShape : ShapeBase2
     }
     else
     {
-      if (this.transform.Adjustments.Values.Count > 0)
+      if (this.transform.Adjustments.Values.Count > 3)
       {
         num3 = Convert.ToSingle(this.transform.Adjustments.Values[1]) / 100000f * this.transform.GetWidth();
         num4 = Convert.ToSingle(this.transform.Adjustments.Values[3]) / 100000f * this.transform.GetWidth();
