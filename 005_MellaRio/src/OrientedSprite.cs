@@ -42,11 +42,11 @@ internal class OrientedSprite : ShapeBase
         float left = AppState.GetLeft(), top = AppState.GetTop(),
               width = AppState.GetWidth(), height = AppState.GetHeight();
         float x3, y3, x1, y1, x2, y2;
-        if (AppState.Adjustments != null && AppState.Adjustments.Values.Count > 0)
+        if (AppState.Adjustments != null && AppState.Adjustments.Values.Count > 5)
         {
             // Adjustment values are in 1/100000 of the shape size, so 18750 on a height of 100
-            // gives 18.75. Indexes pair up as y1=0, x1=1, y2=2, x2=3, y3=4, x3=5. A non-empty list
-            // shorter than six entries throws here.
+            // gives 18.75. Indexes pair up as y1=0, x1=1, y2=2, x2=3, y3=4, x3=5. The list holds at
+            // least six entries here.
             x3 = Convert.ToSingle(AppState.Adjustments.Values[5]) / 100000f * AppState.GetWidth();
             y3 = Convert.ToSingle(AppState.Adjustments.Values[4]) / 100000f * AppState.GetHeight();
             x1 = Convert.ToSingle(AppState.Adjustments.Values[1]) / 100000f * AppState.GetWidth();
@@ -136,7 +136,7 @@ internal class OrientedSprite : ShapeBase
         float left = AppState.GetLeft(), top = AppState.GetTop(),
               width = AppState.GetWidth(), height = AppState.GetHeight();
         float x3, y3, x1, y1, x2, y2;
-        if (AppState.Adjustments != null && AppState.Adjustments.Values.Count > 0)
+        if (AppState.Adjustments != null && AppState.Adjustments.Values.Count > 5)
         {
             x3 = Convert.ToSingle(AppState.Adjustments.Values[5]) / 100000f * AppState.GetWidth();
             y3 = Convert.ToSingle(AppState.Adjustments.Values[4]) / 100000f * AppState.GetHeight();
