@@ -36,7 +36,7 @@ internal class ReflectedShape : ShapeBase
         GraphicsPath path = new GraphicsPath();
         float left = bounds.X, top = bounds.Y, width = bounds.Width, height = bounds.Height,
             x3 = 0, y3 = 0, x1 = 0, y1 = 0, x2 = 0, y2 = 0;
-        if (ᜅ.tnf != null && ᜅ.tnf.ᜀ.Count > 0)
+        if (ᜅ.tnf != null && ᜅ.tnf.ᜀ.Count > 5)
         {
             x3 = Convert.ToSingle(ᜅ.tnf.ᜀ[5]) / 100000 * ᜅ.tni();
             y3 = Convert.ToSingle(ᜅ.tnf.ᜀ[4]) / 100000 * ᜅ.ᜡ();
@@ -182,7 +182,7 @@ internal class ReflectedShape : ShapeBase
             y2 = 0, maxY = 0;
         float minX = 0, maxX = 0, minY = 0, offsetX = 0;
         float offsetY = 0, overflowX = 0, overflowY = 0;
-        if (ᜅ.tnf != null && ᜅ.tnf.ᜀ.Count > 0)
+        if (ᜅ.tnf != null && ᜅ.tnf.ᜀ.Count > 5)
         {
             x3 = Convert.ToSingle(ᜅ.tnf.ᜀ[5]) / 100000 * ᜅ.tni();
             y3 = Convert.ToSingle(ᜅ.tnf.ᜀ[4]) / 100000 * ᜅ.ᜡ();
