@@ -35,11 +35,11 @@ internal class ReflectedShape : ShapePainter2
         float brx = 0f;
         float bry = 0f;
         
-        if(Style.Adjustments != null && Style.Adjustments.Values.Count > 0)
+        if(Style.Adjustments != null && Style.Adjustments.Values.Count > 5)
         {
             // Adjustment values are fractions scaled by 100000. A value of -46667 gives -0.46667
             // of the width. The order of the values is [0]=bly, [1]=blx, [2]=bry, [3]=brx,
-            // [4]=tly, [5]=tlx. A non-empty list with fewer than six entries throws here.
+            // [4]=tly, [5]=tlx. The list holds at least six entries here.
             tlx = Convert.ToSingle(Style.Adjustments.Values[5]) / 100000f * Style.GetWidth();
             tly = Convert.ToSingle(Style.Adjustments.Values[4]) / 100000f * Style.GetHeight();
             blx = Convert.ToSingle(Style.Adjustments.Values[1]) / 100000f * Style.GetWidth();
@@ -154,7 +154,7 @@ internal class ReflectedShape : ShapePainter2
         float w = Style.GetWidth();
         float h = Style.GetHeight();
         
-        if(Style.Adjustments != null && Style.Adjustments.Values.Count > 0)
+        if(Style.Adjustments != null && Style.Adjustments.Values.Count > 5)
         {
             tlx = Convert.ToSingle(Style.Adjustments.Values[5]) / 100000f * Style.GetWidth();
             tly = Convert.ToSingle(Style.Adjustments.Values[4]) / 100000f * Style.GetHeight();
