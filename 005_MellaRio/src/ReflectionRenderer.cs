@@ -42,8 +42,8 @@ class ReflectionRenderer: ShapeBase {
             ya = 0.1875f * DialSettings.Height();
             yd = 1.125f * DialSettings.Height();
         }
-        else if (DialSettings.Adjustments.Values.Count > 0) {
-            // Indexes 0 to 3 are read, so a non-empty list must hold at least four values. Indexes
+        else if (DialSettings.Adjustments.Values.Count > 3) {
+            // Indexes 0 to 3 are read, so the list must hold at least four values. Indexes
             // 1 and 3 scale by width, 0 and 2 by height.
             xa = System.Convert.ToSingle(DialSettings.Adjustments.Values[1])/100000 * DialSettings.Width();
             xd = System.Convert.ToSingle(DialSettings.Adjustments.Values[3])/100000 * DialSettings.Width();
@@ -132,7 +132,7 @@ class ReflectionRenderer: ShapeBase {
             ya = 0.1875f * DialSettings.Height();
             yd = 1.125f * DialSettings.Height();
         }
-        else if (DialSettings.Adjustments.Values.Count > 0) {
+        else if (DialSettings.Adjustments.Values.Count > 3) {
             xa = System.Convert.ToSingle(DialSettings.Adjustments.Values[1])/100000 * DialSettings.Width();
             xd = System.Convert.ToSingle(DialSettings.Adjustments.Values[3])/100000 * DialSettings.Width();
             ya = System.Convert.ToSingle(DialSettings.Adjustments.Values[0])/100000 * DialSettings.Height();
