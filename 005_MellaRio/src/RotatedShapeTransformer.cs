@@ -45,7 +45,7 @@ internal class RotatedShapeTransformer : ShapeBase
         float num10 = 0f;
         if(ShapeModel.arlg != null)
         {
-            if (ShapeModel.arlg.mld.Count > 0)
+            if (ShapeModel.arlg.mld.Count > 5)
             {
                 // Adjust values are in 1/100000 of the shape size. Indexes 5, 3 and 1 are x
                 // fractions of the width and 4, 2 and 0 are y fractions of the height. For
@@ -211,7 +211,7 @@ internal class RotatedShapeTransformer : ShapeBase
         float num10 = 0f;
         // Unlike the method above, a null arlg and an empty list both fall back to the defaults
         // here.
-        if (ShapeModel.arlg != null && ShapeModel.arlg.mld.Count > 0)
+        if (ShapeModel.arlg != null && ShapeModel.arlg.mld.Count > 5)
         {
             num6 = System.Convert.ToSingle(ShapeModel.arlg.mld[5]) / 100000f * ShapeModel.arlu();
             num5 = System.Convert.ToSingle(ShapeModel.arlg.mld[4]) / 100000f * ShapeModel.arlv();
