@@ -50,7 +50,7 @@ internal class SlantedLineShape : ShapeBase
 		float endY = 0f;
 		if (class1065_0.hyperlink != null)
 		{
-			if (class1065_0.hyperlink.arrayList_0.Count > 0)
+			if (class1065_0.hyperlink.arrayList_0.Count > 3)
 			{
 				// Adjust values are fractions of float_2. Even indices hold y and odd indices hold
 				// x, so [1],[0] is the start and [3],[2] is the end.
@@ -141,7 +141,7 @@ internal class SlantedLineShape : ShapeBase
 		float endX = 0f;
 		float startY = 0f;
 		float endY = 0f;
-		if (class1065_0.hyperlink != null && class1065_0.hyperlink.arrayList_0.Count > 0)
+		if (class1065_0.hyperlink != null && class1065_0.hyperlink.arrayList_0.Count > 3)
 		{
 			startX = Convert.ToSingle(class1065_0.hyperlink.arrayList_0[1]) / float_2 * class1065_0.Width();
 			endX = Convert.ToSingle(class1065_0.hyperlink.arrayList_0[3]) / float_2 * class1065_0.Width();
