@@ -44,7 +44,7 @@ internal class ArrowShape : ShapeBase
 		float single8 = 0f;
 		float single9 = 0f;
 		float single10 = 0f;
-		if (base.shape.oAdjustValues != null && base.shape.oAdjustValues.Values.Count > 0)
+		if (base.shape.oAdjustValues != null && base.shape.oAdjustValues.Values.Count > 5)
 		{
 			single5 = Convert.ToSingle(base.shape.oAdjustValues.Values[5]) / 100000f * base.shape.GetShapeWidth();
 			single6 = Convert.ToSingle(base.shape.oAdjustValues.Values[4]) / 100000f * base.shape.GetShapeHeight();
@@ -121,7 +121,7 @@ internal class ArrowShape : ShapeBase
 		float single8 = 0f;
 		float single9 = 0f;
 		float single10 = 0f;
-		if (base.shape.oAdjustValues != null)
+		if (base.shape.oAdjustValues != null && base.shape.oAdjustValues.Values.Count > 5)
 		{
 			single5 = Convert.ToSingle(base.shape.oAdjustValues.Values[5]) / 100000f * base.shape.GetShapeWidth();
 			single6 = Convert.ToSingle(base.shape.oAdjustValues.Values[4]) / 100000f * base.shape.GetShapeHeight();
