@@ -42,7 +42,7 @@ internal class ThreeLineGlyphRenderer : ShapeBase
 		float y3 = 0f;
 		if (class1065_0.hyperlink != null)
 		{
-			if (class1065_0.hyperlink.arrayList_0.Count > 0)
+			if (class1065_0.hyperlink.arrayList_0.Count > 5)
 			{
 				// The indexes are not in point order: x1 and y1 come from indexes 5 and 4, x2 and
 				// y2 from 1 and 0, and x3 and y3 from 3 and 2.
@@ -153,7 +153,7 @@ internal class ThreeLineGlyphRenderer : ShapeBase
 		float y2 = 0f;
 		float x3 = 0f;
 		float y3 = 0f;
-		if (class1065_0.hyperlink != null && class1065_0.hyperlink.arrayList_0.Count > 0)
+		if (class1065_0.hyperlink != null && class1065_0.hyperlink.arrayList_0.Count > 5)
 		{
 			x1 = Convert.ToSingle(class1065_0.hyperlink.arrayList_0[5]) / float_2 * class1065_0.Width();
 			y1 = Convert.ToSingle(class1065_0.hyperlink.arrayList_0[4]) / float_2 * class1065_0.Height();
