@@ -48,7 +48,7 @@ internal class TripleLineShape : ShapeBase
 		float bendY = 0f;
 		if (class1065_0.hyperlink != null)
 		{
-			if (class1065_0.hyperlink.arrayList_0.Count > 0)
+			if (class1065_0.hyperlink.arrayList_0.Count > 5)
 			{
 				// Index pairs are [1],[0] for the head, [3],[2] for the bend and [5],[4] for the
 				// tail, with y at the even index.
@@ -147,7 +147,7 @@ internal class TripleLineShape : ShapeBase
 		float headY = 0f;
 		float bendX = 0f;
 		float bendY = 0f;
-		if (class1065_0.hyperlink != null && class1065_0.hyperlink.arrayList_0.Count > 0)
+		if (class1065_0.hyperlink != null && class1065_0.hyperlink.arrayList_0.Count > 5)
 		{
 			tailX = Convert.ToSingle(class1065_0.hyperlink.arrayList_0[5]) / float_2 * class1065_0.Width();
 			tailY = Convert.ToSingle(class1065_0.hyperlink.arrayList_0[4]) / float_2 * class1065_0.Height();
