@@ -44,7 +44,7 @@ internal class TwoLineGlyphRenderer : ShapeBase
 		float y2 = 0f;
 		if (class1065_0.hyperlink != null)
 		{
-			if (class1065_0.hyperlink.arrayList_0.Count > 0)
+			if (class1065_0.hyperlink.arrayList_0.Count > 3)
 			{
 				// Adjust values are read in pairs (y, x): even indexes scale height and odd
 				// indexes scale width, each divided by float_2.
@@ -145,7 +145,7 @@ internal class TwoLineGlyphRenderer : ShapeBase
 		float x2 = 0f;
 		float y1 = 0f;
 		float y2 = 0f;
-		if (class1065_0.hyperlink != null && class1065_0.hyperlink.arrayList_0.Count > 0)
+		if (class1065_0.hyperlink != null && class1065_0.hyperlink.arrayList_0.Count > 3)
 		{
 			x1 = Convert.ToSingle(class1065_0.hyperlink.arrayList_0[1]) / float_2 * class1065_0.Width();
 			x2 = Convert.ToSingle(class1065_0.hyperlink.arrayList_0[3]) / float_2 * class1065_0.Width();
