@@ -64,7 +64,7 @@ internal class FlippedShapeRenderer : ShapeRenderer
 			num4 = -0.08333f * hbg.aqec();
 			num5 = 1.125f * hbg.aqee();
 			num6 = -0.38333f * hbg.aqec();
-			if (hbg.aqdo.mcw.Count > 0)
+			if (hbg.aqdo.mcw.Count > 3)
 			{
 				num3 = System.Convert.ToSingle(hbg.aqdo.mcw[0]) / 100000f * hbg.aqee();
 				num4 = System.Convert.ToSingle(hbg.aqdo.mcw[1]) / 100000f * hbg.aqec();
@@ -136,7 +136,7 @@ internal class FlippedShapeRenderer : ShapeRenderer
 		float num2 = 0f;
 		float num3 = 0f;
 		float num4 = 0f;
-		if (hbg.aqdo == null || hbg.aqdo.mcw.Count <= 0)
+		if (hbg.aqdo == null || hbg.aqdo.mcw.Count <= 3)
 		{
 			num = 0.1875f * hbg.aqee();
 			num2 = -0.08333f * hbg.aqec();
