@@ -32,12 +32,12 @@ internal class NoticeShape : ShapePainter2
 		float height = bounds.Height;
 		// Adjustments are stored as fractions scaled by 100000. For example, 50000 gives 0.5 of
 		// arnf(). Without adjustments, fixed default fractions are used instead.
-		float tipX = (hex.armr != null && hex.armr.mmn.Count > 0) ? (Convert.ToSingle(hex.armr.mmn[5]) / 100000f * hex.arnf()) : (-0.46667f * hex.arnf());
-		float tipY = (hex.armr != null && hex.armr.mmn.Count > 0) ? (Convert.ToSingle(hex.armr.mmn[4]) / 100000f * hex.arng()) : (1.125f * hex.arng());
-		float anchorX = (hex.armr != null && hex.armr.mmn.Count > 0) ? (Convert.ToSingle(hex.armr.mmn[1]) / 100000f * hex.arnf()) : (-0.08333f * hex.arnf());
-		float anchorY = (hex.armr != null && hex.armr.mmn.Count > 0) ? (Convert.ToSingle(hex.armr.mmn[0]) / 100000f * hex.arng()) : (0.1875f * hex.arng());
-		float elbowX = (hex.armr != null && hex.armr.mmn.Count > 0) ? (Convert.ToSingle(hex.armr.mmn[3]) / 100000f * hex.arnf()) : (-0.16667f * hex.arnf());
-		float elbowY = (hex.armr != null && hex.armr.mmn.Count > 0) ? (Convert.ToSingle(hex.armr.mmn[2]) / 100000f * hex.arng()) : (0.1875f * hex.arng());
+		float tipX = (hex.armr != null && hex.armr.mmn.Count > 5) ? (Convert.ToSingle(hex.armr.mmn[5]) / 100000f * hex.arnf()) : (-0.46667f * hex.arnf());
+		float tipY = (hex.armr != null && hex.armr.mmn.Count > 5) ? (Convert.ToSingle(hex.armr.mmn[4]) / 100000f * hex.arng()) : (1.125f * hex.arng());
+		float anchorX = (hex.armr != null && hex.armr.mmn.Count > 5) ? (Convert.ToSingle(hex.armr.mmn[1]) / 100000f * hex.arnf()) : (-0.08333f * hex.arnf());
+		float anchorY = (hex.armr != null && hex.armr.mmn.Count > 5) ? (Convert.ToSingle(hex.armr.mmn[0]) / 100000f * hex.arng()) : (0.1875f * hex.arng());
+		float elbowX = (hex.armr != null && hex.armr.mmn.Count > 5) ? (Convert.ToSingle(hex.armr.mmn[3]) / 100000f * hex.arnf()) : (-0.16667f * hex.arnf());
+		float elbowY = (hex.armr != null && hex.armr.mmn.Count > 5) ? (Convert.ToSingle(hex.armr.mmn[2]) / 100000f * hex.arng()) : (0.1875f * hex.arng());
 		// Bounding range of the three leader points. It can lie outside the box, including at
 		// negative values.
 		float minX = (elbowX <= ((tipX > anchorX) ? anchorX : tipX)) ? elbowX : ((!(tipX > anchorX)) ? tipX : anchorX);
@@ -86,12 +86,12 @@ internal class NoticeShape : ShapePainter2
 		float height = hex.arng();
 		// Repeats the geometry of the path method, so the text box gets the same shift. The two
 		// copies must stay identical.
-		float tipX = (hex.armr != null && hex.armr.mmn.Count > 0) ? (Convert.ToSingle(hex.armr.mmn[5]) / 100000f * hex.arnf()) : (-0.46667f * hex.arnf());
-		float tipY = (hex.armr != null && hex.armr.mmn.Count > 0) ? (Convert.ToSingle(hex.armr.mmn[4]) / 100000f * hex.arng()) : (1.125f * hex.arng());
-		float anchorX = (hex.armr != null && hex.armr.mmn.Count > 0) ? (Convert.ToSingle(hex.armr.mmn[1]) / 100000f * hex.arnf()) : (-0.08333f * hex.arnf());
-		float anchorY = (hex.armr != null && hex.armr.mmn.Count > 0) ? (Convert.ToSingle(hex.armr.mmn[0]) / 100000f * hex.arng()) : (0.1875f * hex.arng());
-		float elbowX = (hex.armr != null && hex.armr.mmn.Count > 0) ? (Convert.ToSingle(hex.armr.mmn[3]) / 100000f * hex.arnf()) : (-0.16667f * hex.arnf());
-		float elbowY = (hex.armr != null && hex.armr.mmn.Count > 0) ? (Convert.ToSingle(hex.armr.mmn[2]) / 100000f * hex.arng()) : (0.1875f * hex.arng());
+		float tipX = (hex.armr != null && hex.armr.mmn.Count > 5) ? (Convert.ToSingle(hex.armr.mmn[5]) / 100000f * hex.arnf()) : (-0.46667f * hex.arnf());
+		float tipY = (hex.armr != null && hex.armr.mmn.Count > 5) ? (Convert.ToSingle(hex.armr.mmn[4]) / 100000f * hex.arng()) : (1.125f * hex.arng());
+		float anchorX = (hex.armr != null && hex.armr.mmn.Count > 5) ? (Convert.ToSingle(hex.armr.mmn[1]) / 100000f * hex.arnf()) : (-0.08333f * hex.arnf());
+		float anchorY = (hex.armr != null && hex.armr.mmn.Count > 5) ? (Convert.ToSingle(hex.armr.mmn[0]) / 100000f * hex.arng()) : (0.1875f * hex.arng());
+		float elbowX = (hex.armr != null && hex.armr.mmn.Count > 5) ? (Convert.ToSingle(hex.armr.mmn[3]) / 100000f * hex.arnf()) : (-0.16667f * hex.arnf());
+		float elbowY = (hex.armr != null && hex.armr.mmn.Count > 5) ? (Convert.ToSingle(hex.armr.mmn[2]) / 100000f * hex.arng()) : (0.1875f * hex.arng());
 		float minX = (elbowX <= ((tipX > anchorX) ? anchorX : tipX)) ? elbowX : ((!(tipX > anchorX)) ? tipX : anchorX);
 		float maxX = (elbowX >= ((tipX < anchorX) ? anchorX : tipX)) ? elbowX : ((!(tipX < anchorX)) ? tipX : anchorX);
 		float minY = (elbowY <= ((tipY > anchorY) ? anchorY : tipY)) ? elbowY : ((!(tipY > anchorY)) ? tipY : anchorY);
