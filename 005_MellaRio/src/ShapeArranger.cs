@@ -865,7 +865,7 @@ internal struct ShapeArranger
 				}
 				else
 				{
-					position += axis.__n4ec9599fc203d176a301536c();
+					position += minorUnit;
 				}
 			}
 		}
