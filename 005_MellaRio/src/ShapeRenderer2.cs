@@ -873,7 +873,7 @@ internal struct ShapeRenderer2
                 }
                 else
                 {
-                    position += axis.__n4ec9599fc203d176a301536c();
+                    position += minorUnit;
                 }
             }
         }
