@@ -177,10 +177,11 @@ internal partial class LabelLayout
                 }
 
                 // When every value in the category is zero or missing, the point is skipped
-                // without adding a null to the row. Later positions in the row then shift relative
-                // to the category index.
+                // with a null in the row, so later positions in the row stay at the category
+                // index.
                 if (total == 0d)
                 {
+                    row.Add(null);
                     continue;
                 }
 
