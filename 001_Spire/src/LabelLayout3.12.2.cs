@@ -182,6 +182,7 @@ internal partial struct LabelLayout3
 				// With an all-zero column there is no share to draw, so the point is skipped.
 				if (total == 0d)
 				{
+					row.Add(null);
 					continue;
 				}
 
