@@ -198,10 +198,15 @@ internal partial struct ChartRenderer2
                 }
 
                 // A category whose points are all zero or missing has no share to plot; it is
-                // skipped without adding an entry to points, so later points in this list shift to
-                // lower indexes.
+                // skipped with a null placeholder, so later points in this list keep their
+                // indexes.
                 if (total == 0d)
                 {
+                    points.Add(null);
+                    if (series.Equals(target))
+                    {
+                        visiblePoints.Add(null);
+                    }
                     continue;
                 }
 
