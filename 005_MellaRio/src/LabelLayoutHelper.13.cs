@@ -201,10 +201,15 @@ internal partial struct LabelLayoutHelper
                 }
 
                 // A category whose values are all zero or missing would divide by zero below. It
-                // is skipped without adding to points or currentPoints, so later indexes for this
-                // series shift.
+                // is skipped with a null in points and currentPoints, so later indexes for this
+                // series stay aligned.
                 if (total == 0d)
                 {
+                    points.Add(null);
+                    if (current.Equals(series))
+                    {
+                        currentPoints.Add(null);
+                    }
                     continue;
                 }
 
