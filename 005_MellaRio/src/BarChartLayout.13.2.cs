@@ -194,10 +194,15 @@ internal partial struct BarChartLayout
                     }
                 }
                 // A category whose points all sum to zero in magnitude cannot be expressed as a
-                // percentage, so no position, label or visible point is recorded; its track slot
-                // stays unfilled, unlike a null point which adds an explicit null.
+                // percentage, so no position, label or visible point is recorded; like a null
+                // point it adds an explicit null to its track slot.
                 if (total == 0d)
                 {
+                    track.Add(null);
+                    if (current.Equals(series))
+                    {
+                        visiblePoints.Add(null);
+                    }
                     continue;
                 }
 
