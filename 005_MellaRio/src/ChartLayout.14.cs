@@ -190,10 +190,15 @@ internal partial struct ChartLayout
 						total += Math.Abs(other.__n8527a891e224136950ff32ca());
 					}
 				}
-				// A category whose values are all zero gets no point, and no null slot is added in
+				// A category whose values are all zero gets no point, and a null slot is added in
 				// its place.
 				if (total == 0d)
 				{
+					points.Add(null);
+					if (isOwner)
+					{
+						ownerPoints.Add(null);
+					}
 					continue;
 				}
 
