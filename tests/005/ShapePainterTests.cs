@@ -153,6 +153,25 @@ namespace Enterprise.Tests.Part5
 			}
 		}
 
+		// A badge (BadgeShape, a circle with a cross) placed away from the page origin draws its cross
+		// through the centre of its own box: at left and top 100, size 80, the lines run at 140.
+		[Fact]
+		public void A_badge_away_from_the_origin_crosses_at_its_centre()
+		{
+			using (Bitmap bitmap = new Bitmap(200, 200))
+			using (Graphics g = Graphics.FromImage(bitmap))
+			{
+				g.Clear(Color.White);
+				ShapeStyle5 shape = new ShapeStyle5();
+				shape.SetBounds(new RectangleF(100, 100, 80, 80));
+				shape.GetFill().SetNone(true);
+				shape.GetLine().Active = true;
+				new BadgeShape(new Part5::RenderContext(g), 100, 100, shape).Render();
+				Assert.NotEqual(Color.White.ToArgb(), bitmap.GetPixel(120, 140).ToArgb());
+				Assert.NotEqual(Color.White.ToArgb(), bitmap.GetPixel(140, 120).ToArgb());
+			}
+		}
+
 		[Fact]
 		public void A_shape_without_fill_paints_nothing()
 		{
