@@ -33,10 +33,10 @@ internal class MarkerShape : ShapeBase2
         {
             PointF[] p = new PointF[4];
 
-            p[0] = new PointF(recndle.X, recndle.Bottom / 2f);
-            p[1] = new PointF(recndle.Right / 2f, recndle.Y);
-            p[2] = new PointF(recndle.Right, recndle.Bottom / 2f);
-            p[3] = new PointF(recndle.Right / 2f, recndle.Bottom);
+            p[0] = new PointF(recndle.X, recndle.Y + recndle.Height / 2f);
+            p[1] = new PointF(recndle.X + recndle.Width / 2f, recndle.Y);
+            p[2] = new PointF(recndle.Right, recndle.Y + recndle.Height / 2f);
+            p[3] = new PointF(recndle.X + recndle.Width / 2f, recndle.Bottom);
             // The outline ellipse is drawn first, and then the two cross lines are drawn over it.
             Canvas2.__n5feceb66ffc86f38d952786c(pen, recndle);
             Canvas2.__n5feceb66ffc86f38d952786c(pen, p[0], p[2]);
