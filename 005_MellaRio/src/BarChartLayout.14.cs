@@ -197,8 +197,8 @@ internal partial struct BarChartLayout
                     DataPoint2 point = values.hgz(pointIndex);
                     if (point == null || point.__n5feceb66ffc86f38d952786c())
                     {
-                        // Nothing is added here, so points holds only the categories that have a
-                        // point.
+                        // The null keeps one entry per category, as in the other branch.
+                        points.Add(null);
                         continue;
                     }
 
