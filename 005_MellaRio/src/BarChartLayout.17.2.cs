@@ -16,6 +16,9 @@ internal partial struct BarChartLayout
         float gapRatio = chart.GetGapRatio() / 100f;
 
         ArrayList lowerArr = new ArrayList();
+        double maxValue = slm.IsLogarithmic() ? MathUtil2.Log10(slm.GetMaximum()) : slm.GetMaximum();
+        double minValue = slm.IsLogarithmic() ? MathUtil2.Log10(slm.GetMinimum()) : slm.GetMinimum();
+        baseValue = slm.IsLogarithmic() ? MathUtil2.Log10(baseValue) : baseValue;
 
         ValueRange range = ylm.GetRange();
         int minimum = (int)ylm.GetMinimum();
@@ -120,7 +123,7 @@ internal partial struct BarChartLayout
                     // 100 and plot height 200 give -100. A value above the base gives a negative
                     // height. If the axis maximum equals the minimum, the float division yields
                     // infinity or NaN rather than throwing.
-                    float height = (float)(baseValue - scaled) / (float)(slm.GetMaximum() - slm.GetMinimum()) * chart.GetPlotArea().GetHeight();
+                    float height = (float)(baseValue - scaled) / (float)(maxValue - minValue) * chart.GetPlotArea().GetHeight();
                     if (slm.IsReversed())
                     {
                         height = -height;
@@ -202,7 +205,7 @@ internal partial struct BarChartLayout
                     }
 
                     double scaled = slm.TransformValue(lab.GetValue());
-                    float height = (float)(baseValue - scaled) / (float)(slm.GetMaximum() - slm.GetMinimum()) * chart.GetPlotArea().GetHeight();
+                    float height = (float)(baseValue - scaled) / (float)(maxValue - minValue) * chart.GetPlotArea().GetHeight();
                     if (slm.IsReversed())
                     {
                         height = -height;
