@@ -199,8 +199,9 @@ internal partial struct BarChartLayout
                     DataPoint3 lab = kstep.GetPoint(pointDex);
                     if (lab == null || lab.IsEmpty())
                     {
-                        // Empty points are skipped here with no placeholder, so the shape list
-                        // holds only the drawn bars.
+                        // Empty points keep a null placeholder here too, so the shape list keeps
+                        // one entry per category slot.
+                        shapes.Add(null);
                         continue;
                     }
 
