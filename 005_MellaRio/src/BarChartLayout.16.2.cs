@@ -340,6 +340,7 @@ internal partial struct BarChartLayout
                     DataPoint3 point = points.GetPoint(pointIndex);
                     if (point == null || point.IsEmpty())
                     {
+                        polygons.Add(null);
                         continue;
                     }
                     double value = valueAxis.TransformValue(point.GetValue());
