@@ -113,7 +113,7 @@ internal partial struct ChartLayout
 
 				// When the line format changes, the finished part is stroked, and the new part
 				// starts from the last point so the line stays continuous.
-				if (!lineFormat.GetLine().IsSameAs(current.GetLine()) && line.Count > 1)
+				if (line.Count > 1 && !lineFormat.GetLine().IsSameAs(current.GetLine()))
 				{
 					StrokePolyline(context, ToPointArray(line), lineFormat);
 					lineFormat = current;
