@@ -179,7 +179,7 @@ internal partial struct ChartRenderer2
           // When a point's format differs from the previous one, the path drawn so far is flushed.
           // The new path starts with the last drawn point, so the two pieces stay joined with no
           // gap.
-          if (!pathPoint.ydu().__n5feceb66ffc86f38d952786c(dataPoint.ydu()) && path.Count > 1)
+          if (path.Count > 1 && !pathPoint.ydu().__n5feceb66ffc86f38d952786c(dataPoint.ydu()))
           {
             DrawAngleFilteredPath(context, ToPointArray((IList) path), pathPoint);
             pathPoint = dataPoint;
