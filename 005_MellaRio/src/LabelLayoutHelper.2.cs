@@ -229,7 +229,7 @@ internal partial struct LabelLayoutHelper
                     previous = dataPoint;
                     continue;
                 }
-                if (!previous.xid().__n5feceb66ffc86f38d952786c(dataPoint.xid()) && segment.Count > 1)
+                if (segment.Count > 1 && !previous.xid().__n5feceb66ffc86f38d952786c(dataPoint.xid()))
                 {
                     DrawSimplifiedPolyline(context, ToPointArray(segment), previous);
                     previous = dataPoint;
