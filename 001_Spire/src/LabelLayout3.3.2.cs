@@ -235,7 +235,7 @@ internal partial struct LabelLayout3
 
                 // A change of format between neighbours ends the path. The last point is carried
                 // into the new path so the two pieces join with no visible gap.
-                if (!currentPoint.Format.SameAs(nextPoint.Format) && pathPoints.Count > 1)
+                if (pathPoints.Count > 1 && !currentPoint.Format.SameAs(nextPoint.Format))
                 {
                     DrawAngledPath(context, ToPointArray(pathPoints), currentPoint);
                     currentPoint = nextPoint;
