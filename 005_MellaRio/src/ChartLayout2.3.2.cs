@@ -231,7 +231,7 @@ internal partial struct ChartLayout2
 
                 // A change of line format ends the polyline with the old format. The next one
                 // starts from the last point so the line stays joined.
-                if (pathPoint.GetLineFormat().Matches(dataPoint.GetLineFormat()) || path.Count <= 1)
+                if (path.Count <= 1 || pathPoint.GetLineFormat().Matches(dataPoint.GetLineFormat()))
                 {
                     path.Add(value);
                 }
