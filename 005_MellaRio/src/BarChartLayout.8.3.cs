@@ -120,10 +120,10 @@ internal partial struct BarChartLayout
                     while (k < seriesIndex)
                     {
                         DataPoint2 below = ((ChartData)seriesList[k]).muo().owb(pointIndex);
-                        if (below != null)
+                        if (below != null && !below.__n5feceb66ffc86f38d952786c())
                         {
-                            // Series below are summed even when their own flag check fails. Only
-                            // the total further down skips flagged points.
+                            // Series below are summed only when their own flag check passes,
+                            // matching the total further down.
                             stacked += Math.Abs(below.__n8527a891e224136950ff32ca());
                         }
                         k++;
