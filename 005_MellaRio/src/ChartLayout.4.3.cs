@@ -172,7 +172,9 @@ internal partial struct ChartLayout {
 			}
 		    }
 		}
-		errorBars.xgk(anchor, plusLength, minusLength);
+		if (errorBars != null) {
+		    errorBars.xgk(anchor, plusLength, minusLength);
+		}
 		float left;
 		if (valueAxis.__n2c624232cdd221771294dfbb()) {
 		    if (value >= 0d) {
