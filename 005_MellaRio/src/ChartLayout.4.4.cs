@@ -177,8 +177,10 @@ internal partial struct ChartLayout {
                         }
                     }
                 }
-                // Runs even when errorBars is null; markers then use zero widths.
-                errorBars.ᜀ(anchor, plusWidth, minusWidth);
+                // Runs only when the series has error bars.
+                if (errorBars != null) {
+                    errorBars.ᜀ(anchor, plusWidth, minusWidth);
+                }
                 if (valueAxis.ᜐ()) {
                     if (value >= 0d) {
                         barLeft = baseline - barLeft;
