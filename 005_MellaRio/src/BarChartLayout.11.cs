@@ -307,7 +307,7 @@ internal partial struct BarChartLayout
                 PointF location = new PointF(x, y);
                 // Points after the first are inserted in x order, respecting a reversed category
                 // axis.
-                if (points.Count != 0)
+                if (points.Count != 0 && categoryAxis.IsReversed())
                 {
                     InsertPointSorted(location, points, categoryAxis.IsReversed());
                 }
