@@ -262,7 +262,7 @@ internal partial struct BarChartLayout
                 }
 
                 PointF point = new PointF(x, top);
-                if (row.Count != 0)
+                if (row.Count != 0 && categoryAxis.IsReversed())
                 {
                     InsertPointSorted(point, row, categoryAxis.IsReversed());
                 }
