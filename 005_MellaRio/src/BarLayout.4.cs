@@ -637,7 +637,7 @@ internal partial struct BarLayout
                             // Points are kept sorted by x, honouring a reversed axis, rather than
                             // in data order. Null slots are still appended in order, so list
                             // positions do not always match category indexes in the high-low pass.
-                            if (seriesPoints.Count == 0)
+                            if (seriesPoints.Count == 0 || !categoryAxis.__n7031245003a5041e8b66955c())
                             {
                                 seriesPoints.Add(point);
                             }
