@@ -376,15 +376,13 @@ internal partial struct BarChartLayout
                     hasSecond = true;
                 }
 
-                // The up-down bar runs from the first stacked series to the row whose index equals
-                // seriesCount - 1, where seriesCount counts all series in the chart. If the
-                // stacked list is shorter, hasEnd stays false and no bar is drawn.
+                // Open comes from the first collected list and close from the last one.
                 if (seriesRow == 0)
                 {
                     startY = point.Y;
                     hasStart = true;
                 }
-                else if (seriesRow == seriesCount - 1)
+                else if (seriesRow == seriesPoints.Count - 1)
                 {
                     endY = point.Y;
                     hasEnd = true;
