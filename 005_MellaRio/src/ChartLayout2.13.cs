@@ -347,13 +347,11 @@ internal partial struct ChartLayout2 {
                     hasRange = true;
                 }
 
-                // Open comes from the first series list and close from the one at index
-                // seriesCount - 1; the close test uses the full series count, so it fails whenever
-                // fewer lists were collected.
+                // Open comes from the first collected list and close from the last one.
                 if (listIndex == 0) {
                     openY = current.Y;
                     hasOpen = true;
-                } else if (listIndex == seriesCount - 1) {
+                } else if (listIndex == seriesPointLists.Count - 1) {
                     closeY = current.Y;
                     hasClose = true;
                 }
