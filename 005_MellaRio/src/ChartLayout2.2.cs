@@ -958,7 +958,7 @@ internal partial struct ChartLayout2
 						open = point.Y;
 						hasOpen = true;
 					}
-					else if (l == count - 1)
+					else if (l == seriesPoints.Count - 1)
 					{
 						close = point.Y;
 						hasClose = true;
