@@ -912,7 +912,7 @@ internal partial struct ChartLayout2
 					firstY = linePoint2.Y;
 					hasFirst = true;
 				}
-				else if (n == seriesCount - 1)
+				else if (n == allLines.Count - 1)
 				{
 					lastY = linePoint2.Y;
 					hasLast = true;
