@@ -363,7 +363,7 @@ internal partial struct ChartLayout2
 						firstY = pt.Y;
 						hasFirst = true;
 					}
-					else if (n == count - 1)
+					else if (n == stackedPointLists.Count - 1)
 					{
 						lastY = pt.Y;
 						hasLast = true;
