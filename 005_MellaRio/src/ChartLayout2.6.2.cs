@@ -380,15 +380,13 @@ internal partial struct ChartLayout2
 					}
 				}
 
-				// Only the first list and the list at position seriesCount - 1 supply the up/down
-				// bar ends; when fewer lists were collected than the series count, no bar is drawn
-				// for that category.
+				// Open comes from the first collected list and close from the last one.
 				if (listIndex == 0)
 				{
 					firstY = current.Y;
 					hasFirst = true;
 				}
-				else if (listIndex == seriesCount - 1)
+				else if (listIndex == seriesPoints.Count - 1)
 				{
 					lastY = current.Y;
 					hasLast = true;
