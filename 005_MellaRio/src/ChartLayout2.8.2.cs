@@ -376,7 +376,7 @@ internal partial struct ChartLayout2 {
                     firstY = location.Y;
                     hasFirst = true;
                 }
-                else if (index == seriesCount - 1)
+                else if (index == seriesPoints.Count - 1)
                 {
                     lastY = location.Y;
                     hasLast = true;
