@@ -308,14 +308,13 @@ internal partial struct ChartLayout2
 						minY = p.Y;
 				}
 
-				// The first series is the open value and the series at seriesCount - 1 is the
-				// close value. A close value exists only when that many series were laid out.
+				// Open comes from the first collected list and close from the last one.
 				if (listIndex == 0)
 				{
 					openY = p.Y;
 					hasOpen = true;
 				}
-				else if (listIndex == seriesCount - 1)
+				else if (listIndex == pointLists.Count - 1)
 				{
 					closeY = p.Y;
 					hasClose = true;
