@@ -367,7 +367,7 @@ internal partial struct ChartLayout2
 						startY = point.Y;
 						hasStart = true;
 					}
-					else if (index == seriesCount - 1)
+					else if (index == seriesPoints.Count - 1)
 					{
 						endY = point.Y;
 						hasEnd = true;
@@ -760,7 +760,7 @@ internal partial struct ChartLayout2
 						startY = point.Y;
 						hasStart = true;
 					}
-					else if (index == seriesCount - 1)
+					else if (index == seriesPoints.Count - 1)
 					{
 						endY = point.Y;
 						hasEnd = true;
