@@ -357,7 +357,7 @@ internal partial struct ChartRenderer2
 					firstY = location.Y;
 					hasFirst = true;
 				}
-				else if (k == seriesCount - 1)
+				else if (k == pointLists.Count - 1)
 				{
 					lastY = location.Y;
 					hasLast = true;
