@@ -429,7 +429,7 @@ internal partial struct ChartRenderer2
                     openY = current.Y;
                     hasOpen = true;
                 }
-                else if (listIndex == seriesCount - 1)
+                else if (listIndex == seriesPoints.Count - 1)
                 {
                     closeY = current.Y;
                     hasClose = true;
