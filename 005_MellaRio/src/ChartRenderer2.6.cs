@@ -413,15 +413,13 @@ internal partial struct ChartRenderer2
                     hasLow = true;
                 }
 
-                // The first value comes from list 0. The last value comes only from the list at
-                // position law - 1, where law is the total series count in the model. Up/down bars
-                // need both.
+                // Open comes from the first collected list and close from the last one.
                 if (s == 0)
                 {
                     firstY = pt.Y;
                     hasFirst = true;
                 }
-                else if (s == law - 1)
+                else if (s == seriesLists.Count - 1)
                 {
                     lastY = pt.Y;
                     hasLast = true;
