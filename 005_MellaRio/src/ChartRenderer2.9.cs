@@ -367,7 +367,7 @@ internal partial struct ChartRenderer2
 					firstY = location.Y;
 					hasFirst = true;
 				}
-				else if (row == seriesCount - 1)
+				else if (row == pointLists.Count - 1)
 				{
 					lastY = location.Y;
 					hasLast = true;
