@@ -358,7 +358,7 @@ internal partial struct LabelLayoutHelper
 					firstY = rowPoint.Y;
 					hasFirst = true;
 				}
-				else if (rowIndex == seriesTotal - 1)
+				else if (rowIndex == seriesPoints.Count - 1)
 				{
 					lastY = rowPoint.Y;
 					hasLast = true;
