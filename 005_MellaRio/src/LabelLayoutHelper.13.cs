@@ -434,15 +434,13 @@ internal partial struct LabelLayoutHelper
                     }
                 }
 
-                // Open comes from the first processed series and close from the one whose index
-                // equals the total series count minus one. With fewer processed series, close may
-                // never be set and no bar is drawn.
+                // Open comes from the first collected list and close from the last one.
                 if (seriesIndex == 0)
                 {
                     openY = location.Y;
                     hasOpen = true;
                 }
-                else if (seriesIndex == allSeriesCount - 1)
+                else if (seriesIndex == seriesPoints.Count - 1)
                 {
                     closeY = location.Y;
                     hasClose = true;
