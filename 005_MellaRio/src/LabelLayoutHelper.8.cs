@@ -358,14 +358,13 @@ internal partial struct LabelLayoutHelper
                     }
                 }
 
-                // The up/down bar runs from the first collected series to the one whose position
-                // equals the chart's total series count minus one.
+                // Open comes from the first collected list and close from the last one.
                 if (position == 0)
                 {
                     firstY = location.Y;
                     hasFirst = true;
                 }
-                else if (position == seriesCount - 1)
+                else if (position == seriesPoints.Count - 1)
                 {
                     lastY = location.Y;
                     hasLast = true;
