@@ -426,15 +426,13 @@ internal partial struct LabelLayoutHelper
 					}
 				}
 
-				// Up/down bars compare the first stacked series with the one at seriesCount - 1,
-				// counted over all series in the chart, so a skipped or missing last series means
-				// no bar.
+				// Open comes from the first collected list and close from the last one.
 				if (index == 0)
 				{
 					first = location.Y;
 					hasFirst = true;
 				}
-				else if (index == seriesCount - 1)
+				else if (index == seriesPoints.Count - 1)
 				{
 					last = location.Y;
 					hasLast = true;
