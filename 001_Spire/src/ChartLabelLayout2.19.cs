@@ -150,6 +150,7 @@ internal partial struct ChartLabelLayout2 {
                     }
                     DataPoint3 point = points.aeog(pointIndex);
                     if (point == null || point.__n5feceb66ffc86f38d952786c()) {
+                        paths.Add(null);
                         continue;
                     }
 
