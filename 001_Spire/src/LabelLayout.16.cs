@@ -369,6 +369,7 @@ internal partial class LabelLayout
                     DataPoint2 point = category.ᜁ(pointIndex);
                     if (point == null || point.ᜁ())
                     {
+                        groups.Add(null);
                         continue;
                     }
 
