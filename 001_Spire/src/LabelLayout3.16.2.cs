@@ -170,6 +170,7 @@ internal partial struct LabelLayout3
 					DataPoint point = values.GetPoint(pointIndex);
 					if (point == null || point.IsEmpty())
 					{
+						segments.Add(null);
 						continue;
 					}
 					double scaled = valueAxis.ScaleValue(point.GetValue());
