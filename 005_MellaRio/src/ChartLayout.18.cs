@@ -180,6 +180,7 @@ internal partial struct ChartLayout
 					DataPoint2 point = points.GetPoint(pointIndex);
 					if (point == null || point.IsEmpty())
 					{
+						pointLists.Add(null);
 						continue;
 					}
 					double value = valueAxis.Transform(point.GetValue());
