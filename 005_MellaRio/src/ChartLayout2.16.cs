@@ -344,6 +344,7 @@ internal partial struct ChartLayout2
                     DataPoint3 point = ser_bvalueable.GetAt(point_idx);
                     if (point == null || point.IsEmpty())
                     {
+                        segments.Add(null);
                         continue;
                     }
 
