@@ -167,6 +167,7 @@ internal partial struct ChartLayout2
                     DataPoint3 point = points.GetAt(pointIndex);
                     if (point == null || point.__n5feceb66ffc86f38d952786c())
                     {
+                        segments.Add(null);
                         continue;
                     }
                     double value = valueSeries.__ne7f6c011776e8db7cd330b54(point.__n8527a891e224136950ff32ca());
