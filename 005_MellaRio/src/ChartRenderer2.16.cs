@@ -350,6 +350,7 @@ internal partial struct ChartRenderer2
                     DataPoint3 point = samples.GetSample(sampleIndex);
                     if (point == null || point.IsEmpty())
                     {
+                        segments.Add(null);
                         continue;
                     }
                     double value = valueAxis.ScaleValue(point.GetValue());
