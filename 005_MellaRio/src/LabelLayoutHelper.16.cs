@@ -327,6 +327,7 @@ internal partial struct LabelLayoutHelper
                     DataPoint3 point = points.GetItem(pointIndex);
                     if (point == null || point.IsEmpty())
                     {
+                        paths.Add(null);
                         continue;
                     }
 
