@@ -174,6 +174,7 @@ internal partial struct LabelLayoutHelper
 					DataPoint3 point = points.GetItem(pointIndex);
 					if (point == null || point.IsHidden())
 					{
+						segments.Add(null);
 						continue;
 					}
 					double value = valueAxis.TransformValue(point.GetValue());
