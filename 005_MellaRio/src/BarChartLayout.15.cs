@@ -14,6 +14,9 @@ internal partial struct BarChartLayout
         float gapWidth = area.__nb7a56873cd771f2c446d369b() / 100f;
         float overlap = area.__n5f9c4ab08cac7457e9111a30() / 100f;
         ArrayList labels = new ArrayList();
+        double maxValue = valueAxis.__n3fdba35f04dc8c462986c992() ? valueAxis.aqng(valueAxis.__nb17ef6d19c7a5b1ee83b907c()) : valueAxis.__nb17ef6d19c7a5b1ee83b907c();
+        double minValue = valueAxis.__n3fdba35f04dc8c462986c992() ? valueAxis.aqng(valueAxis.__nf5ca38f748a1d6eaf726b8a4()) : valueAxis.__nf5ca38f748a1d6eaf726b8a4();
+        crossValue = valueAxis.__n3fdba35f04dc8c462986c992() ? valueAxis.aqng(crossValue) : crossValue;
         AxisScale scale = categoryAxis.__nd4735e3a265e16eee03f5971();
         int minimum = (int)categoryAxis.__nf5ca38f748a1d6eaf726b8a4();
         int maximum = (int)categoryAxis.__nb17ef6d19c7a5b1ee83b907c();
@@ -114,7 +117,7 @@ internal partial struct BarChartLayout
                     // share of the axis span, scaled to the plot height; with a crossing value of
                     // 0, a value of 25 and an axis of 0 to 100 on a 200-unit height, it is -50, so
                     // a bar above the crossing line gets a negative height.
-                    float height = (float)(crossValue - pointValue) / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * area.akbf().aftf();
+                    float height = (float)(crossValue - pointValue) / (float)(maxValue - minValue) * area.akbf().aftf();
                     if (valueAxis.__n2c624232cdd221771294dfbb())
                     {
                         height = -height;
@@ -195,7 +198,7 @@ internal partial struct BarChartLayout
                     }
 
                     double pointValue = valueAxis.__n4e07408562bedb8b60ce05c1(point.__n8527a891e224136950ff32ca());
-                    float height = (float)(crossValue - pointValue) / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * area.akbf().aftf();
+                    float height = (float)(crossValue - pointValue) / (float)(maxValue - minValue) * area.akbf().aftf();
                     if (valueAxis.__n2c624232cdd221771294dfbb())
                     {
                         height = -height;
