@@ -15,6 +15,9 @@ internal partial struct ChartLayout2
         float depth_gap = A_1.GetGapDepth() / 100f;
         float gap_scale = A_1.GetGapWidth() / 100f;
         ArrayList atr = new ArrayList();
+        double maxvalue = yvalue.IsLogScale() ? MathHelper.ToLog10(yvalue.GetMaximum()) : yvalue.GetMaximum();
+        double minvalue = yvalue.IsLogScale() ? MathHelper.ToLog10(yvalue.GetMinimum()) : yvalue.GetMinimum();
+        A_3 = yvalue.IsLogScale() ? MathHelper.ToLog10(A_3) : A_3;
 
         int lblEnd = (int)xvalue.GetMaximum();
         int lblstamp = (int)xvalue.GetMinimum();
@@ -100,7 +103,7 @@ internal partial struct ChartLayout2
                     // fraction of the axis span times the plot's value length. With min 0, max
                     // 100, A_3 = 0, value 25 and a value length of 200, the height is -50. A zero
                     // span (max == min) divides by zero and gives an infinite or NaN height.
-                    float height = (float)(A_3 - scaled) / (float)(yvalue.GetMaximum() - yvalue.GetMinimum()) * A_1.GetPlotBounds().GetValueLength();
+                    float height = (float)(A_3 - scaled) / (float)(maxvalue - minvalue) * A_1.GetPlotBounds().GetValueLength();
                     if (yvalue.IsReversed())
                     {
                         // A reversed value axis grows the other way, so only the sign is flipped;
@@ -166,7 +169,7 @@ internal partial struct ChartLayout2
 
                     //to get the height
                     double scaled = yvalue.ToScaleValue(point.GetValue());
-                    float height = (float)(A_3 - scaled) / (float)(yvalue.GetMaximum() - yvalue.GetMinimum()) * A_1.GetPlotBounds().GetValueLength();
+                    float height = (float)(A_3 - scaled) / (float)(maxvalue - minvalue) * A_1.GetPlotBounds().GetValueLength();
                     if (yvalue.IsReversed())
                     {
                         height = -height;
