@@ -17,6 +17,9 @@ internal partial struct ChartRenderer2
         float gapDepth = model.GetGapDepth() / 100f;
         float gapWidth = model.GetGapWidth() / 100f;
         ArrayList entries = new ArrayList();
+        double axisMax = valueAxis.IsLogScale() ? MathHelper2.Log10(valueAxis.GetMaximum()) : valueAxis.GetMaximum();
+        double axisMin = valueAxis.IsLogScale() ? MathHelper2.Log10(valueAxis.GetMinimum()) : valueAxis.GetMinimum();
+        baseValue = valueAxis.IsLogScale() ? MathHelper2.Log10(baseValue) : baseValue;
         int maxCategory = (int)categoryAxis.GetMaximum();
         int minCategory = (int)categoryAxis.GetMinimum();
         ScaleInfo baseUnit = categoryAxis.GetBaseUnit();
@@ -88,7 +91,7 @@ internal partial struct ChartRenderer2
                     double value = valueAxis.ScaleValue(point.GetValue());
                     // Height is the distance from baseValue, scaled to the plot height. A reversed
                     // value axis flips its sign.
-                    float height = (float)(baseValue - value) / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * model.GetPlotArea().GetHeight();
+                    float height = (float)(baseValue - value) / (float)(axisMax - axisMin) * model.GetPlotArea().GetHeight();
                     if (valueAxis.IsReversed())
                     {
                         height = -height;
@@ -148,7 +151,7 @@ internal partial struct ChartRenderer2
                         continue;
                     }
                     double value = valueAxis.ScaleValue(point.GetValue());
-                    float height = (float)(baseValue - value) / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * model.GetPlotArea().GetHeight();
+                    float height = (float)(baseValue - value) / (float)(axisMax - axisMin) * model.GetPlotArea().GetHeight();
                     if (valueAxis.IsReversed())
                     {
                         height = -height;
