@@ -18,6 +18,9 @@ internal partial struct LabelLayoutHelper
         float gapDepth = chart.GetGapDepth() / 100f;
         float gapWidth = chart.GetGapWidth() / 100f;
         ArrayList items = new ArrayList();
+        double axisMax = valueAxis.IsLogarithmic() ? MathUtil.Log10(valueAxis.GetMaxValue()) : valueAxis.GetMaxValue();
+        double axisMin = valueAxis.IsLogarithmic() ? MathUtil.Log10(valueAxis.GetMinValue()) : valueAxis.GetMinValue();
+        baseValue = valueAxis.IsLogarithmic() ? MathUtil.Log10(baseValue) : baseValue;
         int maxDate = (int)categoryAxis.GetMaxValue();
         int minDate = (int)categoryAxis.GetMinValue();
         AxisScale scale = categoryAxis.GetScale();
@@ -86,7 +89,7 @@ internal partial struct LabelLayoutHelper
                     // The height is the signed distance from baseValue to the value as a share of
                     // the axis range, scaled to plot height. With base 0, value 50, range 0..100
                     // and height 200 it is -100. A zero range divides by zero.
-                    float height = (float)(baseValue - value) / (float)(valueAxis.GetMaxValue() - valueAxis.GetMinValue()) * chart.GetPlotArea().GetHeight();
+                    float height = (float)(baseValue - value) / (float)(axisMax - axisMin) * chart.GetPlotArea().GetHeight();
                     if (valueAxis.IsReversed())
                     {
                         // Negating flips the bar for a reversed value axis.
@@ -145,7 +148,7 @@ internal partial struct LabelLayoutHelper
                     }
 
                     double value = valueAxis.ToAxisValue(point.GetValue());
-                    float height = (float)(baseValue - value) / (float)(valueAxis.GetMaxValue() - valueAxis.GetMinValue()) * chart.GetPlotArea().GetHeight();
+                    float height = (float)(baseValue - value) / (float)(axisMax - axisMin) * chart.GetPlotArea().GetHeight();
                     if (valueAxis.IsReversed())
                     {
                         height = -height;
