@@ -778,7 +778,10 @@ internal partial struct ChartLayout
                         anchor.X -= endLength;
                     }
                 }
-                errorBars.Arrange(anchor, plusLength, minusLength);
+                if (errorBars != null)
+                {
+                    errorBars.Arrange(anchor, plusLength, minusLength);
+                }
                 float x;
                 // The left edge is at baseX + endLength - length when the stack grows right from
                 // baseX, and at baseX - endLength when it grows left.
@@ -1103,7 +1106,10 @@ internal partial struct ChartLayout
                         anchor.X -= endLength;
                     }
                 }
-                errorBars.Arrange(anchor, plusLength, minusLength);
+                if (errorBars != null)
+                {
+                    errorBars.Arrange(anchor, plusLength, minusLength);
+                }
                 float x;
                 if (!valueAxis.IsReversed())
                 {
