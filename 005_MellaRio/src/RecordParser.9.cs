@@ -161,7 +161,7 @@ using System.Collections;
                         lastRow = System.BitConverter.ToUInt16(data, pos + 3);
                         firstColumn = data[pos + 5];
                         lastColumn = data[pos + 7];
-                        for (int row = firstRow; row < lastRow; row++)
+                        for (int row = firstRow; row <= lastRow; row++)
                         {
                             rowCells = workbook.ovd(row);
                             if (rowCells == null)
@@ -216,7 +216,7 @@ using System.Collections;
                         firstColumn = (data[pos + 6] & 0x40) != 0 ? (byte)(columnOffset + relativeColumn) : relativeColumn;
                         lastRow = (data[pos + 8] & 0x80) != 0 ? (ushort)(rowOffset + relativeLastRow) : relativeLastRow;
                         lastColumn = (data[pos + 8] & 0x40) != 0 ? (byte)(columnOffset + relativeLastColumn) : relativeLastColumn;
-                        for (int row = firstRow; row < lastRow; row++)
+                        for (int row = firstRow; row <= lastRow; row++)
                         {
                             rowCells = workbook.ovd(row);
                             if (rowCells == null)
@@ -267,7 +267,7 @@ using System.Collections;
                         if (bookIndex == context.juu() && sheetIndex >= 0 && sheetIndex <= context.Count)
                         {
                             sheet = context.ᜊ(sheetIndex).gvx();
-                            for (int row = firstRow; row < lastRow; row++)
+                            for (int row = firstRow; row <= lastRow; row++)
                             {
                                 rowCells = sheet.ovd(row);
                                 if (rowCells == null)
