@@ -157,7 +157,7 @@ internal partial class RecordScanner
                         int lastRow = System.BitConverter.ToUInt16(data, pos + 3);
                         int firstCol = data[pos + 5];
                         int lastCol = data[pos + 7];
-                        for (int row = firstRow; row < lastRow; row++)
+                        for (int row = firstRow; row <= lastRow; row++)
                         {
                             Cell3 cellRow = resolver.GetRow(row);
                             if (cellRow == null)
@@ -222,7 +222,7 @@ internal partial class RecordScanner
                         int firstCol = (data[pos + 6] & 64) != 0 ? (byte)(colOffset + rawFirstCol) : rawFirstCol;
                         int lastRow = (data[pos + 8] & 128) != 0 ? (ushort)(rowOffset + rawLastRow) : rawLastRow;
                         int lastCol = (data[pos + 8] & 64) != 0 ? (byte)(colOffset + rawLastCol) : rawLastCol;
-                        for (int row = firstRow; row < lastRow; row++)
+                        for (int row = firstRow; row <= lastRow; row++)
                         {
                             Cell3 cellRow = resolver.GetRow(row);
                             if (cellRow == null)
@@ -277,7 +277,7 @@ internal partial class RecordScanner
                         if (bookIndex == context.LocalBookIndex() && sheetIndex >= 0 && sheetIndex < context.Count)
                         {
                             BlobResolver sheetResolver = context.GetWorksheet(sheetIndex).GetResolver();
-                            for (int row = firstRow; row < lastRow; row++)
+                            for (int row = firstRow; row <= lastRow; row++)
                             {
                                 Cell3 cellRow = sheetResolver.GetRow(row);
                                 if (cellRow == null)
