@@ -205,7 +205,7 @@ internal partial class InstructionPatcher
 
     private static void MarkRange(Workbook2 cells, int firstRow, int lastRow, int firstColumn, int lastColumn, ArrayList dirtyCells)
     {
-        for (int row = firstRow; row < lastRow; row++)
+        for (int row = firstRow; row <= lastRow; row++)
         {
             CellCursor line = cells.GetRow(row);
             if (line == null)
