@@ -326,12 +326,12 @@ partial class PacketSerializer
         int value = 0;
         int index = 0;
 
-        // Reads at most four bytes; a byte above 128 adds its full value at the current shift and
+        // Reads at most four bytes; a byte below 128 adds its full value at the current shift and
         // ends the read.
         while (index < 4)
         {
 
-            if (data[offset] <= 128)
+            if (data[offset] >= 128)
             {
 
                 value = value + ((data[offset++] & 0x7f) << (index * 7));
@@ -363,7 +363,7 @@ partial class PacketSerializer
         {
 
             current = reader.ReadByte();
-            if (current <= 128)
+            if (current >= 128)
             {
 
                 value += (current & 0x7f) << (index * 7);
