@@ -41,9 +41,8 @@ internal class StringList
 
 	public void Save(Stream stream)
 	{
-		// The size that was read is written back, but no bytes are written for any extra header
-		// fields.
-		BinaryHelper2.smethod_3(stream, headerSize);
+		// The default size is written, as no bytes are written for any extra header fields.
+		BinaryHelper2.smethod_3(stream, DefaultHeaderSize);
 		int count = strings.Count;
 		BinaryHelper2.smethod_3(stream, count);
 		for (int i = 0; i < count; i++)
