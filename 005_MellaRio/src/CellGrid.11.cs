@@ -16,6 +16,10 @@ internal partial class CellGrid : IEnumerable
         if (height >= column)
         {
             height -= (short)count;
+            if (height < column)
+            {
+                height = (short)(column > 0 ? column - 1 : 0);
+            }
         }
         agow.ShiftCells(column, count);
         // Formulas and the loj() items on other sheets are moved only when asked; this sheet
