@@ -14,6 +14,10 @@ internal partial class RecordTable3
         if (defaultFormat >= column)
         {
             defaultFormat -= (short)count;
+            if (defaultFormat < column)
+            {
+                defaultFormat = (short)(column > 0 ? column - 1 : 0);
+            }
         }
         agpr.RemoveColumns(column, count);
         if (updateOtherSheets)
