@@ -91,7 +91,7 @@ internal partial class CellGrid : IEnumerable
 		{
 			A_2 = GetRow(0);
 		}
-		if (A_2 == -1)
+		if (A_2 == -1 || A_2 < A_0)
 		{
 			return;
 		}
