@@ -94,7 +94,7 @@ internal partial class RecordTable3
 		{
 			lastRow = this.GetCount(0);
 		}
-		if (lastRow == -1)
+		if (lastRow == -1 || lastRow < firstRow)
 		{
 			return;
 		}
