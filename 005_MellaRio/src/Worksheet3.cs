@@ -6205,7 +6205,7 @@ listObjects.RemoveAt(index--);
             {
                 lastRow = this.GetColumnWidthDefault(0);
             }
-            if (lastRow == -1)
+            if (lastRow == -1 || lastRow < firstRow)
             {
                 return;
             }
