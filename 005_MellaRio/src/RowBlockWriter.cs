@@ -421,7 +421,7 @@ internal class RowBlockWriter
 
             // Replaces the first row entry size with the distance from the end of the row entries
             // back to the first row entry.
-            dbCellTimes[1] = (uint)((uint)dbCellTimes[1] - dbCellTimes_SteramTemp.Position);
+            dbCellTimes[1] = (uint)(dbCellTimes_SteramTemp.Position - (uint)dbCellTimes[1]);
             // When the block has cells, the last offset points past the final cell and is dropped;
             // with none, only the start and first-row entries remain.
             if (dbCellTimes_Stream.Length >= 1)
