@@ -357,7 +357,7 @@ internal partial class BondCalculator
 
 	private static DateTime PreviousCouponDate(DateTime settlement, DateTime maturity, int frequency, int basis)
 	{
-		// endOfMonth is computed here but the month adder ignores it.
+		// endOfMonth is computed here and passed to the month adder.
 		bool endOfMonth = DaysInMonth(settlement.Year, settlement.Month) == settlement.Day;
 		// A negative step means the coupon schedule is generated backward from maturity.
 		int months = -12 / frequency;
@@ -393,12 +393,17 @@ internal partial class BondCalculator
 	}
 
 	/// <summary>
-	/// Basis and endOfMonth are ignored; the result is DateTime.AddMonths, which clamps to the last
-	/// valid day (Jan 31 plus 1 month gives Feb 28 or 29).
+	/// Basis is ignored; the result is DateTime.AddMonths, which clamps to the last valid day (Jan
+	/// 31 plus 1 month gives Feb 28 or 29). With endOfMonth, a date at month end stays at month end.
 	/// </summary>
 	private static DateTime AddCouponMonths(DateTime date, int months, int basis, bool endOfMonth)
 	{
-		return date.AddMonths(months);
+		DateTime result = date.AddMonths(months);
+		if (endOfMonth && IsLastDayOfMonth(date))
+		{
+			return new DateTime(result.Year, result.Month, DaysInMonth(result.Year, result.Month));
+		}
+		return result;
 	}
 
 	internal static object OddFirstCouponPrice(DateTime issue, DateTime firstInterest, DateTime settlement, double rate, double par, int frequency, int basis)
@@ -1493,9 +1498,9 @@ internal partial class BondCalculator
 		DateTime previous = (DateTime)PreviousCouponDateChecked(settlement, maturity, frequency, basis);
 		double accruedDays = DayCount(previous, settlement, 1, basis);
 		double periodDays = (double)CouponPeriodDays(settlement, maturity, frequency, basis);
-		// The extra day added here makes remainingDays one larger than in the price calculation;
-		// the single-coupon formula below divides by it.
-		double remainingDays = periodDays - accruedDays + 1.0;
+		// remainingDays matches the price calculation; the single-coupon formula below divides by
+		// it.
+		double remainingDays = periodDays - accruedDays;
 		double result = 0.0;
 		// Closed form for the last coupon period; with more coupons the yield is searched for
 		// numerically from a 5% start.
@@ -1742,6 +1747,10 @@ internal partial class BondCalculator
 
 	internal static double LogGrowthRate(double rate, double payment, double presentValue, double futureValue, double type)
 	{
+		if (rate == 0.0)
+		{
+			return -(presentValue + futureValue) / payment;
+		}
 		double ratio = (payment * (1.0 + rate * type) / rate - futureValue) / (presentValue + payment * (1.0 + rate * type) / rate);
 		return Math.Log(ratio, 1.0 + rate);
 	}
@@ -1800,7 +1809,7 @@ internal partial class BondCalculator
 			depreciation = Math.Min((cost - total) * rate, cost - total - salvage);
 			total += depreciation;
 		}
-		return depreciation - depreciation * (period - lastPeriod);
+		return depreciation - depreciation * Math.Abs(period - lastPeriod);
 	}
 
 	/// <summary>
@@ -1887,7 +1896,7 @@ internal partial class BondCalculator
 		double whole = (int)decimalDollar;
 		double remainder = decimalDollar % 1.0;
 		// Example: 1.125 with fraction 16 gives 1 + 0.125*16/100 = 1.02.
-		double result = whole + remainder * fraction / 100.0;
+		double result = whole + remainder * fraction / Math.Pow(10.0, Math.Ceiling(Math.Log10(fraction)));
 		return result;
 	}
 
