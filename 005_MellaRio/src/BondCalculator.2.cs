@@ -489,9 +489,9 @@ internal partial class BondCalculator
 		// that the last period takes the rest.
 		double depreciation = NearlyEqual(periodsLeft, 2.0) ? remaining * 0.5 : remaining * rate;
 		rate = NearlyEqual(periodsLeft, 2.0) ? 1.0 : rate;
-		// Once the remaining value is below salvage, the charge is the excess over salvage, never
-		// negative.
-		if (remaining < salvage)
+		// Once the charge would take the remaining value below salvage, the charge is the excess
+		// over salvage, never negative.
+		if (remaining - depreciation < salvage)
 		{
 			amount = remaining - salvage < 0.0 ? 0.0 : remaining - salvage;
 		}
