@@ -213,16 +213,16 @@ internal partial struct DrawingHelper
                     switch (horizontal)
                     {
                         case AnchorMode.Center:
-                            bounds = new RectangleF(bounds.Width / 2f - columnWidth / 2f, bounds.Y, columnWidth, bounds.Height);
+                            bounds = new RectangleF(bounds.X + bounds.Width / 2f - columnWidth / 2f, bounds.Y, columnWidth, bounds.Height);
                             break;
                         case AnchorMode.Left:
-                            bounds = new RectangleF(bounds.X, bounds.Height / 2f - stackHeight / 2f, columnWidth, bounds.Height);
+                            bounds = new RectangleF(bounds.X, bounds.Y + bounds.Height / 2f - stackHeight / 2f, columnWidth, bounds.Height);
                             break;
                         case AnchorMode.Right:
-                            bounds = new RectangleF(bounds.Width - columnWidth / 2f, bounds.Height / 2f - stackHeight / 2f, columnWidth, bounds.Height);
+                            bounds = new RectangleF(bounds.X + bounds.Width - columnWidth / 2f, bounds.Y + bounds.Height / 2f - stackHeight / 2f, columnWidth, bounds.Height);
                             break;
                         case AnchorMode.Justify:
-                            bounds = new RectangleF(bounds.Width - columnWidth, bounds.Height / 2f - stackHeight / 2f, columnWidth, bounds.Height);
+                            bounds = new RectangleF(bounds.X + bounds.Width - columnWidth, bounds.Y + bounds.Height / 2f - stackHeight / 2f, columnWidth, bounds.Height);
                             break;
                     }
                     break;
@@ -236,13 +236,13 @@ internal partial struct DrawingHelper
                             bounds = new RectangleF(bounds.X, bounds.Y, columnWidth, bounds.Height);
                             break;
                         case AnchorMode.Center:
-                            bounds = new RectangleF(bounds.Width / 2f - columnWidth / 2f, bounds.Y, columnWidth, bounds.Height);
+                            bounds = new RectangleF(bounds.X + bounds.Width / 2f - columnWidth / 2f, bounds.Y, columnWidth, bounds.Height);
                             break;
                         case AnchorMode.Right:
-                            bounds = new RectangleF(bounds.Width - columnWidth / 2f, bounds.Y, columnWidth, bounds.Height);
+                            bounds = new RectangleF(bounds.X + bounds.Width - columnWidth / 2f, bounds.Y, columnWidth, bounds.Height);
                             break;
                         case AnchorMode.Justify:
-                            bounds = new RectangleF(bounds.Width - columnWidth, bounds.Y, columnWidth, bounds.Height);
+                            bounds = new RectangleF(bounds.X + bounds.Width - columnWidth, bounds.Y, columnWidth, bounds.Height);
                             break;
                     }
                     break;
@@ -251,16 +251,16 @@ internal partial struct DrawingHelper
                     switch (horizontal)
                     {
                         case AnchorMode.Left:
-                            bounds = new RectangleF(bounds.X, bounds.Height / 2f, columnWidth, bounds.Height);
+                            bounds = new RectangleF(bounds.X, bounds.Y + bounds.Height / 2f, columnWidth, bounds.Height);
                             break;
                         case AnchorMode.Center:
-                            bounds = new RectangleF(bounds.Width / 2f - columnWidth / 2f, bounds.Height / 2f, columnWidth, bounds.Height);
+                            bounds = new RectangleF(bounds.X + bounds.Width / 2f - columnWidth / 2f, bounds.Y + bounds.Height / 2f, columnWidth, bounds.Height);
                             break;
                         case AnchorMode.Right:
-                            bounds = new RectangleF(bounds.Width - columnWidth / 2f, bounds.Height / 2f, columnWidth, bounds.Height);
+                            bounds = new RectangleF(bounds.X + bounds.Width - columnWidth / 2f, bounds.Y + bounds.Height / 2f, columnWidth, bounds.Height);
                             break;
                         case AnchorMode.Justify:
-                            bounds = new RectangleF(bounds.Width - columnWidth, bounds.Height / 2f, columnWidth, bounds.Height);
+                            bounds = new RectangleF(bounds.X + bounds.Width - columnWidth, bounds.Y + bounds.Height / 2f, columnWidth, bounds.Height);
                             break;
                     }
                     break;
