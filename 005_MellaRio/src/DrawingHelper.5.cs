@@ -196,21 +196,20 @@ internal partial struct DrawingHelper
         }
 
         RectangleF result = default(RectangleF);
-        // Comparisons are strict. If either extent exactly equals the shape's side, no branch
-        // runs, and result stays an empty rectangle at the origin before inflation.
+        // An extent exactly equal to the shape's side keeps that side.
         if (width > shape.GetWidth() && height > shape.GetHeight())
         {
             result = new RectangleF(shape.GetLeft(), shape.GetTop(), width, height);
         }
-        else if (width > shape.GetWidth() && height < shape.GetHeight())
+        else if (width > shape.GetWidth() && height <= shape.GetHeight())
         {
             result = new RectangleF(shape.GetLeft(), shape.GetTop(), width, shape.GetBounds().Height);
         }
-        else if (width < shape.GetWidth() && height > shape.GetHeight())
+        else if (width <= shape.GetWidth() && height > shape.GetHeight())
         {
             result = new RectangleF(shape.GetLeft(), shape.GetTop(), shape.GetBounds().Width, height);
         }
-        else if (width < shape.GetWidth() && height < shape.GetHeight())
+        else if (width <= shape.GetWidth() && height <= shape.GetHeight())
         {
             RectangleF bounds = shape.GetBounds();
             result = new RectangleF(shape.GetLeft(), shape.GetTop(), bounds.Width, bounds.Height);
