@@ -1557,20 +1557,20 @@ internal struct GraphicsHelper
 		}
 		RectangleF rect = default(RectangleF);
 		// Each axis grows to the pointer's reach if that passes the shape. A value exactly equal
-		// to the shape size matches no branch and leaves the rectangle empty.
+		// to the shape size keeps that size.
 		if (num > shape.Width() && num2 > shape.Height())
 		{
 			rect = new RectangleF(shape.Left(), shape.Top(), num, num2);
 		}
-		else if (num > shape.Width() && num2 < shape.Height())
+		else if (num > shape.Width() && num2 <= shape.Height())
 		{
 			rect = new RectangleF(shape.Left(), shape.Top(), num, shape.Frame().Height);
 		}
-		else if (num < shape.Width() && num2 > shape.Height())
+		else if (num <= shape.Width() && num2 > shape.Height())
 		{
 			rect = new RectangleF(shape.Left(), shape.Top(), shape.Frame().Width, num2);
 		}
-		else if (num < shape.Width() && num2 < shape.Height())
+		else if (num <= shape.Width() && num2 <= shape.Height())
 		{
 			rect = new RectangleF(shape.Left(), shape.Top(), shape.Frame().Width, shape.Frame().Height);
 		}
