@@ -234,21 +234,20 @@ internal partial struct BoundsCalculator
    }
 
    /// <summary>
-   /// Each channel is shifted by the integer part of shift, clamped to 0..255, then multiplied by
-   /// factor. Alpha is kept.
+   /// Each channel is shifted by the integer part of shift, multiplied by factor, then clamped to
+   /// 0..255. Alpha is kept.
    /// </summary>
    private static System.Drawing.Color ScaleColor(FillSpec fill, float factor, float shift)
    {
       System.Drawing.Color color = fill.adeq();
       float alpha = color.A;
       float red = color.R + (int)shift;
-      // Clamping happens before the scaling, so a factor above 1 can push a channel past 255,
-      // which Color.FromArgb rejects. Callers must keep factor within 0..1 for bright channels.
-      red = (float)(Math.Max(0f, Math.Min(red, 255f)) * factor);
+      // Clamping happens after the scaling, so a factor above 1 saturates a channel at 255.
+      red = (float)Math.Max(0f, Math.Min(red * factor, 255f));
       float green = color.G + (int)shift;
-      green = (float)(Math.Max(0f, Math.Min(green, 255f)) * factor);
+      green = (float)Math.Max(0f, Math.Min(green * factor, 255f));
       float blue = color.B + (int)shift;
-      blue = (float)(Math.Max(0f, Math.Min(blue, 255f)) * factor);
+      blue = (float)Math.Max(0f, Math.Min(blue * factor, 255f));
       return System.Drawing.Color.FromArgb((int)alpha, (int)red, (int)green, (int)blue);
    }
 
