@@ -271,15 +271,14 @@ internal partial struct DrawingHelper
     {
         Color color = fill.GetColor();
         float alpha = color.A;
-        // The offset is truncated to an integer, added, and clamped to 0..255 before the factor is
-        // applied. A factor above 1 can therefore push a channel past 255, and Color.FromArgb then
-        // throws. Alpha is never adjusted.
+        // The offset is truncated to an integer, added, and clamped to 0..255 after the factor is
+        // applied, so a factor above 1 saturates a channel at 255. Alpha is never adjusted.
         float red = color.R + (int)offset;
-        red = (float)(Math.Max(0f, Math.Min(red, 255f)) * factor);
+        red = (float)Math.Max(0f, Math.Min(red * factor, 255f));
         float green = color.G + (int)offset;
-        green = (float)(Math.Max(0f, Math.Min(green, 255f)) * factor);
+        green = (float)Math.Max(0f, Math.Min(green * factor, 255f));
         float blue = color.B + (int)offset;
-        blue = (float)(Math.Max(0f, Math.Min(blue, 255f)) * factor);
+        blue = (float)Math.Max(0f, Math.Min(blue * factor, 255f));
         return Color.FromArgb((int)alpha, (int)red, (int)green, (int)blue);
     }
 
