@@ -49,11 +49,11 @@ internal struct DrawingStyles
         Color color = style.FillColor();
         float alpha = color.A;
         float red = color.R + (int)offset;
-        red = Math.Max(0f, Math.Min(red, 255f)) * factor;
+        red = Math.Max(0f, Math.Min(red * factor, 255f));
         float green = color.G + (int)offset;
-        green = Math.Max(0f, Math.Min(green, 255f)) * factor;
+        green = Math.Max(0f, Math.Min(green * factor, 255f));
         float blue = color.B + (int)offset;
-        blue = Math.Max(0f, Math.Min(blue, 255f)) * factor;
+        blue = Math.Max(0f, Math.Min(blue * factor, 255f));
         return Color.FromArgb((int)alpha, (int)red, (int)green, (int)blue);
     }
 
