@@ -66,8 +66,8 @@ internal partial class FillStyle2
     }
 
     /// <summary>
-    /// Takes the first stop of the outline fill, adds the offset to each channel, clamps to 0..255,
-    /// then scales by factor; alpha is kept unchanged.
+    /// Takes the first stop of the outline fill, adds the offset to each channel, scales by factor,
+    /// then clamps to 0..255; alpha is kept unchanged.
     /// </summary>
     private static Color GetSolidColor(ShapeStyle2 style, float factor, float offset)
     {
@@ -76,11 +76,11 @@ internal partial class FillStyle2
 
         float a = color.A;
         float r = color.R + (int)offset;
-        r = Math.Max(0f, Math.Min(r, 255f)) * factor;
+        r = Math.Max(0f, Math.Min(r * factor, 255f));
         float g = color.G + (int)offset;
-        g = Math.Max(0f, Math.Min(g, 255f)) * factor;
+        g = Math.Max(0f, Math.Min(g * factor, 255f));
         float b = color.B + (int)offset;
-        b = Math.Max(0f, Math.Min(b, 255f)) * factor;
+        b = Math.Max(0f, Math.Min(b * factor, 255f));
         return Color.FromArgb((int)a, (int)r, (int)g, (int)b);
     }
 
