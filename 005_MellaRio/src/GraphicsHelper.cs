@@ -1659,18 +1659,18 @@ internal struct GraphicsHelper
 	}
 
 	/// <summary>
-	/// Shifts each channel by an integer offset, clamps it to 0..255, then scales it. The factor
-	/// must keep the product within 0..255, because Color.FromArgb rejects larger values.
+	/// Shifts each channel by an integer offset, scales it, then clamps it to 0..255, so a factor
+	/// above 1 saturates a channel at 255.
 	/// </summary>
 	private static Color GetAdjustedFillColor(FillFormat fill, float factor, float offset)
 	{
 		Color result = fill.GetColor();
 		float num = result.R + (int)offset;
-		num = Math.Max(0f, Math.Min(num, 255f)) * factor;
+		num = Math.Max(0f, Math.Min(num * factor, 255f));
 		float num2 = result.G + (int)offset;
-		num2 = Math.Max(0f, Math.Min(num2, 255f)) * factor;
+		num2 = Math.Max(0f, Math.Min(num2 * factor, 255f));
 		float num3 = result.B + (int)offset;
-		num3 = Math.Max(0f, Math.Min(num3, 255f)) * factor;
+		num3 = Math.Max(0f, Math.Min(num3 * factor, 255f));
 		return Color.FromArgb((int)result.A, (int)num, (int)num2, (int)num3);
 	}
 
