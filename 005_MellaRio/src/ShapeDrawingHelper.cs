@@ -1498,13 +1498,13 @@ internal struct ShapeDrawingHelper
 		gridColor = colorScale.GetColor();
 		a = gridColor.A;
 		r = gridColor.R + (int)tint;
-		r = (float)(Math.Max(0f, Math.Min(r, 255f)) * brightness);
+		r = (float)Math.Max(0f, Math.Min(r * brightness, 255f));
 
 		g = gridColor.G + (int)tint;
-		g = (float)(Math.Max(0f, Math.Min(g, 255f)) * brightness);
+		g = (float)Math.Max(0f, Math.Min(g * brightness, 255f));
 
 		b = gridColor.B + (int)tint;
-		b = (float)(Math.Max(0f, Math.Min(b, 255f)) * brightness);
+		b = (float)Math.Max(0f, Math.Min(b * brightness, 255f));
 		return Color.FromArgb((int)a, (int)r, (int)g, (int)b);
 
 	}
