@@ -301,15 +301,15 @@ internal partial struct ShapeGeometry2
 	{
 		Color color = A_0.aegh();
 		float single = color.A;
-		// A_2 is truncated, added, and clamped to 0..255, then scaled by A_1, while alpha is kept.
-		// Example: R 200, A_2 80.7, A_1 0.5 gives 255 * 0.5, truncated to 127. An A_1 above 1 can
-		// exceed 255, and Color.FromArgb then throws ArgumentException.
+		// A_2 is truncated, added, scaled by A_1, and clamped to 0..255, while alpha is kept.
+		// Example: R 200, A_2 80.7, A_1 0.5 gives 280 * 0.5, truncated to 140. An A_1 above 1
+		// saturates at 255.
 		float single1 = color.R + (int)A_2;
-		single1 = (float)(Math.Max(0f, Math.Min(single1, 255f)) * A_1);
+		single1 = (float)Math.Max(0f, Math.Min(single1 * A_1, 255f));
 		float single2 = color.G + (int)A_2;
-		single2 = (float)(Math.Max(0f, Math.Min(single2, 255f)) * A_1);
+		single2 = (float)Math.Max(0f, Math.Min(single2 * A_1, 255f));
 		float single3 = color.B + (int)A_2;
-		single3 = (float)(Math.Max(0f, Math.Min(single3, 255f)) * A_1);
+		single3 = (float)Math.Max(0f, Math.Min(single3 * A_1, 255f));
 		Color color1 = Color.FromArgb((int)single, (int)single1, (int)single2, (int)single3);
 		return color1;
 	}
