@@ -145,20 +145,20 @@ internal partial struct LabelLayout3
 		float num3;
 		float num4;
 		float num5;
+		float num6;
 		if (shape.armr != null)
 		{
 			num3 = Convert.ToSingle(shape.armr.mmn[1]) / 100000f * shape.arnf();
 			num4 = Convert.ToSingle(shape.armr.mmn[3]) / 100000f * shape.arnf();
 			num5 = Convert.ToSingle(shape.armr.mmn[0]) / 100000f * shape.arng();
-			Convert.ToSingle(shape.armr.mmn[2]);
-			shape.arng();
+			num6 = Convert.ToSingle(shape.armr.mmn[2]) / 100000f * shape.arng();
 		}
 		else
 		{
 			num3 = -0.08333f * shape.arnf();
 			num4 = -0.38333f * shape.arnf();
 			num5 = 0.1875f * shape.arng();
-			shape.arng();
+			num6 = 1.125f * shape.arng();
 		}
 		float num2 = 0f;
 		// The horizontal overshoot here comes from only two points.
@@ -173,8 +173,8 @@ internal partial struct LabelLayout3
 			num2 += num17 - shape.arnf();
 		}
 		float num23 = 0f;
-		float num27 = Math.Min(num3, num5);
-		float num34 = Math.Max(num3, num5);
+		float num27 = Math.Min(num6, num5);
+		float num34 = Math.Max(num6, num5);
 		if (num27 < 0f)
 		{
 			num23 += 0f - num27;
