@@ -147,19 +147,22 @@ internal partial struct DrawingHelper
         float x1 = 0f;
         float x2 = 0f;
         float y1 = 0f;
+        float y2 = 0f;
 
         if (style.appw == null)
         {
             x1 = -0.08333f * style.apqk();
             x2 = -0.38333f * style.apqk();
             y1 = 0.1875f * style.apql();
+            y2 = 1.125f * style.apql();
         }
         else
         {
-            // This method reads only lsm[0], lsm[1] and lsm[3].
+            // lsm[1] and lsm[3] give the x values, lsm[0] and lsm[2] the y values.
             x1 = Convert.ToSingle(style.appw.lsm[1]) / 100000f * style.apqk();
             x2 = Convert.ToSingle(style.appw.lsm[3]) / 100000f * style.apqk();
             y1 = Convert.ToSingle(style.appw.lsm[0]) / 100000f * style.apql();
+            y2 = Convert.ToSingle(style.appw.lsm[2]) / 100000f * style.apql();
         }
 
         float extraWidth = 0f;
@@ -177,8 +180,8 @@ internal partial struct DrawingHelper
         }
 
         float extraHeight = 0f;
-        float minY = Math.Min(x1, y1);
-        float maxY = Math.Max(x1, y1);
+        float minY = Math.Min(y2, y1);
+        float maxY = Math.Max(y2, y1);
         if (minY < 0f)
         {
             extraHeight += -minY;
