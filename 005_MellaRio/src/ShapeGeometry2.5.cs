@@ -120,26 +120,29 @@ internal partial struct ShapeGeometry2
   }
 
   /// <summary>
-  /// Only three values are read, and indices 2 and beyond are never touched. stored values
-  /// therefore need at least four entries.
+  /// Four values are read: indices 1 and 3 give the x values, indices 0 and 2 the y values.
+  /// Stored values therefore need at least four entries.
   /// </summary>
   internal static RectangleF ComputeBoundsFromFourOffsets(ShapeStyle3 shape)
   {
     float x1;
     float x2;
     float y1;
+    float y2;
     if (shape.arlw == null)
     {
       x1 = -0.08333f * shape.armk();
       x2 = -0.38333f * shape.armk();
       y1 = 0.1875f * shape.arml();
+      y2 = 1.125f * shape.arml();
     }
     else
     {
-      // Indices 1 and 3 are scaled by width and index 0 by height.
+      // Indices 1 and 3 are scaled by width and indices 0 and 2 by height.
       x1 = Convert.ToSingle(shape.arlw.mls[1]) / 100000f * shape.armk();
       x2 = Convert.ToSingle(shape.arlw.mls[3]) / 100000f * shape.armk();
       y1 = Convert.ToSingle(shape.arlw.mls[0]) / 100000f * shape.arml();
+      y2 = Convert.ToSingle(shape.arlw.mls[2]) / 100000f * shape.arml();
     }
     float extraWidth = 0.0f;
     float minX = x1 > x2 ? x2 : x1;
@@ -149,8 +152,8 @@ internal partial struct ShapeGeometry2
     if (maxX > shape.armk())
       extraWidth += maxX - shape.armk();
     float extraHeight = 0.0f;
-    float minY = x1 > y1 ? y1 : x1;
-    float maxY = x1 < y1 ? y1 : x1;
+    float minY = y2 > y1 ? y1 : y2;
+    float maxY = y2 < y1 ? y1 : y2;
     if (minY < 0.0f)
       extraHeight += -minY;
     if (maxY > shape.arml())
