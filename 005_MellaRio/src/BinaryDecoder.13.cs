@@ -74,11 +74,11 @@ internal partial class BinaryDecoder
                     break;
                 case 0x19:
                     attrType = data[offset + 1];
-                    // With attrType 4, the 2-byte value at offset+2 adds that many bytes on top of
-                    // a 5-byte header. A value of 10 skips 15 bytes.
+                    // With attrType 4, the 2-byte value at offset+2 is followed by that many plus one
+                    // two-byte offsets after a 4-byte header. A value of 10 skips 26 bytes.
                     if (attrType == 4)
                     {
-                        offset += BitConverter.ToUInt16(data, offset + 2) + 5;
+                        offset += 2 * BitConverter.ToUInt16(data, offset + 2) + 6;
                     }
                     else
                     {
@@ -259,7 +259,7 @@ internal partial class BinaryDecoder
                     attrType = data[offset + 1];
                     if (attrType == 4)
                     {
-                        offset += BitConverter.ToUInt16(data, offset + 2) + 5;
+                        offset += 2 * BitConverter.ToUInt16(data, offset + 2) + 6;
                     }
                     else
                     {
