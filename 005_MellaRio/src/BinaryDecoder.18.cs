@@ -77,11 +77,11 @@ internal partial class BinaryDecoder
 					option = data[offset + 1];
 					switch (option)
 					{
-						// Option 4 carries its own 16-bit skip count plus 5 fixed bytes; every
-						// other option is 4 bytes.
+						// Option 4 carries its own 16-bit count, then count + 1 two-byte offsets;
+						// every other option is 4 bytes.
 						case 4:
 							skip = BitConverter.ToUInt16(data, offset + 2);
-							offset += skip + 5;
+							offset += 2 * skip + 6;
 							break;
 						default:
 							offset += 4;
@@ -341,7 +341,7 @@ internal partial class BinaryDecoder
 					{
 						case 4:
 							skip = BitConverter.ToUInt16(data, offset + 2);
-							offset += skip + 5;
+							offset += 2 * skip + 6;
 							break;
 						default:
 							offset += 4;
