@@ -85,7 +85,7 @@ internal partial class BinaryDecoder
 					if (td == 0x04)
 					{
 						int len = BitConverter.ToUInt16(data, i + 2);
-						i += len + 5;
+						i += 2 * len + 6;
 					}
 					else
 					{
@@ -228,7 +228,7 @@ internal partial class BinaryDecoder
 					if (data[offset + 1] == 0x04)
 					{
 						int dat = BitConverter.ToUInt16(data, offset + 2);
-						offset += dat + 5;
+						offset += 2 * dat + 6;
 					}
 					else
 					{
