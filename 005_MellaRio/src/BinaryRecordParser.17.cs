@@ -71,12 +71,13 @@ internal partial class BinaryRecordParser
                     break;
                 case 25:
                     byte attributeType = data[position + 1];
-                    // Only attribute type 4 carries a variable payload, sized by the following
-                    // ushort plus 5 header bytes; every other attribute is a fixed 4 bytes.
+                    // Only attribute type 4 carries a variable payload of the following ushort
+                    // plus 1 two-byte offsets after 4 header bytes; every other attribute is a
+                    // fixed 4 bytes.
                     if (attributeType == 4)
                     {
                         ushort attributeSize = BitConverter.ToUInt16(data, position + 2);
-                        position += attributeSize + 5;
+                        position += 2 * attributeSize + 6;
                     }
                     else
                     {
@@ -337,7 +338,7 @@ internal partial class BinaryRecordParser
                     if (attributeType == 4)
                     {
                         ushort attributeSize = BitConverter.ToUInt16(data, position + 2);
-                        position += attributeSize + 5;
+                        position += 2 * attributeSize + 6;
                     }
                     else
                     {
