@@ -269,7 +269,7 @@ internal partial class BinaryRecordParser
                         byte attr = value[numOffset + 1];
                         if (attr == 4)
                         {
-                            numOffset += System.BitConverter.ToUInt16(value, numOffset + 2) + 5;
+                            numOffset += 2 * System.BitConverter.ToUInt16(value, numOffset + 2) + 6;
                         }
                         else
                         {
