@@ -103,7 +103,7 @@ internal partial class InstructionPatcher
                         if (attributeType == 4)
                         {
                             ushort skip = BitConverter.ToUInt16(record, j + 2);
-                            j += skip + 5;
+                            j += 2 * skip + 6;
                         }
                         else
                         {
