@@ -69,7 +69,7 @@ internal partial class InstructionPatcher
 				if (attribute == 4)
 				{
 					ushort count = BitConverter.ToUInt16(data, offset + 2);
-					offset += count + 5;
+					offset += 2 * count + 6;
 				}
 				else
 				{
