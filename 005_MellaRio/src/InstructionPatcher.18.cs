@@ -389,11 +389,10 @@ internal partial class InstructionPatcher
                     position += 6;
                     break;
                 case 25:
-                    // Unlike the two methods above, this one reads the count at offset 2 and adds
-                    // 5. Its sizes for this token must not be copied into the others, or the
-                    // reverse, without checking the layout both sides expect.
+                    // Unlike the two methods above, this one reads the count at offset 2 and steps
+                    // over count + 1 two-byte offsets after the 4-byte header.
                     if (data[position + 1] == 4)
-                        position += BitConverter.ToUInt16(data, position + 2) + 5;
+                        position += 2 * BitConverter.ToUInt16(data, position + 2) + 6;
                     else
                         position += 4;
                     break;
