@@ -131,7 +131,7 @@ internal partial class InstructionPatcher
 					if (options == 4)
 					{
 						ushort size = BitConverter.ToUInt16(data, offset + 2);
-						offset += size + 5;
+						offset += 2 * size + 6;
 					}
 					else
 					{
