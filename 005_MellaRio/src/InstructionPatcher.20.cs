@@ -386,10 +386,10 @@ internal partial class InstructionPatcher
 					byte attribute = data[pos + 1];
 					if (attribute == 4)
 					{
-						// Unlike the two walks above, the size here is read at pos + 2 and the
-						// step is size + 5.
+						// Unlike the two walks above, the count here is read at pos + 2 and the
+						// step is 2 * count + 6.
 						ushort size = BitConverter.ToUInt16(data, pos + 2);
-						pos += size + 5;
+						pos += 2 * size + 6;
 					}
 					else
 					{
