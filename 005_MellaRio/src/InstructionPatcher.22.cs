@@ -242,8 +242,8 @@ internal partial class InstructionPatcher
 				if (attrType == 4)
 				{
 					ushort skip = BitConverter.ToUInt16(data, pos + 2);
-					// The 2-byte count is added to the 5-byte fixed part of this token.
-					pos += skip + 5;
+					// The 2-byte count gives count + 1 two-byte offsets after the 4-byte fixed part.
+					pos += 2 * skip + 6;
 				}
 				else
 				{
