@@ -78,9 +78,9 @@ internal partial class InstructionPatcher
                     if (option == 4)
                     {
                         ushort length = BitConverter.ToUInt16(data, position + 2);
-                        // For option 4 the token carries a 2-byte length. The skip adds 5 to it,
-                        // on top of the 4 bytes read so far.
-                        position += length + 5;
+                        // For option 4 the token carries a 2-byte count, then count + 1 two-byte
+                        // offsets after the 4 bytes read so far.
+                        position += 2 * length + 6;
                     }
                     else
                     {
