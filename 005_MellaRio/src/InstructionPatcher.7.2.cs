@@ -62,7 +62,7 @@ internal partial class InstructionPatcher {
 					if (attribute == 4) {
 						// For this attribute, the two-byte count is followed by a jump table, and
 						// the whole table is skipped.
-						position += BitConverter.ToUInt16(data, position + 2) + 5;
+						position += 2 * BitConverter.ToUInt16(data, position + 2) + 6;
 					} else {
 						position += 4;
 					}
