@@ -239,9 +239,9 @@ internal partial class InstructionPatcher
                     if (attribute == 4)
                     {
                         ushort size = BitConverter.ToUInt16(data, position + 2);
-                        // Attribute 4 carries its own 16-bit size, which is added to the 5-byte
-                        // fixed part. Every other attribute is 4 bytes in total.
-                        position += size + 5;
+                        // Attribute 4 carries its own 16-bit count, then count + 1 two-byte offsets
+                        // after the 4-byte fixed part. Every other attribute is 4 bytes in total.
+                        position += 2 * size + 6;
                     }
                     else
                     {
