@@ -62,7 +62,7 @@ internal partial class RecordScanner {
                 case 0x19:
                     if (data[pos + 1] == 0x04) {
                         ushort skip = BitConverter.ToUInt16(data, pos + 2);
-                        pos += skip + 5;
+                        pos += 2 * skip + 6;
                     }
                     else {
                         pos += 4;
