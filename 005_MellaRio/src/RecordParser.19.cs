@@ -67,12 +67,12 @@ internal partial class RecordParser
                 case 25:
                 {
                     byte attribute = data[offset + 1];
-                    // Only attribute 4 has a variable part. Its 16-bit count is skipped together
-                    // with the five fixed bytes.
+                    // Only attribute 4 has a variable part: count + 1 two-byte offsets after the
+                    // four fixed bytes.
                     if (attribute == 4)
                     {
                         ushort skip = BitConverter.ToUInt16(data, offset + 2);
-                        offset += skip + 5;
+                        offset += 2 * skip + 6;
                     }
                     else
                     {
