@@ -414,9 +414,9 @@ internal partial class RecordParser
                         byte attributes = data[position + 1];
                         if (attributes == 4)
                         {
-                            // Here the tail length is read at offset 2 and 5 bytes are added,
-                            // unlike the other two scanners.
-                            position += BitConverter.ToUInt16(data, position + 2) + 5;
+                            // Here the count is read at offset 2 and 2 * count + 6 bytes are
+                            // stepped, unlike the other two scanners.
+                            position += 2 * BitConverter.ToUInt16(data, position + 2) + 6;
                         }
                         else
                         {
