@@ -219,9 +219,9 @@ internal partial class RecordParser
                     byte option = data[pos + 1];
                     if (option == 4)
                     {
-                        // With option 4 a 16-bit count at pos+2 adds a variable-length tail to a
-                        // fixed 5 bytes. For example, a count of 4 advances the position by 9.
-                        pos += BitConverter.ToUInt16(data, pos + 2) + 5;
+                        // With option 4 a 16-bit count at pos+2 adds count + 1 two-byte offsets to a
+                        // fixed 4 bytes. For example, a count of 4 advances the position by 14.
+                        pos += 2 * BitConverter.ToUInt16(data, pos + 2) + 6;
                     }
                     else
                     {
