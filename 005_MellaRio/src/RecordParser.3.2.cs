@@ -56,9 +56,10 @@ internal partial class RecordParser {
                     byte attrType = data[pos + 1];
                     if (attrType == 4) {
                         ushort skip = BitConverter.ToUInt16(data, pos + 2);
-                        // For attribute type 4, the stored 16-bit value adds to the 5-byte fixed
-                        // part. For example, a skip of 6 advances 11 bytes.
-                        pos += skip + 5;
+                        // For attribute type 4, the stored 16-bit count adds count + 1 two-byte
+                        // offsets to the 4-byte fixed part. For example, a count of 6 advances 18
+                        // bytes.
+                        pos += 2 * skip + 6;
                     } else {
                         pos += 4;
                     }
