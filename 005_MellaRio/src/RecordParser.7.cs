@@ -67,13 +67,13 @@ internal partial class RecordParser
                 case 0x19:
                 {
                     byte attrType = data[position + 1];
-                    // Attribute type 4 carries a 16-bit count that extends the token by that many
-                    // extra bytes beyond the base 5; every other attribute type is a fixed 4
+                    // Attribute type 4 carries a 16-bit count that extends the token by count + 1
+                    // two-byte offsets beyond the base 4; every other attribute type is a fixed 4
                     // bytes.
                     if (attrType == 4)
                     {
                         ushort skip = BitConverter.ToUInt16(data, position + 2);
-                        position += skip + 5;
+                        position += 2 * skip + 6;
                     }
                     else
                     {
