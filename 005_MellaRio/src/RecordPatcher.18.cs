@@ -47,12 +47,12 @@ internal partial class RecordPatcher
                     break;
 
                 case 0x19:  // attribute
-                    // This attribute subtype carries a 2-byte count and is skipped as count + 5
-                    // bytes. Every other attribute is a fixed 4 bytes.
+                    // This attribute subtype carries a 2-byte count and is skipped as
+                    // 2 * count + 6 bytes. Every other attribute is a fixed 4 bytes.
                     if (data[offset + 1] == 0x04)
                     {
                         int count = BitConverter.ToUInt16(data, offset + 2);
-                        offset += count + 5;
+                        offset += 2 * count + 6;
                     }
                     else
                     {
@@ -301,7 +301,7 @@ internal partial class RecordPatcher
                     if (data[offset + 1] == 0x04)
                     {
                         int count = BitConverter.ToUInt16(data, offset + 2);
-                        offset += count + 5;
+                        offset += 2 * count + 6;
                     }
                     else
                     {
