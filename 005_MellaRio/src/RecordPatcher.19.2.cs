@@ -60,12 +60,12 @@ internal partial class RecordPatcher {
                         return;
                     }
                     byte attribute = data[offset + 1];
-                    // For attribute 4, a 16-bit count at +2 is added to the 5 bytes skipped, so
-                    // the data that trails this attribute is stepped over too. Every other
-                    // attribute is 4 bytes long.
+                    // For attribute 4, a 16-bit count at +2 gives count + 1 two-byte offsets after
+                    // the 4 bytes, so the table that trails this attribute is stepped over too.
+                    // Every other attribute is 4 bytes long.
                     if (attribute == 4) {
                         ushort skip = BitConverter.ToUInt16(data, offset + 2);
-                        offset += skip + 5;
+                        offset += 2 * skip + 6;
                     }
                     else {
                         offset += 4;
