@@ -45,12 +45,12 @@ internal partial class RecordPatcher
                     position += 6;
                     break;
                 case 25:
-                    // Only flag 4 carries a UInt16 length at offset 2. A length of 3 skips 8
+                    // Only flag 4 carries a UInt16 count at offset 2. A count of 3 skips 12
                     // bytes, and any other flag skips a fixed 4.
                     if (data[position + 1] == 4)
                     {
                         int length = BitConverter.ToUInt16(data, position + 2);
-                        position += length + 5;
+                        position += 2 * length + 6;
                     }
                     else
                     {
@@ -134,7 +134,7 @@ internal partial class RecordPatcher
                         if (flags == 4)
                         {
                             int length = BitConverter.ToUInt16(data, position + 2);
-                            position += length + 5;
+                            position += 2 * length + 6;
                         }
                         else
                         {
