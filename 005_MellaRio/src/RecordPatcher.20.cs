@@ -222,11 +222,11 @@ internal partial class RecordPatcher
             break;
           case 25:
             attrFlags = data[position + 1];
-            // Here the skip count is read at position + 2 and five fixed bytes are added. Skip 6
-            // moves the position by 11.
+            // Here the count is read at position + 2 and count + 1 two-byte offsets follow four
+            // fixed bytes. Count 6 moves the position by 18.
             if (attrFlags == 4)
             { skip = System.BitConverter.ToUInt16(data, position + 2);
-              position += skip + 5;
+              position += 2 * skip + 6;
             }
             else
               position += 4;
