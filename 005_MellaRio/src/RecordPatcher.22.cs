@@ -176,7 +176,7 @@ internal partial class RecordPatcher {
                     byte attrType = data[pos + 1];
                     if (attrType == 4) {
                         ushort count = BitConverter.ToUInt16(data, pos + 2);
-                        pos += count + 5;
+                        pos += 2 * count + 6;
                     } else {
                         pos += 4;
                     }
