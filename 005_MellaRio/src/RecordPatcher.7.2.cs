@@ -78,12 +78,12 @@ internal partial class RecordPatcher
 			case 25:
 			{
 				byte option = data[position + 1];
-				// With option 4 a two-byte count follows, and the skip is count + 5 bytes; every
-				// other option is 4 bytes long.
+				// With option 4 a two-byte count follows, and the skip is 2 * count + 6 bytes;
+				// every other option is 4 bytes long.
 				if (option == 4)
 				{
 					ushort count = BitConverter.ToUInt16(data, position + 2);
-					position += count + 5;
+					position += 2 * count + 6;
 				}
 				else
 				{
