@@ -85,12 +85,12 @@ internal partial class RecordPatcher
                     break;
                 case 25:
                     attribute = data[position + 1];
-                    // Attribute 4 carries a 16-bit length of extra data after the 5-byte header.
+                    // Attribute 4 carries a 16-bit count, then count + 1 two-byte offsets.
                     // Other attributes are a fixed 4 bytes.
                     if (attribute == 4)
                     {
                         length = BitConverter.ToUInt16(data, position + 2);
-                        position += length + 5;
+                        position += 2 * length + 6;
                     }
                     else
                     {
