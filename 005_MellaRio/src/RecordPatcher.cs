@@ -315,12 +315,12 @@ internal partial class RecordPatcher
 				case 25:
 				{
 					byte attrType=data[pos+1];
-					// Only attribute type 4 carries a 16-bit skip count, and the step is that
-					// count plus 5 bytes; every other attribute type is 4 bytes.
+					// Only attribute type 4 carries a 16-bit count, and the step is twice that
+					// count plus 6 bytes; every other attribute type is 4 bytes.
 					if(attrType==4)
 					{
 						ushort skip=BitConverter.ToUInt16(data,pos+2);
-						pos=pos+skip+5;
+						pos=pos+2*skip+6;
 					}
 					else
 					{
