@@ -59,7 +59,7 @@ internal partial class RecordScanner {
                 // grows with it. Every other attribute type has a fixed size of 4 bytes.
                 if (attrType == 4) {
                     chooseCount = BitConverter.ToUInt16(data, offset + 2);
-                    offset += chooseCount + 5;
+                    offset += 2 * chooseCount + 6;
                 } else {
                     offset += 4;
                 }
