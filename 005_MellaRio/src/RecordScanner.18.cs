@@ -74,11 +74,11 @@ internal partial class RecordScanner {
                 offset += count * 2 + 3;
                 break;
             case 25:
-                // A subtype byte of 4 means a counted trailing block after a 5-byte header; other
+                // A subtype byte of 4 means count + 1 two-byte offsets after a 4-byte header; other
                 // subtypes are a fixed 4 bytes.
                 if (data[offset + 1] == 4) {
                     count = BitConverter.ToUInt16(data, offset + 2);
-                    offset += count + 5;
+                    offset += 2 * count + 6;
                 } else {
                     offset += 4;
                 }
@@ -278,7 +278,7 @@ internal partial class RecordScanner {
             case 25:
                 if (data[offset + 1] == 4) {
                     count = BitConverter.ToUInt16(data, offset + 2);
-                    offset += count + 5;
+                    offset += 2 * count + 6;
                 } else {
                     offset += 4;
                 }
