@@ -356,10 +356,10 @@ internal partial class RecordScanner
 				byte grbit = data[num + 1];
 				if (grbit == 4)
 				{
-					// Unlike the two methods above, this reads the length at num + 2 and skips
-					// length + 5, so the same stream can step differently here.
+					// Unlike the two methods above, this reads the count at num + 2 and skips
+					// 2 * count + 6.
 					ushort iFont = BitConverter.ToUInt16(data, num + 2);
-					num += iFont + 5;
+					num += 2 * iFont + 6;
 				}
 				else
 				{
