@@ -55,9 +55,9 @@ internal partial class RecordScanner
 					if (attributeType == 4)
 					{
 						ushort skip = BitConverter.ToUInt16(data, position + 2);
-						// Attribute type 4 adds a 16-bit skip count to a fixed 5 bytes, so a skip
-						// of 10 advances 15 bytes.
-						position += skip + 5;
+						// Attribute type 4 adds count + 1 two-byte offsets to a fixed 4 bytes, so a
+						// count of 10 advances 26 bytes.
+						position += 2 * skip + 6;
 					}
 					else
 					{
@@ -181,7 +181,7 @@ internal partial class RecordScanner
 					if (attributeType == 4)
 					{
 						ushort skip = BitConverter.ToUInt16(data, position + 2);
-						position += skip + 5;
+						position += 2 * skip + 6;
 					}
 					else
 					{
