@@ -219,10 +219,10 @@ internal partial class RecordScanner
 				byte attrType = data[pos + 1];
 				if (attrType == 4)
 				{
-					// Attribute type 4 carries its own 16-bit payload size, which is skipped along
-					// with the 5-byte header.
+					// Attribute type 4 carries its own 16-bit count; count + 1 two-byte offsets are
+					// skipped along with the 4-byte header.
 					ushort skip = BitConverter.ToUInt16(data, pos + 2);
-					pos += skip + 5;
+					pos += 2 * skip + 6;
 				}
 				else
 				{
