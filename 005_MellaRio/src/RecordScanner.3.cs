@@ -100,7 +100,7 @@ internal partial class RecordScanner {
                         ushort size = BitConverter.ToUInt16(buffer, index + 2);
                         // Only subtype 4 carries a variable payload, sized by the 16-bit value
                         // after the subtype byte; every other subtype is a fixed 4 bytes.
-                        index += size + 5;
+                        index += 2 * size + 6;
                     }
                     else
                     {
