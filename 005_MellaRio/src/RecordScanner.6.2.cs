@@ -73,12 +73,12 @@ internal partial class RecordScanner
                     break;
 
                 case 25:
-                    // When the second byte is 4, a 16-bit size at position + 2 gives extra bytes
-                    // to skip beyond the five-byte header.
+                    // When the second byte is 4, a 16-bit count at position + 2 gives count + 1
+                    // two-byte offsets to skip beyond the four-byte header.
                     if (data[position + 1] == 4)
                     {
                         ushort skip = BitConverter.ToUInt16(data, position + 2);
-                        position += skip + 5;
+                        position += 2 * skip + 6;
                     }
                     else
                     {
