@@ -80,10 +80,10 @@ internal partial class RecordScanner {
                     option = tokens[position + 1];
                     if (option == 4) {
                         skip = BitConverter.ToUInt16(tokens, position + 2);
-                        // With option 4 the 2-byte count at position + 2 gives the extra bytes; a
-                        // count of 10 advances 15. FindStringToken reads this count at position +
-                        // 4 and adds 4, so the two walkers differ for this token.
-                        position += skip + 5;
+                        // With option 4 the 2-byte count at position + 2 gives count + 1 two-byte
+                        // offsets; a count of 10 advances 26. FindStringToken reads the first
+                        // offset at position + 4 and adds 4.
+                        position += 2 * skip + 6;
                     } else {
                         position += 4;
                     }
