@@ -213,9 +213,9 @@ internal partial class RecordScanner
                     if (tokens[position + 1] == 4)
                     {
                         ushort size = BitConverter.ToUInt16(tokens, position + 2);
-                        // This token carries its own 2-byte size after the two leading bytes, plus
-                        // 5 fixed bytes.
-                        position += size + 5;
+                        // This token carries its own 2-byte count after the two leading bytes, then
+                        // count + 1 two-byte offsets.
+                        position += 2 * size + 6;
                     }
                     else
                     {
