@@ -1,0 +1,41 @@
+extern alias Part5;
+using System.Collections;
+using System.IO;
+using Xunit;
+
+namespace Enterprise.Tests.Part5
+{
+	// A choose attribute token's jump table in a value scan, and a block list saved after loading one
+	// whose header is larger than the default.
+	public class TokenWalkTests
+	{
+		[Fact]
+		public void A_value_after_a_choose_token_is_collected()
+		{
+			// Choose with 2 cases: header, then 3 two-byte offsets (the first is the table size), then a
+			// 6-byte token 24 with sub-type 29 carrying the 32-bit value 42.
+			byte[] data = { 0x19, 0x04, 2, 0, 6, 0, 8, 0, 10, 0, 0x18, 0x1D, 42, 0, 0, 0 };
+			ArrayList values = Part5::BinaryRecordScanner.CollectValues(data, 0, data.Length);
+			Assert.Equal(new ArrayList { 42 }, values);
+		}
+
+		[Fact]
+		public void A_block_list_with_a_larger_header_is_read_back_after_saving()
+		{
+			MemoryStream source = new MemoryStream();
+			BinaryWriter writer = new BinaryWriter(source);
+			// Header of 12 bytes (size, count, 4 more), then one block: its length, no entries, and the
+			// name "A" as a length-prefixed UTF-16 string padded to 4 bytes.
+			writer.Write(12); writer.Write(1); writer.Write(0);
+			writer.Write(16); writer.Write(0); writer.Write(2); writer.Write((byte)'A'); writer.Write((byte)0); writer.Write((short)0);
+			source.Position = 0;
+			Part5::BlockList list = new Part5::BlockList(source);
+			MemoryStream saved = new MemoryStream();
+			list.Save(saved);
+			saved.Position = 0;
+			Part5::BlockList reloaded = new Part5::BlockList(saved);
+			Assert.Single(reloaded.Blocks());
+			Assert.Equal("A", reloaded.Blocks()[0].Name());
+		}
+	}
+}
