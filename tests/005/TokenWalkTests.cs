@@ -1,12 +1,14 @@
 extern alias Part5;
 using System.Collections;
+using System.Drawing;
 using System.IO;
 using Xunit;
 
 namespace Enterprise.Tests.Part5
 {
-	// A choose attribute token's jump table in a value scan and in the row and block reference walks, and a
-	// block list saved after loading one whose header is larger than the default.
+	// A choose attribute token's jump table in a value scan and in the row and block reference walks, a
+	// block list saved after loading one whose header is larger than the default, and a one-line callout's
+	// bounds (BoundsCalculator over ShapeStyle5).
 	public class TokenWalkTests
 	{
 		[Fact]
@@ -65,6 +67,18 @@ namespace Enterprise.Tests.Part5
 			Part5::BlockList reloaded = new Part5::BlockList(saved);
 			Assert.Single(reloaded.Blocks());
 			Assert.Equal("A", reloaded.Blocks()[0].Name());
+		}
+
+		[Fact]
+		public void A_callout_without_adjustments_is_bounded_by_both_of_its_y_values()
+		{
+			// The default points: x at -0.08333 and -0.38333 of the width, y at 0.1875 and 1.125 of the height.
+			ShapeStyle5 shape = new ShapeStyle5();
+			shape.SetBounds(new RectangleF(0, 0, 100, 100));
+			float weight = shape.GetLineFormat().GetWeight();
+			RectangleF bounds = Part5::BoundsCalculator.ComputeFrameBoundsCompact(shape);
+			Assert.Equal(138.333f + weight, bounds.Width, 2);
+			Assert.Equal(112.5f + weight, bounds.Height, 2);
 		}
 	}
 }
