@@ -45,7 +45,7 @@ internal partial class MonochromeConverter
 
             for (int column = 0; column < width; column++)
             {
-                int sum = pixels[offset + 1] + pixels[offset + 2] + pixels[offset + 3];
+                int sum = pixels[offset] + pixels[offset + 1] + pixels[offset + 2];
 
                 blocks[column / 4, row / 4] += sum;
                 offset += 4;
@@ -85,7 +85,7 @@ internal partial class MonochromeConverter
 
             for (int column = 0; column < width; column++)
             {
-                int brightness = pixels[offset + 1] + pixels[offset + 2] + pixels[offset + 3];
+                int brightness = pixels[offset] + pixels[offset + 1] + pixels[offset + 2];
                 int threshold = (int)blocks[column / 4, row / 4];
 
                 if (brightness > threshold)
