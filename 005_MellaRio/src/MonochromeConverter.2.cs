@@ -40,7 +40,7 @@ internal partial class MonochromeConverter
             int offset = row * stride;
             for (int column = 0; column < width; column++)
             {
-                int brightness = pixels[offset + 1] + pixels[offset + 2] + pixels[offset + 3];
+                int brightness = pixels[offset] + pixels[offset + 1] + pixels[offset + 2];
                 blockSums[column / 4, row / 4] += brightness;
                 offset += 4;
             }
@@ -73,7 +73,7 @@ internal partial class MonochromeConverter
             int mask = 128;
             for (int column = 0; column < width; column++)
             {
-                int brightness = pixels[offset + 1] + pixels[offset + 2] + pixels[offset + 3];
+                int brightness = pixels[offset] + pixels[offset + 1] + pixels[offset + 2];
                 int threshold = (int)blockSums[column / 4, row / 4];
                 if (brightness > threshold)
                 {
