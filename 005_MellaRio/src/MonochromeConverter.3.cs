@@ -51,7 +51,7 @@ internal partial class MonochromeConverter
             int srcIndex = y * srcStride;
             for (int x = 0; x < width; x++)
             {
-                int sum = srcPixels[srcIndex + 1] + srcPixels[srcIndex + 2] + srcPixels[srcIndex + 3];
+                int sum = srcPixels[srcIndex] + srcPixels[srcIndex + 1] + srcPixels[srcIndex + 2];
                 thresholds[x / 4, y / 4] += sum;
                 srcIndex += 4;
             }
@@ -82,7 +82,7 @@ internal partial class MonochromeConverter
             int mask = 128;
             for (int x = 0; x < width; x++)
             {
-                int sum = srcPixels[srcIndex + 1] + srcPixels[srcIndex + 2] + srcPixels[srcIndex + 3];
+                int sum = srcPixels[srcIndex] + srcPixels[srcIndex + 1] + srcPixels[srcIndex + 2];
                 int threshold = (int)thresholds[x / 4, y / 4];
                 if (sum > threshold)
                     bits += (byte)mask;
