@@ -284,9 +284,13 @@ class DayCountCalculator
 
     static System.DateTime AddMonths(System.DateTime date, int months, int basis, bool endOfMonth)
     {
-        // basis and endOfMonth have no effect here. The day is clamped to the target month's
-        // length by DateTime.AddMonths.
+        // basis has no effect here. The day is clamped to the target month's length by
+        // DateTime.AddMonths; with endOfMonth, a date at month end stays at month end.
         System.DateTime result = date.AddMonths(months);
+        if (endOfMonth && IsLastDayOfMonth(date))
+        {
+            return new System.DateTime(result.Year, result.Month, DaysInMonth(result.Year, result.Month));
+        }
         return result;
     }
 
@@ -308,7 +312,7 @@ class DayCountCalculator
         // When settlement is on or before the first interest date, the accrual period is the one
         // ending at the first interest date.
         if (settlement > firstInterest)
-            periodStart = FindPreviousCouponDate(firstInterest, settlement, monthsPerPeriod, basis);
+            periodStart = FindPreviousCouponDate(firstInterest, settlement, frequency, basis);
         else
             periodStart = AddMonths(firstInterest, -monthsPerPeriod, basis, false);
 
@@ -444,9 +448,9 @@ class DayCountCalculator
         // so the next period takes the rest.
         double amount = IsClose(remaining, 2d) ? cost * 0.5 : cost * rate;
         rate = IsClose(remaining, 2d) ? 1d : rate;
-        // Once the remaining value falls below salvage, the amount is the positive shortfall and
-        // otherwise zero.
-        if (cost < salvage)
+        // Once the amount would take the remaining value below salvage, the amount is the positive
+        // excess and otherwise zero.
+        if (cost - amount < salvage)
             depreciation = cost - salvage < 0d ? 0d : cost - salvage;
         else
             depreciation = amount;
@@ -985,9 +989,8 @@ class DayCountCalculator
         System.DateTime previous = (System.DateTime)PreviousCouponDate(settlement, maturity, frequency, basis);
         double accruedDays = DayCount(previous, settlement, 1, basis);
         double periodDays = (double)CouponDays(settlement, maturity, frequency, basis);
-        // The extra day added to the days to the next coupon applies only to the single-period
-        // formula below.
-        double toNext = periodDays - accruedDays + 1d;
+        // The days to the next coupon are used only by the single-period formula below.
+        double toNext = periodDays - accruedDays;
 
         // With one coupon period or less, the yield has a closed form as a simple-interest return
         // over the remaining fraction of the period. Otherwise it is solved iteratively.
@@ -1244,6 +1247,10 @@ class DayCountCalculator
 
     internal static double ImpliedRate(double rate, double pmt, double pv, double fv, double type)
     {
+        if (rate == 0d)
+        {
+            return -(pv + fv) / pmt;
+        }
         double ratio = 0d;
         ratio = (pmt * (1d + rate * type) / rate - fv) / (pv + pmt * (1d + rate * type) / rate);
         return System.Math.Log(ratio, 1d + rate);
@@ -1303,9 +1310,9 @@ class DayCountCalculator
             depreciation = System.Math.Min((cost - total) * rate, cost - total - salvage);
             total += depreciation;
         }
-        // A fractional period scales the last depreciation: period 2.5 with lastPeriod 3 gives 1.5
-        // times the third period's amount.
-        return depreciation - depreciation * (period - lastPeriod);
+        // A fractional period scales the last depreciation: period 2.5 with lastPeriod 3 gives half
+        // the third period's amount.
+        return depreciation - depreciation * Math.Abs(period - lastPeriod);
     }
 
     internal static double SolvePeriodYield(double cost, double salvage, double life, double startPeriod, double endPeriod, double factor, bool reserved)
@@ -1360,7 +1367,7 @@ class DayCountCalculator
         double remainder = fractionalDollar % 1d;
         // The fractional part is read as a numerator over fraction. Example: 1.02 with fraction 16
         // gives 1 + 0.02/16*100 = 1.125.
-        return integer + remainder / fraction * 100d;
+        return integer + remainder / fraction * System.Math.Pow(10d, System.Math.Ceiling(System.Math.Log10(fraction)));
     }
 
     internal static object PercentToDecimal(double decimalDollar, double fraction)
@@ -1373,7 +1380,7 @@ class DayCountCalculator
         double integer = (int)decimalDollar;
         double remainder = decimalDollar % 1d;
         // This is the inverse mapping: 1.125 with fraction 16 gives 1 + 0.125*16/100 = 1.02.
-        return integer + remainder * fraction / 100d;
+        return integer + remainder * fraction / System.Math.Pow(10d, System.Math.Ceiling(System.Math.Log10(fraction)));
     }
 
     internal static object CompoundedGrowth(double nominalRate, int periods)
@@ -1508,24 +1515,23 @@ class DayCountCalculator
         if (negativeCount == 0 || negativeCount == values.Length)
             return ErrorValue.DivisionByZero;
 
-        // Flows are split by sign, and zero counts as positive. Example: {-100, 0, 50} gives
-        // negatives {-100} and positives {0, 50}.
-        double[] positives = new double[values.Length - negativeCount];
-        double[] negatives = new double[negativeCount];
+        // Flows are split by sign at their own periods, and zero counts as positive. Example:
+        // {-100, 0, 50} gives negatives {-100, 0, 0} and positives {0, 0, 50}.
+        double[] positives = new double[values.Length];
+        double[] negatives = new double[values.Length];
         int positiveIndex = 0;
         int negativeIndex = 0;
         for (int i = 0; i < values.Length; i++)
         {
             if (values[i] < 0d)
-                negatives[negativeIndex++] = values[i];
+                negatives[i] = values[i];
             else
-                positives[positiveIndex++] = values[i];
+                positives[i] = values[i];
         }
 
         // Positive flows are compounded to the final period: NetPresentValue discounts from period
-        // 1, so multiplying by (1+r)^n leaves each flow grown to the end. The positives are packed
-        // together with the negatives removed, so their positions no longer match their original
-        // periods.
+        // 1, so multiplying by (1+r)^n leaves each flow grown to the end. The positives keep the
+        // positions of their original periods.
         double futureValue = -NetPresentValue(reinvestRate, positives) * System.Math.Pow(1d + reinvestRate, (double)positives.Length);
         // NetPresentValue discounts the first element by one period, so multiplying by
         // (1+financeRate) puts the first negative flow at period zero.
