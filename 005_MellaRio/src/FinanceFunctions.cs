@@ -404,10 +404,14 @@ internal class FinanceFunctions
 
     private static DateTime AddMonths(DateTime date, int months, int basis, bool endOfMonth)
     {
-        DaysInMonth(date.Year, date.Month);
-        // The result goes by DateTime.AddMonths alone, which clamps to the last valid day (31 Jan
-        // plus 1 month gives 28 or 29 Feb). basis and endOfMonth do not change it.
-        return date.AddMonths(months);
+        // DateTime.AddMonths clamps to the last valid day (31 Jan plus 1 month gives 28 or 29 Feb).
+        // With endOfMonth, a date at month end stays at month end; basis does not change it.
+        DateTime result = date.AddMonths(months);
+        if (endOfMonth && IsLastDayOfMonth(date))
+        {
+            return new DateTime(result.Year, result.Month, DaysInMonth(result.Year, result.Month));
+        }
+        return result;
     }
 
     /// <summary>
@@ -436,7 +440,7 @@ internal class FinanceFunctions
                 DaysInMonth(firstInterest.Year, firstInterest.Month);
                 if (settlement > firstInterest)
                 {
-                    periodStart = PreviousCouponDate(firstInterest, settlement, monthsPerPeriod, basis);
+                    periodStart = PreviousCouponDate(firstInterest, settlement, frequency, basis);
                 }
                 else
                 {
@@ -626,9 +630,9 @@ internal class FinanceFunctions
         // The rate is then set to 1 so the last period takes what is left.
         double nextDepreciation = (!NearlyEqual(periods - currentPeriod, 2.0)) ? (remaining * rate) : (remaining * 0.5);
         rate = ((!NearlyEqual(periodsLeft, 2.0)) ? rate : 1.0);
-        // Once the remaining value is under salvage, depreciation is at most the excess, which is
-        // zero here.
-        if (remaining < salvage)
+        // Once the charge would take the remaining value under salvage, depreciation is at most
+        // the excess.
+        if (remaining - nextDepreciation < salvage)
         {
             if (remaining - salvage < 0.0)
             {
@@ -1179,7 +1183,7 @@ internal class FinanceFunctions
             double couponCount = (double)CouponsRemaining(settlement, maturity, frequency, basis);
             double accruedDays = DaysBetween((DateTime)PreviousCouponDateWrapped(settlement, maturity, frequency, basis), settlement, 1, basis);
             double periodDays = (double)DaysInCouponPeriod(settlement, maturity, frequency, basis);
-            double remainingDays = periodDays - accruedDays + 1.0;
+            double remainingDays = periodDays - accruedDays;
             // With one coupon or fewer left, the yield has a closed form; otherwise the solver
             // iterates from 5%.
             if (couponCount <= 1.0)
@@ -1401,8 +1405,12 @@ internal class FinanceFunctions
 
     internal static double PeriodsToReachValue(double rate, double payment, double presentValue, double futureValue, double type)
     {
+        if (rate == 0.0)
+        {
+            return -(presentValue + futureValue) / payment;
+        }
         double factor = 1.0 + rate * type;
-        // Logarithm base (1 + rate). A zero rate divides by zero here.
+        // Logarithm base (1 + rate).
         return Math.Log((payment * factor / rate - futureValue) / (presentValue + payment * factor / rate), 1.0 + rate);
     }
 
@@ -1461,7 +1469,7 @@ internal class FinanceFunctions
             depreciation = Math.Min((cost - accumulated) * rate, cost - accumulated - salvage);
             accumulated += depreciation;
         }
-        return depreciation - depreciation * (period - (double)wholePeriods);
+        return depreciation - depreciation * Math.Abs(period - (double)wholePeriods);
     }
 
     internal static double VariableDecliningBalanceWithSwitch(double cost, double salvage, double life, double startPeriod, double endPeriod, double factor, bool noSwitch)
@@ -1516,7 +1524,7 @@ internal class FinanceFunctions
         double wholePart = (int)value;
         double fractionalPart = value % 1.0;
         // Example: 1.02 with a fraction of 16 gives 1 + 0.02 / 16 * 100 = 1.125.
-        return wholePart + fractionalPart / fraction * 100.0;
+        return wholePart + fractionalPart / fraction * Math.Pow(10.0, Math.Ceiling(Math.Log10(fraction)));
     }
 
     internal static object DecimalToFractionalDollar(double value, double fraction)
@@ -1532,7 +1540,7 @@ internal class FinanceFunctions
         double wholePart = (int)value;
         double fractionalPart = value % 1.0;
         // Example: 1.125 with a fraction of 16 gives 1 + 0.125 * 16 / 100 = 1.02.
-        return wholePart + fractionalPart * fraction / 100.0;
+        return wholePart + fractionalPart * fraction / Math.Pow(10.0, Math.Ceiling(Math.Log10(fraction)));
     }
 
     internal static object EffectiveAnnualRate(double nominalRate, int periods)
@@ -1673,19 +1681,19 @@ internal class FinanceFunctions
         {
             return FormulaError.DivisionByZero;
         }
-        double[] positives = new double[values.Length - negativeCount];
-        double[] negatives = new double[negativeCount];
+        double[] positives = new double[values.Length];
+        double[] negatives = new double[values.Length];
         int positiveIndex = 0;
         int negativeIndex = 0;
         for (int j = 0; j < values.Length; j++)
         {
             if (values[j] < 0.0)
             {
-                negatives[negativeIndex++] = values[j];
+                negatives[j] = values[j];
             }
             else
             {
-                positives[positiveIndex++] = values[j];
+                positives[j] = values[j];
             }
         }
         // Inflows are compounded forward to the end at the reinvest rate, and outflows are
