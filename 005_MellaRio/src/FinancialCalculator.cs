@@ -403,13 +403,18 @@ internal class FinancialCalculator
     }
 
     /// <summary>
-    /// Only DateTime.AddMonths is applied, which clamps the day to the target month's length.
-    /// Repeated steps keep the clamped day: 31 Aug minus 6 months is 28 Feb in a common year, and a
-    /// further -6 gives 28 Aug.
+    /// DateTime.AddMonths clamps the day to the target month's length. Without endOfMonth, repeated
+    /// steps keep the clamped day: 31 Aug minus 6 months is 28 Feb in a common year, and a further
+    /// -6 gives 28 Aug. With endOfMonth, a date at month end stays at month end.
     /// </summary>
     private static DateTime AddMonths(DateTime date, int months, int basis, bool endOfMonth)
     {
-        return date.AddMonths(months);
+        DateTime result = date.AddMonths(months);
+        if (endOfMonth && IsLastDayOfMonth(date))
+        {
+            return new DateTime(result.Year, result.Month, DateTime.DaysInMonth(result.Year, result.Month));
+        }
+        return result;
     }
 
     /// <summary>
@@ -443,7 +448,7 @@ internal class FinancialCalculator
         DateTime periodStart;
         if (settlement > firstInterest)
         {
-            periodStart = GetPreviousCouponDate(firstInterest, settlement, months, basis);
+            periodStart = GetPreviousCouponDate(firstInterest, settlement, frequency, basis);
         }
         else
         {
@@ -647,8 +652,8 @@ internal class FinancialCalculator
         double periodsLeft = life - currentPeriod;
         double amount = AreClose(periodsLeft, 2d) ? remaining * 0.5 : remaining * rate;
         rate = AreClose(periodsLeft, 2d) ? 1d : rate;
-        // Once the balance is under salvage, the amount is clamped at zero.
-        if (remaining < salvage)
+        // Once the amount would take the balance under salvage, it is clamped to the excess.
+        if (remaining - amount < salvage)
         {
             depreciation = remaining - salvage < 0d ? 0d : remaining - salvage;
         }
@@ -1512,7 +1517,7 @@ internal class FinancialCalculator
         DateTime previous = (DateTime)CalculatePreviousCouponDate(settlement, maturity, frequency, basis);
         double accruedDays = DayCount(previous, settlement, (byte)1, basis);
         double periodDays = (double)CalculateDiscountValue(settlement, maturity, frequency, basis);
-        double remainingDays = periodDays - accruedDays + 1d;
+        double remainingDays = periodDays - accruedDays;
         // At most one coupon left: closed-form simple-interest yield. Otherwise the iterative
         // solver runs, and any error it returns is reported as DivideByZero.
         if (couponCount <= 1d)
@@ -1760,6 +1765,10 @@ internal class FinancialCalculator
     /// </summary>
     internal static double CalculatePeriodCount(double rate, double payment, double presentValue, double futureValue, double type)
     {
+        if (rate == 0d)
+        {
+            return -(presentValue + futureValue) / payment;
+        }
         double ratio = (payment * (1d + rate * type) / rate - futureValue) / (presentValue + payment * (1d + rate * type) / rate);
         return Math.Log(ratio, 1d + rate);
     }
@@ -1821,7 +1830,7 @@ internal class FinancialCalculator
             depreciation = Math.Min((cost - total) * rate, cost - total - salvage);
             total += depreciation;
         }
-        return depreciation - depreciation * (period - periods);
+        return depreciation - depreciation * Math.Abs(period - periods);
     }
 
     /// <summary>
@@ -1894,7 +1903,7 @@ internal class FinancialCalculator
         }
         double integer = (int)value;
         double remainder = value % 1d;
-        return integer + remainder / fraction * 100d;
+        return integer + remainder / fraction * Math.Pow(10d, Math.Ceiling(Math.Log10(fraction)));
     }
 
     /// <summary>
@@ -1912,7 +1921,7 @@ internal class FinancialCalculator
         }
         double integer = (int)value;
         double remainder = value % 1d;
-        return integer + remainder * fraction / 100d;
+        return integer + remainder * fraction / Math.Pow(10d, Math.Ceiling(Math.Log10(fraction)));
     }
 
     /// <summary>
@@ -2085,19 +2094,19 @@ internal class FinancialCalculator
         {
             return ErrorValue2.Empty2;
         }
-        double[] positives = new double[values.Length - negativeCount];
-        double[] negatives = new double[negativeCount];
+        double[] positives = new double[values.Length];
+        double[] negatives = new double[values.Length];
         int positiveIndex = 0;
         int negativeIndex = 0;
         for (int index = 0; index < values.Length; index++)
         {
             if (values[index] < 0d)
             {
-                negatives[negativeIndex++] = values[index];
+                negatives[index] = values[index];
             }
             else
             {
-                positives[positiveIndex++] = values[index];
+                positives[index] = values[index];
             }
         }
         double futureValue = -SumDiscounted(reinvestRate, positives) * Math.Pow(1d + reinvestRate, (double)positives.Length);
