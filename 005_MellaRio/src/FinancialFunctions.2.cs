@@ -307,7 +307,12 @@ internal partial class FinancialFunctions
 
     private static System.DateTime AddMonths(System.DateTime date, int months, int basis, bool endOfMonth)
     {
-        return date.AddMonths(months);
+        System.DateTime result = date.AddMonths(months);
+        if (endOfMonth && IsLastDayOfMonth(date))
+        {
+            return new System.DateTime(result.Year, result.Month, DaysInMonth(result.Year, result.Month));
+        }
+        return result;
     }
 
     internal static object CalculateCouponBondValue(System.DateTime issue, System.DateTime firstInterest, System.DateTime settlement, double rate, double par, int frequency, int basis)
@@ -333,9 +338,8 @@ internal partial class FinancialFunctions
         System.DateTime couponDate;
         if (settlement > firstInterest)
         {
-            // This passes the month count where a frequency is expected, so the helper divides 12
-            // by monthsPerPeriod. Both values are 1, 2 or 4 here, so the division stays exact.
-            couponDate = PreviousCouponDate(firstInterest, settlement, monthsPerPeriod, basis);
+            // The helper takes the frequency and divides 12 by it itself.
+            couponDate = PreviousCouponDate(firstInterest, settlement, frequency, basis);
         }
         else
         {
@@ -528,9 +532,9 @@ internal partial class FinancialFunctions
         {
             rate = 1d;
         }
-        // Once the value is below salvage, the charge becomes value minus salvage clamped at 0, so
-        // the value never goes below salvage.
-        if (value < salvage)
+        // Once the charge would take the value below salvage, it becomes value minus salvage
+        // clamped at 0, so the value never goes below salvage.
+        if (value - amount < salvage)
         {
             depreciation = value - salvage < 0d ? 0d : value - salvage;
         }
@@ -1242,8 +1246,7 @@ internal partial class FinancialFunctions
         System.DateTime previousCoupon = (System.DateTime)CalculateDurationPeriod(settlement, maturity, frequency, basis);
         double accruedDays = DayCount(previousCoupon, settlement, (byte)1, basis);
         double periodDays = (double)CalculateYearFractionPeriod(settlement, maturity, frequency, basis);
-        // One day is added to the days before redemption on the single-coupon path.
-        double daysToRedemption = periodDays - accruedDays + 1d;
+        double daysToRedemption = periodDays - accruedDays;
         // A single remaining coupon has a closed-form yield. With more coupons, an iterative
         // solver is used with starting guesses of 0.05.
         if (coupons <= 1d)
@@ -1469,6 +1472,10 @@ internal partial class FinancialFunctions
 
     internal static double CalculateLogRate(double rate, double payment, double presentValue, double futureValue, double type)
     {
+        if (rate == 0d)
+        {
+            return -(presentValue + futureValue) / payment;
+        }
         double ratio = (payment * (1d + rate * type) / rate - futureValue) / (presentValue + payment * (1d + rate * type) / rate);
         return System.Math.Log(ratio, 1d + rate);
     }
@@ -1528,7 +1535,7 @@ internal partial class FinancialFunctions
             depreciation = System.Math.Min((cost - total) * rate, cost - total - salvage);
             total += depreciation;
         }
-        return depreciation - depreciation * (period - lastPeriod);
+        return depreciation - depreciation * Math.Abs(period - lastPeriod);
     }
 
     internal static double SolveYieldIteration(double cost, double salvage, double life, double startPeriod, double endPeriod, double factor, bool noSwitch)
@@ -1591,7 +1598,7 @@ internal partial class FinancialFunctions
         // turned into hundredths, so 1.02 with fraction 16 gives 1.125.
         double whole = (int)value;
         double remainder = value % 1d;
-        double result = whole + remainder / fraction * 100d;
+        double result = whole + remainder / fraction * System.Math.Pow(10d, System.Math.Ceiling(System.Math.Log10(fraction)));
         return result;
     }
 
@@ -1609,7 +1616,7 @@ internal partial class FinancialFunctions
         double remainder = value % 1d;
         // The inverse: a decimal fraction is scaled back into units of fraction / 100, so 1.125
         // with fraction 16 gives 1.02.
-        double result = whole + remainder * fraction / 100d;
+        double result = whole + remainder * fraction / System.Math.Pow(10d, System.Math.Ceiling(System.Math.Log10(fraction)));
         return result;
     }
 
@@ -1758,19 +1765,19 @@ internal partial class FinancialFunctions
         {
             return ErrorValue.ᜀ;
         }
-        double[] positives = new double[values.Length - negativeCount];
-        double[] negatives = new double[negativeCount];
+        double[] positives = new double[values.Length];
+        double[] negatives = new double[values.Length];
         int positiveIndex = 0;
         int negativeIndex = 0;
         for (int index = 0; index < values.Length; index++)
         {
             if (values[index] < 0d)
             {
-                negatives[negativeIndex++] = values[index];
+                negatives[index] = values[index];
             }
             else
             {
-                positives[positiveIndex++] = values[index];
+                positives[index] = values[index];
             }
         }
         // Positive flows are compounded forward at the reinvestment rate to the end of the array's
