@@ -366,6 +366,10 @@ internal partial class FinancialFunctions
 	private static DateTime ShiftMonths(DateTime date, int months, int basis, bool endOfMonth)
 	{
 		DateTime shifted = date.AddMonths(months);
+		if (endOfMonth && IsLastDayOfMonth(date))
+		{
+			return new DateTime(shifted.Year, shifted.Month, DaysInMonth(shifted.Year, shifted.Month));
+		}
 		return shifted;
 	}
 
@@ -392,7 +396,7 @@ internal partial class FinancialFunctions
 		DateTime couponStart;
 		if (settlement > firstInterest)
 		{
-			couponStart = PreviousCouponDate(firstInterest, settlement, months, basis);
+			couponStart = PreviousCouponDate(firstInterest, settlement, frequency, basis);
 		}
 		else
 		{
@@ -557,9 +561,9 @@ internal partial class FinancialFunctions
 		// that follow.
 		double amount = NearlyEqual(remaining, 2.0) ? bookValue * 0.5 : bookValue * rate;
 		rate = NearlyEqual(remaining, 2.0) ? 1.0 : rate;
-		// Once the book value falls below salvage, the amount is book minus salvage, floored at
-		// zero.
-		if (bookValue < salvage)
+		// Once the amount would take the book value below salvage, the amount is book minus
+		// salvage, floored at zero.
+		if (bookValue - amount < salvage)
 		{
 			depreciation = bookValue - salvage < 0.0 ? 0.0 : bookValue - salvage;
 		}
@@ -1197,7 +1201,7 @@ internal partial class FinancialFunctions
 		DateTime previous = (DateTime)CouponDaysBeforeSettlement(settlement, maturity, frequency, basis);
 		double accruedDays = DayCount(previous, settlement, 1, basis);
 		double periodDays = (double)CouponPeriodLength(settlement, maturity, frequency, basis);
-		double remainingDays = periodDays - accruedDays + 1.0;
+		double remainingDays = periodDays - accruedDays;
 		double result = 0.0;
 		if (couponCount <= 1.0)
 		{
@@ -1443,9 +1447,13 @@ internal partial class FinancialFunctions
 
 	internal static double SolveLogRate(double rate, double payment, double presentValue, double futureValue, double type)
 	{
+		if (rate == 0.0)
+		{
+			return -(presentValue + futureValue) / payment;
+		}
 		double ratio = 0.0;
-		// This solves the annuity equation for the number of periods. The ratio must be positive
-		// and rate nonzero, or Log gives NaN or infinity.
+		// This solves the annuity equation for the number of periods. The ratio must be positive,
+		// or Log gives NaN.
 		ratio = (payment * (1.0 + rate * type) / rate - futureValue) / (presentValue + payment * (1.0 + rate * type) / rate);
 		return Math.Log(ratio, 1.0 + rate);
 	}
@@ -1505,7 +1513,7 @@ internal partial class FinancialFunctions
 		}
 		// A fractional period scales the last amount. Period 2.25 loops to 2 and returns
 		// depreciation * 1.25.
-		return depreciation - depreciation * (period - lastPeriod);
+		return depreciation - depreciation * Math.Abs(period - lastPeriod);
 	}
 
 	internal static double AccumulatedDepreciation(double cost, double salvage, double life, double startPeriod, double endPeriod, double factor, bool noSwitch)
@@ -1568,7 +1576,7 @@ internal partial class FinancialFunctions
 		double part = value % 1.0;
 		// A fractional-denominator price becomes a decimal: 1.02 with fraction 16 gives 1 +
 		// 0.02/16*100 = 1.125. The whole part truncates toward zero.
-		double result = whole + part / fraction * 100.0;
+		double result = whole + part / fraction * Math.Pow(10.0, Math.Ceiling(Math.Log10(fraction)));
 		return result;
 	}
 
@@ -1585,7 +1593,7 @@ internal partial class FinancialFunctions
 		double whole = (int)value;
 		double part = value % 1.0;
 		// This is the inverse: 1.125 with fraction 16 gives 1 + 0.125*16/100 = 1.02.
-		double result = whole + part * fraction / 100.0;
+		double result = whole + part * fraction / Math.Pow(10.0, Math.Ceiling(Math.Log10(fraction)));
 		return result;
 	}
 
@@ -1742,23 +1750,23 @@ internal partial class FinancialFunctions
 		{
 			return ErrorValue.DivisionByZero;
 		}
-		double[] positives = new double[values.Length - negativeCount];
-		double[] negatives = new double[negativeCount];
+		double[] positives = new double[values.Length];
+		double[] negatives = new double[values.Length];
 		int positiveIndex = 0;
 		int negativeIndex = 0;
 		for (int index = 0; index < values.Length; index++)
 		{
 			if (values[index] < 0.0)
 			{
-				negatives[negativeIndex++] = values[index];
+				negatives[index] = values[index];
 			}
 			else
 			{
-				positives[positiveIndex++] = values[index];
+				positives[index] = values[index];
 			}
 		}
-		// Positives are compounded to the end of their own sub-array, and negatives are discounted
-		// back to time 0.
+		// Positives are compounded to the end of the series, and negatives are discounted back to
+		// time 0.
 		double positiveValue = -ComputeWeightedRate(reinvestRate, positives) * Math.Pow(1.0 + reinvestRate, (double)positives.Length);
 		double negativeValue = ComputeWeightedRate(financeRate, negatives) * (1.0 + financeRate);
 		// The root uses the count of all flows minus one. A single flow cannot reach here, since
