@@ -88,13 +88,13 @@ internal partial class BinaryDecoder
 					offset++;
 				}
 				break;
-			// With sub-code 4, a 16-bit length plus 5 header bytes is skipped; every other
-			// sub-code takes a fixed 4 bytes.
+			// With sub-code 4, the 16-bit count is followed by count + 1 two-byte offsets, so
+			// 2 * count + 6 bytes are skipped; every other sub-code takes a fixed 4 bytes.
 			case 25:
 				if (buffer[offset + 1] == 4)
 				{
 					ushort length = BitConverter.ToUInt16(buffer, offset + 2);
-					offset += length + 5;
+					offset += length * 2 + 6;
 				}
 				else
 				{
@@ -358,7 +358,7 @@ internal partial class BinaryDecoder
 				if (buffer[pos + 1] == 4)
 				{
 					ushort length = BitConverter.ToUInt16(buffer, pos + 2);
-					pos += length + 5;
+					pos += length * 2 + 6;
 				}
 				else
 				{
