@@ -83,10 +83,10 @@ internal partial class BinaryRecordParser
 					byte kind = data[pos + 1];
 					if (kind == 4)
 					{
-						// A kind-4 token carries a 16-bit size of its trailing data, skipped after
-						// a 5-byte header; other kinds are 4 bytes.
+						// A kind-4 token carries a 16-bit count and count + 1 two-byte offsets,
+						// 2 * count + 6 bytes in all; other kinds are 4 bytes.
 						ushort size = BitConverter.ToUInt16(data, pos + 2);
-						pos += size + 5;
+						pos += size * 2 + 6;
 					}
 					else
 					{
@@ -126,8 +126,8 @@ internal partial class BinaryRecordParser
 					break;
 				}
 				case 36: case 68: case 100:
-					// Absolute references count only when matchLocalReferences is set; relative
-					// ones are always checked.
+					// Absolute and relative references count only when matchLocalReferences is
+					// set.
 					if (matchLocalReferences)
 					{
 						int refRow = BitConverter.ToInt32(data, pos + 1);
@@ -162,7 +162,7 @@ internal partial class BinaryRecordParser
 					// flag byte at pos + 6.
 					int refRow = ExternalReferenceFormatter.ReadPackedInt20(data, pos + 1, baseRow, data[pos + 6]);
 					int refColumn = ExternalReferenceFormatter.ReadPackedUInt14(data, pos + 5, baseColumn, data[pos + 6]);
-					if (refRow == row && refColumn == column)
+					if (matchLocalReferences && refRow == row && refColumn == column)
 					{
 						return true;
 					}
@@ -177,7 +177,7 @@ internal partial class BinaryRecordParser
 					int lastColumn = ExternalReferenceFormatter.ReadPackedUInt14(data, pos + 11, baseColumn, data[pos + 12]);
 					// Area bounds are inclusive on both ends, so a single-cell area still matches
 					// its one cell.
-					if (row >= firstRow && row <= lastRow && column >= firstColumn && column <= lastColumn)
+					if (matchLocalReferences && row >= firstRow && row <= lastRow && column >= firstColumn && column <= lastColumn)
 					{
 						return true;
 					}
@@ -261,13 +261,27 @@ internal partial class BinaryRecordParser
 					pos += length * 2 + 3;
 					break;
 				}
+				case 24:
+					if (data[pos + 1] == 25)
+					{
+						pos += 14;
+					}
+					else if (data[pos + 1] == 29)
+					{
+						pos += 6;
+					}
+					else
+					{
+						pos++;
+					}
+					break;
 				case 25:
 				{
 					byte kind = data[pos + 1];
 					if (kind == 4)
 					{
 						ushort size = BitConverter.ToUInt16(data, pos + 2);
-						pos += size + 5;
+						pos += size * 2 + 6;
 					}
 					else
 					{
