@@ -81,11 +81,12 @@ internal partial class RecordPatcher {
                 }
                 case 25: {
                     byte attr = data[pos + 1];
-                    // Attribute 4 carries a two-byte length, so with a length of 10 the token
-                    // spans 10 + 5 = 15 bytes; every other attribute is four bytes.
+                    // Attribute 4 carries a two-byte count and count + 1 two-byte offsets, so with
+                    // a count of 10 the token spans 2 * 10 + 6 = 26 bytes; every other attribute
+                    // is four bytes.
                     if (attr == 4) {
                         ushort length = BitConverter.ToUInt16(data, pos + 2);
-                        pos += length + 5;
+                        pos += length * 2 + 6;
                     } else {
                         pos += 4;
                     }
@@ -119,8 +120,8 @@ internal partial class RecordPatcher {
                     break;
                 }
                 case 36: case 68: case 100: {
-                    // When checkReferences is false, plain cell and range references are skipped,
-                    // but relative, name and sheet-qualified references are still tested.
+                    // When checkReferences is false, plain and relative cell and range references
+                    // are skipped, but name and sheet-qualified references are still tested.
                     if (checkReferences) {
                         int refRow = BitConverter.ToInt32(data, pos + 1);
                         int refColumn = ValueCodec.ReadShortRef(data, pos + 5);
@@ -163,7 +164,7 @@ internal partial class RecordPatcher {
                     // the same flag byte.
                     int refRow = ValueCodec.ResolveSharedRow(data, pos + 1, baseRow, data[pos + 6]);
                     int refColumn = ValueCodec.ResolveSharedColumn(data, pos + 5, baseColumn, data[pos + 6]);
-                    if (refRow == row && refColumn == column) {
+                    if (checkReferences && refRow == row && refColumn == column) {
                         return true;
                     }
                     pos += 7;
@@ -177,7 +178,7 @@ internal partial class RecordPatcher {
                     int lastRow = ValueCodec.ResolveSharedRow(data, pos + 5, baseRow, data[pos + 12]);
                     int firstColumn = ValueCodec.ResolveSharedColumn(data, pos + 9, baseColumn, data[pos + 10]);
                     int lastColumn = ValueCodec.ResolveSharedColumn(data, pos + 11, baseColumn, data[pos + 12]);
-                    if (row >= firstRow && row <= lastRow && column >= firstColumn && column <= lastColumn) {
+                    if (checkReferences && row >= firstRow && row <= lastRow && column >= firstColumn && column <= lastColumn) {
                         return true;
                     }
                     pos += 13;
@@ -258,11 +259,22 @@ internal partial class RecordPatcher {
                     pos += count * 2 + 3;
                     break;
                 }
+                case 24: {
+                    byte kind = data[pos + 1];
+                    if (kind == 25) {
+                        pos += 14;
+                    } else if (kind == 29) {
+                        pos += 6;
+                    } else {
+                        pos++;
+                    }
+                    break;
+                }
                 case 25: {
                     byte attr = data[pos + 1];
                     if (attr == 4) {
                         ushort length = BitConverter.ToUInt16(data, pos + 2);
-                        pos += length + 5;
+                        pos += length * 2 + 6;
                     } else {
                         pos += 4;
                     }
