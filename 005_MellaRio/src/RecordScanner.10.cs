@@ -99,9 +99,9 @@ internal partial class RecordScanner
 				if (attribute == 4)
 				{
 					ushort skip = BitConverter.ToUInt16(tokens, pos + 2);
-					// The 16-bit value read here sets how far the scan jumps past this token, plus
-					// its 5-byte header.
-					pos += skip + 5;
+					// The 16-bit count read here is followed by count + 1 two-byte offsets, so the
+					// scan jumps 2 * count + 6 bytes.
+					pos += skip * 2 + 6;
 				}
 				else
 				{
@@ -158,8 +158,8 @@ internal partial class RecordScanner
 			case 36:
 			case 68:
 			case 100:
-				// Absolute references only count when checkReferences is set. Relative and
-				// sheet-qualified references are always tested.
+				// Absolute and relative references only count when checkReferences is set.
+				// Sheet-qualified references are always tested.
 				if (checkReferences)
 				{
 					firstRow = BitConverter.ToInt32(tokens, pos + 1);
@@ -210,7 +210,7 @@ internal partial class RecordScanner
 				// flag byte at pos+6 is passed with both the row and the column.
 				firstRow = ValueCodec.anue(tokens, pos + 1, baseRow, tokens[pos + 6]);
 				firstColumn = ValueCodec.anud(tokens, pos + 5, baseColumn, tokens[pos + 6]);
-				if (firstRow == row && firstColumn == column)
+				if (checkReferences && firstRow == row && firstColumn == column)
 				{
 					return true;
 				}
@@ -224,7 +224,7 @@ internal partial class RecordScanner
 				firstColumn = ValueCodec.anud(tokens, pos + 9, baseColumn, tokens[pos + 10]);
 				lastColumn = ValueCodec.anud(tokens, pos + 11, baseColumn, tokens[pos + 12]);
 				// Range bounds are inclusive on both axes.
-				if (row >= firstRow && row <= lastRow && column >= firstColumn && column <= lastColumn)
+				if (checkReferences && row >= firstRow && row <= lastRow && column >= firstColumn && column <= lastColumn)
 				{
 					return true;
 				}
@@ -321,13 +321,27 @@ internal partial class RecordScanner
 				pos += length * 2 + 3;
 				break;
 			}
+			case 24:
+				if (tokens[pos + 1] == 25)
+				{
+					pos += 14;
+				}
+				else if (tokens[pos + 1] == 29)
+				{
+					pos += 6;
+				}
+				else
+				{
+					pos++;
+				}
+				break;
 			case 25:
 			{
 				byte attribute = tokens[pos + 1];
 				if (attribute == 4)
 				{
 					ushort skip = BitConverter.ToUInt16(tokens, pos + 2);
-					pos += skip + 5;
+					pos += skip * 2 + 6;
 				}
 				else
 				{
