@@ -100,9 +100,9 @@ internal partial class RecordParser
                 case 25:
                     if (tokens[a + 1] == 4)
                     {
-                        // This form carries a 2-byte count after the selector byte. A count of 6
-                        // moves the position forward by 11.
-                        a += BitConverter.ToUInt16(tokens, a + 2) + 5;
+                        // This form carries a 2-byte count after the selector byte, then count + 1
+                        // two-byte offsets. A count of 6 moves the position forward by 18.
+                        a += BitConverter.ToUInt16(tokens, a + 2) * 2 + 6;
                     }
                     else
                     {
@@ -352,10 +352,24 @@ internal partial class RecordParser
                         }
                         continue;
                     }
+                case 24:
+                    if (tokens[a + 1] == 25)
+                    {
+                        a += 14;
+                    }
+                    else if (tokens[a + 1] == 29)
+                    {
+                        a += 6;
+                    }
+                    else
+                    {
+                        a++;
+                    }
+                    continue;
                 case 25:
                     if (tokens[a + 1] == 4)
                     {
-                        a += BitConverter.ToUInt16(tokens, a + 2) + 5;
+                        a += BitConverter.ToUInt16(tokens, a + 2) * 2 + 6;
                     }
                     else
                     {
