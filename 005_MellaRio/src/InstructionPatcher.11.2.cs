@@ -122,13 +122,13 @@ internal partial class InstructionPatcher
                     break;
                 case 0x19:
                     attribute = data[pos + 1];
-                    // Only attribute 0x04 carries a variable-length tail. Its size is read from
-                    // the next two bytes and skipped along with 5 fixed bytes, so jumpSize 6
-                    // advances 11. Every other attribute advances a fixed 4 bytes.
+                    // Only attribute 0x04 carries a variable-length tail: a count in the next two
+                    // bytes, then count + 1 two-byte offsets, so jumpSize 6 advances 18. Every
+                    // other attribute advances a fixed 4 bytes.
                     if (attribute == 0x04)
                     {
                         jumpSize = BitConverter.ToUInt16(data, pos + 2);
-                        pos += jumpSize + 5;
+                        pos += jumpSize * 2 + 6;
                     }
                     else
                     {
@@ -383,12 +383,26 @@ internal partial class InstructionPatcher
                         pos += (ushort)(stringLength + 3);
                     }
                     break;
+                case 0x18:
+                    if (data[pos + 1] == 25)
+                    {
+                        pos += 14;
+                    }
+                    else if (data[pos + 1] == 29)
+                    {
+                        pos += 6;
+                    }
+                    else
+                    {
+                        pos++;
+                    }
+                    break;
                 case 0x19:
                     attribute = data[pos + 1];
                     if (attribute == 0x04)
                     {
                         jumpSize = BitConverter.ToUInt16(data, pos + 2);
-                        pos += jumpSize + 5;
+                        pos += jumpSize * 2 + 6;
                     }
                     else
                     {
