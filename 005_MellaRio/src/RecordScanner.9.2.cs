@@ -119,15 +119,15 @@ internal partial class RecordScanner
                         {
                             return false;
                         }
-                        // Subtype 4 carries a 16-bit count at pos + 2 and spans that count plus 5
-                        // bytes; every other subtype spans 4.
+                        // Subtype 4 carries a 16-bit count at pos + 2 and count + 1 two-byte offsets,
+                        // 2 * count + 6 bytes in all; every other subtype spans 4.
                         if (data[pos + 1] == 4)
                         {
                             if (!HasBytes(data, pos, 4))
                             {
                                 return false;
                             }
-                            pos += BitConverter.ToUInt16(data, pos + 2) + 5;
+                            pos += BitConverter.ToUInt16(data, pos + 2) * 2 + 6;
                         }
                         else
                         {
@@ -415,6 +415,26 @@ internal partial class RecordScanner
                     }
                 // Token 24 has no case here, so it ends the scan with false through the default
                 // branch.
+                case 24:
+                    {
+                        if (!HasBytes(data, pos, 2))
+                        {
+                            return false;
+                        }
+                        if (data[pos + 1] == 25)
+                        {
+                            pos += 14;
+                        }
+                        else if (data[pos + 1] == 29)
+                        {
+                            pos += 6;
+                        }
+                        else
+                        {
+                            pos++;
+                        }
+                        break;
+                    }
                 case 25:
                     {
                         if (!HasBytes(data, pos, 2))
@@ -427,7 +447,7 @@ internal partial class RecordScanner
                             {
                                 return false;
                             }
-                            pos += BitConverter.ToUInt16(data, pos + 2) + 5;
+                            pos += BitConverter.ToUInt16(data, pos + 2) * 2 + 6;
                         }
                         else
                         {
