@@ -116,9 +116,9 @@ internal partial class InstructionPatcher
 				if (formula[pos + 1] == 4)
 				{
 					ushort count = System.BitConverter.ToUInt16(formula, pos + 2);
-					// This token's size depends on its count field, e.g. a count of 3 skips 8
+					// This token's size depends on its count field, e.g. a count of 3 skips 12
 					// bytes.
-					pos += count + 5;
+					pos += count * 2 + 6;
 				}
 				else
 				{
@@ -347,11 +347,25 @@ internal partial class InstructionPatcher
 				}
 				break;
 			}
+			case 24:
+				if (formula[pos + 1] == 25)
+				{
+					pos += 14;
+				}
+				else if (formula[pos + 1] == 29)
+				{
+					pos += 6;
+				}
+				else
+				{
+					pos++;
+				}
+				break;
 			case 25:
 				if (formula[pos + 1] == 4)
 				{
 					ushort count = System.BitConverter.ToUInt16(formula, pos + 2);
-					pos += count + 5;
+					pos += count * 2 + 6;
 				}
 				else
 				{
