@@ -117,10 +117,10 @@ internal partial class RecordPatcher
                     {
                         case 4:
                             // For attribute type 4, the 16-bit count at position+2 sets the skip.
-                            // A count of 3 moves 3+5 = 8 bytes. Every other attribute type is a
+                            // A count of 3 moves 2*3+6 = 12 bytes. Every other attribute type is a
                             // fixed 4 bytes.
                             choiceCount = System.BitConverter.ToUInt16(data, (position + 2));
-                            position += (choiceCount + 5);
+                            position += (choiceCount * 2 + 6);
                             break;
                         default:
                             position += 4;
@@ -373,13 +373,27 @@ internal partial class RecordPatcher
                         position += (ushort)(length + 3);
                     }
                     break;
+                case 24:
+                    if (data[position + 1] == 25)
+                    {
+                        position += 14;
+                    }
+                    else if (data[position + 1] == 29)
+                    {
+                        position += 6;
+                    }
+                    else
+                    {
+                        position++;
+                    }
+                    break;
                 case 25:
                     attributeType = data[(position + 1)];
                     switch (attributeType)
                     {
                         case 4:
                             choiceCount = System.BitConverter.ToUInt16(data, (position + 2));
-                            position += (choiceCount + 5);
+                            position += (choiceCount * 2 + 6);
                             break;
                         default:
                             position += 4;
