@@ -255,6 +255,15 @@ internal partial class BinaryRecordScanner {
                     }
                     break;
                 }
+            case 24:
+                if (tokens[pos + 1] == 25) {
+                    pos += 14;
+                } else if (tokens[pos + 1] == 29) {
+                    pos += 6;
+                } else {
+                    pos++;
+                }
+                break;
             case 25:
                 if (tokens[pos + 1] == 4) {
                     pos += BitConverter.ToUInt16(tokens, pos + 2) * 2 + 6;
