@@ -282,7 +282,7 @@ internal partial class BinaryDecoder
 					{
 						if (byRow)
 						{
-							int r = BitConverter.ToUInt16(data, offset + 5);
+							int r = BitConverter.ToInt32(data, offset + 5);
 							if (r == row)
 							{
 								r += shift;
@@ -319,7 +319,7 @@ internal partial class BinaryDecoder
 					{
 						if (byRow)
 						{
-							int l02 = BitConverter.ToUInt16(data, offset + 7);
+							int l02 = BitConverter.ToInt32(data, offset + 7);
 							if (l02 == row)
 							{
 								l02 += shift;
