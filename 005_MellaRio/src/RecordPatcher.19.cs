@@ -68,10 +68,10 @@ internal partial class RecordPatcher
                     position += 4;
                     break;
                 case 35: case 67: case 99:
-                case 44: case 76: case 108:
                     position += 5;
                     break;
                 case 1: case 2:
+                case 44: case 76: case 108:
                 case 36: case 68: case 100:
                 case 40: case 72: case 104:
                 case 42: case 74: case 106:
@@ -128,6 +128,9 @@ internal partial class RecordPatcher
                         position += length * 2 + 3;
                         break;
                     }
+                case 24:
+                    position += 6;
+                    break;
                 case 25:
                     {
                         byte flags = data[position + 1];
@@ -175,7 +178,7 @@ internal partial class RecordPatcher
                     {
                         if (byRow)
                         {
-                            int lastRow = BitConverter.ToUInt16(data, position + 5);
+                            int lastRow = BitConverter.ToInt32(data, position + 5);
                             if (lastRow == row)
                             {
                                 lastRow += delta;
@@ -207,7 +210,7 @@ internal partial class RecordPatcher
                         {
                             if (byRow)
                             {
-                                int lastRow = BitConverter.ToUInt16(data, position + 7);
+                                int lastRow = BitConverter.ToInt32(data, position + 7);
                                 if (lastRow == row)
                                 {
                                     lastRow += delta;
