@@ -106,14 +106,14 @@ internal partial class RecordScanner
 			case 35:
 			case 67:
 			case 99:
-			case 44:
-			case 76:
-			case 108:
 				position += 5;
 				break;
 			case 36:
 			case 68:
 			case 100:
+			case 44:
+			case 76:
+			case 108:
 			case 40:
 			case 72:
 			case 104:
@@ -175,6 +175,9 @@ internal partial class RecordScanner
 					position += length * 2 + 3;
 					break;
 				}
+			case 24:
+				position += 6;
+				break;
 			case 25:
 				{
 					byte attributeType = data[position + 1];
@@ -238,7 +241,7 @@ internal partial class RecordScanner
 			case 42:
 			case 74:
 			case 106:
-			// Here tokens 44, 76 and 108 advance 7 bytes, while ParseRecords advances them 5.
+			// Here tokens 44, 76 and 108 advance 7 bytes, as in ParseRecords.
 			case 44:
 			case 76:
 			case 108:
@@ -264,7 +267,7 @@ internal partial class RecordScanner
 				{
 					if (isColumnShift)
 					{
-						int columnValue = BitConverter.ToUInt16(data, position + 5);
+						int columnValue = BitConverter.ToInt32(data, position + 5);
 						// Only an exact match moves, so values past the given column are left
 						// alone.
 						if (columnValue == column)
@@ -296,7 +299,7 @@ internal partial class RecordScanner
 					{
 						if (isColumnShift)
 						{
-							int columnValue = BitConverter.ToUInt16(data, position + 7);
+							int columnValue = BitConverter.ToInt32(data, position + 7);
 							if (columnValue == column)
 							{
 								columnValue += offset;
