@@ -270,8 +270,8 @@ internal partial class RecordScanner
         if (arect.adfh > firstColumn)
         {
             // A partial column overlap can only be trimmed when the removed block covers every row
-            // of the range; otherwise the range is left alone.
-            if (arect.adff > firstRow || arect.adfg < lastRow)
+            // of the range and reaches its last column; otherwise the range is left alone.
+            if (arect.adfi < lastColumn || arect.adff > firstRow || arect.adfg < lastRow)
             {
                 return result;
             }
