@@ -46,8 +46,8 @@ internal partial class RecordPatcher {
         case 25:
           attrType = data[offset + 1];
           if (attrType == 4) {
-            // Attribute type 4 is followed by a 16-bit count that is added to its 5-byte size.
-            offset += BitConverter.ToUInt16(data, offset + 2) + 5;
+            // Attribute type 4 is followed by a 16-bit count and count + 1 two-byte offsets.
+            offset += BitConverter.ToUInt16(data, offset + 2) * 2 + 6;
           } else {
             offset += 4;
           }
@@ -146,7 +146,7 @@ internal partial class RecordPatcher {
             if (removed) {
               // The range lies entirely inside the removed block, so it becomes an error token.
               // The bytes stay in place and the skip of 11 still applies.
-              data[offset] += 6;
+              data[offset] += 2;
             } else if (changed) {
               if (clipped.aedv != row) {
                 Array.Copy(BitConverter.GetBytes((ushort) clipped.aedv), 0, data, offset + 3, 2);
