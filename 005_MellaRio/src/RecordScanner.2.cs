@@ -55,9 +55,9 @@ internal partial class RecordScanner
                 case 25:
                     if (data[pos + 1] == 4)
                     {
-                        // Subtype 4 carries a 16-bit payload length at pos+2, plus a 5-byte
-                        // header.
-                        pos += BitConverter.ToUInt16(data, pos + 2) + 5;
+                        // Subtype 4 carries a 16-bit count at pos+2, then count + 1 two-byte
+                        // offsets.
+                        pos += BitConverter.ToUInt16(data, pos + 2) * 2 + 6;
                     }
                     else
                     {
@@ -129,6 +129,15 @@ internal partial class RecordScanner
                 // Bytes after the token stream are copied unchanged to the end of the result,
                 // shifted by extra.
                 Array.Copy(data, end, result, newLength + outPos, data.Length - end);
+            }
+        }
+        else
+        {
+            outPos = pos;
+            Array.Copy(data, 0, result, 0, pos);
+            if (end <= data.Length)
+            {
+                Array.Copy(data, end, result, end + extra, data.Length - end);
             }
         }
 
@@ -222,9 +231,9 @@ internal partial class RecordScanner
                     if (data[pos + 1] == 4)
                     {
                         int skip = BitConverter.ToUInt16(data, pos + 2);
-                        Array.Copy(data, pos, result, outPos, skip + 5);
-                        outPos += skip + 5;
-                        pos += skip + 5;
+                        Array.Copy(data, pos, result, outPos, skip * 2 + 6);
+                        outPos += skip * 2 + 6;
+                        pos += skip * 2 + 6;
                         continue;
                     }
                     size = 4;
@@ -251,11 +260,10 @@ internal partial class RecordScanner
                 case 100: case 104: case 106: case 108: case 121:
                     size = 7;
                     break;
-                // Token 31 is 9 bytes in CountRecords but 13 bytes here.
-                case 58: case 60: case 90: case 92: case 122: case 124:
+                case 31: case 58: case 60: case 90: case 92: case 122: case 124:
                     size = 9;
                     break;
-                case 31: case 37: case 43: case 45: case 69: case 75: case 77: case 101: case 107: case 109:
+                case 37: case 43: case 45: case 69: case 75: case 77: case 101: case 107: case 109:
                     size = 13;
                     break;
                 case 32: case 59: case 61: case 64: case 91: case 93: case 96: case 123: case 125:
