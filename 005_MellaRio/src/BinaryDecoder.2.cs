@@ -77,7 +77,7 @@ internal partial class BinaryDecoder
 				if (data[pos + 1] == 4)
 				{
 					ushort size = BitConverter.ToUInt16(data, pos + 2);
-					pos += size + 5;
+					pos += size * 2 + 6;
 				}
 				else
 				{
@@ -193,6 +193,15 @@ internal partial class BinaryDecoder
 				Array.Copy(data, end, result, newLength + outPos, data.Length - end);
 			}
 		}
+		else
+		{
+			outPos = pos;
+			Array.Copy(data, 0, result, 0, pos);
+			if (end <= data.Length)
+			{
+				Array.Copy(data, end, result, end + extra, data.Length - end);
+			}
+		}
 		int referenceIndex = worksheet.GetRows().srz().lwd(worksheet.GetRows().ssc(), worksheet.GetItemCountValue());
 		byte[] header = new byte[3];
 		header[0] = 91;
@@ -288,7 +297,7 @@ internal partial class BinaryDecoder
 			case 25:
 				if (data[pos + 1] == 4)
 				{
-					size = BitConverter.ToUInt16(data, pos + 2) + 5;
+					size = BitConverter.ToUInt16(data, pos + 2) * 2 + 6;
 				}
 				else
 				{
