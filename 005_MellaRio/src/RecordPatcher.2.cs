@@ -39,8 +39,8 @@ internal partial class RecordPatcher {
                 case 25: {
                     if (data[pos + 1] == 4) {
                         ushort choiceCount = System.BitConverter.ToUInt16(data, pos + 2);
-                        // A choice list with 3 entries advances 3+5 = 8 bytes.
-                        pos += choiceCount + 5;
+                        // A choice list with 3 entries advances 2*3+6 = 12 bytes.
+                        pos += choiceCount * 2 + 6;
                     } else {
                         pos += 4;
                     }
@@ -114,6 +114,12 @@ internal partial class RecordPatcher {
             if (end <= data.Length) {
                 System.Array.Copy(data, end, result, newLength + outPos, data.Length - end);
             }
+        } else {
+            outPos = pos;
+            System.Array.Copy(data, 0, result, 0, pos);
+            if (end <= data.Length) {
+                System.Array.Copy(data, end, result, end + extra, data.Length - end);
+            }
         }
         // The 2-byte sheet index shared by every rewritten reference is prepared once; a value
         // above 65535 wraps in the ushort cast.
@@ -185,7 +191,7 @@ internal partial class RecordPatcher {
                 case 25: {
                     if (data[pos + 1] == 4) {
                         ushort choiceCount = System.BitConverter.ToUInt16(data, pos + 2);
-                        size = choiceCount + 5;
+                        size = choiceCount * 2 + 6;
                     } else {
                         size = 4;
                     }
