@@ -54,7 +54,7 @@ internal partial class BinaryRecordParser
                     if (end - pos < 4)
                         return count;
                     if (data[pos + 1] == 4)
-                        pos += BitConverter.ToUInt16(data, pos + 2) + 5;
+                        pos += BitConverter.ToUInt16(data, pos + 2) * 2 + 6;
                     else
                         pos += 4;
                     break;
@@ -188,7 +188,7 @@ internal partial class BinaryRecordParser
                     if (end - src < 4)
                         return result;
                     if (data[src + 1] == 4)
-                        size = BitConverter.ToUInt16(data, src + 2) + 5;
+                        size = BitConverter.ToUInt16(data, src + 2) * 2 + 6;
                     else
                         size = 4;
                     break;
