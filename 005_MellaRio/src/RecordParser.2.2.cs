@@ -65,8 +65,8 @@ internal partial class RecordParser
                     if (data[pos + 1] == 4)
                     {
                         ushort size = BitConverter.ToUInt16(data, pos + 2);
-                        // The ushort at pos+2 gives the payload size, plus 5 fixed bytes.
-                        pos += size + 5;
+                        // The ushort at pos+2 gives the count; count + 1 two-byte offsets follow.
+                        pos += size * 2 + 6;
                     }
                     else
                     {
@@ -151,6 +151,15 @@ internal partial class RecordParser
             if (end <= data.Length)
             {
                 Array.Copy(data, end, result, newLength + 2, data.Length - end);
+            }
+        }
+        else
+        {
+            offset = pos;
+            Array.Copy(data, 0, result, 0, pos);
+            if (end <= data.Length)
+            {
+                Array.Copy(data, end, result, end - count * 3, data.Length - end);
             }
         }
 
@@ -265,9 +274,9 @@ internal partial class RecordParser
                     if (data[pos + 1] == 4)
                     {
                         ushort size = BitConverter.ToUInt16(data, pos + 2);
-                        Array.Copy(data, pos, result, offset, size + 5);
-                        offset += size + 5;
-                        pos += size + 5;
+                        Array.Copy(data, pos, result, offset, size * 2 + 6);
+                        offset += size * 2 + 6;
+                        pos += size * 2 + 6;
                     }
                     else
                     {
