@@ -46,7 +46,7 @@ internal partial class RecordPatcher
 			case 25:
 				if (bit[pos + 1] == 4)
 				{
-					pos += BitConverter.ToUInt16(bit, pos + 2) + 5;
+					pos += BitConverter.ToUInt16(bit, pos + 2) * 2 + 6;
 				}
 				else
 				{
@@ -159,6 +159,15 @@ internal partial class RecordPatcher
 				Array.Copy(bit, end, array, value + 2, bit.Length - end);
 			}
 		}
+		else
+		{
+			num2 = pos;
+			Array.Copy(bit, 0, array, 0, pos);
+			if (end <= bit.Length)
+			{
+				Array.Copy(bit, end, array, end - (num * 3), bit.Length - end);
+			}
+		}
 		int num10 = context.lnj().tcx().mef(context.lnj().tdb(), context.lpx());
 		byte[] array2 = new byte[3] { 91, 0, 0 };
 		Array.Copy(BitConverter.GetBytes((ushort)num10), 0, array2, 1, 2);
@@ -243,9 +252,9 @@ internal partial class RecordPatcher
 				if (bit[pos + 1] == 4)
 				{
 					int num15 = BitConverter.ToUInt16(bit, pos + 2);
-					Array.Copy(bit, pos, array, num2, num15 + 5);
-					num2 += num15 + 5;
-					pos += num15 + 5;
+					Array.Copy(bit, pos, array, num2, num15 * 2 + 6);
+					num2 += num15 * 2 + 6;
+					pos += num15 * 2 + 6;
 				}
 				else
 				{
