@@ -130,8 +130,8 @@ internal partial class RecordScanner {
 					switch (data[offset + 1]) {
 						case 4:
 							UInt16 def = System.BitConverter.ToUInt16(data, offset + 2);
-							if (offset + def + 5 > end || offset + def + 5 > data.Length) return count;
-							offset += def + 5; break;
+							if (offset + def * 2 + 6 > end || offset + def * 2 + 6 > data.Length) return count;
+							offset += def * 2 + 6; break;
 						default: offset += 4; break;
 					}
 					break;
@@ -173,6 +173,12 @@ internal partial class RecordScanner {
 			// the token loop may return early.
 			if (end <= data.Length)
 				System.Array.Copy(data, end, retval, len + 2, data.Length - end);
+		}
+		else {
+			wildPtr = offset;
+			System.Array.Copy(data, 0, retval, 0, offset);
+			if (end <= data.Length)
+				System.Array.Copy(data, end, retval, end - count * 3, data.Length - end);
 		}
 
 		// Every rewritten reference points at this sheet index, stored after the first byte of the
@@ -372,10 +378,10 @@ internal partial class RecordScanner {
 				case 25:
 					if (data[offset + 1] == 4) {
 						UInt16 recLen = System.BitConverter.ToUInt16(data, offset + 2);
-						if (offset + recLen + 5 > end || offset + recLen + 5 > data.Length) return retval;
-						System.Array.Copy(data, offset, retval, wildPtr, recLen + 5);
-						wildPtr += recLen + 5;
-						offset += recLen + 5;
+						if (offset + recLen * 2 + 6 > end || offset + recLen * 2 + 6 > data.Length) return retval;
+						System.Array.Copy(data, offset, retval, wildPtr, recLen * 2 + 6);
+						wildPtr += recLen * 2 + 6;
+						offset += recLen * 2 + 6;
 					} else {
 						System.Array.Copy(data, offset, retval, wildPtr, 4);
 						wildPtr += 4;
