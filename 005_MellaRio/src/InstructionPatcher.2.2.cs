@@ -86,9 +86,9 @@ internal partial class InstructionPatcher
                     if (data[index + 1] == 4)
                     {
                         ushort length = BitConverter.ToUInt16(data, index + 2);
-                        // With a second byte of 4, a 2-byte length follows and the token spans
-                        // that length plus 5 bytes; every other form is 4 bytes.
-                        index += length + 5;
+                        // With a second byte of 4, a 2-byte count follows and the token spans
+                        // 2 * count + 6 bytes; every other form is 4 bytes.
+                        index += length * 2 + 6;
                     }
                     else
                     {
@@ -161,6 +161,15 @@ internal partial class InstructionPatcher
                 // Bytes after the token stream are copied to their shifted place before the walk
                 // starts, because the walk stops at the end of the stream and never reaches them.
                 Array.Copy(data, end, sourceArray, newLength + 2, data.Length - end);
+            }
+        }
+        else
+        {
+            len = index;
+            Array.Copy(data, 0, sourceArray, 0, index);
+            if (end <= data.Length)
+            {
+                Array.Copy(data, end, sourceArray, end - count * 3, data.Length - end);
             }
         }
         if (end > data.Length)
@@ -282,7 +291,7 @@ internal partial class InstructionPatcher
                     }
                     if (data[index + 1] == 4)
                     {
-                        size = BitConverter.ToUInt16(data, index + 2) + 5;
+                        size = BitConverter.ToUInt16(data, index + 2) * 2 + 6;
                     }
                     else
                     {
