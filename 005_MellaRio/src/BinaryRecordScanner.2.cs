@@ -63,13 +63,13 @@ internal static int CountChunks(byte[] buff, int pos, int end)
                }
                break;
            case 25:
-               // Subtype 4 carries its own 2-byte length, so the token is that length plus 5
-               // bytes. Every other subtype is 4 bytes.
+               // Subtype 4 carries a 2-byte count and count + 1 two-byte offsets, so the token
+               // is 2 * count + 6 bytes. Every other subtype is 4 bytes.
                byte b = buff[pos + 1];
                if (b == 4)
                {
                    ushort len = BitConverter.ToUInt16(buff, pos + 2);
-                   pos += len + 5;
+                   pos += len * 2 + 6;
                }
                else
                {
@@ -136,6 +136,15 @@ internal static byte[] RewriteBuffer(byte [] buff, int beg, int end, SheetModel 
            if (end <= buff.Length)
            {
                Array.Copy(buff, end, new_buff, newLen + 2, buff.Length - end);
+           }
+       }
+       else
+       {
+           index = pos;
+           Array.Copy(buff, 0, new_buff, 0, pos);
+           if (end <= buff.Length)
+           {
+               Array.Copy(buff, end, new_buff, end - ls * 3, buff.Length - end);
            }
        }
 
@@ -255,9 +264,9 @@ internal static byte[] RewriteBuffer(byte [] buff, int beg, int end, SheetModel 
               if (b == 4)
               {
                   ushort size = BitConverter.ToUInt16(buff, pos + 2);
-                  Array.Copy(buff, pos, new_buff, index, size + 5);
-                  index += size + 5;
-                  pos += size + 5;
+                  Array.Copy(buff, pos, new_buff, index, size * 2 + 6);
+                  index += size * 2 + 6;
+                  pos += size * 2 + 6;
               }
               else
               {
