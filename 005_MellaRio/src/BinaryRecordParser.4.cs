@@ -58,11 +58,11 @@ internal partial class BinaryRecordParser {
 
                 case 25:
                     attrType = data[pos + 1];
-                    // For subtype 4 the skip value adds that many bytes beyond a 5-byte header.
-                    // Every other subtype spans 4 bytes.
+                    // For subtype 4 the count is followed by count + 1 two-byte offsets, 2 * count
+                    // + 6 bytes in all. Every other subtype spans 4 bytes.
                     if (attrType == 4) {
                         skip = BitConverter.ToUInt16(data, pos + 2);
-                        pos += skip + 5;
+                        pos += skip * 2 + 6;
                     } else {
                         pos += 4;
                     }
@@ -236,7 +236,7 @@ internal partial class BinaryRecordParser {
                                 row = 1048575;
                             else if (row < 0)
                                 row = 0;
-                            else if (row < minRow && rowOffset < 0)
+                            if (row < minRow && rowOffset < 0)
                                 row = minRow;
                             ExternalReferenceFormatter.WriteInt32Biased(data, pos + 3, row, 0, false, false);
                         }
@@ -247,7 +247,7 @@ internal partial class BinaryRecordParser {
                                 row = 1048575;
                             else if (row < 0)
                                 row = 0;
-                            else if (row < minRow && rowOffset < 0)
+                            if (row < minRow && rowOffset < 0)
                                 row = minRow;
                             ExternalReferenceFormatter.WriteInt32Biased(data, pos + 7, row, 0, false, false);
                         }
