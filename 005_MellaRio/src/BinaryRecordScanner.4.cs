@@ -101,11 +101,11 @@ internal partial class BinaryRecordScanner
                         byte attribute = buffer[pos + 1];
                         if (attribute == 4)
                         {
-                            // Attribute 4 carries a jump table whose two-byte size at pos+2 is
-                            // added to the 5-byte header, so a size of 6 skips 11 bytes; other
+                            // Attribute 4 carries a jump table of count + 1 two-byte offsets after
+                            // the count at pos+2, so a count of 6 skips 18 bytes; other
                             // attributes take 4 bytes.
                             ushort skip = BitConverter.ToUInt16(buffer, pos + 2);
-                            pos += skip + 5;
+                            pos += skip * 2 + 6;
                         }
                         else
                         {
@@ -350,7 +350,7 @@ internal partial class BinaryRecordScanner
                             {
                                 row = 0;
                             }
-                            else if (row < minRow && rowDelta < 0)
+                            if (row < minRow && rowDelta < 0)
                             {
                                 row = minRow;
                             }
