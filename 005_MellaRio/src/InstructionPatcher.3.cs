@@ -86,12 +86,12 @@ internal partial class InstructionPatcher
                 case 0x19:
                     {
                         byte attribute = tokens[pos + 1];
-                        // For attribute 4, the word at pos+2 gives extra bytes to step over, added
-                        // to the 5-byte header. All other attributes take 4 bytes.
+                        // For attribute 4, the word at pos+2 is a count of choices, followed by
+                        // count + 1 two-byte offsets. All other attributes take 4 bytes.
                         if (attribute == 4)
                         {
                             ushort skip = BitConverter.ToUInt16(tokens, pos + 2);
-                            pos += skip + 5;
+                            pos += skip * 2 + 6;
                         }
                         else
                         {
@@ -352,7 +352,7 @@ internal partial class InstructionPatcher
                             {
                                 firstRow = 0;
                             }
-                            else if (firstRow < minRow && rowOffset < 0)
+                            if (firstRow < minRow && rowOffset < 0)
                             {
                                 firstRow = minRow;
                             }
