@@ -94,13 +94,13 @@ internal partial class RecordParser
                         offset += (ushort)(length + 3);
                     }
                     break;
-                // When the byte at +1 is 4, a 2-byte count at +2 makes the token count+5 bytes
-                // long, so a count of 3 skips 8 bytes. Any other value gives a fixed 4 bytes.
+                // When the byte at +1 is 4, a 2-byte count at +2 makes the token 2*count+6 bytes
+                // long, so a count of 3 skips 12 bytes. Any other value gives a fixed 4 bytes.
                 case 0x19:
                     if (data[offset + 1] == 4)
                     {
                         ushort choiceSize = BitConverter.ToUInt16(data, offset + 2);
-                        offset += choiceSize + 5;
+                        offset += choiceSize * 2 + 6;
                     }
                     else
                     {
@@ -336,7 +336,7 @@ internal partial class RecordParser
                             {
                                 row = 0;
                             }
-                            else if (row < minRow && rowDelta < 0)
+                            if (row < minRow && rowDelta < 0)
                             {
                                 row = minRow;
                             }
