@@ -115,10 +115,10 @@ internal partial class RecordPatcher
                     switch (attrType)
                     {
                         case 4:
-                            // Only attribute type 4 has a variable tail. A 16-bit length of 6
-                            // moves pos by 11, and every other type moves it by a fixed 4.
+                            // Only attribute type 4 has a variable tail. A 16-bit count of 6
+                            // moves pos by 18, and every other type moves it by a fixed 4.
                             attrLength = BitConverter.ToUInt16(buffer, pos + 2);
-                            pos += attrLength + 5;
+                            pos += attrLength * 2 + 6;
                             break;
                         default:
                             pos += 4;
@@ -393,7 +393,7 @@ internal partial class RecordPatcher
                             {
                                 row = 0;
                             }
-                            else if (row < minRow && rowDelta < 0)
+                            if (row < minRow && rowDelta < 0)
                             {
                                 row = minRow;
                             }
