@@ -80,7 +80,7 @@ internal partial class RecordPatcher
 				// a fixed 4 bytes.
 				if (data[index + 1] == 4)
 				{
-					index += BitConverter.ToUInt16(data, index + 2) + 5;
+					index += BitConverter.ToUInt16(data, index + 2) * 2 + 6;
 				}
 				else
 				{
@@ -321,7 +321,7 @@ internal partial class RecordPatcher
 						{
 							row = 0;
 						}
-						else if (row < minRow && rowDelta < 0)
+						if (row < minRow && rowDelta < 0)
 						{
 							row = minRow;
 						}
@@ -339,7 +339,7 @@ internal partial class RecordPatcher
 						{
 							row = 0;
 						}
-						else if (row < minRow && rowDelta < 0)
+						if (row < minRow && rowDelta < 0)
 						{
 							row = minRow;
 						}
