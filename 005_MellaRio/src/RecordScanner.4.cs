@@ -84,12 +84,12 @@ internal partial class RecordScanner
                     pos += length * 2 + 3;
                     break;
 
-                // When the subtype byte at +1 is 4, the token carries a 16-bit payload length at
-                // +2 and spans that length plus 5. Every other subtype is a fixed 4 bytes.
+                // When the subtype byte at +1 is 4, the token carries a 16-bit count at +2 and
+                // spans 2 * count + 6 bytes. Every other subtype is a fixed 4 bytes.
                 case 25:
                     if (data[pos + 1] == 4)
                     {
-                        pos += BitConverter.ToUInt16(data, pos + 2) + 5;
+                        pos += BitConverter.ToUInt16(data, pos + 2) * 2 + 6;
                     }
                     else
                     {
@@ -372,7 +372,7 @@ internal partial class RecordScanner
                             {
                                 row = 0;
                             }
-                            else if (row < minRow && rowOffset < 0)
+                            if (row < minRow && rowOffset < 0)
                             {
                                 row = minRow;
                             }
@@ -392,7 +392,7 @@ internal partial class RecordScanner
                             {
                                 row = 0;
                             }
-                            else if (row < minRow && rowOffset < 0)
+                            if (row < minRow && rowOffset < 0)
                             {
                                 row = minRow;
                             }
