@@ -1,7 +1,11 @@
 using System;
+using System.Collections.Generic;
 
 internal partial class BinaryDecoder
 {
+    [ThreadStatic]
+    private static HashSet<int> activeNameIndexes;
+
     internal static bool DecodeInstructions(byte[] data, int offset, int end, int baseRow, int baseColumn, RowCollection collection, Workbook2 workbook, EntrySink sink, bool isExternal, string bookName, string sheetName)
     {
         int position = offset;
@@ -85,7 +89,7 @@ internal partial class BinaryDecoder
                         if (attribute == 4)
                         {
                             ushort skip = BitConverter.ToUInt16(data, position + 2);
-                            position += skip + 5;
+                            position += skip * 2 + 6;
                         }
                         else
                         {
@@ -126,9 +130,20 @@ internal partial class BinaryDecoder
                         int nameIndex = BitConverter.ToUInt16(data, position + 1) - 1;
                         AreaReference reference = collection.src().qfm(nameIndex);
                         byte[] nameData = reference.zhz();
-                        if (nameData != null)
+                        if (activeNameIndexes == null)
                         {
-                            DecodeInstructions(nameData, -1, -1, baseRow, baseColumn, collection, workbook, sink, isExternal, bookName, sheetName);
+                            activeNameIndexes = new HashSet<int>();
+                        }
+                        if (nameData != null && activeNameIndexes.Add(nameIndex))
+                        {
+                            try
+                            {
+                                DecodeInstructions(nameData, -1, -1, baseRow, baseColumn, collection, workbook, sink, isExternal, bookName, sheetName);
+                            }
+                            finally
+                            {
+                                activeNameIndexes.Remove(nameIndex);
+                            }
                         }
                     }
                     position += 5;
