@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 #region public class InstructionPatcher
 /// <summary>
@@ -6,6 +7,9 @@ using System;
 /// </summary>
 internal partial class InstructionPatcher
 {
+    [ThreadStatic]
+    private static HashSet<int> activeNameIndexes;
+
     #region Internal Methods
     internal static bool ParseRecords(byte[] record, int offset, int length, int startRow, int startCol, RowCollection rom, Workbook2 fm, EntrySink referenceList, bool bdeleted, string formName, string Prptydvality)
     {
@@ -146,9 +150,20 @@ internal partial class InstructionPatcher
                             int nameIndex = BitConverter.ToUInt16(record, j + 1) - 1;
                             AreaReference name = rom.src().qfm(nameIndex);
                             byte[] nameRecord = name.zhz();
-                            if (nameRecord != null)
+                            if (activeNameIndexes == null)
                             {
-                                ParseRecords(nameRecord, -1, -1, startRow, startCol, rom, fm, referenceList, bdeleted, formName, Prptydvality);
+                                activeNameIndexes = new HashSet<int>();
+                            }
+                            if (nameRecord != null && activeNameIndexes.Add(nameIndex))
+                            {
+                                try
+                                {
+                                    ParseRecords(nameRecord, -1, -1, startRow, startCol, rom, fm, referenceList, bdeleted, formName, Prptydvality);
+                                }
+                                finally
+                                {
+                                    activeNameIndexes.Remove(nameIndex);
+                                }
                             }
                         }
                         j += 5;
