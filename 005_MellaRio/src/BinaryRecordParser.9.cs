@@ -107,7 +107,7 @@ internal partial class BinaryRecordParser
                 if (attribute == 4)
                 {
                     length = BitConverter.ToUInt16(data, pos + 2);
-                    pos += length + 5;
+                    pos += length * 2 + 6;
                 }
                 else
                 {
