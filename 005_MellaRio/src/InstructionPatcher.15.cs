@@ -43,9 +43,13 @@ internal partial class InstructionPatcher
                         column = data[position + 3];
                         if (firstRow >= bounds.Left && firstRow <= bounds.Right && column >= bounds.Top)
                         {
-                            // Unlike the area cases, this single reference is not capped at 255,
-                            // so the byte cast wraps: column 250 with offset 10 is stored as 4.
+                            // Like the area cases, this single reference is capped at 255 before
+                            // the byte cast: column 250 with offset 10 is stored as 255.
                             column += offset;
+                            if (column > 255)
+                            {
+                                column = 255;
+                            }
                             data[position + 3] = (byte)column;
                         }
                     }
@@ -95,7 +99,7 @@ internal partial class InstructionPatcher
                     attribute = data[position + 1];
                     if (attribute == 4)
                     {
-                        position += BitConverter.ToUInt16(data, position + 2) + 5;
+                        position += BitConverter.ToUInt16(data, position + 2) * 2 + 6;
                     }
                     else
                     {
@@ -221,11 +225,15 @@ internal partial class InstructionPatcher
                     {
                         firstRow = BitConverter.ToUInt16(data, position + 3);
                         column = data[position + 5];
-                        // Same single-reference rule as the local case, including no cap before
+                        // Same single-reference rule as the local case, including the cap before
                         // the byte cast.
                         if (firstRow >= bounds.Left && firstRow <= bounds.Right && column >= bounds.Top)
                         {
                             column += offset;
+                            if (column > 255)
+                            {
+                                column = 255;
+                            }
                             data[position + 5] = (byte)column;
                         }
                     }
