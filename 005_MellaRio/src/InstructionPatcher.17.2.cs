@@ -48,10 +48,13 @@ internal partial class InstructionPatcher
                         // its column is at or past range.FirstColumn.
                         if (row >= range.FirstRow && row <= range.LastRow && column >= range.FirstColumn)
                         {
-                            // Unlike the area cases, this shift is not capped at 255, so the byte
-                            // cast keeps only the low eight bits; column 250 shifted by 10 is
-                            // written as 4.
+                            // Like the area cases, this shift is capped at 255 before the byte
+                            // cast; column 250 shifted by 10 is written as 255.
                             column += columnShift;
+                            if (column > 255)
+                            {
+                                column = 255;
+                            }
                             data[position + 3] = (byte)column;
                         }
                     }
@@ -117,6 +120,10 @@ internal partial class InstructionPatcher
                         if (row >= range.FirstRow && row <= range.LastRow && column >= range.FirstColumn)
                         {
                             column += columnShift;
+                            if (column > 255)
+                            {
+                                column = 255;
+                            }
                             data[position + 5] = (byte)column;
                         }
                     }
@@ -185,12 +192,12 @@ internal partial class InstructionPatcher
                 case 25:
                     attribute = data[position + 1];
                     // Attribute 4 carries a 16-bit count read from the two bytes after it, and
-                    // that many extra bytes are skipped along with the 5 fixed bytes; every other
+                    // count + 1 two-byte offsets follow, 2 * count + 6 bytes in all; every other
                     // attribute is a fixed 4 bytes.
                     if (attribute == 4)
                     {
                         size = BitConverter.ToUInt16(data, position + 2);
-                        position += size + 5;
+                        position += size * 2 + 6;
                     }
                     else
                     {
