@@ -36,11 +36,15 @@ internal partial class RecordParser
                         firstRow = BitConverter.ToUInt16(data, position + 1);
                         column = data[position + 3];
                         // A single-cell reference is shifted only when its row falls in the range.
-                        // Unlike the area cases, the result is not capped at 255, so the cast to
-                        // byte wraps. For example, 250 + 10 is stored as 4.
+                        // Like the area cases, the result is capped at 255 before the cast to
+                        // byte. For example, 250 + 10 is stored as 255.
                         if (firstRow >= range.nwh && firstRow <= range.ᜁ && column >= range.ᜂ)
                         {
                             column += delta;
+                            if (column > 255)
+                            {
+                                column = 255;
+                            }
                             data[position + 3] = (byte)column;
                         }
                     }
@@ -71,12 +75,12 @@ internal partial class RecordParser
 
                 case 25:
                     flags = data[position + 1];
-                    // Only flag value 4 carries a 2-byte size of trailing data. The skip is that
-                    // size plus 5 header bytes, and every other flag value skips a fixed 4.
+                    // Only flag value 4 carries a 2-byte count of trailing offsets. The skip is
+                    // 2 * count + 6 bytes, and every other flag value skips a fixed 4.
                     if (flags == 4)
                     {
                         size = BitConverter.ToUInt16(data, position + 2);
-                        position += size + 5;
+                        position += size * 2 + 6;
                     }
                     else
                     {
@@ -197,6 +201,10 @@ internal partial class RecordParser
                         if (firstRow >= range.nwh && firstRow <= range.ᜁ && column >= range.ᜂ)
                         {
                             column += delta;
+                            if (column > 255)
+                            {
+                                column = 255;
+                            }
                             data[position + 5] = (byte)column;
                         }
                     }
