@@ -55,7 +55,7 @@ internal partial class RecordScanner
                     if (options == 4)
                     {
                         ushort size = BitConverter.ToUInt16(data, position + 2);
-                        position += size + 5;
+                        position += size * 2 + 6;
                     }
                     else
                     {
@@ -113,10 +113,13 @@ internal partial class RecordScanner
                         column = data[position + 3];
                         if (row >= range.acpk && row <= range.acpl && column >= range.acpm)
                         {
-                            // This single-cell case has no clamp to 255, unlike the area cases.
-                            // The byte cast keeps only the low eight bits, so for example 250+10
-                            // is stored as 4.
+                            // This single-cell case is clamped to 255, like the area cases, so for
+                            // example 250+10 is stored as 255.
                             column += delta;
+                            if (column > 255)
+                            {
+                                column = 255;
+                            }
                             data[position + 3] = (byte)column;
                         }
                     }
@@ -177,6 +180,10 @@ internal partial class RecordScanner
                         if (row >= range.acpk && row <= range.acpl && column >= range.acpm)
                         {
                             column += delta;
+                            if (column > 255)
+                            {
+                                column = 255;
+                            }
                             data[position + 5] = (byte)column;
                         }
                     }
