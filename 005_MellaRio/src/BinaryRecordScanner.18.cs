@@ -85,7 +85,7 @@ internal partial class BinaryRecordScanner
 				// are skipped; every other subtype is a fixed four bytes.
 				if (data[offset + 1] == 4)
 				{
-					offset += System.BitConverter.ToUInt16(data, offset + 2) + 5;
+					offset += System.BitConverter.ToUInt16(data, offset + 2) * 2 + 6;
 				}
 				else
 				{
