@@ -94,7 +94,7 @@ partial class BinaryDecoder
                     if (data[position + 1] == 4)
                     {
                         int size = BitConverter.ToUInt16(data, position + 2);
-                        position += size + 5;
+                        position += size * 2 + 6;
                     }
                     else
                     {
