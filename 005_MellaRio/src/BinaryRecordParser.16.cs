@@ -119,11 +119,11 @@ internal partial class BinaryRecordParser
 				case 25:
 				{
 					byte attribute = data[offset + 1];
-					// Attribute 4 is followed by a 2-byte count; the step is that count plus 5
+					// Attribute 4 is followed by a 2-byte count; the step is 2 * count + 6
 					// bytes, and other attributes take a fixed 4.
 					if (attribute == 4)
 					{
-						offset += BitConverter.ToUInt16(data, offset + 2) + 5;
+						offset += BitConverter.ToUInt16(data, offset + 2) * 2 + 6;
 					}
 					else
 					{
