@@ -37,10 +37,10 @@ internal partial class BinaryRecordParser
 					position += BitConverter.ToUInt16(data, position + 1) * 2 + 3;
 					break;
 				case 25:
-					// Only when the subtype byte is 4 does a ushort length follow, and the skip is
-					// that length plus 5; every other subtype is a fixed 4 bytes.
+					// Only when the subtype byte is 4 does a ushort count follow, and the skip is
+					// 2 * count + 6; every other subtype is a fixed 4 bytes.
 					if (data[position + 1] == 4)
-						position += BitConverter.ToUInt16(data, position + 2) + 5;
+						position += BitConverter.ToUInt16(data, position + 2) * 2 + 6;
 					else
 						position += 4;
 					break;
@@ -141,7 +141,7 @@ internal partial class BinaryRecordParser
 					break;
 				case 25:
 					if (data[position + 1] == 4)
-						position += BitConverter.ToUInt16(data, position + 2) + 5;
+						position += BitConverter.ToUInt16(data, position + 2) * 2 + 6;
 					else
 						position += 4;
 					break;
