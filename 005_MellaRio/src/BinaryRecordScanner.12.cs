@@ -184,7 +184,7 @@ internal partial class BinaryRecordScanner
                         if (attribute == 4)
                         {
                             ushort count = BitConverter.ToUInt16(data, pos + 2);
-                            pos += count + 5;
+                            pos += count * 2 + 6;
                         }
                         else
                         {
@@ -276,7 +276,7 @@ internal partial class BinaryRecordScanner
                         if (attribute == 4)
                         {
                             ushort count = BitConverter.ToUInt16(data, start + 2);
-                            start += count + 5;
+                            start += count * 2 + 6;
                         }
                         else
                         {
