@@ -104,9 +104,9 @@ internal partial class BinaryDecoder {
                     if (option == 4)
                     {
                         length = BitConverter.ToUInt16(data, position + 2);
-                        // Option 4 has a 16-bit length and a size of length + 5. For example, a
-                        // length of 10 moves 15 bytes. Every other option is a fixed 4 bytes.
-                        position += length + 5;
+                        // Attribute 4 carries a 16-bit count and count + 1 two-byte offsets, 2 * count
+                        // + 6 bytes in all; every other attribute is a fixed 4 bytes.
+                        position += length * 2 + 6;
                     }
                     else
                     {
@@ -289,7 +289,7 @@ internal partial class BinaryDecoder {
                     if (option == 4)
                     {
                         length = BitConverter.ToUInt16(data, position + 2);
-                        position += length + 5;
+                        position += length * 2 + 6;
                     }
                     else
                     {
