@@ -59,12 +59,12 @@ internal partial class BinaryDecoder
                     position += length * 2 + 3;
                     break;
                 case 25:
-                    // When the second byte is 4 the token carries a UInt16 byte count at offset 2,
-                    // and that many bytes follow a five-byte head.
+                    // Attribute 4 carries a 16-bit count and count + 1 two-byte offsets, 2 * count
+                    // + 6 bytes in all; every other attribute is a fixed 4 bytes.
                     if (data[position + 1] == 4)
                     {
                         ushort choiceLength = BitConverter.ToUInt16(data, position + 2);
-                        position += choiceLength + 5;
+                        position += choiceLength * 2 + 6;
                     }
                     else
                     {
@@ -286,7 +286,7 @@ internal partial class BinaryDecoder
                     if (data[position + 1] == 4)
                     {
                         ushort choiceLength = BitConverter.ToUInt16(data, position + 2);
-                        position += choiceLength + 5;
+                        position += choiceLength * 2 + 6;
                     }
                     else
                     {
