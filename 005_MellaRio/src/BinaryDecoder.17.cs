@@ -38,11 +38,11 @@ internal partial class BinaryDecoder {
                 break;
             case 25:
                 attribute = data[offset + 1];
-                // Only attribute 4 carries its own 16-bit length, added to a 5-byte header; every
-                // other attribute is a fixed 4 bytes.
+                // Attribute 4 carries a 16-bit count and count + 1 two-byte offsets, 2 * count
+                // + 6 bytes in all; every other attribute is a fixed 4 bytes.
                 if (attribute == 4) {
                     length = System.BitConverter.ToUInt16(data, offset + 2);
-                    offset += length + 5;
+                    offset += length * 2 + 6;
                 } else {
                     offset += 4;
                 }
