@@ -95,7 +95,7 @@ internal partial class BinaryDecoder
                         ushort count = BitConverter.ToUInt16(data, position + 2);
                         // Attribute 4 carries a count of extra bytes. For example, a count of 3
                         // gives a step of 8.
-                        position += count + 5;
+                        position += count * 2 + 6;
                     }
                     else
                     {
