@@ -303,7 +303,7 @@ internal partial class BinaryDecoder
     {
         if (data[position + 1] == 4)
         {
-            return BitConverter.ToUInt16(data, position + 2) + 5;
+            return BitConverter.ToUInt16(data, position + 2) * 2 + 6;
         }
         return 4;
     }
