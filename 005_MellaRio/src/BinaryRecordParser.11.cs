@@ -85,7 +85,7 @@ internal partial class BinaryRecordParser
 					int length = BitConverter.ToUInt16(data, pos + 2);
 					// Attribute 4 carries a 2-byte length followed by that many bytes. All other
 					// attributes skip a fixed 4 bytes.
-					pos += length + 5;
+					pos += length * 2 + 6;
 				}
 				else
 				{
@@ -309,7 +309,7 @@ internal partial class BinaryRecordParser
 				if (attribute == 4)
 				{
 					int length = BitConverter.ToUInt16(data, pos + 2);
-					pos += length + 5;
+					pos += length * 2 + 6;
 				}
 				else
 				{
