@@ -46,7 +46,7 @@ internal partial class BinaryRecordParser
                         ushort size = BitConverter.ToUInt16(data, offset + 2);
                         // Skips the token, kind and size bytes, one more byte, and the variable
                         // payload. A size of 6 advances by 11.
-                        offset += size + 5;
+                        offset += size * 2 + 6;
                     }
                     else
                     {
@@ -186,7 +186,7 @@ internal partial class BinaryRecordParser
                     if (kind == 4)
                     {
                         ushort size = BitConverter.ToUInt16(data, offset + 2);
-                        offset += size + 5;
+                        offset += size * 2 + 6;
                     }
                     else
                     {
