@@ -43,12 +43,12 @@ internal partial class BinaryRecordParser
                 case 25:
                     {
                         byte kind = data[position + 1];
-                        // Only kind 4 carries a 16-bit size with extra payload after it. The size
-                        // is added to 5 fixed bytes, and every other kind takes 4 bytes.
+                        // Attribute 4 carries a 16-bit count and count + 1 two-byte offsets, 2 * count
+                        // + 6 bytes in all; every other attribute is a fixed 4 bytes.
                         if (kind == 4)
                         {
                             ushort size = BitConverter.ToUInt16(data, position + 2);
-                            position += size + 5;
+                            position += size * 2 + 6;
                         }
                         else
                         {
@@ -211,7 +211,7 @@ internal partial class BinaryRecordParser
                         if (kind == 4)
                         {
                             ushort size = BitConverter.ToUInt16(data, position + 2);
-                            position += size + 5;
+                            position += size * 2 + 6;
                         }
                         else
                         {
