@@ -74,7 +74,7 @@ internal partial class BinaryRecordParser {
                     // attribute is a fixed 4 bytes.
                     if (attribute == 4) {
                         length = BitConverter.ToUInt16(data, offset + 2);
-                        offset += length + 5;
+                        offset += length * 2 + 6;
                     } else {
                         offset += 4;
                     }
