@@ -57,7 +57,7 @@ internal partial class BinaryRecordScanner
                         if (flags == 4)
                         {
                             ushort count = BitConverter.ToUInt16(data, offset + 2);
-                            offset += count + 5;
+                            offset += count * 2 + 6;
                         }
                         else
                         {
@@ -182,7 +182,7 @@ internal partial class BinaryRecordScanner
                         if (flags == 4)
                         {
                             ushort count = BitConverter.ToUInt16(data, offset + 2);
-                            offset += count + 5;
+                            offset += count * 2 + 6;
                         }
                         else
                         {
