@@ -46,12 +46,12 @@ internal partial class BinaryRecordScanner
         case 25:
           {
             byte attribute = data[offset + 1];
-            // Attribute 4 carries its own skip count at offset+2, and the token occupies that many
-            // bytes plus 5.
+            // Attribute 4 carries a 16-bit count and count + 1 two-byte offsets, 2 * count
+            // + 6 bytes in all; every other attribute is a fixed 4 bytes.
             if (attribute == 4)
             {
               ushort skip = BitConverter.ToUInt16(data, offset + 2);
-              offset += skip + 5;
+              offset += skip * 2 + 6;
             }
             else
             {
@@ -203,7 +203,7 @@ internal partial class BinaryRecordScanner
             if (attribute == 4)
             {
               ushort skip = BitConverter.ToUInt16(data, offset + 2);
-              offset += skip + 5;
+              offset += skip * 2 + 6;
             }
             else
             {
