@@ -58,7 +58,7 @@ partial class BinaryRecordScanner
 					{
 						// Attribute 4 carries a 16-bit count read at offset+2; a count of 3
 						// advances 8 bytes.
-						offset += BitConverter.ToUInt16(data, offset + 2) + 5;
+						offset += BitConverter.ToUInt16(data, offset + 2) * 2 + 6;
 					}
 					else
 					{
@@ -193,7 +193,7 @@ partial class BinaryRecordScanner
 					attribute = data[offset + 1];
 					if (attribute == 4)
 					{
-						offset += BitConverter.ToUInt16(data, offset + 2) + 5;
+						offset += BitConverter.ToUInt16(data, offset + 2) * 2 + 6;
 					}
 					else
 					{
