@@ -109,7 +109,7 @@ internal partial class BinaryRecordScanner
                     if (attrType == 0x04)
                     {
                         skip = BitConverter.ToUInt16(data, offset + 2);
-                        offset += skip + 5;
+                        offset += skip * 2 + 6;
                         break;
                     }
                     offset += 4;
