@@ -109,11 +109,11 @@ internal partial class BinaryRecordScanner {
                 }
                 case 0x19: {
                     byte attribute = data[offset + 1];
-                    // Attribute 4 carries a 16-bit count, and the token is that count plus 5 bytes
-                    // long; every other attribute is 4 bytes long.
+                    // Attribute 4 carries a 16-bit count and count + 1 two-byte offsets, 2 * count
+                    // + 6 bytes in all; every other attribute is a fixed 4 bytes.
                     if (attribute == 4) {
                         ushort count = BitConverter.ToUInt16(data, offset + 2);
-                        offset += count + 5;
+                        offset += count * 2 + 6;
                     } else {
                         offset += 4;
                     }
