@@ -81,12 +81,12 @@ internal partial class BinaryRecordScanner
 					return;
 				}
 				byte option = data[position + 1];
-				// Only option 4 carries a 16-bit skip count at offset 2; the token then spans that
-				// count plus 5 bytes.
+				// Attribute 4 carries a 16-bit count and count + 1 two-byte offsets, 2 * count
+				// + 6 bytes in all; every other attribute is a fixed 4 bytes.
 				if (option == 4)
 				{
 					ushort skip = BitConverter.ToUInt16(data, position + 2);
-					position += skip + 5;
+					position += skip * 2 + 6;
 				}
 				else
 				{
