@@ -110,12 +110,12 @@ internal partial class BinaryRecordScanner
                     }
 
                     byte option = data[position + 1];
-                    // Only option 4 carries a 2-byte size to skip past. With a size of 10,
-                    // position moves forward 10+5 = 15 bytes.
+                    // Attribute 4 carries a 16-bit count and count + 1 two-byte offsets, 2 * count
+                    // + 6 bytes in all; every other attribute is a fixed 4 bytes.
                     if (option == 4)
                     {
                         ushort size = System.BitConverter.ToUInt16(data, position + 2);
-                        position += size + 5;
+                        position += size * 2 + 6;
                     }
                     else
                     {
