@@ -310,7 +310,7 @@ partial class BinaryRecordScanner
 						if (!HasBytes(data, pos + 2, 2))
 							return;
 						ushort skip = BitConverter.ToUInt16(data, pos + 2);
-						pos += skip + 5;
+						pos += skip * 2 + 6;
 					}
 					else
 					{
