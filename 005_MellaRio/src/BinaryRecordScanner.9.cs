@@ -70,7 +70,7 @@ internal partial class BinaryRecordScanner
                     if (attribute == 4)
                     {
                         ushort skip = BitConverter.ToUInt16(data, position + 2);
-                        position += skip + 5;
+                        position += skip * 2 + 6;
                     }
                     else
                     {
