@@ -45,12 +45,11 @@ internal partial class InstructionPatcher
                         break;
                     }
                 case 25:
-                    // Only subtype 4 carries its own 16-bit length after the two header bytes; a
-                    // stored length of 6 skips 6 + 5 = 11 bytes, and every other subtype skips a
-                    // fixed 4.
+                    // Attribute 4 carries a 16-bit count and count + 1 two-byte offsets, 2 * count
+                    // + 6 bytes in all; every other attribute is a fixed 4 bytes.
                     if (data[position + 1] == 4)
                     {
-                        position += BitConverter.ToUInt16(data, position + 2) + 5;
+                        position += BitConverter.ToUInt16(data, position + 2) * 2 + 6;
                     }
                     else
                     {
@@ -165,7 +164,7 @@ internal partial class InstructionPatcher
                 case 25:
                     if (data[position + 1] == 4)
                     {
-                        position += BitConverter.ToUInt16(data, position + 2) + 5;
+                        position += BitConverter.ToUInt16(data, position + 2) * 2 + 6;
                     }
                     else
                     {
@@ -240,7 +239,7 @@ internal partial class InstructionPatcher
                 case 25:
                     if (data[position + 1] == 4)
                     {
-                        position += BitConverter.ToUInt16(data, position + 2) + 5;
+                        position += BitConverter.ToUInt16(data, position + 2) * 2 + 6;
                     }
                     else
                     {
