@@ -53,11 +53,10 @@ internal partial class InstructionPatcher
                     byte attribute = data[pos + 1];
                     if (attribute == 4)
                     {
-                        // Only attribute 4 carries a trailing block whose size is read here. For
-                        // example, size 6 skips 6+5 = 11 bytes; every other attribute skips a
-                        // fixed 4.
+                        // Attribute 4 carries a 16-bit count and count + 1 two-byte offsets, 2 * count
+                        // + 6 bytes in all; every other attribute is a fixed 4 bytes.
                         ushort size = BitConverter.ToUInt16(data, pos + 2);
-                        pos += size + 5;
+                        pos += size * 2 + 6;
                     }
                     else
                     {
@@ -205,7 +204,7 @@ internal partial class InstructionPatcher
                     if (attribute == 4)
                     {
                         ushort size = BitConverter.ToUInt16(data, pos + 2);
-                        pos += size + 5;
+                        pos += size * 2 + 6;
                     }
                     else
                     {
@@ -313,7 +312,7 @@ internal partial class InstructionPatcher
                     if (attribute == 4)
                     {
                         ushort size = BitConverter.ToUInt16(data, offset + 2);
-                        offset += size + 5;
+                        offset += size * 2 + 6;
                     }
                     else
                     {
