@@ -65,10 +65,10 @@ internal partial class InstructionPatcher
 			case 25:
 				if (data[offset + 1] == 4)
 				{
-					// When the second byte is 4, a following two-byte count sets how many extra
-					// bytes to skip beyond the five-byte header.
+					// Attribute 4 carries a 16-bit count and count + 1 two-byte offsets, 2 * count
+					// + 6 bytes in all; every other attribute is a fixed 4 bytes.
 					ushort skip = BitConverter.ToUInt16(data, offset + 2);
-					offset += skip + 5;
+					offset += skip * 2 + 6;
 				}
 				else
 				{
@@ -258,7 +258,7 @@ internal partial class InstructionPatcher
 				if (data[offset + 1] == 4)
 				{
 					ushort skip = BitConverter.ToUInt16(data, offset + 2);
-					offset += skip + 5;
+					offset += skip * 2 + 6;
 				}
 				else
 				{
