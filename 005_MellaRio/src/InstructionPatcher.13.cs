@@ -52,12 +52,12 @@ internal partial class InstructionPatcher
                 case 0x19:
                 {
                     byte attribute = data[pos + 1];
-                    // Attribute 4 is followed by a 16-bit count of extra bytes, which is skipped
-                    // together with the 5-byte header. Every other attribute takes 4 bytes.
+                    // Attribute 4 carries a 16-bit count and count + 1 two-byte offsets, 2 * count
+                    // + 6 bytes in all; every other attribute is a fixed 4 bytes.
                     if (attribute == 4)
                     {
                         ushort count = BitConverter.ToUInt16(data, pos + 2);
-                        pos += count + 5;
+                        pos += count * 2 + 6;
                     }
                     else
                     {
@@ -202,7 +202,7 @@ internal partial class InstructionPatcher
                     if (attribute == 4)
                     {
                         ushort count = BitConverter.ToUInt16(data, pos + 2);
-                        pos += count + 5;
+                        pos += count * 2 + 6;
                     }
                     else
                     {
