@@ -61,7 +61,7 @@ internal partial class InstructionPatcher
                     if (data[position + 1] == 4)
                     {
                         ushort count = BitConverter.ToUInt16(data, position + 2);
-                        position += count + 5;
+                        position += count * 2 + 6;
                     }
                     else
                     {
@@ -267,7 +267,7 @@ internal partial class InstructionPatcher
                     if (data[position + 1] == 4)
                     {
                         ushort count = BitConverter.ToUInt16(data, position + 2);
-                        position += count + 5;
+                        position += count * 2 + 6;
                     }
                     else
                     {
