@@ -60,11 +60,11 @@ internal partial class InstructionPatcher {
             }
             case 25: {
                 byte attributeType = data[offset + 1];
-                // Attribute type 4 carries a 16-bit skip count, so the token covers skip+5 bytes;
-                // every other attribute type is taken as 4 bytes.
+                // Attribute 4 carries a 16-bit count and count + 1 two-byte offsets, 2 * count
+                // + 6 bytes in all; every other attribute is a fixed 4 bytes.
                 if (attributeType == 4) {
                     ushort skip = BitConverter.ToUInt16(data, offset + 2);
-                    offset += skip + 5;
+                    offset += skip * 2 + 6;
                 } else {
                     offset += 4;
                 }
