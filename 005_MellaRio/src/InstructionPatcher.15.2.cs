@@ -63,9 +63,9 @@ internal partial class InstructionPatcher
                     if (attribute == 4)
                     {
                         ushort count = BitConverter.ToUInt16(data, offset + 2);
-                        // Attribute 4 carries a 16-bit count of following bytes; the token is then
-                        // count plus its 5-byte header.
-                        offset += count + 5;
+                        // Attribute 4 carries a 16-bit count and count + 1 two-byte offsets, 2 * count
+                        // + 6 bytes in all; every other attribute is a fixed 4 bytes.
+                        offset += count * 2 + 6;
                     }
                     else
                     {
