@@ -52,11 +52,11 @@ internal partial class InstructionPatcher {
                 }
                 case 25: {
                     byte attribute = data[offset + 1];
-                    // Only attribute 4 carries a 16-bit size field. Its size words are skipped
-                    // together with the 5-byte header.
+                    // Attribute 4 carries a 16-bit count and count + 1 two-byte offsets, 2 * count
+                    // + 6 bytes in all; every other attribute is a fixed 4 bytes.
                     if (attribute == 4) {
                         ushort size = System.BitConverter.ToUInt16(data, offset + 2);
-                        offset += size + 5;
+                        offset += size * 2 + 6;
                     } else {
                         offset += 4;
                     }
