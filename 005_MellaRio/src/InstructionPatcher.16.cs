@@ -71,9 +71,9 @@ internal partial class InstructionPatcher
 					attribute = data[offset + 1];
 					if (attribute == 4) {
 						skip = System.BitConverter.ToUInt16(data, offset + 2);
-						// For attribute 4 the token spans its 5 bytes plus the skip count read
-						// here.
-						offset += skip + 5;
+						// Attribute 4 carries a 16-bit count and count + 1 two-byte offsets, 2 * count
+						// + 6 bytes in all; every other attribute is a fixed 4 bytes.
+						offset += skip * 2 + 6;
 					} else {
 						offset += 4;
 					}
