@@ -122,7 +122,7 @@ internal partial class InstructionPatcher
 					// Attribute 4 carries a jump table of count 16-bit entries, which is skipped
 					// as a whole.
 					ushort count = BitConverter.ToUInt16(data, pos + 2);
-					pos += count + 5;
+					pos += count * 2 + 6;
 				}
 				else
 				{
