@@ -96,13 +96,12 @@ internal partial class InstructionPatcher
 
                 case 25:
                     attributeType = data[offset + 1];
-                    // Only attribute type 4 carries a 16-bit length after it. The skip then covers
-                    // that length plus 5 header bytes; every other attribute type skips a fixed 4
-                    // bytes.
+                    // Attribute 4 carries a 16-bit count and count + 1 two-byte offsets, 2 * count
+                    // + 6 bytes in all; every other attribute is a fixed 4 bytes.
                     if (attributeType == 4)
                     {
                         length = BitConverter.ToUInt16(data, offset + 2);
-                        offset += length + 5;
+                        offset += length * 2 + 6;
                     }
                     else
                     {
