@@ -116,15 +116,15 @@ internal partial class InstructionPatcher
                         return;
                     }
                     byte attribute = data[position + 1];
-                    // Attribute 4 carries a 16-bit count at offset 2. The skip is that count plus
-                    // 5, so a count of 3 advances 8 bytes.
+                    // Attribute 4 carries a 16-bit count and count + 1 two-byte offsets, 2 * count
+                    // + 6 bytes in all; every other attribute is a fixed 4 bytes.
                     if (attribute == 4)
                     {
                         if (!HasBytes(data, position, 4))
                         {
                             return;
                         }
-                        position += BitConverter.ToUInt16(data, position + 2) + 5;
+                        position += BitConverter.ToUInt16(data, position + 2) * 2 + 6;
                     }
                     else
                     {
