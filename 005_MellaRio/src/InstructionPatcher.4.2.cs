@@ -79,13 +79,12 @@ internal partial class InstructionPatcher
                     break;
                 case 25:
                     byte attrFlags = data[pos + 1];
-                    // When the byte at +1 is 4, a 16-bit count at +2 follows and the token takes
-                    // count + 5 bytes. For example, a count of 3 takes 8 bytes. Any other value
-                    // takes 4 bytes.
+                    // Attribute 4 carries a 16-bit count and count + 1 two-byte offsets, 2 * count
+                    // + 6 bytes in all; every other attribute is a fixed 4 bytes.
                     if (attrFlags == 4)
                     {
                         ushort choiceCount = System.BitConverter.ToUInt16(data, pos + 2);
-                        pos += choiceCount + 5;
+                        pos += choiceCount * 2 + 6;
                     }
                     else
                     {
