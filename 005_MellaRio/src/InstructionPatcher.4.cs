@@ -70,9 +70,9 @@ internal partial class InstructionPatcher
 				if (attribute == 4)
 				{
 					ushort size = BitConverter.ToUInt16(formula, position + 2);
-					// When the attribute byte is 4, the token carries a 2-byte payload size plus 5
-					// header bytes.
-					position += size + 5;
+					// Attribute 4 carries a 16-bit count and count + 1 two-byte offsets, 2 * count
+					// + 6 bytes in all; every other attribute is a fixed 4 bytes.
+					position += size * 2 + 6;
 				}
 				else
 				{
@@ -325,7 +325,7 @@ internal partial class InstructionPatcher
 				if (attribute == 4)
 				{
 					ushort size = BitConverter.ToUInt16(formula, position + 2);
-					position += size + 5;
+					position += size * 2 + 6;
 				}
 				else
 				{
