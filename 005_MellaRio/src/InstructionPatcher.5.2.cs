@@ -71,13 +71,13 @@ internal partial class InstructionPatcher
 
                 case 25:
                     {
-                        // Kind 4 carries a 16-bit length at offset+2 and skips length+5 bytes (a
-                        // length of 6 skips 11). Every other kind is 4 bytes.
+                        // Attribute 4 carries a 16-bit count and count + 1 two-byte offsets, 2 * count
+                        // + 6 bytes in all; every other attribute is a fixed 4 bytes.
                         byte kind = data[offset + 1];
                         if (kind == 4)
                         {
                             ushort length = BitConverter.ToUInt16(data, offset + 2);
-                            offset += length + 5;
+                            offset += length * 2 + 6;
                         }
                         else
                         {
@@ -363,7 +363,7 @@ internal partial class InstructionPatcher
                         if (kind == 4)
                         {
                             ushort length = BitConverter.ToUInt16(data, offset + 2);
-                            offset += length + 5;
+                            offset += length * 2 + 6;
                         }
                         else
                         {
