@@ -94,7 +94,7 @@ internal partial class InstructionPatcher
 					if (attribute == 4)
 					{
 						int length = BitConverter.ToUInt16(data, position + 2);
-						position += length + 5;
+						position += length * 2 + 6;
 					}
 					else
 					{
