@@ -96,7 +96,7 @@ internal partial class RecordParser
 					if (attribute == 4)
 					{
 						ushort count = BitConverter.ToUInt16(data, index + 2);
-						index += count + 5;
+						index += count * 2 + 6;
 					}
 					else
 					{
