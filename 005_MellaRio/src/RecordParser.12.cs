@@ -52,11 +52,10 @@ internal partial class RecordParser
                 case 25:
                 {
                     byte attribute = data[pos + 1];
-                    // Attribute 4 carries a 16-bit count at pos+2 that sets the size of the token.
-                    // A count of 6 steps 6+5 = 11 bytes; every other attribute steps a fixed 4
-                    // bytes.
+                    // Attribute 4 carries a 16-bit count and count + 1 two-byte offsets, 2 * count
+                    // + 6 bytes in all; every other attribute is a fixed 4 bytes.
                     if (attribute == 4)
-                        pos += BitConverter.ToUInt16(data, pos + 2) + 5;
+                        pos += BitConverter.ToUInt16(data, pos + 2) * 2 + 6;
                     else
                         pos += 4;
                     break;
@@ -175,7 +174,7 @@ internal partial class RecordParser
                 {
                     byte attribute = data[pos + 1];
                     if (attribute == 4)
-                        pos += BitConverter.ToUInt16(data, pos + 2) + 5;
+                        pos += BitConverter.ToUInt16(data, pos + 2) * 2 + 6;
                     else
                         pos += 4;
                     break;
@@ -272,7 +271,7 @@ internal partial class RecordParser
                 {
                     byte attribute = data[offset + 1];
                     if (attribute == 4)
-                        offset += BitConverter.ToUInt16(data, offset + 2) + 5;
+                        offset += BitConverter.ToUInt16(data, offset + 2) * 2 + 6;
                     else
                         offset += 4;
                     break;
