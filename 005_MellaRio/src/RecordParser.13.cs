@@ -43,12 +43,12 @@ internal partial class RecordParser
                     break;
                 }
             case 25:
-                // When the subtype byte is 4, the 16-bit size at offset+2 gives extra bytes beyond
-                // the 5-byte header. Every other subtype is a fixed 4 bytes.
+                // Attribute 4 carries a 16-bit count and count + 1 two-byte offsets, 2 * count
+                // + 6 bytes in all; every other attribute is a fixed 4 bytes.
                 if (data[offset + 1] == 4)
                 {
                     ushort size = System.BitConverter.ToUInt16(data, offset + 2);
-                    offset += size + 5;
+                    offset += size * 2 + 6;
                 }
                 else
                 {
@@ -196,7 +196,7 @@ internal partial class RecordParser
                 if (data[offset + 1] == 4)
                 {
                     ushort size = System.BitConverter.ToUInt16(data, offset + 2);
-                    offset += size + 5;
+                    offset += size * 2 + 6;
                 }
                 else
                 {
