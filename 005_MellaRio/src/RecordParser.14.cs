@@ -71,7 +71,7 @@ internal partial class RecordParser
 					// other value is a fixed 4 bytes.
 					if (options == 4)
 					{
-						position += BitConverter.ToUInt16(data, position + 2) + 5;
+						position += BitConverter.ToUInt16(data, position + 2) * 2 + 6;
 					}
 					else
 					{
@@ -276,7 +276,7 @@ internal partial class RecordParser
 					byte options = data[position + 1];
 					if (options == 4)
 					{
-						position += BitConverter.ToUInt16(data, position + 2) + 5;
+						position += BitConverter.ToUInt16(data, position + 2) * 2 + 6;
 					}
 					else
 					{
