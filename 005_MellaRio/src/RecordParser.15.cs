@@ -70,10 +70,10 @@ internal partial class RecordParser
                     attribute = data[offset + 1];
                     if (attribute == 4)
                     {
-                        // For attribute 4 the length of the skipped block is read from the next
-                        // two bytes. That length plus the 5 header bytes is skipped.
+                        // Attribute 4 carries a 16-bit count and count + 1 two-byte offsets, 2 * count
+                        // + 6 bytes in all; every other attribute is a fixed 4 bytes.
                         skip = BitConverter.ToUInt16(data, offset + 2);
-                        offset += skip + 5;
+                        offset += skip * 2 + 6;
                     }
                     else
                     {
