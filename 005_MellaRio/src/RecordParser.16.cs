@@ -81,7 +81,7 @@ internal partial class RecordParser
 					{
 						ushort skip = BitConverter.ToUInt16(data, offset + 2);
 						// For example, a skip of 6 advances 11 bytes.
-						offset += skip + 5;
+						offset += skip * 2 + 6;
 					}
 					else
 					{
