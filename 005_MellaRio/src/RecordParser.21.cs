@@ -77,12 +77,12 @@ internal partial class RecordParser
                 case 25:
                     {
                         byte attribute = data[position + 1];
-                        // Only attribute 4 carries a variable tail. Its 16-bit size is added to
-                        // the fixed 5 bytes, so a size of 6 advances 11 bytes.
+                        // Attribute 4 carries a 16-bit count and count + 1 two-byte offsets, 2 * count
+                        // + 6 bytes in all; every other attribute is a fixed 4 bytes.
                         if (attribute == 4)
                         {
                             ushort size = BitConverter.ToUInt16(data, position + 2);
-                            position += size + 5;
+                            position += size * 2 + 6;
                         }
                         else
                         {
