@@ -54,7 +54,7 @@ internal partial class RecordParser
 						ushort count = BitConverter.ToUInt16(data, position + 2);
 						// Skips the token byte, attribute byte, two-byte count, and one extra byte
 						// per counted unit; a count of 4 skips 9 bytes.
-						position += count + 5;
+						position += count * 2 + 6;
 					}
 					else
 					{
@@ -287,7 +287,7 @@ internal partial class RecordParser
 					if (attribute == 4)
 					{
 						ushort count = BitConverter.ToUInt16(data, position + 2);
-						position += count + 5;
+						position += count * 2 + 6;
 					}
 					else
 					{
