@@ -59,10 +59,10 @@ internal partial class RecordPatcher
 					byte attribute = data[pos + 1];
 					if (attribute == 4)
 					{
-						// Attribute 4 carries a count-driven jump table: 5 bytes of header plus
-						// count bytes are skipped.
+						// Attribute 4 carries a 16-bit count and count + 1 two-byte offsets, 2 * count
+						// + 6 bytes in all; every other attribute is a fixed 4 bytes.
 						ushort count = BitConverter.ToUInt16(data, pos + 2);
-						pos += count + 5;
+						pos += count * 2 + 6;
 					}
 					else
 					{
@@ -189,7 +189,7 @@ internal partial class RecordPatcher
 					if (attribute == 4)
 					{
 						ushort count = BitConverter.ToUInt16(data, pos + 2);
-						pos += count + 5;
+						pos += count * 2 + 6;
 					}
 					else
 					{
@@ -286,7 +286,7 @@ internal partial class RecordPatcher
 					if (attribute == 4)
 					{
 						ushort count = BitConverter.ToUInt16(data, offset + 2);
-						offset += count + 5;
+						offset += count * 2 + 6;
 					}
 					else
 					{
