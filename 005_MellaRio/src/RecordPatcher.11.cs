@@ -75,7 +75,7 @@ internal partial class RecordPatcher
                             ushort count = BitConverter.ToUInt16(data, pos + 2);
                             // With attribute 4 the 16-bit count sets the width: a count of 6
                             // advances 11 bytes.
-                            pos += count + 5;
+                            pos += count * 2 + 6;
                         }
                         else
                         {
@@ -223,7 +223,7 @@ internal partial class RecordPatcher
                         if (attribute == 4)
                         {
                             ushort count = BitConverter.ToUInt16(data, pos + 2);
-                            pos += count + 5;
+                            pos += count * 2 + 6;
                         }
                         else
                         {
