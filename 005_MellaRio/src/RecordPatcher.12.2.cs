@@ -46,10 +46,10 @@ internal partial class RecordPatcher
 					byte attribute = data[offset + 1];
 					if (attribute == 4)
 					{
-						// Only attribute 4 carries a two-byte size for trailing data, which is
-						// skipped along with the five-byte header.
+						// Attribute 4 carries a 16-bit count and count + 1 two-byte offsets, 2 * count
+						// + 6 bytes in all; every other attribute is a fixed 4 bytes.
 						ushort size = BitConverter.ToUInt16(data, offset + 2);
-						offset += size + 5;
+						offset += size * 2 + 6;
 					}
 					else
 					{
@@ -162,7 +162,7 @@ internal partial class RecordPatcher
 					if (attribute == 4)
 					{
 						ushort size = BitConverter.ToUInt16(data, offset + 2);
-						offset += size + 5;
+						offset += size * 2 + 6;
 					}
 					else
 					{
