@@ -62,12 +62,11 @@ internal partial class RecordPatcher
                     break;
 
                 case 0x19:
-                    // Only the 0x04 variant carries a 16-bit length at offset + 2, and its size is
-                    // that length plus 5. A length of 3 advances 8 bytes. Every other variant is a
-                    // fixed 4 bytes.
+                    // Attribute 4 carries a 16-bit count and count + 1 two-byte offsets, 2 * count
+                    // + 6 bytes in all; every other attribute is a fixed 4 bytes.
                     if (data[offset + 1] == 0x04)
                     {
-                        offset += System.BitConverter.ToUInt16(data, offset + 2) + 5;
+                        offset += System.BitConverter.ToUInt16(data, offset + 2) * 2 + 6;
                     }
                     else
                     {
@@ -240,7 +239,7 @@ internal partial class RecordPatcher
                 case 0x19:
                     if (data[offset + 1] == 0x04)
                     {
-                        offset += System.BitConverter.ToUInt16(data, offset + 2) + 5;
+                        offset += System.BitConverter.ToUInt16(data, offset + 2) * 2 + 6;
                     }
                     else
                     {
@@ -415,7 +414,7 @@ internal partial class RecordPatcher
                 case 0x19:
                     if (data[offset + 1] == 0x04)
                     {
-                        offset += System.BitConverter.ToUInt16(data, offset + 2) + 5;
+                        offset += System.BitConverter.ToUInt16(data, offset + 2) * 2 + 6;
                     }
                     else
                     {
