@@ -65,12 +65,12 @@ internal partial class RecordPatcher
 				case 25:
 				{
 					byte attribute = data[offset + 1];
-					// Attribute 4 carries a two-byte count, and the token spans count + 5 bytes;
-					// other attributes are a fixed 4 bytes.
+					// Attribute 4 carries a 16-bit count and count + 1 two-byte offsets, 2 * count
+					// + 6 bytes in all; every other attribute is a fixed 4 bytes.
 					if (attribute == 4)
 					{
 						ushort count = BitConverter.ToUInt16(data, offset + 2);
-						offset += count + 5;
+						offset += count * 2 + 6;
 					}
 					else
 					{
@@ -289,7 +289,7 @@ internal partial class RecordPatcher
 					if (attribute == 4)
 					{
 						ushort count = BitConverter.ToUInt16(data, offset + 2);
-						offset += count + 5;
+						offset += count * 2 + 6;
 					}
 					else
 					{
