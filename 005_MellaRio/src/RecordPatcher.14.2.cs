@@ -65,7 +65,7 @@ partial class RecordPatcher
 					if(data[offset + 1] == 4)
 					{
 						ushort count = BitConverter.ToUInt16(data, offset + 2);
-						offset += count + 5;
+						offset += count * 2 + 6;
 					}
 					else
 					{
@@ -265,7 +265,7 @@ partial class RecordPatcher
 					if(data[offset + 1] == 4)
 					{
 						ushort count = BitConverter.ToUInt16(data, offset + 2);
-						offset += count + 5;
+						offset += count * 2 + 6;
 					}
 					else
 					{
