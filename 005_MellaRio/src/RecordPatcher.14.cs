@@ -51,7 +51,7 @@ internal partial class RecordPatcher
 					// Only a second byte of 4 carries a 16-bit length of trailing data. Every
 					// other variant is a fixed 4 bytes.
 					if (data[offset + 1] == 4)
-						offset += BitConverter.ToUInt16(data, offset + 2) + 5;
+						offset += BitConverter.ToUInt16(data, offset + 2) * 2 + 6;
 					else
 						offset += 4;
 					break;
@@ -200,7 +200,7 @@ internal partial class RecordPatcher
 					break;
 				case 25:
 					if (data[offset + 1] == 4)
-						offset += BitConverter.ToUInt16(data, offset + 2) + 5;
+						offset += BitConverter.ToUInt16(data, offset + 2) * 2 + 6;
 					else
 						offset += 4;
 					break;
