@@ -81,9 +81,9 @@ internal partial class RecordPatcher
 					attrType = data[offset + 1];
 					if (attrType == 4)
 					{
-						// For attribute type 4 the 2-byte count at offset + 2 is added to the 5
-						// bytes that are always skipped, so the whole token is stepped over.
-						offset += BitConverter.ToUInt16(data, offset + 2) + 5;
+						// Attribute 4 carries a 16-bit count and count + 1 two-byte offsets, 2 * count
+						// + 6 bytes in all; every other attribute is a fixed 4 bytes.
+						offset += BitConverter.ToUInt16(data, offset + 2) * 2 + 6;
 					}
 					else
 					{
