@@ -64,13 +64,13 @@ internal partial class RecordPatcher
             }
             case 25:
             {
-                // Attribute 4 carries its own 2-byte size, skipped along with a 5-byte header.
-                // Every other attribute is 4 bytes.
+                // Attribute 4 carries a 16-bit count and count + 1 two-byte offsets, 2 * count
+                // + 6 bytes in all; every other attribute is a fixed 4 bytes.
                 byte attribute = formula[offset + 1];
                 if (attribute == 4)
                 {
                     ushort size = BitConverter.ToUInt16(formula, offset + 2);
-                    offset += size + 5;
+                    offset += size * 2 + 6;
                 }
                 else
                 {
