@@ -66,11 +66,11 @@ internal partial class RecordPatcher {
 				break;
 			case 25:
 				byte attrFlags = data[offset + 1];
-				// With flag 4 the token carries a ushort jump table size that is added to the 5
-				// fixed bytes; other flags take a fixed 4 bytes.
+				// Attribute 4 carries a 16-bit count and count + 1 two-byte offsets, 2 * count
+				// + 6 bytes in all; every other attribute is a fixed 4 bytes.
 				if (attrFlags == 4) {
 					ushort skip = BitConverter.ToUInt16(data, offset + 2);
-					offset += skip + 5;
+					offset += skip * 2 + 6;
 				}
 				else {
 					offset += 4;
