@@ -179,7 +179,7 @@ internal partial class RecordPatcher
 				if (attribute == 4)
 				{
 					ushort count = BitConverter.ToUInt16(data, offset + 2);
-					offset += count + 5;
+					offset += count * 2 + 6;
 				}
 				else
 				{
