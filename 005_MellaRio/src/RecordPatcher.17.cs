@@ -58,10 +58,10 @@ internal partial class RecordPatcher
         case 25:
         {
           byte attribute = data[offset + 1];
-          // Attribute 4 carries a 2-byte count that is added to the base skip of 5; every other
-          // attribute takes a fixed 4 bytes.
+          // Attribute 4 carries a 16-bit count and count + 1 two-byte offsets, 2 * count
+          // + 6 bytes in all; every other attribute is a fixed 4 bytes.
           if (attribute == 4)
-            offset += BitConverter.ToUInt16(data, offset + 2) + 5;
+            offset += BitConverter.ToUInt16(data, offset + 2) * 2 + 6;
           else
             offset += 4;
           break;
