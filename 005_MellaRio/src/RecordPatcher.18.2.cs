@@ -36,11 +36,11 @@ internal partial class RecordPatcher {
                 }
                 case 25: {
                     byte attribute = data[offset + 1];
-                    // Attribute 4 carries a ushort count, and the step is count+5 bytes; every
-                    // other attribute takes a fixed 4 bytes.
+                    // Attribute 4 carries a 16-bit count and count + 1 two-byte offsets, 2 * count
+                    // + 6 bytes in all; every other attribute is a fixed 4 bytes.
                     if (attribute == 4) {
                         ushort count = System.BitConverter.ToUInt16(data, offset + 2);
-                        offset += count + 5;
+                        offset += count * 2 + 6;
                     } else {
                         offset += 4;
                     }
