@@ -48,12 +48,12 @@ internal partial class RecordPatcher
                 case 25:
                 {
                     byte attribute = data[offset + 1];
-                    // Attribute 4 carries a two-byte size of trailing data that must be skipped
-                    // along with the token's own five bytes.
+                    // Attribute 4 carries a 16-bit count and count + 1 two-byte offsets, 2 * count
+                    // + 6 bytes in all; every other attribute is a fixed 4 bytes.
                     if (attribute == 4)
                     {
                         ushort size = BitConverter.ToUInt16(data, offset + 2);
-                        offset += size + 5;
+                        offset += size * 2 + 6;
                     }
                     else
                     {
