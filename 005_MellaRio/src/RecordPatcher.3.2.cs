@@ -66,9 +66,9 @@ internal partial class RecordPatcher
 					if (attribute == 4)
 					{
 						ushort size = BitConverter.ToUInt16(data, pos + 2);
-						// Attribute 4 carries its own 2-byte size, which is skipped along with the
-						// 5-byte header.
-						pos += size + 5;
+						// Attribute 4 carries a 16-bit count and count + 1 two-byte offsets, 2 * count
+						// + 6 bytes in all; every other attribute is a fixed 4 bytes.
+						pos += size * 2 + 6;
 					}
 					else
 					{
