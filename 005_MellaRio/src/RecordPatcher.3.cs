@@ -68,7 +68,7 @@ internal partial class RecordPatcher
 			case 25:
 				if (data[pos + 1] == 4)
 				{
-					pos += BitConverter.ToUInt16(data, pos + 2) + 5;
+					pos += BitConverter.ToUInt16(data, pos + 2) * 2 + 6;
 				}
 				else
 				{
