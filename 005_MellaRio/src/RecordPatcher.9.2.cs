@@ -91,7 +91,7 @@ internal partial class RecordPatcher
                     if (kind == 4)
                     {
                         ushort size = BitConverter.ToUInt16(tokens, pos + 2);
-                        pos += size + 5;
+                        pos += size * 2 + 6;
                     }
                     else
                     {
