@@ -89,7 +89,7 @@ internal partial class RecordPatcher
 				if (attributeType == 4)
 				{
 					ushort skip = BitConverter.ToUInt16(data, position + 2);
-					position += skip + 5;
+					position += skip * 2 + 6;
 				}
 				else
 				{
