@@ -67,9 +67,9 @@ internal partial class RecordScanner
 				byte attribute = data[pos + 1];
 				if (attribute == 4)
 				{
-					// Attribute 4 carries a UInt16 count read at pos+2; a count of 6 advances 6+5
-					// = 11 bytes.
-					pos += BitConverter.ToUInt16(data, pos + 2) + 5;
+					// Attribute 4 carries a 16-bit count and count + 1 two-byte offsets, 2 * count
+					// + 6 bytes in all; every other attribute is a fixed 4 bytes.
+					pos += BitConverter.ToUInt16(data, pos + 2) * 2 + 6;
 				}
 				else
 				{
@@ -260,7 +260,7 @@ internal partial class RecordScanner
 				byte attribute = data[pos + 1];
 				if (attribute == 4)
 				{
-					pos += BitConverter.ToUInt16(data, pos + 2) + 5;
+					pos += BitConverter.ToUInt16(data, pos + 2) * 2 + 6;
 				}
 				else
 				{
@@ -417,7 +417,7 @@ internal partial class RecordScanner
 				byte attribute = data[pos + 1];
 				if (attribute == 4)
 				{
-					pos += BitConverter.ToUInt16(data, pos + 2) + 5;
+					pos += BitConverter.ToUInt16(data, pos + 2) * 2 + 6;
 				}
 				else
 				{
