@@ -39,7 +39,7 @@ internal partial class RecordScanner
                     if (data[offset + 1] == 4)
                     {
                         ushort count = BitConverter.ToUInt16(data, offset + 2);
-                        offset += count + 5;
+                        offset += count * 2 + 6;
                     }
                     else
                     {
@@ -143,7 +143,7 @@ internal partial class RecordScanner
                     if (data[offset + 1] == 4)
                     {
                         ushort count = BitConverter.ToUInt16(data, offset + 2);
-                        offset += count + 5;
+                        offset += count * 2 + 6;
                     }
                     else
                     {
