@@ -83,9 +83,9 @@ internal partial class RecordScanner
 				attribute = data[pos + 1];
 				if (attribute == 4)
 				{
-					// This sub-form has a variable size taken from the 16-bit value at pos + 2,
-					// plus 5; a value of 3 advances 8.
-					pos += BitConverter.ToUInt16(data, pos + 2) + 5;
+					// Attribute 4 carries a 16-bit count and count + 1 two-byte offsets, 2 * count
+					// + 6 bytes in all; every other attribute is a fixed 4 bytes.
+					pos += BitConverter.ToUInt16(data, pos + 2) * 2 + 6;
 				}
 				else
 				{
@@ -292,7 +292,7 @@ internal partial class RecordScanner
 				attribute = data[pos + 1];
 				if (attribute == 4)
 				{
-					pos += BitConverter.ToUInt16(data, pos + 2) + 5;
+					pos += BitConverter.ToUInt16(data, pos + 2) * 2 + 6;
 				}
 				else
 				{
