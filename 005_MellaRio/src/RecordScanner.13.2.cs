@@ -48,12 +48,12 @@ internal partial class RecordScanner
                 case 0x19:
                     {
                         byte attribute = data[offset + 1];
-                        // For attribute 4, the 16-bit value after it is added to the fixed 5
-                        // bytes. A value of 6 moves offset on by 11.
+                        // Attribute 4 carries a 16-bit count and count + 1 two-byte offsets, 2 * count
+                        // + 6 bytes in all; every other attribute is a fixed 4 bytes.
                         if (attribute == 4)
                         {
                             ushort jumpLength = BitConverter.ToUInt16(data, offset + 2);
-                            offset += jumpLength + 5;
+                            offset += jumpLength * 2 + 6;
                         }
                         else
                         {
@@ -210,7 +210,7 @@ internal partial class RecordScanner
                         if (attribute == 4)
                         {
                             ushort jumpLength = BitConverter.ToUInt16(data, offset + 2);
-                            offset += jumpLength + 5;
+                            offset += jumpLength * 2 + 6;
                         }
                         else
                         {
