@@ -61,12 +61,12 @@ internal partial class RecordScanner
                 case 25:
                     {
                         byte attribute = data[position + 1];
-                        // An attribute of 4 carries a 2-byte count of trailing bytes, so it takes
-                        // count + 5 bytes; every other attribute takes 4.
+                        // Attribute 4 carries a 16-bit count and count + 1 two-byte offsets, 2 * count
+                        // + 6 bytes in all; every other attribute is a fixed 4 bytes.
                         if (attribute == 4)
                         {
                             ushort count = BitConverter.ToUInt16(data, position + 2);
-                            position += count + 5;
+                            position += count * 2 + 6;
                         }
                         else
                         {
@@ -278,7 +278,7 @@ internal partial class RecordScanner
                         if (attribute == 4)
                         {
                             ushort count = BitConverter.ToUInt16(data, position + 2);
-                            position += count + 5;
+                            position += count * 2 + 6;
                         }
                         else
                         {
