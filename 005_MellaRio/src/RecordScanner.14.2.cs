@@ -60,12 +60,12 @@ internal partial class RecordScanner
                 case 25:
                     {
                         byte attributeType = data[offset + 1];
-                        // Attribute type 4 carries a 16-bit size followed by that many bytes, plus
-                        // five bytes of header.
+                        // Attribute 4 carries a 16-bit count and count + 1 two-byte offsets, 2 * count
+                        // + 6 bytes in all; every other attribute is a fixed 4 bytes.
                         if (attributeType == 4)
                         {
                             ushort choiceSize = BitConverter.ToUInt16(data, offset + 2);
-                            offset += choiceSize + 5;
+                            offset += choiceSize * 2 + 6;
                         }
                         else
                         {
