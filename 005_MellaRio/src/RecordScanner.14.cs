@@ -58,11 +58,11 @@ internal partial class RecordScanner
                     position += BitConverter.ToUInt16(data, position + 1) * 2 + 3;
                     break;
                 case 25:
-                    // Subtype 4 carries its own two-byte length plus 5 header bytes. Every other
-                    // subtype is a fixed four bytes.
+                    // Attribute 4 carries a 16-bit count and count + 1 two-byte offsets, 2 * count
+                    // + 6 bytes in all; every other attribute is a fixed 4 bytes.
                     if (data[position + 1] == 4)
                     {
-                        position += BitConverter.ToUInt16(data, position + 2) + 5;
+                        position += BitConverter.ToUInt16(data, position + 2) * 2 + 6;
                     }
                     else
                     {
@@ -282,7 +282,7 @@ internal partial class RecordScanner
                 case 25:
                     if (data[position + 1] == 4)
                     {
-                        position += BitConverter.ToUInt16(data, position + 2) + 5;
+                        position += BitConverter.ToUInt16(data, position + 2) * 2 + 6;
                     }
                     else
                     {
