@@ -75,7 +75,7 @@ if (attribute == 4)
 ushort count = System.BitConverter.ToUInt16(data, position + 2);
 // An attribute of 4 is followed by a count of two-byte entries; the skip covers the header and
 // those entries.
-position += count + 5;
+position += count * 2 + 6;
 }
 else
 {
