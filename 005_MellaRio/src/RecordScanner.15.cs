@@ -69,7 +69,7 @@ internal partial class RecordScanner
 					choiceCount = BitConverter.ToUInt16(data, offset + 2);
 					// For attribute 4 the skip grows with the 16-bit choice count read at offset +
 					// 2.
-					offset += choiceCount + 5;
+					offset += choiceCount * 2 + 6;
 				}
 				else
 				{
