@@ -89,12 +89,12 @@ internal partial class RecordScanner
                 case 25:
                 {
                     byte attrType = data[start + 1];
-                    // Attribute subtype 4 is followed by a count-driven block whose size is the
-                    // 16-bit value plus 5 bytes of header; every other subtype is a fixed 4 bytes.
+                    // Attribute 4 carries a 16-bit count and count + 1 two-byte offsets, 2 * count
+                    // + 6 bytes in all; every other attribute is a fixed 4 bytes.
                     if (attrType == 4)
                     {
                         ushort sprmval = BitConverter.ToUInt16(data, start + 2);
-                        start += sprmval + 5;
+                        start += sprmval * 2 + 6;
                     }
                     else
                     {
