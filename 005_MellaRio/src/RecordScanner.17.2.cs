@@ -70,7 +70,7 @@ internal partial class RecordScanner
 						if (attr == 4)
 						{
 							ushort count = BitConverter.ToUInt16(ary, offset + 2);
-							offset += count + 5;
+							offset += count * 2 + 6;
 						}
 						else
 						{
