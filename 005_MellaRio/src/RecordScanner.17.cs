@@ -51,7 +51,7 @@ internal partial class RecordScanner
 				if (attrType == 4)
 				{
 					length = BitConverter.ToUInt16(data, offset + 2);
-					offset += length + 5;
+					offset += length * 2 + 6;
 				}
 				else
 				{
