@@ -72,12 +72,12 @@ internal partial class RecordScanner
                     break;
                 case 0x19:
                     attribute = data[offset + 1];
-                    // Attribute 4 carries a two-byte size after the attribute byte and skips size
-                    // plus 5 bytes. Any other attribute skips a fixed 4 bytes.
+                    // Attribute 4 carries a 16-bit count and count + 1 two-byte offsets, 2 * count
+                    // + 6 bytes in all; every other attribute is a fixed 4 bytes.
                     if (attribute == 4)
                     {
                         size = BitConverter.ToUInt16(data, offset + 2);
-                        offset += size + 5;
+                        offset += size * 2 + 6;
                     }
                     else
                     {
