@@ -84,7 +84,7 @@ internal partial class RecordScanner
 				if (attribute == 4)
 				{
 					ushort length = BitConverter.ToUInt16(data, pos + 2);
-					pos += length + 5;
+					pos += length * 2 + 6;
 				}
 				else
 				{
