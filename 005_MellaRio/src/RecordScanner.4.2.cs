@@ -52,7 +52,7 @@ internal partial class RecordScanner
                         ushort jumpCount = BitConverter.ToUInt16(formula, offset + 2);
                         // Attribute 4 carries a jump table whose size comes from the following
                         // ushort; other attributes have a fixed four-byte size.
-                        offset += jumpCount + 5;
+                        offset += jumpCount * 2 + 6;
                     }
                     else
                     {
@@ -250,7 +250,7 @@ internal partial class RecordScanner
                     if (attribute == 4)
                     {
                         ushort jumpCount = BitConverter.ToUInt16(formula, offset + 2);
-                        offset += jumpCount + 5;
+                        offset += jumpCount * 2 + 6;
                     }
                     else
                     {
