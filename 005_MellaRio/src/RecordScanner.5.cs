@@ -72,12 +72,12 @@ internal partial class RecordScanner
         case 25:
         {
           byte attribute = data[pos + 1];
-          // Only attribute value 4 carries a 16-bit length, which sets a skip of length + 5. Every
-          // other attribute is a fixed 4 bytes.
+          // Attribute 4 carries a 16-bit count and count + 1 two-byte offsets, 2 * count
+          // + 6 bytes in all; every other attribute is a fixed 4 bytes.
           if (attribute == 4)
           {
             ushort length = System.BitConverter.ToUInt16(data, pos + 2);
-            pos += length + 5;
+            pos += length * 2 + 6;
           }
           else
           {
@@ -265,7 +265,7 @@ internal partial class RecordScanner
           if (attribute == 4)
           {
             ushort length = System.BitConverter.ToUInt16(data, pos + 2);
-            pos += length + 5;
+            pos += length * 2 + 6;
           }
           else
           {
