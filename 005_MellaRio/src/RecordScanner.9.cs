@@ -133,7 +133,7 @@ internal partial class RecordScanner
                 if (attributeType == 4)
                 {
                     ushort length = BitConverter.ToUInt16(data, position + 2);
-                    position += length + 5;
+                    position += length * 2 + 6;
                 }
                 else
                 {
