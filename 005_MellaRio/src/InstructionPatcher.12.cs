@@ -46,7 +46,7 @@ internal partial class InstructionPatcher
 					// Only subtype 4 carries its own two-byte length, read at offset + 2; every
 					// other subtype is a fixed four bytes.
 					if( data[ offset + 1 ] == 4 )
-						offset += BitConverter.ToUInt16( data, offset + 2 ) + 5;
+						offset += BitConverter.ToUInt16( data, offset + 2 ) * 2 + 6;
 					else
 						offset += 4;
 					break;
@@ -194,7 +194,7 @@ internal partial class InstructionPatcher
 				}
 				case 25:
 					if( data[ offset + 1 ] == 4 )
-						offset += BitConverter.ToUInt16( data, offset + 2 ) + 5;
+						offset += BitConverter.ToUInt16( data, offset + 2 ) * 2 + 6;
 					else
 						offset += 4;
 					break;
