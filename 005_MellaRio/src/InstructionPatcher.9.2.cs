@@ -62,7 +62,7 @@ internal partial class InstructionPatcher
                     if (attribute == 4)
                     {
                         ushort skip = BitConverter.ToUInt16(data, pos + 2);
-                        pos += skip + 5;
+                        pos += skip * 2 + 6;
                     }
                     else
                     {
