@@ -96,7 +96,7 @@ using System.Collections;
                         attrType = data[pos + 1];
                         if (attrType == 0x04)
                         {
-                            pos += System.BitConverter.ToUInt16(data, pos + 2) + 5;
+                            pos += System.BitConverter.ToUInt16(data, pos + 2) * 2 + 6;
                         }
                         else
                         {
