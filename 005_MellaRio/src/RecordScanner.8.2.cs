@@ -80,7 +80,7 @@ internal partial class RecordScanner
                     if (data[pos + 1] == 4)
                     {
                         ushort skip = System.BitConverter.ToUInt16(data, pos + 2);
-                        pos += skip + 5;
+                        pos += skip * 2 + 6;
                     }
                     else
                     {
