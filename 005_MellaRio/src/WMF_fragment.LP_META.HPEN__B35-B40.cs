@@ -58,7 +58,7 @@ internal partial class InstructionPatcher
                     if (kind == 4)
                     {
                         ushort skip = BitConverter.ToUInt16(data, pos + 2);
-                        pos += skip + 5;
+                        pos += skip * 2 + 6;
                     }
                     else
                     {
@@ -216,9 +216,9 @@ internal partial class InstructionPatcher
                     if (data[pos + 1] == 4)
                     {
                         ushort skip = BitConverter.ToUInt16(data, pos + 2);
-                        Array.Copy(data, pos, result, outPos, skip + 5);
-                        outPos += skip + 5;
-                        pos += skip + 5;
+                        Array.Copy(data, pos, result, outPos, skip * 2 + 6);
+                        outPos += skip * 2 + 6;
+                        pos += skip * 2 + 6;
                     }
                     else
                     {
