@@ -22,10 +22,10 @@ internal class ComplexShape : ShapePainter2
             float ratio = A_0.Height > A_0.Width ? A_0.Height / A_0.Width : 1f;
             if (ShapeData.armr != null && ShapeData.armr.mmn.Count > 0)
             {
-                // ka is the shaft width and num the shaft length, both from 100000ths; the second
-                // value is read whenever at least one is stored, so one value alone throws.
+                // ka is the shaft width and num the shaft length, both from 100000ths; a single
+                // value leaves the second at its default of 50000.
                 ka = A_0.Width * Convert.ToSingle(ShapeData.armr.mmn[0]) / 100000f;
-                num = A_0.Height * (1f - Convert.ToSingle(ShapeData.armr.mmn[1]) / (100000f * ratio));
+                num = A_0.Height * (1f - (ShapeData.armr.mmn.Count > 1 ? Convert.ToSingle(ShapeData.armr.mmn[1]) : 50000f) / (100000f * ratio));
             }
             else
             {
