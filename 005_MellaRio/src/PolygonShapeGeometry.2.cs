@@ -23,9 +23,8 @@ class PolygonShapeGeometry : ShapeElement
 		if (A_0.Height > A_0.Width)
 			num = A_0.Height / A_0.Width;
 
-		// Reads mls[1] after only checking Count > 0; a single adjustment value makes this index
-		// throw.
-		if (element.arlw != null && element.arlw.mls.Count > 0)
+		// mls[1] is read only when stored; a single adjustment value keeps the default head.
+		if (element.arlw != null && element.arlw.mls.Count > 1)
 			num2 = A_0.Height * (1f - System.Convert.ToSingle(element.arlw.mls[1]) / (100000f * num));
 		else
 			num2 = A_0.Height * (1f - 50000f / (100000f * num));
