@@ -22,7 +22,7 @@ internal class ShapeElement3 : ShapeBase
             // scales with the width; height 200, width 100 and 50000 give a body of 200 * (1 -
             // 0.25) = 150.
             float aspect = (bounds.Height > bounds.Width) ? (bounds.Height / bounds.Width) : 1f;
-            bodyLength = bounds.Height * (1f - Convert.ToSingle(ShapeModel.arlg.mld[1]) / (100000f * aspect));
+            bodyLength = bounds.Height * (1f - (ShapeModel.arlg.mld.Count > 1 ? Convert.ToSingle(ShapeModel.arlg.mld[1]) : 50000f) / (100000f * aspect));
         }
         else
         {
