@@ -39,7 +39,7 @@ internal class LineArrowShape : ShapeBase
 				}
 				// offset is the width left for the shaft, so a larger entry 1 gives a longer head
 				// and a shorter shaft.
-				offset = bounds.Width * (1f - Convert.ToSingle(this.class1065_0.hyperlink.arrayList_0[1]) / (this.float_2 * ratio));
+				offset = bounds.Width * (1f - (this.class1065_0.hyperlink.arrayList_0.Count > 1 ? Convert.ToSingle(this.class1065_0.hyperlink.arrayList_0[1]) : 50000f) / (this.float_2 * ratio));
 			}
 			else
 			{
