@@ -43,13 +43,13 @@ internal class SevenPointPolygonShape : ShapeElement
             else
             {
                 // With explicit adjustments, index 0 sets the shaft thickness and index 1 the head
-                // length. A list with only one entry throws on index 1.
+                // length. A list with only one entry keeps the default head length of 50000.
                 right = bounds.Height * Convert.ToSingle(this.element.arlw.mls[0]) / 100000f;
                 if (bounds.Width < bounds.Height)
                 {
                     ratio = 1f;
                 }
-                bottom = bounds.Width * (1f - Convert.ToSingle(this.element.arlw.mls[1]) / (100000f * ratio));
+                bottom = bounds.Width * (1f - (this.element.arlw.mls.Count > 1 ? Convert.ToSingle(this.element.arlw.mls[1]) : 50000f) / (100000f * ratio));
             }
         }
         else
