@@ -32,7 +32,7 @@ internal class BlockArrowShape : ShapePainter2
 			{
 				ratio = bounds.Width / bounds.Height;
 			}
-			headStart = bounds.Width * (1f - Convert.ToSingle(ShapeData.armr.mmn[1]) / (100000f * ratio));
+			headStart = bounds.Width * (1f - (ShapeData.armr.mmn.Count > 1 ? Convert.ToSingle(ShapeData.armr.mmn[1]) : 50000f) / (100000f * ratio));
 		}
 		if (shaftHeight <= 0f && headStart == bounds.Width)
 		{
