@@ -40,8 +40,8 @@ internal class BracketGeometry : ShapePainter2
             {
                 ratio = 1f;
             }
-            // The head uses mmn[1] in 1/100000 units, so the list needs at least two entries.
-            headSize = bounds.Width * (1f - Convert.ToSingle(ShapeData.armr.mmn[1]) / (100000f * ratio));
+            // The head uses mmn[1] in 1/100000 units, or 50000 when only one entry is stored.
+            headSize = bounds.Width * (1f - (ShapeData.armr.mmn.Count > 1 ? Convert.ToSingle(ShapeData.armr.mmn[1]) : 50000f) / (100000f * ratio));
         }
 
         // A non-positive shaft thickness falls back to a bare line figure or a triangle instead of
