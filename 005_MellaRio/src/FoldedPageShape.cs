@@ -23,7 +23,7 @@ class FoldedPageShape : ShapeBase {
         if (AppState.appw != null && AppState.appw.lsm.Count > 0)
         {
             single1 = A_0.Width * Convert.ToSingle(AppState.appw.lsm[0]) / 100000f;
-            height1 = A_0.Height * (1f - Convert.ToSingle(AppState.appw.lsm[1]) / (100000f * ratio));
+            height1 = A_0.Height * (1f - (AppState.appw.lsm.Count > 1 ? Convert.ToSingle(AppState.appw.lsm[1]) : 50000f) / (100000f * ratio));
         }
         if (single1 <= 0f && height1 == height)
         {
