@@ -32,7 +32,7 @@ internal class GeometryPathShape : ShapeElement
 				{
 					num2 = bounds.Width / bounds.Height;
 				}
-				num3 = bounds.Width * (1f - Convert.ToSingle(element.Adjustments.Values[1]) / (100000f * num2));
+				num3 = bounds.Width * (1f - (element.Adjustments.Values.Count > 1 ? Convert.ToSingle(element.Adjustments.Values[1]) : 50000f) / (100000f * num2));
 			}
 			if (num <= 0f && num3 == bounds.Width)
 			{
