@@ -24,7 +24,7 @@ internal class MultiPointShape : ShapeBase
 		{
 			shaftWidth = bounds.Width * Convert.ToSingle(AppState.ActiveShape.Adjustments[0]) / 100000f;
 			float ratio = bounds.Height > bounds.Width ? bounds.Height / bounds.Width : 1f;
-			headTop = bounds.Height * (1f - Convert.ToSingle(AppState.ActiveShape.Adjustments[1]) / (100000f * ratio));
+			headTop = bounds.Height * (1f - (AppState.ActiveShape.Adjustments.Count > 1 ? Convert.ToSingle(AppState.ActiveShape.Adjustments[1]) : 50000f) / (100000f * ratio));
 		}
 		if (shaftWidth <= 0f)
 		{
