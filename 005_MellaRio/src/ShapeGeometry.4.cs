@@ -33,11 +33,11 @@ internal class ShapeGeometry : ShapeBase
         }
         else
         {
-            // Adjust values are in 1/100000 of the width, so 50000 gives half the width; both
-            // mdr[0] and mdr[1] are read, so mdr needs at least two entries here.
+            // Adjust values are in 1/100000 of the width, so 50000 gives half the width; mdr[1]
+            // falls back to 50000 when only one entry is stored.
             shaftWidth = bounds.Width * Convert.ToSingle(DrawingState.aqep.mdr[0]) / 100000f;
             ratio = bounds.Height > bounds.Width ? bounds.Height / bounds.Width : 1f;
-            headHeight = bounds.Height * (1f - Convert.ToSingle(DrawingState.aqep.mdr[1]) / (100000f * ratio));
+            headHeight = bounds.Height * (1f - (DrawingState.aqep.mdr.Count > 1 ? Convert.ToSingle(DrawingState.aqep.mdr[1]) : 50000f) / (100000f * ratio));
         }
 
         // A zero shaft with headHeight equal to the height draws only open lines: a top edge and a
