@@ -42,10 +42,10 @@ internal class TenPointPolygonShape : ShapeElement
             else
             {
                 // Adjustment values are in 1/100000 units, so 50000 gives half the box width. A
-                // list with only one entry throws when index 1 is read.
+                // list with only one entry keeps the default second factor of 50000.
                 right = bounds.Width * Convert.ToSingle(this.element.arlw.mls[0]) / 100000f;
                 ratio = bounds.Height > bounds.Width ? bounds.Height / bounds.Width : 1f;
-                bottom = bounds.Height * (1f - Convert.ToSingle(this.element.arlw.mls[1]) / (100000f * ratio));
+                bottom = bounds.Height * (1f - (this.element.arlw.mls.Count > 1 ? Convert.ToSingle(this.element.arlw.mls[1]) : 50000f) / (100000f * ratio));
             }
         }
         else
