@@ -20,7 +20,7 @@ internal class AdjustedPathGeometry : ShapeBase2 {
             // Adjustments are in 1/100000 units: a value of 50000 gives a shaft half the bounds
             // width.
             shaftWidth = bounds.Width * Convert.ToSingle(transform.Adjustments.Values[0]) / 100000f;
-            headOffset = bounds.Height * (1f - Convert.ToSingle(transform.Adjustments.Values[1]) / (100000f * ratio));
+            headOffset = bounds.Height * (1f - (transform.Adjustments.Values.Count > 1 ? Convert.ToSingle(transform.Adjustments.Values[1]) : 50000f) / (100000f * ratio));
         } else {
             shaftWidth = bounds.Width * 0.5f;
             // For example, with width 100 and height 200, the ratio is 2 and headOffset is 200 *
