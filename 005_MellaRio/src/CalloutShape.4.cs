@@ -35,9 +35,8 @@ internal class CalloutShape : ShapeBase
                     // default gives adjust2 = 200 * (1 - 0.5/4) = 175.
                     widthRatio = A_0.Width / A_0.Height;
                 }
-                // Reads mdr[1] whenever mdr has any entry, so a list holding only one value throws
-                // here.
-                adjust2 = A_0.Width * (1 - Convert.ToSingle(DrawingState.aqep.mdr[1]) / (100000 * widthRatio));
+                // A list holding only one value keeps the default of 50000 for mdr[1].
+                adjust2 = A_0.Width * (1 - (DrawingState.aqep.mdr.Count > 1 ? Convert.ToSingle(DrawingState.aqep.mdr[1]) : 50000f) / (100000 * widthRatio));
             }
             else
             {
