@@ -20,14 +20,14 @@ internal class HeptagonBarShape : ShapeBase2
         // second adjustment.
         float ratio = rect.Height > rect.Width ? rect.Height / rect.Width : 1f;
 
-        // Both adjustments are read once any exist, so a list holding only one value throws on
-        // index 1.
+        // Both adjustments are read once any exist; a list holding only one value keeps the
+        // default of 50000 for index 1.
         if (transform.Adjustments != null && transform.Adjustments.Values.Count > 0)
         {
             // First adjustment is the shaft width as a fraction of the box width in 1/100000
             // units; 50000 makes the shaft half as wide as the box.
             shaftWidth = rect.Width * Convert.ToSingle(transform.Adjustments.Values[0]) / 100000;
-            shaftLength = rect.Height * (1 - Convert.ToSingle(transform.Adjustments.Values[1]) / (100000 * ratio));
+            shaftLength = rect.Height * (1 - (transform.Adjustments.Values.Count > 1 ? Convert.ToSingle(transform.Adjustments.Values[1]) : 50000f) / (100000 * ratio));
         }
         else
         {
