@@ -42,7 +42,7 @@ internal class PolygonShape2 : ShapeBase
             // Here width is the shaft length, up to where the head starts. For example, on a
             // 200x100 rectangle with an adjustment of 50000, the ratio is 2, the shaft is 150 and
             // the head is 50.
-            width = Rect.Width * (1 - Convert.ToSingle(Layout2.Segments.Values2[1]) / (100000f * ratio));
+            width = Rect.Width * (1 - (Layout2.Segments.Values2.Count > 1 ? Convert.ToSingle(Layout2.Segments.Values2[1]) : 50000f) / (100000f * ratio));
         }
         else
         {
