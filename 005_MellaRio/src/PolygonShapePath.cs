@@ -37,7 +37,7 @@ internal class PolygonShapePath : ShapePainter2
 
         if (ShapeData.Adjustments != null)
         {
-            if (ShapeData.Adjustments.Values.Count > 0)
+            if (ShapeData.Adjustments.Values.Count > 1)
                 h = hRect.Height * (1 - Convert.ToSingle(ShapeData.Adjustments.Values[1]) / (100000 * v));
         }
 
