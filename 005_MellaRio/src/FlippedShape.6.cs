@@ -53,8 +53,8 @@ internal class FlippedShape : ShapeBase2
 		float x4 = 0f;
 		float y4 = 0f;
 		// Adjustment values are read as fractions scaled by 100000, so 50000 means half the width
-		// or height. Fewer than eight values will throw on indexing.
-		if (transform.Adjustments != null && transform.Adjustments.Values.Count > 0)
+		// or height. Fewer than eight values take the defaults.
+		if (transform.Adjustments != null && transform.Adjustments.Values.Count > 7)
 		{
 			// Values come in y,x pairs: even indexes are vertical positions and odd indexes are
 			// horizontal ones.
@@ -153,9 +153,8 @@ internal class FlippedShape : ShapeBase2
 		float y3 = 0f;
 		float x4 = 0f;
 		float y4 = 0f;
-		// Unlike CreateOutline, this only checks for null, so an empty adjustment list throws here
-		// instead of using the defaults.
-		if (transform.Adjustments != null)
+		// As in CreateOutline, fewer than eight adjustment values take the defaults.
+		if (transform.Adjustments != null && transform.Adjustments.Values.Count > 7)
 		{
 			x1 = Convert.ToSingle(transform.Adjustments.Values[1]) / 100000f * transform.GetWidth();
 			y1 = Convert.ToSingle(transform.Adjustments.Values[0]) / 100000f * transform.GetHeight();
