@@ -40,9 +40,9 @@ internal class FlippedShape4 : ShapePainter2
         float width = A_0.Width;
         float height = A_0.Height;
         float x1, y1, x2, y2, x3, y3, x4, y4;
-        // Without adjustment values, defaults in fractions of the shape size put the leader to the
-        // left of the box, with its tip below it.
-        if (hex.armr == null || hex.armr.mmn.Count <= 0)
+        // Without eight adjustment values, defaults in fractions of the shape size put the leader
+        // to the left of the box, with its tip below it.
+        if (hex.armr == null || hex.armr.mmn.Count <= 7)
         {
             x1 = -0.08333f * hex.arnf();
             y1 = 0.1875f * hex.arng();
@@ -140,7 +140,7 @@ internal class FlippedShape4 : ShapePainter2
         float width = hex.arnf();
         float height = hex.arng();
         float x1, y1, x2, y2, x3, y3, x4, y4;
-        if (hex.armr == null || hex.armr.mmn.Count <= 0)
+        if (hex.armr == null || hex.armr.mmn.Count <= 7)
         {
             x1 = -0.08333f * hex.arnf();
             y1 = 0.1875f * hex.arng();
