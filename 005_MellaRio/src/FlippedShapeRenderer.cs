@@ -50,7 +50,7 @@ internal class FlippedShapeRenderer : ShapeBase2
 		float y4 = 0f;
 		// Adjustment values are stored as fractions of 100000 and need at least eight entries; odd
 		// indices are x, even are y. Example: 50000 in a 200-wide frame gives x = 100.
-		if (ShapeState.Adjustments != null && ShapeState.Adjustments.Values.Count > 0)
+		if (ShapeState.Adjustments != null && ShapeState.Adjustments.Values.Count > 7)
 		{
 			x1 = Convert.ToSingle(ShapeState.Adjustments.Values[1]) / 100000f * ShapeState.GetWidth();
 			y1 = Convert.ToSingle(ShapeState.Adjustments.Values[0]) / 100000f * ShapeState.GetHeight();
@@ -163,7 +163,7 @@ internal class FlippedShapeRenderer : ShapeBase2
 		float y3 = 0f;
 		float x4 = 0f;
 		float y4 = 0f;
-		if (ShapeState.Adjustments != null && ShapeState.Adjustments.Values.Count > 0)
+		if (ShapeState.Adjustments != null && ShapeState.Adjustments.Values.Count > 7)
 		{
 			x1 = Convert.ToSingle(ShapeState.Adjustments.Values[1]) / 100000f * ShapeState.GetWidth();
 			y1 = Convert.ToSingle(ShapeState.Adjustments.Values[0]) / 100000f * ShapeState.GetHeight();
