@@ -44,9 +44,8 @@ class FlippedTransformShape : ShapePainter2
 		float num10 = 0f;
 		float num11 = 0f;
 		float num12 = 0f;
-		// Only Count > 0 is checked, yet indices 0 through 7 are read, so fewer than eight
-		// adjustment values throws.
-		if (Style.Adjustments != null && Style.Adjustments.Values.Count > 0)
+		// Indices 0 through 7 are read, so fewer than eight adjustment values take the defaults.
+		if (Style.Adjustments != null && Style.Adjustments.Values.Count > 7)
 		{
 			// Adjustments are in 1/100000 of the size with even indices vertical and odd
 			// horizontal; 50000 on a 200-wide shape gives 100.
@@ -136,7 +135,7 @@ class FlippedTransformShape : ShapePainter2
 		float num10;
 		float num11;
 		float num12;
-		if (Style.Adjustments != null && Style.Adjustments.Values.Count > 0)
+		if (Style.Adjustments != null && Style.Adjustments.Values.Count > 7)
 		{
 			num5 = Convert.ToSingle(Style.Adjustments.Values[1]) / 100000f * Style.GetWidth();
 			num6 = Convert.ToSingle(Style.Adjustments.Values[0]) / 100000f * Style.GetHeight();
