@@ -46,7 +46,7 @@ internal class FourLineGlyphRenderer : ShapeBase
 		float y4 = 0f;
 		if (class1065_0.hyperlink != null)
 		{
-			if (class1065_0.hyperlink.arrayList_0.Count > 0)
+			if (class1065_0.hyperlink.arrayList_0.Count > 7)
 			{
 				// Here the indexes follow point order: point n reads y from index 2n-2 and x from
 				// index 2n-1, so at least eight values are expected.
@@ -177,7 +177,7 @@ internal class FourLineGlyphRenderer : ShapeBase
 		float y4 = 0f;
 		// Unlike DrawBody, an empty adjust list and a null hyperlink are handled by one combined
 		// test, with the same defaults.
-		if (class1065_0.hyperlink != null && class1065_0.hyperlink.arrayList_0.Count > 0)
+		if (class1065_0.hyperlink != null && class1065_0.hyperlink.arrayList_0.Count > 7)
 		{
 			x1 = Convert.ToSingle(class1065_0.hyperlink.arrayList_0[1]) / float_2 * class1065_0.Width();
 			y1 = Convert.ToSingle(class1065_0.hyperlink.arrayList_0[0]) / float_2 * class1065_0.Height();
