@@ -51,8 +51,8 @@ internal class FramedShape : ShapeBase
 		float x4 = 0f;
 		float y4 = 0f;
 		// Adjustment values come in pairs (y, x) scaled by 100000, so 50000 means half the frame
-		// size. At least eight entries are read here, although only a non-empty list is checked.
-		if (ChartContext.aqeu != null && ChartContext.aqeu.mdt.Count > 0)
+		// size. Eight entries are read here; a shorter list takes the defaults.
+		if (ChartContext.aqeu != null && ChartContext.aqeu.mdt.Count > 7)
 		{
 			x1 = Convert.ToSingle(ChartContext.aqeu.mdt[1]) / 100000f * ChartContext.aqfi();
 			y1 = Convert.ToSingle(ChartContext.aqeu.mdt[0]) / 100000f * ChartContext.aqfk();
@@ -153,8 +153,8 @@ internal class FramedShape : ShapeBase
 		float y3 = 0f;
 		float x4 = 0f;
 		float y4 = 0f;
-		// Unlike the drawing method, this checks only for null. An empty list will throw here.
-		if (ChartContext.aqeu != null)
+		// As in the drawing method, a list shorter than eight entries takes the defaults.
+		if (ChartContext.aqeu != null && ChartContext.aqeu.mdt.Count > 7)
 		{
 			x1 = Convert.ToSingle(ChartContext.aqeu.mdt[1]) / 100000f * ChartContext.aqfi();
 			y1 = Convert.ToSingle(ChartContext.aqeu.mdt[0]) / 100000f * ChartContext.aqfk();
