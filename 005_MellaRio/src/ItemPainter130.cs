@@ -56,11 +56,11 @@ internal class ItemPainter130 : ShapeElement
         float num8 = 0f;
         if (this.element.Adjustments != null)
         {
-            if (this.element.Adjustments.Values.Count > 0)
+            if (this.element.Adjustments.Values.Count > 7)
             {
                 // Adjustment values are in 1/100000 of the box size, stored in y,x pairs: even
-                // indices scale the height, odd indices scale the width. When the list is
-                // non-empty it must hold at least eight entries, or indexing throws.
+                // indices scale the height, odd indices scale the width. A list of fewer than
+                // eight entries takes the defaults.
                 num2 = Convert.ToSingle(this.element.Adjustments.Values[1]) / 100000f * this.element.GetWidth();
                 num = Convert.ToSingle(this.element.Adjustments.Values[0]) / 100000f * this.element.GetHeight();
                 num4 = Convert.ToSingle(this.element.Adjustments.Values[3]) / 100000f * this.element.GetWidth();
@@ -185,7 +185,7 @@ internal class ItemPainter130 : ShapeElement
         float num10 = 0f;
         float num11 = 0f;
         float num12 = 0f;
-        if (this.element.Adjustments != null && this.element.Adjustments.Values.Count > 0)
+        if (this.element.Adjustments != null && this.element.Adjustments.Values.Count > 7)
         {
             num6 = Convert.ToSingle(this.element.Adjustments.Values[1]) / 100000f * this.element.GetWidth();
             num5 = Convert.ToSingle(this.element.Adjustments.Values[0]) / 100000f * this.element.GetHeight();
