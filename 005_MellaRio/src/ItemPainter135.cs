@@ -51,9 +51,9 @@ internal class ItemPainter135 : ShapeElement
         float y3 = 0;
         float x4 = 0;
         float y4 = 0;
-        // Values come in y,x pairs: odd indexes scale by armk, even by arml. At least eight
-        // entries are read once the list is non-empty.
-        if (element.arlw != null && element.arlw.mls.Count > 0)
+        // Values come in y,x pairs: odd indexes scale by armk, even by arml. Eight entries are
+        // read; a shorter list takes the defaults.
+        if (element.arlw != null && element.arlw.mls.Count > 7)
         {
             // Example: 50000 on a width of 200 gives 50000 / 100000 * 200 = 100.
             x1 = Convert.ToSingle(element.arlw.mls[1]) / 100000 * element.armk();
@@ -167,9 +167,8 @@ internal class ItemPainter135 : ShapeElement
         float y3 = 0;
         float x4 = 0;
         float y4 = 0;
-        // Unlike the outline, an empty adjustment list is not caught here and the index read
-        // fails.
-        if (element.arlw != null)
+        // As in the outline, a list of fewer than eight entries takes the defaults.
+        if (element.arlw != null && element.arlw.mls.Count > 7)
         {
             x1 = Convert.ToSingle(element.arlw.mls[1]) / 100000 * element.armk();
             y1 = Convert.ToSingle(element.arlw.mls[0]) / 100000 * element.arml();
