@@ -60,9 +60,9 @@ internal FlipTransformShape(RenderContext2 context, float offsetX, float offsetY
 		float x4 = 0f;
 		float y4 = 0f;
 		// Adjust values are read in y,x pairs scaled by 100000, so index 1 is x1 and index 0 is
-		// y1; for example 50000 gives half the width. Eight values are needed once the list is not
-		// empty.
-		if (hex.armr != null && hex.armr.mmn.Count > 0)
+		// y1; for example 50000 gives half the width. Fewer than eight values take the
+		// defaults.
+		if (hex.armr != null && hex.armr.mmn.Count > 7)
 		{
 			x1 = Convert.ToSingle(hex.armr.mmn[1]) / 100000f * hex.arnf();
 			y1 = Convert.ToSingle(hex.armr.mmn[0]) / 100000f * hex.arng();
@@ -192,8 +192,8 @@ internal FlipTransformShape(RenderContext2 context, float offsetX, float offsetY
 		float y3 = 0f;
 		float x4 = 0f;
 		float y4 = 0f;
-		// Unlike CreatePath this does not check the count, so an empty adjust list fails here.
-		if (hex.armr != null)
+		// As in CreatePath, fewer than eight adjust values take the defaults.
+		if (hex.armr != null && hex.armr.mmn.Count > 7)
 		{
 			x1 = Convert.ToSingle(hex.armr.mmn[1]) / 100000f * hex.arnf();
 			y1 = Convert.ToSingle(hex.armr.mmn[0]) / 100000f * hex.arng();
