@@ -43,9 +43,8 @@ internal class LinePathShape : ShapeBase
 		float l3y = 0;
 		float p3x = 0;
 		float p3y = 0;
-		// Eight adjust values are read whenever the list is non-empty, so a shorter list throws an
-		// index error.
-		if( base.ᜅ.tox != null && base.ᜅ.tox.ᜀ.Count > 0 )
+		// Eight adjust values are read; a shorter list takes the defaults.
+		if( base.ᜅ.tox != null && base.ᜅ.tox.ᜀ.Count > 7 )
 		{
 			// Adjust values are fractions of 100000 of the shape size, with y before x in each
 			// pair; for example 50000 on a width of 200 gives 100.
@@ -141,7 +140,7 @@ internal class LinePathShape : ShapeBase
 		float l3y = 0;
 		float p3x = 0;
 		float p3y = 0;
-		if( base.ᜅ.tox != null && base.ᜅ.tox.ᜀ.Count > 0 )
+		if( base.ᜅ.tox != null && base.ᜅ.tox.ᜀ.Count > 7 )
 		{
 			l1x = Convert.ToSingle( base.ᜅ.tox.ᜀ[1] ) / 100000 * base.ᜅ.tpa();
 			l1y = Convert.ToSingle( base.ᜅ.tox.ᜀ[0] ) / 100000 * base.ᜅ.ᜡ();
