@@ -58,7 +58,7 @@ class MirroredShape : ShapeBase
 		float y4 = 0;
 		// Without adjust values the leaders use built-in fractions of the frame size. Negative x
 		// fractions put the leaders left of the frame.
-		if (AppState.appw == null || AppState.appw.lsm.Count <= 0)
+		if (AppState.appw == null || AppState.appw.lsm.Count <= 7)
 		{
 			x1 = -0.08333f * AppState.apqk();
 			y1 = 0.1875f * AppState.apql();
@@ -72,8 +72,8 @@ class MirroredShape : ShapeBase
 		else
 		{
 			// Adjust values come in y,x pairs at indices 0..7 and are scaled by 100000. For
-			// example 18750 on a height of 80 gives y = 15. Eight entries are read, so a shorter
-			// list throws.
+			// example 18750 on a height of 80 gives y = 15. Eight entries are read; a shorter
+			// list takes the defaults.
 			x1 = System.Convert.ToSingle(AppState.appw.lsm[1]) / 100000f * AppState.apqk();
 			y1 = System.Convert.ToSingle(AppState.appw.lsm[0]) / 100000f * AppState.apql();
 			x2 = System.Convert.ToSingle(AppState.appw.lsm[3]) / 100000f * AppState.apqk();
@@ -240,7 +240,7 @@ class MirroredShape : ShapeBase
 		float y3 = 0;
 		float x4 = 0;
 		float y4 = 0;
-		if (AppState.appw == null || AppState.appw.lsm.Count <= 0)
+		if (AppState.appw == null || AppState.appw.lsm.Count <= 7)
 		{
 			x1 = -0.08333f * AppState.apqk();
 			y1 = 0.1875f * AppState.apql();
