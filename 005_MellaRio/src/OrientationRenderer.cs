@@ -81,7 +81,7 @@ internal class OrientationRenderer : ShapeBase
 		else
 		{
 			#region	自定义3D效果
-			if(DrawingState.aqep.mdr.Count>0)
+			if(DrawingState.aqep.mdr.Count>7)
 			{
 				// Odd indices are x values scaled by the width and even ones are y values scaled
 				// by the height, with 100000 meaning the full size. For example, 50000 with a
@@ -251,7 +251,7 @@ internal class OrientationRenderer : ShapeBase
 		float mly = 0.0f;
 
 		// Falls back to the defaults under the same conditions as the drawing pass.
-		if(DrawingState.aqep==null || DrawingState.aqep.mdr.Count<=0)
+		if(DrawingState.aqep==null || DrawingState.aqep.mdr.Count<=7)
 		{
 			#region	缺少三维效果参数 采用默认三维效果
 			tlx = -0.08333f*DrawingState.aqfd();
