@@ -43,10 +43,10 @@ internal class OrientedPart : ShapePainter2
         float originalX = ShapeData.GetLeft(), originalY = ShapeData.GetTop();
         float width = ShapeData.GetWidth(), height = ShapeData.GetHeight();
 
-        if (ShapeData.Adjustments != null && ShapeData.Adjustments.Values.Count > 0)
+        if (ShapeData.Adjustments != null && ShapeData.Adjustments.Values.Count > 7)
         {
             // Adjustment values are fractions scaled by 100000 and come in Y,X pairs, so odd
-            // indexes are X and even are Y; at least eight values are needed once any are present.
+            // indexes are X and even are Y; fewer than eight values take the defaults.
             firstX = Convert.ToSingle(ShapeData.Adjustments.Values[1]) / 100000 * ShapeData.GetWidth();
             firstY = Convert.ToSingle(ShapeData.Adjustments.Values[0]) / 100000 * ShapeData.GetHeight();
 
@@ -217,7 +217,7 @@ internal class OrientedPart : ShapePainter2
         float originalX = ShapeData.GetLeft(), originalY = ShapeData.GetTop();
         float width = ShapeData.GetWidth(), height = ShapeData.GetHeight();
 
-        if (ShapeData.Adjustments != null && ShapeData.Adjustments.Values.Count > 0)
+        if (ShapeData.Adjustments != null && ShapeData.Adjustments.Values.Count > 7)
         {
             firstX = Convert.ToSingle(ShapeData.Adjustments.Values[1]) / 100000 * ShapeData.GetWidth();
             firstY = Convert.ToSingle(ShapeData.Adjustments.Values[0]) / 100000 * ShapeData.GetHeight();
