@@ -46,11 +46,11 @@ internal class OrientedPathShape : ShapeBase
         float y3 = 0f;
         float x4 = 0f;
         float y4 = 0f;
-        if (this.Layout2.Segments != null && this.Layout2.Segments.Values2.Count > 0)
+        if (this.Layout2.Segments != null && this.Layout2.Segments.Values2.Count > 7)
         {
             // Adjustment values are fractions of 100000 and come in y,x pairs, so even indices
             // scale by height and odd indices by width; 50000 on a 200-wide box gives x = 100.
-            // Eight values must be present once the list is non-empty.
+            // Fewer than eight values take the defaults.
             x1 = Convert.ToSingle(this.Layout2.Segments.Values2[1]) / 100000f * this.Layout2.Width2();
             y1 = Convert.ToSingle(this.Layout2.Segments.Values2[0]) / 100000f * this.Layout2.Height2();
             x2 = Convert.ToSingle(this.Layout2.Segments.Values2[3]) / 100000f * this.Layout2.Width2();
@@ -150,7 +150,7 @@ internal class OrientedPathShape : ShapeBase
         float y4 = 0f;
         // This repeats the point and shift calculation of the path builder; both must stay
         // identical, or the rendered box and its outline path diverge.
-        if (this.Layout2.Segments != null && this.Layout2.Segments.Values2.Count > 0)
+        if (this.Layout2.Segments != null && this.Layout2.Segments.Values2.Count > 7)
         {
             x1 = Convert.ToSingle(this.Layout2.Segments.Values2[1]) / 100000f * this.Layout2.Width2();
             y1 = Convert.ToSingle(this.Layout2.Segments.Values2[0]) / 100000f * this.Layout2.Height2();
