@@ -52,7 +52,7 @@ internal class OrientedShape : ShapeElement
 		float y3;
 		float x4;
 		float y4;
-		if (element.arlw == null || element.arlw.mls.Count <= 0)
+		if (element.arlw == null || element.arlw.mls.Count <= 7)
 		{
 			// With no adjust values, the leader points default to fractions of the size; the
 			// negative x values put the leader left of the box, for example -0.08333 * 120 = -10.
@@ -68,8 +68,8 @@ internal class OrientedShape : ShapeElement
 		else
 		{
 			// Adjust values are in 1/100000 of the shape size, stored y-then-x per point; 18750
-			// gives 0.1875 of height. Any non-empty list is read at indexes 0 to 7, so it must
-			// hold at least eight entries.
+			// gives 0.1875 of height. A list is read at indexes 0 to 7 only when it holds at
+			// least eight entries.
 			x1 = Convert.ToSingle(element.arlw.mls[1]) / 100000f * width;
 			y1 = Convert.ToSingle(element.arlw.mls[0]) / 100000f * height;
 			x2 = Convert.ToSingle(element.arlw.mls[3]) / 100000f * width;
@@ -173,7 +173,7 @@ internal class OrientedShape : ShapeElement
 		float y4;
 		// These steps repeat Render's point math, so text lines up with the box only while both
 		// copies stay the same.
-		if (element.arlw == null || element.arlw.mls.Count <= 0)
+		if (element.arlw == null || element.arlw.mls.Count <= 7)
 		{
 			x1 = -0.08333f * width;
 			y1 = 0.1875f * height;
