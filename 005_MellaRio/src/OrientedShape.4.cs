@@ -46,8 +46,8 @@ internal class OrientedShape : ShapeBase
 		float y4;
 		// Stored values come in y,x pairs, so even indexes scale by height and odd indexes by
 		// width. A value of 100000 is the full extent; for example, 50000 with a width of 200
-		// gives x = 100. When the list is not empty, it must hold at least eight entries.
-		if (ShapeModel.arlg != null && ShapeModel.arlg.mld.Count > 0)
+		// gives x = 100. A list of fewer than eight entries takes the defaults.
+		if (ShapeModel.arlg != null && ShapeModel.arlg.mld.Count > 7)
 		{
 			x1 = Convert.ToSingle(ShapeModel.arlg.mld[1]) / 100000f * ShapeModel.arlu();
 			y1 = Convert.ToSingle(ShapeModel.arlg.mld[0]) / 100000f * ShapeModel.arlv();
@@ -139,7 +139,7 @@ internal class OrientedShape : ShapeBase
 		float y3;
 		float x4;
 		float y4;
-		if (ShapeModel.arlg != null && ShapeModel.arlg.mld.Count > 0)
+		if (ShapeModel.arlg != null && ShapeModel.arlg.mld.Count > 7)
 		{
 			x1 = Convert.ToSingle(ShapeModel.arlg.mld[1]) / 100000f * ShapeModel.arlu();
 			y1 = Convert.ToSingle(ShapeModel.arlg.mld[0]) / 100000f * ShapeModel.arlv();
