@@ -27,9 +27,9 @@ internal class OrientedShape : ShapeBase {
         float height = bounds.Height;
         float x1, y1, x2, y2, x3, y3, x4, y4;
         // Adjustment values are read in pairs, y before x, in units of 1/100000 of the shape size;
-        // the branch needs at least eight entries once any are present. For example 50000 on a
+        // the branch is taken only with at least eight entries. For example 50000 on a
         // 200-wide shape gives x = 100.
-        if (ShapeContext.Adjustments != null && ShapeContext.Adjustments.Values.Count > 0) {
+        if (ShapeContext.Adjustments != null && ShapeContext.Adjustments.Values.Count > 7) {
             x1 = System.Convert.ToSingle(ShapeContext.Adjustments.Values[1]) / 100000f * ShapeContext.GetWidth();
             y1 = System.Convert.ToSingle(ShapeContext.Adjustments.Values[0]) / 100000f * ShapeContext.GetHeight();
             x2 = System.Convert.ToSingle(ShapeContext.Adjustments.Values[3]) / 100000f * ShapeContext.GetWidth();
@@ -114,7 +114,7 @@ internal class OrientedShape : ShapeBase {
         // This repeats the point and offset computation from CreateOutline so the text area
         // follows the same shifted box. Points are not mirrored here because only the offsets
         // matter for the text.
-        if (ShapeContext.Adjustments != null && ShapeContext.Adjustments.Values.Count > 0) {
+        if (ShapeContext.Adjustments != null && ShapeContext.Adjustments.Values.Count > 7) {
             x1 = System.Convert.ToSingle(ShapeContext.Adjustments.Values[1]) / 100000f * ShapeContext.GetWidth();
             y1 = System.Convert.ToSingle(ShapeContext.Adjustments.Values[0]) / 100000f * ShapeContext.GetHeight();
             x2 = System.Convert.ToSingle(ShapeContext.Adjustments.Values[3]) / 100000f * ShapeContext.GetWidth();
