@@ -50,7 +50,7 @@ internal class QuadLineShape : ShapeBase
 		float y4 = 0f;
 		if (class1065_0.hyperlink != null)
 		{
-			if (class1065_0.hyperlink.arrayList_0.Count > 0)
+			if (class1065_0.hyperlink.arrayList_0.Count > 7)
 			{
 				x1 = Convert.ToSingle(class1065_0.hyperlink.arrayList_0[1]) / float_2 * class1065_0.Width();
 				y1 = Convert.ToSingle(class1065_0.hyperlink.arrayList_0[0]) / float_2 * class1065_0.Height();
@@ -164,7 +164,7 @@ internal class QuadLineShape : ShapeBase
 		float y3 = 0f;
 		float x4 = 0f;
 		float y4 = 0f;
-		if (class1065_0.hyperlink != null && class1065_0.hyperlink.arrayList_0.Count > 0)
+		if (class1065_0.hyperlink != null && class1065_0.hyperlink.arrayList_0.Count > 7)
 		{
 			x1 = Convert.ToSingle(class1065_0.hyperlink.arrayList_0[1]) / float_2 * class1065_0.Width();
 			y1 = Convert.ToSingle(class1065_0.hyperlink.arrayList_0[0]) / float_2 * class1065_0.Height();
