@@ -52,10 +52,10 @@ internal class RotatedShape : ShapeBase
         float height = ShapeModel.arlv();
         float x1 = 0f, y1 = 0f, x2 = 0f, y2 = 0f, x3 = 0f, y3 = 0f, x4 = 0f, y4 = 0f;
 
-        if (ShapeModel.arlg != null && ShapeModel.arlg.mld.Count > 0)
+        if (ShapeModel.arlg != null && ShapeModel.arlg.mld.Count > 7)
         {
             // Odd indices are x fractions of the width and even indices are y fractions of the
-            // height, in 1/100000 units. A non-empty list must hold at least eight entries. For
+            // height, in 1/100000 units. A list of fewer than eight entries takes the defaults. For
             // example, 18750 with a height of 80 gives 15.
             x1 = Convert.ToSingle(ShapeModel.arlg.mld[1]) / 100000f * ShapeModel.arlu();
             y1 = Convert.ToSingle(ShapeModel.arlg.mld[0]) / 100000f * ShapeModel.arlv();
@@ -166,7 +166,7 @@ internal class RotatedShape : ShapeBase
         float height = ShapeModel.arlv();
         float x1 = 0f, y1 = 0f, x2 = 0f, y2 = 0f, x3 = 0f, y3 = 0f, x4 = 0f, y4 = 0f;
 
-        if (ShapeModel.arlg != null)
+        if (ShapeModel.arlg != null && ShapeModel.arlg.mld.Count > 7)
         {
             x1 = Convert.ToSingle(ShapeModel.arlg.mld[1]) / 100000f * ShapeModel.arlu();
             y1 = Convert.ToSingle(ShapeModel.arlg.mld[0]) / 100000f * ShapeModel.arlv();
