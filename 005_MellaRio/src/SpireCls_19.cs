@@ -46,8 +46,8 @@ internal class MirroredShape : ShapeBase
 	}
 
 	/// <summary>
-	/// Adjust values are in hundred-thousandths of the shape size and come in (y, x) pairs, so at
-	/// least eight entries are needed once the list is not empty.
+	/// Adjust values are in hundred-thousandths of the shape size and come in (y, x) pairs, and fewer
+	/// than eight entries take the defaults.
 	/// </summary>
 	internal override GraphicsPath CreatePath(RectangleF bounds)
 	{
@@ -64,7 +64,7 @@ internal class MirroredShape : ShapeBase
 		float y3 = 0f;
 		float x4 = 0f;
 		float y4 = 0f;
-		if (ᜅ.tna != null && ᜅ.tna.ᜀ.Count > 0)
+		if (ᜅ.tna != null && ᜅ.tna.ᜀ.Count > 7)
 		{
 			// Odd indices scale by width and even by height, e.g. 50000 on a 200-wide shape gives
 			// x = 100.
@@ -171,8 +171,8 @@ internal class MirroredShape : ShapeBase
 		float y3 = 0f;
 		float x4 = 0f;
 		float y4 = 0f;
-		// Unlike CreatePath, an empty adjust list is not caught here and indexing will throw.
-		if (ᜅ.tna != null)
+		// As in CreatePath, a list of fewer than eight entries takes the defaults.
+		if (ᜅ.tna != null && ᜅ.tna.ᜀ.Count > 7)
 		{
 			x1 = global::System.Convert.ToSingle(ᜅ.tna.ᜀ[1]) / 100000f * ᜅ.tnd();
 			y1 = global::System.Convert.ToSingle(ᜅ.tna.ᜀ[0]) / 100000f * ᜅ.ᜡ();
