@@ -62,9 +62,8 @@ internal class WaveShapeRenderer : ShapeBase
 		float num12 = 0f;
 		if (shape.hyperlink != null)
 		{
-			// A non-empty list is read at indexes 0 through 7, so it must hold at least eight
-			// values or the indexer throws.
-			if (shape.hyperlink.adjustValues.Count > 0)
+			// The list is read at indexes 0 through 7 only when it holds at least eight values.
+			if (shape.hyperlink.adjustValues.Count > 7)
 			{
 				// Odd indexes scale by width and even ones by height, so each point is stored as
 				// (y, x) pairs. For example, a raw value equal to adjustScale / 2 on a width of
@@ -193,9 +192,9 @@ internal class WaveShapeRenderer : ShapeBase
 		float num10 = 0f;
 		float num11 = 0f;
 		float num12 = 0f;
-		// Here a hyperlink with no values falls back to the defaults, the same result as the
-		// nested check in DrawWavePath.
-		if (shape.hyperlink != null && shape.hyperlink.adjustValues.Count > 0)
+		// Here a hyperlink with fewer than eight values falls back to the defaults, the same
+		// result as the nested check in DrawWavePath.
+		if (shape.hyperlink != null && shape.hyperlink.adjustValues.Count > 7)
 		{
 			num5 = Convert.ToSingle(shape.hyperlink.adjustValues[1]) / adjustScale * shape.Width();
 			num6 = Convert.ToSingle(shape.hyperlink.adjustValues[0]) / adjustScale * shape.Height();
