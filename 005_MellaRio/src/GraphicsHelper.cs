@@ -1283,7 +1283,7 @@ internal struct GraphicsHelper
 		float num = 0f;
 		float num2 = 0f;
 		// Without adjust values the offset is 0, so only line width and heads add to the size.
-		num2 = ((shape.hyperlink == null) ? 0f : ((!(shape.Width() > shape.Height())) ? (shape.Height() * ((float)Convert.ToSingle(shape.hyperlink.values[0]) - 50000f) / 100000f) : (shape.Width() * ((float)Convert.ToSingle(shape.hyperlink.values[0]) - 50000f) / 100000f)));
+		num2 = ((shape.hyperlink == null || shape.hyperlink.values.Count <= 0) ? 0f : ((!(shape.Width() > shape.Height())) ? (shape.Height() * ((float)Convert.ToSingle(shape.hyperlink.values[0]) - 50000f) / 100000f) : (shape.Width() * ((float)Convert.ToSingle(shape.hyperlink.values[0]) - 50000f) / 100000f)));
 		if (shape.Outline().get_StartType() != 0)
 		{
 			// float_2 collects the start head size and float_ the end head size. float_3 receives
@@ -1339,7 +1339,7 @@ internal struct GraphicsHelper
 		float num = 0f;
 		float num2 = 0f;
 		float num3 = shape.Outline().get_LineWidth();
-		num2 = ((shape.hyperlink == null) ? ((!(shape.Width() > shape.Height())) ? (shape.Height() * 50000f / 100000f) : (shape.Width() * 50000f / 100000f)) : ((!(shape.Width() > shape.Height())) ? (shape.Height() * ((float)Convert.ToSingle(shape.hyperlink.values[0]) - 50000f) / 100000f) : (shape.Width() * ((float)Convert.ToSingle(shape.hyperlink.values[0]) - 50000f) / 100000f)));
+		num2 = ((shape.hyperlink == null || shape.hyperlink.values.Count <= 0) ? ((!(shape.Width() > shape.Height())) ? (shape.Height() * 50000f / 100000f) : (shape.Width() * 50000f / 100000f)) : ((!(shape.Width() > shape.Height())) ? (shape.Height() * ((float)Convert.ToSingle(shape.hyperlink.values[0]) - 50000f) / 100000f) : (shape.Width() * ((float)Convert.ToSingle(shape.hyperlink.values[0]) - 50000f) / 100000f)));
 		if (shape.Outline().get_StartType() != 0)
 		{
 			GetArrowHeadSize(shape.Outline().get_StartType(), shape.Outline().get_StartStyle(), shape.Outline().get_StartWeight(), shape.Outline(), ref float_3, ref float_2);
@@ -1722,7 +1722,7 @@ internal struct GraphicsHelper
 		float num2 = 0f;
 		float num3 = 0f;
 		float num4 = 0f;
-		if (shape.hyperlink != null)
+		if (shape.hyperlink != null && shape.hyperlink.values.Count > 3)
 		{
 			num = (float)Convert.ToSingle(shape.hyperlink.values[0]) / 100000f * shape.Height();
 			num2 = (float)Convert.ToSingle(shape.hyperlink.values[1]) / 100000f * shape.Width();
@@ -1840,7 +1840,7 @@ internal struct GraphicsHelper
 		float num6 = 0f;
 		float num7 = 0f;
 		float num8 = 0f;
-		if (shape.hyperlink != null)
+		if (shape.hyperlink != null && shape.hyperlink.values.Count > 7)
 		{
 			num = (float)Convert.ToSingle(shape.hyperlink.values[1]) / 100000f * shape.Width();
 			num2 = (float)Convert.ToSingle(shape.hyperlink.values[0]) / 100000f * shape.Height();
@@ -1908,7 +1908,7 @@ internal struct GraphicsHelper
 		float num = 0f;
 		float num2 = 0f;
 		float num3 = 0f;
-		if (shape.hyperlink != null)
+		if (shape.hyperlink != null && shape.hyperlink.values.Count > 3)
 		{
 			// Three handles share width and height values: value 1 is used on the x axis and again
 			// on the y axis.
@@ -1961,7 +1961,7 @@ internal struct GraphicsHelper
 		float num4 = 0f;
 		float num5 = 0f;
 		float num6 = 0f;
-		if (shape.hyperlink != null)
+		if (shape.hyperlink != null && shape.hyperlink.values.Count > 5)
 		{
 			num = (float)Convert.ToSingle(shape.hyperlink.values[5]) / 100000f * shape.Width();
 			num2 = (float)Convert.ToSingle(shape.hyperlink.values[4]) / 100000f * shape.Height();
@@ -2022,7 +2022,7 @@ internal struct GraphicsHelper
 		float num6 = 0f;
 		float num7 = 0f;
 		float num8 = 0f;
-		if (shape.hyperlink != null)
+		if (shape.hyperlink != null && shape.hyperlink.values.Count > 7)
 		{
 			num = (float)Convert.ToSingle(shape.hyperlink.values[1]) / 100000f * shape.Width();
 			num2 = (float)Convert.ToSingle(shape.hyperlink.values[0]) / 100000f * shape.Height();
@@ -2408,7 +2408,7 @@ internal struct GraphicsHelper
 	internal static RectangleF ComputePresetBoundsA(DrawingShape shape)
 	{
 		long number = 0L;
-		number = ((shape.hyperlink != null) ? Convert.ToInt64(shape.hyperlink.values[0]) : 50000);
+		number = ((shape.hyperlink != null && shape.hyperlink.values.Count > 0) ? Convert.ToInt64(shape.hyperlink.values[0]) : 50000);
 		PresetGeometry geometry = new PresetGeometry(new GeometryAdjustment[1]
 		{
 			new GeometryAdjustment("adj1", number)
@@ -2459,7 +2459,7 @@ internal struct GraphicsHelper
 	{
 		long num = 0L;
 		long num2 = 0L;
-		if (shape.hyperlink != null)
+		if (shape.hyperlink != null && shape.hyperlink.values.Count > 1)
 		{
 			num = Convert.ToInt64(shape.hyperlink.values[0]);
 			num2 = Convert.ToInt64(shape.hyperlink.values[1]);
