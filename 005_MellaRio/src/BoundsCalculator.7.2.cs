@@ -10,7 +10,7 @@ internal partial struct BoundsCalculator
 		float y3 = 0f;
 		float x4 = 0f;
 		float y4 = 0f;
-		if (cell.aqdr != null)
+		if (cell.aqdr != null && cell.aqdr.mdc.Count > 7)
 		{
 			x1 = System.Convert.ToSingle(cell.aqdr.mdc[1]) / 100000f * cell.aqef();
 			y1 = System.Convert.ToSingle(cell.aqdr.mdc[0]) / 100000f * cell.aqeh();
