@@ -18,7 +18,7 @@ internal partial struct BoundsCalculator
 		float pointY3;
 		float pointX4;
 		float pointY4;
-		if (shape.aqep != null)
+		if (shape.aqep != null && shape.aqep.mdr.Count > 7)
 		{
 			pointX1 = Convert.ToSingle(shape.aqep.mdr[1]) / 100000f * shape.aqfd();
 			pointY1 = Convert.ToSingle(shape.aqep.mdr[0]) / 100000f * shape.aqff();
@@ -81,7 +81,7 @@ internal partial struct BoundsCalculator
 		float height = shape.aqff();
 		float offsetX;
 		float offsetY;
-		if (shape.aqep != null)
+		if (shape.aqep != null && shape.aqep.mdr.Count > 1)
 		{
 			offsetX = Convert.ToSingle(shape.aqep.mdr[0]) / 100000f * width;
 			offsetY = Convert.ToSingle(shape.aqep.mdr[1]) / 100000f * height;
