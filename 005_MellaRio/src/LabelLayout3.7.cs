@@ -10,7 +10,7 @@ internal partial struct LabelLayout3
         float W1, H1, W2, H2, W3, H3, W4, H4;
 
         // calculate shape rectangle basing on auto size mode
-        if (sh.armr != null)
+        if (sh.armr != null && sh.armr.mmn.Count > 7)
         {
             // calucate W1, H1 with adjust values
             W1 = System.Convert.ToSingle((sh.armr.mmn[1])) / 100000f * sh.arnf();
@@ -80,7 +80,7 @@ internal partial struct LabelLayout3
         ref float adj1 = ref TxtHeight;
 
         // calculate shape rectangle basing on auto size mode
-        if (sh.armr != null)
+        if (sh.armr != null && sh.armr.mmn.Count > 1)
         {
             // calucate width, height increasing with adjust values
             adj0 = System.Convert.ToSingle((sh.armr.mmn[0])) / 100000f * ShWidth;
@@ -228,7 +228,7 @@ internal partial struct LabelLayout3
         RectangleF bounds;
 
         // calc tail adjust
-        if (sh.armr != null)
+        if (sh.armr != null && sh.armr.mmn.Count > 0)
             adj0 = System.Convert.ToInt64(sh.armr.mmn[0]);
         else
             adj0 = 50000;
