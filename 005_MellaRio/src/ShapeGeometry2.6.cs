@@ -15,7 +15,7 @@ internal partial struct ShapeGeometry2
         float num7;
         float num9;
         float num10;
-        if (A_0.arlw != null)
+        if (A_0.arlw != null && A_0.arlw.mls.Count > 7)
         {
             a = (Convert.ToSingle(A_0.arlw.mls[1]) / 100000f) * A_0.armk();
             b = (Convert.ToSingle(A_0.arlw.mls[0]) / 100000f) * A_0.arml();
@@ -136,7 +136,7 @@ internal partial struct ShapeGeometry2
         float num4 = 0f;
         float num5 = 0f;
         float num6 = 0f;
-        if (A_0.arlw != null)
+        if (A_0.arlw != null && A_0.arlw.mls.Count > 1)
         {
             num3 = (Convert.ToSingle(A_0.arlw.mls[0]) / 100000f) * num;
             num4 = (Convert.ToSingle(A_0.arlw.mls[1]) / 100000f) * num2;
@@ -383,7 +383,7 @@ internal partial struct ShapeGeometry2
     internal static RectangleF BuildShapeBounds(ShapeStyle3 A_0)
     {
         long num = 0L;
-        if (A_0.arlw != null)
+        if (A_0.arlw != null && A_0.arlw.mls.Count > 0)
         {
             num = Convert.ToInt64(A_0.arlw.mls[0]);
         }
