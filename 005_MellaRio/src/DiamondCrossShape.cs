@@ -31,10 +31,10 @@ internal class DiamondCrossShape : ShapeBase
 		if (!class1065_0.Outline().method_3())
 		{
 			PointF[] array = new PointF[4];
-			array[0] = new PointF(rect.X, rect.Bottom / 2f);
-			array[1] = new PointF(rect.Right / 2f, rect.Y);
-			array[2] = new PointF(rect.Right, rect.Bottom / 2f);
-			array[3] = new PointF(rect.Right / 2f, rect.Bottom);
+			array[0] = new PointF(rect.X, rect.Y + rect.Height / 2f);
+			array[1] = new PointF(rect.X + rect.Width / 2f, rect.Y);
+			array[2] = new PointF(rect.Right, rect.Y + rect.Height / 2f);
+			array[3] = new PointF(rect.X + rect.Width / 2f, rect.Bottom);
 			interface83_0.DrawRectangleOutlineF(pen, rect);
 			interface83_0.DrawLineF(pen, array[0], array[2], -1, -1);
 			interface83_0.DrawLineF(pen, array[1], array[3], -1, -1);
