@@ -22,12 +22,12 @@ internal class DiamondShape:ShapeElement
         if(!element.armt().akxe())
         {
             System.Drawing.PointF[] points=new System.Drawing.PointF[4];
-            // The midpoints halve Right and Bottom, not the width and height, so they land on the
-            // true centre only when bounds starts at zero.
-            points[0]=new System.Drawing.PointF(bounds.X,bounds.Bottom/2f);
-            points[1]=new System.Drawing.PointF(bounds.Right/2f,bounds.Y);
-            points[2]=new System.Drawing.PointF(bounds.Right,bounds.Bottom/2f);
-            points[3]=new System.Drawing.PointF(bounds.Right/2f,bounds.Bottom);
+            // The midpoints add half the width and height, so the cross passes through the centre
+            // wherever bounds starts.
+            points[0]=new System.Drawing.PointF(bounds.X,bounds.Y+bounds.Height/2f);
+            points[1]=new System.Drawing.PointF(bounds.X+bounds.Width/2f,bounds.Y);
+            points[2]=new System.Drawing.PointF(bounds.Right,bounds.Y+bounds.Height/2f);
+            points[3]=new System.Drawing.PointF(bounds.X+bounds.Width/2f,bounds.Bottom);
             graphics.__n5feceb66ffc86f38d952786c(pen,bounds);
             graphics.__n5feceb66ffc86f38d952786c(pen,points[0],points[2]);
             graphics.__n5feceb66ffc86f38d952786c(pen,points[1],points[3]);
