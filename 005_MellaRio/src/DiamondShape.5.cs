@@ -33,13 +33,12 @@ internal class DiamondShape : ShapeBase
         if (!ShapeModel.GetLine().IsNoLine())
         {
             points = new System.Drawing.PointF[4];
-            // The half points divide Bottom and Right, not the centre, so they land at the middle
-            // only when Left and Top are zero; at Left 10 and width 100 the line's X is 55, not
-            // 60.
-            points[0] = new System.Drawing.PointF(bounds.X, bounds.Bottom / 2f);
-            points[1] = new System.Drawing.PointF(bounds.Right / 2f, bounds.Y);
-            points[2] = new System.Drawing.PointF(bounds.Right, bounds.Bottom / 2f);
-            points[3] = new System.Drawing.PointF(bounds.Right / 2f, bounds.Bottom);
+            // The half points pass through the centre of the bounds; at Left 10 and width 100 the
+            // line's X is 60.
+            points[0] = new System.Drawing.PointF(bounds.X, bounds.Y + bounds.Height / 2f);
+            points[1] = new System.Drawing.PointF(bounds.X + bounds.Width / 2f, bounds.Y);
+            points[2] = new System.Drawing.PointF(bounds.Right, bounds.Y + bounds.Height / 2f);
+            points[3] = new System.Drawing.PointF(bounds.X + bounds.Width / 2f, bounds.Bottom);
             Canvas.DrawRectangle(pen, bounds);
             Canvas.DrawLine(pen, points[0], points[2]);
             Canvas.DrawLine(pen, points[1], points[3]);
