@@ -27,9 +27,9 @@ internal class DiamondShape : ShapeBase
 		}
 		if(!base.ᜅ.ᜊ().ᜊ())
 		{
-			// The midpoints halve Bottom and Right rather than adding half the size, so they only
-			// land mid-edge when the box starts at the origin.
-			PointF[] points = new PointF[]{ new PointF( bounds.X, bounds.Bottom / 2 ), new PointF( bounds.Right / 2, bounds.Y ), new PointF( bounds.Right, bounds.Bottom / 2 ), new PointF( bounds.Right / 2, bounds.Bottom ) };
+			// The midpoints add half the size to the origin, so they land mid-edge wherever the box
+			// starts.
+			PointF[] points = new PointF[]{ new PointF( bounds.X, bounds.Y + bounds.Height / 2 ), new PointF( bounds.X + bounds.Width / 2, bounds.Y ), new PointF( bounds.Right, bounds.Y + bounds.Height / 2 ), new PointF( bounds.X + bounds.Width / 2, bounds.Bottom ) };
 			base.fho.ᜀ( pen, bounds );
 			base.fho.ᜀ( pen, points[0], points[2] );
 			base.fho.ᜀ( pen, points[1], points[3] );
