@@ -430,7 +430,7 @@ class BitmapExporter : GraphicsCanvas
 				indexColums = 0;
 				while (indexColums < colums)
 				{
-					cValue = sourceData[fromByte + 1] + sourceData[fromByte + 2] + sourceData[fromByte + 3];
+					cValue = sourceData[fromByte] + sourceData[fromByte + 1] + sourceData[fromByte + 2];
 
 					// Convert the 32bpp pixel to black and white
 					if (cValue > grayMaxValue)
