@@ -323,7 +323,7 @@ internal class GraphicsPageExporter : PageRenderer {
             int cy = cyNorm;
 
             for (int col = 0; col < w; col++) {
-                int blu = gray[k + 1] + gray[k + 2] + gray[k + 3];
+                int blu = gray[k] + gray[k + 1] + gray[k + 2];
                 if (blu > threshold)
                     y += (byte) cy;
                 if (cy == 1) {
