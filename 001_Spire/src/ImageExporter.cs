@@ -286,7 +286,7 @@ internal partial class ImageExporter : GraphicsPainter
 			bitPos = 128;
 			for (int col = 0; col < iImageWidth; col++)
 			{
-				alpha = pixelsSrc[srcPos + 1] + pixelsSrc[srcPos + 2] + pixelsSrc[srcPos + 3];
+				alpha = pixelsSrc[srcPos] + pixelsSrc[srcPos + 1] + pixelsSrc[srcPos + 2];
 				if (alpha > lAlphaLevel)
 				{
 					result += (byte)bitPos;
