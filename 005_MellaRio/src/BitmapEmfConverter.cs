@@ -188,7 +188,7 @@ internal class BitmapEmfConverter : ConverterBase
             pixel = 0x80;
             for (int j = 0; j < width; j++)
             {
-                total = srcData32[index32 + 1] + srcData32[index32 + 2] + srcData32[index32 + 3];
+                total = srcData32[index32] + srcData32[index32 + 1] + srcData32[index32 + 2];
                 if (total > maxTotalValue)
                 {
                     cur += pixel;
