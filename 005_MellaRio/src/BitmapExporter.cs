@@ -338,7 +338,7 @@ internal partial class BitmapExporter : ImageExporterBase
             int bitMask = 0x80;
             for (int j = 0; j < w; ++j)
             {
-                int sum = oldValues[oldIndex + 1] + oldValues[oldIndex + 2] + oldValues[oldIndex + 3];
+                int sum = oldValues[oldIndex] + oldValues[oldIndex + 1] + oldValues[oldIndex + 2];
                 if (sum > border)
                 {
                     newValue += (byte)bitMask;
