@@ -270,7 +270,7 @@ class EmfBitmapExporter : ImageExporterBase
             int x = 0;
             while (x < width)
             {
-                sum = sourceBytes[sourceIndex + 1] + sourceBytes[sourceIndex + 2] + sourceBytes[sourceIndex + 3];
+                sum = sourceBytes[sourceIndex] + sourceBytes[sourceIndex + 1] + sourceBytes[sourceIndex + 2];
 
                 if (sum > threshold)
                     bits += (byte)mask;
