@@ -254,7 +254,7 @@ internal partial class EmfPageExporter : ImageExporterBase
             int column = 0;
             while (column < columns)
             {
-                int sum = sourceBytes[sourceIndex + 1] + sourceBytes[sourceIndex + 2] + sourceBytes[sourceIndex + 3];
+                int sum = sourceBytes[sourceIndex] + sourceBytes[sourceIndex + 1] + sourceBytes[sourceIndex + 2];
                 if (sum > threshold)
                     value += (byte)mask;
                 mask >>= 1;
