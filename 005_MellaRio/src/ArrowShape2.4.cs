@@ -26,8 +26,8 @@ internal class ArrowShape2 : ShapeBase
 		boundsPath.AddRectangle(bounds);
 		Brush brush = DrawingHelper.CreatePathBrush(AppState.apqs(), boundsPath);
 		Pen pen = DrawingHelper.CreatePen(AppState.apqt());
-		// With no adjustment list both sizes default to half the shorter side. A non-empty list is
-		// read at indexes 0 and 1, so it must hold at least two entries.
+		// With no adjustment list both sizes default to half the shorter side. A list with a
+		// single entry keeps the default head length.
 		if (AppState.appw == null || AppState.appw.lsm.Count <= 0)
 		{
 			shaftThickness = minSide * 0.5f;
@@ -38,7 +38,7 @@ internal class ArrowShape2 : ShapeBase
 			// Adjustments are in 1/100000 of the shorter side, e.g. 50000 on a 40x20 box gives 20
 			// * 0.5 = 10.
 			shaftThickness = minSide * (Convert.ToSingle(AppState.appw.lsm[0]) / 100000f);
-			headLength = minSide * Convert.ToSingle(AppState.appw.lsm[1]) / 100000f;
+			headLength = AppState.appw.lsm.Count > 1 ? minSide * Convert.ToSingle(AppState.appw.lsm[1]) / 100000f : minSide * 0.5f;
 		}
 		float headStart = width - headLength;
 		// Centers the shaft vertically, so shaftHeight equals shaftThickness. A thickness of 10 in
