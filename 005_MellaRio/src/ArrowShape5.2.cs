@@ -20,7 +20,7 @@ internal class ArrowShape5 : ShapeElement
         if (this.element.arlw != null && this.element.arlw.mls.Count > 0)
         {
             shaftAdjust = minSide * (System.Convert.ToSingle(this.element.arlw.mls[0]) / 100000f);
-            headAdjust = minSide * System.Convert.ToSingle(this.element.arlw.mls[1]) / 100000f;
+            headAdjust = this.element.arlw.mls.Count > 1 ? minSide * System.Convert.ToSingle(this.element.arlw.mls[1]) / 100000f : minSide * 0.5f;
         }
         else
         {
