@@ -29,7 +29,7 @@ internal class ArrowShape9 : ShapePainter2
 			// Both adjustments scale by the shorter side, so the head length does not grow with a
 			// long, thin box.
 			shaftHeight = size * (Convert.ToSingle(hex.armr.mmn[0]) / 100000f);
-			headLength = size * Convert.ToSingle(hex.armr.mmn[1]) / 100000f;
+			headLength = hex.armr.mmn.Count > 1 ? size * Convert.ToSingle(hex.armr.mmn[1]) / 100000f : size * 0.5f;
 		}
 		else
 		{
