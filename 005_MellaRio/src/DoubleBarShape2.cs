@@ -31,12 +31,12 @@ internal class DoubleBarShape2 : ShapeBase
 		Pen pen = GraphicsHelper.CreateLinePen(shape.Outline());
 		if (shape.hyperlink != null)
 		{
-			// Both adjustment values are read once the count exceeds 0, so a single-value list
-			// throws when the second one is read.
+			// Both adjustment values are read once the count exceeds 0; a single-value list keeps
+			// the default head length.
 			if (shape.hyperlink.values.Count > 0)
 			{
 				shaftHeight = minSide * (Convert.ToSingle(shape.hyperlink.values[0]) / adjustScale);
-				headLength = minSide * Convert.ToSingle(shape.hyperlink.values[1]) / adjustScale;
+				headLength = shape.hyperlink.values.Count > 1 ? minSide * Convert.ToSingle(shape.hyperlink.values[1]) / adjustScale : minSide * 0.5f;
 			}
 			else
 			{
