@@ -35,9 +35,9 @@ internal class BevelShape:ShapeElement
         float y3=0f;
         float x4=0f;
         float y4=0f;
-        // When adjustments exist, at least eight values are read in y,x pairs, so a shorter
-        // non-empty list throws.
-        if(element.arlw!=null&&element.arlw.mls.Count>0)
+        // With at least eight adjustments the values are read in y,x pairs; a shorter list
+        // takes the defaults.
+        if(element.arlw!=null&&element.arlw.mls.Count>7)
         {
             // Adjustments are in thousandths of a percent of the size: 50000 on a width of 200
             // gives x1 = 100.
@@ -135,7 +135,7 @@ internal class BevelShape:ShapeElement
         float y3=0f;
         float x4=0f;
         float y4=0f;
-        if(element.arlw!=null&&element.arlw.mls.Count>0)
+        if(element.arlw!=null&&element.arlw.mls.Count>7)
         {
             x1=System.Convert.ToSingle(element.arlw.mls[1])/100000f*element.armk();
             y1=System.Convert.ToSingle(element.arlw.mls[0])/100000f*element.arml();
