@@ -55,9 +55,8 @@ internal class OrientedFrameRenderer : ShapeBase
         float maxdownArrowLength = 0;
 
         // Adjustment values are in hundred-thousandths of the frame size: 50000 on a 200-wide
-        // frame gives 100. A non-empty list is indexed up to 7, so it must hold at least eight
-        // values.
-        if (DrawingState.Adjustments != null && DrawingState.Adjustments.Values.Count > 0)
+        // frame gives 100. The list is indexed up to 7 only when it holds at least eight values.
+        if (DrawingState.Adjustments != null && DrawingState.Adjustments.Values.Count > 7)
         {
             // Even indices scale by height and odd indices by width, so each point is (odd index,
             // even index): (1,0), (3,2), (5,4), (7,6).
@@ -182,7 +181,7 @@ internal class OrientedFrameRenderer : ShapeBase
         float maxupArrowLength = 0;
         float maxdownArrowLength = 0;
 
-        if (DrawingState.Adjustments != null && DrawingState.Adjustments.Values.Count > 0)
+        if (DrawingState.Adjustments != null && DrawingState.Adjustments.Values.Count > 7)
         {
             leftArrowLength = System.Convert.ToSingle(DrawingState.Adjustments.Values[1]) / 100000 * DrawingState.GetWidth();
             rightArrowLength = System.Convert.ToSingle(DrawingState.Adjustments.Values[0]) / 100000 * DrawingState.GetHeight();
