@@ -111,7 +111,7 @@ internal partial struct BoundsCalculator
 		float extraWidth = 0f;
 		float extraHeight = 0f;
 		float offset = 0f;
-		if (cell.aqdr != null)
+		if (cell.aqdr != null && cell.aqdr.mdc.Count > 0)
 		{
 			float basis = cell.aqef() > cell.aqeh() ? cell.aqef() : cell.aqeh();
 			// An adjust value of 50000 means no offset. Values are scaled by the longer side, so
