@@ -13,7 +13,7 @@ internal partial struct BoundsCalculator
         float pointY2;
         float pointX3;
         float pointY3;
-        if (descriptor.aqdr != null)
+        if (descriptor.aqdr != null && descriptor.aqdr.mdc.Count > 5)
         {
             // Each adjustment value is a fraction of the box scaled by 100000, so 46667 becomes
             // 0.46667 of the width. X values come from odd indices and Y values from even ones.
@@ -91,10 +91,10 @@ internal partial struct BoundsCalculator
         float pointY3;
         float pointX4;
         float pointY4;
-        if (descriptor.aqdr != null)
+        if (descriptor.aqdr != null && descriptor.aqdr.mdc.Count > 7)
         {
-            // This method reads eight adjustment values, indices 0 to 7, so mdc must hold at least
-            // eight entries. The other methods read at most six.
+            // This method reads eight adjustment values, indices 0 to 7, so a shorter mdc takes
+            // the defaults. The other methods read at most six.
             pointX1 = System.Convert.ToSingle(descriptor.aqdr.mdc[1]) / 100000.0f * descriptor.aqef();
             pointY1 = System.Convert.ToSingle(descriptor.aqdr.mdc[0]) / 100000.0f * descriptor.aqeh();
             pointX2 = System.Convert.ToSingle(descriptor.aqdr.mdc[3]) / 100000.0f * descriptor.aqef();
@@ -163,7 +163,7 @@ internal partial struct BoundsCalculator
         float pointX2;
         float pointY1;
         float pointY2;
-        if (descriptor.aqdr != null)
+        if (descriptor.aqdr != null && descriptor.aqdr.mdc.Count > 3)
         {
             // Indices 1 and 3 give two X values, indices 0 and 2 two Y values.
             pointX1 = System.Convert.ToSingle(descriptor.aqdr.mdc[1]) / 100000.0f * descriptor.aqef();
@@ -223,7 +223,7 @@ internal partial struct BoundsCalculator
         float pointY2;
         float pointX3;
         float pointY3;
-        if (descriptor.aqdr != null)
+        if (descriptor.aqdr != null && descriptor.aqdr.mdc.Count > 5)
         {
             pointX1 = System.Convert.ToSingle(descriptor.aqdr.mdc[5]) / 100000.0f * descriptor.aqef();
             pointY1 = System.Convert.ToSingle(descriptor.aqdr.mdc[4]) / 100000.0f * descriptor.aqeh();
