@@ -17,10 +17,10 @@ internal partial struct BoundsCalculator
     float y2;
     float x3;
     float y3;
-    if (style.Adjustments != null)
+    if (style.Adjustments != null && style.Adjustments.Values.Count > 5)
     {
-      // Convert.ToSingle on each entry throws if Values has fewer than six entries, or if an entry
-      // is not numeric.
+      // Fewer than six entries take the defaults; Convert.ToSingle on each entry throws if an
+      // entry is not numeric.
       x1 = Convert.ToSingle(style.Adjustments.Values[5]) / 100000f * style.GetWidth();
       y1 = Convert.ToSingle(style.Adjustments.Values[4]) / 100000f * style.GetHeight();
       x2 = Convert.ToSingle(style.Adjustments.Values[1]) / 100000f * style.GetWidth();
@@ -115,7 +115,7 @@ internal partial struct BoundsCalculator
     float y3;
     float x4;
     float y4;
-    if (style.Adjustments != null)
+    if (style.Adjustments != null && style.Adjustments.Values.Count > 7)
     {
       x1 = Convert.ToSingle(style.Adjustments.Values[1]) / 100000f * style.GetWidth();
       y1 = Convert.ToSingle(style.Adjustments.Values[0]) / 100000f * style.GetHeight();
@@ -215,7 +215,7 @@ internal partial struct BoundsCalculator
     float x2;
     float y1;
     float y2;
-    if (style.Adjustments != null)
+    if (style.Adjustments != null && style.Adjustments.Values.Count > 3)
     {
       x1 = Convert.ToSingle(style.Adjustments.Values[1]) / 100000f * style.GetWidth();
       x2 = Convert.ToSingle(style.Adjustments.Values[3]) / 100000f * style.GetWidth();
@@ -280,7 +280,7 @@ internal partial struct BoundsCalculator
     float y2;
     float x3;
     float y3;
-    if (style.Adjustments != null)
+    if (style.Adjustments != null && style.Adjustments.Values.Count > 5)
     {
       x1 = Convert.ToSingle(style.Adjustments.Values[5]) / 100000f * style.GetWidth();
       y1 = Convert.ToSingle(style.Adjustments.Values[4]) / 100000f * style.GetHeight();
