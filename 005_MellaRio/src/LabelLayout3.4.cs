@@ -186,7 +186,7 @@ internal partial struct LabelLayout3
         float num5 = 0f;
         float num6 = 0f;
 
-        if (A_0.armr != null)
+        if (A_0.armr != null && A_0.armr.mmn.Count > 0)
         {
             float num7 = (A_0.arnf() > A_0.arng()) ? A_0.arnf() : A_0.arng();
             // The adjust value is centred on 50000 and scaled by 100000, so 50000 means no offset
