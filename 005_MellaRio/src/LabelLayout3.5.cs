@@ -22,9 +22,8 @@ internal partial struct LabelLayout3
         float extraHeight = 0f;
         float offset = 0f;
         float lineWidth = shape.arno().akyf();
-        // This reads only the first adjustment value, so armr must hold at least one entry when it
-        // is not null.
-        if (shape.armr != null)
+        // This reads only the first adjustment value; an empty armr list takes the default.
+        if (shape.armr != null && shape.armr.mmn.Count > 0)
         {
             float size = shape.arnf() > shape.arng() ? shape.arnf() : shape.arng();
             // Adjustment values are in hundred-thousandths, centred on 50000: a value of 80000 on
@@ -458,9 +457,9 @@ internal partial struct LabelLayout3
         float width = 0f;
         float area = 0f;
         float middlePart = 0f;
-        // All four adjustments are read when armr is set, so the list must hold at least four
-        // entries.
-        if (shape.armr != null)
+        // All four adjustments are read when armr holds at least four entries; otherwise the
+        // defaults are used.
+        if (shape.armr != null && shape.armr.mmn.Count > 3)
         {
             // Even-indexed adjustments scale by height and odd ones by width, giving two y and two
             // x positions of the handles.
