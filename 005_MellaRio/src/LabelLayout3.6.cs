@@ -15,7 +15,7 @@ internal partial struct LabelLayout3
 		float num5;
 		float num6;
 		float num7;
-		if (shape.armr != null)
+		if (shape.armr != null && shape.armr.mmn.Count > 5)
 		{
 			// Stored values are scaled by 100000, so 50000 becomes 0.5 of arnf(); for example,
 			// with arnf() = 200 that gives 100. Negative values or values above 100000 put a point
@@ -87,7 +87,7 @@ internal partial struct LabelLayout3
 		float num15;
 		float num16;
 		float num17;
-		if (shape.armr != null)
+		if (shape.armr != null && shape.armr.mmn.Count > 7)
 		{
 			num10 = Convert.ToSingle(shape.armr.mmn[1]) / 100000f * shape.arnf();
 			num11 = Convert.ToSingle(shape.armr.mmn[0]) / 100000f * shape.arng();
@@ -146,7 +146,7 @@ internal partial struct LabelLayout3
 		float num4;
 		float num5;
 		float num6;
-		if (shape.armr != null)
+		if (shape.armr != null && shape.armr.mmn.Count > 3)
 		{
 			num3 = Convert.ToSingle(shape.armr.mmn[1]) / 100000f * shape.arnf();
 			num4 = Convert.ToSingle(shape.armr.mmn[3]) / 100000f * shape.arnf();
@@ -199,7 +199,7 @@ internal partial struct LabelLayout3
 		float num5;
 		float num6;
 		float num7;
-		if (shape.armr != null)
+		if (shape.armr != null && shape.armr.mmn.Count > 5)
 		{
 			num2 = Convert.ToSingle(shape.armr.mmn[5]) / 100000f * shape.arnf();
 			num3 = Convert.ToSingle(shape.armr.mmn[4]) / 100000f * shape.arng();
