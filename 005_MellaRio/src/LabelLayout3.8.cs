@@ -13,7 +13,7 @@ internal partial struct LabelLayout3
     internal static RectangleF GetShapeBounds(ShapeStyle5 shapeLayout)
     {
         long[] ajValues = { 0, 0 };
-        if (shapeLayout.Geometry != null)
+        if (shapeLayout.Geometry != null && shapeLayout.Geometry.AdjustValues.Count > 1)
         {
             ajValues[0] = Convert.ToInt64(shapeLayout.Geometry.AdjustValues[0]);
             ajValues[1] = Convert.ToInt64(shapeLayout.Geometry.AdjustValues[1]);
