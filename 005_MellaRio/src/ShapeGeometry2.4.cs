@@ -14,7 +14,7 @@ internal partial struct ShapeGeometry2
 		float single5 = 0f;
 		float single6 = A_0.armt().akxk();
 		float single7 = A_0.armk() > A_0.arml() ? A_0.armk() : A_0.arml();
-		if (A_0.arlw != null)
+		if (A_0.arlw != null && A_0.arlw.mls.Count > 0)
 		{
 			// Offset from the midpoint, scaled by the larger of armk() and arml(). Example: mls[0]
 			// = 75000 and a larger side of 200 give 200 * 25000 / 100000 = 50. Without arlw, the
@@ -380,7 +380,7 @@ internal partial struct ShapeGeometry2
 		float single3 = 0f;
 		// Reads four adjustment values, indexes 0 to 3. Values 0 and 2 scale by arml(), values 1
 		// and 3 by armk().
-		if (A_0.arlw != null)
+		if (A_0.arlw != null && A_0.arlw.mls.Count > 3)
 		{
 			single = Convert.ToSingle(A_0.arlw.mls[0]) / 100000f * A_0.arml();
 			single1 = Convert.ToSingle(A_0.arlw.mls[1]) / 100000f * A_0.armk();
