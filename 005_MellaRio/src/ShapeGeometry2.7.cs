@@ -13,7 +13,7 @@ internal partial struct ShapeGeometry2
     {
         long adjust1;
         long adjust2;
-        if (style.arlw != null)
+        if (style.arlw != null && style.arlw.mls.Count > 0)
         {
             adjust1 = Convert.ToInt64(style.arlw.mls[0]);
             adjust2 = (style.arlw.mls.Count > 1) ? Convert.ToInt64(style.arlw.mls[1]) : 50000L;
