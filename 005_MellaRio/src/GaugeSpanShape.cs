@@ -34,9 +34,8 @@ internal class GaugeSpanShape : ShapeBase
                     // fraction is measured against the width.
                     heightRatio = A_0.Height / A_0.Width;
                 }
-                // Reads mdr[1] whenever mdr has any entry, so a list holding only one value throws
-                // here.
-                adjust2 = A_0.Height * (1 - Convert.ToSingle(DrawingState.aqep.mdr[1]) / (100000 * heightRatio));
+                // A list holding only one value keeps the default of 50000 for mdr[1].
+                adjust2 = A_0.Height * (1 - (DrawingState.aqep.mdr.Count > 1 ? Convert.ToSingle(DrawingState.aqep.mdr[1]) : 50000f) / (100000 * heightRatio));
             }
             else
             {
