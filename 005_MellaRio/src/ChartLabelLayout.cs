@@ -891,8 +891,8 @@ internal partial struct ChartLabelLayout
                             point.X -= num15;
                         }
                     }
+                    lineMark.method_0(point, num19, num20);
                 }
-                lineMark.method_0(point, num19, num20);
 
                 // The segment's left x is taken as stack end minus own length on the side of zero
                 // given by the sign and axis direction.
@@ -1249,8 +1249,8 @@ internal partial struct ChartLabelLayout
                             point.X -= num15;
                         }
                     }
+                    lineMark.method_0(point, num19, num20);
                 }
-                lineMark.method_0(point, num19, num20);
 
                 if (!horzAxis.__n7031245003a5041e8b66955c())
                 {
