@@ -145,10 +145,9 @@ internal partial struct ChartLayout
 				{
 					origin.X -= length;
 				}
+				// The error bar origin sits at the bar's far end along its centre line.
+				errorBars.xgk(origin, plusLength, minusLength);
 			}
-			// The error bar origin sits at the bar's far end along its centre line; without error
-			// bars it stays at the baseline.
-			errorBars.xgk(origin, plusLength, minusLength);
 			float left = baseline;
 			if (valueAxis.__n2c624232cdd221771294dfbb())
 			{
