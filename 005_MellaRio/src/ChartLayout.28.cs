@@ -104,8 +104,8 @@ internal partial struct ChartLayout
                     errorBarOrigin.Y += (float)yOffset;
                 else
                     errorBarOrigin.Y -= (float)yOffset;
+                xErrorBars.Draw(errorBarOrigin, plusLength, minusLength);
             }
-            xErrorBars.Draw(errorBarOrigin, plusLength, minusLength);
 
             AxisModel yErrorBars = series.GetYErrorBars();
             plusAmount = 0d;
@@ -131,8 +131,8 @@ internal partial struct ChartLayout
                 }
                 plusLength = (float)plusAmount / (float)(yMax - yMin) * bounds.Height;
                 minusLength = (float)minusAmount / (float)(yMax - yMin) * bounds.Height;
+                yErrorBars.Draw(errorBarOrigin, plusLength, minusLength);
             }
-            yErrorBars.Draw(errorBarOrigin, plusLength, minusLength);
 
             if (yAxis.IsReversed())
                 pointY += yOffset;
