@@ -103,8 +103,8 @@ internal partial struct ChartLayout3
                 {
                     barPoint.Y -= (float)yOffset;
                 }
+                errorBarX.AddPoint(barPoint, plusLength, minusLength);
             }
-            errorBarX.AddPoint(barPoint, plusLength, minusLength);
 
             BarSeries errorBarY = series.GetErrorBarY();
             plus = 0.0;
@@ -130,8 +130,8 @@ internal partial struct ChartLayout3
                 }
                 plusLength = (float)plus / (float)(yMax - yMin) * plotArea.Height;
                 minusLength = (float)minus / (float)(yMax - yMin) * plotArea.Height;
+                errorBarY.AddPoint(barPoint, plusLength, minusLength);
             }
-            errorBarY.AddPoint(barPoint, plusLength, minusLength);
 
             if (yAxis.IsReversed())
             {
