@@ -154,8 +154,8 @@ internal struct ChartLayoutBuilder2
                 {
                     origin.Y -= (float)offset;
                 }
+                xErrorBars.axbu(origin, minusLength, plusLength);
             }
-            xErrorBars.axbu(origin, minusLength, plusLength);
 
             DataSeries yErrorBars = series.mmx();
             minus = 0d;
@@ -186,8 +186,8 @@ internal struct ChartLayoutBuilder2
                 }
                 minusLength = (float)minus / (float)(yMax - yMin) * plotArea.Height;
                 plusLength = (float)plus / (float)(yMax - yMin) * plotArea.Height;
+                yErrorBars.axbu(origin, minusLength, plusLength);
             }
-            yErrorBars.axbu(origin, minusLength, plusLength);
 
             if (yAxis.__n2c624232cdd221771294dfbb())
             {
