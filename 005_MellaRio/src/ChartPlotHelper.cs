@@ -112,8 +112,8 @@ internal struct ChartPlotHelper
 				{
 					barOrigin.Y -= (float)offset;
 				}
+				xErrorBars.Draw(barOrigin, plusLength, minusLength);
 			}
-			xErrorBars.Draw(barOrigin, plusLength, minusLength);
 
 			ChartAxis2 yErrorBars = chart.GetYErrorBars();
 			plus = 0d;
@@ -139,8 +139,8 @@ internal struct ChartPlotHelper
 				}
 				plusLength = (float)plus / (float)(yMax - yMin) * bounds.Height;
 				minusLength = (float)minus / (float)(yMax - yMin) * bounds.Height;
+				yErrorBars.Draw(barOrigin, plusLength, minusLength);
 			}
-			yErrorBars.Draw(barOrigin, plusLength, minusLength);
 			if (yAxis.IsReversed())
 			{
 				y += offset;
