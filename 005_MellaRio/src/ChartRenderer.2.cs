@@ -108,8 +108,8 @@ internal struct ChartRenderer
 				{
 					errorBarOrigin.Y -= (float)yOffset;
 				}
+				xErrorBar.Draw(errorBarOrigin, plusLength, minusLength);
 			}
-			xErrorBar.Draw(errorBarOrigin, plusLength, minusLength);
 
 			BarRenderer yErrorBar = series.GetYErrorBar();
 			plusValue = 0d;
@@ -135,8 +135,8 @@ internal struct ChartRenderer
 				}
 				plusLength = (float)plusValue / (float)(yMax - yMin) * bounds.Height;
 				minusLength = (float)minusValue / (float)(yMax - yMin) * bounds.Height;
+				yErrorBar.Draw(errorBarOrigin, plusLength, minusLength);
 			}
-			yErrorBar.Draw(errorBarOrigin, plusLength, minusLength);
 
 			if (yAxis.IsReversed())
 			{
