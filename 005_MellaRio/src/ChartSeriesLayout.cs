@@ -116,8 +116,8 @@ internal struct ChartSeriesLayout
         {
           location.Y -= (float)offset;
         }
+        xErrorRenderer.vva(location, plusLength, minusLength);
       }
-      xErrorRenderer.vva(location, plusLength, minusLength);
       SeriesRenderer yErrorRenderer = element.aejn();
       plusValue = 0.0;
       minusValue = 0.0;
@@ -142,8 +142,8 @@ internal struct ChartSeriesLayout
         }
         plusLength = (float)plusValue / (float)(yMax - yMin) * bounds.Height;
         minusLength = (float)minusValue / (float)(yMax - yMin) * bounds.Height;
+        yErrorRenderer.vva(location, plusLength, minusLength);
       }
-      yErrorRenderer.vva(location, plusLength, minusLength);
       if (yAxis.__n2c624232cdd221771294dfbb())
       {
         y += offset;
