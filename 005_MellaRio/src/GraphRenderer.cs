@@ -108,8 +108,8 @@ internal struct GraphRenderer
                 {
                     barOrigin.Y -= (float)offsetY;
                 }
+                xBars.Draw(barOrigin, plusLength, minusLength);
             }
-            xBars.Draw(barOrigin, plusLength, minusLength);
 
             Axis yBars = series.GetYErrorBars();
             plus = 0d;
@@ -135,8 +135,8 @@ internal struct GraphRenderer
                 }
                 plusLength = (float)plus / (float)(maxY - minY) * bounds.Height;
                 minusLength = (float)minus / (float)(maxY - minY) * bounds.Height;
+                yBars.Draw(barOrigin, plusLength, minusLength);
             }
-            yBars.Draw(barOrigin, plusLength, minusLength);
 
             if (yRange.IsReversed())
             {
