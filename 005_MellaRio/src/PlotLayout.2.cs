@@ -109,8 +109,8 @@ internal partial struct PlotLayout
 				{
 					position.Y -= (float)offset;
 				}
+				xErrorBars.Draw(position, plusLength, minusLength);
 			}
-			xErrorBars.Draw(position, plusLength, minusLength);
 			ChartPoint yErrorBars = data.GetYErrorBars();
 			plus = 0.0;
 			minus = 0.0;
@@ -135,8 +135,8 @@ internal partial struct PlotLayout
 				}
 				plusLength = (float)plus / (float)(maxY - minY) * bounds.Height;
 				minusLength = (float)minus / (float)(maxY - minY) * bounds.Height;
+				yErrorBars.Draw(position, plusLength, minusLength);
 			}
-			yErrorBars.Draw(position, plusLength, minusLength);
 			if (verticalAxis.IsReversed())
 			{
 				y += offset;
