@@ -107,8 +107,8 @@ internal struct SeriesRenderer {
                 } else {
                     point.Y -= (float)len;
                 }
+                seriesTextFormat.Draw(point, shapeHeightLocal, shapeHeightNext);
             }
-            seriesTextFormat.Draw(point, shapeHeightLocal, shapeHeightNext);
             SeriesErrorBars seriesValueFormat = series.GetYErrorBars();
             plus = 0d;
             minus = 0d;
@@ -141,8 +141,8 @@ internal struct SeriesRenderer {
                 // plot height.
                 shapeHeightLocal = (float)plus / (float)(seriesValueEnd - seriesValueStart) * bounds.Height;
                 shapeHeightNext = (float)minus / (float)(seriesValueEnd - seriesValueStart) * bounds.Height;
+                seriesValueFormat.Draw(point, shapeHeightLocal, shapeHeightNext);
             }
-            seriesValueFormat.Draw(point, shapeHeightLocal, shapeHeightNext);
             if(chartValueAxis.IsReversed()) {
                 pointY += len;
             } else {
