@@ -261,7 +261,7 @@ internal partial struct BarChartLayout
                             float centerY = (float)(average / (max - min) * rect.Height) - rect.Y / points.Count;
                             if (valueAxis.IsReversed())
                             {
-                                if (value <= 0d)
+                                if (value < 0d)
                                 {
                                     anchor.X += left;
                                 }
@@ -272,7 +272,7 @@ internal partial struct BarChartLayout
                             }
                             else
                             {
-                                if (value <= 0d)
+                                if (value < 0d)
                                 {
                                     anchor.X -= left;
                                 }
@@ -302,7 +302,7 @@ internal partial struct BarChartLayout
                     {
                         if (valueAxis.IsReversed())
                         {
-                            if (value <= 0d)
+                            if (value < 0d)
                             {
                                 anchor.X += left;
                             }
@@ -313,7 +313,7 @@ internal partial struct BarChartLayout
                         }
                         else
                         {
-                            if (value <= 0d)
+                            if (value < 0d)
                             {
                                 anchor.X -= left;
                             }
