@@ -247,7 +247,7 @@ internal partial struct BarChartLayout
                             float labelY = (float)(average / (axisMax - axisMin) * bounds.Height) - bounds.Y / points.Count;
                             if (valueAxis.__n2c624232cdd221771294dfbb())
                             {
-                                if (value <= 0d)
+                                if (value < 0d)
                                 {
                                     labelPoint.X += barX;
                                 }
@@ -258,7 +258,7 @@ internal partial struct BarChartLayout
                             }
                             else
                             {
-                                if (value <= 0d)
+                                if (value < 0d)
                                 {
                                     labelPoint.X -= barX;
                                 }
@@ -290,7 +290,7 @@ internal partial struct BarChartLayout
                     {
                         if (!valueAxis.__n2c624232cdd221771294dfbb())
                         {
-                            if (value <= 0d)
+                            if (value < 0d)
                             {
                                 labelPoint.X -= barX;
                             }
@@ -301,7 +301,7 @@ internal partial struct BarChartLayout
                         }
                         else
                         {
-                            if (value <= 0d)
+                            if (value < 0d)
                             {
                                 labelPoint.X += barX;
                             }
