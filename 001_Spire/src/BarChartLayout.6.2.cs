@@ -290,7 +290,7 @@ internal partial struct BarChartLayout
                     // sign and axis direction point to.
                     if (valueAxis.IsReversed())
                     {
-                        if (pointValue <= 0d)
+                        if (pointValue < 0d)
                         {
                             errorPoint.X += barStart;
                         }
@@ -301,7 +301,7 @@ internal partial struct BarChartLayout
                     }
                     else
                     {
-                        if (pointValue <= 0d)
+                        if (pointValue < 0d)
                         {
                             errorPoint.X -= barStart;
                         }
