@@ -260,7 +260,7 @@ internal partial struct BarChartLayout2
                             float deviationY = (float)(average_ / (max_ - min_) * rectangle_.Height) - rectangle_.Y / points_.Count;
                             if (valueAxis.IsReversed())
                             {
-                                if (num <= 0d)
+                                if (num < 0d)
                                 {
                                     errorPoint.X += x_;
                                 }
@@ -271,7 +271,7 @@ internal partial struct BarChartLayout2
                             }
                             else
                             {
-                                if (num <= 0d)
+                                if (num < 0d)
                                 {
                                     errorPoint.X -= x_;
                                 }
@@ -299,7 +299,7 @@ internal partial struct BarChartLayout2
                     {
                         if (valueAxis.IsReversed())
                         {
-                            if (num <= 0d)
+                            if (num < 0d)
                             {
                                 errorPoint.X += x_;
                             }
@@ -310,7 +310,7 @@ internal partial struct BarChartLayout2
                         }
                         else
                         {
-                            if (num <= 0d)
+                            if (num < 0d)
                             {
                                 errorPoint.X -= x_;
                             }
