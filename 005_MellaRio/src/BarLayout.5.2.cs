@@ -169,13 +169,13 @@ internal partial struct BarLayout {
                     // The error-bar anchor moves by the stacked offset toward the side the value
                     // extends to. Reversing the value axis flips that direction.
                     if (valueAxis.__n44cb730c420480a0477b505a()) {
-                        if (value <= 0d) {
+                        if (value < 0d) {
                             anchor.X += left;
                         } else {
                             anchor.X -= left;
                         }
                     } else {
-                        if (value <= 0d) {
+                        if (value < 0d) {
                             anchor.X -= left;
                         } else {
                             anchor.X += left;
