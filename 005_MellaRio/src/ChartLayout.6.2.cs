@@ -213,7 +213,7 @@ internal partial struct ChartLayout
 					// sign of the value and again when the value axis is reversed.
 					if (valueAxis.__n44cb730c420480a0477b505a())
 					{
-						if (value <= 0d)
+						if (value < 0d)
 						{
 							anchor.X += left;
 						}
@@ -224,7 +224,7 @@ internal partial struct ChartLayout
 					}
 					else
 					{
-						if (value <= 0d)
+						if (value < 0d)
 						{
 							anchor.X -= left;
 						}
