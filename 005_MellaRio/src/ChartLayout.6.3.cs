@@ -206,7 +206,7 @@ internal partial struct ChartLayout
 					// The direction flips with the value's sign and with axis reversal.
 					if (valueAxis.IsReversed())
 					{
-						if (value <= 0d)
+						if (value < 0d)
 						{
 							anchor.X += left;
 						}
@@ -215,7 +215,7 @@ internal partial struct ChartLayout
 							anchor.X -= left;
 						}
 					}
-					else if (value <= 0d)
+					else if (value < 0d)
 					{
 						anchor.X -= left;
 					}
