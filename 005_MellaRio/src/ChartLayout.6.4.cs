@@ -202,7 +202,7 @@ internal partial struct ChartLayout {
                     plusLength = (float)plusAmount / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * bounds.Width;
                     minusLength = (float)minusAmount / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * bounds.Width;
                     if (valueAxis.IsReversed()) {
-                        if (value <= 0d) {
+                        if (value < 0d) {
                             anchor.X += barStart;
                         }
                         else {
@@ -210,7 +210,7 @@ internal partial struct ChartLayout {
                         }
                     }
                     else {
-                        if (value <= 0d) {
+                        if (value < 0d) {
                             anchor.X -= barStart;
                         }
                         else {
