@@ -227,7 +227,7 @@ internal partial struct SeriesLayout
                     // and the axis direction point to.
                     if (valueAxis.IsReversed)
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.X += left;
                         }
@@ -238,7 +238,7 @@ internal partial struct SeriesLayout
                     }
                     else
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.X -= left;
                         }
