@@ -224,7 +224,7 @@ internal partial struct SeriesLayout
                     // sign and the axis direction.
                     if (valueAxis.__n2c624232cdd221771294dfbb())
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.X += position;
                         }
@@ -235,7 +235,7 @@ internal partial struct SeriesLayout
                     }
                     else
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.X -= position;
                         }
