@@ -170,7 +170,7 @@ internal struct RadarPlotter
         canvas.FillPolygonF(brush, array);
         brush.Dispose();
         Pen pen = LineRenderer.smethod_5(series.method_7());
-        canvas.DrawPolyBezierF(pen, array);
+        canvas.DrawPolygonF(pen, array);
         pen.Dispose();
     }
 }
