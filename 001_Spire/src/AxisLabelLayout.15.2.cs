@@ -29,6 +29,10 @@ internal partial struct AxisLabelLayout
         float minorLength = ScaleByPointTwoEight(A_1.ahyc().__n5feceb66ffc86f38d952786c().Size);
         // Only corners[0] and corners[1] are read; they are the end points of the axis segment.
         PointF[] corners = ChartLayoutEngine.GetCornerPoints(model);
+        if (corners[0] == corners[1])
+        {
+            return;
+        }
 
         double angle;
         // A vertical segment would make the slope divide by zero, so the angle is set straight to
