@@ -90,6 +90,8 @@ internal partial struct AxisLabelLayout
             return;
 
         PointF[] corners = ChartLayoutEngine.GetCornerPoints(chart);
+        if (corners[0] == corners[1])
+            return;
         bool drawInside = false;
         bool drawOutside = false;
         switch (axis.GetMajorTickMark())
