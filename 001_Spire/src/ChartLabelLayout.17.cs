@@ -93,6 +93,8 @@ internal partial struct ChartLabelLayout
             return;
 
         PointF[] corners = GeometryHelper2.GetPlotCorners(chart);
+        if (corners[0] == corners[1])
+            return;
         bool inside = false;
         bool outside = false;
         switch (scale.GetMajorTickMark())
