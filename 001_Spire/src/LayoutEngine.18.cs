@@ -118,6 +118,10 @@ internal partial struct LayoutEngine
         float majorLength = ScaleTo40Percent(axis.GetTextFormat().GetDefaultSpacing().Size);
         float minorLength = ScaleTo28Percent(axis.GetTextFormat().GetDefaultSpacing().Size);
         PointF[] axisPoints = PathBuilder2.GetAxisPoints(chartData);
+        if (axisPoints[0] == axisPoints[1])
+        {
+            return;
+        }
 
         bool drawInside = false;
         bool drawOutside = false;
