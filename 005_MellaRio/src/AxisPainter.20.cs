@@ -109,6 +109,10 @@ internal partial struct AxisPainter
 			return;
 		}
 		PointF[] pts = CurveGeometry.ajiu(a);
+		if (pts[0] == pts[1])
+		{
+			return;
+		}
 		bool vert = false;
 		bool horz = false;
 		switch (range.__n3fdba35f04dc8c462986c992())
