@@ -172,6 +172,10 @@ internal partial struct CellTextRenderer
         }
 
         PointF[] axisPoints = Geometry.GetAxisPoints(chartArea);
+        if (axisPoints[0] == axisPoints[1])
+        {
+            return;
+        }
         bool drawInside = false;
         bool drawOutside = false;
         EdgeKind majorTickMark = cell.GetMajorTickMark();
