@@ -106,6 +106,8 @@ internal partial struct ChartRenderer4
             return;
 
         System.Drawing.PointF[] points = GeometryHelper.arxv(chart);
+        if (points[0] == points[1])
+            return;
         bool drawAbove = false;
         bool drawBelow = false;
         switch (A_1.__n3fdba35f04dc8c462986c992())
