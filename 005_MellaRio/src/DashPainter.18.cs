@@ -98,6 +98,10 @@ internal partial struct DashPainter
             return;
         }
         PointF[] corners = PageLayout2.GetRotatedCorners(model);
+        if (corners[0] == corners[1])
+        {
+            return;
+        }
         bool drawAbove = false;
         bool drawBelow = false;
         switch (axis.GetMajorTickMark())
