@@ -137,6 +137,10 @@ internal partial struct GridRenderer
         }
 
         PointF[] axisPoints = GeometryHelper.GetAxisPoints(area);
+        if (axisPoints[0] == axisPoints[1])
+        {
+            return;
+        }
         bool drawInside = false;
         bool drawOutside = false;
         switch (axis.GetMajorTickMark())
