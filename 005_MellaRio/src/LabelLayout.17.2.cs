@@ -118,6 +118,10 @@ internal partial struct LabelLayout
         }
 
         PointF[] pts = EdgePoints.aqba(sheet8);
+        if (pts[0] == pts[1])
+        {
+            return;
+        }
         bool vert = false;
         bool isWch = false;
         EdgeKind kind2 = A_1.__n3fdba35f04dc8c462986c992();
