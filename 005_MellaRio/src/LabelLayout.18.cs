@@ -145,6 +145,10 @@ internal partial struct LabelLayout
         }
 
         PointF[] corners = ChartLabelLayout2.GetLabelCorners(plotArea);
+        if (corners[0] == corners[1])
+        {
+            return;
+        }
         bool inside = false;
         bool outside = false;
         switch (canvas.__n3fdba35f04dc8c462986c992())
