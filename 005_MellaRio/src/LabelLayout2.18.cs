@@ -150,6 +150,10 @@ internal partial struct LabelLayout2
         }
 
         PointF[] loc_corners = ChartLabelLayout.ComputeLabelCorners(loc_chart);
+        if (loc_corners[0] == loc_corners[1])
+        {
+            return;
+        }
         bool loc_drawAbove = false;
         bool loc_drawBelow = false;
         switch (axis.GetMajorTickMark())
