@@ -140,6 +140,10 @@ internal partial struct LabelPainter
         }
 
         PointF[] axisPoints = GeometryHelper.ajwb(plotArea);
+        if (axisPoints[0] == axisPoints[1])
+        {
+            return;
+        }
         bool inner = false;
         bool outer = false;
         LabelPosition majorType = canvas.__n3fdba35f04dc8c462986c992();
