@@ -114,6 +114,10 @@ internal partial struct LabelRenderer
         }
 
         PointF[] axisPoints = GeometryHelper.GetAxisEndpoints(series);
+        if (axisPoints[0] == axisPoints[1])
+        {
+            return;
+        }
         bool drawAbove = false;
         bool drawBelow = false;
         switch (node.GetMajorTickMark())
