@@ -98,9 +98,9 @@ internal partial struct ChartLayout
 				continue;
 			}
 			double value = point.__n8527a891e224136950ff32ca();
-			// Length is measured from the cross value against the raw axis range, so a value past
+			// Length is measured from the cross value against the axis range, so a value past
 			// the cross point gives a negative length whose sign tells the bar's direction.
-			float length = (float)(crossValue - value) / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * bounds.Width;
+			float length = (float)(crossValue - (valueAxis.__n3fdba35f04dc8c462986c992() ? valueAxis.aqnl(value) : value)) / (float)(maxValue - minValue) * bounds.Width;
 			bool zeroLength = false;
 			if (length == 0f)
 			{
