@@ -112,10 +112,10 @@ internal partial struct ChartRenderer
             }
 
             double pointValue = point.__n8527a891e224136950ff32ca();
-            // The length is measured from the cross value and scaled by the raw axis range. A
+            // The length is measured from the cross value and scaled by the axis range. A
             // positive result extends to the left of the origin unless the value axis flag flips
             // it.
-            float barLength = (float)(crossValue - pointValue) / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * plotArea.Width;
+            float barLength = (float)(crossValue - (valueAxis.__n3fdba35f04dc8c462986c992() ? valueAxis.apab(pointValue) : pointValue)) / (float)(axisMax - axisMin) * plotArea.Width;
             bool zeroLength = false;
             if (barLength == 0f)
             {
