@@ -220,13 +220,13 @@ internal partial struct BarChartLayout
           }
 
           if (valueAxis.IsReversed()) {
-            if (!(value <= 0d)) {
+            if (!(value < 0d)) {
               anchor.X -= barLeft;
             } else {
               anchor.X += barLeft;
             }
           } else {
-            if (!(value <= 0d)) {
+            if (!(value < 0d)) {
               anchor.X += barLeft;
             } else {
               anchor.X -= barLeft;
