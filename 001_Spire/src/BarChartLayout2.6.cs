@@ -233,14 +233,14 @@ internal partial struct BarChartLayout2
                             float labelY = (float) (average / (maximum - minimum) * bounds.Height) - bounds.Y / categoryCount;
                             if (valueAxis.__n2c624232cdd221771294dfbb())
                             {
-                                if (value <= 0d)
+                                if (value < 0d)
                                     labelPoint.X += barX;
                                 else
                                     labelPoint.X -= barX;
                             }
                             else
                             {
-                                if (value <= 0d)
+                                if (value < 0d)
                                     labelPoint.X -= barX;
                                 else
                                     labelPoint.X += barX;
@@ -262,14 +262,14 @@ internal partial struct BarChartLayout2
                     {
                         if (valueAxis.__n2c624232cdd221771294dfbb())
                         {
-                            if (value <= 0d)
+                            if (value < 0d)
                                 labelPoint.X += barX;
                             else
                                 labelPoint.X -= barX;
                         }
                         else
                         {
-                            if (value <= 0d)
+                            if (value < 0d)
                                 labelPoint.X -= barX;
                             else
                                 labelPoint.X += barX;
