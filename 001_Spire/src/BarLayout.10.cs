@@ -240,7 +240,7 @@ internal partial struct BarLayout
                     // the left or right depending on the sign of the value and on axis reversal.
                     if (valueAxis.IsReversed())
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.X += left;
                         }
@@ -251,7 +251,7 @@ internal partial struct BarLayout
                     }
                     else
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.X -= left;
                         }
