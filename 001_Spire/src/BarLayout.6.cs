@@ -217,14 +217,14 @@ internal partial struct BarLayout
                     // and the axis direction point to.
                     if (valueAxis.IsReversed())
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                             anchor.X += left;
                         else
                             anchor.X -= left;
                     }
                     else
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                             anchor.X -= left;
                         else
                             anchor.X += left;
