@@ -251,7 +251,7 @@ internal partial struct ChartLayoutHelper2
                             float deviationY = (float)(average / (maximum - minimum) * plotArea.Height) - plotArea.Y / points.Count;
                             if (valueAxis.__n2c624232cdd221771294dfbb())
                             {
-                                if (value <= 0d)
+                                if (value < 0d)
                                 {
                                     anchor.X += stackOffset;
                                 }
@@ -262,7 +262,7 @@ internal partial struct ChartLayoutHelper2
                             }
                             else
                             {
-                                if (value <= 0d)
+                                if (value < 0d)
                                 {
                                     anchor.X -= stackOffset;
                                 }
@@ -293,7 +293,7 @@ internal partial struct ChartLayoutHelper2
                     {
                         if (valueAxis.__n2c624232cdd221771294dfbb())
                         {
-                            if (value <= 0d)
+                            if (value < 0d)
                             {
                                 anchor.X += stackOffset;
                             }
@@ -304,7 +304,7 @@ internal partial struct ChartLayoutHelper2
                         }
                         else
                         {
-                            if (value <= 0d)
+                            if (value < 0d)
                             {
                                 anchor.X -= stackOffset;
                             }
