@@ -283,7 +283,7 @@ internal partial struct ChartLayoutHelper2
                     // value sign and the value axis direction.
                     if (valAxis.__n2c624232cdd221771294dfbb())
                     {
-                        if (value <= 0.0)
+                        if (value < 0.0)
                         {
                             errorPoint.X += barStart;
                         }
@@ -294,7 +294,7 @@ internal partial struct ChartLayoutHelper2
                     }
                     else
                     {
-                        if (value <= 0.0)
+                        if (value < 0.0)
                         {
                             errorPoint.X -= barStart;
                         }
