@@ -239,7 +239,7 @@ internal partial class LabelLayout2
                     // zero the value lies on, flipped for a reversed value axis.
                     if (valueAxis.IsLooping())
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             errorPoint.X += start;
                         }
@@ -250,7 +250,7 @@ internal partial class LabelLayout2
                     }
                     else
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             errorPoint.X -= start;
                         }
