@@ -216,7 +216,7 @@ internal partial struct sprứ
 					upperLength = (float)upperAmount / valueRange * bounds.Width;
 					if (valueAxis.ᜎ())
 					{
-						if (value <= 0d)
+						if (value < 0d)
 						{
 							errorBarPoint.X += barX;
 						}
@@ -225,7 +225,7 @@ internal partial struct sprứ
 							errorBarPoint.X -= barX;
 						}
 					}
-					else if (value <= 0d)
+					else if (value < 0d)
 					{
 						errorBarPoint.X -= barX;
 					}
