@@ -191,14 +191,14 @@ internal partial struct BarChartLayout
 					// end, on the side set by the value's sign and the axis direction.
 					if (valueAxis.__n44cb730c420480a0477b505a())
 					{
-						if (value <= 0d)
+						if (value < 0d)
 							anchor.X += left;
 						else
 							anchor.X -= left;
 					}
 					else
 					{
-						if (value <= 0d)
+						if (value < 0d)
 							anchor.X -= left;
 						else
 							anchor.X += left;
