@@ -216,7 +216,7 @@ internal partial struct BarLayout
                     // that matches the sign and the axis direction.
                     if (valueAxis.IsReversed())
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             errorAnchor.X += barStart;
                         }
@@ -227,7 +227,7 @@ internal partial struct BarLayout
                     }
                     else
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             errorAnchor.X -= barStart;
                         }
