@@ -1535,7 +1535,7 @@ internal partial struct ChartLabelLayout
 
                     if (!horzAxis.__n7031245003a5041e8b66955c())
                     {
-                        if (num10 <= 0)
+                        if (num10 < 0)
                         {
                             point.X -= num16;
                         }
@@ -1546,7 +1546,7 @@ internal partial struct ChartLabelLayout
                     }
                     else
                     {
-                        if (num10 <= 0)
+                        if (num10 < 0)
                         {
                             point.X += num16;
                         }
@@ -1842,7 +1842,7 @@ internal partial struct ChartLabelLayout
 
                     if (!horzAxis.__n7031245003a5041e8b66955c())
                     {
-                        if (value1 <= 0)
+                        if (value1 < 0)
                         {
                             point.X -= num16;
                         }
@@ -1853,7 +1853,7 @@ internal partial struct ChartLabelLayout
                     }
                     else
                     {
-                        if (value1 <= 0)
+                        if (value1 < 0)
                         {
                             point.X += num16;
                         }
