@@ -211,7 +211,7 @@ internal partial struct ChartLayout
                     // matches the sign and the axis direction.
                     if (valueRange.IsReversed())
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.X += left;
                         }
@@ -222,7 +222,7 @@ internal partial struct ChartLayout
                     }
                     else
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.X -= left;
                         }
