@@ -215,7 +215,7 @@ internal partial struct ChartLayout
 					// points to. A reversed axis flips that side.
 					if (valueAxis.IsReversed())
 					{
-						if (value <= 0d)
+						if (value < 0d)
 						{
 							center.X += end;
 						}
@@ -226,7 +226,7 @@ internal partial struct ChartLayout
 					}
 					else
 					{
-						if (value <= 0d)
+						if (value < 0d)
 						{
 							center.X -= end;
 						}
