@@ -227,7 +227,7 @@ internal partial struct ChartLayout
                     {
                         // The anchor moves to the far end of the stacked segment, on the side that
                         // matches the value's sign and the axis direction.
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.X += barStart;
                         }
@@ -238,7 +238,7 @@ internal partial struct ChartLayout
                     }
                     else
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.X -= barStart;
                         }
