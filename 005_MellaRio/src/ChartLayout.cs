@@ -1361,7 +1361,7 @@ internal partial struct ChartLayout
                     minusLength = (float)minusValue / (float)(valueAxis.GetMax() - valueAxis.GetMin()) * plotRect.Width;
                     if (!valueAxis.IsReversed())
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.X -= endLength;
                         }
@@ -1370,7 +1370,7 @@ internal partial struct ChartLayout
                             anchor.X += endLength;
                         }
                     }
-                    else if (value <= 0d)
+                    else if (value < 0d)
                     {
                         anchor.X += endLength;
                     }
@@ -1630,7 +1630,7 @@ internal partial struct ChartLayout
                     minusLength = (float)minusValue / (float)(valueAxis.GetMax() - valueAxis.GetMin()) * plotRect.Width;
                     if (!valueAxis.IsReversed())
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.X -= endLength;
                         }
@@ -1639,7 +1639,7 @@ internal partial struct ChartLayout
                             anchor.X += endLength;
                         }
                     }
-                    else if (value <= 0d)
+                    else if (value < 0d)
                     {
                         anchor.X += endLength;
                     }
