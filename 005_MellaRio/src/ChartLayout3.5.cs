@@ -201,7 +201,7 @@ internal partial struct ChartLayout3
                     // axis orientation and the value's sign.
                     if (valueAxis.__n73475cb40a568e8da8a045ce())
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.X += start;
                         }
@@ -210,7 +210,7 @@ internal partial struct ChartLayout3
                             anchor.X -= start;
                         }
                     }
-                    else if (value <= 0d)
+                    else if (value < 0d)
                     {
                         anchor.X -= start;
                     }
