@@ -236,7 +236,7 @@ internal partial struct ChartLayout3
                     // depends on the value-axis flag and the sign of the value.
                     if (valueAxis.__n73475cb40a568e8da8a045ce())
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.X += left;
                         }
@@ -247,7 +247,7 @@ internal partial struct ChartLayout3
                     }
                     else
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.X -= left;
                         }
