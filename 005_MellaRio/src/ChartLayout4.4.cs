@@ -231,7 +231,7 @@ internal partial struct ChartLayout4
                     // zero that the value falls on.
                     if (valueAxis.IsReversed())
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             errorOrigin.X += barStart;
                         }
@@ -242,7 +242,7 @@ internal partial struct ChartLayout4
                     }
                     else
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             errorOrigin.X -= barStart;
                         }
