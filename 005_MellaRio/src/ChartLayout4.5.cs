@@ -210,7 +210,7 @@ internal partial struct ChartLayout4
                     // value points to; a reversed value axis flips that side.
                     if (valueAxis.__n73475cb40a568e8da8a045ce())
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.X += left;
                         }
@@ -221,7 +221,7 @@ internal partial struct ChartLayout4
                     }
                     else
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.X -= left;
                         }
