@@ -255,7 +255,7 @@ internal partial struct ChartRenderer
                     // the value extends to.
                     if (valAxis.IsReversed())
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             origin.X += barEnd;
                         }
@@ -266,7 +266,7 @@ internal partial struct ChartRenderer
                     }
                     else
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             origin.X -= barEnd;
                         }
