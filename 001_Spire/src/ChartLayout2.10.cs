@@ -284,7 +284,7 @@ internal partial struct ChartLayout2
 					{
 						if (valueAxis.IsReversed())
 						{
-							if (value <= 0d)
+							if (value < 0d)
 							{
 								errorPoint.Y -= stackedHeight;
 							}
@@ -295,7 +295,7 @@ internal partial struct ChartLayout2
 						}
 						else
 						{
-							if (value <= 0d)
+							if (value < 0d)
 							{
 								errorPoint.Y += stackedHeight;
 							}
