@@ -304,7 +304,7 @@
 							{
 								if (yAxis.__n2c624232cdd221771294dfbb())
 								{
-									if (value <= 0d)
+									if (value < 0d)
 									{
 										labelPoint.Y -= high;
 									}
@@ -315,7 +315,7 @@
 								}
 								else
 								{
-									if (value <= 0d)
+									if (value < 0d)
 									{
 										labelPoint.Y += high;
 									}
