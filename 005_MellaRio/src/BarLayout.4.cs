@@ -994,9 +994,7 @@ internal partial struct BarLayout
                         }
                         if (!valueAxis.__n7031245003a5041e8b66955c())
                         {
-                            // Here value 0 counts with the negative side, unlike the bar placement
-                            // below, which treats 0 as positive.
-                            if (value <= 0.0)
+                            if (value < 0.0)
                             {
                                 errorOrigin.Y += barEnd;
                             }
@@ -1005,7 +1003,7 @@ internal partial struct BarLayout
                                 errorOrigin.Y -= barEnd;
                             }
                         }
-                        else if (value <= 0.0)
+                        else if (value < 0.0)
                         {
                             errorOrigin.Y -= barEnd;
                         }
