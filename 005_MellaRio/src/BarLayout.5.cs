@@ -227,7 +227,7 @@ internal partial struct BarLayout
 							minusOffset = (float)errorMinus / (float)(axisMax - axisMin) * (float)plotArea.Height;
 							if (!val.__n7031245003a5041e8b66955c())
 							{
-								if (value <= 0.0)
+								if (value < 0.0)
 								{
 									labelPoint.Y += stackedHeight;
 								}
@@ -236,7 +236,7 @@ internal partial struct BarLayout
 									labelPoint.Y -= stackedHeight;
 								}
 							}
-							else if (value <= 0.0)
+							else if (value < 0.0)
 							{
 								labelPoint.Y -= stackedHeight;
 							}
