@@ -230,7 +230,7 @@ internal partial struct ChartLayout
 				{
 					// The error bar is anchored at the far end of the stack, away from zero in the
 					// direction the sign and axis orientation give.
-					if (value <= 0d)
+					if (value < 0d)
 					{
 						anchor.Y -= top;
 					}
@@ -241,7 +241,7 @@ internal partial struct ChartLayout
 				}
 				else
 				{
-					if (value <= 0d)
+					if (value < 0d)
 					{
 						anchor.Y += top;
 					}
