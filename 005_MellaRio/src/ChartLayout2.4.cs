@@ -607,9 +607,7 @@ internal partial struct ChartLayout2
 						height = (float)minusValue / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * (float)plotRect.Height;
 						if (!valueAxis.IsReversed())
 						{
-							// Here a zero value counts as below the baseline, while bar placement
-							// below tests only for values under zero.
-							if (value <= 0.0)
+							if (value < 0.0)
 							{
 								errorOrigin.Y += barTop;
 							}
@@ -618,7 +616,7 @@ internal partial struct ChartLayout2
 								errorOrigin.Y -= barTop;
 							}
 						}
-						else if (value <= 0.0)
+						else if (value < 0.0)
 						{
 							errorOrigin.Y -= barTop;
 						}
@@ -930,7 +928,7 @@ internal partial struct ChartLayout2
 						height = (float)minusValue / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * (float)plotRect.Height;
 						if (!valueAxis.IsReversed())
 						{
-							if (value <= 0.0)
+							if (value < 0.0)
 							{
 								errorOrigin.Y += barTop;
 							}
@@ -939,7 +937,7 @@ internal partial struct ChartLayout2
 								errorOrigin.Y -= barTop;
 							}
 						}
-						else if (value <= 0.0)
+						else if (value < 0.0)
 						{
 							errorOrigin.Y -= barTop;
 						}
