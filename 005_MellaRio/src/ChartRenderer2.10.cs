@@ -229,7 +229,7 @@ internal partial struct ChartRenderer2
                 // current axis orientation.
                 if (valueAxis.IsReversed())
                 {
-                    if (value <= 0d)
+                    if (value < 0d)
                     {
                         anchor.Y -= top;
                     }
@@ -240,7 +240,7 @@ internal partial struct ChartRenderer2
                 }
                 else
                 {
-                    if (value <= 0d)
+                    if (value < 0d)
                     {
                         anchor.Y += top;
                     }
