@@ -1,3 +1,4 @@
+extern alias Part5;
 using System.IO;
 using MellaRio;
 using MellaRio.Core.Parser.Biff_Records;
@@ -62,6 +63,25 @@ namespace Enterprise.Tests.Part5
 			Assert.Equal(10, window.GetStoreSize(ExcelVersion.Version97to2003));
 			Assert.Equal((byte)0x40, written[10]);
 			Assert.Equal(new byte[] { 0xEE, 0xEE, 0xEE, 0xEE, 0xEE, 0xEE, 0xEE, 0xEE }, new[] { written[14], written[15], written[16], written[17], written[18], written[19], written[20], written[21] });
+		}
+
+		[Fact]
+		public void A_block_list_with_a_larger_header_is_read_back_after_saving()
+		{
+			MemoryStream source = new MemoryStream();
+			BinaryWriter writer = new BinaryWriter(source);
+			// Header of 12 bytes (size, count, 4 more), then one block: its length, no entries, and the
+			// name "A" as a length-prefixed UTF-16 string padded to 4 bytes.
+			writer.Write(12); writer.Write(1); writer.Write(0);
+			writer.Write(16); writer.Write(0); writer.Write(2); writer.Write((byte)'A'); writer.Write((byte)0); writer.Write((short)0);
+			source.Position = 0;
+			Part5::BlockList list = new Part5::BlockList(source);
+			MemoryStream saved = new MemoryStream();
+			list.Save(saved);
+			saved.Position = 0;
+			Part5::BlockList reloaded = new Part5::BlockList(saved);
+			Assert.Single(reloaded.Blocks());
+			Assert.Equal("A", reloaded.Blocks()[0].Name());
 		}
 	}
 }

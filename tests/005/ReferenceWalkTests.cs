@@ -123,5 +123,44 @@ namespace Enterprise.Tests.Part5
 			Part5::BinaryRecordScanner.RewriteRecords(inserted, 10, null, true, data, -1, 0, 0, 0, 0, 0);
 			Assert.Equal(255, data[5]);
 		}
+
+		[Fact]
+		public void A_value_after_a_choose_token_is_collected()
+		{
+			// Choose with 2 cases: header, then 3 two-byte offsets (the first is the table size), then a
+			// 6-byte token 24 with sub-type 29 carrying the 32-bit value 42.
+			byte[] data = { 0x19, 0x04, 2, 0, 6, 0, 8, 0, 10, 0, 0x18, 0x1D, 42, 0, 0, 0 };
+			ArrayList values = Part5::BinaryRecordScanner.CollectValues(data, 0, data.Length);
+			Assert.Equal(new ArrayList { 42 }, values);
+		}
+
+		// Choose with 2 cases (header, then 3 two-byte offsets, the first being the table size), then a
+		// cell reference token 36: row, column, and the column's flag byte (0x80: row relative).
+		private static byte[] ChooseThenReference(ushort row, byte column)
+		{
+			return new byte[] { 0x19, 0x04, 2, 0, 6, 0, 8, 0, 10, 0, 36, (byte)row, (byte)(row >> 8), column, 0x80 };
+		}
+
+		[Fact]
+		public void A_reference_after_a_choose_token_is_shifted_when_rows_move()
+		{
+			byte[] data = ChooseThenReference(5, 1);
+			Part5::BinaryRecordScanner.PatchCode(null, true, 0, 2, 0, 0, 0, data.Length, ref data);
+			Assert.Equal(ChooseThenReference(7, 1), data);
+		}
+
+		[Fact]
+		public void A_reference_after_a_choose_token_is_moved_with_its_block()
+		{
+			// The block of rows 2..5, columns 0..3 is moved to start at row 10, column 0.
+			Part5::Bounds2 block = new Part5::Bounds2();
+			block.adff = 2;
+			block.adfg = 5;
+			block.adfh = 0;
+			block.adfi = 3;
+			byte[] data = ChooseThenReference(4, 1);
+			Part5::BinaryRecordScanner.RelocateStream(block, 10, 0, null, true, data, 0, data.Length);
+			Assert.Equal(ChooseThenReference(12, 1), data);
+		}
 	}
 }

@@ -180,5 +180,17 @@ namespace Enterprise.Tests.Part5
 				Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(50, 20).ToArgb());
 			}
 		}
+
+		[Fact]
+		public void A_callout_without_adjustments_is_bounded_by_both_of_its_y_values()
+		{
+			// The default points: x at -0.08333 and -0.38333 of the width, y at 0.1875 and 1.125 of the height.
+			ShapeStyle5 shape = new ShapeStyle5();
+			shape.SetBounds(new RectangleF(0, 0, 100, 100));
+			float weight = shape.GetLineFormat().GetWeight();
+			RectangleF bounds = Part5::BoundsCalculator.ComputeFrameBoundsCompact(shape);
+			Assert.Equal(138.333f + weight, bounds.Width, 2);
+			Assert.Equal(112.5f + weight, bounds.Height, 2);
+		}
 	}
 }
