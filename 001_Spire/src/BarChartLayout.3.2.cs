@@ -250,7 +250,7 @@ internal partial struct BarChartLayout
 					// the value's sign and mirrored when the value axis is reversed.
 					if (valueAxis.IsReversed())
 					{
-						if (value <= 0d)
+						if (value < 0d)
 						{
 							labelPoint.X += barX;
 						}
@@ -261,7 +261,7 @@ internal partial struct BarChartLayout
 					}
 					else
 					{
-						if (value <= 0d)
+						if (value < 0d)
 						{
 							labelPoint.X -= barX;
 						}
