@@ -241,7 +241,7 @@ internal partial struct BarChartLayout
                             float lineY = (float)(average / (maxValue - minValue) * plotArea.Height) - plotArea.Y / points.Count;
                             if (valueAxis.IsReversed())
                             {
-                                if (value <= 0d)
+                                if (value < 0d)
                                 {
                                     barEnd.X += left;
                                 }
@@ -252,7 +252,7 @@ internal partial struct BarChartLayout
                             }
                             else
                             {
-                                if (value <= 0d)
+                                if (value < 0d)
                                 {
                                     barEnd.X -= left;
                                 }
@@ -286,7 +286,7 @@ internal partial struct BarChartLayout
                     {
                         if (valueAxis.IsReversed())
                         {
-                            if (value <= 0d)
+                            if (value < 0d)
                             {
                                 barEnd.X += left;
                             }
@@ -297,7 +297,7 @@ internal partial struct BarChartLayout
                         }
                         else
                         {
-                            if (value <= 0d)
+                            if (value < 0d)
                             {
                                 barEnd.X -= left;
                             }
