@@ -263,7 +263,7 @@ internal partial struct BarChartLayout
                             float errorTop = (float)(average / (maxValue - minValue) * axisPlaceArea.Height) - axisPlaceArea.Y / categoryCount;
                             if (valueAxis.__n2c624232cdd221771294dfbb())
                             {
-                                if (value <= 0d)
+                                if (value < 0d)
                                 {
                                     errorPoint.X += barEnd;
                                 }
@@ -274,7 +274,7 @@ internal partial struct BarChartLayout
                             }
                             else
                             {
-                                if (value <= 0d)
+                                if (value < 0d)
                                 {
                                     errorPoint.X -= barEnd;
                                 }
@@ -309,7 +309,7 @@ internal partial struct BarChartLayout
                     {
                         if (valueAxis.__n2c624232cdd221771294dfbb())
                         {
-                            if (value <= 0d)
+                            if (value < 0d)
                             {
                                 errorPoint.X += barEnd;
                             }
@@ -320,7 +320,7 @@ internal partial struct BarChartLayout
                         }
                         else
                         {
-                            if (value <= 0d)
+                            if (value < 0d)
                             {
                                 errorPoint.X -= barEnd;
                             }
