@@ -227,7 +227,7 @@ internal partial struct BarChartLayout2
                             float _errorY = (float)(_average / (_maximum - _minimum) * bounds.Height) - bounds.Y / _dataPoints.Count;
                             if (_valueAxis.IsReverseOrder())
                             {
-                                if (_value <= 0d)
+                                if (_value < 0d)
                                 {
                                     _errorPoint.X += _stackWidth;
                                 }
@@ -238,7 +238,7 @@ internal partial struct BarChartLayout2
                             }
                             else
                             {
-                                if (_value <= 0d)
+                                if (_value < 0d)
                                 {
                                     _errorPoint.X -= _stackWidth;
                                 }
@@ -270,7 +270,7 @@ internal partial struct BarChartLayout2
                     {
                         if (_valueAxis.IsReverseOrder())
                         {
-                            if (_value <= 0d)
+                            if (_value < 0d)
                             {
                                 _errorPoint.X += _stackWidth;
                             }
@@ -281,7 +281,7 @@ internal partial struct BarChartLayout2
                         }
                         else
                         {
-                            if (_value <= 0d)
+                            if (_value < 0d)
                             {
                                 _errorPoint.X -= _stackWidth;
                             }
