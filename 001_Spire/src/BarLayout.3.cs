@@ -166,7 +166,7 @@ internal partial struct BarLayout
 					float minusWidth = (float)minus / valueSpan * chartrect.Width;
 					if (valueAxis.IsReversed())
 					{
-						if (value <= 0.0)
+						if (value < 0.0)
 						{
 							errorPoint.X += barX;
 						}
@@ -175,7 +175,7 @@ internal partial struct BarLayout
 							errorPoint.X -= barX;
 						}
 					}
-					else if (value <= 0.0)
+					else if (value < 0.0)
 					{
 						errorPoint.X -= barX;
 					}
