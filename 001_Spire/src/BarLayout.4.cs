@@ -219,7 +219,7 @@ internal partial struct BarLayout
                     float minusLength = (float)minusError / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * bounds.Width;
                     if (valueAxis.__n2c624232cdd221771294dfbb())
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             barEnd.X += left;
                         }
@@ -230,7 +230,7 @@ internal partial struct BarLayout
                     }
                     else
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             barEnd.X -= left;
                         }
