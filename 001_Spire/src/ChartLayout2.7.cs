@@ -238,7 +238,7 @@ internal partial struct ChartLayout2
 					{
 						if (valueAxis.IsReversed())
 						{
-							if (value <= 0.0)
+							if (value < 0.0)
 							{
 								anchor.Y -= top;
 							}
@@ -247,7 +247,7 @@ internal partial struct ChartLayout2
 								anchor.Y += top;
 							}
 						}
-						else if (value <= 0.0)
+						else if (value < 0.0)
 						{
 							anchor.Y += top;
 						}
