@@ -265,7 +265,7 @@ internal partial struct ChartLayout2
 					{
 						if (valueAxis.__n2c624232cdd221771294dfbb())
 						{
-							if (value <= 0d)
+							if (value < 0d)
 							{
 								markerPosition.Y -= stackedHeight;
 							}
@@ -274,7 +274,7 @@ internal partial struct ChartLayout2
 								markerPosition.Y += stackedHeight;
 							}
 						}
-						else if (value <= 0d)
+						else if (value < 0d)
 						{
 							markerPosition.Y += stackedHeight;
 						}
