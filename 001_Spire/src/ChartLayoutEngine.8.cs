@@ -243,7 +243,7 @@ internal partial struct ChartLayoutEngine
                 // in the direction of the value's sign.
                 if (y.IsReversed())
                 {
-                    if (value <= 0.0)
+                    if (value < 0.0)
                     {
                         barPoint.Y -= top;
                     }
@@ -254,7 +254,7 @@ internal partial struct ChartLayoutEngine
                 }
                 else
                 {
-                    if (value <= 0.0)
+                    if (value < 0.0)
                     {
                         barPoint.Y += top;
                     }
