@@ -278,7 +278,7 @@ internal partial struct ChartLayoutHelper2
                     // given by the sign and by the axis direction.
                     if (valueAxis.IsReversed())
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             errorPoint.X += stackLength;
                         }
@@ -289,7 +289,7 @@ internal partial struct ChartLayoutHelper2
                     }
                     else
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             errorPoint.X -= stackLength;
                         }
