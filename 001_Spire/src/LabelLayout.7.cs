@@ -195,7 +195,7 @@ internal partial class LabelLayout
 				// the sign set by the value's sign and by axis direction.
 				if (valueAxis.IsReversed())
 				{
-					if (value <= 0d)
+					if (value < 0d)
 					{
 						errorOrigin.Y -= top;
 					}
@@ -206,7 +206,7 @@ internal partial class LabelLayout
 				}
 				else
 				{
-					if (value <= 0d)
+					if (value < 0d)
 					{
 						errorOrigin.Y += top;
 					}
