@@ -200,18 +200,17 @@ internal partial class LabelLayout
 
                     plusHeight = (float)plusError / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * frameRect.Height;
                     minusHeight = (float)minusError / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * frameRect.Height;
-                    // The anchor moves from the baseline to the stack end. Zero counts as negative
-                    // here, unlike the rectangle calculation below, which uses a strict less-than.
+                    // The anchor moves from the baseline to the stack end.
                     if (valueAxis.IsReversed())
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                             anchor.Y -= top;
                         else
                             anchor.Y += top;
                     }
                     else
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                             anchor.Y += top;
                         else
                             anchor.Y -= top;
