@@ -211,14 +211,14 @@ internal partial class LabelLayout2
                     // the value's sign and axis direction point to.
                     if (valueAxis.IsLooping())
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                             errorPoint.X += barLeft;
                         else
                             errorPoint.X -= barLeft;
                     }
                     else
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                             errorPoint.X -= barLeft;
                         else
                             errorPoint.X += barLeft;
