@@ -210,7 +210,7 @@ internal partial class LabelLayout2
 					// value axis is reversed.
 					if (valueAxis.IsLooping())
 					{
-						if (value <= 0d)
+						if (value < 0d)
 						{
 							anchor.X += barLeft;
 						}
@@ -221,7 +221,7 @@ internal partial class LabelLayout2
 					}
 					else
 					{
-						if (value <= 0d)
+						if (value < 0d)
 						{
 							anchor.X -= barLeft;
 						}
