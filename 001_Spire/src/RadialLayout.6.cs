@@ -225,7 +225,7 @@ internal partial struct RadialLayout
                     // matches the value's sign and the axis direction.
                     if (valueAxis.IsLooping())
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.Y -= top;
                         }
@@ -236,7 +236,7 @@ internal partial struct RadialLayout
                     }
                     else
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.Y += top;
                         }
