@@ -160,13 +160,13 @@ internal partial struct LabelLayout3 {
                 // The error bar origin moves from the baseline to the stack's far end, upward or
                 // downward depending on the sign and the axis direction.
                 if (valueAxis.IsReversed()) {
-                    if (value <= 0d) {
+                    if (value < 0d) {
                         errorOrigin.Y -= top;
                     } else {
                         errorOrigin.Y += top;
                     }
                 } else {
-                    if (value <= 0d) {
+                    if (value < 0d) {
                         errorOrigin.Y += top;
                     } else {
                         errorOrigin.Y -= top;
