@@ -206,7 +206,7 @@ internal partial struct sprứ
 					// sign and axis direction point to.
 					if (valueAxis.ᜎ())
 					{
-						if (value <= 0d)
+						if (value < 0d)
 						{
 							errorOrigin.X += barStart;
 						}
@@ -217,7 +217,7 @@ internal partial struct sprứ
 					}
 					else
 					{
-						if (value <= 0d)
+						if (value < 0d)
 						{
 							errorOrigin.X -= barStart;
 						}
