@@ -206,7 +206,7 @@ internal partial struct BarChartLayout
 
                     if (valueScale.__n44cb730c420480a0477b505a())
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.X += left;
                         }
@@ -217,7 +217,7 @@ internal partial struct BarChartLayout
                     }
                     else
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.X -= left;
                         }
