@@ -229,7 +229,7 @@ internal partial struct BarChartLayout
 				{
 					// The error bar anchor moves to the stack's far end, downward or upward
 					// depending on sign and axis direction.
-					if (value <= 0d)
+					if (value < 0d)
 					{
 						anchor.Y -= barTop;
 					}
@@ -238,7 +238,7 @@ internal partial struct BarChartLayout
 						anchor.Y += barTop;
 					}
 				}
-				else if (value <= 0d)
+				else if (value < 0d)
 				{
 					anchor.Y += barTop;
 				}
