@@ -225,7 +225,7 @@ internal partial struct BarChartLayout
                     float minusLength = (float)minus / valueRange * plotArea.Height;
                     if (valueAxis.IsReversed())
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.Y -= stackedHeight;
                         }
@@ -236,7 +236,7 @@ internal partial struct BarChartLayout
                     }
                     else
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.Y += stackedHeight;
                         }
