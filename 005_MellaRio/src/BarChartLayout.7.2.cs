@@ -195,7 +195,7 @@ internal partial struct BarChartLayout
 					float minusLength = (float)minusValue / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * plotArea.Height;
 					if (valueAxis.__n2c624232cdd221771294dfbb())
 					{
-						if (value <= 0d)
+						if (value < 0d)
 						{
 							anchor.Y -= barTop;
 						}
@@ -204,7 +204,7 @@ internal partial struct BarChartLayout
 							anchor.Y += barTop;
 						}
 					}
-					else if (value <= 0d)
+					else if (value < 0d)
 					{
 						anchor.Y += barTop;
 					}
