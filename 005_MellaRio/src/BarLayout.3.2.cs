@@ -190,7 +190,7 @@ internal partial struct BarLayout
 
                     if (valueAxis.__n44cb730c420480a0477b505a())
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             // This moves the error bar to the bar's outer end, away from the axis
                             // line.
@@ -203,7 +203,7 @@ internal partial struct BarLayout
                     }
                     else
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.X -= edge;
                         }
