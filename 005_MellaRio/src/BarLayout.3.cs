@@ -387,11 +387,11 @@ internal partial struct BarLayout
                     plusLength = (float)plusAmount / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * (float)plotArea.Height;
                     minusLength = (float)minusAmount / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * (float)plotArea.Height;
                     // The anchor moves away from the baseline in the direction the stack grows.
-                    // That is down on screen for non-positive values unless the value axis is
+                    // That is down on screen for negative values unless the value axis is
                     // reversed.
                     if (!valueAxis.IsReversed())
                     {
-                        if (value <= 0.0)
+                        if (value < 0.0)
                         {
                             anchor.Y += barTop;
                         }
@@ -400,7 +400,7 @@ internal partial struct BarLayout
                             anchor.Y -= barTop;
                         }
                     }
-                    else if (value <= 0.0)
+                    else if (value < 0.0)
                     {
                         anchor.Y -= barTop;
                     }
@@ -692,7 +692,7 @@ internal partial struct BarLayout
                         minusLength = (float)minusAmount / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * (float)plotArea.Height;
                         if (!valueAxis.IsReversed())
                         {
-                            if (value <= 0.0)
+                            if (value < 0.0)
                             {
                                 anchor.Y += barTop;
                             }
@@ -701,7 +701,7 @@ internal partial struct BarLayout
                                 anchor.Y -= barTop;
                             }
                         }
-                        else if (value <= 0.0)
+                        else if (value < 0.0)
                         {
                             anchor.Y -= barTop;
                         }
