@@ -194,7 +194,7 @@ internal partial struct BarLayout
 					// is reversed.
 					if (valueAxis.__n44cb730c420480a0477b505a())
 					{
-						if (value <= 0d)
+						if (value < 0d)
 						{
 							anchor.X += barStart;
 						}
@@ -205,7 +205,7 @@ internal partial struct BarLayout
 					}
 					else
 					{
-						if (value <= 0d)
+						if (value < 0d)
 						{
 							anchor.X -= barStart;
 						}
