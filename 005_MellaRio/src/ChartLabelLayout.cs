@@ -871,7 +871,7 @@ internal partial struct ChartLabelLayout
 
                     if (!horzAxis.__n7031245003a5041e8b66955c())
                     {
-                        if (value1 <= 0)
+                        if (value1 < 0)
                         {
                             point.X -= num15;
                         }
@@ -882,7 +882,7 @@ internal partial struct ChartLabelLayout
                     }
                     else
                     {
-                        if (value1 <= 0)
+                        if (value1 < 0)
                         {
                             point.X += num15;
                         }
@@ -1229,7 +1229,7 @@ internal partial struct ChartLabelLayout
 
                     if (!horzAxis.__n7031245003a5041e8b66955c())
                     {
-                        if (value1 <= 0)
+                        if (value1 < 0)
                         {
                             point.X -= num15;
                         }
@@ -1240,7 +1240,7 @@ internal partial struct ChartLabelLayout
                     }
                     else
                     {
-                        if (value1 <= 0)
+                        if (value1 < 0)
                         {
                             point.X += num15;
                         }
