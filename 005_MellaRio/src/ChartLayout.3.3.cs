@@ -202,7 +202,7 @@ internal partial struct ChartLayout
                     {
                         // The error bar anchor is moved to the outer end of the stacked bar, on
                         // the origin side that matches the value's sign and the axis direction.
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.X += position;
                         }
@@ -213,7 +213,7 @@ internal partial struct ChartLayout
                     }
                     else
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.X -= position;
                         }
