@@ -188,7 +188,7 @@ internal partial struct ChartLayout
                     // to once axis reversal is taken into account.
                     if (valueAxis.IsReversed())
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.X += stackWidth;
                         }
@@ -199,7 +199,7 @@ internal partial struct ChartLayout
                     }
                     else
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.X -= stackWidth;
                         }
