@@ -194,7 +194,7 @@ internal partial struct ChartLayout
                     // depends on the sign and on a reversed value axis.
                     if (valueRange.__n44cb730c420480a0477b505a())
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             errorPoint.X += barLeft;
                         }
@@ -205,7 +205,7 @@ internal partial struct ChartLayout
                     }
                     else
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             errorPoint.X -= barLeft;
                         }
