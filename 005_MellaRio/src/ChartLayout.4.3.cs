@@ -156,7 +156,7 @@ internal partial struct ChartLayout {
 		    // The error bar anchor moves to the far end of the stacked bar, away from originX,
 		    // with the direction flipped when the value axis flag is set.
 		    if (valueAxis.__n2c624232cdd221771294dfbb()) {
-			if (value <= 0d) {
+			if (value < 0d) {
 			    anchor.X += stackWidth;
 			}
 			else {
@@ -164,7 +164,7 @@ internal partial struct ChartLayout {
 			}
 		    }
 		    else {
-			if (value <= 0d) {
+			if (value < 0d) {
 			    anchor.X -= stackWidth;
 			}
 			else {
