@@ -164,13 +164,13 @@ internal partial struct ChartLayout {
                     // The error-bar anchor sits at the outer end of the stack; this flag mirrors
                     // the direction.
                     if (valueAxis.ᜐ()) {
-                        if (value <= 0d) {
+                        if (value < 0d) {
                             anchor.X += barLeft;
                         } else {
                             anchor.X -= barLeft;
                         }
                     } else {
-                        if (value <= 0d) {
+                        if (value < 0d) {
                             anchor.X -= barLeft;
                         } else {
                             anchor.X += barLeft;
