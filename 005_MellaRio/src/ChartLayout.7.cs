@@ -380,7 +380,7 @@ internal partial struct ChartLayout
                     float minusHeight = (float)minus / valueRange * bounds.Height;
                     if (valueAxis.__n73475cb40a568e8da8a045ce())
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.Y -= top;
                         }
@@ -391,7 +391,7 @@ internal partial struct ChartLayout
                     }
                     else
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.Y += top;
                         }
