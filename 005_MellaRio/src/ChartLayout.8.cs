@@ -196,7 +196,7 @@ internal partial struct ChartLayout
 					// sign and with a reversed value axis.
 					if (valueAxis.__n73475cb40a568e8da8a045ce())
 					{
-						if (value <= 0d)
+						if (value < 0d)
 						{
 							errorPoint.Y -= top;
 						}
@@ -207,7 +207,7 @@ internal partial struct ChartLayout
 					}
 					else
 					{
-						if (value <= 0d)
+						if (value < 0d)
 						{
 							errorPoint.Y += top;
 						}
