@@ -759,7 +759,7 @@ internal partial struct ChartLayout
                     // matching the value's sign and the axis orientation.
                     if (!valueAxis.IsReversed())
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.X -= endLength;
                         }
@@ -768,7 +768,7 @@ internal partial struct ChartLayout
                             anchor.X += endLength;
                         }
                     }
-                    else if (value <= 0d)
+                    else if (value < 0d)
                     {
                         anchor.X += endLength;
                     }
@@ -1087,7 +1087,7 @@ internal partial struct ChartLayout
                     minusLength = (float)minusValue / (float)(valueAxis.GetMax() - valueAxis.GetMin()) * plotRect.Width;
                     if (!valueAxis.IsReversed())
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.X -= endLength;
                         }
@@ -1096,7 +1096,7 @@ internal partial struct ChartLayout
                             anchor.X += endLength;
                         }
                     }
-                    else if (value <= 0d)
+                    else if (value < 0d)
                     {
                         anchor.X += endLength;
                     }
