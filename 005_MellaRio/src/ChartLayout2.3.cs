@@ -210,7 +210,7 @@ internal partial struct ChartLayout2
 			if (errorBar != null && errorBar.GetDisplayType() != AuthScheme.Value2)
 			{
 				// Error bars hang from the outer end of the whole stack, not from this bar's own
-				// top. Zero values are placed as if they were below the zero line.
+				// top.
 				PointF errorPoint = new PointF(barX + barWidth / 2f, zeroLine);
 				double plusValue = 0.0;
 				double minusValue = 0.0;
@@ -239,7 +239,7 @@ internal partial struct ChartLayout2
 					minusLength = (float)minusValue / (float)(maximum - minimum) * (float)plotRect.Height;
 					if (!valueAxis.IsReversed())
 					{
-						if (value <= 0.0)
+						if (value < 0.0)
 						{
 							errorPoint.Y += stackTop;
 						}
@@ -248,7 +248,7 @@ internal partial struct ChartLayout2
 							errorPoint.Y -= stackTop;
 						}
 					}
-					else if (value <= 0.0)
+					else if (value < 0.0)
 					{
 						errorPoint.Y -= stackTop;
 					}
@@ -526,7 +526,7 @@ internal partial struct ChartLayout2
 						minusLength = (float)minusValue / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * (float)plotRect.Height;
 						if (!valueAxis.IsReversed())
 						{
-							if (value <= 0.0)
+							if (value < 0.0)
 							{
 								errorPoint.Y += stackTop;
 							}
@@ -535,7 +535,7 @@ internal partial struct ChartLayout2
 								errorPoint.Y -= stackTop;
 							}
 						}
-						else if (value <= 0.0)
+						else if (value < 0.0)
 						{
 							errorPoint.Y -= stackTop;
 						}
