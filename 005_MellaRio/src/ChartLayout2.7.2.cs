@@ -185,7 +185,7 @@ internal partial struct ChartLayout2 {
                     // The error bar is anchored at the stack's far end, on the side the value's
                     // sign points to for the axis direction.
                     if (bottomRange.__n44cb730c420480a0477b505a()) {
-                        if (value <= 0d) {
+                        if (value < 0d) {
                             point1.Y -= barTop;
                         }
                         else {
@@ -193,7 +193,7 @@ internal partial struct ChartLayout2 {
                         }
                     }
                     else {
-                        if (value <= 0d) {
+                        if (value < 0d) {
                             point1.Y += barTop;
                         }
                         else {
