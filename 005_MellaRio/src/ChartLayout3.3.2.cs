@@ -195,7 +195,7 @@ internal partial struct ChartLayout3
                     // follows the sign and the axis direction.
                     if (valueAxis.IsReversed())
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.X += barReach;
                         }
@@ -206,7 +206,7 @@ internal partial struct ChartLayout3
                     }
                     else
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.X -= barReach;
                         }
