@@ -213,7 +213,7 @@ internal partial struct ChartLayout3
 					// depends on the axis direction and the sign of the value.
 					if (valueAxis.__n73475cb40a568e8da8a045ce())
 					{
-						if (value <= 0d)
+						if (value < 0d)
 						{
 							errorOrigin.X += barX;
 						}
@@ -224,7 +224,7 @@ internal partial struct ChartLayout3
 					}
 					else
 					{
-						if (value <= 0d)
+						if (value < 0d)
 						{
 							errorOrigin.X -= barX;
 						}
