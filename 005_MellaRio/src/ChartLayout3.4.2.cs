@@ -198,7 +198,7 @@ internal partial struct ChartLayout3
 					// that is depends on the sign of the value and on the value axis direction.
 					if (valueAxis.__n73475cb40a568e8da8a045ce())
 					{
-						if (value <= 0d)
+						if (value < 0d)
 						{
 							errorOrigin.X += left;
 						}
@@ -207,7 +207,7 @@ internal partial struct ChartLayout3
 							errorOrigin.X -= left;
 						}
 					}
-					else if (value <= 0d)
+					else if (value < 0d)
 					{
 						errorOrigin.X -= left;
 					}
