@@ -192,7 +192,7 @@ internal partial struct ChartLayout3
 					// value axis flips the direction.
 					if (valueAxis.__n73475cb40a568e8da8a045ce())
 					{
-						if (value <= 0d)
+						if (value < 0d)
 						{
 							anchor.X += barPosition;
 						}
@@ -203,7 +203,7 @@ internal partial struct ChartLayout3
 					}
 					else
 					{
-						if (value <= 0d)
+						if (value < 0d)
 						{
 							anchor.X -= barPosition;
 						}
