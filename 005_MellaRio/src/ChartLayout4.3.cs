@@ -214,7 +214,7 @@ internal partial struct ChartLayout4
                     // direction put it, so the whiskers start at the outer end of the stack.
                     if (valueAxis.__n73475cb40a568e8da8a045ce())
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.X += stackEnd;
                         }
@@ -225,7 +225,7 @@ internal partial struct ChartLayout4
                     }
                     else
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.X -= stackEnd;
                         }
