@@ -193,7 +193,7 @@ internal partial struct ChartRenderer
                     // value's sign and the axis direction.
                     if (valueAxis.__n2c624232cdd221771294dfbb())
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.X += stackWidth;
                         }
@@ -204,7 +204,7 @@ internal partial struct ChartRenderer
                     }
                     else
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.X -= stackWidth;
                         }
