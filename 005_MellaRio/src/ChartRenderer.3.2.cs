@@ -193,13 +193,13 @@ internal partial struct ChartRenderer {
 					// The error-bar anchor sits at the outer end of the stacked bar, on the side
 					// the value points to, mirrored when the value scale flag is set.
 					if (valueScale.__n2c624232cdd221771294dfbb()) {
-						if (value <= 0d) {
+						if (value < 0d) {
 							anchor.X += barLeft;
 						} else {
 							anchor.X -= barLeft;
 						}
 					} else {
-						if (value <= 0d) {
+						if (value < 0d) {
 							anchor.X -= barLeft;
 						} else {
 							anchor.X += barLeft;
