@@ -295,7 +295,7 @@ internal partial struct ChartRenderer2
 
                 if (valueRange.IsReversed())
                 {
-                    if (value <= 0d)
+                    if (value < 0d)
                     {
                         anchor.Y -= barTop;
                     }
@@ -306,7 +306,7 @@ internal partial struct ChartRenderer2
                 }
                 else
                 {
-                    if (value <= 0d)
+                    if (value < 0d)
                     {
                         anchor.Y += barTop;
                     }
