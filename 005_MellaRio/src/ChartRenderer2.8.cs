@@ -160,14 +160,14 @@ internal partial struct ChartRenderer2
           // to.
           if (valueRange.__n44cb730c420480a0477b505a())
           {
-            if (value <= 0d)
+            if (value < 0d)
               anchor.Y -= top;
             else
               anchor.Y += top;
           }
           else
           {
-            if (value <= 0d)
+            if (value < 0d)
               anchor.Y += top;
             else
               anchor.Y -= top;
