@@ -218,11 +218,10 @@ internal partial struct LabelLayoutHelper
                     float plusLength = (float)plus / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * plotArea.Height;
                     float minusLength = (float)minus / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * plotArea.Height;
 
-                    // The error bar anchors at the outer end of the stack. Here a zero value goes
-                    // the negative way.
+                    // The error bar anchors at the outer end of the stack.
                     if (valueAxis.IsReversed())
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.Y -= stackTop;
                         }
@@ -233,7 +232,7 @@ internal partial struct LabelLayoutHelper
                     }
                     else
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             anchor.Y += stackTop;
                         }
