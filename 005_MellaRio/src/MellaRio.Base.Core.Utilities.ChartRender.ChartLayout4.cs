@@ -191,7 +191,7 @@ internal partial struct ChartLayout4
 					// that matches the sign and the axis direction.
 					if (valueAxis.__n73475cb40a568e8da8a045ce())
 					{
-						if (value <= 0d)
+						if (value < 0d)
 						{
 							anchor.X += end;
 						}
@@ -200,7 +200,7 @@ internal partial struct ChartLayout4
 							anchor.X -= end;
 						}
 					}
-					else if (value <= 0d)
+					else if (value < 0d)
 					{
 						anchor.X -= end;
 					}
