@@ -228,7 +228,7 @@ internal partial struct ChartLayout2
 				float minusLength = (float)minus / (float)(maximum - minimum) * plotRect.Height;
 				if (valueAxis.IsReversed())
 				{
-					if (value <= 0d)
+					if (value < 0d)
 					{
 						anchor.Y -= barTop;
 					}
@@ -237,7 +237,7 @@ internal partial struct ChartLayout2
 						anchor.Y += barTop;
 					}
 				}
-				else if (value <= 0d)
+				else if (value < 0d)
 				{
 					anchor.Y += barTop;
 				}
