@@ -216,7 +216,7 @@ internal partial struct SeriesLayout
 
                     if (valueAxis.IsReversed())
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             errorPoint.X += stackedWidth;
                         }
@@ -227,7 +227,7 @@ internal partial struct SeriesLayout
                     }
                     else
                     {
-                        if (value <= 0d)
+                        if (value < 0d)
                         {
                             errorPoint.X -= stackedWidth;
                         }
