@@ -210,7 +210,7 @@ internal partial struct SeriesLayout
                     // offsets flip.
                     if (valueAxis.__n2c624232cdd221771294dfbb())
                     {
-                        if (pointValue <= 0d)
+                        if (pointValue < 0d)
                         {
                             errorPoint.X += barLeft;
                         }
@@ -221,7 +221,7 @@ internal partial struct SeriesLayout
                     }
                     else
                     {
-                        if (pointValue <= 0d)
+                        if (pointValue < 0d)
                         {
                             errorPoint.X -= barLeft;
                         }
