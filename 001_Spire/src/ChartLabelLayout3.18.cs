@@ -17,6 +17,9 @@ internal partial struct ChartLabelLayout3 {
   float minorLength = fft(axis.pdc().__n5feceb66ffc86f38d952786c().Size);
   float majorLength = ffs(axis.pdc().__n5feceb66ffc86f38d952786c().Size);
   PointF[] points = ChartLayout3.GetPieSliceOutline(model);
+  if (points[0] == points[1]) {
+   return;
+  }
   double radians;
   // A vertical outline would divide by zero in the slope, so it is given a right angle directly.
   if (points[1].X == points[0].X) {
