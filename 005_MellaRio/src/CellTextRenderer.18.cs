@@ -22,6 +22,10 @@ internal partial struct CellTextRenderer
 			return;
 		}
 		PointF[] points = Geometry.GetLinePoints(area);
+		if (points[0] == points[1])
+		{
+			return;
+		}
 		double slope;
 		// A vertical line would divide by zero, so it is set to PI/2 directly.
 		if (points[1].X == points[0].X)
