@@ -24,6 +24,10 @@ internal partial struct LabelLayout2
         }
 
         PointF[] line = Geometry.GetAxisLine(chart);
+        if (line[0] == line[1])
+        {
+            return;
+        }
         double slope;
         if (line[1].X == line[0].X)
         {
