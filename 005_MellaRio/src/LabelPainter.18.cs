@@ -22,6 +22,8 @@ internal partial struct LabelPainter
             return;
 
         PointF[] endPoints = GeometryHelper.GetAxisEndPoints(plotArea);
+        if (endPoints[0] == endPoints[1])
+            return;
         double angle;
         // A vertical axis has equal X values, so the slope is set to a right angle here instead of
         // dividing by zero.
