@@ -76,11 +76,11 @@ internal partial class RecordScanner {
                     break;
                 case 25:
                     attribute = data[position + 1];
-                    // With attribute 4 a two-byte count follows, and the skip is count+5. For
-                    // example, count 3 moves the position by 8.
+                    // With attribute 4 a two-byte count follows, and the skip is 2*count+6. For
+                    // example, count 3 moves the position by 12.
                     if (attribute == 4) {
                         count = BitConverter.ToUInt16(data, position + 2);
-                        position += count + 5;
+                        position += 2 * count + 6;
                     } else {
                         position += 4;
                     }
@@ -274,7 +274,7 @@ internal partial class RecordScanner {
                                 row = 65535;
                             else if (row < 0)
                                 row = 0;
-                            else if (row < minRow && rowDelta < 0)
+                            if (row < minRow && rowDelta < 0)
                                 row = minRow;
                             Array.Copy(BitConverter.GetBytes((ushort)row), 0, data, position + 3, 2);
                         }
