@@ -83,7 +83,7 @@ internal partial class BinaryRecordParser
 					return;
 				}
 				byte attribute = data[pos + 1];
-				// Only attribute 4 carries a count-sized payload after its 4-byte header; every
+				// Only attribute 4 carries count + 1 two-byte offsets after its 4-byte header; every
 				// other attribute is a fixed 4 bytes.
 				if (attribute == 4)
 				{
@@ -92,7 +92,7 @@ internal partial class BinaryRecordParser
 						return;
 					}
 					ushort count = BitConverter.ToUInt16(data, pos + 2);
-					pos += count + 5;
+					pos += 2 * count + 6;
 				}
 				else
 				{
