@@ -77,9 +77,9 @@ partial class BinaryRecordScanner
 						if (!HasBytes(data, pos + 2, 2))
 							return false;
 						ushort skip = BitConverter.ToUInt16(data, pos + 2);
-						// For attribute 4 the skip covers the data after the 5-byte header: skip 6
-						// moves pos on by 11.
-						pos += skip + 5;
+						// For attribute 4 the 4-byte header is followed by skip + 1 two-byte offsets: skip 6
+						// moves pos on by 18.
+						pos += skip * 2 + 6;
 					}
 					else
 					{
