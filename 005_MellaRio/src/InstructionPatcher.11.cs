@@ -69,7 +69,7 @@ internal partial class InstructionPatcher
                 case 25:
                     {
                         // When the attribute byte is 4, a 16-bit count follows and the token spans
-                        // that count plus 5 bytes. For example, a count of 6 advances by 11. Every
+                        // 2 * count + 6 bytes. For example, a count of 6 advances by 18. Every
                         // other attribute is taken as 4 bytes long.
                         if (!HasBytes(data, position, 2))
                         {
@@ -85,7 +85,7 @@ internal partial class InstructionPatcher
                             // The position can move beyond end here. The loop condition then ends
                             // the scan rather than reading further.
                             ushort skip = BitConverter.ToUInt16(data, position + 2);
-                            position += skip + 5;
+                            position += 2 * skip + 6;
                         }
                         else
                         {
@@ -223,7 +223,7 @@ internal partial class InstructionPatcher
                                 return;
                             }
                             ushort skip = BitConverter.ToUInt16(data, position + 2);
-                            position += skip + 5;
+                            position += 2 * skip + 6;
                         }
                         else
                         {
