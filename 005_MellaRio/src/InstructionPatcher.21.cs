@@ -37,10 +37,9 @@ internal partial class InstructionPatcher
                     byte attributes = data[offset + 1];
                     if (attributes == (byte)4)
                     {
-                        // The skip count is read from the token, and 5 bytes of fixed header are
-                        // added to it.
+                        // The skip count is read from the token; the token spans 2 * skip + 6 bytes.
                         ushort skip = BitConverter.ToUInt16(data, offset + 2);
-                        offset += skip + 5;
+                        offset += 2 * skip + 6;
                     }
                     else
                         offset += 4;
