@@ -66,12 +66,12 @@ internal partial class RecordParser
           if(pos+4>end)
             return;
           byte attribute=data[pos+1];
-          // Attribute 4 carries a two-byte size that the skip adds to its 5 fixed bytes. Every
-          // other attribute takes 4 bytes.
+          // Attribute 4 carries a two-byte count and count + 1 two-byte offsets, 2 * count + 6
+          // bytes in all. Every other attribute takes 4 bytes.
           if(attribute==4)
           {
             ushort size=System.BitConverter.ToUInt16(data,pos+2);
-            pos+=size+5;
+            pos+=2*size+6;
           }
           else
             pos+=4;
