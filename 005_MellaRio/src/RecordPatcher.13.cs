@@ -47,12 +47,12 @@ internal partial class RecordPatcher
 
 				case 25:
 					attribute = data [ offset + 1 ];
-					// Only attribute 4 carries a variable-size payload; its 16-bit size plus 5
-					// header bytes is skipped, and every other attribute is a fixed 4 bytes.
+					// Only attribute 4 carries a variable-size payload; its 16-bit count gives 2 * count
+					// + 6 bytes to skip, and every other attribute is a fixed 4 bytes.
 					if ( attribute == 4 )
 					{
 						ushort size = BitConverter . ToUInt16 ( data, offset + 2 );
-						offset += size + 5;
+						offset += 2 * size + 6;
 					}
 					else
 					{
@@ -241,7 +241,7 @@ internal partial class RecordPatcher
 					if ( attribute == 4 )
 					{
 						ushort size = BitConverter . ToUInt16 ( data, offset + 2 );
-						offset += size + 5;
+						offset += 2 * size + 6;
 					}
 					else
 					{
