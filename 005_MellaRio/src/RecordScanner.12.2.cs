@@ -55,10 +55,10 @@ internal partial class RecordScanner
                     switch (attrType)
                     {
                         // Attribute type 0x04 carries a 16-bit count that sets how many extra
-                        // bytes follow. A count of 3 skips 8 bytes in total.
+                        // bytes follow. A count of 3 skips 12 bytes in total.
                         case 0x04:
                             choiceSize = BitConverter.ToUInt16(data, byteOffset + 2);
-                            byteOffset += choiceSize + 5;
+                            byteOffset += 2 * choiceSize + 6;
                             break;
                         default:
                             byteOffset += 4;
@@ -202,7 +202,7 @@ internal partial class RecordScanner
                     {
                         case 0x04:
                             RcSize = BitConverter.ToUInt16(data, i + 2);
-                            i += RcSize + 5;
+                            i += 2 * RcSize + 6;
                             break;
                         default:
                             i += 4;
