@@ -45,9 +45,9 @@ internal partial class RecordScanner
                     pos += BitConverter.ToUInt16(data, pos + 1) * 2 + 3;
                     break;
                 case 25:
-                    // A second byte of 4 means a two-byte length at pos+2 follows, with 5 bytes of
-                    // fixed overhead; any other second byte gives a fixed four-byte token.
-                    pos += data[pos + 1] == 4 ? BitConverter.ToUInt16(data, pos + 2) + 5 : 4;
+                    // A second byte of 4 means a two-byte count at pos+2 follows, then count + 1
+                    // two-byte offsets; any other second byte gives a fixed four-byte token.
+                    pos += data[pos + 1] == 4 ? BitConverter.ToUInt16(data, pos + 2) * 2 + 6 : 4;
                     break;
                 case 28:
                 case 29:
@@ -177,7 +177,7 @@ internal partial class RecordScanner
                     pos += BitConverter.ToUInt16(data, pos + 1) * 2 + 3;
                     break;
                 case 25:
-                    pos += data[pos + 1] == 4 ? BitConverter.ToUInt16(data, pos + 2) + 5 : 4;
+                    pos += data[pos + 1] == 4 ? BitConverter.ToUInt16(data, pos + 2) * 2 + 6 : 4;
                     break;
                 case 28:
                 case 29:
@@ -309,7 +309,7 @@ internal partial class RecordScanner
                     pos += BitConverter.ToUInt16(data, pos + 1) * 2 + 3;
                     break;
                 case 25:
-                    pos += data[pos + 1] == 4 ? BitConverter.ToUInt16(data, pos + 2) + 5 : 4;
+                    pos += data[pos + 1] == 4 ? BitConverter.ToUInt16(data, pos + 2) * 2 + 6 : 4;
                     break;
                 case 28:
                 case 29:
