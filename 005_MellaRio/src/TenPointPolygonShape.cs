@@ -32,9 +32,9 @@ internal class TenPointPolygonShape : ShapeElement
             {
                 
                 right = bounds.Width * 0.5f;
-                // The ratio is the raw height over width here and in the default branch, but is
-                // clamped to at least 1 when explicit adjustments are given.
-                ratio = bounds.Height / bounds.Width;
+                // The ratio is clamped to at least 1 here, in the default branch and when explicit
+                // adjustments are given.
+                ratio = bounds.Height > bounds.Width ? bounds.Height / bounds.Width : 1f;
                 // Example: a 100 wide by 200 tall box gives ratio 2 and bottom 200 * (1 - 50000 /
                 // 200000) = 150.
                 bottom = bounds.Height * (1f - 50000f / (100000f * ratio));
@@ -52,9 +52,7 @@ internal class TenPointPolygonShape : ShapeElement
         {
             right = bounds.Width * 0.5f;
             
-            // A zero width makes the ratio infinite or NaN, so bottom and every point built from
-            // it are not finite.
-            ratio = bounds.Height / bounds.Width;
+            ratio = bounds.Height > bounds.Width ? bounds.Height / bounds.Width : 1f;
             bottom = bounds.Height * (1f - 50000f / (100000f * ratio));
         }
         
