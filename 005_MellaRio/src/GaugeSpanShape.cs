@@ -40,16 +40,16 @@ internal class GaugeSpanShape : ShapeBase
             else
             {
                 adjust1 = A_0.Width * 0.5f;
-                // The default branches set heightRatio even when the shape is wider than tall. For
-                // width 100 and height 50 this gives 0.5 and adjust2 = 50 * (1 - 1) = 0.
-                heightRatio = A_0.Height / A_0.Width;
+                // The default branches also keep heightRatio at 1 unless the shape is taller than
+                // wide. For width 100 and height 50 this gives adjust2 = 50 * (1 - 0.5) = 25.
+                heightRatio = A_0.Height > A_0.Width ? A_0.Height / A_0.Width : 1;
                 adjust2 = A_0.Height * (1 - 50000f / (100000f * heightRatio));
             }
         }
         else
         {
             adjust1 = A_0.Width * 0.5f;
-            heightRatio = A_0.Height / A_0.Width;
+            heightRatio = A_0.Height > A_0.Width ? A_0.Height / A_0.Width : 1;
             adjust2 = A_0.Height * (1 - 50000f / (100000f * heightRatio));
         }
 
