@@ -57,13 +57,13 @@ internal class ComplexShapePath : ShapeElement {
 		}
 		firstCut = 0f;
 		secondCut = 0f;
-		// Reads mls[1] whenever mls is non-empty, so a list holding a single value throws here.
+		// A list holding a single value keeps the second cut at 0.
 		if (element.arlw.mls.Count > 0)
 		{
 			// Adjustments are in hundred-thousandths of the shorter side: 16667 on a 100 by 50 box
 			// gives a cut of about 8.3.
 			firstCut = System.Math.Min(bounds.Width, bounds.Height) * System.Convert.ToSingle(element.arlw.mls[0]) / 100000f;
-			secondCut = System.Math.Min(bounds.Width, bounds.Height) * System.Convert.ToSingle(element.arlw.mls[1]) / 100000f;
+			secondCut = System.Math.Min(bounds.Width, bounds.Height) * (element.arlw.mls.Count > 1 ? System.Convert.ToSingle(element.arlw.mls[1]) : 0f) / 100000f;
 		}
 		// A zero cut is treated as "no clip", so only the non-zero value decides which corners are
 		// cut; both zero fall through to a plain rectangle.
