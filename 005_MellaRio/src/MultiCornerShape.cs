@@ -109,9 +109,8 @@ internal class MultiCornerShape : ShapePainter2
 			// Adjustment values are in 1/100000 of the shorter side, so 16667 on a 200 x 100 shape
 			// gives about 16.7.
 			first = Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(ShapeData.armr.mmn[0]) / 100000f;
-			// Reads index 1 whenever the list is non-empty, so a list with a single entry throws
-			// here.
-			second = Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(ShapeData.armr.mmn[1]) / 100000f;
+			// A list with a single entry keeps the second size at zero.
+			second = Math.Min(bounds.Width, bounds.Height) * (ShapeData.armr.mmn.Count > 1 ? Convert.ToSingle(ShapeData.armr.mmn[1]) : 0f) / 100000f;
 		}
 		diameter = first * 2f;
 		SizeF size = new SizeF(diameter, diameter);
