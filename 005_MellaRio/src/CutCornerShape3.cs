@@ -64,9 +64,8 @@ internal class CutCornerShape3 : ShapePainter2
 				// Adjustments are in hundred-thousandths of the shorter side, so 50000 on a 200 by
 				// 100 rectangle cuts 100 * 50000 / 100000 = 50 units.
 				num1 = Math.Min(A_0.Width, A_0.Height) * Convert.ToSingle((ShapeData.armr.mmn[0])) / 100000f;
-				// This reads a second entry whenever the list is non-empty, so a list holding a
-				// single value makes the indexer throw.
-				num2 = Math.Min(A_0.Width, A_0.Height) * Convert.ToSingle((ShapeData.armr.mmn[1])) / 100000f;
+				// A list holding a single value keeps the second cut at zero.
+				num2 = Math.Min(A_0.Width, A_0.Height) * (ShapeData.armr.mmn.Count > 1 ? Convert.ToSingle((ShapeData.armr.mmn[1])) : 0f) / 100000f;
 			}
 			// Both cuts zero (or an empty adjustment list) gives a plain rectangle rather than a
 			// degenerate polygon.
