@@ -21,10 +21,9 @@ internal class RoundedCornerShape2 : ShapePainter2
 		if (Style.Adjustments != null && Style.Adjustments.Values.Count > 0)
 		{
 			// Adjustment values are in 1/100000 of the shorter side, so a value of 16667 on a 120
-			// by 60 box gives a radius of 10. Values[1] is read whenever Values is non-empty, so a
-			// single value throws.
+			// by 60 box gives a radius of 10. A single value keeps the second radius at zero.
 			num = Math.Min(A_0.Width, A_0.Height) * Convert.ToSingle(Style.Adjustments.Values[0]) / 100000f;
-			num2 = Math.Min(A_0.Width, A_0.Height) * Convert.ToSingle(Style.Adjustments.Values[1]) / 100000f;
+			num2 = Math.Min(A_0.Width, A_0.Height) * (Style.Adjustments.Values.Count > 1 ? Convert.ToSingle(Style.Adjustments.Values[1]) : 0f) / 100000f;
 		}
 		else
 		{
