@@ -26,10 +26,10 @@ internal class CornerShapePath : ShapeBase2
         if (ShapeState.asvn != null && ShapeState.asvn.aksh.Count > 0)
         {
             // Adjustment values are in hundred-thousandths of the shorter side, so 16667 on a 120
-            // by 60 box gives a radius of about 10. A list with only one value fails on the second
-            // index.
+            // by 60 box gives a radius of about 10. A list with only one value keeps the second
+            // radius at zero.
             xasb = Math.Min(A_0.Width, A_0.Height) * Convert.ToSingle(ShapeState.asvn.aksh[0]) / 100000;
-            xasc = Math.Min(A_0.Width, A_0.Height) * Convert.ToSingle(ShapeState.asvn.aksh[1]) / 100000;
+            xasc = Math.Min(A_0.Width, A_0.Height) * (ShapeState.asvn.aksh.Count > 1 ? Convert.ToSingle(ShapeState.asvn.aksh[1]) : 0) / 100000;
         }
         else
         {
