@@ -39,9 +39,9 @@ internal class RoundedCornerShape2 : ShapeBase
         else
         {
             // Adjustments are in 1/100000 of the shorter side, so 50000 on a 100x50 rect gives a
-            // radius of 25. Index 1 must exist whenever index 0 does, or this throws.
+            // radius of 25. A single value keeps the bottom corners square.
             val = Math.Min(pRect.Width, pRect.Height) * Convert.ToSingle(DrawingState.Geometry.AdjustValues[0]) / 100000;
-            val2 = Math.Min(pRect.Width, pRect.Height) * Convert.ToSingle(DrawingState.Geometry.AdjustValues[1]) / 100000;
+            val2 = Math.Min(pRect.Width, pRect.Height) * (DrawingState.Geometry.AdjustValues.Count > 1 ? Convert.ToSingle(DrawingState.Geometry.AdjustValues[1]) : 0) / 100000;
         }
 
         // A negative first value with a zero second value falls back to a plain rectangle; a
