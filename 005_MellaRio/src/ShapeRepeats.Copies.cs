@@ -445,10 +445,10 @@ internal class FrameShape : ShapeBase2
 		else if (transform.Adjustments.Values.Count > 0)
 		{
 			// Adjustment values are in 1/100000 of the shorter side: a value of 25000 on a 200 x
-			// 100 box gives an arm of 100 * 25000 / 100000 = 25. Reading Values[1] requires at
-			// least two entries, so a single value throws here.
+			// 100 box gives an arm of 100 * 25000 / 100000 = 25. A single value keeps the default
+			// arm width of 50000.
 			armHeight = (float)Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(transform.Adjustments.Values[0]) / 100000f;
-			armWidth = (float)Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(transform.Adjustments.Values[1]) / 100000f;
+			armWidth = (float)Math.Min(bounds.Width, bounds.Height) * (transform.Adjustments.Values.Count > 1 ? Convert.ToSingle(transform.Adjustments.Values[1]) : 50000f) / 100000f;
 		}
 		else
 		{
