@@ -45,9 +45,9 @@ class ShapeSprite : ShapeBase2
         Single adjustY = 0;
         PointF[] points = new PointF[7];
         // With no adjustments, fixed default fractions are used, scaled by 100000 like stored
-        // values. Only their signs matter below. With stored adjustments, at least two values are
-        // read, so a single value would fail at index 1.
-        if (transform.Adjustments == null || transform.Adjustments.Values.Count <= 0)
+        // values. Only their signs matter below. Stored adjustments are used only when at least
+        // two values are present.
+        if (transform.Adjustments == null || transform.Adjustments.Values.Count <= 1)
         {
             adjustX = (Single)(-0.20473 * 100000);
             adjustY = (Single)(0.61957 * 100000);
@@ -268,7 +268,7 @@ class ShapeSprite : ShapeBase2
         Single adjustY = 0;
         RectangleF textBounds = new RectangleF();
 
-        if (transform.Adjustments == null || transform.Adjustments.Values.Count <= 0)
+        if (transform.Adjustments == null || transform.Adjustments.Values.Count <= 1)
         {
             adjustX = (Single)(-0.20473 * 100000);
             adjustY = (Single)(0.61957 * 100000);
