@@ -22,9 +22,9 @@ internal class MultiPointShapePainter : ShapeBase
         {
             if (base.shape.hyperlink.values.Count > 0)
             {
-                // Index 1 is read whenever the list is non-empty, so a single stored value throws.
+                // A single stored value keeps the default 0xc350 for adjust2.
                 adjust1 = Convert.ToInt64(base.shape.hyperlink.values[0]);
-                adjust2 = Convert.ToInt64(base.shape.hyperlink.values[1]);
+                adjust2 = base.shape.hyperlink.values.Count > 1 ? Convert.ToInt64(base.shape.hyperlink.values[1]) : 0xc350L;
             }
             else
             {
