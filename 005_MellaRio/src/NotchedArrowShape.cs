@@ -33,8 +33,8 @@ internal class NotchedArrowShape : ShapeBase
 		float minSide = Math.Min(width, height);
 		if (shape.hyperlink != null)
 		{
-			// Reads four values once the count exceeds 0, so fewer than four throws.
-			if (shape.hyperlink.values.Count > 0)
+			// Reads four values once the count exceeds 3; fewer use the defaults.
+			if (shape.hyperlink.values.Count > 3)
 			{
 				shaftWidth = minSide * (Convert.ToSingle(shape.hyperlink.values[0]) / adjustScale);
 				headWidth = minSide * Convert.ToSingle(shape.hyperlink.values[1]) / adjustScale;
