@@ -33,8 +33,8 @@ internal class NotchedPathShape : ShapeElement
         if (element.arlw != null)
         {
             // Adjustments are in 1/100000 units. The fourth value scales the height, not the
-            // shorter side. A non-empty list with fewer than four entries throws.
-            if (element.arlw.mls.Count > 0)
+            // shorter side. A list with fewer than four entries uses the defaults.
+            if (element.arlw.mls.Count > 3)
             {
                 shaftThickness = minSide * (Convert.ToSingle(element.arlw.mls[0]) / 100000f);
                 headHalfWidth = minSide * Convert.ToSingle(element.arlw.mls[1]) / 100000f;
