@@ -39,10 +39,10 @@ class BracePolygonShape : ShapeBase
         minSide = System.Math.Min(width, height);
         if (base.ShapeModel.arlg != null)
         {
-            // A non-empty list must hold at least four values, in units of 1/100000; fewer throws
-            // on the missing index. For example, 25000 on a 200-wide, 100-high frame gives a shaft
+            // A list of at least four values is read, in units of 1/100000; fewer use the
+            // defaults. For example, 25000 on a 200-wide, 100-high frame gives a shaft
             // 25 wide.
-            if (base.ShapeModel.arlg.mld.Count > 0)
+            if (base.ShapeModel.arlg.mld.Count > 3)
             {
                 // Only the shaft term is grouped before multiplying; in float arithmetic both
                 // forms give nearly the same result.
