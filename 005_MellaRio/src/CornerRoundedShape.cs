@@ -28,10 +28,10 @@ internal class CornerRoundedShape : ShapeBase
 		float shortSide = Math.Min(width, height);
 		if (shape.hyperlink != null)
 		{
-			if (shape.hyperlink.values.Count > 0)
+			if (shape.hyperlink.values.Count > 4)
 			{
-				// Once any adjustment value is present, indexes 0 to 4 are all read, so a list
-				// with fewer than five entries throws here rather than falling back to defaults.
+				// Indexes 0 to 4 are all read, so a list with fewer than five entries falls back
+				// to the defaults.
 				shaftWidth = shortSide * (Convert.ToSingle(shape.hyperlink.values[0]) / adjustScale);
 				headHalfWidth = shortSide * Convert.ToSingle(shape.hyperlink.values[1]) / adjustScale;
 				headLength = shortSide * Convert.ToSingle(shape.hyperlink.values[2]) / adjustScale;
