@@ -351,8 +351,8 @@ internal partial struct DrawingHelper
         float y2;
         float x2;
         // Adjust values 0 to 3 are y, x, y, x points, each a fraction of height or width in
-        // 1/100000 units. Geometry with fewer than four values throws.
-        if (shape.Geometry == null)
+        // 1/100000 units. Geometry with fewer than four values uses the defaults.
+        if (shape.Geometry == null || shape.Geometry.AdjustValues.Count <= 3)
         {
             y1 = 0.1875f * shape.GetHeight();
             x1 = -0.08333f * shape.GetWidth();
