@@ -301,7 +301,7 @@ internal partial struct BoundsCalculator
     float x2;
     // The four adjustment values are points relative to the shape, in 1/100000 of its size. mdr[0]
     // and mdr[2] scale with aqff, and mdr[1] and mdr[3] scale with aqfd.
-    if (shape.aqep == null)
+    if (shape.aqep == null || shape.aqep.mdr.Count <= 3)
     {
       y1 = 0.1875f * shape.aqff();
       x1 = -0.08333f * shape.aqfd();
