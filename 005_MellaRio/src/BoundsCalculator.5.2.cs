@@ -293,7 +293,7 @@ internal partial struct BoundsCalculator
       float tipX1;
       float tipY2;
       float tipX2;
-      if (descriptor.aqdr == null) {
+      if (descriptor.aqdr == null || descriptor.aqdr.mdc.Count <= 3) {
          // Default tip positions are used when there are no adjust values. A negative x puts the
          // tip left of the shape.
          tipY1 = 0.1875f * descriptor.aqeh();
