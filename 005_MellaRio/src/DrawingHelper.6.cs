@@ -14,7 +14,7 @@ internal partial struct DrawingHelper
 
         // With no appw, fixed fractions are used instead. For example, with apqk() = 60, x1 =
         // -0.46667 × 60 ≈ -28, so the box widens by about 28.
-        if (style.appw == null)
+        if (style.appw == null || style.appw.lsm.Count <= 5)
         {
             x1 = -0.46667f * style.apqk();
             y1 = 1.125f * style.apql();
@@ -85,7 +85,7 @@ internal partial struct DrawingHelper
         float x4 = 0f;
         float y4 = 0f;
 
-        if (style.appw == null)
+        if (style.appw == null || style.appw.lsm.Count <= 7)
         {
             x1 = -0.08333f * style.apqk();
             y1 = 0.1875f * style.apql();
@@ -149,7 +149,7 @@ internal partial struct DrawingHelper
         float y1 = 0f;
         float y2 = 0f;
 
-        if (style.appw == null)
+        if (style.appw == null || style.appw.lsm.Count <= 3)
         {
             x1 = -0.08333f * style.apqk();
             x2 = -0.38333f * style.apqk();
@@ -209,7 +209,7 @@ internal partial struct DrawingHelper
         float x3 = 0f;
         float y3 = 0f;
 
-        if (style.appw == null)
+        if (style.appw == null || style.appw.lsm.Count <= 5)
         {
             x1 = -0.46667f * style.apqk();
             y1 = 1.125f * style.apql();
