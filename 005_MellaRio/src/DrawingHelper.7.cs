@@ -11,7 +11,7 @@ internal partial struct DrawingHelper
 	{
 		float firstX, firstY, secondX, secondY, thirdX, thirdY, fourthX, fourthY;
 
-		if (renderInfo.AdjustValueContainer == null)
+		if (renderInfo.AdjustValueContainer == null || renderInfo.AdjustValueContainer.Values.Count <= 7)
 		{
 			firstX = -0.08333f * renderInfo.ShapeWidth;
 			firstY = 0.1875f * renderInfo.ShapeHeight;
@@ -96,7 +96,7 @@ internal partial struct DrawingHelper
 		float width = 0f;
 		float height = 0f;
 
-		if (renderInfo.AdjustValueContainer == null)
+		if (renderInfo.AdjustValueContainer == null || renderInfo.AdjustValueContainer.Values.Count <= 1)
 		{
 			offsetX = -0.20833f * shapeWidth;
 			offsetY = 0.625f * shapeHeight;
