@@ -11,7 +11,7 @@ internal partial struct ShapeGeometry2
     float y2;
     float x3;
     float y3;
-    if (shape.arlw == null)
+    if (shape.arlw == null || shape.arlw.mls.Count <= 5)
     {
       // When there are no stored values, fixed fractions of the width and height are used. For
       // example, -0.46667 with a width of 120 puts x1 at about -56, left of the box.
@@ -70,7 +70,7 @@ internal partial struct ShapeGeometry2
     float y3;
     float x4;
     float y4;
-    if (shape.arlw == null)
+    if (shape.arlw == null || shape.arlw.mls.Count <= 7)
     {
       x1 = -0.08333f * shape.armk();
       y1 = 0.1875f * shape.arml();
@@ -129,7 +129,7 @@ internal partial struct ShapeGeometry2
     float x2;
     float y1;
     float y2;
-    if (shape.arlw == null)
+    if (shape.arlw == null || shape.arlw.mls.Count <= 3)
     {
       x1 = -0.08333f * shape.armk();
       x2 = -0.38333f * shape.armk();
@@ -175,7 +175,7 @@ internal partial struct ShapeGeometry2
     float y2;
     float x3;
     float y3;
-    if (shape.arlw == null)
+    if (shape.arlw == null || shape.arlw.mls.Count <= 5)
     {
       x1 = -0.46667f * shape.armk();
       y1 = 1.125f * shape.arml();
