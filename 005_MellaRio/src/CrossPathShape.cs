@@ -28,8 +28,8 @@ internal class CrossPathShape : ShapeElement
         if (element.arlw != null)
         {
             // Adjustments are in 1/100000 units, so 25000 gives a quarter of the shorter side. The
-            // list is read to index 2; a non-empty list shorter than three entries throws.
-            if (element.arlw.mls.Count > 0)
+            // list is read to index 2; a list shorter than three entries uses the defaults.
+            if (element.arlw.mls.Count > 2)
             {
                 shaftThickness = minSide * (Convert.ToSingle(element.arlw.mls[0]) / 100000f);
                 headHalfWidth = minSide * Convert.ToSingle(element.arlw.mls[1]) / 100000f;
