@@ -22,9 +22,8 @@ internal class CrossShape : ShapeBase
 		float minSide = Math.Min(width, height);
 		if (AppState.appw != null)
 		{
-			// The list is read as a whole once it is non-empty. Fewer than three values would fail
-			// on the index.
-			if (AppState.appw.lsm.Count > 0)
+			// The list is read as a whole once it holds three values; fewer use the defaults.
+			if (AppState.appw.lsm.Count > 2)
 			{
 				shaftWidth = minSide * (global::System.Convert.ToSingle(AppState.appw.lsm[0]) / 100000f);
 				headWidth = minSide * global::System.Convert.ToSingle(AppState.appw.lsm[1]) / 100000f;
