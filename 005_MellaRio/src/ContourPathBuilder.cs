@@ -22,7 +22,7 @@ internal class ContourPathBuilder : ShapeElement
         // Every adjustment is scaled by the shorter side, so a wide shape does not get a thicker
         // band than a tall one of the same thickness.
         float minSide = System.Math.Min(width, height);
-        if (element.Adjustments == null || element.Adjustments.Values.Count <= 0)
+        if (element.Adjustments == null || element.Adjustments.Values.Count <= 4)
         {
             // With no adjustments the band, head and depth are each a quarter of the shorter side,
             // and the outer bend radius is about 43% of it.
@@ -44,7 +44,7 @@ internal class ContourPathBuilder : ShapeElement
         else
         {
             // Adjustments come in hundred-thousandths; the first five values are band, head,
-            // depth, radius and reach in that order, so fewer than five throws.
+            // depth, radius and reach in that order; fewer than five use the defaults.
             band = minSide * (System.Convert.ToSingle(element.Adjustments.Values[0]) / 100000f);
             head = minSide * System.Convert.ToSingle(element.Adjustments.Values[1]) / 100000f;
             depth = minSide * System.Convert.ToSingle(element.Adjustments.Values[2]) / 100000f;
