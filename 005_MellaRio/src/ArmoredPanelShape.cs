@@ -59,7 +59,7 @@ class ArmoredPanelShape : ShapePainter2
                 arrowHeight = minSide * 0.75f;
             }
         }
-        else if (ShapeData.armr.mmn.Count > 0)
+        else if (ShapeData.armr.mmn.Count > 4)
         {
             // Reads indices 0 to 4 in order: shaft width, head half width, head length, bend
             // radius and arrow height. Each is a fraction of 100000.
