@@ -41,7 +41,7 @@ internal class ArrowShape : ShapeBase
         // Shaft thickness, head size and head length scale with the smaller side; box length
         // scales with the width only.
         float side = Math.Min(width, height);
-        if (ShapeModel.arlg == null || ShapeModel.arlg.mld.Count <= 0)
+        if (ShapeModel.arlg == null || ShapeModel.arlg.mld.Count <= 3)
         {
             // Defaults give a shaft and head length of a quarter of the smaller side and a box
             // 64.616% of the width.
@@ -52,7 +52,7 @@ internal class ArrowShape : ShapeBase
         }
         else
         {
-            // With adjustment values present, the first four must exist or the index fails.
+            // The first four adjustment values are read only when all four are present.
             shaftThickness = side * (Convert.ToSingle(ShapeModel.arlg.mld[0]) / 100000f);
             headSize = (side * Convert.ToSingle(ShapeModel.arlg.mld[1])) / 100000f;
             headLength = (side * Convert.ToSingle(ShapeModel.arlg.mld[2])) / 100000f;
