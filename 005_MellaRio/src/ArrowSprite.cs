@@ -75,9 +75,9 @@ internal class ArrowSprite : ShapeBase2
             bendX = -0.16667f * transform.tnn();
             bendY = 0.1875f * transform.ᜡ();
             // Stored adjustments are in 1/100000 units, so 50000 means half the size. Indices pair
-            // as y/x: 0 and 1 for base, 2 and 3 for bend, 4 and 5 for tip. At least six entries
-            // are expected whenever the list is non-empty.
-            if (transform.tnk.ᜀ.Count > 0)
+            // as y/x: 0 and 1 for base, 2 and 3 for bend, 4 and 5 for tip. They are read only
+            // when at least six entries are present.
+            if (transform.tnk.ᜀ.Count > 5)
             {
                 tipX = Convert.ToSingle(transform.tnk.ᜀ[5]) / 100000f * transform.tnn();
                 tipY = Convert.ToSingle(transform.tnk.ᜀ[4]) / 100000f * transform.ᜡ();
@@ -180,7 +180,7 @@ internal class ArrowSprite : ShapeBase2
             baseY = 0.1875f * transform.ᜡ();
             bendX = -0.16667f * transform.tnn();
             bendY = 0.1875f * transform.ᜡ();
-            if (transform.tnk.ᜀ.Count > 0)
+            if (transform.tnk.ᜀ.Count > 5)
             {
                 tipX = Convert.ToSingle(transform.tnk.ᜀ[5]) / 100000f * transform.tnn();
                 tipY = Convert.ToSingle(transform.tnk.ᜀ[4]) / 100000f * transform.ᜡ();
