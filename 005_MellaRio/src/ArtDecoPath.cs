@@ -25,7 +25,7 @@ internal class ArtDecoPath : ShapeBase
 
         float minSide = Math.Min(ShapeContext.GetWidth(), ShapeContext.GetHeight());
 
-        if (ShapeContext.AdjustValues != null && ShapeContext.AdjustValues.Values.Count > 0)
+        if (ShapeContext.AdjustValues != null && ShapeContext.AdjustValues.Values.Count > 2)
         {
             barHeight = minSide * Convert.ToSingle(ShapeContext.AdjustValues.Values[0]) / 100000f;
             gap = minSide * Convert.ToSingle(ShapeContext.AdjustValues.Values[1]) / 100000f * gapScale;
