@@ -19,7 +19,7 @@ internal class BarShape : ShapeElement
         float num4 = 1f;
         if (element.arlw != null)
         {
-            if (element.arlw.mls.Count > 0)
+            if (element.arlw.mls.Count > 2)
             {
                 num = Math.Min(element.armk(), element.arml()) * Convert.ToSingle(element.arlw.mls[0]) / 100000f;
                 num2 = Math.Min(element.armk(), element.arml()) * Convert.ToSingle(element.arlw.mls[1]) / 100000f * num4;
