@@ -16,7 +16,7 @@ internal class BevelFrameRenderer : ShapePainter2
         float gap;
         float dotRadius;
         float gapScale = 1f;
-        if (ShapeData.Adjustments == null || ShapeData.Adjustments.Values.Count <= 0)
+        if (ShapeData.Adjustments == null || ShapeData.Adjustments.Values.Count <= 2)
         {
             barHeight = Math.Min(ShapeData.GetWidth(), ShapeData.GetHeight()) * 23520f / 100000f;
             gap = Math.Min(ShapeData.GetWidth(), ShapeData.GetHeight()) * 2930f / 100000f;
