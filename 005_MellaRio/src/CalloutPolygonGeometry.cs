@@ -20,7 +20,7 @@ internal class CalloutPolygonGeometry : ShapeBase
         float boxLength = 0;
         float size = Math.Min(width, height);
 
-        if (DrawingState.custGeom != null && DrawingState.custGeom.avLst.Count > 0)
+        if (DrawingState.custGeom != null && DrawingState.custGeom.avLst.Count > 3)
         {
             shaftWidth = size * (Convert.ToSingle(DrawingState.custGeom.avLst[0]) / 100000f);
             headWidth = size * Convert.ToSingle(DrawingState.custGeom.avLst[1]) / 100000f;
