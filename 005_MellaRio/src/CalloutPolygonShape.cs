@@ -41,7 +41,7 @@ internal class CalloutPolygonShape : ShapeElement
         float num12 = Math.Min(width, height);
         if (this.element.AdjustValues != null)
         {
-            if (this.element.AdjustValues.List.Count > 0)
+            if (this.element.AdjustValues.List.Count > 3)
             {
                 // [0] shaft thickness, [1] head half-width, [2] head length, [3] body width as a
                 // fraction of the total width.
