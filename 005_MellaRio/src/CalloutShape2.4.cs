@@ -29,7 +29,7 @@ internal class CalloutShape2 : ShapeBase
         float x1 = 0;
 
         float wd2 = Math.Min(width, height);
-        if (DrawingState.Geometry != null && DrawingState.Geometry.Modifiers.Count > 0)
+        if (DrawingState.Geometry != null && DrawingState.Geometry.Modifiers.Count > 3)
         {
             // Modifiers are in 1/100000 units, the first three of the shorter side and the fourth
             // of the width. Indices 0 to 3 are read, so four must be present.
