@@ -22,7 +22,7 @@ internal class CanGeometry : ShapeBase2
         float minSide = Math.Min(width, height);
         // With no adjust values, the defaults are a quarter of the shorter side for each width and
         // the head length, and 66.019% of the height for the top band.
-        if (ShapeState.asvn == null || ShapeState.asvn.aksh.Count <= 0)
+        if (ShapeState.asvn == null || ShapeState.asvn.aksh.Count <= 3)
         {
             shaftWidth = minSide * 0.25f;
             headWidth = minSide * 0.25f;
