@@ -15,7 +15,7 @@ internal class ChartShapeRenderer : ShapePainter2
 		long adjust1;
 		long adjust2;
 		long adjust3;
-		if (ShapeData.armr == null || ShapeData.armr.mmn.Count <= 0)
+		if (ShapeData.armr == null || ShapeData.armr.mmn.Count <= 2)
 		{
 			adjust1 = 25000L;
 			adjust2 = 50000L;
