@@ -31,7 +31,7 @@ class ChevronArrowShape : ShapeBase
         float num11 = Math.Min(width, height);
         if (shape.hyperlink != null)
         {
-            if (shape.hyperlink.adjustValues.Count > 0)
+            if (shape.hyperlink.adjustValues.Count > 3)
             {
                 num3 = num11 * (Convert.ToSingle(shape.hyperlink.adjustValues[0]) / adjustScale);
                 num4 = num11 * Convert.ToSingle(shape.hyperlink.adjustValues[1]) / adjustScale;
