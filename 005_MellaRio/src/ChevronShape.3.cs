@@ -44,7 +44,7 @@ internal class ChevronShape : ShapePainter2 {
         }
         else
         {
-            if (Shape.Adjustments.Values.Count <= 0)
+            if (Shape.Adjustments.Values.Count <= 3)
             {
                 floatLocalAdj1 = floatLocalMin_WH * (0.25f);
                 floatLocalAdj2 = floatLocalMin_WH * (0.25f);
