@@ -25,7 +25,7 @@ internal class CircularArrowShape : ShapeBase
 		float minSide = Math.Min(width, height);
 		if (this.class1065_0.hyperlink != null)
 		{
-			if (this.class1065_0.hyperlink.arrayList_0.Count > 0)
+			if (this.class1065_0.hyperlink.arrayList_0.Count > 2)
 			{
 				shaftThickness = minSide * (Convert.ToSingle(this.class1065_0.hyperlink.arrayList_0[0]) / this.float_2);
 				headHalfWidth = minSide * Convert.ToSingle(this.class1065_0.hyperlink.arrayList_0[1]) / this.float_2;
