@@ -31,7 +31,7 @@ internal class CornerTabShape : ShapePainter2
       adj3 = minSide * 0.25f;
       adj4 = minSide * 0.4375f;
     }
-    else if (this.hex.armr.mmn.Count <= 0)
+    else if (this.hex.armr.mmn.Count <= 3)
     {
       adj1 = minSide * 0.2383f;
       adj2 = minSide * 0.25f;
@@ -40,7 +40,7 @@ internal class CornerTabShape : ShapePainter2
     }
     else
     {
-      // A non-empty list is read at indexes 0 to 3, so it needs at least four entries. Each is a
+      // A list of at least four entries is read at indexes 0 to 3. Each is a
       // fraction of the shorter side scaled by 100000.
       adj1 = minSide * (Convert.ToSingle(this.hex.armr.mmn[0]) / 100000f);
       adj2 = minSide * Convert.ToSingle(this.hex.armr.mmn[1]) / 100000f;
