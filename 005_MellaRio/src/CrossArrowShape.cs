@@ -24,7 +24,7 @@ internal class CrossArrowShape : ShapeBase
 		float minSide = Math.Min(bounds.Width, bounds.Height);
 		if (this.class1065_0.hyperlink != null)
 		{
-			if (this.class1065_0.hyperlink.arrayList_0.Count > 0)
+			if (this.class1065_0.hyperlink.arrayList_0.Count > 3)
 			{
 				shaftThickness = minSide * (Convert.ToSingle(this.class1065_0.hyperlink.arrayList_0[0]) / this.float_2);
 				headHalfWidth = minSide * Convert.ToSingle(this.class1065_0.hyperlink.arrayList_0[1]) / this.float_2;
