@@ -25,7 +25,7 @@ class CrossShape2 : ShapeBase
         float num6 = Math.Min(bounds.Width, bounds.Height);
         if (shape.hyperlink != null)
         {
-            if (shape.hyperlink.adjustValues.Count > 0)
+            if (shape.hyperlink.adjustValues.Count > 3)
             {
                 num = num6 * (Convert.ToSingle(shape.hyperlink.adjustValues[0]) / adjustScale);
                 num2 = num6 * Convert.ToSingle(shape.hyperlink.adjustValues[1]) / adjustScale;
@@ -33,7 +33,6 @@ class CrossShape2 : ShapeBase
                 // Index 3 is used for both the height and the width of the central box. Index 4 is
                 // never read.
                 num4 = bounds.Height * Convert.ToSingle(shape.hyperlink.adjustValues[3]) / adjustScale;
-                // The list must hold at least four values once it is non-empty.
                 num5 = bounds.Width * Convert.ToSingle(shape.hyperlink.adjustValues[3]) / adjustScale;
             }
             else
