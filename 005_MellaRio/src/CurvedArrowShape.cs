@@ -19,11 +19,10 @@ internal class CurvedArrowShape : ShapeBase
 		long adj2 = 0L;
 		long adj3 = 0L;
 		// Values pass through as whole numbers with no float_2 scaling, and the defaults are
-		// 25000, 50000 and 25000. Once any values are present three are read, so fewer makes the
-		// indexer throw.
+		// 25000, 50000 and 25000. Three values are read only when all three are present.
 		if (class1065_0.hyperlink != null)
 		{
-			if (class1065_0.hyperlink.arrayList_0.Count > 0)
+			if (class1065_0.hyperlink.arrayList_0.Count > 2)
 			{
 				adj1 = Convert.ToInt64(class1065_0.hyperlink.arrayList_0[0]);
 				adj2 = Convert.ToInt64(class1065_0.hyperlink.arrayList_0[1]);
