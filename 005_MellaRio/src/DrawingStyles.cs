@@ -1268,7 +1268,7 @@ internal struct DrawingStyles
         float width = shape.auth();
         float height = shape.autj();
         float thickness = shape.autt().get_Thickness();
-        if (shape.ausx.agtn.Count > 0)
+        if (shape.ausx.agtn.Count > 3)
         {
             left = ((ShapeAdjustment)shape.ausx.agtn[0]).xzz() / 21600f * width;
             top = ((ShapeAdjustment)shape.ausx.agtn[1]).xzz() / 21600f * height;
