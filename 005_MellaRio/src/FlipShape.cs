@@ -47,7 +47,7 @@ internal class FlipShape : ShapeElement
 
 		// With no adjustments, fixed defaults are used; the ends can lie outside the box, since x
 		// is negative and endY is 1.125 of the height.
-		if (this.element.Adjustments == null || this.element.Adjustments.Values.Count <= 0)
+		if (this.element.Adjustments == null || this.element.Adjustments.Values.Count <= 3)
 		{
 			startY = 0.1875F * this.element.GetHeight();
 			startX = -0.08333F * this.element.GetWidth();
@@ -144,7 +144,7 @@ internal class FlipShape : ShapeElement
 		float endY = 0;
 		float endX = 0;
 
-		if (this.element.Adjustments == null || this.element.Adjustments.Values.Count <= 0)
+		if (this.element.Adjustments == null || this.element.Adjustments.Values.Count <= 3)
 		{
 			startY = 0.1875F * this.element.GetHeight();
 			startX = -0.08333F * this.element.GetWidth();
