@@ -48,7 +48,7 @@ class FlippedArc : ShapeBase
         float endAngle = 0f;
         float thickness = 0f;
         float minSide = Math.Min(rect.Width, rect.Height);
-        if (class1065_0.hyperlink != null && class1065_0.hyperlink.arrayList_0.Count > 0)
+        if (class1065_0.hyperlink != null && class1065_0.hyperlink.arrayList_0.Count > 2)
         {
             // Dividing by 60000 scales the stored values to the degrees AddArc takes, so 10800000
             // becomes 180.
