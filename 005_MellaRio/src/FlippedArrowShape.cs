@@ -44,7 +44,7 @@ internal class FlippedArrowShape : ShapeBase
 		float gap = 0f;
 		if (shape.hyperlink != null)
 		{
-			if (shape.hyperlink.values.Count > 0)
+			if (shape.hyperlink.values.Count > 2)
 			{
 				thickness = shape.Height() * Convert.ToSingle(shape.hyperlink.values[0]) / adjustScale;
 				// Three adjustment values are read once any exist: bar thickness and gap scale
