@@ -48,9 +48,9 @@ internal class FlippedShape : ShapeBase
 		long adj3 = 0L;
 		if (shape.hyperlink != null)
 		{
-			// When values are present, the first three are read by index, so a list with one or
-			// two entries throws instead of falling back to the defaults.
-			if (shape.hyperlink.adjustValues.Count > 0)
+			// When three values are present they are read by index; a list with one or two
+			// entries falls back to the defaults.
+			if (shape.hyperlink.adjustValues.Count > 2)
 			{
 				adj1 = Convert.ToInt64(shape.hyperlink.adjustValues[0]);
 				adj2 = Convert.ToInt64(shape.hyperlink.adjustValues[1]);
