@@ -40,8 +40,8 @@ float dy1 = 0f;
 float dx2 = 0f;
 float dy2 = 0f;
 
-// Four values are read, so a list with one to three entries throws here.
-if ( ( Layout2.Segments != null ) && ( Layout2.Segments.Values2.Count > 0 ) )
+// Four values are read, so a list with one to three entries uses the defaults.
+if ( ( Layout2.Segments != null ) && ( Layout2.Segments.Values2.Count > 3 ) )
 {
 // Adjust values are in 1/100000 of the box size; index 1 gives dx1, so 25000 on a width of 200
 // gives 50.
@@ -127,8 +127,7 @@ float dy1 = 0f;
 float dx2 = 0f;
 float dy2 = 0f;
 
-// Unlike Draw, an empty Segments list reaches the indexer here.
-if ( Layout2.Segments != null )
+if ( ( Layout2.Segments != null ) && ( Layout2.Segments.Values2.Count > 3 ) )
 {
 dx1 = System.Convert.ToSingle ( Layout2.Segments.Values2[1] ) / 100000f * Layout2.Width2();
 dx2 = System.Convert.ToSingle ( Layout2.Segments.Values2[3] ) / 100000f * Layout2.Width2();
