@@ -39,7 +39,7 @@ internal class FlippedShapeRenderer : ShapeBase2
 		long adjust3 = 0L;
 		long adjust4 = 0L;
 		long adjust5 = 0L;
-		if (transform.tnk == null || transform.tnk.ᜀ.Count <= 0)
+		if (transform.tnk == null || transform.tnk.ᜀ.Count <= 4)
 		{
 			adjust1 = 12500L;
 			adjust2 = 1142319L;
