@@ -33,7 +33,7 @@ internal class FlippedShapeRenderer2 : ShapeBase2
         long index1;
         long index2;
 
-        if (transform.m_oCustomShape != null && transform.m_oCustomShape.adjustValues.Count > 0)
+        if (transform.m_oCustomShape != null && transform.m_oCustomShape.adjustValues.Count > 2)
         {
             index0 = Convert.ToInt64(transform.m_oCustomShape.adjustValues[0]);
             index1 = Convert.ToInt64(transform.m_oCustomShape.adjustValues[1]);
