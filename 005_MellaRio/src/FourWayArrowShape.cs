@@ -24,7 +24,7 @@ class FourWayArrowShape : ShapeBase
         float num4 = Math.Min(width, height);
         if (shape.hyperlink != null)
         {
-            if (shape.hyperlink.adjustValues.Count > 0)
+            if (shape.hyperlink.adjustValues.Count > 2)
             {
                 num = num4 * (Convert.ToSingle(shape.hyperlink.adjustValues[0]) / adjustScale);
                 num2 = num4 * Convert.ToSingle(shape.hyperlink.adjustValues[1]) / adjustScale;
