@@ -31,7 +31,7 @@ internal class GuidedShapePainter : ShapeBase
         // When values are stored, the first three are converted to Int64 and used instead.
         if (shape.hyperlink != null)
         {
-            if (shape.hyperlink.values.Count > 0)
+            if (shape.hyperlink.values.Count > 2)
             {
                 adj1 = System.Convert.ToInt64(shape.hyperlink.values[0]);
                 adj2 = System.Convert.ToInt64(shape.hyperlink.values[1]);
