@@ -35,7 +35,7 @@ internal class HorizontalArrowShape : ShapeBase
 		float minSide = Math.Min(width, height);
 		if (this.class1065_0.hyperlink != null)
 		{
-			if (this.class1065_0.hyperlink.arrayList_0.Count > 0)
+			if (this.class1065_0.hyperlink.arrayList_0.Count > 3)
 			{
 				// Each adjustment value is a fraction of float_2. Entries 0 to 2 scale by the
 				// shorter side, and entry 3 scales by the width.
