@@ -29,7 +29,7 @@ internal class MirrorShape : ShapePainter2 {
             adjust2 = 50000L;
             adjust3 = 12500L;
         }
-        else if(hex.armr.mmn.Count <= 0)
+        else if(hex.armr.mmn.Count <= 2)
         {
             adjust1 = 25000L;
             adjust2 = 50000L;
