@@ -41,9 +41,9 @@ internal class NotEqualShape : ShapeBase2
 			float angle = 0f;
 			float gap = 0f;
 			// Adjustment values are in thousandths of a percent for lengths (100000 = 100%) and
-			// 60000ths of a degree for the angle. Only the count is checked, so a list with fewer
-			// than three entries throws here.
-			if (transform.tnk != null && transform.tnk.ᜀ.Count > 0)
+			// 60000ths of a degree for the angle. A list with fewer than three entries uses the
+			// defaults.
+			if (transform.tnk != null && transform.tnk.ᜀ.Count > 2)
 			{
 				barHeight = transform.ᜡ() * Convert.ToSingle(transform.tnk.ᜀ[0]) / 100000f;
 				angle = Convert.ToSingle(transform.tnk.ᜀ[1]) / 60000f;
