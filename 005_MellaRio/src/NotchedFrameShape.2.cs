@@ -26,15 +26,15 @@ internal class NotchedFrameShape : ShapeElement
             // e.g. a 200 by 80 box gives 20 for each.
             thickness = (headHalfWidth = (headLength = size * 0.25f));
         }
-        else if (element.Adjustments.Values.Count <= 0)
+        else if (element.Adjustments.Values.Count <= 2)
         {
             thickness = (headHalfWidth = (headLength = size * 0.25f));
         }
         else
         {
             // Adjustment values are in hundred-thousandths of the shorter side, so 25000 on a 200
-            // by 80 box gives 80 * 0.25 = 20. Any non-empty list is read at indexes 0, 1 and 2, so
-            // it needs at least three entries.
+            // by 80 box gives 80 * 0.25 = 20. A list of at least three entries is read at
+            // indexes 0, 1 and 2.
             thickness = size * (System.Convert.ToSingle(element.Adjustments.Values[0]) / 100000f);
             headHalfWidth = size * System.Convert.ToSingle(element.Adjustments.Values[1]) / 100000f;
             headLength = size * System.Convert.ToSingle(element.Adjustments.Values[2]) / 100000f;
