@@ -23,7 +23,7 @@ internal class NotchedFrameShape : ShapeBase
     float minSide = Math.Min(w, h);
     // With no adjustment list the defaults apply. All sizes are fractions of the shorter side, so
     // for a 200 x 100 box minSide is 100 and shaft, head and headLen are each 25.
-    if (DrawingState.aqep == null || DrawingState.aqep.mdr.Count <= 0)
+    if (DrawingState.aqep == null || DrawingState.aqep.mdr.Count <= 4)
     {
       shaft = minSide * 0.25f;
       head = minSide * 0.25f;
