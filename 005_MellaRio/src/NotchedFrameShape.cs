@@ -18,14 +18,13 @@ class NotchedFrameShape : ShapePainter2 {
             thickness = size * 0.25f;
             headWidth = size * 0.25f;
             headHeight = size * 0.25f;
-        } else if (ShapeData.armr.mmn.Count <= 0) {
+        } else if (ShapeData.armr.mmn.Count <= 2) {
             thickness = size * 0.25f;
             headWidth = size * 0.25f;
             headHeight = size * 0.25f;
         } else {
             // Adjustments are stored as fractions of 100000, so 25000 means 0.25 of the shorter
-            // side. Indices 1 and 2 are read whenever the list is non-empty, so any non-empty list
-            // must hold at least three values.
+            // side. Indices 0 to 2 are read only when the list holds at least three values.
             thickness = size * (System.Convert.ToSingle(ShapeData.armr.mmn[0]) / 100000f);
             headWidth = size * System.Convert.ToSingle(ShapeData.armr.mmn[1]) / 100000f;
             headHeight = size * System.Convert.ToSingle(ShapeData.armr.mmn[2]) / 100000f;
