@@ -35,7 +35,7 @@ internal class OutlineShape : ShapeBase2 {
 
         // With no stored adjustments the defaults apply: shaft, head half-width and head length
         // are each a quarter of the shorter side, and the bend radius is 0.42665 of it.
-        if (GuideStateCodes.aork == null || GuideStateCodes.aork.ktf.Count <= 0) {
+        if (GuideStateCodes.aork == null || GuideStateCodes.aork.ktf.Count <= 4) {
             shaft = minSide * 0.25f;
             headHalf = minSide * 0.25f;
             headLength = minSide * 0.25f;
