@@ -25,8 +25,8 @@ internal class PlaqueGeometry2 : ShapePainter2
 		float a = Math.Min(Width, Height);
 		if (hex.armr != null)
 		{
-			// Indexes 0 to 2 are read, so a non-empty mmn must hold at least three values.
-			if (hex.armr.mmn.Count > 0)
+			// Indexes 0 to 2 are read only when mmn holds at least three values.
+			if (hex.armr.mmn.Count > 2)
 			{
 				num = a * (Convert.ToSingle(hex.armr.mmn[0]) / 100000f);
 				num2 = a * Convert.ToSingle(hex.armr.mmn[1]) / 100000f;
