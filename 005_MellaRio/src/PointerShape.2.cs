@@ -33,7 +33,7 @@ internal partial class PointerShape : ShapeBase
         float gapHeight = 0f;
         float angleDegrees = 0f;
         float bandHeight = 0f;
-        if (ChartContext.aqeu != null && ChartContext.aqeu.mdt.Count > 0)
+        if (ChartContext.aqeu != null && ChartContext.aqeu.mdt.Count > 2)
         {
             // Adjust values are read as 100000ths of the aqfk() length, so 23520 means 0.2352 of
             // it. The angle value is in 60000ths of a degree, as in DrawingML, so 6600000 is 110
