@@ -21,7 +21,7 @@ internal class PolygonShape : ShapeBase
         float boxWidth = 0f;
         float minSide = Math.Min(width, height);
 
-        if (Layout2.Segments != null && Layout2.Segments.Values2.Count > 0)
+        if (Layout2.Segments != null && Layout2.Segments.Values2.Count > 3)
         {
             shaftThickness = minSide * (Convert.ToSingle(Layout2.Segments.Values2[0]) / 100000f);
             headThickness = minSide * Convert.ToSingle(Layout2.Segments.Values2[1]) / 100000f;
