@@ -25,7 +25,7 @@ internal class PolygonShape : ShapePainter2
       // Shaft and head sizes scale with the shorter side, so all four arrows match on a non-square
       // shape. The central box scales with each axis separately.
       float minSide = Math.Min(bounds.Width, bounds.Height);
-      if (this.Style.Adjustments == null || this.Style.Adjustments.Values.Count <= 0)
+      if (this.Style.Adjustments == null || this.Style.Adjustments.Values.Count <= 3)
       {
         // Default 18515 of 100000 for shaft width, head half-width and head length. For a 200 x
         // 100 shape these are all 18.515, and the box is 96.246 x 48.123.
@@ -37,7 +37,7 @@ internal class PolygonShape : ShapePainter2
       }
       else
       {
-        // Reads adjustments [0] to [3], so a non-empty list needs at least four values. Index [3]
+        // Reads adjustments [0] to [3] when at least four values are present. Index [3]
         // sets both box dimensions, in proportion to width and height.
         shaftWidth = minSide * (Convert.ToSingle(this.Style.Adjustments.Values[0]) / 100000f);
         headHalfWidth = minSide * Convert.ToSingle(this.Style.Adjustments.Values[1]) / 100000f;
