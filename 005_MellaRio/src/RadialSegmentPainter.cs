@@ -20,7 +20,7 @@ internal class RadialSegmentPainter : ShapeBase2
 			adjust2 = 50000L;
 			adjust3 = 25000L;
 		}
-		else if (this.transform.Adjustments.Values.Count <= 0)
+		else if (this.transform.Adjustments.Values.Count <= 2)
 		{
 			adjust1 = 25000L;
 			adjust2 = 50000L;
