@@ -37,7 +37,7 @@ internal class RibbonShape : ShapePainter2 {
 		// Without adjustment values the defaults apply: 23520 and 11759 are fractions of 100000
 		// times the scale, so a scale of 200 gives a band height of about 47.04 and a gap of about
 		// 23.52. The angle defaults to 110 degrees.
-		if (ShapeData.Adjustments == null || ShapeData.Adjustments.Values.Count <= 0)
+		if (ShapeData.Adjustments == null || ShapeData.Adjustments.Values.Count <= 2)
 		{
 			bandHeight = ShapeData.GetScale() * 23520f / 100000f;
 			angleDegrees = 110f;
@@ -45,8 +45,8 @@ internal class RibbonShape : ShapePainter2 {
 		}
 		else
 		{
-			// The three adjustment values are indexed directly, so a non-empty list with fewer
-			// than three entries throws.
+			// The three adjustment values are indexed directly; a list with fewer than three
+			// entries uses the defaults.
 			bandHeight = ShapeData.GetScale() * Convert.ToSingle(ShapeData.Adjustments.Values[0]) / 100000f;
 			// The angle value is stored in sixtieths of a thousandth of a degree, so 6600000 gives
 			// 110 degrees.
