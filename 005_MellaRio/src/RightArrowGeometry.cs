@@ -20,9 +20,9 @@ internal class RightArrowGeometry : ShapePainter2
 		float num4 = 0f;
 		PointF[] array = new PointF[18];
 		float a = Math.Min(rect.Width, rect.Height);
-		// Indexes 0 to 3 are read, so a non-empty mmn must hold at least four values. The first
+		// Indexes 0 to 3 are read only when mmn holds at least four values. The first
 		// three scale with the shorter side, but mmn[3] scales with the full width.
-		if (hex.armr != null && hex.armr.mmn.Count > 0)
+		if (hex.armr != null && hex.armr.mmn.Count > 3)
 		{
 			num = a * (Convert.ToSingle(hex.armr.mmn[0]) / 100000f);
 			num2 = a * Convert.ToSingle(hex.armr.mmn[1]) / 100000f;
