@@ -46,10 +46,10 @@ internal class RotatedCalloutShape : ShapeElement
             num2 = 110f;
             num3 = element.GetShortSide() * 11759f / 100000f;
         }
-        else if (element.Adjustments.Values.Count > 0)
+        else if (element.Adjustments.Values.Count > 2)
         {
-            // Values[1] and Values[2] are read whenever Values[0] exists, so a list with fewer
-            // than three entries throws here.
+            // Values[0] to Values[2] are read only when all three exist; a shorter list uses the
+            // defaults.
             num = element.GetShortSide() * Convert.ToSingle(element.Adjustments.Values[0]) / 100000f;
             // The angle adjustment is in 60000ths of a degree, so 6600000 becomes 110 degrees.
             num2 = Convert.ToSingle(element.Adjustments.Values[1]) / 60000f;
