@@ -26,11 +26,10 @@ internal class RoundedCornerShape : ShapeElement
         // All four adjustments scale from the shorter side, and each is a fraction in
         // hundred-thousandths.
         float num9 = Math.Min(num3, num4);
-        if (element.arlw != null && element.arlw.mls.Count > 0)
+        if (element.arlw != null && element.arlw.mls.Count > 3)
         {
             num5 = num9 * (Convert.ToSingle(element.arlw.mls[0]) / 100000f);
-            // Once any adjustment value exists, indexes 1 to 3 are read too, so the list must hold
-            // at least four entries.
+            // Indexes 0 to 3 are read only when the list holds at least four entries.
             num6 = num9 * Convert.ToSingle(element.arlw.mls[1]) / 100000f;
             num7 = num9 * Convert.ToSingle(element.arlw.mls[2]) / 100000f;
             num8 = num9 * Convert.ToSingle(element.arlw.mls[3]) / 100000f;
