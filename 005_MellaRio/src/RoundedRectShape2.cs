@@ -33,7 +33,7 @@ internal class RoundedRectShape2 : ShapePainter2 {
         }
         else
         {
-            if (Shape.Adjustments.Values.Count <= 0)
+            if (Shape.Adjustments.Values.Count <= 2)
             {
                 floatLocalAdj1 = floatLocalMin_WH * (0.25f);
                 floatLocalAdj2 = floatLocalMin_WH * (0.25f);
