@@ -26,7 +26,7 @@ internal class ShadowedBox : ShapeBase
 		float ratio = 1f;
 		if (DrawingState.aqep != null)
 		{
-			if (DrawingState.aqep.mdr.Count > 0)
+			if (DrawingState.aqep.mdr.Count > 2)
 			{
 				// Adjustment values are in hundred-thousandths of the shorter side. With a shorter
 				// side of 200 and a stored 23520, blockHeight is 200 * 23520 / 100000 = 47.04.
