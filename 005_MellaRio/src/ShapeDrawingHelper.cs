@@ -1470,7 +1470,7 @@ internal struct ShapeDrawingHelper
 		float height = axtr.GetHeight();
 		float borderWidth = axtr.GetLine().GetWeight();
 
-		if (axtr.Geometry.AdjustValues.Count > 0)
+		if (axtr.Geometry.AdjustValues.Count > 3)
 		{
 			x1 = ((AdjustValue)axtr.Geometry.AdjustValues[0]).GetValue() / 21600f * width;
 			y1 = ((AdjustValue)axtr.Geometry.AdjustValues[1]).GetValue() / 21600f * height;
