@@ -151,7 +151,7 @@ internal class UpArrowCallout2 : ShapePainter2
         float x2, x3, y3, x4, x5, y4, y5, s;
         s = Math.Min(width, height);
 
-        if (this.ShapeData.Geometry != null && this.ShapeData.Geometry.AdjustValues.Count > 0)
+        if (this.ShapeData.Geometry != null && this.ShapeData.Geometry.AdjustValues.Count > 3)
         {
             x2 = s * (Convert.ToSingle(this.ShapeData.Geometry.AdjustValues[0]) / 100000f);
             x3 = s * Convert.ToSingle(this.ShapeData.Geometry.AdjustValues[1]) / 100000f;
@@ -226,7 +226,7 @@ internal class RightArrowCallout2 : ShapePainter2
         float x2, y2, x3, y3, x4, y4, x5, s;
         s = Math.Min(width, height);
 
-        if (this.ShapeData.Geometry != null && this.ShapeData.Geometry.AdjustValues.Count > 0)
+        if (this.ShapeData.Geometry != null && this.ShapeData.Geometry.AdjustValues.Count > 3)
         {
             x2 = s * (Convert.ToSingle(this.ShapeData.Geometry.AdjustValues[0]) / 100000f);
             y2 = s * Convert.ToSingle(this.ShapeData.Geometry.AdjustValues[1]) / 100000f;
