@@ -14,7 +14,7 @@ internal class ShapeRenderer4 : ShapeElement
 			long value = 25000L;
 			long value2 = 50000L;
 			long value3 = 25000L;
-			if (element.Adjustments != null && element.Adjustments.Values.Count > 0)
+			if (element.Adjustments != null && element.Adjustments.Values.Count > 2)
 			{
 				value = Convert.ToInt64(element.Adjustments.Values[0]);
 				value2 = Convert.ToInt64(element.Adjustments.Values[1]);
