@@ -35,7 +35,7 @@ internal class TransformedShape : ShapePainter2
 		long firstAdjust;
 		long secondAdjust;
 		long thirdAdjust;
-		if (hex.armr != null && hex.armr.mmn.Count > 0)
+		if (hex.armr != null && hex.armr.mmn.Count > 2)
 		{
 			firstAdjust = Convert.ToInt64(hex.armr.mmn[0]);
 			secondAdjust = Convert.ToInt64(hex.armr.mmn[1]);
