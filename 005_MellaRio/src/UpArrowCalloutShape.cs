@@ -38,7 +38,7 @@ internal class UpArrowCalloutShape : ShapeBase
         // Head and neck sizes scale by the shorter side, so the arrow keeps its proportions on
         // thin shapes, while the box depth (num9) scales by height alone.
         num14 = Math.Min(num4, num5);
-        if (this.Layout2.Segments != null && this.Layout2.Segments.Values2.Count > 0)
+        if (this.Layout2.Segments != null && this.Layout2.Segments.Values2.Count > 3)
         {
             // Adjustment values are in 1/100000 units; 25000 gives a quarter of the shorter side.
             num6 = num14 * (Convert.ToSingle(this.Layout2.Segments.Values2[0]) / 100000f);
