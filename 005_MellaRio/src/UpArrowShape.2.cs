@@ -21,7 +21,7 @@ internal class UpArrowShape : ShapeElement
         float boxLength = 0f;
         float minSide = Math.Min(width, height);
 
-        if (element.arlw != null && element.arlw.mls.Count > 0)
+        if (element.arlw != null && element.arlw.mls.Count > 3)
         {
             shaftWidth = minSide * (Convert.ToSingle(element.arlw.mls[0]) / 100000f);
             headWidth = minSide * Convert.ToSingle(element.arlw.mls[1]) / 100000f;
