@@ -28,7 +28,7 @@ internal class VerticalArrowPathBuilder : ShapeBase
         float minSide = System.Math.Min(width, height);
         if (shape.hyperlink != null)
         {
-            if (shape.hyperlink.values.Count > 0)
+            if (shape.hyperlink.values.Count > 3)
             {
                 shaftWidth = minSide * (System.Convert.ToSingle(shape.hyperlink.values[0]) / adjustScale);
                 headHalfWidth = minSide * System.Convert.ToSingle(shape.hyperlink.values[1]) / adjustScale;
