@@ -43,10 +43,10 @@ internal class CalloutRectShape : ShapeBase2
 			// about 66.
 			boxHeight = height * 0.66019f;
 		}
-		else if (transform.tnk.ᜀ.Count > 0)
+		else if (transform.tnk.ᜀ.Count > 3)
 		{
 			// Adjust values are in 1/100000 of the reference side, so 25000 on a 40-unit shorter
-			// side gives 10. At least four entries are read once the list is non-empty.
+			// side gives 10. Four entries are read only when at least four are present.
 			shaftWidth = minSide * (Convert.ToSingle(transform.tnk.ᜀ[0]) / 100000f);
 			headWidth = minSide * Convert.ToSingle(transform.tnk.ᜀ[1]) / 100000f;
 			headLength = minSide * Convert.ToSingle(transform.tnk.ᜀ[2]) / 100000f;
@@ -142,7 +142,7 @@ internal class MirroredCalloutShape : ShapeBase2
 			// Here the box size scales with the width instead of the height.
 			boxWidth = width * 0.64616f;
 		}
-		else if (transform.tnk.ᜀ.Count > 0)
+		else if (transform.tnk.ᜀ.Count > 3)
 		{
 			shaftWidth = minSide * (Convert.ToSingle(transform.tnk.ᜀ[0]) / 100000f);
 			headWidth = minSide * Convert.ToSingle(transform.tnk.ᜀ[1]) / 100000f;
