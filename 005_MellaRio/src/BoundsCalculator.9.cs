@@ -268,16 +268,14 @@ internal partial struct BoundsCalculator
         if (cell.GetTextRuns().Count > 0)
         {
             DrawTextRuns(canvas, cell, bounds);
-            // Unlike the check above, this test ignores HasFixedOrientation.
-            if (cell.GetRotationKind() == 1 && cell.GetRotationAngle() != 0 && cell.GetRotationAngle() % 90 == 0)
-            {
-                canvas.RotateTransform((float)cell.GetRotationAngle());
-            }
+            // The same test as above decides whether the rotation is undone.
+            UndoCellRotation(canvas, cell, bounds);
             return;
         }
-        // Empty or null plain text draws nothing, but the rotation applied above stays in effect.
+        // Empty or null plain text draws nothing, and the rotation applied above is undone.
         if (text == null || text == "")
         {
+            UndoCellRotation(canvas, cell, bounds);
             return;
         }
         int angle;
@@ -302,9 +300,18 @@ internal partial struct BoundsCalculator
                 break;
         }
         DrawRotatedText(canvas, cell, bounds, text, angle, font, color, startKind, endKind);
-        if (cell.GetRotationKind() == 1 && cell.GetRotationAngle() != 0 && cell.GetRotationAngle() % 90 == 0)
+        UndoCellRotation(canvas, cell, bounds);
+    }
+
+    private static void UndoCellRotation(Canvas canvas, CellDescriptor cell, RectangleF bounds)
+    {
+        if (cell.GetRotationKind() == 1 && cell.GetRotationAngle() != 0 && cell.GetRotationAngle() % 90 == 0 && !cell.HasFixedOrientation)
         {
+            canvas.TranslateTransform(bounds.X, bounds.Y);
+            canvas.TranslateTransform(bounds.Width / 2f, bounds.Height / 2f);
             canvas.RotateTransform((float)cell.GetRotationAngle());
+            canvas.TranslateTransform(-bounds.Width / 2f, -bounds.Height / 2f);
+            canvas.TranslateTransform(-bounds.X, -bounds.Y);
         }
     }
 }
