@@ -264,10 +264,18 @@ internal partial struct BoundsCalculator
 		}
 		else
 		{
-			// With no text runs and no plain text there is nothing to draw. The early return also
-			// skips the rotation at the end.
+			// With no text runs and no plain text there is nothing to draw. The rotation is undone
+			// before the early return.
 			if (text == null || text == "")
 			{
+				if (shape.GetTextMode() == 1 && shape.GetRotation() != 0 && shape.GetRotation() % 90 == 0 && !shape.IsUpright)
+				{
+					context.TranslateTransform(bounds.X, bounds.Y);
+					context.TranslateTransform(bounds.Width / 2, bounds.Height / 2);
+					context.RotateTransform((float)shape.GetRotation());
+					context.TranslateTransform(-bounds.Width / 2, -bounds.Height / 2);
+					context.TranslateTransform(-bounds.X, -bounds.Y);
+				}
 				return;
 			}
 			int angle;
@@ -286,11 +294,14 @@ internal partial struct BoundsCalculator
 			DrawAlignedText(context, shape, bounds, text, angle, font, color, horizontalAlignment, verticalAlignment);
 		}
 
-		// This check leaves out the IsUpright test from the one above, so for upright shapes a
-		// rotation is applied here even though none was undone earlier.
-		if (shape.GetTextMode() == 1 && shape.GetRotation() != 0 && shape.GetRotation() % 90 == 0)
+		// This check matches the one above, and the rotation is restored around the same centre.
+		if (shape.GetTextMode() == 1 && shape.GetRotation() != 0 && shape.GetRotation() % 90 == 0 && !shape.IsUpright)
 		{
+			context.TranslateTransform(bounds.X, bounds.Y);
+			context.TranslateTransform(bounds.Width / 2, bounds.Height / 2);
 			context.RotateTransform((float)shape.GetRotation());
+			context.TranslateTransform(-bounds.Width / 2, -bounds.Height / 2);
+			context.TranslateTransform(-bounds.X, -bounds.Y);
 		}
 	}
 }
