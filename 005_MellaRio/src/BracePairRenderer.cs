@@ -30,7 +30,7 @@ internal class BracePairRenderer : ShapePainter2
 			// 100000 halves the value. For example, a height of 100 with mmn[0] = 8333 gives num
 			// of about 3.97.
 			num = height * Convert.ToSingle(hex.armr.mmn[0]) / 209999.98f;
-			num2 = height * Convert.ToSingle(hex.armr.mmn[1]) / 100000f;
+			num2 = hex.armr.mmn.Count > 1 ? height * Convert.ToSingle(hex.armr.mmn[1]) / 100000f : 3f * height / 6f;
 		}
 		else
 		{
