@@ -33,7 +33,7 @@ internal class BraceShape : ShapeBase2 {
       // Adjustment values are scaled against the shape height, so the first value sets the corner
       // arc radius and the second sets where the middle point sits down the brace.
       num6 = num4 * System.Convert.ToSingle(this.transform.tnk.ᜀ[0]) / 209999.98f;
-      num7 = num4 * System.Convert.ToSingle(this.transform.tnk.ᜀ[1]) / 100000f;
+      num7 = this.transform.tnk.ᜀ.Count > 1 ? num4 * System.Convert.ToSingle(this.transform.tnk.ᜀ[1]) / 100000f : 3f * num4 / 6f;
     }
     else
     {
