@@ -24,8 +24,8 @@ internal class BracketPainter : ShapeElement
         float radius = 0;
         float middle = 0;
 
-        // Index 1 is read whenever the list has any entries, so a list holding only one value
-        // throws here.
+        // Index 1 is read only when the list holds a second value; otherwise the middle point
+        // sits at half the height.
         if (element.Geometry != null && element.Geometry.AdjustValues.Count > 0)
         {
             // The first adjustment value is divided by about 210000, so 10500 on a 100-pixel-high
@@ -33,7 +33,9 @@ internal class BracketPainter : ShapeElement
             radius = height * Convert.ToSingle(element.Geometry.AdjustValues[0]) / 209999.98f;
             // The second adjustment value is a fraction of the height scaled by 100000, so 50000
             // puts the middle point halfway down.
-            middle = height * Convert.ToSingle(element.Geometry.AdjustValues[1]) / 100000f;
+            middle = element.Geometry.AdjustValues.Count > 1
+                ? height * Convert.ToSingle(element.Geometry.AdjustValues[1]) / 100000f
+                : (3 * height) / 6;
         }
         else
         {
