@@ -209,8 +209,8 @@ internal partial struct BranchRenderer
 
                     // Error amounts are turned into percentages of the same absolute sum so they
                     // scale like the point they hang on.
-                    minus = minus * 100d / absTotal;
-                    plus = plus * 100d / absTotal;
+                    minus = absTotal != 0d ? minus * 100d / absTotal : 0d;
+                    plus = absTotal != 0d ? plus * 100d / absTotal : 0d;
                     plusLength = (float)plus / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * rect.Height;
                     minusLength = (float)minus / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * rect.Height;
 
