@@ -33,7 +33,12 @@ internal class BufferedEntryStream : EntryStream, IDirectoryEntry
 		}
 		else
 		{
-			result = this.Owner().ReadData(this.Entry(), this.position, A_0, A_2);
+			byte[] target = A_1 == 0 ? A_0 : new byte[A_2];
+			result = this.Owner().ReadData(this.Entry(), this.position, target, A_2);
+			if (target != A_0 && result > 0)
+			{
+				System.Array.Copy(target, 0, A_0, A_1, result);
+			}
 		}
 		this.position += result;
 		return result;
