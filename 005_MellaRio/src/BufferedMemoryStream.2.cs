@@ -63,7 +63,12 @@ internal class BufferedMemoryStream : EntryStream2, IEntryStream
         }
         else
         {
-            res = GetStorage().ReadEntryBytes(GetEntry(), streamPosition, buffer, count);
+            byte[] target = offset == 0 ? buffer : new byte[count];
+            res = GetStorage().ReadEntryBytes(GetEntry(), streamPosition, target, count);
+            if (target != buffer && res > 0)
+            {
+                System.Array.Copy(target, 0, buffer, offset, res);
+            }
         }
 
         streamPosition += res;
