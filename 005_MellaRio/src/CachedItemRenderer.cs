@@ -57,6 +57,10 @@ internal partial class CachedItemRenderer : spr1460
                         object value = spr1460.__n5feceb66ffc86f38d952786c(ajma, obj, ajmb, ajlz);
                         arrayList.Add(value);
                     }
+                    else
+                    {
+                        arrayList.Add(null);
+                    }
                 }
             }
             finally
@@ -75,6 +79,11 @@ internal partial class CachedItemRenderer : spr1460
                 while (enumerator.MoveNext())
                 {
                     spr392 label = (spr392)enumerator.Current;
+                    if (arrayList[num] == null)
+                    {
+                        num--;
+                        continue;
+                    }
                     double num2 = (double)arrayList[num];
                     // Auto max and auto min rule types return -1, so no icon is drawn.
                     if (ajma.rxc() == spr3244.AutoMax || ajma.rxc() == spr3244.AutoMin)
