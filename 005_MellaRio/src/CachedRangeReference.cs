@@ -90,9 +90,9 @@ internal class CachedRangeReference
 				{
 					return;
 				}
-				// The upper bound adds columnOffset, which is still zero here for a freshly built
-				// cell.
-				data = ReadRow(rowList.wdd(index), owner.FirstColumn + firstColumn, owner.LastColumn + columnOffset, context);
+				// The upper bound is the chunk's own last column, offset from the range's first
+				// column.
+				data = ReadRow(rowList.wdd(index), owner.FirstColumn + firstColumn, owner.FirstColumn + lastColumn, context);
 				if (data != null)
 				{
 					rowOffset = firstRow;
@@ -105,7 +105,7 @@ internal class CachedRangeReference
 			if (lastColumn == firstColumn)
 			{
 				kind = 2;
-				data = ReadColumn(table.agqj(), owner.FirstColumn + columnOffset, owner.StartX + firstRow, owner.StartX + lastRow, context, lastRow - firstRow + 1);
+				data = ReadColumn(table.agqj(), owner.FirstColumn + firstColumn, owner.StartX + firstRow, owner.StartX + lastRow, context, lastRow - firstRow + 1);
 				if (data != null)
 				{
 					rowOffset = firstRow;
