@@ -41,14 +41,14 @@ internal class CalloutPolygonShape : ShapeElement
         float num12 = Math.Min(width, height);
         if (this.element.AdjustValues != null)
         {
-            if (this.element.AdjustValues.List.Count > 3)
+            if (this.element.AdjustValues.List.Count > 0)
             {
                 // [0] shaft thickness, [1] head half-width, [2] head length, [3] body width as a
                 // fraction of the total width.
                 num4 = num12 * (Convert.ToSingle(this.element.AdjustValues.List[0]) / 100000f);
-                num5 = num12 * Convert.ToSingle(this.element.AdjustValues.List[1]) / 100000f;
-                num6 = num12 * Convert.ToSingle(this.element.AdjustValues.List[2]) / 100000f;
-                num7 = width * Convert.ToSingle(this.element.AdjustValues.List[3]) / 100000f;
+                num5 = this.element.AdjustValues.List.Count > 1 ? num12 * Convert.ToSingle(this.element.AdjustValues.List[1]) / 100000f : num12 * 0.25f;
+                num6 = this.element.AdjustValues.List.Count > 2 ? num12 * Convert.ToSingle(this.element.AdjustValues.List[2]) / 100000f : num12 * 0.25f;
+                num7 = this.element.AdjustValues.List.Count > 3 ? width * Convert.ToSingle(this.element.AdjustValues.List[3]) / 100000f : width * 0.64616f;
             }
             else
             {
