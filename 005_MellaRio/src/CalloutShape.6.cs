@@ -536,9 +536,9 @@ internal class CalloutShape : ShapeBase
         }
 
         float flipOffsetX = 0f, flipOffsetY = 0f;
-        // The flip offset is taken only when flip info exists and reports no flip. In every other
+        // The flip offset is taken only when flip info exists and reports a flip. In every other
         // case both offsets stay 0, and the subtraction below changes nothing.
-        if (ShapeConfig.FlipInfo != null && ShapeConfig.FlipInfo.GetFlipType() == ShapeFlipType.None)
+        if (ShapeConfig.FlipInfo != null && ShapeConfig.FlipInfo.GetFlipType() != ShapeFlipType.None)
         {
             ShapeBase.GetFlipOffset(ShapeConfig, out flipOffsetX, out flipOffsetY);
         }
