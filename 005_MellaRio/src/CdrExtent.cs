@@ -45,7 +45,7 @@ internal class CdrExtent : ChartElement
 			class61_0.WriteByte(1);
 			class61_0.WriteByte(5);
 			class61_0.WriteScaledDouble(Cy.Value);
-			class61_0.GetTrimmedBuffer();
+			return class61_0.GetTrimmedBuffer();
 		}
 		return new byte[0];
 	}
