@@ -70,7 +70,7 @@ internal class CdrPoint : ChartElement
 			class61_0.WriteByte(1);
 			class61_0.WriteByte(5);
 			class61_0.WriteScaledDouble(Y.Value);
-			class61_0.GetTrimmedBuffer();
+			return class61_0.GetTrimmedBuffer();
 		}
 		return new byte[0];
 	}
