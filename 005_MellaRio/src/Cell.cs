@@ -231,7 +231,7 @@ internal class Cell
             context.short_1 = (short)(area.EndColumn - startColumn + 1);
             object key = context.method_33(context.int_0, context.short_0, context.int_2);
             AreaIterator cachedResult = context.method_39(key);
-            IRangeSet results = null;
+            IRangeSet results = (cachedResult != null) ? ((Class1873)cachedResult).interface127_0 : null;
             if (cachedResult == null)
             {
                 IGridRange node = resolver.method_1(source.method_7(), 0, -1, true);
@@ -609,7 +609,10 @@ internal class Cell
             CellUtil.smethod_8(((CellFormula)cellValue).byte_0, -1, -1, this);
             // The dependency index is updated a second time after the references have been
             // released.
-            worksheet.Workbook().method_34().class2251_0.method_3(this);
+            if (worksheet.Workbook().method_34().class2251_0 != null)
+            {
+                worksheet.Workbook().method_34().class2251_0.method_3(this);
+            }
             cellValue = null;
         }
         else
@@ -635,7 +638,7 @@ internal class Cell
             }
             // Both the local dependents and the workbook index are walked. A cell may appear in
             // only one of them.
-            if (GetDependents().Count > 0)
+            if (worksheet.Workbook().method_34().class2251_0 != null && GetDependents().Count > 0)
             {
                 foreach (Cell dependentCell in GetDependents())
                 {
@@ -4806,7 +4809,8 @@ internal class Cell
                         else
                         {
                             int overlap2 = position + oldValue.Length - run.method_2();
-                            run.method_5(run.method_2() + (newValue.Length - oldValue.Length) - overlap2);
+                            run.method_5(run.method_2() + (newValue.Length - oldValue.Length) + overlap2);
+                            run.method_4(run.method_3() - overlap2);
                         }
                     }
                     else
