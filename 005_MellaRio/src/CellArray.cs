@@ -103,7 +103,7 @@ internal class CellArray
         set
         {
             // The mask keeps the value out of bit 0x0400, so setting Level never changes Active.
-            this.LevelValue |= (ushort)((value) & 0x03FF);
+            this.LevelValue = (ushort)((this.LevelValue & 0xFC00) | ((value) & 0x03FF));
         }
     }
     internal byte Kind
@@ -115,19 +115,19 @@ internal class CellArray
         }
         set
         {
-            this.PackedBits |= (ushort)(value);
+            this.PackedBits = (ushort)((this.PackedBits & 0xFFF0) | ((value) & 0x000F));
         }
     }
     internal byte Extra
     {
         get
         {
-            return (byte)((PackedBits) & 0xFFC0);
+            return (byte)(((PackedBits) & 0xFFC0) >> 6);
         }
         set
         {
             // Extra is stored starting at bit 6 of PackedBits.
-            this.PackedBits |= (ushort)(value << 6);
+            this.PackedBits = (ushort)((this.PackedBits & 0x003F) | ((value << 6) & 0xFFC0));
         }
     }
     internal bool Active
