@@ -175,7 +175,7 @@ internal partial class CellBlock3
 			int column = 0;
 			A_1.ten().ReadFormulaPosition(Data, out line, out column);
 			Cell4 cell = A_0.agqt(line, column);
-			if (cell != null)
+			if (cell != null && cell.Binding() != null)
 			{
 				ShapeRecord expression = cell.Binding();
 				byte[] array = expression.Data();
