@@ -17,7 +17,7 @@ internal class CellCursor
         {
             return true;
         }
-        if (this.index > book.teu().Count)
+        if (this.index >= book.teu().Count)
         {
             return true;
         }
