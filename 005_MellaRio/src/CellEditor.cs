@@ -153,7 +153,7 @@ partial class CellEditor
                             {
                                 //临时字符
                                 string formula3 = formula2.ToUpper();
-                                if (formula3.IndexOf(formula1) != -1)
+                                if (formula1.Length > 0 && formula3.IndexOf(formula1) != -1)
                                 {
                                     StringBuilder Builder = new StringBuilder();
                                     int cur = 0;
@@ -507,7 +507,7 @@ partial class CellEditor
         }
         else
         {
-            rows = 65535;
+            rows = Math.Min(dtc.Rows.Count, 65535);
         }
         if (dtc.Columns.Count + c <= 255)
         {
@@ -515,7 +515,7 @@ partial class CellEditor
         }
         else
         {
-            cols = 255;
+            cols = Math.Min(dtc.Columns.Count, 255);
         }
 
         Worksheet3 Sheet = target.GetWorksheet();
