@@ -1093,6 +1093,7 @@ internal class CellFormat2
 		heightTwips = 240;
 		// A new palette instance replaces the old one rather than clearing it in place.
 		palette = new ColorPalette();
+		formatSettings.SetPalette(new PaletteAdapter(palette));
 		isDefault = false;
 		hasColor = false;
 		colorIndex = 0;
