@@ -275,7 +275,7 @@ internal partial class CellGrid : IEnumerable
 
     public int ImportDataView(DataView dataView, int firstRow, int firstColumn)
     {
-        return this.ImportDataView(dataView, firstRow, firstColumn, 0xffff, 0xff);
+        return this.ImportDataView(dataView, firstRow, firstColumn, 0xfffff, 0xff);
     }
 
     public int ImportDataView(DataView dataView, int firstRow, int firstColumn, bool keepFormat)
