@@ -33,6 +33,12 @@ internal class CellGroup : Expression2
 		this.useDefaults = useDefaults;
 	}
 
+	private CellGroup(FunctionCache source, CellContext2 cellContext, BindResult[] values, bool useDefaults, bool isUniform)
+		: this(source, cellContext, values, useDefaults)
+	{
+		this.isUniform = isUniform;
+	}
+
 	private static BindResult[] BindArguments(ParenthesizedList list, CellContext2 context, ElementDescriptor descriptor)
 	{
 		FunctionCache function = list.GetSource();
@@ -131,7 +137,7 @@ internal class CellGroup : Expression2
 					array[i] = arguments[i].SelectRow(index);
 				}
 			}
-			return new CellGroup(sourceSheet, context, array, useDefaults);
+			return new CellGroup(sourceSheet, context, array, useDefaults, isUniform);
 		}
 		return this;
 	}
@@ -148,7 +154,7 @@ internal class CellGroup : Expression2
 					array[i] = arguments[i].SelectColumn(index);
 				}
 			}
-			return new CellGroup(sourceSheet, context, array, useDefaults);
+			return new CellGroup(sourceSheet, context, array, useDefaults, isUniform);
 		}
 		return this;
 	}
