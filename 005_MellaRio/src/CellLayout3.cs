@@ -353,7 +353,7 @@ internal class CellLayout3
                     row = sheet.agoy().wbs(index, true, false);
                     if (row == null || row.akco() == 0)
                     {
-                        nextRow = row.akbo;
+                        nextRow = index;
                         break;
                     }
                     blockLast = index;
@@ -362,6 +362,7 @@ internal class CellLayout3
                 if (blockLast == bounds.aedg)
                 {
                     blockFirst = blockLast = -1;
+                    rows.Clear();
                     index = start;
                     while (index < bounds.aedg)
                     {
