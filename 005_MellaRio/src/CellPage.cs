@@ -433,6 +433,7 @@ internal class CellPage
 			{
 				break;
 			}
+			Data[offset + position] = 0;
 			if (bytes.Length != text.Length)
 			{
 				Data[offset + position] = 1;
