@@ -2744,9 +2744,9 @@ internal class CellPainter
     {
         float size = Math.Max(1f, (float)Math.Round((double)(fragment.class2356_0.method_42() * (float)scaleFactors[0]), 0));
         System.Drawing.Color foreColor = System.Drawing.Color.FromArgb(255, fragment.class2356_0.method_49());
-        // Font style bits: 1 bold, 2 italic and 8 for method_17, plus Strikeout when method_30 is
+        // Font style bits: 1 bold, 2 italic and 8 for method_17, plus Underline when method_30 is
         // not const_0, matching System.Drawing.FontStyle.
-        System.Drawing.FontStyle fontStyle = (System.Drawing.FontStyle)(((fragment.class2356_0.method_10() ? 1 : 0) | (fragment.class2356_0.method_8() ? 2 : 0) | (fragment.class2356_0.method_17() ? 8 : 0) | (int)(((fragment.class2356_0.method_30() != CellValueType.const_0) ? System.Drawing.FontStyle.Strikeout : System.Drawing.FontStyle.Regular))));
+        System.Drawing.FontStyle fontStyle = (System.Drawing.FontStyle)(((fragment.class2356_0.method_10() ? 1 : 0) | (fragment.class2356_0.method_8() ? 2 : 0) | (fragment.class2356_0.method_17() ? 8 : 0) | (int)(((fragment.class2356_0.method_30() != CellValueType.const_0) ? System.Drawing.FontStyle.Underline : System.Drawing.FontStyle.Regular))));
         FontFactory2 font = FontFactory2.smethod_2(fragment.class2356_0.method_34(), size, fontStyle);
         spr䟔 text = new spr䟔(font.method_13(), foreColor, new System.Drawing.PointF(originX, originY + cellHeight - font.method_10()), fragment.string_0, fragment.class2356_0.method_24(), fragment.class2356_0.method_26());
         textGroup = new spr䟎();
@@ -2866,14 +2866,14 @@ internal class CellPainter
         fragment.class2356_0 = font;
         float size = (float)Math.Max(1, (int)Math.Round((double)(fragment.class2356_0.method_42() * (float)scaleFactors[0]), 0));
 
-        System.Drawing.FontStyle fontStyle = (System.Drawing.FontStyle)(((fragment.class2356_0.method_10() ? 1 : 0) | (fragment.class2356_0.method_8() ? 2 : 0) | (fragment.class2356_0.method_17() ? 8 : 0) | (int)(((fragment.class2356_0.method_30() != CellValueType.const_0) ? System.Drawing.FontStyle.Strikeout : System.Drawing.FontStyle.Regular))));
+        System.Drawing.FontStyle fontStyle = (System.Drawing.FontStyle)(((fragment.class2356_0.method_10() ? 1 : 0) | (fragment.class2356_0.method_8() ? 2 : 0) | (fragment.class2356_0.method_17() ? 8 : 0) | (int)(((fragment.class2356_0.method_30() != CellValueType.const_0) ? System.Drawing.FontStyle.Underline : System.Drawing.FontStyle.Regular))));
         return new spr䟔(FontFactory2.smethod_2(fragment.class2356_0.method_34(), size, fontStyle).method_13(), System.Drawing.Color.Black, new System.Drawing.PointF(0f, 0f), fragment.string_0, fragment.class2356_0.method_24(), fragment.class2356_0.method_26()).ᜍ();
     }
 
     public System.Drawing.SizeF MeasureFragment(CellFragment fragment)
     {
         float size = (float)Math.Max(1, (int)Math.Round((double)(fragment.class2356_0.method_42() * (float)scaleFactors[0]), 0));
-        System.Drawing.FontStyle fontStyle = (System.Drawing.FontStyle)(((fragment.class2356_0.method_10() ? 1 : 0) | (fragment.class2356_0.method_8() ? 2 : 0) | (fragment.class2356_0.method_17() ? 8 : 0) | (int)(((fragment.class2356_0.method_30() != CellValueType.const_0) ? System.Drawing.FontStyle.Strikeout : System.Drawing.FontStyle.Regular))));
+        System.Drawing.FontStyle fontStyle = (System.Drawing.FontStyle)(((fragment.class2356_0.method_10() ? 1 : 0) | (fragment.class2356_0.method_8() ? 2 : 0) | (fragment.class2356_0.method_17() ? 8 : 0) | (int)(((fragment.class2356_0.method_30() != CellValueType.const_0) ? System.Drawing.FontStyle.Underline : System.Drawing.FontStyle.Regular))));
         return new spr䟔(FontFactory2.smethod_2(fragment.class2356_0.method_34(), size, fontStyle).method_13(), System.Drawing.Color.Black, new System.Drawing.PointF(0f, 0f), fragment.string_0, fragment.class2356_0.method_24(), fragment.class2356_0.method_26()).ᜍ();
     }
 
