@@ -69,7 +69,7 @@ internal class CellPart18 : ShapeBase
 				if (((ShapeParameter)ShapeHost.ausc.agss[0]).xzf() == 327)
 				{
 					num5 = System.Convert.ToInt32(((ShapeParameter)ShapeHost.ausc.agss[0]).xze());
-					num6 = 2100;
+					num6 = 2900;
 				}
 				else if (((ShapeParameter)ShapeHost.ausc.agss[0]).xzf() == 328)
 				{
@@ -86,7 +86,7 @@ internal class CellPart18 : ShapeBase
 				else if (((ShapeParameter)ShapeHost.ausc.agss[0]).xzf() == 327 && ((ShapeParameter)ShapeHost.ausc.agss[1]).xzf() == 329)
 				{
 					num5 = System.Convert.ToInt32(((ShapeParameter)ShapeHost.ausc.agss[0]).xze());
-					num6 = 2100;
+					num6 = 2900;
 				}
 				else if (((ShapeParameter)ShapeHost.ausc.agss[0]).xzf() == 328 && ((ShapeParameter)ShapeHost.ausc.agss[1]).xzf() == 329)
 				{
@@ -97,7 +97,7 @@ internal class CellPart18 : ShapeBase
 			// More than two parameters are ignored in favour of the defaults.
 			default:
 				num5 = 15100;
-				num6 = 2100;
+				num6 = 2900;
 				break;
 			}
 			// Any parameter list that matches no branch leaves both values at 0, so the shape then
