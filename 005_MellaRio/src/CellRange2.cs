@@ -417,7 +417,7 @@ internal class CellRange2
 	/// </summary>
 	public void ApplyFormat(CellFormat5 format, StyleOptions options)
 	{
-		if (format.method_14() == null)
+		if (format != null && format.method_14() == null)
 		{
 			format.method_15(worksheet.Workbook());
 		}
