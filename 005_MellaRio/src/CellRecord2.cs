@@ -215,7 +215,7 @@ internal class CellRecord2
 		bool notEncoded = this.ValueTokens == null;
 		if (notEncoded)
 		{
-			this.set_Text(value.ToString());
+			this.set_Text((value == null) ? null : value.ToString());
 		}
 		else
 		{
@@ -245,7 +245,7 @@ internal class CellRecord2
 		bool notEncoded = this.AlternateTokens == null;
 		if (notEncoded)
 		{
-			this.set_AlternateText(value.ToString());
+			this.set_AlternateText((value == null) ? null : value.ToString());
 		}
 		else
 		{
@@ -1070,7 +1070,7 @@ internal class CellRecord2
 									CellArea2 shifted = default(CellArea2);
 									shifted.StartRow = range.StartRow;
 									shifted.EndRow = area.EndRow;
-									shifted.StartColumn = range.StartColumn + offset;
+									shifted.StartColumn = area.StartColumn + offset;
 									bool fits = range.EndColumn + offset < 16383;
 									if (fits)
 									{
@@ -1083,7 +1083,7 @@ internal class CellRecord2
 									i++;
 									this.get_Ranges().Insert(i, shifted);
 									CellArea2 lower = default(CellArea2);
-									lower.StartRow = area.StartRow + 1;
+									lower.StartRow = area.EndRow + 1;
 									lower.EndRow = range.EndRow;
 									lower.StartColumn = range.StartColumn;
 									lower.EndColumn = range.EndColumn;
