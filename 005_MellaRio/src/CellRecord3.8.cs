@@ -32,6 +32,7 @@ internal partial class CellRecord3 {
         // attaches that clone.
         AddressValidator.CopyStyle(source.CloneLoaded(), style, options);
         this.AttachRecord(style);
+        shift = source.HasCellData();
         break;
       case ChangeKind.Formats:
         // Inside one book the style index is reused; across books the style record itself is
@@ -65,7 +66,7 @@ internal partial class CellRecord3 {
         this.AttachRecord(style);
         break;
       }
-      // Only the Formulas and FormulasAndNumberFormats kinds set shift; other kinds return here.
+      // Only the Formulas, FormulasAndFormats and FormulasAndNumberFormats kinds set shift; other kinds return here.
       if (!shift || !this.HasCellData())
         return;
       // A copy onto the same row and column needs no reference shift.
