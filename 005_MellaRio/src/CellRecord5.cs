@@ -175,7 +175,7 @@ internal partial class CellRecord5
 
 		worksheet.lof().afoo();
 
-		if (paramFormattingRunsInfo.acak || (worksheet.loe()==bbdi.worksheet.loe()))
+		if ((paramFormattingRunsInfo != null && paramFormattingRunsInfo.acak) || (worksheet.loe()==bbdi.worksheet.loe()))
 		{
 			handle=bbdi.handle;
 			return;
@@ -183,7 +183,7 @@ internal partial class CellRecord5
 
 		// acal maps a source handle to its handle here, so each foreign style is added to this
 		// workbook only once.
-		if (paramFormattingRunsInfo.acal[bbdi.handle]!=null)
+		if (paramFormattingRunsInfo != null && paramFormattingRunsInfo.acal[bbdi.handle]!=null)
 		{
 			handle = (int)paramFormattingRunsInfo.acal[bbdi.handle];
 			return;
@@ -197,7 +197,8 @@ internal partial class CellRecord5
 		else
 			handle=-1;
 
-		paramFormattingRunsInfo.acal.Add(i, handle);
+		if (paramFormattingRunsInfo != null)
+			paramFormattingRunsInfo.acal.Add(i, handle);
 	}
 
 	internal bool IsEquivalentTo(CellRecord5 bbdi)
