@@ -160,7 +160,7 @@ internal class CellRecordCollection : CollectionBase
 							}
 						}
 					}
-					if (range.FirstColumn == range.LastColumn)
+					if (range.FirstColumn == range.LastColumn && targetColumn == range.FirstColumn)
 					{
 						if (targetRow == range.FirstRow - 1)
 						{
