@@ -305,7 +305,7 @@ internal partial class CellReferenceParser {
 							// gives 8.
 							row = book.RowIndex + (negative ? -number : number);
 						}
-						if (row > book.GetMaxRowIndex())
+						if (row < 0 || row > book.GetMaxRowIndex())
 						{
 							return null;
 						}
@@ -354,7 +354,7 @@ internal partial class CellReferenceParser {
 				{
 					column = book.ColumnIndex + (negative ? -number : number);
 				}
-				if (column > book.GetMaxColumnIndex())
+				if (column < 0 || column > book.GetMaxColumnIndex())
 				{
 					return null;
 				}
@@ -375,7 +375,7 @@ internal partial class CellReferenceParser {
 				{
 					row = book.RowIndex + (negative ? -number : number);
 				}
-				if (row > book.GetMaxRowIndex())
+				if (row < 0 || row > book.GetMaxRowIndex())
 				{
 					return null;
 				}
