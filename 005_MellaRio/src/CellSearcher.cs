@@ -22,7 +22,10 @@ internal class CellSearcher
     this.workbook = workbook;
     // A null options falls back to the defaults, case-sensitive and whole-cell.
     if (options == null)
+    {
       this.options = new FindOptions();
+      this.options.set_MatchCase(true);
+    }
     else
       this.options = options;
   }
@@ -130,7 +133,7 @@ internal class CellSearcher
               // original, so unmatched text keeps its case. Searching "abcABC" for b with x gives
               // "axcAxC". Indexes line up only while ToUpper keeps the length.
               string str = text.ToUpper();
-              if (str.IndexOf(searchText) != -1)
+              if (searchText.Length != 0 && str.IndexOf(searchText) != -1)
               {
                 StringBuilder stringBuilder = new StringBuilder();
                 int startIndex = 0;
