@@ -44,11 +44,11 @@ internal partial class CellState
 		{
 			ApplyStyle(format, FontStyle3.SecondRowStripe);
 		}
-		if (row == ColumnCount)
+		if (column == ColumnCount)
 		{
 			ApplyStyle(format, FontStyle3.FirstColumnStripe);
 		}
-		if (row == ColumnCount + 1)
+		if (column == ColumnCount + 1)
 		{
 			ApplyStyle(format, FontStyle3.SecondColumnStripe);
 		}
