@@ -293,8 +293,8 @@ internal partial class CellStyleWriter : CellContent {
 
 	/// <summary>
 	/// gtg indexes items, gth a point entry in the container's list, 65535 meaning none. An
-	/// out-of-range gtg returns early. An item with apij other than 0 or 1 returns; a null item
-	/// leaves attributes null.
+	/// out-of-range gtg returns early. An item with apij other than 0 or 1 returns, and so does a
+	/// null item.
 	/// </summary>
 	internal void WriteFormulaTo(SheetContext sheet, ArrayList items, ArrayList borders) {
 		TokenKind2 kind = sheet.qti();
@@ -306,6 +306,8 @@ internal partial class CellStyleWriter : CellContent {
 			return;
 
 		CellItem2 item = (CellItem2) items[GetOrCreateBorder().gtg];
+		if (item == null)
+			return;
 		if (item != null) {
 			if (item.apij == 0) {
 				CellContainer container = (CellContainer) item.apii;
