@@ -132,7 +132,8 @@ internal partial class CellTextLayout : DrawableBase
   }
 
   /// <summary>
-  /// Modifies the image in place by drawing it onto itself and returns the same instance.
+  /// Modifies the image in place by drawing it onto itself and returns the same instance; an
+  /// indexed image is first copied to a new bitmap, and that copy is returned.
   /// </summary>
   private Image ApplyBrightness(Image image, double brightness)
   {
@@ -151,6 +152,8 @@ internal partial class CellTextLayout : DrawableBase
     ColorMatrix colorMatrix = new ColorMatrix(newColorMatrix);
     ImageAttributes imageAttr = new ImageAttributes();
     imageAttr.SetColorMatrix(colorMatrix);
+    if ((image.PixelFormat & PixelFormat.Indexed) != 0)
+      image = (Image) new Bitmap(image);
     Graphics graphics = Graphics.FromImage(image);
     try
     {
@@ -165,7 +168,8 @@ internal partial class CellTextLayout : DrawableBase
   }
 
   /// <summary>
-  /// Modifies the image in place; the channel scale is contrast/1000/20, and the offset (1-a)/2
+  /// Modifies the image in place (an indexed image is first copied to a new bitmap, which is
+  /// returned); the channel scale is contrast/1000/20, and the offset (1-a)/2
   /// keeps mid-grey at 0.5, so 20000 gives a=1 and no change.
   /// </summary>
   private Image ApplyContrast(Image image, double contrast)
@@ -185,6 +189,8 @@ internal partial class CellTextLayout : DrawableBase
     ColorMatrix colorMatrix = new ColorMatrix(newColorMatrix);
     ImageAttributes imageAttr = new ImageAttributes();
     imageAttr.SetColorMatrix(colorMatrix);
+    if ((image.PixelFormat & PixelFormat.Indexed) != 0)
+      image = (Image) new Bitmap(image);
     Graphics graphics = Graphics.FromImage(image);
     try
     {
