@@ -21,8 +21,8 @@ internal partial struct CellTextRenderer
         LabelStyle style = cell.__ne7f6c011776e8db7cd330b54();
         CellFormat3 format = area.akbe().omn(0);
         DataPoint point = format.afvv().hhe(0);
-        string numberFormat = point.__n4523540f1504cd17100c4835();
-        bool linkedToSource = point.__n4ec9599fc203d176a301536c();
+        string numberFormat = point != null ? point.__n4523540f1504cd17100c4835() : null;
+        bool linkedToSource = point != null && point.__n4ec9599fc203d176a301536c();
         bool useSourceFormat = style.__n4e07408562bedb8b60ce05c1() && point != null;
 
         float left;
