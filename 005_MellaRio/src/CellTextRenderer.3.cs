@@ -108,6 +108,6 @@ internal partial struct CellTextRenderer
 			}
 			num += num3;
 		}
-		while (start <= num && num <= end);
+		while (num3 != 0f && start <= num && num <= end);
 	}
 }
