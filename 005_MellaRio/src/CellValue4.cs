@@ -446,20 +446,21 @@ internal class CellValue4
 	}
 
 	/// <summary>
-	/// Value-level test. Top-N and icon conditions always pass here, as does a condition with no
-	/// kind.
+	/// Value-level test. Colour, top-N and icon conditions always pass here, as does a condition
+	/// with no kind.
 	/// </summary>
 	internal bool Matches(object value)
 	{
 		switch (Kind)
 		{
-		case CellDataType2.ColorFilter:
 		case CellDataType2.DynamicFilter:
 			return ((ItemList)data).Matches(value, context.GetEngine().GetWorksheet().GetRows().GetWorkbook().GetSettings().GetCulture());
 		case CellDataType2.CustomFilter:
 			return ((ExpressionList)data).Matches(value, context.GetEngine().GetWorksheet().GetRows().GetWorkbook().GetSettings().GetCulture());
 		case CellDataType2.ValueFilter:
 			return ((ElementCollection)data).ContainsValue(value);
+		case CellDataType2.ColorFilter:
+			return true;
 		case CellDataType2.Top10Filter:
 			return true;
 		case CellDataType2.IconFilter:
