@@ -117,7 +117,7 @@ internal partial class CellValue7
 		{
 			if (fill.bbfa == BitFormat.Pattern)
 			{
-				fill.bbfi.abbz = value;
+				fill.bbfi.abca = value;
 			}
 		}
 	}
