@@ -66,11 +66,10 @@ internal class ChamferedShape : ShapePainter2 {
       gp.AddLine(pts[5], pts[0]);
     } else {
       // Adjustment values are in 1/100000 of the shorter side, so 50000 on a 100 by 60 box gives a
-      // cut of 30. The read of mmn[1] assumes the list holds at least two entries when it is not
-      // empty.
+      // cut of 30. When the list holds only one entry, cornerB stays 0.
       if (ShapeData.armr.mmn.Count > 0) {
         cornerA = Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(ShapeData.armr.mmn[0]) / 100000;
-        cornerB = Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(ShapeData.armr.mmn[1]) / 100000;
+        cornerB = ShapeData.armr.mmn.Count > 1 ? Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(ShapeData.armr.mmn[1]) / 100000 : 0f;
       } else {
         cornerA = 0f;
         cornerB = 0f;
