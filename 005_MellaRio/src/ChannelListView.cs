@@ -20,9 +20,9 @@ class ChannelListView
     {
         Workbook4 workbook = controller.aqbq().aqba().afqr();
         Workbook2 book = workbook.lfl();
-        // An index beyond the list's range accepts every cell. The test allows Count itself, which
-        // is one past the last position.
-        if (currentIndex < 0 || currentIndex > book.stf().Count)
+        // An index beyond the list's range accepts every cell. Count itself is one past the last
+        // position, so it counts as beyond the range.
+        if (currentIndex < 0 || currentIndex >= book.stf().Count)
         {
             return true;
         }
