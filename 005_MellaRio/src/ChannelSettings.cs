@@ -186,12 +186,12 @@ class ChannelSettings
 		if ((int)id % 2 == 1)
 		{
 			num = Right - Left;
-			value = (int)(value * num / 100000f + 0.5);
+			value = (int)((double)value * num / 100000f + 0.5);
 		}
 		else
 		{
 			num = Bottom - Top;
-			value = (int)(value * num / 100000f + 0.5);
+			value = (int)((double)value * num / 100000f + 0.5);
 		}
 
 		Writer.azdx((ushort)id, CommandKind.None, value);
