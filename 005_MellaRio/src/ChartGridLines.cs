@@ -166,7 +166,7 @@ internal class ChartGridLines : ICloneable, IShapeStyle
 			}
 			if (((IShapeStyle)this).FillType == FontWeight2.Value3)
 			{
-				if (!GetFill().IsEquivalentTo(other.GetFill()))
+				if (!((FillFormat4)((IShapeStyle)this).Gradient).IsEquivalentTo((FillFormat4)((IShapeStyle)other).Gradient))
 				{
 					return false;
 				}
