@@ -487,11 +487,10 @@ internal partial struct ChartLabelLayout
             int newHeight = TableRenderer.MeasureHeight(graphics, chart.ahbv(), bounds);
             if (newHeight > chart.ahbv().aylo())
             {
-                chart.ahbv().__n6b86b273ff34fce19d6b804e(newHeight);
-                // The stored height aylo has already been overwritten with newHeight on the
-                // previous line. The growth computed here is therefore measured against the
-                // updated value.
+                // The growth is measured against the stored height aylo before it is updated
+                // with newHeight.
                 int growth = newHeight - chart.ahbv().aylo();
+                chart.ahbv().__n6b86b273ff34fce19d6b804e(newHeight);
                 chart.ahbv().ayky.Height += growth;
                 ComputeLabelCorners(chart);
 
