@@ -104,10 +104,10 @@ internal partial struct ChartLayout
 			if (!categoryAxis.__n5feceb66ffc86f38d952786c() && !model.__ne29c9c180c6279b0b02abd6a())
 			{
 				// Tick-mark placement centres each bar group on its tick, so the bar shifts back
-				// by half a slot. This branch never adds bounds.X.
+				// by half a slot. The plot-area offset or mirroring is applied afterwards.
 				left -= (float)(slotWidth / 2.0);
 			}
-			else if (categoryAxis.__n73475cb40a568e8da8a045ce())
+			if (categoryAxis.__n73475cb40a568e8da8a045ce())
 			{
 				// When the category axis is reversed, the bar is mirrored from the right edge of
 				// the plot area.
