@@ -85,12 +85,14 @@ internal partial struct ChartLayout {
             }
 
             ArrayList points = new ArrayList();
+            ArrayList alignedPoints = new ArrayList();
             for (int pointIndex = 0; pointIndex < categoryCount; pointIndex++) {
                 DataPoint2 point = current.GetPoints().GetPoint(pointIndex);
                 if (point == null || point.IsEmpty()) {
                     // A null placeholder keeps list positions aligned with category indexes. The
                     // high-low and up/down pass reads points by index.
                     points.Add(null);
+                    alignedPoints.Add(null);
                     if (current.Equals(series)) {
                         seriesPoints.Add(null);
                     }
@@ -167,6 +169,7 @@ internal partial struct ChartLayout {
                 }
 
                 PointF location = new PointF(x, y);
+                alignedPoints.Add(location);
                 // Points are kept ordered by X so the path is drawn left to right in screen order.
                 if (points.Count != 0) {
                     InsertSorted(location, points, categoryAxis.IsReversed());
@@ -193,7 +196,7 @@ internal partial struct ChartLayout {
             if (current.Equals(series) && points.Count > 1) {
                 RenderPath(context, series, points, bounds);
             }
-            pointLists.Add(points);
+            pointLists.Add(alignedPoints);
         }
 
         // For each category, all series in the group are combined. lowY holds the largest screen Y
