@@ -172,10 +172,10 @@ internal partial struct ChartLayout
                 {
                     continue;
                 }
-                // Unlike the category variant, every series here is scaled from the raw value and
-                // total with no minimum offset. This assumes the value axis starts at zero.
-                float length = (float)value / (float)(yDataRange.__nb17ef6d19c7a5b1ee83b907c() - yDataRange.__nf5ca38f748a1d6eaf726b8a4()) * model.ahcd().hlw();
-                float end = (float)total / (float)(yDataRange.__nb17ef6d19c7a5b1ee83b907c() - yDataRange.__nf5ca38f748a1d6eaf726b8a4()) * model.ahcd().hlw();
+                // As in the category variant, only the first series and the total are measured
+                // from the axis minimum.
+                float length = (float)(value - (k == 0 ? yDataRange.__nf5ca38f748a1d6eaf726b8a4() : 0d)) / (float)(yDataRange.__nb17ef6d19c7a5b1ee83b907c() - yDataRange.__nf5ca38f748a1d6eaf726b8a4()) * model.ahcd().hlw();
+                float end = (float)(total - yDataRange.__nf5ca38f748a1d6eaf726b8a4()) / (float)(yDataRange.__nb17ef6d19c7a5b1ee83b907c() - yDataRange.__nf5ca38f748a1d6eaf726b8a4()) * model.ahcd().hlw();
                 float start;
                 if (yDataRange.__n44cb730c420480a0477b505a())
                 {
