@@ -218,8 +218,8 @@ internal partial struct ChartLayout2 {
 						}
 						// Error bar amounts are turned into percentages of the same category total
 						// as the point.
-						minusValue=minusValue*100d/totalValue;
-						plusValue=plusValue*100d/totalValue;
+						minusValue= totalValue!=0 ? minusValue*100d/totalValue : 0;
+						plusValue= totalValue!=0 ? plusValue*100d/totalValue : 0;
 						plusLength=(float)plusValue/
 							(float)(valueAxis.GetMaximum()-valueAxis.GetMinimum())*plotArea.Height;
 						minusLength=(float)minusValue/
@@ -332,13 +332,12 @@ internal partial struct ChartLayout2 {
 					}
 					hasRange=true;
 				}
-				// Open comes from the first collected row and close from the row equal to
-				// seriesCount-1.
+				// Open comes from the first collected row and close from the last collected row.
 				if(seriesRow==0)
 				{
 					openY=pt.Y;
 					hasOpen=true;
-				}else if(seriesRow==seriesCount-1)
+				}else if(seriesRow==seriesPoints.Count-1)
 				{
 					closeY=pt.Y;
 					hasClose=true;
