@@ -113,11 +113,17 @@ internal partial struct ChartLayout2
             int categoryIndex = chart.GetRotation() <= 180 ? category : categoriesCount - 1 - category;
             // Each flattened category must print as an integer date serial. Any other value makes
             // int.Parse throw.
-            int date = int.Parse(categories[categoryIndex].ToString());
+            int date = int.Parse(categories[categoryAxis.IsReversed() ? categoriesCount - 1 - categoryIndex : categoryIndex].ToString());
             // The date is truncated to the base unit first, so dates within the same unit share
             // one slot.
             date = ChartRenderer4.TruncateDatePart(baseUnit, date, chart.IsDate1904());
             int dateOffset = ChartRenderer4.GetDateDifference(baseUnit, date, (int)categoryAxis.GetMinimum(), chart.IsDate1904());
+            if (categoryAxis.IsReversed())
+            {
+                // A reversed axis reads the mirrored point's date and mirrors its slot over the
+                // number of date slots.
+                dateOffset = categoryCount - 1 - dateOffset;
+            }
             float categoryStart = (float)(categorySize * dateOffset);
             categoryStart += plotArea.GetStart() + gap / 2f;
             IList visibleSeries = seriesCollection.GetVisibleSeries();
@@ -295,9 +301,13 @@ internal partial struct ChartLayout2
             // A rotation above 180 only reverses the order in which categories are visited.
             // Positions come from the dates.
             int categoryIndex = chart.GetRotation() <= 180 ? category : categoriesCount - 1 - category;
-            int date = int.Parse(categories[categoryIndex].ToString());
+            int date = int.Parse(categories[categoryAxis.IsReversed() ? categoriesCount - 1 - categoryIndex : categoryIndex].ToString());
             date = ChartRenderer4.TruncateDatePart(baseUnit, date, chart.IsDate1904());
             int dateOffset = ChartRenderer4.GetDateDifference(baseUnit, date, (int)categoryAxis.GetMinimum(), chart.IsDate1904());
+            if (categoryAxis.IsReversed())
+            {
+                dateOffset = categoryCount - 1 - dateOffset;
+            }
             float categoryOffset = (float)(categorySize * dateOffset);
             float position = plotArea.GetStart() + gap / 2f + categoryOffset;
             ArrayList stack = new ArrayList();
