@@ -358,7 +358,7 @@ internal partial struct ChartLayout2
 						pointIndex = categoryCount - 1 - position;
 					}
 					DataPoint3 point = points.GetAt(pointIndex);
-					if (point == null || point.IsEmpty())
+					if (point == null || point.IsEmpty() || point.IsHidden())
 					{
 						continue;
 					}
