@@ -586,9 +586,9 @@ internal partial struct ChartLayout2
             // When both ends are automatic and one of them is zero, the ticks are built from that
             // zero end. Otherwise they are built from zero outward in both directions.
             if (bottom == 0d)
-                return 1;
+                return 2;
 
-            return top == 0d ? 2 : 3;
+            return top == 0d ? 1 : 3;
         }
 
         // When only the minimum floats, the ticks are built down from the fixed top. When only the
