@@ -111,7 +111,7 @@ internal partial struct ChartLayout3
 			double value = point.GetValue();
 			// dx is the signed distance from the crossing value to the point, scaled to the plot
 			// width; its sign tells which side of the axis the bar grows toward.
-			float dx = (float)(valAxisCrossValue - value) / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * rect.Width;
+			float dx = (float)(valAxisCrossValue - value) / (float)(maxValue - minValue) * rect.Width;
 			bool isZero = false;
 			if (dx == 0f)
 				isZero = true;
@@ -147,7 +147,7 @@ internal partial struct ChartLayout3
 				}
 
 				// Error bar lengths use the log-converted range when the axis is logarithmic,
-				// while dx uses the raw maximum and minimum.
+				// as dx does.
 				plusLength = (float)plus / (float)(maxValue - minValue) * rect.Width;
 				minusLength = (float)minus / (float)(maxValue - minValue) * rect.Width;
 
