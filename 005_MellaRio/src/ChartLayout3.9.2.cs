@@ -229,7 +229,7 @@ internal partial struct ChartLayout3
 		{
 			colorModel.Fill(nearPath, 0f);
 			lineFormat.Draw(nearPath);
-			AnchorCalculator.Locate(context, dataPoint, nearMaxKey, nearMinKey, farPoints);
+			AnchorCalculator.Locate(context, dataPoint, farMaxKey, farMinKey, farPoints);
 		}
 		else
 		{
