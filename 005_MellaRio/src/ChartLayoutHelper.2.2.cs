@@ -213,15 +213,19 @@ internal partial struct ChartLayoutHelper
         {
             int passes = 2;
             Rectangle original = sprự.ᜁ(bounds);
-            // Each pass rebuilds bounds from the copy taken before the loop, so shrinks never pile
-            // up across passes. Only the offset carries over, rescaled to the width the last pass
-            // left behind.
+            var originalRbl = source.rbl;
+            var originalRbn = source.rbn;
+            // Each pass rebuilds bounds and the source margins from the copies taken before the
+            // loop, so shrinks never pile up across passes. Only the offset carries over, rescaled
+            // to the width the last pass left behind.
             while (passes > 0)
             {
                 bounds = new Rectangle(original.X, original.Y, original.Width, original.Height);
                 // Overflow is how far the padded label overhangs the space between the plot edge
                 // and the crossing point. It is positive only when the label does not fit on that
                 // side.
+                source.rbl = originalRbl;
+                source.rbn = originalRbn;
                 int overflow = (int)(paddedSize.Width - offset);
                 if (overflow > 0)
                 {
@@ -239,11 +243,11 @@ internal partial struct ChartLayoutHelper
                             bounds.Width -= overflow;
                         }
                     }
-                    else if (passes == 2 && axis.ᜐ())
+                    else if (axis.ᜐ())
                     {
                         source.rbn += overflow;
                     }
-                    else if (passes == 2)
+                    else
                     {
                         source.rbl -= overflow;
                         source.rbn += overflow;
@@ -260,9 +264,13 @@ internal partial struct ChartLayoutHelper
         {
             int passes = 2;
             Rectangle original = sprự.ᜁ(bounds);
+            var originalRbm = source.rbm;
+            var originalRbo = source.rbo;
             while (passes > 0)
             {
                 bounds = new Rectangle(original.X, original.Y, original.Width, original.Height);
+                source.rbm = originalRbm;
+                source.rbo = originalRbo;
                 int overflow = (int)(paddedSize.Height - offset);
                 if (overflow > 0)
                 {
@@ -278,12 +286,12 @@ internal partial struct ChartLayoutHelper
                             bounds.Height -= overflow;
                         }
                     }
-                    else if (passes == 2 && axis.ᜐ())
+                    else if (axis.ᜐ())
                     {
                         source.rbm -= overflow;
                         source.rbo += overflow;
                     }
-                    else if (passes == 2)
+                    else
                     {
                         source.rbo += overflow;
                     }
