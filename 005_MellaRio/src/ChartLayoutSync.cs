@@ -486,6 +486,10 @@ internal class ChartLayoutSync
       try
       {
         area = quality.method_14(chart);
+        if (area == null)
+        {
+          return;
+        }
         this.ApplyElementFormats(chart, area);
         // When this condition holds, the title is cleared and given an empty box, and the plot
         // bounds are rewritten from the layout.
