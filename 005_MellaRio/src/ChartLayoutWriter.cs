@@ -363,6 +363,8 @@ internal class ChartLayoutWriter {
             ChartModel chart = null;
             try {
                 chart = reader.ReadModel(context);
+                if (chart == null)
+                    return;
                 ApplyChartFormats(context, chart);
                 // When the title is deleted and the area is not collapsed, the title is cleared
                 // and the chart bounds are reset to the renderer's outer and inner rectangles.
