@@ -40,7 +40,7 @@ internal class ChartLoader
                     return;
                 case 635: {
                     recordData = packageLoader.ReadByteArray(recordStream);
-                    int num2 = BitConverter.ToInt32(recordData, 4);
+                    int num2 = BitConverter.ToInt32(recordData, 0);
                     CellRange4 val3 = PacketSerializer.ReadScreenRegion(recordData, 4);
                     int num3 = workbookContext.GetRanges().IndexOf(val3.StartRow, val3.StartColumn);
                     val = workbookContext.GetRanges().GetRange(num3);
