@@ -1510,7 +1510,7 @@ internal class ChartModel2
 
     public void set_Perspective(short value)
     {
-        if (perspective < 0 || perspective > 100)
+        if (value < 0 || value > 100)
         {
             throw new FormulaException(ErrorCode2.General, "The perspective must be between 0 and 100.");
         }
