@@ -310,7 +310,7 @@ internal partial struct ChartRenderer
 		{
 			pen.__n5feceb66ffc86f38d952786c(startPath, 0f);
 			brush.aelg(startPath);
-			ArcPointCalculator.amry(context, point, startBottomKey, startTopKey, endPoints);
+			ArcPointCalculator.amry(context, point, endBottomKey, endTopKey, endPoints);
 		}
 		else
 		{
