@@ -321,7 +321,7 @@ internal partial struct ChartRenderer2
                         pointIndex = count - 1 - category;
 
                     DataPoint3 point = samples.GetSample(pointIndex);
-                    if (point == null || point.IsEmpty())
+                    if (point == null || point.IsEmpty() || point.IsHidden())
                         continue;
 
                     double value = valueAxis.ScaleValue(point.GetValue());
