@@ -101,17 +101,17 @@ internal partial struct ChartRenderer2
 			corner = GetLabelCorner(model, centerX, distance, ApplyAngleOffset(angle, flipped, radius, ratio), innerSide);
 			corners[side + 4].X = corner.X;
 			corners[side + 4].Y = corner.Y + offsetY;
-			// The far inner corner advances by a full radius * 2 only when ratio is 1; otherwise
-			// ApplyAngleOffset alone narrows the inner face.
-			if (ratio == 1f)
+			// The far inner corner advances by radius * 2 scaled by ratio, and ApplyAngleOffset
+			// centres the narrowed inner face.
+			if (ratio != 0f)
 			{
 				if (flipped)
 				{
-					angle -= radius * 2f;
+					angle -= radius * 2f * ratio;
 				}
 				else
 				{
-					angle += radius * 2f;
+					angle += radius * 2f * ratio;
 				}
 			}
 			corner = GetLabelCorner(model, centerX, distance, ApplyAngleOffset(angle, flipped, radius, ratio), innerSide);
