@@ -132,12 +132,13 @@ internal partial struct BranchRenderer
                 if (dataPoint == null || dataPoint.__n5feceb66ffc86f38d952786c())
                 {
                     PointF basePoint = new PointF(x, baseline);
+                    int lowerIndex = categoryAxis.__n44cb730c420480a0477b505a() ? categoryCount - 1 - category : category;
                     int back = column;
                     while (back > 0)
                     {
-                        if (((ArrayList)columns[back - 1])[category] != null)
+                        if (((ArrayList)columns[back - 1])[lowerIndex] != null)
                         {
-                            basePoint = (PointF)((ArrayList)columns[back - 1])[category];
+                            basePoint = (PointF)((ArrayList)columns[back - 1])[lowerIndex];
                             break;
                         }
                         back--;
