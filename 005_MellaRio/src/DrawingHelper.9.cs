@@ -244,15 +244,13 @@ internal partial struct DrawingHelper
 		if (style.aprh().Count > 0)
 		{
 			ApplyLabelTransform(context, style, rect);
-			// Turns back by the same angle so later drawing on this context is not left rotated.
-			if (style.aprb() == 1 && style.apqq() != 0 && style.apqq() % 90 == 0)
-			{
-				context.__n5feceb66ffc86f38d952786c((float)style.apqq());
-			}
+			// Turns back about the same centre so later drawing on this context is not left rotated.
+			UndoTextRotation(context, style, rect);
 			return;
 		}
 		if (text == null || text == "")
 		{
+			UndoTextRotation(context, style, rect);
 			return;
 		}
 		int angle;
@@ -269,9 +267,18 @@ internal partial struct DrawingHelper
 			break;
 		}
 		DrawRotatedText(context, style, rect, text, angle, font, color, horizontalAlignment, verticalAlignment);
-		if (style.aprb() == 1 && style.apqq() != 0 && style.apqq() % 90 == 0)
+		UndoTextRotation(context, style, rect);
+	}
+
+	private static void UndoTextRotation(RenderContext3 context, ShapeStyle style, RectangleF rect)
+	{
+		if (style.aprb() == 1 && style.apqq() != 0 && style.apqq() % 90 == 0 && !style.apoh)
 		{
+			context.__n4e07408562bedb8b60ce05c1(rect.X, rect.Y);
+			context.__n4e07408562bedb8b60ce05c1(rect.Width / 2f, rect.Height / 2f);
 			context.__n5feceb66ffc86f38d952786c((float)style.apqq());
+			context.__n4e07408562bedb8b60ce05c1(-rect.Width / 2f, -rect.Height / 2f);
+			context.__n4e07408562bedb8b60ce05c1(-rect.X, -rect.Y);
 		}
 	}
 }
