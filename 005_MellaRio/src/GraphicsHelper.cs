@@ -493,18 +493,16 @@ internal struct GraphicsHelper
 		if (shape.Notes().Count > 0)
 		{
 			DrawRichText(canvas, shape, bounds);
-			if (shape.ZOrder() == 1 && shape.Rotation() != 0f && (int)shape.Rotation() % 90 == 0)
-			{
-				// Rotates the canvas back by the same angle after drawing, undoing the
-				// counter-rotation applied above.
-				canvas.RotateTransform(shape.Rotation());
-			}
+			// Rotates the canvas back about the same centre after drawing, undoing the
+			// counter-rotation applied above.
+			UndoTextRotation(canvas, shape, bounds);
 		}
 		else
 		{
 			// Null or empty text draws nothing.
 			if (text == null || !(text != ""))
 			{
+				UndoTextRotation(canvas, shape, bounds);
 				return;
 			}
 			int num = 0;
@@ -529,10 +527,19 @@ internal struct GraphicsHelper
 				break;
 			}
 			DrawPlainText(canvas, shape, bounds, text, num, font, color, horizontal, vertical);
-			if (shape.ZOrder() == 1 && shape.Rotation() != 0f && (int)shape.Rotation() % 90 == 0)
-			{
-				canvas.RotateTransform(shape.Rotation());
-			}
+			UndoTextRotation(canvas, shape, bounds);
+		}
+	}
+
+	private static void UndoTextRotation(IGraphicsCanvas canvas, DrawingShape shape, RectangleF bounds)
+	{
+		if (shape.ZOrder() == 1 && shape.Rotation() != 0f && (int)shape.Rotation() % 90 == 0 && !shape.textFollowsRotation)
+		{
+			canvas.TranslateClipF(bounds.X, bounds.Y);
+			canvas.TranslateClipF(bounds.Width / 2f, bounds.Height / 2f);
+			canvas.RotateTransform(shape.Rotation());
+			canvas.TranslateClipF((0f - bounds.Width) / 2f, (0f - bounds.Height) / 2f);
+			canvas.TranslateClipF(0f - bounds.X, 0f - bounds.Y);
 		}
 	}
 
