@@ -239,7 +239,10 @@ internal partial struct ShapeGeometry2
     else
     {
       if (text == null || text == "")
+      {
+        UndoTextRotation(context, shape, bounds);
         return;
+      }
       // Upward text is turned -90 degrees and downward text +90 degrees. Any other alignment draws
       // horizontally.
       int angle = 0;
@@ -254,9 +257,19 @@ internal partial struct ShapeGeometry2
       }
       PaintWrappedText(context, shape, bounds, text, angle, font, color, horizontal, vertical);
     }
-    // This check omits UprightText, so for a rotated shape with upright text this still rotates by
-    // +rotation although no -rotation was applied above.
-    if (shape.GetRotationMode() == 1 && shape.GetRotation() != 0 && shape.GetRotation() % 90 == 0)
+    UndoTextRotation(context, shape, bounds);
+  }
+
+  // The same test as above decides whether the rotation is undone, about the same centre.
+  private static void UndoTextRotation(RenderContext context, ShapeStyle3 shape, RectangleF bounds)
+  {
+    if (shape.GetRotationMode() == 1 && shape.GetRotation() != 0 && shape.GetRotation() % 90 == 0 && !shape.UprightText)
+    {
+      context.TranslateTransform(bounds.X, bounds.Y);
+      context.TranslateTransform(bounds.Width / 2f, bounds.Height / 2f);
       context.RotateTransform((float) shape.GetRotation());
+      context.TranslateTransform(-bounds.Width / 2f, -bounds.Height / 2f);
+      context.TranslateTransform(-bounds.X, -bounds.Y);
+    }
   }
 }
