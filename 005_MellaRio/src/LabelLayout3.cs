@@ -253,10 +253,11 @@ internal partial struct LabelLayout3
 		}
 		else
 		{
-			// With no label placement entries, a null or empty text draws nothing and returns
-			// before the rotation is undone.
+			// With no label placement entries, a null or empty text draws nothing; the rotation is
+			// undone before the return.
 			if (string.IsNullOrEmpty(text))
 			{
+				UndoTextRotation(context, shape, bounds);
 				return;
 			}
 			int angle = 0;
@@ -271,11 +272,19 @@ internal partial struct LabelLayout3
 			}
 			DrawAlignedText(context, shape, bounds, text, angle, font, color, horizontalAlignment, verticalAlignment);
 		}
-		// This undoes the earlier rotation by turning back by the same angle; the condition omits
-		// the arkz check that the earlier rotation required.
-		if (shape.arnw() == 1 && shape.arnl() != 0 && shape.arnl() % 90 == 0)
+		UndoTextRotation(context, shape, bounds);
+	}
+
+	// This undoes the earlier rotation under the same condition, about the same centre.
+	private static void UndoTextRotation(RenderContext2 context, ShapeStyle5 shape, System.Drawing.RectangleF bounds)
+	{
+		if (shape.arnw() == 1 && shape.arnl() != 0 && shape.arnl() % 90 == 0 && !shape.arkz)
 		{
+			context.TranslateTransform(bounds.X, bounds.Y);
+			context.TranslateTransform(bounds.Width / 2f, bounds.Height / 2f);
 			context.RotateTransform((float)shape.arnl());
+			context.TranslateTransform((0f - bounds.Width) / 2f, (0f - bounds.Height) / 2f);
+			context.TranslateTransform(0f - bounds.X, 0f - bounds.Y);
 		}
 	}
 }
