@@ -25,7 +25,7 @@ internal class BraceShape : ShapeBase {
         // for height 210) and the tip sits at half the height.
         if (ShapeContext.Adjustments != null && ShapeContext.Adjustments.Values.Count > 0) {
             radius = height * System.Convert.ToSingle(ShapeContext.Adjustments.Values[0]) / 209999.98f;
-            middle = height * System.Convert.ToSingle(ShapeContext.Adjustments.Values[1]) / 100000f;
+            middle = ShapeContext.Adjustments.Values.Count > 1 ? height * System.Convert.ToSingle(ShapeContext.Adjustments.Values[1]) / 100000f : 3f * height / 6f;
         } else {
             radius = height / 35f;
             middle = 3f * height / 6f;
