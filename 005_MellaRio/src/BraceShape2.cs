@@ -35,7 +35,7 @@ internal class BraceShape2 : ShapeBase
 				// curveHeight divides the first entry by its own constant rather than float_2.
 				// middle, the tip's distance from the top, uses the second entry over float_2.
 				curveHeight = height * Convert.ToSingle(class1065_0.hyperlink.arrayList_0[0]) / 209999.98f;
-				middle = height * Convert.ToSingle(class1065_0.hyperlink.arrayList_0[1]) / float_2;
+				middle = class1065_0.hyperlink.arrayList_0.Count > 1 ? height * Convert.ToSingle(class1065_0.hyperlink.arrayList_0[1]) / float_2 : 3f * height / 6f;
 			}
 			else
 			{
