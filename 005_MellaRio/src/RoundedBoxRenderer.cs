@@ -25,7 +25,7 @@ internal class RoundedBoxRenderer : ShapeBase {
 		}
 		else {
 			num3 = height * System.Convert.ToSingle (AppState.appw.lsm[0]) / 209999.98f;
-			num4 = height * System.Convert.ToSingle (AppState.appw.lsm[1]) / 100000f;
+			num4 = AppState.appw.lsm.Count > 1 ? height * System.Convert.ToSingle (AppState.appw.lsm[1]) / 100000f : 3f * height / 6f;
 		}
 		switch (appj) {
 		case 1:
