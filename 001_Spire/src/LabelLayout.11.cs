@@ -179,8 +179,8 @@ internal partial class LabelLayout
             break;
         }
         // Error amounts are rescaled to percents of the total, like the bar values.
-        minusAmount = minusAmount * 100d / total;
-        plusAmount = plusAmount * 100d / total;
+        minusAmount = total != 0d ? minusAmount * 100d / total : 0d;
+        plusAmount = total != 0d ? plusAmount * 100d / total : 0d;
         float plusLength = (float)plusAmount / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * bounds.Height;
         float minusLength = (float)minusAmount / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * bounds.Height;
         // The error bars start at the stacked end of the bar, on the side of the baseline that the
