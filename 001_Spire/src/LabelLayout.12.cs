@@ -214,8 +214,8 @@ internal partial class LabelLayout
 						}
 						// Error amounts go through the same percent-of-total scaling as the bar
 						// height, so they match the bar in pixels.
-						minus = minus * 100d / total;
-						plus = plus * 100d / total;
+						minus = total != 0d ? minus * 100d / total : 0d;
+						plus = total != 0d ? plus * 100d / total : 0d;
 						plusHeight = (float)plus / (float)(valueRange.__n72e339a6c48df2d7f70e5ceb() - valueRange.__n9ba8e90e2376b82eff7294a5()) * bounds.Height;
 						minusHeight = (float)minus / (float)(valueRange.__n72e339a6c48df2d7f70e5ceb() - valueRange.__n9ba8e90e2376b82eff7294a5()) * bounds.Height;
 						if (valueRange.ᜎ())
