@@ -233,8 +233,8 @@ internal partial class LabelLayout2
                             break;
                     }
 
-                    minus = minus * 100d / total;
-                    plus = plus * 100d / total;
+                    minus = total != 0d ? minus * 100d / total : 0d;
+                    plus = total != 0d ? plus * 100d / total : 0d;
                     plusWidth = (float)plus / valueSpan * bounds.Width;
                     minusWidth = (float)minus / valueSpan * bounds.Width;
 
