@@ -230,8 +230,8 @@ internal partial class LabelLayout2
 
                     // Error amounts are rescaled to percent of the category total so they match
                     // the bar scale.
-                    minus = minus * 100d / total;
-                    plus = plus * 100d / total;
+                    minus = total != 0d ? minus * 100d / total : 0d;
+                    plus = total != 0d ? plus * 100d / total : 0d;
                     plusLength = (float)plus / (float)(valueAxis.StartOffset() - valueAxis.MoveDistance()) * bounds.Width;
                     minusLength = (float)minus / (float)(valueAxis.StartOffset() - valueAxis.MoveDistance()) * bounds.Width;
 
