@@ -233,8 +233,8 @@ internal partial struct LabelLayout3
 
 						// Error amounts are converted to percent of the category total so they
 						// match the bar's percent scale.
-						minus = minus * 100d / total;
-						plus = plus * 100d / total;
+						minus = total != 0d ? minus * 100d / total : 0d;
+						plus = total != 0d ? plus * 100d / total : 0d;
 						plusLength = (float)plus / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * A_2.Height;
 						minusLength = (float)minus / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * A_2.Height;
 						// The error bar origin moves from the baseline to the bar's far end; the
