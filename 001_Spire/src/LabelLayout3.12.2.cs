@@ -238,8 +238,8 @@ internal partial struct LabelLayout3
 
 					// Error amounts are rescaled into the same percent-of-total units as the point
 					// height.
-					minus = minus * 100d / total;
-					plus = plus * 100d / total;
+					minus = total != 0d ? minus * 100d / total : 0d;
+					plus = total != 0d ? plus * 100d / total : 0d;
 					plusHeight = (float)plus / (float)(valueAxis.Max() - valueAxis.Min()) * bounds.Height;
 					minusHeight = (float)minus / (float)(valueAxis.Max() - valueAxis.Min()) * bounds.Height;
 
