@@ -212,8 +212,8 @@ internal partial struct LabelLayout3
 				}
 				// Error amounts are rescaled by the same total as the bars, so they read in
 				// percent units on the axis.
-				minus = minus * 100d / total;
-				plus = plus * 100d / total;
+				minus = total != 0d ? minus * 100d / total : 0d;
+				plus = total != 0d ? plus * 100d / total : 0d;
 				plusHeight = (float)plus / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * bounds.Height;
 				minusHeight = (float)minus / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * bounds.Height;
 				if (valueAxis.IsReversed())
