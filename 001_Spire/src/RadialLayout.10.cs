@@ -248,8 +248,8 @@ internal partial struct RadialLayout
 
                     // Error amounts are put into the same percent-of-total scale as the bar
                     // heights.
-                    minusValue = minusValue * 100d / total;
-                    plusValue = plusValue * 100d / total;
+                    minusValue = total != 0d ? minusValue * 100d / total : 0d;
+                    plusValue = total != 0d ? plusValue * 100d / total : 0d;
                     plusHeight = (float)plusValue / (float)(valueAxis.StartOffset() - valueAxis.MoveDistance()) * plotArea.Height;
                     minusHeight = (float)minusValue / (float)(valueAxis.StartOffset() - valueAxis.MoveDistance()) * plotArea.Height;
                     // The error anchor moves from the baseline to the outer end of the stacked
