@@ -232,8 +232,8 @@ internal partial struct RadialLayout
 
                     // Error amounts are turned into the same percent-of-total scale as the stacked
                     // height before conversion to pixels.
-                    minusValue = minusValue * 100d / total;
-                    plusValue = plusValue * 100d / total;
+                    minusValue = total != 0d ? minusValue * 100d / total : 0d;
+                    plusValue = total != 0d ? plusValue * 100d / total : 0d;
                     float plusLength = (float)plusValue / (float)(valueAxis.StartOffset() - valueAxis.MoveDistance()) * bounds.Height;
                     float minusLength = (float)minusValue / (float)(valueAxis.StartOffset() - valueAxis.MoveDistance()) * bounds.Height;
 
