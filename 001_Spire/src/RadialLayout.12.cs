@@ -239,8 +239,8 @@ internal partial struct RadialLayout
 
                     // Error amounts are converted to percent of the total, the same scale as the
                     // point.
-                    minusValue = minusValue * 100d / total;
-                    plusValue = plusValue * 100d / total;
+                    minusValue = total != 0d ? minusValue * 100d / total : 0d;
+                    plusValue = total != 0d ? plusValue * 100d / total : 0d;
                     plusLength = (float)plusValue / (float)(valueView.StartOffset() - valueView.MoveDistance()) * bounds.Height;
                     minusLength = (float)minusValue / (float)(valueView.StartOffset() - valueView.MoveDistance()) * bounds.Height;
 
