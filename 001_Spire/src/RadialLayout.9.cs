@@ -250,8 +250,8 @@ internal partial struct RadialLayout
 
                     // Error amounts are scaled by the same total as the bars, so they use the
                     // percent axis units.
-                    plus = plus * 100d / total;
-                    minus = minus * 100d / total;
+                    plus = total != 0d ? plus * 100d / total : 0d;
+                    minus = total != 0d ? minus * 100d / total : 0d;
                     minusLength = (float)minus / (float)(valueAxis.StartOffset() - valueAxis.MoveDistance()) * bounds.Height;
                     plusLength = (float)plus / (float)(valueAxis.StartOffset() - valueAxis.MoveDistance()) * bounds.Height;
 
