@@ -145,8 +145,8 @@ internal partial class ChartLayoutHelper {
                         }
                         //Convert to percentages of the category total
                         value = stackValue * 100d / total;
-                        plusValue = plusValue * 100d / total;
-                        minusValue = minusValue * 100d / total;
+                        plusValue = total != 0d ? plusValue * 100d / total : 0d;
+                        minusValue = total != 0d ? minusValue * 100d / total : 0d;
                     }
                 }
 
