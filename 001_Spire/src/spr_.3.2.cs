@@ -210,8 +210,8 @@ internal partial struct sprứ
 					}
 					// Error amounts are turned into percent of the total, the same scale as the
 					// bars.
-					upperAmount = upperAmount * 100d / total;
-					lowerAmount = lowerAmount * 100d / total;
+					upperAmount = total != 0d ? upperAmount * 100d / total : 0d;
+					lowerAmount = total != 0d ? lowerAmount * 100d / total : 0d;
 					lowerLength = (float)lowerAmount / valueRange * bounds.Width;
 					upperLength = (float)upperAmount / valueRange * bounds.Width;
 					if (valueAxis.ᜎ())
