@@ -111,8 +111,8 @@ internal partial class ArrangeLayoutHelper
                     // 50; the error amounts are scaled the same way so they stay in axis units. An
                     // all-zero column divides by zero here.
                     value = sum * 100d / absoluteTotal;
-                    plus = plus * 100d / absoluteTotal;
-                    minus = minus * 100d / absoluteTotal;
+                    plus = absoluteTotal != 0d ? plus * 100d / absoluteTotal : 0d;
+                    minus = absoluteTotal != 0d ? minus * 100d / absoluteTotal : 0d;
                 }
 
                 // Each of the four blocks below handles one direction and sign of the error
