@@ -99,8 +99,8 @@ internal partial struct AxisLayout
 					// absolute values at this point across all series, e.g. total 30 of sum 60
 					// becomes 50.
 					value = total * 100d / absoluteSum;
-					plus = plus * 100d / absoluteSum;
-					minus = minus * 100d / absoluteSum;
+					plus = absoluteSum != 0d ? plus * 100d / absoluteSum : 0d;
+					minus = absoluteSum != 0d ? minus * 100d / absoluteSum : 0d;
 				}
 				CursorState include = bars.__n4e07408562bedb8b60ce05c1();
 				bool showsPlus = include == CursorState.Both || include == CursorState.Plus;
