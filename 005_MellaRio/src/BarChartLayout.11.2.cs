@@ -221,8 +221,8 @@ internal partial struct BarChartLayout
                     }
                     // Error amounts are turned into percent of the absolute total so they use the
                     // same scale as the bar heights.
-                    plusValue = plusValue * 100d / absTotal;
-                    minusValue = minusValue * 100d / absTotal;
+                    plusValue = absTotal != 0d ? plusValue * 100d / absTotal : 0d;
+                    minusValue = absTotal != 0d ? minusValue * 100d / absTotal : 0d;
                     minusPosition = (float)minusValue / (float)(catTitle.__nb17ef6d19c7a5b1ee83b907c() - catTitle.__nf5ca38f748a1d6eaf726b8a4()) * A_2.Height;
                     plusPosition = (float)plusValue / (float)(catTitle.__nb17ef6d19c7a5b1ee83b907c() - catTitle.__nf5ca38f748a1d6eaf726b8a4()) * A_2.Height;
                     // The error bar sits at the outer end of the segment: above the baseline for
