@@ -221,8 +221,8 @@ internal partial struct BarLayout
 							}
 							// Error amounts are rescaled into the same percentage space as the
 							// bars before they are turned into pixels.
-							errorMinus = errorMinus * 100.0 / total;
-							errorPlus = errorPlus * 100.0 / total;
+							errorMinus = total != 0.0 ? errorMinus * 100.0 / total : 0.0;
+							errorPlus = total != 0.0 ? errorPlus * 100.0 / total : 0.0;
 							plusOffset = (float)errorPlus / (float)(axisMax - axisMin) * (float)plotArea.Height;
 							minusOffset = (float)errorMinus / (float)(axisMax - axisMin) * (float)plotArea.Height;
 							if (!val.__n7031245003a5041e8b66955c())
