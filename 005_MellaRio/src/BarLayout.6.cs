@@ -187,8 +187,8 @@ internal partial struct BarLayout {
                                     break;
                             }
 
-                            secondAmount = secondAmount * 100.0 / totalValue;
-                            firstAmount = firstAmount * 100.0 / totalValue;
+                            secondAmount = totalValue != 0.0 ? secondAmount * 100.0 / totalValue : 0.0;
+                            firstAmount = totalValue != 0.0 ? firstAmount * 100.0 / totalValue : 0.0;
                             firstLength = (float)firstAmount / (float)(rangeAxis.__nd3d27c4a5258b3c1648283f7() - rangeAxis.__n56e1a10eef361a7de3ba7295()) * rect.Height;
                             secondLength = (float)secondAmount / (float)(rangeAxis.__nd3d27c4a5258b3c1648283f7() - rangeAxis.__n56e1a10eef361a7de3ba7295()) * rect.Height;
                             // Going up the screen means subtracting y; a reversed range axis flips
