@@ -109,8 +109,8 @@ internal partial class ChartLayoutHelper
 						// every series is zero or missing here, the sum is zero and the division
 						// yields infinity or NaN.
 						value = total * 100.0 / absoluteSum;
-						plus = plus * 100.0 / absoluteSum;
-						minus = minus * 100.0 / absoluteSum;
+						plus = absoluteSum != 0.0 ? plus * 100.0 / absoluteSum : 0.0;
+						minus = absoluteSum != 0.0 ? minus * 100.0 / absoluteSum : 0.0;
 					}
 				}
 				// A positive plus deviation can push past the current maximum; ticks are added
