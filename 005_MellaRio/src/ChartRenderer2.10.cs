@@ -221,8 +221,8 @@ internal partial struct ChartRenderer2
 
                 // Error amounts are rescaled to percentages of the same absolute sum, so they
                 // match the bar scale.
-                minus = minus * 100d / absoluteSum;
-                plus = plus * 100d / absoluteSum;
+                minus = absoluteSum != 0d ? minus * 100d / absoluteSum : 0d;
+                plus = absoluteSum != 0d ? plus * 100d / absoluteSum : 0d;
                 plusLength = (float)plus / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * bounds.Height;
                 minusLength = (float)minus / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * bounds.Height;
                 // The anchor moves to the bar's far edge, in the direction the bar grows on the
