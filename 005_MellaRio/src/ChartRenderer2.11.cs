@@ -177,8 +177,8 @@ internal partial struct ChartRenderer2 {
 
 					// Error amounts are turned into percentage units of the same category total,
 					// so they match the scale of the bar.
-					plusAmount = plusAmount * 100d / absoluteTotal;
-					minusAmount = minusAmount * 100d / absoluteTotal;
+					plusAmount = absoluteTotal != 0d ? plusAmount * 100d / absoluteTotal : 0d;
+					minusAmount = absoluteTotal != 0d ? minusAmount * 100d / absoluteTotal : 0d;
 					float minusLength = (float)minusAmount / (float)(valueRange.__nb17ef6d19c7a5b1ee83b907c() - valueRange.__nf5ca38f748a1d6eaf726b8a4()) * bounds.Height;
 					float plusLength = (float)plusAmount / (float)(valueRange.__nb17ef6d19c7a5b1ee83b907c() - valueRange.__nf5ca38f748a1d6eaf726b8a4()) * bounds.Height;
 					// The error bar is anchored at the far end of the stack for this point, on the
