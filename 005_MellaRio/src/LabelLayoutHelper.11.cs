@@ -335,9 +335,9 @@ internal partial struct LabelLayoutHelper
 
                     // Error amounts are rescaled to the same percent-of-total units as the bar, so
                     // the markers line up with the scaled bar.
-                    upperAmount = upperAmount * 100d / total;
+                    upperAmount = total != 0d ? upperAmount * 100d / total : 0d;
 
-                    lowerAmount = lowerAmount * 100d / total;
+                    lowerAmount = total != 0d ? lowerAmount * 100d / total : 0d;
 
                     lowerOffset = (float)lowerAmount / valueRange * A_2.Height;
 
