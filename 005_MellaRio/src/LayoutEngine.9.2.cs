@@ -128,8 +128,8 @@ internal partial struct LayoutEngine
 					// Percent-stacked values, and their error amounts, become percentages of the
 					// sum of absolute values of every series at this point.
 					value = sum * 100d / absoluteTotal;
-					plus = plus * 100d / absoluteTotal;
-					minus = minus * 100d / absoluteTotal;
+					plus = absoluteTotal != 0d ? plus * 100d / absoluteTotal : 0d;
+					minus = absoluteTotal != 0d ? minus * 100d / absoluteTotal : 0d;
 				}
 
 				if (plus > 0d && plus + value >= series.GetMaximum()
