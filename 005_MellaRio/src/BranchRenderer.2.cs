@@ -127,14 +127,15 @@ internal partial struct BranchRenderer
                 if (obj_point == null || obj_point.IsEmpty())
                 {
                     PointF entry = new PointF((float)dbl_x, A_4);
+                    int int_lower = obj_catAxis.IsReversed() ? A_5 - 1 - int_cat : int_cat;
                     int var_6 = var_9;
                     // An empty point takes the same category's point from an earlier gathered
                     // series, or the baseline if none exists. The point's own X is then lost.
                     while (var_6 > 0)
                     {
-                        if (((ArrayList)var_7[var_6 - 1])[int_cat] != null)
+                        if (((ArrayList)var_7[var_6 - 1])[int_lower] != null)
                         {
-                            entry = (PointF)((ArrayList)var_7[var_6 - 1])[int_cat];
+                            entry = (PointF)((ArrayList)var_7[var_6 - 1])[int_lower];
                             break;
                         }
                         var_6--;
