@@ -154,16 +154,17 @@ internal partial struct BranchRenderer
                 if (point == null || point.IsEmpty())
                 {
                     PointF key = new PointF(x, catLinePosition);
+                    int lowerIndex = catAxis.IsReversed() ? categoryCount - 1 - j : j;
                     int previousPlane = i;
                     while (previousPlane > 0 &&
-                        ((ArrayList)planes[previousPlane - 1])[j] == null)
+                        ((ArrayList)planes[previousPlane - 1])[lowerIndex] == null)
                     {
                         previousPlane--;
                     }
                     if (previousPlane > 0)
                     {
                         key = (PointF)((ArrayList)
-                            planes[previousPlane - 1])[j];
+                            planes[previousPlane - 1])[lowerIndex];
                     }
                     InsertPointSorted(key, plane);
                     // Empty points get no stacked total and no error bars.
