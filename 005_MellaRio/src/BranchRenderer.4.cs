@@ -101,15 +101,16 @@ internal partial struct BranchRenderer
                 if (point == null || point.__n5feceb66ffc86f38d952786c())
                 {
                     PointF basePoint = new PointF((float)xPos, bottom);
+                    int lowerIndex = categoryAxis.__n44cb730c420480a0477b505a() ? n - 1 - m : m;
                     int prev = chainIndex;
                     // A missing point takes the nearest earlier row's point in this category, so
                     // the filled outline closes onto the series beneath. The first row falls back
                     // to the bottom.
                     while (prev > 0)
                     {
-                        if (((ArrayList)stackedRows[prev - 1])[m] != null)
+                        if (((ArrayList)stackedRows[prev - 1])[lowerIndex] != null)
                         {
-                            basePoint = (PointF)((ArrayList)stackedRows[prev - 1])[m];
+                            basePoint = (PointF)((ArrayList)stackedRows[prev - 1])[lowerIndex];
                             break;
                         }
                         prev--;
