@@ -118,17 +118,18 @@ internal partial struct BarChartLayout {
 				if (point == null || point.IsBlank())
 				{
 					PointF key = new PointF(left, baseline);
+					int lowerIndex = categoryAxis.IsReversed() ? categoryCount - 1 - on : on;
 					int previousRow = id;
 					while (previousRow > 0)
 					{
 						// Earlier rows may hold null at this category, so the search keeps
 						// stepping down until it finds a set corner.
-						if (((ArrayList)rows[previousRow - 1])[on] == null)
+						if (((ArrayList)rows[previousRow - 1])[lowerIndex] == null)
 						{
 							previousRow--;
 							continue;
 						}
-						key = (PointF)((ArrayList)rows[previousRow - 1])[on];
+						key = (PointF)((ArrayList)rows[previousRow - 1])[lowerIndex];
 						break;
 					}
 					InsertSorted(key, row);
