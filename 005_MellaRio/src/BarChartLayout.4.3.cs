@@ -130,11 +130,12 @@ internal partial struct BarChartLayout
 				if (dataPoint == null || dataPoint.IsBlank())
 				{
 					PointF basePoint = new PointF(x, baseY);
+					int lowerIndex = categoryRange.IsReversed() ? categoryCount - 1 - pointIndex : pointIndex;
 					for (int prior = seriesIndex; prior > 0; prior--)
 					{
-						if (((ArrayList)pointLists[prior - 1])[pointIndex] != null)
+						if (((ArrayList)pointLists[prior - 1])[lowerIndex] != null)
 						{
-							basePoint = (PointF)((ArrayList)pointLists[prior - 1])[pointIndex];
+							basePoint = (PointF)((ArrayList)pointLists[prior - 1])[lowerIndex];
 							break;
 						}
 					}
