@@ -128,11 +128,12 @@ internal partial struct AreaChartLayout
 					// A gap in an upper series takes the height of the nearest series below that
 					// has a point at j, so that band closes onto the one beneath it instead of
 					// falling to the baseline.
+					int lowerIndex = categoryAxis.__n2c624232cdd221771294dfbb() ? pointCount - 1 - j : j;
 					for (int k = i; k > 0; k--)
 					{
-						if (((ArrayList)stackedPoints[k - 1])[j] != null)
+						if (((ArrayList)stackedPoints[k - 1])[lowerIndex] != null)
 						{
-							basePoint = (PointF)((ArrayList)stackedPoints[k - 1])[j];
+							basePoint = (PointF)((ArrayList)stackedPoints[k - 1])[lowerIndex];
 							break;
 						}
 					}
