@@ -137,9 +137,10 @@ internal partial struct AreaChartLayout {
 				// the band outline stays closed.
 				if (point == null || point.__n5feceb66ffc86f38d952786c()) {
 					PointF basePoint = new PointF((float)pointX, axisY);
+					int lowerIndex = categoryAxis.__n2c624232cdd221771294dfbb() ? pointCount - 1 - pointIndex : pointIndex;
 					for (int k = bandIndex; k > 0; k--) {
-						if (((ArrayList)seriesPoints[k - 1])[pointIndex] != null) {
-							basePoint = (PointF)((ArrayList)seriesPoints[k - 1])[pointIndex];
+						if (((ArrayList)seriesPoints[k - 1])[lowerIndex] != null) {
+							basePoint = (PointF)((ArrayList)seriesPoints[k - 1])[lowerIndex];
 							break;
 						}
 					}
