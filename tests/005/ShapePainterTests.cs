@@ -153,6 +153,27 @@ namespace Enterprise.Tests.Part5
 			}
 		}
 
+		// A brace (BracePairRenderer) whose adjustments hold only the curl size puts its middle point
+		// at half the height instead of failing on the missing second value; its fill reaches the
+		// left edge.
+		[Fact]
+		public void A_brace_with_one_adjustment_draws_with_the_middle_at_half_height()
+		{
+			using (Bitmap bitmap = new Bitmap(100, 100))
+			using (Graphics g = Graphics.FromImage(bitmap))
+			{
+				g.Clear(Color.White);
+				ShapeStyle5 shape = new ShapeStyle5();
+				shape.SetBounds(new RectangleF(0, 0, 100, 100));
+				shape.GetFill().SetColor(Color.Red);
+				shape.Adjustments = new ShapeAdjustments5();
+				shape.Adjustments.Values.Add(8333);
+				shape.Direction = 1;
+				new BracePairRenderer(new Part5::RenderContext(g), 0, 0, shape).Render();
+				Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(25, 25).ToArgb());
+			}
+		}
+
 		// A badge (BadgeShape, a circle with a cross) placed away from the page origin draws its cross
 		// through the centre of its own box: at left and top 100, size 80, the lines run at 140.
 		[Fact]
