@@ -279,9 +279,9 @@ internal partial class RecordTable3 : IEnumerable
     #region Methods
 
     /// <summary>
-    /// The default row count 0xffff is smaller than the 0xfffff used by the bool overload below.
+    /// The default row count 0xfffff is the same as the one used by the bool overload below.
     /// </summary>
-    public int WriteTable(DataView A_0, int A_1, int A_2) => WriteTable(A_0, A_1, A_2, 0xffff, 0xff);
+    public int WriteTable(DataView A_0, int A_1, int A_2) => WriteTable(A_0, A_1, A_2, 0xfffff, 0xff);
 
     public int WriteTable(DataView A_0, int A_1, int A_2, bool A_3) => WriteTable(A_0, A_1, A_2, 0xfffff, 0xff, A_3);
 
