@@ -5204,8 +5204,8 @@ listObjects.RemoveAt(index--);
         }
         public int ImportViewDefault(System.Data.DataView dataView, int firstRow, int firstColumn)
         {
-            // Defaults of 65535 rows and 255 columns are passed as counts, not last indexes.
-            return this.ImportViewWithSize(dataView, firstRow, firstColumn, 65535, 255);
+            // Defaults of 1048575 rows and 255 columns are passed as counts, not last indexes.
+            return this.ImportViewWithSize(dataView, firstRow, firstColumn, 1048575, 255);
         }
         public int ImportViewWithHeaders(System.Data.DataView dataView, int firstRow, int firstColumn, bool insertRows)
         {
