@@ -373,8 +373,8 @@ internal partial class BlockTable : IEnumerable
 	/// <returns>Records count.</returns>
 	public int WriteTable(DataView source, int row, int column)
 	{
-		// Row limit 65535 and column limit 255; rows are inserted.
-		return WriteTableAt(source, row, column, 65535, 255);
+		// Row limit 1048575 and column limit 255; rows are inserted.
+		return WriteTableAt(source, row, column, 1048575, 255);
 	}
 
 	/// <summary>
