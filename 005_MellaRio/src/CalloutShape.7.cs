@@ -24,14 +24,14 @@ internal class CalloutShape : AdjustableShapeBase
 		if (GameApi.asux.afec.Count > 0)
 		{
 			int count = GameApi.asux.afec.Count;
-			// A single guide sets one value, and the other gets a default: 2100 or 15100.
+			// A single guide sets one value, and the other gets a default: 2900 or 15100.
 			if (count == 1)
 			{
 				GuideEntry first = (GuideEntry)GameApi.asux.afec[0];
 				if (first.wqz() == 327)
 				{
 					adjust1 = Convert.ToInt32(first.wqy());
-					adjust2 = 2100;
+					adjust2 = 2900;
 				}
 				else if (first.wqz() == 328)
 				{
@@ -53,7 +53,7 @@ internal class CalloutShape : AdjustableShapeBase
 				else if (first.wqz() == 327 && second.wqz() == 329)
 				{
 					adjust1 = Convert.ToInt32(first.wqy());
-					adjust2 = 2100;
+					adjust2 = 2900;
 				}
 				else if (first.wqz() == 328 && second.wqz() == 329)
 				{
@@ -64,7 +64,7 @@ internal class CalloutShape : AdjustableShapeBase
 			else
 			{
 				adjust1 = 15100;
-				adjust2 = 2100;
+				adjust2 = 2900;
 			}
 			this.adjustValues = new int[]
 			{
