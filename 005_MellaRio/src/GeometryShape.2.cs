@@ -98,7 +98,7 @@ internal class GeometryShape : ShapePainter2
 				if (value.xdr() == 327)
 				{
 					item = Convert.ToInt32(value.xdq());
-					item2 = 2100;
+					item2 = 2900;
 				}
 				else if (value.xdr() == 328)
 				{
@@ -119,7 +119,7 @@ internal class GeometryShape : ShapePainter2
 				else if (value.xdr() == 327 && value2.xdr() == 329)
 				{
 					item = Convert.ToInt32(value.xdq());
-					item2 = 2100;
+					item2 = 2900;
 				}
 				else if (value.xdr() == 328 && value2.xdr() == 329)
 				{
@@ -133,7 +133,7 @@ internal class GeometryShape : ShapePainter2
 			// Three or more adjust values are not read at all; both slots take fixed defaults.
 			default:
 				item = 15100;
-				item2 = 2100;
+				item2 = 2900;
 				break;
 			}
 			// A list whose ids match no branch leaves both slots at zero, since item and item2
