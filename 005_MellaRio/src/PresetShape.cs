@@ -51,7 +51,7 @@ internal class PresetShape : ShapeBase2
                 if (only.GetId() == 327)
                 {
                     firstAdjust = Convert.ToInt32(only.GetValue());
-                    secondAdjust = 2100;
+                    secondAdjust = 2900;
                 }
                 else if (only.GetId() == 328)
                 {
@@ -71,7 +71,7 @@ internal class PresetShape : ShapeBase2
                 else if (first.GetId() == 327 && second.GetId() == 329)
                 {
                     firstAdjust = Convert.ToInt32(first.GetValue());
-                    secondAdjust = 2100;
+                    secondAdjust = 2900;
                 }
                 else if (first.GetId() == 328 && second.GetId() == 329)
                 {
@@ -84,7 +84,7 @@ internal class PresetShape : ShapeBase2
             else
             {
                 firstAdjust = 15100;
-                secondAdjust = 2100;
+                secondAdjust = 2900;
             }
             // Any non-empty list replaces the stored values, even when no id matched and both are
             // 0.
