@@ -59,8 +59,8 @@ internal class ShapeDrawer3 : ShapeRenderer3
 				if (((ShapeAdjustment)Shape.ausx.agtn[0]).yaa() == 327)
 				{
 					adjust1 = Convert.ToInt32(((ShapeAdjustment)Shape.ausx.agtn[0]).xzz());
-					// The second default here is 2100, while the field's initial default is 2900.
-					adjust2 = 2100;
+					// The second default here is 2900, the same as the field's initial default.
+					adjust2 = 2900;
 				}
 				else if (((ShapeAdjustment)Shape.ausx.agtn[0]).yaa() == 328)
 				{
@@ -78,7 +78,7 @@ internal class ShapeDrawer3 : ShapeRenderer3
 				else if (((ShapeAdjustment)Shape.ausx.agtn[0]).yaa() == 327 && ((ShapeAdjustment)Shape.ausx.agtn[1]).yaa() == 329)
 				{
 					adjust1 = Convert.ToInt32(((ShapeAdjustment)Shape.ausx.agtn[0]).xzz());
-					adjust2 = 2100;
+					adjust2 = 2900;
 				}
 				else if (((ShapeAdjustment)Shape.ausx.agtn[0]).yaa() == 328 && ((ShapeAdjustment)Shape.ausx.agtn[1]).yaa() == 329)
 				{
@@ -90,7 +90,7 @@ internal class ShapeDrawer3 : ShapeRenderer3
 			else
 			{
 				adjust1 = 15100;
-				adjust2 = 2100;
+				adjust2 = 2900;
 			}
 			adjustValues = new int[2] { adjust1, adjust2 };
 		}
