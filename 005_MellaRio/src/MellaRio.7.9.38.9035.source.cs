@@ -75,7 +75,7 @@ internal class WedgeRoundRectPath : FreeformShapeBase
             if (offsetX < halfWidth && offsetY > bounds.Height)
                 angle = 90f + (float)(Math.Atan((halfWidth - offsetX) / (offsetY - halfHeight)) * 180.0 / Math.PI);
             else if (offsetX > bounds.Width && offsetY < halfHeight)
-                angle = 360f - (float)(Math.Atan((halfHeight + offsetY) / (offsetX - halfWidth)) * 180.0 / Math.PI);
+                angle = 360f - (float)(Math.Atan((halfHeight - offsetY) / (offsetX - halfWidth)) * 180.0 / Math.PI);
             else
                 angle = (float)(Math.Atan(offsetY / offsetX) * 180.0 / Math.PI);
         }
@@ -367,7 +367,7 @@ internal class WedgeRoundRectPath : FreeformShapeBase
             if (offsetX < halfWidth && offsetY > height)
                 angle = 90f + (float)(Math.Atan((halfWidth - offsetX) / (offsetY - halfHeight)) * 180.0 / Math.PI);
             else if (offsetX > width && offsetY < halfHeight)
-                angle = 360f - (float)(Math.Atan((halfHeight + offsetY) / (offsetX - halfWidth)) * 180.0 / Math.PI);
+                angle = 360f - (float)(Math.Atan((halfHeight - offsetY) / (offsetX - halfWidth)) * 180.0 / Math.PI);
             else
                 angle = (float)(Math.Atan(offsetY / offsetX) * 180.0 / Math.PI);
         }
