@@ -420,8 +420,8 @@ internal struct ChartLayoutHelper
 			int neededHeight = spr504.kdg(context, chart.__ne7f6c011776e8db7cd330b54(), plotArea);
 			if (neededHeight > chart.__ne7f6c011776e8db7cd330b54().axex())
 			{
-				chart.__ne7f6c011776e8db7cd330b54().__n5feceb66ffc86f38d952786c(neededHeight);
 				int growth = neededHeight - chart.__ne7f6c011776e8db7cd330b54().axex();
+				chart.__ne7f6c011776e8db7cd330b54().__n5feceb66ffc86f38d952786c(neededHeight);
 				chart.__ne7f6c011776e8db7cd330b54().axei.Height += growth;
 				if (chart.__n59e19706d51d39f66711c265() <= 0 || swapAxes)
 				{
