@@ -575,8 +575,8 @@ internal struct ChartLabelLayout2
 			int rowsHeight = GridPainter.RenderTableHeight(context, area.alee(), plot);
 			if (rowsHeight > area.alee().ayij())
 			{
-				area.alee().__n6b86b273ff34fce19d6b804e(rowsHeight);
 				int growth = rowsHeight - area.alee().ayij();
+				area.alee().__n6b86b273ff34fce19d6b804e(rowsHeight);
 				area.alee().ayht.Height += growth;
 				if (area.__n6208ef0f7750c111548cf90b() > 0 && !isSpecial)
 				{
