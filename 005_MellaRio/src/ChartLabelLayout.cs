@@ -2252,8 +2252,8 @@ internal partial struct ChartLabelLayout
                     double yvalue = valueItem.__na85700f27edee9e1be1fc1c1();
                     if (ChartHelpers.ClampAndDistribute(ref yvalue, out double value3, sameOrderList, i, num, (double)horzAxis.__nd3d27c4a5258b3c1648283f7(), (double)horzAxis.__n56e1a10eef361a7de3ba7295()))
                     {
-                        float num9 = (float)yvalue / (float)(horzAxis.__nd3d27c4a5258b3c1648283f7() - horzAxis.__n56e1a10eef361a7de3ba7295()) * chart.method_13().method_7();
-                        float num10 = (float)value3 / (float)(horzAxis.__nd3d27c4a5258b3c1648283f7() - horzAxis.__n56e1a10eef361a7de3ba7295()) * chart.method_13().method_7();
+                        float num9 = (float)(i == 0 ? yvalue - horzAxis.__n56e1a10eef361a7de3ba7295() : yvalue) / (float)(horzAxis.__nd3d27c4a5258b3c1648283f7() - horzAxis.__n56e1a10eef361a7de3ba7295()) * chart.method_13().method_7();
+                        float num10 = (float)(value3 - horzAxis.__n56e1a10eef361a7de3ba7295()) / (float)(horzAxis.__nd3d27c4a5258b3c1648283f7() - horzAxis.__n56e1a10eef361a7de3ba7295()) * chart.method_13().method_7();
 
                         float num11;
                         if (horzAxis.__n7031245003a5041e8b66955c())
