@@ -133,8 +133,8 @@ internal partial struct ChartLayout
 					minus = plus;
 					break;
 				}
-				// Error bar extents scale by the possibly log-transformed range, unlike the bar
-				// length above.
+				// Error bar extents scale by the possibly log-transformed range, as the bar
+				// length above does.
 				plusLength = (float)plus / (float)(maxValue - minValue) * bounds.Width;
 				minusLength = (float)minus / (float)(maxValue - minValue) * bounds.Width;
 				if (valueAxis.__n2c624232cdd221771294dfbb())
