@@ -203,8 +203,7 @@ internal partial struct ChartLayout
 							break;
 					}
 					// Error amounts use the same percent-of-total scale as the bar, so they line
-					// up with its end. The division runs whenever an error bar exists, even when
-					// the total is 0.
+					// up with its end. When the total is 0, the error amounts are treated as 0.
 					plusValue = total != 0d ? plusValue * 100d / total : 0d;
 					minusValue = total != 0d ? minusValue * 100d / total : 0d;
 					minusWidth = (float)minusValue / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * bounds.Width;
