@@ -185,7 +185,7 @@ internal partial struct ChartLayout {
 			baseLine = model.GetPlotArea().GetBottom() - (float)Math.Abs((valueAxis.GetMinimum() - origin) / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum())) * model.GetPlotArea().GetHeight();
 		}
 		if (categoryAxis.GetAxisType() == LabelPosition2.DateAxis) {
-			CollectGroupedLabels(context, model, baseLine, crossValue);
+			CollectGroupedLabels(context, model, baseLine, crossValue, origin);
 			return;
 		}
 		ArrayList labels = new ArrayList();
@@ -272,10 +272,10 @@ internal partial struct ChartLayout {
 	}
 
 	/// <summary>
-	/// Date-axis form of CollectNestedLabels. Unlike that path, value and total here are not
-	/// shifted by origin.
+	/// Date-axis form of CollectNestedLabels. As in that path, the first segment and the total
+	/// are shifted by origin.
 	/// </summary>
-	private static void CollectGroupedLabels(RenderContext2 context, ChartModel model, float baseLine, double crossValue) {
+	private static void CollectGroupedLabels(RenderContext2 context, ChartModel model, float baseLine, double crossValue, double origin) {
 		SeriesCollection2 series = model.GetSeries();
 		AxisScale valueAxis = model.GetValueAxis();
 		AxisScale categoryAxis = model.GetCategoryAxis();
@@ -320,8 +320,11 @@ internal partial struct ChartLayout {
 				if (!shown) {
 					continue;
 				}
+				if (seriesIndex == 0) {
+					value -= origin;
+				}
 				float top = (float)value / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * model.GetPlotArea().GetHeight();
-				float bottomOffset = (float)total / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * model.GetPlotArea().GetHeight();
+				float bottomOffset = (float)(total - origin) / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * model.GetPlotArea().GetHeight();
 				float position;
 				if (valueAxis.IsReversed()) {
 					position = baseLine + (bottomOffset - top);
