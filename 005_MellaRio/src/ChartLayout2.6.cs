@@ -231,6 +231,9 @@ internal partial struct ChartLayout2
         float depthRatio = (float)chart.GetDepthPercent() / 100f;
         float gapRatio = (float)chart.GetGapDepth() / 100f;
         ArrayList labelEntries = new ArrayList();
+        double valueMax = valueAxis.IsLogarithmic() ? ChartHelpers.Log10Value(valueAxis.GetMaximum()) : valueAxis.GetMaximum();
+        double valueMin = valueAxis.IsLogarithmic() ? ChartHelpers.Log10Value(valueAxis.GetMinimum()) : valueAxis.GetMinimum();
+        baseValue = valueAxis.IsLogarithmic() ? ChartHelpers.Log10Value(baseValue) : baseValue;
         RankTier baseUnit = categoryAxis.GetBaseUnit();
         int minimum = (int)categoryAxis.GetMinimum();
         int maximum = (int)categoryAxis.GetMaximum();
@@ -301,7 +304,7 @@ internal partial struct ChartLayout2
                     if (point != null && !point.imethod_2())
                     {
                         double value = valueAxis.method_22(point.GetValue());
-                        float offset = (float)(baseValue - value) / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * chart.method_13().method_11();
+                        float offset = (float)(baseValue - value) / (float)(valueMax - valueMin) * chart.method_13().method_11();
                         if (valueAxis.IsReversed())
                         {
                             offset = -offset;
@@ -379,7 +382,7 @@ internal partial struct ChartLayout2
                     if (point != null && !point.imethod_2())
                     {
                         double value = valueAxis.method_22(point.GetValue());
-                        float offset = (float)(baseValue - value) / (float)(valueAxis.GetMaximum() - valueAxis.GetMinimum()) * chart.method_13().method_11();
+                        float offset = (float)(baseValue - value) / (float)(valueMax - valueMin) * chart.method_13().method_11();
                         if (valueAxis.IsReversed())
                         {
                             offset = -offset;
