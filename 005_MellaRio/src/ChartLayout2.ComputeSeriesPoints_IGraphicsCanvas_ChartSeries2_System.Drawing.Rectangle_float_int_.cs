@@ -205,8 +205,8 @@ internal partial struct ChartLayout2
 								// total, so they share the scale of y. For example, an amount of 4
 								// with a total of 100 is 4 percent, or 8 px at span 100 and height
 								// 200.
-								secondAmount = secondAmount * 100.0 / absoluteTotal;
-								firstAmount = firstAmount * 100.0 / absoluteTotal;
+								secondAmount = (absoluteTotal != 0.0) ? secondAmount * 100.0 / absoluteTotal : 0.0;
+								firstAmount = (absoluteTotal != 0.0) ? firstAmount * 100.0 / absoluteTotal : 0.0;
 								firstHeight = (float)firstAmount / (float)(valueAxis.__nd3d27c4a5258b3c1648283f7() - valueAxis.__n56e1a10eef361a7de3ba7295()) * bounds.Height;
 								secondHeight = (float)secondAmount / (float)(valueAxis.__nd3d27c4a5258b3c1648283f7() - valueAxis.__n56e1a10eef361a7de3ba7295()) * bounds.Height;
 								// The anchor moves the same way the point itself moves further
