@@ -250,7 +250,7 @@ internal partial struct ChartLayout
 	{
 	bin.__n5feceb66ffc86f38d952786c(graphicsPath2,0f);
 	cap.afxi(graphicsPath2);
-	ArcPointCalculator.aofd(context,dataPoint,innerMaxKey,innerMinKey,tos);
+	ArcPointCalculator.aofd(context,dataPoint,outerMaxKey,outerMinKey,tos);
 	}
 	else
 	{
