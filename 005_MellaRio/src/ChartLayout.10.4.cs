@@ -261,7 +261,7 @@ internal partial struct ChartLayout
 					context.ᜀ(brush, outerPath);
 				}
 				context.ᜀ(pen, outerPath);
-				CurvePoints.ᜀ(context, outerMaxKey, outerMinKey, innerPoints, pen);
+				CurvePoints.ᜀ(context, innerMaxKey, innerMinKey, innerPoints, pen);
 			}
 			else
 			{
