@@ -256,7 +256,7 @@ internal partial struct BarChartLayout
 					context.FillPath(brush, bottomPath);
 				}
 				context.DrawPath(pen, bottomPath);
-				MarkerFactory.DrawOutline(context, bottomMaxKey, bottomMinKey, topPoints, pen);
+				MarkerFactory.DrawOutline(context, topMaxKey, topMinKey, topPoints, pen);
 			}
 			else
 			{
