@@ -2894,7 +2894,7 @@ internal partial struct ChartLayout
             {
                 fill.FillPathShaded(graphicsPath, 0f);
                 border.DrawPath(graphicsPath);
-                BarLayout.DrawConeSide(canvas, point, startMaxKey, startMinKey, linePointTwo);
+                BarLayout.DrawConeSide(canvas, point, endMaxKey, endMinKey, linePointTwo);
             }
             else
             {
