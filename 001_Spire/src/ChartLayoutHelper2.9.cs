@@ -285,7 +285,7 @@ internal partial struct ChartLayoutHelper2
         {
             pathStyle.Draw(outerPath, 0f);
             axisOwner.Draw(outerPath);
-            ChartLayout2.DrawEdgeFaces(context, dataPoint, outerMaxKey, outerMinKey, innerPoints);
+            ChartLayout2.DrawEdgeFaces(context, dataPoint, innerMaxKey, innerMinKey, innerPoints);
         }
         else
         {
