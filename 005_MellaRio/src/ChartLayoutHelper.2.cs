@@ -92,9 +92,9 @@ internal partial class ChartLayoutHelper
 
         MathHelper2.ayir(chart.__n4a44dc15364204a80fe80e90(), chart.ahbx().arxp(), primarySeries);
         MathHelper2.ayir(chart.ahbt(), chart.ahbx().arxr(), secondarySeries);
-        // This indexes the primary list at 0, but the early returns only prove that some series
-        // exists. A chart whose series are all secondary has no primary entry here.
-        DataSeries primaryFirst = primarySeries.arxq(0);
+        // This indexes the primary list at 0 when it has entries. A chart whose series are all
+        // secondary has no primary entry here, so a placeholder Column series stands in.
+        DataSeries primaryFirst = primarySeries.Count > 0 ? primarySeries.arxq(0) : new DataSeries(chart, null, TokenKind.Column);
         // When there are no secondary series, a placeholder Column series stands in, so the later
         // type checks on secondaryFirst always have an object to read.
         DataSeries secondaryFirst = new DataSeries(chart, null, TokenKind.Column);
@@ -419,7 +419,7 @@ internal partial class ChartLayoutHelper
             }
             else
             {
-                ApplyLayoutConstraints(context, chart.ahbz(), maximum, minimum, hasRange, chart.ahbz().oym, primaryFirst.__n4a44dc15364204a80fe80e90(), plotRect, primaryRotated, primarySeries.arxq(0));
+                ApplyLayoutConstraints(context, chart.ahbz(), maximum, minimum, hasRange, chart.ahbz().oym, primaryFirst.__n4a44dc15364204a80fe80e90(), plotRect, primaryRotated, primaryFirst);
             }
 
             // When both first series pass this check, each value axis is recomputed from its own
@@ -429,7 +429,7 @@ internal partial class ChartLayoutHelper
                 double recalcMinimum;
                 double recalcMaximum;
                 bool recalcRange = Measure((IList)primarySeries.arxx(), out recalcMinimum, out recalcMaximum, chart.ahbz());
-                ApplyLayoutConstraints(context, chart.ahbz(), recalcMaximum, recalcMinimum, recalcRange, chart.ahbz().oym, primaryFirst.__n4a44dc15364204a80fe80e90(), plotRect, primaryRotated, primarySeries.arxq(0));
+                ApplyLayoutConstraints(context, chart.ahbz(), recalcMaximum, recalcMinimum, recalcRange, chart.ahbz().oym, primaryFirst.__n4a44dc15364204a80fe80e90(), plotRect, primaryRotated, primaryFirst);
                 recalcRange = Measure((IList)secondarySeries.arxx(), out recalcMinimum, out recalcMaximum, chart.ahca());
                 ApplyLayoutConstraints(context, chart.ahca(), recalcMaximum, recalcMinimum, recalcRange, chart.ahca().oym, secondaryFirst.__n4a44dc15364204a80fe80e90(), plotRect, secondaryRotated, secondarySeries.arxq(0));
                 hlh(chart.ahbz());
@@ -444,7 +444,7 @@ internal partial class ChartLayoutHelper
         else if (primaryFirst.__n4a44dc15364204a80fe80e90() != TokenKind.Bubble
             && primaryFirst.__n4a44dc15364204a80fe80e90() != TokenKind.Scatter)
         {
-            ApplyLayoutConstraints(context, chart.ahbz(), maximum, minimum, hasRange, chart.ahbz().oym, primaryFirst.__n4a44dc15364204a80fe80e90(), plotRect, primaryRotated, primarySeries.arxq(0));
+            ApplyLayoutConstraints(context, chart.ahbz(), maximum, minimum, hasRange, chart.ahbz().oym, primaryFirst.__n4a44dc15364204a80fe80e90(), plotRect, primaryRotated, primaryFirst);
         }
 
         bool categorySetting1 = chart.__n4a44dc15364204a80fe80e90().__n35135aaa6cc23891b40cb3f3();
@@ -799,7 +799,7 @@ internal partial class ChartLayoutHelper
                 chart.ahbz().__n19581e27de7ced00ff1ce50b(valueSetting2);
                 chart.ahbz().__n7902699be42c8a8e46fbbb45(valueSetting3);
                 chart.ahbz().__n7902699be42c8a8e46fbbb45(valueSetting4);
-                ApplyLayoutConstraints(context, chart.ahbz(), maximum, minimum, hasRange, chart.ahbz().oym, primaryFirst.__n4a44dc15364204a80fe80e90(), plotRect, primaryRotated, primarySeries.arxq(0));
+                ApplyLayoutConstraints(context, chart.ahbz(), maximum, minimum, hasRange, chart.ahbz().oym, primaryFirst.__n4a44dc15364204a80fe80e90(), plotRect, primaryRotated, primaryFirst);
                 if (chart.ahbz().__nb17ef6d19c7a5b1ee83b907c() > previousCount)
                 {
                     LabelLayout2.MeasureRadarLabels(context, chart.ahbz(), primaryFirst, primaryRotated);
