@@ -52,7 +52,7 @@ internal class CommandRunner
                     break;
                 case 635:
                     this.data = this.session.ghd(this.channel);
-                    loc4 = BitConverter.ToInt32(this.data, 4);
+                    loc4 = BitConverter.ToInt32(this.data, 0);
                     loc6 = PacketCodec.asld(this.data, 4);
                     // Only the first column and row of the parsed range select the target cell.
                     loc5 = this.worksheet.jvb().mkb(loc6.FirstColumn, loc6.FirstRow);
