@@ -78,9 +78,16 @@ internal struct ChartRenderer
             // 300 px height gives 150 px.
             double offsetY = (yValue - baseValue) / (maxY - minY) * plotArea.Height;
             Accumulator xErrorBars = series.GetXErrorBars();
-            // Both error bar kinds start from the same origin; the X bars move it to the point's
-            // height, and the Y bars reuse that moved origin.
+            // Both error bar kinds start from the same origin, moved to the point's height.
             PointF barOrigin = new PointF((float)x, zeroY);
+            if (yAxis.IsReverseOrder())
+            {
+                barOrigin.Y += (float)offsetY;
+            }
+            else
+            {
+                barOrigin.Y -= (float)offsetY;
+            }
             double plus = 0d;
             double minus = 0d;
             float plusLength = 0f;
@@ -109,14 +116,6 @@ internal struct ChartRenderer
                 }
                 plusLength = (float)(plus / (maxX - minX) * plotArea.Width);
                 minusLength = (float)(minus / (maxX - minX) * plotArea.Width);
-                if (yAxis.IsReverseOrder())
-                {
-                    barOrigin.Y += (float)offsetY;
-                }
-                else
-                {
-                    barOrigin.Y -= (float)offsetY;
-                }
                 xErrorBars.Add(barOrigin, plusLength, minusLength);
             }
 
