@@ -287,7 +287,7 @@ internal partial struct BarChartLayout
 			{
 				background.__n5feceb66ffc86f38d952786c(frontPath, 0.7f);
 				point.aqkk().afxf(frontPath);
-				DrawArcCurve(context, point, frontRightKey, frontLeftKey, back);
+				DrawArcCurve(context, point, backRightKey, backLeftKey, back);
 			}
 			else
 			{
@@ -306,7 +306,7 @@ internal partial struct BarChartLayout
 		{
 			background.__n5feceb66ffc86f38d952786c(frontPath, 0.33333334f);
 			point.aqkk().afxf(frontPath);
-			DrawArcCurve(context, point, frontRightKey, frontLeftKey, back);
+			DrawArcCurve(context, point, backRightKey, backLeftKey, back);
 		}
 		else if (depth > 0f)
 		{
