@@ -236,7 +236,7 @@ internal partial struct SeriesLayout
 		{
 			background.__n5feceb66ffc86f38d952786c(outerPath, 0f);
 			plotArea.afxf(outerPath);
-			BarChartLayout.DrawArcCurve(context, point, outerBottomKey, outerTopKey, innerPoints);
+			BarChartLayout.DrawArcCurve(context, point, innerBottomKey, innerTopKey, innerPoints);
 		}
 		else
 		{
