@@ -342,7 +342,7 @@ using System;
             {
                 brushFactory.FillPath(startPath, 0f);
                 lineFormat.DrawPath(startPath);
-                RadialLayout.AddAngleRange(context, sequence, bottomKey, topKey, endPoints);
+                RadialLayout.AddAngleRange(context, sequence, endBottomKey, endTopKey, endPoints);
             }
             else
             {
