@@ -302,7 +302,7 @@ internal partial struct ChartLayout
 			{
 				style.ApplyShade(outerPath, 0.7f);
 				dataPoint.GetPaths().Add(outerPath);
-				DrawArcCurve(context, dataPoint, rightKey, leftKey, inner);
+				DrawArcCurve(context, dataPoint, innerRightKey, innerLeftKey, inner);
 			}
 			else
 			{
@@ -321,7 +321,7 @@ internal partial struct ChartLayout
 		{
 			style.ApplyShade(outerPath, 0.33333334f);
 			dataPoint.GetPaths().Add(outerPath);
-			DrawArcCurve(context, dataPoint, rightKey, leftKey, inner);
+			DrawArcCurve(context, dataPoint, innerRightKey, innerLeftKey, inner);
 		}
 		else if (depth > 0f)
 		{
