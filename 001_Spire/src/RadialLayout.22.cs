@@ -187,7 +187,7 @@ partial struct RadialLayout
             {
                 brushes.FillPath(outerPath, 0.7f);
                 sequence.Effects.Add(outerPath);
-                AddAngleRange(context, sequence, outerRightKey, outerLeftKey, inner);
+                AddAngleRange(context, sequence, innerRightKey, innerLeftKey, inner);
             }
             else
             {
@@ -208,7 +208,7 @@ partial struct RadialLayout
             {
                 brushes.FillPath(outerPath, 0.33333334f);
                 sequence.Effects.Add(outerPath);
-                AddAngleRange(context, sequence, outerRightKey, outerLeftKey, inner);
+                AddAngleRange(context, sequence, innerRightKey, innerLeftKey, inner);
             }
             else if (depth > 0f)
             {
