@@ -277,7 +277,7 @@ internal partial struct ChartLayout4
         {
             strokeStyle.__n5feceb66ffc86f38d952786c(blurPath, 0f);
             lineStyle.__n5feceb66ffc86f38d952786c(blurPath);
-            ChartLayout.DrawArcCurve(context, dataPoint, topAngle, bottomAngle, hashBottom);
+            ChartLayout.DrawArcCurve(context, dataPoint, topIndex, bottomIndex, hashBottom);
         }
         else
         {
