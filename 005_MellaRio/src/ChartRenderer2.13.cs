@@ -383,7 +383,7 @@ internal partial struct ChartRenderer2
             float closeY = 0f;
 
             // Per category, collect the highest and lowest y across series for the high-low line,
-            // the first list's y as open and the list at position seriesCount - 1 as close.
+            // the first list's y as open and the last list's y as close.
             for (int listIndex = 0; listIndex < seriesPoints.Count; listIndex++)
             {
                 ArrayList seriesList = (ArrayList)seriesPoints[listIndex];
