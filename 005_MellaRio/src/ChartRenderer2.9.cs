@@ -311,7 +311,7 @@ internal partial struct ChartRenderer2
 			pointLists.Add(points);
 		}
 		// pointLists rows follow stackedSeries order, so row 0 is the first stacked series and row
-		// seriesCount - 1 the last. A series skipped on line 80 or 84 adds no row, which shifts
+		// pointLists.Count - 1 the last. A series skipped on line 80 or 84 adds no row, which shifts
 		// these row numbers.
 		for (int category = 0; category < categoryCount; category++)
 		{
