@@ -385,8 +385,8 @@ internal partial struct LabelLayoutHelper
 					}
 
 					DataPoint3 point = points.GetPoint(pointIndex);
-					// Unlike the other loops, this one does not skip hidden points.
-					if (point == null || point.IsBlank())
+					// Like the other loops, this one skips hidden points.
+					if (point == null || point.IsBlank() || point.IsHidden())
 					{
 						continue;
 					}
