@@ -98,11 +98,11 @@ internal partial struct BarChartLayout
             PointF cornerPoint = GetCornerPoint(chart, depth, distance, AdjustValueByDirection(offset, reversed, width, rate), cornerIndex);
             corners[row + 4].X = cornerPoint.X;
             corners[row + 4].Y = cornerPoint.Y + verticalShift;
-            // With rate 1 the upper face is as wide as the lower one; otherwise both upper corners
-            // use the same offset and the top collapses to an edge.
-            if (rate == 1f)
+            // The far upper corner advances by width * 2 scaled by rate, so the upper face narrows
+            // with rate instead of collapsing to an edge.
+            if (rate != 0f)
             {
-                offset = reversed ? offset - width * 2f : offset + width * 2f;
+                offset = reversed ? offset - width * 2f * rate : offset + width * 2f * rate;
             }
             cornerPoint = GetCornerPoint(chart, depth, distance, AdjustValueByDirection(offset, reversed, width, rate), cornerIndex);
             corners[row + gap + 4].X = cornerPoint.X;
