@@ -95,17 +95,17 @@ internal partial struct ChartLayout2
         corner = ComputeArcPoint(model, angle, distance, ApplyInset(offset, flipped, depth, ratio), nearSide);
         points[row + 4].X = corner.X;
         points[row + 4].Y = corner.Y + shiftY;
-        // Only an untapered band (ratio 1) moves the far outer point back by one depth. With a
-        // taper, ApplyInset alone places both outer points.
-        if (ratio == 1f)
+        // The far outer point moves back by one depth scaled by ratio, and ApplyInset centres
+        // the tapered band.
+        if (ratio != 0f)
         {
           if (flipped)
           {
-            offset -= depth * 2f;
+            offset -= depth * 2f * ratio;
           }
           else
           {
-            offset += depth * 2f;
+            offset += depth * 2f * ratio;
           }
         }
         corner = ComputeArcPoint(model, angle, distance, ApplyInset(offset, flipped, depth, ratio), nearSide);
@@ -118,15 +118,15 @@ internal partial struct ChartLayout2
         corner = ComputeArcPoint(model, angle, distance, ApplyInset(offset, flipped, depth, ratio), farSide);
         points[row + 4].X = corner.X;
         points[row + 4].Y = corner.Y + shiftY;
-        if (ratio == 1f)
+        if (ratio != 0f)
         {
           if (flipped)
           {
-            offset -= depth * 2f;
+            offset -= depth * 2f * ratio;
           }
           else
           {
-            offset += depth * 2f;
+            offset += depth * 2f * ratio;
           }
         }
         corner = ComputeArcPoint(model, angle, distance, ApplyInset(offset, flipped, depth, ratio), farSide);
