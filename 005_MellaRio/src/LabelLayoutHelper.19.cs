@@ -84,15 +84,14 @@ internal partial struct LabelLayoutHelper
                 corner = GetCornerPoint(chart, position, distance, AdjustCoordinate(depthOffset, front, depth, widthRatio), lowCorner);
                 points[row + 4].X = corner.X;
                 points[row + 4].Y = corner.Y + offsetY;
-                // A full-width inner edge needs the same depth step as the outer one; a narrower
-                // one instead relies on AdjustCoordinate to pull both points inward by
-                // depth*(1-widthRatio).
-                if (widthRatio == 1f)
+                // The inner edge takes the outer depth step scaled by widthRatio, and
+                // AdjustCoordinate pulls both points inward by depth*(1-widthRatio) to centre it.
+                if (widthRatio != 0f)
                 {
                     if (front)
-                        depthOffset -= depth * 2f;
+                        depthOffset -= depth * 2f * widthRatio;
                     else
-                        depthOffset += depth * 2f;
+                        depthOffset += depth * 2f * widthRatio;
                 }
                 corner = GetCornerPoint(chart, position, distance, AdjustCoordinate(depthOffset, front, depth, widthRatio), lowCorner);
                 points[row + offset + 4].X = corner.X;
@@ -104,12 +103,12 @@ internal partial struct LabelLayoutHelper
                 corner = GetCornerPoint(chart, position, distance, AdjustCoordinate(depthOffset, front, depth, widthRatio), highCorner);
                 points[row + 4].X = corner.X;
                 points[row + 4].Y = corner.Y + offsetY;
-                if (widthRatio == 1f)
+                if (widthRatio != 0f)
                 {
                     if (front)
-                        depthOffset -= depth * 2f;
+                        depthOffset -= depth * 2f * widthRatio;
                     else
-                        depthOffset += depth * 2f;
+                        depthOffset += depth * 2f * widthRatio;
                 }
                 corner = GetCornerPoint(chart, position, distance, AdjustCoordinate(depthOffset, front, depth, widthRatio), highCorner);
                 points[row + offset + 4].X = corner.X;
