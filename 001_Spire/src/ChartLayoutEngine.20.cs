@@ -83,14 +83,14 @@ internal partial struct ChartLayoutEngine
                 distance = 2f * (axisStart - innerEdge);
                 corner = GetCornerPoint(chart, origin, distance, AdjustByDirection(lateral, mirrored, thickness, ratio), nearMode);
                 points[i + 4] = new PointF(corner.X, corner.Y + depth);
-                // Only a full-width inner edge steps sideways by the whole thickness; otherwise
-                // both inner corners come from the same adjusted lateral value.
-                if (ratio == 1f)
+                // The inner edge steps sideways by the thickness scaled by ratio, so a narrower
+                // inner edge keeps its width instead of collapsing.
+                if (ratio != 0f)
                 {
                     if (mirrored)
-                        lateral -= thickness * 2f;
+                        lateral -= thickness * 2f * ratio;
                     else
-                        lateral += thickness * 2f;
+                        lateral += thickness * 2f * ratio;
                 }
                 corner = GetCornerPoint(chart, origin, distance, AdjustByDirection(lateral, mirrored, thickness, ratio), nearMode);
                 points[i + pairOffset + 4] = new PointF(corner.X, corner.Y + depth);
@@ -100,12 +100,12 @@ internal partial struct ChartLayoutEngine
                 distance = 2f * (innerEdge - axisStart);
                 corner = GetCornerPoint(chart, origin, distance, AdjustByDirection(lateral, mirrored, thickness, ratio), farMode);
                 points[i + 4] = new PointF(corner.X, corner.Y + depth);
-                if (ratio == 1f)
+                if (ratio != 0f)
                 {
                     if (mirrored)
-                        lateral -= thickness * 2f;
+                        lateral -= thickness * 2f * ratio;
                     else
-                        lateral += thickness * 2f;
+                        lateral += thickness * 2f * ratio;
                 }
                 corner = GetCornerPoint(chart, origin, distance, AdjustByDirection(lateral, mirrored, thickness, ratio), farMode);
                 points[i + pairOffset + 4] = new PointF(corner.X, corner.Y + depth);
