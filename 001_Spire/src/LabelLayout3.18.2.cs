@@ -95,14 +95,14 @@ internal partial struct LabelLayout3
 				vertex = ComputeArcVertex(chart, originX, distance, ApplyLeaderShift(angle, mirrored, depth, ratio), lowerQuadrant);
 				corners[side + 4].X = vertex.X;
 				corners[side + 4].Y = vertex.Y + offsetY;
-				// Only a full-size back face takes the same angular step as the front. A narrower
-				// one relies on ApplyLeaderShift alone.
-				if (ratio == 1f)
+				// The back face takes the front's angular step scaled by ratio, and ApplyLeaderShift
+				// centres the narrower face.
+				if (ratio != 0f)
 				{
 					if (mirrored)
-						angle -= depth * 2f;
+						angle -= depth * 2f * ratio;
 					else
-						angle += depth * 2f;
+						angle += depth * 2f * ratio;
 				}
 				vertex = ComputeArcVertex(chart, originX, distance, ApplyLeaderShift(angle, mirrored, depth, ratio), lowerQuadrant);
 				corners[side + offset + 4].X = vertex.X;
@@ -114,12 +114,12 @@ internal partial struct LabelLayout3
 				vertex = ComputeArcVertex(chart, originX, distance, ApplyLeaderShift(angle, mirrored, depth, ratio), upperQuadrant);
 				corners[side + 4].X = vertex.X;
 				corners[side + 4].Y = vertex.Y + offsetY;
-				if (ratio == 1f)
+				if (ratio != 0f)
 				{
 					if (mirrored)
-						angle -= depth * 2f;
+						angle -= depth * 2f * ratio;
 					else
-						angle += depth * 2f;
+						angle += depth * 2f * ratio;
 				}
 				vertex = ComputeArcVertex(chart, originX, distance, ApplyLeaderShift(angle, mirrored, depth, ratio), upperQuadrant);
 				corners[side + offset + 4].X = vertex.X;
