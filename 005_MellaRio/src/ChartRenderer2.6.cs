@@ -106,9 +106,9 @@ internal partial struct ChartRenderer2
         //多序列
         ChartModel2 multi = series.GetModel();
         // Only series of the line chart types in this array are collected for this axis group.
-        // Stacked and percent-stacked lines are included, so high-low lines and up/down bars can
-        // span them.
-        TokenKind[] mprty = { TokenKind.StackedLine, TokenKind.PercentStackedLine };
+        // These are the plain line kinds LayoutLabels lays out, so the series being drawn is
+        // among them and high-low lines and up/down bars span the line series of the group.
+        TokenKind[] mprty = { TokenKind.Line, TokenKind.LineMarkers };
         AxisKind lntyp = series.GetAxisGroup();
         SeriesCollection cnt = multi.GetSeries();
         //获取序列的数量
