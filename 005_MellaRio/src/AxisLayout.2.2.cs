@@ -62,7 +62,7 @@ internal partial struct AxisLayout
 
         RenderDefaults.PruneEmptyEntries(context.rde(), context.ᜪ().ᜅ(), primarySeries);
         RenderDefaults.PruneEmptyEntries(context.rdf(), context.ᜪ().ᜊ(), secondarySeries);
-        DataSeries primaryFirst = primarySeries.ᜁ(0);
+        DataSeries primaryFirst = primarySeries.Count > 0 ? primarySeries.ᜁ(0) : new DataSeries(context, null, spr‿.ᜎ);
         DataSeries secondaryFirst = new DataSeries(context, null, spr‿.ᜎ);
         if (secondarySeries.Count > 0)
         {
@@ -340,14 +340,14 @@ internal partial struct AxisLayout
             }
             else
             {
-                ᜀ(render, context.rdh(), rangeHigh, rangeLow, rangeFlag, context.rdh().ttd, primaryFirst.pac(), plot, primaryGrouped, primarySeries.ᜁ(0));
+                ᜀ(render, context.rdh(), rangeHigh, rangeLow, rangeFlag, context.rdh().ttd, primaryFirst.pac(), plot, primaryGrouped, primaryFirst);
             }
             if (primaryFirst.pai() && secondaryFirst.pai())
             {
                 double low;
                 double high;
                 bool primaryRange = ComputeExtent(primarySeries.ᜏ(), out low, out high, context.rdh());
-                ᜀ(render, context.rdh(), high, low, primaryRange, context.rdh().ttd, primaryFirst.pac(), plot, primaryGrouped, primarySeries.ᜁ(0));
+                ᜀ(render, context.rdh(), high, low, primaryRange, context.rdh().ttd, primaryFirst.pac(), plot, primaryGrouped, primaryFirst);
                 rangeFlag = ComputeExtent(secondarySeries.ᜏ(), out low, out high, context.ᜦ());
                 ᜀ(render, context.ᜦ(), high, low, primaryRange, context.ᜦ().ttd, secondaryFirst.pac(), plot, secondaryGrouped, secondarySeries.ᜁ(0));
                 ᜃ(context.rdh());
@@ -358,7 +358,7 @@ internal partial struct AxisLayout
         }
         else
         {
-            ᜀ(render, context.rdh(), rangeHigh, rangeLow, rangeFlag, context.rdh().ttd, primaryFirst.pac(), plot, primaryGrouped, primarySeries.ᜁ(0));
+            ᜀ(render, context.rdh(), rangeHigh, rangeLow, rangeFlag, context.rdh().ttd, primaryFirst.pac(), plot, primaryGrouped, primaryFirst);
         }
 
         bool categoryOption1 = context.rde().__n956e6de7a9f35b6174829277();
@@ -415,7 +415,7 @@ internal partial struct AxisLayout
                     context.rdh().ᜆ(valueOption2);
                     context.rdh().ᜀ(valueOption3);
                     context.rdh().ᜁ(valueOption4);
-                    ᜀ(render, context.rdh(), rangeHigh, rangeLow, rangeFlag, context.rdh().ttd, primaryFirst.pac(), plot, primaryGrouped, primarySeries.ᜁ(0));
+                    ᜀ(render, context.rdh(), rangeHigh, rangeLow, rangeFlag, context.rdh().ttd, primaryFirst.pac(), plot, primaryGrouped, primaryFirst);
                     if (context.rdh().__n353581f5e56762bc03effb33() > previousExtent)
                     {
                         IndexMath.ᜁ(render, context.rdh(), primaryFirst, primaryGrouped);
@@ -755,7 +755,7 @@ internal partial struct AxisLayout
                 context.rdh().ᜆ(valueOption2);
                 context.rdh().ᜀ(valueOption3);
                 context.rdh().ᜁ(valueOption4);
-                ᜀ(render, context.rdh(), rangeHigh, rangeLow, rangeFlag, context.rdh().ttd, primaryFirst.pac(), plot, primaryGrouped, primarySeries.ᜁ(0));
+                ᜀ(render, context.rdh(), rangeHigh, rangeLow, rangeFlag, context.rdh().ttd, primaryFirst.pac(), plot, primaryGrouped, primaryFirst);
                 if (context.rdh().__n353581f5e56762bc03effb33() > extentBefore)
                 {
                     IndexMath.ᜁ(render, context.rdh(), primaryFirst, primaryGrouped);
