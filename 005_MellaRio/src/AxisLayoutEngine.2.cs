@@ -80,9 +80,9 @@ internal partial class AxisLayoutEngine
 
         ChartRenderer.PruneEntries(source.ᜑ(), source.ᜧ().ᜅ(), primary);
         ChartRenderer.PruneEntries(source.ᜱ(), source.ᜧ().ᜊ(), secondary);
-        // The primary list is read at index 0 with no count check, so this assumes at least one
-        // primary series.
-        sprᾪ primaryFirst = primary.ᜁ(0);
+        // The primary list is read at index 0 when it has entries; with no primary series the
+        // same placeholder as for the secondary group stands in.
+        sprᾪ primaryFirst = primary.Count > 0 ? primary.ᜁ(0) : new sprᾪ(source, null, TokenKind.Unspecified);
         // The placeholder stands in when there are no secondary series, so the secondaryFirst
         // calls below never see null.
         sprᾪ secondaryFirst = new sprᾪ(source, null, TokenKind.Unspecified);
@@ -406,7 +406,7 @@ internal partial class AxisLayoutEngine
             }
             else
             {
-                RenderAxisLayout(context, source.ᜰ(), high, low, boundsFound, source.ᜰ().icg, primaryFirst.hiq(), bounds, primaryAnchored, primary.ᜁ(0));
+                RenderAxisLayout(context, source.ᜰ(), high, low, boundsFound, source.ᜰ().icg, primaryFirst.hiq(), bounds, primaryAnchored, primaryFirst);
             }
             // When both first series are flagged, each axis gets its own range, laid out again
             // over the shared one.
@@ -415,7 +415,7 @@ internal partial class AxisLayoutEngine
                 double rangeLow;
                 double rangeHigh;
                 bool rangeFound = TryGetSeriesBounds(primary.ᜎ(), out rangeLow, out rangeHigh, source.ᜰ());
-                RenderAxisLayout(context, source.ᜰ(), rangeHigh, rangeLow, rangeFound, source.ᜰ().icg, primaryFirst.hiq(), bounds, primaryAnchored, primary.ᜁ(0));
+                RenderAxisLayout(context, source.ᜰ(), rangeHigh, rangeLow, rangeFound, source.ᜰ().icg, primaryFirst.hiq(), bounds, primaryAnchored, primaryFirst);
                 rangeFound = TryGetSeriesBounds(secondary.ᜎ(), out rangeLow, out rangeHigh, source.ᜣ());
                 RenderAxisLayout(context, source.ᜣ(), rangeHigh, rangeLow, rangeFound, source.ᜣ().icg, secondaryFirst.hiq(), bounds, secondaryAnchored, secondary.ᜁ(0));
                 SyncStyleFields(source.ᜰ());
@@ -426,7 +426,7 @@ internal partial class AxisLayoutEngine
         }
         else if (primaryFirst.hiq() != TokenKind.Automatic2 && primaryFirst.hiq() != TokenKind.Image2)
         {
-            RenderAxisLayout(context, source.ᜰ(), high, low, boundsFound, source.ᜰ().icg, primaryFirst.hiq(), bounds, primaryAnchored, primary.ᜁ(0));
+            RenderAxisLayout(context, source.ᜰ(), high, low, boundsFound, source.ᜰ().icg, primaryFirst.hiq(), bounds, primaryAnchored, primaryFirst);
         }
 
         bool categoryOption1 = source.ᜑ().__n956e6de7a9f35b6174829277();
@@ -814,7 +814,7 @@ internal partial class AxisLayoutEngine
                 source.ᜰ().ᜆ(valueOption2);
                 source.ᜰ().ᜀ(valueOption3);
                 source.ᜰ().ᜁ(valueOption4);
-                RenderAxisLayout(context, source.ᜰ(), high, low, boundsFound, source.ᜰ().icg, primaryFirst.hiq(), bounds, primaryAnchored, primary.ᜁ(0));
+                RenderAxisLayout(context, source.ᜰ(), high, low, boundsFound, source.ᜰ().icg, primaryFirst.hiq(), bounds, primaryAnchored, primaryFirst);
                 if (source.ᜰ().__n7d47d6f177ecfcc035affa0d() > valueLimit)
                 {
                     ValueFormatter.ᜁ(context, source.ᜰ(), primaryFirst, primaryAnchored);
