@@ -43,7 +43,7 @@ internal partial class ChartLayoutHelper
             }
         }
 
-        DataSeries primaryFirst = primarySeries.GetItem(0);
+        DataSeries primaryFirst = primarySeries.Count > 0 ? primarySeries.GetItem(0) : new DataSeries(chart, null, TokenKind.Column);
         // This placeholder Column series stands in when every series is on the primary axis, so
         // secondaryFirst is never null. Being a Column series, it is not horizontal, radar, bubble
         // or scatter, so the secondary branches below fall to their default paths.
