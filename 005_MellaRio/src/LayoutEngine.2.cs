@@ -61,7 +61,7 @@ internal partial struct LayoutEngine
 
         MathHelper.AssignSeries(plotArea.GetCategoryAxis(), plotArea.GetSeries().GetPrimaryGroup(), primarySeries);
         MathHelper.AssignSeries(plotArea.GetSecondaryCategoryAxis(), plotArea.GetSeries().GetSecondaryGroup(), secondarySeries);
-        Series2 primaryFirst = primarySeries.GetAt(0);
+        Series2 primaryFirst = primarySeries.Count > 0 ? primarySeries.GetAt(0) : new Series2(plotArea, null, TokenKind.ColumnClustered);
         Series2 secondaryFirst = new Series2(plotArea, null, TokenKind.ColumnClustered);
         if (secondarySeries.Count > 0)
         {
@@ -388,14 +388,14 @@ internal partial struct LayoutEngine
             }
             else
             {
-                LayoutRows(context, plotArea.GetValueAxis(), maximum, minimum, hasExtent, plotArea.GetValueAxis().Entries, primaryFirst.GetKind(), plotRect, primaryFlipped, primarySeries.GetAt(0));
+                LayoutRows(context, plotArea.GetValueAxis(), maximum, minimum, hasExtent, plotArea.GetValueAxis().Entries, primaryFirst.GetKind(), plotRect, primaryFlipped, primaryFirst);
             }
             if (primaryFirst.UsesOwnScale() && secondaryFirst.UsesOwnScale())
             {
                 double ownMinimum;
                 double ownMaximum;
                 bool primaryExtent = GetExtent(primarySeries.GetItems(), out ownMinimum, out ownMaximum, plotArea.GetValueAxis());
-                LayoutRows(context, plotArea.GetValueAxis(), ownMaximum, ownMinimum, primaryExtent, plotArea.GetValueAxis().Entries, primaryFirst.GetKind(), plotRect, primaryFlipped, primarySeries.GetAt(0));
+                LayoutRows(context, plotArea.GetValueAxis(), ownMaximum, ownMinimum, primaryExtent, plotArea.GetValueAxis().Entries, primaryFirst.GetKind(), plotRect, primaryFlipped, primaryFirst);
                 hasExtent = GetExtent(secondarySeries.GetItems(), out ownMinimum, out ownMaximum, plotArea.GetSecondaryValueAxis());
                 LayoutRows(context, plotArea.GetSecondaryValueAxis(), ownMaximum, ownMinimum, primaryExtent, plotArea.GetSecondaryValueAxis().Entries, secondaryFirst.GetKind(), plotRect, secondaryFlipped, secondarySeries.GetAt(0));
                 SaveIntervalSnapshot(plotArea.GetValueAxis());
@@ -406,7 +406,7 @@ internal partial struct LayoutEngine
         }
         else
         {
-            LayoutRows(context, plotArea.GetValueAxis(), maximum, minimum, hasExtent, plotArea.GetValueAxis().Entries, primaryFirst.GetKind(), plotRect, primaryFlipped, primarySeries.GetAt(0));
+            LayoutRows(context, plotArea.GetValueAxis(), maximum, minimum, hasExtent, plotArea.GetValueAxis().Entries, primaryFirst.GetKind(), plotRect, primaryFlipped, primaryFirst);
         }
 
         bool categoryAutoMinimum = plotArea.GetCategoryAxis().GetAutoMinimum();
@@ -464,7 +464,7 @@ internal partial struct LayoutEngine
                     plotArea.GetValueAxis().SetAutoMaximum(valueAutoMaximum);
                     plotArea.GetValueAxis().SetAutoMajor(valueAutoMajor);
                     plotArea.GetValueAxis().SetAutoMinor(valueAutoMinor);
-                    LayoutRows(context, plotArea.GetValueAxis(), maximum, minimum, hasExtent, plotArea.GetValueAxis().Entries, primaryFirst.GetKind(), plotRect, primaryFlipped, primarySeries.GetAt(0));
+                    LayoutRows(context, plotArea.GetValueAxis(), maximum, minimum, hasExtent, plotArea.GetValueAxis().Entries, primaryFirst.GetKind(), plotRect, primaryFlipped, primaryFirst);
                     if (plotArea.GetValueAxis().GetMajorUnit() > previousUnit)
                     {
                         LabelLayout.MeasureCellSize(context, plotArea.GetValueAxis(), primaryFirst, primaryFlipped);
@@ -824,7 +824,7 @@ internal partial struct LayoutEngine
                 plotArea.GetValueAxis().SetAutoMaximum(valueAutoMaximum);
                 plotArea.GetValueAxis().SetAutoMajor(valueAutoMajor);
                 plotArea.GetValueAxis().SetAutoMinor(valueAutoMinor);
-                LayoutRows(context, plotArea.GetValueAxis(), maximum, minimum, hasExtent, plotArea.GetValueAxis().Entries, primaryFirst.GetKind(), plotRect, primaryFlipped, primarySeries.GetAt(0));
+                LayoutRows(context, plotArea.GetValueAxis(), maximum, minimum, hasExtent, plotArea.GetValueAxis().Entries, primaryFirst.GetKind(), plotRect, primaryFlipped, primaryFirst);
                 if (plotArea.GetValueAxis().GetMajorUnit() > previousUnit)
                 {
                     LabelLayout.MeasureCellSize(context, plotArea.GetValueAxis(), primaryFirst, primaryFlipped);
