@@ -39,7 +39,7 @@ internal partial struct LayoutEngine
 
     // The first primary series decides the chart kind used for primary gridlines, labels and the
     // legend.
-    Series2 primaryFirst = primarySeries.ItemAt(0);
+    Series2 primaryFirst = primarySeries.Count > 0 ? primarySeries.ItemAt(0) : new Series2(plotArea, null, TokenKind.Line);
     // When nothing is on the secondary axis, a placeholder Line series stands in, so the secondary
     // kind tests below have a kind to read.
     Series2 secondaryFirst = new Series2(plotArea, null, TokenKind.Line);
