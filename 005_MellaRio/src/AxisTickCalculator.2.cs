@@ -35,7 +35,7 @@ internal partial class AxisTickCalculator
                 primarySeries.Add(series);
         }
 
-        ChartModel3 primaryFirst = primarySeries.GetAt(0);
+        ChartModel3 primaryFirst = primarySeries.Count > 0 ? primarySeries.GetAt(0) : new ChartModel3(rr, null, TokenKind.Column);
         // When no series is on the secondary axis, a Column-type placeholder stands in. The
         // secondary flags, interpolations and axis branches below then behave as for a plain
         // column chart, and no secondary series is drawn.
