@@ -47,7 +47,7 @@ internal partial class AxisScaleCalculator
             }
         }
 
-        CellItem primaryFirst = primaryItems.GetItem(0);
+        CellItem primaryFirst = primaryItems.Count > 0 ? primaryItems.GetItem(0) : new CellItem(chart, null, CellKind4.Column);
         // Stands in when there is no secondary series. The secondary-side orientation, kind and
         // radial checks below can then run without null checks. Their results come from this
         // Column placeholder.
