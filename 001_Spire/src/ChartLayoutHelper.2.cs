@@ -58,7 +58,7 @@ internal partial class ChartLayoutHelper
 
         MathUtil.avmp(chart.cxf(), chart.cxl().atjc(), primary);
         MathUtil.avmp(chart.cxg(), chart.cxl().atje(), secondary);
-        ChartSeries2 primaryFirst = primary.atjd(0);
+        ChartSeries2 primaryFirst = primary.Count > 0 ? primary.atjd(0) : new ChartSeries2(chart, null, ChartType_Chart.Column);
         ChartSeries2 secondaryFirst = new ChartSeries2(chart, null, ChartType_Chart.Column);
         if (secondary.Count > 0)
             secondaryFirst = (ChartSeries2)secondary.__n5feceb66ffc86f38d952786c(0);
@@ -319,7 +319,7 @@ internal partial class ChartLayoutHelper
 
         if (!chart.cwz)
         {
-            vdo(context, chart.cxn(), secondBound, firstBound, chart.cxn().pci, primaryFirst.__n7902699be42c8a8e46fbbb45(), plot, primaryBar, primary.atjd(0));
+            vdo(context, chart.cxn(), secondBound, firstBound, chart.cxn().pci, primaryFirst.__n7902699be42c8a8e46fbbb45(), plot, primaryBar, primaryFirst);
         }
         else
         {
@@ -328,7 +328,7 @@ internal partial class ChartLayoutHelper
             if (!ReferenceEquals(chart.cxa, chart.cxn()))
                 vdo(context, chart.cxo(), secondBound, firstBound, chart.cxo().pci, secondaryFirst.__n7902699be42c8a8e46fbbb45(), plot, secondaryBar, secondary.atjd(0));
             else
-                vdo(context, chart.cxn(), secondBound, firstBound, chart.cxn().pci, primaryFirst.__n7902699be42c8a8e46fbbb45(), plot, primaryBar, primary.atjd(0));
+                vdo(context, chart.cxn(), secondBound, firstBound, chart.cxn().pci, primaryFirst.__n7902699be42c8a8e46fbbb45(), plot, primaryBar, primaryFirst);
 
             // When both first series report axvq, each value axis is rebuilt from its own group's
             // bounds, after the shared computation above.
@@ -336,7 +336,7 @@ internal partial class ChartLayoutHelper
             {
                 double extraFirst, extraSecond;
                 GetAxisBounds(primary.atjk(), out extraFirst, out extraSecond, chart.cxn());
-                vdo(context, chart.cxn(), extraSecond, extraFirst, chart.cxn().pci, primaryFirst.__n7902699be42c8a8e46fbbb45(), plot, primaryBar, primary.atjd(0));
+                vdo(context, chart.cxn(), extraSecond, extraFirst, chart.cxn().pci, primaryFirst.__n7902699be42c8a8e46fbbb45(), plot, primaryBar, primaryFirst);
                 GetAxisBounds(secondary.atjk(), out extraFirst, out extraSecond, chart.cxo());
                 vdo(context, chart.cxo(), extraSecond, extraFirst, chart.cxo().pci, secondaryFirst.__n7902699be42c8a8e46fbbb45(), plot, secondaryBar, secondary.atjd(0));
                 vdm(chart.cxn());
@@ -656,7 +656,7 @@ internal partial class ChartLayoutHelper
                 chart.cxn().__n19581e27de7ced00ff1ce50b(valueFlagB);
                 chart.cxn().__n7902699be42c8a8e46fbbb45(valueFlagC);
                 chart.cxn().__n7902699be42c8a8e46fbbb45(valueFlagD);
-                vdo(context, chart.cxn(), secondBound, firstBound, chart.cxn().pci, primaryFirst.__n7902699be42c8a8e46fbbb45(), plot, primaryBar, primary.atjd(0));
+                vdo(context, chart.cxn(), secondBound, firstBound, chart.cxn().pci, primaryFirst.__n7902699be42c8a8e46fbbb45(), plot, primaryBar, primaryFirst);
             }
         }
 
