@@ -60,7 +60,7 @@ internal partial struct AxisLabelLayout
 
         MathHelper3.rcb(chart.__n6b51d431df5d7f141cbececc(), chart.aggy().avlq(), primarySeries);
         MathHelper3.rcb(chart.aggt(), chart.aggy().avls(), secondarySeries);
-        ChartSeries2 primaryFirst = primarySeries.avlr(0);
+        ChartSeries2 primaryFirst = primarySeries.Count > 0 ? primarySeries.avlr(0) : new ChartSeries2(chart, null, ChartType_Chart.Column);
         ChartSeries2 secondaryFirst = new ChartSeries2(chart, null, ChartType_Chart.Column);
         if (secondarySeries.Count > 0)
         {
@@ -337,14 +337,14 @@ internal partial struct AxisLabelLayout
             }
             else
             {
-                fel(context, chart.agha(), rangeHigh, rangeLow, chart.agha().ahxb, primaryFirst.__n7902699be42c8a8e46fbbb45(), plotArea, primaryIsBar, primarySeries.avlr(0));
+                fel(context, chart.agha(), rangeHigh, rangeLow, chart.agha().ahxb, primaryFirst.__n7902699be42c8a8e46fbbb45(), plotArea, primaryIsBar, primaryFirst);
             }
             if (primaryFirst.avlc() && secondaryFirst.avlc())
             {
                 double low;
                 double high;
                 ComputeAxisRange(primarySeries.avly(), out low, out high, chart.agha());
-                fel(context, chart.agha(), high, low, chart.agha().ahxb, primaryFirst.__n7902699be42c8a8e46fbbb45(), plotArea, primaryIsBar, primarySeries.avlr(0));
+                fel(context, chart.agha(), high, low, chart.agha().ahxb, primaryFirst.__n7902699be42c8a8e46fbbb45(), plotArea, primaryIsBar, primaryFirst);
                 ComputeAxisRange(secondarySeries.avly(), out low, out high, chart.aghb());
                 fel(context, chart.aghb(), high, low, chart.aghb().ahxb, secondaryFirst.__n7902699be42c8a8e46fbbb45(), plotArea, secondaryIsBar, secondarySeries.avlr(0));
                 fej(chart.agha());
@@ -355,7 +355,7 @@ internal partial struct AxisLabelLayout
         }
         else
         {
-            fel(context, chart.agha(), rangeHigh, rangeLow, chart.agha().ahxb, primaryFirst.__n7902699be42c8a8e46fbbb45(), plotArea, primaryIsBar, primarySeries.avlr(0));
+            fel(context, chart.agha(), rangeHigh, rangeLow, chart.agha().ahxb, primaryFirst.__n7902699be42c8a8e46fbbb45(), plotArea, primaryIsBar, primaryFirst);
         }
 
         bool categoryAutoMin = chart.__n6b51d431df5d7f141cbececc().__n35135aaa6cc23891b40cb3f3();
@@ -416,7 +416,7 @@ internal partial struct AxisLabelLayout
                     chart.agha().ahxl(valueAutoMax);
                     chart.agha().__n7902699be42c8a8e46fbbb45(valueAutoMajor);
                     chart.agha().__ne7f6c011776e8db7cd330b54(valueAutoMinor);
-                    fel(context, chart.agha(), rangeHigh, rangeLow, chart.agha().ahxb, primaryFirst.__n7902699be42c8a8e46fbbb45(), plotArea, primaryIsBar, primarySeries.avlr(0));
+                    fel(context, chart.agha(), rangeHigh, rangeLow, chart.agha().ahxb, primaryFirst.__n7902699be42c8a8e46fbbb45(), plotArea, primaryIsBar, primaryFirst);
                 }
             }
         }
@@ -762,7 +762,7 @@ internal partial struct AxisLabelLayout
                     chart.agha().ahxl(valueAutoMax);
                     chart.agha().__n7902699be42c8a8e46fbbb45(valueAutoMajor);
                     chart.agha().__ne7f6c011776e8db7cd330b54(valueAutoMinor);
-                    fel(context, chart.agha(), rangeHigh, rangeLow, chart.agha().ahxb, primaryFirst.__n7902699be42c8a8e46fbbb45(), plotArea, primaryIsBar, primarySeries.avlr(0));
+                    fel(context, chart.agha(), rangeHigh, rangeLow, chart.agha().ahxb, primaryFirst.__n7902699be42c8a8e46fbbb45(), plotArea, primaryIsBar, primaryFirst);
                 }
             }
         }
@@ -828,7 +828,7 @@ internal partial struct AxisLabelLayout
                 chart.agha().ahxl(valueAutoMax);
                 chart.agha().__n7902699be42c8a8e46fbbb45(valueAutoMajor);
                 chart.agha().__ne7f6c011776e8db7cd330b54(valueAutoMinor);
-                fel(context, chart.agha(), rangeHigh, rangeLow, chart.agha().ahxb, primaryFirst.__n7902699be42c8a8e46fbbb45(), plotArea, primaryIsBar, primarySeries.avlr(0));
+                fel(context, chart.agha(), rangeHigh, rangeLow, chart.agha().ahxb, primaryFirst.__n7902699be42c8a8e46fbbb45(), plotArea, primaryIsBar, primaryFirst);
             }
         }
 
