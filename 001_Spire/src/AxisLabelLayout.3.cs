@@ -51,7 +51,7 @@ internal partial struct AxisLabelLayout
 
 		// The first series of each group decides the layout of that whole axis pair, including bar
 		// orientation, scatter or bubble handling and radar.
-		ChartSeries2 firstPrimary = primarySeries.avlr(0);
+		ChartSeries2 firstPrimary = primarySeries.Count > 0 ? primarySeries.avlr(0) : new ChartSeries2(chart, null, ChartType_Chart.Column);
 		// Placeholder Column series for when there is no secondary series, so the secondary
 		// calculations below still have a non-null type to test.
 		ChartSeries2 firstSecondary = new ChartSeries2(chart, null, ChartType_Chart.Column);
