@@ -45,7 +45,7 @@ internal partial class ChartLayoutHelper
 				primarySeries.Add(series);
 			}
 		}
-		ChartSeries2 primary = primarySeries.Get(0);
+		ChartSeries2 primary = primarySeries.Count > 0 ? primarySeries.Get(0) : new ChartSeries2(model, null, ChartType_Chart.Column);
 		// When no series is on the secondary axis group, this column series stands in, so the
 		// secondary checks below can run without null tests. Its type decides only secondary
 		// layout and never adds a series to draw.
