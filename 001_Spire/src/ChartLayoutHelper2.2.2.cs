@@ -48,7 +48,7 @@ internal partial struct ChartLayoutHelper2
 
 		// The first primary series decides orientation, axis style and legend style for the whole
 		// primary group.
-		ChartSeries3 firstPrimary = primarySeries.GetAt(0);
+		ChartSeries3 firstPrimary = primarySeries.Count > 0 ? primarySeries.GetAt(0) : new ChartSeries3(chart, null, ChartType_Chart.Column);
 		// When there are no secondary series, a placeholder column series stands in so the
 		// secondary branches below can run without null checks; being a column type, it takes the
 		// non-radar, non-scatter paths.
