@@ -48,8 +48,8 @@ internal partial struct AxisLayout
         }
 
         // The first primary series decides the chart kind used for the whole primary axis layout.
-        // This assumes at least one series is primary.
-        DataSeries firstPrimary = primarySeries.ᜁ(0);
+        // With no primary series the same placeholder as for the secondary group stands in.
+        DataSeries firstPrimary = primarySeries.Count > 0 ? primarySeries.ᜁ(0) : new DataSeries(layout, null, ChartKind.Line);
         // With no secondary series, a placeholder Line series stands in, so the secondary axis
         // code below always has a series to read. The placeholder makes the secondary axis behave
         // as a plain line axis.
