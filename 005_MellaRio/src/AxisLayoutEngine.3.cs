@@ -46,7 +46,7 @@ internal partial class AxisLayoutEngine
 
 		// The first primary series stands in for the whole primary group when choosing axis
 		// direction and axis style.
-		ChartSeries primary = primarySeries.GetSeries(0);
+		ChartSeries primary = primarySeries.Count > 0 ? primarySeries.GetSeries(0) : new ChartSeries(source, null, TokenKind.Unspecified);
 		// When no series uses the secondary axis, a placeholder series of type Unspecified is
 		// used, so that the secondary checks below still have a series to read.
 		ChartSeries secondary = new ChartSeries(source, null, TokenKind.Unspecified);
