@@ -73,7 +73,7 @@ internal partial class AxisScaleCalculator
 
         MathHelper3.AssignItems(chart.GetCategoryAxis(), chart.GetItems().GetPrimaryGroups(), primaryItems);
         MathHelper3.AssignItems(chart.GetSecondaryCategoryAxis(), chart.GetItems().GetSecondaryGroups(), secondaryItems);
-        CellItem primaryCell = primaryItems.GetCell(0);
+        CellItem primaryCell = primaryItems.Count > 0 ? primaryItems.GetCell(0) : new CellItem(chart, null, CellKind4.Empty);
         // When there are no secondary items, an empty placeholder cell stands in for them, so
         // later kind and suppression checks still have a cell to read.
         CellItem secondaryCell = new CellItem(chart, null, CellKind4.Empty);
@@ -386,7 +386,7 @@ internal partial class AxisScaleCalculator
             }
             else
             {
-                ApplyLayout(context, chart.GetValueAxis(), secondBound, firstBound, hasBounds, chart.GetValueAxis().Labels, primaryCell.GetKind(), bounds, primaryRotated, primaryItems.GetCell(0));
+                ApplyLayout(context, chart.GetValueAxis(), secondBound, firstBound, hasBounds, chart.GetValueAxis().Labels, primaryCell.GetKind(), bounds, primaryRotated, primaryCell);
             }
             // When both groups are suppressed, each value axis is given its own extent again.
             // SyncBackup then records both axes before the shared settings are copied over.
@@ -395,7 +395,7 @@ internal partial class AxisScaleCalculator
                 double extentFirst;
                 double extentSecond;
                 bool hasExtent = ComputeExtent(primaryItems.ToList(), out extentFirst, out extentSecond, chart.GetValueAxis());
-                ApplyLayout(context, chart.GetValueAxis(), extentSecond, extentFirst, hasExtent, chart.GetValueAxis().Labels, primaryCell.GetKind(), bounds, primaryRotated, primaryItems.GetCell(0));
+                ApplyLayout(context, chart.GetValueAxis(), extentSecond, extentFirst, hasExtent, chart.GetValueAxis().Labels, primaryCell.GetKind(), bounds, primaryRotated, primaryCell);
                 hasExtent = ComputeExtent(secondaryItems.ToList(), out extentFirst, out extentSecond, chart.GetSecondaryValueAxis());
                 ApplyLayout(context, chart.GetSecondaryValueAxis(), extentSecond, extentFirst, hasExtent, chart.GetSecondaryValueAxis().Labels, secondaryCell.GetKind(), bounds, secondaryRotated, secondaryItems.GetCell(0));
                 SyncBackup(chart.GetValueAxis());
@@ -408,7 +408,7 @@ internal partial class AxisScaleCalculator
         }
         else if (primaryCell.GetKind() != CellKind4.Surface && primaryCell.GetKind() != CellKind4.Radar)
         {
-            ApplyLayout(context, chart.GetValueAxis(), secondBound, firstBound, hasBounds, chart.GetValueAxis().Labels, primaryCell.GetKind(), bounds, primaryRotated, primaryItems.GetCell(0));
+            ApplyLayout(context, chart.GetValueAxis(), secondBound, firstBound, hasBounds, chart.GetValueAxis().Labels, primaryCell.GetKind(), bounds, primaryRotated, primaryCell);
         }
 
         bool categoryAutoMin = chart.GetCategoryAxis().GetAutoMinimum();
@@ -783,7 +783,7 @@ internal partial class AxisScaleCalculator
                 chart.GetValueAxis().SetAutoMaximum(valueAutoMax);
                 chart.GetValueAxis().SetAutoMajorUnit(valueAutoMajor);
                 chart.GetValueAxis().SetAutoMinorUnit(valueAutoMinor);
-                ApplyLayout(context, chart.GetValueAxis(), secondBound, firstBound, hasBounds, chart.GetValueAxis().Labels, primaryCell.GetKind(), bounds, primaryRotated, primaryItems.GetCell(0));
+                ApplyLayout(context, chart.GetValueAxis(), secondBound, firstBound, hasBounds, chart.GetValueAxis().Labels, primaryCell.GetKind(), bounds, primaryRotated, primaryCell);
                 if (chart.GetValueAxis().GetStartValue() > previousStart)
                 {
                     LabelRenderer.LayoutSeriesLabel(context, chart.GetValueAxis(), primaryCell, primaryRotated);
