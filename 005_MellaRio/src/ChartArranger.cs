@@ -62,7 +62,7 @@ internal partial struct ChartArranger
 
 		MathHelper.AssignAxis(chart.GetCategoryAxis(), chart.GetSeries().GetPrimaryAxisSettings(), primary);
 		MathHelper.AssignAxis(chart.GetSecondaryCategoryAxis(), chart.GetSeries().GetSecondaryAxisSettings(), secondary);
-		ChartData firstData = primary.GetData(0);
+		ChartData firstData = primary.Count > 0 ? primary.GetData(0) : new ChartData(chart, null, TokenKind.Unspecified);
 		ChartData secondData = new ChartData(chart, null, TokenKind.Unspecified);
 		if (secondary.Count > 0)
 		{
@@ -315,7 +315,7 @@ internal partial struct ChartArranger
 		bool valueAutoMaximum = chart.GetValueAxis().IsAutoMaximum();
 		if (!chart.HasSharedBounds)
 		{
-			ApplyCellLayout(context, chart.GetValueAxis(), upperBound, lowerBound, hasBounds, chart.GetValueAxis().Labels, firstData.GetKind(), plot, primaryRotated, primary.GetData(0));
+			ApplyCellLayout(context, chart.GetValueAxis(), upperBound, lowerBound, hasBounds, chart.GetValueAxis().Labels, firstData.GetKind(), plot, primaryRotated, firstData);
 		}
 		else
 		{
@@ -325,14 +325,14 @@ internal partial struct ChartArranger
 			}
 			else
 			{
-				ApplyCellLayout(context, chart.GetValueAxis(), upperBound, lowerBound, hasBounds, chart.GetValueAxis().Labels, firstData.GetKind(), plot, primaryRotated, primary.GetData(0));
+				ApplyCellLayout(context, chart.GetValueAxis(), upperBound, lowerBound, hasBounds, chart.GetValueAxis().Labels, firstData.GetKind(), plot, primaryRotated, firstData);
 			}
 			if (firstData.HasAutoScale() && secondData.HasAutoScale())
 			{
 				double minimum;
 				double maximum;
 				bool primaryFound = TryMeasure(primary.GetValues(), out minimum, out maximum, chart.GetValueAxis());
-				ApplyCellLayout(context, chart.GetValueAxis(), maximum, minimum, primaryFound, chart.GetValueAxis().Labels, firstData.GetKind(), plot, primaryRotated, primary.GetData(0));
+				ApplyCellLayout(context, chart.GetValueAxis(), maximum, minimum, primaryFound, chart.GetValueAxis().Labels, firstData.GetKind(), plot, primaryRotated, firstData);
 				hasBounds = TryMeasure(secondary.GetValues(), out minimum, out maximum, chart.GetSecondaryValueAxis());
 				ApplyCellLayout(context, chart.GetSecondaryValueAxis(), maximum, minimum, primaryFound, chart.GetSecondaryValueAxis().Labels, secondData.GetKind(), plot, secondaryRotated, secondary.GetData(0));
 				SyncRangeFields(chart.GetValueAxis());
@@ -395,7 +395,7 @@ internal partial struct ChartArranger
 					chart.GetValueAxis().SetAutoMinorUnit(valueAutoMinor);
 					chart.GetValueAxis().SetAutoMinimum(valueAutoMinimum);
 					chart.GetValueAxis().SetAutoMaximum(valueAutoMaximum);
-					ApplyCellLayout(context, chart.GetValueAxis(), upperBound, lowerBound, hasBounds, chart.GetValueAxis().Labels, firstData.GetKind(), plot, primaryRotated, primary.GetData(0));
+					ApplyCellLayout(context, chart.GetValueAxis(), upperBound, lowerBound, hasBounds, chart.GetValueAxis().Labels, firstData.GetKind(), plot, primaryRotated, firstData);
 					if (chart.GetValueAxis().GetMajorUnit() > previousUnit)
 					{
 						FormatHelper.MeasureValueLabels(context, chart.GetValueAxis(), firstData, primaryRotated);
@@ -735,7 +735,7 @@ internal partial struct ChartArranger
 				chart.GetValueAxis().SetAutoMinorUnit(valueAutoMinor);
 				chart.GetValueAxis().SetAutoMinimum(valueAutoMinimum);
 				chart.GetValueAxis().SetAutoMaximum(valueAutoMaximum);
-				ApplyCellLayout(context, chart.GetValueAxis(), upperBound, lowerBound, hasBounds, chart.GetValueAxis().Labels, firstData.GetKind(), plot, primaryRotated, primary.GetData(0));
+				ApplyCellLayout(context, chart.GetValueAxis(), upperBound, lowerBound, hasBounds, chart.GetValueAxis().Labels, firstData.GetKind(), plot, primaryRotated, firstData);
 				if (chart.GetValueAxis().GetMajorUnit() > previousUnit)
 				{
 					FormatHelper.MeasureValueLabels(context, chart.GetValueAxis(), firstData, primaryRotated);
