@@ -45,7 +45,7 @@ internal partial class LayoutCalculator
 			}
 		}
 
-		ChartSeries2 primary = primarySeries.aqbq(0);
+		ChartSeries2 primary = primarySeries.Count > 0 ? primarySeries.aqbq(0) : new ChartSeries2(chart, null, (TokenKind3)14);
 		// This placeholder of kind 14 keeps secondary non-null when there are no secondary series,
 		// so the kind and mcs checks below need no null test. It is replaced by the first
 		// secondary series when one exists.
