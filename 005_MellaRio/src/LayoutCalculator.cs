@@ -84,9 +84,9 @@ internal partial class LayoutCalculator
 
         MathUtil2.ScaleByExponent(A_0.GetValueAxis(), allSeries.GetPrimaryScaleInfo(), primarySeries);
         MathUtil2.ScaleByExponent(A_0.GetSecondaryValueAxis(), allSeries.GetSecondaryScaleInfo(), secondarySeries);
-        // GetSeries(0) is read without a count check; a chart whose series are all secondary
-        // depends on what GetSeries returns for an empty collection.
-        ChartSeries2 firstSeries = primarySeries.GetSeries(0);
+        // A chart whose series are all secondary has no primary entry, so the same placeholder as
+        // for the secondary group stands in.
+        ChartSeries2 firstSeries = primarySeries.Count > 0 ? primarySeries.GetSeries(0) : new ChartSeries2(A_0, null, TokenKind3.Column);
         // A column-kind placeholder stands in when there is no secondary series, so the later
         // secondary calls always have a series to query.
         ChartSeries2 secondSeries = new ChartSeries2(A_0, null, TokenKind3.Column);
@@ -363,7 +363,7 @@ internal partial class LayoutCalculator
         {
             if (ReferenceEquals(A_0.CombinedAxis, A_0.GetCategoryAxis()))
             {
-                ApplyLayout(context, A_0.GetCategoryAxis(), rangeEnd, rangeStart, hasRange, A_0.GetCategoryAxis().TickValues, firstSeries.GetChartKind(), bounds, primaryHorizontal, primarySeries.GetSeries(0));
+                ApplyLayout(context, A_0.GetCategoryAxis(), rangeEnd, rangeStart, hasRange, A_0.GetCategoryAxis().TickValues, firstSeries.GetChartKind(), bounds, primaryHorizontal, firstSeries);
             }
             else
             {
@@ -376,7 +376,7 @@ internal partial class LayoutCalculator
                 double start;
                 double end;
                 bool found = GetBounds(primarySeries.GetItems(), out start, out end, A_0.GetCategoryAxis());
-                ApplyLayout(context, A_0.GetCategoryAxis(), end, start, found, A_0.GetCategoryAxis().TickValues, firstSeries.GetChartKind(), bounds, primaryHorizontal, primarySeries.GetSeries(0));
+                ApplyLayout(context, A_0.GetCategoryAxis(), end, start, found, A_0.GetCategoryAxis().TickValues, firstSeries.GetChartKind(), bounds, primaryHorizontal, firstSeries);
                 found = GetBounds(secondarySeries.GetItems(), out start, out end, A_0.GetSecondaryCategoryAxis());
                 ApplyLayout(context, A_0.GetSecondaryCategoryAxis(), end, start, found, A_0.GetSecondaryCategoryAxis().TickValues, secondSeries.GetChartKind(), bounds, secondaryHorizontal, secondarySeries.GetSeries(0));
                 SyncCachedSize(A_0.GetCategoryAxis());
@@ -386,7 +386,7 @@ internal partial class LayoutCalculator
         }
         else if (firstSeries.GetChartKind() != TokenKind3.Doughnut && firstSeries.GetChartKind() != TokenKind3.Pie)
         {
-            ApplyLayout(context, A_0.GetCategoryAxis(), rangeEnd, rangeStart, hasRange, A_0.GetCategoryAxis().TickValues, firstSeries.GetChartKind(), bounds, primaryHorizontal, primarySeries.GetSeries(0));
+            ApplyLayout(context, A_0.GetCategoryAxis(), rangeEnd, rangeStart, hasRange, A_0.GetCategoryAxis().TickValues, firstSeries.GetChartKind(), bounds, primaryHorizontal, firstSeries);
         }
 
         bool valueAutoMinimum = A_0.GetValueAxis().IsAutoMinimum();
@@ -726,7 +726,7 @@ internal partial class LayoutCalculator
                 // SetAutoUnit is called twice, so the minor flag is the one that remains.
                 A_0.GetCategoryAxis().SetAutoUnit(autoMajorUnit);
                 A_0.GetCategoryAxis().SetAutoUnit(autoMinorUnit);
-                ApplyLayout(context, A_0.GetCategoryAxis(), rangeEnd, rangeStart, hasRange, A_0.GetCategoryAxis().TickValues, firstSeries.GetChartKind(), bounds, primaryHorizontal, primarySeries.GetSeries(0));
+                ApplyLayout(context, A_0.GetCategoryAxis(), rangeEnd, rangeStart, hasRange, A_0.GetCategoryAxis().TickValues, firstSeries.GetChartKind(), bounds, primaryHorizontal, firstSeries);
                 if (A_0.GetCategoryAxis().GetMaximum() > previousMaximum)
                 {
                     LabelLayout.MeasureLabelArea(context, A_0.GetCategoryAxis(), firstSeries, primaryHorizontal);
