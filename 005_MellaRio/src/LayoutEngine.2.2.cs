@@ -83,7 +83,7 @@ internal partial struct LayoutEngine{
             row.Dispose();
          }
       }
-      i = d.mzd(0);
+      i = d.Count > 0 ? d.mzd(0) : new CellRecord5(A_0, null, ValueKind.BarGroup);
       // Placeholder BarGroup record. It gives l a kind to test when there are no secondary series.
       l = new CellRecord5(A_0, null, ValueKind.BarGroup);
       if(e.Count > 0){
