@@ -49,9 +49,9 @@ internal partial class LayoutEngine2
             }
         }
 
-        // This call assumes at least one series sits on axis kind 1. The type and hidden-axis
-        // choices for the primary axis all come from this first series.
-        DataSeries primaryFirst = primarySeries.aqql(0);
+        // The type and hidden-axis choices for the primary axis all come from this first series;
+        // with no primary series the secondary placeholder kind stands in.
+        DataSeries primaryFirst = primarySeries.Count > 0 ? primarySeries.aqql(0) : new DataSeries(chart, null, (ElementKind2)14);
         // When no series is secondary, a placeholder series of kind 14 stands in. This keeps the
         // secondary checks below from meeting null, and they then behave as for kind 14.
         DataSeries secondaryFirst = new DataSeries(chart, null, (ElementKind2)14);
