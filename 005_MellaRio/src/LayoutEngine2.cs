@@ -69,7 +69,7 @@ internal partial class LayoutEngine2
 
         MathUtil.awzr(chart.agaw(), chart.agbb().aqqi(), primarySeries);
         MathUtil.awzr(chart.agax(), chart.agbb().aqqk(), secondarySeries);
-        DataSeries primaryFirst = primarySeries.aqql(0);
+        DataSeries primaryFirst = primarySeries.Count > 0 ? primarySeries.aqql(0) : new DataSeries(chart, null, (ElementKind2)14);
         // This placeholder of kind 14 stands in when there are no secondary series. Later calls to
         // secondaryFirst.mnn() and moa() then never need a null check, but every secondary step
         // must still be guarded by secondarySeries.Count.
@@ -413,14 +413,14 @@ internal partial class LayoutEngine2
             }
             else
             {
-                ApplyCellLayout(context, chart.agbd(), rangeEnd, rangeStart, rangeValid, chart.agbd().opc, primaryFirst.mnn(), bounds, primaryFlipped, primarySeries.aqql(0));
+                ApplyCellLayout(context, chart.agbd(), rangeEnd, rangeStart, rangeValid, chart.agbd().opc, primaryFirst.mnn(), bounds, primaryFlipped, primaryFirst);
             }
             // When both first series report moa(), each value axis is laid out again from its own
             // range. The shared layout above is then overwritten.
             if (primaryFirst.moa() && secondaryFirst.moa())
             {
                 valid = GetValueRange((IList)primarySeries.aqqq(), out start, out end, chart.agbd());
-                ApplyCellLayout(context, chart.agbd(), end, start, valid, chart.agbd().opc, primaryFirst.mnn(), bounds, primaryFlipped, primarySeries.aqql(0));
+                ApplyCellLayout(context, chart.agbd(), end, start, valid, chart.agbd().opc, primaryFirst.mnn(), bounds, primaryFlipped, primaryFirst);
                 valid = GetValueRange((IList)secondarySeries.aqqq(), out start, out end, chart.agbe());
                 ApplyCellLayout(context, chart.agbe(), end, start, valid, chart.agbe().opc, secondaryFirst.mnn(), bounds, secondaryFlipped, secondarySeries.aqql(0));
                 CopyEndFields(chart.agbd());
@@ -431,7 +431,7 @@ internal partial class LayoutEngine2
         }
         else if (primaryFirst.mnn() != (ElementKind2)44 && primaryFirst.mnn() != (ElementKind2)35)
         {
-            ApplyCellLayout(context, chart.agbd(), rangeEnd, rangeStart, rangeValid, chart.agbd().opc, primaryFirst.mnn(), bounds, primaryFlipped, primarySeries.aqql(0));
+            ApplyCellLayout(context, chart.agbd(), rangeEnd, rangeStart, rangeValid, chart.agbd().opc, primaryFirst.mnn(), bounds, primaryFlipped, primaryFirst);
         }
 
         bool categorySetting1 = chart.agaw().__n35135aaa6cc23891b40cb3f3();
@@ -816,7 +816,7 @@ internal partial class LayoutEngine2
                 chart.agbd().__n19581e27de7ced00ff1ce50b(valueSetting2);
                 chart.agbd().__n7902699be42c8a8e46fbbb45(valueSetting3);
                 chart.agbd().__ne7f6c011776e8db7cd330b54(valueSetting4);
-                ApplyCellLayout(context, chart.agbd(), rangeEnd, rangeStart, rangeValid, chart.agbd().opc, primaryFirst.mnn(), bounds, primaryFlipped, primarySeries.aqql(0));
+                ApplyCellLayout(context, chart.agbd(), rangeEnd, rangeStart, rangeValid, chart.agbd().opc, primaryFirst.mnn(), bounds, primaryFlipped, primaryFirst);
                 // Labels are measured again only when the recomputed value grew past the previous
                 // one.
                 if (chart.agbd().__nb17ef6d19c7a5b1ee83b907c() > previousValue)
