@@ -59,7 +59,7 @@ MirrorNodes(context);
 }
 RoundingHelper.Assign(context.PrimaryCategoryAxis(), context.GetSeries().PrimaryCategories(), primary);
 RoundingHelper.Assign(context.SecondaryCategoryAxis(), context.GetSeries().SecondaryCategories(), secondary);
-CellRecord5 primaryFirst = primary.ItemAt(0);
+CellRecord5 primaryFirst = primary.Count > 0 ? primary.ItemAt(0) : new CellRecord5(context, null, ValueKind.Line);
 CellRecord5 secondaryFirst = new CellRecord5(context, null, ValueKind.Line);
 if (secondary.Count > 0)
 {
@@ -356,14 +356,14 @@ ApplyChartLayout(render, context.SecondaryValueAxis(), rangeHigh, rangeLow, hasR
 }
 else
 {
-ApplyChartLayout(render, context.PrimaryValueAxis(), rangeHigh, rangeLow, hasRange, context.PrimaryValueAxis().Ticks, primaryFirst.Kind(), area, primaryVertical, primary.ItemAt(0));
+ApplyChartLayout(render, context.PrimaryValueAxis(), rangeHigh, rangeLow, hasRange, context.PrimaryValueAxis().Ticks, primaryFirst.Kind(), area, primaryVertical, primaryFirst);
 }
 if (primaryFirst.UsesSameScale() && secondaryFirst.UsesSameScale())
 {
 double extentLow;
 double extentHigh;
 bool primaryHasRange = TryGetExtent(primary.Items(), out extentLow, out extentHigh, context.PrimaryValueAxis());
-ApplyChartLayout(render, context.PrimaryValueAxis(), extentHigh, extentLow, primaryHasRange, context.PrimaryValueAxis().Ticks, primaryFirst.Kind(), area, primaryVertical, primary.ItemAt(0));
+ApplyChartLayout(render, context.PrimaryValueAxis(), extentHigh, extentLow, primaryHasRange, context.PrimaryValueAxis().Ticks, primaryFirst.Kind(), area, primaryVertical, primaryFirst);
 hasRange = TryGetExtent(secondary.Items(), out extentLow, out extentHigh, context.SecondaryValueAxis());
 ApplyChartLayout(render, context.SecondaryValueAxis(), extentHigh, extentLow, primaryHasRange, context.SecondaryValueAxis().Ticks, secondaryFirst.Kind(), area, secondaryVertical, secondary.ItemAt(0));
 SnapshotValues(context.PrimaryValueAxis());
@@ -374,7 +374,7 @@ CopyProperties(lastRange, context.CachedRangeAxis);
 }
 else
 {
-ApplyChartLayout(render, context.PrimaryValueAxis(), rangeHigh, rangeLow, hasRange, context.PrimaryValueAxis().Ticks, primaryFirst.Kind(), area, primaryVertical, primary.ItemAt(0));
+ApplyChartLayout(render, context.PrimaryValueAxis(), rangeHigh, rangeLow, hasRange, context.PrimaryValueAxis().Ticks, primaryFirst.Kind(), area, primaryVertical, primaryFirst);
 }
 
 bool categoryAutoMinimum = context.PrimaryCategoryAxis().IsAutoMinimum();
@@ -430,7 +430,7 @@ context.PrimaryValueAxis().SetAutoMinimum(valueAutoMinimum);
 context.PrimaryValueAxis().SetAutoMaximum(valueAutoMaximum);
 context.PrimaryValueAxis().SetAutoMajorUnit(valueAutoMajor);
 context.PrimaryValueAxis().SetAutoMinorUnit(valueAutoMinor);
-ApplyChartLayout(render, context.PrimaryValueAxis(), rangeHigh, rangeLow, hasRange, context.PrimaryValueAxis().Ticks, primaryFirst.Kind(), area, primaryVertical, primary.ItemAt(0));
+ApplyChartLayout(render, context.PrimaryValueAxis(), rangeHigh, rangeLow, hasRange, context.PrimaryValueAxis().Ticks, primaryFirst.Kind(), area, primaryVertical, primaryFirst);
 if (context.PrimaryValueAxis().MajorUnit() > majorUnit)
 {
 ValueFormatter.MeasureCaption(render, context.PrimaryValueAxis(), primaryFirst, primaryVertical);
@@ -765,7 +765,7 @@ context.PrimaryValueAxis().SetAutoMinimum(valueAutoMinimum);
 context.PrimaryValueAxis().SetAutoMaximum(valueAutoMaximum);
 context.PrimaryValueAxis().SetAutoMajorUnit(valueAutoMajor);
 context.PrimaryValueAxis().SetAutoMinorUnit(valueAutoMinor);
-ApplyChartLayout(render, context.PrimaryValueAxis(), rangeHigh, rangeLow, hasRange, context.PrimaryValueAxis().Ticks, primaryFirst.Kind(), area, primaryVertical, primary.ItemAt(0));
+ApplyChartLayout(render, context.PrimaryValueAxis(), rangeHigh, rangeLow, hasRange, context.PrimaryValueAxis().Ticks, primaryFirst.Kind(), area, primaryVertical, primaryFirst);
 if (context.PrimaryValueAxis().MajorUnit() > majorUnit)
 {
 ValueFormatter.MeasureCaption(render, context.PrimaryValueAxis(), primaryFirst, primaryVertical);
