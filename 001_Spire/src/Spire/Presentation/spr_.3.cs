@@ -109,6 +109,15 @@ namespace Spire.Presentation
                 double yOffset = (yValue - axisOrigin) / (yMaxValue - yMinValue) * bounds.Height;
                 sprᲁ xErrorBars = series.dto();
                 PointF errorBarPoint = new PointF((float) xOffset, baseline);
+                // The error bar's anchor point is moved to the bubble's Y for both error bar kinds.
+                if (yAxis.ᜎ())
+                {
+                    errorBarPoint.Y += (float) yOffset;
+                }
+                else
+                {
+                    errorBarPoint.Y -= (float) yOffset;
+                }
                 double plusValue = 0.0;
                 double minusValue = 0.0;
                 float plusLength = 0f;
@@ -159,16 +168,6 @@ namespace Spire.Presentation
                     // the bubble positions.
                     plusLength = (float) (plusValue / (xMaxValue - xMinValue) * bounds.Width);
                     minusLength = (float) (minusValue / (xMaxValue - xMinValue) * bounds.Width);
-                    // The error bar's anchor point is moved to the bubble's Y only inside this
-                    // branch. When there are no X error bars it stays on the baseline.
-                    if (yAxis.ᜎ())
-                    {
-                        errorBarPoint.Y += (float) yOffset;
-                    }
-                    else
-                    {
-                        errorBarPoint.Y -= (float) yOffset;
-                    }
                     xErrorBars.ᜀ(errorBarPoint, plusLength, minusLength);
                 }
                 sprᲁ yErrorBars = series.dtn();
