@@ -72,6 +72,14 @@ internal partial struct ChartLayout3
 
             BarSeries errorBarX = series.GetErrorBarX();
             PointF barPoint = new PointF((float)x, originY);
+            if (yAxis.IsReversed())
+            {
+                barPoint.Y += (float)yOffset;
+            }
+            else
+            {
+                barPoint.Y -= (float)yOffset;
+            }
             double plus = 0.0;
             double minus = 0.0;
             float plusLength = 0f;
@@ -95,14 +103,6 @@ internal partial struct ChartLayout3
                 }
                 plusLength = (float)(plus / (xMax - xMin) * plotArea.Width);
                 minusLength = (float)(minus / (xMax - xMin) * plotArea.Width);
-                if (yAxis.IsReversed())
-                {
-                    barPoint.Y += (float)yOffset;
-                }
-                else
-                {
-                    barPoint.Y -= (float)yOffset;
-                }
                 errorBarX.AddPoint(barPoint, plusLength, minusLength);
             }
 
