@@ -75,6 +75,15 @@ internal struct ChartPlotHelper
 			double offset = (point.GetYValue() - baseValue) / (yMax - yMin) * bounds.Height;
 			ChartAxis2 xErrorBars = chart.GetXErrorBars();
 			PointF barOrigin = new PointF((float)x, baseY);
+			// Both error bar kinds are drawn at the bubble's height.
+			if (yAxis.IsReversed())
+			{
+				barOrigin.Y += (float)offset;
+			}
+			else
+			{
+				barOrigin.Y -= (float)offset;
+			}
 			double plus = 0d;
 			double minus = 0d;
 			float plusLength = 0f;
@@ -102,16 +111,6 @@ internal struct ChartPlotHelper
 				}
 				plusLength = (float)(plus / (xMax - xMin) * bounds.Width);
 				minusLength = (float)(minus / (xMax - xMin) * bounds.Width);
-				// The X bars are drawn at the bubble's height. The Y bars below reuse this same
-				// origin.
-				if (yAxis.IsReversed())
-				{
-					barOrigin.Y += (float)offset;
-				}
-				else
-				{
-					barOrigin.Y -= (float)offset;
-				}
 				xErrorBars.Draw(barOrigin, plusLength, minusLength);
 			}
 
