@@ -73,6 +73,15 @@ internal struct ChartRenderer
 
 			BarRenderer xErrorBar = series.GetXErrorBar();
 			PointF errorBarOrigin = new PointF((float)x, baseY);
+			if (yAxis.IsReversed())
+			{
+				// The error bar origin is moved to the bubble's vertical center.
+				errorBarOrigin.Y += (float)yOffset;
+			}
+			else
+			{
+				errorBarOrigin.Y -= (float)yOffset;
+			}
 			double plusValue = 0d;
 			double minusValue = 0d;
 			float plusLength = 0f;
@@ -99,15 +108,6 @@ internal struct ChartRenderer
 				}
 				plusLength = (float)(plusValue / (xMax - xMin) * bounds.Width);
 				minusLength = (float)(minusValue / (xMax - xMin) * bounds.Width);
-				if (yAxis.IsReversed())
-				{
-					// The error bar origin is moved to the bubble's vertical center.
-					errorBarOrigin.Y += (float)yOffset;
-				}
-				else
-				{
-					errorBarOrigin.Y -= (float)yOffset;
-				}
 				xErrorBar.Draw(errorBarOrigin, plusLength, minusLength);
 			}
 
