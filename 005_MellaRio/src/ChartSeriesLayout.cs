@@ -80,6 +80,14 @@ internal struct ChartSeriesLayout
       double offset = (yValue - baseValue) / (yMax - yMin) * bounds.Height;
       SeriesRenderer xErrorRenderer = element.aejo();
       PointF location = new PointF((float)x, top);
+      if (yAxis.__n2c624232cdd221771294dfbb())
+      {
+        location.Y += (float)offset;
+      }
+      else
+      {
+        location.Y -= (float)offset;
+      }
       double plusValue = 0.0;
       double minusValue = 0.0;
       float plusLength = 0f;
@@ -108,14 +116,6 @@ internal struct ChartSeriesLayout
         // aligned with the axis.
         plusLength = (float)(plusValue / (xMax - xMin) * bounds.Width);
         minusLength = (float)(minusValue / (xMax - xMin) * bounds.Width);
-        if (yAxis.__n2c624232cdd221771294dfbb())
-        {
-          location.Y += (float)offset;
-        }
-        else
-        {
-          location.Y -= (float)offset;
-        }
         xErrorRenderer.vva(location, plusLength, minusLength);
       }
       SeriesRenderer yErrorRenderer = element.aejn();
