@@ -75,6 +75,14 @@ internal struct GraphRenderer
             double offsetY = (yValue - baseValue) / (maxY - minY) * bounds.Height;
             Axis xBars = series.GetXErrorBars();
             PointF barOrigin = new PointF((float)x, baseY);
+            if (yRange.IsReversed())
+            {
+                barOrigin.Y += (float)offsetY;
+            }
+            else
+            {
+                barOrigin.Y -= (float)offsetY;
+            }
             double plus = 0d;
             double minus = 0d;
             float plusLength = 0f;
@@ -100,14 +108,6 @@ internal struct GraphRenderer
                 // span-to-bounds ratio used for the points.
                 plusLength = (float)(plus / (maxX - minX) * bounds.Width);
                 minusLength = (float)(minus / (maxX - minX) * bounds.Width);
-                if (yRange.IsReversed())
-                {
-                    barOrigin.Y += (float)offsetY;
-                }
-                else
-                {
-                    barOrigin.Y -= (float)offsetY;
-                }
                 xBars.Draw(barOrigin, plusLength, minusLength);
             }
 
