@@ -74,6 +74,14 @@ internal partial struct PlotLayout
 			double offset = (yValue - baseValue) / (maxY - minY) * bounds.Height;
 			ChartPoint xErrorBars = data.GetXErrorBars();
 			PointF position = new PointF((float)x, baseY);
+			if (verticalAxis.IsReversed())
+			{
+				position.Y += (float)offset;
+			}
+			else
+			{
+				position.Y -= (float)offset;
+			}
 			double plus = 0.0;
 			double minus = 0.0;
 			float plusLength = 0f;
@@ -101,14 +109,6 @@ internal partial struct PlotLayout
 				}
 				plusLength = (float)(plus / (maxX - minX) * bounds.Width);
 				minusLength = (float)(minus / (maxX - minX) * bounds.Width);
-				if (verticalAxis.IsReversed())
-				{
-					position.Y += (float)offset;
-				}
-				else
-				{
-					position.Y -= (float)offset;
-				}
 				xErrorBars.Draw(position, plusLength, minusLength);
 			}
 			ChartPoint yErrorBars = data.GetYErrorBars();
