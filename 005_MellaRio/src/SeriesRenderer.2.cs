@@ -68,6 +68,14 @@ internal struct SeriesRenderer {
             double len = (value - crossValue) / (seriesValueEnd - seriesValueStart) * bounds.Height;
             SeriesErrorBars seriesTextFormat = series.GetXErrorBars();
             PointF point = new PointF((float)pointX, baseline);
+            if(chartValueAxis.IsReversed()) {
+                // This moves the anchor from the baseline to the bubble's Y, so the error bars
+                // are drawn through the bubble center. Pixel Y grows downward, so a normal
+                // axis subtracts the length.
+                point.Y += (float)len;
+            } else {
+                point.Y -= (float)len;
+            }
             double plus = 0d;
             double minus = 0d;
             float shapeHeightLocal = 0f;
@@ -99,14 +107,6 @@ internal struct SeriesRenderer {
                 // and the plot width.
                 shapeHeightLocal = (float)(plus / (end - start) * bounds.Width);
                 shapeHeightNext = (float)(minus / (end - start) * bounds.Width);
-                if(chartValueAxis.IsReversed()) {
-                    // This moves the anchor from the baseline to the bubble's Y, so the error bars
-                    // are drawn through the bubble center. Pixel Y grows downward, so a normal
-                    // axis subtracts the length.
-                    point.Y += (float)len;
-                } else {
-                    point.Y -= (float)len;
-                }
                 seriesTextFormat.Draw(point, shapeHeightLocal, shapeHeightNext);
             }
             SeriesErrorBars seriesValueFormat = series.GetYErrorBars();
