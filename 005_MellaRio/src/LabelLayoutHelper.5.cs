@@ -360,7 +360,7 @@ internal partial struct LabelLayoutHelper {
                     openY = pt.Y;
                     hasOpen = true;
                 }
-                else if (seriesNo == seriesCount - 1)
+                else if (seriesNo == seriesPoints.Count - 1)
                 {
                     closeY = pt.Y;
                     hasClose = true;
