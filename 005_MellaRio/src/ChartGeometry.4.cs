@@ -236,8 +236,8 @@ internal partial struct ChartGeometry
 
                     // Bar lengths go through the same percentage-of-total scaling as the point
                     // heights so they match the plotted scale.
-                    secondValue = secondValue * 100d / absoluteTotal;
-                    firstValue = firstValue * 100d / absoluteTotal;
+                    secondValue = absoluteTotal != 0d ? secondValue * 100d / absoluteTotal : 0d;
+                    firstValue = absoluteTotal != 0d ? firstValue * 100d / absoluteTotal : 0d;
                     firstHeight = (float)firstValue / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * bounds.Height;
                     secondHeight = (float)secondValue / (float)(valueAxis.__nb17ef6d19c7a5b1ee83b907c() - valueAxis.__nf5ca38f748a1d6eaf726b8a4()) * bounds.Height;
                     errorBar.vng(key, firstHeight, secondHeight);
