@@ -99,6 +99,7 @@ internal partial class Cell3
         copyOptions.afcu(true);
         SpreadsheetMetrics.CopyCellFormat(A_0.BuildDefaultRecord(), anvu, copyOptions);
         this.Measure(anvu);
+        flag1 = A_0.HasCellRecord();
         break;
       case ChangeKind.Move:
         // A style index can be reused only inside the same style store. Across stores the format
@@ -112,8 +113,8 @@ internal partial class Cell3
         break;
       case ChangeKind.Copy:
         this.Attach(A_0);
-        // Only Copy and PasteSpecial shift formula references afterwards, and only when the source
-        // held a record.
+        // Only CellsWithTableFormat, Copy and PasteSpecial shift formula references afterwards, and
+        // only when the source held a record.
         flag1 = A_0.HasCellRecord();
         break;
       case ChangeKind.PasteSpecial:
