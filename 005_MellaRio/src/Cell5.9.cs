@@ -52,6 +52,7 @@ internal partial class Cell5
 			options.agck(true);
 			TextHelper2.bbin(source.__nc75cb66ae28d8ebc6eded002(), style, options);
 			Resolve(style);
+			copied = source.HasContent();
 			break;
 		}
 		case FillMode4.Formats:
@@ -94,7 +95,7 @@ internal partial class Cell5
 			break;
 		}
 		}
-		// Only Values and ValuesAndFormats set copied. Formula references are shifted by the
+		// Only CopyAll, Values and ValuesAndFormats set copied. Formula references are shifted by the
 		// offset between the cells: source.tzb 2 and tzb 5 give a shift of 3.
 		if (copied && HasContent() && (source.tzb != tzb || source.tzc != tzc))
 		{
