@@ -166,7 +166,7 @@ internal class Row2Collection : CollectionBase
 					// A one-column range grows only when the new cell sits directly above or below
 					// it. Wider blocks are never stretched, so the cell is added as a range of its
 					// own.
-					if (target.FirstColumn == target.LastColumn)
+					if (target.FirstColumn == target.LastColumn && column == target.FirstColumn)
 					{
 						if (row == target.FirstRow - 1)
 						{
