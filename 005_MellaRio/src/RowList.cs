@@ -155,7 +155,7 @@ internal class RowList : System.Collections.CollectionBase
 							}
 						}
 					}
-					if (current.FirstColumn == current.LastColumn)
+					if (current.FirstColumn == current.LastColumn && targetColumn == current.FirstColumn)
 					{
 						if (targetRow == current.FirstRow - 1)
 						{
