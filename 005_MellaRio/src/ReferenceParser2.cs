@@ -306,7 +306,7 @@ internal class ReferenceParser2
                     rowAbsolute = absolute;
                     // Absolute numbers are one-based, e.g. R5 gives row 4.
                     row = absolute ? number - 1 : context.gyi + (negative ? -number : number);
-                    if (row > context.gyr())
+                    if (row < 0 || row > context.gyr())
                     {
                         return null;
                     }
@@ -334,7 +334,7 @@ internal class ReferenceParser2
             columnAbsolute = absolute;
             // Column offsets are relative to context.gyj, e.g. C[3] with gyj 2 gives column 5.
             column = absolute ? number - 1 : context.gyj + (negative ? -number : number);
-            if (column > context.gzb())
+            if (column < 0 || column > context.gzb())
             {
                 return null;
             }
@@ -347,7 +347,7 @@ internal class ReferenceParser2
             }
             rowAbsolute = absolute;
             row = absolute ? number - 1 : context.gyi + (negative ? -number : number);
-            if (row > context.gyr())
+            if (row < 0 || row > context.gyr())
             {
                 return null;
             }
