@@ -223,6 +223,8 @@ namespace MellaRio.Core.Converter.Spreadsheet
 			ColorMatrix colorMatrix = new ColorMatrix(matrix);
 			ImageAttributes attributes = new ImageAttributes();
 			attributes.SetColorMatrix(colorMatrix);
+			if ((image.PixelFormat & PixelFormat.Indexed) != 0)
+				image = new Bitmap(image);
 			using (Graphics graphics = Graphics.FromImage(image))
 			{
 				Rectangle rect = new Rectangle(0, 0, image.Width, image.Height);
@@ -244,6 +246,8 @@ namespace MellaRio.Core.Converter.Spreadsheet
 			ColorMatrix colorMatrix = new ColorMatrix(matrix);
 			ImageAttributes attributes = new ImageAttributes();
 			attributes.SetColorMatrix(colorMatrix);
+			if ((image.PixelFormat & PixelFormat.Indexed) != 0)
+				image = new Bitmap(image);
 			using (Graphics graphics = Graphics.FromImage(image))
 			{
 				Rectangle rect = new Rectangle(0, 0, image.Width, image.Height);
