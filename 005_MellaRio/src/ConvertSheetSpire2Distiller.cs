@@ -244,6 +244,8 @@ internal partial class spr᩺ : __n208eb1d30645b263f7582b5b
         System.Drawing.Imaging.ColorMatrix colorMatrix = new System.Drawing.Imaging.ColorMatrix(matrix);
         System.Drawing.Imaging.ImageAttributes attributes = new System.Drawing.Imaging.ImageAttributes();
         attributes.SetColorMatrix(colorMatrix);
+        if ((image.PixelFormat & System.Drawing.Imaging.PixelFormat.Indexed) != 0)
+            image = new System.Drawing.Bitmap(image);
         System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(image);
         try
         {
@@ -274,6 +276,8 @@ internal partial class spr᩺ : __n208eb1d30645b263f7582b5b
         System.Drawing.Imaging.ColorMatrix colorMatrix = new System.Drawing.Imaging.ColorMatrix(matrix);
         System.Drawing.Imaging.ImageAttributes attributes = new System.Drawing.Imaging.ImageAttributes();
         attributes.SetColorMatrix(colorMatrix);
+        if ((image.PixelFormat & System.Drawing.Imaging.PixelFormat.Indexed) != 0)
+            image = new System.Drawing.Bitmap(image);
         System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(image);
         try
         {
