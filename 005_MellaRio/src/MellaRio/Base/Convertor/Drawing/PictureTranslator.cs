@@ -232,6 +232,8 @@ namespace MellaRio.Base.Convertor.Drawing
 
             var attributes = new ImageAttributes();
             attributes.SetColorMatrix(matrix);
+            if ((img.PixelFormat & PixelFormat.Indexed) != 0)
+                img = new Bitmap(img);
 
             var graphics = Graphics.FromImage(img);
             try
@@ -266,6 +268,8 @@ namespace MellaRio.Base.Convertor.Drawing
 
             var attributes = new System.Drawing.Imaging.ImageAttributes();
             attributes.SetColorMatrix(matrix);
+            if ((img.PixelFormat & PixelFormat.Indexed) != 0)
+                img = new Bitmap(img);
 
             var graphics = System.Drawing.Graphics.FromImage(img);
             try
