@@ -216,6 +216,8 @@ namespace MellaRio.Base
 			ColorMatrix colorMatrix = new ColorMatrix(array2);
 			ImageAttributes imageAttributes = new ImageAttributes();
 			imageAttributes.SetColorMatrix(colorMatrix);
+			if ((img.PixelFormat & PixelFormat.Indexed) != 0)
+				img = new Bitmap(img);
 			System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(img);
 			try
 			{
@@ -244,6 +246,8 @@ namespace MellaRio.Base
 			ColorMatrix colorMatrix = new ColorMatrix(array2);
 			ImageAttributes imageAttributes = new ImageAttributes();
 			imageAttributes.SetColorMatrix(colorMatrix);
+			if ((img.PixelFormat & PixelFormat.Indexed) != 0)
+				img = new Bitmap(img);
 			System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(img);
 			try
 			{
