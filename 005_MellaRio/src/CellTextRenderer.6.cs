@@ -22,8 +22,8 @@ internal partial struct CellTextRenderer
         ChartArea blockModel = scale.aqni();
         LabelStyle lineFormat = scale.__ne7f6c011776e8db7cd330b54();
         DataPoint dataPoint = axisModel.afvv().hhe(0);
-        string format = dataPoint.__n4523540f1504cd17100c4835();
-        bool showUnits = dataPoint.__n4ec9599fc203d176a301536c();
+        string format = dataPoint != null ? dataPoint.__n4523540f1504cd17100c4835() : null;
+        bool showUnits = dataPoint != null && dataPoint.__n4ec9599fc203d176a301536c();
         bool useSourceFormat = false;
 
         if (lineFormat.__n4e07408562bedb8b60ce05c1() && dataPoint != null)
