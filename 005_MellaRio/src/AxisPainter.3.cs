@@ -86,6 +86,6 @@ internal partial struct AxisPainter
 			}
 			position += step;
 		}
-		while (start <= position && position <= end);
+		while (step != 0f && start <= position && position <= end);
 	}
 }
