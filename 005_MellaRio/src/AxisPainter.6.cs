@@ -257,6 +257,6 @@ internal partial struct AxisPainter
 			}
 			position += step;
 		}
-		while (left <= position && position <= right);
+		while (step != 0f && left <= position && position <= right);
 	}
 }
