@@ -282,6 +282,6 @@ internal partial struct CellTextRenderer
             }
             y += step;
         }
-        while (top <= y && y <= bottom);
+        while (step != 0f && top <= y && y <= bottom);
     }
 }
