@@ -303,6 +303,6 @@ internal partial struct CellTextRenderer
 
             drawX += weightRange;
         }
-        while (start <= drawX && drawX <= end);
+        while (weightRange != 0f && start <= drawX && drawX <= end);
     }
 }
