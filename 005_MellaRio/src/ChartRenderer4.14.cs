@@ -279,6 +279,6 @@ internal partial struct ChartRenderer4
             }
             curYValue += lineLen;
         }
-        while (baseY <= curYValue && curYValue <= maxXValue);
+        while (lineLen != 0f && baseY <= curYValue && curYValue <= maxXValue);
     }
 }
