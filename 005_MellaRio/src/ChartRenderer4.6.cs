@@ -97,7 +97,7 @@ internal partial struct ChartRenderer4
 			}
 			position += step;
 		}
-		while (start <= position && position <= end);
+		while (step != 0f && start <= position && position <= end);
 	}
 
 	/// <summary>
