@@ -108,7 +108,7 @@ internal partial struct DashPainter
             }
             current += step;
         }
-        while (start <= current && current <= end);
+        while (step != 0f && start <= current && current <= end);
     }
 
     /// <summary>
