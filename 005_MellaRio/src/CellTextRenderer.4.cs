@@ -94,8 +94,8 @@ internal partial struct CellTextRenderer
         }
 
         bool useItemFormats = false;
-        // items is dereferenced without a null check here, so a null items list throws when this
-        // flag or groups is set.
+        // Item formats are used only when items is present and non-empty and this flag or groups
+        // is set.
         if (style.__n4e07408562bedb8b60ce05c1() && items != null && items.Count > 0)
         {
             useItemFormats = true;
