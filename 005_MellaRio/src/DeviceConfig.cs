@@ -120,13 +120,11 @@ internal class DeviceConfig
 		value += 50000;
 		if ((int)channel % 2 == 1) {
 			limit = RefreshInterval() - CalibrationOffset();
-			// value * limit is int arithmetic before the float division and can overflow for large
-			// inputs.
-			temp = value * limit / 100000f + 0.5;
+			temp = (double)value * limit / 100000f + 0.5;
 			value = (int)temp;
 		} else {
 			limit = Timeout() - Gain();
-			temp = value * limit / 100000f + 0.5;
+			temp = (double)value * limit / 100000f + 0.5;
 			value = (int)temp;
 		}
 		Connection().SetValue((ushort)channel, default(PropertyKind), value);
