@@ -152,7 +152,7 @@ internal partial struct ChartLayout2
 			float barWidth = (float)slotWidth / (float)((double)groupCount - (double)overlap * ((double)groupCount - 1.0) + (double)gapWidth);
 			float overlapWidth = barWidth * overlap;
 			float gapSize = barWidth * gapWidth;
-			stackOffset += (float)((double)seriesIndex * ((double)barWidth - (double)overlapWidth));
+			stackOffset = (float)((double)seriesIndex * ((double)barWidth - (double)overlapWidth));
 			float barX = (float)slotWidth * (float)i + gapSize / 2f + stackOffset;
 			if (!categoryAxis.IsBetweenCategories() && !chart.IsBetweenCategories())
 			{
