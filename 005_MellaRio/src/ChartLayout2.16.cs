@@ -274,8 +274,7 @@ internal partial struct ChartLayout2
                     if (point == null || point.IsEmpty())
                     {
                         // A null entry marks a break in this series' row, so DrawSegments does not
-                        // join across a missing point. The inside-series branch below adds no null
-                        // and skips the point instead.
+                        // join across a missing point. The inside-series branch below does the same.
                         segments.Add(null);
                         continue;
                     }
