@@ -152,11 +152,14 @@ internal partial struct BarChartLayout {
             System.Collections.ArrayList segments = new System.Collections.ArrayList();
             // Each collected date is parsed back to an int; a value whose text is not an integer
             // throws here.
-            int date = int.Parse(dates[dateIndex].ToString());
+            int date = int.Parse(dates[categoryAxis.__n44cb730c420480a0477b505a() ? dateCount - 1 - dateIndex : dateIndex].ToString());
             date = LabelLayout.TruncateDateToUnit(dateUnit, date, chart.__n7a61b53701befdae0eeeffae());
             // The slot comes from the date's distance from the axis minimum, not from dateIndex,
             // so dates missing from the data leave empty slots.
             int category = LabelLayout.GetDateDifference(dateUnit, date, (int)categoryAxis.__nf5ca38f748a1d6eaf726b8a4(), chart.__n7a61b53701befdae0eeeffae());
+            if (categoryAxis.__n44cb730c420480a0477b505a()) {
+                category = categoryCount - 1 - category;
+            }
             float categoryStart = (float)(categoryHeight * category);
             float position = categoryStart + gapSize / 2f;
             position = chart.afnn().hcf() - position;
@@ -376,9 +379,12 @@ internal partial struct BarChartLayout {
 
         for (int dateIndex = 0; dateIndex < dateCount; dateIndex++) {
             System.Collections.ArrayList segments = new System.Collections.ArrayList();
-            int date = int.Parse(dates[dateIndex].ToString());
+            int date = int.Parse(dates[categoryAxis.__n44cb730c420480a0477b505a() ? dateCount - 1 - dateIndex : dateIndex].ToString());
             date = LabelLayout.TruncateDateToUnit(dateUnit, date, chart.__n7a61b53701befdae0eeeffae());
             int category = LabelLayout.GetDateDifference(dateUnit, date, (int)categoryAxis.__nf5ca38f748a1d6eaf726b8a4(), chart.__n7a61b53701befdae0eeeffae());
+            if (categoryAxis.__n44cb730c420480a0477b505a()) {
+                category = categoryCount - 1 - category;
+            }
             float categoryStart = (float)(categoryHeight * category);
             float position = categoryStart + gapSize / 2f;
             position = chart.afnn().hcf() - position;
