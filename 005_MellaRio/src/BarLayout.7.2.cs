@@ -159,11 +159,15 @@ internal partial struct BarLayout
         {
             ArrayList segments = new ArrayList();
             // Each flattened date must print as an integer, or int.Parse throws a FormatException.
-            int dateValue = int.Parse(dates[count].ToString());
+            int dateValue = int.Parse(dates[categoryAxis.__n44cb730c420480a0477b505a() ? dateCount - 1 - count : count].ToString());
             dateValue = ChartRenderer4.TruncateDatePart(mode, dateValue, chart.__n7a61b53701befdae0eeeffae());
             // The slot is counted from the axis minimum after truncation to the axis unit, so
             // dates in the same unit share a slot.
             int slot = ChartRenderer4.GetDateDifference(mode, dateValue, (int)categoryAxis.__nf5ca38f748a1d6eaf726b8a4(), chart.__n7a61b53701befdae0eeeffae());
+            if (categoryAxis.__n44cb730c420480a0477b505a())
+            {
+                slot = slotCount - 1 - slot;
+            }
             float barStart = (float)(yincres * slot);
             float currpos = barStart + barw / 2f;
             currpos = chart.ahcy().hmq() - currpos;
@@ -361,9 +365,13 @@ internal partial struct BarLayout
         for (int count = 0; count < dateCount; count++)
         {
             ArrayList segments = new ArrayList();
-            int dateValue = int.Parse(dates[count].ToString());
+            int dateValue = int.Parse(dates[categoryAxis.__n44cb730c420480a0477b505a() ? dateCount - 1 - count : count].ToString());
             dateValue = ChartRenderer4.TruncateDatePart(mode, dateValue, chart.__n7a61b53701befdae0eeeffae());
             int slot = ChartRenderer4.GetDateDifference(mode, dateValue, (int)categoryAxis.__nf5ca38f748a1d6eaf726b8a4(), chart.__n7a61b53701befdae0eeeffae());
+            if (categoryAxis.__n44cb730c420480a0477b505a())
+            {
+                slot = slotCount - 1 - slot;
+            }
             float barStart = (float)(yincres * slot);
             float currpos = barStart + barw / 2f;
             currpos = chart.ahcy().hmq() - currpos;
