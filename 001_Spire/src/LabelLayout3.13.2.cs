@@ -114,9 +114,13 @@ internal partial struct LabelLayout3
 			}
 			// Each distinct date is snapped to the start of its base-unit period before its slot
 			// is found, so two dates within the same period share a slot.
-			int date = int.Parse(dates[dateIndex].ToString());
+			int date = int.Parse(dates[categoryAxis.IsReversed() ? dateCount - 1 - dateIndex : dateIndex].ToString());
 			date = LayoutEngine.GetPeriodStart(baseUnit, date, chart.IsDate1904());
 			int period = LayoutEngine.GetDateDifference(baseUnit, date, (int)categoryAxis.GetMinimum(), chart.IsDate1904());
+			if (categoryAxis.IsReversed())
+			{
+				period = periodCount - 1 - period;
+			}
 			float start = (float)(categoryWidth * period);
 			start += chart.GetPlotArea().GetLeft() + gap / 2f;
 			IList series = seriesList.GetSortedNodes();
@@ -288,9 +292,13 @@ internal partial struct LabelLayout3
 			{
 				dateIndex = dateCount - 1 - i;
 			}
-			int date = int.Parse(dates[dateIndex].ToString());
+			int date = int.Parse(dates[categoryAxis.IsReversed() ? dateCount - 1 - dateIndex : dateIndex].ToString());
 			date = LayoutEngine.GetPeriodStart(baseUnit, date, chart.IsDate1904());
 			int period = LayoutEngine.GetDateDifference(baseUnit, date, (int)categoryAxis.GetMinimum(), chart.IsDate1904());
+			if (categoryAxis.IsReversed())
+			{
+				period = periodCount - 1 - period;
+			}
 			float offset = (float)(categoryWidth * period);
 			float left = chart.GetPlotArea().GetLeft() + gap / 2f + offset;
 			ArrayList segments = new ArrayList();
