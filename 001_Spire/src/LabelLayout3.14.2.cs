@@ -134,11 +134,14 @@ internal partial struct LabelLayout3 {
             if (chart.__n785f3ec7eb32f30b90cd0fcf() > 180) {
                 dateIndex = dateCount - 1 - column;
             }
-            int date = int.Parse(dates[dateIndex].ToString());
+            int date = int.Parse(dates[categoryAxis.__n2c624232cdd221771294dfbb() ? dateCount - 1 - dateIndex : dateIndex].ToString());
             // The date is snapped to the start of its period before its offset is measured. Dates
             // within one period then share a column.
             date = LayoutEngine.GetPeriodStart(unit, date, chart.__n9f14025af0065b30e47e23eb());
             int offsetCount = LayoutEngine.GetDateDifference(unit, date, (int)categoryAxis.__nf5ca38f748a1d6eaf726b8a4(), chart.__n9f14025af0065b30e47e23eb());
+            if (categoryAxis.__n2c624232cdd221771294dfbb()) {
+                offsetCount = columnCount - 1 - offsetCount;
+            }
             // Each column sits at its period offset from the axis minimum, not at its position in
             // the date list.
             float columnOffset = (float)(columnWidth * offsetCount);
