@@ -356,9 +356,11 @@ internal partial struct BarChartLayout
 		int categoryCount = categories.Count;
 		for (int category = 0; category < categoryCount; category++)
 		{
-			int categoryValue = int.Parse(categories[category].ToString());
+			int categoryValue = int.Parse(categories[categoryAxis.__n44cb730c420480a0477b505a() ? categoryCount - 1 - category : category].ToString());
 			categoryValue = LabelLayout.TruncateDateToUnit(baseDate, categoryValue, A_1.__n7a61b53701befdae0eeeffae());
 			int offset = LabelLayout.GetDateDifference(baseDate, categoryValue, (int)categoryAxis.__nf5ca38f748a1d6eaf726b8a4(), A_1.__n7a61b53701befdae0eeeffae());
+			if (categoryAxis.__n44cb730c420480a0477b505a())
+				offset = slotCount - 1 - offset;
 			float slotOffset = (float)(slotWidth * offset);
 			float position = slotOffset + gapWidth / 2f;
 			// Adding barWidth here cancels out the first step of the loop below, so the first
