@@ -74,9 +74,13 @@ internal partial struct ChartLayout2
                     }
                     // The category keys are flattened to whole numbers. A key whose text is not an
                     // integer makes int.Parse throw.
-                    int cati = int.Parse(cats[cat_spc].ToString());
+                    int cati = int.Parse(cats[xvalue.IsReversed() ? lblcnt - 1 - cat_spc : cat_spc].ToString());
                     int valueInteger = ChartRenderer4.TruncateDatePart(cat, cati, A_1.IsDate1904());
                     int posInteger = ChartRenderer4.GetDateDifference(cat, valueInteger, lblstamp, A_1.IsDate1904());
+                    if (xvalue.IsReversed())
+                    {
+                        posInteger = som - 1 - posInteger;
+                    }
                     float base_value = totalwidth * posInteger;
                     // The x position comes from the date distance of the truncated key to the axis
                     // minimum, not from the loop index, so categories with gaps in their dates
@@ -84,8 +88,8 @@ internal partial struct ChartLayout2
                     float base_pos = A_1.GetPlotBounds().GetLeft() + base_value + gap_width / 2f;
 
                     int point_idx = cat_spc;
-                    // The point index is mirrored for a reversed category axis, while the screen
-                    // slot (cat_spc) stays the same.
+                    // The point index is mirrored for a reversed category axis, and the slot above
+                    // comes from that point's date, mirrored.
                     if (xvalue.IsReversed())
                     {
                         point_idx = lblcnt - 1 - cat_spc;
@@ -135,9 +139,13 @@ internal partial struct ChartLayout2
                 {
                     cat_spc = lblcnt - 1 - cat_spc;
                 }
-                int cati = int.Parse(cats[cat_spc].ToString());
+                int cati = int.Parse(cats[xvalue.IsReversed() ? lblcnt - 1 - cat_spc : cat_spc].ToString());
                 int valueInteger = ChartRenderer4.TruncateDatePart(cat, cati, A_1.IsDate1904());
                 int posInteger = ChartRenderer4.GetDateDifference(cat, valueInteger, lblstamp, A_1.IsDate1904());
+                if (xvalue.IsReversed())
+                {
+                    posInteger = som - 1 - posInteger;
+                }
                 float base_value = totalwidth * posInteger;
                 float base_pos = A_1.GetPlotBounds().GetLeft() + base_value + gap_width / 2f;
 
