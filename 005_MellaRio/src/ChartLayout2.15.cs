@@ -156,11 +156,15 @@ internal partial struct ChartLayout2
 				position = categoryCount - 1 - category;
 			}
 			// Category values must be integer date serials. int.Parse throws on any other text.
-			int date = int.Parse(categories[position].ToString());
+			int date = int.Parse(categories[categoryAxis.IsReversed() ? categoryCount - 1 - position : position].ToString());
 			date = ChartRenderer4.TruncateDatePart(baseUnit, date, model.GetUse1904());
 			// The x offset is the number of base-unit steps from the axis minimum after truncating
 			// to the unit. Columns can leave empty slots where dates are missing.
 			int offset = ChartRenderer4.GetDateDifference(baseUnit, date, (int)categoryAxis.GetMinimum(), model.GetUse1904());
+			if (categoryAxis.IsReversed())
+			{
+				offset = slotCount - 1 - offset;
+			}
 			float shift = (float)(step * offset);
 			float x = model.GetPlotArea().GetLeft() + gap / 2f + shift;
 			ArrayList segments = new ArrayList();
