@@ -73,9 +73,13 @@ internal partial struct ChartLayout2
                     }
                     // Category entries are parsed as integer date serials, so a non-numeric entry
                     // throws a FormatException here.
-                    int category = int.Parse(categories[categoryIndex].ToString());
+                    int category = int.Parse(categories[categorySeries.__n44cb730c420480a0477b505a() ? categoryCount - 1 - categoryIndex : categoryIndex].ToString());
                     category = ChartRenderer4.TruncateDatePart(scale, category, chart.__n7a61b53701befdae0eeeffae());
                     int offset = ChartRenderer4.GetDateDifference(scale, category, (int)categorySeries.__nf5ca38f748a1d6eaf726b8a4(), chart.__n7a61b53701befdae0eeeffae());
+                    if (categorySeries.__n44cb730c420480a0477b505a())
+                    {
+                        offset = (betweenCategories ? slotCount - 1 : slotCount) - offset;
+                    }
                     float offsetWidth = (float)(slotWidth * offset);
                     float itemPosition = chart.ahcy().hmp() + offsetWidth;
                     if (betweenCategories)
@@ -86,7 +90,7 @@ internal partial struct ChartLayout2
                     if (categorySeries.__n44cb730c420480a0477b505a())
                     {
                         // When the category axis is reversed, the data point is read from the
-                        // mirrored index while the x position stays with categoryIndex.
+                        // mirrored index, and the x position above from that point's date, mirrored.
                         pointIndex = categoryCount - 1 - categoryIndex;
                     }
                     DataPoint3 point = points.GetAt(pointIndex);
@@ -150,9 +154,13 @@ internal partial struct ChartLayout2
                     {
                         categoryIndex = categoryCount - 1 - categoryIndex;
                     }
-                    int category = int.Parse(categories[categoryIndex].ToString());
+                    int category = int.Parse(categories[categorySeries.__n44cb730c420480a0477b505a() ? categoryCount - 1 - categoryIndex : categoryIndex].ToString());
                     category = ChartRenderer4.TruncateDatePart(scale, category, chart.__n7a61b53701befdae0eeeffae());
                     int offset = ChartRenderer4.GetDateDifference(scale, category, (int)categorySeries.__nf5ca38f748a1d6eaf726b8a4(), chart.__n7a61b53701befdae0eeeffae());
+                    if (categorySeries.__n44cb730c420480a0477b505a())
+                    {
+                        offset = (betweenCategories ? slotCount - 1 : slotCount) - offset;
+                    }
                     float offsetWidth = (float)(slotWidth * offset);
                     float itemPosition = chart.ahcy().hmp() + offsetWidth;
                     if (betweenCategories)
