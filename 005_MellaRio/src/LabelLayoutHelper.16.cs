@@ -66,13 +66,17 @@ internal partial struct LabelLayoutHelper
                         categoryPos = categoryCount - 1 - categoryPos;
                     }
                     // Categories must hold integer text, otherwise int.Parse throws.
-                    int date = int.Parse(categories[categoryPos].ToString());
+                    int date = int.Parse(categories[categoryAxis.IsReversed() ? categoryCount - 1 - categoryPos : categoryPos].ToString());
                     date = DashPainter.GetPeriodStart(scale, date, chart.UseDateAxis());
                     int offset = DashPainter.CalculateDateDifference(scale, date, (int)categoryAxis.GetMinValue(), chart.UseDateAxis());
+                    if (categoryAxis.IsReversed())
+                    {
+                        offset = slots - 1 - offset;
+                    }
                     float left = chart.GetPlotArea().GetLeft() + slotWidth * offset + gap / 2f;
 
-                    // A reversed category axis keeps the screen slot but reads the point from the
-                    // mirrored index.
+                    // A reversed category axis reads the point from the mirrored index, and the
+                    // screen slot above from that point's date, mirrored.
                     int pointIndex = categoryPos;
                     if (categoryAxis.IsReversed())
                     {
@@ -115,9 +119,13 @@ internal partial struct LabelLayoutHelper
                 {
                     categoryPos = categoryCount - 1 - categoryPos;
                 }
-                int date = int.Parse(categories[categoryPos].ToString());
+                int date = int.Parse(categories[categoryAxis.IsReversed() ? categoryCount - 1 - categoryPos : categoryPos].ToString());
                 date = DashPainter.GetPeriodStart(scale, date, chart.UseDateAxis());
                 int offset = DashPainter.CalculateDateDifference(scale, date, (int)categoryAxis.GetMinValue(), chart.UseDateAxis());
+                if (categoryAxis.IsReversed())
+                {
+                    offset = slots - 1 - offset;
+                }
                 float left = chart.GetPlotArea().GetLeft() + slotWidth * offset + gap / 2f;
 
                 // Series run first to last here, unlike the other quadrant's last-first start.
