@@ -136,11 +136,15 @@ internal partial struct LabelLayoutHelper
 
             // Flattened categories are expected to be integer date serials; a non-numeric entry
             // makes int.Parse throw and aborts the whole placement.
-            int date = int.Parse(categories[slot].ToString());
+            int date = int.Parse(categories[categoryAxis.IsReversed() ? categoryCount - 1 - slot : slot].ToString());
             // Snapping to the period start makes dates inside one base unit share a slot, so
             // position counts whole periods from the axis minimum.
             date = DashPainter.GetPeriodStart(baseUnit, date, chart.IsDate1904());
             int position = DashPainter.CalculateDateDifference(baseUnit, date, (int)categoryAxis.GetMinimum(), chart.IsDate1904());
+            if (categoryAxis.IsReversed())
+            {
+                position = slotCount - 1 - position;
+            }
             float start = (float)(categoryWidth * position);
             start += chart.GetPlotArea().GetCategoryStart() + gap / 2f;
             IList visibleSeries = seriesCollection.GetVisibleSeries();
@@ -351,9 +355,13 @@ internal partial struct LabelLayoutHelper
                 slot = categoryCount - 1 - category;
             }
 
-            int date = int.Parse(categories[slot].ToString());
+            int date = int.Parse(categories[categoryAxis.IsReversed() ? categoryCount - 1 - slot : slot].ToString());
             date = DashPainter.GetPeriodStart(baseUnit, date, chart.IsDate1904());
             int position = DashPainter.CalculateDateDifference(baseUnit, date, (int)categoryAxis.GetMinimum(), chart.IsDate1904());
+            if (categoryAxis.IsReversed())
+            {
+                position = slotCount - 1 - position;
+            }
             float offset = (float)(categoryWidth * position);
             // Left edge is the plot's category start, plus half the gap, plus whole slots for the
             // period distance from the axis minimum.
