@@ -71,9 +71,13 @@ internal partial struct BranchRenderer
 					// Categories are read as integer date serials, and int.Parse throws on
 					// anything else. Each one is truncated to the base unit before its offset from
 					// the minimum is taken.
-					int category = int.Parse(categories[categoryIndex].ToString());
+					int category = int.Parse(categories[categoryAxis.IsReversed() ? pointCount - 1 - categoryIndex : categoryIndex].ToString());
 					category = ChartRenderer4.TruncateDatePart(baseScale, category, model.IsDate1904());
 					int dayOffset = ChartRenderer4.GetDateDifference(baseScale, category, (int)categoryAxis.GetMinimum(), model.IsDate1904());
+					if (categoryAxis.IsReversed())
+					{
+						dayOffset = (betweenCategories ? categoryCount - 1 : categoryCount) - dayOffset;
+					}
 					float categoryPosition = model.GetPlotArea().GetLeft() + (float)(categoryWidth * dayOffset);
 					if (betweenCategories)
 					{
@@ -81,8 +85,8 @@ internal partial struct BranchRenderer
 						categoryPosition += categoryWidth / 2f;
 					}
 					int pointIndex = categoryIndex;
-					// A reversed category axis reads points from the opposite end, while the
-					// position still follows categoryIndex.
+					// A reversed category axis reads points from the opposite end, and the
+					// position above follows that point's date, mirrored.
 					if (categoryAxis.IsReversed())
 					{
 						pointIndex = pointCount - 1 - categoryIndex;
@@ -209,9 +213,13 @@ internal partial struct BranchRenderer
 					{
 						categoryIndex = pointCount - 1 - categoryIndex;
 					}
-					int category = int.Parse(categories[categoryIndex].ToString());
+					int category = int.Parse(categories[categoryAxis.IsReversed() ? pointCount - 1 - categoryIndex : categoryIndex].ToString());
 					category = ChartRenderer4.TruncateDatePart(baseScale, category, model.IsDate1904());
 					int dayOffset = ChartRenderer4.GetDateDifference(baseScale, category, (int)categoryAxis.GetMinimum(), model.IsDate1904());
+					if (categoryAxis.IsReversed())
+					{
+						dayOffset = (betweenCategories ? categoryCount - 1 : categoryCount) - dayOffset;
+					}
 					float categoryPosition = model.GetPlotArea().GetLeft() + (float)(categoryWidth * dayOffset);
 					if (betweenCategories)
 					{
