@@ -173,9 +173,13 @@ internal partial struct LabelLayoutHelper
 			// Each category value is parsed as an integer date serial and then snapped to the
 			// start of its base-unit period. Its slot is the number of units from the axis
 			// minimum.
-			int dateValue = int.Parse(categories[categoryIndex].ToString());
+			int dateValue = int.Parse(categories[categoryAxis.IsReversed() ? categoryCount - 1 - categoryIndex : categoryIndex].ToString());
 			dateValue = DashPainter.GetPeriodStart(baseUnit, dateValue, chart.Uses1904DateSystem());
 			int unitOffset = DashPainter.CalculateDateDifference(baseUnit, dateValue, (int)categoryAxis.GetMinimum(), chart.Uses1904DateSystem());
+			if (categoryAxis.IsReversed())
+			{
+				unitOffset = unitCount - 1 - unitOffset;
+			}
 			float offset = (float)(unitWidth * unitOffset);
 			float x = chart.GetPlotArea().GetLeft() + gapSize / 2f + offset;
 			ArrayList sortedItems = new ArrayList();
