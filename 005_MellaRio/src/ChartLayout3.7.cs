@@ -32,10 +32,14 @@ internal partial struct ChartLayout3
         {
             // Flattened categories must print as integer date serials, otherwise int.Parse throws
             // FormatException.
-            int date = int.Parse(categories[categoryIndex].ToString());
+            int date = int.Parse(categories[categoryAxis.IsReversed() ? categoryCount - 1 - categoryIndex : categoryIndex].ToString());
             // Truncating to the axis unit makes dates within the same unit share one slot.
             date = LabelLayout.TruncateDateToUnit(dateScale, date, plotArea.IsDate1904());
             int slot = LabelLayout.CalculateDateDifference(dateScale, date, (int)categoryAxis.GetMinimum(), plotArea.IsDate1904());
+            if (categoryAxis.IsReversed())
+            {
+                slot = slotCount - 1 - slot;
+            }
             float offset = (float)(slotSize * slot);
             float position = offset + gap / 2f;
             // barThickness is added here only because the series loop subtracts it before the
@@ -238,9 +242,13 @@ internal partial struct ChartLayout3
         for (int categoryIndex = 0; categoryIndex < categoryCount; categoryIndex++)
         {
             ArrayList entries = new ArrayList();
-            int date = int.Parse(categories[categoryIndex].ToString());
+            int date = int.Parse(categories[categoryAxis.IsReversed() ? categoryCount - 1 - categoryIndex : categoryIndex].ToString());
             date = LabelLayout.TruncateDateToUnit(dateScale, date, plotArea.IsDate1904());
             int slot = LabelLayout.CalculateDateDifference(dateScale, date, (int)categoryAxis.GetMinimum(), plotArea.IsDate1904());
+            if (categoryAxis.IsReversed())
+            {
+                slot = slotCount - 1 - slot;
+            }
             float offset = (float)(slotSize * slot);
             float position = offset + gap / 2f;
             position = plotArea.GetBounds().GetBottom() - position;
