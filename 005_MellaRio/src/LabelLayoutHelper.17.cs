@@ -72,9 +72,13 @@ internal partial struct LabelLayoutHelper
 						// categories are walked from the last to the first.
 						categoryIndex = categoryTotal - 1 - categoryIndex;
 					}
-					int period = int.Parse(categories[categoryIndex].ToString());
+					int period = int.Parse(categories[categoryAxis.IsReversed() ? categoryTotal - 1 - categoryIndex : categoryIndex].ToString());
 					period = DashPainter.GetPeriodStart(scale, period, chart.IsDate1904());
 					int offset = DashPainter.CalculateDateDifference(scale, period, minimum, chart.IsDate1904());
+					if (categoryAxis.IsReversed())
+					{
+						offset = (betweenCategories ? categoryCount - 1 : categoryCount) - offset;
+					}
 					float left = chart.GetPlotArea().GetLeft() + categoryWidth * offset;
 					if (betweenCategories)
 					{
@@ -83,9 +87,10 @@ internal partial struct LabelLayoutHelper
 					int pointIndex = categoryIndex;
 					if (categoryAxis.IsReversed())
 					{
-						// The point index is mirrored only for a reversed category axis. The walk
-						// order stays tied to rotation, and the label keeps this mirrored index so
-						// it matches the point that was drawn.
+						// The point index is mirrored only for a reversed category axis, and the
+						// slot above follows that point's date, mirrored. The walk order stays
+						// tied to rotation, and the label keeps this mirrored index so it matches
+						// the point that was drawn.
 						pointIndex = categoryTotal - 1 - categoryIndex;
 					}
 					DataPoint3 point = points.GetItem(pointIndex);
@@ -158,9 +163,13 @@ internal partial struct LabelLayoutHelper
 					{
 						categoryIndex = categoryTotal - 1 - categoryIndex;
 					}
-					int period = int.Parse(categories[categoryIndex].ToString());
+					int period = int.Parse(categories[categoryAxis.IsReversed() ? categoryTotal - 1 - categoryIndex : categoryIndex].ToString());
 					period = DashPainter.GetPeriodStart(scale, period, chart.IsDate1904());
 					int offset = DashPainter.CalculateDateDifference(scale, period, minimum, chart.IsDate1904());
+					if (categoryAxis.IsReversed())
+					{
+						offset = (betweenCategories ? categoryCount - 1 : categoryCount) - offset;
+					}
 					float left = chart.GetPlotArea().GetLeft() + categoryWidth * offset;
 					if (betweenCategories)
 					{
