@@ -87,11 +87,15 @@ internal partial struct ChartAreaLayout
                     }
                     // Category entries must print as integer date values; int.Parse throws on
                     // anything else, including null.
-                    int dateValue = int.Parse(categories[categoryIndex].ToString());
+                    int dateValue = int.Parse(categories[categoryAxis.__n2c624232cdd221771294dfbb() ? categoryCount - 1 - categoryIndex : categoryIndex].ToString());
                     dateValue = ChartLabelLayout3.TruncateDateToUnit(dateUnit, dateValue, model.__n9f14025af0065b30e47e23eb());
                     // The slot comes from the date distance to the axis minimum, not the position
                     // in the list, so gaps in the dates leave empty slots.
                     int slotOffset = ChartLabelLayout3.CalculateDateDifference(dateUnit, dateValue, (int)categoryAxis.__nf5ca38f748a1d6eaf726b8a4(), model.__n9f14025af0065b30e47e23eb());
+                    if (categoryAxis.__n2c624232cdd221771294dfbb())
+                    {
+                        slotOffset = (betweenCategories ? categorySlots - 1 : categorySlots) - slotOffset;
+                    }
                     float slotLeft = (float)(categoryWidth * slotOffset);
                     float position = model.cxr().axsm() + slotLeft;
                     if (betweenCategories)
@@ -103,8 +107,8 @@ internal partial struct ChartAreaLayout
                     int pointIndex = categoryIndex;
                     if (categoryAxis.__n2c624232cdd221771294dfbb())
                     {
-                        // A reversed category axis reads data points from the other end while the
-                        // slot position still follows the date.
+                        // A reversed category axis reads data points from the other end, and the
+                        // slot position follows that point's date, mirrored.
                         pointIndex = categoryCount - 1 - categoryIndex;
                     }
                     DataPoint2 point = dataPoints.ahyk(pointIndex);
@@ -194,9 +198,13 @@ internal partial struct ChartAreaLayout
                     {
                         categoryIndex = categoryCount - 1 - categoryIndex;
                     }
-                    int dateValue = int.Parse(categories[categoryIndex].ToString());
+                    int dateValue = int.Parse(categories[categoryAxis.__n2c624232cdd221771294dfbb() ? categoryCount - 1 - categoryIndex : categoryIndex].ToString());
                     dateValue = ChartLabelLayout3.TruncateDateToUnit(dateUnit, dateValue, model.__n9f14025af0065b30e47e23eb());
                     int slotOffset = ChartLabelLayout3.CalculateDateDifference(dateUnit, dateValue, (int)categoryAxis.__nf5ca38f748a1d6eaf726b8a4(), model.__n9f14025af0065b30e47e23eb());
+                    if (categoryAxis.__n2c624232cdd221771294dfbb())
+                    {
+                        slotOffset = (betweenCategories ? categorySlots - 1 : categorySlots) - slotOffset;
+                    }
                     float slotLeft = (float)(categoryWidth * slotOffset);
                     float position = model.cxr().axsm() + slotLeft;
                     if (betweenCategories)
