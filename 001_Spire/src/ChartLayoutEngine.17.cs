@@ -56,18 +56,20 @@ internal partial struct ChartLayoutEngine
                     int categoryIndex = categoryStep;
                     if (rotation >= 180)
                         categoryIndex = categoryCount - 1 - categoryIndex;
-                    int category = int.Parse(categories[categoryIndex].ToString());
+                    int category = int.Parse(categories[categoryAxis.IsReversed() ? categoryCount - 1 - categoryIndex : categoryIndex].ToString());
                     // Dates are truncated to the base unit so every date in a unit falls in one
                     // slot, counted from the axis minimum.
                     category = ChartLabelLayout3.TruncateDateToUnit(baseUnit, category, model.GetUse1904());
                     int offset = ChartLabelLayout3.CalculateDateDifference(baseUnit, category, (int)categoryAxis.GetMinimum(), model.GetUse1904());
+                    if (categoryAxis.IsReversed())
+                        offset = slotCount - 1 - offset;
                     float slotOffset = (float)(slotWidth * offset);
                     // Half the gap sits on each side of the bar, so the bar is centred in its
                     // slot.
                     float position = model.GetPlotArea().GetLeft() + slotOffset + gapSize / 2f;
                     int pointIndex = categoryIndex;
-                    // A reversed category axis reads points from the other end, while the slot
-                    // position still comes from the category's own date.
+                    // A reversed category axis reads points from the other end, and the slot
+                    // position comes from that point's date, mirrored.
                     if (categoryAxis.IsReversed())
                         pointIndex = categoryCount - 1 - categoryIndex;
                     DataPoint2 point = points.GetPoint(pointIndex);
@@ -97,9 +99,11 @@ internal partial struct ChartLayoutEngine
                 int categoryIndex = categoryStep;
                 if (rotation >= 270)
                     categoryIndex = categoryCount - 1 - categoryIndex;
-                int category = int.Parse(categories[categoryIndex].ToString());
+                int category = int.Parse(categories[categoryAxis.IsReversed() ? categoryCount - 1 - categoryIndex : categoryIndex].ToString());
                 category = ChartLabelLayout3.TruncateDateToUnit(baseUnit, category, model.GetUse1904());
                 int offset = ChartLabelLayout3.CalculateDateDifference(baseUnit, category, (int)categoryAxis.GetMinimum(), model.GetUse1904());
+                if (categoryAxis.IsReversed())
+                    offset = slotCount - 1 - offset;
                 float slotOffset = (float)(slotWidth * offset);
                 float position = model.GetPlotArea().GetLeft() + slotOffset + gapSize / 2f;
                 for (int seriesStep = 0; seriesStep < seriesList.Count; seriesStep++)
