@@ -31,9 +31,13 @@ internal partial struct BarChartLayout
 			ArrayList bars = new ArrayList();
 			// Category values are parsed as integer date serials, so the categories must be whole
 			// numbers.
-			int date = int.Parse(categories[categoryIndex].ToString());
+			int date = int.Parse(categories[categoryAxis.IsReversed() ? categoryCount - 1 - categoryIndex : categoryIndex].ToString());
 			date = ChartLabelLayout3.TruncateDateToUnit(baseUnit, date, model.Is1904DateSystem());
 			int offset = ChartLabelLayout3.CalculateDateDifference(baseUnit, date, (int)categoryAxis.GetMinimum(), model.Is1904DateSystem());
+			if (categoryAxis.IsReversed())
+			{
+				offset = unitCount - 1 - offset;
+			}
 			float start = (float)(unitWidth * offset);
 			float position = start + gap / 2f;
 			// Positions are measured back from the category end, so the first slot lies at the far
