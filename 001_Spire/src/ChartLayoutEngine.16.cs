@@ -101,11 +101,15 @@ internal partial struct ChartLayoutEngine
 			int position = chart.GetRotation() <= 180 ? category : categoryCount - 1 - category;
 			// Each category must print as an integer date serial. Any other text makes int.Parse
 			// throw.
-			int unit = int.Parse(categories[position].ToString());
+			int unit = int.Parse(categories[categoryAxis.IsReversed() ? categoryCount - 1 - position : position].ToString());
 			unit = ChartLabelLayout3.TruncateDateToUnit(baseUnit, unit, chart.UseDate1904());
 			// The slot index is counted in whole base units from the axis minimum, after
 			// truncating to that unit.
 			int unitIndex = ChartLabelLayout3.CalculateDateDifference(baseUnit, unit, (int)categoryAxis.GetMinimum(), chart.UseDate1904());
+			if (categoryAxis.IsReversed())
+			{
+				unitIndex = unitCount - 1 - unitIndex;
+			}
 			float categoryLeft = (float)(unitWidth * unitIndex);
 			categoryLeft += chart.GetPlotArea().GetLeft() + gap / 2f;
 			IList seriesList = seriesCollection.GetVisibleSeries();
@@ -263,9 +267,13 @@ internal partial struct ChartLayoutEngine
 		for (int category = 0; category < categoryCount; category++)
 		{
 			int position = chart.GetRotation() <= 180 ? category : categoryCount - 1 - category;
-			int unit = int.Parse(categories[position].ToString());
+			int unit = int.Parse(categories[categoryAxis.IsReversed() ? categoryCount - 1 - position : position].ToString());
 			unit = ChartLabelLayout3.TruncateDateToUnit(baseUnit, unit, chart.UseDate1904());
 			int unitIndex = ChartLabelLayout3.CalculateDateDifference(baseUnit, unit, (int)categoryAxis.GetMinimum(), chart.UseDate1904());
+			if (categoryAxis.IsReversed())
+			{
+				unitIndex = unitCount - 1 - unitIndex;
+			}
 			float unitOffset = (float)(unitWidth * unitIndex);
 			float left = chart.GetPlotArea().GetLeft() + gap / 2f + unitOffset;
 			ArrayList stacked = new ArrayList();
