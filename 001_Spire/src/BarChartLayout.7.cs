@@ -91,11 +91,13 @@ internal partial struct BarChartLayout
 		for (int categoryIndex = 0; categoryIndex < categoryCount; categoryIndex++)
 		{
 			// Category values must be integer date serials; anything else makes int.Parse throw.
-			int dateValue = int.Parse(categories[categoryIndex].ToString());
+			int dateValue = int.Parse(categories[categoryAxis.__n2c624232cdd221771294dfbb() ? categoryCount - 1 - categoryIndex : categoryIndex].ToString());
 			dateValue = ChartLabelLayout3.TruncateDateToUnit(unit, dateValue, model.__n9f14025af0065b30e47e23eb());
 			// The slot is the distance in date units from the axis minimum, so two categories
 			// truncating to the same unit share a slot.
 			int slot = ChartLabelLayout3.CalculateDateDifference(unit, dateValue, (int)categoryAxis.__nf5ca38f748a1d6eaf726b8a4(), model.__n9f14025af0065b30e47e23eb());
+			if (categoryAxis.__n2c624232cdd221771294dfbb())
+				slot = slotCount - 1 - slot;
 			float slotOffset = (float)(categoryWidth * slot);
 			float position = slotOffset + gapWidth / 2f;
 			// Stacked series share one slot row, so position starts one bar width past the slot
@@ -247,9 +249,11 @@ internal partial struct BarChartLayout
 		for (int categoryIndex = 0; categoryIndex < categoryCount; categoryIndex++)
 		{
 			ArrayList pendingLabels = new ArrayList();
-			int dateValue = int.Parse(categories[categoryIndex].ToString());
+			int dateValue = int.Parse(categories[categoryAxis.__n2c624232cdd221771294dfbb() ? categoryCount - 1 - categoryIndex : categoryIndex].ToString());
 			dateValue = ChartLabelLayout3.TruncateDateToUnit(unit, dateValue, model.__n9f14025af0065b30e47e23eb());
 			int slot = ChartLabelLayout3.CalculateDateDifference(unit, dateValue, (int)categoryAxis.__nf5ca38f748a1d6eaf726b8a4(), model.__n9f14025af0065b30e47e23eb());
+			if (categoryAxis.__n2c624232cdd221771294dfbb())
+				slot = slotCount - 1 - slot;
 			float slotOffset = (float)(categoryWidth * slot);
 			// There is one lane per slot, so position needs no per-series offset here.
 			float position = slotOffset + gapWidth / 2f;
