@@ -69,17 +69,19 @@ internal partial struct LabelLayout3 {
 
                     // Category keys are stored as integers in text form; int.Parse throws if one
                     // is not numeric.
-                    int category = int.Parse(categories[categoryIndex].ToString());
+                    int category = int.Parse(categories[categoryAxis.__n2c624232cdd221771294dfbb() ? categoryCount - 1 - categoryIndex : categoryIndex].ToString());
                     category = LayoutEngine.GetPeriodStart(baseUnit, category, data.__n9f14025af0065b30e47e23eb());
                     // Slot count from the axis minimum. For example, a key three base units past
                     // the minimum gives an offset of 3 * categoryWidth.
                     int units = LayoutEngine.GetDateDifference(baseUnit, category, (int)categoryAxis.__nf5ca38f748a1d6eaf726b8a4(), data.__n9f14025af0065b30e47e23eb());
+                    if (categoryAxis.__n2c624232cdd221771294dfbb()) {
+                        units = categorySlots - 1 - units;
+                    }
                     float categoryOffset = (float)(categoryWidth * units);
                     float position = data.msh().flt() + categoryOffset + spacing / 2f;
 
-                    // The drawing position follows categoryIndex, but the data row is mirrored
-                    // when the category axis is reversed, so a reversed axis draws the last row in
-                    // the first slot.
+                    // The data row is mirrored when the category axis is reversed, and the drawing
+                    // position above follows that row's date, mirrored.
                     int row = categoryIndex;
                     if (categoryAxis.__n2c624232cdd221771294dfbb()) {
                         row = categoryCount - 1 - categoryIndex;
@@ -125,9 +127,12 @@ internal partial struct LabelLayout3 {
                     categoryIndex = categoryCount - 1 - categoryIndex;
                 }
 
-                int category = int.Parse(categories[categoryIndex].ToString());
+                int category = int.Parse(categories[categoryAxis.__n2c624232cdd221771294dfbb() ? categoryCount - 1 - categoryIndex : categoryIndex].ToString());
                 category = LayoutEngine.GetPeriodStart(baseUnit, category, data.__n9f14025af0065b30e47e23eb());
                 int units = LayoutEngine.GetDateDifference(baseUnit, category, (int)categoryAxis.__nf5ca38f748a1d6eaf726b8a4(), data.__n9f14025af0065b30e47e23eb());
+                if (categoryAxis.__n2c624232cdd221771294dfbb()) {
+                    units = categorySlots - 1 - units;
+                }
                 float categoryOffset = (float)(categoryWidth * units);
                 float position = data.msh().flt() + categoryOffset + spacing / 2f;
 
