@@ -230,9 +230,13 @@ internal partial struct ChartLayout
         for (int k = 0; k < keyCount; k++)
         {
             ArrayList segments = new ArrayList();
-            int period = int.Parse(keysList[k].ToString());
+            int period = int.Parse(keysList[categoryAxis.IsReversed() ? keyCount - 1 - k : k].ToString());
             period = CellTextRenderer.GetPeriodStart(unit, period, area.IsDate1904());
             int offset = CellTextRenderer.GetDateDifference(unit, period, (int)categoryAxis.GetMinimum(), area.IsDate1904());
+            if (categoryAxis.IsReversed())
+            {
+                offset = periodCount - 1 - offset;
+            }
             float start = periodLength * offset;
             float position = start + bandWidth / 2f;
             // There is no band-size adjustment here, unlike LayoutSeries, because all series stack
