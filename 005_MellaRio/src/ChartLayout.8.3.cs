@@ -27,9 +27,13 @@ int count2 = arrayList3.Count;
 for (int intIndex2 = 0; intIndex2 < count2; intIndex2++)
 {
 ArrayList arrayList2 = new ArrayList();
-int i4 = int.Parse(arrayList3[intIndex2].ToString());
+int i4 = int.Parse(arrayList3[strss2.__n2c624232cdd221771294dfbb() ? count2 - 1 - intIndex2 : intIndex2].ToString());
 int intList12 = CellTextRenderer.GetPeriodStart(strws2, i4, area.__n7a61b53701befdae0eeeffae());
 int num18 = CellTextRenderer.GetDateDifference(strws2, intList12, (int)strss2.__nf5ca38f748a1d6eaf726b8a4(), area.__n7a61b53701befdae0eeeffae());
+if (strss2.__n2c624232cdd221771294dfbb())
+{
+num18 = num21 - 1 - num18;
+}
 float single18 = single19 * (float)num18;
 float single17 = single18 + single22 / 2f;
 single17 = area.akbk().aftf() - single17;
