@@ -61,12 +61,16 @@ internal partial struct BranchRenderer
         ArrayList edgeRow = new ArrayList();
         for (int index = 0; index < categoryCount; index++)
         {
-            int date = int.Parse(categories[index].ToString());
+            int date = int.Parse(categories[categoryAxis.__n44cb730c420480a0477b505a() ? categoryCount - 1 - index : index].ToString());
             date = ChartRenderer4.TruncateDatePart(scale, date, model.__n7a61b53701befdae0eeeffae());
             int offset = ChartRenderer4.GetDateDifference(scale,
                 date,
                 (int)categoryAxis.__nf5ca38f748a1d6eaf726b8a4(),
                 model.__n7a61b53701befdae0eeeffae());
+            if (categoryAxis.__n44cb730c420480a0477b505a())
+            {
+                offset = (between ? unitCount - 1 : unitCount) - offset;
+            }
             float distance = (float)(unitWidth * offset);
             float position = model.ahcy().hmp() + distance;
             if (between)
@@ -97,12 +101,16 @@ internal partial struct BranchRenderer
 
             for (int column = 0; column < categoryCount; column++)
             {
-                int date = int.Parse(categories[column].ToString());
+                int date = int.Parse(categories[categoryAxis.__n44cb730c420480a0477b505a() ? categoryCount - 1 - column : column].ToString());
                 date = ChartRenderer4.TruncateDatePart(scale, date, model.__n7a61b53701befdae0eeeffae());
                 int offset = ChartRenderer4.GetDateDifference(scale,
                     date,
                     (int)categoryAxis.__nf5ca38f748a1d6eaf726b8a4(),
                     model.__n7a61b53701befdae0eeeffae());
+                if (categoryAxis.__n44cb730c420480a0477b505a())
+                {
+                    offset = (between ? unitCount - 1 : unitCount) - offset;
+                }
                 float distance = (float)(unitWidth * offset);
                 float position = model.ahcy().hmp() + distance;
                 if (between)
@@ -112,7 +120,7 @@ internal partial struct BranchRenderer
 
                 int pointIndex = column;
                 // On a reversed category axis the columns are read from the last data point
-                // backwards.
+                // backwards, and the position above follows that point's date, mirrored.
                 if (categoryAxis.__n44cb730c420480a0477b505a())
                 {
                     pointIndex = categoryCount - 1 - column;
