@@ -473,10 +473,10 @@ internal struct AxisPainter2 {
         if (autoMax && autoMin) {
             mode = 3;
             if (max == 0d) {
-                mode = 2;
+                mode = 1;
             }
             if (min == 0d) {
-                mode = 1;
+                mode = 2;
             }
         } else if (!autoMax && autoMin) {
             mode = 1;
