@@ -516,15 +516,15 @@ internal partial struct ChartLayout
     /// Chooses how the tick list is rebuilt after the major unit doubles. Mode 1 steps down from
     /// maxValue, mode 2 steps up from minValue, and mode 3 walks outward from zero in both
     /// directions so that zero stays on a tick. With both bounds automatic, a zero minimum gives
-    /// mode 1 and a zero maximum gives mode 2.
+    /// mode 2 and a zero maximum gives mode 1.
     /// </summary>
     private static int GetTickAnchorMode(bool autoMaximum, bool autoMinimum, double maxValue, double minValue)
     {
         if (autoMaximum && autoMinimum)
         {
-            int mode = maxValue != 0d ? 3 : 2;
+            int mode = maxValue != 0d ? 3 : 1;
             if (minValue == 0d)
-                mode = 1;
+                mode = 2;
             return mode;
         }
         if (!autoMaximum && autoMinimum)
