@@ -510,11 +510,11 @@ internal partial struct ChartLayout3
         {
             if (min == 0.0)
             {
-                return 1;
+                return 2;
             }
             if (max == 0.0)
             {
-                return 2;
+                return 1;
             }
             return 3;
         }
