@@ -565,11 +565,11 @@ internal struct ChartPlotHelper
 			int mode = 3;
 			if (first == 0d)
 			{
-				mode = 2;
+				mode = 1;
 			}
 			if (last == 0d)
 			{
-				mode = 1;
+				mode = 2;
 			}
 			return mode;
 		}
