@@ -552,11 +552,11 @@ internal struct ChartRenderer
 			mode = 3;
 			if (max == 0d)
 			{
-				mode = 2;
+				mode = 1;
 			}
 			if (min == 0d)
 			{
-				mode = 1;
+				mode = 2;
 			}
 		}
 		else if (!autoMax && autoMin)
