@@ -599,14 +599,14 @@ internal struct ChartRenderer
         if (autoMax && autoMin)
         {
             order = 3;
-            // When both ends are zero the later check wins and order 1 is used.
+            // When both ends are zero the later check wins and order 2 is used.
             if (firstTick == 0d)
             {
-                order = 2;
+                order = 1;
             }
             if (lastTick == 0d)
             {
-                order = 1;
+                order = 2;
             }
             return order;
         }
