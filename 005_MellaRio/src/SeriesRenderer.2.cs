@@ -465,17 +465,17 @@ internal struct SeriesRenderer {
 
     /// <summary>
     /// The max and min parameters receive the first and last tick values. When both bounds are
-    /// automatic: 1 if min is zero, 2 if max is zero and min is not, 3 otherwise. An automatic min
+    /// automatic: 2 if min is zero, 1 if max is zero and min is not, 3 otherwise. An automatic min
     /// with a fixed max walks down (1); every other case walks up (2).
     /// </summary>
     private static int GetTickDirection(bool isMaxAuto, bool isMinAuto, double max, double min)
     {
         if (isMaxAuto && isMinAuto)
         {
-            int ret = max != 0d ? 3 : 2;
+            int ret = max != 0d ? 3 : 1;
             if (min == 0d)
             {
-                ret = 1;
+                ret = 2;
             }
             return ret;
         }
