@@ -554,11 +554,11 @@ internal struct ChartSeriesLayout
     }
     if (last == 0.0)
     {
-      return 1;
+      return 2;
     }
     if (first == 0.0)
     {
-      return 2;
+      return 1;
     }
     return 3;
   }
