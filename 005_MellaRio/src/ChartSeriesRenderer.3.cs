@@ -511,10 +511,10 @@ internal struct ChartSeriesRenderer {
         // stays a tick. Otherwise it starts from zero itself.
         if (autoMaximum && autoMinimum) {
             if (minimum == 0d) {
-                return 1;
+                return 2;
             }
             if (maximum == 0d) {
-                return 2;
+                return 1;
             }
             return 3;
         }
