@@ -571,11 +571,11 @@ internal struct GraphRenderer
             int mode = 3;
             if (max == 0d)
             {
-                mode = 2;
+                mode = 1;
             }
             if (min == 0d)
             {
-                mode = 1;
+                mode = 2;
             }
             return mode;
         }
