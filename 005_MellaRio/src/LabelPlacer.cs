@@ -548,8 +548,8 @@ internal struct LabelPlacer
         if (autoMax && autoMin)
         {
             if (min == 0d)
-                return 1;
-            return max != 0d ? 3 : 2;
+                return 2;
+            return max != 0d ? 3 : 1;
         }
         // With only the minimum automatic, the fixed maximum is kept as the start of the walk.
         if (!autoMax && autoMin)
