@@ -543,9 +543,9 @@ internal partial struct PlotLayout
 			// anchor.
 			if (last == 0.0)
 			{
-				return 1;
+				return 2;
 			}
-			return first == 0.0 ? 2 : 3;
+			return first == 0.0 ? 1 : 3;
 		}
 		if (!autoMax && autoMin)
 		{
