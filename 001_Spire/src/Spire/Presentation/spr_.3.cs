@@ -647,11 +647,11 @@ namespace Spire.Presentation
                 int mode = 3;
                 if (firstValue == 0.0)
                 {
-                    mode = 2;
+                    mode = 1;
                 }
                 if (lastValue == 0.0)
                 {
-                    mode = 1;
+                    mode = 2;
                 }
                 return mode;
             }
