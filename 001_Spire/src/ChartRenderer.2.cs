@@ -606,7 +606,7 @@ internal partial struct ChartRenderer
 
     /// <summary>
     /// Returns 3, outward from zero, only when both limits are automatic and neither equals zero. A
-    /// zero maximum gives 2 (count up), and a zero minimum gives 1 (count down). With only the
+    /// zero maximum gives 1 (count down), and a zero minimum gives 2 (count up). With only the
     /// minimum automatic the result is 1; otherwise it is 2.
     /// </summary>
     private static int ChooseTickMode(bool autoMax, bool autoMin, double max, double min)
@@ -617,11 +617,11 @@ internal partial struct ChartRenderer
             mode = 3;
             if (max == 0d)
             {
-                mode = 2;
+                mode = 1;
             }
             if (min == 0d)
             {
-                mode = 1;
+                mode = 2;
             }
             return mode;
         }
