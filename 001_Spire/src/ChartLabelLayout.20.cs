@@ -691,18 +691,18 @@ internal partial struct ChartLabelLayout
     /// <summary>
     /// Chooses how the doubled ticks are regenerated: 1 steps down from the maximum, 2 steps up
     /// from the minimum, and 3 steps outward from zero. Both ends automatic with a nonzero maximum
-    /// gives 3, unless the minimum is 0, which gives 1. Only the minimum automatic gives 1;
-    /// anything else gives 2.
+    /// gives 3, unless the minimum is 0, which gives 2; a zero maximum gives 1. Only the minimum
+    /// automatic gives 1; anything else gives 2.
     /// </summary>
     private static int GetStepMode(bool adjustMax, bool adjustMin, double first, double last)
     {
         int mode = 2;
         if (adjustMax && adjustMin)
         {
-            mode = first != 0d ? 3 : 2;
+            mode = first != 0d ? 3 : 1;
             if (last == 0d)
             {
-                mode = 1;
+                mode = 2;
             }
         }
         else if (!adjustMax && adjustMin)
