@@ -747,11 +747,11 @@ internal struct ChartRenderer3
             direction = 3;
             if (first == 0d)
             {
-                direction = 2;
+                direction = 1;
             }
             if (last == 0d)
             {
-                direction = 1;
+                direction = 2;
             }
         }
         else if (!autoMax && autoMin)
