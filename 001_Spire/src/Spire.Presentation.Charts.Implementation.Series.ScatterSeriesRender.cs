@@ -673,11 +673,11 @@ internal struct BubbleChartLayout
             mode = 3;
             if (first == 0d)
             {
-                mode = 2;
+                mode = 1;
             }
             if (last == 0d)
             {
-                mode = 1;
+                mode = 2;
             }
         }
         else if (!firstAuto && lastAuto)
