@@ -115,7 +115,7 @@ internal partial struct ChartRenderer
             // The length is measured from the cross value and scaled by the axis range. A
             // positive result extends to the left of the origin unless the value axis flag flips
             // it.
-            float barLength = (float)(crossValue - (valueAxis.__n3fdba35f04dc8c462986c992() ? valueAxis.apab(pointValue) : pointValue)) / (float)(axisMax - axisMin) * plotArea.Width;
+            float barLength = (float)(crossValue - pointValue) / (float)(axisMax - axisMin) * plotArea.Width;
             bool zeroLength = false;
             if (barLength == 0f)
             {
