@@ -100,7 +100,7 @@ internal partial struct ChartLayout
 			double value = point.__n8527a891e224136950ff32ca();
 			// Length is measured from the cross value against the axis range, so a value past
 			// the cross point gives a negative length whose sign tells the bar's direction.
-			float length = (float)(crossValue - (valueAxis.__n3fdba35f04dc8c462986c992() ? valueAxis.aqnl(value) : value)) / (float)(maxValue - minValue) * bounds.Width;
+			float length = (float)(crossValue - value) / (float)(maxValue - minValue) * bounds.Width;
 			bool zeroLength = false;
 			if (length == 0f)
 			{
