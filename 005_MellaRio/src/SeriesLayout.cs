@@ -106,7 +106,7 @@ internal partial struct SeriesLayout
 
             double value = point.GetValue();
             // The length is signed: positive when the value lies below the cross value.
-            float length = (float)(crossValue - (valueAxis.IsLogarithmic() ? valueAxis.Transform(value) : value)) / (float)(maximum - minimum) * bounds.Width;
+            float length = (float)(crossValue - value) / (float)(maximum - minimum) * bounds.Width;
             // Recorded before clipping and sign flipping so that zero-length bars keep their label
             // entry but get no cell geometry.
             bool isZero = length == 0f;
