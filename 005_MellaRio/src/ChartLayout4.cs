@@ -93,7 +93,7 @@ internal partial struct ChartLayout4
 			double value = point.Value();
 			// The sign of length tells the side: a value above the cross value gives a negative
 			// length, so the bar extends right of origin.
-			float length = (float)(crossValue - (valueAxis.IsLogScale() ? valueAxis.TransformValue(value) : value)) / (float)(maximum - minimum) * bounds.Width;
+			float length = (float)(crossValue - value) / (float)(maximum - minimum) * bounds.Width;
 			bool isZero = length == 0f;
 			SeriesErrorBars errorBars = series.ErrorBars();
 			if (errorBars != null)
