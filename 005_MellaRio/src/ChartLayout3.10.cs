@@ -102,7 +102,7 @@ internal partial struct ChartLayout3
             // The sign follows baseValue - value. Positive means the bar extends left of baseX
             // unless the value axis is reversed, and the branches below turn this into a
             // non-negative width and a left edge.
-            float length = (float)(baseValue - (valueAxis.GetIsLogScale() ? valueAxis.ToLog(value) : value)) / (float)(maximum - minimum) * bounds.Width;
+            float length = (float)(baseValue - value) / (float)(maximum - minimum) * bounds.Width;
             // This is captured before the sign is normalised. Zero-length bars get no fill or
             // border bounds below, but they can still receive a label.
             bool isZeroLength = length == 0f;
