@@ -102,7 +102,7 @@ internal partial struct ChartLayout
                 // The signed bar length is measured from the crossing value. It is negative when
                 // the value lies past the cross, in the axis direction. For example, with cross 0,
                 // value 50, axis 0..100 and width 400, the length is -200 px.
-                float length = (float)(crossValue - (valueAxis.IsLogScale() ? valueAxis.ToLogValue(value) : value)) / (float)(axisMax - axisMin) * plotRect.Width;
+                float length = (float)(crossValue - value) / (float)(axisMax - axisMin) * plotRect.Width;
                 bool isZero = false;
                 if (length == 0f)
                 {
@@ -488,7 +488,7 @@ internal partial struct ChartLayout
             if (point != null && !point.IsEmpty())
             {
                 double value = point.GetValue();
-                float length = (float)(crossValue - (valueAxis.IsLogScale() ? valueAxis.ToLogValue(value) : value)) / (float)(axisMax - axisMin) * plotRect.Width;
+                float length = (float)(crossValue - value) / (float)(axisMax - axisMin) * plotRect.Width;
                 bool isZero = false;
                 if (length == 0f)
                 {
