@@ -210,7 +210,7 @@ internal partial struct LabelLayoutHelper {
                 // Shift is the value's distance from the cross value as a fraction of the axis
                 // range; with range 0 to 100, crossing at 0 and a height of 200, a value of 25
                 // moves 50 pixels.
-                var shift = (float)(((valueAxis.__n3fdba35f04dc8c462986c992() ? MathUtil.awzv(value) : value) - crossValue) / (maxValue - minValue) * bounds.Height);
+                var shift = (float)((value - crossValue) / (maxValue - minValue) * bounds.Height);
                 var errorBars = series.mmv();
                 if (errorBars != null && errorBars.__n4e07408562bedb8b60ce05c1() != ValueKind4.None)
                 {
