@@ -257,7 +257,7 @@ internal partial struct ChartRenderer2
                 float value = (float)dataPoint.GetValue();
                 // Pixel height of the value above the baseline, scaled by the axis span. For value
                 // 30, base 0, axis 0..100 and a 200 px plot, the height is 60 px.
-                float height = (float)(((valueAxis.IsLogScale() ? MathHelper2.Log10(value) : value) - baseValue) / (axisMax - axisMin) * plotBounds.Height);
+                float height = (float)((value - baseValue) / (axisMax - axisMin) * plotBounds.Height);
 
                 //误差线
                 Axis errorBar = series.GetErrorBar();
