@@ -107,7 +107,7 @@ internal partial struct ChartLabelLayout
                 double value1 = value.__na85700f27edee9e1be1fc1c1();
                 // The signed width is cross minus value over the axis span. A zero result marks a
                 // zero-length bar, which is not filled but still gets a label entry.
-                float barWidth = (float)(crossValue - (horzAxis.__n18dc4d5e261718c95125c1b2() ? ChartHelpers.Log10Value(value1) : value1)) / (float)(maximum - minimum) * plotRect.Width;
+                float barWidth = (float)(crossValue - value1) / (float)(maximum - minimum) * plotRect.Width;
 
                 bool flag3 = false;
                 if (barWidth == 0)
@@ -564,7 +564,7 @@ internal partial struct ChartLabelLayout
             if (serValue != null && !serValue.imethod_2())
             {
                 double value1 = serValue.__na85700f27edee9e1be1fc1c1();
-                float num12 = (float)(crossValue - (horzAxis.__n18dc4d5e261718c95125c1b2() ? ChartHelpers.Log10Value(value1) : value1)) / (float)(maximum - minimum) * plotRect.Width;
+                float num12 = (float)(crossValue - value1) / (float)(maximum - minimum) * plotRect.Width;
 
                 bool isLineVisible = false;
                 if (num12 == 0)
