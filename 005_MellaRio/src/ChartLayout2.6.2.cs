@@ -225,7 +225,7 @@ internal partial struct ChartLayout2
 				// The value is measured from the base value as a fraction of the axis span, so
 				// with a span of 100, a plot height of 200 and a value 25 above the base, the
 				// point sits 50 above the base line.
-				float valueHeight = (float)(((valueAxis.__ne7f6c011776e8db7cd330b54() ? MathHelper.ayjq(value) : value) - baseValue) / (maxValue - minValue) * plotArea.Height);
+				float valueHeight = (float)((value - baseValue) / (maxValue - minValue) * plotArea.Height);
 				BarSeries errorBars = model.mvs();
 				if (errorBars != null && errorBars.__n4e07408562bedb8b60ce05c1() != FlagKind.None)
 				{
