@@ -101,7 +101,7 @@ internal partial struct BarLayout
 				// The height is signed, with the origin minus the value scaled by pixels per axis
 				// unit. Positive means the bar rises above the baseline. An axis range of zero
 				// gives an infinite or NaN height, because float division does not throw.
-				float barHeight = (float)(originValue - (valueAxis.__n18dc4d5e261718c95125c1b2() ? valueAxis.method_11(value) : value)) / (float)(axisMax - axisMin) * (float)plotArea.Height;
+				float barHeight = (float)(originValue - value) / (float)(axisMax - axisMin) * (float)plotArea.Height;
 				bool isFlat = false;
 				// A bar of zero height gets a layout entry but no per-point label rectangle.
 				if (barHeight == 0f)
@@ -357,7 +357,7 @@ internal partial struct BarLayout
 			if (dataPoint != null && !dataPoint.imethod_2())
 			{
 				double value = dataPoint.__na85700f27edee9e1be1fc1c1();
-				float barHeight = (float)(originValue - (valueAxis.__n18dc4d5e261718c95125c1b2() ? valueAxis.method_11(value) : value)) / (float)(axisMax - axisMin) * (float)plotArea.Height;
+				float barHeight = (float)(originValue - value) / (float)(axisMax - axisMin) * (float)plotArea.Height;
 				bool isFlat = false;
 				if (barHeight == 0f)
 				{
