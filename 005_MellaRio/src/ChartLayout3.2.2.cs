@@ -118,7 +118,7 @@ internal partial struct ChartLayout3
 			// Width is signed: positive when the value lies below baseValue, negative above it. It
 			// is a fraction of the value span times the plot width, so a value equal to baseValue
 			// yields zero.
-			float width = (float)(baseValue - (valueScale.IsLogarithmic() ? valueScale.ToLog(value) : value)) / (float)(maximum - minimum) * bounds.Width;
+			float width = (float)(baseValue - value) / (float)(maximum - minimum) * bounds.Width;
 			bool isEmptyBar = width == 0f;
 
 			float left = baseX;
