@@ -94,8 +94,9 @@ internal partial struct BezierPatchRenderer
       double value = point.GetValue();
       // Value-to-pixel scale: with a range of 0 to 100, a 200-pixel-high plot and origin 0, a
       // value of 25 lifts the point 25 / 100 * 200 = 50 pixels above the baseline. On a
-      // logarithmic axis the value is mapped to log units, like maximum, minimum and origin.
-      double offset = ((valueAxis.IsLogarithmic() ? valueAxis.ToLogScale(value) : value) - origin) / (maximum - minimum) * bounds.Height;
+      // logarithmic axis the value is used as is: the arrange step has already put it in log
+      // units, like maximum, minimum and origin.
+      double offset = (value - origin) / (maximum - minimum) * bounds.Height;
       if (valueAxis.IsReversed())
         y += offset;
       else
