@@ -243,7 +243,7 @@ internal partial struct BarChartLayout
 				float value = (float)point.__n8527a891e224136950ff32ca();
 				// Pixel height of the value above the base, e.g. value 30, base 0, range 0..100 on
 				// a 200 pixel plot gives 60.
-				float valueHeight = (float)(((valueAxis.__n3fdba35f04dc8c462986c992() ? MathUtil2.axcg(value) : value) - baseValue) / (maximum - minimum) * bounds.Height);
+				float valueHeight = (float)((value - baseValue) / (maximum - minimum) * bounds.Height);
 
 				AxisScale2 errorBars = series.mpa();
 				if (errorBars != null && errorBars.__n4e07408562bedb8b60ce05c1() != ItemState.None)
