@@ -154,7 +154,7 @@ internal partial struct BarChartLayout
                 float value = (float)point.Value;
                 // Pixel distance from the cross value. With value 30, cross 0, range 0..100 and
                 // height 200, the step is 60.
-                float step = (float)((valueAxis.IsLogarithmic ? valueAxis.ToLogValue(value) : value) - crossValue) / (float)(maximum - minimum) * bounds.Height;
+                float step = (float)(value - crossValue) / (float)(maximum - minimum) * bounds.Height;
 
                 PlotSeries errorBars = series.GetErrorBars();
                 // Horizontal error bars are not placed here; only the series itself gets error
