@@ -131,7 +131,7 @@ internal partial struct BarChartLayout
 				double value = point.__n8527a891e224136950ff32ca();
 				// Offset is the value's share of the axis span scaled to pixels; with span 0..100,
 				// value 25, minValue 0 and height 200, the offset is 50.
-				double offset = ((valueAxis.__n3fdba35f04dc8c462986c992() ? MathUtil2.axcg(value) : value) - minValue) / (maxValue - lowValue) * bounds.Height;
+				double offset = (value - minValue) / (maxValue - lowValue) * bounds.Height;
 				AxisScale2 errorBar = series.mpa();
 				if (errorBar != null && errorBar.__n4e07408562bedb8b60ce05c1() != ItemState.None)
 				{
