@@ -84,7 +84,7 @@ internal partial struct ChartLayout
       double value = point.GetValue();
       // The width is signed and measured from the cross value. A negative result means the value
       // lies past the cross value on the maximum side.
-      float barWidth = (float) (crossValue - (valueAxis.IsLogarithmic() ? MathHelper2.LogValue(value) : value)) / (float) (maximum - minimum) * plotArea.Width;
+      float barWidth = (float) (crossValue - value) / (float) (maximum - minimum) * plotArea.Width;
       bool isZero = false;
       if (barWidth == 0f)
         isZero = true;
