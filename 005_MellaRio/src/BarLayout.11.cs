@@ -95,7 +95,7 @@ internal partial struct BarLayout
 			double value = point.GetValue();
 			// A positive width means the value is below the crossing point. Example: cross 0,
 			// value 5, range 0..10, width 200 gives -100, so the bar spans 100 pixels.
-			float width = (float)(crossValue - (valueAxis.IsLogarithmic() ? MathHelper.Log10(value) : value)) / (float)(maximum - minimum) * bounds.Width;
+			float width = (float)(crossValue - value) / (float)(maximum - minimum) * bounds.Width;
 			bool isZero = false;
 			if (width == 0f)
 			{
