@@ -98,7 +98,7 @@ internal partial struct BarChartLayout
             }
 
             double value = point.GetValue();
-            float height = (float)(crossValue - (valueAxis.IsLogScale() ? valueAxis.ToScaleValue(value) : value)) / (float)(maximum - minimum) * bounds.Height;
+            float height = (float)(crossValue - value) / (float)(maximum - minimum) * bounds.Height;
             bool isZero = height == 0f;
 
             PlotSeries plot = series.GetPlotSeries();
