@@ -116,7 +116,7 @@ internal partial struct BarChartLayout {
             double value = point.Value();
             // The height is positive when the value lies below the cross value. Its sign is
             // normalised further down, after the error bars have used the signed height.
-            float height = (float)(crossValue - (valueAxis.IsLogScale() ? valueAxis.ToLogScale(value) : value)) / (float)(maximum - minimum) * plotBounds.Height;
+            float height = (float)(crossValue - value) / (float)(maximum - minimum) * plotBounds.Height;
             bool zeroHeight = height == 0f;
 
             PlotSeries errorBars = series.ErrorBars();
