@@ -125,7 +125,7 @@ internal partial struct BarChartLayout
 			double value = point.__n8527a891e224136950ff32ca();
 			// Signed pixel height: positive when the value is below the cross value. Example:
 			// cross 0, value 50, range 0..100, plot height 200 gives -100.
-			float height = (float)(crossValue - (valueAxis.__n3fdba35f04dc8c462986c992() ? MathUtil2.axcg(value) : value)) / (float)(maximum - minimum) * plotArea.Height;
+			float height = (float)(crossValue - value) / (float)(maximum - minimum) * plotArea.Height;
 			bool isZeroHeight = height == 0f;
 
 			AxisScale2 errorBars = series.mpa();
