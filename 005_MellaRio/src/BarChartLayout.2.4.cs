@@ -129,7 +129,7 @@ internal partial struct BarChartLayout
 			double value = point.__n8527a891e224136950ff32ca();
 			// Signed length: a value right of the cross value gives a negative width, flipped to a
 			// left edge below according to axis direction.
-			float width = (float)(crossValue - (valueAxis.__ne7f6c011776e8db7cd330b54() ? MathUtil2.awkm(value) : value)) / (float)(maxValue - minValue) * bounds.Width;
+			float width = (float)(crossValue - value) / (float)(maxValue - minValue) * bounds.Width;
 			bool isZero = false;
 			if (width == 0f)
 			{
