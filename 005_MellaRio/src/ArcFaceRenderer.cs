@@ -107,7 +107,7 @@ internal partial struct ArcFaceRenderer
 				continue;
 			}
 			double num9 = baseLine;
-			double pointValue = valueAxis.IsLogarithmic() ? valueAxis.Transform(chartGroup.Value()) : chartGroup.Value();
+			double pointValue = chartGroup.Value();
 			// The value is scaled by the height per value unit and measured from the origin.
 			// Example: a range of 0..100, a height of 200 and a value of 25 give 50 pixels. A
 			// zero-width value range divides by zero here.
@@ -254,7 +254,7 @@ internal partial struct ArcFaceRenderer
 				continue;
 			}
 			float y = baseLine;
-			float pointValue = (float)(valueAxis.IsLogarithmic() ? valueAxis.Transform(chartGroup.Value()) : chartGroup.Value());
+			float pointValue = (float)chartGroup.Value();
 			// On a logarithmic value axis the value, the limits and the origin are in transformed space.
 			float delta = (pointValue - originValue) / (float)(maxValue - minValue) * rect.Height;
 			if (valueAxis.IsReversed())
