@@ -100,7 +100,7 @@ internal partial struct LabelLayoutHelper
 				continue;
 			double value = point.__n8527a891e224136950ff32ca();
 			// Positive when the value lies below the cross value. The sign is normalised below.
-			float barHeight = (float) (crossValue - (valueAxis.__n3fdba35f04dc8c462986c992() ? MathUtil.awzv(value) : value)) / (float) (axisMax - axisMin) * bounds.Height;
+			float barHeight = (float) (crossValue - value) / (float) (axisMax - axisMin) * bounds.Height;
 			// Taken before the sign flip. A zero bar is not drawn but still gets a record.
 			bool isZero = barHeight == 0f;
 			LabelPainter painter = series.mmv();
