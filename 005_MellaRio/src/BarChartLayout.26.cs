@@ -97,7 +97,7 @@ internal partial struct BarChartLayout
 			// Length is originValue minus the value, scaled by plot width over the axis range.
 			// Example: origin 0, value 25, range 0..100, width 400 gives -100. The sign is turned
 			// into a direction below. A range of zero makes this non-finite.
-			float length = (float)(originValue - (valueAxis.__ne7f6c011776e8db7cd330b54() ? MathUtil2.awkm(pointValue) : pointValue)) / (float)(maximum - minimum) * plotArea.Width;
+			float length = (float)(originValue - pointValue) / (float)(maximum - minimum) * plotArea.Width;
 			bool isEmpty = false;
 			// A zero-length bar is kept so that its label is still placed, but it gets no fill.
 			if (length == 0f)
