@@ -123,7 +123,7 @@ internal partial struct BarLayout
             double value = point.__n8527a891e224136950ff32ca();
             // Width is signed: a value past crossesAt gives a negative width, which the sign
             // handling below turns into a direction.
-            float barWidth = (float)(crossesAt - (valueAxis.__ne7f6c011776e8db7cd330b54() ? MathHelper.ayjq(value) : value)) / (float)(maxValue - minValue) * plotArea.Width;
+            float barWidth = (float)(crossesAt - value) / (float)(maxValue - minValue) * plotArea.Width;
             // Remembered before clipping, so a zero-length bar is still placed and reported but
             // never drawn.
             bool isZero = barWidth == 0f;
