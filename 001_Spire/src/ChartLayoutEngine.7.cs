@@ -153,7 +153,7 @@ internal partial struct ChartLayoutEngine
                 float baseValue = (float)point.GetValue();
                 // Pixel offset from the origin, e.g. value 50 with origin 0, range 0 to 100 and
                 // height 200 gives 100 px.
-                float by = (float)(((valueAxis.IsLogarithmic() ? MathUtil.Log10(baseValue) : baseValue) - originValue) / (maximum - minimum) * bounds.Height);
+                float by = (float)((baseValue - originValue) / (maximum - minimum) * bounds.Height);
 
                 DataLabel2 errorBars = series.GetErrorBars();
                 PointF errorBarPoint = new PointF(xPos, baseY);
