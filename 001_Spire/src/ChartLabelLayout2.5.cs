@@ -131,7 +131,7 @@ internal partial struct ChartLabelLayout2
 				// The height is measured from A_4, not from the axis minimum, but it is divided by
 				// the full axis span. Values below A_4 give a negative height and are drawn on the
 				// other side of the baseline.
-				double height = ((valueAxis.__ne7f6c011776e8db7cd330b54() ? valueAxis.ahxv(value) : value) - minValue) / (maxValue - minAxisValue) * A_2.Height;
+				double height = (value - minValue) / (maxValue - minAxisValue) * A_2.Height;
 				DataLabel4 row = A_1.avki();
 				PointF p1 = new PointF((float)X, A_3);
 				float xPoint = 0f;
