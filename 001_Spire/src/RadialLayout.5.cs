@@ -119,7 +119,7 @@ internal partial struct RadialLayout
 				float value = (float)point.Offset();
 				// Delta is the value's distance from the base in pixels; with a range of 0 to 100
 				// over 200 pixels, a value of 25 against a base of 0 gives 50.
-				float delta = (float)((valueAxis.IsRunning() ? valueAxis.ComputeLog(value) : value) - baseValue) / (float)(maxValue - minValue) * bounds.Height;
+				float delta = (float)(value - baseValue) / (float)(maxValue - minValue) * bounds.Height;
 
 				ShapeNode errorBars = series.GetErrorBars();
 				PointF errorOrigin = new PointF(x, baseY);
