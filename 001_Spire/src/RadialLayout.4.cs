@@ -197,7 +197,7 @@ internal partial struct RadialLayout
 				// Distance of the value below the running maximum, scaled from axis units to
 				// pixels; for example, value 20, maxValue 50 and an axis span of 100 on a
 				// 200-pixel plot give -60.
-				double offset = ((valueAxis.IsRunning() ? valueAxis.ComputeLog(value) : value) - maxValue) / (axisMax - axisMin) * rectangle.Height;
+				double offset = (value - maxValue) / (axisMax - axisMin) * rectangle.Height;
 				ShapeNode errorBars = chart.GetErrorBars();
 				PointF vertex = new PointF((float)xPos, barWidth);
 				double plusError = 0d;
