@@ -124,7 +124,7 @@ internal partial class LabelLayout
                 // Height is measured from the cross value, not the axis minimum, so points below
                 // the crossing get a negative height and land on the other side of the baseline.
                 // With range 0..100, cross 0, value 25 and height 400, this gives 100 pixels.
-                float valueHeight = (float)(((valueAxis.ᜋ() ? ShapeLayoutHelper.ToLog10(pointValue) : pointValue) - crossValue) / (maxValue - minValue) * bounds.Height);
+                float valueHeight = (float)((pointValue - crossValue) / (maxValue - minValue) * bounds.Height);
                 ValueSeries errorBars = series.abln();
                 PointF errorAnchor = new PointF(pointX, baseline);
                 double plusError = 0d;
