@@ -43,7 +43,7 @@ internal partial struct AreaChartLayout
         double axisMaximum = valueAxis.IsLogarithmic() ? MathUtil.Log10(valueAxis.Maximum()) : valueAxis.Maximum();
         double axisMinimum = valueAxis.IsLogarithmic() ? MathUtil.Log10(valueAxis.Minimum()) : valueAxis.Minimum();
         // The baseline value is taken as a log here so it matches the axis bounds above. The point
-        // values on the offset line below are taken as logs in the same way.
+        // values on the offset line below are used as they come.
         MaximumOfValues = valueAxis.IsLogarithmic() ? MathUtil.Log10(MaximumOfValues) : MaximumOfValues;
         bool smooth = lineSeriesItem.IsSmoothed();
         ChartDataLabels dataLabels = lineSeriesItem.GetDataLabels();
@@ -120,7 +120,7 @@ internal partial struct AreaChartLayout
             // Worked example: with a value of 30, a baseline of 10 and an axis span of 0 to 100 on
             // a 200-pixel plot, the offset is (30 - 10) / 100 * 200 = 40 pixels. The point is
             // drawn 40 pixels above the baseline, or below it when the value axis is reversed.
-            double offset = ((valueAxis.IsLogarithmic() ? MathUtil.Log10(dataPoint.Value()) : dataPoint.Value()) - MaximumOfValues) / (axisMaximum - axisMinimum) * rectangle.Height;
+            double offset = (dataPoint.Value() - MaximumOfValues) / (axisMaximum - axisMinimum) * rectangle.Height;
             if (valueAxis.IsReversed())
                 y += offset;
             else
