@@ -147,7 +147,7 @@ internal partial struct ChartLayout2
 				}
 
 				float y = originY;
-				float value = valueAxis.IsLogarithmic() ? (float)valueAxis.ToLogScale(row.GetValue()) : (float)row.GetValue();
+				float value = (float)row.GetValue();
 				// Pixel distance from the value origin, scaled by the value range to the plot
 				// height. With a height of 200, a range of 0 to 100, an origin of 0 and a value of
 				// 25, the offset is 50.
