@@ -122,7 +122,7 @@ internal partial struct BarChartLayout2
 			double val = y.Value();
 			// Bar length is proportional to the distance from the crossing value; it is negative
 			// for values above the crossing value, and the sign is resolved below.
-			float barHeight = (float)(crossValue - (valueAxis.IsLogarithmic() ? MathUtil.ToLog(val) : val)) / (float)(max - min) * plotArea.Width;
+			float barHeight = (float)(crossValue - val) / (float)(max - min) * plotArea.Width;
 			// Kept before the sign is flipped so zero-length bars still get a stored slot but no
 			// fill or border.
 			bool isZero = barHeight == 0f;
