@@ -140,7 +140,7 @@ internal partial struct ChartLayoutHelper2
 			double pointValue = dataPoint.__n3fdba35f04dc8c462986c992();
 			// A point equal to baseValue gives length zero; the sign says which side of baseX the
 			// bar falls on before direction is applied below.
-			float barLength = (float)(baseValue - (valueAxis.__ne7f6c011776e8db7cd330b54() ? valueAxis.ahxp(pointValue) : pointValue)) / (float)(axisMax - axisMin) * plotArea.Width;
+			float barLength = (float)(baseValue - pointValue) / (float)(axisMax - axisMin) * plotArea.Width;
 			bool zeroLength = barLength == 0f;
 
 			float barLeft = baseX;
