@@ -116,7 +116,7 @@ internal partial class LabelLayout
 			double value = point.Value();
 			// Height is signed: positive when the value lies below the cross value, so bars below
 			// the axis come out negative and are flipped further down.
-			float height = (float)(crossValue - (valueAxis.IsLogarithmic() ? ShapeLayoutHelper.ToLog10(value) : value)) / (float)(maximum - minimum) * bounds.Height;
+			float height = (float)(crossValue - value) / (float)(maximum - minimum) * bounds.Height;
 			bool isFlat = false;
 			if (height == 0f)
 			{
