@@ -107,7 +107,7 @@ internal partial class LabelLayout
             double value = series.GetValue();
             // A positive height means the value is below the origin, since screen Y grows
             // downward; zero height is remembered so no frame is drawn.
-            float height = (float)(originValue - (limit2.IsLogarithmic() ? ShapeLayoutHelper.ToLog10(value) : value)) / (float)(maxValue - minValue) * bounds.Height;
+            float height = (float)(originValue - value) / (float)(maxValue - minValue) * bounds.Height;
             bool flag = height == 0f;
             ValueSeries pies = dataSeries.GetErrorBars();
             System.Drawing.PointF anchor = new System.Drawing.PointF(nextX + colWidth / 2f, baseline);
