@@ -151,7 +151,7 @@ internal partial struct ChartLayoutEngine
 			double pointValue = dataPoint.GetValue();
 			// Signed pixel height. Axis 0..100, cross 0, value 50 and plot height 200 give (50 −
 			// 0) / (0 − 100) × 200 = −100.
-			float barHeight = (float)((valueAxis.IsLogarithmic() ? MathUtil.Log10(pointValue) : pointValue) - crossValue) / (float)(axisMin - axisMax) * plotRect.Height;
+			float barHeight = (float)(pointValue - crossValue) / (float)(axisMin - axisMax) * plotRect.Height;
 			bool isZeroHeight = barHeight == 0f;
 
 			DataLabel2 errorBars = series.GetErrorBars();
