@@ -113,7 +113,7 @@ internal partial struct ChartRenderer
 			// The sign follows crossValue minus value, so a value above the cross gives a negative
 			// length. The branches below turn this into a positive width and move the left edge as
 			// the axis direction requires.
-			float length = (float)(crossValue - (valueAxis.IsLogarithmic() ? valueAxis.ToLogScale(value) : value)) / (float)(maximum - minimum) * plotArea.Width;
+			float length = (float)(crossValue - value) / (float)(maximum - minimum) * plotArea.Width;
 			bool zeroLength = false;
 			if (length == 0f)
 			{
