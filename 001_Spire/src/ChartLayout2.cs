@@ -136,11 +136,10 @@ internal partial struct ChartLayout2
             }
 
             double value = point.GetValue();
-            // On a log axis the value is moved into log space for the height, matching the
-            // origin. The sign follows origin minus value, so negative heights
+            // The value is used as it stands here, even on a log axis, while the origin has
+            // already been converted. The sign follows origin minus value, so negative heights
             // mean the bar grows upward on screen.
-            double scaledValue = valueAxis.IsLogarithmic() ? valueAxis.ToLogScale(value) : value;
-            float height = (float)(origin - scaledValue) / (float)(maximum - minimum) * plotArea.Height;
+            float height = (float)(origin - value) / (float)(maximum - minimum) * plotArea.Height;
             bool isZero = false;
             if (height == 0f)
             {
