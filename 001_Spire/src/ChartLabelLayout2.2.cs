@@ -215,7 +215,7 @@ internal partial struct ChartLabelLayout2
             // Height is in pixels and signed: a value above the cross value gives a negative
             // height, which is turned into an upward bar below. E.g. cross 0, value 50, range
             // 0..100, plot height 200 gives -100.
-            float height = (float)(crossValue - (valueAxis.IsLogarithmic() ? valueAxis.ToLogScale(value) : value)) / (float)(maximum - minimum) * plotArea.Height;
+            float height = (float)(crossValue - value) / (float)(maximum - minimum) * plotArea.Height;
             // Taken before the sign is changed, so a bar whose value equals the cross value skips
             // fill and outline bounds.
             bool isZero = height == 0f;
