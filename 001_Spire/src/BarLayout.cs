@@ -87,7 +87,7 @@ internal partial struct BarLayout
 			double value = point.GetValue();
 			// The length is signed and measured from the base line fBarSpace. minY minus value is
 			// negative for values beyond the base, and the caller flips the sign below.
-			float barLength = (float)(minY - (pEnum.IsLogarithmic() ? GeometryHelper.ComputeLog10(value) : value)) / (float)(maxY - minValue) * rcDraw.Width;
+			float barLength = (float)(minY - value) / (float)(maxY - minValue) * rcDraw.Width;
 			bool zeroLength = barLength == 0f;
 
 			ValueSeries errorBars = plot.Path();
