@@ -123,7 +123,7 @@ internal partial struct BarLayout
             double value = point.Value();
             // Width is measured from the crossing value, so it is negative when the value lies
             // above the crossing value.
-            float width = (float)(crossValue - (valueAxis.IsLogarithmic() ? GeometryHelper.ComputeLog10(value) : value)) / (float)(maximum - minimum) * plotArea.Width;
+            float width = (float)(crossValue - value) / (float)(maximum - minimum) * plotArea.Width;
             // Recorded before the sign is flipped so a zero-width bar is still clipped and
             // returned but never drawn.
             bool isZeroWidth = width == 0f;
