@@ -125,7 +125,7 @@ internal partial struct BarChartLayout
             double value = dataPoint.GetValue();
             // The sign is positive when the value lies below the cross value; the code below uses
             // that sign to decide which side of the origin the bar grows on.
-            float barLength = (float)(crossValue - (valueAxis.IsLogarithmic() ? MathUtil.ToLogScale(value) : value)) / (float)(maximum - minimum) * plotArea.Width;
+            float barLength = (float)(crossValue - value) / (float)(maximum - minimum) * plotArea.Width;
             // A zero-length bar is never filled or framed, but it still goes through clipping and
             // may still be saved for its label.
             bool skipDrawing = barLength == 0f;
