@@ -136,7 +136,7 @@ internal partial struct BarChartLayout
             // Length is measured from the cross value to the point value and scaled by the value
             // range to the plot width. It is negative when the value exceeds the cross value, and
             // the sign decides which side of axisX the bar grows.
-            float barLength = (float)(crossValue - (valAxis.IsLogarithmic() ? valAxis.ToLogValue(pointValue) : pointValue)) / (float)(maxValue - minValue) * bounds.Width;
+            float barLength = (float)(crossValue - pointValue) / (float)(maxValue - minValue) * bounds.Width;
             bool isZeroLength = false;
             if (barLength == 0f)
             {
