@@ -249,7 +249,7 @@ internal partial struct BarChartLayout2
             // The sign records the side of the crossing value (valueRange) the point lies on. For
             // example, crossing 0, value 50, axis 0..100, width 200 gives -100. The sign is turned
             // into a direction further down.
-            float barLength = (float)(valueRange - (displayView.__ne7f6c011776e8db7cd330b54() ? MathUtil.avmy(pointValue) : pointValue)) / (float)(axisMax - axisMin) * areaBounds.Width;
+            float barLength = (float)(valueRange - pointValue) / (float)(axisMax - axisMin) * areaBounds.Width;
             bool isZeroLength = barLength == 0f;
 
             float barLeft = areaXPos;
