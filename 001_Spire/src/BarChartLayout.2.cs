@@ -237,7 +237,7 @@ internal partial struct BarChartLayout
             // negative length; the branches below turn the sign into the bar's direction and
             // always store a positive width. Example: cross 0, value 30, range 0..100, plot width
             // 400 gives -120.
-            float barLength = (float)(crossValue - (valueAxis.IsLogScale() ? MathUtil.ToLogScale(value) : value)) / (float)(maxValue - minValue) * plotArea.Width;
+            float barLength = (float)(crossValue - value) / (float)(maxValue - minValue) * plotArea.Width;
             bool isZero = false;
             if (barLength == 0f)
                 isZero = true;
