@@ -33,8 +33,8 @@ internal partial struct ChartLayoutBuilder
 		}
 		double maxValue;
 		// On a log-scaled value axis, the bounds and the origin are converted with ahxv. This
-		// keeps the offset below in the same space as the bounds. The point values are converted
-		// the same way below.
+		// keeps the offset below in the same space as the bounds. The point values themselves are
+		// not converted.
 		if (valueAxis.__ne7f6c011776e8db7cd330b54())
 		{
 			maxValue = valueAxis.ahxv(valueAxis.__nb17ef6d19c7a5b1ee83b907c());
@@ -125,10 +125,6 @@ internal partial struct ChartLayoutBuilder
 			}
 			double y = baseline;
 			double value = dataPoint.__n3fdba35f04dc8c462986c992();
-			if (valueAxis.__ne7f6c011776e8db7cd330b54())
-			{
-				value = valueAxis.ahxv(value);
-			}
 			// For example, value 50, origin 0, bounds 0..100 and Height 200 give an offset of 100
 			// px. The point then sits 100 px above the baseline, or below it on a reversed value
 			// axis.
