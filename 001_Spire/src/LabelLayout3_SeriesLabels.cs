@@ -40,7 +40,7 @@ internal partial struct LabelLayout3
 		NodeList allSeries = chart.Series();
 		float gapRatio = series.Duration() / 100f;
 		// On a logarithmic axis max, min and the crossing value are all moved into log10 space so
-		// the offset ratio stays linear; point values are converted when their offset is computed.
+		// the offset ratio stays linear; point values are not converted.
 		double max = valueAxis.IsLogarithmic() ? GeometryHelper.ComputeLog10(valueAxis.MaxValue) : valueAxis.MaxValue;
 		double min = valueAxis.IsLogarithmic() ? GeometryHelper.ComputeLog10(valueAxis.MinValue) : valueAxis.MinValue;
 		crossValue = valueAxis.IsLogarithmic() ? GeometryHelper.ComputeLog10(crossValue) : crossValue;
@@ -107,7 +107,7 @@ internal partial struct LabelLayout3
 				double value = point.Value();
 				// Pixel distance from the crossing line in proportion to the axis span; with min
 				// 0, max 50, cross 0, value 10 and height 200 this gives 40.
-				double offset = ((valueAxis.IsLogarithmic() ? GeometryHelper.ComputeLog10(value) : value) - crossValue) / (max - min) * bounds.Height;
+				double offset = (value - crossValue) / (max - min) * bounds.Height;
 				ValueSeries errorBars = series.Path();
 				PointF barOrigin = new PointF((float)x, baseline);
 				double plus = 0d;
