@@ -65,10 +65,7 @@ internal struct RadialLayout2
                 pen = StrokeDrawing.CreatePen(point.LineStyle());
                 // Distance is measured from the axis minimum, so with min 0 and max 100 a value of
                 // 50 lands at half the radius; equal min and max divide by zero.
-                double value = valueRange.IsLogarithmic()
-                    ? GeometryHelper.ComputeLog10(point.Value())
-                    : point.Value();
-                double delta = Math.Abs(value - minValue);
+                double delta = Math.Abs(point.Value() - minValue);
                 double distance = radius * delta / (maxValue - minValue);
                 double x = centerX + distance * Math.Cos(angle);
                 double y = centerY - distance * Math.Sin(angle);
@@ -98,10 +95,7 @@ internal struct RadialLayout2
                 }
                 else
                 {
-                    double value = valueRange.IsLogarithmic()
-                        ? GeometryHelper.ComputeLog10(first.Value())
-                        : first.Value();
-                    double delta = Math.Abs(value - minValue);
+                    double delta = Math.Abs(first.Value() - minValue);
                     double distance = radius * delta / (maxValue - minValue);
                     double x = centerX + distance * Math.Cos(1.5707963267948966);
                     double y = centerY - distance * Math.Sin(1.5707963267948966);
