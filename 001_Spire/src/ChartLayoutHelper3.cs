@@ -119,7 +119,7 @@ internal struct ChartLayoutHelper3 {
 
             // Point offset from the plot's left edge. With slotWidth 40, xMin 0 and an x value of
             // 3, the offset is 120, or 100 after the half-slot shift.
-            double pointX = (float)slotWidth * ((xAxis.__ne7f6c011776e8db7cd330b54() ? xAxis.ahxp(point.__neb1e33e8a81b697b75855af6()) : point.__neb1e33e8a81b697b75855af6()) - xMin);
+            double pointX = (float)slotWidth * (point.__neb1e33e8a81b697b75855af6() - xMin);
             if ((xAxis.__n5feceb66ffc86f38d952786c() && !isBarLayout) || chart.__n624b60c58c9d8bfb6ff1886c()) {
                 pointX -= (float)(slotWidth / 2d);
             }
@@ -133,7 +133,7 @@ internal struct ChartLayoutHelper3 {
             double pointY = baseY;
             // Pixel distance from the baseline, scaled from value units to the plot height. Its
             // sign is applied later, depending on whether the y axis is reversed.
-            double offsetY = ((yAxis.__ne7f6c011776e8db7cd330b54() ? yAxis.ahxp(point.__n3fdba35f04dc8c462986c992()) : point.__n3fdba35f04dc8c462986c992()) - baseValue) / (yMax - yMin) * bounds.Height;
+            double offsetY = (point.__n3fdba35f04dc8c462986c992() - baseValue) / (yMax - yMin) * bounds.Height;
             SeriesFormat xErrorBars = series.avke();
             PointF barPoint = new PointF((float)pointX, baseY);
             float plusLength = 0f;
