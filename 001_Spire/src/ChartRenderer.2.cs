@@ -60,16 +60,14 @@ internal partial struct ChartRenderer
             }
             // Points outside the axis limits are skipped entirely: no bubble, no error bars and no
             // result entry.
-            double pointX = xAxis.IsLogarithmic() ? GeometryHelper.ComputeLog10(point.GetXValue()) : point.GetXValue();
-            double pointY = yAxis.IsLogarithmic() ? GeometryHelper.ComputeLog10(point.GetYValue()) : point.GetYValue();
-            if (pointY > yMax || pointY < yMin || pointX > xMax || pointX < xMin)
+            if (point.GetYValue() > yMax || point.GetYValue() < yMin || point.GetXValue() > xMax || point.GetXValue() < xMin)
             {
                 continue;
             }
 
             // X is measured from xMin, but Y is measured from crossValue around baseY. Both flip
             // when the axis is reversed.
-            double centerX = (float)xScale * (pointX - xMin);
+            double centerX = (float)xScale * (point.GetXValue() - xMin);
             if (xAxis.IsReversed())
             {
                 centerX = bounds.X + bounds.Width - centerX;
@@ -80,7 +78,7 @@ internal partial struct ChartRenderer
             }
 
             double centerY = baseY;
-            double yValue = pointY;
+            double yValue = point.GetYValue();
             double offsetY = (yValue - crossValue) / (yMax - yMin) * bounds.Height;
             ValueSeries xErrorBars = series.ExitPath();
             PointF barOrigin = new PointF((float)centerX, baseY);
