@@ -142,7 +142,7 @@ internal struct BarChartLayout3
 				k++;
 				continue;
 			}
-			double posX = (float)slotWidth * ((horizontalAxis.__ne7f6c011776e8db7cd330b54() ? horizontalAxis.ahxv(point.__neb1e33e8a81b697b75855af6()) : point.__neb1e33e8a81b697b75855af6()) - horizontalMin);
+			double posX = (float)slotWidth * (point.__neb1e33e8a81b697b75855af6() - horizontalMin);
 			// Shifts the bar back half a slot so it centres on its category, e.g. value 2 with 80
 			// px slots starts at 160 - 40 = 120.
 			if ((horizontalAxis.__n5feceb66ffc86f38d952786c() && !useValueRange) || chart.__n624b60c58c9d8bfb6ff1886c())
@@ -159,10 +159,10 @@ internal struct BarChartLayout3
 				posX = bounds.X + posX;
 			}
 			double posY = baseY;
-			double pointValue = verticalAxis.__ne7f6c011776e8db7cd330b54() ? verticalAxis.ahxv(point.__n3fdba35f04dc8c462986c992()) : point.__n3fdba35f04dc8c462986c992();
+			double pointValue = point.__n3fdba35f04dc8c462986c992();
 			// Bar length is the value's share of the vertical span in pixels, e.g. value 30 over
 			// base 0 on a 0..60 axis with height 300 gives 150 px.
-			double barLength = ((verticalAxis.__ne7f6c011776e8db7cd330b54() ? verticalAxis.ahxv(pointValue) : pointValue) - baseValue) / (verticalMax - verticalMin) * bounds.Height;
+			double barLength = (pointValue - baseValue) / (verticalMax - verticalMin) * bounds.Height;
 			DataLabel4 horizontalLabel = series.avkj();
 			PointF anchor = new PointF((float)posX, baseY);
 			float markWidth = 0f;
