@@ -74,18 +74,17 @@ internal partial struct ChartLabelLayout
             {
                 continue;
             }
-            double pointX = horizontalAxis.IsLogarithmic() ? MathUtil.Log10(point.GetX()) : point.GetX();
-            double pointY = verticalAxis.IsLogarithmic() ? MathUtil.Log10(point.GetY()) : point.GetY();
             // Points outside the current axis range are skipped entirely: they get no bubble and
-            // no label. X and Y are converted the same way as the bounds before the comparison.
-            if (pointY > yMax || pointY < yMin || pointX > xMax || pointX < xMin)
+            // no label. X and Y are compared as they stand; on a log axis the arrange step has
+            // already converted them, like the bounds.
+            if (point.GetY() > yMax || point.GetY() < yMin || point.GetX() > xMax || point.GetX() < xMin)
             {
                 continue;
             }
 
             // xScale is cast to float before the multiply, so pixel positions carry float
             // precision.
-            double centerX = (float)xScale * (pointX - xMin);
+            double centerX = (float)xScale * (point.GetX() - xMin);
             if (!horizontalAxis.IsReversed())
             {
                 centerX = plotRect.X + centerX;
@@ -98,7 +97,7 @@ internal partial struct ChartLabelLayout
             double centerY = baseY;
             // The pixel distance of the point from baseY, in vertical-axis units. Example: a Y of
             // 30, a base of 0, a range of 0–100 and a height of 400 give 120 px.
-            double bubbleOffset = (pointY - baseValue) / (yMax - yMin) * plotRect.Height;
+            double bubbleOffset = (point.GetY() - baseValue) / (yMax - yMin) * plotRect.Height;
             DataLabel3 horizontalLabel = series.GetHorizontalLabel();
             PointF labelPoint = new PointF((float)centerX, baseY);
             float labelDx = 0f;
