@@ -40,7 +40,7 @@ internal partial struct SeriesPointBuilder
 				points.Add(null);
 				continue;
 			}
-			double pointX = (float)scaleX * ((horizontalEffect.IsRunning() ? horizontalEffect.ComputeLog(entry.Duration()) : entry.Duration()) - minX);
+			double pointX = (float)scaleX * (entry.Duration() - minX);
 			if (!horizontalEffect.IsLooping())
 			{
 				pointX = bounds.X + pointX;
