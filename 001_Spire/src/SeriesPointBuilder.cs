@@ -78,14 +78,14 @@ internal partial struct SeriesPointBuilder
             pen = LineDrawer.amim(current.ajuk());
             // For x = 3 and xMin = 1 at 50 px per unit, this gives 100. The result is bounds.X +
             // 100, or bounds.X + 300 when the axis is reversed and the width is 400.
-            double pointX = (float)xScale * ((xAxis.__ne7f6c011776e8db7cd330b54() ? MathUtil.avmy(current.__n19581e27de7ced00ff1ce50b()) : current.__n19581e27de7ced00ff1ce50b()) - xMin);
+            double pointX = (float)xScale * (current.__n19581e27de7ced00ff1ce50b() - xMin);
             if (!xAxis.__n2c624232cdd221771294dfbb())
                 pointX = bounds.X + pointX;
             else
                 pointX = bounds.X + bounds.Width - pointX;
 
             double pointY = baseY;
-            double value = yAxis.__ne7f6c011776e8db7cd330b54() ? MathUtil.avmy(current.__n3fdba35f04dc8c462986c992()) : current.__n3fdba35f04dc8c462986c992();
+            double value = current.__n3fdba35f04dc8c462986c992();
             // This is the vertical offset from baseY. For value 30, minValue 10, a range of 40 and
             // a height of 200, it gives 100 px. The axis flag decides whether the offset is added
             // or subtracted.
