@@ -60,9 +60,9 @@ internal struct SegmentBuilder
             // The line pen ends up as the format of the last drawn point, not the series trigger
             // pen.
             pen = StrokeDrawing.CreatePen(point.GetLineFormat());
-            // The point's X value is taken in log10 space when the horizontal axis is
-            // logarithmic, matching the limits.
-            double x = (float)scaleX * ((horizontalAxis.IsLogarithmic() ? GeometryHelper.ComputeLog10(point.XValue()) : point.XValue()) - horizontalMin);
+            // The point's X value is used as it stands, without log10, even when the horizontal
+            // axis is logarithmic.
+            double x = (float)scaleX * (point.XValue() - horizontalMin);
             if (!horizontalAxis.IsReversed())
             {
                 x = bounds.X + x;
