@@ -83,7 +83,7 @@ internal struct PlotLayoutBuilder
 			// skipped, the series pen is used.
 			pen = PenFactory.amig(point.ajue());
 			// The scale is cast to float before multiplying, so pointX carries float precision.
-			double pointX = (float)horizontalScale * ((horizontalAxis.__ne7f6c011776e8db7cd330b54() ? MathUtil.avmt(point.__n19581e27de7ced00ff1ce50b()) : point.__n19581e27de7ced00ff1ce50b()) - horizontalMin);
+			double pointX = (float)horizontalScale * (point.__n19581e27de7ced00ff1ce50b() - horizontalMin);
 			// On a reversed horizontal axis the offset is measured back from the right edge.
 			if (horizontalAxis.__n2c624232cdd221771294dfbb())
 			{
@@ -94,7 +94,7 @@ internal struct PlotLayoutBuilder
 				pointX = bounds.X + pointX;
 			}
 			double pointY = baseY;
-			double pointValue = verticalAxis.__ne7f6c011776e8db7cd330b54() ? MathUtil.avmt(point.__n3fdba35f04dc8c462986c992()) : point.__n3fdba35f04dc8c462986c992();
+			double pointValue = point.__n3fdba35f04dc8c462986c992();
 			// The step is measured from the axis origin, not from verticalMin, because pointY
 			// starts at baseY. For example, value 30 with origin 10, range 0..100 and height 200
 			// gives 40 pixels.
