@@ -99,10 +99,10 @@ internal partial class LabelLayout
 				}
 				double y = baseY;
 				double value = point.Value();
-				// Pixel offset from the origin; with a log axis the origin and limits are already
-				// log10 and the point value is converted here. Example: range 0..100, Height 200,
-				// value 25, origin 0 gives 50 pixels.
-				double offset = ((valueAxis.IsLogarithmic() ? ShapeLayoutHelper.ToLog10(value) : value) - origin) / (maximum - minimum) * bounds.Height;
+				// Pixel offset from the origin; with a log axis the origin, the limits and the point
+				// value (converted by the arrange step) are all log10. Example: range 0..100, Height
+				// 200, value 25, origin 0 gives 50 pixels.
+				double offset = (value - origin) / (maximum - minimum) * bounds.Height;
 				ValueSeries errorBars = series.ErrorBars();
 				PointF barOrigin = new PointF((float)x, baseY);
 				double plus = 0d;
