@@ -144,9 +144,7 @@ internal partial struct ChartLayoutEngine
                     positionX = bounds.X + bounds.Width - positionX;
 
                 double positionY = baseline;
-                double value = valueAxis.__ne7f6c011776e8db7cd330b54()
-                    ? MathUtil.avmt(point.__n3fdba35f04dc8c462986c992())
-                    : point.__n3fdba35f04dc8c462986c992();
+                double value = point.__n3fdba35f04dc8c462986c992();
                 // Offset in pixels from the cross value, scaled by the axis span over the plot
                 // height. For example, a value of 30 with a cross of 0 on a 0 to 100 axis in a 200
                 // pixel tall area gives 60. If max equals min, the divisor is zero.
