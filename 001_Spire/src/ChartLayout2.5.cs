@@ -125,7 +125,7 @@ internal partial struct ChartLayout2
                 }
 
                 double y = baseY;
-                double value = valueAxis.IsLogarithmic() ? valueAxis.ToLogScale(point.GetValue()) : point.GetValue();
+                double value = point.GetValue();
                 // Converts a value to a pixel distance from baseY; e.g. value 30, minValue 0, axis
                 // 0..60, height 300 gives 150 px. minValue was mapped to log scale above so this
                 // stays consistent on logarithmic axes.
