@@ -44,7 +44,7 @@ internal partial struct LabelLayout3
 
         double maxValue;
         // On a logarithmic axis the maximum, minimum and base value are all moved into log10 space
-        // so the height formula below stays linear. Point values are converted in that formula.
+        // so the height formula below stays linear. The point values themselves are not converted.
         if (valueAxis.IsLogarithmic())
         {
             maxValue = GeometryHelper.ComputeLog10(valueAxis.GetMaximum());
@@ -164,7 +164,7 @@ internal partial struct LabelLayout3
                 // base value gives a negative height and draws below the baseline. For example,
                 // with a value of 30, a base of 0, a range of 0 to 100 and a 200 px plot, the
                 // height is 60 px.
-                var height = (float) (((valueAxis.IsLogarithmic() ? GeometryHelper.ComputeLog10(value) : value) - baseValue) / (maxValue - minValue) * plotArea.Height);
+                var height = (float) ((value - baseValue) / (maxValue - minValue) * plotArea.Height);
                 var errorBars = series.Path();
                 var errorOrigin = new System.Drawing.PointF(x, baseline);
                 double plusError = 0d;
