@@ -78,19 +78,17 @@ namespace Spire.Presentation
                     skippedPoints.Add(null);
                     continue;
                 }
-                double itemY = yAxis.ᜋ() ? yAxis.ᜅ(item.__n8e460346e8391531988bbcb9()) : item.__n8e460346e8391531988bbcb9();
-                double itemX = xAxis.ᜋ() ? xAxis.ᜅ(item.ᜌ()) : item.ᜌ();
-                if (itemY > yMaxValue || itemY < yMinValue)
+                if (item.__n8e460346e8391531988bbcb9() > yMaxValue || item.__n8e460346e8391531988bbcb9() < yMinValue)
                 {
                     continue;
                 }
-                if (itemX > xMaxValue || itemX < xMinValue)
+                if (item.ᜌ() > xMaxValue || item.ᜌ() < xMinValue)
                 {
                     continue;
                 }
                 // The scale is cast to float before multiplying, so positions carry
                 // single-precision rounding in the scale factor.
-                double xOffset = (float) scaleX * (itemX - xMinValue);
+                double xOffset = (float) scaleX * (item.ᜌ() - xMinValue);
                 if (!xAxis.ᜎ())
                 {
                     // X is measured from the left edge unless the axis is reversed, in which case
@@ -102,7 +100,7 @@ namespace Spire.Presentation
                     xOffset = bounds.X + bounds.Width - xOffset;
                 }
                 double yPosition = baseline;
-                double yValue = itemY;
+                double yValue = item.__n8e460346e8391531988bbcb9();
                 // The Y offset is measured from axisOrigin, not from yMinValue, because baseline
                 // is the pixel row of that origin. For example, with an origin of 0, a range of 0
                 // to 100, a value of 25 and a height of 200, the offset is 50 px.
