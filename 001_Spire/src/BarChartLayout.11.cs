@@ -106,7 +106,7 @@ internal partial struct BarChartLayout
             // the axis span, on the same scale as the cross value, so a positive length means the
             // value lies left of the cross on a normal axis. Example: cross 0, value 50, span 100,
             // width 400 gives -200, which flips to a bar 200 wide starting at origin.
-            float length = (float)(crossValue - (valueAxis.IsLogarithmic() ? valueAxis.ToScale(value) : value)) / (float)(maximum - minimum) * bounds.Width;
+            float length = (float)(crossValue - value) / (float)(maximum - minimum) * bounds.Width;
             // Taken before the sign of length is normalised; a zero-length bar skips the border
             // inset below.
             bool zeroLength = length == 0f;
