@@ -126,7 +126,7 @@ internal partial struct BarChartLayout
             double value = point.GetValue();
             // A positive width means the value lies below the cross value. The value and the axis
             // span are on the same scale as the cross value.
-            float barWidth = (float)(crossValue - (valueAxis.IsLogarithmic() ? valueAxis.ToLogScale(value) : value)) / (float)(maximum - minimum) * plotArea.Width;
+            float barWidth = (float)(crossValue - value) / (float)(maximum - minimum) * plotArea.Width;
             bool isZero = false;
             if (barWidth == 0f)
             {
