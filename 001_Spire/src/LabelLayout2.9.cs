@@ -114,7 +114,7 @@ internal partial class LabelLayout2
             double pointValue = point.Offset();
             // This is a signed length from the base value to the point value, scaled to the plot
             // width. Its sign is used below to decide which way the bar extends.
-            float length = (float)(value - (valueAxis.IsRunning() ? valueAxis.ComputeLog(pointValue) : pointValue)) / (float)(maximum - minimum) * plotArea.Width;
+            float length = (float)(value - pointValue) / (float)(maximum - minimum) * plotArea.Width;
             bool isZeroLength = false;
             // The flag is kept because length is later made positive and the box gets 1 extra
             // pixel of width; zero-length bars skip the inset styling.
