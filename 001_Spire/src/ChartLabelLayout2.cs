@@ -131,7 +131,7 @@ using Spire.Presentation.Converter.Cells.Charts.Interface.Enums;
                 double value = point.__n3fdba35f04dc8c462986c992();
                 // The height is measured from minValue, so it is negative for values above it. The
                 // sign is normalised further down, depending on the axis direction.
-                float height = (float)(minValue - (valueAxis.__ne7f6c011776e8db7cd330b54() ? valueAxis.ahxv(value) : value)) / (float)(maxAxisValue - minAxisValue) * bounds.Height;
+                float height = (float)(minValue - value) / (float)(maxAxisValue - minAxisValue) * bounds.Height;
                 // This is recorded before the sign is normalised and the column is clipped. It
                 // later decides whether the plot-area clipping runs.
                 bool isZero = height == 0f;
@@ -192,7 +192,7 @@ using Spire.Presentation.Converter.Cells.Charts.Interface.Enums;
                             labelHeight = labelWidth;
                             // A Total label sits at the series average, not at this column's top.
                             // That is why the shared label offset below is skipped for it.
-                            float totalTop = baseline - (float)(((valueAxis.__ne7f6c011776e8db7cd330b54() ? valueAxis.ahxv(average) : average) - minValue) / (maxAxisValue - minAxisValue) * bounds.Height);
+                            float totalTop = baseline - (float)((average - minValue) / (maxAxisValue - minAxisValue) * bounds.Height);
                             label.rcy(new PointF(labelPoint.X, totalTop), labelWidth, labelHeight);
                             break;
                         case LabelPosition2.Auto:
