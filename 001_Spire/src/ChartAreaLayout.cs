@@ -126,7 +126,7 @@ internal partial struct ChartAreaLayout
 			}
 
 			double pointY = offset;
-			double value = bc.__ne7f6c011776e8db7cd330b54() ? MathUtil.avmt(point.__n3fdba35f04dc8c462986c992()) : point.__n3fdba35f04dc8c462986c992();
+			double value = point.__n3fdba35f04dc8c462986c992();
 			// Pixels per value unit are rect.Height / (axMax - axMin). For example, value 30, base
 			// 0 and range 0..100 on Height 200 give 60 px above offset. Equal axMax and axMin make
 			// this infinite or NaN.
@@ -344,7 +344,7 @@ internal partial struct ChartAreaLayout
 			}
 
 			float pointY = offset;
-			float value = (float)(bc.__ne7f6c011776e8db7cd330b54() ? MathUtil.avmt(point.__n3fdba35f04dc8c462986c992()) : point.__n3fdba35f04dc8c462986c992());
+			float value = (float)point.__n3fdba35f04dc8c462986c992();
 			// This is done in float precision, unlike the double arithmetic in the other overload.
 			float delta = (value - baseValue) / (float)(axMax - axMin) * rect.Height;
 			if (bc.__n2c624232cdd221771294dfbb())
