@@ -126,7 +126,7 @@ internal partial struct ChartLayoutEngine
             double value = point.GetValue();
             // Positive when the value is below the origin, because screen y grows downward.
             // Example: origin 0, value 50, range 100 and height 200 give -100.
-            float barHeight = (float)(origin - (valueAxis.IsLogScale() ? MathUtil.ToLogScale(value) : value)) / (float)(max - min) * bounds.Height;
+            float barHeight = (float)(origin - value) / (float)(max - min) * bounds.Height;
             bool isZero = false;
             if (barHeight == 0f)
             {

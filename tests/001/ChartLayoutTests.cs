@@ -151,9 +151,9 @@ namespace Enterprise.Tests.Part1
 		[Fact]
 		public void ColumnOnALogarithmicValueAxisTakesItsHeightInDecades()
 		{
-			// The column layout (ChartLayoutEngine.CollectLabelLayouts) maps the bounds, the origin and the value of a
-			// logarithmic axis to log10: on 1..1000 over 300 px, the value 100 stands two decades (200 px) above the
-			// origin 1.
+			// The column layout (ChartLayoutEngine.CollectLabelLayouts) maps the bounds and the origin of a logarithmic
+			// axis to log10 and takes the point value as the arrange step leaves it, already log10 (2 for 100): on
+			// 1..1000 over 300 px, the value 100 stands two decades (200 px) above the origin 1.
 			ChartModel2 chart = new ChartModel2();
 			ValueAxis values = new ValueAxis();
 			values.SetMinimum(1d);
@@ -165,7 +165,7 @@ namespace Enterprise.Tests.Part1
 			SetField(series, "_axisGroup", AxisGroup.Primary);
 			chart.GetSeries().Add(series);
 			DataPoint point = new DataPoint();
-			SetField(point, "_value", 100d);
+			SetField(point, "_value", 2d);
 			series.GetDataPoints().Add(point);
 
 			using (Bitmap bitmap = new Bitmap(100, 300))
