@@ -117,7 +117,7 @@ internal partial struct ChartLayout2 {
 			// The height is measured from the cross value, not from the axis minimum. A value
 			// above the cross value gives a negative height, so the sign tells the direction from
 			// the baseline.
-			float height = (float)(crossValue - (valueAxis.IsLogarithmic() ? valueAxis.ToLogScale(value) : value)) / (float)(maximum - minimum) * bounds.Height;
+			float height = (float)(crossValue - value) / (float)(maximum - minimum) * bounds.Height;
 			bool isZero = false;
 			if (height == 0f)
 				isZero = true;
