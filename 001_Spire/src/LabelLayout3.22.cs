@@ -104,7 +104,7 @@ internal partial struct LabelLayout3
 			double value = point.Value();
 			// Height is signed: a positive value means the point lies below the cross value in
 			// axis units.
-			float height = (float)(crossValue - (logarithmic ? GeometryHelper.ComputeLog10(value) : value)) / (float)(maximum - minimum) * bounds.Height;
+			float height = (float)(crossValue - value) / (float)(maximum - minimum) * bounds.Height;
 			bool zeroHeight = height == 0f;
 
 			ValueSeries errorBars = series.Path();
