@@ -156,7 +156,7 @@ internal partial struct RadialLayout
             double value = point.Offset();
             // Height is signed. It is positive when the value is below the cross value, which
             // moves the bar downward in screen space before the reversal handling below.
-            float height = (float)(crossValue - (valueAxis.IsRunning() ? valueAxis.ComputeLog(value) : value)) / (float)(maxValue - minValue) * plotArea.Height;
+            float height = (float)(crossValue - value) / (float)(maxValue - minValue) * plotArea.Height;
             bool isZero = height == 0f;
 
             ShapeNode errorBars = series.oek();
