@@ -116,7 +116,7 @@ internal partial struct RadialLayout
             double value = point.Offset();
             // The height is scaled by the full value range, so it is signed. A value above origin
             // gives a negative height, which the top/height handling below flips.
-            float barHeight = (float)(origin - (valueAxis.IsRunning() ? valueAxis.ComputeLog(value) : value)) / (float)(maxValue - minValue) * area.Height;
+            float barHeight = (float)(origin - value) / (float)(maxValue - minValue) * area.Height;
             bool isZero = barHeight == 0f;
 
             ShapeNode shape = series.oek();
