@@ -132,7 +132,7 @@ internal partial class LabelLayout2
             double value = point.Offset();
             // Width is signed: with base 0, a value of 25 on a 0–100 axis and a plot 400 wide
             // gives -100. The sign picks the side of the origin below.
-            float width = (float)(baseValue - (valueAxis.IsRunning() ? valueAxis.ComputeLog(value) : value)) / (float)(maxValue - minValue) * bounds.Width;
+            float width = (float)(baseValue - value) / (float)(maxValue - minValue) * bounds.Width;
             bool isZero = false;
             if (width == 0f)
             {
