@@ -36,7 +36,7 @@ internal struct ChartRenderer3
         }
         ChartBuilder allSeries = chart.GetSeries();
         // On a log axis, bounds and origin are moved to log10 space so they share one linear scale
-        // with the pixel offsets; point values are converted the same way below.
+        // with the pixel offsets; point values themselves are used as they are.
         double yMin = yAxis.IsLogScale() ? MathUtil.Log10(yAxis.GetMinValue()) : yAxis.GetMinValue();
         double yMax = yAxis.IsLogScale() ? MathUtil.Log10(yAxis.GetMaxValue()) : yAxis.GetMaxValue();
         if (yAxis.IsLogScale())
@@ -84,15 +84,13 @@ internal struct ChartRenderer3
             }
             // Points outside the current axis bounds are not drawn at all, rather than being
             // clipped.
-            double pointX = xAxis.IsLogScale() ? MathUtil.Log10(point.GetX()) : point.GetX();
-            double pointY = yAxis.IsLogScale() ? MathUtil.Log10(point.GetY()) : point.GetY();
-            if (pointY > yMax || pointY < yMin || pointX > xMax || pointX < xMin)
+            if (point.GetY() > yMax || point.GetY() < yMin || point.GetX() > xMax || point.GetX() < xMin)
             {
                 continue;
             }
 
             // xScale is cast to float before the multiply, so positions carry float precision.
-            double bubbleX = (float)xScale * (pointX - xMin);
+            double bubbleX = (float)xScale * (point.GetX() - xMin);
             if (!xAxis.IsReversed())
             {
                 bubbleX = rect.X + bubbleX;
@@ -105,7 +103,7 @@ internal struct ChartRenderer3
             // The distance from the origin row in pixels, e.g. y=5, origin=0, range 0..10 and
             // height 200 gives 100 px. It is added when the y axis is reversed and subtracted
             // otherwise.
-            double offsetY = (pointY - origin) / (yMax - yMin) * rect.Height;
+            double offsetY = (point.GetY() - origin) / (yMax - yMin) * rect.Height;
             DataLabel2 xErrorBars = series.GetXErrorBars();
             // The error bars start on the origin row and are shifted by offsetY further down,
             // inside each branch.
