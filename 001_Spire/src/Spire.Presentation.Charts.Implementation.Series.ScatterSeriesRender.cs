@@ -85,16 +85,14 @@ internal struct BubbleChartLayout
             {
                 continue;
             }
-            double xValue = xAxis.IsLogarithmic() ? xAxis.ToLogValue(point.GetX()) : point.GetX();
-            double yValue = yAxis.IsLogarithmic() ? yAxis.ToLogValue(point.GetY()) : point.GetY();
             // A point outside the axis range is skipped entirely, so it draws no bubble, no error
             // bars and no entry.
-            if (yValue > yMax || yValue < yMin || xValue > xMax || xValue < xMin)
+            if (point.GetY() > yMax || point.GetY() < yMin || point.GetX() > xMax || point.GetX() < xMin)
             {
                 continue;
             }
 
-            double pointX = (float)xScale * (xValue - xMin);
+            double pointX = (float)xScale * (point.GetX() - xMin);
             if (!xAxis.IsReversed())
             {
                 pointX = bounds.X + pointX;
@@ -107,7 +105,7 @@ internal struct BubbleChartLayout
             double pointY = baseY;
             // This is the pixel offset of the value from the crossing line at baseY. With a height
             // of 300, a range of 0 to 100 and the axis crossing at 0, a y of 50 gives 150 px.
-            double offsetY = (yValue - crossValue) / (yMax - yMin) * bounds.Height;
+            double offsetY = (point.GetY() - crossValue) / (yMax - yMin) * bounds.Height;
             SeriesFormat xErrorBars = series.GetXErrorBars();
             PointF errorOrigin = new PointF((float)pointX, baseY);
             float plusLength = 0f;
