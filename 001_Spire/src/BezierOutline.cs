@@ -115,9 +115,7 @@ internal partial struct BezierOutline
                 continue;
             }
             double y = baseline;
-            double value = valueAxis.__ne7f6c011776e8db7cd330b54()
-                ? valueAxis.ahxp(point.__n3fdba35f04dc8c462986c992())
-                : point.__n3fdba35f04dc8c462986c992();
+            double value = point.__n3fdba35f04dc8c462986c992();
             // The value is scaled by the axis span and measured from baseline. Example: minimum 0,
             // span 0 to 100, height 200 and value 25 gives an offset of 50 pixels. Screen y grows
             // downward, so a normal axis subtracts the offset and a reversed one adds it.
