@@ -175,10 +175,6 @@ internal partial struct ChartLabelLayout2
 
                 float y = baseY;
                 float value = (float)row.__n3fdba35f04dc8c462986c992();
-                if (valueAxis.__ne7f6c011776e8db7cd330b54())
-                {
-                    value = (float)valueAxis.ahxv(value);
-                }
                 // The value's distance above minValue is scaled to pixels. For example, value 30,
                 // min 0, range 100 and height 200 give 60 px.
                 float offsetY = (float)(value - minValue) / (float)(maxValue - minScale) * bounds.Height;
