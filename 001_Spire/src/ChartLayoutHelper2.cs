@@ -103,7 +103,7 @@ internal partial struct ChartLayoutHelper2
       double value = point.GetValue();
       // The distance from the cross value is scaled by the axis span, on the same scale as the
       // cross value. It is negative when the value lies past the cross value.
-      float length = (float) (crossValue - (valueAxis.IsLogarithmic() ? valueAxis.ToLogValue(value) : value)) / (float) (maximum - minimum) * plotArea.Width;
+      float length = (float) (crossValue - value) / (float) (maximum - minimum) * plotArea.Width;
       // Recorded before the sign of length is normalised further down. Zero-length bars then skip
       // fill and border bounds.
       bool isZeroLength = length == 0f;
