@@ -115,9 +115,9 @@ internal partial struct LabelLayout3
 			}
 			double value = point.Value();
 			// Height is measured from the cross value, so values above it give negative heights,
-			// meaning upward. On a log axis min, max and crossValue are already log10, and value is
-			// converted to match.
-			float barHeight = (float)(crossValue - (valueAxis.IsLogarithmic() ? GeometryHelper.ComputeLog10(value) : value)) / (float)(max - min) * bounds.Height;
+			// meaning upward. On a log axis min, max and crossValue are already log10, and so is
+			// value, which the arrange step converted.
+			float barHeight = (float)(crossValue - value) / (float)(max - min) * bounds.Height;
 			bool isZeroHeight = false;
 			if (barHeight == 0f)
 			{
