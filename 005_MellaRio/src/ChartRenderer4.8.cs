@@ -51,11 +51,10 @@ internal partial struct ChartRenderer4
     layout.GetSession().agzm.X = plotArea.Right - layout.GetSession().agzm.Width;
     TextStyle style = axis.pah();
     DataPoint3 point = model.mvy().oxl(0);
-    string numberFormat = point.__n6b51d431df5d7f141cbececc();
-    bool sourceLinked = point.__n3fdba35f04dc8c462986c992();
+    string numberFormat = point != null ? point.__n6b51d431df5d7f141cbececc() : null;
+    bool sourceLinked = point != null && point.__n3fdba35f04dc8c462986c992();
     bool useSourceFormat = false;
-    // Source formatting needs a point, but point is already dereferenced two lines earlier, so
-    // this null check never protects those calls.
+    // Source formatting needs a point.
     if (style.__n4e07408562bedb8b60ce05c1() && point != null)
       useSourceFormat = true;
     ArrayList values = axis.ozh;
