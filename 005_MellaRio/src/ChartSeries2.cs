@@ -198,7 +198,7 @@ internal partial class ChartSeries2 : IDisposable, IShape2
             if (this.group != other.group)
                 return false;
         }
-        return true;
+        return obj is ChartSeries2;
     }
 
     public override int GetHashCode()
