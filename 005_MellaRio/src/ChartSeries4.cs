@@ -722,7 +722,7 @@ internal class ChartSeries4
         trendLineValues = source.trendLineValues;
         if (source.labelFormat != null)
         {
-            labelFormat = new EffectFormat(seriesData.method_0().method_1(), this, EffectType.const_15);
+            labelFormat = new EffectFormat(seriesData.method_0().method_1(), this, EffectType.const_16);
             labelFormat.method_11(source.labelFormat);
         }
         isHidden = source.isHidden;
@@ -903,7 +903,7 @@ internal class ChartSeries4
                         case ChartCommand.const_59:
                             seriesData.method_13(type);
                             return;
-                        case ChartCommand.const_58:
+                        case ChartCommand.const_57:
                             GetSeriesFormat().method_9(ElementVisibility.const_2);
                             SetAxisGroup(MarkerKind2.const_0);
                             return;
