@@ -1538,8 +1538,8 @@ internal class ChartSeries5 : IRecordBuffer
                         case 105:
                             i += 3;
                             break;
-                        // Opcode 57 is not listed here, so it falls to the default case and
-                        // advances by a single byte.
+                        // Name-reference tokens are 7 bytes long in each operand class.
+                        case 57:
                         case 89:
                         case 121:
                             i += 7;
