@@ -583,10 +583,10 @@ internal class ChartSeriesRenderer
 				int positionBase = count + 3;
 				float lowerPosition = (float)positionBase / 4f;
 				int lowerIndex = (int)lowerPosition;
-				firstQuartile = values[lowerIndex - 1] * (double)(lowerPosition - (float)lowerIndex) + values[lowerIndex] * (double)((float)(lowerIndex + 1) - lowerPosition);
+				firstQuartile = values[lowerIndex - 1] * (double)((float)(lowerIndex + 1) - lowerPosition) + values[lowerIndex] * (double)(lowerPosition - (float)lowerIndex);
 				float upperPosition = (float)positionBase / 4f * 3f;
 				int upperIndex = (int)upperPosition;
-				thirdQuartile = values[upperIndex - 3] * (double)(upperPosition - (float)upperIndex) + values[upperIndex - 2] * (double)((float)(upperIndex + 1) - upperPosition);
+				thirdQuartile = values[upperIndex - 3] * (double)((float)(upperIndex + 1) - upperPosition) + values[upperIndex - 2] * (double)(upperPosition - (float)upperIndex);
 			}
 			else
 			{
@@ -610,11 +610,11 @@ internal class ChartSeriesRenderer
 			// Position (n + 1) / 4 with linear interpolation. Example: 5 values give position 1.5,
 			// so Q1 = 0.5*values[0] + 0.5*values[1], and Q3 = 0.5*values[3] + 0.5*values[4].
 			int positionBase = count + 1;
-			float lowerPosition = (float)positionBase / 4f;
-			int lowerIndex = (int)lowerPosition;
+			float lowerPosition = Math.Max(1f, (float)positionBase / 4f);
+			int lowerIndex = Math.Min((int)lowerPosition, count - 1);
 			firstQuartile = values[lowerIndex - 1] * (double)((float)(lowerIndex + 1) - lowerPosition) + values[lowerIndex] * (double)(lowerPosition - (float)lowerIndex);
-			float upperPosition = (float)positionBase / 4f * 3f;
-			int upperIndex = (int)upperPosition;
+			float upperPosition = Math.Min((float)count, (float)positionBase / 4f * 3f);
+			int upperIndex = Math.Min((int)upperPosition, count - 1);
 			thirdQuartile = values[upperIndex - 1] * (double)((float)(upperIndex + 1) - upperPosition) + values[upperIndex] * (double)(upperPosition - (float)upperIndex);
 		}
 		result[0] = values[values.Length - 1];
