@@ -283,7 +283,7 @@ internal partial class ChartShape {
             // within it keeps the same row and moves the offset up.
             if (distance <= part) {
                 result[0] = row;
-                result[1] = (int)((part - distance) * CellLayout.DefaultHeight / height + offset + 0.5);
+                result[1] = (int)((part - distance) * CellLayout.DefaultHeight / height + 0.5);
                 return (result);
             }
             distance -= part;
@@ -345,7 +345,7 @@ internal partial class ChartShape {
 
             if (distance <= part) {
                 result[0] = column;
-                result[1] = (int)((part - distance) * CellLayout.DefaultWidth / width + offset + 0.5);
+                result[1] = (int)((part - distance) * CellLayout.DefaultWidth / width + 0.5);
                 return result;
             }
             distance -= part;
