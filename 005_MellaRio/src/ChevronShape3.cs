@@ -85,6 +85,7 @@ class ChevronShape3 : ShapeRenderer3 {
 		// full width.
 		if (Shape.GetHorizontalAlignment() == ShapeKind2.Right || Shape.GetHorizontalAlignment() == ShapeKind2.Distributed) {
 			textBounds.X += spacing + third;
+			textBounds.Width -= spacing + third;
 		}
 		else if (Shape.GetHorizontalAlignment() == ShapeKind2.Left || Shape.GetHorizontalAlignment() == ShapeKind2.Justify) {
 			textBounds.Width -= spacing + third;
