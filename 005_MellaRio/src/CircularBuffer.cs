@@ -78,7 +78,7 @@ internal class CircularBuffer
     {
         get
         {
-            return head == tail;
+            return head == items.Length;
         }
     }
 
@@ -198,7 +198,7 @@ internal class CircularBuffer
             }
         }
         // The oldest entry is copied into the free slot at tail, and head++ drops its old slot.
-        if (items[head] == value)
+        if (head < items.Length && items[head] == value)
         {
             items[tail] = value;
             tail++;
@@ -236,6 +236,10 @@ internal class CircularBuffer
                 return;
             }
             head++;
+            if (head == items.Length)
+            {
+                head = 0;
+            }
             return;
         }
         if (head + index < items.Length)
