@@ -120,7 +120,7 @@ internal class ColorAdjuster
     /// <returns></returns>
     internal static Color SubtractOpacity(Color baseColor, double opacity)
     {
-        int alpha = (int)Math.Round((255 * (1 - (1 - baseColor.A / 255.0) - opacity)), 0, MidpointRounding.AwayFromZero);
+        int alpha = Math.Max(0, (int)Math.Round((255 * (1 - (1 - baseColor.A / 255.0) - opacity)), 0, MidpointRounding.AwayFromZero));
         return Color.FromArgb(alpha, baseColor);
     }
 
@@ -396,7 +396,11 @@ internal class ColorAdjuster
         double min = Math.Min(r, Math.Min(g, b));
         double h = 0;
         // The checks run in a fixed order. When red and another channel tie for max, red wins.
-        if (max == r && g >= b)
+        if (max == min)
+        {
+            h = 0;
+        }
+        else if (max == r && g >= b)
         {
             h = 60 * ((g - b) / (max - min));
         }
@@ -488,7 +492,7 @@ internal class ColorAdjuster
         // which rounds to 128.
         if (color.Saturation == 0)
         {
-            i = (int)Math.Round(color.Lightness * 255, 0, MidpointRounding.AwayFromZero);
+            i = Math.Max(0, Math.Min(255, (int)Math.Round(color.Lightness * 255, 0, MidpointRounding.AwayFromZero)));
             return Color.FromArgb(i, i, i);
         }
         double temp1, temp2, Th;
@@ -543,9 +547,9 @@ internal class ColorAdjuster
                 continue;
             }
         }
-        int R = (int)Math.Round(temp[0] * 255, 0, MidpointRounding.AwayFromZero);
-        int G = (int)Math.Round(temp[1] * 255, 0, MidpointRounding.AwayFromZero);
-        int B = (int)Math.Round(temp[2] * 255, 0, MidpointRounding.AwayFromZero);
+        int R = Math.Max(0, Math.Min(255, (int)Math.Round(temp[0] * 255, 0, MidpointRounding.AwayFromZero)));
+        int G = Math.Max(0, Math.Min(255, (int)Math.Round(temp[1] * 255, 0, MidpointRounding.AwayFromZero)));
+        int B = Math.Max(0, Math.Min(255, (int)Math.Round(temp[2] * 255, 0, MidpointRounding.AwayFromZero)));
 
         return Color.FromArgb(R, G, B);
     }
