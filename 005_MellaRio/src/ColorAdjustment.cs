@@ -446,7 +446,7 @@ internal class ColorAdjustment : ElementSnapshot
 		}
 		hue /= 6.0;
 		// LuminanceShift 10000 adds 0.1 to the lightness, for example 0.4 becomes 0.5.
-		lightness += (double)LuminanceShift / 100000.0;
+		lightness = Math.Min(lightness + (double)LuminanceShift / 100000.0, 1.0);
 		if (lightness == 0.0)
 		{
 			red = (green = (blue = 0.0));
