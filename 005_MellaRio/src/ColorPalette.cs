@@ -145,6 +145,7 @@ internal class ColorPalette
 		{
 			colorTable[i] = source.colorTable[i];
 		}
+		customColors = null;
 	}
 
 	internal Color GetColor(int index)
@@ -288,8 +289,8 @@ internal class ColorPalette
 	[System.Runtime.CompilerServices.SpecialName]
 	internal Color[] GetCustomColors()
 	{
-		// Built once from entries 8 to 63; later SetColor calls update it, but SetColor(int, int)
-		// does not.
+		// Built from entries 8 to 63 and rebuilt after CopyFrom; later SetColor calls update it, but
+		// SetColor(int, int) does not.
 		if (customColors == null)
 		{
 			customColors = new Color[56];
