@@ -138,7 +138,7 @@ internal partial class ColorParser {
 						index++;
 					}
 
-					if (chars[index] != ']' || number <= 0 || number >= 57)
+					if (index >= end || chars[index] != ']' || number <= 0 || number >= 57)
 						break;
 
 					// Without a palette-specific table, the colour comes from the default lookup.
