@@ -112,7 +112,7 @@ internal partial class ColorParser {
                             }
                             // Palette numbers run from 1 to 56 and use one or two digits; 0 and 57
                             // or more fall through to the skip loop below.
-                            if (format[index] == ']' && colorIndex > 0 && colorIndex < 57) {
+                            if (index < end && format[index] == ']' && colorIndex > 0 && colorIndex < 57) {
                                 // When source.mlb() returns null, ColorNames.aluz supplies the
                                 // entry; otherwise the entry comes from the object it returns.
                                 if (source.mlb() == null) {
