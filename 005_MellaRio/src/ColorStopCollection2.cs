@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 
 
-[System.Reflection.DefaultMember("Item")]
 internal class ColorStopCollection2 : System.Collections.CollectionBase
 {
     public ColorStop2 this[int index]
