@@ -86,10 +86,10 @@ internal partial class ColorValue {
 			return (Kind == BorderLineStyle.Automatic);
 		}
 		set {
-			// Clearing the low nibble resets the kind; setting true then stores 1, which Kind
-			// reads as Rgb rather than Automatic.
+			// Clearing the low nibble resets the kind to None, which reads as transparent; setting
+			// false then stores 1, which Kind reads as Rgb.
 			flags &= 240;
-			if (value) {
+			if (!value) {
 				flags |= 1;
 			}
 		}
