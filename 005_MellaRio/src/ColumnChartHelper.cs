@@ -89,7 +89,7 @@ internal struct ColumnChartHelper
 		// the same way.
 		double axisMax = (valueAxis.__n18dc4d5e261718c95125c1b2()) ? valueAxis.method_11(valueAxis.__nd3d27c4a5258b3c1648283f7()) : valueAxis.__nd3d27c4a5258b3c1648283f7();
 		double axisMin = (valueAxis.__n18dc4d5e261718c95125c1b2()) ? valueAxis.method_11(valueAxis.__n56e1a10eef361a7de3ba7295()) : valueAxis.__n56e1a10eef361a7de3ba7295();
-		float x = plotArea.X + (gap / 2f);
+		float x = plotArea.X;
 		double total = 0.0;
 		int index = 0;
 		while (index < binValues.Length)
@@ -131,7 +131,7 @@ internal struct ColumnChartHelper
 			ArrayList linePoints = new ArrayList();
 			// The line starts at the centre of the first bar and moves one slot (bar plus gap) per
 			// bin.
-			x = plotArea.X + (gap / 2f) + (barWidth / 2f);
+			x = plotArea.X + (barWidth / 2f);
 			double lineMax = (secondaryAxis.__n18dc4d5e261718c95125c1b2()) ? secondaryAxis.method_11(secondaryAxis.__nd3d27c4a5258b3c1648283f7()) : secondaryAxis.__nd3d27c4a5258b3c1648283f7();
 			double lineMin = (secondaryAxis.__n18dc4d5e261718c95125c1b2()) ? secondaryAxis.method_11(secondaryAxis.__n56e1a10eef361a7de3ba7295()) : secondaryAxis.__n56e1a10eef361a7de3ba7295();
 			double runningTotal = 0.0;
@@ -651,7 +651,7 @@ internal struct ColumnChartHelper
 					sum = 0.0;
 				}
 				// Categories with a negative sum are removed from both the labels and the values;
-				// index steps back so the next label is removed at the same position.
+				// index stays put so the next label is checked at the same position.
 				if (binValues.Length > positiveCount)
 				{
 					int index = 0;
@@ -661,7 +661,6 @@ internal struct ColumnChartHelper
 						if (binValues[j] < 0.0)
 						{
 							axis.arrayList_1.RemoveAt(index);
-							index--;
 						}
 						else
 						{
@@ -786,6 +785,10 @@ internal struct ColumnChartHelper
 		double largest = sortedValues[sortedValues.Length - 1];
 		double smallest = sortedValues[0];
 		double step = (largest - smallest) / ((double)sortedValues.Length);
+		if (step <= 0.0)
+		{
+			return 1.0;
+		}
 		int digits = 15;
 		double scale = Math.Pow(0.1, 15f);
 		// Finds the decimal place of the average gap between values, so the width is rounded to a
