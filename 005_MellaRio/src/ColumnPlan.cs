@@ -370,7 +370,7 @@ internal class ColumnPlan: CollectionBase {
 			ranges.Add(run);
 			next = ((start + length) + 1);
 		}
-		if ((head == null)) {
+		if (((head == null) || (next > 256))) {
 			return ranges;
 		}
 		if ((next < limit)) {
