@@ -219,10 +219,14 @@ internal class ColumnReader
         }
         else
         {
-            // Here the row holds the value directly, and filtered rows are not checked.
+            // Here the row holds the value directly.
             for (int j = 0; j < rows.Count; j++)
             {
                 RecordRow row = (RecordRow)rows[j];
+                if (skipFiltered && row.IsFiltered)
+                {
+                    continue;
+                }
                 object value = row.Values[column];
                 if (value == null)
                 {
