@@ -125,9 +125,9 @@ internal abstract class CompositeMatcher : MatchNode
     this.rowLimit = rowCap;
     this.columnLimit = columnCap;
     this.shapeFlags = flags;
-    // lastRow stays -1 when no operand reported a bound above -1, so all four bounds are set to -1
-    // and no slot cache is allocated.
-    if (lastRow < 0)
+    // lastRow stays -1 when no operand reported a row bound above -1; unless a one-row grid has
+    // column bounds, all four bounds are set to -1 and no slot cache is allocated.
+    if (lastRow < 0 && (this.feu != 1 || lastColumn < 0))
     {
       this.minRow = -1;
       this.maxRow = -1;
@@ -365,7 +365,7 @@ internal abstract class CompositeMatcher : MatchNode
     while (!this.MatchCurrent())
     {
       ++this.fex;
-      if (this.fex >= this.feu)
+      if (this.fex >= this.fev)
         return false;
     }
     return true;
