@@ -101,6 +101,12 @@ internal class ConditionValue : IConditionValue
     /// </summary>
     public static bool operator ==(ConditionValue a, ConditionValue b)
     {
+        if (ReferenceEquals(a, b))
+            return true;
+
+        if ((object)a == null || (object)b == null)
+            return false;
+
         // String == compares contents, not references.
         if (a.m_value != b.m_value)
             return false;
