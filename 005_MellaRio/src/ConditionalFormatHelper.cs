@@ -1169,13 +1169,13 @@ internal class ConditionalFormatHelper
                         CopyMissingFormat(format, (CellFormat5)value);
                     }
                     // Stop-if-true ends evaluation at the first matching rule with the flag. Any
-                    // style collected from earlier rules stays in the returned table, but a format
-                    // rule's result returns without that table.
+                    // style collected from earlier rules stays in the returned table, for format
+                    // and style rules alike.
                     if (rule.GetStopIfTrue())
                     {
                         if (isFormat)
                         {
-                            return new RuleResult(format, null, null);
+                            return new RuleResult(format, styles, null);
                         }
                         // A stopping style rule is stored under its ToString key. This is separate
                         // from the fixed keys used for non-stopping styles.
