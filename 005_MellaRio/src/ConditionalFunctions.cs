@@ -154,6 +154,7 @@ internal class ConditionalFunctions
 			}
 			if (criteriaSource[i] == null || !(criteriaSource[i] is System.Array))
 			{
+				criteria[i] = criteriaSource[i];
 				continue;
 			}
 			System.Array criteriaRows = (System.Array)criteriaSource[i];
