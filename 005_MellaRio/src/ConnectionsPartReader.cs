@@ -139,6 +139,12 @@ internal class ConnectionsPartReader
                             // the next Read would not move into the element's children.
                             reader.MoveToElement();
                         }
+                        if (reader.IsEmptyElement)
+                        {
+                            reader.Read();
+                            workbook.tableSchemas.arrayList_1.Add(connection);
+                            continue;
+                        }
                         reader.Read();
                         while (reader.NodeType != XmlNodeType.EndElement)
                         {
@@ -149,13 +155,13 @@ internal class ConnectionsPartReader
                                 continue;
                             }
                             string localName = reader.LocalName;
-                            // Only webPr and dbPr children are read. Other elements are stepped
-                            // into with Read rather than skipped.
+                            // Only webPr and dbPr children are read. Other elements are skipped
+                            // whole.
                             if (!(localName == "webPr"))
                             {
                                 if (!(localName == "dbPr"))
                                 {
-                                    reader.Read();
+                                    reader.Skip();
                                     continue;
                                 }
                                 if (reader.HasAttributes)
@@ -207,7 +213,9 @@ internal class ConnectionsPartReader
                                 }
                                 reader.MoveToElement();
                             }
-                            reader.Read();
+                            // Skip also passes over a nested tables element, so its end tag does
+                            // not end the loop early.
+                            reader.Skip();
                         }
                         // Consumes the end tag of connection, so the next pass starts on the
                         // following sibling.
