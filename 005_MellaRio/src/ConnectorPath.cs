@@ -305,9 +305,9 @@ internal class ConnectorPath : ShapeBase2
 				else
 				{
 					diamondPoints[0] = new PointF(ShapeState.aswe() + offsetX + ShapeState.aswk().vgu() * 4f, ShapeState.aswf() + offsetY + ShapeState.aswk().vgu() * 4f);
-					// Thin diamond lines move the end by 4 × vgu() on both axes. The x value goes
-					// inward, and the y value is added.
-					diamondPoints[3] = new PointF(ShapeState.aswe() + offsetX + bounds.Width - 4f * ShapeState.aswk().vgu(), ShapeState.aswf() + offsetY + ShapeState.aswc() + 4f * ShapeState.aswk().vgu());
+					// Thin diamond lines move the end by 4 × vgu() on both axes. The x and y values
+					// both go inward.
+					diamondPoints[3] = new PointF(ShapeState.aswe() + offsetX + bounds.Width - 4f * ShapeState.aswk().vgu(), ShapeState.aswf() + offsetY + ShapeState.aswc() - 4f * ShapeState.aswk().vgu());
 				}
 				if (ShapeState.asva == 1)
 				{
