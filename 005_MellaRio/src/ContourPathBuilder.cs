@@ -219,8 +219,8 @@ internal class ContourPathBuilder : ShapeElement
                     // Direction 3 mirrors direction 2 left to right: the bend starts at the
                     // bottom-right and the arrowhead lands on the left side.
                     path.AddArc(left + width - 2f * radius, top + height - 2f * radius, radius * 2f, radius * 2f, 0f, 90f);
-                    // Mirrored with width minus arcEnd; left only cancels out when left is zero.
-                    path.AddLine(left + width - radius, top + height, left + width - arcEnd, top + height);
+                    // Mirrors arcEnd; the run ends where the left bend's arc begins.
+                    path.AddLine(left + width - radius, top + height, left + offset + radius, top + height);
                     path.AddArc(left + offset, top + height - 2f * radius, 2f * radius, 2f * radius, 90f, 90f);
                     // left + width minus (width - offset) is just left + offset: the outer side of
                     // the left leg.
@@ -279,7 +279,7 @@ internal class ContourPathBuilder : ShapeElement
                     // Direction 4 mirrors direction 1 left to right: the bend runs across the top
                     // and the arrowhead points down on the left.
                     path.AddArc(left + width - 2f * radius, top, radius * 2f, radius * 2f, 0f, -90f);
-                    path.AddLine(left + width - radius, top, left + width - arcEnd, top);
+                    path.AddLine(left + width - radius, top, left + offset + radius, top);
                     path.AddArc(left + offset, top, 2f * radius, 2f * radius, 270f, -90f);
                     path.AddLine(left + width - (width - offset), top + radius, left + width - (width - offset), top + (reach - depth));
                     path.AddLine(left + width - (width - offset), top + (reach - depth), left, top + (reach - depth));
