@@ -78,8 +78,8 @@ internal class CopyMarker : SkipMarker
     XlsWorksheet xlsWorksheet = (XlsWorksheet) sheet;
     IXLSRange destRange = sheet.AllocatedRange[point2.X, point2.Y];
     IXLSRange valueRange = sheet.AllocatedRange[point1.X, point1.Y, valueRangeEnd.X, valueRangeEnd.Y];
-    // With styles on only formulas and merges are updated; otherwise everything is copied.
-    CopyRangeOptions copyRangeOptions = this.StylesEnabled ? CopyMarker.BasicCopyOptions : CopyRangeOptions.All;
+    // With styles on everything is copied; otherwise only formulas and merges are updated.
+    CopyRangeOptions copyRangeOptions = this.StylesEnabled ? CopyRangeOptions.All : CopyMarker.BasicCopyOptions;
     xlsWorksheet.method_11(destRange, valueRange, copyRangeOptions);
   }
 
