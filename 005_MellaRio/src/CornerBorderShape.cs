@@ -46,15 +46,15 @@ internal class CornerBorderShape : ShapeBase
 				System.Drawing.SizeF arcSize = new System.Drawing.SizeF(diameter, diameter);
 				System.Drawing.PointF arcLocation = new System.Drawing.PointF(float_4, float_5);
 				System.Drawing.RectangleF arcBounds = new System.Drawing.RectangleF(arcLocation, arcSize);
-				arcBounds.X = (float)class1065_0.Frame().Right - diameter;
+				arcBounds.X = (float)class1065_0.Frame().Width - diameter + float_4;
 				// Consecutive AddArc calls in one figure are joined by straight segments, so the
 				// four corner arcs and CloseFigure make a closed rounded rectangle to fill.
 				fillPath.AddArc(arcBounds, 270f, 90f);
-				arcBounds.Y = (float)class1065_0.Frame().Bottom - diameter;
+				arcBounds.Y = (float)class1065_0.Frame().Height - diameter + float_5;
 				fillPath.AddArc(arcBounds, 0f, 90f);
-				arcBounds.X = class1065_0.Frame().Left;
+				arcBounds.X = float_4;
 				fillPath.AddArc(arcBounds, 90f, 90f);
-				arcBounds.Y = class1065_0.Frame().Top;
+				arcBounds.Y = float_5;
 				fillPath.AddArc(arcBounds, 180f, 90f);
 				fillPath.CloseFigure();
 			}
