@@ -231,9 +231,9 @@ internal class CornerRoundedShape : ShapeBase
 				// This is the fully mirrored form: X offsets are measured from the right, so the
 				// head sits at the left edge and points upward.
 				graphicsPath.AddArc(x + width - 2f * outerRadius, y + height - 2f * outerRadius, outerRadius * 2f, outerRadius * 2f, 0f, 90f);
-				// Subtracting the absolute bendX from width gives a position that depends on x
-				// itself, so this edge only lines up with the arc when x is 0.
-				graphicsPath.AddLine(x + width - outerRadius, y + height, x + width - bendX, y + height);
+				// This edge ends where the left-hand arc begins, overhang + outerRadius in from
+				// the left edge of the bounds.
+				graphicsPath.AddLine(x + width - outerRadius, y + height, x + overhang + outerRadius, y + height);
 				graphicsPath.AddArc(x + overhang, y + height - 2f * outerRadius, 2f * outerRadius, 2f * outerRadius, 90f, 90f);
 				graphicsPath.AddLine(x + width - (width - overhang), y + height - outerRadius, x + width - (width - overhang), y + height - (turnHeight - headLength));
 				graphicsPath.AddLine(x + width - (width - overhang), y + height - (turnHeight - headLength), x, y + height - (turnHeight - headLength));
@@ -288,7 +288,7 @@ internal class CornerRoundedShape : ShapeBase
 				// This is orientation 1 mirrored horizontally, with the head on the left pointing
 				// down and arc sweeps reversed.
 				graphicsPath.AddArc(x + width - 2f * outerRadius, y, outerRadius * 2f, outerRadius * 2f, 0f, -90f);
-				graphicsPath.AddLine(x + width - outerRadius, y, x + width - bendX, y);
+				graphicsPath.AddLine(x + width - outerRadius, y, x + overhang + outerRadius, y);
 				graphicsPath.AddArc(x + overhang, y, 2f * outerRadius, 2f * outerRadius, 270f, -90f);
 				graphicsPath.AddLine(x + width - (width - overhang), y + outerRadius, x + width - (width - overhang), y + (turnHeight - headLength));
 				graphicsPath.AddLine(x + width - (width - overhang), y + (turnHeight - headLength), x, y + (turnHeight - headLength));
