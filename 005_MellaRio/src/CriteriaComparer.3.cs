@@ -930,6 +930,18 @@ internal partial class CriteriaComparer
                             switch (A_5)
                             {
                                 case 0:
+                                {
+                                    if (!NameValidator.ᜇ((string)A_0))
+                                    {
+                                        return true;
+                                    }
+                                    double parsed = double.Parse((string)A_0);
+                                    if (op_Object == System.TypeCode.Double)
+                                    {
+                                        return !NumberComparer.ᜁ(parsed, (double)A_1);
+                                    }
+                                    return !NumberComparer.ᜁ(parsed, DateConverter.ᜀ((System.DateTime)A_1, A_3));
+                                }
                                 case 1:
                                 case 2:
                                     return false;
@@ -1012,7 +1024,7 @@ internal partial class CriteriaComparer
         }
         if (op == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("☙ℛ", 3))
         {
-            if (A_0 < A_1)
+            if (A_0 < A_1 || NumberComparer.ᜁ(A_0, A_1))
             {
                 return true;
             }
@@ -1020,7 +1032,7 @@ internal partial class CriteriaComparer
         }
         if (op == MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("␙ℛ", 3))
         {
-            if (A_0 > A_1)
+            if (A_0 > A_1 || NumberComparer.ᜁ(A_0, A_1))
             {
                 return true;
             }
