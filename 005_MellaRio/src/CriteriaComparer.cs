@@ -1000,12 +1000,12 @@ internal partial class CriteriaComparer
 				}
 				// The right side here is a number or date while the cell holds text. Text never
 				// equals or exceeds a number in this mode, and "=" matches only when the text
-				// itself parses as that number.
-				if (op == "<>" || op == ">" || op == ">=")
+				// itself parses as that number; "<>" is its complement.
+				if (op == ">" || op == ">=")
 				{
 					return false;
 				}
-				if (op == "=")
+				if (op == "=" || op == "<>")
 				{
 					if (StringHelper.smethod_24((string)left))
 					{
@@ -1024,9 +1024,9 @@ internal partial class CriteriaComparer
 						{
 							rightDouble = (double)right;
 						}
-						return ArithmeticHelper.smethod_0(leftDouble, rightDouble);
+						return ArithmeticHelper.smethod_0(leftDouble, rightDouble) == (op == "=");
 					}
-					return false;
+					return op == "<>";
 				}
 				if (op == "<" || op == "<=")
 				{
