@@ -272,14 +272,13 @@ internal class CriteriaFunctionHelper
 				object value = null;
 				// One operator and one criterion are used for every range, so all ranges are
 				// tested against the same element.
-				string[] cellOperators = new string[]
+				string[] cellOperators = new string[ranges.Length];
+				object[] cellCriteria = new object[ranges.Length];
+				for (int m = 0; m < ranges.Length; m++)
 				{
-					operators[i][j]
-				};
-				object[] cellCriteria = new object[]
-				{
-					criteria[i][j]
-				};
+					cellOperators[m] = operators[i][j];
+					cellCriteria[m] = criteria[i][j];
+				}
 				for (int k = 0; k < dimensions[0]; k++)
 				{
 					for (int l = 0; l < dimensions[1]; l++)
