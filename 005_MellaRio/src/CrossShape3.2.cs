@@ -59,11 +59,11 @@ internal class CrossShape3 : ShapePainter2 {
         float horizontalReach = halfThickness / (float)Math.Sin((double)angle);
         points[0] = new PointF(OriginX + offsetX + insetX, OriginY + insetY - offsetY);
         points[1] = new PointF(OriginX + bounds.Width / 2f, OriginY + bounds.Height / 2f - verticalReach);
-        points[2] = new PointF(OriginX + bounds.Width / 2f + insetX - offsetX, OriginY + insetY - offsetY);
-        points[3] = new PointF(OriginX + bounds.Width / 2f + insetX + offsetX, OriginY + insetY + offsetY);
+        points[2] = new PointF(OriginX + bounds.Width - insetX - offsetX, OriginY + insetY - offsetY);
+        points[3] = new PointF(OriginX + bounds.Width - insetX + offsetX, OriginY + insetY + offsetY);
         points[4] = new PointF(OriginX + bounds.Width / 2f + horizontalReach, OriginY + bounds.Height / 2f);
-        points[5] = new PointF(OriginX + bounds.Width / 2f + insetX + offsetX, OriginY + bounds.Height - (insetY + offsetY));
-        points[6] = new PointF(OriginX + bounds.Width / 2f + insetX - offsetX, OriginY + bounds.Height - (insetY - offsetY));
+        points[5] = new PointF(OriginX + bounds.Width - insetX + offsetX, OriginY + bounds.Height - (insetY + offsetY));
+        points[6] = new PointF(OriginX + bounds.Width - insetX - offsetX, OriginY + bounds.Height - (insetY - offsetY));
         points[7] = new PointF(OriginX + bounds.Width / 2f, OriginY + bounds.Height / 2f + verticalReach);
         points[8] = new PointF(OriginX + insetX + offsetX, OriginY + bounds.Height - (insetY - offsetY));
         points[9] = new PointF(OriginX + insetX - offsetX, OriginY + bounds.Height - (insetY + offsetY));
