@@ -20,9 +20,9 @@ internal class CurvedConnectorShape : sprⰏ
         float offset;
         if (fgs.ᜮ == null)
         {
-            // With no adjustment values the offset is half the longer side, e.g. 100 for a 200 by
-            // 80 box.
-            offset = size * 10800f / 21600f;
+            // With no adjustment values the default of 10800 applies, so the offset is 0 and the
+            // bend sits in the middle.
+            offset = 0f;
         }
         else
         {
