@@ -19,8 +19,7 @@ internal class CustomGeometryPainter : ShapeBase
     /// </summary>
     private GraphicsPath[] BuildPaths(RectangleF bounds)
     {
-        // One GraphicsPath is shared by every custom path, so every array entry refers to the same
-        // accumulated path.
+        // Each custom path gets its own GraphicsPath, created at the start of the loop below.
         GraphicsPath path = new GraphicsPath();
         if (this.shape.Paragraph() == null)
         {
@@ -48,6 +47,7 @@ internal class CustomGeometryPainter : ShapeBase
         for (int i = 0; i < count; i++)
         {
             CustomPath customPath = (CustomPath)format.Paths()[i];
+            path = new GraphicsPath();
             pathWidth = (int)customPath.Width();
             pathHeight = (int)customPath.Height();
             // A zero width or height becomes 1 so the divisions below do not divide by zero.
