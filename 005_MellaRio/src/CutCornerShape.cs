@@ -30,9 +30,9 @@ internal class CutCornerShape : ShapeBase
 				// The adjustment is divided by float_2 and scaled by the shorter side; with
 				// adjustment 16667 and float_2 of 100000 on a 60-wide box, the cut is about 10.
 				num = Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(class1065_0.hyperlink.arrayList_0[0]) / float_2;
-				// This reads a second adjustment entry whenever the list has at least one, so a
-				// one-entry list makes this index fail.
-				num2 = Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(class1065_0.hyperlink.arrayList_0[1]) / float_2;
+				// This reads a second adjustment entry only when the list has one, so a
+				// one-entry list leaves the second cut at zero.
+				num2 = (class1065_0.hyperlink.arrayList_0.Count > 1) ? Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(class1065_0.hyperlink.arrayList_0[1]) / float_2 : 0f;
 			}
 			else
 			{
