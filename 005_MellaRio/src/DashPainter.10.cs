@@ -668,7 +668,7 @@ internal partial struct DashPainter
 						axis.__ne7f6c011776e8db7cd330b54().__n5feceb66ffc86f38d952786c(MathUtil.awzu(sample.Width * axis.__ne7f6c011776e8db7cd330b54().__n4b227777d4dd1fc61c6f884f() / scale));
 					}
 					string text;
-					if (pass > 0)
+					if (pass > 0 && cachedTexts[index] != null)
 					{
 						text = cachedTexts[index];
 					}
