@@ -332,6 +332,10 @@ internal partial struct DashPainter
 				rectTotal.Height += (int)(rectangleF2.Bottom - rectTotal.Bottom);
 			}
 		}
+		if (flag2)
+		{
+			A_1.__n4e07408562bedb8b60ce05c1((Orientation3)2);
+		}
 		return rectTotal;
 	}
 }
