@@ -101,11 +101,11 @@ internal partial struct DashPainter {
             if (axis.IsReversed()) {
                 tickX = (float)(bounds.X + bounds.Width - (index + 1) * step);
                 cellLeft = (float)(bounds.X + bounds.Width - cellEnd);
-                centerX = (float)(bounds.X + bounds.Width - (index + 1) * step + step / 2d);
+                centerX = (float)(bounds.X + bounds.Width - cellEnd + step / 2d);
             } else {
                 tickX = (float)(bounds.X + (index + 1) * step);
                 cellLeft = (float)(bounds.X + cellEnd - step);
-                centerX = (float)(bounds.X + (index + 1) * step - step / 2d);
+                centerX = (float)(bounds.X + cellEnd - step / 2d);
             }
 
             // Draws every label-spacing-th label, and only for indexes that have a category. When
