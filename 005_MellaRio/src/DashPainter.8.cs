@@ -57,8 +57,8 @@ internal static void DrawTickLabels(RenderContext context, ValueAxis axis, bool 
     unitLabel.GetFrame().Bounds.X = bounds.Right - unitLabel.GetFrame().Bounds.Width;
     CellStyle5 style = axis.GetTickLabelStyle();
     DataPoint3 firstPoint = series.GetPoints().ItemAt(0);
-    string sourceFormat = firstPoint.GetNumberFormat();
-    bool sourceLinked = firstPoint.IsFormatLinked();
+    string sourceFormat = firstPoint != null ? firstPoint.GetNumberFormat() : "";
+    bool sourceLinked = firstPoint != null && firstPoint.IsFormatLinked();
     bool useSourceFormat = false;
     // With a linked style, the format of the first data point is used for every label.
     if (style.IsSourceLinked() && firstPoint != null)
