@@ -1,4 +1,5 @@
 using System;
+using System.Security;
 using System.Xml;
 using System.Collections.Generic;
 
@@ -292,8 +293,8 @@ internal class DataLabel3 : ChartElement
 			{
 				this.stringBuilder_0.Append("<c:separator>");
 			}
-			// Appended unescaped; markup characters in the text pass through as they are.
-			this.stringBuilder_0.Append(text);
+			// Markup characters in the text are escaped before being appended.
+			this.stringBuilder_0.Append(SecurityElement.Escape(text));
 			this.stringBuilder_0.Append("</c:separator>");
 			return;
 		case DataLabelKind.const_5:
