@@ -46,8 +46,8 @@ internal class DataLabels : ChartElement
 				case DataLabelsKind.const_1:
 					base.vmethod_36(ElementIds.byte_265, (BooleanValue)obj);
 					break;
-				case DataLabelsKind.const_2:
-					base.vmethod_36(ElementIds.byte_266, (BooleanValue)obj);
+				case DataLabelsKind.const_7:
+					base.vmethod_36(ElementIds.byte_271, (BooleanValue)obj);
 					break;
 				case DataLabelsKind.const_5:
 					base.vmethod_36(ElementIds.byte_269, (BooleanValue)obj);
@@ -306,9 +306,9 @@ internal class DataLabels : ChartElement
 			{
 				this.stringBuilder_0.Append("<c:separator>");
 			}
-			// The text is appended without escaping, so characters such as '<' or '&' in the
-			// separator reach the markup as they are.
-			this.stringBuilder_0.Append(text);
+			// The text is escaped so characters such as '<' or '&' in the separator keep the
+			// markup well formed.
+			this.stringBuilder_0.Append(text.Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;"));
 			this.stringBuilder_0.Append("</c:separator>");
 			return;
 		case DataLabelsKind.const_5:
