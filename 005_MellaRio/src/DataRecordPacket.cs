@@ -73,7 +73,7 @@ internal class DataRecordPacket : PacketBase
         // zero.
         if (code != 0)
         {
-            Array.Copy(BitConverter.GetBytes(record.GetDataId()), 0, Data, offset, 4);
+            Array.Copy(BitConverter.GetBytes(code), 0, Data, offset, 4);
         }
     }
 
