@@ -290,10 +290,11 @@ internal class DataSorter
 
 	public void Sort(CellRecordCollection cellRecords, RangeBounds range)
 	{
+		CellRecordCollection previousRecords = records;
 		records = cellRecords;
 		bounds = range;
 		Sort();
-		records = null;
+		records = previousRecords;
 	}
 
 	/// <summary>
@@ -355,7 +356,7 @@ internal class DataSorter
 						rowIndex++;
 						continue;
 					}
-					summaryRow = row.Index;
+					summaryRow = rowIndex;
 					break;
 				}
 				// If the group runs to the last row there is no summary row. Detection is
@@ -363,8 +364,8 @@ internal class DataSorter
 				// after this block then adds the last row.
 				if (groupEnd == bounds.LastRow)
 				{
+					rowIndex = groupStart;
 					groupStart = groupEnd = -1;
-					rowIndex = firstDataRow;
 					while (rowIndex < bounds.LastRow)
 					{
 						rowIndexes.Add(rowIndex);
