@@ -222,7 +222,7 @@ internal class DateCalculations
 		days += 360 * (endDate.Year - startDate.Year - 1);
 		days += 30 * (endDate.Month - 1);
 		days += endDate.Day > 30 ? 30 : endDate.Day;
-		return 0d;
+		return days;
 	}
 
 	internal static double Days360US(double startSerial, double endSerial, bool use1904)
@@ -249,7 +249,7 @@ internal class DateCalculations
 		days += 360 * (endDate.Year - startDate.Year - 1);
 		days += 30 * (endDate.Month - 1);
 		days += endDate.Day > 30 ? 30 : endDate.Day;
-		return 0d;
+		return days;
 	}
 
 	internal static object YearFraction(DateTime startDate, DateTime endDate, int basis, bool use1904)
@@ -262,7 +262,7 @@ internal class DateCalculations
 		switch (basis)
 		{
 			case 0:
-				return Days360US(end, start, use1904) / 360d;
+				return Days360US(start, end, use1904) / 360d;
 			case 1:
 				if (IsLeapYear(endDate.Year))
 				{
@@ -278,7 +278,7 @@ internal class DateCalculations
 			case 3:
 				return (end - start) / 365d;
 			case 4:
-				return Days360European(end, start, use1904) / 360d;
+				return Days360European(start, end, use1904) / 360d;
 			default:
 				return 0d;
 		}
@@ -336,7 +336,7 @@ internal class DateCalculations
 		}
 		dayOfYear -= offset;
 		int week = dayOfYear / 7 + 1;
-		if (dayOfYear % 7 != 0)
+		if (dayOfYear % 7 > 0)
 		{
 			week++;
 		}
@@ -368,8 +368,8 @@ internal class DateCalculations
 
 	/// <summary>
 	/// Adds the remaining 0 to 4 workdays, jumping over one weekend when the move crosses it. For
-	/// example, Thursday (4) plus 3: only 2 days remain to Saturday, so 4 days are added and the
-	/// result is Monday.
+	/// example, Thursday (4) plus 3: only 2 days remain to Saturday, so 5 days are added and the
+	/// result is Tuesday.
 	/// </summary>
 	internal static DateTime AddBusinessDaysForward(DateTime date, int days)
 	{
@@ -389,7 +389,7 @@ internal class DateCalculations
 		int daysToSaturday = 6 - (int)date.DayOfWeek;
 		if (daysToSaturday <= days)
 		{
-			return date.AddDays((double)(days + 1));
+			return date.AddDays((double)(days + 2));
 		}
 		return date.AddDays((double)days);
 	}
@@ -401,7 +401,7 @@ internal class DateCalculations
 	internal static DateTime AddBusinessDaysBackward(DateTime date, int days)
 	{
 		DayOfWeek dayOfWeek = date.DayOfWeek;
-		if (dayOfWeek == DayOfWeek.Sunday || dayOfWeek == DayOfWeek.Monday)
+		if (dayOfWeek == DayOfWeek.Sunday || (dayOfWeek == DayOfWeek.Monday && days > 0))
 		{
 			return date.AddDays((double)(-(days + 2)));
 		}
@@ -517,7 +517,7 @@ internal class DateCalculations
 		bool reversed = false;
 		// Reversed ranges are swapped so the count runs forward, and the sign is restored at the
 		// end.
-		if (days < 0)
+		if (days <= 0)
 		{
 			days = -days;
 			reversed = true;
@@ -539,6 +539,7 @@ internal class DateCalculations
 			{
 				days--;
 			}
+			days -= CountWeekdayHolidays(startDate, endDate, holidays);
 			if (reversed)
 			{
 				return -days;
@@ -583,9 +584,9 @@ internal class DateCalculations
 				{
 					continue;
 				}
-				// A holiday on the start date itself is not subtracted, because the test is
-				// strictly greater.
-				if (holidays[i] > startDate && holidays[i] <= endDate)
+				// A holiday on the start date itself is also subtracted, because the test
+				// includes the start.
+				if (holidays[i] >= startDate && holidays[i] <= endDate)
 				{
 					workdays--;
 				}
@@ -596,6 +597,23 @@ internal class DateCalculations
 			return -workdays;
 		}
 		return workdays;
+	}
+
+	private static int CountWeekdayHolidays(DateTime startDate, DateTime endDate, DateTime[] holidays)
+	{
+		int count = 0;
+		if (holidays != null)
+		{
+			for (int i = 0; i < holidays.Length; i++)
+			{
+				DayOfWeek holidayDay = holidays[i].DayOfWeek;
+				if (holidayDay != DayOfWeek.Sunday && holidayDay != DayOfWeek.Saturday && holidays[i] >= startDate && holidays[i] <= endDate)
+				{
+					count++;
+				}
+			}
+		}
+		return count;
 	}
 
 	internal static object BuildResultGrid(object[] arguments, EvaluationContext context)
