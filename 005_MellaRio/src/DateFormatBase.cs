@@ -137,6 +137,9 @@ internal abstract class DateFormatBase : TextFormatBase, IRecordFormatter {
                }
          case 'D':
          case 'd': {
+                  if (monthPos > -1) {
+                     this.SetFlag(2, true);
+                  }
                   monthPos = -1;
                   output.Append('d');
                   previous = 'd';
@@ -169,6 +172,9 @@ internal abstract class DateFormatBase : TextFormatBase, IRecordFormatter {
                }
          case 'H':
          case 'h': {
+                  if (monthPos > -1) {
+                     this.SetFlag(2, true);
+                  }
                   monthPos = -1;
                   previous = current;
                   output.Append(current);
@@ -315,6 +321,9 @@ internal abstract class DateFormatBase : TextFormatBase, IRecordFormatter {
                }
          case 'Y':
          case 'y': {
+                  if (monthPos > -1) {
+                     this.SetFlag(2, true);
+                  }
                   monthPos = -1;
                   output.Append('y');
                   previous = 'y';
