@@ -126,8 +126,8 @@ internal partial class DateFormatNode : FormatNode2
                     buffer.Append(chars[start]);
                     start++;
                     break;
-                // The marker and the one character after it are taken together, so a trailing '_'
-                // or '*' with nothing after it would read past the end of chars.
+                // The marker and the one character after it are taken together; a trailing '_'
+                // or '*' with nothing after it takes only the marker.
                 case '_':
                 case '*':
                     if (inDateText)
@@ -139,8 +139,11 @@ internal partial class DateFormatNode : FormatNode2
                     inArgument = true;
                     buffer.Append(chars[start]);
                     start++;
-                    buffer.Append(chars[start]);
-                    start++;
+                    if (start < end)
+                    {
+                        buffer.Append(chars[start]);
+                        start++;
+                    }
                     break;
                 case 'a':
                 case 'A':
@@ -205,7 +208,7 @@ internal partial class DateFormatNode : FormatNode2
                 case '\u4E0A':
                     // The CJK AM/PM marker is matched against FormatChars.AmMarker and PmMarker,
                     // and otherwise the character is kept as literal text.
-                    if (start + 5 < chars.Length
+                    if (start + 4 < chars.Length
                         && chars[start + 1] == FormatChars.AmMarker[1]
                         && chars[start + 2] == '/'
                         && chars[start + 3] == FormatChars.PmMarker[0]
