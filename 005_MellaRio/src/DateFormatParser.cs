@@ -257,7 +257,7 @@ internal class DateFormatParser : ParserBase
 				break;
 			}
 			case '\u4E0A':
-				if (pos + 5 < date.Length && date[pos + 1] == DateMarkers.Morning[1] && date[pos + 2] == '/' && date[pos + 3] == DateMarkers.Afternoon[0] && date[pos + 4] == DateMarkers.Afternoon[1])
+				if (pos + 4 < date.Length && date[pos + 1] == DateMarkers.Morning[1] && date[pos + 2] == '/' && date[pos + 3] == DateMarkers.Afternoon[0] && date[pos + 4] == DateMarkers.Afternoon[1])
 				{
 					AddElement(parts, indexList, stringBuilder, pendingPattern, pendingLiteral, new AttributeElement(owner, null, null, new string(date, pos, 2), new string(date, pos + 3, 2)));
 					pendingPattern = (pendingLiteral = false);
