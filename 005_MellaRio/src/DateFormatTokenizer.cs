@@ -205,8 +205,11 @@ internal class DateFormatTokenizer : CultureFormatBase
 					inNumber = true;
 					buffer.Append(format[start]);
 					start++;
-					buffer.Append(format[start]);
-					start++;
+					if (start < end)
+					{
+						buffer.Append(format[start]);
+						start++;
+					}
 					break;
 				}
 				case '.':
@@ -308,7 +311,7 @@ internal class DateFormatTokenizer : CultureFormatBase
 				}
 				case '上':
 				{
-					if (start + 5 < format.Length && format[start + 1] == FormatMarkers.mcp[1] && format[start + 2] == '/' && format[start + 3] == FormatMarkers.mcq[0] && format[start + 4] == FormatMarkers.mcq[1])
+					if (start + 4 < format.Length && format[start + 1] == FormatMarkers.mcp[1] && format[start + 2] == '/' && format[start + 3] == FormatMarkers.mcq[0] && format[start + 4] == FormatMarkers.mcq[1])
 					{
 						this.AddSegment(items, offsets, buffer, inDateText, inNumber, new QuotedSegment(this.gfr, null, null, new string(format, start, 2), new string(format, start + 3, 2)));
 						inDateText = false;
