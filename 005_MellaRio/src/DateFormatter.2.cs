@@ -137,12 +137,15 @@ internal class DateFormatter : DateExpression
 				}
 
 				literalPending = true;
-				// The marker and the character after it are always taken as a pair, so a trailing
-				// '*' or '_' reads one element past the end.
+				// The marker and the character after it are taken as a pair; a trailing '*' or '_'
+				// is kept alone.
 				literal.Append(pattern[index]);
 				index++;
-				literal.Append(pattern[index]);
-				index++;
+				if (index < length)
+				{
+					literal.Append(pattern[index]);
+					index++;
+				}
 				break;
 			case 'd':
 			case 'g':
@@ -366,7 +369,7 @@ internal class DateFormatter : DateExpression
 				break;
 			}
 			case '\u4E0A':
-				if (index + 5 < pattern.Length &&
+				if (index + 4 < pattern.Length &&
 					pattern[index + 1] == Alignment.mhv[1] &&
 					pattern[index + 2] == '/' &&
 					pattern[index + 3] == Alignment.mhw[0] &&
