@@ -272,7 +272,7 @@ partial class DateFunctions
         Days = Days + 360 * (lEndTime.Year - lStartTime.Year - 1);
         Days = Days + 30 * (lEndTime.Month - 1);
 
-        if (lEndTime.Day > 30)
+        if (lEndTime.Day > 30 && lStartTime.Day >= 30)
         {
             int daysL = 30;
             Days = Days + daysL;
@@ -431,11 +431,11 @@ partial class DateFunctions
             return date;
         }
         // i is the number of weekdays left before Saturday. When the added days reach that far,
-        // one more day is added to pass over the weekend.
+        // two more days are added to pass over the weekend.
         int i = 6 - (int)date.DayOfWeek;
         if (i <= days)
         {
-            date = date.AddDays(days + 1);
+            date = date.AddDays(days + 2);
         }
         else
         {
@@ -590,11 +590,11 @@ partial class DateFunctions
         double Workdays = 0;
         double dateDouble1 = (int)DateConverter.avgo(startDate, use1904);
         double dateDouble2 = (int)DateConverter.avgo(endDate, use1904);
-        // lBtw is the inclusive count of calendar days. A negative value means the dates came in
+        // lBtw is the inclusive count of calendar days. A value of zero or less means the dates came in
         // reverse order, so they are swapped and the result is negated at the end.
         int lBtw = (int)(dateDouble2 - dateDouble1 + 1);
         bool swap = false;
-        if (lBtw < 0)
+        if (lBtw <= 0)
         {
             lBtw = -lBtw;
             swap = true;
@@ -606,8 +606,8 @@ partial class DateFunctions
             dateDouble2 = tempDouble;
             lBtw = (int)(dateDouble2 - dateDouble1 + 1);
         }
-        // Inside a single Sunday-to-Saturday week, only a Sunday start and a Saturday end need to
-        // be removed.
+        // Inside a single Sunday-to-Saturday week, a Sunday start, a Saturday end and weekday
+        // holidays need to be removed.
         if (IsWithinWeek(startDate, endDate, dateDouble1, dateDouble2))
         {
             if (startDate.DayOfWeek == DayOfWeek.Sunday)
@@ -618,6 +618,7 @@ partial class DateFunctions
             {
                 lBtw--;
             }
+            lBtw -= CountWeekdayHolidays(holidays, startDate, endDate);
             if (swap == false)
             {
                 return lBtw;
@@ -664,8 +665,8 @@ partial class DateFunctions
                 {
                     continue;
                 }
-                // A holiday on the start date is not subtracted, because the comparison is strict.
-                if (holidays[i] <= startDate)
+                // A holiday on the start date is subtracted too, because the comparison is strict.
+                if (holidays[i] < startDate)
                 {
                     continue;
                 }
@@ -682,6 +683,24 @@ partial class DateFunctions
             return Workdays;
         }
         return -Workdays;
+    }
+
+    private static int CountWeekdayHolidays(DateTime[] holidays, DateTime startDate, DateTime endDate)
+    {
+        int count = 0;
+        if (holidays == null)
+        {
+            return 0;
+        }
+        foreach (DateTime holiday in holidays)
+        {
+            if (holiday.DayOfWeek != DayOfWeek.Sunday && holiday.DayOfWeek != DayOfWeek.Saturday
+                && holiday >= startDate && holiday <= endDate)
+            {
+                count++;
+            }
+        }
+        return count;
     }
 
     internal static object BuildTable(object[] arguments, WorkbookContext3 context)
