@@ -27,9 +27,8 @@ internal partial class DateFunctions
                 {
                     return (double)day;
                 }
-                // This returns a boxed int, not a double, unlike every other branch here. A caller
-                // that unboxes as double will throw on Sundays with type 3.
-                return 6;
+                // Sunday wraps to 6, returned as a double like every other branch here.
+                return 6d;
             default:
                 return (double)(day + 1);
         }
@@ -200,8 +199,10 @@ internal partial class DateFunctions
     }
 
     /// <summary>
-    /// The day count uses the 30/360 method. Day-of-month values past 30 clamp to 30, and each
-    /// whole month counts as 30 days.
+    /// The day count uses the US 30/360 method. A start day past 30, or on the last day of February,
+    /// counts as 30. An end day of 31, or an end on the last day of February after a start on the
+    /// last day of February, counts as 30 only when the start counts as 30. Each whole month
+    /// counts as 30 days.
     /// </summary>
     internal static double Count360DayDaysUS(double startSerial, double endSerial, bool date1904)
     {
@@ -232,9 +233,11 @@ internal partial class DateFunctions
         // From here the start and end are treated as being in different years. The count is the
         // rest of the start month, plus the rest of the start year, plus whole years, plus end
         // months and days. Example: Mar 15 2020 to Feb 10 2021 gives 15 + 270 + 0 + 30 + 10 = 325.
-        if (start.Day < 30)
+        bool startFebEnd = start.Month == 2 && start.Day == DateTime.DaysInMonth(start.Year, 2);
+        int startDay = startFebEnd ? 30 : start.Day;
+        if (startDay < 30)
         {
-            days = 30 - start.Day;
+            days = 30 - startDay;
         }
         if (start.Month != 12)
         {
@@ -242,12 +245,17 @@ internal partial class DateFunctions
         }
         days += 360 * (end.Year - start.Year - 1);
         days += 30 * (end.Month - 1);
-        days += end.Day > 30 ? 30 : end.Day;
+        int endDay = end.Day;
+        if ((endDay > 30 && startDay >= 30) || (startFebEnd && end.Month == 2 && endDay == DateTime.DaysInMonth(end.Year, 2)))
+        {
+            endDay = 30;
+        }
+        days += endDay;
         return days;
     }
 
     /// <summary>
-    /// The body is the same as Count360DayDaysUS, so both bases give identical counts.
+    /// This clamps any day of month past 30 to 30 on both ends, unlike Count360DayDaysUS.
     /// </summary>
     internal static double Count360DayDaysEuropean(double startSerial, double endSerial, bool date1904)
     {
@@ -288,7 +296,7 @@ internal partial class DateFunctions
 
     /// <summary>
     /// Serials are truncated to whole days, so the time of day is ignored. Basis 0 uses the
-    /// European 30/360 count and basis 4 the US one, and any unknown basis returns 0.
+    /// US 30/360 count and basis 4 the European one, and any unknown basis returns 0.
     /// </summary>
     internal static object YearFraction(DateTime startDate, DateTime endDate, int basis, bool date1904)
     {
@@ -298,7 +306,7 @@ internal partial class DateFunctions
         switch (basis)
         {
             case 0:
-                return Count360DayDaysEuropean(start, end, date1904) / 360d;
+                return Count360DayDaysUS(start, end, date1904) / 360d;
             case 1:
                 // Actual/actual takes the leap status from the end year only. Example: 2023-07-01
                 // to 2024-07-01 is 366 days / 366 = 1.0.
@@ -316,7 +324,7 @@ internal partial class DateFunctions
             case 3:
                 return (end - start) / 365d;
             case 4:
-                return Count360DayDaysUS(start, end, date1904) / 360d;
+                return Count360DayDaysEuropean(start, end, date1904) / 360d;
             default:
                 return 0d;
         }
@@ -431,12 +439,10 @@ internal partial class DateFunctions
         else
         {
             int untilSaturday = 6 - (int)date.DayOfWeek;
-            // If the step reaches Saturday it lands at least on Sunday. The extra day plus the
-            // Saturday jump are covered by days+1 only in combination with the caller's own
-            // layout, so the behaviour should be checked before changing it.
+            // If the step reaches Saturday, both weekend days are skipped as well.
             if (untilSaturday <= days)
             {
-                date = date.AddDays(days + 1);
+                date = date.AddDays(days + 2);
             }
             else
             {
@@ -447,8 +453,8 @@ internal partial class DateFunctions
     }
 
     /// <summary>
-    /// This moves back by fewer than 5 workdays. A start on a weekend or a Monday steps over the
-    /// previous weekend.
+    /// This moves back by fewer than 5 workdays. A start on a weekend, or on a Monday with days
+    /// left to take off, steps over the previous weekend.
     /// </summary>
     internal static DateTime SubtractWorkdays(DateTime date, int days)
     {
@@ -459,7 +465,7 @@ internal partial class DateFunctions
                 date = date.AddDays(-(days + 2));
                 break;
             case DayOfWeek.Monday:
-                date = date.AddDays(-(days + 2));
+                date = date.AddDays(days == 0 ? 0 : -(days + 2));
                 break;
             case DayOfWeek.Saturday:
                 date = date.AddDays(-(days + 1));
@@ -576,7 +582,7 @@ internal partial class DateFunctions
         double end = (int)DateConverter3.atxt(endDate, date1904);
         int days = (int)(end - start + 1d);
         bool reversed = false;
-        if (days < 0)
+        if (days <= 0)
         {
             days = -days;
             reversed = true;
@@ -588,7 +594,8 @@ internal partial class DateFunctions
             end = swapSerial;
             days = (int)(end - start + 1d);
         }
-        // Short spans are counted directly, dropping a Sunday start or a Saturday end.
+        // Short spans are counted directly, dropping a Sunday start, a Saturday end and weekday
+        // holidays.
         if (IsShortPeriod(startDate, endDate, start, end))
         {
             if ((int)startDate.DayOfWeek == 0)
@@ -598,6 +605,17 @@ internal partial class DateFunctions
             if (endDate.DayOfWeek == DayOfWeek.Saturday)
             {
                 days--;
+            }
+            if (holidays != null)
+            {
+                for (int index = 0; index < holidays.Length; index++)
+                {
+                    DayOfWeek holidayDay = holidays[index].DayOfWeek;
+                    if (holidayDay != DayOfWeek.Sunday && holidayDay != DayOfWeek.Saturday && holidays[index] >= startDate && holidays[index] <= endDate)
+                    {
+                        days--;
+                    }
+                }
             }
             if (reversed)
             {
@@ -643,9 +661,8 @@ internal partial class DateFunctions
                 {
                     continue;
                 }
-                // A holiday on startDate itself is not subtracted, because the test is strictly
-                // after the start.
-                if (holidays[index] > startDate && holidays[index] <= endDate)
+                // A holiday on startDate itself is subtracted too, since both ends count.
+                if (holidays[index] >= startDate && holidays[index] <= endDate)
                 {
                     workdays--;
                 }
