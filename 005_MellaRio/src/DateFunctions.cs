@@ -228,7 +228,7 @@ internal partial class DateFunctions
 			}
 			return endSerial - startSerial;
 		}
-		return 0.0;
+		return num;
 	}
 
 	internal static double Days360Alternate(double startSerial, double endSerial, bool use1904)
@@ -267,7 +267,7 @@ internal partial class DateFunctions
 			}
 			return endSerial - startSerial;
 		}
-		return 0.0;
+		return num;
 	}
 
 	internal static object YearFraction(DateTime startDate, DateTime endDate, int basis, bool use1904)
@@ -279,7 +279,7 @@ internal partial class DateFunctions
 		default:
 			return 0.0;
 		case 0:
-			return Days360Alternate(endSerial, startSerial, use1904) / 360.0;
+			return Days360Alternate(startSerial, endSerial, use1904) / 360.0;
 		case 1:
 		{
 			int num = (IsLeapYear(endDate.Year) ? 366 : 365);
@@ -290,7 +290,7 @@ internal partial class DateFunctions
 		case 3:
 			return (endSerial - startSerial) / 365.0;
 		case 4:
-			return Days360(endSerial, startSerial, use1904) / 360.0;
+			return Days360(startSerial, endSerial, use1904) / 360.0;
 		}
 	}
 
@@ -343,7 +343,7 @@ internal partial class DateFunctions
 		}
 		num -= num4;
 		int num5 = num / 7 + 1;
-		if (num % 7 != 0)
+		if (num % 7 > 0)
 		{
 			num5++;
 		}
@@ -565,7 +565,7 @@ internal partial class DateFunctions
 		// and the sign of the result is flipped at the end.
 		int num3 = (int)(num2 - num + 1.0);
 		bool flag = false;
-		if (num3 < 0)
+		if (num3 <= 0)
 		{
 			num3 = -num3;
 			flag = true;
@@ -630,9 +630,9 @@ internal partial class DateFunctions
 				case DayOfWeek.Sunday:
 					break;
 				default:
-					// Only weekday holidays strictly after the start and on or before the end are
+					// Only weekday holidays on or after the start and on or before the end are
 					// subtracted. Duplicate holidays are subtracted once for each copy.
-					if (holidays[i] > startDate && holidays[i] <= endDate)
+					if (holidays[i] >= startDate && holidays[i] <= endDate)
 					{
 						num5 -= 1.0;
 					}
