@@ -276,7 +276,7 @@ internal class DateTimeFormatSequence : DateFormatBase {
          case '上': {
                   // A two-character AM/PM pair built from the UnitConversion characters, matched
                   // the same way as "AM/PM".
-                  if (start + 5 < pattern.Length && pattern[start + 1] == UnitConversion.char_10[1] && pattern[start + 2] == '/' && pattern[start + 3] == UnitConversion.char_11[0] && pattern[start + 4] == UnitConversion.char_11[1]) {
+                  if (start + 4 < pattern.Length && pattern[start + 1] == UnitConversion.char_10[1] && pattern[start + 2] == '/' && pattern[start + 3] == UnitConversion.char_11[0] && pattern[start + 4] == UnitConversion.char_11[1]) {
                      this.AddToken(items, positionList, buffer, inTime, inNumber, new AmPmToken(this.class938_0, null, null, new string(pattern, start, 2), new string(pattern, start + 3, 2)));
                      inTime = false;
                      inNumber = false;
