@@ -112,8 +112,11 @@ internal class DateTimeFormatWriter : FormatTextWriter
 					// spec.
 					builder.Append(format[pos]);
 					pos++;
-					builder.Append(format[pos]);
-					pos++;
+					if (pos < end)
+					{
+						builder.Append(format[pos]);
+						pos++;
+					}
 					break;
 
 				case 'd':
