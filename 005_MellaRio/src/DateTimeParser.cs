@@ -1137,12 +1137,12 @@ internal class DateTimeParser : IKeyedValues
 		{
 			// The DateTime constructor rejects hours above 23, so elapsed hours are added
 			// afterwards. For example, 2000-01-01 with hour 25 gives 2000-01-02 01:00.
-			DateTime dateTime = new DateTime(this.year, this.month, (this.day > -1) ? this.day : 1, 0, (this.minute > -1) ? this.minute : 0, (this.second > -1) ? this.second : 0, (this.millisecond > -1) ? this.millisecond : 0);
-			this.result.SetValue(CellValueType.DateTime, dateTime.AddHours(this.hour));
+			DateTime dateTime = new DateTime(this.year, this.month, (this.day > -1) ? this.day : 1, 0, 0, 0, (this.millisecond > -1) ? this.millisecond : 0);
+			this.result.SetValue(CellValueType.DateTime, dateTime.AddHours(this.hour).AddMinutes((this.minute > -1) ? this.minute : 0).AddSeconds((this.second > -1) ? this.second : 0));
 		}
 		else
 		{
-			this.result.SetValue(CellValueType.DateTime, new DateTime(this.year, this.month, (this.day > -1) ? this.day : 1, (this.hour > -1) ? this.hour : 0, (this.minute > -1) ? this.minute : 0, (this.second > -1) ? this.second : 0, (this.millisecond > -1) ? this.millisecond : 0));
+			this.result.SetValue(CellValueType.DateTime, new DateTime(this.year, this.month, (this.day > -1) ? this.day : 1, (this.hour > -1) ? this.hour : 0, 0, 0, (this.millisecond > -1) ? this.millisecond : 0).AddMinutes((this.minute > -1) ? this.minute : 0).AddSeconds((this.second > -1) ? this.second : 0));
 		}
 		this.result.SetNumberFormat(this.format.ToString());
 		return this.result.GetValue();
