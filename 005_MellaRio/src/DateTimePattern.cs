@@ -143,10 +143,13 @@ internal class DateTimePattern : IConditionalFormat
 					inLiteral = true;
 					buffer.Append(chars[start]);
 					start++;
-					// A '_' or '*' always takes the following character with it, so the pair lands
+					// A '_' or '*' takes the following character, if any, with it, so the pair lands
 					// in the same literal.
-					buffer.Append(chars[start]);
-					start++;
+					if (start < end)
+					{
+						buffer.Append(chars[start]);
+						start++;
+					}
 					break;
 
 				case 'M':
