@@ -85,8 +85,8 @@ internal class DateTimePatternParser : DateHandler {
                     by.Append(A_0[A_1]);
                     A_1++;
                     break;
-                // The padding marker always consumes two characters: the marker itself and the
-                // character after it.
+                // The padding marker consumes two characters: the marker itself and the
+                // character after it, if any.
                 case '_':
                 case '*':
                     if (pendingDate) {
@@ -97,8 +97,10 @@ internal class DateTimePatternParser : DateHandler {
                     pendingPadding = true;
                     by.Append(A_0[A_1]);
                     A_1++;
-                    by.Append(A_0[A_1]);
-                    A_1++;
+                    if (A_1 < A_2) {
+                        by.Append(A_0[A_1]);
+                        A_1++;
+                    }
                     break;
                 case 'a':
                 case 'A':
@@ -238,7 +240,7 @@ internal class DateTimePatternParser : DateHandler {
                 // This is the two-character AM/PM pair from DateConstants separated by '/'. It is
                 // handled like "AM/PM".
                 case '\u4E0A':
-                    if (A_1 + 5 < A_0.Length
+                    if (A_1 + 4 < A_0.Length
                         && A_0[A_1 + 1] == DateConstants.ChineseAm[1]
                         && A_0[A_1 + 2] == '/'
                         && A_0[A_1 + 3] == DateConstants.ChinesePm[0]
