@@ -29,7 +29,7 @@ internal class DiagonalRoundedRectGeometry : ShapeBase2
             // Adjust values are in 1/100000 of the shorter side. For 100 x 50 bounds, a value of
             // 16667 gives 50 * 16667 / 100000 = 8.33.
             radius1 = Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(ShapeState.asvn.aksh[0]) / 100000f;
-            radius2 = Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(ShapeState.asvn.aksh[1]) / 100000f;
+            radius2 = ShapeState.asvn.aksh.Count > 1 ? Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(ShapeState.asvn.aksh[1]) / 100000f : 0.0f;
         }
 
         // With nothing to round, the plain rectangle is returned and none of the arc code runs.
