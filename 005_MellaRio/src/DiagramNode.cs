@@ -282,6 +282,7 @@ internal class DiagramNode : DiagramBase {
 						WorkbookContext2 content = child.embeddedWorkbook;
 						MemoryStream stream = new MemoryStream();
 						content.SaveAsImage(stream, ImageFormat.Emf);
+						stream.Position = 0;
 						Image image = Image.FromStream(stream);
 						RectangleF source = new RectangleF(0f, 0f, image.Width, image.Height);
 						RectangleF target = child.Bounds;
