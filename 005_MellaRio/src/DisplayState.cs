@@ -13,13 +13,9 @@ class DisplayState:ICloneable, IArrowFormat
 
     public void AlphaValue(double value)
     {
-        // The check is on the stored value, not the incoming one. Once the stored value is
-        // strictly between 0 and 1, any later set stores 1 instead: stored 0.5, set 0.2, result 1.
-        // A stored 0 or 1 takes the new value as given.
-        if (alphaValue > 0 && alphaValue < 1)
-            alphaValue = 1;
-        else
-            alphaValue = value;
+        // The new value is taken as given, whatever the stored value: stored 0.5, set 0.2,
+        // result 0.2.
+        alphaValue = value;
     }
 
     public DashKind2 Mode()
