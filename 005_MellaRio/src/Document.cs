@@ -92,7 +92,7 @@ internal abstract class Document : SerializableNode, IStyleHolder
 
     internal bool ChildrenAccept(Visitor visitor)
     {
-        for (Document child = FirstChild(); child != null; child = child.GetPreviousSibling() as Document)
+        for (Document child = FirstChild(); child != null; child = child.GetNextSibling() as Document)
         {
             if (!ShouldSkip(child) && !child.Accept(visitor))
             {
@@ -210,7 +210,7 @@ internal abstract class Document : SerializableNode, IStyleHolder
         {
             if (reference != null)
             {
-                PlaceChild(newChild, reference);
+                vmethod_10().method_14(vmethod_10().method_13(reference), newChild);
             }
             else
             {
@@ -248,7 +248,7 @@ internal abstract class Document : SerializableNode, IStyleHolder
 
         if (reference == null)
         {
-            IndexOf(newChild);
+            vmethod_10().method_14(vmethod_10().imethod_1(), newChild);
             return;
         }
 
