@@ -455,10 +455,9 @@ internal class DocumentRenderer : IShapeWriter
     {
         int num;
         float num2;
-        // Font sizes of 6 or below use a factor of 0.6 and larger fonts use 0.465. This
-        // dereferences the font before the null check on the next test, so a null font throws here
-        // instead of reaching the return 0 branch.
-        if (GetSource().__n4ec9599fc203d176a301536c().Size <= 6f)
+        // Font sizes of 6 or below use a factor of 0.6 and larger fonts use 0.465. A null font
+        // skips the size test here and reaches the return 0 branch.
+        if (GetSource().__n4ec9599fc203d176a301536c() != null && GetSource().__n4ec9599fc203d176a301536c().Size <= 6f)
         {
             num2 = 0.6f;
         }
