@@ -114,7 +114,7 @@ internal partial class DocumentSerializer : IDisposable
 				items = record.utd().GetValues(true, hasHeader, ref hasReference);
 				// The category pass stops at the last point that the value pass created, so
 				// surplus categories never index past the point list.
-				for (int i = 0; i < items.Count; i++)
+				for (int i = 0; items != null && i < items.Count; i++)
 				{
 					CellValue5 value = (CellValue5)items[i];
 					int index = i;
@@ -140,6 +140,10 @@ internal partial class DocumentSerializer : IDisposable
 					if (value.ᜄ && sheet.jel() == default(FillKind2))
 					{
 						target.ᜋ().ᜀ(index).ᜁ(true);
+						if (index == target.ᜋ().get_Count() - 1)
+						{
+							break;
+						}
 						continue;
 					}
 					switch (value.ᜆ)
