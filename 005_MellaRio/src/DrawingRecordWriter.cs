@@ -28,8 +28,8 @@ internal class DrawingRecordWriter
         shapes = shapeCollection;
         writer = recordWriter;
         openContainers = new System.Collections.ArrayList();
-        // The resolver is created only when the workbook has entries in that list, so a Binding
-        // shape written without them would hit a null resolver.
+        // The resolver is created here only when the workbook has entries in that list; otherwise
+        // a Binding shape creates it when it is written.
         if (book.lnt().Count != 0)
         {
             pathResolver = new PathResolver(context, book.lof(), book.lnt(), recordWriter);
@@ -289,7 +289,12 @@ internal class DrawingRecordWriter
                 WriteAttribute(shape, ((StyleRecord)shape).fwk());
                 break;
             case ObjectKind.Binding:
-                // Depends on the resolver built in the constructor.
+                // Uses the resolver built in the constructor, or builds it here if none was built.
+                if (pathResolver == null)
+                {
+                    pathResolver = new PathResolver(sheetContext, workbook.lof(), workbook.lnt(), writer);
+                }
+
                 pathResolver.agll(((ContextBinding)shape).Binding());
                 break;
             case ObjectKind.ControlRecord:
