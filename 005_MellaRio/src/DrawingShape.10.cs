@@ -408,7 +408,7 @@ internal partial class DrawingShape
 			if (distance <= used)
 			{
 				result[0] = row;
-				result[1] = (int)((used - distance) * CellState.RowUnits / height + offset + 0.5);
+				result[1] = (int)((used - distance) * CellState.RowUnits / height + 0.5);
 				return result;
 			}
 			distance -= used;
@@ -463,7 +463,7 @@ internal partial class DrawingShape
 			if (distance <= used)
 			{
 				result[0] = column;
-				result[1] = (int)((used - distance) * CellState.ColumnUnits / width + offset + 0.5);
+				result[1] = (int)((used - distance) * CellState.ColumnUnits / width + 0.5);
 				return result;
 			}
 			distance -= used;
