@@ -169,8 +169,8 @@ internal partial class DrawingShape {
     }
     [System.Runtime.CompilerServices.SpecialName]
     public void ShowPanel(bool A_0) {
-        // The argument is ignored, and true is always passed on.
-        SetHidden(true);
+        // The argument is passed on as the visibility.
+        SetHidden(A_0);
     }
 
     [System.Runtime.CompilerServices.SpecialName]
