@@ -71,6 +71,10 @@ internal partial class DrawingShape
 
 	internal void SetAlignment(NodeKind alignment)
 	{
+		if (Handler() == null)
+		{
+			return;
+		}
 		Handler().SetAlignment(alignment);
 	}
 
