@@ -348,7 +348,7 @@ internal partial class DrawingShape
 		int y = MeasureRange(0, 0, topRow, 0) + topOffset;
 		if (x > areaX)
 		{
-			if (x < areaX + width)
+			if (x < areaX + areaWidth)
 			{
 				int offsetX = x - areaX;
 				// The left edge becomes the distance into the area as a fraction of the area
@@ -383,10 +383,10 @@ internal partial class DrawingShape
 		}
 		if (y > areaY)
 		{
-			if (y < areaY + width)
+			if (y < areaY + areaHeight)
 			{
 				int offsetY = y - areaY;
-				Commands.Placement().SetTopOffset((int)(offsetY * 4000f / areaWidth + 0.5));
+				Commands.Placement().SetTopOffset((int)(offsetY * 4000f / areaHeight + 0.5));
 				if (offsetY + height < areaHeight)
 				{
 					Commands.Placement().SetBottomOffset((int)(height * 4000f / areaHeight + 0.5));
