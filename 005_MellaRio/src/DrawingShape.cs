@@ -826,6 +826,10 @@ internal partial class DrawingShape : IGraphicsHolder
 				canvas.RotateTransform(rotation);
 				canvas.TranslateClipF(0f - centerX, 0f - centerY);
 				canvas.DrawImageCroppedF(bitmap, new RectangleF(0f, 0f, source.Width, source.Height), source, GraphicsUnit.Pixel);
+				canvas.TranslateClipF(centerX, centerY);
+				canvas.RotateTransform(-rotation);
+				canvas.TranslateClipF(0f - centerX, 0f - centerY);
+				canvas.TranslateClipF(0f - frame.X, 0f - frame.Y);
 				imageCanvas.EndFrame();
 			}
 			else
