@@ -139,9 +139,9 @@ internal struct DrawingUtilities
                 {
                     errorBars.GetRenderer().DrawLine(x, y, plusEndX, plusEndY);
                 }
-                if ((errorBars.HasEndCap() && ((location.X + plusLength) >= plotArea.Left)) && ((location.X + plusLength) <= plotArea.Right))
+                if ((errorBars.HasEndCap() && ((location.X + (plusLength * plotArea.Width) / errorBars.errorPoints.Count) >= plotArea.Left)) && ((location.X + (plusLength * plotArea.Width) / errorBars.errorPoints.Count) <= plotArea.Right))
                 {
-                    errorBars.GetRenderer().DrawLine(location.X + plusLength, location.Y - capHalfWidth, location.X + plusLength, location.Y + capHalfWidth);
+                    errorBars.GetRenderer().DrawLine(location.X + (plusLength * plotArea.Width) / errorBars.errorPoints.Count, location.Y - capHalfWidth, location.X + (plusLength * plotArea.Width) / errorBars.errorPoints.Count, location.Y + capHalfWidth);
                 }
             }
             if ((errorBars.GetDisplayType() == AuthScheme.Value0) || (errorBars.GetDisplayType() == AuthScheme.Value1))
@@ -160,9 +160,9 @@ internal struct DrawingUtilities
                 {
                     errorBars.GetRenderer().DrawLine(x, y, minusEndX, minusEndY);
                 }
-                if ((errorBars.HasEndCap() && ((location.X - minusLength) >= plotArea.Left)) && ((location.X - minusLength) <= plotArea.Right))
+                if ((errorBars.HasEndCap() && ((location.X - (minusLength * plotArea.Width) / errorBars.errorPoints.Count) >= plotArea.Left)) && ((location.X - (minusLength * plotArea.Width) / errorBars.errorPoints.Count) <= plotArea.Right))
                 {
-                    errorBars.GetRenderer().DrawLine(location.X - minusLength, location.Y - capHalfWidth, location.X - minusLength, location.Y + capHalfWidth);
+                    errorBars.GetRenderer().DrawLine(location.X - (minusLength * plotArea.Width) / errorBars.errorPoints.Count, location.Y - capHalfWidth, location.X - (minusLength * plotArea.Width) / errorBars.errorPoints.Count, location.Y + capHalfWidth);
                 }
             }
         }
@@ -217,9 +217,8 @@ internal struct DrawingUtilities
         for (int i = 0; i < seriesCollection.Count; i++)
         {
             DataPointCollection points = seriesCollection.GetItem(i).GetPoints();
-            // A point is removed only when its index is below the last index, so the final point
-            // of a series is never removed here.
-            if ((points.Count - 1) > pointIndex)
+            // A point is removed only when the series has a point at this index.
+            if (points.Count > pointIndex)
             {
                 points.RemoveAt(pointIndex);
             }
@@ -293,6 +292,7 @@ internal struct DrawingUtilities
                 points.RemoveAt(pointIndex);
                 categories.RemoveAt(pointIndex);
                 pointIndex = pointIndex - 1;
+                return;
             }
         }
         if (axis.IsMinAuto() != false)
