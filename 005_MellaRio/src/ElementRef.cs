@@ -55,6 +55,7 @@ internal partial class ElementRef : ScopeNode, IStyleHolder, INamedStyle, INamed
 	{
 		// Drop the cached whitespace answer, because the text is about to change.
 		nullable_0 = null;
+		list_2 = null;
 		if (!IsRoot() && __n06a05aeeb81de791de0bf7ec() != null)
 		{
 			// A child run whose new text equals its current text is left untouched, so its length
@@ -71,9 +72,8 @@ internal partial class ElementRef : ScopeNode, IStyleHolder, INamedStyle, INamed
 			string_0 = value;
 			enum290_0 = GetWrapKind(value);
 		}
-		// For a child run this stores the last cached text, which is not refreshed until Clear
-		// reads it again.
-		SetSourceText(string_0);
+		// The source text is taken from the new value for both root and child runs.
+		SetSourceText(value);
 		if (!string.IsNullOrEmpty(value))
 		{
 			// Cached segments are keyed by their old text and offset, so they are invalid once the
@@ -723,12 +723,12 @@ internal partial class ElementRef : ScopeNode, IStyleHolder, INamedStyle, INamed
 					{
 						Regex numberRegex = new Regex("^[-\\+]?[\\d]*$");
 						string number = match.Groups[2].Value;
-						// A blank or empty suffix counts as 0 only for this check. The value
-						// passed to Convert.ToInt32 below is the original group value.
+						// A blank or empty suffix counts as 0, both for this check and for the
+						// value passed to Convert.ToInt32 below.
 						number = ((number == " " || string.IsNullOrEmpty(number)) ? "0" : number);
 						if (numberRegex.Match(number).Success)
 						{
-							dictionary.Add(match.Groups[1].Value + "_" + (Convert.ToInt32(match.Groups[2].Value) + delta), segment);
+							dictionary.Add(match.Groups[1].Value + "_" + (Convert.ToInt32(number) + delta), segment);
 						}
 					}
 				}
