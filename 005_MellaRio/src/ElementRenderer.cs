@@ -526,7 +526,7 @@ internal class ElementRenderer
                 {
                     style.GetFill().SetNoFill(false);
                     ApplyPicture(fill, options.GetPictureSettings());
-                    if (fill.GetPictureFill().GetImageData() == null)
+                    if (fill.GetPictureFill() == null || fill.GetPictureFill().GetImageData() == null)
                         return;
                     byte[] data = fill.GetPictureFill().GetImageData();
                     MemoryStream imageStream = new MemoryStream(data);
