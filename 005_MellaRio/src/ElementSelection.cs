@@ -126,7 +126,7 @@ internal class ElementSelection : ElementGroup
                 items[i] = elements[i].ApplyFilter(index);
             }
         }
-        return new ElementSelection(documentContext, evalContext, items, resolved);
+        return new ElementSelection(documentContext, evalContext, items, resolved) { forceReference = this.forceReference };
     }
     public override Expression ApplyLayout(int index)
     {
@@ -142,7 +142,7 @@ internal class ElementSelection : ElementGroup
                 items[i] = elements[i].ApplyLayout(index);
             }
         }
-        return new ElementSelection(documentContext, evalContext, items, resolved);
+        return new ElementSelection(documentContext, evalContext, items, resolved) { forceReference = this.forceReference };
     }
     private static bool IsDynamicReference(Operand operand)
     {
