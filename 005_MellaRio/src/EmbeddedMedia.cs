@@ -1,3 +1,4 @@
+using System.Security;
 using System.Xml;
 
 internal class EmbeddedMedia : MediaReference
@@ -44,7 +45,7 @@ internal class EmbeddedMedia : MediaReference
     {
         this.xmlBuilder.Append("<").Append(tagName);
         this.xmlBuilder.Append(" r:embed=\"").Append(this.EmbedRelation.RelationshipName).Append("\"");
-        this.xmlBuilder.Append(" name=\"").Append(this.FileName).Append("\"");
+        this.xmlBuilder.Append(" name=\"").Append(SecurityElement.Escape(this.FileName)).Append("\"");
         this.xmlBuilder.Append("/>");
         return this.xmlBuilder.ToString();
     }
