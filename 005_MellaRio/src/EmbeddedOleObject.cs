@@ -369,9 +369,9 @@ internal class EmbeddedOleObject : ChartObject
             else
             {
                 // In this branch only the CONTENTS stream is kept. BuildOleContainer wraps it
-                // again under the same stream name.
+                // again under the same stream name. Without that stream the whole file is kept.
                 MemoryStream contentsStream = root.method_2("CONTENTS");
-                data = contentsStream.ToArray();
+                data = contentsStream != null ? contentsStream.ToArray() : bytes;
             }
         }
         else
@@ -857,9 +857,9 @@ internal class EmbeddedOleObject : ChartObject
             Workbook3 workbook = method_56().method_87();
             workbook.method_88();
             // The index is shifted up by one once it falls below method_52(). LinkIndex itself is
-            // changed, so calling this again can shift it a second time.
-            LinkIndex += ((workbook.method_52() <= index) ? 0 : 1);
-            return "[" + LinkIndex.ToString() + "]!''''";
+            // not changed, so every call gives the same result.
+            index += ((workbook.method_52() <= index) ? 0 : 1);
+            return "[" + index.ToString() + "]!''''";
         }
         return null;
     }
