@@ -89,7 +89,11 @@ class EmbeddedPictureExtractor : spr䇘
                 }
                 finally
                 {
-                    binaryWriter.Close();
+                    if (binaryWriter != null)
+                    {
+                        binaryWriter.Close();
+                        binaryWriter = null;
+                    }
                 }
                 // Replacing the data child with a reference lets later steps load the image from
                 // disk instead of inline base64.
@@ -100,6 +104,7 @@ class EmbeddedPictureExtractor : spr䇘
         }
         XmlTextWriter xmlTextWriter = new XmlTextWriter(spr䇟.ᜁ(ᜀ, tempPath), Encoding.UTF8);
         xmlDocument.Save(xmlTextWriter);
+        xmlTextWriter.Close();
         base.__n01485efd6a05ab365aec7ee8(tempPath);
         return true;
     }
