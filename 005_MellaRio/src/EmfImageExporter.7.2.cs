@@ -15,7 +15,7 @@ internal partial class EmfImageExporter : IDisposable
         else if (luminance > 0.5)
         {
             // 0.75 gives factor 0.5, so R 100 becomes 177 after truncation.
-            double factor = (1d - luminance) * 2d;
+            double factor = (luminance - 0.5d) * 2d;
             color = Color.FromArgb(
                 (int)(color.R + (255 - color.R) * factor),
                 (int)(color.G + (255 - color.G) * factor),
