@@ -89,15 +89,15 @@ internal class EntryCollection : System.Collections.CollectionBase
         {
             position++;
 
-            matches = true;
-
             // A null names array, or any entry without sources, ends the search with -1.
             if (entry.sources == null || names == null)
             {
                 return -1;
             }
 
-            if (entry.sourceType == sourceType || entry.sources.Length == names.Length)
+            matches = entry.sources.Length == names.Length;
+
+            if (matches)
             {
                 for (int i = 0; i < names.Length; i++)
                 {
