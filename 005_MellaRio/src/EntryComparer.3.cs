@@ -3,7 +3,7 @@ using System.Collections;
 internal partial class EntryComparer : IComparer
 {
 	/// <summary>
-	/// This never returns 0, even for equal keys. The result orders by the first key and then by
+	/// This returns 0 only when both keys are equal. The result orders by the first key and then by
 	/// the second.
 	/// </summary>
 	public int Compare(object first, object second)
@@ -22,7 +22,11 @@ internal partial class EntryComparer : IComparer
 		{
 			return 1;
 		}
-		return -1;
+		if (left.ᜂ() != right.ᜂ())
+		{
+			return -1;
+		}
+		return 0;
 	}
 
 	public EntryComparer()
