@@ -47,6 +47,7 @@ internal class EntryTableBuilder : PacketBase {
 			// Reallocating drops any byte set before this point, so the flag writes below must
 			// follow it.
 			fyr = new byte[fyu()];
+			fyr[2 - 1] = 2;
 			Array.Copy(BitConverter.GetBytes(((ushort) size)), 0, fyr, 16, 2);
 			Array.Copy(BitConverter.GetBytes(((ushort) shape.GetImageData().Length)), 0, fyr, 18, 2);
 			Array.Copy(BitConverter.GetBytes(174200844), 0, fyr, 20, 4);
