@@ -119,7 +119,7 @@ internal partial class EquationNode : ScopeNode, IStyleHolder, IEquationLayout
 				break;
 			}
 			var num = 0;
-			var enumerator = node.Children().GetEnumerator();
+			var enumerator = node.method_6().Children().GetEnumerator();
 			try
 			{
 				while (enumerator.MoveNext())
@@ -173,8 +173,8 @@ internal partial class EquationNode : ScopeNode, IStyleHolder, IEquationLayout
 	}
 	/// <summary>
 	/// Markup whose root already has a namespace is returned unchanged. Otherwise every element is
-	/// rewritten into the MathML namespace with the "mml" prefix, and text is copied. Node types
-	/// not handled in the switch are dropped.
+	/// rewritten into the MathML namespace with the "mml" prefix, and its attributes and text are
+	/// copied. Node types not handled in the switch are dropped.
 	/// </summary>
 	private string AddMathMLNamespace(string string_0)
 	{
@@ -205,6 +205,11 @@ internal partial class EquationNode : ScopeNode, IStyleHolder, IEquationLayout
 								break;
 							case XmlNodeType.Element:
 								xmlWriter.WriteStartElement(text, xmlReader.LocalName, text2);
+								while (xmlReader.MoveToNextAttribute())
+								{
+									xmlWriter.WriteAttributeString(xmlReader.Prefix, xmlReader.LocalName, xmlReader.NamespaceURI, xmlReader.Value);
+								}
+								xmlReader.MoveToElement();
 								// Self-closing elements produce no EndElement while reading, so
 								// they are closed right away to keep the written tree balanced.
 								if (xmlReader.IsEmptyElement)
