@@ -81,7 +81,7 @@ internal partial class EscapedTextParser : FormatterBase2
             char c = text[start];
             switch (c)
             {
-                // '*' and '_' always take the next character with them as one literal pair.
+                // '*' and '_' take the next character, if any, with them as one literal pair.
                 case '*':
                 case '_':
                     if (pendingDate)
@@ -93,8 +93,11 @@ internal partial class EscapedTextParser : FormatterBase2
                     pendingLiteral = true;
                     stringBuilder.Append(text[start]);
                     start++;
-                    stringBuilder.Append(text[start]);
-                    start++;
+                    if (start < end)
+                    {
+                        stringBuilder.Append(text[start]);
+                        start++;
+                    }
                     break;
                 case 'G':
                 case 'H':
