@@ -2467,7 +2467,13 @@ internal class ExcelXmlWriter
 					{
 						if (text2.Length > 0)
 						{
-							writer.WriteStartElement("Data");
+							writer.WriteStartElement("ss", "Data", null);
+							if (cell.HasRichText())
+							{
+								// The HTML default namespace makes the run tags inside Data
+								// HTML-namespace elements.
+								writer.WriteAttributeString("xmlns", null, null, "http://www.w3.org/TR/REC-html40");
+							}
 							writer.WriteAttributeString("ss", "Type", null, text.ToString());
 							if (cell.HasRichText())
 							{
