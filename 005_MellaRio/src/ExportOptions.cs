@@ -171,7 +171,7 @@ internal class ExportOptions
                         // Only one or two digits are read and only 1..56 is accepted. "Color0]",
                         // "Color57]" and "Color123]" fall through to the skip loop with Color
                         // unchanged.
-                        if (format[index] != ']' || number <= 0 || number >= 57)
+                        if (index >= end || format[index] != ']' || number <= 0 || number >= 57)
                         {
                             break;
                         }
