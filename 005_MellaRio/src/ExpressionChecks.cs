@@ -142,8 +142,7 @@ internal class ExpressionChecks
         for (int rowIndex = 0; rowIndex < rows.Count; rowIndex++)
         {
           RecordRow row = (RecordRow) rows[rowIndex];
-          // The skipFlagged test is made only on this shared-item path; the direct path below
-          // reads every row.
+          // The skipFlagged test is made on this shared-item path and on the direct path below.
           if (skipFlagged && row.oqg)
             continue;
           if (row.oqf[column] == null)
@@ -195,6 +194,8 @@ internal class ExpressionChecks
       for (int rowIndex = 0; rowIndex < rows.Count; rowIndex++)
       {
         RecordRow row = (RecordRow) rows[rowIndex];
+        if (skipFlagged && row.oqg)
+          continue;
         object value = row.oqf[column];
         if (value == null)
           continue;
