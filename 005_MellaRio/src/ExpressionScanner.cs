@@ -222,6 +222,11 @@ internal class ExpressionScanner
 
 		foreach (DataRow item in arrayList)
 		{
+			if (fIdManChg && item.IsExcluded)
+			{
+				continue;
+			}
+
 			object val = item.Values[arrayColumnsCount];
 			if (val != null)
 			{
