@@ -13,11 +13,11 @@ internal partial class ExtendedFormat : XlsObject, IDisposable, IComparable, Mel
 	#region Consts
 
     /// <summary>
-    /// Index used for the system foreground (window text) color; it sits one above
-    /// SystemBackgroundIndex (0x40 = 64).
+    /// Index used for the system foreground (window text) color; it sits one below
+    /// SystemBackgroundIndex (0x41 = 65).
     /// </summary>
-    public const int SystemForegroundIndex = 65;
-    public const int SystemBackgroundIndex = 0x40;
+    public const int SystemForegroundIndex = 0x40;
+    public const int SystemBackgroundIndex = 65;
 
 	#endregion
 
