@@ -307,7 +307,7 @@ internal class ExtensionWriter
 			while (rangeOwnerIndex < document.rpe().Count)
 			{
 				RangeCell owner = document.rpe().aksa(rangeOwnerIndex);
-				if (owner.aujt() != null && owner.MergedRanges().Count != 0)
+				if (owner.MergedRanges().Count != 0)
 				{
 					int rangeIndex = 0;
 					while (rangeIndex < owner.MergedRanges().Count)
