@@ -30,9 +30,9 @@ internal class RawObjSubRecord : ObjSubRecord, ICloneable
     {
         provider.WriteInt16(offset, (short)faw());
         offset += 2;
-        // The length field is written as 22 with no regard to payload.Length. GetRecordSize
-        // likewise always reports 26, which is the 4-byte header plus 22.
-        provider.WriteInt16(offset, 22);
+        // The length field is written as payload.Length. GetRecordSize likewise reports the
+        // 4-byte header plus the payload length.
+        provider.WriteInt16(offset, (short)payload.Length);
         offset += 2;
         provider.WriteBytes(offset, payload, 0, payload.Length);
     }
@@ -46,7 +46,7 @@ internal class RawObjSubRecord : ObjSubRecord, ICloneable
 
     public override int GetRecordSize(ExcelVersion version)
     {
-        return 26;
+        return 4 + payload.Length;
     }
 }
 
