@@ -51,9 +51,9 @@ internal partial class FileHeader
         }
 
         // Leftover bytes fill the high end of one last word, padded with zero bytes.
-        int restFirst = position < length ? data[position++] : 0;
-        int restSecond = position < length ? data[position++] : 0;
-        int restThird = position < length ? data[position++] : 0;
+        int restFirst = position < offset + length ? data[position++] : 0;
+        int restSecond = position < offset + length ? data[position++] : 0;
+        int restThird = position < offset + length ? data[position++] : 0;
         sum += 0 | restThird << 8 | restSecond << 16 | restFirst << 24;
         return sum;
     }
