@@ -51,11 +51,11 @@ partial class FileHeader
 			sum += value;
 			word++;
 		}
-		// Up to three leftover bytes fill the high end of one more word with zeros below; with
-		// offset 0, trailing bytes 01 02 add 0x01020000.
-		int first =pos<length?data[pos++]:0;
-		int second =pos<length?data[pos++]:0;
-		int third =pos<length?data[pos++]:0;
+		// Up to three leftover bytes fill the high end of one more word with zeros below; for
+		// example, trailing bytes 01 02 add 0x01020000.
+		int first =pos<offset+length?data[pos++]:0;
+		int second =pos<offset+length?data[pos++]:0;
+		int third =pos<offset+length?data[pos++]:0;
 		int rest =0|(third<<8)|(second<<16)|(first<<24);
 		sum += rest;
 		return sum;
