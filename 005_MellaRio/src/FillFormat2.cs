@@ -627,7 +627,7 @@ internal partial class FillFormat2
 		flags &= -3841;
 		if (keepSource)
 		{
-			flags = 256;
+			flags |= 256;
 		}
 	}
 
