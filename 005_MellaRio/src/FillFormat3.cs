@@ -579,6 +579,7 @@ internal class FillFormat3
 			isDeferred = true;
 			return;
 		case ShapeType.const_1:
+			set_FillType(FillKind2.const_5);
 			set_TextureType(shape.method_40());
 			GetTexture().method_7(shape.method_3());
 			GetTexture().method_3(shape.method_9());
