@@ -505,7 +505,7 @@ internal class FilterRecord : RecordBase
 			value = (byte)(source[10] & 0x40);
 			value >>= 6;
 			data[13] = value;
-			value = (byte)(data[14] & 0x7F);
+			value = (byte)(source[14] & 0x7F);
 			value <<= 1;
 			data[13] |= value;
 			data[14] = source[12];
