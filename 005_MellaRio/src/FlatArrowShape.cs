@@ -36,8 +36,8 @@ class FlatArrowShape : ShapeBase
                     num = num4 * (Convert.ToSingle(shape.hyperlink.adjustValues[0]) / adjustScale);
                 }
 
-                // Index 1 is read as soon as the list is non-empty.
-                num2 = num4 * Convert.ToSingle(shape.hyperlink.adjustValues[1]) / adjustScale;
+                // Index 1 is read only when the list holds it; otherwise the default half is used.
+                num2 = shape.hyperlink.adjustValues.Count > 1 ? num4 * Convert.ToSingle(shape.hyperlink.adjustValues[1]) / adjustScale : num4 * 0.5f;
             }
             else
             {
