@@ -81,11 +81,11 @@ internal class FlippedShape : ShapeBase {
         // not cross itself.
         path.AddArc(rightArcLeft - innerRadiusX, top + innerTop, 2f * innerRadiusX, 2f * innerRadiusY, 0f, -90f);
         path.AddArc(left + stemWidth, top + innerTop, 2f * innerRadiusX, 2f * innerRadiusY, 270f, -90f);
-        // The vertical leg uses cornerRadiusX as its y offset, so the join with the arc depends on
-        // the shape's aspect ratio.
-        path.AddLine(left + stemWidth, top + cornerRadiusX, left + stemWidth, top + height);
+        // The vertical leg uses cornerRadiusY as its y offset, so it joins the arcs whatever the
+        // shape's aspect ratio.
+        path.AddLine(left + stemWidth, top + cornerRadiusY, left + stemWidth, top + height);
         path.AddLine(left + stemWidth, top + height, left, top + height);
-        path.AddLine(left, top + height, left, top + cornerRadiusX);
+        path.AddLine(left, top + height, left, top + cornerRadiusY);
         path.CloseFigure();
         return path;
     }
