@@ -81,7 +81,7 @@ class FlippedTransformShape : ShapePainter2
 		float overflowRight = (maxX > num3) ? (maxX - num3) : 0f;
 		float overflowBottom = (maxY > num4) ? (maxY - num4) : 0f;
 		float offsetTop = (minY < 0f) ? (-minY) : 0f;
-		if (Style.IsFlipped())
+		if (Style.IsFlippedHorizontally())
 		{
 			// Mirroring maps x to width − x; a point at −16 on a 200-wide box lands at 216, so the
 			// right overflow becomes the left offset.
@@ -91,7 +91,7 @@ class FlippedTransformShape : ShapePainter2
 			num11 = -num11 + num3;
 			offsetLeft = overflowRight;
 		}
-		if (Style.IsFlipped())
+		if (Style.IsFlippedVertically())
 		{
 			num6 = -num6 + num4;
 			num8 = -num8 + num4;
@@ -165,11 +165,11 @@ class FlippedTransformShape : ShapePainter2
 		float overflowRight = (maxX > num3) ? (maxX - num3) : 0f;
 		float overflowBottom = (maxY > num4) ? (maxY - num4) : 0f;
 		float offsetTop = (minY < 0f) ? (-minY) : 0f;
-		if (Style.IsFlipped())
+		if (Style.IsFlippedHorizontally())
 		{
 			offsetLeft = overflowRight;
 		}
-		if (Style.IsFlipped())
+		if (Style.IsFlippedVertically())
 		{
 			offsetTop = overflowBottom;
 		}
