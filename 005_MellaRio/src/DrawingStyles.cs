@@ -1205,7 +1205,7 @@ internal struct DrawingStyles
         float thickness = shape.autt().get_Thickness();
         float side = shape.auth() > shape.autj() ? shape.auth() : shape.autj();
         if (shape.ausx == null)
-            offset = side * 10800f / 21600f;
+            offset = 0f;
         else
             offset = side * (Convert.ToSingle(((ShapeAdjustment)shape.ausx.agtn[0]).xzz()) - 10800f) / 21600f;
         NodeStyle node = shape.autt();
