@@ -42,9 +42,8 @@ internal class RoundedFrame : ShapeBase2
         }
         else
         {
-            float diameter = rcf.Width > rcf.Height ? rcf.Width : rcf.Height;
-            //divide by 2 for circle
-            num1 = diameter * 10800f / 21600f;
+            // The default adjustment of 10800 is the neutral middle, so the offset is 0.
+            num1 = 0F;
         }
         // A flip across the axis the bend runs along mirrors where the two arcs meet. Negating the
         // offset here lets the drawing code below treat that case with the same formulas. Tall
