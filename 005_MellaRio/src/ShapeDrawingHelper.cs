@@ -1383,7 +1383,7 @@ internal struct ShapeDrawingHelper
 		side = axtr.GetWidth() > axtr.GetHeight() ? axtr.GetWidth() : axtr.GetHeight();
 		if (axtr.Geometry == null)
 		{
-			engineBarAngle = side * 10800f / 21600f;
+			engineBarAngle = 0f;
 		}
 		else
 		{
