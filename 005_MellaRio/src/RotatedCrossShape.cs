@@ -53,11 +53,11 @@ internal class RotatedCrossShape : ShapeBase
 		float horizontalReach = halfThickness / (float)Math.Sin(angle);
 		points[0] = new PointF(left + sinOffset + insetX, top + insetY - cosOffset);
 		points[1] = new PointF(left + bounds.Width / 2f, top + bounds.Height / 2f - verticalReach);
-		points[2] = new PointF(left + bounds.Width / 2f + insetX - sinOffset, top + insetY - cosOffset);
-		points[3] = new PointF(left + bounds.Width / 2f + insetX + sinOffset, top + insetY + cosOffset);
+		points[2] = new PointF(left + bounds.Width - insetX - sinOffset, top + insetY - cosOffset);
+		points[3] = new PointF(left + bounds.Width - insetX + sinOffset, top + insetY + cosOffset);
 		points[4] = new PointF(left + bounds.Width / 2f + horizontalReach, top + bounds.Height / 2f);
-		points[5] = new PointF(left + bounds.Width / 2f + insetX + sinOffset, top + bounds.Height - (insetY + cosOffset));
-		points[6] = new PointF(left + bounds.Width / 2f + insetX - sinOffset, top + bounds.Height - (insetY - cosOffset));
+		points[5] = new PointF(left + bounds.Width - insetX + sinOffset, top + bounds.Height - (insetY + cosOffset));
+		points[6] = new PointF(left + bounds.Width - insetX - sinOffset, top + bounds.Height - (insetY - cosOffset));
 		points[7] = new PointF(left + bounds.Width / 2f, top + bounds.Height / 2f + verticalReach);
 		points[8] = new PointF(left + insetX + sinOffset, top + bounds.Height - (insetY - cosOffset));
 		points[9] = new PointF(left + insetX - sinOffset, top + bounds.Height - (insetY + cosOffset));
