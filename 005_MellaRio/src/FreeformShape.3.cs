@@ -15,8 +15,7 @@ internal class FreeformShape : ShapeRenderer6
     /// </summary>
     private GraphicsPath[] CreatePaths(RectangleF bounds)
     {
-        // A single path object is created once and reused, so every array slot refers to the same
-        // accumulated path holding all groups' figures.
+        // Each group gets its own path object, created at the start of the loop below.
         GraphicsPath path = new GraphicsPath();
         if (Shape.PathData() == null)
         {
@@ -42,6 +41,7 @@ internal class FreeformShape : ShapeRenderer6
         int index = 0;
         while (index < pathCount)
         {
+            path = new GraphicsPath();
             // The group's own width and height define the coordinate space; a zero value makes the
             // scaling divisions below throw DivideByZeroException.
             scaleWidth = (int)((CacheState)pathGroup.Children()[index]).EndOffset();
