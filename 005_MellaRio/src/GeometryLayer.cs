@@ -39,6 +39,7 @@ internal class GeometryLayer : ShapeRenderer3
 		int num12 = (int)parRect.Height;
 		for (int i = 0; i < count; i++)
 		{
+			graphicsPath = new GraphicsPath();
 			// Per-path coordinate space; a zero width or height here makes the integer divisions
 			// below throw.
 			num = (int)((PathElement)group.GetPaths()[i]).GetWidth();
@@ -98,8 +99,7 @@ internal class GeometryLayer : ShapeRenderer3
 					break;
 				}
 			}
-			// Every slot holds the same GraphicsPath object, so each entry contains all figures
-			// added so far.
+			// Each slot holds its own GraphicsPath with this path's figures.
 			array[i] = graphicsPath;
 		}
 		return array;
