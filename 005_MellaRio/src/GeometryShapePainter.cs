@@ -44,6 +44,7 @@ internal class GeometryShapePainter : ShapePainter2
 
         while (figure < figureCount)
         {
+            path = new GraphicsPath();
             figureWidth = (int)((PathFigure)builder.aegu()[figure]).akyq();
             figureHeight = (int)((PathFigure)builder.aegu()[figure]).akyp();
 
