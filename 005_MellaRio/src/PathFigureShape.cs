@@ -34,8 +34,7 @@ internal class PathFigureShape : ShapeBase
         Point[] points;
         int pointCount;
         GraphicsPath path;
-        // A single path is created once and reused, so every array entry refers to the same path,
-        // which grows with each figure.
+        // Each figure gets its own path, created at the start of the loop below.
         path = new GraphicsPath();
         if (DrawingState.aqew() == null)
         {
@@ -55,6 +54,7 @@ internal class PathFigureShape : ShapeBase
         height = (long)bounds.Height;
         for (int index = 0; index < count; index++)
         {
+            path = new GraphicsPath();
             element = (PathElement)outline.adfd()[index];
             coordWidth = (int)element.ajum();
             coordHeight = (int)element.ajul();
