@@ -27,8 +27,7 @@ class PathSetRenderer : ShapeBase
         int num13 = (int)A_0.Width;
         int num14 = (int)A_0.Height;
 
-        // One path object is shared by all items, so every array slot refers to the same path
-        // holding all figures.
+        // Each item gets its own path object, created at the start of the loop below.
         GraphicsPath graphicsPath = new GraphicsPath();
 
         ShapeGroup shapeGroup = ShapeHost.ausi();
@@ -42,6 +41,7 @@ class PathSetRenderer : ShapeBase
         // Each item carries its own coordinate space size (num by num2); points are scaled from it
         // into the target box.
         while (num15 < count) {
+            graphicsPath = new GraphicsPath();
             num = (int)((PathItem)shapeGroup.xyt()[num15]).akyx();
             num2 = (int)((PathItem)shapeGroup.xyt()[num15]).akyw();
             IEnumerator enumerator = ((PathItem)shapeGroup.xyt()[num15]).akyv().GetEnumerator();
