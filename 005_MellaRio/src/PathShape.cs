@@ -40,6 +40,7 @@ internal class PathShape : ShapeElement
         long height = (long)A_0.Height;
         for (int index = 0; index < count; index++)
         {
+            path = new GraphicsPath();
             SubPath subPath = (SubPath)definition.GetSubPaths()[index];
             // The command space size is truncated to a whole number before scaling.
             pathWidth = (int)subPath.GetWidth();
@@ -151,8 +152,7 @@ internal class PathShape : ShapeElement
                     disposable.Dispose();
                 }
             }
-            // Every slot refers to the same GraphicsPath, which collects the figures of all
-            // subpaths processed so far.
+            // Each slot holds its own GraphicsPath with this subpath's figures.
             paths[index] = path;
         }
 
