@@ -15,8 +15,7 @@ internal class PathSprite : ShapeBase2
 
     /// <summary>
     /// Returns null when the transform has no path collection; otherwise one entry per stored path.
-    /// Every entry holds the same GraphicsPath instance, so figures from all paths accumulate in
-    /// it.
+    /// Each entry holds its own GraphicsPath with that path's figures.
     /// </summary>
     private GraphicsPath[] BuildPaths(RectangleF A_0)
     {
@@ -39,6 +38,7 @@ internal class PathSprite : ShapeBase2
             int i = 0;
             while (i < count)
             {
+                graphicsPath = new GraphicsPath();
                 pathWidth = (int)((ShapeGroup2)converter.ᜀ()[i]).ᜂ();
                 pathHeight = (int)((ShapeGroup2)converter.ᜀ()[i]).ᜁ();
                 // A zero or negative path size is raised by one so the divisions below never
@@ -150,7 +150,7 @@ internal class PathSprite : ShapeBase2
                         disposable.Dispose();
                     }
                 }
-                // This stores the shared path object, not a copy of it.
+                // This stores the path object built for this entry.
                 array[i] = graphicsPath;
                 i++;
             }
