@@ -80,6 +80,7 @@ internal class CutCornerShape3 : ShapePainter2
 				switch (ShapeData.arme)
 				{
 					case 1:
+					case 3:
 						points2[0] = new PointF(num1 + A_0.X, A_0.Y);
 						points2[1] = new PointF(A_0.Right - num2, A_0.Y);
 						points2[2] = new PointF(A_0.Right, num2 + A_0.Y);
@@ -99,16 +100,6 @@ internal class CutCornerShape3 : ShapePainter2
 						points2[5] = new PointF(num1 + A_0.X, A_0.Bottom);
 						points2[6] = new PointF(A_0.X, A_0.Bottom - num1);
 						points2[7] = new PointF(A_0.X, num2 + A_0.Y);
-						break;
-					case 3:
-						points2[0] = new PointF(num2 + A_0.X, A_0.Y);
-						points2[1] = new PointF(A_0.Right - num2, A_0.Y);
-						points2[2] = new PointF(A_0.Right, num2 + A_0.Y);
-						points2[3] = new PointF(A_0.Right, A_0.Bottom - num1);
-						points2[4] = new PointF(A_0.Right - num1, A_0.Bottom);
-						points2[5] = new PointF(num2 + A_0.X, A_0.Bottom);
-						points2[6] = new PointF(A_0.X, A_0.Bottom - num2);
-						points2[7] = new PointF(A_0.X, num1 + A_0.Y);
 						break;
 				}
 				graphicsPath.AddLine(points2[0], points2[1]);
