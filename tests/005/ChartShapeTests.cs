@@ -182,5 +182,44 @@ namespace Enterprise.Tests.Part5
 				Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(95, 95).ToArgb());
 			}
 		}
+
+		// A cut-corner rectangle in variant 3 with two cuts sizes its diagonal corner pairs alike: the
+		// top-left corner is cut by the first value on both of its edges (20 on a 100 box), as in variant 1.
+		[Fact]
+		public void A_cut_corner_rectangle_in_variant_3_cuts_its_top_left_corner_evenly()
+		{
+			ShapeStyle5 shape = new ShapeStyle5();
+			shape.SetBounds(new RectangleF(0, 0, 100, 100));
+			shape.Direction = 3;
+			shape.Adjustments = new ShapeAdjustments5();
+			shape.Adjustments.Values.AddRange(new ArrayList { 20000, 10000 });
+			using (Bitmap bitmap = new Bitmap(10, 10))
+			using (Graphics g = Graphics.FromImage(bitmap))
+			using (var path = new CutCornerShape3(new Part5::RenderContext(g), 0, 0, shape).__n5feceb66ffc86f38d952786c(new RectangleF(0, 0, 100, 100)))
+			{
+				Assert.Equal(new PointF(20, 0), path.PathPoints[0]);
+			}
+		}
+
+		// A thick diagonal cross keeps its right-hand tips at 0.76 of the width, mirroring the left-hand
+		// tips at 0.24.
+		[Fact]
+		public void A_thick_diagonal_cross_is_symmetric()
+		{
+			ShapeStyle5 shape = new ShapeStyle5();
+			shape.SetBounds(new RectangleF(0, 0, 100, 100));
+			using (Bitmap bitmap = new Bitmap(10, 10))
+			using (Graphics g = Graphics.FromImage(bitmap))
+			using (var path = new CrossShape3(new Part5::RenderContext(g), 0, 0, shape).__n5feceb66ffc86f38d952786c(new RectangleF(0, 0, 100, 100)))
+			{
+				float minX = float.MaxValue, maxX = float.MinValue;
+				foreach (PointF point in path.PathPoints)
+				{
+					minX = System.Math.Min(minX, point.X);
+					maxX = System.Math.Max(maxX, point.X);
+				}
+				Assert.Equal(100f, minX + maxX, 3);
+			}
+		}
 	}
 }
