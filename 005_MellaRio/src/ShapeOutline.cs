@@ -22,7 +22,7 @@ internal class ShapeOutline : ShapeBase
             if (DrawingState.aqep.mdr.Count > 0)
             {
                 num2 = Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(DrawingState.aqep.mdr[0]) / 100000f;
-                num = Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(DrawingState.aqep.mdr[1]) / 100000f;
+                num = Math.Min(bounds.Width, bounds.Height) * (DrawingState.aqep.mdr.Count > 1 ? Convert.ToSingle(DrawingState.aqep.mdr[1]) : 0f) / 100000f;
             }
             else
             {
@@ -133,7 +133,7 @@ internal class ShapeOutline : ShapeBase
                         array2[7] = new PointF(bounds.X, num + bounds.Y);
                         break;
                     case 3:
-                        array2[0] = new PointF(num + bounds.X, bounds.Y);
+                        array2[0] = new PointF(num2 + bounds.X, bounds.Y);
                         array2[1] = new PointF(bounds.Right - num, bounds.Y);
                         array2[2] = new PointF(bounds.Right, num + bounds.Y);
                         array2[3] = new PointF(bounds.Right, bounds.Bottom - num2);
