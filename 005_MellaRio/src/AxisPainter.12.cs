@@ -420,7 +420,7 @@ internal partial struct AxisPainter {
                     }
 
                     string text;
-                    if (pass > 0) {
+                    if (pass > 0 && cachedTexts[index] != null) {
                         text = cachedTexts[index];
                     } else {
                         if (!useItems) {
