@@ -459,7 +459,7 @@ internal partial struct CellTextRenderer {
 						cell.__ne7f6c011776e8db7cd330b54().__n5feceb66ffc86f38d952786c(MathHelper.aduw(reference.Width * cell.__ne7f6c011776e8db7cd330b54().__n4b227777d4dd1fc61c6f884f() / scaleBase));
 					}
 					string label;
-					if (passCount > 0) {
+					if (passCount > 0 && cachedTexts[index] != null) {
 						label = cachedTexts[index];
 					} else {
 						if (useItemFormat) {
