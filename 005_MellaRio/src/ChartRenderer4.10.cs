@@ -522,7 +522,7 @@ internal partial struct ChartRenderer4
                         }
 
                         string text;
-                        if (passCount > 0)
+                        if (passCount > 0 && cachedTexts[index] != null)
                         {
                             text = cachedTexts[index];
                         }
