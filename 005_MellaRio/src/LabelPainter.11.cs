@@ -595,7 +595,7 @@ internal partial struct LabelPainter
 					}
 
 					string text;
-					if (passCount > 0)
+					if (passCount > 0 && texts[index] != null)
 					{
 						text = texts[index];
 					}
