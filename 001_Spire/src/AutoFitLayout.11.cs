@@ -499,7 +499,7 @@ internal partial struct AutoFitLayout
                         diagram.KeyFrames().__n5feceb66ffc86f38d952786c(ShapeLayoutHelper.RoundHalfUp((double)(sample.Width * diagram.KeyFrames().Index() / baseSize)));
 
                     string text;
-                    if (pass > 0)
+                    if (pass > 0 && texts[index] != null)
                     {
                         text = texts[index];
                     }
