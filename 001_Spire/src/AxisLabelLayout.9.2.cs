@@ -494,7 +494,7 @@ internal partial struct AxisLabelLayout
             }
 
             string text;
-            if (pass > 0)
+            if (pass > 0 && labelTexts[index] != null)
             {
               text = labelTexts[index];
             }
