@@ -581,7 +581,7 @@ internal partial struct ChartLabelLayout3
 					}
 
 					string text;
-					if (pass > 0)
+					if (pass > 0 && cachedTexts[index] != null)
 					{
 						text = cachedTexts[index];
 					}
