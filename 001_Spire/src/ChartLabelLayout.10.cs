@@ -549,7 +549,7 @@ internal partial struct ChartLabelLayout
                     }
 
                     string text;
-                    if (pass > 0)
+                    if (pass > 0 && texts[index] != null)
                     {
                         text = texts[index];
                     }
