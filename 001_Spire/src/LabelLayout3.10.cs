@@ -381,7 +381,7 @@ internal partial struct LabelLayout3 {
                     }
 
                     string text;
-                    if (passCount > 0) {
+                    if (passCount > 0 && texts[index] != null) {
                         text = texts[index];
                     } else {
                         text = BuildLabelText(axis, dataSource, values, formats, index, categoryMode, useFormats, isCategory, series.IsValueBased(), seriesFormat, seriesLinked);
