@@ -76,7 +76,7 @@ internal partial struct LabelRenderer
 		}
 		bool isDateAxis = false;
 		// A date axis is measured once as a plain category axis; the node's orientation is
-		// switched here and not switched back in this method.
+		// switched here and switched back before the method returns.
 		if (isCategoryAxis && node.__n4e07408562bedb8b60ce05c1() == Orientation3.Date)
 		{
 			isDateAxis = true;
@@ -353,6 +353,10 @@ internal partial struct LabelRenderer
 			{
 				result.Height += (int)(bounds.Bottom - result.Bottom);
 			}
+		}
+		if (isDateAxis)
+		{
+			node.__n4e07408562bedb8b60ce05c1(Orientation3.Date);
 		}
 		return result;
 	}
