@@ -105,11 +105,11 @@ internal partial struct AxisPainter {
             if (axis.IsReversed()) {
                 tickX = (float)(bounds.X + bounds.Width - (index + 1) * slotWidth);
                 slotStart = (float)(bounds.X + bounds.Width - labelOffset);
-                slotCenter = (float)(bounds.X + bounds.Width - (index + 1) * slotWidth + slotWidth / 2d);
+                slotCenter = (float)(bounds.X + bounds.Width - labelOffset + slotWidth / 2d);
             } else {
                 tickX = (float)(bounds.X + (index + 1) * slotWidth);
                 slotStart = (float)(bounds.X + labelOffset - slotWidth);
-                slotCenter = (float)(bounds.X + (index + 1) * slotWidth - slotWidth / 2d);
+                slotCenter = (float)(bounds.X + labelOffset - slotWidth / 2d);
             }
             // A label is drawn only on the label interval and only while axis.Labels has an entry
             // for this index.
