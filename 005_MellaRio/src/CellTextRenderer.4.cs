@@ -150,13 +150,13 @@ internal partial struct CellTextRenderer
             {
                 boundaryX = (float)(bounds.X + bounds.Width - (index + 1) * step);
                 slotStart = (float)(bounds.X + bounds.Width - slotEnd);
-                slotCenter = (float)(bounds.X + bounds.Width - (index + 1) * step + step / 2d);
+                slotCenter = (float)(bounds.X + bounds.Width - slotEnd + step / 2d);
             }
             else
             {
                 boundaryX = (float)(bounds.X + (index + 1) * step);
                 slotStart = (float)(bounds.X + slotEnd - step);
-                slotCenter = (float)(bounds.X + (index + 1) * step - step / 2d);
+                slotCenter = (float)(bounds.X + slotEnd - step / 2d);
             }
 
             // Labels are drawn only on every n-th index, where n is the label skip interval, and
