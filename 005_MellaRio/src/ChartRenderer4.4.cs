@@ -136,13 +136,13 @@ internal partial struct ChartRenderer4
 				// at bounds.Right.
 				majorX = (float)(bounds.X + bounds.Width - (index + 1) * step);
 				labelX = (float)(bounds.X + bounds.Width - position);
-				centerX = (float)(bounds.X + bounds.Width - (index + 1) * step + step / 2d);
+				centerX = (float)(bounds.X + bounds.Width - position + step / 2d);
 			}
 			else
 			{
 				majorX = (float)(bounds.X + (index + 1) * step);
 				labelX = (float)(bounds.X + position - step);
-				centerX = (float)(bounds.X + (index + 1) * step - step / 2d);
+				centerX = (float)(bounds.X + position - step / 2d);
 			}
 
 			// Only every GetTickLabelInterval-th category gets a label, and never beyond the
