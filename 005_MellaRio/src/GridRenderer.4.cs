@@ -109,12 +109,12 @@ internal partial struct GridRenderer {
 				// later cells move left.
 				tickX = (float)(bounds.X + bounds.Width - (index + 1) * cellWidth);
 				cellStart = (float)(bounds.X + bounds.Width - cellOffset);
-				labelX = (float)(bounds.X + bounds.Width - (index + 1) * cellWidth + cellWidth / 2d);
+				labelX = (float)(bounds.X + bounds.Width - cellOffset + cellWidth / 2d);
 			}
 			else {
 				tickX = (float)(bounds.X + (index + 1) * cellWidth);
 				cellStart = (float)(bounds.X + cellOffset - cellWidth);
-				labelX = (float)(bounds.X + (index + 1) * cellWidth - cellWidth / 2d);
+				labelX = (float)(bounds.X + cellOffset - cellWidth / 2d);
 			}
 			// A label is drawn only on every Nth item, only while a value exists for that index,
 			// and never when the position value is 0.
