@@ -128,13 +128,13 @@ internal partial struct LabelLayout
 			{
 				tickX = (float)(bounds.X + bounds.Width - (index + 1) * step);
 				labelX = (float)(bounds.X + bounds.Width - labelOffset);
-				centerX = (float)(bounds.X + bounds.Width - (index + 1) * step + step / 2d);
+				centerX = (float)(bounds.X + bounds.Width - labelOffset + step / 2d);
 			}
 			else
 			{
 				tickX = (float)(bounds.X + (index + 1) * step);
 				labelX = (float)(bounds.X + labelOffset - step);
-				centerX = (float)(bounds.X + (index + 1) * step - step / 2d);
+				centerX = (float)(bounds.X + labelOffset - step / 2d);
 			}
 			// Labels are drawn only on every GetLabelInterval()-th category and only while a value
 			// exists for the index; ticks below are still drawn for every category.
