@@ -167,13 +167,13 @@ internal partial struct LabelLayout
             {
                 tickX = (float)(bounds.X + bounds.Width - (index + 1) * step);
                 labelStart = (float)(bounds.X + bounds.Width - labelEnd);
-                labelCenter = (float)(bounds.X + bounds.Width - (index + 1) * step + step / 2d);
+                labelCenter = (float)(bounds.X + bounds.Width - labelEnd + step / 2d);
             }
             else
             {
                 tickX = (float)(bounds.X + (index + 1) * step);
                 labelStart = (float)(bounds.X + labelEnd - step);
-                labelCenter = (float)(bounds.X + (index + 1) * step - step / 2d);
+                labelCenter = (float)(bounds.X + labelEnd - step / 2d);
             }
             // Only every interval-th label is drawn, and only when a value exists for that index.
             if (canvas.arto != 0 && index % canvas.__n535fa30d7e25dd8a49f15367() == 0 && index < canvas.artn.Count && hasLabels)
