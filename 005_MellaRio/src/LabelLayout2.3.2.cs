@@ -136,13 +136,13 @@ internal partial struct LabelLayout2
                 // lands next to plotArea.Right.
                 majorX = (float)(plotArea.X + plotArea.Width - (index + 1) * step);
                 cellLeft = (float)(plotArea.X + plotArea.Width - offset);
-                centerX = (float)(plotArea.X + plotArea.Width - (index + 1) * step + step / 2d);
+                centerX = (float)(plotArea.X + plotArea.Width - offset + step / 2d);
             }
             else
             {
                 majorX = (float)(plotArea.X + (index + 1) * step);
                 cellLeft = (float)(plotArea.X + offset - step);
-                centerX = (float)(plotArea.X + (index + 1) * step - step / 2d);
+                centerX = (float)(plotArea.X + offset - step / 2d);
             }
 
             // Only every TickLabelSpacing-th item gets a label, counted from index 0. The index is
