@@ -159,13 +159,13 @@ internal partial struct LabelLayout2
             {
                 tickX = (float)(bounds.X + bounds.Width - (index + 1) * step);
                 labelX = (float)(bounds.X + bounds.Width - center);
-                anchorX = (float)(bounds.X + bounds.Width - (index + 1) * step + step / 2d);
+                anchorX = (float)(bounds.X + bounds.Width - center + step / 2d);
             }
             else
             {
                 tickX = (float)(bounds.X + (index + 1) * step);
                 labelX = (float)(bounds.X + center - step);
-                anchorX = (float)(bounds.X + (index + 1) * step - step / 2d);
+                anchorX = (float)(bounds.X + center - step / 2d);
             }
             // Labels are drawn every GetLabelSkip() categories. Indexes beyond the category list
             // are never labelled, even when count comes from the category count.
