@@ -132,11 +132,11 @@ internal partial struct LabelPainter {
             if (canvas.IsReversed()) {
                 tickX = (float) (bounds.X + bounds.Width - (index + 1) * slotWidth);
                 cellX = (float) (bounds.X + bounds.Width - cellOffset);
-                textX = (float) (bounds.X + bounds.Width - (index + 1) * slotWidth + slotWidth / 2d);
+                textX = (float) (bounds.X + bounds.Width - cellOffset + slotWidth / 2d);
             } else {
                 tickX = (float) (bounds.X + (index + 1) * slotWidth);
                 cellX = (float) (bounds.X + cellOffset - slotWidth);
-                textX = (float) (bounds.X + (index + 1) * slotWidth - slotWidth / 2d);
+                textX = (float) (bounds.X + cellOffset - slotWidth / 2d);
             }
             // A label is drawn only when labels are placed, the index falls on the label interval,
             // a category exists for it, and the first item did not disable labels.
