@@ -137,13 +137,13 @@ internal partial struct LabelRenderer
             {
                 tickPosition = (float)(bounds.X + bounds.Width - (index + 1) * step);
                 labelLeft = (float)(bounds.X + bounds.Width - center);
-                labelCenter = (float)(bounds.X + bounds.Width - (index + 1) * step + step / 2d);
+                labelCenter = (float)(bounds.X + bounds.Width - center + step / 2d);
             }
             else
             {
                 tickPosition = (float)(bounds.X + (index + 1) * step);
                 labelLeft = (float)(bounds.X + center - step);
-                labelCenter = (float)(bounds.X + (index + 1) * step - step / 2d);
+                labelCenter = (float)(bounds.X + center - step / 2d);
             }
 
             // A label is drawn only when labels are placed, the index is a multiple of the label
