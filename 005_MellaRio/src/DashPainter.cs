@@ -134,7 +134,7 @@ internal partial struct DashPainter
 			double minorUnit = axis.MinorUnit();
 			int minorExponent = MathUtil.RoundToInt(minorUnit);
 			double logStep = axis.IsLogScale() ? MathUtil.ToLog(minorUnit) : minorUnit;
-			if (!axis.MinorGridLine().IsVisible() || !(minorUnit > 0d))
+			if (!axis.MinorGridLine().IsVisible() || !(minorUnit > 0d) || !(logStep > 0d))
 			{
 				return;
 			}
