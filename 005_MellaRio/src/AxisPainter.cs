@@ -155,7 +155,7 @@ internal partial struct AxisPainter
             double minorUnit = axis.__n4ec9599fc203d176a301536c();
             int basePower = MathUtil.adhh(minorUnit);
             double logStep = axis.__ne7f6c011776e8db7cd330b54() ? axis.apyh(minorUnit) : minorUnit;
-            if (!axis.apym().afjl() || !(minorUnit > 0d))
+            if (!axis.apym().afjl() || !(minorUnit > 0d) || !(logStep > 0d))
             {
                 return;
             }
