@@ -141,8 +141,9 @@ internal partial struct CellTextRenderer
 			double logBase = cell.__n4ec9599fc203d176a301536c();
 			int exponent = MathHelper.aduy(logBase);
 			double step = cell.aqnl(logBase);
-			// The minor pass stops here when its pen is off or the base is not positive.
-			if (!cell.__n4a44dc15364204a80fe80e90().afxj() || !(logBase > 0d))
+			// The minor pass stops here when its pen is off, the base is not positive or its log step
+			// is not positive.
+			if (!cell.__n4a44dc15364204a80fe80e90().afxj() || !(logBase > 0d) || !(step > 0d))
 			{
 				return;
 			}
