@@ -145,7 +145,7 @@ internal partial struct LabelLayout {
 				decadeStep= logBase;
 			}
 
-			if (canvas.arum().agyb() && logBase > 0d) {
+			if (canvas.arum().agyb() && logBase > 0d && decadeStep > 0d) {
 				double decade= minValue;
 				// The loop runs one step past lastValue so that a partial final decade still gets
 				// its intermediate lines. Values beyond lastValue are filtered out below.
