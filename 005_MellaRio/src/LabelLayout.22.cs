@@ -156,7 +156,7 @@ internal partial struct LabelLayout
 			double exponentStep = MathUtil2.awkm(minorSetting);
 			// The minor setting is checked after exponent and exponentStep are computed, so those
 			// two are unused on this early return.
-			if (!scale.oes().awls() || !(minorSetting > 0d))
+			if (!scale.oes().awls() || !(minorSetting > 0d) || !(exponentStep > 0d))
 			{
 				return;
 			}
