@@ -127,7 +127,7 @@ internal partial struct LabelLayout2
 			// a decade step.
 			int exponent = MathHelper2.ayir(minorUnit);
 			double decadeStep = MathHelper2.ayiv(minorUnit);
-			if (!range.ozl().aykb() || !(minorUnit > 0d))
+			if (!range.ozl().aykb() || !(minorUnit > 0d) || !(decadeStep > 0d))
 			{
 				return;
 			}
