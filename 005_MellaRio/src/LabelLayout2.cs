@@ -160,7 +160,7 @@ internal partial struct LabelLayout2
             // by the decade.
             int exponent = ShapeGeometry2.GetOrderOfMagnitude(logUnit);
             double logStep = scale.TransformValue(logUnit);
-            if (!scale.GetMinorGridLines().IsVisible() || !(logUnit > 0d))
+            if (!scale.GetMinorGridLines().IsVisible() || !(logUnit > 0d) || !(logStep > 0d))
             {
                 return;
             }
