@@ -150,7 +150,7 @@ internal partial struct LabelPainter
 			double minorUnit = canvas.GetMinorUnit();
 			int exponent = MathHelper.Normalize(minorUnit);
 			double step = canvas.IsLogScale() ? canvas.ToLogScale(minorUnit) : minorUnit;
-			if (!canvas.GetMinorGridlines().IsVisible() || !(minorUnit > 0d))
+			if (!canvas.GetMinorGridlines().IsVisible() || !(minorUnit > 0d) || !(step > 0d))
 			{
 				return;
 			}
