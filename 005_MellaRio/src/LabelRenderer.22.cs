@@ -123,7 +123,7 @@ internal partial struct LabelRenderer
             double logBase = node.MinorUnit();
             int exponent = MathHelper3.RoundToInt(logBase);
             double decadeStep = node.IsLogScale() ? MathHelper3.Log10(logBase) : logBase;
-            if (!node.MinorGridLines().IsVisible() || !(logBase > 0d))
+            if (!node.MinorGridLines().IsVisible() || !(logBase > 0d) || !(decadeStep > 0d))
             {
                 return;
             }
