@@ -144,7 +144,7 @@ internal partial struct AxisLabelLayout
             int exponent = MathHelper.ToExponent(logMinorUnit);
             double logStep = scale.ToLogValue(logMinorUnit);
 
-            if (!scale.GetMinorGridLines().IsVisible() || !(logMinorUnit > 0d))
+            if (!scale.GetMinorGridLines().IsVisible() || !(logMinorUnit > 0d) || !(logStep > 0d))
             {
                 return;
             }
