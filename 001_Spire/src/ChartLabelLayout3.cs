@@ -184,7 +184,7 @@ internal partial struct ChartLabelLayout3
 			double logMinor = axis.__n4ec9599fc203d176a301536c();
 			int exponent = MathUtil.avmp(logMinor);
 			double logStep = MathUtil.avmt(logMinor);
-			if (!axis.pdb().avpg() || !(logMinor > 0d))
+			if (!axis.pdb().avpg() || !(logMinor > 0d) || !(logStep > 0d))
 				return;
 
 			// On log axes minor lines are placed at multiplier^exponent times each power of ten,
