@@ -128,7 +128,7 @@ internal partial struct AutoFitLayout
 			double logMinorUnit = effect.EndOffset();
 			int magnitude = ShapeLayoutHelper.OrderOfMagnitude(logMinorUnit);
 			double logStep = effect.IsRunning() ? effect.ComputeLog(logMinorUnit) : logMinorUnit;
-			if (!effect.AuxTimeline().wnh() || !(logMinorUnit > 0d))
+			if (!effect.AuxTimeline().wnh() || !(logMinorUnit > 0d) || !(logStep > 0d))
 			{
 				return;
 			}
