@@ -134,7 +134,7 @@ internal partial struct ChartLabelLayout
 			double logMinorUnit = scale.GetMinorUnit();
 			int exponent = MathHelper3.RoundToInt(logMinorUnit);
 			double minorStep = scale.ToLogValue(logMinorUnit);
-			if (!scale.GetMinorGridlines().IsVisible() || !(logMinorUnit > 0d))
+			if (!scale.GetMinorGridlines().IsVisible() || !(logMinorUnit > 0d) || !(minorStep > 0d))
 			{
 				return;
 			}
