@@ -216,7 +216,7 @@ internal partial struct LabelLayout3
             double logBase = axis.MinorUnit;
             int exponent = MathUtil.Normalize(logBase);
             double decadeStep = MathUtil.Log10(logBase);
-            if (!axis.MinorGridLines().IsVisible() || !(logBase > 0d))
+            if (!axis.MinorGridLines().IsVisible() || !(logBase > 0d) || !(decadeStep > 0d))
             {
                 return;
             }
