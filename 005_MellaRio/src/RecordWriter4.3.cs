@@ -68,7 +68,7 @@ internal class RecordWriter4 : PacketBase
 		}
 		if (kind != 0)
 		{
-			Array.Copy(BitConverter.GetBytes(entry.ᜄ()), 0, epv, offset, 4);
+			Array.Copy(BitConverter.GetBytes(kind), 0, epv, offset, 4);
 		}
 	}
 
