@@ -187,11 +187,11 @@ internal sealed class SearchRequestPacket : RecordBase
                 break;
         }
 
-        // Only the kinds listed above get xwr() at offset 32. Any other kind leaves those 4 bytes
-        // zero.
+        // Only the kinds listed above get their kind code at offset 32. Any other kind leaves
+        // those 4 bytes zero.
         if (kindCode != 0)
         {
-            Array.Copy(BitConverter.GetBytes(range.xwr()), 0, fxh, offset, 4);
+            Array.Copy(BitConverter.GetBytes(kindCode), 0, fxh, offset, 4);
         }
     }
 
