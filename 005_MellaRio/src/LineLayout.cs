@@ -283,14 +283,16 @@ internal class LineLayout
     }
 
     /// <summary>
-    /// The table is held only for the duration of the sort and cleared afterwards.
+    /// The table is held only for the duration of the sort; the table held before is restored
+    /// afterwards.
     /// </summary>
     public void ApplyLayout(RecordTable3 sheet, CellBounds bounds)
     {
+        RecordTable3 previousTable = this.table;
         this.table = sheet;
         this.range = bounds;
         this.Rebuild();
-        this.table = null;
+        this.table = previousTable;
     }
 
     /// <summary>
@@ -347,7 +349,7 @@ internal class LineLayout
                     current = this.table.Rows().GetRow(row, true, false);
                     if (current == null || current.Flags() == 0)
                     {
-                        stopRow = current.Index;
+                        stopRow = row;
                         break;
                     }
                     blockEnd = row;
@@ -357,8 +359,8 @@ internal class LineLayout
                 // it before. The block is dropped and every row is sorted normally.
                 if (blockEnd == this.range.Right)
                 {
+                    row = blockStart;
                     blockStart = blockEnd = -1;
-                    row = first;
                     while (row < this.range.Right)
                     {
                         order.Add(row);
