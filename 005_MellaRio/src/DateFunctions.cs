@@ -397,7 +397,7 @@ internal partial class DateFunctions
 			}
 			else
 			{
-				date = date.AddDays(days + 1);
+				date = date.AddDays(days + 2);
 			}
 			break;
 		}
@@ -412,7 +412,7 @@ internal partial class DateFunctions
 			date = date.AddDays(-(days + 1));
 			break;
 		case DayOfWeek.Monday:
-			date = date.AddDays(-(days + 2));
+			date = date.AddDays(days == 0 ? 0 : -(days + 2));
 			break;
 		case DayOfWeek.Sunday:
 			date = date.AddDays(-(days + 2));
@@ -586,6 +586,16 @@ internal partial class DateFunctions
 			if (endDate.DayOfWeek == DayOfWeek.Saturday)
 			{
 				num3--;
+			}
+			if (holidays != null)
+			{
+				for (int i = 0; i < holidays.Length; i++)
+				{
+					if (holidays[i].DayOfWeek != DayOfWeek.Sunday && holidays[i].DayOfWeek != DayOfWeek.Saturday && holidays[i] >= startDate && holidays[i] <= endDate)
+					{
+						num3--;
+					}
+				}
 			}
 			if (flag)
 			{
