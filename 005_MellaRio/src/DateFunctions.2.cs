@@ -452,7 +452,7 @@ partial class DateFunctions
             date = date.AddDays(-(days + 2));
             return date;
         }
-        if (lWeekday == DayOfWeek.Monday)
+        if (lWeekday == DayOfWeek.Monday && days > 0)
         {
             date = date.AddDays(-(days + 2));
             return date;
