@@ -152,6 +152,8 @@ internal abstract class CellReference : CharScanner
 
                 case 'D':
                 case 'd':
+                    if (monthIndex > -1)
+                        SetFlag(MonthFlag, true);
                     monthIndex = -1;
                     sb.Append('d');
                     last = 'd';
@@ -185,6 +187,8 @@ internal abstract class CellReference : CharScanner
 
                 case 'H':
                 case 'h':
+                    if (monthIndex > -1)
+                        SetFlag(MonthFlag, true);
                     monthIndex = -1;
                     last = ch;
                     sb.Append(ch);
@@ -328,6 +332,8 @@ internal abstract class CellReference : CharScanner
 
                 case 'Y':
                 case 'y':
+                    if (monthIndex > -1)
+                        SetFlag(MonthFlag, true);
                     monthIndex = -1;
                     sb.Append('y');
                     last = 'y';
