@@ -232,6 +232,8 @@ internal abstract class FormatTextWriter : ValueWriterBase
 
                 case 'D':
                 case 'd':
+                    if (pendingMonth > -1)
+                        SetFlag(ParseFlag2, true);
                     pendingMonth = -1;
                     builder.Append('d');
                     lastUnit = 'd';
@@ -265,6 +267,8 @@ internal abstract class FormatTextWriter : ValueWriterBase
 
                 case 'H':
                 case 'h':
+                    if (pendingMonth > -1)
+                        SetFlag(ParseFlag2, true);
                     pendingMonth = -1;
                     lastUnit = ch;
                     builder.Append(ch);
@@ -409,6 +413,8 @@ internal abstract class FormatTextWriter : ValueWriterBase
 
                 case 'Y':
                 case 'y':
+                    if (pendingMonth > -1)
+                        SetFlag(ParseFlag2, true);
                     pendingMonth = -1;
                     builder.Append('y');
                     lastUnit = 'y';
