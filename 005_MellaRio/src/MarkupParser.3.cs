@@ -310,7 +310,7 @@ internal class MarkupParser : Matcher
 				// two-character PM text.
 				case '\u4E0A':
 				{
-					if(i + 5 < chars.Length
+					if(i + 4 < chars.Length
 						&& chars[i + 1] == MarkupConstants.AmText[1]
 						&& chars[i + 2] == '/'
 						&& chars[i + 3] == MarkupConstants.PmText[0]
