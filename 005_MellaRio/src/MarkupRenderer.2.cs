@@ -253,7 +253,7 @@ internal partial class MarkupRenderer : ConditionNode {
 				A_1 = euo( A_0, A_1, A_0.Length, stringBuilder );
 				break;
 			case '\u4E0A':
-				if ( A_1 + 5 < A_0.Length && A_0[A_1 + 1] == Prefixes.koj[1] && A_0[A_1 + 2] == '/' && A_0[A_1 + 3] == Prefixes.kok[0] && A_0[A_1 + 4] == Prefixes.kok[1] ) {
+				if ( A_1 + 4 < A_0.Length && A_0[A_1 + 1] == Prefixes.koj[1] && A_0[A_1 + 2] == '/' && A_0[A_1 + 3] == Prefixes.kok[0] && A_0[A_1 + 4] == Prefixes.kok[1] ) {
 					AddPart( arrayList, arrayList2, stringBuilder, flag, flag2, new AmPmFormatter( eum, null, null, new string( A_0, A_1, 2 ), new string( A_0, A_1 + 3, 2 ) ) );
 					flag = false;
 					flag2 = false;
