@@ -279,8 +279,8 @@ internal partial class MarkupSplitter : DateNode
           }
           case '\u4E0A':
             // This matches the two-character AM marker, '/', and the two-character PM marker. The
-            // bound requires one more character than the five it uses.
-            if (start + 5 < chars.Length && chars[start + 1] == BlankValue.AmMarker[1] && chars[start + 2] == '/' && chars[start + 3] == BlankValue.PmMarker[0] && chars[start + 4] == BlankValue.PmMarker[1])
+            // bound requires all five characters it uses.
+            if (start + 4 < chars.Length && chars[start + 1] == BlankValue.AmMarker[1] && chars[start + 2] == '/' && chars[start + 3] == BlankValue.PmMarker[0] && chars[start + 4] == BlankValue.PmMarker[1])
             {
               this.AddPart(parts, lengths, buffer, hasDateText, hasFillText, (FormatterBase) new SpanMarker(this.EngineHost, (string) null, (string) null, new string(chars, start, 2), new string(chars, start + 3, 2)));
               hasDateText = false;
