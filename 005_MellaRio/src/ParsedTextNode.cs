@@ -274,7 +274,7 @@ internal class ParsedTextNode : MarkupNode
 			else if (c == '\u4E0A')
 			{
 				// Handles the two-character AM/PM markers from TagChars the same way as "am/pm".
-				if (start + 5 < chars.Length
+				if (start + 4 < chars.Length
 					&& chars[start + 1] == TagChars.lzu[1]
 					&& chars[start + 2] == '/'
 					&& chars[start + 3] == TagChars.lzv[0]
