@@ -337,8 +337,8 @@ internal class TextFormatter : DateConverter
 
         case '\u4E0A':
         {
-          // Requires five characters after the first one so all four indexed checks stay in range.
-          if (start + 5 < pattern.Length
+          // Requires four characters after the first one so all four indexed checks stay in range.
+          if (start + 4 < pattern.Length
             && pattern[start + 1] == MarkerTable.lzw[1]
             && pattern[start + 2] == '/'
             && pattern[start + 3] == MarkerTable.lzx[0]
