@@ -103,7 +103,7 @@ internal partial class CachingSegment : ExtendedFormat
             char current = chars[index];
             switch (current)
             {
-                // A fill or padding marker always takes two characters: the marker and the
+                // A fill or padding marker takes two characters when one follows: the marker and the
                 // character after it.
                 case '*':
                 case '_':
@@ -116,8 +116,11 @@ internal partial class CachingSegment : ExtendedFormat
                     pendingLiteral = true;
                     text.Append(chars[index]);
                     index++;
-                    text.Append(chars[index]);
-                    index++;
+                    if (index < end)
+                    {
+                        text.Append(chars[index]);
+                        index++;
+                    }
                     break;
 
                 case 'G':
