@@ -149,8 +149,11 @@ internal class DateFormatParser : ParserBase
 				// The marker and the character after it are kept together as one literal pair.
 				stringBuilder.Append(date[pos]);
 				pos++;
-				stringBuilder.Append(date[pos]);
-				pos++;
+				if (pos < end)
+				{
+					stringBuilder.Append(date[pos]);
+					pos++;
+				}
 				break;
 			case '.':
 				if (pos > 0 && date[pos - 1] == 's')
