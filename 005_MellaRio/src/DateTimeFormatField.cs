@@ -100,8 +100,11 @@ internal class DateTimeFormatField : FieldBase
                     nonquotedDelimiter = true;
                     stringBuilder.Append(chars[start]);
                     start++;
-                    stringBuilder.Append(chars[start]);
-                    start++;
+                    if (start < end)
+                    {
+                        stringBuilder.Append(chars[start]);
+                        start++;
+                    }
                     break;
                 case '.':
                     // Only a dot right after 's' starts fractional seconds, and the number of
