@@ -90,7 +90,7 @@ internal class DateTimeFormatSequence : DateFormatBase {
       while (start < end) {
          char current = pattern[start];
          switch (current) {
-         // * and _ always consume the following character as well.
+         // * and _ consume the following character as well, when there is one.
          case '*':
          case '_': {
                   if (inTime) {
@@ -101,8 +101,10 @@ internal class DateTimeFormatSequence : DateFormatBase {
                   inNumber = true;
                   buffer.Append(pattern[start]);
                   start++;
-                  buffer.Append(pattern[start]);
-                  start++;
+                  if (start < end) {
+                     buffer.Append(pattern[start]);
+                     start++;
+                  }
                   break;
                }
          case 'A':
