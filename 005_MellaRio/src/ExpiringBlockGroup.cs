@@ -226,8 +226,11 @@ internal class ExpiringBlockGroup : DateFormatPart
 						inTemplate = true;
 						buffer.Append(format[start]);
 						start++;
-						buffer.Append(format[start]);
-						start++;
+						if (start < end)
+						{
+							buffer.Append(format[start]);
+							start++;
+						}
 						break;
 
 					case '.':
