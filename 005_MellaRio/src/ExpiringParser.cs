@@ -81,7 +81,7 @@ internal class ExpiringParser : DateFormatBase {
 
         while (index < end) {
             switch (format[index]) {
-                // '*' and '_' always take the following character along with them.
+                // '*' and '_' take the following character, if any, along with them.
                 case '*':
                 case '_':
                     if (pendingPattern) {
@@ -93,8 +93,10 @@ internal class ExpiringParser : DateFormatBase {
                     pendingTemplate = true;
                     buffer.Append(format[index]);
                     index++;
-                    buffer.Append(format[index]);
-                    index++;
+                    if (index < end) {
+                        buffer.Append(format[index]);
+                        index++;
+                    }
                     break;
                 case '.':
                     // A '.' counts as fractional seconds only right after 's'. If no zeros follow,
