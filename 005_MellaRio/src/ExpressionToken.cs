@@ -107,7 +107,7 @@ internal partial class ExpressionToken : CultureFormatterBase
 					start++;
 					break;
 
-				// These codes always take the next character along with them, as their argument.
+				// These codes take the next character, if any, along with them, as their argument.
 				case '*':
 				case '_':
 					if (inDateTime)
@@ -119,8 +119,11 @@ internal partial class ExpressionToken : CultureFormatterBase
 					inConstant = true;
 					sb.Append(format[start]);
 					start++;
-					sb.Append(format[start]);
-					start++;
+					if (start < end)
+					{
+						sb.Append(format[start]);
+						start++;
+					}
 					break;
 
 				case '.':
