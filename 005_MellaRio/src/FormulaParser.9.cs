@@ -203,8 +203,11 @@ internal partial class FormulaParser
                     isDateTime = false;
                     result.Append(textValue[i]);
                     i++;
-                    result.Append(textValue[i]);
-                    i++;
+                    if (i < textValue.Length)
+                    {
+                        result.Append(textValue[i]);
+                        i++;
+                    }
                     break;
 
                 case '.':
