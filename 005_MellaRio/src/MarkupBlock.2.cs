@@ -103,8 +103,10 @@ internal class MarkupBlock : TextNode {
                     inNumber = true;
                     buffer.Append(chars[start]);
                     start++;
-                    buffer.Append(chars[start]);
-                    start++;
+                    if (start < end) {
+                        buffer.Append(chars[start]);
+                        start++;
+                    }
                     break;
 
                 case 'G':
