@@ -116,8 +116,11 @@ internal class MarkupBlock : ConditionalSection
                 pendingNumber = true;
                 text.Append(format[start]);
                 start++;
-                text.Append(format[start]);
-                start++;
+                if (start < end)
+                {
+                    text.Append(format[start]);
+                    start++;
+                }
                 break;
             // A '.' directly after 's' starts fractional seconds. Only a run of '0' after it
             // counts. With no zeros the dot stays literal text.
