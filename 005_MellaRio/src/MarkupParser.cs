@@ -99,8 +99,11 @@ internal partial class MarkupParser : CellReference
 				// number text.
 				stringBuilder.Append(format[start]);
 				start++;
-				stringBuilder.Append(format[start]);
-				start++;
+				if (start < end)
+				{
+					stringBuilder.Append(format[start]);
+					start++;
+				}
 				break;
 			case '.':
 				// A '.' starts fractional seconds only when it directly follows 's'. Anywhere else
