@@ -101,7 +101,7 @@ internal partial class MarkupRenderer : INumericCheck
             System.Char c = format[start];
             switch (c)
             {
-                // '*' and '_' always take the next character with them, as in "_)" or "*-", so
+                // '*' and '_' take the next character, if any, with them, as in "_)" or "*-", so
                 // that character is never read as a pattern letter.
                 case '*':
                 case '_':
@@ -114,8 +114,11 @@ internal partial class MarkupRenderer : INumericCheck
                     pendingText = true;
                     partialFormat.Append(format[start]);
                     start++;
-                    partialFormat.Append(format[start]);
-                    start++;
+                    if (start < end)
+                    {
+                        partialFormat.Append(format[start]);
+                        start++;
+                    }
                     break;
 
                 case '.':
