@@ -102,7 +102,7 @@ internal class TimedTextParser : IZeroTestable
 			char c = chars[startIndex];
             switch (c)
             {
-                // These codes always take the following character with them, so both are copied as
+                // These codes take the following character, if any, with them, so both are copied as
                 // one literal unit. Pattern text collected before them is flushed first so the
                 // order is kept.
                 case '*':
@@ -117,8 +117,11 @@ internal class TimedTextParser : IZeroTestable
                         pendingLiteral = true;
                         sb.Append(chars[startIndex]);
                         startIndex++;
-                        sb.Append(chars[startIndex]);
-                        startIndex++;
+                        if (startIndex < endIndex)
+                        {
+                            sb.Append(chars[startIndex]);
+                            startIndex++;
+                        }
                         continue;
                     }
                 case '.':
