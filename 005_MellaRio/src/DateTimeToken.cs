@@ -198,8 +198,11 @@ internal class DateTimeToken : TokenBase
                     builder.Append(chars[i]);
                     i++;
                     // The character after * or _ is kept with it as part of the same numeric run.
-                    builder.Append(chars[i]);
-                    i++;
+                    if (i < last)
+                    {
+                        builder.Append(chars[i]);
+                        i++;
+                    }
                     break;
 
                 case '.':
