@@ -155,10 +155,13 @@ internal class MarkupParser : CultureFormatterBase
                     inFill = true;
                     builder.Append(chars[start]);
                     start++;
-                    // The character after '*' or '_' is its argument and is taken without a bounds
-                    // check, so the format must not end with either.
-                    builder.Append(chars[start]);
-                    start++;
+                    // The character after '*' or '_' is its argument and is taken only when the
+                    // format does not end there.
+                    if (start < end)
+                    {
+                        builder.Append(chars[start]);
+                        start++;
+                    }
                     break;
 
                 case '.':
