@@ -88,8 +88,8 @@ internal partial class SegmentedTextNode : IsZeroCondition
       {
         case '*':
         case '_':
-          // A '*' or '_' ends any pending date codes. It always consumes itself and the next
-          // character, so the code must not end with one of them.
+          // A '*' or '_' ends any pending date codes. It consumes itself and the next character,
+          // when there is one.
           if (inDateCodes)
           {
             sections.Add((object) builder.ToString());
@@ -99,8 +99,11 @@ internal partial class SegmentedTextNode : IsZeroCondition
           inNumber = true;
           builder.Append(chars[index]);
           ++index;
-          builder.Append(chars[index]);
-          ++index;
+          if (index < length)
+          {
+            builder.Append(chars[index]);
+            ++index;
+          }
           break;
         case '.':
           // A '.' counts as a fraction-of-second separator only right after 's'; the zeros after
