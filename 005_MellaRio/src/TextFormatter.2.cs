@@ -174,10 +174,12 @@ internal class TextFormatter : DateTimeFormatter {
           inNumber = true;
           text.Append(format[pos]);
           pos++;
-          // '*' and '_' always consume the following character as well; a trailing '*' or '_' with
-          // nothing after it reads past the end.
-          text.Append(format[pos]);
-          pos++;
+          // '*' and '_' consume the following character as well; a trailing '*' or '_' with
+          // nothing after it takes only the marker.
+          if (pos < end) {
+            text.Append(format[pos]);
+            pos++;
+          }
           break;
         }
         case '.': {
