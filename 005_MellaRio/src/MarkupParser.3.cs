@@ -110,10 +110,13 @@ internal class MarkupParser : Matcher
 					bcValue = true;
 					sbTmp.Append(chars[i]);
 					i++;
-					// '*' and '_' always consume the next character too, so these codes at the
-					// very end would read past the array.
-					sbTmp.Append(chars[i]);
-					i++;
+					// '*' and '_' consume the next character too; these codes at the very end
+					// take only the marker.
+					if(i < iEnd)
+					{
+						sbTmp.Append(chars[i]);
+						i++;
+					}
 					break;
 				}
 				case '.':
