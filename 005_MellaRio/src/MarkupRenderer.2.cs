@@ -157,7 +157,7 @@ internal partial class MarkupRenderer : ConditionNode {
 					flag2 = false;
 					break;
 				}
-			// A repeat or space marker always takes the following character with it.
+			// A repeat or space marker takes the following character, if any, with it.
 			case '*':
 			case '_':
 				if ( flag ) {
@@ -168,8 +168,10 @@ internal partial class MarkupRenderer : ConditionNode {
 				flag2 = true;
 				stringBuilder.Append( A_0[A_1] );
 				A_1++;
-				stringBuilder.Append( A_0[A_1] );
-				A_1++;
+				if ( A_1 < A_2 ) {
+					stringBuilder.Append( A_0[A_1] );
+					A_1++;
+				}
 				break;
 			case '.':
 				// A dot counts as a fraction only right after 's'. The number of zeros sets the
