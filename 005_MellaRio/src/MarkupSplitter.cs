@@ -94,12 +94,14 @@ internal partial class MarkupSplitter : DateNode
               hasDateText = false;
             }
             hasFillText = true;
-            // Both the marker and the character after it are consumed, with no bounds check on the
-            // second one.
+            // Both the marker and the character after it, when there is one, are consumed.
             buffer.Append(chars[start]);
             ++start;
-            buffer.Append(chars[start]);
-            ++start;
+            if (start < end)
+            {
+              buffer.Append(chars[start]);
+              ++start;
+            }
             break;
           case '.':
           {
