@@ -124,8 +124,8 @@ internal class TextFormatter : DateConverter
         }
 
         case '*':
-        // Fill and padding markers consume the marker and the character after it, so the two
-        // always stay together in the number buffer.
+        // Fill and padding markers consume the marker and the character after it, if any, so the
+        // two stay together in the number buffer.
         case '_':
         {
           if (inDate)
@@ -138,8 +138,11 @@ internal class TextFormatter : DateConverter
           inNumber = true;
           buffer.Append(pattern[start]);
           start++;
-          buffer.Append(pattern[start]);
-          start++;
+          if (start < end)
+          {
+            buffer.Append(pattern[start]);
+            start++;
+          }
           break;
         }
 
