@@ -224,7 +224,7 @@ internal class ParsedTextNode : MarkupNode
 			}
 			else if (c == '*' || c == '_')
 			{
-				// '*' and '_' always consume two characters, the marker and the one that follows,
+				// '*' and '_' consume two characters, the marker and the one that follows if any,
 				// ending any pending date pattern.
 				if (hasDatePattern)
 				{
@@ -234,7 +234,10 @@ internal class ParsedTextNode : MarkupNode
 				}
 				hasLiteral = true;
 				stringBuilder.Append(chars[start++]);
-				stringBuilder.Append(chars[start++]);
+				if (start < end)
+				{
+					stringBuilder.Append(chars[start++]);
+				}
 			}
 			else if (c == '[')
 			{
