@@ -20,8 +20,8 @@ internal partial struct AutoFitLayout
         ShapeTextFormat textFormat = axis.KeyFrames();
         ChartSeries2 series = layout.GetPageList().GetSeries(0);
         AnimationSequence2 firstPoint = series.Points().Get(0);
-        string sourceFormat = firstPoint.Title();
-        bool sourceFlag = firstPoint.IsVisible();
+        string sourceFormat = firstPoint != null ? firstPoint.Title() : "";
+        bool sourceFlag = firstPoint != null && firstPoint.IsVisible();
         bool useSourceFormat = false;
         if (textFormat.IsLinkedToSource() && firstPoint != null)
         {
