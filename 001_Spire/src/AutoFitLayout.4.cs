@@ -15,8 +15,8 @@ internal partial struct AutoFitLayout
         SymbolSet symbols = series.GetSymbolSet();
         ShapeTextFormat format = effect.KeyFrames();
         AnimationSequence2 sequence = series.GetSequences().GetAt(0);
-        string formatCode = sequence.Title();
-        bool linked = sequence.IsVisible();
+        string formatCode = sequence != null ? sequence.Title() : "";
+        bool linked = sequence != null && sequence.IsVisible();
         bool useSequenceFormat = false;
         if (format.UsesSeriesFormat() && sequence != null)
         {
