@@ -13,8 +13,8 @@ internal partial struct AutoFitLayout
 		SymbolSet symbols = series.oez();
 		ShapeTextFormat format = effect.KeyFrames();
 		AnimationSequence2 sequence = series.oeq().fie(0);
-		string numberFormat = sequence.Title();
-		bool linked = sequence.IsVisible();
+		string numberFormat = sequence != null ? sequence.Title() : "";
+		bool linked = sequence != null && sequence.IsVisible();
 		bool useSequenceFormat = false;
 		if (format.__n4e07408562bedb8b60ce05c1() && sequence != null)
 		{
