@@ -15,8 +15,8 @@ internal partial struct ChartLabelLayout3
         ChartType_Chart chartType_Chart = series.__n7902699be42c8a8e46fbbb45();
         TextStyle2 iCFont__ = axis.pdc();
         DataPoint2 chartTextFormat_ = series.axuv().ahyk(0);
-        string align__ = chartTextFormat_.__ne629fa6598d732768f7c726b();
-        bool flag__ = chartTextFormat_.__nb17ef6d19c7a5b1ee83b907c();
+        string align__ = chartTextFormat_ != null ? chartTextFormat_.__ne629fa6598d732768f7c726b() : "";
+        bool flag__ = chartTextFormat_ != null && chartTextFormat_.__nb17ef6d19c7a5b1ee83b907c();
         bool hasNumberFormat = false;
         if (iCFont__.__n4e07408562bedb8b60ce05c1() && chartTextFormat_ != null)
         {
