@@ -191,8 +191,8 @@ internal partial class ArrangeLayoutHelper
 		TokenKind tokenKind = chartData.GetTokenKind();
 		DataRange2 labelStyle = axis.GetLabelStyle();
 		DataPoint2 dataPoint = chartData.GetPoints().GetPoint(0);
-		string formatCode = dataPoint.GetFormatCode();
-		bool sourceLinked = dataPoint.IsSourceLinked();
+		string formatCode = dataPoint != null ? dataPoint.GetFormatCode() : "";
+		bool sourceLinked = dataPoint != null && dataPoint.IsSourceLinked();
 		bool useFormat = false;
 		if (labelStyle.HasNumberFormat() && dataPoint != null)
 		{
