@@ -280,8 +280,8 @@ internal partial class ArrangeLayoutHelper
         TokenKind fontFormat = chartData.GetTokenKind();
         DataRange2 axises = axis.GetAxisFormat();
         DataPoint2 valAxis = chartData.GetPoints().GetPoint(0);
-        string numberFormat = valAxis.GetNumberFormat();
-        bool bFormat = valAxis.IsFormatLinked();
+        string numberFormat = valAxis != null ? valAxis.GetNumberFormat() : "";
+        bool bFormat = valAxis != null && valAxis.IsFormatLinked();
 
         bool useSourceFormat = false;
         if (axises.UsesSourceFormat() && valAxis != null)
