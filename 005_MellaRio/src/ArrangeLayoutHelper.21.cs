@@ -219,8 +219,8 @@ internal partial class ArrangeLayoutHelper
 		}
 		DataRange2 range = axis.oyx();
 		DataPoint2 point = chart.muo().owb(0);
-		string format = point.__n4523540f1504cd17100c4835();
-		bool linked = point.__n4ec9599fc203d176a301536c();
+		string format = point != null ? point.__n4523540f1504cd17100c4835() : "";
+		bool linked = point != null && point.__n4ec9599fc203d176a301536c();
 		bool useFormat = false;
 		if (range.__n4e07408562bedb8b60ce05c1() && point != null)
 		{
