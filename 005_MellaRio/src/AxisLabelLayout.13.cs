@@ -148,8 +148,8 @@ internal partial struct AxisLabelLayout {
         ChartModel chart = scale.GetChart();
         LabelStyle labelStyle = scale.GetLabelStyle();
         DataPoint2 firstPoint = series.GetDataPoints().GetItem(0);
-        string numberFormat = firstPoint.GetNumberFormat();
-        bool sourceLinked = firstPoint.IsSourceLinked();
+        string numberFormat = firstPoint != null ? firstPoint.GetNumberFormat() : "";
+        bool sourceLinked = firstPoint != null && firstPoint.IsSourceLinked();
         bool useNumberFormat = false;
         if (labelStyle.IsVisible() && firstPoint != null) {
             useNumberFormat = true;
