@@ -140,8 +140,8 @@ internal partial struct AxisLabelLayout
         ChartModel chart = scale.GetChart();
         LabelStyle style = scale.GetLabelStyle();
         DataPoint2 point = series.GetDataPoints().GetItem(0);
-        string numberFormat = point.GetNumberFormat();
-        bool formatLinked = point.IsFormatLinked();
+        string numberFormat = point != null ? point.GetNumberFormat() : "";
+        bool formatLinked = point != null && point.IsFormatLinked();
         bool useSourceFormat = false;
         if (style.IsLinkedToSource() && point != null)
         {
