@@ -244,8 +244,8 @@ internal partial struct AxisLabelLayout
         ChartModel chart = axis.arvd();
         LabelStyle labelStyle = axis.arvi();
         DataPoint2 point = series.agxm().hju(0);
-        string numberFormat = point.__n4523540f1504cd17100c4835();
-        bool linked = point.__n4ec9599fc203d176a301536c();
+        string numberFormat = point != null ? point.__n4523540f1504cd17100c4835() : "";
+        bool linked = point != null && point.__n4ec9599fc203d176a301536c();
         bool useSourceFormat = false;
         if (labelStyle.__n4e07408562bedb8b60ce05c1() && point != null)
         {
