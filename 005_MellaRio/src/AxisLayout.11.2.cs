@@ -190,8 +190,8 @@ internal partial struct AxisLayout
 		LayoutContext context = axis.ttt();
 		sprⱺ labelStyle = axis.ᜆ();
 		DataPoint point = series.ᜏ().ᜁ(0);
-		string format = point.ᜆ();
-		bool linked = point.__n01485efd6a05ab365aec7ee8();
+		string format = point != null ? point.ᜆ() : "";
+		bool linked = point != null && point.__n01485efd6a05ab365aec7ee8();
 		bool useFormat = false;
 		if (labelStyle.ᜆ() && point != null)
 		{
