@@ -208,8 +208,8 @@ internal partial struct AxisLayout
         Worksheet3 sheet = axis.GetWorksheet();
         CellRange5 labels = axis.GetTickLabels();
         DataPoint point = series.GetDataPoints().GetItem(0);
-        string format = point.GetNumberFormat();
-        bool sourceLinked = point.IsSourceLinked();
+        string format = point != null ? point.GetNumberFormat() : "";
+        bool sourceLinked = point != null && point.IsSourceLinked();
         bool useFormat = false;
         if (labels.IsNumberFormatLinked() && point != null)
         {
