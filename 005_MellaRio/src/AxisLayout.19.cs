@@ -232,8 +232,8 @@ internal partial struct AxisLayout
 		Worksheet3 sheet = scale.arts();
 		CellRange5 range = scale.artx();
 		DataPoint point = series.agwb().hik(0);
-		string format = point.__n4523540f1504cd17100c4835();
-		bool flag = point.__n4ec9599fc203d176a301536c();
+		string format = point != null ? point.__n4523540f1504cd17100c4835() : "";
+		bool flag = point != null && point.__n4ec9599fc203d176a301536c();
 		bool useFormat = false;
 		if (range.__n4e07408562bedb8b60ce05c1() && point != null)
 		{
