@@ -180,8 +180,8 @@ internal partial class AxisLayoutEngine
         TokenKind kind = group.GetTokenKind();
         CellFormat5 format = axis.GetFormat();
         ChartElement2 element = group.GetSeries().GetAt(0);
-        string numberFormat = element.GetAxisInfoExplicit();
-        bool locked = element.GetLocked();
+        string numberFormat = element != null ? element.GetAxisInfoExplicit() : "";
+        bool locked = element != null && element.GetLocked();
         bool useNumberFormat = false;
         if (format.IsLinkedToSource() && element != null)
         {
