@@ -235,8 +235,8 @@ internal partial class AxisLayoutEngine {
         TokenKind chartType = context.hiq();
         CellFormat5 format = axis.ᜆ();
         ChartElement2 firstLabel = context.ᜐ().ᜁ(0);
-        string numberFormat = firstLabel.GetAxisInfoExplicit();
-        bool linked = firstLabel.GetLocked();
+        string numberFormat = firstLabel != null ? firstLabel.GetAxisInfoExplicit() : "";
+        bool linked = firstLabel != null && firstLabel.GetLocked();
         bool useNumberFormat = false;
         if (format.ᜆ() && firstLabel != null) {
             useNumberFormat = true;
