@@ -222,8 +222,8 @@ internal partial class AxisLayoutEngine
 		}
 		CellFormat5 cellFormat = A_1.GetTextFormat();
 		ChartElement2 element = A_3.GetDataSeries().GetAt(0);
-		string text = element.GetAxisInfoExplicit();
-		bool flag = element.GetLocked();
+		string text = element != null ? element.GetAxisInfoExplicit() : "";
+		bool flag = element != null && element.GetLocked();
 		bool num2 = false;
 		if (cellFormat.HasCustomFormat() && element != null)
 		{
