@@ -194,8 +194,8 @@ internal partial class AxisScaleCalculator
         CellKind4 scaling = cell.mnp();
         TextStyle tickLabelFont = node.__ne7f6c011776e8db7cd330b54();
         DataPoint2 category = cell.mnd().oni(0);
-        string labelFormat = category.__n4523540f1504cd17100c4835();
-        bool linkedToSource = category.__n4ec9599fc203d176a301536c();
+        string labelFormat = category != null ? category.__n4523540f1504cd17100c4835() : "";
+        bool linkedToSource = category != null && category.__n4ec9599fc203d176a301536c();
         bool useSourceFormat = false;
         if (tickLabelFont.__n4e07408562bedb8b60ce05c1() && category != null)
         {
