@@ -267,8 +267,8 @@ internal partial class AxisScaleCalculator
         CellKind4 kind = item.GetKind();
         TextStyle style = node.GetTextStyle();
         DataPoint2 point = item.GetDataPoints().GetPoint(0);
-        string numberFormat = point.GetNumberFormat();
-        bool sourceLinked = point.IsSourceLinked();
+        string numberFormat = point != null ? point.GetNumberFormat() : "";
+        bool sourceLinked = point != null && point.IsSourceLinked();
         bool useNumberFormat = false;
         if (style.HasNumberFormat() && point != null)
         {
