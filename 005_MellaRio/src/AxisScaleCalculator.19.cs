@@ -257,8 +257,8 @@ internal partial class AxisScaleCalculator
 
         TextStyle labelStyle = axis.GetTickLabelStyle();
         DataPoint2 firstPoint = item.GetDataPoints().GetPoint(0);
-        string numberFormat = firstPoint.GetNumberFormat();
-        bool isLocalFormat = firstPoint.IsLocalFormat();
+        string numberFormat = firstPoint != null ? firstPoint.GetNumberFormat() : "";
+        bool isLocalFormat = firstPoint != null && firstPoint.IsLocalFormat();
         bool useSourceFormat = false;
 
         if (labelStyle.IsLinkedToSource() && firstPoint != null)
