@@ -213,8 +213,8 @@ internal partial class AxisTickCalculator
       return 0;
     TextStyle style = series.pah();
     DataPoint3 point = model.mvy().oxl(0);
-    string format = point.__n4523540f1504cd17100c4835();
-    bool linked = point.__n4ec9599fc203d176a301536c();
+    string format = point != null ? point.__n4523540f1504cd17100c4835() : "";
+    bool linked = point != null && point.__n4ec9599fc203d176a301536c();
     bool useFormat = false;
     if (style.__n4e07408562bedb8b60ce05c1() && point != null)
       useFormat = true;
