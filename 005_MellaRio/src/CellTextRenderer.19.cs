@@ -18,8 +18,8 @@ internal partial struct CellTextRenderer
         LabelStyle labelStyle = cell.GetLabelStyle();
         CellFormat3 firstSeries = chartArea.GetSeriesCollection().GetSeries(0);
         DataPoint firstPoint = firstSeries.GetPoints().GetPoint(0);
-        string numberFormat = firstPoint.GetNumberFormat();
-        bool formatLinked = firstPoint.IsFormatLinked();
+        string numberFormat = firstPoint != null ? firstPoint.GetNumberFormat() : "";
+        bool formatLinked = firstPoint != null && firstPoint.IsFormatLinked();
         bool useSourceFormat = false;
         if (labelStyle.IsLinkedToSource() && firstPoint != null)
         {
