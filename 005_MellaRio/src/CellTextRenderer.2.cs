@@ -150,8 +150,8 @@ internal partial struct CellTextRenderer
 		CellKind4 kind = format.GetKind();
 		LabelStyle labelStyle = axis.GetLabelStyle();
 		DataPoint point = format.GetPoints().GetItem(0);
-		string numberFormat = point.GetNumberFormat();
-		bool sourceLinked = point.IsSourceLinked();
+		string numberFormat = point != null ? point.GetNumberFormat() : "";
+		bool sourceLinked = point != null && point.IsSourceLinked();
 		bool useSeriesFormat = false;
 		if (labelStyle.IsLinkedToSource() && point != null)
 		{
