@@ -229,8 +229,8 @@ internal partial class ChartLayoutHelper
         TokenKind kind = series.GetValueKind();
         TextStyle style = range.GetLabelStyle();
         DataPoint3 firstPoint = series.GetPoints().GetAt(0);
-        string formatCode = firstPoint.GetNumberFormat();
-        bool formatOption = firstPoint.GetFormatOption();
+        string formatCode = firstPoint != null ? firstPoint.GetNumberFormat() : "";
+        bool formatOption = firstPoint != null && firstPoint.GetFormatOption();
         bool useSourceFormat = false;
         if (style.IsLinkedToSource() && firstPoint != null)
         {
