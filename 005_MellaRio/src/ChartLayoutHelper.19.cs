@@ -229,8 +229,8 @@ internal partial class ChartLayoutHelper
 		}
 		TextStyle style = range.ozm();
 		DataPoint3 point = series.mvd().owq(0);
-		string format = point.__n4523540f1504cd17100c4835();
-		bool linked = point.__n4ec9599fc203d176a301536c();
+		string format = point != null ? point.__n4523540f1504cd17100c4835() : "";
+		bool linked = point != null && point.__n4ec9599fc203d176a301536c();
 		bool useFormat = false;
 		if (style.__n4e07408562bedb8b60ce05c1() && point != null)
 		{
