@@ -18,8 +18,8 @@ internal partial struct ChartRenderer4
         TextStyle style = A_1.pah();
         ChartModel3 group = chart.ahcs().aryl(0);
         DataPoint3 firstPoint = group.mvy().oxl(0);
-        string numberFormat = firstPoint.__n4523540f1504cd17100c4835();
-        bool linked = firstPoint.__n4ec9599fc203d176a301536c();
+        string numberFormat = firstPoint != null ? firstPoint.__n4523540f1504cd17100c4835() : "";
+        bool linked = firstPoint != null && firstPoint.__n4ec9599fc203d176a301536c();
         bool useSourceFormat = false;
         if (style.__n4e07408562bedb8b60ce05c1() && firstPoint != null)
             useSourceFormat = true;
