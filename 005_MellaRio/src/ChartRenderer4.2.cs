@@ -100,8 +100,8 @@ internal partial struct ChartRenderer4
         TokenKind tokenKind = model.__n4a44dc15364204a80fe80e90();
         TextStyle style = series.pah();
         DataPoint3 dataPoint = model.mvy().oxl(0);
-        string numberFormat = dataPoint.__n4523540f1504cd17100c4835();
-        bool sourceLinked = dataPoint.__n4ec9599fc203d176a301536c();
+        string numberFormat = dataPoint != null ? dataPoint.__n4523540f1504cd17100c4835() : "";
+        bool sourceLinked = dataPoint != null && dataPoint.__n4ec9599fc203d176a301536c();
         bool useDataPointFormat = false;
         if (style.__n4e07408562bedb8b60ce05c1() && dataPoint != null)
         {
