@@ -14,8 +14,8 @@ internal partial struct ChartRenderer4
         TokenKind tokenKind = model.__n4a44dc15364204a80fe80e90();
         TextStyle textStyle = series.pah();
         DataPoint3 gridline = model.mvy().oxl(0);
-        string lineText = gridline.__n4523540f1504cd17100c4835();
-        bool linked = gridline.__n4ec9599fc203d176a301536c();
+        string lineText = gridline != null ? gridline.__n4523540f1504cd17100c4835() : "";
+        bool linked = gridline != null && gridline.__n4ec9599fc203d176a301536c();
         bool useSourceFormat = false;
         if (textStyle.__n4e07408562bedb8b60ce05c1() && gridline != null)
         {
