@@ -18,8 +18,8 @@ internal partial struct DashPainter
         CellStyle5 style = axis.GetLabelStyle();
         DataSeries series = model.GetSeriesCollection().GetSeries(0);
         DataPoint3 point = series.GetDataPoints().GetPoint(0);
-        string numberFormat = point.GetNumberFormat();
-        bool isDate = point.IsDate();
+        string numberFormat = point != null ? point.GetNumberFormat() : "";
+        bool isDate = point != null && point.IsDate();
         bool useSourceFormat = false;
         if (style.IsSourceLinked() && point != null)
         {
