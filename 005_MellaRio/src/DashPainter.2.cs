@@ -74,8 +74,8 @@ internal partial struct DashPainter {
 		ElementKind2 drawing = series.GetKind();
 		CellStyle5 extra = axis.GetLabelStyle();
 		DataPoint3 timingCategoryAxis = series.GetDataPoints().GetPoint(0);
-		string fill = timingCategoryAxis.GetNumberFormat();
-		bool label = timingCategoryAxis.IsDate1904();
+		string fill = timingCategoryAxis != null ? timingCategoryAxis.GetNumberFormat() : "";
+		bool label = timingCategoryAxis != null && timingCategoryAxis.IsDate1904();
 		bool third = false;
 		if (extra.IsSourceLinked() && timingCategoryAxis != null)
 			third = true;
