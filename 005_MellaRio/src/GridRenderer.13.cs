@@ -19,8 +19,8 @@ internal partial struct GridRenderer
         TextStyle2 style = axis.__ne7f6c011776e8db7cd330b54();
         DataSeries2 series = area.akaz().oml(0);
         DataPoint2 point = series.afvs().hgz(0);
-        string numberFormat = point.__n4523540f1504cd17100c4835();
-        bool sourceLinked = point.__n4ec9599fc203d176a301536c();
+        string numberFormat = point != null ? point.__n4523540f1504cd17100c4835() : "";
+        bool sourceLinked = point != null && point.__n4ec9599fc203d176a301536c();
         bool useSeriesFormat = false;
         if (style.__n4e07408562bedb8b60ce05c1() && point != null)
         {
