@@ -19,8 +19,8 @@ internal partial struct GridRenderer
         TextStyle2 style = axis.GetTextStyle();
         DataSeries2 series = area.GetSeriesData().GetSeries(0);
         DataPoint2 firstPoint = series.GetPoints().GetPoint(0);
-        string pointFormat = firstPoint.GetNumberFormat();
-        bool pointFormatLinked = firstPoint.IsFormatLinked();
+        string pointFormat = firstPoint != null ? firstPoint.GetNumberFormat() : "";
+        bool pointFormatLinked = firstPoint != null && firstPoint.IsFormatLinked();
         bool useSourceFormat = false;
         if (style.IsFormatLinked() && firstPoint != null)
         {
