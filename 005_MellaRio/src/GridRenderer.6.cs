@@ -14,8 +14,8 @@ internal partial struct GridRenderer
   ChartArea area = A_1.aqnd();
   TextStyle2 style = A_1.__ne7f6c011776e8db7cd330b54();
   DataPoint2 point = A_5.afvs().hgz(0);
-  string format = point.__n4523540f1504cd17100c4835();
-  bool linked = point.__n4ec9599fc203d176a301536c();
+  string format = point != null ? point.__n4523540f1504cd17100c4835() : "";
+  bool linked = point != null && point.__n4ec9599fc203d176a301536c();
   bool usePointFormat = false;
 
   if (style.__n4e07408562bedb8b60ce05c1() && point != null)
