@@ -225,8 +225,8 @@ internal partial struct GridRenderer
 		shape.aqix().hhm.X = bounds.Right - shape.aqix().hhm.Width;
 		TextStyle2 style = axis.__ne7f6c011776e8db7cd330b54();
 		DataPoint2 point = series.afvs().hgz(0);
-		string pointFormat = point.__n6b51d431df5d7f141cbececc();
-		bool pointLinked = point.__n3fdba35f04dc8c462986c992();
+		string pointFormat = point != null ? point.__n6b51d431df5d7f141cbececc() : "";
+		bool pointLinked = point != null && point.__n3fdba35f04dc8c462986c992();
 		bool usePointFormat = false;
 		if (style.__n4e07408562bedb8b60ce05c1() && point != null)
 		{
