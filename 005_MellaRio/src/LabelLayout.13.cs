@@ -25,8 +25,8 @@ internal partial struct LabelLayout
 		LabelStyle labelStyle = canvas.arun();
 		Series2 chartAxis = plotArea.aleg().ovs(0);
 		DataPoint2 dataSeries = chartAxis.agwr().hiz(0);
-		string numberFormat = dataSeries.__n4523540f1504cd17100c4835();
-		bool hasDataPointFormatting = dataSeries.__n4ec9599fc203d176a301536c();
+		string numberFormat = dataSeries != null ? dataSeries.__n4523540f1504cd17100c4835() : "";
+		bool hasDataPointFormatting = dataSeries != null && dataSeries.__n4ec9599fc203d176a301536c();
 		bool useSourceFormat = false;
 		if (labelStyle.__n4e07408562bedb8b60ce05c1() && dataSeries != null)
 		{
