@@ -26,8 +26,8 @@ internal partial struct LabelLayout
         TextStyle axisTx = A_1.oet();
         ChartSeries2 aCategories = iWorkbook.afnh().aqbq(0);
         DataPoint aText = aCategories.mbw().obx(0);
-        string format = aText.__n4523540f1504cd17100c4835();
-        bool isDateTime = aText.__n4ec9599fc203d176a301536c();
+        string format = aText != null ? aText.__n4523540f1504cd17100c4835() : "";
+        bool isDateTime = aText != null && aText.__n4ec9599fc203d176a301536c();
         bool useSourceFormat = false;
         if (axisTx.__n4e07408562bedb8b60ce05c1() && aText != null)
         {
