@@ -19,8 +19,8 @@ internal partial struct LabelLayout
         TextStyle font = A_1.oet();
         ChartSeries2 cat3 = sheet8.afnh().aqbq(0);
         DataPoint axisTitle = cat3.mbw().obx(0);
-        string txt = axisTitle.__n4523540f1504cd17100c4835();
-        bool isLinked = axisTitle.__n4ec9599fc203d176a301536c();
+        string txt = axisTitle != null ? axisTitle.__n4523540f1504cd17100c4835() : "";
+        bool isLinked = axisTitle != null && axisTitle.__n4ec9599fc203d176a301536c();
         bool isWch = false;
         if (font.__n4e07408562bedb8b60ce05c1() && axisTitle != null)
         {
