@@ -20,8 +20,8 @@ internal partial struct LabelLayout
         LabelStyle style = canvas.arun();
         Series2 series = plotArea.aleg().ovs(0);
         DataPoint2 point = series.agwr().hiz(0);
-        string numberFormat = point.__n4523540f1504cd17100c4835();
-        bool linkedFormat = point.__n4ec9599fc203d176a301536c();
+        string numberFormat = point != null ? point.__n4523540f1504cd17100c4835() : "";
+        bool linkedFormat = point != null && point.__n4ec9599fc203d176a301536c();
         bool useSourceFormat = style.__n4e07408562bedb8b60ce05c1() && point != null;
 
         float top = corners[0].Y + canvas.arut();
