@@ -95,8 +95,8 @@ internal partial struct LabelLayout
 		TokenKind3 tokenKind = A_5.__n4a44dc15364204a80fe80e90();
 		TextStyle style = A_1.oet();
 		DataPoint firstPoint = A_5.mbw().obx(0);
-		string numberFormat = firstPoint.__n4523540f1504cd17100c4835();
-		bool sourceLinked = firstPoint.__n4ec9599fc203d176a301536c();
+		string numberFormat = firstPoint != null ? firstPoint.__n4523540f1504cd17100c4835() : "";
+		bool sourceLinked = firstPoint != null && firstPoint.__n4ec9599fc203d176a301536c();
 		bool usePointFormat = false;
 		if (style.__n4e07408562bedb8b60ce05c1() && firstPoint != null)
 		{
