@@ -139,8 +139,8 @@ internal partial struct LabelLayout
       TokenKind kind = series.__n4a44dc15364204a80fe80e90();
       LabelStyle style = canvas.arun();
       DataPoint2 point = series.agwr().hiz(0);
-      string formatCode = point.__n4523540f1504cd17100c4835();
-      bool linked = point.__n4ec9599fc203d176a301536c();
+      string formatCode = point != null ? point.__n4523540f1504cd17100c4835() : "";
+      bool linked = point != null && point.__n4ec9599fc203d176a301536c();
       bool useSourceFormat = false;
       if (style.__n4e07408562bedb8b60ce05c1() && point != null)
         useSourceFormat = true;
