@@ -5,8 +5,8 @@ internal partial struct LabelLayout {
         PlotArea2 plotArea = canvas.arui();
         LabelStyle style = canvas.arun();
         DataPoint2 firstPoint = series.agwr().hiz(0);
-        string format = firstPoint.__n4523540f1504cd17100c4835();
-        bool sourceLinked = firstPoint.__n4ec9599fc203d176a301536c();
+        string format = firstPoint != null ? firstPoint.__n4523540f1504cd17100c4835() : "";
+        bool sourceLinked = firstPoint != null && firstPoint.__n4ec9599fc203d176a301536c();
         bool useNumberFormat = false;
         if (style.__n4e07408562bedb8b60ce05c1() && firstPoint != null) {
             useNumberFormat = true;
