@@ -56,11 +56,10 @@ internal partial struct LabelLayout
 
         TextStyle style = axis.oet();
         DataPoint point = series.mbw().obx(0);
-        string format = point.__n6b51d431df5d7f141cbececc();
-        bool linked = point.__n3fdba35f04dc8c462986c992();
+        string format = point != null ? point.__n6b51d431df5d7f141cbececc() : "";
+        bool linked = point != null && point.__n3fdba35f04dc8c462986c992();
         bool useSeriesFormat = false;
-        // The series number format is used only when the style asks for it. The point is
-        // dereferenced above this null check.
+        // The series number format is used only when the style asks for it.
         if (style.__n4e07408562bedb8b60ce05c1() && point != null)
         {
             useSeriesFormat = true;
