@@ -274,8 +274,8 @@ internal partial struct LabelLayout
         unitLabel.GetFrame().Bounds.X = plotRect.Right - unitLabel.GetFrame().Bounds.Width;
         LabelStyle style = canvas.GetLabelStyle();
         DataPoint2 firstPoint = series.GetDataPoints().GetAt(0);
-        string pointFormat = firstPoint.GetNumberFormat();
-        bool sourceLinked = firstPoint.IsSourceLinked();
+        string pointFormat = firstPoint != null ? firstPoint.GetNumberFormat() : "";
+        bool sourceLinked = firstPoint != null && firstPoint.IsSourceLinked();
         bool usePointFormat = false;
         if (style.IsLinkedToSource() && firstPoint != null)
         {
