@@ -18,8 +18,8 @@ internal partial struct LabelLayout2
 		TextStyle textStyle = axis.GetTextStyle();
 		DataSeries series = chart.GetSeries().GetItem(0);
 		DataPoint3 point = series.GetPoints().GetItem(0);
-		string numberFormat = point.GetNumberFormat();
-		bool sourceLinked = point.IsSourceLinked();
+		string numberFormat = point != null ? point.GetNumberFormat() : "";
+		bool sourceLinked = point != null && point.IsSourceLinked();
 		bool usePointFormat = false;
 		if (textStyle.IsLinkedToSource() && point != null)
 		{
