@@ -20,8 +20,8 @@ internal partial struct LabelLayout2
         TextStyle loc_labelStyle = axis.GetTickLabelStyle();
         DataSeries loc_series = loc_chart.GetSeriesData().GetSeries(0);
         DataPoint3 loc_point = loc_series.GetPoints().GetPoint(0);
-        string loc_pointFormat = loc_point.GetNumberFormat();
-        bool loc_pointSourceLinked = loc_point.IsSourceLinked();
+        string loc_pointFormat = loc_point != null ? loc_point.GetNumberFormat() : "";
+        bool loc_pointSourceLinked = loc_point != null && loc_point.IsSourceLinked();
         bool loc_usePointFormat = false;
         if (loc_labelStyle.IsSourceLinked() && loc_point != null)
         {
