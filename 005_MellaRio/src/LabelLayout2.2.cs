@@ -99,8 +99,8 @@ internal partial struct LabelLayout2
         TokenKind kind = series.Kind();
         LabelStyle labelStyle = scale.TickLabels();
         DataPoint2 firstPoint = series.Points().Get(0);
-        string numberFormat = firstPoint.NumberFormat();
-        bool formatLinked = firstPoint.IsFormatLinked();
+        string numberFormat = firstPoint != null ? firstPoint.NumberFormat() : "";
+        bool formatLinked = firstPoint != null && firstPoint.IsFormatLinked();
         bool useSourceFormat = false;
         if (labelStyle.IsSourceLinked() && firstPoint != null)
         {
