@@ -221,8 +221,8 @@ internal partial struct LabelLayout2
         TokenKind valueKind = series.GetValueKind();
         TextStyle style = range.GetTextStyle();
         DataPoint3 firstPoint = series.GetDataPoints().GetItem(0);
-        string numberFormat = firstPoint.GetNumberFormat();
-        bool formatLinked = firstPoint.IsLinkedToSource();
+        string numberFormat = firstPoint != null ? firstPoint.GetNumberFormat() : "";
+        bool formatLinked = firstPoint != null && firstPoint.IsLinkedToSource();
         bool usePointFormat = false;
         if (style.IsLinkedToSource() && firstPoint != null)
         {
