@@ -13,8 +13,8 @@ internal partial struct LabelLayout2
         ChartModel chart = axis.GetChart();
         LabelStyle labelStyle = axis.GetLabelStyle();
         DataPoint2 firstPoint = series.Points().GetAt(0);
-        string numberFormat = firstPoint.NumberFormat();
-        bool isDate1904 = firstPoint.IsDate1904();
+        string numberFormat = firstPoint != null ? firstPoint.NumberFormat() : "";
+        bool isDate1904 = firstPoint != null && firstPoint.IsDate1904();
         bool useSourceFormat = false;
         if (labelStyle.IsLinkedToSource() && firstPoint != null)
             useSourceFormat = true;
