@@ -261,8 +261,8 @@ internal partial struct LabelLayout2
       LabelStyle style = axis.arvi();
       // Only the first point of the series supplies the number format and linked flag.
       DataPoint2 point = series.agxm().hju(0);
-      string numberFormat = point.__n6b51d431df5d7f141cbececc();
-      bool linkedFormat = point.__n3fdba35f04dc8c462986c992();
+      string numberFormat = point != null ? point.__n6b51d431df5d7f141cbececc() : "";
+      bool linkedFormat = point != null && point.__n3fdba35f04dc8c462986c992();
       bool usePointFormat = false;
       if (style.__n4e07408562bedb8b60ce05c1() && point != null)
       {
