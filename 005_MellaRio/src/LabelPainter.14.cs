@@ -22,8 +22,8 @@ internal partial struct LabelPainter
         ChartLabelStyle style = canvas.LabelStyle();
         ChartSeries series = plotArea.GetSeries().Get(0);
         CellItem cell = series.GetCells().Get(0);
-        string format = cell.NumberFormat();
-        bool sourceLinked = cell.IsSourceLinked();
+        string format = cell != null ? cell.NumberFormat() : "";
+        bool sourceLinked = cell != null && cell.IsSourceLinked();
         bool useSourceFormat = false;
         if (style.LinkedToSource() && cell != null)
             useSourceFormat = true;
