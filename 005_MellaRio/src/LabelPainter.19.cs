@@ -18,8 +18,8 @@ internal partial struct LabelPainter
         ChartLabelStyle style = canvas.__ne7f6c011776e8db7cd330b54();
         ChartSeries series = plotArea.akab().olo(0);
         CellItem firstItem = series.afut().hgd(0);
-        string numberFormat = firstItem.__n4523540f1504cd17100c4835();
-        bool linkedToSource = firstItem.__n4ec9599fc203d176a301536c();
+        string numberFormat = firstItem != null ? firstItem.__n4523540f1504cd17100c4835() : "";
+        bool linkedToSource = firstItem != null && firstItem.__n4ec9599fc203d176a301536c();
         bool useItemFormat = false;
         if (style.__n4e07408562bedb8b60ce05c1() && firstItem != null)
         {
