@@ -142,8 +142,8 @@ internal partial struct LabelPainter
 		AxisInfo axisInfo = A_5.afvf();
 		ChartLabelStyle labelStyle = A_1.__ne7f6c011776e8db7cd330b54();
 		CellItem cellItem = A_5.afut().hgd(0);
-		string format = cellItem.__n4523540f1504cd17100c4835();
-		bool flag = cellItem.__n4ec9599fc203d176a301536c();
+		string format = cellItem != null ? cellItem.__n4523540f1504cd17100c4835() : "";
+		bool flag = cellItem != null && cellItem.__n4ec9599fc203d176a301536c();
 		bool useCellFormat = false;
 		if (labelStyle.__n4e07408562bedb8b60ce05c1() && cellItem != null)
 		{
