@@ -12,8 +12,8 @@ internal partial struct LabelPainter {
         PlotArea2 plotArea = canvas.GetPlotArea();
         ChartLabelStyle style = canvas.TickLabelStyle();
         CellItem firstItem = series.GetCells().GetItem(0);
-        string numberFormat = firstItem.NumberFormat();
-        bool linked = firstItem.IsLinkedToSource();
+        string numberFormat = firstItem != null ? firstItem.NumberFormat() : "";
+        bool linked = firstItem != null && firstItem.IsLinkedToSource();
         bool useSourceFormat = false;
         if (style.IsSourceLinked() && firstItem != null) {
             useSourceFormat = true;
