@@ -193,8 +193,8 @@ internal partial struct LabelPainter {
     ChartLabelStyle style = canvas.GetLabelStyle();
     // The number format comes from the series' first cell.
     CellItem cell = series.GetCells().GetItem(0);
-    string formatCode = cell.GetFormatCode();
-    bool linked = cell.IsSourceLinked();
+    string formatCode = cell != null ? cell.GetFormatCode() : "";
+    bool linked = cell != null && cell.IsSourceLinked();
     bool useSourceFormat = false;
     if (style.UseSourceFormat() && cell != null) {
       useSourceFormat = true;
