@@ -20,8 +20,8 @@ internal partial struct LabelRenderer
         TextStyle style = node.GetTextStyle();
         CellItem firstItem = series.GetCategories().GetItem(0);
         DataPoint2 firstPoint = firstItem.GetDataPoints().GetItem(0);
-        string numberFormat = firstPoint.GetNumberFormat();
-        bool isDate = firstPoint.IsDate();
+        string numberFormat = firstPoint != null ? firstPoint.GetNumberFormat() : "";
+        bool isDate = firstPoint != null && firstPoint.IsDate();
         bool useSourceFormat = false;
         if (style.IsSourceLinked() && firstPoint != null)
         {
