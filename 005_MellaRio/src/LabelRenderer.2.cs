@@ -95,8 +95,8 @@ internal partial struct LabelRenderer
 		CellKind4 kind = cell.GetKind();
 		TextStyle style = node.GetTextStyle();
 		DataPoint2 point = cell.GetPoints().GetItem(0);
-		string numberFormat = point.GetNumberFormat();
-		bool formatFlag = point.IsFormatLocal();
+		string numberFormat = point != null ? point.GetNumberFormat() : "";
+		bool formatFlag = point != null && point.IsFormatLocal();
 		bool useSourceFormat = false;
 		if (style.IsSourceLinked() && point != null)
 		{
