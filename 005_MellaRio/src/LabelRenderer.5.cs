@@ -216,8 +216,8 @@ internal partial struct LabelRenderer
         CellKind4 kind = cell.mnp();
         TextStyle style = node.__ne7f6c011776e8db7cd330b54();
         DataPoint2 point = cell.mnd().oni(0);
-        string numberFormat = point.__n4523540f1504cd17100c4835();
-        bool sourceLinked = point.__n4ec9599fc203d176a301536c();
+        string numberFormat = point != null ? point.__n4523540f1504cd17100c4835() : "";
+        bool sourceLinked = point != null && point.__n4ec9599fc203d176a301536c();
         bool useCellFormat = false;
         if (style.__n4e07408562bedb8b60ce05c1() && point != null)
         {
