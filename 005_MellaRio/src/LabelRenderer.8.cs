@@ -40,8 +40,8 @@ internal partial struct LabelRenderer {
         labelBox.GetShape().Bounds.X = bounds.Right - labelBox.GetShape().Bounds.Width;
         TextStyle style = axis.GetTextStyle();
         DataPoint2 firstPoint = cell.GetDataPoints().GetItem(0);
-        string sourceFormat = firstPoint.GetNumberFormat();
-        bool sourceLinked = firstPoint.IsSourceLinked();
+        string sourceFormat = firstPoint != null ? firstPoint.GetNumberFormat() : "";
+        bool sourceLinked = firstPoint != null && firstPoint.IsSourceLinked();
         bool useSourceFormat = false;
         if (style.IsLinkedToSource() && firstPoint != null) {
             useSourceFormat = true;
