@@ -197,8 +197,8 @@ internal partial class LayoutCalculator
 			TokenKind3 tokenKind = series.__n4a44dc15364204a80fe80e90();
 			TextStyle textStyle = axis.oet();
 			DataPoint dataPoint = series.mbw().obx(0);
-			string value = dataPoint.__n4523540f1504cd17100c4835();
-			bool value2 = dataPoint.__n4ec9599fc203d176a301536c();
+			string value = dataPoint != null ? dataPoint.__n4523540f1504cd17100c4835() : "";
+			bool value2 = dataPoint != null && dataPoint.__n4ec9599fc203d176a301536c();
 			bool flag = false;
 			if (textStyle.__n4e07408562bedb8b60ce05c1() && dataPoint != null)
 			{
