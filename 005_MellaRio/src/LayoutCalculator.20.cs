@@ -230,8 +230,8 @@ internal partial class LayoutCalculator
 		}
 		TextStyle textStyle = scale.oet();
 		DataPoint dataPoint = series.mbw().obx(0);
-		string formatCode = dataPoint.__n4523540f1504cd17100c4835();
-		bool sourceLinked = dataPoint.__n4ec9599fc203d176a301536c();
+		string formatCode = dataPoint != null ? dataPoint.__n4523540f1504cd17100c4835() : "";
+		bool sourceLinked = dataPoint != null && dataPoint.__n4ec9599fc203d176a301536c();
 		bool useFormat = false;
 		if (textStyle.__n4e07408562bedb8b60ce05c1() && dataPoint != null)
 		{
