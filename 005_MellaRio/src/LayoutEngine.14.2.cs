@@ -209,8 +209,8 @@ internal partial struct LayoutEngine
 		LayoutContext context = series.GetContext();
 		CellFont font = series.GetFont();
 		ChartSeries chartSeries = record.GetSeries().GetItem(0);
-		string numberFormat = chartSeries.GetNumberFormat();
-		bool linkedToSource = chartSeries.IsLinkedToSource();
+		string numberFormat = chartSeries != null ? chartSeries.GetNumberFormat() : "";
+		bool linkedToSource = chartSeries != null && chartSeries.IsLinkedToSource();
 		bool useNumberFormat = false;
 		if (font.HasNumberFormat() && chartSeries != null)
 		{
