@@ -131,8 +131,8 @@ internal partial struct LayoutEngine
         LayoutContext scaling = series.GetLayoutContext();
         CellFont font = series.GetFont();
         ChartSeries layoutTarget = record.GetSeriesList().GetItem(0);
-        string format = layoutTarget.GetFormatCode();
-        bool sourceLinked = layoutTarget.IsSourceLinked();
+        string format = layoutTarget != null ? layoutTarget.GetFormatCode() : "";
+        bool sourceLinked = layoutTarget != null && layoutTarget.IsSourceLinked();
         bool useNumberFormat = false;
         if (font.UsesSourceFormat() && layoutTarget != null)
         {
