@@ -216,8 +216,8 @@ internal partial struct LayoutEngine
 		PlotArea2 plotArea = canvas.GetPlotArea();
 		LabelStyle labelStyle = canvas.GetLabelStyle();
 		DataPoint2 dataPoint = series.GetDataPoints().GetItem(0);
-		string numberFormat = dataPoint.GetNumberFormat();
-		bool sourceLinked = dataPoint.IsSourceLinked();
+		string numberFormat = dataPoint != null ? dataPoint.GetNumberFormat() : "";
+		bool sourceLinked = dataPoint != null && dataPoint.IsSourceLinked();
 		bool useNumberFormat = false;
 		if (labelStyle.HasNumberFormat() && dataPoint != null)
 		{
