@@ -216,8 +216,8 @@ internal partial struct LayoutEngine
     LayoutContext layout = series.aovx();
     CellFont font = series.__ne7f6c011776e8db7cd330b54();
     ChartSeries chartSeries = record.aeft().fwu(0);
-    string format = chartSeries.__n4523540f1504cd17100c4835();
-    bool linked = chartSeries.__n4ec9599fc203d176a301536c();
+    string format = chartSeries != null ? chartSeries.__n4523540f1504cd17100c4835() : "";
+    bool linked = chartSeries != null && chartSeries.__n4ec9599fc203d176a301536c();
     bool useFormat = false;
     if (font.__n4e07408562bedb8b60ce05c1() && chartSeries != null)
       useFormat = true;
