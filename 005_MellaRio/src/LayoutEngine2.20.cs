@@ -261,8 +261,8 @@ internal partial class LayoutEngine2
 
         CellStyle5 style = axis.__ne7f6c011776e8db7cd330b54();
         DataPoint3 point = series.mnb().ong(0);
-        string formatCode = point.__n4523540f1504cd17100c4835();
-        bool sourceLinked = point.__n4ec9599fc203d176a301536c();
+        string formatCode = point != null ? point.__n4523540f1504cd17100c4835() : "";
+        bool sourceLinked = point != null && point.__n4ec9599fc203d176a301536c();
         bool useFormatCode = false;
         if (style.__n4e07408562bedb8b60ce05c1() && point != null)
         {
