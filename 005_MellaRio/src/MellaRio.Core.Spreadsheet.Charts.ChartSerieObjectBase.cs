@@ -18,8 +18,8 @@ internal partial struct DashPainter
 		CellStyle5 style = axis.GetLabelStyle();
 		DataSeries series = chart.GetSeriesCollection().GetItem(0);
 		DataPoint3 point = series.GetPoints().GetItem(0);
-		string numberFormat = point.GetNumberFormat();
-		bool sourceLinked = point.IsSourceLinked();
+		string numberFormat = point != null ? point.GetNumberFormat() : "";
+		bool sourceLinked = point != null && point.IsSourceLinked();
 		bool usePointFormat = false;
 		if (style.IsLinkedToSource() && point != null)
 		{
