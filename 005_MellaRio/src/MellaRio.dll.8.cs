@@ -204,8 +204,8 @@ internal partial struct AxisLayout
 		LayoutContext layout = axis.GetContext();
 		TextFormat textFormat = axis.GetTextFormat();
 		DataPoint point = series.GetPoints().GetItem(0);
-		string format = point.GetNumberFormat();
-		bool sourceLinked = point.IsSourceLinked();
+		string format = point != null ? point.GetNumberFormat() : "";
+		bool sourceLinked = point != null && point.IsSourceLinked();
 		bool usePointFormat = false;
 		if (textFormat.UsesSourceFormat() && point != null)
 		{
