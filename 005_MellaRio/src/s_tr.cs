@@ -143,8 +143,8 @@ internal partial struct sprᵣ
         DataSeriesSource _Workbook = axis.tsh();
         sprⱸ _SpreadsheetPart = axis.ᜆ();
         DataPoint format = chartData.ᜏ().ᜁ(0);
-        string formatStr = format.ᜆ();
-        bool Is1904DateSystem = format.__n01485efd6a05ab365aec7ee8();
+        string formatStr = format != null ? format.ᜆ() : "";
+        bool Is1904DateSystem = format != null && format.__n01485efd6a05ab365aec7ee8();
         bool useNumberFormat = false;
         if (_SpreadsheetPart.ᜆ() && format != null)
         {
