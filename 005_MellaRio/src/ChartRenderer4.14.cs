@@ -36,8 +36,8 @@ internal partial struct ChartRenderer4
         axisCrossesFormat = axis.pah();
         chart = sheets.ahcs().aryl(0);
         plotarea = chart.mvy().oxl(0);
-        customFormat = plotarea.__n4523540f1504cd17100c4835();
-        linkedNumFormat = plotarea.__n4ec9599fc203d176a301536c();
+        customFormat = plotarea != null ? plotarea.__n4523540f1504cd17100c4835() : "";
+        linkedNumFormat = plotarea != null && plotarea.__n4ec9599fc203d176a301536c();
         useNumberFormat = axisCrossesFormat.__n4e07408562bedb8b60ce05c1() && plotarea != null;
 
         if (axisStartPoint.X > sheets.ahcy().hmu())
