@@ -49,8 +49,8 @@ internal partial struct LabelLayout2
         labelStyle = scale.arvi();
         series = chart.alfb().own(0);
         firstPoint = series.agxm().hju(0);
-        numberFormat = firstPoint.__n4523540f1504cd17100c4835();
-        sourceLinked = firstPoint.__n4ec9599fc203d176a301536c();
+        numberFormat = firstPoint != null ? firstPoint.__n4523540f1504cd17100c4835() : "";
+        sourceLinked = firstPoint != null && firstPoint.__n4ec9599fc203d176a301536c();
         useSourceFormat = false;
         if (labelStyle.__n4e07408562bedb8b60ce05c1() && (firstPoint != null))
         {
