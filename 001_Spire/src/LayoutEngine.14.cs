@@ -14,8 +14,8 @@ internal partial struct LayoutEngine
         var textFormat = axis.__ne7f6c011776e8db7cd330b54();
         var firstSeries = chartData.msc().rdu(0);
         var firstPoint = firstSeries.Values2().hvu(0);
-        var numberFormat = firstPoint.__ne629fa6598d732768f7c726b();
-        var sourceLinked = firstPoint.__nb17ef6d19c7a5b1ee83b907c();
+        var numberFormat = firstPoint != null ? firstPoint.__ne629fa6598d732768f7c726b() : "";
+        var sourceLinked = firstPoint != null && firstPoint.__nb17ef6d19c7a5b1ee83b907c();
         var useSeriesFormat = false;
         if (textFormat.__n4e07408562bedb8b60ce05c1() && firstPoint != null)
             useSeriesFormat = true;
