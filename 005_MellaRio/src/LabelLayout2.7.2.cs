@@ -54,8 +54,8 @@ internal partial struct LabelLayout2
 		TextStyle seriesFormat = range.GetTextStyle();
 		DataPoint3 firstPoint = series.GetDataPoints().GetItem(0);
 
-		string pointFormat = firstPoint.GetNumberFormat();
-		bool pointSourceLinked = firstPoint.IsSourceLinked();
+		string pointFormat = firstPoint != null ? firstPoint.GetNumberFormat() : "";
+		bool pointSourceLinked = firstPoint != null && firstPoint.IsSourceLinked();
 		// Source-linked formatting takes the number format from the first data point, so every
 		// label on the axis shares that one format.
 		bool usePointFormat = seriesFormat.UseSourceFormat() && firstPoint != null;
