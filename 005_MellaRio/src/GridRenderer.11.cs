@@ -185,8 +185,8 @@ internal partial struct GridRenderer
 		DataPoint2 point = series.afvs().hgz(0);
 		ElementKind2 kind = series.afwe();
 		TextStyle2 style = range.__ne7f6c011776e8db7cd330b54();
-		string numberFormat = point.__n4523540f1504cd17100c4835();
-		bool linkedFormat = point.__n4ec9599fc203d176a301536c();
+		string numberFormat = point != null ? point.__n4523540f1504cd17100c4835() : "";
+		bool linkedFormat = point != null && point.__n4ec9599fc203d176a301536c();
 		bool useSeriesFormat = false;
 		if (style.__n4e07408562bedb8b60ce05c1() && point != null)
 		{
