@@ -149,8 +149,8 @@ internal partial struct LabelLayout2 {
 			DataPoint3 point = series.GetPoints().GetItem(0);
 			TokenKind kind = series.GetKind();
 			TextStyle style = range.GetStyle();
-			string numberFormat = point.GetNumberFormat();
-			bool formatFlag = point.GetFormatFlag();
+			string numberFormat = point != null ? point.GetNumberFormat() : "";
+			bool formatFlag = point != null && point.GetFormatFlag();
 			bool useSourceFormat = false;
 			if (style.IsLinkedToSource() && point != null) {
 				useSourceFormat = true;
