@@ -174,8 +174,8 @@ internal partial struct GridRenderer
         DataPoint2 firstPoint = series.Points().Get(0);
         ElementKind2 kind = series.Kind();
         TextStyle2 textStyle = axis.GetTextStyle();
-        string numberFormat = firstPoint.NumberFormat();
-        bool sourceLinked = firstPoint.IsSourceLinked();
+        string numberFormat = firstPoint != null ? firstPoint.NumberFormat() : "";
+        bool sourceLinked = firstPoint != null && firstPoint.IsSourceLinked();
         bool useSourceFormat = false;
         if (textStyle.LinkedToSource() && firstPoint != null)
         {
