@@ -140,8 +140,8 @@ internal partial struct DashPainter
         DataPoint3 point = series.mnb().ong(0);
         ElementKind2 kind = series.mnn();
         CellStyle5 style = axis.__ne7f6c011776e8db7cd330b54();
-        string numberFormat = point.__n4523540f1504cd17100c4835();
-        bool sourceLinked = point.__n4ec9599fc203d176a301536c();
+        string numberFormat = point != null ? point.__n4523540f1504cd17100c4835() : "";
+        bool sourceLinked = point != null && point.__n4ec9599fc203d176a301536c();
         bool usePointFormat = false;
         if (style.__n4e07408562bedb8b60ce05c1() && point != null)
             usePointFormat = true;
