@@ -184,8 +184,8 @@ internal partial struct LabelLayout
         DataPoint2 point = series.GetPoints().GetAt(0);
         TokenKind kind = series.GetTokenKind();
         LabelStyle style = canvas.GetLabelStyle();
-        string numberFormat = point.GetNumberFormat();
-        bool sourceLinked = point.IsSourceLinked();
+        string numberFormat = point != null ? point.GetNumberFormat() : "";
+        bool sourceLinked = point != null && point.IsSourceLinked();
         bool usePointFormat = false;
         if (style.IsShown() && point != null)
         {
