@@ -194,8 +194,8 @@ internal partial struct LabelLayout
 		DataPoint dataPoint = A_2.mbw().obx(0);
 		TokenKind3 tokenKind = A_2.__n4a44dc15364204a80fe80e90();
 		TextStyle textStyle = A_1.oet();
-		string format = dataPoint.__n4523540f1504cd17100c4835();
-		bool flag = dataPoint.__n4ec9599fc203d176a301536c();
+		string format = dataPoint != null ? dataPoint.__n4523540f1504cd17100c4835() : "";
+		bool flag = dataPoint != null && dataPoint.__n4ec9599fc203d176a301536c();
 		bool useAxisFormat = false;
 		if (textStyle.__n4e07408562bedb8b60ce05c1() && dataPoint != null)
 		{
