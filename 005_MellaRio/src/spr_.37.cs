@@ -267,8 +267,8 @@ internal partial struct sprᵣ
 		sprⱸ axis = layout.ᜆ();
 		DataPoint series = chartData.ᜏ().ᜁ(0);
 
-		String strNumberFormat = series.ᜆ();
-		Boolean blnIsPercent = series.__n01485efd6a05ab365aec7ee8();
+		String strNumberFormat = series != null ? series.ᜆ() : "";
+		Boolean blnIsPercent = series != null && series.__n01485efd6a05ab365aec7ee8();
 		Boolean blnLinkedFormat = false;
 
 		if (axis.ᜆ() && series != null)
