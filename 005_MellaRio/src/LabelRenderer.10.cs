@@ -203,8 +203,8 @@ internal partial struct LabelRenderer
 		DataPoint2 point = item.mnd().oni(0);
 		CellKind4 kind = item.mnp();
 		TextStyle style = node.__ne7f6c011776e8db7cd330b54();
-		string format = point.__n4523540f1504cd17100c4835();
-		bool linked = point.__n4ec9599fc203d176a301536c();
+		string format = point != null ? point.__n4523540f1504cd17100c4835() : "";
+		bool linked = point != null && point.__n4ec9599fc203d176a301536c();
 		bool useSourceFormat = false;
 		if (style.__n4e07408562bedb8b60ce05c1() && point != null)
 		{
