@@ -24,8 +24,8 @@ internal partial struct LabelLayout2
         DataPoint2 firstPoint = series.GetDataPoints().GetAt(0);
         TokenKind chartType = series.GetChartType();
         LabelStyle labelStyle = axis.GetLabelStyle();
-        string pointFormat = firstPoint.GetNumberFormat();
-        bool pointFormatFlag = firstPoint.UsesLocalFormat();
+        string pointFormat = firstPoint != null ? firstPoint.GetNumberFormat() : "";
+        bool pointFormatFlag = firstPoint != null && firstPoint.UsesLocalFormat();
         bool usePointFormat = false;
         if (labelStyle.IsSourceLinked() && firstPoint != null)
         {
