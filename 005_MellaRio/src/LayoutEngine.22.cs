@@ -193,8 +193,8 @@ internal partial struct LayoutEngine
         PlotArea2 plotArea = canvas.arui();
         LabelStyle labelStyle = canvas.arun();
         DataPoint2 point = series.agwr().hiz(0);
-        System.String numberFormat = point.__n4523540f1504cd17100c4835();
-        System.Boolean linkedFormat = point.__n4ec9599fc203d176a301536c();
+        System.String numberFormat = point != null ? point.__n4523540f1504cd17100c4835() : "";
+        System.Boolean linkedFormat = point != null && point.__n4ec9599fc203d176a301536c();
         System.Boolean useFormat = false;
         if (labelStyle.__n4e07408562bedb8b60ce05c1() && point != null)
             useFormat = true;
