@@ -196,8 +196,8 @@ internal partial struct LabelLayout {
     TextStyle style = axis.oet();
     // Labels follow the first data point's number format when the style has the flag at 168 set.
     DataPoint firstPoint = series.mbw().obx(0);
-    System.String numberFormat = firstPoint.__n4523540f1504cd17100c4835();
-    bool linked = firstPoint.__n4ec9599fc203d176a301536c();
+    System.String numberFormat = firstPoint != null ? firstPoint.__n4523540f1504cd17100c4835() : "";
+    bool linked = firstPoint != null && firstPoint.__n4ec9599fc203d176a301536c();
     bool usePointFormat = false;
     if (style.__n4e07408562bedb8b60ce05c1() && firstPoint != null) {
       usePointFormat = true;
