@@ -150,8 +150,8 @@ internal partial struct AxisPainter
         CellStyle cellStyle = format.afib().gzj(0);
         TokenKind3 numberFormat = format.__n4a44dc15364204a80fe80e90();
         LabelStyle labelStyle = axis.apyn();
-        string formatCode = cellStyle.__n4523540f1504cd17100c4835();
-        bool formatFlag = cellStyle.__n4ec9599fc203d176a301536c();
+        string formatCode = cellStyle != null ? cellStyle.__n4523540f1504cd17100c4835() : "";
+        bool formatFlag = cellStyle != null && cellStyle.__n4ec9599fc203d176a301536c();
         bool useCellFormat = labelStyle.__n4e07408562bedb8b60ce05c1() && cellStyle != null;
         int width = 0;
         int height = 0;
