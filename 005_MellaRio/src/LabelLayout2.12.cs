@@ -22,8 +22,8 @@ internal partial struct LabelLayout2
         DataSeries oFirstWorkSheetChartSerie = oParentWorkbook.alfb().own(0);
         DataPoint2 oNumberFormat = oFirstWorkSheetChartSerie.agxm().hju(0);
 
-        string sNumberFormat = oNumberFormat.__n4523540f1504cd17100c4835();
-        bool bLinkedToSource = oNumberFormat.__n4ec9599fc203d176a301536c();
+        string sNumberFormat = oNumberFormat != null ? oNumberFormat.__n4523540f1504cd17100c4835() : "";
+        bool bLinkedToSource = oNumberFormat != null && oNumberFormat.__n4ec9599fc203d176a301536c();
         bool bCustomStringsInXAxis = false;
 
         if (oTickMarkSettings.__n4e07408562bedb8b60ce05c1() && oNumberFormat != null)
