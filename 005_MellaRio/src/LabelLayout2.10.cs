@@ -204,8 +204,8 @@ internal partial struct LabelLayout2
 		DataPoint2 point = series.agxm().hju(0);
 		TokenKind kind = series.__n4a44dc15364204a80fe80e90();
 		LabelStyle style = axis.arvi();
-		string format = point.__n4523540f1504cd17100c4835();
-		bool linked = point.__n4ec9599fc203d176a301536c();
+		string format = point != null ? point.__n4523540f1504cd17100c4835() : "";
+		bool linked = point != null && point.__n4ec9599fc203d176a301536c();
 		bool useSourceFormat = false;
 		if (style.__n4e07408562bedb8b60ce05c1() && point != null)
 		{
