@@ -209,8 +209,8 @@ internal partial struct AxisPainter
       CellStyle style = cellFormat.afib().gzj(0);
       TokenKind3 kind = cellFormat.__n4a44dc15364204a80fe80e90();
       LabelStyle labelStyle = range.apyn();
-      string numberFormat = style.__n4523540f1504cd17100c4835();
-      bool formatFlag = style.__n4ec9599fc203d176a301536c();
+      string numberFormat = style != null ? style.__n4523540f1504cd17100c4835() : "";
+      bool formatFlag = style != null && style.__n4ec9599fc203d176a301536c();
       bool useStyleFormat = false;
       if (labelStyle.__n4e07408562bedb8b60ce05c1() && style != null)
       {
