@@ -197,8 +197,8 @@ internal partial struct LabelPainter
         CellItem firstCell = series.GetCells().GetItem(0);
         AxisInfo chartType = series.GetChartType();
         ChartLabelStyle style = canvas.GetLabelStyle();
-        string numberFormat = firstCell.GetNumberFormat();
-        bool formatLinked = firstCell.IsFormatLinked();
+        string numberFormat = firstCell != null ? firstCell.GetNumberFormat() : "";
+        bool formatLinked = firstCell != null && firstCell.IsFormatLinked();
         bool useCellFormat = false;
         if (style.IsSourceLinked() && firstCell != null)
         {
