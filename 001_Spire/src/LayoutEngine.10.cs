@@ -160,8 +160,8 @@ internal partial struct LayoutEngine
         DataPoint point = series.Values2().GetPoint(0);
         SymbolSet kind = series.TargetKind();
         TextFormat format = range.GetTextFormat();
-        string numberFormat = point.GetNumberFormat();
-        bool sourceLinked = point.IsSourceLinked();
+        string numberFormat = point != null ? point.GetNumberFormat() : "";
+        bool sourceLinked = point != null && point.IsSourceLinked();
         bool usePointFormat = false;
         if (format.IsVisible() && point != null)
         {
