@@ -55,10 +55,10 @@ internal class PresetShapePath : ShapeElement
             if (element.Adjustments.Values.Count > 0)
             {
                 // Adjustment values are fractions scaled by 100000 of the smaller side, e.g. 16667
-                // on a 120x60 box gives 60 * 16667 / 100000 ≈ 10. Both reads require at least two
-                // values once the list is non-empty.
+                // on a 120x60 box gives 60 * 16667 / 100000 ≈ 10. A single value leaves the second
+                // size at zero.
                 first = Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(element.Adjustments.Values[0]) / AdjustScale;
-                second = Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(element.Adjustments.Values[1]) / AdjustScale;
+                second = Math.Min(bounds.Width, bounds.Height) * (element.Adjustments.Values.Count > 1 ? Convert.ToSingle(element.Adjustments.Values[1]) : 0f) / AdjustScale;
             }
             else
             {
@@ -103,6 +103,7 @@ internal class PresetShapePath : ShapeElement
                 switch (element.Orientation)
                 {
                     case 1:
+                    case 3:
                         octagon = new[]
                         {
                             new PointF(first + left, top),
@@ -127,19 +128,6 @@ internal class PresetShapePath : ShapeElement
                             new PointF(first + left, bottom),
                             new PointF(left, bottom - first),
                             new PointF(left, second + top)
-                        };
-                        break;
-                    case 3:
-                        octagon = new[]
-                        {
-                            new PointF(second + left, top),
-                            new PointF(right - second, top),
-                            new PointF(right, second + top),
-                            new PointF(right, bottom - first),
-                            new PointF(right - first, bottom),
-                            new PointF(second + left, bottom),
-                            new PointF(left, bottom - second),
-                            new PointF(left, first + top)
                         };
                         break;
                     default:
