@@ -221,5 +221,23 @@ namespace Enterprise.Tests.Part5
 				Assert.Equal(100f, minX + maxX, 3);
 			}
 		}
+
+		// A cut-corner rectangle (PresetShapePath) whose adjustments hold one value cuts only by that
+		// value instead of failing on the missing second one.
+		[Fact]
+		public void A_cut_corner_rectangle_with_one_adjustment_is_built()
+		{
+			ShapeStyle5 shape = new ShapeStyle5();
+			shape.SetBounds(new RectangleF(0, 0, 100, 100));
+			shape.Direction = 1;
+			shape.Adjustments = new ShapeAdjustments5();
+			shape.Adjustments.Values.Add(20000);
+			using (Bitmap bitmap = new Bitmap(10, 10))
+			using (Graphics g = Graphics.FromImage(bitmap))
+			using (var path = new PresetShapePath(new Part5::RenderContext(g), 0, 0, shape).CreatePath(new RectangleF(0, 0, 100, 100)))
+			{
+				Assert.Contains(new PointF(80, 100), path.PathPoints);
+			}
+		}
 	}
 }
