@@ -24,9 +24,7 @@ partial class DateFunctions
                     {
                         return (double)lWeekday;
                     }
-                    // This case returns an int, not a double like the other branches. Callers that
-                    // unbox the result as double need to take that into account.
-                    return 6;
+                    return 6.0;
                 }
             default:
                 // Default numbering gives 1 for Sunday through 7 for Saturday.
@@ -260,9 +258,11 @@ partial class DateFunctions
             }
             return (endDate - startDate);
         }
-        if (lStartTime.Day < 30)
+        bool startFebEnd = lStartTime.Month == 2 && lStartTime.Day == DateTime.DaysInMonth(lStartTime.Year, 2);
+        int startDay = startFebEnd ? 30 : lStartTime.Day;
+        if (startDay < 30)
         {
-            Days = 30 - lStartTime.Day;
+            Days = 30 - startDay;
         }
 
         if (lStartTime.Month != 12)
@@ -272,7 +272,7 @@ partial class DateFunctions
         Days = Days + 360 * (lEndTime.Year - lStartTime.Year - 1);
         Days = Days + 30 * (lEndTime.Month - 1);
 
-        if (lEndTime.Day > 30 && lStartTime.Day >= 30)
+        if ((lEndTime.Day > 30 && startDay >= 30) || (startFebEnd && lEndTime.Month == 2 && lEndTime.Day == DateTime.DaysInMonth(lEndTime.Year, 2)))
         {
             int daysL = 30;
             Days = Days + daysL;
