@@ -248,7 +248,7 @@ internal partial class DateFunctions
 			}
 			num += 360 * (dateTime2.Year - dateTime.Year - 1);
 			num += 30 * (dateTime2.Month - 1);
-			num += ((dateTime2.Day > 30) ? 30 : dateTime2.Day);
+			num += ((dateTime2.Day > 30 && dateTime.Day >= 30) ? 30 : dateTime2.Day);
 		}
 		else if (dateTime2.Month != dateTime.Month)
 		{
