@@ -15,7 +15,7 @@ internal partial class DateFunctions
 			num--;
 			if (num < 0)
 			{
-				return 6;
+				return 6.0;
 			}
 			return (double)num;
 		case 2:
@@ -238,9 +238,11 @@ internal partial class DateFunctions
 		int num = 0;
 		if (dateTime2 != dateTime)
 		{
-			if (dateTime.Day < 30)
+			bool flag = dateTime.Month == 2 && dateTime.Day == DateTime.DaysInMonth(dateTime.Year, 2);
+			int num2 = (flag ? 30 : dateTime.Day);
+			if (num2 < 30)
 			{
-				num = 30 - dateTime.Day;
+				num = 30 - num2;
 			}
 			if (dateTime.Month != 12)
 			{
@@ -248,7 +250,7 @@ internal partial class DateFunctions
 			}
 			num += 360 * (dateTime2.Year - dateTime.Year - 1);
 			num += 30 * (dateTime2.Month - 1);
-			num += ((dateTime2.Day > 30 && dateTime.Day >= 30) ? 30 : dateTime2.Day);
+			num += (((dateTime2.Day > 30 && num2 >= 30) || (flag && dateTime2.Month == 2 && dateTime2.Day == DateTime.DaysInMonth(dateTime2.Year, 2))) ? 30 : dateTime2.Day);
 		}
 		else if (dateTime2.Month != dateTime.Month)
 		{
