@@ -248,7 +248,7 @@ internal class DateCalculations
 		}
 		days += 360 * (endDate.Year - startDate.Year - 1);
 		days += 30 * (endDate.Month - 1);
-		days += endDate.Day > 30 ? 30 : endDate.Day;
+		days += endDate.Day > 30 && startDate.Day >= 30 ? 30 : endDate.Day;
 		return days;
 	}
 
