@@ -27,7 +27,7 @@ internal class DateCalculations
 				{
 					return (double)day;
 				}
-				return 6;
+				return 6d;
 			default:
 				return (double)(day + 1);
 		}
@@ -238,9 +238,11 @@ internal class DateCalculations
 			}
 			return 0d;
 		}
-		if (startDate.Day < 30)
+		bool startFebEnd = startDate.Month == 2 && startDate.Day == DateTime.DaysInMonth(startDate.Year, 2);
+		int startDay = startFebEnd ? 30 : startDate.Day;
+		if (startDay < 30)
 		{
-			days = 30 - startDate.Day;
+			days = 30 - startDay;
 		}
 		if (startDate.Month != 12)
 		{
@@ -248,7 +250,7 @@ internal class DateCalculations
 		}
 		days += 360 * (endDate.Year - startDate.Year - 1);
 		days += 30 * (endDate.Month - 1);
-		days += endDate.Day > 30 && startDate.Day >= 30 ? 30 : endDate.Day;
+		days += (endDate.Day > 30 && startDay >= 30) || (startFebEnd && endDate.Month == 2 && endDate.Day == DateTime.DaysInMonth(endDate.Year, 2)) ? 30 : endDate.Day;
 		return days;
 	}
 
