@@ -220,9 +220,8 @@ internal class ExpiringBlockGroup : DateFormatPart
 							buffer.Length = 0;
 							inText = false;
 						}
-						// An underscore or asterisk always takes the next character with it, so it
-						// is never read as a code; the format is expected not to end right after
-						// it.
+						// An underscore or asterisk takes the next character, if any, with it, so it
+						// is never read as a code.
 						inTemplate = true;
 						buffer.Append(format[start]);
 						start++;
