@@ -859,11 +859,11 @@ internal class DateTextParser : ParserBase {
             result.Assign(ValueKind5.DateTime, DateConverter.ToDateTime(time / 24d, false));
         }
         else if (hour > 23) {
-            DateTime date = new DateTime(year, month, day > -1 ? day : 1, 0, minute > -1 ? minute : 0, second > -1 ? second : 0, millisecond > -1 ? millisecond : 0);
-            result.Assign(ValueKind5.DateTime, date.AddHours(hour));
+            DateTime date = new DateTime(year, month, day > -1 ? day : 1, 0, 0, 0, millisecond > -1 ? millisecond : 0);
+            result.Assign(ValueKind5.DateTime, date.AddHours(hour).AddMinutes(minute > -1 ? minute : 0).AddSeconds(second > -1 ? second : 0));
         }
         else {
-            result.Assign(ValueKind5.DateTime, new DateTime(year, month, day > -1 ? day : 1, hour > -1 ? hour : 0, minute > -1 ? minute : 0, second > -1 ? second : 0, millisecond > -1 ? millisecond : 0));
+            result.Assign(ValueKind5.DateTime, new DateTime(year, month, day > -1 ? day : 1, hour > -1 ? hour : 0, 0, 0, millisecond > -1 ? millisecond : 0).AddMinutes(minute > -1 ? minute : 0).AddSeconds(second > -1 ? second : 0));
         }
 
         result.SetLabel(format.ToString());
