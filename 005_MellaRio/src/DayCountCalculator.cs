@@ -305,8 +305,8 @@ class DayCountCalculator
         if (issue >= settlement)
             return ErrorValue.Number;
 
-        // This value is passed as the frequency argument of FindPreviousCouponDate, which divides
-        // 12 by it again, so the step is 12/(12/frequency) months.
+        // The number of months in one coupon period, used to step back from the first interest
+        // date.
         int monthsPerPeriod = 12 / frequency;
         System.DateTime periodStart;
         // When settlement is on or before the first interest date, the accrual period is the one
