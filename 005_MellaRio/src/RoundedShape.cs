@@ -32,7 +32,7 @@ internal class RoundedShape : ShapePainter2
       // Adjustment values are in hundred-thousandths of the shorter side, so 50000 on a 50-high
       // box gives a radius of 25.
       firstRadius = Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(ShapeData.Adjustments.Values[0]) / 100000f;
-      secondRadius = Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(ShapeData.Adjustments.Values[1]) / 100000f;
+      secondRadius = ShapeData.Adjustments.Values.Count > 1 ? Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(ShapeData.Adjustments.Values[1]) / 100000f : 0f;
     }
 
     // With no positive radius a plain rectangle is drawn and direction is ignored.
