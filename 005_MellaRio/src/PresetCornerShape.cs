@@ -24,7 +24,7 @@ internal class PresetCornerShape : ShapeBase
         else
         {
             firstRadius = size * Convert.ToSingle(Layout2.Segments.Values2[0]) / 100000f;
-            secondRadius = size * Convert.ToSingle(Layout2.Segments.Values2[1]) / 100000f;
+            secondRadius = Layout2.Segments.Values2.Count > 1 ? size * Convert.ToSingle(Layout2.Segments.Values2[1]) / 100000f : 0f;
         }
 
         if (firstRadius <= 0f && secondRadius == 0f)
