@@ -29,9 +29,8 @@ internal class RoundedRectShape : ShapeElement
             // gives half of it: with bounds 200x80, a value of 25000 yields a radius of 80 * 25000
             // / 100000 = 20.
             firstRadius = Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(element.Adjustments.Values[0]) / 100000f;
-            // This reads a second adjustment value whenever the list is non-empty, so the list
-            // must hold at least two entries here.
-            secondRadius = Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(element.Adjustments.Values[1]) / 100000f;
+            // A missing second adjustment value leaves the second radius at zero.
+            secondRadius = element.Adjustments.Values.Count > 1 ? Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(element.Adjustments.Values[1]) / 100000f : 0f;
         }
 
         // A negative first radius with no second radius falls back to a plain rectangle instead of
