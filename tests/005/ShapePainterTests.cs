@@ -193,6 +193,24 @@ namespace Enterprise.Tests.Part5
 			}
 		}
 
+		// A rectangle with rounded sides (RoundedShape) whose adjustments hold one value rounds by that
+		// value alone instead of failing on the missing second one.
+		[Fact]
+		public void A_rounded_side_rectangle_with_one_adjustment_builds_its_path()
+		{
+			using (Bitmap bitmap = new Bitmap(100, 100))
+			using (Graphics g = Graphics.FromImage(bitmap))
+			{
+				ShapeStyle5 shape = new ShapeStyle5();
+				shape.SetBounds(new RectangleF(0, 0, 100, 100));
+				shape.Adjustments = new ShapeAdjustments5();
+				shape.Adjustments.Values.Add(20000);
+				shape.Direction = 1;
+				var path = new RoundedShape(new Part5::RenderContext(g), 0, 0, shape).CreatePath(new RectangleF(0, 0, 100, 100));
+				Assert.True(path.IsVisible(50, 50));
+			}
+		}
+
 		// A badge (BadgeShape, a circle with a cross) placed away from the page origin draws its cross
 		// through the centre of its own box: at left and top 100, size 80, the lines run at 140.
 		[Fact]
