@@ -409,6 +409,7 @@ internal partial class ShapeStyle : IPartHolder
                         // Image.FromStream needs its stream open while the image is in use, so the
                         // stream is closed only after DrawImage.
                         workbook.SaveToImage(stream, ImageFormat.Emf);
+                        stream.Position = 0;
                         Image image = Image.FromStream(stream);
                         // The whole metafile is drawn scaled into the child's model rectangle, not
                         // its paint bounds, so the child's line thickness adds no margin here.
