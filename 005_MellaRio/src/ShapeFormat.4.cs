@@ -363,6 +363,7 @@ internal class ShapeFormat : ShapeElement {
 						workbook.SaveAsImage(
 							s,
 							System.Drawing.Imaging.ImageFormat.Emf);
+						s.Position = 0;
 
 						System.Drawing.Image image =
 							System.Drawing.Image.FromStream(s);
