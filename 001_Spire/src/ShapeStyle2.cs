@@ -31,14 +31,7 @@ internal class ShapeStyle2 : ICloneable, FormatBase
 
   public void Transparency(double value)
   {
-    if (this.transparency > 0.0 && this.transparency < 1.0)
-    {
-      this.transparency = 1.0;
-    }
-    else
-    {
-      this.transparency = value;
-    }
+    this.transparency = value;
   }
 
   public AlignmentMode2 Alignment() => this.alignment;
