@@ -125,7 +125,7 @@ internal class DistributionFunctions
 
 	private static double ComputeStudentTDensity(double x, double degreesOfFreedom)
 	{
-		double coefficient = SpecialFunctions.smethod_25((degreesOfFreedom + 1.0) / 2.0) / Math.Sqrt(degreesOfFreedom * Math.PI) / SpecialFunctions.smethod_25(degreesOfFreedom / 2.0);
+		double coefficient = Math.Exp(SpecialFunctions.smethod_24((degreesOfFreedom + 1.0) / 2.0) - SpecialFunctions.smethod_24(degreesOfFreedom / 2.0)) / Math.Sqrt(degreesOfFreedom * Math.PI);
 		double kernel = Math.Pow(1.0 + x * x / degreesOfFreedom, -(degreesOfFreedom + 1.0) / 2.0);
 		return coefficient * kernel;
 	}
@@ -775,7 +775,7 @@ internal class DistributionFunctions
 		}
 		// Single-pass formula (n*sum(x^2) - (sum x)^2) / (n(n-1)); e.g. 1,2,3 gives (3*14 - 36)/6
 		// = 1, variance 1. It can lose precision when values are large and close together.
-		return Math.Sqrt(((double)values.Length * sumSquares - sum * sum) / (double)(values.Length * (values.Length - 1)));
+		return Math.Sqrt(((double)values.Length * sumSquares - sum * sum) / ((double)values.Length * (double)(values.Length - 1)));
 	}
 
 	internal static object ComputeSampleVariance(double[] values)
@@ -791,7 +791,7 @@ internal class DistributionFunctions
 			sum += values[i];
 			sumSquares += values[i] * values[i];
 		}
-		return ((double)values.Length * sumSquares - sum * sum) / (double)(values.Length * (values.Length - 1));
+		return ((double)values.Length * sumSquares - sum * sum) / ((double)values.Length * (double)(values.Length - 1));
 	}
 
 	internal static object ComputePopulationStandardDeviation(double[] values)
@@ -808,7 +808,7 @@ internal class DistributionFunctions
 			sumSquares += values[i] * values[i];
 		}
 		// Population form divides by n^2 instead of n(n-1).
-		return Math.Sqrt(((double)values.Length * sumSquares - sum * sum) / (double)(values.Length * values.Length));
+		return Math.Sqrt(((double)values.Length * sumSquares - sum * sum) / ((double)values.Length * (double)values.Length));
 	}
 
 	internal static object ComputePopulationVariance(double[] values)
@@ -824,7 +824,7 @@ internal class DistributionFunctions
 			sum += values[i];
 			sumSquares += values[i] * values[i];
 		}
-		return ((double)values.Length * sumSquares - sum * sum) / (double)(values.Length * values.Length);
+		return ((double)values.Length * sumSquares - sum * sum) / ((double)values.Length * (double)values.Length);
 	}
 
 	internal static object ComputeWeibullProbability(double x, double alpha, double beta, bool cumulative)
@@ -1270,7 +1270,12 @@ internal class DistributionFunctions
 				statistic += (actual[i][j] - expected[i][j]) * (actual[i][j] - expected[i][j]) / expected[i][j];
 			}
 		}
-		return ComputeChiSquareCdf(statistic, degreesOfFreedom, out isError);
+		double pValue = ComputeChiSquareCdf(statistic, degreesOfFreedom, out isError);
+		if (isError)
+		{
+			return FormulaError.const_2;
+		}
+		return pValue;
 	}
 
 	internal static object ComputeGammaFunction(double x)
@@ -1368,6 +1373,10 @@ internal class DistributionFunctions
 		{
 			// Otherwise interpolates linearly between the neighbouring sorted values; lowerIndex
 			// counts values below x minus one, i.e. the index of the last smaller value.
+			if (lowerIndex < 0 || lowerIndex + 1 >= count)
+			{
+				return FormulaError.const_2;
+			}
 			rank = ((double)lowerIndex + (x - values[lowerIndex]) / (values[lowerIndex + 1] - values[lowerIndex])) / (double)(count - 1);
 		}
 		double scale = Math.Pow(10.0, significance);
