@@ -62,7 +62,7 @@ internal class ArrayFunctions
 
 	private static double StudentTDensity(double x, double degreesOfFreedom)
 	{
-		double scale = SpecialFunctions.apah((degreesOfFreedom + 1.0) / 2.0) / Math.Sqrt(degreesOfFreedom * Math.PI) / SpecialFunctions.apah(degreesOfFreedom / 2.0);
+		double scale = Math.Exp(SpecialFunctions.aozx((degreesOfFreedom + 1.0) / 2.0) - SpecialFunctions.aozx(degreesOfFreedom / 2.0)) / Math.Sqrt(degreesOfFreedom * Math.PI);
 		double kernel = Math.Pow(1.0 + x * x / degreesOfFreedom, -(degreesOfFreedom + 1.0) / 2.0);
 		return scale * kernel;
 	}
@@ -742,7 +742,7 @@ internal class ArrayFunctions
 			sumSquares += values[i] * values[i];
 		}
 		// n·Σx² − (Σx)² over n(n − 1); {1, 2, 3} gives (42 − 36)/6 = 1.
-		return Math.Sqrt((values.Length * sumSquares - sum * sum) / (values.Length * (values.Length - 1)));
+		return Math.Sqrt((values.Length * sumSquares - sum * sum) / ((double)values.Length * (values.Length - 1)));
 	}
 
 	internal static object SampleVariance(double[] values)
@@ -758,7 +758,7 @@ internal class ArrayFunctions
 			sum += values[i];
 			sumSquares += values[i] * values[i];
 		}
-		return (values.Length * sumSquares - sum * sum) / (values.Length * (values.Length - 1));
+		return (values.Length * sumSquares - sum * sum) / ((double)values.Length * (values.Length - 1));
 	}
 
 	internal static object PopulationStandardDeviation(double[] values)
@@ -774,7 +774,7 @@ internal class ArrayFunctions
 			sum += values[i];
 			sumSquares += values[i] * values[i];
 		}
-		return Math.Sqrt((values.Length * sumSquares - sum * sum) / (values.Length * values.Length));
+		return Math.Sqrt((values.Length * sumSquares - sum * sum) / ((double)values.Length * values.Length));
 	}
 
 	internal static object PopulationVariance(double[] values)
@@ -790,7 +790,7 @@ internal class ArrayFunctions
 			sum += values[i];
 			sumSquares += values[i] * values[i];
 		}
-		return (values.Length * sumSquares - sum * sum) / (values.Length * values.Length);
+		return (values.Length * sumSquares - sum * sum) / ((double)values.Length * values.Length);
 	}
 
 	internal static object WeibullProbability(double x, double shape, double scale, bool cumulative)
