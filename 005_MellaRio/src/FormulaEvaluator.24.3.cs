@@ -52,7 +52,7 @@ internal partial class FormulaEvaluator
 		{
 			return ErrorValue.ᜀ;
 		}
-		return Math.Sqrt(((double)i * num2 - num * num) / (double)(i * (i - 1)));
+		return Math.Sqrt(((double)i * num2 - num * num) / ((double)i * (double)(i - 1)));
 	}
 
     private object PopulationStandardDeviation(FormulaNode node, EvaluationContext context)
@@ -103,7 +103,7 @@ internal partial class FormulaEvaluator
 		{
 			return ErrorValue.ᜀ;
 		}
-		return Math.Sqrt(((double)i * num2 - num3 * num3) / (double)(i * i));
+		return Math.Sqrt(((double)i * num2 - num3 * num3) / ((double)i * (double)i));
 	}
 
     private object EvaluateReference(FormulaNode node, LayoutEntry entry, EvaluationContext context)
