@@ -133,7 +133,7 @@ internal partial class FormulaEvaluator
 		{
 			return ErrorValue.Div0;
 		}
-		double result = Math.Sqrt((count * sumOfSquares - sum * sum) / (count * (count - 1)));
+		double result = Math.Sqrt((count * sumOfSquares - sum * sum) / ((double)count * (count - 1)));
 		return result;
 	}
 
@@ -182,7 +182,7 @@ internal partial class FormulaEvaluator
 		{
 			return ErrorValue.Div0;
 		}
-		double result = Math.Sqrt((count * sumOfSquares - sum * sum) / (count * count));
+		double result = Math.Sqrt((count * sumOfSquares - sum * sum) / ((double)count * count));
 		return result;
 	}
 
