@@ -98,7 +98,7 @@ internal partial class FormulaEvaluator2
         }
         if (count >= 2)
         {
-            double result = Math.Sqrt((count * sumOfSquares - sum * sum) / (count * (count - 1)));
+            double result = Math.Sqrt((count * sumOfSquares - sum * sum) / ((double)count * (count - 1)));
             return result;
         }
         return ErrorValue.DivisionByZero;
@@ -142,7 +142,7 @@ internal partial class FormulaEvaluator2
         }
         if (count >= 1)
         {
-            double result = Math.Sqrt((count * sumOfSquares - sum * sum) / (count * count));
+            double result = Math.Sqrt((count * sumOfSquares - sum * sum) / ((double)count * count));
             return result;
         }
         return ErrorValue.DivisionByZero;
