@@ -137,7 +137,7 @@ internal partial class FormulaEvaluator3
             return ErrorValue.Div0;
         }
 
-        return Math.Sqrt((count * sumOfSquares - sum * sum) / (count * (count - 1)));
+        return Math.Sqrt((count * sumOfSquares - sum * sum) / ((double)count * (count - 1)));
     }
 
     private object PopulationStandardDeviation(RecordNode node, Cell4 cell)
@@ -187,7 +187,7 @@ internal partial class FormulaEvaluator3
             return ErrorValue.Div0;
         }
 
-        return Math.Sqrt((count * sumOfSquares - sum * sum) / (count * count));
+        return Math.Sqrt((count * sumOfSquares - sum * sum) / ((double)count * count));
     }
 
     private object SumNumericValues(RecordNode node, Cell4 cell)
