@@ -191,7 +191,7 @@ internal partial class GridContext : IDisposable, ITextStyle2
 		float num = 0f;
 		// Fonts of 6 points or less take the larger factor 0.6, others 0.465; the result is never
 		// below 3 while a font is present.
-		if (__nd0b1ff1bafc37092aa95337a().Size <= 6f)
+		if (__nd0b1ff1bafc37092aa95337a() != null && __nd0b1ff1bafc37092aa95337a().Size <= 6f)
 		{
 			num = 0.6f;
 		}
