@@ -178,7 +178,7 @@ internal class TextLabel : ComponentBase
 		int leading = 0;
 		float factor = 0f;
 		// Fonts of 6pt or smaller use the larger factor. The result is never less than 3.
-		if (this.GetFont().Size <= 6f)
+		if (this.GetFont() != null && this.GetFont().Size <= 6f)
 		{
 			factor = 0.6f;
 		}
