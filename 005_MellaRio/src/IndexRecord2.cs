@@ -39,6 +39,7 @@ internal class IndexRecord2 : PacketBase
 			}
 			this.SetLength((short)(this.GetLength() + (short)extraLength));
 			this.Data = new byte[(int)this.GetLength()];
+			this.Data[1] = 2;
 			Array.Copy(BitConverter.GetBytes((ushort)extraLength), 0, this.Data, 16, 2);
 			Array.Copy(BitConverter.GetBytes((ushort)shape.ImageData().Length), 0, this.Data, 18, 2);
 			Array.Copy(BitConverter.GetBytes(174200844), 0, this.Data, 20, 4);
