@@ -54,6 +54,7 @@ internal class PageResponseBuilder : PacketBase
             // bytes must be written after this point.
             fom((short)(fol() + extraLength));
             foi = new byte[(int)fol()];
+            foi[(1)] = 2;
             Array.Copy(BitConverter.GetBytes((ushort)extraLength), 0, foi, 16, 2);
             Array.Copy(BitConverter.GetBytes((ushort)cell.fnj().Length), 0, foi, 18, 2);
             Array.Copy(BitConverter.GetBytes(174200844), 0, foi, 20, 4);
