@@ -50,6 +50,7 @@ internal class SegmentTableMessage : BiffRecord3 {
 			// header before this point is lost, so header bits must be written after this step.
 			fwc((short)(fwb() + (short)num));
 			buffer = new byte[(int)fwb()];
+			buffer[1] = 2;
 			System.Array.Copy(System.BitConverter.GetBytes((ushort)num), 0, buffer, 16, 2);
 			System.Array.Copy(System.BitConverter.GetBytes((ushort)record.fux().Length), 0, buffer, 18, 2);
 			System.Array.Copy(System.BitConverter.GetBytes(174200844), 0, buffer, 20, 4);
