@@ -183,7 +183,7 @@ internal class FormatContext
                                 }
                                 // Only 1 to 56 is accepted. 0, 57 and above, or a third digit
                                 // leave Highlight unchanged, and the skip loop consumes the rest.
-                                if ((chars[index] == ']') && (number > 0) && (number < 57))
+                                if ((index < end) && (chars[index] == ']') && (number > 0) && (number < 57))
                                 {
                                     // Source must be set here, since it is dereferenced. Its
                                     // palette is used when it has one. Otherwise NamedColors.aorz
