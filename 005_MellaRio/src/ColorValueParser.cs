@@ -191,7 +191,7 @@ internal class ColorValueParser
                     }
                     // Palette numbers are accepted only from 1 to 56, e.g. "[Color10]" gives 10
                     // and "[Color57]" is rejected.
-                    if (chars[index] != ']' || colorIndex <= 0 || colorIndex >= 57)
+                    if (index >= end || chars[index] != ']' || colorIndex <= 0 || colorIndex >= 57)
                     {
                         return SkipToClosingBracket(chars, index, end);
                     }
