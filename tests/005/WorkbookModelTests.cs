@@ -98,5 +98,15 @@ namespace Enterprise.Tests.Part5
 			context.ParseColorSpec(code, 0, code.Length, null, false);
 			Assert.Equal(System.Drawing.Color.Orange.ToArgb(), context.Highlight.ToArgb());
 		}
+
+		[Fact]
+		public void An_unclosed_two_digit_colour_at_the_end_is_skipped()
+		{
+			FormatContext context = new FormatContext { Source = new FormatSettings() };
+			char[] code = "Color10".ToCharArray();
+
+			Assert.Equal(code.Length, context.ParseColorSpec(code, 0, code.Length, null, false));
+			Assert.Equal(System.Drawing.Color.Empty, context.Highlight);
+		}
 	}
 }
