@@ -34,14 +34,13 @@ internal partial class ObjRawSubRecord : ComboBoxItem, ICloneable
     }
 
     /// <summary>
-    /// Layout: 2-byte type, 2-byte length, then the raw bytes; the length field is always 22
-    /// whatever the array size.
+    /// Layout: 2-byte type, 2-byte length, then the raw bytes; the length field is the array size.
     /// </summary>
     public override void WriteTo( MellaRio.Core.Parser.Biff_Records.DataProvider provider, int iOffset )
     {
         provider.WriteInt16( iOffset, (Int16) GetRecordType() );
         iOffset += 2;
-        provider.WriteInt16( iOffset, 22 );
+        provider.WriteInt16( iOffset, (Int16) m_rawData.Length );
         iOffset += 2;
 
         provider.WriteBytes( iOffset, m_rawData, 0, m_rawData.Length );
@@ -67,8 +66,8 @@ internal partial class ObjRawSubRecord : ComboBoxItem, ICloneable
     /// </summary>
     public override int GetRecordSize(MellaRio.ExcelVersion version)
     {
-        // Fixed at 22 data bytes plus 2 for the type and 2 for the length, giving 26.
-        return 26; // 22 + code and size fields
+        // The data bytes plus 2 for the type and 2 for the length.
+        return m_rawData.Length + 4;
     }
 
     #endregion
