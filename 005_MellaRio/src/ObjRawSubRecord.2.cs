@@ -30,7 +30,7 @@ internal class ObjRawSubRecord : ObjectRecordBase, ICloneable
     {
         provider.WriteInt16(offset, (Int16)GetRecordType());
         offset += 2;
-        provider.WriteInt16(offset, 22);
+        provider.WriteInt16(offset, (Int16)m_ReservedValue.Length);
         offset += 2;
         provider.WriteBytes(offset, m_ReservedValue, 0, m_ReservedValue.Length);
     }
@@ -49,6 +49,6 @@ internal class ObjRawSubRecord : ObjectRecordBase, ICloneable
 
     public override int GetRecordSize(ExcelVersion version)
     {
-        return 26;
+        return 4 + m_ReservedValue.Length;
     }
 }
