@@ -39,9 +39,9 @@ internal class Header2
       int word = byte4 | byte3 << 8 | byte2 << 16 | byte1 << 24;
       sum += word;
     }
-    int rest1 = position < length ? (int) data[position++] : 0;
-    int rest2 = position < length ? (int) data[position++] : 0;
-    int rest3 = position < length ? (int) data[position++] : 0;
+    int rest1 = position < offset + length ? (int) data[position++] : 0;
+    int rest2 = position < offset + length ? (int) data[position++] : 0;
+    int rest3 = position < offset + length ? (int) data[position++] : 0;
     int lastWord = 0 | rest3 << 8 | rest2 << 16 | rest1 << 24;
     sum += lastWord;
     return sum;
