@@ -547,7 +547,7 @@ internal class CellFormat5
             flags &= ~3840;
             if (value)
             {
-                flags = 256;
+                flags |= 256;
             }
         }
     }
