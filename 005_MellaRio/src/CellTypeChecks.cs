@@ -192,6 +192,10 @@ internal class CellTypeChecks
 		for (int n = 0; n < items.Count; n++)
 		{
 			GroupItem groupItem = (GroupItem) items[n];
+			if (skipHidden && groupItem.qli)
+			{
+				continue;
+			}
 			object value = groupItem.qlh[num];
 			if (value == null)
 			{
