@@ -191,6 +191,10 @@ namespace MellaRio
             for (int i = 0; i < entries.Count; i++)
             {
                 ChildEntry entry = (ChildEntry)entries[i];
+                if (skipMarked && entry.qmd)
+                {
+                    continue;
+                }
                 object value = entry.qmc[index];
                 if (value == null)
                 {
