@@ -193,11 +193,14 @@ internal class ValueCollector
 			}
 			return result;
 		}
-		// Without a cache, the row holds the value directly; unlike the cached path, hidden rows
-		// are not skipped here even when skipHidden is set.
+		// Without a cache, the row holds the value directly.
 		for (int n = 0; n < rows.Count; n++)
 		{
 			ValueRow row = (ValueRow)rows[n];
+			if (skipHidden && row.IsHidden)
+			{
+				continue;
+			}
 			object value = row.Values[columnIndex];
 			if (value == null)
 			{
