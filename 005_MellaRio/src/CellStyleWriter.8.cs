@@ -331,7 +331,7 @@ internal partial class CellStyleWriter : IDisposable
         }
         else if (level > 0.5)
         {
-            factor = (1.0 - level) * 2.0;
+            factor = (level - 0.5) * 2.0;
             color = Color.FromArgb((int) (color.R + ((255 - color.R) * factor)), (int) (color.G + ((255 - color.G) * factor)), (int) (color.B + ((255 - color.B) * factor)));
         }
         return color;
