@@ -328,7 +328,7 @@ internal partial class DocumentExporter : IDisposable
 		}
 		else if (amount > 0.5)
 		{
-			factor = (1.0 - amount) * 2.0;
+			factor = (amount - 0.5) * 2.0;
 			color = Color.FromArgb((int)(color.R + (255 - color.R) * factor), (int)(color.G + (255 - color.G) * factor), (int)(color.B + (255 - color.B) * factor));
 		}
 		return color;
