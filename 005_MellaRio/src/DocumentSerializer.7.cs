@@ -363,7 +363,7 @@ internal partial class DocumentSerializer : IDisposable
 	{
 		if (brightness > 0.5)
 		{
-			double num = (1.0 - brightness) * 2.0;
+			double num = (brightness - 0.5) * 2.0;
 			color = System.Drawing.Color.FromArgb((int)((double)color.R + ((double)(255 - color.R) * num)), (int)((double)color.G + ((double)(255 - color.G) * num)), (int)((double)color.B + ((double)(255 - color.B) * num)));
 		}
 		else if (brightness < 0.5)
