@@ -862,7 +862,7 @@ internal class EmfConverterHelper
 		}
 		else if (brightness > 0.5)
 		{
-			double factor = (1d - brightness) * 2d;
+			double factor = (brightness - 0.5d) * 2d;
 			color = Color.FromArgb(
 				(int)(color.R + (255 - color.R) * factor),
 				(int)(color.G + (255 - color.G) * factor),
