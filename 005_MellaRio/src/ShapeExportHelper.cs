@@ -898,7 +898,7 @@ class ShapeExportHelper
         }
         else if (brightness > 0.5)
         {
-            double factor = (1 - brightness) * 2;
+            double factor = (brightness - 0.5) * 2;
             color = System.Drawing.Color.FromArgb((int)(color.R + (255 - color.R) * factor), (int)(color.G + (255 - color.G) * factor), (int)(color.B + (255 - color.B) * factor));
         }
         return color;
