@@ -319,7 +319,7 @@ internal partial class SheetExporter : IDisposable
 		}
 		else if (amount > 0.5)
 		{
-			double factor = (1.0 - amount) * 2.0;
+			double factor = (amount - 0.5) * 2.0;
 			color = Color.FromArgb((int)(color.R + (255 - color.R) * factor), (int)(color.G + (255 - color.G) * factor), (int)(color.B + (255 - color.B) * factor));
 		}
 		return color;
