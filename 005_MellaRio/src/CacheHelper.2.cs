@@ -869,7 +869,7 @@ internal partial class CacheHelper
         }
         else if (tint > 0.5)
         {
-            double factor = (1 - tint) * 2.0;
+            double factor = (tint - 0.5) * 2.0;
             color = Color.FromArgb((int)(color.R + (0xFF - color.R) * factor), (int)(color.G + (0xFF - color.G) * factor), (int)(color.B + (0xFF - color.B) * factor));
         }
         return color;
