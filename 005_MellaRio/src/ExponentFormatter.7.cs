@@ -381,7 +381,7 @@ internal partial class ExponentFormatter : IDisposable
 	{
 		if (ratio > 0.5)
 		{
-			double num = (1.0 - ratio) * 2.0;
+			double num = (ratio - 0.5) * 2.0;
 			color = System.Drawing.Color.FromArgb((int)((double)((float)color.R) + ((double)255f - (double)((float)color.R)) * num), (int)((double)((float)color.G) + ((double)255f - (double)((float)color.G)) * num), (int)((double)((float)color.B) + ((double)255f - (double)((float)color.B)) * num));
 		}
 		else
