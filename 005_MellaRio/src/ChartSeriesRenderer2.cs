@@ -2344,6 +2344,15 @@ internal struct ChartSeriesRenderer2
 
 	private static void DrawRibbon(IGraphicsCanvas canvas, ChartArea chartArea, DataPoint dataPoint, IList edges)
 	{
+		ArrayList pairedEdges = new ArrayList();
+		foreach (object edge in edges)
+		{
+			if (edge != null)
+			{
+				pairedEdges.Add(edge);
+			}
+		}
+		edges = pairedEdges;
 		// With no valid data point there is no brush to fill with, so the ribbon is skipped.
 		if (edges.Count < 4 || dataPoint == null)
 		{
