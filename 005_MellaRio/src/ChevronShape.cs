@@ -82,8 +82,8 @@ internal class ChevronShape : ShapeBase
 		// height of 12 gives 12 + 100 = 112.
 		float thirdWidth = class1065_0.Frame().Width / 3f;
 		float emHeight = GraphicsHelper.GetFontEmHeight(class1065_0.Font());
-		// const_7 and const_9 move the text start right by that offset, while 0 and const_8 cut
-		// the width by it instead. Other modes keep the rect as it is.
+		// const_7 and const_9 move the text start right by that offset and cut the width by it,
+		// while 0 and const_8 only cut the width by it. Other modes keep the rect as it is.
 		if (class1065_0.FillMode() != TextAlignment2.const_7)
 		{
 			if (class1065_0.FillMode() != TextAlignment2.const_9)
@@ -96,11 +96,13 @@ internal class ChevronShape : ShapeBase
 			else
 			{
 				rect.X += emHeight + thirdWidth;
+				rect.Width -= emHeight + thirdWidth;
 			}
 		}
 		else
 		{
 			rect.X += emHeight + thirdWidth;
+			rect.Width -= emHeight + thirdWidth;
 		}
 		GraphicsHelper.DrawTextBody(interface83_0, class1065_0, rect, class1065_0.Caption(), class1065_0.Align(), class1065_0.Font(), class1065_0.Color(), class1065_0.FillMode(), class1065_0.LineMode());
 	}
