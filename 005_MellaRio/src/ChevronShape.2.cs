@@ -82,6 +82,7 @@ internal class ChevronShape : ShapeBase2
 			case TextAlignment2.Value7:
 			case TextAlignment2.Value9:
 				rectangle.X += num2 + num;
+				rectangle.Width -= num2 + num;
 				break;
 			case TextAlignment2.Value0:
 			case TextAlignment2.Value8:
