@@ -92,9 +92,10 @@ internal class ChevronShape : ShapeElement
         num2 = ShapeGeometry2.GetFontPadding(element.armu());
         if (element.armw() == ShapeKind2.b)
         {
-            // For kinds b and d the box moves right, and for c and a it loses width on the right.
-            // Any other kind leaves the box unchanged.
+            // For kinds b and d the box moves right and narrows by the same amount, and for c and a
+            // it loses width on the right. Any other kind leaves the box unchanged.
             rectangleF.X += num2 + num;
+            rectangleF.Width -= num2 + num;
         }
         else if (element.armw() == ShapeKind2.c)
         {
@@ -103,6 +104,7 @@ internal class ChevronShape : ShapeElement
         else if (element.armw() == ShapeKind2.d)
         {
             rectangleF.X += num2 + num;
+            rectangleF.Width -= num2 + num;
         }
         else if (element.armw() == ShapeKind2.a)
         {
