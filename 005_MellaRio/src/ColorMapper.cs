@@ -131,6 +131,7 @@ internal class ColorMapper {
         {
             colorTable[index] = other.colorTable[index];
         }
+        customColors = null;
     }
 
     internal Color GetColor(int index)
