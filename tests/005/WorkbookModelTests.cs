@@ -7,7 +7,8 @@ namespace Enterprise.Tests.Part5
 	// The workbook's inner book (SheetContext3, which the first commit also calls Workbook3) as the workbook
 	// reader fills it: sheets added in tab order, found by name; and the first commit's LevelBounds, which
 	// covers a cell only on the sheet (Worksheet4, a sheet of that book) it was made for; the first commit's
-	// text-section formatter writing a value into the number-format engine's FormatResult.
+	// text-section formatter writing a value into the number-format engine's FormatResult; the colour
+	// palette's custom colours and the ring buffer (CircularBuffer).
 	public class WorkbookModelTests
 	{
 		[Fact]
@@ -107,6 +108,38 @@ namespace Enterprise.Tests.Part5
 
 			Assert.Equal(code.Length, context.ParseColorSpec(code, 0, code.Length, null, false));
 			Assert.Equal(System.Drawing.Color.Empty, context.Highlight);
+		}
+
+		// The palette's custom colours (entries 8 to 63) follow a palette copied over it.
+		[Fact]
+		public void Custom_colours_read_after_a_palette_copy_are_the_copied_ones()
+		{
+			Part5::ColorPalette source = new Part5::ColorPalette();
+			source.SetColor(System.Drawing.Color.Orange, 10);
+			Part5::ColorPalette palette = new Part5::ColorPalette();
+			palette.GetCustomColors();
+
+			palette.CopyFrom(source);
+			Assert.Equal(System.Drawing.Color.Orange.ToArgb(), palette.GetCustomColors()[2].ToArgb());
+		}
+
+		// A ring buffer of three: cleared it is empty, and dropping the oldest entry from the last slot
+		// leaves the rest, the oldest now in slot 0.
+		[Fact]
+		public void A_ring_buffer_is_empty_when_cleared_and_keeps_its_entries_when_the_oldest_wraps_out()
+		{
+			Part5::CircularBuffer ring = new Part5::CircularBuffer(3);
+			Assert.True(ring.IsEmpty);
+			ring.Remove("x");
+
+			foreach (string value in new[] { "a", "b", "c", "d", "e" })
+			{
+				ring.Append(value);
+			}
+			ring.OpenGap(0);
+			Assert.False(ring.IsEmpty);
+			Assert.Equal(2, ring.Count);
+			Assert.Equal("d", ring.Front);
 		}
 	}
 }
