@@ -74,7 +74,7 @@ internal class ColorAdjustments
 
 	internal static Color SubtractAlpha(Color A_0, Double A_1)
 	{
-		var a = (int)Math.Round(255.0 * (1.0 - (1.0 - (A_0.A / 255.0)) - A_1), 0, MidpointRounding.AwayFromZero);
+		var a = Math.Max(0, (int)Math.Round(255.0 * (1.0 - (1.0 - (A_0.A / 255.0)) - A_1), 0, MidpointRounding.AwayFromZero));
 		return Color.FromArgb(a, A_0);
 	}
 
@@ -391,7 +391,7 @@ internal class ColorAdjustments
 		if (A_0.Saturation == 0)
 		{
 			e = A_0.Value;
-			e = (int)Math.Round(e*255.0, 0, MidpointRounding.AwayFromZero);
+			e = Math.Max(0, Math.Min(255, (int)Math.Round(e*255.0, 0, MidpointRounding.AwayFromZero)));
 			return Color.FromArgb((int)e, (int)e, (int)e);
 		}
 		else
@@ -422,9 +422,9 @@ internal class ColorAdjustments
 				else
 					f[g] = c;
 			}
-			return Color.FromArgb((int)Math.Round(f[0]*255.0, 0, MidpointRounding.AwayFromZero),
-			                      (int)Math.Round(f[1]*255.0, 0, MidpointRounding.AwayFromZero),
-			                      (int)Math.Round(f[2]*255.0, 0, MidpointRounding.AwayFromZero));
+			return Color.FromArgb(Math.Max(0, Math.Min(255, (int)Math.Round(f[0]*255.0, 0, MidpointRounding.AwayFromZero))),
+			                      Math.Max(0, Math.Min(255, (int)Math.Round(f[1]*255.0, 0, MidpointRounding.AwayFromZero))),
+			                      Math.Max(0, Math.Min(255, (int)Math.Round(f[2]*255.0, 0, MidpointRounding.AwayFromZero))));
 		}
 	}
 }
