@@ -1,5 +1,4 @@
 using System.Collections;
-[System.Reflection.DefaultMember("Item")]
 internal class ChildList2 : ElementBase2, System.Collections.IEnumerable {
     internal override void Load(ElementNode A_0) {
         ElementNode[] nodes = A_0.dck("", "");
