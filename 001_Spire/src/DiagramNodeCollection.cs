@@ -1,7 +1,6 @@
 using System.Collections;
 using Spire.Presentation.Diagrams;
 
-[System.Reflection.DefaultMember("Item")]
 internal class DiagramNodeCollection : IEnumerable
 {
 	private ArrayList items;
