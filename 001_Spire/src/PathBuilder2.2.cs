@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 
-[System.Reflection.DefaultMember("Item")]
 internal partial class PathBuilder2
 {
 	private int currentX;
