@@ -1,7 +1,5 @@
 using System.Collections;
-using System.Reflection;
 
-[DefaultMember("Item")]
 internal class ColumnCollection : System.Collections.CollectionBase
 {
     private sprẇ owner;
