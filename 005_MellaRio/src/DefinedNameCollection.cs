@@ -2,7 +2,6 @@ using System.Collections;
 
 // ReSharper disable CheckNamespace
 
-[System.Reflection.DefaultMember("Item")]
 internal partial class DefinedNameCollection : CollectionBase
 {
     public CellColor this[int index]
