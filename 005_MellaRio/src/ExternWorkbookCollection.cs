@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using MellaRio.Core.Parser.Biff_Records;
 using MellaRio.Core;
 
-[System.Reflection.DefaultMember("Item")]
 internal partial class ExternWorkbookCollection : MellaRio.Core.Spreadsheet.Collections.CollectionExtended<ExternLink>, MellaRio.Core.ICloneParent
 {
     #region Indexers
