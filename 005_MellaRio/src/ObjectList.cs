@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using MellaRio.Core.Spreadsheet;
 
-[System.Reflection.DefaultMember("Item")] 
 internal class ObjectList
 {
 	private XlsColorScaleCriterion[] m_colors;
