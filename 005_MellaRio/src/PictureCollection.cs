@@ -1,8 +1,6 @@
 using System.Collections;
 using System.IO;
-using System.Reflection;
 
-[DefaultMember("Item")]
 internal class PictureCollection : CollectionBase
 {
 	private const string FileNotFoundMessage = "The image file does not exist.";
