@@ -1,6 +1,5 @@
 using System;
 
-[System.Reflection.DefaultMember("Item")]
 internal partial class SortedDoubleList
 {
 	internal int Capacity;
