@@ -185,9 +185,10 @@ internal abstract class RepeatMatcher : GridViewBase
 		minRowCount = rowCount;
 		minColumnCount = columnCount;
 		flags = kinds;
-		// A negative rowEnd means no multi-row operand reported a last index. All bounds then
-		// become -1, so CreateBranch never falls inside the live range.
-		if (rowEnd < 0)
+		// A negative rowEnd means no multi-row operand reported a last index. Unless a one-row
+		// block has column bounds, all bounds then become -1, so CreateBranch never falls inside
+		// the live range.
+		if (rowEnd < 0 && (fmf != 1 || columnEnd < 0))
 		{
 			firstRow = -1;
 			lastRow = -1;
