@@ -325,7 +325,7 @@ internal class CellCollection5 : CollectionBase {
             runs.Add((object)run);
             next = start + length + 1;
         }
-        if (defaultBlock != null) {
+        if (defaultBlock != null && next <= 256) {
             if (next < limit) {
                 next = limit;
             }
