@@ -377,11 +377,10 @@ internal class FramedShape : ShapeBase
                         }
                         else
                         {
-                            // At 1 or less, both ends shift by 4 * ajwj() along x and along y. The
-                            // bottom-right end moves down rather than up, so the segment is
-                            // translated on the y axis instead of shortened.
+                            // At 1 or less, both ends are pulled inward by 4 * ajwj() along x and
+                            // along y.
                             diamondPoints[0] = new PointF(Layout2.X2() + offsetX + Layout2.StrokeStyle().ajwj() * 4f, Layout2.Y2() + offsetY + 4f * Layout2.StrokeStyle().ajwj());
-                            diamondPoints[3] = new PointF(Layout2.X2() + offsetX + bounds.Width - 4f * Layout2.StrokeStyle().ajwj(), Layout2.Y2() + offsetY + Layout2.Height2() + 4f * Layout2.StrokeStyle().ajwj());
+                            diamondPoints[3] = new PointF(Layout2.X2() + offsetX + bounds.Width - 4f * Layout2.StrokeStyle().ajwj(), Layout2.Y2() + offsetY + Layout2.Height2() - 4f * Layout2.StrokeStyle().ajwj());
                         }
                         path.AddLine(diamondPoints[0], diamondPoints[3]);
                         break;
@@ -410,7 +409,7 @@ internal class FramedShape : ShapeBase
                         else
                         {
                             diamondPoints[0] = new PointF(Layout2.X2() + offsetX + Layout2.StrokeStyle().ajwj() * 4f, Layout2.Y2() + offsetY + Layout2.StrokeStyle().ajwj() * 4f);
-                            diamondPoints[3] = new PointF(Layout2.X2() + offsetX + bounds.Width - Layout2.StrokeStyle().ajwj() * 4f, Layout2.Y2() + offsetY + Layout2.Height2() + 4f * Layout2.StrokeStyle().ajwj());
+                            diamondPoints[3] = new PointF(Layout2.X2() + offsetX + bounds.Width - Layout2.StrokeStyle().ajwj() * 4f, Layout2.Y2() + offsetY + Layout2.Height2() - 4f * Layout2.StrokeStyle().ajwj());
                         }
                         path.AddLine(diamondPoints[3], diamondPoints[0]);
                         break;
