@@ -195,9 +195,8 @@ internal class NotchedFrameShape : ShapeBase
         if (radius > 0.0f && inner > 0.0f)
         {
           path.AddArc(x + w - 2f * radius, y + h - 2f * radius, radius * 2f, radius * 2f, 0.0f, 90f);
-          // Because arcEnd already includes x, subtracting it from x + w gives the x of the left
-          // outer corner only when x is zero.
-          path.AddLine(x + w - radius, y + h, x + w - arcEnd, y + h);
+          // The run ends where the left outer corner's box begins.
+          path.AddLine(x + w - radius, y + h, x + inset + radius, y + h);
           path.AddArc(x + inset, y + h - 2f * radius, 2f * radius, 2f * radius, 90f, 90f);
           path.AddLine(x + w - (w - inset), y + h - radius, x + w - (w - inset), y + h - (tail - headLen));
           path.AddLine(x + w - (w - inset), y + h - (tail - headLen), x, y + h - (tail - headLen));
@@ -250,7 +249,7 @@ internal class NotchedFrameShape : ShapeBase
         if (radius > 0.0f && inner > 0.0f)
         {
           path.AddArc(x + w - 2f * radius, y, radius * 2f, radius * 2f, 0.0f, -90f);
-          path.AddLine(x + w - radius, y, x + w - arcEnd, y);
+          path.AddLine(x + w - radius, y, x + inset + radius, y);
           path.AddArc(x + inset, y, 2f * radius, 2f * radius, 270f, -90f);
           path.AddLine(x + w - (w - inset), y + radius, x + w - (w - inset), y + (tail - headLen));
           path.AddLine(x + w - (w - inset), y + (tail - headLen), x, y + (tail - headLen));
