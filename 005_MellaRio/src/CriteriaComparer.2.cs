@@ -838,10 +838,11 @@ internal partial class CriteriaComparer
                         switch (op)
                         {
                             case "=":
+                            case "<>":
                                 {
                                     if (!CellValueParser.IsNumberString((string)value))
                                     {
-                                        return false;
+                                        return op == "<>";
                                     }
                                     double number = double.Parse((string)value);
                                     double criterionNumber;
@@ -853,9 +854,8 @@ internal partial class CriteriaComparer
                                     {
                                         criterionNumber = (double)criterion;
                                     }
-                                    return IsNearlyEqual(number, criterionNumber);
+                                    return IsNearlyEqual(number, criterionNumber) == (op == "=");
                                 }
-                            case "<>":
                             case "<":
                             case "<=":
                             case ">":
@@ -908,13 +908,13 @@ internal partial class CriteriaComparer
                 }
                 return value < criterion;
             case ">=":
-                if (value > criterion)
+                if (value > criterion || CriteriaComparer.IsNearlyEqual(value, criterion))
                 {
                     return true;
                 }
                 return Math.Abs(value - criterion) <= 1E-16;
             case "<=":
-                if (value < criterion)
+                if (value < criterion || CriteriaComparer.IsNearlyEqual(value, criterion))
                 {
                     return true;
                 }
