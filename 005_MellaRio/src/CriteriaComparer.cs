@@ -1158,7 +1158,7 @@ internal partial class CriteriaComparer
 				else if (op == "<=")
 				{
 					// Written as a negated ">", so a NaN difference also counts as equal here.
-					if (value1 < value2 || !(Math.Abs(value1 - value2) > 1E-16))
+					if (value1 < value2 || ArithmeticHelper.smethod_0(value1, value2) || !(Math.Abs(value1 - value2) > 1E-16))
 					{
 						result = true;
 						return result;
@@ -1167,7 +1167,7 @@ internal partial class CriteriaComparer
 				}
 				else if (op == ">=")
 				{
-					if (value1 > value2 || !(Math.Abs(value1 - value2) > 1E-16))
+					if (value1 > value2 || ArithmeticHelper.smethod_0(value1, value2) || !(Math.Abs(value1 - value2) > 1E-16))
 					{
 						result = true;
 						return result;
