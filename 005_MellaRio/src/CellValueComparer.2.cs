@@ -954,22 +954,22 @@ internal partial class CellValueComparer
 						{
 							switch (operatorIndex)
 							{
-								case 0:
 								case 1:
 								case 2:
 									return false;
+								case 0:
 								case 3:
 								{
 									if (!CellValueConverter.IsNumericText((string)left))
 									{
-										return false;
+										return operatorIndex == 0;
 									}
 									double leftNumber = double.Parse((string)left);
 									if (rightType == TypeCode.Double)
 									{
-										return AreNearlyEqual(leftNumber, (double)right);
+										return AreNearlyEqual(leftNumber, (double)right) == (operatorIndex == 3);
 									}
-									return AreNearlyEqual(leftNumber, DateConverter2.aeeh((DateTime)right, date1904));
+									return AreNearlyEqual(leftNumber, DateConverter2.aeeh((DateTime)right, date1904)) == (operatorIndex == 3);
 								}
 								case 4:
 								case 5:
@@ -1014,11 +1014,11 @@ internal partial class CellValueComparer
 		}
 		if (op == RecordTableEnumerator.b("", stringKey))
 		{
-			return left < right || Math.Abs(left - right) <= 1E-16;
+			return left < right || AreNearlyEqual(left, right) || Math.Abs(left - right) <= 1E-16;
 		}
 		if (op == RecordTableEnumerator.b("", stringKey))
 		{
-			return left > right || Math.Abs(left - right) <= 1E-16;
+			return left > right || AreNearlyEqual(left, right) || Math.Abs(left - right) <= 1E-16;
 		}
 		if (op == RecordTableEnumerator.b("", stringKey))
 		{
