@@ -716,26 +716,26 @@ internal partial class CellValueComparer
                 {
                     switch (op)
                     {
-                        case "<>":
                         case "<":
                         case "<=":
                         case ">":
                         case ">=":
                             return false;
                         case "=":
+                        case "<>":
                         {
                             if (!TextHelper.IsNumeric((string)value))
                             {
-                                return false;
+                                return op == "<>";
                             }
 
                             double number = double.Parse((string)value);
                             switch (criterionType)
                             {
                                 case TypeCode.Double:
-                                    return ErrorResolver.AreEqual(number, (double)criterion);
+                                    return ErrorResolver.AreEqual(number, (double)criterion) == (op == "=");
                                 case TypeCode.DateTime:
-                                    return ErrorResolver.AreEqual(number, DateConverter.ToSerialNumber((DateTime)criterion, date1904));
+                                    return ErrorResolver.AreEqual(number, DateConverter.ToSerialNumber((DateTime)criterion, date1904)) == (op == "=");
                             }
 
                             return false;
@@ -791,14 +791,14 @@ internal partial class CellValueComparer
 
                 return value > criterion;
             case "<=":
-                if (value < criterion)
+                if (value < criterion || ErrorResolver.AreEqual(value, criterion))
                 {
                     return true;
                 }
 
                 return Math.Abs(value - criterion) <= 1E-16;
             case ">=":
-                if (value > criterion)
+                if (value > criterion || ErrorResolver.AreEqual(value, criterion))
                 {
                     return true;
                 }
