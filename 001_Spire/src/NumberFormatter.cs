@@ -922,11 +922,11 @@ internal struct NumberFormatter
 		}
 		if (text == TextLineFormatCollection.b("", key))
 		{
-			return value < limit || Math.Abs(value - limit) <= 1E-16;
+			return value < limit || NumberFormatter.AreEqual(value, limit) || Math.Abs(value - limit) <= 1E-16;
 		}
 		if (text == TextLineFormatCollection.b("", key))
 		{
-			return value > limit || Math.Abs(value - limit) <= 1E-16;
+			return value > limit || NumberFormatter.AreEqual(value, limit) || Math.Abs(value - limit) <= 1E-16;
 		}
 		if (text == TextLineFormatCollection.b("", key))
 		{
