@@ -985,7 +985,7 @@ internal partial struct NumberDateFormatter
 		}
 		if (text == "<=")
 		{
-			if (left < right)
+			if (left < right || AreEqual(left, right))
 			{
 				return true;
 			}
@@ -993,7 +993,7 @@ internal partial struct NumberDateFormatter
 		}
 		if (text == "")
 		{
-			if (left > right)
+			if (left > right || AreEqual(left, right))
 			{
 				return true;
 			}
