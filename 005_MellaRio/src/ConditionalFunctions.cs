@@ -199,8 +199,13 @@ internal class ConditionalFunctions
 				double sum = 0.0;
 				object match = null;
 				object value = null;
-				string[] singleOperator = new string[1] { operators[i][j] };
-				object[] singleCriterion = new object[1] { criteria[i][j] };
+				string[] singleOperator = new string[criteriaRanges.Length];
+				object[] singleCriterion = new object[criteriaRanges.Length];
+				for (int m = 0; m < criteriaRanges.Length; m++)
+				{
+					singleOperator[m] = operators[i][j];
+					singleCriterion[m] = criteria[i][j];
+				}
 				for (int k = 0; k < dimensions[0]; k++)
 				{
 					for (int l = 0; l < dimensions[1]; l++)
