@@ -213,7 +213,7 @@ internal partial struct DrawingHelper
                     switch (horizontal)
                     {
                         case AnchorMode.Center:
-                            bounds = new RectangleF(bounds.X + bounds.Width / 2f - columnWidth / 2f, bounds.Y, columnWidth, bounds.Height);
+                            bounds = new RectangleF(bounds.X + bounds.Width / 2f - columnWidth / 2f, bounds.Y + bounds.Height / 2f - stackHeight / 2f, columnWidth, bounds.Height);
                             break;
                         case AnchorMode.Left:
                             bounds = new RectangleF(bounds.X, bounds.Y + bounds.Height / 2f - stackHeight / 2f, columnWidth, bounds.Height);
