@@ -199,7 +199,7 @@ internal partial struct BoundsCalculator
             {
                 // The column's X is offset from bounds.X, so the centre is taken from the cell's
                 // left edge.
-                bounds = new RectangleF(bounds.X + bounds.Width / 2f - columnWidth / 2f, bounds.Y, columnWidth, bounds.Height);
+                bounds = new RectangleF(bounds.X + bounds.Width / 2f - columnWidth / 2f, bounds.Y + bounds.Height / 2f - stackedHeight / 2f, columnWidth, bounds.Height);
             }
             else if (verticalAlignment == ShapeKind.Top && horizontalAlignment == ShapeKind.Left)
             {
