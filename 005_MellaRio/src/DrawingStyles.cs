@@ -370,7 +370,7 @@ internal struct DrawingStyles
                     top = bounds.Y;
                     break;
                 case ShapeKind2.Center:
-                    top = horizontalAlignment == ShapeKind2.Center ? bounds.Y : bounds.Height / 2f - columnHeight / 2f;
+                    top = bounds.Height / 2f - columnHeight / 2f;
                     break;
                 case ShapeKind2.Bottom:
                     top = bounds.Height / 2f;
