@@ -221,15 +221,15 @@ internal struct ChartHelpers
     }
 
     /// <summary>
-    /// Removes the point at index from each series. A series is left unchanged when index is its
-    /// last point or beyond (Count - 1 &lt;= index).
+    /// Removes the point at index from each series. A series is left unchanged when index is
+    /// beyond its last point (Count &lt;= index).
     /// </summary>
     private static void RemovePointFromAllSeries(SeriesCollection2 seriesCollection, int index)
     {
         for (int i = 0; i < seriesCollection.Count; i++)
         {
             PointCollection points = seriesCollection.GetSeries(i).GetPoints();
-            if (points.Count - 1 <= index)
+            if (points.Count <= index)
             {
                 continue;
             }
@@ -315,10 +315,10 @@ internal struct ChartHelpers
                 points.RemoveAt(index);
                 categoryValues.RemoveAt(index);
                 index--;
+                return;
             }
         }
-        // The min test below reuses the already decremented index when the max test removed a
-        // point.
+        // The min test below runs only when the max test removed no point.
         if (axis.IsAutoMin())
         {
             return;
