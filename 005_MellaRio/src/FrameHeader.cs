@@ -233,7 +233,7 @@ internal class FrameHeader : PacketBase
 		bits = (byte) (data [10] & 64);
 		bits >>= 6;
 		fwd [13] = bits;
-		bits = (byte) (fwd [14] & 127);
+		bits = (byte) (data [14] & 127);
 		bits <<= 1;
 		fwd [13] |= bits;
 		fwd [14] = data [12];
