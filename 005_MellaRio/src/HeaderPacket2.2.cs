@@ -436,9 +436,7 @@ internal class HeaderPacket2 : PacketBase
     part = (byte) (data[10] & 64);
     part >>= 6;
     this.fxw[13] = part;
-    // Reads byte 14 before it is overwritten just below, so this uses the previous buffer content
-    // rather than the source data.
-    part = (byte) (this.fxw[14] & 127);
+    part = (byte) (data[14] & 127);
     part <<= 1;
     this.fxw[13] |= part;
     this.fxw[14] = data[12];
