@@ -346,9 +346,9 @@ internal class FinanceFunctions
         while (current > settlement)
         {
             previous = current;
-            // Unlike FindCouponDateBefore, each step here is taken from the last candidate. A day
-            // clamped at one month end therefore stays clamped (31 Aug, 28 Feb, 28 Aug).
-            current = AddMonths(current, monthStep, basis, endOfMonth);
+            // As in FindCouponDateBefore, each candidate is computed from maturity with a growing
+            // multiple, so a month-end clamp does not carry into later steps.
+            current = AddMonths(maturity, monthStep * count, basis, endOfMonth);
             if (current < maturity)
             {
                 count++;
