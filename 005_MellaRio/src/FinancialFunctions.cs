@@ -79,7 +79,7 @@ internal partial class FinancialFunctions
 		{
 			startDay = 30;
 		}
-		return Days360Raw(new DateTime(start.Year, start.Month, startDay), new DateTime(end.Year, end.Month, endDay));
+		return (end.Year - start.Year) * 360.0 + (end.Month - start.Month) * 30.0 + (endDay - startDay);
 	}
 
 	private static double Days360European(DateTime start, DateTime end)
@@ -303,12 +303,14 @@ internal partial class FinancialFunctions
 		}
 		DateTime date = maturity;
 		DateTime next = maturity;
+		int count = 1;
 		while (date > settlement)
 		{
 			next = date;
-			// This walk shifts from the last candidate, so the day of month can shrink after
-			// passing a short month. It returns the last date that is still after settlement.
-			date = ShiftMonths(date, months, basis, endOfMonth);
+			// Each candidate is stepped back from maturity by a multiple of the interval. It
+			// returns the last date that is still after settlement.
+			date = ShiftMonths(maturity, months * count, basis, endOfMonth);
+			count++;
 			if (date >= maturity)
 			{
 				return next;
@@ -1530,6 +1532,11 @@ internal partial class FinancialFunctions
 		for (int index = 1; index <= lastPeriod; index++)
 		{
 			depreciation = Math.Min((cost - total) * rate, cost - total - salvage);
+			if (!noSwitch)
+			{
+				double straightLine = (cost - total - salvage) / Math.Max(life - index + 1.0, 1.0);
+				depreciation = Math.Max(depreciation, straightLine);
+			}
 			if (startPeriod < index)
 			{
 				sum += depreciation;
