@@ -73,9 +73,9 @@ internal partial class FinancialFunctions
         {
             startDay = 30;
         }
-        // The adjusted days are rebuilt as DateTime values, so day 30 must exist in that month.
+        // The adjusted days are counted directly, so day 30 need not exist in that month.
         // Example: 31 Jan to 1 Mar gives 0*360 + 2*30 + (1-30) = 31.
-        return Days360Raw(new System.DateTime(start.Year, start.Month, startDay), new System.DateTime(end.Year, end.Month, endDay));
+        return (end.Year - start.Year) * 360d + (end.Month - start.Month) * 30d + (endDay - startDay);
     }
 
     private static double Days360European(System.DateTime start, System.DateTime end)
