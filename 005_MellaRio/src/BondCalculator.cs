@@ -330,7 +330,7 @@ internal partial class BondCalculator
 	}
 
 	/// <summary>
-	/// Unlike the search above, this steps from the previous result, so the day of month can shrink
+	/// Like the search above, this steps from maturity itself, so the day of month does not shrink
 	/// after passing a short month.
 	/// </summary>
 	private static DateTime FindCouponDateAfter(DateTime settlement, DateTime maturity, int months, int basis, double offset, bool endOfMonth)
@@ -342,10 +342,12 @@ internal partial class BondCalculator
 		}
 		DateTime current = maturity;
 		DateTime following = maturity;
+		int count = 1;
 		while (current > settlement)
 		{
 			following = current;
-			current = AddCouponMonths(current, months, basis, endOfMonth);
+			current = AddCouponMonths(maturity, months * count, basis, endOfMonth);
+			count++;
 			if (current >= maturity)
 			{
 				// Returns the last date still after settlement, which is the next coupon date.
