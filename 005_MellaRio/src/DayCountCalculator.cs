@@ -234,12 +234,14 @@ class DayCountCalculator
 
         System.DateTime date = maturity;
         System.DateTime next = maturity;
+        int count = 1;
         while (date > settlement)
         {
             next = date;
-            // Unlike LastCouponOnOrBefore, this steps from the previous date, so a clamped day
-            // such as Feb 28 carries into later dates.
-            date = AddMonths(date, months, basis, endOfMonth);
+            // As in LastCouponOnOrBefore, each date is stepped from maturity, so a clamped day
+            // such as Feb 28 does not carry into later dates.
+            date = AddMonths(maturity, months * count, basis, endOfMonth);
+            count++;
             if (date >= maturity)
                 return next;
         }
