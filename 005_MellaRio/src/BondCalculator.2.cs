@@ -1413,6 +1413,11 @@ internal partial class BondCalculator
 		for (int current = 1; current <= whole; current++)
 		{
 			amount = System.Math.Min((cost - total) * rate, cost - total - salvage);
+			if (!noSwitch)
+			{
+				double straightLine = (cost - total - salvage) / System.Math.Max(life - current + 1.0, 1.0);
+				amount = System.Math.Max(amount, straightLine);
+			}
 			// Only periods after startPeriod are summed. Earlier periods still reduce the book
 			// value.
 			if (startPeriod < current)
