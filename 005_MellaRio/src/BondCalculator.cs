@@ -1815,8 +1815,8 @@ internal partial class BondCalculator
 	}
 
 	/// <summary>
-	/// Sums the depreciation for the periods after startPeriod up to the rounded end. noSwitch is
-	/// not read.
+	/// Sums the depreciation for the periods after startPeriod up to the rounded end. Unless
+	/// noSwitch is set, a period takes straight-line when that is larger.
 	/// </summary>
 	internal static double AnnuityValue(double cost, double salvage, double life, double startPeriod, double endPeriod, double factor, bool noSwitch)
 	{
@@ -1832,6 +1832,11 @@ internal partial class BondCalculator
 		for (int index = 1; index <= lastPeriod; index++)
 		{
 			depreciation = Math.Min((cost - total) * rate, cost - total - salvage);
+			if (!noSwitch)
+			{
+				double straightLine = (cost - total - salvage) / Math.Max(life - index + 1.0, 1.0);
+				depreciation = Math.Max(depreciation, straightLine);
+			}
 			if (startPeriod < index)
 			{
 				result += depreciation;
