@@ -1487,6 +1487,11 @@ internal class FinanceFunctions
         for (int i = 1; i <= wholePeriods; i++)
         {
             depreciation = Math.Min((cost - accumulated) * rate, cost - accumulated - salvage);
+            if (!noSwitch)
+            {
+                double straightLine = (cost - accumulated - salvage) / Math.Max(life - i + 1.0, 1.0);
+                depreciation = Math.Max(depreciation, straightLine);
+            }
             // Only periods after startPeriod are summed; earlier periods still reduce the book
             // value.
             if ((double)i > startPeriod)
