@@ -1851,6 +1851,11 @@ internal class FinancialCalculator
         for (int index = 1; index <= periods; index++)
         {
             depreciation = Math.Min((cost - total) * rate, cost - total - salvage);
+            if (!noSwitch)
+            {
+                double straightLine = (cost - total - salvage) / Math.Max(life - index + 1d, 1d);
+                depreciation = Math.Max(depreciation, straightLine);
+            }
             if (startPeriod < index)
             {
                 result += depreciation;
