@@ -1552,6 +1552,11 @@ internal partial class FinancialFunctions
         for (int index = 1; index <= lastPeriod; index++)
         {
             depreciation = System.Math.Min((cost - total) * rate, cost - total - salvage);
+            if (!noSwitch)
+            {
+                double straightLine = (cost - total - salvage) / System.Math.Max(life - index + 1d, 1d);
+                depreciation = System.Math.Max(depreciation, straightLine);
+            }
             // Only periods after startPeriod are summed. The last one is scaled back by any
             // fractional part of endPeriod.
             if (startPeriod < index)
