@@ -1330,6 +1330,8 @@ class DayCountCalculator
         for (int i = 1; i <= lastPeriod; i++)
         {
             depreciation = System.Math.Min((cost - total) * rate, cost - total - salvage);
+            if (!reserved)
+                depreciation = System.Math.Max(depreciation, (cost - total - salvage) / System.Math.Max(life - i + 1d, 1d));
             // Only periods strictly after startPeriod are summed, so the range is open at its
             // start.
             if (startPeriod < i)
