@@ -233,12 +233,13 @@ internal partial class BondCalculator
 			return settlement;
 		}
 		System.DateTime date = maturity;
+		int count = 1;
 		// Steps back from maturity until the date falls on or before settlement. With a
 		// non-negative step the date never moves before maturity, so settlement is returned to end
 		// the loop.
 		while (date > settlement)
 		{
-			date = AddMonths(date, months, basis, endOfMonth);
+			date = AddMonths(maturity, months * count++, basis, endOfMonth);
 			if (date >= maturity)
 			{
 				return settlement;
@@ -256,12 +257,13 @@ internal partial class BondCalculator
 		}
 		System.DateTime date = maturity;
 		System.DateTime next = maturity;
+		int count = 1;
 		while (date > settlement)
 		{
 			// The date from one step earlier is kept, so the first coupon date after settlement is
 			// returned once the loop passes settlement.
 			next = date;
-			date = AddMonths(date, months, basis, endOfMonth);
+			date = AddMonths(maturity, months * count++, basis, endOfMonth);
 			if (date >= maturity)
 			{
 				return next;
