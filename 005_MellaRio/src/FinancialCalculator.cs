@@ -319,9 +319,10 @@ internal class FinancialCalculator
             return settlement;
         }
         DateTime date = maturity;
+        int count = 1;
         while (date > settlement)
         {
-            date = AddMonths(date, months, basis, endOfMonth);
+            date = AddMonths(maturity, months * count++, basis, endOfMonth);
             if (date >= maturity)
             {
                 return settlement;
@@ -352,10 +353,11 @@ internal class FinancialCalculator
         }
         DateTime date = maturity;
         DateTime previous = maturity;
+        int count = 1;
         while (date > settlement)
         {
             previous = date;
-            date = AddMonths(date, months, basis, endOfMonth);
+            date = AddMonths(maturity, months * count++, basis, endOfMonth);
             if (date >= maturity)
             {
                 return previous;
