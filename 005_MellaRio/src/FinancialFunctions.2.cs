@@ -232,11 +232,13 @@ internal partial class FinancialFunctions
             return start;
         }
         System.DateTime date = end;
-        // The walk starts at the end date (maturity) and steps by the signed month count until it
-        // passes the start date. It returns the first stepped date that is not after start.
+        int count = 1;
+        // The walk starts at the end date (maturity) and steps by a growing multiple of the signed
+        // month count until it passes the start date. It returns the first stepped date that is
+        // not after start.
         while (date > start)
         {
-            date = AddMonths(date, months, basis, endOfMonth);
+            date = AddMonths(end, months * count++, basis, endOfMonth);
             // A stepped date at or beyond the end only arises from a non-negative step. Returning
             // start here stops the loop from running forever.
             if (date >= end)
@@ -256,12 +258,13 @@ internal partial class FinancialFunctions
         }
         System.DateTime date = end;
         System.DateTime previous = end;
+        int count = 1;
         // Same walk as FindCouponDateOnOrBefore, but the date seen just before crossing start is
         // kept. That date is the first coupon date after the start date.
         while (date > start)
         {
             previous = date;
-            date = AddMonths(date, months, basis, endOfMonth);
+            date = AddMonths(end, months * count++, basis, endOfMonth);
             if (date >= end)
             {
                 break;
