@@ -80,9 +80,9 @@ internal class CloudShape : ShapeRenderer3
 		// Negative sweeps trace the inner arcs backwards so the outline closes as one loop.
 		path.AddArc(arcRight - innerRadiusX, y + innerOffsetY, 2f * innerRadiusX, 2f * innerRadiusY, 0f, -90f);
 		path.AddArc(x + innerOffsetX, y + innerOffsetY, 2f * innerRadiusX, 2f * innerRadiusY, 270f, -90f);
-		path.AddLine(x + innerOffsetX, y + radiusX, x + innerOffsetX, y + height);
+		path.AddLine(x + innerOffsetX, y + radiusY, x + innerOffsetX, y + height);
 		path.AddLine(x + innerOffsetX, y + height, x, y + height);
-		path.AddLine(x, y + height, x, y + radiusX);
+		path.AddLine(x, y + height, x, y + radiusY);
 		path.CloseFigure();
 		return path;
 	}
