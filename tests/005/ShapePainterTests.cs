@@ -250,5 +250,25 @@ namespace Enterprise.Tests.Part5
 			Assert.Equal(138.333f + weight, bounds.Width, 2);
 			Assert.Equal(112.5f + weight, bounds.Height, 2);
 		}
+
+		// A callout with a leader (FlippedTransformShape) flipped only horizontally mirrors its leader
+		// across the width alone: the box keeps its place at the top and is not moved down by the leader's
+		// overflow below it.
+		[Fact]
+		public void A_leader_callout_flipped_horizontally_keeps_its_box_in_place_vertically()
+		{
+			using (Bitmap bitmap = new Bitmap(130, 130))
+			using (Graphics g = Graphics.FromImage(bitmap))
+			{
+				g.Clear(Color.White);
+				ShapeStyle5 shape = new ShapeStyle5();
+				shape.SetBounds(new RectangleF(0, 0, 100, 100));
+				shape.GetFill().SetColor(Color.Red);
+				shape.SetFlips(true, false);
+				new FlippedTransformShape(new Part5::RenderContext(g), 0, 0, shape).Render();
+				Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(50, 5).ToArgb());
+				Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(50, 106).ToArgb());
+			}
+		}
 	}
 }
