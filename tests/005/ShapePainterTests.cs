@@ -270,5 +270,24 @@ namespace Enterprise.Tests.Part5
 				Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(50, 106).ToArgb());
 			}
 		}
+
+		// The U-turn outline (CloudShape over ShapeRenderer3) closes its left leg at the vertical corner
+		// radius (0.36 of the height), where the outer arc starts, not at the horizontal one.
+		[Fact]
+		public void A_u_turn_outline_closes_its_left_leg_at_the_vertical_radius()
+		{
+			using (Bitmap bitmap = new Bitmap(100, 100))
+			using (Graphics g = Graphics.FromImage(bitmap))
+			{
+				ShapeStyle5 shape = new ShapeStyle5();
+				shape.SetBounds(new RectangleF(0, 0, 100, 100));
+				using (System.Drawing.Drawing2D.GraphicsPath path = new CloudShape(new Part5::RenderContext(g), 0, 0, shape).CreatePath(new RectangleF(0, 0, 100, 100)))
+				{
+					PointF last = path.PathPoints[path.PointCount - 1];
+					Assert.Equal(0f, last.X, 2);
+					Assert.Equal(36f, last.Y, 2);
+				}
+			}
+		}
 	}
 }
