@@ -136,9 +136,9 @@ internal class WaveShapeRenderer : ShapeBase
 			num19 = 0f - num15;
 		}
 		// After mirroring, the overflow is on the opposite side, so the right-hand overflow
-		// replaces the left shift. The same flag drives both the horizontal and the vertical
-		// mirror.
-		if (shape.IsFlipped())
+		// replaces the left shift. IsRotated drives the horizontal mirror and IsFlipped the
+		// vertical one.
+		if (shape.IsRotated())
 		{
 			num5 = 0f - num5 + num3;
 			num7 = 0f - num7 + num3;
@@ -244,7 +244,7 @@ internal class WaveShapeRenderer : ShapeBase
 		{
 			num19 = 0f - num15;
 		}
-		if (shape.IsFlipped())
+		if (shape.IsRotated())
 		{
 			num5 = 0f - num5 + num3;
 			num7 = 0f - num7 + num3;
