@@ -146,7 +146,7 @@ internal FlipTransformShape(RenderContext2 context, float offsetX, float offsetY
 		}
 		// When mirrored, points are reflected across the width, and the overflow past the far edge
 		// becomes the shift because it now lies on the near side.
-		if (hex.aroi())
+		if (hex.aroj())
 		{
 			x1 = -x1 + width;
 			x2 = -x2 + width;
@@ -271,7 +271,7 @@ internal FlipTransformShape(RenderContext2 context, float offsetX, float offsetY
 		{
 			shiftY = -minY;
 		}
-		if (hex.aroi())
+		if (hex.aroj())
 		{
 			shiftX = overflowX;
 		}
