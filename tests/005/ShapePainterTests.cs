@@ -271,6 +271,25 @@ namespace Enterprise.Tests.Part5
 			}
 		}
 
+		// Its twin FlipTransformShape flipped only vertically leaves its leader on the left: the box stays
+		// shifted right past the leader instead of being mirrored back to the left edge.
+		[Fact]
+		public void A_leader_callout_flipped_vertically_keeps_its_box_in_place_horizontally()
+		{
+			using (Bitmap bitmap = new Bitmap(130, 130))
+			using (Graphics g = Graphics.FromImage(bitmap))
+			{
+				g.Clear(Color.White);
+				ShapeStyle5 shape = new ShapeStyle5();
+				shape.SetBounds(new RectangleF(0, 0, 100, 100));
+				shape.GetFill().SetColor(Color.Red);
+				shape.SetFlips(false, true);
+				new FlipTransformShape(new Part5::RenderContext(g), 0, 0, shape).Render();
+				Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(110, 50).ToArgb());
+				Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(5, 50).ToArgb());
+			}
+		}
+
 		// The U-turn outline (CloudShape over ShapeRenderer3) closes its left leg at the vertical corner
 		// radius (0.36 of the height), where the outer arc starts, not at the horizontal one.
 		[Fact]
