@@ -239,5 +239,24 @@ namespace Enterprise.Tests.Part5
 				Assert.Contains(new PointF(80, 100), path.PathPoints);
 			}
 		}
+
+		[Fact]
+		public void A_u_turn_arrow_off_the_origin_stays_inside_its_bounds_in_directions_3_and_4()
+		{
+			using (Bitmap bitmap = new Bitmap(10, 10))
+			using (Graphics g = Graphics.FromImage(bitmap))
+			{
+				foreach (int direction in new[] { 3, 4 })
+				{
+					ShapeStyle5 shape = new ShapeStyle5();
+					shape.Direction = direction;
+					RectangleF bounds = new RectangleF(200, 0, 100, 100);
+					foreach (PointF point in new ContourPathBuilder(new Part5::RenderContext(g), 0, 0, shape).CreatePath(bounds).PathPoints)
+					{
+						Assert.InRange(point.X, 199.9f, 300.1f);
+					}
+				}
+			}
+		}
 	}
 }
