@@ -630,7 +630,7 @@ internal class FontFace
 		}
 		else if (fontStyle == FontStyle.Italic)
 		{
-			fontName += "_Bold.diff";
+			fontName += "_Italic.diff";
 		}
 		else if (fontStyle == (FontStyle.Bold | FontStyle.Italic))
 		{
@@ -955,19 +955,19 @@ internal class FontFace
 		num4 = 0;
 		for (int n = 0; n < array.Length; n++)
 		{
-			// End indices must not decrease and must not exceed the point count.
-			if ((int)array[n] > num3 + 1 || (int)array[n] < num4)
+			// End indices must increase and must not exceed the last point index.
+			if ((int)array[n] > num3 || (int)array[n] < num4)
 			{
 				throw new InvalidDataException();
 			}
-			int num8 = (int)array[n] - 1;
+			int num8 = (int)array[n];
 			Point[] array6 = new Point[num8 - num4 + 1];
 			while (num8 >= num4)
 			{
 				array6[num8 - num4] = array4[num8];
 				num8--;
 			}
-			num4 = (int)array[n] - 1;
+			num4 = (int)array[n] + 1;
 			this.contours.Add(array6);
 		}
 		return result;
