@@ -63,7 +63,7 @@ internal class FontFormatter
 		}
 		else
 		{
-			A_0.oqk().bbdo(BorderStyle2.Medium);
+			A_0.oqk().bbdo(font.oqk().bbdr());
 			A_0.oqk().bbdu().augo(font.oqk().bbdu());
 		}
 	}
