@@ -22,7 +22,7 @@ internal partial class FontHolder : ComponentBase
 		pendingStyle = style;
 	}
 
-	protected override bool IsDirty => fontReady;
+	protected override bool IsDirty => !fontReady;
 
 	protected override void OnFontChanged()
 	{
