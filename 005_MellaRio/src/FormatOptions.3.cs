@@ -48,12 +48,12 @@ internal partial class FormatOptions
             this.MarkStyle(result, CellIndex.SecondCaretRow);
         }
 
-        if (row == this.BottomOffset)
+        if (column == this.BottomOffset)
         {
             this.MarkStyle(result, CellIndex.FirstOffsetRow);
         }
 
-        if (row == this.BottomOffset + 1)
+        if (column == this.BottomOffset + 1)
         {
             this.MarkStyle(result, CellIndex.SecondOffsetRow);
         }
