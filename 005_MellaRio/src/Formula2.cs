@@ -169,7 +169,7 @@ internal class Formula2 : CellReference3
 		// Runs are built against the source cell, then rebuilt for the target workbook with the
 		// same fonts.
 		ArrayList arrayList = source.BuildRecords(cell.OwnerSheet().agrp(), cell);
-		for (int index = 0; index < arrayList.Count; index++)
+		for (int index = 0; arrayList != null && index < arrayList.Count; index++)
 		{
 			TextRun2 run = (TextRun2)arrayList[index];
 			TextRun2 value = new TextRun2(run.amls(), run.amlt(), target.OwnerSheet().agrp(), false);
