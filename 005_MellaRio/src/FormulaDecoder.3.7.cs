@@ -26,7 +26,7 @@ internal partial class FormulaDecoder
 					break;
 				case 1:
 					this.position++;
-					this.output.Append(System.BitConverter.ToDouble(A_0, this.position));
+					this.output.Append(System.BitConverter.ToDouble(A_0, this.position).ToString(System.Globalization.CultureInfo.InvariantCulture));
 					this.position += 8;
 					if (!last)
 					{
