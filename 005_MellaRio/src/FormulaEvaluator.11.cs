@@ -257,7 +257,7 @@ internal partial class FormulaEvaluator
       return (object) FormulaError.DivisionByZero;
     // The one-pass formula can lose precision when values are large and close together, and
     // rounding can make the numerator slightly negative, which gives NaN.
-    return (object) Math.Sqrt(((double) count * sumOfSquares - sum * sum) / (double) (count * (count - 1)));
+    return (object) Math.Sqrt(((double) count * sumOfSquares - sum * sum) / ((double) count * (double) (count - 1)));
   }
 
   /// <summary>
@@ -305,8 +305,8 @@ internal partial class FormulaEvaluator
     // A single value is enough here; only an empty set would divide by zero.
     if (count < 1)
       return (object) FormulaError.DivisionByZero;
-    // count * count is an int product, so it overflows for counts above 46340.
-    return (object) Math.Sqrt(((double) count * sumOfSquares - sum * sum) / (double) (count * count));
+    // count * count is formed in double, so large counts do not overflow.
+    return (object) Math.Sqrt(((double) count * sumOfSquares - sum * sum) / ((double) count * (double) count));
   }
 
   private object EvaluateSum(FormulaNode node, Cell cell)
@@ -1095,9 +1095,9 @@ internal partial class FormulaEvaluator
       // An array reports only its outer length, so its number of rows, not its number of cells.
       if (d is Array)
         return (object) (double) ((Array) d).Length;
-      // A blank argument leaves d null and this GetType call throws; a number is returned as it
+      // A blank argument gives #VALUE!; a number is returned as it
       // is.
-      if (Type.GetTypeCode(d.GetType()) == TypeCode.Double)
+      if (d != null && Type.GetTypeCode(d.GetType()) == TypeCode.Double)
         return d;
     }
     else
