@@ -281,7 +281,7 @@ internal partial class FormulaEvaluator
 				}
 				else
 				{
-					object sheetReference = Evaluate((FormulaNode)node.GetArguments()[1], cell);
+					object sheetReference = (node.GetArguments().Count > 1) ? Evaluate((FormulaNode)node.GetArguments()[1], cell) : null;
 					// Only a ViewState2 result names another sheet; anything else falls back to
 					// the calling cell's sheet.
 					if (sheetReference != null && sheetReference is ViewState2)
