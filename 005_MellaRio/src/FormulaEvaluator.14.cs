@@ -43,6 +43,9 @@ internal partial class FormulaEvaluator {
             case "QUOTIENT":
                 // The cast truncates toward zero: 7 / 2 gives 3 and -7 / 2 gives -3. The result is
                 // boxed as int, not double.
+                if (values[1] == 0.0) {
+                    return FormulaError.const_0;
+                }
                 return (int)(values[0] / values[1]);
             case "LOGINV":
                 return DistributionFunctions.ComputeLogNormalQuantile(values[0], values[1], values[2]);
