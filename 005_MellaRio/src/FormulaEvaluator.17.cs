@@ -171,6 +171,9 @@ internal partial class FormulaEvaluator
                                 case TypeCode.String:
                                     outputObject = this.FindString((string)itemObject, rangeArray, start, length, fixedIndex, isColumn, multiply);
                                     break;
+                                default:
+                                    outputObject = this.FindString(itemObject.ToString(), rangeArray, start, length, fixedIndex, isColumn, multiply);
+                                    break;
                             }
                             // The first element that does not produce a position ends the whole
                             // call, and that result is returned in place of the array.
@@ -258,7 +261,12 @@ internal partial class FormulaEvaluator
                 {
                     return result;
                 }
-                return this.FindString(lookupText, rangeArray, first, middle - 1, fixedIndex, isColumn, multiply);
+                object leftResult = this.FindString(lookupText, rangeArray, first, middle - 1, fixedIndex, isColumn, multiply);
+                if (leftResult is ErrorValue && index != -1)
+                {
+                    return (double)index;
+                }
+                return leftResult;
             }
 
             // String.CompareTo uses the current culture, so the ordering of accented or mixed text
