@@ -136,8 +136,7 @@ internal partial class FormulaEvaluator
 				}
 			}
 		}
-		// Criteria cells must be non-empty here, since criterion[0] is read without a length
-		// check.
+		// Criteria cells holding empty text are treated as an equality test against that text.
 		for (int j = 1; j < criterias.Length; j++)
 		{
 			object[] criteriaRow = criterias[j];
@@ -149,7 +148,7 @@ internal partial class FormulaEvaluator
 					// A criterion with no leading comparison sign becomes an equality test. A text
 					// criterion is first parsed into a typed value when possible, so that "5"
 					// compares as a number.
-					if ((criterion[0] != '=') && (criterion[0] != '<') && (criterion[0] != '>'))
+					if ((criterion.Length == 0) || ((criterion[0] != '=') && (criterion[0] != '<') && (criterion[0] != '>')))
 					{
 						if (criterias[j][k] is string)
 						{
@@ -682,8 +681,9 @@ internal partial class FormulaEvaluator
 					return FormulaError.const_8;
 				}
 				// Each array element is negated in the converted copy, and an unsupported element
-				// becomes an error. The original token value is returned.
-				foreach (object[] row in ArrayConverter.smethod_0((object[][]) tokenValue))
+				// becomes an error. The converted copy is returned.
+				tokenValue = ArrayConverter.smethod_0((object[][]) tokenValue);
+				foreach (object[] row in (object[][]) tokenValue)
 				{
 					for (int i = 0; i < row.Length; i++)
 					{
@@ -755,7 +755,8 @@ internal partial class FormulaEvaluator
 				{
 					return FormulaError.const_8;
 				}
-				foreach (object[] row in ArrayConverter.smethod_0((object[][]) operatorValue))
+				operatorValue = ArrayConverter.smethod_0((object[][]) operatorValue);
+				foreach (object[] row in (object[][]) operatorValue)
 				{
 					for (int j = 0; j < row.Length; j++)
 					{
