@@ -317,6 +317,9 @@ internal partial class FormulaEvaluator
 
         for (Int32 i = 0; i < blocks.Length; i += 1)
         {
+            if (blocks[i] == null)
+                return ErrorValue.ᜈ;
+
             if (i == 0)
                 rowCount = blocks[i].Length;
             else if (rowCount != blocks[i].Length)
@@ -380,10 +383,19 @@ internal partial class FormulaEvaluator
                 if (eIn is ErrorValue)
                     return eIn;
 
-                // Array items are multiplied without the zero or sign checks that single values
-                // get below.
+                // Array items get the same zero and sign checks that single values get below.
                 for (Int32 j = 0; j < values.Count; j += 1)
-                    result = result * (double)values[j];
+                {
+                    double item = (double)values[j];
+
+                    if (item == 0)
+                        return 0d;
+
+                    if (item < 0)
+                        return ErrorValue.ᜅ;
+
+                    result = result * item;
+                }
 
                 count += values.Count;
                 continue;
