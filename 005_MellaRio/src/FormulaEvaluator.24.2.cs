@@ -294,7 +294,7 @@ internal partial class FormulaEvaluator
                 double sum = 0.0;
                 for (int m = 0; m < rows.Length; m++)
                 {
-                    Array row = (Array)rows.GetValue(m);
+                    Array row = rows.GetValue(m) as Array ?? new object[] { rows.GetValue(m) };
                     for (int n = 0; n < row.Length; n++)
                     {
                         // Only double entries are added. Text, booleans and other entries count as
