@@ -3,6 +3,8 @@ using System.Collections;
 
 internal partial class FormulaEvaluator
 {
+    private static readonly Random randomGenerator = new Random();
+
     /// <summary>
     /// Maps a function name to its evaluator and returns the result as a formula value. Names are
     /// matched exactly and case-sensitively, so a lower-case or otherwise differently spelled name
@@ -505,9 +507,12 @@ internal partial class FormulaEvaluator
             case "FLOOR":
                 return EvaluateMRound(node, cell);
             case "RAND":
-                // A new Random is created on each call, so successive values come from separately
-                // seeded generators.
-                return new Random().NextDouble();
+                // One shared generator is used for every call, so successive values come from a
+                // single sequence.
+                lock (randomGenerator)
+                {
+                    return randomGenerator.NextDouble();
+                }
             case "COUNT":
                 return EvaluateCount(node, cell);
             case "NORMDIST":
