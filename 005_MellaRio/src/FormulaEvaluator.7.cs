@@ -636,7 +636,7 @@ internal partial class FormulaEvaluator
             // Larger areas come back as the grid from GetRangeValues.
             if ((area.StartRow == area.EndRow) && (area.StartColumn == area.EndColumn))
             {
-                if ((node.method_6() != null) && (node.method_6().method_10() != null) && (node.method_10().Length != 0) && (node.method_6().method_10()[0] == 0x11))
+                if ((node.method_6() != null) && (node.method_6().method_10() != null) && (node.method_6().method_10().Length != 0) && (node.method_6().method_10()[0] == 0x11))
                 {
                     node.method_5("OFFSET");
                     view.struct80_0 = area;
@@ -1048,7 +1048,7 @@ internal partial class FormulaEvaluator
                     double number;
                     if (!(value is Array))
                     {
-                        // Unlike MAX, every non-empty scalar and every array item goes through
+                        // Unlike MAX, every non-empty scalar and every non-empty array item goes through
                         // smethod_32. A conversion error from any item, even deep in a range, ends
                         // the call with that error. Each successful result is cast to double.
                         value = ValueConverter.smethod_32(value, this.Context.Options().method_1());
@@ -1078,6 +1078,10 @@ internal partial class FormulaEvaluator
                                 for (int columnIndex = 0; columnIndex < row.Length; columnIndex++)
                                 {
                                     object item = row.GetValue(columnIndex);
+                                    if (item == null)
+                                    {
+                                        continue;
+                                    }
                                     item = ValueConverter.smethod_32(item, this.Context.Options().method_1());
                                     if (item is FormulaError)
                                     {
