@@ -687,7 +687,12 @@ internal partial class FormulaEvaluator
 			{
 				return FormulaError.Value;
 			}
-			string newText = (string)ValueConverter.ToText(Evaluate((FormulaNode)node.GetChildren()[3], cell));
+			object newValue = ValueConverter.ToText(Evaluate((FormulaNode)node.GetChildren()[3], cell));
+			if (newValue is FormulaError)
+			{
+				return newValue;
+			}
+			string newText = (string)newValue;
 			if (useBytes)
 			{
 				return TextFunctions.ReplaceBytes(text, startIndex + 1, length, newText);
@@ -1016,7 +1021,7 @@ internal partial class FormulaEvaluator
 							index = (int)NumberConverter.ToDouble(columnValue);
 							index--;
 							object[] row = (object[])rows[0];
-							if (index > row.Length - 1)
+							if (index < 0 || index > row.Length - 1)
 							{
 								return FormulaError.Reference;
 							}
@@ -1238,7 +1243,7 @@ internal partial class FormulaEvaluator
 			{
 				FormulaNode argument = (FormulaNode)node.GetChildren()[1];
 				object value = Evaluate(argument, cell);
-				switch (Type.GetTypeCode(value.GetType()))
+				switch (value == null ? TypeCode.Empty : Type.GetTypeCode(value.GetType()))
 				{
 				case TypeCode.Boolean:
 					return ResolveReference(node, cell, (bool)value);
