@@ -223,7 +223,7 @@ internal partial class FormulaEvaluator
 									if (node.method_6() != null)
 									{
 										string functionName = node.method_6().method_4();
-										if (!(functionName == ":"))
+										if (!(functionName == ":") && !(functionName == "OFFSET"))
 										{
 											if (!(functionName == "ROW"))
 											{
@@ -311,15 +311,15 @@ internal partial class FormulaEvaluator
 				if (node.method_6() != null)
 				{
 					string functionName = node.method_6().method_4();
-					if (!(functionName == ":"))
+					if (!(functionName == ":") && !(functionName == "OFFSET"))
 					{
 						if (!(functionName == "ROW"))
 						{
 							if (!(functionName == "COLUMN"))
 							{
-								// Names other than ":", ROW and COLUMN return the cell's value
-								// from the formula's own sheet, which may be null when there is no
-								// cell.
+								// Names other than ":", OFFSET, ROW and COLUMN return the cell's
+								// value from the formula's own sheet, which may be null when there
+								// is no cell.
 								result = EvaluateReferenceFunction(null, currentSheet, cell, row2, column2);
 								return result;
 							}
