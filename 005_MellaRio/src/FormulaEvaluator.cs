@@ -740,6 +740,8 @@ internal partial class FormulaEvaluator
 					return DateConverter.smethod_15((DateTime)left, this.Context.Options().method_1()) == 0.0;
 				case TypeCode.Double:
 					return (double)left == 0.0;
+				case TypeCode.String:
+					return (string)left == "";
 				case TypeCode.Boolean:
 					return !(bool)left;
 				}
@@ -771,6 +773,8 @@ internal partial class FormulaEvaluator
 					return DateConverter.smethod_15((DateTime)left, this.Context.Options().method_1()) != 0.0;
 				case TypeCode.Double:
 					return (double)left != 0.0;
+				case TypeCode.String:
+					return (string)left != "";
 				case TypeCode.Boolean:
 					return (bool)left;
 				}
@@ -879,7 +883,7 @@ internal partial class FormulaEvaluator
 			else
 			{
 				// Shared-formula masters and operator code 97 go through the array-aware compare.
-				if (!cell.IsSharedFormulaMaster() && node.method_10()[0] != 97)
+				if (cell != null && !cell.IsSharedFormulaMaster() && node.method_10()[0] != 97)
 				{
 					return ArithmeticHelper.smethod_8(this.Context, obj, obj2);
 				}
