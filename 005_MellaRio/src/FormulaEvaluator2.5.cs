@@ -86,8 +86,7 @@ internal partial class FormulaEvaluator2
                 {
                     return ErrorValue.Value;
                 }
-                // Negation runs on a copy, yet the original array is what gets returned, so
-                // callers only see negated values if the clone shares the inner row arrays.
+                // Negation runs on a copy, and the negated copy is what gets returned.
                 object[][] rows = ArrayHelper.Clone((object[][])value);
                 for (int row = 0; row < rows.Length; row++)
                 {
@@ -119,7 +118,7 @@ internal partial class FormulaEvaluator2
                         }
                     }
                 }
-                return value;
+                return rows;
             case NodeKind.Operator:
                 value = EvaluateOperator(operand, cell);
                 if (value == null)
@@ -137,7 +136,7 @@ internal partial class FormulaEvaluator2
                         {
                             return -1d;
                         }
-                        return 0;
+                        return 0d;
                     case TypeCode.Double:
                         return -1d * (double)value;
                     case TypeCode.DateTime:
@@ -183,7 +182,7 @@ internal partial class FormulaEvaluator2
                         }
                     }
                 }
-                return value;
+                return cells;
             case NodeKind.Function:
                 value = EvaluateFunctionCall(operand, cell);
                 if (value == null)
@@ -201,7 +200,7 @@ internal partial class FormulaEvaluator2
                         {
                             return -1d;
                         }
-                        return 0;
+                        return 0d;
                     case TypeCode.Double:
                         return -1d * (double)value;
                     // Function results only allow booleans and numbers, so text, dates and arrays
