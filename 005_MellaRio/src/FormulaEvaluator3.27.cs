@@ -306,6 +306,14 @@ internal partial class FormulaEvaluator3
                 double num = 0.0;
                 for (int j = 0; j < array.Length; j++)
                 {
+                    if (!(array.GetValue(j) is Array))
+                    {
+                        if (array.GetValue(j) is double)
+                        {
+                            num += (double)array.GetValue(j);
+                        }
+                        continue;
+                    }
                     Array array3 = (Array)array.GetValue(j);
                     for (int k = 0; k < array3.Length; k++)
                     {
