@@ -104,7 +104,7 @@ internal partial class FormulaEvaluator3 {
                         }
                     }
                 }
-                return value;
+                return rows;
             }
             case OperandKind2.Function: {
                 value = EvaluateFunction(operand, cell);
@@ -166,7 +166,7 @@ internal partial class FormulaEvaluator3 {
                         }
                     }
                 }
-                return value;
+                return rows;
             }
             case OperandKind2.Constant: {
                 value = EvaluateConstant(operand, cell);
