@@ -341,6 +341,10 @@ internal partial class FormulaEvaluator4
 				}
 				for (int i = 0; i < arrayList.Count; i++)
 				{
+					if ((double)arrayList[i] < 0.0)
+					{
+						return ErrorValue.Num;
+					}
 					num *= (double)arrayList[i];
 				}
 				num2 += arrayList.Count;
