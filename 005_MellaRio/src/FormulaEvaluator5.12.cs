@@ -508,7 +508,7 @@ internal partial class FormulaEvaluator5 : IDisposable
 
                     // The replacement is made only when the requested occurrence exists; a zero or
                     // negative instance number, or too few matches, leaves the text unchanged.
-                    if (remaining == 0)
+                    if (remaining == 0 && position > -1)
                     {
                         text = text.Substring(0, position) + newText + text.Substring(position + oldText.Length);
                     }
