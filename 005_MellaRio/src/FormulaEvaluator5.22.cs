@@ -133,6 +133,7 @@ internal partial class FormulaEvaluator5 : IDisposable
         }
         if (!this.aija().ContainsKey(name))
         {
+            aier = previousEngine;
             return;
         }
         TextRecord2 record = this.aija()[name] as TextRecord2;
@@ -251,9 +252,9 @@ internal partial class FormulaEvaluator5 : IDisposable
             int end = text.Substring(start + 1).IndexOf(QuoteText);
             for (int colon = text.Substring(start + 1).IndexOf(':'); colon >= 0 && colon < end; colon = text.Substring(start + 1).IndexOf(':'))
             {
-                text = text.Substring(colon + start) + '༮' + text.Substring(colon + start + 1);
+                text = text.Substring(0, start + colon + 1) + '༮' + text.Substring(start + colon + 2);
             }
-            start = end;
+            start = text.IndexOf(QuoteText, start + end + 2);
         }
         return text;
     }
