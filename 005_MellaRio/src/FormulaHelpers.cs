@@ -870,8 +870,8 @@ internal abstract class FormulaHelpers
 				return (ErrorNode)range.Slice(0, 0);
 			}
 			// The array is sized from GetLastRow and ProcessNumberVector reports how many slots it
-			// filled. When errorCode is 0 the array is cut down to that count, so skipped cells
-			// are dropped unless keepPositions kept their slots.
+			// filled. When errorCode is 0 or negative the array is cut down to that count, so
+			// skipped cells are dropped unless keepPositions kept their slots.
 			double[] array = new double[range.GetLastRow()];
 			if (keepPositions)
 			{
@@ -888,7 +888,7 @@ internal abstract class FormulaHelpers
 			{
 				return (ErrorNode)item;
 			}
-			if (errorCode == 0)
+			if (errorCode <= 0)
 			{
 				int count = (int)((NumberNode)item).GetNumber();
 				if (count < array.Length)
@@ -1350,8 +1350,9 @@ internal abstract class FormulaHelpers
 					{
 						return ResolveOrRefError(target, context);
 					}
+					break;
 				}
-				break;
+				return node;
 			}
 			case CellKind3.Error:
 			case CellKind3.RangeSet:
