@@ -34,6 +34,10 @@ internal class FormulaRenderer
 			{
 				int num16 = BitConverter.ToUInt16(array, num + 1);
 				int num17 = BitConverter.ToUInt16(array, num + 3);
+				if (num16 == 65535 || num16 == 65534)
+				{
+					return "#REF!";
+				}
 				stringBuilder.Append(array2[num16]);
 				// The second sheet name is written only when the two sheet indices differ, giving
 				// "Sheet1:Sheet3!" instead of "Sheet1!".
