@@ -225,6 +225,7 @@ internal class FormulaTokenEncoder : AddressParser
 			}
 		}
 		byte[] token = new byte[length];
+		this.pendingTokens.Add(token);
 		int offset = 0;
 		offset = BlobReader.smethod_8(token, 0, nameBytes, name);
 		if (sheetBytes == null)
