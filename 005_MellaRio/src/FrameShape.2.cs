@@ -93,9 +93,9 @@ internal class FrameShape : ShapeBase
         }
         else
         {
-            // With adjustment values present, the first two must exist or the index fails.
+            // With adjustment values present, a missing second value falls back to its default.
             this.foldHeight = ShapeModel.arlv() * Convert.ToSingle(ShapeModel.arlg.mld[0]) / 100000f;
-            this.halfCenterWidth = (ShapeModel.arlu() / 2f) * Convert.ToSingle(ShapeModel.arlg.mld[1]) / 100000f;
+            this.halfCenterWidth = (ShapeModel.arlu() / 2f) * (ShapeModel.arlg.mld.Count > 1 ? Convert.ToSingle(ShapeModel.arlg.mld[1]) : 50000f) / 100000f;
         }
         // Width of each ribbon end outside the centre band, e.g. width 400 and halfCenterWidth 100
         // give sideWidth 100.
