@@ -432,8 +432,8 @@ internal struct GeometryHelper
             int requiredHeight = GridRenderer.MeasureHeight(context, chart.ahcq(), bounds);
             if (requiredHeight > chart.ahcq().aymj())
             {
-                chart.ahcq().__n6b86b273ff34fce19d6b804e(requiredHeight);
                 int extraHeight = requiredHeight - chart.ahcq().aymj();
+                chart.ahcq().__n6b86b273ff34fce19d6b804e(requiredHeight);
                 chart.ahcq().aylt.Height += extraHeight;
                 if (chart.__n59e19706d51d39f66711c265() > 0 && !rotated)
                 {
@@ -1210,6 +1210,7 @@ internal struct GeometryHelper
             {
                 bounds.Height -= titleSize.Height + labelGap - space;
             }
+            return;
         }
         if (chart.__n59e19706d51d39f66711c265() <= 0)
         {
