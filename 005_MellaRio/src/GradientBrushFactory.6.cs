@@ -62,6 +62,10 @@ internal partial class GradientBrushFactory
             LinearGradientBrush angleBrush = new LinearGradientBrush(bounds, startColor, endColor, (float)angle, false);
             angleBrush.WrapMode = WrapMode.TileFlipXY;
             angleBrush.SetSigmaBellShape(sigmaFocus, sigmaScale);
+            if (colorBlend != null)
+            {
+                angleBrush.InterpolationColors = colorBlend;
+            }
             return angleBrush;
         }
 
