@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
@@ -325,7 +326,7 @@ internal partial class GradientBrushFactory
     /// <summary>
     /// Darkens or lightens both colours by the factor for one call and then restores them in the
     /// finally block, so the factory's colours never change permanently. Alpha is dropped, and a
-    /// factor above 1 on a bright channel gives a value over 255, which makes FromArgb throw.
+    /// factor above 1 on a bright channel is held at 255.
     /// </summary>
     public Brush CreateBrush(RectangleF rect, float factor)
     {
@@ -338,12 +339,12 @@ internal partial class GradientBrushFactory
                 // Empty colours are left unscaled. Scaling them would turn them into black.
                 if (!first.IsEmpty)
                 {
-                    startColor = Color.FromArgb((int)(startColor.R * factor), (int)(startColor.G * factor), (int)(startColor.B * factor));
+                    startColor = Color.FromArgb(Math.Min(255, (int)(startColor.R * factor)), Math.Min(255, (int)(startColor.G * factor)), Math.Min(255, (int)(startColor.B * factor)));
                 }
 
                 if (!second.IsEmpty)
                 {
-                    endColor = Color.FromArgb((int)(endColor.R * factor), (int)(endColor.G * factor), (int)(endColor.B * factor));
+                    endColor = Color.FromArgb(Math.Min(255, (int)(endColor.R * factor)), Math.Min(255, (int)(endColor.G * factor)), Math.Min(255, (int)(endColor.B * factor)));
                 }
 
                 return CreateBrush(rect, false);
