@@ -39,10 +39,11 @@ internal partial class GradientBrushFactory2 : RendererBase
       else
       {
         double value = (double) this.valueSource.tdy();
-        // Values below the minimum give a negative ratio, which extrapolates past the min color;
-        // out-of-range components are left to Color.FromArgb. E.g. min 0, max 10, value 2.5 gives
+        // Values below the minimum take the full min color. E.g. min 0, max 10, value 2.5 gives
         // 0.25, a quarter of the way from the min color.
         ratio = (double) (float) ((value - minValue) / (maxValue - minValue));
+        if (ratio < 0.0)
+          ratio = 0.0;
       }
       int R = (int) ((double) (this.gradient.awbr().R - this.gradient.awbp().R) * ratio + (double) this.gradient.awbp().R);
       int G = (int) ((double) (this.gradient.awbr().G - this.gradient.awbp().G) * ratio + (double) this.gradient.awbp().G);
