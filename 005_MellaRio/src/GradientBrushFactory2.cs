@@ -204,12 +204,12 @@ partial class GradientBrushFactory2 {
         try {
             // FromArgb with three arguments rebuilds the colour fully opaque, so any alpha is not
             // carried over.
-            startColor = Color.FromArgb((int)(startColor.R * factor), (int)(startColor.G * factor), (int)(startColor.B * factor));
+            startColor = Color.FromArgb(System.Math.Min(255, (int)(startColor.R * factor)), System.Math.Min(255, (int)(startColor.G * factor)), System.Math.Min(255, (int)(startColor.B * factor)));
             // Scaling an empty colour would yield black, so empty is restored to keep its meaning.
             if (savedStart.IsEmpty) {
                 startColor = Color.Empty;
             }
-            endColor = Color.FromArgb((int)(endColor.R * factor), (int)(endColor.G * factor), (int)(endColor.B * factor));
+            endColor = Color.FromArgb(System.Math.Min(255, (int)(endColor.R * factor)), System.Math.Min(255, (int)(endColor.G * factor)), System.Math.Min(255, (int)(endColor.B * factor)));
             if (savedEnd.IsEmpty) {
                 endColor = Color.Empty;
             }
