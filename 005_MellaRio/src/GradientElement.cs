@@ -333,9 +333,14 @@ class GradientElement
 		// FromCorner always keeps stop 0 as the start colour and stop 1 as the end colour; for the
 		// linear styles, variants 2 and 4 swap the two so the series receives them in the other
 		// order.
-		if (this.spec.Style == StyleKind.FromCorner)
+		if (this.stops == null || this.stops.Count < 2)
 		{
-			// Reads stops 0 and 1 without checking Count, so at least two stops must exist here.
+			c = new ColorRecord(false);
+			b = new ColorRecord(false);
+		}
+		else if (this.spec.Style == StyleKind.FromCorner)
+		{
+			// Reached only when at least two stops exist.
 			c = this.stops.GetStop(0).ColorValue;
 			b = this.stops.GetStop(1).ColorValue;
 		}
@@ -823,6 +828,7 @@ class GradientElement
 		this.spec.ColorKind = A_0;
 		ColorRecord first = new ColorRecord(true);
 		ColorRecord second = new ColorRecord(true);
+		this.stops = new Page3(this);
 		first.SetValue(ColorChannel.Rgb, A_1.ToArgb());
 		if (A_0 == ColorKind3.OneColor)
 		{
