@@ -140,6 +140,7 @@ internal partial class GradientFill
 	{
 
 		this.settings = null;
+		this.pathRect = null;
 
 		switch (A_0)
 		{
@@ -756,6 +757,7 @@ internal partial class GradientFill
 		this.settings.aktd = A_5;
 		this.settings.akte = A_2;
 		this.settings.aktc = A_0;
+		this.stops = new GradientStopList(this);
 		ColorValue obj1 = new ColorValue(true);
 		ColorValue obj2 = new ColorValue(true);
 		obj1.SetKind(BorderLineStyle.Rgb, A_1.ToArgb());
