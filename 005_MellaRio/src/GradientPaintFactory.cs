@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 
 internal class GradientPaintFactory : ItemValue
@@ -38,10 +39,9 @@ internal class GradientPaintFactory : ItemValue
 			}
 			else
 			{
-				// The cast to float rounds the ratio to single precision. It is not clamped, so
-				// values outside the range extrapolate and can give channels outside 0-255, which
-				// FromArgb rejects; the catch then returns null.
-				ratio = (double)((float)((this.valueSource.ToDouble() - minimum) / (maximum - minimum)));
+				// The cast to float rounds the ratio to single precision. It is clamped to 0-1, so
+				// values outside the range take the end colors.
+				ratio = Math.Min(1.0, Math.Max(0.0, (double)((float)((this.valueSource.ToDouble() - minimum) / (maximum - minimum)))));
 			}
 			// Linear blend per channel, truncated toward zero: lower R 0, upper R 255, ratio 0.5
 			// gives 127.5, then 127.
@@ -91,7 +91,7 @@ internal class GradientPaintFactory : ItemValue
 			}
 			if (maximum != minimum)
 			{
-				ratio = (double)((float)((this.valueSource.ToDouble() - minimum) / (maximum - minimum)));
+				ratio = Math.Min(1.0, Math.Max(0.0, (double)((float)((this.valueSource.ToDouble() - minimum) / (maximum - minimum)))));
 			}
 			else if (this.valueSource.ToDouble() == maximum)
 			{
