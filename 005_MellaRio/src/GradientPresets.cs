@@ -36,9 +36,8 @@ internal class GradientPresets
 				offset += 4;
 				// Position is a 16.16 fixed value: the low word is the fraction over 65536 and the
 				// byte after it the whole part, so 0x8000 with 0 gives 0.5.
-				double position = (double)((float)BitConverter.ToUInt16(data, offset) / 65536f + (float)data[offset + 2]);
-				// Positions are compared unscaled here, while BuildPageFromBytes multiplies them
-				// by 100.
+				double position = (double)(((float)BitConverter.ToUInt16(data, offset) / 65536f + (float)data[offset + 2]) * 100f);
+				// Positions are scaled by 100 here, as BuildPageFromBytes stores them.
 				if (Math.Abs(position - stop.GetPosition()) > double.Epsilon || stop.StopColor.GetArgb(workbook) != argb)
 				{
 					g = false;
