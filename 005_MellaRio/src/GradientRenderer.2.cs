@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 
 internal class GradientRenderer : BasePainter
@@ -29,7 +30,7 @@ internal class GradientRenderer : BasePainter
 			// 0.25; equal stops snap to 0 or 1.
 			if (maxValue != minValue)
 			{
-				ratio = (float)((node.uba() - minValue) / (maxValue - minValue));
+				ratio = Math.Min(1.0, Math.Max(0.0, (float)((node.uba() - minValue) / (maxValue - minValue))));
 			}
 			else if (node.uba() >= maxValue)
 			{
@@ -42,8 +43,8 @@ internal class GradientRenderer : BasePainter
 			Color maxColor = gradientStops.axzx();
 			Color minColor = gradientStops.axzv();
 			// Each channel blends from the min color by the ratio, e.g. R 0 to 200 at 0.25 gives
-			// 50. A value outside the range gives a ratio beyond 0..1, and the resulting invalid
-			// channel throws in FromArgb, so the catch returns no canvas.
+			// 50. A value outside the range has its ratio held within 0..1, so it takes the
+			// nearest end color.
 			int red = (int)((maxColor.R - minColor.R) * ratio + minColor.R);
 			int green = (int)((maxColor.G - minColor.G) * ratio + minColor.G);
 			int blue = (int)((maxColor.B - minColor.B) * ratio + minColor.B);
@@ -89,7 +90,7 @@ internal class GradientRenderer : BasePainter
 			}
 			if (upperValue != lowerValue)
 			{
-				ratio = (float)((node.uba() - lowerValue) / (upperValue - lowerValue));
+				ratio = Math.Min(1.0, Math.Max(0.0, (float)((node.uba() - lowerValue) / (upperValue - lowerValue))));
 			}
 			else if (node.uba() == upperValue)
 			{
