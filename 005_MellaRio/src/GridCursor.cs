@@ -71,6 +71,10 @@ internal partial class GridCursor : IRangeSet
 			{
 				currentColumnOffset = columnOrigin + columnOffsets[currentRow];
 			}
+			else
+			{
+				currentColumnOffset = columnOrigin;
+			}
 			int num6 = Math.Max(0, -currentColumnOffset);
 			if (array != null)
 			{
@@ -291,7 +295,7 @@ internal partial class GridCursor : IRangeSet
 			return false;
 		}
 		currentColumn = Math.Max(0, minColumn - currentColumnOffset);
-		return true;
+		return currentColumn < currentRowLimit;
 	}
 
 	private bool MoveToNextRow()
