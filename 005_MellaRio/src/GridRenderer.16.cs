@@ -208,9 +208,9 @@ internal partial struct GridRenderer
                     {
                         x += axis.GetTickSpacing() * stepX / 2f;
                         y += axis.GetTickSpacing() * stepY / 2f;
-                        // This check is on y although the loop tests x; on a nearly flat line y
-                        // barely moves, so it mostly passes through the rounding match.
-                        if (IsTickInRange(y, start.Y, end.Y))
+                        // This check is on x, matching the loop, since on a nearly flat line y
+                        // barely moves.
+                        if (IsTickInRange(x, start.X, end.X))
                         {
                             if (minorUp)
                             {
