@@ -243,6 +243,10 @@ internal partial struct GridRenderer
 
                 // Go to next tick.
                 startY += range.__nb7a56873cd771f2c446d369b() * stepY;
+                if (range.__nb7a56873cd771f2c446d369b() * stepY == 0)
+                {
+                    break;
+                }
             }
 
             // When a single major step is longer than the whole span, this draws the one minor
