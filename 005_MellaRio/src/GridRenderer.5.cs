@@ -212,6 +212,9 @@ internal partial struct GridRenderer {
                 nextMajor = AddDateInterval(range.GetBaseUnit(), range.GetMajorUnitScale(), (int)range.GetMajorUnit(), nextMajor, date1904);
             }
             float minorStep = (float)(unitWidth * DateDifference(baseUnit, current, previous, date1904));
+            if (minorStep == 0f) {
+                break;
+            }
             if (!range.IsReversed()) {
                 minorX += minorStep;
             } else {
