@@ -87,6 +87,10 @@ internal class GroupShape2 : ChartElement
                     {
                         // Anything not recognised here is handed to the shape factory, so nested
                         // groups and other shapes become children in document order.
+                        if (this.Children == null)
+                        {
+                            this.Children = new List<ChartElement>();
+                        }
                         this.Children.Add(ShapeFactory.CreateFromXml(childNode));
                     }
                 }
@@ -153,6 +157,10 @@ internal class GroupShape2 : ChartElement
                                 ChartElement child = ShapeFactory.CreateFromBinary(buffer);
                                 if (child != null)
                                 {
+                                    if (this.Children == null)
+                                    {
+                                        this.Children = new List<ChartElement>();
+                                    }
                                     this.Children.Add(child);
                                 }
                             }
