@@ -7,7 +7,7 @@ internal class GzipHeaderWriter : BaseRecord
     {
         // Record id for this header; the size is set separately in WriteHeader before the buffer
         // is allocated.
-        fyn(0x883);
+        fyn(0x88b);
     }
 
     internal void WriteHeader(SheetModel A_0)
