@@ -24,7 +24,8 @@ internal class MetafileExporter
         Rectangle frame = new Rectangle(0, 0, size[0], size[1]);
         Graphics graphics = Graphics.FromImage(bmp);
         // The bitmap only supplies a reference device context for the metafile.
-        Metafile mf = new Metafile(stream, graphics.GetHdc(), frame, MetafileFrameUnit.Pixel);
+        var hdc = graphics.GetHdc();
+        Metafile mf = new Metafile(stream, hdc, frame, MetafileFrameUnit.Pixel);
         Graphics memoryGraphics = Graphics.FromImage(mf);
         // Drawing is done in points while the frame is in pixels.
         memoryGraphics.PageUnit = GraphicsUnit.Point;
@@ -37,6 +38,9 @@ internal class MetafileExporter
         memoryGraphics.Save();
         memoryGraphics.Dispose();
         mf.Dispose();
+        graphics.ReleaseHdc(hdc);
+        graphics.Dispose();
+        bmp.Dispose();
         // Rewinds so the caller reads the metafile from its start.
         stream.Seek(0, SeekOrigin.Begin);
     }
