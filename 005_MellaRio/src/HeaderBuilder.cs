@@ -273,8 +273,8 @@ internal class HeaderBuilder: PacketBase
 		{
 			Array.Copy(BitConverter.GetBytes(aSource.GetPosX()), 0, fSerialContinue, 8, 4);
 			Array.Copy(BitConverter.GetBytes(aSource.GetPosY()), 0, fSerialContinue, 12, 4);
-			Array.Copy(BitConverter.GetBytes(aSource.GetSizeY()), 0, fSerialContinue, 16, 4);
-			Array.Copy(BitConverter.GetBytes(aSource.GetSizeX()), 0, fSerialContinue, 20, 4);
+			Array.Copy(BitConverter.GetBytes(aSource.GetSizeX()), 0, fSerialContinue, 16, 4);
+			Array.Copy(BitConverter.GetBytes(aSource.GetSizeY()), 0, fSerialContinue, 20, 4);
 		}
 		else
 		{
