@@ -53,6 +53,7 @@ internal class HeaderFooterFontCodeHandler : HeaderFooterCodeHandler
 
                     tmp = token.Substring(nStart, nPos - nStart);
                     Context.method_0(tmp);
+                    if (nPos >= token.Length) nPos = token.Length - 1;
                     break;
                 }
             case 'K':
