@@ -5,7 +5,7 @@ using MellaRio.Core.Parser.Biff_Records;
 
 /// <summary>
 /// Header and footer record. Each string is stored with its character count
-/// and a flag byte; a zero flag means the string is stored as single-byte ASCII,
+/// and a flag byte; a zero flag means the string is stored as single-byte Latin-1,
 /// otherwise it is stored as Unicode.
 /// </summary>
 [RecordType(TBIFFRecord.HeaderFooter)]
@@ -152,11 +152,11 @@ internal partial class HeaderFooterRecord : BiffRecordRaw, IRecordStorage
         int footerLength = BitConverter.ToUInt16(data, data_ptr + 6);
         data_ptr += 8;
 
-		Encoding ascii = Encoding.ASCII;
+		Encoding ascii = Encoding.GetEncoding("iso-8859-1");
 
         // Strings follow one another in the order left, center, right, footer. Each one is a
         // 2-byte count, a flag byte, then the characters. A nonzero flag means UTF-16, 2 bytes per
-        // character; a zero flag means ASCII, 1 byte each. Example: "Abc" stored as Unicode takes
+        // character; a zero flag means Latin-1, 1 byte each. Example: "Abc" stored as Unicode takes
         // 2+1+6 = 9 bytes.
         if (leftHeaderLength != 0)
         {
