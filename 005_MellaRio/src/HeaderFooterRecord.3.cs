@@ -123,8 +123,8 @@ internal partial class HeaderFooterRecord : BiffRecordRaw, IRecordStorage
 
         iPos = iPos + 8;
 
-        // Single-byte text is decoded as ASCII, so bytes above 0x7F do not round-trip.
-        Encoding enc = Encoding.ASCII;
+        // Single-byte text is decoded as Latin-1, so each byte maps to the character with the same code.
+        Encoding enc = Encoding.GetEncoding(28591);
 
         // Texts are read in a fixed order: left header, left footer, right header, right footer. A
         // truncated text stops parsing and leaves the later texts unchanged.
