@@ -33,12 +33,19 @@ internal class HexagonPathShape : ShapePainter2
             if (base.ShapeData.AdjustValues.Values.Count > 0)
             {
                 xadjust = Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(base.ShapeData.AdjustValues.Values[0]) / 100000f;
-                // Values[1] is read whenever Values has any entry, so a list with a single value
-                // throws here.
-                yadjust = Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(base.ShapeData.AdjustValues.Values[1]) / 100000f;
-                // The sum uses the raw adjust values, not the scaled ones, so the triangle test
-                // does not depend on the shape size.
-                adjustsum = Convert.ToSingle(base.ShapeData.AdjustValues.Values[0]) + Convert.ToSingle(base.ShapeData.AdjustValues.Values[1]);
+                // Values[1] is read only when Values holds at least two entries; with a single
+                // value the second cut is a third of the shorter side and adjustsum stays 0.
+                if (base.ShapeData.AdjustValues.Values.Count > 1)
+                {
+                    yadjust = Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(base.ShapeData.AdjustValues.Values[1]) / 100000f;
+                    // The sum uses the raw adjust values, not the scaled ones, so the triangle test
+                    // does not depend on the shape size.
+                    adjustsum = Convert.ToSingle(base.ShapeData.AdjustValues.Values[0]) + Convert.ToSingle(base.ShapeData.AdjustValues.Values[1]);
+                }
+                else
+                {
+                    yadjust = Math.Min(bounds.Width, bounds.Height) * 0.33333f;
+                }
             }
             else
             {
