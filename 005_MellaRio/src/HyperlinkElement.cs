@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Security;
 using System.Xml;
 using System.Xml.Serialization;
 
@@ -103,11 +104,11 @@ internal class HyperlinkElement : ChartElement
 		this.Builder.Append("<").Append(tagName);
 		// All attributes are written even when empty, and the boolean flags are not emitted in
 		// XML.
-		this.Builder.Append(" r:id=\"").Append(this.LinkTarget).Append("\"");
-		this.Builder.Append(" invalidUrl=\"").Append(this.InvalidUrl).Append("\"");
-		this.Builder.Append(" action=\"").Append(this.Action).Append("\"");
-		this.Builder.Append(" tgtFrame=\"").Append(this.TargetFrame).Append("\"");
-		this.Builder.Append(" tooltip=\"").Append(this.Tooltip).Append("\"");
+		this.Builder.Append(" r:id=\"").Append(SecurityElement.Escape(this.LinkTarget)).Append("\"");
+		this.Builder.Append(" invalidUrl=\"").Append(SecurityElement.Escape(this.InvalidUrl)).Append("\"");
+		this.Builder.Append(" action=\"").Append(SecurityElement.Escape(this.Action)).Append("\"");
+		this.Builder.Append(" tgtFrame=\"").Append(SecurityElement.Escape(this.TargetFrame)).Append("\"");
+		this.Builder.Append(" tooltip=\"").Append(SecurityElement.Escape(this.Tooltip)).Append("\"");
 		this.Builder.Append(">");
 		this.AppendChildXml(this.Sound, null);
 		this.Builder.Append("</").Append(tagName).Append(">");
@@ -136,9 +137,9 @@ internal class HyperlinkElement : ChartElement
 			case "tgtFrame":
 				this.TargetFrame = item.Value;
 				break;
-			// LocalName never includes a prefix, so "r:id" never matches; only an attribute named
-			// "Target" sets the link.
-			case "r:id":
+			// LocalName never includes a prefix, so the "r:id" attribute is matched as "id"; an
+			// attribute named "Target" also sets the link.
+			case "id":
 			case "Target":
 				this.LinkTarget = item.Value;
 				break;
