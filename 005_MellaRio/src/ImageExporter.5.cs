@@ -299,10 +299,10 @@ internal partial class ImageExporter : ExporterBase
 
             for (int k = 0; k < width; k++)
             {
-                // The reads start at byte 1 of each 4-byte pixel.
-                red = imageBytes[imageOffset + 1];
-                green = imageBytes[imageOffset + 2];
-                blue = imageBytes[imageOffset + 3];
+                // Each 4-byte pixel is stored as B, G, R, A; alpha is not read.
+                red = imageBytes[imageOffset + 2];
+                green = imageBytes[imageOffset + 1];
+                blue = imageBytes[imageOffset];
                 a = red + green + blue;
 
                 if (a > maxColor)
