@@ -207,8 +207,8 @@ internal class ImageFill : FillBase
 		// wide gives 200.
 		float fittedHeight = image.Height * bounds.Width / image.Width;
 		// FitWidth keeps the aspect ratio at the bounds width; otherwise the height is divided by
-		// Scale, so a Scale of zero gives an infinite height.
-		int stripHeight = (tiling == FlagPairResult.FitWidth) ? (int)fittedHeight : (int)(fittedHeight / scale);
+		// Scale, and a Scale of zero keeps the fitted height.
+		int stripHeight = (tiling == FlagPairResult.FitWidth || scale == 0.0) ? (int)fittedHeight : (int)(fittedHeight / scale);
 		Bitmap strip = RenderImage((int)bounds.Width, stripHeight);
 		// The strip is drawn upward from the bottom so the tiles end flush with the bottom edge;
 		// e.g. height 250 with a 100 strip gives remainder 50, shifting the texture up by 50.
