@@ -26,7 +26,7 @@ internal partial class ImageStreamRenderer : GraphicsRenderTarget, IGraphicsCanv
 	public override void DrawImage(System.Drawing.Image image, System.Drawing.RectangleF destRect, RectangleF srcRect, GraphicsUnit unit)
 	{
 		MemoryStream memoryStream = new MemoryStream();
-		image.Save(memoryStream, image.RawFormat);
+		image.Save(memoryStream, image.RawFormat.Equals(System.Drawing.Imaging.ImageFormat.MemoryBmp) ? System.Drawing.Imaging.ImageFormat.Png : image.RawFormat);
 		spr䟚 metafile = spr䟚.ᜀ(new PointF(0f, 0f), new SizeF((float)image.Size.Width, (float)image.Size.Height), (Stream)memoryStream);
 		this.DrawMetafile(metafile, destRect, srcRect, unit);
 	}
@@ -216,7 +216,7 @@ internal partial class ImageStreamRenderer : GraphicsRenderTarget, IGraphicsCanv
 	{
 		spr䟎 container = new spr䟎();
 		MemoryStream memoryStream = new MemoryStream();
-		System.Drawing.Imaging.ImageFormat rawFormat = image.RawFormat;
+		System.Drawing.Imaging.ImageFormat rawFormat = image.RawFormat.Equals(System.Drawing.Imaging.ImageFormat.MemoryBmp) ? System.Drawing.Imaging.ImageFormat.Png : image.RawFormat;
 		image.Save(memoryStream, rawFormat);
 		spr䟚 metafile = spr䟚.ᜀ(new PointF(0f, 0f), new SizeF((float)image.Size.Width, (float)image.Size.Height), memoryStream);
 		container.ᜀ(metafile);
