@@ -262,9 +262,8 @@ internal class IndexRangeCursor : RangeBase
                 return this.AdvanceEntry();
             }
         }
-        // columnOffset already includes firstColumn here, so firstColumn is added a second time in
-        // this lookup.
-        this.cellIndex = this.row.FindCell(columnOffset + this.firstColumn, this.startCell, this.endCell);
+        // columnOffset already includes firstColumn here, so it is used as is in this lookup.
+        this.cellIndex = this.row.FindCell(columnOffset, this.startCell, this.endCell);
         if (this.cellIndex >= 0)
         {
             this.cellIndex--;
