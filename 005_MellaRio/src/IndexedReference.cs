@@ -240,6 +240,10 @@ internal class IndexedReference : ArrayTokenBase
             operand = saved;
             return saved.GetResult(context);
         }
+        if (token == null)
+        {
+            return null;
+        }
         TokenKind kind = token.Kind;
         // Expressions and functions are reduced in the name's own context, where reference and
         // value modes are 2, so they are not read with the caller's modes.
