@@ -150,7 +150,7 @@ internal class TextField : TextItem2
 		if (!string.IsNullOrEmpty(Text))
 		{
 			stringBuilder_0.Append("<a:t>");
-			stringBuilder_0.Append(Text);
+			stringBuilder_0.Append(System.Security.SecurityElement.Escape(Text));
 			stringBuilder_0.Append("</a:t>");
 		}
 		stringBuilder_0.Append("</a:fld>");
