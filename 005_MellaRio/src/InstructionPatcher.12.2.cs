@@ -288,6 +288,9 @@ internal partial class InstructionPatcher
             byte token = data[offset];
             switch (token)
             {
+                case 1:
+                    offset += 5;
+                    break;
                 case 3: case 4: case 5: case 6: case 7: case 8: case 9: case 10:
                 case 11: case 12: case 13: case 14: case 15: case 16: case 17:
                 case 18: case 19: case 20: case 21: case 22:
