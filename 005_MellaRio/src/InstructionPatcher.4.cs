@@ -122,7 +122,7 @@ internal partial class InstructionPatcher
 				// The stored name index is 1-based, while the map and the name table use 0-based
 				// indices. The result is converted back with +1 before it is written.
 				int nameIndex = BitConverter.ToUInt16(formula, position + 1) - 1;
-				int newNameIndex = -1;
+				int newNameIndex = nameIndex + 1;
 				if (nameIndexMap[nameIndex] != null)
 				{
 					newNameIndex = (int)nameIndexMap[nameIndex] + 1;
