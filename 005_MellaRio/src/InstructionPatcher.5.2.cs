@@ -122,7 +122,7 @@ internal partial class InstructionPatcher
                         // ones. A token value of 5 looks up 4, and a mapped value of 7 is written
                         // back as 8.
                         int nameIndex = BitConverter.ToUInt16(data, offset + 1) - 1;
-                        int newIndex = -1;
+                        int newIndex = nameIndex + 1;
                         if (nameMap[nameIndex] != null)
                         {
                             newIndex = (int)nameMap[nameIndex] + 1;
