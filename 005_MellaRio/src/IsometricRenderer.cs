@@ -807,6 +807,8 @@ internal struct IsometricRenderer
         switch (chart.GetKind())
         {
             case TokenKind.Cylinder:
+            case TokenKind.Cone:
+            case TokenKind.Pyramid:
             case TokenKind.Bar3D:
             case TokenKind.CylinderBar:
             case TokenKind.ConeBar:
