@@ -52,6 +52,7 @@ internal abstract partial class ItemCollectionBase : ElementGroupBase, System.Co
             throw new System.ArgumentNullException("entity");
         }
         Items().Insert(index, entity);
+        ((object)entity as Document).SetParent(Parent());
     }
     internal void InsertRaw(int index, IStyleHolder entity) {
         if (entity == null) {
