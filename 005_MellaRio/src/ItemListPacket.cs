@@ -71,7 +71,8 @@ internal class ItemListPacket:RecordBase
         {
             ItemEntry entry=format.GetItem(i);
             // Each item starts with its kind byte, and the item's byte size sits at offset+2.
-            buffer[offset]=(byte)entry.Kind;
+            if (offset<buffer.Length)
+                buffer[offset]=(byte)entry.Kind;
             ItemKind kind=format.GetItem(i).Kind;
             switch (kind)
             {
