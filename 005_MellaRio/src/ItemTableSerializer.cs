@@ -16,6 +16,9 @@ internal class ItemTableSerializer : PacketBase {
             // bytes per run; text length 3 with 2 runs gives 23 bytes.
             hqp = new byte[5 + handler.vbt().Length * 2 + 4 + num * 4];
         }
+        else {
+            hqp = new byte[5 + 4 + num * 4];
+        }
         hqp[0] = 1;
         num2 = 1;
         ByteWriter.atyn(hqp, ref num2, handler.vbt());
