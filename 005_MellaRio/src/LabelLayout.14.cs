@@ -39,9 +39,8 @@ internal partial struct LabelLayout
 		}
 		// Distance from the axis line to the crossing point, scaled by the fraction of the value
 		// range. Example: min 0, max 100, crossing 25, extent 200 gives offset 50. When maximum
-		// equals minimum the division is by zero and the cast result is undefined for the infinity
-		// or NaN it produces.
-		int offset = (int)(crossing / (maximum - minimum) * plotArea.alem().aguf());
+		// equals minimum there is no range to scale by, so the offset is zero.
+		int offset = (maximum == minimum) ? 0 : (int)(crossing / (maximum - minimum) * plotArea.alem().aguf());
 		if (offset != 0)
 		{
 			canvas.aruk().__n5feceb66ffc86f38d952786c(corners[0].X, corners[0].Y - offset, corners[1].X, corners[1].Y - offset);
