@@ -154,7 +154,7 @@ internal partial struct LabelLayout
                     }
                     // Marks are spaced by this many intervals, derived from the major unit. With a
                     // major unit of two intervals and dx of 50, marks fall every 100 pixels.
-                    int majorStep = CalculateDateDifference(scale, AddDateInterval(scale, canvas.__ne629fa6598d732768f7c726b(), (int)canvas.__n8527a891e224136950ff32ca(), unit, dateMode), unit, dateMode);
+                    int majorStep = Math.Max(1, CalculateDateDifference(scale, AddDateInterval(scale, canvas.__ne629fa6598d732768f7c726b(), (int)canvas.__n8527a891e224136950ff32ca(), unit, dateMode), unit, dateMode));
                     x += dx * majorStep;
                     y += dy * majorStep;
                 }
@@ -204,7 +204,7 @@ internal partial struct LabelLayout
                     {
                         canvas.aruk().__n5feceb66ffc86f38d952786c(x, y, x, y + canvas.aruu());
                     }
-                    int minorStep = CalculateDateDifference(scale, AddDateInterval(scale, canvas.__n9400f1b21cb527d7fa3d3eab(), (int)canvas.__n4ec9599fc203d176a301536c(), unit, dateMode), unit, dateMode);
+                    int minorStep = Math.Max(1, CalculateDateDifference(scale, AddDateInterval(scale, canvas.__n9400f1b21cb527d7fa3d3eab(), (int)canvas.__n4ec9599fc203d176a301536c(), unit, dateMode), unit, dateMode));
                     x += dx * minorStep;
                     y += dy * minorStep;
                 }
@@ -262,7 +262,7 @@ internal partial struct LabelLayout
                     {
                         canvas.aruk().__n5feceb66ffc86f38d952786c(x - canvas.arut(), y, x, y);
                     }
-                    int majorStep = CalculateDateDifference(scale, AddDateInterval(scale, canvas.__ne629fa6598d732768f7c726b(), (int)canvas.__n8527a891e224136950ff32ca(), unit, dateMode), unit, dateMode);
+                    int majorStep = Math.Max(1, CalculateDateDifference(scale, AddDateInterval(scale, canvas.__ne629fa6598d732768f7c726b(), (int)canvas.__n8527a891e224136950ff32ca(), unit, dateMode), unit, dateMode));
                     x += dx * majorStep;
                     y += dy * majorStep;
                 }
@@ -298,7 +298,7 @@ internal partial struct LabelLayout
                     {
                         canvas.aruk().__n5feceb66ffc86f38d952786c(x - canvas.aruu(), y, x, y);
                     }
-                    int minorStep = CalculateDateDifference(scale, AddDateInterval(scale, canvas.__n9400f1b21cb527d7fa3d3eab(), (int)canvas.__n4ec9599fc203d176a301536c(), unit, dateMode), unit, dateMode);
+                    int minorStep = Math.Max(1, CalculateDateDifference(scale, AddDateInterval(scale, canvas.__n9400f1b21cb527d7fa3d3eab(), (int)canvas.__n4ec9599fc203d176a301536c(), unit, dateMode), unit, dateMode));
                     x += dx * minorStep;
                     y += dy * minorStep;
                 }
