@@ -432,8 +432,8 @@ internal partial struct LabelLayout
             int depth = BoundsCalculator.umz(graphics, A_0.__ne7f6c011776e8db7cd330b54(), area);
             if (depth > A_0.__ne7f6c011776e8db7cd330b54().rcx())
             {
-                A_0.__ne7f6c011776e8db7cd330b54().__n5feceb66ffc86f38d952786c(depth);
                 int extra = depth - A_0.__ne7f6c011776e8db7cd330b54().rcx();
+                A_0.__ne7f6c011776e8db7cd330b54().__n5feceb66ffc86f38d952786c(depth);
                 A_0.__ne7f6c011776e8db7cd330b54().rci.Height += extra;
                 GetRotatedBoundsCorners(A_0);
                 bool tilted = A_0.__n5f9c4ab08cac7457e9111a30() > 0 && !horizontal;
@@ -1466,9 +1466,10 @@ internal partial struct LabelLayout
             {
                 A_2.Height -= size.Height + labelPadding - reserved;
             }
+            return;
         }
-        // No return precedes this, so a zero value from the first block also runs the flat-edge
-        // branch below and measures again.
+        // A zero value returns from the first block, so only a negative value clears the title
+        // here.
         if (pane.__n5f9c4ab08cac7457e9111a30() <= 0)
         {
             A_1.aybi().aseq("");
