@@ -175,6 +175,6 @@ private static void WrapSegment(RenderContext context, Canvas2 canvas, bool mirr
         }
         tickY += step;
     }
-    while (start <= tickY && tickY <= end);
+    while (step != 0 && start <= tickY && tickY <= end);
 }
 }
