@@ -241,6 +241,6 @@ internal partial struct LabelLayout
 			}
 			previous = current;
 		}
-		while (minorX >= bounds.X && minorX <= bounds.X + bounds.Width);
+		while (unitWidth > 0 && minorX >= bounds.X && minorX <= bounds.X + bounds.Width);
 	}
 }
