@@ -119,6 +119,12 @@ internal partial struct LabelLayout {
          offset = (point.__n8527a891e224136950ff32ca () - baseValue) / (valueMax - valueMin) * bounds.Height;
          xErrorBars = model.mvt ();
          errorOrigin = new PointF ((float) pointX, baseY);
+         if (valueAxis.__n44cb730c420480a0477b505a ()) {
+            errorOrigin.Y += (float) offset;
+         }
+         else {
+            errorOrigin.Y -= (float) offset;
+         }
          minusValue = 0;
          plusValue = 0;
          minusExtent = 0;
@@ -153,14 +159,8 @@ internal partial struct LabelLayout {
                break;
             }
             // The error value is converted to pixels using the same scale as categoryWidth.
-            minusExtent = (float) (minusValue / (categoryMax - categoryMin) * bounds.Width);
-            plusExtent = (float) (plusValue / (categoryMax - categoryMin) * bounds.Width);
-            if (valueAxis.__n44cb730c420480a0477b505a ()) {
-               errorOrigin.Y += (float) offset;
-            }
-            else {
-               errorOrigin.Y -= (float) offset;
-            }
+            minusExtent = (float) (minusValue * categoryWidth);
+            plusExtent = (float) (plusValue * categoryWidth);
             xErrorBars.ayli (errorOrigin, minusExtent, plusExtent);
          }
          yErrorBars = model.mvs ();
