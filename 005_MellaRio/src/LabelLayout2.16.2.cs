@@ -254,12 +254,11 @@ internal partial struct LabelLayout2
                         {
                             tickX += range.GetTickSpacing() * stepX / 2f;
                             tickY += range.GetTickSpacing() * stepY / 2f;
-                            // This bound is tested on Y, unlike the X test of the enclosing loop;
-                            // on a flat axis start.Y and end.Y are nearly equal, so the Round
-                            // equality checks carry it.
-                            if ((start.Y <= tickY && tickY <= end.Y) || (start.Y >= tickY && tickY >= end.Y) ||
-                                System.Math.Round((double)tickY) == System.Math.Round((double)start.Y) ||
-                                System.Math.Round((double)tickY) == System.Math.Round((double)end.Y))
+                            // This bound is tested on X, like the enclosing loop, so a fill-in
+                            // tick past the axis end is not drawn.
+                            if ((start.X <= tickX && tickX <= end.X) || (start.X >= tickX && tickX >= end.X) ||
+                                System.Math.Round((double)tickX) == System.Math.Round((double)start.X) ||
+                                System.Math.Round((double)tickX) == System.Math.Round((double)end.X))
                             {
                                 if (minorAbove)
                                 {
