@@ -153,9 +153,15 @@ internal partial struct LabelLayout2
                     }
                     // Each major step spans the number of base units in one major unit counted
                     // from the minimum date, so month or year units give uneven spacing in days. A
-                    // zero difference leaves x unchanged and the loop never ends.
-                    x += stepX * DateDifference(minimum, AddDateInterval(minimum, axis.MajorUnit(), (int)axis.MajorUnitScale(), (int)axis.BaseUnit(), axis.GetModel().IsDate1904()), (int)axis.BaseUnit(), axis.GetModel().IsDate1904());
-                    y += stepY * DateDifference(minimum, AddDateInterval(minimum, axis.MajorUnit(), (int)axis.MajorUnitScale(), (int)axis.BaseUnit(), axis.GetModel().IsDate1904()), (int)axis.BaseUnit(), axis.GetModel().IsDate1904());
+                    // zero difference would leave x unchanged, so the loop stops after the first
+                    // mark.
+                    int majorSpan = DateDifference(minimum, AddDateInterval(minimum, axis.MajorUnit(), (int)axis.MajorUnitScale(), (int)axis.BaseUnit(), axis.GetModel().IsDate1904()), (int)axis.BaseUnit(), axis.GetModel().IsDate1904());
+                    if (majorSpan == 0)
+                    {
+                        break;
+                    }
+                    x += stepX * majorSpan;
+                    y += stepY * majorSpan;
                 }
 
                 bool minorUp = false;
@@ -203,8 +209,13 @@ internal partial struct LabelLayout2
                     {
                         axis.GetTickRenderer().DrawLine(x, y, x, y + axis.GetMinorTickLength());
                     }
-                    x += stepX * DateDifference(minimum, AddDateInterval(minimum, axis.MinorUnit(), (int)axis.MinorUnitScale(), (int)axis.BaseUnit(), axis.GetModel().IsDate1904()), (int)axis.BaseUnit(), axis.GetModel().IsDate1904());
-                    y += stepY * DateDifference(minimum, AddDateInterval(minimum, axis.MinorUnit(), (int)axis.MinorUnitScale(), (int)axis.BaseUnit(), axis.GetModel().IsDate1904()), (int)axis.BaseUnit(), axis.GetModel().IsDate1904());
+                    int minorSpan = DateDifference(minimum, AddDateInterval(minimum, axis.MinorUnit(), (int)axis.MinorUnitScale(), (int)axis.BaseUnit(), axis.GetModel().IsDate1904()), (int)axis.BaseUnit(), axis.GetModel().IsDate1904());
+                    if (minorSpan == 0)
+                    {
+                        break;
+                    }
+                    x += stepX * minorSpan;
+                    y += stepY * minorSpan;
                 }
             }
             else
@@ -286,8 +297,13 @@ internal partial struct LabelLayout2
                     {
                         axis.GetTickRenderer().DrawLine(posX - axis.GetMajorTickLength(), posY, posX, posY);
                     }
-                    posX += stepX * DateDifference(minimum, AddDateInterval(minimum, axis.MajorUnit(), (int)axis.MajorUnitScale(), (int)axis.BaseUnit(), axis.GetModel().IsDate1904()), (int)axis.BaseUnit(), axis.GetModel().IsDate1904());
-                    posY += stepY * DateDifference(minimum, AddDateInterval(minimum, axis.MajorUnit(), (int)axis.MajorUnitScale(), (int)axis.BaseUnit(), axis.GetModel().IsDate1904()), (int)axis.BaseUnit(), axis.GetModel().IsDate1904());
+                    int majorSpan = DateDifference(minimum, AddDateInterval(minimum, axis.MajorUnit(), (int)axis.MajorUnitScale(), (int)axis.BaseUnit(), axis.GetModel().IsDate1904()), (int)axis.BaseUnit(), axis.GetModel().IsDate1904());
+                    if (majorSpan == 0)
+                    {
+                        break;
+                    }
+                    posX += stepX * majorSpan;
+                    posY += stepY * majorSpan;
                 }
 
                 bool minorRight = false;
@@ -353,8 +369,13 @@ internal partial struct LabelLayout2
                     }
                     // Reads the 1904 date flag once, because both step sizes need it.
                     bool date1904 = axis.GetModel().IsDate1904();
-                    posX += stepX * DateDifference(minimum, AddDateInterval(minimum, axis.MinorUnit(), (int)axis.MinorUnitScale(), (int)axis.BaseUnit(), date1904), (int)axis.BaseUnit(), date1904);
-                    posY += stepY * DateDifference(minimum, AddDateInterval(minimum, axis.MinorUnit(), (int)axis.MinorUnitScale(), (int)axis.BaseUnit(), date1904), (int)axis.BaseUnit(), date1904);
+                    int minorSpan = DateDifference(minimum, AddDateInterval(minimum, axis.MinorUnit(), (int)axis.MinorUnitScale(), (int)axis.BaseUnit(), date1904), (int)axis.BaseUnit(), date1904);
+                    if (minorSpan == 0)
+                    {
+                        break;
+                    }
+                    posX += stepX * minorSpan;
+                    posY += stepY * minorSpan;
                 }
             }
 
