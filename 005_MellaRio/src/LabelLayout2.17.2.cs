@@ -149,9 +149,13 @@ internal partial struct LabelLayout2
                     }
                     // Converts one major unit into a count of base-unit slots, and the position
                     // advances by that many steps. Because it is measured from the maximum, every
-                    // step has the same length. If it returns zero, posX never moves and the loop
-                    // does not end.
+                    // step has the same length. If it returns zero, posX would never move, so the
+                    // loop stops after the first mark.
                     int units = CountYearsBetween(baseUnit, AddDateUnits(range.GetBaseUnit(), range.GetMajorUnitScale(), (int)range.GetMajorUnit(), (int)range.GetMaximum(), range.GetModel().IsDateMode()), (int)range.GetMaximum(), range.GetModel().IsDateMode());
+                    if (units == 0)
+                    {
+                        break;
+                    }
                     posX += stepX * units;
                     posY += stepY * units;
                 }
@@ -192,6 +196,10 @@ internal partial struct LabelLayout2
                         PenFactory.DrawLine(context, posX, posY, posX, posY + range.GetMinorTickLength(), range.GetLineFormat());
                     }
                     int units = CountYearsBetween(baseUnit, AddDateUnits(range.GetBaseUnit(), range.GetMinorUnitScale(), (int)range.GetMinorUnit(), (int)range.GetMaximum(), range.GetModel().IsDateMode()), (int)range.GetMaximum(), range.GetModel().IsDateMode());
+                    if (units == 0)
+                    {
+                        break;
+                    }
                     posX += stepX * units;
                     posY += stepY * units;
                 }
@@ -259,6 +267,10 @@ internal partial struct LabelLayout2
                         PenFactory.DrawLine(context, posX - range.GetMajorTickLength(), posY, posX, posY, range.GetLineFormat());
                     }
                     int units = CountYearsBetween(baseUnit, AddDateUnits(range.GetBaseUnit(), range.GetMajorUnitScale(), (int)range.GetMajorUnit(), (int)range.GetMaximum(), range.GetModel().IsDateMode()), (int)range.GetMaximum(), range.GetModel().IsDateMode());
+                    if (units == 0)
+                    {
+                        break;
+                    }
                     posX += stepX * units;
                     posY += stepY * units;
                 }
@@ -308,6 +320,10 @@ internal partial struct LabelLayout2
                     }
                     bool dateMode = range.GetModel().IsDateMode();
                     int units = CountYearsBetween(baseUnit, AddDateUnits(range.GetBaseUnit(), range.GetMinorUnitScale(), (int)range.GetMinorUnit(), (int)range.GetMaximum(), dateMode), (int)range.GetMaximum(), dateMode);
+                    if (units == 0)
+                    {
+                        break;
+                    }
                     posX += stepX * units;
                     posY += stepY * units;
                 }
