@@ -334,8 +334,14 @@ internal partial struct LabelLayout2
                 }
 
                 // Each step is the number of years covered by one major unit added to the minimum.
-                // If that count is zero, y never advances and the loop does not end.
-                y += unit * CountYearsBetween(scale, AddDateUnits(range.__nd4735e3a265e16eee03f5971(), range.__ne629fa6598d732768f7c726b(), (int)range.__n8527a891e224136950ff32ca(), (int)range.__nf5ca38f748a1d6eaf726b8a4(), range.ozg().__n7a61b53701befdae0eeeffae()), (int)range.__nf5ca38f748a1d6eaf726b8a4(), range.ozg().__n7a61b53701befdae0eeeffae());
+                // If that count is zero, only the first tick is drawn.
+                float majorStep = unit * CountYearsBetween(scale, AddDateUnits(range.__nd4735e3a265e16eee03f5971(), range.__ne629fa6598d732768f7c726b(), (int)range.__n8527a891e224136950ff32ca(), (int)range.__nf5ca38f748a1d6eaf726b8a4(), range.ozg().__n7a61b53701befdae0eeeffae()), (int)range.__nf5ca38f748a1d6eaf726b8a4(), range.ozg().__n7a61b53701befdae0eeeffae());
+                if (majorStep == 0)
+                {
+                    break;
+                }
+
+                y += majorStep;
             }
 
             bool minorInside = false;
@@ -370,7 +376,13 @@ internal partial struct LabelLayout2
 
                 // Minor steps use the minor unit and its base unit in the same way. The same
                 // zero-step rule applies.
-                y += unit * CountYearsBetween(scale, AddDateUnits(range.__nd4735e3a265e16eee03f5971(), range.__n9400f1b21cb527d7fa3d3eab(), (int)range.__n4ec9599fc203d176a301536c(), (int)range.__nf5ca38f748a1d6eaf726b8a4(), range.ozg().__n7a61b53701befdae0eeeffae()), (int)range.__nf5ca38f748a1d6eaf726b8a4(), range.ozg().__n7a61b53701befdae0eeeffae());
+                float minorStep = unit * CountYearsBetween(scale, AddDateUnits(range.__nd4735e3a265e16eee03f5971(), range.__n9400f1b21cb527d7fa3d3eab(), (int)range.__n4ec9599fc203d176a301536c(), (int)range.__nf5ca38f748a1d6eaf726b8a4(), range.ozg().__n7a61b53701befdae0eeeffae()), (int)range.__nf5ca38f748a1d6eaf726b8a4(), range.ozg().__n7a61b53701befdae0eeeffae());
+                if (minorStep == 0)
+                {
+                    break;
+                }
+
+                y += minorStep;
             }
 
             if (offset <= 0)
