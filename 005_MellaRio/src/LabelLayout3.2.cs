@@ -177,37 +177,37 @@ internal partial struct LabelLayout3 {
             l7 = l2.Width / l4 * l5;
 
             if (A_7 == ShapeKind2.Center && A_8 == ShapeKind2.Center) {
-                A_2 = new RectangleF (A_2.Width / 2 - l3 / 2, A_2.Y, l3, A_2.Height);
+                A_2 = new RectangleF (A_2.X + A_2.Width / 2 - l3 / 2, A_2.Y, l3, A_2.Height);
             } else if (A_7 == ShapeKind2.Left && A_8 == ShapeKind2.Top) {
                 A_2 = new RectangleF (A_2.X, A_2.Y, l3, A_2.Height);
             } else if (A_7 == ShapeKind2.Center && A_8 == ShapeKind2.Top) {
-                A_2 = new RectangleF (A_2.Width / 2 - l3 / 2, A_2.Y, l3, A_2.Height);
+                A_2 = new RectangleF (A_2.X + A_2.Width / 2 - l3 / 2, A_2.Y, l3, A_2.Height);
             } else if (A_7 == ShapeKind2.Right && A_8 == ShapeKind2.Top) {
-                A_2 = new RectangleF (A_2.Width - l3 / 2, A_2.Y, l3, A_2.Height);
+                A_2 = new RectangleF (A_2.X + A_2.Width - l3 / 2, A_2.Y, l3, A_2.Height);
             } else if (A_7 == ShapeKind2.Justify && A_8 == ShapeKind2.Top) {
-                A_2 = new RectangleF (A_2.Width - l3, A_2.Y, l3, A_2.Height);
+                A_2 = new RectangleF (A_2.X + A_2.Width - l3, A_2.Y, l3, A_2.Height);
             } else if (A_7 == ShapeKind2.Left && A_8 == ShapeKind2.Center) {
                 A_2 = new RectangleF (A_2.X, A_2.Height / 2 - l7 / 2, l3, A_2.Height);
             } else if (A_7 == ShapeKind2.Right && A_8 == ShapeKind2.Center) {
-                A_2 = new RectangleF (A_2.Width - l3 / 2, A_2.Height / 2 - l7 / 2, l3, A_2.Height);
+                A_2 = new RectangleF (A_2.X + A_2.Width - l3 / 2, A_2.Height / 2 - l7 / 2, l3, A_2.Height);
             } else if (A_7 == ShapeKind2.Justify && A_8 == ShapeKind2.Center) {
-                A_2 = new RectangleF (A_2.Width - l3, A_2.Height / 2 - l7 / 2, l3, A_2.Height);
+                A_2 = new RectangleF (A_2.X + A_2.Width - l3, A_2.Height / 2 - l7 / 2, l3, A_2.Height);
             } else if (A_7 == ShapeKind2.Left && A_8 == ShapeKind2.Bottom) {
                 A_2 = new RectangleF (A_2.X, A_2.Height / 2, l3, A_2.Height);
             } else if (A_7 == ShapeKind2.Center && A_8 == ShapeKind2.Bottom) {
-                A_2 = new RectangleF (A_2.Width / 2 - l3 / 2, A_2.Height / 2, l3, A_2.Height);
+                A_2 = new RectangleF (A_2.X + A_2.Width / 2 - l3 / 2, A_2.Height / 2, l3, A_2.Height);
             } else if (A_7 == ShapeKind2.Right && A_8 == ShapeKind2.Bottom) {
-                A_2 = new RectangleF (A_2.Width - l3 / 2, A_2.Height / 2, l3, A_2.Height);
+                A_2 = new RectangleF (A_2.X + A_2.Width - l3 / 2, A_2.Height / 2, l3, A_2.Height);
             } else if (A_7 == ShapeKind2.Justify && A_8 == ShapeKind2.Bottom) {
-                A_2 = new RectangleF (A_2.Width - l3, A_2.Height / 2, l3, A_2.Height);
+                A_2 = new RectangleF (A_2.X + A_2.Width - l3, A_2.Height / 2, l3, A_2.Height);
             } else if (A_7 == ShapeKind2.Left && A_8 == ShapeKind2.Justify) {
                 A_2 = new RectangleF (A_2.X, A_2.Y, l3, A_2.Height);
             } else if (A_7 == ShapeKind2.Center && A_8 == ShapeKind2.Justify) {
-                A_2 = new RectangleF (A_2.Width / 2 - l3 / 2, A_2.Y, l3, A_2.Height);
+                A_2 = new RectangleF (A_2.X + A_2.Width / 2 - l3 / 2, A_2.Y, l3, A_2.Height);
             } else if (A_7 == ShapeKind2.Right && A_8 == ShapeKind2.Justify) {
-                A_2 = new RectangleF (A_2.Width - l3 / 2, A_2.Y, l3, A_2.Height);
+                A_2 = new RectangleF (A_2.X + A_2.Width - l3 / 2, A_2.Y, l3, A_2.Height);
             } else if (A_7 == ShapeKind2.Justify && A_8 == ShapeKind2.Justify) {
-                A_2 = new RectangleF (A_2.Width - l3, A_2.Y, l3, A_2.Height);
+                A_2 = new RectangleF (A_2.X + A_2.Width - l3, A_2.Y, l3, A_2.Height);
             }
         } else {
             // Outside stacked mode, alignment is left to the StringFormat and the box keeps its
