@@ -356,13 +356,13 @@ internal partial struct LabelLayout3
         // The offset is truncated to an integer before adding, so fractional brightness offsets
         // are dropped.
         float redDest = baseColor.R + (int)offset;
-        // Each channel is clamped to 0 to 255 before scaling, so a factor above 1 can push it past
-        // 255, which Color.FromArgb rejects with an ArgumentException.
-        redDest = ((float)Math.Max(0, Math.Min(redDest, 255))) * factor;
+        // Each channel is clamped to 0 to 255 before scaling, and the scaled value is capped at
+        // 255 so that Color.FromArgb accepts it.
+        redDest = Math.Min(((float)Math.Max(0, Math.Min(redDest, 255))) * factor, 255f);
         float greenDest = baseColor.G + (int)offset;
-        greenDest = ((float)Math.Max(0, Math.Min(greenDest, 255))) * factor;
+        greenDest = Math.Min(((float)Math.Max(0, Math.Min(greenDest, 255))) * factor, 255f);
         float blueDest = baseColor.B + (int)offset;
-        blueDest = ((float)Math.Max(0, Math.Min(blueDest, 255))) * factor;
+        blueDest = Math.Min(((float)Math.Max(0, Math.Min(blueDest, 255))) * factor, 255f);
         result = Color.FromArgb((int)alpha, (int)redDest, (int)greenDest, (int)blueDest);
         return result;
     }
