@@ -129,10 +129,12 @@ internal partial struct LabelPainter
                     // The step is measured by offsetting the axis minimum by the major unit and
                     // counting the base units between the two, so on a date axis a unit such as
                     // one month adds the real number of base units. If this span is zero or
-                    // negative, x never leaves the range and the loop never ends.
+                    // negative, x would never leave the range, so the loop stops here.
                     int majorSpan = SpanInUnits(baseUnit,
                         OffsetByUnits(canvas.GetBaseUnit(), canvas.GetMajorUnitScale(), (int)canvas.GetMajorUnit(), (int)canvas.GetMinimum(), canvas.GetPlotArea().IsDateAxis()),
                         (int)canvas.GetMinimum(), canvas.GetPlotArea().IsDateAxis());
+                    if (majorSpan <= 0)
+                        break;
                     x += stepX * majorSpan;
                     y += stepY * majorSpan;
                 }
@@ -170,11 +172,13 @@ internal partial struct LabelPainter
                     if (minorBelow)
                         canvas.GetAxisLine().DrawLine(x, y, x, y + canvas.GetMinorTickLength());
                     // Minor ticks are stepped from the axis minimum in the same way as major
-                    // ticks, with the minor unit and its scale. A zero span here also keeps the
-                    // loop running forever.
+                    // ticks, with the minor unit and its scale. A zero span here also stops the
+                    // loop.
                     int minorSpan = SpanInUnits(baseUnit,
                         OffsetByUnits(canvas.GetBaseUnit(), canvas.GetMinorUnitScale(), (int)canvas.GetMinorUnit(), (int)canvas.GetMinimum(), canvas.GetPlotArea().IsDateAxis()),
                         (int)canvas.GetMinimum(), canvas.GetPlotArea().IsDateAxis());
+                    if (minorSpan <= 0)
+                        break;
                     x += stepX * minorSpan;
                     y += stepY * minorSpan;
                 }
@@ -242,6 +246,8 @@ internal partial struct LabelPainter
                     int majorSpan = SpanInUnits(baseUnit,
                         OffsetByUnits(canvas.GetBaseUnit(), canvas.GetMajorUnitScale(), (int)canvas.GetMajorUnit(), (int)canvas.GetMinimum(), canvas.GetPlotArea().IsDateAxis()),
                         (int)canvas.GetMinimum(), canvas.GetPlotArea().IsDateAxis());
+                    if (majorSpan <= 0)
+                        break;
                     x += stepX * majorSpan;
                     y += stepY * majorSpan;
                 }
@@ -290,6 +296,8 @@ internal partial struct LabelPainter
                     int minorSpan = SpanInUnits(baseUnit,
                         OffsetByUnits(canvas.GetBaseUnit(), canvas.GetMinorUnitScale(), (int)canvas.GetMinorUnit(), (int)canvas.GetMinimum(), isDateAxis),
                         (int)canvas.GetMinimum(), isDateAxis);
+                    if (minorSpan <= 0)
+                        break;
                     x += stepX * minorSpan;
                     y += stepY * minorSpan;
                 }
