@@ -316,6 +316,10 @@ internal partial class FormulaEvaluator
 					{
 						result = Match(text, A_1, A_2, middle - 1, A_4, A_5, A_6);
 					}
+					if (result is ErrorValue && found != -1)
+					{
+						return (double)found;
+					}
 					return result;
 				}
 				int comparison = text.CompareTo(value.ToString().ToUpper());
