@@ -896,13 +896,13 @@ internal class GlyphMetrics
 		int start = 0;
 		for (int c = 0; c < endPoints.Length; c++)
 		{
-			int end = endPoints[c] - 1;
+			int end = endPoints[c];
 			Point[] contour = new Point[end - start + 1];
 			for (int p = end; p >= start; p--)
 			{
 				contour[p - start] = points[p];
 			}
-			start = endPoints[c] - 1;
+			start = endPoints[c] + 1;
 			this.contours.Add(contour);
 		}
 		return outline;
