@@ -161,7 +161,7 @@ internal class DataPart : NamedDataPart
 		this.tokens = new System.Collections.ArrayList();
 		this.data = null;
 		System.Collections.ArrayList data = source.BuildTokens(sourceBook.tdb().afcd(), sourceBook);
-		for (int i = 0; i < data.Count; i++)
+		for (int i = 0; data != null && i < data.Count; i++)
 		{
 			ParsedToken token = (ParsedToken)data[i];
 			ParsedToken token1 =
