@@ -168,7 +168,7 @@ internal class FormulaBlock : ErrorValue
         areas = new ArrayList();
         data = null;
         list = source.SplitParts(sourceCell.Owner().agqe(), sourceCell);
-        for (index = 0; index < list.Count; index++)
+        for (index = 0; list != null && index < list.Count; index++)
         {
             sourceArea = (AreaRecord)list[index];
             targetArea = new AreaRecord(sourceArea.amkh(), sourceArea.amki(), targetCell.Owner().agqe(), false);
