@@ -38,7 +38,7 @@ internal partial class ByteRunWriter
 
                     case 1:
                         bazd++;
-                        baza.Append(BitConverter.ToDouble(data, bazd));
+                        baza.Append(BitConverter.ToDouble(data, bazd).ToString(System.Globalization.CultureInfo.InvariantCulture));
                         bazd += 8;
                         if (column != columnCount - 1)
                             baza.Append(',');
