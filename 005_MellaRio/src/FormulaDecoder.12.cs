@@ -34,7 +34,7 @@ internal partial class FormulaDecoder
                     case 0:
                         {
                             this.position++;
-                            this.formulaText.Append(BitConverter.ToDouble(arrData, this.position));
+                            this.formulaText.Append(BitConverter.ToDouble(arrData, this.position).ToString(System.Globalization.CultureInfo.InvariantCulture));
                             this.position += 8;
                             if (!bLast)
                             {
