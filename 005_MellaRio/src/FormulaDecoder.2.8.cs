@@ -30,7 +30,7 @@ internal partial class FormulaDecoder
 					break;
 				case 1:
 					ayny++;
-					formulaBuilder.Append(System.BitConverter.ToDouble(data, ayny));
+					formulaBuilder.Append(System.BitConverter.ToDouble(data, ayny).ToString(System.Globalization.CultureInfo.InvariantCulture));
 					ayny += 8;
 					if (!isLastColumn)
 					{
