@@ -55,7 +55,7 @@ internal partial class FormulaDecoder
 				{
 					case 0:
 						position++;
-						builder.Append(BitConverter.ToDouble(data, position));
+						builder.Append(BitConverter.ToDouble(data, position).ToString(System.Globalization.CultureInfo.InvariantCulture));
 						position += 8;
 						if (!isLastColumn)
 						{
