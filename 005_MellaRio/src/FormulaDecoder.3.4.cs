@@ -33,7 +33,7 @@ internal partial class FormulaDecoder
                         break;
                     case 1:
                         length++;
-                        output.Append(BitConverter.ToDouble(data, length));
+                        output.Append(BitConverter.ToDouble(data, length).ToString(System.Globalization.CultureInfo.InvariantCulture));
                         length += 8;
                         if (j != nCols - 1)
                         {
