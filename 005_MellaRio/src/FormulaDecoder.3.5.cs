@@ -37,7 +37,7 @@ internal partial class FormulaDecoder
 
                     case 1:
                         TokenEnd++;
-                        formulaText.Append(BitConverter.ToDouble(record, TokenEnd));
+                        formulaText.Append(BitConverter.ToDouble(record, TokenEnd).ToString(System.Globalization.CultureInfo.InvariantCulture));
                         TokenEnd += 8;
                         if (!isLastColumn)
                         {
