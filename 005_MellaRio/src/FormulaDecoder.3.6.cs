@@ -78,7 +78,7 @@ internal partial class FormulaDecoder
                     case 0x0:
                         // Double-precision floating-point number
                         position++;
-                        buffer.Append(BitConverter.ToDouble(bytes, position));
+                        buffer.Append(BitConverter.ToDouble(bytes, position).ToString(System.Globalization.CultureInfo.InvariantCulture));
                         position += 8;
                         if (!lastColumn)
                             buffer.Append(',');
