@@ -33,7 +33,7 @@ internal partial class FormulaDecoder {
 						break;
 					case 1:
 						readOffset++;
-						formulaText.Append(System.BitConverter.ToDouble(data, readOffset));
+						formulaText.Append(System.BitConverter.ToDouble(data, readOffset).ToString(System.Globalization.CultureInfo.InvariantCulture));
 						readOffset += 8;
 						if (!lastColumn) {
 							formulaText.Append(',');
