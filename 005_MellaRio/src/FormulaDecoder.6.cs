@@ -21,7 +21,7 @@ internal partial class FormulaDecoder
         {
           case 0: 
             this.ales++;
-            this.alep.Append(System.BitConverter.ToDouble(data, this.ales));
+            this.alep.Append(System.BitConverter.ToDouble(data, this.ales).ToString(System.Globalization.CultureInfo.InvariantCulture));
             this.ales += 8;
             break;
           case 1: 
