@@ -28,7 +28,7 @@ internal partial class FormulaDecoder2
                     case 0:
                     {
                         this.position++;
-                        this.formulaBuilder.Append(BitConverter.ToDouble(data, this.position));
+                        this.formulaBuilder.Append(BitConverter.ToDouble(data, this.position).ToString(System.Globalization.CultureInfo.InvariantCulture));
                         this.position += 8;
                         if (!isLast)
                             this.formulaBuilder.Append(',');
