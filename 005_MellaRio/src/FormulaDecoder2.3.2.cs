@@ -34,7 +34,7 @@ internal partial class FormulaDecoder2
 						break;
 					case 0x01:
 						length++;
-						formulaText.Append(BitConverter.ToDouble(data, length));
+						formulaText.Append(BitConverter.ToDouble(data, length).ToString(System.Globalization.CultureInfo.InvariantCulture));
 						length += 8;
 						if (!isLast)
 							formulaText.Append(',');
