@@ -29,7 +29,7 @@ internal partial class FormulaDecoder2
 					break;
 				case 1:
 					extraCountB++;
-					formulaText.Append(BitConverter.ToDouble(data, extraCountB));
+					formulaText.Append(BitConverter.ToDouble(data, extraCountB).ToString(System.Globalization.CultureInfo.InvariantCulture));
 					extraCountB += 8;
 					if (j != columnCount - 1)
 					{
