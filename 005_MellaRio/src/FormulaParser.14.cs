@@ -31,7 +31,7 @@ internal partial class FormulaParser
 
                     case 1:
                         this.lastColumn++;
-                        this.formulaText.Append(BitConverter.ToDouble(recordData, this.lastColumn));
+                        this.formulaText.Append(BitConverter.ToDouble(recordData, this.lastColumn).ToString(System.Globalization.CultureInfo.InvariantCulture));
                         this.lastColumn += 8;
                         if (!isLastValue)
                         {
