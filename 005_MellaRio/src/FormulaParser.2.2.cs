@@ -29,7 +29,7 @@ internal partial class FormulaParser
                         break;
                     case 1:
                         aybu++;
-                        aybr.Append(BitConverter.ToDouble(data, aybu));
+                        aybr.Append(BitConverter.ToDouble(data, aybu).ToString(System.Globalization.CultureInfo.InvariantCulture));
                         aybu += 8;
                         if (j != columnCount - 1)
                         {
