@@ -26,7 +26,7 @@ internal partial class FormulaParser
             break;
           case 1:
             ++this.length;
-            this.output.Append(BitConverter.ToDouble(data, this.length));
+            this.output.Append(BitConverter.ToDouble(data, this.length).ToString(System.Globalization.CultureInfo.InvariantCulture));
             this.length += 8;
             if (!isLast)
               this.output.Append(',');
