@@ -31,7 +31,7 @@ internal partial class FormulaParser
 					break;
 				case 1:
 					this.ReadOffset++;
-					this.FormulaText.Append(BitConverter.ToDouble(buffer, this.ReadOffset));
+					this.FormulaText.Append(BitConverter.ToDouble(buffer, this.ReadOffset).ToString(System.Globalization.CultureInfo.InvariantCulture));
 					this.ReadOffset += 8;
 					if (!isLast)
 					{
