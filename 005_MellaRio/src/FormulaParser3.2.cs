@@ -27,7 +27,7 @@ internal partial class FormulaParser3
                     case 1:
                         {
                             this.bazy++;
-                            this.formulaBuilder.Append(BitConverter.ToDouble(data, this.bazy));
+                            this.formulaBuilder.Append(BitConverter.ToDouble(data, this.bazy).ToString(System.Globalization.CultureInfo.InvariantCulture));
                             this.bazy += 8;
                             break;
                         }
