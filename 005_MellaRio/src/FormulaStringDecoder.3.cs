@@ -36,7 +36,7 @@ internal partial class FormulaStringDecoder
 					break;
 				case 1:
 					bufferLength++;
-					output.Append(BitConverter.ToDouble(data, bufferLength));
+					output.Append(BitConverter.ToDouble(data, bufferLength).ToString(System.Globalization.CultureInfo.InvariantCulture));
 					bufferLength += 8;
 					if (!isLast)
 					{
