@@ -29,7 +29,7 @@ internal partial class FormulaTextBuilder
 					break;
 				case 1:
 					readOffset++;
-					formulaText.Append(BitConverter.ToDouble(data, readOffset));
+					formulaText.Append(BitConverter.ToDouble(data, readOffset).ToString(System.Globalization.CultureInfo.InvariantCulture));
 					readOffset += 8;
 					if (!isLast)
 					{
