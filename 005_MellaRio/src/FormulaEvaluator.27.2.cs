@@ -230,7 +230,7 @@ internal partial class FormulaEvaluator
             return (double)array.Length;
         }
 
-        if (Type.GetTypeCode(value.GetType()) != TypeCode.Double)
+        if (value == null || Type.GetTypeCode(value.GetType()) != TypeCode.Double)
             return (ErrorValue)8;
 
         return value;
