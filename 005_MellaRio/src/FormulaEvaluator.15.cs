@@ -232,6 +232,9 @@ internal partial class FormulaEvaluator
 						case TypeCode.String:
 							result = Match((string)item, A_1, start, end, fixedIndex, vertical, A_6);
 							break;
+						default:
+							result = Match(item.ToString(), A_1, start, end, fixedIndex, vertical, A_6);
+							break;
 						}
 						if (!(result is double))
 						{
