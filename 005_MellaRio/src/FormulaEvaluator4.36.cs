@@ -147,6 +147,9 @@ internal partial class FormulaEvaluator4
 					case TypeCode.String:
 						result = MatchText((string)item, data, start, end, fixedIndex, vertical, matchType);
 						break;
+					default:
+						result = MatchText(item.ToString(), data, start, end, fixedIndex, vertical, matchType);
+						break;
 					}
 					if (!(result is double))
 					{
