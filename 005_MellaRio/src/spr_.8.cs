@@ -237,6 +237,9 @@ internal class spr᳤
 						case TypeCode.String:
 							result = MatchString((string)item, data, start, end, line, vertical, matchType);
 							break;
+						default:
+							result = MatchString(item.ToString(), data, start, end, line, vertical, matchType);
+							break;
 						}
 						if (!(result is double))
 						{
