@@ -225,6 +225,9 @@ internal class MatchFunction {
                             case TypeCode.String:
                                 result = this.Match((string)item, data, start, end, index, vertical, matchType);
                                 break;
+                            default:
+                                result = this.Match(item.ToString(), data, start, end, index, vertical, matchType);
+                                break;
                         }
                         // The first array element that fails to match ends the whole lookup with
                         // that error, and positions already filled are discarded.
@@ -327,7 +330,10 @@ internal class MatchFunction {
                             return result;
                         }
                         result = this.Match(upperValue, data, first, middle - 1, index, vertical, matchType);
-                        return result;
+                        if (!(result is bfg) || found == -1) {
+                            return result;
+                        }
+                        return (double)found;
                     }
                     int comparison = upperValue.CompareTo(cell.ToString().ToUpper());
                     if (comparison == 0) {
