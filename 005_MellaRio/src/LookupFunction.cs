@@ -155,6 +155,10 @@ internal class LookupFunction
                                         case System.TypeCode.String:
                                             result = this.MatchText((string)lookupValue, values, start, end, line, vertical, matchType);
                                             break;
+
+                                        default:
+                                            result = this.MatchText(lookupValue.ToString(), values, start, end, line, vertical, matchType);
+                                            break;
                                     }
                                     // A single element that fails or does not match ends the whole
                                     // array lookup, and only that error is returned. No partial
@@ -233,6 +237,10 @@ internal class LookupFunction
                         if (found is FormulaError)
                         {
                             found = this.MatchText(upperText, values, start, middle - 1, line, vertical, matchType);
+                        }
+                        if (found is FormulaError && position != -1)
+                        {
+                            return (double)position;
                         }
                         return found;
                     }
@@ -372,6 +380,10 @@ internal class LookupFunction
                         if (found is FormulaError)
                         {
                             found = this.MatchText(upperText, values, start, middle - 1, line, vertical, matchType);
+                        }
+                        if (found is FormulaError && position != -1)
+                        {
+                            return (double)position;
                         }
                         return found;
                     }
