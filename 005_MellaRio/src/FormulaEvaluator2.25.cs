@@ -347,7 +347,7 @@ internal partial class FormulaEvaluator2
                 double sum = 0d;
                 for (int i = 0; i < outer.Length; i++)
                 {
-                    Array inner = (Array)outer.GetValue(i);
+                    Array inner = outer.GetValue(i) as Array ?? new object[] { outer.GetValue(i) };
                     for (int j = 0; j < inner.Length; j++)
                     {
                         if (inner.GetValue(j) is double)
