@@ -270,7 +270,7 @@ namespace MellaRio.Core.GeneratedSpreadsheetFunctions.Statistical
 					double sum = 0.0;
 					for (int rowIndex = 0; rowIndex < sumRows.Length; rowIndex++)
 					{
-						System.Array sumRow = (System.Array)sumRows.GetValue(rowIndex);
+						System.Array sumRow = sumRows.GetValue(rowIndex) as System.Array ?? new object[] { sumRows.GetValue(rowIndex) };
 						for (int columnIndex = 0; columnIndex < sumRow.Length; columnIndex++)
 						{
 							if (sumRow.GetValue(columnIndex) is double)
