@@ -18,7 +18,7 @@ internal partial class sprᮤ {
                 System.Array rows = (System.Array)value;
                 double sum = 0d;
                 for (int rowIndex = 0; rowIndex < rows.Length; rowIndex++) {
-                    System.Array row = (System.Array)rows.GetValue(rowIndex);
+                    System.Array row = rows.GetValue(rowIndex) as System.Array ?? new object[] { rows.GetValue(rowIndex) };
                     for (int cellIndex = 0; cellIndex < row.Length; cellIndex++) {
                         if (row.GetValue(cellIndex) is double) {
                             sum += (double)row.GetValue(cellIndex);
