@@ -24,7 +24,7 @@ internal partial class sprᮦ
 				double total = 0.0;
 				for (int i = 0; i < outerRows.Length; i++)
 				{
-					Array cells = (Array)outerRows.GetValue(i);
+					Array cells = outerRows.GetValue(i) as Array ?? new object[] { outerRows.GetValue(i) };
 					for (int j = 0; j < cells.Length; j++)
 					{
 						if (cells.GetValue(j) is double)
