@@ -22,9 +22,8 @@ internal partial class FormulaEvaluator
           double num = 0.0;
           for (int index2 = 0; index2 < array.Length; ++index2)
           {
-            // Arrays are treated as jagged rows, so each element of the outer array must itself be
-            // an array or the cast throws.
-            Array array3 = (Array) array.GetValue(index2);
+            // Arrays are treated as jagged rows; an element of a flat array counts as a row of one.
+            Array array3 = array.GetValue(index2) as Array ?? new object[] { array.GetValue(index2) };
             for (int index3 = 0; index3 < array3.Length; ++index3)
             {
               if (array3.GetValue(index3) is double)
