@@ -29,6 +29,10 @@ internal partial class FormulaEvaluator
 				}
 				for (int i = 0; i < list.Count; i++)
 				{
+					if ((double) list[i] <= 0.0)
+					{
+						return ErrorValue.Num;
+					}
 					product *= (double) list[i];
 				}
 				count += list.Count;
