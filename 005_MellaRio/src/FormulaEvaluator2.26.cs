@@ -18,7 +18,11 @@ internal partial class FormulaEvaluator2
                 if (value is ErrorValue)
                     return value;
                 for (int i = 0; i < numbers.Count; i++)
+                {
+                    if ((double)numbers[i] <= 0d)
+                        return ErrorValue.Number;
                     product *= (double)numbers[i];
+                }
                 count += numbers.Count;
             }
             else
