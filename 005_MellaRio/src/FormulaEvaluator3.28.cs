@@ -23,6 +23,10 @@ internal partial class FormulaEvaluator3
                 }
                 for (int i = 0; i < values.Count; i++)
                 {
+                    if ((double)values[i] <= 0d)
+                    {
+                        return ErrorValue.Num;
+                    }
                     product *= (double)values[i];
                 }
                 count += values.Count;
