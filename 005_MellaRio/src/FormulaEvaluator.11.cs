@@ -156,7 +156,11 @@ internal partial class FormulaEvaluator
         if (result is FormulaError)
           return result;
         for (int index1 = 0; index1 < list.Count; ++index1)
+        {
+          if ((double) list[index1] < 0.0)
+            return (object) FormulaError.Num;
           product *= (double) list[index1];
+        }
         count += list.Count;
       }
       else
