@@ -288,6 +288,10 @@ internal partial class FormulaEvaluator4
 		for (int j = 0; j < array.Length; j++)
 		{
 			double[][] array3 = array[j];
+			if (array3 == null)
+			{
+				return ErrorValue.Reference;
+			}
 			if (j == 0)
 			{
 				num = array3.Length;
