@@ -87,6 +87,7 @@ internal class GaugeSpanShape : ShapeBase
         {
             case 1:
             case 2:
+            case 3:
             case 4:
                 points[0] = new PointF(hce, A_0.Height - adjust2 + hcf);
                 points[1] = new PointF(A_0.Width / 2 + hce, hcf);
@@ -98,20 +99,6 @@ internal class GaugeSpanShape : ShapeBase
                 points[7] = new PointF(hce, adjust2 + hcf);
                 points[8] = new PointF((A_0.Width - adjust1) / 2 + hce, adjust2 + hcf);
                 points[9] = new PointF((A_0.Width - adjust1) / 2 + hce, A_0.Height - adjust2 + hcf);
-                break;
-            case 3:
-                // This case leaves out the hce and hcf offsets on most points, so the outline sits
-                // at the origin rather than at the shape's offset.
-                points[0] = new PointF(hce, A_0.Height - adjust2);
-                points[1] = new PointF(A_0.Width / 2, hcf);
-                points[2] = new PointF(A_0.Width, A_0.Height - adjust2);
-                points[3] = new PointF((A_0.Width - adjust1) / 2 + adjust1, A_0.Height - adjust2);
-                points[4] = new PointF((A_0.Width - adjust1) / 2 + adjust1, adjust2);
-                points[5] = new PointF(A_0.Width, adjust2);
-                points[6] = new PointF(A_0.Width / 2, A_0.Height);
-                points[7] = new PointF(hce, adjust2);
-                points[8] = new PointF((A_0.Width - adjust1) / 2, adjust2);
-                points[9] = new PointF((A_0.Width - adjust1) / 2, A_0.Height - adjust2);
                 break;
         }
 
