@@ -121,21 +121,6 @@ internal class TenPointPolygonShape : ShapeElement
                 break;
             
             case 3:
-                
-                // Unlike the other cases, this case uses originY only for the top tip and omits
-                // the origin offset from the other points.
-                pTs[0] = new System.Drawing.PointF(originX, bounds.Height - bottom);
-                pTs[1] = new System.Drawing.PointF(bounds.Width / 2f, originY);
-                pTs[2] = new System.Drawing.PointF(bounds.Width, bounds.Height - bottom);
-                pTs[3] = new System.Drawing.PointF((bounds.Width - right) / 2 + right, bounds.Height - bottom);
-                pTs[4] = new System.Drawing.PointF((bounds.Width - right) / 2 + right, bottom);
-                pTs[5] = new System.Drawing.PointF(bounds.Width, bottom);
-                pTs[6] = new System.Drawing.PointF(bounds.Width / 2f, bounds.Height);
-                pTs[7] = new System.Drawing.PointF(originX, bottom);
-                pTs[8] = new System.Drawing.PointF((bounds.Width - right) / 2, bottom);
-                pTs[9] = new System.Drawing.PointF((bounds.Width - right) / 2, bounds.Height - bottom);
-                break;
-            
             case 4:
                 pTs[0] = new System.Drawing.PointF(originX, bounds.Height - bottom + originY);
                 pTs[1] = new System.Drawing.PointF(bounds.Width / 2 + originX, 0 + originY);
