@@ -74,6 +74,7 @@ internal class NotchedShapeGeometry : ShapePainter2
         {
             case 1:
             case 2:
+            case 3:
             case 4:
                 points[0] = new PointF(OriginX, bounds.Height - headSize + OriginY);
                 points[1] = new PointF(bounds.Width / 2f + OriginX, OriginY);
@@ -85,21 +86,6 @@ internal class NotchedShapeGeometry : ShapePainter2
                 points[7] = new PointF(OriginX, headSize + OriginY);
                 points[8] = new PointF((bounds.Width - width) / 2f + OriginX, headSize + OriginY);
                 points[9] = new PointF((bounds.Width - width) / 2f + OriginX, bounds.Height - headSize + OriginY);
-                break;
-            case 3:
-                // Unlike the other variants, these points add OriginX only to the left x and
-                // OriginY only to the top y, so the arrow is placed relative to (0,0) rather than
-                // the origin.
-                points[0] = new PointF(OriginX, bounds.Height - headSize);
-                points[1] = new PointF(bounds.Width / 2f, OriginY);
-                points[2] = new PointF(bounds.Width, bounds.Height - headSize);
-                points[3] = new PointF((bounds.Width - width) / 2f + width, bounds.Height - headSize);
-                points[4] = new PointF((bounds.Width - width) / 2f + width, headSize);
-                points[5] = new PointF(bounds.Width, headSize);
-                points[6] = new PointF(bounds.Width / 2f, bounds.Height);
-                points[7] = new PointF(OriginX, headSize);
-                points[8] = new PointF((bounds.Width - width) / 2f, headSize);
-                points[9] = new PointF((bounds.Width - width) / 2f, bounds.Height - headSize);
                 break;
         }
 
