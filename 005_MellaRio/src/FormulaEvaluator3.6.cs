@@ -119,7 +119,7 @@ internal partial class FormulaEvaluator3 {
                     if ((bool) value) {
                         return -1d;
                     }
-                    return 0;
+                    return 0d;
                 }
                 switch (code) {
                     case TypeCode.Double:
@@ -181,7 +181,7 @@ internal partial class FormulaEvaluator3 {
                     if ((bool) value) {
                         return -1d;
                     }
-                    return 0;
+                    return 0d;
                 }
                 // Constants negate only when they are booleans or doubles. Any other constant type
                 // gives #VALUE!.
