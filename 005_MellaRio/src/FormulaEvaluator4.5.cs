@@ -105,7 +105,7 @@ internal partial class FormulaEvaluator4
 						}
 					}
 				}
-				return value;
+				return rows;
 			}
 		case OperandKind2.Reference:
 			value = ReadReferenceValue(operand, cell);
@@ -124,7 +124,7 @@ internal partial class FormulaEvaluator4
 				{
 					return -1d;
 				}
-				return 0;
+				return 0d;
 			case TypeCode.Double:
 				return -1d * (double)value;
 			case TypeCode.DateTime:
@@ -168,7 +168,7 @@ internal partial class FormulaEvaluator4
 						}
 					}
 				}
-				return value;
+				return table;
 			}
 		case OperandKind2.Function:
 			value = ReadFunctionValue(operand, cell);
@@ -187,7 +187,7 @@ internal partial class FormulaEvaluator4
 				{
 					return -1d;
 				}
-				return 0;
+				return 0d;
 			case TypeCode.Double:
 				return -1d * (double)value;
 			case TypeCode.String:
