@@ -422,7 +422,7 @@ internal partial class FormulaEvaluator
                     }
                 }
 
-                return value;
+                return readRows;
             case spr᫁.ᜂ:
                 value = EvaluateBinary(operand, context);
                 if (value == null)
@@ -440,7 +440,7 @@ internal partial class FormulaEvaluator
                     case TypeCode.Boolean:
                         if (!(bool)value)
                         {
-                            return 0;
+                            return 0d;
                         }
 
                         return -1d;
@@ -487,7 +487,7 @@ internal partial class FormulaEvaluator
                     }
                 }
 
-                return value;
+                return binaryRows;
             case spr᫁.ᜃ:
                 value = Evaluate2(operand, context);
                 if (value == null)
@@ -505,7 +505,7 @@ internal partial class FormulaEvaluator
                     case TypeCode.Boolean:
                         if (!(bool)value)
                         {
-                            return 0;
+                            return 0d;
                         }
 
                         return -1d;
