@@ -129,9 +129,7 @@ internal partial class sprᮤ
                         }
                     }
 
-                    // Returns object2, not valuea; the negated values appear only if atf.ᜀ gave
-                    // back the same arrays.
-                    return object2;
+                    return valuea;
                 }
             case sprᫀ.ᜂ:
                 {
@@ -154,8 +152,7 @@ internal partial class sprᮤ
                                 return -1d;
                             }
 
-                            // This returns an int 0, while the matching case above returns 0d.
-                            return 0;
+                            return 0d;
                         case TypeCode.Double:
                             return -1d * (double)object2;
                         case TypeCode.DateTime:
@@ -206,7 +203,7 @@ internal partial class sprᮤ
                         }
                     }
 
-                    return object2;
+                    return sourceArray;
                 }
             case sprᫀ.ᜃ:
                 {
@@ -229,7 +226,7 @@ internal partial class sprᮤ
                                 return -1d;
                             }
 
-                            return 0;
+                            return 0d;
                         case TypeCode.Double:
                             return -1d * (double)object2;
                     }
