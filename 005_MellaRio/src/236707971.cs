@@ -85,7 +85,8 @@ internal partial class sprᮦ
                         {
                             return bfg.ᜈ;
                         }
-                        NegateCells(atg.ᜀ((object[][])value));
+                        value = atg.ᜀ((object[][])value);
+                        NegateCells((object[][])value);
                         return value;
                 }
             case sprᫀ.ᜂ:
@@ -123,7 +124,8 @@ internal partial class sprᮦ
                         {
                             return bfg.ᜈ;
                         }
-                        NegateCells(atg.ᜀ((object[][])value));
+                        value = atg.ᜀ((object[][])value);
+                        NegateCells((object[][])value);
                         return value;
                 }
             case sprᫀ.ᜃ:
