@@ -123,8 +123,9 @@ internal partial class FormulaEvaluator
         {
             return bfh.ᜈ;
         }
-        // Cells are negated in place, and the same array object is returned.
-        NegateCells(asz.ᜀ((object[][])value));
+        // Cells are negated in the copy, and the copy is returned.
+        value = asz.ᜀ((object[][])value);
+        NegateCells((object[][])value);
         return value;
     }
 
