@@ -429,7 +429,7 @@ internal partial class FormulaEvaluator : System.IDisposable {
                         break;
                     remaining--;
                 }
-                if (remaining == 0)
+                if (remaining == 0 && index > -1)
                     text = text.Substring(0, index) + newText + text.Substring(index + oldText.Length);
             }
         }
