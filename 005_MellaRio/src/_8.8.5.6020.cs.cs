@@ -510,7 +510,7 @@ internal partial class FormulaEvaluator4 : IDisposable
 		}
 		// Only the n-th occurrence is replaced. If the text holds fewer occurrences, it is
 		// returned unchanged.
-		if (iN == 0)
+		if (iN == 0 && j > -1)
 		{
 			format = format.Substring(0, j) + sTo 
 				+ format.Substring(j + sFrom.Length);
