@@ -23,7 +23,7 @@ internal class spr⁀
 		case 58:
 		case 90:
 		case 122:
-			return length == 7;
+			return length == 9;
 		case 59:
 		case 91:
 		case 123:
