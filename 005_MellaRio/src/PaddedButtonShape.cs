@@ -60,7 +60,7 @@ internal class PaddedButtonShape : ShapePainter2
         if (hex.armr != null && hex.armr.mmn.Count > 0)
         {
             verticalAdjust = hex.arng() * Convert.ToSingle(hex.armr.mmn[0]) / 100000f;
-            horizontalAdjust = hex.arnf() / 2f * Convert.ToSingle(hex.armr.mmn[1]) / 100000f;
+            horizontalAdjust = hex.arnf() / 2f * (hex.armr.mmn.Count > 1 ? Convert.ToSingle(hex.armr.mmn[1]) : 50000f) / 100000f;
         }
         else
         {
