@@ -60,8 +60,8 @@ internal class RibbonShape : ShapeBase2
         float bodyHeight;
         float foldHeight;
         // Adjust values are in 1/100000 units: the default 16667 gives a fold depth of about 1/6
-        // of the height, and 50000 makes the centre half-width a quarter of the width. The inner
-        // else-if reads index 1 whenever index 0 exists.
+        // of the height, and 50000 makes the centre half-width a quarter of the width. A missing
+        // index 1 falls back to 50000.
         if (transform.tnk == null)
         {
             foldDepth = transform.ᜡ() * 16667f / 100000f;
@@ -70,7 +70,7 @@ internal class RibbonShape : ShapeBase2
         else if (transform.tnk.ᜀ.Count > 0)
         {
             foldDepth = transform.ᜡ() * Convert.ToSingle(transform.tnk.ᜀ[0]) / 100000f;
-            centerHalfWidth = transform.tnn() / 2f * Convert.ToSingle(transform.tnk.ᜀ[1]) / 100000f;
+            centerHalfWidth = transform.tnn() / 2f * (transform.tnk.ᜀ.Count > 1 ? Convert.ToSingle(transform.tnk.ᜀ[1]) : 50000f) / 100000f;
         }
         else
         {
