@@ -67,7 +67,7 @@ internal class RoundedButtonShape : ShapeBase
         if (DrawingState.Geometry != null && DrawingState.Geometry.AdjustValues.Count > 0)
         {
             adjustheight = DrawingState.GetHeight() * Convert.ToSingle(DrawingState.Geometry.AdjustValues[0]) / 100000f;
-            adjustwidth = DrawingState.GetWidth() / 2f * Convert.ToSingle(DrawingState.Geometry.AdjustValues[1]) / 100000f;
+            adjustwidth = DrawingState.GetWidth() / 2f * (DrawingState.Geometry.AdjustValues.Count > 1 ? Convert.ToSingle(DrawingState.Geometry.AdjustValues[1]) : 50000f) / 100000f;
         }
         else
         {
