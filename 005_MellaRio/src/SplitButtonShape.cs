@@ -70,7 +70,7 @@ internal class SplitButtonShape : ShapePainter2
         else
         {
             abfp = ShapeData.GetHeight() * Convert.ToSingle(ShapeData.AdjustValues.Values[0]) / 100000f;
-            abfo = ShapeData.GetWidth() / 2 * Convert.ToSingle(ShapeData.AdjustValues.Values[1]) / 100000f;
+            abfo = ShapeData.GetWidth() / 2 * (ShapeData.AdjustValues.Values.Count > 1 ? Convert.ToSingle(ShapeData.AdjustValues.Values[1]) : 50000f) / 100000f;
         }
         float x = width / 2 - abfo;
         float y = height - abfp;
