@@ -68,10 +68,9 @@ public GraphicsPath __n5feceb66ffc86f38d952786c(float x, float y, float width, f
 		if (this.AppState.appw.lsm.Count > 0)
 		{
 			// Adjustment values are on a 100000 scale. The first is a fraction of the full height;
-			// the second is a fraction of half the width. lsm must hold at least two entries once
-			// it is non-empty.
+			// the second is a fraction of half the width, 50000 when lsm holds only one entry.
 			this.verticalAdjust = this.AppState.apql() * Convert.ToSingle(this.AppState.appw.lsm[0]) / 100000f;
-			this.horizontalAdjust = this.AppState.apqk() / 2f * Convert.ToSingle(this.AppState.appw.lsm[1]) / 100000f;
+			this.horizontalAdjust = this.AppState.apqk() / 2f * (this.AppState.appw.lsm.Count > 1 ? Convert.ToSingle(this.AppState.appw.lsm[1]) : 50000f) / 100000f;
 		}
 		else
 		{
