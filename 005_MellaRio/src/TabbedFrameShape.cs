@@ -60,7 +60,7 @@ internal class TabbedFrameShape : ShapeElement
         if (element.Adjustments != null && element.Adjustments.Values.Count > 0)
         {
             bandHeight = element.GetHeight() * System.Convert.ToSingle(element.Adjustments.Values[0]) / 100000f;
-            bandHalfWidth = element.GetWidth() / 2f * System.Convert.ToSingle(element.Adjustments.Values[1]) / 100000f;
+            bandHalfWidth = element.GetWidth() / 2f * (element.Adjustments.Values.Count > 1 ? System.Convert.ToSingle(element.Adjustments.Values[1]) : 50000f) / 100000f;
         }
         else
         {
