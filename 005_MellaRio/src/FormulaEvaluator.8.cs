@@ -32,9 +32,13 @@ internal partial class FormulaEvaluator
 									for (int j = 0; j < row.Length; j++)
 									{
 										object item = row.GetValue(j);
-										// Every array element goes through strict conversion, so
-										// one non-numeric element returns its error for the whole
-										// call.
+										if (item == null)
+										{
+											continue;
+										}
+										// Every non-empty array element goes through strict
+										// conversion, so one non-numeric element returns its error
+										// for the whole call.
 										item = ValueConverter.ToNumberStrict(item, Context.Options().IsDate1904());
 										if (item is FormulaError)
 										{
