@@ -233,6 +233,8 @@ internal partial class sprᮦ
           for (int columnIndex = 0; columnIndex < row.Length; columnIndex++)
           {
             object item = row.GetValue(columnIndex);
+            if (item == null)
+              continue;
             item = bbc.ᜀ(item, mpo.ᜧ().mcx());
             if (item is bfg)
               return item;
@@ -297,6 +299,8 @@ internal partial class sprᮦ
           for (int columnIndex = 0; columnIndex < row.Length; columnIndex++)
           {
             object item = row.GetValue(columnIndex);
+            if (item == null)
+              continue;
             item = bbc.ᜀ(item, mpo.ᜧ().mcx());
             if (item is bfg)
               return item;
