@@ -280,7 +280,7 @@ internal partial class FormulaEvaluator
             index = (int)NumberConverter2.ToDouble(columnValue);
             index--;
             object[] firstRow = (object[])rows[0];
-            if (index > firstRow.Length - 1)
+            if (index < 0 || index > firstRow.Length - 1)
             {
                 return ErrorValue.Reference;
             }
@@ -345,7 +345,7 @@ internal partial class FormulaEvaluator
         }
 
         object value = EvaluateOperand2((FormulaNode)node.GetArguments()[1], context);
-        TypeCode typeCode = Type.GetTypeCode(value.GetType());
+        TypeCode typeCode = value == null ? TypeCode.Empty : Type.GetTypeCode(value.GetType());
 
         if (typeCode == TypeCode.Boolean)
         {
