@@ -52,7 +52,7 @@ internal partial class FormulaEvaluator {
                 index = (int)NumberConverter.ToDouble(columnValue);
                 index--;
                 object[] row = (object[])rows[0];
-                if (index > row.Length - 1) {
+                if (index < 0 || index > row.Length - 1) {
                     return ErrorValue.Reference;
                 }
                 if (rows.Length == 1) {
@@ -212,7 +212,7 @@ internal partial class FormulaEvaluator {
 
         FormulaNode3 argument = (FormulaNode3)node.GetChildren()[1];
         object value = EvaluateOperand(argument, context);
-        TypeCode typeCode = Type.GetTypeCode(value.GetType());
+        TypeCode typeCode = value == null ? TypeCode.Empty : Type.GetTypeCode(value.GetType());
         if (typeCode == TypeCode.Boolean) {
             return ResolveCellValue(node, context, (bool)value);
         }
