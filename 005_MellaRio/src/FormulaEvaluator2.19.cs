@@ -47,7 +47,7 @@ internal partial class FormulaEvaluator2 {
 				index = (int)ValueConverter4.ToDouble(columnValue);
 				index--;
 				var row = (object[])rows[0];
-				if (index > row.Length - 1) {
+				if (index < 0 || index > row.Length - 1) {
 					return (ErrorValue)6;
 				}
 
@@ -224,7 +224,7 @@ internal partial class FormulaEvaluator2 {
 
 		var a = (FormulaNode)A_0.rat()[1];
 		object b = aaqy(a, A_1);
-		System.TypeCode d = System.Type.GetTypeCode(b.GetType());
+		System.TypeCode d = b == null ? System.TypeCode.Empty : System.Type.GetTypeCode(b.GetType());
 		if (d == System.TypeCode.Boolean) {
 			return EvaluateCell(A_0, A_1, (bool)b);
 		}
