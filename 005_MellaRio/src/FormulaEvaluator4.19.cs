@@ -284,7 +284,7 @@ internal partial class FormulaEvaluator4
             index = (int)ValueConverter3.ToDouble(columnArgument);
             index--;
             object[] firstRow = (object[])rows[0];
-            if (index > firstRow.Length - 1)
+            if (index < 0 || index > firstRow.Length - 1)
             {
                 return ErrorValue.Reference;
             }
@@ -349,7 +349,7 @@ internal partial class FormulaEvaluator4
 
         RecordNode modeNode = (RecordNode)node.Children[1];
         object mode = this.Evaluate(modeNode, cell);
-        TypeCode typeCode = Type.GetTypeCode(mode.GetType());
+        TypeCode typeCode = mode == null ? TypeCode.Empty : Type.GetTypeCode(mode.GetType());
         if (typeCode == TypeCode.Boolean)
         {
             return this.EvaluateNode2(node, cell, (bool)mode);
