@@ -341,6 +341,10 @@ internal partial class FormulaEvaluator3 {
 				{
 					return DateConverter.avgo((System.DateTime)A_0, ApplicationContext.afok().zqz()) == 0;
 				}
+				case System.TypeCode.String:
+				{
+					return (string)A_0 == "";
+				}
 				default:
 				{
 					return false;
@@ -399,6 +403,10 @@ internal partial class FormulaEvaluator3 {
 				case System.TypeCode.DateTime:
 				{
 					return !(DateConverter.avgo((System.DateTime)A_0, ApplicationContext.afok().zqz()) == 0);
+				}
+				case System.TypeCode.String:
+				{
+					return !((string)A_0 == "");
 				}
 				default:
 				{
