@@ -157,6 +157,8 @@ internal partial class sprᮤ
                             return (double)left == 0.0;
                         case TypeCode.DateTime:
                             return bpr.ᜀ((DateTime)left, mrd.ᜧ().mem()) == 0.0;
+                        case TypeCode.String:
+                            return (string)left == "";
                         default:
                             return false;
                     }
@@ -191,6 +193,8 @@ internal partial class sprᮤ
                             return (double)left != 0.0;
                         case TypeCode.DateTime:
                             return bpr.ᜀ((DateTime)left, mrd.ᜧ().mem()) != 0.0;
+                        case TypeCode.String:
+                            return (string)left != "";
                         default:
                             return true;
                     }
