@@ -123,6 +123,8 @@ internal partial class FormulaEvaluator2 {
                             return (double)left == 0d;
                         case System.TypeCode.DateTime:
                             return DateConverter.Convert((System.DateTime)left, this.Context.GetWorkbook().IsDate1904()) == 0d;
+                        case System.TypeCode.String:
+                            return (string)left == "";
                         default:
                             return false;
                     }
@@ -154,6 +156,8 @@ internal partial class FormulaEvaluator2 {
                             return (double)left != 0d;
                         case System.TypeCode.DateTime:
                             return DateConverter.Convert((System.DateTime)left, this.Context.GetWorkbook().IsDate1904()) != 0d;
+                        case System.TypeCode.String:
+                            return (string)left != "";
                         default:
                             return true;
                     }
