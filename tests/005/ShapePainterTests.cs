@@ -193,6 +193,23 @@ namespace Enterprise.Tests.Part5
 			}
 		}
 
+		// A ribbon (SplitButtonShape) whose adjustments hold only the fold height takes 50000 for the
+		// missing band width instead of failing on it; the band covers the middle of the box.
+		[Fact]
+		public void A_ribbon_with_one_adjustment_builds_its_band()
+		{
+			using (Bitmap bitmap = new Bitmap(100, 100))
+			using (Graphics g = Graphics.FromImage(bitmap))
+			{
+				ShapeStyle5 shape = new ShapeStyle5();
+				shape.SetBounds(new RectangleF(0, 0, 100, 100));
+				shape.Adjustments = new ShapeAdjustments5();
+				shape.Adjustments.Values.Add(20000);
+				var path = new SplitButtonShape(new Part5::RenderContext(g), 0, 0, shape).CreatePath(0, 0, 100, 100, 0);
+				Assert.True(path.IsVisible(50, 50));
+			}
+		}
+
 		// A rectangle with rounded sides (RoundedShape) whose adjustments hold one value rounds by that
 		// value alone instead of failing on the missing second one.
 		[Fact]
