@@ -140,6 +140,7 @@ class GradientElement
 		// Clearing spec makes the next Normalize derive style and variant again from the new
 		// content.
 		this.spec = null;
+		this.secondaryOffset = null;
 		switch (A_0)
 		{
 		case LayerKind.Linear:
@@ -166,7 +167,7 @@ class GradientElement
 			}
 			// Offsets appear to be in thousandths of a percent, with 50000 meaning half of a side.
 			// Each corner pairs a primary offset with a secondaryOffset of -100000 on the other
-			// two sides; Center sets no secondaryOffset, so an earlier one is kept.
+			// two sides; Center sets no secondaryOffset.
 			switch (A_2)
 			{
 			case PathOrigin.TopLeft:
