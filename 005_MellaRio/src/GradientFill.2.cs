@@ -293,9 +293,14 @@ internal partial class GradientFill
 		ColorValue obj2;
 		this.UpdateSettings(A_1);
 		// Corner fills always pass the stops in stored order. For other styles, variants 2 and 4
-		// swap the first and second stops, so the caller receives the start colour first. Both
-		// paths need at least two stops.
-		if (this.settings.aktb == PrintMode.FromCorner)
+		// swap the first and second stops, so the caller receives the start colour first. With
+		// fewer than two stops, empty colours are passed.
+		if (this.stops == null || this.stops.Count < 2)
+		{
+			obj1 = new ColorValue(false);
+			obj2 = new ColorValue(false);
+		}
+		else if (this.settings.aktb == PrintMode.FromCorner)
 		{
 			obj1 = this.stops.apiw(0).colorOptions;
 			obj2 = this.stops.apiw(1).colorOptions;
