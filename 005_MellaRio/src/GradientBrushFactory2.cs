@@ -64,6 +64,9 @@ partial class GradientBrushFactory2 {
             // hard seam appears where a shape overruns the brush bounds.
             angled.WrapMode = WrapMode.TileFlipXY;
             angled.SetSigmaBellShape(sigmaFocus, sigmaScale);
+            if (blend != null) {
+                angled.InterpolationColors = blend;
+            }
             return angled;
         }
         if (style == GradientStyle2.Horizontal || style == GradientStyle2.Vertical
