@@ -62,6 +62,10 @@ internal partial class GradientBrushFactory
             // Focus sets where along the gradient the end colour peaks, from 0 to 1. Scale sets
             // how strongly it falls off.
             angleBrush.SetSigmaBellShape(this.focus, this.scale);
+            if (this.colorBlend != null)
+            {
+                angleBrush.InterpolationColors = this.colorBlend;
+            }
             return angleBrush;
         }
 
