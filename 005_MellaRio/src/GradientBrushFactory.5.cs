@@ -59,6 +59,10 @@ internal partial class GradientBrushFactory
             LinearGradientBrush brush7 = new LinearGradientBrush(rect, color, color2, (float) this.angle, false);
             brush7.WrapMode = WrapMode.TileFlipXY;
             brush7.SetSigmaBellShape(this.focus, this.scale);
+            if (this.blend != null)
+            {
+                brush7.InterpolationColors = this.blend;
+            }
             return brush7;
         }
         // Any style outside the four linear ones goes to the path-gradient branch. Only FromCenter
