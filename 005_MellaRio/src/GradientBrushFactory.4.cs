@@ -221,15 +221,15 @@ internal partial class GradientBrushFactory
         try
         {
             // The three-argument FromArgb makes the colour fully opaque, so the original alpha is
-            // dropped. A factor that pushes any channel above 255 makes FromArgb throw.
-            this.startColor = Color.FromArgb((int)(this.startColor.R * factor), (int)(this.startColor.G * factor), (int)(this.startColor.B * factor));
+            // dropped. A channel that the factor pushes above 255 is held at 255.
+            this.startColor = Color.FromArgb(System.Math.Min(255, (int)(this.startColor.R * factor)), System.Math.Min(255, (int)(this.startColor.G * factor)), System.Math.Min(255, (int)(this.startColor.B * factor)));
             // An empty colour stays empty instead of becoming black, so code that tests IsEmpty
             // still sees it.
             if (color.IsEmpty)
             {
                 this.startColor = System.Drawing.Color.Empty;
             }
-            this.endColor = System.Drawing.Color.FromArgb((int)(this.endColor.R * factor), (int)(this.endColor.G * factor), (int)(this.endColor.B * factor));
+            this.endColor = System.Drawing.Color.FromArgb(System.Math.Min(255, (int)(this.endColor.R * factor)), System.Math.Min(255, (int)(this.endColor.G * factor)), System.Math.Min(255, (int)(this.endColor.B * factor)));
             if (color2.IsEmpty)
             {
                 this.endColor = System.Drawing.Color.Empty;
