@@ -268,8 +268,8 @@ internal partial class GradientBrushFactory
 
     /// <summary>
     /// The colours are scaled per channel. With factor 0.5, R=200 becomes 100. With factor 1.5,
-    /// R=200 becomes 300, which Color.FromArgb rejects with ArgumentException. The three-argument
-    /// FromArgb also makes the scaled colours fully opaque.
+    /// R=200 would become 300 and is held at 255. The three-argument FromArgb also makes the
+    /// scaled colours fully opaque.
     /// </summary>
     public Brush CreateScaledBrush(RectangleF rect, float factor)
     {
@@ -288,14 +288,14 @@ internal partial class GradientBrushFactory
         // see the original colours.
         try
         {
-            this.firstColor = Color.FromArgb((int) (this.firstColor.R * factor), (int) (this.firstColor.G * factor), (int) (this.firstColor.B * factor));
+            this.firstColor = Color.FromArgb(System.Math.Min(255, (int) (this.firstColor.R * factor)), System.Math.Min(255, (int) (this.firstColor.G * factor)), System.Math.Min(255, (int) (this.firstColor.B * factor)));
             // An empty colour stays empty rather than becoming the opaque colour that scaling its
             // zero channels would give.
             if (color3.IsEmpty)
             {
                 this.firstColor = Color.Empty;
             }
-            this.secondColor = Color.FromArgb((int) (this.secondColor.R * factor), (int) (this.secondColor.G * factor), (int) (this.secondColor.B * factor));
+            this.secondColor = Color.FromArgb(System.Math.Min(255, (int) (this.secondColor.R * factor)), System.Math.Min(255, (int) (this.secondColor.G * factor)), System.Math.Min(255, (int) (this.secondColor.B * factor)));
             if (color4.IsEmpty)
             {
                 this.secondColor = Color.Empty;
