@@ -272,15 +272,15 @@ internal partial class GradientBrushFactory
         Color savedSecond = secondColor;
         try
         {
-            // Alpha is dropped here, making the result opaque; a factor above 1 can push a channel
-            // past 255, which FromArgb rejects.
-            firstColor = Color.FromArgb((int)(firstColor.R * factor), (int)(firstColor.G * factor), (int)(firstColor.B * factor));
+            // Alpha is dropped here, making the result opaque; a channel that a factor above 1
+            // pushes past 255 is held at 255.
+            firstColor = Color.FromArgb(System.Math.Min(255, (int)(firstColor.R * factor)), System.Math.Min(255, (int)(firstColor.G * factor)), System.Math.Min(255, (int)(firstColor.B * factor)));
             // An empty colour stays empty rather than becoming black after scaling.
             if (savedFirst.IsEmpty)
             {
                 firstColor = Color.Empty;
             }
-            secondColor = Color.FromArgb((int)(secondColor.R * factor), (int)(secondColor.G * factor), (int)(secondColor.B * factor));
+            secondColor = Color.FromArgb(System.Math.Min(255, (int)(secondColor.R * factor)), System.Math.Min(255, (int)(secondColor.G * factor)), System.Math.Min(255, (int)(secondColor.B * factor)));
             if (savedSecond.IsEmpty)
             {
                 secondColor = Color.Empty;
