@@ -176,12 +176,12 @@ internal partial class GradientBrushBuilder {
 			{
 				// Each RGB channel is multiplied by factor and truncated, and alpha is dropped
 				// (the result is opaque). For example, R=200 with factor 0.8 gives 160. With a
-				// factor above 1, a channel can pass 255, and FromArgb then throws.
-				startColor = System.Drawing.Color.FromArgb((int)(startColor.R * factor), (int)(startColor.G * factor), (int)(startColor.B * factor));
+				// factor above 1, a channel that would pass 255 is held at 255.
+				startColor = System.Drawing.Color.FromArgb(System.Math.Min(255, (int)(startColor.R * factor)), System.Math.Min(255, (int)(startColor.G * factor)), System.Math.Min(255, (int)(startColor.B * factor)));
 			}
 			if (!endColor.IsEmpty)
 			{
-				endColor = System.Drawing.Color.FromArgb((int)(endColor.R * factor), (int)(endColor.G * factor), (int)(endColor.B * factor));
+				endColor = System.Drawing.Color.FromArgb(System.Math.Min(255, (int)(endColor.R * factor)), System.Math.Min(255, (int)(endColor.G * factor)), System.Math.Min(255, (int)(endColor.B * factor)));
 			}
 			return CreateBrush(bounds, false);
 		}
