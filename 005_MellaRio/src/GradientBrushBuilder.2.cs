@@ -234,15 +234,15 @@ internal partial class GradientBrushBuilder
 		try
 		{
 			// Channels are multiplied and truncated, and alpha is dropped to opaque; e.g. red 200
-			// with factor 0.5 gives 100. A factor large enough to push a channel past 255 makes
-			// FromArgb throw.
-			startColor = Color.FromArgb((int)(startColor.R * factor), (int)(startColor.G * factor), (int)(startColor.B * factor));
+			// with factor 0.5 gives 100. A channel that the factor pushes past 255 is held at
+			// 255.
+			startColor = Color.FromArgb(System.Math.Min(255, (int)(startColor.R * factor)), System.Math.Min(255, (int)(startColor.G * factor)), System.Math.Min(255, (int)(startColor.B * factor)));
 			// An empty color stays empty rather than turning into opaque black after scaling.
 			if (savedStart.IsEmpty)
 			{
 				startColor = Color.Empty;
 			}
-			endColor = Color.FromArgb((int)(endColor.R * factor), (int)(endColor.G * factor), (int)(endColor.B * factor));
+			endColor = Color.FromArgb(System.Math.Min(255, (int)(endColor.R * factor)), System.Math.Min(255, (int)(endColor.G * factor)), System.Math.Min(255, (int)(endColor.B * factor)));
 			if (savedEnd.IsEmpty)
 			{
 				endColor = Color.Empty;
