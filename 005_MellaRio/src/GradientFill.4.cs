@@ -196,8 +196,7 @@ internal partial class GradientFill
 
 	/// <summary>
 	/// Builds a brush from darkened or lightened colours. A factor of 0.8 turns R=200 into 160, and
-	/// alpha always becomes 255. A factor above 1 can push a channel past 255, and FromArgb then
-	/// throws.
+	/// alpha always becomes 255. A channel that a factor above 1 pushes past 255 is held at 255.
 	/// </summary>
 	public Brush CreateScaledBrush(RectangleF rect, float factor)
 	{
@@ -211,13 +210,13 @@ internal partial class GradientFill
 		// even when it throws.
 		try
 		{
-			startColor = Color.FromArgb((int)(startColor.R * factor), (int)(startColor.G * factor), (int)(startColor.B * factor));
+			startColor = Color.FromArgb(System.Math.Min(255, (int)(startColor.R * factor)), System.Math.Min(255, (int)(startColor.G * factor)), System.Math.Min(255, (int)(startColor.B * factor)));
 			// Empty colours are kept empty instead of becoming opaque black.
 			if (left.IsEmpty)
 			{
 				startColor = Color.Empty;
 			}
-			endColor = Color.FromArgb((int)(endColor.R * factor), (int)(endColor.G * factor), (int)(endColor.B * factor));
+			endColor = Color.FromArgb(System.Math.Min(255, (int)(endColor.R * factor)), System.Math.Min(255, (int)(endColor.G * factor)), System.Math.Min(255, (int)(endColor.B * factor)));
 			if (right.IsEmpty)
 			{
 				endColor = Color.Empty;
