@@ -221,12 +221,12 @@ internal partial class GradientFill
         Color c = endColor;
         try
         {
-            startColor = Color.FromArgb((int)(startColor.R * A_1), (int)(startColor.G * A_1), (int)(startColor.B * A_1));
+            startColor = Color.FromArgb(System.Math.Min(255, (int)(startColor.R * A_1)), System.Math.Min(255, (int)(startColor.G * A_1)), System.Math.Min(255, (int)(startColor.B * A_1)));
             if (b.IsEmpty)
             {
                 startColor = Color.Empty;
             }
-            endColor = Color.FromArgb((int)(endColor.R * A_1), (int)(endColor.G * A_1), (int)(endColor.B * A_1));
+            endColor = Color.FromArgb(System.Math.Min(255, (int)(endColor.R * A_1)), System.Math.Min(255, (int)(endColor.G * A_1)), System.Math.Min(255, (int)(endColor.B * A_1)));
             if (c.IsEmpty)
             {
                 endColor = Color.Empty;
