@@ -160,7 +160,7 @@ internal partial struct DashPainter {
 					if (axis.GetMajorTickMark() == Alignment3.None) {
 						x += axis.GetTickSpacing() * stepX / 2f;
 						y += axis.GetTickSpacing() * stepY / 2f;
-						if (IsBetween(y, first.Y, last.Y)) {
+						if (IsBetween(x, first.X, last.X)) {
 							if (minorUp) {
 								StrokeDrawer.DrawLineSegment(context, x, y - axis.GetMinorTickLength(), x, y, axis.GetLineStyle());
 							}
