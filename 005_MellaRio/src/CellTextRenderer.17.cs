@@ -185,13 +185,13 @@ internal partial struct CellTextRenderer
                         cell.aqnk().afxi(x, y, x, y + cell.aqns());
 
                     // With no major marks, a minor mark is also drawn half a stride further on, at
-                    // the major position. Its range check uses y.
+                    // the major position. Its range check uses x, like the loop.
                     if (cell.__n3fdba35f04dc8c462986c992() == EdgeKind.None)
                     {
                         x += cell.__nb7a56873cd771f2c446d369b() * stepX / 2f;
                         y += cell.__nb7a56873cd771f2c446d369b() * stepY / 2f;
-                        if ((start.Y <= y && y <= end.Y) || (start.Y >= y && y >= end.Y)
-                            || Math.Round(y) == Math.Round(start.Y) || Math.Round(y) == Math.Round(end.Y))
+                        if ((start.X <= x && x <= end.X) || (start.X >= x && x >= end.X)
+                            || Math.Round(x) == Math.Round(start.X) || Math.Round(x) == Math.Round(end.X))
                         {
                             if (minorAbove)
                                 cell.aqnk().afxi(x, y - cell.aqns(), x, y);
