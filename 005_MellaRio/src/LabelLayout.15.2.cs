@@ -211,7 +211,7 @@ internal partial struct LabelLayout
                     {
                         posX += axis.__nb7a56873cd771f2c446d369b() * stepX / 2f;
                         posY += axis.__nb7a56873cd771f2c446d369b() * stepY / 2f;
-                        if (IsWithinSpan(posY, start.Y, end.Y))
+                        if (IsWithinSpan(posX, start.X, end.X))
                         {
                             if (minorBefore)
                             {
