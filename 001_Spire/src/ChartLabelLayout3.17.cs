@@ -219,9 +219,9 @@ internal partial struct ChartLabelLayout3
                     {
                         posX += axis.GetTickMarkSkip() * stepX / 2f;
                         posY += axis.GetTickMarkSkip() * stepY / 2f;
-                        // This check uses Y while the loop tests X; on a flat axis Y changes
-                        // little, so the rounding in the range test usually admits it.
-                        if (IsTickInRange(posY, start.Y, end.Y))
+                        // This check uses X, matching the loop, so no mark is drawn past the axis
+                        // end.
+                        if (IsTickInRange(posX, start.X, end.X))
                         {
                             if (minorUp)
                             {
