@@ -279,6 +279,10 @@ internal partial struct AxisPainter
 				nextMajor = AddDateInterval(range.GetBaseUnit(), range.GetMajorUnitScale(), (int)range.GetMajorUnit(), nextMajor, range.GetTextMetrics().Is1904DateSystem());
 			}
 			float step = (float)(unitWidth * CalculateDateDifference(baseUnit, current, previous, range.GetTextMetrics().Is1904DateSystem()));
+			if (step == 0f)
+			{
+				break;
+			}
 			if (!range.IsReversed())
 			{
 				minorX += step;
