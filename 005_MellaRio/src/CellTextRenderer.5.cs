@@ -211,6 +211,10 @@ internal partial struct CellTextRenderer
 				nextMajor = AddDateInterval(cell.GetBaseUnit(), cell.GetMajorUnitScale(), (int)cell.GetMajorUnit(), nextMajor, cell.GetChartArea().IsDate1904());
 			}
 			float step = (float)(unitWidth * GetDateDifference(baseUnit, current, previous, cell.GetChartArea().IsDate1904()));
+			if (step == 0f)
+			{
+				break;
+			}
 			if (cell.IsReversed())
 			{
 				minorX -= step;
