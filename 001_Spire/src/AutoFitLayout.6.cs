@@ -267,6 +267,10 @@ internal partial struct AutoFitLayout
 				major = AddPeriods(effect.Easing(), effect.FadeEase(), (int)effect.RepeatCount(), major, effect.Slide().IsModifiedFlag());
 			}
 			float advance = (float)(step * DiffInPeriodUnits(unit, next, current, effect.Slide().IsModifiedFlag()));
+			if (advance == 0f)
+			{
+				break;
+			}
 			if (!effect.IsLooping())
 			{
 				tickPosition += advance;
