@@ -195,6 +195,10 @@ internal partial struct AutoFitLayout
             }
 
             float step = (float)(unitHeight * DiffInPeriodUnits(mode, current, previous, effect.Slide().IsModifiedFlag()));
+            if (step == 0f)
+            {
+                break;
+            }
             if (effect.IsLooping())
             {
                 lineY += step;
