@@ -174,6 +174,8 @@ internal partial struct AxisLabelLayout
         nextMajor = AddUnits(cva.GetBaseUnit(), cva.GetMajorUnitScale(), (int)cva.GetMajorUnit(), nextMajor, cva.GetChart().GetDateSystem());
 
       float minorStep = (float)(unitY * CountUnits(scale, next, current, cva.GetChart().GetDateSystem()));
+      if (minorStep == 0f)
+        break;
       if (cva.IsReversed())
         minorY += minorStep;
       else
