@@ -198,6 +198,10 @@ internal partial struct ChartLabelLayout
             }
 
             float minorStep = (float)(slotHeight * CountUnits(dateIndex, next, current, axis.GetChart().GetBaseTimeUnit()));
+            if (minorStep == 0f)
+            {
+                break;
+            }
             if (axis.IsReversed())
             {
                 minorTickY += minorStep;
