@@ -168,6 +168,10 @@ internal partial struct ChartLabelLayout3
                 nextMajor = AddDateUnits(axis.__n4523540f1504cd17100c4835(), axis.__ne629fa6598d732768f7c726b(), (int)axis.__n8527a891e224136950ff32ca(), nextMajor, axis.pcx().__n9f14025af0065b30e47e23eb());
             }
             float step = (float)(unitWidth * CalculateDateDifference(origin, next, current, axis.pcx().__n9f14025af0065b30e47e23eb()));
+            if (step == 0f)
+            {
+                break;
+            }
             if (axis.__n2c624232cdd221771294dfbb())
             {
                 minorPosition -= step;
