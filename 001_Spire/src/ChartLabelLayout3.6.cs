@@ -237,13 +237,15 @@ internal partial struct ChartLabelLayout3
                 nextMajor = AddDateUnits(axis.__n4523540f1504cd17100c4835(), axis.__ne629fa6598d732768f7c726b(), (int)axis.__n8527a891e224136950ff32ca(), nextMajor, axis.pcx().__n9f14025af0065b30e47e23eb());
 
             float delta = (float)(unitHeight * CalculateDateDifference(baseUnit, currentValue, previousValue, axis.pcx().__n9f14025af0065b30e47e23eb()));
+            if (delta == 0f)
+                break;
             if (axis.__n2c624232cdd221771294dfbb())
                 minorPosition += delta;
             else
                 minorPosition -= delta;
 
-            // The loop runs until the position leaves the plot area, which requires each minor
-            // step to be non-zero. A delta of zero would never end the loop.
+            // The loop runs until the position leaves the plot area. A delta of zero would never
+            // move it out, so such a delta ends the loop above.
             if (drawMinor && minorPosition >= plotArea.Y && minorPosition <= plotArea.Y + plotArea.Height)
                 DrawNode(context, axis, mirrored, axisX, minorPosition, plotArea);
 
