@@ -190,6 +190,10 @@ internal partial struct LabelLayout3
 			}
 
 			float minorStep = (float)(unitWidth * CountUnits(range, nextMinor, current, axis.GetDataSource().GetBaseUnit()));
+			if (minorStep == 0f)
+			{
+				break;
+			}
 			if (axis.IsReversed())
 			{
 				minorX -= minorStep;
