@@ -203,7 +203,7 @@ internal partial struct LabelLayout3
 		int previousValue = minValue;
 		int nextValue = NextValue(axis.__n4523540f1504cd17100c4835(), axis.__ne629fa6598d732768f7c726b(), (int)axis.__n8527a891e224136950ff32ca(), minValue, axis.pda().__n9f14025af0065b30e47e23eb());
 		// This loop runs at least once and stops after the first step that leaves bounds; a step
-		// of zero units would keep position still and never end it.
+		// of zero units would keep position still, so it ends the loop at once.
 		do {
 			bool drawTick = true;
 			int currentValue = NextValue(axis.__n4523540f1504cd17100c4835(), axis.__n9400f1b21cb527d7fa3d3eab(), (int)axis.__n4ec9599fc203d176a301536c(), previousValue, axis.pda().__n9f14025af0065b30e47e23eb());
@@ -219,6 +219,9 @@ internal partial struct LabelLayout3
 				nextValue = NextValue(axis.__n4523540f1504cd17100c4835(), axis.__ne629fa6598d732768f7c726b(), (int)axis.__n8527a891e224136950ff32ca(), nextValue, axis.pda().__n9f14025af0065b30e47e23eb());
 			}
 			float step = (float)(cellHeight * CountUnits(unitType, currentValue, previousValue, axis.pda().__n9f14025af0065b30e47e23eb()));
+			if (step == 0f) {
+				break;
+			}
 			if (axis.__n2c624232cdd221771294dfbb()) {
 				position += step;
 			} else {
