@@ -289,6 +289,10 @@ internal partial struct LayoutEngine
                 nextMajor = AddDateInterval(baseUnit, axis.GetMajorUnitScale(), (int)axis.GetMajorUnit(), nextMajor, chartData.IsDate1904());
             }
             float step = (float)(slotHeight * GetDateDifference(baseUnit, nextMinor, current, chartData.IsDate1904()));
+            if (step == 0f)
+            {
+                break;
+            }
             if (axis.IsTopToBottom())
             {
                 minorY += step;
