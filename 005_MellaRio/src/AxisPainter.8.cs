@@ -211,6 +211,10 @@ internal partial struct AxisPainter
             }
 
             float minorStep = (float)(unitHeight * CalculateDateDifference(baseDate, next, previous, range.apyi().__n7a61b53701befdae0eeeffae()));
+            if (minorStep == 0f)
+            {
+                break;
+            }
             if (range.__n73475cb40a568e8da8a045ce())
             {
                 minorPosition += minorStep;
