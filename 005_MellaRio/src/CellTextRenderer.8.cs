@@ -154,6 +154,9 @@ internal partial struct CellTextRenderer {
             }
 
             float minorStep = (float)(step * GetDateDifference(baseUnit, minorDate, previousDate, cell.GetChartArea().GetIs1904()));
+            if (minorStep == 0f) {
+                break;
+            }
             if (!cell.GetIsReversed()) {
                 position -= minorStep;
             } else {
