@@ -344,6 +344,10 @@ internal partial struct ChartRenderer4
             }
 
             float step = (float)(unitWidth * GetDateDifference(scale, current, previous, series.pab().__n7a61b53701befdae0eeeffae()));
+            if (step == 0f)
+            {
+                break;
+            }
             if (series.__n44cb730c420480a0477b505a())
             {
                 boundaryX -= step;
