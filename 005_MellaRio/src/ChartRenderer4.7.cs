@@ -197,6 +197,9 @@ internal partial struct ChartRenderer4 {
                 limit = AddDateInterval(series.__nd4735e3a265e16eee03f5971(), series.__ne629fa6598d732768f7c726b(), (int)series.__n8527a891e224136950ff32ca(), limit, series.pab().__n7a61b53701befdae0eeeffae());
             }
             float delta = (float)(unitHeight * GetDateDifference(scale, next, current, series.pab().__n7a61b53701befdae0eeeffae()));
+            if (delta == 0f) {
+                break;
+            }
             if (series.__n44cb730c420480a0477b505a()) {
                 minorY += delta;
             } else {
