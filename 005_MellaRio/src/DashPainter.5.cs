@@ -155,6 +155,8 @@ internal partial struct DashPainter
 				next = AddDateUnits(axis.__n86e50149658661312a9e0b35(), axis.__ne629fa6598d732768f7c726b(), (int)axis.__n8527a891e224136950ff32ca(), next, axis.opx().__n7a61b53701befdae0eeeffae());
 
 			float distance = (float)(unitWidth * CalculateDateDifference(scale, current, previous, axis.opx().__n7a61b53701befdae0eeeffae()));
+			if (distance == 0f)
+				break;
 			if (axis.__n2c624232cdd221771294dfbb())
 				linePosition -= distance;
 			else
