@@ -305,6 +305,10 @@ internal partial struct DashPainter
                 next = AddDateUnits(axis.__n86e50149658661312a9e0b35(), axis.__ne629fa6598d732768f7c726b(), (int)axis.__n8527a891e224136950ff32ca(), next, axis.opx().__n7a61b53701befdae0eeeffae());
             }
             delta = (float)(unitHeight * CalculateDateDifference(scale, step, current, axis.opx().__n7a61b53701befdae0eeeffae()));
+            if (delta == 0f)
+            {
+                break;
+            }
             if (axis.__n2c624232cdd221771294dfbb())
             {
                 majorY += delta;
