@@ -165,6 +165,10 @@ internal partial struct GridRenderer
 			}
 
 			float gap = (float)(step * DateDifference(scale, current, previous, axis.aqnd().__n7a61b53701befdae0eeeffae()));
+			if (gap == 0f)
+			{
+				break;
+			}
 			if (axis.__n2c624232cdd221771294dfbb())
 			{
 				linePosition += gap;
