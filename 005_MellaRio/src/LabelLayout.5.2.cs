@@ -173,6 +173,9 @@ internal partial struct LabelLayout {
         nextMajor = AddDateUnits(axis.__nd4735e3a265e16eee03f5971(), axis.__ne629fa6598d732768f7c726b(), (int)axis.__n8527a891e224136950ff32ca(), nextMajor, axis.oen().__n7a61b53701befdae0eeeffae());
       }
       float gridStep = (float)(unitWidth * GetDateDifference(baseDate, current, previous, axis.oen().__n7a61b53701befdae0eeeffae()));
+      if (gridStep == 0f) {
+        break;
+      }
       if (axis.__n44cb730c420480a0477b505a()) {
         gridPosition -= gridStep;
       } else {
