@@ -268,6 +268,10 @@ internal partial struct LabelLayout
                 limit = AddDateUnits(axis.__nd4735e3a265e16eee03f5971(), axis.__ne629fa6598d732768f7c726b(), (int)axis.__n8527a891e224136950ff32ca(), limit, axis.oen().__n7a61b53701befdae0eeeffae());
             }
             float advance = (float)(unitSize * GetDateDifference(origin, next, previous, axis.oen().__n7a61b53701befdae0eeeffae()));
+            if (advance == 0f)
+            {
+                break;
+            }
             if (axis.__n44cb730c420480a0477b505a())
             {
                 runY += advance;
