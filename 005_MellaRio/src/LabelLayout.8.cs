@@ -209,6 +209,10 @@ internal partial struct LabelLayout
             }
 
             float minorStep = (float)(unitHeight * CalculateDateDifference(baseScale, current, previous, date1904));
+            if (minorStep == 0f)
+            {
+                break;
+            }
             if (canvas.IsReversed())
             {
                 minorPosition += minorStep;
