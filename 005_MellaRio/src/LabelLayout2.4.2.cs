@@ -192,6 +192,10 @@ internal partial struct LabelLayout2
             }
 
             float distance = (float)(unitWidth * CountYearsBetween(baseUnit, current, previous, chart.IsDate1904()));
+            if (distance == 0f)
+            {
+                break;
+            }
             if (range.IsReversed())
             {
                 minorPosition -= distance;
