@@ -237,6 +237,10 @@ internal partial struct LabelLayout2
 				nextMajor = AddDateUnits(range.__nd4735e3a265e16eee03f5971(), range.__ne629fa6598d732768f7c726b(), (int)range.__n8527a891e224136950ff32ca(), nextMajor, range.ozg().__n7a61b53701befdae0eeeffae());
 			}
 			float minorStep = (float)(unit * CountYearsBetween(scale, current, previous, range.ozg().__n7a61b53701befdae0eeeffae()));
+			if (minorStep == 0f)
+			{
+				break;
+			}
 			if (range.__n44cb730c420480a0477b505a())
 			{
 				minorY += minorStep;
