@@ -205,6 +205,10 @@ internal partial struct LabelLayout2
          }
 
          float delta = (float)(step * DateDifference(baseUnit, next, current, axis.arvd().__n7a61b53701befdae0eeeffae()));
+         if (delta == 0f)
+         {
+            break;
+         }
          if (axis.__n73475cb40a568e8da8a045ce())
          {
             tickPosition += delta;
