@@ -265,6 +265,10 @@ internal partial struct LabelPainter
                 nextLabel = AdvanceDate(canvas.BaseUnit(), canvas.BaseStep(), (int)canvas.BaseStepUnit(), nextLabel, canvas.PlotArea().DateSystem());
             }
             float step = (float)(unitWidth * UnitsBetween(unit, next, current, canvas.PlotArea().DateSystem()));
+            if (step == 0f)
+            {
+                break;
+            }
             if (canvas.ReverseOrder())
             {
                 position -= step;
