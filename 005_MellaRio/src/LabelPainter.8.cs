@@ -142,6 +142,9 @@ internal partial struct LabelPainter {
         nextMajor = AddUnits(canvas.GetBaseUnit(), canvas.GetMajorUnit(), (int)canvas.GetMajorStep(), nextMajor, canvas.GetPlotArea().IsDate1904());
       }
       float gap = (float)(unitHeight * CountUnits(baseUnit, current, previous, canvas.GetPlotArea().IsDate1904()));
+      if (gap == 0f) {
+        break;
+      }
       if (canvas.IsReversed()) {
         minorY += gap;
       } else {
