@@ -188,6 +188,10 @@ internal partial struct LabelRenderer
                 nextMajorDate = AddDateInterval(node.__n86e50149658661312a9e0b35(), node.__ne629fa6598d732768f7c726b(), (int)node.__n8527a891e224136950ff32ca(), nextMajorDate, node.opz().__n7a61b53701befdae0eeeffae());
             }
             float minorStep = (float)(intervalWidth * GetDateDifference(dateUnit, currentDate, previousDate, node.opz().__n7a61b53701befdae0eeeffae()));
+            if (minorStep == 0f)
+            {
+                break;
+            }
             if (node.__n2c624232cdd221771294dfbb())
             {
                 minorX -= minorStep;
