@@ -237,7 +237,7 @@ internal partial struct LabelRenderer
 		int boundary = AddDateInterval(node.__n86e50149658661312a9e0b35(), node.__ne629fa6598d732768f7c726b(), (int)node.__n8527a891e224136950ff32ca(), minValue, node.opz().__n7a61b53701befdae0eeeffae());
 		// Steps from minValue by the minor interval. A gridline is suppressed where it lands
 		// exactly on a major boundary, so it is not drawn twice. The loop stops once gridY leaves
-		// the plot area, so the step must advance the date, or the loop never ends.
+		// the plot area, or once a step adds no distance.
 		do
 		{
 			bool drawGrid = true;
@@ -252,6 +252,10 @@ internal partial struct LabelRenderer
 				boundary = AddDateInterval(node.__n86e50149658661312a9e0b35(), node.__ne629fa6598d732768f7c726b(), (int)node.__n8527a891e224136950ff32ca(), boundary, node.opz().__n7a61b53701befdae0eeeffae());
 			}
 			float step = (float)(unitHeight * GetDateDifference(baseUnit, next, current, node.opz().__n7a61b53701befdae0eeeffae()));
+			if (step == 0f)
+			{
+				break;
+			}
 			if (node.__n2c624232cdd221771294dfbb())
 			{
 				gridY += step;
