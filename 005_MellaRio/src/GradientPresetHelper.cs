@@ -26,7 +26,7 @@ internal class GradientPresetHelper
 				Color color = Color.FromArgb(array[offset], array[offset + 1], array[offset + 2]);
 				int argb = color.ToArgb();
 				offset += 4;
-				double position = BitConverter.ToUInt16(array, offset) / 65536f + array[offset + 2];
+				double position = (BitConverter.ToUInt16(array, offset) / 65536f + array[offset + 2]) * 100f;
 				if (Math.Abs(position - stop.ᜂ()) > double.Epsilon)
 				{
 					flag = false;
