@@ -32,8 +32,9 @@ internal class ResourceCodec
                 int argb = color.ToArgb();
                 offset += 4;
                 // Position is a 16.16 fixed-point value: the low two bytes are the fraction and
-                // the third byte is the whole part, so 0x8000 with whole part 0 gives 0.5.
-                double position = BitConverter.ToUInt16(data, offset) / 65536f + data[offset + 2];
+                // the third byte is the whole part, so 0x8000 with whole part 0 gives 0.5, scaled
+                // by 100 as BuildFromBytes stores it.
+                double position = (double)((BitConverter.ToUInt16(data, offset) / 65536f + data[offset + 2]) * 100f);
                 // Positions must be equal within double.Epsilon, so any rounding difference in a
                 // stored ratio makes the preset fail to match.
                 if (Math.Abs(position - fill.Ratio()) > double.Epsilon || fill.Effects.gzl(context) != argb)
