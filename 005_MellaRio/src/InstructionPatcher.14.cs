@@ -106,7 +106,9 @@ internal partial class InstructionPatcher {
                     // (removed) or needs new bounds (modified).
                     CellBounds clipped = ClipHorizontal(bounds, shift, firstColumn, (int)firstRow, lastColumn, lastRow, out modified, out removed);
                     if (removed) {
-                        data[offset] = (byte)(data[offset] + 6);
+                        if ((data[offset] & 0x1F) == 5) {
+                            data[offset] = (byte)(data[offset] + 6);
+                        }
                     } else if (modified) {
                         if (clipped.Left != firstColumn) {
                             Array.Copy(BitConverter.GetBytes((ushort)clipped.Left), 0, data, offset + 1, 2);
