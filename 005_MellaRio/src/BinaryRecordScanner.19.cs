@@ -162,7 +162,9 @@ internal partial class BinaryRecordScanner {
                         if (removed) {
                             // The error form of an area token is 6 above it and keeps the 9-byte
                             // size.
-                            data[offset] = (byte)(data[offset] + 6);
+                            if ((data[offset] & 0x1F) == 5) {
+                                data[offset] = (byte)(data[offset] + 6);
+                            }
                         } else if (changed) {
                             // Row fields are written back only when they differ, but both column
                             // bytes are always rewritten when the area changed.
