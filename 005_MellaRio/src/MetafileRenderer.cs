@@ -19,16 +19,17 @@ internal class MetafileRenderer
 		array[1] = (int)((double)chart.double_2 * (double)(96f / num) + 0.9990000128746033) + 1;
 		Rectangle rect = new Rectangle(0, 0, array[0], array[1]);
 		Graphics graphics = Graphics.FromImage(bitmap);
+		System.IntPtr hdc = graphics.GetHdc();
 		Metafile metafile;
 		// The default EmfType uses the constructor that takes no type, so GDI+ picks its own
 		// format.
 		if (setting.EmfType == default(EmfType))
 		{
-			metafile = new Metafile(stream, graphics.GetHdc(), rect, MetafileFrameUnit.Pixel);
+			metafile = new Metafile(stream, hdc, rect, MetafileFrameUnit.Pixel);
 		}
 		else
 		{
-			metafile = new Metafile(stream, graphics.GetHdc(), rect, MetafileFrameUnit.Pixel, setting.EmfType);
+			metafile = new Metafile(stream, hdc, rect, MetafileFrameUnit.Pixel, setting.EmfType);
 		}
 		Graphics graphics2 = Graphics.FromImage(metafile);
 		// Drawing is done in points, matching the point-based chart size.
@@ -42,6 +43,9 @@ internal class MetafileRenderer
 		graphics2.Save();
 		graphics2.Dispose();
 		metafile.Dispose();
+		graphics.ReleaseHdc(hdc);
+		graphics.Dispose();
+		bitmap.Dispose();
 		// Rewinds the stream so the caller can read the metafile from the start.
 		stream.Seek(0L, SeekOrigin.Begin);
 	}
@@ -55,14 +59,15 @@ internal class MetafileRenderer
 		array[1] = 465;
 		Rectangle rect = new Rectangle(0, 0, array[0], array[1]);
 		Graphics graphics = Graphics.FromImage(bitmap);
+		System.IntPtr hdc = graphics.GetHdc();
 		Metafile metafile;
 		if (setting.EmfType == default(EmfType))
 		{
-			metafile = new Metafile(stream, graphics.GetHdc(), rect, MetafileFrameUnit.Pixel);
+			metafile = new Metafile(stream, hdc, rect, MetafileFrameUnit.Pixel);
 		}
 		else
 		{
-			metafile = new Metafile(stream, graphics.GetHdc(), rect, MetafileFrameUnit.Pixel, setting.EmfType);
+			metafile = new Metafile(stream, hdc, rect, MetafileFrameUnit.Pixel, setting.EmfType);
 		}
 		Graphics graphics2 = Graphics.FromImage(metafile);
 		graphics2.PageUnit = GraphicsUnit.Point;
@@ -75,6 +80,9 @@ internal class MetafileRenderer
 		graphics2.Save();
 		graphics2.Dispose();
 		metafile.Dispose();
+		graphics.ReleaseHdc(hdc);
+		graphics.Dispose();
+		bitmap.Dispose();
 		stream.Seek(0L, SeekOrigin.Begin);
 	}
 
@@ -88,13 +96,17 @@ internal class MetafileRenderer
 		Rectangle rectangle = new Rectangle(0, 0, 100, 100);
 		Graphics graphics = Graphics.FromImage(bitmap);
 		MemoryStream memoryStream = new MemoryStream();
-		Metafile metafile = new Metafile(memoryStream, graphics.GetHdc(), rectangle, MetafileFrameUnit.Pixel);
+		System.IntPtr hdc = graphics.GetHdc();
+		Metafile metafile = new Metafile(memoryStream, hdc, rectangle, MetafileFrameUnit.Pixel);
 		Graphics graphics2 = Graphics.FromImage(metafile);
 		graphics2.FillRectangle(new SolidBrush(Color.Red), new Rectangle(0, 0, 1, 1));
 		graphics2.PageUnit = GraphicsUnit.Point;
 		graphics2.Save();
 		graphics2.Dispose();
 		metafile.Dispose();
+		graphics.ReleaseHdc(hdc);
+		graphics.Dispose();
+		bitmap.Dispose();
 		memoryStream.Seek(0L, SeekOrigin.Begin);
 		Image image = Image.FromStream(memoryStream);
 		float result = (float)image.Width / 100f;
