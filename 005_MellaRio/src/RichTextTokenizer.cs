@@ -24,6 +24,7 @@ internal class RichTextTokenizer : TokenReaderBase
                     num = num + 1;
                 }
                 this.mta.mtw(A_0.Substring(len, num - len));
+                if (num >= A_0.Length) num = A_0.Length - 1;
                 break;
             case 'B':
                 this.mta.mtl.aahr(true);
