@@ -24,6 +24,7 @@ internal partial class RichTextParser : DelimiterScannerBase
                     position++;
                 }
                 kuk.ahwp(text.Substring(start, position - start));
+                if (position >= text.Length) position = text.Length - 1;
                 break;
             }
             case 'B':
