@@ -136,7 +136,7 @@ internal class HeaderFooterRecord2 : BiffRecordRaw, IRecordStorage
 		int rightLength = BitConverter.ToUInt16(data, position + 4);
 		int footerLength = BitConverter.ToUInt16(data, position + 6);
 		position += 8;
-		Encoding aSCII = Encoding.ASCII;
+		Encoding aSCII = Encoding.GetEncoding(28591);
 		if (leftLength != 0)
 		{
 			leftLength = BitConverter.ToUInt16(data, position);
