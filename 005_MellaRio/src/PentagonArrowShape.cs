@@ -20,15 +20,15 @@ internal class PentagonArrowShape : ShapeBase
 		float adjustSum = 0f;
 		if (class1065_0.hyperlink != null)
 		{
-			if (class1065_0.hyperlink.arrayList_0.Count > 0)
+			if (class1065_0.hyperlink.arrayList_0.Count > 1)
 			{
 				// adjust1 is the thickness of the horizontal arm and adjust2 that of the vertical
-				// arm; both are scaled from the shorter side. Entries 0 and 1 are read whenever
-				// the list is non-empty.
+				// arm; both are scaled from the shorter side. Entries 0 and 1 are read only when
+				// the list holds at least two entries.
 				adjust1 = Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(class1065_0.hyperlink.arrayList_0[0]) / float_2;
 				adjust2 = Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(class1065_0.hyperlink.arrayList_0[1]) / float_2;
-				// adjustSum holds the raw entries, not the scaled lengths, and stays 0 when no
-				// entries are given.
+				// adjustSum holds the raw entries, not the scaled lengths, and stays 0 when fewer
+				// than two entries are given.
 				adjustSum = Convert.ToSingle(class1065_0.hyperlink.arrayList_0[0]) + Convert.ToSingle(class1065_0.hyperlink.arrayList_0[1]);
 			}
 			else
