@@ -287,7 +287,7 @@ internal class RegionCursor : Binding
     return HasMore();
    }
   }
-  cellIndex = currentRow.akbx(column + firstColumn, lowIndex, highIndex);
+  cellIndex = currentRow.akbx(column, lowIndex, highIndex);
   if (cellIndex >= 0)
   {
    cellIndex--;
