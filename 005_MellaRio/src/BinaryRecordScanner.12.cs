@@ -254,8 +254,9 @@ internal partial class BinaryRecordScanner
             byte token = data[start];
             switch (token)
             {
-                // Unlike the other two scanners, code 1 is not listed here, so a stream containing
-                // it returns false.
+                case 1:
+                    start += 5;
+                    break;
                 case 3: case 4: case 5: case 6: case 7: case 8: case 9: case 10:
                 case 11: case 12: case 13: case 14: case 15: case 16: case 17:
                 case 18: case 19: case 20: case 21: case 22:
