@@ -205,7 +205,7 @@ internal partial class InstructionPatcher
 
     /// <summary>
     /// Returns true when a name token refers to targetIndex, compared 0-based. Sheet-reference
-    /// tokens are only skipped, and token 1 has no case here, so it ends the walk with false.
+    /// tokens are only skipped.
     /// </summary>
     internal static bool ValidateEntriesAt(byte[] data, int offset, int end, int targetIndex)
     {
@@ -219,6 +219,9 @@ internal partial class InstructionPatcher
         {
             switch (data[position])
             {
+                case 1:
+                    position += 5;
+                    break;
                 case 3: case 4: case 5: case 6: case 7: case 8: case 9: case 10: case 11: case 12:
                 case 13: case 14: case 15: case 16: case 17: case 18: case 19: case 20: case 21: case 22:
                     position++;
