@@ -28,9 +28,8 @@ internal partial class RecordParser
             switch (token)
             {
                 case 1:
-                    // Token 1 is stepped over by 5 bytes here but by 4 in ValidateEntry, and
-                    // ValidateBlock has no case for it, so the same stream can be walked
-                    // differently by each method.
+                    // Token 1 is stepped over by 5 bytes here but by 4 in ValidateEntry, so the
+                    // same stream can be walked differently by each method.
                     pos += 5;
                     break;
                 case 3: case 4: case 5: case 6: case 7: case 8: case 9: case 10:
@@ -253,6 +252,9 @@ internal partial class RecordParser
             byte token = data[offset];
             switch (token)
             {
+                case 1:
+                    offset += 5;
+                    break;
                 case 3: case 4: case 5: case 6: case 7: case 8: case 9: case 10:
                 case 11: case 12: case 13: case 14: case 15: case 16: case 17:
                 case 18: case 19: case 20: case 21: case 22:
