@@ -375,8 +375,9 @@ internal partial class RecordScanner
 			byte token = data[pos];
 			switch (token)
 			{
-			// Unlike the other two scans, token 1 has no case here, so it falls to default and
-			// returns false.
+			case 1:
+				pos += 5;
+				break;
 			case 3:
 			case 4:
 			case 5:
