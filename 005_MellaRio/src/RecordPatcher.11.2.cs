@@ -254,8 +254,7 @@ internal partial class RecordPatcher
 		while (offset < end)
 		{
 			byte token = data[offset];
-			// Here tokens 1 and 2 are also rejected, so kind 1 never reaches the switch.
-			if (token < 3 || token > 125)
+			if (token == 0 || token > 125)
 			{
 				return false;
 			}
@@ -267,6 +266,9 @@ internal partial class RecordPatcher
 			}
 			switch (kind)
 			{
+				case 1:
+					offset += 5;
+					break;
 				case 23:
 				{
 					byte length = data[offset + 1];
