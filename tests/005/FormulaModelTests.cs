@@ -113,6 +113,19 @@ namespace Enterprise.Tests.Part5
 		}
 
 		[Fact]
+		public void Removing_columns_voids_an_area_inside_them_once_and_keeps_an_area_error_token_valid()
+		{
+			MellaRio.Core.Spreadsheet.Collections.CellBounds removed = new MellaRio.Core.Spreadsheet.Collections.CellBounds { Left = 3, Right = 4, Top = 0, Bottom = 255 };
+			// A 16-bit length, then an area (0x25) as these shifters read it: 16-bit columns 3 and 4,
+			// 8-bit rows 5 and 6, each with a spare byte.
+			byte[] data = { 9, 0, 0x25, 3, 0, 4, 0, 5, 0, 6, 0 };
+			InstructionPatcher.PatchRecords2(removed, 2, null, true, data, -1, 0);
+			Assert.Equal(0x2B, data[2]);
+			InstructionPatcher.PatchRecords2(removed, 2, null, true, data, -1, 0);
+			Assert.Equal(0x2B, data[2]);
+		}
+
+		[Fact]
 		public void Inserting_columns_moves_a_reference_in_the_inserted_rows_and_keeps_its_flags_and_one_outside_them()
 		{
 			// Columns inserted at column 3 for rows 2..5, as the row/column shifters read a Bounds2
