@@ -141,7 +141,10 @@ internal partial class InstructionPatcher
 						lastColumn = data[offset + 7];
 						clip = ClipVertical(bounds, shift, row, column, lastRow, lastColumn, out clipped, out removed);
 						if (removed) {
-							data[offset] = (byte)(data[offset] + 6);
+							// An area already in error form (43, 75, 107) keeps its code.
+							if ((data[offset] & 0x1F) == 5) {
+								data[offset] = (byte)(data[offset] + 6);
+							}
 						} else if (clipped) {
 							// Row bytes are rewritten only when the clip changed them; the column
 							// bytes are always written back.
