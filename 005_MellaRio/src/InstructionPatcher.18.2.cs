@@ -119,8 +119,8 @@ internal partial class InstructionPatcher
 				byte attribute = data[pos + 1];
 				if (attribute == 4)
 				{
-					// Attribute 4 carries a jump table of count 16-bit entries, which is skipped
-					// as a whole.
+					// Attribute 4 carries a jump table of count + 1 16-bit entries, which is
+					// skipped as a whole.
 					ushort count = BitConverter.ToUInt16(data, pos + 2);
 					pos += count * 2 + 6;
 				}
@@ -175,8 +175,11 @@ internal partial class InstructionPatcher
 					if (removed)
 					{
 						// Adding 6 turns the area token into its error form of the same size; the
-						// 9-byte step stays valid.
-						data[pos] = (byte)(data[pos] + 6);
+						// 9-byte step stays valid. An area already in error form keeps its code.
+						if ((token & 0x1F) == 5)
+						{
+							data[pos] = (byte)(data[pos] + 6);
+						}
 					}
 					else if (changed)
 					{
