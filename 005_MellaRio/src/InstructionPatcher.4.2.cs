@@ -184,12 +184,14 @@ internal partial class InstructionPatcher
                         flags = data[pos + 8];
                         if ((flags & 128) != 0)
                         {
-                            // The second row gets no lower bound here. A negative sum is cast
-                            // straight to ushort.
                             row = System.BitConverter.ToUInt16(data, pos + 3) + rowOffset;
                             if (row > 65535)
                             {
                                 row = 65535;
+                            }
+                            else if (row < 0)
+                            {
+                                row = 0;
                             }
                             System.Array.Copy(System.BitConverter.GetBytes((ushort)row), 0, data, pos + 3, 2);
                         }
