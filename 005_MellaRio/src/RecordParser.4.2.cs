@@ -198,14 +198,16 @@ internal partial class RecordParser
                             }
                             Array.Copy(BitConverter.GetBytes((ushort)row), 0, data, offset + 1, 2);
                         }
-                        // Unlike the first row, the last row is only clamped at the top, so a
-                        // negative result is cast to ushort and wraps around.
                         if ((data[offset + 8] & 0x80) != 0)
                         {
                             row = BitConverter.ToUInt16(data, offset + 3) + rowDelta;
                             if (row > 65535)
                             {
                                 row = 65535;
+                            }
+                            else if (row < 0)
+                            {
+                                row = 0;
                             }
                             Array.Copy(BitConverter.GetBytes((ushort)row), 0, data, offset + 3, 2);
                         }
