@@ -236,12 +236,14 @@ internal partial class RecordPatcher
                         flags = buffer[pos + 8];
                         if ((flags & 128) != 0)
                         {
-                            // The second row is clamped only at the top. A result below zero would
-                            // wrap when cast to ushort.
                             row = BitConverter.ToUInt16(buffer, pos + 3) + rowDelta;
                             if (row > 65535)
                             {
                                 row = 65535;
+                            }
+                            else if (row < 0)
+                            {
+                                row = 0;
                             }
 
                             Array.Copy(BitConverter.GetBytes((ushort)row), 0, buffer, pos + 3, 2);
