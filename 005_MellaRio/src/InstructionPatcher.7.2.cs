@@ -112,7 +112,7 @@ internal partial class InstructionPatcher {
 					}
 					position += 9;
 					break;
-				case 40: case 72: case 104:
+				case 38: case 39: case 40: case 70: case 71: case 72: case 102: case 103: case 104:
 					position += 7;
 					break;
 				case 41: case 73: case 105:
