@@ -28,7 +28,7 @@ internal partial class InstructionPatcher
                     {
                         BlockBody body = cell.Items();
                         data = body.GetFormulaBytes();
-                        InterpretGlyphProgram(data, hasLength, 0, -1, rowOffset, columnOffset, rows, cells, dirtyCells, visitedNames);
+                        InterpretGlyphProgram(data, true, 0, -1, rowOffset, columnOffset, rows, cells, dirtyCells, visitedNames);
                         return;
                     }
                     pos += 5;
@@ -94,7 +94,7 @@ internal partial class InstructionPatcher
                         AreaReference name = rows.GetNames().GetName(nameIndex);
                         byte[] nameData = name.GetFormulaData();
                         if (nameData != null)
-                            InterpretGlyphProgram(nameData, hasLength, 0, -1, rowOffset, columnOffset, rows, cells, dirtyCells, visitedNames);
+                            InterpretGlyphProgram(nameData, true, 0, -1, rowOffset, columnOffset, rows, cells, dirtyCells, visitedNames);
                     }
                     pos += 5;
                     break;
