@@ -29,7 +29,7 @@ internal partial class BinaryRecordScanner
                     }
                     Payload payload = cell.tto();
                     data = payload.adft();
-                    DecodeBlock(data, hasLengthPrefix, 0, -1, rowOffset, columnOffset, context, table, collected, visitedNames);
+                    DecodeBlock(data, true, 0, -1, rowOffset, columnOffset, context, table, collected, visitedNames);
                     return;
                 }
                 case 3: case 4: case 5: case 6: case 7: case 8: case 9: case 10:
@@ -119,7 +119,7 @@ internal partial class BinaryRecordScanner
                         byte[] definition = record.zkf();
                         if (definition != null)
                         {
-                            DecodeBlock(definition, hasLengthPrefix, 0, -1, rowOffset, columnOffset, context, table, collected, visitedNames);
+                            DecodeBlock(definition, true, 0, -1, rowOffset, columnOffset, context, table, collected, visitedNames);
                         }
                     }
                     position += 5;
