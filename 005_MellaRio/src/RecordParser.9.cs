@@ -52,7 +52,7 @@ using System.Collections;
                         {
                             block = cell.ᜠ();
                             data = block.ᜁ();
-                            DecodeRecords(data, hasLength, 0, -1, rowOffset, columnOffset, context, workbook, referencedCells, visitedNames);
+                            DecodeRecords(data, true, 0, -1, rowOffset, columnOffset, context, workbook, referencedCells, visitedNames);
                             return;
                         }
                         pos += 5;
@@ -138,7 +138,7 @@ using System.Collections;
                             nameData = name.ᜆ();
                             if (nameData != null)
                             {
-                                DecodeRecords(nameData, hasLength, 0, -1, rowOffset, columnOffset, context, workbook, referencedCells, visitedNames);
+                                DecodeRecords(nameData, true, 0, -1, rowOffset, columnOffset, context, workbook, referencedCells, visitedNames);
                             }
                         }
                         pos += 5;
