@@ -24,7 +24,7 @@ internal partial class RecordScanner
                             break;
                         }
                         BitmapLayer shared = cell.GetSharedFormula();
-                        DecodeInstructions(shared.Pixels(), hasLengthPrefix, 0, -1, rowOffset, colOffset, context, resolver, cells, visitedNames);
+                        DecodeInstructions(shared.Pixels(), true, 0, -1, rowOffset, colOffset, context, resolver, cells, visitedNames);
                         return;
                     }
                 case 3:
@@ -128,7 +128,7 @@ internal partial class RecordScanner
                             byte[] nameData = name.FormulaBytes();
                             if (nameData != null)
                             {
-                                DecodeInstructions(nameData, hasLengthPrefix, 0, -1, rowOffset, colOffset, context, resolver, cells, visitedNames);
+                                DecodeInstructions(nameData, true, 0, -1, rowOffset, colOffset, context, resolver, cells, visitedNames);
                             }
                         }
                         pos += 5;
