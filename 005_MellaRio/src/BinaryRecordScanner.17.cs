@@ -141,8 +141,12 @@ internal partial class BinaryRecordScanner
                         if (removed)
                         {
                             // An area that falls wholly inside the removed rows becomes an error
-                            // area, and its size stays the same.
-                            data[offset] = (byte)(data[offset] + 6);
+                            // area, and its size stays the same. One already in error form keeps
+                            // its code.
+                            if ((data[offset] & 0x1F) == 5)
+                            {
+                                data[offset] = (byte)(data[offset] + 6);
+                            }
                         }
                         else if (changed)
                         {
