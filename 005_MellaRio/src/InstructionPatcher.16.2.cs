@@ -162,8 +162,11 @@ internal partial class InstructionPatcher {
                         CellRange4 clipped = ClipRegion(range, shift, firstRow, (int)firstColumn, lastRow, lastColumn, out changed, out removed);
                         if (removed) {
                             // Adding 6 keeps the 9-byte size (37→43, 69→75, 101→107), so the
-                            // stream does not need to be resized.
-                            data[offset] = (byte)(data[offset] + 6);
+                            // stream does not need to be resized. One already in error form keeps
+                            // its code.
+                            if ((data[offset] & 0x1F) == 5) {
+                                data[offset] = (byte)(data[offset] + 6);
+                            }
                         } else if (changed) {
                             // Rows are written back only when ClipRegion changed them. Both column
                             // bytes are always rewritten once the range has changed.
