@@ -188,8 +188,11 @@ internal partial class RecordParser
 						if (deleted)
 						{
 							// Adding 6 gives a code that also has a 9-byte size, so the stream
-							// stays aligned.
-							data[offset] = (byte)(data[offset] + 6);
+							// stays aligned. One already in error form keeps its code.
+							if ((data[offset] & 0x1F) == 5)
+							{
+								data[offset] = (byte)(data[offset] + 6);
+							}
 						}
 						else if (changed)
 						{
