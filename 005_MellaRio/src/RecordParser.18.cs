@@ -155,7 +155,11 @@ internal partial class RecordParser
             // columns as single bytes.
             CellRange4 clipped=ClipByRow(range,count,firstRow,firstCol,lastRow,lastCol,out updated,out removed);
             if(removed)
-              data[pos]=(byte)(data[pos]+6);
+            {
+              // An area already in error form keeps its code.
+              if((data[pos]&0x1F)==5)
+                data[pos]=(byte)(data[pos]+6);
+            }
             else if(updated)
             {
               if(firstRow!=clipped.nwh)
