@@ -97,7 +97,10 @@ internal partial class RecordPatcher {
                         // columns (removed) or has to shrink or move (changed).
                         CellRange4 clipped = ClipRegion(range, shift, firstRow, firstColumn, lastRow, lastColumn, out changed, out removed);
                         if (removed) {
-                            data[offset] = (byte)(data[offset] + 6);
+                            // An area already in error form keeps its code.
+                            if ((data[offset] & 0x1F) == 5) {
+                                data[offset] = (byte)(data[offset] + 6);
+                            }
                         } else if (changed) {
                             // Row words are rewritten only when clipping changed them, and both
                             // column bytes are always written from the clipped result.
