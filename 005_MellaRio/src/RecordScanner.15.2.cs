@@ -154,7 +154,11 @@ bool changed, removed;
 CellRange3 result = SplitRangeLeft(range, rowCount, firstRow, (int)firstColumn, lastRow, lastColumn, out changed, out removed);
 if (removed)
 {
+// An area already in error form keeps its code.
+if ((data[position] & 0x1F) == 5)
+{
 data[position] = (byte)(data[position] + 6);
+}
 }
 else if (changed)
 {
