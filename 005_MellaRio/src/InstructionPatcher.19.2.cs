@@ -126,8 +126,8 @@ internal partial class InstructionPatcher
 				case 25:
 				{
 					byte options = data[offset + 1];
-					// Only option value 4 carries a 16-bit size for the bytes that follow; every
-					// other option is a fixed 4-byte token.
+					// Only option value 4 carries a 16-bit choice count followed by count + 1 16-bit
+					// jump offsets; every other option is a fixed 4-byte token.
 					if (options == 4)
 					{
 						ushort size = BitConverter.ToUInt16(data, offset + 2);
