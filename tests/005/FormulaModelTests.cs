@@ -126,6 +126,17 @@ namespace Enterprise.Tests.Part5
 		}
 
 		[Fact]
+		public void Removing_columns_keeps_an_area_that_is_already_an_error_token()
+		{
+			// Columns 0..2 removed in rows 0..10; a 16-bit length, then an area error token (43) whose
+			// unused bytes read as row 0, column 0: it stays 43 rather than becoming the undefined 49.
+			MellaRio.Core.Spreadsheet.Collections.CellBounds removed = new MellaRio.Core.Spreadsheet.Collections.CellBounds { Left = 0, Right = 10, Top = 0, Bottom = 2 };
+			byte[] data = { 9, 0, 43, 0, 0, 0, 0, 0, 0, 0, 0 };
+			InstructionPatcher.PatchRecords(removed, 3, null, true, data, -1, 0);
+			Assert.Equal(43, data[2]);
+		}
+
+		[Fact]
 		public void Inserting_columns_moves_a_reference_in_the_inserted_rows_and_keeps_its_flags_and_one_outside_them()
 		{
 			// Columns inserted at column 3 for rows 2..5, as the row/column shifters read a Bounds2
