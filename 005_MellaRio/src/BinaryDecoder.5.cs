@@ -159,7 +159,7 @@ internal partial class BinaryDecoder
                         // The stored name index is one-based; nameMap keys and values are
                         // zero-based, hence the -1 here and +1 when written back.
                         int nameIndex = BitConverter.ToUInt16(data, position + 1) - 1;
-                        int newName = -1;
+                        int newName = nameIndex + 1;
                         // A name already copied earlier in this formula or a previous one is
                         // reused through nameMap, so each source name is added to the target at
                         // most once.
@@ -191,8 +191,8 @@ internal partial class BinaryDecoder
                             nameMap.Add(nameIndex, added);
                             newName = added + 1;
                         }
-                        // In the same workbook with no mapping, newName stays -1 and is written as
-                        // a ushort, so the field becomes 0xFFFF.
+                        // In the same workbook with no mapping, the stored index is written back
+                        // unchanged.
                         WriteUInt16(data, position + 1, newName);
                         position += 5;
                     }
