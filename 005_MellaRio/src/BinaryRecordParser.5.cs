@@ -172,10 +172,10 @@ internal partial class BinaryRecordParser
 				case 35: case 67: case 99:
 					{
 						// Name tokens store a 1-based index, so 1 is subtracted before the lookup
-						// and 1 added back before writing. An unmapped name in the same context is
-						// written as 0.
+						// and 1 added back before writing. An unmapped name in the same context
+						// keeps its stored index.
 						int nameIndex = BitConverter.ToUInt16(data, position + 1) - 1;
-						int newIndex = -1;
+						int newIndex = nameIndex + 1;
 						if (nameMap[nameIndex] != null)
 						{
 							newIndex = (int)nameMap[nameIndex] + 1;
