@@ -111,7 +111,7 @@ partial class BinaryRecordScanner
 					if (!HasBytes(data, pos + 1, 2))
 						return false;
 					int nameIndex = BitConverter.ToUInt16(data, pos + 1) - 1;
-					int newIndex = -1;
+					int newIndex = nameIndex + 1;
 					if (nameMap[nameIndex] != null)
 					{
 						// Stored name indices are one-based while nameMap keys and the name list
@@ -141,8 +141,7 @@ partial class BinaryRecordScanner
 						nameMap.Add(nameIndex, added);
 						newIndex = added + 1;
 					}
-					// A name with no mapping in the same workbook leaves newIndex at -1, which is
-					// written as the ushort 0xFFFF.
+					// A name with no mapping in the same workbook keeps its stored index.
 					Array.Copy(BitConverter.GetBytes((ushort)newIndex), 0, data, pos + 1, 2);
 					pos += 5;
 					break;
