@@ -89,9 +89,8 @@ internal partial class RecordParser
 					// The stored name index is one-based while the name tables and nameMap use
 					// zero-based keys, so one is subtracted here and added back on write.
 					int nameIndex = BitConverter.ToUInt16(data, position + 1) - 1;
-					int newIndex = -1;
-					// Within one workbook an unmapped name is written back as zero, since newIndex
-					// stays -1 and (ushort)0 is stored.
+					int newIndex = nameIndex + 1;
+					// Within one workbook an unmapped name is written back with its stored index.
 					if (nameMap[nameIndex] != null)
 					{
 						newIndex = (int)nameMap[nameIndex] + 1;
