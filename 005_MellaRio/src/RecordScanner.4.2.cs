@@ -83,7 +83,7 @@ internal partial class RecordScanner
                     // Stored name indices are one-based; nameMap keys and values are zero-based,
                     // hence the -1 here and the +1 on write-back.
                     int nameIndex = BitConverter.ToUInt16(formula, offset + 1) - 1;
-                    int newName = -1;
+                    int newName = nameIndex + 1;
                     // Names already mapped, including ones copied by an earlier token, are reused
                     // so each name is copied at most once.
                     if (nameMap[nameIndex] != null)
@@ -114,8 +114,7 @@ internal partial class RecordScanner
                         nameMap.Add(nameIndex, added);
                         newName = added + 1;
                     }
-                    // Within the same book with no mapping, newName stays -1 and is written as
-                    // 0xFFFF.
+                    // Within the same book with no mapping, newName keeps the stored index.
                     Array.Copy(BitConverter.GetBytes((ushort)newName), 0, formula, offset + 1, 2);
                     offset += 5;
                     break;
