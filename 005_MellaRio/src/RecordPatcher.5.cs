@@ -205,7 +205,7 @@ internal partial class RecordPatcher
                     // The stored name index is 1-based, while nameMap and the name collection are
                     // 0-based, hence the -1 here and the +1 when writing back.
                     nameIndex = BitConverter.ToUInt16(data, offset + 1) - 1;
-                    newNameIndex = -1;
+                    newNameIndex = nameIndex + 1;
                     if (nameMap[nameIndex] != null)
                     {
                         newNameIndex = (int)nameMap[nameIndex] + 1;
@@ -235,8 +235,8 @@ internal partial class RecordPatcher
                         nameMap.Add(nameIndex, newIndex);
                         newNameIndex = newIndex + 1;
                     }
-                    // If the name is unmapped and both books are the same, -1 is written, which
-                    // becomes 0xFFFF as a ushort.
+                    // If the name is unmapped and both books are the same, the stored index is
+                    // written back unchanged.
                     Array.Copy(BitConverter.GetBytes((ushort)newNameIndex), 0, data, offset + 1, 2);
                     offset += 5;
                     break;
