@@ -308,9 +308,9 @@ internal partial class RecordScanner
           // The stored name index is one-based and nameMap is keyed zero-based. That is why 1 is
           // subtracted here and added back when writing.
           int nameIndex = System.BitConverter.ToUInt16(data, pos + 1) - 1;
-          int newName = -1;
-          // When there is no map entry and the workbook is the same, newName stays -1, so 0 is
-          // written back.
+          int newName = nameIndex + 1;
+          // When there is no map entry and the workbook is the same, the stored index is written
+          // back.
           if (nameMap[nameIndex] != null)
           {
             newName = (int)nameMap[nameIndex] + 1;
