@@ -80,7 +80,7 @@ internal partial class RecordPatcher
 					// The stored name index is one-based, while the lookup tables and name lists
 					// here are zero-based.
 					int nameIndex = BitConverter.ToUInt16(data, offset + 1) - 1;
-					int newIndex = -1;
+					int newIndex = nameIndex + 1;
 					// A name copied earlier in this call is reused through addedNames, so repeated
 					// references never add it twice.
 					if (addedNames[nameIndex] != null)
@@ -110,8 +110,8 @@ internal partial class RecordPatcher
 						addedNames.Add(nameIndex, added);
 						newIndex = added + 1;
 					}
-					// Without a mapping and with the same sheet on both sides, newIndex stays -1
-					// and is written as 0xFFFF.
+					// Without a mapping and with the same sheet on both sides, the stored index is
+					// written back unchanged.
 					Array.Copy(BitConverter.GetBytes((ushort)newIndex), 0, data, offset + 1, 2);
 					offset += 5;
 					break;
