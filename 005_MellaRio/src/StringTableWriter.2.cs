@@ -30,6 +30,10 @@ internal class StringTableWriter : TaggedPayload
         {
             payload = new byte[5 + source.vxl().Length * 2 + 4 + count * 4];
         }
+        else
+        {
+            payload = new byte[5 + 4 + count * 4];
+        }
         payload[0] = 1;
         position = 1;
         PacketSerializer.WriteString(payload, ref position, source.vxl());
