@@ -36,6 +36,10 @@ internal class PageTableSerializer : RecordBase
             // entry. With a 3-character name and 2 entries that is 5+6+4+8 = 23.
             hqu = new Byte[5 + (A_0.vbw().Length * 2) + 4 + (i * 4)];
         }
+        else
+        {
+            hqu = new Byte[5 + 4 + (i * 4)];
+        }
 
         hqu[0] = 1;
         j = 1;
