@@ -297,6 +297,10 @@ internal class CellTableWriter : SerializableRecord
         {
             this.Payload = new byte[(5 + (attributes.Text().Length * 2)) + 4 + (count * 4)];
         }
+        else
+        {
+            this.Payload = new byte[5 + 4 + (count * 4)];
+        }
         Payload[0] = 1;
         int index = 1;
         BinarySerializer.WriteString(Payload, ref index, attributes.Text());
