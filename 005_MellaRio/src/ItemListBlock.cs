@@ -65,7 +65,8 @@ internal class ItemListBlock : RecordBase
 		for (int i = 0; i < items.Count; i++)
 		{
 			Item item = items.GetItem(i);
-			buffer[offset] = (byte)item.kind;
+			if (offset < buffer.Length)
+				buffer[offset] = (byte)item.kind;
 			switch (items.GetItem(i).kind)
 			{
 			case ItemKind2.GradientFill:
