@@ -75,14 +75,16 @@ internal class PagePacket : PacketBase
 
     /// <summary>
     /// Writes each entry at the running offset and returns the offset just past the last one; the
-    /// kind byte is written even for Reserved, which does not advance the offset.
+    /// kind byte is written even for Reserved, which does not advance the offset, unless it would
+    /// fall past the end of data.
     /// </summary>
     internal static int SerializeEntries(EntryCollection entries, byte[] data, int offset)
     {
         for (int i = 0; i < entries.Count; i++)
         {
             AttributeEntry entry = entries.ItemAt(i);
-            data[offset] = (byte)entry.Kind;
+            if (offset < data.Length)
+                data[offset] = (byte)entry.Kind;
             AttributeKind kind = entries.ItemAt(i).Kind;
             switch (kind)
             {
