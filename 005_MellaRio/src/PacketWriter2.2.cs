@@ -66,7 +66,9 @@ internal class PacketWriter2 : PacketBase
 			ItemRef item;
 			item = fields.oea(index);
 			// Every field starts with its key byte, and bytes 2 to 3 hold the field's own length.
-			buffer[offset + 0] = (byte)item.oec;
+			if (offset < buffer.Length) {
+				buffer[offset + 0] = (byte)item.oec;
+			}
 			FieldKey key;
 			key = fields.oea(index).oec;
 			switch (key) {
