@@ -112,6 +112,12 @@ internal partial class RecordScanner {
                 case 99:
                     position += 5;
                     break;
+                case 38:
+                case 39:
+                case 70:
+                case 71:
+                case 102:
+                case 103:
                 case 40:
                 case 42:
                 case 57:
