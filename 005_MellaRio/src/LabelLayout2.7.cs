@@ -175,7 +175,7 @@ internal partial struct LabelLayout2
       int current = minValue;
       int limit = AddDateInterval(axis.__nd4735e3a265e16eee03f5971(), axis.__ne629fa6598d732768f7c726b(), (int)axis.__n8527a891e224136950ff32ca(), minValue, axis.arvd().__n7a61b53701befdae0eeeffae());
       bool hasTick = false;
-      int next = 0;
+      int next = minValue;
       while (true)
       {
          // The first iteration draws nothing, because no minor step has been taken yet.
