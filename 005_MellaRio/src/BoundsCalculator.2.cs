@@ -230,7 +230,7 @@ internal partial struct BoundsCalculator
 
 			if (valign == ShapeKind3.Center && halign == ShapeKind3.Center)
 			{
-				textArea = new RectangleF(textArea.Width / 2 - bulletlength / 2, textArea.Y, bulletlength, textArea.Height);
+				textArea = new RectangleF(textArea.X + textArea.Width / 2 - bulletlength / 2, textArea.Y, bulletlength, textArea.Height);
 			}
 			else if (valign == ShapeKind3.Top && halign == ShapeKind3.Left)
 			{
@@ -238,15 +238,15 @@ internal partial struct BoundsCalculator
 			}
 			else if (valign == ShapeKind3.Top && halign == ShapeKind3.Center)
 			{
-				textArea = new RectangleF(textArea.Width / 2 - bulletlength / 2, textArea.Y, bulletlength, textArea.Height);
+				textArea = new RectangleF(textArea.X + textArea.Width / 2 - bulletlength / 2, textArea.Y, bulletlength, textArea.Height);
 			}
 			else if (valign == ShapeKind3.Top && halign == ShapeKind3.Right)
 			{
-				textArea = new RectangleF(textArea.Width - bulletlength / 2, textArea.Y, bulletlength, textArea.Height);
+				textArea = new RectangleF(textArea.X + textArea.Width - bulletlength / 2, textArea.Y, bulletlength, textArea.Height);
 			}
 			else if (valign == ShapeKind3.Top && halign == ShapeKind3.Justify)
 			{
-				textArea = new RectangleF(textArea.Width - bulletlength, textArea.Y, bulletlength, textArea.Height);
+				textArea = new RectangleF(textArea.X + textArea.Width - bulletlength, textArea.Y, bulletlength, textArea.Height);
 			}
 			else if (valign == ShapeKind3.Center && halign == ShapeKind3.Left)
 			{
@@ -254,11 +254,11 @@ internal partial struct BoundsCalculator
 			}
 			else if (valign == ShapeKind3.Center && halign == ShapeKind3.Right)
 			{
-				textArea = new RectangleF(textArea.Width - bulletlength / 2, textArea.Height / 2 - height / 2, bulletlength, textArea.Height);
+				textArea = new RectangleF(textArea.X + textArea.Width - bulletlength / 2, textArea.Height / 2 - height / 2, bulletlength, textArea.Height);
 			}
 			else if (valign == ShapeKind3.Center && halign == ShapeKind3.Justify)
 			{
-				textArea = new RectangleF(textArea.Width - bulletlength, textArea.Height / 2 - height / 2, bulletlength, textArea.Height);
+				textArea = new RectangleF(textArea.X + textArea.Width - bulletlength, textArea.Height / 2 - height / 2, bulletlength, textArea.Height);
 			}
 			else if (valign == ShapeKind3.Bottom && halign == ShapeKind3.Left)
 			{
@@ -266,15 +266,15 @@ internal partial struct BoundsCalculator
 			}
 			else if (valign == ShapeKind3.Bottom && halign == ShapeKind3.Center)
 			{
-				textArea = new RectangleF(textArea.Width / 2 - bulletlength / 2, textArea.Height / 2, bulletlength, textArea.Height);
+				textArea = new RectangleF(textArea.X + textArea.Width / 2 - bulletlength / 2, textArea.Height / 2, bulletlength, textArea.Height);
 			}
 			else if (valign == ShapeKind3.Bottom && halign == ShapeKind3.Right)
 			{
-				textArea = new RectangleF(textArea.Width - bulletlength / 2, textArea.Height / 2, bulletlength, textArea.Height);
+				textArea = new RectangleF(textArea.X + textArea.Width - bulletlength / 2, textArea.Height / 2, bulletlength, textArea.Height);
 			}
 			else if (valign == ShapeKind3.Bottom && halign == ShapeKind3.Justify)
 			{
-				textArea = new RectangleF(textArea.Width - bulletlength, textArea.Height / 2, bulletlength, textArea.Height);
+				textArea = new RectangleF(textArea.X + textArea.Width - bulletlength, textArea.Height / 2, bulletlength, textArea.Height);
 			}
 			else if (valign == ShapeKind3.Justify && halign == ShapeKind3.Left)
 			{
@@ -282,15 +282,15 @@ internal partial struct BoundsCalculator
 			}
 			else if (valign == ShapeKind3.Justify && halign == ShapeKind3.Center)
 			{
-				textArea = new RectangleF(textArea.Width / 2 - bulletlength / 2, textArea.Y, bulletlength, textArea.Height);
+				textArea = new RectangleF(textArea.X + textArea.Width / 2 - bulletlength / 2, textArea.Y, bulletlength, textArea.Height);
 			}
 			else if (valign == ShapeKind3.Justify && halign == ShapeKind3.Right)
 			{
-				textArea = new RectangleF(textArea.Width - bulletlength / 2, textArea.Y, bulletlength, textArea.Height);
+				textArea = new RectangleF(textArea.X + textArea.Width - bulletlength / 2, textArea.Y, bulletlength, textArea.Height);
 			}
 			else if (valign == ShapeKind3.Justify && halign == ShapeKind3.Justify)
 			{
-				textArea = new RectangleF(textArea.Width - bulletlength, textArea.Y, bulletlength, textArea.Height);
+				textArea = new RectangleF(textArea.X + textArea.Width - bulletlength, textArea.Y, bulletlength, textArea.Height);
 			}
 		}
 		else
