@@ -201,9 +201,9 @@ internal partial struct ShapeGeometry2
 			float textHeight = size.Width / charCount * slotCount;
 			if (horizontalAlignment == ShapeKind2.Center && verticalAlignment == ShapeKind2.Center)
 			{
-				// These positions use the width and height of the bounds but not their origin, so
-				// they are relative to zero rather than to bounds.X or bounds.Y.
-				bounds = new RectangleF(bounds.Width / 2 - charWidth / 2, bounds.Y, charWidth, bounds.Height);
+				// The column's X is offset from bounds.X, but the Center and Bottom rows take Y from
+				// the height alone, relative to zero rather than to bounds.Y.
+				bounds = new RectangleF(bounds.X + bounds.Width / 2 - charWidth / 2, bounds.Y, charWidth, bounds.Height);
 			}
 			else if (horizontalAlignment == ShapeKind2.Left && verticalAlignment == ShapeKind2.Top)
 			{
@@ -211,15 +211,15 @@ internal partial struct ShapeGeometry2
 			}
 			else if (horizontalAlignment == ShapeKind2.Center && verticalAlignment == ShapeKind2.Top)
 			{
-				bounds = new RectangleF(bounds.Width / 2 - charWidth / 2, bounds.Y, charWidth, bounds.Height);
+				bounds = new RectangleF(bounds.X + bounds.Width / 2 - charWidth / 2, bounds.Y, charWidth, bounds.Height);
 			}
 			else if (horizontalAlignment == ShapeKind2.Right && verticalAlignment == ShapeKind2.Top)
 			{
-				bounds = new RectangleF(bounds.Width - charWidth / 2, bounds.Y, charWidth, bounds.Height);
+				bounds = new RectangleF(bounds.X + bounds.Width - charWidth / 2, bounds.Y, charWidth, bounds.Height);
 			}
 			else if (horizontalAlignment == ShapeKind2.Justify && verticalAlignment == ShapeKind2.Top)
 			{
-				bounds = new RectangleF(bounds.Width - charWidth, bounds.Y, charWidth, bounds.Height);
+				bounds = new RectangleF(bounds.X + bounds.Width - charWidth, bounds.Y, charWidth, bounds.Height);
 			}
 			else if (horizontalAlignment == ShapeKind2.Left && verticalAlignment == ShapeKind2.Center)
 			{
@@ -227,11 +227,11 @@ internal partial struct ShapeGeometry2
 			}
 			else if (horizontalAlignment == ShapeKind2.Right && verticalAlignment == ShapeKind2.Center)
 			{
-				bounds = new RectangleF(bounds.Width - charWidth / 2, bounds.Height / 2 - textHeight / 2, charWidth, bounds.Height);
+				bounds = new RectangleF(bounds.X + bounds.Width - charWidth / 2, bounds.Height / 2 - textHeight / 2, charWidth, bounds.Height);
 			}
 			else if (horizontalAlignment == ShapeKind2.Justify && verticalAlignment == ShapeKind2.Center)
 			{
-				bounds = new RectangleF(bounds.Width - charWidth, bounds.Height / 2 - textHeight / 2, charWidth, bounds.Height);
+				bounds = new RectangleF(bounds.X + bounds.Width - charWidth, bounds.Height / 2 - textHeight / 2, charWidth, bounds.Height);
 			}
 			else if (horizontalAlignment == ShapeKind2.Left && verticalAlignment == ShapeKind2.Bottom)
 			{
@@ -239,15 +239,15 @@ internal partial struct ShapeGeometry2
 			}
 			else if (horizontalAlignment == ShapeKind2.Center && verticalAlignment == ShapeKind2.Bottom)
 			{
-				bounds = new RectangleF(bounds.Width / 2 - charWidth / 2, bounds.Height / 2, charWidth, bounds.Height);
+				bounds = new RectangleF(bounds.X + bounds.Width / 2 - charWidth / 2, bounds.Height / 2, charWidth, bounds.Height);
 			}
 			else if (horizontalAlignment == ShapeKind2.Right && verticalAlignment == ShapeKind2.Bottom)
 			{
-				bounds = new RectangleF(bounds.Width - charWidth / 2, bounds.Height / 2, charWidth, bounds.Height);
+				bounds = new RectangleF(bounds.X + bounds.Width - charWidth / 2, bounds.Height / 2, charWidth, bounds.Height);
 			}
 			else if (horizontalAlignment == ShapeKind2.Justify && verticalAlignment == ShapeKind2.Bottom)
 			{
-				bounds = new RectangleF(bounds.Width - charWidth, bounds.Height / 2, charWidth, bounds.Height);
+				bounds = new RectangleF(bounds.X + bounds.Width - charWidth, bounds.Height / 2, charWidth, bounds.Height);
 			}
 			else if (horizontalAlignment == ShapeKind2.Left && verticalAlignment == ShapeKind2.Justify)
 			{
@@ -255,15 +255,15 @@ internal partial struct ShapeGeometry2
 			}
 			else if (horizontalAlignment == ShapeKind2.Center && verticalAlignment == ShapeKind2.Justify)
 			{
-				bounds = new RectangleF(bounds.Width / 2 - charWidth / 2, bounds.Y, charWidth, bounds.Height);
+				bounds = new RectangleF(bounds.X + bounds.Width / 2 - charWidth / 2, bounds.Y, charWidth, bounds.Height);
 			}
 			else if (horizontalAlignment == ShapeKind2.Right && verticalAlignment == ShapeKind2.Justify)
 			{
-				bounds = new RectangleF(bounds.Width - charWidth / 2, bounds.Y, charWidth, bounds.Height);
+				bounds = new RectangleF(bounds.X + bounds.Width - charWidth / 2, bounds.Y, charWidth, bounds.Height);
 			}
 			else if (horizontalAlignment == ShapeKind2.Justify && verticalAlignment == ShapeKind2.Justify)
 			{
-				bounds = new RectangleF(bounds.Width - charWidth, bounds.Y, charWidth, bounds.Height);
+				bounds = new RectangleF(bounds.X + bounds.Width - charWidth, bounds.Y, charWidth, bounds.Height);
 			}
 		}
 		else
