@@ -444,8 +444,8 @@ internal struct PageLayout2
 			int neededHeight = GridRenderer2.MeasureTableHeight(context, chart.__ne7f6c011776e8db7cd330b54(), bounds);
 			if (neededHeight > chart.__ne7f6c011776e8db7cd330b54().axcm())
 			{
-				chart.__ne7f6c011776e8db7cd330b54().__n5feceb66ffc86f38d952786c(neededHeight);
 				int growth = neededHeight - chart.__ne7f6c011776e8db7cd330b54().axcm();
+				chart.__ne7f6c011776e8db7cd330b54().__n5feceb66ffc86f38d952786c(neededHeight);
 				chart.__ne7f6c011776e8db7cd330b54().axbx.Height += growth;
 				GetRotatedCorners(chart);
 				if (chart.__n59e19706d51d39f66711c265() <= 0 || hidden)
@@ -1191,8 +1191,7 @@ internal struct PageLayout2
 		Size titleSize = Size.Empty;
 		ChartModel chart = axis.opx();
 		PointF[] edges = GetRotatedEdges(chart);
-		// The zero-elevation branch does not return, so the horizontal branch below measures and
-		// places the title a second time.
+		// The zero-elevation branch returns, so only a negative elevation clears the title below.
 		if (chart.__n59e19706d51d39f66711c265() == 0)
 		{
 			SizeF area = new SizeF(bounds.Width * 0.8f, bounds.Height * 0.7f);
@@ -1204,6 +1203,7 @@ internal struct PageLayout2
 			{
 				bounds.Height -= titleSize.Height + labelSpacing - space;
 			}
+			return;
 		}
 		if (chart.__n59e19706d51d39f66711c265() <= 0)
 		{
