@@ -1443,6 +1443,7 @@ internal partial struct ChartLabelLayout
             int flatRoom = bounds.Bottom - (int)points[0].Y;
             if (flatRoom < titleSize.Height + padding)
                 bounds.Height -= titleSize.Height + padding - flatRoom;
+            return;
         }
 
         if (chart.__n59e19706d51d39f66711c265() <= 0)
