@@ -1153,8 +1153,8 @@ internal struct ChartLayoutHelper
 	{
 		ChartModel chart = axis.osc();
 		PointF[] edge = GetEdgePoints(chart);
-		// Unlike PlaceAxisTitle, this branch does not return. A rotation value of 0 therefore also
-		// falls through to the clearing check below.
+		// Like PlaceAxisTitle, this branch returns, so only a negative rotation value reaches the
+		// clearing check below.
 		if (chart.__n59e19706d51d39f66711c265() == 0)
 		{
 			Size flatTitleSize = spr5590.kdf(context, axis.osg(), new SizeF(plotArea.Width * 0.8f, plotArea.Height * 0.7f));
@@ -1165,6 +1165,7 @@ internal struct ChartLayoutHelper
 			{
 				plotArea.Height -= flatTitleSize.Height + spacing - flatRoom;
 			}
+			return;
 		}
 		if (chart.__n59e19706d51d39f66711c265() <= 0)
 		{
