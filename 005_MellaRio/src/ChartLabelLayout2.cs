@@ -1293,6 +1293,11 @@ internal struct ChartLabelLayout2
 					plot.Height += titleSize.Height + Padding - room;
 				}
 			}
+			if (AppliesLayout(area))
+			{
+				LayoutHelper2.ArrangeElement(area, plot, false);
+			}
+			return;
 		}
 		if (area.__n6208ef0f7750c111548cf90b() <= 0)
 		{
