@@ -73,6 +73,10 @@ internal partial struct ChartLayout
 
             AxisModel xErrorBars = series.GetXErrorBars();
             PointF errorBarOrigin = new PointF((float)x, originY);
+            if (yAxis.IsReversed())
+                errorBarOrigin.Y += (float)yOffset;
+            else
+                errorBarOrigin.Y -= (float)yOffset;
             double plusAmount = 0d;
             double minusAmount = 0d;
             float plusLength = 0f;
@@ -98,12 +102,6 @@ internal partial struct ChartLayout
                 }
                 plusLength = (float)(plusAmount / (xMax - xMin) * bounds.Width);
                 minusLength = (float)(minusAmount / (xMax - xMin) * bounds.Width);
-                // The error bar origin is moved only when X error bars exist. The Y error bars
-                // below reuse this origin, so without X error bars they start on the origin line.
-                if (yAxis.IsReversed())
-                    errorBarOrigin.Y += (float)yOffset;
-                else
-                    errorBarOrigin.Y -= (float)yOffset;
                 xErrorBars.Draw(errorBarOrigin, plusLength, minusLength);
             }
 
