@@ -97,6 +97,16 @@ internal struct PointLayoutBuilder
          double offsetY = (point.__n8527a891e224136950ff32ca() - baseValue) / (valueMax - valueMin) * bounds.Height;
          SeriesErrorBars xErrorBar = series.agxh();
          System.Drawing.PointF errorOrigin = new System.Drawing.PointF((float)posX, baseY);
+         // The horizontal bar is drawn at the point's own height, and the vertical bar below
+         // reuses this origin.
+         if (valueAxis.__n73475cb40a568e8da8a045ce())
+         {
+            errorOrigin.Y += (float)offsetY;
+         }
+         else
+         {
+            errorOrigin.Y -= (float)offsetY;
+         }
          double plusValue = 0d;
          double minusValue = 0d;
          float plusLength = 0f;
@@ -123,18 +133,8 @@ internal struct PointLayoutBuilder
                   minusValue = plusValue;
                   break;
             }
-            plusLength = (float)(plusValue / (categoryMax - categoryMin) * bounds.Width);
-            minusLength = (float)(minusValue / (categoryMax - categoryMin) * bounds.Width);
-            // The horizontal bar is drawn at the point's own height, and the vertical bar below
-            // reuses this origin.
-            if (valueAxis.__n73475cb40a568e8da8a045ce())
-            {
-               errorOrigin.Y += (float)offsetY;
-            }
-            else
-            {
-               errorOrigin.Y -= (float)offsetY;
-            }
+            plusLength = (float)(plusValue * categoryWidth);
+            minusLength = (float)(minusValue * categoryWidth);
             xErrorBar.yct(errorOrigin, plusLength, minusLength);
          }
 
@@ -162,8 +162,7 @@ internal struct PointLayoutBuilder
                   minusValue = plusValue;
                   break;
             }
-            // Vertical arm lengths use the value range; horizontal ones above use the category
-            // range.
+            // Vertical arm lengths use the value range; horizontal ones above use categoryWidth.
             plusLength = (float)plusValue / (float)(valueMax - valueMin) * bounds.Height;
             minusLength = (float)minusValue / (float)(valueMax - valueMin) * bounds.Height;
             yErrorBar.yct(errorOrigin, plusLength, minusLength);
