@@ -87,6 +87,14 @@ internal struct SeriesRenderer
             // X bars are anchored at the point's real Y; Y bars below reuse this same position,
             // which carries that Y too.
             PointF position = new PointF((float)x, baseline);
+            if (!valueAxis.IsReversed())
+            {
+                position.Y -= (float)offset;
+            }
+            else
+            {
+                position.Y += (float)offset;
+            }
             double plusValue = 0.0;
             double minusValue = 0.0;
             float plusLength = 0f;
@@ -110,16 +118,8 @@ internal struct SeriesRenderer
                         minusValue = plusValue;
                         break;
                 }
-                plusLength = (float)(plusValue / (categoryMax - categoryMin) * (double)bounds.Width);
-                minusLength = (float)(minusValue / (categoryMax - categoryMin) * (double)bounds.Width);
-                if (!valueAxis.IsReversed())
-                {
-                    position.Y -= (float)offset;
-                }
-                else
-                {
-                    position.Y += (float)offset;
-                }
+                plusLength = (float)(plusValue * unitWidth);
+                minusLength = (float)(minusValue * unitWidth);
                 errorBarX.AddPoint(position, plusLength, minusLength);
             }
             ErrorBar errorBarY = series.GetErrorBarY();
