@@ -300,6 +300,6 @@ internal partial struct AxisLabelLayout
             }
             position += step;
         }
-        while (start <= position && position <= end);
+        while (step != 0 && start <= position && position <= end);
     }
 }
