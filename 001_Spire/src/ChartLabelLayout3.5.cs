@@ -109,7 +109,7 @@ internal partial struct ChartLabelLayout3
 
             position += step;
         }
-        while (start <= position && position <= end);
+        while (step != 0 && start <= position && position <= end);
     }
 
     internal static void DrawNode(RenderContext3 context, ValueAxis axis, bool isRightSide, float axisPosition, Rectangle plotArea, int categoryCount)
