@@ -73,7 +73,7 @@ internal partial struct LabelLayout3
             }
             x += step;
         }
-        while (start <= x && x <= end);
+        while (step != 0 && start <= x && x <= end);
     }
 
     /// <summary>
