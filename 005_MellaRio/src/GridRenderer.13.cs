@@ -242,6 +242,6 @@ internal partial struct GridRenderer
             }
             position += step;
         }
-        while (top <= position && position <= bottom);
+        while (step != 0 && top <= position && position <= bottom);
     }
 }
