@@ -275,6 +275,6 @@ internal partial struct LabelLayout
 
 			y += step;
 		}
-		while (top <= y && y <= bottom);
+		while (step != 0 && top <= y && y <= bottom);
 	}
 }
