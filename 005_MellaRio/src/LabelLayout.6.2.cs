@@ -65,7 +65,8 @@ internal partial struct LabelLayout
 				break;
 		}
 		// Major unit as a share of the value range, scaled to pixels. Example: unit 10, range
-		// 0..50, span 200 px gives a 40 px step. A zero range or unit is not guarded here.
+		// 0..50, span 200 px gives a 40 px step. A zero range is not guarded here; a zero step
+		// stops the loop after one tick.
 		float step = (float)(axis.GetMajorUnit() / (axis.GetMaximum() - axis.GetMinimum()) * (end - start));
 		float first;
 		// Reversed axes walk from end back toward start with a negative step.
@@ -91,7 +92,7 @@ internal partial struct LabelLayout
 			}
 			x += step;
 		}
-		while (start <= x && x <= end);
+		while (step != 0 && start <= x && x <= end);
 	}
 
 	internal static void DrawCells(RenderContext3 context, AxisScale axis, bool flip, float position, Rectangle bounds, int labelCount)
