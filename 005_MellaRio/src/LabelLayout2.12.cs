@@ -241,6 +241,6 @@ internal partial struct LabelLayout2
             }
             fValue += fStep;
         }
-        while (fTickMarkYPos <= fValue && fValue <= fYPos);
+        while (fStep != 0 && fTickMarkYPos <= fValue && fValue <= fYPos);
     }
 }
