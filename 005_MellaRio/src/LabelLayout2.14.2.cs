@@ -205,6 +205,6 @@ internal partial struct LabelLayout2
 			}
 			position += step;
 		}
-		while (top <= position && position <= bottom);
+		while (step != 0 && top <= position && position <= bottom);
 	}
 }
