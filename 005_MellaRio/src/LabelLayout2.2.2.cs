@@ -174,6 +174,6 @@ internal partial struct LabelLayout2
             }
             position += step;
         }
-        while (start <= position && position <= end);
+        while (step != 0 && start <= position && position <= end);
     }
 }
