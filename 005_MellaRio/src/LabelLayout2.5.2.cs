@@ -99,7 +99,7 @@ internal partial struct LabelLayout2
             }
             current += step;
         }
-        while (start <= current && current <= end);
+        while (step != 0 && start <= current && current <= end);
     }
 
     internal static void DrawRowItems(RenderContext context, ValueRange range, bool opposite, float axisPosition, Rectangle bounds, int itemCount)
