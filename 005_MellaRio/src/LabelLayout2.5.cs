@@ -230,7 +230,7 @@ internal partial struct LabelLayout2
                 axis.GetLineRenderer().DrawLine(tickX, axisY, tickX, axisY + axis.TickLength());
             tickX += step;
         }
-        while (left <= tickX && tickX <= right);
+        while (step != 0 && left <= tickX && tickX <= right);
     }
     #endregion
 }
