@@ -165,6 +165,6 @@ internal partial struct LabelPainter
 			}
 			position += step;
 		}
-		while (start <= position && position <= end);
+		while (step != 0 && start <= position && position <= end);
 	}
 }
