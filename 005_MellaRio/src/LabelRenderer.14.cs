@@ -209,6 +209,6 @@ internal partial struct LabelRenderer
 			}
 			position += step;
 		}
-		while (top <= position && position <= bottom);
+		while (step != 0 && top <= position && position <= bottom);
 	}
 }
