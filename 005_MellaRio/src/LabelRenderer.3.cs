@@ -159,6 +159,6 @@ internal partial struct LabelRenderer
 			}
 			position += step;
 		}
-		while (start <= position && position <= end);
+		while (step != 0 && start <= position && position <= end);
 	}
 }
