@@ -91,7 +91,7 @@ internal partial struct LabelRenderer
 			}
 			position += step;
 		}
-		while (start <= position && position <= end);
+		while (step != 0 && start <= position && position <= end);
 	}
 
 	internal static void DrawTreeLevel(RenderContext context, LayoutNode node, bool mirrored, float axisX, Rectangle bounds, int categoryCount)
