@@ -218,6 +218,6 @@ internal partial struct DashPainter
 			}
 			tickY += step;
 		}
-		while (top <= tickY && tickY <= bottom);
+		while (step != 0 && top <= tickY && tickY <= bottom);
 	}
 }
