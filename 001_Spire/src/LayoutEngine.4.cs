@@ -216,7 +216,7 @@ internal partial struct LayoutEngine
 
             current = next;
         }
-        while (minorPosition >= plotArea.X && minorPosition <= plotArea.X + plotArea.Width);
+        while (periodWidth > 0 && minorPosition >= plotArea.X && minorPosition <= plotArea.X + plotArea.Width);
     }
 
     internal static void LayoutGroup(RenderContext context, AxisRange axis, bool reverseSide, float axisY, Rectangle plotArea, ChartSeries2 series)
