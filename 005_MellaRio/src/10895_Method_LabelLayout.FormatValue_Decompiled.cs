@@ -38,8 +38,8 @@ internal partial struct LabelLayout
         }
         // Pixel shift of the crossing point above the plot bottom. Example: min 0, max 100,
         // crosses at 25, plot height 200 gives (25/100)*200 = 50. If maximum equals minimum the
-        // division is by zero.
-        int crossOffset = (int)(crossValue / (maximum - minimum) * chartData.GetPlotArea().GetHeight());
+        // offset is zero.
+        int crossOffset = (maximum == minimum) ? 0 : (int)(crossValue / (maximum - minimum) * chartData.GetPlotArea().GetHeight());
         if (crossOffset != 0)
         {
             LineDrawer.DrawLine(context, axisLine[0].X, axisLine[0].Y - crossOffset, axisLine[1].X, axisLine[1].Y - crossOffset, axis.GetLineFormat());
