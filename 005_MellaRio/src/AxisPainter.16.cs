@@ -38,8 +38,8 @@ internal partial struct AxisPainter
 		}
 		// Pixel distance of the crossing point above the plot bottom. Example: min 0, max 100,
 		// crosses at 25, plot height 200 gives 25/100*200 = 50. A zero-width value range (maximum
-		// == minimum) divides by zero here.
-		int offset = (int)(crossesAt / (maximum - minimum) * metrics.GetPlotArea().GetHeight());
+		// == minimum) gives an offset of zero.
+		int offset = (maximum == minimum) ? 0 : (int)(crossesAt / (maximum - minimum) * metrics.GetPlotArea().GetHeight());
 		if (offset != 0)
 		{
 			// A nonzero offset draws a second copy of the axis line, shifted up to where the value
