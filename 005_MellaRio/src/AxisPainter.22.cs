@@ -35,8 +35,8 @@ internal partial struct AxisPainter
             crossValue -= minimum;
         }
         // Offset in pixels of the crossing value along the cross axis, e.g. range 0..100, crossing
-        // 25, plot length 200 gives 50; maximum equal to minimum divides by zero.
-        int shift = (int)(crossValue / (maximum - minimum) * metrics.GetPlotArea().GetLength());
+        // 25, plot length 200 gives 50; maximum equal to minimum gives zero.
+        int shift = (maximum == minimum) ? 0 : (int)(crossValue / (maximum - minimum) * metrics.GetPlotArea().GetLength());
         if (shift != 0)
         {
             // The axis line is drawn again, raised by the crossing offset, whenever the offset is
