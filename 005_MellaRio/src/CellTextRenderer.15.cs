@@ -47,8 +47,8 @@ internal partial struct CellTextRenderer
 
         // Converts the crossing point into pixels along the axis length. Example: maximum 10,
         // minimum 0, crossing 2.5 and a length of 200 give an offset of 50. Equal maximum and
-        // minimum divide by zero, and the cast of that result to int does not throw.
-        int offset = (int)(crossing / (maximum - minimum) * area.akbk().afti());
+        // minimum give an offset of zero.
+        int offset = (maximum == minimum) ? 0 : (int)(crossing / (maximum - minimum) * area.akbk().afti());
         if (offset != 0)
         {
             cell.aqnk().afxi(points[0].X, points[0].Y - offset, points[1].X, points[1].Y - offset);
