@@ -39,8 +39,8 @@ internal partial struct CellTextRenderer
         }
 
         // Crossing position scaled to pixels, e.g. range 0..100, crossing 25, axis length 200
-        // gives 50; a zero-width range divides by zero.
-        int crossOffset = (int)(crossValue / (maximum - minimum) * area.akbk().afti());
+        // gives 50; a zero-width range gives zero.
+        int crossOffset = (maximum == minimum) ? 0 : (int)(crossValue / (maximum - minimum) * area.akbk().afti());
         if (crossOffset != 0)
         {
             cellContext.aqnk().afxi(points[0].X, points[0].Y - crossOffset, points[1].X, points[1].Y - crossOffset);
