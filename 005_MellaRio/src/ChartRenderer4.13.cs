@@ -121,7 +121,7 @@ internal partial struct ChartRenderer4
         }
         // Converts that distance to pixels over hmt(): 25 of 100 on a height of 200 gives an
         // offset of 50.
-        int offset = (int)(crossValue / (maximum - minimum) * chart.ahcy().hmt());
+        int offset = (maximum == minimum) ? 0 : (int)(crossValue / (maximum - minimum) * chart.ahcy().hmt());
         if (series.__n6f4b6612125fb3a0daecd279() == ValueKind8.Low)
         {
             points[0].Y -= offset;
