@@ -38,8 +38,8 @@ internal partial struct ChartRenderer4
 
         // The crossing value is turned into a pixel distance along the axis; e.g. crossing 25 on a
         // 0..100 scale with an extent of 200 gives offset 50. If the maximum equals the minimum
-        // the division is by zero and the cast result is unreliable.
-        int offset = (int)(crossing / (maximum - minimum) * model.ahcy().hmt());
+        // the offset is zero.
+        int offset = (maximum == minimum) ? 0 : (int)(crossing / (maximum - minimum) * model.ahcy().hmt());
         if (offset != 0)
         {
             // The line is only drawn shifted when the crossing lies away from the start; an offset
