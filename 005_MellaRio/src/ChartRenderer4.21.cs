@@ -33,7 +33,7 @@ internal partial struct ChartRenderer4
 		}
 		// Scales that distance to pixels; with a plot height of 200 and the 25 above, the offset
 		// is 50.
-		int offset = (int)(crossesAt / (maximum - minimum) * chart.GetPlotArea().GetHeight());
+		int offset = (maximum == minimum) ? 0 : (int)(crossesAt / (maximum - minimum) * chart.GetPlotArea().GetHeight());
 		// A zero offset means the axis crosses at the base edge, so no second line is drawn there.
 		if (offset != 0)
 		{
