@@ -85,8 +85,8 @@ internal partial struct DashPainter
 		}
 		// Offset is the cross value's fraction of the value range, scaled by the plot height.
 		// Example: min 0, max 100, cross 25 and height 200 give 50 pixels. If max equals min, the
-		// division by zero gives a non-finite double, and its cast to int is unspecified.
-		int offset = (int)(crossValue / (max - min) * chartModel.agbh().hjx());
+		// offset is zero.
+		int offset = (max == min) ? 0 : (int)(crossValue / (max - min) * chartModel.agbh().hjx());
 		if (A_1.__n6f4b6612125fb3a0daecd279() == (ItemKind)2)
 		{
 			array[0].Y -= offset;
