@@ -51,7 +51,7 @@ internal partial struct DashPainter
 
         // Converts the crossing distance to pixels. With a distance of 25, a range of 100 and a
         // length of 200, the offset is 50.
-        int offset = (int)(crossValue / (maximum - minimum) * model.agbh().hjx());
+        int offset = (maximum == minimum) ? 0 : (int)(crossValue / (maximum - minimum) * model.agbh().hjx());
         // The crossing line is drawn only when it does not coincide with the axis itself.
         if (offset != 0)
         {
