@@ -41,8 +41,8 @@ internal partial struct DashPainter
         }
 
         // Scales that distance to pixels: 3 of a 0–10 range on a 200-pixel plot gives 60. An equal
-        // maximum and minimum divides by zero.
-        int offset = (int)(crossAt / (maximum - minimum) * chart.GetPlotArea().GetHeight());
+        // maximum and minimum gives zero.
+        int offset = (maximum == minimum) ? 0 : (int)(crossAt / (maximum - minimum) * chart.GetPlotArea().GetHeight());
         if (offset != 0)
         {
             StrokeDrawer.DrawLineSegment(context, edges[0].X, edges[0].Y - offset, edges[1].X, edges[1].Y - offset, axis.GetLineStyle());
