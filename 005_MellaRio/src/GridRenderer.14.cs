@@ -48,8 +48,8 @@ internal partial struct GridRenderer
         }
         // Converts the crossing value into a pixel shift within the plot height. Example: minimum
         // 0, maximum 100, cross 25 and a plot height of 200 give an offset of 50. If maximum
-        // equals minimum the division is by zero.
-        offset = (int)(crossValue / (maximum - minimum) * (double)area.GetPlotArea().GetHeight());
+        // equals minimum the offset is zero.
+        offset = (maximum == minimum) ? 0 : (int)(crossValue / (maximum - minimum) * (double)area.GetPlotArea().GetHeight());
         if (offset != 0)
         {
             // Moves the drawn axis line up by the offset so it sits where the value axis crosses.
