@@ -31,7 +31,7 @@ internal partial struct GridRenderer
         }
         // Pixel distance of the crossing point from the axis start, scaled to plot height; e.g.
         // min 0, max 100, crosses at 25, height 200 gives 50. The int cast truncates toward zero.
-        int offset = (int)(crossesAt / (maximum - minimum) * chartArea.GetPlotBounds().GetHeight());
+        int offset = (maximum == minimum) ? 0 : (int)(crossesAt / (maximum - minimum) * chartArea.GetPlotBounds().GetHeight());
         if (offset != 0)
         {
             // A nonzero offset first shifts the line up by that many pixels; the orientation check
