@@ -99,7 +99,7 @@ internal partial struct LabelLayout
         }
         // Turns the crossing value's distance from the axis end into pixels. For example, a range
         // of 0..100 crossed at 25 on a height of 400 gives 100.
-        int offset = (int)(crossValue / (maximum - minimum) * data.afnn().hci());
+        int offset = (maximum == minimum) ? 0 : (int)(crossValue / (maximum - minimum) * data.afnn().hci());
         if (axis.__n6f4b6612125fb3a0daecd279() == LayoutMode2.Inum)
         {
             points[0].Y -= offset;
