@@ -33,7 +33,7 @@ internal partial struct LabelLayout
 		}
 		// The crossing value is turned into a pixel distance from the axis start. For example,
 		// with minimum 0, maximum 100, crossesAt 25 and a length of 400, the offset is 100.
-		int offset = (int)(crossesAt / (maximum - minimum) * chart.afnn().hci());
+		int offset = (maximum == minimum) ? 0 : (int)(crossesAt / (maximum - minimum) * chart.afnn().hci());
 		if (offset != 0)
 		{
 			LineDrawer.wtv(context, points[0].X, points[0].Y - offset, points[1].X, points[1].Y - offset, scale.oeq());
