@@ -302,7 +302,7 @@ internal partial struct LabelLayoutHelper
 		}
 
 		// For each category, find the highest and lowest point across the series for the high-low
-		// line. Also record the first series and the series at index seriesTotal-1 for the up/down
+		// line. Also record the first series and the last walked series for the up/down
 		// bar.
 		for (int column = 0; column < pointCount; column++)
 		{
