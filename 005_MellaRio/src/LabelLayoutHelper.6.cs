@@ -163,8 +163,8 @@ internal partial struct LabelLayoutHelper
             float barWidth = ((float) slotWidth) / ((seriesCount - (overlap * (seriesCount - 1))) + gapWidth);
             float overlapWidth = barWidth * overlap;
             float gapSpace = barWidth * gapWidth;
-            // offset is added to on every point and is never reset inside the loop, so its value
-            // depends on how many points came before.
+            // offset is set afresh on every point, so its value depends only on this series'
+            // position within the slot.
             offset = seriesIndex * (barWidth - overlapWidth);
             float left = (((float) slotWidth) * pointIndex) + (gapSpace / 2f) + offset;
             if (!categoryAxis.__n5feceb66ffc86f38d952786c() && !chartGroup.__ne29c9c180c6279b0b02abd6a())
