@@ -385,15 +385,16 @@ internal partial struct LabelLayoutHelper
                 // gives 100 / 2.5 = 40 px.
                 int barWidth = (int)(slotWidth / (1f + gapRatio));
                 RectangleF bar = default(RectangleF);
-                // When firstY is at or above lastY on screen, the up-bar style is used. Otherwise
-                // the down-bar style is used. Both take their height from the pixel difference.
+                // Screen Y grows downward, so when firstY is at or above lastY on screen the
+                // down-bar style is used. Otherwise the up-bar style is used. Both take their
+                // height from the pixel difference.
                 if (firstY <= lastY)
                 {
                     bar.Width = barWidth;
                     bar.Height = lastY - firstY;
                     bar.X = centerX - bar.Width / 2f;
                     bar.Y = firstY;
-                    DrawCellFrame(context, upBar, bar);
+                    DrawCellFrame(context, downBar, bar);
                 }
                 else
                 {
@@ -401,7 +402,7 @@ internal partial struct LabelLayoutHelper
                     bar.Height = firstY - lastY;
                     bar.X = centerX - bar.Width / 2f;
                     bar.Y = lastY;
-                    DrawCellFrame(context, downBar, bar);
+                    DrawCellFrame(context, upBar, bar);
                 }
             }
         }
