@@ -118,6 +118,8 @@ internal partial struct AxisPainter
                     // The step is the number of base units in one major interval, so the tick
                     // advances by that many count slices along the line.
                     int step = CalculateDateDifference(minimum, AddDateInterval(axis.MinimumDate(), axis.MajorUnitDate(), (int)axis.MajorUnit(), (int)axis.BaseUnit(), axis.GetTextMetrics().IsDate1904()), (int)axis.BaseUnit(), axis.GetTextMetrics().IsDate1904());
+                    if (step <= 0)
+                        break;
                     x = x + stepX * step;
                     y = y + stepY * step;
                 }
@@ -154,6 +156,8 @@ internal partial struct AxisPainter
                     if (minorDown)
                         axis.GetLine().DrawLine(x, y, x, y + axis.MinorTickLength());
                     int step = CalculateDateDifference(minimum, AddDateInterval(axis.MinimumDate(), axis.MinorUnitDate(), (int)axis.MinorUnit(), (int)axis.BaseUnit(), axis.GetTextMetrics().IsDate1904()), (int)axis.BaseUnit(), axis.GetTextMetrics().IsDate1904());
+                    if (step <= 0)
+                        break;
                     x = x + stepX * step;
                     y = y + stepY * step;
                 }
@@ -206,6 +210,8 @@ internal partial struct AxisPainter
                     if (majorLeft)
                         axis.GetLine().DrawLine(x - axis.MajorTickLength(), y, x, y);
                     int step = CalculateDateDifference(minimum, AddDateInterval(axis.MinimumDate(), axis.MajorUnitDate(), (int)axis.MajorUnit(), (int)axis.BaseUnit(), axis.GetTextMetrics().IsDate1904()), (int)axis.BaseUnit(), axis.GetTextMetrics().IsDate1904());
+                    if (step <= 0)
+                        break;
                     x = x + stepX * step;
                     y = y + stepY * step;
                 }
@@ -241,6 +247,8 @@ internal partial struct AxisPainter
                         axis.GetLine().DrawLine(x - axis.MinorTickLength(), y, x, y);
                     bool isDate1904 = axis.GetTextMetrics().IsDate1904();
                     int step = CalculateDateDifference(minimum, AddDateInterval(axis.MinimumDate(), axis.MinorUnitDate(), (int)axis.MinorUnit(), (int)axis.BaseUnit(), isDate1904), (int)axis.BaseUnit(), isDate1904);
+                    if (step <= 0)
+                        break;
                     x = x + stepX * step;
                     y = y + stepY * step;
                 }
