@@ -123,7 +123,7 @@ internal partial struct CellTextRenderer
 				float y = start.Y;
 				// Loop runs while x is between start and end in either direction, or rounds to
 				// either endpoint, so float drift on the last step still draws the end mark; a
-				// step of zero never leaves this range.
+				// step of zero would never leave this range, so it stops the loop below.
 				while ((start.X <= x && x <= end.X) || (start.X >= x && x >= end.X) || Math.Round((double)x) == Math.Round((double)start.X) || Math.Round((double)x) == Math.Round((double)end.X))
 				{
 					if (majorUp)
@@ -137,8 +137,13 @@ internal partial struct CellTextRenderer
 					// Each step advances by the number of base units in one major unit counted
 					// from the axis minimum, e.g. a one-month major unit on a day base from
 					// January 1 moves 31 slots.
-					x += stepX * GetDateDifference(baseUnit, AddDateInterval(axis.GetBaseUnit(), axis.GetMajorUnitScale(), (int)axis.GetMajorUnit(), (int)axis.GetMinimum(), axis.GetChartArea().Is1904DateSystem()), (int)axis.GetMinimum(), axis.GetChartArea().Is1904DateSystem());
-					y += stepY * GetDateDifference(baseUnit, AddDateInterval(axis.GetBaseUnit(), axis.GetMajorUnitScale(), (int)axis.GetMajorUnit(), (int)axis.GetMinimum(), axis.GetChartArea().Is1904DateSystem()), (int)axis.GetMinimum(), axis.GetChartArea().Is1904DateSystem());
+					int majorSpan = GetDateDifference(baseUnit, AddDateInterval(axis.GetBaseUnit(), axis.GetMajorUnitScale(), (int)axis.GetMajorUnit(), (int)axis.GetMinimum(), axis.GetChartArea().Is1904DateSystem()), (int)axis.GetMinimum(), axis.GetChartArea().Is1904DateSystem());
+					if (majorSpan <= 0)
+					{
+						break;
+					}
+					x += stepX * majorSpan;
+					y += stepY * majorSpan;
 				}
 				bool minorUp = false;
 				bool minorDown = false;
@@ -181,8 +186,13 @@ internal partial struct CellTextRenderer
 					{
 						axis.GetLinePainter().DrawLine(x, y, x, y + axis.GetMinorTickLength());
 					}
-					x += stepX * GetDateDifference(baseUnit, AddDateInterval(axis.GetBaseUnit(), axis.GetMinorUnitScale(), (int)axis.GetMinorUnit(), (int)axis.GetMinimum(), axis.GetChartArea().Is1904DateSystem()), (int)axis.GetMinimum(), axis.GetChartArea().Is1904DateSystem());
-					y += stepY * GetDateDifference(baseUnit, AddDateInterval(axis.GetBaseUnit(), axis.GetMinorUnitScale(), (int)axis.GetMinorUnit(), (int)axis.GetMinimum(), axis.GetChartArea().Is1904DateSystem()), (int)axis.GetMinimum(), axis.GetChartArea().Is1904DateSystem());
+					int minorSpan = GetDateDifference(baseUnit, AddDateInterval(axis.GetBaseUnit(), axis.GetMinorUnitScale(), (int)axis.GetMinorUnit(), (int)axis.GetMinimum(), axis.GetChartArea().Is1904DateSystem()), (int)axis.GetMinimum(), axis.GetChartArea().Is1904DateSystem());
+					if (minorSpan <= 0)
+					{
+						break;
+					}
+					x += stepX * minorSpan;
+					y += stepY * minorSpan;
 				}
 			}
 			else
@@ -260,8 +270,13 @@ internal partial struct CellTextRenderer
 					{
 						axis.GetLinePainter().DrawLine(x - axis.GetMajorTickLength(), y, x, y);
 					}
-					x += stepX * GetDateDifference(baseUnit, AddDateInterval(axis.GetBaseUnit(), axis.GetMajorUnitScale(), (int)axis.GetMajorUnit(), (int)axis.GetMinimum(), axis.GetChartArea().Is1904DateSystem()), (int)axis.GetMinimum(), axis.GetChartArea().Is1904DateSystem());
-					y += stepY * GetDateDifference(baseUnit, AddDateInterval(axis.GetBaseUnit(), axis.GetMajorUnitScale(), (int)axis.GetMajorUnit(), (int)axis.GetMinimum(), axis.GetChartArea().Is1904DateSystem()), (int)axis.GetMinimum(), axis.GetChartArea().Is1904DateSystem());
+					int majorSpan = GetDateDifference(baseUnit, AddDateInterval(axis.GetBaseUnit(), axis.GetMajorUnitScale(), (int)axis.GetMajorUnit(), (int)axis.GetMinimum(), axis.GetChartArea().Is1904DateSystem()), (int)axis.GetMinimum(), axis.GetChartArea().Is1904DateSystem());
+					if (majorSpan <= 0)
+					{
+						break;
+					}
+					x += stepX * majorSpan;
+					y += stepY * majorSpan;
 				}
 				bool minorRight = false;
 				bool minorLeft = false;
@@ -323,8 +338,13 @@ internal partial struct CellTextRenderer
 					// The date system is read once here for both steps; it must match the flag
 					// used when count was computed.
 					bool use1904 = axis.GetChartArea().Is1904DateSystem();
-					x += stepX * GetDateDifference(baseUnit, AddDateInterval(axis.GetBaseUnit(), axis.GetMinorUnitScale(), (int)axis.GetMinorUnit(), (int)axis.GetMinimum(), use1904), (int)axis.GetMinimum(), use1904);
-					y += stepY * GetDateDifference(baseUnit, AddDateInterval(axis.GetBaseUnit(), axis.GetMinorUnitScale(), (int)axis.GetMinorUnit(), (int)axis.GetMinimum(), use1904), (int)axis.GetMinimum(), use1904);
+					int minorSpan = GetDateDifference(baseUnit, AddDateInterval(axis.GetBaseUnit(), axis.GetMinorUnitScale(), (int)axis.GetMinorUnit(), (int)axis.GetMinimum(), use1904), (int)axis.GetMinimum(), use1904);
+					if (minorSpan <= 0)
+					{
+						break;
+					}
+					x += stepX * minorSpan;
+					y += stepY * minorSpan;
 				}
 			}
 			// After the second pass, or with no offset, drawing stops.
