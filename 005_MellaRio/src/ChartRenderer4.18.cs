@@ -93,8 +93,12 @@ internal partial struct ChartRenderer4
                         LineRenderer.DrawLine(context, x, y, x, y + series.pao(), series.pae());
                     }
                     // The step is recomputed on each tick from the series intervals. A step of
-                    // zero would never advance x, so the loop would not end.
+                    // zero would never advance x, so it ends the loop.
                     int step = GetMajorTickStep(series, baseUnit);
+                    if (step <= 0)
+                    {
+                        break;
+                    }
                     x += stepX * step;
                     y += stepY * step;
                 }
@@ -115,6 +119,10 @@ internal partial struct ChartRenderer4
                         LineRenderer.DrawLine(context, x, y, x, y + series.pap(), series.pae());
                     }
                     int step = GetMinorTickStep(series, baseUnit);
+                    if (step <= 0)
+                    {
+                        break;
+                    }
                     x += stepX * step;
                     y += stepY * step;
                 }
@@ -141,6 +149,10 @@ internal partial struct ChartRenderer4
                         LineRenderer.DrawLine(context, x - series.pao(), y, x, y, series.pae());
                     }
                     int step = GetMajorTickStep(series, baseUnit);
+                    if (step <= 0)
+                    {
+                        break;
+                    }
                     x += stepX * step;
                     y += stepY * step;
                 }
@@ -161,6 +173,10 @@ internal partial struct ChartRenderer4
                         LineRenderer.DrawLine(context, x - series.pap(), y, x, y, series.pae());
                     }
                     int step = GetMinorTickStep(series, baseUnit);
+                    if (step <= 0)
+                    {
+                        break;
+                    }
                     x += stepX * step;
                     y += stepY * step;
                 }
