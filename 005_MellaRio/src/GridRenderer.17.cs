@@ -120,6 +120,8 @@ internal partial struct GridRenderer
                     // expressed in base units. For example, a major unit of one month over a day
                     // base unit gives a spacing of that many days.
                     int majorInterval = DateDifference(scale, AddDateInterval(range.BaseUnit(), range.MajorUnitScale(), (int) range.MajorUnit(), (int) range.MaximumValue(), range.GetChartArea().Use1904DateSystem()), (int) range.MaximumValue(), range.GetChartArea().Use1904DateSystem());
+                    if (majorInterval <= 0)
+                        break;
                     x += stepX * majorInterval;
                     y += stepY * majorInterval;
                 }
@@ -157,6 +159,8 @@ internal partial struct GridRenderer
                     if (minorDownward)
                         range.GetLineRenderer().DrawLine(x, y, x, y + range.MinorTickLength());
                     int minorInterval = DateDifference(scale, AddDateInterval(range.BaseUnit(), range.MinorUnitScale(), (int) range.MinorUnit(), (int) range.MaximumValue(), range.GetChartArea().Use1904DateSystem()), (int) range.MaximumValue(), range.GetChartArea().Use1904DateSystem());
+                    if (minorInterval <= 0)
+                        break;
                     x += stepX * minorInterval;
                     y += stepY * minorInterval;
                 }
@@ -214,6 +218,8 @@ internal partial struct GridRenderer
                     if (left)
                         range.GetLineRenderer().DrawLine(x - range.MajorTickLength(), y, x, y);
                     int majorInterval = DateDifference(scale, AddDateInterval(range.BaseUnit(), range.MajorUnitScale(), (int) range.MajorUnit(), (int) range.MaximumValue(), range.GetChartArea().Use1904DateSystem()), (int) range.MaximumValue(), range.GetChartArea().Use1904DateSystem());
+                    if (majorInterval <= 0)
+                        break;
                     x += stepX * majorInterval;
                     y += stepY * majorInterval;
                 }
@@ -254,6 +260,8 @@ internal partial struct GridRenderer
                         range.GetLineRenderer().DrawLine(x - range.MinorTickLength(), y, x, y);
                     bool use1904 = range.GetChartArea().Use1904DateSystem();
                     int minorInterval = DateDifference(scale, AddDateInterval(range.BaseUnit(), range.MinorUnitScale(), (int) range.MinorUnit(), (int) range.MaximumValue(), use1904), (int) range.MaximumValue(), use1904);
+                    if (minorInterval <= 0)
+                        break;
                     x += stepX * minorInterval;
                     y += stepY * minorInterval;
                 }
