@@ -147,8 +147,13 @@ internal partial struct DashPainter
                     {
                         StrokeDrawer.DrawLineSegment(context, posX, posY, posX, posY + axis.__nef2d127de37b942baad06145(), axis.oqa());
                     }
-                    posX += stepX * MajorUnits(axis, scale);
-                    posY += stepY * MajorUnits(axis, scale);
+                    int majorSpan = MajorUnits(axis, scale);
+                    if (majorSpan <= 0)
+                    {
+                        break;
+                    }
+                    posX += stepX * majorSpan;
+                    posY += stepY * majorSpan;
                 }
 
                 bool minorUp = false;
@@ -195,8 +200,13 @@ internal partial struct DashPainter
                     {
                         StrokeDrawer.DrawLineSegment(context, posX, posY, posX, posY + axis.oqh(), axis.oqa());
                     }
-                    posX += stepX * MinorUnits(axis, scale);
-                    posY += stepY * MinorUnits(axis, scale);
+                    int minorSpan = MinorUnits(axis, scale);
+                    if (minorSpan <= 0)
+                    {
+                        break;
+                    }
+                    posX += stepX * minorSpan;
+                    posY += stepY * minorSpan;
                 }
             }
             else
@@ -259,8 +269,13 @@ internal partial struct DashPainter
                     {
                         StrokeDrawer.DrawLineSegment(context, posX - axis.__nef2d127de37b942baad06145(), posY, posX, posY, axis.oqa());
                     }
-                    posX += stepX * MajorUnits(axis, scale);
-                    posY += stepY * MajorUnits(axis, scale);
+                    int majorSpan = MajorUnits(axis, scale);
+                    if (majorSpan <= 0)
+                    {
+                        break;
+                    }
+                    posX += stepX * majorSpan;
+                    posY += stepY * majorSpan;
                 }
 
                 bool minorRight = false;
@@ -305,8 +320,13 @@ internal partial struct DashPainter
                     {
                         StrokeDrawer.DrawLineSegment(context, posX - axis.oqh(), posY, posX, posY, axis.oqa());
                     }
-                    posX += stepX * MinorUnits(axis, scale);
-                    posY += stepY * MinorUnits(axis, scale);
+                    int minorSpan = MinorUnits(axis, scale);
+                    if (minorSpan <= 0)
+                    {
+                        break;
+                    }
+                    posX += stepX * minorSpan;
+                    posY += stepY * minorSpan;
                 }
             }
 
