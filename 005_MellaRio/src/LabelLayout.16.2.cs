@@ -127,7 +127,7 @@ internal partial struct LabelLayout
                 // The range test accepts y on either side of the start-to-end span so it works
                 // whichever endpoint is first; the rounded-equality terms keep the first and last
                 // marks when float drift pushes y just past an endpoint. If the step factor below
-                // came out as zero, y would never leave the span and this loop would not end.
+                // came out as zero, y would never leave the span, so the loop stops there.
                 while ((start.Y <= y && y <= end.Y) || (start.Y >= y && y >= end.Y)
                     || Math.Round(y) == Math.Round(start.Y) || Math.Round(y) == Math.Round(end.Y))
                 {
@@ -138,8 +138,11 @@ internal partial struct LabelLayout
                     // Advances by stepX times the number of base units covered by one major
                     // interval, so marks land on major-unit boundaries rather than on every base
                     // unit. For a vertical edge stepX is normally near zero and y drives the loop.
-                    x += stepX * GetDateDifference(unitKind, AddDateUnits(axis.__nd4735e3a265e16eee03f5971(), axis.__ne629fa6598d732768f7c726b(), (int)axis.__n8527a891e224136950ff32ca(), (int)axis.__nf5ca38f748a1d6eaf726b8a4(), axis.oen().__n7a61b53701befdae0eeeffae()), (int)axis.__nf5ca38f748a1d6eaf726b8a4(), axis.oen().__n7a61b53701befdae0eeeffae());
-                    y += stepY * GetDateDifference(unitKind, AddDateUnits(axis.__nd4735e3a265e16eee03f5971(), axis.__ne629fa6598d732768f7c726b(), (int)axis.__n8527a891e224136950ff32ca(), (int)axis.__nf5ca38f748a1d6eaf726b8a4(), axis.oen().__n7a61b53701befdae0eeeffae()), (int)axis.__nf5ca38f748a1d6eaf726b8a4(), axis.oen().__n7a61b53701befdae0eeeffae());
+                    int majorSpan = GetDateDifference(unitKind, AddDateUnits(axis.__nd4735e3a265e16eee03f5971(), axis.__ne629fa6598d732768f7c726b(), (int)axis.__n8527a891e224136950ff32ca(), (int)axis.__nf5ca38f748a1d6eaf726b8a4(), axis.oen().__n7a61b53701befdae0eeeffae()), (int)axis.__nf5ca38f748a1d6eaf726b8a4(), axis.oen().__n7a61b53701befdae0eeeffae());
+                    if (majorSpan <= 0)
+                        break;
+                    x += stepX * majorSpan;
+                    y += stepY * majorSpan;
                 }
 
                 bool minorRight = false;
@@ -184,8 +187,11 @@ internal partial struct LabelLayout
                     if (minorLeft)
                         LineDrawer.wtv(context, x - axis.ofb(), y, x, y, axis.oeq());
                     bool dateFlag = axis.oen().__n7a61b53701befdae0eeeffae();
-                    x += stepX * GetDateDifference(unitKind, AddDateUnits(axis.__nd4735e3a265e16eee03f5971(), axis.__n9400f1b21cb527d7fa3d3eab(), (int)axis.__n4ec9599fc203d176a301536c(), (int)axis.__nf5ca38f748a1d6eaf726b8a4(), dateFlag), (int)axis.__nf5ca38f748a1d6eaf726b8a4(), dateFlag);
-                    y += stepY * GetDateDifference(unitKind, AddDateUnits(axis.__nd4735e3a265e16eee03f5971(), axis.__n9400f1b21cb527d7fa3d3eab(), (int)axis.__n4ec9599fc203d176a301536c(), (int)axis.__nf5ca38f748a1d6eaf726b8a4(), dateFlag), (int)axis.__nf5ca38f748a1d6eaf726b8a4(), dateFlag);
+                    int minorSpan = GetDateDifference(unitKind, AddDateUnits(axis.__nd4735e3a265e16eee03f5971(), axis.__n9400f1b21cb527d7fa3d3eab(), (int)axis.__n4ec9599fc203d176a301536c(), (int)axis.__nf5ca38f748a1d6eaf726b8a4(), dateFlag), (int)axis.__nf5ca38f748a1d6eaf726b8a4(), dateFlag);
+                    if (minorSpan <= 0)
+                        break;
+                    x += stepX * minorSpan;
+                    y += stepY * minorSpan;
                 }
             }
             else
@@ -237,8 +243,11 @@ internal partial struct LabelLayout
                         LineDrawer.wtv(context, x, y - axis.ofa(), x, y, axis.oeq());
                     if (majorBelow)
                         LineDrawer.wtv(context, x, y, x, y + axis.ofa(), axis.oeq());
-                    x += stepX * GetDateDifference(unitKind, AddDateUnits(axis.__nd4735e3a265e16eee03f5971(), axis.__ne629fa6598d732768f7c726b(), (int)axis.__n8527a891e224136950ff32ca(), (int)axis.__nf5ca38f748a1d6eaf726b8a4(), axis.oen().__n7a61b53701befdae0eeeffae()), (int)axis.__nf5ca38f748a1d6eaf726b8a4(), axis.oen().__n7a61b53701befdae0eeeffae());
-                    y += stepY * GetDateDifference(unitKind, AddDateUnits(axis.__nd4735e3a265e16eee03f5971(), axis.__ne629fa6598d732768f7c726b(), (int)axis.__n8527a891e224136950ff32ca(), (int)axis.__nf5ca38f748a1d6eaf726b8a4(), axis.oen().__n7a61b53701befdae0eeeffae()), (int)axis.__nf5ca38f748a1d6eaf726b8a4(), axis.oen().__n7a61b53701befdae0eeeffae());
+                    int majorSpan = GetDateDifference(unitKind, AddDateUnits(axis.__nd4735e3a265e16eee03f5971(), axis.__ne629fa6598d732768f7c726b(), (int)axis.__n8527a891e224136950ff32ca(), (int)axis.__nf5ca38f748a1d6eaf726b8a4(), axis.oen().__n7a61b53701befdae0eeeffae()), (int)axis.__nf5ca38f748a1d6eaf726b8a4(), axis.oen().__n7a61b53701befdae0eeeffae());
+                    if (majorSpan <= 0)
+                        break;
+                    x += stepX * majorSpan;
+                    y += stepY * majorSpan;
                 }
 
                 bool minorAbove = false;
@@ -272,8 +281,11 @@ internal partial struct LabelLayout
                         LineDrawer.wtv(context, x, y - axis.ofb(), x, y, axis.oeq());
                     if (minorBelow)
                         LineDrawer.wtv(context, x, y, x, y + axis.ofb(), axis.oeq());
-                    x += stepX * GetDateDifference(unitKind, AddDateUnits(axis.__nd4735e3a265e16eee03f5971(), axis.__n9400f1b21cb527d7fa3d3eab(), (int)axis.__n4ec9599fc203d176a301536c(), (int)axis.__nf5ca38f748a1d6eaf726b8a4(), axis.oen().__n7a61b53701befdae0eeeffae()), (int)axis.__nf5ca38f748a1d6eaf726b8a4(), axis.oen().__n7a61b53701befdae0eeeffae());
-                    y += stepY * GetDateDifference(unitKind, AddDateUnits(axis.__nd4735e3a265e16eee03f5971(), axis.__n9400f1b21cb527d7fa3d3eab(), (int)axis.__n4ec9599fc203d176a301536c(), (int)axis.__nf5ca38f748a1d6eaf726b8a4(), axis.oen().__n7a61b53701befdae0eeeffae()), (int)axis.__nf5ca38f748a1d6eaf726b8a4(), axis.oen().__n7a61b53701befdae0eeeffae());
+                    int minorSpan = GetDateDifference(unitKind, AddDateUnits(axis.__nd4735e3a265e16eee03f5971(), axis.__n9400f1b21cb527d7fa3d3eab(), (int)axis.__n4ec9599fc203d176a301536c(), (int)axis.__nf5ca38f748a1d6eaf726b8a4(), axis.oen().__n7a61b53701befdae0eeeffae()), (int)axis.__nf5ca38f748a1d6eaf726b8a4(), axis.oen().__n7a61b53701befdae0eeeffae());
+                    if (minorSpan <= 0)
+                        break;
+                    x += stepX * minorSpan;
+                    y += stepY * minorSpan;
                 }
             }
 
