@@ -157,8 +157,13 @@ internal partial struct LabelRenderer
                     // major interval, measured from the reference date. For example, with steps of
                     // 12 and a major interval covering 3 units, the position moves a quarter of
                     // the way along the axis per tick.
-                    posX += stepX * GetDateDifference(unit, AddDateInterval(node.__n86e50149658661312a9e0b35(), node.__ne629fa6598d732768f7c726b(), (int)node.__n8527a891e224136950ff32ca(), (int)node.__nf5ca38f748a1d6eaf726b8a4(), node.opz().__n7a61b53701befdae0eeeffae()), (int)node.__nf5ca38f748a1d6eaf726b8a4(), node.opz().__n7a61b53701befdae0eeeffae());
-                    posY += stepY * GetDateDifference(unit, AddDateInterval(node.__n86e50149658661312a9e0b35(), node.__ne629fa6598d732768f7c726b(), (int)node.__n8527a891e224136950ff32ca(), (int)node.__nf5ca38f748a1d6eaf726b8a4(), node.opz().__n7a61b53701befdae0eeeffae()), (int)node.__nf5ca38f748a1d6eaf726b8a4(), node.opz().__n7a61b53701befdae0eeeffae());
+                    int majorSpan = GetDateDifference(unit, AddDateInterval(node.__n86e50149658661312a9e0b35(), node.__ne629fa6598d732768f7c726b(), (int)node.__n8527a891e224136950ff32ca(), (int)node.__nf5ca38f748a1d6eaf726b8a4(), node.opz().__n7a61b53701befdae0eeeffae()), (int)node.__nf5ca38f748a1d6eaf726b8a4(), node.opz().__n7a61b53701befdae0eeeffae());
+                    if (majorSpan <= 0)
+                    {
+                        break;
+                    }
+                    posX += stepX * majorSpan;
+                    posY += stepY * majorSpan;
                 }
 
                 bool minorAbove = false;
@@ -210,8 +215,13 @@ internal partial struct LabelRenderer
 
                     // The minor ticks advance by the minor interval, measured in the same date
                     // unit as the major interval.
-                    posX += stepX * GetDateDifference(unit, AddDateInterval(node.__n86e50149658661312a9e0b35(), node.__n9400f1b21cb527d7fa3d3eab(), (int)node.__n4ec9599fc203d176a301536c(), (int)node.__nf5ca38f748a1d6eaf726b8a4(), node.opz().__n7a61b53701befdae0eeeffae()), (int)node.__nf5ca38f748a1d6eaf726b8a4(), node.opz().__n7a61b53701befdae0eeeffae());
-                    posY += stepY * GetDateDifference(unit, AddDateInterval(node.__n86e50149658661312a9e0b35(), node.__n9400f1b21cb527d7fa3d3eab(), (int)node.__n4ec9599fc203d176a301536c(), (int)node.__nf5ca38f748a1d6eaf726b8a4(), node.opz().__n7a61b53701befdae0eeeffae()), (int)node.__nf5ca38f748a1d6eaf726b8a4(), node.opz().__n7a61b53701befdae0eeeffae());
+                    int minorSpan = GetDateDifference(unit, AddDateInterval(node.__n86e50149658661312a9e0b35(), node.__n9400f1b21cb527d7fa3d3eab(), (int)node.__n4ec9599fc203d176a301536c(), (int)node.__nf5ca38f748a1d6eaf726b8a4(), node.opz().__n7a61b53701befdae0eeeffae()), (int)node.__nf5ca38f748a1d6eaf726b8a4(), node.opz().__n7a61b53701befdae0eeeffae());
+                    if (minorSpan <= 0)
+                    {
+                        break;
+                    }
+                    posX += stepX * minorSpan;
+                    posY += stepY * minorSpan;
                 }
             }
             else
@@ -297,8 +307,13 @@ internal partial struct LabelRenderer
                         LineRenderer.xgn(context, tickX - node.__nef2d127de37b942baad06145(), tickY, tickX, tickY, node.oqc());
                     }
 
-                    tickX += stepX * GetDateDifference(unit, AddDateInterval(node.__n86e50149658661312a9e0b35(), node.__ne629fa6598d732768f7c726b(), (int)node.__n8527a891e224136950ff32ca(), (int)node.__nf5ca38f748a1d6eaf726b8a4(), node.opz().__n7a61b53701befdae0eeeffae()), (int)node.__nf5ca38f748a1d6eaf726b8a4(), node.opz().__n7a61b53701befdae0eeeffae());
-                    tickY += stepY * GetDateDifference(unit, AddDateInterval(node.__n86e50149658661312a9e0b35(), node.__ne629fa6598d732768f7c726b(), (int)node.__n8527a891e224136950ff32ca(), (int)node.__nf5ca38f748a1d6eaf726b8a4(), node.opz().__n7a61b53701befdae0eeeffae()), (int)node.__nf5ca38f748a1d6eaf726b8a4(), node.opz().__n7a61b53701befdae0eeeffae());
+                    int majorSpan = GetDateDifference(unit, AddDateInterval(node.__n86e50149658661312a9e0b35(), node.__ne629fa6598d732768f7c726b(), (int)node.__n8527a891e224136950ff32ca(), (int)node.__nf5ca38f748a1d6eaf726b8a4(), node.opz().__n7a61b53701befdae0eeeffae()), (int)node.__nf5ca38f748a1d6eaf726b8a4(), node.opz().__n7a61b53701befdae0eeeffae());
+                    if (majorSpan <= 0)
+                    {
+                        break;
+                    }
+                    tickX += stepX * majorSpan;
+                    tickY += stepY * majorSpan;
                 }
 
                 bool minorRight = false;
@@ -366,8 +381,13 @@ internal partial struct LabelRenderer
                     // The minor interval uses its own size and unit values, but the same reference
                     // date and direction flag as the major interval.
                     bool descending = node.opz().__n7a61b53701befdae0eeeffae();
-                    tickX += stepX * GetDateDifference(unit, AddDateInterval(node.__n86e50149658661312a9e0b35(), node.__n9400f1b21cb527d7fa3d3eab(), (int)node.__n4ec9599fc203d176a301536c(), (int)node.__nf5ca38f748a1d6eaf726b8a4(), descending), (int)node.__nf5ca38f748a1d6eaf726b8a4(), descending);
-                    tickY += stepY * GetDateDifference(unit, AddDateInterval(node.__n86e50149658661312a9e0b35(), node.__n9400f1b21cb527d7fa3d3eab(), (int)node.__n4ec9599fc203d176a301536c(), (int)node.__nf5ca38f748a1d6eaf726b8a4(), descending), (int)node.__nf5ca38f748a1d6eaf726b8a4(), descending);
+                    int minorSpan = GetDateDifference(unit, AddDateInterval(node.__n86e50149658661312a9e0b35(), node.__n9400f1b21cb527d7fa3d3eab(), (int)node.__n4ec9599fc203d176a301536c(), (int)node.__nf5ca38f748a1d6eaf726b8a4(), descending), (int)node.__nf5ca38f748a1d6eaf726b8a4(), descending);
+                    if (minorSpan <= 0)
+                    {
+                        break;
+                    }
+                    tickX += stepX * minorSpan;
+                    tickY += stepY * minorSpan;
                 }
             }
 
