@@ -312,7 +312,12 @@ internal partial struct DashPainter
                 // The major step is the date difference between the minimum and the minimum plus
                 // one major unit, scaled by unitLength. It is measured from the minimum only, so
                 // every step has the same length even when months or years vary.
-                y += unitLength * CalculateDateDifference(baseUnit, AddDateUnits(axis.GetBaseUnit(), axis.GetMajorUnitScale(), (int)axis.GetMajorUnit(), (int)axis.GetMinimum(), chart.Use1904DateSystem()), (int)axis.GetMinimum(), chart.Use1904DateSystem());
+                int majorSpan = CalculateDateDifference(baseUnit, AddDateUnits(axis.GetBaseUnit(), axis.GetMajorUnitScale(), (int)axis.GetMajorUnit(), (int)axis.GetMinimum(), chart.Use1904DateSystem()), (int)axis.GetMinimum(), chart.Use1904DateSystem());
+                if (majorSpan <= 0)
+                {
+                    break;
+                }
+                y += unitLength * majorSpan;
             }
             bool minorInside = false;
             bool minorOutside = false;
@@ -344,7 +349,12 @@ internal partial struct DashPainter
                 // The minor step is worked out the same way as the major step, but with the minor
                 // unit and minor scale. Minor ticks are drawn in their own pass, starting again
                 // from the axis start.
-                y += unitLength * CalculateDateDifference(baseUnit, AddDateUnits(axis.GetBaseUnit(), axis.GetMinorUnitScale(), (int)axis.GetMinorUnit(), (int)axis.GetMinimum(), chart.Use1904DateSystem()), (int)axis.GetMinimum(), chart.Use1904DateSystem());
+                int minorSpan = CalculateDateDifference(baseUnit, AddDateUnits(axis.GetBaseUnit(), axis.GetMinorUnitScale(), (int)axis.GetMinorUnit(), (int)axis.GetMinimum(), chart.Use1904DateSystem()), (int)axis.GetMinimum(), chart.Use1904DateSystem());
+                if (minorSpan <= 0)
+                {
+                    break;
+                }
+                y += unitLength * minorSpan;
             }
             if (offset <= 0)
             {
