@@ -293,7 +293,12 @@ internal partial struct LabelLayout
 				}
 				// The pixel step is the number of base units between the minimum and the minimum
 				// plus one major unit, so the same step is reused for every tick.
-				y += unitLength * GetDateDifference(baseUnit, AddDateUnits(scale.GetBaseUnit(), scale.GetMajorUnitScale(), (int)scale.GetMajorUnit(), (int)scale.GetMinimum(), chartData.Uses1904Dates()), (int)scale.GetMinimum(), chartData.Uses1904Dates());
+				int majorSpan = GetDateDifference(baseUnit, AddDateUnits(scale.GetBaseUnit(), scale.GetMajorUnitScale(), (int)scale.GetMajorUnit(), (int)scale.GetMinimum(), chartData.Uses1904Dates()), (int)scale.GetMinimum(), chartData.Uses1904Dates());
+				if (majorSpan <= 0)
+				{
+					break;
+				}
+				y += unitLength * majorSpan;
 			}
 			bool minorInside = false;
 			bool minorOutside = false;
@@ -324,7 +329,12 @@ internal partial struct LabelLayout
 				{
 					LineDrawer.DrawLine(context, axisX - scale.GetMinorTickLength(), y, axisX, y, scale.GetLineStyle());
 				}
-				y += unitLength * GetDateDifference(baseUnit, AddDateUnits(scale.GetBaseUnit(), scale.GetMinorUnitScale(), (int)scale.GetMinorUnit(), (int)scale.GetMinimum(), chartData.Uses1904Dates()), (int)scale.GetMinimum(), chartData.Uses1904Dates());
+				int minorSpan = GetDateDifference(baseUnit, AddDateUnits(scale.GetBaseUnit(), scale.GetMinorUnitScale(), (int)scale.GetMinorUnit(), (int)scale.GetMinimum(), chartData.Uses1904Dates()), (int)scale.GetMinimum(), chartData.Uses1904Dates());
+				if (minorSpan <= 0)
+				{
+					break;
+				}
+				y += unitLength * minorSpan;
 			}
 			if (offset <= 0)
 			{
