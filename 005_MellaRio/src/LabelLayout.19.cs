@@ -317,11 +317,16 @@ internal partial struct LabelLayout
                 // The step is the number of base units from the minimum to the minimum plus one
                 // major interval, so every step uses that first interval's length; e.g. a day base
                 // unit and a one-month major unit starting in January step 31 units.
-                y += unitLength * CalculateDateDifference(
+                int majorSpan = CalculateDateDifference(
                     baseUnit,
                     AddDateInterval(canvas.GetBaseUnit(), canvas.GetMajorUnitScale(), (int)canvas.GetMajorUnit(), (int)canvas.GetMinimum(), canvas.GetPlotArea().Is1904DateSystem()),
                     (int)canvas.GetMinimum(),
                     canvas.GetPlotArea().Is1904DateSystem());
+                if (majorSpan <= 0)
+                {
+                    break;
+                }
+                y += unitLength * majorSpan;
             }
 
             bool minorInside = false;
@@ -354,11 +359,16 @@ internal partial struct LabelLayout
                 {
                     canvas.GetAxisLine().DrawLine(x - canvas.GetMinorTickLength(), y, x, y);
                 }
-                y += unitLength * CalculateDateDifference(
+                int minorSpan = CalculateDateDifference(
                     baseUnit,
                     AddDateInterval(canvas.GetBaseUnit(), canvas.GetMinorUnitScale(), (int)canvas.GetMinorUnit(), (int)canvas.GetMinimum(), canvas.GetPlotArea().Is1904DateSystem()),
                     (int)canvas.GetMinimum(),
                     canvas.GetPlotArea().Is1904DateSystem());
+                if (minorSpan <= 0)
+                {
+                    break;
+                }
+                y += unitLength * minorSpan;
             }
 
             if (offset <= 0)
