@@ -316,9 +316,14 @@ internal partial struct AxisPainter
 					axis.apyk().__n5feceb66ffc86f38d952786c(x - axis.apyt(), y, x, y);
 				}
 				// The step is the same every time: the date distance from the start to one major
-				// interval after it. If that distance is zero, y never moves and the loop does not
-				// end.
-				y += unitLength * CalculateDateDifference(startDate, AddDateInterval(axis.__nd4735e3a265e16eee03f5971(), axis.__ne629fa6598d732768f7c726b(), (int)axis.__n8527a891e224136950ff32ca(), (int)axis.__nf5ca38f748a1d6eaf726b8a4(), axis.apyi().__n7a61b53701befdae0eeeffae()), (int)axis.__nf5ca38f748a1d6eaf726b8a4(), axis.apyi().__n7a61b53701befdae0eeeffae());
+				// interval after it. If that distance is zero, y would never move, so the loop
+				// stops there.
+				int majorSpan = CalculateDateDifference(startDate, AddDateInterval(axis.__nd4735e3a265e16eee03f5971(), axis.__ne629fa6598d732768f7c726b(), (int)axis.__n8527a891e224136950ff32ca(), (int)axis.__nf5ca38f748a1d6eaf726b8a4(), axis.apyi().__n7a61b53701befdae0eeeffae()), (int)axis.__nf5ca38f748a1d6eaf726b8a4(), axis.apyi().__n7a61b53701befdae0eeeffae());
+				if (majorSpan <= 0)
+				{
+					break;
+				}
+				y += unitLength * majorSpan;
 			}
 			bool minorInside = false;
 			bool minorOutside = false;
@@ -349,7 +354,12 @@ internal partial struct AxisPainter
 				{
 					axis.apyk().__n5feceb66ffc86f38d952786c(x - axis.apyu(), y, x, y);
 				}
-				y += unitLength * CalculateDateDifference(startDate, AddDateInterval(axis.__nd4735e3a265e16eee03f5971(), axis.__n9400f1b21cb527d7fa3d3eab(), (int)axis.__n4ec9599fc203d176a301536c(), (int)axis.__nf5ca38f748a1d6eaf726b8a4(), axis.apyi().__n7a61b53701befdae0eeeffae()), (int)axis.__nf5ca38f748a1d6eaf726b8a4(), axis.apyi().__n7a61b53701befdae0eeeffae());
+				int minorSpan = CalculateDateDifference(startDate, AddDateInterval(axis.__nd4735e3a265e16eee03f5971(), axis.__n9400f1b21cb527d7fa3d3eab(), (int)axis.__n4ec9599fc203d176a301536c(), (int)axis.__nf5ca38f748a1d6eaf726b8a4(), axis.apyi().__n7a61b53701befdae0eeeffae()), (int)axis.__nf5ca38f748a1d6eaf726b8a4(), axis.apyi().__n7a61b53701befdae0eeeffae());
+				if (minorSpan <= 0)
+				{
+					break;
+				}
+				y += unitLength * minorSpan;
 			}
 			if (offset <= 0)
 			{
