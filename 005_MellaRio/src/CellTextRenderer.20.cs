@@ -315,7 +315,12 @@ internal partial struct CellTextRenderer
                 }
                 // The advance is the date distance from the minimum to one major interval past it,
                 // so each step covers one interval in date units.
-                y += scale * GetDateDifference(unit, AddDateInterval(unit, cell.__ne629fa6598d732768f7c726b(), (int)cell.__n8527a891e224136950ff32ca(), (int)cell.__nf5ca38f748a1d6eaf726b8a4(), area.__n7a61b53701befdae0eeeffae()), (int)cell.__nf5ca38f748a1d6eaf726b8a4(), area.__n7a61b53701befdae0eeeffae());
+                int majorSpan = GetDateDifference(unit, AddDateInterval(unit, cell.__ne629fa6598d732768f7c726b(), (int)cell.__n8527a891e224136950ff32ca(), (int)cell.__nf5ca38f748a1d6eaf726b8a4(), area.__n7a61b53701befdae0eeeffae()), (int)cell.__nf5ca38f748a1d6eaf726b8a4(), area.__n7a61b53701befdae0eeeffae());
+                if (majorSpan <= 0)
+                {
+                    break;
+                }
+                y += scale * majorSpan;
             }
 
             bool minorRight = false;
@@ -348,7 +353,12 @@ internal partial struct CellTextRenderer
                 {
                     cell.aqnk().afxi(x - cell.aqns(), y, x, y);
                 }
-                y += scale * GetDateDifference(unit, AddDateInterval(unit, cell.__n9400f1b21cb527d7fa3d3eab(), (int)cell.__n4ec9599fc203d176a301536c(), (int)cell.__nf5ca38f748a1d6eaf726b8a4(), area.__n7a61b53701befdae0eeeffae()), (int)cell.__nf5ca38f748a1d6eaf726b8a4(), area.__n7a61b53701befdae0eeeffae());
+                int minorSpan = GetDateDifference(unit, AddDateInterval(unit, cell.__n9400f1b21cb527d7fa3d3eab(), (int)cell.__n4ec9599fc203d176a301536c(), (int)cell.__nf5ca38f748a1d6eaf726b8a4(), area.__n7a61b53701befdae0eeeffae()), (int)cell.__nf5ca38f748a1d6eaf726b8a4(), area.__n7a61b53701befdae0eeeffae());
+                if (minorSpan <= 0)
+                {
+                    break;
+                }
+                y += scale * minorSpan;
             }
 
             if (shift <= 0)
