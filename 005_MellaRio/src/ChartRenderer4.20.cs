@@ -336,10 +336,15 @@ internal partial struct ChartRenderer4
                 // Each major step is the date difference between the minimum and the minimum plus
                 // one major interval. Months of different lengths therefore give the same spacing,
                 // because it is always measured from the minimum. A zero step would never leave
-                // this loop.
-                y += fillHeigh * GetDateDifference(setFont,
+                // this loop, so it ends the loop.
+                int majorSpan = GetDateDifference(setFont,
                     AddDateInterval(series.__nd4735e3a265e16eee03f5971(), series.__ne629fa6598d732768f7c726b(), (int)series.__n8527a891e224136950ff32ca(), (int)series.__nf5ca38f748a1d6eaf726b8a4(), series.pab().__n7a61b53701befdae0eeeffae()),
                     (int)series.__nf5ca38f748a1d6eaf726b8a4(), series.pab().__n7a61b53701befdae0eeeffae());
+                if (majorSpan <= 0)
+                {
+                    break;
+                }
+                y += fillHeigh * majorSpan;
             }
 
             bool minorInside = false;
@@ -372,9 +377,14 @@ internal partial struct ChartRenderer4
                 {
                     LineRenderer.DrawLine(context, x - series.pap(), y, x, y, series.pae());
                 }
-                y += fillHeigh * GetDateDifference(setFont,
+                int minorSpan = GetDateDifference(setFont,
                     AddDateInterval(series.__nd4735e3a265e16eee03f5971(), series.__n9400f1b21cb527d7fa3d3eab(), (int)series.__n4ec9599fc203d176a301536c(), (int)series.__nf5ca38f748a1d6eaf726b8a4(), series.pab().__n7a61b53701befdae0eeeffae()),
                     (int)series.__nf5ca38f748a1d6eaf726b8a4(), series.pab().__n7a61b53701befdae0eeeffae());
+                if (minorSpan <= 0)
+                {
+                    break;
+                }
+                y += fillHeigh * minorSpan;
             }
 
             if (offset <= 0)
