@@ -371,7 +371,12 @@ internal partial struct GridRenderer
                 // Each step is the calendar distance from the minimum to the minimum plus one
                 // major interval. Every major tick is therefore the same distance apart, measured
                 // in axis units.
-                startY += unitLength * DateDifference(scale, AddDateInterval(range.__nd4735e3a265e16eee03f5971(), range.__ne629fa6598d732768f7c726b(), (int)range.__n8527a891e224136950ff32ca(), (int)range.__nf5ca38f748a1d6eaf726b8a4(), flag), (int)range.__nf5ca38f748a1d6eaf726b8a4(), flag);
+                int majorSpan = DateDifference(scale, AddDateInterval(range.__nd4735e3a265e16eee03f5971(), range.__ne629fa6598d732768f7c726b(), (int)range.__n8527a891e224136950ff32ca(), (int)range.__nf5ca38f748a1d6eaf726b8a4(), flag), (int)range.__nf5ca38f748a1d6eaf726b8a4(), flag);
+                if (majorSpan <= 0)
+                {
+                    break;
+                }
+                startY += unitLength * majorSpan;
             }
 
             bool minorRight = false;
@@ -413,7 +418,12 @@ internal partial struct GridRenderer
 
                 // Minor ticks step the same way as major ticks, using the minor interval and
                 // measured from the same minimum.
-                startY += unitLength * DateDifference(scale, AddDateInterval(range.__nd4735e3a265e16eee03f5971(), range.__n9400f1b21cb527d7fa3d3eab(), (int)range.__n4ec9599fc203d176a301536c(), (int)range.__nf5ca38f748a1d6eaf726b8a4(), flag), (int)range.__nf5ca38f748a1d6eaf726b8a4(), flag);
+                int minorSpan = DateDifference(scale, AddDateInterval(range.__nd4735e3a265e16eee03f5971(), range.__n9400f1b21cb527d7fa3d3eab(), (int)range.__n4ec9599fc203d176a301536c(), (int)range.__nf5ca38f748a1d6eaf726b8a4(), flag), (int)range.__nf5ca38f748a1d6eaf726b8a4(), flag);
+                if (minorSpan <= 0)
+                {
+                    break;
+                }
+                startY += unitLength * minorSpan;
             }
 
             if (offset <= 0)
