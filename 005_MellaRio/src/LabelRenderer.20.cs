@@ -348,9 +348,14 @@ internal partial struct LabelRenderer
                 }
 
                 // Each step moves by the number of date units in one major interval, added from
-                // the start value. A zero interval would never advance y, and the loop would not
-                // end.
-                y += unitHeight * GetDateDifference(unit, AddDateInterval(A_2.__n86e50149658661312a9e0b35(), A_2.__ne629fa6598d732768f7c726b(), (int)A_2.__n8527a891e224136950ff32ca(), (int)A_2.__nf5ca38f748a1d6eaf726b8a4(), A_2.opz().__n7a61b53701befdae0eeeffae()), (int)A_2.__nf5ca38f748a1d6eaf726b8a4(), A_2.opz().__n7a61b53701befdae0eeeffae());
+                // the start value. A zero interval would never advance y, so it ends the
+                // loop.
+                int majorSpan = GetDateDifference(unit, AddDateInterval(A_2.__n86e50149658661312a9e0b35(), A_2.__ne629fa6598d732768f7c726b(), (int)A_2.__n8527a891e224136950ff32ca(), (int)A_2.__nf5ca38f748a1d6eaf726b8a4(), A_2.opz().__n7a61b53701befdae0eeeffae()), (int)A_2.__nf5ca38f748a1d6eaf726b8a4(), A_2.opz().__n7a61b53701befdae0eeeffae());
+                if (majorSpan <= 0)
+                {
+                    break;
+                }
+                y += unitHeight * majorSpan;
             }
 
             bool drawMinorInside = false;
@@ -386,7 +391,12 @@ internal partial struct LabelRenderer
                     LineRenderer.xgn(A_0, x - A_2.oqj(), y, x, y, A_2.oqc());
                 }
 
-                y += unitHeight * GetDateDifference(unit, AddDateInterval(A_2.__n86e50149658661312a9e0b35(), A_2.__n9400f1b21cb527d7fa3d3eab(), (int)A_2.__n4ec9599fc203d176a301536c(), (int)A_2.__nf5ca38f748a1d6eaf726b8a4(), A_2.opz().__n7a61b53701befdae0eeeffae()), (int)A_2.__nf5ca38f748a1d6eaf726b8a4(), A_2.opz().__n7a61b53701befdae0eeeffae());
+                int minorSpan = GetDateDifference(unit, AddDateInterval(A_2.__n86e50149658661312a9e0b35(), A_2.__n9400f1b21cb527d7fa3d3eab(), (int)A_2.__n4ec9599fc203d176a301536c(), (int)A_2.__nf5ca38f748a1d6eaf726b8a4(), A_2.opz().__n7a61b53701befdae0eeeffae()), (int)A_2.__nf5ca38f748a1d6eaf726b8a4(), A_2.opz().__n7a61b53701befdae0eeeffae());
+                if (minorSpan <= 0)
+                {
+                    break;
+                }
+                y += unitHeight * minorSpan;
             }
 
             if (A_1 <= 0)
