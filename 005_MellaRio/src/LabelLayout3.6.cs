@@ -138,7 +138,7 @@ internal partial struct LabelLayout3
 	}
 
 	/// <summary>
-	/// Index 2 is converted and arng() is called, but neither result is used in the bounds.
+	/// The vertical extent uses the two y values from indexes 0 and 2.
 	/// </summary>
 	internal static RectangleF CalculateFourPointBounds(ShapeStyle5 shape)
 	{
