@@ -85,6 +85,10 @@ internal partial class GradientBrushFactory
                 WrapMode = WrapMode.TileFlipXY
             };
             customBrush.SetSigmaBellShape(focus, scale);
+            if (blend != null)
+            {
+                customBrush.InterpolationColors = blend;
+            }
             return customBrush;
         }
 
