@@ -658,7 +658,7 @@ internal abstract partial class CellValueConverter
             if (result.GetKind() == ValueKind.Error)
                 return (CommonErrors)result;
 
-            if (errorCode == 0)
+            if (errorCode <= 0)
             {
                 int count = (int)((EvaluatedValue)result).Value();
                 if (count < row.Length)
