@@ -848,7 +848,7 @@ internal abstract class ExpressionHelper
             {
                 return (CellResult)filled;
             }
-            if (errorCode == 0)
+            if (errorCode <= 0)
             {
                 int count = (int)((NumberOperand)filled).Value();
                 if (count < values.Length)
