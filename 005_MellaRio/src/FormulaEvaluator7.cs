@@ -780,7 +780,7 @@ internal abstract class FormulaEvaluator7
 			{
 				return (ErrorToken)outcome;
 			}
-			if (errorCode == 0)
+			if (errorCode <= 0)
 			{
 				int count = (int)((ConstantExpression)outcome).Value();
 				if (count < row.Length)
