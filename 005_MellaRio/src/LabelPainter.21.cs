@@ -128,6 +128,10 @@ internal partial struct LabelPainter
 					rect.Height = A_1.aqlc;
 				}
 			}
+			else
+			{
+				continue;
+			}
 			// Overrides the slot sizes set above, so every label box is drawn at the fixed label
 			// size.
 			rect.Width = A_1.aqlb;
