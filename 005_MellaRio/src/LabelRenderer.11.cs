@@ -72,7 +72,7 @@ internal partial struct LabelRenderer
 				// Draws the separator on the leading edge of each item, from the axis base to this
 				// level.
 				LineRenderer.DrawLine(context, x, baseY, x, levelY, node.GetLineStyle());
-				if (node.GetEdge() != EdgeKind.Hidden)
+				if (node.GetEdge() != EdgeKind.Hidden && item.GetChildren() != null)
 				{
 					float childY;
 					if (downward)
