@@ -184,7 +184,7 @@ internal partial struct LabelRenderer
 					}
 					else if (stepX < 0f && stepY < 0f)
 					{
-						bounds.X = points[0].X + index * stepX + shift;
+						bounds.X = points[0].X + index * stepX + stepX / 2f + shift;
 						hAlign = Alignment4.Left;
 					}
 					else if (stepX < 0f && stepY > 0f)
