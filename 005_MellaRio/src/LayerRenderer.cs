@@ -86,7 +86,7 @@ internal class LayerRenderer
         ApplyFormat(context.GetPrimaryWriter(), page.GetPrimaryLabel());
         ApplyFormat(context.GetSecondaryWriter(), page.GetSecondaryLabel());
         ApplyFormat(context.GetTitleWriter(), page.GetTitle());
-        ApplyFormat(context.GetSecondaryWriter(), page.GetSubtitle());
+        ApplyFormat(context.GetSubtitleWriter(), page.GetSubtitle());
     }
 
     private void ApplyFormat(ContentWriter writer, TextPart part)
@@ -438,7 +438,7 @@ internal class LayerRenderer
                 ApplyPageFormat(context, model);
                 // For an unfilled frame that has a background, the background image is cleared and
                 // the frame is given the model's outer and inner bounds.
-                if (!model.GetFrame().IsFilled() && model.HasBackground())
+                if (model != null && !model.GetFrame().IsFilled() && model.HasBackground())
                 {
                     context.GetBackgroundFormat().SetSource("");
                     context.GetBackgroundFormat().SetBounds(0, 0, 0, 0);
