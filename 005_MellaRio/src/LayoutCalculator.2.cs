@@ -401,9 +401,8 @@ internal partial class LayoutCalculator
 			}
 			else if (!secondary.mcs())
 			{
-				// This call passes the labels from chart.__n4a44dc15364204a80fe80e90(), while the
-				// secondary text branch above passes chart.afnd()'s labels.
-				LabelLayout.DrawDataLabels(context, chart.afnk(), chart.__n4a44dc15364204a80fe80e90().__n44cb730c420480a0477b505a(), secondaryTableX, plotArea, secondary);
+				// This call passes chart.afnd()'s labels, as the secondary text branch above does.
+				LabelLayout.DrawDataLabels(context, chart.afnk(), chart.afnd().__n44cb730c420480a0477b505a(), secondaryTableX, plotArea, secondary);
 			}
 			else
 			{
