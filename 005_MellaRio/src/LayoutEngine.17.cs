@@ -327,7 +327,7 @@ internal partial struct LayoutEngine
             }
             else
             {
-                rangeMax = canvas.__nf5ca38f748a1d6eaf726b8a4();
+                rangeMax = canvas.__nb17ef6d19c7a5b1ee83b907c();
             }
         }
 
