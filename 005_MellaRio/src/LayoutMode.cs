@@ -70,7 +70,10 @@ internal class LayoutMode : ChartElement
 		{
 			if (xmlAttribute.LocalName == "val")
 			{
-				this.ParseMode(xmlAttribute.Value);
+				if (this.ParseMode(xmlAttribute.Value))
+				{
+					this.SetHasValue(true);
+				}
 			}
 		}
 	}
