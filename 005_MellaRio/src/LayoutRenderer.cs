@@ -399,7 +399,7 @@ internal class LayoutRenderer
             {
                 layout = loader.zbl(context);
                 ApplyLayoutStyles(context, layout);
-                if (!layout.aikp().__n4fc82b26aecb47d2868c4efb() && layout.__n6f4b6612125fb3a0daecd279())
+                if (layout != null && !layout.aikp().__n4fc82b26aecb47d2868c4efb() && layout.__n6f4b6612125fb3a0daecd279())
                 {
                     context.prd().abfo("");
                     context.prd().pmi(0, 0, 0, 0);
