@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Xml;
 
 /// <summary>
@@ -38,7 +39,7 @@ class LayoutValue : ChartElement
             // a FormatException.
             if (attribute.LocalName == "val" && !string.IsNullOrEmpty(attribute.Value)) {
                 SetHasValue(true);
-                number = new double?(double.Parse(attribute.Value));
+                number = new double?(double.Parse(attribute.Value, CultureInfo.InvariantCulture));
             }
         }
     }
@@ -50,9 +51,8 @@ class LayoutValue : ChartElement
         if (number.HasValue)
         {
             Builder.Append(" val=\"");
-            // Appending the double uses the current culture, so for example 0.5 may be written as
-            // "0,5" under some cultures.
-            Builder.Append(number);
+            // The double is written with the invariant culture, so 0.5 is always written as "0.5".
+            Builder.Append(number.Value.ToString(CultureInfo.InvariantCulture));
             Builder.Append("\"");
         }
         Builder.Append("/>");
