@@ -99,9 +99,9 @@ internal class LinePathShape : ShapeBase
 			p3x = width - p3x;
 			dx = overflowX;
 		}
-		// This block tests the same flag as the x mirror above, so x and y are always mirrored
-		// together.
-		if( base.ᜅ.tpj() )
+		// This block tests the vertical orientation, so y is mirrored only for vertical or both
+		// flips.
+		if( base.ᜅ.tok == FlipOrientation.Vertical || base.ᜅ.tok == FlipOrientation.Both )
 		{
 			l1y = height - l1y;
 			l2y = height - l2y;
@@ -187,7 +187,7 @@ internal class LinePathShape : ShapeBase
 			p3x = width - p3x;
 			dx = overflowX;
 		}
-		if( base.ᜅ.tpj() )
+		if( base.ᜅ.tok == FlipOrientation.Vertical || base.ᜅ.tok == FlipOrientation.Both )
 		{
 			l1y = height - l1y;
 			l2y = height - l2y;
