@@ -286,14 +286,14 @@ internal class ListObject2
 				else
 				{
 					text = "Column" + i.ToString();
-					cell.vmethod_1(text);
+					(cell ?? sheet.Rows().method_8(top, false, true).method_12(i + left - 1)).vmethod_1(text);
 				}
 			}
 			else
 			{
 				Cell columnCell = sheet.FetchCellOrNull(top, i + left - 1, false);
 				text = "Column" + i.ToString();
-				columnCell.vmethod_1(text);
+				(columnCell ?? sheet.Rows().method_8(top, false, true).method_12(i + left - 1)).vmethod_1(text);
 			}
 			AttributeItem item = new AttributeItem(columns, text, i - 1);
 			columns.method_6(item);
@@ -375,9 +375,9 @@ internal class ListObject2
 
 	internal void RemoveHeaderRow()
 	{
-		// Deletes row 0 through the sheet's row list, then moves top down by one and clears the
-		// auto-filter range.
-		GetOwner().method_14().method_10().Rows().method_21(0);
+		// Deletes the header row at top through the sheet's row list, then moves top down by one
+		// and clears the auto-filter range.
+		GetOwner().method_14().method_10().Rows().method_21(top);
 		top++;
 		GetAutoFilter().method_8(null);
 	}
