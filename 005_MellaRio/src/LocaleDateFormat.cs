@@ -182,7 +182,7 @@ internal class LocaleDateFormat : DateFormatBase
 			output = date.ToString(string_0, cultureInfo_0);
 			// The year token stays literal in the DateTime pattern, so it is swapped for the year
 			// number after formatting.
-			output = output.Replace(yearToken, buddhistYear.ToString() ?? "");
+			output = output.Replace(yearToken, ((yearToken == "bb") ? buddhistYear.ToString("00") : buddhistYear.ToString()) ?? "");
 		}
 		else if (cultureInfo_0 != null && (cultureInfo_0.LCID == 2052 || cultureInfo_0.LCID == 1041 || cultureInfo_0.LCID == 1033) && !class938_0.method_0().Contains("$-") && (string_0.IndexOf("mmm", StringComparison.OrdinalIgnoreCase) >= 0 || string_0.IndexOf("ddd", StringComparison.OrdinalIgnoreCase) >= 0))
 		{
