@@ -34,7 +34,7 @@ internal class LogBase : ChartElement
 			if (xmlAttribute.LocalName == "val" && !string.IsNullOrEmpty(xmlAttribute.Value))
 			{
 				this.SetHasValue(true);
-				this.value = new double?(double.Parse(xmlAttribute.Value));
+				this.value = new double?(double.Parse(xmlAttribute.Value, System.Globalization.CultureInfo.InvariantCulture));
 			}
 		}
 	}
@@ -46,7 +46,7 @@ internal class LogBase : ChartElement
 		if (this.HasValue())
 		{
 			base.xmlBuilder.Append(" val=\"");
-			base.xmlBuilder.Append(this.value);
+			base.xmlBuilder.Append(this.value?.ToString(System.Globalization.CultureInfo.InvariantCulture));
 			base.xmlBuilder.Append("\"");
 		}
 		base.xmlBuilder.Append("/>");
