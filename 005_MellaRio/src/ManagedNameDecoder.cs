@@ -217,7 +217,10 @@ internal class ManagedNameDecoder : NameDecoderBase
         {
             stringBuilder.Append('\'');
         }
-        AppendExternalBook(stringBuilder, text);
+        if (text != null)
+        {
+            AppendExternalBook(stringBuilder, text);
+        }
         stringBuilder.Append(text2);
         stringBuilder.Append('!');
         stringBuilder.Append(text3);
@@ -292,8 +295,8 @@ internal class ManagedNameDecoder : NameDecoderBase
                 break;
             case 1:
                 {
-                    bool flag = Blob[position + 2] == 0;
-                    text = BlobReader.smethod_1(Blob, position);
+                    bool flag = Blob[position + 3] == 0;
+                    text = BlobReader.smethod_1(Blob, position + 1);
                     position += 3;
                     if (text != null)
                     {
