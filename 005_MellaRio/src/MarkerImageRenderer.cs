@@ -41,10 +41,12 @@ internal partial class MarkerImageRenderer : SeriesRendererBase
     int FindMarkerIndex()
     {
         System.Collections.ArrayList tDs = new System.Collections.ArrayList();
+        System.Collections.ArrayList pts = new System.Collections.ArrayList();
         try
         {
             foreach (DataPoint sf2 in series.mua())
             {
+                pts.Add(sf2);
                 if (sf2.ilg() != null)
                 {
                     double tre = SeriesRendererBase.__n5feceb66ffc86f38d952786c(scale, sf2, theme, context);
@@ -54,7 +56,8 @@ internal partial class MarkerImageRenderer : SeriesRendererBase
             // Walks the points from the last index down, so the highest-indexed point that passes
             // the comparison is the one returned.
             var ii = series.mua().Count - 1;
-            foreach (DataPoint sf2 in series.mua())
+            pts.Reverse();
+            foreach (DataPoint sf2 in pts)
             {
                 // Reads by point index, so it assumes every point produced a value in the first
                 // loop; a shorter list throws and the catch returns -1.
