@@ -148,7 +148,7 @@ internal class MatrixMath
         // The design matrix has a leading column of ones for the constant.
         double[][] design = BuildDesignMatrix(knownX);
         double[][] inverse = InvertMatrix(MultiplyMatrices(TransposeMatrix(design), design));
-        for (int i = 0; i < inverse.Length; i++)
+        for (int i = 0; inverse != null && i < inverse.Length; i++)
         {
             for (int j = 0; j < inverse[i].Length; j++)
             {
@@ -240,16 +240,16 @@ internal class MatrixMath
         for (int row = 0; row < rowCount; row++)
         {
             residualSum += (knownY[row] - estimated[row]) * (knownY[row] - estimated[row]);
-            regressionSum += (meanY - estimated[row]) * (meanY - estimated[row]);
+            regressionSum += estimated[row] * estimated[row];
         }
 
-        double degreesOfFreedom = rowCount - columnCount - 1;
+        double degreesOfFreedom = rowCount - columnCount;
         double variance = residualSum / degreesOfFreedom;
         result[2][1] = Math.Sqrt(variance);
 
-        double[][] design = BuildDesignMatrix(knownX);
+        double[][] design = knownX;
         double[][] inverse = InvertMatrix(MultiplyMatrices(TransposeMatrix(design), design));
-        for (int i = 0; i < inverse.Length; i++)
+        for (int i = 0; inverse != null && i < inverse.Length; i++)
         {
             for (int j = 0; j < inverse[i].Length; j++)
             {
