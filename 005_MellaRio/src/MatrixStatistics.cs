@@ -341,30 +341,23 @@ class MatrixStatistics
         }
         #endregion
 
-        // The degrees of freedom here are n - k - 1, with no adjustment for zero coefficients. For
-        // example, n = 10, k = 3 gives 6.
-        double evneLin = n - k - 1;
+        // The degrees of freedom here are n - k, with no adjustment for zero coefficients. For
+        // example, n = 10, k = 3 gives 7.
+        double evneLin = n - k;
         double dVariance = dSSResid / evneLin;
         aryReturn[2][1] = Math.Sqrt(dVariance);
 
         #region 求系数的标准误差
 
-        // The standard errors come from a design matrix with a column of ones, built the same way
-        // as in ComputeRegressionTable.
+        // The standard errors come from a design matrix of the X columns only, since the model
+        // has no constant term.
         double[][] aryDesign = new double[aryX.Length][];
         for (iRow = 0; iRow < aryX.Length; iRow++)
         {
-            aryDesign[iRow] = new double[aryX[iRow].Length + 1];
-            for (j = 0; j < aryX[iRow].Length + 1; j++)
+            aryDesign[iRow] = new double[aryX[iRow].Length];
+            for (j = 0; j < aryX[iRow].Length; j++)
             {
-                if (j != 0)
-                {
-                    aryDesign[iRow][j] = aryX[iRow][j - 1];
-                }
-                else
-                {
-                    aryDesign[iRow][j] = 1;
-                }
+                aryDesign[iRow][j] = aryX[iRow][j];
             }
         }
         double[][] aryDesignT = Transpose(aryDesign);
