@@ -124,7 +124,7 @@ internal class FontModel : BorderBase
     {
         if (this.HasShape() != other.HasShape())
         {
-            return true;
+            return false;
         }
         if (!this.HasShape())
         {
