@@ -32,7 +32,9 @@ namespace MellaRio
             }
             else
             {
-                bytesRead = this.GetArchive().ReadChunk(this.GetEntry(), position, buffer, count);
+                byte[] chunk = new byte[count];
+                bytesRead = this.GetArchive().ReadChunk(this.GetEntry(), position, chunk, count);
+                System.Array.Copy(chunk, 0, buffer, offset, bytesRead);
             }
             this.position += bytesRead;
             return bytesRead;
