@@ -53,7 +53,9 @@ namespace MellaRio
 				}
 				else
 				{
-					Font.ToBytes();
+					class61_0.BeginTaggedBlock(1);
+					class61_0.WriteOptionalBytes(Font.ToBytes());
+					class61_0.EndTaggedBlock();
 				}
 				return class61_0.GetTrimmedBuffer();
 			}
