@@ -43,8 +43,10 @@ internal class BevelledBlock : ShapeBase2
 		{
 			if (bevelSize == 0f)
 			{
-				// A zero bevel fills with plain white instead of the element's fill.
-				canvas.FillRectangleFSpan(new SolidBrush(Color.White), rectangleF, -1f);
+				// A zero bevel fills the whole block with the element's fill.
+				GraphicsPath rectPath = new GraphicsPath();
+				rectPath.AddRectangle(rectangleF);
+				canvas.FillRectangleFSpan(DrawingHelper.CreateBrush(element.Sizer(), rectPath), rectangleF, -1f);
 			}
 			else
 			{
