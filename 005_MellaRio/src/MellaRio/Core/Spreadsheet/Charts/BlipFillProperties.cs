@@ -149,7 +149,7 @@ namespace MellaRio.Core.Spreadsheet.Charts
 			if (this.rotateWithShape.HasValue)
 			{
 				bool value2 = this.rotateWithShape.Value;
-				writer.WriteAttributeString("rotWithShape", value2.ToString());
+				writer.WriteAttributeString("rotWithShape", value2 ? "1" : "0");
 			}
 			if (this.Blip != null)
 			{
