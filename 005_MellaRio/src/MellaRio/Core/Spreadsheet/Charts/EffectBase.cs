@@ -57,10 +57,10 @@ namespace MellaRio.Core.Spreadsheet.Charts
 				case EffectType2.Glow:
 					effect = new GlowEffect("a:glow");
 					break;
-				// The Duotone type is read into OuterShadowEffect under the "a:outerShdw" tag, and
+				// The Duotone type is read into OuterShadowEffect under the "a:duotone" tag, and
 				// CreateFromXml pairs "duotone" with the same class.
 				case EffectType2.Duotone:
-					effect = new OuterShadowEffect("a:outerShdw");
+					effect = new OuterShadowEffect("a:duotone");
 					break;
 				case EffectType2.Transform:
 					effect = new TransformEffect("a:xfrm");
