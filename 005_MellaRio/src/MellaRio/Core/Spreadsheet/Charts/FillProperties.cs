@@ -447,13 +447,14 @@ namespace MellaRio.Core.Spreadsheet.Charts
 		/// </summary>
 		private static void WriteColorTransforms(ref PacketBuffer writer, XmlElement element)
 		{
-			if (element.ChildNodes.Count > 0)
+			XmlNodeList transforms = element.SelectNodes("*");
+			if (transforms.Count > 0)
 			{
 				writer.BeginTaggedBlock(0);
-				// The count includes every child node, including any comment or whitespace node,
-				// while each node still gets its own block.
-				writer.WriteInt32(element.ChildNodes.Count);
-				foreach (object obj in element.ChildNodes)
+				// The count includes only child elements, and each element gets its own block;
+				// comment and whitespace nodes are skipped.
+				writer.WriteInt32(transforms.Count);
+				foreach (object obj in transforms)
 				{
 					XmlNode xmlNode = (XmlNode)obj;
 					writer.BeginTaggedBlock(1);
