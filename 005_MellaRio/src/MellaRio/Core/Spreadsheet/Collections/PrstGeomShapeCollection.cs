@@ -197,11 +197,11 @@ namespace MellaRio.Core.Spreadsheet.Collections
 				added = true;
 				break;
 			case PrstGeomShapeType.Round2SameRect:
-				iPrstGeomShape = worksheet.TypedRects.AddRectangle(int_0, column, height, width, RectangleShapeType.Snip2SameRect) as XlsRectangleShape;
+				iPrstGeomShape = worksheet.TypedRects.AddRectangle(int_0, column, height, width, RectangleShapeType.Round2SameRect) as XlsRectangleShape;
 				added = true;
 				break;
 			case PrstGeomShapeType.Round2DiagRect:
-				iPrstGeomShape = worksheet.TypedRects.AddRectangle(int_0, column, height, width, RectangleShapeType.Snip2DiagRect) as XlsRectangleShape;
+				iPrstGeomShape = worksheet.TypedRects.AddRectangle(int_0, column, height, width, RectangleShapeType.Round2DiagRect) as XlsRectangleShape;
 				added = true;
 				break;
 			case PrstGeomShapeType.SnipRoundRect:
