@@ -725,13 +725,13 @@ namespace MellaRio.Core.Spreadsheet
 				double num0 = Math.Pow(10.0, (double)int0);
 				double num1 = (double)obj0;
 				double num2;
-				// Rounds half away from zero by adding or subtracting 0.5 and truncating through
-				// an int cast. For 2.345 with 2 decimals: 234.5 + 0.5 = 235, giving 2.35. The cast
-				// limits how large the scaled value can be.
+				// Rounds half away from zero by adding or subtracting 0.5 and truncating toward
+				// zero. For 2.345 with 2 decimals: 234.5 + 0.5 = 235, giving 2.35. Truncation is
+				// done in double precision, so large scaled values are kept.
 				if (num1 > 0.0) {
-					num2 = (int)(num1 * num0 + 0.5) / num0;
+					num2 = Math.Truncate(num1 * num0 + 0.5) / num0;
 				} else {
-					num2 = (int)(num1 * num0 - 0.5) / num0;
+					num2 = Math.Truncate(num1 * num0 - 0.5) / num0;
 				}
 				bool _setThousands = false;
 				if (node.method_8().Count == 3)
@@ -757,7 +757,7 @@ namespace MellaRio.Core.Spreadsheet
 					StringBuilder stringBuilder0 = new StringBuilder("#0");
 					if (int0 > 0)
 					{
-						stringBuilder0.Append(CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
+						stringBuilder0.Append(".");
 						for (int i = 0; i < int0; i++)
 						{
 							stringBuilder0.Append("0");
@@ -765,10 +765,10 @@ namespace MellaRio.Core.Spreadsheet
 					}
 					return num2.ToString(stringBuilder0.ToString());
 				}
-				StringBuilder stringBuilder1 = new StringBuilder("#" + CultureInfo.CurrentCulture.NumberFormat.NumberGroupSeparator + "##0");
+				StringBuilder stringBuilder1 = new StringBuilder("#,##0");
 				if (int0 > 0)
 				{
-					stringBuilder1.Append(CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
+					stringBuilder1.Append(".");
 					for (int i = 0; i < int0; i++)
 					{
 						stringBuilder1.Append("0");
