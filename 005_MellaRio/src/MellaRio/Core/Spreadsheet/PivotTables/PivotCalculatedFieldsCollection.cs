@@ -103,9 +103,10 @@ namespace MellaRio.Core.Spreadsheet.PivotTables
             pivotTable.Cache.class1603_0.IsCompact(true);
             PivotField2 fieldRecord = pivotTable.class1628_0.method_45().method_3(fieldCollectionLength);
             pivotTable.class1628_0.method_43().method_9(fieldRecord);
-            // The returned wrapper is built from the field record; this list itself is not
-            // appended to.
-            return new PivotField(pivotTable.PivotFields) { class1614_0 = fieldRecord };
+            // The returned wrapper is built from the field record and appended to this list.
+            PivotField field = new PivotField(pivotTable.PivotFields) { class1614_0 = fieldRecord };
+            base.Add(field);
+            return field;
         }
     }
 }
