@@ -65,6 +65,7 @@ namespace MellaRio.Core.Spreadsheet.PivotTables
             CellArea2 tableID = tableRecord.method_52();
             // Ties the new format to the table's current area.
             xlsPivotConditionalFormat.class1619_0.method_2().method_13(tableID);
+            Add(xlsPivotConditionalFormat);
             return xlsPivotConditionalFormat;
         }
 
