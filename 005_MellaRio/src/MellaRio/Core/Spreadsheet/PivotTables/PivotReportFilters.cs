@@ -122,7 +122,11 @@ namespace MellaRio.Core.Spreadsheet.PivotTables
 
         public new bool Remove(PivotReportFilter item)
         {
-            // Unlike RemoveAt, FilterConverter is not created here if still unset.
+            // Like RemoveAt, FilterConverter is created here if still unset.
+            if (this.FilterConverter == null)
+            {
+                this.SetConverter(pivotTable.class1628_0.method_39(AxisTypeCode.PageFields));
+            }
             this.FilterConverter.class1628_0.method_33(AxisTypeCode.PageFields, item.class1614_0);
             return base.Remove(item);
         }
