@@ -216,7 +216,8 @@ namespace MellaRio.Core.Spreadsheet
         /// <summary>
         /// Removes every run start strictly after startRun up to and including endRun, so the run
         /// containing startIndex keeps its beginning and the replacement run can be inserted at
-        /// startIndex. A value of -1 widens that bound to the list edge.
+        /// startIndex. A startRun of -1 widens the left bound to the list start; an endRun of -1
+        /// means no run starts at or before endIndex, so nothing is removed.
         /// </summary>
         private void RemoveRuns(int startRun, int endRun, SortedList sortedList)
         {
@@ -229,7 +230,7 @@ namespace MellaRio.Core.Spreadsheet
             // start always >= 0
             int leftIndex = (startRun == -1) ? 0 : Array.BinarySearch(indexes, startRun); // left
 
-            int rightIndex = (endRun == -1) ? indexes.Length - 1 : Array.BinarySearch(indexes, endRun); // right
+            int rightIndex = (endRun == -1) ? -1 : Array.BinarySearch(indexes, endRun); // right
 
             // The run at startRun itself is kept because text before startIndex still uses its
             // font.
@@ -242,7 +243,8 @@ namespace MellaRio.Core.Spreadsheet
         }
         public void ClearFormatting()
         {
-            _shape.shape.RichText.Runs.Clear();
+            if (_shape.shape.RichText.Runs != null)
+                _shape.shape.RichText.Runs.Clear();
         }
         public void Clear()
         {
@@ -319,7 +321,7 @@ namespace MellaRio.Core.Spreadsheet
             int runDescriptorsCount = this.FormattingRuns.Count;
             int charPointer = 0;
 
-            if (text.Length > 0)
+            if (!string.IsNullOrEmpty(text))
             {
                 if (runDescriptorsCount > 0)
                 {
