@@ -25,9 +25,8 @@ namespace MellaRio.Core.Spreadsheet
 			context.ContentHeight = 0f;
 			bounds.Width = 0f;
 			bounds.Height = 0f;
-			// Returns an empty result with zero bounds when the range is unset or starts at or
-			// after the print-title first row.
-			if (firstRow < 0 || lastRow < 0 || firstRow >= printTitles.FirstRow)
+			// Returns an empty result with zero bounds when the range is unset.
+			if (firstRow < 0 || lastRow < 0)
 			{
 				return result;
 			}
