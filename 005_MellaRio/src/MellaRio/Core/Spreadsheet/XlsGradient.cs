@@ -159,15 +159,14 @@ namespace MellaRio.Core.Spreadsheet
 			{
 				return num;
 			}
-			// A fresh OColor wrapper is built on every BackColorObject read, so this test is false
-			// even when comparing a gradient with itself; for colours, any two gradients compare
-			// as different.
-			num = (ReferenceEquals(BackColorObject, twin.BackColorObject) ? 0 : 1);
+			// A fresh OColor wrapper is built on every BackColorObject read, so the colours are
+			// compared by their resolved ARGB values.
+			num = (BackColorObject.method_0(workbook).ToArgb() == twin.BackColorObject.method_0(workbook).ToArgb() ? 0 : 1);
 			if (num != 0)
 			{
 				return num;
 			}
-			num = (ReferenceEquals(ForeColorObject, twin.ForeColorObject) ? 0 : 1);
+			num = (ForeColorObject.method_0(workbook).ToArgb() == twin.ForeColorObject.method_0(workbook).ToArgb() ? 0 : 1);
 			return num;
 		}
 
