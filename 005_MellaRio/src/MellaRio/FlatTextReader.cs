@@ -789,7 +789,7 @@ namespace MellaRio
 				{
 					if (array[k] != null)
 					{
-						pageSetup.SetFirstHeaderSection(k, array[k]);
+						pageSetup.SetFirstFooterSection(k, array[k]);
 					}
 				}
 				break;
@@ -1062,7 +1062,7 @@ namespace MellaRio
 			case (byte)Enum146.const_18:
 			{
 				string text = this.get_Reader().method_80((int)recordLength);
-				if (text[0] != '=')
+				if (text.Length == 0 || text[0] != '=')
 				{
 					text = "=\"" + text + "\"";
 				}
@@ -1072,7 +1072,7 @@ namespace MellaRio
 			case (byte)Enum146.const_19:
 			{
 				string alternateText = this.get_Reader().method_80((int)recordLength);
-				if (alternateText[0] != '=')
+				if (alternateText.Length == 0 || alternateText[0] != '=')
 				{
 					alternateText = "=\"" + alternateText + "\"";
 				}
@@ -1942,7 +1942,7 @@ namespace MellaRio
 				int styleIndex = 15;
 				if (range.method_4() != -1)
 				{
-					ContextWrapper styles = new ContextWrapper(this.get_Context());
+					ContextWrapper styles = ServiceRegistry.GetOrCreateContextWrapper(this.get_Context());
 					if (styles.hashtable_3 == null)
 					{
 						styles.hashtable_3 = new Hashtable();
