@@ -203,9 +203,9 @@ namespace MellaRio.Implementation
 		}
 
 		/// <summary>
-		/// Same as DrawDoughnut, except that the radius w is reduced by a divisor taken from the
-		/// first group. The ring rectangle is built from the centre instead of by insetting the
-		/// plot area.
+		/// Same as DrawDoughnut, except that the radius w is reduced by the largest explosion of
+		/// the outer group, the only ring drawn exploded. The ring rectangle is built from the
+		/// centre instead of by insetting the plot area.
 		/// </summary>
 		private static void DrawScaledDoughnut(ChartRenderer renderer, ChartContext context, Rectangle plotArea, IList groups)
 		{
@@ -213,7 +213,7 @@ namespace MellaRio.Implementation
 			int firstSliceAngle = firstGroup.GetFirstSliceAngle();
 			int donutHoleSize = firstGroup.GetDonutHoleSize();
 
-			double w = plotArea.Width / 2d / (1f + firstGroup.GetFirstSliceAngle() / 100f);
+			double w = plotArea.Width / 2d / (1d + GetMaxExplosion((ChartPieSerieGroup)groups[groups.Count - 1]) / 100d);
 			double donutHoleWidth = w * donutHoleSize / 100d;
 			double groupWidth = (w - donutHoleWidth) / groups.Count;
 
@@ -364,6 +364,18 @@ namespace MellaRio.Implementation
 					startAngle += sweepAngle;
 				}
 			}
+		}
+
+		/// <summary>
+		/// Returns the largest explosion percentage among the points of a group.
+		/// </summary>
+		private static double GetMaxExplosion(ChartPieSerieGroup group)
+		{
+			double max = 0d;
+			ChartPointCollection points = group.GetPoints();
+			for (int i = 0; i < points.Count; i++)
+				max = Math.Max(max, points.ItemAt(i).GetExplosion());
+			return max;
 		}
 
 		/// <summary>
