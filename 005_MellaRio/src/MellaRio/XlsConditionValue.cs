@@ -54,7 +54,15 @@ namespace MellaRio
         public static bool operator ==(XlsConditionValue first, XlsConditionValue second)
         {
             // Instances match when kind, value and the inclusive flag all match.
-            return (first.Type == second.Type) && (first.Value == second.Value) && (first.IsGTE == second.IsGTE);
+            if (ReferenceEquals(first, second))
+            {
+                return true;
+            }
+            if (((object) first == null) || ((object) second == null))
+            {
+                return false;
+            }
+            return (first.Type == second.Type) && object.Equals(first.Value, second.Value) && (first.IsGTE == second.IsGTE);
         }
 
         public static bool operator !=(XlsConditionValue first, XlsConditionValue second)
@@ -110,7 +118,7 @@ namespace MellaRio
         {
             XlsConditionValue value2 = obj as XlsConditionValue;
             // Uses the overloaded ==, so only another XlsConditionValue can compare equal.
-            return ((value2 != null) && (value2 == this));
+            return (((object) value2 != null) && (value2 == this));
         }
 
         public override int GetHashCode()
