@@ -270,13 +270,13 @@ namespace MellaRio {
 					((ArrayList)array[0]).Add(indices[i]);
 					break;
 				case 2:
-					((ArrayList)array[0]).Add(indices[i]);
+					((ArrayList)array[1]).Add(indices[i]);
 					break;
 				case 3:
-					((ArrayList)array[0]).Add(indices[i]);
+					((ArrayList)array[2]).Add(indices[i]);
 					break;
 				case 4:
-					((ArrayList)array[0]).Add(indices[i]);
+					((ArrayList)array[3]).Add(indices[i]);
 					break;
 				}
 			}
