@@ -121,7 +121,7 @@ namespace MellaRio
                 }
 
                 double positionY = originPosition;
-                double value = dataPoint.__nf49f21b85715087a7275ff65();
+                double value = valueAxis.ᜍ() ? valueAxis.ᜅ(dataPoint.__nf49f21b85715087a7275ff65()) : dataPoint.__nf49f21b85715087a7275ff65();
                 // Scales the distance from the origin by plot height over the value span. Example:
                 // value 30, origin 0, range 0 to 120, height 240 gives 60 px. Equal bounds divide
                 // by zero.
