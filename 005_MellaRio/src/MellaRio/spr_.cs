@@ -16,10 +16,12 @@ namespace MellaRio
 			layout.ᜪ();
 			int index = serie.oys();
 			double total = 0.0;
+			double maxExplosion = 0.0;
 			sprἤ points = serie.ᜏ();
 			for (int i = 0; i < points.Count; i++)
 			{
 				total += Math.Abs(points.ᜀ(i).ᜎ());
+				maxExplosion = Math.Max(maxExplosion, points.ᜁ(i).__n8e460346e8391531988bbcb9());
 			}
 			// With an all-zero total no slice has a size, so nothing is drawn and the labels are
 			// left as they are.
@@ -36,7 +38,7 @@ namespace MellaRio
 			double remaining = 90f - serie.__n844e20388dd97f9e974f1348();
 			// The radius is shrunk so that a slice pushed outward by that percentage still fits
 			// the width; at 100 the radius is a quarter of the width.
-			double radius = bounds.Width / 2.0 / (1f + serie.__n844e20388dd97f9e974f1348() / 100f);
+			double radius = bounds.Width / 2.0 / (1f + maxExplosion / 100f);
 			for (int i = 0; i < points.Count; i++)
 			{
 				points.ᜁ(i).ᜠ();
