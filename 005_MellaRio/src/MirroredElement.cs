@@ -109,7 +109,7 @@ internal class MirroredElement : ShapeBase
         // from joining to it.
         graphicsPath.AddLine(left + startX + shiftX, top + startY + shiftY, left + endX + shiftX, top + endY + shiftY);
         graphicsPath.StartFigure();
-        graphicsPath.AddLine(left + startX + shiftX, top + top + shiftY, left + startX + shiftX, top + height + shiftY);
+        graphicsPath.AddLine(left + startX + shiftX, top + shiftY, left + startX + shiftX, top + height + shiftY);
         return graphicsPath;
     }
 
