@@ -265,9 +265,12 @@ internal class MirroredLabelPainter : ShapeBase {
             tipAngle = 360f - (float)(Math.Atan((double)(tipY / tipX)) * 180.0 / 3.1415926535897931);
         }
         RectangleF frame = default(RectangleF);
-        // For sectors where the box does not move, the frame stays shape.Frame(). If the angle
-        // matches no sector, the frame stays as an empty default rectangle.
-        if (tipAngle > 0f && tipAngle < 90f - diagonalAngle) {
+        // For sectors where the box does not move, and for a tip inside the box (drawn as a plain
+        // rectangle), the frame stays shape.Frame(). If the angle matches no sector, the frame
+        // stays as an empty default rectangle.
+        if (tipX <= shape.Width() && tipY <= shape.Height()) {
+            frame = shape.Frame();
+        } else if (tipAngle > 0f && tipAngle < 90f - diagonalAngle) {
             frame = shape.Frame();
         } else if (tipAngle > 90f - diagonalAngle && tipAngle < 90f) {
             frame = shape.Frame();
