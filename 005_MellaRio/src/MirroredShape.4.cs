@@ -220,8 +220,8 @@ class MirroredShape : ShapeBase
 		path.StartFigure();
 		path.AddLine(x + x3 + offsetX, y + y3 + offsetY, x + x4 + offsetX, y + y4 + offsetY);
 		path.StartFigure();
-		// This segment's start y adds y twice, while its end uses y + height.
-		path.AddLine(x + x1 + offsetX, y + y + offsetY, x + x1 + offsetX, y + height + offsetY);
+		// This segment's start y is the frame top y, while its end uses y + height.
+		path.AddLine(x + x1 + offsetX, y + offsetY, x + x1 + offsetX, y + height + offsetY);
 
 		return path;
 	}
