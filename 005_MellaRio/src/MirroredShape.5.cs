@@ -387,7 +387,11 @@ internal class MirroredShape : ShapeBase2
         // Bands where the body is not shifted keep the default text rectangle. The others offset
         // it by the same tipX - width and tipY - height amounts that the path applies to the body.
         RectangleF textBounds = default(RectangleF);
-        if (angle > 0f && angle < 90f - halfAngle)
+        if (fum.aork != null && tipX <= fum.aory() && tipY <= fum.aosa())
+        {
+            textBounds = fum.aosf();
+        }
+        else if (angle > 0f && angle < 90f - halfAngle)
         {
             textBounds = fum.aosf();
         }
