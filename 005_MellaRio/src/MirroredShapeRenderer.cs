@@ -154,7 +154,7 @@ internal class MirroredShapeRenderer : ShapeBase2 {
         }
         gea.__n6b86b273ff34fce19d6b804e(pen, width + num4 + dx, height + num5 + dy, width + num8 + dx, height + num9 + dy);
         gea.__n6b86b273ff34fce19d6b804e(pen, width + num8 + dx, height + num9 + dy, width + num6 + dx, height + num7 + dy);
-        gea.__n6b86b273ff34fce19d6b804e(pen, width + num6 + dx, height + width + dy, width + num6 + dx, height + num2 + dy);
+        gea.__n6b86b273ff34fce19d6b804e(pen, width + num6 + dx, height + dy, width + num6 + dx, height + num2 + dy);
         // The text is laid out last so it sits above the fill and leader.
         QuariRialine();
     }
