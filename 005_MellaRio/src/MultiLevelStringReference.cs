@@ -87,7 +87,7 @@ internal class MultiLevelStringReference : ChartElement
 			{
 				stringBuilder_0.Append("<c:f xml:space=\"preserve\">");
 			}
-			stringBuilder_0.Append(Formula);
+			stringBuilder_0.Append(Formula.Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;"));
 			stringBuilder_0.Append("</c:f>");
 		}
 		// The cache is written after the formula and before extLst, whatever order the input used.
