@@ -90,13 +90,12 @@ internal class NamedFormatEntry : ChartElement
 		this.stringBuilder_0.Append("<");
 		this.stringBuilder_0.Append(name);
 		this.stringBuilder_0.Append(">");
-		// Output reads string_0, not the Name field filled by LoadFromXml, so a loaded name
-		// reaches the markup only if string_0 holds it.
-		if (this.string_0 != null)
+		// Output reads the Name field filled by LoadFromXml.
+		if (this.Name != null)
 		{
 			// A space or newline marks the element with xml:space preserve so the whitespace
 			// survives a round trip.
-			if (-1 != this.string_0.IndexOf(' ') || -1 != this.string_0.IndexOf('\n'))
+			if (-1 != this.Name.IndexOf(' ') || -1 != this.Name.IndexOf('\n'))
 			{
 				this.stringBuilder_0.Append("<c:name xml:space=\"preserve\">");
 			}
@@ -104,7 +103,7 @@ internal class NamedFormatEntry : ChartElement
 			{
 				this.stringBuilder_0.Append("<c:name>");
 			}
-			this.stringBuilder_0.Append(this.string_0);
+			this.stringBuilder_0.Append(this.Name);
 			this.stringBuilder_0.Append("</c:name>");
 		}
 		if (this.FormatId != null)
