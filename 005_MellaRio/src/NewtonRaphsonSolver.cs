@@ -27,8 +27,8 @@ internal abstract class NewtonRaphsonSolver
 				return guess;
 			}
 			guess = previous - this.Evaluate(previous) / slope;
-			// The negated comparison treats a NaN step as converged.
-			if (!(Math.Abs(guess - previous) > tolerance))
+			// A NaN step fails this comparison, so it is never treated as converged.
+			if (Math.Abs(guess - previous) <= tolerance)
 			{
 				status = 0;
 				return guess;
