@@ -155,7 +155,9 @@ internal class NodeGroup : ContainerNode
                 subnodes[i] = m_Subnodes[i].Reduce(row);
             }
         }
-        return new NodeGroup(m_AstSheet, m_Conditions, subnodes, m_IsNullNode);
+        NodeGroup derived = new NodeGroup(m_AstSheet, m_Conditions, subnodes, m_IsNullNode);
+        derived.m_IsFileFormatBIFF8 = m_IsFileFormatBIFF8;
+        return derived;
     }
 
     public override BuildResult TransformItems(int row)
@@ -170,7 +172,9 @@ internal class NodeGroup : ContainerNode
                 subnodes[i] = m_Subnodes[i].ReduceColumn(row);
             }
         }
-        return new NodeGroup(m_AstSheet, m_Conditions, subnodes, m_IsNullNode);
+        NodeGroup derived = new NodeGroup(m_AstSheet, m_Conditions, subnodes, m_IsNullNode);
+        derived.m_IsFileFormatBIFF8 = m_IsFileFormatBIFF8;
+        return derived;
     }
     #endregion
 
