@@ -84,8 +84,8 @@ internal class NonVisualGroupProperties : ChartElement
                     this.DrawingProperties.ReadBinary(buffer);
                     continue;
                 case 1:
-                    // The locks part is named xdr:cNvSpPr on this path, not cNvGrpSpPr.
-                    this.GroupLocks = new GroupShapeLocks("xdr:cNvSpPr");
+                    // The locks part is named xdr:cNvGrpSpPr on this path.
+                    this.GroupLocks = new GroupShapeLocks("xdr:cNvGrpSpPr");
                     this.GroupLocks.ReadBinary(buffer);
                     continue;
                 case 2:
