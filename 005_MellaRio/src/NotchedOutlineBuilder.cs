@@ -33,7 +33,7 @@ internal class NotchedOutlineBuilder : ShapePainter2
 			{
 				shaftHeight = size * (Convert.ToSingle(hex.armr.mmn[0]) / 100000f);
 			}
-			headLength = size * Convert.ToSingle(hex.armr.mmn[1]) / 100000f;
+			headLength = hex.armr.mmn.Count > 1 ? size * Convert.ToSingle(hex.armr.mmn[1]) / 100000f : size * 0.5f;
 		}
 		else
 		{
