@@ -45,9 +45,9 @@ internal class NumberFormat3 : XlsObject, MellaRio.Core.IExcelApplication, Mella
     {
         get
         {
-            // Only the substrings "E-" and "E/E+" count as scientific notation; a plain "E+" such
-            // as "0.00E+00" is not matched.
-            return this.formatString.Contains("E-") || this.formatString.Contains("E/E+");
+            // The substrings "E-" and "E+" count as scientific notation, so "0.00E+00" is
+            // matched.
+            return this.formatString.Contains("E-") || this.formatString.Contains("E+");
         }
     }
 
