@@ -412,10 +412,10 @@ internal abstract class NumberPatternFormatter:sprឹ
                     }
                 }
             }
-            // One extra slot holds the end sentinel set by ApplyPattern.
-            this.segmentStarts = new int[this.ᜃ.Length + 1];
-            this.segmentSkips = new int[this.segmentStarts.Length];
         }
+        // One extra slot holds the end sentinel set by ApplyPattern.
+        this.segmentStarts = new int[(this.ᜃ == null ? 0 : this.ᜃ.Length) + 1];
+        this.segmentSkips = new int[this.segmentStarts.Length];
         // onf is built from the second builder, which NumberBuffer filled while WritePattern ran.
         this.onf = new sprᤪ(this.Source, stringBuilders1.ToString());
     }
