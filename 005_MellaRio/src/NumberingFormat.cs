@@ -11,7 +11,7 @@ internal class NumberingFormat : PresetBase
 
 	internal void TrySetFormat(string value)
 	{
-		switch (this.PresetName)
+		switch (value)
 		{
 		case "alphaLcParenBoth":
 		case "alphaLcParenR":
