@@ -102,7 +102,7 @@ internal class NumericLiteral : ChartElement
 			{
 				stringBuilder_0.Append("<c:formatCode xml:space=\"preserve\">");
 			}
-			stringBuilder_0.Append(FormatCode);
+			stringBuilder_0.Append(FormatCode.Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;"));
 			stringBuilder_0.Append("</c:formatCode>");
 		}
 		if (PointCount != null)
