@@ -61,7 +61,7 @@ internal class NumericPoint : ChartElement
 		if (PointText != null)
 		{
 			// Text containing a space gets xml:space="preserve" so the spaces survive a round
-			// trip; the text itself is appended without escaping.
+			// trip; the text itself is escaped before it is appended.
 			if (-1 != PointText.IndexOf(' '))
 			{
 				stringBuilder_0.Append("<c:v xml:space=\"preserve\">");
@@ -70,7 +70,7 @@ internal class NumericPoint : ChartElement
 			{
 				stringBuilder_0.Append("<c:v>");
 			}
-			stringBuilder_0.Append(PointText);
+			stringBuilder_0.Append(System.Security.SecurityElement.Escape(PointText));
 			stringBuilder_0.Append("</c:v>");
 		}
 		stringBuilder_0.Append("</").Append(elementName).Append(">");
