@@ -94,7 +94,7 @@ internal class NumericPoint2 : ChartElement
 			{
 				stringBuilder_0.Append("<c:v xml:space=\"preserve\">");
 			}
-			stringBuilder_0.Append(Text);
+			stringBuilder_0.Append(Text.Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;"));
 			stringBuilder_0.Append("</c:v>");
 		}
 		stringBuilder_0.Append("</");
