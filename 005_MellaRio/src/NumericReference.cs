@@ -89,7 +89,7 @@ internal class NumericReference : ChartElement
 			{
 				stringBuilder_0.Append("<c:f xml:space=\"preserve\">");
 			}
-			stringBuilder_0.Append(Formula);
+			stringBuilder_0.Append(Formula.Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;"));
 			stringBuilder_0.Append("</c:f>");
 		}
 		if (Cache != null)
