@@ -73,9 +73,9 @@ internal class ObjSubRecordBytes : ObjSubRecord, ICloneable
 	{
 		records.WriteInt16(iOffset, (short)(int)Type);
 		iOffset += 2;
-		// The length field is always 22, whatever the raw array holds, so the header and
-		// GetRecordSize stay fixed.
-		records.WriteInt16(iOffset, 22);
+		// The length field is the size of the raw array, so the header and
+		// GetRecordSize match the bytes written.
+		records.WriteInt16(iOffset, (short)m_arrRawData.Length);
 		iOffset += 2;
 		records.WriteBytes(iOffset, m_arrRawData, 0, m_arrRawData.Length);
 	}
@@ -90,9 +90,9 @@ internal class ObjSubRecordBytes : ObjSubRecord, ICloneable
 
 	public override int GetRecordSize(ExcelVersion version)
 	{
-		// Four bytes of type and length header plus 22 data bytes: 2 + 2 + 22 = 26, matching the
+		// Four bytes of type and length header plus the raw data bytes, matching the
 		// length written in WriteRecord.
-		return 26;
+		return 4 + m_arrRawData.Length;
 	}
 
 	#endregion
