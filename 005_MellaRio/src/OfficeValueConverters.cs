@@ -1821,7 +1821,7 @@ internal class OfficeValueConverters
 		case "dashDnDiag":
 			result = 1;
 			break;
-		case "dashHorn":
+		case "dashHorz":
 			result = 2;
 			break;
 		case "dashUpDiag":
@@ -1839,7 +1839,7 @@ internal class OfficeValueConverters
 		case "divot":
 			result = 7;
 			break;
-		case "dkDndig":
+		case "dkDnDiag":
 			result = 8;
 			break;
 		case "dkHorz":
@@ -3556,16 +3556,16 @@ internal class OfficeValueConverters
 	}
 
 	/// <summary>
-	/// The reverse shift: code n up to 22 gives member n-1.
+	/// The reverse shift: code n from 1 to 22 gives member n-1.
 	/// </summary>
 	internal static DynamicFilterMode ToProjectionType(byte value)
 	{
 		DynamicFilterMode result = DynamicFilterMode.const_22;
-		if (value <= 22)
+		if (value > 0 && value <= 22)
 		{
 			result = (DynamicFilterMode)(value - 1);
 		}
-		else if ((byte)result > 22)
+		else if (value > 22)
 		{
 			result = (DynamicFilterMode)value;
 		}
