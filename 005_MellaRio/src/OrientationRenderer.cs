@@ -220,7 +220,7 @@ internal class OrientationRenderer : ShapeBase
 			x + trx + offsetX, y + tryy + offsetY,
 			x + mlx + offsetX, y + mly + offsetY);
 		Canvas.__n6b86b273ff34fce19d6b804e(securityBorder,
-			x + tlx + offsetX, y + y + offsetY,
+			x + tlx + offsetX, y + tly + offsetY,
 			x + tlx + offsetX, y + height + offsetY);
 		#endregion
 		#endregion
