@@ -311,7 +311,11 @@ internal class OrientedShape : ShapePainter2
         }
         // In the ranges where CreatePath does not move the box, the unmodified text bounds are
         // used.
-        if (angle > 0f && angle < 90f - halfAngle)
+        if (tipX <= this.ShapeData.GetWidth() && tipY <= this.ShapeData.GetHeight())
+        {
+            textRectangle = this.ShapeData.GetTextBounds();
+        }
+        else if (angle > 0f && angle < 90f - halfAngle)
         {
             textRectangle = this.ShapeData.GetTextBounds();
         }
