@@ -187,8 +187,8 @@ internal class OuterShadowEffect2 : EffectBase
 			XmlWriter xmlWriter6 = writer;
 			string localName6 = "rotWithShape";
 			bool value = this.RotateWithShape.Value;
-			// bool.ToString gives "True" or "False", not the lowercase form.
-			xmlWriter6.WriteAttributeString(localName6, value.ToString());
+			// XmlConvert gives the lowercase "true" or "false" form.
+			xmlWriter6.WriteAttributeString(localName6, XmlConvert.ToString(value));
 		}
 		if (this.HorizontalScale != null)
 		{
