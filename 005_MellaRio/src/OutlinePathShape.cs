@@ -57,6 +57,7 @@ internal class OutlinePathShape : ShapePainter2
             if (arrowStyle == ProtectionFlag.Open)
             {
                 diagonalStyle = ProtectionFlag.Diamond;
+                diamondPoints = new PointF[4];
             }
             else
             {
