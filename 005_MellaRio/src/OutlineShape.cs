@@ -40,18 +40,18 @@ internal class OutlineShape : ShapeElement
 				SizeF size = new SizeF(float_, float_);
 				PointF location = new PointF(originX, originY);
 				RectangleF rect = new RectangleF(location, size);
-				rect.X = element.GetBounds().Right - float_;
+				rect.X = (element.GetBounds().Width - float_) + originX;
 				// Arcs run clockwise from the top-right corner, so each rect move reuses the
 				// previous X or Y and only one coordinate changes per step.
 				graphicsPath.AddArc(rect, 270f, 90f);
 
-				rect.Y = element.GetBounds().Bottom - float_;
+				rect.Y = (element.GetBounds().Height - float_) + originY;
 				graphicsPath.AddArc(rect, 0f, 90f);
 
-				rect.X = element.GetBounds().Left;
+				rect.X = originX;
 				graphicsPath.AddArc(rect, 90f, 90f);
 
-				rect.Y = element.GetBounds().Top;
+				rect.Y = originY;
 				graphicsPath.AddArc(rect, 180f, 90f);
 
 				// Closing joins the two brackets into one region so the area between them gets
