@@ -55,21 +55,21 @@ internal class OutlinedShapePainter : ShapePainter2
                 RectangleF arc = new RectangleF(arcleftupAngle, arcSize);
 
                 // top arc 
-                arc.X = rect.Right - diameter;
+                arc.X = rect.Width - diameter + OriginX;
                 // The four quarter arcs run clockwise from the top right corner; GraphicsPath
                 // joins each arc to the previous one with a straight side.
                 wordartPath.AddArc(arc, 270, 90);
 
                 //2. Bottom Arc
-                arc.Y = rect.Bottom - diameter;
+                arc.Y = rect.Height - diameter + OriginY;
                 wordartPath.AddArc(arc, 0, 90);
 
                 //3. Left Arc
-                arc.X = rect.Left;
+                arc.X = OriginX;
                 wordartPath.AddArc(arc, 90, 90);
 
                 //4. Top 
-                arc.Y = rect.Top;
+                arc.Y = OriginY;
                 wordartPath.AddArc(arc, 180, 90);
 
                 // The fill figure is closed so the top side joins back to the first arc.
