@@ -225,7 +225,7 @@ internal class PackedFlags
 	[System.Runtime.CompilerServices.SpecialName]
 	internal void set_Kind(byte value)
 	{
-		packedKindTag |= value;
+		packedKindTag = (ushort)((packedKindTag & 0xFFF0) | value);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -242,7 +242,7 @@ internal class PackedFlags
 		{
 			// 255 shifted left by 6 is 16320, which fits a ushort, so the checked block cannot
 			// throw here.
-			packedKindTag |= (ushort)(value << 6);
+			packedKindTag = (ushort)((packedKindTag & 0x3F) | (value << 6));
 		}
 	}
 
