@@ -74,6 +74,10 @@ internal class PacketBuffer : IDisposable
 	internal int ReserveOffset()
 	{
 		long num = this.writePosition;
+		if (num + 4L >= this.capacity)
+		{
+			this.EnsureCapacity(4L);
+		}
 		this.SkipWrite(4L);
 		return (int)num;
 	}
@@ -82,9 +86,9 @@ internal class PacketBuffer : IDisposable
 	{
 		long num = this.writePosition;
 		this.SetPosition(start);
-		// The reserved slot holds the byte count written after it; an eight-byte value is written
-		// there, so it also covers four bytes past the four reserved by ReserveOffset.
-		this.WriteInt64(num - start - 4L);
+		// The reserved slot holds the byte count written after it as a four-byte value, filling
+		// exactly the four bytes reserved by ReserveOffset.
+		this.WriteInt32((int)(num - start - 4L));
 		this.SetPosition(num);
 	}
 
