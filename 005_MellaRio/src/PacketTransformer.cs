@@ -446,7 +446,7 @@ internal class PacketTransformer
 				{
 					writer.aueb((byte)(data[position] + 2));
 					writer.aueb(data, position + 1, 2);
-					writer.auec(6);
+					writer.auec(4);
 				}
 				else
 				{
