@@ -589,9 +589,8 @@ internal partial class PacketWriter : PacketBase
           int position = 4;
           while (index < items.Length)
           {
-            // The space check uses twice the item count, not the length of the current item, so it
-            // does not measure the item about to be written.
-            if (position + 3 + 2 * items.Length > block.Length)
+            // The space check measures the item about to be written.
+            if (position + 3 + 2 * items[index].Length > block.Length)
             {
               Array.Copy(BitConverter.GetBytes(position - 4), 0, block, 2, 2);
               block = new byte[8228];
