@@ -362,8 +362,11 @@ internal class PageCell
         int oldSize = 0;
         if (!FindSlot(index, out offset, out implicitIndex))
         {
-            // On a miss, ItemCount is set to the target column.
-            ItemCount = index;
+            // On a miss past the last column, ItemCount is set to the target column.
+            if (index > ItemCount)
+            {
+                ItemCount = index;
+            }
         }
         else
         {
