@@ -52,8 +52,8 @@ partial class PageLayout : ChartElement
     }
 
     /// <summary>
-    /// Only the header/footer and the page setup are written as XML; PageMargins is read but never
-    /// emitted here. The header/footer comes first.
+    /// The header/footer, page margins and page setup are written as XML, each only when present.
+    /// The header/footer comes first.
     /// </summary>
     internal override string ToXmlString(string tagName)
     {
@@ -63,6 +63,11 @@ partial class PageLayout : ChartElement
         if (this.HeaderFooter != null)
         {
             Builder.Append(this.HeaderFooter.ToXmlString("c:headerFooter"));
+        }
+
+        if (this.PageMargins != null)
+        {
+            Builder.Append(this.PageMargins.ToXmlString("c:pageMargins"));
         }
 
         if (this.PageSetup != null)
