@@ -127,12 +127,11 @@ internal class PageLayoutBuilder
 				}
 				if (item.kmc() == ItemKind3.Group)
 				{
-					// A group is added once here and once more below when it is not hidden, so a
-					// visible group appears twice in the list.
+					// A group is added once here, after its child shapes are collected.
 					AddChildShapes(item, (ItemCollection)(object)shape, 0d, 0d, item.kmb(), item.kmd());
 					collected.Add(item);
 				}
-				if (!shape.fsg())
+				else if (!shape.fsg())
 				{
 					collected.Add(item);
 				}
@@ -661,6 +660,10 @@ internal class PageLayoutBuilder
 			{
 				continue;
 			}
+			if (style == null)
+			{
+				style = defaultStyle;
+			}
 			// Unwrapped left- or general-aligned text can overflow to the right, so the rightmost
 			// column is taken from the measured text width rather than the cell's own column.
 			if (cell.tpz() == ValueKind6.String && !style.anwt() && !style.anwz() && (style.anws() == CellAlignment.General || style.anws() == CellAlignment.Left))
@@ -1019,15 +1022,19 @@ internal class PageLayoutBuilder
 			PaginateArea(default(CellBounds), false);
 			return;
 		}
+		double baseWidth = printableWidth;
+		double baseHeight = printableHeight;
 		for (int i = 0; i < printAreas.Count; i++)
 		{
+			printableWidth = baseWidth;
+			printableHeight = baseHeight;
 			CellBounds bounds = (CellBounds)printAreas[i];
 			// A print area that covers the whole column height (rows 0–65535 in the old format,
 			// 0–1048575 in the new one, or -1/-1) is clamped to the used range found earlier.
 			if ((bounds.addb == 0 && bounds.addc == 65535) || (bounds.addb == -1 && bounds.addc == -1) || (bounds.addb == 0 && bounds.addc == 1048575))
 			{
 				bounds.addc = startRow;
-				bounds.addd = startColumn;
+				bounds.addb = startColumn;
 				endColumn = bounds.addd == -1 ? endColumn : bounds.addd;
 				endRow = bounds.adde == -1 ? endRow : bounds.adde;
 			}
