@@ -91,7 +91,7 @@ internal partial class PageRenderer
 		Apply(context.GetCategoryAxis(), data.GetCategoryAxisScale());
 		Apply(context.GetValueAxis(), data.GetValueAxisScale());
 		Apply(context.GetSecondaryCategoryAxis(), data.GetSecondaryCategoryScale());
-		Apply(context.GetValueAxis(), data.GetSecondaryValueScale());
+		Apply(context.GetSecondaryValueAxis(), data.GetSecondaryValueScale());
 	}
 
 	private void Apply(Cell axis, AxisScale scale)
