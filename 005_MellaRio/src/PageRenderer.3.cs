@@ -59,7 +59,7 @@ private void ApplyAxisLayouts(WorkbookContext2 context, RenderContext2 item)
 ApplyFormat(context.puj(), item.aeox());
 ApplyFormat(context.pum(), item.aeoy());
 ApplyFormat(context.puk(), item.aepe());
-ApplyFormat(context.pum(), item.aepf());
+ApplyFormat(context.pul(), item.aepf());
 
 }
 private void ApplyFormat(CellFormat3 format, ImageElement image)
