@@ -451,6 +451,10 @@ internal partial class PageRenderer
 			try
 			{
 				area = writer.WriteSettings(sheet);
+				if (area == null)
+				{
+					return;
+				}
 				Apply(sheet, area);
 				// With a manual plot layout and a deleted title, the header is emptied and
 				// zero-sized, and the chart and plot bounds are rewritten.
