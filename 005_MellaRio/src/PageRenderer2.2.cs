@@ -85,7 +85,7 @@ partial class PageRenderer2
 		write(header.rei(), document.afzx());
 		write(header.rel(), document.afzy());
 		write(header.rej(), document.agae());
-		write(header.rel(), document.agaf());
+		write(header.rek(), document.agaf());
 	}
 
 	private void write(ElementWriter header, PageDefinition border)
@@ -425,6 +425,10 @@ partial class PageRenderer2
 			try
 			{
 				shape = wm.aaqh(document);
+				if (shape == null)
+				{
+					return;
+				}
 				write(document, shape);
 				// When the condition holds, the text part is cleared and its bounds are zeroed,
 				// then the outer and child bounds are rewritten from the shape.
