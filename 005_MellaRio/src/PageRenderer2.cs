@@ -97,7 +97,7 @@ internal partial class PageRenderer2
 		ApplyFormat(context.rot(), layout.__n4a44dc15364204a80fe80e90());
 		ApplyFormat(context.rox(), layout.ahbd());
 		ApplyFormat(context.rou(), layout.ahbj());
-		ApplyFormat(context.rox(), layout.ahbk());
+		ApplyFormat(context.rov(), layout.ahbk());
 	}
 
 	private void ApplyFormat(CellData2 data, AxisRange range)
@@ -436,6 +436,10 @@ internal partial class PageRenderer2
 			try
 			{
 				sheet = scope.abmx(context);
+				if (sheet == null)
+				{
+					return;
+				}
 				ApplyElementFormatting(context, sheet);
 				// When the flag on aldr() is clear and the sheet flag is set, the title text is
 				// cleared and its box zeroed, then the outer and inner bounds are rewritten.
