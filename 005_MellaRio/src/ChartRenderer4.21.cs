@@ -175,7 +175,7 @@ internal partial struct ChartRenderer4
 					}
 					else if (stepX < 0f && stepY < 0f)
 					{
-						bounds.X = points[0].X + index * stepX + shift;
+						bounds.X = center + shift;
 						horizontal = TextAlignment.Left;
 					}
 					else if (stepX < 0f && stepY > 0f)
