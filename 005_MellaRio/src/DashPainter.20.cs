@@ -154,7 +154,7 @@ internal partial struct DashPainter
                         }
                         else if (stepX < 0f && stepY < 0f)
                         {
-                            bounds.X = edges[0].X + index * stepX + shift;
+                            bounds.X = centerX + shift;
                             horizontal = TextAlignment.Left;
                         }
                         else if (stepX < 0f && stepY > 0f)
