@@ -175,7 +175,7 @@ internal partial struct LabelLayout
 					}
 					else if (stepX < 0f && stepY < 0f)
 					{
-						bounds.X = points[0].X + index * stepX + gap;
+						bounds.X = centerX + gap;
 						horizontal = TextAlignment.Left;
 					}
 					else if (stepX < 0f && stepY > 0f)
