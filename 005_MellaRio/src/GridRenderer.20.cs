@@ -148,6 +148,10 @@ internal partial struct GridRenderer
                     rectangleF.Height = A_1.LabelHeight;
                 }
             }
+            else
+            {
+                continue;
+            }
             // Width and height are reset for every label, so the slice-based sizes above only ever
             // affect X and Y.
             rectangleF.Width = A_1.LabelWidth;
