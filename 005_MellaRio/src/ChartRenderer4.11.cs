@@ -68,7 +68,7 @@ internal partial struct ChartRenderer4
 				// The tick is drawn at the item's leading edge before x moves, so every boundary
 				// gets one line; the line after the loop closes the last item.
 				LineRenderer.DrawLine(context, x, lineBottom, x, rowY, series.pae());
-				if (series.__n3fdba35f04dc8c462986c992() != BorderStyle8.None)
+				if (series.__n3fdba35f04dc8c462986c992() != BorderStyle8.None && item.__nef2d127de37b942baad06145() != null)
 				{
 					float childY;
 					if (upward)
