@@ -212,7 +212,7 @@ internal struct GridPainter
                 {
                     cellContext.ayia().__n5feceb66ffc86f38d952786c(x, lineTop, x, levelY);
                 }
-                if (canvas.arui().__ne629fa6598d732768f7c726b().__n4b227777d4dd1fc61c6f884f())
+                if (canvas.arui().__ne629fa6598d732768f7c726b().__n4b227777d4dd1fc61c6f884f() && item.__nef2d127de37b942baad06145() != null)
                 {
                     float childBottom;
                     if (downward)
