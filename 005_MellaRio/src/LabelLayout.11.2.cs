@@ -59,7 +59,7 @@ internal partial struct LabelLayout
                 // Separator line at the start of each label's span, from lineTop down to the
                 // current row.
                 LineDrawer.wtv(context, x, lineTop, x, rowY, axis.oeq());
-                if (axis.__n3fdba35f04dc8c462986c992() != EdgeKind.Collapsed)
+                if (axis.__n3fdba35f04dc8c462986c992() != EdgeKind.Collapsed && item.__nef2d127de37b942baad06145() != null)
                 {
                     // Child items go one row further out, past this row's text and spacing.
                     float childY = upward ? rowY + (spacing + textSize.Height) : rowY - (spacing + textSize.Height);
