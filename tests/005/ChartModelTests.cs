@@ -8,6 +8,7 @@ namespace Enterprise.Tests.Part5
 {
 	using AxisLabelLayout = Part5::AxisLabelLayout;
 	using AxisLayout = Part5::AxisLayout;
+	using LayoutEngine = Part5::LayoutEngine;
 	using AxisScale = Part5::AxisScale;
 	using ChartModel = Part5::ChartModel;
 	using TokenKind = Part5::TokenKind;
@@ -75,6 +76,21 @@ namespace Enterprise.Tests.Part5
 			scale.SetAutoMax(false);
 			double step = 1d;
 			AxisLayout.ComputeAxisTicks(scale, 0d, 3d, ref step, 3, 3d, 0d, false, false);
+			Assert.Equal(2d, step);
+		}
+
+		[Fact]
+		public void A_fixed_maximum_counts_in_the_layout_engine_copy_when_the_axis_walks_both_ways_from_zero()
+		{
+			// LayoutEngine.AdjustRangeBounds, walking from zero (mode 3): a fixed maximum of 30 with data 0..3 by 1
+			// gives 30 intervals and coarsens to 2, as in AxisLabelLayout.
+			ChartModel chart = new ChartModel(TokenKind.Kind0);
+			chart.CrossesAt = -1d;
+			AxisScale scale = new AxisScale(chart);
+			scale.SetMaximum(30d);
+			scale.SetAutoMax(false);
+			double step = 1d;
+			LayoutEngine.AdjustRangeBounds(scale, 0d, 3d, ref step, 3, 3d, 0d, false, false);
 			Assert.Equal(2d, step);
 		}
 
