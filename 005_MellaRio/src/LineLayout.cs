@@ -981,7 +981,7 @@ internal class LineLayout
         }
         destCell.SetFormulaText(null);
         destCell.SetRecordBytes(sourceCell.GetRecordBytes());
-        if (sourceCell.Row() != destCell.Row())
+        if (sourceCell.Column() != destCell.Column())
         {
             byte[] preTokens = destCell.GetRecordBytes();
             BinaryCodecHelper.WriteSessionPlain(this.table.Session(), true, 0, destCell.Column() - sourceCell.Column(), 0, 0, -1, -1, preTokens);
