@@ -103,9 +103,9 @@ internal class FramedShape : ShapeBase
 		{
 			shiftY = -minY;
 		}
-		// When aqgk is true, points are reflected inside the frame. The shift then comes from the
+		// Each axis is mirrored by its own flag (aqgl across, aqgk down). The shift then comes from the
 		// overflow on the far side, which becomes the near side after the reflection.
-		if (ChartContext.aqgk())
+		if (ChartContext.aqgl())
 		{
 			x1 = -x1 + Width;
 			x2 = -x2 + Width;
@@ -202,7 +202,7 @@ internal class FramedShape : ShapeBase
 		}
 		// Only the shift is mirrored here, because the text rectangle does not depend on where the
 		// pointer points are.
-		if (ChartContext.aqgk())
+		if (ChartContext.aqgl())
 		{
 			shiftX = overflowX;
 		}
