@@ -104,7 +104,7 @@ internal class OrientedPathShape : ShapeBase
         }
         // The X mirror reflects each leader point about the box width, so the right-side overflow,
         // not the left-side deficit, becomes the shift that keeps the mirrored line in view.
-        if (this.Layout2.aqin())
+        if (this.Layout2.aqio())
         {
             x1 = -x1 + width;
             x2 = -x2 + width;
@@ -112,8 +112,7 @@ internal class OrientedPathShape : ShapeBase
             x4 = -x4 + width;
             shiftX = overflowX;
         }
-        // This tests the same flag as the X mirror, so whenever one axis is mirrored the other is
-        // too.
+        // The Y mirror tests the vertical flag, so each axis is mirrored only by its own flip.
         if (this.Layout2.aqin())
         {
             y1 = -y1 + height;
@@ -196,7 +195,7 @@ internal class OrientedPathShape : ShapeBase
         {
             shiftY = -minY;
         }
-        if (this.Layout2.aqin())
+        if (this.Layout2.aqio())
         {
             x1 = -x1 + width;
             x2 = -x2 + width;
