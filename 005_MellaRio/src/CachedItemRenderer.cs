@@ -46,12 +46,14 @@ internal partial class CachedItemRenderer : spr1460
         try
         {
             ArrayList arrayList = new ArrayList();
+            ArrayList items = new ArrayList();
             System.Collections.IEnumerator enumerator = ajly.mqc().GetEnumerator();
             try
             {
                 while (enumerator.MoveNext())
                 {
                     spr392 obj = (spr392)enumerator.Current;
+                    items.Add(obj);
                     if (obj.ihi() != null)
                     {
                         object value = spr1460.__n5feceb66ffc86f38d952786c(ajma, obj, ajmb, ajlz);
@@ -70,15 +72,15 @@ internal partial class CachedItemRenderer : spr1460
                     disposable.Dispose();
                 }
             }
-            // Items are enumerated in order while the index counts down, so with 3 items the first
-            // item is compared against the value stored at index 2.
+            // The index counts down and each step takes the item stored at that index, so every
+            // item meets its own value.
             int num = ajly.mqc().Count - 1;
             enumerator = ajly.mqc().GetEnumerator();
             try
             {
                 while (enumerator.MoveNext())
                 {
-                    spr392 label = (spr392)enumerator.Current;
+                    spr392 label = (spr392)items[num];
                     if (arrayList[num] == null)
                     {
                         num--;
