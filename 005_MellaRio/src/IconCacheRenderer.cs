@@ -37,11 +37,13 @@ internal class IconCacheRenderer : RenderBase {
 
 	private int FindIconIndex() {
 		System.Collections.ArrayList thresholds = new System.Collections.ArrayList();
+		System.Collections.ArrayList records = new System.Collections.ArrayList();
 		try {
 			System.Collections.IEnumerator items = sheet.muz().GetEnumerator();
 			try {
 				while (items.MoveNext()) {
 					ItemRecord item = (ItemRecord)items.Current;
+					records.Add(item);
 					if (item.ilz() != null) {
 						object threshold = RenderBase.__n5feceb66ffc86f38d952786c(evaluator, item, palette, styles);
 						thresholds.Add(threshold);
@@ -57,7 +59,7 @@ internal class IconCacheRenderer : RenderBase {
 			System.Collections.IEnumerator entries = sheet.muz().GetEnumerator();
 			try {
 				while (entries.MoveNext()) {
-					ItemRecord entry = (ItemRecord)entries.Current;
+					ItemRecord entry = (ItemRecord)records[index];
 					double limit = (double)thresholds[index];
 					if (evaluator.scv() == ContextMode.Error || evaluator.scv() == ContextMode.Blank) {
 						return -1;
