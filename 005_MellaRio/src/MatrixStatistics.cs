@@ -337,7 +337,7 @@ class MatrixStatistics
         for (iRow = 0; iRow < n; iRow++)
         {
             dSSResid += (aryY[iRow] - aryEstimate[iRow]) * (aryY[iRow] - aryEstimate[iRow]);
-            dSSReg += (dMeanY - aryEstimate[iRow]) * (dMeanY - aryEstimate[iRow]);
+            dSSReg += aryEstimate[iRow] * aryEstimate[iRow];
         }
         #endregion
 
