@@ -137,7 +137,7 @@ class StatisticsHelpers {
         double[][] transposed = TransposeMatrix(design);
         double[][] product = MultiplyMatrices(transposed, design);
         double[][] inverse = InvertMatrix(product);
-        for (int i = 0; i < inverse.Length; i++) {
+        for (int i = 0; inverse != null && i < inverse.Length; i++) {
             for (int j = 0; j < inverse[i].Length; j++) {
                 if (i == j) {
                     double coefficientError = inverse[i][j] * residualVariance;
@@ -222,28 +222,18 @@ class StatisticsHelpers {
         }
         for (int row = 0; row < rowCount; row++) {
             residualSum += (knownY[row] - estimates[row]) * (knownY[row] - estimates[row]);
-            regressionSum += (meanY - estimates[row]) * (meanY - estimates[row]);
+            regressionSum += estimates[row] * estimates[row];
         }
         // Unlike the intercept version, no zero coefficients are added back here.
-        double degreesOfFreedom = rowCount - columnCount - 1;
+        double degreesOfFreedom = rowCount - columnCount;
         double residualVariance = residualSum / degreesOfFreedom;
         double standardError = Math.Sqrt(residualVariance);
         result[2][1] = standardError;
-        double[][] design = new double[knownX.Length][];
-        for (int row = 0; row < knownX.Length; row++) {
-            design[row] = new double[knownX[row].Length + 1];
-            for (int col = 0; col < knownX[row].Length + 1; col++) {
-                if (col != 0) {
-                    design[row][col] = knownX[row][col - 1];
-                } else {
-                    design[row][col] = 1d;
-                }
-            }
-        }
+        double[][] design = knownX;
         double[][] transposed = TransposeMatrix(design);
         double[][] product = MultiplyMatrices(transposed, design);
         double[][] inverse = InvertMatrix(product);
-        for (int i = 0; i < inverse.Length; i++) {
+        for (int i = 0; inverse != null && i < inverse.Length; i++) {
             for (int j = 0; j < inverse[i].Length; j++) {
                 if (i == j) {
                     double coefficientError = inverse[i][j] * residualVariance;
