@@ -171,7 +171,7 @@ internal class RegressionToolkit
         double[][] transposed = TransposeMatrix(design);
         double[][] product = MultiplyMatrices(transposed, design);
         double[][] inverse = InvertMatrix(product);
-        for (int row = 0; row < inverse.Length; row++)
+        for (int row = 0; inverse != null && row < inverse.Length; row++)
         {
             for (int column = 0; column < inverse[row].Length; column++)
             {
@@ -288,37 +288,22 @@ internal class RegressionToolkit
         for (int row = 0; row < rowCount; row++)
         {
             residualSum += (knownY[row] - estimates[row]) * (knownY[row] - estimates[row]);
-            regressionSum += (meanY - estimates[row]) * (meanY - estimates[row]);
+            regressionSum += estimates[row] * estimates[row];
         }
 
         // The degrees of freedom here get no adjustment for zero coefficients. With 10 rows and 3
-        // columns this gives 6.
-        double degreesOfFreedom = rowCount - columnCount - 1;
+        // columns this gives 7.
+        double degreesOfFreedom = rowCount - columnCount;
         double residualVariance = residualSum / degreesOfFreedom;
         double standardError = Math.Sqrt(residualVariance);
         result[2][1] = standardError;
 
-        double[][] design = new double[knownX.Length][];
-        for (int row = 0; row < knownX.Length; row++)
-        {
-            design[row] = new double[knownX[row].Length + 1];
-            for (int column = 0; column < knownX[row].Length + 1; column++)
-            {
-                if (column != 0)
-                {
-                    design[row][column] = knownX[row][column - 1];
-                }
-                else
-                {
-                    design[row][column] = 1d;
-                }
-            }
-        }
+        double[][] design = knownX;
 
         double[][] transposed = TransposeMatrix(design);
         double[][] product = MultiplyMatrices(transposed, design);
         double[][] inverse = InvertMatrix(product);
-        for (int row = 0; row < inverse.Length; row++)
+        for (int row = 0; inverse != null && row < inverse.Length; row++)
         {
             for (int column = 0; column < inverse[row].Length; column++)
             {
