@@ -256,6 +256,17 @@ namespace Enterprise.Tests.Part5
 			Assert.Equal(1d, (double)MatrixMath.ComputePearsonCorrelation(x, new System.Collections.ArrayList { 2d, 4d, 6d }), 12);
 		}
 
+		[Fact]
+		public void A_fit_beside_a_constant_column_reports_and_a_fit_through_the_origin_counts_n_minus_k_degrees_of_freedom()
+		{
+			double[][] withConstant = { new[] { 1d, 5d }, new[] { 2d, 5d }, new[] { 3d, 5d }, new[] { 4d, 5d } };
+			object[][] report = MatrixMath.ComputeClusterReport(new[] { 3d, 5d, 8d, 9d }, withConstant);
+			Assert.Equal(2.1d, (double)report[0][1], 12);
+			double[][] single = { new[] { 1d }, new[] { 2d }, new[] { 3d } };
+			object[][] origin = MatrixMath.ComputeLinearFitReport(new[] { 1d, 2d, 4d }, single);
+			Assert.Equal(2d, (double)origin[3][1]);
+		}
+
 		// The first commit's text-to-tree formula parser (FormulaParser2.Parse) over the parse-tree node
 		// FormulaNode: operands, operators and function calls are read into one level's NodeList, then built
 		// into a tree by operator priority.
