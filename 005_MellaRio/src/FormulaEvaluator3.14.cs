@@ -370,11 +370,11 @@ internal partial class FormulaEvaluator3
 		double rounded;
 		if (number > 0.0)
 		{
-			rounded = (int)(number * factor + 0.5) / factor;
+			rounded = Math.Truncate(number * factor + 0.5) / factor;
 		}
 		else
 		{
-			rounded = (int)(number * factor - 0.5) / factor;
+			rounded = Math.Truncate(number * factor - 0.5) / factor;
 		}
 		bool noCommas = false;
 		if (node.Children.Count == 3)
