@@ -261,9 +261,9 @@ internal partial class FormulaEvaluator4
 		double value = (double)number;
 		double rounded;
 		if (value > 0d)
-			rounded = (int)(value * factor + 0.5) / factor;
+			rounded = Math.Truncate(value * factor + 0.5) / factor;
 		else
-			rounded = (int)(value * factor - 0.5) / factor;
+			rounded = Math.Truncate(value * factor - 0.5) / factor;
 
 		bool noCommas = false;
 		if (node.Children.Count == 3)
@@ -280,7 +280,7 @@ internal partial class FormulaEvaluator4
 			StringBuilder format = new StringBuilder("");
 			if (digits > 0)
 			{
-				format.Append(CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
+				format.Append(".");
 				for (int i = 0; i < digits; i++)
 					format.Append("");
 			}
