@@ -322,7 +322,7 @@ internal partial class FormulaEvaluator
             StringBuilder format = new StringBuilder(RecordTableEnumerator.b("", 16));
             if (decimalCount > 0)
             {
-                format.Append(CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
+                format.Append(".");
                 for (int index = 0; index < decimalCount; index++)
                 {
                     format.Append(RecordTableEnumerator.b("", 16));
@@ -330,10 +330,10 @@ internal partial class FormulaEvaluator
             }
             return rounded.ToString(format.ToString());
         }
-        StringBuilder groupedFormat = new StringBuilder(RecordTableEnumerator.b("", 16) + CultureInfo.CurrentCulture.NumberFormat.NumberGroupSeparator + RecordTableEnumerator.b("", 16));
+        StringBuilder groupedFormat = new StringBuilder(RecordTableEnumerator.b("", 16) + "," + RecordTableEnumerator.b("", 16));
         if (decimalCount > 0)
         {
-            groupedFormat.Append(CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
+            groupedFormat.Append(".");
             for (int index = 0; index < decimalCount; index++)
             {
                 groupedFormat.Append(RecordTableEnumerator.b("", 16));
