@@ -385,7 +385,7 @@ internal partial class FormulaEvaluator
             StringBuilder plainFormat = new StringBuilder(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("\u048f", 15));
             if (decimals > 0)
             {
-                plainFormat.Append(System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
+                plainFormat.Append(".");
                 for (int i = 0; i < decimals; i++)
                 {
                     plainFormat.Append(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("\u048f", 15));
@@ -393,10 +393,10 @@ internal partial class FormulaEvaluator
             }
             return rounded.ToString(plainFormat.ToString());
         }
-        StringBuilder groupedFormat = new StringBuilder(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("\u048f", 15) + System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberGroupSeparator + MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("\u048f", 15));
+        StringBuilder groupedFormat = new StringBuilder(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("\u048f", 15) + "," + MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("\u048f", 15));
         if (decimals > 0)
         {
-            groupedFormat.Append(System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
+            groupedFormat.Append(".");
             for (int i = 0; i < decimals; i++)
             {
                 groupedFormat.Append(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("\u048f", 15));
