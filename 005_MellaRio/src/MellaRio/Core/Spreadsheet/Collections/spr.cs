@@ -318,7 +318,7 @@ namespace MellaRio.Core.Spreadsheet.Collections
                 StringBuilder pattern = new StringBuilder("0");
                 if (decimals > 0)
                 {
-                    pattern.Append(CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
+                    pattern.Append(".");
                     for (int i = 0; i < decimals; i++)
                     {
                         pattern.Append("0");
@@ -327,10 +327,10 @@ namespace MellaRio.Core.Spreadsheet.Collections
                 return v1.ToString(pattern.ToString());
             }
 
-            StringBuilder ss = new StringBuilder("#" + CultureInfo.CurrentCulture.NumberFormat.NumberGroupSeparator + "#");
+            StringBuilder ss = new StringBuilder("#,#");
             if (decimals > 0)
             {
-                ss.Append(CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
+                ss.Append(".");
                 for (int i = 0; i < decimals; i++)
                 {
                     ss.Append("#");
