@@ -354,11 +354,11 @@ internal partial class sprᮤ
 		double rounded;
 		if (value > 0.0)
 		{
-			rounded = (int)(value * factor + 0.5) / factor;
+			rounded = Math.Truncate(value * factor + 0.5) / factor;
 		}
 		else
 		{
-			rounded = (int)(value * factor - 0.5) / factor;
+			rounded = Math.Truncate(value * factor - 0.5) / factor;
 		}
 		bool noCommas = false;
 		if (senderExp.ᜃ().Count == 3)
@@ -380,11 +380,11 @@ internal partial class sprᮤ
 		}
 		else
 		{
-			format = new StringBuilder(RecordTableEnumerator.b("", 11) + CultureInfo.CurrentCulture.NumberFormat.NumberGroupSeparator + RecordTableEnumerator.b("", 11));
+			format = new StringBuilder(RecordTableEnumerator.b("", 11) + "," + RecordTableEnumerator.b("", 11));
 		}
 		if (digits > 0)
 		{
-			format.Append(CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
+			format.Append(".");
 			for (int i = 0; i < digits; i++)
 			{
 				format.Append(RecordTableEnumerator.b("", 11));
