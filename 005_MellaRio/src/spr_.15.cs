@@ -352,11 +352,11 @@ internal partial class sprᮧ
 		double rounded;
 		if (number > 0.0)
 		{
-			rounded = (int)(number * factor + 0.5) / factor;
+			rounded = Math.Truncate(number * factor + 0.5) / factor;
 		}
 		else
 		{
-			rounded = (int)(number * factor - 0.5) / factor;
+			rounded = Math.Truncate(number * factor - 0.5) / factor;
 		}
 		bool noGrouping = false;
 		if (node.ᜃ().Count == 3)
@@ -376,7 +376,7 @@ internal partial class sprᮧ
 			StringBuilder plainFormat = new StringBuilder(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("氺", 8));
 			if (decimals > 0)
 			{
-				plainFormat.Append(CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
+				plainFormat.Append(".");
 				for (int i = 0; i < decimals; i++)
 				{
 					plainFormat.Append(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("0", 8));
@@ -384,10 +384,10 @@ internal partial class sprᮧ
 			}
 			return rounded.ToString(plainFormat.ToString());
 		}
-		StringBuilder groupedFormat = new StringBuilder(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("氺", 8) + CultureInfo.CurrentCulture.NumberFormat.NumberGroupSeparator + MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("氺", 8));
+		StringBuilder groupedFormat = new StringBuilder(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("氺", 8) + "," + MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("氺", 8));
 		if (decimals > 0)
 		{
-			groupedFormat.Append(CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
+			groupedFormat.Append(".");
 			for (int i = 0; i < decimals; i++)
 			{
 				groupedFormat.Append(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("0", 8));
