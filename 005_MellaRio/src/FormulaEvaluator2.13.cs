@@ -429,12 +429,12 @@ tem_format = new StringBuilder(New.rar(x.l, Res.Common.aaod));
 }
 else
 {
-tem_format = new StringBuilder(New.rar(x.l, Res.Common.aaod) + System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberGroupSeparator + New.rar(x.l, Res.Common.aaod));
+tem_format = new StringBuilder(New.rar(x.l, Res.Common.aaod) + "," + New.rar(x.l, Res.Common.aaod));
 }
 
 if (decimal_count > 0)
 {
-tem_format.Append(System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
+tem_format.Append(".");
 for (int i = 0; i < decimal_count; i++)
 {
 tem_format.Append(New.rar(x.l, Res.Common.aaod));
