@@ -163,10 +163,14 @@ internal partial struct spr᪵
         auh firstSeries = (auh)seriesList[0];
         int firstSliceAngle = firstSeries.__n844e20388dd97f9e974f1348();
         int holeSize = firstSeries.__n956e6de7a9f35b6174829277();
-        // The radius is the half-width divided by (1 + the first series' angle value / 100), which
-        // leaves room around the doughnut. For example, width 200 and value 50 give 100 / 1.5,
-        // about 66.7.
-        double radius = bounds.Width / 2.0 / (1f + firstSeries.__n844e20388dd97f9e974f1348() / 100f);
+        // The radius is the half-width divided by (1 + the outer series' largest explosion / 100),
+        // so its exploded slices still fit. For example, width 200 and explosion 50 give
+        // 100 / 1.5, about 66.7.
+        double maxExplosion = 0.0;
+        sprἤ outerPoints = ((auh)seriesList[seriesList.Count - 1]).ᜏ();
+        for (int pointIndex = 0; pointIndex < outerPoints.Count; pointIndex++)
+            maxExplosion = Math.Max(maxExplosion, outerPoints.ᜁ(pointIndex).__n8e460346e8391531988bbcb9());
+        double radius = bounds.Width / 2.0 / (1f + maxExplosion / 100f);
         double holeRadius = radius * holeSize / 100.0;
         double ringWidth = (radius - holeRadius) / seriesList.Count;
         double centerX = bounds.X + bounds.Width / 2.0;
