@@ -99,7 +99,9 @@ internal class MetafileRenderer
 		System.IntPtr hdc = graphics.GetHdc();
 		Metafile metafile = new Metafile(memoryStream, hdc, rectangle, MetafileFrameUnit.Pixel);
 		Graphics graphics2 = Graphics.FromImage(metafile);
-		graphics2.FillRectangle(new SolidBrush(Color.Red), new Rectangle(0, 0, 1, 1));
+		SolidBrush brush = new SolidBrush(Color.Red);
+		graphics2.FillRectangle(brush, new Rectangle(0, 0, 1, 1));
+		brush.Dispose();
 		graphics2.PageUnit = GraphicsUnit.Point;
 		graphics2.Save();
 		graphics2.Dispose();
