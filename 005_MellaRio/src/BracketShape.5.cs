@@ -80,7 +80,7 @@ internal class BracketShape : ShapeBase
         path.AddRectangle(frame);
         path.AddLine(left + x1 + shiftX, top + y1 + shiftY, left + x2 + shiftX, top + y2 + shiftY);
         path.StartFigure();
-        path.AddLine(left + x1 + shiftX, top + top + shiftY, left + x1 + shiftX, top + height + shiftY);
+        path.AddLine(left + x1 + shiftX, top + shiftY, left + x1 + shiftX, top + height + shiftY);
         return path;
     }
 
