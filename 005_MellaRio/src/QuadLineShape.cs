@@ -142,7 +142,7 @@ internal class QuadLineShape : ShapeBase
 		graphicsPath.StartFigure();
 		graphicsPath.AddLine(left + x3 + offsetX, top + y3 + offsetY, left + x4 + offsetX, top + y4 + offsetY);
 		graphicsPath.StartFigure();
-		graphicsPath.AddLine(left + x1 + offsetX, top + top + offsetY, left + x1 + offsetX, top + height + offsetY);
+		graphicsPath.AddLine(left + x1 + offsetX, top + offsetY, left + x1 + offsetX, top + height + offsetY);
 		return graphicsPath;
 	}
 
