@@ -123,7 +123,7 @@ internal class SlantedLineShape : ShapeBase
 		// box-and-leader figure.
 		graphicsPath.CloseFigure();
 		graphicsPath.StartFigure();
-		graphicsPath.AddLine(left + startX + offsetX, top + top + offsetY, left + startX + offsetX, top + height + offsetY);
+		graphicsPath.AddLine(left + startX + offsetX, top + offsetY, left + startX + offsetX, top + height + offsetY);
 		return graphicsPath;
 	}
 
