@@ -75,7 +75,7 @@ internal class StringReference : ChartElement
 			{
 				this.xmlBuilder.Append("<c:f>");
 			}
-			this.xmlBuilder.Append(this.Formula);
+			this.xmlBuilder.Append(this.Formula.Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;"));
 			this.xmlBuilder.Append("</c:f>");
 		}
 		this.AppendChildXml(this.Cache, "c:strCache");
