@@ -31,7 +31,7 @@ internal class ArrowGeometry : ShapeBase
             shaftThickness = height > width
                 ? size * (Convert.ToSingle(Layout2.Segments.Values2[0]) / (100000f * width / height))
                 : size * (Convert.ToSingle(Layout2.Segments.Values2[0]) / 100000f);
-            headLength = size * Convert.ToSingle(Layout2.Segments.Values2[1]) / 100000f;
+            headLength = Layout2.Segments.Values2.Count > 1 ? size * Convert.ToSingle(Layout2.Segments.Values2[1]) / 100000f : size * 0.5f;
         }
 
         GraphicsPath path = new GraphicsPath();
