@@ -347,7 +347,11 @@ internal class CalloutShape : ShapeBase
         // Each band moves the text rectangle by the same tail overshoot that the outline applies
         // to the body. Exact boundary angles match no branch and leave bounds as an empty
         // rectangle.
-        if (rot > 0 && rot < 90f - raiseAngle)
+        if (tipX <= this.ChartContext.aqfi() && tipY <= this.ChartContext.aqfk())
+        {
+            bounds = this.ChartContext.aqfp();
+        }
+        else if (rot > 0 && rot < 90f - raiseAngle)
         {
             bounds = this.ChartContext.aqfp();
         }
