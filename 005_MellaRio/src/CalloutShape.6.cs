@@ -445,7 +445,11 @@ internal class CalloutShape : ShapeBase
 
         //根据尖角方向移动主体区域
         RectangleF frame = default(RectangleF);
-        if (tipAngle > 0f && tipAngle < 90f - bodyAngle)
+        if (tipX <= ShapeConfig.GetWidth() && tipY <= ShapeConfig.GetHeight())
+        {
+            frame = ShapeConfig.GetFrame();
+        }
+        else if (tipAngle > 0f && tipAngle < 90f - bodyAngle)
         {
             frame = ShapeConfig.GetFrame();
         }
