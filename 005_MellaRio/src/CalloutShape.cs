@@ -398,7 +398,11 @@ internal class CalloutShape : ShapeBase
 		// the text is laid out in a zero rectangle.
 		RectangleF frame = default(RectangleF);
 		RectangleF textBounds = default(RectangleF);
-		if (tipAngle > 0f && tipAngle < 90f - diagonalAngle)
+		if (tipX <= class1065_0.Width() && tipY <= class1065_0.Height())
+		{
+			frame = class1065_0.Frame();
+		}
+		else if (tipAngle > 0f && tipAngle < 90f - diagonalAngle)
 		{
 			frame = class1065_0.Frame();
 		}
