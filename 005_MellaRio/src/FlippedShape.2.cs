@@ -348,8 +348,6 @@ internal class FlippedShape : ShapePainter2
 		float pointerY = 0f;
 		float adjustX = 0f;
 		float adjustY = 0f;
-		// Unlike CreatePath, there is no early case for a tip inside the body. The angle branches
-		// decide the layout on their own.
 		if (hex.armr != null && hex.armr.mmn.Count > 1)
 		{
 			adjustX = Convert.ToSingle(hex.armr.mmn[0]);
@@ -385,7 +383,11 @@ internal class FlippedShape : ShapePainter2
 		// If the angle lands on a range boundary, no branch assigns a value, and the text is laid
 		// out in an empty rectangle at the origin.
 		RectangleF value = default(RectangleF);
-		if (pointerAngle > 0f && pointerAngle < 90f - diagonalAngle)
+		if (pointerX <= hex.arnf() && pointerY <= hex.arng())
+		{
+			value = hex.arnm();
+		}
+		else if (pointerAngle > 0f && pointerAngle < 90f - diagonalAngle)
 		{
 			value = hex.arnm();
 		}
