@@ -264,8 +264,6 @@ internal class RotatedShapeOutline : ShapeBase
 		float tipY = 0f;
 		float adjustX = 0f;
 		float adjustY = 0f;
-		// Unlike CreatePath there is no early return when the tip is inside, so the text bounds
-		// still come from the angle ranges.
 		if (DrawingState.Adjustments == null || DrawingState.Adjustments.Values.Count <= 1)
 		{
 			adjustX = -20473f;
@@ -302,7 +300,11 @@ internal class RotatedShapeOutline : ShapeBase
 		// the text size and move its origin by the same overflow the outline uses. A boundary
 		// angle leaves an empty rectangle.
 		RectangleF textBounds = default(RectangleF);
-		if (angle > 0f && angle < 90f - diagonal)
+		if (tipX <= DrawingState.GetWidth() && tipY <= DrawingState.GetHeight())
+		{
+			textBounds = DrawingState.GetTextBounds();
+		}
+		else if (angle > 0f && angle < 90f - diagonal)
 		{
 			textBounds = DrawingState.GetTextBounds();
 		}
