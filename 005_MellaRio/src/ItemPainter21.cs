@@ -269,7 +269,10 @@ internal class ItemPainter21 : ShapeElement {
         System.Drawing.RectangleF textBounds = new System.Drawing.RectangleF();
         // Each sector moves the text box by the same shiftX and shiftY that CreateOutline moves
         // the body by, so the text stays inside the shifted body.
-        if (tipAngle > 0 && tipAngle < 90 - diagonalAngle) {
+        if (tipX <= element.armk() && tipY <= element.arml()) {
+            textBounds = element.armr();
+        }
+        else if (tipAngle > 0 && tipAngle < 90 - diagonalAngle) {
             textBounds = element.armr();
         }
         else if (tipAngle > 90 - diagonalAngle && tipAngle < 90) {
