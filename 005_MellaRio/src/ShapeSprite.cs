@@ -303,7 +303,11 @@ class ShapeSprite : ShapeBase2
             tipAngle = (Single)(360 - Math.Atan(tipY / tipX) * 180f / Math.PI);
         }
 
-        if (tipAngle > 0 && tipAngle < 90 - diagonalAngle)
+        if (tipX <= transform.GetWidth() && tipY <= transform.GetHeight())
+        {
+            textBounds = transform.GetTextBounds();
+        }
+        else if (tipAngle > 0 && tipAngle < 90 - diagonalAngle)
         {
             // In these ranges the box itself does not move, so the plain text bounds are used.
             textBounds = transform.GetTextBounds();
