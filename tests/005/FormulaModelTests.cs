@@ -340,5 +340,22 @@ namespace Enterprise.Tests.Part5
 			Assert.False(plain.EqualsWithComparer(new DocumentRange(new CellAddress(0, 2, 2), 1, 1, 4, 4), context));
 			Assert.False(plain.Equals(new DocumentRange(new CellAddress(0, 2, 2), 1, 1, 4, 3)));
 		}
+
+		// Solving ln x = 1 from 10: the first Newton step lands on a negative x, where the function is NaN.
+		private class LogSolver : NewtonRaphsonSolver
+		{
+			public override double Evaluate(double x) { return System.Math.Log(x) - 1; }
+
+			public override double Derivative(double x) { return 1 / x; }
+		}
+
+		[Fact]
+		public void A_newton_step_that_turns_nan_is_not_reported_as_converged()
+		{
+			int status;
+			double root = new LogSolver().Solve(10, 1E-05, 60, out status);
+			Assert.True(double.IsNaN(root));
+			Assert.NotEqual(0, status);
+		}
 	}
 }
