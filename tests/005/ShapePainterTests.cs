@@ -228,6 +228,24 @@ namespace Enterprise.Tests.Part5
 			}
 		}
 
+		// A notched arrow (NotchedOutlineBuilder) whose adjustments hold only the shaft height takes half
+		// the shorter side for the missing head length instead of failing on it.
+		[Fact]
+		public void A_notched_arrow_with_one_adjustment_builds_its_outline()
+		{
+			using (Bitmap bitmap = new Bitmap(100, 100))
+			using (Graphics g = Graphics.FromImage(bitmap))
+			{
+				ShapeStyle5 shape = new ShapeStyle5();
+				shape.SetBounds(new RectangleF(0, 0, 100, 100));
+				shape.Adjustments = new ShapeAdjustments5();
+				shape.Adjustments.Values.Add(50000);
+				shape.Direction = 1;
+				var path = new NotchedOutlineBuilder(new Part5::RenderContext(g), 0, 0, shape).__n5feceb66ffc86f38d952786c(new RectangleF(0, 0, 100, 100));
+				Assert.True(path.IsVisible(50, 50));
+			}
+		}
+
 		// A badge (BadgeShape, a circle with a cross) placed away from the page origin draws its cross
 		// through the centre of its own box: at left and top 100, size 80, the lines run at 140.
 		[Fact]
