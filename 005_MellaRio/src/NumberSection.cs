@@ -445,10 +445,10 @@ internal abstract class NumberSection : NumberFormatBase
 					}
 				}
 			}
-			// Holds one more offset than there are parts, for the end sentinel.
-			int_7 = new int[class920_0.Length + 1];
-			int_8 = new int[int_7.Length];
 		}
+		// Holds one more offset than there are parts, for the end sentinel.
+		int_7 = new int[(class920_0 == null ? 0 : class920_0.Length) + 1];
+		int_8 = new int[int_7.Length];
 		class937_0 = new ScientificFormatter(class938_0, stringBuilder.ToString());
 	}
 
