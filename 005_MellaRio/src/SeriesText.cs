@@ -61,8 +61,7 @@ internal class SeriesText : ChartElement
 			else
 				this.StringBuilder.Append("<c:v>");
 
-			// Value is appended as is, without escaping.
-			this.StringBuilder.Append(Value);
+			this.StringBuilder.Append(Value.Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;"));
 			this.StringBuilder.Append("</c:v>");
 		}
 
