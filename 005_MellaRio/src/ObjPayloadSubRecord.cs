@@ -31,16 +31,14 @@ internal class ObjPayloadSubRecord : ObjSubRecord, ICloneable
 	}
 
 	/// <summary>
-	/// Layout is a 2-byte sub-record id, a 2-byte size fixed at 22, then the payload bytes.
+	/// Layout is a 2-byte sub-record id, a 2-byte size of the payload, then the payload bytes.
 	/// </summary>
 	public override void WriteContent(DataProvider provider, int iOffset)
 	{
 		provider.WriteInt16(iOffset, (Int16)GetId());
 		iOffset += 2;
-		provider.WriteInt16(iOffset, (Int16)22);
+		provider.WriteInt16(iOffset, (Int16)m_bytes.Length);
 		iOffset += 2;
-		// The payload is written whole, so the declared size and the record size of 26 (4 header
-		// plus 22) hold only when it is 22 bytes long.
 		provider.WriteBytes(iOffset, m_bytes, 0, m_bytes.Length);
 	}
 
@@ -53,7 +51,7 @@ internal class ObjPayloadSubRecord : ObjSubRecord, ICloneable
 
 	public override int GetRecordSize(ExcelVersion version)
 	{
-		return 26;
+		return 4 + m_bytes.Length;
 	}
 
 }
