@@ -343,5 +343,26 @@ namespace Enterprise.Tests.Part5
 				}
 			}
 		}
+
+		// A line (OutlinePathShape) no wider than its weight with an open arrowhead goes on to the
+		// diagonal case and builds its line there instead of failing on points that were never made.
+		[Fact]
+		public void A_thin_line_with_an_open_arrowhead_builds_its_outline()
+		{
+			using (Bitmap bitmap = new Bitmap(10, 10))
+			using (Graphics g = Graphics.FromImage(bitmap))
+			{
+				ShapeStyle5 shape = new ShapeStyle5();
+				shape.SetBounds(new RectangleF(0, 0, 2, 100));
+				shape.Direction = 1;
+				shape.GetLine().Active = true;
+				shape.GetLine().SetWeight(2f);
+				shape.GetLine().SetEndArrow(ProtectionFlag.Open);
+				using (System.Drawing.Drawing2D.GraphicsPath path = new OutlinePathShape(new Part5::RenderContext(g), 0, 0, shape).CreateOutlinePath(new RectangleF(0, 0, 2, 100)))
+				{
+					Assert.Equal(2, path.PointCount);
+				}
+			}
+		}
 	}
 }
