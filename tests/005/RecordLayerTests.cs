@@ -83,5 +83,17 @@ namespace Enterprise.Tests.Part5
 			Assert.Single(reloaded.Blocks());
 			Assert.Equal("A", reloaded.Blocks()[0].Name());
 		}
+
+		// An Obj sub record kept as raw bytes (ObjSubRecordBytes) is written with the length of the
+		// bytes it holds: 4 data bytes give a length field of 4 and a record of 8.
+		[Fact]
+		public void A_raw_obj_sub_record_is_sized_by_its_bytes()
+		{
+			ObjSubRecordBytes record = new ObjSubRecordBytes(MellaRio.Core.Parser.Biff_Records.ObjRecords.TObjSubRecordType.ftNts, 4, new byte[] { 1, 2, 3, 4 });
+			DataProvider provider = new DataProvider(new byte[30]);
+			record.WriteRecord(provider, 0);
+			Assert.Equal(4, provider.ReadInt16(2));
+			Assert.Equal(8, record.GetRecordSize(ExcelVersion.Version97to2003));
+		}
 	}
 }
