@@ -398,8 +398,11 @@ internal class CellPage
 		}
 		else
 		{
-			// On a miss the counter takes the index being written, not the count plus one.
-			EntryCount = index;
+			// On a miss past the last column the counter takes the index being written.
+			if (index > EntryCount)
+			{
+				EntryCount = index;
+			}
 		}
 		CellValueType kind = CellValueType.ᜀ;
 		value = NormalizeValue(value, out kind);
