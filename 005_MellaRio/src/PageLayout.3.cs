@@ -135,7 +135,10 @@ internal partial class PageLayout
                     AddChildPlacements(placement, (CellRange13)shape, 0.0, 0.0, placement.kuc(), placement.kue());
                     placements.Add(placement);
                 }
-                placements.Add(placement);
+                else
+                {
+                    placements.Add(placement);
+                }
             }
         }
         sheetShapes[worksheet] = placements;
@@ -651,6 +654,10 @@ internal partial class PageLayout
             {
                 continue;
             }
+            if (style == null)
+            {
+                style = defaultStyle;
+            }
             if (cell.ValueKind() == CellKind5.String && !style.apcq() && !style.apbz() && (style.apcp() == TextAlignment3.Left || style.apcp() == TextAlignment3.General))
             {
                 int textWidth = 0;
@@ -997,13 +1004,17 @@ internal partial class PageLayout
             PaginateArea(default(CellRange4), false);
             return;
         }
+        double baseWidth = printableWidth;
+        double baseHeight = printableHeight;
         for (int i = 0; i < printAreas.Count; i++)
         {
+            printableWidth = baseWidth;
+            printableHeight = baseHeight;
             CellRange4 area = (CellRange4)printAreas[i];
             if ((area.aedv == 0 && area.aedw == 65535) || (area.aedv == -1 && area.aedw == -1) || (area.aedv == 0 && area.aedw == 1048575))
             {
                 area.aedw = endRow;
-                area.aedx = startRow;
+                area.aedv = startRow;
                 startColumn = ((area.aedx != -1) ? area.aedx : startColumn);
                 endColumn = ((area.aedy != -1) ? area.aedy : endColumn);
             }
