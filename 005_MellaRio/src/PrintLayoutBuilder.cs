@@ -123,8 +123,7 @@ internal class PrintLayoutBuilder
                     AddChildBoxes(box, (RecordContainer2)(object)shape, 0d, 0d, box.ktn(), box.ktp());
                     boxes.Add(box);
                 }
-
-                if (!shape.ftn())
+                else if (!shape.ftn())
                 {
                     boxes.Add(box);
                 }
@@ -716,6 +715,11 @@ internal class PrintLayoutBuilder
                 continue;
             }
 
+            if (style == null)
+            {
+                style = defaultStyle;
+            }
+
             if (cell.ValueKind() == StepKind.String && !style.apca() && !style.apbj() && (style.apbz() == FillKind2.General || style.apbz() == FillKind2.Left))
             {
                 int textWidth = 0;
@@ -1122,13 +1126,17 @@ internal class PrintLayoutBuilder
             return;
         }
 
+        double baseWidth = printableWidth;
+        double baseHeight = printableHeight;
         for (int areaIndex = 0; areaIndex < printAreas.Count; areaIndex++)
         {
+            printableWidth = baseWidth;
+            printableHeight = baseHeight;
             CellRange4 area = (CellRange4)printAreas[areaIndex];
             if ((area.FirstColumn == 0 && area.aedg == 65535) || (area.FirstColumn == -1 && area.aedg == -1) || (area.FirstColumn == 0 && area.aedg == 1048575))
             {
                 area.aedg = PrintEndRow;
-                area.FirstRow = PrintStartRow;
+                area.FirstColumn = PrintStartRow;
                 PrintStartColumn = area.FirstRow == -1 ? PrintStartColumn : area.FirstRow;
                 PrintEndColumn = area.aedi == -1 ? PrintEndColumn : area.aedi;
             }
