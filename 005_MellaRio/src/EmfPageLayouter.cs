@@ -78,8 +78,7 @@ internal class EmfPageLayouter {
                 if (layout.GetKind() == 0) {
                     CollectChildShapes(layout, (CellContainer)(object)record, 0d, 0d, layout.Offset, layout.Margin);
                     shapes.Add(layout);
-                }
-                if (!record.fsb()) {
+                } else if (!record.fsb()) {
                     shapes.Add(layout);
                 }
             }
@@ -495,6 +494,9 @@ internal class EmfPageLayouter {
             if (!HasVisibleContent(cell, defaultFormat)) {
                 continue;
             }
+            if (format == null) {
+                format = defaultFormat;
+            }
             if (cell.CurrentValueCategory() == ValueKind5.String && !format.anwo() && !format.anwu() && (format.anwn() == ValueKind3.General || format.anwn() == ValueKind3.Left)) {
                 int textWidth = 0;
                 ArrayList formulaRanges = cell.GetFormulaRanges();
@@ -769,7 +771,11 @@ internal class EmfPageLayouter {
             PaginateRange(default(CellRange4), false);
             return;
         }
+        double baseWidth = printableWidth;
+        double baseHeight = printableHeight;
         for (int i = 0; i < printRanges.Count; i++) {
+            printableWidth = baseWidth;
+            printableHeight = baseHeight;
             CellRange4 range = (CellRange4)printRanges[i];
             if ((range.adcy == 0 && range.LastRow == 65535) || (range.adcy == -1 && range.LastRow == -1) || (range.adcy == 0 && range.LastRow == 1048575)) {
                 range.LastRow = lastColumn;
