@@ -264,9 +264,9 @@ partial class PacketSerializer
     {
         int value = 0;
 
-        // A first byte of 128 or less is a whole value; otherwise the low 7 bits plus the next
+        // A first byte below 128 is a whole value; otherwise the low 7 bits plus the next
         // byte times 128, e.g. 0x85 0x02 gives 5 + 256 = 261.
-        if (data[offset] <= 128)
+        if (data[offset] < 128)
         {
             value = data[offset++];
         }
@@ -283,7 +283,7 @@ partial class PacketSerializer
         int value = 0;
 
         value = reader.ReadByte();
-        if (value > 128)
+        if (value >= 128)
         {
             value &= 0x7f;
             value += reader.ReadByte() << 7;
