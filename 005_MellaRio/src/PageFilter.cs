@@ -67,6 +67,8 @@ internal class PageFilter {
         // numerically. A DateTime becomes a serial date in the workbook's date system, so it
         // compares with the numeric value of date cells. Other types are matched only as text.
         TypeCode typecode = Type.GetTypeCode( value.GetType() );
+        isNumber = false;
+        isDate = false;
 
         switch( typecode ) {
             case TypeCode.Int32:
