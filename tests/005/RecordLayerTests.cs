@@ -66,6 +66,18 @@ namespace Enterprise.Tests.Part5
 		}
 
 		[Fact]
+		public void A_pivot_item_kind_and_tag_set_again_read_back_the_new_values()
+		{
+			Part5::PackedFlags flags = new Part5::PackedFlags();
+			flags.set_Kind(5);
+			flags.set_Kind(2);
+			flags.set_Tag(7);
+			flags.set_Tag(8);
+			Assert.Equal((byte)2, flags.get_Kind());
+			Assert.Equal((byte)8, flags.get_Tag());
+		}
+
+		[Fact]
 		public void A_block_list_with_a_larger_header_is_read_back_after_saving()
 		{
 			MemoryStream source = new MemoryStream();
