@@ -68,6 +68,24 @@ namespace Enterprise.Tests.Part5
 			}
 		}
 
+		// A rounded frame whose bounds lie away from the painter's origin fills the same place its
+		// outline is drawn: from the origin, the bounds' width and height across.
+		[Fact]
+		public void A_rounded_frame_is_filled_at_its_origin_not_at_its_bounds_position()
+		{
+			using (Bitmap bitmap = new Bitmap(100, 100))
+			using (Graphics g = Graphics.FromImage(bitmap))
+			{
+				g.Clear(Color.White);
+				ShapeStyle5 shape = new ShapeStyle5();
+				shape.SetBounds(new RectangleF(40, 0, 60, 100));
+				shape.GetFill().SetColor(Color.Red);
+				new OutlinedShapePainter(new Part5::RenderContext(g), 0, 0, shape).Render();
+				Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(20, 50).ToArgb());
+				Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(85, 50).ToArgb());
+			}
+		}
+
 		// An arc (ArcGauge) whose adjustments hold only one value is drawn as the default quarter wedge,
 		// from the top to the right edge, instead of failing on the missing end angle.
 		[Fact]
