@@ -53,7 +53,7 @@ internal partial struct AxisPainter
 				RectangleF rect = new RectangleF(left, y, blockSize.Width, blockSize.Height);
 				DrawEllipsizedText(context, Rectangle.Round(rect), text, rotation, style.GetFont(), style.GetColor(), TextAlignment.Center, lineAlignment);
 				axis.GetLineDrawer().DrawLine(position, axisLine, position, level);
-				if (axis.GetEdge() != EdgeKind.Flat)
+				if (axis.GetEdge() != EdgeKind.Flat && item.GetChildren() != null)
 				{
 					float childLevel;
 					if (downward)
