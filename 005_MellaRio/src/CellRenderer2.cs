@@ -219,7 +219,7 @@ internal struct CellRenderer2
                 {
                     cell.GetLinePainter().DrawLine(itemX, lineTop, itemX, levelY);
                 }
-                if (axis.GetRenderer().GetDataTableOptions().ShowVerticalLines())
+                if (axis.GetRenderer().GetDataTableOptions().ShowVerticalLines() && item.GetChildren() != null)
                 {
                     float childBottom = downward ? levelY + (spacing + itemSize.Height) : levelY - (spacing + itemSize.Height);
                     DrawChildSeparators(context, item.GetChildren(), itemX, lineTop, childBottom, downward, axis, unitWidth);
