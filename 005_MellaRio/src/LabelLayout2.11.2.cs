@@ -74,7 +74,7 @@ internal partial struct LabelLayout2
                 PenFactory.DrawLine(context, x, lineTop, x, y, range.GetLinePen());
 
                 // Separator lines for children are drawn only when the labels are not collapsed.
-                if (range.GetLabelPosition() != LabelPosition4.Collapsed)
+                if (range.GetLabelPosition() != LabelPosition4.Collapsed && item.GetChildren() != null)
                 {
                     float childBottom;
                     if (downward)
