@@ -70,7 +70,7 @@ internal partial struct LabelLayout2
 
                     axis.arvf().__n5feceb66ffc86f38d952786c(x, lineTop, x, rowY);
 
-                    if (axis.__n3fdba35f04dc8c462986c992() != BorderStyle8.None)
+                    if (axis.__n3fdba35f04dc8c462986c992() != BorderStyle8.None && item.__nef2d127de37b942baad06145() != null)
                     {
                         float rowBottom;
                         if (upward)
