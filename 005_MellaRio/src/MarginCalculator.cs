@@ -275,7 +275,7 @@ internal struct MarginCalculator
                 }
                 System.Drawing.RectangleF labelRect = new System.Drawing.RectangleF(labelX, labelY, (float)labelSize.Width, (float)labelSize.Height);
                 LabelRenderer.DrawAlignedText(context, System.Drawing.Rectangle.Round(labelRect), label, rotation, view.__n5feceb66ffc86f38d952786c(), view.__n6b86b273ff34fce19d6b804e(), Alignment4.Center, alignment);
-                if (axis.opz().__ne629fa6598d732768f7c726b().__n4b227777d4dd1fc61c6f884f())
+                if (axis.opz().__ne629fa6598d732768f7c726b().__n4b227777d4dd1fc61c6f884f() && item.__nef2d127de37b942baad06145() != null)
                 {
                     LineRenderer.xgn(context, position, lineTop, position, levelY, view.axcm());
                     float bottom;
