@@ -204,7 +204,7 @@ internal struct RecordTableRenderer
                 {
                     table.GetBorder().Draw(x, lineTop, x, y);
                 }
-                if (axis.GetChart().GetDataTableFormat().HasVerticalBorders())
+                if (axis.GetChart().GetDataTableFormat().HasVerticalBorders() && label.GetChildren() != null)
                 {
                     float lineBottom = downward ? y + (spacing + labelSize.Height) : y - (spacing + labelSize.Height);
                     DrawCategoryDividers(context, label.GetChildren(), x, lineTop, lineBottom, downward, axis, columnWidth);
