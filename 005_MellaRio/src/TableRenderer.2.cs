@@ -205,7 +205,7 @@ internal partial struct TableRenderer
 				{
 					table.awzi().afxi(x, lineTop, x, levelTop);
 				}
-				if (cellContext.aqni().__ne629fa6598d732768f7c726b().__n4b227777d4dd1fc61c6f884f())
+				if (cellContext.aqni().__ne629fa6598d732768f7c726b().__n4b227777d4dd1fc61c6f884f() && item.__nef2d127de37b942baad06145() != null)
 				{
 					float tickEnd = downward ? levelTop + (spacing + levelSize.Height) : levelTop - (spacing + levelSize.Height);
 					DrawLevelTicks(context, item.__nef2d127de37b942baad06145(), x, lineTop, tickEnd, downward, cellContext, unitWidth);
