@@ -261,7 +261,7 @@ internal partial struct TableRenderer
 				{
 					PenFactory.DrawLine(context, itemX, lineTop, itemX, levelY, options.GetBorderPen());
 				}
-				if (range.GetChart().GetTableSettings().ShowVerticalLines())
+				if (range.GetChart().GetTableSettings().ShowVerticalLines() && item.GetChildren() != null)
 				{
 					float separatorBottom;
 					if (downward)
