@@ -319,7 +319,7 @@ internal partial struct AxisPainter
 				RectangleF textRect = new RectangleF(textX, textY, (float)size.Width, (float)size.Height);
 				DrawRotatedText(context, Rectangle.Round(textRect), text, 90, style.__n5feceb66ffc86f38d952786c(), style.__n6b86b273ff34fce19d6b804e(), TextAlignment.Center, TextAlignment.Bottom);
 				axis.apyk().__n5feceb66ffc86f38d952786c(lineStart, position, lineEnd, position);
-				if (axis.__n3fdba35f04dc8c462986c992() != EdgeKind.None)
+				if (axis.__n3fdba35f04dc8c462986c992() != EdgeKind.None && item.__nef2d127de37b942baad06145() != null)
 				{
 					float listEnd;
 					if (mirrored)
