@@ -315,7 +315,7 @@ internal partial struct CellTextRenderer
                 DrawRotatedText(context, Rectangle.Round(textBounds), text, 90, style.__n19581e27de7ced00ff1ce50b(), style.__n6b86b273ff34fce19d6b804e(), Alignment4.Center, Alignment4.Top);
                 cell.aqnk().afxi(lineX, y, textX, y);
                 // Nested separators are drawn only when the edge kind is not None.
-                if (cell.__n3fdba35f04dc8c462986c992() != EdgeKind.None)
+                if (cell.__n3fdba35f04dc8c462986c992() != EdgeKind.None && item.__nef2d127de37b942baad06145() != null)
                 {
                     float nestedX = reverse ? textX + (spacing + size.Width) : textX - (spacing + size.Width);
                     DrawLabels(context, item.__nef2d127de37b942baad06145(), lineX, nestedX, y, cell, step);
