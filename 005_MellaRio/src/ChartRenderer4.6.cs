@@ -376,7 +376,7 @@ internal partial struct ChartRenderer4
 				DrawRotatedText(context, Rectangle.Round(textBounds), text, 90, style.__n5feceb66ffc86f38d952786c(), style.__n6b86b273ff34fce19d6b804e(), TextAlignment.Center, TextAlignment.Middle);
 				LineRenderer.DrawLine(context, lineStart, currentY, columnX, currentY, series.pae());
 				// Separator lines between nested items run across this column and its spacing.
-				if (series.__n3fdba35f04dc8c462986c992() != BorderStyle8.None)
+				if (series.__n3fdba35f04dc8c462986c992() != BorderStyle8.None && cell.__nef2d127de37b942baad06145() != null)
 				{
 					float labelEnd = growRight ? columnX + (spacing + textSize.Width) : columnX - (spacing + textSize.Width);
 					DrawLabels(context, cell.__nef2d127de37b942baad06145(), lineStart, labelEnd, currentY, series, rowHeight);
