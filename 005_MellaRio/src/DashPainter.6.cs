@@ -459,7 +459,7 @@ internal partial struct DashPainter
                 // Separator line before each group; the line after the last group is drawn after
                 // the loop.
                 StrokeDrawer.DrawLineSegment(context, lineStart, lineY, textX, lineY, axis.oqa());
-                if (axis.__n3fdba35f04dc8c462986c992() != Alignment3.None)
+                if (axis.__n3fdba35f04dc8c462986c992() != Alignment3.None && item.__nef2d127de37b942baad06145() != null)
                 {
                     float cellX;
                     if (mirrored)
