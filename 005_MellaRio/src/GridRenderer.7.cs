@@ -250,7 +250,7 @@ internal partial struct GridRenderer {
 				RectangleF textRect = new RectangleF(textX, textY, (float)textSize.Width, (float)textSize.Height);
 				DrawRotatedText(context, Rectangle.Round(textRect), text, 90, style.__n19581e27de7ced00ff1ce50b(), style.__n6b86b273ff34fce19d6b804e(), TextAlignment.Center, TextAlignment.Middle);
 				axis.aqnf().afxf(lineX, lineY, labelX, lineY);
-				if (axis.__n3fdba35f04dc8c462986c992() != Alignment3.None) {
+				if (axis.__n3fdba35f04dc8c462986c992() != Alignment3.None && item.__nef2d127de37b942baad06145() != null) {
 					float childX;
 					if (reversed) {
 						childX = labelX + (spacing + textSize.Width);
