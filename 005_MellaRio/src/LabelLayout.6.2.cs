@@ -361,7 +361,7 @@ internal partial struct LabelLayout
 				// Separator line at the group's leading edge; the line after the loop closes the
 				// last group.
 				LineDrawer.DrawLine(context, lineStart, position, edge, position, axis.GetLineColor());
-				if (axis.GetMinorTickMark() != EdgeKind.None)
+				if (axis.GetMinorTickMark() != EdgeKind.None && item.GetChildren() != null)
 				{
 					// Child separators extend past this level's text by one margin.
 					float barX = growRight ? edge + (margin + textSize.Width) : edge - (margin + textSize.Width);
