@@ -267,7 +267,7 @@ internal partial struct LabelLayout
 				RectangleF rect = new RectangleF(x, y, (float)size.Width, (float)size.Height);
 				DrawRotatedText(context, Rectangle.Round(rect), text, 90, labelStyle.__n5feceb66ffc86f38d952786c(), labelStyle.__n6b86b273ff34fce19d6b804e(), TextAlignment.Center, TextAlignment.Bottom);
 				canvas.aruk().__n5feceb66ffc86f38d952786c(lineStart, start, position, start);
-				if (canvas.__n3fdba35f04dc8c462986c992() != LabelPosition4.None)
+				if (canvas.__n3fdba35f04dc8c462986c992() != LabelPosition4.None && cell.__nef2d127de37b942baad06145() != null)
 				{
 					float num4 = reversed ? position + (spacing + size.Width) : position - (spacing + size.Width);
 					LayoutCells(context, cell.__nef2d127de37b942baad06145(), lineStart, num4, start, canvas, unitSize);
