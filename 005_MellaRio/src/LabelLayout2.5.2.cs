@@ -384,7 +384,7 @@ internal partial struct LabelLayout2
                 // A separator is drawn at the start of each group, from the axis edge out to this
                 // column.
                 PenFactory.DrawLine(context, lineStart, top, columnX, top, range.GetLinePen());
-                if (range.GetTickLabelPosition() != LabelPosition4.None)
+                if (range.GetTickLabelPosition() != LabelPosition4.None && item.GetChildren() != null)
                 {
                     // Child separators reach past this column's text so they cross into the next
                     // level.
