@@ -303,7 +303,7 @@ internal partial struct LabelLayout2
                 // A separator runs from the axis side to the column at the start of each group.
                 axis.GetLineRenderer().DrawLine(lineX, y, columnX, y);
 
-                if (axis.GetMajorTickMark() != BorderStyle8.None)
+                if (axis.GetMajorTickMark() != BorderStyle8.None && item.GetChildren() != null)
                 {
                     float childX = growRight ? columnX + (gap + size.Width) : columnX - (gap + size.Width);
                     // Child separators are drawn only when major tick marks are enabled.
