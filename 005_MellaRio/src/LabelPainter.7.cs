@@ -249,7 +249,7 @@ internal partial struct LabelPainter {
                 // column, so deeper levels draw longer lines.
                 canvas.GetTickRenderer().DrawLine(lineStart, rowY, columnX, rowY);
 
-                if (canvas.GetMinorTickMark() != LabelPosition.None) {
+                if (canvas.GetMinorTickMark() != LabelPosition.None && item.GetChildren() != null) {
                     float childX;
                     if (toRight) {
                         childX = columnX + (spacing + size.Width);
