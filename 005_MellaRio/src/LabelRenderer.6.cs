@@ -355,7 +355,7 @@ internal partial struct LabelRenderer
 				RectangleF textBounds = new RectangleF(left, top, size.Width, size.Height);
 				DrawAlignedText(context, Rectangle.Round(textBounds), text, 90, style.GetFont(), style.GetColor(), Alignment4.Center, Alignment4.Bottom);
 				LineRenderer.DrawLine(context, lineStart, position, levelX, position, node.GetLinePen());
-				if (node.GetMinorTickMark() != EdgeKind.None)
+				if (node.GetMinorTickMark() != EdgeKind.None && item.GetChildren() != null)
 				{
 					float chainEnd = mirrored ? levelX + (gap + size.Width) : levelX - (gap + size.Width);
 					DrawColumnChain(context, item.GetChildren(), lineStart, chainEnd, position, node, slot);
