@@ -129,9 +129,9 @@ internal class ItemPainter130 : ShapeElement
             offsetY = -minY;
         }
         // When flipped, the points are mirrored inside the box and the far-side overflow replaces
-        // the shift, because the leader now hangs off the opposite edge. Both blocks test the same
-        // flag, so x and y always mirror together.
-        if (this.element.IsFlipped())
+        // the shift, because the leader now hangs off the opposite edge. x mirrors under the
+        // horizontal flip and y under the vertical flip.
+        if (this.element.IsFlippedHorizontally())
         {
             num2 = -num2 + width;
             num4 = -num4 + width;
@@ -139,7 +139,7 @@ internal class ItemPainter130 : ShapeElement
             num8 = -num8 + width;
             offsetX = overflowX;
         }
-        if (this.element.IsFlipped())
+        if (this.element.IsFlippedVertically())
         {
             num = -num + height;
             num3 = -num3 + height;
@@ -235,11 +235,11 @@ internal class ItemPainter130 : ShapeElement
         {
             offsetY = -minY;
         }
-        if (this.element.IsFlipped())
+        if (this.element.IsFlippedHorizontally())
         {
             offsetX = overflowX;
         }
-        if (this.element.IsFlipped())
+        if (this.element.IsFlippedVertically())
         {
             offsetY = overflowY;
         }
