@@ -122,7 +122,7 @@ internal class OrientedFrameRenderer : ShapeBase
         // Mirroring reflects each coordinate inside the frame (w - x), so the far side's overflow
         // becomes the shift. With width 120, x = -20 becomes 140; overflowX is 0 there, so xAdjust
         // becomes 0.
-        if (DrawingState.IsMirrored())
+        if (DrawingState.IsFlippedHorizontally())
         {
             leftArrowLength = -leftArrowLength + hErect;
             upArrowLength = -upArrowLength + hErect;
@@ -130,8 +130,8 @@ internal class OrientedFrameRenderer : ShapeBase
             maxupArrowLength = -maxupArrowLength + hErect;
             xAdjust = overflowX;
         }
-        // Both axes are reflected under the same IsMirrored check.
-        if (DrawingState.IsMirrored())
+        // y is reflected only under the vertical flip.
+        if (DrawingState.IsFlippedVertically())
         {
             rightArrowLength = -rightArrowLength + wErect;
             downArrowLength = -downArrowLength + wErect;
@@ -234,7 +234,7 @@ internal class OrientedFrameRenderer : ShapeBase
             yAdjust = -minY;
         }
 
-        if (DrawingState.IsMirrored())
+        if (DrawingState.IsFlippedHorizontally())
         {
             leftArrowLength = -leftArrowLength + hErect;
             upArrowLength = -upArrowLength + hErect;
@@ -242,7 +242,7 @@ internal class OrientedFrameRenderer : ShapeBase
             maxupArrowLength = -maxupArrowLength + hErect;
             xAdjust = overflowX;
         }
-        if (DrawingState.IsMirrored())
+        if (DrawingState.IsFlippedVertically())
         {
             rightArrowLength = -rightArrowLength + wErect;
             downArrowLength = -downArrowLength + wErect;
