@@ -112,7 +112,7 @@ internal class FlippedShapeRenderer : ShapeBase2
 		}
 		// When flipped, points are mirrored across the frame, so the overflow on the far side
 		// replaces the near-side offset.
-		if (ShapeState.IsFlipped())
+		if (ShapeState.IsFlippedHorizontally())
 		{
 			x1 = -x1 + width;
 			x2 = -x2 + width;
@@ -120,8 +120,8 @@ internal class FlippedShapeRenderer : ShapeBase2
 			x4 = -x4 + width;
 			offsetX = overflowRight;
 		}
-		// The same flip check also mirrors y, so both axes always flip together.
-		if (ShapeState.IsFlipped())
+		// y is mirrored only under the vertical flip.
+		if (ShapeState.IsFlippedVertically())
 		{
 			y1 = -y1 + height;
 			y2 = -y2 + height;
@@ -223,11 +223,11 @@ internal class FlippedShapeRenderer : ShapeBase2
 		}
 		// Only the offsets are swapped here, because the text uses the frame and not the mirrored
 		// points.
-		if (ShapeState.IsFlipped())
+		if (ShapeState.IsFlippedHorizontally())
 		{
 			offsetX = overflowRight;
 		}
-		if (ShapeState.IsFlipped())
+		if (ShapeState.IsFlippedVertically())
 		{
 			offsetY = overflowBottom;
 		}
