@@ -134,7 +134,10 @@ internal class SheetPageLayout
                     this.CollectChildShapes(node, (Folder2)(object)shape, 0.0, 0.0, node.Width(), node.Height());
                     nodes.Add(node);
                 }
-                nodes.Add(node);
+                else
+                {
+                    nodes.Add(node);
+                }
             }
         }
         this.sheetShapes[worksheet] = nodes;
@@ -623,6 +626,10 @@ internal class SheetPageLayout
             {
                 continue;
             }
+            if (style == null)
+            {
+                style = this.defaultStyle;
+            }
             if (cell.GetKind() == CellKind6.Text && !style.WrapText() && !style.ShrinkToFit()
                 && (style.Alignment() == LineStyle3.General || style.Alignment() == LineStyle3.Left))
             {
@@ -975,8 +982,12 @@ internal class SheetPageLayout
             this.PaginateRegion(default(CellBounds), false);
             return;
         }
+        double baseWidth = this.printableWidth;
+        double baseHeight = this.printableHeight;
         for (int i = 0; i < this.printAreas.Count; i++)
         {
+            this.printableWidth = baseWidth;
+            this.printableHeight = baseHeight;
             CellBounds area = (CellBounds)this.printAreas[i];
             if ((area.Left == 0 && area.Top == 65535) || (area.Left == -1 && area.Top == -1) || (area.Left == 0 && area.Top == 1048575))
             {
