@@ -133,7 +133,10 @@ internal class SheetPrintLayout
 					AddChildShapes(item, (GroupEntry)(object)shape, 0.0, 0.0, item.jbx(), item.jbz());
 					list.Add(item);
 				}
-				list.Add(item);
+				else
+				{
+					list.Add(item);
+				}
 			}
 		}
 		shapesBySheet[target] = list;
@@ -666,6 +669,10 @@ internal class SheetPrintLayout
 			{
 				continue;
 			}
+			if (style == null)
+			{
+				style = defaultStyle;
+			}
 			if (cell.sei() == (CellKind)5 && !style.amjp() && !style.amjv() && (style.amjo() == (AlignMode)7 || style.amjo() == (AlignMode)5))
 			{
 				int textWidth = 0;
@@ -1024,13 +1031,17 @@ internal class SheetPrintLayout
 			Paginate(default(CellRange2), false);
 			return;
 		}
+		double baseWidth = printableWidth;
+		double baseHeight = printableHeight;
 		for (int areaIndex = 0; areaIndex < printAreas.Count; areaIndex++)
 		{
+			printableWidth = baseWidth;
+			printableHeight = baseHeight;
 			CellRange2 area = (CellRange2)printAreas[areaIndex];
 			if ((area.FirstColumn == 0 && area.LastColumn == 65535) || (area.FirstColumn == -1 && area.LastColumn == -1) || (area.FirstColumn == 0 && area.LastColumn == 1048575))
 			{
 				area.LastColumn = EndCol;
-				area.FirstRow = StartCol;
+				area.FirstColumn = StartCol;
 				StartRow = area.FirstRow == -1 ? StartRow : area.FirstRow;
 				EndRow = area.LastRow == -1 ? EndRow : area.LastRow;
 			}
