@@ -287,32 +287,16 @@ class StatisticsToolkit
         for (i = 0; i < n; i++)
         {
             Qe += (x[i] - estimate[i]) * (x[i] - estimate[i]);
-            Qr += (xAvg - estimate[i]) * (xAvg - estimate[i]);
+            Qr += estimate[i] * estimate[i];
         }
-        // This keeps n-k-1, even though no intercept is fitted. Zero coefficients give no
-        // adjustment here.
-        double df = n - k - 1; //freedom
+        // No intercept is fitted, so this is n-k. Zero coefficients give no adjustment here.
+        double df = n - k; //freedom
         double vVariance = Qe / df;
         double dRmse;
         dRmse = Math.Sqrt(vVariance);
         ret[2][1] = dRmse;
 
-        double[][] yy = new double[y.Length][];
-        for (i = 0; i < yy.Length; i++)
-        {
-            yy[i] = new double[y[i].Length + 1];
-            for (int m = 0; m < y[i].Length + 1; m++)
-            {
-                if (m == 0)
-                {
-                    yy[i][m] = 1;
-                }
-                else
-                {
-                    yy[i][m] = y[i][m - 1];
-                }
-            }
-        }
+        double[][] yy = y;
 
         double[][] xy_temp = TransposeMatrix(yy);
         double[][] xx_temp = MultiplyMatrices(xy_temp, yy);
