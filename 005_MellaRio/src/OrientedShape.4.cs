@@ -84,8 +84,8 @@ internal class OrientedShape : ShapeBase
 		float overflowY = (maxY > outerHeight) ? (maxY - outerHeight) : 0f;
 		float offsetY = (minY < 0f) ? -minY : 0f;
 		// After mirroring, overflow past the far edge becomes the lead-in, so the offset is
-		// replaced by the overflow. Both blocks test armx, so x and y always mirror together.
-		if (ShapeModel.armx())
+		// replaced by the overflow. Each axis is mirrored by its own flag (army across, armx down).
+		if (ShapeModel.army())
 		{
 			x1 = -x1 + outerWidth;
 			x2 = -x2 + outerWidth;
@@ -171,7 +171,7 @@ internal class OrientedShape : ShapeBase
 		float overflowX = (maxX > outerWidth) ? (maxX - outerWidth) : 0f;
 		float overflowY = (maxY > outerHeight) ? (maxY - outerHeight) : 0f;
 		float offsetY = (minY < 0f) ? -minY : 0f;
-		if (ShapeModel.armx())
+		if (ShapeModel.army())
 		{
 			x1 = -x1 + outerWidth;
 			x2 = -x2 + outerWidth;
