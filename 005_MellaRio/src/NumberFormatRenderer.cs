@@ -462,9 +462,9 @@ internal abstract class NumberFormatRenderer : NumberFormatterBase
                     }
                 }
             }
-            sectionStarts = new int[literals.Length + 1];
-            sectionSkips = new int[sectionStarts.Length];
         }
+        sectionStarts = new int[(literals == null ? 0 : literals.Length) + 1];
+        sectionSkips = new int[sectionStarts.Length];
         digitFormatter = new ScientificFormatter(Context, digitPattern.ToString());
     }
 
