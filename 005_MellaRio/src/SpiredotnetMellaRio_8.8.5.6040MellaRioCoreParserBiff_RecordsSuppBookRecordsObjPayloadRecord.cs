@@ -29,9 +29,9 @@ internal class ObjPayloadRecord : ObjSubRecord, ICloneable
 	{
 		provider.WriteInt16(iOffset, (short)GetRecordType());
 		iOffset += 2;
-		// The written length is always 22, matching the 26 returned by GetRecordSize (4 header
-		// bytes plus 22), whatever the payload holds.
-		provider.WriteInt16(iOffset, 22);
+		// The written length is the payload size, matching GetRecordSize (4 header bytes plus
+		// the payload).
+		provider.WriteInt16(iOffset, (short)m_information.Length);
 		iOffset += 2;
 		provider.WriteBytes(iOffset, m_information, 0, m_information.Length);
 	}
@@ -45,6 +45,6 @@ internal class ObjPayloadRecord : ObjSubRecord, ICloneable
 
 	public override int GetRecordSize(ExcelVersion version)
 	{
-		return 26;
+		return 4 + m_information.Length;
 	}
 }
