@@ -62,7 +62,7 @@ internal partial struct CellTextRenderer
 				DrawTrimmedText(graphics, Rectangle.Round(labelRect), text, angle, style.GetFont(), style.GetColor(), Alignment4.Center, verticalAlign);
 				cell.GetLinePainter().DrawLine(x, lineTop, x, levelTop);
 
-				if (cell.GetEdge() != EdgeKind.Hidden)
+				if (cell.GetEdge() != EdgeKind.Hidden && item.GetChildren() != null)
 				{
 					float childTop;
 					if (downward)
