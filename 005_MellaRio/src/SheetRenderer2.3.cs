@@ -226,7 +226,7 @@ internal struct SheetRenderer2
 				{
 					DrawHelper.vvd(shape, x, lineTop, x, y, page.avpb());
 				}
-				if (element.nfl().__n5f9c4ab08cac7457e9111a30().__n4b227777d4dd1fc61c6f884f())
+				if (element.nfl().__n5f9c4ab08cac7457e9111a30().__n4b227777d4dd1fc61c6f884f() && item.__nef2d127de37b942baad06145() != null)
 				{
 					float bottom;
 					if (upward)
