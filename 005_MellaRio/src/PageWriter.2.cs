@@ -264,6 +264,13 @@ internal partial class PageWriter
 		while (index < chunks.Count)
 		{
 			byte[] chunk = (byte[])chunks[index];
+			int used = (chunkOffsets != null && index + 1 < chunkOffsets.Count) ? (int)chunkOffsets[index + 1] : chunk.Length;
+			if (used < chunk.Length)
+			{
+				byte[] trimmed = new byte[used];
+				Array.Copy(chunk, trimmed, used);
+				chunk = trimmed;
+			}
 			// Each further chunk is written as its own continuation record with its length.
 			writer.abpr(60);
 			writer.abps((short)chunk.Length);
