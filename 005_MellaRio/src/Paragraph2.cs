@@ -219,6 +219,7 @@ internal partial class Paragraph2 : ElementBase, IItemBase, IIndexedCollection, 
 		}
 		if (this.activeItems == null || this.itemsChanged)
 		{
+			this.activeItems = this.CloneTextRuns();
 			this.itemsChanged = false;
 		}
 		return this.activeItems;
