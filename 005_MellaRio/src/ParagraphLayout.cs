@@ -932,10 +932,8 @@ internal class ParagraphLayout
 				}
 				else if (((finalAlignment == CellAlignment.const_6) || (finalAlignment == CellAlignment.const_9)))
 				{
-					// The shift is scaled by (lastIndex-1)/lastIndex. With lastIndex 0 this
-					// divides by zero, which gives NaN or Infinity in float arithmetic rather than
-					// an exception.
-					float offset = ((this.TotalBlockHeight - columnHeight) / ((float)lastIndex)) * ((float)(lastIndex - 1));
+					// The first column gets the same full shift as the other columns.
+					float offset = this.TotalBlockHeight - columnHeight;
 					columnHeight = 0f;
 					for (int i = lastIndex; i >= 0; i += -1)
 					{
@@ -1254,6 +1252,7 @@ internal class ParagraphLayout
 			{
 				widths.Add(columnOffset, maxWidth);
 				columnOffset = line.LeadingOffset;
+				maxWidth = line.TotalWidth;
 			}
 			if ((i == 0))
 			{
