@@ -203,6 +203,10 @@ partial class ParsedReference : OperandBase, IGridRange
 			class1530_0 = cell;
 			return cell.EvaluateFormulaStatic(context);
 		}
+		if (target == null)
+		{
+			return null;
+		}
 		CellKind3 kind = target.GetCellStyleKind();
 		// Operators and function calls are evaluated in a fresh context bound to this reference,
 		// so the caller's context fields are left unchanged.
