@@ -87,7 +87,7 @@ internal class PathLayoutHelper
 				minY = points[i].Y;
 			}
 		}
-		return ConvertToPixels(context, minX + maxX - offsetX, minY + maxY - offsetY, ref offsetX, ref offsetY);
+		return ConvertToPixels(context, maxX - minX - offsetX, maxY - minY - offsetY, ref offsetX, ref offsetY);
 	}
 	public static bool ConvertToPixels(RenderContext context, float width, float height, ref float pixelX, ref float pixelY)
 	{
