@@ -85,9 +85,9 @@ internal class PathMeasure
                 minY = points[i].Y;
         }
 
-        // The minimum is added to the maximum rather than subtracted, and the incoming width and
+        // The minimum is subtracted from the maximum, and the incoming width and
         // height are taken off.
-        return ConvertToDeviceUnits(context, minX + maxX - width, minY + maxY - height, ref width, ref height);
+        return ConvertToDeviceUnits(context, maxX - minX - width, maxY - minY - height, ref width, ref height);
     }
 
     /// <summary>
