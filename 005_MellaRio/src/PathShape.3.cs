@@ -68,11 +68,11 @@ internal class PathShape : IDisposable
 		{
 			brush = BrushFactory.ᜀ(element.GetLayout(), sprự.ᜀ(path), 0.5f);
 		}
-		if ((int)element.GetLayout().ᜉ() != 0)
+		if (element != null && (int)element.GetLayout().ᜉ() != 0)
 		{
 			context.ᜀ(brush, path);
 		}
-		if (element.GetAxis().ᜆ())
+		if (element != null && element.GetAxis().ᜆ())
 		{
 			context.ᜀ(pen, path);
 		}
@@ -131,7 +131,7 @@ internal class PathShape : IDisposable
 			0,
 			1,
 			1,
-			129
+			1
 		};
 		Empty = new PathShape();
 	}
