@@ -188,9 +188,9 @@ internal class PdfTransShadowTextRender : IDrawingSurface
             textRenderBlured.DrawString(context, fontFamily, fontStyle, emSize, text, new Point(point.X + Offset.X,
                 point.Y + Offset.Y), stringFormat);
         }
-        // SecondaryLayer is only assigned by SetCombinedEffect, so setting the white-fore flag
-        // without it throws.
-        if (isWhiteForeColor)
+        // SecondaryLayer is only assigned by SetCombinedEffect, so without it the white-fore flag
+        // draws nothing extra.
+        if (isWhiteForeColor && SecondaryLayer != null)
         {
             SecondaryLayer.DrawString(context, fontFamily, fontStyle, emSize, text, new Point(point.X + Offset.X,
                 point.Y + Offset.Y), stringFormat);
@@ -237,9 +237,9 @@ internal class PdfTransShadowTextRender : IDrawingSurface
             ref w, ref h);
         if (!rtnBool)
             return false;
-        // Unlike the drawing overloads, this does not check textRenderBlured for null, so enabling
-        // effects before SetGlow, SetDeepShadowTextRender or SetEmboss throws here.
-        if (isUseColorBmp)
+        // Like the drawing overloads, the shadow size is skipped while textRenderBlured is null,
+        // so enabling effects before SetGlow, SetDeepShadowTextRender or SetEmboss measures the text only.
+        if (isUseColorBmp && textRenderBlured != null)
         {
             rtnBool = textRenderBlured.DrawString(context, fontFamily, fontStyle, emSize, text, point, stringFormat,
                 ref shadowW, ref shadowH);
@@ -285,7 +285,7 @@ internal class PdfTransShadowTextRender : IDrawingSurface
             ref w, ref h);
         if (!rtnBool)
             return false;
-        if (isUseColorBmp)
+        if (isUseColorBmp && textRenderBlured != null)
         {
             rtnBool = textRenderBlured.DrawString(context, fontFamily, fontStyle, emSize, text, rect, stringFormat,
                 ref shadowW, ref shadowH);
