@@ -39,9 +39,9 @@ internal class PictureStackUnit : ChartElement
 			if (xmlAttribute.LocalName == "val" && !string.IsNullOrEmpty(val))
 			{
 				SetHasValue(true);
-				// double.Parse uses the current culture, so a comma-decimal culture can misread
-				// "1.5" or throw.
-				this.Value = double.Parse(val);
+				// double.Parse uses the invariant culture, so "1.5" is read the same in every
+				// culture.
+				this.Value = double.Parse(val, System.Globalization.CultureInfo.InvariantCulture);
 			}
 		}
 	}
