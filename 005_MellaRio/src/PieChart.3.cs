@@ -831,8 +831,8 @@ internal partial class PieChart : IDisposable
 				slice = CreateSlice(x + scaledSize.Width / 2f + offsetX, y + scaledSize.Height / 2f + offsetY, unitSize.Width, unitSize.Height, GetEffectiveDepth(), (float)(angle % 360d), (float)sweep, palette[colorIndex], Style, LabelPlacement, StrokeWidth, point);
 			else
 				slice = CreateColoredSlice(x + scaledSize.Width / 2f + offsetX, y + scaledSize.Height / 2f + offsetY, unitSize.Width, unitSize.Height, GetEffectiveDepth(), (float)(angle % 360d), (float)sweep, palette[colorIndex], Style, LabelPlacement, StrokeWidth, point);
-			// labels must have at least as many entries as values.
-			slice.SetText(labels[i]);
+			// labels, when set, must have at least as many entries as values.
+			slice.SetText(labels != null ? labels[i] : "");
 			// The slice that crosses 270 degrees, and every slice after it, is inserted at the
 			// front in turn. The list then starts at the top of the pie. Example: four equal
 			// values from 0 degrees give sweeps of 90; the slice at 270 goes first, so the order
