@@ -1119,7 +1119,7 @@ internal partial class PieChart : IDisposable
 			PieSlice split = (PieSlice)ordered[0];
 			PieSlice[] parts = split.arvs(180f);
 			ordered[0] = parts[1];
-			if (parts[1].arvl() > 0f)
+			if (parts[0].arvl() > 0f)
 			{
 				ordered.Add(parts[0]);
 			}
