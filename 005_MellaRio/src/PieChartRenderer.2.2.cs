@@ -125,6 +125,12 @@ internal partial struct PieChartRenderer
 			{
 				sweepAngle = 0.001;
 			}
+			if (point == null)
+			{
+				startAngle += sweepAngle;
+				rotation -= sweepAngle;
+				continue;
+			}
 			// Only exploded slices are passed to aygg with their angles and the running rotation.
 			if (point.__n785f3ec7eb32f30b90cd0fcf() > 0f)
 			{
@@ -169,6 +175,12 @@ internal partial struct PieChartRenderer
 			if (sweepAngle == 0d)
 			{
 				sweepAngle = 0.001;
+			}
+			if (point == null)
+			{
+				startAngle += sweepAngle;
+				rotation -= sweepAngle;
+				continue;
 			}
 			if (point.__n785f3ec7eb32f30b90cd0fcf() > 0f)
 			{
@@ -294,7 +306,7 @@ internal partial struct PieChartRenderer
 				PointF lowerEnd = new PointF((float)(secondCenterX + secondPieRadius * Math.Cos(-angle)), (float)(secondCenterY - secondPieRadius * Math.Sin(-angle)));
 				// An exploded combined slice pushes both connector starts right by its explosion
 				// share of the main radius.
-				if (otherPoint.__n785f3ec7eb32f30b90cd0fcf() > 0f)
+				if (otherPoint != null && otherPoint.__n785f3ec7eb32f30b90cd0fcf() > 0f)
 				{
 					float shift = (float)(firstPieRadius * otherPoint.__n785f3ec7eb32f30b90cd0fcf() / 100d);
 					upperStart.X += shift;
@@ -344,7 +356,7 @@ internal partial struct PieChartRenderer
 				PointF upperEnd = new PointF((float)(secondCenterX + secondPieRadius * Math.Cos(Math.PI - angle)), (float)(secondCenterY - secondPieRadius * Math.Sin(Math.PI - angle)));
 				PointF lowerStart = new PointF((float)(firstCenterX + firstPieRadius * Math.Cos(-startAngle)), (float)(firstCenterY - firstPieRadius * Math.Sin(-startAngle)));
 				PointF lowerEnd = new PointF((float)(secondCenterX + secondPieRadius * Math.Cos(angle + Math.PI)), (float)(secondCenterY - secondPieRadius * Math.Sin(angle + Math.PI)));
-				if (otherPoint.__n785f3ec7eb32f30b90cd0fcf() > 0f)
+				if (otherPoint != null && otherPoint.__n785f3ec7eb32f30b90cd0fcf() > 0f)
 				{
 					float shift = (float)(firstPieRadius * otherPoint.__n785f3ec7eb32f30b90cd0fcf() / 100d);
 					upperStart.X += shift;
