@@ -451,7 +451,7 @@ internal partial struct PieChartRenderer
             float textScale = labelInfo.ablr().agyq().ayjj()
                 ? layout.__nd4735e3a265e16eee03f5971() * 0.175f
                 : layout.__nd4735e3a265e16eee03f5971() * 0.2f;
-            double valueRatio = primaryValues[0];
+            double valueRatio = absoluteTotal == 0d ? 0.01 : (index < primaryCount ? primaryValues[index] : secondaryValues[index - primaryCount]) / absoluteTotal;
             SizeF labelSize = MeasureCellText(context, layout.ahbh(), seriesIndex, index - 1, valueRatio, textScale, layoutScale, primaryValues[0]);
             double radius;
             double explosionOffset;
