@@ -145,7 +145,7 @@ internal partial struct PieChartRenderer
                 }
                 // ApplyExplosion changes the context state, and RestoreState after the fill must
                 // stay paired with it under the same condition.
-                if (point.GetExplosion() > 0f)
+                if (point != null && point.GetExplosion() > 0f)
                 {
                     ApplyExplosion(point, firstBounds, startAngle, (float)(sweepAngle == 0d ? 0.01 : sweepAngle), offsetAngle);
                 }
@@ -174,7 +174,7 @@ internal partial struct PieChartRenderer
                         ((System.IDisposable)brush).Dispose();
                     }
                 }
-                if (point.GetExplosion() > 0f)
+                if (point != null && point.GetExplosion() > 0f)
                 {
                     context.RestoreState();
                 }
@@ -239,7 +239,7 @@ internal partial struct PieChartRenderer
                 {
                     sweepAngle = 0.001;
                 }
-                if (point.GetExplosion() > 0f)
+                if (point != null && point.GetExplosion() > 0f)
                 {
                     ApplyExplosion(point, firstBounds, startAngle, (float)(sweepAngle == 0d ? 0.01 : sweepAngle), offsetAngle);
                 }
@@ -255,7 +255,7 @@ internal partial struct PieChartRenderer
                     path.AddPie(firstBounds.X, firstBounds.Y, firstBounds.Width, firstBounds.Height, (float)startAngle, (float)sweepAngle);
                 }
                 context.DrawPath(pen, path);
-                if (point.GetExplosion() > 0f)
+                if (point != null && point.GetExplosion() > 0f)
                 {
                     context.RestoreState();
                 }
@@ -419,7 +419,7 @@ internal partial struct PieChartRenderer
 
                 // An exploded aggregate slice moves straight to the right because it is centred on
                 // 0 degrees, so only the X of the line starts is shifted.
-                if (otherPoint.GetExplosion() > 0f)
+                if (otherPoint != null && otherPoint.GetExplosion() > 0f)
                 {
                     float shift = (float)(firstRadius * otherPoint.GetExplosion() / 100d);
                     upperStart.X += shift;
@@ -469,7 +469,7 @@ internal partial struct PieChartRenderer
                 System.Drawing.PointF otherLineStart = new System.Drawing.PointF((float)(firstCenterX + firstRadius * Math.Cos(-startAngle)), (float)(firstCenterY - firstRadius * Math.Sin(-startAngle)));
                 System.Drawing.PointF otherLineEnd = new System.Drawing.PointF((float)(secondCenterX + secondRadius * Math.Cos(angle + Math.PI)), (float)(secondCenterY - secondRadius * Math.Sin(angle + Math.PI)));
 
-                if (otherPoint.GetExplosion() > 0f)
+                if (otherPoint != null && otherPoint.GetExplosion() > 0f)
                 {
                     float shift = (float)(firstRadius * otherPoint.GetExplosion() / 100d);
                     lineStart.X += shift;
