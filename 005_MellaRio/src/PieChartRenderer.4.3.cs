@@ -256,9 +256,9 @@ internal partial struct PieChartRenderer {
             // When the merged slice covers more than half the main pie, both lines leave the main
             // pie at the same ±angle as on the second pie.
             if (Math.Abs(t[0]) / sum * 2 * Math.PI > Math.PI) {
-                // (value - rightMargin)/(right - left) must stay within [-1, 1], or Acos returns
+                // (value - subValue)/(right - left) must stay within [-1, 1], or Acos returns
                 // NaN.
-                double angle = Math.Acos((value - rightMargin) / (right - left));
+                double angle = Math.Acos((value - subValue) / (right - left));
                 PointF p1 = new PointF((float)(left + value * Math.Cos(angle)), (float)(top - value * Math.Sin(angle)));
                 PointF p2 = new PointF((float)(right + subValue * Math.Cos(angle)), (float)(bottom - subValue * Math.Sin(angle)));
                 PointF p3 = new PointF((float)(left + value * Math.Cos(-angle)), (float)(top - value * Math.Sin(-angle)));
