@@ -4154,7 +4154,7 @@ internal partial struct PieChartRenderer
 		}
 		// Extra per-point text from the series is appended and the text box grows to hold it,
 		// staying centred on the original box.
-		if (series.__n95fd180b2f5e64f94ba91cad() != null && series.__n95fd180b2f5e64f94ba91cad().Count > pointIndex)
+		if (series.__n95fd180b2f5e64f94ba91cad() != null && pointIndex >= 0 && series.__n95fd180b2f5e64f94ba91cad().Count > pointIndex)
 		{
 			string extraText = series.__n95fd180b2f5e64f94ba91cad()[pointIndex];
 			SizeF extraSize = canvas.MeasureString(extraText, font);
