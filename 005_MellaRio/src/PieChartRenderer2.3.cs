@@ -132,7 +132,7 @@ internal partial struct PieChartRenderer2
             }
             // An exploded slice is moved by PlaceRotated before drawing. The matching context call
             // after drawing must run under the same condition, so the two stay paired.
-            if (point.__n785f3ec7eb32f30b90cd0fcf() > 0f)
+            if (point != null && point.__n785f3ec7eb32f30b90cd0fcf() > 0f)
             {
                 PlaceRotated(point, leftBounds, startAngle, (double)(float)(sweep == 0d ? 0.01 : sweep), rotation);
             }
@@ -156,7 +156,7 @@ internal partial struct PieChartRenderer2
             }
             // This condition must mirror the one before drawing, so that every PlaceRotated call
             // is undone exactly once.
-            if (point.__n785f3ec7eb32f30b90cd0fcf() > 0f)
+            if (point != null && point.__n785f3ec7eb32f30b90cd0fcf() > 0f)
             {
                 context.__n4e07408562bedb8b60ce05c1();
             }
@@ -208,7 +208,7 @@ internal partial struct PieChartRenderer2
             {
                 sweep = 0.001;
             }
-            if (point.__n785f3ec7eb32f30b90cd0fcf() > 0f)
+            if (point != null && point.__n785f3ec7eb32f30b90cd0fcf() > 0f)
             {
                 PlaceRotated(point, leftBounds, startAngle, (double)(float)(sweep == 0d ? 0.01 : sweep), rotation);
             }
@@ -225,7 +225,7 @@ internal partial struct PieChartRenderer2
                 path.AddPie(leftBounds.X, leftBounds.Y, leftBounds.Width, leftBounds.Height, (float)startAngle, (float)sweep);
             }
             context.__n5feceb66ffc86f38d952786c(pen, path);
-            if (point.__n785f3ec7eb32f30b90cd0fcf() > 0f)
+            if (point != null && point.__n785f3ec7eb32f30b90cd0fcf() > 0f)
             {
                 context.__n4e07408562bedb8b60ce05c1();
             }
@@ -350,7 +350,7 @@ internal partial struct PieChartRenderer2
                 PointF upperEnd = new PointF((float)(rightCenterX + rightPieRadius * Math.Cos(angle)), (float)(rightCenterY - rightPieRadius * Math.Sin(angle)));
                 PointF lowerStart = new PointF((float)(leftCenterX + leftPieRadius * Math.Cos(-angle)), (float)(leftCenterY - leftPieRadius * Math.Sin(-angle)));
                 PointF lowerEnd = new PointF((float)(rightCenterX + rightPieRadius * Math.Cos(-angle)), (float)(rightCenterY - rightPieRadius * Math.Sin(-angle)));
-                if (firstPoint.__n785f3ec7eb32f30b90cd0fcf() > 0f)
+                if (firstPoint != null && firstPoint.__n785f3ec7eb32f30b90cd0fcf() > 0f)
                 {
                     // When the combined slice is exploded, it moves toward the secondary pie along
                     // +X. The line starts shift right by the same amount as the slice.
@@ -405,7 +405,7 @@ internal partial struct PieChartRenderer2
                 PointF upperEnd = new PointF((float)(rightCenterX + rightPieRadius * Math.Cos(Math.PI - angle)), (float)(rightCenterY - rightPieRadius * Math.Sin(Math.PI - angle)));
                 PointF lowerStart = new PointF((float)(leftCenterX + leftPieRadius * Math.Cos(-startAngle)), (float)(leftCenterY - leftPieRadius * Math.Sin(-startAngle)));
                 PointF lowerEnd = new PointF((float)(rightCenterX + rightPieRadius * Math.Cos(angle + Math.PI)), (float)(rightCenterY - rightPieRadius * Math.Sin(angle + Math.PI)));
-                if (firstPoint.__n785f3ec7eb32f30b90cd0fcf() > 0f)
+                if (firstPoint != null && firstPoint.__n785f3ec7eb32f30b90cd0fcf() > 0f)
                 {
                     float shift = (float)(leftPieRadius * firstPoint.__n785f3ec7eb32f30b90cd0fcf() / 100d);
                     upperStart.X += shift;
