@@ -24,7 +24,7 @@ internal partial struct PieChartRenderer2
         for (int i = 0; i < A_0.Length; i++)
         {
             // Range is exclusive at the start, inclusive at the end.
-            if (A_2 > A_0[i] % 360 && A_2 <= A_0[i] + A_1[i] % 360)
+            if (A_2 > A_0[i] % 360 && A_2 <= A_0[i] % 360 + A_1[i])
             {
                 return i;
             }
@@ -36,7 +36,7 @@ internal partial struct PieChartRenderer2
 
         for (int index = 0; index < A_0.Length; index++)
         {
-            if (A_2 > A_0[index] % 360 && A_2 <= A_0[index] + A_1[index] % 360)
+            if (A_2 > A_0[index] % 360 && A_2 <= A_0[index] % 360 + A_1[index])
             {
                 return index;
             }
