@@ -18,7 +18,7 @@ internal partial struct PieChartRenderer2
 		double ringWidth = (radius - holeRadius) / seriesList.Count;
 		double centerX = bounds.X + bounds.Width / 2d;
 		double centerY = bounds.Y + bounds.Height / 2d;
-		RectangleF ringRect = new RectangleF(bounds.X, bounds.Y, bounds.Width, bounds.Height);
+		RectangleF ringRect = new RectangleF((float)(centerX - radius), (float)(centerY - radius), (float)(2d * radius), (float)(2d * radius));
 		// The rect is inset by radius - holeRadius, which leaves it the size of the hole. For
 		// example, width 200 with a hole size of 50 gives radius 100 and hole 50, so the rect is
 		// 100 wide, centred in bounds.
