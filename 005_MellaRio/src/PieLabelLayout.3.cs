@@ -121,6 +121,12 @@ internal partial struct PieLabelLayout
 				// A zero sweep is replaced by a tiny one so AddPie still gets a non-empty slice.
 				sweepAngle = 0.001;
 			}
+			if (point == null)
+			{
+				startAngle += sweepAngle;
+				remainingAngle -= sweepAngle;
+				continue;
+			}
 			if (point.GetExplosion() > 0f)
 			{
 				AssignSliceGeometry(point, primaryRect, startAngle, (float)(sweepAngle == 0.0 ? 0.01 : sweepAngle), remainingAngle);
@@ -162,6 +168,12 @@ internal partial struct PieLabelLayout
 			if (sweepAngle == 0.0)
 			{
 				sweepAngle = 0.001;
+			}
+			if (point == null)
+			{
+				startAngle += sweepAngle;
+				remainingAngle -= sweepAngle;
+				continue;
 			}
 			if (point.GetExplosion() > 0f)
 			{
@@ -290,7 +302,7 @@ internal partial struct PieLabelLayout
 				PointF lowerEnd = new PointF((float)(secondaryCenterX + secondaryPieRadius * Math.Cos(-tangentAngle)), (float)(secondaryCenterY - secondaryPieRadius * Math.Sin(-tangentAngle)));
 				// An exploded summary slice moves straight along +X, since it is centred on 0°, so
 				// only the start points shift.
-				if (summaryPoint.GetExplosion() > 0f)
+				if (summaryPoint != null && summaryPoint.GetExplosion() > 0f)
 				{
 					float shift = (float)(primaryPieRadius * summaryPoint.GetExplosion() / 100.0);
 					upperStart.X += shift;
@@ -338,7 +350,7 @@ internal partial struct PieLabelLayout
 				PointF upperEnd = new PointF((float)(secondaryCenterX + secondaryPieRadius * Math.Cos(Math.PI - tangentAngle)), (float)(secondaryCenterY - secondaryPieRadius * Math.Sin(Math.PI - tangentAngle)));
 				PointF lowerStart = new PointF((float)(primaryCenterX + primaryPieRadius * Math.Cos(-halfAngle)), (float)(primaryCenterY - primaryPieRadius * Math.Sin(-halfAngle)));
 				PointF lowerEnd = new PointF((float)(secondaryCenterX + secondaryPieRadius * Math.Cos(tangentAngle + Math.PI)), (float)(secondaryCenterY - secondaryPieRadius * Math.Sin(tangentAngle + Math.PI)));
-				if (summaryPoint.GetExplosion() > 0f)
+				if (summaryPoint != null && summaryPoint.GetExplosion() > 0f)
 				{
 					float shift = (float)(primaryPieRadius * summaryPoint.GetExplosion() / 100.0);
 					upperStart.X += shift;
@@ -411,7 +423,7 @@ internal partial struct PieLabelLayout
 				maxWidth = chart.GetWidth() * 0.2f;
 			}
 			double ratio = primaryValues[0];
-			SizeF labelSize = MeasureText(context, chart.GetTextStyle(), seriesIndex, index - 1, ratio, maxWidth, scale, primaryValues[0]);
+			SizeF labelSize;
 			double labelX = 0.0;
 			double labelY = 0.0;
 			double offset = 0.0;
@@ -448,6 +460,7 @@ internal partial struct PieLabelLayout
 			{
 				continue;
 			}
+			labelSize = MeasureText(context, chart.GetTextStyle(), seriesIndex, index - 1, ratio, maxWidth, scale, primaryValues[0]);
 			// Mid-angle of the slice, where the label is anchored. Example: a start of 45 and a
 			// sweep of 90 give 0°.
 			double midAngle = (startAngle - sweepAngle / 2.0) % 360.0;
