@@ -11,7 +11,7 @@ internal partial struct PieLabelLayout
         {
             // Lower bound exclusive, upper inclusive: a boundary angle belongs to the sector
             // ending there, and the first match wins.
-            if (angle > startAngles[a] % 360d && angle <= startAngles[a] + sweepAngles[a] % 360d)
+            if (angle > startAngles[a] % 360d && angle <= startAngles[a] % 360d + sweepAngles[a])
             {
                 return a;
             }
@@ -22,7 +22,7 @@ internal partial struct PieLabelLayout
         angle += 360d;
         for (int b = 0; b < startAngles.Length; b++)
         {
-            if (angle > startAngles[b] % 360d && angle <= startAngles[b] + sweepAngles[b] % 360d)
+            if (angle > startAngles[b] % 360d && angle <= startAngles[b] % 360d + sweepAngles[b])
             {
                 return b;
             }
