@@ -22,7 +22,7 @@ internal partial struct PieLabelLayout
 		double ringWidth = (radius - innerRadius) / seriesList.Count;
 		double centerX = bounds.X + bounds.Width / 2d;
 		double centerY = bounds.Y + bounds.Height / 2d;
-		RectangleF ringRect = new RectangleF((float)bounds.X, (float)bounds.Y, (float)bounds.Width, (float)bounds.Height);
+		RectangleF ringRect = new RectangleF((float)(centerX - radius), (float)(centerY - radius), (float)(2d * radius), (float)(2d * radius));
 		// The rectangle is inset to the hole's edge. For width 200 and hole 50, the radius is 100
 		// and the inner radius 50, giving a 100-pixel square; two series make each ring 25 wide.
 		ringRect.X += (float)(radius - innerRadius);
