@@ -144,10 +144,10 @@ internal partial struct PieLabelLayout
                 {
                     if (PieLabelLayout.ContainsAllItems(innerGroup, outerGroup))
                     {
-                        // The removal shifts the later groups, so the inner loop is stopped and
+                        // The removal shifts the later groups, so the inner index steps back and
                         // the outer group continues with the remaining groups.
                         groups.RemoveAt(inner);
-                        break;
+                        --inner;
                     }
                 }
                 else if (PieLabelLayout.ContainsAllItems(outerGroup, innerGroup))
@@ -275,7 +275,7 @@ internal partial struct PieLabelLayout
         {
             total += Convert.ToDouble(table[index, 1].Substring(0, table[index, 1].Length - 1)) / 100.0;
             double value = Convert.ToDouble(table[index, 2]);
-            if (value > maximum && value < 0.0)
+            if (value > maximum && value >= 0.0)
                 maximum = value;
             if (value < minimum && value >= 0.0)
                 minimum = value;
