@@ -75,7 +75,7 @@ internal partial struct PieLabelLayout
                 for (int i = 1; i < chain.Count; i++)
                 {
                     SliceLabel next = series.GetDataPoints().GetPoint((int)chain[i]).GetLabel();
-                    float distance = Math.Abs(current.Bounds.Y - next.Bounds.Bottom);
+                    float distance = next.Bounds.Bottom - current.Bounds.Y;
                     next.Bounds.Y -= distance + spacing;
                     current = next;
                 }
@@ -129,7 +129,7 @@ internal partial struct PieLabelLayout
                 for (int i = 1; i < chain.Count; i++)
                 {
                     SliceLabel next = series.GetDataPoints().GetPoint((int)chain[i]).GetLabel();
-                    float distance = Math.Abs(current.Bounds.Bottom - next.Bounds.Y);
+                    float distance = current.Bounds.Bottom - next.Bounds.Y;
                     next.Bounds.Y += distance + spacing;
                     current = next;
                 }
@@ -349,7 +349,7 @@ internal partial struct PieLabelLayout
                 for (int i = 1; i < chain.Count; i++)
                 {
                     SliceLabel next = series.GetDataPoints().GetPoint((int)chain[i]).GetLabel();
-                    float distance = Math.Abs(current.Bounds.Y - next.Bounds.Bottom);
+                    float distance = next.Bounds.Bottom - current.Bounds.Y;
                     next.Bounds.Y -= distance + spacing;
                     current = next;
                 }
@@ -393,7 +393,7 @@ internal partial struct PieLabelLayout
                 for (int i = 1; i < chain.Count; i++)
                 {
                     SliceLabel next = series.GetDataPoints().GetPoint((int)chain[i]).GetLabel();
-                    float distance = Math.Abs(current.Bounds.Bottom - next.Bounds.Y);
+                    float distance = current.Bounds.Bottom - next.Bounds.Y;
                     next.Bounds.Y += distance + spacing;
                     current = next;
                 }
