@@ -32,10 +32,12 @@ internal class PieSliceDrawer : ShapeBase
 			{
 				if (shape.hyperlink.values.Count > 0)
 				{
-					// Once any value is present both indexes 0 and 1 are read, so a list with one
-					// entry throws.
+					// The end value is read only when a second entry is present.
 					startValue = Convert.ToSingle(shape.hyperlink.values[0]);
-					endValue = Convert.ToSingle(shape.hyperlink.values[1]);
+					if (shape.hyperlink.values.Count > 1)
+					{
+						endValue = Convert.ToSingle(shape.hyperlink.values[1]);
+					}
 				}
 				else
 				{
@@ -46,9 +48,9 @@ internal class PieSliceDrawer : ShapeBase
 			{
 				startValue = 0f;
 			}
-			// A start of zero or less, or no stored values, draws the fixed quarter wedge from 270
-			// to 360 degrees.
-			if (startValue <= 0f)
+			// A negative start, a start and end both zero, or no stored values, draws the fixed
+			// quarter wedge from 270 to 360 degrees.
+			if (startValue < 0f || (startValue == 0f && endValue <= 0f))
 			{
 				graphicsPath.AddArc(rect, 270f, 90f);
 				graphicsPath.AddLine(offsetX + rect.Width, offsetY + rect.Height / 2f, offsetX + rect.Width / 2f, offsetY + rect.Height / 2f);
@@ -94,7 +96,7 @@ internal class PieSliceDrawer : ShapeBase
 				}
 				startAngle = startDegrees;
 				// When start and end fall in the same quarter band the sweep is their plain
-				// difference.
+				// difference, wrapped to a clockwise sweep when negative.
 				if (startValue >= 0f && startValue <= 5400000f && endValue >= 0f && endValue <= 5400000f)
 				{
 					sweepAngle = endDegrees - startDegrees;
@@ -119,6 +121,10 @@ internal class PieSliceDrawer : ShapeBase
 				{
 					sweepAngle = endDegrees - startDegrees;
 				}
+				if (sweepAngle < 0f)
+				{
+					sweepAngle += 360f;
+				}
 				// AddPie takes the rectangle truncated to whole units, so the fill can sit up to
 				// one unit off from the float-based outline.
 				Rectangle rectangle = new Rectangle((int)rect.X, (int)rect.Y, (int)rect.Width, (int)rect.Height);
@@ -134,14 +140,17 @@ internal class PieSliceDrawer : ShapeBase
 			if (shape.hyperlink != null && shape.hyperlink.values.Count > 0)
 			{
 				startValue = Convert.ToSingle(shape.hyperlink.values[0]);
-				endValue = Convert.ToSingle(shape.hyperlink.values[1]);
+				if (shape.hyperlink.values.Count > 1)
+				{
+					endValue = Convert.ToSingle(shape.hyperlink.values[1]);
+				}
 			}
 			else
 			{
 				startValue = 0f;
 			}
 			// The default outline matches the default fill's quarter arc from 270 to 360 degrees.
-			if (startValue <= 0f)
+			if (startValue < 0f || (startValue == 0f && endValue <= 0f))
 			{
 				outlinePath.AddArc(rect, 270f, 90f);
 			}
@@ -203,6 +212,10 @@ internal class PieSliceDrawer : ShapeBase
 				else
 				{
 					sweepAngle = endDegrees - startDegrees;
+				}
+				if (sweepAngle < 0f)
+				{
+					sweepAngle += 360f;
 				}
 				outlinePath.AddArc(rect, startAngle, sweepAngle);
 			}
