@@ -1366,9 +1366,9 @@ internal class PivotField2
 		PivotItem2 item = this.Items.method_2(name);
 		if (item != null)
 		{
-			// This by-name variant toggles the item's hidden state through method_2, not its
-			// collapsed state. An unknown name is ignored.
-			item.method_2(value);
+			// This by-name variant sets the item's collapsed state through method_5. An unknown
+			// name is ignored.
+			item.method_5(value);
 		}
 	}
 
