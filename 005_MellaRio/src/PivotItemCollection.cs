@@ -89,6 +89,10 @@ internal class PivotItemCollection : CollectionExtended<PivotItem>
     /// </summary>
     public int AddUniqueItem(PivotItem pivotItem_0, XlsPivotField xlsPivotField_0)
     {
+        if (pivotItem_0.UserCaption == null)
+        {
+            return -1;
+        }
         for (int i = 0; i < this.itemList.method_3(); i++)
         {
             if ((this.itemList.method_1(i).method_17() == null) || (pivotItem_0.UserCaption == null) || this.itemList.method_1(i).method_17().Equals(pivotItem_0.UserCaption))
