@@ -1433,7 +1433,7 @@ internal class PivotTableCache
 					{
 						// An index of -1 maps to the last item of the page field, which is the
 						// blank BuildPageField appends when any index is -1.
-						pageItems[j] = (ushort)(((FieldCache)this.fieldEntries[3 + s]).arrayList_0.Count - 1);
+						pageItems[j] = (ushort)(((FieldCache)this.fieldEntries[3 + j]).arrayList_0.Count - 1);
 					}
 					else
 					{
@@ -1560,7 +1560,7 @@ internal class PivotTableCache
 						gridValues[2] = cell.GetEvaluatedValue();
 					}
 					// Page items are the same for every row of one source.
-					for (int k = 0; k < pageItems.Length; k++)
+					for (int k = 0; pageItems != null && k < pageItems.Length; k++)
 					{
 						gridValues[3 + k] = (int)pageItems[k];
 					}
@@ -1838,13 +1838,13 @@ internal class PivotTableCache
 	{
 		// The low bits hold the page count and the top bit marks generated items. Two generated
 		// pages give 0x8002.
-		short options = (short)((short)this.itemNames.Length | (this.generatedItems ? (-32768) : 0));
+		short options = (short)((short)((this.itemNames == null) ? 0 : this.itemNames.Length) | (this.generatedItems ? (-32768) : 0));
 		buffer[offset++] = 208;
 		buffer[offset++] = 0;
 		buffer[offset++] = 6;
 		buffer[offset++] = 0;
 		Array.Copy(BitConverter.GetBytes((short)this.sources.Length), 0, buffer, offset, 2);
-		Array.Copy(BitConverter.GetBytes((short)this.itemIndexes.Length), 0, buffer, offset + 2, 2);
+		Array.Copy(BitConverter.GetBytes((short)((this.itemIndexes == null) ? this.sources.Length : this.itemIndexes.Length)), 0, buffer, offset + 2, 2);
 		Array.Copy(BitConverter.GetBytes(options), 0, buffer, offset + 4, 2);
 		// Four header bytes plus six payload bytes. PayloadSize starts at 10 to match.
 		return 10;
@@ -1953,7 +1953,7 @@ internal class PivotTableCache
 			for (int i = 0; i < workbook.Count; i++)
 			{
 				Worksheet4 current = workbook.method_35(i);
-				for (int j = 0; j < current.method_50().Count; j++)
+				for (int j = 0; current.method_50() != null && j < current.method_50().Count; j++)
 				{
 					ListObject2 listObject = current.method_50().method_3(j);
 					// Handles structured references such as "T1[[Col1]:[Col3]]". Quoted brackets
