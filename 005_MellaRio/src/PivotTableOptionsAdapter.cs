@@ -415,17 +415,17 @@ internal class PivotTableOptionsAdapter : IPivotTableOptions
     }
 
     /// <summary>
-    /// Reads the same bool_3 flag that ReportLayout and RowLayout use, so changing it here changes
-    /// the reported layout without touching the axis fields.
+    /// Reads the same bool_4 flag that ReportLayout and RowLayout use for Compact, so changing it here
+    /// changes the reported layout without touching the axis fields.
     /// </summary>
     public bool GetCompactFlag()
     {
-        return pivotCore.bool_3;
+        return pivotCore.bool_4;
     }
 
     public void SetCompactFlag(bool value)
     {
-        pivotCore.bool_3 = value;
+        pivotCore.bool_4 = value;
     }
 
     public bool GetOutlineFlag()
