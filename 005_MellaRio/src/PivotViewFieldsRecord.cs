@@ -257,9 +257,9 @@ internal class PivotViewFieldsRecord : BiffRecordBase3
         byte btUnicode = m_data[iOffset];
         iOffset++;
 
-        // A nonzero flag byte means UTF-16 with two bytes per character. Otherwise the caption
-        // uses the system default code page.
-        Encoding encoding = (btUnicode != 0) ? Encoding.Unicode : Encoding.Default;
+        // A nonzero flag byte means UTF-16 with two bytes per character. Otherwise each byte is
+        // the low byte of a character (Latin-1).
+        Encoding encoding = (btUnicode != 0) ? Encoding.Unicode : Encoding.GetEncoding("iso-8859-1");
 
         if (btUnicode != 0)
             iCaptionLength *= 2;
