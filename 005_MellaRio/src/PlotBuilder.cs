@@ -227,6 +227,10 @@ internal struct PlotBuilder
                 }
                 plusLength = (float)plus / (float)(max2 - min2) * bounds.Height;
                 minusLength = (float)minus / (float)(max2 - min2) * bounds.Height;
+                if (xErrorBars == null)
+                {
+                    functionPoint.Y += valueAxis.__n73475cb40a568e8da8a045ce() ? (float)offset : -(float)offset;
+                }
                 yErrorBars.yby(functionPoint, plusLength, minusLength);
             }
 
