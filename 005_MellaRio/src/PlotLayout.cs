@@ -121,6 +121,15 @@ internal partial struct PlotLayout
 			double offset = (point.__n8527a891e224136950ff32ca() - originValue) / (valueMax - valueMin) * plotArea.Height;
 			ChartAxis2 horizontalErrorBar = chartData.muj();
 			System.Drawing.PointF pointF = new System.Drawing.PointF((float)x, baseY);
+			if (valueRange.__n44cb730c420480a0477b505a())
+			{
+				// pointF.Y is offset before both error bars, so each is anchored at the point.
+				pointF.Y += (float)offset;
+			}
+			else
+			{
+				pointF.Y -= (float)offset;
+			}
 			double plus = 0.0;
 			double minus = 0.0;
 			float plusLength = 0f;
@@ -160,16 +169,6 @@ internal partial struct PlotLayout
 				}
 				plusLength = (float)(plus / (categoryMax - categoryMin) * plotArea.Width);
 				minusLength = (float)(minus / (categoryMax - categoryMin) * plotArea.Width);
-				if (valueRange.__n44cb730c420480a0477b505a())
-				{
-					// pointF.Y is offset only inside this branch. With no horizontal bar, the
-					// vertical bar is anchored at baseY.
-					pointF.Y += (float)offset;
-				}
-				else
-				{
-					pointF.Y -= (float)offset;
-				}
 				horizontalErrorBar.ayjv(pointF, plusLength, minusLength);
 			}
 			ChartAxis2 verticalErrorBar = chartData.mui();
