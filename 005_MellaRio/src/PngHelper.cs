@@ -35,7 +35,7 @@ internal class PngHelper
         int num2;
         // Filling stops once the buffer reaches header size plus length, so longer output is cut
         // off there.
-        while ((num2 = compressionStream.Read(array, num, length)) != -1)
+        while ((num2 = compressionStream.Read(array, num, array.Length - num)) > 0)
         {
             if (num + num2 >= array.Length)
             {
