@@ -27,7 +27,9 @@ internal class PolygonShape : ShapeBase
 				// Adjustment values are in hundred-thousandths of the shorter side. With a shorter
 				// side of 80 and a stored 25000, cutSize is 20.
 				cutSize = System.Math.Min(bounds.Width, bounds.Height) * System.Convert.ToSingle(DrawingState.aqep.mdr[0]) / 100000f;
-				insideSize = System.Math.Min(bounds.Width, bounds.Height) * System.Convert.ToSingle(DrawingState.aqep.mdr[1]) / 100000f;
+				insideSize = DrawingState.aqep.mdr.Count > 1
+					? System.Math.Min(bounds.Width, bounds.Height) * System.Convert.ToSingle(DrawingState.aqep.mdr[1]) / 100000f
+					: System.Math.Min(bounds.Width, bounds.Height) * 0.5f;
 			}
 			else
 			{
