@@ -53,9 +53,9 @@ internal class PresetGeometryShape : ShapeRenderer3
         }
         else
         {
-            // Default used when the shape carries no adjustments, e.g. 1800 of 21600 is one
-            // twelfth of the smaller side.
-            AdjustValues = new int[] { 1800 };
+            // Default used when the shape carries no adjustments, e.g. 3600 of 21600 is one
+            // sixth of the smaller side.
+            AdjustValues = new int[] { 3600 };
         }
 
         // Both reference sizes are 21600, matching the 0x5460 (21600) edge coordinates in
