@@ -30,7 +30,7 @@ internal class PresetShape : ShapePainter2
         }
         else
         {
-          shaftLength = A_0.Height - System.Convert.ToSingle(((AdjustValue) element.atkk.afru[0]).xdq()) / 21600f * A_0.Height;
+          shaftLength = System.Convert.ToSingle(((AdjustValue) element.atkk.afru[0]).xdq()) / 21600f * A_0.Height;
           shaftWidth = A_0.Width - 2f * (A_0.Width * 0.24842593f);
         }
       }
