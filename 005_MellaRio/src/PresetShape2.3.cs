@@ -140,13 +140,13 @@ internal class PresetShape2 : ShapeBase2
 
         Canvas2.__n4e07408562bedb8b60ce05c1();
 
-        // The area moves by a quarter of the shape's size but keeps its full size. X 0 with width
-        // 400 gives X 100 and width 400.
+        // The area moves by a quarter of the shape's size and takes half its size. X 0 with width
+        // 400 gives X 100 and width 200.
         RectangleF textArea = new RectangleF(
             ShapeHost.atkw().X + ShapeHost.atkw().Width / 4f,
             ShapeHost.atkw().Y + ShapeHost.atkw().Height / 4f,
-            ShapeHost.atkw().Width,
-            ShapeHost.atkw().Height);
+            ShapeHost.atkw().Width / 2f,
+            ShapeHost.atkw().Height / 2f);
 
         if (!ShapeHost.atkq().awvf())
         {
