@@ -28,7 +28,7 @@ internal class PresetShapeGeometry : ShapeBase
 			{
 				// For a 200 x 100 box, a value of 25000 gives 100 * 25000 / 100000 = 25.
 				margin = System.Math.Min(rect.Width, rect.Height) * System.Convert.ToSingle(Layout2.Segments.Values2[0]) / 100000f;
-				margin2 = System.Math.Min(rect.Width, rect.Height) * System.Convert.ToSingle(Layout2.Segments.Values2[1]) / 100000f;
+				margin2 = Layout2.Segments.Values2.Count > 1 ? System.Math.Min(rect.Width, rect.Height) * System.Convert.ToSingle(Layout2.Segments.Values2[1]) / 100000f : 0f;
 			}
 			// When both cuts are zero, the result is a plain rectangle.
 			if (margin == 0f && margin2 == 0f)
