@@ -109,9 +109,13 @@ internal partial class PropertyEntry : Spire.CompoundFile.XLS.Net.IPropertyData,
         {
             case Spire.CompoundFile.XLS.PropertyType.Int16:
                 result = StreamPrimitives.ReadInt16(stream, buffer);
-                // A 16-bit value sits in a 4-byte slot, so the two high bytes are skipped to keep
-                // the stream aligned for the next value.
-                stream.Position+=2;
+                // A single 16-bit value sits in a 4-byte slot, so the two high bytes are skipped to
+                // keep the stream aligned for the next value. Elements of a 16-bit vector are packed
+                // at 2 bytes.
+                if (VariantType != (Spire.CompoundFile.XLS.PropertyType.Vector | Spire.CompoundFile.XLS.PropertyType.Int16))
+                {
+                    stream.Position+=2;
+                }
                 break;
             case Spire.CompoundFile.XLS.PropertyType.Int:
             case Spire.CompoundFile.XLS.PropertyType.Int32:
@@ -121,9 +125,8 @@ internal partial class PropertyEntry : Spire.CompoundFile.XLS.Net.IPropertyData,
                 result = StreamPrimitives.ReadDouble(stream, buffer);
                 break;
             case Spire.CompoundFile.XLS.PropertyType.UInt32:
-                // Only 16 bits are read for UInt32, with nothing skipped, while WriteValue writes
-                // a full 4 bytes.
-                result = (uint)StreamPrimitives.ReadInt16(stream, buffer);
+                // The full 4 bytes are read for UInt32, matching what WriteValue writes.
+                result = (uint)StreamPrimitives.ReadInt32(stream, buffer);
                 break;
             case Spire.CompoundFile.XLS.PropertyType.Bool:
                 result = StreamPrimitives.ReadInt32(stream, buffer) != 0;
