@@ -128,7 +128,7 @@ internal partial class PropertyItem : IPropertyData, IComparable
             return null;
 
         case PropertyType.UInt32:
-            value = (UInt32)StreamHelper.pmk(stream, buffer);
+            value = (UInt32)StreamHelper.pml(stream, buffer);
             break;
 
         case PropertyType.DateTime:
@@ -293,7 +293,7 @@ internal partial class PropertyItem : IPropertyData, IComparable
             // This rewinds over the type word just written, so the dictionary's entry count takes
             // its place. A dictionary entry is stored with no type word.
             stream.Position -= 4;
-            size += WriteDictionary(stream, (Dictionary<int, string>)propertyValue);
+            size = WriteDictionary(stream, (Dictionary<int, string>)propertyValue);
         }
 
         if (propertyType != PropertyType.AsciiString)
