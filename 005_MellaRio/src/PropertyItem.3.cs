@@ -173,9 +173,9 @@ internal partial class PropertyItem : Spire.CompoundFile.XLS.Net.IPropertyData, 
 
             case Spire.CompoundFile.XLS.PropertyType.UInt32:
 
-                // Reads with the same routine as the 16-bit case but without skipping padding,
+                // Reads the full 32-bit value with the same routine as the 32-bit integer case,
                 // then casts the result to uint.
-                value = (uint)spr2128.orp(stream, buffer);
+                value = (uint)spr2128.orq(stream, buffer);
                 break;
 
             case Spire.CompoundFile.XLS.PropertyType.AsciiString:
@@ -322,10 +322,9 @@ internal partial class PropertyItem : Spire.CompoundFile.XLS.Net.IPropertyData, 
         else if (this.__nd4735e3a265e16eee03f5971() == 0)
         {
             // A dictionary entry has no kind field of its own, so the four bytes just written for
-            // the kind are overwritten by the count, although those four bytes are still counted
-            // in size.
+            // the kind are overwritten by the count, and those four bytes are not counted in size.
             stream.Position -= 4;
-            size += this.WriteDictionary(stream, (System.Collections.Generic.Dictionary<int, string>)this.Content);
+            size = this.WriteDictionary(stream, (System.Collections.Generic.Dictionary<int, string>)this.Content);
         }
         else
         {
