@@ -109,7 +109,7 @@ partial class PropertyProperty : IPropertyData, IComparable
                 o = (StreamHelper.ReadInt32(stream, buff) != 0);
                 break;
             case PropertyType.UInt32:
-                o = (uint)StreamHelper.ReadInt16(stream, buff);
+                o = (uint)StreamHelper.ReadInt32(stream, buff);
                 break;
             case PropertyType.Int32:
             case PropertyType.Int:
