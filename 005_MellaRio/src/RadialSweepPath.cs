@@ -86,7 +86,7 @@ internal class RadialSweepPath : ShapeBase
 			}
 			else if (offsetX > bounds.Width && offsetY < bounds.Height / 2f)
 			{
-				angle = 360f - (float)(Math.Atan((bounds.Height / 2f + offsetY) / (offsetX - bounds.Width / 2f)) * 180.0 / 3.1415926535897931);
+				angle = 360f - (float)(Math.Atan((bounds.Height / 2f - offsetY) / (offsetX - bounds.Width / 2f)) * 180.0 / 3.1415926535897931);
 			}
 			else
 			{
@@ -348,7 +348,7 @@ internal class RadialSweepPath : ShapeBase
 			}
 			else if (offsetX > ShapeHost.ausm() && offsetY < ShapeHost.auso() / 2f)
 			{
-				angle = 360f - (float)(Math.Atan((ShapeHost.auso() / 2f + offsetY) / (offsetX - ShapeHost.ausm() / 2f)) * 180.0 / 3.1415926535897931);
+				angle = 360f - (float)(Math.Atan((ShapeHost.auso() / 2f - offsetY) / (offsetX - ShapeHost.ausm() / 2f)) * 180.0 / 3.1415926535897931);
 			}
 			else
 			{
