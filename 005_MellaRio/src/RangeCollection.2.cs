@@ -20,7 +20,7 @@ internal partial class RangeCollection : CollectionBase
 			{
 				continue;
 			}
-			if (index - front > 1)
+			if (index > front)
 			{
 				base.InnerList.RemoveAt(index);
 				base.InnerList.Insert(front, address);
