@@ -199,7 +199,7 @@ internal class RangeNodeCollection : CollectionBase
 				{
 					CellRange4 value = (CellRange4)intersection;
 					CellRange4 value2 = default(CellRange4);
-					value2.FirstRow = destinationRow;
+					value2.FirstRow = value.FirstRow - startRow + destinationRow;
 					value2.FirstColumn = value.FirstColumn;
 					// The copied block keeps the source height: rows 4..6 copied to destination 10
 					// become 10..12.
@@ -224,7 +224,7 @@ internal class RangeNodeCollection : CollectionBase
 
 	/// <summary>
 	/// The column counterpart of ApplyInsert: the intersected block keeps its width and its rows,
-	/// and starts at destinationColumn.
+	/// and keeps its offset from startColumn, measured from destinationColumn.
 	/// </summary>
 	internal void ApplyDelete(RangeNodeCollection source, int startColumn, int destinationColumn, int endColumn, CopyContext context)
 	{
@@ -243,8 +243,8 @@ internal class RangeNodeCollection : CollectionBase
 					CellRange4 value2 = default(CellRange4);
 					value2.FirstRow = value.FirstRow;
 					value2.LastRow = value.LastRow;
-					value2.FirstColumn = destinationColumn;
-					value2.LastColumn = value.LastColumn - value.FirstColumn + destinationColumn;
+					value2.FirstColumn = value.FirstColumn - startColumn + destinationColumn;
+					value2.LastColumn = value.LastColumn - value.FirstColumn + value2.FirstColumn;
 					if ((object)source != this)
 					{
 						CellStyle6 spr2 = new CellStyle6(this);
