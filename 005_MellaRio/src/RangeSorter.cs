@@ -255,13 +255,14 @@ internal class RangeSorter {
                         row++;
                         continue;
                     }
-                    nextRow = current.aikx;
+                    nextRow = row;
                     break;
                 }
                 // If the run reaches the last row of the range, there is nothing after it to
                 // anchor to. The block is dropped and every row is sorted individually.
                 if (blockEnd == range.acpl) {
                     blockStart = blockEnd = -1;
+                    order.Clear();
                     row = firstRow;
                     while (row < range.acpl) {
                         order.Add(row);
