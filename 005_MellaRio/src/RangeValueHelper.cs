@@ -172,6 +172,10 @@ internal class RangeValueHelper
 			{
 				for (int j = 0; j < rows.Count; j++)
 				{
+					if (skipExcluded && ((RowRecord)rows[j]).isExcluded)
+					{
+						continue;
+					}
 					object value = ((RowRecord)rows[j]).values[fieldIndex];
 					if (value == null)
 					{
