@@ -17,6 +17,12 @@ internal partial class RangeView : ExpressionBase
 		enabled=isEnabled;
 	}
 
+	private RangeView(FormulaContext formulaContext,ArrayStorage arrayStorage, Expression[] values,bool isEnabled,bool isWholeRange)
+		:this(formulaContext,arrayStorage,values,isEnabled)
+	{
+		wholeRange=isWholeRange;
+	}
+
 	private static Expression[] BuildArguments(Formula2 parent, ArrayStorage par, DataKind value)
 	{
 		FormulaContext formulaContext=parent.GetContext();
@@ -119,7 +125,7 @@ internal partial class RangeView : ExpressionBase
 				parameters[loop]=items[loop].Subrange(standardMode);
 			}
 		}
-		return new RangeView(context,storage,parameters,enabled);
+		return new RangeView(context,storage,parameters,enabled,wholeRange);
 	}
 
 	public override Expression ExpandSubrange(int standardMode)
@@ -139,7 +145,7 @@ internal partial class RangeView : ExpressionBase
 				parameters[loop]=items[loop].ExpandSubrange(standardMode);
 			}
 		}
-		return new RangeView(context,storage,parameters,enabled);
+		return new RangeView(context,storage,parameters,enabled,wholeRange);
 	}
 
 	static bool IsReferenceFunction(FormulaToken par)
