@@ -17,10 +17,14 @@ internal class RecordComparer4 : IComparer
 		{
 			return -1;
 		}
-		if (first.aact() <= second.aact())
+		if (first.aact() < second.aact())
 		{
 			return -1;
 		}
-		return 1;
+		if (first.aact() > second.aact())
+		{
+			return 1;
+		}
+		return 0;
 	}
 }
