@@ -248,6 +248,7 @@ internal partial class RecordEncoder
                 case 0x20:
                 case 0x40:
                 case 0x60:
+                    AdjustJumps(jumps, offset, 7, output);
                     output.WriteBytes(data, offset, 8);
                     offset += 15;
                     break;
