@@ -60,7 +60,7 @@ internal class RecordHeaderWriter : RecordBase
             maskFlags |= 0x20000000u;
             length += 4;
         }
-        if (format.amej(ChangeKind.Locked))
+        if (format.amfe())
         {
             maskFlags |= 0x40000000u;
             length += 2;
