@@ -190,6 +190,7 @@ internal class RecordPacker {
                 case 32:
                 case 64:
                 case 96:
+                    ShiftJumps(jumps, offset, 7, writer);
                     writer.aswk(data, offset, 8);
                     offset += 15;
                     break;
@@ -234,7 +235,7 @@ internal class RecordPacker {
                     bool keep;
                     bool clipFlags = false;
                     if (wholeRows) {
-                        keep = wholeColumns || firstRow <= 65535;
+                        keep = wholeColumns || (firstRow <= 65535 && (lastRow <= 65535 || lastRow == 1048575));
                         clipFlags = true;
                     } else if (wholeColumns) {
                         keep = firstColumn <= 255 && lastColumn <= 255;
@@ -343,7 +344,7 @@ internal class RecordPacker {
                     } else {
                         writer.aswk((byte)(data[offset] + 2));
                         writer.aswk(data, offset + 1, 2);
-                        writer.aswl(6);
+                        writer.aswl(4);
                     }
                     offset += 9;
                     break;
