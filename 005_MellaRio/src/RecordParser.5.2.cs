@@ -39,10 +39,18 @@ internal partial class RecordParser
 
 				case 23:
 				{
-					int length = BitConverter.ToUInt16(data, position + 1);
-					// The two-byte count is in characters, two bytes each, plus the token byte and
-					// the count; a count of 3 skips 9 bytes.
-					position += length * 2 + 3;
+					int length = data[position + 1];
+					// The one-byte count is in characters, two bytes each when the flag byte is
+					// nonzero and one otherwise, plus the token, count and flag bytes; a count of 3
+					// skips 9 or 6 bytes.
+					if (data[position + 2] != 0)
+					{
+						position += length * 2 + 3;
+					}
+					else
+					{
+						position += length + 3;
+					}
 					break;
 				}
 
@@ -77,7 +85,7 @@ internal partial class RecordParser
 					break;
 
 				case 32: case 64: case 96:
-					position += 15;
+					position += 8;
 					break;
 
 				case 34: case 66: case 98:
@@ -309,7 +317,7 @@ internal partial class RecordParser
 					break;
 
 				case 32: case 64: case 96:
-					// This skip differs from the 15 used for the same tokens in MatchRecords.
+					// This skip matches the 8 used for the same tokens in MatchRecords.
 					position += 8;
 					break;
 
