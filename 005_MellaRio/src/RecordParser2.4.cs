@@ -10,7 +10,7 @@ internal partial class RecordParser2
 		bool hasExtended = (ahen[2] & 4) != 0;
 		bool hasRichText = (ahen[2] & 8) != 0;
 		int offset = 3 + (hasRichText ? 2 : 0) + (hasExtended ? 4 : 0);
-		int count = (int)(((ushort)ahel - offset) / (compressed ? 1 : 2));
+		int count = Math.Min(remaining, (int)(((ushort)ahel - offset) / (compressed ? 1 : 2)));
 		if (count < 0)
 		{
 			return null;
