@@ -45,15 +45,7 @@ partial class RecordParser2
 				stream.Skip(-2);
 				return;
 			}
-			ReadPayload(stream);
-			if (recordData[2] == 0)
-			{
-				text = Encoding.ASCII.GetString(recordData, 3, recordData.Length - 3);
-			}
-			else
-			{
-				text = Encoding.Unicode.GetString(recordData, 3, recordData.Length - 3);
-			}
+			text = ReadString(stream);
 			cell.SetValue(text);
 			return;
 		}
