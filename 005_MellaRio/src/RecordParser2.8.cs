@@ -127,7 +127,7 @@ internal partial class RecordParser2
             }
             if ((mask & 4u) == 0u)
             {
-                style.apcb((data[offset] & 128) != 0);
+                style.apcb((data[offset] & 8) != 0);
             }
             if ((mask & 8u) == 0u)
             {
@@ -187,7 +187,7 @@ internal partial class RecordParser2
             if ((mask & 2048u) == 0u)
             {
                 style.apcl().abai(BorderSide.Right).bbcf((PatternKind)((lineStyles & 240) >> 4));
-                colorIndex = ((int)colors & 1016) >> 7;
+                colorIndex = ((int)colors & 16256) >> 7;
                 style.apcl().abai(BorderSide.Right).bbce(workbook.tdh().rcy(colorIndex));
             }
             bool diagonalDown = (colors & 16384u) != 0u;
@@ -196,25 +196,25 @@ internal partial class RecordParser2
             if ((mask & 4096u) == 0u)
             {
                 style.apcl().abai(BorderSide.Top).bbcf((PatternKind)((lineStyles & 3840) >> 8));
-                colorIndex = (int)colors & 16128;
+                colorIndex = (int)colors & 127;
                 style.apcl().abai(BorderSide.Top).bbce(workbook.tdh().rcy(colorIndex));
             }
             if ((mask & 8192u) == 0u)
             {
                 style.apcl().abai(BorderSide.Bottom).bbcf((PatternKind)((lineStyles & 61440) >> 12));
-                colorIndex = ((int)colors & 1016) >> 7;
+                colorIndex = ((int)colors & 16256) >> 7;
                 style.apcl().abai(BorderSide.Bottom).bbce(workbook.tdh().rcy(colorIndex));
             }
             if ((mask & 16384u) == 0u && diagonalDown)
             {
                 style.apcl().abai(BorderSide.DiagonalDown).bbcf((PatternKind)(int)((colors & 31457280u) >> 21));
-                colorIndex = ((int)colors & 130048) >> 14;
+                colorIndex = ((int)colors & 2080768) >> 14;
                 style.apcl().abai(BorderSide.DiagonalDown).bbce(workbook.tdh().rcy(colorIndex));
             }
             if ((mask & 32768u) == 0u && diagonalUp)
             {
                 style.apcl().abai(BorderSide.DiagonalUp).bbcf((PatternKind)(int)((colors & 31457280u) >> 21));
-                colorIndex = ((int)colors & 130048) >> 14;
+                colorIndex = ((int)colors & 2080768) >> 14;
                 style.apcl().abai(BorderSide.DiagonalUp).bbce(workbook.tdh().rcy(colorIndex));
             }
             offset += 8;
