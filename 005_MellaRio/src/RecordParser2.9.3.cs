@@ -150,7 +150,7 @@ internal partial class RecordParser2
             if ((flags & 2048U) == 0U)
             {
                 series.ᜑ().ᜀ(AccessFlags.ᜄ).ᜁ((ResultCode)((lineStyles & 240) >> 4));
-                colorIndex = ((int)colors & 1016) >> 7;
+                colorIndex = ((int)colors & 16256) >> 7;
                 series.ᜑ().ᜀ(AccessFlags.ᜄ).ᜀ(context.juq().ᜃ(colorIndex));
             }
             bool diagonalDown = (colors & 16384U) != 0U;
@@ -159,25 +159,25 @@ internal partial class RecordParser2
             if ((flags & 4096U) == 0U)
             {
                 series.ᜑ().ᜀ(AccessFlags.ᜅ).ᜁ((ResultCode)((lineStyles & 3840) >> 8));
-                colorIndex = (int)colors & 16128;
+                colorIndex = (int)colors & 127;
                 series.ᜑ().ᜀ(AccessFlags.ᜅ).ᜀ(context.juq().ᜃ(colorIndex));
             }
             if ((flags & 8192U) == 0U)
             {
                 series.ᜑ().ᜀ(AccessFlags.ᜀ).ᜁ((ResultCode)((lineStyles & 61440) >> 12));
-                colorIndex = ((int)colors & 1016) >> 7;
+                colorIndex = ((int)colors & 16256) >> 7;
                 series.ᜑ().ᜀ(AccessFlags.ᜀ).ᜀ(context.juq().ᜃ(colorIndex));
             }
             if ((flags & 16384U) == 0U && diagonalDown)
             {
                 series.ᜑ().ᜀ(AccessFlags.ᜁ).ᜁ((ResultCode)(int)((colors & 31457280U) >> 21));
-                colorIndex = ((int)colors & 130048) >> 14;
+                colorIndex = ((int)colors & 2080768) >> 14;
                 series.ᜑ().ᜀ(AccessFlags.ᜁ).ᜀ(context.juq().ᜃ(colorIndex));
             }
             if ((flags & 32768U) == 0U && diagonalUp)
             {
                 series.ᜑ().ᜀ(AccessFlags.ᜂ).ᜁ((ResultCode)(int)((colors & 31457280U) >> 21));
-                colorIndex = ((int)colors & 130048) >> 14;
+                colorIndex = ((int)colors & 2080768) >> 14;
                 series.ᜑ().ᜀ(AccessFlags.ᜂ).ᜀ(context.juq().ᜃ(colorIndex));
             }
             offset += 8;
