@@ -316,6 +316,9 @@ internal partial class RecordParser2: RecordParserBase
 		case LayoutStyle.Item3:
 			color.SetTint(TextUtil.ParseDouble(this.Reader.ReadDouble().ToString() ?? ""));
 			break;
+		default:
+			status = StatusCodes.Continue;
+			break;
 		}
 		return status;
 	}
