@@ -125,7 +125,8 @@ internal partial class RecordPatcher {
 			case 101:
 				if (adjustReferences) {
 					column = BitConverter.ToInt32(data, offset + 1);
-					if (column >= bounds.Left && column <= bounds.Right) {
+					lastColumn = BitConverter.ToInt32(data, offset + 5);
+					if (column >= bounds.Left && lastColumn <= bounds.Right) {
 						row = ValueCodec.ReadShortRef(data, offset + 9);
 						if (row >= bounds.Top) {
 							row += shift;
