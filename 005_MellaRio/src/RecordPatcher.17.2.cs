@@ -33,9 +33,8 @@ internal partial class RecordPatcher
 					int column = data[offset + 3];
 					if (row >= range.aedv && row <= range.aedw && column >= range.aedx)
 					{
-						// This single-cell path writes column + shift without capping at 255,
-						// unlike the area paths, so a larger sum wraps when cast to byte.
-						data[offset + 3] = (byte)(column + shift);
+						// This single-cell path caps column + shift at 255, like the area paths.
+						data[offset + 3] = (byte)Math.Min(column + shift, 255);
 					}
 				}
 				offset += 5;
@@ -92,7 +91,7 @@ internal partial class RecordPatcher
 					int column = data[offset + 5];
 					if (row >= range.aedv && row <= range.aedw && column >= range.aedx)
 					{
-						data[offset + 5] = (byte)(column + shift);
+						data[offset + 5] = (byte)Math.Min(column + shift, 255);
 					}
 				}
 				offset += 7;
