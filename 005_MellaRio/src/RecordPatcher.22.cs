@@ -75,7 +75,7 @@ internal partial class RecordPatcher {
                 if (isCompressed) {
                     // Compressed form: [len][0x00][8-bit chars...]
                     if (charCount + 3 == totalLength) {
-                        return Encoding.ASCII.GetString(buffer, offset + 3, charCount);
+                        return Encoding.GetEncoding(28591).GetString(buffer, offset + 3, charCount);
                     }
                 } else {
                     // Uncompressed form: [len][flags][utf16 chars...]
