@@ -37,10 +37,17 @@ internal partial class RecordPatcher
 					break;
 				case 23:
 				{
-					// A count of 3 skips 3*2 + 3 = 9 bytes: the token, the 16-bit count and three
-					// 16-bit entries.
-					int count = BitConverter.ToUInt16(data, offset + 1);
-					offset += count * 2 + 3;
+					// A count of 3 with a nonzero flag skips 3*2 + 3 = 9 bytes: the token, the count
+					// byte, the flag byte and three 16-bit entries; a zero flag means one byte per entry.
+					int count = data[offset + 1];
+					if (data[offset + 2] != 0)
+					{
+						offset += count * 2 + 3;
+					}
+					else
+					{
+						offset += count + 3;
+					}
 					break;
 				}
 				case 25:
@@ -70,7 +77,7 @@ internal partial class RecordPatcher
 					offset += 9;
 					break;
 				case 32: case 64: case 96:
-					offset += 15;
+					offset += 8;
 					break;
 				case 34: case 66: case 98:
 					offset += 4;
@@ -280,7 +287,7 @@ internal partial class RecordPatcher
 					offset += 9;
 					break;
 				case 32: case 64: case 96:
-					// This token is 8 bytes here but 15 in TryRelocate.
+					// This token is 8 bytes here, as in TryRelocate.
 					offset += 8;
 					break;
 				case 34: case 66: case 98:
