@@ -50,7 +50,7 @@ internal class PageTableSerializer : RecordBase
 
         // With no entry list, a single entry is written for column 0, using the table's own
         // colour.
-        if (i == 1)
+        if (A_0.vcd() == null)
         {
             int columnIndex = 0;
             int colorState = A_0.vcb();
