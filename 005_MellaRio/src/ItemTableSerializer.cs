@@ -24,7 +24,7 @@ internal class ItemTableSerializer : PacketBase {
         ByteWriter.atyn(hqp, ref num2, handler.vbt());
         System.Array.Copy(System.BitConverter.GetBytes(num), 0, hqp, num2, 4);
         num2 += 4;
-        if (num != 1) {
+        if (handler.vca() != null) {
             // Each entry is a 2-byte run value followed by the run font's 2-byte index in the
             // workbook font list.
             for (int num3 = 0x0; num3 < num; num3++) {
