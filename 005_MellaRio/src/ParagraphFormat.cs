@@ -272,9 +272,9 @@ internal class ParagraphFormat
 
 	internal Brush CreateFillBrush(Image image, RectangleF bounds)
 	{
-		if (!tiled)
+		if (tiled)
 		{
-			// When untiled, the picture repeats at its own size.
+			// When tiled, the picture repeats at its own size.
 			return new TextureBrush(image, WrapMode.Tile);
 		}
 		if (anchorMode == TextAlignment5.Stretch)
