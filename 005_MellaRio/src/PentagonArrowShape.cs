@@ -20,16 +20,23 @@ internal class PentagonArrowShape : ShapeBase
 		float adjustSum = 0f;
 		if (class1065_0.hyperlink != null)
 		{
-			if (class1065_0.hyperlink.arrayList_0.Count > 1)
+			if (class1065_0.hyperlink.arrayList_0.Count > 0)
 			{
 				// adjust1 is the thickness of the horizontal arm and adjust2 that of the vertical
-				// arm; both are scaled from the shorter side. Entries 0 and 1 are read only when
-				// the list holds at least two entries.
+				// arm; both are scaled from the shorter side. Entry 1 is read only when the list
+				// holds it; otherwise adjust2 is a third of the shorter side.
 				adjust1 = Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(class1065_0.hyperlink.arrayList_0[0]) / float_2;
-				adjust2 = Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(class1065_0.hyperlink.arrayList_0[1]) / float_2;
-				// adjustSum holds the raw entries, not the scaled lengths, and stays 0 when fewer
-				// than two entries are given.
-				adjustSum = Convert.ToSingle(class1065_0.hyperlink.arrayList_0[0]) + Convert.ToSingle(class1065_0.hyperlink.arrayList_0[1]);
+				if (class1065_0.hyperlink.arrayList_0.Count > 1)
+				{
+					adjust2 = Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(class1065_0.hyperlink.arrayList_0[1]) / float_2;
+					// adjustSum holds the raw entries, not the scaled lengths, and stays 0 when
+					// fewer than two entries are given.
+					adjustSum = Convert.ToSingle(class1065_0.hyperlink.arrayList_0[0]) + Convert.ToSingle(class1065_0.hyperlink.arrayList_0[1]);
+				}
+				else
+				{
+					adjust2 = Math.Min(bounds.Width, bounds.Height) * 0.33333f;
+				}
 			}
 			else
 			{
@@ -51,12 +58,13 @@ internal class PentagonArrowShape : ShapeBase
 			return graphicsPath;
 		}
 		// When the two raw entries add up to float_2, the arms meet on the diagonal and the shape
-		// collapses to a right triangle over the top-left half.
+		// collapses to a right triangle over the half at the corner int_3 picks (top-left for 1
+		// and any value outside 2 to 4).
 		if (adjustSum == float_2)
 		{
-			points[0] = new System.Drawing.PointF(float_4, float_5);
-			points[1] = new System.Drawing.PointF(bounds.Width + float_4, float_5);
-			points[2] = new System.Drawing.PointF(float_4, bounds.Height + float_5);
+			points[0] = new System.Drawing.PointF((class1065_0.int_3 == 3 ? bounds.Width : 0f) + float_4, float_5);
+			points[1] = new System.Drawing.PointF(bounds.Width + float_4, (class1065_0.int_3 == 2 || class1065_0.int_3 == 3 ? bounds.Height : 0f) + float_5);
+			points[2] = new System.Drawing.PointF((class1065_0.int_3 == 4 ? bounds.Width : 0f) + float_4, bounds.Height + float_5);
 			graphicsPath.AddLine(points[0], points[1]);
 			graphicsPath.AddLine(points[1], points[2]);
 			graphicsPath.AddLine(points[2], points[0]);
