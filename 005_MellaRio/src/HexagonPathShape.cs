@@ -70,12 +70,13 @@ internal class HexagonPathShape : ShapePainter2
         }
 
         // The exact float comparison matches only when the two values add to exactly 100000, for
-        // example 40000 and 60000.
+        // example 40000 and 60000. The triangle covers the half at the corner Orientation picks
+        // (top-left for 1 and any value outside 2 to 4).
         if (adjustsum == 100000f)
         {
-            p[0] = new System.Drawing.PointF(OriginX, OriginY);
-            p[1] = new System.Drawing.PointF(bounds.Width + OriginX, OriginY);
-            p[2] = new System.Drawing.PointF(OriginX, bounds.Height + OriginY);
+            p[0] = new System.Drawing.PointF((base.ShapeData.Orientation == 3 ? bounds.Width : 0f) + OriginX, OriginY);
+            p[1] = new System.Drawing.PointF(bounds.Width + OriginX, (base.ShapeData.Orientation == 2 || base.ShapeData.Orientation == 3 ? bounds.Height : 0f) + OriginY);
+            p[2] = new System.Drawing.PointF((base.ShapeData.Orientation == 4 ? bounds.Width : 0f) + OriginX, bounds.Height + OriginY);
             gp.AddLine(p[0], p[1]);
             gp.AddLine(p[1], p[2]);
             gp.AddLine(p[2], p[0]);
