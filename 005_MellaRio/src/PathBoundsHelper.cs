@@ -156,11 +156,10 @@ internal class PathBoundsHelper
 
         }
 
-        // This adds min and max rather than taking max minus min, so points from 2 to 8 with width
-        // 6 give 4.
-        float deltaX = (minX + maxX) - width;
+        // The extent is max minus min, so points from 2 to 8 with width 6 give 0.
+        float deltaX = (maxX - minX) - width;
 
-        float deltaY = (minY + maxY) - height;
+        float deltaY = (maxY - minY) - height;
 
         return TryConvertUnits(context, deltaX, deltaY, ref width, ref height);
 
