@@ -182,6 +182,10 @@ internal class ArrayTypeSpec : CellBase
             arey = rangeSet;
             return rangeSet.sca(scope);
         }
+        if (operand == null)
+        {
+            return null;
+        }
         NodeKind kind = operand.GetKind();
         if (kind == NodeKind.Conditional || kind == NodeKind.Function)
         {
