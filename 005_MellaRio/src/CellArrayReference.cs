@@ -190,6 +190,10 @@ internal class CellArrayReference : CellReferenceBase, Token
 			this.cache = saved;
 			return saved.Result(context);
 		}
+		if (value == null)
+		{
+			return null;
+		}
 		CellKind kind = value.TokenType();
 		if (kind == CellKind.Binary || kind == CellKind.Function)
 		{
