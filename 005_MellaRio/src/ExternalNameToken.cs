@@ -186,6 +186,10 @@ internal class ExternalNameToken : Element3
             cell = saved;
             return saved.CreateDefault(context);
         }
+        if (value == null)
+        {
+            return null;
+        }
         NodeKind3 kind = value.ValueKind;
         if (kind == NodeKind3.Binary || kind == NodeKind3.FunctionCall)
         {
