@@ -201,6 +201,10 @@ internal partial class ExternalReference : ExpressionBase
 			expression = saved;
 			return saved.sah(context);
 		}
+		if (value == null)
+		{
+			return null;
+		}
 		TokenType tokenType = value.GetTokenType();
 		switch (tokenType)
 		{
