@@ -185,6 +185,10 @@ internal partial class ExternalReferenceToken : FormulaToken3
             argument = saved;
             return saved.GetResult(context);
         }
+        if (cell == null)
+        {
+            return null;
+        }
         CellKind kind = cell.Kind();
         if (kind == CellKind.ArrayOperand || kind == CellKind.FunctionCall)
         {
