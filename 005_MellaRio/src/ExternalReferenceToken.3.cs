@@ -200,6 +200,10 @@ internal class ExternalReferenceToken : BasePtg
 			cache = entry;
 			return entry.lmw(scope);
 		}
+		if (token == null)
+		{
+			return null;
+		}
 		switch (token.__ne629fa6598d732768f7c726b())
 		{
 		case TokenKind.Parameter:
