@@ -174,6 +174,10 @@ internal class ExternalReferenceToken : FormulaToken2
 			worksheet = current;
 			return current.GetValue(context);
 		}
+		if (expression == null)
+		{
+			return null;
+		}
 		switch (expression.Kind())
 		{
 		case TokenKind.Operator:
