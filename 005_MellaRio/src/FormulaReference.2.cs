@@ -196,6 +196,10 @@ internal partial class FormulaReference : ExpressionNode
 			aqxt = chain;
 			return chain.rwu(context);
 		}
+		if (expression == null)
+		{
+			return null;
+		}
 		switch (expression.__n4523540f1504cd17100c4835())
 		{
 		case TokenKind.Name:
