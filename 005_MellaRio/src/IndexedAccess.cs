@@ -160,6 +160,9 @@ internal partial class IndexedAccess : ConstantBase {
             arcg = var_4;
             return var_4.saf(A_1);
         }
+        if (A_0 == null) {
+            return null;
+        }
 
         switch (A_0.GetKind()) {
             case TokenKind.Expression:
