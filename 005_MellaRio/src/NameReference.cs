@@ -207,6 +207,10 @@ internal class NameReference : RangeReferenceBase
 			m_child = child;
 			return child.GetResult(context);
 		}
+		if (node == null)
+		{
+			return null;
+		}
 
 		TileKind kind = node.GetNodeKind();
 		switch (kind)
