@@ -192,6 +192,10 @@ internal class NameReference : ExpressionNode
 			filter = current;
 			return current.CreateRecord(context);
 		}
+		if (expression == null)
+		{
+			return null;
+		}
 		ValueKind kind = expression.__n98010bd9270f9b100b6214a2();
 		if (kind == ValueKind.Binary || kind == ValueKind.Function)
 		{
