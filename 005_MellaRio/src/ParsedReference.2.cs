@@ -185,6 +185,10 @@ internal partial class ParsedReference : BaseRecord
 			this.binding = bound;
 			return bound.CreateValue(context);
 		}
+		if ( cell == null )
+		{
+			return null;
+		}
 
 		ValueKind kind = cell.GetKind();
 		if ( kind == ValueKind.Criteria || kind == ValueKind.Function )
