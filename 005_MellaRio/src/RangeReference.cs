@@ -188,6 +188,10 @@ internal class RangeReference : ConstantBase
             cell = saved;
             return saved.saz(context);
         }
+        if (expression == null)
+        {
+            return null;
+        }
         ValueKind kind = expression.GetKind();
         if (kind == ValueKind.Node || kind == ValueKind.Function)
         {
