@@ -215,6 +215,10 @@ internal class ReferN : ExpressionNode
             m_treeNode = node;
             return node.GetResult(context);
         }
+        if (value == null)
+        {
+            return null;
+        }
         switch (value.Kind)
         {
             case ValueKind2.Operator:
