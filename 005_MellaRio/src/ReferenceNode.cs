@@ -184,6 +184,10 @@ internal partial class ReferenceNode : ReferenceBase
 			asfc = pending;
 			return pending.tdd(context);
 		}
+		if (element == null)
+		{
+			return null;
+		}
 		switch (element.__n0b918943df0962bc7a1824c0())
 		{
 		case TokenKind.Binary:
