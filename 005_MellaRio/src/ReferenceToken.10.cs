@@ -114,6 +114,10 @@ internal partial class ReferenceToken : mq
             upz = operand;
             return operand.ᜁ(context);
         }
+        if (reference == null)
+        {
+            return null;
+        }
         switch (reference.Kind)
         {
             case bnr.ᜅ:
