@@ -188,6 +188,10 @@ internal partial class ReferenceToken : BaseValue
             aqxi = token;
             return token.rwj(context);
         }
+        if (expression == null)
+        {
+            return null;
+        }
         
         switch (expression.__n4523540f1504cd17100c4835())
         {
