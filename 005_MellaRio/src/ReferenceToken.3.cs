@@ -162,6 +162,10 @@ internal partial class ReferenceToken : ArrayValueBase
             this.cursor = saved;
             return saved.GetValue(context);
         }
+        if (value == null)
+        {
+            return null;
+        }
         switch (value.Kind)
         {
             case DataType.Operator:
