@@ -173,6 +173,9 @@ internal class ReferenceToken : ElementBase {
             _chain = chain;
             return chain.GetResult(para);
         }
+        if (expression == null) {
+            return null;
+        }
 
         switch (expression.Kind) {
             case ValueKind.Operation:
