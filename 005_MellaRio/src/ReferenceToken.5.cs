@@ -166,6 +166,10 @@ internal class ReferenceToken : Expression
       this.target = saved;
       return saved.sdv(context);
     }
+    if (node == null)
+    {
+      return null;
+    }
     switch (node.Kind())
     {
       case TokenKind.Function:
