@@ -193,6 +193,10 @@ internal class ReferenceToken : FormulaToken2
             layout = saved;
             return saved.GetResult(context);
         }
+        if (operand == null)
+        {
+            return null;
+        }
         NodeKind kind = operand.Kind();
         switch (kind)
         {
