@@ -175,6 +175,9 @@ internal class ReferenceToken : Constant {
             successor = next;
             return next.Compute(context);
         }
+        if (value == null) {
+            return null;
+        }
         ErrorValue kind = value.GetKind();
         // Nodes and functions are evaluated in a child context. That way the row and column modes
         // and the owner set by CreateContext do not leak into the caller's context.
