@@ -182,6 +182,10 @@ internal partial class ReferenceToken : ExpressionBase, IExpression
 			this.tail = savedTail;
 			return savedTail.GetResult(context);
 		}
+		if (expression == null)
+		{
+			return null;
+		}
 		OperandKind kind = expression.TokenType();
 		if (kind == OperandKind.Composite || kind == OperandKind.Function)
 		{
