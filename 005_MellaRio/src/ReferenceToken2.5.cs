@@ -212,6 +212,10 @@ internal class ReferenceToken2 : ExpressionBase
 			cachedFormula = book;
 			return book.GetValue(environment);
 		}
+		if (exampleOf == null)
+		{
+			return null;
+		}
 		switch (exampleOf.Kind)
 		{
 		case TokenKind.Operator:
