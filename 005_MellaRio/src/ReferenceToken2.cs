@@ -193,6 +193,10 @@ internal partial class ReferenceToken2 : ParsedToken
             filter = obj;
             return obj.tpu(A_0);
         }
+        if (A_1 == null)
+        {
+            return null;
+        }
         ValueKind3 kind = A_1.__nc2356069e9d1e79ca9243781();
         switch (kind)
         {
