@@ -172,6 +172,10 @@ internal partial class SheetReference : FormulaNode
             resolver = current;
             return current.GetResult(context);
         }
+        if (expression == null)
+        {
+            return null;
+        }
         TokenKind kind = expression.NodeKind();
         if (kind == TokenKind.Operator || kind == TokenKind.Function)
         {
