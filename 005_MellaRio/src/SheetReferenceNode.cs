@@ -204,6 +204,10 @@ internal class SheetReferenceNode : RecordBase2
             this.owner = owner;
             return owner.GetValue(context);
         }
+        if (value == null)
+        {
+            return null;
+        }
 
         switch (value.GetValueKind())
         {
