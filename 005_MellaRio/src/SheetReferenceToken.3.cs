@@ -214,6 +214,10 @@ internal class SheetReferenceToken : AreaTokenBase
 			parser = saved;
 			return saved.GetResult(context);
 		}
+		if (value == null)
+		{
+			return null;
+		}
 		ExpressionKind kind = value.GetExpressionKind();
 		if (kind == ExpressionKind.ArrayFormula || kind == ExpressionKind.Function)
 		{
