@@ -188,6 +188,10 @@ internal class SheetReferenceToken : Criterion
             cache = saved;
             return saved.GetValue(context);
         }
+        if (value == null)
+        {
+            return null;
+        }
         switch (value.GetValueKind())
         {
             case ValueKind.Operator:
