@@ -193,6 +193,10 @@ internal class SheetReferenceToken : ExpressionBase, ArrayElement
 			operandNode = operand;
 			return operand.GetResult(context);
 		}
+		if (value == null)
+		{
+			return null;
+		}
 		switch (value.Kind)
 		{
 			case OperandKind.Binary:
