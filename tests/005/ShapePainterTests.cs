@@ -382,5 +382,26 @@ namespace Enterprise.Tests.Part5
 				}
 			}
 		}
+
+		// A cut-corner shape (HexagonPathShape) whose two adjustments add up to 100000 collapses to the
+		// triangle at the corner its orientation picks: corner 2 covers the bottom-left half.
+		[Fact]
+		public void A_collapsed_corner_shape_takes_the_triangle_at_its_corner()
+		{
+			using (Bitmap bitmap = new Bitmap(10, 10))
+			using (Graphics g = Graphics.FromImage(bitmap))
+			{
+				ShapeStyle5 shape = new ShapeStyle5();
+				shape.SetBounds(new RectangleF(0, 0, 100, 100));
+				shape.Adjustments = new ShapeAdjustments5();
+				shape.Adjustments.Values.Add(40000);
+				shape.Adjustments.Values.Add(60000);
+				shape.Direction = 2;
+				var path = new HexagonPathShape(new Part5::RenderContext(g), 0, 0, shape).CreateShapePath(new RectangleF(0, 0, 100, 100));
+				Assert.True(path.IsVisible(10, 90));
+				Assert.False(path.IsVisible(90, 10));
+			}
+		}
+
 	}
 }
