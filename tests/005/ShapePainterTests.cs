@@ -403,5 +403,22 @@ namespace Enterprise.Tests.Part5
 			}
 		}
 
+		// The bounds offset of a path (PathLayoutHelper) is its extent, max minus min, less the given
+		// size: points from 5 to 10 give 5.
+		[Fact]
+		public void A_path_bounds_offset_is_its_extent()
+		{
+			using (Bitmap bitmap = new Bitmap(10, 10))
+			using (Graphics g = Graphics.FromImage(bitmap))
+			using (System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath())
+			{
+				g.PageUnit = GraphicsUnit.Pixel;
+				path.AddLine(5, 5, 10, 10);
+				float x = 0f, y = 0f;
+				Assert.True(PathLayoutHelper.ComputeBoundsOffset(new Part5::RenderContext(g), path, ref x, ref y));
+				Assert.Equal(5f, x);
+				Assert.Equal(5f, y);
+			}
+		}
 	}
 }
