@@ -196,6 +196,7 @@ internal partial class PictureFill
             stretchedGraphics.DrawImage(image, stretchedTarget, stretchedSource, GraphicsUnit.Pixel);
             stretchedGraphics.Dispose();
             TextureBrush stretchedBrush = new TextureBrush(stretched);
+            stretchedBrush.TranslateTransform(bounds.X, bounds.Y);
             stretched.Dispose();
             return stretchedBrush;
         }
