@@ -358,6 +358,7 @@ internal class TextureStyle
 			graphics.DrawImage(image, destRect, srcRect, GraphicsUnit.Pixel);
 			graphics.Dispose();
 			TextureBrush textureBrush = new TextureBrush(bitmap);
+			textureBrush.TranslateTransform(rectangleF.X, rectangleF.Y);
 			bitmap.Dispose();
 			return textureBrush;
 		}
