@@ -917,9 +917,9 @@ internal partial class PieChart : IDisposable
 			{
 				slice = CreateHighlightedSlice(Left + offset.Width / 2f + shiftX, Top + offset.Height / 2f + shiftY, pieSize.Width, pieSize.Height, SliceDepth, (float)(angle % 360d), (float)sweep, Colors[colorIndex], ShadingStyle, Quality, Scale, dataPoint);
 			}
-			// Labels is indexed directly, so it must be non-null and hold at least as many entries
-			// as Values.
-			slice.__n5feceb66ffc86f38d952786c(Labels[index]);
+			// Labels is indexed directly, so when set it must hold at least as many entries as
+			// Values.
+			slice.__n5feceb66ffc86f38d952786c(Labels != null ? Labels[index] : "");
 			// A slice joins the front group once one of its spans crosses 270 degrees (the top of
 			// the pie), and every later slice is then inserted after it, so Slices starts at the
 			// slice covering 270 and runs on from there; SliceOrder keeps each slice's original
