@@ -1002,7 +1002,7 @@ internal partial class PieChart : IDisposable
 			slice = (ChartElement)ordered[0];
 			ChartElement[] parts = slice.arxd(180f);
 			ordered[0] = parts[1];
-			if (parts[1].arww() > 0f)
+			if (parts[0].arww() > 0f)
 			{
 				ordered.Add(parts[0]);
 			}
