@@ -1203,7 +1203,7 @@ internal class PieChartBase : IDisposable
             first = (Slice) slices[0];
             Slice[] parts = first.uqh(180f);
             slices[0] = parts[1];
-            if (parts[1].uqg() > 0)
+            if (parts[0].uqg() > 0)
             {
                 slices.Add(parts[0]);
             }
