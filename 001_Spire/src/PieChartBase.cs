@@ -1109,9 +1109,9 @@ internal class PieChartBase : IDisposable
                 slice = this.CreateSlice(left, top, pieSize.Width, pieSize.Height, this.GetRadius(),
                     (float)(angle % 360), (float)sweep, this.Palette[colorIndex], this.Shadow, this.LabelMode, this.Scale, entry);
             }
-            // Labels must have at least as many entries as Values. A null or shorter array throws
+            // Labels, when set, must have at least as many entries as Values. A shorter array throws
             // here.
-            slice.__n5feceb66ffc86f38d952786c(this.Labels[index]);
+            slice.__n5feceb66ffc86f38d952786c(this.Labels != null ? this.Labels[index] : "");
             // A slice is moved to the front of the draw order when it crosses 270° (or 630° after
             // wrapping). From then on insertIndex > -1, so every later slice is also inserted
             // after it. The result is that slices from the 270° crossing onward are drawn first,
