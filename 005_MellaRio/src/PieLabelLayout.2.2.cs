@@ -410,7 +410,7 @@ internal partial struct PieLabelLayout
 			{
 				labelPadding = chartArea.__nd4735e3a265e16eee03f5971() * 0.2f;
 			}
-			double percent = primaryValues[0];
+			double percent = grandTotal == 0.0 ? 0.01 : (pointIndex < primaryCount ? primaryValues[pointIndex] : secondaryValues[pointIndex - primaryCount]) / grandTotal;
 			SizeF labelSize = awxg(context, chartArea.akaz(), chartKind, pointIndex - 1, percent, labelPadding, labelScale, primaryValues[0]);
 			double labelX = 0.0;
 			double labelY = 0.0;
