@@ -6,7 +6,7 @@ internal partial struct spr᪵
         {
             // Start is exclusive and end inclusive, so a shared boundary belongs to the sector
             // ending there.
-            if (A_2 > A_0[i] % 360.0 && A_2 <= A_0[i] + A_1[i] % 360.0)
+            if (A_2 > A_0[i] % 360.0 && A_2 <= A_0[i] % 360.0 + A_1[i])
             {
                 return i;
             }
@@ -15,7 +15,7 @@ internal partial struct spr᪵
         A_2 += 360.0;
         for (int num = 0; num < A_0.Length; num++)
         {
-            if (A_2 > A_0[num] % 360.0 && A_2 <= A_0[num] + A_1[num] % 360.0)
+            if (A_2 > A_0[num] % 360.0 && A_2 <= A_0[num] % 360.0 + A_1[num])
             {
                 return num;
             }
