@@ -179,7 +179,7 @@ internal partial struct PieLabelLayout
             }
         }
 
-        if (series.__n5f9c4ab08cac7457e9111a30() != null && series.__n5f9c4ab08cac7457e9111a30().Count > pointIndex)
+        if (series.__n5f9c4ab08cac7457e9111a30() != null && pointIndex >= 0 && series.__n5f9c4ab08cac7457e9111a30().Count > pointIndex)
         {
             string extraText = series.__n5f9c4ab08cac7457e9111a30()[pointIndex];
             System.Drawing.SizeF extraSize = renderer.__n5feceb66ffc86f38d952786c(extraText, font);
