@@ -219,7 +219,7 @@ internal partial struct PieLabelLayout
             }
         }
 
-        if (series.GetCustomLabels() != null && series.GetCustomLabels().Count > pointIndex)
+        if (series.GetCustomLabels() != null && pointIndex >= 0 && series.GetCustomLabels().Count > pointIndex)
         {
             string customLabel = series.GetCustomLabels()[pointIndex];
             SizeF customSize = context.MeasureString(customLabel, font);
