@@ -141,6 +141,14 @@ internal partial struct spr᪵
                     sweep = 0.001;
                 }
 
+                if (format == null)
+                {
+                    startAngle += sweep;
+                    reverseAngle -= sweep;
+                    slice++;
+                    continue;
+                }
+
                 // Only exploded slices go through this step, and canvas.ᜃ is called after them
                 // alone, so the two calls stay paired.
                 if (format.__n8e460346e8391531988bbcb9() > 0f)
@@ -192,6 +200,14 @@ internal partial struct spr᪵
                 if (sweep == 0d)
                 {
                     sweep = 0.001;
+                }
+
+                if (format == null)
+                {
+                    startAngle += sweep;
+                    reverseAngle -= sweep;
+                    slice++;
+                    continue;
                 }
 
                 if (format.__n8e460346e8391531988bbcb9() > 0f)
@@ -342,7 +358,7 @@ internal partial struct spr᪵
 
                 // The combined slice is centred on 0 degrees, so its explosion moves the main-pie
                 // ends straight along x.
-                if (otherFormat.__n8e460346e8391531988bbcb9() > 0f)
+                if (otherFormat != null && otherFormat.__n8e460346e8391531988bbcb9() > 0f)
                 {
                     float shift = (float)(mainRadiusF * otherFormat.__n8e460346e8391531988bbcb9() / 100d);
                     mainTop.X += shift;
@@ -399,7 +415,7 @@ internal partial struct spr᪵
                 var mainBottom = new PointF((float)(mainCenterX + mainRadiusF * Math.Cos(-edgeAngle)), (float)(mainCenterY - mainRadiusF * Math.Sin(-edgeAngle)));
                 var secondBottom = new PointF((float)(secondCenterX + secondRadiusF * Math.Cos(angle + Math.PI)), (float)(secondCenterY - secondRadiusF * Math.Sin(angle + Math.PI)));
 
-                if (otherFormat.__n8e460346e8391531988bbcb9() > 0f)
+                if (otherFormat != null && otherFormat.__n8e460346e8391531988bbcb9() > 0f)
                 {
                     float shift = (float)(mainRadiusF * otherFormat.__n8e460346e8391531988bbcb9() / 100d);
                     mainTop.X += shift;
