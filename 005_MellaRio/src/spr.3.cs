@@ -494,9 +494,7 @@ internal partial struct spr᪵
                 maxWidth = chart.ᜢ() * 0.2f;
             }
 
-            double ratio = mainValues[0];
-            // The label size is measured with mainValues[0] as the ratio. The real share is
-            // computed only below.
+            double ratio = grandTotal == 0d ? 0.01 : (position < mainCount ? mainValues[position] : secondValues[position - mainCount]) / grandTotal;
             SizeF labelSize = ᜀ(canvas, chart.ᜪ(), seriesIndex, position - 1, ratio, maxWidth, fontSize, mainValues[0]);
             double labelX = 0d;
             double labelY = 0d;
