@@ -125,6 +125,12 @@ internal partial struct PieLabelLayout
 			{
 				sweepAngle = 0.001;
 			}
+			if (point == null)
+			{
+				startAngle += sweepAngle;
+				fillAngle -= sweepAngle;
+				continue;
+			}
 			if (point.__n785f3ec7eb32f30b90cd0fcf() > 0f)
 			{
 				awxg(point, primaryBounds, startAngle, (float)((sweepAngle == 0.0) ? 0.01 : sweepAngle), fillAngle);
@@ -167,6 +173,12 @@ internal partial struct PieLabelLayout
 			if (sweepAngle == 0.0)
 			{
 				sweepAngle = 0.001;
+			}
+			if (point == null)
+			{
+				startAngle += sweepAngle;
+				fillAngle -= sweepAngle;
+				continue;
 			}
 			if (point.__n785f3ec7eb32f30b90cd0fcf() > 0f)
 			{
@@ -291,7 +303,7 @@ internal partial struct PieLabelLayout
 				PointF upperEnd = new PointF((float)(secondaryCenterX + secondaryRadius * Math.Cos(angle)), (float)(secondaryCenterY - secondaryRadius * Math.Sin(angle)));
 				PointF lowerStart = new PointF((float)(primaryCenterX + primaryRadius * Math.Cos(-angle)), (float)(primaryCenterY - primaryRadius * Math.Sin(-angle)));
 				PointF lowerEnd = new PointF((float)(secondaryCenterX + secondaryRadius * Math.Cos(-angle)), (float)(secondaryCenterY - secondaryRadius * Math.Sin(-angle)));
-				if (firstPoint.__n785f3ec7eb32f30b90cd0fcf() > 0f)
+				if (firstPoint != null && firstPoint.__n785f3ec7eb32f30b90cd0fcf() > 0f)
 				{
 					// An exploded combined slice is pushed out along the 0° axis, so only X moves
 					// at the connector start.
@@ -342,7 +354,7 @@ internal partial struct PieLabelLayout
 				PointF upperEnd = new PointF((float)(secondaryCenterX + secondaryRadius * Math.Cos(Math.PI - angle)), (float)(secondaryCenterY - secondaryRadius * Math.Sin(Math.PI - angle)));
 				PointF lowerStart = new PointF((float)(primaryCenterX + primaryRadius * Math.Cos(-startAngle)), (float)(primaryCenterY - primaryRadius * Math.Sin(-startAngle)));
 				PointF lowerEnd = new PointF((float)(secondaryCenterX + secondaryRadius * Math.Cos(angle + Math.PI)), (float)(secondaryCenterY - secondaryRadius * Math.Sin(angle + Math.PI)));
-				if (firstPoint.__n785f3ec7eb32f30b90cd0fcf() > 0f)
+				if (firstPoint != null && firstPoint.__n785f3ec7eb32f30b90cd0fcf() > 0f)
 				{
 					float offset = (float)(primaryRadius * firstPoint.__n785f3ec7eb32f30b90cd0fcf() / 100.0);
 					upperStart.X += offset;
