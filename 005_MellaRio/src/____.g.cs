@@ -118,6 +118,12 @@ internal partial struct spr᪴
             {
                 sweepAngle = 0.001;
             }
+            if (tempPoint == null)
+            {
+                _startAngle += sweepAngle;
+                incline -= sweepAngle;
+                continue;
+            }
             if (tempPoint.__n8e460346e8391531988bbcb9() > 0f)
             {
                 ᜀ(tempPoint, oval, _startAngle, (float)sweepAngle, incline);
@@ -156,6 +162,12 @@ internal partial struct spr᪴
             if (sweepAngle == 0)
             {
                 sweepAngle = 0.001;
+            }
+            if (tempPoint == null)
+            {
+                _startAngle += sweepAngle;
+                incline -= sweepAngle;
+                continue;
             }
             if (tempPoint.__n8e460346e8391531988bbcb9() > 0f)
             {
@@ -270,7 +282,7 @@ internal partial struct spr᪴
                 System.Drawing.PointF point3 = new System.Drawing.PointF((float)(_offsetPieX + b1 * System.Math.Cos(-rd)), (float)(_offsetPieY - b1 * System.Math.Sin(-rd)));
                 System.Drawing.PointF point4 = new System.Drawing.PointF((float)(_offsetDoughnutX + b2 * System.Math.Cos(-rd)), (float)(_offsetDoughnutY - b2 * System.Math.Sin(-rd)));
 
-                if (_f.__n8e460346e8391531988bbcb9() > 0)
+                if (_f != null && _f.__n8e460346e8391531988bbcb9() > 0)
                 {
                     float r1;
                     r1 = (float)(b1 * _f.__n8e460346e8391531988bbcb9() / 100.0);
@@ -325,7 +337,7 @@ internal partial struct spr᪴
                 System.Drawing.PointF point3 = new System.Drawing.PointF((float)(_offsetPieX + b1 * System.Math.Cos(-_startAngle)), (float)(_offsetPieY - b1 * System.Math.Sin(-_startAngle)));
                 System.Drawing.PointF point4 = new System.Drawing.PointF((float)(_offsetDoughnutX + b2 * System.Math.Cos(rd + System.Math.PI)), (float)(_offsetDoughnutY - b2 * System.Math.Sin(rd + System.Math.PI)));
 
-                if (_f.__n8e460346e8391531988bbcb9() > 0)
+                if (_f != null && _f.__n8e460346e8391531988bbcb9() > 0)
                 {
                     float r1;
                     r1 = (float)(b1 * _f.__n8e460346e8391531988bbcb9() / 100.0);
