@@ -414,7 +414,7 @@ internal partial struct spr᪴
             {
                 fnts = chart.ᜢ() * 0.175f;
             }
-            double v1 = values[0];
+            double v1 = totalF == 0 ? 0.01 : (j < firstCount ? values[j] : values1[j - firstCount]) / totalF;
             System.Drawing.SizeF ss = new System.Drawing.SizeF(0f, 0f);
             ss = ᜀ(renderer, chart.ᜪ(), _indexOf, j - 1, v1, fnts, defaultFontSize, values[0]);
             double xss = 0;
