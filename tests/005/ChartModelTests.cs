@@ -103,6 +103,14 @@ namespace Enterprise.Tests.Part5
 			Assert.Equal(2d, Step(0d, 10d, 1d, 3, TokenKind.Kind13));
 			Assert.Equal(2d, Step(0d, 10d, 1d, 3, crossesAt: 0d));
 		}
+
+		[Fact]
+		public void A_slice_sweeping_the_whole_circle_holds_every_angle()
+		{
+			// PieChartRenderer2.FindSectorIndex: one slice from 0 sweeping 360 holds 90 degrees.
+			System.Reflection.MethodInfo find = typeof(Part5::PieChartRenderer2).GetMethod("FindSectorIndex", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+			Assert.Equal(0, find.Invoke(null, new object[] { new double[] { 0d }, new double[] { 360d }, 90d }));
+		}
 	}
 
 	// A chart's series and their points: DataPointCollection (the first commit's) adds, parents and attaches
