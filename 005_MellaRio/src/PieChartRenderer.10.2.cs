@@ -335,8 +335,8 @@ internal partial struct PieChartRenderer
             }
         }
 
-        // Removes groups whose members all appear in another group. Only the first containment
-        // found for each outer group is acted on before the scan moves on.
+        // Removes groups whose members all appear in another group. After a removal the inner index
+        // steps back, so every later group is still compared.
         for (int outer = 0; outer < groups.Count; outer++)
         {
             ArrayList current = (ArrayList)groups[outer];
@@ -348,7 +348,7 @@ internal partial struct PieChartRenderer
                     if (ContainsAll(other, current))
                     {
                         groups.RemoveAt(inner);
-                        break;
+                        inner--;
                     }
                 }
                 else if (ContainsAll(current, other))
