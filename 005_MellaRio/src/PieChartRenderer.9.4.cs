@@ -336,8 +336,8 @@ internal partial struct PieChartRenderer
                 list.Add(items);
             }
         }
-        // Drops groups contained in another group. Only the first match for each index is removed
-        // before the loop moves on, so some nested groups can remain.
+        // Drops groups contained in another group. After a removal the inner index steps back, so
+        // every later group is still compared.
         for (int index = 0; index < list.Count; index++)
         {
             ArrayList current = (ArrayList) list[index];
@@ -351,7 +351,7 @@ internal partial struct PieChartRenderer
                     if (ContainsAllItems(collection, current))
                     {
                         list.RemoveAt(m);
-                        break;
+                        m--;
                     }
                 }
                 else if (ContainsAllItems(current, collection))
