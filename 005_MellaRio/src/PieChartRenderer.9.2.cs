@@ -124,7 +124,7 @@ internal partial struct PieChartRenderer
                     if (ContainsAll(other, current))
                     {
                         clusters.RemoveAt(j);
-                        break;
+                        j--;
                     }
                 }
                 else if (ContainsAll(current, other))
@@ -256,10 +256,9 @@ internal partial struct PieChartRenderer
         {
             total += Convert.ToDouble(values[i, 1].Substring(0, values[i, 1].Length - 1)) / 100.0;
             double value = Convert.ToDouble(values[i, 2]);
-            // largest only moves toward negative values greater than its seed, and smallest only
-            // toward non-negative values less than its seed, so both start at the last row's
-            // column 2.
-            if (value > largest && value < 0.0)
+            // largest and smallest only move toward non-negative values, so both start at the
+            // last row's column 2.
+            if (value > largest && value >= 0.0)
             {
                 largest = value;
             }
