@@ -36,9 +36,9 @@ internal class ArcGauge : ShapePainter2 {
             } else {
                 num = 0f;
             }
-            // With no positive start angle, a default wedge is built: a 90 degree arc from 270
-            // (top) to 360 (right), closed by two lines through the centre.
-            if (num <= 0f) {
+            // With a negative start angle, or start and end both zero, a default wedge is built: a
+            // 90 degree arc from 270 (top) to 360 (right), closed by two lines through the centre.
+            if (num < 0f || (num == 0f && num2 <= 0f)) {
                 graphicsPath.AddArc(rectangle, 270f, 90f);
                 graphicsPath.AddLine(OriginX + rectangle.Width, OriginY + rectangle.Height / 2f, OriginX + rectangle.Width / 2f, OriginY + rectangle.Height / 2f);
                 graphicsPath.AddLine(OriginX + rectangle.Width / 2f, OriginY + rectangle.Height / 2f, OriginX + rectangle.Width / 2f, OriginY);
@@ -65,11 +65,10 @@ internal class ArcGauge : ShapePainter2 {
                     num3 = num2 / 21600000f * 360f;
                 }
                 num4 = startAngle;
-                // A negative sweep across quarters is wrapped forward; start 270 and end 90 gives
-                // -180, then 360 - 180 = 180. Within one quarter the negative sweep is kept, so
-                // the pie runs counterclockwise.
+                // A negative sweep is wrapped forward; start 270 and end 90 gives -180, then
+                // 360 - 180 = 180.
                 sweepAngle = num3 - startAngle;
-                if (!IsSameQuarter(num, num2) && sweepAngle < 0f) {
+                if (sweepAngle < 0f) {
                     sweepAngle = 360f - System.Math.Abs(num3 - startAngle);
                 }
                 // The pie uses an integer rectangle, so fractional position and size are
@@ -91,7 +90,7 @@ internal class ArcGauge : ShapePainter2 {
             }
             // The outline default is only the arc, with no radii, so just the curved edge of the
             // default wedge is stroked.
-            if (num <= 0f) {
+            if (num < 0f || (num == 0f && num2 <= 0f)) {
                 graphicsPath2.AddArc(rectangle, 270f, 90f);
             } else {
                 if (num >= 0f && num <= 5400000f) {
@@ -114,7 +113,7 @@ internal class ArcGauge : ShapePainter2 {
                 }
                 num4 = startAngle;
                 sweepAngle = num3 - startAngle;
-                if (!IsSameQuarter(num, num2) && sweepAngle < 0f) {
+                if (sweepAngle < 0f) {
                     sweepAngle = 360f - System.Math.Abs(num3 - startAngle);
                 }
                 graphicsPath2.AddArc(rectangle, num4, sweepAngle);
