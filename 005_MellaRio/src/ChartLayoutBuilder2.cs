@@ -113,6 +113,16 @@ internal struct ChartLayoutBuilder2
 
             DataSeries xErrorBars = series.mmy();
             PointF origin = new PointF((float)x, originY);
+            if (yAxis.__n2c624232cdd221771294dfbb())
+            {
+                // Both error bars are anchored at the point's height, using the same sign rule
+                // applied to y below.
+                origin.Y += (float)offset;
+            }
+            else
+            {
+                origin.Y -= (float)offset;
+            }
             double minus = 0d;
             double plus = 0d;
             float minusLength = 0f;
@@ -144,16 +154,6 @@ internal struct ChartLayoutBuilder2
                 }
                 minusLength = (float)(minus / (xMax - xMin) * plotArea.Width);
                 plusLength = (float)(plus / (xMax - xMin) * plotArea.Width);
-                if (yAxis.__n2c624232cdd221771294dfbb())
-                {
-                    // The x error bar is moved to the point's height using the same sign rule that
-                    // lines 173-179 apply to y.
-                    origin.Y += (float)offset;
-                }
-                else
-                {
-                    origin.Y -= (float)offset;
-                }
                 xErrorBars.axbu(origin, minusLength, plusLength);
             }
 
