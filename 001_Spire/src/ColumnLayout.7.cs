@@ -86,9 +86,9 @@ internal partial struct ColumnLayout
                 for (int i = 1; i < chain.Count; i++)
                 {
                     SliceLabel2 next = series.GetDataPoints().GetEntry((int) chain[i]).GetLabel();
-                    // Math.Abs makes the move always upward, whichever side of current the label
-                    // starts on.
-                    float distance = Math.Abs(current.Bounds.Y - next.Bounds.Bottom);
+                    // The label ends one gap above current, whichever side of current it starts
+                    // on.
+                    float distance = next.Bounds.Bottom - current.Bounds.Y;
                     next.Bounds.Y -= distance + gap;
                     current = next;
                 }
@@ -138,7 +138,7 @@ internal partial struct ColumnLayout
                     SliceLabel2 next = series.GetDataPoints().GetEntry((int) chain[i]).GetLabel();
                     // Mirror of the upward case: next is moved so its top sits gap below current's
                     // bottom.
-                    float distance = Math.Abs(current.Bounds.Bottom - next.Bounds.Y);
+                    float distance = current.Bounds.Bottom - next.Bounds.Y;
                     next.Bounds.Y += distance + gap;
                     current = next;
                 }
@@ -365,7 +365,7 @@ internal partial struct ColumnLayout
                 for (int i = 1; i < chain.Count; i++)
                 {
                     SliceLabel2 next = series.GetDataPoints().GetEntry((int) chain[i]).GetLabel();
-                    float distance = Math.Abs(current.Bounds.Y - next.Bounds.Bottom);
+                    float distance = next.Bounds.Bottom - current.Bounds.Y;
                     next.Bounds.Y -= distance + gap;
                     current = next;
                 }
@@ -408,7 +408,7 @@ internal partial struct ColumnLayout
                 for (int i = 1; i < chain.Count; i++)
                 {
                     SliceLabel2 next = series.GetDataPoints().GetEntry((int) chain[i]).GetLabel();
-                    float distance = Math.Abs(current.Bounds.Bottom - next.Bounds.Y);
+                    float distance = current.Bounds.Bottom - next.Bounds.Y;
                     next.Bounds.Y += distance + gap;
                     current = next;
                 }
