@@ -60,12 +60,12 @@ internal partial struct PieChartRenderer
 				}
 
 				#region StackUpwards
-				// Each label goes directly above the one before it, one gap apart. Abs makes the
-				// move the same size whether the label started above or below.
+				// Each label goes directly above the one before it, one gap apart, whether it
+				// started above or below.
 				for (int i = 1; i < horizontalSelected.Count; i++)
 				{
 					SliceLabel pnwWithStuff = autoShapes.GetItem((int)horizontalSelected[i]).GetLabel();
-					float offsetToTop = Math.Abs(firstAutoShape.Bounds.Y - pnwWithStuff.Bounds.Bottom);
+					float offsetToTop = pnwWithStuff.Bounds.Bottom - firstAutoShape.Bounds.Y;
 					pnwWithStuff.Bounds.Y -= offsetToTop + paddingBetwDistance;
 					firstAutoShape = pnwWithStuff;
 				}
@@ -106,7 +106,7 @@ internal partial struct PieChartRenderer
 				for (int i = 1; i < horizontalSelected.Count; i++)
 				{
 					SliceLabel pnwWithStuff = autoShapes.GetItem((int)horizontalSelected[i]).GetLabel();
-					float offsetToBottom = Math.Abs(firstAutoShape.Bounds.Bottom - pnwWithStuff.Bounds.Y);
+					float offsetToBottom = firstAutoShape.Bounds.Bottom - pnwWithStuff.Bounds.Y;
 					pnwWithStuff.Bounds.Y += offsetToBottom + paddingBetwDistance;
 					firstAutoShape = pnwWithStuff;
 				}
