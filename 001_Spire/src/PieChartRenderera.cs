@@ -70,10 +70,10 @@ internal partial struct PieChartRenderer
 			for (int k = 1; k < group.Count; k++)
 			{
 				ChartElement next = series.avko().aeog((int)group[k]).amig();
-				// Math.Abs means next is always moved by distance plus spacing, whichever side of
-				// current it started on. Example: current Y 50, next Bottom 60, spacing 4 gives a
-				// 14 move, so next's Bottom becomes 46, 4 above current's top.
-				float distance = Math.Abs(current.amgq.Y - next.amgq.Bottom);
+				// Next ends spacing above current, whichever side of current it started on.
+				// Example: current Y 50, next Bottom 60, spacing 4 gives a 14 move, so next's
+				// Bottom becomes 46, 4 above current's top.
+				float distance = next.amgq.Bottom - current.amgq.Y;
 				next.amgq.Y -= distance + spacing;
 				// Each label is placed against the one just moved, so the stack keeps a fixed gap
 				// and is built in sorted order.
@@ -124,7 +124,7 @@ internal partial struct PieChartRenderer
 			for (int k = 1; k < group.Count; k++)
 			{
 				ChartElement next = series.avko().aeog((int)group[k]).amig();
-				float distance = Math.Abs(current.amgq.Bottom - next.amgq.Y);
+				float distance = current.amgq.Bottom - next.amgq.Y;
 				next.amgq.Y += distance + spacing;
 				current = next;
 			}
@@ -330,7 +330,7 @@ internal partial struct PieChartRenderer
 			for (int k = 1; k < group.Count; k++)
 			{
 				ChartElement next = series.avko().aeog((int)group[k]).amig();
-				float distance = Math.Abs(current.amgq.Y - next.amgq.Bottom);
+				float distance = next.amgq.Bottom - current.amgq.Y;
 				next.amgq.Y -= distance + spacing;
 				current = next;
 			}
@@ -374,7 +374,7 @@ internal partial struct PieChartRenderer
 			for (int k = 1; k < group.Count; k++)
 			{
 				ChartElement next = series.avko().aeog((int)group[k]).amig();
-				float distance = Math.Abs(current.amgq.Bottom - next.amgq.Y);
+				float distance = current.amgq.Bottom - next.amgq.Y;
 				next.amgq.Y += distance + spacing;
 				current = next;
 			}
