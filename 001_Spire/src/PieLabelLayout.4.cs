@@ -81,7 +81,7 @@ internal partial struct PieLabelLayout
                     DataLabel next = series.avkj().aeoa((int)group[index]).amia();
                     // Example: current.Y 100, next.Bottom 110 and spacing 2 give distance 10, so
                     // next moves up 12 and its bottom ends at 98, two units above current.
-                    float distance = Math.Abs(current.amgk.Y - next.amgk.Bottom);
+                    float distance = next.amgk.Bottom - current.amgk.Y;
                     next.amgk.Y -= distance + spacing;
                     current = next;
                 }
@@ -124,7 +124,7 @@ internal partial struct PieLabelLayout
                 for (int index = 1; index < group.Count; index++)
                 {
                     DataLabel next = series.avkj().aeoa((int)group[index]).amia();
-                    float distance = Math.Abs(current.amgk.Bottom - next.amgk.Y);
+                    float distance = current.amgk.Bottom - next.amgk.Y;
                     next.amgk.Y += distance + spacing;
                     current = next;
                 }
