@@ -76,9 +76,9 @@ namespace MellaRio {
 				for (int i = 1; i < group.Count; i++)
 				{
 					bph next = context.ᜏ().ᜁ((int)group[i]).ᜠ();
-					// Because Math.Abs is used, the shift is always upward whatever the starting
-					// overlap. With current.Y 10, next.Bottom 14 and gap 2, next.Y drops by 6.
-					float offset = Math.Abs(current.vbg.Y - next.vbg.Bottom);
+					// The label ends one gap above current whatever the starting overlap. With
+					// current.Y 10, next.Bottom 14 and gap 2, next.Y drops by 6.
+					float offset = next.vbg.Bottom - current.vbg.Y;
 					next.vbg.Y -= offset + gap;
 					current = next;
 				}
@@ -172,7 +172,7 @@ namespace MellaRio {
 				for (int i = 1; i < group.Count; i++)
 				{
 					bph next = context.ᜏ().ᜁ((int)group[i]).ᜠ();
-					float offset = Math.Abs(current.vbg.Bottom - next.vbg.Y);
+					float offset = current.vbg.Bottom - next.vbg.Y;
 					next.vbg.Y += offset + gap;
 					current = next;
 				}
@@ -342,7 +342,7 @@ namespace MellaRio {
 				for (int i = 1; i < group.Count; i++)
 				{
 					bph next = context.ᜏ().ᜁ((int)group[i]).ᜠ();
-					float offset = Math.Abs(current.vbg.Y - next.vbg.Bottom);
+					float offset = next.vbg.Bottom - current.vbg.Y;
 					next.vbg.Y -= offset + gap;
 					current = next;
 				}
@@ -428,7 +428,7 @@ namespace MellaRio {
 				for (int i = 1; i < group.Count; i++)
 				{
 					bph next = context.ᜏ().ᜁ((int)group[i]).ᜠ();
-					float offset = Math.Abs(current.vbg.Bottom - next.vbg.Y);
+					float offset = current.vbg.Bottom - next.vbg.Y;
 					next.vbg.Y += offset + gap;
 					current = next;
 				}
