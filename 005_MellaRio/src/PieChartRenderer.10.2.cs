@@ -69,7 +69,7 @@ internal partial struct PieChartRenderer
                 for (int k = 1; k < group.Count; k++)
                 {
                     SliceLabel next = series.mnb().ong((int)group[k]).xie();
-                    float distance = Math.Abs(current.aapu.Y - next.aapu.Bottom);
+                    float distance = next.aapu.Bottom - current.aapu.Y;
                     next.aapu.Y -= distance + spacing;
                     current = next;
                 }
@@ -111,7 +111,7 @@ internal partial struct PieChartRenderer
                 for (int k = 1; k < group.Count; k++)
                 {
                     SliceLabel next = series.mnb().ong((int)group[k]).xie();
-                    float distance = Math.Abs(current.aapu.Bottom - next.aapu.Y);
+                    float distance = current.aapu.Bottom - next.aapu.Y;
                     next.aapu.Y += distance + spacing;
                     current = next;
                 }
