@@ -190,7 +190,7 @@ internal partial struct PieChartRenderer
                 for (int index = 1; index < chain.Count; index++)
                 {
                     LabelInfo next = chart.muo().owb((int)chain[index]).ydg();
-                    float distance = Math.Abs(current.ablj.Y - next.ablj.Bottom);
+                    float distance = next.ablj.Bottom - current.ablj.Y;
                     next.ablj.Y -= distance + gap;
                     current = next;
                 }
@@ -230,7 +230,7 @@ internal partial struct PieChartRenderer
                 for (int index = 1; index < chain.Count; index++)
                 {
                     LabelInfo next = chart.muo().owb((int)chain[index]).ydg();
-                    float distance = Math.Abs(current.ablj.Bottom - next.ablj.Y);
+                    float distance = current.ablj.Bottom - next.ablj.Y;
                     next.ablj.Y += distance + gap;
                     current = next;
                 }
