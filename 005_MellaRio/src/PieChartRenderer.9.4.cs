@@ -65,12 +65,11 @@ internal partial struct PieChartRenderer
                     }
                 }
                 // Each label is placed above the previous one with its bottom at the previous top
-                // minus distance. Because Math.Abs is used, a label that already sits clear of the
-                // previous one is still moved by the absolute distance.
+                // minus distance, also when it already sits clear of the previous one.
                 for (int k = 1; k < items.Count; k++)
                 {
                     LabelInfo next = chart.muo().owb((int) items[k]).ydg();
-                    float shift = Math.Abs(current.ablj.Y - next.ablj.Bottom);
+                    float shift = next.ablj.Bottom - current.ablj.Y;
                     next.ablj.Y -= shift + distance;
                     current = next;
                 }
@@ -117,7 +116,7 @@ internal partial struct PieChartRenderer
                 for (int k = 1; k < items.Count; k++)
                 {
                     LabelInfo next = chart.muo().owb((int) items[k]).ydg();
-                    float shift = Math.Abs(current.ablj.Bottom - next.ablj.Y);
+                    float shift = current.ablj.Bottom - next.ablj.Y;
                     next.ablj.Y += shift + distance;
                     current = next;
                 }
