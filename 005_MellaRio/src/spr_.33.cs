@@ -86,7 +86,7 @@ internal partial struct spr᪵
                         // current.Y 100, next.Bottom 120 and gap 4, space is 20, so next moves up
                         // 24 and its bottom ends at 96.
                         bpa next = layout.ᜏ().ᜁ((int)group[k]).ᜠ();
-                        float space = Math.Abs(current.uzs.Y - next.uzs.Bottom);
+                        float space = next.uzs.Bottom - current.uzs.Y;
                         next.uzs.Y -= space + gap;
                         current = next;
                     }
@@ -138,7 +138,7 @@ internal partial struct spr᪵
                         bpa next = layout.ᜏ().ᜁ((int)group[k]).ᜠ();
                         // This is the mirror of the upward case. Next is pushed so its top sits
                         // one gap below the previous component's bottom.
-                        float space = Math.Abs(current.uzs.Bottom - next.uzs.Y);
+                        float space = current.uzs.Bottom - next.uzs.Y;
                         next.uzs.Y += space + gap;
                         current = next;
                     }
