@@ -17,7 +17,7 @@ internal partial struct spr᪵
         double ringWidth = (radius - holeRadius) / seriesList.Count;
         double centerX = bounds.X + bounds.Width / 2.0;
         double centerY = bounds.Y + bounds.Height / 2.0;
-        RectangleF ringRect = new RectangleF((float)bounds.X, (float)bounds.Y, (float)bounds.Width, (float)bounds.Height);
+        RectangleF ringRect = new RectangleF((float)(centerX - radius), (float)(centerY - radius), (float)(2.0 * radius), (float)(2.0 * radius));
         // The inset is radius - holeRadius on each side, so ringRect starts as the hole circle.
         // For example, width 200 and hole size 50 give radius 100 and holeRadius 50. With 2
         // series, ringWidth is 25 and ringRect starts 100 wide.
