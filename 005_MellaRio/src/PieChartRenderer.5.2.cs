@@ -24,7 +24,7 @@ internal partial struct PieChartRenderer
         double ringWidth = (radius - innerRadius) / seriesList.Count;
         double centerX = bounds.X + bounds.Width / 2d;
         double centerY = bounds.Y + bounds.Height / 2d;
-        RectangleF ringRect = new RectangleF((float)bounds.X, (float)bounds.Y, (float)bounds.Width, (float)bounds.Height);
+        RectangleF ringRect = new RectangleF((float)(centerX - radius), (float)(centerY - radius), (float)(2d * radius), (float)(2d * radius));
         // The rectangle is pulled in by (radius - innerRadius) on every side so that it starts as
         // the hole's circle, and each ring is built outward from there. For example, a width of
         // 200 with holeSize 50 gives radius 100 and innerRadius 50, so the rectangle is inset by
