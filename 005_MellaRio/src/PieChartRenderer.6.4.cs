@@ -17,9 +17,9 @@ internal partial struct PieChartRenderer
         double ringWidth = (radius - holeRadius) / seriesList.Count;
         double centerX = bounds.X + bounds.Width / 2d;
         double centerY = bounds.Y + bounds.Height / 2d;
-        System.Drawing.RectangleF ringRect = new System.Drawing.RectangleF((float)bounds.X, (float)bounds.Y, (float)bounds.Width, (float)bounds.Height);
-        // Shrinking the bounds by radius minus holeRadius on each side leaves a square of radius
-        // holeRadius, which is the inner edge of the first ring.
+        System.Drawing.RectangleF ringRect = new System.Drawing.RectangleF((float)(centerX - radius), (float)(centerY - radius), (float)(2d * radius), (float)(2d * radius));
+        // Shrinking the outer square by radius minus holeRadius on each side leaves a square of
+        // radius holeRadius, which is the inner edge of the first ring.
         ringRect.X += (float)(radius - holeRadius);
         ringRect.Y += (float)(radius - holeRadius);
         ringRect.Width -= 2f * (float)(radius - holeRadius);
