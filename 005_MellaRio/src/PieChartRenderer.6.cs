@@ -23,7 +23,7 @@ internal partial struct PieChartRenderer
         double centerX = bounds.X + bounds.Width / 2d;
         double centerY = bounds.Y + bounds.Height / 2d;
 
-        RectangleF ringRect = new RectangleF((float)bounds.X, (float)bounds.Y, (float)bounds.Width, (float)bounds.Height);
+        RectangleF ringRect = new RectangleF((float)(centerX - radius), (float)(centerY - radius), (float)(2d * radius), (float)(2d * radius));
         ringRect.X += (float)(radius - holeRadius);
         ringRect.Y += (float)(radius - holeRadius);
         ringRect.Width -= 2f * (float)(radius - holeRadius);
