@@ -22,9 +22,9 @@ internal partial struct PieChartRenderer
         double ringWidth = (radius - holeRadius) / seriesList.Count;
         double centerX = bounds.X + bounds.Width / 2d;
         double centerY = bounds.Y + bounds.Height / 2d;
-        // Shrinking the bounds by (radius - holeRadius) on each side leaves the hole's circle,
-        // which is the inner edge of ring 0. This holds only when the bounds are square.
-        RectangleF ringRect = new RectangleF((float)bounds.X, (float)bounds.Y, (float)bounds.Width, (float)bounds.Height);
+        // Shrinking the outer square by (radius - holeRadius) on each side leaves the hole's
+        // circle, which is the inner edge of ring 0.
+        RectangleF ringRect = new RectangleF((float)(centerX - radius), (float)(centerY - radius), (float)(2d * radius), (float)(2d * radius));
         ringRect.X += (float)(radius - holeRadius);
         ringRect.Y += (float)(radius - holeRadius);
         ringRect.Width -= 2f * (float)(radius - holeRadius);
