@@ -20,8 +20,8 @@ internal partial struct PieLabelLayout
         double ringWidth = (radius - holeRadius) / A_3.Count;
         double centerX = A_2.X + A_2.Width / 2d;
         double centerY = A_2.Y + A_2.Height / 2d;
-        RectangleF innerRect = new RectangleF((float)A_2.X, (float)A_2.Y, (float)A_2.Width, (float)A_2.Height);
-        // Shrinking the full rectangle by (radius - holeRadius) on each side leaves the square
+        RectangleF innerRect = new RectangleF((float)(centerX - radius), (float)(centerY - radius), (float)(2d * radius), (float)(2d * radius));
+        // Shrinking the outer square by (radius - holeRadius) on each side leaves the square
         // bounding the hole, which is the inner arc of the first ring. Here radius comes from the
         // width alone, with no room kept for explosion.
         innerRect.X += (float)(radius - holeRadius);
