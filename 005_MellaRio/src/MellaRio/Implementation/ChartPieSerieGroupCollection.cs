@@ -30,7 +30,7 @@ namespace MellaRio.Implementation
 			double orgX = plotArea.X + plotArea.Width / 2d;
 			double orgY = plotArea.Y + plotArea.Height / 2d;
 
-			RectangleF chartGroupRect = new RectangleF((float)plotArea.X, (float)plotArea.Y, (float)plotArea.Width, (float)plotArea.Height);
+			RectangleF chartGroupRect = new RectangleF((float)(orgX - w), (float)(orgY - w), (float)(2d * w), (float)(2d * w));
 			// Insets the rectangle by the ring thickness so that it starts as the hole circle. For
 			// example, a width of 200 with a 50% hole gives w = 100 and a hole radius of 50, so
 			// the 200 square shrinks by 50 on each side to a 100 square. With two groups, each
