@@ -25,9 +25,9 @@ internal partial struct PieChartRenderer
         double centerX = bounds.X + bounds.Width / 2d;
         double centerY = bounds.Y + bounds.Height / 2d;
 
-        // Shrinks the bounds by (outer - inner) on every side, so this rectangle circumscribes the
-        // hole and is the inner arc of the first ring.
-        RectangleF ringRect = new RectangleF((float)bounds.X, (float)bounds.Y, (float)bounds.Width, (float)bounds.Height);
+        // Shrinks the outer square by (outer - inner) on every side, so this rectangle
+        // circumscribes the hole and is the inner arc of the first ring.
+        RectangleF ringRect = new RectangleF((float)(centerX - outerRadius), (float)(centerY - outerRadius), (float)(2d * outerRadius), (float)(2d * outerRadius));
         ringRect.X += (float)(outerRadius - innerRadius);
         ringRect.Y += (float)(outerRadius - innerRadius);
         ringRect.Width -= 2f * (float)(outerRadius - innerRadius);
