@@ -31,9 +31,9 @@ internal partial struct ColumnLayout {
 		ringWidth = (radius - holeRadius) / seriesList.Count;
 		centerX = bounds.X + bounds.Width / 2d;
 		centerY = bounds.Y + bounds.Height / 2d;
-		// Starts as the hole's rectangle, inset by (radius - holeRadius) on every side. The radius
-		// comes from the width only, so the rings are circular only when the bounds are square.
-		ringRect = new RectangleF(bounds.X, bounds.Y, bounds.Width, bounds.Height);
+		// Starts as the square around the centre, inset by (radius - holeRadius) on every side to
+		// the hole's rectangle. The radius comes from the width only.
+		ringRect = new RectangleF((float)(centerX - radius), (float)(centerY - radius), (float)(2d * radius), (float)(2d * radius));
 		ringRect.X += (float)(radius - holeRadius);
 		ringRect.Y += (float)(radius - holeRadius);
 		ringRect.Width -= 2f * (float)(radius - holeRadius);
