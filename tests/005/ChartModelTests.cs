@@ -19,6 +19,7 @@ namespace Enterprise.Tests.Part5
 	using ItemOrderComparer = Part5::ItemOrderComparer;
 	using XlsChart = Part5::MellaRio.Core.Spreadsheet.Charts.XlsChart;
 	using ExcelChartType = Part5::MellaRio.ExcelChartType;
+	using PieLabelLayout = Part5::PieLabelLayout;
 
 	// The value axis's tick step: AxisLabelLayout.ComputeNiceTicks widens the axis ends to whole steps around
 	// the data (an automatic end gets one more step where the data crowds it) and then moves the step along the
@@ -193,6 +194,27 @@ namespace Enterprise.Tests.Part5
 			Assert.True(chart.IsChart3D);
 			chart.ChartType = ExcelChartType.Column3D;
 			Assert.True(chart.IsSeriesAxisAvail);
+		}
+
+		private static int PieIndex(string method, double start, double sweep, double angle)
+		{
+			System.Reflection.MethodInfo find = typeof(PieLabelLayout).GetMethod(method, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+			return (int)find.Invoke(null, new object[] { new[] { start }, new[] { sweep }, angle });
+		}
+
+		[Fact]
+		public void A_lone_pie_slice_sweeping_the_full_circle_holds_every_angle()
+		{
+			Assert.Equal(0, PieIndex("FindArcIndex", 0d, 360d, 90d));
+			Assert.Equal(0, PieIndex("FindSectorIndex", 0d, 360d, 90d));
+		}
+
+		[Fact]
+		public void A_pie_slice_starting_past_360_holds_only_its_own_angles()
+		{
+			// Start 400 is 40 one turn on; a 30 sweep covers 40..70, not 100.
+			Assert.Equal(-1, PieIndex("FindArcIndex", 400d, 30d, 100d));
+			Assert.Equal(-1, PieIndex("FindSectorIndex", 400d, 30d, 100d));
 		}
 	}
 }
