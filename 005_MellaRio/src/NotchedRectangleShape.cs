@@ -19,7 +19,7 @@ internal class NotchedRectangleShape : ShapeBase2
         else
         {
             notchHeight = System.Math.Min(bounds.Width, bounds.Height) * System.Convert.ToSingle(ShapeState.asvn.aksh[0]) / 100000f;
-            notchWidth = System.Math.Min(bounds.Width, bounds.Height) * System.Convert.ToSingle(ShapeState.asvn.aksh[1]) / 100000f;
+            notchWidth = System.Math.Min(bounds.Width, bounds.Height) * (ShapeState.asvn.aksh.Count > 1 ? System.Convert.ToSingle(ShapeState.asvn.aksh[1]) : 50000f) / 100000f;
         }
 
         if (notchHeight <= 0f && notchWidth <= 0f)
