@@ -22,7 +22,7 @@ internal class PolygonPathBuilder : ShapePainter2
         else
         {
             armHeight = Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(ShapeData.Adjustments.Values[0]) / 100000f;
-            armWidth = Math.Min(bounds.Width, bounds.Height) * Convert.ToSingle(ShapeData.Adjustments.Values[1]) / 100000f;
+            armWidth = Math.Min(bounds.Width, bounds.Height) * (ShapeData.Adjustments.Values.Count > 1 ? Convert.ToSingle(ShapeData.Adjustments.Values[1]) : 50000f) / 100000f;
         }
 
         if (armHeight <= 0f && armWidth <= 0f)
