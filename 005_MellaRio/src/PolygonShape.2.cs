@@ -20,7 +20,7 @@ internal class PolygonShape : ShapeElement
             {
                 num = Math.Min(A_0.Width, A_0.Height) * Convert.ToSingle(element.arlw.mls[0])
                     / 100000f;
-                num2 = Math.Min(A_0.Width, A_0.Height) * Convert.ToSingle(element.arlw.mls[1])
+                num2 = Math.Min(A_0.Width, A_0.Height) * (element.arlw.mls.Count > 1 ? Convert.ToSingle(element.arlw.mls[1]) : 50000f)
                     / 100000f;
             }
             else
