@@ -105,12 +105,12 @@ internal class BlockArcShape : ShapeBase2
 			// dividing by adjustScale.
 			adjustValue = Convert.ToInt32(((ShapeParameter)element.Controller.adjustments[0]).GetValue());
 			// The array is rebuilt on every draw so the geometry always gets the element's current
-			// adjustment. When there is none, 1800 is used.
+			// adjustment. When there is none, 3600 is used.
 			adjustValues = new int[1] { adjustValue };
 		}
 		else
 		{
-			adjustValues = new int[1] { 1800 };
+			adjustValues = new int[1] { 3600 };
 		}
 		// The geometry works in a 21600 by 21600 unit space. The connection sites are the
 		// midpoints of its four edges.
