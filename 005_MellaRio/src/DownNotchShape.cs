@@ -27,13 +27,13 @@ internal class DownNotchShape : ShapeBase2
 		switch (Parent.Controller.Parameters.Count)
 		{
 		case 1:
-			// With a single value, id 327 sets the shaft length (counted up from the bottom) and
+			// With a single value, id 327 sets the shaft length (measured from the top) and
 			// any other id sets the side inset; the missing one takes its default fraction.
 			if (((ShapeParameter)Parent.Controller.Parameters[0]).GetId() == 327)
 			{
-				// Example: a value of a quarter of geometryScale on a height of 100 gives
-				// shaftLength 100 - 25 = 75.
-				shaftLength = rect.Height - System.Convert.ToSingle(((ShapeParameter)Parent.Controller.Parameters[0]).GetValue()) / geometryScale * rect.Height;
+				// Example: a value of three quarters of geometryScale on a height of 100 gives
+				// shaftLength 75.
+				shaftLength = System.Convert.ToSingle(((ShapeParameter)Parent.Controller.Parameters[0]).GetValue()) / geometryScale * rect.Height;
 				// The inset is taken from each side, so shaftWidth is what remains after
 				// subtracting it twice.
 				shaftWidth = rect.Width - 2f * (rect.Width * 0.24842593f);
@@ -48,7 +48,7 @@ internal class DownNotchShape : ShapeBase2
 		// inset; ids are not checked here.
 		case 2:
 			shaftWidth = rect.Width - 2f * (System.Convert.ToSingle(((ShapeParameter)Parent.Controller.Parameters[1]).GetValue()) / geometryScale * rect.Width);
-			// Unlike the single-value branch, this length is measured from the top, not subtracted
+			// As in the single-value branch, this length is measured from the top, not subtracted
 			// from the height.
 			shaftLength = System.Convert.ToSingle(((ShapeParameter)Parent.Controller.Parameters[0]).GetValue()) / geometryScale * rect.Height;
 			break;
