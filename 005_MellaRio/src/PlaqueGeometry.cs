@@ -22,7 +22,7 @@ class PlaqueGeometry : ShapeRenderer3 {
 
         if (adjustmentCount == 1) {
             if (((ShapeAdjustment)Shape.ausx.agtn[0]).yaa() == 327) {
-                innerHeight = bounds.Height - System.Convert.ToSingle(((ShapeAdjustment)Shape.ausx.agtn[0]).xzz()) / 21600f * bounds.Height;
+                innerHeight = System.Convert.ToSingle(((ShapeAdjustment)Shape.ausx.agtn[0]).xzz()) / 21600f * bounds.Height;
                 innerWidth = bounds.Width - 2f * (bounds.Width * 0.24842593f);
             } else {
                 innerWidth = bounds.Width - 2f * (System.Convert.ToSingle(((ShapeAdjustment)Shape.ausx.agtn[0]).xzz()) / 21600f) * bounds.Width;
