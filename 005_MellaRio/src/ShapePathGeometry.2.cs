@@ -25,7 +25,7 @@ internal override System.Drawing.Drawing2D.GraphicsPath __n5feceb66ffc86f38d9527
          }
          else
          {
-             headBase = rect.Height - System.Convert.ToSingle(((ShapeGuide)PresetCatalog.Guides.aefs[0]).vsg()) / 21600f * rect.Height;
+             headBase = System.Convert.ToSingle(((ShapeGuide)PresetCatalog.Guides.aefs[0]).vsg()) / 21600f * rect.Height;
              shaftWidth = rect.Width - 2f * (rect.Width * 0.24842593f);
          }
      }
