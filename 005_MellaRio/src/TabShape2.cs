@@ -41,7 +41,7 @@ internal class TabShape2 : ShapeBase
 			}
 			else
 			{
-				heightD = bounds.Height - ( ( Convert.ToSingle( ( ( ShapeParameter )ShapeHost.ausc.agss[ 0 ] ).xze() ) / 21600f ) * bounds.Height );
+				heightD = ( Convert.ToSingle( ( ( ShapeParameter )ShapeHost.ausc.agss[ 0 ] ).xze() ) / 21600f ) * bounds.Height;
 				// The default inset is about 24.8 percent per side; a width of 100 leaves a stem
 				// of about 50.3.
 				widthD = bounds.Width - ( 2 * ( bounds.Width * 0.24842593f ) );
