@@ -124,11 +124,11 @@ internal class ArcShape6 : ShapeRenderer3
 	{
 		Canvas.__n4e07408562bedb8b60ce05c1();
 		RectangleF area = Shape.autr();
-		// The text area is shifted right and down by a quarter of its size but keeps its full
+		// The text area is shifted right and down by a quarter of its size and takes half its
 		// width and height.
 		float x = area.X + Shape.autr().Width / 4f;
 		float y = Shape.autr().Y + Shape.autr().Height / 4f;
-		RectangleF textArea = new RectangleF(x, y, Shape.autr().Width, Shape.autr().Height);
+		RectangleF textArea = new RectangleF(x, y, Shape.autr().Width / 2f, Shape.autr().Height / 2f);
 		if (!Shape.autt().ayfa())
 		{
 			// Half the line width is shrunk from each side so the text stays inside the stroke.
