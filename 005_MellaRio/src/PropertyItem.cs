@@ -133,9 +133,10 @@ internal partial class PropertyItem : IPropertyData, IComparable
         {
             case PropertyType.Int16:
                 object shortValue = PropertyStreamIO.ReadInt16(data, buffer);
-                // A 2-byte value fills a 4-byte slot, so the two trailing bytes are skipped to
-                // keep the next read aligned.
-                data.Position += 2;
+                // A single 2-byte value fills a 4-byte slot, so the two trailing bytes are skipped
+                // to keep the next read aligned. Elements of a 16-bit vector are packed at 2 bytes.
+                if (variantType != (PropertyType.Vector | PropertyType.Int16))
+                    data.Position += 2;
                 return shortValue;
 
             case PropertyType.Int32:
