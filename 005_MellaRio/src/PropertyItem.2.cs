@@ -141,7 +141,9 @@ internal partial class PropertyItem : IPropertyData, IComparable
 
         case PropertyType.Int16:
             value = StreamHelper.pmk(stream, buffer);
-            stream.Position += 2;
+            // Elements of a 16-bit vector are packed at 2 bytes; a single value has 2 padding bytes.
+            if (propertyType != (PropertyType.Vector | PropertyType.Int16))
+                stream.Position += 2;
             break;
 
         case PropertyType.Object:
