@@ -144,10 +144,13 @@ internal partial class PropertyItem : Spire.CompoundFile.XLS.Net.IPropertyData, 
 
             case Spire.CompoundFile.XLS.PropertyType.Int16:
 
-                // The 16-bit value sits in a 4-byte slot, so after it is read the stream skips the
-                // two bytes of padding.
+                // A single 16-bit value sits in a 4-byte slot, so after it is read the stream skips
+                // the two bytes of padding. Elements of a 16-bit vector are packed at 2 bytes.
                 value = spr2128.orp(stream, buffer);
-                stream.Position += (long)2;
+                if (this.Kind != (Spire.CompoundFile.XLS.PropertyType.Vector | Spire.CompoundFile.XLS.PropertyType.Int16))
+                {
+                    stream.Position += (long)2;
+                }
                 break;
 
             case Spire.CompoundFile.XLS.PropertyType.Int32:
