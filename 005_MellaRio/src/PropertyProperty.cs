@@ -101,9 +101,10 @@ partial class PropertyProperty : IPropertyData, IComparable
                 break;
             case PropertyType.Int16:
                 o = StreamHelper.ReadInt16(stream, buff);
-                // A 16-bit value sits in a 4-byte slot, so the two padding bytes are skipped to
-                // keep the next value aligned.
-                stream.Position += 2;
+                // A single 16-bit value sits in a 4-byte slot, so the two padding bytes are skipped
+                // to keep the next value aligned. Elements of a 16-bit vector are packed at 2 bytes.
+                if (VariantType != (PropertyType.Vector | PropertyType.Int16))
+                    stream.Position += 2;
                 break;
             case PropertyType.Bool:
                 o = (StreamHelper.ReadInt32(stream, buff) != 0);
