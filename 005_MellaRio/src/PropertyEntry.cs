@@ -249,10 +249,10 @@ internal partial class PropertyEntry : Spire.CompoundFile.XLS.Net.IPropertyData,
         else if (id == 0)
         {
             // Id 0 holds the dictionary, which has no type word of its own. Stepping back over the
-            // 4 bytes just written lets the entry count overwrite them. The 4 bytes still stay
-            // counted in size.
+            // 4 bytes just written lets the entry count overwrite them, so they are not counted in
+            // size.
             stream.Position-=4;
-            size += WriteDictionary(stream, (System.Collections.Generic.Dictionary<int, string>)StoredValue);
+            size = WriteDictionary(stream, (System.Collections.Generic.Dictionary<int, string>)StoredValue);
         }
         else
         {
