@@ -270,9 +270,9 @@ internal partial class PropertyItem : IPropertyData, IComparable
         else
         {
             // The dictionary entry has no type prefix, so the four type bytes just written are
-            // rewound and overwritten; the returned size still counts them in res.
+            // rewound and overwritten, so they are not counted in res.
             data.Position -= 4;
-            res += _Write(data, (Dictionary<int, string>)_value);
+            res = _Write(data, (Dictionary<int, string>)_value);
         }
 
         // AsciiString values are left without padding; every other type is padded through
