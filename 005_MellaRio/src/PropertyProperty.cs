@@ -353,11 +353,10 @@ partial class PropertyProperty : IPropertyData, IComparable
         else
         {
             // Property number 0 holds the numbered-name dictionary, which has no type word.
-            // Rewinding over the four bytes just written lets the count overwrite them. The type
-            // word still adds 4 to num and the dictionary count adds 4 more, so callers get 4
-            // bytes more than the stream moved.
+            // Rewinding over the four bytes just written lets the count overwrite them, so num
+            // counts only the dictionary bytes.
             dataStream.Position -= 4;
-            num += BytesStringsVecorCount(dataStream, (Dictionary<int, string>)RawValue);
+            num = BytesStringsVecorCount(dataStream, (Dictionary<int, string>)RawValue);
         }
 
         // Every value except an ASCII string is padded, and the padding is added to num, so the
