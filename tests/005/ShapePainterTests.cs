@@ -362,6 +362,24 @@ namespace Enterprise.Tests.Part5
 			}
 		}
 
+		// The 97-2003 rectangle (PolygonRectangleShape) runs its outline round the box corner by corner, so
+		// the middle of its left and right edges lies inside, not outside a bow-tie.
+		[Fact]
+		public void A_polygon_rectangle_outlines_the_whole_box()
+		{
+			using (Bitmap bitmap = new Bitmap(10, 10))
+			using (Graphics g = Graphics.FromImage(bitmap))
+			{
+				ShapeStyle5 shape = new ShapeStyle5();
+				shape.SetBounds(new RectangleF(0, 0, 100, 100));
+				using (System.Drawing.Drawing2D.GraphicsPath path = new PolygonRectangleShape(new Part5::RenderContext(g), 0, 0, shape).getPath(new RectangleF(0, 0, 100, 100)))
+				{
+					Assert.True(path.IsVisible(10f, 50f));
+					Assert.True(path.IsVisible(90f, 50f));
+				}
+			}
+		}
+
 		// A line (OutlinePathShape) no wider than its weight with an open arrowhead goes on to the
 		// diagonal case and builds its line there instead of failing on points that were never made.
 		[Fact]
