@@ -107,6 +107,26 @@ namespace Enterprise.Tests.Part5
 			}
 		}
 
+		// The bracket pair (PresetGeometryShape) with no adjustment rounds its corners by the preset's
+		// default 3600 (a sixth of the shorter side), so a point 3 in from a corner stays empty.
+		[Fact]
+		public void A_bracket_pair_without_adjustment_rounds_its_corners_by_a_sixth()
+		{
+			using (Bitmap bitmap = new Bitmap(100, 100))
+			{
+				using (Graphics g = Graphics.FromImage(bitmap))
+				{
+					g.Clear(Color.White);
+					ShapeStyle5 shape = new ShapeStyle5();
+					shape.SetBounds(new RectangleF(0, 0, 100, 100));
+					shape.GetFill().SetColor(Color.Red);
+					new PresetGeometryShape(new Part5::RenderContext(g), 0, 0, shape).Render();
+				}
+				Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(3, 3).ToArgb());
+				Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(50, 50).ToArgb());
+			}
+		}
+
 		[Fact]
 		public void A_guide_reads_adjustments_other_guides_and_the_width()
 		{
