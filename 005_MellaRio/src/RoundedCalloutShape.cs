@@ -107,7 +107,7 @@ internal class RoundedCalloutShape : ShapeRenderer3
 			{
 				// Tip right of the box and above its centre line, so it falls in the upper-right
 				// range, toward 360.
-				sweepAngle = 360f - (float)(System.Math.Atan((double)((path.Height / 2f + num2) / (num - path.Width / 2f))) * 180 / System.Math.PI);
+				sweepAngle = 360f - (float)(System.Math.Atan((double)((path.Height / 2f - num2) / (num - path.Width / 2f))) * 180 / System.Math.PI);
 			}
 			else
 			{
@@ -465,7 +465,7 @@ internal class RoundedCalloutShape : ShapeRenderer3
 			}
 			else if (adjX > Shape.GetWidth() && adjY < Shape.GetHeight() / 2f)
 			{
-				sweepAngle = 360f - (float)(System.Math.Atan((double)((Shape.GetHeight() / 2f + adjY) / (adjX - Shape.GetWidth() / 2f))) * 180 / System.Math.PI);
+				sweepAngle = 360f - (float)(System.Math.Atan((double)((Shape.GetHeight() / 2f - adjY) / (adjX - Shape.GetWidth() / 2f))) * 180 / System.Math.PI);
 			}
 			else
 			{
