@@ -99,7 +99,7 @@ internal class RoundedCalloutShape : ShapeBase
             }
             else if (pointX > bounds.Width && pointY < bounds.Height / 2)
             {
-                angle = 360f - (float)(Math.Atan((bounds.Height / 2 + pointY) / (pointX - bounds.Width / 2)) * 180 / Math.PI);
+                angle = 360f - (float)(Math.Atan((bounds.Height / 2 - pointY) / (pointX - bounds.Width / 2)) * 180 / Math.PI);
             }
             else
             {
@@ -427,7 +427,7 @@ internal class RoundedCalloutShape : ShapeBase
             }
             else if (offsetx > ShapeHost.ausm() && offsety < ShapeHost.auso() / 2)
             {
-                angle = 360f - (float)(Math.Atan((ShapeHost.auso() / 2 + offsety) / (offsetx - ShapeHost.ausm() / 2)) * 180 / Math.PI);
+                angle = 360f - (float)(Math.Atan((ShapeHost.auso() / 2 - offsety) / (offsetx - ShapeHost.ausm() / 2)) * 180 / Math.PI);
             }
             else
             {
