@@ -85,7 +85,7 @@ internal class RoundedCornerShape : ShapeBase2
 			}
 			else if (tipX > A_0.Width && tipY < A_0.Height / 2f)
 			{
-				tipAngle = 360f - (float)(Math.Atan((double)((A_0.Height / 2f + tipY) / (tipX - A_0.Width / 2f))) * 180.0 / Math.PI);
+				tipAngle = 360f - (float)(Math.Atan((double)((A_0.Height / 2f - tipY) / (tipX - A_0.Width / 2f))) * 180.0 / Math.PI);
 			}
 			else
 			{
@@ -386,7 +386,7 @@ internal class RoundedCornerShape : ShapeBase2
 			}
 			else if (tipX > width && tipY < height / 2f)
 			{
-				tipAngle = 360f - (float)(Math.Atan((double)((height / 2f + tipY) / (tipX - width / 2f))) * 180.0 / Math.PI);
+				tipAngle = 360f - (float)(Math.Atan((double)((height / 2f - tipY) / (tipX - width / 2f))) * 180.0 / Math.PI);
 			}
 			else
 			{
