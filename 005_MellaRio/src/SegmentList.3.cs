@@ -174,9 +174,9 @@ internal partial class SegmentList : CollectionBase
                     // The moved range keeps the height of the part that was found; for example,
                     // rows 4..6 moved to target row 10 becomes rows 10..12 with the same columns.
                     CellRange moved = new CellRange {
-                        FirstRow = targetRow,
+                        FirstRow = (found.FirstRow - sourceRow) + targetRow,
                         FirstColumn = found.FirstColumn,
-                        LastRow = (found.LastRow - found.FirstRow) + targetRow,
+                        LastRow = (found.LastRow - sourceRow) + targetRow,
                         LastColumn = found.LastColumn
                     };
                     // Copying into a different list makes a new segment per matching range; within
@@ -211,8 +211,8 @@ internal partial class SegmentList : CollectionBase
                     CellRange moved = new CellRange {
                         FirstRow = found.FirstRow,
                         LastRow = found.LastRow,
-                        FirstColumn = targetColumn,
-                        LastColumn = (found.LastColumn - found.FirstColumn) + targetColumn
+                        FirstColumn = (found.FirstColumn - sourceColumn) + targetColumn,
+                        LastColumn = (found.LastColumn - sourceColumn) + targetColumn
                     };
                     if (this != source)
                     {
