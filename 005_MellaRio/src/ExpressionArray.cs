@@ -110,7 +110,7 @@ internal partial class ExpressionArray : BiffTokenBase
 				results[position] = afhe[position].__n6f4b6612125fb3a0daecd279(index);
 			}
 		}
-		return new ExpressionArray(afic, afhd, results, afif);
+		return new ExpressionArray(afic, afhd, results, afif) { afid = this.afid };
 	}
 
 	public override FormulaResult Resolve(int index)
@@ -127,7 +127,7 @@ internal partial class ExpressionArray : BiffTokenBase
 				results[position] = afhe[position].__n785f3ec7eb32f30b90cd0fcf(index);
 			}
 		}
-		return new ExpressionArray(afic, afhd, results, afif);
+		return new ExpressionArray(afic, afhd, results, afif) { afid = this.afid };
 	}
 
 	private static bool IsReferenceFunction(ArrayElement element)
