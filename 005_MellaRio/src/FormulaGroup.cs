@@ -133,7 +133,7 @@ internal partial class FormulaGroup : ExpressionBase
 				array[i] = operands[i].GetRow(index);
 			}
 		}
-		return new FormulaGroup(owner, context, array, isBound);
+		return new FormulaGroup(owner, context, array, isBound) { missingArgument = this.missingArgument };
 	}
 
 	public override ArgumentEvaluator Trim(int index)
@@ -152,7 +152,7 @@ internal partial class FormulaGroup : ExpressionBase
 				array[i] = operands[i].GetColumn(index);
 			}
 		}
-		return new FormulaGroup(owner, context, array, isBound);
+		return new FormulaGroup(owner, context, array, isBound) { missingArgument = this.missingArgument };
 	}
 
 	private static bool IsReferenceFunction(Cell argument)
