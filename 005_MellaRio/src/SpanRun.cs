@@ -131,7 +131,7 @@ internal partial class SpanRun : CompoundBase
 		}
 
 		// Builds a new instance rather than changing this one, keeping the container and flag.
-		return new SpanRun(pad, fjo, array, pag);
+		return new SpanRun(pad, fjo, array, pag) { pae = this.pae };
 	}
 
 	public override ComputeResult Clip(int index)
@@ -150,7 +150,7 @@ internal partial class SpanRun : CompoundBase
 			}
 		}
 
-		return new SpanRun(pad, fjo, array, pag);
+		return new SpanRun(pad, fjo, array, pag) { pae = this.pae };
 	}
 
 	private static bool IsReferenceFunction(Expression expression)
