@@ -126,7 +126,7 @@ internal class FormulaTokenList : ExpressionBase
 					array[i] = Items[i].ReplaceReference(index);
 				}
 			}
-			return new FormulaTokenList(sourceSheet, Context, array, isSharedSubtree);
+			return new FormulaTokenList(sourceSheet, Context, array, isSharedSubtree) { isRootLevel = this.isRootLevel };
 		}
 		return this;
 	}
@@ -143,7 +143,7 @@ internal class FormulaTokenList : ExpressionBase
 					array[i] = Items[i].ShiftReferences(index);
 				}
 			}
-			return new FormulaTokenList(sourceSheet, Context, array, isSharedSubtree);
+			return new FormulaTokenList(sourceSheet, Context, array, isSharedSubtree) { isRootLevel = this.isRootLevel };
 		}
 		return this;
 	}
