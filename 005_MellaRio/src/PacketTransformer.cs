@@ -265,6 +265,7 @@ internal class PacketTransformer
 			case 32:
 			case 64:
 			case 96:
+				UpdateLengthFields(lengthFields, position, 7, writer);
 				writer.aueb(data, position, 8);
 				position += 15;
 				break;
