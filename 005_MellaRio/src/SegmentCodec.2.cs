@@ -289,6 +289,7 @@ internal partial class SegmentCodec {
             case 64:
             case 96:
 
+                AdjustFixups(fixups, offset, 7, writer);
                 writer.Write(data, offset, 8);
                 offset += 15;
                 break;
@@ -505,10 +506,10 @@ internal partial class SegmentCodec {
                 }
                 else {
                     // Adding 2 to the opcode selects its error form. The sheet index is kept and
-                    // the remaining 6 bytes are skipped.
+                    // the remaining 4 bytes are skipped.
                     writer.Write((byte)(data[offset] + 2));
                     writer.Write(data, offset + 1, 2);
-                    writer.Skip(6);
+                    writer.Skip(4);
                 }
 
                 offset += 9;
