@@ -57,7 +57,7 @@ class RecordHeaderWriter : BiffRecord3
       this.flags |= 536870912U;
       size += 4;
     }
-    if (this.format.anvj((ColorFlag) 36))
+    if (this.format.anwe())
     {
       this.flags |= 1073741824U;
       size += 2;
@@ -320,8 +320,8 @@ class RecordHeaderWriter : BiffRecord3
       System.Array.Copy(System.BitConverter.GetBytes((short) patternColors), 0, this.buffer, offset + 2, 2);
       offset += 4;
     }
-    // This checks anwe rather than ColorFlag 36 as PrepareData does; the two must agree or the 2
-    // bytes overrun or go unwritten.
+    // This checks anwe, as PrepareData does; the two must agree or the 2 bytes overrun or go
+    // unwritten.
     if (this.format.anwe())
     {
       if (this.format.anvj((ColorFlag) 36))
