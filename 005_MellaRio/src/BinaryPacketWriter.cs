@@ -62,7 +62,7 @@ class BinaryPacketWriter : PacketBase
             this.formatFlags |= 536870912u;
             i += 4;
         }
-        if (this.properties.amik((ColorRole)36))
+        if (this.properties.amjf())
         {
             this.formatFlags |= 1073741824u;
             i += 2;
@@ -414,8 +414,8 @@ class BinaryPacketWriter : PacketBase
             Array.Copy(BitConverter.GetBytes((short)colors), 0, this.eok, num + 2, 2);
             num += 4;
         }
-        // This block is guarded by amjf, not by role 36. If the two disagree, the two bytes
-        // written here may not match the two bytes counted in CalculateSize.
+        // This block is guarded by amjf, as CalculateSize is, so the two bytes written here match
+        // the two bytes counted there.
         if (this.properties.amjf())
         {
             if (this.properties.amik((ColorRole)36))
