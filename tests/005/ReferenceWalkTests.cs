@@ -80,6 +80,16 @@ namespace Enterprise.Tests.Part5
 		}
 
 		[Fact]
+		public void Removing_columns_moves_a_reference_after_a_memory_area_token()
+		{
+			// A 16-bit length, a memory area token (0x26: 4 unused bytes, a 16-bit length of 0),
+			// then a reference (36) in row 4, column 8; columns 3..5 removed in rows 0..10.
+			byte[] data = { 12, 0, 0x26, 0, 0, 0, 0, 0, 0, 36, 4, 0, 8, 0 };
+			Part5::RecordParser.RewriteRecords(new Part5::CellRange4(0, 3, 10, 5), 3, null, true, data, -1, 0);
+			Assert.Equal(5, data[12]);
+		}
+
+		[Fact]
 		public void A_removed_block_inside_a_ranges_columns_leaves_the_range_whole()
 		{
 			// Rows 5..8, columns 0..10; the block covers every row but only columns 3..6.
