@@ -97,7 +97,10 @@ internal partial class RecordPatcher {
             lastColumn = data[offset + 7];
             clipped = ClipBounds(range, shift, row, column, lastRow, lastColumn, out changed, out removed);
             if (removed) {
-              data[offset] += 6;
+              // An area already in error form keeps its code.
+              if ((data[offset] & 0x1F) == 5) {
+                data[offset] += 6;
+              }
             } else if (changed) {
               if (clipped.aedv != row) {
                 Array.Copy(BitConverter.GetBytes((ushort) clipped.aedv), 0, data, offset + 1, 2);
