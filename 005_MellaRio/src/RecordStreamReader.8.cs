@@ -129,7 +129,7 @@ internal partial class RecordStreamReader
             }
             if ((flags & 4) == 0)
             {
-                comment.anyi((data[offset] & 128) != 0);
+                comment.anyi((data[offset] & 8) != 0);
             }
             if ((flags & 8) == 0)
             {
@@ -190,7 +190,7 @@ internal partial class RecordStreamReader
             if ((flags & 2048) == 0)
             {
                 comment.anxw().aafu(BorderEdge.Right).aztr((BorderSide3)((lineStyles & 240) >> 4));
-                colorIndex = ((Int32)colors & 1016) >> 7;
+                colorIndex = ((Int32)colors & 16256) >> 7;
                 comment.anxw().aafu(BorderEdge.Right).azts(context.stv().que(colorIndex));
             }
 
@@ -201,25 +201,25 @@ internal partial class RecordStreamReader
             if ((flags & 4096) == 0)
             {
                 comment.anxw().aafu(BorderEdge.Top).aztr((BorderSide3)((lineStyles & 3840) >> 8));
-                colorIndex = (Int32)colors & 16128;
+                colorIndex = (Int32)colors & 127;
                 comment.anxw().aafu(BorderEdge.Top).azts(context.stv().que(colorIndex));
             }
             if ((flags & 8192) == 0)
             {
                 comment.anxw().aafu(BorderEdge.Bottom).aztr((BorderSide3)((lineStyles & 61440) >> 12));
-                colorIndex = ((Int32)colors & 1016) >> 7;
+                colorIndex = ((Int32)colors & 16256) >> 7;
                 comment.anxw().aafu(BorderEdge.Bottom).azts(context.stv().que(colorIndex));
             }
             if ((flags & 16384) == 0 && diagonalDown)
             {
                 comment.anxw().aafu(BorderEdge.DiagonalDown).aztr((BorderSide3)((colors & 31457280) >> 21));
-                colorIndex = ((Int32)colors & 130048) >> 14;
+                colorIndex = ((Int32)colors & 2080768) >> 14;
                 comment.anxw().aafu(BorderEdge.DiagonalDown).azts(context.stv().que(colorIndex));
             }
             if ((flags & 32768) == 0 && diagonalUp)
             {
                 comment.anxw().aafu(BorderEdge.DiagonalUp).aztr((BorderSide3)((colors & 31457280) >> 21));
-                colorIndex = ((Int32)colors & 130048) >> 14;
+                colorIndex = ((Int32)colors & 2080768) >> 14;
                 comment.anxw().aafu(BorderEdge.DiagonalUp).azts(context.stv().que(colorIndex));
             }
             offset += 8;
