@@ -387,13 +387,13 @@ internal partial class RecordReader2
 			if ((flags & 16384u) == 0 && diagonalDown)
 			{
 				format.ᜑ().ᜀ(AttributeName.ᜁ).ᜁ((BorderEdge)(int)((colors & 31457280u) >> 21));
-				colorIndex = ((int)colors & 130048) >> 14;
+				colorIndex = ((int)colors & 2080768) >> 14;
 				format.ᜑ().ᜀ(AttributeName.ᜁ).ᜀ(context.jvz().ᜃ(colorIndex));
 			}
 			if ((flags & 32768u) == 0 && diagonalUp)
 			{
 				format.ᜑ().ᜀ(AttributeName.ᜂ).ᜁ((BorderEdge)(int)((colors & 31457280u) >> 21));
-				colorIndex = ((int)colors & 130048) >> 14;
+				colorIndex = ((int)colors & 2080768) >> 14;
 				format.ᜑ().ᜀ(AttributeName.ᜂ).ᜀ(context.jvz().ᜃ(colorIndex));
 			}
 			offset = offset + 8;
