@@ -103,7 +103,7 @@ internal partial class RecordParser2
             if ((flags & 2U) == 0U)
                 series.ᜁ(ErrorConverter.ᜀ((data[offset] & 112) >> 4, true));
             if ((flags & 4U) == 0U)
-                series.ᜌ((data[offset] & 128) != 0);
+                series.ᜌ((data[offset] & 8) != 0);
             if ((flags & 8U) == 0U)
                 series.ᜃ((int)data[offset + 1]);
             if ((flags & 32U) == 0U)
