@@ -89,7 +89,7 @@ partial class RecordParser2
 		Boolean hasExtension = ((recordData[2] & 0x04) != 0);
 		Boolean hasRuns = ((recordData[2] & 0x08) != 0);
 		Int32 offset = 3 + (hasRuns ? 2 : 0) + (hasExtension ? 4 : 0);
-		Int32 count = (payloadLength - offset) / (compressed ? 1 : 2);
+		Int32 count = Math.Min(remaining, (payloadLength - offset) / (compressed ? 1 : 2));
 		if (count < 0)
 		{
 			return (null);
