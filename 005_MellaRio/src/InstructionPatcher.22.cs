@@ -95,7 +95,7 @@ internal partial class InstructionPatcher
 				{
 					return null;
 				}
-				return Encoding.ASCII.GetString(data, offset + 3, charCount);
+				return Encoding.GetEncoding(28591).GetString(data, offset + 3, charCount);
 			}
 			if (charCount * 2 + 3 != length)
 			{
