@@ -90,7 +90,7 @@ internal partial class InstructionPatcher
                 {
                     return null;
                 }
-                return Encoding.ASCII.GetString(data, offset + 3, count);
+                return Encoding.GetEncoding(28591).GetString(data, offset + 3, count);
             }
             // Two-byte text with count 2 must be 2 * 2 + 3 = 7 bytes long.
             if (count * 2 + 3 != length)
