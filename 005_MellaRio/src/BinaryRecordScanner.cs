@@ -86,7 +86,7 @@ internal partial class BinaryRecordScanner
                 // The declared character count must match the length exactly; a mismatch yields
                 // null rather than a partial string.
                 if (b + 3 != iLen) return null;
-                return Encoding.ASCII.GetString(s, iStart + 3, b);
+                return Encoding.GetEncoding(28591).GetString(s, iStart + 3, b);
             }
             if (b * 2 + 3 != iLen) return null;
             return Encoding.Unicode.GetString(s, iStart + 3, b * 2);
