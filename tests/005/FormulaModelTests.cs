@@ -86,6 +86,15 @@ namespace Enterprise.Tests.Part5
 			Assert.Equal(SheetReference((ushort)otherSheet, 10), data);
 		}
 
+		[Fact]
+		public void Removing_rows_that_cover_an_area_already_in_error_form_keeps_its_code()
+		{
+			// 0x2B: an area error token (rows 2..3, columns 1..1) wholly inside the removed rows.
+			byte[] data = { 9, 0, 0x2B, 2, 0, 3, 0, 1, 0, 1, 0 };
+			RecordPatcher.RewriteRecord(new CellRange4(2, 0, 3, 255), 2, null, true, data, -1, 0);
+			Assert.Equal(0x2B, data[2]);
+		}
+
 		// The same token in the layout of the column shifters of another version: reference index, a 16-bit
 		// column, an 8-bit row, a spare byte.
 		private static byte[] SheetReferenceByColumn(ushort referenceIndex, ushort column, byte row)
