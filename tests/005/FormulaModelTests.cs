@@ -95,6 +95,14 @@ namespace Enterprise.Tests.Part5
 			Assert.Equal(0x2B, data[2]);
 		}
 
+		[Fact]
+		public void Inserting_columns_caps_a_shifted_cell_reference_at_the_last_column()
+		{
+			byte[] data = { 5, 0, 36, 4, 0, 250, 0 };
+			RecordPatcher.DecodeRecords(new CellRange4(0, 0, 10, 255), 10, null, true, data, -1, 0, 0, 0, 0, 0);
+			Assert.Equal(255, data[5]);
+		}
+
 		// The same token in the layout of the column shifters of another version: reference index, a 16-bit
 		// column, an 8-bit row, a spare byte.
 		private static byte[] SheetReferenceByColumn(ushort referenceIndex, ushort column, byte row)
