@@ -206,13 +206,13 @@ internal partial class RecordScanner
                                 // When qkm is true, the last row is pulled up by one.
                                 lastRow--;
                             }
-                            // These encode calls are given data as their buffer at output-side
+                            // These encode calls are given result as their buffer at output-side
                             // offsets. For example, outPos+3 is the first-row field within the
                             // 15-byte area token.
-                            ValueCodec.anuf(data, outPos + 3, firstRow, 0, true, false);
-                            ValueCodec.anuf(data, outPos + 7, lastRow, 0, true, false);
-                            ValueCodec.anud(data, outPos + 11, column, 0, true, false);
-                            ValueCodec.anud(data, outPos + 13, column, 0, true, false);
+                            ValueCodec.anuf(result, outPos + 3, firstRow, 0, true, false);
+                            ValueCodec.anuf(result, outPos + 7, lastRow, 0, true, false);
+                            ValueCodec.anud(result, outPos + 11, column, 0, true, false);
+                            ValueCodec.anud(result, outPos + 13, column, 0, true, false);
                         }
                         // Both branches advance the output by 15 and the input by 14, which is the
                         // one-byte growth counted earlier.
