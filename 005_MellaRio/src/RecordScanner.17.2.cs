@@ -157,7 +157,11 @@ internal partial class RecordScanner
 							belsarel125 range = SplitRangeRight(FormulaAry, acpvShift, firstRow, firstCol, lastRow, lastCol, out changed, out removed);
 							if (removed)
 							{
-								ary[offset] = (byte)(ary[offset] + 6);
+								// An area already in error form keeps its code.
+								if ((ary[offset] & 0x1F) == 5)
+								{
+									ary[offset] = (byte)(ary[offset] + 6);
+								}
 							}
 							else if (changed)
 							{
