@@ -40,10 +40,17 @@ internal partial class RecordScanner
                     offset++;
                     break;
                 case 23:
-                    int length = BitConverter.ToUInt16(formula, offset + 1);
-                    // The length counts two-byte characters after a three-byte header, so length 4
-                    // advances 4*2+3 = 11 bytes.
-                    offset += length * 2 + 3;
+                    int length = formula[offset + 1];
+                    // A nonzero flag byte means two bytes per character; otherwise one byte each,
+                    // so length 4 advances 11 or 7 bytes.
+                    if (formula[offset + 2] != 0)
+                    {
+                        offset += length * 2 + 3;
+                    }
+                    else
+                    {
+                        offset += length + 3;
+                    }
                     break;
                 case 25:
                     byte attribute = formula[offset + 1];
@@ -74,7 +81,7 @@ internal partial class RecordScanner
                     offset += 9;
                     break;
                 case 32: case 64: case 96:
-                    offset += 15;
+                    offset += 8;
                     break;
                 case 34: case 66: case 98:
                     offset += 4;
@@ -271,8 +278,7 @@ internal partial class RecordScanner
                     offset += 9;
                     break;
                 case 32: case 64: case 96:
-                    // These tokens are eight bytes here versus fifteen in DiffNodes; the two
-                    // walkers read different layouts.
+                    // These tokens are eight bytes here, as in DiffNodes.
                     offset += 8;
                     break;
                 case 34: case 66: case 98:
