@@ -58,10 +58,18 @@ internal partial class InstructionPatcher
 				break;
 			case 23:
 			{
-				// This variant reads a 2-byte character count at two bytes per character. For
-				// example, a count of 5 gives a token of 13 bytes.
-				int length = BitConverter.ToUInt16(formula, position + 1);
-				position += length * 2 + 3;
+				// A one-byte count is followed by a flag byte, and a nonzero flag means two bytes
+				// per character. For example, a count of 5 gives 13 bytes with the flag set and 8
+				// bytes without it.
+				int length = formula[position + 1];
+				if (formula[position + 2] != 0)
+				{
+					position += length * 2 + 3;
+				}
+				else
+				{
+					position += length + 3;
+				}
 				break;
 			}
 			case 25:
@@ -108,7 +116,7 @@ internal partial class InstructionPatcher
 			case 32:
 			case 64:
 			case 96:
-				position += 15;
+				position += 8;
 				break;
 			case 34:
 			case 66:
