@@ -61,10 +61,13 @@ partial class BinaryRecordScanner
 				{
 					if (!HasBytes(data, pos + 1, 2))
 						return false;
-					int length = BitConverter.ToUInt16(data, pos + 1);
-					// The string length counts two-byte characters: length 4 skips 4 * 2 + 3 = 11
-					// bytes.
-					pos += length * 2 + 3;
+					int length = data[pos + 1];
+					// The byte after the length marks two-byte characters: length 4 skips 11 bytes
+					// when set, 7 when clear.
+					if (data[pos + 2] != 0)
+						pos += length * 2 + 3;
+					else
+						pos += length + 3;
 					break;
 				}
 				case 25:
@@ -98,7 +101,7 @@ partial class BinaryRecordScanner
 					pos += 9;
 					break;
 				case 0x20:
-					pos += 15;
+					pos += 8;
 					break;
 				case 0x21:
 					pos += 3;
@@ -288,8 +291,7 @@ partial class BinaryRecordScanner
 				{
 					if (!HasBytes(data, pos + 1, 2))
 						return;
-					// Here the string length is a single byte, unlike the two-byte length read in
-					// ScanRecords.
+					// Here the string length is a single byte, as in ScanRecords.
 					byte length = data[pos + 1];
 					// The byte after the length marks two-byte characters: length 4 skips 11 bytes
 					// when set, 7 when clear.
