@@ -62,10 +62,17 @@ internal partial class InstructionPatcher
 
                 case 23:
                     {
-                        // A 16-bit count of 2-byte entries plus 3 bytes. A count of 4 skips 11
-                        // bytes.
-                        int key = BitConverter.ToUInt16(data, offset + 1);
-                        offset += key * 2 + 3;
+                        // A one-byte count and a flag byte; a nonzero flag means 2-byte entries.
+                        // A count of 4 skips 11 bytes, otherwise 7.
+                        int key = data[offset + 1];
+                        if (data[offset + 2] != 0)
+                        {
+                            offset += key * 2 + 3;
+                        }
+                        else
+                        {
+                            offset += key + 3;
+                        }
                         break;
                     }
 
@@ -105,7 +112,7 @@ internal partial class InstructionPatcher
                 case 32:
                 case 64:
                 case 96:
-                    offset += 15;
+                    offset += 8;
                     break;
 
                 case 34:
