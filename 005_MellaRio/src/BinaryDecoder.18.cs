@@ -178,6 +178,12 @@ internal partial class BinaryDecoder
 					}
 					offset += 13;
 					break;
+				case 38:
+				case 39:
+				case 70:
+				case 71:
+				case 102:
+				case 103:
 				case 40:
 				case 72:
 				case 104:
@@ -389,6 +395,12 @@ internal partial class BinaryDecoder
 				case 107:
 					offset += 13;
 					break;
+				case 38:
+				case 39:
+				case 70:
+				case 71:
+				case 102:
+				case 103:
 				case 40:
 				case 72:
 				case 104:
