@@ -108,6 +108,12 @@ internal partial class BinaryDecoder
 				pos += 5;
 				break;
 			case 36:
+			case 38:
+			case 39:
+			case 70:
+			case 71:
+			case 102:
+			case 103:
 			case 40:
 			case 42:
 			case 44:
@@ -334,6 +340,12 @@ internal partial class BinaryDecoder
 				break;
 			case 1:
 			case 36:
+			case 38:
+			case 39:
+			case 70:
+			case 71:
+			case 102:
+			case 103:
 			case 40:
 			case 42:
 			case 44:
