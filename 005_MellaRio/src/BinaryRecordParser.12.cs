@@ -126,6 +126,12 @@ internal partial class BinaryRecordParser
 			case 109:
 				offset += 13;
 				break;
+			case 38:
+			case 39:
+			case 70:
+			case 71:
+			case 102:
+			case 103:
 			case 40:
 			case 72:
 			case 104:
@@ -298,6 +304,12 @@ internal partial class BinaryRecordParser
 			case 109:
 				offset += 13;
 				break;
+			case 38:
+			case 39:
+			case 70:
+			case 71:
+			case 102:
+			case 103:
 			case 40:
 			case 72:
 			case 104:
@@ -463,6 +475,12 @@ internal partial class BinaryRecordParser
 			case 109:
 				offset += 13;
 				break;
+			case 38:
+			case 39:
+			case 70:
+			case 71:
+			case 102:
+			case 103:
 			case 40:
 			case 72:
 			case 104:
