@@ -174,6 +174,12 @@ internal partial class BinaryRecordParser
                     // Area tokens span 13 bytes: token, two 4-byte rows, two 2-byte columns.
                     position += 13;
                     break;
+                case 38:
+                case 39:
+                case 70:
+                case 71:
+                case 102:
+                case 103:
                 case 40:
                 case 72:
                 case 104:
@@ -388,6 +394,12 @@ internal partial class BinaryRecordParser
                 case 107:
                     position += 13;
                     break;
+                case 38:
+                case 39:
+                case 70:
+                case 71:
+                case 102:
+                case 103:
                 case 40:
                 case 72:
                 case 104:
