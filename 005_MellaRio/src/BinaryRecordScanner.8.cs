@@ -177,6 +177,12 @@ internal partial class BinaryRecordScanner
 				}
 				position += 9;
 				break;
+			case 38:
+			case 39:
+			case 70:
+			case 71:
+			case 102:
+			case 103:
 			case 40:
 			case 57:
 			case 60:
@@ -458,6 +464,12 @@ internal partial class BinaryRecordScanner
 			case 98:
 				position += 4;
 				break;
+			case 38:
+			case 39:
+			case 70:
+			case 71:
+			case 102:
+			case 103:
 			case 40:
 			case 57:
 			case 58:
