@@ -141,6 +141,12 @@ internal partial class InstructionPatcher
 			case 109:
 				offset += 9;
 				break;
+			case 38:
+			case 39:
+			case 70:
+			case 71:
+			case 102:
+			case 103:
 			case 40:
 			case 57:
 			case 60:
@@ -331,6 +337,12 @@ internal partial class InstructionPatcher
 			case 109:
 				offset += 9;
 				break;
+			case 38:
+			case 39:
+			case 70:
+			case 71:
+			case 102:
+			case 103:
 			case 40:
 			case 58:
 			case 60:
