@@ -112,6 +112,12 @@ internal partial class InstructionPatcher
                 case 107:
                     position += 9;
                     break;
+                case 38:
+                case 39:
+                case 70:
+                case 71:
+                case 102:
+                case 103:
                 case 40:
                 case 72:
                 case 104:
@@ -280,6 +286,12 @@ internal partial class InstructionPatcher
                 case 107:
                     position += 9;
                     break;
+                case 38:
+                case 39:
+                case 70:
+                case 71:
+                case 102:
+                case 103:
                 case 40:
                 case 72:
                 case 104:
@@ -435,6 +447,12 @@ internal partial class InstructionPatcher
                 case 107:
                     position += 9;
                     break;
+                case 38:
+                case 39:
+                case 70:
+                case 71:
+                case 102:
+                case 103:
                 case 40:
                 case 72:
                 case 104:
