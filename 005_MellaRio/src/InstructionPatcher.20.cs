@@ -125,6 +125,12 @@ internal partial class InstructionPatcher
 				case 106:
 					pos += 5;
 					break;
+				case 38:
+				case 39:
+				case 70:
+				case 71:
+				case 102:
+				case 103:
 				case 40:
 				case 57:
 				case 58:
@@ -285,6 +291,12 @@ internal partial class InstructionPatcher
 				case 106:
 					pos += 5;
 					break;
+				case 38:
+				case 39:
+				case 70:
+				case 71:
+				case 102:
+				case 103:
 				case 40:
 				case 57:
 				case 58:
@@ -447,6 +459,12 @@ internal partial class InstructionPatcher
 				case 108:
 					pos += 5;
 					break;
+				case 38:
+				case 39:
+				case 70:
+				case 71:
+				case 102:
+				case 103:
 				case 40:
 				case 57:
 				case 58:
