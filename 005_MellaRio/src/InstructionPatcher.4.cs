@@ -29,6 +29,12 @@ internal partial class InstructionPatcher
 			{
 			case 1:
 			case 2:
+			case 38:
+			case 39:
+			case 70:
+			case 71:
+			case 102:
+			case 103:
 			case 40:
 			case 72:
 			case 104:
@@ -376,6 +382,12 @@ internal partial class InstructionPatcher
 			case 98:
 				position += 4;
 				break;
+			case 38:
+			case 39:
+			case 70:
+			case 71:
+			case 102:
+			case 103:
 			case 40:
 			case 57:
 			case 72:
