@@ -148,6 +148,12 @@ internal partial class InstructionPatcher
 			case 106:
 				pos += 5;
 				break;
+			case 38:
+			case 39:
+			case 70:
+			case 71:
+			case 102:
+			case 103:
 			case 40:
 			case 57:
 			case 60:
@@ -406,6 +412,12 @@ internal partial class InstructionPatcher
 			case 108:
 				pos += 5;
 				break;
+			case 38:
+			case 39:
+			case 70:
+			case 71:
+			case 102:
+			case 103:
 			case 40:
 			case 72:
 			case 104:
