@@ -181,6 +181,12 @@ internal partial class RecordParser
                     }
                     a += 9;
                     continue;
+                case 38:
+                case 39:
+                case 70:
+                case 71:
+                case 102:
+                case 103:
                 case 40:
                 case 72:
                 case 104:
@@ -414,6 +420,12 @@ internal partial class RecordParser
                 case 101:
                     a += 9;
                     continue;
+                case 38:
+                case 39:
+                case 70:
+                case 71:
+                case 102:
+                case 103:
                 case 40:
                 case 72:
                 case 104:
