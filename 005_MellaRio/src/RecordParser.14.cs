@@ -137,6 +137,12 @@ internal partial class RecordParser
 				case 109:
 					position += 9;
 					break;
+				case 38:
+				case 39:
+				case 70:
+				case 71:
+				case 102:
+				case 103:
 				case 40:
 				case 72:
 				case 104:
@@ -325,6 +331,12 @@ internal partial class RecordParser
 				case 107:
 					position += 9;
 					break;
+				case 38:
+				case 39:
+				case 70:
+				case 71:
+				case 102:
+				case 103:
 				case 40:
 				case 72:
 				case 104:
