@@ -125,6 +125,12 @@ internal partial class RecordParser
                 case 98:
                     position += 4;
                     break;
+                case 38:
+                case 39:
+                case 70:
+                case 71:
+                case 102:
+                case 103:
                 case 40:
                 case 57:
                 case 58:
@@ -294,6 +300,12 @@ internal partial class RecordParser
                 case 98:
                     position += 4;
                     break;
+                case 38:
+                case 39:
+                case 70:
+                case 71:
+                case 102:
+                case 103:
                 case 40:
                 case 57:
                 case 58:
@@ -459,6 +471,12 @@ internal partial class RecordParser
                 case 98:
                     position += 4;
                     break;
+                case 38:
+                case 39:
+                case 70:
+                case 71:
+                case 102:
+                case 103:
                 case 40:
                 case 57:
                 case 58:
