@@ -154,6 +154,12 @@ internal partial class RecordParser
                     }
                     position += 9;
                     break;
+                case 38:
+                case 39:
+                case 70:
+                case 71:
+                case 102:
+                case 103:
                 case 40:
                 case 57:
                 case 58:
