@@ -145,6 +145,12 @@ internal partial class RecordParser {
                 }
                 position += 9;
                 break;
+            case 38:
+            case 39:
+            case 70:
+            case 71:
+            case 102:
+            case 103:
             case 40:
             case 72:
             case 104:
@@ -400,6 +406,12 @@ internal partial class RecordParser {
             case 101:
                 position += 9;
                 break;
+            case 38:
+            case 39:
+            case 70:
+            case 71:
+            case 102:
+            case 103:
             case 40:
             case 72:
             case 104:
