@@ -198,6 +198,12 @@ internal partial class RecordPatcher
                     }
                     position += 9;
                     break;
+                case 38:
+                case 39:
+                case 70:
+                case 71:
+                case 102:
+                case 103:
                 case 40:
                 case 72:
                 case 104:
@@ -438,6 +444,12 @@ internal partial class RecordPatcher
                 case 101:
                     position += 9;
                     break;
+                case 38:
+                case 39:
+                case 70:
+                case 71:
+                case 102:
+                case 103:
                 case 40:
                 case 72:
                 case 104:
