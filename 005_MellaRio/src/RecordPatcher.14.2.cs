@@ -130,6 +130,12 @@ partial class RecordPatcher
 				case 109:
 					offset += 9;
 					break;
+				case 38:
+				case 39:
+				case 70:
+				case 71:
+				case 102:
+				case 103:
 				case 40:
 				case 72:
 				case 104:
@@ -313,6 +319,12 @@ partial class RecordPatcher
 				case 107:
 					offset += 9;
 					break;
+				case 38:
+				case 39:
+				case 70:
+				case 71:
+				case 102:
+				case 103:
 				case 40:
 				case 72:
 				case 104:
