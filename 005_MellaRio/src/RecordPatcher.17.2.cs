@@ -215,6 +215,12 @@ internal partial class RecordPatcher
 			case 108:
 				offset += 5;
 				break;
+			case 38:
+			case 39:
+			case 70:
+			case 71:
+			case 102:
+			case 103:
 			case 40:
 			case 57:
 			case 60:
