@@ -86,6 +86,12 @@ internal partial class RecordPatcher
 			case 108:
 				pos += 5;
 				break;
+			case 38:
+			case 39:
+			case 70:
+			case 71:
+			case 102:
+			case 103:
 			case 40:
 			case 57:
 			case 58:
@@ -308,6 +314,12 @@ internal partial class RecordPatcher
 				num2 += 5;
 				pos += 5;
 				break;
+			case 38:
+			case 39:
+			case 70:
+			case 71:
+			case 102:
+			case 103:
 			case 40:
 			case 57:
 			case 58:
