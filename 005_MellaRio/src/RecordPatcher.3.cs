@@ -121,6 +121,12 @@ internal partial class RecordPatcher
 			case 109:
 				pos += 13;
 				continue;
+			case 38:
+			case 39:
+			case 70:
+			case 71:
+			case 102:
+			case 103:
 			case 40:
 			case 42:
 			case 44:
