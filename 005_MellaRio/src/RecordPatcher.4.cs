@@ -111,6 +111,12 @@ internal partial class RecordPatcher
 				index += 5;
 				break;
 			case 2:
+			case 38:
+			case 39:
+			case 70:
+			case 71:
+			case 102:
+			case 103:
 			case 40:
 			case 42:
 			case 44:
