@@ -148,6 +148,12 @@ internal partial class RecordPatcher
                                 break;
                             }
 
+                        case 38:
+                        case 39:
+                        case 70:
+                        case 71:
+                        case 102:
+                        case 103:
                         case 40:
                         case 72:
                         case 104:
@@ -558,6 +564,12 @@ internal partial class RecordPatcher
                                 break;
                             }
 
+                        case 38:
+                        case 39:
+                        case 70:
+                        case 71:
+                        case 102:
+                        case 103:
                         case 40:
                         case 72:
                         case 104:
