@@ -153,6 +153,12 @@ internal partial class RecordPatcher
 				rules.AddUnique(new CacheEntryKey(isExternal, bookName, sheetName, row, column, lastRow, lastColumn));
 				position += 13;
 				break;
+			case 38:
+			case 39:
+			case 70:
+			case 71:
+			case 102:
+			case 103:
 			case 40:
 			case 72:
 			case 104:
