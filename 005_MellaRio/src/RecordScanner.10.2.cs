@@ -126,6 +126,12 @@ internal partial class RecordScanner
 			case 101:
 				pos += 9;
 				break;
+			case 38:
+			case 39:
+			case 70:
+			case 71:
+			case 102:
+			case 103:
 			case 40:
 			case 72:
 			case 104:
@@ -306,6 +312,12 @@ internal partial class RecordScanner
 			case 101:
 				pos += 9;
 				break;
+			case 38:
+			case 39:
+			case 70:
+			case 71:
+			case 102:
+			case 103:
 			case 40:
 			case 72:
 			case 104:
@@ -471,6 +483,12 @@ internal partial class RecordScanner
 			case 101:
 				pos += 9;
 				break;
+			case 38:
+			case 39:
+			case 70:
+			case 71:
+			case 102:
+			case 103:
 			case 40:
 			case 72:
 			case 104:
