@@ -187,6 +187,12 @@ internal partial class RecordScanner
 				}
 				pos += 13;
 				break;
+			case 38:
+			case 39:
+			case 70:
+			case 71:
+			case 102:
+			case 103:
 			case 40:
 			case 72:
 			case 104:
@@ -383,6 +389,12 @@ internal partial class RecordScanner
 			case 36:
 			case 68:
 			case 100:
+			case 38:
+			case 39:
+			case 70:
+			case 71:
+			case 102:
+			case 103:
 			case 40:
 			case 72:
 			case 104:
