@@ -79,6 +79,12 @@ internal partial class RecordScanner
                     pos += 5;
                     break;
                 case 36:
+                case 38:
+                case 39:
+                case 70:
+                case 71:
+                case 102:
+                case 103:
                 case 40:
                 case 42:
                 case 44:
@@ -212,6 +218,12 @@ internal partial class RecordScanner
                         break;
                     }
                 case 36:
+                case 38:
+                case 39:
+                case 70:
+                case 71:
+                case 102:
+                case 103:
                 case 40:
                 case 42:
                 case 44:
@@ -347,6 +359,12 @@ internal partial class RecordScanner
                         break;
                     }
                 case 36:
+                case 38:
+                case 39:
+                case 70:
+                case 71:
+                case 102:
+                case 103:
                 case 40:
                 case 42:
                 case 44:
