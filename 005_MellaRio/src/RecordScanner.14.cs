@@ -93,6 +93,12 @@ internal partial class RecordScanner
                     position += 5;
                     break;
                 case 36:
+                case 38:
+                case 39:
+                case 70:
+                case 71:
+                case 102:
+                case 103:
                 case 40:
                 case 42:
                 case 57:
@@ -240,6 +246,12 @@ internal partial class RecordScanner
                 // These codes share the seven-byte size of adjusted cell tokens but are only
                 // stepped over. This includes 44/76/108, which ScanRecords rewrites.
                 case 2:
+                case 38:
+                case 39:
+                case 70:
+                case 71:
+                case 102:
+                case 103:
                 case 40:
                 case 42:
                 case 44:
