@@ -176,6 +176,12 @@ data[position + 7] = (byte)result.acpn;
 }
 position += 9;
 break;
+case 38:
+case 39:
+case 70:
+case 71:
+case 102:
+case 103:
 case 40:
 case 72:
 case 104:
