@@ -32,6 +32,12 @@ internal partial class RecordScanner {
             switch (token) {
             case 1:
             case 2:
+            case 38:
+            case 39:
+            case 70:
+            case 71:
+            case 102:
+            case 103:
             case 40:
             case 42:
             case 44:
@@ -236,6 +242,12 @@ internal partial class RecordScanner {
             case 1:
             case 2:
             case 36:
+            case 38:
+            case 39:
+            case 70:
+            case 71:
+            case 102:
+            case 103:
             case 40:
             case 42:
             case 57:
