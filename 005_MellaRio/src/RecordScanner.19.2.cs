@@ -105,6 +105,12 @@ internal partial class RecordScanner
 			case 107:
 				offset += 9;
 				break;
+			case 38:
+			case 39:
+			case 70:
+			case 71:
+			case 102:
+			case 103:
 			case 40:
 			case 72:
 			case 104:
@@ -261,6 +267,12 @@ internal partial class RecordScanner
 			case 107:
 				offset += 9;
 				break;
+			case 38:
+			case 39:
+			case 70:
+			case 71:
+			case 102:
+			case 103:
 			case 40:
 			case 72:
 			case 104:
@@ -403,6 +415,12 @@ internal partial class RecordScanner
 			case 101:
 				num += 9;
 				break;
+			case 38:
+			case 39:
+			case 70:
+			case 71:
+			case 102:
+			case 103:
 			case 40:
 			case 72:
 			case 104:
