@@ -114,6 +114,12 @@ internal partial class RecordScanner
 			case 44:
 			case 76:
 			case 108:
+			case 38:
+			case 39:
+			case 70:
+			case 71:
+			case 102:
+			case 103:
 			case 40:
 			case 72:
 			case 104:
@@ -235,6 +241,12 @@ internal partial class RecordScanner
 			case 36:
 			case 68:
 			case 100:
+			case 38:
+			case 39:
+			case 70:
+			case 71:
+			case 102:
+			case 103:
 			case 40:
 			case 72:
 			case 104:
