@@ -281,6 +281,12 @@ internal partial class RecordScanner
                     break;
 
                 // Fixed 7-byte tokens that carry nothing to shift.
+                case 38:
+                case 39:
+                case 70:
+                case 71:
+                case 102:
+                case 103:
                 case 40:
                 case 72:
                 case 104:
