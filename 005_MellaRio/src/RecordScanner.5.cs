@@ -27,6 +27,12 @@ internal partial class RecordScanner
         case 36:
         case 68:
         case 100:
+        case 38:
+        case 39:
+        case 70:
+        case 71:
+        case 102:
+        case 103:
         case 40:
         case 72:
         case 104:
@@ -220,6 +226,12 @@ internal partial class RecordScanner
         case 36:
         case 68:
         case 100:
+        case 38:
+        case 39:
+        case 70:
+        case 71:
+        case 102:
+        case 103:
         case 40:
         case 72:
         case 104:
