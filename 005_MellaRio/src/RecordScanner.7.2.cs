@@ -135,6 +135,12 @@ internal partial class RecordScanner
                 case 107:
                     position += 9;
                     break;
+                case 38:
+                case 39:
+                case 70:
+                case 71:
+                case 102:
+                case 103:
                 case 40:
                 case 72:
                 case 104:
@@ -463,6 +469,12 @@ internal partial class RecordScanner
                 case 108:
                     position += 5;
                     break;
+                case 38:
+                case 39:
+                case 70:
+                case 71:
+                case 102:
+                case 103:
                 case 40:
                 case 72:
                 case 104:
