@@ -226,6 +226,12 @@ internal partial class RecordScanner
                         pos += 9;
                         break;
                     }
+                case 38:
+                case 39:
+                case 70:
+                case 71:
+                case 102:
+                case 103:
                 case 40:
                 case 72:
                 case 104:
@@ -491,6 +497,12 @@ internal partial class RecordScanner
                 case 101:
                     pos += 9;
                     break;
+                case 38:
+                case 39:
+                case 70:
+                case 71:
+                case 102:
+                case 103:
                 case 40:
                 case 72:
                 case 104:
