@@ -205,6 +205,12 @@ internal partial class RecordScanner
                 sink.tbr(entry);
                 position += 13;
                 break;
+            case 38:
+            case 39:
+            case 70:
+            case 71:
+            case 102:
+            case 103:
             case 40:
             case 72:
             case 104:
