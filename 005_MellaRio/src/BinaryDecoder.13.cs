@@ -30,6 +30,12 @@ internal partial class BinaryDecoder
             {
                 case 0x01:
                 case 0x02:
+                case 0x26:
+                case 0x27:
+                case 0x46:
+                case 0x47:
+                case 0x66:
+                case 0x67:
                 case 0x28:
                 case 0x2A:
                 case 0x2C:
@@ -216,6 +222,12 @@ internal partial class BinaryDecoder
                 case 0x01:
                 case 0x02:
                 case 0x24:
+                case 0x26:
+                case 0x27:
+                case 0x46:
+                case 0x47:
+                case 0x66:
+                case 0x67:
                 case 0x28:
                 case 0x2A:
                 case 0x2C:
