@@ -68,6 +68,8 @@ internal partial class BinaryRecordParser
                     offset += 5;
                     break;
                 case 1: case 2:
+                case 38: case 70: case 102:
+                case 39: case 71: case 103:
                 case 40: case 72: case 104:
                 case 42: case 74: case 106:
                 case 44: case 76: case 108:
@@ -229,6 +231,8 @@ internal partial class BinaryRecordParser
                 }
                 case 1: case 2:
                 case 36: case 68: case 100:
+                case 38: case 70: case 102:
+                case 39: case 71: case 103:
                 case 40: case 72: case 104:
                 case 42: case 74: case 106:
                 case 44: case 76: case 108:
