@@ -79,6 +79,8 @@ internal partial class BinaryRecordParser
                     position += 5;
                     break;
                 case 36: case 68: case 100:
+                case 38: case 70: case 102:
+                case 39: case 71: case 103:
                 case 40: case 72: case 104:
                 case 42: case 74: case 106:
                 case 57: case 89: case 121:
@@ -291,6 +293,8 @@ internal partial class BinaryRecordParser
                     break;
                 // These tokens are stepped over without change. Note that 44 and 76 are grouped
                 // here with the 7-byte tokens.
+                case 38: case 70: case 102:
+                case 39: case 71: case 103:
                 case 40: case 72: case 104:
                 case 42: case 44: case 74: case 76: case 106: case 108:
                 case 57: case 89: case 121:
