@@ -101,6 +101,8 @@ internal partial class BinaryRecordParser
                     i += 13;
                     break;
 
+                case 38: case 70: case 102:
+                case 39: case 71: case 103:
                 case 40: case 72: case 104:
                     i += 7;
                     break;
@@ -257,6 +259,8 @@ internal partial class BinaryRecordParser
                     position += 13;
                     break;
 
+                case 38: case 70: case 102:
+                case 39: case 71: case 103:
                 case 40: case 72: case 104:
                     position += 7;
                     break;
