@@ -86,6 +86,8 @@ internal partial class BinaryRecordParser {
                     break;
 
                 case 2:
+                case 38: case 70: case 102:
+                case 39: case 71: case 103:
                 case 40: case 72: case 104:
                 case 42: case 44: case 74: case 76: case 106: case 108:
                 case 57: case 89: case 121:
