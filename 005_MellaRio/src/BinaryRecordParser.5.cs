@@ -57,6 +57,7 @@ internal partial class BinaryRecordParser
 				case 35: case 67: case 99:
 					position += 5;
 					break;
+				case 38: case 39: case 70: case 71: case 102: case 103:
 				case 36: case 40: case 42: case 44: case 68: case 72:
 				case 74: case 76: case 100: case 104: case 106: case 108:
 					position += 7;
@@ -155,6 +156,7 @@ internal partial class BinaryRecordParser
 				case 34: case 66: case 98:
 					position += 4;
 					break;
+				case 38: case 39: case 70: case 71: case 102: case 103:
 				case 36: case 40: case 42: case 44: case 68: case 72:
 				case 74: case 76: case 100: case 104: case 106: case 108:
 					position += 7;
