@@ -107,6 +107,8 @@ internal partial class BinaryRecordScanner
                 case 101: case 107: case 109:
                     pos += 9;
                     break;
+                case 38: case 70: case 102:
+                case 39: case 71: case 103:
                 case 40: case 72: case 104:
                     pos += 7;
                     break;
@@ -221,6 +223,8 @@ internal partial class BinaryRecordScanner
                 case 101: case 107: case 109:
                     pos += 9;
                     break;
+                case 38: case 70: case 102:
+                case 39: case 71: case 103:
                 case 40: case 72: case 104:
                     pos += 7;
                     break;
@@ -322,6 +326,8 @@ internal partial class BinaryRecordScanner
                 case 101: case 107: case 109:
                     start += 9;
                     break;
+                case 38: case 70: case 102:
+                case 39: case 71: case 103:
                 case 40: case 72: case 104:
                     start += 7;
                     break;
