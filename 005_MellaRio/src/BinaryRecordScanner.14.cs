@@ -98,6 +98,8 @@ internal partial class BinaryRecordScanner
             offset += 9;
             break;
           }
+        case 38: case 70: case 102:
+        case 39: case 71: case 103:
         case 40: case 72: case 104:
         case 57: case 89: case 121:
         case 60: case 92: case 124:
@@ -252,6 +254,8 @@ internal partial class BinaryRecordScanner
         case 32: case 64: case 96:
           offset += 8;
           break;
+        case 38: case 70: case 102:
+        case 39: case 71: case 103:
         case 40: case 72: case 104:
         case 58: case 90: case 122:
         case 60: case 92: case 124:
