@@ -110,6 +110,8 @@ partial class BinaryRecordScanner
 					offset += 8;
 					break;
 
+				case 38: case 70: case 102:
+				case 39: case 71: case 103:
 				case 40: case 72: case 104:
 					offset += 7;
 					break;
@@ -230,6 +232,8 @@ partial class BinaryRecordScanner
 					offset += 8;
 					break;
 
+				case 38: case 70: case 102:
+				case 39: case 71: case 103:
 				case 40: case 72: case 104:
 				case 57: case 89: case 121:
 				case 58: case 60: case 90: case 92: case 122: case 124:
