@@ -69,6 +69,12 @@ internal partial class BinaryRecordScanner {
                 case 0x6C:
                     offset += 5;
                     break;
+                case 0x26:
+                case 0x27:
+                case 0x46:
+                case 0x47:
+                case 0x66:
+                case 0x67:
                 case 0x28:
                 case 0x39:
                 case 0x3C:
