@@ -92,6 +92,7 @@ internal static int CountChunks(byte[] buff, int pos, int end)
            case 34: case 66: case 98:
                pos += 4;
                break;
+           case 38: case 39: case 70: case 71: case 102: case 103:
            case 40: case 57: case 58: case 60: case 72: case 89:
            case 90: case 92: case 104: case 121: case 122: case 124:
                pos += 7;
@@ -305,6 +306,7 @@ internal static byte[] RewriteBuffer(byte [] buff, int beg, int end, SheetModel 
               index += 4;
               pos += 4;
               break;
+          case 38: case 39: case 70: case 71: case 102: case 103:
           case 40: case 57: case 58: case 60: case 72: case 89:
           case 90: case 92: case 104: case 121: case 122: case 124:
               Array.Copy(buff, pos, new_buff, index, 7);
