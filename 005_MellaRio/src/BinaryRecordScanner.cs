@@ -228,6 +228,8 @@ internal partial class BinaryRecordScanner
                     i += 5;
                     break;
 
+                case 0x26: case 0x46: case 0x66:
+                case 0x27: case 0x47: case 0x67:
                 case 0x28: case 0x48: case 0x68:
                 case 0x39: case 0x59: case 0x79:
                     i += 7;
