@@ -69,6 +69,8 @@ internal partial class InstructionPatcher
                 case 36: case 42: case 44: case 68: case 74: case 76: case 100: case 106: case 108:
                     position += 5;
                     break;
+                case 38: case 70: case 102:
+                case 39: case 71: case 103:
                 case 40: case 72: case 104:
                     position += 7;
                     break;
@@ -183,6 +185,8 @@ internal partial class InstructionPatcher
                 case 35: case 36: case 42: case 44: case 67: case 68: case 74: case 76: case 99: case 100: case 106: case 108:
                     position += 5;
                     break;
+                case 38: case 70: case 102:
+                case 39: case 71: case 103:
                 case 40: case 72: case 104:
                     position += 7;
                     break;
@@ -263,6 +267,7 @@ internal partial class InstructionPatcher
                     break;
                 // The 7-byte sheet tokens, apart from 57, 89 and 121, are skipped with the plain
                 // 7-byte tokens.
+                case 38: case 39: case 70: case 71: case 102: case 103:
                 case 40: case 58: case 60: case 72: case 90: case 92: case 104: case 122: case 124:
                     position += 7;
                     break;
