@@ -133,6 +133,8 @@ internal partial class InstructionPatcher
                 case 32: case 64: case 96:
                     position += 8;
                     break;
+                case 38: case 70: case 102:
+                case 39: case 71: case 103:
                 case 40: case 72: case 104:
                 case 58: case 60: case 90: case 92: case 122: case 124:
                     position += 7;
@@ -270,6 +272,8 @@ internal partial class InstructionPatcher
                 case 32: case 64: case 96:
                     position += 8;
                     break;
+                case 38: case 70: case 102:
+                case 39: case 71: case 103:
                 case 40: case 72: case 104:
                 case 58: case 60: case 90: case 92: case 122: case 124:
                     position += 7;
