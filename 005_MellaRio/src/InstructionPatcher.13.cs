@@ -115,6 +115,8 @@ internal partial class InstructionPatcher
                     pos += 5;
                     break;
 
+                case 0x26: case 0x46: case 0x66:
+                case 0x27: case 0x47: case 0x67:
                 case 0x28: case 0x48: case 0x68:
                     pos += 7;
                     break;
@@ -242,6 +244,8 @@ internal partial class InstructionPatcher
                     pos += 5;
                     break;
 
+                case 0x26: case 0x46: case 0x66:
+                case 0x27: case 0x47: case 0x67:
                 case 0x28: case 0x48: case 0x68:
                 case 0x39: case 0x59: case 0x79:
                 case 0x3A: case 0x3C: case 0x5A: case 0x5C: case 0x7A: case 0x7C:
