@@ -106,6 +106,8 @@ internal partial class InstructionPatcher
                 case 44: case 76: case 108:
                     pos += 5;
                     break;
+                case 38: case 70: case 102:
+                case 39: case 71: case 103:
                 case 40: case 72: case 104:
                 case 57: case 89: case 121:
                 case 60: case 92: case 124:
