@@ -91,6 +91,8 @@ internal partial class RecordParser
                 case 37: case 69: case 101:
                     pos += 9;
                     break;
+                case 38: case 70: case 102:
+                case 39: case 71: case 103:
                 case 40: case 72: case 104:
                     pos += 7;
                     break;
@@ -202,6 +204,8 @@ internal partial class RecordParser
                 case 37: case 69: case 101:
                     pos += 9;
                     break;
+                case 38: case 70: case 102:
+                case 39: case 71: case 103:
                 case 40: case 72: case 104:
                     pos += 7;
                     break;
@@ -306,6 +310,8 @@ internal partial class RecordParser
                 case 45: case 77: case 109:
                     offset += 9;
                     break;
+                case 38: case 70: case 102:
+                case 39: case 71: case 103:
                 case 40: case 72: case 104:
                     offset += 7;
                     break;
