@@ -91,6 +91,8 @@ internal partial class RecordParser
                     offset += 9;
                     break;
                 }
+            case 38: case 70: case 102:
+            case 39: case 71: case 103:
             case 40: case 72: case 104:
             case 60: case 92: case 124:
                 offset += 7;
@@ -237,6 +239,8 @@ internal partial class RecordParser
             case 44: case 76: case 108:
                 offset += 5;
                 break;
+            case 38: case 70: case 102:
+            case 39: case 71: case 103:
             case 40: case 72: case 104:
             // In this walk these reference tokens are skipped by size only, since no name index is
             // rewritten for them.
