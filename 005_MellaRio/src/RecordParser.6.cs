@@ -150,6 +150,8 @@ internal partial class RecordParser
 					position += 9;
 					break;
 
+				case 38: case 70: case 102:
+				case 39: case 71: case 103:
 				case 40: case 72: case 104:
 					position += 7;
 					break;
