@@ -181,6 +181,8 @@ using System.Collections;
                         pos += 9;
                         break;
 
+                    case 0x26: case 0x46: case 0x66:
+                    case 0x27: case 0x47: case 0x67:
                     case 0x28: case 0x48: case 0x68:
                     case 0x39: case 0x59: case 0x79:
                     case 0x3C: case 0x5C: case 0x7C:
