@@ -90,6 +90,8 @@ internal partial class RecordPatcher
 				case 37: case 43: case 45: case 69: case 75: case 77: case 101: case 107: case 109:
 					offset += 9;
 					break;
+				case 38: case 70: case 102:
+				case 39: case 71: case 103:
 				case 40: case 72: case 104:
 					offset += 7;
 					break;
@@ -203,6 +205,8 @@ internal partial class RecordPatcher
 				case 37: case 43: case 45: case 69: case 75: case 77: case 101: case 107: case 109:
 					offset += 9;
 					break;
+				case 38: case 70: case 102:
+				case 39: case 71: case 103:
 				case 40: case 72: case 104:
 					offset += 7;
 					break;
