@@ -132,6 +132,12 @@ internal partial class RecordPatcher
                 case 0x24:
                 case 0x44:
                 case 0x64:
+                case 0x26:
+                case 0x27:
+                case 0x46:
+                case 0x47:
+                case 0x66:
+                case 0x67:
                 case 0x28:
                 case 0x48:
                 case 0x68:
@@ -308,6 +314,12 @@ internal partial class RecordPatcher
                 case 0x24:
                 case 0x44:
                 case 0x64:
+                case 0x26:
+                case 0x27:
+                case 0x46:
+                case 0x47:
+                case 0x66:
+                case 0x67:
                 case 0x28:
                 case 0x48:
                 case 0x68:
@@ -486,6 +498,12 @@ internal partial class RecordPatcher
                 case 0x24:
                 case 0x44:
                 case 0x64:
+                case 0x26:
+                case 0x27:
+                case 0x46:
+                case 0x47:
+                case 0x66:
+                case 0x67:
                 case 0x28:
                 case 0x48:
                 case 0x68:
