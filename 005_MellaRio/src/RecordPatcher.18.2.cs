@@ -117,6 +117,8 @@ internal partial class RecordPatcher {
                     offset += 9;
                     break;
                 }
+                case 38: case 70: case 102:
+                case 39: case 71: case 103:
                 case 40: case 72: case 104:
                     offset += 7;
                     break;
