@@ -62,6 +62,8 @@ internal partial class RecordPatcher
           case 42: case 74: case 106:
             offset += 5;
             break;
+          case 38: case 70: case 102:
+          case 39: case 71: case 103:
           case 40: case 72: case 104:
           case 57: case 89: case 121:
           case 58: case 90: case 122:
@@ -157,6 +159,8 @@ internal partial class RecordPatcher
           case 42: case 74: case 106:
             offset += 5;
             break;
+          case 38: case 70: case 102:
+          case 39: case 71: case 103:
           case 40: case 72: case 104:
           case 57: case 89: case 121:
           case 58: case 90: case 122:
@@ -249,6 +253,8 @@ internal partial class RecordPatcher
           case 44: case 76: case 108:
             position += 5;
             break;
+          case 38: case 70: case 102:
+          case 39: case 71: case 103:
           case 40: case 72: case 104:
           case 57: case 89: case 121:
           case 58: case 90: case 122:
