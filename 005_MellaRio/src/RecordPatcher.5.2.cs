@@ -129,6 +129,8 @@ internal partial class RecordPatcher
 				case 37: case 69: case 101:
 					offset += 9;
 					break;
+				case 38: case 70: case 102:
+				case 39: case 71: case 103:
 				case 40: case 72: case 104:
 					offset += 7;
 					break;
@@ -302,6 +304,8 @@ internal partial class RecordPatcher
 				case 37: case 69: case 101:
 					offset += 9;
 					break;
+				case 38: case 70: case 102:
+				case 39: case 71: case 103:
 				case 40: case 72: case 104:
 					offset += 7;
 					break;
