@@ -29,6 +29,8 @@ internal partial class RecordPatcher
             {
                 case 1: case 2:
                 case 36: case 68: case 100:
+                case 38: case 70: case 102:
+                case 39: case 71: case 103:
                 case 40: case 72: case 104:
                 case 42: case 74: case 106:
                 case 44: case 76: case 108:
@@ -160,6 +162,8 @@ internal partial class RecordPatcher
             {
                 case 1: case 2:
                 case 36: case 68: case 100:
+                case 38: case 70: case 102:
+                case 39: case 71: case 103:
                 case 40: case 72: case 104:
                 case 42: case 74: case 106:
                 case 44: case 76: case 108:
