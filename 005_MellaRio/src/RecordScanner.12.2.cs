@@ -77,6 +77,7 @@ internal partial class RecordScanner
                 case 0x23: case 0x2A: case 0x2C: case 0x43: case 0x4A: case 0x4C: case 0x63: case 0x6A: case 0x6C:
                     byteOffset += 5;
                     continue;
+                case 0x26: case 0x27: case 0x46: case 0x47: case 0x66: case 0x67:
                 case 0x28: case 0x39: case 0x3C: case 0x48: case 0x59: case 0x5C: case 0x68: case 0x79: case 0x7C:
                     byteOffset += 7;
                     continue;
@@ -219,6 +220,8 @@ internal partial class RecordScanner
                 case 0x22: case 0x42: case 0x62:
                     i += 4;
                     continue;
+                case 0x26: case 0x46: case 0x66:
+                case 0x27: case 0x47: case 0x67:
                 case 0x28: case 0x48: case 0x68:
                 case 0x3A: case 0x3C: case 0x5A: case 0x5C: case 0x7A: case 0x7C:
                     i += 7;
