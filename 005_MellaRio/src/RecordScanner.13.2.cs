@@ -78,6 +78,8 @@ internal partial class RecordScanner
                 case 0x2C: case 0x4C: case 0x6C:
                     offset += 5;
                     break;
+                case 0x26: case 0x46: case 0x66:
+                case 0x27: case 0x47: case 0x67:
                 case 0x28: case 0x48: case 0x68:
                     offset += 7;
                     break;
@@ -235,6 +237,8 @@ internal partial class RecordScanner
                 case 0x2A: case 0x4A: case 0x6A:
                     offset += 5;
                     break;
+                case 0x26: case 0x46: case 0x66:
+                case 0x27: case 0x47: case 0x67:
                 case 0x28: case 0x48: case 0x68:
                 case 0x39: case 0x59: case 0x79:
                 case 0x3A: case 0x5A: case 0x7A:
