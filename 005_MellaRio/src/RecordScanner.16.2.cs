@@ -82,6 +82,8 @@ internal partial class RecordScanner
                     position += 5;
                     break;
 
+                case 38: case 70: case 102:
+                case 39: case 71: case 103:
                 case 40: case 72: case 104:
                 case 57: case 89: case 121:
                 case 60: case 92: case 124:
