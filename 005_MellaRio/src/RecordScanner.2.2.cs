@@ -67,6 +67,12 @@ internal partial class RecordScanner {
 				case 106:
 				case 108: offset += 5; break;
 
+				case 38:
+				case 39:
+				case 70:
+				case 71:
+				case 102:
+				case 103:
 				case 40:
 				case 57:
 				case 58:
@@ -258,6 +264,12 @@ internal partial class RecordScanner {
 					offset += 5;
 					break;
 
+				case 38:
+				case 39:
+				case 70:
+				case 71:
+				case 102:
+				case 103:
 				case 40:
 				case 57:
 				case 58:
