@@ -76,6 +76,7 @@ internal partial class RecordScanner
                 case 35: case 67: case 99:
                     size = 5;
                     break;
+                case 38: case 39: case 70: case 71: case 102: case 103:
                 case 1: case 36: case 40: case 42: case 44: case 57:
                 case 68: case 72: case 74: case 76: case 89:
                 case 100: case 104: case 106: case 108: case 121:
@@ -255,6 +256,7 @@ internal partial class RecordScanner
                 case 35: case 67: case 99:
                     size = 5;
                     break;
+                case 38: case 39: case 70: case 71: case 102: case 103:
                 case 1: case 36: case 40: case 42: case 44: case 57:
                 case 68: case 72: case 74: case 76: case 89:
                 case 100: case 104: case 106: case 108: case 121:
