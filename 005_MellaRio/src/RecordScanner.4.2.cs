@@ -130,6 +130,8 @@ internal partial class RecordScanner
                 case 44: case 76: case 108:
                     offset += 5;
                     break;
+                case 38: case 70: case 102:
+                case 39: case 71: case 103:
                 case 40: case 72: case 104:
                     offset += 7;
                     break;
@@ -291,6 +293,8 @@ internal partial class RecordScanner
                 case 44: case 76: case 108:
                     offset += 5;
                     break;
+                case 38: case 70: case 102:
+                case 39: case 71: case 103:
                 case 40: case 72: case 104:
                 // These sheet tokens are skipped without remapping, unlike in DiffNodes.
                 case 57: case 89: case 121:
