@@ -73,6 +73,7 @@ internal partial class RecordScanner {
 			case 35: case 42: case 67: case 74: case 99: case 106:
 				offset += 5;
 				break;
+			case 38: case 39: case 70: case 71: case 102: case 103:
 			case 40: case 57: case 60: case 72: case 89: case 92: case 104: case 121: case 124:
 				offset += 7;
 				break;
