@@ -128,6 +128,8 @@ internal partial class RecordScanner
                     }
                     position += 13;
                     break;
+                case 38: case 70: case 102:
+                case 39: case 71: case 103:
                 case 40: case 72: case 104:
                     position += 7;
                     break;
