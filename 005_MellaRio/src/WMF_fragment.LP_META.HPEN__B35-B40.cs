@@ -80,6 +80,9 @@ internal partial class InstructionPatcher
                 case 99: case 100: case 106: case 108:
                     pos += 5;
                     break;
+                case 38: case 39:
+                case 70: case 71:
+                case 102: case 103:
                 case 40: case 57: case 58: case 60:
                 case 72: case 89: case 90: case 92:
                 case 104: case 121: case 122: case 124:
@@ -252,6 +255,9 @@ internal partial class InstructionPatcher
                     outPos += 5;
                     pos += 5;
                     break;
+                case 38: case 39:
+                case 70: case 71:
+                case 102: case 103:
                 case 40: case 57: case 58: case 60:
                 case 72: case 89: case 90: case 92:
                 case 104: case 121: case 122: case 124:
