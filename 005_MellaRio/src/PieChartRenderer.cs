@@ -1770,7 +1770,7 @@ internal partial struct PieChartRenderer
 		double centerY = (double)bounds.Y + (double)bounds.Height / 2.0;
 		// The working rectangle starts as the hole's circle and grows by one ring width after each
 		// series.
-		RectangleF ringRect = new RectangleF(bounds.X, bounds.Y, bounds.Width, bounds.Height);
+		RectangleF ringRect = new RectangleF((float)(centerX - outerRadius), (float)(centerY - outerRadius), (float)(2.0 * outerRadius), (float)(2.0 * outerRadius));
 		ringRect.X += (float)(outerRadius - innerRadius);
 		ringRect.Y += (float)(outerRadius - innerRadius);
 		ringRect.Width -= 2f * (float)(outerRadius - innerRadius);
@@ -2168,7 +2168,7 @@ internal partial struct PieChartRenderer
 		// stays empty. With radius 120 and 3 levels, the rings are 30 px wide.
 		double ringWidth = outerRadius * (1f / (float)(levels + 1));
 		double innerRadius = ringWidth * (double)level;
-		RectangleF ringRect = new RectangleF(bounds.X, bounds.Y, bounds.Width, bounds.Height);
+		RectangleF ringRect = new RectangleF((float)((double)bounds.X + (double)bounds.Width / 2.0 - outerRadius), (float)((double)bounds.Y + (double)bounds.Height / 2.0 - outerRadius), (float)(2.0 * outerRadius), (float)(2.0 * outerRadius));
 		ringRect.X += (float)(outerRadius - innerRadius);
 		ringRect.Y += (float)(outerRadius - innerRadius);
 		ringRect.Width -= 2f * (float)(outerRadius - innerRadius);
