@@ -3739,7 +3739,7 @@ internal partial struct PieChartRenderer
 				else if (IsSubset(other, group))
 				{
 					groups.RemoveAt(l);
-					break;
+					l--;
 				}
 			}
 		}
