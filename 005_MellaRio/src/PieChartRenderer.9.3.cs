@@ -240,7 +240,7 @@ internal partial struct PieChartRenderer
                     // This moves each label just past the one before it. If next.Bottom lies 5
                     // below current.Y with a spacing of 2, next moves up 7, which leaves its
                     // bottom 2 above current.Y.
-                    float distance = Math.Abs(current.Bounds.Y - next.Bounds.Bottom);
+                    float distance = next.Bounds.Bottom - current.Bounds.Y;
                     next.Bounds.Y -= distance + spacing;
                     current = next;
                 }
@@ -281,7 +281,7 @@ internal partial struct PieChartRenderer
                 for (int i = 1; i < group.Count; i++)
                 {
                     SliceLabel next = series.GetPoints().GetItem((int)group[i]).GetLabel();
-                    float distance = Math.Abs(current.Bounds.Bottom - next.Bounds.Y);
+                    float distance = current.Bounds.Bottom - next.Bounds.Y;
                     next.Bounds.Y += distance + spacing;
                     current = next;
                 }
