@@ -290,7 +290,7 @@ internal partial struct PieChartRenderer2
                 for (index = 1; index < group.Count; index++)
                 {
                     next = series.mvd().GetSample((int)group[index]).ydv();
-                    distance = Math.Abs(current.ably.Y - next.ably.Bottom);
+                    distance = next.ably.Bottom - current.ably.Y;
                     next.ably.Y -= distance + gap;
                     current = next;
                 }
@@ -336,7 +336,7 @@ internal partial struct PieChartRenderer2
                 for (index = 1; index < group.Count; index++)
                 {
                     next = series.mvd().GetSample((int)group[index]).ydv();
-                    distance = Math.Abs(current.ably.Bottom - next.ably.Y);
+                    distance = current.ably.Bottom - next.ably.Y;
                     next.ably.Y += distance + gap;
                     current = next;
                 }
