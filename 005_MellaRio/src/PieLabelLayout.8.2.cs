@@ -89,7 +89,7 @@ internal partial struct PieLabelLayout
                     for (int counter = 1; counter < temp.Count; counter++)
                     {
                         LabelInfo child = writer.afvs().hgz((int)temp[counter]).aqkl();
-                        float distance = Math.Abs(parent.atrw.Y - child.atrw.Bottom);
+                        float distance = child.atrw.Bottom - parent.atrw.Y;
                         child.atrw.Y -= distance + minDy;
                         parent = child;
                     }
@@ -147,7 +147,7 @@ internal partial struct PieLabelLayout
                     for (int counter = 1; counter < temp.Count; counter++)
                     {
                         LabelInfo child = writer.afvs().hgz((int)temp[counter]).aqkl();
-                        float distance = Math.Abs(parent.atrw.Bottom - child.atrw.Y);
+                        float distance = parent.atrw.Bottom - child.atrw.Y;
                         child.atrw.Y += distance + minDy;
                         parent = child;
                     }
@@ -401,7 +401,7 @@ internal partial struct PieLabelLayout
                     for (int counter = 1; counter < temp.Count; counter++)
                     {
                         LabelInfo child = writer.afvs().hgz((int)temp[counter]).aqkl();
-                        float distance = Math.Abs(parent.atrw.Y - child.atrw.Bottom);
+                        float distance = child.atrw.Bottom - parent.atrw.Y;
                         child.atrw.Y -= distance + minDy;
                         parent = child;
                     }
@@ -452,7 +452,7 @@ internal partial struct PieLabelLayout
                     for (int counter = 1; counter < temp.Count; counter++)
                     {
                         LabelInfo child = writer.afvs().hgz((int)temp[counter]).aqkl();
-                        float distance = Math.Abs(parent.atrw.Bottom - child.atrw.Y);
+                        float distance = parent.atrw.Bottom - child.atrw.Y;
                         child.atrw.Y += distance + minDy;
                         parent = child;
                     }
