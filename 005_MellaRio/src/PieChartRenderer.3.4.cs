@@ -336,9 +336,9 @@ internal partial struct PieChartRenderer
             if (Math.Abs(primaryValues[0]) / primaryTotal * 2d * Math.PI > Math.PI)
             {
                 // This angle is the outer common tangent of the two circles. It needs
-                // |primaryRadius - secondaryExtent| to be no more than the centre distance, or
+                // |primaryRadius - secondaryRadius| to be no more than the centre distance, or
                 // Acos returns NaN.
-                double connectorAngle = Math.Acos((primaryRadius - secondaryExtent) / (secondaryCenterX - primaryCenterX));
+                double connectorAngle = Math.Acos((primaryRadius - secondaryRadius) / (secondaryCenterX - primaryCenterX));
                 PointF upperStart = new PointF((float)(primaryCenterX + primaryRadius * Math.Cos(connectorAngle)), (float)(primaryCenterY - primaryRadius * Math.Sin(connectorAngle)));
                 PointF upperEnd = new PointF((float)(secondaryCenterX + secondaryRadius * Math.Cos(connectorAngle)), (float)(secondaryCenterY - secondaryRadius * Math.Sin(connectorAngle)));
                 PointF lowerStart = new PointF((float)(primaryCenterX + primaryRadius * Math.Cos(-connectorAngle)), (float)(primaryCenterY - primaryRadius * Math.Sin(-connectorAngle)));
