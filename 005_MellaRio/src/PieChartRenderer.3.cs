@@ -411,7 +411,7 @@ internal partial struct PieChartRenderer
             // than starting at the aggregate slice's edges.
             if (Math.Abs(firstValues[0]) / firstTotal * 2d * Math.PI > Math.PI)
             {
-                angle = Math.Acos((firstRadius - secondSize) / (secondCenterX - firstCenterX));
+                angle = Math.Acos((firstRadius - secondRadius) / (secondCenterX - firstCenterX));
                 System.Drawing.PointF upperStart = new System.Drawing.PointF((float)(firstCenterX + firstRadius * Math.Cos(angle)), (float)(firstCenterY - firstRadius * Math.Sin(angle)));
                 System.Drawing.PointF upperEnd = new System.Drawing.PointF((float)(secondCenterX + secondRadius * Math.Cos(angle)), (float)(secondCenterY - secondRadius * Math.Sin(angle)));
                 System.Drawing.PointF lowerStart = new System.Drawing.PointF((float)(firstCenterX + firstRadius * Math.Cos(-angle)), (float)(firstCenterY - firstRadius * Math.Sin(-angle)));
