@@ -345,7 +345,7 @@ internal partial struct PieChartRenderer2
             // point on the secondary pie.
             if (Math.Abs(leftValues[0]) / leftTotal * 2d * Math.PI > Math.PI)
             {
-                double angle = Math.Acos((leftPieRadius - rightRadius) / (rightCenterX - leftCenterX));
+                double angle = Math.Acos((leftPieRadius - rightPieRadius) / (rightCenterX - leftCenterX));
                 PointF upperStart = new PointF((float)(leftCenterX + leftPieRadius * Math.Cos(angle)), (float)(leftCenterY - leftPieRadius * Math.Sin(angle)));
                 PointF upperEnd = new PointF((float)(rightCenterX + rightPieRadius * Math.Cos(angle)), (float)(rightCenterY - rightPieRadius * Math.Sin(angle)));
                 PointF lowerStart = new PointF((float)(leftCenterX + leftPieRadius * Math.Cos(-angle)), (float)(leftCenterY - leftPieRadius * Math.Sin(-angle)));
