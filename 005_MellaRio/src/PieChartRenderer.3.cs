@@ -552,7 +552,7 @@ internal partial struct PieChartRenderer
                 maxWidth = view.GetPlotWidth() * 0.2f;
             }
 
-            double ratio = firstValues[0];
+            double ratio = grandTotal == 0d ? 0.01 : (labelIndex < firstCount ? firstValues[labelIndex] : secondValues[labelIndex - firstCount]) / grandTotal;
             System.Drawing.SizeF labelSize = new System.Drawing.SizeF(0f, 0f);
             labelSize = MeasureCellContent(context, view.GetDataSource(), labelFlags, labelIndex - 1, ratio, maxWidth, labelHeight, firstValues[0]);
             double labelX = 0d;
