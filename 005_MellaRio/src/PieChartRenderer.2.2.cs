@@ -428,7 +428,7 @@ internal partial struct PieChartRenderer
 			{
 				labelWidthLimit = plotArea.__nd4735e3a265e16eee03f5971() * 0.2f;
 			}
-			double percentage = firstValues[0];
+			double percentage = grandTotal == 0d ? 0.01 : (index < firstCount ? firstValues[index] : secondValues[index - firstCount]) / grandTotal;
 			SizeF labelSize = new SizeF(0f, 0f);
 			labelSize = MeasureText(context, plotArea.aleg(), seriesIndex, index - 1, percentage, labelWidthLimit, textScale, firstValues[0]);
 			double labelX = 0d;
