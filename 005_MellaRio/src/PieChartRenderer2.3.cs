@@ -478,9 +478,8 @@ internal partial struct PieChartRenderer2
                 fontSize = chart.__nd4735e3a265e16eee03f5971() * 0.175f;
             }
 
-            // Text is measured with ratio set to leftValues[0]. The ratio is recomputed below for
-            // drawing, but the measured size keeps the first value.
-            double ratio = leftValues[0];
+            // Text is measured with the slice's share of the total, the same ratio it is drawn with.
+            double ratio = total == 0d ? 0.01 : (index < leftCount ? leftValues[index] : rightValues[index - leftCount]) / total;
             SizeF textSize = MeasureCellText(context, chart.ahbx(), seriesIndex, index - 1, ratio, fontSize, textScale, leftValues[0]);
             double radius;
             double offset;
