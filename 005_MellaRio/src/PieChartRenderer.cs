@@ -1162,7 +1162,7 @@ internal partial struct PieChartRenderer
 			{
 				maxWidth = (float)chart.__n978b63399f0c1b0421ab4d4b() * 0.2f;
 			}
-			double fraction = mainValues[0];
+			double fraction = (total == 0.0) ? 0.01 : ((n < mainCount) ? mainValues[n] : secondValues[n - mainCount]) / total;
 			SizeF labelSize = new SizeF(0f, 0f);
 			labelSize = MeasureLabelSize(canvas, chart.method_7(), seriesIndex, n - 1, fraction, maxWidth, maxHeight, mainValues[0]);
 			double offsetX = 0.0;
@@ -1593,10 +1593,9 @@ internal partial struct PieChartRenderer
 			{
 				maxWidth = (float)chart.__n978b63399f0c1b0421ab4d4b() * 0.2f;
 			}
-			// Size is measured with the fraction from the previous slot before it is updated
-			// below. Slot 0 uses the aggregate value.
-			labelSize = MeasureLabelSize(canvas, chart.method_7(), seriesIndex, n - 1, fraction, maxWidth, maxHeight, mainValues[0]);
+			// Size is measured with the slot's own share, the same fraction it is drawn with.
 			fraction = ((total == 0.0) ? 0.01 : (mainValues[n] / total));
+			labelSize = MeasureLabelSize(canvas, chart.method_7(), seriesIndex, n - 1, fraction, maxWidth, maxHeight, mainValues[0]);
 			sweep = ((mainTotal == 0.0) ? 0.0 : (mainValues[n] / mainTotal * 360.0));
 			// The explosion offset here uses mainRadius, not the reduced mainPieRadius.
 			double explodeOffset = (double)mainRadius * explosion;
