@@ -883,6 +883,12 @@ internal partial struct PieChartRenderer
 			{
 				sweep = 0.001;
 			}
+			if (point == null)
+			{
+				angle += sweep;
+				ccwAngle -= sweep;
+				continue;
+			}
 			if (point.__n6323b71aadf323130510fad4() > 0f)
 			{
 				// Only exploded slices set a transform, and each is reset after drawing.
@@ -926,6 +932,12 @@ internal partial struct PieChartRenderer
 			if (sweep == 0.0)
 			{
 				sweep = 0.001;
+			}
+			if (point == null)
+			{
+				angle += sweep;
+				ccwAngle -= sweep;
+				continue;
 			}
 			if (point.__n6323b71aadf323130510fad4() > 0f)
 			{
@@ -1044,7 +1056,7 @@ internal partial struct PieChartRenderer
 				PointF lowerEnd = new PointF((float)((double)secondCenterX + secondPieRadius * Math.Cos(0.0 - tangent)), (float)((double)secondCenterY - secondPieRadius * Math.Sin(0.0 - tangent)));
 				// Connector ends on the main pie move right by the aggregate's explosion so they
 				// stay on the moved slice.
-				if (otherPoint.__n6323b71aadf323130510fad4() > 0f)
+				if (otherPoint != null && otherPoint.__n6323b71aadf323130510fad4() > 0f)
 				{
 					float mainShift = (float)(mainPieRadius * (double)otherPoint.__n6323b71aadf323130510fad4() / 100.0);
 					upperStart.X += mainShift;
@@ -1090,7 +1102,7 @@ internal partial struct PieChartRenderer
 				PointF upperEnd = new PointF((float)((double)secondCenterX + secondPieRadius * Math.Cos(Math.PI - tangent)), (float)((double)secondCenterY - secondPieRadius * Math.Sin(Math.PI - tangent)));
 				PointF lowerStart = new PointF((float)((double)mainCenterX + mainPieRadius * Math.Cos(0.0 - angle)), (float)((double)mainCenterY - mainPieRadius * Math.Sin(0.0 - angle)));
 				PointF lowerEnd = new PointF((float)((double)secondCenterX + secondPieRadius * Math.Cos(tangent + Math.PI)), (float)((double)secondCenterY - secondPieRadius * Math.Sin(tangent + Math.PI)));
-				if (otherPoint.__n6323b71aadf323130510fad4() > 0f)
+				if (otherPoint != null && otherPoint.__n6323b71aadf323130510fad4() > 0f)
 				{
 					float mainShift = (float)(mainPieRadius * (double)otherPoint.__n6323b71aadf323130510fad4() / 100.0);
 					upperStart.X += mainShift;
@@ -1425,6 +1437,12 @@ internal partial struct PieChartRenderer
 			{
 				sweep = 0.001;
 			}
+			if (point == null)
+			{
+				angle += sweep;
+				ccwAngle -= sweep;
+				continue;
+			}
 			if (point.__n6323b71aadf323130510fad4() > 0f)
 			{
 				ApplyExplosionTransform(point, mainRect, angle, (float)((sweep == 0.0) ? 0.01 : sweep), ccwAngle);
@@ -1467,6 +1485,12 @@ internal partial struct PieChartRenderer
 			if (sweep == 0.0)
 			{
 				sweep = 0.001;
+			}
+			if (point == null)
+			{
+				angle += sweep;
+				ccwAngle -= sweep;
+				continue;
 			}
 			if (point.__n6323b71aadf323130510fad4() > 0f)
 			{
@@ -1523,7 +1547,7 @@ internal partial struct PieChartRenderer
 				double tangent = Math.Acos(mainPieRadius / distance) + Math.Asin((double)barHalf / distance);
 				PointF upperStart = new PointF((float)((double)mainCenterX + mainPieRadius * Math.Cos(tangent)), (float)((double)mainCenterY - mainPieRadius * Math.Sin(tangent)));
 				PointF lowerStart = new PointF((float)((double)mainCenterX + mainPieRadius * Math.Cos(0.0 - tangent)), (float)((double)mainCenterY - mainPieRadius * Math.Sin(0.0 - tangent)));
-				if (otherPoint.__n6323b71aadf323130510fad4() > 0f)
+				if (otherPoint != null && otherPoint.__n6323b71aadf323130510fad4() > 0f)
 				{
 					float mainShift = (float)(mainPieRadius * (double)otherPoint.__n6323b71aadf323130510fad4() / 100.0);
 					upperStart.X += mainShift;
@@ -1537,7 +1561,7 @@ internal partial struct PieChartRenderer
 				double tangent = Math.Abs(mainValues[0]) / mainTotal * Math.PI;
 				PointF upperStart = new PointF((float)((double)mainCenterX + mainPieRadius * Math.Cos(tangent)), (float)((double)mainCenterY - mainPieRadius * Math.Sin(tangent)));
 				PointF lowerStart = new PointF((float)((double)mainCenterX + mainPieRadius * Math.Cos(0.0 - tangent)), (float)((double)mainCenterY - mainPieRadius * Math.Sin(0.0 - tangent)));
-				if (otherPoint.__n6323b71aadf323130510fad4() > 0f)
+				if (otherPoint != null && otherPoint.__n6323b71aadf323130510fad4() > 0f)
 				{
 					float mainShift = (float)(mainPieRadius * (double)otherPoint.__n6323b71aadf323130510fad4() / 100.0);
 					upperStart.X += mainShift;
