@@ -1033,9 +1033,9 @@ internal partial class PieChart : IDisposable
 			{
 				slice = CreateSlice(originX + explodedSize.Width / 2f + offsetX, originY + explodedSize.Height / 2f + offsetY, baseSize.Width, baseSize.Height, GetDepthOffset(), (float)(angle % 360.0), (float)sweep, palette[colorIndex], border, alignment, scale, point);
 			}
-			// labels must hold at least as many entries as values, because it is indexed by value
-			// position.
-			slice.__n5feceb66ffc86f38d952786c(labels[i]);
+			// labels, when set, must hold at least as many entries as values, because it is
+			// indexed by value position.
+			slice.__n5feceb66ffc86f38d952786c(labels != null ? labels[i] : "");
 			// Slices that cross the 270 degree line, and every slice after them, go in ahead of
 			// the earlier ones, so the array starts at the slice covering 270 degrees and runs on
 			// in angle order. sliceIndices moves with it and keeps the data index of each entry.
