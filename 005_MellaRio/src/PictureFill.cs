@@ -181,8 +181,8 @@ internal partial class PictureFill
 
     internal Brush CreateBrush(Image image, RectangleF bounds)
     {
-        // A hidden fill tiles the image at its own size, whatever the wrapping.
-        if (!visible)
+        // A visible fill tiles the image at its own size, whatever the wrapping.
+        if (visible)
             return new TextureBrush(image, WrapMode.Tile);
 
         if (wrapping == SortOrder.Stretch)
