@@ -151,9 +151,9 @@ internal partial class RecordScanner
                     if (isheader)
                     {
                         int row = BitConverter.ToInt32(data, start + 1);
-                        // Only the first row is checked against the block, so an area whose last
-                        // row falls outside it is still moved.
-                        if (row >= arect.adff && row <= arect.adfg)
+                        int lastRow = BitConverter.ToInt32(data, start + 5);
+                        // Both rows must lie inside the block, as in the other-sheet area case.
+                        if (row >= arect.adff && lastRow <= arect.adfg)
                         {
                             int column = ValueCodec.anue(data, start + 9);
                             if (column >= arect.adfh)
