@@ -90,7 +90,7 @@ internal partial class RecordParser
                 {
                     // The declared character count must match the record length exactly, or the
                     // result is null rather than a partial string.
-                    return count + 3 == length ? Encoding.ASCII.GetString(data, offset + 3, count) : null;
+                    return count + 3 == length ? Encoding.GetEncoding(28591).GetString(data, offset + 3, count) : null;
                 }
                 return count * 2 + 3 == length ? Encoding.Unicode.GetString(data, offset + 3, count * 2) : null;
             }
