@@ -84,7 +84,7 @@ internal partial class RecordScanner
 				{
 					return null;
 				}
-				return Encoding.ASCII.GetString(data, offset + 3, charCount);
+				return Encoding.GetEncoding(28591).GetString(data, offset + 3, charCount);
 			}
 			// Two-byte characters double the payload: 5 characters need 5 * 2 + 3 = 13 bytes.
 			if (charCount * 2 + 3 != length)
