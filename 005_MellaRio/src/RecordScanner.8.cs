@@ -79,7 +79,7 @@ internal partial class RecordScanner
                         sheetIndex = sheet.lho().suf().lyk(referenceIndex);
                         // Only references into the book given by suj(), and with a sheet index
                         // inside the checked bounds, are examined.
-                        if (bookIndex == sheet.lho().suj() && sheetIndex >= 0 && sheetIndex <= sheet.lho().Count)
+                        if (bookIndex == sheet.lho().suj() && sheetIndex >= 0 && sheetIndex < sheet.lho().Count)
                         {
                             group = sheet.lho().stx(sheetIndex).liq().tct(tableId);
                             // Table references whose flag bits 48 are already set are skipped.
@@ -223,8 +223,8 @@ internal partial class RecordScanner
                             }
                             else
                             {
-                                ValueCodec.anue(data, position + 9, first, startIndex, false, false);
-                                ValueCodec.anue(data, position + 11, second, startIndex, false, false);
+                                ValueCodec.anue(data, position + 9, first, 0, false, false);
+                                ValueCodec.anue(data, position + 11, second, 0, false, false);
                             }
                         }
                     }
