@@ -103,7 +103,7 @@ internal partial class RecordStreamReader
             }
             else
             {
-                reader.badb(-2);
+                reader.bada(-2);
             }
             return;
         }
