@@ -233,11 +233,14 @@ internal partial class RecordStreamReader
 
         // Only the first bounds entry sets the group's fields. The rest are read just to reach the
         // tag byte.
-        Bounds2 first = (Bounds2)boundsList[0];
-        group.qjo(first.adff);
-        group.qjt(first.adfg);
-        group.qjr(first.adfh);
-        group.qju(first.adfi);
+        if(boundsList.Count > 0)
+        {
+            Bounds2 first = (Bounds2)boundsList[0];
+            group.qjo(first.adff);
+            group.qjt(first.adfg);
+            group.qjr(first.adfh);
+            group.qju(first.adfi);
+        }
         switch(this.agez[offset])
         {
             case 2:
