@@ -75,7 +75,7 @@ internal class RecordWriter5 : SerializableRecord
 				break;
 			case ScriptArea.Expression:
 				base.Payload[0] = 0x02;
-				base.Payload[4] = 0x00;
+				base.Payload[4] = 0x01;
 				break;
 			case ScriptArea.ColorScale:
 				base.Payload[0] = 0x03;
