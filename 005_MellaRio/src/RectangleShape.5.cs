@@ -13,13 +13,13 @@ internal class RectangleShape : ShapeBase
 		float y = bounds.Y;
 		float width = bounds.Width;
 		float height = bounds.Height;
-		// Slot 2 holds the bottom-left corner and slot 3 the bottom-right, so the polygon runs
-		// top-left, top-right, bottom-left, bottom-right.
+		// Slot 2 holds the bottom-right corner and slot 3 the bottom-left, so the polygon runs
+		// top-left, top-right, bottom-right, bottom-left.
 		PointF[] points = new PointF[4];
 		points[0] = new PointF(x, y);
 		points[1] = new PointF(x + width, y);
-		points[3] = new PointF(x + width, y + height);
-		points[2] = new PointF(x, y + height);
+		points[2] = new PointF(x + width, y + height);
+		points[3] = new PointF(x, y + height);
 		GraphicsPath graphicsPath = new GraphicsPath();
 		graphicsPath.AddPolygon(points);
 		return graphicsPath;
