@@ -20,10 +20,10 @@ internal class RectangleShape : ShapeRenderer6
         PointF[] corners = new PointF[4];
         corners[0] = new PointF(left, top);
         corners[1] = new PointF(left + width, top);
-        // The corners are stored out of index order so the polygon runs top-left, top-right,
+        // The corners are stored in index order so the polygon runs top-left, top-right,
         // bottom-right, bottom-left rather than crossing itself.
-        corners[3] = new PointF(left + width, top + height);
-        corners[2] = new PointF(left, top + height);
+        corners[2] = new PointF(left + width, top + height);
+        corners[3] = new PointF(left, top + height);
         GraphicsPath path = new GraphicsPath();
         path.AddPolygon(corners);
         return path;
