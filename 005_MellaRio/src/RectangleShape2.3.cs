@@ -14,13 +14,13 @@ internal class RectangleShape2 : ShapeBase
         float width = A_0.Width;
         float height = A_0.Height;
         PointF[] points = new PointF[4];
-        // The vertex order is top-left, top-right, bottom-left, bottom-right. The two long edges
-        // therefore cross at the centre and the outline becomes two triangles meeting at a point.
-        // Keep the swapped indices at [2] and [3] to keep that shape.
+        // The vertex order is top-left, top-right, bottom-right, bottom-left. The edges
+        // therefore trace the rectangle outline without crossing.
+        // Keep the indices at [2] and [3] in this order to keep that shape.
         points[0] = new PointF(x, y);
         points[1] = new PointF(x + width, y);
-        points[3] = new PointF(x + width, y + height);
-        points[2] = new PointF(x, y + height);
+        points[2] = new PointF(x + width, y + height);
+        points[3] = new PointF(x, y + height);
         GraphicsPath graphicsPath = new GraphicsPath();
         graphicsPath.AddPolygon(points);
         return graphicsPath;
