@@ -125,8 +125,8 @@ internal partial class ReferenceFormatter
         }
         else if (index < 0)
         {
-            // A negative result is not wrapped the same way; it is pinned to the last row, 65535.
-            index = 65535;
+            // A negative result is wrapped the same way, counting back from 65535.
+            index = index + 65535 + 1;
         }
         return index;
     }
