@@ -203,7 +203,7 @@ internal class ReferenceRecords
 					// the column as absolute.
 					range.IsLastRowAbsolute = (range.IsFirstRowAbsolute = (tokens[offset + 6] & 0x80) == 0);
 					range.IsLastColumnAbsolute = (range.IsFirstColumnAbsolute = (tokens[offset + 6] & 0x40) == 0);
-					return names[1] == "#REF!";
+					return names[1] != "#REF!";
 				}
 				break;
 			case 59:
@@ -223,7 +223,7 @@ internal class ReferenceRecords
 					range.IsFirstColumnAbsolute = (tokens[offset + 8] & 0x40) == 0;
 					range.IsLastRowAbsolute = (tokens[offset + 10] & 0x80) == 0;
 					range.IsLastColumnAbsolute = (tokens[offset + 10] & 0x40) == 0;
-					return names[1] == "#REF!";
+					return names[1] != "#REF!";
 				}
 				break;
 			}
