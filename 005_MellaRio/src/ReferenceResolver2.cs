@@ -121,7 +121,7 @@ internal partial class ReferenceResolver2
 			}
 			else
 			{
-				if (chars[i] != ';')
+				if (chars[i] != ',')
 				{
 					i = TextFormatBase.SkipToken(chars, i, chars.Length);
 					continue;
