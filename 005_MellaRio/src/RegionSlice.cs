@@ -274,7 +274,7 @@ internal class RegionSlice
             if (endColumn == startColumn)
             {
                 this.state = 2;
-                this.data = ReadColumnSpan(A_1.GetRows(), A_0.firstColumn + this.columnOffset,
+                this.data = ReadColumnSpan(A_1.GetRows(), A_0.firstColumn + startColumn,
                     A_0.startX + startRow, A_0.startX + endRow, A_2, endRow - startRow + 1);
                 if (this.data == null)
                     return;
