@@ -49,7 +49,7 @@ internal class RenderSettings : ICloneable, IArrowSettings
     }
     set
     {
-      if (transparency > 0.0 && transparency < 1.0)
+      if (value > 0.0 && value < 1.0)
       {
         transparency = 1.0;
       }
