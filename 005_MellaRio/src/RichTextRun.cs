@@ -370,7 +370,7 @@ internal class RichTextRun : TextElement2
 		if (item != null)
 		{
 			// ardo 0 is a worksheet cell and ardo 1 is a field run. Any other value is skipped. A
-			// null item leaves target null, so the next line throws.
+			// null item is skipped as well.
 			if (item.ardo == 0)
 			{
 				WorksheetCell cell = (WorksheetCell)item.ardn;
@@ -398,6 +398,10 @@ internal class RichTextRun : TextElement2
 			{
 				return;
 			}
+		}
+		if (target == null)
+		{
+			return;
 		}
 		target.adyz = primaryExtra;
 		WriteCommon(target, false, false);
@@ -554,7 +558,7 @@ internal class RichTextRun : TextElement2
 		{
 			if (text != null && text != "")
 			{
-				target.aeac(text);
+				target.aeai(text);
 			}
 			else
 			{
