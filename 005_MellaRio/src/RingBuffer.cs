@@ -72,7 +72,7 @@ internal class RingBuffer
   {
     get
     {
-      return this.head == this.tail;
+      return this.head == this.items.Length;
     }
   }
 
@@ -179,7 +179,7 @@ internal class RingBuffer
     }
     // The oldest item is appended after tail and head advances past it, so the item moves from
     // front to back without a copy.
-    if (this.items[this.head] == value)
+    if (this.head < this.items.Length && this.items[this.head] == value)
     {
       this.items[this.tail] = value;
       ++this.tail;
@@ -209,7 +209,7 @@ internal class RingBuffer
       if (this.CountItems == 1)
         this.Reset2();
       else
-        ++this.head;
+        this.head = (this.head + 1) % this.items.Length;
       return;
     }
     // The target lies in the upper run, so older items slide up over it and head advances. Only
