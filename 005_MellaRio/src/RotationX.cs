@@ -7,7 +7,7 @@ using System.Xml;
 class RotationX : ChartElement
 {
 	/// <summary>
-	/// Stored as a byte, unlike RotationY; a negative or over-255 value makes byte.Parse throw.
+	/// Stored as a byte, unlike RotationY; a negative value is kept as its two's-complement byte.
 	/// </summary>
 	internal byte? Value;
 
@@ -32,7 +32,7 @@ class RotationX : ChartElement
 			{
 				method_6(true);
 				// Parsing failures are not caught, so a bad value stops the whole load.
-				Value = new byte?(byte.Parse(value));
+				Value = new byte?(unchecked((byte)int.Parse(value)));
 			}
 		}
 	}
@@ -41,7 +41,7 @@ class RotationX : ChartElement
 	{
 		stringBuilder_0.Append("<");
 		stringBuilder_0.Append(elementName);
-		this.vmethod_23("val", Value.HasValue ? new int?((int)Value.GetValueOrDefault()) : ((int?)null));
+		this.vmethod_23("val", Value.HasValue ? new int?((int)unchecked((sbyte)Value.GetValueOrDefault())) : ((int?)null));
 		stringBuilder_0.Append("/>");
 		return stringBuilder_0.ToString();
 	}
