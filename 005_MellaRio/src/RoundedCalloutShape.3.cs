@@ -94,7 +94,7 @@ internal class RoundedCalloutShape : ShapePainter2 {
 			if (_fpTabWidth < bounds.Width / 2 && _fpTabHeight > bounds.Height)
 				_fpAngle = 90 + (float)(Math.Atan((bounds.Width / 2 - _fpTabWidth) / (_fpTabHeight - bounds.Height / 2)) * 180 / Math.PI);
 			else if (_fpTabWidth > bounds.Width && _fpTabHeight < bounds.Height / 2)
-				_fpAngle = 360 - (float)(Math.Atan((bounds.Height / 2 + _fpTabHeight) / (_fpTabWidth - bounds.Width / 2)) * 180 / Math.PI);
+				_fpAngle = 360 - (float)(Math.Atan((bounds.Height / 2 - _fpTabHeight) / (_fpTabWidth - bounds.Width / 2)) * 180 / Math.PI);
 			else
 				_fpAngle = (float)(Math.Atan(_fpTabHeight / _fpTabWidth) * 180 / Math.PI);
 		}
@@ -436,7 +436,7 @@ internal class RoundedCalloutShape : ShapePainter2 {
 			if (_TabWidth < _width / 2 && _TabHeight > _height)
 				_fpAngle = 90 + (float)(Math.Atan((_width / 2 - _TabWidth) / (_TabHeight - _height / 2)) * 180 / Math.PI);
 			else if (_TabWidth > _width && _TabHeight < _height / 2)
-				_fpAngle = 360 - (float)(Math.Atan((_height / 2 + _TabHeight) / (_TabWidth - _width / 2)) * 180 / Math.PI);
+				_fpAngle = 360 - (float)(Math.Atan((_height / 2 - _TabHeight) / (_TabWidth - _width / 2)) * 180 / Math.PI);
 			else
 				_fpAngle = (float)(Math.Atan(_TabHeight / _TabWidth) * 180 / Math.PI);
 		}
