@@ -74,7 +74,7 @@ internal class RoundedCalloutShape : ShapeRenderer6 {
                 angle = 90 + (float)(Math.Atan((bounds.Width / 2f - tipX) / (tipY - bounds.Height / 2f)) * 180 / Math.PI);
             }
             else if (tipX > bounds.Width && tipY < bounds.Height / 2f) {
-                angle = 360 - (float)(Math.Atan((bounds.Height / 2f + tipY) / (tipX - bounds.Width / 2f)) * 180 / Math.PI);
+                angle = 360 - (float)(Math.Atan((bounds.Height / 2f - tipY) / (tipX - bounds.Width / 2f)) * 180 / Math.PI);
             }
             else {
                 // This angle is measured from the top-left corner of the bounds, not from the
@@ -382,7 +382,7 @@ internal class RoundedCalloutShape : ShapeRenderer6 {
                 angle = 90 + (float)(Math.Atan((Shape.ᜏ() / 2f - tipX) / (tipY - Shape.uwo() / 2f)) * 180 / Math.PI);
             }
             else if (tipX > Shape.ᜏ() && tipY < Shape.uwo() / 2f) {
-                angle = 360 - (float)(Math.Atan((Shape.uwo() / 2f + tipY) / (tipX - Shape.ᜏ() / 2f)) *
+                angle = 360 - (float)(Math.Atan((Shape.uwo() / 2f - tipY) / (tipX - Shape.ᜏ() / 2f)) *
                                       180 / Math.PI);
             }
             else {
