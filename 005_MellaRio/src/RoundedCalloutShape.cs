@@ -90,9 +90,9 @@ internal class RoundedCalloutShape : ShapeRenderer3
 		float startAngle = (float)(System.Math.Atan((double)(path.Width / path.Height)) * 180 / System.Math.PI);
 
 		// This is not a GDI+ sweep. It classifies the tip's direction around the box, from 0 to
-		// 360 degrees. The chain below uses strict comparisons, so a value that lands exactly on a
-		// sector bound (0, 90, 180, 270 or a startAngle bound) matches no branch. In that case no
-		// outline is added to the path.
+		// 360 degrees. The chain below uses strict comparisons except at 270, which the top-left
+		// sector takes, so a value that lands exactly on another sector bound (0, 90, 180 or a
+		// startAngle bound) matches no branch. In that case no outline is added to the path.
 		float sweepAngle = 0;
 
 		if (adjX > 0f && adjY > 0f)
@@ -298,7 +298,7 @@ internal class RoundedCalloutShape : ShapeRenderer3
 			}
 		}
 		else if (sweepAngle > 180f + (90f - startAngle) &&
-			sweepAngle < 270f)
+			sweepAngle <= 270f)
 		{
 			// pointer on the top side, left half
 			float num4 = num3;
@@ -496,8 +496,8 @@ internal class RoundedCalloutShape : ShapeRenderer3
 			sweepAngle = 180f + (float)(System.Math.Atan((double)((Shape.GetHeight() / 2f + adjY) / (Shape.GetWidth() / 2f - adjX))) * 180 / System.Math.PI);
 		}
 
-		// Stays empty if sweepAngle hits a sector bound exactly, matching the case where
-		// CreatePath adds no outline.
+		// Stays empty if sweepAngle hits a sector bound other than 270 exactly, matching the case
+		// where CreatePath adds no outline.
 		RectangleF bounds = default(RectangleF);
 		if (sweepAngle > 0f &&
 			sweepAngle < 90f - startAngle)
@@ -542,7 +542,7 @@ internal class RoundedCalloutShape : ShapeRenderer3
 			}
 		}
 		else if (sweepAngle > 180f + (90f - startAngle) &&
-			sweepAngle < 270f)
+			sweepAngle <= 270f)
 		{
 			if (adjXX < 0f)
 			{
