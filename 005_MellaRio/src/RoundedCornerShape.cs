@@ -24,7 +24,7 @@ internal class RoundedCornerShape : ShapeBase
 				// Each adjustment value is scaled by the shorter side and divided by float_2. If a
 				// value equals float_2, the radius equals the full shorter side.
 				radius = System.Math.Min(bounds.Width, bounds.Height) * System.Convert.ToSingle(parent.hyperlink.arrayList_0[0]) / float_2;
-				secondRadius = System.Math.Min(bounds.Width, bounds.Height) * System.Convert.ToSingle(parent.hyperlink.arrayList_0[1]) / float_2;
+				secondRadius = parent.hyperlink.arrayList_0.Count > 1 ? System.Math.Min(bounds.Width, bounds.Height) * System.Convert.ToSingle(parent.hyperlink.arrayList_0[1]) / float_2 : 0f;
 			}
 			else
 			{
