@@ -78,7 +78,7 @@ internal class RoundedTabShape : ShapeBase
 				// The first adjustment sets the band height from the shape height; the second sets
 				// the centre half-width as a share of half the width.
 				this.bandHeight = shape.Height() * Convert.ToSingle(shape.hyperlink.adjustValues[0]) / adjustmentScale;
-				this.bandHalfWidth = shape.Width() / 2f * Convert.ToSingle(shape.hyperlink.adjustValues[1]) / adjustmentScale;
+				this.bandHalfWidth = shape.Width() / 2f * (shape.hyperlink.adjustValues.Count > 1 ? Convert.ToSingle(shape.hyperlink.adjustValues[1]) : 50000f) / adjustmentScale;
 			}
 			else
 			{
