@@ -136,7 +136,7 @@ internal class RowBlockWriter
 
             // Every block boundary crossed, including empty blocks in between, gets its own index
             // entry, so the loop can run more than once for one row.
-            while (rowIndex > lastRowInBlock)
+            while (rowIndex > lastRowInBlock && rowIndex <= 65535)
             {
                 WriteDBCellRecord(dbCellPointers, cellStream, rowStream, records, startPosition);
                 lastRowInBlock += 32;
