@@ -594,6 +594,7 @@ internal partial class RowCollection : CollectionBase
 						row = GetRow(position);
 						if (row.method_0() != 0)
 						{
+							CurrentRow = position;
 							CurrentCell = 0;
 							return;
 						}
@@ -676,8 +677,8 @@ internal partial class RowCollection : CollectionBase
 				// Relative moves start from the current cursor. Index 0 always takes the full
 				// seek, presumably because it is as cheap from the start. Example: CurrentCell 2
 				// with offset -4 crosses into earlier rows. The remaining offset becomes -1 after
-				// counting cells 0..2, then each earlier row's size is added until it is no longer
-				// negative.
+				// counting cells 0..2, then each earlier row's size is added until it is positive,
+				// and the cursor lands on cell offset - 1 of that row.
 				int offset = index - CurrentIndex;
 				if (offset == 0)
 				{
@@ -700,9 +701,9 @@ internal partial class RowCollection : CollectionBase
 					{
 						row = (Row2)InnerList[CurrentRow];
 						offset += row.method_0();
-						if (offset >= 0)
+						if (offset > 0)
 						{
-							CurrentCell = row.method_0() - offset - 1;
+							CurrentCell = offset - 1;
 							return true;
 						}
 						CurrentRow--;
@@ -1246,6 +1247,7 @@ internal partial class RowCollection : CollectionBase
 		}
 		if (first != -1)
 		{
+			ResetCursor();
 			CellCount -= removedCells;
 			InnerList.RemoveRange(first, last - first + 1);
 		}
