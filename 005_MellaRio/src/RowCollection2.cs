@@ -124,7 +124,7 @@ internal class RowCollection2 : CollectionBase {
 							}
 						}
 					}
-					if( range.FirstRow == range.LastRow ) {
+					if( ( range.FirstRow == range.LastRow ) && ( row == range.FirstRow ) ) {
 						if( column == range.FirstColumn - 1 ) {
 							range.FirstColumn= range.FirstColumn - 1;
 							item.Ranges[j]= range;
