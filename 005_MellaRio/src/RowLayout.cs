@@ -343,6 +343,7 @@ internal class RowLayout
 				if (column < 8)
 				{
 					Grid grid = _owner.GetGrid();
+					_splitX = 0;
 					for (int i = 0; i < column; i++)
 					{
 						_splitX += grid.GetColumnWidthPixels(i);
@@ -368,6 +369,7 @@ internal class RowLayout
 			else
 			{
 				Grid grid = _owner.GetGrid();
+				_splitY = 0;
 				for (int j = 0; j < row; j++)
 				{
 					// Row heights are multiplied by 20 and rounded per row, so rounding errors do
@@ -387,6 +389,7 @@ internal class RowLayout
 			else
 			{
 				Grid grid = _owner.GetGrid();
+				_splitY = 0;
 				for (int k = 0; k < row; k++)
 				{
 					_splitY += (int)((double)grid.GetRowHeight(k) * 20.0 + 0.5);
@@ -399,6 +402,7 @@ internal class RowLayout
 			else
 			{
 				Grid grid = _owner.GetGrid();
+				_splitX = 0;
 				for (int m = 0; m < column; m++)
 				{
 					_splitX += grid.GetColumnWidthPixels(m);
