@@ -440,6 +440,10 @@ internal class SceneDecoder
 				}
 				break;
 			}
+			default:
+				recordLength = stream.tsl();
+				stream.tsn(recordLength);
+				break;
 			}
 		}
 	}
@@ -466,6 +470,7 @@ internal class SceneDecoder
 			case 167:
 			{
 				buffer = payloadReader.hhd(stream);
+				index = 0;
 				string awd = BinaryHelper.atjk(buffer, ref index);
 				A_0.awcb(awd);
 				break;
