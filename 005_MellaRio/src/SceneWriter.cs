@@ -47,7 +47,7 @@ internal class SceneWriter
         WriteFormatSection(sheet);
         // Each optional record is written only when its source is non-null, so absent settings
         // produce no record at all.
-        if (package.Workbook.lnz() != null)
+        if (sheet.lny() != null)
         {
             pageWriter = new PageWriter(sheet.lny());
             pageWriter.WriteTo((System.IO.Stream)stream);
