@@ -131,7 +131,7 @@ internal abstract partial class ScopeNode : ElementBase, IStyleHolder, INamedSty
         // exists.
         if (GetParagraph().GetParagraphFormat().GetBaseFormat() != null)
         {
-            ResolveEntries().ApplyBase(GetParagraph().GetParagraphFormat().GetBaseFormat());
+            ResolveEntries()?.ApplyBase(GetParagraph().GetParagraphFormat().GetBaseFormat());
         }
         SetDepth(level);
     }
