@@ -139,7 +139,7 @@ internal class SectionList : CollectionBase {
 							}
 						}
 					}
-					if (reg1.Top == reg1.Bottom) {
+					if (reg1.Top == reg1.Bottom && newTop == reg1.Top) {
 						if (newLeft == reg1.Left - 1) {
 							reg1.Left--;
 							page0.Ranges[index1] = reg1;
