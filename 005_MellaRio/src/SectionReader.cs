@@ -392,8 +392,7 @@ internal class SectionReader
 		buffer = loader.ReadByteArray(stream);
 		bool matchAll = buffer[0] == 1;
 		criteria.MatchAll = matchAll;
-		// This loop has no default branch, so any record type other than 173 or 174 is neither
-		// read nor skipped.
+		// Any record type other than 173 or 174 is skipped by its length.
 		while (true)
 		{
 			recordType = stream.upj();
@@ -421,6 +420,10 @@ internal class SectionReader
 					slot.Extra = text;
 				}
 				break;
+			default:
+				recordLength = stream.upk();
+				stream.upm(recordLength);
+				break;
 			}
 		}
 	}
@@ -435,8 +438,7 @@ internal class SectionReader
 		}
 		int kind = System.BitConverter.ToInt32(buffer, 4);
 		attributes.ayaf = Checksum.bblm(kind);
-		// One offset is shared by all text records, so each later string is read from where the
-		// previous one ended in its own buffer.
+		// Each text record's string is read from the start of its own buffer.
 		int offset = 0;
 		while (true)
 		{
@@ -448,6 +450,7 @@ internal class SectionReader
 				return;
 			case 167:
 				buffer = loader.ReadByteArray(stream);
+				offset = 0;
 				string text = PacketSerializer.ReadString(buffer, ref offset);
 				attributes.ayah(text);
 				break;
