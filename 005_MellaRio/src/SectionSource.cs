@@ -340,7 +340,7 @@ internal class SectionSource
                row = this.table.afqt().viw(rowIndex, true, false);
                if (row == null || row.ajbq() == 0)
                {
-                  blockEnd = row.ajbd;
+                  blockEnd = rowIndex;
                   break;
                }
                groupLast = rowIndex;
@@ -351,6 +351,7 @@ internal class SectionSource
             if (groupLast == this.bounds.adfg)
             {
                groupFirst = groupLast = -1;
+               rows.Clear();
                rowIndex = startRow;
                while (rowIndex < this.bounds.adfg)
                {
