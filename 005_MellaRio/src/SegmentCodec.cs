@@ -474,7 +474,7 @@ internal partial class SegmentCodec
                             }
                             else
                             {
-                                text = Encoding.ASCII.GetString(data, pos + 3, length);
+                                text = Encoding.GetEncoding(28591).GetString(data, pos + 3, length);
                                 pos += 3 + length;
                             }
                             writer.aueb(BitConverter.GetBytes(length), 0, 2);
