@@ -78,8 +78,8 @@ internal class SelectionInfoRecord : BiffRecordRaw, IRecordStorage
 	{
 		A_0.WriteUInt16(A_1, this._paneIndex);
 		A_0.WriteUInt16(A_1 + 2, this._cursorIndex);
-		// Writes offset 25 as an absolute position, not relative to A_1.
-		A_0.WriteByte(25, 0);
+		// Writes offset 25 relative to A_1.
+		A_0.WriteByte(A_1 + 25, 0);
 		this.m_iLength = 26;
 	}
 
