@@ -125,7 +125,7 @@ internal partial class ShapeCollection3 :CollectionBase
         }
     }
     /// <summary>
-    /// When active, a null or non-blank cell matches at once. Without the flag, null and blank
+    /// When active, a null or blank cell matches at once. Without the flag, null and blank
     /// cells never match, and otherwise a cell matches a date entry by its own test or a text entry
     /// by equal display text.
     /// </summary>
@@ -136,7 +136,7 @@ internal partial class ShapeCollection3 :CollectionBase
             if(cell == null)
                 return true;
 
-            if(cell.ValueKind() != StepKind.Blank)
+            if(cell.ValueKind() == StepKind.Blank)
                 return true;
         }
 
