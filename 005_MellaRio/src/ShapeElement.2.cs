@@ -120,11 +120,10 @@ internal class ShapeElement : IDisposable
 		}
 		else
 		{
-			// Outside the quarter-turn ranges the center is built from top and height for X and
-			// from left and width for Y, so the axes are swapped compared with the quarter-turn
-			// branch.
-			centerX = style.GetTop() + style.GetHeight() / 2f;
-			centerY = style.GetLeft() + style.GetWidth() / 2f;
+			// Outside the quarter-turn ranges the center is built from left and width for X and
+			// from top and height for Y, the same as in the quarter-turn branch.
+			centerX = style.GetLeft() + style.GetWidth() / 2f;
+			centerY = style.GetTop() + style.GetHeight() / 2f;
 		}
 		matrix.RotateAt(angle, new PointF(centerX, centerY));
 		if (quarterTurn)
@@ -327,8 +326,8 @@ internal class ShapeElement : IDisposable
 		}
 		else
 		{
-			centerX = style.GetTop() + style.GetHeight() / 2f;
-			centerY = style.GetLeft() + style.GetWidth() / 2f;
+			centerX = style.GetLeft() + style.GetWidth() / 2f;
+			centerY = style.GetTop() + style.GetHeight() / 2f;
 		}
 		bool flipHorizontal = style.IsFlippedHorizontally();
 		bool flipVertical = style.IsFlippedVertically();
