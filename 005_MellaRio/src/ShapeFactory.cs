@@ -143,11 +143,11 @@ internal class ShapeFactory : ChartElement
 				XmlNodeList childNodes = null;
 				if (childNode.LocalName == "Choice")
 				{
-					if (HasAttribute("a14", "Requires", childNode))
+					if (childNode.Attributes?["Requires"]?.Value == "a14")
 					{
 						childNodes = childNode.ChildNodes;
 					}
-					else if (TryFindChild("mc", "Fallback", childNode, out XmlNode fallbackNode))
+					else if (TryFindChild("mc", "Fallback", node, out XmlNode fallbackNode))
 					{
 						childNodes = fallbackNode.ChildNodes;
 					}
