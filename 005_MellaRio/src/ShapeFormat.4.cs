@@ -122,8 +122,8 @@ internal class ShapeFormat : ShapeElement {
 
 	/// <summary>
 	/// Starts true, so the first ComputeBounds, Render or Refresh fills the cache. Only
-	/// UpdateBounds clears it, and no setter in this class sets it back, so later changes to size,
-	/// position, rotation or padding leave the cached bounds as they were.
+	/// UpdateBounds clears it, and the size, position, rotation and padding setters set it back,
+	/// so the next use recomputes the cached bounds.
 	/// </summary>
 	private bool boundsDirty = true;
 
@@ -165,16 +165,16 @@ internal class ShapeFormat : ShapeElement {
 	public NodeKind Kind() { return kind; }
 
 	public float Width() { return width; }
-	public void Width(float value) { width = value; }
+	public void Width(float value) { width = value; boundsDirty = true; }
 
 	public float Height() { return height; }
-	public void Height(float value) { height = value; }
+	public void Height(float value) { height = value; boundsDirty = true; }
 
 	public float X() { return x; }
-	public void X(float value) { x = value; }
+	public void X(float value) { x = value; boundsDirty = true; }
 
 	public float Y() { return y; }
-	public void Y(float value) { y = value; }
+	public void Y(float value) { y = value; boundsDirty = true; }
 
 	public int Rotation() { return rotation; }
 	/// <summary>
@@ -182,6 +182,8 @@ internal class ShapeFormat : ShapeElement {
 	/// gives 0, while 360 is kept and -360 becomes 360.
 	/// </summary>
 	public void Rotation(int value) {
+
+		boundsDirty = true;
 
 		if (value < 0) {
 			rotation = 360 + (value % 360);
@@ -214,7 +216,7 @@ internal class ShapeFormat : ShapeElement {
 	public void Layout(NodeLayout value) { layout = value; }
 
 	public NodePadding Padding() { return padding; }
-	public void Padding(NodePadding value) { padding = value; }
+	public void Padding(NodePadding value) { padding = value; boundsDirty = true; }
 
 	public System.Drawing.Font Font() { return font; }
 	public void Font(System.Drawing.Font value) { font = value; }
@@ -299,7 +301,7 @@ internal class ShapeFormat : ShapeElement {
 	public void IsHidden(bool value) { isHidden = value; }
 
 	/// <summary>
-	/// Computes the bounds only once, through UpdateBounds, which can also enlarge a thin
+	/// Computes the bounds only when the cache is stale, through UpdateBounds, which can also enlarge a thin
 	/// connector's own Width and Height.
 	/// </summary>
 	internal System.Drawing.RectangleF ComputeBounds()
