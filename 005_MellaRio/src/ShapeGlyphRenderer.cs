@@ -402,6 +402,7 @@ using System.Drawing.Drawing2D;
             // Adding the depth starts the text below the top face, on top of the offset from
             // avqy().
             rect.Y += this.ArcConstants.avqy().vio() + depth;
+            rect.Height -= depth;
 
             // If the area is shorter than the height from avrn(), it is grown to that height and
             // kept centred. For example, an area of 20 against a height of 30 gives a gap of 5:
