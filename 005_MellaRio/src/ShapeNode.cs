@@ -154,7 +154,7 @@ internal class ShapeNode: ChartElement
 		{
 			this.Markup.Append(" fill=\"").Append(this.Fill.PresetName).Append("\"");
 		}
-		this.Markup.Append(" stroke=\"").Append(this.Stroke.HasValue ? (this.Stroke.Value ? "1" : "0") : "0").Append("\"");
+		this.Markup.Append(" stroke=\"").Append(this.Stroke.HasValue ? (this.Stroke.Value ? "1" : "0") : "1").Append("\"");
 		this.Markup.Append(" extrusionOk=\"").Append(this.ExtrusionOk.HasValue ? (this.ExtrusionOk.Value ? "1" : "0") : "0").Append("\"");
 		this.Markup.Append(">");
 		using (List<PathCommand>.Enumerator enumerator = this.Children.GetEnumerator())
