@@ -63,8 +63,8 @@ internal partial class ShapePainter2 : IDisposable
                     graphics.MultiplyTransform(this.CreateRotationMatrix(element));
                 }
                 return;
-            // SetRotation persists on the style, so the added 180 degrees stays on the element
-            // after this painter is built.
+            // The added 180 degrees is applied to the transform only and is not stored on the
+            // style.
             case BorderCode.Ribbon:
                 if (element.IsFlippedVertically())
                 {
@@ -77,15 +77,13 @@ internal partial class ShapePainter2 : IDisposable
                 {
                     // An unflipped Ribbon is turned a half turn, so it renders upside down
                     // relative to Ribbon2.
-                    element.SetRotation(element.GetRotation() + 180);
-                    this.RotateAroundCenter(element.GetRotation());
+                    this.RotateAroundCenter(element.GetRotation() + 180);
                 }
                 return;
             case BorderCode.Ribbon2:
                 if (element.IsFlippedVertically())
                 {
-                    element.SetRotation(element.GetRotation() + 180);
-                    this.RotateAroundCenter(element.GetRotation());
+                    this.RotateAroundCenter(element.GetRotation() + 180);
                 }
                 else
                 {
