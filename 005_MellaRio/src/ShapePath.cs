@@ -119,7 +119,7 @@ internal class ShapePath
 					{
 						sweepAngle = adjustedSweep + 360f;
 					}
-					else
+					else if (Math.Abs(sweepAngle) < 360f)
 					{
 						sweepAngle = adjustedSweep;
 					}
