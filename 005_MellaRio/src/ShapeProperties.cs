@@ -157,11 +157,11 @@ internal partial class ShapeProperties : ChartElement
                     Properties3D.LoadXml(child);
                     break;
                 case "scene3d":
-                    Scene = new Scene3D("a:scend3d");
+                    Scene = new Scene3D("a:scene3d");
                     Scene.ParseXml(child);
                     break;
                 case "xfrm":
-                    Transform = new ShapeTransform("a:frm");
+                    Transform = new ShapeTransform("a:xfrm");
                     Transform.ReadXml(child);
                     break;
             }
