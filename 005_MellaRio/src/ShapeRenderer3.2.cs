@@ -83,10 +83,9 @@ internal class ShapeRenderer3 : IDisposable
 				}
 				else
 				{
-					// Changes the stored angle on the shape itself, so the extra half turn stays
-					// on the shape after this renderer is gone.
-					Shape.autq(Shape.autp() + 180);
-					Rotate(Shape.autp());
+					// Adds the extra half turn to the drawing only; the stored angle on the
+					// shape is left as it is.
+					Rotate(Shape.autp() + 180);
 				}
 				break;
 			}
@@ -94,8 +93,7 @@ internal class ShapeRenderer3 : IDisposable
 			{
 				if (Shape.auuj())
 				{
-					Shape.autq(Shape.autp() + 180);
-					Rotate(Shape.autp());
+					Rotate(Shape.autp() + 180);
 				}
 				else
 				{
