@@ -86,18 +86,15 @@ internal partial class ShapeRenderer6 : IDisposable
 			else
 			{
 				ShapeStyle shapeStyle = Shape;
-				// This changes the shape's stored rotation, so building a second renderer from the
-				// same style adds another 180.
-				shapeStyle.ᜀ(shapeStyle.ᜠ() + 180);
-				RotateAroundCenter(Shape.ᜠ());
+				// The canvas is turned a further 180 without changing the shape's stored rotation.
+				RotateAroundCenter(shapeStyle.ᜠ() + 180);
 			}
 			break;
 		case (ShapeKind3)54:
 			if (Shape.ᜑ())
 			{
 				ShapeStyle shapeStyle = Shape;
-				shapeStyle.ᜀ(shapeStyle.ᜠ() + 180);
-				RotateAroundCenter(Shape.ᜠ());
+				RotateAroundCenter(shapeStyle.ᜠ() + 180);
 			}
 			else if (Shape.ᜠ() > 0)
 			{
