@@ -150,19 +150,19 @@ internal partial class ShapeStyle : DrawingSource
     [System.Runtime.CompilerServices.SpecialName]
     public float Width() { return this.width; }
     [System.Runtime.CompilerServices.SpecialName]
-    public void Width(float value) { this.width = value; }
+    public void Width(float value) { this.width = value; this.boundsDirty = true; }
     [System.Runtime.CompilerServices.SpecialName]
     public float Height() { return this.height; }
     [System.Runtime.CompilerServices.SpecialName]
-    public void Height(float value) { this.height = value; }
+    public void Height(float value) { this.height = value; this.boundsDirty = true; }
     [System.Runtime.CompilerServices.SpecialName]
     public float X() { return this.x; }
     [System.Runtime.CompilerServices.SpecialName]
-    public void X(float value) { this.x = value; }
+    public void X(float value) { this.x = value; this.boundsDirty = true; }
     [System.Runtime.CompilerServices.SpecialName]
     public float Y() { return this.y; }
     [System.Runtime.CompilerServices.SpecialName]
-    public void Y(float value) { this.y = value; }
+    public void Y(float value) { this.y = value; this.boundsDirty = true; }
     [System.Runtime.CompilerServices.SpecialName]
     public int Rotation() { return this.rotation; }
     [System.Runtime.CompilerServices.SpecialName]
@@ -981,9 +981,8 @@ internal partial class ShapeStyle : DrawingSource
                 }
                 break;
         }
-        // The flag is cleared only here. The position and size setters leave it untouched, so
-        // after the first calculation the cached bounds stay as they were until the flag is raised
-        // again.
+        // The flag is cleared only here. The position and size setters raise it again, so the
+        // cached bounds are worked out afresh after a move or resize.
         this.boundsDirty = false;
     }
 
