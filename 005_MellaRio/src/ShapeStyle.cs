@@ -132,11 +132,12 @@ internal partial class ShapeStyle : IPartHolder
     public PointF EndPoint = PointF.Empty;
 
     /// <summary>
-    /// This starts true and only CalculateBounds clears it. Nothing in this class sets it back, so
-    /// the first computed paint bounds stay cached after later changes to X, Y, Width, Height,
-    /// Rotation, Text or State.
+    /// This starts true and only CalculateBounds clears it. Setting X, Y, Width, Height, Rotation,
+    /// Text or State sets it back, so the paint bounds are computed again.
     /// </summary>
     private bool boundsDirty = true;
+
+    private bool aligned;
 
     /// <summary>
     /// The controller and metrics objects get a back reference to this shape. metrics must stay
@@ -171,25 +172,25 @@ internal partial class ShapeStyle : IPartHolder
     public float Width
     {
         get { return width; }
-        set { width = value; }
+        set { width = value; boundsDirty = true; }
     }
 
     public float Height
     {
         get { return height; }
-        set { height = value; }
+        set { height = value; boundsDirty = true; }
     }
 
     public float X
     {
         get { return x; }
-        set { x = value; }
+        set { x = value; boundsDirty = true; aligned = false; }
     }
 
     public float Y
     {
         get { return y; }
-        set { y = value; }
+        set { y = value; boundsDirty = true; aligned = false; }
     }
 
     public int Rotation
@@ -200,6 +201,8 @@ internal partial class ShapeStyle : IPartHolder
         }
         set
         {
+            boundsDirty = true;
+
             // Normalises into 0..360 inclusive. 450 gives 90, 720 gives 0 and -90 gives 270.
             // Exactly 360, or a negative multiple of 360 such as -720, is stored as 360, not 0.
             if (value >= 0)
@@ -304,7 +307,7 @@ internal partial class ShapeStyle : IPartHolder
     public string Text
     {
         get { return text; }
-        set { text = value; }
+        set { text = value; boundsDirty = true; }
     }
 
     public ArrayList Handles
@@ -1116,18 +1119,23 @@ internal partial class ShapeStyle : IPartHolder
     /// <summary>
     /// Shifts the shape by the gap between X, Y and the paint area's top-left corner, and moves the
     /// cached paint bounds with it. With X = 10 and paint X = 8 the offset is 2, giving X = 12 and
-    /// paint X = 10, so the painted outline starts where the shape used to start. The bounds are
-    /// not recomputed, so every call moves the shape by the same offset again. It changes nothing
-    /// only when the paint bounds already start at X, Y.
+    /// paint X = 10, so the painted outline starts where the shape used to start. After one shift,
+    /// later calls change nothing until X or Y is set again.
     /// </summary>
     private void AlignToBounds()
     {
+        if (aligned)
+        {
+            return;
+        }
+
         float offsetX = X - GetPaintBounds().X;
         float offsetY = Y - GetPaintBounds().Y;
-        X = X + offsetX;
-        Y = Y + offsetY;
+        x = x + offsetX;
+        y = y + offsetY;
         paintBounds.X += offsetX;
         paintBounds.Y += offsetY;
+        aligned = true;
     }
 
     /// <summary>
@@ -1145,7 +1153,7 @@ internal partial class ShapeStyle : IPartHolder
     public FormatCode State
     {
         get { return state; }
-        set { state = value; }
+        set { state = value; boundsDirty = true; }
     }
 
     public RenderContext2 RenderTarget
