@@ -15,7 +15,7 @@ internal partial class ShapeStyle2
 	/// </summary>
 	public bool IsActive()
 	{
-		if (!CharHelper.ᜅ(tint) || Outline() != null)
+		if (!CharHelper.ᜅ(tint) || HasOutline())
 		{
 			return isActive;
 		}
