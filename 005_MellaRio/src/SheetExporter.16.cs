@@ -315,7 +315,7 @@ internal partial class SheetExporter
             {
                for (int j = 0; j < offsets.Count; j++)
                {
-                  result.Add(new int[] { workbook.ColumnLeft - workbook.DataRecords().aqsv() + 1 + (int)offsets[i], workbook.BottomOffset + (int)records[i] });
+                  result.Add(new int[] { workbook.ColumnLeft - workbook.DataRecords().aqsv() + 1 + (int)offsets[j], workbook.BottomOffset + (int)records[i] });
                }
             }
          }
@@ -376,7 +376,7 @@ internal partial class SheetExporter
          {
             for (int j = 0; j < offsets.Count; j++)
             {
-               result.Add(new int[] { workbook.CaretRow + (int)rowRecords[i], workbook.EndColumn - workbook.DataRecords().aqsv() + 1 + (int)offsets[i] });
+               result.Add(new int[] { workbook.CaretRow + (int)rowRecords[i], workbook.EndColumn - workbook.DataRecords().aqsv() + 1 + (int)offsets[j] });
             }
          }
       }
