@@ -71,8 +71,8 @@ internal partial class SheetExporter
             for (k = 0; k < workbook.Margins().Count(); k++)
             {
                 cell = workbook.Margins().ItemAt(k);
-                // The counting pass uses a strict upper bound on Limit() while the filling pass
-                // uses <=, so the two loops can disagree on which cells qualify.
+                // Both passes use a strict upper bound on Limit(), so the two loops agree on
+                // which cells qualify.
                 if (cell.SelectedIndex() >= 0 && cell.SelectedIndex() < cell.Entries().Limit())
                 {
                     count++;
@@ -88,7 +88,7 @@ internal partial class SheetExporter
         for (k = 0; k < workbook.Margins().Count(); k++)
         {
             cell = workbook.Margins().ItemAt(k);
-            if (cell.SelectedIndex() >= 0 && cell.SelectedIndex() <= cell.Entries().Limit())
+            if (cell.SelectedIndex() >= 0 && cell.SelectedIndex() < cell.Entries().Limit())
             {
                 cellRef = cell.Entries().EntryAt((int)(cell.SelectedIndex()));
                 numArray[count] = new int[2];
