@@ -202,7 +202,7 @@ internal partial class SheetExporter : IDisposable
             else
             {
                 values = source.CategorySource().ReadValues(true, includeHidden, ref hasError);
-                for (int i = 0; i < values.Count; i++)
+                for (int i = 0; values != null && i < values.Count; i++)
                 {
                     CellValue2 category = (CellValue2)values[i];
                     int index = i;
@@ -301,13 +301,17 @@ internal partial class SheetExporter : IDisposable
             target.SetSizeKind(ValueConverter2.Map(source.SizeKind()));
             ArrayList sizes = source.SizeSource().ReadValues(true, includeHidden, ref hasError);
             int index = 0;
-            foreach (object item in sizes)
+            foreach (object item in sizes ?? new ArrayList())
             {
                 CellValue2 size = (CellValue2)item;
                 int current = index;
                 double number;
                 TryReadNumber(size, out number);
                 IOutputWriter point = target.Points().GetAt(current);
+                if (point == null)
+                {
+                    break;
+                }
                 point.SetSize(number);
                 format = size.FormatString;
                 if ((format == null || format == "") && size.FormatIndex != 0)
