@@ -448,10 +448,9 @@ internal partial class SheetRecordParser : RecordParserBase
                 break;
             case SparseCodeRange13.Value2:
                 CellFormula3 item = new CellFormula3(cell);
-                // Items are parsed with ParseFieldItemFlags, which reads the missing, show-details
-                // and expanded flags. ParsePivotFieldItemRecord is not used by any method in this
-                // class.
-                status = get_Parser().ParseRecords<CellFormula3>(length, new GenericValueHandler<CellFormula3>(ParseFieldItemFlags), item);
+                // Items are parsed with ParsePivotFieldItemRecord, which reads the name and the
+                // hidden, show-details and expanded flags.
+                status = get_Parser().ParseRecords<CellFormula3>(length, new GenericValueHandler<CellFormula3>(ParsePivotFieldItemRecord), item);
                 cell.GetItems().Add(item);
                 break;
             default:
@@ -587,7 +586,7 @@ internal partial class SheetRecordParser : RecordParserBase
     }
 
     /// <summary>
-    /// The switch has no default case, so unknown record types return Success rather than Continue.
+    /// Unknown record types return Continue so the parser can skip them.
     /// </summary>
     internal int ParseCacheSourceRange(byte recordType, long length, Cell3 cell)
     {
@@ -603,6 +602,9 @@ internal partial class SheetRecordParser : RecordParserBase
                 break;
             case PivotDataSourceRecordType.SharedItems:
                 status = get_Parser().ParseRecords<CellExtras>(length, new GenericValueHandler<CellExtras>(ParseSharedItemValue), currentExtras);
+                break;
+            default:
+                status = StatusCodes.Continue;
                 break;
         }
         return status;
