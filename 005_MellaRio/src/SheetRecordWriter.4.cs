@@ -15,7 +15,8 @@ internal class SheetRecordWriter : RecordBase
 
 	/// <summary>
 	/// Returns 0 when the sheet check fails. Otherwise every column from first to last is sized at
-	/// 9 bytes. A string cell swaps its 9 for a 4-byte header plus its text. Example: columns 2..4
+	/// 9 bytes. A string cell whose text is not an error kind swaps its 9 for a 4-byte header plus
+	/// its text. Example: columns 2..4
 	/// with one 3-char single-byte string gives 3*9 - 9 + 7 + 4 = 29.
 	/// </summary>
 	internal int MeasureCellBlock(SheetModel A_0, System.Collections.ArrayList A_1)
@@ -32,7 +33,7 @@ internal class SheetRecordWriter : RecordBase
 		for (int i = 0; i < A_1.Count; i++)
 		{
 			CellRecord cell = (CellRecord)A_1[i];
-			if (cell.icp() != CellValueType.String)
+			if (cell.icp() != CellValueType.String || ParseErrorText(cell.icn.ToString()) != ValueKind2.None)
 			{
 				continue;
 			}
@@ -174,11 +175,24 @@ internal class SheetRecordWriter : RecordBase
 			int offset = 4;
 			this.ffi[0] = (byte)A_0.kpz();
 			this.ffi[1] = (byte)A_0.kqc();
+			int lastColumn = this.ffi[1] - 1;
 			System.Array.Copy(System.BitConverter.GetBytes((ushort)A_0.kpy()), 0, this.ffi, 2, 2);
 			for (int i = 0; i < cells.Count; i++)
 			{
 				CellRecord cell = (CellRecord)cells[i];
-				if (cell.icp() == CellValueType.String)
+				// Gaps between columns keep their 9-byte zeroed slots, each moved whole to the
+				// next chunk when it does not fit.
+				for (int gap = lastColumn + 1; gap < cell.icm; gap++)
+				{
+					if (offset + 9 > buffer.Length)
+					{
+						current = this.StartNextChunk(current, ref offset);
+						buffer = current.ffo();
+					}
+					offset += 9;
+				}
+				lastColumn = cell.icm;
+				if (cell.icp() == CellValueType.String && ParseErrorText(cell.icn.ToString()) == ValueKind2.None)
 				{
 					// The 4-byte string header must never be split across records.
 					if (offset + 4 > buffer.Length)
@@ -193,6 +207,7 @@ internal class SheetRecordWriter : RecordBase
 					buffer[offset + 3] = 0;
 					if (bytes == null)
 					{
+						offset += 4;
 						continue;
 					}
 					// Leaves the offset on the flag byte. The flag byte is written again at the
@@ -208,9 +223,9 @@ internal class SheetRecordWriter : RecordBase
 						buffer[offset] = flag;
 						offset++;
 						free--;
-						// For the compressed flag, an odd remaining byte count is trimmed by one
+						// For two-byte text, an odd remaining byte count is trimmed by one
 						// before the copy.
-						if (compressed && free % 2 != 0)
+						if (!compressed && free % 2 != 0)
 						{
 							free--;
 						}
@@ -274,10 +289,23 @@ internal class SheetRecordWriter : RecordBase
 						this.WriteErrorCode((ValueKind2)cell.icn, buffer, offset);
 						offset += 9;
 					}
+					else if (cell.icp() == CellValueType.String)
+					{
+						buffer[offset] = 16;
+						this.WriteErrorCode(ParseErrorText(cell.icn.ToString()), buffer, offset);
+						offset += 9;
+					}
 					break;
 				}
 			}
 		}
+	}
+
+	private static ValueKind2 ParseErrorText(string A_0)
+	{
+		bool parsed = false;
+		ValueKind2 kind = FormatParser2.auwt(A_0, out parsed);
+		return parsed ? kind : ValueKind2.None;
 	}
 
 	/// <summary>
