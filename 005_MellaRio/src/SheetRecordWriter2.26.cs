@@ -91,14 +91,14 @@ if ((holder.Payload is int))
 c= (int)holder.Payload;
 else
 c= (double)holder.Payload;
-// A '<' key matches values below its bound; a key with no comma matches values above the bound
+// A '<' key matches values below its bound; a key with no '-' matches values above the bound
 // after its first character; otherwise "f-e" matches f through e inclusive.
 if ((key.GetValue().ToString().IndexOf('<') != -1))
 {
 double a = ValueFormatter.ParseNumber(key.GetValue().ToString().Substring(1));
 if (!(c >= a))
 m.Add(obj);}
-else if ((key.GetValue().ToString().IndexOf(",") == -1))
+else if ((key.GetValue().ToString().IndexOf('-') == -1))
 {
 double a = ValueFormatter.ParseNumber(key.GetValue().ToString().Substring(1));
 if (!(c <= a))
