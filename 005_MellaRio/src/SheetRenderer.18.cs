@@ -1,6 +1,6 @@
 using System.Collections;
 
-internal class SheetRenderer
+internal partial class SheetRenderer
 {
 	private CellRecord14 context;
 
