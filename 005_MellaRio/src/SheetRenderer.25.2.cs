@@ -107,9 +107,9 @@ internal partial class SheetRenderer
 			}
 			else if (bounds.IndexOf(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("ℋ", 11)) != -1)
 			{
-				// Text before the first '-' is the low bound and text after it is the high bound;
-				// both bounds are inclusive.
-				int separator = bounds.IndexOf('-');
+				// Text before the first '-' after the leading character is the low bound and text
+				// after it is the high bound; both bounds are inclusive.
+				int separator = bounds.IndexOf('-', 1);
 				double low = ValueFormatter.ameo(bounds.Substring(0, separator));
 				double high = ValueFormatter.ameo(bounds.Substring(separator + 1));
 				if (value >= low && value <= high)
