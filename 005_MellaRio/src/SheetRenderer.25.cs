@@ -1,6 +1,6 @@
 using System;
 using System.Collections;
-class SheetRenderer
+partial class SheetRenderer
 {
     private int Capacity;
 
