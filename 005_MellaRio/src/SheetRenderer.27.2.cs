@@ -67,9 +67,9 @@ internal partial class SheetRenderer
 		for (int j = 0; j < asie.Tertiary().apmf(); j++)
 		{
 			Record2 record = asie.Tertiary().apmg(j);
-			// This filter lets qfb equal qcg, while the counting loop above does not, so both
-			// conditions must stay aligned for the array size to hold.
-			if (record.qfb() < 0 || record.qfb() > record.qdd().qcg())
+			// This filter matches the counting loop above, so both conditions must stay
+			// aligned for the array size to hold.
+			if (record.qfb() < 0 || record.qfb() >= record.qdd().qcg())
 			{
 				continue;
 			}
