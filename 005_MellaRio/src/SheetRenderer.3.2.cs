@@ -1,6 +1,6 @@
 using System.Collections;
 
-internal class SheetRenderer
+internal partial class SheetRenderer
 {
     private CellData cellData;
     private int      shadowColumnStart;
