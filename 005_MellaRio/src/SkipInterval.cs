@@ -14,7 +14,7 @@ internal class SkipInterval : ChartElement
 
 	internal SkipInterval()
 	{
-		// A new interval starts with no value, so ToXml writes nothing until a val is read.
+		// A new interval starts with no value, so ToXml writes nothing until a val is read or set.
 		this.SetHasValue(false);
 	}
 
@@ -26,6 +26,7 @@ internal class SkipInterval : ChartElement
 
 	internal SkipInterval SetValue(int interval)
 	{
+		this.SetHasValue(true);
 		this.value = new long?((long)interval);
 		return this;
 	}
