@@ -55,6 +55,11 @@ internal class SkipMarker : TemplateMarker
     // marker.
     if (strArray[0].ToLower() != SkipMarker.SkipKeyword)
       return (TemplateMarker) null;
+    this.BaseRowOffset = 0;
+    this.BaseColumnOffset = 0;
+    this.BaseRowAbsolute = false;
+    this.BaseColumnAbsolute = false;
+    this.StylesEnabled = false;
     if (strCnt > 1)
     {
       // A trailing "styles" word is consumed before the reference is read, so "skip:styles" alone
