@@ -514,6 +514,10 @@ internal class SlideRenderer
             try
             {
                 source = serializer.CreateBitmapWriter(context);
+                if (source == null)
+                {
+                    return;
+                }
                 ApplyDataSeriesFormat(context, source);
                 // Only a manual plot layout on a printed source takes over the page. The title is
                 // cleared and zero-sized, and the plot fills the chart bounds.
