@@ -78,8 +78,8 @@ internal class SlotList : CollectionBase
 		InnerList.Clear();
 		for (int i = 0; i < source.Count; i++)
 		{
-			CellFormat6 copy = new CellFormat6(context.roi(), source.GetOrCreate(i).ttv());
-			copy.ttu(source.GetOrCreate(i));
+			CellFormat6 copy = new CellFormat6(context.roi(), source.ItemAt(i).ttv());
+			copy.ttu(source.ItemAt(i));
 			InnerList.Add(copy);
 		}
 	}
