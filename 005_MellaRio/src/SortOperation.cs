@@ -307,7 +307,7 @@ internal class SortOperation
 					{
 						// The first ungrouped row after the run becomes the anchor: when it comes
 						// up in the sorted order, the whole group is written ahead of it.
-						anchorRow = row.int_1;
+						anchorRow = j;
 						break;
 					}
 					groupEnd = j;
@@ -326,7 +326,7 @@ internal class SortOperation
 			}
 			// Rows for which method_36 is true are left out of the order list, so they are not
 			// moved to a new position.
-			if (!row.method_36())
+			if (row == null || !row.method_36())
 			{
 				order.Add(j);
 			}
