@@ -28,7 +28,12 @@ internal sealed class SortKeyComparer2 : IComparer
             return 1;
         }
 
-        return -1;
+        if (first.amei() != second.amei())
+        {
+            return -1;
+        }
+
+        return 0;
     }
 }
 
