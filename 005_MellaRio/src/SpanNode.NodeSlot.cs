@@ -114,7 +114,7 @@ internal partial class SpanNode
 			if (maxColumn == minColumn)
 			{
 				kind = 2;
-				data = ReadColumn(table.GetRows(), node.StartColumn + columnOffset, node.StartRow + minRow, node.StartRow + maxRow, context, maxRow - minRow + 1);
+				data = ReadColumn(table.GetRows(), node.StartColumn + minColumn, node.StartRow + minRow, node.StartRow + maxRow, context, maxRow - minRow + 1);
 				if (data != null)
 				{
 					rowOffset = minRow;
@@ -190,6 +190,7 @@ internal partial class SpanNode
 						// Rows already filled on the backward pass, those after this one, share
 						// the first row's offset.
 						columnOffset = firstColumn - node.StartColumn;
+						offsets[0] = columnOffset;
 						for (int i = row.RowIndex - rowOffset + 1; i < rowCells.Length; i++)
 						{
 							offsets[i] = columnOffset;
@@ -429,6 +430,7 @@ internal partial class SpanNode
 					else if (columnOffset != firstColumn)
 					{
 						offsets = new int[rowCells.Length];
+						offsets[0] = firstColumn;
 						for (int i = last - row + 1; i < rowCells.Length; i++)
 						{
 							offsets[i] = firstColumn;
