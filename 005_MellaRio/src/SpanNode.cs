@@ -32,7 +32,7 @@ internal partial class SpanNode
 		EndRow = range.LastRow();
 		EndColumn = (short)range.LastColumn();
 		// A multi-sheet span whose evaluator is not a PartitionedSequence still gets a single
-		// slot, yet BuildNode casts slots to NodeSlot[] whenever the sheets differ.
+		// slot, which BuildNode resolves like a single-sheet slot.
 		if (location.FirstSheet != location.LastSheet)
 		{
 			if (!(evaluator is PartitionedSequence))
@@ -137,7 +137,7 @@ internal partial class SpanNode
 		// A reference from another sheet reads cells one at a time through StoreAt instead of
 		// walking the block table.
 		bool flag = Location.SheetIndex != context.CurrentSheetIndex();
-		if (Location.FirstSheet == Location.LastSheet)
+		if (Location.FirstSheet == Location.LastSheet || slots is NodeSlot)
 		{
 			NodeSlot slot = (NodeSlot)slots;
 			if (slot.IsLeaf())
