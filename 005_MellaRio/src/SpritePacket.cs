@@ -82,19 +82,22 @@ internal class SpritePacket : PacketBase
         }
         else
         {
-            // Palette lookup by Color first, then by its RGB components; a -1 from both is still
-            // cast and stored as 255.
+            // Palette lookup by Color first, then by its RGB components; a -1 from both leaves
+            // bytes 0-2, 8 and 10 as they were.
             int num2 = this.palette.rct(this.record.argc());
             if (num2 == -1)
             {
                 Color color = this.record.argc();
                 num2 = this.palette.rct((int)color.R, (int)color.G, (int)color.B);
             }
-            this.fyr[0] = this.record.argc().R;
-            this.fyr[1] = this.record.argc().G;
-            this.fyr[2] = this.record.argc().B;
-            this.fyr[10] = (byte)num2;
-            this.fyr[8] = 0;
+            if (num2 != -1)
+            {
+                this.fyr[0] = this.record.argc().R;
+                this.fyr[1] = this.record.argc().G;
+                this.fyr[2] = this.record.argc().B;
+                this.fyr[10] = (byte)num2;
+                this.fyr[8] = 0;
+            }
         }
         this.fyr[4] = (byte)this.record.argi();
         // A mode of -1 means unset and is written as the 0xFFFF pair in bytes 6 and 7.
@@ -117,7 +120,7 @@ internal class SpritePacket : PacketBase
         this.fyr[8] &= 254;
     }
     /// <summary>
-    /// Unlike WritePixelData, a colour missing from the palette leaves bytes 0-2, 8 and 10 as they
+    /// As in WritePixelData, a colour missing from the palette leaves bytes 0-2, 8 and 10 as they
     /// were.
     /// </summary>
     internal void WriteFrame(AttributeRecord record, bool forceMode)
