@@ -120,6 +120,7 @@ internal class SstRecordWriter : RecordBase
 			writer.method_6(baseOffset);
 			writer.method_7(stringCount);
 			writer.method_1(buffer, length);
+			streamPosition += 8L;
 			firstRecord = false;
 		}
 		else
@@ -262,7 +263,7 @@ internal class SstRecordWriter : RecordBase
 			{
 				Array.Copy(textBytes, 0, buffer, 3, textBytes.Length);
 				position += 3 + textBytes.Length;
-				entryOffset += 3 + textBytes.Length;
+				entryOffset = position + 4;
 			}
 		}
 	}
@@ -325,6 +326,7 @@ internal class SstRecordWriter : RecordBase
 					int fit = (buffer.Length - position) / 4 * 4;
 					Array.Copy(runs, 0, buffer, position, fit);
 					WriteRecord(writer, position + fit);
+					streamPosition += (uint)(position + fit + 4);
 					buffer = new byte[8224];
 					// The rest of the runs start the next record at offset 0, with no flags byte.
 					position = runs.Length - fit;
@@ -352,6 +354,7 @@ internal class SstRecordWriter : RecordBase
 					{
 						Array.Copy(runs, 0, buffer, position, fit);
 						WriteRecord(writer, position + fit);
+						streamPosition += (uint)(position + fit + 4);
 						buffer = new byte[8224];
 						Array.Copy(runs, fit, buffer, 0, runs.Length - fit);
 						position = runs.Length - fit;
@@ -360,6 +363,7 @@ internal class SstRecordWriter : RecordBase
 					else
 					{
 						WriteRecord(writer, position);
+						streamPosition += (uint)(position + 4);
 						buffer = new byte[8224];
 						Array.Copy(runs, fit, buffer, 0, runs.Length);
 						position = runs.Length;
@@ -418,7 +422,7 @@ internal class SstRecordWriter : RecordBase
 			{
 				Array.Copy(textBytes, 0, buffer, 5, textBytes.Length);
 				position += 5 + textBytes.Length;
-				entryOffset += 5 + textBytes.Length;
+				entryOffset = position + 4;
 			}
 			if (position + runs.Length > buffer.Length)
 			{
@@ -427,6 +431,7 @@ internal class SstRecordWriter : RecordBase
 				{
 					Array.Copy(runs, 0, buffer, position, fit);
 					WriteRecord(writer, position + fit);
+					streamPosition += (uint)(position + fit + 4);
 					buffer = new byte[8224];
 					Array.Copy(runs, fit, buffer, 0, runs.Length - fit);
 					position = runs.Length - fit;
@@ -435,6 +440,7 @@ internal class SstRecordWriter : RecordBase
 				else
 				{
 					WriteRecord(writer, position);
+					streamPosition += (uint)(position + 4);
 					buffer = new byte[8224];
 					Array.Copy(runs, fit, buffer, 0, runs.Length);
 					position = runs.Length;
@@ -445,7 +451,7 @@ internal class SstRecordWriter : RecordBase
 			{
 				Array.Copy(runs, 0, buffer, position, runs.Length);
 				position += runs.Length;
-				entryOffset += textBytes.Length + runs.Length;
+				entryOffset += runs.Length;
 			}
 		}
 	}
@@ -551,6 +557,7 @@ internal class SstRecordWriter : RecordBase
 					{
 						Array.Copy(runs, 0, buffer, position, fit);
 						WriteRecord(writer, position + fit);
+						streamPosition += (uint)(position + fit + 4);
 						buffer = new byte[8224];
 						Array.Copy(runs, fit, buffer, 0, runs.Length - fit);
 						position = runs.Length - fit;
@@ -559,6 +566,7 @@ internal class SstRecordWriter : RecordBase
 					else
 					{
 						WriteRecord(writer, position);
+						streamPosition += (uint)(position + 4);
 						buffer = new byte[8224];
 						Array.Copy(runs, fit, buffer, 0, runs.Length);
 						position = runs.Length;
@@ -569,7 +577,7 @@ internal class SstRecordWriter : RecordBase
 				{
 					Array.Copy(runs, 0, buffer, position, runs.Length);
 					position += runs.Length;
-					entryOffset += unicodeBytes.Length + runs.Length;
+					entryOffset += runs.Length;
 				}
 			}
 			else
@@ -584,6 +592,7 @@ internal class SstRecordWriter : RecordBase
 					{
 						Array.Copy(runs, 0, buffer, position, fit);
 						WriteRecord(writer, position + fit);
+						streamPosition += (uint)(position + fit + 4);
 						buffer = new byte[8224];
 						Array.Copy(runs, fit, buffer, 0, runs.Length - fit);
 						position = runs.Length - fit;
@@ -592,6 +601,7 @@ internal class SstRecordWriter : RecordBase
 					else
 					{
 						WriteRecord(writer, position);
+						streamPosition += (uint)(position + 4);
 						buffer = new byte[8224];
 						Array.Copy(runs, fit, buffer, 0, runs.Length);
 						position = runs.Length;
@@ -620,7 +630,7 @@ internal class SstRecordWriter : RecordBase
 			buffer[2] = 9;
 			Array.Copy(BitConverter.GetBytes((ushort)(runs.Length / 4)), 0, buffer, position + 3, 2);
 			position += 2;
-			if (unicodeBytes.Length + 3 > 8224)
+			if (unicodeBytes.Length + 5 > 8224)
 			{
 				// After the 5-byte header, 8218 bytes, which is 4109 characters, fit. That is why
 				// the rest starts at character 4109.
@@ -686,7 +696,7 @@ internal class SstRecordWriter : RecordBase
 			{
 				Array.Copy(unicodeBytes, 0, buffer, position + 3, unicodeBytes.Length);
 				position += 3 + unicodeBytes.Length;
-				entryOffset += 3 + unicodeBytes.Length;
+				entryOffset = position + 4;
 			}
 			if (position + runs.Length > buffer.Length)
 			{
@@ -695,6 +705,7 @@ internal class SstRecordWriter : RecordBase
 				{
 					Array.Copy(runs, 0, buffer, position, fit);
 					WriteRecord(writer, position + fit);
+					streamPosition += (uint)(position + fit + 4);
 					buffer = new byte[8224];
 					Array.Copy(runs, fit, buffer, 0, runs.Length - fit);
 					position = runs.Length - fit;
@@ -703,6 +714,7 @@ internal class SstRecordWriter : RecordBase
 				else
 				{
 					WriteRecord(writer, position);
+					streamPosition += (uint)(position + 4);
 					buffer = new byte[8224];
 					Array.Copy(runs, fit, buffer, 0, runs.Length);
 					position = runs.Length;
@@ -713,7 +725,7 @@ internal class SstRecordWriter : RecordBase
 			{
 				Array.Copy(runs, 0, buffer, position, runs.Length);
 				position += runs.Length;
-				entryOffset += unicodeBytes.Length + runs.Length;
+				entryOffset += runs.Length;
 			}
 		}
 	}
@@ -878,7 +890,7 @@ internal class SstRecordWriter : RecordBase
 			}
 			Array.Copy(unicodeBytes, 0, buffer, 3, unicodeBytes.Length);
 			position += 3 + unicodeBytes.Length;
-			entryOffset += 3 + unicodeBytes.Length;
+			entryOffset = position + 4;
 		}
 	}
 
