@@ -55,9 +55,9 @@ internal class StringRecord4 : BiffRecordRaw, IRecordStorage
 		m_usStringLength = provider.ReadUInt16(offset);
 		int bytesRead;
 		m_strValue = provider.ReadString(offset + 2, m_usStringLength, out bytesRead, false);
-		// Wide text takes two bytes per character, so reading fewer bytes than twice the length
-		// means narrow text.
-		m_bIsUnicode = m_strValue.Length * 2 > bytesRead;
+		// Wide text takes two bytes per character after the flags byte, so reading more bytes than
+		// the flags byte plus one per character means wide text.
+		m_bIsUnicode = m_strValue.Length + 1 < bytesRead;
 	}
 
 	public override void InfillInternalData(DataProvider provider, int offset, ExcelVersion version)
@@ -73,11 +73,11 @@ internal class StringRecord4 : BiffRecordRaw, IRecordStorage
 		int length;
 		if (!m_bIsUnicode)
 		{
-			length = m_strValue.Length;
+			length = (m_strValue == null) ? 0 : m_strValue.Length;
 		}
 		else
 		{
-			length = Encoding.Unicode.GetByteCount(m_strValue);
+			length = (m_strValue == null) ? 0 : Encoding.Unicode.GetByteCount(m_strValue);
 		}
 		// Fixed part is the 2-byte length plus one byte; "abc" narrow gives 3+3=6, wide gives
 		// 3+6=9.
