@@ -22,13 +22,18 @@ internal class StringUtils
 	}
 
 	/// <summary>
-	/// Drops the declaration plus one following character, assumed to be a line break.
+	/// Drops the declaration plus one following character when that character is a line break.
 	/// </summary>
 	internal static string StripXmlHeader(string text)
 	{
-		if (text.IndexOf("<?xml version=\"1.0\" encoding=\"utf-8\"?>") != -1)
+		int index = text.IndexOf("<?xml version=\"1.0\" encoding=\"utf-8\"?>");
+		if (index != -1)
 		{
-			text = text.Substring("<?xml version=\"1.0\" encoding=\"utf-8\"?>".Length + 1);
+			text = text.Remove(index, "<?xml version=\"1.0\" encoding=\"utf-8\"?>".Length);
+			if (index < text.Length && (text[index] == '\r' || text[index] == '\n'))
+			{
+				text = text.Remove(index, 1);
+			}
 		}
 		text = text.Replace("\r\n", "");
 		return text;
