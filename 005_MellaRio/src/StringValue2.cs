@@ -60,7 +60,7 @@ internal class StringValue2 : ChartElement
 		if (this.Value != null)
 		{
 			this.stringBuilder_0.Append(" val=\"");
-			this.stringBuilder_0.Append(string.IsNullOrEmpty(this.Value) ? "" : this.Value);
+			this.stringBuilder_0.Append(string.IsNullOrEmpty(this.Value) ? "" : System.Security.SecurityElement.Escape(this.Value));
 			this.stringBuilder_0.Append("\"");
 		}
 		this.stringBuilder_0.Append("/>");
