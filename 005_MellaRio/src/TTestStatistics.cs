@@ -82,7 +82,7 @@ internal class TTestStatistics
         }
         // Uses the sums of the differences d and d squared: t = sum(d) / (n * sqrt((n*sum(d^2) -
         // sum(d)^2) / (n^2(n-1)))), which is mean(d) divided by its standard error.
-        double v7 = v4 / (n * Math.Sqrt((n * v5 - v4 * v4) / (n * n * (n - 1))));
+        double v7 = v4 / (n * Math.Sqrt((n * v5 - v4 * v4) / ((double)n * n * (n - 1))));
         // The sign is dropped, so the order of the two arrays does not change the result.
         return Math.Abs(v7);
     }
