@@ -21,7 +21,7 @@ internal class TabShape : ShapeBase2 {
 			case 2:
 				path.AddArc(x, y, 0.3f * width, height, 90f, 180f);
 				path.AddLine(x + 0.15f * width, y, x + 0.85f * width, y);
-				path.AddArc(x + 0.85f * width, y, 0.3f * width, height, 270f, -180f);
+				path.AddArc(x + 0.7f * width, y, 0.3f * width, height, 270f, 180f);
 				path.AddLine(x + 0.85f * width, y + height, x + 0.15f * width, y + height);
 				break;
 			case 3:
