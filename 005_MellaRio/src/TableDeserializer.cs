@@ -48,7 +48,7 @@ internal class TableDeserializer
             {
                 StringRow row = new StringRow();
                 int startIndex = (int)BitConverter.ToUInt16(buffer, offset);
-                if (offset + 12 < buffer.Length)
+                if (j == rowCount - 1)
                 {
                     row.text = richString.Substring(startIndex);
                 }
