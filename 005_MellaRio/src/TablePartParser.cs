@@ -423,8 +423,7 @@ internal class TablePartParser
 	}
 
 	/// <summary>
-	/// There is no length-skip branch here, so any record other than 173 or 174 is read as if it
-	/// had no body.
+	/// Any record other than 173 or 174 is skipped by its length so the stream stays aligned.
 	/// </summary>
 	private void ReadCustomFilters(ListHolder customFilters)
 	{
@@ -458,6 +457,11 @@ internal class TablePartParser
 					string text = BiffTextReader.ReadStringAt(data, 10);
 					condition.SetValue(text);
 				}
+			}
+			else
+			{
+				recordLength = reader.ReadRecordLength();
+				reader.Skip((long)recordLength);
 			}
 		}
 	}
