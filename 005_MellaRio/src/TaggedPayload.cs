@@ -76,11 +76,11 @@ class TaggedPayload
 	{
 		if (!color.IsEmpty)
 		{
-			payload[0] = 2;
-			payload[4] = color.R;
-			payload[5] = color.G;
-			payload[6] = color.B;
-			payload[7] = color.A;
+			buffer[offset] = 2;
+			buffer[offset + 4] = color.R;
+			buffer[offset + 5] = color.G;
+			buffer[offset + 6] = color.B;
+			buffer[offset + 7] = color.A;
 		}
 	}
 
@@ -92,18 +92,18 @@ class TaggedPayload
 	{
 		if (color.IsIndexed())
 		{
-			payload[offset] = 1;
-			Array.Copy(BitConverter.GetBytes((ushort)index), 0, payload, offset + 1, 2);
+			buffer[offset] = 1;
+			Array.Copy(BitConverter.GetBytes((ushort)index), 0, buffer, offset + 1, 2);
 		}
 		else
 		{
-			payload[offset] = 4;
+			buffer[offset] = 4;
 			EvaluationContext context = new EvaluationContext();
 			int rgb = color.ResolveRgb(context);
-			payload[offset + 4] = (byte)(((rgb & 0xFF0000) >> 16));
-			payload[offset + 5] = (byte)(((rgb & 0xFF00) >> 8));
-			payload[offset + 6] = (byte)(rgb & 0xFF);
-			payload[offset + 7] = byte.MaxValue;
+			buffer[offset + 4] = (byte)(((rgb & 0xFF0000) >> 16));
+			buffer[offset + 5] = (byte)(((rgb & 0xFF00) >> 8));
+			buffer[offset + 6] = (byte)(rgb & 0xFF);
+			buffer[offset + 7] = byte.MaxValue;
 		}
 	}
 
