@@ -86,6 +86,8 @@ internal class TextFunctions
                 // The first character whose end passes the offset holds the start of the slice.
                 if (strlen > start)
                 {
+                    if (len == 0)
+                        return string.Empty;
                     if (currLen == 2)
                     {
 
@@ -271,6 +273,8 @@ internal class TextFunctions
                 bool flag1 = false;
                 bool flag2 = false;
                 bool special = false;
+                string strLiteral = strTemplate;
+                strTemplate = Regex.Escape(strTemplate).Replace(@"\*", "*").Replace(@"\?", "?");
 
                 if (strTemplate.IndexOf("~*") != -1)
                 {
@@ -308,7 +312,7 @@ internal class TextFunctions
                     iRetr = match.Success ? str1.IndexOf(match.Value) : -1;
                 }
                 else
-                    iRetr = str1.IndexOf(strTemplate);
+                    iRetr = str1.IndexOf(strLiteral);
 
                 if (iRetr == -1)
                     return FormulaError.NA;
@@ -630,9 +634,10 @@ internal class TextFunctions
         {
             string strResult = (string)objTemp;
 
-            // String.Replace replaces every occurrence of the slice text, not only the one at
-            // startNum.
-            return strOldText.Replace(strResult, strNewText);
+            // Only the slice at startNum is replaced; the text before and after it is kept.
+            string strHead = startNum > 1 ? ((LeftBytes(strOldText, startNum - 1) as string) ?? string.Empty) : string.Empty;
+            string strTail = (MidBytes(strOldText, startNum + numChars, TextByteWidth(strOldText)) as string) ?? string.Empty;
+            return strHead + strNewText + strTail;
         }
         else
             return FormulaError.NA;
