@@ -184,7 +184,7 @@ internal partial class RecordStreamReader
             if ((flags & 1024) == 0)
             {
                 comment.anxw().aafu(BorderEdge.Left).aztr((BorderSide3)(lineStyles & 15));
-                colorIndex = (Int32)colors & 63;
+                colorIndex = (Int32)colors & 127;
                 comment.anxw().aafu(BorderEdge.Left).azts(context.stv().que(colorIndex));
             }
             if ((flags & 2048) == 0)
