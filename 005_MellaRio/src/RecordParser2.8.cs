@@ -181,7 +181,7 @@ internal partial class RecordParser2
             if ((mask & 1024u) == 0u)
             {
                 style.apcl().abai(BorderSide.Left).bbcf((PatternKind)(lineStyles & 15));
-                colorIndex = (int)colors & 63;
+                colorIndex = (int)colors & 127;
                 style.apcl().abai(BorderSide.Left).bbce(workbook.tdh().rcy(colorIndex));
             }
             if ((mask & 2048u) == 0u)
