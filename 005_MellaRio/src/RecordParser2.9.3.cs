@@ -144,7 +144,7 @@ internal partial class RecordParser2
             if ((flags & 1024U) == 0U)
             {
                 series.ᜑ().ᜀ(AccessFlags.ᜃ).ᜁ((ResultCode)(lineStyles & 15));
-                colorIndex = (int)colors & 63;
+                colorIndex = (int)colors & 127;
                 series.ᜑ().ᜀ(AccessFlags.ᜃ).ᜀ(context.juq().ᜃ(colorIndex));
             }
             if ((flags & 2048U) == 0U)
