@@ -87,7 +87,7 @@ internal partial class RecordPatcher
                             int sheetIndex = sheet.loe().tds().mfc(sheetReference);
                             // Only table references into a sheet of this workbook are patched;
                             // others are skipped but still span 14 bytes.
-                            if (bookIndex == sheet.loe().tdw() && sheetIndex >= 0 && sheetIndex <= sheet.loe().Count)
+                            if (bookIndex == sheet.loe().tdw() && sheetIndex >= 0 && sheetIndex < sheet.loe().Count)
                             {
                                 AttributeRecord2 table = sheet.loe().tdj(sheetIndex).lpk().tlz(listIndex);
                                 // Bits 0x30 set mark a reference already invalid, so it is left as
