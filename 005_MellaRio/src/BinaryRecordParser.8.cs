@@ -88,7 +88,7 @@ internal partial class BinaryRecordParser
                         int sheetIndex = context.lnj().tcx().meh(extIndex);
                         // Only tables in this workbook are adjusted, and only when the sheet index
                         // resolves to a sheet.
-                        if (bookIndex == context.lnj().tdb() && sheetIndex >= 0 && sheetIndex <= context.lnj().Count)
+                        if (bookIndex == context.lnj().tdb() && sheetIndex >= 0 && sheetIndex < context.lnj().Count)
                         {
                             CellIterator table = context.lnj().tco(sheetIndex).lop().tle(tableId);
                             // Bits 0x30 at offset+5 mark a table reference already turned into an
