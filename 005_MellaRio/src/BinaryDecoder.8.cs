@@ -95,7 +95,7 @@ internal partial class BinaryDecoder
                         // The table reference is adjusted only when its owner matches this record
                         // and its row lookup is in range. Otherwise the 14-byte token is skipped
                         // unchanged.
-                        if (ownerIndex != record.GetRows().ssc() || rowIndex < 0 || rowIndex > record.GetRows().Count)
+                        if (ownerIndex != record.GetRows().ssc() || rowIndex < 0 || rowIndex >= record.GetRows().Count)
                         {
                             position += 14;
                             break;
