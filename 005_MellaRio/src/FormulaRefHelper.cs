@@ -228,7 +228,7 @@ internal class FormulaRefHelper
                         // false; both flags of a single cell take the same value.
                         range.bool_0 = (range.bool_1 = (tokens[offset + 8] & 0x80) == 0);
                         range.bool_2 = (range.bool_3 = (tokens[offset + 8] & 0x40) == 0);
-                        return array[1] == "#REF!";
+                        return array[1] != "#REF!";
                     }
                 case 59:
                 case 91:
@@ -252,7 +252,7 @@ internal class FormulaRefHelper
                         range.bool_2 = (tokens[offset + 12] & 0x40) == 0;
                         range.bool_1 = (tokens[offset + 14] & 0x80) == 0;
                         range.bool_3 = (tokens[offset + 14] & 0x40) == 0;
-                        return array[1] == "#REF!";
+                        return array[1] != "#REF!";
                     }
             }
         }
