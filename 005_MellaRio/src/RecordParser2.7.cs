@@ -192,11 +192,14 @@ internal partial class RecordParser2
             num += 8;
             arrayList.Add(val3);
         }
-        CellBounds val6 = (CellBounds)arrayList[0];
-        val.qsj(val6.Left);
-        val.qsh(val6.aeer);
-        val.qsl(val6.aees);
-        val.qsn(val6.Bottom);
+        if (arrayList.Count > 0)
+        {
+            CellBounds val6 = (CellBounds)arrayList[0];
+            val.qsj(val6.Left);
+            val.qsh(val6.aeer);
+            val.qsl(val6.aees);
+            val.qsn(val6.Bottom);
+        }
         switch (ahen[num])
         {
         case 2:
