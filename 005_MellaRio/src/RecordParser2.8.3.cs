@@ -200,11 +200,14 @@ internal partial class RecordParser2
             offset += 8;
             ranges.Add(range);
         }
-        CellRange first = (CellRange)ranges[0];
-        table.ᜀ(first.nwh);
-        table.ᜊ(first.ᜁ);
-        table.ᜉ(first.ᜂ);
-        table.ᜇ(first.ᜃ);
+        if (ranges.Count > 0)
+        {
+            CellRange first = (CellRange)ranges[0];
+            table.ᜀ(first.nwh);
+            table.ᜊ(first.ᜁ);
+            table.ᜉ(first.ᜂ);
+            table.ᜇ(first.ᜃ);
+        }
         switch (pdf[offset])
         {
             case 2:
