@@ -132,9 +132,9 @@ internal class RoundedCalloutShape : ShapeBase
             angle = 180f + (float)(Math.Atan((bounds.Height / 2 + pointY) / (bounds.Width / 2 - pointX)) * 180 / Math.PI);
         }
 
-        // Every range check uses strict bounds, so an angle exactly on 0, 90, 180, 270 or on a
-        // diagonal boundary matches no case. The path then closes empty of arcs and the callout is
-        // not drawn.
+        // Every range check uses strict bounds except at 270, which the upper-left case takes, so
+        // an angle exactly on 0, 90, 180 or on a diagonal boundary matches no case. The path then
+        // closes empty of arcs and the callout is not drawn.
         if (angle > 0f && angle < 90f - diagonal)
         {
             // The pointer base spans 0.58..0.83 of the edge. The three points are base, tip, base,
@@ -268,7 +268,7 @@ internal class RoundedCalloutShape : ShapeBase
                 graphicsPath.AddLine(adjusts[1], adjusts[2]);
             }
         }
-        else if (angle > 180f + (90f - diagonal) && angle < 270f)
+        else if (angle > 180f + (90f - diagonal) && angle <= 270f)
         {
             // For an upward tip with a negative adjustX, the body shifts both right and down. The
             // pointer base lies on the shifted top edge.
@@ -496,7 +496,7 @@ internal class RoundedCalloutShape : ShapeBase
                 rect = new RectangleF(ShapeHost.ausp() + offsetx, ShapeHost.ausr(), ShapeHost.ausv().Width, ShapeHost.ausv().Height);
             }
         }
-        else if (angle > 180f + (90f - diagonal) && angle < 270f)
+        else if (angle > 180f + (90f - diagonal) && angle <= 270f)
         {
             if (adjustX < 0)
             {
