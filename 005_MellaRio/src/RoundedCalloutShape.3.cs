@@ -120,9 +120,9 @@ internal class RoundedCalloutShape : ShapePainter2 {
 
 		RectangleF _rect = new RectangleF(bounds.Location, new SizeF(_diameter, _diameter));
 
-		// The ranges use strict comparisons, so an angle landing exactly on a boundary (0, 90, 90
-		// ± the diagonal angle, 180, 270) matches no branch, and only CloseFigure runs on an empty
-		// path.
+		// The ranges use strict comparisons except at 270, which the top-left range takes, so an
+		// angle landing exactly on another boundary (0, 90, 90 ± the diagonal angle, 180) matches
+		// no branch, and only CloseFigure runs on an empty path.
 		if (_fpAngle > 0 && _fpAngle < 90 - _fpOAngle)
 		{
 			//pointer on the right side
@@ -259,7 +259,7 @@ internal class RoundedCalloutShape : ShapePainter2 {
 				_result.AddLine(_points[1], _points[2]);
 			}
 		}
-		else if (_fpAngle > 180 + (90 - _fpOAngle) && _fpAngle < 270)
+		else if (_fpAngle > 180 + (90 - _fpOAngle) && _fpAngle <= 270)
 		{
 			//pointer on the left part of the top side
 			if (_fpIAdjValue < 0)
@@ -487,7 +487,7 @@ internal class RoundedCalloutShape : ShapePainter2 {
 			else
 				_rectf = new RectangleF(element.atkx() + _TabWidth, element.atkz(), element.atlb().Width, element.atlb().Height);
 		}
-		else if (_fpAngle > 180 + (90 - _fpOAngle) && _fpAngle < 270)
+		else if (_fpAngle > 180 + (90 - _fpOAngle) && _fpAngle <= 270)
 		{
 			if (_fpIAdjValue < 0)
 				_rectf = new RectangleF(element.atkx() + _TabWidth, element.atkz() + _TabHeight, element.atlb().Width, element.atlb().Height);
