@@ -103,8 +103,8 @@ internal class RoundedCalloutShape : ShapeRenderer6 {
         // The sectors are split by the box diagonals as seen from the centre, with y growing
         // downward, so 90 points straight down and 270 points straight up. 90 - diagonalAngle is
         // the direction of the bottom-right corner. Each sector puts the tail on the side it
-        // faces. An angle of exactly 0 or exactly on a boundary matches no branch, which leaves
-        // the path empty.
+        // faces. An angle of exactly 0 or exactly on a boundary other than 270, which the top-left
+        // sector takes, matches no branch, which leaves the path empty.
         if (angle > 0 && angle < 90 - diagonalAngle) {
             System.Drawing.SizeF size = new System.Drawing.SizeF(diameter, diameter);
             System.Drawing.RectangleF corner = new System.Drawing.RectangleF(bounds.Location, size);
@@ -240,7 +240,7 @@ internal class RoundedCalloutShape : ShapeRenderer6 {
                 path.AddLine(points[1], points[2]);
             }
         }
-        else if (angle > 180 + (90 - diagonalAngle) && angle < 270) {
+        else if (angle > 180 + (90 - diagonalAngle) && angle <= 270) {
             if (adjustX < 0) {
                 System.Drawing.SizeF size = new System.Drawing.SizeF(diameter, diameter);
                 System.Drawing.RectangleF corner = new System.Drawing.RectangleF(bounds.Location, size);
@@ -439,7 +439,7 @@ internal class RoundedCalloutShape : ShapeRenderer6 {
                 textBounds = new System.Drawing.RectangleF(Shape.ᜆ() + tipX, Shape.ᜦ(), Shape.ᜊ().Width, Shape.ᜊ().Height);
             }
         }
-        else if (angle > 180 + (90 - diagonalAngle) && angle < 270) {
+        else if (angle > 180 + (90 - diagonalAngle) && angle <= 270) {
             if (adjustX < 0) {
                 textBounds = new System.Drawing.RectangleF(Shape.ᜆ() + tipX, Shape.ᜦ() + tipY, Shape.ᜊ().Width, Shape.ᜊ().Height);
             }
