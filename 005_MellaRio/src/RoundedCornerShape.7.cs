@@ -120,7 +120,7 @@ internal class RoundedCornerShape : ShapeBase2
 		// Sectors are measured from the top-left corner of the box and split at the corner
 		// diagonals: 90 minus cornerAngle divides the right side from the bottom, 90 plus
 		// cornerAngle the bottom from the left, and so on. An angle landing exactly on a boundary
-		// matches no sector, so no pointer is drawn.
+		// other than 270, which the top-left sector takes, matches no sector, so no pointer is drawn.
 		if (tipAngle > 0f && tipAngle < 90f - cornerAngle)
 		{
 			// The pointer base spans 58% to 83% along the right edge. The base points are added
@@ -247,7 +247,7 @@ internal class RoundedCornerShape : ShapeBase2
 				path.AddLine(points[1], points[2]);
 			}
 		}
-		else if (tipAngle > 180f + (90f - cornerAngle) && tipAngle < 270f)
+		else if (tipAngle > 180f + (90f - cornerAngle) && tipAngle <= 270f)
 		{
 			if (adjustX < 0f)
 			{
@@ -452,7 +452,7 @@ internal class RoundedCornerShape : ShapeBase2
 				textBounds = new RectangleF(GuideValues.GetLeft() + tipX, GuideValues.GetTop(), GuideValues.GetBounds().Width, GuideValues.GetBounds().Height);
 			}
 		}
-		else if (tipAngle > 180f + (90f - cornerAngle) && tipAngle < 270f)
+		else if (tipAngle > 180f + (90f - cornerAngle) && tipAngle <= 270f)
 		{
 			if (adjustX < 0f)
 			{
