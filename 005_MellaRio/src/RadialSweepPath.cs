@@ -118,9 +118,9 @@ internal class RadialSweepPath : ShapeBase
 		{
 			angle = 180f + (float)(Math.Atan((bounds.Height / 2f + offsetY) / (bounds.Width / 2f - offsetX)) * 180.0 / 3.1415926535897931);
 		}
-		// Every test is strict, so an angle that lands exactly on 90, 180, 270, a diagonal
-		// boundary, or is NaN, matches no sector. The points then stay at (0,0) and the path
-		// closes into a single point.
+		// Every test is strict except at 270, which the top-left sector takes, so an angle that
+		// lands exactly on 90, 180, a diagonal boundary, or is NaN, matches no sector. The points
+		// then stay at (0,0) and the path closes into a single point.
 		if (angle > 0f && angle < 90f - diagonal)
 		{
 			// The first point is always the tip. Points 1 and 6 are where the tip joins the body
@@ -204,7 +204,7 @@ internal class RadialSweepPath : ShapeBase
 				array[6] = new PointF(offsetX + bounds.X, bounds.Height * 0.42f + bounds.Y);
 			}
 		}
-		else if (angle > 180f + (90f - diagonal) && angle < 270f)
+		else if (angle > 180f + (90f - diagonal) && angle <= 270f)
 		{
 			if (adjustX < 0f)
 			{
@@ -418,7 +418,7 @@ internal class RadialSweepPath : ShapeBase
 				rect = new RectangleF(ShapeHost.ausp() + offsetX, ShapeHost.ausr(), ShapeHost.ausv().Width, ShapeHost.ausv().Height);
 			}
 		}
-		else if (angle > 180f + (90f - diagonal) && angle < 270f)
+		else if (angle > 180f + (90f - diagonal) && angle <= 270f)
 		{
 			if (adjustX < 0f)
 			{
