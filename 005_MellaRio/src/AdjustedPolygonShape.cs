@@ -198,7 +198,7 @@ internal class AdjustedPolygonShape : ShapeBase2
 				points[6] = new PointF(offsetX + bounds.X, bounds.Height * 0.42f + bounds.Y);
 			}
 		}
-		else if (angle > 180f + (90f - diagonal) && angle < 270f)
+		else if (angle > 180f + (90f - diagonal) && angle <= 270f)
 		{
 			if (adjustX < 0f)
 			{
@@ -389,7 +389,7 @@ internal class AdjustedPolygonShape : ShapeBase2
 				rectangleF = new RectangleF(ShapeHost.atks() + num, ShapeHost.atku(), ShapeHost.atkw().Width, ShapeHost.atkw().Height);
 			}
 		}
-		else if (num10 > 180f + (90f - diagonal) && num10 < 270f)
+		else if (num10 > 180f + (90f - diagonal) && num10 <= 270f)
 		{
 			if (num3 < 0f)
 			{
