@@ -110,8 +110,9 @@ internal class CalloutShape2 : ShapeBase2
 		{
 			angle = 180f + (float)(Math.Atan((rect.Height / 2f + offsetY) / (rect.Width / 2f - offsetX)) * 180.0 / Math.PI);
 		}
-		// Bounds are strict, so an angle exactly on a sector border, or left at 0, matches no
-		// branch, and all seven points stay at (0,0).
+		// Bounds are strict except at 270, which the upper-left branch takes, so an angle exactly
+		// on another sector border, or left at 0, matches no branch, and all seven points stay at
+		// (0,0).
 		if (angle > 0f && angle < 90f - diagonalAngle)
 		{
 			// Pointer on the right edge: its base spans 0.58 to 0.83 of the height.
@@ -198,7 +199,7 @@ internal class CalloutShape2 : ShapeBase2
 				points[6] = new PointF(shiftX + rect.X, 0.42f * rect.Height + rect.Y);
 			}
 		}
-		else if (angle > 180f + (90f - diagonalAngle) && angle < 270f)
+		else if (angle > 180f + (90f - diagonalAngle) && angle <= 270f)
 		{
 			if (adjustX < 0f)
 			{
@@ -410,7 +411,7 @@ internal class CalloutShape2 : ShapeBase2
 				textBounds = new RectangleF(Element.X() + shiftX, Element.Y(), Element.Bounds().Width, Element.Bounds().Height);
 			}
 		}
-		else if (angle > 180f + (90f - diagonalAngle) && angle < 270f)
+		else if (angle > 180f + (90f - diagonalAngle) && angle <= 270f)
 		{
 			if (adjustX < 0f)
 			{
