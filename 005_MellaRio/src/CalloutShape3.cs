@@ -130,8 +130,9 @@ internal class CalloutShape3 : ShapeBase2
             tipAngle = 180f + AtanDegrees((bounds.Height / 2f + tipY) / (bounds.Width / 2f - tipX));
         }
 
-        // The ranges below use strict comparisons, so an angle equal to a boundary such as 90 or
-        // the diagonal angle matches no range and the figure is only closed, with no arcs.
+        // The ranges below use strict comparisons except at 270, which the top-left range takes,
+        // so an angle equal to a boundary such as 90 or the diagonal angle matches no range and
+        // the figure is only closed, with no arcs.
         RectangleF corner = new RectangleF(bounds.Location, new SizeF(diameter, diameter));
         // Pointer on the right side, based between 58% and 83% of the height; it is added between
         // the top-right and bottom-right arcs so the outline stays in drawing order.
@@ -260,7 +261,7 @@ internal class CalloutShape3 : ShapeBase2
                 path.AddLine(points[1], points[2]);
             }
         }
-        else if (tipAngle > 180f + (90f - diagonalAngle) && tipAngle < 270f)
+        else if (tipAngle > 180f + (90f - diagonalAngle) && tipAngle <= 270f)
         {
             if (adjustX < 0f)
             {
@@ -437,8 +438,8 @@ internal class CalloutShape3 : ShapeBase2
             tipAngle = 180f + AtanDegrees((height / 2f + tipY) / (width / 2f - tipX));
         }
 
-        // If tipAngle lands on a range boundary, none of the branches runs and shapeBounds stays
-        // empty, at the origin with zero size.
+        // If tipAngle lands on a range boundary other than 270, none of the branches runs and
+        // shapeBounds stays empty, at the origin with zero size.
         RectangleF shapeBounds = default(RectangleF);
         RectangleF elementBounds = Element.Bounds();
         if (tipAngle > 0f && tipAngle < 90f - diagonalAngle)
@@ -477,7 +478,7 @@ internal class CalloutShape3 : ShapeBase2
                 shapeBounds = new RectangleF(Element.X() + tipX, Element.Y(), elementBounds.Width, elementBounds.Height);
             }
         }
-        else if (tipAngle > 180f + (90f - diagonalAngle) && tipAngle < 270f)
+        else if (tipAngle > 180f + (90f - diagonalAngle) && tipAngle <= 270f)
         {
             if (adjustX < 0f)
             {
