@@ -142,7 +142,7 @@ internal class GaugeShape : ShapeBase2
 				points[6] = new PointF(pointerX + bounds.X, bounds.Height * 0.42f + bounds.Y);
 			}
 		}
-		else if (angle > 180f + (90f - cornerAngle) && angle < 270f)
+		else if (angle > 180f + (90f - cornerAngle) && angle <= 270f)
 		{
 			if (adjustX < 0f)
 			{
@@ -274,7 +274,7 @@ internal class GaugeShape : ShapeBase2
 		{
 			textRect = ((adjustY < 0f) ? OffsetFrame(pointerX, pointerY) : OffsetFrame(pointerX, 0f));
 		}
-		else if (angle > 180f + (90f - cornerAngle) && angle < 270f)
+		else if (angle > 180f + (90f - cornerAngle) && angle <= 270f)
 		{
 			textRect = ((adjustX < 0f) ? OffsetFrame(pointerX, pointerY) : OffsetFrame(0f, pointerY));
 		}
