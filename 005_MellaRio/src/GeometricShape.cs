@@ -107,8 +107,9 @@ internal class GeometricShape : ShapeRenderer3
 		{
 			angle = 180f + (float)(Math.Atan((double)((bounds.Height / 2f + height) / (bounds.Width / 2f - width))) * 180.0 / 3.1415926535897931);
 		}
-		// The comparisons are strict. An angle that lands exactly on a band border matches no
-		// branch, and all seven points stay at (0,0).
+		// The comparisons are strict except at 270, which the upper-left band takes. An angle that
+		// lands exactly on another band border matches no branch, and all seven points stay at
+		// (0,0).
 		if (angle > 0f && angle < 90f - diagonal)
 		{
 			array[0] = new PointF(bounds.X + width, bounds.Y + height);
@@ -189,7 +190,7 @@ internal class GeometricShape : ShapeRenderer3
 				array[6] = new PointF(width + bounds.X, bounds.Height * 0.42f + bounds.Y);
 			}
 		}
-		else if (angle > 180f + (90f - diagonal) && angle < 270f)
+		else if (angle > 180f + (90f - diagonal) && angle <= 270f)
 		{
 			if (adjustX < 0f)
 			{
@@ -377,7 +378,7 @@ internal class GeometricShape : ShapeRenderer3
 				textRect = new RectangleF(this.Shape.autk() + offsetX, this.Shape.autm(), this.Shape.autr().Width, this.Shape.autr().Height);
 			}
 		}
-		else if (angle > 180f + (90f - diagonal) && angle < 270f)
+		else if (angle > 180f + (90f - diagonal) && angle <= 270f)
 		{
 			if (adjustX < 0f)
 			{
