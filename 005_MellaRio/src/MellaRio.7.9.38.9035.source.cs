@@ -100,8 +100,9 @@ internal class WedgeRoundRectPath : FreeformShapeBase
         }
 
         RectangleF corner = new RectangleF(bounds.Location, new SizeF(cornerSize, cornerSize));
-        // Each branch uses strict comparisons, so an angle exactly on a sector boundary, such as 0
-        // or 90, matches no branch. The path then holds no segments before CloseFigure.
+        // Each branch uses strict comparisons except at 270, which the top-left branch takes, so an
+        // angle exactly on another sector boundary, such as 0 or 90, matches no branch. The path
+        // then holds no segments before CloseFigure.
         if (angle > 0f && angle < 90f - diagonalAngle)
         {
             // The tail base sits on the right edge between 58% and 83% of the height, and the tail
@@ -228,7 +229,7 @@ internal class WedgeRoundRectPath : FreeformShapeBase
                 path.AddLine(points[1], points[2]);
             }
         }
-        else if (angle > 180f + (90f - diagonalAngle) && angle < 270f)
+        else if (angle > 180f + (90f - diagonalAngle) && angle <= 270f)
         {
             if (adjustX < 0f)
             {
@@ -420,7 +421,7 @@ internal class WedgeRoundRectPath : FreeformShapeBase
             else
                 textRect = new RectangleF(LayoutConstants.ᜆ() + offsetX, LayoutConstants.ᜦ(), LayoutConstants.ᜊ().Width, LayoutConstants.ᜊ().Height);
         }
-        else if (angle > 180f + (90f - diagonalAngle) && angle < 270f)
+        else if (angle > 180f + (90f - diagonalAngle) && angle <= 270f)
         {
             if (adjustX < 0f)
                 textRect = new RectangleF(LayoutConstants.ᜆ() + offsetX, LayoutConstants.ᜦ() + offsetY, LayoutConstants.ᜊ().Width, LayoutConstants.ᜊ().Height);
