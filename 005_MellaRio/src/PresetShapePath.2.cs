@@ -138,7 +138,7 @@ internal class PresetShapePath : ShapeBase2
 					AddRoundedOutline(path, rect, m, adjW, 0, pts1, 3);
 				}
 			}
-			else if (angle > 180 + (90 - diagonal) && angle < 270)
+			else if (angle > 180 + (90 - diagonal) && angle <= 270)
 			{
 				if (rawW < 0)
 				{
@@ -252,7 +252,7 @@ internal class PresetShapePath : ShapeBase2
 				else
 					bounds = new RectangleF(ShapeHost.atks() + modAdjW, ShapeHost.atku(), ShapeHost.atkw().Width, ShapeHost.atkw().Height);
 			}
-			else if (angle > 180 + (90 - diagonal) && angle < 270)
+			else if (angle > 180 + (90 - diagonal) && angle <= 270)
 			{
 				if (rawW < 0)
 					bounds = new RectangleF(ShapeHost.atks() + modAdjW, ShapeHost.atku() + modAdjH, ShapeHost.atkw().Width, ShapeHost.atkw().Height);
