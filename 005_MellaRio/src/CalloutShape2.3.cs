@@ -58,7 +58,7 @@ internal class CalloutShape2 : ShapeElement
         else
         {
             bandDepth = element.arml() * System.Convert.ToSingle(element.arlw.mls[0]) / 100000;
-            centerHalfWidth = element.armk() / 2 * System.Convert.ToSingle(element.arlw.mls[1]) / 100000;
+            centerHalfWidth = element.armk() / 2 * (element.arlw.mls.Count > 1 ? System.Convert.ToSingle(element.arlw.mls[1]) : 50000) / 100000;
         }
 
         float sideWidth = width / 2 - centerHalfWidth;
