@@ -14,7 +14,7 @@ internal class RoundedCornerShape : ShapeBase2
         if (GuideStateCodes.ActiveGeometry != null && GuideStateCodes.ActiveGeometry.AdjustValues.Count > 0)
         {
             firstRadius = System.Math.Min(bounds.Width, bounds.Height) * System.Convert.ToSingle(GuideStateCodes.ActiveGeometry.AdjustValues[0]) / 100000f;
-            secondRadius = System.Math.Min(bounds.Width, bounds.Height) * System.Convert.ToSingle(GuideStateCodes.ActiveGeometry.AdjustValues[1]) / 100000f;
+            secondRadius = GuideStateCodes.ActiveGeometry.AdjustValues.Count > 1 ? System.Math.Min(bounds.Width, bounds.Height) * System.Convert.ToSingle(GuideStateCodes.ActiveGeometry.AdjustValues[1]) / 100000f : 0f;
         }
         else
         {
