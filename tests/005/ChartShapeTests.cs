@@ -278,5 +278,44 @@ namespace Enterprise.Tests.Part5
 				}
 			}
 		}
+
+		// A rounded-rectangle callout (RoundedCalloutShape, over ShapeRenderer3) whose tip stands straight
+		// above the box's centre (10800 and -5400 in 21600ths) still draws its box, moved down under the
+		// tip.
+		[Fact]
+		public void A_rounded_callout_with_its_tip_straight_above_the_centre_draws_its_box()
+		{
+			using (Bitmap bitmap = new Bitmap(10, 10))
+			using (Graphics g = Graphics.FromImage(bitmap))
+			{
+				ShapeStyle5 shape = new ShapeStyle5();
+				shape.SetBounds(new RectangleF(0, 0, 100, 100));
+				shape.ShapeProperties.ShapeAdjustments.Add(new ShapeAdjustment(327, 10800));
+				shape.ShapeProperties.ShapeAdjustments.Add(new ShapeAdjustment(328, -5400));
+				using (var path = new RoundedCalloutShape(new Part5::RenderContext(g), 0, 0, shape).CreatePath(new RectangleF(0, 0, 100, 100)))
+				{
+					Assert.True(path.IsVisible(50, 75));
+				}
+			}
+		}
+
+		// The wedge-rectangle callout (GeometricShape, over ShapeRenderer3) with the same tip straight above
+		// the centre draws its box too.
+		[Fact]
+		public void A_wedge_callout_with_its_tip_straight_above_the_centre_draws_its_box()
+		{
+			using (Bitmap bitmap = new Bitmap(10, 10))
+			using (Graphics g = Graphics.FromImage(bitmap))
+			{
+				ShapeStyle5 shape = new ShapeStyle5();
+				shape.SetBounds(new RectangleF(0, 0, 100, 100));
+				shape.ShapeProperties.ShapeAdjustments.Add(new ShapeAdjustment(327, 10800));
+				shape.ShapeProperties.ShapeAdjustments.Add(new ShapeAdjustment(328, -5400));
+				using (var path = new GeometricShape(new Part5::RenderContext(g), 0, 0, shape).__n5feceb66ffc86f38d952786c(new RectangleF(0, 0, 100, 100)))
+				{
+					Assert.True(path.IsVisible(50, 75));
+				}
+			}
+		}
 	}
 }
