@@ -106,12 +106,12 @@ internal class FrameInfo {
             // Blocks with no rows still get flushed one at a time, each writing an empty index
             // record. For example, jumping from row 10 to row 100 flushes the blocks ending at 31,
             // 63 and 95.
-            while (rowIndex > blockEnd) {
+            while (rowIndex > blockEnd && rowIndex <= 65535) {
                 this.FlushBlock(blockOffsets, cellsBuffer, rowsBuffer, output, outputStart);
                 blockEnd += 32;
             }
-            // Checked after the flush, so the blocks before a row past 65535 are still closed
-            // before the loop stops.
+            // A row past 65535 stops the loop without flushing empty blocks up to it; the open
+            // block is closed after the loop.
             if (rowIndex > 65535) {
                 break;
             }
