@@ -395,6 +395,7 @@ internal class BlockCollection : CollectionBase
             block = GetBlock(index);
             if (block.ahmw() != 0)
             {
+                CursorIndex = index;
                 CursorOffset = 0;
                 return;
             }
@@ -878,6 +879,7 @@ internal class BlockCollection : CollectionBase
         }
         if (first != -1)
         {
+            ResetCursor();
             CellCount -= removed;
             InnerList.RemoveRange(first, last - first + 1);
         }
