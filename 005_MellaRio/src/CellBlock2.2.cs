@@ -494,6 +494,7 @@ internal partial class CellBlock2 : CollectionBase
 			record = this.GetRecord(position);
 			if (record.ᜂ() != 0)
 			{
+				this.currentIndex = position;
 				this.currentOffset = 0;
 				return;
 			}
@@ -1040,6 +1041,7 @@ internal partial class CellBlock2 : CollectionBase
 		{
 			return;
 		}
+		this.ResetCursor();
 		this.cellTotal -= removedCells;
 		this.InnerList.RemoveRange(first, last - first + 1);
 	}
