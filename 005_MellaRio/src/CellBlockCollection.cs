@@ -390,6 +390,7 @@ internal class CellBlockCollection : CollectionBase
             block = this.GetBlock(index);
             if (block.akck() != 0)
             {
+                this.CursorBlock = index;
                 this.CursorOffset = 0;
                 return;
             }
@@ -860,6 +861,7 @@ internal class CellBlockCollection : CollectionBase
         }
         if (first == -1)
             return;
+        this.ResetCursor();
         this.CellCount -= removed;
         this.InnerList.RemoveRange(first, last - first + 1);
     }
