@@ -496,6 +496,7 @@ internal class RecordList3 : CollectionBase
             row = GetRunAt(runIndex);
             if(row.GetCount() != 0)
             {
+                CursorRun = runIndex;
                 CursorOffset = 0;
                 return;
             }
@@ -1055,6 +1056,7 @@ internal class RecordList3 : CollectionBase
 
         if(first != -1)
         {
+            ResetCursor();
             CellCount -= removed;
             InnerList.RemoveRange(first, last - first + 1);
         }
