@@ -495,6 +495,7 @@ internal class RowBlockCollection : System.Collections.CollectionBase
             block = GetBlock(index);
             if (block.ᜂ() != 0)
             {
+                blockIndex = index;
                 cellOffset = 0;
                 return;
             }
@@ -1034,6 +1035,7 @@ internal class RowBlockCollection : System.Collections.CollectionBase
         }
         if (first != -1)
         {
+            ResetCursor();
             cellCount -= removedCells;
             InnerList.RemoveRange(first, last - first + 1);
         }
