@@ -501,6 +501,7 @@ internal partial class RowCollection : CollectionBase
 			row = ᜆ(position);
 			if (row.ᜂ() != 0)
 			{
+				CursorBlock = position;
 				CursorOffset = 0;
 				return;
 			}
@@ -1038,6 +1039,7 @@ internal partial class RowCollection : CollectionBase
 		}
 		if (first != -1)
 		{
+			ᜈ();
 			CellCount -= removedCells;
 			InnerList.RemoveRange(first, last - first + 1);
 		}
