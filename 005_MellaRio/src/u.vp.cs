@@ -356,6 +356,7 @@ internal class LayoutState
                 if (rows < 8)
                 {
                     sheet = this.workbook.lmx();
+                    this.bottom = 0;
                     for (int i = 0; i < rows; i++)
                     {
                         this.bottom += sheet.agpd(i);
@@ -382,6 +383,7 @@ internal class LayoutState
             else
             {
                 sheet = this.workbook.lmx();
+                this.top = 0;
                 for (int j = 0; j < columns; j++)
                 {
                     // Column widths times 20 are rounded to whole units; at 15 or more columns the
@@ -401,6 +403,7 @@ internal class LayoutState
             else
             {
                 sheet = this.workbook.lmx();
+                this.top = 0;
                 for (int j = 0; j < columns; j++)
                 {
                     this.top += (int)((sheet.agpw(j) * 20.0) + 0.5);
@@ -413,6 +416,7 @@ internal class LayoutState
             else
             {
                 sheet = this.workbook.lmx();
+                this.bottom = 0;
                 for (int i = 0; i < rows; i++)
                 {
                     this.bottom += sheet.agpd(i);
