@@ -331,6 +331,7 @@ internal partial class PageSetup2
 				else
 				{
 					BlobResolver widths = context.kui();
+					rowOffset = 0;
 					for (int i = 0; i < splitColumn; i++)
 					{
 						// Widths are scaled by 20 and rounded, e.g. a width of 8.43 adds 169.
@@ -349,6 +350,7 @@ internal partial class PageSetup2
 				else
 				{
 					BlobResolver widths = context.kui();
+					rowOffset = 0;
 					for (int i = 0; i < splitColumn; i++)
 					{
 						rowOffset += (int)(widths.afbn(i) * 20.0 + 0.5);
@@ -361,6 +363,7 @@ internal partial class PageSetup2
 				else
 				{
 					BlobResolver heights = context.kui();
+					lineSize = 0;
 					for (int j = 0; j < splitRow; j++)
 					{
 						lineSize += heights.afcb(j);
@@ -379,6 +382,7 @@ internal partial class PageSetup2
 			if (splitRow < 8)
 			{
 				BlobResolver heights = context.kui();
+				lineSize = 0;
 				for (int j = 0; j < splitRow; j++)
 				{
 					lineSize += heights.afcb(j);
