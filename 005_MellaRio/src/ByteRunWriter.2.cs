@@ -62,7 +62,7 @@ internal partial class ByteRunWriter
                             }
                             else
                             {
-                                text = Encoding.ASCII.GetString(data, bazd + 3, length);
+                                text = Encoding.GetEncoding(28591).GetString(data, bazd + 3, length);
                                 bazd += 3 + length;
                             }
                             if (text != null && text != "")
