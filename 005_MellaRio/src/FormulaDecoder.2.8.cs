@@ -56,7 +56,7 @@ internal partial class FormulaDecoder
 						}
 						else
 						{
-							text = System.Text.Encoding.ASCII.GetString(data, ayny + 3, length);
+							text = System.Text.Encoding.GetEncoding(28591).GetString(data, ayny + 3, length);
 							ayny += 3 + length;
 						}
 						if (text != null && text != "")
