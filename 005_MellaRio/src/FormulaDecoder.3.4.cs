@@ -58,7 +58,7 @@ internal partial class FormulaDecoder
                             }
                             else
                             {
-                                str = System.Text.Encoding.ASCII.GetString(data, length + 3, len);
+                                str = System.Text.Encoding.GetEncoding(28591).GetString(data, length + 3, len);
                                 length += 3 + len;
                             }
 
