@@ -64,7 +64,7 @@ internal partial class FormulaDecoder
                             }
                             else
                             {
-                                text = Encoding.ASCII.GetString(record, TokenEnd + 3, length);
+                                text = Encoding.GetEncoding(28591).GetString(record, TokenEnd + 3, length);
                                 TokenEnd += 3 + length;
                             }
 
