@@ -52,7 +52,7 @@ internal partial class FormulaDecoder
 						}
 						else
 						{
-							text = System.Text.Encoding.ASCII.GetString(A_0, this.position + 3, num3);
+							text = System.Text.Encoding.GetEncoding(28591).GetString(A_0, this.position + 3, num3);
 							this.position += 3 + num3;
 						}
 						string value = text.Replace(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("⨇", num), MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("⨇⠉", num));
