@@ -51,7 +51,7 @@ internal partial class FormulaDecoder {
 								text = System.Text.Encoding.Unicode.GetString(data, readOffset + 3, length * 2);
 								readOffset += 3 + length * 2;
 							} else {
-								text = System.Text.Encoding.ASCII.GetString(data, readOffset + 3, length);
+								text = System.Text.Encoding.GetEncoding(28591).GetString(data, readOffset + 3, length);
 								readOffset += 3 + length;
 							}
 							if (text != null && text != "") {
