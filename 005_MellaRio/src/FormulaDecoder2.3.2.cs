@@ -58,7 +58,7 @@ internal partial class FormulaDecoder2
 							}
 							else
 							{
-								text = Encoding.ASCII.GetString(data, length + 3, textLength);
+								text = Encoding.GetEncoding(28591).GetString(data, length + 3, textLength);
 								length += 3 + textLength;
 							}
 							if (text != "")
