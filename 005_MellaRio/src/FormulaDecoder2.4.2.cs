@@ -48,7 +48,7 @@ internal partial class FormulaDecoder2
 					{
 						if (data[extraCountB + 2] == 0)
 						{
-							text = Encoding.ASCII.GetString(data, extraCountB + 3, length);
+							text = Encoding.GetEncoding(28591).GetString(data, extraCountB + 3, length);
 							extraCountB += 3 + length;
 						}
 						else
