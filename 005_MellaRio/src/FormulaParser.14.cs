@@ -58,7 +58,7 @@ internal partial class FormulaParser
                             }
                             else
                             {
-                                str = Encoding.ASCII.GetString(recordData, this.lastColumn + 3, length);
+                                str = Encoding.GetEncoding(28591).GetString(recordData, this.lastColumn + 3, length);
                                 this.lastColumn += 3 + length;
                             }
                             if (str != "")
