@@ -50,7 +50,7 @@ internal partial class FormulaParser
                                 string text = null;
                                 if (data[aybu + 2] == 0)
                                 {
-                                    text = Encoding.ASCII.GetString(data, aybu + 3, length);
+                                    text = Encoding.GetEncoding(28591).GetString(data, aybu + 3, length);
                                     aybu += 3 + length;
                                 }
                                 else
