@@ -50,7 +50,7 @@ internal partial class FormulaParser
               }
               else
               {
-                text = Encoding.ASCII.GetString(data, this.length + 3, count);
+                text = Encoding.GetEncoding(28591).GetString(data, this.length + 3, count);
                 this.length += 3 + count;
               }
               if (!string.IsNullOrEmpty(text))
