@@ -57,7 +57,7 @@ internal partial class FormulaParser
 						}
 						else
 						{
-							value = Encoding.ASCII.GetString(buffer, this.ReadOffset + 3, stringLength);
+							value = Encoding.GetEncoding(28591).GetString(buffer, this.ReadOffset + 3, stringLength);
 							this.ReadOffset += 3 + stringLength;
 						}
 						if (value != null && value != "")
