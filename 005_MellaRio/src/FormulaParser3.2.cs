@@ -51,7 +51,7 @@ internal partial class FormulaParser3
                                 }
                                 else
                                 {
-                                    value = Encoding.ASCII.GetString(data, this.bazy + 3, num3);
+                                    value = Encoding.GetEncoding(28591).GetString(data, this.bazy + 3, num3);
                                     this.bazy += 3 + num3;
                                 }
                                 if (value != null && value != "")
