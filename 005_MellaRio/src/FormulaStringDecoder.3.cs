@@ -62,7 +62,7 @@ internal partial class FormulaStringDecoder
 						}
 						else
 						{
-							text = Encoding.ASCII.GetString(data, bufferLength + 3, length);
+							text = Encoding.GetEncoding(28591).GetString(data, bufferLength + 3, length);
 							bufferLength += 3 + length;
 						}
 						if (text != null && text != "")
