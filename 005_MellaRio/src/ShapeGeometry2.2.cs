@@ -201,8 +201,8 @@ internal partial struct ShapeGeometry2
 			float textHeight = size.Width / charCount * slotCount;
 			if (horizontalAlignment == ShapeKind2.Center && verticalAlignment == ShapeKind2.Center)
 			{
-				// The column's X is offset from bounds.X, but the Center and Bottom rows take Y from
-				// the height alone, relative to zero rather than to bounds.Y.
+				// The column's X and Y are offsets from bounds.X and bounds.Y, taken from the width
+				// and height of the bounds.
 				bounds = new RectangleF(bounds.X + bounds.Width / 2 - charWidth / 2, bounds.Y, charWidth, bounds.Height);
 			}
 			else if (horizontalAlignment == ShapeKind2.Left && verticalAlignment == ShapeKind2.Top)
@@ -223,31 +223,31 @@ internal partial struct ShapeGeometry2
 			}
 			else if (horizontalAlignment == ShapeKind2.Left && verticalAlignment == ShapeKind2.Center)
 			{
-				bounds = new RectangleF(bounds.X, bounds.Height / 2 - textHeight / 2, charWidth, bounds.Height);
+				bounds = new RectangleF(bounds.X, bounds.Y + bounds.Height / 2 - textHeight / 2, charWidth, bounds.Height);
 			}
 			else if (horizontalAlignment == ShapeKind2.Right && verticalAlignment == ShapeKind2.Center)
 			{
-				bounds = new RectangleF(bounds.X + bounds.Width - charWidth / 2, bounds.Height / 2 - textHeight / 2, charWidth, bounds.Height);
+				bounds = new RectangleF(bounds.X + bounds.Width - charWidth / 2, bounds.Y + bounds.Height / 2 - textHeight / 2, charWidth, bounds.Height);
 			}
 			else if (horizontalAlignment == ShapeKind2.Justify && verticalAlignment == ShapeKind2.Center)
 			{
-				bounds = new RectangleF(bounds.X + bounds.Width - charWidth, bounds.Height / 2 - textHeight / 2, charWidth, bounds.Height);
+				bounds = new RectangleF(bounds.X + bounds.Width - charWidth, bounds.Y + bounds.Height / 2 - textHeight / 2, charWidth, bounds.Height);
 			}
 			else if (horizontalAlignment == ShapeKind2.Left && verticalAlignment == ShapeKind2.Bottom)
 			{
-				bounds = new RectangleF(bounds.X, bounds.Height / 2, charWidth, bounds.Height);
+				bounds = new RectangleF(bounds.X, bounds.Y + bounds.Height / 2, charWidth, bounds.Height);
 			}
 			else if (horizontalAlignment == ShapeKind2.Center && verticalAlignment == ShapeKind2.Bottom)
 			{
-				bounds = new RectangleF(bounds.X + bounds.Width / 2 - charWidth / 2, bounds.Height / 2, charWidth, bounds.Height);
+				bounds = new RectangleF(bounds.X + bounds.Width / 2 - charWidth / 2, bounds.Y + bounds.Height / 2, charWidth, bounds.Height);
 			}
 			else if (horizontalAlignment == ShapeKind2.Right && verticalAlignment == ShapeKind2.Bottom)
 			{
-				bounds = new RectangleF(bounds.X + bounds.Width - charWidth / 2, bounds.Height / 2, charWidth, bounds.Height);
+				bounds = new RectangleF(bounds.X + bounds.Width - charWidth / 2, bounds.Y + bounds.Height / 2, charWidth, bounds.Height);
 			}
 			else if (horizontalAlignment == ShapeKind2.Justify && verticalAlignment == ShapeKind2.Bottom)
 			{
-				bounds = new RectangleF(bounds.X + bounds.Width - charWidth, bounds.Height / 2, charWidth, bounds.Height);
+				bounds = new RectangleF(bounds.X + bounds.Width - charWidth, bounds.Y + bounds.Height / 2, charWidth, bounds.Height);
 			}
 			else if (horizontalAlignment == ShapeKind2.Left && verticalAlignment == ShapeKind2.Justify)
 			{
