@@ -187,19 +187,19 @@ internal partial struct LabelLayout3 {
             } else if (A_7 == ShapeKind2.Justify && A_8 == ShapeKind2.Top) {
                 A_2 = new RectangleF (A_2.X + A_2.Width - l3, A_2.Y, l3, A_2.Height);
             } else if (A_7 == ShapeKind2.Left && A_8 == ShapeKind2.Center) {
-                A_2 = new RectangleF (A_2.X, A_2.Height / 2 - l7 / 2, l3, A_2.Height);
+                A_2 = new RectangleF (A_2.X, A_2.Y + A_2.Height / 2 - l7 / 2, l3, A_2.Height);
             } else if (A_7 == ShapeKind2.Right && A_8 == ShapeKind2.Center) {
-                A_2 = new RectangleF (A_2.X + A_2.Width - l3 / 2, A_2.Height / 2 - l7 / 2, l3, A_2.Height);
+                A_2 = new RectangleF (A_2.X + A_2.Width - l3 / 2, A_2.Y + A_2.Height / 2 - l7 / 2, l3, A_2.Height);
             } else if (A_7 == ShapeKind2.Justify && A_8 == ShapeKind2.Center) {
-                A_2 = new RectangleF (A_2.X + A_2.Width - l3, A_2.Height / 2 - l7 / 2, l3, A_2.Height);
+                A_2 = new RectangleF (A_2.X + A_2.Width - l3, A_2.Y + A_2.Height / 2 - l7 / 2, l3, A_2.Height);
             } else if (A_7 == ShapeKind2.Left && A_8 == ShapeKind2.Bottom) {
-                A_2 = new RectangleF (A_2.X, A_2.Height / 2, l3, A_2.Height);
+                A_2 = new RectangleF (A_2.X, A_2.Y + A_2.Height / 2, l3, A_2.Height);
             } else if (A_7 == ShapeKind2.Center && A_8 == ShapeKind2.Bottom) {
-                A_2 = new RectangleF (A_2.X + A_2.Width / 2 - l3 / 2, A_2.Height / 2, l3, A_2.Height);
+                A_2 = new RectangleF (A_2.X + A_2.Width / 2 - l3 / 2, A_2.Y + A_2.Height / 2, l3, A_2.Height);
             } else if (A_7 == ShapeKind2.Right && A_8 == ShapeKind2.Bottom) {
-                A_2 = new RectangleF (A_2.X + A_2.Width - l3 / 2, A_2.Height / 2, l3, A_2.Height);
+                A_2 = new RectangleF (A_2.X + A_2.Width - l3 / 2, A_2.Y + A_2.Height / 2, l3, A_2.Height);
             } else if (A_7 == ShapeKind2.Justify && A_8 == ShapeKind2.Bottom) {
-                A_2 = new RectangleF (A_2.X + A_2.Width - l3, A_2.Height / 2, l3, A_2.Height);
+                A_2 = new RectangleF (A_2.X + A_2.Width - l3, A_2.Y + A_2.Height / 2, l3, A_2.Height);
             } else if (A_7 == ShapeKind2.Left && A_8 == ShapeKind2.Justify) {
                 A_2 = new RectangleF (A_2.X, A_2.Y, l3, A_2.Height);
             } else if (A_7 == ShapeKind2.Center && A_8 == ShapeKind2.Justify) {
