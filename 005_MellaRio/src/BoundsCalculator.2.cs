@@ -250,31 +250,31 @@ internal partial struct BoundsCalculator
 			}
 			else if (valign == ShapeKind3.Center && halign == ShapeKind3.Left)
 			{
-				textArea = new RectangleF(textArea.X, textArea.Height / 2 - height / 2, bulletlength, textArea.Height);
+				textArea = new RectangleF(textArea.X, textArea.Y + textArea.Height / 2 - height / 2, bulletlength, textArea.Height);
 			}
 			else if (valign == ShapeKind3.Center && halign == ShapeKind3.Right)
 			{
-				textArea = new RectangleF(textArea.X + textArea.Width - bulletlength / 2, textArea.Height / 2 - height / 2, bulletlength, textArea.Height);
+				textArea = new RectangleF(textArea.X + textArea.Width - bulletlength / 2, textArea.Y + textArea.Height / 2 - height / 2, bulletlength, textArea.Height);
 			}
 			else if (valign == ShapeKind3.Center && halign == ShapeKind3.Justify)
 			{
-				textArea = new RectangleF(textArea.X + textArea.Width - bulletlength, textArea.Height / 2 - height / 2, bulletlength, textArea.Height);
+				textArea = new RectangleF(textArea.X + textArea.Width - bulletlength, textArea.Y + textArea.Height / 2 - height / 2, bulletlength, textArea.Height);
 			}
 			else if (valign == ShapeKind3.Bottom && halign == ShapeKind3.Left)
 			{
-				textArea = new RectangleF(textArea.X, textArea.Height / 2, bulletlength, textArea.Height);
+				textArea = new RectangleF(textArea.X, textArea.Y + textArea.Height / 2, bulletlength, textArea.Height);
 			}
 			else if (valign == ShapeKind3.Bottom && halign == ShapeKind3.Center)
 			{
-				textArea = new RectangleF(textArea.X + textArea.Width / 2 - bulletlength / 2, textArea.Height / 2, bulletlength, textArea.Height);
+				textArea = new RectangleF(textArea.X + textArea.Width / 2 - bulletlength / 2, textArea.Y + textArea.Height / 2, bulletlength, textArea.Height);
 			}
 			else if (valign == ShapeKind3.Bottom && halign == ShapeKind3.Right)
 			{
-				textArea = new RectangleF(textArea.X + textArea.Width - bulletlength / 2, textArea.Height / 2, bulletlength, textArea.Height);
+				textArea = new RectangleF(textArea.X + textArea.Width - bulletlength / 2, textArea.Y + textArea.Height / 2, bulletlength, textArea.Height);
 			}
 			else if (valign == ShapeKind3.Bottom && halign == ShapeKind3.Justify)
 			{
-				textArea = new RectangleF(textArea.X + textArea.Width - bulletlength, textArea.Height / 2, bulletlength, textArea.Height);
+				textArea = new RectangleF(textArea.X + textArea.Width - bulletlength, textArea.Y + textArea.Height / 2, bulletlength, textArea.Height);
 			}
 			else if (valign == ShapeKind3.Justify && halign == ShapeKind3.Left)
 			{
