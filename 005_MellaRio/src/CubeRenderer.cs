@@ -310,8 +310,9 @@ internal class CubeRenderer : ShapeRenderer6
         float num = 0f;
         base.Canvas.ᜃ();
         RectangleF rect = base.Shape.ᜊ();
-        // The width is reduced by the depth and, further down, Y is moved down by the depth. This
-        // keeps the text box inside the front face rather than over the side or top face.
+        // The width is reduced by the depth and, further down, Y is moved down and the height
+        // reduced by the depth. This keeps the text box inside the front face rather than over the
+        // side or top face.
         rect.Width -= this.depth;
         // When an outline is drawn, the box is shrunk on every side by half of ᜇ().ᜃ(). The total
         // width and height therefore each lose the full value.
@@ -342,6 +343,7 @@ internal class CubeRenderer : ShapeRenderer6
         // apply to the already reduced box.
         rect.X += (float) base.Shape.ᜄ().ᜂ();
         rect.Y += (float) base.Shape.ᜄ().ᜀ() + this.depth;
+        rect.Height -= this.depth;
         // A box shorter than the height from ᜡ() is made exactly that tall, and it stays centred
         // on its old middle. For example, a box 20 high that needs 30 moves up by 5 and becomes 30
         // high. A taller box is left as it is.
