@@ -105,7 +105,7 @@ internal partial class FillRecord
 					{
 						sweepAngle = span + 360f;
 					}
-					else
+					else if (Math.Abs(sweepAngle) < 360f)
 					{
 						sweepAngle = span;
 					}
