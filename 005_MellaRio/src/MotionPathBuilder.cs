@@ -100,7 +100,7 @@ internal class MotionPathBuilder {
                     else if (sweepAngle > 0f && sweep < 0f) {
                         sweepAngle = sweep + 360f;
                     }
-                    else {
+                    else if (System.Math.Abs(sweepAngle) < 360f) {
                         sweepAngle = sweep;
                     }
                 }
