@@ -109,7 +109,7 @@ internal partial class PathBuilder2
 						{
 							sweepAngle = scaledSweep + 360f;
 						}
-						else
+						else if (System.Math.Abs(sweepAngle) < 360f)
 						{
 							sweepAngle = scaledSweep;
 						}
