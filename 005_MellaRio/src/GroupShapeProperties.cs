@@ -47,7 +47,7 @@ internal class GroupShapeProperties : ChartElement
                     {
                         if (localName == "scene3d")
                         {
-                            this.Scene = new Scene3D("a:scend3d");
+                            this.Scene = new Scene3D("a:scene3d");
                             this.Scene.ReadXml(xmlNode);
                         }
                     }
@@ -133,7 +133,7 @@ internal class GroupShapeProperties : ChartElement
                     this.Outline.ReadBinary(buffer);
                     break;
                 case 3:
-                    this.Scene = new Scene3D("a:scend3d");
+                    this.Scene = new Scene3D("a:scene3d");
                     this.Scene.ReadBinary(buffer);
                     break;
             }
