@@ -31,9 +31,9 @@ internal partial class ShapeStyle2
     {
         get
         {
-            // Reports active whenever the colour check passes and Style is null; Style never
-            // returns null, so only isActive decides.
-            if (ColorHelper.afzt(this.fillColor) && this.Style == null)
+            // Reports active whenever the colour check passes and no Style was assigned;
+            // otherwise isActive decides.
+            if (ColorHelper.afzt(this.fillColor) && !this.HasStyle)
             {
                 return true;
             }
