@@ -42,6 +42,7 @@ internal class DiagramNode : DiagramBase {
 	private string tag = "";
 	private RectangleF bounds;
 	private bool needsLayout = true;
+	private bool aligned;
 	private DrawCommand command;
 	private ShapeContext document;
 	public int level = 1;
@@ -96,22 +97,22 @@ internal class DiagramNode : DiagramBase {
 
 	public float Width {
 		get { return width; }
-		set { width = value; }
+		set { width = value; needsLayout = true; }
 	}
 
 	public float Height {
 		get { return height; }
-		set { height = value; }
+		set { height = value; needsLayout = true; }
 	}
 
 	public float X {
 		get { return x; }
-		set { x = value; }
+		set { x = value; needsLayout = true; aligned = false; }
 	}
 
 	public float Y {
 		get { return y; }
-		set { y = value; }
+		set { y = value; needsLayout = true; aligned = false; }
 	}
 
 	public int Rotation {
@@ -119,7 +120,7 @@ internal class DiagramNode : DiagramBase {
 		// Folds negatives into 0..359 and values above 360 by modulo. 360 itself is kept as 360,
 		// not 0. Example: -90 gives 270 and 450 gives 90. A whole negative turn such as -360 gives
 		// 360.
-		set { rotation = value < 0 ? value % 360 + 360 : (value > 360 ? value % 360 : value); }
+		set { rotation = value < 0 ? value % 360 + 360 : (value > 360 ? value % 360 : value); needsLayout = true; }
 	}
 
 	public RectangleF Bounds {
@@ -188,7 +189,7 @@ internal class DiagramNode : DiagramBase {
 
 	public string Caption {
 		get { return caption; }
-		set { caption = value; }
+		set { caption = value; needsLayout = true; }
 	}
 
 	public ArrayList Children {
@@ -231,8 +232,8 @@ internal class DiagramNode : DiagramBase {
 	}
 
 	/// <summary>
-	/// Computed the first time it is read. needsLayout is only ever cleared, never set back to
-	/// true, so later changes to size, position, line or Command do not recompute it.
+	/// Computed the first time it is read. Setting X, Y, Width, Height, Rotation, Caption or
+	/// Command sets needsLayout back to true, so the bounds are computed again.
 	/// </summary>
 	internal RectangleF ContentBounds {
 		get {
@@ -245,7 +246,7 @@ internal class DiagramNode : DiagramBase {
 
 	public DrawCommand Command {
 		get { return command; }
-		set { command = value; }
+		set { command = value; needsLayout = true; }
 	}
 
 	public ShapeContext Document {
@@ -601,18 +602,22 @@ internal class DiagramNode : DiagramBase {
 
 	/// <summary>
 	/// Shifts the node by the gap between its origin and its content origin. Example: X=10 with
-	/// ContentBounds.X=8 gives dx=2, so X becomes 12 and the bounds start at 10, the old X. This
-	/// runs on every Draw(…, true), so calling it again keeps shifting the node.
+	/// ContentBounds.X=8 gives dx=2, so X becomes 12 and the bounds start at 10, the old X. After
+	/// one shift, later calls change nothing until X or Y is set again.
 	/// </summary>
 	private void ApplyOffset() {
+		if (aligned) {
+			return;
+		}
 		// Reading ContentBounds before X changes matters. After this the cached bounds are moved
 		// by hand, not recalculated.
 		float dx = X - ContentBounds.X;
 		float dy = Y - ContentBounds.Y;
-		X = X + dx;
-		Y = Y + dy;
+		x = x + dx;
+		y = y + dy;
 		bounds.X += dx;
 		bounds.Y += dy;
+		aligned = true;
 	}
 
 	public void Relayout() {
