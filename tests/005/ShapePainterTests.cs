@@ -421,6 +421,36 @@ namespace Enterprise.Tests.Part5
 			}
 		}
 
+		// Stacked text (LabelLayout3, also named in 001) centred vertically in a box that starts below the top of the page
+		// is drawn inside that box, its column placed from the box's own Y.
+		[Fact]
+		public void Stacked_text_centred_vertically_stays_in_a_box_below_the_page_top()
+		{
+			using (Bitmap bitmap = new Bitmap(60, 200))
+			using (Graphics g = Graphics.FromImage(bitmap))
+			using (Font font = new Font(FontFamily.GenericSansSerif, 10f))
+			{
+				g.Clear(Color.White);
+				ShapeStyle5 shape = new ShapeStyle5();
+				shape.SetTextDirection(Part5::FillStyle3.Stacked);
+				Part5::LabelLayout3.DrawRotatedText(new Part5::RenderContext(g), shape, new RectangleF(0, 120, 60, 60), "AB", Part5::FillStyle3.Stacked, font, Color.Black, Part5::ShapeKind2.Left, Part5::ShapeKind2.Center);
+				bool inkAbove = false;
+				bool inkInside = false;
+				for (int y = 0; y < 200; y++)
+				{
+					for (int x = 0; x < 60; x++)
+					{
+						if (bitmap.GetPixel(x, y).ToArgb() != Color.White.ToArgb())
+						{
+							if (y < 110) inkAbove = true; else inkInside = true;
+						}
+					}
+				}
+				Assert.False(inkAbove);
+				Assert.True(inkInside);
+			}
+		}
+
 		// The bounds offset of a path (PathLayoutHelper) is its extent, max minus min, less the given
 		// size: points from 5 to 10 give 5.
 		[Fact]
