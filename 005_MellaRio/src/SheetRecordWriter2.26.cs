@@ -105,7 +105,7 @@ if (!(c <= a))
 m.Add(obj);}
 else
 {
-int dash = key.GetValue().ToString().IndexOf('-');
+int dash = key.GetValue().ToString().IndexOf('-', 1);
 double f = ValueFormatter.ParseNumber(key.GetValue().ToString().Substring(0, dash));
 double e = ValueFormatter.ParseNumber(key.GetValue().ToString().Substring(dash + 1));
 if (!(c < f) && !(c > e))
