@@ -91,7 +91,7 @@ internal partial class SheetExporter
                 }
                 else if (text.IndexOf(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 18)) != -1)
                 {
-                    int dash = text.IndexOf('-');
+                    int dash = text.IndexOf('-', 1);
                     double low = ValueFormatter.anhr(text.Substring(0, dash));
                     double high = ValueFormatter.anhr(text.Substring(dash + 1));
                     if (number >= low && number <= high)
