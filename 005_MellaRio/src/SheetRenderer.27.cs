@@ -84,7 +84,7 @@ internal partial class SheetRenderer
 				}
 				else if (criteria.ogh().ToString().IndexOf('-') != -1)
 				{
-					int separator = criteria.ogh().ToString().IndexOf('-');
+					int separator = criteria.ogh().ToString().IndexOf('-', 1);
 					double low = CodeTranslator.anim(criteria.ogh().ToString().Substring(0, separator));
 					double high = CodeTranslator.anim(criteria.ogh().ToString().Substring(separator + 1));
 					if (value >= low && value <= high)
