@@ -128,7 +128,7 @@ internal partial class CellStyleWriter : IDisposable {
                 useIndexes = true;
             } else {
                 ArrayList xValues = cell.GetXValues().Collect(true, includeHidden, ref unresolved);
-                for (int i = 0; i < xValues.Count; i++) {
+                for (int i = 0; xValues != null && i < xValues.Count; i++) {
                     CellEntry entry = (CellEntry)xValues[i];
                     int index = i;
                     double number;
@@ -198,11 +198,14 @@ internal partial class CellStyleWriter : IDisposable {
             host.SetSizeRepresentation(ItemKeyFactory.ToKey(cell.GetSizeRepresentation()));
             ArrayList sizes = cell.GetSizes().Collect(true, includeHidden, ref unresolved);
             int counter = 0;
-            foreach (CellEntry entry in sizes) {
+            foreach (CellEntry entry in sizes ?? new ArrayList()) {
                 int index = counter;
                 double size;
                 TryGetNumber(entry, out size);
                 INodeWriter point = host.GetPoints().Get(index);
+                if (point == null) {
+                    break;
+                }
                 point.SetSize(size);
                 format = entry.FormatCode;
                 if ((format == null || format == "") && entry.FormatIndex != 0) {
