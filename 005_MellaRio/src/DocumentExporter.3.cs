@@ -173,7 +173,7 @@ internal partial class DocumentExporter : IDisposable {
             else
             {
                 items = cell.GetCommentValue().ReadValues(true, useFormulaText, ref hasError);
-                for (int i = 0; i < items.Count; i++)
+                for (int i = 0; items != null && i < items.Count; i++)
                 {
                     CellRecord2 record = (CellRecord2)items[i];
                     int index = i;
@@ -259,12 +259,16 @@ internal partial class DocumentExporter : IDisposable {
             sink.Set(NameResolver.Resolve(cell.GetLegendKind()));
             items = cell.GetErrorMessageValue().ReadValues(true, useFormulaText, ref hasError);
             int position = 0;
-            foreach (CellRecord2 record in items)
+            foreach (CellRecord2 record in items ?? new ArrayList())
             {
                 int index = position;
                 double value;
                 TryConvertToDouble(record, out value);
                 Element2 point = sink.Points().At(index);
+                if (point == null)
+                {
+                    break;
+                }
                 point.SetEntry(value);
                 text = record.Text;
                 if ((text == null || text == "") && record.StringIndex != 0)
