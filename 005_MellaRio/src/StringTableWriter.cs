@@ -175,6 +175,7 @@ internal class StringTableWriter : PacketBase {
         int fit = (((this.buffer.Length - this.position) / 4) * 4);
         System.Array.Copy(runs, 0, this.buffer, this.position, fit);
         this.WriteRecord(sink, (this.position + fit));
+        this.recordStart = (this.recordStart + (this.position + fit + 4));
         this.buffer = new byte[8224];
         System.Array.Copy(runs, fit, this.buffer, 0, (runs.Length - fit));
         this.position = (runs.Length - fit);
@@ -201,7 +202,7 @@ internal class StringTableWriter : PacketBase {
             if ((chars.Length + 3) <= 8224) {
                 System.Array.Copy(chars, 0, this.buffer, 3, chars.Length);
                 this.position = (this.position + (3 + chars.Length));
-                this.recordOffset = (this.recordOffset + (3 + chars.Length));
+                this.recordOffset = (this.position + 4);
                 return;
             }
             System.Array.Copy(chars, 0, this.buffer, 3, 8221);
@@ -243,15 +244,15 @@ internal class StringTableWriter : PacketBase {
             if ((chars.Length + 5) <= 8224) {
                 System.Array.Copy(chars, 0, this.buffer, 5, chars.Length);
                 this.position = (this.position + (5 + chars.Length));
-                this.recordOffset = (this.recordOffset + (5 + chars.Length));
-                this.WriteRuns(runs, chars.Length, sink);
+                this.recordOffset = (this.position + 4);
+                this.WriteRuns(runs, 0, sink);
                 return;
             }
             System.Array.Copy(chars, 0, this.buffer, 5, 8219);
             this.WriteRecord(sink, this.buffer.Length);
             this.recordStart = (this.recordStart + (this.buffer.Length + 4));
             this.WriteCompressedContinuation(chars, 8219, sink);
-            this.WriteRuns(runs, chars.Length, sink);
+            this.WriteRuns(runs, 0, sink);
             return;
         }
         System.Array.Copy(System.BitConverter.GetBytes(text.Length), 0, this.buffer, this.position, 2);
@@ -295,18 +296,18 @@ internal class StringTableWriter : PacketBase {
             this.buffer[2] = 9;
             System.Array.Copy(System.BitConverter.GetBytes(((ushort)((runs.Length / 4)))), 0, this.buffer, (this.position + 3), 2);
             this.position = (this.position + 2);
-            if ((chars.Length + 3) <= 8224) {
+            if ((chars.Length + 5) <= 8224) {
                 System.Array.Copy(chars, 0, this.buffer, (this.position + 3), chars.Length);
                 this.position = (this.position + (3 + chars.Length));
-                this.recordOffset = (this.recordOffset + (3 + chars.Length));
-                this.WriteRuns(runs, chars.Length, sink);
+                this.recordOffset = (this.position + 4);
+                this.WriteRuns(runs, 0, sink);
                 return;
             }
             System.Array.Copy(chars, 0, this.buffer, (this.position + 3), 8218);
             this.WriteRecord(sink, 8223);
             this.recordStart = (this.recordStart + 8227);
             this.WriteContinuation(text.Substring(4109), sink);
-            this.WriteRuns(runs, chars.Length, sink);
+            this.WriteRuns(runs, 0, sink);
             return;
         }
         System.Array.Copy(System.BitConverter.GetBytes(text.Length), 0, this.buffer, this.position, 2);
@@ -328,7 +329,7 @@ internal class StringTableWriter : PacketBase {
         this.WriteRecord(sink, (this.position + count + 3));
         this.recordStart = (this.recordStart + (this.position + count + 7));
         this.WriteContinuation(text.Substring(count / 2), sink);
-        this.WriteRuns(runs, chars.Length, sink);
+        this.WriteRuns(runs, 0, sink);
     }
 
     private void WriteUnicodeString(string text, ByteSink sink) {
@@ -351,7 +352,7 @@ internal class StringTableWriter : PacketBase {
             if ((chars.Length + 3) <= 8224) {
                 System.Array.Copy(chars, 0, this.buffer, 3, chars.Length);
                 this.position = (this.position + (3 + chars.Length));
-                this.recordOffset = (this.recordOffset + (3 + chars.Length));
+                this.recordOffset = (this.position + 4);
                 return;
             }
             System.Array.Copy(chars, 0, this.buffer, 3, 8220);
