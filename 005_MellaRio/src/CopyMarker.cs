@@ -29,6 +29,11 @@ internal class CopyMarker : SkipMarker
     int num1 = strArray.Length;
     if (!strArray[0].ToLower().Equals("copy"))
       return (TemplateMarker) null;
+    this.BaseRowOffset = 0;
+    this.BaseColumnOffset = 0;
+    this.BaseRowAbsolute = false;
+    this.BaseColumnAbsolute = false;
+    this.StylesEnabled = false;
     if (num1 > 1)
     {
       this.StylesEnabled = strArray[num1 - 1].ToLower().Equals("styles");
