@@ -284,6 +284,17 @@ namespace Enterprise.Tests.Part5
 			Assert.Equal(2d, (double)origin[3][1]);
 		}
 
+		[Fact]
+		public void A_fit_on_two_equal_known_x_columns_reports_its_coefficients_with_and_without_an_intercept()
+		{
+			double[][] twin = { new[] { 1d, 1d }, new[] { 2d, 2d }, new[] { 3d, 3d }, new[] { 4d, 4d } };
+			object[][] report = StatisticsHelpers.FitPrincipalComponents(new[] { 3d, 5d, 7d, 9d }, twin);
+			Assert.Equal(2d, (double)report[0][1], 12);
+			Assert.Equal(1d, (double)report[0][2], 12);
+			object[][] origin = StatisticsHelpers.ComputeScoreMatrix(new[] { 2d, 4d, 6d, 8d }, twin);
+			Assert.Equal(2d, (double)origin[0][1], 12);
+		}
+
 		// The first commit's text-to-tree formula parser (FormulaParser2.Parse) over the parse-tree node
 		// FormulaNode: operands, operators and function calls are read into one level's NodeList, then built
 		// into a tree by operator priority.
