@@ -76,6 +76,10 @@ partial class TextByteWidth
 				index++;
 				continue;
 			}
+			if (byteCount == 0)
+			{
+				return string.Empty;
+			}
 			if (charWidth == 2)
 			{
 				if (width - start == 1)
@@ -388,8 +392,9 @@ partial class TextByteWidth
 		object obj = SubstringByWidth(text, start, byteCount);
 		if (!obj.Equals(ErrorKind.Value))
 		{
-			string oldValue = (string)obj;
-			return text.Replace(oldValue, newText);
+			string head = start > 1 ? ((LeftByWidth(text, start - 1) as string) ?? string.Empty) : string.Empty;
+			string tail = (SubstringByWidth(text, start + byteCount, GetTextWidth(text)) as string) ?? string.Empty;
+			return head + newText + tail;
 		}
 		return ErrorKind.Value;
 	}
