@@ -57,28 +57,28 @@ internal partial class BinaryRecord
         {
             return;
         }
-        this.Payload[0] = 2;
-        this.Payload[4] = color.R;
-        this.Payload[5] = color.G;
-        this.Payload[6] = color.B;
-        this.Payload[7] = color.A;
+        buffer[offset] = 2;
+        buffer[offset + 4] = color.R;
+        buffer[offset + 5] = color.G;
+        buffer[offset + 6] = color.B;
+        buffer[offset + 7] = color.A;
     }
 
     internal void WriteReference(byte[] buffer, int offset, BorderSpec spec, int index)
     {
         if (spec.IsIndexed())
         {
-            this.Payload[offset] = 1;
-            System.Array.Copy(System.BitConverter.GetBytes((ushort)index), 0, this.Payload, offset + 1, 2);
+            buffer[offset] = 1;
+            System.Array.Copy(System.BitConverter.GetBytes((ushort)index), 0, buffer, offset + 1, 2);
             return;
         }
-        this.Payload[offset] = 4;
+        buffer[offset] = 4;
         Workbook2 workbook = new Workbook2();
         int rgb = spec.GetRgb(workbook);
-        this.Payload[offset + 4] = (byte)((rgb & 16711680) >> 16);
-        this.Payload[offset + 5] = (byte)((rgb & 65280) >> 8);
-        this.Payload[offset + 6] = (byte)(rgb & 255);
-        this.Payload[offset + 7] = byte.MaxValue;
+        buffer[offset + 4] = (byte)((rgb & 16711680) >> 16);
+        buffer[offset + 5] = (byte)((rgb & 65280) >> 8);
+        buffer[offset + 6] = (byte)(rgb & 255);
+        buffer[offset + 7] = byte.MaxValue;
     }
 
     internal void WriteNumber(byte[] buffer, int offset, BorderSpec spec, int index, Workbook2 workbook)
