@@ -363,28 +363,28 @@ internal class SerializableRecord
         {
             return;
         }
-        this.Payload[0] = 2;
-        this.Payload[4] = color.R;
-        this.Payload[5] = color.G;
-        this.Payload[6] = color.B;
-        this.Payload[7] = color.A;
+        buffer[offset] = 2;
+        buffer[offset + 4] = color.R;
+        buffer[offset + 5] = color.G;
+        buffer[offset + 6] = color.B;
+        buffer[offset + 7] = color.A;
     }
 
     internal void WriteReference(byte[] buffer, int offset, ColorValue color, int index)
     {
         if (color.Transparent())
         {
-            this.Payload[offset] = 1;
-            System.Array.Copy(System.BitConverter.GetBytes((ushort)index), 0, this.Payload, offset + 1, 2);
+            buffer[offset] = 1;
+            System.Array.Copy(System.BitConverter.GetBytes((ushort)index), 0, buffer, offset + 1, 2);
             return;
         }
-        this.Payload[offset] = 4;
+        buffer[offset] = 4;
         WorkbookContext3 workbookContext = new WorkbookContext3();
         int argb = color.GetArgbValue(workbookContext);
-        this.Payload[offset + 4] = (byte)((argb & 16711680) >> 16);
-        this.Payload[offset + 5] = (byte)((argb & 65280) >> 8);
-        this.Payload[offset + 6] = (byte)(argb & 255);
-        this.Payload[offset + 7] = 255;
+        buffer[offset + 4] = (byte)((argb & 16711680) >> 16);
+        buffer[offset + 5] = (byte)((argb & 65280) >> 8);
+        buffer[offset + 6] = (byte)(argb & 255);
+        buffer[offset + 7] = 255;
     }
 
     internal void WriteValue(byte[] buffer, int offset, ColorValue color, int index, WorkbookContext3 workbookContext)
