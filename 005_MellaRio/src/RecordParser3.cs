@@ -431,6 +431,11 @@ internal partial class RecordParser3
 					criterion.Extra(text);
 				}
 			}
+			else
+			{
+				recordSize = stream.ReadRecordSize();
+				stream.Skip((long)recordSize);
+			}
 		}
 	}
 
