@@ -455,6 +455,10 @@ internal class RecordReader3 {
                         }
                         break;
                     }
+                default:
+                    this.recordLength = this.stream.ReadRecordLength();
+                    this.stream.Skip(this.recordLength);
+                    break;
             }
         }
     }
