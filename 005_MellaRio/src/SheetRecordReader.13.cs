@@ -444,6 +444,10 @@ internal partial class SheetRecordReader
 
                     break;
                 }
+                default:
+                    recordSize = stream.ᜃ();
+                    stream.ᜀ((long)recordSize);
+                    break;
             }
         }
     }
