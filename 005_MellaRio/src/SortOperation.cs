@@ -318,6 +318,7 @@ internal class SortOperation
 				{
 					groupEnd = -1;
 					groupStart = -1;
+					order.Clear();
 					for (j = firstRow; j < range.EndRow; j++)
 					{
 						order.Add(j);
