@@ -163,7 +163,7 @@ internal partial class NodeWriter : IDisposable
 			else
 			{
 				items = record.aukj().__n5feceb66ffc86f38d952786c(true, useCache, ref hasValues);
-				for (int i = 0; i < items.Count; i++)
+				for (int i = 0; items != null && i < items.Count; i++)
 				{
 					CellValue2 item = (CellValue2)items[i];
 					int index = i;
@@ -244,12 +244,16 @@ internal partial class NodeWriter : IDisposable
 			reader.__n5feceb66ffc86f38d952786c(ColorConverter.kla(record.aukl()));
 			items = record.aukm().__n5feceb66ffc86f38d952786c(true, useCache, ref hasValues);
 			int count = 0;
-			foreach (CellValue2 item in items)
+			foreach (CellValue2 item in items ?? new ArrayList())
 			{
 				int index = count;
 				double position;
 				this.abob(item, out position);
 				CellRecord15 node = reader.__n4fc82b26aecb47d2868c4efb().__n5feceb66ffc86f38d952786c(index);
+				if (node == null)
+				{
+					break;
+				}
 				node.__nd4735e3a265e16eee03f5971(position);
 				text = item.name;
 				if ((text == null || text == "") && item.index != 0)
