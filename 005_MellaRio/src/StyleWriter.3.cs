@@ -219,7 +219,7 @@ internal partial class StyleWriter : System.IDisposable {
                 // Category values are matched to points by position, not by value, and the loop
                 // stops at the last existing point so no extra points are created.
                 values = data.GetCategoryData().Read(true, parseFlag, ref readFailed);
-                for (int index = 0; index < values.Count; index++) {
+                for (int index = 0; values != null && index < values.Count; index++) {
                     CellData3 item = (CellData3)values[index];
                     double number;
                     TryConvertToDouble(item, out number);
@@ -300,12 +300,15 @@ internal partial class StyleWriter : System.IDisposable {
             output.SetValue(ValueConverter.ToText(data.GetXValuesKind()));
             values = data.GetXValuesData().Read(true, parseFlag, ref readFailed);
             int position = 0;
-            foreach (object entry in values) {
+            foreach (object entry in values ?? new ArrayList()) {
                 CellData3 item = (CellData3)entry;
                 int current = position;
                 double number;
                 TryConvertToDouble(item, out number);
                 CellRecord point = output.Points().Get(current);
+                if (point == null) {
+                    break;
+                }
                 point.SetEntry(number);
                 formatCode = item.FormatString;
                 if ((formatCode == null || formatCode == "") && item.FormatIndex != 0) {
