@@ -192,12 +192,16 @@ internal partial class DocumentSerializer : IDisposable
 			target.ᜀ(Converter2.ᜀ(record.ᜂ()));
 			items = record.ᜧ().GetValues(true, hasHeader, ref hasReference);
 			int position = 0;
-			foreach (CellValue5 value in items)
+			foreach (CellValue5 value in items ?? new ArrayList())
 			{
 				int index = position;
 				double number;
 				TryReadDouble(value, out number);
 				CellWriter2 point = target.ᜋ().ᜀ(index);
+				if (point == null)
+				{
+					break;
+				}
 				point.ᜂ(number);
 				text = value.ᜂ;
 				if ((text == null || text == "") && value.ffz != 0)
