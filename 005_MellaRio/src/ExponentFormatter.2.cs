@@ -102,7 +102,7 @@ partial class ExponentFormatter : IDisposable
             else
             {
                 ArrayList categories = source.usy().ᜀ(true, this.hasCaption, ref flag);
-                for (int i = 0; i < categories.Count; i++)
+                for (int i = 0; categories != null && i < categories.Count; i++)
                 {
                     CellRecord record = (CellRecord)categories[i];
                     double number;
@@ -166,12 +166,16 @@ partial class ExponentFormatter : IDisposable
             target.ᜀ(ValueConverter3.ᜀ(source.ᜂ()));
             ArrayList names = source.ᜧ().ᜀ(true, this.hasCaption, ref flag);
             int position = 0;
-            foreach (CellRecord record in names)
+            foreach (CellRecord record in names ?? new ArrayList())
             {
                 int index = position;
                 double number;
                 this.TryGetNumber(record, out number);
                 CellEntry entry = target.ᜋ().ᜀ(index);
+                if (entry == null)
+                {
+                    break;
+                }
                 entry.ᜂ(number);
                 val = record.ᜂ;
                 if ((val == null || val == "") && record.fft != 0)
