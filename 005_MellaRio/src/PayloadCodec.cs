@@ -530,7 +530,7 @@ class PayloadCodec
                             }
                             else
                             {
-                                textString = Encoding.ASCII.GetString(strm, strmOffset + 3, textLength);
+                                textString = Encoding.GetEncoding(28591).GetString(strm, strmOffset + 3, textLength);
                                 strmOffset += 3 + textLength;
                             }
                             stream.aref(System.BitConverter.GetBytes(textLength), 0, 2);
