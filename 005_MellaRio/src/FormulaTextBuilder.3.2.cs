@@ -54,7 +54,7 @@ internal partial class FormulaTextBuilder
 						}
 						else
 						{
-							text = Encoding.ASCII.GetString(data, readOffset + 3, length);
+							text = Encoding.GetEncoding(28591).GetString(data, readOffset + 3, length);
 							readOffset += 3 + length;
 						}
 						if (!string.IsNullOrEmpty(text))
