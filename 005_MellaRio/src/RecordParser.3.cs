@@ -1168,7 +1168,7 @@ internal partial class RecordParser
 						}
 						else
 						{
-							text = Encoding.ASCII.GetString(data, position + 3, length);
+							text = Encoding.GetEncoding(28591).GetString(data, position + 3, length);
 							position += 3 + length;
 						}
 						values[row][column] = text;
