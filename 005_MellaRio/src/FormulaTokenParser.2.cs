@@ -661,7 +661,7 @@ internal partial class FormulaTokenParser
 						}
 						else
 						{
-							text = Encoding.ASCII.GetString( data, position + 3, length );
+							text = Encoding.GetEncoding(28591).GetString( data, position + 3, length );
 							position = position + ( 3 + length );
 						}
 						values[row][column] = text;
