@@ -228,9 +228,9 @@ internal partial class SheetRenderer
                     {
                         continue;
                     }
-                    // Days are shifted by one because item 0 is reserved, so 1 January (DayOfYear
-                    // 1) needs itemIndex 2.
-                    if (itemIndex != date.DayOfYear + 1)
+                    // Item 0 is reserved and items 1 to 366 are the days of a leap year, 29 February
+                    // included, so a date needs its day number in 2000: 1 March always needs 61.
+                    if (itemIndex != new System.DateTime(2000, date.Month, date.Day).DayOfYear)
                     {
                         continue;
                     }
@@ -252,7 +252,7 @@ internal partial class SheetRenderer
                     {
                         continue;
                     }
-                    // Hours, minutes and seconds use the same shift by one: itemIndex 1 matches
+                    // Hours, minutes and seconds are shifted by one past item 0: itemIndex 1 matches
                     // hour 0 and itemIndex 24 matches hour 23.
                     if (date.Hour != itemIndex - 1)
                     {
