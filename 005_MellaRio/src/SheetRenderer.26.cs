@@ -82,10 +82,10 @@ internal partial class SheetRenderer {
                 PendingWriteState state = (PendingWriteState)source.qmx.aqoe[index];
                 if (state.Value is System.DateTime) {
                     System.DateTime date = (System.DateTime)state.Value;
-                    // Item 0 is a leading catch-all, so day items are offset by one: DayOfYear 1
-                    // (1 January) matches item 2, DayOfYear 366 matches item 367. Since DayOfYear
-                    // is at least 1, item 1 never matches here.
-                    if (itemIndex != 0 && itemIndex != entry.qmx.aqol.dst.Count - 1 && itemIndex == date.DayOfYear + 1) {
+                    // Item 0 is a leading catch-all and items 1 to 366 are the days of a leap year,
+                    // 29 February included, so a date matches its day number in 2000: 1 January
+                    // matches item 1, 1 March item 61 and 31 December item 366 in every year.
+                    if (itemIndex != 0 && itemIndex != entry.qmx.aqol.dst.Count - 1 && itemIndex == new System.DateTime(2000, date.Month, date.Day).DayOfYear) {
                         result.Add(index);
                     }
                 }
