@@ -67,9 +67,9 @@ internal partial class SheetExporter {
                 if (itemIndex == 0 || itemIndex == cell.qmc.aqnq.dre.Count - 1) {
                     continue;
                 }
-                // Day groups are offset by one past the boundary item, so group 2 matches
-                // DayOfYear 1; in leap years, day 366 maps to group 367.
-                if (itemIndex == date.DayOfYear + 1) {
+                // Day groups 1 to 366 follow the boundary item and hold every day of a leap year,
+                // so a date matches its day number in 2000: group 61 is always 1 March.
+                if (itemIndex == new System.DateTime(2000, date.Month, date.Day).DayOfYear) {
                     result.Add(i);
                 }
             }
