@@ -43,7 +43,7 @@ internal partial class SheetExporter
                         }
                         break;
                     case DateFormatKind.Days:
-                        if (isInnerItem && itemIndex == date.DayOfYear + 1)
+                        if (isInnerItem && itemIndex == new DateTime(2000, date.Month, date.Day).DayOfYear)
                         {
                             matches.Add(i);
                         }
