@@ -88,9 +88,9 @@ internal partial class SheetRecordWriter2
                     {
                         continue;
                     }
-                    // Day items are offset by one from DayOfYear, so 1 February (day 32) matches
-                    // item 33.
-                    if (itemIndex == date.DayOfYear + 1)
+                    // Day items are the days of a leap year, so a date matches its day number in
+                    // 2000: 1 February matches item 32 and 1 March item 61 in every year.
+                    if (itemIndex == new DateTime(2000, date.Month, date.Day).DayOfYear)
                     {
                         result.Add(i);
                     }
