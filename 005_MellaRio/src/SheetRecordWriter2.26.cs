@@ -41,7 +41,7 @@ m.Add(obj);}
 break;
 case FilterOperator.Days:
 if (index != 0 && index != last)
-if (( d.DayOfYear + 1) == (index))
+if (( new DateTime(2000, d.Month, d.Day).DayOfYear) == (index))
 {
 m.Add(obj);}
 break;
