@@ -53,9 +53,9 @@ internal partial class SheetRenderer
 				}
 				else if (groupType == AxisType.Days)
 				{
-					// Days are offset by one, so groupIndex 33 matches day-of-year 32, which is 1
-					// February.
-					if (isInner && groupIndex == date.DayOfYear + 1)
+					// Day items are the days of a leap year, so groupIndex 32 matches 1 February and
+					// groupIndex 61 matches 1 March in every year.
+					if (isInner && groupIndex == new DateTime(2000, date.Month, date.Day).DayOfYear)
 					{
 						result.Add(index);
 					}
