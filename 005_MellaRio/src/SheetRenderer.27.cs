@@ -44,7 +44,7 @@ internal partial class SheetRenderer
 				}
 				else if (kind == SheetProtection.const_4)
 				{
-					matched = period != 0 && period != entry.qmx.aqol.dst.Count - 1 && period == dateTime.DayOfYear + 1;
+					matched = period != 0 && period != entry.qmx.aqol.dst.Count - 1 && period == new System.DateTime(2000, dateTime.Month, dateTime.Day).DayOfYear;
 				}
 				else if (kind == SheetProtection.const_3)
 				{
