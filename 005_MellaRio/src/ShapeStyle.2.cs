@@ -128,6 +128,8 @@ internal partial class ShapeStyle : DrawingSource
     /// </summary>
     private bool boundsDirty = true;
 
+    private bool aligned;
+
     /// <summary>
     /// Handles and layout each get a reference back to this shape. CalculateBounds needs layout, so
     /// replacing it with null through the setter makes later bounds calculation fail.
@@ -158,16 +160,17 @@ internal partial class ShapeStyle : DrawingSource
     [System.Runtime.CompilerServices.SpecialName]
     public float X() { return this.x; }
     [System.Runtime.CompilerServices.SpecialName]
-    public void X(float value) { this.x = value; this.boundsDirty = true; }
+    public void X(float value) { this.x = value; this.boundsDirty = true; this.aligned = false; }
     [System.Runtime.CompilerServices.SpecialName]
     public float Y() { return this.y; }
     [System.Runtime.CompilerServices.SpecialName]
-    public void Y(float value) { this.y = value; this.boundsDirty = true; }
+    public void Y(float value) { this.y = value; this.boundsDirty = true; this.aligned = false; }
     [System.Runtime.CompilerServices.SpecialName]
     public int Rotation() { return this.rotation; }
     [System.Runtime.CompilerServices.SpecialName]
     public void Rotation(int value)
     {
+        this.boundsDirty = true;
         if (value < 0)
         {
             // C# keeps the sign of the dividend in %, so -90 % 360 is -90 and the stored value is
@@ -247,7 +250,7 @@ internal partial class ShapeStyle : DrawingSource
     [System.Runtime.CompilerServices.SpecialName]
     public string Label() { return this.label; }
     [System.Runtime.CompilerServices.SpecialName]
-    public void Label(string value) { this.label = value; }
+    public void Label(string value) { this.label = value; this.boundsDirty = true; }
     [System.Runtime.CompilerServices.SpecialName]
     public ArrayList Children() { return this.children; }
     [System.Runtime.CompilerServices.SpecialName]
@@ -981,25 +984,31 @@ internal partial class ShapeStyle : DrawingSource
                 }
                 break;
         }
-        // The flag is cleared only here. The position and size setters raise it again, so the
-        // cached bounds are worked out afresh after a move or resize.
+        // The flag is cleared only here. The position, size, rotation, label and mode setters raise
+        // it again, so the cached bounds are worked out afresh after such a change.
         this.boundsDirty = false;
     }
 
     private void AlignToBounds()
     {
+        // After one shift, later calls change nothing until X or Y is set again.
+        if (this.aligned)
+        {
+            return;
+        }
         // The shape moves by the gap between its stored position and the top-left of its bounds.
         // With X at 10 and bounds.X at 9 (a margin of 1), X becomes 11 and bounds.X becomes 10, so
         // the bounds now start where the shape used to be. Where bounds equal Rect(), the offset
         // is 0 and nothing moves.
         float offsetX = X() - EnsureBounds().X;
         float offsetY = Y() - EnsureBounds().Y;
-        X(X() + offsetX);
-        Y(Y() + offsetY);
+        this.x = this.x + offsetX;
+        this.y = this.y + offsetY;
         // CalculateBounds is not rerun here, so the cached bounds are moved by hand to stay in
         // step with X and Y and keep the same margin.
         this.bounds.X += offsetX;
         this.bounds.Y += offsetY;
+        this.aligned = true;
     }
 
     /// <summary>
@@ -1016,7 +1025,7 @@ internal partial class ShapeStyle : DrawingSource
     [System.Runtime.CompilerServices.SpecialName]
     public ItemType Mode() { return this.mode; }
     [System.Runtime.CompilerServices.SpecialName]
-    public void Mode(ItemType value) { this.mode = value; }
+    public void Mode(ItemType value) { this.mode = value; this.boundsDirty = true; }
     [System.Runtime.CompilerServices.SpecialName]
     public RenderContext Surface() { return this.surface; }
     [System.Runtime.CompilerServices.SpecialName]
@@ -1024,9 +1033,9 @@ internal partial class ShapeStyle : DrawingSource
     { this.surface = value; }
 
     /// <summary>
-    /// Paints on the stored surface with alignment on, so each redraw that paints also moves the
-    /// shape as AlignToBounds does. Surface() has to be set first, because Paint hands it straight
-    /// to the context.
+    /// Paints on the stored surface with alignment on, so the first redraw that paints also moves
+    /// the shape as AlignToBounds does. Surface() has to be set first, because Paint hands it
+    /// straight to the context.
     /// </summary>
     public void Redraw()
     {
