@@ -122,10 +122,12 @@ internal class ShapeFormat : ShapeElement {
 
 	/// <summary>
 	/// Starts true, so the first ComputeBounds, Render or Refresh fills the cache. Only
-	/// UpdateBounds clears it, and the size, position, rotation and padding setters set it back,
-	/// so the next use recomputes the cached bounds.
+	/// UpdateBounds clears it, and the size, position, rotation, padding, text and command setters
+	/// set it back, so the next use recomputes the cached bounds.
 	/// </summary>
 	private bool boundsDirty = true;
+
+	private bool aligned;
 
 	private NodeCommand command;
 
@@ -171,10 +173,10 @@ internal class ShapeFormat : ShapeElement {
 	public void Height(float value) { height = value; boundsDirty = true; }
 
 	public float X() { return x; }
-	public void X(float value) { x = value; boundsDirty = true; }
+	public void X(float value) { x = value; boundsDirty = true; aligned = false; }
 
 	public float Y() { return y; }
-	public void Y(float value) { y = value; boundsDirty = true; }
+	public void Y(float value) { y = value; boundsDirty = true; aligned = false; }
 
 	public int Rotation() { return rotation; }
 	/// <summary>
@@ -252,7 +254,7 @@ internal class ShapeFormat : ShapeElement {
 	public void OffsetY(float value) { offsetY = value; }
 
 	public string Text() { return text; }
-	public void Text(string value) { text = value; }
+	public void Text(string value) { text = value; boundsDirty = true; }
 
 	public System.Collections.ArrayList Children() { return children; }
 
@@ -1127,20 +1129,26 @@ internal class ShapeFormat : ShapeElement {
 	/// <summary>
 	/// Moves the shape by the gap between its raw origin and its computed origin, and moves the
 	/// cached bounds with it. For example, X=10 with bounds X=8 gives delta 2, so X becomes 12 and
-	/// bounds X becomes 10. Because the cache moves too, each further call shifts the shape by the
-	/// same delta again.
+	/// bounds X becomes 10. After one shift, later calls change nothing until X or Y is set again.
 	/// </summary>
 	private void AdjustPosition()
 	{
+		if (aligned)
+		{
+			return;
+		}
+
 		// The first ComputeBounds call fills the cache, so the second one only reads it.
 		float deltaX = X() - ComputeBounds().X;
 		float deltaY = Y() - ComputeBounds().Y;
 
-		X(X() + deltaX);
-		Y(Y() + deltaY);
+		x = x + deltaX;
+		y = y + deltaY;
 
 		bounds.X += deltaX;
 		bounds.Y += deltaY;
+
+		aligned = true;
 	}
 
 	public void Refresh()
@@ -1152,7 +1160,7 @@ internal class ShapeFormat : ShapeElement {
 	}
 
 	public NodeCommand Command() { return command; }
-	public void Command(NodeCommand value) { command = value; }
+	public void Command(NodeCommand value) { command = value; boundsDirty = true; }
 
 	public RenderContext Target() { return target; }
 	public void Target(RenderContext value) { target = value; }
