@@ -102,6 +102,8 @@ internal class DiagramElement : IGraphicsHolder
 	/// </summary>
 	private bool boundsDirty = true;
 
+	private bool aligned;
+
 	private ProcessState state;
 
 	private IGraphicsCanvas graphics;
@@ -196,6 +198,7 @@ internal class DiagramElement : IGraphicsHolder
 		set
 		{
 			width = value;
+			boundsDirty = true;
 		}
 	}
 
@@ -208,6 +211,7 @@ internal class DiagramElement : IGraphicsHolder
 		set
 		{
 			height = value;
+			boundsDirty = true;
 		}
 	}
 
@@ -220,6 +224,8 @@ internal class DiagramElement : IGraphicsHolder
 		set
 		{
 			x = value;
+			boundsDirty = true;
+			aligned = false;
 		}
 	}
 
@@ -232,6 +238,8 @@ internal class DiagramElement : IGraphicsHolder
 		set
 		{
 			y = value;
+			boundsDirty = true;
+			aligned = false;
 		}
 	}
 
@@ -243,6 +251,7 @@ internal class DiagramElement : IGraphicsHolder
 		}
 		set
 		{
+			boundsDirty = true;
 			if (value < 0)
 			{
 				rotation = 360 + value % 360;
@@ -419,6 +428,7 @@ internal class DiagramElement : IGraphicsHolder
 		set
 		{
 			title = value;
+			boundsDirty = true;
 		}
 	}
 
@@ -1059,8 +1069,8 @@ internal class DiagramElement : IGraphicsHolder
 	/// <summary>
 	/// Works out the area the element really covers on the canvas, which can be larger than Bounds
 	/// because of the line width from the spacer, titles or the shape type. The result is cached.
-	/// Only the first call computes it, because boundsDirty starts true and is only ever set to
-	/// false here.
+	/// Setting X, Y, Width, Height, Rotation, Title or State sets boundsDirty back to true, so it
+	/// is computed again.
 	/// </summary>
 	private void ComputeBounds()
 	{
@@ -1217,18 +1227,24 @@ internal class DiagramElement : IGraphicsHolder
 	/// Shifts the element by the gap between its own corner and the display corner. X=10 with a
 	/// display X of 8 gives a shift of 2, so X becomes 12 and the display X becomes 10. Afterwards
 	/// the display rectangle starts where the element used to start. The cached displayBounds is
-	/// moved by the same amount, so it stays consistent without recomputing.
+	/// moved by the same amount, so it stays consistent without recomputing. After one shift,
+	/// later calls change nothing until X or Y is set again.
 	/// </summary>
 	private void AlignToDisplayBounds()
 	{
+		if (aligned)
+		{
+			return;
+		}
 		// Reading DisplayBounds here computes the bounds first if they are still dirty, so both
 		// offsets are taken from the same rectangle.
 		float num = X - DisplayBounds.X;
 		float num2 = Y - DisplayBounds.Y;
-		X = X + num;
-		Y = Y + num2;
+		x = x + num;
+		y = y + num2;
 		displayBounds.X += num;
 		displayBounds.Y += num2;
+		aligned = true;
 	}
 
 	public void EnsureBounds()
@@ -1248,6 +1264,7 @@ internal class DiagramElement : IGraphicsHolder
 		set
 		{
 			state = value;
+			boundsDirty = true;
 		}
 	}
 
