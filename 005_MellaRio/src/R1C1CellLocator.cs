@@ -108,6 +108,9 @@ internal class R1C1CellLocator : MarkerRuleBase
 		if( args[0].ToLower() != StylesName )
 			return null;
 
+		RowOffset = ColumnOffset = 0;
+		IsRowAbsolute = IsColumnAbsolute = IsRowMarker = false;
+
 		if( paramCondition > 1 )
 		{
 			// Check the type of the datasource specified
