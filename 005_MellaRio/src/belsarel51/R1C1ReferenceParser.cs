@@ -67,6 +67,9 @@ namespace belsarel51
                 return null;
             }
 
+            RowOffset = ColumnOffset = 0;
+            IsRowAbsolute = IsColumnAbsolute = HasSheetName = false;
+
             if (i > 1)
             {
                 HasSheetName = uriParts[i - 1].ToLower() == "skip";
