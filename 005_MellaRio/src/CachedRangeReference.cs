@@ -181,6 +181,7 @@ internal class CachedRangeReference
 						columnOffsets = new int[rowValues.Length];
 						columnOffsets[row.akcz - rowOffset] = columnOffset - owner.FirstColumn;
 						columnOffset = firstOffset - owner.FirstColumn;
+						columnOffsets[0] = columnOffset;
 						for (int k = row.akcz - rowOffset + 1; k < rowValues.Length; k++)
 						{
 							columnOffsets[k] = columnOffset;
@@ -404,6 +405,7 @@ internal class CachedRangeReference
 					else if (columnOffset != firstOffset)
 					{
 						columnOffsets = new int[rowValues.Length];
+						columnOffsets[0] = firstOffset;
 						for (int k = last - row + 1; k < rowValues.Length; k++)
 						{
 							// Rows below the one that triggered the table keep the first row's
@@ -634,7 +636,7 @@ internal class CachedRangeReference
 		// Values from another workbook are read cell by cell; those from this workbook come from
 		// the sheet's row table.
 		bool isExternal = !(Address.kdm == context.gyw());
-		if (Address.kdn == Address.kdo)
+		if (Address.kdn == Address.kdo || cellData is Cell)
 		{
 			Cell cell = (Cell)cellData;
 			// Loading happens once: after Subdivide or Expand the kind is non-zero even when
