@@ -99,11 +99,14 @@ internal partial class FillRecord : RecordBase
                 Color LV_1 = item.arer();
                 LV_0 = colorMapper.rbj(LV_1.R, LV_1.G, LV_1.B);
             }
-            fxh[0] = item.arer().R;
-            fxh[1] = item.arer().G;
-            fxh[2] = item.arer().B;
-            fxh[10] = (Byte)LV_0;
-            fxh[8] = 0;
+            if (LV_0 != -1)
+            {
+                fxh[0] = item.arer().R;
+                fxh[1] = item.arer().G;
+                fxh[2] = item.arer().B;
+                fxh[10] = (Byte)LV_0;
+                fxh[8] = 0;
+            }
         }
 
         fxh[4] = (Byte)item.arex();
