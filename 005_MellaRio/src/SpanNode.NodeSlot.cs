@@ -103,7 +103,7 @@ internal partial class SpanNode
 				}
 				// ReadRow sets columnOffset to the absolute column of the first kept cell; the
 				// subtraction below makes it relative.
-				data = ReadRow(rows.GetRow(index), node.StartColumn + minColumn, node.EndColumn + columnOffset, context);
+				data = ReadRow(rows.GetRow(index), node.StartColumn + minColumn, node.StartColumn + maxColumn, context);
 				if (data != null)
 				{
 					rowOffset = minRow;
