@@ -333,11 +333,11 @@ public partial class CSharpCodeWriter : ICodeVisitor
         public object VisitScope(ScopeStatement node, object data)
         {
             this.EmitNodeLines(node);
-            // The scope name stays on callStack only while the body is visited, and the scope adds
+            // The With target stays on withTargets only while the body is visited, and the scope adds
             // no braces or text of its own.
-            this.callStack.Push(node.GetName());
+            this.withTargets.Push(node.GetName());
             node.GetBody().Accept(this, data);
-            this.callStack.Pop();
+            this.withTargets.Pop();
             return null;
         }
 

@@ -32,50 +32,50 @@ public partial class CSharpCodeWriter : ICodeVisitor
     private string header = string.Empty;
 
     private string namespaceName;
-    private bool isCompact;
+    private bool suppressNamespace;
     private string mainFormName = string.Empty;
     private bool generateEntryPoint;
     private bool emitComments;
-    // The VB file being converted; the name is the one the other parts use.
-    private string currentNamespace;
+    // The VB file being converted.
+    private string vbFileName;
     // The source path (GetSourcePath / SetSourcePath).
-    private string indent;
+    private string sourcePath;
 
     /// <summary>Namespaces written as usings after the Imports (or above the first type) unless written already.</summary>
     public List<string> PendingBases = new List<string>();
     private ArrayList emittedUsings = new ArrayList();
     private int regionDepth;
     private bool detached = true;
-    private bool forceNewLine;
+    private bool sourceDeclaresNamespace;
 
-    private string contextName = string.Empty;
-    private string contextKind;
-    private string contextFlags = string.Empty;
+    private string declaredNamespace = string.Empty;
+    private string currentTypeName;
+    private string currentMemberName = string.Empty;
     private TypeDeclaration currentType;
     private Stack contextStack = new Stack();
-    private int lineCount;
+    private int exitLabelCount;
     private bool inInitializeComponent;
-    private bool resolutionFailed;
+    private bool annotationsTried;
     private bool inConstructor;
     private string baseCallText = string.Empty;
 
     private int depth;
     private bool isWriting;
-    private Stack callStack = new Stack();
-    private Stack savedStaticFlags = new Stack();
-    private Stack savedTypeFlags = new Stack();
+    private Stack withTargets = new Stack();
+    private Stack savedCallTargetFlags = new Stack();
+    private Stack savedQualifiedFlags = new Stack();
     private Stack savedMethods = new Stack();
     // True while the target of a call is written, so "x.ToString" gets no second "()".
-    private bool currentModifiers;
+    private bool writingCallTarget;
     private bool isNameQualified;
     private MethodBase currentMethod;
     // The event an AddHandler / RemoveHandler wires, handed to NameFormatter.
-    private string formatSuffix = string.Empty;
+    private string wiredEvent = string.Empty;
 
     public CSharpCodeWriter()
     {
-        this.Lines = new ArrayList();
-        this.Comments = new ArrayList();
+        this.commentLines = new ArrayList();
+        this.directives = new ArrayList();
     }
 
     public void Write(object text)
@@ -150,11 +150,11 @@ public partial class CSharpCodeWriter : ICodeVisitor
             baseCallText = keyword + FormatArgumentsInParens(node.GetArguments());
             return string.Empty;
         }
-        bool oldModifiers = currentModifiers;
-        currentModifiers = true;
+        bool wasWritingCallTarget = writingCallTarget;
+        writingCallTarget = true;
         currentMethod = null;
         string target = node.GetTarget().Accept(this, data).ToString();
-        currentModifiers = oldModifiers;
+        writingCallTarget = wasWritingCallTarget;
         return target + FormatParametersInParens(node.GetArguments());
     }
 

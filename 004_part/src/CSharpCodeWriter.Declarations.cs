@@ -18,13 +18,13 @@ public partial class CSharpCodeWriter : ICodeVisitor
                 PendingBases.Remove(PendingBases[0]);
             }
             EndLine();
-            // The namespace is opened only when neither forceNewLine nor isCompact is set.
-            if (!forceNewLine && !isCompact)
+            // The namespace is opened only when neither sourceDeclaresNamespace nor suppressNamespace is set.
+            if (!sourceDeclaresNamespace && !suppressNamespace)
                 OpenNamespace();
             detached = false;
         }
 
-        contextKind = node.a();
+        currentTypeName = node.a();
         EmitNodeLines(node);
         WriteStatements(node.d());
         string modifiers = FormatModifiers(node.c());
@@ -266,7 +266,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
 
     public object VisitMethodDeclaration(MethodDeclaration node, object data)
     {
-        contextFlags = node.b();
+        currentMemberName = node.b();
         EmitNodeLines(node);
         contextStack.Push(new DictionaryEntry(typeof(MethodDeclaration), null));
         EndLine();
@@ -428,14 +428,14 @@ public partial class CSharpCodeWriter : ICodeVisitor
             // Each accessor present is visited, the getter first.
             if (node.e() != null)
             {
-                contextFlags = string.Concat("get_", node.m());
+                currentMemberName = string.Concat("get_", node.m());
                 indentLevel++;
                 node.e().Accept(this, data);
                 indentLevel--;
             }
             if (node.k() != null)
             {
-                contextFlags = string.Concat("set_", node.m());
+                currentMemberName = string.Concat("set_", node.m());
                 indentLevel++;
                 try
                 {
@@ -570,9 +570,9 @@ public partial class CSharpCodeWriter : ICodeVisitor
     public object VisitCodeStatement(CodeStatement node, object data)
     {
         string text = "";
-        // Inside InitializeComponent, the Annotations hook runs at most once per resolutionFailed
+        // Inside InitializeComponent, the Annotations hook runs at most once per annotationsTried
         // reset, on the first statement that is not an AssignmentExpression2.
-        if (inInitializeComponent && !resolutionFailed)
+        if (inInitializeComponent && !annotationsTried)
         {
             CodeStatement statement = node;
             if (statement != null && !(statement.a() is AssignmentExpression2))
@@ -581,12 +581,12 @@ public partial class CSharpCodeWriter : ICodeVisitor
                 {
                     ArrayList lines = null;
                     EvaluationContext context = default(EvaluationContext);
-                    context.Namespace = currentNamespace;
-                    context.IsQualified = currentModifiers;
+                    context.Namespace = vbFileName;
+                    context.IsQualified = writingCallTarget;
                     context.Expression = string.Empty;
-                    context.ContextName = contextName;
-                    context.ContextKind = contextKind;
-                    context.ContextFlags = contextFlags;
+                    context.ContextName = declaredNamespace;
+                    context.ContextKind = currentTypeName;
+                    context.ContextFlags = currentMemberName;
                     context.Imports = emittedUsings;
                     if (Annotations.Invoke(context, out lines))
                     {
@@ -600,7 +600,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
                 }
                 // Set even when Annotations is null or returns false, so the hook is not retried
                 // for later statements.
-                resolutionFailed = true;
+                annotationsTried = true;
             }
         }
 

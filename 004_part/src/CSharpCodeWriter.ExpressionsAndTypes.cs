@@ -14,7 +14,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
 	public object WriteMemberAccess(MemberReference node,object data) 
 	{
 		string retVal = string.Empty;
-		bool oldModifiers = currentModifiers;
+		bool wasWritingCallTarget = writingCallTarget;
 		// Only the outermost call starts a fresh header; inner calls add to the same one.
 		if(depth == 0)
 		{
@@ -27,22 +27,22 @@ public partial class CSharpCodeWriter : ICodeVisitor
 			EmitNodeLines(node);
 			MethodInvocation target = node.GetTarget();
 			// A member reference with no target of its own falls back to the invocation on top of
-			// callStack; if that is empty or not a MethodInvocation, target stays null.
-			if(target == null && callStack.Count > 0)
-				target = callStack.Peek() as MethodInvocation;
+			// withTargets; if that is empty or not a MethodInvocation, target stays null.
+			if(target == null && withTargets.Count > 0)
+				target = withTargets.Peek() as MethodInvocation;
 
-			// The three stacks save the modifier flag, qualification flag and current method
+			// The three stacks save the call-target flag, qualification flag and current method
 			// around the visit of the target, which can change them. Each pop is guarded by a
 			// count check, so an unbalanced stack leaves the current value as it is.
-			savedStaticFlags.Push(oldModifiers);
-			savedTypeFlags.Push(isNameQualified);
+			savedCallTargetFlags.Push(wasWritingCallTarget);
+			savedQualifiedFlags.Push(isNameQualified);
 			savedMethods.Push(currentMethod);
 			retVal = (string)target.Accept(this,data);
 
-			if(savedStaticFlags.Count > 0)
-				oldModifiers = (bool)savedStaticFlags.Pop();
-			if(savedTypeFlags.Count > 0)
-				isNameQualified = (bool)savedTypeFlags.Pop();
+			if(savedCallTargetFlags.Count > 0)
+				wasWritingCallTarget = (bool)savedCallTargetFlags.Pop();
+			if(savedQualifiedFlags.Count > 0)
+				isNameQualified = (bool)savedQualifiedFlags.Pop();
 			if(savedMethods.Count > 0)
 				currentMethod = (MethodBase)savedMethods.Pop();
 			depth--;
@@ -51,7 +51,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
 			// GetType, ToString, MemberwiseClone) get "()" appended, because VB lets a
 			// parameterless call drop its parentheses. The node itself is renamed, so writing the
 			// same node again would add a second "()".
-			if(!oldModifiers && IsObjectMethodName(node.GetMemberName()))
+			if(!wasWritingCallTarget && IsObjectMethodName(node.GetMemberName()))
 				node.SetMemberName(node.GetMemberName() + "()");
 
 			// Designers can resolve the whole dotted expression, for example "header + target"
@@ -63,12 +63,12 @@ public partial class CSharpCodeWriter : ICodeVisitor
 				retVal = header + retVal;
 				string resolved = string.Empty;
 				EvaluationContext context = default(EvaluationContext);
-				context.Namespace = currentNamespace;
-				context.IsQualified = oldModifiers;
+				context.Namespace = vbFileName;
+				context.IsQualified = wasWritingCallTarget;
 				context.Expression = retVal + '.' + node.GetMemberName();
-				context.ContextName = contextName;
-				context.ContextKind = contextKind;
-				context.ContextFlags = contextFlags;
+				context.ContextName = declaredNamespace;
+				context.ContextKind = currentTypeName;
+				context.ContextFlags = currentMemberName;
 				context.Imports = emittedUsings;
 				if(Designers.Invoke(ref context,out resolved))
 					return resolved;
@@ -173,14 +173,14 @@ public partial class CSharpCodeWriter : ICodeVisitor
 		{
 			EvaluationContext context = default(EvaluationContext);
 			string formatted = null;
-			context.Namespace = currentNamespace;
+			context.Namespace = vbFileName;
 			context.IsQualified = true;
 			context.Expression = string.Empty;
-			context.ContextName = contextName;
-			context.ContextKind = contextKind;
-			context.ContextFlags = contextFlags;
+			context.ContextName = declaredNamespace;
+			context.ContextKind = currentTypeName;
+			context.ContextFlags = currentMemberName;
 			context.Imports = emittedUsings;
-			formatted = NameFormatter.Invoke(context,formatSuffix);
+			formatted = NameFormatter.Invoke(context,wiredEvent);
 			if(formatted == null)
 				return retVal;
 			if(formatted.Length > 0)

@@ -493,8 +493,8 @@ public partial class CSharpCodeWriter : ICodeVisitor
         this.WriteIndent();
 
         // The event text is what NameFormatter is asked to name a delegate type for.
-        this.formatSuffix = stmnt.Target().Accept(this, data).ToString();
-        this.Write(this.formatSuffix);
+        this.wiredEvent = stmnt.Target().Accept(this, data).ToString();
+        this.Write(this.wiredEvent);
         this.Write(" += ");
         this.Write(stmnt.NumberExpr().Accept(this, data));
         this.Write(";");
@@ -514,8 +514,8 @@ public partial class CSharpCodeWriter : ICodeVisitor
         this.WriteIndent();
 
         // The event text is what NameFormatter is asked to name a delegate type for.
-        this.formatSuffix = stmnt.Target().Accept(this, data).ToString();
-        this.Write(this.formatSuffix);
+        this.wiredEvent = stmnt.Target().Accept(this, data).ToString();
+        this.Write(this.wiredEvent);
         this.Write(" -= ");
         this.Write(stmnt.NumberExpr().Accept(this, data));
         this.Write(";");
@@ -634,8 +634,8 @@ public partial class CSharpCodeWriter : ICodeVisitor
     public string ResolveExitLabel(Type type)
     {
         string label_pre = "exit" + type.Name;
-        string label = label_pre + this.lineCount;
-        this.lineCount += 1;
+        string label = label_pre + this.exitLabelCount;
+        this.exitLabelCount += 1;
 
         if (this.contextStack.Count > 0)
         {

@@ -7,8 +7,8 @@ using System.Text.RegularExpressions;
 
 public partial class CSharpCodeWriter : ICodeVisitor
 {
-    private ArrayList Lines;
-    private ArrayList Comments;
+    private ArrayList commentLines;
+    private ArrayList directives;
     public CSharpCodeWriter.AnnotationRegistry Annotations;
     public CSharpCodeWriter.BindingRegistry Bindings;
     public CSharpCodeWriter.DesignerRegistry Designers;
@@ -29,22 +29,22 @@ public partial class CSharpCodeWriter : ICodeVisitor
 
     public void SetCommentLines(ArrayList value)
     {
-        this.Lines = value;
+        this.commentLines = value;
     }
 
     public ArrayList GetCommentLines()
     {
-        return this.Lines;
+        return this.commentLines;
     }
 
     public void SetDirectives(ArrayList value)
     {
-        this.Comments = value;
+        this.directives = value;
     }
 
     public ArrayList GetDirectives()
     {
-        return this.Comments;
+        return this.directives;
     }
 
     public StringBuilder CurrentOutput()
@@ -64,12 +64,12 @@ public partial class CSharpCodeWriter : ICodeVisitor
 
     public bool GetSuppressed()
     {
-        return this.isCompact;
+        return this.suppressNamespace;
     }
 
     public void SetSuppressed(bool value)
     {
-        this.isCompact = value;
+        this.suppressNamespace = value;
     }
 
     public string GetMainFormName()
@@ -107,20 +107,20 @@ public partial class CSharpCodeWriter : ICodeVisitor
         // Null or empty values leave the current name unchanged. Otherwise only the extension is
         // replaced, so "Form1.txt" becomes "Form1.vb".
         if ((((value != null) && (value.Length > 0)))) {
-            this.currentNamespace = Path.ChangeExtension(value, "vb");
+            this.vbFileName = Path.ChangeExtension(value, "vb");
         }
     }
 
     public string GetSourcePath()
     {
-        return this.indent;
+        return this.sourcePath;
     }
 
     public void SetSourcePath(string value)
     {
-        this.indent = value;
-        if ((((this.indent != null) && (this.indent.Length > 0)))) {
-            this.currentNamespace = Path.ChangeExtension(this.indent, "vb");
+        this.sourcePath = value;
+        if ((((this.sourcePath != null) && (this.sourcePath.Length > 0)))) {
+            this.vbFileName = Path.ChangeExtension(this.sourcePath, "vb");
         }
     }
 
@@ -357,9 +357,9 @@ public partial class CSharpCodeWriter : ICodeVisitor
         ((LayoutNode)node).AcceptChildren(this, data);
         this.EmitPendingLines();
         // The closing brace is written only when no explicit namespace block was opened
-        // (forceNewLine) and output is neither detached nor compact. This matches a namespace
+        // (sourceDeclaresNamespace) and output is neither detached nor namespace-suppressed. This matches a namespace
         // opened by OpenNamespace.
-        if ((!this.detached && !this.isCompact && !this.forceNewLine))
+        if ((!this.detached && !this.suppressNamespace && !this.sourceDeclaresNamespace))
         {
             this.CloseNamespace();
         }
@@ -397,8 +397,8 @@ public partial class CSharpCodeWriter : ICodeVisitor
         this.EmitNodeLines(node);
         // This marks that the source declared its own namespace, so VisitType will not close a
         // generated namespace as well.
-        this.forceNewLine = true;
-        this.contextName = node.Label;
+        this.sourceDeclaresNamespace = true;
+        this.declaredNamespace = node.Label;
         this.WriteIndent();
         this.a("namespace ");
         this.a(node.Label);

@@ -107,7 +107,7 @@ namespace Spire.VBParser
     /// </summary>
     public struct EvaluationContext
     {
-        /// <summary>The VB file being converted (the writer's currentNamespace).</summary>
+        /// <summary>The VB file being converted (the writer's vbFileName).</summary>
         public string Namespace;
         public bool IsQualified;
         public string Expression;
