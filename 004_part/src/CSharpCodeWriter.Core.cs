@@ -83,11 +83,6 @@ public partial class CSharpCodeWriter : ICodeVisitor
         this.ActiveBuilder().Append(text);
     }
 
-    private void a(object text)
-    {
-        this.Write(text);
-    }
-
     private void Append(object text)
     {
         this.Write(text);

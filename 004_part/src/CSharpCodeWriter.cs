@@ -129,7 +129,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
         int num1 = 0;
         while ((num1 < this.indentLevel))
         {
-            this.a("\t");
+            this.Write("\t");
             num1 = checked((num1 + 1));
         }
     }
@@ -146,14 +146,14 @@ public partial class CSharpCodeWriter : ICodeVisitor
 
     public void EndLine()
     {
-        this.a(this.lineBreak);
+        this.Write(this.lineBreak);
         // Starting a new line clears the pending header text.
         this.header = string.Empty;
     }
 
     public void EndStatement()
     {
-        this.a(";");
+        this.Write(";");
         this.EndLine();
     }
 
@@ -163,23 +163,23 @@ public partial class CSharpCodeWriter : ICodeVisitor
         {
             this.EndLine();
             this.WriteIndent();
-            this.a("[STAThread]");
+            this.Write("[STAThread]");
             this.EndLine();
             this.WriteIndent();
-            this.a("static void Main()");
+            this.Write("static void Main()");
             this.EndLine();
             this.WriteIndent();
-            this.a("{");
+            this.Write("{");
             this.EndLine();
             this.indentLevel = checked((this.indentLevel + 1));
             this.WriteIndent();
             // The generated Main just runs a new instance of the configured main form. No check is
             // made that the name is set.
-            this.a("Application.Run(new " + this.GetMainFormName() + "());");
+            this.Write("Application.Run(new " + this.GetMainFormName() + "());");
             this.indentLevel = checked((this.indentLevel - 1));
             this.EndLine();
             this.WriteIndent();
-            this.a("}");
+            this.Write("}");
             this.EndLine();
         }
     }
@@ -187,9 +187,9 @@ public partial class CSharpCodeWriter : ICodeVisitor
     public void WriteUsing(string name)
     {
         this.WriteIndent();
-        this.a("using ");
-        this.a(name);
-        this.a(";");
+        this.Write("using ");
+        this.Write(name);
+        this.Write(";");
         this.EndLine();
         this.emittedUsings.Add(name);
     }
@@ -207,7 +207,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
                 this.AppendIndent(this.ActiveBuilder(), this.indentLevel);
                 // Carriage returns are stripped so that a comment taken from CRLF text does not
                 // leave a stray '\r' before the line break written next.
-                this.a(("//" + line.d().Replace("\r", "")));
+                this.Write(("//" + line.d().Replace("\r", "")));
                 this.EndLine();
                 emittedLines.Add(line);
             }
@@ -224,7 +224,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
             if (directive.d().Y <= (node as LayoutNode).o().Y)
             {
                 this.AppendIndent(this.ActiveBuilder(), this.indentLevel);
-                this.a(this.TranslateDirective(directive.a(), directive.c()));
+                this.Write(this.TranslateDirective(directive.a(), directive.c()));
                 this.EndLine();
                 emittedDirectives.Add(directive);
             }
@@ -279,7 +279,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
         foreach (CommentLine line in this.GetCommentLines())
         {
             this.AppendIndent(this.ActiveBuilder(), this.indentLevel);
-            this.a(("//" + line.d()));
+            this.Write(("//" + line.d()));
             this.EndLine();
             emittedLines.Add(line);
         }
@@ -291,7 +291,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
         foreach (PreprocessorDirective directive in this.GetDirectives())
         {
             this.AppendIndent(this.ActiveBuilder(), this.indentLevel);
-            this.a(this.TranslateDirective(directive.a(), directive.c()));
+            this.Write(this.TranslateDirective(directive.a(), directive.c()));
             this.EndLine();
             emittedDirectives.Add(directive);
         }
@@ -307,7 +307,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
         foreach (CommentLine line in this.GetCommentLines())
         {
             this.AppendIndent(this.ActiveBuilder(), this.indentLevel);
-            this.a(("//" + line.d()));
+            this.Write(("//" + line.d()));
             this.EndLine();
             emittedLines.Add(line);
         }
@@ -319,7 +319,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
         foreach (PreprocessorDirective directive in this.GetDirectives())
         {
             this.AppendIndent(this.ActiveBuilder(), this.indentLevel);
-            this.a(this.TranslateDirective(directive.a(), directive.c()));
+            this.Write(this.TranslateDirective(directive.a(), directive.c()));
             this.EndLine();
             emittedDirectives.Add(directive);
             // The loop stops after the first directive that leaves region depth at zero or below.
@@ -339,12 +339,12 @@ public partial class CSharpCodeWriter : ICodeVisitor
     public object VisitUnknown(MethodInvocation node, object data)
     {
         this.WriteIndent();
-        this.a("//Convert warning : unknown statement.");
+        this.Write("//Convert warning : unknown statement.");
         // The line index passed to the warning is the count of '\n' written so far in the active
         // buffer. Counting happens before the statement is appended, so it gives the zero-based
         // line of the warning comment itself.
         this.ReportWarning(Regex.Matches(this.ActiveBuilder().ToString(), "\\n").Count, "Unknown statement.");
-        this.a(node);
+        this.Write(node);
         this.EndLine();
         return string.Empty;
     }
@@ -374,10 +374,10 @@ public partial class CSharpCodeWriter : ICodeVisitor
     public void OpenNamespace()
     {
         this.WriteIndent();
-        this.a("namespace ");
-        this.a(this.namespaceName);
+        this.Write("namespace ");
+        this.Write(this.namespaceName);
         this.EndLine();
-        this.a("{");
+        this.Write("{");
         this.EndLine();
         // Every later line is indented one level deeper. CloseNamespace must undo this exactly
         // once, or the indentation of later output drifts.
@@ -388,7 +388,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
     {
         this.indentLevel = checked((this.indentLevel - 1));
         this.WriteIndent();
-        this.a("}");
+        this.Write("}");
         this.EndLine();
     }
 
@@ -400,16 +400,16 @@ public partial class CSharpCodeWriter : ICodeVisitor
         this.sourceDeclaresNamespace = true;
         this.declaredNamespace = node.Label;
         this.WriteIndent();
-        this.a("namespace ");
-        this.a(node.Label);
+        this.Write("namespace ");
+        this.Write(node.Label);
         this.EndLine();
-        this.a("{");
+        this.Write("{");
         this.EndLine();
         this.indentLevel = checked((this.indentLevel + 1));
         node.AcceptChildren(this, data);
         this.indentLevel = checked((this.indentLevel - 1));
         this.WriteIndent();
-        this.a("}");
+        this.Write("}");
         this.EndLine();
         return null;
     }
@@ -444,9 +444,9 @@ public partial class CSharpCodeWriter : ICodeVisitor
     {
         this.EmitNodeLines(node);
         this.WriteIndent();
-        this.a("using ");
-        this.a(node.Text);
-        this.a(";");
+        this.Write("using ");
+        this.Write(node.Text);
+        this.Write(";");
         this.EndLine();
         // A name written explicitly is dropped from the pending list so the flush in
         // VisitStatementList does not repeat it.
@@ -467,11 +467,11 @@ public partial class CSharpCodeWriter : ICodeVisitor
     {
         this.EmitNodeLines(node);
         this.WriteIndent();
-        this.a("using ");
-        this.a(node.b());
-        this.a(" = ");
-        this.a(node.a());
-        this.a(";");
+        this.Write("using ");
+        this.Write(node.b());
+        this.Write(" = ");
+        this.Write(node.a());
+        this.Write(";");
         this.EndLine();
         // Only the alias target is checked against the pending list. The alias name itself is not.
         if ((this.PendingBases.IndexOf(node.a()) >= 0))
