@@ -30,7 +30,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
             this.EndLine();
             this.indentLevel += 1;
             node.GetBody().Accept(this, data);
-            this.indentLevel += -1;
+            this.indentLevel -= 1;
             this.WriteIndent();
             this.Write("}");
             this.EndLine();
@@ -104,7 +104,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
             this.EndLine();
             this.indentLevel += 1;
             node.GetBody().Accept(this, data);
-            this.indentLevel += -1;
+            this.indentLevel -= 1;
             this.WriteIndent();
             this.Write("}");
             this.EndLine();
@@ -127,7 +127,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
             this.EndLine();
             this.indentLevel += 1;
             node.GetBody().Accept(this, data);
-            this.indentLevel += -1;
+            this.indentLevel -= 1;
             this.WriteIndent();
             this.Write("}");
             this.EndLine();
@@ -155,7 +155,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
             this.Write(this.FormatArgumentsInParens(node.GetArguments()));
             this.Write(";");
             this.EndLine();
-            this.indentLevel += -1;
+            this.indentLevel -= 1;
             this.WriteIndent();
             this.Write("}");
             this.EndLine();
@@ -218,7 +218,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
             this.EndLine();
             this.indentLevel += 1;
             node.GetTryBlock().Accept(this, data);
-            this.indentLevel += -1;
+            this.indentLevel -= 1;
             this.WriteIndent();
             this.Write("}");
             if (node.GetCatchClauses() != null)
@@ -265,12 +265,12 @@ public partial class CSharpCodeWriter : ICodeVisitor
                             this.EndLine();
                             this.indentLevel += 1;
                             catchClause.GetBody().Accept(this, data);
-                            this.indentLevel += -1;
+                            this.indentLevel -= 1;
                             this.WriteIndent();
                             this.Write("}");
                             this.EndLine();
                         }
-                        this.indentLevel += -1;
+                        this.indentLevel -= 1;
                         this.WriteIndent();
                         this.Write("}");
                     }
@@ -290,7 +290,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
                 this.EndLine();
                 this.indentLevel += 1;
                 node.GetFinallyBlock().Accept(this, data);
-                this.indentLevel += -1;
+                this.indentLevel -= 1;
                 this.WriteIndent();
                 this.Write("}");
             }
@@ -317,7 +317,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
             this.EndLine();
             this.indentLevel += 1;
             node.GetBody().Accept(this, data);
-            this.indentLevel += -1;
+            this.indentLevel -= 1;
             this.WriteIndent();
             this.Write("}");
             this.EndLine();
@@ -504,7 +504,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
                     string text = node.GetValue().ToString();
                     string slashesDoubled = text.Replace("\\", "\\\\");
                     string escaped = slashesDoubled.Replace("\"", "\\\"");
-                    return '\"'.ToString() + escaped + '\"'.ToString();
+                    return "\"" + escaped + "\"";
                 }
                 // Decimal and float values need the M and F suffixes. Without them C# reads the
                 // digits as double. The value's ToString follows the current culture, so a comma
@@ -613,8 +613,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
             // text, the spaced operator and the right text. For example "a", " <= ", "b" gives "a
             // <= b". Nothing adds parentheses, so grouping comes only from ParenthesizedExpression
             // nodes in the tree.
-            string[] parts = new string[3]{ left, op, right };
-            return string.Concat(parts);
+            return string.Concat(left, op, right);
         }
 
         object ICodeVisitor.Visit(BinaryExpression node, object data)
@@ -625,8 +624,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
         public object VisitParenthesized(ParenthesizedExpression node, object data)
         {
             this.EmitNodeLines(node);
-            string inner = node.GetExpression().Accept(this, data).ToString();
-            return "(" + inner + ")";
+            return "(" + node.GetExpression().Accept(this, data).ToString() + ")";
         }
 
         object ICodeVisitor.Visit(ParenthesizedExpression node, object data)
@@ -651,8 +649,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
                     // With no quote in the text, only the first character is tested. Text that
                     // starts with a digit, "+" or "-" is not a string literal. Null or empty text
                     // returns false.
-                    char first = text[0];
-                    return !CSharpCodeWriter.IsIntegerLiteral(first.ToString());
+                    return !CSharpCodeWriter.IsIntegerLiteral(text[0].ToString());
                 }
             }
             return false;

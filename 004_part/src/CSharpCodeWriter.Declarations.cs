@@ -574,8 +574,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
         // reset, on the first statement that is not an AssignmentExpression2.
         if (inInitializeComponent && !annotationsTried)
         {
-            CodeStatement statement = node;
-            if (statement != null && !(statement.a() is AssignmentExpression2))
+            if (node != null && !(node.a() is AssignmentExpression2))
             {
                 if (Annotations != null)
                 {

@@ -187,13 +187,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
 				return string.Concat("new ",formatted,"(",retVal,")");
 		}
 		
-		string[] message = new string[5];
-		message[0] =" new ";
-		message[1] = delegateName;
-		message[2] = "(";
-		message[3] = retVal;
-		message[4] = ")";
-		return string.Concat(message);
+		return string.Concat(" new ", delegateName, "(", retVal, ")");
 	}
 
 	object ICodeVisitor.Visit(ObjectCreation node, object data)

@@ -354,7 +354,7 @@ public partial class CSharpCodeWriter : ICodeVisitor
         // Comments and directives that come before the type are written first, then the type body,
         // then anything left over. The order keeps them in source line order.
         this.EmitNodeLines(node);
-        ((LayoutNode)node).AcceptChildren(this, data);
+        node.AcceptChildren(this, data);
         this.EmitPendingLines();
         // The closing brace is written only when no explicit namespace block was opened
         // (sourceDeclaresNamespace) and output is neither detached nor namespace-suppressed. This matches a namespace
