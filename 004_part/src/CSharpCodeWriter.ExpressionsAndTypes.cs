@@ -220,37 +220,37 @@ public partial class CSharpCodeWriter : ICodeVisitor
 	{
 		return WriteArrayCreation(node,data);
 	}
-	public void WriteStatements(ArrayList LTN)
+	public void WriteStatements(ArrayList attributeSections)
 	{
-		if(LTN ==null)
+		if(attributeSections ==null)
 			return ;
-		foreach(ArrayInitializer2 tn in LTN)
+		foreach(ArrayInitializer2 section in attributeSections)
 		{
-			tn.Accept(this,null);
+			section.Accept(this,null);
 		}
 	}
 
-	public void WriteParameters(ArrayList PTN)
+	public void WriteParameters(ArrayList parameters)
 	{
-		ParameterNode pNode = null;
-		if(PTN == null)
+		ParameterNode parameter = null;
+		if(parameters == null)
 			return ;
-		for (int i =0;i <PTN.Count;i++)
+		for (int i =0;i <parameters.Count;i++)
 		{
-			pNode = (ParameterNode)PTN[i];
-			WriteStatements(pNode.GetAttributes());
-			if((pNode.GetModifier().GetFlags() & ParameterModifiers.Ref) == ParameterModifiers.Ref)
+			parameter = (ParameterNode)parameters[i];
+			WriteStatements(parameter.GetAttributes());
+			if((parameter.GetModifier().GetFlags() & ParameterModifiers.Ref) == ParameterModifiers.Ref)
 			{
 				Write("ref ");
 			}
-			else if((pNode.GetModifier().GetFlags() & ParameterModifiers.Params) == ParameterModifiers.Params)
+			else if((parameter.GetModifier().GetFlags() & ParameterModifiers.Params) == ParameterModifiers.Params)
 			{
 				Write("params ");
 			}
-			Write(FormatArraySpecifier(pNode.GetTypeReference()));
+			Write(FormatArraySpecifier(parameter.GetTypeReference()));
 			Write(" ");
-			Write(pNode.GetName());
-			if(i +1 <PTN.Count)
+			Write(parameter.GetName());
+			if(i +1 <parameters.Count)
 				Write(", ");
 		}
 	}
@@ -462,15 +462,15 @@ public partial class CSharpCodeWriter : ICodeVisitor
 		}
 		return interimOut.ToString();
 	}
-	private string FormatArgumentsInParens(ArrayList LTN)
+	private string FormatArgumentsInParens(ArrayList arguments)
 	{
-		return "(" + CommaArrayList(LTN) + ")";
+		return "(" + CommaArrayList(arguments) + ")";
 	}
-	private string FormatParametersInParens(ArrayList LTN)
+	private string FormatParametersInParens(ArrayList arguments)
 	{
-		return "(" + FormatParameters(LTN) + ")";
+		return "(" + FormatParameters(arguments) + ")";
 	}
-	private string FormatParameters(ArrayList MCol)
+	private string FormatParameters(ArrayList arguments)
 	{
 		ParameterInfo[] parameterInfos =null;
 		if(currentMethod != null)
@@ -479,17 +479,17 @@ public partial class CSharpCodeWriter : ICodeVisitor
 		}
 		StringBuilder sb = new StringBuilder();
 		ArgumentExpression argument = null;
-		if(MCol != null)
+		if(arguments != null)
 		{
-			for(int i = 0 ;i < MCol.Count;i++)
+			for(int i = 0 ;i < arguments.Count;i++)
 			{
-				argument = (ArgumentExpression)MCol[i];
+				argument = (ArgumentExpression)arguments[i];
 				if(argument == null)
 					continue;
 				// Direction keywords are added only when the reflected method's parameter count
 				// matches the argument count exactly. This keeps parameterInfos[i] from going out
 				// of range and from being matched to the wrong argument.
-				if(parameterInfos != null && parameterInfos.Length.Equals(MCol.Count))
+				if(parameterInfos != null && parameterInfos.Length.Equals(arguments.Count))
 				{
 					if(parameterInfos[i].IsIn && !parameterInfos[i].IsOut)
 					{
@@ -508,16 +508,16 @@ public partial class CSharpCodeWriter : ICodeVisitor
 				}
 				sb.Append(argument.Accept(this,null));
 				
-				if(i +1 < MCol.Count)
+				if(i +1 < arguments.Count)
 					sb.Append(", ");
 			}
 		}
 		
 		return sb.ToString();
 	}
-	private string FormatBracketedList(ArrayList LTN)
+	private string FormatBracketedList(ArrayList items)
 	{
-		string temp = CommaArrayList(LTN);
+		string temp = CommaArrayList(items);
 		// An empty list gives no brackets at all, rather than "[]".
 		if(temp!= null && temp.Length > 0)
 			return "[" + temp + "]";

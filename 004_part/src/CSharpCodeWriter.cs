@@ -126,21 +126,21 @@ public partial class CSharpCodeWriter : ICodeVisitor
 
     public void WriteIndent()
     {
-        int num1 = 0;
-        while ((num1 < this.indentLevel))
+        int level = 0;
+        while ((level < this.indentLevel))
         {
             this.Write("\t");
-            num1 = checked((num1 + 1));
+            level = checked((level + 1));
         }
     }
 
     public void AppendIndent(StringBuilder builder, int count)
     {
-        int num1 = 0;
-        while ((num1 < count))
+        int level = 0;
+        while ((level < count))
         {
             builder.Append("\t");
-            num1 = checked((num1 + 1));
+            level = checked((level + 1));
         }
     }
 
