@@ -18,32 +18,32 @@ namespace Spire.TransKing.VBCS
 
         public static bool ExistsInString(string InputString, string SearchString)
         {
-            bool flag;
+            bool exists;
             if (!IsStringNonEmpty(InputString))
             {
-                flag = false;
+                exists = false;
             }
             else
             {
-                flag = InputString.IndexOf(SearchString) > -1;
+                exists = InputString.IndexOf(SearchString) > -1;
             }
-            return flag;
+            return exists;
         }
 
         public static int StringPosition(int FirstPos, string InputString, string SearchString)
         {
-            int num;
+            int position;
             int index;
-            num = -1;
+            position = -1;
             if (IsStringNonEmpty(InputString))
             {
                 index = InputString.IndexOf(SearchString, FirstPos);
                 if (index > -1)
                 {
-                    num = index;
+                    position = index;
                 }
             }
-            return num;
+            return position;
         }
 
         public static int StringPosition(string InputString, string SearchString)
@@ -78,27 +78,27 @@ namespace Spire.TransKing.VBCS
 
         public static int CountOccurranceOf(string InputString, string WhatToLookFor)
         {
-            int num;
-            int num2;
-            num = 0;
-            num2 = InputString.IndexOf(WhatToLookFor);
+            int count;
+            int position;
+            count = 0;
+            position = InputString.IndexOf(WhatToLookFor);
             while (true)
             {
-                if (num2 == -1)
+                if (position == -1)
                 {
                     break;
                 }
                 checked
                 {
-                    num++;
+                    count++;
                 }
-                if (num2 >= checked(InputString.Length - 1))
+                if (position >= checked(InputString.Length - 1))
                 {
                     break;
                 }
-                num2 = InputString.IndexOf(WhatToLookFor, num2 + 1);
+                position = InputString.IndexOf(WhatToLookFor, position + 1);
             }
-            return num;
+            return count;
         }
 
         public static string BracketsAround(string InputString)
@@ -136,9 +136,9 @@ namespace Spire.TransKing.VBCS
         public static bool AreObjectValuesEqual(object O1, object O2)
         {
             string str;
-            bool flag;
+            bool areEqual;
             string[] strArray;
-            flag = false;
+            areEqual = false;
             strArray = new string[2];
 
             if (O1 != null)
@@ -152,16 +152,16 @@ namespace Spire.TransKing.VBCS
                         str = strArray[0];
                         if (str == "String")
                         {
-                            flag = (string)O1 == (string)O2;
+                            areEqual = (string)O1 == (string)O2;
                         }
                         else if (str == "Integer")
                         {
-                            flag = (int)O1 == (int)O2;
+                            areEqual = (int)O1 == (int)O2;
                         }
                     }
                 }
             }
-            return flag;
+            return areEqual;
         }
 
         public static string AppendSuffixIfNecessary(string InputString, string SuffixString)
@@ -213,19 +213,19 @@ namespace Spire.TransKing.VBCS
 
         public static bool IsStringEmpty(object InputString)
         {
-            bool flag;
-            flag = true;
+            bool isEmpty;
+            isEmpty = true;
             try
             {
                 if (InputString != null)
                 {
-                    flag = (string)InputString == "";
+                    isEmpty = (string)InputString == "";
                 }
             }
             catch
             {
             }
-            return flag;
+            return isEmpty;
         }
 
         public static bool IsStringNonEmpty(object InputString)
@@ -301,12 +301,12 @@ namespace Spire.TransKing.VBCS
             string source;
             char ch;
             char[] chars;
-            int num;
+            int index;
             source = "";
             chars = InputString.ToCharArray();
-            for (num = 0; num < chars.Length; num++)
+            for (index = 0; index < chars.Length; index++)
             {
-                ch = chars[num];
+                ch = chars[index];
                 if (IsANumber(ch))
                 {
                     source = string.Concat(source, ch);
@@ -345,7 +345,7 @@ namespace Spire.TransKing.VBCS
         public static string RemoveSuffix(string InputString, string SuffixString)
         {
             string str;
-            int num;
+            int suffixLength;
             str = InputString;
             if (IsStringNonEmpty(str))
             {
@@ -353,8 +353,8 @@ namespace Spire.TransKing.VBCS
                 {
                     if (str.EndsWith(SuffixString))
                     {
-                        num = SuffixString.Length;
-                        str = str.Substring(0, str.Length - num);
+                        suffixLength = SuffixString.Length;
+                        str = str.Substring(0, str.Length - suffixLength);
                     }
                 }
             }
@@ -406,17 +406,17 @@ namespace Spire.TransKing.VBCS
 
         public static string ExtractUntil(string InputString, string UntilString)
         {
-            int num;
+            int position;
             string str;
             str = InputString;
             if (IsStringNonEmpty(str))
             {
                 if (IsStringNonEmpty(UntilString))
                 {
-                    num = str.IndexOf(UntilString);
-                    if (num > -1)
+                    position = str.IndexOf(UntilString);
+                    if (position > -1)
                     {
-                        str = str.Substring(0, num + 1);
+                        str = str.Substring(0, position + 1);
                     }
                 }
             }
@@ -453,12 +453,12 @@ namespace Spire.TransKing.VBCS
         {
             string str;
             char[] charArray;
-            int num;
+            int index;
             str = "";
             charArray = InputString.ToCharArray();
-            for (num = charArray.Length - 1; num > -1; num += -1)
+            for (index = charArray.Length - 1; index > -1; index += -1)
             {
-                str += charArray[num];
+                str += charArray[index];
             }
             return str;
         }
@@ -470,29 +470,29 @@ namespace Spire.TransKing.VBCS
 
         public static string StripWhiteSpace(string source)
         {
-            int num;
-            int num2;
+            int position;
+            int length;
             source = source.Trim();
-            num2 = source.Length;
-            num = 1;
-            while (num < num2 && IsWhiteSpace(source[num].ToString()))
+            length = source.Length;
+            position = 1;
+            while (position < length && IsWhiteSpace(source[position].ToString()))
             {
-                num++;
+                position++;
             }
-            if (num > 1)
+            if (position > 1)
             {
-                source = GetTextAfter(source, num);
-                num2 = source.Length;
+                source = GetTextAfter(source, position);
+                length = source.Length;
             }
-            num = num2;
-            while (num > 1 && IsWhiteSpace(source[num].ToString()))
+            position = length;
+            while (position > 1 && IsWhiteSpace(source[position].ToString()))
             {
-                num--;
+                position--;
             }
-            if (num < num2)
+            if (position < length)
             {
-                source = GetFirstNChars(source, num);
-                num2 = source.Length;
+                source = GetFirstNChars(source, position);
+                length = source.Length;
             }
             return source;
         }
@@ -535,23 +535,23 @@ namespace Spire.TransKing.VBCS
         public static string ReplaceBarWithArg(string InputString, params object[] optarg)
         {
             string str;
-            int num;
-            int num2;
+            int argCount;
+            int barPosition;
             str = "";
-            num2 = StringPosition(InputString, "|");
-            num = 0;
-            while (num2 != 0)
+            barPosition = StringPosition(InputString, "|");
+            argCount = 0;
+            while (barPosition != 0)
             {
-                if (optarg.Length <= num)
+                if (optarg.Length <= argCount)
                 {
                     break;
                 }
-                str += GetSubstringOf(InputString, 0, num2 - 1);
-                str += AddArgumentToString(InputString, optarg[1].ToString(), num2, "|".Length);
-                StringPosition(num2 + 1, InputString, "|");
-                num++;
+                str += GetSubstringOf(InputString, 0, barPosition - 1);
+                str += AddArgumentToString(InputString, optarg[1].ToString(), barPosition, "|".Length);
+                StringPosition(barPosition + 1, InputString, "|");
+                argCount++;
             }
-            if (num == 0)
+            if (argCount == 0)
             {
                 str = InputString;
             }
@@ -569,10 +569,10 @@ namespace Spire.TransKing.VBCS
         {
             string str;
             int matchPosition;
-            int num;
+            int repeat;
             str = "";
             matchPosition = -1;
-            for (num = 0; num < RepeatCount; num++)
+            for (repeat = 0; repeat < RepeatCount; repeat++)
             {
                 matchPosition = StringPosition(InputStartPosition, InputString, WhatToLookFor);
                 if (matchPosition == -1)
@@ -601,13 +601,13 @@ namespace Spire.TransKing.VBCS
             char current;
             char previous;
             char[] chars;
-            int num;
+            int index;
             target = string.Empty;
             previous = '\0';
             chars = InputString.ToCharArray();
-            for (num = 0; num < chars.Length; num++)
+            for (index = 0; index < chars.Length; index++)
             {
-                current = chars[num];
+                current = chars[index];
                 if (char.IsLower(previous) && char.IsUpper(current))
                 {
                     target += " ";
@@ -661,22 +661,22 @@ namespace Spire.TransKing.VBCS
         public static string TitleCase(string InputString)
         {
             char ch;
-            bool flag;
+            bool atWordStart;
             string target;
             char[] chars;
-            int num;
-            flag = true;
+            int index;
+            atWordStart = true;
             target = string.Empty;
             chars = InputString.ToCharArray();
-            for (num = 0; num < chars.Length; num++)
+            for (index = 0; index < chars.Length; index++)
             {
-                ch = chars[num];
+                ch = chars[index];
                 if (char.IsLetter(ch))
                 {
-                    if (flag)
+                    if (atWordStart)
                     {
                         target = string.Concat(target, char.ToUpper(ch));
-                        flag = false;
+                        atWordStart = false;
                     }
                     else
                     {
@@ -687,7 +687,7 @@ namespace Spire.TransKing.VBCS
                 {
                     if (char.IsWhiteSpace(ch))
                     {
-                        flag = true;
+                        atWordStart = true;
                     }
                     target = string.Concat(target, ch);
                 }
@@ -746,12 +746,12 @@ namespace Spire.TransKing.VBCS
         public static string GetTextBeforeLast(string InputString, string SearchString)
         {
             string textBetween;
-            int num;
+            int lastPosition;
             textBetween = string.Empty;
             if (ExistsInString(InputString, SearchString))
             {
-                num = InputString.LastIndexOf(SearchString);
-                textBetween = GetTextBetween(InputString, 0, num - 1);
+                lastPosition = InputString.LastIndexOf(SearchString);
+                textBetween = GetTextBetween(InputString, 0, lastPosition - 1);
             }
             return textBetween;
         }
