@@ -39,12 +39,10 @@ namespace Spire.TransKing.VBCS
 			try
 			{
 				FileBegun(new FileInfo(InFile).Name);
-				int num = Regex.Matches(PFile.ReadFileContent(InFile), "^.*$", RegexOptions.Multiline).Count;
-				VBLineCount(num);
+				VBLineCount(Regex.Matches(PFile.ReadFileContent(InFile), "^.*$", RegexOptions.Multiline).Count);
 			}
-			catch (Exception exception1)
+			catch (Exception exception)
 			{
-				Exception exception = exception1;
 				MessageBox.Show(exception.Message);
 			}
 		}
@@ -71,9 +69,9 @@ namespace Spire.TransKing.VBCS
 			SharpCFileReader sr = new SharpCFileReader(reader);
 			scanner.SetVBCodePad(sr);
 			SharpCParser parser = new SharpCParser();
-			int num2 = (Includes.Count - 1);
+			int lastIndex = Includes.Count - 1;
 			int i = 0;
-			while (i <= num2)
+			while (i <= lastIndex)
 			{
 				parser.m_Using.Add(Includes[i]);
 				i++;
