@@ -158,8 +158,8 @@ public class frmProgress : Form
 	// pgbTotal
 	// 
 	this.pgbTotal.ColorBackGround = System.Drawing.Color.White;
-	this.pgbTotal.ColorBarBorder = System.Drawing.Color.FromArgb((int)170, (int)240, (int)170);
-	this.pgbTotal.ColorBarCenter = System.Drawing.Color.FromArgb((int)10, (int)150, (int)10);
+	this.pgbTotal.ColorBarBorder = System.Drawing.Color.FromArgb(170, 240, 170);
+	this.pgbTotal.ColorBarCenter = System.Drawing.Color.FromArgb(10, 150, 10);
 	this.pgbTotal.ColorText = System.Drawing.Color.Black;
 	this.pgbTotal.Location = new System.Drawing.Point(24, 208);
 	this.pgbTotal.Name = "pgbTotal";
@@ -511,7 +511,7 @@ public class frmProgress : Form
 
 	private void myFileCountHandler(int NumFiles)
 	{
-		m_FileIncrement = (int)(60 / NumFiles);
+		m_FileIncrement = 60 / NumFiles;
 	}
 
 	private void myVBLinesCount(int numLines)

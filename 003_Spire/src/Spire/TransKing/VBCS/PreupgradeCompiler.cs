@@ -15,14 +15,14 @@ namespace Spire.TransKing.VBCS {
 			///<remarks>
 			///Create a backup directory holding all original files, or restore the files from an existing one.
 			///</remarks>
-			string myDir = StringGlobals.EnsureCombining(((DirectoryInfo)Directory.GetParent(InputPath)).FullName);
+			string myDir = StringGlobals.EnsureCombining(Directory.GetParent(InputPath).FullName);
 			string backupDir = StringGlobals.ConcatenateFolderAndFile(myDir, "BackupDir");
 			if (Directory.Exists(backupDir)) {
 				RestoreFiles(backupDir, myDir);
 			} else {
 				Directory.CreateDirectory(backupDir);
 				foreach (string file in Directory.GetFiles(myDir, "*.*")) {
-					File.Copy(file, StringGlobals.ConcatenateFolderAndFile(backupDir, ((FileInfo)new FileInfo(file)).Name));
+					File.Copy(file, StringGlobals.ConcatenateFolderAndFile(backupDir, new FileInfo(file).Name));
 				}
 			}
 			VirtualCompiler.AddFiles(myDir, backupDir);

@@ -216,7 +216,7 @@ namespace Spire.TransKing.VBCS {
 				///<remarks>
 				///we've been asked to delete a directory.
 				///</remarks>
-				if (((FileInfo)new FileInfo(InputDir)).Extension == string.Empty) {
+				if (new FileInfo(InputDir).Extension == string.Empty) {
 					Directory.Delete(InputDir , true);
 					return;
 				}
@@ -300,7 +300,7 @@ namespace Spire.TransKing.VBCS {
 		///</remarks>
 		protected void RestoreFiles(string backupDir, string myDir) {
 			foreach (string file in Directory.GetFiles (backupDir, "*.*")) {
-				string fileToDelete = StringGlobals.ConcatenateFolderAndFile(myDir, ((FileInfo)new FileInfo(file)).Name);
+				string fileToDelete = StringGlobals.ConcatenateFolderAndFile(myDir, new FileInfo(file).Name);
 				try{
 					File.Delete(fileToDelete);
 					File.Copy(file, fileToDelete);
@@ -536,7 +536,7 @@ namespace Spire.TransKing.VBCS {
 		public static void RemovePreviousInsertLine() {
 			foreach (SymbolTable.InsertionLinesRow existingRow in TheSymbolTable.InsertionLines.Rows) {
 				if (existingRow.LineNumber == CurrentLine) {
-					TheSymbolTable.InsertionLines.Rows.Remove((DataRow)existingRow);
+					TheSymbolTable.InsertionLines.Rows.Remove(existingRow);
 					break;
 				}
 			}

@@ -235,7 +235,7 @@ namespace Spire.TransKing.Project.Converter
                 {
                     if ( curMember as CodeMemberField != null )
                     {
-                        if ( ( (CodeTypeMember) ( curMember as CodeMemberField) ).Name.Equals( methodName ) )
+                        if ( ( curMember as CodeMemberField).Name.Equals( methodName ) )
                         {
                            returnValue = ( curMember as CodeMemberField).Type.BaseType;
                            return returnValue;
@@ -246,7 +246,7 @@ namespace Spire.TransKing.Project.Converter
                 {
                     if ( curMember as CodeMemberProperty != null )
                     {
-                        if ( ( (CodeTypeMember)( curMember as CodeMemberProperty) ).Name.Equals( methodName ) )
+                        if ( ( curMember as CodeMemberProperty).Name.Equals( methodName ) )
                         {
                             returnValue = ( curMember as CodeMemberProperty).Type.BaseType;
                             return returnValue;
