@@ -515,8 +515,7 @@ namespace Spire.TransKing.Project.Converter
 
 		private ArrayList GetProjectImports()
 		{
-			ArrayList li = new ArrayList();
-			return li;
+			return new ArrayList();
 		}
 
 		private bool myCheckExpressIsClass(string Express)
