@@ -291,7 +291,7 @@ namespace WindowsApplication4
 			this.btnAdd.TextAlign = ((System.Drawing.ContentAlignment)(resources.GetObject("btnAdd.TextAlign")));
 			this.formTooltip.SetToolTip(this.btnAdd, ((string)(resources.GetObject("btnAdd.ToolTip"))));
 			this.btnAdd.Visible = ((bool)(resources.GetObject("btnAdd.Visible")));
-			this.btnAdd.Click += new System.EventHandler(xpButton4_Click);
+			this.btnAdd.Click += new System.EventHandler(btnAdd_Click);
 			// 
 			// txtOutput
 			// 
@@ -373,7 +373,7 @@ namespace WindowsApplication4
 			this.btnRemove.TextAlign = ((System.Drawing.ContentAlignment)(resources.GetObject("btnRemove.TextAlign")));
 			this.formTooltip.SetToolTip(this.btnRemove, ((string)(resources.GetObject("btnRemove.ToolTip"))));
 			this.btnRemove.Visible = ((bool)(resources.GetObject("btnRemove.Visible")));
-			this.btnRemove.Click += new System.EventHandler(this.xpButton1_Click);
+			this.btnRemove.Click += new System.EventHandler(this.btnRemove_Click);
 			// 
 			// lstProjects
 			// 

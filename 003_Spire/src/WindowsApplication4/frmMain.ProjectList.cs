@@ -116,7 +116,7 @@ namespace WindowsApplication4
 			}
 		}
 		
-		private void xpButton4_Click(System.Object sender, System.EventArgs e)
+		private void btnAdd_Click(System.Object sender, System.EventArgs e)
 		{
 			int Index;
 		
@@ -135,7 +135,7 @@ namespace WindowsApplication4
 			ShowDetailInfo(lstProjects.Items.Count > 0);
 		}
 		
-		private void xpButton1_Click(System.Object sender, System.EventArgs e)
+		private void btnRemove_Click(System.Object sender, System.EventArgs e)
 		{
 			if (lstProjects.SelectedItems.Count > 0)
 				RemoveVBProjectFile(lstProjects.SelectedItems[0].Index);
