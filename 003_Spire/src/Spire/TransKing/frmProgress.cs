@@ -336,7 +336,7 @@ public class frmProgress : Form
 	this.lnkReport.TabIndex = 5;
 	this.lnkReport.TabStop = true;
 	this.lnkReport.Text = "Generate Conversion Report";
-	this.lnkReport.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.linkLabel1_LinkClicked);
+	this.lnkReport.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.lnkReport_LinkClicked);
 	// 
 	// frmProgress
 	// 
@@ -612,7 +612,7 @@ public class frmProgress : Form
 		}
 	}
 
-	private void linkLabel1_LinkClicked(object sender, System.Windows.Forms.LinkLabelLinkClickedEventArgs e)
+	private void lnkReport_LinkClicked(object sender, System.Windows.Forms.LinkLabelLinkClickedEventArgs e)
 	{
 		string htmlFile = System.IO.Path.Combine(m_CurrentSharpProjectDir, "Report.html");
 		Utils.FilobvoVia.ExcuteHtmlFileView(htmlFile);
