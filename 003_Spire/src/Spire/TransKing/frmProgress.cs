@@ -158,8 +158,8 @@ public class frmProgress : Form
 	// pgbTotal
 	// 
 	this.pgbTotal.ColorBackGround = System.Drawing.Color.White;
-	this.pgbTotal.ColorBarBorder = System.Drawing.Color.FromArgb((int)170, (int)240, (int)170);
-	this.pgbTotal.ColorBarCenter = System.Drawing.Color.FromArgb((int)10, (int)150, (int)10);
+	this.pgbTotal.ColorBarBorder = System.Drawing.Color.FromArgb(170, 240, 170);
+	this.pgbTotal.ColorBarCenter = System.Drawing.Color.FromArgb(10, 150, 10);
 	this.pgbTotal.ColorText = System.Drawing.Color.Black;
 	this.pgbTotal.Location = new System.Drawing.Point(24, 208);
 	this.pgbTotal.Name = "pgbTotal";
@@ -336,7 +336,7 @@ public class frmProgress : Form
 	this.lnkReport.TabIndex = 5;
 	this.lnkReport.TabStop = true;
 	this.lnkReport.Text = "Generate Conversion Report";
-	this.lnkReport.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.linkLabel1_LinkClicked);
+	this.lnkReport.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.lnkReport_LinkClicked);
 	// 
 	// frmProgress
 	// 
@@ -511,7 +511,7 @@ public class frmProgress : Form
 
 	private void myFileCountHandler(int NumFiles)
 	{
-		m_FileIncrement = (int)(60 / NumFiles);
+		m_FileIncrement = 60 / NumFiles;
 	}
 
 	private void myVBLinesCount(int numLines)
@@ -612,7 +612,7 @@ public class frmProgress : Form
 		}
 	}
 
-	private void linkLabel1_LinkClicked(object sender, System.Windows.Forms.LinkLabelLinkClickedEventArgs e)
+	private void lnkReport_LinkClicked(object sender, System.Windows.Forms.LinkLabelLinkClickedEventArgs e)
 	{
 		string htmlFile = System.IO.Path.Combine(m_CurrentSharpProjectDir, "Report.html");
 		Utils.FilobvoVia.ExcuteHtmlFileView(htmlFile);
