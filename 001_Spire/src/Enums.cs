@@ -1422,7 +1422,7 @@ internal enum CodeKind : byte
     StretchToRight = 1
 }
 
-// Enums written from their callers (issue 8, slide/shape/text round). The names a value list reads them by are hidden,
+// Enums written from their callers. The names a value list reads them by are hidden,
 // so the members carry the index their converters give (Kind0, Kind1, ...) and the names the callers use.
 
 /// <summary>A text warp preset (prstTxWarp): the 41 presets in the order of ShapeSettings2's name list; UnDefined when
