@@ -12,12 +12,12 @@ internal class AnimationEffectBuilder : ElementNode
 
   #region Constructors (1)
 
-  public AnimationEffectBuilder(string A_0, string A_1, string A_2, XmlDocument A_3)
+  public AnimationEffectBuilder(string prefix, string localName, string namespaceUri, XmlDocument document)
     : base(
-      A_0,
-      A_1,
-      A_2,
-      A_3)
+      prefix,
+      localName,
+      namespaceUri,
+      document)
   {
   }
 

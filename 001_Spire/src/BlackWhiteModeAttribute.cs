@@ -19,7 +19,7 @@ internal class BlackWhiteModeAttribute : XmlElementNode
 
     internal static readonly string DefaultName = Spire.Presentation.Collections.TextLineFormatCollection.b("eieses", 6);
 
-    public BlackWhiteModeAttribute(string A_0, string A_1, string A_2, System.Xml.XmlDocument A_3) : base(A_0, A_1, A_2, A_3)
+    public BlackWhiteModeAttribute(string prefix, string localName, string namespaceUri, System.Xml.XmlDocument document) : base(prefix, localName, namespaceUri, document)
     {
     }
 

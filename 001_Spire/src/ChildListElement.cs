@@ -8,7 +8,7 @@ internal class ChildListElement : PresentationXmlElement2
     internal static readonly string TitleAttributeName = AnimationEffectCollection.b("", 0x13);
     private ArrayList children = new ArrayList();
 
-    public ChildListElement(string A_0, string A_1, string A_2, XmlDocument A_3) : base(A_0, A_1, A_2, A_3)
+    public ChildListElement(string prefix, string localName, string namespaceUri, XmlDocument document) : base(prefix, localName, namespaceUri, document)
     {
     }
 

@@ -7,7 +7,7 @@ internal class ColorAttributeElement : PresentationXmlElement2
     internal static readonly IndexedNames AttributeNames = new IndexedNames(new string[] { AnimationEffectCollection.b("", 0x12), AnimationEffectCollection.b("", 0x12), AnimationEffectCollection.b("", 0x12), AnimationEffectCollection.b("", 0x12), AnimationEffectCollection.b("", 0x12), AnimationEffectCollection.b("", 0x12) });
     internal static readonly string ValueAttributeName = AnimationEffectCollection.b("", 0x12);
 
-    public ColorAttributeElement(string A_0, string A_1, string A_2, XmlDocument A_3) : base(A_0, A_1, A_2, A_3)
+    public ColorAttributeElement(string prefix, string localName, string namespaceUri, XmlDocument document) : base(prefix, localName, namespaceUri, document)
     {
     }
 

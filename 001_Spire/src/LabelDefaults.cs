@@ -5,8 +5,8 @@ class LabelDefaults : ElementNode
     Spire.Presentation.Collections.TextLineFormatCollection.b("", 1)
     };
 
-    public LabelDefaults(string A_0, string A_1, string A_2, System.Xml.XmlDocument A_3)
-        : base(A_0, A_1, A_2, A_3)
+    public LabelDefaults(string prefix, string localName, string namespaceUri, System.Xml.XmlDocument document)
+        : base(prefix, localName, namespaceUri, document)
     {
     }
 }

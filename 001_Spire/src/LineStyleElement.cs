@@ -9,7 +9,7 @@ internal static readonly string TagName;
 internal static readonly string TargetNamespace;
 
 public
-LineStyleElement(string A_0, string A_1, string A_2, XmlDocument A_3) : base (A_0, A_1, A_2, A_3)
+LineStyleElement(string prefix, string localName, string namespaceUri, XmlDocument document) : base (prefix, localName, namespaceUri, document)
 {
 }
 

@@ -12,8 +12,8 @@ internal class MotionEffectElement : PresentationXmlElement2
 
 	internal static readonly string AttributeName;
 
-	public MotionEffectElement(string A_0, string A_1, string A_2, XmlDocument A_3)
-		: base(A_0, A_1, A_2, A_3)
+	public MotionEffectElement(string prefix, string localName, string namespaceUri, XmlDocument document)
+		: base(prefix, localName, namespaceUri, document)
 	{
 	}
 

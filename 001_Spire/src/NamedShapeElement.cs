@@ -3,7 +3,7 @@ using Spire.Presentation.Collections;
 
 internal class NamedShapeElement : PresentationXmlElement2
 {
-	public NamedShapeElement(string A_0, string A_1, string A_2, XmlDocument A_3) : base(A_0, A_1, A_2, A_3)
+	public NamedShapeElement(string prefix, string localName, string namespaceUri, XmlDocument document) : base(prefix, localName, namespaceUri, document)
 	{
 	}
 	[System.Runtime.CompilerServices.SpecialName]

@@ -14,8 +14,8 @@ internal class NamespaceAttributeElement : PresentationXmlElement2
 				"\x00060000\x00060001\x000E0002\x0009001C\x000A0001\x000D000F",
 				1);
 
-		public NamespaceAttributeElement(string A_0, string A_1, string A_2, XmlDocument A_3)
-			: base(A_0, A_1, A_2, A_3)
+		public NamespaceAttributeElement(string prefix, string localName, string namespaceUri, XmlDocument document)
+			: base(prefix, localName, namespaceUri, document)
 		{
 		}
 

@@ -6,8 +6,8 @@ internal class PresentationAttributeElement : ElementNode
 {
     internal static readonly string AttributeName = Spire.Presentation.Collections.TextLineFormatCollection.b("", 15);
 
-    public PresentationAttributeElement(string A_0, string A_1, string A_2, XmlDocument A_3)
-        : base(A_0, A_1, A_2, A_3)
+    public PresentationAttributeElement(string prefix, string localName, string namespaceUri, XmlDocument document)
+        : base(prefix, localName, namespaceUri, document)
     {
     }
 

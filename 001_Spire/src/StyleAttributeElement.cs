@@ -7,7 +7,7 @@ internal class StyleAttributeElement : PresentationXmlElement2
     internal static readonly string SecondAttributeName = AnimationEffectCollection.b("", 11);
     internal static readonly string SharedAttributeName = AnimationEffectCollection.b("", 11);
 
-    public StyleAttributeElement(string A_0, string A_1, string A_2, XmlDocument A_3) : base(A_0, A_1, A_2, A_3)
+    public StyleAttributeElement(string prefix, string localName, string namespaceUri, XmlDocument document) : base(prefix, localName, namespaceUri, document)
     {
     }
 

@@ -6,7 +6,7 @@ internal class TextAttributeElement : PresentationXmlElement2
     internal static readonly string DefaultAttributeName = AnimationEffectCollection.b("", 1);
     internal static readonly string AttributeName = AnimationEffectCollection.b("", 1);
 
-    public TextAttributeElement(string A_0, string A_1, string A_2, XmlDocument A_3) : base(A_0, A_1, A_2, A_3)
+    public TextAttributeElement(string prefix, string localName, string namespaceUri, XmlDocument document) : base(prefix, localName, namespaceUri, document)
     {
     }
 
