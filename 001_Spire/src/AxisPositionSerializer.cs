@@ -7,16 +7,16 @@ internal partial class AxisPositionSerializer
     internal static string ElementName;
     internal static readonly AttributeNameSet PositionNames;
 
-    internal void ReadAxisPosition(XmlElementNode A_0)
+    internal void ReadAxisPosition(XmlElementNode node)
     {
-        A_0 = A_0.Read(ElementName, A_0.NamespaceURI);
-        Position = (AxisPositionType)A_0.Read(PositionNames, TextLineFormatCollection.GetString("", 8), "", 0);
+        node = node.Read(ElementName, node.NamespaceURI);
+        Position = (AxisPositionType)node.Read(PositionNames, TextLineFormatCollection.GetString("", 8), "", 0);
     }
 
-    internal void WriteAxisPosition(XmlElementNode A_0)
+    internal void WriteAxisPosition(XmlElementNode node)
     {
-        A_0 = A_0.Write(ElementName, A_0.NamespaceURI);
-        A_0.Write(PositionNames, TextLineFormatCollection.GetString("", 6), "", (int)Position);
+        node = node.Write(ElementName, node.NamespaceURI);
+        node.Write(PositionNames, TextLineFormatCollection.GetString("", 6), "", (int)Position);
     }
 
     public AxisPositionSerializer()

@@ -21,20 +21,20 @@ internal class BoundsRecord4 : RecordBase2
     /// Stored as left, top, right, bottom; width and height are derived from the edges, so Read and
     /// Write must stay mirror images.
     /// </summary>
-    protected override void Read(System.IO.BinaryReader A_0)
+    protected override void Read(System.IO.BinaryReader reader)
     {
-        x = A_0.ReadInt32();
-        y = A_0.ReadInt32();
-        width = A_0.ReadInt32() - x;
-        height = A_0.ReadInt32() - y;
+        x = reader.ReadInt32();
+        y = reader.ReadInt32();
+        width = reader.ReadInt32() - x;
+        height = reader.ReadInt32() - y;
     }
 
-    protected override void Write(System.IO.BinaryWriter A_0)
+    protected override void Write(System.IO.BinaryWriter writer)
     {
-        A_0.Write(x);
-        A_0.Write(y);
-        A_0.Write(x + width);
-        A_0.Write(y + height);
+        writer.Write(x);
+        writer.Write(y);
+        writer.Write(x + width);
+        writer.Write(y + height);
     }
 
     #endregion 重写方法
@@ -61,9 +61,9 @@ internal class BoundsRecord4 : RecordBase2
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    internal void SetX(int A_0)
+    internal void SetX(int value)
     {
-        x = A_0;
+        x = value;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
@@ -73,9 +73,9 @@ internal class BoundsRecord4 : RecordBase2
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    internal void SetY(int A_0)
+    internal void SetY(int value)
     {
-        y = A_0;
+        y = value;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
@@ -85,9 +85,9 @@ internal class BoundsRecord4 : RecordBase2
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    internal void SetWidth(int A_0)
+    internal void SetWidth(int value)
     {
-        width = A_0;
+        width = value;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
@@ -97,9 +97,9 @@ internal class BoundsRecord4 : RecordBase2
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    internal void SetHeight(int A_0)
+    internal void SetHeight(int value)
     {
-        height = A_0;
+        height = value;
     }
 
     #endregion 非公开属性

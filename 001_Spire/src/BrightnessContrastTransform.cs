@@ -16,26 +16,26 @@ internal class BrightnessContrastTransform : Spire.Presentation.Drawing.ImageTra
 			contrastPercent = A_1;
 		}
 
-		internal BrightnessContrastTransform(ElementNode A_0)
+		internal BrightnessContrastTransform(ElementNode node)
 		{
-			brightnessPercent = A_0.bbj(Spire.Presentation.Collections.AnimationEffectCollection.b("\x0003000A\x00150001", 17), "", 0.0f);
-			contrastPercent = A_0.bbj(Spire.Presentation.Collections.AnimationEffectCollection.b("\x001F0002\x0005\x0016", 17), "", 0.0f);
+			brightnessPercent = node.bbj(Spire.Presentation.Collections.AnimationEffectCollection.b("\x0003000A\x00150001", 17), "", 0.0f);
+			contrastPercent = node.bbj(Spire.Presentation.Collections.AnimationEffectCollection.b("\x001F0002\x0005\x0016", 17), "", 0.0f);
 		}
 
-		internal override void Save(ElementNode A_0)
+		internal override void Save(ElementNode node)
 		{
-			A_0.bbj(Spire.Presentation.Collections.AnimationEffectCollection.b("\x00070012\x0006\x000B", 5), "", brightnessPercent, 0.0f);
-			A_0.bbj(Spire.Presentation.Collections.AnimationEffectCollection.b("\x0001000B\x00120014\x00090009", 5), "", contrastPercent, 0.0f);
+			node.bbj(Spire.Presentation.Collections.AnimationEffectCollection.b("\x00070012\x0006\x000B", 5), "", brightnessPercent, 0.0f);
+			node.bbj(Spire.Presentation.Collections.AnimationEffectCollection.b("\x0001000B\x00120014\x00090009", 5), "", contrastPercent, 0.0f);
 		}
 
-		internal override BitmapPixels Apply(BitmapPixels A_0, Spire.Presentation.ActiveSlide A_1, Spire.Presentation.Drawing.ColorFormat.ColorTransform A_2)
+		internal override BitmapPixels Apply(BitmapPixels pixels, Spire.Presentation.ActiveSlide slide, Spire.Presentation.Drawing.ColorFormat.ColorTransform colorTransform)
 		{
 			float brightness = (brightnessPercent / 100f / 2f - 0.5f) * 255f;
 			float offset = brightness + 255f;
 			float contrast = (float) System.Math.Tan((contrastPercent / 100f + 1f) * Math.PI / 4.0);
-			for (int i = 0; i < A_0.Pixels.Length; i++)
+			for (int i = 0; i < pixels.Pixels.Length; i++)
 			{
-				int pixel = A_0.Pixels[i];
+				int pixel = pixels.Pixels[i];
 				int a = (pixel >> 24) & 0xFF;
 				int r = (pixel >> 16) & 0xFF;
 				int g = (pixel >> 8) & 0xFF;
@@ -45,13 +45,13 @@ internal class BrightnessContrastTransform : Spire.Presentation.Drawing.ImageTra
 				g = (int) System.Math.Round((g + brightness) * contrast + offset);
 				b = (int) System.Math.Round((b + brightness) * contrast + offset);
 
-				A_0.Pixels[i] =
+				pixels.Pixels[i] =
 					(a << 24) +
 					(GraphicsUtils.ClampInt(r, 0, 255) << 16) +
 					(GraphicsUtils.ClampInt(g, 0, 255) << 8) +
 					GraphicsUtils.ClampInt(b, 0, 255);
 			}
-			return A_0;
+			return pixels;
 		}
 
 		Spire.Presentation.Drawing.EffectNode IEffectNodeFactory.__n5feceb66ffc86f38d952786c(Spire.Presentation.ActiveSlide A_0, Spire.Presentation.Drawing.ColorFormat.ColorTransform A_1)

@@ -4,9 +4,9 @@ internal class ColorHolder
 {
 	internal Color Value;
 
-	internal ColorHolder(Color A_0)
+	internal ColorHolder(Color value)
 	{
-		Value = A_0;
+		Value = value;
 	}
 
 	public Color GetValue()

@@ -8,9 +8,9 @@ internal sealed class WrappedCollection : MetaCharacterMap, ICollection
 		{
 		}
 
-		public void CopyTo(System.Array A_0, int A_1)
+		public void CopyTo(System.Array array, int index)
 		{
-			entries.CopyTo(A_0, A_1);
+			entries.CopyTo(array, index);
 		}
 
 		bool ICollection.IsSynchronized
