@@ -6,16 +6,16 @@ internal class BodyInsets
     protected double BottomInsetValue;
     private string namespaceName;
 
-    public BodyInsets(DocumentNode A_0)
+    public BodyInsets(DocumentNode node)
     {
         this.LeftInsetValue = double.NaN;
         this.TopInsetValue = double.NaN;
         this.RightInsetValue = double.NaN;
         this.BottomInsetValue = double.NaN;
         this.namespaceName = "";
-        if (A_0 != null)
+        if (node != null)
         {
-            this.ReadInsets(A_0);
+            this.ReadInsets(node);
         }
     }
 
@@ -28,41 +28,38 @@ internal class BodyInsets
         this.namespaceName = "";
     }
 
-    internal void ReadInsets(DocumentNode A_0)
+    internal void ReadInsets(DocumentNode node)
     {
-        if (A_0 != null)
+        if (node != null)
         {
-            this.LeftInsetValue = A_0.drt("", this.namespaceName, double.NaN);
-            this.TopInsetValue = A_0.drt("", this.namespaceName, double.NaN);
-            this.RightInsetValue = A_0.drt("", this.namespaceName, double.NaN);
-            this.BottomInsetValue = A_0.drt("", this.namespaceName, double.NaN);
+            this.LeftInsetValue = node.drt("", this.namespaceName, double.NaN);
+            this.TopInsetValue = node.drt("", this.namespaceName, double.NaN);
+            this.RightInsetValue = node.drt("", this.namespaceName, double.NaN);
+            this.BottomInsetValue = node.drt("", this.namespaceName, double.NaN);
         }
         else
         {
-            double num = (this.BottomInsetValue = double.NaN);
-            double num3 = (this.RightInsetValue = num);
-            double num5 = (this.TopInsetValue = num3);
-            this.LeftInsetValue = num5;
+            this.LeftInsetValue = this.TopInsetValue = this.RightInsetValue = this.BottomInsetValue = double.NaN;
         }
     }
 
-    internal void WriteInsets(DocumentNode A_0)
+    internal void WriteInsets(DocumentNode node)
     {
         if (!double.IsNaN(this.LeftInsetValue))
         {
-            A_0.drs("", this.namespaceName, this.LeftInsetValue);
+            node.drs("", this.namespaceName, this.LeftInsetValue);
         }
         if (!double.IsNaN(this.TopInsetValue))
         {
-            A_0.drs("", this.namespaceName, this.TopInsetValue);
+            node.drs("", this.namespaceName, this.TopInsetValue);
         }
         if (!double.IsNaN(this.RightInsetValue))
         {
-            A_0.drs("", this.namespaceName, this.RightInsetValue);
+            node.drs("", this.namespaceName, this.RightInsetValue);
         }
         if (!double.IsNaN(this.BottomInsetValue))
         {
-            A_0.drs("", this.namespaceName, this.BottomInsetValue);
+            node.drs("", this.namespaceName, this.BottomInsetValue);
         }
     }
 
@@ -71,9 +68,9 @@ internal class BodyInsets
         return this.LeftInsetValue;
     }
 
-    public void SetLeftInset(double A_0)
+    public void SetLeftInset(double value)
     {
-        this.LeftInsetValue = A_0;
+        this.LeftInsetValue = value;
     }
 
     public double RightInset()
@@ -81,9 +78,9 @@ internal class BodyInsets
         return this.RightInsetValue;
     }
 
-    public void SetRightInset(double A_0)
+    public void SetRightInset(double value)
     {
-        this.RightInsetValue = A_0;
+        this.RightInsetValue = value;
     }
 
     public double TopInset()
@@ -91,9 +88,9 @@ internal class BodyInsets
         return this.TopInsetValue;
     }
 
-    public void SetTopInset(double A_0)
+    public void SetTopInset(double value)
     {
-        this.TopInsetValue = A_0;
+        this.TopInsetValue = value;
     }
 
     public double BottomInset()
@@ -101,8 +98,8 @@ internal class BodyInsets
         return this.BottomInsetValue;
     }
 
-    public void SetBottomInset(double A_0)
+    public void SetBottomInset(double value)
     {
-        this.BottomInsetValue = A_0;
+        this.BottomInsetValue = value;
     }
 }
