@@ -1,8 +1,8 @@
 using System.Collections;
 
 // DiagramContext: written from its callers (ShapeLayoutPrinter, SmartArtNode, ParagraphProperties2,
-// ListAttributeSerializer, ShapeGroupBuilder in Spire.Presentation.3.cs, and ShapeTreeLayout in
-// Spire.Presentation.6.2.cs, GroupedShapeBuilder and ShapeLayoutElement, which named it LayoutContext): a SmartArt
+// ListAttributeSerializer, ShapeGroupBuilder in ShapeGroupBuilder.cs, and ShapeTreeLayout in
+// ShapeTreeLayout.cs, GroupedShapeBuilder and ShapeLayoutElement, which named it LayoutContext): a SmartArt
 // diagram as its layout code sees it: the slide it stands on, its frame (Left/Top/Width/Height, X/Y), the points of its
 // data model (glz, also Points and gmc: NodeData) and their connections (gly, also Connections: SmartArtNode2). It
 // finds a point by its model id among the points of a kind (gmn, also FindPoint and gmq) and says whether a point's

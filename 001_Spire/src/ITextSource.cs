@@ -1,4 +1,4 @@
-// ITextSource: written from its callers (ShapeTreeLayout in Spire.Presentation.6.2.cs, ShapeLayoutElement,
+// ITextSource: written from its callers (ShapeTreeLayout in ShapeTreeLayout.cs, ShapeLayoutElement,
 // GroupedShapeBuilder, SmartArtNode.2, and the connection steps of spr2782.cs): a point of a diagram's data model as
 // the layout code sees it: its model id (ModelId, also agzg() and agyu, which the connections and the shape search
 // read), its type (Kind), the point it was laid out under (Parent), and the settings its layout algorithm read

@@ -1,5 +1,5 @@
 // Elements of a trendline of the XmlElementNode chart model, each one value in its val attribute, written from their
-// caller Trendline (Charts.Trendlines.cs; this fragment holds no definition of them). Each reads itself from the
+// caller Trendline (Trendline.cs; this fragment holds no definition of them). Each reads itself from the
 // trendline element and writes itself as a new child of it.
 
 // The backward forecast of a trendline.
