@@ -294,17 +294,17 @@ internal class ColorPalette
 
 	private double Getcomponent(int component)
 	{
-		double num = (double)(int)component / 255.0;
+		double normalized = (double)component / 255.0;
 		double result = 0.0;
-		if (num > 0.0)
+		if (normalized > 0.0)
 		{
-			if (num <= 0.04045)
+			if (normalized <= 0.04045)
 			{
-				return num / 12.92;
+				return normalized / 12.92;
 			}
-			if (num <= 1.0)
+			if (normalized <= 1.0)
 			{
-				return Math.Pow((num + 0.055) / 1.055, 2.4);
+				return Math.Pow((normalized + 0.055) / 1.055, 2.4);
 			}
 			return 1.0;
 		}
