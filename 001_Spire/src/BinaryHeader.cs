@@ -57,7 +57,6 @@ internal class BinaryHeader
 
 	internal virtual int ComputeSize()
 	{
-		int result = 2 + Identifier.Length + 18;
-		return result;
+		return 2 + Identifier.Length + 18;
 	}
 }

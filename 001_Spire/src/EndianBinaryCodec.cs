@@ -15,8 +15,7 @@ internal partial class EndianBinaryCodec
 	public static int ReadUInt16At(byte[] data, int offset)
 	{
 		short value = (short)ReadLittleEndian(data, offset, 2);
-		int result = (ushort)value;
-		return result;
+		return (ushort)value;
 	}
 
 	public static short[] ReadInt16Array(byte[] data, int offset, int count)
@@ -32,8 +31,7 @@ internal partial class EndianBinaryCodec
 	public static short[] ReadLengthPrefixedInt16Array(byte[] data, int offset)
 	{
 		int count = (short)ReadLittleEndian(data, offset, 2);
-		short[] values = ReadInt16Array(data, offset, count);
-		return values;
+		return ReadInt16Array(data, offset, count);
 	}
 
 	public static short ReadInt16(byte[] data)
@@ -58,8 +56,7 @@ internal partial class EndianBinaryCodec
 
 	public static long ReadUInt32At(byte[] data, int offset)
 	{
-		long value = ReadLittleEndian(data, offset, 4);
-		return value;
+		return ReadLittleEndian(data, offset, 4);
 	}
 
 	public static long ReadUInt32(byte[] data)

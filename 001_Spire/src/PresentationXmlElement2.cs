@@ -226,8 +226,7 @@ internal class PresentationXmlElement2 : System.Xml.XmlElement
 			s_g = '0' + s_g;
 		if (s_b.Length == 1)
 			s_b = '0' + s_b;
-		string s = '0' + s_r + s_g + s_b;
-		return s;
+		return '0' + s_r + s_g + s_b;
 	}
 	public char GetCharAttribute(string localName, string namespaceURI, char defaultValue)
 	{

@@ -36,7 +36,6 @@ internal class PresetGeometryCatalogFour {
             new AnimationTrack(new ConnectorType[2] { ConnectorType.MoveTo, ConnectorType.LineTo }, new long[4] { -27273042329613L, -27273042329609L, -27273042329613L, -27273042329611L }, 0L, 0L, CodeKind.None, true, false),
             new AnimationTrack(new ConnectorType[4] { ConnectorType.MoveTo, ConnectorType.LineTo, ConnectorType.LineTo, ConnectorType.LineTo }, new long[8] { -27273042329613L, -27273042329612L, -27273042329615L, -27273042329614L, -27273042329617L, -27273042329616L, -27273042329619L, -27273042329618L }, 0L, 0L, CodeKind.None, true, false) };
 
-        AnimationEffectTables result = new AnimationEffectTables(adjusts, formulas, guides, handles, tracks, new AnimationEffectTables.AdjustGuide(-27273042329608L, -27273042329609L), new AnimationEffectTables.AdjustGuide(-27273042329610L, -27273042329611L));
-        return result;
+        return new AnimationEffectTables(adjusts, formulas, guides, handles, tracks, new AnimationEffectTables.AdjustGuide(-27273042329608L, -27273042329609L), new AnimationEffectTables.AdjustGuide(-27273042329610L, -27273042329611L));
     }
 }

@@ -17,7 +17,6 @@ internal class PresetGeometryCatalogOne {
             new AnimationTrack(new ConnectorType[2] { ConnectorType.MoveTo, ConnectorType.LineTo }, new long[4] { 2L, 4L, 3L, 4L }, 5L, 5L, CodeKind.None, true, false),
             new AnimationTrack(new ConnectorType[4] { ConnectorType.MoveTo, ConnectorType.LineTo, ConnectorType.LineTo, ConnectorType.Close }, new long[6] { 0L, 0L, 2L, 0L, 1L, 2L }, 2L, 2L, CodeKind.None, true, true) };
 
-        AnimationEffectTables result = new AnimationEffectTables(adjusts, formulas, guides, null, tracks, new AnimationEffectTables.AdjustGuide(-27273042329614L, -27273042329609L), new AnimationEffectTables.AdjustGuide(-27273042329612L, -27273042329607L));
-        return result;
+        return new AnimationEffectTables(adjusts, formulas, guides, null, tracks, new AnimationEffectTables.AdjustGuide(-27273042329614L, -27273042329609L), new AnimationEffectTables.AdjustGuide(-27273042329612L, -27273042329607L));
     }
 }

@@ -34,7 +34,6 @@ internal class PresetGeometryCatalogTwo {
                 new long[36] { 0L, 20782L, 9298L, 23542L, 9298L, 18022L, 18595L, 18022L, 18595L, 16352L, 18595L, 16352L, 19298L, 16252L, 20000L, 16252L, 20000L, 14467L, 20000L, 14467L, 20800L, 14392L, 21600L, 14392L, 21600L, 0L, 2972L, 0L, 2972L, 1815L, 1532L, 1815L, 1532L, 3675L, 0L, 3675L },
                 21600L, 21600L, CodeKind.None, false, true) };
 
-        AnimationEffectTables result = new AnimationEffectTables(adjusts, formulas, guides, null, tracks, new AnimationEffectTables.AdjustGuide(-27273042329608L, -27273042329612L), new AnimationEffectTables.AdjustGuide(-27273042329616L, -27273042329613L));
-        return result;
+        return new AnimationEffectTables(adjusts, formulas, guides, null, tracks, new AnimationEffectTables.AdjustGuide(-27273042329608L, -27273042329612L), new AnimationEffectTables.AdjustGuide(-27273042329616L, -27273042329613L));
     }
 }

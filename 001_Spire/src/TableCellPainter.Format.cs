@@ -134,8 +134,7 @@ internal partial struct TableCellPainter
             return new DateTime(9999, 12, 31, 23, 59, 59);
         if (serial < 60)
             serial++;
-        DateTime result = baseDate + TimeSpan.FromDays(serial);
-        return result;
+        return baseDate + TimeSpan.FromDays(serial);
     }
 
 

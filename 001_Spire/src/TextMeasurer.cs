@@ -89,8 +89,7 @@ internal partial struct TextMeasurer
         switch (absAngle)
         {
             case 0:
-                Size size = MeasureAlignedText(context, text, font, layoutSize, alignment, lineAlignment);
-                return size;
+                return MeasureAlignedText(context, text, font, layoutSize, alignment, lineAlignment);
             default:
                 switch (absAngle)
                 {
