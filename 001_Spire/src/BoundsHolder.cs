@@ -26,7 +26,7 @@ internal class BoundsHolder
 
     // The box the label was placed in by the pie layout.
     internal RectangleF amla;
-    // The same box under the name the pie label arranger moves it by (PieChartRenderera), whether the label may be
+    // The same box under the name the pie label arranger moves it by (PieChartRenderer.Arrange.cs), whether the label may be
     // moved there, and the quadrant (1 to 4) the label's slice ends in, which groups the labels it stacks.
     internal ref RectangleF amgq => ref amla;
     internal bool amgx;
