@@ -4,26 +4,26 @@ internal class AttributeWriter : ElementBase2
     internal string secondaryAttribute;
     internal string tertiaryAttribute;
 
-    internal override void ReadAttributes(ElementNode A_0)
+    internal override void ReadAttributes(ElementNode element)
     {
         int num = 19;
 
-        primaryAttribute = A_0.dcg(Spire.Presentation.Collections.TextLineFormatCollection.b("", num), "",
+        primaryAttribute = element.dcg(Spire.Presentation.Collections.TextLineFormatCollection.b("", num), "",
             Spire.Presentation.Collections.TextLineFormatCollection.b("", num));
-        secondaryAttribute = A_0.dcg(Spire.Presentation.Collections.TextLineFormatCollection.b("", num), "", "");
-        tertiaryAttribute = A_0.dcg(Spire.Presentation.Collections.TextLineFormatCollection.b("", num), "", "");
-        base.ReadAttributes(A_0);
+        secondaryAttribute = element.dcg(Spire.Presentation.Collections.TextLineFormatCollection.b("", num), "", "");
+        tertiaryAttribute = element.dcg(Spire.Presentation.Collections.TextLineFormatCollection.b("", num), "", "");
+        base.ReadAttributes(element);
     }
 
-    internal override void WriteAttributes(ElementNode A_0)
+    internal override void WriteAttributes(ElementNode element)
     {
         int num = 18;
 
-        A_0.dcg(Spire.Presentation.Collections.TextLineFormatCollection.b("", num), "", primaryAttribute,
+        element.dcg(Spire.Presentation.Collections.TextLineFormatCollection.b("", num), "", primaryAttribute,
             Spire.Presentation.Collections.TextLineFormatCollection.b("", num));
-        A_0.dcg(Spire.Presentation.Collections.TextLineFormatCollection.b("", num), "", secondaryAttribute, "");
-        A_0.dcg(Spire.Presentation.Collections.TextLineFormatCollection.b("", num), "", tertiaryAttribute, "");
-        base.WriteAttributes(A_0);
+        element.dcg(Spire.Presentation.Collections.TextLineFormatCollection.b("", num), "", secondaryAttribute, "");
+        element.dcg(Spire.Presentation.Collections.TextLineFormatCollection.b("", num), "", tertiaryAttribute, "");
+        base.WriteAttributes(element);
     }
 
     public AttributeWriter()

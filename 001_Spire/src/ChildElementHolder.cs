@@ -6,27 +6,27 @@ internal class ChildElementHolder
     internal ExtensionElement ChildNode;
     internal static string ElementName = AnimationEffectCollection.b("", 0x11);
 
-    internal void ReadChild(ElementNode A_0)
+    internal void ReadChild(ElementNode element)
     {
-        A_0 = A_0.bbg(ElementName, A_0.NamespaceURI);
-        if (A_0.bbg(SoundEffectNode.nsf, A_0.NamespaceURI) != null)
+        element = element.bbg(ElementName, element.NamespaceURI);
+        if (element.bbg(SoundEffectNode.nsf, element.NamespaceURI) != null)
         {
             this.Child = new SoundEffectNode();
-            this.Child.nsg(A_0);
+            this.Child.nsg(element);
         }
-        this.ChildNode = (ExtensionElement)(object) A_0.bbg(AnimationEffectCollection.b("", 3), A_0.NamespaceURI);
+        this.ChildNode = (ExtensionElement)(object) element.bbg(AnimationEffectCollection.b("", 3), element.NamespaceURI);
     }
 
-    internal void WriteChild(ElementNode A_0)
+    internal void WriteChild(ElementNode element)
     {
-        A_0 = A_0.__n7902699be42c8a8e46fbbb45(ElementName, A_0.NamespaceURI);
+        element = element.__n7902699be42c8a8e46fbbb45(ElementName, element.NamespaceURI);
         if (this.Child != null)
         {
-            this.Child.nsh(A_0);
+            this.Child.nsh(element);
         }
         if (this.ChildNode != null)
         {
-            A_0.AppendChild(this.ChildNode);
+            element.AppendChild(this.ChildNode);
         }
     }
 }

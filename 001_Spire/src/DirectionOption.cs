@@ -13,14 +13,14 @@ internal class DirectionOption : EffectOption
 		names = new NamedIndexList(new string[] { AnimationEffectCollection.b("", 11), AnimationEffectCollection.b("", 11), AnimationEffectCollection.b("", 11) });
 	}
 	// Methods
-	internal override void Load(ElementNode A_0)
+	internal override void Load(ElementNode element)
 	{
-		this.direction = (EffectKind6)A_0.bbg(names, AnimationEffectCollection.b("", 2), "", 2);
+		this.direction = (EffectKind6)element.bbg(names, AnimationEffectCollection.b("", 2), "", 2);
 	}
 
-	internal override void Save(ElementNode A_0)
+	internal override void Save(ElementNode element)
 	{
-		ElementNode writer = A_0.__n7902699be42c8a8e46fbbb45(AnimationEffectCollection.b("", 15), AnimationEffectCollection.b("", 15));
+		ElementNode writer = element.__n7902699be42c8a8e46fbbb45(AnimationEffectCollection.b("", 15), AnimationEffectCollection.b("", 15));
 		writer.bbg(names, AnimationEffectCollection.b("", 15), "", (int)direction, 2);
 	}
 

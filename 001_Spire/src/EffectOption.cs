@@ -1,8 +1,8 @@
 internal abstract class EffectOption
 {
-	internal abstract void Load(ElementNode A_0);
+	internal abstract void Load(ElementNode element);
 
-	internal abstract void Save(ElementNode A_0);
+	internal abstract void Save(ElementNode element);
 
 	internal abstract string GetText();
 }

@@ -8,18 +8,18 @@ internal partial class ElementSerializer2
 
     #region methods
     // internal methods
-    internal void ReadElement(XmlElementNode A_0)
+    internal void ReadElement(XmlElementNode element)
     {
-        A_0 = A_0.dck(ElementName, A_0.NamespaceURI);
-        Element = (BlackWhiteModeAttribute)(object)A_0.dck(Spire.Presentation.Collections.TextLineFormatCollection.b("", 13), A_0.NamespaceURI);
+        element = element.dck(ElementName, element.NamespaceURI);
+        Element = (BlackWhiteModeAttribute)(object)element.dck(Spire.Presentation.Collections.TextLineFormatCollection.b("", 13), element.NamespaceURI);
     }
 
-    internal void AppendElement(XmlElementNode A_0)
+    internal void AppendElement(XmlElementNode element)
     {
-        A_0 = A_0.dcl(ElementName, A_0.NamespaceURI);
+        element = element.dcl(ElementName, element.NamespaceURI);
         if (Element != null)
         {
-            A_0.AppendChild((XmlNode)Element);
+            element.AppendChild((XmlNode)Element);
         }
     }
     #endregion

@@ -6,16 +6,16 @@ internal class FlagAttributeSerializer
 
     internal bool Value = true;
 
-    internal void ReadFlagAttribute(XmlElementNode A_0)
+    internal void ReadFlagAttribute(XmlElementNode element)
     {
-        A_0 = A_0.Read(FlagAttributeName, A_0.NamespaceURI);
-        Value = A_0.Read(TextLineFormatCollection.GetString("", 19), "", true);
+        element = element.Read(FlagAttributeName, element.NamespaceURI);
+        Value = element.Read(TextLineFormatCollection.GetString("", 19), "", true);
     }
 
-    internal void WriteFlagAttribute(XmlElementNode A_0)
+    internal void WriteFlagAttribute(XmlElementNode element)
     {
-        A_0 = A_0.Write(FlagAttributeName, A_0.NamespaceURI);
-        A_0.WriteAttribute(TextLineFormatCollection.GetString("", 13), "", Value);
+        element = element.Write(FlagAttributeName, element.NamespaceURI);
+        element.WriteAttribute(TextLineFormatCollection.GetString("", 13), "", Value);
     }
 
     public FlagAttributeSerializer()

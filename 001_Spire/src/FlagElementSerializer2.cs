@@ -6,16 +6,16 @@ internal class FlagElementSerializer2
 
     internal bool Value = true;
 
-    internal void ReadFlag(XmlElementNode A_0)
+    internal void ReadFlag(XmlElementNode element)
     {
-        A_0 = A_0.Read(ElementName, A_0.NamespaceURI);
-        Value = A_0.Read(TextLineFormatCollection.GetString("", 4), "", true);
+        element = element.Read(ElementName, element.NamespaceURI);
+        Value = element.Read(TextLineFormatCollection.GetString("", 4), "", true);
     }
 
-    internal void WriteFlag(XmlElementNode A_0)
+    internal void WriteFlag(XmlElementNode element)
     {
-        A_0 = A_0.Write(ElementName, A_0.NamespaceURI);
-        A_0.WriteAttribute(TextLineFormatCollection.GetString("", 5), "", Value);
+        element = element.Write(ElementName, element.NamespaceURI);
+        element.WriteAttribute(TextLineFormatCollection.GetString("", 5), "", Value);
     }
 
     public FlagElementSerializer2()

@@ -13,16 +13,16 @@ internal class LineToggle
 
     #region methods
     // internal methods
-    internal void ReadLines(XmlElementNode A_0)
+    internal void ReadLines(XmlElementNode element)
     {
-        A_0 = A_0.dck(LineNameKey, A_0.NamespaceURI);
-        ShowLines = A_0.dck(Spire.Presentation.Collections.TextLineFormatCollection.b("", 1), "", true);
+        element = element.dck(LineNameKey, element.NamespaceURI);
+        ShowLines = element.dck(Spire.Presentation.Collections.TextLineFormatCollection.b("", 1), "", true);
     }
 
-    internal void WriteLines(XmlElementNode A_0)
+    internal void WriteLines(XmlElementNode element)
     {
-        A_0 = A_0.dcl(LineNameKey, A_0.NamespaceURI);
-        A_0.dcl(Spire.Presentation.Collections.TextLineFormatCollection.b("", 14), "", ShowLines, true);
+        element = element.dcl(LineNameKey, element.NamespaceURI);
+        element.dcl(Spire.Presentation.Collections.TextLineFormatCollection.b("", 14), "", ShowLines, true);
     }
     #endregion
 }

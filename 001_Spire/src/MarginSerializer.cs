@@ -2,14 +2,14 @@ internal class MarginSerializer
 {
     internal static string MarginElementName = string.Empty;
     internal int Margin = 100;
-    internal void ReadMargin(ElementNode A_0)
+    internal void ReadMargin(ElementNode element)
     {
-        this.Margin = A_0.GetChild(MarginSerializer.MarginElementName, A_0.NamespaceURI).ReadInt(string.Empty, string.Empty, 100);
+        this.Margin = element.GetChild(MarginSerializer.MarginElementName, element.NamespaceURI).ReadInt(string.Empty, string.Empty, 100);
     }
 
-    internal void WriteMargin(ElementNode A_0)
+    internal void WriteMargin(ElementNode element)
     {
-        A_0.AddChild(MarginSerializer.MarginElementName, A_0.NamespaceURI).WriteInt(string.Empty, string.Empty, this.Margin, 100);
+        element.AddChild(MarginSerializer.MarginElementName, element.NamespaceURI).WriteInt(string.Empty, string.Empty, this.Margin, 100);
     }
 
 }

@@ -13,16 +13,16 @@ internal class MarkerToggle
 
     #region methods
     // internal methods
-    internal void ReadMarkers(XmlElementNode A_0)
+    internal void ReadMarkers(XmlElementNode element)
     {
-        A_0 = A_0.dck(MarkerNameKey, A_0.NamespaceURI);
-        ShowMarkers = A_0.dck(Spire.Presentation.Collections.TextLineFormatCollection.b("", 8), "", true);
+        element = element.dck(MarkerNameKey, element.NamespaceURI);
+        ShowMarkers = element.dck(Spire.Presentation.Collections.TextLineFormatCollection.b("", 8), "", true);
     }
 
-    internal void WriteMarkers(XmlElementNode A_0)
+    internal void WriteMarkers(XmlElementNode element)
     {
-        A_0 = A_0.dcl(MarkerNameKey, A_0.NamespaceURI);
-        A_0.dcl(Spire.Presentation.Collections.TextLineFormatCollection.b("", 14), "", ShowMarkers, true);
+        element = element.dcl(MarkerNameKey, element.NamespaceURI);
+        element.dcl(Spire.Presentation.Collections.TextLineFormatCollection.b("", 14), "", ShowMarkers, true);
     }
     #endregion
 }

@@ -14,14 +14,14 @@ internal class ModeOption : EffectOption
 	}
 
 	// Methods
-	internal override void Load(ElementNode A_0)
+	internal override void Load(ElementNode element)
 	{
-		this.mode = (LevelKind)A_0.bbg(names, AnimationEffectCollection.b("", 10), "", 4);
+		this.mode = (LevelKind)element.bbg(names, AnimationEffectCollection.b("", 10), "", 4);
 	}
 
-	internal override void Save(ElementNode A_0)
+	internal override void Save(ElementNode element)
 	{
-		ElementNode writer = A_0.__n7902699be42c8a8e46fbbb45(AnimationEffectCollection.b("", 10), AnimationEffectCollection.b("", 10));
+		ElementNode writer = element.__n7902699be42c8a8e46fbbb45(AnimationEffectCollection.b("", 10), AnimationEffectCollection.b("", 10));
 		writer.bbg(names, AnimationEffectCollection.b("", 10), "", (int)mode, 4);
 	}
 

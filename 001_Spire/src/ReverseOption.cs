@@ -6,14 +6,14 @@ using Spire.Presentation.Collections;
 internal class ReverseOption : EffectOption
 {
 	// Methods
-	internal override void Load(ElementNode A_0)
+	internal override void Load(ElementNode element)
 	{
-		this.reversed = A_0.__nd4735e3a265e16eee03f5971(AnimationEffectCollection.b("", 14), "", false);
+		this.reversed = element.__nd4735e3a265e16eee03f5971(AnimationEffectCollection.b("", 14), "", false);
 	}
 
-	internal override void Save(ElementNode A_0)
+	internal override void Save(ElementNode element)
 	{
-		ElementNode writer = A_0.__n7902699be42c8a8e46fbbb45(AnimationEffectCollection.b("", 15), AnimationEffectCollection.b("", 15));
+		ElementNode writer = element.__n7902699be42c8a8e46fbbb45(AnimationEffectCollection.b("", 15), AnimationEffectCollection.b("", 15));
 		writer.bbg(AnimationEffectCollection.b("", 15), "", reversed, false);
 	}
 

@@ -14,14 +14,14 @@ internal class ScaleOption : EffectOption
 	}
 
 	// Methods
-	internal override void Load(ElementNode A_0)
+	internal override void Load(ElementNode element)
 	{
-		this.scale = (ScaleKind)A_0.bbg(names, AnimationEffectCollection.b("", 15), "", 2);
+		this.scale = (ScaleKind)element.bbg(names, AnimationEffectCollection.b("", 15), "", 2);
 	}
 
-	internal override void Save(ElementNode A_0)
+	internal override void Save(ElementNode element)
 	{
-		ElementNode writer = A_0.__n7902699be42c8a8e46fbbb45(AnimationEffectCollection.b("", 9), AnimationEffectCollection.b("", 9));
+		ElementNode writer = element.__n7902699be42c8a8e46fbbb45(AnimationEffectCollection.b("", 9), AnimationEffectCollection.b("", 9));
 		writer.bbg(names, AnimationEffectCollection.b("", 9), "", (int)scale, 2);
 	}
 

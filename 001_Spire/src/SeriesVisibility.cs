@@ -6,16 +6,16 @@ internal class SeriesVisibility
 
     #region methods
     // internal methods
-    internal void ReadVisibility(XmlElementNode A_0)
+    internal void ReadVisibility(XmlElementNode element)
     {
-        A_0 = A_0.dck(VisibilityAttributeName, A_0.NamespaceURI);
-        IsVisible = A_0.dck(Spire.Presentation.Collections.TextLineFormatCollection.b("", 14), "", true);
+        element = element.dck(VisibilityAttributeName, element.NamespaceURI);
+        IsVisible = element.dck(Spire.Presentation.Collections.TextLineFormatCollection.b("", 14), "", true);
     }
 
-    internal void WriteVisibility(XmlElementNode A_0)
+    internal void WriteVisibility(XmlElementNode element)
     {
-        A_0 = A_0.dcl(VisibilityAttributeName, A_0.NamespaceURI);
-        A_0.dcn(Spire.Presentation.Collections.TextLineFormatCollection.b("", 2), "", IsVisible);
+        element = element.dcl(VisibilityAttributeName, element.NamespaceURI);
+        element.dcn(Spire.Presentation.Collections.TextLineFormatCollection.b("", 2), "", IsVisible);
     }
     #endregion
 }

@@ -5,16 +5,16 @@ internal class SurfaceChartAttributes
   internal int attributeIndex;
   internal static string surfaceChartTag = AnimationEffectCollection.b("", 4);
 
-  internal void Load(ElementNode A_0)
+  internal void Load(ElementNode element)
   {
-    A_0 = A_0.SelectChild(SurfaceChartAttributes.surfaceChartTag, A_0.NamespaceURI);
-    this.attributeIndex = A_0.GetIntAttribute(AnimationEffectCollection.b("", 11), "", 0);
+    element = element.SelectChild(SurfaceChartAttributes.surfaceChartTag, element.NamespaceURI);
+    this.attributeIndex = element.GetIntAttribute(AnimationEffectCollection.b("", 11), "", 0);
   }
 
-  internal void Save(ElementNode A_0)
+  internal void Save(ElementNode element)
   {
     int num = 7;
-    A_0 = A_0.AppendElement(SurfaceChartAttributes.surfaceChartTag, A_0.NamespaceURI);
-    A_0.SetAttribute(AnimationEffectCollection.b("", num), "", this.attributeIndex);
+    element = element.AppendElement(SurfaceChartAttributes.surfaceChartTag, element.NamespaceURI);
+    element.SetAttribute(AnimationEffectCollection.b("", num), "", this.attributeIndex);
   }
 }

@@ -5,16 +5,16 @@ class TextLineFlagSerializer
         internal bool IsFlagged = true;
         internal static string FlagElementName;
 
-        internal void ReadFlag(XmlElementNode A_0)
+        internal void ReadFlag(XmlElementNode element)
         {
-            A_0 = A_0.ᜀ(FlagElementName, A_0.NamespaceURI);
-            IsFlagged = A_0.ᜂ(TextLineFormatCollection.b("祈", 15), "", true);
+            element = element.ᜀ(FlagElementName, element.NamespaceURI);
+            IsFlagged = element.ᜂ(TextLineFormatCollection.b("祈", 15), "", true);
         }
 
-        internal void WriteFlag(XmlElementNode A_0)
+        internal void WriteFlag(XmlElementNode element)
         {
-            A_0 = A_0.ᜇ(FlagElementName, A_0.NamespaceURI);
-            A_0.ᜀ(TextLineFormatCollection.b("杌", 12), "", IsFlagged, true);
+            element = element.ᜇ(FlagElementName, element.NamespaceURI);
+            element.ᜀ(TextLineFormatCollection.b("杌", 12), "", IsFlagged, true);
         }
 
         static TextLineFlagSerializer()

@@ -6,16 +6,16 @@ internal partial class PercentageSerializer
 	internal int Percentage = 100;
 	internal static string PercentageName = TextLineFormatCollection.b(string.Empty, 6);
 
-	internal void ReadPercentage(ElementNode A_0)
+	internal void ReadPercentage(ElementNode element)
 	{
-		A_0 = A_0.dcg(PercentageName, A_0.NamespaceURI);
-		Percentage = A_0.dcg(TextLineFormatCollection.b(string.Empty, 12), string.Empty, 100);
+		element = element.dcg(PercentageName, element.NamespaceURI);
+		Percentage = element.dcg(TextLineFormatCollection.b(string.Empty, 12), string.Empty, 100);
 	}
 
-	internal void WritePercentage(ElementNode A_0)
+	internal void WritePercentage(ElementNode element)
 	{
-		A_0 = A_0.dch(PercentageName, A_0.NamespaceURI);
-		A_0.dch(TextLineFormatCollection.b(string.Empty, 7), string.Empty, Percentage);
+		element = element.dch(PercentageName, element.NamespaceURI);
+		element.dch(TextLineFormatCollection.b(string.Empty, 7), string.Empty, Percentage);
 	}
 }
 
@@ -32,16 +32,16 @@ internal class ErrorBarSerializer
 		TextLineFormatCollection.b(string.Empty, 4)
 	});
 
-	internal void ReadErrorBar(ElementNode A_0)
+	internal void ReadErrorBar(ElementNode element)
 	{
-		A_0 = A_0.dcg(ErrorBarName, A_0.NamespaceURI);
-		ErrorValue = (ErrorValueType)A_0.dcg(ErrorValueNames, TextLineFormatCollection.b(string.Empty, 8), string.Empty, 1);
+		element = element.dcg(ErrorBarName, element.NamespaceURI);
+		ErrorValue = (ErrorValueType)element.dcg(ErrorValueNames, TextLineFormatCollection.b(string.Empty, 8), string.Empty, 1);
 	}
 
-	internal void WriteErrorBar(ElementNode A_0)
+	internal void WriteErrorBar(ElementNode element)
 	{
-		A_0 = A_0.dch(ErrorBarName, A_0.NamespaceURI);
-		A_0.dch(ErrorValueNames, TextLineFormatCollection.b(string.Empty, 13), string.Empty, (int)ErrorValue);
+		element = element.dch(ErrorBarName, element.NamespaceURI);
+		element.dch(ErrorValueNames, TextLineFormatCollection.b(string.Empty, 13), string.Empty, (int)ErrorValue);
 	}
 }
 
@@ -50,16 +50,16 @@ internal class TextAttributeSerializer
 	internal string Text;
 	internal static string TextAttributeName = TextLineFormatCollection.b(string.Empty, 13);
 
-	internal void ReadTextAttribute(ElementNode A_0)
+	internal void ReadTextAttribute(ElementNode element)
 	{
-		A_0 = A_0.dcg(TextAttributeName, A_0.NamespaceURI);
-		Text = A_0.GetAttribute(TextLineFormatCollection.b(string.Empty, 10), string.Empty);
+		element = element.dcg(TextAttributeName, element.NamespaceURI);
+		Text = element.GetAttribute(TextLineFormatCollection.b(string.Empty, 10), string.Empty);
 	}
 
-	internal void WriteTextAttribute(ElementNode A_0)
+	internal void WriteTextAttribute(ElementNode element)
 	{
-		A_0 = A_0.dch(TextAttributeName, A_0.NamespaceURI);
-		A_0.dch(TextLineFormatCollection.b(string.Empty, 2), string.Empty, Text);
+		element = element.dch(TextAttributeName, element.NamespaceURI);
+		element.dch(TextLineFormatCollection.b(string.Empty, 2), string.Empty, Text);
 	}
 }
 
@@ -68,16 +68,16 @@ internal class OffsetSerializer2
 	internal int Offset;
 	internal static string OffsetName = TextLineFormatCollection.b(string.Empty, 3);
 
-	internal void ReadOffset(ElementNode A_0)
+	internal void ReadOffset(ElementNode element)
 	{
-		A_0 = A_0.dcg(OffsetName, A_0.NamespaceURI);
-		Offset = A_0.dcg(TextLineFormatCollection.b(string.Empty, 10), string.Empty, 0);
+		element = element.dcg(OffsetName, element.NamespaceURI);
+		Offset = element.dcg(TextLineFormatCollection.b(string.Empty, 10), string.Empty, 0);
 	}
 
-	internal void WriteOffset(ElementNode A_0)
+	internal void WriteOffset(ElementNode element)
 	{
-		A_0 = A_0.dch(OffsetName, A_0.NamespaceURI);
-		A_0.dch(TextLineFormatCollection.b(string.Empty, 0), string.Empty, Offset);
+		element = element.dch(OffsetName, element.NamespaceURI);
+		element.dch(TextLineFormatCollection.b(string.Empty, 0), string.Empty, Offset);
 	}
 }
 
@@ -87,27 +87,27 @@ internal class PictureSerializer
 	internal ColorModeSettings ColorMode;
 	internal static string PictureName = TextLineFormatCollection.b(string.Empty, 4);
 
-	internal void ReadPicture(ElementNode A_0)
+	internal void ReadPicture(ElementNode element)
 	{
-		A_0 = A_0.dcg(PictureName, A_0.NamespaceURI);
-		if (A_0.dcg(IndexElement.PriorityElementName, A_0.NamespaceURI) != null)
+		element = element.dcg(PictureName, element.NamespaceURI);
+		if (element.dcg(IndexElement.PriorityElementName, element.NamespaceURI) != null)
 		{
 			Priority = new IndexElement();
-			Priority.ReadPriority(A_0);
+			Priority.ReadPriority(element);
 		}
-		ColorMode = (ColorModeSettings)A_0.dcg(TextLineFormatCollection.b(string.Empty, 10), A_0.NamespaceURI);
+		ColorMode = (ColorModeSettings)element.dcg(TextLineFormatCollection.b(string.Empty, 10), element.NamespaceURI);
 	}
 
-	internal void WritePicture(ElementNode A_0)
+	internal void WritePicture(ElementNode element)
 	{
-		A_0 = A_0.dch(PictureName, A_0.NamespaceURI);
+		element = element.dch(PictureName, element.NamespaceURI);
 		if (Priority != null)
 		{
-			Priority.WritePriority(A_0);
+			Priority.WritePriority(element);
 		}
 		if (ColorMode != null)
 		{
-			A_0.AppendChild(ColorMode);
+			element.AppendChild(ColorMode);
 		}
 	}
 }
@@ -117,15 +117,15 @@ internal partial class FlagSerializer3
 	internal bool Flag = true;
 	internal static string FlagName = TextLineFormatCollection.b(string.Empty, 9);
 
-	internal void ReadFlag(ElementNode A_0)
+	internal void ReadFlag(ElementNode element)
 	{
-		A_0 = A_0.dcg(FlagName, A_0.NamespaceURI);
-		Flag = A_0.dcg(TextLineFormatCollection.b(string.Empty, 4), string.Empty, true);
+		element = element.dcg(FlagName, element.NamespaceURI);
+		Flag = element.dcg(TextLineFormatCollection.b(string.Empty, 4), string.Empty, true);
 	}
 
-	internal void WriteFlag(ElementNode A_0)
+	internal void WriteFlag(ElementNode element)
 	{
-		A_0 = A_0.dch(FlagName, A_0.NamespaceURI);
-		A_0.dch(TextLineFormatCollection.b(string.Empty, 16), string.Empty, Flag, true);
+		element = element.dch(FlagName, element.NamespaceURI);
+		element.dch(TextLineFormatCollection.b(string.Empty, 16), string.Empty, Flag, true);
 	}
 }

@@ -9,23 +9,23 @@ namespace Spire.Presentation
 {
 	internal class AttributeSnapshot
 	{
-		internal AttributeSnapshot(XmlElementNode A_0)
+		internal AttributeSnapshot(XmlElementNode element)
 		{
-			this.Load(A_0);
+			this.Load(element);
 		}
 
-		internal void Load(XmlElementNode A_0)
+		internal void Load(XmlElementNode element)
 		{
 			int num = 12;
-			this.Name = A_0.GetAttribute(TextLineFormatCollection.b("●", num));
-			this.Count = A_0.dck(TextLineFormatCollection.b("●", num), "", 0);
+			this.Name = element.GetAttribute(TextLineFormatCollection.b("●", num));
+			this.Count = element.dck(TextLineFormatCollection.b("●", num), "", 0);
 		}
 
-		internal void Save(XmlElementNode A_0)
+		internal void Save(XmlElementNode element)
 		{
 			int num = 14;
-			A_0.SetAttribute(TextLineFormatCollection.b("●", num), this.Name);
-			A_0.dcl(TextLineFormatCollection.b("●", num), "", this.Count);
+			element.SetAttribute(TextLineFormatCollection.b("●", num), this.Name);
+			element.dcl(TextLineFormatCollection.b("●", num), "", this.Count);
 		}
 
 		internal string Name;

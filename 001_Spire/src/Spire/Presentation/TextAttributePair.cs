@@ -8,18 +8,18 @@ namespace Spire.Presentation
 {
 	internal class TextAttributePair : ArchivableObject
 	{
-		internal override void ReadAttributes(XmlElementNode A_0)
+		internal override void ReadAttributes(XmlElementNode element)
 		{
 			int num = 10;
-			this.FirstValue = A_0.dck(TextLineFormatCollection.b("●", num), "", "");
-			this.SecondValue = A_0.GetAttribute(TextLineFormatCollection.b("●", num), "");
+			this.FirstValue = element.dck(TextLineFormatCollection.b("●", num), "", "");
+			this.SecondValue = element.GetAttribute(TextLineFormatCollection.b("●", num), "");
 		}
 
-		internal override void WriteAttributes(XmlElementNode A_0)
+		internal override void WriteAttributes(XmlElementNode element)
 		{
 			int num = 18;
-			A_0.dck(TextLineFormatCollection.b("●", num), "", this.FirstValue, "");
-			A_0.dcl(TextLineFormatCollection.b("●", num), "", this.SecondValue);
+			element.dck(TextLineFormatCollection.b("●", num), "", this.FirstValue, "");
+			element.dcl(TextLineFormatCollection.b("●", num), "", this.SecondValue);
 		}
 
 		internal string FirstValue = "";
