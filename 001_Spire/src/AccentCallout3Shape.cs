@@ -57,16 +57,16 @@ internal class AccentCallout3Shape : ShapeBase3
         return path;
     }
 
-    protected override void ApplyDefaultAdjustments(GeometryMath2.GuideCollection A_0)
+    protected override void ApplyDefaultAdjustments(GeometryMath2.GuideCollection guides)
     {
         int index = 19;
-        A_0.ᜀ(TextLineFormatCollection.b("]a6^", index), 18750.0);
-        A_0.ᜀ(TextLineFormatCollection.b("]a6^", index), -8333.0);
-        A_0.ᜀ(TextLineFormatCollection.b("]a6^", index), 18750.0);
-        A_0.ᜀ(TextLineFormatCollection.b("]a6^", index), -16667.0);
-        A_0.ᜀ(TextLineFormatCollection.b("]a6^", index), 100000.0);
-        A_0.ᜀ(TextLineFormatCollection.b("]a6^", index), -16667.0);
-        A_0.ᜀ(TextLineFormatCollection.b("]a6^", index), 112963.0);
-        A_0.ᜀ(TextLineFormatCollection.b("]a6^", index), -8333.0);
+        guides.ᜀ(TextLineFormatCollection.b("]a6^", index), 18750.0);
+        guides.ᜀ(TextLineFormatCollection.b("]a6^", index), -8333.0);
+        guides.ᜀ(TextLineFormatCollection.b("]a6^", index), 18750.0);
+        guides.ᜀ(TextLineFormatCollection.b("]a6^", index), -16667.0);
+        guides.ᜀ(TextLineFormatCollection.b("]a6^", index), 100000.0);
+        guides.ᜀ(TextLineFormatCollection.b("]a6^", index), -16667.0);
+        guides.ᜀ(TextLineFormatCollection.b("]a6^", index), 112963.0);
+        guides.ᜀ(TextLineFormatCollection.b("]a6^", index), -8333.0);
     }
 }

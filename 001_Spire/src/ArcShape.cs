@@ -98,12 +98,12 @@ internal class ArcShape : PresetGeometry
         return PresetShapeType.Sun;
     }
 
-    protected override void InitAdjustments(GeometryFormulas.GuideBuilder A_0)
+    protected override void InitAdjustments(GeometryFormulas.GuideBuilder guides)
     {
-        A_0.Add(Spire.Presentation.Collections.TextLineFormatCollection.Decode("", 8), 25000d);
+        guides.Add(Spire.Presentation.Collections.TextLineFormatCollection.Decode("", 8), 25000d);
     }
 
-    public ArcShape(ShapeContext A_0) : base(A_0)
+    public ArcShape(ShapeContext context) : base(context)
     {
     }
 }

@@ -29,9 +29,9 @@ internal class ChildListElement : PresentationXmlElement2
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public void SetTitle(string A_0)
+    public void SetTitle(string value)
     {
-        this.SetAttribute(AnimationEffectCollection.b("", 15), LabelAttributeName, A_0);
+        this.SetAttribute(AnimationEffectCollection.b("", 15), LabelAttributeName, value);
     }
 
     [System.Runtime.CompilerServices.SpecialName]
@@ -41,9 +41,9 @@ internal class ChildListElement : PresentationXmlElement2
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public void SetLabel(string A_0)
+    public void SetLabel(string value)
     {
-        this.SetAttribute(AnimationEffectCollection.b("", 7), LabelAttributeName, A_0);
+        this.SetAttribute(AnimationEffectCollection.b("", 7), LabelAttributeName, value);
     }
 
     [System.Runtime.CompilerServices.SpecialName]
@@ -53,9 +53,9 @@ internal class ChildListElement : PresentationXmlElement2
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public void SetIsVisible(bool A_0)
+    public void SetIsVisible(bool value)
     {
-        this.SetBoolAttribute(AnimationEffectCollection.b("", 8), this.NamespaceURI, A_0);
+        this.SetBoolAttribute(AnimationEffectCollection.b("", 8), this.NamespaceURI, value);
     }
 
     [System.Runtime.CompilerServices.SpecialName]

@@ -18,9 +18,9 @@ internal class ColorAttributeElement : PresentationXmlElement2
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public void SetCaption(string A_0)
+    public void SetCaption(string value)
     {
-        this.SetAttribute(AnimationEffectCollection.b("", 13), this.NamespaceURI, A_0);
+        this.SetAttribute(AnimationEffectCollection.b("", 13), this.NamespaceURI, value);
     }
 
     [System.Runtime.CompilerServices.SpecialName]
@@ -30,9 +30,9 @@ internal class ColorAttributeElement : PresentationXmlElement2
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public void SetDescription(string A_0)
+    public void SetDescription(string value)
     {
-        this.SetAttribute(AnimationEffectCollection.b("", 0x11), this.NamespaceURI, A_0);
+        this.SetAttribute(AnimationEffectCollection.b("", 0x11), this.NamespaceURI, value);
     }
 
     [System.Runtime.CompilerServices.SpecialName]
@@ -54,9 +54,9 @@ internal class ColorAttributeElement : PresentationXmlElement2
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public void SetFillColor(Color A_0)
+    public void SetFillColor(Color value)
     {
-        this.SetColorAttribute(AnimationEffectCollection.b("", 11), this.NamespaceURI, A_0);
+        this.SetColorAttribute(AnimationEffectCollection.b("", 11), this.NamespaceURI, value);
     }
 
     [System.Runtime.CompilerServices.SpecialName]
@@ -66,9 +66,9 @@ internal class ColorAttributeElement : PresentationXmlElement2
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public void SetLineColor(Color A_0)
+    public void SetLineColor(Color value)
     {
-        this.SetColorAttribute(AnimationEffectCollection.b("", 10), this.NamespaceURI, A_0);
+        this.SetColorAttribute(AnimationEffectCollection.b("", 10), this.NamespaceURI, value);
     }
 
     [System.Runtime.CompilerServices.SpecialName]
@@ -78,9 +78,9 @@ internal class ColorAttributeElement : PresentationXmlElement2
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public void SetOpacity(int A_0)
+    public void SetOpacity(int value)
     {
-        this.SetSuffixedIntAttribute(AnimationEffectCollection.b("", 6), this.NamespaceURI, A_0);
+        this.SetSuffixedIntAttribute(AnimationEffectCollection.b("", 6), this.NamespaceURI, value);
     }
 
     [System.Runtime.CompilerServices.SpecialName]
@@ -90,9 +90,9 @@ internal class ColorAttributeElement : PresentationXmlElement2
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public void SetRotation(int A_0)
+    public void SetRotation(int value)
     {
-        this.SetSuffixedIntAttribute(AnimationEffectCollection.b("", 9), this.NamespaceURI, A_0);
+        this.SetSuffixedIntAttribute(AnimationEffectCollection.b("", 9), this.NamespaceURI, value);
     }
 
     [System.Runtime.CompilerServices.SpecialName]
@@ -102,9 +102,9 @@ internal class ColorAttributeElement : PresentationXmlElement2
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public void SetOffset(int A_0)
+    public void SetOffset(int value)
     {
-        this.SetIntAttributeOrRemove(AnimationEffectCollection.b("", 4), this.NamespaceURI, A_0, 0);
+        this.SetIntAttributeOrRemove(AnimationEffectCollection.b("", 4), this.NamespaceURI, value, 0);
     }
 
     [System.Runtime.CompilerServices.SpecialName]
@@ -114,9 +114,9 @@ internal class ColorAttributeElement : PresentationXmlElement2
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public void SetSpacing(int A_0)
+    public void SetSpacing(int value)
     {
-        this.SetSuffixedIntAttribute(AnimationEffectCollection.b("", 13), this.NamespaceURI, A_0);
+        this.SetSuffixedIntAttribute(AnimationEffectCollection.b("", 13), this.NamespaceURI, value);
     }
 
     [System.Runtime.CompilerServices.SpecialName]
@@ -126,9 +126,9 @@ internal class ColorAttributeElement : PresentationXmlElement2
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public void SetMarginLeft(int A_0)
+    public void SetMarginLeft(int value)
     {
-        this.SetSuffixedIntAttribute(AnimationEffectCollection.b("", 0x12), this.NamespaceURI, A_0);
+        this.SetSuffixedIntAttribute(AnimationEffectCollection.b("", 0x12), this.NamespaceURI, value);
     }
 
     [System.Runtime.CompilerServices.SpecialName]
@@ -138,8 +138,8 @@ internal class ColorAttributeElement : PresentationXmlElement2
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public void SetMarginTop(int A_0)
+    public void SetMarginTop(int value)
     {
-        this.SetSuffixedIntAttribute(AnimationEffectCollection.b("", 0), this.NamespaceURI, A_0);
+        this.SetSuffixedIntAttribute(AnimationEffectCollection.b("", 0), this.NamespaceURI, value);
     }
 }

@@ -43,13 +43,13 @@ internal class FlowchartShape : PresetGeometry
         return PresetShapeType.Heptagon;
     }
 
-    protected override void InitAdjustments(GeometryFormulas.GuideBuilder A_0)
+    protected override void InitAdjustments(GeometryFormulas.GuideBuilder guides)
     {
-        A_0.Add(Spire.Presentation.Collections.TextLineFormatCollection.Decode("", 18), 102572d);
-        A_0.Add(Spire.Presentation.Collections.TextLineFormatCollection.Decode("", 18), 105210d);
+        guides.Add(Spire.Presentation.Collections.TextLineFormatCollection.Decode("", 18), 102572d);
+        guides.Add(Spire.Presentation.Collections.TextLineFormatCollection.Decode("", 18), 105210d);
     }
 
-    public FlowchartShape(ShapeContext A_0) : base(A_0)
+    public FlowchartShape(ShapeContext context) : base(context)
     {
     }
 }

@@ -78,12 +78,12 @@ internal class GearShape : PresetGeometry
         return PresetShapeType.HorizontalScroll;
     }
 
-    protected override void InitAdjustments(GeometryFormulas.GuideBuilder A_0)
+    protected override void InitAdjustments(GeometryFormulas.GuideBuilder guides)
     {
-        A_0.Add(Spire.Presentation.Collections.TextLineFormatCollection.Decode("", 14), 12500d);
+        guides.Add(Spire.Presentation.Collections.TextLineFormatCollection.Decode("", 14), 12500d);
     }
 
-    public GearShape(ShapeContext A_0) : base(A_0)
+    public GearShape(ShapeContext context) : base(context)
     {
     }
 }

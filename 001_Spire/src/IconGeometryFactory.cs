@@ -120,7 +120,7 @@ internal class IconGeometryFactory : ShapeBase3
     /// <summary>
     /// This shape has no adjustable values, so there is no state to apply.
     /// </summary>
-    protected override void ApplyState(GeometryMath2.GuideCollection A_0)
+    protected override void ApplyState(GeometryMath2.GuideCollection guides)
     {
     }
 }

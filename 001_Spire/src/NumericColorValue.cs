@@ -55,9 +55,9 @@ internal class NumericColorValue
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public void SetNumber(double A_0)
+    public void SetNumber(double value)
     {
-        this.NumberValue = A_0;
+        this.NumberValue = value;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
@@ -67,9 +67,9 @@ internal class NumericColorValue
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public void SetUnit(string A_0)
+    public void SetUnit(string value)
     {
-        this.UnitText = A_0;
+        this.UnitText = value;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
@@ -79,9 +79,9 @@ internal class NumericColorValue
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public void SetColor(Color A_0)
+    public void SetColor(Color value)
     {
-        this.ColorText = ToHexColor(A_0);
+        this.ColorText = ToHexColor(value);
     }
 
     private static Color ParseHexColor(string A_0)

@@ -33,12 +33,12 @@ internal class RoundRectShape : PresetGeometry
         return PresetShapeType.Octagon;
     }
 
-    protected override void InitAdjustments(GeometryFormulas.GuideBuilder A_0)
+    protected override void InitAdjustments(GeometryFormulas.GuideBuilder guides)
     {
-        A_0.Add(Spire.Presentation.Collections.TextLineFormatCollection.Decode("", 19), 29289d);
+        guides.Add(Spire.Presentation.Collections.TextLineFormatCollection.Decode("", 19), 29289d);
     }
 
-    public RoundRectShape(ShapeContext A_0) : base(A_0)
+    public RoundRectShape(ShapeContext context) : base(context)
     {
     }
 }

@@ -42,12 +42,12 @@ internal class StarShape : PresetGeometry
         return PresetShapeType.MathPlus;
     }
 
-    protected override void InitAdjustments(GeometryFormulas.GuideBuilder A_0)
+    protected override void InitAdjustments(GeometryFormulas.GuideBuilder guides)
     {
-        A_0.Add(Spire.Presentation.Collections.TextLineFormatCollection.Decode("", 10), 23520d);
+        guides.Add(Spire.Presentation.Collections.TextLineFormatCollection.Decode("", 10), 23520d);
     }
 
-    public StarShape(ShapeContext A_0) : base(A_0)
+    public StarShape(ShapeContext context) : base(context)
     {
     }
 }

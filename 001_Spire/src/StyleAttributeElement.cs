@@ -18,9 +18,9 @@ internal class StyleAttributeElement : PresentationXmlElement2
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public void SetSecondValue(string A_0)
+    public void SetSecondValue(string value)
     {
-        this.SetAttribute(AnimationEffectCollection.b("", 0x13), SharedAttributeName, A_0);
+        this.SetAttribute(AnimationEffectCollection.b("", 0x13), SharedAttributeName, value);
     }
 
     [System.Runtime.CompilerServices.SpecialName]
@@ -30,8 +30,8 @@ internal class StyleAttributeElement : PresentationXmlElement2
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public void SetFirstValue(string A_0)
+    public void SetFirstValue(string value)
     {
-        this.SetAttribute(AnimationEffectCollection.b("", 0x12), SharedAttributeName, A_0);
+        this.SetAttribute(AnimationEffectCollection.b("", 0x12), SharedAttributeName, value);
     }
 }

@@ -17,9 +17,9 @@ internal class TextAttributeElement : PresentationXmlElement2
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public void SetPrimaryValue(string A_0)
+    public void SetPrimaryValue(string value)
     {
-        this.SetAttribute(AnimationEffectCollection.b("", 13), AttributeName, A_0);
+        this.SetAttribute(AnimationEffectCollection.b("", 13), AttributeName, value);
     }
 
     [System.Runtime.CompilerServices.SpecialName]
@@ -29,8 +29,8 @@ internal class TextAttributeElement : PresentationXmlElement2
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public void SetSecondaryValue(string A_0)
+    public void SetSecondaryValue(string value)
     {
-        this.SetAttribute(AnimationEffectCollection.b("", 14), AttributeName, A_0);
+        this.SetAttribute(AnimationEffectCollection.b("", 14), AttributeName, value);
     }
 }

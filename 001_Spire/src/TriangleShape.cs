@@ -39,13 +39,13 @@ internal class TriangleShape : PresetGeometry
         return PresetShapeType.Snip2DiagRect;
     }
 
-    protected override void InitAdjustments(GeometryFormulas.GuideBuilder A_0)
+    protected override void InitAdjustments(GeometryFormulas.GuideBuilder guides)
     {
-        A_0.Add(Spire.Presentation.Collections.TextLineFormatCollection.Decode("", 2), 0d);
-        A_0.Add(Spire.Presentation.Collections.TextLineFormatCollection.Decode("", 2), 16667d);
+        guides.Add(Spire.Presentation.Collections.TextLineFormatCollection.Decode("", 2), 0d);
+        guides.Add(Spire.Presentation.Collections.TextLineFormatCollection.Decode("", 2), 16667d);
     }
 
-    public TriangleShape(ShapeContext A_0) : base(A_0)
+    public TriangleShape(ShapeContext context) : base(context)
     {
     }
 }

@@ -44,13 +44,13 @@ internal class WaveShape : PresetGeometry
         return PresetShapeType.Hexagon;
     }
 
-    protected override void InitAdjustments(GeometryFormulas.GuideBuilder A_0)
+    protected override void InitAdjustments(GeometryFormulas.GuideBuilder guides)
     {
-        A_0.Add(Spire.Presentation.Collections.TextLineFormatCollection.Decode("", 6), 25000d);
-        A_0.Add(Spire.Presentation.Collections.TextLineFormatCollection.Decode("", 6), 115470d);
+        guides.Add(Spire.Presentation.Collections.TextLineFormatCollection.Decode("", 6), 25000d);
+        guides.Add(Spire.Presentation.Collections.TextLineFormatCollection.Decode("", 6), 115470d);
     }
 
-    public WaveShape(ShapeContext A_0) : base(A_0)
+    public WaveShape(ShapeContext context) : base(context)
     {
     }
 }
