@@ -42,9 +42,9 @@ internal class ColorAttributeElement : PresentationXmlElement2
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public void SetAlignment(AlignmentKind4 A_0)
+    public void SetAlignment(AlignmentKind4 value)
     {
-        this.SetConvertedIntAttribute(AttributeNames, AnimationEffectCollection.b("", 8), this.NamespaceURI, (int) A_0);
+        this.SetConvertedIntAttribute(AttributeNames, AnimationEffectCollection.b("", 8), this.NamespaceURI, (int) value);
     }
 
     [System.Runtime.CompilerServices.SpecialName]

@@ -379,33 +379,33 @@ internal class DocumentPropertyStore : IDocumentProperty
         }
     }
 
-    public string GetPropertyName(int A_0)
+    public string GetPropertyName(int index)
 	{
-	    if (A_0 < 0 || A_0 >= PropertyTable.Count)
+	    if (index < 0 || index >= PropertyTable.Count)
 		{
-		    throw new ArgumentOutOfRangeException(AnimationEffectCollection.b("", 10),(object) A_0, AnimationEffectCollection.b("", 10));
+		    throw new ArgumentOutOfRangeException(AnimationEffectCollection.b("", 10),(object) index, AnimationEffectCollection.b("", 10));
 		}
 		
-	    return (string) PropertyTable.GetKey(A_0);
+	    return (string) PropertyTable.GetKey(index);
 	}
 
     
 
-	public bool Remove(string A_0)
+	public bool Remove(string name)
 	{
-		if (! PropertyTable.ContainsKey(A_0))
+		if (! PropertyTable.ContainsKey(name))
 		{
 			return false;
 		}
 		
-		PropertyTable.Remove(A_0);
+		PropertyTable.Remove(name);
 		return true;
 	}
 
-	public bool Contains(string A_0)
+	public bool Contains(string name)
 	{
 		
-		return PropertyTable.ContainsKey(A_0);
+		return PropertyTable.ContainsKey(name);
 		
 	}
 

@@ -12,9 +12,9 @@ internal class NamedShapeElement : PresentationXmlElement2
 		return this.GetStringAttribute(Spire.Presentation.Collections.AnimationEffectCollection.b("", 2), NamedShapeElement.TargetAttribute, "");
 	}
 	[System.Runtime.CompilerServices.SpecialName]
-	public void SecondaryValue(string A_0)
+	public void SecondaryValue(string value)
 	{
-		this.SetAttribute(Spire.Presentation.Collections.AnimationEffectCollection.b("", 2), NamedShapeElement.TargetAttribute, A_0);
+		this.SetAttribute(Spire.Presentation.Collections.AnimationEffectCollection.b("", 2), NamedShapeElement.TargetAttribute, value);
 	}
 	[System.Runtime.CompilerServices.SpecialName]
 	public string SecondaryValue()
@@ -22,9 +22,9 @@ internal class NamedShapeElement : PresentationXmlElement2
 		return this.GetStringAttribute(Spire.Presentation.Collections.AnimationEffectCollection.b("", 11), NamedShapeElement.TargetAttribute, "");
 	}
 	[System.Runtime.CompilerServices.SpecialName]
-	public void PrimaryValue(string A_0)
+	public void PrimaryValue(string value)
 	{
-		this.SetAttribute(Spire.Presentation.Collections.AnimationEffectCollection.b("", 4), NamedShapeElement.TargetAttribute, A_0);
+		this.SetAttribute(Spire.Presentation.Collections.AnimationEffectCollection.b("", 4), NamedShapeElement.TargetAttribute, value);
 	}
 	static NamedShapeElement()
 	{

@@ -21,9 +21,9 @@ internal abstract class NamedTreeNode
 			return OrderValue;
 		}
 
-		public void Order(int A_0)
+		public void Order(int value)
 		{
-			OrderValue = A_0;
+			OrderValue = value;
 		}
 
 		public NamedTreeNode FirstChild()
@@ -31,9 +31,9 @@ internal abstract class NamedTreeNode
 			return firstChild;
 		}
 
-		public void FirstChild(NamedTreeNode A_0)
+		public void FirstChild(NamedTreeNode value)
 		{
-			firstChild = A_0;
+			firstChild = value;
 		}
 
 		public NamedTreeNode NextSibling()
@@ -41,9 +41,9 @@ internal abstract class NamedTreeNode
 			return nextSibling;
 		}
 
-		public void NextSibling(NamedTreeNode A_0)
+		public void NextSibling(NamedTreeNode value)
 		{
-			nextSibling = A_0;
+			nextSibling = value;
 		}
 
 		public NamedTreeNode PreviousSibling()
@@ -51,9 +51,9 @@ internal abstract class NamedTreeNode
 			return previousSibling;
 		}
 
-		public void PreviousSibling(NamedTreeNode A_0)
+		public void PreviousSibling(NamedTreeNode value)
 		{
-			previousSibling = A_0;
+			previousSibling = value;
 		}
 
 		public int Index()
@@ -61,9 +61,9 @@ internal abstract class NamedTreeNode
 			return IndexValue;
 		}
 
-		public void Index(int A_0)
+		public void Index(int value)
 		{
-			IndexValue = A_0;
+			IndexValue = value;
 		}
 
 		public string Name()
@@ -80,9 +80,9 @@ internal abstract class NamedTreeNode
 
 		/// <summary>Sets the name.</summary>
 		/// <value>The name.</value>
-		public void Name(string A_0)
+		public void Name(string value)
 		{
-			NameValue = A_0;
+			NameValue = value;
 		}
 
 		public short Priority()
@@ -90,9 +90,9 @@ internal abstract class NamedTreeNode
 			return PriorityValue;
 		}
 
-		public void Priority(short A_0)
+		public void Priority(short value)
 		{
-			PriorityValue = A_0;
+			PriorityValue = value;
 		}
 
 		public short Flags()
@@ -100,9 +100,9 @@ internal abstract class NamedTreeNode
 			return FlagsValue;
 		}
 
-		public void Flags(short A_0)
+		public void Flags(short value)
 		{
-			FlagsValue = A_0;
+			FlagsValue = value;
 		}
 
 		/// <summary>Gets or sets the data.</summary>
@@ -114,9 +114,9 @@ internal abstract class NamedTreeNode
 
 		/// <summary>Gets or sets the data.</summary>
 		/// <value>The data.</value>
-		public void Data(byte[] A_0)
+		public void Data(byte[] value)
 		{
-			DataValue = A_0;
+			DataValue = value;
 		}
 
 		public long Offset()
@@ -124,9 +124,9 @@ internal abstract class NamedTreeNode
 			return OffsetValue;
 		}
 
-		public void Offset(long A_0)
+		public void Offset(long value)
 		{
-			OffsetValue = A_0;
+			OffsetValue = value;
 		}
 
 		public long Length()
@@ -134,9 +134,9 @@ internal abstract class NamedTreeNode
 			return LengthValue;
 		}
 
-		public void Length(long A_0)
+		public void Length(long value)
 		{
-			LengthValue = A_0;
+			LengthValue = value;
 		}
 
 		public int Level()
@@ -144,9 +144,9 @@ internal abstract class NamedTreeNode
 			return LevelValue;
 		}
 
-		public void Level(int A_0)
+		public void Level(int value)
 		{
-			LevelValue = A_0;
+			LevelValue = value;
 		}
 
 		public int CompareName(NamedTreeNode A_0)

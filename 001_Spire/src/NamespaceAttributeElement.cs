@@ -40,9 +40,9 @@ internal class NamespaceAttributeElement : PresentationXmlElement2
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		public void Connector(AnimationXmlState A_0)
+		public void Connector(AnimationXmlState value)
 		{
-			ConnectorHandler = A_0;
+			ConnectorHandler = value;
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
@@ -52,9 +52,9 @@ internal class NamespaceAttributeElement : PresentationXmlElement2
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		public void Binder(PaddingValues A_0)
+		public void Binder(PaddingValues value)
 		{
-			BinderHandler = A_0;
+			BinderHandler = value;
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
@@ -70,7 +70,7 @@ internal class NamespaceAttributeElement : PresentationXmlElement2
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		public void AttributeValue(string A_0)
+		public void AttributeValue(string value)
 		{
 			SetAttribute(
 				Spire.Presentation.Collections.AnimationEffectCollection.b(
@@ -79,6 +79,6 @@ internal class NamespaceAttributeElement : PresentationXmlElement2
 					'\u0013',
 					10),
 				NamespaceURI,
-				A_0);
+				value);
 		}
 	}

@@ -67,7 +67,7 @@ internal partial class PackedHeader
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		internal void HasExtendedKind(bool A_0)
+		internal void HasExtendedKind(bool value)
 		{
 			kind = 0xF;
 		}
@@ -79,9 +79,9 @@ internal partial class PackedHeader
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		internal void Kind(int A_0)
+		internal void Kind(int value)
 		{
-			kind = A_0;
+			kind = value;
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
@@ -91,9 +91,9 @@ internal partial class PackedHeader
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		internal void Level(int A_0)
+		internal void Level(int value)
 		{
-			level = A_0;
+			level = value;
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
@@ -103,9 +103,9 @@ internal partial class PackedHeader
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		internal void Index(int A_0)
+		internal void Index(int value)
 		{
-			index = A_0;
+			index = value;
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
@@ -115,8 +115,8 @@ internal partial class PackedHeader
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		internal void Size(int A_0)
+		internal void Size(int value)
 		{
-			size = A_0;
+			size = value;
 		}
 	}

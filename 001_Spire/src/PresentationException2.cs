@@ -8,11 +8,11 @@ internal class PresentationException2 : Exception
     {
     }
 
-    public PresentationException2(string A_0) : base(A_0)
+    public PresentationException2(string message) : base(message)
     {
     }
 
-    public PresentationException2(string A_0, Exception A_1) : base(A_0, A_1)
+    public PresentationException2(string message, Exception innerException) : base(message, innerException)
     {
     }
 
