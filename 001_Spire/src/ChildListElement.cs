@@ -8,7 +8,7 @@ internal class ChildListElement : PresentationXmlElement2
     internal static readonly string TitleAttributeName = AnimationEffectCollection.b("", 0x13);
     private ArrayList children = new ArrayList();
 
-    public ChildListElement(string A_0, string A_1, string A_2, XmlDocument A_3) : base(A_0, A_1, A_2, A_3)
+    public ChildListElement(string prefix, string localName, string namespaceUri, XmlDocument document) : base(prefix, localName, namespaceUri, document)
     {
     }
 
@@ -29,9 +29,9 @@ internal class ChildListElement : PresentationXmlElement2
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public void SetTitle(string A_0)
+    public void SetTitle(string value)
     {
-        this.SetAttribute(AnimationEffectCollection.b("", 15), LabelAttributeName, A_0);
+        this.SetAttribute(AnimationEffectCollection.b("", 15), LabelAttributeName, value);
     }
 
     [System.Runtime.CompilerServices.SpecialName]
@@ -41,9 +41,9 @@ internal class ChildListElement : PresentationXmlElement2
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public void SetLabel(string A_0)
+    public void SetLabel(string value)
     {
-        this.SetAttribute(AnimationEffectCollection.b("", 7), LabelAttributeName, A_0);
+        this.SetAttribute(AnimationEffectCollection.b("", 7), LabelAttributeName, value);
     }
 
     [System.Runtime.CompilerServices.SpecialName]
@@ -53,9 +53,9 @@ internal class ChildListElement : PresentationXmlElement2
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public void SetIsVisible(bool A_0)
+    public void SetIsVisible(bool value)
     {
-        this.SetBoolAttribute(AnimationEffectCollection.b("", 8), this.NamespaceURI, A_0);
+        this.SetBoolAttribute(AnimationEffectCollection.b("", 8), this.NamespaceURI, value);
     }
 
     [System.Runtime.CompilerServices.SpecialName]

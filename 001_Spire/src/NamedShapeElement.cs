@@ -3,7 +3,7 @@ using Spire.Presentation.Collections;
 
 internal class NamedShapeElement : PresentationXmlElement2
 {
-	public NamedShapeElement(string A_0, string A_1, string A_2, XmlDocument A_3) : base(A_0, A_1, A_2, A_3)
+	public NamedShapeElement(string prefix, string localName, string namespaceUri, XmlDocument document) : base(prefix, localName, namespaceUri, document)
 	{
 	}
 	[System.Runtime.CompilerServices.SpecialName]
@@ -12,9 +12,9 @@ internal class NamedShapeElement : PresentationXmlElement2
 		return this.GetStringAttribute(Spire.Presentation.Collections.AnimationEffectCollection.b("", 2), NamedShapeElement.TargetAttribute, "");
 	}
 	[System.Runtime.CompilerServices.SpecialName]
-	public void SecondaryValue(string A_0)
+	public void SecondaryValue(string value)
 	{
-		this.SetAttribute(Spire.Presentation.Collections.AnimationEffectCollection.b("", 2), NamedShapeElement.TargetAttribute, A_0);
+		this.SetAttribute(Spire.Presentation.Collections.AnimationEffectCollection.b("", 2), NamedShapeElement.TargetAttribute, value);
 	}
 	[System.Runtime.CompilerServices.SpecialName]
 	public string SecondaryValue()
@@ -22,9 +22,9 @@ internal class NamedShapeElement : PresentationXmlElement2
 		return this.GetStringAttribute(Spire.Presentation.Collections.AnimationEffectCollection.b("", 11), NamedShapeElement.TargetAttribute, "");
 	}
 	[System.Runtime.CompilerServices.SpecialName]
-	public void PrimaryValue(string A_0)
+	public void PrimaryValue(string value)
 	{
-		this.SetAttribute(Spire.Presentation.Collections.AnimationEffectCollection.b("", 4), NamedShapeElement.TargetAttribute, A_0);
+		this.SetAttribute(Spire.Presentation.Collections.AnimationEffectCollection.b("", 4), NamedShapeElement.TargetAttribute, value);
 	}
 	static NamedShapeElement()
 	{

@@ -14,8 +14,8 @@ internal class NamespaceAttributeElement : PresentationXmlElement2
 				"\x00060000\x00060001\x000E0002\x0009001C\x000A0001\x000D000F",
 				1);
 
-		public NamespaceAttributeElement(string A_0, string A_1, string A_2, XmlDocument A_3)
-			: base(A_0, A_1, A_2, A_3)
+		public NamespaceAttributeElement(string prefix, string localName, string namespaceUri, XmlDocument document)
+			: base(prefix, localName, namespaceUri, document)
 		{
 		}
 
@@ -40,9 +40,9 @@ internal class NamespaceAttributeElement : PresentationXmlElement2
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		public void Connector(AnimationXmlState A_0)
+		public void Connector(AnimationXmlState value)
 		{
-			ConnectorHandler = A_0;
+			ConnectorHandler = value;
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
@@ -52,9 +52,9 @@ internal class NamespaceAttributeElement : PresentationXmlElement2
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		public void Binder(PaddingValues A_0)
+		public void Binder(PaddingValues value)
 		{
-			BinderHandler = A_0;
+			BinderHandler = value;
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
@@ -70,7 +70,7 @@ internal class NamespaceAttributeElement : PresentationXmlElement2
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		public void AttributeValue(string A_0)
+		public void AttributeValue(string value)
 		{
 			SetAttribute(
 				Spire.Presentation.Collections.AnimationEffectCollection.b(
@@ -79,6 +79,6 @@ internal class NamespaceAttributeElement : PresentationXmlElement2
 					'\u0013',
 					10),
 				NamespaceURI,
-				A_0);
+				value);
 		}
 	}

@@ -7,7 +7,7 @@ internal class StyleAttributeElement : PresentationXmlElement2
     internal static readonly string SecondAttributeName = AnimationEffectCollection.b("", 11);
     internal static readonly string SharedAttributeName = AnimationEffectCollection.b("", 11);
 
-    public StyleAttributeElement(string A_0, string A_1, string A_2, XmlDocument A_3) : base(A_0, A_1, A_2, A_3)
+    public StyleAttributeElement(string prefix, string localName, string namespaceUri, XmlDocument document) : base(prefix, localName, namespaceUri, document)
     {
     }
 
@@ -18,9 +18,9 @@ internal class StyleAttributeElement : PresentationXmlElement2
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public void SetSecondValue(string A_0)
+    public void SetSecondValue(string value)
     {
-        this.SetAttribute(AnimationEffectCollection.b("", 0x13), SharedAttributeName, A_0);
+        this.SetAttribute(AnimationEffectCollection.b("", 0x13), SharedAttributeName, value);
     }
 
     [System.Runtime.CompilerServices.SpecialName]
@@ -30,8 +30,8 @@ internal class StyleAttributeElement : PresentationXmlElement2
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public void SetFirstValue(string A_0)
+    public void SetFirstValue(string value)
     {
-        this.SetAttribute(AnimationEffectCollection.b("", 0x12), SharedAttributeName, A_0);
+        this.SetAttribute(AnimationEffectCollection.b("", 0x12), SharedAttributeName, value);
     }
 }

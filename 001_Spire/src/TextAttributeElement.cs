@@ -6,7 +6,7 @@ internal class TextAttributeElement : PresentationXmlElement2
     internal static readonly string DefaultAttributeName = AnimationEffectCollection.b("", 1);
     internal static readonly string AttributeName = AnimationEffectCollection.b("", 1);
 
-    public TextAttributeElement(string A_0, string A_1, string A_2, XmlDocument A_3) : base(A_0, A_1, A_2, A_3)
+    public TextAttributeElement(string prefix, string localName, string namespaceUri, XmlDocument document) : base(prefix, localName, namespaceUri, document)
     {
     }
 
@@ -17,9 +17,9 @@ internal class TextAttributeElement : PresentationXmlElement2
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public void SetPrimaryValue(string A_0)
+    public void SetPrimaryValue(string value)
     {
-        this.SetAttribute(AnimationEffectCollection.b("", 13), AttributeName, A_0);
+        this.SetAttribute(AnimationEffectCollection.b("", 13), AttributeName, value);
     }
 
     [System.Runtime.CompilerServices.SpecialName]
@@ -29,8 +29,8 @@ internal class TextAttributeElement : PresentationXmlElement2
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public void SetSecondaryValue(string A_0)
+    public void SetSecondaryValue(string value)
     {
-        this.SetAttribute(AnimationEffectCollection.b("", 14), AttributeName, A_0);
+        this.SetAttribute(AnimationEffectCollection.b("", 14), AttributeName, value);
     }
 }
