@@ -12,13 +12,12 @@ internal partial class ValueCodec
     {
         if ((flags & 128) != 0)
         {
-            int num1 = BitConverter.ToInt32(data, offset);
-            if (num1 + delta > 1048575)
+            int row = BitConverter.ToInt32(data, offset);
+            if (row + delta > 1048575)
             {
-                int num3 = num1 + delta - 1048576;
-                return num3;
+                return row + delta - 1048576;
             }
-            return num1 + delta;
+            return row + delta;
         }
         return BitConverter.ToInt32(data, offset);
     }
@@ -27,12 +26,12 @@ internal partial class ValueCodec
     {
         if (!absolute && relative)
         {
-            int num = value - baseValue;
-            byte[] bytes = BitConverter.GetBytes(num);
-            if (num < 0)
+            int difference = value - baseValue;
+            byte[] bytes = BitConverter.GetBytes(difference);
+            if (difference < 0)
             {
-                bytes[3] = (byte) 0;
-                bytes[2] &= (byte) 15;
+                bytes[3] = 0;
+                bytes[2] &= 15;
             }
             Array.Copy(bytes, 0, data, offset, 4);
         }
@@ -42,37 +41,36 @@ internal partial class ValueCodec
 
     internal static void WriteShortOffset(byte[] data, int offset, int value, int baseValue, bool absolute, bool relative)
     {
-        byte[] numArray1;
+        byte[] bytes;
         if (!absolute && relative)
-            numArray1 = BitConverter.GetBytes((short)(value - baseValue));
+            bytes = BitConverter.GetBytes((short)(value - baseValue));
         else
-            numArray1 = BitConverter.GetBytes((short)value);
-        data[offset] = numArray1[0];
-        data[offset + 1] = (byte)((int)numArray1[1] & 63 | (int)data[offset + 1] & 192);
+            bytes = BitConverter.GetBytes((short)value);
+        data[offset] = bytes[0];
+        data[offset + 1] = (byte)(bytes[1] & 63 | data[offset + 1] & 192);
     }
 
     internal static void WriteShortColumn(byte[] data, int offset, int value, int baseValue, bool absolute, bool relative)
     {
-        byte[] numArray1;
+        byte[] bytes;
         if (!absolute && relative)
-            numArray1 = BitConverter.GetBytes((short)(value - baseValue));
+            bytes = BitConverter.GetBytes((short)(value - baseValue));
         else
-            numArray1 = BitConverter.GetBytes((short)value);
-        data[offset] = numArray1[0];
-        data[offset + 1] = (byte)((int)numArray1[1] & 63 | (int)data[offset + 1] & 192);
+            bytes = BitConverter.GetBytes((short)value);
+        data[offset] = bytes[0];
+        data[offset + 1] = (byte)(bytes[1] & 63 | data[offset + 1] & 192);
     }
 
     internal static int ResolveSharedColumn(byte[] data, int offset, int delta, byte flags)
     {
         if ((flags & 64) != 0)
         {
-            int num1 = BitConverter.ToUInt16(data, offset) & 16383;
-            if (num1 + delta > 16383)
+            int column = BitConverter.ToUInt16(data, offset) & 16383;
+            if (column + delta > 16383)
             {
-                int num3 = num1 + delta - 16384;
-                return num3;
+                return column + delta - 16384;
             }
-            return num1 + delta;
+            return column + delta;
         }
         return BitConverter.ToUInt16(data, offset) & 16383;
     }
