@@ -162,8 +162,7 @@ internal partial struct DrawingHelper
         {
             double scaled = value * Math.Pow(10, digits - 15 - 1);
             double rounded = Math.Round(scaled, 15);
-            double result = rounded * Math.Pow(10, 16 - digits);
-            return result;
+            return rounded * Math.Pow(10, 16 - digits);
         }
 
         return Math.Round(value, digits);

@@ -137,8 +137,7 @@ internal partial struct ShapeGeometry2
         {
             double scaled = value * System.Math.Pow(10.0, precision - 15 - 1);
             double rounded = System.Math.Round(scaled, 15);
-            double result = rounded * System.Math.Pow(10.0, 16 - precision);
-            return result;
+            return rounded * System.Math.Pow(10.0, 16 - precision);
         }
         return System.Math.Round(value, precision);
     }
