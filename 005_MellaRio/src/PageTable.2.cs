@@ -17,8 +17,7 @@ internal partial class PageTable {
     }
 
     public static int PageStartOf(int offset) {
-        int result = offset - offset % 1024;
-        return result;
+        return offset - offset % PageSize;
     }
 
     public bool ContainsPage(int offset) {
@@ -33,7 +32,7 @@ internal partial class PageTable {
         for (; i < pageCount && flag; i++)
         {
             flag = !pages.ContainsKey(num);
-            num += 1024;
+            num += PageSize;
         }
 
         return flag;
@@ -54,7 +53,7 @@ internal partial class PageTable {
         capacity = System.Math.Max(capacity, end);
         int num = PageStartOf(end);
         bool flag = false;
-        int num2 = (num - start) / 1024 + 1;
+        int num2 = (num - start) / PageSize + 1;
         if (!IsRangeFree(start, num2))
         {
             flag = IsRangeOwnedBy(start, num, owner);
@@ -77,7 +76,7 @@ internal partial class PageTable {
             while (page <= end)
             {
                 pages.Add(page, owner);
-                page += 1024;
+                page += PageSize;
             }
 
             int num3 = firstOffset;
@@ -114,7 +113,7 @@ internal partial class PageTable {
         while (i <= end && result)
         {
             result = GetPageValue(i) == owner;
-            i += 1024;
+            i += PageSize;
         }
 
         return result;
@@ -131,7 +130,7 @@ internal partial class PageTable {
         while (GetPageValue(start) == owner)
         {
             RemovePage(start);
-            start += 1024;
+            start += PageSize;
         }
     }
 
@@ -145,20 +144,19 @@ internal partial class PageTable {
 
     public int FindFreeStart(int size, int owner)
     {
-        int num = 1024;
-        int num2 = (int)System.Math.Ceiling((double)size / 1024.0);
+        int num = PageSize;
+        int num2 = (int)System.Math.Ceiling(size / 1024.0);
         while (true)
         {
             if (!IsRangeFree(num, num2))
             {
-                num += 1024;
+                num += PageSize;
                 continue;
             }
 
-            int result = num;
             if (TryInsertRange(num, num + size, owner))
             {
-                return result;
+                return num;
             }
 
             throw new System.InvalidOperationException();
@@ -169,7 +167,7 @@ internal partial class PageTable {
     {
         if (ranges.TryGetValue(owner, out System.Collections.Generic.KeyValuePair<int, int> keyValuePair))
         {
-            return keyValuePair.Key * 1024;
+            return keyValuePair.Key * PageSize;
         }
 
         return 0;

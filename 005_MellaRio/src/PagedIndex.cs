@@ -14,9 +14,7 @@ internal class PagedIndex
   }
   public static int PageBase(int index)
   {
-    int num1 = index % 1024;
-    int num2 = index - num1;
-    return num2;
+    return index - index % PageSize;
   }
   public bool HasPage(int index)
   {
@@ -32,17 +30,16 @@ internal class PagedIndex
     {
       flag = !this.pageOwners.ContainsKey(page);
       ++num;
-      page += 1024;
+      page += PageSize;
     }
     return flag;
   }
-  public int GetPageStart(int index)
+  public int GetPageOwner(int index)
   {
-    int num1 = index % 1024;
-    int page = index - num1;
-    int num2;
-    this.pageOwners.TryGetValue(page, out num2);
-    return num2;
+    int page = index - index % PageSize;
+    int owner;
+    this.pageOwners.TryGetValue(page, out owner);
+    return owner;
   }
   public bool AddMapping(int start, int end, int owner)
   {
@@ -50,18 +47,18 @@ internal class PagedIndex
     start = PagedIndex.PageBase(start);
     this.maxIndex = Math.Max(this.maxIndex, end);
     int lastPage = PagedIndex.PageBase(end);
-    int pageCount = (lastPage - start) / 1024 + 1;
+    int pageCount = (lastPage - start) / PageSize + 1;
     if (!this.IsRangeUnused(start, pageCount))
       return this.IsOwnedRange(start, lastPage, owner);
     KeyValuePair<int, int> range;
     if (this.ownerRanges.TryGetValue(owner, out range))
     {
-      int pages = range.Key + (int) Math.Ceiling((double) (lastPage - start + 1) / 1024.0);
+      int pages = range.Key + (int) Math.Ceiling((lastPage - start + 1) / 1024.0);
       this.ownerRanges[owner] = new KeyValuePair<int, int>(pages, range.Value);
     }
     else
       this.ownerRanges.Add(owner, new KeyValuePair<int, int>(pageCount, start));
-    for (int page = start; page <= end; page += 1024)
+    for (int page = start; page <= end; page += PageSize)
       this.pageOwners.Add(page, owner);
     for (int index = first; index <= end; ++index)
       this.IncrementCount(index);
@@ -80,8 +77,8 @@ internal class PagedIndex
   private bool IsOwnedRange(int start, int end, int owner)
   {
     bool flag = true;
-    for (int page = start; flag && page <= end; page += 1024)
-      flag = this.GetPageStart(page) == owner;
+    for (int page = start; flag && page <= end; page += PageSize)
+      flag = this.GetPageOwner(page) == owner;
     return flag;
   }
   private void RemovePage(int index)
@@ -91,10 +88,10 @@ internal class PagedIndex
   }
   public void ClearMapping(int start, int owner)
   {
-    while (this.GetPageStart(start) == owner)
+    while (this.GetPageOwner(start) == owner)
     {
       this.RemovePage(start);
-      start += 1024;
+      start += PageSize;
     }
   }
   public void RemoveEntry(int owner)
@@ -105,21 +102,20 @@ internal class PagedIndex
   }
   public int FindFreeStart(int length, int owner)
   {
-    int start = 1024;
-    int pageCount = (int) Math.Ceiling((double) length / 1024.0);
+    int start = PageSize;
+    int pageCount = (int) Math.Ceiling(length / 1024.0);
     while (!this.IsRangeUnused(start, pageCount))
-      start += 1024;
+      start += PageSize;
     if (!this.AddMapping(start, start + length, owner))
       throw new InvalidOperationException();
     return start;
   }
-  public int GetStartOffset(int owner)
+  public int GetOwnedLength(int owner)
   {
     KeyValuePair<int, int> keyValuePair;
     if (!this.ownerRanges.TryGetValue(owner, out keyValuePair))
       return 0;
-    int num = keyValuePair.Key * 1024;
-    return num;
+    return keyValuePair.Key * PageSize;
   }
   public int GetCount(int index)
   {
