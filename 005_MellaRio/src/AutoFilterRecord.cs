@@ -81,8 +81,7 @@ internal class AutoFilterRecord : BiffRecordRaw, ICloneable, IRecordStorage
 
 	public override Int32 GetStoreSize()
 	{
-		int iSize = DEF_RECORD_SIZE;
-		return iSize;
+		return DEF_RECORD_SIZE;
 	}
 	#endregion
 

@@ -7,14 +7,12 @@ internal partial class ExternalReferenceFormatter
 
 	internal static int ReadUInt14(byte[] data, int offset)
 	{
-		int iVal=BitConverter.ToUInt16(data, offset)&~0xC000;	// clean bitmap
-		return iVal;
+		return BitConverter.ToUInt16(data, offset)&~0xC000;	// clean bitmap
 	}
 
 	internal static int ReadInt20(byte[] data, int offset)
 	{
-		int iVal=BitConverter.ToInt32(data, offset)&0xFFFFF;	// clean bitmap
-		return iVal;
+		return BitConverter.ToInt32(data, offset)&0xFFFFF;	// clean bitmap
 	}
 
 	internal static int ReadPackedInt20(byte[] data, int offset, int baseValue, byte flags)

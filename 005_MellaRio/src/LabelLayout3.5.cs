@@ -70,8 +70,7 @@ internal partial struct LabelLayout3
 
         // The size is grown but the origin stays put, so all the extra space falls to the right
         // and bottom.
-        RectangleF result = new RectangleF(shape.arni(), shape.arnj(), shape.arnm().Width + extraWidth, shape.arnm().Height + extraHeight);
-        return result;
+        return new RectangleF(shape.arni(), shape.arnj(), shape.arnm().Width + extraWidth, shape.arnm().Height + extraHeight);
     }
 
     /// <summary>

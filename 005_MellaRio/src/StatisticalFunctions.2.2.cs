@@ -53,8 +53,7 @@ internal partial class StatisticalFunctions {
         double target = probability;
         // The starting bracket is [df1/2, df1], for example [2, 4] when df1 = 4. It is widened
         // later if the root lies outside it.
-        double result = FindFDistributionRoot(target, first, second, first * 0.5, first);
-        return result;
+        return FindFDistributionRoot(target, first, second, first * 0.5, first);
     }
     public static double ExponentialProbability(double x, double lambda, bool cumulative) {
         if (!cumulative) {
@@ -87,8 +86,7 @@ internal partial class StatisticalFunctions {
     public static double SumRangeRatio(double cost, double salvage, double life, double period) {
         // This is sum-of-years'-digits depreciation. With cost 1000, salvage 100, life 3 and
         // period 1, it gives 900 · 3 / 6 = 450.
-        double result = (cost - salvage) * (life - period + 1d) / (life * (life + 1d) / 2d);
-        return result;
+        return (cost - salvage) * (life - period + 1d) / (life * (life + 1d) / 2d);
     }
     /// <summary>
     /// Solves for the number of periods n in the annuity equation. paymentType &gt; 0 means

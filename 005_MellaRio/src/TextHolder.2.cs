@@ -6,8 +6,7 @@ internal partial class TextHolder : ICloneable
     #region ICloneable Members
     public virtual object Clone()
     {
-        TextHolder record = (TextHolder)MemberwiseClone();
-        return record;
+        return MemberwiseClone();
     }
 
     #endregion
