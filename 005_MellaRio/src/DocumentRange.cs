@@ -70,17 +70,17 @@ get
 {
 // Flags are stored inverted for the four public bits: a zero bit means true, so a default range
 // has all four set.
-return (this.flags & 0x80) == 0;
+return (this.flags & VisibleFlag) == 0;
 }
 set
 {
 if (value)
 {
-this.flags = (byte)(this.flags & 0x7f);
+this.flags = (byte)(this.flags & VisibleClearMask);
 }
 else
 {
-this.flags = (byte)(this.flags | 0x80);
+this.flags = (byte)(this.flags | VisibleFlag);
 }
 }
 }
@@ -88,7 +88,7 @@ public int StartColumn
 {
 get
 {
-return (int)this.startColumn;
+return this.startColumn;
 }
 set
 {
@@ -99,17 +99,17 @@ public bool IsExpanded
 {
 get
 {
-return (this.flags & 0x40) == 0;
+return (this.flags & ExpandedFlag) == 0;
 }
 set
 {
 if (value)
 {
-this.flags = (byte)(this.flags & 0xbf);
+this.flags = (byte)(this.flags & ExpandedClearMask);
 }
 else
 {
-this.flags = (byte)(this.flags | 0x40);
+this.flags = (byte)(this.flags | ExpandedFlag);
 }
 }
 }
@@ -128,17 +128,17 @@ public bool IsSelectable
 {
 get
 {
-return (this.flags & 0x20) == 0;
+return (this.flags & SelectableFlag) == 0;
 }
 set
 {
 if (value)
 {
-this.flags = (byte)(this.flags & 0xdf);
+this.flags = (byte)(this.flags & SelectableClearMask);
 }
 else
 {
-this.flags = (byte)(this.flags | 0x20);
+this.flags = (byte)(this.flags | SelectableFlag);
 }
 }
 }
@@ -146,7 +146,7 @@ public int EndColumn
 {
 get
 {
-return (int)this.endColumn;
+return this.endColumn;
 }
 set
 {
@@ -157,17 +157,17 @@ public bool IsAnnotated
 {
 get
 {
-return (this.flags & 0x10) == 0;
+return (this.flags & AnnotatedFlag) == 0;
 }
 set
 {
 if (value)
 {
-this.flags = (byte)(this.flags & 0xef);
+this.flags = (byte)(this.flags & AnnotatedClearMask);
 }
 else
 {
-this.flags = (byte)(this.flags | 0x10);
+this.flags = (byte)(this.flags | AnnotatedFlag);
 }
 }
 }
@@ -207,17 +207,17 @@ internal bool IsMarked
 get
 {
 // IsMarked is stored the direct way, unlike the other flags, so a default range is unmarked.
-return (this.flags & 8) != 0;
+return (this.flags & MarkedFlag) != 0;
 }
 set
 {
 if (value)
 {
-this.flags = (byte)(this.flags | 8);
+this.flags = (byte)(this.flags | MarkedFlag);
 }
 else
 {
-this.flags = (byte)(this.flags & 0xf7);
+this.flags = (byte)(this.flags & MarkedClearMask);
 }
 }
 }
