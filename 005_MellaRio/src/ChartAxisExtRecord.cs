@@ -381,7 +381,7 @@ internal class ChartAxisExtRecord : BiffRecordRaw, IRecordStorage
 	/// </summary>
 	public override int GetStoreSize(ExcelVersion version)
 	{
-		return 18;
+		return RecordSize;
 	}
 
 	[Flags]

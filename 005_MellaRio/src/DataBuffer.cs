@@ -33,7 +33,7 @@ internal class DataBuffer
     /// <summary>
     /// Initializes new instance of <see cref="DataBuffer"/> class.
     /// </summary>
-    public DataBuffer() : this(512)
+    public DataBuffer() : this(DefaultSize)
     {
     }
 

@@ -56,13 +56,13 @@ internal class SelectionInfoRecord : BiffRecordRaw, IRecordStorage
 	[System.Runtime.CompilerServices.SpecialName]
 	public override int __n4e07408562bedb8b60ce05c1()
 	{
-		return 26;
+		return RecordSize;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	public override int GetDataLength()
 	{
-		return 26;
+		return RecordSize;
 	}
 
 	/// <summary>
@@ -80,11 +80,11 @@ internal class SelectionInfoRecord : BiffRecordRaw, IRecordStorage
 		A_0.WriteUInt16(A_1 + 2, this._cursorIndex);
 		// Writes offset 25 relative to A_1.
 		A_0.WriteByte(A_1 + 25, 0);
-		this.m_iLength = 26;
+		this.m_iLength = RecordSize;
 	}
 
 	public override int atiq(ExcelVersion A_0)
 	{
-		return 26;
+		return RecordSize;
 	}
 }

@@ -17,7 +17,7 @@ internal class TripleWordRecord : BiffRecordRaw
 	private ushort _firstWord;
 
 	[FieldLayout(2, 2)]
-	private ushort _secondWord = 55;
+	private ushort _secondWord = DefaultSecondWord;
 
 	[FieldLayout(4, 2)]
 	private ushort _thirdWord;
@@ -98,7 +98,7 @@ internal class TripleWordRecord : BiffRecordRaw
 	public override void InfillInternalData(DataProvider A_0, int A_1, ExcelVersion A_2)
 	{
 		this._firstWord = 0;
-		this._secondWord = 55;
+		this._secondWord = DefaultSecondWord;
 		this._thirdWord = 0;
 		A_0.WriteUInt16(A_1, this._firstWord);
 		A_1 += 2;
