@@ -5,13 +5,13 @@ internal partial struct AngleConverter
 	/// <summary>
 	/// The constant is π / 180.
 	/// </summary>
-	internal static double ToRadians(double A_0)
+	internal static double ToRadians(double degrees)
 	{
-		return 0.017453292519943295 * A_0;
+		return AngleUnits.DegreesToRadians * degrees;
 	}
 
-	internal static double ToDegrees(double A_0)
+	internal static double ToDegrees(double radians)
 	{
-		return 180.0 * A_0 / Math.PI;
+		return 180.0 * radians / Math.PI;
 	}
 }
