@@ -8,11 +8,11 @@ internal class BoundingBox
 
 	internal int EndColumn;
 
-	internal void CopyFrom(BoundingBox A_0)
+	internal void CopyFrom(BoundingBox other)
 	{
-		StartRow = A_0.StartRow;
-		StartColumn = A_0.StartColumn;
-		EndRow = A_0.EndRow;
-		EndColumn = A_0.EndColumn;
+		StartRow = other.StartRow;
+		StartColumn = other.StartColumn;
+		EndRow = other.EndRow;
+		EndColumn = other.EndColumn;
 	}
 }

@@ -8,29 +8,29 @@ internal struct ColorMath
 		ColorMath.DefaultTintHigh = 0.5f;
 	}
 
-	public static Color ShadeColor(Color A_0, float A_1)
+	public static Color ShadeColor(Color color, float tint)
 	{
-		float num = (float)((int)A_0.R);
-		float num2 = (float)((int)A_0.G);
-		float num3 = (float)((int)A_0.B);
-		if (A_1 == 0f)
+		float red = color.R;
+		float green = color.G;
+		float blue = color.B;
+		if (tint == 0f)
 		{
-			return A_0;
+			return color;
 		}
-		if (A_1 < 0f)
+		if (tint < 0f)
 		{
-			A_1 = 1f + A_1;
-			num *= A_1;
-			num2 *= A_1;
-			num3 *= A_1;
+			tint = 1f + tint;
+			red *= tint;
+			green *= tint;
+			blue *= tint;
 		}
 		else
 		{
-			num = (255f - num) * A_1 + num;
-			num2 = (255f - num2) * A_1 + num2;
-			num3 = (255f - num3) * A_1 + num3;
+			red = (255f - red) * tint + red;
+			green = (255f - green) * tint + green;
+			blue = (255f - blue) * tint + blue;
 		}
-		return Color.FromArgb((int)A_0.A, (int)num, (int)num2, (int)num3);
+		return Color.FromArgb(color.A, (int)red, (int)green, (int)blue);
 	}
 
 	public static readonly float DefaultTintLow;

@@ -5,46 +5,45 @@ class PrefixSumCache
 {
     private ValueSelector selector;
     private List<int> sums = new List<int>();
-    public PrefixSumCache(ValueSelector A_0)
+    public PrefixSumCache(ValueSelector selector)
     {
-        if (A_0 == null)
+        if (selector == null)
         {
             throw new ArgumentNullException("Spreadsheet.Root.TreeGridView+RecordTableEnumerator+__c.sbre");
         }
-        selector = A_0;
+        this.selector = selector;
         sums.Add(0);
     }
-    public int PrefixSum(int A_0)
+    public int PrefixSum(int index)
     {
-        int num = sums.Count;
-        if (num <= A_0)
+        int count = sums.Count;
+        if (count <= index)
         {
-            sums.Capacity = Math.Max(sums.Capacity, A_0);
-            int num2 = 0;
-            num2 = sums[num - 1];
-            for (int i = num; i <= A_0; i++)
+            sums.Capacity = Math.Max(sums.Capacity, index);
+            int sum = sums[count - 1];
+            for (int i = count; i <= index; i++)
             {
-                num2 += selector(i);
-                sums.Add(num2);
+                sum += selector(i);
+                sums.Add(sum);
             }
         }
-        return sums[A_0];
+        return sums[index];
     }
-    public int RangeSum(int A_0, int A_1)
+    public int RangeSum(int first, int last)
     {
-        if (A_0 > A_1)
+        if (first > last)
         {
         }
         else
         {
-            return PrefixSum(A_1) - PrefixSum(A_0 - 1);
+            return PrefixSum(last) - PrefixSum(first - 1);
         }
         return 0;
     }
-    public int ValueAt(int A_0)
+    public int ValueAt(int index)
     {
-        return PrefixSum(A_0) - PrefixSum(A_0 - 1);
+        return PrefixSum(index) - PrefixSum(index - 1);
     }
 
-    public delegate int ValueSelector(int A_0);
+    public delegate int ValueSelector(int index);
 }
