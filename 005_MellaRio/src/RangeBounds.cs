@@ -8,20 +8,20 @@ internal class RangeBounds
 
     private int lastColumn;
 
-    internal RangeBounds(RangeBounds A_0)
+    internal RangeBounds(RangeBounds other)
     {
-        firstRow = A_0.firstRow;
-        firstColumn = A_0.firstColumn;
-        lastRow = A_0.lastRow;
-        lastColumn = A_0.lastColumn;
+        firstRow = other.firstRow;
+        firstColumn = other.firstColumn;
+        lastRow = other.lastRow;
+        lastColumn = other.lastColumn;
     }
 
-    public RangeBounds(int A_0, int A_1, int A_2, int A_3)
+    public RangeBounds(int firstRow, int firstColumn, int lastRow, int lastColumn)
     {
-        firstRow = A_0;
-        firstColumn = A_1;
-        lastRow = A_2;
-        lastColumn = A_3;
+        this.firstRow = firstRow;
+        this.firstColumn = firstColumn;
+        this.lastRow = lastRow;
+        this.lastColumn = lastColumn;
     }
 
     public int GetFirstRow()
@@ -29,9 +29,9 @@ internal class RangeBounds
         return firstRow;
     }
 
-    public void SetFirstRow(int A_0)
+    public void SetFirstRow(int value)
     {
-        firstRow = A_0;
+        firstRow = value;
     }
 
     public int GetFirstColumn()
@@ -39,9 +39,9 @@ internal class RangeBounds
         return firstColumn;
     }
 
-    public void SetFirstColumn(int A_0)
+    public void SetFirstColumn(int value)
     {
-        firstColumn = A_0;
+        firstColumn = value;
     }
 
     public int GetLastRow()
@@ -49,9 +49,9 @@ internal class RangeBounds
         return lastRow;
     }
 
-    public void SetLastRow(int A_0)
+    public void SetLastRow(int value)
     {
-        lastRow = A_0;
+        lastRow = value;
     }
 
     public int GetLastColumn()
@@ -59,8 +59,8 @@ internal class RangeBounds
         return lastColumn;
     }
 
-    public void SetLastColumn(int A_0)
+    public void SetLastColumn(int value)
     {
-        lastColumn = A_0;
+        lastColumn = value;
     }
 }

@@ -21,11 +21,11 @@ internal class SelectionInfoRecord : BiffRecordRaw, IRecordStorage
 	{
 	}
 
-	public SelectionInfoRecord(System.IO.Stream A_0, out int A_1) : base(A_0, out A_1)
+	public SelectionInfoRecord(System.IO.Stream stream, out int itemSize) : base(stream, out itemSize)
 	{
 	}
 
-	public SelectionInfoRecord(int A_0) : base(A_0)
+	public SelectionInfoRecord(int length) : base(length)
 	{
 	}
 
@@ -36,9 +36,9 @@ internal class SelectionInfoRecord : BiffRecordRaw, IRecordStorage
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	public void PaneIndex(ushort A_0)
+	public void PaneIndex(ushort value)
 	{
-		this._paneIndex = A_0;
+		this._paneIndex = value;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -48,9 +48,9 @@ internal class SelectionInfoRecord : BiffRecordRaw, IRecordStorage
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	public void CursorIndex(ushort A_0)
+	public void CursorIndex(ushort value)
 	{
-		this._cursorIndex = A_0;
+		this._cursorIndex = value;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -68,22 +68,22 @@ internal class SelectionInfoRecord : BiffRecordRaw, IRecordStorage
 	/// <summary>
 	/// Reads only the pane and cursor words. The other bytes of the 26 are not kept.
 	/// </summary>
-	public override void ParseStructure(DataProvider A_0, int A_1, int A_2, ExcelVersion A_3)
+	public override void ParseStructure(DataProvider provider, int offset, int length, ExcelVersion version)
 	{
-		this._paneIndex = A_0.ReadUInt16(A_1);
-		this._cursorIndex = A_0.ReadUInt16(A_1 + 2);
+		this._paneIndex = provider.ReadUInt16(offset);
+		this._cursorIndex = provider.ReadUInt16(offset + 2);
 	}
 
-	public override void InfillInternalData(DataProvider A_0, int A_1, ExcelVersion A_2)
+	public override void InfillInternalData(DataProvider provider, int offset, ExcelVersion version)
 	{
-		A_0.WriteUInt16(A_1, this._paneIndex);
-		A_0.WriteUInt16(A_1 + 2, this._cursorIndex);
-		// Writes offset 25 relative to A_1.
-		A_0.WriteByte(A_1 + 25, 0);
+		provider.WriteUInt16(offset, this._paneIndex);
+		provider.WriteUInt16(offset + 2, this._cursorIndex);
+		// Writes the record's last byte, at offset 25.
+		provider.WriteByte(offset + 25, 0);
 		this.m_iLength = RecordSize;
 	}
 
-	public override int atiq(ExcelVersion A_0)
+	public override int atiq(ExcelVersion version)
 	{
 		return RecordSize;
 	}
