@@ -11,9 +11,9 @@ internal class NumberCellRecord : PacketBase
   internal void WriteCellValue(ushort A_0, ushort A_1, ushort A_2, double A_3)
   {
     this.fxw = new byte[14];
-    Array.Copy((Array) BitConverter.GetBytes(A_0), (Array) this.fxw, 2);
-    Array.Copy((Array) BitConverter.GetBytes(A_1), 0, (Array) this.fxw, 2, 2);
-    Array.Copy((Array) BitConverter.GetBytes(A_2), 0, (Array) this.fxw, 4, 2);
-    Array.Copy((Array) BitConverter.GetBytes(A_3), 0, (Array) this.fxw, 6, 8);
+    Array.Copy(BitConverter.GetBytes(A_0), this.fxw, 2);
+    Array.Copy(BitConverter.GetBytes(A_1), 0, this.fxw, 2, 2);
+    Array.Copy(BitConverter.GetBytes(A_2), 0, this.fxw, 4, 2);
+    Array.Copy(BitConverter.GetBytes(A_3), 0, this.fxw, 6, 8);
   }
 }
