@@ -14,9 +14,9 @@ internal class FlagPair
 		SecondFlag = true;
 	}
 
-	internal void CopyFrom(FlagPair A_0)
+	internal void CopyFrom(FlagPair other)
 	{
-		FirstFlag = A_0.FirstFlag;
-		SecondFlag = A_0.SecondFlag;
+		FirstFlag = other.FirstFlag;
+		SecondFlag = other.SecondFlag;
 	}
 }

@@ -3,9 +3,9 @@ internal class HashtableListReader
     private const int ItemsKey = 1230;
     private readonly System.Collections.Hashtable table = new System.Collections.Hashtable();
 
-    internal HashtableListReader(System.Collections.Hashtable A_0)
+    internal HashtableListReader(System.Collections.Hashtable table)
     {
-        table = A_0;
+        this.table = table;
     }
 
     internal System.Collections.ArrayList GetItems()

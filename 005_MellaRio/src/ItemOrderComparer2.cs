@@ -5,10 +5,10 @@ internal class ItemOrderComparer2 : IComparer
 		/// <summary>
 		/// Sorts by ascending opacity; non-FillStyle arguments make the cast throw.
 		/// </summary>
-		public int Compare(object A_0, object A_1)
+		public int Compare(object x, object y)
 		{
-			FillStyle fillStyle = (FillStyle) A_0;
-			FillStyle fillStyle2 = (FillStyle) A_1;
+			FillStyle fillStyle = (FillStyle) x;
+			FillStyle fillStyle2 = (FillStyle) y;
 			if (fillStyle.GetOpacity() > fillStyle2.GetOpacity())
 			{
 				return 1;

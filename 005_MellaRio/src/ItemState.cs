@@ -14,9 +14,9 @@ internal partial class ItemState
 		return this.visible;
 	}
 
-	public void Visible(bool A_0)
+	public void Visible(bool value)
 	{
-		this.visible = A_0;
+		this.visible = value;
 	}
 
 	public bool Active()
@@ -24,8 +24,8 @@ internal partial class ItemState
 		return this.active;
 	}
 
-	public void Active(bool A_0)
+	public void Active(bool value)
 	{
-		this.active = A_0;
+		this.active = value;
 	}
 }
