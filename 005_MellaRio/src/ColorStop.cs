@@ -18,34 +18,30 @@ internal partial class ColorStop
     }
 
     /// <summary>
-    /// A_0 must not be null. Opacity must be exactly equal as a float, so values differing only by
+    /// other must not be null. Opacity must be exactly equal as a float, so values differing only by
     /// rounding do not match.
     /// </summary>
-    internal bool MatchesStyle(ColorStop A_0)
+    internal bool MatchesStyle(ColorStop other)
     {
-        if (this.Opacity != A_0.Opacity)
+        if (this.Opacity != other.Opacity)
         {
             return false;
         }
         // Channels are compared instead of using Color.Equals, so a named colour matches an
         // unnamed one with the same ARGB values.
-        Color color = this.Tint;
-        if (color.A != A_0.Tint.A)
+        if (this.Tint.A != other.Tint.A)
         {
             return false;
         }
-        Color color3 = this.Tint;
-        if (color3.R != A_0.Tint.R)
+        if (this.Tint.R != other.Tint.R)
         {
             return false;
         }
-        Color color4 = this.Tint;
-        if (color4.G != A_0.Tint.G)
+        if (this.Tint.G != other.Tint.G)
         {
             return false;
         }
-        Color color2 = this.Tint;
-        if (color2.B != A_0.Tint.B)
+        if (this.Tint.B != other.Tint.B)
         {
             return false;
         }
