@@ -6,20 +6,20 @@ internal class BorderInfo
 
 		private int index;
 
-		internal BorderInfo(PaletteIndex A_0, int A_1)
+		internal BorderInfo(PaletteIndex paletteIndex, int index)
 		{
-			paletteIndex = A_0;
-			index = A_1;
+			this.paletteIndex = paletteIndex;
+			this.index = index;
 		}
 
 		internal BorderInfo()
 		{
 		}
 
-		internal void CopyFrom(BorderInfo A_0)
+		internal void CopyFrom(BorderInfo other)
 		{
-			paletteIndex = A_0.paletteIndex;
-			index = A_0.index;
+			paletteIndex = other.paletteIndex;
+			index = other.index;
 		}
 
 		public PaletteIndex Value

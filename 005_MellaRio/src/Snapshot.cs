@@ -21,16 +21,16 @@ internal partial class Snapshot
 		}
 	}
 
-	internal Snapshot(string A_0, long A_1)
+	internal Snapshot(string name, long position)
 	{
-		name = A_0;
-		position = A_1;
+		this.name = name;
+		this.position = position;
 	}
 
-	internal Snapshot(Snapshot A_0)
+	internal Snapshot(Snapshot other)
 	{
-		name = A_0.name;
-		position = A_0.position;
+		name = other.name;
+		position = other.position;
 		isCopy = true;
 	}
 }

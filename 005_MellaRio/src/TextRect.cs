@@ -13,21 +13,21 @@ internal partial struct TextRect
 	/// This constructor takes a width and a height, while the other two take the end point
 	/// directly.
 	/// </summary>
-	public TextRect(Point A_0, int A_1, int A_2)
+	public TextRect(Point start, int width, int height)
 	{
-		Start = A_0;
-		End = new Point(A_0.X + A_1, A_0.Y + A_2);
+		Start = start;
+		End = new Point(start.X + width, start.Y + height);
 	}
 
-	public TextRect(Point A_0, Point A_1)
+	public TextRect(Point start, Point end)
 	{
-		Start = A_0;
-		End = A_1;
+		Start = start;
+		End = end;
 	}
 
-	public TextRect(int A_0, int A_1, int A_2, int A_3)
+	public TextRect(int startX, int startY, int endX, int endY)
 	{
-		Start = new Point(A_0, A_1);
-		End = new Point(A_2, A_3);
+		Start = new Point(startX, startY);
+		End = new Point(endX, endY);
 	}
 }
