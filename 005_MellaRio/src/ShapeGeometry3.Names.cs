@@ -1,5 +1,5 @@
 /// <summary>
-/// ShapeGeometry3 (ShapeGeometry.6.cs) under the names PresetShape5 reads it by.
+/// ShapeGeometry3 under the names PresetShape5 reads it by.
 /// </summary>
 internal sealed partial class ShapeGeometry3
 {

@@ -1,4 +1,4 @@
-// The 97-2003 shape geometry's guides (formulas). ShapeGeometry.6.cs names them ShapeFormula, its text
+// The 97-2003 shape geometry's guides (formulas). ShapeGeometry3.cs names them ShapeFormula, its text
 // rectangles ShapeRect (TextRect, the painters' name) and the shape kind it is made from ShapeRecordInput
 // (ShapeKind3, which PresetShape5 hands to the same factory).
 global using ShapeFormula = ShapeGuide;
