@@ -10,7 +10,7 @@ using Spire.Spreadsheet.Forms.Utility;
 namespace Spire.Spreadsheet.Forms
 {
 	/// <summary>
-	/// Workbook file load and save (moved here from Spreadsheet.3, .6 and .7): it reads and writes
+	/// Workbook file load and save (moved here from Spreadsheet.Workbook, .Commands and .PasteAndContextMenu): it reads and writes
 	/// through the document library's workbook model, and stays out of the build until load/save
 	/// is taken up.
 	/// </summary>
