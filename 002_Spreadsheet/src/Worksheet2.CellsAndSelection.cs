@@ -7,32 +7,32 @@ using Spire.Spreadsheet.Forms.Collections;
 
 internal partial class Worksheet2 : IWorksheet
 {
-	internal ArrayList RemoveRowOrColumn(int A_0, int A_1)
+	internal ArrayList RemoveRowOrColumn(int row, int column)
 	{
 		ArrayList result = null;
-		if (A_0 >= 0)
+		if (row >= 0)
 		{
-			this.rows.DeleteRowAt(A_0);
-			result = this.cells.ShiftForDelete(A_0, -1);
-			this.hyperlinks.ShiftRowsUp(A_0, -1);
-			this.commentCollection.ShiftRowsUp(A_0, -1);
-			this.pictures.ShiftRowsUp(A_0, -1);
-			this.comments.ShiftRowsUp(A_0, -1);
-			this.controls.ShiftRowsUp(A_0, -1);
-			this.mergedCells.ShiftRowsUp(A_0, -1);
-			this.columnRangeBinding.ShiftForDelete(A_0, -1);
+			this.rows.DeleteRowAt(row);
+			result = this.cells.ShiftForDelete(row, -1);
+			this.hyperlinks.ShiftRowsUp(row, -1);
+			this.commentCollection.ShiftRowsUp(row, -1);
+			this.pictures.ShiftRowsUp(row, -1);
+			this.comments.ShiftRowsUp(row, -1);
+			this.controls.ShiftRowsUp(row, -1);
+			this.mergedCells.ShiftRowsUp(row, -1);
+			this.columnRangeBinding.ShiftForDelete(row, -1);
 		}
-		if (A_1 >= 0)
+		if (column >= 0)
 		{
-			this.columns.ShiftColumnsLeft(A_1);
-			result = this.cells.ShiftForDelete(-1, A_1);
-			this.hyperlinks.ShiftRowsUp(-1, A_1);
-			this.commentCollection.ShiftRowsUp(-1, A_1);
-			this.pictures.ShiftRowsUp(-1, A_1);
-			this.comments.ShiftRowsUp(-1, A_1);
-			this.controls.ShiftRowsUp(-1, A_1);
-			this.mergedCells.ShiftRowsUp(-1, A_1);
-			this.columnRangeBinding.ShiftForDelete(-1, A_1);
+			this.columns.ShiftColumnsLeft(column);
+			result = this.cells.ShiftForDelete(-1, column);
+			this.hyperlinks.ShiftRowsUp(-1, column);
+			this.commentCollection.ShiftRowsUp(-1, column);
+			this.pictures.ShiftRowsUp(-1, column);
+			this.comments.ShiftRowsUp(-1, column);
+			this.controls.ShiftRowsUp(-1, column);
+			this.mergedCells.ShiftRowsUp(-1, column);
+			this.columnRangeBinding.ShiftForDelete(-1, column);
 		}
 		return result;
 	}
@@ -65,19 +65,19 @@ internal partial class Worksheet2 : IWorksheet
 		}
 	}
 
-	CellRange IWorksheet.this[int A_0, int A_1, int A_2, int A_3]
+	CellRange IWorksheet.this[int row, int column, int lastRow, int lastColumn]
 	{
 		get
 		{
-			return new CellRange(this, A_0, A_1, A_2, A_3);
+			return new CellRange(this, row, column, lastRow, lastColumn);
 		}
 	}
 
-	CellRange IWorksheet.this[string A_0, string A_1]
+	CellRange IWorksheet.this[string startName, string endName]
 	{
 		get
 		{
-			return new CellRange(this, string.Format("{0}:{1}", A_0, A_1));
+			return new CellRange(this, string.Format("{0}:{1}", startName, endName));
 		}
 	}
 
@@ -271,18 +271,18 @@ internal partial class Worksheet2 : IWorksheet
 		return result;
 	}
 
-	internal SheetCell CellAt(int A_0, int A_1)
+	internal SheetCell CellAt(int row, int column)
 	{
-		return this.cells.GetExistingCell(A_0, A_1);
+		return this.cells.GetExistingCell(row, column);
 	}
 
-	internal SheetCell CellAtReference(string A_0)
+	internal SheetCell CellAtReference(string reference)
 	{
 		int row;
 		int column;
 		try
 		{
-			CellReferenceConverter.ParseCellReference(A_0, out row, out column);
+			CellReferenceConverter.ParseCellReference(reference, out row, out column);
 		}
 		catch (Exception)
 		{
@@ -291,9 +291,9 @@ internal partial class Worksheet2 : IWorksheet
 		return this.CellAt(row, column);
 	}
 
-	internal object GetCellValue(int A_0, int A_1)
+	internal object GetCellValue(int row, int column)
 	{
-		SheetCell cell = this.CellAt(A_0, A_1);
+		SheetCell cell = this.CellAt(row, column);
 		if (cell == null)
 		{
 			return null;
@@ -301,14 +301,14 @@ internal partial class Worksheet2 : IWorksheet
 		return cell.GetValue();
 	}
 
-	internal SpreadColumn ColumnAt(int A_0)
+	internal SpreadColumn ColumnAt(int column)
 	{
-		return this.columns.GetCachedColumn(A_0);
+		return this.columns.GetCachedColumn(column);
 	}
 
-	internal WorksheetRow RowAt(int A_0)
+	internal WorksheetRow RowAt(int row)
 	{
-		return this.rows.TryGetRow(A_0);
+		return this.rows.TryGetRow(row);
 	}
 
 	public bool HasActiveCell()
@@ -330,15 +330,15 @@ internal partial class Worksheet2 : IWorksheet
 		return row < this.rowCount;
 	}
 
-	public CellAdressInfo GetCell(Point A_0)
+	public CellAdressInfo GetCell(Point pt)
 	{
-		return this.GetCellAtPoint(A_0);
+		return this.GetCellAtPoint(pt);
 	}
 
-	internal CellAdressInfo GetCellAtPoint(Point A_0)
+	internal CellAdressInfo GetCellAtPoint(Point point)
 	{
 		Point pt = Point.Empty;
-		return this.spreadsheet.HitTest(A_0.X, A_0.Y, ref pt);
+		return this.spreadsheet.HitTest(point.X, point.Y, ref pt);
 	}
 
 	internal SheetCell GetActiveCell2()
@@ -355,50 +355,50 @@ internal partial class Worksheet2 : IWorksheet
 		return this.activeCell;
 	}
 
-	internal void MoveActiveCell(int A_0, int A_1)
+	internal void MoveActiveCell(int row, int column)
 	{
-		this.MoveActiveCell(new CellAdressInfo(A_0, A_1));
+		this.MoveActiveCell(new CellAdressInfo(row, column));
 	}
 
-	internal void ApplyActiveCellAt(int A_0, int A_1)
+	internal void ApplyActiveCellAt(int row, int column)
 	{
-		this.ApplyActiveCell(new CellAdressInfo(A_0, A_1));
+		this.ApplyActiveCell(new CellAdressInfo(row, column));
 	}
 
-	public void SetActiveCell(int A_0, int A_1)
+	public void SetActiveCell(int row, int column)
 	{
-		this.SetActiveCell(new CellAdressInfo(A_0, A_1));
+		this.SetActiveCell(new CellAdressInfo(row, column));
 	}
 
-	internal void RemoveCellAt(int A_0, int A_1)
+	internal void RemoveCellAt(int row, int column)
 	{
-		this.GetHyperlinks().RemoveAt(A_0, A_1);
-		this.GetCommentCollection().RemoveComment(A_0, A_1, true);
-		this.GetPictures().RemoveAt(A_0, A_1);
-		this.comments.RemoveAt(A_0, A_1);
+		this.GetHyperlinks().RemoveAt(row, column);
+		this.GetCommentCollection().RemoveComment(row, column, true);
+		this.GetPictures().RemoveAt(row, column);
+		this.comments.RemoveAt(row, column);
 	}
 
-	public void ClearCell(int A_0, int A_1)
+	public void ClearCell(int row, int col)
 	{
-		this.GetCells().ClearCell(A_0, A_1);
-		this.RemoveCellAt(A_0, A_1);
+		this.GetCells().ClearCell(row, col);
+		this.RemoveCellAt(row, col);
 	}
 
-	public void ClearCell(ISpreadCell A_0)
+	public void ClearCell(ISpreadCell cell)
 	{
-		if (A_0 != null)
+		if (cell != null)
 		{
-			this.ClearCell(A_0.Row, A_0.Column);
+			this.ClearCell(cell.Row, cell.Column);
 		}
 	}
 
-	void IWorksheet.ClearCell(string A_0)
+	void IWorksheet.ClearCell(string cellRange)
 	{
 		int row;
 		int column;
 		try
 		{
-			CellReferenceConverter.ParseCellReference(A_0, out row, out column);
+			CellReferenceConverter.ParseCellReference(cellRange, out row, out column);
 		}
 		catch (Exception)
 		{
@@ -412,29 +412,29 @@ internal partial class Worksheet2 : IWorksheet
 		return this.cellRanges;
 	}
 
-	internal void AddSelectedRange2(CellRangeInfo A_0)
+	internal void AddSelectedRange2(CellRangeInfo range)
 	{
-		this.cellRanges.AddRange(A_0);
+		this.cellRanges.AddRange(range);
 	}
 
-	internal void ReplaceLastSelectedRange(CellRangeInfo A_0)
+	internal void ReplaceLastSelectedRange(CellRangeInfo range)
 	{
-		if (A_0 == null)
+		if (range == null)
 		{
 			return;
 		}
 		int lastIndex = this.cellRanges.Count - 1;
 		if (lastIndex < 0)
 		{
-			this.cellRanges.AddRange(A_0);
+			this.cellRanges.AddRange(range);
 			return;
 		}
-		if (this.cellRanges.GetRange(lastIndex).IsSameAs(A_0))
+		if (this.cellRanges.GetRange(lastIndex).IsSameAs(range))
 		{
 			return;
 		}
 		this.cellRanges.RemoveAt(lastIndex);
-		this.cellRanges.AddRange(A_0);
+		this.cellRanges.AddRange(range);
 	}
 
 	public CellRangeInfo GetSelectedRange()
@@ -461,11 +461,11 @@ internal partial class Worksheet2 : IWorksheet
 		return result;
 	}
 
-	public bool CheckInSelection(CellAdressInfo A_0)
+	public bool CheckInSelection(CellAdressInfo cellAdressInfo)
 	{
 		foreach (CellRangeInfo cellRangeInfo in this.cellRanges)
 		{
-			if (cellRangeInfo.ContainsCell(A_0))
+			if (cellRangeInfo.ContainsCell(cellAdressInfo))
 			{
 				return true;
 			}
@@ -473,11 +473,11 @@ internal partial class Worksheet2 : IWorksheet
 		return false;
 	}
 
-	public bool CheckInSelectionsByColumn(int A_0)
+	public bool CheckInSelectionsByColumn(int index)
 	{
 		foreach (CellRangeInfo cellRangeInfo in this.cellRanges)
 		{
-			if (cellRangeInfo.ContainsColumn(A_0))
+			if (cellRangeInfo.ContainsColumn(index))
 			{
 				return true;
 			}
@@ -485,11 +485,11 @@ internal partial class Worksheet2 : IWorksheet
 		return false;
 	}
 
-	public bool CheckInSelectionByRow(int A_0)
+	public bool CheckInSelectionByRow(int index)
 	{
 		foreach (CellRangeInfo cellRangeInfo in this.cellRanges)
 		{
-			if (cellRangeInfo.ContainsRow(A_0))
+			if (cellRangeInfo.ContainsRow(index))
 			{
 				return true;
 			}
@@ -516,16 +516,16 @@ internal partial class Worksheet2 : IWorksheet
 		this.GetSpreadsheet().selectionRange = null;
 	}
 
-	public CellRangeInfo FromRange(int A_0, int A_1, int A_2, int A_3)
+	public CellRangeInfo FromRange(int startRow, int startColumn, int endRow, int endColumn)
 	{
-		CellRangeInfo cellRangeInfo = new CellRangeInfo(A_0, A_1, A_2, A_3);
+		CellRangeInfo cellRangeInfo = new CellRangeInfo(startRow, startColumn, endRow, endColumn);
 		cellRangeInfo.SetWorksheet(this);
 		return cellRangeInfo;
 	}
 
-	public CellRangeInfo FromRange(string A_0, string A_1)
+	public CellRangeInfo FromRange(string startCellRange, string endCellRange)
 	{
-		CellRangeInfo cellRangeInfo = new CellRangeInfo(A_0, A_1);
+		CellRangeInfo cellRangeInfo = new CellRangeInfo(startCellRange, endCellRange);
 		cellRangeInfo.SetWorksheet(this);
 		return cellRangeInfo;
 	}
