@@ -8,15 +8,15 @@ internal class SheetRef
 	/// <summary>
 	/// Without an explicit index, Index defaults to 1.
 	/// </summary>
-	public SheetRef(string A_0)
+	public SheetRef(string name)
 	{
-		this.Name = A_0;
+		this.Name = name;
 		this.Index = 1;
 	}
 
-	public SheetRef(string A_0, int A_1)
+	public SheetRef(string name, int index)
 	{
-		this.Name = A_0;
-		this.Index = A_1;
+		this.Name = name;
+		this.Index = index;
 	}
 }
