@@ -148,14 +148,14 @@ internal partial class Worksheet2 : IWorksheet
         this.spreadsheet.Invalidate();
     }
 
-    internal void RemoveMergesAt(CellAdressInfo A_0)
+    internal void RemoveMergesAt(CellAdressInfo cell)
     {
         // The loop walks backwards because Unmerge removes entries. Going backwards keeps the
         // indices still to be visited valid.
         for (int i = this.columnRangeBinding.Count - 1; i >= 0; i--)
         {
             CellRangeInfo info = this.columnRangeBinding.GetRange(i);
-            if (info.ContainsCell(A_0))
+            if (info.ContainsCell(cell))
             {
                 this.Unmerge(info);
             }
@@ -163,9 +163,9 @@ internal partial class Worksheet2 : IWorksheet
         this.spreadsheet.Invalidate();
     }
 
-    internal void RemoveMergesAt(int A_0, int A_1)
+    internal void RemoveMergesAt(int row, int column)
     {
-        CellAdressInfo addr = new CellAdressInfo(A_0, A_1);
+        CellAdressInfo addr = new CellAdressInfo(row, column);
         this.RemoveMergesAt(addr);
     }
 
@@ -179,7 +179,7 @@ internal partial class Worksheet2 : IWorksheet
         }
     }
 
-    internal bool IsMergedCell(CellAdressInfo A_0)
+    internal bool IsMergedCell(CellAdressInfo cell)
     {
         IEnumerator enum2 = this.columnRangeBinding.GetEnumerator();
         try
@@ -187,7 +187,7 @@ internal partial class Worksheet2 : IWorksheet
             while (enum2.MoveNext())
             {
                 CellRangeInfo info = (CellRangeInfo)enum2.Current;
-                if (info.ContainsCell(A_0))
+                if (info.ContainsCell(cell))
                 {
                     return true;
                 }
@@ -204,15 +204,15 @@ internal partial class Worksheet2 : IWorksheet
         return false;
     }
 
-    internal bool IsMergedCellAt(int A_0, int A_1)
+    internal bool IsMergedCellAt(int row, int column)
     {
-        return this.IsMergedCell(new CellAdressInfo(A_0, A_1));
+        return this.IsMergedCell(new CellAdressInfo(row, column));
     }
 
     /// <summary>
     /// Returns the first stored merge that contains the cell, or null if no merge contains it.
     /// </summary>
-    internal CellRangeInfo GetMergeAt(CellAdressInfo A_0)
+    internal CellRangeInfo GetMergeAt(CellAdressInfo cell)
     {
         IEnumerator enum2 = this.columnRangeBinding.GetEnumerator();
         try
@@ -220,7 +220,7 @@ internal partial class Worksheet2 : IWorksheet
             while (enum2.MoveNext())
             {
                 CellRangeInfo info = (CellRangeInfo)enum2.Current;
-                if (info.ContainsCell(A_0))
+                if (info.ContainsCell(cell))
                 {
                     return info;
                 }
@@ -237,7 +237,7 @@ internal partial class Worksheet2 : IWorksheet
         return null;
     }
 
-    internal bool IsRowMerged(int A_0)
+    internal bool IsRowMerged(int index)
     {
         IEnumerator enum2 = this.columnRangeBinding.GetEnumerator();
         try
@@ -245,7 +245,7 @@ internal partial class Worksheet2 : IWorksheet
             while (enum2.MoveNext())
             {
                 CellRangeInfo info = (CellRangeInfo)enum2.Current;
-                if (info.ContainsColumn(A_0))
+                if (info.ContainsColumn(index))
                 {
                     return true;
                 }
@@ -262,7 +262,7 @@ internal partial class Worksheet2 : IWorksheet
         return false;
     }
 
-    internal bool IsColumnMerged(int A_0)
+    internal bool IsColumnMerged(int index)
     {
         IEnumerator enum2 = this.columnRangeBinding.GetEnumerator();
         try
@@ -270,7 +270,7 @@ internal partial class Worksheet2 : IWorksheet
             while (enum2.MoveNext())
             {
                 CellRangeInfo info = (CellRangeInfo)enum2.Current;
-                if (info.ContainsRow(A_0))
+                if (info.ContainsRow(index))
                 {
                     return true;
                 }
@@ -311,7 +311,7 @@ internal partial class Worksheet2 : IWorksheet
     /// True only when some stored merge has exactly these four bounds. A merge that merely contains
     /// the range does not count.
     /// </summary>
-    internal bool IsExactMerge(CellRangeInfo A_0)
+    internal bool IsExactMerge(CellRangeInfo bounds)
     {
         IEnumerator enum2 = this.columnRangeBinding.GetEnumerator();
         try
@@ -319,7 +319,7 @@ internal partial class Worksheet2 : IWorksheet
             while (enum2.MoveNext())
             {
                 CellRangeInfo range = (CellRangeInfo)enum2.Current;
-                if ((((A_0.Left == range.Left) && (A_0.Right == range.Right)) && (A_0.Top == range.Top)) && (A_0.Bottom == range.Bottom))
+                if ((((bounds.Left == range.Left) && (bounds.Right == range.Right)) && (bounds.Top == range.Top)) && (bounds.Bottom == range.Bottom))
                 {
                     return true;
                 }
@@ -339,51 +339,51 @@ internal partial class Worksheet2 : IWorksheet
     public void GroupRows(int begin, int count)
     {
         // The end bound passed on is begin + count, so begin 3 with count 2 gives 5.
-        int num = begin + count;
+        int end = begin + count;
         // Passing false here is the same flag that GroupRows(begin, count, true) would pass.
         // Recording follows the undo manager's CanRecord.
-        this.GroupRowsRecorded(begin, num, false, this.spreadsheet.UndoManager.CanRecord);
+        this.GroupRowsRecorded(begin, end, false, this.spreadsheet.UndoManager.CanRecord);
     }
 
     public void GroupRows(int begin, int count, int level, bool collapsed)
     {
-        int num = begin + count;
+        int end = begin + count;
         // The collapsed argument is inverted before it is passed on. These overloads always ask
         // for the change to be recorded.
-        this.GroupRowsLevel(begin, num, level, !collapsed, true);
+        this.GroupRowsLevel(begin, end, level, !collapsed, true);
     }
 
     public void GroupRows(int begin, int count, bool collapsed)
     {
-        int num = begin + count;
-        this.GroupRowsRecorded(begin, num, !collapsed, true);
+        int end = begin + count;
+        this.GroupRowsRecorded(begin, end, !collapsed, true);
     }
 
-    internal void GroupRowsRecorded(int A_0, int A_1, bool A_2, bool A_3)
+    internal void GroupRowsRecorded(int start, int end, bool visible, bool record)
     {
         // The margin must be recomputed after the span is inserted, because the depth may have
         // changed.
-        this.rowIndex.InsertSpan(A_0, A_1, A_2);
+        this.rowIndex.InsertSpan(start, end, visible);
         // The outline margin is reserved as 20 pixels per level plus one, so a depth of 2 gives (2
         // + 1) * 20 = 60.
         this.firstVisibleRow2 = (this.rowIndex.Depth + 1) * 20;
         // Recording needs both the caller's request and EnableUndo. The command stores the same
         // end bound and flag that were applied here.
-        if (A_3 && (this.spreadsheet.EnableUndo))
+        if (record && (this.spreadsheet.EnableUndo))
         {
-            ShiftRangeCommand cav = ShiftRangeCommand.Create(this, true, true, A_0, A_1, A_2);
+            ShiftRangeCommand cav = ShiftRangeCommand.Create(this, true, true, start, end, visible);
             this.spreadsheet.UndoManager.Record(cav);
         }
         this.spreadsheet.Invalidate();
     }
 
-    internal void GroupRowsLevel(int A_0, int A_1, int A_2, bool A_3, bool A_4)
+    internal void GroupRowsLevel(int start, int end, int level, bool visible, bool record)
     {
-        this.rowIndex.AddSpan(A_0, A_1, A_2, A_3);
+        this.rowIndex.AddSpan(start, end, level, visible);
         this.firstVisibleRow2 = (this.rowIndex.Depth + 1) * 20;
-        if (A_4 && (this.spreadsheet.EnableUndo))
+        if (record && (this.spreadsheet.EnableUndo))
         {
-            ShiftRangeCommand cav = ShiftRangeCommand.Create(this, true, true, A_0, A_1, A_3);
+            ShiftRangeCommand cav = ShiftRangeCommand.Create(this, true, true, start, end, visible);
             this.spreadsheet.UndoManager.Record(cav);
         }
         this.spreadsheet.Invalidate();
@@ -391,13 +391,13 @@ internal partial class Worksheet2 : IWorksheet
 
     public void UngroupRows(int begin, int count)
     {
-        int num = begin + count;
-        this.UngroupRowsRecorded(begin, num, this.spreadsheet.UndoManager.CanRecord);
+        int end = begin + count;
+        this.UngroupRowsRecorded(begin, end, this.spreadsheet.UndoManager.CanRecord);
     }
 
-    internal void UngroupRowsRecorded(int A_0, int A_1, bool A_2)
+    internal void UngroupRowsRecorded(int start, int end, bool record)
     {
-        this.rowIndex.ReplaceRange(A_0, A_1);
+        this.rowIndex.ReplaceRange(start, end);
         // When no spans remain, the outline margin drops to zero instead of keeping one empty
         // level.
         if (this.rowIndex.Spans.Count > 0)
@@ -408,10 +408,10 @@ internal partial class Worksheet2 : IWorksheet
         {
             this.firstVisibleRow2 = 0;
         }
-        if (A_2 && (this.spreadsheet.EnableUndo))
+        if (record && (this.spreadsheet.EnableUndo))
         {
             // The command is created with the grouping flag false and the state argument false.
-            ShiftRangeCommand cav = ShiftRangeCommand.Create(this, true, false, A_0, A_1, false);
+            ShiftRangeCommand cav = ShiftRangeCommand.Create(this, true, false, start, end, false);
             this.spreadsheet.UndoManager.Record(cav);
         }
         this.spreadsheet.Invalidate();
@@ -419,26 +419,26 @@ internal partial class Worksheet2 : IWorksheet
 
     public void GroupColumns(int begin, int count)
     {
-        int num = begin + count;
-        this.GroupColumnsRecorded(begin, num, false, this.spreadsheet.UndoManager.CanRecord);
+        int end = begin + count;
+        this.GroupColumnsRecorded(begin, end, false, this.spreadsheet.UndoManager.CanRecord);
     }
 
     public void GroupColumns(int begin, int count, bool collapsed)
     {
-        int num = begin + count;
+        int end = begin + count;
         // Unlike the row overload, this one records only when the undo manager's CanRecord allows
         // it.
-        this.GroupColumnsRecorded(begin, num, !collapsed, this.spreadsheet.UndoManager.CanRecord);
+        this.GroupColumnsRecorded(begin, end, !collapsed, this.spreadsheet.UndoManager.CanRecord);
     }
 
-    internal void GroupColumnsRecorded(int A_0, int A_1, bool A_2, bool A_3)
+    internal void GroupColumnsRecorded(int start, int end, bool visible, bool record)
     {
-        this.columnSizes.InsertSpan(A_0, A_1, A_2);
+        this.columnSizes.InsertSpan(start, end, visible);
         // Column outline depth sets HeaderWidth at 20 pixels per level plus one.
         this.HeaderWidth = (this.columnSizes.Depth + 1) * 20;
-        if (A_3 && (this.spreadsheet.EnableUndo))
+        if (record && (this.spreadsheet.EnableUndo))
         {
-            ShiftRangeCommand cav = ShiftRangeCommand.Create(this, false, true, A_0, A_1, A_2);
+            ShiftRangeCommand cav = ShiftRangeCommand.Create(this, false, true, start, end, visible);
             this.spreadsheet.UndoManager.Record(cav);
         }
         this.spreadsheet.Invalidate();
@@ -446,26 +446,26 @@ internal partial class Worksheet2 : IWorksheet
 
     public void GroupColumns(int begin, int count, int level, bool collapsed)
     {
-        int num = begin + count;
+        int end = begin + count;
         // Applies the span directly rather than through GroupColumnsLevel. It still records when
         // both CanRecord and EnableUndo are set.
-        this.columnSizes.AddSpan(begin, num, level, !collapsed);
+        this.columnSizes.AddSpan(begin, end, level, !collapsed);
         this.HeaderWidth = (this.columnSizes.Depth + 1) * 20;
         if (this.spreadsheet.UndoManager.CanRecord && (this.spreadsheet.EnableUndo))
         {
-            ShiftRangeCommand cav = ShiftRangeCommand.Create(this, false, true, begin, num, !collapsed);
+            ShiftRangeCommand cav = ShiftRangeCommand.Create(this, false, true, begin, end, !collapsed);
             this.spreadsheet.UndoManager.Record(cav);
         }
         this.spreadsheet.Invalidate();
     }
 
-    internal void GroupColumnsLevel(int A_0, int A_1, int A_2, bool A_3, bool A_4)
+    internal void GroupColumnsLevel(int start, int end, int level, bool visible, bool record)
     {
-        this.columnSizes.AddSpan(A_0, A_1, A_2, A_3);
+        this.columnSizes.AddSpan(start, end, level, visible);
         this.HeaderWidth = (this.columnSizes.Depth + 1) * 20;
-        if (A_4 && (this.spreadsheet.EnableUndo))
+        if (record && (this.spreadsheet.EnableUndo))
         {
-            ShiftRangeCommand cav = ShiftRangeCommand.Create(this, false, true, A_0, A_1, A_3);
+            ShiftRangeCommand cav = ShiftRangeCommand.Create(this, false, true, start, end, visible);
             this.spreadsheet.UndoManager.Record(cav);
         }
         this.spreadsheet.Invalidate();
@@ -473,8 +473,8 @@ internal partial class Worksheet2 : IWorksheet
 
     public void UngroupColumns(int begin, int count)
     {
-        int num = begin + count;
+        int end = begin + count;
         // Ungrouping columns goes through ResizeColumns with the end bound begin + count.
-        this.ResizeColumns(begin, num, this.spreadsheet.UndoManager.CanRecord);
+        this.ResizeColumns(begin, end, this.spreadsheet.UndoManager.CanRecord);
     }
 }
