@@ -9,12 +9,12 @@ internal class CellEditEventArgs : EventArgs
 
 	private string newText;
 
-	internal CellEditEventArgs(int A_0, int A_1, string A_2, string A_3)
+	internal CellEditEventArgs(int rowIndex, int columnIndex, string previousText, string editedText)
 	{
-		row = A_0;
-		column = A_1;
-		oldText = A_2;
-		newText = A_3;
+		row = rowIndex;
+		column = columnIndex;
+		oldText = previousText;
+		newText = editedText;
 	}
 
 	public int GetRow()

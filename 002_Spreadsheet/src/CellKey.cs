@@ -4,18 +4,18 @@ internal class CellKey
 	{
 	}
 
-	public static uint Pack(int A_0, int A_1)
+	public static uint Pack(int row, int column)
 	{
-		return (uint)((A_0 << 10) + A_1);
+		return (uint)((row << 10) + column);
 	}
 
-	public static int UnpackRow(uint A_0)
+	public static int UnpackRow(uint key)
 	{
-		return (int)(A_0 >> 10);
+		return (int)(key >> 10);
 	}
 
-	public static int UnpackColumn(uint A_0)
+	public static int UnpackColumn(uint key)
 	{
-		return (int)(A_0 & 0x3FFu);
+		return (int)(key & 0x3FFu);
 	}
 }

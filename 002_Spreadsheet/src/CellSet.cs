@@ -3,18 +3,18 @@ internal class CellSet
 {
 	private ArrayList keys = new ArrayList();
 
-	internal void Add(int A_0, int A_1)
+	internal void Add(int row, int column)
 	{
-		uint key = CellKey.Pack(A_0, A_1);
+		uint key = CellKey.Pack(row, column);
 		if (!keys.Contains(key))
 		{
 			keys.Add(key);
 		}
 	}
 
-	internal void Remove(int A_0, int A_1)
+	internal void Remove(int row, int column)
 	{
-		uint v = CellKey.Pack(A_0, A_1);
+		uint v = CellKey.Pack(row, column);
 		keys.Remove(v);
 	}
 
@@ -28,9 +28,9 @@ internal class CellSet
 		return keys.Count;
 	}
 
-	internal bool Contains(int A_0, int A_1)
+	internal bool Contains(int row, int column)
 	{
-		uint v = CellKey.Pack(A_0, A_1);
+		uint v = CellKey.Pack(row, column);
 		return keys.Contains(v);
 	}
 

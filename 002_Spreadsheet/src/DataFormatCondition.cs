@@ -117,9 +117,9 @@ internal class DataFormatCondition : IDataFormatCondition
 		}
 	}
 
-	public DataFormatCondition(Spreadsheet A_0)
+	public DataFormatCondition(Spreadsheet owner)
 	{
-		spreadsheet = A_0;
+		spreadsheet = owner;
 	}
 
 	internal void InitializeFormat()

@@ -39,13 +39,13 @@ internal class HyperlinkCellObject : CellObjectBase, IHyperlink
 		}
 	}
 
-	internal HyperlinkCellObject(Worksheet2 A_0, int A_1, int A_2, string A_3)
-		: base(A_0, A_1, A_2)
+	internal HyperlinkCellObject(Worksheet2 sheet, int rowIndex, int columnIndex, string uri)
+		: base(sheet, rowIndex, columnIndex)
 	{
-		targetUri = A_3;
-		worksheet = A_0;
-		row = A_1;
-		column = A_2;
+		targetUri = uri;
+		worksheet = sheet;
+		row = rowIndex;
+		column = columnIndex;
 	}
 
 	protected internal override CellObjectBase Clone()
@@ -54,58 +54,58 @@ internal class HyperlinkCellObject : CellObjectBase, IHyperlink
 		return result;
 	}
 
-	public void SetTargetUri(string A_0)
+	public void SetTargetUri(string uri)
 	{
-		targetUri = A_0;
+		targetUri = uri;
 	}
 
-	public static bool IsNotExcludedTarget(string A_0)
+	public static bool IsNotExcludedTarget(string target)
 	{
 		int num = 7;
-		if (A_0.Contains(HeaderClickEventHandler.b("", num)))
+		if (target.Contains(HeaderClickEventHandler.b("", num)))
 		{
 			return false;
 		}
 		string pattern = HeaderClickEventHandler.b("", num);
 		Regex regex = new Regex(pattern);
-		return !regex.IsMatch(A_0);
+		return !regex.IsMatch(target);
 	}
 
-	public static bool IsMatchingTarget(string A_0)
+	public static bool IsMatchingTarget(string target)
 	{
 		int num = 4;
-		if (A_0.Contains(HeaderClickEventHandler.b("", num)))
+		if (target.Contains(HeaderClickEventHandler.b("", num)))
 		{
 			return false;
 		}
 		string pattern = HeaderClickEventHandler.b("", num);
 		Regex regex = new Regex(pattern);
-		return regex.IsMatch(A_0);
+		return regex.IsMatch(target);
 	}
 
-	public static bool IsNotMatchingPattern(string A_0)
+	public static bool IsNotMatchingPattern(string target)
 	{
 		int num = 12;
 		string pattern = HeaderClickEventHandler.b("", num);
 		Regex regex = new Regex(pattern);
-		return !regex.IsMatch(A_0);
+		return !regex.IsMatch(target);
 	}
 
-	public static bool IsValidTarget(string A_0)
+	public static bool IsValidTarget(string target)
 	{
 		int num = 2;
-		if (A_0.StartsWith(HeaderClickEventHandler.b("", num), StringComparison.OrdinalIgnoreCase))
+		if (target.StartsWith(HeaderClickEventHandler.b("", num), StringComparison.OrdinalIgnoreCase))
 		{
 			string pattern = HeaderClickEventHandler.b("", num);
 			Regex regex = new Regex(pattern);
-			if (regex.IsMatch(A_0))
+			if (regex.IsMatch(target))
 			{
 				return true;
 			}
 			pattern = HeaderClickEventHandler.b("", num);
 			regex = new Regex(pattern);
-			return regex.IsMatch(A_0);
+			return regex.IsMatch(target);
 		}
-		return !string.IsNullOrEmpty(A_0);
+		return !string.IsNullOrEmpty(target);
 	}
 }

@@ -22,21 +22,21 @@ internal class ImageCellObject : CellObjectBase, IDisposable
 
 	public Image Picture;
 
-	internal ImageCellObject(Worksheet2 A_0, int A_1, int A_2)
-		: base(A_0, A_1, A_2)
+	internal ImageCellObject(Worksheet2 worksheet, int row, int col)
+		: base(worksheet, row, col)
 	{
 	}
 
-	internal ImageCellObject(Worksheet2 A_0, int A_1, int A_2, Stream A_3)
-		: base(A_0, A_1, A_2)
+	internal ImageCellObject(Worksheet2 worksheet, int row, int col, Stream stream)
+		: base(worksheet, row, col)
 	{
 		offsetX = 0;
 		offsetY = 0;
 		scaleX = 100;
 		scaleY = 100;
 		keepAspect = false;
-		imageStream = A_3;
-		Picture = Image.FromStream(A_3, true, false);
+		imageStream = stream;
+		Picture = Image.FromStream(stream, true, false);
 	}
 
 	public int GetOffsetX()
@@ -44,9 +44,9 @@ internal class ImageCellObject : CellObjectBase, IDisposable
 		return offsetX;
 	}
 
-	public void SetOffsetX(int A_0)
+	public void SetOffsetX(int value)
 	{
-		offsetX = A_0;
+		offsetX = value;
 	}
 
 	public int GetOffsetY()
@@ -54,9 +54,9 @@ internal class ImageCellObject : CellObjectBase, IDisposable
 		return offsetY;
 	}
 
-	public void SetOffsetY(int A_0)
+	public void SetOffsetY(int value)
 	{
-		offsetY = A_0;
+		offsetY = value;
 	}
 
 	public int GetScaleX()
@@ -64,9 +64,9 @@ internal class ImageCellObject : CellObjectBase, IDisposable
 		return scaleX;
 	}
 
-	public void SetScaleX(int A_0)
+	public void SetScaleX(int value)
 	{
-		scaleX = A_0;
+		scaleX = value;
 	}
 
 	public int GetScaleY()
@@ -74,9 +74,9 @@ internal class ImageCellObject : CellObjectBase, IDisposable
 		return scaleY;
 	}
 
-	public void SetScaleY(int A_0)
+	public void SetScaleY(int value)
 	{
-		scaleY = A_0;
+		scaleY = value;
 	}
 
 	internal int ScaledWidth()

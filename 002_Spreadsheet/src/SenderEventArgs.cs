@@ -5,10 +5,10 @@ internal class SenderEventArgs : EventArgs
 
 	private object sender;
 
-	internal SenderEventArgs(object A_0, SheetCell A_1)
+	internal SenderEventArgs(object source, SheetCell sourceCell)
 	{
-		sender = A_0;
-		cell = A_1;
+		sender = source;
+		cell = sourceCell;
 	}
 
 	public SheetCell GetData()

@@ -8,17 +8,17 @@ internal class WorksheetIndexEventArgs : EventArgs
 
 	private int[] indices;
 
-	internal WorksheetIndexEventArgs(WorksheetEvents A_0, int A_1)
+	internal WorksheetIndexEventArgs(WorksheetEvents worksheetEvent, int itemIndex)
 	{
-		events = A_0;
-		index = A_1;
+		events = worksheetEvent;
+		index = itemIndex;
 	}
 
-	internal WorksheetIndexEventArgs(WorksheetEvents A_0, int[] A_1)
+	internal WorksheetIndexEventArgs(WorksheetEvents worksheetEvent, int[] itemIndices)
 	{
-		events = A_0;
-		index = A_1[0];
-		indices = A_1;
+		events = worksheetEvent;
+		index = itemIndices[0];
+		indices = itemIndices;
 	}
 
 	public int GetIndex()

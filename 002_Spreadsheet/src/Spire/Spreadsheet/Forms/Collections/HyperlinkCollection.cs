@@ -5,8 +5,8 @@ namespace Spire.Spreadsheet.Forms.Collections
 {
     public partial class HyperlinkCollection : CellObjectCollection
     {
-        internal HyperlinkCollection(Worksheet2 A_0)
-            : base(A_0)
+        internal HyperlinkCollection(Worksheet2 worksheet)
+            : base(worksheet)
         {
 
         }
