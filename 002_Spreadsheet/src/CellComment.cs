@@ -186,7 +186,7 @@ internal class CellComment: Spire.Spreadsheet.Forms.CellObjectBase, Spire.Spread
 
 	internal bool IsInWorksheet()
 	{
-		return (_worksheet as Worksheet2).GetSheetView().ago(_row, _col);
+		return (_worksheet as Worksheet2).GetSheetView().ContainsCell(_row, _col);
 	}
 
 

@@ -36,7 +36,7 @@ internal class CellSet
 
 	internal bool IsCellLocked(int row, int column) { return Contains(row, column); }
 	internal bool IsCellReadOnly(int row, int column) { return Contains(row, column); }
-	internal bool ago(int row, int column) { return Contains(row, column); }
+	internal bool ContainsCell(int row, int column) { return Contains(row, column); }
 	internal void LockCell(int row, int column) { Add(row, column); }
 	internal void UnlockCell(int row, int column) { Remove(row, column); }
 }
