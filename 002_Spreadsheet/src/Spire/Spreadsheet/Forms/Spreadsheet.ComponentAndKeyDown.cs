@@ -87,7 +87,7 @@ namespace Spire.Spreadsheet.Forms
             this.horizontalScroll.Size = new System.Drawing.Size(505, 16);
             this.horizontalScroll.TabIndex = 1;
             this.horizontalScroll.Scroll += new System.Windows.Forms.ScrollEventHandler(this.HandleScroll);
-            this.horizontalScroll.ValueChanged += new System.EventHandler(this.HandleIdleEvent);
+            this.horizontalScroll.ValueChanged += new System.EventHandler(this.HandleHorizontalValueChanged);
             // 
             // splitter
             // 
@@ -106,7 +106,7 @@ namespace Spire.Spreadsheet.Forms
             this.verticalScroll.Size = new System.Drawing.Size(16, 320);
             this.verticalScroll.TabIndex = 5;
             this.verticalScroll.Scroll += new System.Windows.Forms.ScrollEventHandler(this.HandleVerticalScroll);
-            this.verticalScroll.ValueChanged += new System.EventHandler(this.HandleResizeNoop);
+            this.verticalScroll.ValueChanged += new System.EventHandler(this.HandleVerticalValueChanged);
             // 
             // CopyMenuItem
             // 
@@ -144,43 +144,43 @@ namespace Spire.Spreadsheet.Forms
             // 
             this.InsertColumnMenuItem.Index = 5;
             this.InsertColumnMenuItem.Text = "Insert Column";
-            this.InsertColumnMenuItem.Click += new System.EventHandler(this.HandleSelectRangeClick);
+            this.InsertColumnMenuItem.Click += new System.EventHandler(this.InsertAtSelection);
             // 
             // UnmergeMenuItem
             // 
             this.UnmergeMenuItem.Index = 6;
             this.UnmergeMenuItem.Text = "Delete Row";
-            this.UnmergeMenuItem.Click += new System.EventHandler(this.HideSelectedRow);
+            this.UnmergeMenuItem.Click += new System.EventHandler(this.InsertActiveRow);
             // 
             // FreezePanesMenuItem
             // 
             this.FreezePanesMenuItem.Index = 7;
             this.FreezePanesMenuItem.Text = "Delete Column";
-            this.FreezePanesMenuItem.Click += new System.EventHandler(this.HideSelectedColumn);
+            this.FreezePanesMenuItem.Click += new System.EventHandler(this.InsertActiveColumn);
             // 
             // HideRowMenuItem
             // 
             this.HideRowMenuItem.Index = 8;
             this.HideRowMenuItem.Text = "AutoFit Row Height";
-            this.HideRowMenuItem.Click += new System.EventHandler(this.HandleHeaderSelect);
+            this.HideRowMenuItem.Click += new System.EventHandler(this.DeleteSelectedRowsOrColumns);
             // 
             // ClearMenuItem
             // 
             this.ClearMenuItem.Index = 9;
             this.ClearMenuItem.Text = "AutoFit Column Width";
-            this.ClearMenuItem.Click += new System.EventHandler(this.ShowSelectedRow);
+            this.ClearMenuItem.Click += new System.EventHandler(this.DeleteActiveRow);
             // 
             // SelectAllMenuItem
             // 
             this.SelectAllMenuItem.Index = 10;
             this.SelectAllMenuItem.Text = "Change Row Height";
-            this.SelectAllMenuItem.Click += new System.EventHandler(this.ShowSelectedColumn);
+            this.SelectAllMenuItem.Click += new System.EventHandler(this.DeleteActiveColumn);
             // 
             // HideColumnMenuItem
             // 
             this.HideColumnMenuItem.Index = 11;
             this.HideColumnMenuItem.Text = "Change Column Width";
-            this.HideColumnMenuItem.Click += new System.EventHandler(this.ReselectCollectedCells);
+            this.HideColumnMenuItem.Click += new System.EventHandler(this.ClearSelectedCells);
             // 
             // FormatCellsMenuItem
             // 
@@ -191,13 +191,13 @@ namespace Spire.Spreadsheet.Forms
             // 
             this.SortMenuItem.Index = 13;
             this.SortMenuItem.Text = "Unmerge Cells";
-            this.SortMenuItem.Click += new System.EventHandler(this.ClearCellText);
+            this.SortMenuItem.Click += new System.EventHandler(this.InsertActiveComment);
             // 
             // FilterMenuItem
             // 
             this.FilterMenuItem.Index = 14;
             this.FilterMenuItem.Text = "Format Border";
-            this.FilterMenuItem.Click += new System.EventHandler(this.SetCellFlag);
+            this.FilterMenuItem.Click += new System.EventHandler(this.DeleteActiveComment);
             // 
             // MergeMenuItem
             // 
@@ -214,13 +214,13 @@ namespace Spire.Spreadsheet.Forms
             // 
             this.ExtraMenuItemOne.Index = 17;
             this.ExtraMenuItemOne.Text = "Clear Format";
-            this.ExtraMenuItemOne.Click += new System.EventHandler(this.ApplyRangeChange);
+            this.ExtraMenuItemOne.Click += new System.EventHandler(this.AutoFitSelectedRows);
             // 
             // ExtraMenuItemTwo
             // 
             this.ExtraMenuItemTwo.Index = 18;
             this.ExtraMenuItemTwo.Text = "Cut";
-            this.ExtraMenuItemTwo.Click += new System.EventHandler(this.HandleSelectionChanged);
+            this.ExtraMenuItemTwo.Click += new System.EventHandler(this.HandleFormatCellsClick);
             // 
             // cellContextMenu
             // 
@@ -265,7 +265,7 @@ namespace Spire.Spreadsheet.Forms
             this.DeleteStripItem.Name = "clearToolStripMenuItem";
             this.DeleteStripItem.Size = new System.Drawing.Size(173, 22);
             this.DeleteStripItem.Text = "Clea&r";
-            this.DeleteStripItem.Click += new System.EventHandler(this.SetCellFlag);
+            this.DeleteStripItem.Click += new System.EventHandler(this.DeleteActiveComment);
             // 
             // ClearStripItem
             // 
@@ -294,14 +294,14 @@ namespace Spire.Spreadsheet.Forms
             this.SelectAllStripItem.Name = "menuItem7";
             this.SelectAllStripItem.Size = new System.Drawing.Size(173, 22);
             this.SelectAllStripItem.Text = "A&utoFit Row Height…";
-            this.SelectAllStripItem.Click += new System.EventHandler(this.ApplyRangeChange);
+            this.SelectAllStripItem.Click += new System.EventHandler(this.AutoFitSelectedRows);
             // 
             // FormatStripItem
             // 
             this.FormatStripItem.Name = "menuItem1";
             this.FormatStripItem.Size = new System.Drawing.Size(173, 22);
             this.FormatStripItem.Text = "Format Cel&ls...";
-            this.FormatStripItem.Click += new System.EventHandler(this.HandleSelectionChanged);
+            this.FormatStripItem.Click += new System.EventHandler(this.HandleFormatCellsClick);
 
             this.ContextMenuStrip = this.cellContextMenu;
             this.Controls.Add(this.verticalScroll);

@@ -103,10 +103,10 @@ using System.Windows.Forms;
 			sheet.SetTopRow(e.NewValue);
 			this.Invalidate();
 		}
-		private void HandleIdleEvent(object sender, global::System.EventArgs e)
+		private void HandleHorizontalValueChanged(object sender, global::System.EventArgs e)
 		{
 		}
-		private void HandleResizeNoop(object sender, global::System.EventArgs e)
+		private void HandleVerticalValueChanged(object sender, global::System.EventArgs e)
 		{
 		}
 		internal void SwitchActiveSheet()
@@ -314,7 +314,7 @@ using System.Windows.Forms;
 		{
 			ShowCellFormatDialog();
 		}
-		private void HandleSelectRangeClick(object sender, System.EventArgs e)
+		private void InsertAtSelection(object sender, System.EventArgs e)
 		{
 			CellRangeInfo range = sheet.GetSelectedRange();
 			SelectModel model = GetSelectModel(range);

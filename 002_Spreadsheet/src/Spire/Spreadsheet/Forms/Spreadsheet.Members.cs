@@ -120,7 +120,7 @@ namespace Spire.Spreadsheet.Forms
             Invalidate();
         }
 
-        private void HandleSelectionChanged(object sender, EventArgs e)
+        private void HandleFormatCellsClick(object sender, EventArgs e)
         {
             ShowCellFormatDialog();
         }
@@ -128,7 +128,7 @@ namespace Spire.Spreadsheet.Forms
         /// <summary>
         /// Fits the height of the selected rows to their content.
         /// </summary>
-        private void ApplyRangeChange(object sender, EventArgs e)
+        private void AutoFitSelectedRows(object sender, EventArgs e)
         {
             CellRangeInfo range = sheet.GetSelectedRange();
             if (range != null)

@@ -10,7 +10,7 @@ namespace Spire.Spreadsheet.Forms
 {
 	public partial class Spreadsheet : System.Windows.Forms.UserControl
 	{
-		private void HandleHeaderSelect(object sender, System.EventArgs e){
+		private void DeleteSelectedRowsOrColumns(object sender, System.EventArgs e){
 			bool byRows;
 			SelectModel eToSelect = this.GetSelectModel(sheet.GetSelectedRange());
 			switch(eToSelect)
@@ -68,7 +68,7 @@ namespace Spire.Spreadsheet.Forms
 						sheet.RemoveColumnCore(i,true);
 		}
 
-		private void ReselectCollectedCells(object sender, System.EventArgs e){
+		private void ClearSelectedCells(object sender, System.EventArgs e){
 			ArrayList cells = new ArrayList();
 			foreach(CellRangeInfo info in sheet.GetSelectionList())
 			{
@@ -95,7 +95,7 @@ namespace Spire.Spreadsheet.Forms
 			this.Invalidate();
 		}
 
-		private void SetCellFlag(object sender, System.EventArgs e){
+		private void DeleteActiveComment(object sender, System.EventArgs e){
 			CellAdressInfo cai = this.sheet.GetActiveCellAddress();
 			if(cai != null)
 			{
@@ -105,7 +105,7 @@ namespace Spire.Spreadsheet.Forms
 			}
 		}
 
-		private void ClearCellText(object sender, System.EventArgs e){
+		private void InsertActiveComment(object sender, System.EventArgs e){
 			CellAdressInfo cai = this.sheet.GetActiveCellAddress();
 			if(cai != null){
 				if(sheet.GetCommentCollection()[cai.Row,cai.Column]==null){
@@ -116,7 +116,7 @@ namespace Spire.Spreadsheet.Forms
 
 		}
 
-		private void RemoveCellEntry(object sender, System.EventArgs e){
+		private void RemoveActiveComment(object sender, System.EventArgs e){
 			CellAdressInfo cai = this.sheet.GetActiveCellAddress();
 			if(cai != null)
             {
@@ -128,28 +128,28 @@ namespace Spire.Spreadsheet.Forms
 			}
 		}
 
-		private void HideSelectedRow(object sender, System.EventArgs e){
+		private void InsertActiveRow(object sender, System.EventArgs e){
 			CellAdressInfo cai = this.sheet.GetActiveCellAddress();
 			if(cai != null){
 				sheet.InsertRowCore(cai.Row,true);
 			}
 		}
 
-		private void ShowSelectedRow(object sender, System.EventArgs e){
+		private void DeleteActiveRow(object sender, System.EventArgs e){
 			CellAdressInfo cai = this.sheet.GetActiveCellAddress();
 			if(cai != null){
 				sheet.RemoveRowCore(cai.Row,true);
 			}
 		}
 
-		private void HideSelectedColumn(object sender, System.EventArgs e){
+		private void InsertActiveColumn(object sender, System.EventArgs e){
 			CellAdressInfo cai = this.sheet.GetActiveCellAddress();
 			if(cai != null){
 				sheet.InsertColumnCore(cai.Column,true);
 			}
 		}
 
-		private void ShowSelectedColumn(object sender, System.EventArgs e){
+		private void DeleteActiveColumn(object sender, System.EventArgs e){
 			CellAdressInfo cai = this.sheet.GetActiveCellAddress();
 			if(cai != null){
 				sheet.RemoveColumnCore(cai.Column,true);
