@@ -35,35 +35,35 @@ namespace Spire.Spreadsheet.Forms
             this.horizontalScroll = new System.Windows.Forms.HScrollBar();
             this.splitter = new System.Windows.Forms.Splitter();
             this.verticalScroll = new System.Windows.Forms.VScrollBar();
+            this.CutMenuItem = new System.Windows.Forms.MenuItem();
             this.CopyMenuItem = new System.Windows.Forms.MenuItem();
             this.PasteMenuItem = new System.Windows.Forms.MenuItem();
-            this.CutMenuItem = new System.Windows.Forms.MenuItem();
+            this.SeparatorMenuItem = new System.Windows.Forms.MenuItem();
             this.InsertRowMenuItem = new System.Windows.Forms.MenuItem();
-            this.autoFillMenuItem = new System.Windows.Forms.MenuItem();
             this.InsertColumnMenuItem = new System.Windows.Forms.MenuItem();
-            this.UnmergeMenuItem = new System.Windows.Forms.MenuItem();
-            this.FreezePanesMenuItem = new System.Windows.Forms.MenuItem();
-            this.HideRowMenuItem = new System.Windows.Forms.MenuItem();
-            this.ClearMenuItem = new System.Windows.Forms.MenuItem();
-            this.SelectAllMenuItem = new System.Windows.Forms.MenuItem();
-            this.HideColumnMenuItem = new System.Windows.Forms.MenuItem();
-            this.FormatCellsMenuItem = new System.Windows.Forms.MenuItem();
-            this.SortMenuItem = new System.Windows.Forms.MenuItem();
-            this.FilterMenuItem = new System.Windows.Forms.MenuItem();
+            this.DeleteRowMenuItem = new System.Windows.Forms.MenuItem();
+            this.DeleteColumnMenuItem = new System.Windows.Forms.MenuItem();
+            this.AutoFitRowMenuItem = new System.Windows.Forms.MenuItem();
+            this.AutoFitColumnMenuItem = new System.Windows.Forms.MenuItem();
+            this.RowHeightMenuItem = new System.Windows.Forms.MenuItem();
+            this.ColumnWidthMenuItem = new System.Windows.Forms.MenuItem();
             this.MergeMenuItem = new System.Windows.Forms.MenuItem();
-            this.DeleteMenuItem = new System.Windows.Forms.MenuItem();
-            this.ExtraMenuItemOne = new System.Windows.Forms.MenuItem();
+            this.UnmergeMenuItem = new System.Windows.Forms.MenuItem();
+            this.FormatBorderMenuItem = new System.Windows.Forms.MenuItem();
+            this.FormatCellsMenuItem = new System.Windows.Forms.MenuItem();
+            this.ClearMenuItem = new System.Windows.Forms.MenuItem();
+            this.ClearFormatMenuItem = new System.Windows.Forms.MenuItem();
             this.ExtraMenuItemTwo = new System.Windows.Forms.MenuItem();
             this.cellContextMenu = new System.Windows.Forms.ContextMenuStrip(this.components);
             this.CopyStripItem = new System.Windows.Forms.ToolStripMenuItem();
             this.PasteStripItem = new System.Windows.Forms.ToolStripMenuItem();
             this.StripSeparatorOne = new System.Windows.Forms.ToolStripSeparator();
-            this.DeleteStripItem = new System.Windows.Forms.ToolStripMenuItem();
             this.ClearStripItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.ClearFormatsStripItem = new System.Windows.Forms.ToolStripMenuItem();
             this.CutStripItem = new System.Windows.Forms.ToolStripMenuItem();
             this.StripSeparatorTwo = new System.Windows.Forms.ToolStripSeparator();
             this.FormatStripItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.SelectAllStripItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.AutoFitRowStripItem = new System.Windows.Forms.ToolStripMenuItem();
             this.mainPanel.SuspendLayout();
             this.cellContextMenu.SuspendLayout();
             this.SuspendLayout();
@@ -108,37 +108,37 @@ namespace Spire.Spreadsheet.Forms
             this.verticalScroll.Scroll += new System.Windows.Forms.ScrollEventHandler(this.HandleVerticalScroll);
             this.verticalScroll.ValueChanged += new System.EventHandler(this.HandleVerticalValueChanged);
             // 
+            // CutMenuItem
+            // 
+            this.CutMenuItem.Index = 0;
+            this.CutMenuItem.Shortcut = System.Windows.Forms.Shortcut.CtrlX;
+            this.CutMenuItem.Text = "Cut";
+            this.CutMenuItem.Click += new System.EventHandler(this.HandleCutClick);
+            // 
             // CopyMenuItem
             // 
-            this.CopyMenuItem.Index = 0;
-            this.CopyMenuItem.Shortcut = System.Windows.Forms.Shortcut.CtrlX;
-            this.CopyMenuItem.Text = "Cut";
-            this.CopyMenuItem.Click += new System.EventHandler(this.HandleCutClick);
+            this.CopyMenuItem.Index = 1;
+            this.CopyMenuItem.Shortcut = System.Windows.Forms.Shortcut.CtrlC;
+            this.CopyMenuItem.Text = "Copy";
+            this.CopyMenuItem.Click += new System.EventHandler(this.HandleCopyClick);
             // 
             // PasteMenuItem
             // 
-            this.PasteMenuItem.Index = 1;
-            this.PasteMenuItem.Shortcut = System.Windows.Forms.Shortcut.CtrlC;
-            this.PasteMenuItem.Text = "Copy";
-            this.PasteMenuItem.Click += new System.EventHandler(this.HandleCopyClick);
+            this.PasteMenuItem.Index = 2;
+            this.PasteMenuItem.Shortcut = System.Windows.Forms.Shortcut.CtrlV;
+            this.PasteMenuItem.Text = "Paste";
+            this.PasteMenuItem.Click += new System.EventHandler(this.HandlePasteClick);
             // 
-            // CutMenuItem
+            // SeparatorMenuItem
             // 
-            this.CutMenuItem.Index = 2;
-            this.CutMenuItem.Shortcut = System.Windows.Forms.Shortcut.CtrlV;
-            this.CutMenuItem.Text = "Paste";
-            this.CutMenuItem.Click += new System.EventHandler(this.HandlePasteClick);
+            this.SeparatorMenuItem.Index = 3;
+            this.SeparatorMenuItem.Text = "-";
             // 
             // InsertRowMenuItem
             // 
-            this.InsertRowMenuItem.Index = 3;
-            this.InsertRowMenuItem.Text = "-";
-            // 
-            // autoFillMenuItem
-            // 
-            this.autoFillMenuItem.Index = 4;
-            this.autoFillMenuItem.Text = "Insert Row";
-            this.autoFillMenuItem.Click += new System.EventHandler(this.AppendRow);
+            this.InsertRowMenuItem.Index = 4;
+            this.InsertRowMenuItem.Text = "Insert Row";
+            this.InsertRowMenuItem.Click += new System.EventHandler(this.AppendRow);
             // 
             // InsertColumnMenuItem
             // 
@@ -146,75 +146,75 @@ namespace Spire.Spreadsheet.Forms
             this.InsertColumnMenuItem.Text = "Insert Column";
             this.InsertColumnMenuItem.Click += new System.EventHandler(this.InsertAtSelection);
             // 
-            // UnmergeMenuItem
+            // DeleteRowMenuItem
             // 
-            this.UnmergeMenuItem.Index = 6;
-            this.UnmergeMenuItem.Text = "Delete Row";
-            this.UnmergeMenuItem.Click += new System.EventHandler(this.InsertActiveRow);
+            this.DeleteRowMenuItem.Index = 6;
+            this.DeleteRowMenuItem.Text = "Delete Row";
+            this.DeleteRowMenuItem.Click += new System.EventHandler(this.InsertActiveRow);
             // 
-            // FreezePanesMenuItem
+            // DeleteColumnMenuItem
             // 
-            this.FreezePanesMenuItem.Index = 7;
-            this.FreezePanesMenuItem.Text = "Delete Column";
-            this.FreezePanesMenuItem.Click += new System.EventHandler(this.InsertActiveColumn);
+            this.DeleteColumnMenuItem.Index = 7;
+            this.DeleteColumnMenuItem.Text = "Delete Column";
+            this.DeleteColumnMenuItem.Click += new System.EventHandler(this.InsertActiveColumn);
             // 
-            // HideRowMenuItem
+            // AutoFitRowMenuItem
             // 
-            this.HideRowMenuItem.Index = 8;
-            this.HideRowMenuItem.Text = "AutoFit Row Height";
-            this.HideRowMenuItem.Click += new System.EventHandler(this.DeleteSelectedRowsOrColumns);
+            this.AutoFitRowMenuItem.Index = 8;
+            this.AutoFitRowMenuItem.Text = "AutoFit Row Height";
+            this.AutoFitRowMenuItem.Click += new System.EventHandler(this.DeleteSelectedRowsOrColumns);
             // 
-            // ClearMenuItem
+            // AutoFitColumnMenuItem
             // 
-            this.ClearMenuItem.Index = 9;
-            this.ClearMenuItem.Text = "AutoFit Column Width";
-            this.ClearMenuItem.Click += new System.EventHandler(this.DeleteActiveRow);
+            this.AutoFitColumnMenuItem.Index = 9;
+            this.AutoFitColumnMenuItem.Text = "AutoFit Column Width";
+            this.AutoFitColumnMenuItem.Click += new System.EventHandler(this.DeleteActiveRow);
             // 
-            // SelectAllMenuItem
+            // RowHeightMenuItem
             // 
-            this.SelectAllMenuItem.Index = 10;
-            this.SelectAllMenuItem.Text = "Change Row Height";
-            this.SelectAllMenuItem.Click += new System.EventHandler(this.DeleteActiveColumn);
+            this.RowHeightMenuItem.Index = 10;
+            this.RowHeightMenuItem.Text = "Change Row Height";
+            this.RowHeightMenuItem.Click += new System.EventHandler(this.DeleteActiveColumn);
             // 
-            // HideColumnMenuItem
+            // ColumnWidthMenuItem
             // 
-            this.HideColumnMenuItem.Index = 11;
-            this.HideColumnMenuItem.Text = "Change Column Width";
-            this.HideColumnMenuItem.Click += new System.EventHandler(this.ClearSelectedCells);
-            // 
-            // FormatCellsMenuItem
-            // 
-            this.FormatCellsMenuItem.Index = 12;
-            this.FormatCellsMenuItem.Text = "Merge Cells";
-            // 
-            // SortMenuItem
-            // 
-            this.SortMenuItem.Index = 13;
-            this.SortMenuItem.Text = "Unmerge Cells";
-            this.SortMenuItem.Click += new System.EventHandler(this.InsertActiveComment);
-            // 
-            // FilterMenuItem
-            // 
-            this.FilterMenuItem.Index = 14;
-            this.FilterMenuItem.Text = "Format Border";
-            this.FilterMenuItem.Click += new System.EventHandler(this.DeleteActiveComment);
+            this.ColumnWidthMenuItem.Index = 11;
+            this.ColumnWidthMenuItem.Text = "Change Column Width";
+            this.ColumnWidthMenuItem.Click += new System.EventHandler(this.ClearSelectedCells);
             // 
             // MergeMenuItem
             // 
-            this.MergeMenuItem.Index = 15;
-            this.MergeMenuItem.Text = "Format Cells";
+            this.MergeMenuItem.Index = 12;
+            this.MergeMenuItem.Text = "Merge Cells";
             // 
-            // DeleteMenuItem
+            // UnmergeMenuItem
             // 
-            this.DeleteMenuItem.Index = 16;
-            this.DeleteMenuItem.Text = "Clear";
-            this.DeleteMenuItem.Click += new System.EventHandler(this.HandleFormatClick);
+            this.UnmergeMenuItem.Index = 13;
+            this.UnmergeMenuItem.Text = "Unmerge Cells";
+            this.UnmergeMenuItem.Click += new System.EventHandler(this.InsertActiveComment);
             // 
-            // ExtraMenuItemOne
+            // FormatBorderMenuItem
             // 
-            this.ExtraMenuItemOne.Index = 17;
-            this.ExtraMenuItemOne.Text = "Clear Format";
-            this.ExtraMenuItemOne.Click += new System.EventHandler(this.AutoFitSelectedRows);
+            this.FormatBorderMenuItem.Index = 14;
+            this.FormatBorderMenuItem.Text = "Format Border";
+            this.FormatBorderMenuItem.Click += new System.EventHandler(this.DeleteActiveComment);
+            // 
+            // FormatCellsMenuItem
+            // 
+            this.FormatCellsMenuItem.Index = 15;
+            this.FormatCellsMenuItem.Text = "Format Cells";
+            // 
+            // ClearMenuItem
+            // 
+            this.ClearMenuItem.Index = 16;
+            this.ClearMenuItem.Text = "Clear";
+            this.ClearMenuItem.Click += new System.EventHandler(this.HandleFormatClick);
+            // 
+            // ClearFormatMenuItem
+            // 
+            this.ClearFormatMenuItem.Index = 17;
+            this.ClearFormatMenuItem.Text = "Clear Format";
+            this.ClearFormatMenuItem.Click += new System.EventHandler(this.AutoFitSelectedRows);
             // 
             // ExtraMenuItemTwo
             // 
@@ -229,10 +229,10 @@ namespace Spire.Spreadsheet.Forms
             this.CopyStripItem,
             this.PasteStripItem,
             this.StripSeparatorOne,
-            this.DeleteStripItem,
             this.ClearStripItem,
+            this.ClearFormatsStripItem,
             this.StripSeparatorTwo,
-            this.SelectAllStripItem,
+            this.AutoFitRowStripItem,
             this.FormatStripItem});
             this.cellContextMenu.Name = "";
             this.cellContextMenu.Size = new System.Drawing.Size(174, 120);
@@ -260,20 +260,20 @@ namespace Spire.Spreadsheet.Forms
             this.StripSeparatorOne.Name = "toolStripMenuItem2";
             this.StripSeparatorOne.Size = new System.Drawing.Size(170, 6);
             // 
-            // DeleteStripItem
-            // 
-            this.DeleteStripItem.Name = "clearToolStripMenuItem";
-            this.DeleteStripItem.Size = new System.Drawing.Size(173, 22);
-            this.DeleteStripItem.Text = "Clea&r";
-            this.DeleteStripItem.Click += new System.EventHandler(this.DeleteActiveComment);
-            // 
             // ClearStripItem
             // 
-            this.ClearStripItem.Image = ImageResources.BitmapResource15Alt;
-            this.ClearStripItem.Name = "clearFormatsToolStripMenuItem";
+            this.ClearStripItem.Name = "clearToolStripMenuItem";
             this.ClearStripItem.Size = new System.Drawing.Size(173, 22);
-            this.ClearStripItem.Text = "Formats Cle&ar";
-            this.ClearStripItem.Click += new System.EventHandler(this.HandleFormatClick);
+            this.ClearStripItem.Text = "Clea&r";
+            this.ClearStripItem.Click += new System.EventHandler(this.DeleteActiveComment);
+            // 
+            // ClearFormatsStripItem
+            // 
+            this.ClearFormatsStripItem.Image = ImageResources.BitmapResource15Alt;
+            this.ClearFormatsStripItem.Name = "clearFormatsToolStripMenuItem";
+            this.ClearFormatsStripItem.Size = new System.Drawing.Size(173, 22);
+            this.ClearFormatsStripItem.Text = "Formats Cle&ar";
+            this.ClearFormatsStripItem.Click += new System.EventHandler(this.HandleFormatClick);
             // 
             // CutStripItem
             // 
@@ -289,12 +289,12 @@ namespace Spire.Spreadsheet.Forms
             this.StripSeparatorTwo.Name = "toolStripMenuItem1";
             this.StripSeparatorTwo.Size = new System.Drawing.Size(170, 6);
             // 
-            // SelectAllStripItem
+            // AutoFitRowStripItem
             // 
-            this.SelectAllStripItem.Name = "menuItem7";
-            this.SelectAllStripItem.Size = new System.Drawing.Size(173, 22);
-            this.SelectAllStripItem.Text = "A&utoFit Row Height…";
-            this.SelectAllStripItem.Click += new System.EventHandler(this.AutoFitSelectedRows);
+            this.AutoFitRowStripItem.Name = "menuItem7";
+            this.AutoFitRowStripItem.Size = new System.Drawing.Size(173, 22);
+            this.AutoFitRowStripItem.Text = "A&utoFit Row Height…";
+            this.AutoFitRowStripItem.Click += new System.EventHandler(this.AutoFitSelectedRows);
             // 
             // FormatStripItem
             // 

@@ -17,10 +17,10 @@ namespace Spire.Spreadsheet.Forms
         private void InitComponent()
         {
             contextMenu = new ContextMenu(new MenuItem[] {
-                CopyMenuItem, PasteMenuItem, CutMenuItem, InsertRowMenuItem, autoFillMenuItem,
-                InsertColumnMenuItem, UnmergeMenuItem, FreezePanesMenuItem, HideRowMenuItem,
-                ClearMenuItem, SelectAllMenuItem, HideColumnMenuItem, FormatCellsMenuItem,
-                SortMenuItem, FilterMenuItem, MergeMenuItem, DeleteMenuItem, ExtraMenuItemOne,
+                CutMenuItem, CopyMenuItem, PasteMenuItem, SeparatorMenuItem, InsertRowMenuItem,
+                InsertColumnMenuItem, DeleteRowMenuItem, DeleteColumnMenuItem, AutoFitRowMenuItem,
+                AutoFitColumnMenuItem, RowHeightMenuItem, ColumnWidthMenuItem, MergeMenuItem,
+                UnmergeMenuItem, FormatBorderMenuItem, FormatCellsMenuItem, ClearMenuItem, ClearFormatMenuItem,
                 ExtraMenuItemTwo });
             loadMutex = new System.Threading.Mutex();
         }

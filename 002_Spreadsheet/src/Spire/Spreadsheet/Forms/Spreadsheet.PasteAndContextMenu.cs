@@ -143,9 +143,9 @@ namespace Spire.Spreadsheet.Forms
             this.CopyStripItem.Visible = true;
             this.CutStripItem.Visible = false;
             this.PasteStripItem.Visible = false;
-            this.DeleteStripItem.Visible = false;
+            this.ClearStripItem.Visible = false;
             this.StripSeparatorTwo.Visible = false;
-            this.SelectAllStripItem.Visible = false;
+            this.AutoFitRowStripItem.Visible = false;
             this.FormatStripItem.Visible = false;
         }
 
@@ -154,9 +154,9 @@ namespace Spire.Spreadsheet.Forms
             this.CopyStripItem.Visible = true;
             this.CutStripItem.Visible = true;
             this.PasteStripItem.Visible = true;
-            this.DeleteStripItem.Visible = false;
+            this.ClearStripItem.Visible = false;
             this.StripSeparatorTwo.Visible = true;
-            this.SelectAllStripItem.Visible = false;
+            this.AutoFitRowStripItem.Visible = false;
             this.FormatStripItem.Visible = false;
 
             this.PasteStripItem.Enabled = this.CanPaste();
@@ -166,12 +166,12 @@ namespace Spire.Spreadsheet.Forms
             {
                 CellAdressInfo activeCell = this.sheet.GetActiveCellAddress();
                 if (activeCell != null && this.sheet.GetCellValues()[activeCell.Row, activeCell.Column] != null)
-                    this.DeleteStripItem.Visible = true;
+                    this.ClearStripItem.Visible = true;
             }
             else if (selectModel == SelectModel.ROW || selectModel == SelectModel.ROWFLOW
                 || selectModel == SelectModel.COLUMN || selectModel == SelectModel.COLUMNFLOW)
             {
-                this.SelectAllStripItem.Visible = true;
+                this.AutoFitRowStripItem.Visible = true;
                 this.FormatStripItem.Visible = true;
             }
         }

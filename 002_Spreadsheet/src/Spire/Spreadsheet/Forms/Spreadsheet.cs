@@ -165,37 +165,37 @@ namespace Spire.Spreadsheet.Forms
 
         private ContextMenu contextMenu;
 
+        private MenuItem PasteMenuItem;
+
         private MenuItem CutMenuItem;
 
         private MenuItem CopyMenuItem;
 
-        private MenuItem PasteMenuItem;
+        private MenuItem ClearMenuItem;
 
-        private MenuItem DeleteMenuItem;
-
-        private MenuItem InsertRowMenuItem;
+        private MenuItem SeparatorMenuItem;
 
         private MenuItem InsertColumnMenuItem;
 
-        private MenuItem HideRowMenuItem;
+        private MenuItem AutoFitRowMenuItem;
 
-        private MenuItem HideColumnMenuItem;
-
-        private MenuItem FormatCellsMenuItem;
-
-        private MenuItem SortMenuItem;
-
-        private MenuItem FilterMenuItem;
+        private MenuItem ColumnWidthMenuItem;
 
         private MenuItem MergeMenuItem;
 
         private MenuItem UnmergeMenuItem;
 
-        private MenuItem FreezePanesMenuItem;
+        private MenuItem FormatBorderMenuItem;
 
-        private MenuItem ClearMenuItem;
+        private MenuItem FormatCellsMenuItem;
 
-        private MenuItem SelectAllMenuItem;
+        private MenuItem DeleteRowMenuItem;
+
+        private MenuItem DeleteColumnMenuItem;
+
+        private MenuItem AutoFitColumnMenuItem;
+
+        private MenuItem RowHeightMenuItem;
 
         private NoteBubble cellEditor2;
 
@@ -222,7 +222,7 @@ namespace Spire.Spreadsheet.Forms
 
         private bool listVisible = true;
 
-        private MenuItem autoFillMenuItem;
+        private MenuItem InsertRowMenuItem;
 
         private bool r1c1Enabled;
 
@@ -248,7 +248,7 @@ namespace Spire.Spreadsheet.Forms
 
         private bool enableAutoCalculate = true;
 
-        private MenuItem ExtraMenuItemOne;
+        private MenuItem ClearFormatMenuItem;
 
         private MenuItem ExtraMenuItemTwo;
 
@@ -294,10 +294,10 @@ namespace Spire.Spreadsheet.Forms
         private System.Windows.Forms.ToolStripMenuItem CopyStripItem;
         private System.Windows.Forms.ToolStripMenuItem PasteStripItem;
         private System.Windows.Forms.ToolStripSeparator StripSeparatorOne;
-        private System.Windows.Forms.ToolStripMenuItem DeleteStripItem;
         private System.Windows.Forms.ToolStripMenuItem ClearStripItem;
+        private System.Windows.Forms.ToolStripMenuItem ClearFormatsStripItem;
         private System.Windows.Forms.ToolStripSeparator StripSeparatorTwo;
-        private System.Windows.Forms.ToolStripMenuItem SelectAllStripItem;
+        private System.Windows.Forms.ToolStripMenuItem AutoFitRowStripItem;
         private System.Windows.Forms.ToolStripMenuItem FormatStripItem;
         private bool isInitializing;
         private bool isLicenseValid = true;
