@@ -12,10 +12,10 @@ internal partial class MathFunctions
     /// 返回数值在一组数值中的排位
     /// 第三个参数省略或为0时按降序排位，否则按升序排位
     /// </summary>
-    /// <param name="A_0"></param>
-    /// <param name="A_1"></param>
+    /// <param name="args"></param>
+    /// <param name="notTopNode"></param>
     /// <returns></returns>
-    private object RankValues(ArrayList A_0, bool A_1)
+    private object RankValues(ArrayList args, bool notTopNode)
     {
         double dbl = 0;
         int order = 0;//0为降序，1为升序
@@ -23,34 +23,34 @@ internal partial class MathFunctions
         object obj1;
         int j;
 
-        if (A_0.Count != 2 && A_0.Count != 3)
+        if (args.Count != 2 && args.Count != 3)
         {
             return new FormulaException(FormulaErrorType.CellValue, ResourceServer.GetString("1002"));
         }
-        if (!(A_0[0] is int) && !(A_0[0] is double))
+        if (!(args[0] is int) && !(args[0] is double))
         {
-            if (A_0[0] != null)
+            if (args[0] != null)
             {
                 return new FormulaException(FormulaErrorType.CellValue, ResourceServer.GetString("1002"));
             }
             return new FormulaException(FormulaErrorType.Unknown, ResourceServer.GetString("1002"));
         }
-        dbl = Convert.ToDouble(A_0[0], CultureInfo.InvariantCulture);
+        dbl = Convert.ToDouble(args[0], CultureInfo.InvariantCulture);
 
-        if (A_0.Count == 3)
+        if (args.Count == 3)
         {
-            if (!(A_0[2] is int) && !(A_0[2] is double))
+            if (!(args[2] is int) && !(args[2] is double))
             {
                 return new FormulaException(FormulaErrorType.CellValue, ResourceServer.GetString("1002"));
             }
-            if (!object.Equals(A_0[2], 0))
+            if (!object.Equals(args[2], 0))
             {
                 order = 1;
             }
         }
 
         ary = new ArrayList();
-        obj1 = A_0[1];
+        obj1 = args[1];
         if (obj1 is Array)
         {
             foreach (object obj2 in (Array)obj1)
@@ -102,31 +102,31 @@ internal partial class MathFunctions
     /// 如果第一个参数小于一或者超出参数个数则返回Error
     /// 否则返回对应的参数
     /// </summary>
-    /// <param name="A_0"></param>
-    /// <param name="A_1"></param>
+    /// <param name="args"></param>
+    /// <param name="notTopNode"></param>
     /// <returns></returns>
-    private object ChooseValue(ArrayList A_0, bool A_1)
+    private object ChooseValue(ArrayList args, bool notTopNode)
     {
 
         int index = 0;
 
-        if (A_0.Count >= 2)
+        if (args.Count >= 2)
         {
-            if (A_0[0] is double)
+            if (args[0] is double)
             {
-                index = (int)((double)A_0[0]);
+                index = (int)((double)args[0]);
             }
-            else if (A_0[0] is int)
+            else if (args[0] is int)
             {
-                index = (int)(A_0[0]);
+                index = (int)(args[0]);
             }
             else
             {
                 return new FormulaException(FormulaErrorType.CellValue, ResourceServer.GetString("1002"));
             }
-            if (index >= 1 && index < A_0.Count)
+            if (index >= 1 && index < args.Count)
             {
-                return A_0[index];
+                return args[index];
             }
             else return new FormulaException(FormulaErrorType.CellValue, ResourceServer.GetString("1002"));
         }
@@ -139,15 +139,15 @@ internal partial class MathFunctions
     /// 获取数组(矩阵)中指定的偏移量的数值
     /// 两个参数时数组须为单行或单列，三个参数时按行号和列号取值
     /// </summary>
-    /// <param name="A_0"></param>
-    /// <param name="A_1"></param>
+    /// <param name="args"></param>
+    /// <param name="notTopNode"></param>
     /// <returns></returns>
-    private object IndexArray(ArrayList A_0, bool A_1)
+    private object IndexArray(ArrayList args, bool notTopNode)
     {
-        if (A_0.Count == 2)
+        if (args.Count == 2)
         {
-            object[,] ary1 = (object[,])A_0[0];
-            int idx = Int32.Parse(A_0[1].ToString());
+            object[,] ary1 = (object[,])args[0];
+            int idx = Int32.Parse(args[1].ToString());
             int argrow1 = ary1.GetUpperBound(0) + 1;
             int argcol1 = ary1.GetUpperBound(1) + 1;
             if (idx < 1)
@@ -164,13 +164,13 @@ internal partial class MathFunctions
             }
             return new FormulaException(FormulaErrorType.ErrRef, ResourceServer.GetString("1002"));
         }
-        else if (A_0.Count == 3)
+        else if (args.Count == 3)
         {
-            object[,] ary = (object[,])A_0[0];
+            object[,] ary = (object[,])args[0];
             int argcol = ary.GetUpperBound(0) + 1;
             int argrow = ary.GetUpperBound(1) + 1;
-            int arg3 = Int32.Parse(A_0[1].ToString());
-            int arg2 = Int32.Parse(A_0[2].ToString());
+            int arg3 = Int32.Parse(args[1].ToString());
+            int arg2 = Int32.Parse(args[2].ToString());
             if (arg3 < 1 || arg2 < 1)
             {
                 return new FormulaException(FormulaErrorType.CellValue, ResourceServer.GetString("1002"));
@@ -194,10 +194,10 @@ internal partial class MathFunctions
     /// 在查找向量中查找指定数值，返回结果向量中相同位置的数值
     /// 没有完全匹配时使用小于查找值的最后一个位置
     /// </summary>
-    /// <param name="A_0"></param>
-    /// <param name="A_1"></param>
+    /// <param name="args"></param>
+    /// <param name="notTopNode"></param>
     /// <returns></returns>
-    private object LookupMatrix(ArrayList A_0, bool A_1)
+    private object LookupMatrix(ArrayList args, bool notTopNode)
     {
         object obj1;
         object[,] ary;//查找向量
@@ -213,16 +213,16 @@ internal partial class MathFunctions
         int cmp;
         int idx;
 
-        if (A_0.Count != 3)
+        if (args.Count != 3)
         {
             return new FormulaException(FormulaErrorType.ErrRef, ResourceServer.GetString("1002"));
         }
 
-        obj1 = A_0[0];     //需要查找的值
-        ary = (object[,])A_0[1];
+        obj1 = args[0];     //需要查找的值
+        ary = (object[,])args[1];
         arow = ary.GetUpperBound(0) + 1;
         acol = ary.GetUpperBound(1) + 1;
-        result = (object[,])A_0[2];
+        result = (object[,])args[2];
         brow = result.GetUpperBound(0) + 1;
         bcol = result.GetUpperBound(1) + 1;
 

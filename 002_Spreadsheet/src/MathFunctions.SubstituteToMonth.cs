@@ -4,34 +4,34 @@ using System.Globalization;
 using System.Text;
 internal partial class MathFunctions
 {
-	private object Substitute2(System.Collections.ArrayList A_0, bool A_1)
+	private object Substitute2(System.Collections.ArrayList args, bool notTopNode)
 	{
-		if (A_0.Count != 3 && A_0.Count != 4)
+		if (args.Count != 3 && args.Count != 4)
 		{
 			return new FormulaException(Spire.Spreadsheet.Forms.Formula.Operations.FormulaErrorType.CellValue, Spire.Spreadsheet.Forms.HeaderClickEventHandler.b("vxso|", 17));
 		}
-		object textArg = A_0[0];
+		object textArg = args[0];
 		string text = textArg == null ? string.Empty : textArg as string;
 		if (text == null)
 		{
 			return new FormulaException(Spire.Spreadsheet.Forms.Formula.Operations.FormulaErrorType.CellValue, Spire.Spreadsheet.Forms.HeaderClickEventHandler.b("vxso|", 17));
 		}
-		object oldArg = A_0[1];
+		object oldArg = args[1];
 		string text2 = oldArg == null ? string.Empty : oldArg as string;
 		if (text2 == null)
 		{
 			return new FormulaException(Spire.Spreadsheet.Forms.Formula.Operations.FormulaErrorType.CellValue, Spire.Spreadsheet.Forms.HeaderClickEventHandler.b("vxso|", 17));
 		}
-		object newArg = A_0[2];
+		object newArg = args[2];
 		string text3 = newArg == null ? string.Empty : newArg as string;
 		if (text3 == null)
 		{
 			return new FormulaException(Spire.Spreadsheet.Forms.Formula.Operations.FormulaErrorType.CellValue, Spire.Spreadsheet.Forms.HeaderClickEventHandler.b("vxso|", 17));
 		}
 		int num;
-		if (A_0.Count == 4)
+		if (args.Count == 4)
 		{
-			object value = FormulaValueConverter.ConvertToNumberOrError(A_0[3]);
+			object value = FormulaValueConverter.ConvertToNumberOrError(args[3]);
 			if (value is FormulaException)
 			{
 				return value;
@@ -73,29 +73,29 @@ internal partial class MathFunctions
 		}
 		return text.Substring(0, index) + text3 + text.Substring(index + text2.Length);
 	}
-	private object AsText(System.Collections.ArrayList A_0, bool A_1)
+	private object AsText(System.Collections.ArrayList args, bool notTopNode)
 	{
-		if (A_0.Count != 1)
+		if (args.Count != 1)
 		{
 			return new FormulaException(Spire.Spreadsheet.Forms.Formula.Operations.FormulaErrorType.CellValue, Spire.Spreadsheet.Forms.HeaderClickEventHandler.b("vxso|", 4));
 		}
-		object obj = A_0[0];
+		object obj = args[0];
 		if (obj is string)
 		{
 			return obj;
 		}
 		return null;
 	}
-	private object FormatValue(System.Collections.ArrayList A_0, bool A_1)
+	private object FormatValue(System.Collections.ArrayList args, bool notTopNode)
 	{
-		if (A_0.Count == 2)
+		if (args.Count == 2)
 		{
-			string format = A_0[1] as string;
+			string format = args[1] as string;
 			if (format == null)
 			{
 				return new FormulaException(Spire.Spreadsheet.Forms.Formula.Operations.FormulaErrorType.CellValue, Spire.Spreadsheet.Forms.HeaderClickEventHandler.b("vxso|", 6));
 			}
-			object obj = A_0[0];
+			object obj = args[0];
 			if (obj == null)
 			{
 				return null;
@@ -117,13 +117,13 @@ internal partial class MathFunctions
 		}
 		return new FormulaException(Spire.Spreadsheet.Forms.Formula.Operations.FormulaErrorType.CellValue, Spire.Spreadsheet.Forms.HeaderClickEventHandler.b("vxso|", 6));
 	}
-	private object TrimText(System.Collections.ArrayList A_0, bool A_1)
+	private object TrimText(System.Collections.ArrayList args, bool notTopNode)
 	{
-		if (A_0.Count != 1)
+		if (args.Count != 1)
 		{
 			return new FormulaException(Spire.Spreadsheet.Forms.Formula.Operations.FormulaErrorType.CellValue, Spire.Spreadsheet.Forms.HeaderClickEventHandler.b("vxso|", 15));
 		}
-		object obj = A_0[0];
+		object obj = args[0];
 		if (obj == null)
 		{
 			return null;
@@ -135,13 +135,13 @@ internal partial class MathFunctions
 		}
 		return text.Trim();
 	}
-	private object UpperText(System.Collections.ArrayList A_0, bool A_1)
+	private object UpperText(System.Collections.ArrayList args, bool notTopNode)
 	{
-		if (A_0.Count != 1)
+		if (args.Count != 1)
 		{
 			return new FormulaException(Spire.Spreadsheet.Forms.Formula.Operations.FormulaErrorType.CellValue, Spire.Spreadsheet.Forms.HeaderClickEventHandler.b("vxso|", 13));
 		}
-		object obj = A_0[0];
+		object obj = args[0];
 		if (obj == null)
 		{
 			return null;
@@ -153,11 +153,11 @@ internal partial class MathFunctions
 		}
 		return text.ToUpper();
 	}
-	private object ParseValue(System.Collections.ArrayList A_0, bool A_1)
+	private object ParseValue(System.Collections.ArrayList args, bool notTopNode)
 	{
-		if (A_0.Count == 1)
+		if (args.Count == 1)
 		{
-			object obj = A_0[0];
+			object obj = args[0];
 			if (obj == null)
 			{
 				return null;
@@ -180,11 +180,11 @@ internal partial class MathFunctions
 		}
 		return new FormulaException(Spire.Spreadsheet.Forms.Formula.Operations.FormulaErrorType.CellValue, Spire.Spreadsheet.Forms.HeaderClickEventHandler.b("vxso|", 6));
 	}
-	private object TranslateCharacters(System.Collections.ArrayList A_0, bool A_1)
+	private object TranslateCharacters(System.Collections.ArrayList args, bool notTopNode)
 	{
-		if (A_0.Count == 1)
+		if (args.Count == 1)
 		{
-			object obj = A_0[0];
+			object obj = args[0];
 			if (obj == null)
 			{
 				return null;
@@ -216,11 +216,11 @@ internal partial class MathFunctions
 		}
 		return new FormulaException(Spire.Spreadsheet.Forms.Formula.Operations.FormulaErrorType.CellValue, Spire.Spreadsheet.Forms.HeaderClickEventHandler.b("vxso|", 4));
 	}
-	private object ProperCase(System.Collections.ArrayList A_0, bool A_1)
+	private object ProperCase(System.Collections.ArrayList args, bool notTopNode)
 	{
-		if (A_0.Count == 1)
+		if (args.Count == 1)
 		{
-			object obj = A_0[0];
+			object obj = args[0];
 			if (obj is FormulaException)
 			{
 				return obj;
@@ -229,7 +229,7 @@ internal partial class MathFunctions
 			{
 				return new FormulaException(Spire.Spreadsheet.Forms.Formula.Operations.FormulaErrorType.CellValue, Spire.Spreadsheet.Forms.HeaderClickEventHandler.b("vxso|", 6));
 			}
-			string text = A_0[0].ToString();
+			string text = args[0].ToString();
 			StringBuilder stringBuilder = new StringBuilder();
 			bool flag = false;
 			int num = 0;
@@ -271,13 +271,13 @@ internal partial class MathFunctions
 		}
 		return new FormulaException(Spire.Spreadsheet.Forms.Formula.Operations.FormulaErrorType.CellValue, Spire.Spreadsheet.Forms.HeaderClickEventHandler.b("vxso|", 6));
 	}
-	private object MakeDate(System.Collections.ArrayList A_0, bool A_1)
+	private object MakeDate(System.Collections.ArrayList args, bool notTopNode)
 	{
-		if (A_0.Count == 3)
+		if (args.Count == 3)
 		{
-			object value = FormulaValueConverter.ConvertToNumberOrError(A_0[0]);
-			object value2 = FormulaValueConverter.ConvertToNumberOrError(A_0[1]);
-			object value3 = FormulaValueConverter.ConvertToNumberOrError(A_0[2]);
+			object value = FormulaValueConverter.ConvertToNumberOrError(args[0]);
+			object value2 = FormulaValueConverter.ConvertToNumberOrError(args[1]);
+			object value3 = FormulaValueConverter.ConvertToNumberOrError(args[2]);
 			if (value is FormulaException)
 			{
 				return value;
@@ -306,11 +306,11 @@ internal partial class MathFunctions
 		}
 		return new FormulaException(Spire.Spreadsheet.Forms.Formula.Operations.FormulaErrorType.CellValue, Spire.Spreadsheet.Forms.HeaderClickEventHandler.b("vxso|", 1));
 	}
-	private object GetDay(System.Collections.ArrayList A_0, bool A_1)
+	private object GetDay(System.Collections.ArrayList args, bool notTopNode)
 	{
-		if (A_0.Count == 1)
+		if (args.Count == 1)
 		{
-			object obj = A_0[0];
+			object obj = args[0];
 			if (!(obj is System.DateTime))
 			{
 				return new FormulaException(Spire.Spreadsheet.Forms.Formula.Operations.FormulaErrorType.CellValue, Spire.Spreadsheet.Forms.HeaderClickEventHandler.b("vxso|", 8));
@@ -320,11 +320,11 @@ internal partial class MathFunctions
 		}
 		return new FormulaException(Spire.Spreadsheet.Forms.Formula.Operations.FormulaErrorType.CellValue, Spire.Spreadsheet.Forms.HeaderClickEventHandler.b("vxso|", 8));
 	}
-	private object GetMonth(System.Collections.ArrayList A_0, bool A_1)
+	private object GetMonth(System.Collections.ArrayList args, bool notTopNode)
 	{
-		if (A_0.Count == 1)
+		if (args.Count == 1)
 		{
-			object obj = A_0[0];
+			object obj = args[0];
 			if (obj is System.DateTime)
 			{
 				System.DateTime dateTime = (System.DateTime)obj;
