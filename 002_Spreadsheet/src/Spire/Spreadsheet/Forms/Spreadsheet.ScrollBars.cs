@@ -152,41 +152,41 @@ namespace Spire.Spreadsheet.Forms
             Rectangle clientRect = GetClientGridArea();
             if (horizontalScroll.Visible)
             {
-                int cellNum = sheet.VisibleColumnCount();
+                int visibleColumns = sheet.VisibleColumnCount();
                 // Falls back to 1 when no columns are visible, so Maximum and the clamp below
                 // never go negative.
-                if (cellNum <= 0)
+                if (visibleColumns <= 0)
                 {
-                    cellNum = 1;
+                    visibleColumns = 1;
                 }
                 horizontalScroll.Minimum = 0;
                 // Number of default-width columns that fit in the client width, less
                 // PreviousVisibleColumnCount. The 3 px is subtracted before dividing. With a width
                 // of 643, a default width of 64 and a previous count of 0, this gives 10.
-                int num1 = (clientRect.Width - 3)/sheet.DefaultColumnWidth() - sheet.PreviousVisibleColumnCount();
-                if (num1 < 1)
+                int fittingColumns = (clientRect.Width - 3)/sheet.DefaultColumnWidth() - sheet.PreviousVisibleColumnCount();
+                if (fittingColumns < 1)
                 {
-                    num1 = 1;
+                    fittingColumns = 1;
                 }
                 // The bar scrolls only when fewer columns fit than the sheet has. With 100 columns
                 // and 10 fitting, the result is LargeChange 11
                 // and Maximum 109.
-                if (num1 < cellNum)
+                if (fittingColumns < visibleColumns)
                 {
-                    horizontalScroll.LargeChange = num1 + 1;
-                    horizontalScroll.Maximum = cellNum - 1 + num1;
+                    horizontalScroll.LargeChange = fittingColumns + 1;
+                    horizontalScroll.Maximum = visibleColumns - 1 + fittingColumns;
                 }
                 else
                 {
-                    horizontalScroll.LargeChange = cellNum;
-                    horizontalScroll.Maximum = cellNum - 1;
+                    horizontalScroll.LargeChange = visibleColumns;
+                    horizontalScroll.Maximum = visibleColumns - 1;
                 }
                 horizontalScroll.Visible = true;
                 int column = horizontalScroll.Value;
                 // Keeps the first visible column inside the sheet after the column count shrinks.
-                if (horizontalScroll.Value > cellNum - 1)
+                if (horizontalScroll.Value > visibleColumns - 1)
                 {
-                    column = cellNum - 1;
+                    column = visibleColumns - 1;
                     if (column < 0)
                     {
                         column = 0;
@@ -205,33 +205,33 @@ namespace Spire.Spreadsheet.Forms
                 verticalScroll.Value = 0;
                 return;
             }
-            int lastRow = sheet.VisibleRowCount();
-            if (lastRow <= 0)
+            int visibleRows = sheet.VisibleRowCount();
+            if (visibleRows <= 0)
             {
-                lastRow = 1;
+                visibleRows = 1;
             }
             verticalScroll.Minimum = 0;
             // Same calculation as for columns, using the default row height.
-            int num4 = (clientRect.Height - 3)/sheet.DefaultRowHeight() - sheet.PreviousVisibleRowCount();
-            if (num4 < 1)
+            int fittingRows = (clientRect.Height - 3)/sheet.DefaultRowHeight() - sheet.PreviousVisibleRowCount();
+            if (fittingRows < 1)
             {
-                num4 = 1;
+                fittingRows = 1;
             }
-            if (num4 < lastRow)
+            if (fittingRows < visibleRows)
             {
-                verticalScroll.LargeChange = num4 + 1;
-                verticalScroll.Maximum = lastRow - 1 + num4;
+                verticalScroll.LargeChange = fittingRows + 1;
+                verticalScroll.Maximum = visibleRows - 1 + fittingRows;
             }
             else
             {
-                verticalScroll.LargeChange = lastRow;
-                verticalScroll.Maximum = lastRow - 1;
+                verticalScroll.LargeChange = visibleRows;
+                verticalScroll.Maximum = visibleRows - 1;
             }
             verticalScroll.Visible = true;
             int row = verticalScroll.Value;
-            if (verticalScroll.Value > lastRow - 1)
+            if (verticalScroll.Value > visibleRows - 1)
             {
-                row = lastRow - 1;
+                row = visibleRows - 1;
                 if (row < 0)
                 {
                     row = 0;
@@ -256,26 +256,26 @@ namespace Spire.Spreadsheet.Forms
             Rectangle clientRect = GetClientGridArea();
             if (horizontalScroll.Visible)
             {
-                int num2 = sheet.VisibleColumnCount();
-                if (num2 <= 0)
+                int visibleColumns = sheet.VisibleColumnCount();
+                if (visibleColumns <= 0)
                 {
-                    num2 = 1;
+                    visibleColumns = 1;
                 }
                 horizontalScroll.Minimum = 0;
-                int num1 = (clientRect.Width - 3)/sheet.DefaultColumnWidth() - sheet.PreviousVisibleColumnCount();
-                if (num1 < 1)
+                int fittingColumns = (clientRect.Width - 3)/sheet.DefaultColumnWidth() - sheet.PreviousVisibleColumnCount();
+                if (fittingColumns < 1)
                 {
-                    num1 = 1;
+                    fittingColumns = 1;
                 }
-                if (num1 < num2)
+                if (fittingColumns < visibleColumns)
                 {
-                    horizontalScroll.LargeChange = num1 + 1;
-                    horizontalScroll.Maximum = num2 - 1 + num1;
+                    horizontalScroll.LargeChange = fittingColumns + 1;
+                    horizontalScroll.Maximum = visibleColumns - 1 + fittingColumns;
                 }
                 else
                 {
-                    horizontalScroll.LargeChange = num2;
-                    horizontalScroll.Maximum = num2 - 1;
+                    horizontalScroll.LargeChange = visibleColumns;
+                    horizontalScroll.Maximum = visibleColumns - 1;
                 }
                 horizontalScroll.Visible = true;
             }
@@ -288,26 +288,26 @@ namespace Spire.Spreadsheet.Forms
                 verticalScroll.Value = 0;
                 return;
             }
-            int lastRow = sheet.VisibleRowCount();
-            if (lastRow <= 0)
+            int visibleRows = sheet.VisibleRowCount();
+            if (visibleRows <= 0)
             {
-                lastRow = 1;
+                visibleRows = 1;
             }
             verticalScroll.Minimum = 0;
-            int num3 = (clientRect.Height - 3)/sheet.DefaultRowHeight() - sheet.PreviousVisibleRowCount();
-            if (num3 < 1)
+            int fittingRows = (clientRect.Height - 3)/sheet.DefaultRowHeight() - sheet.PreviousVisibleRowCount();
+            if (fittingRows < 1)
             {
-                num3 = 1;
+                fittingRows = 1;
             }
-            if (num3 < lastRow)
+            if (fittingRows < visibleRows)
             {
-                verticalScroll.LargeChange = num3 + 1;
-                verticalScroll.Maximum = lastRow - 1 + num3;
+                verticalScroll.LargeChange = fittingRows + 1;
+                verticalScroll.Maximum = visibleRows - 1 + fittingRows;
             }
             else
             {
-                verticalScroll.LargeChange = lastRow;
-                verticalScroll.Maximum = lastRow - 1;
+                verticalScroll.LargeChange = visibleRows;
+                verticalScroll.Maximum = visibleRows - 1;
             }
             verticalScroll.Visible = true;
         }
