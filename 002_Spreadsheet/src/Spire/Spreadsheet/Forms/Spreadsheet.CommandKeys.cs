@@ -79,9 +79,9 @@ namespace Spire.Spreadsheet.Forms
 				case Keys.PageUp:
 				{
 					CellAdressInfo cellAdressInfo2 = sheet.GetSelectedCellAdress();
-					int num5 = cellAdressInfo2.Row;
+					int row = cellAdressInfo2.Row;
 					int i2 = cellAdressInfo2.Column;
-					int j = num5;
+					int j = row;
 					int minRow = sheet.GetMinRow();
 					if (e.Shift)
 					{
@@ -100,14 +100,14 @@ namespace Spire.Spreadsheet.Forms
 							{
 								j = minRow;
 							}
-							cellRangeInfo3 = new CellRangeInfo(j, i2, num5, i2);
+							cellRangeInfo3 = new CellRangeInfo(j, i2, row, i2);
 							sheet.SelectRange(cellRangeInfo3);
 						}
 						else
 						{
 						// Extends from the far edge of the existing range: the bottom when the
 						// range starts at the active row, otherwise the top.
-						j = (cellRangeInfo3.Top >= num5) ? cellRangeInfo3.Bottom : cellRangeInfo3.Top;
+						j = (cellRangeInfo3.Top >= row) ? cellRangeInfo3.Bottom : cellRangeInfo3.Top;
 						if (verticalScroll.Visible && j - verticalScroll.LargeChange > minRow)
 						{
 							j -= verticalScroll.LargeChange;
@@ -118,35 +118,35 @@ namespace Spire.Spreadsheet.Forms
 						}
 						// Keeps Top no greater than Bottom whichever side of the active row the
 						// new edge falls on.
-						if (j >= num5)
+						if (j >= row)
 						{
-							cellRangeInfo3.Top = num5;
+							cellRangeInfo3.Top = row;
 							cellRangeInfo3.Bottom = j;
 						}
 						else
 						{
 							cellRangeInfo3.Top = j;
-							cellRangeInfo3.Bottom = num5;
+							cellRangeInfo3.Bottom = row;
 						}
 						}
 						cellRangeInfo3.Bottom = sheet.GetVisibleIndex(SelectionType.Prior, cellRangeInfo3.Bottom);
-						num5 = j;
+						row = j;
 					}
 					else
 					{
-						if (verticalScroll.Visible && num5 - verticalScroll.LargeChange > minRow)
+						if (verticalScroll.Visible && row - verticalScroll.LargeChange > minRow)
 						{
-							num5 -= verticalScroll.LargeChange;
+							row -= verticalScroll.LargeChange;
 						}
 						else
 						{
-							num5 = minRow;
+							row = minRow;
 						}
 						// Skips hidden rows by taking the nearest visible row at or above the
 						// target.
-						num5 = sheet.GetVisibleIndex(SelectionType.Prior, num5);
+						row = sheet.GetVisibleIndex(SelectionType.Prior, row);
 						sheet.ClearSelection();
-						sheet.SetActiveCell(num5, i2);
+						sheet.SetActiveCell(row, i2);
 						cellAdressInfo2 = sheet.GetSelectedCellAdress();
 						// A merged cell is always activated at its top-left cell so the whole
 						// merged area acts as one cell.
@@ -157,78 +157,78 @@ namespace Spire.Spreadsheet.Forms
 						}
 						else
 						{
-							sheet.SetActiveCell(num5, i2);
+							sheet.SetActiveCell(row, i2);
 						}
 					}
-					ScrollToRow(num5);
+					ScrollToRow(row);
 					Invalidate();
 					return true;
 				}
 				case Keys.PageDown:
 				{
 					CellAdressInfo cellAdressInfo2 = sheet.GetSelectedCellAdress();
-					int num7 = cellAdressInfo2.Row;
+					int row = cellAdressInfo2.Row;
 					int column = cellAdressInfo2.Column;
-					int num6 = num7;
+					int edgeRow = row;
 					if (e.Shift)
 					{
 						CellRangeInfo cellRangeInfo3 = sheet.GetSelectedRange();
 						if (cellRangeInfo3 == null)
 						{
-							if (verticalScroll.Visible && num6 + verticalScroll.LargeChange < sheet.GetMaxRow())
+							if (verticalScroll.Visible && edgeRow + verticalScroll.LargeChange < sheet.GetMaxRow())
 							{
-								num6 += verticalScroll.LargeChange;
+								edgeRow += verticalScroll.LargeChange;
 							}
 							else
 							{
 								// Clamps to the last row index, because GetMaxRow is a count and
 								// the last valid index is one less.
-								num6 = sheet.GetMaxRow() - 1;
+								edgeRow = sheet.GetMaxRow() - 1;
 							}
-							cellRangeInfo3 = new CellRangeInfo(num7, column, num6, column);
+							cellRangeInfo3 = new CellRangeInfo(row, column, edgeRow, column);
 							cellRangeInfo3.Bottom = sheet.GetVisibleIndex(SelectionType.Next, cellRangeInfo3.Bottom);
 							sheet.SelectRange(cellRangeInfo3);
 						}
 						else
 						{
-							num6 = (cellRangeInfo3.Top >= num7) ? cellRangeInfo3.Bottom : cellRangeInfo3.Top;
-							if (verticalScroll.Visible && num6 + verticalScroll.LargeChange < sheet.GetMaxRow())
+							edgeRow = (cellRangeInfo3.Top >= row) ? cellRangeInfo3.Bottom : cellRangeInfo3.Top;
+							if (verticalScroll.Visible && edgeRow + verticalScroll.LargeChange < sheet.GetMaxRow())
 							{
-								num6 += verticalScroll.LargeChange;
+								edgeRow += verticalScroll.LargeChange;
 							}
 							else
 							{
-								num6 = sheet.GetMaxRow() - 1;
+								edgeRow = sheet.GetMaxRow() - 1;
 							}
-							if (num6 >= num7)
+							if (edgeRow >= row)
 							{
-								cellRangeInfo3.Top = num7;
-								cellRangeInfo3.Bottom = num6;
+								cellRangeInfo3.Top = row;
+								cellRangeInfo3.Bottom = edgeRow;
 							}
 							else
 							{
-								cellRangeInfo3.Top = num6;
-								cellRangeInfo3.Bottom = num7;
+								cellRangeInfo3.Top = edgeRow;
+								cellRangeInfo3.Bottom = row;
 							}
 						}
-						num7 = num6;
+						row = edgeRow;
 						cellRangeInfo3.Bottom = sheet.GetVisibleIndex(SelectionType.Next, cellRangeInfo3.Bottom);
 					}
 					else
 					{
-						if (verticalScroll.Visible && num7 + verticalScroll.LargeChange < sheet.GetMaxRow())
+						if (verticalScroll.Visible && row + verticalScroll.LargeChange < sheet.GetMaxRow())
 						{
-							num7 += verticalScroll.LargeChange;
+							row += verticalScroll.LargeChange;
 						}
 						else
 						{
 							// When the page step would pass the end, takes the last visible row
 							// instead of a possibly hidden final row.
-							num7 = sheet.GetVisibleIndex(SelectionType.Prior, sheet.GetMaxRow() - 1);
+							row = sheet.GetVisibleIndex(SelectionType.Prior, sheet.GetMaxRow() - 1);
 						}
-						num7 = sheet.GetVisibleIndex(SelectionType.Next, num7);
+						row = sheet.GetVisibleIndex(SelectionType.Next, row);
 						sheet.ClearSelection();
-						sheet.SetActiveCell(num7, column);
+						sheet.SetActiveCell(row, column);
 						cellAdressInfo2 = sheet.GetSelectedCellAdress();
 						if (IsMergedCell(cellAdressInfo2))
 						{
@@ -237,10 +237,10 @@ namespace Spire.Spreadsheet.Forms
 						}
 						else
 						{
-							sheet.SetActiveCell(num7, column);
+							sheet.SetActiveCell(row, column);
 						}
 					}
-					ScrollToRow(num7);
+					ScrollToRow(row);
 					Invalidate();
 					return true;
 				}
@@ -453,11 +453,11 @@ namespace Spire.Spreadsheet.Forms
 						{
 							// Starting from -1 and from the row and column counts finds the first
 							// and last visible row and column, so select-all skips hidden edges.
-							int num = sheet.GetVisibleIndex(SelectionType.Down, -1);
-							int num2 = sheet.GetVisibleIndex(SelectionType.Right, -1);
-							int num3 = sheet.GetVisibleIndex(SelectionType.Up, sheet.GetMaxRow());
-							int num4 = sheet.GetVisibleIndex(SelectionType.Left, sheet.GetMaxColumn());
-							selectionRange = new CellRangeInfo(num, num2, num3, num4);
+							int top = sheet.GetVisibleIndex(SelectionType.Down, -1);
+							int left = sheet.GetVisibleIndex(SelectionType.Right, -1);
+							int bottom = sheet.GetVisibleIndex(SelectionType.Up, sheet.GetMaxRow());
+							int right = sheet.GetVisibleIndex(SelectionType.Left, sheet.GetMaxColumn());
+							selectionRange = new CellRangeInfo(top, left, bottom, right);
 							sheet.SetSelectedRange(selectionRange);
 							Invalidate();
 						}
