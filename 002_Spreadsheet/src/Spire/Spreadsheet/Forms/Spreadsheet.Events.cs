@@ -243,35 +243,34 @@ namespace Spire.Spreadsheet.Forms
 		        // list. Each element must be a boxed int, or the cast throws InvalidCastException
 		        // and no handler runs. An empty list still raises the event, with a zero-length
 		        // array.
-		        int num = indexes.Count;
-		        int[] array = new int[num];
-		        for (int i = 0; i < num; i++)
+		        int count = indexes.Count;
+		        int[] array = new int[count];
+		        for (int i = 0; i < count; i++)
 		        {
 		            array[i] = (int)indexes[i];
 		        }
 		        // RowsHide is the default, so isRow with hide needs no branch of its own. The
 		        // mapping is: row and hide gives RowsHide, row and show gives RowsUnHide, column
 		        // and hide gives ColumnsHide, column and show gives ColumnsUnHide.
-		        WorksheetEvents e = WorksheetEvents.RowsHide;
+		        WorksheetEvents worksheetEvent = WorksheetEvents.RowsHide;
 		        if (isRow)
 		        {
 		            if (!hide)
 		            {
-		                e = WorksheetEvents.RowsUnHide;
+		                worksheetEvent = WorksheetEvents.RowsUnHide;
 		            }
 		        }
 		        else if (!hide)
 		        {
-		            e = WorksheetEvents.ColumnsUnHide;
+		            worksheetEvent = WorksheetEvents.ColumnsUnHide;
 		        }
 		        else
 		        {
-		            e = WorksheetEvents.ColumnsHide;
+		            worksheetEvent = WorksheetEvents.ColumnsHide;
 		        }
 		        // The event kind and the index array travel together. For example, hiding columns
 		        // 2 and 3 arrives as ColumnsHide with {2, 3}, in the order the caller listed them.
-		        WorksheetIndexEventArgs e2 = new WorksheetIndexEventArgs(e, array);
-		        rowColumnHiddenChangedHandler(this, e2);
+		        rowColumnHiddenChangedHandler(this, new WorksheetIndexEventArgs(worksheetEvent, array));
 		    }
 		}
 		/// <summary>
