@@ -72,7 +72,7 @@ internal class AutoFitter
 		System.Collections.Hashtable columnWidths = new System.Collections.Hashtable();
 		System.Drawing.SizeF layoutSize = new System.Drawing.SizeF(1700f, 400f);
 		// Merge lookups are done only when the sheet has merges.
-		bool checkMerges = worksheet.apq() > 0;
+		bool checkMerges = worksheet.GetMergeCount() > 0;
 		for (int row = firstRow; row <= lastRow; row++)
 		{
 			int rowHeight = -1;

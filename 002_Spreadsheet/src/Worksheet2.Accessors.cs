@@ -121,7 +121,6 @@ internal partial class Worksheet2
 	internal Spreadsheet Spreadsheet { get { return spreadsheet; } }
 	internal CommentCollection GetCommentStore() { return commentCollection; }
 	internal PictureCollection GetPictureObjects() { return pictures; }
-	internal int apq() { return GetMergeCount(); }
 	internal bool __n4e07408562bedb8b60ce05c1(CellAdressInfo address) { return IsMergedCell(address); }
 	internal void ApplyRowIndex(int rows, bool recordUndo) { SetFrozenRows(rows, recordUndo); }
 	internal void ApplyColumnIndex(int columns, bool recordUndo) { SetFrozenColumns(columns, recordUndo); }
