@@ -85,7 +85,7 @@ internal class AutoFitter
 			bool rowMerged = false;
 			if (checkMerges)
 			{
-				rowMerged = worksheet.IsColumnMerged(row);
+				rowMerged = worksheet.IsRowMerged(row);
 			}
 			for (int column = firstColumn; column <= lastColumn; column++)
 			{

@@ -237,7 +237,7 @@ internal partial class Worksheet2 : IWorksheet
         return null;
     }
 
-    internal bool IsRowMerged(int index)
+    internal bool IsColumnMerged(int column)
     {
         IEnumerator enum2 = this.columnRangeBinding.GetEnumerator();
         try
@@ -245,7 +245,7 @@ internal partial class Worksheet2 : IWorksheet
             while (enum2.MoveNext())
             {
                 CellRangeInfo info = (CellRangeInfo)enum2.Current;
-                if (info.ContainsColumn(index))
+                if (info.ContainsColumn(column))
                 {
                     return true;
                 }
@@ -262,7 +262,7 @@ internal partial class Worksheet2 : IWorksheet
         return false;
     }
 
-    internal bool IsColumnMerged(int index)
+    internal bool IsRowMerged(int row)
     {
         IEnumerator enum2 = this.columnRangeBinding.GetEnumerator();
         try
@@ -270,7 +270,7 @@ internal partial class Worksheet2 : IWorksheet
             while (enum2.MoveNext())
             {
                 CellRangeInfo info = (CellRangeInfo)enum2.Current;
-                if (info.ContainsRow(index))
+                if (info.ContainsRow(row))
                 {
                     return true;
                 }
