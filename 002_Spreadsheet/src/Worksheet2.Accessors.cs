@@ -66,8 +66,8 @@ internal partial class Worksheet2
 	internal SpanList GetColumnLayout() { return columnSizes; }
 	internal int DefaultColumnWidth() { return defaultColumnWidth; }
 	internal int GetDefaultColumnWidth() { return defaultColumnWidth; }
-	internal int DefaultRowHeight() { return columnWidth; }
-	internal int GetDefaultRowHeight() { return columnWidth; }
+	internal int DefaultRowHeight() { return defaultRowHeight; }
+	internal int GetDefaultRowHeight() { return defaultRowHeight; }
 
 	internal bool ShowGridlines() { return gridLinesVisible; }
 	internal bool IsGridlineVisible() { return gridLinesVisible; }

@@ -55,11 +55,11 @@ internal partial class Worksheet2 : IWorksheet
 	{
 		get
 		{
-			return this.columnWidth;
+			return this.defaultRowHeight;
 		}
 		set
 		{
-			this.columnWidth = value;
+			this.defaultRowHeight = value;
 			this.GetSpreadsheet().MarkRecalcPending();
 			this.GetSpreadsheet().Invalidate();
 		}

@@ -7,8 +7,8 @@ internal partial class Worksheet2 : Spire.Spreadsheet.Forms.IWorksheet
 {
 	static Worksheet2()
 	{
-		DefaultColumnWidth3 = 80;
-		DefaultColumnWidth2 = 20;
+		InitialColumnWidth = 80;
+		InitialRowHeight = 20;
 		DefaultRowCount = 256;
 		DefaultColumnCount = 16;
 	}

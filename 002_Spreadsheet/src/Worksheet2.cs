@@ -9,8 +9,8 @@ using Spire.Spreadsheet.Forms.Utility;
 
 internal partial class Worksheet2 : IWorksheet
 {
-	internal static int DefaultColumnWidth3;
-	internal static int DefaultColumnWidth2;
+	internal static int InitialColumnWidth;
+	internal static int InitialRowHeight;
 	private string sheetName;
 	private Color gridColor;
 	private bool bypassSheetLookup;
@@ -22,7 +22,7 @@ internal partial class Worksheet2 : IWorksheet
 	internal int firstVisibleRow2;
 	internal int HeaderWidth;
 	private int defaultColumnWidth;
-	private int columnWidth;
+	private int defaultRowHeight;
 	private ColumnCollection columns;
 	private RowCollection rows;
 	private CellRangeCollection cellRanges;
@@ -60,8 +60,8 @@ internal partial class Worksheet2 : IWorksheet
 		gridColor = Color.FromArgb(192, 192, 192);
 		rowCount = DefaultRowCount;
 		columnCount = DefaultColumnCount;
-		defaultColumnWidth = DefaultColumnWidth3;
-		columnWidth = DefaultColumnWidth2;
+		defaultColumnWidth = InitialColumnWidth;
+		defaultRowHeight = InitialRowHeight;
 		caption = "";
 		isSelectable = true;
 		gridLinesVisible = true;
