@@ -85,7 +85,7 @@ namespace Spire.Spreadsheet.Forms
             }
             return false;
         }
-        private bool TryFindRowHeight(int row, int firstColumn, int lastColumn, int startWidth, ref float textWidth)
+        private bool TryFindOverflowRight(int row, int firstColumn, int lastColumn, int startWidth, ref float textWidth)
         {
             bool hasValue = false;
             bool blocked = false;

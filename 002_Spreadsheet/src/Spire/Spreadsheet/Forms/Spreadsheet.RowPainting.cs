@@ -279,7 +279,7 @@ namespace Spire.Spreadsheet.Forms
 				{
 					return;
 				}
-				if (!TryFindRowHeight(row, startColumn + 1, columnLimit, left, ref textRight))
+				if (!TryFindOverflowRight(row, startColumn + 1, columnLimit, left, ref textRight))
 				{
 					return;
 				}

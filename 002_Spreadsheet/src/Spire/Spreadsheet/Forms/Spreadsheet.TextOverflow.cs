@@ -217,7 +217,7 @@ namespace Spire.Spreadsheet.Forms
                     layout.Format = format;
 
                     // let the text run into empty cells on the right
-                    if (!styleForValueToDraw.WrapText && TryFindRowHeight(row, paintColumn + 1, maxColumn, paramCellRect.Left + paramCellRect.Width, ref clipRight))
+                    if (!styleForValueToDraw.WrapText && TryFindOverflowRight(row, paintColumn + 1, maxColumn, paramCellRect.Left + paramCellRect.Width, ref clipRight))
                     {
                         layout.ClipArea = new RectangleF(paramCellRect.Left, paramCellRect.Top, clipRight - paramCellRect.Left, paramCellRect.Height);
                     }
@@ -247,7 +247,7 @@ namespace Spire.Spreadsheet.Forms
                         layout.ClipArea.X = leftOffset;
                     }
 
-                    if (TryFindRowHeight(row, paintColumn + 1, maxColumn, paramCellRect.Right, ref overflowRight))
+                    if (TryFindOverflowRight(row, paintColumn + 1, maxColumn, paramCellRect.Right, ref overflowRight))
                     {
                         layout.ClipArea.Width = overflowRight - layout.ClipArea.X;
                     }
