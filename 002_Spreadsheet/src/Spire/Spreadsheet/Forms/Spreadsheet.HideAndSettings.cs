@@ -27,7 +27,7 @@ namespace Spire.Spreadsheet.Forms
       {
         for (int row = range.Top; row <= range.Bottom; ++row)
         {
-          // aik runs for an index that aii rejects, before that row is read. HideSelection's loops
+          // Unmark runs for an index that Covers rejects, before that row is read. HideSelection's loops
           // read rows without this step.
           if (!this.sheet.GetRowIndex().Covers(row))
             this.sheet.GetRowIndex().Unmark(row);
@@ -49,7 +49,7 @@ namespace Spire.Spreadsheet.Forms
           indexes.Add((object) row);
           worksheetRow.SetHidden(false);
         }
-        // Same walk downward. The __n76a50887d8f1c2e930175542() result is an exclusive upper
+        // Same walk downward. The GetRowCount() result is an exclusive upper
         // bound.
         for (int row = range.Bottom + 1; row < this.sheet.GetRowCount(); ++row)
         {
