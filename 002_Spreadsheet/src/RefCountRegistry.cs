@@ -7,16 +7,16 @@ internal class RefCountRegistry
 		CountedText font;
 		// An existing entry has its occurrences raised; otherwise a new entry is stored under this
 		// text.
-		object obj1 = this.amb[name];
-		if (obj1 != null)
+		object existing = this.entries[name];
+		if (existing != null)
 		{
-			font = (CountedText)obj1;
+			font = (CountedText)existing;
 			font.Occurrences++;
 		}
 		else
 		{
 			font = new CountedText(name);
-			this.amb[name] = font;
+			this.entries[name] = font;
 		}
 		return font;
 	}
@@ -24,12 +24,12 @@ internal class RefCountRegistry
 	public void Release(CountedText font)
 	{
 		// The entry is dropped from the registry only when its occurrences fall to exactly zero.
-		int num2 = font.Occurrences = font.Occurrences - 1;
-		if (num2 != 0)
+		int remaining = font.Occurrences = font.Occurrences - 1;
+		if (remaining != 0)
 		{
 			return;
 		}
-		this.amb.Remove(font.Text);
+		this.entries.Remove(font.Text);
 	}
 
 
@@ -38,5 +38,5 @@ internal class RefCountRegistry
 	public void ReleaseText(CountedText text) { Release(text); }
 
 	// Fields
-	private Hashtable amb = new Hashtable();
+	private Hashtable entries = new Hashtable();
 }

@@ -204,12 +204,12 @@ internal partial class SpreadColumn : ISpreadColumn
 				CellAdressInfo cellAdressInfo = worksheet.GetActiveCellAddress();
 				if (cellAdressInfo.Column == index)
 				{
-					int num = worksheet.GetAdjacentIndex(SelectionType.Left, index);
-					if (num == index)
+					int nextColumn = worksheet.GetAdjacentIndex(SelectionType.Left, index);
+					if (nextColumn == index)
 					{
-						num = worksheet.GetAdjacentIndex(SelectionType.Right, index);
+						nextColumn = worksheet.GetAdjacentIndex(SelectionType.Right, index);
 					}
-					worksheet.SetActiveCell(cellAdressInfo.Row, num);
+					worksheet.SetActiveCell(cellAdressInfo.Row, nextColumn);
 				}
 			}
 			worksheet.GetSpreadsheet().MarkRecalcPending();

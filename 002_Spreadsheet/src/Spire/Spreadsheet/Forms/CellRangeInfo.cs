@@ -397,18 +397,18 @@ public class CellRangeInfo
 	public string GetAlphaLabel(int columnIndex)
 	{
 		char[] array = new char[10];
-		int num = 0;
-		while (columnIndex > 0 && num < 9)
+		int length = 0;
+		while (columnIndex > 0 && length < 9)
 		{
 			columnIndex--;
-			array[num] = (char)(columnIndex % 26 + 65);
+			array[length] = (char)(columnIndex % 26 + 65);
 			columnIndex /= 26;
-			num++;
+			length++;
 		}
-		char[] array2 = new char[num];
-		for (int i = 0; i < num; i++)
+		char[] array2 = new char[length];
+		for (int i = 0; i < length; i++)
 		{
-			array2[num - i - 1] = array[i];
+			array2[length - i - 1] = array[i];
 		}
 		return new string(array2);
 	}
@@ -532,12 +532,12 @@ public class CellRangeInfo
 	/// <returns>offset range</returns>
 	public CellRangeInfo OffsetRange(int rowOffset, int colOffset)
 	{
-		CellRangeInfo obj = (CellRangeInfo)Clone();
-		obj.top += rowOffset;
-		obj.bottom += rowOffset;
-		obj.left += colOffset;
-		obj.right += colOffset;
-		return obj;
+		CellRangeInfo shifted = (CellRangeInfo)Clone();
+		shifted.top += rowOffset;
+		shifted.bottom += rowOffset;
+		shifted.left += colOffset;
+		shifted.right += colOffset;
+		return shifted;
 	}
 
 	public virtual object Clone()
