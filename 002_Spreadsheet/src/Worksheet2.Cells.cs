@@ -21,7 +21,7 @@ internal partial class Worksheet2
 
 	public ISpreadCell GetActiveCell()
 	{
-		return GetActiveCell2();
+		return GetActiveSheetCell();
 	}
 
 	public void SetActiveCell(CellAdressInfo address)
@@ -41,7 +41,7 @@ internal partial class Worksheet2
 
 	public void AddSelectedRange(CellRangeInfo range)
 	{
-		AddSelectedRange2(range);
+		AddSelectedRangeCore(range);
 	}
 
 	/// <summary>

@@ -341,7 +341,7 @@ internal partial class Worksheet2 : IWorksheet
 		return this.spreadsheet.HitTest(point.X, point.Y, ref pt);
 	}
 
-	internal SheetCell GetActiveCell2()
+	internal SheetCell GetActiveSheetCell()
 	{
 		if (this.HasActiveCell())
 		{
@@ -412,7 +412,7 @@ internal partial class Worksheet2 : IWorksheet
 		return this.cellRanges;
 	}
 
-	internal void AddSelectedRange2(CellRangeInfo range)
+	internal void AddSelectedRangeCore(CellRangeInfo range)
 	{
 		this.cellRanges.AddRange(range);
 	}

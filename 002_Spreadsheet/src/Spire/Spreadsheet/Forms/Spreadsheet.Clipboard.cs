@@ -221,7 +221,7 @@ namespace Spire.Spreadsheet.Forms
 					rangeInfo.EndRow = address.Row;
 					rangeInfo.EndColumn = address.Column;
 					rangeInfo.Slot = address.Column;
-					SheetCell cellac = sheet.GetActiveCell2();
+					SheetCell cellac = sheet.GetActiveSheetCell();
 					if (cellac != null)
 					{
 						text.Append(cellac.GetText());

@@ -412,7 +412,7 @@ namespace Spire.Spreadsheet.Forms
 					}
 					else
 					{
-						SheetCell cell = sheet.GetActiveCell2();
+						SheetCell cell = sheet.GetActiveSheetCell();
 						if (cell != null)
 						{
 							object value = cell.GetValue();

@@ -457,7 +457,7 @@ namespace Spire.Spreadsheet.Forms
                 return true;
             }
             object equalValue = null;
-            SheetCell activeRange = sheet.GetActiveCell2();
+            SheetCell activeRange = sheet.GetActiveSheetCell();
             CellAdressInfo activeCell = sheet.GetActiveCellAddress();
             // An active cell beyond the sheet limits is treated as committed, and the editor is
             // left as it is.
