@@ -66,8 +66,8 @@ internal partial class Worksheet2
 	internal SpanList GetColumnLayout() { return columnSizes; }
 	internal int DefaultColumnWidth() { return defaultColumnWidth; }
 	internal int GetDefaultColumnWidth() { return defaultColumnWidth; }
-	internal int DefaultRowHeight() { return columnWidth; }
-	internal int GetDefaultRowHeight() { return columnWidth; }
+	internal int DefaultRowHeight() { return defaultRowHeight; }
+	internal int GetDefaultRowHeight() { return defaultRowHeight; }
 
 	internal bool ShowGridlines() { return gridLinesVisible; }
 	internal bool IsGridlineVisible() { return gridLinesVisible; }
@@ -121,7 +121,6 @@ internal partial class Worksheet2
 	internal Spreadsheet Spreadsheet { get { return spreadsheet; } }
 	internal CommentCollection GetCommentStore() { return commentCollection; }
 	internal PictureCollection GetPictureObjects() { return pictures; }
-	internal int apq() { return GetMergeCount(); }
 	internal bool __n4e07408562bedb8b60ce05c1(CellAdressInfo address) { return IsMergedCell(address); }
 	internal void ApplyRowIndex(int rows, bool recordUndo) { SetFrozenRows(rows, recordUndo); }
 	internal void ApplyColumnIndex(int columns, bool recordUndo) { SetFrozenColumns(columns, recordUndo); }

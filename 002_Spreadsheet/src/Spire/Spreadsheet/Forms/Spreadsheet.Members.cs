@@ -17,10 +17,10 @@ namespace Spire.Spreadsheet.Forms
         private void InitComponent()
         {
             contextMenu = new ContextMenu(new MenuItem[] {
-                CopyMenuItem, PasteMenuItem, CutMenuItem, InsertRowMenuItem, autoFillMenuItem,
-                InsertColumnMenuItem, UnmergeMenuItem, FreezePanesMenuItem, HideRowMenuItem,
-                ClearMenuItem, SelectAllMenuItem, HideColumnMenuItem, FormatCellsMenuItem,
-                SortMenuItem, FilterMenuItem, MergeMenuItem, DeleteMenuItem, ExtraMenuItemOne,
+                CutMenuItem, CopyMenuItem, PasteMenuItem, SeparatorMenuItem, InsertRowMenuItem,
+                InsertColumnMenuItem, DeleteRowMenuItem, DeleteColumnMenuItem, AutoFitRowMenuItem,
+                AutoFitColumnMenuItem, RowHeightMenuItem, ColumnWidthMenuItem, MergeMenuItem,
+                UnmergeMenuItem, FormatBorderMenuItem, FormatCellsMenuItem, ClearMenuItem, ClearFormatMenuItem,
                 ExtraMenuItemTwo });
             loadMutex = new System.Threading.Mutex();
         }
@@ -120,7 +120,7 @@ namespace Spire.Spreadsheet.Forms
             Invalidate();
         }
 
-        private void HandleSelectionChanged(object sender, EventArgs e)
+        private void HandleFormatCellsClick(object sender, EventArgs e)
         {
             ShowCellFormatDialog();
         }
@@ -128,7 +128,7 @@ namespace Spire.Spreadsheet.Forms
         /// <summary>
         /// Fits the height of the selected rows to their content.
         /// </summary>
-        private void ApplyRangeChange(object sender, EventArgs e)
+        private void AutoFitSelectedRows(object sender, EventArgs e)
         {
             CellRangeInfo range = sheet.GetSelectedRange();
             if (range != null)
