@@ -100,7 +100,7 @@ internal partial class CellIndexRecord : RecordBase3
             int firstColumn = reader.ajjq();
             int lastColumn = reader.ajjq();
             int firstRow = reader.ajjq();
-            if (firstColumn > lastColumn || firstColumn < 0 || firstRow < 0)
+            if (firstColumn > lastColumn || firstColumn < 0 || firstRow < 0 || lastColumn > 0x10FFFF)
             {
                 throw new InvalidOperationException(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", i));
             }
