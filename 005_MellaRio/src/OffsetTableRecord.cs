@@ -89,7 +89,7 @@ internal partial class OffsetTableRecord : RecordTableBase
 			int startCode = reader.ahss();
 			int endCode = reader.ahss();
 			int glyph = reader.ahss();
-			if (startCode > endCode || startCode < 0 || glyph < 0)
+			if (startCode > endCode || startCode < 0 || glyph < 0 || endCode > 0x10FFFF)
 			{
 				throw new InvalidOperationException(RecordTableEnumerator.b("", 16));
 			}
