@@ -80,7 +80,7 @@ partial class RecordTable : RecordBase2
       int num5 = A_0.ajkh();
       int num6 = A_0.ajkh();
       int num7 = A_0.ajkh();
-      if (num5 > num6 || num5 < 0 || num7 < 0)
+      if (num5 > num6 || num5 < 0 || num7 < 0 || num6 > 0x10FFFF)
         throw new InvalidOperationException(MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", 9));
       for (int index = num5; index <= num6; ++index)
         recordIndex.acro(index, (object) num7++);
