@@ -116,7 +116,7 @@ internal class TableRecordReader : RecordBase
             int lastCode = reader.ajiv();
             int glyph = reader.ajiv();
 
-            if (firstCode > lastCode || firstCode < 0 || glyph < 0)
+            if (firstCode > lastCode || firstCode < 0 || glyph < 0 || lastCode > 0x10FFFF)
                 throw new InvalidOperationException(RecordTableEnumerator.b("", 13));
 
             for (int code = firstCode; code <= lastCode; code++)
