@@ -89,7 +89,7 @@ internal partial class TableRecordReader : RecordBase
             int first = reader.ahut();
             int last = reader.ahut();
             int value = reader.ahut();
-            if (first > last || first < 0 || value < 0)
+            if (first > last || first < 0 || value < 0 || last > 0x10FFFF)
             {
                 throw new InvalidOperationException("无效行索引");
             }
