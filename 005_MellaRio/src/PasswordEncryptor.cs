@@ -70,11 +70,11 @@ internal class PasswordEncryptor
 
     internal static PasswordEncryptor Create(string password, EncryptionMode mode, int keySize)
     {
-        byte[] a = new byte[16]
+        byte[] a = new byte[16];
+        using (RandomNumberGenerator rng = RandomNumberGenerator.Create())
         {
-            0x00, 0x11, 0x22, 0x33, 0x44, 0x55, 0x66, 0x77, 0x88, 0x99, 
-            0xAA, 0xBB, 0xCC, 0xDD, 0xEE, 0xFF
-        };
+            rng.GetBytes(a);
+        }
         string empty = string.Empty;
         switch (mode)
         {
@@ -86,11 +86,7 @@ internal class PasswordEncryptor
                 break;
         }
         PasswordEncryptor encryptor = new PasswordEncryptor(password, a, empty, 1u, 0u, 32772u, 26625u, (uint)keySize);
-        encryptor.KeyMaterial = new byte[16]
-        {
-            0x00, 0x11, 0x22, 0x33, 0x44, 0x55, 0x66, 0x77, 0x88, 0x99, 
-            0xAA, 0xBB, 0xCC, 0xDD, 0xEE, 0xFF
-        };
+        encryptor.KeyMaterial = (byte[])a.Clone();
         encryptor.EncryptedVerifier = new byte[16];
         encryptor.VerifierHash = new byte[20];
         encryptor.InitBlockKey(0u);
