@@ -26,7 +26,9 @@ internal class RecordEncryptor {
 	internal static RecordEncryptor Create(String password, EncryptionMode mode, int keySize) {
 		byte[] a;
 		String b = "";
-		a = new byte[]{0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00};
+		a = new byte[16];
+		using (RandomNumberGenerator rng = RandomNumberGenerator.Create())
+			rng.GetBytes(a);
 
 		if (mode == EncryptionMode.RC4)
 			b = "RC4";
@@ -35,7 +37,7 @@ internal class RecordEncryptor {
 
 		RecordEncryptor c = new RecordEncryptor(password, a, b, 1, 0, 0x8004, 0x6801, (UInt32)keySize);
 		
-		c.Verifier = new byte[]{0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00};
+		c.Verifier = (byte[])a.Clone();
 		c.EncryptedVerifier = new byte[16];
 		c.EncryptedVerifierHash = new byte[20];
 
