@@ -20,8 +20,8 @@ internal partial struct AutoFitLayout
 		ShapeTextFormat textFormat = effect.KeyFrames;
 		ChartSeries2 series = layout.GetPageList().srh(0);
 		AnimationSequence2 sequence = series.oeq().fie(0);
-		string numberFormat = sequence.Title;
-		bool sourceLinked = sequence.IsVisible;
+		string numberFormat = sequence != null ? sequence.Title : "";
+		bool sourceLinked = sequence != null && sequence.IsVisible;
 		bool useSequenceFormat = false;
 		if (textFormat.__n4e07408562bedb8b60ce05c1() && sequence != null)
 		{
