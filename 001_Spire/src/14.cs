@@ -105,7 +105,7 @@ internal class ElementAttributeAccessor : PresentationXmlElement2
         }
         set
         {
-            SetAttribute("y", AttributeNamespace, value);
+            SetAttribute("x", AttributeNamespace, value);
         }
     }
 
@@ -117,7 +117,7 @@ internal class ElementAttributeAccessor : PresentationXmlElement2
         }
         set
         {
-            SetAttribute("x", AttributeNamespace, value);
+            SetAttribute("y", AttributeNamespace, value);
         }
     }
 
