@@ -194,6 +194,7 @@ internal class GridRecord : BinaryBlob
 			return;
 		}
 		elementSize = (short)(-elementSize >> 2);
+		reader.BaseStream.Position -= 6L;
 		if (this.bxr() != elementSize)
 		{
 			base.__n5feceb66ffc86f38d952786c(reader.ReadBytes(this.bxr()));
