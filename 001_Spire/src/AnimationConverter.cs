@@ -591,6 +591,10 @@ internal class AnimationConverter
 
     private static void AdjustFirstCondition(AnimationEffectCollection effects, MotionCreator create)
     {
+        if (effects.PPTXUnsupportedProps.Effects().Count == 0)
+        {
+            return;
+        }
         AnimationEffect first = effects.PPTXUnsupportedProps.Effects()[0];
         if (first.Timing.TriggerType != AnimationTriggerType.AfterPrevious && first.Timing.TriggerType != AnimationTriggerType.WithPrevious)
         {
