@@ -514,6 +514,8 @@ internal class AnimationTimingBuilder
 
     private static void ApplyFirstTrigger(AnimationEffectCollection effects, ItemHandle.ItemFactory conditionFactory)
     {
+        if (effects.PPTXUnsupportedProps.Effects().Count == 0)
+            return;
         AnimationEffect first = effects.PPTXUnsupportedProps.Effects()[0];
         if ((int)first.Timing.TriggerType != 0 && first.Timing.TriggerType != AnimationTriggerType.WithPrevious)
             return;
