@@ -310,7 +310,7 @@ internal class AnimationEffect6 : IRenderOptions
 	[System.Runtime.CompilerServices.SpecialName]
 	public void LogBase(double value)
 	{
-		if (logBase < 2.0 || logBase > 1000.0)
+		if (value < 2.0 || value > 1000.0)
 		{
 			throw new ArgumentException(AnimationEffectCollection.b("", 1));
 		}
