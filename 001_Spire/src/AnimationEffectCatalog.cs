@@ -596,7 +596,7 @@ internal partial class AnimationEffectCatalog
             EffectSubtypes.Add(Drawing.Animation.AnimationEffectSubtype.Top, 1);
             EffectSubtypes.Add(Drawing.Animation.AnimationEffectSubtype.TopLeft, 9);
             EffectSubtypes.Add(Drawing.Animation.AnimationEffectSubtype.TopRight, 3);
-            EffectSubtypes.Add(Drawing.Animation.AnimationEffectSubtype.Up, 3);
+            EffectSubtypes.Add(Drawing.Animation.AnimationEffectSubtype.Up, 1);
             EffectSubtypes.Add(Drawing.Animation.AnimationEffectSubtype.UpLeft, 9);
             EffectSubtypes.Add(Drawing.Animation.AnimationEffectSubtype.UpRight, 3);
             EffectSubtypes.Add(Drawing.Animation.AnimationEffectSubtype.Vertical, 5);
