@@ -188,7 +188,7 @@ internal partial class AnimationEffectRegistry {
         qmq.Add(Spire.Presentation.Drawing.Animation.AnimationEffectSubtype.Top, 1);
         qmq.Add(Spire.Presentation.Drawing.Animation.AnimationEffectSubtype.TopLeft, 9);
         qmq.Add(Spire.Presentation.Drawing.Animation.AnimationEffectSubtype.TopRight, 3);
-        qmq.Add(Spire.Presentation.Drawing.Animation.AnimationEffectSubtype.Up, 3);
+        qmq.Add(Spire.Presentation.Drawing.Animation.AnimationEffectSubtype.Up, 1);
         qmq.Add(Spire.Presentation.Drawing.Animation.AnimationEffectSubtype.UpLeft, 9);
         qmq.Add(Spire.Presentation.Drawing.Animation.AnimationEffectSubtype.UpRight, 3);
         qmq.Add(Spire.Presentation.Drawing.Animation.AnimationEffectSubtype.Vertical, 5);
