@@ -213,7 +213,7 @@ public partial class AnimationEffect : PptObject
             DictionaryEntryTextLineFormatCollection.Add(AnimationEffectSubtype.Top, 1);
             DictionaryEntryTextLineFormatCollection.Add(AnimationEffectSubtype.TopLeft, 9);
             DictionaryEntryTextLineFormatCollection.Add(AnimationEffectSubtype.TopRight, 3);
-            DictionaryEntryTextLineFormatCollection.Add(AnimationEffectSubtype.Up, 3);
+            DictionaryEntryTextLineFormatCollection.Add(AnimationEffectSubtype.Up, 1);
             DictionaryEntryTextLineFormatCollection.Add(AnimationEffectSubtype.UpLeft, 9);
             DictionaryEntryTextLineFormatCollection.Add(AnimationEffectSubtype.UpRight, 3);
             DictionaryEntryTextLineFormatCollection.Add(AnimationEffectSubtype.Vertical, 5);
