@@ -386,6 +386,8 @@ internal partial class AnimationEffectTables
 								values.Add(AnimationEffectTables.ComputeLayout(formulas, EffectKind.IfElse, test, endY, AnimationEffectTables.ComputeLayout(formulas, EffectKind.AddSubtract, endY, 0L, halfY)));
 								values.Add(endX);
 								values.Add(endY);
+								startX = endX;
+								startY = endY;
 							}
 							break;
 						}
