@@ -265,7 +265,7 @@
             foreach (global::System.Xml.XmlNode node in this.ChildNodes)
             {
                 NamedElement element = node as NamedElement;
-                if (element != null && element.LocalName == global::Spire.Presentation.Collections.AnimationEffectCollection.b(name, 14) && element.NamespaceURI == zva && element.Value() == A_0 && element.Label() != A_1)
+                if (element != null && element.LocalName == global::Spire.Presentation.Collections.AnimationEffectCollection.b(name, 14) && element.NamespaceURI == zva && element.Label() == A_0 && element.Value() == A_1)
                 {
                     return element;
                 }
