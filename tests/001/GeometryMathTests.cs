@@ -74,5 +74,21 @@ namespace Enterprise.Tests.Part1
 				Assert.True(nearest <= tolerance, "point " + p + " is " + nearest + " from the curve");
 			}
 		}
+
+		[Fact]
+		public void Elliptical_quadrants_each_start_where_the_previous_one_ended()
+		{
+			// one escape command: elliptical quadrants, x first, two points after the start (0,0): (100,100), (200,0)
+			GridRecord segments = new GridRecord(326, 1, 2);
+			segments.SetUInt32(0, 0xA702u);
+			AnimationEffectTables geometry = new AnimationEffectTables();
+			typeof(AnimationEffectTables).GetMethod("BuildPaths", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+				.Invoke(geometry, new object[] { segments, new System.Collections.ArrayList(), new long[] { 0, 0, 100, 100, 200, 0 }, 200L, 100L });
+			AnimationTrack path = ((AnimationTrack[])typeof(AnimationEffectTables).GetField("Subpaths", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(geometry))[0];
+
+			Assert.Equal(new[] { ConnectorType.MoveTo, ConnectorType.CubicBezierTo, ConnectorType.CubicBezierTo }, path.Commands);
+			// the first leaves (0,0) across and ends going down; the second leaves (100,100) up and ends across
+			Assert.Equal(new long[] { 0, 0, 50, 0, 100, 50, 100, 100, 100, 50, 150, 0, 200, 0 }, path.fre);
+		}
 	}
 }

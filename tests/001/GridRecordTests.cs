@@ -38,5 +38,19 @@ namespace Enterprise.Tests.Part1
 			Assert.Throws<ArgumentOutOfRangeException>(() => record.SetUInt32(-1, 1u));
 			Assert.Equal(0, new GridRecord(928, false, 0).RowCount());
 		}
+
+		[Fact]
+		public void A_compact_record_is_read_whole_with_its_header()
+		{
+			// count 2, allocated 2, element size 0xFFF0 (four bytes each), two elements, then the next record's bytes
+			byte[] stream = { 2, 0, 2, 0, 0xF0, 0xFF, 1, 0, 2, 0, 3, 0, 4, 0, 0xEE, 0xEE, 0xEE, 0xEE, 0xEE, 0xEE };
+			var reader = new System.IO.BinaryReader(new System.IO.MemoryStream(stream));
+			GridRecord vertices = new GridRecord(325, true, 14);
+			vertices.Read(reader);
+			Assert.Equal(14, reader.BaseStream.Position);
+			Assert.Equal(2, vertices.RowCount());
+			Assert.Equal(4, vertices.Style());
+			Assert.Equal(0x00040003u, vertices.GetUInt32(1));
+		}
 	}
 }

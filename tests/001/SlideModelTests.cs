@@ -459,5 +459,17 @@ namespace Enterprise.Tests.Part1
 			Assert.Same(regular, family.FindFace(FontStyle.Underline, false));
 			Assert.Throws<NullReferenceException>(() => family.AddFace(null));
 		}
+
+		// The Scale element (ElementAttributeAccessor) keeps its two values in the x and y attributes: each property
+		// reads back what it was given, and setting one leaves the other alone.
+		[Fact]
+		public void Scale_element_reads_back_the_title_and_subtitle_it_was_given()
+		{
+			var element = new ElementAttributeAccessor("p", "scale", "urn:test", new System.Xml.XmlDocument());
+			element.Title = "2";
+			element.Subtitle = "3";
+			Assert.Equal("2", element.Title);
+			Assert.Equal("3", element.Subtitle);
+		}
 	}
 }
