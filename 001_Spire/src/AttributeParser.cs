@@ -150,7 +150,7 @@ internal class AttributeParser
                 {
                     if (Keys[i + 1] != null)
                     {
-                        if (frame.Name == (string)frame.Attributes[Keys[i]])
+                        if (Keys[i + 1] != (string)frame.Attributes[Keys[i]])
                         {
                             return false;
                         }
@@ -201,7 +201,7 @@ internal class AttributeParser
                         return false;
                     }
                 }
-                return stepIndex > 0;
+                return stepIndex < 0;
             }
             private static bool MatchStep(PatternRule[] rules, ParseFrame frame, ArrayList siblings)
             {
