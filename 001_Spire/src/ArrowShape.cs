@@ -24,7 +24,7 @@ internal class ArrowShape : ShapeBase3
 		double q11 = GeometryMath2.ᜆ(q10, 1.0, 2.0);
 		double q12 = GeometryMath2.ᜅ(a1, 0.0, q11);
 		double minAdj3 = System.Math.Max(0.0, q12);
-		double a3 = GeometryMath2.ᜇ(minAdj3, ᜆ().ᜀ("adj1"), a1);
+		double a3 = GeometryMath2.ᜇ(minAdj3, ᜆ().ᜀ("adj3"), a1);
 		double dx2 = GeometryMath2.ᜆ(ᜅ().ᜂ().ᜃ(), a2, 200000.0);
 		double x2 = GeometryMath2.ᜅ(ᜅ().ᜂ().ᜃ() / 2.0, 0.0, dx2);
 		double x3 = GeometryMath2.ᜅ(x2, ᜅ().ᜂ().ᜃ() / 8.0, 0.0);
