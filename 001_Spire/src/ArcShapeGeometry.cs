@@ -62,10 +62,10 @@ internal class ArcShapeGeometry : ShapeGeometryBase
 
         path.ahht();
         path.ahhq(startX, topY);
-        path.ahhq(new Point2D2(ctrl1X, topDown), new Point2D2(ctrl2X, topUp), new Point2D2(endX, topY));
+        path.ahhq(new Point2D2(ctrl1X, topUp), new Point2D2(ctrl2X, topDown), new Point2D2(endX, topY));
         path.ahht();
         path.ahhq(lowStartX, bottomY);
-        path.ahhq(new Point2D2(ctrl3X, bottomDown), new Point2D2(ctrl4X, bottomUp), new Point2D2(lowEndX, bottomY));
+        path.ahhq(new Point2D2(ctrl3X, bottomUp), new Point2D2(ctrl4X, bottomDown), new Point2D2(lowEndX, bottomY));
 
         return path;
     }
