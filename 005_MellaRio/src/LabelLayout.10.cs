@@ -18,8 +18,8 @@ internal partial struct LabelLayout
 		DataPoint2 lineStyle = series.GetPoints().GetItem(0);
 		TokenKind line = series.GetValueKind();
 		LabelStyle opt = canvas.GetLabelStyle();
-		string f = lineStyle.GetNumberFormat();
-		bool h = lineStyle.IsSourceLinked();
+		string f = lineStyle != null ? lineStyle.GetNumberFormat() : "";
+		bool h = lineStyle != null && lineStyle.IsSourceLinked();
 		bool j = false;
 		if (opt.UsesPointFormat())
 		{
