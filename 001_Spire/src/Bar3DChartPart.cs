@@ -262,8 +262,8 @@ internal class Bar3DChartPart : ChartPartBase
 		foreach(object[] row in SeriesTemplates)
 		{
 			if (this.DirectionOptions.valueKind == (BarDirection)row[1] &&
-				this.LabelOptions.Effect == (ImageFormat2)row[2] &&
-				this.ShapeOptions.ShapeType == (ChartShapeType)row[3]
+				(this.LabelOptions == null ? ImageFormat2.Clustered : this.LabelOptions.Effect) == (ImageFormat2)row[2] &&
+				(this.ShapeOptions == null ? ChartShapeType.Box : this.ShapeOptions.ShapeType) == (ChartShapeType)row[3]
 				)
 			{
 				return (ChartType)row[0];
