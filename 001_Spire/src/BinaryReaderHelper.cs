@@ -446,7 +446,7 @@ internal partial class BinaryReaderHelper
     /// <returns>integer value read from buffer and converted to unsigned mode</returns>
     public static system::Int32 ReadUInt16(system::Byte[] buffer, system::Int32 readFrom)
     {
-        return (system::Int32)BytesToValue(buffer, readFrom, 1);
+        return (system::Int32)BytesToValue(buffer, readFrom, 2);
     }
 
     /// <summary>
