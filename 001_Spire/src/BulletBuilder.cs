@@ -46,7 +46,7 @@ class BulletBuilder:XmlElementBase
                     }
                     fontNode = (BulletStyleFormat)buNode.drq(TextLineFormatCollection.b("", 8), qualifiedName_bulletcolor);
                     fontNode.atqw((double)A_1.ParagraphProperties.BulletSize);
-                    if (A_1.ParagraphProperties.IsBulletInheritFont == TriState.True)
+                    if (A_1.ParagraphProperties.IsBulletInheritFont == TriState.True && A_1.ParagraphProperties.BulletFont.FontName.Length > 0)
                     {
                         fontNode.atrn(A_1.ParagraphProperties.BulletFont.FontName[0] == '+' ? TextLineFormatCollection.b("", 8) + A_1.ParagraphProperties.BulletFont.GetFontName(A_1.cfj.Slide.Theme) + TextLineFormatCollection.b("", 8) : TextLineFormatCollection.b("", 8) + A_1.ParagraphProperties.BulletFont.FontName + TextLineFormatCollection.b("", 8));
                     }
