@@ -49,7 +49,7 @@ internal class BulletListElement : DocumentNode {
                 BulletFormat3 format = (BulletFormat3)bulletChar.CreateChild(TextLineFormatCollection.DecodeString("", 0), formatNamespace);
                 format.SetValue((double)paragraph.ParagraphProperties.BulletSize);
 
-                if (paragraph.ParagraphProperties.IsBulletInheritFont == TriState.True) {
+                if (paragraph.ParagraphProperties.IsBulletInheritFont == TriState.True && paragraph.ParagraphProperties.BulletFont.FontName.Length > 0) {
                     string typeface;
                     if (paragraph.ParagraphProperties.BulletFont.FontName[0] != '+') {
                         typeface = string.Concat(TextLineFormatCollection.DecodeString("", 0), paragraph.ParagraphProperties.BulletFont.FontName, TextLineFormatCollection.DecodeString("", 0));
