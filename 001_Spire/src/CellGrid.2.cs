@@ -121,13 +121,14 @@ internal sealed partial class CellGrid : ShapeBase, ITable
 						this.MoveContentAndLink(this.GetCell(k, j).MergeTarget, cell);
 					}
 				}
+				num6 = num8;
 				num7++;
 			}
 			num3 = num5;
 			num4++;
 		}
 		this.CollapseColumnRange(w[x], w[num - 1]);
-		this.CollapseRowRange(w[x], w[num - 1]);
+		this.CollapseRowRange(h[y], h[num2 - 1]);
 	}
 
 	internal void BuildTableGrid(double[] widths, double[] heights)
