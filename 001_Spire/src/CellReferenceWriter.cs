@@ -43,12 +43,14 @@ internal sealed class CellReferenceWriter : NodeBase2
         switch (kind)
         {
             case ValueKind.AlphaLowerParenBoth:
-            case ValueKind.AlphaUpperParenBoth:
             case ValueKind.AlphaLowerParenRight:
-            case ValueKind.AlphaUpperParenRight:
             case ValueKind.AlphaLowerPeriod:
-            case ValueKind.AlphaUpperPeriod:
                 text = string.Format(GradientStopDataCollection.Decode("", 17), GetColumnString(number).ToLower());
+                break;
+            case ValueKind.AlphaUpperParenBoth:
+            case ValueKind.AlphaUpperParenRight:
+            case ValueKind.AlphaUpperPeriod:
+                text = string.Format(GradientStopDataCollection.Decode("", 17), GetColumnString(number));
                 break;
             case ValueKind.CircledNumber:
             case ValueKind.DoubleBytePeriod:
