@@ -52,5 +52,11 @@ namespace Enterprise.Tests.Part1
 			Assert.Equal(4, vertices.Style());
 			Assert.Equal(0x00040003u, vertices.GetUInt32(1));
 		}
+
+		[Fact]
+		public void An_unsigned_16_bit_value_is_read_from_both_of_its_bytes()
+		{
+			Assert.Equal(0xFFF0, BinaryReaderHelper.ReadUInt16(new byte[] { 7, 0xF0, 0xFF }, 1));
+		}
 	}
 }
