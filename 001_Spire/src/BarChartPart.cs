@@ -169,6 +169,10 @@ internal class BarChartPart : ChartPartBase
 
     internal override ChartType GetChartType()
     {
+        if (ChartGroup == null)
+        {
+            return Series.valueKind == BarDirection.Column ? ChartType.ColumnClustered : ChartType.BarClustered;
+        }
         if (Series.valueKind == BarDirection.Bar && ChartGroup.Effect == ImageFormat2.Clustered)
         {
             return ChartType.BarClustered;
