@@ -572,7 +572,7 @@ internal class ChartData2
               cell = sheet.amdd()[row, column + offset];
             }
             while (cell.axwl() != null);
-            cell.axwg(int.Parse(cachedSize));
+            cell.axwg(double.Parse(cachedSize, (IFormatProvider) CultureInfo.InvariantCulture));
             ((ArrayList) ((object[]) reference)[2])[0] = (object) (column + offset);
             chartSeriesDataFormat.bubbles = this.GetCellRanges(references);
           }
