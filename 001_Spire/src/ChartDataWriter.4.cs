@@ -61,9 +61,9 @@ internal partial class ChartDataWriter : ShapeBase, IChart
                     docStrRef.Break.Cache.CountAttributes = new SurfaceChartAttributes();
                     docStrRef.Break.Cache.CountAttributes.attributeIndex = 0;
                 }
-                if (cellRange.GetValue() != null)
+                if (cellRange != null && cellRange.GetValue() != null)
                     docStrRef.Break.Cache.CountAttributes.attributeIndex++;
-                if (cellRange.GetValue() != null && (cellRange.GetKind() != AttributeKind.Text || cellRange.GetText().Trim() != ""))
+                if (cellRange != null && cellRange.GetValue() != null && (cellRange.GetKind() != AttributeKind.Text || cellRange.GetText().Trim() != ""))
                 {
                     AttributeSerializer t_val = new AttributeSerializer();
                     t_val.Index = i;
@@ -106,7 +106,7 @@ internal partial class ChartDataWriter : ShapeBase, IChart
                     docNumRef.Break.Cache.CountAttributes = new SurfaceChartAttributes();
                     docNumRef.Break.Cache.CountAttributes.attributeIndex = 0;
                 }
-                object value = cellRange.GetValue();
+                object value = cellRange != null ? cellRange.GetValue() : null;
                 if (value == null)
                     continue;
                 docNumRef.Break.Cache.CountAttributes.attributeIndex++;
