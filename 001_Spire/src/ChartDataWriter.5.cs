@@ -38,6 +38,8 @@ partial class ChartDataWriter : ShapeBase, IChart
             {
                 if (serieData.YValues[i].InternalCell.GetKind() != AttributeKind.Blank)
                     barSeries.AddValues(new double[] { Convert.ToDouble(serieData.YValues[i].Value, CultureInfo.InvariantCulture) });
+                else
+                    barSeries.AddValues(new double[] { 0d });
                 if (serieData.YValues[i].Value == null)
                     barSeries.GetPoints().GetItem(barSeries.GetPoints().Count - 1).SetEmpty(true);
             }
