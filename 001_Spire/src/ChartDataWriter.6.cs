@@ -199,7 +199,7 @@ internal partial class ChartDataWriter : ShapeBase, Spire.Presentation.Charts.IC
         if (EffectFormat.Line.FillFormat.FillType == Spire.Presentation.Drawing.FillFormatType.Solid)
         {
             layout.TitleText().GetLine()
-                .SetColor(Parent.Parent.MasterTheme.ColorScheme.Accent1.Color);
+                .SetColor(EffectFormat.Line.FillFormat.SolidFillColor.Color);
             layout.TitleText().GetLine()
                 .SetKind(FrameKind.Solid);
             layout.TitleText().GetLine()
