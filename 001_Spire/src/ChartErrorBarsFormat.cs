@@ -194,7 +194,7 @@ internal class ChartErrorBarsFormat : PptObject, IErrorBarsFormat
         get
         {
             if (MinusFormat == null)
-                MinusFormat = new ErrorBarAmountFormat();
+                return 0f;
             var point = (DataPointSerializer)MinusFormat.Values.DataPoints[0];
             var out_val = 0f;
             float.TryParse(point.ValueNode.InnerText, out out_val);
@@ -227,7 +227,7 @@ internal class ChartErrorBarsFormat : PptObject, IErrorBarsFormat
         get
         {
             if (PlusFormat == null)
-                PlusFormat = new ErrorBarAmountFormat();
+                return 0f;
             var point = (DataPointSerializer)PlusFormat.Values.DataPoints[0];
             var out_val = 0f;
             float.TryParse(point.ValueNode.InnerText, out out_val);
