@@ -257,7 +257,7 @@ internal class ErrorBarsFormat : PptObject, IErrorBarsFormat
 
             if (MinusAmountFormat == null)
             {
-                MinusAmountFormat = new CellReference2();
+                return 0f;
             }
 
             point = (CellElement)MinusAmountFormat.Points.Items[0];
@@ -303,7 +303,7 @@ internal class ErrorBarsFormat : PptObject, IErrorBarsFormat
 
             if (PlusAmountFormat == null)
             {
-                PlusAmountFormat = new CellReference2();
+                return 0f;
             }
 
             point = (CellElement)PlusAmountFormat.Points.Items[0];
