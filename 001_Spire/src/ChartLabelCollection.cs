@@ -229,7 +229,7 @@ internal class ChartLabelCollection : IEnumerable
 				}
 				else
 				{
-					if (this.FlagNode.adha)
+					if (this.FlagNode != null && this.FlagNode.adha)
 					{
 						XmlElementNode newFlag = new XmlElementNode(Spire.Presentation.Collections.TextLineFormatCollection.b("", 18), Spire.Presentation.Collections.TextLineFormatCollection.b("", 18), Spire.Presentation.Collections.TextLineFormatCollection.b("", 18), properties.dcj());
 						newFlag.dcn(Spire.Presentation.Collections.TextLineFormatCollection.b("", 18), "", this.FlagNode.adha);
