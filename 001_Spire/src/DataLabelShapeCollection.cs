@@ -222,7 +222,7 @@ internal class DataLabelShapeCollection : System.Collections.IEnumerable
 				{
 					visibilityNode.dcj(TextLineFormatCollection.b("", 0), "", VisibilityWriter.IsEnabled);
 				}
-				else if (VisibilityWriter.IsEnabled)
+				else if (VisibilityWriter != null && VisibilityWriter.IsEnabled)
 				{
 					ElementNode newVisibilityNode = new ElementNode(TextLineFormatCollection.b("", 0), TextLineFormatCollection.b("", 0), TextLineFormatCollection.b("", 0), propertiesNode.dcf());
 					newVisibilityNode.dcj(TextLineFormatCollection.b("", 0), "", VisibilityWriter.IsEnabled);
