@@ -73,7 +73,7 @@ internal partial class PresentationChart : ChartElementBase, Spire.Presentation.
             }
 
             num++;
-            if (cellValue.GetValue() != null)
+            if (cellValue != null && cellValue.GetValue() != null)
             {
                 A_0.TextBox.Style.Counter.Value++;
             }
@@ -83,7 +83,7 @@ internal partial class PresentationChart : ChartElementBase, Spire.Presentation.
                 A_0.TextBox.Style.Counter.Value = num;
             }
 
-            if (cellValue.GetValue() == null)
+            if (cellValue == null || cellValue.GetValue() == null)
             {
                 continue;
             }
@@ -208,7 +208,7 @@ internal partial class PresentationChart : ChartElementBase, Spire.Presentation.
                 continue;
             }
 
-            if (cellValue.GetValue() == null || string.IsNullOrEmpty(cellValue.GetValue().ToString()))
+            if (cellValue == null || cellValue.GetValue() == null || string.IsNullOrEmpty(cellValue.GetValue().ToString()))
             {
                 continue;
             }
