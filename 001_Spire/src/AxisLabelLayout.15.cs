@@ -277,11 +277,11 @@ internal partial struct AxisLabelLayout
         sorted.Sort();
         if (axis.GetAutoMaximum())
         {
-            axis.SetScaleValue((double)ChartLabelLayout.AlignToUnit(axis.GetBaseUnit(), (int)sorted[sorted.Count - 1], model.GetDate1904()));
+            axis.SetMaximum((double)ChartLabelLayout.AlignToUnit(axis.GetBaseUnit(), (int)sorted[sorted.Count - 1], model.GetDate1904()));
         }
         if (axis.GetAutoMinimum())
         {
-            axis.SetScaleValue((double)ChartLabelLayout.AlignToUnit(axis.GetBaseUnit(), (int)sorted[0], model.GetDate1904()));
+            axis.SetMinimum((double)ChartLabelLayout.AlignToUnit(axis.GetBaseUnit(), (int)sorted[0], model.GetDate1904()));
         }
         if (axis.GetAutoBaseUnit())
         {
