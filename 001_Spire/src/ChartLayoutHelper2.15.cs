@@ -204,9 +204,9 @@ internal partial struct ChartLayoutHelper2
         sorted.AddRange(numbers);
         sorted.Sort();
         if (axis.IsAutoMaximum())
-            axis.SetBoundValue(AxisLabelLayout.AlignToDateUnit(axis.GetDateUnit(), (int)sorted[sorted.Count - 1], chart.IsDate1904()));
+            axis.SetMaximum(AxisLabelLayout.AlignToDateUnit(axis.GetDateUnit(), (int)sorted[sorted.Count - 1], chart.IsDate1904()));
         if (axis.IsAutoMinimum())
-            axis.SetBoundValue(AxisLabelLayout.AlignToDateUnit(axis.GetDateUnit(), (int)sorted[0], chart.IsDate1904()));
+            axis.SetMinimum(AxisLabelLayout.AlignToDateUnit(axis.GetDateUnit(), (int)sorted[0], chart.IsDate1904()));
         if (axis.IsAutoBaseUnit())
         {
             SeriesRange unit = DetectDateUnit(sorted, chart.IsDate1904());
