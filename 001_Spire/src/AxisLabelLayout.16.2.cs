@@ -111,7 +111,7 @@ internal partial struct AxisLabelLayout
         PointF start = axis.IsReversed() ? corners[1] : corners[0];
         PointF end = axis.IsReversed() ? corners[0] : corners[1];
 
-        float step = (float)((end.X - start.X) / (axis.GetMaximum() - axis.GetMinimum()));
+        float step = (float)((end.X - start.X) / (axis.IsLogarithmic() ? axis.ToLogScale(axis.GetMaximum()) - axis.ToLogScale(axis.GetMinimum()) : axis.GetMaximum() - axis.GetMinimum()));
         float x = start.X;
         float y = start.Y;
         float majorLength = ScaleByPointFour(axis.GetTextStyle().GetFont().Size);
@@ -122,7 +122,7 @@ internal partial struct AxisLabelLayout
                 axis.GetLineFormat().DrawLine(x, y - majorLength, x, y);
             if (drawOutside)
                 axis.GetLineFormat().DrawLine(x, y, x, y + majorLength);
-            x += step * (float)axis.GetMajorUnit();
+            x += step * (float)(axis.IsLogarithmic() ? axis.ToLogScale(axis.GetMajorUnit()) : axis.GetMajorUnit());
         }
 
         drawInside = false;
@@ -151,7 +151,7 @@ internal partial struct AxisLabelLayout
                 axis.GetLineFormat().DrawLine(x, y - minorLength, x, y);
             if (drawOutside)
                 axis.GetLineFormat().DrawLine(x, y, x, y + minorLength);
-            x += step * (float)axis.GetMinorUnit();
+            x += step * (float)(axis.IsLogarithmic() ? axis.ToLogScale(axis.GetMinorUnit()) : axis.GetMinorUnit());
         }
     }
 
