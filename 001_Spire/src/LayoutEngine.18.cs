@@ -152,7 +152,7 @@ internal partial struct LayoutEngine
             end = axisPoints[1];
         }
 
-        float step = (float)((end.X - start.X) / (axis.GetMaximum() - axis.GetMinimum()));
+        float step = (float)((end.X - start.X) / (axis.IsLogarithmic() ? GeometryHelper.ComputeLog10(axis.GetMaximum()) - GeometryHelper.ComputeLog10(axis.GetMinimum()) : axis.GetMaximum() - axis.GetMinimum()));
         float position = start.X;
         float baseline = start.Y;
 
@@ -171,7 +171,7 @@ internal partial struct LayoutEngine
                 StrokeDrawing.DrawSegment(context, position, baseline, position, baseline + majorLength, axis.GetLineFormat());
             }
 
-            position += step * (float)axis.GetMajorUnit();
+            position += step * (float)(axis.IsLogarithmic() ? GeometryHelper.ComputeLog10(axis.GetMajorUnit()) : axis.GetMajorUnit());
         }
 
         drawInside = false;
@@ -208,7 +208,7 @@ internal partial struct LayoutEngine
                 StrokeDrawing.DrawSegment(context, position, baseline, position, baseline + minorLength, axis.GetLineFormat());
             }
 
-            position += step * (float)axis.GetMinorUnit();
+            position += step * (float)(axis.IsLogarithmic() ? GeometryHelper.ComputeLog10(axis.GetMinorUnit()) : axis.GetMinorUnit());
         }
     }
 
