@@ -167,7 +167,7 @@ internal partial struct LabelLayout3
             ptstop = markpoint[1];
         }
 
-        float step = (float)((ptstop.X - ptstart.X) / (axis.__nb17ef6d19c7a5b1ee83b907c() - axis.__nf5ca38f748a1d6eaf726b8a4()));
+        float step = (float)((ptstop.X - ptstart.X) / (axis.__ne7f6c011776e8db7cd330b54() ? MathUtil.avmy(axis.__nb17ef6d19c7a5b1ee83b907c()) - MathUtil.avmy(axis.__nf5ca38f748a1d6eaf726b8a4()) : axis.__nb17ef6d19c7a5b1ee83b907c() - axis.__nf5ca38f748a1d6eaf726b8a4()));
         float x = ptstart.X;
         float y = ptstart.Y;
 
@@ -181,7 +181,7 @@ internal partial struct LabelLayout3
             {
                 LineDrawer.amil(g, x, y, x, y + markLen, axis.pdc());
             }
-            x += step * (float)axis.__n8527a891e224136950ff32ca();
+            x += step * (float)(axis.__ne7f6c011776e8db7cd330b54() ? MathUtil.avmy(axis.__n8527a891e224136950ff32ca()) : axis.__n8527a891e224136950ff32ca());
         }
 
         same = false;
@@ -213,7 +213,7 @@ internal partial struct LabelLayout3
             {
                 LineDrawer.amil(g, x, y, x, y + markWidth, axis.pdc());
             }
-            x += step * (float)axis.__n4ec9599fc203d176a301536c();
+            x += step * (float)(axis.__ne7f6c011776e8db7cd330b54() ? MathUtil.avmy(axis.__n4ec9599fc203d176a301536c()) : axis.__n4ec9599fc203d176a301536c());
         }
     }
 
