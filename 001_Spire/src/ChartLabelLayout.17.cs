@@ -124,7 +124,7 @@ internal partial struct ChartLabelLayout
             end = corners[1];
         }
 
-        float step = (float)((end.X - start.X) / (scale.GetMaximum() - scale.GetMinimum()));
+        float step = (float)((end.X - start.X) / (scale.IsLogarithmic() ? scale.ToLogScale(scale.GetMaximum()) - scale.ToLogScale(scale.GetMinimum()) : scale.GetMaximum() - scale.GetMinimum()));
         float x = start.X;
         float y = start.Y;
         float majorLength = GetMajorTickLength(scale.GetTextStyle().GetFont().Size);
@@ -136,7 +136,7 @@ internal partial struct ChartLabelLayout
                 scale.GetRenderer().DrawLine(x, y - majorLength, x, y);
             if (outside)
                 scale.GetRenderer().DrawLine(x, y, x, y + majorLength);
-            x += step * (float)scale.GetMajorUnit();
+            x += step * (float)(scale.IsLogarithmic() ? scale.ToLogScale(scale.GetMajorUnit()) : scale.GetMajorUnit());
         }
 
         inside = false;
@@ -166,7 +166,7 @@ internal partial struct ChartLabelLayout
                 scale.GetRenderer().DrawLine(x, y - minorLength, x, y);
             if (outside)
                 scale.GetRenderer().DrawLine(x, y, x, y + minorLength);
-            x += step * (float)scale.GetMinorUnit();
+            x += step * (float)(scale.IsLogarithmic() ? scale.ToLogScale(scale.GetMinorUnit()) : scale.GetMinorUnit());
         }
     }
 
