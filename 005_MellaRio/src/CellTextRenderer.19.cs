@@ -206,7 +206,7 @@ internal partial struct CellTextRenderer
             end = axisPoints[1];
         }
 
-        float step = (float)((end.X - start.X) / (cell.GetMaximum() - cell.GetMinimum()));
+        float step = (float)((end.X - start.X) / (cell.IsLogScale() ? cell.ToLogValue(cell.GetMaximum()) - cell.ToLogValue(cell.GetMinimum()) : cell.GetMaximum() - cell.GetMinimum()));
         float x = start.X;
         float y = start.Y;
         while ((start.X <= x && x <= end.X) || (start.X >= x && x >= end.X)
@@ -221,7 +221,7 @@ internal partial struct CellTextRenderer
             {
                 cell.GetLinePainter().DrawLine(x, y, x, y + cell.GetMajorTickLength());
             }
-            x += step * (float)cell.GetMajorUnit();
+            x += step * (float)(cell.IsLogScale() ? cell.ToLogValue(cell.GetMajorUnit()) : cell.GetMajorUnit());
         }
 
         drawInside = false;
@@ -255,7 +255,7 @@ internal partial struct CellTextRenderer
             {
                 cell.GetLinePainter().DrawLine(x, y, x, y + cell.GetMinorTickLength());
             }
-            x += step * (float)cell.GetMinorUnit();
+            x += step * (float)(cell.IsLogScale() ? cell.ToLogValue(cell.GetMinorUnit()) : cell.GetMinorUnit());
         }
     }
 
