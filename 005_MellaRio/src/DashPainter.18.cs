@@ -129,7 +129,7 @@ internal partial struct DashPainter
             start = corners[0];
             end = corners[1];
         }
-        float step = (float)((end.X - start.X) / (axis.GetMaximum() - axis.GetMinimum()));
+        float step = (float)((end.X - start.X) / (axis.IsLogarithmic() ? MathUtil.Log10(axis.GetMaximum()) - MathUtil.Log10(axis.GetMinimum()) : axis.GetMaximum() - axis.GetMinimum()));
         float x = start.X;
         float y = start.Y;
         while ((start.X <= x && x <= end.X) || (start.X >= x && x >= end.X) || Math.Round((double)x) == Math.Round((double)start.X) || Math.Round((double)x) == Math.Round((double)end.X))
@@ -142,7 +142,7 @@ internal partial struct DashPainter
             {
                 StrokeDrawer.DrawLineSegment(context, x, y, x, y + axis.GetMajorTickLength(), axis.GetLineFormat());
             }
-            x += step * (float)axis.GetMajorUnit();
+            x += step * (float)(axis.IsLogarithmic() ? MathUtil.Log10(axis.GetMajorUnit()) : axis.GetMajorUnit());
         }
         drawAbove = false;
         drawBelow = false;
@@ -171,7 +171,7 @@ internal partial struct DashPainter
             {
                 StrokeDrawer.DrawLineSegment(context, x, y, x, y + axis.GetMinorTickLength(), axis.GetLineFormat());
             }
-            x += step * (float)axis.GetMinorUnit();
+            x += step * (float)(axis.IsLogarithmic() ? MathUtil.Log10(axis.GetMinorUnit()) : axis.GetMinorUnit());
         }
     }
 
