@@ -170,7 +170,7 @@ internal partial struct GridRenderer
             end = axisPoints[1];
         }
 
-        float step = (float)((end.X - start.X) / (axis.GetMaximum() - axis.GetMinimum()));
+        float step = (float)((end.X - start.X) / (axis.IsLogarithmic() ? axis.TransformLimit(axis.GetMaximum()) - axis.TransformLimit(axis.GetMinimum()) : axis.GetMaximum() - axis.GetMinimum()));
         float x = start.X;
         float y = start.Y;
         while ((start.X <= x && x <= end.X)
@@ -186,7 +186,7 @@ internal partial struct GridRenderer
             {
                 axis.GetLineDrawer().DrawLine(x, y, x, y + axis.GetMajorTickLength());
             }
-            x += step * (float)axis.GetMajorUnit();
+            x += step * (float)(axis.IsLogarithmic() ? axis.TransformLimit(axis.GetMajorUnit()) : axis.GetMajorUnit());
         }
 
         drawInside = false;
@@ -220,7 +220,7 @@ internal partial struct GridRenderer
             {
                 axis.GetLineDrawer().DrawLine(x, y, x, y + axis.GetMinorTickLength());
             }
-            x += step * (float)axis.GetMinorUnit();
+            x += step * (float)(axis.IsLogarithmic() ? axis.TransformLimit(axis.GetMinorUnit()) : axis.GetMinorUnit());
         }
     }
 
