@@ -207,7 +207,7 @@ internal partial struct LabelLayout2
             start = axisPoints[0];
             end = axisPoints[1];
         }
-        step = (float)((end.X - start.X) / (scale.__nb17ef6d19c7a5b1ee83b907c() - scale.__nf5ca38f748a1d6eaf726b8a4()));
+        step = (float)((end.X - start.X) / (scale.__ne7f6c011776e8db7cd330b54() ? scale.arvc(scale.__nb17ef6d19c7a5b1ee83b907c()) - scale.arvc(scale.__nf5ca38f748a1d6eaf726b8a4()) : scale.__nb17ef6d19c7a5b1ee83b907c() - scale.__nf5ca38f748a1d6eaf726b8a4()));
         position = start.X;
         baseline = start.Y;
         while (((start.X <= position) && (position <= end.X))
@@ -223,7 +223,7 @@ internal partial struct LabelLayout2
             {
                 scale.arvf().__n5feceb66ffc86f38d952786c(position, baseline, position, baseline + scale.arvo());
             }
-            position += step * (float)scale.__n8527a891e224136950ff32ca();
+            position += step * (float)(scale.__ne7f6c011776e8db7cd330b54() ? scale.arvc(scale.__n8527a891e224136950ff32ca()) : scale.__n8527a891e224136950ff32ca());
         }
         drawInside = false;
         drawOutside = false;
@@ -256,7 +256,7 @@ internal partial struct LabelLayout2
             {
                 scale.arvf().__n5feceb66ffc86f38d952786c(position, baseline, position, baseline + scale.arvp());
             }
-            position += step * (float)scale.__n4ec9599fc203d176a301536c();
+            position += step * (float)(scale.__ne7f6c011776e8db7cd330b54() ? scale.arvc(scale.__n4ec9599fc203d176a301536c()) : scale.__n4ec9599fc203d176a301536c());
         }
     }
     
