@@ -183,7 +183,7 @@ internal partial struct LabelLayout2
             loc_end = loc_corners[1];
         }
 
-        float loc_step = (float)((loc_end.X - loc_start.X) / (axis.GetMaximum() - axis.GetMinimum()));
+        float loc_step = (float)((loc_end.X - loc_start.X) / (axis.IsLogScale() ? MathHelper2.Log10(axis.GetMaximum()) - MathHelper2.Log10(axis.GetMinimum()) : axis.GetMaximum() - axis.GetMinimum()));
         float loc_x = loc_start.X;
         float loc_y = loc_start.Y;
         while ((loc_start.X <= loc_x && loc_x <= loc_end.X)
@@ -199,7 +199,7 @@ internal partial struct LabelLayout2
             {
                 PenFactory.DrawLine(graphics, loc_x, loc_y, loc_x, loc_y + axis.GetMajorTickLength(), axis.GetLinePen());
             }
-            loc_x += loc_step * (float)axis.GetMajorUnit();
+            loc_x += loc_step * (float)(axis.IsLogScale() ? MathHelper2.Log10(axis.GetMajorUnit()) : axis.GetMajorUnit());
         }
 
         loc_drawAbove = false;
@@ -233,7 +233,7 @@ internal partial struct LabelLayout2
             {
                 PenFactory.DrawLine(graphics, loc_x, loc_y, loc_x, loc_y + axis.GetMinorTickLength(), axis.GetLinePen());
             }
-            loc_x += loc_step * (float)axis.GetMinorUnit();
+            loc_x += loc_step * (float)(axis.IsLogScale() ? MathHelper2.Log10(axis.GetMinorUnit()) : axis.GetMinorUnit());
         }
     }
 
