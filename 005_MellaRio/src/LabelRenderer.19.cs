@@ -147,7 +147,7 @@ internal partial struct LabelRenderer
             end = axisPoints[1];
         }
 
-        float step = (float)((end.X - start.X) / (node.GetMaximum() - node.GetMinimum()));
+        float step = (float)((end.X - start.X) / (node.IsLogScale() ? MathHelper3.ToLogScale(node.GetMaximum()) - MathHelper3.ToLogScale(node.GetMinimum()) : node.GetMaximum() - node.GetMinimum()));
         float x = start.X;
         float y = start.Y;
 
@@ -164,7 +164,7 @@ internal partial struct LabelRenderer
             {
                 LineRenderer.DrawLine(context, x, y, x, y + node.GetMajorTickLength(), node.GetLineFormat());
             }
-            x += step * (float)node.GetMajorUnit();
+            x += step * (float)(node.IsLogScale() ? MathHelper3.ToLogScale(node.GetMajorUnit()) : node.GetMajorUnit());
         }
 
         drawAbove = false;
@@ -199,7 +199,7 @@ internal partial struct LabelRenderer
             {
                 LineRenderer.DrawLine(context, x, y, x, y + node.GetMinorTickLength(), node.GetLineFormat());
             }
-            x += step * (float)node.GetMinorUnit();
+            x += step * (float)(node.IsLogScale() ? MathHelper3.ToLogScale(node.GetMinorUnit()) : node.GetMinorUnit());
         }
     }
 
