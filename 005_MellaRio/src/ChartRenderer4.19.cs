@@ -137,7 +137,7 @@ internal partial struct ChartRenderer4
             end = points[1];
         }
 
-        float step = (float)((end.X - start.X) / (A_1.__nb17ef6d19c7a5b1ee83b907c() - A_1.__nf5ca38f748a1d6eaf726b8a4()));
+        float step = (float)((end.X - start.X) / (A_1.__ne7f6c011776e8db7cd330b54() ? MathHelper.ayjq(A_1.__nb17ef6d19c7a5b1ee83b907c()) - MathHelper.ayjq(A_1.__nf5ca38f748a1d6eaf726b8a4()) : A_1.__nb17ef6d19c7a5b1ee83b907c() - A_1.__nf5ca38f748a1d6eaf726b8a4()));
         float position = start.X;
         float axisY = start.Y;
         while ((start.X <= position && position <= end.X)
@@ -149,7 +149,7 @@ internal partial struct ChartRenderer4
                 LineRenderer.DrawLine(A_0, position, axisY - A_1.pao(), position, axisY, A_1.pae());
             if (drawBelow)
                 LineRenderer.DrawLine(A_0, position, axisY, position, axisY + A_1.pao(), A_1.pae());
-            position += step * (float)A_1.__n8527a891e224136950ff32ca();
+            position += step * (float)(A_1.__ne7f6c011776e8db7cd330b54() ? MathHelper.ayjq(A_1.__n8527a891e224136950ff32ca()) : A_1.__n8527a891e224136950ff32ca());
         }
 
         drawAbove = false;
@@ -179,7 +179,7 @@ internal partial struct ChartRenderer4
                 LineRenderer.DrawLine(A_0, position, axisY - A_1.pap(), position, axisY, A_1.pae());
             if (drawBelow)
                 LineRenderer.DrawLine(A_0, position, axisY, position, axisY + A_1.pap(), A_1.pae());
-            position += step * (float)A_1.__n4ec9599fc203d176a301536c();
+            position += step * (float)(A_1.__ne7f6c011776e8db7cd330b54() ? MathHelper.ayjq(A_1.__n4ec9599fc203d176a301536c()) : A_1.__n4ec9599fc203d176a301536c());
         }
     }
 
