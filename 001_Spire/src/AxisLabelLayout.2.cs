@@ -224,7 +224,7 @@ internal partial struct AxisLabelLayout
                 int top = labelBounds.__nef2d127de37b942baad06145();
                 offset = chart.aggz().__n2c624232cdd221771294dfbb();
                 labelBounds.__n4e07408562bedb8b60ce05c1(top + offset.Y);
-                chart.aggz().__n4e07408562bedb8b60ce05c1(0);
+                chart.aggz().__n6b86b273ff34fce19d6b804e(0);
             }
             offset = chart.aggz().__n2c624232cdd221771294dfbb();
             if (offset.X < 0)
