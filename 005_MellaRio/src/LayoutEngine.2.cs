@@ -267,7 +267,7 @@ internal partial struct LayoutEngine
                 int top = manualLayout.GetTop();
                 offset = plotArea.GetManualLayout().GetOffset();
                 manualLayout.SetTop(top + offset.Y);
-                plotArea.GetManualLayout().SetTop(0);
+                plotArea.GetManualLayout().SetOffsetY(0);
             }
             offset = plotArea.GetManualLayout().GetOffset();
             if (offset.X < 0)
