@@ -67,7 +67,7 @@ internal partial struct ChartLabelLayout
                 axis.ahxs().__n5feceb66ffc86f38d952786c(repeat_groupOffset, lineStart, repeat_groupOffset,
                     currentTop);
 
-                if (axis.__n3fdba35f04dc8c462986c992() != FillKind3.Gradient)
+                if (axis.__n3fdba35f04dc8c462986c992() != FillKind3.Gradient && f.__nef2d127de37b942baad06145() != null)
                 {
                     float childTop;
                     if (downward)
