@@ -75,7 +75,7 @@ internal partial struct AutoFitLayout
                     format.ForeColor(), TextAlignment.Near, lineAlignment);
                 effect.Timeline().wng(position, baseY, position, top);
 
-                if (effect.RepeatMode() != Alignment6.Descending)
+                if (effect.RepeatMode() != Alignment6.Descending && item.__nef2d127de37b942baad06145() != null)
                 {
                     var childTop = downward ? top + (spacing + textSize.Height) : top - (spacing + textSize.Height);
                     RenderItemList(context, item.__nef2d127de37b942baad06145(), position, baseY, childTop, downward, effect, unitWidth);
