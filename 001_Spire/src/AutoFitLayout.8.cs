@@ -216,7 +216,7 @@ internal partial struct AutoFitLayout {
                 RectangleF textRect = new RectangleF(textX, textY, size.Width, size.Height);
                 DrawRotatedText(context, Rectangle.Round(textRect), text, 90, format.GetDefaultSpacing(), format.ForeColor(), TextAlignment.Center, TextAlignment.Top);
                 effect.Timeline().DrawLine(lineStart, y, levelX, y);
-                if (effect.RepeatMode() != Alignment6.None) {
+                if (effect.RepeatMode() != Alignment6.None && item.Children() != null) {
                     float childX = extendRight ? levelX + (gap + size.Width) : levelX - (gap + size.Width);
                     // Child separators are drawn out to the next column, starting at this group's
                     // start edge.
