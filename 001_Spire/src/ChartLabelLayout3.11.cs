@@ -59,7 +59,7 @@ internal partial struct ChartLabelLayout3
 				// Divider line at the left edge of each label, from lineTop down to the current
 				// level's y.
 				PenFactory.amif(context, x, lineTop, x, y, axis.pcz());
-				if (axis.__n3fdba35f04dc8c462986c992() != FillKind3.Gradient)
+				if (axis.__n3fdba35f04dc8c462986c992() != FillKind3.Gradient && item.__nef2d127de37b942baad06145() != null)
 				{
 					float childY;
 					if (upward)
