@@ -420,7 +420,7 @@ internal partial struct ChartLabelLayout3
                 // leading edge.
                 PenFactory.DrawLine(context, lineStart, levelY, levelX, levelY, axis.GetLineFormat());
                 // Child separators are drawn only when minor tick marks are enabled.
-                if (axis.GetMinorTickMark() != FillKind3.None)
+                if (axis.GetMinorTickMark() != FillKind3.None && item.GetChildren() != null)
                 {
                     float childX = onLeftSide ? levelX + (gap + textSize.Width) : levelX - (gap + textSize.Width);
                     DrawLabels(context, item.GetChildren(), lineStart, childX, levelY, axis, step);
