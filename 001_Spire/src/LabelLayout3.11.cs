@@ -46,7 +46,7 @@ internal partial struct LabelLayout3
 				// This draws the divider at the item's leading edge. The line at line 59 closes
 				// the column at its trailing edge.
 				LineDrawer.amil(context, x, lineTop, x, y, axis.pdc());
-				if (axis.__n3fdba35f04dc8c462986c992() != LayoutMode.Flat)
+				if (axis.__n3fdba35f04dc8c462986c992() != LayoutMode.Flat && item.__nef2d127de37b942baad06145() != null)
 				{
 					// Nested items sit one row further out, one spacing plus one label height
 					// away.
