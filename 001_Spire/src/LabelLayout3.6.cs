@@ -373,7 +373,7 @@ internal partial struct LabelLayout3
                 LineDrawer.DrawLine(context, lineStart, startY, columnX, startY, axis.GetLinePen());
 
                 // Separator lines for child items are drawn only when minor tick marks are shown.
-                if (axis.GetMinorTickMark() != LayoutMode.None)
+                if (axis.GetMinorTickMark() != LayoutMode.None && item.GetChildren() != null)
                 {
                     float childX;
                     if (growRight)
