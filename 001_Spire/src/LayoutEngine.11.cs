@@ -62,7 +62,7 @@ internal partial struct LayoutEngine
                 // A tick at the leading edge of each group, running from tickTop down to the
                 // current level.
                 StrokeDrawing.DrawSegment(context, position, tickTop, position, levelY, axis.GetLineFormat());
-                if (axis.GetLabelAlignment() != Alignment6.Hidden)
+                if (axis.GetLabelAlignment() != Alignment6.Hidden && entry.GetChildren() != null)
                 {
                     float childBottom;
                     if (downward)
