@@ -414,7 +414,7 @@ internal partial struct LayoutEngine
                 System.Drawing.RectangleF textRectangle = new System.Drawing.RectangleF(textX, textY, (float)textSize.Width, (float)textSize.Height);
                 DrawRotatedText(context, System.Drawing.Rectangle.Round(textRectangle), text, 90, textFormat.GetDefaultSpacing(), textFormat.ForeColor(), TextAlignment.Center, TextAlignment.Middle);
                 StrokeDrawing.DrawSegment(context, lineStart, rowY, columnX, rowY, axis.GetLineFormat());
-                if (axis.GetMajorTickMark() != Alignment6.None)
+                if (axis.GetMajorTickMark() != Alignment6.None && entry.GetChildren() != null)
                 {
                     float childX;
                     if (forward)
