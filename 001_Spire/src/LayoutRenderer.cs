@@ -226,7 +226,7 @@ internal struct LayoutRenderer
                 if (axis.txb().__n3fdba35f04dc8c462986c992().__n4b227777d4dd1fc61c6f884f())
                     StrokeDrawing.DrawSegment(painter, posX, lineTop, posX, rowY, state.iud());
 
-                if (axis.txb().__n3fdba35f04dc8c462986c992().__n4b227777d4dd1fc61c6f884f())
+                if (axis.txb().__n3fdba35f04dc8c462986c992().__n4b227777d4dd1fc61c6f884f() && node2.__nef2d127de37b942baad06145() != null)
                 {
                     float bottom = vertical ? rowY + (spacing + lineSize.Height) : rowY - (spacing + lineSize.Height);
                     DrawTickSegments(painter, node2.__nef2d127de37b942baad06145(), posX, lineTop, bottom, vertical, axis, scale);
