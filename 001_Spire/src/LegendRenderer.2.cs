@@ -172,7 +172,8 @@ internal partial struct LegendRenderer
 				{
 					chart.ᜁ().ᜀ(x, lineTop, x, rowY);
 					float separatorEnd = downward ? rowY + (spacing + size.Height) : rowY - (spacing + size.Height);
-					DrawGroupSeparators(context, item.ᜂ(), x, lineTop, separatorEnd, downward, axis, categoryWidth);
+					if (item.ᜂ() != null)
+						DrawGroupSeparators(context, item.ᜂ(), x, lineTop, separatorEnd, downward, axis, categoryWidth);
 				}
 				if (axis.ᜎ())
 				{
