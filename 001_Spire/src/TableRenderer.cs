@@ -202,7 +202,7 @@ internal partial struct TableRenderer
                 if (axis.ahxq().__n3ada92f28b4ceda38562ebf0().__n4b227777d4dd1fc61c6f884f())
                     table.bauv().__n5feceb66ffc86f38d952786c(position, lineTop, position, levelTop);
 
-                if (axis.ahxq().__n3ada92f28b4ceda38562ebf0().__n4b227777d4dd1fc61c6f884f())
+                if (axis.ahxq().__n3ada92f28b4ceda38562ebf0().__n4b227777d4dd1fc61c6f884f() && item.__nef2d127de37b942baad06145() != null)
                 {
                     float separatorBottom;
                     if (downward)
