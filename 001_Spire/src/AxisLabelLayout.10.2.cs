@@ -69,7 +69,7 @@ internal partial struct AxisLabelLayout
                 DrawRotatedRectText(context, Rectangle.Round(labelRect), text, rotation, style.__n5feceb66ffc86f38d952786c(), style.__n6b86b273ff34fce19d6b804e(), Alignment.Center, lineAlignment);
                 axis.ahxy().__n5feceb66ffc86f38d952786c(x, lineTop, x, y);
 
-                if (axis.__n3fdba35f04dc8c462986c992() != LayoutMode.Stacked)
+                if (axis.__n3fdba35f04dc8c462986c992() != LayoutMode.Stacked && item.__nef2d127de37b942baad06145() != null)
                 {
                     float lineBottom;
                     if (downward)
