@@ -280,7 +280,7 @@ internal partial struct ChartLabelLayout
 				RectangleF textRect = new RectangleF(textX, textY, (float)textSize.Width, (float)textSize.Height);
 				DrawText(context, Rectangle.Round(textRect), text, 90, style.__n5feceb66ffc86f38d952786c(), style.__n6b86b273ff34fce19d6b804e(), TextAlignment.Center, TextAlignment.Bottom);
 				scale.ahxs().__n5feceb66ffc86f38d952786c(lineX, startY, columnX, startY);
-				if (scale.__n3fdba35f04dc8c462986c992() != FillKind3.None)
+				if (scale.__n3fdba35f04dc8c462986c992() != FillKind3.None && item.__nef2d127de37b942baad06145() != null)
 				{
 					// Child separators sit one column further out, past this text and its margin.
 					float childX = leftSide ? columnX + (margin + textSize.Width) : columnX - (margin + textSize.Width);
