@@ -231,7 +231,7 @@ internal partial struct ChartRenderer2
                 {
                     LineDrawer.amil(context, x, lineTop, x, rowY, chartContext.aeps());
                 }
-                if (axis.pda().__n3fdba35f04dc8c462986c992().__n4b227777d4dd1fc61c6f884f())
+                if (axis.pda().__n3fdba35f04dc8c462986c992().__n4b227777d4dd1fc61c6f884f() && item.__nef2d127de37b942baad06145() != null)
                 {
                     float childBottom = downward ? rowY + (rowSpacing + rowSize.Height) : rowY - (rowSpacing + rowSize.Height);
                     DrawCategoryDividers(context, item.__nef2d127de37b942baad06145(), x, lineTop, childBottom, downward, axis, unitWidth);
