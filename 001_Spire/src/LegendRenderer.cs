@@ -242,7 +242,8 @@ internal partial struct LegendRenderer
 				{
 					PenFactory.DrawLine(A_0, num3, A_10, num3, num2, A_8.GetBorderLine());
 					float nextY = A_5 ? num2 + (A_4 + size.Height) : num2 - (A_4 + size.Height);
-					DrawLevelSeparators(A_0, point.GetChildren(), num3, A_10, nextY, A_5, A_6, A_7);
+					if (point.GetChildren() != null)
+						DrawLevelSeparators(A_0, point.GetChildren(), num3, A_10, nextY, A_5, A_6, A_7);
 				}
 
 				if (A_6.IsReversed())
