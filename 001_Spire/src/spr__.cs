@@ -244,7 +244,7 @@ internal struct spr᪳
 				{
 					sprᥝ.ᜁ(graphics, cellX, lineTop, cellX, rowY, table.ᜁ());
 				}
-				if (axis.ᜈ().__n9ba8e90e2376b82eff7294a5().ᜄ())
+				if (axis.ᜈ().__n9ba8e90e2376b82eff7294a5().ᜄ() && entry.ᜂ() != null)
 				{
 					float lineBottom;
 					if (downward)
