@@ -72,7 +72,7 @@ internal partial struct DashPainter
 				StrokeDrawer.DrawLineSegment(A_0, num2, A_10, num2, value, A_6.GetBorder());
 				// For any alignment other than Text, dividers are also drawn between the children,
 				// and they reach to the next level's baseline.
-				if (A_6.GetLabelAlignment() != Alignment3.Text)
+				if (A_6.GetLabelAlignment() != Alignment3.Text && item.GetChildren() != null)
 				{
 					float num5;
 					if (A_5)
