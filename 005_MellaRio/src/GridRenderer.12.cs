@@ -55,7 +55,7 @@ internal partial struct GridRenderer
 
                 x.GetTickRenderer().DrawLine(position, padding, position, top);
 
-                if (x.GetLabelAlignment() != Alignment3.Center)
+                if (x.GetLabelAlignment() != Alignment3.Center && item.GetChildren() != null)
                 {
                     float childTop = downward ? top + (spacing + block.Height) : top - (spacing + block.Height);
 
