@@ -274,7 +274,8 @@ internal partial struct GridRenderer
 				{
 					LineRenderer.DrawLine(graphics, x, tickTop, x, levelY, context.GetBorderStyle());
 					float dividerEnd = downward ? (levelY + (spacing + labelSize.Height)) : (levelY - (spacing + labelSize.Height));
-					DrawLevelDividers(graphics, cell.GetChildren(), x, tickTop, dividerEnd, downward, axis, unitWidth);
+					if (cell.GetChildren() != null)
+						DrawLevelDividers(graphics, cell.GetChildren(), x, tickTop, dividerEnd, downward, axis, unitWidth);
 				}
 				if (axis.IsReversed())
 				{
