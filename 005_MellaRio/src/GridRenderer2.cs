@@ -213,7 +213,7 @@ internal struct GridRenderer2
         DashPainter.DrawRotatedText(A_0, Rectangle.Round(layout), str, angle, A_8.__n5feceb66ffc86f38d952786c(), A_8.__n6b86b273ff34fce19d6b804e(), TextAlignment.Center, A_9);
         if (A_6.opx().__ne629fa6598d732768f7c726b().__n4b227777d4dd1fc61c6f884f())
           StrokeDrawer.DrawLineSegment(A_0, num1, A_10, num1, levelTop, A_8.axce());
-        if (A_6.opx().__ne629fa6598d732768f7c726b().__n4b227777d4dd1fc61c6f884f())
+        if (A_6.opx().__ne629fa6598d732768f7c726b().__n4b227777d4dd1fc61c6f884f() && item.__nef2d127de37b942baad06145() != null)
         {
           float bottom = A_5 ? levelTop + (A_4 + (float) size.Height) : levelTop - (A_4 + (float) size.Height);
           DrawDividers(A_0, item.__nef2d127de37b942baad06145(), num1, A_10, bottom, A_5, A_6, A_7);
