@@ -51,7 +51,7 @@ internal partial struct LabelLayout
 				RectangleF rectangleF = new RectangleF(x, num6, size.Width, size.Height);
 				DrawTrimmedRotatedText(A_0, Rectangle.Round(rectangleF), text, num3, A_8.GetFont(), A_8.GetColor(), TextAlignment.Center, A_9);
 				A_6.GetGridLines().DrawLine(num, A_10, num, num2);
-				if (A_6.GetLabelPosition() != LabelPosition4.Fixed)
+				if (A_6.GetLabelPosition() != LabelPosition4.Fixed && cellValue.GetChildren() != null)
 				{
 					float num7;
 					if (A_5)
