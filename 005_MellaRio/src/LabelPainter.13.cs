@@ -44,7 +44,7 @@ internal partial struct LabelPainter
 				RectangleF rectangleF = new RectangleF(left, textTop, (float)blockSize.Width, (float)blockSize.Height);
 				DrawEllipsizedText(context, Rectangle.Round(rectangleF), text, rotation, style.Font(), style.Color(), Alignment.Center, verticalAlignment);
 				canvas.LineRenderer().DrawLine(x, lineTop, x, top);
-				if (canvas.GetLabelPosition() != LabelPosition.Collapsed)
+				if (canvas.GetLabelPosition() != LabelPosition.Collapsed && item.Children() != null)
 				{
 					float childTop = downward ? top + (spacing + blockSize.Height) : top - (spacing + blockSize.Height);
 					LayoutRow(context, item.Children(), x, lineTop, childTop, downward, canvas, unit);
