@@ -203,7 +203,7 @@ internal struct SheetRenderer {
                 if (axis.GetFormat().GetGridLines().IsVisible()) {
                     LineDrawer.DrawLine(g, pos, lineTop, pos, offsetY, table.Stroke());
                 }
-                if (axis.GetFormat().GetGridLines().IsVisible()) {
+                if (axis.GetFormat().GetGridLines().IsVisible() && cell.GetChildren() != null) {
                     float bottom = downward ? offsetY + (spacing + textSize.Height) : offsetY - (spacing + textSize.Height);
                     DrawGridLines(g, cell.GetChildren(), pos, lineTop, bottom, downward, axis, step);
                 }
