@@ -87,7 +87,7 @@ internal partial struct ChartLabelLayout
 					continue;
 				}
 
-				float labelY = (float)(plotArea.Y + (tickValue - scale.GetMinimum()) / (scale.GetMaximum() - scale.GetMinimum()) * plotArea.Height);
+				float labelY = (float)(plotArea.Y + (tickValue - minimum) / (maximum - minimum) * plotArea.Height);
 				if (scale.LabelPosition != 0)
 				{
 					if (AxisLabelLayout.IsPercentStacked(chartType))
