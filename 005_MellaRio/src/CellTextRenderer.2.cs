@@ -225,7 +225,7 @@ internal partial struct CellTextRenderer
 					}
 				}
 
-				float position = (float)(bounds.Y + (tick - axis.GetMinimum()) / (axis.GetMaximum() - axis.GetMinimum()) * bounds.Height);
+				float position = (float)(bounds.Y + (tick - minimum) / (maximum - minimum) * bounds.Height);
 				if (axis.LabelPosition != 0)
 				{
 					if (SeriesFactory.IsPercentKind(kind))
