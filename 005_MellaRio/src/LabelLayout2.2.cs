@@ -169,7 +169,7 @@ internal partial struct LabelLayout2
                 {
                     continue;
                 }
-                float labelY = (float)(plotArea.Y + (tickValue - scale.Minimum()) / (scale.Maximum() - scale.Minimum()) * plotArea.Height);
+                float labelY = (float)(plotArea.Y + (tickValue - minimum) / (maximum - minimum) * plotArea.Height);
                 if (scale.TickLabelPosition != 0)
                 {
                     if (AxisLabelLayout.IsIdentifierStart(kind))
