@@ -214,7 +214,7 @@ internal partial struct ChartLayout2
         float centerY = model.GetPlotArea().GetCenterY();
         float middle = top + height / 2f;
         double radians = degrees * Math.PI / 180d;
-        radius = (float)(height / 2f * Math.Sin(radians));
+        radius = (float)(radius * Math.Sin(radians));
         float y = (float)(middle + height * upperScale / 2f * Math.Cos(radians));
         bool farSide = degrees >= 180d && degrees <= 360d;
         if (y <= centerY)
