@@ -248,8 +248,8 @@ internal partial struct LabelLayout3
 	}
 
 	/// <summary>
-	/// Returns one point on the top edge at any angle in degrees. halfHeight as passed in is
-	/// ignored and recomputed from width, so the vertical radius always equals half the width.
+	/// Returns one point on the top edge at any angle in degrees. halfHeight is the vertical
+	/// radius, scaled by the sine of the angle as in DrawArcBand.
 	/// Angles from 180 to 360 inclusive fall on the half that DrawArcBand stores under 360-angle.
 	/// </summary>
 	private static PointF ComputeArcPoint(RenderContext context, DataPoint dataPoint, ChartModel2 chartData, float left, float width, float halfHeight, float centerY, float depth, float bottomScale, float topScale, double angle)
@@ -257,7 +257,7 @@ internal partial struct LabelLayout3
 		float centerX = chartData.msh().fly();
 		float middle = left + width / 2f;
 		double radians = angle * Math.PI / 180.0;
-		halfHeight = (float)(width / 2f * Math.Sin(radians));
+		halfHeight = (float)(halfHeight * Math.Sin(radians));
 		float edgeX = (float)(middle + width * topScale / 2f * Math.Cos(radians));
 		float distance;
 		if (edgeX <= centerX)
