@@ -303,9 +303,9 @@ internal partial struct ChartLayoutEngine
         float baseline = model.cxr().axsp();
         float center = left + width / 2f;
         double angle = degrees * Math.PI / 180.0;
-        // The radius argument is replaced here by half the width times sin(angle). For example,
-        // width 200 at 90 degrees gives 100, so the value passed in has no effect.
-        radius = (float)(width / 2f * Math.Sin(angle));
+        // The radius argument is scaled by sin(angle), as in LayoutPieLabels. For example,
+        // radius 100 at 90 degrees stays 100.
+        radius = (float)(radius * Math.Sin(angle));
         float y = (float)(center + width * topScale / 2f * Math.Cos(angle));
         float distance;
         if (y <= baseline)
