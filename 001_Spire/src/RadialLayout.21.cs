@@ -276,9 +276,9 @@ internal partial struct RadialLayout
 		float pageLimit = ppt.GetPageOneHost().rcc();
 		float center = left + width / 2f;
 		double radians = angle * 3.141592653589793 / 180d;
-		// The cylinderTop argument is overwritten here, so its incoming value is never used. The
-		// height comes from the angle alone: at 90 degrees it equals width/2.
-		cylinderTop = (float)(width / 2f * Math.Sin(radians));
+		// The cylinderTop argument is scaled by the sine of the angle, as halfsize is in
+		// DrawCubeRing: at 90 degrees it keeps its value.
+		cylinderTop = (float)(cylinderTop * Math.Sin(radians));
 		float edge = (float)(center + width * vratio / 2f * Math.Cos(radians));
 		// Angles from 180 to 360 inclusive select the mirrored vertex kinds (1 or 0), matching the
 		// 360-d keys in DrawCubeRing.
