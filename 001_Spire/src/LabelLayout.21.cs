@@ -186,8 +186,8 @@ internal partial class LabelLayout {
         float centerX = chart.GetPlotArea().GetCenterX();
         float middle = left + width / 2f;
         double angle = degrees * 3.141592653589793 / 180d;
-        // Here the vertical offset uses half the width, while DrawDialSegments uses height.
-        float offsetY = (float)(width / 2f * Math.Sin(angle));
+        // Here the vertical offset uses height, as DrawDialSegments does.
+        float offsetY = (float)(height * Math.Sin(angle));
         float edgeX = (float)(middle + width * outerScale / 2f * Math.Cos(angle));
         float span;
         if (edgeX <= centerX) {
