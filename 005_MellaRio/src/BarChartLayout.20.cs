@@ -88,8 +88,8 @@ internal partial struct BarChartLayout
 	}
 
 	/// <summary>
-	/// The radius argument is always overwritten from width and the angle, so the value passed in
-	/// is ignored. Angles from 180 to 360 use the upper corner variants (1 or 0), and all other
+	/// The radius argument is scaled by the sine of the angle, as in GrowBranches. Angles from
+	/// 180 to 360 use the upper corner variants (1 or 0), and all other
 	/// angles use the lower ones (2 or 3).
 	/// </summary>
 	private static PointF GetBranchEndpoint(RenderContext context, DataPoint2 point, ChartArea area, float left, float width, float radius, float anchor, float depth, float backScale, float scale, double angle)
@@ -97,8 +97,8 @@ internal partial struct BarChartLayout
 		float baseline = area.akbf().afth();
 		float center = left + width / 2f;
 		double radians = angle * Math.PI / 180.0;
-		radius = (float)(width / 2f * Math.Sin(radians));
-		float x = (float)(center + width / 2f * Math.Cos(radians));
+		radius = (float)(radius * Math.Sin(radians));
+		float x = (float)(center + width * scale / 2f * Math.Cos(radians));
 		float offset;
 		if (x > baseline)
 		{
