@@ -76,9 +76,9 @@ internal partial struct BarChartLayout {
 		float baseline = chart.agdn().hmg();
 		float centerX = left + width / 2f;
 		double radians = angle * Math.PI / 180d;
-		// The radiusY argument is overwritten here, so the value passed in is never used.
-		radiusY = (float)(width / 2f * Math.Sin(radians));
-		float x = (float)(centerX + width / 2f * Math.Cos(radians));
+		// The radiusY argument is scaled by the sine of the angle, as in DrawSlices.
+		radiusY = (float)(radiusY * Math.Sin(radians));
+		float x = (float)(centerX + width * upperScale / 2f * Math.Cos(radians));
 		// Angles from 180 to 360 pick corners 0 or 1, and all other angles pick 3 or 2.
 		bool lowerHalf = angle >= 180d && angle <= 360d;
 		if (x <= baseline) {
