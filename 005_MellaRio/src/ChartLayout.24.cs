@@ -90,10 +90,9 @@ internal partial struct ChartLayout
 		float center = model.GetPlotArea().GetCenterX();
 		float middle = left + width / 2f;
 		double radians = angle * Math.PI / 180.0;
-		// The height parameter is overwritten; the vertical extent here comes from width, unlike
-		// in AddRingSegment.
-		height = (float)(width / 2f * Math.Sin(radians));
-		float x = (float)(middle + width / 2f * Math.Cos(radians));
+		// The height parameter is scaled by the sine of the angle, as in AddRingSegment.
+		height = (float)(height * Math.Sin(radians));
+		float x = (float)(middle + width * outerScale / 2f * Math.Cos(radians));
 		float offset;
 		if (x <= center)
 		{
