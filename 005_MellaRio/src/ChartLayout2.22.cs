@@ -106,10 +106,9 @@ internal partial struct ChartLayout2
 		centerX = model.GetBounds().GetCenterX();
 		center = left + width / 2f;
 		radians = angle * Math.PI / 180.0;
-		// The radiusY parameter is overwritten here from width, so the value passed in is never
-		// used.
-		radiusY = (float)(width / 2f * Math.Sin(radians));
-		x = (float)(center + width / 2f * Math.Cos(radians));
+		// The radiusY parameter is scaled by the sine of the angle, as in DrawBranch.
+		radiusY = (float)(radiusY * Math.Sin(radians));
+		x = (float)(center + width * topScale / 2f * Math.Cos(radians));
 		if (x > centerX)
 		{
 			value = 2f * (x - centerX);
