@@ -88,16 +88,15 @@ internal partial struct ChartRenderer2
 	}
 
 	/// <summary>
-	/// The depth argument is overwritten, so the vertical extent always equals half the width times
-	/// the sine of the angle.
+	/// The depth argument is scaled by the sine of the angle, as in DrawRadialSlices.
 	/// </summary>
 	private static PointF ComputeArcPoint(RenderContext context, DataPoint3 point, ChartModel2 model, float left, float width, float depth, float size, float offset_y, float top_scale, float scale, double angle)
 	{
 		float baseline = model.ahcd().hlz();
 		float center_x = left + width / 2f;
 		double radians = angle * 3.141592653589793 / 180.0;
-		depth = (float)(width / 2f * Math.Sin(radians));
-		float x = (float)(center_x + width / 2f * Math.Cos(radians));
+		depth = (float)(depth * Math.Sin(radians));
+		float x = (float)(center_x + width * scale / 2f * Math.Cos(radians));
 		// Angles from 180 to 360 inclusive count as the lower half and pick corners 0 or 1 instead
 		// of 3 or 2.
 		bool lower_half = angle >= 180.0 && angle <= 360.0;
