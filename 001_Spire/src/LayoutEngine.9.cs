@@ -529,7 +529,7 @@ internal partial struct LayoutEngine
                             axis.__ne7f6c011776e8db7cd330b54().__n5feceb66ffc86f38d952786c(GeometryHelper.RoundToInt(referenceSize.Width * axis.__ne7f6c011776e8db7cd330b54().Index() / scalePercent));
                         }
                         string text;
-                        if (straightPass > 0)
+                        if (straightPass > 0 && straightTexts[itemIndex] != null)
                         {
                             text = straightTexts[itemIndex];
                         }
