@@ -562,7 +562,7 @@ internal partial struct LabelLayout
 						A_1.oet().__n6b86b273ff34fce19d6b804e(MathUtil2.awkl(sampleSize.Width * A_1.oet().__n4b227777d4dd1fc61c6f884f() / scale));
 					}
 					string labelText;
-					if (passCount > 0)
+					if (passCount > 0 && cachedTexts[labelIndex] != null)
 					{
 						labelText = cachedTexts[labelIndex];
 					}
