@@ -601,7 +601,7 @@ internal partial struct LabelLayout2
 						A_1.ozm().__n6b86b273ff34fce19d6b804e(MathHelper2.ayiu(unitTextSize.Width * A_1.ozm().__n4b227777d4dd1fc61c6f884f() / scaleFactor));
 					}
 					string label;
-					if (passCount > 0)
+					if (passCount > 0 && cachedLabels[labelIndex] != null)
 					{
 						label = cachedLabels[labelIndex];
 					}
