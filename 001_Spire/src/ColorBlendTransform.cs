@@ -20,7 +20,7 @@ internal class ColorBlendTransform : ImageTransformBase,
         this.startColor = new ColorFormat((Spire.Presentation.IActiveSlide)null);
         this.startColor.abog(element, true);
         this.endColor = new ColorFormat((Spire.Presentation.IActiveSlide)null);
-        this.endColor.abog(element, true);
+        this.endColor.aboi((ElementNode)element.LastChild);
     }
 
     public ColorFormat StartColor()
