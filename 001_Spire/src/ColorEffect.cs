@@ -340,7 +340,7 @@ internal struct ColorEffect
     {
         if (value <= 0.0031308)
         {
-            return value / 12.92f;
+            return value * 12.92f;
         }
         return (float)(Math.Pow((double)value, 0.4166666666666667) * 1.055 - 0.055);
     }
