@@ -72,7 +72,7 @@ internal abstract class ColorSectionBase : ArchivableObject
                 node.SetAttributeValue(TextLineFormatCollection.Decode("", check), "", TextLineFormatCollection.Decode("", check), TextLineFormatCollection.Decode("", check));
                 break;
         }
-        foreach (ColorFormat aTColorFormat in colorFormatList)
+        foreach (ColorFormat aTColorFormat in GetColorFormats())
         {
             aTColorFormat.WriteElement(node, null, TextLineFormatCollection.Decode("", check), false);
         }
