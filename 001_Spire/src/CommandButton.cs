@@ -46,6 +46,7 @@ internal class NameRecord
         EndianBinaryCodec.WriteInt16At(buffer, offset + 8, (short)Size);
         buffer[offset + 10] = CharCount;
         buffer[offset + 11] = Attributes;
+        EndianBinaryCodec.WriteInt32At(buffer, offset + 12, (int)ThirdValue);
         System.Text.UnicodeEncoding encoding = new System.Text.UnicodeEncoding();
         byte[] nameBytes = encoding.GetBytes(Name.ToCharArray());
         System.Array.Copy(nameBytes, 0, buffer, offset + 16, nameBytes.Length);
