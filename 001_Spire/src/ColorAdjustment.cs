@@ -248,7 +248,7 @@ internal struct ColorAdjustment
     {
         if (source <= 0.0031308)
         {
-            return (source / 12.92f);
+            return (source * 12.92f);
         }
         return (float)((Math.Pow((double)source, 0.4166666666666667) * 1.055) - 0.055);
     }
