@@ -1,3 +1,4 @@
+extern alias Part1;
 using Spire.Presentation.Drawing;
 using Xunit;
 
@@ -46,6 +47,25 @@ namespace Enterprise.Tests.Part1
 			// Alpha, AlphaOffset and AlphaModulation stand together, so the offset counts among the alpha kinds.
 			Assert.True(new ColorEffect(ColorTransformKind.AlphaOffset, 0f).IsHueBased);
 			Assert.False(new ColorEffect(ColorTransformKind.Hue, 0f).IsHueBased);
+		}
+
+		[Fact]
+		public void Shade_of_a_very_dark_channel_scales_it_linearly()
+		{
+			// 0.02 is linear 0.00155; halved it stays below 0.0031308, where sRGB is linear * 12.92.
+			Assert.Equal(0.01f, Apply(ColorTransformKind.Shade, 0.5f, 0.02f, 0.02f, 0.02f).Red, 4);
+			ColorFormat.ColorTransform color = new ColorFormat.ColorTransform(0.02f, 0.02f, 0.02f, 1f);
+			new ColorAdjustment(ColorTransformKind.Shade, 0.5f).Apply(color);
+			Assert.Equal(0.01f, color.Red, 4);
+		}
+
+		[Fact]
+		public void Gradient_takes_the_six_accent_colors_of_the_palette()
+		{
+			Part1::ColorPalette palette = new Part1::ColorPalette();
+			System.Drawing.Color[] gradient = palette.BuildGradient(2, 2);
+			Assert.Equal(palette.GetColors()[4].ToArgb(), gradient[0].ToArgb());
+			Assert.Equal(palette.GetColors()[5].ToArgb(), gradient[1].ToArgb());
 		}
 	}
 }
