@@ -15,7 +15,7 @@ internal partial struct ChartLayoutEngine
             int pointIndex = (int)entry[1];
             RectangleF bounds = (RectangleF)entry[2];
             ValueAxis axis = (ValueAxis)entry[3];
-            bool isNegative = (bool)entry[4];
+            bool isNegative = !(bool)entry[4];
             // The scale is the same for every entry.
             int scale = (int)(model.GetScale()*MathUtil.ScaleFactor);
             PlaceLabel(context, axis, seriesIndex, pointIndex, bounds, isNegative, scale);
@@ -64,7 +64,7 @@ internal partial struct ChartLayoutEngine
             // Any other position is treated as outside end. The label goes above a positive bar,
             // or below a negative one.
             default:
-                if (isNegative) {
+                if (!isNegative) {
                     y = bounds.Y-size.Height;
                     offset = -1;
                 } else {
@@ -74,12 +74,12 @@ internal partial struct ChartLayoutEngine
                 y += offset;
                 break;
         }
-        // Only column series are kept within their bar. A positive label is pushed down so it
-        // never starts above the bar's top. A negative label, plus padding, is pulled up so it
+        // Only column series are kept within their bar. A negative label is pushed down so it
+        // never starts above the bar's top. A positive label, plus padding, is pulled up so it
         // never passes the bar's bottom.
         if (seriesCollection.GetSeries(seriesIndex).IsOfType(new ChartType_Chart[] { ChartType_Chart.Column }))
         {
-            if (!isNegative)
+            if (isNegative)
             {
                 if (y<bounds.Y)
                 {
