@@ -177,7 +177,7 @@ internal partial struct ChartLayoutHelper2
 			}
 			if (!scale.__n59e19706d51d39f66711c265())
 			{
-				scale.__nef2d127de37b942baad06145(1.0);
+				scale.__n4e07408562bedb8b60ce05c1(1.0);
 			}
 			return;
 		}
