@@ -168,7 +168,7 @@ internal partial struct AxisLabelLayout
             }
             if (!scale.IsAutoMaximum())
             {
-                scale.SetValue(1d);
+                scale.SetMaximum(1d);
             }
             return;
         }
