@@ -897,6 +897,7 @@ internal struct ChartLegendRenderer
 				}
 				plotArea.Width -= size.Width + gap;
 				plotArea.Y += size.Height + gap;
+				plotArea.Height -= size.Height + gap;
 				break;
 			case ShapeAnchor.ᜂ:
 				x = margin;
