@@ -826,6 +826,7 @@ internal struct LegendLayout
                 }
                 plotArea.Width -= size.Width + gap;
                 plotArea.Y += size.Height + gap;
+                plotArea.Height -= size.Height + gap;
                 break;
             case Anchor.ᜂ:
                 left = edgeMargin;
