@@ -567,7 +567,7 @@ internal class ChartNode2 : ChartItem2
 			{
 				return Metrics.Height();
 			}
-			if (Parent.Visitor is SmartArtLayoutEngine)
+			if (Parent != null && Parent.Visitor is SmartArtLayoutEngine)
 			{
 				return Parent.GetCurrent(property);
 			}
