@@ -735,7 +735,7 @@ internal partial struct ChartRenderer2 {
             if (trendline.DisplaysEquation()) {
                 double[] coefficients = trendline.GetCoefficients();
                 string[] parts = FormatCoefficients(trendline.GetCoefficients(), trendline);
-                switch (trendline.GetKind()) {
+                switch (trendline.GetKind() == SixKind.Polynomial && coefficients.Length < 3 ? SixKind.Linear : trendline.GetKind()) {
                     case SixKind.Exponential:
                         text = "";
                         if (coefficients[1] < 0d) {
