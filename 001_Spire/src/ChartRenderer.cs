@@ -917,7 +917,7 @@ internal partial struct ChartRenderer
             {
                 double[] coefficients = trend.amjg();
                 string[] formatted = FormatCoefficients(trend.amjg(), trend);
-                switch (trend.__n4fc82b26aecb47d2868c4efb())
+                switch (trend.__n4fc82b26aecb47d2868c4efb() == SixKind.Polynomial && coefficients.Length < 3 ? SixKind.Linear : trend.__n4fc82b26aecb47d2868c4efb())
                 {
                     case SixKind.Exponential:
                         text = TextLineFormatCollection.b("", key);
