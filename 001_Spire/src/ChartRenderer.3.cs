@@ -886,7 +886,7 @@ internal partial struct ChartRenderer
             {
                 double[] coefficients = trendline.ᜌ();
                 string[] terms = ᜀ(trendline.ᜌ(), trendline);
-                switch (trendline.ᜋ())
+                switch (trendline.ᜋ() == Scope.Option4 && coefficients.Length < 3 ? Scope.Option1 : trendline.ᜋ())
                 {
                     case Scope.Option0:
                         text = Spire.Presentation.Collections.TextLineFormatCollection.b("", 11);
