@@ -1140,7 +1140,7 @@ internal partial struct ChartRenderer
             {
                 double[] coefficients = trendline.__n4b227777d4dd1fc61c6f884f();
                 string[] coefficientTexts = kav(series.mmt(), trendline.__n4b227777d4dd1fc61c6f884f(), trendline);
-                switch (trendline.__n4fc82b26aecb47d2868c4efb())
+                switch (trendline.__n4fc82b26aecb47d2868c4efb() == TrendlineKind.Polynomial && coefficients.Length < 3 ? TrendlineKind.Linear : trendline.__n4fc82b26aecb47d2868c4efb())
                 {
                     case TrendlineKind.Exponential:
                         text = MellaRio.Core.Spreadsheet.Collections.RecordTableEnumerator.b("", stringKey);
