@@ -1173,7 +1173,7 @@ internal partial struct ChartRenderer {
             {
                 double[] coefficients = trendline.GetCoefficients();
                 string[] terms = FormatCoefficients(series.GetChart(), trendline.GetCoefficients(), trendline);
-                SeriesKind kind = trendline.GetKind();
+                SeriesKind kind = trendline.GetKind() == SeriesKind.Polynomial && coefficients.Length < 3 ? SeriesKind.Linear : trendline.GetKind();
                 switch (kind)
                 {
                     case SeriesKind.Exponential:
