@@ -1111,7 +1111,7 @@ internal partial struct ChartRenderer3
                 double[] data = trendline.GetCoefficients();
                 string[] array = FormatCoefficients(series.GetChart(), trendline.GetCoefficients(), trendline);
                 string part;
-                switch (trendline.GetCurveKind())
+                switch (trendline.GetCurveKind() == CurveKind.Polynomial && data.Length < 3 ? CurveKind.Linear : trendline.GetCurveKind())
                 {
                     case CurveKind.Exponential:
                         part = RecordTableEnumerator.b("", 10);
