@@ -664,7 +664,7 @@ internal partial struct ChartRenderer3
         double[] coefficients = trendline.GetCoefficients();
         string[] terms = FormatEquationTerms(chart, trendline.GetCoefficients(), trendline);
         string text;
-        switch (trendline.GetTrendlineType())
+        switch (trendline.GetTrendlineType() == SeriesKind.Polynomial && coefficients.Length < 3 ? SeriesKind.Linear : trendline.GetTrendlineType())
         {
             case SeriesKind.Exponential:
                 text = RecordTableEnumerator.DecodeString("", 0);
