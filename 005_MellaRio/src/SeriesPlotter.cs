@@ -823,7 +823,7 @@ internal partial struct SeriesPlotter
 			{
 				double[] coefficients = trendline.GetCoefficients();
 				string[] formatted = FormatCoefficients(layout.GetContext(), trendline.GetCoefficients(), trendline);
-				switch (trendline.GetKind())
+				switch (trendline.GetKind() == TrendlineKind.Polynomial && coefficients.Length < 3 ? TrendlineKind.Linear : trendline.GetKind())
 				{
 				case TrendlineKind.Exponential:
 					text = RecordTableEnumerator.Decrypt("", StringKey);
