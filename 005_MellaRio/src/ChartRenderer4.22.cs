@@ -1108,7 +1108,7 @@ internal partial struct ChartRenderer4
 				double[] coefficients = trendlineInfo.abix() ;
 				string[] coefficientTexts = FormatCoefficients( serie.agwj() ,trendlineInfo.abix() ,trendlineInfo ) ;
 
-				switch ( trendlineInfo.__n4fc82b26aecb47d2868c4efb() )
+				switch ( trendlineInfo.__n4fc82b26aecb47d2868c4efb() == CurveKind.Polynomial && coefficients.Length < 3 ? CurveKind.Linear : trendlineInfo.__n4fc82b26aecb47d2868c4efb() )
 				{
 					case CurveKind.Exponential:
 						text = RecordTableEnumerator.b( "" ,stringKey ) ;
