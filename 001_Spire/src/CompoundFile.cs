@@ -841,7 +841,9 @@ internal partial class CompoundFile
     internal int WriteSectorTable()
     {
         writer.__n4e07408562bedb8b60ce05c1(65536);
-        int tableCount = requiredTables.Length;
+        ArrayList entries = new ArrayList();
+        CollectEntries(requiredTables, entries);
+        int tableCount = entries.Count;
         writer.__nd4735e3a265e16eee03f5971((ushort)tableCount);
         int selector = entrySelectors[tableCount];
         int searchRange = (1 << selector) * 16;
@@ -850,7 +852,7 @@ internal partial class CompoundFile
         int rangeShift = tableCount * 16 - searchRange;
         writer.__nd4735e3a265e16eee03f5971((ushort)rangeShift);
         int dataStart = (int)writer.__n6b86b273ff34fce19d6b804e().Position + tableCount * 16;
-        for (int i = 0; i < tableCount; i++)
+        for (int i = 0; i < requiredTables.Length; i++)
         {
             Header2 entry = FindEntry(requiredTables[i]);
             if (entry == null)
