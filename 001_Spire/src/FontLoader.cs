@@ -753,7 +753,9 @@ internal partial class FontLoader
     {
         TableRecord record = null;
         writer.__n4b227777d4dd1fc61c6f884f(65536);
-        int count = tableTags.Length;
+        ArrayList records = new ArrayList();
+        CollectTableRecords(tableTags, records);
+        int count = records.Count;
         writer.__n6b86b273ff34fce19d6b804e(count);
         int selector = entrySelectors[count];
         int searchRange = (1 << selector) * 16;
@@ -762,7 +764,7 @@ internal partial class FontLoader
         int rangeShift = count * 16 - searchRange;
         writer.__n6b86b273ff34fce19d6b804e(rangeShift);
         int dataStart = (int)writer.__n6b86b273ff34fce19d6b804e().Position + count * 16;
-        for (int index = 0; index < count; ++index)
+        for (int index = 0; index < tableTags.Length; ++index)
         {
             record = GetTableRecord(tableTags[index]);
             if (record == null)
