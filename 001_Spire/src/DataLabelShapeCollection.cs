@@ -218,7 +218,7 @@ internal class DataLabelShapeCollection : System.Collections.IEnumerable
 			if (propertiesNode != null)
 			{
 				ElementNode visibilityNode = propertiesNode.dcg(TextLineFormatCollection.b("", 0), TextLineFormatCollection.b("", 0));
-				if (visibilityNode != null)
+				if (visibilityNode != null && VisibilityWriter != null)
 				{
 					visibilityNode.dcj(TextLineFormatCollection.b("", 0), "", VisibilityWriter.IsEnabled);
 				}
