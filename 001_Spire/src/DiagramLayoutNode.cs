@@ -43,7 +43,7 @@ internal class DiagramLayoutNode: ElementBase
 	internal override void Load( XmlElementNode element )
 	{
 		string Is;
-		Is = element.ReadString( "vati", "", "" );
+		Is = element.ReadString( "vati", "", "h" );
 		switch ( Is.ToLower() )
 		{
 			case "f": VerticalValue = float.PositiveInfinity; break;
@@ -51,7 +51,7 @@ internal class DiagramLayoutNode: ElementBase
 			default : VerticalValue = (float)XmlConvert.ToDouble( Is ); break;
 		}
 
-		Is = element.ReadString( "hvat", "", "" );
+		Is = element.ReadString( "hvat", "", "h" );
 		switch ( Is.ToLower() )
 		{
 			case "f": HorizontalValue = float.PositiveInfinity; break;
@@ -59,7 +59,7 @@ internal class DiagramLayoutNode: ElementBase
 			default : HorizontalValue = (float)XmlConvert.ToDouble( Is ); break;
 		}
 
-		Is = element.ReadString( "bulZTop", "", "" );
+		Is = element.ReadString( "bulZTop", "", "h" );
 		switch ( Is.ToLower() )
 		{
 			case "f": BulletTopValue = float.PositiveInfinity; break;
