@@ -1243,7 +1243,7 @@ internal class EffectSequenceWriter
                     }
                     break;
                 case ShapeProperty.StemThickness:
-                    if (element.SizeSettings is SeriesOptions)
+                    if (element.SizeSettings is ChartTheme)
                     {
                         ChartTheme theme = element.SizeSettings as ChartTheme;
                         theme.Gap = Evaluate(shape, entry, element, context, theme.Gap);
