@@ -1308,7 +1308,7 @@ internal class ShapeLayoutPrinter
                     }
                     break;
                 case ShapeProperty.StemThickness:
-                    if (o.agyu is TableSettings)
+                    if (o.agyu is ShapeSettings)
                     {
                         ShapeSettings connector = o.agyu as ShapeSettings;
                         connector.Tilt = EvaluateRule(shape, rule, o, lo, connector.Tilt);
