@@ -65,7 +65,7 @@ internal class EffectList : IEnumerable
 					dictionary.Add("http://schemas.microsoft.com/office/word/2010/wordprocessingShape", 8);
 					AttributeLookup.EffectNames = dictionary;
 				}
-				if (AttributeLookup.EffectNames.TryGetValue(child.NamespaceURI, out kind))
+				if (AttributeLookup.EffectNames.TryGetValue(localName, out kind))
 				{
 					switch (kind)
 					{
