@@ -22,7 +22,6 @@ internal partial class LabelLayout
 			float barWidth = chart.ᜬ().ᜀ(false, categoryCount, seriesCount);
 			float depthSize = chart.ᜬ().ᜅ();
 			float gapWidth = barWidth * chart.__n72e339a6c48df2d7f70e5ceb() / 100f;
-			double scale = 1.0;
 			for (int i = 0; i < categoryCount; i++)
 			{
 				int categoryIndex = i;
@@ -34,6 +33,7 @@ internal partial class LabelLayout
 					categoryIndex = categoryCount - 1 - i;
 				}
 				IList seriesList = scaler.ᜆ();
+				double scale = 1.0;
 				for (int j = 0; j < seriesList.Count; j++)
 				{
 					int seriesIndex = j;
@@ -77,8 +77,8 @@ internal partial class LabelLayout
 						// A reversed value axis flips the bar direction.
 						height = -height;
 					}
-					// scale is passed by ref and starts at 1.0 once for the whole pass, so it
-					// carries across every point in the chart.
+					// scale is passed by ref and starts at 1.0 for each category, so it carries
+					// across the points of one category only.
 					ComputeExtent(context, point, chart, x, barWidth, depthSize, baseline, height, double.NaN, ref scale);
 					PointF location = ComputeOffset(chart, x, barWidth, baseline, height);
 					items.Add(new object[3]
@@ -134,7 +134,7 @@ internal partial class LabelLayout
 			float left = (float)(slotWidth * slot);
 			left += chart.ᜬ().ᜂ() + gapWidth / 2f;
 			IList seriesList = scaler.ᜆ();
-			// Unlike the plain-axis layout, scale restarts for every date.
+			// As in the plain-axis layout, scale restarts for every date.
 			double scale = 1.0;
 			for (int j = 0; j < seriesList.Count; j++)
 			{
