@@ -22,9 +22,6 @@ internal partial struct LabelLayout3
 		float barWidth = chart.GetPlotArea().GetBarWidth(false, categoryCount, seriesCount);
 		float depth = chart.GetPlotArea().GetDepth();
 		float gap = barWidth * (float)chart.GetGapWidth() / 100f;
-		// A single accumulator is threaded through every BuildArcSegments call in this chart,
-		// across all categories. The date variant instead resets it for each date.
-		double accumulated = 1;
 		for (int i = 0; i < categoryCount; i++)
 		{
 			int category = i;
@@ -36,6 +33,7 @@ internal partial struct LabelLayout3
 				category = categoryCount - 1 - i;
 			}
 			IList series = seriesList.GetSortedNodes();
+			double accumulated = 1;
 			for (int j = 0; j < series.Count; j++)
 			{
 				int seriesIndex = j;
