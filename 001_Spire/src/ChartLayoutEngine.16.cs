@@ -27,13 +27,13 @@ internal partial struct ChartLayoutEngine
 		// The gap width is a percentage of the bar width: a 20 bar at 150 gives 30, half of which
 		// goes before the first bar.
 		float gap = barWidth * chart.GetGapWidth() / 100f;
-		double state = 1d;
 		for (int category = 0; category < categoryCount; category++)
 		{
 			// When rotation is over 180, categories are visited in reverse order. Every slot is
 			// still filled; only the drawing order changes.
 			int position = chart.GetRotation() <= 180 ? category : categoryCount - 1 - category;
 			IList seriesList = seriesCollection.GetVisibleSeries();
+			double state = 1d;
 			for (int s = 0; s < seriesList.Count; s++)
 			{
 				// Series order flips with rotation as well. The slot offset below follows
@@ -69,7 +69,7 @@ internal partial struct ChartLayoutEngine
 					length = -length;
 				}
 				// NaN stands for "no previous stack value", because these bars are not stacked.
-				// The state value is carried by ref through every bar, across all categories.
+				// The state value is carried by ref through the bars of one category.
 				DrawBranch(context, point, chart, left, barWidth, barSpacing, baseline, length, double.NaN, ref state);
 				PointF anchor = ComputeAnchor(chart, left, barWidth, baseline, length);
 				placements.Add(new object[] { seriesIndex, pointIndex, anchor });
@@ -113,7 +113,7 @@ internal partial struct ChartLayoutEngine
 			float categoryLeft = (float)(unitWidth * unitIndex);
 			categoryLeft += chart.GetPlotArea().GetLeft() + gap / 2f;
 			IList seriesList = seriesCollection.GetVisibleSeries();
-			// Unlike LayoutHorizontal, the state value here restarts for each category.
+			// As in LayoutHorizontal, the state value restarts for each category.
 			double state = 1d;
 			for (int s = 0; s < seriesList.Count; s++)
 			{
