@@ -29,9 +29,6 @@ internal partial struct BarChartLayout
         // Gap width is a percentage of one bar's size, and half of it is placed before the first
         // bar in each band.
         float gap = barSize * chart.GetGapWidth() / 100f;
-        // Layer state is shared by every bar in this pass, unlike the time layout which restarts
-        // it per category.
-        double layerState = 1d;
         for (int category = 0; category < categoryCount; category++)
         {
             int slot = category;
@@ -42,6 +39,7 @@ internal partial struct BarChartLayout
                 slot = categoryCount - 1 - category;
             }
             IList visibleSeries = seriesData.GetVisibleSeries();
+            double layerState = 1d;
             for (int index = 0; index < visibleSeries.Count; index++)
             {
                 int position = index;
