@@ -213,9 +213,12 @@ internal class ElementMargins : XmlElementBase2
     public override void WriteElement(string A_0, XmlWriter A_1, string A_2)
 	{
 		A_1.WriteStartElement(A_0, A_2, null);
-		A_1.WriteAttributeString(cif.ᜁ(6134) , System.Xml.XmlConvert.ToString((int)System.Math.Round((double)(leftMargin * 1000f))));
-		A_1.WriteAttributeString(cif.ᜁ(6148) , System.Xml.XmlConvert.ToString((int)System.Math.Round((double)(topMargin * 1000f))));
-		A_1.WriteAttributeString(cif.ᜁ(6161) , System.Xml.XmlConvert.ToString((int)System.Math.Round((double)(rightMargin * 1000f))));
+		if (!float.IsNaN(leftMargin))
+			A_1.WriteAttributeString(cif.ᜁ(6134) , System.Xml.XmlConvert.ToString((int)System.Math.Round((double)(leftMargin * 1000f))));
+		if (!float.IsNaN(topMargin))
+			A_1.WriteAttributeString(cif.ᜁ(6148) , System.Xml.XmlConvert.ToString((int)System.Math.Round((double)(topMargin * 1000f))));
+		if (!float.IsNaN(rightMargin))
+			A_1.WriteAttributeString(cif.ᜁ(6161) , System.Xml.XmlConvert.ToString((int)System.Math.Round((double)(rightMargin * 1000f))));
 		foreach(ChildElement _ in children)
 		{
 			string val = _.ᜂ();
