@@ -108,6 +108,8 @@ internal sealed partial class EntryResolver {
             return;
 
         ConvertedSlide convertedSlide = destination as ConvertedSlide;
+        if (convertedSlide == null)
+            return;
         ShapeCollection3 slideFormats = convertedSlide.aqft.avsr();
         if (slideFormats == null)
             return;
