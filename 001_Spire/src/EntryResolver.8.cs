@@ -110,7 +110,7 @@ internal sealed partial class EntryResolver
         {
             foreach (PathRenderer renderer in source.Renderers())
             {
-                if (renderer.Body() == null)
+                if (renderer.Body() == null || renderer.Body().Paragraphs() == null)
                     continue;
                 FillConverterBase body = renderer.Body();
                 bool numbered = body.Paragraphs().HasFormat();
