@@ -872,7 +872,7 @@ internal class FormulaXmlElement : PresentationXmlElement2
                 result = System.Math.Abs(first);
                 break;
             case EffectKind.ArcTangent:
-                result = System.Math.Atan((double)(second / first));
+                result = System.Math.Atan2((double)second, (double)first);
                 break;
             case EffectKind.Cosine:
                 result = second * System.Math.Cos((double)first);
