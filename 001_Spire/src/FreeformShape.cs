@@ -582,7 +582,7 @@ internal sealed class FreeformShape : PathRenderer {
 						}
 					}
 
-					segments.Add(parameter & 0xff);
+					segments.Add(parameter & 0x1fff);
 
 					if (i + 1 < legacySegments.Count && ((PathPointType)legacySegments[i + 1]) == PathPointType.AcEnd)
 					{
@@ -613,7 +613,7 @@ internal sealed class FreeformShape : PathRenderer {
 						}
 					}
 
-					segments.Add(0x2000 | (parameter & 0xff));
+					segments.Add(0x2000 | (parameter & 0x1fff));
 
 					if (i + 1 < legacySegments.Count && ((PathPointType)legacySegments[i + 1]) == PathPointType.AcEnd)
 					{
