@@ -12,7 +12,7 @@ internal sealed class CoordinateFrame : ICloneable
     {
         this.origin = new spr13302(0, 0, 0);
 
-        this.xAxis = new belsarel402(0, 0, 1);
+        this.xAxis = new belsarel402(1, 0, 0);
         this.yAxis = new belsarel402(0, 1, 0);
     }
 
