@@ -198,7 +198,10 @@ internal partial class GeometryXmlWriter {
 			}
 			node.SetAttribute(TextLineFormatCollection.b("", 0), TextLineFormatCollection.b("", 0), text);
 		}
-		node.SetAttribute(TextLineFormatCollection.b("", 0), TextLineFormatCollection.b("", 0), $"{TextLineFormatCollection.b("", 0)}{Pages[0].atow}{TextLineFormatCollection.b("", 0)}{Pages[0].atox}");
+		if (Pages != null && Pages.Length > 0)
+		{
+			node.SetAttribute(TextLineFormatCollection.b("", 0), TextLineFormatCollection.b("", 0), $"{TextLineFormatCollection.b("", 0)}{Pages[0].atow}{TextLineFormatCollection.b("", 0)}{Pages[0].atox}");
+		}
 		if (Formulas != null)
 		{
 			for (int j = 0; j < Formulas.Length; j++)
