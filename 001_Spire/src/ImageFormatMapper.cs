@@ -5,7 +5,7 @@ internal class ImageFormatMapper
 {
     public static System.Drawing.Imaging.ImageFormat GetImageFormat(String extension, System.Drawing.Imaging.ImageFormat format)
     {
-        switch (extension.ToLower())
+        switch (extension.ToUpper())
         {
             case "PNG": return System.Drawing.Imaging.ImageFormat.Png;
             case "EMF": return System.Drawing.Imaging.ImageFormat.Emf;
