@@ -61,6 +61,8 @@ internal partial class ImageComparer
 
 	private bool CompareImages(Stream first, Stream second)
 	{
+		first.Position = 0;
+		second.Position = 0;
 		Bitmap firstBitmap = (Bitmap)Image.FromStream(first);
 		Bitmap secondBitmap = (Bitmap)Image.FromStream(second);
 		return CompareBitmaps(firstBitmap, secondBitmap);
