@@ -120,7 +120,7 @@ internal sealed class InternalSlide : ActiveSlide
         extensionList.WriteXml( doc );
         doc.SetBoolAttribute( "", "", showMasterShapes, true );
         doc.SetBoolAttribute( "", "", followMasterBackground, true );
-        layoutName = doc.GetStringAttribute( "", "", "" );
+        doc.SetAttribute( "", "", layoutName, "" );
         doc.SetEnumAttribute( slideNames, "", "", (int)layoutType, -1 );
         doc.SetBoolAttribute( "", "", preserveFlag, false );
         doc.SetBoolAttribute( "", "", userDrawnFlag, false );
