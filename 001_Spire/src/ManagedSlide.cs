@@ -125,7 +125,7 @@ internal sealed class ManagedSlide : ActiveSlide
         extensions.abtu(A_0);
         A_0.bbg(AnimationEffectCollection.b("", 4), "", followMasterBackground, true);
         A_0.bbg(AnimationEffectCollection.b("", 4), "", followMasterShapes, true);
-        layoutName = A_0.__nd4735e3a265e16eee03f5971(AnimationEffectCollection.b("", 4), "", "");
+        A_0.bbg(AnimationEffectCollection.b("", 4), "", layoutName, "");
         A_0.bbg(layoutNames, AnimationEffectCollection.b("", 4), "", (int) layoutType, -1);
         A_0.bbg(AnimationEffectCollection.b("", 4), "", isHidden, false);
         A_0.bbg(AnimationEffectCollection.b("", 4), "", showMasterShapes, false);
