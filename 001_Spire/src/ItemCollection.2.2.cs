@@ -26,7 +26,7 @@ internal sealed class ItemCollection : ICollection
 
 	internal int AssignIndex(VmlShape shape)
 	{
-		if (NextIndex < shape.Index)
+		if (NextIndex <= shape.Index)
 		{
 			NextIndex = shape.Index + 1;
 		}
