@@ -34,7 +34,7 @@ internal sealed class NodeCollection : ICollection
 
     internal int Add(WorksheetPart item)
     {
-        if (this.NextId < item.Index())
+        if (this.NextId <= item.Index())
         {
             this.NextId = item.Index() + 1;
         }
