@@ -386,7 +386,7 @@ using System.Text;
             uint A_1 = A_0.Flags() >> 16;
             if ((0x8000 & A_1) != 0)
             {
-                A_1 = 360 - (0xFFFF - A_1);
+                A_1 = 360 - (0xFFFF - A_1 + 1);
             }
             return (int)A_1;
         }
@@ -396,12 +396,13 @@ using System.Text;
             short A_1 = (short)(A_0 % 360);
             if (Math.Abs(A_1) > 180)
             {
-                A_1 = (short)-(A_1 % 180);
+                A_1 = (short)(A_1 > 0 ? A_1 - 360 : A_1 + 360);
             }
             uint A_2 = (uint)(ushort)A_1 << 16;
             int A_9 = GetAngle();
+            int A_12 = A_1 < 0 ? A_1 + 360 : A_1;
             bool A_10 = (A_9 >= 45 && A_9 < 135) || (A_9 >= 225 && A_9 < 315);
-            bool A_11 = (A_0 >= 45 && A_0 < 135) || (A_0 >= 225 && A_0 < 315);
+            bool A_11 = (A_12 >= 45 && A_12 < 135) || (A_12 >= 225 && A_12 < 315);
             bool A_3 = A_10 != A_11;
             if (A_3 == true)
             {
