@@ -392,7 +392,7 @@ internal class GroupedShapeBuilder
                             break;
                         case ColorListKind.Line:
                             item.goh().__n6b86b273ff34fce19d6b804e().Style = TextLineStyle.Single;
-                            if (source.agyx.ChildNodes.Count != 0)
+                            if (source != null && source.agyx != null && source.agyx.ChildNodes.Count != 0)
                             {
                                 foreach (XmlNode child in source.agyx.ChildNodes)
                                 {
@@ -425,7 +425,7 @@ internal class GroupedShapeBuilder
                 break;
             }
         }
-        if (source != null && item.goh().edc().SolidColor.Color == Color.FromArgb(0, 255, 255, 255))
+        if (source != null && source.agyx != null && item.goh().edc().SolidColor.Color == Color.FromArgb(0, 255, 255, 255))
         {
             XmlElementNode element = source.agyx;
             XmlElementNode colorNode = element.dck(TextLineFormatCollection.b("", 7), TextLineFormatCollection.b("", 7));
