@@ -467,9 +467,7 @@ internal abstract class HtmlParser
         HtmlParser.formattingTags = new System.Collections.Hashtable(
             System.Collections.CaseInsensitiveHashCodeProvider.DefaultInvariant,
             System.Collections.CaseInsensitiveComparer.DefaultInvariant);
-        HtmlParser.entities = new System.Collections.Hashtable(
-            System.Collections.CaseInsensitiveHashCodeProvider.DefaultInvariant,
-            System.Collections.CaseInsensitiveComparer.DefaultInvariant);
+        HtmlParser.entities = new System.Collections.Hashtable();
         HtmlParser.rawTextTags = new System.Collections.Hashtable(
             System.Collections.CaseInsensitiveHashCodeProvider.DefaultInvariant,
             System.Collections.CaseInsensitiveComparer.DefaultInvariant);
