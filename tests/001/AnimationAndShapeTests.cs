@@ -76,5 +76,27 @@ namespace Enterprise.Tests.Part1
 			Assert.True((bool)matches.Invoke(rule, new object[] { new AttributeParser.ParseFrame("p", note) }));
 			Assert.False((bool)matches.Invoke(rule, new object[] { new AttributeParser.ParseFrame("p", other) }));
 		}
+
+		private class TextCollector : HtmlParser
+		{
+			internal readonly System.Text.StringBuilder Text = new System.Text.StringBuilder();
+
+			internal override void OnText(string text) { Text.Append(text); }
+
+			internal override void OnOtherText(string text) { Text.Append(text); }
+
+			internal override void OnStartTag(string tagName, IDictionary attributes) { }
+
+			internal override void OnEndTag(string tagName) { }
+		}
+
+		[Fact]
+		public void Named_entities_that_differ_only_in_case_decode_to_their_own_letters()
+		{
+			TextCollector parser = new TextCollector();
+			char[] html = "&Aacute;&aacute;&Delta;&delta;".ToCharArray();
+			parser.Parse(html, 0, html.Length);
+			Assert.Equal("\u00C1\u00E1\u0394\u03B4", parser.Text.ToString());
+		}
 	}
 }
