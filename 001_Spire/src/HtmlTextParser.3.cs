@@ -172,6 +172,8 @@ internal partial class HtmlTextParser : ElementHandler
 		if(ellipse.TextFrame.Paragraphs[p].Text.Trim()=="")
 		{
 		ellipse.TextFrame.Paragraphs.RemoveAt(p);
+		p--;
+		continue;
 		}
 		else
 		{
