@@ -220,6 +220,8 @@ internal partial class HtmlParagraphConverter : ConverterBase {
                 for (int row = 0; row < shape.TextFrame.Paragraphs.Count; row++) {
                     if (shape.TextFrame.Paragraphs[row].Text.Trim() == "") {
                         shape.TextFrame.Paragraphs.RemoveAt(row);
+                        row--;
+                        continue;
                     }
                     shape.TextFrame.Paragraphs[row].Alignment = alignment;
                 }
@@ -320,6 +322,8 @@ internal partial class HtmlParagraphConverter : ConverterBase {
                 for (int row = 0; row < shape.TextFrame.Paragraphs.Count; row++) {
                     if (shape.TextFrame.Paragraphs[row].Text.Trim() == "") {
                         shape.TextFrame.Paragraphs.RemoveAt(row);
+                        row--;
+                        continue;
                     }
                     shape.TextFrame.Paragraphs[row].Alignment = alignment;
                 }
