@@ -195,10 +195,10 @@ class HtmlWriter
 
         if (source.IsClipboardFormat())
         {
-            WriteNumberAt(output, StartHtmlOffset, startHtml);
-            WriteNumberAt(output, EndHtmlOffset, endHtml);
-            WriteNumberAt(output, StartFragmentOffset, startFragment);
-            WriteNumberAt(output, EndFragmentOffset, endFragment);
+            WriteNumberAt(output, StartHtmlOffset, Encoding.UTF8.GetByteCount(output.ToString(0, startHtml)));
+            WriteNumberAt(output, EndHtmlOffset, Encoding.UTF8.GetByteCount(output.ToString(0, endHtml)));
+            WriteNumberAt(output, StartFragmentOffset, Encoding.UTF8.GetByteCount(output.ToString(0, startFragment)));
+            WriteNumberAt(output, EndFragmentOffset, Encoding.UTF8.GetByteCount(output.ToString(0, endFragment)));
         }
 
         return output.ToString();
