@@ -196,10 +196,10 @@ internal class HtmlClipboardWriter {
 
         if (pi.ppl())
         {
-            WriteOffset(sb, StartHtmlOffset, Html_Start);
-            WriteOffset(sb, EndHtmlOffset, Html_End);
-            WriteOffset(sb, StartFragmentOffset, Fragment_Start);
-            WriteOffset(sb, EndFragmentOffset, Fragment_End);
+            WriteOffset(sb, StartHtmlOffset, System.Text.Encoding.UTF8.GetByteCount(sb.ToString(0, Html_Start)));
+            WriteOffset(sb, EndHtmlOffset, System.Text.Encoding.UTF8.GetByteCount(sb.ToString(0, Html_End)));
+            WriteOffset(sb, StartFragmentOffset, System.Text.Encoding.UTF8.GetByteCount(sb.ToString(0, Fragment_Start)));
+            WriteOffset(sb, EndFragmentOffset, System.Text.Encoding.UTF8.GetByteCount(sb.ToString(0, Fragment_End)));
         }
 
         return sb.ToString();
